@@ -1,0 +1,134 @@
+using FCore.objects;
+using FCore.types;
+using SkiaSharp;
+using System;
+using System.Linq;
+
+[ImageAttribute(SettingsPage.Move,
+ "This command allows you to align a face vertically to the slice plane. Each slice plane is calculated at half the slice thickness. \nUsing this command moved the selected face to a location that is a whole multiple of the slice thickness. This allows you to make flat bottom or top surfaces 100% dimensionally accurate. If the face normal is pointing upwards (z+) the part is moved up. If the face normal\n is pointing downards (z-) the part is moved down.",
+ 0)]
+internal sealed class AlignFaceCommand : CommandBase
+{
+    public AlignFaceCommand() : base(ResourceStrings.GetString(1582489649))
+    {
+        phg(ResourceStrings.GetString(1582529000));
+        phi(ResourceStrings.GetString(1582539258));
+        pge = 1120;
+        phm(typeof(cld));
+        phj(ResourceStrings2.mey());
+    }
+    public override string __na0691aff49f81f8ef09e4692()
+    {
+        return ResourceStrings2.kms();
+    }
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.kmt();
+    }
+    protected override void __n2aedca268e4cb7350a3a5d84(EventArgs a)
+    {
+        base.__n2aedca268e4cb7350a3a5d84(a);
+        var areaSelectionDialog = new abo(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
+        areaSelectionDialog.rff(new Action<bxj>(DrawPreview));
+        if (AppSettings.vmh(areaSelectionDialog, false))
+        {
+            __n3cd63ec957c7d2b9ffecc001(true);
+            __n79c4d23fc99238796477da36(true);
+        }
+    }
+    public void DrawPreview(bxj preview)
+    {
+        Triangle triangle = preview.aexq;
+        Vector3 normal = preview.aexo;
+        Vector3 offset = ComputeAlignOffset(triangle, normal);
+        float lineWidth = 2f;
+        AppHost.ajpy().pdd.aafu(triangle.alfx(), triangle.alfx() + offset, AppSettings.vln().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.alfz(), triangle.alfz() + offset, AppSettings.vln().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.algb(), triangle.algb() + offset, AppSettings.vln().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.alfx() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfx() + offset, SKColors.Gray, lineWidth);
+    }
+    public void CancelAlign()
+    {
+        __n79c4d23fc99238796477da36(false);
+    }
+    public void ApplyAlign(DocumentLoadedArgs selector)
+    {
+        RenderContext stl = selector.zij;
+        Vector3 normal = selector.zil;
+        // Only mesh objects can be moved; other object types are left untouched.
+        if (stl.apyv() != FObjectType.mesh)
+            return;
+        AppHost.ajpy()?.pdd?.aage();
+        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().sqw(selector.zim, stl.Id), normal);
+        // A zero offset means the face already sits on a slice boundary, so no move is made.
+        if (zOffsetPosition.Height == 0)
+            return;
+        // The flag is set only around the move and cleared right after it.
+        AppSettings.vfz = true;
+        stl.__nd231c1e674d7a8d4d6a97607(zOffsetPosition);
+        AppSettings.vfz = false;
+        AppSettings.vlv(false);
+    }
+    /// <summary>
+    /// Returns a Z-only offset that lifts an upward face to the next slice top above it, or drops a
+    /// downward face to the next slice bottom below it. An upward face uses its highest vertex and
+    /// a downward face its lowest. Example: highest vertex at 0.95 with the next slice top at 1.0
+    /// gives an offset of (0, 0, 0.05).
+    /// </summary>
+    public static Vector3 ComputeAlignOffset(Triangle triangle, Vector3 normal)
+    {
+        Vector3 selectionPoint2 = triangle.alfx();
+        if (normal.Height > 0)
+        {
+            if (triangle.alfz().Height > selectionPoint2.Height)
+                selectionPoint2 = triangle.alfz();
+            if (triangle.algb().Height > selectionPoint2.Height)
+                selectionPoint2 = triangle.algb();
+        }
+        else
+        {
+            if (triangle.alfz().Height < selectionPoint2.Height)
+                selectionPoint2 = triangle.alfz();
+            if (triangle.algb().Height < selectionPoint2.Height)
+                selectionPoint2 = triangle.algb();
+        }
+        float lastPosition = 0;
+        bool found = false;
+        var Heights = AppSettings.vnv().__n3d4390fdf88c27b834984009();
+        if (normal.Height > 0)
+            for (int i = 0; i < Heights.Count; i++)
+            {
+                // The comparison is strict, so a face already on a boundary moves up a whole slice
+                // instead of staying put.
+                if (Heights[i].sxt() > selectionPoint2.Height)
+                {
+                    lastPosition = Heights[i].sxt() - selectionPoint2.Height;
+                    found = true;
+                    break;
+                }
+            }
+        else
+            for (int i = Heights.Count - 1; i >= 0; i--)
+            {
+                if (Heights[i].sxs() < selectionPoint2.Height)
+                {
+                    lastPosition = Heights[i].sxs() - selectionPoint2.Height;
+                    found = true;
+                    break;
+                }
+            }
+        // If no slice boundary lies past the face, an upward face goes one slice thickness above
+        // the last top. A downward face is moved so its lowest point reaches height zero.
+        if (!found)
+        {
+            if (normal.Height > 0)
+                lastPosition = Heights.Last().sxt() + Heights.Last().sxl - selectionPoint2.Height;
+            else if (Heights.Count > 0)
+                lastPosition = -selectionPoint2.Height;
+        }
+
+        return new Vector3(0, 0, lastPosition);
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Xml.Serialization;
+using FCore.objects;
+using SkiaSharp;
+
+[ToolbarHint(".amf", CommandCategory.Open, "\r\nThe additive manufacturing format is a zipped .xml format used in the 3d printing industry. It's an alternative standard to the old stl files. \r\n", 0)]
+internal sealed class AmfImporter : ImportOperation
+{
+    private bool importSlice = true;
+    public AmfImporter(MessageCallback p, LogCallback t, string file, bool importslice = true) : base(p, t, file)
+    {
+        importSlice = importslice;
+        HasMeshData = true;
+    }
+
+    protected override void Execute()
+    {
+        if (string.IsNullOrEmpty(GetFilePath()))
+        {
+            throw new ArgumentNullException("No File name");
+        }
+
+        LoadModel();
+    }
+
+    public void LoadModel()
+    {
+        dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd root = null;
+        using (ZipArchive archive = ZipFile.OpenRead(GetFilePath()))
+        {
+            // Any further entries in the archive are ignored.
+            ZipArchiveEntry firstFile = archive.Entries.FirstOrDefault();
+            if (firstFile != null)
+            {
+                using (Stream readStream = firstFile.Open())
+                {
+                    XmlSerializer xmlFormat = new(typeof(dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd));
+                    root = (dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd)xmlFormat.Deserialize(readStream);
+                }
+            }
+        }
+
+        if (importSlice)
+        {
+            foreach (var o in root.Objects)
+            {
+                var meshvert = new List<Vector33>();
+                List<Vector33> meshatt = new List<Vector33>();
+                int num = o.SumCounts();
+                // Progress is reported about 30 times. For 3000, onepercent is 100 and reports
+                // fall at triangles 1, 101, 201 and so on. Below 30 it is 0, so every triangle
+                // reports.
+                int onepercent = num / 30;
+                int pers = 0;
+                int currentvert = 0;
+                string materialid = EncodedStringTable.LookupString(-2032480250);
+                var vertex = o.Mesh.dje_zD9UK9KMMXPNV3G6A6KKTC_ejd.dje_z78VDJQWK_ejd;
+                foreach (var t in o.Mesh.dje_zFYFE8FFT_ejd)
+                {
+                    // This is overwritten for each volume, so the object's color comes only from
+                    // the last volume's material.
+                    materialid = t.Materialid;
+                    foreach (var v in t.Triangles)
+                    {
+                        // Indices point into the object-wide vertex list, which all volumes of the
+                        // object share.
+                        var c1 = vertex[v.dje_zF8SXGTSK_ejd].dje_zKATBBCLS_ejd;
+                        var c2 = vertex[v.dje_z9K56EWCZ_ejd].dje_zKATBBCLS_ejd;
+                        var c3 = vertex[v.dje_z9BRWVEUF_ejd].dje_zKATBBCLS_ejd;
+                        Vector33 p1 = new(c1.dje_z4YYDLJFR_ejd, c1.dje_zSSQQKY5C_ejd, c1.dje_zQ2HGKRSG_ejd);
+                        Vector33 p2 = new(c2.dje_z4YYDLJFR_ejd, c2.dje_zSSQQKY5C_ejd, c2.dje_zQ2HGKRSG_ejd);
+                        Vector33 p3 = new(c3.dje_z4YYDLJFR_ejd, c3.dje_zSSQQKY5C_ejd, c3.dje_zQ2HGKRSG_ejd);
+                        // meshatt gets one entry per triangle. Triangle i owns meshvert entries 3i
+                        // to 3i+2, so both lists must grow together.
+                        meshatt.Add(Vector33.asyu(p2 - p1, p3 - p1).asyi());
+                        meshvert.Add(p1);
+                        meshvert.Add(p2);
+                        meshvert.Add(p3);
+                        currentvert++;
+                        if (pers * onepercent < currentvert)
+                        {
+                            pers++;
+                            ProgressReporter.adkf(currentvert, num, LocalizedStrings.LocalizedText1422());
+                        }
+                    }
+                }
+
+                // This color is kept when no material matches materialid.
+                Mesh me = new Mesh(SceneState.NextObjectColor());
+                var norm = root.Materials.Where(x => x.Id == materialid).FirstOrDefault();
+                // Channels go from 0..1 to bytes, and the cast truncates, so 0.5 gives 127.
+                if (norm != null)
+                    me.hmt(new SKColor((byte)(norm.dje_zFPMQULE2_ejd.dje_zCQXPES7E_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_z56LQM69N_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zZAA85P5J_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zRDXD7SJQ_ejd * 255f)));
+                // The array is sized to the triangle count so that index i lines up with
+                // meshatt[i].
+                me.hlq(new Triangle2[meshatt.Count]);
+                for (int i = 0; i < me.hlp().Length; i++)
+                {
+                    me.hlp()[i].zgw = meshatt[i];
+                }
+                // Vertex positions are stored in MeshTriangles rather than on the mesh, which is
+                // why HasMeshData stays true here.
+                MeshTriangles.Add(meshvert.ToArray());
+
+                // The object id is appended so that several objects from one file get distinct
+                // names.
+                Objects.Add(new ObjectGroup(GetFileName() + "_" + o.Id + EncodedStringTable.LookupString(-2032509569), me));
+            }
+        }
+        else
+        {
+            // This branch adds nothing to MeshTriangles, because each mesh receives its vertices
+            // through yln.
+            HasMeshData = false;
+            foreach (var o in root.Objects)
+            {
+                List<Mesh> obj0 = new List<Mesh>();
+                var vertex = o.Mesh.dje_zD9UK9KMMXPNV3G6A6KKTC_ejd.dje_z78VDJQWK_ejd;
+                foreach (var v in o.Mesh.dje_zFYFE8FFT_ejd)
+                {
+                    // Gray is kept when the volume's material id has no match.
+                    Mesh me = new(SKColors.Gray);
+                    me.hlq(new Triangle2[v.Triangles.Count]);
+
+                    List<Vector33> meshvert = new();
+                    int currentvert = 0;
+                    foreach (var ve in v.Triangles)
+                    {
+                        var c1 = vertex[ve.dje_zF8SXGTSK_ejd].dje_zKATBBCLS_ejd;
+                        var c2 = vertex[ve.dje_z9K56EWCZ_ejd].dje_zKATBBCLS_ejd;
+                        var c3 = vertex[ve.dje_z9BRWVEUF_ejd].dje_zKATBBCLS_ejd;
+                        Vector33 p1 = new(c1.dje_z4YYDLJFR_ejd, c1.dje_zSSQQKY5C_ejd, c1.dje_zQ2HGKRSG_ejd);
+                        Vector33 p2 = new(c2.dje_z4YYDLJFR_ejd, c2.dje_zSSQQKY5C_ejd, c2.dje_zQ2HGKRSG_ejd);
+                        Vector33 p3 = new(c3.dje_z4YYDLJFR_ejd, c3.dje_zSSQQKY5C_ejd, c3.dje_zQ2HGKRSG_ejd);
+                        me.hlp()[currentvert].zgw = Vector33.asyu(p2 - p1, p3 - p1).asyi();
+                        meshvert.Add(p1);
+                        meshvert.Add(p2);
+                        meshvert.Add(p3);
+                        currentvert++;
+                    }
+
+                    me.yln(meshvert.ToArray(), 30, 30, true, null);
+                    me.ylp(60, 35, true);
+                    var norm = root.Materials.Where(x => x.Id == v.Materialid).FirstOrDefault();
+                    if (norm != null)
+                        me.hmt(new SKColor((byte)(norm.dje_zFPMQULE2_ejd.dje_z56LQM69N_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zZAA85P5J_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zRDXD7SJQ_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zCQXPES7E_ejd * 255f)));
+                    obj0.Add(me);
+
+                }
+                // All volumes of one object share one group, named only after the file.
+                Objects.Add(new ObjectGroup(GetFileName(), obj0));
+            }
+        }
+    }
+
+}

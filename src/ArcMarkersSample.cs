@@ -1,0 +1,20 @@
+using SkiaSharp;
+
+internal sealed class ArcMarkersSample : CanvasBase
+{
+
+    #region Methods
+    /// <summary>
+    /// Coordinates are fractions of the canvas, so the drawing scales with the icon size.
+    /// </summary>
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        float markerSize = 0.25f;
+        // The arc spans 0 to 180 degrees inside the 0.1 to 0.9 box.
+        akfq(ThemeConfig.GetAccentFillColor(), 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, true, 2f);
+        akez(new SKPoint(0.9f, 0.5f), markerSize, aken(), false);
+        akez(new SKPoint(0.1f, 0.5f), markerSize, aken(), false);
+        akez(new SKPoint(0.5f, 0.9f), markerSize, aken(), false);
+    }
+    #endregion
+}

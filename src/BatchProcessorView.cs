@@ -1,0 +1,40 @@
+using System;
+
+[ImageAttribute("Batch processor", SettingsPage.File, "The batch processor give you the ability to prepare multiple files at once for printing. It give you the following options:\r\n" +
+    "Copy amount: if different then 1 the part will be copied for you\r\n" +
+    "Auto orientation: choose a way of auto orienting your parts\r\n" +
+    "Support profile: pick any of your defined automatic support profiles. You can also leave them unsupported\r\n" +
+    "Auto layout: nest your parts on the build table with the selected algoritm.", 0)]
+internal sealed class BatchProcessorView : CommandBase
+{
+    public BatchProcessorView() : base(ResourceStrings.GetString(1582489990))
+    {
+        phg(ResourceStrings.GetString(1582529076));
+        phi(ResourceStrings.GetString(1582541553));
+        phm(typeof(ake));
+        phj(ResourceStrings2.kqj());
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string Name()
+    {
+        return ResourceStrings2.kqj();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.kqk();
+    }
+
+    /// <summary>
+    /// Showing the command opens the batch dialog, then posts a ChangedMessage so listeners
+    /// refresh.
+    /// </summary>
+    protected override void OnShown(EventArgs e)
+    {
+        base.OnShown(e);
+
+        new dm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490024), true)).__na237b08343d77cf55d1a1ba0();
+
+        EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+    }
+}

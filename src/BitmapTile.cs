@@ -1,0 +1,199 @@
+using FClip;
+using FCore;
+using FCore.geometry;
+using Geometry;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// One sliced layer image drawn as a quad in the 3D view, with a pixel grid, a selection frame and
+/// pick-id support.
+/// </summary>
+internal sealed class BitmapTile : ImageHolder, IPickable
+{
+    public SKColor Color;
+    private bool enabled = true;
+    public int Index = -1;
+    public bool Mirrored = true;
+    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd bottomLeft;
+    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd bottomRight;
+    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd topRight;
+    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd topLeft;
+    private bool highlighted;
+    private uint pickMask;
+    private uint pickFlags;
+
+    public BitmapTile(int width, int height, byte[] data, int index, SKColor color, bool mirrored)
+      : base(EncodedStringTable.LookupString(-2032468713) + index.ToString())
+    {
+        adim(false);
+        adiq(width);
+        adis(height);
+        Index = index;
+        adio(true);
+        Color = color;
+        Mirrored = mirrored;
+        adiz(data, width, height, PixelFormat.Bgra);
+    }
+
+    public bool IsHighlighted()
+    {
+        return highlighted;
+    }
+
+    public void Highlight()
+    {
+        highlighted = true;
+    }
+
+    public void Unhighlight()
+    {
+        highlighted = false;
+    }
+
+    public void UpdateData(byte[] data, int index, SKColor color, bool mirrored)
+    {
+        // While adid is -1 nothing is updated, including index, color and mirror flag.
+        if (adid == -1)
+            return;
+        Index = index;
+        Color = color;
+        Mirrored = mirrored;
+        // Reuses the size from construction, so data must hold adip() by adir() pixels in BGRA.
+        adiz(data, adip(), adir(), PixelFormat.Bgra);
+    }
+
+    public uint GetPickMask()
+    {
+        return pickMask;
+    }
+
+    public void SetPickMask(uint mask)
+    {
+        pickMask = mask;
+    }
+
+    public uint GetPickFlags()
+    {
+        return pickFlags;
+    }
+
+    public void SetPickFlags(uint flags)
+    {
+        pickFlags = flags;
+    }
+
+    public int GetPickId()
+    {
+        return 2;
+    }
+
+    /// <summary>
+    /// Matches ids from GetPickMask() up to GetPickMask()+1, since GetPickId() is 2. The long cast
+    /// keeps the sum from wrapping for masks near uint.MaxValue. A match also needs the stored
+    /// flags to equal RenderTarget.generation.
+    /// </summary>
+    public bool HasPick(uint pick)
+    {
+        if (pick >= GetPickMask() && (long) pick < (long) GetPickMask() + GetPickId())
+            return RenderTarget.generation == GetPickFlags();
+        return false;
+    }
+
+    public void ClearPick()
+    {
+    }
+
+    public void DrawFrame(float z, bool flipX, bool flipY, float width, float height, bool flag)
+    {
+        // The Y flip is inverted first, so flipY false draws with a negative Y sign.
+        flipY = !flipY;
+        BitmapTile tile = this;
+        float sizeX = width;
+        float sizeY = height;
+        int signX = flipX ? -1 : 1;
+        int signY = flipY ? -1 : 1;
+        tile.adja(true);
+        Vector33 origin = new Vector33(0.0f, 0.0f, z);
+        // In busy mode the quad is drawn carrying its pick mask, and the grid and frame are
+        // skipped.
+        if (SceneState.isBusyFlag)
+        {
+            tile.SetPick();
+            TriangleBatch.DrawIndexedMarker(origin, signX * sizeX, signY * sizeY, Vector33.dje_zUD6HX7RF_ejd, tile.GetPickMask());
+        }
+        else
+            TriangleBatch.DrawMarker(origin, signX * sizeX, signY * sizeY, Vector33.dje_zUD6HX7RF_ejd);
+        tile.adjb();
+        // Corners are centred on the origin and ignore the flip signs. For example, 80 by 60 gives
+        // corners at ±40, ±30.
+        tile.bottomLeft = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((-1f * sizeX) / 2f, (-1f * sizeY) / 2f);
+        tile.bottomRight = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX / 2f, (-1f * sizeY) / 2f);
+        tile.topRight = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX / 2f, sizeY / 2f);
+        tile.topLeft = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((-1f * sizeX) / 2f, sizeY / 2f);
+        if (!SceneState.isBusyFlag)
+        {
+            if (SceneState.viewMode == LayoutMode.peo || SceneState.viewMode == LayoutMode.peq)
+            {
+                float gridExtent = 1.5f * SceneState.GetMachine().SizeX * SceneState.ppd;
+                float cellWidth = sizeX / tile.adip();
+                float cellHeight = sizeY / tile.adir();
+                // The grid is drawn only when cells are not too small against 1.5 machine widths.
+                // For example, an extent of 300 with a cell width of 2 gives 150 and draws; a cell
+                // width of 0.05 gives 6000 and draws nothing. step is only ever 0 or 1.
+                float cellRatio = gridExtent / cellWidth;
+                int step = 0;
+                if (cellRatio < 250f)
+                    step = 1;
+                if (step > 0)
+                {
+                    // The grid lines are drawn with the render queue closed, and it is reopened
+                    // afterwards.
+                    RenderQueue.End();
+                    // The lines sit 0.001 above the image so the image at the same depth does not
+                    // hide them.
+                    for (int index = 0; index < tile.adip(); index += step)
+                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.bottomLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.topLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
+                    for (int index = 0; index < tile.adir(); index += step)
+                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), new Vector33(tile.bottomRight.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
+                    RenderQueue.Begin();
+                }
+            }
+            if (tile.highlighted)
+                ShapeRenderer.DrawRectangle(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX, sizeY), Vector33.dje_z45KHDVGK_ejd, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 5f);
+        }
+    }
+
+    /// <summary>
+    /// Counts zero bytes into attb and non-zero bytes into atsz, and lists the distinct byte values
+    /// in ascending order.
+    /// </summary>
+    public JobDescriptor BuildStats(byte[] data, float width, float height)
+    {
+        JobDescriptor stats = new JobDescriptor();
+        stats.atsy = Index;
+        stats.atsu = adip();
+        stats.atsv = adir();
+        stats.atsw = width;
+        stats.atsx = height;
+        HashSet<byte> values = new HashSet<byte>();
+        foreach (byte value in data)
+        {
+            if (!values.Contains(value))
+                values.Add(value);
+            if (value == 0)
+                ++stats.attb;
+            else
+                ++stats.atsz;
+        }
+        // Assumes square pixels. For example, a width of 100 over 1000 columns gives 0.1, and 500
+        // non-zero bytes give an area of 0.01 × 500 = 5. With zero columns the float math yields
+        // infinity or NaN rather than throwing.
+        float pixelSize = stats.atsw / (float) stats.atsu;
+        stats.atta = pixelSize * pixelSize * (float) stats.atsz;
+        stats.attc = string.Join(EncodedStringTable.LookupString(-2032505045), values.ToArray().OrderBy(id => id));
+        return stats;
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+
+/// <summary>
+/// Box stored by its min and max corners; the constructor does not order them, so callers must pass
+/// min first.
+/// </summary>
+public sealed class BoundingBox2 : VisitorBase {
+    private Vector3 max;
+
+    private Vector3 min;
+
+    public BoundingBox2(Vector3 a, Vector3 d) {
+        SetMin(a);
+        SetMax(d);
+    }
+
+    public Vector3 GetMax() {
+        return max;
+    }
+
+    public void SetMax(Vector3 a) {
+        max = a;
+    }
+
+    public Vector3 GetMin() {
+        return min;
+    }
+
+    public void SetMin(Vector3 a) {
+        min = a;
+    }
+
+    /// <summary>
+    /// Strict on all six faces: points on the boundary are outside.
+    /// </summary>
+    public override bool Contains(Vector3 a) {
+        if (a.dje_zTB2J43P4_ejd < GetMax().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd < GetMax().dje_z2TBKPFUF_ejd && a.Height < GetMax().Height && a.dje_zTB2J43P4_ejd > GetMin().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd > GetMin().dje_z2TBKPFUF_ejd) {
+            return a.Height > GetMin().Height;
+        }
+
+        return false;
+    }
+
+    public override bool Contains(ref Vector3 a) {
+        if (a.dje_zTB2J43P4_ejd < GetMax().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd < GetMax().dje_z2TBKPFUF_ejd && a.Height < GetMax().Height && a.dje_zTB2J43P4_ejd > GetMin().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd > GetMin().dje_z2TBKPFUF_ejd) {
+            return a.Height > GetMin().Height;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Separating-axis test between this box and a triangle, with 3 face normals, the triangle
+    /// normal and 9 edge cross products. The return is inverted: true means separated, with no
+    /// overlap.
+    /// </summary>
+    public override bool IntersectsTriangle(NodeBase a) {
+        var dd = a.xfa[0];
+        var dd2 = a.xfa[1];
+        var dd3 = a.xfa[2];
+        var d = dd2 - dd;
+        var d2 = dd3 - dd2;
+        var d3 = dd - dd3;
+        Vector3[] shapeAxes = [
+            Vector3.dje_zP7B3ZUCS_ejd,
+            Vector3.dje_zRVQQR6E7_ejd,
+            Vector3.dje_zB2SFQDCZ_ejd,
+            Vector3.aruw(d, d2),
+            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d),
+            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d2),
+            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d3),
+            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d),
+            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d2),
+            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d3),
+            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d),
+            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d2),
+            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d3)
+        ];
+        // One axis with no overlap is enough to prove separation; a zero axis from a degenerate
+        // edge projects everything to 0 and never separates.
+        for (int i = 0; i < 13; i++) {
+            if (!OverlapsOnAxis(this, a, shapeAxes[i])) {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    private bool OverlapsOnAxis(BoundingBox2 bb, NodeBase shape, Vector3 ax) {
+        var op = Project(bb, ax);
+        var op2 = Project(shape, ax);
+        // Intervals that only touch count as overlapping.
+        if (op2.adss <= op.adst) {
+            return op.adss <= op2.adst;
+        }
+
+        return false;
+    }
+
+    private TextureCoord Project(NodeBase shape, Vector3 ax) {
+        TextureCoord result = new() {};
+        result.adss = Vector3.aruu(ax, shape.xfa[0]);
+        result.adst = result.adss;
+        for (int i = 1; i < 3; i++) {
+            float num = Vector3.aruu(ax, shape.xfa[i]);
+            result.adss = Math.Min(result.adss, num);
+            result.adst = Math.Max(result.adst, num);
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// Projects all eight corners and keeps the min and max along the axis.
+    /// </summary>
+    private TextureCoord Project(BoundingBox2 bb, Vector3 ax) {
+        var op = bb.GetMin();
+        var op2 = bb.GetMax();
+        Vector3[] array = new Vector3[8] { new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height) };
+        TextureCoord result = default(TextureCoord);
+        float num = Vector3.aruu(ax, array[0]);
+        float num2 = num;
+        result.adst = num;
+        result.adss = num2;
+        for (int i = 1; i < 8; i++) {
+            float num3 = Vector3.aruu(ax, array[i]);
+            result.adss = ((num3 < result.adss) ? num3 : result.adss);
+            result.adst = ((num3 > result.adst) ? num3 : result.adst);
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// Closed-interval test on each axis, so boxes that share a face intersect.
+    /// </summary>
+    public override bool Intersects(BoundingBox2 a) {
+        if (GetMax().dje_zTB2J43P4_ejd < a.GetMin().dje_zTB2J43P4_ejd || GetMin().dje_zTB2J43P4_ejd > a.GetMax().dje_zTB2J43P4_ejd || GetMax().dje_z2TBKPFUF_ejd < a.GetMin().dje_z2TBKPFUF_ejd || GetMin().dje_z2TBKPFUF_ejd > a.GetMax().dje_z2TBKPFUF_ejd || GetMax().Height < a.GetMin().Height) {
+            return false;
+        }
+
+        return !(GetMin().Height > a.GetMax().Height);
+    }
+
+    /// <summary>
+    /// Slab test. It gives the nearest entry distance along the ray, the exit distance when the
+    /// origin is inside, or -1 on a miss.
+    /// </summary>
+    public float RayEntryDistance(Ray ray) {
+        // A zero direction component divides to ±infinity, which the min and max then handle as a
+        // slab parallel to that axis.
+        float num = (GetMin().dje_zTB2J43P4_ejd - ray.abbh.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
+        float num2 = (GetMax().dje_zTB2J43P4_ejd - ray.abbh.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
+        float num3 = (GetMin().dje_z2TBKPFUF_ejd - ray.abbh.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float num4 = (GetMax().dje_z2TBKPFUF_ejd - ray.abbh.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float num5 = (GetMin().Height - ray.abbh.Height) / ray.abbi.Height;
+        float num6 = (GetMax().Height - ray.abbh.Height) / ray.abbi.Height;
+        float num7 = Math.Max(Math.Max(Math.Min(num, num2), Math.Min(num3, num4)), Math.Min(num5, num6));
+        float num8 = Math.Min(Math.Min(Math.Max(num, num2), Math.Max(num3, num4)), Math.Max(num5, num6));
+        // The whole box lies behind the origin.
+        if (num8 < 0f) {
+            return -1f;
+        }
+
+        if (num7 > num8) {
+            return -1f;
+        }
+
+        // The origin is inside the box, so the exit distance is returned, which stays positive.
+        if (num7 < 0f) {
+            return num8;
+        }
+
+        return num7;
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using SkiaSharp;
+using FCore.fobject;
+using FCore.objects;
+using FCore.pelleria;
+
+/// <summary>
+/// Draws, for each selected part and active linked copy, how far the chosen box corner is from a
+/// pixel multiple, and sends the placement settings on save.
+/// </summary>
+internal sealed class BoundingBoxPanel : PersistentControl
+	{
+		private LabelControl titleLabel;
+
+		private IFrameSettings frameSettings;
+
+		private DecimalBox pixelMultipleBox;
+
+		private EnumSelector<BoundingBoxSideLocation> sideSelector;
+
+		private bool isReady;
+
+		public BoundingBoxPanel(IToolItem tool)
+			: base(tool, AppHost.lqh)
+		{
+			InitializeUI();
+			// isReady is set only after InitializeUI, so RefreshView calls raised while the
+			// controls are built return early.
+			isReady = true;
+			RefreshView();
+		}
+
+		protected override void OnInitializeLayout()
+		{
+			sideSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnSideChanged));
+			pixelMultipleBox.__ne0fddaf972cf17d5da0707a1(new EventHandler(OnPixelMultipleChanged));
+			// Any ChangedMessage2 triggers a full redraw; the subscription is registered under
+			// this panel's instance id.
+			MessageBus.GetInstance().Subscribe<ChangedMessage2>(delegate(ChangedMessage2 message)
+			{
+				RefreshView();
+			}, GetInstanceId());
+		}
+
+		private void OnPixelMultipleChanged(object sender, EventArgs e)
+		{
+			RefreshView();
+		}
+
+		private void OnSideChanged(object sender, EventArgs e)
+		{
+			RefreshView();
+		}
+
+		protected override void OnAfterSerialize()
+		{
+		}
+
+		protected override void OnSaveRequested(object sender, EventArgs e)
+		{
+			PlacementSettings settings = new PlacementSettings();
+			// The selection is read when save is pressed, so the settings apply to whatever is
+			// selected then.
+			settings.selectedParts = SceneState.GetSelectionForEdit();
+			settings.linkedCopies = SceneState.GetActiveLinkedCopies();
+			settings.AlignToMultipleOfPixels = pixelMultipleBox.__ndc79fa97a52efe56bfe026c7();
+			settings.BoundingBoxPoint = sideSelector.__n2601c83e5b166b76d3e9ae24();
+			AppHost.lqh.fqh(settings);
+			// Redraws after the settings are sent, so the guides are rebuilt from the new state.
+			RefreshView();
+		}
+
+		protected override void RefreshView()
+		{
+			if (!isReady)
+				return;
+			isCollapsed = true;
+			int selectionSize = SceneState.CountSelectionSize();
+			__nde7341ae0c3713d7dcde9b00(selectionSize > 0);
+			AppStartup.GetMainWindow().lza.gmj(true);
+			foreach (ObjectGroup part in SceneState.GetSelectionForEdit())
+			{
+				DrawBounds(part.GetPrimaryBounds());
+			}
+			foreach (FLinkedCopy copy in SceneState.GetActiveLinkedCopies())
+			{
+				DrawBounds(copy.CreateLabel(false));
+			}
+			isCollapsed = false;
+			MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
+		}
+
+		private void DrawBounds(BoundingBox2 bounds)
+		{
+			Vector33 point = bounds.vob(sideSelector.__n2601c83e5b166b76d3e9ae24());
+			Vector33 delta = PixelGridTool.SnapDelta(point, pixelMultipleBox.__ndc79fa97a52efe56bfe026c7());
+			// A delta of 0.0001 or less counts as aligned, so float rounding does not show an
+			// aligned box as off-grid. When off-grid, the current outline, the shifted outline and
+			// a line from corner to snapped corner are drawn.
+			if (delta.asyg() > 0.0001f)
+			{
+				DrawOutline(bounds, ColorPalette.uww(), 1f, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.uxc(), 1f, delta.aszf());
+				AppStartup.GetMainWindow().lza.glt(new Vector33(point.aszf(), 0.01f), new Vector33((point + delta).aszf(), 0.01f), ColorPalette.uxc(), 2f);
+			}
+			else
+			{
+				DrawOutline(bounds, ColorPalette.uxc(), 1f, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd);
+			}
+		}
+
+		private void DrawOutline(BoundingBox2 bounds, SKColor color, float width, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd offset)
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				// Wraps 3 back to 0 so the fourth edge closes the box: edges 0-1, 1-2, 2-3, 3-0.
+				int num = (i + 1) % 4;
+				AppStartup.GetMainWindow().lza.glt(new Vector33(bounds.voa()[i].aszf() + offset, 0.01f), new Vector33(bounds.voa()[num].aszf() + offset, 0.01f), color, width);
+			}
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			AppStartup.GetMainWindow().lza.gmj(true);
+		}
+
+		protected override void __nde7341ae0c3713d7dcde9b00(bool enabled)
+		{
+			base.__nde7341ae0c3713d7dcde9b00(enabled);
+			// Both inputs stay active whatever enabled is, so they can be changed with nothing
+			// selected.
+			sideSelector.SetActive(true);
+			pixelMultipleBox.SetActive(true);
+		}
+	}

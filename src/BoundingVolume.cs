@@ -1,0 +1,203 @@
+/// <summary>
+/// Axis-aligned box between StartCorner and EndCorner. The tests below compare each of the three
+/// components separately and assume StartCorner is not above EndCorner in any of them.
+/// </summary>
+public sealed class BoundingVolume : Visitor
+{
+    public Vector33 EndCorner;
+
+    public Vector33 StartCorner;
+
+    public BoundingVolume(Vector33 start, Vector33 end)
+    {
+        StartCorner = start;
+        EndCorner = end;
+    }
+
+    /// <summary>
+    /// Strict comparisons on every component, so a point lying exactly on a face or corner counts
+    /// as outside.
+    /// </summary>
+    public override bool HitTest(Vector33 point)
+    {
+        if (!(point.dje_z4YYDLJFR_ejd < EndCorner.dje_z4YYDLJFR_ejd))
+        {
+            return false;
+        }
+        if (!(point.dje_zSSQQKY5C_ejd < EndCorner.dje_zSSQQKY5C_ejd))
+        {
+            return false;
+        }
+        if (!(point.dje_zQ2HGKRSG_ejd < EndCorner.dje_zQ2HGKRSG_ejd && point.dje_z4YYDLJFR_ejd > StartCorner.dje_z4YYDLJFR_ejd && point.dje_zSSQQKY5C_ejd > StartCorner.dje_zSSQQKY5C_ejd))
+        {
+            return false;
+        }
+        return point.dje_zQ2HGKRSG_ejd > StartCorner.dje_zQ2HGKRSG_ejd;
+    }
+
+    /// <summary>
+    /// Same strict rule as the point HitTest above; a point on the boundary is not contained.
+    /// </summary>
+    public override bool Contains(ref Vector33 point)
+    {
+        if (!(point.dje_z4YYDLJFR_ejd < EndCorner.dje_z4YYDLJFR_ejd))
+        {
+            return false;
+        }
+        if (!(point.dje_zSSQQKY5C_ejd < EndCorner.dje_zSSQQKY5C_ejd))
+        {
+            return false;
+        }
+        if (!(point.dje_zQ2HGKRSG_ejd < EndCorner.dje_zQ2HGKRSG_ejd && point.dje_z4YYDLJFR_ejd > StartCorner.dje_z4YYDLJFR_ejd && point.dje_zSSQQKY5C_ejd > StartCorner.dje_zSSQQKY5C_ejd))
+        {
+            return false;
+        }
+        return point.dje_zQ2HGKRSG_ejd > StartCorner.dje_zQ2HGKRSG_ejd;
+    }
+
+    /// <summary>
+    /// Separating-axis style test against a triangle's three vertices.
+    /// </summary>
+    public override bool OverlapsTriangle(Extents triangle)
+    {
+        Vector33 edge0 = triangle.fvh[1] - triangle.fvh[0];
+        Vector33 edge1 = triangle.fvh[2] - triangle.fvh[1];
+        Vector33 edge2 = triangle.fvh[0] - triangle.fvh[2];
+        // Thirteen candidate axes: the three fixed vectors, one built from two triangle edges, and
+        // nine pairing each fixed vector with each edge.
+        Vector33[] axes = new Vector33[13]
+        {
+            Vector33.dje_z43CFA4MS_ejd, Vector33.dje_zX2QVLTZW_ejd, Vector33.dje_zUD6HX7RF_ejd, Vector33.asyu(edge0, edge1), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge0), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge1), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge2), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge0), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge1), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge2), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge0), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge1), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge2)
+        };
+        // The loop stops at the first axis where OverlapsOnAxis reports no overlap; if every axis
+        // overlaps, the loop runs out and false is returned.
+        for (int i = 0; i < 13; i++)
+        {
+            if (!OverlapsOnAxis(this, triangle, axes[i]))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Ranges are closed, so a box and triangle whose projections only touch at an end count as
+    /// overlapping on that axis.
+    /// </summary>
+    private bool OverlapsOnAxis(BoundingVolume box, Extents triangle, Vector33 axis)
+    {
+        FloatRange boxRange = Project(box, axis);
+        FloatRange triangleRange = Project(triangle, axis);
+        return triangleRange.adrt <= boxRange.adru && boxRange.adrt <= triangleRange.adru;
+    }
+
+    /// <summary>
+    /// Min and max of the values asyt gives for the three vertices; for example 2, -1 and 5 give
+    /// the range -1 to 5.
+    /// </summary>
+    private FloatRange Project(Extents triangle, Vector33 axis)
+    {
+        FloatRange result = default(FloatRange);
+        result.adrt = Vector33.asyt(axis, triangle.fvh[0]);
+        result.adru = result.adrt;
+        for (int i = 1; i < 3; i++)
+        {
+            float projection = Vector33.asyt(axis, triangle.fvh[i]);
+            result.adrt = System.Math.Min(result.adrt, projection);
+            result.adru = System.Math.Max(result.adru, projection);
+        }
+        return result;
+    }
+
+    private FloatRange Project(BoundingVolume box, Vector33 axis)
+    {
+        Vector33 start = box.StartCorner;
+        Vector33 end = box.EndCorner;
+        // All eight combinations of start and end components. Because min and max are taken
+        // afterwards, the order of the corners does not matter.
+        Vector33[] corners = new Vector33[8]
+        {
+            new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd)
+        };
+        FloatRange result = default(FloatRange);
+        result.adrt = Vector33.asyt(axis, corners[0]);
+        result.adru = result.adrt;
+        for (int i = 1; i < 8; i++)
+        {
+            float projection = Vector33.asyt(axis, corners[i]);
+            result.adrt = ((projection < result.adrt) ? projection : result.adrt);
+            result.adru = ((projection > result.adru) ? projection : result.adru);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Inclusive comparisons, unlike the point test, so boxes that only share a face, edge or
+    /// corner count as hitting.
+    /// </summary>
+    public override bool HitTest(BoundingVolume other)
+    {
+        if (EndCorner.dje_z4YYDLJFR_ejd < other.StartCorner.dje_z4YYDLJFR_ejd)
+        {
+            return false;
+        }
+        if (StartCorner.dje_z4YYDLJFR_ejd > other.EndCorner.dje_z4YYDLJFR_ejd)
+        {
+            return false;
+        }
+        if (EndCorner.dje_zSSQQKY5C_ejd < other.StartCorner.dje_zSSQQKY5C_ejd)
+        {
+            return false;
+        }
+        if (StartCorner.dje_zSSQQKY5C_ejd > other.EndCorner.dje_zSSQQKY5C_ejd)
+        {
+            return false;
+        }
+        if (EndCorner.dje_zQ2HGKRSG_ejd < other.StartCorner.dje_zQ2HGKRSG_ejd)
+        {
+            return false;
+        }
+        if (StartCorner.dje_zQ2HGKRSG_ejd > other.EndCorner.dje_zQ2HGKRSG_ejd)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Slab test. Returns the distance along the ray in multiples of Direction's length, or -1 for
+    /// no hit.
+    /// </summary>
+    public float RayHitDistance(InverseRay ray)
+    {
+        // A zero direction component divides to positive or negative infinity, so that slab then
+        // puts no limit on the ray.
+        float startX = (StartCorner.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) / ray.Direction.dje_z4YYDLJFR_ejd;
+        float endX = (EndCorner.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) / ray.Direction.dje_z4YYDLJFR_ejd;
+        float startY = (StartCorner.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) / ray.Direction.dje_zSSQQKY5C_ejd;
+        float endY = (EndCorner.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) / ray.Direction.dje_zSSQQKY5C_ejd;
+        float startZ = (StartCorner.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) / ray.Direction.dje_zQ2HGKRSG_ejd;
+        float endZ = (EndCorner.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) / ray.Direction.dje_zQ2HGKRSG_ejd;
+        // Entry is the latest slab entry and exit the earliest slab exit. For example, origin 0,
+        // direction 1 and a box from 2 to 4 give entry 2 and exit 4.
+        float nearest = System.Math.Max(System.Math.Max(System.Math.Min(startX, endX), System.Math.Min(startY, endY)), System.Math.Min(startZ, endZ));
+        float farthest = System.Math.Min(System.Math.Min(System.Math.Max(startX, endX), System.Math.Max(startY, endY)), System.Math.Max(startZ, endZ));
+        // The whole box lies behind the ray origin.
+        if (farthest < 0f)
+        {
+            return -1f;
+        }
+        if (nearest > farthest)
+        {
+            return -1f;
+        }
+        // The origin is inside the box, so the exit distance is reported instead of a negative
+        // entry.
+        if (nearest < 0f)
+        {
+            return farthest;
+        }
+        return nearest;
+    }
+}

@@ -1,0 +1,18 @@
+using FCore;
+using System;
+using System.Linq;
+
+internal sealed class BufferSizeCalculator : BuildLayer
+{
+    public override void Dispose()
+    {
+    }
+
+    public override long GetEstimatedSize()
+    {
+        var list = GetItems();
+
+        // Counts 16 bytes per ahpz entry, so 1,000 entries estimate 16,000.
+        return list.Sum(x => x.ahpz.Count) * 8 * 2;
+    }
+}

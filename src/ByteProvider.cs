@@ -1,0 +1,9 @@
+#nullable enable
+
+/// <summary>
+/// Subclasses supply each byte on demand through NextByte.
+/// </summary>
+internal abstract class ByteProvider
+{
+    public abstract byte NextByte();
+}

@@ -1,0 +1,29 @@
+internal sealed class CanvasCommands : ViewportBinder
+{
+    public ActionBinding store = new ActionBinding("ImageToDataModified");
+
+    public BoolBinder tracker = new BoolBinder("Slices");
+
+    public CanvasCommands()
+        : base("SliceImages")
+    {
+        string path = "/";
+        amhf("ShowAxtra3DInfo", new string[2] { "X", "Y" });
+        amhh(path);
+    }
+
+    /// <summary>
+    /// Passes the matrix to the base binding, the data to store and the enabled flag to tracker.
+    /// </summary>
+    public void Configure(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd data, bool enabled)
+    {
+        Bind(ref matrix);
+        store.anbb(ref data);
+        tracker.wwl(enabled);
+    }
+
+    public override void ResetState()
+    {
+        base.ResetState();
+    }
+}

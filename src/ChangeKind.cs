@@ -1,0 +1,12 @@
+/// <summary>
+/// Unknown is the zero value, so an unset field reads as Unknown.
+/// </summary>
+public enum ChangeKind
+{
+    Unknown,
+    BugFix,
+    FeatureAdded,
+    FeatureImproved,
+    DocumentationUpdated,
+    Other
+}

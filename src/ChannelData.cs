@@ -1,0 +1,14 @@
+/// <summary>
+/// Layer that holds no data: it reports zero memory and has nothing to release on Dispose.
+/// </summary>
+internal sealed class ChannelData : Layer
+{
+	public override long GetMemorySize()
+	{
+		return 0L;
+	}
+
+	public override void Dispose()
+	{
+	}
+}

@@ -1,0 +1,45 @@
+using SkiaSharp;
+
+
+/// <summary>
+/// Holds text and a thumbnail. The bitmap is kept by reference and not disposed here, so its owner
+/// must dispose it.
+/// </summary>
+internal sealed class ChoiceItem
+{
+	string title;
+	string subtitle;
+	SKBitmap thumbnail;
+
+	public string GetTitle ()
+	{
+		return title;
+	}
+
+	public void SetTitle (string value)
+	{
+		title = value;
+	}
+
+	public string GetSubtitle ()
+	{
+		return subtitle;
+	}
+
+	public void SetSubtitle (string value)
+	{
+		subtitle = value;
+	}
+
+	public SKBitmap Thumbnail
+    {
+        get
+        {
+            return thumbnail;
+        }
+        set
+        {
+            thumbnail = value;
+        }
+    }
+}

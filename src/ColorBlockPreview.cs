@@ -1,0 +1,9 @@
+internal sealed class ColorBlockPreview : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		// All three colors derive from the accent fill, with offsets 60 and 30 on the outer
+		// arguments.
+		DrawCubeTop(BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 60), ThemeConfig.GetAccentFillColor(), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30));
+	}
+}

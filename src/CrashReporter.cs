@@ -1,0 +1,411 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Threading;
+using System.Xml.Serialization;
+using FCore.fui.OtherDialogs.ErrorReport;
+
+internal sealed partial class CrashReporter : PanelBase
+{
+    public ChartSeries ReportSettings = (ChartSeries)AppStartup.notifier.__n7060e314650e15ff529d05de();
+
+    /// <summary>
+    /// Shared by every path that fills or reads a report. Null means there is nothing to report,
+    /// and Save and Send then do nothing but close or return. ClearAndClose resets it.
+    /// </summary>
+    private static Exception lastException;
+
+    private CultureInfo culture;
+
+    public IFrameSettings ContentFrame = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    public INamedColorItem TitleLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+
+    public INamedColorItem BodyLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+
+    public INamedColorItem StatusLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+
+    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1762(), (EventBinding)null);
+
+    public IFrameSettings SaveCommand = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    public IOptionItem UserRemarks = (IOptionItem)AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032609462), string.Empty);
+
+    public IOptionItem UserEmail = (IOptionItem)AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032609444), string.Empty);
+
+    private bool state;
+
+    public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
+
+    public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513257));
+
+    public Button2 SaveButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2332(), null);
+
+    public Button2 SendButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText3132(), null);
+
+    public Button2 DismissButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032497549(), null);
+
+    private string reportUploadUrl = EncodedStringTable.LookupString(-2032513481);
+
+    [Serializable]
+    private sealed class ExceptionHandlerHolder
+    {
+        public static readonly CrashReporter.ExceptionHandlerHolder Instance = new CrashReporter.ExceptionHandlerHolder();
+
+        public static Action PendingHandler;
+    }
+
+    private sealed class ThreadExceptionRelay
+    {
+        public ThreadExceptionEventArgs EventArgs;
+
+        internal void Handle()
+        {
+            CrashReporter.lastException = this.EventArgs.Exception;
+            AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
+            AppStartup.GetProfileStore().SaveButton.__n2372f629bb626197b4661359(AppStartup.isStarted);
+            AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
+        }
+    }
+
+    /// <summary>
+    /// Captures one event's args and text so that the UI-thread callback shows the values of that
+    /// event.
+    /// </summary>
+    private sealed class UploadProgressNotifier
+    {
+        public CrashReporter Owner;
+
+        public string ProgressText;
+
+        public UploadProgressChangedEventArgs ProgressArgs;
+
+        internal void UpdateProgress()
+        {
+            this.Owner.ProgressLabel.SetTitle(this.ProgressText);
+            this.Owner.ProgressBar.__n0502c28f35d7b616c15d2fc7(this.ProgressArgs.ProgressPercentage);
+        }
+    }
+
+    private sealed class UploadFailureNotifier
+    {
+        public CrashReporter Owner;
+
+        public string ErrorMessage;
+
+        internal void ShowFailure()
+        {
+            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(string.Concat(this.ErrorMessage, EncodedStringTable.LookupString(-2032609417)));
+            this.Owner.ClearAndClose();
+        }
+    }
+
+    public CrashReporter(IPrintMachine machine) : base(machine, LocalizedStrings.rdg(), false, false, false)
+    {
+        this.InitializeLayout();
+        // ClearAndClose runs on every path: nothing to report, no file chosen, a successful write,
+        // or a caught failure. So the panel always closes after Save.
+        this.SaveButton.__nbae67104dd7e78dffd5a9ea9(delegate (object sender, EventArgs e)
+        {
+            if (CrashReporter.lastException != null)
+            {
+                try
+                {
+                    IReportWriter writer = (IReportWriter)AppStartup.dialogFactory.__n8257271a2487d6b7bec9a237();
+                    try
+                    {
+                        writer.WriteEntries(AppStartup.GetServiceLinks(), false);
+                        Exceptions exceptions = this.BuildReport();
+                        Guid uniqueId = exceptions.UniqueId;
+                        // The file name joins a UTC timestamp with the report's UniqueId, the same
+                        // id that OnSendClick puts into the upload address.
+                        writer.SetName(EncodedStringTable.LookupString(-2032609397) + FileSystemHelper.FormatTimestamp(DateTime.UtcNow) + EncodedStringTable.LookupString(-2032505036) + uniqueId.ToString() + EncodedStringTable.LookupString(-2032609384));
+                        if (writer.IsOpen())
+                        {
+                            // FileMode.Create overwrites a file that already exists at the chosen
+                            // path.
+                            using (FileStream fileStream = new FileStream((string)writer.GetName(), FileMode.Create))
+                            {
+                                this.WriteReportArchive(fileStream, exceptions);
+                            }
+                            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + writer.GetName());
+                        }
+                    }
+                    finally
+                    {
+                        if (writer != null)
+                        {
+                            writer.Dispose();
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499183());
+                }
+            }
+            this.ClearAndClose();
+        });
+        this.DismissButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(this.OnDismissClick));
+        this.SendButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(this.OnSendClick));
+        this.SetButtonsEnabled(true);
+    }
+
+    /// <summary>
+    /// Stores the exception first so the UI-thread callback reads it. The callback delegate is
+    /// built once and cached in ExceptionHandlerHolder.PendingHandler, so later crashes reuse the
+    /// same delegate. It reads lastException when it runs, not when it was queued, so it shows
+    /// whichever exception was stored last.
+    /// </summary>
+    public static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+    {
+        CrashReporter.lastException = (Exception)e.ExceptionObject;
+        Action action = CrashReporter.ExceptionHandlerHolder.PendingHandler;
+        if (action == null)
+        {
+            action = delegate ()
+            {
+                // In console mode the exception is only logged and the panel is never touched.
+                if (AppStartup.consoleMode)
+                {
+                    AppStartup.LogConsole(EncodedStringTable.LookupString(-2032609435));
+                    AppStartup.LogConsole(CrashReporter.lastException.Message);
+                    return;
+                }
+                AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
+                AppStartup.GetProfileStore().SaveButton.__n2372f629bb626197b4661359(AppStartup.isStarted);
+                AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
+            };
+            CrashReporter.ExceptionHandlerHolder.PendingHandler = action;
+        }
+        SelectionHelper.InvokeOnUiThread(action);
+    }
+
+    /// <summary>
+    /// A new relay is created on every call so that each queued callback carries its own event
+    /// args. Unlike OnUnhandledException, this path has no console-mode branch.
+    /// </summary>
+    public static void OnThreadException(object sender, ThreadExceptionEventArgs e)
+    {
+        CrashReporter.ThreadExceptionRelay relay = new CrashReporter.ThreadExceptionRelay();
+        relay.EventArgs = e;
+        SelectionHelper.InvokeOnUiThread(new Action(relay.Handle));
+    }
+
+    public void RequestClose()
+    {
+        this.__n4c206a22275a16e424d0fcb1();
+    }
+
+    public override void __n4c206a22275a16e424d0fcb1()
+    {
+        base.__n4c206a22275a16e424d0fcb1();
+    }
+
+    /// <summary>
+    /// Builds the zip in memory. The bytes uploaded are the output of Cipher.otd over the archive,
+    /// not the raw archive.
+    /// </summary>
+    private void OnSendClick(object sender, EventArgs e)
+    {
+        if (CrashReporter.lastException != null)
+        {
+            try
+            {
+                Exceptions exceptions = this.BuildReport();
+                using (MemoryStream memoryStream = new MemoryStream())
+                {
+                    this.WriteReportArchive(memoryStream, exceptions);
+                    memoryStream.Position = 0L;
+                    byte[] data = Cipher.otd(memoryStream.ToArray(), ColorPalette.GetDownloadFolder());
+                    using (WebClient webClient = new WebClient())
+                    {
+                        Uri address = new Uri(string.Concat(new string[]
+                        {
+                            this.reportUploadUrl,
+                            EncodedStringTable.LookupString(-2032609456),
+                            exceptions.UniqueId.ToString(),
+                            EncodedStringTable.LookupString(-2032513930),
+                            ColorPalette.GetDownloadFolder().ToString(),
+                            EncodedStringTable.LookupString(-2032513983),
+                            SceneState.installedVersion.ToString()
+                        }));
+                        webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(this.OnUploadProgressChanged);
+                        webClient.UploadDataCompleted += new UploadDataCompletedEventHandler(this.OnUploadCompleted);
+                        // Buttons are disabled before the upload starts, so Save, Send and Dismiss
+                        // cannot run while bytes are in flight. They are re-enabled only in
+                        // OnUploadSucceeded. A failed upload closes the panel instead.
+                        this.SetButtonsEnabled(false);
+                        webClient.UploadDataAsync(address, EncodedStringTable.LookupString(-2032501825), data);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // The logger is checked for null here because this path may run when the logger is
+                // not yet available.
+                if (AppStartup.GetErrorLogger() != null)
+                {
+                    AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499196());
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The progress bar and label always receive the opposite flag to the three buttons.
+    /// </summary>
+    public void SetButtonsEnabled(bool enabled)
+    {
+        this.DismissButton.__nb4a11f3bdbaa528e322282c4(enabled);
+        this.SaveButton.__nb4a11f3bdbaa528e322282c4(enabled);
+        this.SendButton.__nb4a11f3bdbaa528e322282c4(enabled);
+        this.ProgressBar.__n2372f629bb626197b4661359(!enabled);
+        this.ProgressLabel.__n2372f629bb626197b4661359(!enabled);
+    }
+
+    private void OnDismissClick(object sender, EventArgs e)
+    {
+        this.ClearAndClose();
+    }
+
+    /// <summary>
+    /// Clearing lastException means a later Save or Send with no new exception does nothing.
+    /// </summary>
+    private void ClearAndClose()
+    {
+        CrashReporter.lastException = null;
+        LanguageControl.__nf25c88b56e2ef12be5193aed();
+    }
+
+    /// <summary>
+    /// leaveOpen is true so the caller's stream survives the archive's disposal. OnSendClick relies
+    /// on this, because it reads the MemoryStream after the archive has written its central
+    /// directory on dispose. The archive holds one entry containing the XML-serialized report.
+    /// </summary>
+    private void WriteReportArchive(Stream stream, Exceptions report)
+    {
+        using (ZipArchive zipArchive = new ZipArchive(stream, ZipArchiveMode.Create, true))
+        {
+            using (Stream entryStream = zipArchive.CreateEntry(EncodedStringTable.LookupString(-2032609389)).Open())
+            {
+                XmlSerializer xmlSerializer = new XmlSerializer(typeof(Exceptions));
+                xmlSerializer.Serialize(entryStream, report);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Walks the InnerException chain from the outermost exception, at most 20 levels. Example: an
+    /// exception with two nested inner exceptions yields three entries, and entries 1 and 2 get an
+    /// index marker. Type and message are always appended. The stack trace is appended only when it
+    /// is non-null.
+    /// </summary>
+    private Exceptions BuildReport()
+    {
+        Exceptions exceptions = new Exceptions();
+        exceptions.ExceptionType = string.Empty;
+        exceptions.ExceptionStackTrace = string.Empty;
+        exceptions.ExceptionMessage = string.Empty;
+        Exception ex = CrashReporter.lastException;
+        // Stops after 20 levels even if the chain is longer.
+        for (int num = 0; ex != null && num < 20; num++)
+        {
+            if (num > 0)
+            {
+                exceptions.ExceptionType = exceptions.ExceptionType + EncodedStringTable.LookupString(-2032609284) + num.ToString() + EncodedStringTable.LookupString(-2032651134);
+            }
+            exceptions.ExceptionType = exceptions.ExceptionType + ex.GetType().Name + Environment.NewLine;
+            if (num > 0)
+            {
+                exceptions.ExceptionMessage = exceptions.ExceptionMessage + EncodedStringTable.LookupString(-2032609284) + num.ToString() + EncodedStringTable.LookupString(-2032651134);
+            }
+            exceptions.ExceptionMessage = exceptions.ExceptionMessage + ex.Message + Environment.NewLine;
+            if (ex.StackTrace != null)
+            {
+                if (num > 0)
+                {
+                    exceptions.ExceptionStackTrace += Environment.NewLine + Environment.NewLine + num.ToString() + EncodedStringTable.LookupString(-2032609295) + Environment.NewLine + Environment.NewLine;
+                }
+                exceptions.ExceptionStackTrace = exceptions.ExceptionStackTrace + ListUtil.epn(ex.StackTrace);
+            }
+            if (ex.InnerException != null)
+            {
+                ex = ex.InnerException;
+            }
+            else
+            {
+                ex = null;
+            }
+        }
+        exceptions.Whitelabel = (int)ColorPalette.GetDownloadFolder();
+        exceptions.GpuVendor = TextConstants.PrimaryText;
+        exceptions.GpuOpenGLVersion = TextConstants.SecondaryText;
+        exceptions.GpuShadingVersion = TextConstants.QuaternaryText;
+        exceptions.GpuOpenGLRenderder = TextConstants.TertiaryText;
+        exceptions.SoftwareVersion = SceneState.installedVersion;
+        exceptions.Os = AppStartup.currentPlatform.ToString();
+        // Email and remarks are set only when they contain non-whitespace text. Otherwise they
+        // keep the defaults of Exceptions.
+        if (!string.IsNullOrWhiteSpace(this.UserEmail.GetTitle()))
+        {
+            exceptions.UserEmail = this.UserEmail.GetTitle();
+        }
+        if (!string.IsNullOrWhiteSpace(this.UserRemarks.GetTitle()))
+        {
+            exceptions.UserRemarks = this.UserRemarks.GetTitle();
+        }
+        return exceptions;
+    }
+
+    protected override void __n4a7158a84dd17306dea31ecc(object sender, EventArgs e)
+    {
+    }
+
+    protected override void __n1e7fd2a0602baa6dc410be1c(object sender, EventArgs e)
+    {
+    }
+
+    /// <summary>
+    /// Runs on the WebClient's event thread, so the widgets are updated through InvokeOnUiThread.
+    /// UserState is null because UploadDataAsync is called without a user token.
+    /// </summary>
+    private void OnUploadProgressChanged(object sender, UploadProgressChangedEventArgs e)
+    {
+        CrashReporter.UploadProgressNotifier progressNotifier = new CrashReporter.UploadProgressNotifier();
+        progressNotifier.Owner = this;
+        progressNotifier.ProgressArgs = e;
+        progressNotifier.ProgressText = string.Format(EncodedStringTable.LookupString(-2032502753), (string)progressNotifier.ProgressArgs.UserState, progressNotifier.ProgressArgs.BytesSent, progressNotifier.ProgressArgs.TotalBytesToSend);
+        SelectionHelper.InvokeOnUiThread(new Action(progressNotifier.UpdateProgress));
+    }
+
+    /// <summary>
+    /// Both outcomes are handed to the UI thread. Failure logs a message and closes. Success
+    /// re-enables the buttons, logs, and closes.
+    /// </summary>
+    private void OnUploadCompleted(object sender, UploadDataCompletedEventArgs e)
+    {
+        if (e.Error != null)
+        {
+            CrashReporter.UploadFailureNotifier failureNotifier = new CrashReporter.UploadFailureNotifier();
+            failureNotifier.Owner = this;
+            failureNotifier.ErrorMessage = LocalizedStrings.LocalizedText2032499196();
+            SelectionHelper.InvokeOnUiThread(new Action(failureNotifier.ShowFailure));
+        }
+        else
+        {
+            SelectionHelper.InvokeOnUiThread(new Action(this.OnUploadSucceeded));
+        }
+    }
+
+    private void OnUploadSucceeded()
+    {
+        this.SetButtonsEnabled(true);
+        AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.ResourceText0702());
+        this.ClearAndClose();
+    }
+}

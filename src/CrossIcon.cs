@@ -1,0 +1,20 @@
+using SkiaSharp;
+
+/// <summary>
+/// Two 2-wide strokes above y=0.4, at x=0.3 and x=0.7, stand on a 0.6x0.2 bar. A 0.2x0.3 block
+/// below it spans x=0.4..0.6, centred at 0.5.
+/// </summary>
+internal sealed class CrossIcon : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKColor color = this.aken();
+
+        akeo();
+
+        akft(0.3f, 0.4f, 0.3f, 0.2f, color, 2.0f);
+        akft(0.7f, 0.4f, 0.7f, 0.2f, color, 2.0f);
+        akfh(0.2f, 0.4f, 0.6f, 0.2f, color, false, 1.0f);
+        akfh(0.4f, 0.6f, 0.2f, 0.3f, color, false, 1.0f);
+    }
+}

@@ -1,0 +1,13 @@
+internal sealed class CrossPreview : CanvasBase
+{
+	/// <summary>
+	/// The wider foreground strokes go first, so the thinner red cross on top keeps an outline.
+	/// </summary>
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		DrawLine(0.15f, 0.15f, 0.85f, 0.85f, ForegroundColor(), 5f);
+		DrawLine(0.85f, 0.15f, 0.15f, 0.85f, ForegroundColor(), 5f);
+		DrawLine(0.15f, 0.15f, 0.85f, 0.85f, SkiaSharp.SKColors.Red, 3f);
+		DrawLine(0.85f, 0.15f, 0.15f, 0.85f, SkiaSharp.SKColors.Red, 3f);
+	}
+}

@@ -1,0 +1,41 @@
+using System.Runtime.CompilerServices;
+using System;
+
+[ImageAttribute(SettingsPage.Supports, "The cross shaped support allows you to create a wall type support with multiple contact points. 2 by default. ", 0)]
+internal sealed partial class CrossSupport2 : CommandBase
+{
+	public CrossSupport2()
+	: base(ResourceStrings.GetString(1582378450))
+	{
+		SetLabel(ResourceStrings.GetString(1582531674));
+		SetTooltip(ResourceStrings.GetString(1582545474));
+		SetItemType(typeof(PolygonSample));
+		SetIsDirty(true);
+		SetCategory(ResourceStrings2.klz());
+		DefaultSize = 1110;
+	}
+
+	[SpecialName]
+	public override string Code() => ResourceStrings2.kwt();
+
+	[SpecialName]
+	public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.kwu();
+
+	protected override void OnChanged(EventArgs e)
+	{
+		base.OnChanged(e);
+		if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kwt(), new Action(olp), new Action(Cancel), true, 0, false), false))
+		{
+			__n3cd63ec957c7d2b9ffecc001(true);
+			IsVisible(true);
+			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+			var editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportCrossSettings, false);
+			AppHost.ajpy().peg(editor, node, true);
+		}
+	}
+
+	public void Cancel()
+	{
+		IsVisible(false);
+	}
+}

@@ -1,0 +1,26 @@
+using SkiaSharp;
+
+internal sealed class CurveShape2 : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		// The drawing is made of two outlines and two circles, all using the same colour.
+		SKPoint[] points = new SKPoint[3]
+		{
+			new SKPoint(0f, 1f),
+			new SKPoint(0.05f, 0.75f),
+			new SKPoint(0.25f, 0.95f)
+		};
+		akfe(points, aken(), false, ResourceStrings.GetString(1582508818), 1f);
+		SKPoint[] points2 = new SKPoint[4]
+		{
+			new SKPoint(0.15f, 0.65f),
+			new SKPoint(0.35f, 0.85f),
+			new SKPoint(0.95f, 0.25f),
+			new SKPoint(0.75f, 0.05f)
+		};
+		akfe(points2, aken(), false, ResourceStrings.GetString(1582508818), 1f);
+		akez(new SKPoint(0.15f, 0.25f), 0.2f, aken(), false);
+		akez(new SKPoint(0.4f, 0.1f), 0.2f, aken(), false);
+	}
+}

@@ -1,0 +1,9 @@
+internal sealed class DefaultPlacement : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		// Draws one dot at (0.5, 0.5) with size 0.9. Its fill is the accent fill colour offset by
+		// 30.
+		DrawDot(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.9f, BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30), true);
+	}
+}

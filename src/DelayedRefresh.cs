@@ -1,0 +1,43 @@
+using System.Threading;
+
+internal sealed class DelayedRefresh : ChartViewBase
+{
+	private sealed class ActivationHandler
+	{
+		public ItemEventArgs window;
+
+		internal void BringWindowToFront(object sender, global::System.EventArgs e)
+		{
+			window.FBringToFront();
+			window.__n50190e07d43949cdc715bd92(true);
+		}
+	}
+
+	private bool isActive;
+
+	public int delayMilliseconds;
+
+	/// <summary>
+	/// Does nothing while inactive. A positive delay blocks the calling thread before the refresh,
+	/// and is skipped when AppHost.ajox is set.
+	/// </summary>
+	public void Run()
+	{
+		if (isActive)
+		{
+			if (delayMilliseconds > 0 && !AppHost.ajox)
+			{
+				Thread.Sleep(delayMilliseconds);
+			}
+			ViewRefresher2.__n576ac4173a635ad9057731d9();
+		}
+	}
+
+	protected override void OnPrimaryChanged(object sender, global::System.EventArgs e)
+	{
+	}
+
+	protected override void OnSecondaryChanged(object sender, global::System.EventArgs e)
+	{
+	}
+}

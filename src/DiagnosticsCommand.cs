@@ -1,0 +1,72 @@
+using System;
+
+/// <summary>
+/// Page that shows the diagnostics report as soon as it is opened.
+/// </summary>
+internal sealed class DiagnosticsCommand : NamedPage
+{
+    public DiagnosticsCommand() : base(ResourceStrings.GetString(1582520638))
+    {
+        SetCaption(ResourceStrings.GetString(1582530749));
+        SetDescription(ResourceStrings.GetString(1582530749));
+        SetIcon(typeof(DiagnosticsIcon));
+        SetFlag(true);
+    }
+
+    public override string DisplayName()
+    {
+        return ResourceStrings2.Diagnostics();
+    }
+
+    public override string ToolTipText()
+    {
+        return ResourceStrings2.Diagnostics();
+    }
+
+    protected override void OnShown(EventArgs e)
+    {
+        base.OnShown(e);
+        WriteReport(new CommandArguments());
+    }
+
+    /// <summary>
+    /// The same report goes to two outputs. In console mode it is written line by line, otherwise
+    /// it opens in a 400 by 300 report window. The result is always Success.
+    /// </summary>
+    public CommandResult WriteReport(CommandArguments arguments)
+    {
+        string report = AppHost.GetDiagnostics().BuildReport();
+        if (AppHost.IsConsoleMode)
+        {
+            foreach (string line in report.Split(Environment.NewLine, StringSplitOptions.None))
+            {
+                AppHost.WriteLine(line);
+            }
+        }
+        else
+        {
+            new ReportWindow(400, 300, ResourceStrings2.DiagnosticsTitle(), report, null).ShowWindow();
+        }
+        return CommandResult.Success;
+    }
+
+    /// <summary>
+    /// Command-line entry point. Arguments that fail to parse return InvalidArguments and no report
+    /// is built.
+    /// </summary>
+    public override CommandResult WriteReport(params string[] args)
+    {
+        CommandArguments arguments = new CommandArguments();
+        if (!arguments.TryParse(args))
+        {
+            return CommandResult.InvalidArguments;
+        }
+        return WriteReport(arguments);
+    }
+
+    public override void PrintHelp()
+    {
+        CommandArguments arguments = new CommandArguments();
+        AppHost.WriteLine(GetCommandText().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());
+    }
+}

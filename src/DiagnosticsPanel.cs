@@ -1,0 +1,138 @@
+using System;
+
+/// <summary>
+/// Settings page for system, build, graphics extension and module details. The text is filled in
+/// OnDeactivate, and the checkbox value is written back in IsReady.
+/// </summary>
+internal sealed class DiagnosticsPanel : CommandBase
+{
+	private IFrameSettings settingsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(default(ard));
+	private Button2 copyInfoButton = AppStartup.notifier.__nae62da8d568eb2908369316a((das)null, LocalizedStrings.rjv());
+	private IOptionItem infoText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654460), string.Empty);
+	private CheckBoxInput logGlErrorsCheckBox = AppStartup.notifier.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032654437), LocalizedStrings.LocalizedText292(), false, string.Empty);
+	private Button2 copyExtensionsButton = AppStartup.notifier.__nae62da8d568eb2908369316a((das)null, LocalizedStrings.rjv());
+	private IOptionItem extensionsText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654364), string.Empty);
+	private IOptionItem modulesText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654348), string.Empty);
+	public DiagnosticsPanel()
+		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029())
+	{
+	}
+	public override void OnActivate()
+	{
+		settingsFrame.SetValues(new float[2] { 70f, 30f });
+		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText2032496455(), copyInfoButton);
+		infoText.SetFlag(true);
+		infoText.__n5d849526bf14308face809aa(150);
+		infoText.SetVisible3(true);
+		// Items go to settingsFrame one call at a time in this sequence. The modules header goes
+		// in before modulesText, even though modulesText is configured earlier.
+		settingsFrame.ApplyValues(infoText);
+		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText2032496484());
+		settingsFrame.ApplyValues(logGlErrorsCheckBox, copyExtensionsButton);
+		extensionsText.SetFlag(true);
+		extensionsText.SetVisible3(true);
+		extensionsText.__n5d849526bf14308face809aa(150);
+		settingsFrame.ApplyValues(extensionsText);
+		modulesText.SetFlag(true);
+		modulesText.SetVisible3(true);
+		modulesText.__n5d849526bf14308face809aa(150);
+		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText293());
+		settingsFrame.ApplyValues(modulesText);
+		// The frame is handed over only after every item has been added.
+		GetResource().__n725c32992e22cf990a197f78(settingsFrame);
+	}
+	/// <summary>
+	/// Copies whatever text OnDeactivate last put into the item's title.
+	/// </summary>
+	private void OnCopyExtensionsClick(object sender, EventArgs e)
+	{
+		AppStartup.GetCommandRouter().__n083e4c6a710b2de6e339f7d6(extensionsText.GetTitle());
+	}
+	private void OnCopyInfoClick(object sender, EventArgs e)
+	{
+		AppStartup.GetCommandRouter().__n083e4c6a710b2de6e339f7d6(infoText.GetTitle());
+	}
+	/// <summary>
+	/// Returns default(DateTime) when the attribute is absent, the marker is not found or the parse
+	/// fails, so callers always get a value rather than an exception.
+	/// </summary>
+	private static DateTime GetBuildDate(System.Reflection.Assembly assembly)
+	{
+		System.Reflection.AssemblyInformationalVersionAttribute customAttribute = assembly.GetCustomAttribute<System.Reflection.AssemblyInformationalVersionAttribute>();
+		if (customAttribute != null && customAttribute.InformationalVersion != null)
+		{
+			string informationalVersion = customAttribute.InformationalVersion;
+			int num = informationalVersion.IndexOf(EncodedStringTable.LookupString(-2032654396));
+			// A marker at index 0 counts as not found. Six characters are skipped from the
+			// marker's start, so a marker at index 10 means parsing begins at index 16.
+			if (num > 0)
+			{
+				informationalVersion = informationalVersion.Substring(num + 6);
+				// The whole remainder must match the format exactly, under the invariant culture.
+				if (DateTime.TryParseExact(informationalVersion, EncodedStringTable.LookupString(-2032654375), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var result))
+				{
+					return result;
+				}
+			}
+		}
+		return default(DateTime);
+	}
+	public override void OnDeactivate()
+	{
+		// The checkbox is loaded from the stored setting, and IsReady writes it back.
+		logGlErrorsCheckBox.__n0502c28f35d7b616c15d2fc7(SceneState.GetSettings().LogOpenGLErrors);
+		copyInfoButton.__nbae67104dd7e78dffd5a9ea9(OnCopyInfoClick);
+		copyExtensionsButton.__nbae67104dd7e78dffd5a9ea9(OnCopyExtensionsClick);
+		// The title is reset from the main window text on every call, so the lines appended below
+		// do not pile up.
+		infoText.SetTitle(AppStartup.GetMainWindow().lza.gkb());
+		IOptionItem info = infoText;
+		string text = info.GetTitle();
+		string obj = EncodedStringTable.LookupString(-2032654810);
+		bool flag = OperatingSystem.IsWindowsVersionAtLeast(10, 0, 0, 0);
+		info.SetTitle(text + obj + flag.ToString() + Environment.NewLine);
+		IOptionItem info2 = infoText;
+		string text2 = info2.GetTitle();
+		string obj2 = EncodedStringTable.LookupString(-2032654834);
+		DateTime dateTime = GetBuildDate(System.Reflection.Assembly.GetExecutingAssembly());
+		// With no build stamp this line shows the default DateTime value.
+		info2.SetTitle(text2 + obj2 + dateTime.ToString() + Environment.NewLine);
+		string text3 = string.Empty;
+		string[] glslExtensions = DebugDraw.akke;
+		foreach (string str in glslExtensions)
+		{
+			// One extension per line, each followed by a newline. An empty list gives empty text.
+			text3 = text3 + str + Environment.NewLine;
+		}
+		string text4 = string.Empty;
+		ShaderProgram[] modules = ServiceRegistry.Modules;
+		foreach (ShaderProgram module in modules)
+		{
+			// Reports are joined with no separator of their own.
+			text4 += module.GetReport();
+		}
+		modulesText.SetTitle(text4);
+		// The tint follows AnyModuleDirty, not the reports, so it is set even when there are no
+		// modules.
+		if (ServiceRegistry.AnyModuleDirty())
+		{
+			modulesText.SetTint(SkiaSharp.SKColors.MistyRose);
+		}
+		else
+		{
+			modulesText.SetTint(SkiaSharp.SKColors.LightGreen);
+		}
+		extensionsText.SetTitle(text3);
+	}
+	public override bool IsReady()
+	{
+		FCore.code.PelleRia pelleRia = SceneState.GetSettings();
+		bool logOpenGLErrors = logGlErrorsCheckBox.__ndc79fa97a52efe56bfe026c7();
+		pelleRia.LogOpenGLErrors = logOpenGLErrors;
+		// Always returns false, after copying the checkbox state into the settings.
+		return false;
+	}
+	public override void OnRefresh()
+	{
+	}
+}

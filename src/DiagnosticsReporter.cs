@@ -1,0 +1,46 @@
+internal sealed class DiagnosticsReporter : ChartViewBase
+{
+    private bco _source;
+    private bool _isUpdating;
+    private INamedItem _titleItem;
+    private IDisplaySettings _titleDisplay;
+    private IColorItem _titleColor;
+    private IIntSettings _limitSettings;
+    private IImageItem _titleImage;
+    private INamedItem _labelItem;
+    private IDisplaySettings _labelDisplay;
+    private IToggleItem _labelToggle;
+    private IImageItem _labelImage;
+    private IImageItem _labelIcon;
+    private IColorItem _labelColor;
+    private IImageItem _valueImage;
+    private INamedItem _valueItem;
+    private IDisplaySettings _valueDisplay;
+    private IImageItem _valueIcon;
+    private IColorItem _valueColor;
+    private IImageItem _footerImage;
+}
+
+internal sealed class MachineIdentity : SettingsBase
+{
+    /// <summary>
+    /// Guid.Empty marks that no machine identifier has been assigned yet, so code reading MachineId
+    /// should treat an all-zero value as unset.
+    /// </summary>
+    private System.Guid _machineId = System.Guid.Empty;
+
+    [GuidConverter("MachineId", null)]
+    public System.Guid MachineId
+    {
+        get
+        {
+            return _machineId;
+        }
+        set
+        {
+            // The setter stores any value without checks, including Guid.Empty, which returns the
+            // identity to the unassigned state.
+            _machineId = value;
+        }
+    }
+}

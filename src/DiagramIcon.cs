@@ -1,0 +1,36 @@
+using SkiaSharp;
+
+/// <summary>
+/// Two arcs on the same 0.6 box, starting at 75 and 255 degrees and each sweeping 105 degrees, with
+/// an arrowhead at each open end.
+/// </summary>
+internal sealed class DiagramIcon : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+
+        SKColor color = aken();
+
+        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 75f, 105f, 2f);
+        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 255f, 105f, 2f);
+
+        // Arrowhead on the left end, pointing up; the second triangle is its mirror on the right,
+        // pointing down.
+        akfe(new SKPoint[] {
+            new SKPoint(0f, 0.5f),
+            new SKPoint(0.4f, 0.5f),
+            new SKPoint(0.2f, 0.2f) },
+
+        color, false, ResourceStrings.GetString(1582508818), 1f);
+
+
+        akfe(new SKPoint[] {
+            new SKPoint(0.6f, 0.5f),
+            new SKPoint(1f, 0.5f),
+            new SKPoint(0.8f, 0.8f)},
+        color,
+        false,
+        ResourceStrings.GetString(1582508818),
+        1f);
+    }
+}

@@ -1,0 +1,27 @@
+using SkiaSharp;
+
+
+/// <summary>
+///     Base of an element that measures and draws itself.
+/// </summary>
+abstract class DrawableBase
+{
+    /// <summary>
+    /// Starts as SKSize.Empty, which has zero width and height, until a caller assigns a size.
+    /// </summary>
+    public SKSize defaultSize = SKSize.Empty;
+
+    /// <summary>
+    ///     Measures the size of the element.
+    /// </summary>
+    /// <param name="p_graphics">The renderer used for the layout.</param>
+    public abstract SKSize MeasureSize(PreviewRenderer p_graphics);
+
+    /// <summary>
+    ///     Draws the contents of the element on the specified <see cref="SKCanvas"/>.
+    /// </summary>
+    /// <param name="p_graphics">The renderer used for the layout.</param>
+    /// <param name="p_canvas">SkiaSharp drawing surface.</param>
+    /// <param name="p_suggestedBounds">The suggested bounds for size.</param>
+    public abstract void Draw(PreviewRenderer p_graphics, SKCanvas p_canvas, SKRect p_suggestedBounds);
+}

@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Previews wall faces dropped from a model's open edge chains and, on apply, merges them with
+/// optional hatch lines into the model as one undoable step.
+/// </summary>
+internal sealed class DrawingPanel : SettingsPanelBase
+{
+    private RenderContext stl;
+
+    private INamedItem messenger = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lgj(), null);
+
+    private IDisplaySettings displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+
+    private IImageToggle imageToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582377799), ResourceStrings2.lhl(), true);
+
+    private IToggleItem names = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582388938), string.Empty);
+
+    private HashSet<Guid> stlIDs = new HashSet<Guid>();
+
+    /// <summary>
+    /// Preview and snapping are turned on here and off again in Dispose.
+    /// </summary>
+    public DrawingPanel(ISceneNode owner) : base(owner, CommandRegistry.adqq)
+    {
+        LoadSettings();
+        AppSettings.IsPreviewing = true;
+        AppSettings.IsSnapping = true;
+        names.__n49bd77805b73deabe7c1d383(string.Empty);
+        EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
+        EventBus.Instance().Subscribe<EditStartEvent>(OnEditStart, GetInstanceId());
+        // A model loads on its own only when exactly one regular model exists, or else exactly one
+        // display model.
+        if (AppSettings.CountRegularModels() == 1)
+        {
+            LoadModel(AppSettings.GetRegularModels().First());
+        }
+        else if (AppSettings.CountDisplayModels() == 1)
+        {
+            LoadModel(AppSettings.GetDisplayModels().First());
+        }
+
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void OnLoaded()
+    {
+    }
+
+    private void OnDocumentLoaded(DocumentLoadedArgs myEventArgs)
+    {
+        CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+        CommandRegistry.adli.ytw(new List<RenderContext>() { myEventArgs.Model });
+        LoadModel(myEventArgs.Model);
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    private void OnEditStart(EditStartEvent myEventArgs)
+    {
+        // With no regular model this passes null, and LoadModel then leaves stl as it was.
+        LoadModel(AppSettings.GetRegularModels().FirstOrDefault());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    /// <summary>
+    /// Every exit calls Profiler.pxr, so it stays paired with the pxq above.
+    /// </summary>
+    protected override void OnSecondaryChanged(object sender, EventArgs e)
+    {
+        Profiler.pxq();
+        if (stl == null)
+        {
+            Profiler.pxr();
+            return;
+        }
+
+        FaceMesh ctbPath = (FaceMesh)stl.qwm().First();
+
+        // Passing true adds hatch lines to the wall triangles.
+        FaceMesh lineSet = BuildStitchMesh(ctbPath, true);
+        if (lineSet == null)
+        {
+            Profiler.pxr();
+            return;
+        }
+
+        // The merged mesh keeps the original mesh's color.
+        FaceMesh result = FaceMesh.MergeMeshes(new List<Mesh>() { ctbPath, lineSet }, ctbPath.GetColor());
+        DocumentJob overlay = new DocumentJob(stl, result);
+        AppSettings.UndoStack.isr(overlay, false);
+        Profiler.pxr();
+
+        // Clearing the id set means the next load of the same model rebuilds its edge loops.
+        stlIDs.Clear();
+        stl = null;
+        names.__n49bd77805b73deabe7c1d383(string.Empty);
+        CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d();
+        EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
+    }
+
+    private void OnModelChanged(ChangedEventArgs e)
+    {
+        this.__n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        Profiler.pxo(delegate
+        {
+            ampa = true;
+            ampa = false;
+            EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
+        });
+    }
+
+    private void LoadModel(RenderContext value)
+    {
+        AppHost.ajpy().pdd.aagf(false);
+        if (value == null)
+        {
+            return;
+        }
+
+        stl = value;
+        names.__n49bd77805b73deabe7c1d383(value.aseg);
+
+        Profiler.pxq();
+        FaceMesh ctbFile = (FaceMesh)value.qwm().First();
+        // Add returns false for an id already seen, so edge loops are built once per model until
+        // the set is cleared.
+        if (stlIDs.Add(value.Id))
+        {
+            ctbFile.BuildEdgeLoopsByVertex();
+        }
+
+        Profiler.pxr();
+
+        // The preview leaves out hatch lines.
+        FaceMesh lineSet = BuildStitchMesh(ctbFile, false);
+        if (lineSet != null)
+        {
+            AppHost.ajpy().pdd.aafr(lineSet, default(Matrix4?), default(SkiaSharp.SKColor?), 0.5f);
+        }
+    }
+
+    /// <summary>
+    /// Each chain segment yields a quad as two triangles from the edge down to z = 0, so a chain of
+    /// 5 segments gives 10 triangles.
+    /// </summary>
+    private FaceMesh BuildStitchMesh(FaceMesh ctbPath, bool isStitch)
+    {
+        List<List<IndexPair>> segmentPatterns = new List<List<IndexPair>>();
+        if (ctbPath.GapChains != null)
+        {
+            segmentPatterns.AddRange(ctbPath.GapChains);
+        }
+
+        if (ctbPath.ChainGroups != null)
+        {
+            segmentPatterns.AddRange(ctbPath.ChainGroups);
+        }
+
+        List<Triangle> linePieces = new List<Triangle>();
+        List<List<Vector2>> stitchPieces = new List<List<Vector2>>();
+
+        foreach (var group in segmentPatterns)
+        {
+            // With isStitch, the bottom start points of one group form one outline for hatching.
+            List<Vector2> stitches = new List<Vector2>();
+            foreach (var seg in group)
+            {
+                var startPoint = ctbPath.GetTransformedVertex(seg.Start);
+                var endPoint = ctbPath.GetTransformedVertex(seg.End);
+                var startBottom = new Vector3(startPoint.dje_zTB2J43P4_ejd, startPoint.dje_z2TBKPFUF_ejd, 0f);
+                var endBottom = new Vector3(endPoint.dje_zTB2J43P4_ejd, endPoint.dje_z2TBKPFUF_ejd, 0f);
+                linePieces.Add(new Triangle(endPoint, startPoint, startBottom));
+                linePieces.Add(new Triangle(startBottom, endBottom, endPoint));
+                if (isStitch)
+                {
+                    stitches.Add(startBottom.arvi());
+                }
+            }
+
+            // Groups without segments add no outline.
+            if (stitches.Count > 0)
+            {
+                stitchPieces.Add(stitches);
+            }
+        }
+
+        if (isStitch)
+        {
+            List<Triangle> stitchLines = null;
+            try
+            {
+                // Hatch failures are reported as a message and swallowed, so the walls are still
+                // returned.
+                if (stitchPieces.Count > 0)
+                {
+                    stitchLines = HatchBuilder.BuildSegmentsFromGroups(stitchPieces, 0f, true);
+                    linePieces.AddRange(stitchLines);
+                }
+            }
+            catch (System.Exception)
+            {
+                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldh());
+            }
+        }
+
+        // Callers treat null as nothing to draw or apply.
+        if (linePieces.Count == 0)
+        {
+            return null;
+        }
+
+        return new FaceMesh(SkiaSharp.SKColors.AliceBlue, linePieces);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        AppHost.ajpy().pdd.aagf(true);
+        AppSettings.IsPreviewing = false;
+        AppSettings.IsSnapping = false;
+        EventBus.Instance().Register(new ChangedMessage());
+    }
+
+    protected override void SetSecondaryControlEnabled(bool value)
+    {
+        base.SetSecondaryControlEnabled(value);
+        messenger.__n512dab30db33982eaf3c6407(value);
+    }
+}

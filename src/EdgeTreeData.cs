@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[CriticalFeature(FCore.io.FTypes.FEdgeTree)]
+internal sealed class EdgeTreeData : IModelProvider
+{
+	/// <summary>
+	/// Each inner list is a chain of edges walked in order; Emit relies on consecutive edges
+	/// sharing endpoints.
+	/// </summary>
+	public List<List<Bounds>> EdgeGroups;
+
+	public RenderContext owner;
+
+	public EdgeTreeData(RenderContext context, List<List<Bounds>> groups)
+	{
+		EdgeGroups = groups;
+		owner = context;
+	}
+
+	public EdgeTreeData(RenderContext context)
+	{
+		EdgeGroups = new List<List<Bounds>>();
+		owner = context;
+	}
+
+	public short PropertyCount => 1;
+
+	public void LoadModel(IValueSetter setter)
+	{
+		SerializationHelper.akcz(setter, PropertyCount);
+		setter.Assign(EdgeGroups);
+	}
+
+	public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+	{
+		SerializationHelper.akcy(reader);
+		EdgeGroups = reader.ReadPointLists();
+	}
+
+	/// <summary>
+	/// Copies every group list so edits to the clone's edges do not change this instance's lists;
+	/// the Bounds values are copied with the lists.
+	/// </summary>
+	public EdgeTreeData CloneFor(RenderContext context)
+	{
+		EdgeTreeData clone = new EdgeTreeData(context);
+		foreach (List<Bounds> group in EdgeGroups)
+		{
+			clone.EdgeGroups.Add(group.ToList());
+		}
+		return clone;
+	}
+
+	/// <summary>
+	/// Returns two vertices per edge in group order. For example, groups of 3 and 2 edges give 10
+	/// points.
+	/// </summary>
+	public Vector3[] GatherVertices(Vector3[] vertices)
+	{
+		if (EdgeGroups == null || EdgeGroups.Count == 0)
+		{
+			return new Vector3[0];
+		}
+		int pointsPerEdge = 2;
+		Vector3[] array = new Vector3[pointsPerEdge * EdgeGroups.Sum((List<Bounds> group) => group.Count)];
+		int index = 0;
+		foreach (List<Bounds> group in EdgeGroups)
+		{
+			foreach (Bounds edge in group)
+			{
+				array[index] = vertices[edge.ghh];
+				array[index + 1] = vertices[edge.ghi];
+				index += 2;
+			}
+		}
+		return array;
+	}
+
+	public void Emit(Mesh mesh, Orientation2 orientation, List<IIdentifiedItem> items, float spacing, Guid groupId, bool adjust, float surfaceOffset, float minSpread, float[] startDistances)
+	{
+		int initialCount = items.Count;
+		int index = 0;
+		StrandKind kind = StrandKind.Edge;
+		// The default orientation uses the alternate strand kind.
+		if (orientation == Orientation2.Default)
+		{
+			kind = StrandKind.EdgeAlternate;
+		}
+		foreach (List<Bounds> group in EdgeGroups)
+		{
+			if (group.Count == 0)
+			{
+				continue;
+			}
+			for (int i = 0; i < group.Count; i++)
+			{
+				// Edges are rebound to this mesh in place, so the stored groups change.
+				group[i] = group[i].ghp(mesh);
+			}
+			float distance = AddStartPoint(mesh, items, group[0], groupId, kind, startDistances);
+			// The counter advances only if a start point was actually added.
+			if (items.Count > initialCount)
+			{
+				index++;
+			}
+			for (int j = 0; j < group.Count; j++)
+			{
+				Bounds edge = group[j];
+				float length = edge.ghr();
+				Vector3 direction = edge.ghs();
+				while (distance + spacing < length)
+				{
+					distance += spacing;
+					Vector3 position = edge.ghl + distance * direction;
+					Vector3 localPosition = mesh.srf(position);
+					IIdentifiedItem item = new IIdentifiedItem(owner, localPosition, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+					try
+					{
+						if (adjust)
+						{
+							item = AdjustToSurface(mesh, surfaceOffset, minSpread, edge, position, item);
+						}
+					}
+					catch (NullReferenceException)
+					{
+						item = new IIdentifiedItem(owner, localPosition, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+					}
+					item.zvp = index;
+					index++;
+					items.Add(item);
+				}
+				// Subtracts the edge length so the leftover carries onto the next edge. For
+				// example, with length 10 and spacing 3, items go at 3, 6 and 9, and 1 unit
+				// carries over.
+				distance -= length;
+			}
+			if (startDistances != null)
+			{
+				// Saves the leftover at the chain's end vertex so a later chain starting there
+				// continues the same spacing.
+				startDistances[group[group.Count - 1].ghi] = distance;
+			}
+		}
+	}
+
+	private float AddStartPoint(Mesh mesh, List<IIdentifiedItem> items, Bounds edge, Guid groupId, StrandKind kind, float[] startDistances)
+	{
+		float result = 0f;
+		// A vertex already visited, marked by a value above negative infinity, resumes its saved
+		// distance and adds no duplicate start item.
+		if (startDistances != null && startDistances[edge.ghh] > float.NegativeInfinity)
+		{
+			result = startDistances[edge.ghh];
+		}
+		else
+		{
+			Vector3 position = mesh.sou()[edge.ghh];
+			IIdentifiedItem item = new IIdentifiedItem(owner, position, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+			item.zvp = 0;
+			items.Add(item);
+			if (startDistances != null)
+			{
+				startDistances[edge.ghh] = 0f;
+			}
+		}
+		return result;
+	}
+
+	private IIdentifiedItem AdjustToSurface(Mesh mesh, float distance, float minSpread, Bounds edge, Vector3 position, IIdentifiedItem item)
+	{
+		if (mesh == null || item == null)
+		{
+			return item;
+		}
+		if (owner == null)
+		{
+			return item;
+		}
+		Vector3 firstNormal = mesh.sqs(edge.ghj);
+		Vector3 secondNormal = mesh.sqs(edge.ghk);
+		Vector3 delta = edge.ghm - edge.ghl;
+		Vector3 edgeDirection = delta.arui();
+		// Items move only on sharp edges, with more than 80° between faces, that are not flat
+		// horizontal edges.
+		if (MathUtil.AngleBetween(firstNormal, secondNormal) > 80f)
+		{
+			if (Math.Abs(edgeDirection.Height) > 0.1f || firstNormal.Height > 0.1f || secondNormal.Height > 0.1f)
+			{
+				Vector3 lowerNormal = firstNormal;
+				int face = edge.ghj;
+				// Works on the face with the lower-facing normal.
+				if (secondNormal.Height < firstNormal.Height)
+				{
+					lowerNormal = secondNormal;
+					face = edge.ghk;
+				}
+				Vector3 side = Vector3.aruw(edgeDirection, lowerNormal);
+				int vertex = mesh.sow()[face].amll(edge.ghh, edge.ghi);
+				delta = mesh.srb(vertex) - position;
+				// The side direction is flipped to point toward the face's third vertex, that is,
+				// into the face.
+				if (Vector3.aruu(delta.arui(), side) < 0f)
+				{
+					side = -1f * side;
+				}
+				Vector3 target = position + side * distance;
+				delta = GeometryIntersection.ClosestPointOnTriangle(mesh.src(face), lowerNormal, target) - target;
+				// If the target is almost on the face, within a tenth of the distance, the item
+				// moves straight there when its spread exceeds half of minSpread.
+				if (delta.arue() < distance / 10f)
+				{
+					delta = target - position;
+					if (delta.arvi().aqzs() > minSpread / 2f)
+					{
+						item = new IIdentifiedItem(owner, mesh.srf(target), mesh.sow()[face].amku, item.zvk, item.zvm, item.zvo, new List<int> { face });
+					}
+				}
+				else
+				{
+					int steps = 0;
+					Vector3 corner0 = mesh.srb(mesh.sow()[face].amkv.rcn);
+					Vector3 corner1 = mesh.srb(mesh.sow()[face].amkv.rco);
+					Vector3 corner2 = mesh.srb(mesh.sow()[face].amkv.rcp);
+					Vector3 start = position;
+					Tile tile = default(Tile);
+					float walked = 0f;
+					float spread = 0f;
+					int entryEdge = mesh.sow()[face].amli(edge.ghh, edge.ghi);
+					int current = face;
+					// Otherwise it walks across neighbouring faces, up to 20 steps, and stops at a
+					// fold above 30°, a branch, or a missing neighbour.
+					while (steps < 20)
+					{
+						tile = mesh.sow()[current].amlv(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.spt());
+						if (!tile.IsVisible)
+						{
+							break;
+						}
+						delta = tile.Min - tile.Max;
+						walked += delta.arue();
+						delta = tile.Min - tile.Max;
+						spread += delta.arvi().aqzs();
+						steps++;
+						if (walked >= distance)
+						{
+							float overshoot = walked - distance;
+							Vector3 point = tile.Max;
+							if (overshoot > 0.001f)
+							{
+								delta = tile.Min - tile.Max;
+								point += overshoot * delta.arui();
+							}
+							// The move is dropped when the accumulated spread is below half the
+							// distance.
+							if (spread < 0.5 * distance)
+							{
+								break;
+							}
+							item = new IIdentifiedItem(owner, mesh.srf(point), mesh.sow()[current].amku, item.zvk, item.zvm, item.zvo, new List<int> { current });
+							break;
+						}
+						if (tile.Indices.Length != 1 || tile.Indices[0] < 0)
+						{
+							break;
+						}
+						start = tile.Max;
+						int previous = current;
+						current = tile.Indices[0];
+						entryEdge = mesh.sow()[current].amli(previous);
+						if (MathUtil.AngleBetween(mesh.sqs(current), mesh.sqs(previous)) > 30f)
+						{
+							break;
+						}
+						corner0 = mesh.srb(mesh.sow()[current].amkv.rcn);
+						corner1 = mesh.srb(mesh.sow()[current].amkv.rco);
+						corner2 = mesh.srb(mesh.sow()[current].amkv.rcp);
+					}
+				}
+			}
+		}
+		return item;
+	}
+}

@@ -1,0 +1,553 @@
+public abstract class ElementBase2 : IProjectItem
+{
+	/// <summary>
+	/// Each notifier pairs one child with a holder shared across the loop, so every queued
+	/// UI-thread callback passes the same value that was set.
+	/// </summary>
+	private sealed class BitmapNotifier
+	{
+		public ElementEvents element;
+
+		public ElementBase2.BitmapHolder bitmapHolder;
+
+		internal void InvokeBitmapHandler()
+		{
+			// Children with no bitmap handler are skipped.
+			if (element.aagj != null)
+			{
+				element.aagj.Invoke(bitmapHolder.bitmap);
+			}
+		}
+	}
+
+	private sealed class ActionNotifier
+	{
+		public ElementEvents element;
+
+		internal void InvokeAction()
+		{
+			if (element.aagk != null)
+			{
+				element.aagk();
+			}
+		}
+	}
+
+	private sealed class EnabledNotifier
+	{
+		public ElementEvents element;
+
+		public ElementBase2.EnabledHolder holder;
+
+		internal void InvokeEnabledHandler()
+		{
+			System.Action<bool> action = element.aagg;
+			action(holder.enabled);
+		}
+	}
+
+	private sealed class LockedNotifier
+	{
+		public ElementEvents element;
+
+		public ElementBase2.LockedHolder lockedHolder;
+
+		internal void InvokeLockedHandler()
+		{
+			System.Action<bool> action = element.aagi;
+			action(lockedHolder.locked);
+		}
+	}
+
+	private sealed class VisibleNotifier
+	{
+		public ElementEvents element;
+
+		public ElementBase2.VisibleHolder visibleHolder;
+
+		internal void InvokeVisibleHandler()
+		{
+			System.Action<bool> action = element.aagh;
+			action(visibleHolder.visible);
+		}
+	}
+
+	private sealed class VisibleHolder
+	{
+		public bool visible;
+	}
+
+	private sealed class BitmapHolder
+	{
+		public SkiaSharp.SKBitmap bitmap;
+	}
+
+	private sealed class EnabledHolder
+	{
+		public bool enabled;
+	}
+
+	private sealed class LockedHolder
+	{
+		public bool locked;
+	}
+
+	private System.Collections.Generic.List<ElementEvents> children;
+
+	public int Priority = 1036;
+
+	private System.EventHandler changed;
+
+	private string name;
+
+	private System.Guid id;
+
+	public bool IsSelected;
+
+	private bool readOnly;
+
+	/// <summary>
+	/// Defaults: expanded, hidden, dirty and printable start true. sortOrder starts at -1.
+	/// </summary>
+	private bool expanded = true;
+
+	private bool hidden = true;
+
+	private bool notifying;
+
+	private object tag;
+
+	private string category;
+
+	private string description;
+
+	private string path;
+
+	private bool compressed;
+
+	private System.Type elementType = typeof(EmptyPattern);
+
+	private FCore.fservices.KeyService.FKey key;
+
+	private bool visible;
+
+	private bool modified;
+
+	private bool dirty = true;
+
+	private bool printable = true;
+
+	private bool preview;
+
+	private int sortOrder = -1;
+
+	/// <summary>
+	/// The argument becomes the display name, not the path field. Path is set only through
+	/// SetHelpText.
+	/// </summary>
+	public ElementBase2(string path)
+	{
+		SetName(path);
+		SetId(System.Guid.NewGuid());
+		SetChildren(new System.Collections.Generic.List<ElementEvents>());
+	}
+
+	/// <summary>
+	/// Returns the live list, not a copy. The propagating setters enumerate it, so changing it
+	/// during a set throws InvalidOperationException, and a null list makes them throw.
+	/// </summary>
+	public System.Collections.Generic.List<ElementEvents> GetChildren()
+	{
+		return children;
+	}
+
+	public void SetChildren(System.Collections.Generic.List<ElementEvents> toolStripItems)
+	{
+		children = toolStripItems;
+	}
+
+	/// <summary>
+	/// Lock-free subscribe. Delegate.Combine builds a new delegate, and CompareExchange installs it
+	/// only if no other thread swapped the field in between; otherwise the loop retries.
+	/// </summary>
+	public void AddChangedHandler(System.EventHandler value)
+	{
+		System.EventHandler eventHandler3 = changed;
+		System.EventHandler eventHandler4;
+		do
+		{
+			eventHandler4 = eventHandler3;
+			System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(eventHandler4, value);
+			eventHandler3 = System.Threading.Interlocked.CompareExchange(ref changed, value2, eventHandler4);
+		}
+		while ((System.Delegate)(object)eventHandler3 != (System.Delegate)(object)eventHandler4);
+	}
+
+	/// <summary>
+	/// Same retry loop as AddChangedHandler. Removing a handler that was never added leaves the
+	/// list unchanged.
+	/// </summary>
+	public void RemoveChangedHandler(System.EventHandler value)
+	{
+		System.EventHandler eventHandler3 = changed;
+		System.EventHandler eventHandler4;
+		do
+		{
+			eventHandler4 = eventHandler3;
+			System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(eventHandler4, value);
+			eventHandler3 = System.Threading.Interlocked.CompareExchange(ref changed, value2, eventHandler4);
+		}
+		while ((System.Delegate)(object)eventHandler3 != (System.Delegate)(object)eventHandler4);
+	}
+
+	/// <summary>
+	/// Handlers run first. AppHost.lvc is set afterwards, and only while the notifying flag is on.
+	/// </summary>
+	protected virtual void OnChanged(System.EventArgs e)
+	{
+		changed?.Invoke(this, e);
+		if (IsNotifying())
+		{
+			AppHost.lvc = this;
+		}
+	}
+
+	public string GetName()
+	{
+		return name;
+	}
+
+	public void SetName(string value)
+	{
+		name = value;
+	}
+
+	public System.Guid GetId()
+	{
+		return id;
+	}
+
+	public void SetId(System.Guid value)
+	{
+		id = value;
+	}
+
+	public bool IsReadOnly()
+	{
+		return readOnly;
+	}
+
+	/// <summary>
+	/// The field is assigned before any callback is queued, so children never see the old value.
+	/// </summary>
+	public void SetReadOnly(bool value)
+	{
+		ElementBase2.LockedHolder holder = new ElementBase2.LockedHolder();
+		holder.locked = value;
+		readOnly = holder.locked;
+		using (System.Collections.Generic.List<ElementEvents>.Enumerator enumerator = GetChildren().GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				ElementBase2.LockedNotifier notifier = new ElementBase2.LockedNotifier();
+				notifier.lockedHolder = holder;
+				notifier.element = enumerator.Current;
+				SelectionHelper.InvokeOnUiThread(notifier.InvokeLockedHandler);
+			}
+		}
+	}
+
+	public bool IsExpanded()
+	{
+		return expanded;
+	}
+
+	/// <summary>
+	/// The expanded state goes to each child's aagg handler.
+	/// </summary>
+	public void SetExpanded(bool value)
+	{
+		ElementBase2.EnabledHolder holder = new ElementBase2.EnabledHolder();
+		holder.enabled = value;
+		expanded = holder.enabled;
+		using (System.Collections.Generic.List<ElementEvents>.Enumerator enumerator = GetChildren().GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				ElementBase2.EnabledNotifier notifier = new ElementBase2.EnabledNotifier();
+				notifier.holder = holder;
+				notifier.element = enumerator.Current;
+				SelectionHelper.InvokeOnUiThread(notifier.InvokeEnabledHandler);
+			}
+		}
+	}
+
+	public bool IsNotifying()
+	{
+		return notifying;
+	}
+
+	public void SetNotifying(bool value)
+	{
+		notifying = value;
+	}
+
+	public bool IsHidden()
+	{
+		return hidden;
+	}
+
+	/// <summary>
+	/// The hidden state goes to each child's aagh handler.
+	/// </summary>
+	public void SetHidden(bool value)
+	{
+		ElementBase2.VisibleHolder holder = new ElementBase2.VisibleHolder();
+		holder.visible = value;
+		hidden = holder.visible;
+		using (System.Collections.Generic.List<ElementEvents>.Enumerator enumerator = GetChildren().GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				ElementBase2.VisibleNotifier notifier = new ElementBase2.VisibleNotifier();
+				notifier.visibleHolder = holder;
+				notifier.element = enumerator.Current;
+				SelectionHelper.InvokeOnUiThread(notifier.InvokeVisibleHandler);
+			}
+		}
+	}
+
+	public object GetTag2()
+	{
+		return tag;
+	}
+
+	public void SetTag(object value)
+	{
+		tag = value;
+	}
+
+	public string GetCategory()
+	{
+		return category;
+	}
+
+	public void SetCategory(string value)
+	{
+		category = value;
+	}
+
+	public string GetDescription2()
+	{
+		return description;
+	}
+
+	public void SetDescription(string value)
+	{
+		description = value;
+	}
+
+	public string GetPath()
+	{
+		return path;
+	}
+
+	public void SetHelpText(string value)
+	{
+		path = value;
+	}
+
+	public bool IsCompressed()
+	{
+		return compressed;
+	}
+
+	public void SetCompressed(bool value)
+	{
+		compressed = value;
+	}
+
+	protected string BuildBrandTag()
+	{
+		// Yields no tag when the controller check fails or for either of the two white-label
+		// values tested.
+		if (!AppStartup.GetAppController().__ncc35f2d8f49e839c14539f80() || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.Eldera || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.ElderaLTE)
+		{
+			return string.Empty;
+		}
+		// Wraps ColorPalette.vbq() between two table strings.
+		return EncodedStringTable.LookupString(-2032513250) + ColorPalette.vbq() + EncodedStringTable.LookupString(-2032509569);
+	}
+
+	protected string BuildBrandTagFormatted()
+	{
+		if (!AppStartup.GetAppController().__ncc35f2d8f49e839c14539f80() || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.Eldera || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.ElderaLTE)
+		{
+			return string.Empty;
+		}
+		// Same guard. Here vbq() is substituted into a localized template.
+		return EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText2032499010().Replace(EncodedStringTable.LookupString(-2032632358), ColorPalette.vbq()) + EncodedStringTable.LookupString(-2032509569);
+	}
+
+	public abstract string GetTag();
+
+	public abstract string GetDescription();
+
+	public System.Type GetElementType()
+	{
+		return elementType;
+	}
+
+	/// <summary>
+	/// Children get a bare callback with no value.
+	/// </summary>
+	public void SetElementType(System.Type value)
+	{
+		elementType = value;
+		using (System.Collections.Generic.List<ElementEvents>.Enumerator enumerator = GetChildren().GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				ElementBase2.ActionNotifier notifier = new ElementBase2.ActionNotifier();
+				notifier.element = enumerator.Current;
+				SelectionHelper.InvokeOnUiThread(notifier.InvokeAction);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The icon is looked up by element type, so SetIcon does not affect it.
+	/// </summary>
+	public SkiaSharp.SKBitmap GetIcon(int? sizePixels = null)
+	{
+		return IconCache.GetIcon(GetElementType(), sizePixels);
+	}
+
+	/// <summary>
+	/// Stores nothing. It only forwards the bitmap to each child's handler.
+	/// </summary>
+	public void SetIcon(SkiaSharp.SKBitmap value)
+	{
+		ElementBase2.BitmapHolder holder = new ElementBase2.BitmapHolder();
+		holder.bitmap = value;
+		using (System.Collections.Generic.List<ElementEvents>.Enumerator enumerator = GetChildren().GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				ElementBase2.BitmapNotifier notifier = new ElementBase2.BitmapNotifier();
+				notifier.bitmapHolder = holder;
+				notifier.element = enumerator.Current;
+				SelectionHelper.InvokeOnUiThread(notifier.InvokeBitmapHandler);
+			}
+		}
+	}
+
+	public FCore.fservices.KeyService.FKey GetKey()
+	{
+		return key;
+	}
+
+	public void SetKey(FCore.fservices.KeyService.FKey value)
+	{
+		key = value;
+	}
+
+	public bool IsVisible()
+	{
+		return visible;
+	}
+
+	public void SetVisible(bool value)
+	{
+		visible = value;
+	}
+
+	public bool IsModified()
+	{
+		return modified;
+	}
+
+	public void SetModified(bool value)
+	{
+		modified = value;
+	}
+
+	public bool IsDirty()
+	{
+		return dirty;
+	}
+
+	public void SetDirty(bool value)
+	{
+		dirty = value;
+	}
+
+	public bool GetPrintable()
+	{
+		return printable;
+	}
+
+	public void SetPrintable(bool value)
+	{
+		printable = value;
+	}
+
+	public bool GetPreview()
+	{
+		return preview;
+	}
+
+	public void SetPreview(bool value)
+	{
+		preview = value;
+	}
+
+	public int GetSortOrder()
+	{
+		return sortOrder;
+	}
+
+	public void SetSortOrder(int value)
+	{
+		sortOrder = value;
+	}
+
+	public virtual void Close()
+	{
+	}
+
+	/// <summary>
+	/// A new empty list on every call.
+	/// </summary>
+	public virtual System.Collections.Generic.List<bqm> GetActions()
+	{
+		return new System.Collections.Generic.List<bqm>();
+	}
+
+	public void Refresh()
+	{
+		OnChanged(System.EventArgs.Empty);
+	}
+
+	public void Refresh(System.EventArgs e)
+	{
+		OnChanged(e);
+	}
+
+	public virtual CommandResult Run(string[] args)
+	{
+		return CommandResult.Success;
+	}
+
+	public virtual void Save()
+	{
+		// Logs the name with one table string stripped.
+		AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty));
+	}
+
+	public void PlaceElement(ControlBase control, IToolItem toolItem)
+	{
+		DocumentManager documentManager = AppStartup.GetMainWindow();
+		documentManager.mad(control, toolItem, false);
+	}
+}

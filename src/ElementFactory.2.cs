@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>
+/// Each method builds one new control per call and hands its arguments unchanged to that control's
+/// constructor. Nothing is cached or shared between calls, so every returned instance is separate.
+/// </summary>
+public sealed class ElementFactory : ToolkitFactory
+{
+    public IImageItem CreateImageButton(EventHandler clickHandler, string caption = "", SKBitmap image = null)
+    {
+        EventHandler eventHandler = clickHandler;
+        string text = caption;
+        SKBitmap sKBitmap = image;
+        return new ImageButton(eventHandler, text, sKBitmap);
+    }
+
+    /// <summary>
+    /// Backed by the generic ThumbnailListView2&lt;T&gt;. The non-generic ThumbnailListView is
+    /// built by CreateOrdinal instead.
+    /// </summary>
+    public CommandListView<T> CreateBuffer<T>(int size)
+    {
+        int num = size;
+        ThumbnailListView2<T> result = new ThumbnailListView2<T>(num);
+        return result;
+    }
+
+    public IImageToggle CreateTextItem(string caption, string text, bool isChecked = false)
+    {
+        string text1 = caption;
+        string text2 = text;
+        bool flag = isChecked;
+        HoverCheckBox result = new HoverCheckBox(text1, text2, flag);
+        return result;
+    }
+
+    public IColorItem CreateThemedLabel(string caption = "")
+    {
+        string text = caption;
+        ThemedLabel result = new ThemedLabel(text);
+        return result;
+    }
+
+    public IColorProperty CreateColorSwatch(string caption, SKColor color, bool showAlpha = false)
+    {
+        string text = caption;
+        SKColor sKColor = color;
+        bool flag = showAlpha;
+        ColorSwatch result = new ColorSwatch(text, sKColor, flag);
+        return result;
+    }
+
+    public IToggleItem CreateKeyValue(string caption, string value = "")
+    {
+        string text = caption;
+        string text2 = value;
+        ExtendedTextBox result = new ExtendedTextBox(text, text2);
+        return result;
+    }
+
+    /// <summary>
+    /// Defaults give a range of 0 to 5 in steps of 0.1, which is 50 steps. The value starts at 1
+    /// and the unit is "-".
+    /// </summary>
+    public IFloatItem CreateUnitInput(string caption, float value = 1f, float minimum = 0f, float maximum = 5f, float step = 0.1f, string unit = "-")
+    {
+        string text = caption;
+        float num = value;
+        float num2 = minimum;
+        float num3 = maximum;
+        float num4 = step;
+        string text2 = unit;
+        UnitInputBox result = new UnitInputBox(text, num, num2, num3, num4, text2);
+        return result;
+    }
+
+    /// <summary>
+    /// Integer defaults run from 0 to 5 in steps of 1, starting at 1.
+    /// </summary>
+    public IScalableItem CreateNumericUpDown(string caption, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "-")
+    {
+        string text = caption;
+        int num = value;
+        int num2 = minimum;
+        int num3 = maximum;
+        int num4 = step;
+        string text2 = unit;
+        NumericUpDownControl result = new NumericUpDownControl(text, num, num2, num3, num4, text2);
+        return result;
+    }
+
+    /// <summary>
+    /// Uses the same integer defaults as CreateNumericUpDown. The unit is "%" instead, and the
+    /// spinner flag stays false unless the caller passes true.
+    /// </summary>
+    public IPropertyBag2 CreatePercentRange(string caption, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "%", bool showSpinner = false)
+    {
+        string text = caption;
+        int num = value;
+        int num2 = minimum;
+        int num3 = maximum;
+        int num4 = step;
+        string text2 = unit;
+        bool flag = showSpinner;
+        SliderSpinnerControl result = new SliderSpinnerControl(text, num, num2, num3, num4, text2, flag);
+        return result;
+    }
+
+    /// <summary>
+    /// Both CreateMenu overloads build EnumComboBox2. The type of the third argument picks the
+    /// constructor: a list of strings, or an enum Type.
+    /// </summary>
+    public IIntSetting CreateMenu(string caption, EventHandler changedHandler, List<string> items)
+    {
+        string text = caption;
+        EventHandler eventHandler = changedHandler;
+        List<string> list = items;
+        return new EnumComboBox2(text, eventHandler, list);
+    }
+
+    public IIntSetting CreateMenu(string caption, EventHandler changedHandler, Type enumType)
+    {
+        string text = caption;
+        EventHandler eventHandler = changedHandler;
+        Type type = enumType;
+        return new EnumComboBox2(text, eventHandler, type);
+    }
+
+    public ISelectionList<T> CreateTypedButton<T>(EventHandler changedHandler, string caption, string displayMember = null)
+    {
+        EventHandler eventHandler = changedHandler;
+        string text = caption;
+        string text2 = displayMember;
+        return new ObjectComboBox<T>(eventHandler, text, text2);
+    }
+
+    /// <summary>
+    /// A null images list is passed on as null.
+    /// </summary>
+    public IntegerInput CreateGallery(string caption, EventHandler changedHandler, List<string> items, List<SKBitmap> images = null)
+    {
+        string text = caption;
+        EventHandler eventHandler = changedHandler;
+        List<string> list = items;
+        List<SKBitmap> list2 = images;
+        return new RadioChoiceGroup(text, eventHandler, list, list2);
+    }
+
+    public INamedItem CreateContainer(string caption, List<IPropertyBag> children = null)
+    {
+        string text = caption;
+        List<IPropertyBag> list = children;
+        return new Container2(text, list);
+    }
+
+    public IDisplaySettings CreateSelectableItem(List<IPropertyBag> children = null)
+    {
+        List<IPropertyBag> list = children;
+        return new SelectableItem(list);
+    }
+
+    public IColorHolder CreateColorBand(SKColor color, int height = 1)
+    {
+        SKColor sKColor = color;
+        int num = height;
+        return new ColorBand(sKColor, num);
+    }
+
+    public IIntSettings CreateProgressIndicator()
+    {
+        ProgressIndicator result = new ProgressIndicator();
+        return result;
+    }
+
+    /// <summary>
+    /// These defaults match SkiaPictureBox's own, so a call with no arguments gives a 16 by 16 box
+    /// with no image and no click handler.
+    /// </summary>
+    public IImageStyle CreatePictureBox(int width = 16, int height = 16, SKBitmap image = null, EventHandler clickHandler = null, object data = null)
+    {
+        int num = width;
+        int num2 = height;
+        SKBitmap sKBitmap = image;
+        EventHandler eventHandler = clickHandler;
+        object obj = data;
+        return new SkiaPictureBox(num, num2, sKBitmap, eventHandler, obj);
+    }
+
+    /// <summary>
+    /// Returns a new ObjectPropertyGrid typed as IEventSource.
+    /// </summary>
+    public IEventSource CreateBlankItem()
+    {
+        ObjectPropertyGrid result = new ObjectPropertyGrid();
+        return result;
+    }
+
+    public ITreeNodeContainer CreateTreeListPanel(string caption, int width, int height)
+    {
+        string text = caption;
+        int num = width;
+        int num2 = height;
+        TreeListPanel result = new TreeListPanel(text, num, num2);
+        return result;
+    }
+
+    public IImageNode CreateStandardItem()
+    {
+        ItemPanel result = new ItemPanel();
+        return result;
+    }
+
+    public IRootNode CreateCounter(int height)
+    {
+        int num = height;
+        return new ScrollablePanel(num);
+    }
+
+    public IDocumentNode CreateDefaultStyle()
+    {
+        Style result = new Style();
+        return result;
+    }
+
+    /// <summary>
+    /// This is an explicit interface implementation, so it can only be called through a
+    /// ToolkitFactory reference, not through an ElementFactory variable.
+    /// </summary>
+    IEnumOption<T> ToolkitFactory.CreateEnumComboBox<T>(string caption)
+    {
+        string text = caption;
+        EnumComboBox<T> result = new EnumComboBox<T>(text);
+        return result;
+    }
+
+    /// <summary>
+    /// Also explicit, so the same access rule as CreateEnumComboBox applies.
+    /// </summary>
+    IChoiceSetting<T> ToolkitFactory.CreateEnumRadioGroup<T>(string caption, EventHandler changedHandler)
+    {
+        string text = caption;
+        EventHandler eventHandler = changedHandler;
+        EnumRadioGroup<T> result = new EnumRadioGroup<T>(text, eventHandler);
+        return result;
+    }
+
+    public IHeadedItem CreateCodeBox(string[] lines)
+    {
+        string[] array = lines;
+        LineNumberedCodeBox result = new LineNumberedCodeBox(array);
+        return result;
+    }
+
+    /// <summary>
+    /// Returns the non-generic ThumbnailListView, sized by the same kind of argument as
+    /// CreateBuffer.
+    /// </summary>
+    public IImageExporter CreateOrdinal(int size)
+    {
+        int num = size;
+        ThumbnailListView result = new ThumbnailListView(num);
+        return result;
+    }
+
+    public ITreeItemCollection CreateDefaultText()
+    {
+        DefaultText result = new DefaultText();
+        return result;
+    }
+
+    public IValueEditor CreateTextInput(string caption, string text)
+    {
+        string text1 = caption;
+        string text2 = text;
+        TextInputControl result = new TextInputControl(text1, text2);
+        return result;
+    }
+}

@@ -1,0 +1,38 @@
+[CriticalFeature(FCore.io.FTypes.FInfillFlattened)]
+internal sealed class EmptyPropertyList : ChildItem, IModelProvider {
+
+    /// <summary>
+    /// This item has no fields of its own, so its count is always 0.
+    /// </summary>
+    public short PropertyCount {
+        get {
+            return 0;
+        }
+    }
+    public void LoadModel(IValueSetter setter) {
+        // SkipBase decides whether base fields are written. ReadModel must follow the same order.
+        if(!SerializationHelper.SkipBase) base.LoadModel(setter);
+        SerializationHelper.WritePropertyCount(setter, PropertyCount);
+
+        
+    }
+    public void ReadModel(IValueReader reader) {
+        if (!SerializationHelper.SkipBase) base.ReadModel(reader);
+        SerializationHelper.ReadPropertyCount(reader);
+    }
+
+    public EmptyPropertyList Clone()
+    {
+        // Nothing needs copying beyond what the base clone does.
+        EmptyPropertyList shallow = (EmptyPropertyList)CreateClone();
+        return shallow;
+    }
+    protected override EditableObject CreateClone()
+    {
+        EmptyPropertyList shallow = (EmptyPropertyList) base.CreateClone();
+
+
+        return shallow;
+    }
+
+}

@@ -1,0 +1,16 @@
+using System.Linq;
+
+internal sealed class EstimatedStream : Layer
+{
+    public override void Dispose() { }
+
+    public override long GetEstimatedSize()
+    {
+        var lineObjects = this.GetItems();
+
+        int totalIDs = lineObjects.Sum(lo => lo.ilh.Count);
+
+        // Counts 16 bytes per point: 100 points estimate 1,600 bytes.
+        return totalIDs * 8 * 2;
+    }
+}

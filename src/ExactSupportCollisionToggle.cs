@@ -1,0 +1,62 @@
+using Axtra3D.Bridge.SDK;
+using Axtra3D.Bridge.SDK.GUI;
+using FAxtra3DGUIBase;
+using FCore;
+using FCore.objects;
+using System;
+using System.Linq;
+
+[ImageAttribute(SettingsPage.View, "This command allows you to toggle the exact calculation of intersections from support structures with your part. For larger parts this calculation will be slower and can also be used from the 'print checks' command to run it just before printing.", 0)]
+internal sealed class ExactSupportCollisionToggle : CommandBase2
+{
+    public ExactSupportCollisionToggle() : base(EventText.ToggleCalculatePartInterfaceCheck)
+    {
+        Image = BMPTool.ToUART<GUICalculatePartInterfaceCheck_Off>();
+        AlternativeImage = BMPTool.ToUART<GUICalculatePartInterfaceCheck>();
+        EventHandler = typeof(ToggleCalculatePartInterfaceCheck);
+        RefreshState();
+        KeyDown = 1042;
+    }
+    public override string GetCommandName { get { return ResourceStrings2.ExactSupportCollisionToolTip(); } }
+    public override string ToolTipTextActive { get { return ResourceStrings2.ExactSupportCollisionToolTipActive(); } }
+
+    protected override void OnExecute(EventArgs e)
+    {
+        base.OnExecute(e);
+
+        // The setting is read and written through GetSettingsState, so the flip holds until the
+        // next execute toggles it back.
+        AppSettings.GetSettingsState().CalculateExactPartSupportCollision = !AppSettings.GetSettingsState().CalculateExactPartSupportCollision;
+        // Refresh before notifying models so the icon and handler already match the new setting.
+        RefreshState();
+
+        // Each loaded model re-evaluates its active state against the changed setting; with no
+        // models loaded only the message below goes out.
+        foreach (RenderContext stl in AppSettings.Stls)
+        {
+            stl.UpdateIsActive();
+        }
+        EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
+    }
+
+    public override void RefreshState()
+    {
+        SkiaSharp.SKBitmap img;
+        if (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision)
+        {
+            img = TypeHelper.GetBitmap(typeof(GridDemoPage), null);
+        }
+        else
+        {
+            img = TypeHelper.GetBitmap(typeof(ToggleCalculatePartInterfaceCheck), null);
+        }
+
+        CheckHovering(img);
+
+        // The handler type follows the same setting as the bitmap above, so the two always come
+        // from the same branch.
+        EventHandler = (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision) ? typeof(GridDemoPage) : typeof(ToggleCalculatePartInterfaceCheck);
+        // Passes the current setting so the menu entry shows the checked state that matches it.
+        PrepareContextMenuMenuToggleButton(AppSettings.GetSettingsState().CalculateExactPartSupportCollision);
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SkiaSharp;
+
+[ToolbarHint("Export to Program as .stl", CommandCategory.File, "Will export the selected models to a temporary file and then opens a program of choice with these files.\r\nThis can be used if your printer has a proprietary file format. ", 0)]
+internal sealed class ExportToProgramCommand : ElementBase2
+{
+	public ExportToProgramCommand()
+		: base(EncodedStringTable.LookupString(-2032531952))
+	{
+		SetCategory(EncodedStringTable.LookupString(-2032478629));
+		SetDescription(EncodedStringTable.LookupString(-2032478629));
+		SetElementType(typeof(TriangleSketch));
+		SetModified(true);
+		SetHelpText(LocalizedStrings.LocalizedText2032478615());
+		SetPrintable(false);
+	}
+
+	public override string GetTag()
+	{
+		return LocalizedStrings.LocalizedText2032478629();
+	}
+
+	public override string GetDescription()
+	{
+		return LocalizedStrings.LocalizedText2032478629();
+	}
+
+	/// <summary>
+	/// Only ObjectEventArgs carry a payload, whose string form is passed on; other event args only
+	/// reach the base handler.
+	/// </summary>
+	protected override void OnChanged(EventArgs e)
+	{
+		base.OnChanged(e);
+		if (e is ObjectEventArgs objectEventArgs)
+		{
+			AppHost.lse.nej(objectEventArgs.GetPayload().ToString());
+		}
+	}
+
+	/// <summary>
+	/// One action per configured program, holding its icon, full path and file name.
+	/// </summary>
+	public override List<bqm> GetActions()
+	{
+		List<bqm> list = new List<bqm>();
+		List<string> programs = AppStartup.GetCommandRouter().__n3fb3d19cf4bca011553c2ec6(EncodedStringTable.LookupString(-2032511765));
+		foreach (string program in programs)
+		{
+			// A program whose icon or name cannot be read is logged and skipped, so the other
+			// programs still appear.
+			try
+			{
+				SKBitmap icon = AppStartup.GetCommandRouter().__n25dded10b3679c895f63242d(program);
+				string fileName = Path.GetFileName(program);
+				bqm action = new bqm();
+				action.acfg = icon;
+				action.acfi = program;
+				action.acfh = fileName;
+				list.Add(action);
+			}
+			catch (Exception ex)
+			{
+				DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032662922) + ex.Message);
+			}
+		}
+		// Expansion is turned off only when no program is configured; if every entry fails, the
+		// state is left as it is.
+		if (programs.Count == 0)
+		{
+			SetExpanded(false);
+		}
+		return list;
+	}
+}

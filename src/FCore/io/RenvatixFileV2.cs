@@ -1,0 +1,111 @@
+using FCore.fobject;
+using FCore.pelleria.public_objects;
+using FCore.objects;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+
+namespace FCore.io
+{
+    /// <summary>
+    /// This class provide the format for the project file of the software.
+    /// </summary>
+    [Serializable]
+    public sealed class RenvatixFileV2
+    {
+        public int version;
+        public string header = string.Empty;
+        private List<ObjectGroup> listFStl = new List<ObjectGroup>();
+        private List<FLinkedCopy> linkedCopies = new List<FLinkedCopy>();
+
+        public RenvatixFileV2()
+        {
+            string headerTxt = ColorPalette.GetDownloadFolder().ToString().PadRight(48);
+            this.header = headerTxt;
+            this.version = SceneState.installedVersion;
+            SetStlObjects(new List<ObjectGroup>());
+            SetLinkedCopies(new List<FLinkedCopy>());
+        }
+
+        /// <summary>
+        /// Get the list of the objects in the file
+        /// </summary>
+        /// <returns></returns>
+        public List<ObjectGroup> GetStlObjects()
+        {
+            return listFStl;
+        }
+
+        /// <summary>
+        /// Set the list of the objects in the file
+        /// </summary>
+        /// <param name="value"></param>
+        public void SetStlObjects(List<ObjectGroup> value)
+        { 
+                // The list is stored by reference and not copied, so later changes by the caller
+                // show up in the saved file.
+                listFStl = value;
+        }
+
+        /// <summary>
+        /// Get all the linked copies.
+        /// </summary>
+        /// <returns></returns>
+        public List<FLinkedCopy> GetLinkedCopies()
+        {
+            return linkedCopies;
+        }
+
+        /// <summary>
+        /// Set all the linked copies.
+        /// </summary>
+        /// <returns></returns>
+        public void SetLinkedCopies(List<FLinkedCopy> value)
+        { 
+            linkedCopies = value;
+        }    
+
+        /// <summary>
+        /// Accepts any header that parses as a white label, not only the current one, and never
+        /// reads the version. A truncated or unreadable header returns false. The file is opened
+        /// outside the try, so a path that does not exist throws instead.
+        /// </summary>
+        public static bool CanReadHeader(string path)
+        {
+            using(var fs = new FileStream(path, FileMode.Open)) 
+            using (var reader = new ResourceReader(fs))
+            {
+                try
+                {
+                    var header = Encoding.UTF8.GetString(reader.ReadBytes());
+                    // The starting value is overwritten by TryParse.
+                    var wl = ColorPalette.GetDownloadFolder();
+                    if (!Enum.TryParse(header.Trim(), true, out wl)) 
+                        return false;
+                    return true;
+                }
+                catch (Exception) { return false; }
+            }
+        }
+
+        /// <summary>
+        /// Write all data this instance holds
+        /// </summary>
+        /// <param name="writer"></param>
+        public void Save(SettingsWriter writer)
+        {
+            // The order here is header, version, objects, then linked copies. A reader must
+            // consume them in the same order.
+            writer.Write(Encoding.UTF8.GetBytes(this.header));
+            writer.Write(this.version);
+
+            // Write the objects
+            writer.Write(GetStlObjects());
+
+            writer.Write(GetLinkedCopies());
+        }
+    }
+}

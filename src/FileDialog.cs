@@ -1,0 +1,106 @@
+#nullable enable
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using SkiaSharp;
+
+    /// <summary>
+    /// Panel for choosing an illumination image and the exposure settings.
+    /// </summary>
+    internal sealed class FileDialog : ChartViewBase
+    {
+        private List<string> imagePaths;
+
+        private List<string> imageNames;
+
+        private List<SKBitmap> thumbnails;
+
+        private IntegerInput imageSelector;
+
+        public bool PrimaryChanged;
+
+        private yn exposureItem = cma.ajpg.__n58d13b05f5163fcb1d7768c0(xw.mzg(), null);
+
+        private yn offTimeItem = cma.ajpg.__n58d13b05f5163fcb1d7768c0(xw.mzj(), null);
+
+        private tb exposureGroup = cma.ajpg.__n0f02b7764acce536799dc196(null);
+
+        private tb offTimeGroup = cma.ajpg.__n0f02b7764acce536799dc196(null);
+
+        private bio headerItem = cma.ajpg.__n3f278b33de4faeace5d67b65(xw.mzk());
+
+        private ceh selectedImage = cma.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582417012), string.Empty);
+
+        public FileDialog(ItemEventArgs uwXmlClass0)
+            : base(uwXmlClass0, xw.mpq(), true, true, false)
+        {
+            imagePaths = Enumerable.ToList(cma.ajqm().__nd9326c7e67103a438dad33ba(ResourceStrings.GetString(1582501786)));
+            imageNames = new List<string>();
+            thumbnails = new List<SKBitmap>();
+
+            foreach (string current in imagePaths)
+            {
+                imageNames.Add(Path.GetFileName(current));
+                SKBitmap sKBitmap = cma.ajqm().__nfa6f63c422b3e71f1d732675(current);
+                if (sKBitmap != null)
+                {
+                    SKBitmap item = BitmapHelpers.ResizeBitmap(sKBitmap, 16, 16);
+                    thumbnails.Add(item);
+                }
+                else
+                {
+                    thumbnails.Add(new SKBitmap(16, 16, false));
+                }
+            }
+            InitializeItems();
+            imageSelector.__nafcf70fe3839d6721bfe7f94(new EventHandler((sender, e) =>
+            {
+                if (imageSelector.__n3bf5c5d0d1d5f91f995b4f37() != -1)
+                {
+                    selectedImage.__n49bd77805b73deabe7c1d383(imagePaths[imageSelector.__n3bf5c5d0d1d5f91f995b4f37()]);
+                }
+            }));
+        }
+
+        private void InitializeItems()
+        {
+            BuildChart(true);
+            exposureGroup.SetPalette(new float[] { 100f });
+            offTimeGroup.SetPalette(new float[] { 100f });
+            imageSelector = cma.ajpg.__n16d6c515bd9d8fa08a399055(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
+            exposureGroup.SetOptions(new object[] { imageSelector });
+            selectedImage.Order(350);
+            offTimeGroup.SetOptions(new object[] { selectedImage });
+            exposureItem.AddChild(exposureGroup);
+            offTimeItem.AddChild(offTimeGroup);
+            ((ISceneNode)Model).AddChildren(new IPropertyBag[] {
+                this.headerItem,
+                this.exposureItem,
+                this.offTimeItem,
+                this.layout
+            });
+        }
+
+
+        /// <summary>
+        /// Returns the path of the selected illumination image.
+        /// </summary>
+        /// <returns></returns>
+        public string GetSelectedFileName()
+        {
+            return this.selectedImage.Heading();
+        }
+
+        protected override void OnPrimaryChanged(object sender, EventArgs e)
+        {
+            this.PrimaryChanged = true;
+        }
+
+        protected override void OnSecondaryChanged(object sender, EventArgs e)
+        {
+            this.selectedImage.__n49bd77805b73deabe7c1d383(string.Empty);
+            this.PrimaryChanged = false;
+        }
+
+    }

@@ -1,0 +1,552 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+/// <summary>
+/// Static coordinator for opening, importing and exporting files. Only one importer or exporter
+/// runs at a time; later imports wait in QueuedDocuments and start one after another from
+/// CompleteImport.
+/// </summary>
+internal static class FileWorkflow
+{
+	private static string currentFilePath;
+	public static List<string> PendingFiles = new List<string>();
+	public static bool ResetRequested = false;
+	public static bool RefreshRequested = false;
+	public static Dictionary<string, Action<ModelImporter>> OpenCallbacks = new Dictionary<string, Action<ModelImporter>>();
+	public static Queue<ModelImporter> QueuedDocuments = new Queue<ModelImporter>();
+	public static List<ModelImporter> PlacementDocuments = new List<ModelImporter>();
+
+	public static string GetCurrentFilePath()
+	{
+		return FileWorkflow.currentFilePath;
+	}
+
+	public static void SetCurrentFilePath(string path)
+	{
+		FileWorkflow.currentFilePath = path;
+	}
+
+	public static string GetCurrentFileName()
+	{
+		if (string.IsNullOrEmpty(FileWorkflow.GetCurrentFilePath()))
+		{
+			return string.Empty;
+		}
+		return Path.GetFileName(FileWorkflow.GetCurrentFilePath());
+	}
+
+	/// <summary>
+	/// With no arguments nothing happens. When ActiveWork.acwr accepts the arguments, they are read
+	/// by position (indices 1 and 3, and a count of exactly 5 sets a flag), so fewer than four
+	/// arguments would throw here. Otherwise each argument naming an existing file is kept for
+	/// OpenStartupFiles, and other arguments are dropped without a message.
+	/// </summary>
+	public static void HandleStartupArgs(string[] args)
+	{
+		if (args.Length == 0)
+		{
+			return;
+		}
+		if (ActiveWork.acwr(args))
+		{
+			ActiveWork.acwe(args[1]);
+			ActiveWork.acwg(args[3]);
+			ActiveWork.acwi(args.Length == 5);
+			CommandRegistry.adkn.__ne3734057dc1e124996d03783(false);
+			CommandRegistry.adko.__ne3734057dc1e124996d03783(false);
+			return;
+		}
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (new FileInfo(args[i]).Exists)
+			{
+				FileWorkflow.PendingFiles.Add(args[i]);
+			}
+		}
+	}
+
+	public static void SetCurrentFile(string path)
+	{
+		FileWorkflow.SetCurrentFilePath(path);
+		AppHost.ajpy().SetHostTitle(Path.GetFileName(FileWorkflow.GetCurrentFilePath()) + "  " + ThemeConfig.GetTitleLabel());
+	}
+
+	public static void ClearCurrentFile()
+	{
+		FileWorkflow.SetCurrentFilePath(string.Empty);
+		AppHost.ajpy().SetHostTitle(ThemeConfig.GetTitleLabel());
+	}
+
+	/// <summary>
+	/// The render contexts and data options are released before their lists are cleared, so nothing
+	/// is left holding resources. A fresh undo history replaces the old one before its stacks are
+	/// set up. The final message tells listeners that the workspace changed.
+	/// </summary>
+	public static void ResetWorkspace()
+	{
+		foreach (FCore.objects.RenderContext context in AppSettings.vfo)
+		{
+			context.__na41c499414ba9c9aee938531();
+		}
+		foreach (DataOptions options in AppSettings.vfq)
+		{
+			options.Dispose();
+		}
+		AppSettings.vft = new UndoRedoHistory();
+		AppSettings.vfo.Clear();
+		AppSettings.vfq.Clear();
+		AppSettings.vfp.Clear();
+		AppHost.ajpy()?.CloseActiveTool();
+		AppSettings.vmw();
+		FileWorkflow.ClearCurrentFile();
+		AppSettings.vft.InitStacks();
+		AppSettings.vft.ResetTransactionDepth();
+		AppSettings.vnl();
+		AppSettings.vod();
+		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+	}
+
+	/// <summary>
+	/// The callback is registered before any check, so it stays in OpenCallbacks even when the open
+	/// is rejected early. It is keyed by path, and TryAdd keeps the first callback when the same
+	/// path is added twice.
+	/// </summary>
+	public static void OpenFile(string path, bool replaceExisting, bool runFlag, bool keepCurrentFile, bool skipPlacement, Action<ModelImporter> callback)
+	{
+		AppHost.ajqi().__n4fa049f9f31bda3ab33d3c14();
+		AppSettings.vkd();
+		if (callback != null)
+		{
+			FileWorkflow.OpenCallbacks.TryAdd(path, callback);
+		}
+		if (!File.Exists(path))
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhe() + Environment.NewLine + path);
+			return;
+		}
+		// Runs only when no document is active; an open made while one is active is queued further
+		// down instead of started.
+		if (AppSettings.vkh() == null)
+		{
+			CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d();
+		}
+		FileInfo fileInfo = new FileInfo(path);
+		// The extension is lower-cased and its dots removed, so "Model.PLY" gives "ply" for both
+		// the supported-format check and the dispatch below.
+		string id = fileInfo.Extension.ToLower().Replace(".", string.Empty);
+		List<ExportFileName> list = AppHost.ajra();
+		Func<ExportFileName, string> selector = item => item.GetBaseName();
+		if (!list.Select(selector).Contains(id))
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ngi() + "." + Environment.NewLine + id);
+			return;
+		}
+		if (fileInfo.Length == 0L)
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhb() + "  " + fileInfo.Name);
+			return;
+		}
+		// Files over 500,000,000 bytes ask for confirmation when the warning setting is on. The
+		// size is shown in decimal megabytes, truncated; for example 1,234,567,890 bytes shows as
+		// 1234.
+		if (fileInfo.Length > 500000000 && AppSettings.vln().WarnForLargeFile)
+		{
+			long sizeMb = (long)((float)fileInfo.Length / 1000000f);
+			if (!AppHost.ajqe().__nf5859e0acd80433d6a308163(string.Format(ResourceStrings2.lsl(), fileInfo.Name, sizeMb.ToString()), ResourceStrings2.njb(), ItemKind.Question))
+			{
+				return;
+			}
+		}
+		ModelImporter importer = null;
+		// Only this format replaces the current file and the window title, and only when
+		// keepCurrentFile is false. Other formats import into the scene without changing the
+		// current file.
+		if (id.Equals(ThemeConfig.GetMissingText().Replace(".", string.Empty)))
+		{
+			if (!keepCurrentFile)
+			{
+				FileWorkflow.SetCurrentFile(path);
+			}
+			CommandCallback onComplete = new CommandCallback(FileWorkflow.CompleteImport);
+			LogCallback onStatus = new LogCallback(FileWorkflow.PostImportStatus);
+			importer = new bdc(onComplete, onStatus, path);
+		}
+		else if (id.Equals("hds"))
+		{
+			importer = new StlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("lwo"))
+		{
+			importer = new csd(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("obj"))
+		{
+			importer = new abp(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("ply"))
+		{
+			importer = new aul(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, true);
+		}
+		else if (id.Equals("3mf"))
+		{
+			importer = new crh(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("rcp"))
+		{
+			importer = new czo(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("scan"))
+		{
+			importer = new caq(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+		}
+		else if (id.Equals("slc"))
+		{
+			// A false result from the settings dialog ends the open without a message. The chosen
+			// settings are then read back from AppHost.ajqa().abbx() and cast to this format's
+			// settings type.
+			if (!bnu.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.vln().ImportSlcSettings))
+			{
+				return;
+			}
+			FCore.pelleria.FImportSlcSettings slcSettings = (FCore.pelleria.FImportSlcSettings)AppHost.ajqa().abbx();
+			// The importer takes the negated ImportSLC flag, so the flag and the constructor
+			// argument have opposite meanings.
+			importer = new cjx(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !slcSettings.ImportSLC, slcSettings.XYResolution, slcSettings.KeepSLCFile, slcSettings.ReduceMesh, (int)slcSettings.ReduceMeshPct, slcSettings.UseMultiThreading, slcSettings.SplitIntoSeperateParts);
+		}
+		else if (id.Equals("cli"))
+		{
+			if (!bnu.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.vln().ImportCliSettings))
+			{
+				return;
+			}
+			FCore.pelleria.FImportCliSettings cliSettings = (FCore.pelleria.FImportCliSettings)AppHost.ajqa().abbx();
+			importer = new CliImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !cliSettings.ImportSLC, cliSettings.XYResolution, cliSettings.KeepSLCFile, cliSettings.ReduceMesh, (int)cliSettings.ReduceMeshPct, cliSettings.UseMultiThreading);
+		}
+		else if (id.Equals("svg"))
+		{
+			if (!bnu.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.vln().ImportSvgSettings))
+			{
+				return;
+			}
+			FCore.pelleria.FImportSvgSettings svgSettings = (FCore.pelleria.FImportSvgSettings)AppHost.ajqa().abbx();
+			importer = new dx(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !svgSettings.ImportSvg, svgSettings.XYResolution, svgSettings.KeepSvgFile, svgSettings.ReduceMesh, (int)svgSettings.ReduceMeshPct);
+		}
+		else if (id.Equals("ply"))
+		{
+			if (!bnu.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.vln().ImportPlySettings))
+			{
+				return;
+			}
+			FCore.pelleria.FUnit unit = ((FCore.pelleria.FImportPlySettings)AppHost.ajqa().abbx()).ImportUnit;
+			importer = new na(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, unit);
+		}
+		// When this flag is set, any importer chosen above is replaced by the STL importer built
+		// with the registry's parameters, whatever the extension.
+		if (CommandRegistry.adkj.afjg)
+		{
+			importer = new StlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh);
+		}
+		// An extension that passed the supported-format check but matched no branch ends here with
+		// no message.
+		if (importer == null)
+		{
+			return;
+		}
+		importer.replaceExisting = replaceExisting;
+		importer.skipPlacement = skipPlacement;
+		// The file goes into the recent list before it is queued or run, even if the import later
+		// fails.
+		FileWorkflow.AddToRecentFiles(path);
+		if (AppSettings.vkh() != null)
+		{
+			FileWorkflow.QueuedDocuments.Enqueue(importer);
+		}
+		else
+		{
+			FileWorkflow.ActivateDocument(importer, runFlag);
+		}
+	}
+
+	/// <summary>
+	/// Keeps at most 10 distinct paths, newest first. A path already in the list moves to the front
+	/// instead of appearing twice; for example a list of 10 that gains a new path drops its oldest
+	/// entry.
+	/// </summary>
+	private static void AddToRecentFiles(string path)
+	{
+		if (AppSettings.vln().RecentFiles == null)
+		{
+			AppSettings.vln().RecentFiles = new List<string>();
+		}
+		AppSettings.vln().RecentFiles.Remove(path);
+		AppSettings.vln().RecentFiles.Insert(0, path);
+		int num = 10;
+		if (AppSettings.vln().RecentFiles.Count > num)
+		{
+			AppSettings.vln().RecentFiles.RemoveRange(num, AppSettings.vln().RecentFiles.Count - num);
+		}
+		CommandRegistry.adkh.orj();
+	}
+
+	public static void ActivateDocument(ModelImporter importer, bool runFlag)
+	{
+		AppSettings.vki(importer);
+		AppHost.ajpy()?.QueueDefaultMode();
+		importer.Run(runFlag);
+	}
+
+	/// <summary>
+	/// Progress arrives from the importer and is handed to Profiler.pxo to update the workspace
+	/// progress display.
+	/// </summary>
+	public static void PostImportStatus(string text, int progress, int total, string detail)
+	{
+		Profiler.pxo(delegate
+		{
+			AppHost.ajpy()?.workspace.aahp(progress, total, text);
+		});
+	}
+
+	/// <summary>
+	/// An abort or an error shows the error text; a completed import is finished, and when
+	/// skipPlacement is set it is collected for the placement form. The active document is then
+	/// cleared before the next queued import starts. After an abort the queue is not advanced, and
+	/// the callbacks are cleared while the remaining queue is kept.
+	/// </summary>
+	public static void CompleteImport(bool aborted, object importerObject, string error)
+	{
+		Profiler.pxo(delegate
+		{
+			ModelImporter importer = (ModelImporter)importerObject;
+			if (!string.IsNullOrEmpty(error) || aborted)
+			{
+				AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(error);
+			}
+			else
+			{
+				importer.__n0894a74fbec41119833b1a6f(null);
+				importer.FinishImport();
+				if (importer.skipPlacement)
+				{
+					FileWorkflow.PlacementDocuments.Add(importer);
+				}
+			}
+			AppSettings.vki(null);
+			// Uses importerObject without a null check, so a null importer throws here.
+			if (FileWorkflow.OpenCallbacks.ContainsKey(importer.GetFilePath()))
+			{
+				FileWorkflow.OpenCallbacks[importer.GetFilePath()](importer);
+			}
+			if (FileWorkflow.QueuedDocuments.Count() > 0 && !aborted)
+			{
+				FileWorkflow.ActivateDocument(FileWorkflow.QueuedDocuments.Dequeue(), false);
+			}
+			else
+			{
+				FileWorkflow.OpenCallbacks?.Clear();
+				AppHost.ajpy()?.QueueAlternateMode();
+				// The placement form opens only after the last queued import finishes without
+				// error, and it shows every document collected so far. The list is then emptied
+				// for the next batch.
+				if (string.IsNullOrEmpty(error) && importer != null && importer.skipPlacement)
+				{
+					new PlacementForm(FileWorkflow.PlacementDocuments, AppHost.ajpf.__n457240f10ed0bc2d6b24bf02("batch_result", true)).__na237b08343d77cf55d1a1ba0();
+					FileWorkflow.PlacementDocuments.Clear();
+				}
+			}
+		});
+	}
+
+	/// <summary>
+	/// Exports are refused while a document is active or when nothing would be exported. On those
+	/// refusals, and on the stream-data prompt, the pending flag adpc.ajvq is cleared so its
+	/// follow-up action does not run.
+	/// </summary>
+	public static void ExportFile(string path, bool skipSettings, bool selectionOnly)
+	{
+		AppHost.ajqi().__n4fa049f9f31bda3ab33d3c14();
+		AppSettings.vkd();
+		if (AppSettings.vkh() != null)
+		{
+			AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.niy());
+		}
+		else if (string.IsNullOrEmpty(path))
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhf() + ".");
+		}
+		else if (FileScanBase.CountObjects(selectionOnly) == 0)
+		{
+			AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mct());
+			CommandRegistry.adpc.ajvq = false;
+		}
+		else
+		{
+			string extension = Path.GetExtension(path).ToLower();
+			// These formats cannot hold stream entries, so the user must confirm that those
+			// entries will be dropped.
+			if (new string[5] { ".stl", ".obj", ".ply", ".scan", ".rcp" }.Contains(extension) && FileScanBase.HasStreamEntries(selectionOnly) && !AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.lly(), ResourceStrings2.njb(), ItemKind.Question))
+			{
+				CommandRegistry.adpc.ajvq = false;
+				return;
+			}
+			FileScanBase exporter = null;
+			// The extension is compared with its leading dot here, while OpenFile removes dots
+			// before comparing.
+			if (extension.Equals(ThemeConfig.GetMissingText()))
+			{
+				FileWorkflow.SetCurrentFile(path);
+				NotifyHandler onResult = new NotifyHandler(FileWorkflow.PostExportResult);
+				LogCallback onProgress = new LogCallback(FileWorkflow.PostExportStatus);
+				exporter = new cka(onResult, onProgress, path, selectionOnly);
+			}
+			else if (extension.Equals(".stl"))
+			{
+				FCore.pelleria.FExportStlSettings stlSettings = new FCore.pelleria.FExportStlSettings();
+				// When settings are skipped or the dialog is cancelled, STL export still runs with
+				// default settings. Cancelling the PLY, SLC or SVG dialogs leaves the exporter
+				// null, so no export happens.
+				if (!skipSettings && bnu.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.vln().ExportStlSettings))
+				{
+					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
+				}
+				exporter = new bxh(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
+			}
+			else if (extension.Equals(".wrl"))
+			{
+				exporter = new cqi(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+			}
+			else if (extension.Equals(".obj"))
+			{
+				exporter = new bhv(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+			}
+			else if (extension.Equals(".ply"))
+			{
+				if (bnu.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.vln().ExportPlySettings))
+				{
+					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ajqa().abbx(), selectionOnly);
+				}
+			}
+			else if (extension.Equals(".scan"))
+			{
+				exporter = new cqk(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+			}
+			else if (extension.Equals(".rcp"))
+			{
+				exporter = new adi(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+			}
+			else if (extension.Equals(".slc"))
+			{
+				if (bnu.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.vln().ExportSlcSettings))
+				{
+					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ajqa().abbx(), selectionOnly);
+				}
+			}
+			else if (extension.Equals(".svg"))
+			{
+				if (bnu.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.vln().ExportSvgSettings))
+				{
+					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ajqa().abbx(), selectionOnly);
+				}
+			}
+			else
+			{
+				AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.ngi());
+				return;
+			}
+			if (exporter != null)
+			{
+				FileWorkflow.RunExport(exporter);
+			}
+		}
+	}
+
+	public static void RunExport(FileScanBase exporter)
+	{
+		AppSettings.vki(exporter);
+		AppHost.ajpy().QueueDefaultMode();
+		// Only IOException is caught and shown; other exceptions from Run are not handled here.
+		try
+		{
+			exporter.Run(false);
+		}
+		catch (IOException ex)
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldn() + "  " + ex.Message);
+		}
+	}
+
+	public static void PostExportStatus(string text, int progress, int total, string detail)
+	{
+		Profiler.pxo(delegate
+		{
+			AppHost.ajpy().workspace.aahp(progress, total, text);
+		});
+	}
+
+	/// <summary>
+	/// Clears the active document, then runs any reset or refresh requested while the export was in
+	/// progress, each once, resetting its flag first.
+	/// </summary>
+	public static void PostExportResult(bool success, string message)
+	{
+		Profiler.pxo(delegate
+		{
+			AppSettings.vkh()?.__n0894a74fbec41119833b1a6f(message);
+			AppSettings.vki(null);
+			AppHost.ajpy().QueueAlternateMode();
+			if (FileWorkflow.ResetRequested)
+			{
+				FileWorkflow.ResetRequested = false;
+				FileWorkflow.ResetWorkspace();
+			}
+			if (FileWorkflow.RefreshRequested)
+			{
+				FileWorkflow.RefreshRequested = false;
+				CommandRegistry.adke.zrx(false, false);
+			}
+			if (CommandRegistry.adkq.rcv)
+			{
+				CommandRegistry.adkq.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+			}
+			if (CommandRegistry.adpc.ajvq)
+			{
+				CommandRegistry.adpc.ajvq = false;
+				CommandRegistry.adpc.ajvt();
+			}
+		});
+	}
+
+	/// <summary>
+	/// A single startup file becomes the current file path without changing the window title; with
+	/// several files none does. Every file goes through OpenFile, so after the first one the rest
+	/// are queued.
+	/// </summary>
+	public static void OpenStartupFiles()
+	{
+		if (FileWorkflow.PendingFiles != null)
+		{
+			if (FileWorkflow.PendingFiles.Count == 1)
+			{
+				FileWorkflow.SetCurrentFilePath(FileWorkflow.PendingFiles[0]);
+			}
+			foreach (string file in FileWorkflow.PendingFiles)
+			{
+				bool replaceExisting = false;
+				bool runFlag = false;
+				bool keepCurrentFile = false;
+				bool skipPlacement = false;
+				FileWorkflow.OpenFile(file, replaceExisting, runFlag, keepCurrentFile, skipPlacement, null);
+			}
+		}
+		if (!string.IsNullOrEmpty(ActiveWork.acwd()))
+		{
+			FileWorkflow.ActivateDocument(new ActiveWork(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus)), false);
+		}
+	}
+
+	public static void Reserved()
+	{
+	}
+}

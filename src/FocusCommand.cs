@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using FCore.fobject;
+using FCore.objects;
+
+[ImageAttribute("Focus", SettingsPage.Edit, "Focus on 1 item. If the current item is already in focus removes the focus by making other objects visible again.", 0)]
+sealed class FocusCommand : CommandBase
+{
+    public FocusCommand() : base(ResourceStrings.GetString(1582519165)) { 
+        SetLabel(ResourceStrings.GetString(1582554201));
+        SetTooltip(ResourceStrings.GetString(1582554201));
+        SetItemType(typeof(btb));
+        SetCategory(ResourceStrings2.mpq());
+        IsLocked(true); 
+    }
+
+    public override string Code() {
+        return ResourceStrings2.lij();
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings2.lij();
+    }
+
+    protected override void OnChanged(EventArgs a)
+    {
+        base.OnChanged(a);
+        // Only the first regular model is focused; with none, nothing changes.
+        RenderContext first = AppSettings.GetRegularModels().FirstOrDefault();
+        if (first != null)
+            ApplyFocus(first);
+    }
+
+    public void ApplyFocus(RenderContext item)
+    {
+        CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d(new FileOpenedEventArgs());
+        // When item has aseh set and more than one model is active, every other model and linked
+        // copy is cleared. When it is the only active one, they are all set again, undoing an
+        // earlier focus.
+        if (item.aseh)
+        {
+            if (AppSettings.CountActiveModels() > 1)
+            {
+                foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
+                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = false;
+            }
+            else
+            {
+                foreach (RenderContext other in AppSettings.LoadedModels.Where(model => model != item)) other.aseh = true;
+                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = true;
+            }
+        }
+        else
+        {
+            foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
+            foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = false;
+        }
+
+        // Set in every branch, including the one that restores the others.
+        item.aseh = true;
+        CommandRegistry.adls.jkn(item.GetPrimaryBox().abja() + 3 * item.GetPrimaryBox().abjb(), item.GetPrimaryBox().abja());
+        // Events are raised only after all aseh changes, so listeners see the final state.
+        EventBus.Instance().Register<ChangedEventArgs>(new ChangedEventArgs());
+        EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+        AppSettings.ComputeModelTotals();
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FCore.pelleria;
+using SkiaSharp;
+
+/// <summary>
+/// Exports the loaded layers as a single file in the atex folder.
+/// </summary>
+internal sealed class GcodeExporter : ExportTaskBase
+{
+    public GcodeExporter(string path, Machine machine, PrintProfile profile, SKBitmap thumbnail, int layerCount, float scale) : base(machine, path)
+    {
+        eso(true);
+        // Only machine, path and layerCount are used by this constructor.
+        atfa = layerCount;
+    }
+
+    public GcodeExporter(string path) : base(path)
+    {
+        eso(false);
+    }
+
+    public override string GetContent()
+    {
+        return atex;
+    }
+
+    public override void LoadItems(List<BuildLayer> layers)
+    {
+        foreach (BuildLayer layer in layers)
+        {
+            // Each copy takes the current list count as its index, so indices continue in order
+            // after any layers already loaded.
+            awz copy = new awz(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
+            copy.AssignItems(layer.GetItems());
+            atew.Add(copy);
+        }
+    }
+
+    public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
+    {
+        // With no layers the export returns before either setup or teardown call runs.
+        if (atew.Count == 0)
+        {
+            return;
+        }
+
+        __nf57e1109b3dcde20f59f4f17();
+        // The file name is expanded from the first layer's pattern only.
+        string filePath = atex + FileSystemHelper.GetSeparator() + atew[0].ExpandFilenamePattern(erx(), this) + EncodedStringTable.LookupString(-2032650155);
+        new ModelExporter2(null, null, filePath, atew).__n7864cc666a9cb21a89104981(true);
+        __n994380f3e7ac33432bdb7d85();
+    }
+
+    protected override void OnProgress(int progress)
+    {
+    }
+
+    public override bool TryImport(Stream stream, string name)
+    {
+        // Importing is never supported; this always returns false.
+        return false;
+    }
+
+    public override void ShowPreview(List<TimedOperation> operations, List<ReportCollector> reports, bool flag, Func<bool> cancel)
+    {
+    }
+}

@@ -1,0 +1,91 @@
+using FCore.objects;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[ImageAttribute(SettingsPage.Supports,
+     "This support generates a solid volume below a critical area. Select a critical area by selecting a triangle. Hold the shift select multiple triangles suppressing the message to select an entire critical area. Once selected you can select the triangles again individually to delete them. This way you can very accurately decide which parts of your model to support. You can also drag select with your mouse to select an area of triangles at once. Hold the shift key and drag to select them again for deletion. Press enter to generate the geometry.",
+     0)]
+internal sealed class GenerateSupportCommand : CommandBase3
+{
+    public GenerateSupportCommand() : base(ResourceStrings.GetString(1582378972))
+    {
+        phg(ResourceStrings.GetString(1582539086));
+        phi(ResourceStrings.GetString(1582539086));
+        phm(typeof(atz));
+        phc(true);
+        phj(ResourceStrings2.klz());
+    }
+    public override string __na0691aff49f81f8ef09e4692()
+    {
+        return ResourceStrings2.kmm();
+    }
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.kmm();
+    }
+    protected override void __n2aedca268e4cb7350a3a5d84(EventArgs a)
+    {
+        base.__n2aedca268e4cb7350a3a5d84(a);
+        if (AppSettings.vmh(new GenerationRequest(GenerationMode.Selecting, new Action(CancelSupport), new Action(GenerateSupport)), false))
+        {
+            __n3cd63ec957c7d2b9ffecc001(true);
+            __n79c4d23fc99238796477da36(true);
+            AppHost.ajpy().pem();
+        }
+
+    }
+    public void CancelSupport()
+    {
+        __n79c4d23fc99238796477da36(false);
+    }
+    public void GenerateSupport()
+    {
+        var settings = new FAttachedObjectSettings();
+        // Nothing is selected, so there is no area to support and the command ends without
+        // changes.
+        if (AppHost.ajpy().pdd.aabv.amqv() == 0)
+            return;
+        // The target model is found from the first selected triangle only; all selected triangles
+        // are assumed to lie on that one model.
+        RenderContext stl = AppSettings.vfo.Where(p => p.Id.Equals(AppHost.ajpy().pdd.aabv.amqw().First().algj())).FirstOrDefault();
+        if (stl == null)
+            return;
+        Profiler.pxq();
+        var points = new List<Vector2>();
+        // Bounds start at the opposite extremes so the first vertex always replaces them.
+        var max = new Vector3(float.MinValue);
+        var min = new Vector3(float.MaxValue);
+        foreach (Triangle triangle in AppHost.ajpy().pdd.aabv.amqw())
+        {
+            points.Add(triangle.alfx().arvi());
+            points.Add(triangle.alfz().arvi());
+            points.Add(triangle.algb().arvi());
+            max = Vector3.aruq(triangle.alfx(), max);
+            max = Vector3.aruq(triangle.alfz(), max);
+            max = Vector3.aruq(triangle.algb(), max);
+            min = Vector3.arup(triangle.alfx(), min);
+            min = Vector3.arup(triangle.alfz(), min);
+            min = Vector3.arup(triangle.algb(), min);
+        }
+        var outline = new List<Vector2>();
+        try
+        {
+            outline = PointSetUtil.gsl(points);
+        }
+        catch (Exception)
+        {
+            outline.Add(new Vector2(min.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
+            outline.Add(new Vector2(max.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
+            outline.Add(new Vector2(max.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
+            outline.Add(new Vector2(min.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
+        }
+        // The volume uses the highest vertex of the selection as its height.
+        var volume = new SupportVolumeFeature(stl, outline, max.Height, settings);
+        AppSettings.vft.isr(new ModelCommand(stl, volume), false);
+        // The selection is cleared only after the command is queued, so the triangles above are
+        // read before they disappear.
+        AppHost.ajpy().pdd.aagb();
+        Profiler.pxr();
+    }
+}

@@ -1,0 +1,200 @@
+using System;
+using FCore.objects;
+
+/// <summary>
+/// Settings view for support generation: two minimum-size inputs and a table of per-part check
+/// results with counts and status icons.
+/// </summary>
+internal sealed class GenerationSettingsView : IPresenter
+{
+    private INamedItem sizesGroup;
+    private INamedItem checksGroup; private IDisplaySettings sizesTable; private IDisplaySettings checksTable; private IFloatItem islandMinimumSize; private IFloatItem cupMinimumSize; private IImageStyle supportsIcon; private IImageStyle islandsIcon; private IImageStyle partsIcon; private IImageStyle cupsIcon; private IImageStyle crossSectionsIcon; private IToggleItem supportsLabel; private IToggleItem islandsLabel; private IToggleItem partsLabel; private IToggleItem cupsLabel; private IToggleItem crossSectionsLabel; private IImageStyle supportsStatus; private IImageStyle islandsStatus; private IImageStyle partsStatus; private IImageStyle cupsStatus; private IImageStyle crossSectionsStatus;
+    public GenerationSettingsView(ISceneNode node) : base(node, ResourceStrings2.mjv(), typeof(PrintChecksType))
+    {
+        ampi();
+        // Subscribes to settings changes so visibility can follow the part count while no
+        // generator is active.
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), ampb());
+        // Sets the initial visible state before any change event arrives.
+        __n78dd573e308160cefd5fb3a9();
+        return;
+    }
+    protected override void BuildControls()
+    {
+        ggh(true);
+        sizesGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.kuk(), null);
+        checksGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(string.Empty, null);
+        sizesTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        checksTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        // Two columns split 70/30 between the label and the input.
+        sizesTable.SetPalette([70, 30]);
+        // Island and cup sizes both accept 0 to 100000 with a step of 10 and one decimal place.
+        islandMinimumSize = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582388844), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
+        cupMinimumSize = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582393270), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
+        sizesTable.SetOptions(new object[] { ResourceStrings2.lqu(), islandMinimumSize });
+        sizesTable.SetOptions(new object[] { ResourceStrings2.kwy(), cupMinimumSize });
+        // Four columns in the order icon, caption, count label, status icon; every row added below
+        // must keep this order.
+        checksTable.ConfigureLight(4, true, 24);
+        checksTable.ConfigureLight(4, false, 70);
+        checksTable.ConfigureLight(4, false, 30);
+        checksTable.ConfigureLight(4, true, 24);
+
+        supportsIcon = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(MarkerPainter), null), null, null);
+        islandsIcon = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(bys), null), null, null);
+        partsIcon = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(SketchLayer), null), null, null);
+        cupsIcon = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(SamplePreviewPainter), null), null, null);
+        crossSectionsIcon = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(CurveShape), null), null, null);
+
+        // Each count label gets a fresh Guid as its key so the five labels never share one.
+        supportsLabel = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+        islandsLabel = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+        partsLabel = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+        cupsLabel = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+        crossSectionsLabel = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+        supportsLabel.IsEnabled(true);
+        islandsLabel.IsEnabled(true);
+        partsLabel.IsEnabled(true);
+        cupsLabel.IsEnabled(true);
+        crossSectionsLabel.IsEnabled(true);
+
+        // Every status icon starts with the same image and is replaced once generation finishes.
+        supportsStatus = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+        islandsStatus = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+        partsStatus = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+        cupsStatus = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+        crossSectionsStatus = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+
+        checksTable.SetOptions(new object[] { supportsIcon, ResourceStrings2.lqg(), supportsLabel, supportsStatus });
+
+        checksTable.SetOptions(new object[] { islandsIcon, ResourceStrings2.lqw(), islandsLabel, islandsStatus });
+        checksTable.SetOptions(new object[] { partsIcon, ResourceStrings2.lid(), partsLabel, partsStatus });
+        checksTable.SetOptions(new object[] { cupsIcon, ResourceStrings2.kxa(), cupsLabel, cupsStatus });
+        checksTable.SetOptions(new object[] { crossSectionsIcon, ResourceStrings2.lsh(), crossSectionsLabel, crossSectionsStatus });
+        // The groups are added in this order, so sizes appear above checks.
+        sizesGroup.AddChild(sizesTable); checksGroup.AddChild(checksTable); BindingManager.AddChildren(new IPropertyBag[] { sizesGroup, checksGroup, amox });
+        return;
+    }
+    protected override void LoadMinimumSizes()
+    {
+        cupMinimumSize.Ratio(AppSettings.vln().CupMinimumSize);
+        islandMinimumSize.Ratio(AppSettings.vln().IslandMinimumSize);
+        return;
+    }
+    protected override void OnApply(object sender, EventArgs e)
+    {
+        // When ggg is set, Apply takes the other path and starts no generation.
+        if (!ggg)
+        {
+            // The cup size is truncated to a whole number before it is stored, so 12.7 is saved as
+            // 12; the island size keeps its fraction.
+            AppSettings.vln().CupMinimumSize = ((int)cupMinimumSize.Ratio());
+            AppSettings.vln().IslandMinimumSize = islandMinimumSize.Ratio();
+            // The settings are written first so the new generator is built from the current
+            // minimum sizes.
+            AppSettings.vki(new SupportGenerator2(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnGenerationFinished), AppSettings.vla(), true, true, true, true, true, true, true));
+            __n3e2b1432df9f91725a12a5ac();
+            // The generator is registered before Run so the completion callback can read it back
+            // through vkh().
+            AppSettings.vkh().Run(false);
+        }
+        else
+        {
+            __n5bcbc444fea8b56fb0f0887a();
+        }
+        return;
+    }
+    void OnGenerationFinished(bool success, string message)
+    {
+        // The whole update runs inside Profiler.pxo, so the counts and labels are refreshed in one
+        // pass.
+        Profiler.pxo(() =>
+        {
+            // The cast assumes the active generator is the SupportGenerator2 registered in
+            // OnApply.
+            SupportGenerator2 generator = (SupportGenerator2)AppSettings.vkh();
+            AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+            AppHost.ajqg().__n8128e213fd971d60dca9029d(ValidationResult.Ready);
+            // Counters named "Parts" count parts with at least one hit, and "Total" counts every
+            // hit; for example, parts with 2 and 3 islands give islandParts 2 and islandTotal 5.
+            int supportedParts = 0; int islandParts = 0; int islandTotal = 0; int cupParts = 0; int cupTotal = 0; int includedParts = 0; int crossSectionParts = 0; int crossSectionTotal = 0;
+            foreach (RenderContext part in AppSettings.vla())
+            {
+                // Any previous overlay is disposed before it is replaced, so repeated runs do not
+                // keep old overlays alive.
+                if (part.apys != null) { part.apys.Dispose(); }
+                part.apys = new SliceAnalysisOverlay(part);
+                part.apys.ForceDisplay = true;
+                part.apys.ApplySliceResult(generator);
+                if (part.apys.GetCupCount() > 0) { cupParts++; cupTotal += part.apys.GetCupCount(); }
+                if (part.apys.GetIslandCount() > 0) { islandParts++; islandTotal += part.apys.GetIslandCount(); }
+                if (part.apys.GetLargeCrossSectionCount() > 0) { crossSectionParts++; crossSectionTotal += part.apys.GetLargeCrossSectionCount(); }
+                if (!part.apys.IsExcluded) { includedParts++; }
+                // A part counts as supported only when it has an entry and that list is not empty.
+                if (generator.SupportPartsByPart.ContainsKey(part.Id) && generator.SupportPartsByPart[part.Id].Count > 0) { supportedParts++; }
+                // Parts with no bridge entry are left unchanged.
+                if (generator.HasBridgeByPart.ContainsKey(part.Id))
+                {
+                    if (generator.HasBridgeByPart[part.Id]) { part.aqaz(); }
+                    else
+                    {
+                        // With no bridge, every Bendable child is reset; other child types are
+                        // skipped.
+                        foreach (ChildItem child in part.apyx())
+                        {
+                            if ((object)child is Bendable bendable) { bendable.adtm(); }
+                        }
+                    }
+                }
+            }
+            // Each status shows one icon when its count is above zero and the other when it is
+            // zero.
+            cupsStatus.Image(cupParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            islandsStatus.Image(islandParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            supportsStatus.Image(supportedParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            partsStatus.Image(includedParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            crossSectionsStatus.Image(crossSectionParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            partsLabel.__n49bd77805b73deabe7c1d383(includedParts.ToString() + StringUtils.SelectSuffix(includedParts));
+            // Cups, islands and cross-sections show hit totals, while parts and supports show part
+            // counts with a suffix chosen by the number.
+            cupsLabel.__n49bd77805b73deabe7c1d383(cupTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.kxa());
+            islandsLabel.__n49bd77805b73deabe7c1d383(islandTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lqw());
+            supportsLabel.__n49bd77805b73deabe7c1d383(supportedParts.ToString() + StringUtils.SelectSuffix(supportedParts));
+            crossSectionsLabel.__n49bd77805b73deabe7c1d383(crossSectionTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lsh());
+            base.__n0a1daff4b4c6cd93407b250c(null);
+            // A ChangedMessage is published after the labels are set, so listeners see the final
+            // state.
+            EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+        });
+        return;
+    }
+    private void OnSettingsChanged(ChangedEventArgs e)
+    {
+        // Changes are ignored while a generator is registered, so the panel does not switch state
+        // during a run.
+        if (AppSettings.vkh() != null) { return; }
+        __n78dd573e308160cefd5fb3a9();
+    }
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        if (AppSettings.vkh() != null) { return; }
+        // ampa stays set only while the visibility is being changed and is cleared right after.
+        ampa = true;
+        // The panel is shown only when vkz() is above zero.
+        SetVisibleState(AppSettings.vkz() > 0);
+        ampa = false;
+        return;
+    }
+    protected override void SetVisibleState(bool visible)
+    {
+        base.SetVisibleState(visible);
+        sizesGroup.IsActive(visible);
+        checksGroup.IsActive(visible);
+        return;
+    }
+    public override void Dispose()
+    {
+        base.Dispose();
+        return;
+    }
+}

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Plain holder whose getters return null for items and cells until they are set; the setters store
+/// references as given, without copying or checks.
+/// </summary>
+internal sealed class GridState
+{
+	private byte mode;
+
+	private int row;
+
+	private int column;
+
+	private int depth;
+
+	private List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> items;
+
+	private LongPoint[] cells;
+
+	public byte GetMode()
+	{
+		return mode;
+	}
+
+	public void SetMode(byte value)
+	{
+		mode = value;
+	}
+
+	public int GetRow()
+	{
+		return row;
+	}
+
+	public void SetRow(int value)
+	{
+		row = value;
+	}
+
+	public int GetColumn()
+	{
+		return column;
+	}
+
+	public void SetColumn(int value)
+	{
+		column = value;
+	}
+
+	public int GetDepth()
+	{
+		return depth;
+	}
+
+	public void SetDepth(int value)
+	{
+		depth = value;
+	}
+
+	public List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> GetItems()
+	{
+		return items;
+	}
+
+	public void SetItems(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> value)
+	{
+		items = value;
+	}
+
+	public LongPoint[] GetCells()
+	{
+		return cells;
+	}
+
+	public void SetCells(LongPoint[] value)
+	{
+		cells = value;
+	}
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+
+internal sealed class GroupedItemsPage : PersistentControl
+{
+    private LabelControl titleLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1612(), null);
+    private SelectionTool selectionTool;
+    private INamedColorItem colorItem;
+    private IFrameSettings frameSettings = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    private CheckBoxInput optionCheckBox;
+    private CheckBoxInput keepLandscapeCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849("sKeepLandscapeOrientation", LocalizedStrings.LocalizedText1523(), true, "");
+    private CheckBoxInput arrangeItemsCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849("sArrangeItems", LocalizedStrings.ResourceText262(), true, "");
+    private IOptionItem autoOrienterItem = AppStartup.Controls.__nf445431352f0fd657795d378("sAutoOrienter", "");
+
+    public GroupedItemsPage(IToolItem host) : base(host, AppHost.ltt)
+    {
+        InitializeUI();
+        MessageBus.GetInstance().Subscribe<ChangedMessage>(ShowItemCount, GetInstanceId());
+        RefreshView();
+    }
+
+    protected override void BuildLayout()
+    {
+        BuildFullLayout();
+        frameSettings.SetValues([50f, 50f]);
+        frameSettings.ApplyValues([LocalizedStrings.LocalizedText1622()]);
+        frameSettings.ApplyValues([keepLandscapeCheckBox]);
+        frameSettings.ApplyValues([arrangeItemsCheckBox]);
+        autoOrienterItem.Reset();
+        frameSettings.ApplyValues([LocalizedStrings.LocalizedText2032500489(), autoOrienterItem]);
+        titleLabel.__nb02293a91ce4f031a1c8050a(frameSettings);
+        Owner.AddItems(new IPersistable[] { titleLabel, tableLayout });
+    }
+
+    protected override void OnInitializeLayout()
+    {
+        keepLandscapeCheckBox.__n6f7762d4d2704dc60456b4df(OnKeepLandscapeChanged);
+    }
+
+    protected void ShowItemCount(ChangedMessage message)
+    {
+        int num = AppStartup.GetMainWindow().lza.ghm.jpk();
+
+        // With 12 from jpk, the title reads "12_" followed by the localized text.
+        autoOrienterItem.SetTitle($"{num}_{LocalizedStrings.LocalizedText2762()}");
+    }
+
+    protected override void OnSaveRequested(object sender, EventArgs e)
+    {
+        SelectionHelper.SetModeThree();
+
+        // Triangles are grouped by their owner's id. Each object then gets one copy, one edit and
+        // one undo step, however many of its triangles are selected.
+        foreach (IGrouping<Guid, Triangle6> grouping in AppStartup.GetMainWindow().lza.ghm.jpl().GroupBy((Triangle6 p) => p.GetId()))
+        {
+            if (grouping.Count() == 0)
+            {
+                continue;
+            }
+            // Groups whose id matches no object in stlObjects are skipped.
+            ObjectGroup fsf = SceneState.stlObjects.FirstOrDefault((ObjectGroup p) => p.Id.Equals(grouping.Key));
+            if (fsf == null)
+            {
+                continue;
+            }
+            // A failed selection ends the whole save. Later objects are left as they are, and the
+            // clean-up after the loop does not run.
+            if (!SelectionHelper.TrySelectItem(fsf))
+            {
+                return;
+            }
+            CompositeGroup compositeGroup = new CompositeGroup();
+            // Only the first mesh is edited. First throws if xgx returns none.
+            Mesh meshN = (Mesh)fsf.xgx().First();
+            var list = grouping.Select((Triangle6 p) => p.GetLayer()).ToList();
+            // Triangles are removed from a copy, so fsf's mesh is not changed here. The change
+            // reaches it only through the commands below.
+            Mesh mesh = (Mesh)meshN.Clone();
+            mesh.RemoveTriangles(list);
+            mesh.ylp(0, 100, false);
+
+            if (keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7())
+            {
+                List<Mesh> meshs = mesh.ylt();
+                int num2 = 0;
+                if (arrangeItemsCheckBox.__ndc79fa97a52efe56bfe026c7())
+                {
+                    // Keeps only the part with the most triangles. Of parts with 120, 40 and 8
+                    // triangles, only the 120 one survives, and a tie goes to the earlier part.
+                    Mesh mesh2 = meshs.OrderByDescending((Mesh p) =>
+                    {
+                        return p.GetTriangles().Length;
+                    }).First<Mesh>();
+                    ObjectGroup fStl = new ObjectGroup(fsf.atpq + "_arranged", mesh2);
+                    compositeGroup.AddChild(new ModelRegistrar(fStl));
+                }
+                else
+                {
+                    foreach (Mesh item in meshs)
+                    {
+                        // Suffixes start at 1, giving name_1, name_2 and so on.
+                        num2++;
+                        ObjectGroup fStl2 = new ObjectGroup(fsf.atpq + "_" + num2, item);
+                        compositeGroup.AddChild(new ModelRegistrar(fStl2));
+                    }
+                }
+                // The command on fsf shares the composite with the new parts, so one undo step
+                // covers both.
+                compositeGroup.AddChild(new StlListCommand(fsf));
+            } else
+            {
+                compositeGroup.AddChild(new ObjectEditCommand(fsf, mesh));
+            }
+            // The whole composite is one history entry for this object.
+            SceneState.undoHistory.mdn(compositeGroup, false);
+        }
+        AppStartup.GetMainWindow().lza.gmf();
+        autoOrienterItem.SetTitle("");
+        SelectionHelper.SetModeOne();
+
+        MessageBus.GetInstance().Publish<OptionFlags>(new(true, false, false, true, false, true));
+    }
+
+    protected override void RefreshView()
+    {
+        // Control state is changed through InvokeOnUiThread. This also runs from the constructor.
+        SelectionHelper.InvokeOnUiThread(UpdateArrangeEnabled);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        AppStartup.GetMainWindow().lza.gmf();
+        AppStartup.GetMainWindow().mau(null);
+        AppStartup.GetMainWindow().lza.gji(CursorShape.Default);
+        MessageBus.GetInstance().Publish<OptionFlags>(new());
+    }
+
+    protected override void __nde7341ae0c3713d7dcde9b00(bool active)
+    {
+        base.__nde7341ae0c3713d7dcde9b00(active);
+        titleLabel.SetActive(active);
+    }
+
+    private void OnKeepLandscapeChanged(object sender, EventArgs e)
+    {
+        RefreshView();
+    }
+
+    private void UpdateArrangeEnabled()
+    {
+        isCollapsed = true;
+        // arrangeItemsCheckBox only matters when keepLandscapeCheckBox is checked, so it is active
+        // only then.
+        arrangeItemsCheckBox.SetActive(keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7());
+        isCollapsed = false;
+    }
+}

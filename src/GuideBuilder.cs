@@ -1,0 +1,28 @@
+using SkiaSharp;
+
+internal sealed class GuideBuilder : CanvasBase
+{
+
+    /// <summary>
+    /// Draws the guide icon as two gray arcs and two triangles in unit coordinates.
+    /// </summary>
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SkiaSharp.SKColor color = SkiaSharp.SKColors.Gray;
+
+        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 75.0f, 105.0f, 2.0f);
+        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 255.0f, 105.0f, 2.0f);
+
+        akfe(new[] {
+        new SkiaSharp.SKPoint(0.0f, 0.5f),
+        new SkiaSharp.SKPoint(0.4f, 0.5f),
+        new SkiaSharp.SKPoint(0.2f, 0.2f),
+    }, color, false, ResourceStrings.GetString(1582508818), 1f);
+
+        akfe(new[] {
+        new SkiaSharp.SKPoint(0.6f, 0.5f),
+        new SkiaSharp.SKPoint(1.0f, 0.5f),
+        new SkiaSharp.SKPoint(0.8f, 0.8f),
+    }, color, false, ResourceStrings.GetString(1582508818), 1f);
+    }
+}

@@ -1,0 +1,863 @@
+using FCore.fobject;
+using FCore.objects;
+using FCore.utils;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class GumballTool : IDisposable {
+    private uint xArrowId;
+    public GumballFlags HandleVisibility;
+    public bool XArrowActive;
+    public bool YArrowActive;
+    public bool ZArrowActive;
+    public bool XRingActive;
+    public bool YRingActive;
+    public bool ZRingActive;
+    public bool ScreenRingActive;
+    public bool YZPlaneActive;
+    public bool XZPlaneActive;
+    public bool XYPlaneActive;
+    public bool ViewPlaneActive;
+    public bool IsEngaged;
+    public RenderContext TargetNode;
+    public float HandleLength = 40f; // Size of gumball relative to camera distance
+    private float ringSizeFactor = 10f;
+    public float LineWidth = 3f;
+    private float ringSegmentFactor = 20f;
+    private float selectedLineWidth = 6f;
+    private float planeSize = 0.4f;
+    private uint yArrowId = 1u;
+    private uint zArrowId = 2u;
+    private uint xRingId = 3u;
+    private uint yRingId = 4u;
+    private uint zRingId = 5u;
+    private uint yzPlaneId = 6u;
+    private uint xzPlaneId = 7u;
+    private uint xyPlaneId = 8u;
+    private uint screenRingId = 9u;
+    private uint viewPlaneId = 10u;
+    private Vector3 pivot;
+    private Vector3 rotationCenter;
+    private Vector3 referencePoint;
+    private Vector3 snapRemainder = Vector3.Zero2;
+    private EulerRotation angleSnapRemainder = EulerRotation.ugz;
+    private EulerRotation totalRotation = EulerRotation.ugz;
+    
+    private Vector3 ringDirection = Vector3.Zero2;
+    
+    private int placedCount = 0;
+    private bool dragLimitsActive;
+    public Matrix4 Rotation = Matrix4.None2;
+    private Vector3 dragMin = Vector3.Zero2;
+    private Vector3 dragMax = Vector3.Zero2;
+
+    private GlTexture labelTexture = new(ResourceStrings.GetString(1582396879));
+    private SKColor dragColor = SKColors.Black;
+    private List<EditableObject> snapObjects = [];
+    private WireMesh xyPlaneMesh = new(ResourceStrings.GetString(1582396923));
+    private WireMesh yzPlaneMesh = new(ResourceStrings.GetString(1582396906));
+    private WireMesh xzPlaneMesh = new(ResourceStrings.GetString(1582396821));
+    public float GizmoScale = 1f;
+    private float[] ringFade = [ 1f, 0.75f, 0.5f, 0.25f ]; // Fade for onlyShowCircle
+    private float planeThreshold = 0.4f;
+    
+    public GumballTool() {
+    }
+
+    public Vector3 GetPivot() => pivot;
+
+    public void SetPivot(Vector3 a) => pivot = a;
+
+    public Vector3 GetRotationCenter() => rotationCenter;
+
+    public void SetRotationCenter(Vector3 a) => rotationCenter = a;
+
+    public Vector3 GetReferencePoint() => referencePoint;
+
+    public void SetReferencePoint(Vector3 a) => referencePoint = a;
+    
+    public void Dispose() {
+        labelTexture?.Suspend();
+        xyPlaneMesh?.Suspend();
+        yzPlaneMesh?.Suspend();
+        xzPlaneMesh?.Suspend();
+    }
+
+    public void ApplyTranslation(Vector3 offset) {
+        Vector3 current;
+        
+        // The offset is zeroed on each axis before the check, so when snapping is on, an axis that
+        // has not yet built up a whole step does not move at all.
+        if (AppSettings.vln().GridSnap || AppSettings.vnf()) {
+            snapRemainder += offset;
+            offset.dje_zTB2J43P4_ejd = 0f;
+            // Snapping keeps the unused part of the drag in snapRemainder and passes on only whole
+            // grid steps. With a distance of 1 and moves of 0.4, 0.4 and 0.4, the first two steps
+            // move nothing and the third moves 1, leaving 0.2 behind. Math.Floor makes a small
+            // negative move snap a whole step down at once, so -0.1 becomes -1 with 0.9 left over.
+            int num3 = (int)Math.Floor(snapRemainder.dje_zTB2J43P4_ejd / AppSettings.vln().GridSnapDistance);
+            if (num3 != 0) {
+                snapRemainder.dje_zTB2J43P4_ejd -= num3 * AppSettings.vln().GridSnapDistance;
+                offset.dje_zTB2J43P4_ejd = num3 * AppSettings.vln().GridSnapDistance;
+            }
+            offset.dje_z2TBKPFUF_ejd = 0f;
+            int num4 = (int)Math.Floor(snapRemainder.dje_z2TBKPFUF_ejd / AppSettings.vln().GridSnapDistance);
+            if (num4 != 0) {
+                snapRemainder.dje_z2TBKPFUF_ejd -= num4 * AppSettings.vln().GridSnapDistance;
+                offset.dje_z2TBKPFUF_ejd = num4 * AppSettings.vln().GridSnapDistance;
+            }
+            offset.Height = 0f;
+            int num5 = (int)Math.Floor(snapRemainder.Height / AppSettings.vln().GridSnapDistance);
+            if (num5 != 0) {
+                snapRemainder.Height -= num5 * AppSettings.vln().GridSnapDistance;
+                offset.Height = num5 * AppSettings.vln().GridSnapDistance;
+            }
+        }
+        // In this mode the move is only published on the event bus and no object is touched here.
+        // Rotation is still updated further down, so the handle and the value labels follow the
+        // drag either way.
+        if (AppSettings.vmf()) {
+            VectorHolder value = new(offset);
+            EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+        } else {
+            // The offset is clamped against limits taken as the room left between the selection's
+            // box and the platform's box when the drag began. Rotation.abae() gives the movement
+            // so far, so the sum is compared with those limits and not with world positions. Only
+            // the top of the third axis is limited and nothing holds it from below.
+            if (AppSettings.vln().LimitDragToBuildPlatform && dragLimitsActive) {
+                current = Rotation.abae();
+                if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd > dragMax.dje_zTB2J43P4_ejd) {
+                    offset.dje_zTB2J43P4_ejd = dragMax.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
+                }
+                if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd < dragMin.dje_zTB2J43P4_ejd) {
+                    offset.dje_zTB2J43P4_ejd = dragMin.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
+                }
+                if (current.dje_z2TBKPFUF_ejd + offset.dje_z2TBKPFUF_ejd > dragMax.dje_z2TBKPFUF_ejd) {
+                    offset.dje_z2TBKPFUF_ejd = dragMax.dje_z2TBKPFUF_ejd - current.dje_z2TBKPFUF_ejd;
+                }
+                if (current.dje_z2TBKPFUF_ejd + offset.dje_z2TBKPFUF_ejd < dragMin.dje_z2TBKPFUF_ejd) {
+                    offset.dje_z2TBKPFUF_ejd = dragMin.dje_z2TBKPFUF_ejd - current.dje_z2TBKPFUF_ejd;
+                }
+                if (current.Height + offset.Height > dragMax.Height) {
+                    offset.Height = dragMax.Height - current.Height;
+                }
+            }
+            // A drag that grabbed a model directly moves only that model. Otherwise every selected
+            // top-level node moves. For a node that is not itself selected, its selected children
+            // move one by one, and then any selected linked copies move as well.
+            if (TargetNode != null) {
+                TargetNode.__nd231c1e674d7a8d4d6a97607(offset);
+            } else {
+                foreach (RenderContext node in AppSettings.vfo) {
+                    if (node.qwu()) {
+                        node.__nd231c1e674d7a8d4d6a97607(offset);
+                    } else {
+                        IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.qwu());
+                        foreach (ChildItem child in selectedChildren) {
+                            child.__nd231c1e674d7a8d4d6a97607(offset);
+                        }
+                    }
+                }
+                IEnumerable<FLinkedCopy> selectedLinks = from it01 in AppSettings.vfp
+                                                          where it01.qwu()
+                                                          select it01;
+                foreach (FLinkedCopy link in selectedLinks) {
+                    link.__nd231c1e674d7a8d4d6a97607(offset);
+                }
+            }
+        }
+        // Rotation keeps collecting every applied step for the whole drag. EndDrag hands this
+        // total to the models, and the labels read their numbers from it.
+        Rotation *= Matrix4.abao(offset);
+    }
+    
+    /// <summary>
+    /// Applies one rotation step in degrees about the pivot. Angle snapping works like grid
+    /// snapping but with GridSnapAngle, and it keeps its own remainder for each axis.
+    /// </summary>
+    public void ApplyRotation(EulerRotation a) {
+        if (AppSettings.vln().GridSnap || AppSettings.vnf()) {
+            angleSnapRemainder += a;
+            float num = AppSettings.vln().GridSnapAngle;
+            a.ugw = 0f;
+            int num3 = (int)Math.Floor(angleSnapRemainder.ugw / num);
+            if (num3 != 0) {
+                angleSnapRemainder.ugw -= num3 * num;
+                a.ugw = num3 * num;
+            }
+            a.ugx = 0f;
+            int num4 = (int)Math.Floor(angleSnapRemainder.ugx / num);
+            if (num4 != 0) {
+                angleSnapRemainder.ugx -= num4 * num;
+                a.ugx = num4 * num;
+            }
+            a.ugy = 0f;
+            int num5 = (int)Math.Floor(angleSnapRemainder.ugy / num);
+            if (num5 != 0) {
+                angleSnapRemainder.ugy -= num5 * num;
+                a.ugy = num5 * num;
+            }
+        }
+        // If snapping left nothing to apply, the step is skipped entirely, so neither the models
+        // nor totalRotation change.
+        if (!a.uha()) {
+            if (AppSettings.vmf()) {
+                EventBus.rst().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.ugw, a.ugx, a.ugy, GetPivot()));
+            } else {
+                foreach (RenderContext obj in AppSettings.vfo) {
+                    if (obj.qwu()) {
+                        obj.__na614ba209cdea206692f8977(a.ugw, a.ugx, a.ugy, GetPivot());
+                    } else {
+                        IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.qwu());
+                        foreach (ChildItem child in selectedChildren) {
+                            child.__na614ba209cdea206692f8977(a.ugw, a.ugx, a.ugy, GetPivot());
+                        }
+                    }
+                }
+            }
+            // totalRotation only feeds the angle labels. A single step above 350 or below -350
+            // degrees is taken as a wrap-around through the atan2 seam, so 360 is taken off or
+            // added back to keep the shown angle continuous. For example, a step of 355 counts as
+            // -5.
+            totalRotation += a;
+            if (a.ugw > 350f) {
+                totalRotation += new EulerRotation(-360f, 0f, 0f);
+            }
+            if (a.ugw < -350f) {
+                totalRotation += new EulerRotation(360f, 0f, 0f);
+            }
+            if (a.ugx > 350f) {
+                totalRotation += new EulerRotation(0f, -360f, 0f);
+            }
+            if (a.ugx < -350f) {
+                totalRotation += new EulerRotation(0f, 360f, 0f);
+            }
+            if (a.ugy > 350f) {
+                totalRotation += new EulerRotation(0f, 0f, -360f);
+            }
+            if (a.ugy < -350f) {
+                totalRotation += new EulerRotation(0f, 0f, 360f);
+            }
+            Rotation *= MatrixFactory.jru(a.ugw, a.ugx, a.ugy, GetPivot());
+        }
+    }
+    
+    /// <summary>
+    /// Scaling is always uniform. A selected node scales about the point its own
+    /// __nafba07bd32e277b56eec890f() returns, while selected children scale about the shared pivot.
+    /// Linked copies and TargetNode play no part here.
+    /// </summary>
+    public void ApplyScale(float factor) {
+    	foreach (RenderContext node in AppSettings.vfo) {
+            if (node.qwu()) {
+                node.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, node.__nafba07bd32e277b56eec890f());
+    		    continue;
+            }
+            IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.qwu());
+            foreach (ChildItem child in selectedChildren) {
+                child.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, GetPivot());
+            }
+    	}
+    }
+    
+    /// <summary>
+    /// Recomputes the pivot and which handles are shown from the current selection, and returns the
+    /// pivot. Each selected item narrows HandleVisibility through IntersectWith, so a handle stays
+    /// visible only when every selected item allows it.
+    /// </summary>
+    public Vector3 CommitSelection() {
+        List<EditableObject> list = [];
+        SetPivot(default);
+        List<BoundingBox> list2 = [];
+        // Rotation is reset here, so a new selection starts with no carried-over transform.
+        list.Clear();
+        HandleVisibility.SetAll(true);
+        Rotation = Matrix4.None2;
+        foreach (RenderContext obj in AppSettings.vfo) {
+            if (obj.qwu()) {
+                list.Add(obj);
+                SetPivot(GetPivot() + obj.apyz().Center());
+                if (obj.apzb() != null) {
+                    list2.Add(obj.apzb());
+                }
+                if (obj.qwm().Count > 0) {
+                    HandleVisibility.IntersectWith(obj.qwm().First().snd);
+                }
+            }
+            // Children are visited even when their parent is selected, so a selected child of a
+            // selected node is counted twice in list and in the pivot sum.
+            IEnumerable<ChildItem> children = obj.apyx();
+            foreach (ChildItem child in children) {
+                if (child.qwu()) {
+                    list.Add(child);
+                    SetPivot(GetPivot() + child.__nafba07bd32e277b56eec890f());
+                    IEnumerable<Mesh> meshes = child.qwm().Where(it1 => it1.spm());
+                    foreach (Mesh mesh in meshes) {
+                        HandleVisibility.IntersectWith(mesh.snd);
+                    }
+                }
+            }
+        }
+        IEnumerable<FLinkedCopy> selectedLinks = AppSettings.vfp.Where(it1 => it1.qwu());
+        BoundingBox box;
+        foreach (FLinkedCopy fLinkedCopy in selectedLinks) {
+            box = fLinkedCopy.aont(true);
+            if (box != null) {
+                list2.Add(box);
+            }
+            list.Add(fLinkedCopy);
+            SetPivot(GetPivot() + fLinkedCopy.__nafba07bd32e277b56eec890f());
+            HandleVisibility.IntersectWith(fLinkedCopy.aona);
+        }
+        // In this mode the raw sum of points is returned without dividing by the count, and
+        // placedCount is left as it was.
+        if (AppSettings.vmf()) {
+            EventBus.rst().__nc98f44f092d2321d17a2adb1(new ManipulationEnded());
+            return GetPivot();
+        }
+        // When every selected item gave a bounding box, the pivot is the centre of their combined
+        // box. Otherwise it is the plain average of the summed points, and an item without a box
+        // still adds its point. For example, points at 0 and 10 on one axis give a pivot of 5.
+        if (list.Count > 0) {
+            placedCount = list.Count;
+            if (list2.Count == list.Count) {
+                box = new BoundingBox(list2);
+                SetPivot(box.Center());
+            } else {
+                SetPivot(new Vector3( GetPivot().dje_zTB2J43P4_ejd / (float)list.Count, GetPivot().dje_z2TBKPFUF_ejd / (float)list.Count, GetPivot().Height / (float)list.Count));
+            }
+            return GetPivot();
+        }
+        // An empty selection returns the origin and resets placedCount. The pivot stays at its
+        // reset default.
+        placedCount = 0;
+        return new Vector3(0f, 0f, 0f);
+    }
+    
+    /// <summary>
+    /// IDs 0 to 10 are the gumball's own handles, and only these set IsEngaged. Any other ID still
+    /// recomputes the drag limits but sets no flag.
+    /// </summary>
+    public void BeginHandleDrag(uint handleId, Ray ray) {
+        ComputeDragLimits();
+        if (handleId < 11u) {
+            IsEngaged = true;
+        }
+        if (handleId == xArrowId) {
+            XArrowActive = true;
+            dragColor = AppSettings.vln().XGumballColor;
+        }
+        if (handleId == yArrowId) {
+            YArrowActive = true;
+            dragColor = AppSettings.vln().YGumballColor;
+        }
+        if (handleId == zArrowId) {
+            ZArrowActive = true;
+            dragColor = AppSettings.vln().ZGumballColor;
+        }
+        if (handleId == xRingId) {
+            XRingActive = true;
+            dragColor = AppSettings.vln().XGumballColor;
+            // For a ring, the first point hit on the ring's plane is stored as a unit direction
+            // from the pivot. DrawGumball uses it to draw the line from the pivot while the ring
+            // is turned.
+            ringDirection = (GeometryMath.IntersectLines(ray, new(1f, 0f, 0f), GetPivot()) - GetPivot()).arui();
+            dragColor = AppSettings.vln().XGumballColor;
+        }
+        if (handleId == yRingId) {
+            YRingActive = true;
+            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 1f, 0f), GetPivot()) - GetPivot()).arui();
+            dragColor = AppSettings.vln().YGumballColor;
+        }
+        if (handleId == zRingId) {
+            ZRingActive = true;
+            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 0f, 1f), GetPivot()) - GetPivot()).arui();
+            dragColor = AppSettings.vln().ZGumballColor;
+        }
+        if (handleId == screenRingId) {
+            ScreenRingActive = true;
+            dragColor = SKColors.Black;
+        }
+        if (handleId == yzPlaneId) {
+            YZPlaneActive = true;
+            dragColor = SKColors.Black;
+        }
+        if (handleId == xzPlaneId) {
+            XZPlaneActive = true;
+            dragColor = SKColors.Black;
+        }
+        if (handleId == xyPlaneId) {
+            XYPlaneActive = true;
+            dragColor = SKColors.Black;
+        }
+        if (handleId == viewPlaneId) {
+            ViewPlaneActive = true;
+            dragColor = SKColors.Black;
+        }
+    }
+    
+    /// <summary>
+    /// Begins a drag that moves one model directly. The pivot becomes the grabbed point p, so the
+    /// moves in UpdateFromDrag are measured on the plane through p.
+    /// </summary>
+    public void BeginTargetDrag(RenderContext obj, Vector3 p) {
+        ComputeDragLimits();
+        IsEngaged = true;
+        TargetNode = obj;
+        SetPivot(p);
+    }
+
+    /// <summary>
+    /// Turns the mouse moving from the previous ray to the current ray into one step. Arrows and
+    /// planes translate, the three axis rings rotate, and the screen ring scales. An edit-state
+    /// event is always published afterwards, even when nothing changed.
+    /// </summary>
+    public void UpdateFromDrag(Ray previous, Ray current) {
+        Vector3 move;
+        Vector3 start, end;
+        Vector2 startAngle, endAngle;
+        float startDistance, endDistance;
+        float factor;
+        EulerRotation rotation;
+        if (XArrowActive || YArrowActive || ZArrowActive || XYPlaneActive || XZPlaneActive || YZPlaneActive || ViewPlaneActive || TargetNode != null) {
+            move = Vector3.Zero2;
+            if (XArrowActive) {
+                // For an arrow, each ray is cut against a plane through the pivot whose normal is
+                // the view vector vhh with that arrow's axis set to zero, so the plane contains
+                // the axis and faces the camera as much as it can. Only the axis component of the
+                // difference is kept.
+                start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.vhh.dje_z2TBKPFUF_ejd, -AppSettings.vhh.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(0f, -AppSettings.vhh.dje_z2TBKPFUF_ejd, -AppSettings.vhh.Height), GetPivot());
+                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
+            } else if (YArrowActive) {
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, 0f, -AppSettings.vhh.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, 0f, -AppSettings.vhh.Height), GetPivot());
+                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+            } else if (ZArrowActive) {
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, -AppSettings.vhh.dje_z2TBKPFUF_ejd, 0f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, -AppSettings.vhh.dje_z2TBKPFUF_ejd, 0f), GetPivot());
+                move.Height = (end - start).Height;
+            } else if (YZPlaneActive || TargetNode != null) {
+                start = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(0f, 0f, 1f), GetPivot());
+                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
+                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+            } else if (XZPlaneActive) {
+                start = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
+                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
+                move.Height = (end - start).Height;
+            } else if (XYPlaneActive) {
+                start = GeometryMath.IntersectLines(previous, new(1f, 0f, 0f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(1f, 0f, 0f), GetPivot());
+                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+                move.Height = (end - start).Height;
+            } else if (ViewPlaneActive) {
+                // The view plane moves freely along the plane through the pivot that faces along
+                // vhh. It uses the distance along each ray to that plane.
+                AxiralleToor projector = new(AppSettings.vhh, GetPivot());
+                startDistance = projector.ugb(previous);
+                start = previous.abbk(startDistance);
+                endDistance = projector.ugb(current);
+                move = current.abbk(endDistance);
+                move -= start;
+            }
+            ApplyTranslation(move);
+        } else if (XRingActive || YRingActive || ZRingActive) {
+            rotation = default;
+            if (XRingActive) {
+                move = GeometryMath.IntersectLines(previous, new(1f, 0f, 0f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                startAngle = move.arvo();
+                move = GeometryMath.IntersectLines(current, new(1f, 0f, 0f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                endAngle = move.arvo();
+                // The hit point is projected to 2D, and the change in its atan2 angle is turned
+                // into degrees. 57.295776 is 180/pi, so a 0.1 rad sweep gives about 5.73 degrees.
+                // The sign differs between the rings, which matches the drawing axes that use -X
+                // and -Y.
+                rotation.ugw = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+            } else if (YRingActive) {
+                move = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                startAngle = move.arvk();
+                move = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                endAngle = move.arvk();
+                rotation.ugx = 57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+            } else {
+                move = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                startAngle = move.arvi();
+                move = GeometryMath.IntersectLines(current, new(0f, 0f, 1f), GetPivot());
+                move -= GetPivot();
+                move = move.arui();
+                endAngle = move.arvi();
+                rotation.ugy = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+            }
+            ApplyRotation(rotation);
+        } else if (ScreenRingActive) {
+            start = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
+            end = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
+            // The scale factor is the ratio of the distances of the two hits from the origin, and
+            // not from the pivot, on the plane through the pivot. It is then pushed a further 2%
+            // in the direction it already leans, so 1.01 becomes 1.0302. When the hits are the
+            // same distance, the factor is 0.98 and the model shrinks.
+            factor = end.arue() / start.arue();
+            if (factor > 1f) {
+                factor *= 1.02f;
+            } else {
+                factor *= 0.98f;
+            }
+            // This guards against a zero or negative factor, which the ratio can produce when a
+            // hit lands at the origin.
+            if (factor > 1E-05) {
+                ApplyScale(factor);
+            }
+        }
+        EditStateEvent value = new();
+        EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+    }
+
+    /// <summary>
+    /// Finishes a drag and gives the collected Rotation to the models. A node with only some
+    /// children selected receives it with the second argument set to true.
+    /// </summary>
+    public void EndDrag(Ray ray) {
+        IsEngaged = false;
+        XArrowActive = false;
+        YArrowActive = false;
+        ZArrowActive = false;
+        XRingActive = false;
+        YRingActive = false;
+        ZRingActive = false;
+        ScreenRingActive = false;
+        YZPlaneActive = false;
+        XZPlaneActive = false;
+        XYPlaneActive = false;
+        ViewPlaneActive = false;
+        snapRemainder = Vector3.Zero2;
+        angleSnapRemainder = EulerRotation.ugz;
+        totalRotation = EulerRotation.ugz;
+        // Rotation is copied before the loops so the pixel-snap check can see whether anything
+        // moved at all.
+        Matrix4 total = Rotation;
+        if (!AppSettings.vmf()) {
+            AppSettings.vlv(false);
+            foreach (RenderContext obj in AppSettings.vfo) {
+                if (obj.qwu()) {
+                    obj.__n8d72accd4a86098a7b465d93(Rotation, false);
+                } else {
+                    IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.qwu());
+                    if (selectedChildren.Count() > 0) {
+                        obj.__n8d72accd4a86098a7b465d93(Rotation, true);
+                    }
+                }
+            }
+            // Pixel snapping runs only when the drag really transformed something. vfz is set only
+            // for the duration of those agl.qof calls, and vlv(true) is restored only on this
+            // path.
+            if (AppSettings.vln().PixelSnap && !total.Equals(Matrix4.None2)) {
+                AppSettings.vfz = true;
+                if (TargetNode != null) {
+                    agl.qof(TargetNode, false);
+                } else {
+                    IEnumerable<RenderContext> selectedNodes = AppSettings.vfo.Where(it1 => it1.qwu());
+                    foreach (RenderContext node in selectedNodes) {
+                        agl.qof(node, false);
+                    }
+                    IEnumerable<FLinkedCopy> selectedLinks = AppSettings.vfp.Where(it1 => it1.qwu());
+                    foreach (FLinkedCopy link in selectedLinks) {
+                        agl.qof(link, false);
+                    }
+                }
+                AppSettings.vfz = false;
+                AppSettings.vlv(true);
+            }
+            AppSettings.vod();
+        }
+        EditStartEvent value = new();
+        EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+        // The per-drag state is cleared only after the event is published, so anything handling
+        // EditStartEvent still sees TargetNode and the limits.
+        TargetNode = null;
+        Rotation = Matrix4.None2;
+        dragMax = Vector3.Zero2;
+        dragMin = Vector3.Zero2;
+        dragLimitsActive = false;
+        snapObjects.Clear();
+    }
+    public void ResetDragState() {
+        if (!AppSettings.vmf()) {
+            placedCount = 0;
+            HandleVisibility.SetAll(false);
+        }
+        EventBus.rst().__nc98f44f092d2321d17a2adb1(new GumballReset());
+    }
+    public int GetPlacedCount() => placedCount;
+    public void SetPlacedCount(int a) => placedCount = a;
+    
+    /// <summary>
+    /// Limits are worked out once per drag. dragMax is the room left between the combined box of
+    /// the selection and the platform box, clamped at zero or more. dragMin is clamped at zero or
+    /// less. A platform max of 200 with a selection max of 150 allows +50.
+    /// </summary>
+    private void ComputeDragLimits() {
+
+        dragMax = Vector3.Zero2;
+        dragMin = Vector3.Zero2;
+        dragLimitsActive = false;
+        
+        // With the option off, or with both vkw() and vkx() at zero, the limits stay off and the
+        // drag is not clamped.
+        if (!AppSettings.vln().LimitDragToBuildPlatform || AppSettings.vkw() == 0 && AppSettings.vkx() == 0) {
+            return;
+        }
+        BoundingBox platform = AppSettings.vof().apkr();
+        List<BoundingBox> list = [];
+        IEnumerable<FLinkedCopy> links = AppSettings.vkq();
+        foreach (FLinkedCopy fLinkedCopy in links) {
+            list.Add(fLinkedCopy.aont(true));
+        }
+        IEnumerable<RenderContext> nodes = AppSettings.vkp();
+        foreach (RenderContext node in nodes) {
+            list.Add(node.apzb());
+        }
+        if (list.Count == 0) {
+            return;
+        }
+        BoundingBox box = list[0].Clone();
+        for (int num = 1; num < list.Count; num++) {
+            box.Encapsulate(list[num]);
+        }
+        dragMax = Vector3.aruq(platform.GetMax() - box.GetMax(), Vector3.Zero2);
+        dragMin = Vector3.arup(platform.GetMin() - box.GetMin(), Vector3.Zero2);
+        dragLimitsActive = true;
+    }
+
+    private void DrawArrow(SKColor color, uint handleId, Vector3 tip) {
+        if (AppSettings.vgc) {
+            WireMesh.DrawLineIndexed(GetPivot(), tip, handleId);
+            // The arrow head is 0.41666666 times HandleLength, which is 5/12, for example about
+            // 16.7 when HandleLength is 40. Indexed drawing writes handleId in place of a colour
+            // so that a pick can tell which handle is under the cursor.
+            GizmoRenderer.vyd(tip, tip + (tip - GetPivot()).arui() * 0.41666666f * HandleLength, handleId, 0.5f);
+        } else {
+            WireMesh.DrawLine(GetPivot(), tip, BitmapHelpers.ToNormalizedColor(color), LineWidth);
+            GizmoRenderer.vyc(tip, tip + (tip - GetPivot()).arui() * 0.41666666f * HandleLength, BitmapHelpers.ToNormalizedColor(color), 0.5f);
+        }
+    }
+    
+    private void DrawRing(Vector3 axis, SKColor color, uint handleId, bool indexed, bool active, float radius) {
+        if (indexed) {
+            WireMesh.DrawMarkerIndexed(GetPivot(), axis, radius, handleId, LineWidth);
+        } else {
+            WireMesh.DrawMarker(GetPivot(), axis, radius, BitmapHelpers.ToNormalizedColor(color), (!active) ? LineWidth : selectedLineWidth);
+        }
+        // Only the active ring adds the faded inner points at 100%, 75%, 50% and 25% of the
+        // radius.
+        if (active) {
+            for (int i = 0; i < ringFade.Length; i++) {
+                WireMesh.DrawPoint(GetPivot(), axis, ringFade[i] * radius, BitmapHelpers.ToNormalizedColor(color), 1f);
+            }
+        }
+    }
+    
+    /// <summary>
+    /// The label is drawn into a bitmap sized by the display scale and loaded into the shared
+    /// texture. The bitmap is disposed in the finally block even when loading fails. The screen
+    /// position is rounded to whole pixels so the text stays sharp.
+    /// </summary>
+    private void DrawLabel(string text, Vector3 position) {
+        float num = AppHost.ajpy().pdd.aaec();
+        int num2 = (int)(100f * num);
+        int num3 = (int)(20f * num);
+        ThemeConfig.GetContrastTextColor();
+        SKBitmap skBitmap = BitmapHelpers.CreateBitmap(num2, num3);
+        try {
+            using (SKCanvas sKCanvas = new(skBitmap)) {
+                SKFont sKFont = ThemeConfig.ResolveFont(text);
+                sKFont.Size *= num;
+                BitmapHelpers.DrawCenteredLabel(sKCanvas, text, num2 / 2, num3 / 2, 6f, sKFont, ThemeConfig.GetContrastTextColor(), ThemeConfig.GetFocusColor());
+                sKFont.Size /= num;
+            }
+            labelTexture.LoadBitmap(skBitmap);
+        } finally {
+            skBitmap?.Dispose();
+        }
+        Vector2 screen = AppHost.ajpy().pdd.aagl(position);
+        AppHost.ajpy().pdd.aaez();
+        labelTexture.Apply(true);
+        screen.dje_zTB2J43P4_ejd = (float)Math.Round(screen.dje_zTB2J43P4_ejd, 0);
+        screen.dje_z2TBKPFUF_ejd = (float)Math.Round(screen.dje_z2TBKPFUF_ejd, 0);
+        AppHost.ajpy().pdd.aabx.acyu(num2, num3, screen.dje_zTB2J43P4_ejd, screen.dje_z2TBKPFUF_ejd, 0.9f);
+        labelTexture.Unbind();
+        AppHost.ajpy().pdd.aafb();
+    }
+    
+    /// <summary>
+    /// No handles are drawn while a model is dragged directly. HandleLength follows the camera: the
+    /// pivot's distance divided by 20 in perspective, the camera span divided by 36 in isometric,
+    /// and vhi times 75 otherwise. This keeps the handle about the same size on screen.
+    /// </summary>
+    public void DrawGumball(bool reduceGmb) {
+        if (TargetNode != null) {
+            return;
+        }
+        AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
+        bool fullView = AppSettings.vgl == ShadingMode.Perspective || AppSettings.vgl == ShadingMode.Isometric;
+        if (AppSettings.vgl == ShadingMode.Perspective) {
+            HandleLength = (GetPivot() - AppSettings.vhd).arue() / 20f;
+        } else if (AppSettings.vgl == ShadingMode.Isometric) {
+            HandleLength = (AppSettings.vhf - AppSettings.vhd).arue() / 36f;
+        } else {
+            HandleLength = AppSettings.vhi * 75f;
+        }
+        float num = 0.41666666f * HandleLength;
+        float num2 = HandleLength + num;
+        planeSize = 0.2f * HandleLength;
+        // The ring's direction line is drawn twice, before and after vly changes the model matrix.
+        // The thin line stays at the start of the drag and the thick line moves with the rotation.
+        if ((ZRingActive || YRingActive || XRingActive) && !reduceGmb) {
+            WireMesh.DrawLine(GetPivot(), GetPivot() + ringDirection * num2, BitmapHelpers.ToNormalizedColor(dragColor), 1f);
+        }
+        if (XArrowActive || YArrowActive || ZArrowActive || YZPlaneActive || XZPlaneActive || XYPlaneActive) {
+            WireMesh.DrawLine(GetPivot(), Vector3.Rotate(GetPivot(), Rotation), BitmapHelpers.ToNormalizedColor(dragColor), 1f);
+        }
+        AppSettings.vly(Rotation * AppSettings.vlx());
+        if ((ZRingActive || YRingActive || XRingActive) && !reduceGmb) {
+            WireMesh.DrawLine(GetPivot(), GetPivot() + ringDirection * num2, BitmapHelpers.ToNormalizedColor(dragColor), 3f);
+        }
+        if (HandleVisibility.SnapAngle) {
+            if (fullView || AppSettings.vgl == ShadingMode.Top) {
+                DrawRing(Vector3.dje_zB2SFQDCZ_ejd, AppSettings.vln().ZGumballColor, zRingId, reduceGmb, ZRingActive, -num2);
+            }
+        }
+        if (HandleVisibility.Snap) {
+            if (fullView || AppSettings.vgl == ShadingMode.Right || AppSettings.vgl == ShadingMode.Left) {
+                DrawRing(-Vector3.dje_zP7B3ZUCS_ejd, AppSettings.vln().XGumballColor, xRingId, reduceGmb, XRingActive, -num2);
+            }
+        }
+        if (HandleVisibility.SnapGrid) {
+            if (fullView || AppSettings.vgl == ShadingMode.Front) {
+                DrawRing(-Vector3.dje_zRVQQR6E7_ejd, AppSettings.vln().YGumballColor, yRingId, reduceGmb, YRingActive, -num2);
+            }
+        }
+        // A plane handle is drawn only when the view direction's component along its normal is
+        // above 0.4, so planes seen almost edge-on are hidden and cannot be picked.
+        Vector3 viewDirection = Vector3.aruj(AppSettings.vhd - GetPivot());
+        if (HandleVisibility.IsTranslateEnabled() && Math.Abs(viewDirection.Height) > planeThreshold) {
+            Vector3 xyCorner = GetPivot() + new Vector3(HandleLength, HandleLength, 0f);
+            if (reduceGmb) {
+                // In picking mode the plane at the corner on the first two axes is given
+                // yzPlaneId, and the one on the last two axes is given xyPlaneId. Anyone moving
+                // these IDs has to keep them in step with the plane tests in UpdateFromDrag.
+                PlaneDrawer.acyw(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
+            } else {
+                if (!xyPlaneMesh.akvb()) {
+                    xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().XGumballColor, AppSettings.vln().YGumballColor));
+                }
+                xyPlaneMesh.DrawSegment(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, LineWidth);
+            }
+        }
+        if (HandleVisibility.IsRotateEnabled() && Math.Abs(viewDirection.dje_z2TBKPFUF_ejd) > planeThreshold) {
+            Vector3 xzCorner = GetPivot() + new Vector3(HandleLength, 0f, HandleLength);
+            if (reduceGmb) {
+                PlaneDrawer.acyw(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
+            } else {
+                if (!xzPlaneMesh.akvb()) {
+                    xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().XGumballColor, AppSettings.vln().ZGumballColor));
+                }
+                xzPlaneMesh.DrawSegment(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, LineWidth);
+            }
+        }
+        if (HandleVisibility.IsScaleEnabled() && Math.Abs(viewDirection.dje_zTB2J43P4_ejd) > planeThreshold) {
+            Vector3 yzCorner = GetPivot() + new Vector3(0f, HandleLength, HandleLength);
+            if (reduceGmb) {
+                PlaneDrawer.acyw(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
+            } else {
+                if (!yzPlaneMesh.akvb()) {
+                    yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().ZGumballColor, AppSettings.vln().YGumballColor));
+                }
+                yzPlaneMesh.DrawSegment(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, LineWidth);
+            }
+        }
+        if (HandleVisibility.Visible && AppSettings.vgl != ShadingMode.Right && AppSettings.vgl != ShadingMode.Left) {
+            DrawArrow(AppSettings.vln().XGumballColor, xArrowId, GetPivot() + new Vector3(HandleLength, 0f, 0f));
+        }
+        if (HandleVisibility.Active && AppSettings.vgl != ShadingMode.Front) {
+            DrawArrow(AppSettings.vln().YGumballColor, yArrowId, GetPivot() + new Vector3(0f, HandleLength, 0f));
+        }
+        if (HandleVisibility.Locked && AppSettings.vgl != ShadingMode.Top && AppSettings.vgl != ShadingMode.Bottom) {
+            DrawArrow(AppSettings.vln().ZGumballColor, zArrowId, GetPivot() + new Vector3(0f, 0f, HandleLength));
+        }
+        if (HandleVisibility.Hidden && AppSettings.vgp == default) {
+            DrawArrow(SKColors.Purple, screenRingId, GetPivot() + new Vector3(0.707f * HandleLength, 0f, 0.707f * HandleLength));
+        }
+        if (HandleVisibility.Reversed && fullView) {
+            if (reduceGmb) {
+                PlaneDrawer.acyw(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.vhh, viewPlaneId);
+            } else {
+                AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
+                PlaneDrawer.acyv(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.vhh, BitmapHelpers.ToNormalizedColor(AppSettings.vln().PlaneGumballColor));
+                AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+            }
+        }
+        // From here on, drawing uses the inverse of Rotation, so the labels sit around the pivot
+        // where the drag began.
+        AppSettings.vly(Rotation.aazz() * AppSettings.vlx());
+        if (AppSettings.vln().GumballDisplayValues && !reduceGmb) {
+            Vector3 bx4 = Rotation.abae();
+            if (XRingActive) {
+                DrawLabel(totalRotation.ugw.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
+            }
+            if (YRingActive) {
+                DrawLabel(totalRotation.ugx.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
+            }
+            if (ZRingActive) {
+                DrawLabel(totalRotation.ugy.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(HandleLength * 2f, 0f, 0f));
+            }
+            if (XArrowActive) {
+                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, 0f));
+            }
+            if (YArrowActive) {
+                DrawLabel(bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, 0f));
+            }
+            if (ZArrowActive) {
+                DrawLabel(bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, 0f));
+            }
+            if (YZPlaneActive) {
+                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, HandleLength * 2f, 0f));
+            }
+            if (XYPlaneActive) {
+                DrawLabel(bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, HandleLength * 2f));
+            }
+            if (XZPlaneActive) {
+                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, HandleLength * 2f));
+            }
+        }
+        // Depth testing, switched off when drawing began, is turned back on here for the rest of
+        // the scene.
+        AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.DepthTest);
+    }
+
+    internal bool IsAnyHandleActive() => ZArrowActive || XArrowActive || YArrowActive || YZPlaneActive || XYPlaneActive || XZPlaneActive;
+    
+    private List<ArrowLine> CreatePlaneLines(SKColor a, SKColor b) {
+        return [
+        	new ArrowLine(new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), a, default(string), 1f, false, false),
+        	new ArrowLine(new Vector3(-0.5f, 0f, 0f), new Vector3(0.5f, 0f, 0f), a, default(string), 1f, false, false),
+    		new ArrowLine(new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), a, default(string), 1f, false, false),
+    		new ArrowLine(new Vector3(-0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), b, default(string), 1f, false, false),
+    		new ArrowLine(new Vector3(0f, -0.5f, 0f), new Vector3(0f, 0.5f, 0f), b, default(string), 1f, false, false),
+    		new ArrowLine(new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), b, default(string), 1f, false, false)
+    	];
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using OpenTK.Mathematics;
+
+/// <summary>
+/// Keeps highlighted ids grouped by the model that owns them.
+/// </summary>
+internal sealed class HighlightCollection
+{
+	public List<bcq> Groups = new List<bcq>();
+
+	/// <summary>
+	/// An id owned by no known model is ignored without any message.
+	/// </summary>
+	public void Add(uint id)
+	{
+		foreach (bcq group in Groups)
+		{
+			if (group.xhg(id))
+			{
+				group.xhh(id);
+				return;
+			}
+		}
+		RenderContext model = AppSettings.vfo.FirstOrDefault((RenderContext candidate) => candidate.__n3b66cbc05b995a6a1ce1eb6f(id));
+		if (model == null)
+		{
+			return;
+		}
+		bcq newGroup = new bcq(model);
+		Groups.Add(newGroup);
+		newGroup.xhh(id);
+	}
+
+	public bool Contains(uint id)
+	{
+		foreach (bcq group in Groups)
+		{
+			if (group.xhg(id))
+			{
+				return group.xhi(id);
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Clears every group's content, but the groups themselves stay in the list.
+	/// </summary>
+	public void Reset()
+	{
+		foreach (bcq item in Groups)
+		{
+			item.xhj();
+		}
+	}
+}

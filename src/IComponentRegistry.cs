@@ -1,0 +1,24 @@
+#nullable enable
+using System;
+
+/// <summary>
+/// Register, Unregister and Subscribe only take IModelItem types.
+/// </summary>
+internal interface IComponentRegistry
+{
+    void Register<T>(T? item) where T : IModelItem;
+    void Unregister<T>(T? item) where T : IModelItem;
+    void Resolve<T>();
+    void Clear();
+    int GetCount();
+    /// <summary>
+    /// Subscriptions made with an id can be removed later through Unsubscribe.
+    /// </summary>
+    void Subscribe<T>(Action<T?> callback, Guid id) where T : IModelItem;
+    /// <summary>
+    /// This overload takes no id, so Unsubscribe has no way to reach it.
+    /// </summary>
+    void Subscribe<T>(Action<T?> callback) where T : IModelItem;
+    void Unsubscribe(Guid id);
+    int GetIndex(Guid id);
+}

@@ -1,0 +1,29 @@
+/// <summary>
+/// This is the base of most control interfaces here. Its tag is an object, while some derived
+/// interfaces add string tags.
+/// </summary>
+public interface IPersistable
+{
+    string GetLabel();
+    void ChangeLabel(string label);
+    string GetTooltip();
+    void SetTooltip(string tooltip);
+    bool IsActive();
+    void SetActive(bool value);
+    int GetId();
+    void SetId(int value);
+    int GetOrder();
+    void SetOrder(int value);
+    bool IsVisible();
+    void SetVisible(bool value);
+    int GetIndent();
+    void SetIndent(int value);
+    int GetLevel();
+    void SetLevel(int value);
+    int GetOffset();
+    void ChangeOffset(int value);
+    object GetTag();
+    void SetTag(object tag);
+    int GetSize();
+    void SetSize(int value);
+}

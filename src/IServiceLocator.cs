@@ -1,0 +1,18 @@
+#nullable enable
+/// <summary>
+/// Gives access to shared services; GetControl picks one by index.
+/// </summary>
+internal interface IServiceLocator
+{
+    IColorMapper GetColorMapper();
+    ProfileFileDialog GetRenderer();
+    Compositor GetCompositor();
+    IDocumentSession GetSettingsStore();
+    IPrinterControl GetControl(int index);
+    IItemCollection GetSessionManager();
+    /// <summary>
+    /// The select flag decides whether the opened item becomes selected.
+    /// </summary>
+    ISceneNode OpenNode(string path, bool select);
+    ItemEventArgs OpenMaterial(string path, bool select);
+}

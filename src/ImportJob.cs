@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.code;
+using FCore.fobject;
+using FCore.objects;
+
+/// <summary>
+/// Runs in two passes. The first scales, names, places and queues each part under one undo batch.
+/// The second adds the extra copies under a separate batch.
+/// </summary>
+internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
+{
+	private List<ImportPart> parts;
+
+	private bool linkedCopies;
+
+	private ImportPartPlacement placement;
+
+	private bool repairMeshes;
+
+	private MeshRepairJob repairJob;
+
+	public ImportJob(List<ImportPart> parts, NotifyHandler notifyHandler, LogCallback logCallback, bool linkedCopies, ImportPartPlacement placement, bool repairMeshes)
+		: base(notifyHandler, logCallback)
+	{
+		this.parts = parts;
+		this.placement = placement;
+		this.linkedCopies = linkedCopies;
+		this.repairMeshes = repairMeshes;
+	}
+
+	protected override void __ne04cd95bd36a9583f1adfd33()
+	{
+		SupportBatch batch = new SupportBatch();
+		List<RenderContext> list = new List<RenderContext>();
+		List<Placement> list2 = new List<Placement>();
+		// Boxes of the loaded models passing this filter seed the placement list, so every
+		// PlaceImportedPart call receives them.
+		foreach (RenderContext model in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
+		{
+			list2.Add(new Placement(model.GetSecondaryBox().abiy().arvi(), model.GetSecondaryBox().abiw()
+				.arvi()));
+		}
+		int done = 0;
+		foreach (ImportPart part in parts)
+		{
+			// When cancelled, this returns before any undo batch is pushed.
+			if (failedFlag)
+			{
+				callback(true, null);
+				return;
+			}
+			// Scaling is done about the bounds centre. A factor of exactly 1 skips it, and the
+			// mesh and both boxes are scaled together.
+			if (part.ahlk() != 1f)
+			{
+				Vector3 center = part.ahkp.GetBounds().abja();
+				float num = part.ahlk();
+				part.ahko.qwm().First().ScaleBy(num, num, num, center);
+				part.ahko.GetPrimaryBox().abjq(num, num, num, center);
+				part.ahko.GetSecondaryBox().abjq(num, num, num, center);
+			}
+			if (!string.IsNullOrEmpty(part.ahkw()))
+			{
+				part.ahko.aseg = part.ahkw();
+			}
+			// Only parts whose flag is explicitly false are queued for repair. A null flag skips
+			// them.
+			if (part.ahky().HasValue && !part.ahky().Value)
+			{
+				list.Add(part.ahko);
+			}
+			Placement item = ModelImporter.PlaceImportedPart(part.ahko, placement, list2);
+			// Each new placement is appended so the parts after it receive it.
+			list2.Add(item);
+			part.ahkq.QueueImportedObject(part.ahko);
+			if (part.ahkq.commandQueue.agyg())
+			{
+				batch.agyi(part.ahkq.commandQueue.agyf);
+			}
+			done++;
+			this.GetContext()?.Invoke(ResourceStrings2.luz() + ResourceStrings.GetString(1582503020) + part.ahkw(), done, parts.Count, string.Empty);
+		}
+		// Repair runs once, after all parts are placed, and its changes join the same undo batch.
+		if (repairMeshes && list.Count > 0)
+		{
+			repairJob = new MeshRepairJob(this.GetContext(), null, list, false);
+			repairJob.Run(true);
+			if (repairJob.Output.wwh().agyg())
+			{
+				batch.agyi(repairJob.Output.wwh().agyf);
+			}
+		}
+		if (failedFlag)
+		{
+			callback(true, null);
+			return;
+		}
+		if (batch.agyg())
+		{
+			AppSettings.UndoStack.isr(batch, false);
+		}
+		SupportBatch copyBatch = new SupportBatch();
+		// The placement list is rebuilt from the loaded models after the first batch is recorded.
+		list2.Clear();
+		foreach (RenderContext item2 in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
+		{
+			list2.Add(new Placement(item2.GetSecondaryBox().abiy().arvi(), item2.GetSecondaryBox().abiw()
+				.arvi()));
+		}
+		foreach (ImportPart part2 in parts)
+		{
+			if (failedFlag)
+			{
+				callback(true, null);
+				return;
+			}
+			// The count includes the original, so a count of 3 adds 2 copies, and 1 or less adds
+			// none.
+			if (part2.ahku() <= 1)
+			{
+				continue;
+			}
+			for (int i = 0; i < part2.ahku() - 1; i++)
+			{
+				if (linkedCopies)
+				{
+					FLinkedCopy fLinkedCopy = new FLinkedCopy(part2.ahko, Vector3.Zero2);
+					Placement item3 = ModelImporter.PlaceImportedPart(fLinkedCopy, placement, list2);
+					list2.Add(item3);
+					copyBatch.agyh(new LinkedCopyWrapper(fLinkedCopy));
+				}
+				else
+				{
+					RenderContext copy = part2.ahko.Clone();
+					Placement item4 = ModelImporter.PlaceImportedPart(copy, placement, list2);
+					list2.Add(item4);
+					copyBatch.agyh(new StlItemHolder(copy));
+				}
+			}
+		}
+		if (copyBatch.agyg())
+		{
+			AppSettings.UndoStack.isr(copyBatch, false);
+		}
+		callback?.Invoke(false, null);
+	}
+
+	/// <summary>
+	/// The repair job is aborted first, because it runs inside this job.
+	/// </summary>
+	public override void Abort()
+	{
+		if (repairJob != null)
+		{
+			repairJob.Abort();
+		}
+		base.Abort();
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+
+/// <summary>
+/// Provides the functionality for a interface element as a support prop, which
+/// is placed between sections.
+/// </summary>
+[ImageAttribute(SettingsPage.Supports, "The internal props can be used to support narrow area's between to sections of a part. They generate a single beam connecting part to part.", 0)]
+internal sealed partial class InternalPropSupport : CommandBase {
+	public InternalPropSupport()
+		: base("Internal props") {
+
+		SetLabel("connecting-beam");
+		SetTooltip("conbeam");
+		SetIsDirty(true);
+		DefaultSize = 1038;
+		SetItemType(typeof(PropPartType));
+		SetCategory(ResourceStrings2.kll());
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public override string Code() {
+		return ResourceStrings2.nay();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public override string __n2f613f4dfeabb1b45565e8fc() {
+		return ResourceStrings2.naz();
+	}
+
+	protected override void OnChanged(System.EventArgs e) {
+		base.OnChanged(e);
+
+		// Each OnChanged builds a new spawner; ResetSupportFlags is handed in to undo the
+		// IsVisible(true) below, and DrawLiveHelpLine becomes its selection handler.
+		var def = new BatchSpawner(ResourceStrings2.nay(), gox, ResetSupportFlags, false, 2, false);
+		def.SetSelectionHandler(DrawLiveHelpLine);
+
+		// Visibility and the settings editor change only when SetTool accepts the spawner;
+		// otherwise nothing is shown.
+		if (AppSettings.SetTool(def, false)) {
+			__n3cd63ec957c7d2b9ffecc001(true);
+			IsVisible(true);
+
+			var skin = AppHost.ajpf.__n015a69a70f1aebcacad00a7a("sp_support_internal_prop", true);
+			var para = new AttachedSettingsEditor(skin, true, AppSettings.GetSupportProfile().SupportInternalPropSettings, false);
+			AppHost.ajpy().peg(para, skin, true);
+		}
+	}
+
+	public void DrawLiveHelpLine(StlPlacement g) {
+		if (!AppSettings.GetSettings().LiveSupportHelp) return;
+		// Draws only when alvt() returns exactly 1; the line starts at g.position and follows the
+		// first item's StartKind.
+		if (AppHost.ajpy().pdd.aabw.alvt() != 1) return;
+		var section = AppHost.ajpy().pdd.aabw.alvs.First<ItemModel>().StartKind;
+		AppHost.ajpy().pdd.aafu(g.position, section, AppSettings.GetSettings().NodeLineColor, 2f);
+	}
+
+	public void ResetSupportFlags() {
+		IsVisible(false);
+	}
+}

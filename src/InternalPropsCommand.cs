@@ -1,0 +1,52 @@
+[ToolbarHint(CommandCategory.Supports, "The internal props can be used to support narrow area's between to sections of a part. They generate a single beam connecting part to part.", 0)]
+internal sealed partial class InternalPropsCommand : ElementBase2
+{
+    public InternalPropsCommand() : base(EncodedStringTable.LookupString(-2032650507))
+    {
+        SetCategory(EncodedStringTable.LookupString(-2032482478));
+        SetDescription(EncodedStringTable.LookupString(-2032464046));
+        SetNotifying(true);
+        Priority = 1038;
+        SetElementType(typeof(DefaultGradientStyle));
+        SetHelpText(LocalizedStrings.qzh());
+    }
+
+    public override string GetTag()
+    {
+        return LocalizedStrings.LocalizedText2383();
+    }
+
+    public override string GetDescription()
+    {
+        return LocalizedStrings.LocalizedText2393();
+    }
+
+    /// <summary>
+    /// Nothing is hidden or locked unless SceneState accepts the tool. The tool's second action,
+    /// ResetFlag, clears the lock again.
+    /// </summary>
+    protected override void OnChanged(System.EventArgs e)
+    {
+        base.OnChanged(e);
+        RepeatPlaceTool tool = new RepeatPlaceTool(LocalizedStrings.LocalizedText2383(), new System.Action(vhl), new System.Action(ResetFlag), false, 2, false);
+        tool.SetMessageAction(new System.Action<ItemSlot>(vhk));
+        if (SceneState.SetTool(tool, false))
+        {
+            SetHidden(true);
+            SetReadOnly(true);
+            IToolItem item = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+            // The editor is bound to the settings object of the support profile that is active at
+            // this moment.
+            AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportInternalPropSettings);
+            AppStartup.GetMainWindow().mad(editor, item, true);
+        }
+    }
+
+    /// <summary>
+    /// Clears only the read-only lock. The hidden state set in OnChanged stays as it is.
+    /// </summary>
+    public void ResetFlag()
+    {
+        SetReadOnly(false);
+    }
+}

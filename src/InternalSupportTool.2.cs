@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[ImageAttribute(SettingsPage.Supports, "The internal support can be used to support internal cavities. Select multiple points and press enter to generate the geometry.", 0)]
+internal sealed partial class InternalSupportTool : CommandBase3
+{
+    public InternalSupportTool() : base(ResourceStrings.GetString(1582378560))
+    {
+        SetLabel(ResourceStrings.GetString(1582540441));
+        SetTooltip(ResourceStrings.GetString(1582540441));
+        SetIsDirty(true);
+        SetItemType(typeof(StandardFrameSet));
+        SetCategory(ResourceStrings2.kll());
+    }
+
+    public override string Code()
+    {
+        return ResourceStrings2.kll();
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.kll();
+    }
+
+    /// <summary>
+    /// The settings editor opens only if SetTool accepts the spawner.
+    /// </summary>
+    protected override void OnChanged(EventArgs e)
+    {
+        base.OnChanged(e);
+        BatchSpawner spawner = new BatchSpawner(ResourceStrings2.kll(), akdv, DisableSupportMode, true);
+        spawner.SetSelectionHandler(HandleSelection);
+        if (AppSettings.SetTool(spawner))
+        {
+            __n3cd63ec957c7d2b9ffecc001(true);
+            IsVisible(true);
+            ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688));
+            AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportInternalSetting);
+            AppHost.ajpy().peg(editor, node);
+        }
+    }
+
+    /// <summary>
+    /// This does nothing when live help is off or there are no existing points.
+    /// </summary>
+    public void HandleSelection(StlPlacement placement)
+    {
+        if (!AppSettings.GetSettings().LiveSupportHelp)
+        {
+            return;
+        }
+        if (AppHost.ajpy().pdd.aabw.alvt() == 0)
+        {
+            return;
+        }
+        // The candidate point goes first, ahead of the start points already chosen.
+        List<Vector3> points = new List<Vector3>() { placement.position };
+        points.AddRange(AppHost.ajpy().pdd.aabw.alvs.Select(item => item.StartKind).ToList());
+        Tuple<Vector3, Vector3, List<Vector3>> split = SupportGenerator3.SplitSupportPoints(points);
+        float radius = 1.0f;
+        // Item2 is joined to each Item3 entry and to Item1 with NodeLineColor, and gets a marker
+        // of radius 1.
+        for (int i = 0; i < split.Item3.Count; i++)
+        {
+            AppHost.ajpy().pdd.aafu(split.Item2, split.Item3[i], AppSettings.GetSettings().NodeLineColor);
+        }
+        AppHost.ajpy().pdd.aafv(split.Item2, radius);
+        AppHost.ajpy().pdd.aafu(split.Item2, split.Item1, AppSettings.GetSettings().NodeLineColor);
+    }
+
+    /// <summary>
+    /// Handed to the spawner as its callback; it only hides the tool.
+    /// </summary>
+    public void DisableSupportMode()
+    {
+        IsVisible(false);
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class ItemListView : SettingsPanelBase
+{
+    private IEventSource eventSource;
+
+    public ItemListView(ISceneNode node)
+        : base(node, (CommandBase) CommandRegistry.adqy)
+    {
+        // Settings are loaded before the change subscription and the first refresh, so both see
+        // them.
+        LoadSettings();
+        EventBus.Instance().Subscribe<ChangedEventArgs>(OnChanged, GetInstanceId());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void BuildControls()
+    {
+        // Created here so it exists before the layout is built and before it is added to amou
+        // together with amox.
+        eventSource = AppHost.ajpg.__n3a12785a2e4f8376b1bab20d();
+        BuildSimpleLayout();
+        amou.AddChildren(new IPropertyBag[2]
+        {
+            eventSource,
+            amox
+        });
+    }
+
+    private void OnChanged(ChangedEventArgs args)
+    {
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        // ampa is raised only while the attach runs. If no support object is loaded, nothing is
+        // attached.
+        ampa = true;
+        List<DataOptions> options = AppSettings.SupportObjects;
+        DataOptions option = options.FirstOrDefault(item => item.IsLoadedFlag());
+        if (option != null)
+        {
+            eventSource.Attach(option.__n8d87ec973327d0ffad0fdbdd());
+        }
+
+        ampa = false;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+    }
+
+    /// <summary>
+    /// Secondary changes are ignored.
+    /// </summary>
+    protected override void OnSecondaryChanged(object sender, EventArgs e)
+    {
+    }
+}

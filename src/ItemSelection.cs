@@ -1,0 +1,39 @@
+internal sealed class ItemSelection : CreationTimestamp, ICommandTarget
+{
+    private HelperTip item;
+    public ItemSelection(HelperTip tip)
+    {
+        SetItem(tip);
+    }
+    public HelperTip GetItem()
+    {
+        return item;
+    }
+    public void SetItem(HelperTip tip)
+    {
+        item = tip;
+    }
+    public void RemoveItem()
+    {
+        // Adds the held tip to ghn, while AddAndNotify removes it. ReplaceItem repeats this
+        // addition.
+        AppStartup.GetMainWindow().lza.ghn.Add(GetItem());
+    }
+    public void AddAndNotify()
+    {
+        AppStartup.GetMainWindow().lza.ghn.Remove(GetItem());
+        MessageBus.GetInstance().Publish(new ItemArgs(GetItem()));
+    }
+
+    public void ReplaceItem()
+    {
+        RemoveItem();
+        MessageBus.GetInstance().Publish(new ItemArgs(GetItem()));
+    }
+
+    public string GetKey()
+    {
+        // Every instance returns the same fixed key.
+        return "axf";
+    }
+}

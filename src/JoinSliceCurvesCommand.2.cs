@@ -1,0 +1,93 @@
+using FCore.objects;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[Image(SettingsPage.SliceCurves, "\r\n        This command allows you to join slice curves to one part. If you have sliced parts like SLC,CLI,SVG this can be used to manipulate the sliced curves. \r\n", 0)]
+internal sealed class JoinSliceCurvesCommand : CommandBase {
+    public JoinSliceCurvesCommand() : base(ResourceStrings.GetString(1582520517)) {
+        phg(ResourceStrings.GetString(1582557625));
+        phi(ResourceStrings.GetString(1582557789));
+        pge = 1186;
+        phj(ResourceStrings2.mvt());
+        phm(typeof(ArrowSketch));
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetDisplayName() {
+        return ResourceStrings2.lrq() + phk();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings2.lrr() + phl();
+    }
+    protected override void OnExecute(EventArgs e) {
+        base.OnExecute(e);
+        // Only selected SLC, CLI and SVG parts are joined, and at least two are needed.
+        List<RenderContext> parts = AppSettings.vfo.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
+        if (parts.Count == 0) {
+            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
+            return;
+        }
+        if (parts.Count == 1) {
+            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mrl());
+            return;
+        }
+        Profiler.pxq();
+        int pointCount = 0;
+        SupportBatch batch = new SupportBatch();
+        SortedDictionary<float, List<Vector2[]>> layers = new SortedDictionary<float, List<Vector2[]>>();
+        foreach (RenderContext part in parts) {
+            // A part counts only when its sole object is a CurveGroup. Skipped parts are neither
+            // merged nor added to the batch.
+            if (part.qwm().Count == 1 && part.qwm().First() is CurveGroup) {
+                CurveGroup curves = (CurveGroup)part.qwm().First();
+                foreach (KeyValuePair<float, List<Vector2[]>> layer in curves.zgm()) {
+                    // The sum covers every input point, so it can be used to size the merged
+                    // group.
+                    pointCount += layer.Value.Sum(loop => loop.Length);
+                    List<Vector2[]> transformedLoops = new List<Vector2[]>();
+                    var point = Vector3.Zero2;
+                    Vector3 rotated;
+                    // Each point is lifted to 3D with the layer height as z and rotated by the
+                    // part's matrix, and only the new x and y are kept. The layer stays keyed by
+                    // its original height.
+                    var matrix = curves.ssa(false);
+                    foreach (Vector2[] loop in layer.Value) {
+                        Vector2[] transformed = new Vector2[loop.Length];
+                        for (int i = 0; i < loop.Length; i++) {
+                            point.dje_zTB2J43P4_ejd = loop[i].dje_zTB2J43P4_ejd;
+                            point.dje_z2TBKPFUF_ejd = loop[i].dje_z2TBKPFUF_ejd;
+                            point.dje_zTFK5YCCZ_ejd = layer.Key;
+                            Vector3.Rotate(ref point, ref matrix, out rotated);
+                            transformed[i].dje_zTB2J43P4_ejd = rotated.dje_zTB2J43P4_ejd;
+                            transformed[i].dje_z2TBKPFUF_ejd = rotated.dje_z2TBKPFUF_ejd;
+                        }
+                        transformedLoops.Add(transformed);
+                    }
+                    // Layers from different parts that share an exactly equal float height are
+                    // merged. Heights that differ slightly stay as separate entries, kept in order
+                    // by the sorted dictionary.
+                    if (layers.ContainsKey(layer.Key)) {
+                        layers[layer.Key].AddRange(transformedLoops);
+                    }
+                    else {
+                        layers.Add(layer.Key, transformedLoops);
+                    }
+                }
+                batch.agyh(new FStlRegistration(part));
+            }
+        }
+        CurveGroup merged = new CurveGroup(pointCount);
+        SlcDocument document = new SlcDocument(ResourceStrings.GetString(1582373427));
+        merged.zgn(layers);
+        merged.zgt();
+        document.qwm().Add(merged);
+        document.SetObjectNames(new List<string>());
+        batch.agyh(new StlItemHolder(document));
+        // The batch of registrations and the new document is submitted only when agyg() is true.
+        if (batch.agyg()) {
+            AppSettings.vft.isr(batch, false);
+        }
+        Profiler.pxr();
+    }
+}

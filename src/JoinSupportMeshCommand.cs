@@ -1,0 +1,62 @@
+using System;
+
+/// <summary>
+/// Command that opens the dialog to join a support mesh to a part.
+/// </summary>
+[
+    ImageAttribute
+        (SettingsPage.Mesh, "With this command you can join an existing part mesh as a support mesh to another part. Select both part and support mesh and execute the command.", 0)
+]
+internal sealed class JoinSupportMeshCommand : CommandBase {
+    public JoinSupportMeshCommand() : base(ResourceStrings.GetString(1582522104)) {
+        phg(ResourceStrings.GetString(1582526943));
+        phi(ResourceStrings.GetString(1582526919));
+        phm(typeof(aih));
+        phj(ResourceStrings2.lcd());
+        this.pge = 1158;
+        __n58e0553f635037be4d8081c3(true);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string Title() {
+        return ResourceStrings2.lrn();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings2.lro();
+    }
+
+    protected override void OnExecuted(
+        EventArgs e
+        ) {
+        base.OnExecuted(e);
+        JoinSupportMesh();
+    }
+
+    //executes the command
+    public void JoinSupportMesh() {
+        // Joining needs at least two selected objects; with fewer a message is shown and no dialog
+        // opens.
+        if (AppSettings.vkw() < 2) {
+            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(
+                ResourceStrings2.mij() +
+                ResourceStrings.GetString(
+                    1582526955
+                    )
+                );
+        } else {
+            // The dialog gets the host window result and the current selection from vkp.
+            new MeshJoinDialog(
+                    AppHost
+                        .ajpf
+                        .__n457240f10ed0bc2d6b24bf02(
+                            ResourceStrings.GetString(1582526879),
+                            true
+                            ),
+                    AppSettings.vkp()
+                )
+                .__na237b08343d77cf55d1a1ba0();
+        }
+    }
+}

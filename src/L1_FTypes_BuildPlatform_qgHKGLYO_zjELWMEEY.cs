@@ -1,0 +1,315 @@
+using FCore.objects;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+[CriticalFeature(FCore.io.FTypes.FBuildPlatform)]
+internal sealed class Layer2 : RenderContext, IModelProvider
+{
+	private List<List<Point2D>> plainGroups;
+
+	private List<List<Point2D>> flaggedGroups;
+
+	public List<List<Point2D>> GetPlainGroups()
+	{
+		return plainGroups;
+	}
+
+	public void SetPlainGroups(List<List<Point2D>> a)
+	{
+		plainGroups = a;
+	}
+
+	public List<List<Point2D>> GetFlaggedGroups()
+	{
+		return flaggedGroups;
+	}
+
+	public void SetFlaggedGroups(List<List<Point2D>> a)
+	{
+		flaggedGroups = a;
+	}
+
+	public short PropertyCount
+	{
+		get
+		{
+			return 0;
+		}
+	}
+
+	public new void LoadModel(IValueSetter a)
+	{
+		// With the flag set, the base load is skipped, but depth is still applied.
+		if (!SerializationHelper.akct)
+		{
+			base.LoadModel(a);
+		}
+		SerializationHelper.ApplyDepth(a, PropertyCount);
+	}
+
+	public new void __n4b141bfbf220d0f8babc0578(IValueReader a)
+	{
+		if (!SerializationHelper.akct)
+		{
+			base.__n4b141bfbf220d0f8babc0578(a);
+		}
+		SerializationHelper.CaptureDepth(a);
+	}
+
+	public override void __n3834b1840bbaf66500118dee()
+	{
+		if (AppSettings.IsDrainEnabled)
+		{
+			return;
+		}
+		if (AppSettings.DragOffset.Height < 0f)
+		{
+			return;
+		}
+		// Rendering runs only when there is at least one mesh, and it uses only the first.
+		if (qwm() == null || qwm().Count == 0)
+		{
+			return;
+		}
+		// Global render settings are saved, overridden for the sliced-model pass on the first
+		// mesh, then restored after that call.
+		int num = CommandRegistry.admm.sbg();
+		CommandRegistry.admm.sbh(0);
+		float outsideMargin = AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd;
+		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
+		ViewStyle renderStyle = AppSettings.RenderStyle;
+		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
+		qwm().First().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+		AppSettings.RenderStyle = renderStyle;
+		CommandRegistry.admm.sbh(num);
+		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;
+	}
+
+	public void RebuildGroups()
+	{
+		Mesh mesh = qwm().FirstOrDefault();
+		if (mesh == null)
+		{
+			return;
+		}
+		BoundingBox bounds = mesh.ComputeBounds(default(Matrix4?));
+		mesh.Translate(0f, 0f, 0f - bounds.GetMin().Height);
+		// One batch entry over the full height at its midpoint: a plate 10 tall gives 10 and 5.
+		TimelineBuilder builder = new TimelineBuilder(new List<BatchItem>
+		{
+			new BatchItem(bounds.Size().Height, 0.5f * bounds.Size().Height, 0)
+		}, AppSettings.GetSettings().CPUSlicingMultiThreaded);
+		builder.CancelCheck = () => false;
+		builder.abws = new List<ActionHandlerBase>
+		{
+			new DefaultModifier()
+		};
+		builder.DefaultLayer = 1;
+		builder.AddEntriesFromProvider(this);
+		builder.BuildTimeline(AppSettings.GetPrintProfile().CurveReductionEpsilon);
+		List<Contour> list = builder.Channels[0].qvh();
+		mesh.Translate(0f, 0f, bounds.GetMin().Height);
+		// Both lists are replaced on every rebuild. With no mesh, the method returns earlier and
+		// the previous groups stay.
+		SetPlainGroups(new List<List<Point2D>>());
+		SetFlaggedGroups(new List<List<Point2D>>());
+		foreach (Contour item in list)
+		{
+			if (item.imm())
+			{
+				GetFlaggedGroups().Add(item.ilh);
+			}
+			else
+			{
+				GetPlainGroups().Add(item.ilh);
+			}
+		}
+	}
+}
+
+internal class SettingsBase
+{
+	public virtual bool ValidateAttributes(string[] a)
+	{
+		PropertyInfo[] properties = GetType().GetProperties();
+		foreach (PropertyInfo propertyInfo in properties)
+		{
+			IEnumerable<Attribute> customAttributes = propertyInfo.GetCustomAttributes();
+			if (customAttributes == null || customAttributes.Count() <= 0)
+			{
+				continue;
+			}
+			// Only the first attribute is used, and it must be a PropertyConverter or the cast
+			// throws.
+			PropertyConverter converter = (PropertyConverter)customAttributes.First();
+			string[] array = a;
+			// Entries are checked only inside the property loop. If no property has attributes,
+			// malformed entries pass and the method returns true.
+			for (int j = 0; j < array.Length; j++)
+			{
+				string text = array[j];
+				if (!text.Contains(ResourceStrings.GetString(1582528055)))
+				{
+					AppHost.ajse(ResourceStrings.GetString(1582528047) + text);
+					return false;
+				}
+				// Empty parts are dropped, so "key=" yields one part and "a=b=c" yields three, and
+				// both are rejected.
+				string[] array2 = text.Split('=', StringSplitOptions.RemoveEmptyEntries);
+				if (array2.Length != 2)
+				{
+					AppHost.ajse(ResourceStrings.GetString(1582528207) + text);
+					return false;
+				}
+				// Keys match case-insensitively. An entry whose key matches no converter is
+				// ignored.
+				if (array2[0].ToLower().Equals(converter.Key.ToLower()) && !converter.Matches(this, propertyInfo, array2[1]))
+				{
+					return false;
+				}
+			}
+		}
+		return true;
+	}
+
+	public string DescribeAttributes()
+	{
+		string text = "";
+		PropertyInfo[] properties = GetType().GetProperties();
+		IEnumerable<Attribute> customAttributes;
+		foreach (PropertyInfo propertyInfo in properties)
+		{
+			customAttributes = propertyInfo.GetCustomAttributes();
+			if (customAttributes != null && customAttributes.Count() > 0)
+			{
+				PropertyConverter converter = (PropertyConverter)customAttributes.First();
+				text = text + converter.FormatValue(this, propertyInfo) + ResourceStrings.GetString(1582503020);
+			}
+		}
+		// Drops the final character, which is the separator appended after the last value.
+		return StringUtils.RemoveLastChars(text, 1);
+	}
+
+	public void ApplyConfig(IDisplaySettings a)
+	{
+	}
+}
+
+internal sealed class LayerSetup : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		DrawRectangle(0.25f, 0f, 0.5f, 0.8f, BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30), false, 1f);
+		DrawRectangle(0.15f, 0.6f, 0.7f, 0.3f, ForegroundColor(), false, 1f);
+		DrawRectangle(0.5f, 0.7f, 0.2f, 0.15f, InverseColor(), false, 1f);
+	}
+}
+
+internal struct Interval
+{
+	public Point2D Start;
+
+	public Point2D End;
+
+	public Point2D Length;
+
+	public Interval(Point2D A_0, Point2D A_1)
+	{
+		Start = A_0;
+		End = A_1;
+		Length = A_1 - A_0;
+	}
+
+	/// <summary>
+	/// Start is taken as the lower corner and End as the upper one on both axes. Intervals that
+	/// only touch edges do not overlap, because equality returns false.
+	/// </summary>
+	public bool Overlaps(Interval A_0, int A_1)
+	{
+		if (A_0.Start.dje_zTB2J43P4_ejd >= End.dje_zTB2J43P4_ejd || A_0.End.dje_zTB2J43P4_ejd <= Start.dje_zTB2J43P4_ejd)
+		{
+			return false;
+		}
+		if (A_0.End.dje_z2TBKPFUF_ejd <= Start.dje_z2TBKPFUF_ejd)
+		{
+			return false;
+		}
+		return !(A_0.Start.dje_z2TBKPFUF_ejd >= End.dje_z2TBKPFUF_ejd);
+	}
+}
+
+internal sealed class Renderer : ViewportBinder
+{
+	public ActionBinding PointInput = new ActionBinding(ResourceStrings.GetString(1582455579));
+
+	public BoolBinder ModeSwitch = new BoolBinder(ResourceStrings.GetString(1582458886));
+
+	public ValueUpdater ScaleSlider = new ValueUpdater(ResourceStrings.GetString(1582458934));
+
+	public ValueUpdater OriginSlider = new ValueUpdater(ResourceStrings.GetString(1582458918));
+
+	public ValueUpdater AngleSlider = new ValueUpdater(ResourceStrings.GetString(1582459088));
+
+	public BoolBinder CountSwitch = new BoolBinder(ResourceStrings.GetString(1582459133));
+
+	public Renderer()
+		: base(ResourceStrings.GetString(1582459113))
+	{
+		string programName = ResourceStrings.GetString(1582459016);
+		amhf(ResourceStrings.GetString(1582459496), new string[]
+		{
+				ResourceStrings.GetString(1582458588),
+				ResourceStrings.GetString(1582460930),
+				ResourceStrings.GetString(1582460361)
+		});
+		amhh(programName);
+	}
+
+	public void ApplyFullState(Matrix4 A_0, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd A_1, float A_2)
+	{
+		AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		Bind(ref A_0);
+		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
+		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
+		// The mode value tells the three apply paths apart: 1 here, 0 for ApplyValue and 2 for
+		// ApplyIndexed.
+		ModeSwitch.wwl(1);
+		PointInput.anbb(ref A_1);
+		ScaleSlider.UpdateValue(A_2);
+	}
+
+	public void ApplyValue(Matrix4 A_0, float A_1)
+	{
+		AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		Bind(ref A_0);
+		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
+		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
+		ModeSwitch.wwl(0);
+		ScaleSlider.UpdateValue(A_1);
+	}
+
+	public void ApplyIndexed(Matrix4 A_0, uint A_1)
+	{
+		Bind(ref A_0);
+		AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		Bind(ref A_0);
+		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
+		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
+		ModeSwitch.wwl(2);
+		// The indexed path always uses a fixed scale of 20.
+		ScaleSlider.UpdateValue(20f);
+		CountSwitch.wwl((int)A_1);
+	}
+
+	public override void ResetPhase()
+	{
+		base.ResetPhase();
+		AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+		AppHost.ajpy().pdd.aaeh();
+	}
+}

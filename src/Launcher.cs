@@ -1,0 +1,11 @@
+using System;
+
+internal static class Launcher
+{
+    [STAThread]
+    private static void Run(string[] args)
+    {
+        // Arguments pass unchanged to Program.Main.
+        Program.Main(args);
+    }
+}

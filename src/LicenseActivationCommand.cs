@@ -1,0 +1,101 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// This help text says the program closes after deactivation, and both success paths in Activate
+/// end with CloseProgram.
+/// </summary>
+[Image(SettingsPage.Help, "\nYou can move your license to another computer.\nGo to 'Help -> remove license' to remove the license and deactivate your computer. \n" +
+    "This requires internet connection. The program will close afterwards. Now you can activate your license on another computer.\n", 0)]
+internal sealed class LicenseActivationCommand : NamedPage
+{
+    public LicenseActivationCommand() : base(ResourceStrings.GetString(1582520597))
+    {
+        // Minimum and maximum are the same string, so only that one version qualifies.
+        SetMinimumRequiredVersion(ResourceStrings.GetString(1582438435));
+        SetMaximumRequiredVersion(ResourceStrings.GetString(1582438435));
+        SetSettingsType(typeof(GlobalSettings));
+        SetProtected(true);
+    }
+    public override string DisplayName => ResourceStrings2.GetCurrentCategory();
+    public override string Category => ResourceStrings2.GetCurrentCategory();
+    protected override void OnShown(EventArgs a)
+    {
+        base.OnShown(a);
+        // Removal starts as soon as the page is shown. This class asks for no confirmation.
+        Activate(new Args());
+    }
+    public CommandResult Activate(Args a)
+    {
+        if (AppHost.IsConsoleMode)
+        {
+            AppHost.WriteLine(ResourceStrings.GetString(1582373682));
+            // In console mode the license is removed only on this one platform. Any other platform
+            // returns Cancelled and leaves the registry untouched.
+            if (AppHost.GetPlatform().Equals(ResourceStrings.GetString(1582373883)))
+            {
+                string errorMessage = AppHost.GetRegistry().DeleteLicense();
+                if (string.IsNullOrEmpty(errorMessage))
+                {
+                    AppHost.WriteLine(ResourceStrings2.GetDeactivationSuccess());
+                    AppHost.WriteLine(ResourceStrings.GetString(1582373875));
+                    // The messages above are written before this ten-second pause, and the program
+                    // closes only after it ends.
+                    Thread.Sleep(10000);
+                    AppSettings.isInitialized = true;
+                    AppHost.CloseProgram();
+                }
+                else
+                {
+                    AppHost.WriteLine(errorMessage);
+                    return CommandResult.Error;
+                }
+            }
+            else
+            {
+                return CommandResult.Cancelled;
+            }
+        }
+        else
+        {
+            // Without an active license nothing is deleted, and the method still returns Success.
+            if (AppHost.GetLicensing().IsActivated(ResourceStrings2.GetMainKey(), ResourceStrings2.GetCurrentCategory()))
+            {
+                string errorMessage = AppHost.GetRegistry().DeleteLicense();
+                if (string.IsNullOrEmpty(errorMessage))
+                {
+                    AppHost.GetLicensing().Deactivate(ResourceStrings2.GetDeactivationSuccess());
+                    AppSettings.isInitialized = true;
+                    AppHost.CloseProgram();
+                }
+                else
+                {
+                    // In window mode a failed deletion is reported through Error, and the return
+                    // value stays Success.
+                    AppHost.GetLicensing().Error(errorMessage);
+                }
+            }
+        }
+        return CommandResult.Success;
+    }
+    public override CommandResult Activate(params string[] a)
+    {
+        Args args = new();
+        // Arguments are checked first. An invalid list returns InvalidArguments and no license is
+        // touched.
+        if (args.ApplyAndCheckArguments(a))
+        {
+            return Activate(args);
+        }
+        else
+        {
+            return CommandResult.InvalidArguments;
+        }
+    }
+    public override void ShowInfo()
+    {
+        var args = new Args();
+        AppHost.WriteLine(GetName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +
+                                  ResourceStrings.GetString(1582503020) + args.GetCommandLine());
+    }
+}

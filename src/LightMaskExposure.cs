@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using FCore.pelleria;
+using SkiaSharp;
+
+/// <summary>
+/// Scales layer pixels by a per-pixel mask. A pixel at 255 takes the mask value, a pixel at 0 stays
+/// 0, and any other value v becomes v / 255 * mask, truncated. For example, 128 with a mask of 200
+/// gives 100.
+/// </summary>
+internal sealed class LightMaskExposure : ExposureInfo
+{
+	private byte[] maskPixels;
+
+	private int width;
+
+	private int height;
+
+	/// <summary>
+	/// The mask is kept only if it is activated, the file exists and decodes, and its size equals
+	/// the machine resolution. Otherwise maskPixels stays null and both passes leave pixels
+	/// unchanged.
+	/// </summary>
+	public LightMaskExposure(Machine machine)
+		: base(ResourceStrings2.lul(), true)
+	{
+		width = machine.PixelsX;
+		height = machine.PixelsY;
+		if (machine.LightMaskActivated && File.Exists(machine.LightMaskCustomPath))
+		{
+			SKBitmap sKBitmap = SKBitmap.Decode(machine.LightMaskCustomPath);
+			try
+			{
+				if (sKBitmap != null && sKBitmap.Width == width && sKBitmap.Height == height)
+				{
+					if (AppSettings.GetSelectedMachine().FlipX)
+					{
+						BitmapHelpers.FlipHorizontal(sKBitmap);
+					}
+					if (AppSettings.GetSelectedMachine().FlipY)
+					{
+						BitmapHelpers.FlipVertical(sKBitmap);
+					}
+					maskPixels = BitmapHelpers.GetPixelBytes(sKBitmap, fHaveNegatives: true);
+				}
+			}
+			finally
+			{
+				((IDisposable)sKBitmap)?.Dispose();
+			}
+		}
+	}
+
+	public override void __n27c412404be1347a7e0bb612(byte[] pixels, int layer)
+	{
+		// A buffer whose length differs from the mask is left untouched.
+		if (maskPixels != null && maskPixels.Length == pixels.Length)
+		{
+			Stopwatch stopwatch = __n861583f76c70c1dd123a4842();
+			for (int i = 0; i < width; i++)
+			{
+				for (int j = 0; j < height; j++)
+				{
+					// Row-major index: x + width * y.
+					int num = i + width * j;
+					if (pixels[num] == byte.MaxValue)
+					{
+						pixels[num] = maskPixels[num];
+					}
+					else if (pixels[num] > 0 && pixels[num] < byte.MaxValue)
+					{
+						pixels[num] = (byte)((float)pixels[num] / 255f * (float)(int)maskPixels[num]);
+					}
+				}
+			}
+			__n4fcb737b2b26f4002a768d9b(stopwatch);
+		}
+	}
+
+	public override void __n30c4025d51a245e2d27c5a32(byte[] row, int rowIndex, int count)
+	{
+		// maskPixels.Length / height is one row's length. Rows of any other length are skipped.
+		if (maskPixels != null && maskPixels.Length / height == row.Length)
+		{
+			Stopwatch stopwatch = __n861583f76c70c1dd123a4842();
+			int num = rowIndex;
+			for (int i = 0; i < width; i++)
+			{
+				int num2 = i + width * num;
+				if (row[i] == byte.MaxValue)
+				{
+					row[i] = maskPixels[num2];
+					continue;
+				}
+				if (row[i] <= 0 || row[i] >= byte.MaxValue)
+				{
+					continue;
+				}
+				row[i] = (byte)((float)row[i] / 255f * (float)(int)maskPixels[num2]);
+			}
+			__n4fcb737b2b26f4002a768d9b(stopwatch);
+		}
+	}
+}

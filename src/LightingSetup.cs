@@ -1,0 +1,7 @@
+internal sealed class LightingSetup : CanvasBase
+{
+    protected override void DrawContent()
+    {
+        DrawNumber(18, ThemeConfig.GetAccentFillColor());
+    }
+}

@@ -1,0 +1,17 @@
+using SkiaSharp;
+
+/// <summary>
+/// Light gray circle at the corner (1,1) with radius 1.8, plus two dark gray lines that start at
+/// different x and end at the right edge.
+/// </summary>
+internal sealed class LineIcon : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        akez(new SKPoint(1f, 1f), 1.8f, SKColors.LightGray, false);
+
+        akft(0.6f, 0.1f, 1f, 0.1f, SKColors.DarkGray, 2f);
+        akft(0.4f, 0.3f, 1f, 0.3f, SKColors.DarkGray, 2f);
+
+    }
+}

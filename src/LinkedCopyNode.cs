@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using FCore.fobject;
+using FTreeListObjects;
+
+internal sealed class LinkedCopyNode : FTreeNode {
+	private bool visible;
+	private DisplayLayer partType;
+	public LinkedCopyNode(FLinkedCopy copy) : base(copy.atpq, copy.Id) {
+		this.FVisible = copy.atpr;
+		this.FPartType = DisplayLayer.Link;
+		this.FSelected = copy.xhf();
+		this.FIcon1 = new FTreeIcon(() =>
+		{
+			// The icon is chosen on each call, so it follows FVisible without rebuilding the node.
+			return this.FVisible ? IconCache.GetIcon(typeof(TargetIcon), null) : IconCache.GetIcon(typeof(CircleDrawer), null);
+		}, this.GetInfo, ToggleVisibility, LocalizedStrings.ResourceText1182(), null);
+		FTreeIcons.Add(FIcon1);
+	}
+	public bool FVisible {
+		get { return visible; }
+		set { visible = value; }
+	}
+
+	public DisplayLayer FPartType {
+		get { return partType; }
+		set { partType = value; }
+	}
+
+	public void UpdateFrom(FLinkedCopy copy) {
+		Update(copy.atpq);
+		FVisible = copy.atpr;
+		FSelected = copy.xhf();
+	}
+	public override void Click() {
+		ToggleSelection();
+		base.Click();
+	}
+
+	public string GetInfo() {
+		return EncodedStringTable.LookupString(-2032610721) + FVisible.ToString();
+	}
+
+	public void ToggleSelection() {
+		// Hidden copies cannot be selected.
+		if (!FVisible) return;
+		if (!SceneState.IsOverlayVisible() && !SceneState.IsPreviewVisible()) { AppHost.log.wxd(false); }
+		FLinkedCopy copy = SceneState.linkedCopies.FirstOrDefault(IsSameObject);
+		if (copy != null) {
+			if (copy.xhf()) {
+				copy.__n7b1392a53dcb3e67b00c92d1(0U);
+				FSelected = false;
+			} else {
+				copy.OnSelected(0U);
+				FSelected = true;
+			}
+		}
+		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, true, false, true, false, true));
+	}
+
+	public void ToggleVisibility() {
+		FLinkedCopy copy = SceneState.linkedCopies.FirstOrDefault(HasSameId);
+		if (copy != null) {
+			// A visible, selected copy is deselected before it is hidden.
+			if (copy.atpr && copy.xhf()) {
+				copy.__n7b1392a53dcb3e67b00c92d1(0U);
+			}
+
+			copy.atpr = !copy.atpr;
+			// Node and copy flip together, and only when the copy is found; the refreshes and the
+			// message run either way.
+			FVisible = !FVisible;
+		}
+		SceneState.objectSelection.adpx();
+		SceneState.RefreshPreview();
+		SceneState.RefreshSlicing();
+		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, true, false, true));
+	}
+
+	private bool IsSameObject(FLinkedCopy copy) {
+		return copy.Id.Equals(FObjectId);
+	}
+
+	private bool HasSameId(FLinkedCopy copy) {
+		return copy.Id == FObjectId;
+	}
+}

@@ -1,0 +1,274 @@
+using System.Linq;
+
+/// <summary>
+/// RefreshView pushes AppSettings into the four selection lists. The selection handlers push a list
+/// choice back into AppSettings.
+/// </summary>
+internal sealed class MachinePrintPanel:SettingsPanelBase {
+  private IDisplaySettings machineDisplay;
+  private IDisplaySettings printDisplay;
+  private IDisplaySettings supportDisplay;
+  private IDisplaySettings pendingDisplay;
+  private ISelectionList<FCore.pelleria.Machine> machineList;
+  private ISelectionList<FCore.pelleria.PrintProfile> printProfileList;
+  private ISelectionList<FCore.pelleria.SupportProfile> supportProfileList;
+  private IColorItem materialColor;
+  private ISelectionList<FCore.pelleria.PrintProfile> pendingPrintProfileList;
+  private IImageItem machinePanelButton;
+  private IImageItem sdcpButton;
+  private IImageItem printPanelButton;
+  private IImageItem supportPanelButton;
+  /// <summary>
+  /// This holds the list whose selection is being written to AppSettings. A refresh that runs
+  /// during that write skips rebuilding this list.
+  /// </summary>
+  private object changeSource;
+  /// <summary>
+  /// This is true while RefreshView assigns FObjects and FSelectedObject. The selection handlers
+  /// return early while it is set, so refilling a list never writes back to AppSettings.
+  /// </summary>
+  private bool isRefreshing = false;
+  /// <summary>
+  /// Subscriptions are keyed by this instance's id. Every message type triggers a full refresh, and
+  /// the string passed in only feeds the debug log.
+  /// </summary>
+  public MachinePrintPanel(ISceneNode node):base(node,ResourceStrings2.msb(),typeof(LayerSetup)) {
+    LoadSettings();
+    EventBus.Instance().Subscribe<amt>(OnSettingsEvent,GetInstanceId());
+    EventBus.Instance().Subscribe<sp>(OnSelectionEvent,GetInstanceId());
+    EventBus.Instance().Subscribe<RefreshRequest>(OnRefreshRequest,GetInstanceId());
+    EventBus.Instance().Subscribe<ProfileLoadedEvent>(OnProfileLoaded,GetInstanceId());
+    EventBus.Instance().Subscribe<ms>(
+      message => {
+        RefreshView(ResourceStrings.GetString(1582394623));
+      }
+    ,GetInstanceId());
+  }
+
+
+  /// <summary>
+  /// Handlers are attached here rather than in the constructor because the list and button controls
+  /// must already exist.
+  /// </summary>
+  protected override void OnLoaded() {
+    machineList.AddChangedHandler(OnMachineSelected);
+    printProfileList.AddChangedHandler(OnPrintProfileSelected);
+    supportProfileList.AddChangedHandler(OnSupportProfileSelected);
+    pendingPrintProfileList.AddChangedHandler(OnPendingPrintProfileSelected);
+    machinePanelButton.AddClickedHandler(OnMachinePanelClicked);
+    printPanelButton.AddClickedHandler(OnPrintPanelClicked);
+    supportPanelButton.AddClickedHandler(OnSupportPanelClicked);
+    sdcpButton.AddClickedHandler(OnSdcpClicked);
+  }
+
+
+  protected override void OnControlsCreated() {
+    RefreshView(ResourceStrings.GetString(1582392230));
+  }
+
+
+  private void OnSettingsEvent(amt message) {
+    RefreshView(ResourceStrings.GetString(1582394449));
+  }
+
+
+  private void OnSelectionEvent(sp message) {
+    RefreshView(ResourceStrings.GetString(1582394481));
+  }
+
+
+  private void OnProfileLoaded(ProfileLoadedEvent message) {
+    RefreshView(ResourceStrings.GetString(1582394380));
+  }
+
+
+  private void OnRefreshRequest(RefreshRequest message) {
+    RefreshView(ResourceStrings.GetString(1582394405));
+  }
+
+
+  public void RefreshView(string reason) {
+    isRefreshing = true;
+    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394517) + reason);
+    // A machine list with no stored selection keeps whatever item it already had selected.
+    if(changeSource == null || changeSource != machineList) {
+      machineList.FObjects = AppSettings.GetSettings().Machines2.OrderBy(SelectorCache.MachineNameSelector ?? (SelectorCache.MachineNameSelector = machine => machine.Name)).ToList();
+      if(AppSettings.GetSelectedMachine() != null) {
+        machineList.FSelectedObject = AppSettings.GetSelectedMachine();
+      }
+    }
+    if(changeSource == null || changeSource != printProfileList) {
+      // The profile lists read machineList.FSelectedObject, so a machine must be selected by this
+      // point. A descending bool sort puts default profiles first, then names ascending. For
+      // example, {C, A default, B} becomes A, C, B.
+      printProfileList.FObjects = machineList.FSelectedObject.printprofiles.OrderByDescending(SelectorCache.PrintDefaultSelector ?? (SelectorCache.PrintDefaultSelector = SelectorCache.Instance.IsDefaultPrintProfile)).ThenBy(SelectorCache.PrintNameSelector ?? (SelectorCache.PrintNameSelector = profile => profile.PName)).ToList();
+      if(AppSettings.GetPrintProfile() != null) {
+        printProfileList.FSelectedObject = AppSettings.GetPrintProfile();
+      }
+    }
+    if(changeSource == null || changeSource != supportProfileList) {
+      supportProfileList.FObjects = machineList.FSelectedObject.supportprofiles.OrderByDescending(SelectorCache.SupportDefaultSelector ?? (SelectorCache.SupportDefaultSelector = SelectorCache.Instance.IsDefaultSupportProfile)).ThenBy(SelectorCache.SupportNameSelector ?? (SelectorCache.SupportNameSelector = SelectorCache.Instance.GetSupportProfileName)).ToList();
+      if(AppSettings.GetSupportProfile() != null) {
+        supportProfileList.FSelectedObject = AppSettings.GetSupportProfile();
+      }
+    }
+    if(changeSource == null || changeSource != pendingPrintProfileList) {
+      // This uses the same source and order as printProfileList, with the choice stored separately
+      // as the pending profile.
+      pendingPrintProfileList.FObjects = machineList.FSelectedObject.printprofiles.OrderByDescending(profile => profile.Default).ThenBy(profile => profile.PName).ToList();
+      if(AppSettings.PendingPrintProfile != null) {
+        pendingPrintProfileList.FSelectedObject = AppSettings.PendingPrintProfile;
+      }
+    }
+    // The material colour and the pending print profile only apply to machines with more than one
+    // material. The sdcp button only applies to one connector type.
+    materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    sdcpButton.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
+    isRefreshing = false;
+  }
+
+  private void OnMachineSelected(object sender, System.EventArgs e) {
+    if(isRefreshing) {
+      return;
+    }
+    // changeSource is set only for the duration of the AppSettings call and then cleared, so later
+    // refreshes rebuild every list again.
+    changeSource = sender;
+    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394550));
+    AppSettings.SelectMachineById(machineList.FSelectedObject.Id);
+    // Visibility is re-evaluated right away because the new machine's material count may differ.
+    materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    changeSource = null;
+  }
+
+
+  private void OnPrintProfileSelected(object sender, System.EventArgs e) {
+    if(isRefreshing) {
+      return;
+    }
+    changeSource = sender;
+    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394710));
+    AppSettings.SelectPrintProfileById(printProfileList.FSelectedObject.PId);
+    changeSource = null;
+  }
+
+
+  private void OnPendingPrintProfileSelected(object sender, System.EventArgs e) {
+    if(isRefreshing) {
+      return;
+    }
+    changeSource = sender;
+    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394710));
+    AppSettings.SelectPendingPrintProfile(pendingPrintProfileList.FSelectedObject.PId);
+    changeSource = null;
+  }
+
+
+  private void OnSupportProfileSelected(object sender, System.EventArgs e) {
+    if(isRefreshing) {
+      return;
+    }
+    changeSource = sender;
+    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394732));
+    AppSettings.SelectSupportProfileById(supportProfileList.FSelectedObject.SId);
+    changeSource = null;
+  }
+
+
+  private void OnMachinePanelClicked(object sender, System.EventArgs e) {
+    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    string prefix=ResourceStrings.GetString(1582382908);
+    // All three editors open with the same prefix plus the machine id and differ only in the
+    // second argument.
+    command.OpenPanel(prefix+AppSettings.GetSelectedMachine().Id.ToString(),ResourceStrings.GetString(1582394631));
+  }
+
+
+  private void OnPrintPanelClicked(object sender, System.EventArgs e) {
+    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    string prefix=ResourceStrings.GetString(1582382908);
+    command.OpenPanel(prefix+AppSettings.GetSelectedMachine().Id.ToString(),ResourceStrings.GetString(1582394668));
+  }
+
+
+  private void OnSupportPanelClicked(object sender, System.EventArgs e) {
+    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    string prefix=ResourceStrings.GetString(1582382908);
+    command.OpenPanel(prefix+AppSettings.GetSelectedMachine().Id.ToString(),ResourceStrings.GetString(1582394837));
+  }
+
+
+  private void OnSdcpClicked(object sender, System.EventArgs e) {
+    CommandRegistry.adpg.__n8eedb0eec2ff9e9ac325f17d();
+  }
+
+
+  public void DisableEditing() {
+    SetSecondaryControlEnabled(false);
+  }
+
+
+  public void EnableEditing() {
+    SetSecondaryControlEnabled(true);
+  }
+
+
+  /// <summary>
+  /// Only the machine and print lists and the three panel buttons are toggled. The support list,
+  /// pending list and sdcp button keep their state.
+  /// </summary>
+  protected override void SetSecondaryControlEnabled(bool enabled) {
+    machineList.__n512dab30db33982eaf3c6407(enabled);
+    printProfileList.__n512dab30db33982eaf3c6407(enabled);
+    machinePanelButton.__n512dab30db33982eaf3c6407(enabled);
+    supportPanelButton.__n512dab30db33982eaf3c6407(enabled);
+    printPanelButton.__n512dab30db33982eaf3c6407(enabled);
+  }
+
+
+  public override void Dispose() {
+    base.Dispose();
+  }
+
+
+  protected override void __n78dd573e308160cefd5fb3a9() {
+    ampa = true;
+    ampa = false;
+  }
+
+
+  protected override void OnSecondaryChanged(object sender,System.EventArgs e) {
+  }
+
+
+  /// <summary>
+  /// Each selector is built once through the ?? assignment and then reused by every later sort.
+  /// </summary>
+  [System.Serializable]
+  private sealed class SelectorCache {
+    public static System.Func<FCore.pelleria.Machine, string> MachineNameSelector;
+    public static System.Func<FCore.pelleria.PrintProfile, bool> PrintDefaultSelector;
+    public static System.Func<FCore.pelleria.PrintProfile, string> PrintNameSelector;
+    public static System.Func<FCore.pelleria.SupportProfile, bool> SupportDefaultSelector;
+    public static System.Func<FCore.pelleria.SupportProfile, string> SupportNameSelector;
+    public static System.Func<FCore.pelleria.PrintProfile, bool> PrintDefaultKey;
+    public static System.Func<FCore.pelleria.PrintProfile, string> PrintNameKey;
+    public static readonly SelectorCache Instance = new SelectorCache();
+
+    internal bool IsDefaultPrintProfile(FCore.pelleria.PrintProfile profile) {
+      return profile.Default;
+    }
+
+
+    internal bool IsDefaultSupportProfile(FCore.pelleria.SupportProfile profile) {
+      return profile.Default;
+    }
+
+
+    internal string GetSupportProfileName(FCore.pelleria.SupportProfile profile) {
+      return profile.SName;
+    }
+  }
+}

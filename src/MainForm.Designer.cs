@@ -1,0 +1,783 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using SkiaSharp;
+
+public sealed partial class MainForm : Form, IItemCollection
+{
+    private TableLayoutPanel toolPanelsLayout;
+    private Panel toolPanelsScroller;
+    private SplitterPanel viewportPanel;
+    private SplitterPanel toolPanelsHost;
+    private GlView glView;
+    private EventHandler? shownHandlers;
+    private EventHandler? resizeHandlers;
+    private EventHandler? keyHandlers;
+    private EventHandler? fileDropHandlers;
+    private readonly List<ToolPanel> toolPanels = new();
+    private ToolStrip? leftToolStrip;
+    private static Cursor handPanCursor;
+    private static Cursor moveCursor;
+    private static Cursor slideXCursor;
+    private static Cursor fallCursor;
+    private static Cursor offCursor;
+    private static Cursor onCursor;
+    private IContainer components;
+
+    public MainForm()
+    {
+        KeyPreview = true;
+        InitializeComponent();
+        InitStandardCursors();
+        SuspendLayout();
+        if (AppSettings.vln().ToolPanelsOnLeft)
+        {
+            toolPanelsHost = panelToolbeltSplitContainer.Panel1;
+            viewportPanel = panelToolbeltSplitContainer.Panel2;
+
+            var oldMin1 = panelToolbeltSplitContainer.Panel1MinSize;
+            var oldMin2 = panelToolbeltSplitContainer.Panel2MinSize;
+
+            panelToolbeltSplitContainer.SplitterDistance = panelToolbeltSplitContainer.Width - panelToolbeltSplitContainer.SplitterDistance;
+            if (panelToolbeltSplitContainer.FixedPanel == FixedPanel.Panel2)
+            {
+                panelToolbeltSplitContainer.FixedPanel = FixedPanel.Panel1;
+            }
+            else if (panelToolbeltSplitContainer.FixedPanel == FixedPanel.Panel1)
+            {
+                panelToolbeltSplitContainer.FixedPanel = FixedPanel.Panel2;
+            }
+            
+            panelToolbeltSplitContainer.Panel1MinSize = oldMin2;
+            panelToolbeltSplitContainer.Panel2MinSize = oldMin1;
+        }
+        else
+        {
+            toolPanelsHost = panelToolbeltSplitContainer.Panel2;
+            viewportPanel = panelToolbeltSplitContainer.Panel1;
+        }
+
+        Icon = pu.iih(ThemeConfig.GetLogoBitmap());
+        Name = ThemeConfig.GetTitleLabel();
+        Text = ThemeConfig.GetTitleLabel();
+        toolPanelsLayout = new TableLayoutPanel();
+        toolPanelsLayout.Dock = DockStyle.Fill;
+        toolPanelsLayout.AutoSize = true;
+        toolPanelsLayout.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+        toolPanelsLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+
+        toolPanelsLayout.Dock = DockStyle.Top;
+        toolPanelsLayout.AutoSize = true;
+        toolPanelsLayout.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+        toolPanelsLayout.AutoScroll = false;
+
+        toolPanelsScroller = new Panel();
+        toolPanelsScroller.Dock = DockStyle.Fill;
+        toolPanelsScroller.AutoScroll = true;
+        toolPanelsScroller.AutoSize = false;
+        toolPanelsScroller.Controls.Add(toolPanelsLayout);
+        toolPanelsHost.Controls.Add(toolPanelsScroller);
+        glView = (GlView)AppHost.ajpf.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.vln()));
+        viewportPanel.Controls.Add(glView);
+        glView.BringToFront();
+        ResumeLayout();
+    }
+
+    public void AddItemAddedHandler(EventHandler handler)
+    {
+        var newly = shownHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler)Delegate.Combine(previously, handler);
+            newly = Interlocked.CompareExchange(ref shownHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void RemoveItemAddedHandler(EventHandler handler)
+    {
+        var newly = shownHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler?)Delegate.Remove(previously, handler);
+            newly = Interlocked.CompareExchange(ref shownHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void AddItemsChangedHandler(EventHandler handler)
+    {
+        var newly = resizeHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler)Delegate.Combine(previously, handler);
+            newly = Interlocked.CompareExchange(ref resizeHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void RemoveItemsChangedHandler(EventHandler handler)
+    {
+        var newly = resizeHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler?)Delegate.Remove(previously, handler);
+            newly = Interlocked.CompareExchange(ref resizeHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void AddItemRemovedHandler(EventHandler handler)
+    {
+        var newly = keyHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler)Delegate.Combine(previously, handler);
+            newly = Interlocked.CompareExchange(ref keyHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void RemoveItemRemovedHandler(EventHandler handler)
+    {
+        var newly = keyHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler?)Delegate.Remove(previously, handler);
+            newly = Interlocked.CompareExchange(ref keyHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void AddSelectionChangedHandler(EventHandler handler)
+    {
+        var newly = fileDropHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler)Delegate.Combine(previously, handler);
+            newly = Interlocked.CompareExchange(ref fileDropHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public void RemoveSelectionChangedHandler(EventHandler handler)
+    {
+        var newly = fileDropHandlers;
+        var previously = default(EventHandler);
+        do {
+            previously = newly;
+            var after = (EventHandler?)Delegate.Remove(previously, handler);
+            newly = Interlocked.CompareExchange(ref fileDropHandlers, after, previously);
+        } while (!ReferenceEquals(newly, previously));
+    }
+
+    public string Code() => Text;
+
+    public void SetCode(string value) => Text = value;
+
+    public IPrinterControl History() => glView;
+
+    private void OnPanelStateChanged(object? sender, EventArgs e)
+    {
+    }
+
+    public void InvokeAction(Action action)
+    {
+        if (InvokeRequired)
+        {
+            if (IsHandleCreated && !IsDisposed)
+            {
+                Invoke(action);
+            }
+        }
+        else
+        {
+            action();
+        }
+    }
+
+    public void SetModified(bool visible)
+    {
+        if (toolStripContainer != null)
+        {
+            toolStripContainer.TopToolStripPanel.Visible = visible;
+        }
+
+        var panel = FindPanel(ItemKind2.Toolbelt);
+        if (panel != null)
+        {
+            panel.Visible = visible;
+        }
+    }
+
+    public void AddItems(List<IProfileItem> items, string category, string title)
+    {
+        var menu = new ToolStripMenuItem();
+        menu.Text = title;
+        menu.Tag = title;
+        foreach (var item in items)
+        {
+            if (!item.IsLocked())
+            {
+                continue;
+            }
+
+            menu.DropDownItems.Add(CreateMenuItem(item));
+            if (item.IsReadOnly())
+            {
+                menu.DropDownItems.Add(new ToolStripSeparator());
+            }
+        }
+
+        if (menu.HasDropDownItems)
+        {
+            mainMenuStrip.Items.Add(menu);
+        }
+
+
+        if (!toolStripContainer.TopToolStripPanel.Controls.Contains(mainMenuStrip))
+        {
+            toolStripContainer.TopToolStripPanel.Controls.Add(mainMenuStrip);
+        }
+    }
+
+    public void RemoveItems(List<IProfileItem> items, string toolTip) {
+        var leftPanel = toolStripContainer.LeftToolStripPanel;
+        if (leftToolStrip == null) {
+            leftToolStrip = new ToolStrip();
+            leftToolStrip.GripStyle = ToolStripGripStyle.Hidden;
+        }
+
+        var dropDown = new ToolStripDropDownButton();
+        foreach (var item in items) {
+            var bitmap = item.GetPreviewImage(null);
+            if (item.IsLocked() && bitmap != null) {
+                dropDown.DropDownItems.Add(CreateToolButton(item, TypeHelper.agsy()));
+            }
+
+            if (item.IsDirty()) {
+                if (bitmap != null) {
+                    dropDown.Image = BitmapConverter.eon(bitmap)!;
+                }
+
+                dropDown.ToolTipText = toolTip;
+            }
+        }
+
+        leftToolStrip.Items.Add(dropDown);
+        if (leftToolStrip.Items.Count > 0 && !leftPanel.Controls.Contains(leftToolStrip)) {
+            leftPanel.Controls.Add(leftToolStrip);
+        }
+    }
+
+    public void MoveItems(List<IProfileItem> items, string category, string title) {
+        var topPanel = toolStripContainer.TopToolStripPanel;
+        var strip = new ToolStrip();
+        MouseHandlers.qcq(strip);
+        strip.ImageScalingSize = new Size(TypeHelper.agsy(), TypeHelper.agsy());
+        strip.GripStyle = ToolStripGripStyle.Hidden;
+        foreach (var item in items) {
+            var bitmap = item.GetPreviewImage(null);
+            if (item.IsLocked() && bitmap != null) {
+                strip.Items.Add(CreateToolButton(item, TypeHelper.agsy()));
+            }
+        }
+
+        if (strip.Items.Count > 0) {
+            topPanel.Controls.Add(strip);
+        }
+    }
+
+    public ToolStripButton CreateToolButton(IProfileItem item, int size) {
+        var button = new ToolStripButton();
+        var bitmap = item.GetPreviewImage(null);
+        if (bitmap != null) {
+            button.Image = BitmapConverter.eon(bitmap)!;
+            button.DisplayStyle = ToolStripItemDisplayStyle.Image;
+            button.ImageScaling = ToolStripItemImageScaling.SizeToFit;
+        }
+
+        if (item.__n2f613f4dfeabb1b45565e8fc() != null) {
+            button.ToolTipText = item.__n2f613f4dfeabb1b45565e8fc();
+        }
+
+        button.Enabled = item.IsEnabled();
+
+        button.Click += (sender, e) => item.__n8eedb0eec2ff9e9ac325f17d();
+
+        button.Checked = item.IsVisible();
+        button.Visible = item.IsExpanded();
+
+        button.Tag = item.__n8489a3e36a4dced3fe05c84d();
+
+        var callbacks = new CallbackSet {
+            OnSelectionChanged = b => button.Checked = b,
+            OnEnabledChanged = b => button.Visible = b,
+            OnVisibilityChanged = b => button.Enabled = b,
+            OnImageReady = b => button.Image = BitmapConverter.eon(b)!
+        };
+
+        item.Entries().Add(callbacks);
+        return button;
+    }
+
+    public ToolStripMenuItem CreateMenuItem(IProfileItem item) {
+        var menuItem = new ToolStripMenuItem(item.Code());
+        var bitmap = item.GetPreviewImage(null);
+        if (bitmap != null) {
+            menuItem.Image = BitmapConverter.eon(bitmap)!;
+        }
+
+        if (item.__n2f613f4dfeabb1b45565e8fc() != null && !item.Code().Equals(item.__n2f613f4dfeabb1b45565e8fc())) {
+            menuItem.MouseEnter += (sender, e) => {
+                if (sender is ToolStripMenuItem hovered) {
+                    toolTip.SetToolTip(hovered.Owner, item.__n2f613f4dfeabb1b45565e8fc());
+                }
+            };
+        }
+
+        menuItem.Tag = item.__n8489a3e36a4dced3fe05c84d();
+        menuItem.Enabled = item.IsEnabled();
+
+        menuItem.Click += (sender, e) => item.__n8eedb0eec2ff9e9ac325f17d();
+
+        menuItem.Checked = item.IsVisible();
+        if (item.Shortcut() != default) {
+            menuItem.ShowShortcutKeys = true;
+            if (item.IsSelected()) {
+                menuItem.ShortcutKeyDisplayString = EnumText.uwu(item.Shortcut());
+            }
+            else {
+                try {
+                    menuItem.ShortcutKeys = (Keys)AppHost.ajqk().__nb42fee68961ba92f8057d013(item.Shortcut());
+                }
+                catch (Exception e) {
+                    DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582430626) + e.Message);
+                }
+            }
+        }
+
+        menuItem.Visible = item.IsExpanded();
+
+        var children = item.Children();
+        if (children.Count > 0) {
+            foreach (var child in children) {
+                var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.eon(child.Thumbnail));
+
+                subItem.Click += (sender, e) => {
+                    var args = new FileOpenedEventArgs();
+                    args.ajek(child.Description);
+                    item.__n8eedb0eec2ff9e9ac325f17d(args);
+                };
+
+                subItem.ToolTipText = child.Description;
+                menuItem.DropDownItems.Add(subItem);
+            }
+        }
+
+        var callbacks = new CallbackSet {
+            OnSelectionChanged = b => menuItem.Checked = b,
+            OnEnabledChanged = b => menuItem.Visible = b,
+            OnVisibilityChanged = b => menuItem.Enabled = b,
+            OnImageReady = b => menuItem.Image = BitmapConverter.eon(b)!,
+            OnItemsReady = entries => {
+                menuItem.DropDownItems.Clear();
+                foreach (var child in entries) {
+                    var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.eon(child.Thumbnail));
+                    subItem.Click += (sender, e) => {
+                        var args = new FileOpenedEventArgs();
+                        args.ajek(child.Description);
+                        item.__n8eedb0eec2ff9e9ac325f17d(args);
+                    };
+                    subItem.ToolTipText = child.Description;
+                    menuItem.DropDownItems.Add(subItem);
+                }
+            }
+        };
+
+        item.Entries().Add(callbacks);
+
+
+        return menuItem;
+    }
+
+    public void Clear() {
+        if (!AppSettings.vln().ToolPanelsOnLeft) {
+            panelToolbeltSplitContainer.Panel2Collapsed = !panelToolbeltSplitContainer.Panel2Collapsed;
+        }
+        else {
+            panelToolbeltSplitContainer.Panel1Collapsed = !panelToolbeltSplitContainer.Panel1Collapsed;
+        }
+    }
+
+    public static Cursor CursorFor(CursorKind kind) {
+        if (kind == CursorKind.Off) {
+            return offCursor;
+        }
+
+        if (kind == CursorKind.On) {
+            return onCursor;
+        }
+
+        return offCursor;
+    }
+
+    public void SetImage(SKBitmap? bitmap = null) {
+        if (bitmap != null) {
+            int centerX = bitmap.Width / 2;
+            int centerY = bitmap.Height / 2;
+
+            offCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(bitmap, centerX, centerY);
+            onCursor = offCursor;
+        }
+        else {
+            offCursor = Cursors.Default;
+            onCursor = Cursors.Hand;
+        }
+    }
+
+    public void ApplyStyle(CursorKind kind) {
+        if (!IsHandleCreated) {
+            return;
+        }
+
+        var cursor = Cursors.Default;
+        if (kind == CursorKind.On) {
+            cursor = Cursors.Hand;
+        }
+
+        if (kind == CursorKind.Wait) {
+            cursor = Cursors.WaitCursor;
+        }
+
+        if (kind == CursorKind.HandPan) {
+            cursor = handPanCursor;
+        }
+
+        if (kind == CursorKind.CursorMove) {
+            cursor = moveCursor;
+        }
+
+        if (kind == CursorKind.SlideX) {
+            cursor = slideXCursor;
+        }
+
+        if (kind == CursorKind.Fall) {
+            cursor = fallCursor;
+        }
+
+        Profiler.pxo(() => Cursor = cursor);
+    }
+
+    private void InitStandardCursors() {
+        offCursor = Cursors.Default;
+        onCursor = Cursors.Hand;
+        try {
+            handPanCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(CornerMarkIcon), 24), 0, 0);
+            slideXCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(bmj), 24), 0, 0);
+            fallCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(ana), 24), 0, 0);
+            moveCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(rz), 24), 0, 0);
+        } catch (Exception) {
+            handPanCursor = Cursors.SizeAll;
+            moveCursor = Cursors.NoMove2D;
+            slideXCursor = Cursors.HSplit;
+            fallCursor = Cursors.VSplit;
+        }
+    }
+
+    public void OpenKind(ItemKind2 kind, bool show, bool hideOthers = false) {
+        SuspendLayout();
+        foreach (var panel in toolPanels) {
+            panel.aeyj();
+        }
+
+        if (hideOthers) {
+            foreach (var panel in toolPanels) {
+                panel.aeyn(false);
+            }
+        }
+
+        var target = FindPanel(kind);
+        if (target != null) {
+            if (show) {
+                target.Visible = true; //ensure visibility
+            }
+
+            target.aeyn(show);
+        }
+
+        foreach (var panel in toolPanels) {
+            panel.aeyk();
+        }
+
+        ResumeLayout();
+    }
+
+    public void RenameItem(ItemKind2 kind, string title) {
+        var panel = FindPanel(kind);
+        panel?.aeym(title);
+    }
+
+    public void SetIcon(ItemKind2 kind, SKBitmap icon) {
+        var panel = FindPanel(kind);
+        panel?.aeyf(icon);
+    }
+
+    public void ConfigureItem(ItemKind2 kind, ISceneNode content) {
+        var panel = FindPanel(kind);
+        if (panel != null) {
+            var handle = (FileHandleImpl)content;
+            handle.Dock = DockStyle.Fill;
+            panel.aeyg(handle);
+        }
+    }
+
+    public void CreateItem(ItemKind2 kind, ISceneNode content, Type iconType, string title, bool isOpen = true, bool visible = true, bool option = false) {
+        SuspendLayout();
+        var panel = new ToolPanel(title, TypeHelper.agsw(iconType, null), true);
+        panel.aeyd(isOpen);
+        panel.Visible = visible;
+        panel.Tag = kind;
+        panel.aeya(OnPanelStateChanged);
+        if (content != null) {
+            var handle = (FileHandleImpl)content;
+            handle.Dock = DockStyle.Fill;
+            panel.aeyg(handle);
+        }
+
+        toolPanels.Add(panel);
+        toolPanelsLayout.Controls.Add(panel);
+        ResumeLayout();
+    }
+
+    public void SelectItem(IProfileItem item) {
+        var button = CreateToolButton(item, TypeHelper.agsy());
+        FindPanel(ItemKind2.Toolbelt)!.aeye(button, ToolStripItemAlignment.Left);
+    }
+
+    private ToolPanel? FindPanel(ItemKind2 kind) {
+        foreach (var panel in toolPanels) {
+            if (panel.Tag == null) {
+                continue;
+            }
+
+            if ((ItemKind2)panel.Tag == kind) {
+                return panel;
+            }
+        }
+
+        return null;
+    }
+
+    public bool CanRemove(ItemKind2 kind) {
+        var panel = FindPanel(kind);
+        if (panel == null) {
+            return false;
+        }
+
+        return panel.aexr;
+    }
+
+    public void HidePanel(ItemKind2 kind) {
+        var panel = FindPanel(kind);
+        if (panel != null) {
+            panel.Visible = false;
+            panel.aeyh();
+        }
+    }
+
+    public bool HasChanges() {
+        if (viewportPanel.ContainsFocus) {
+            return true;
+        }
+
+        var partList = FindPanel(ItemKind2.PartList);
+        if (partList != null) {
+            if (partList.ContainsFocus) {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public new nint Handle() {
+        var handle = base.Handle;
+        return handle;
+    }
+
+    private void OnFormShown(object? sender, EventArgs e) {
+        MouseHandlers.qcm(toolTip);
+        shownHandlers!.Invoke(this, EventArgs.Empty);
+    }
+
+    private void OnDragEnter(object? sender, DragEventArgs e) {
+        if (e.Data!.GetDataPresent(DataFormats.FileDrop)) {
+            e.Effect = DragDropEffects.Copy;
+        }
+    }
+
+    private void OnDragDrop(object? sender, DragEventArgs e) {
+        var files = (string[]?)e.Data!.GetData(DataFormats.FileDrop);
+        fileDropHandlers!.Invoke(files, EventArgs.Empty);
+    }
+
+    private void HandleKeyDown(object? sender, KeyEventArgs e) {
+        AppSettings.vne(e.Control);
+        AppSettings.vnc(e.Alt);
+        AppSettings.vng(e.Shift);
+    }
+
+    private void HandleKeyUp(object? sender, KeyEventArgs e) {
+        AppSettings.vnc(e.Alt);
+        AppSettings.vne(e.Control);
+        AppSettings.vng(e.Shift);
+    }
+
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
+        var keyCode = keyData & Keys.KeyCode;
+        var modifiers = keyData & Keys.Modifiers;
+        var ctrl = (modifiers & Keys.Control) == Keys.Control;
+        var alt = (modifiers & Keys.Alt) == Keys.Alt;
+        var shift = (modifiers & Keys.Shift) == Keys.Shift;
+        var key = AppHost.ajqk().__n78201a7ac46a78aeeb5a154c((int)keyCode, ctrl, alt, shift, false);
+        keyHandlers!.Invoke(key, EventArgs.Empty);
+        var handled = base.ProcessCmdKey(ref msg, keyData);
+        return handled;
+    }
+
+    [System.Security.Permissions.PermissionSetAttribute(System.Security.Permissions.SecurityAction.Demand, Name="FullTrust")]
+
+    protected override void WndProc(ref Message msg) {
+        if (FCore.fcode.ui.SiApp.IsSpaceMouseMessage(msg.Msg)) {
+            var spaceMouseEvent = new FCore.fcode.ui.SiApp.dje_zBVWC4BM8W3BSB3Q_ejd();
+            FCore.fcode.ui.SiApp.SiGetEventWinInit(spaceMouseEvent, msg.Msg, msg.WParam, msg.LParam);
+            AppHost.ajpy()?.pdd?.aagh(spaceMouseEvent);
+        }
+
+        base.WndProc(ref msg);
+    }
+
+    private void OnFormResize(object? sender, EventArgs e) {
+        resizeHandlers!.Invoke(this, EventArgs.Empty);
+        if (WindowState == FormWindowState.Minimized) {
+            WindowCommander.SendCommand(1124);
+        }
+        else if (WindowState == FormWindowState.Maximized) {
+            WindowCommander.SendCommand(1125);
+        }
+        else if (WindowState == FormWindowState.Normal) {
+            WindowCommander.SendCommand(1126);
+        }
+    }
+
+    protected override void Dispose(bool disposing) {
+        if (disposing && components != null) {
+            components.Dispose();
+        }
+
+        base.Dispose(disposing);
+    }
+
+    private void InitializeComponent() {
+        components = new Container();
+        _ = new ComponentResourceManager(typeof(MainForm));
+        mainMenuStrip = new MenuStrip();
+        panelToolbeltSplitContainer = new SplitContainer();
+        checkBoxColumn = new DataGridViewCheckBoxColumn();
+        textBoxColumn1 = new DataGridViewTextBoxColumn();
+        textBoxColumn2 = new DataGridViewTextBoxColumn();
+        textBoxColumn3 = new DataGridViewTextBoxColumn();
+        buttonColumn = new DataGridViewButtonColumn();
+
+        toolTip = new ToolTip(components);
+        toolStripContainer = new ToolStripContainer();
+        ((ISupportInitialize)panelToolbeltSplitContainer).BeginInit();
+        panelToolbeltSplitContainer.SuspendLayout();
+
+        toolStripContainer.ContentPanel.SuspendLayout();
+        toolStripContainer.SuspendLayout();
+        SuspendLayout();
+
+        mainMenuStrip.Dock = DockStyle.None;
+        mainMenuStrip.Location = new Point(0, 0);
+        mainMenuStrip.Name = ResourceStrings.GetString(1582430847);
+        mainMenuStrip.Size = new Size(100, 24);
+        mainMenuStrip.TabIndex = 9;
+        mainMenuStrip.Text = ResourceStrings.GetString(1582430847);
+
+        panelToolbeltSplitContainer.Dock = DockStyle.Fill;
+        panelToolbeltSplitContainer.FixedPanel = FixedPanel.Panel2;
+        panelToolbeltSplitContainer.Location = new Point(0, 0);
+        panelToolbeltSplitContainer.Name = ResourceStrings.GetString(1582430830);
+
+        panelToolbeltSplitContainer.Panel2.AutoScroll = true;
+        panelToolbeltSplitContainer.Panel2MinSize = 350;
+        panelToolbeltSplitContainer.Size = new Size(1195, 1036);
+        panelToolbeltSplitContainer.SplitterDistance = 591;
+        panelToolbeltSplitContainer.SplitterWidth = 6;
+        panelToolbeltSplitContainer.TabIndex = 74;
+
+        checkBoxColumn.Name = ResourceStrings.GetString(1582430740);
+        textBoxColumn1.Name = ResourceStrings.GetString(1582406549);
+        textBoxColumn2.Name = ResourceStrings.GetString(1582430730);
+        textBoxColumn3.Name = ResourceStrings.GetString(1582382783);
+        buttonColumn.Name = ResourceStrings.GetString(1582430777);
+
+        toolStripContainer.ContentPanel.AutoScroll = true;
+        toolStripContainer.ContentPanel.Controls.Add(panelToolbeltSplitContainer);
+        toolStripContainer.ContentPanel.Size = new Size(1195, 1036);
+        toolStripContainer.Dock = DockStyle.Fill;
+        toolStripContainer.Location = new Point(0, 0);
+        toolStripContainer.Name = ResourceStrings.GetString(1582430766);
+        toolStripContainer.RightToolStripPanelVisible = false;
+        toolStripContainer.Size = new Size(1195, 1061);
+        toolStripContainer.TabIndex = 0;
+        toolStripContainer.Text = ResourceStrings.GetString(1582430766);
+
+        AllowDrop = true;
+        AutoScaleMode = AutoScaleMode.None;
+        ClientSize = new Size(1195, 1061);
+        Controls.Add(toolStripContainer);
+        MainMenuStrip = mainMenuStrip;
+        Name = ResourceStrings.GetString(1582430928);
+        RightToLeft = RightToLeft.No;
+        StartPosition = FormStartPosition.CenterScreen;
+        Text = ResourceStrings.GetString(1582514234);
+        WindowState = FormWindowState.Maximized;
+        FormClosing += (_, e) => {
+            if (!CommandRegistry.adkq.rcu && CommandRegistry.adkq.rcw()) {
+                e.Cancel = true;
+            }
+        };
+
+        Shown += OnFormShown;
+        DragDrop += OnDragDrop;
+        DragEnter += OnDragEnter;
+        KeyDown += HandleKeyDown;
+        KeyUp += HandleKeyUp;
+        Resize += OnFormResize;
+
+        ((ISupportInitialize)panelToolbeltSplitContainer).EndInit();
+        panelToolbeltSplitContainer.ResumeLayout(false);
+        toolStripContainer.ContentPanel.ResumeLayout(false);
+        toolStripContainer.ResumeLayout(false);
+        toolStripContainer.PerformLayout();
+        ResumeLayout(false);
+    }
+
+    private MenuStrip mainMenuStrip;
+    private SplitContainer panelToolbeltSplitContainer;
+    private ToolTip toolTip;
+    private DataGridViewCheckBoxColumn checkBoxColumn;
+    private DataGridViewTextBoxColumn textBoxColumn1;
+    private DataGridViewTextBoxColumn textBoxColumn2;
+    private DataGridViewTextBoxColumn textBoxColumn3;
+    private DataGridViewButtonColumn buttonColumn;
+    private ToolStripContainer toolStripContainer;
+    void IItemCollection.Refresh() => SuspendLayout();
+    void IItemCollection.__n02edbb9229bf84cb8f9603b5() => ResumeLayout();
+}

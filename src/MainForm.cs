@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+public sealed partial class MainForm : Form, IItemCollection
+{
+    private ContextMenuStrip panelmenuStrip;
+    private ContextMenuStrip toolspanelmenuStrip;
+    private ContextMenuStrip graphtoolbarmenuStrip;
+    public void SelectItems(List<IProfileItem> items)
+    {
+        // Each call builds a fresh strip and drops the previous one; SwapItems throws if this was
+        // never called first.
+        panelmenuStrip = new ContextMenuStrip();
+        // Forwarding key events keeps modifier state current while the menu holds focus.
+        panelmenuStrip.KeyDown += HandleKeyDown;
+        panelmenuStrip.KeyUp += HandleKeyUp;
+        foreach (var item in items)
+        {
+            panelmenuStrip.Items.Add(CreateMenuItem(item));
+        }
+    }
+    public void DeselectItems(List<IProfileItem> items)
+    {
+        toolspanelmenuStrip = new ContextMenuStrip();
+        toolspanelmenuStrip.KeyDown += HandleKeyDown;
+        toolspanelmenuStrip.KeyUp += HandleKeyUp;
+        foreach (var item in items)
+        {
+            toolspanelmenuStrip.Items.Add(CreateMenuItem(item));
+        }
+    }
+    public void ToggleItems(List<IProfileItem> items)
+    {
+        graphtoolbarmenuStrip = new ContextMenuStrip();
+        graphtoolbarmenuStrip.KeyDown += HandleKeyDown;
+        graphtoolbarmenuStrip.KeyUp += HandleKeyUp;
+        foreach (var item in items)
+        {
+            graphtoolbarmenuStrip.Items.Add(CreateMenuItem(item));
+        }
+    }
+    public new void Close()
+    {
+        // Exits the whole application instead of only closing this form.
+        Application.Exit();
+    }
+    public void RemoveAt(int distance)
+    {
+        if (AppSettings.vln().ToolPanelsOnLeft)
+        {
+            panelToolbeltSplitContainer.SplitterDistance = distance;
+        }
+        else
+        {
+            // The stored width is measured from the right edge when panels sit on the right, so
+            // GetCount's value round-trips here. Example: width 1195, distance 350 gives splitter
+            // 845.
+            panelToolbeltSplitContainer.SplitterDistance = panelToolbeltSplitContainer.Width - distance; 
+        }
+    }
+    public int GetCount()
+    {
+        if (AppSettings.vln().ToolPanelsOnLeft)
+        {
+            return panelToolbeltSplitContainer.SplitterDistance;
+        }
+        else
+        {
+            // Returns the tool-panel width regardless of side, so a saved value stays valid if the
+            // side setting changes.
+            return panelToolbeltSplitContainer.Width - panelToolbeltSplitContainer.SplitterDistance;
+        }
+    }
+    public void SwapItems(int x, int y)
+    {
+        panelmenuStrip.Show(glView, new(x, y));
+    }
+    public void MoveItem(int x, int y)
+    {
+        toolspanelmenuStrip.Show(glView, new(x, y));
+    }
+    public void ShowGraphToolbarMenu(int x, int y)
+    {
+        graphtoolbarmenuStrip.Show(glView, new(x, y));
+    }
+}

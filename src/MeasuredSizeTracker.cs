@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class MeasuredSizeTracker : Layer {
+    public override void Dispose() {}
+    public override long GetSizeInBytes()
+	{
+		List<Contour> source = GetItems();
+		// Estimates 8 * 2 = 16 bytes per contour point. For example, 3 contours of 10 points give
+		// 480.
+		return source.Sum((Contour s) => s.Points.Count) * 8 * 2;
+	}
+}

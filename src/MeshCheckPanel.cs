@@ -1,0 +1,146 @@
+using System;
+using System.Linq;
+
+internal sealed class MeshCheckPanel : IPresenter {
+  private INamedItem checksGroup;
+  private IDisplaySettings checksTable;
+  private IToggleItem nakedEdgesItem, planarHolesItem, nonPlanarHolesItem, nonManifoldEdgesItem, intersectingFacesItem, invertedNormalsItem, degenerateFacesItem, duplicateFacesItem, disjointPartsItem;
+
+  public MeshCheckPanel(ISceneNode a) : base(a, ResourceStrings2.kzp(), typeof(MeshCheckSettings)) {
+    ampi();
+    // The panel subscribes to change events so the counts are redone whenever meshes or highlights
+    // change. It then refreshes once so the counts show straight away.
+    EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, ampb());
+    __n78dd573e308160cefd5fb3a9();
+  }
+
+  protected override void BuildCheckItems() {
+    ggh(true);
+    checksGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.kzp(), null);
+    checksTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+    // Each count item gets a fresh GUID as its name so that no two items collide. Its text starts
+    // empty until the first refresh fills in the counts.
+    nakedEdgesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nakedEdgesItem.Tag(ResourceStrings2.mas());
+    planarHolesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    planarHolesItem.Tag(ResourceStrings2.mhv());
+    nonPlanarHolesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nonPlanarHolesItem.Tag(ResourceStrings2.mcl());
+    nonManifoldEdgesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nonManifoldEdgesItem.Tag(ResourceStrings2.mcj());
+    intersectingFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    intersectingFacesItem.Tag(ResourceStrings2.lqf());
+    invertedNormalsItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    invertedNormalsItem.Tag(ResourceStrings2.lqm());
+    degenerateFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    degenerateFacesItem.Tag(ResourceStrings2.kyj());
+    duplicateFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    duplicateFacesItem.Tag(ResourceStrings2.lcb());
+    disjointPartsItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    disjointPartsItem.Tag(ResourceStrings2.lan());
+
+    // Four column setups are configured to match the four cells of each row below: the kind icon,
+    // the label, the count item and the highlight toggle.
+    checksTable.ConfigureLight(4, true, 30F);
+    checksTable.ConfigureLight(4, false, 70F);
+    checksTable.ConfigureLight(4, false, 30F);
+    checksTable.ConfigureLight(4, true, 30F);
+    // Each toggle cell carries its MeshDefect value as a tag, and OnDefectToggleClicked reads that
+    // tag back to pick which flag to flip. The rows, the item fields and the enum values must stay
+    // in step.
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(PathShapePainter), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(NormalRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(DegenerateRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(DisjointRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
+    checksGroup.AddChild(checksTable);
+    BindingManager.AddChildren(new IPropertyBag[] { checksGroup, amox });
+  }
+
+  private void OnDefectToggleClicked(object a, EventArgs d) {
+    var q = (IImageStyle)a;
+    var f = (MeshDefect)q.__n7848b5665fa9d19dcea27d48();
+    bool shown = false;
+    // Each defect kind has its own highlight flag in AppSettings, so several kinds can be
+    // highlighted at once. A kind that matches no branch leaves shown false and resets the icon to
+    // the target glyph.
+    if (f == MeshDefect.NakedEdge) { AppSettings.vhk = !AppSettings.vhk; shown = AppSettings.vhk; }
+    else if (f == MeshDefect.PlanarHole) { AppSettings.vhl = !AppSettings.vhl; shown = AppSettings.vhl; }
+    else if (f == MeshDefect.NonPlanarHole) { AppSettings.vhs = !AppSettings.vhs; shown = AppSettings.vhs; }
+    else if (f == MeshDefect.NonManifoldEdge) { AppSettings.vhm = !AppSettings.vhm; shown = AppSettings.vhm; }
+    else if (f == MeshDefect.IntersectingFace) { AppSettings.vhn = !AppSettings.vhn; shown = AppSettings.vhn; }
+    else if (f == MeshDefect.InvertedNormal) { AppSettings.vho = !AppSettings.vho; shown = AppSettings.vho; }
+    else if (f == MeshDefect.DegenerateFace) { AppSettings.vhp = !AppSettings.vhp; shown = AppSettings.vhp; }
+    else if (f == MeshDefect.DuplicateFace) { AppSettings.vhq = !AppSettings.vhq; shown = AppSettings.vhq; }
+    else if (f == MeshDefect.DisjointParts) { AppSettings.vhr = !AppSettings.vhr; shown = AppSettings.vhr; }
+    // The icon follows the new flag value: the arc gauge means the kind is highlighted, and the
+    // target glyph means it is not.
+    if (shown) q.Image(TypeHelper.agsw(typeof(ArcGaugeDrawing), null));
+    else q.Image(TypeHelper.agsw(typeof(TargetGlyph), null));
+    // A ChangedMessage is published after every toggle so the view redraws with the new highlight
+    // set. This panel also subscribes to the same event and recounts.
+    EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+  }
+
+  protected override void OnRunClicked(object a, EventArgs d) {
+    // The same button starts or stops a run, depending on ggg. A new run receives the current mesh
+    // set from AppSettings.vla(), a log callback and OnCheckFinished.
+    if (!ggg) { AppSettings.vki(new CheckRequest(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnCheckFinished), AppSettings.vla())); __n3e2b1432df9f91725a12a5ac(); AppSettings.vkh().__n861583f76c70c1dd123a4842(false); }
+    else __n5bcbc444fea8b56fb0f0887a();
+  }
+
+  /// <summary>
+  /// The completion handler is wrapped in Profiler.pxo, and the text result d is passed on, while
+  /// the bool is not used here.
+  /// </summary>
+  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().__n0894a74fbec41119833b1a6f(d); base.__n0a1daff4b4c6cd93407b250c(null); }); }
+
+  private void OnChanged(ChangedEventArgs a) { __n78dd573e308160cefd5fb3a9(); }
+
+  protected override void __n78dd573e308160cefd5fb3a9() {
+    // Counts are only refreshed when AppSettings.vkh() returns null; while it returns an object
+    // the previous counts stay on screen, and the run's completion path is what brings the panel
+    // back here.
+    if (AppSettings.vkh() != null) return;
+    // ampa stays true for the whole refresh, so code that watches the items can tell a
+    // programmatic update from a user edit. It is reset at the end, and an exception thrown in
+    // between would leave it set.
+    ampa = true;
+    ChecksStatusBinder.IsActive(AppSettings.vkz() > 0);
+    if (BindingManager.Enabled) {
+      // All meshes returned by AppSettings.vla() are flattened into one sequence, so each count
+      // shown is a total across every loaded mesh, not a figure for one mesh.
+      var p = AppSettings.vla().SelectMany(a => a.qwm()).ToList();
+      int nakedEdges = 0, planarHoles = 0, nonPlanarHoles = 0, nonManifoldEdges = 0, intersectingFaces = 0, invertedNormals = 0, degenerateFaces = 0, duplicateFaces = 0, disjointParts = 0;
+      // Each defect list may be null for a mesh, and a null list adds nothing. For disjoint parts
+      // the value itself is added, not a list count. Two meshes with 3 and 0 naked edges and one
+      // null list show "3".
+      foreach (var q in p) { if (q.soc != null) nakedEdges += q.soc.Count; if (q.sod != null) planarHoles += q.sod.Count; if (q.soe != null) nonPlanarHoles += q.soe.Count; if (q.sob != null) nonManifoldEdges += q.sob.Count; if (q.sof != null) intersectingFaces += q.sof.Count; if (q.soj != null) invertedNormals += q.soj.Count; if (q.soi != null) degenerateFaces += q.soi.Count; if (q.soh != null) duplicateFaces += q.soh.Count; if (q.sok != null) disjointParts += q.sok.Value; }
+      nakedEdgesItem.__n49bd77805b73deabe7c1d383(nakedEdges.ToString());
+      planarHolesItem.__n49bd77805b73deabe7c1d383(planarHoles.ToString());
+      nonPlanarHolesItem.__n49bd77805b73deabe7c1d383(nonPlanarHoles.ToString());
+      nonManifoldEdgesItem.__n49bd77805b73deabe7c1d383(nonManifoldEdges.ToString());
+      intersectingFacesItem.__n49bd77805b73deabe7c1d383(intersectingFaces.ToString());
+      invertedNormalsItem.__n49bd77805b73deabe7c1d383(invertedNormals.ToString());
+      degenerateFacesItem.__n49bd77805b73deabe7c1d383(degenerateFaces.ToString());
+      duplicateFacesItem.__n49bd77805b73deabe7c1d383(duplicateFaces.ToString());
+      disjointPartsItem.__n49bd77805b73deabe7c1d383(disjointParts.ToString());
+    }
+    ampa = false;
+  }
+
+  /// <summary>
+  /// Every highlight flag is cleared when the panel closes, so no defect highlighting stays in the
+  /// view after the panel is gone.
+  /// </summary>
+  public override void Dispose() { base.Dispose(); AppSettings.vhk = false; AppSettings.vhl = false; AppSettings.vhm = false; AppSettings.vhn = false; AppSettings.vho = false; AppSettings.vhp = false; AppSettings.vhq = false; AppSettings.vhr = false; AppSettings.vhs = false; }
+
+  /// <summary>
+  /// The checks group is activated or deactivated together with the panel's enabled state.
+  /// </summary>
+  protected override void OnEnabledChanged(bool a) { base.OnEnabledChanged(a); checksGroup.IsActive(a); }
+}

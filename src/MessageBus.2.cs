@@ -1,0 +1,56 @@
+using FCore.base1;
+using FCore.objects;
+using SkiaSharp;
+using System.Collections.Generic;
+using System.Linq;
+
+sealed class MessageBus
+{
+    public List<ItemModel> models = new();
+
+    public int GetCount()
+    {
+        return models.Count;
+    }
+
+    public ItemModel FindByKey(uint id)
+    {
+        // The first model with a matching Id wins; the result is null when none matches.
+        return models.Where(b => b.Id == id).FirstOrDefault();
+    }
+
+    public void Add(ItemModel model)
+    {
+        models.Add(model);
+    }
+
+    public void Add(List<ItemModel> models)
+    {
+        // AddRange throws ArgumentNullException on a null list.
+        this.models.AddRange(models);
+    }
+
+    public void Remove(ItemModel model)
+    {
+        models.Remove(model);
+    }
+
+    public void Clear()
+    {
+        models.Clear();
+    }
+
+    public void Compact()
+    {
+    }
+
+    internal void DrawAll(Matrix4 matrix, SKColor color, int border)
+    {
+        foreach (var i in models)
+        {
+            // Every model is re-created and redrawn through the main form's renderer, one call per
+            // model.
+            AppHost.GetMainForm().Renderer.ReCreateModelAndDraw(i.StartKind, i.Id, i.GetRatio(), false);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// data and message default to null, so callers may pass only success.
+/// </summary>
+internal delegate void MessageCallback(bool success, object data = null, string message = null);

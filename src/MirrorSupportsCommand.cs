@@ -1,0 +1,51 @@
+using System;
+using FCore;
+
+//---------------------------------------------------------------------------------------
+[ToolbarHint(CommandCategory.Supports, "\r\nThe mirror command for supports allows you to mirror supports over a plane. The software will try to fix the supports as accurately \r\nas possible on the model.  \r\n", 0)]
+internal sealed class MirrorSupportsCommand : ElementBase2
+{
+    public MirrorSupportsCommand() : base(EncodedStringTable.LookupString(-2032650988))
+    {
+        SetCategory(EncodedStringTable.LookupString(-2032446924));
+        SetDescription(EncodedStringTable.LookupString(-2032446975));
+        Priority = 1038;
+        SetElementType(typeof(bro));
+        SetHelpText(LocalizedStrings.LocalizedText2032523580());
+    }
+    public override string GetTag() { return LocalizedStrings.LocalizedText134(); }
+    public override string GetDescription() { return LocalizedStrings.LocalizedText135();}
+
+    /// <summary>
+    /// The tool starts paused and busy. The plane editor is placed only when SetTool accepts the
+    /// tool and the main-window check passes.
+    /// </summary>
+    protected override void OnChanged(EventArgs e)
+    {
+        base.OnChanged(e);
+        awn Dlg = new awn(LocalizedStrings.LocalizedText136(), new Action(ClearBusy));
+        Dlg.SetIsPaused(true);
+        Dlg.SetIsBusy(true);
+        if (SceneState.SetTool(Dlg, false))
+        {
+            SetHidden(true);
+            SetReadOnly(true);
+            if (AppStartup.GetMainWindow().mae<daq>())
+            {
+                IToolItem plane_Params = AppStartup.dialogFactory.
+                    __nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032650881), false);
+                daq Edit = new daq(plane_Params);
+                // Pressing Enter on the tool runs the editor's secondary action.
+                Dlg.SetEnterAction(new Action(Edit.TriggerSecondaryAction));
+                PlaceElement(Edit, plane_Params);
+            }
+        }
+    }
+    /// <summary>
+    /// Undoes SetReadOnly(true) from OnChanged once the tool ends.
+    /// </summary>
+    public void ClearBusy()
+    {
+        SetReadOnly(false);
+    }
+}

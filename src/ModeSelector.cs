@@ -1,0 +1,9 @@
+internal sealed class ModeSelector : CanvasBase {
+
+    /// <summary>
+    /// Re-applies the accent fill from the current theme whenever the theme is applied.
+    /// </summary>
+    protected override void ApplyTheme() {
+        SetAccent(10, ThemeConfig.GetAccentFillColor());
+    }
+}

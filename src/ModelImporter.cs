@@ -1,0 +1,502 @@
+using FCore.code;
+using FCore.fmath;
+using FCore.fobject;
+using FCore.pelleria;
+using FCore.objects;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+/// <summary>
+/// Base for model-file importers. Execute derives per-part area, volume and bounds from
+/// meshTriangles, and FinishImport then places, replaces or queues each part.
+/// </summary>
+internal abstract class ModelImporter : ComputeTask
+{
+    private string filePath;
+
+    private string fileName;
+
+    protected bool cancelled;
+
+    public List<RenderContext> importedObjects = new List<RenderContext>();
+
+    public List<RenderContext> skippedObjects = new List<RenderContext>();
+
+    public List<FLinkedCopy> linkedCopies = new List<FLinkedCopy>();
+
+    /// <summary>
+    /// Static, so a "skip scaling" or "scale all" answer carries over to every part of one import
+    /// batch; both constructors reset it.
+    /// </summary>
+    public static bool skipScaleDecided;
+
+    public static bool autoScaleDecided;
+
+    public bool useImportedMeshes;
+
+    public bool replaceExisting;
+
+    public bool skipPlacement;
+
+    public bool refreshViewAfterImport;
+
+    public bool scaleOnImport = true;
+
+    public bool autoArrangeParts = true;
+
+    /// <summary>
+    /// Holds flat triangle lists, three vertices per triangle, indexed in step with
+    /// importedObjects. Execute and FinishImport assume the two lists line up by position.
+    /// </summary>
+    public List<Vector3[]> meshTriangles = new List<Vector3[]>();
+
+    public Stopwatch timer = new Stopwatch();
+
+    public SupportBatch commandQueue = new SupportBatch();
+
+    public ModelImporter(CommandCallback a, LogCallback d, string o)
+        : base(a, d)
+    {
+        SetFilePath(o);
+        SetFileName(Path.GetFileName(o));
+        // The three file-access exceptions map to the same message.
+        nuv().Add(typeof(IOException), ResourceStrings2.ldk());
+        nuv().Add(typeof(UnauthorizedAccessException), ResourceStrings2.ldk());
+        nuv().Add(typeof(DirectoryNotFoundException), ResourceStrings2.ldk());
+        skipScaleDecided = false;
+        autoScaleDecided = false;
+    }
+
+    public ModelImporter(CommandCallback a, LogCallback d)
+        : base(a, d)
+    {
+        skipScaleDecided = false;
+        autoScaleDecided = false;
+    }
+
+    public string GetFilePath()
+    {
+        return filePath;
+    }
+
+    public void SetFilePath(string a)
+    {
+        filePath = a;
+    }
+
+    public string GetFileName()
+    {
+        return fileName;
+    }
+
+    public void SetFileName(string a)
+    {
+        fileName = a;
+    }
+
+    public override void Begin()
+    {
+        base.Begin();
+        timer.Start();
+        __nc0ff412396f0a9e6a5cc32bc()?.Invoke(ResourceStrings2.myu(), 0, 100, null);
+    }
+
+    /// <summary>
+    /// Uses the divergence theorem: each triangle adds |cross| * (n·v0), and the sum divided by 6
+    /// gives signed volume. The same |cross| values summed and halved give surface area.
+    /// </summary>
+    public override void Execute()
+    {
+        ProgressReporter.amav(100, 100, ResourceStrings2.lva());
+        if (meshTriangles != null)
+        {
+            if (meshTriangles.Count > 0 && useImportedMeshes)
+            {
+                for (int i = 0; i < meshTriangles.Count; i++)
+                {
+                    // Parts without a mesh are skipped and keep their existing bounds.
+                    if (importedObjects[i].qwm().Count > 0)
+                    {
+                        // Min and max start at the float extremes so the first vertex sets both.
+                        // If a part has no triangles, the box stays inverted.
+                        Vector3 min = new Vector3(float.MaxValue);
+                        Vector3 max = new Vector3(float.MinValue);
+                        Mesh mesh = importedObjects[i].qwm().First();
+                        mesh.snr = false;
+                        mesh.sns = false;
+                        Stopwatch stopwatch = new Stopwatch();
+                        stopwatch.Start();
+                        Triangle2[] triangles = mesh.smw;
+                        // Trailing vertices that don't fill a whole triangle are dropped. For
+                        // example, 10 vertices give 3 triangles.
+                        int triangleCount = meshTriangles[i].Length / 3;
+                        float areaSum = 0f;
+                        float volumeSum = 0f;
+                        float crossLength = 0f;
+                        float projection = 0f;
+                        Vector3 v0 = Vector3.dje_z7WWY7QBC_ejd;
+                        Vector3 v1 = Vector3.dje_z7WWY7QBC_ejd;
+                        Vector3 v2 = Vector3.dje_z7WWY7QBC_ejd;
+                        Vector3 normal = Vector3.dje_z7WWY7QBC_ejd;
+                        for (int j = 0; j < triangleCount; j++)
+                        {
+                            v0 = meshTriangles[i][j * 3];
+                            v1 = meshTriangles[i][j * 3 + 1];
+                            v2 = meshTriangles[i][j * 3 + 2];
+                            normal = triangles[j].Normal;
+                            max = Vector3.aruq(v0, max);
+                            min = Vector3.arup(v0, min);
+                            max = Vector3.aruq(v1, max);
+                            min = Vector3.arup(v1, min);
+                            max = Vector3.aruq(v2, max);
+                            min = Vector3.arup(v2, min);
+                            // Triangles whose normal has a NaN component are left out of area and
+                            // volume, but they still count toward the bounds.
+                            if (!float.IsNaN(normal.dje_zTB2J43P4_ejd) && !float.IsNaN(normal.dje_z2TBKPFUF_ejd) && !float.IsNaN(normal.Height))
+                            {
+                                // The cross-product length is twice the triangle's area. For edges
+                                // (1,0,0) and (0,1,0) it is 1, so the area is 0.5.
+                                crossLength = Vector3.aruw(v1 - v0, v2 - v0).arue();
+                                projection = normal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + normal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + normal.Height * v0.Height;
+                                if (!float.IsNaN(crossLength) && !float.IsNaN(projection))
+                                {
+                                    areaSum += crossLength;
+                                    volumeSum += crossLength * projection;
+                                }
+                            }
+                        }
+                        // Volume is signed. For an inward-facing mesh it comes out negative, and
+                        // an open mesh gives an origin-dependent value.
+                        volumeSum /= 6f;
+                        mesh.spd(volumeSum);
+                        mesh.spb(areaSum / 2f);
+                        importedObjects[i].qwp(max - min);
+                        mesh.spf(new BoundingBox(min, max));
+                        importedObjects[i].apza(new BoundingBox(min, max));
+                        importedObjects[i].apzc(new BoundingBox(min, max));
+                        mesh.spl(meshTriangles[i]);
+                        stopwatch.Stop();
+                    }
+                }
+            }
+        }
+        // Signals completion with false and passes the collected messages (nuo).
+        this.rzc?.Invoke(false, this, nuo);
+    }
+
+    /// <summary>
+    /// Per part: mark it, attach its geometry, ensure it has bounds, then either replace, or place
+    /// and queue it. After the loop, linked copies are queued, and the batch is submitted only when
+    /// agyg() reports queued work.
+    /// </summary>
+    public void FinishImport()
+    {
+        foreach (RenderContext item in importedObjects)
+        {
+            item.aseh = true;
+            foreach (ChildItem child in item.apyx())
+            {
+                child.aseh = true;
+            }
+            if (useImportedMeshes && meshTriangles != null)
+            {
+                // A part with an empty triangle list gets a message and is not placed or queued.
+                if (meshTriangles[importedObjects.IndexOf(item)].Length == 0)
+                {
+                    nun.Add(item.aseg + ResourceStrings.GetString(1582409136));
+                    continue;
+                }
+                if (AppHost.ajow)
+                {
+                    item.aqaa(meshTriangles[importedObjects.IndexOf(item)]);
+                }
+                else
+                {
+                    item.apzz(meshTriangles[importedObjects.IndexOf(item)]);
+                }
+            }
+            else
+            {
+                importedObjects[importedObjects.IndexOf(item)].aqaf(linkedCopies);
+                if (item.apyv() == ItemKind3.rw)
+                {
+                    item.apzy();
+                }
+            }
+            if (item.apyz() == null)
+            {
+                item.__nc0778b57ed31562f0fe03bac();
+            }
+            foreach (Mesh item2 in item.qwm())
+            {
+                if (item2.spe() == null)
+                {
+                    item2.sqp();
+                }
+            }
+            // In replace mode the part goes to ReplaceExistingObject instead of placement and
+            // queuing.
+            if (replaceExisting)
+            {
+                ReplaceExistingObject(item);
+                continue;
+            }
+            if (!skipPlacement)
+            {
+                if (!skippedObjects.Contains(item))
+                {
+                    // Scaling runs before placement, so the box used for placement is the one
+                    // after scaling.
+                    bool scaled = ShouldScaleImport(item);
+                    // Only a single, unscaled part is auto-placed. Placement boxes come from every
+                    // flagged part of kind rw in the scene.
+                    if (autoArrangeParts && importedObjects.Count == 1 && !scaled)
+                    {
+                        List<Placement> placements = new List<Placement>();
+                        foreach (RenderContext item3 in AppSettings.vfo.Where((RenderContext a) => a.aseh && a.apyv() == ItemKind3.rw))
+                        {
+                            placements.Add(new Placement(item3.apzb().GetMin().arvi(), item3.apzb().GetMax()
+                                .arvi()));
+                        }
+                        PlaceImportedPart(item, AppSettings.vln().ImportPlacement, placements);
+                    }
+                }
+                // Parts listed in skippedObjects are still queued, just not scaled or placed.
+                QueueImportedObject(item);
+            }
+        }
+        foreach (FLinkedCopy item4 in linkedCopies)
+        {
+            item4.aseh = true;
+            item4.aonm();
+            commandQueue.agyh(new LinkedCopyWrapper(item4));
+        }
+        if (commandQueue.agyg())
+        {
+            AppSettings.vft.isr(commandQueue, false);
+            if (AppSettings.vln().SelectImportedObject && !replaceExisting && !AppHost.ajow)
+            {
+                CommandRegistry.adli.ytw(importedObjects);
+            }
+            else
+            {
+                CommandRegistry.adle.rdp(true);
+            }
+            if (refreshViewAfterImport)
+            {
+                ViewRefresher.jqv();
+            }
+        }
+        timer.Stop();
+    }
+
+    public static System.Collections.Generic.IEqualityComparer<Vector3> CreateVertexComparer()
+    {
+        if (AppSettings.vln() == null)
+        {
+            return null;
+        }
+        if (AppSettings.vln().VertexIndexingTolerance <= 0f)
+        {
+            return null;
+        }
+        if (AppSettings.vln().VertexIndexingTolerance > 0.1f)
+        {
+            return null;
+        }
+        return new VertexComparer(AppSettings.vln().VertexIndexingTolerance);
+    }
+
+    /// <summary>
+    /// Returns true only when the part was scaled. The user's first "skip" or "scale all" answer is
+    /// reused for the rest of the batch. Parts that are not of kind rw are never scaled.
+    /// </summary>
+    public bool ShouldScaleImport(RenderContext a)
+    {
+        if (!AppSettings.vln().ScaleOnImport || AppHost.ajow)
+        {
+            return false;
+        }
+        if (scaleOnImport && !skipScaleDecided)
+        {
+            Vector3 buildVolume = AppSettings.vof().apkh();
+            // Requires a first mesh with a bounding box already set. The box is compared per axis
+            // against the build volume.
+            Vector3 size = a.qwm().First()
+                .spe()
+                .Size();
+            if (a.apyv() == ItemKind3.rw)
+            {
+                if (size.dje_zTB2J43P4_ejd > buildVolume.dje_zTB2J43P4_ejd || size.dje_z2TBKPFUF_ejd > buildVolume.dje_z2TBKPFUF_ejd || size.Height > buildVolume.Height)
+                {
+                    if (AppSettings.vln().AutoScaleOnImport || autoScaleDecided)
+                    {
+                        a.__n645155cbbbef783e24280429(1f, true, 1, false);
+                        return true;
+                    }
+                    MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
+                    dialog.__na237b08343d77cf55d1a1ba0();
+                    ConflictChoice choice = dialog.gfn();
+                    // A choice other than aazn, aazp or aazq leaves the part unscaled, and the
+                    // same question comes up again for the next part.
+                    if (choice == ConflictChoice.aazn)
+                    {
+                        skipScaleDecided = true;
+                        return false;
+                    }
+                    if (choice == ConflictChoice.aazp || choice == ConflictChoice.aazq)
+                    {
+                        if (choice == ConflictChoice.aazp)
+                        {
+                            autoScaleDecided = true;
+                        }
+                        a.__n645155cbbbef783e24280429(1f, true, 1, false);
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Returns the part's XY footprint before any move. The footprint list o describes occupied
+    /// areas for nest placement. For center placement, the XY minimum moves to the origin and the
+    /// part drops onto z = 0; the nest modes then add the position returned by the placer.
+    /// </summary>
+    public static Placement PlaceImportedPart(EditableObject a, ImportPartPlacement d, List<Placement> o) {
+        RenderContext r = (a as RenderContext);
+        Vector3 offset = Vector3.Zero2;
+        BoundingBox box = null;
+        if (r != null)
+        {
+            if (a.qwm() == null)
+            {
+                return null;
+            }
+            if (a.qwm().Count < 1)
+            {
+                return null;
+            }
+            if (a.qwm().First().spe() == null)
+            {
+                return null;
+            }
+            box = r.apzb();
+            // Without a stored box, the first mesh's box is transformed by its current matrix.
+            if (box == null)
+            {
+                box = r.qwm().First().spe()
+                    .Clone();
+                box.TransformCorners(r.qwm().First()
+                    .ssa(false));
+            }
+        }
+        else if (a is FLinkedCopy fLinkedCopy)
+        {
+            box = fLinkedCopy.aont(true)
+                .Clone();
+        }
+        // If a is neither a RenderContext nor an FLinkedCopy, box stays null and this call throws.
+        Vector3 corner = box.GetMin();
+        Vector2 minCorner = corner.arvi();
+        corner = box.GetMax();
+        Placement c = new Placement(minCorner, corner.arvi());
+        // Moves the XY minimum of the footprint to the origin and the lowest point to z = 0.
+        Vector3 centerOffset = new Vector3(-c.jyw.dje_zTB2J43P4_ejd, -c.jyw.dje_z2TBKPFUF_ejd, -box.GetMin().Height);
+        if (d == ImportPartPlacement.Center || d == ImportPartPlacement.None)
+        {
+            offset = ((d == ImportPartPlacement.Center) ? centerOffset : Vector3.Zero2);
+        }
+        else
+        {
+            Placement bedArea = AppSettings.vof().apjt();
+            NestOrigin origin = NestOrigin.Center;
+            if (d == ImportPartPlacement.AutoArrangeBottomLeft)
+            {
+                origin = NestOrigin.LeftBottom;
+            }
+            if (d == ImportPartPlacement.AutoArrangeBottomRight)
+            {
+                origin = NestOrigin.BottomRight;
+            }
+            if (d == ImportPartPlacement.AutoArrangeTopRight)
+            {
+                origin = NestOrigin.RightTop;
+            }
+            if (d == ImportPartPlacement.AutoArrangeTopLeft)
+            {
+                origin = NestOrigin.TopLeft;
+            }
+            // The 3f passed here is a spacing value for the placer.
+            NestPlacer placer = new NestPlacer(c, o, bedArea, origin, 3f);
+            Vector2 position = placer.Place();
+            offset = centerOffset + new Vector3(position.dje_zTB2J43P4_ejd, position.dje_z2TBKPFUF_ejd, 0f);
+        }
+        // A zero offset skips the move entirely. Mesh vertices and the part's transform are
+        // shifted by the same translation.
+        if (offset.arue() > 0f)
+        {
+            RenderContext fStl = a as RenderContext;
+            if (fStl != null)
+            {
+                foreach (Mesh item in fStl.qwm())
+                {
+                    item.srw(offset);
+                }
+                fStl.__n767b579aae92bf2c4ac1688f(Matrix4.abao(offset));
+            }
+            else if (a is FLinkedCopy fLinkedCopy2)
+            {
+                fLinkedCopy2.__nd231c1e674d7a8d4d6a97607(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.Height);
+            }
+        }
+        return c;
+    }
+
+    public virtual void QueueImportedObject(RenderContext a) {
+        commandQueue.agyh(new StlItemHolder(a));
+    }
+
+    /// <summary>
+    /// Replaces the selected part when exactly one item is selected. Otherwise it matches an
+    /// existing part by name. If nothing matches, only a message is shown.
+    /// </summary>
+    public virtual void ReplaceExistingObject(RenderContext a)
+    {
+        List<Guid> targetIds = CommandRegistry.adki.agxo;
+        RenderContext fStl = null;
+        fStl = ((targetIds.Count != 1) ? AppSettings.vfo.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.vfo.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
+        if (fStl != null)
+        {
+            if (!a.aseg.Equals(fStl.aseg) && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))
+            {
+                fStl.aseg = a.aseg;
+            }
+            // Blocks the calling thread in 100 ms steps until both apzj() and apzh() report false.
+            while (a.apzj() || a.apzh())
+            {
+                Thread.Sleep(100);
+                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582409293));
+                ProgressReporter.amav(100, 100, ResourceStrings2.lof());
+            }
+            if (fStl.qwm().Count == 1 && a.qwm().Count == 1)
+            {
+                // The new mesh takes on the old mesh's transform only when each part has exactly
+                // one mesh.
+                a.qwm()[0].srz(fStl.qwm()[0].ssa(false));
+            }
+            DocumentJob t = new DocumentJob(fStl, a.qwm());
+            commandQueue.agyh(t);
+        }
+        else
+        {
+            AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
+        }
+    }
+}

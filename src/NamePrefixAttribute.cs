@@ -1,0 +1,17 @@
+using System;
+
+internal sealed class NamePrefixAttribute : Attribute
+{
+    public NamePrefixAttribute(string a)
+    {
+        Prefix = a;
+        // The fixed prefix is added only when it is missing, so a name that already has it is not
+        // prefixed twice.
+        if (!Prefix.StartsWith(ResourceStrings.GetString(1582536906)))
+        {
+            Prefix = ResourceStrings.GetString(1582536906) + a;
+        }
+    }
+
+    public string Prefix { get; set; }
+}

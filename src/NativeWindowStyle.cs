@@ -1,0 +1,34 @@
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+public sealed class NativeWindowStyle
+{
+    [DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+    private static extern int SendMessage(nint hWnd, int msg, int wParam, int lParam);
+
+    /// <summary>
+    /// Reads the current style, adds the bits and writes it back, keeping every other bit.
+    /// </summary>
+    public static void AddStyleFlags(Control control, bxm flags)
+    {
+        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
+        num |= flags;
+        SendMessage(control.Handle, 4150, 0, (int)num);
+    }
+
+    public static void SetFlagsPreset(Control control)
+    {
+        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
+        num |= bxm.adnx | bxm.adnz;
+        SendMessage(control.Handle, 4150, 0, (int)num);
+    }
+
+    public static void ClearFlagsPreset(Control control)
+    {
+        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
+        // Masking with the value's own bits clears just those flags and leaves the rest unchanged.
+        num &= ~(num & bxm.adnx);
+        num &= ~(num & bxm.adnz);
+        SendMessage(control.Handle, 4150, 0, (int)num);
+    }
+}

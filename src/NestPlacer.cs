@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using pelleria = FCore.pelleria;
+
+/// <summary>
+/// Finds the translation for Host that keeps it clear of Neighbors and closest to Anchor,
+/// preferring spots where it also satisfies jzg with Target.
+/// </summary>
+internal sealed class NestPlacer
+{
+    public Placement Host;
+    public Placement Target;
+    public List<Placement> Neighbors;
+    public Vector2 Anchor;
+    public pelleria.NestOrigin Origin;
+    public float Spacing;
+    public NestPlacer(Placement host, List<Placement> neighbors, Placement target, pelleria.NestOrigin origin, float spacing)
+    {
+        this.Neighbors = neighbors;
+        this.Host = host;
+        // Host starts from the zero position so offsets from earlier placements do not carry over.
+        this.Host.jzd(Vector2.Zero2);
+        this.Target = target;
+        this.Spacing = spacing;
+        this.Origin = origin;
+        // The anchor is either the target's jyw or one of its jyt points, using indices 0 to 3 in
+        // the order LeftBottom, BottomRight, RightTop, TopLeft. Any other origin leaves it at
+        // zero.
+        if (origin == pelleria.NestOrigin.Center)
+        {
+            this.Anchor = target.jyw;
+        }
+        else if (origin == pelleria.NestOrigin.LeftBottom)
+        {
+            this.Anchor = target.jyt[0];
+        }
+        else if (origin == pelleria.NestOrigin.BottomRight)
+        {
+            this.Anchor = target.jyt[1];
+        }
+        else if (origin == pelleria.NestOrigin.RightTop)
+        {
+            this.Anchor = target.jyt[2];
+        }
+        else if (origin == pelleria.NestOrigin.TopLeft)
+        {
+            this.Anchor = target.jyt[3];
+        }
+    }
+
+    public Vector2 ComputeOrigin()
+    {
+        Vector2 translation = Vector2.Zero2;
+        if (this.Origin == pelleria.NestOrigin.Center)
+        {
+            // Uses the same origin-to-index mapping as the constructor, so both must be kept in
+            // step.
+            translation = Host.jzd(Anchor);
+        }
+        else if (this.Origin == pelleria.NestOrigin.LeftBottom)
+        {
+            translation = Host.jze(Anchor, 0);
+        }
+        else if (this.Origin == pelleria.NestOrigin.BottomRight)
+        {
+            translation = Host.jze(Anchor, 1);
+        }
+        else if (this.Origin == pelleria.NestOrigin.RightTop)
+        {
+            translation = Host.jze(Anchor, 2);
+        }
+        else if (this.Origin == pelleria.NestOrigin.TopLeft)
+        {
+            translation = Host.jze(Anchor, 3);
+        }
+        return translation;
+    }
+
+    /// <summary>
+    /// Find the translation that places the host beside its neighbors, nearest to the anchor.
+    /// </summary>
+    /// <returns></returns>
+    public Vector2 Place()
+    {
+        // Spacing is applied before any test, so every overlap check below includes it.
+        this.Host.jzh(this.Spacing);
+        Vector2 translation = this.ComputeOrigin();
+        // With no neighbors, or none touching the start spot at a 1E-3 tolerance, the start spot
+        // is used as is.
+        if (this.Neighbors.Count == 0) { return translation; }
+        if (this.Neighbors.Where((Placement other) => other.jzf(Host, 1E-3F)).Count() == 0) { return translation; }
+        float bestDistance = float.MaxValue; Vector2 bestCenter = new Vector2(float.MaxValue); var found = false;
+        float fallbackDistance = float.MaxValue; Vector2 fallbackCenter = new Vector2(float.MaxValue); var fallbackFound = false;
+        foreach (Placement neighbor in this.Neighbors)
+        {
+            var points = new List<Vector2>();
+            points.AddRange(neighbor.jyt);
+            points.AddRange(neighbor.jyu);
+            foreach (Vector2 p in points)
+            {
+                // Tries each Host corner at every jyt and jyu point of every neighbor; the number
+                // of trials grows with neighbors times points times corners.
+                for (int corner = 0; corner < this.Host.jyt.Count; corner++) { this.Host.jze(p, corner);
+                    if (this.Neighbors.Where((Placement other) => other.jzf(Host, 1E-3F)).Count() == 0)
+                    {
+                        // Spots that pass jzg win over those that fail; the failing ones are kept
+                        // only as a fallback.
+                        if (this.Host.jzg(this.Target))
+                        {
+                            var offset = this.Anchor - this.Host.jyw;
+                            var distance = offset.aqzs();
+                            if (distance < bestDistance) { bestDistance = distance; found = true; bestCenter = this.Host.jyw; }
+                        }
+                        else
+                        {
+                            var offset = this.Anchor - this.Host.jyw;
+                            var distance = offset.aqzs();
+                            if (distance < fallbackDistance) { fallbackDistance = distance; fallbackFound = true; fallbackCenter = this.Host.jyw; }
+                        }
+                    }
+                }
+            }
+        }
+
+        // If no spot is free of overlap, translation keeps the ComputeOrigin value.
+        if (found)
+        {
+            translation = new Vector2(bestCenter.dje_zTB2J43P4_ejd, bestCenter.dje_z2TBKPFUF_ejd);
+        }
+        else if (fallbackFound)
+        {
+            translation = new Vector2(fallbackCenter.dje_zTB2J43P4_ejd, fallbackCenter.dje_z2TBKPFUF_ejd);
+        }
+        // Host is reset and then moved once, so it ends at the returned translation.
+        this.Host.jzd(Vector2.Zero2);
+        this.Host.jzc(translation);
+        return translation;
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.fobject;
+using FCore.pelleria;
+
+internal sealed class NestingLayout
+	: BackgroundJob
+{
+	public NestingLayout(
+		LogCallback a,
+		ExportContext2 d,
+		NestingSettings o
+	) : base( d, a )
+	{
+		linkedCopies = o.linkedCopies;
+		parts = o.selectedParts;
+		margin = o.Margin;
+
+		// Min and Max throw on an empty sequence, so the first nest area must hold at least one
+		// point.
+		minX = o.NestAreas[0].Min( t => t.dje_z4YYDLJFR_ejd );
+		maxX = o.NestAreas[0].Max( t => t.dje_z4YYDLJFR_ejd );
+		minY = o.NestAreas[0].Min( t => t.dje_zSSQQKY5C_ejd );
+		maxY = o.NestAreas[0].Max( t => t.dje_zSSQQKY5C_ejd );
+
+		partOrder = o.PartOrder;
+		origin = o.Origin;
+	}
+
+	protected override void Execute()
+	{
+		var fFilter    = parts.Where( t => t.GetAlignment() == 0 && t.atpr );
+		// Angles are rounded to three decimals, so 44.9996 and 45.0004 both fall into the 45
+		// group.
+		var volumeList = fFilter.Select( a => (float)Math.Round( a.GetAngle(), 3 ) );
+
+		SceneState.pow = true;
+
+		foreach ( var volume in volumeList.Distinct().ToList() )
+		{
+			// Each group starts with an empty plate, so parts are only kept apart from parts of
+			// their own group.
+			var vBlock = new BoundingBox3( new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( minX, minY ), new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( maxX, maxY ) );
+			var rList  = new List<BoundingBox3>();
+
+			foreach ( var t in parts.Where( o => o.GetAlignment() == 0 && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
+			{
+				rList.Add( new BoundingBox3( t.GetSecondaryBounds().vnl().aszf(), t.GetSecondaryBounds().vnj().aszf(), t.Id ) );
+			}
+
+			linkedCopies ??= SceneState.linkedCopies.Where( o => o.atpr && (float)Math.Round( o.GetScale() ) == volume ).ToList();
+
+			foreach ( var clone in linkedCopies )
+			{
+				rList.Add( new BoundingBox3( clone.CreateLabel( true ).vnl().aszf(), clone.CreateLabel( true ).vnj().aszf(), clone.Id ) );
+			}
+
+			// Items are placed in descending order of Size.asoa(), and each one sees all earlier
+			// placements.
+			rList = rList.OrderByDescending( t => t.Size.asoa() ).ToList();
+
+			var wShape = new List<BoundingBox3>();
+
+			for ( var r = 0; r < rList.Count; r++ )
+			{
+				var wCloud = rList[ r ];
+				// This moves the box centre to the origin in XY; adding the nest result then puts
+				// it there. Centre (10,5) nested at (30,40) gives a shift of (20,35).
+				var zVoid  = new Vector33( -wCloud.Center.dje_z4YYDLJFR_ejd, -wCloud.Center.dje_zSSQQKY5C_ejd, 0f );
+
+				var bTriad = new NestPlacement(
+						wCloud, wShape, vBlock, origin, margin
+					)
+					.Nest();
+
+				Vector33 wVoid;
+
+				// Meshes are checked before linked copies, so an id found in both moves only the
+				// mesh.
+				if ( SceneState.stlObjects.Any( a => a.Id.Equals( wCloud.Id ) ) )
+				{
+					var fStl = SceneState.stlObjects.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
+					// The Z shift brings the z of vnl() to zero.
+					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd );
+					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
+					fStl.Translate( wVoid );
+				}
+				else if ( SceneState.linkedCopies.Any( a => a.Id.Equals( wCloud.Id ) ) )
+				{
+					var fLink = SceneState.linkedCopies.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
+					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).vnl().dje_zQ2HGKRSG_ejd );
+					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
+					fLink.Translate( wVoid );
+				}
+
+				wShape.Add( wCloud );
+				// r is zero-based, so the last report is Count-1 of Count.
+				__nebbec013976c680a33b3696c()?.Invoke( LocalizedStrings.LocalizedText198(), r, rList.Count, string.Empty );
+			}
+		}
+
+		SceneState.pow = false;
+		// Moves are committed once, after every group has been placed.
+		SceneState.ApplyMoveGroup( false );
+		isRunning = false;
+		completionCallback?.Invoke( false, null );
+	}
+
+
+	private float margin = 1;
+	private System.Collections.Generic.List<FCore.objects.ObjectGroup> parts;
+	private List<FLinkedCopy> linkedCopies;
+
+	private FCore.pelleria.NestOrigin origin;
+	private FCore.pelleria.NestingPartOrder partOrder;
+	private float minX;
+	private float maxX;
+	private float minY;
+	private float maxY;
+}

@@ -1,0 +1,490 @@
+using FCore;
+using FCore.fobject;
+using FCore.pelleria;
+using FCore.objects;
+using FCore.wrappers;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class NestingTask : BackgroundTask
+{
+    public NestingTask(LogCallback log, NotifyHandler notify, ExportOptions options)
+        : base(notify, log)
+    {
+        this.spacing = options.asss;
+
+        this.fastOutline = options.assx;
+
+        this.rotationSteps = options.assu;
+
+        this.parts = options.xqv;
+
+        this.linkedCopies = options.xqw;
+
+        this.minX = options.astb;
+
+        this.maxX = options.astd;
+
+        this.maxY = options.aste;
+
+        this.minY = options.astc;
+
+        this.tightPacking = options.astf;
+
+        this.highPrecision = options.astg;
+
+        if (options.asst)
+        {
+            this.rotationAngles = options.assv;
+        }
+        else
+            this.rotationAngles = null;
+        this.includePlatform = options.assy;
+
+        // With None, the constructor returns before any other mapping. Any value not listed leaves
+        // origin at its default.
+        if (options.asta == NestOrigin.None)
+        {
+            this.origin = NestOrigin2.None;
+
+            return;
+        }
+        if (options.asta == NestOrigin.LeftBottom)
+
+            this.origin = NestOrigin2.LeftBottom;
+
+        else if (options.asta == NestOrigin.RightTop)
+
+            this.origin = NestOrigin2.RightTop;
+
+        else if (options.asta == NestOrigin.BottomRight)
+
+            this.origin = NestOrigin2.BottomRight;
+
+        else if (options.asta == NestOrigin.TopLeft)
+
+            this.origin = NestOrigin2.TopLeft;
+    }
+
+    /// <summary>
+    /// The plate rectangle from min/max X and Y is passed to the engine through nnc, separately
+    /// from obstacles (nnb) and movable parts (nna).
+    /// </summary>
+    private void AddBoundary()
+    {
+
+        if (this.engine == null)
+
+            return;
+        PathShape boundary = new PathShape(new List<Vector2>
+        {
+            new Vector2(this.minX, this.minY),
+
+            new Vector2(this.maxX, this.minY),
+
+            new Vector2(this.maxX, this.maxY),
+
+            new Vector2(this.minX, this.maxY)
+        }, ResourceStrings.GetString(1582400755), 0f, SKColors.Red, null);
+
+        PathShape shape = boundary;
+
+        this.engine.nnc(shape);
+    }
+
+    private void AddPlatformOutline()
+    {
+        string platformStlFileName = AppSettings.vof().PlatformStlFileName;
+
+        if (string.IsNullOrEmpty(platformStlFileName) || !AppSettings.vfr.ContainsKey(platformStlFileName))
+
+            return;
+        Layer2 platform = AppSettings.vfr[platformStlFileName];
+
+        if (platform == null)
+
+            return;
+        int num = 0;
+
+        foreach (List<Point2D> list in platform.kgk())
+        {
+            List<Vector2> outline = list.Select((Point2D y) => new Vector2((float)y.dje_zTB2J43P4_ejd, (float)y.dje_z2TBKPFUF_ejd)).ToList<Vector2>();
+
+            // Platform contours are reversed to the orientation that afzn accepts before they are
+            // handed to the engine.
+            if (!GeometryUtil.afzn(outline))
+
+                outline.Reverse();
+            PathShape shape = new PathShape(PathGeometry.SimplifyPath(outline, 0.1f), ResourceStrings.GetString(1582400741) + num.ToString(), 0f, SKColors.Red, null);
+
+            this.engine.nnb(shape);
+            num++;
+        }
+    }
+
+    private void AddSlicedObstacles(RenderContext stl, float level)
+
+    {
+        // A fixture with no mesh is skipped. Otherwise it is sliced into a single layer with a
+        // cancel check that never cancels, and each closed contour becomes an obstacle.
+        if (stl.qwm().FirstOrDefault<Mesh>() == null)
+
+            return;
+        TimelineBuilder builder = new TimelineBuilder(new List<BatchItem>
+        {
+            new BatchItem(1f, 0.5f, 0)
+        }, AppSettings.vln().CPUSlicingMultiThreaded)
+        {
+            CancelCheck = (() => false),
+
+            abws = new List<ActionHandlerBase>
+            {
+                new DefaultModifier()
+            },
+            DefaultLayer = 1
+        };
+        builder.AddEntriesFromProvider(stl);
+
+        builder.BuildTimeline(0f);
+        List<Contour> contours = builder.Channels[0].qvh();
+
+        int num = 0;
+
+        foreach (Contour contour in contours)
+        {
+            // Contours flagged by imo are not added as obstacles.
+            if (contour.imo())
+
+                continue;
+            PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.ilh.Select((Point2D z) => new Vector2((float)z.dje_zTB2J43P4_ejd, (float)z.dje_z2TBKPFUF_ejd)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
+
+            this.engine.nnb(shape);
+            num++;
+        }
+    }
+
+    private void AddPart(RenderContext stl, bool fixedPlacement)
+
+    {
+        PathShape shape = this.CreateShape(stl);
+
+        if (shape == null)
+            return;
+
+        // Fixed shapes are obstacles. Only movable shapes get rotation options: rotationSteps, and
+        // the explicit angles when the option is enabled (null otherwise).
+        if (fixedPlacement)
+
+            this.engine.nnb(shape);
+
+        else
+
+        {
+            this.engine.nna(shape);
+
+            shape.iqz(this.rotationSteps, new LongVector(0L, 1L), this.rotationAngles);
+        }
+    }
+
+    private PathShape CreateShape(RenderContext stl)
+
+    {
+        // Contours whose orientation fails afzn are treated as holes. The last contour that passes
+        // becomes the outline, so a footprint with several outer contours keeps only one.
+        List<List<Vector2>> contours = stl.aqap(true, !this.fastOutline, out bool _, out float _, 300);
+
+        List<Vector2> outline = null;
+
+        List<Vector2[]> holes = new List<Vector2[]>();
+
+        foreach (List<Vector2> contour in contours)
+        {
+            if (!GeometryUtil.afzn(contour))
+
+                holes.Add(PathGeometry.SimplifyPath(contour, 0.1f).ToArray<Vector2>());
+            else
+            {
+                // The outer outline is simplified at 0.1 by default, or at 0.01 when highPrecision
+                // is set. Holes always use 0.1.
+                float tolerance = 0.1f;
+
+                if (this.highPrecision)
+
+                    tolerance = 0.01f;
+
+                outline = PathGeometry.SimplifyPath(contour, tolerance);
+            }
+        }
+        // A part with no outer contour is skipped, and the engine never sees it.
+        if (outline == null)
+
+            return null;
+        return new PathShape(outline, stl.aseg, 0f, SKColors.Blue, holes)
+        {
+            ipg = stl.Id
+
+        };
+    }
+
+    private void AddLinkedCopy(FLinkedCopy copy, bool fixedPlacement)
+
+    {
+        RenderContext stl = AppSettings.vfo.FirstOrDefault((RenderContext y) => y.Id.Equals(copy.aonf()));
+
+        if (stl == null)
+
+            return;
+        // A copy reuses the outline of its source part when that part is already pending in this
+        // engine. Otherwise the outline is built fresh from the source model.
+        PathShape source = this.engine.nmh.Where((PathShape y) => y.ipg == copy.aonf()).FirstOrDefault<PathShape>();
+
+        if (source == null)
+
+            source = this.CreateShape(stl);
+
+        if (source == null)
+            return;
+        // The source outline sits at the source's location. The offset from the source centre to
+        // the copy position moves that outline and its holes onto the copy.
+        Vector2 offset = copy.aonh().arvi() - stl.apzb().Center().arvi();
+
+        Vector2[] outline = source.ipi.ToArray<Vector2>();
+
+        for (int i = 0; i < outline.Length; i++)
+
+            outline[i] += offset;
+        List<Vector2[]> holes = new List<Vector2[]>();
+
+        foreach (Vector2[] hole in source.ipj)
+        {
+            Vector2[] movedHole = hole.ToArray<Vector2>();
+
+            for (int j = 0; j < movedHole.Length; j++)
+
+                movedHole[j] += offset;
+            holes.Add(movedHole);
+        }
+        PathShape shape = new PathShape(outline.ToList<Vector2>(), copy.aseg, 0f, SKColors.Green, holes)
+        {
+            ipg = copy.Id,
+
+            iph = true
+        };
+        if (fixedPlacement)
+
+            this.engine.nnb(shape);
+
+        else
+
+            this.engine.nna(shape);
+
+        // The copy takes the source's ipy and ipz, and iqy is then called on the source, linking
+        // the two shapes in the engine.
+        shape.ipy = source.ipy;
+
+        shape.ipz = source.ipz;
+
+        source.iqy();
+    }
+
+    private void ApplyPlacements()
+    {
+        // vfz stays set while the moves are applied and is cleared before the single vlv refresh,
+        // so the moves are applied as a batch.
+        AppSettings.vfz = true;
+
+        foreach (PathShape placed in this.engine.nmj)
+        {
+            // The engine works in integer units scaled by this.scale. With scale 1000, an engine X
+            // of 12500 becomes 12.5 on the plate.
+            Vector3 position = new Vector3((float)placed.ipt.aimg / this.scale, (float)placed.ipt.Y / this.scale, 0f);
+
+            if (placed.iph)
+            {
+                FLinkedCopy linkedCopy = AppSettings.vfp.Where((FLinkedCopy y) => y.Id == placed.ipg).FirstOrDefault<FLinkedCopy>();
+
+                if (linkedCopy == null)
+                    continue;
+
+                linkedCopy.__nd231c1e674d7a8d4d6a97607(position);
+            }
+            else
+            {
+                RenderContext stl = AppSettings.vfo.Where((RenderContext y) => y.Id == placed.ipg).FirstOrDefault<RenderContext>();
+
+                if (stl == null)
+                    continue;
+
+                // Only a nonzero rotation from the engine is applied, and it is applied before the
+                // move so the new position is not disturbed by the rotation.
+                if (placed.ips != 0.0)
+
+                {
+                    stl.__na614ba209cdea206692f8977(0f, 0f, (float)placed.ips, Vector3.Zero2);
+                }
+                stl.__nd231c1e674d7a8d4d6a97607(position);
+            }
+        }
+        // Unplaced parts are lined up in a row that starts at the plate's left edge (-SizeX/2) and
+        // top edge (+SizeY/2). Each part is shifted by its bounding minimum so its corner lands on
+        // the cursor.
+        Vector3 offset = new Vector3(-AppSettings.vof().SizeX / 2f, AppSettings.vof().SizeY / 2f, 0f);
+
+        foreach (PathShape unplaced in this.engine.nmk)
+        {
+            if (unplaced.iph)
+            {
+                FLinkedCopy linkedCopy = AppSettings.vfp.Where((FLinkedCopy y) => y.Id == unplaced.ipg).FirstOrDefault<FLinkedCopy>();
+
+                if (linkedCopy != null)
+                {
+                    linkedCopy.__nd231c1e674d7a8d4d6a97607(offset - linkedCopy.aont(true).GetMin());
+
+                    // The cursor moves by the part width plus twice the spacing. For example, a
+                    // 20-wide part with spacing 1 moves it 22.
+                    offset += new Vector3(linkedCopy.aont(true).Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                }
+            }
+            else
+            {
+                RenderContext stl = AppSettings.vfo.Where((RenderContext y) => y.Id == unplaced.ipg).FirstOrDefault<RenderContext>();
+
+                if (stl != null)
+                {
+                    stl.__nd231c1e674d7a8d4d6a97607(offset - stl.apzb().GetMin());
+
+                    offset += new Vector3(stl.apzb().Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                }
+            }
+        }
+        AppSettings.vfz = false;
+
+        AppSettings.vlv(false);
+    }
+
+    /// <summary>
+    /// Runs one packing pass per distinct height level of the selected models, each with a new
+    /// engine, so parts on different levels never collide with each other. Leveled parts are placed
+    /// first, then anything else on the same level is added as a fixed obstacle.
+    /// </summary>
+    protected override void __ne04cd95bd36a9583f1adfd33()
+    {
+        List<float> levels = this.parts.Where((RenderContext y) => y.apyv() == ItemKind3.Model && y.aseh).Select((RenderContext y) => y.apyt()).Distinct<float>().ToList<float>();
+
+        foreach (float level in levels)
+        {
+            this.engine = new Profiler2(this.scale, this.spacing, this.origin, this.tightPacking, this.highPrecision);
+
+            this.AddBoundary();
+
+            BoundingBox bounds = new BoundingBox(new Vector3(this.minX, this.minY, 0f), new Vector3(this.maxX, this.maxY, AppSettings.vof().SizeZ));
+
+            foreach (RenderContext stl in this.parts.Where((RenderContext y) => y.apyt() == level))
+
+            {
+                this.AddPart(stl, false);
+            }
+            foreach (FLinkedCopy linkedCopy in this.linkedCopies.Where((FLinkedCopy y) => y.aonj() == level))
+
+            {
+                this.AddLinkedCopy(linkedCopy, false);
+            }
+            foreach (RenderContext other in AppSettings.vkr())
+
+            {
+                // Only parts on this level that lie outside the selection and overlap the plate
+                // volume become obstacles.
+                if (other.apyt() == level && !this.parts.Contains(other) && other.apzb().Intersects(bounds))
+
+                {
+                    this.AddPart(other, true);
+                }
+            }
+            foreach (FLinkedCopy otherCopy in AppSettings.vks())
+
+            {
+                if (otherCopy.aonj() == level && !this.linkedCopies.Contains(otherCopy) && otherCopy.aont(true).Intersects(bounds))
+
+                {
+                    this.AddLinkedCopy(otherCopy, true);
+                }
+            }
+            // The platform outline is only relevant to the lowest level, taken as any level under
+            // 0.01.
+            if (this.includePlatform && level < 0.01f)
+
+                this.AddPlatformOutline();
+            foreach (RenderContext fixture in AppSettings.vfo.Where((RenderContext y) => y.aseh && y.apyv() == ItemKind3.Fixture && y.apyt() == level))
+
+            {
+                this.AddSlicedObstacles(fixture, level);
+            }
+            int num = 0;
+
+            int count = this.engine.nmh.Count;
+
+            // Each nnd call is expected to take at least one shape out of nmh. Progress is counted
+            // per call against the starting count, so it reports calls made, not shapes placed.
+            while (this.engine.nmh.Count > 0)
+
+            {
+                if (!this.runningFlag)
+
+                    break;
+                this.engine.nnd();
+
+                num++;
+
+                ProgressReporter.amav(num, count, ResourceStrings2.mbm());
+            }
+            this.ApplyPlacements();
+            // The cancel check comes after ApplyPlacements, so a cancelled level still commits
+            // whatever the engine has placed so far before the loop stops.
+            if (!this.runningFlag)
+
+                break;
+        }
+        this.runningFlag = false;
+
+        Action<bool, string> action = this.callback;
+
+        if (action == null)
+
+            return;
+        action(false, null);
+    }
+
+    private Profiler2 engine;
+
+    private List<RenderContext> parts;
+
+    private bool fastOutline;
+
+    private List<FLinkedCopy> linkedCopies;
+
+    private float minX;
+
+    private float maxX;
+
+    private float minY;
+
+    private float maxY;
+
+    private List<float> rotationAngles;
+
+    private bool includePlatform;
+
+    private bool highPrecision;
+
+    private NestOrigin2 origin;
+
+    private float spacing = 1f;
+
+    private int rotationSteps = 7;
+
+    private long scale = 1000L;
+
+    private bool tightPacking = true;
+}

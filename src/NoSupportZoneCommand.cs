@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.Linq;
+using FCore;
+using FCore.cutrings;
+using FCore.interfaces;
+using FCore.objects;
+using ZalvaRa;
+
+[ImageAttribute(SettingsPage.SupportGenerationAdvanced, "With this command you can mark regions where you don't want any supports generated. ", 0)]
+internal sealed class NoSupportZoneCommand : CommandBase
+{
+    public NoSupportZoneCommand()
+        : base(ResourceStrings.GetString(1582376640))
+    {
+        phg(ResourceStrings.GetString(1582562338));
+        phi(ResourceStrings.GetString(1582562500));
+        phm(typeof(ModelType));
+        __nb705886059e41814b3c05015(false);
+        phq(false);
+        pge = 1185;
+    }
+
+    public override string Name()
+    {
+        return ResourceStrings2.lwg();
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.lwh();
+    }
+
+    protected override void OnGenerate(System.EventArgs a)
+    {
+        base.OnGenerate(a);
+
+        // The two callbacks are handed over here: EndSupportGeneration runs when the editing ends,
+        // and GenerateNoSupportZones turns the current marks into support plans.
+        GenerationRequest request = new GenerationRequest(GenerationMode.multiple, EndSupportGeneration, GenerateNoSupportZones);
+        request.ovm(false);
+        request.rfn(false);
+
+        if (AppSettings.vmh(request, false))
+        {
+            __n3cd63ec957c7d2b9ffecc001(true);
+            __n79c4d23fc99238796477da36(true);
+
+            foreach (RenderContext model in AppSettings.vkr())
+            {
+                // Only models that already have a non-empty mask are reloaded, so reopening the
+                // command shows the triangles marked last time.
+                if (model.apyk != null && model.apyk.amur() != null && !model.apyk.amur().abeh())
+                {
+                    List<Triangle> mmask = new List<Triangle>();
+                    // Each stored index is turned back into a triangle of the model's first mesh,
+                    // tagged with the model's id.
+                    foreach (int i in model.apyk.amur().abef())
+                    {
+                        var triangle = model.qwm()
+                            .First()
+                            .sqw(i, model.Id);
+                        mmask.Add(triangle);
+                    }
+
+                    AppHost.ajpy()
+                       .pdd.aabv.amqy(mmask, false);
+                }
+            }
+
+            AppHost.ajpy()
+               .pem();
+        }
+    }
+
+    public void EndSupportGeneration()
+    {
+        __n79c4d23fc99238796477da36(false);
+    }
+
+    public void GenerateNoSupportZones()
+    {
+        Profiler.pxq();
+        SupportBatch batch = new SupportBatch();
+        // Only mesh models whose aseh flag is set get a plan, and each one gets its own plan even
+        // when it has no marks, which clears any earlier zone.
+        foreach (RenderContext current in AppSettings.vfo.Where(a => a.apyv() == ftypes.mesh && a.aseh))
+        {
+            var model = current;
+            // Marks are shared across all models, so they are filtered by model id before their
+            // indices are taken.
+            List<Triangle> notes = AppHost.ajpy()
+                                  .pdd.aabv.amqw()
+                                  .Where(a => a.algj() == model.Id)
+                                  .ToList();
+
+            if (model.apyk == null)
+            {
+                model.apyk = new SupportData();
+            }
+
+            List<int> masks = notes.Select(n => n.algp())
+                                   .ToList();
+            // The old mask is disposed before the new plan replaces it.
+            if (model.apyk.amur() != null)
+            {
+                model.apyk.amur()
+                   .Dispose();
+            }
+
+            SupportPlan plan = new SupportPlan(false, ResourceStrings.GetString(1582376679), masks, model);
+            batch.agyh(new SupportCommand(current, plan));
+        }
+
+        // The batch goes to the undo stack only when agyg returns true, so a run that adds nothing
+        // leaves no empty undo step.
+        if (batch.agyg())
+        {
+            AppSettings.vft.isr(batch, false);
+        }
+
+        Profiler.pxr();
+
+        AppSettings.vmg();
+    }
+}

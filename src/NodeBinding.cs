@@ -1,0 +1,61 @@
+using FCore.objects;
+
+internal sealed class NodeBinding : BindingBase, IControlHandle
+{
+    private RenderContext state;
+    private DrawableElement item;
+
+    public NodeBinding(RenderContext value, DrawableElement node)
+    {
+        SetState(value);
+        SetItem(node);
+    }
+
+    public RenderContext State()
+    {
+        return state;
+    }
+
+    public void SetState(RenderContext value)
+    {
+        state = value;
+    }
+
+    public DrawableElement Item()
+    {
+        return item;
+    }
+
+    public void SetItem(DrawableElement value)
+    {
+        item = value;
+    }
+    
+    public void __n6699959ffabbf6f7c2845efa()
+    {
+        // Without an overlay the element is neither added nor removed, so the call does nothing.
+        if (State().overlay != null)
+        {
+            State().overlay.amun().Add(Item());
+        }
+    }
+
+    public void Stop()
+    {
+        if (State().overlay != null)
+        {
+            State().overlay.amun().Remove(Item());
+        }
+    }
+
+    public void Pause()
+    {
+        __n6699959ffabbf6f7c2845efa();
+    }
+
+    public string __n49b6bb8ce25f6bb78b0eace3()
+    {
+        // A null aseg is concatenated as empty, leaving only the resource string.
+        return ResourceStrings.GetString(1582527717) + State().aseg; 
+    }
+}

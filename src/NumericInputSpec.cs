@@ -1,0 +1,34 @@
+/// <summary>
+/// Has the same members as NumericInputSettings but is a separate type, so neither can be assigned
+/// to the other.
+/// </summary>
+internal sealed class NumericInputSpec
+{
+    public string Type { get; set; }
+
+    public double currentvalue { get; set; }
+
+    public double defaultvalue { get; set; }
+
+    public double maxvalue { get; set; }
+
+    public double minvalue { get; set; }
+
+    public double maxalarmvalue { get; set; }
+
+    public double minalarmvalue { get; set; }
+
+    public double stepvalue { get; set; }
+
+    public int @decimal { get; set; }
+
+    public string tooltip { get; set; }
+
+    public string showname { get; set; }
+
+    public string Unit { get; set; }
+
+    public bool visible { get; set; }
+
+    public bool enable { get; set; }
+}

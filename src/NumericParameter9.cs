@@ -1,0 +1,43 @@
+using System.Xml.Serialization;
+
+
+/// <summary>
+/// Holder for a whole-number setting; no property checks ranges, so the min, max, alarm and step
+/// values may arrive in any order.
+/// </summary>
+internal sealed class NumericParameter9
+{
+    private string dataType;
+    private int currentValue;
+    private int defaultValue;
+    private int maxValue;
+    private int minValue;
+    private int maxAlarmValue;
+    private int minAlarmValue;
+    private int stepValue;
+    private string toolTip;
+    private string showName;
+    private string unit;
+    private bool isVisible;
+    private bool isEnabled;
+    public string DataType { get { return dataType; } set { dataType = value; } }
+    /// <summary>
+    /// Setting this does not clamp it to minvalue and maxvalue or round it to stepvalue; callers
+    /// must do that.
+    /// </summary>
+    public int currentvalue { get { return currentValue; } set { currentValue = value; } }
+    public int defaultvalue { get { return defaultValue; } set { defaultValue = value; } }
+    public int maxvalue { get { return maxValue; } set { maxValue = value; } }
+    public int minvalue { get { return minValue; } set { minValue = value; } }
+    public int maxalarmvalue { get { return maxAlarmValue; } set { maxAlarmValue = value; } }
+    public int minalarmvalue { get { return minAlarmValue; } set { minAlarmValue = value; } }
+    /// <summary>
+    /// Zero or negative steps are accepted unchanged.
+    /// </summary>
+    public int stepvalue { get { return stepValue; } set { stepValue = value; } }
+    public string tooltip { get { return toolTip; } set { toolTip = value; } }
+    public string showname { get { return showName; } set { showName = value; } }
+    public string Unit { get { return unit; } set { unit = value; } }
+    public bool visible { get { return isVisible; } set { isVisible = value; } }
+    public bool enable { get { return isEnabled; } set { isEnabled = value; } }
+}

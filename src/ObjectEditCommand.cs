@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using FCore.objects;
+
+/// <summary>
+/// Undoable replacement of an object group's item list. It holds both the new items and the items
+/// present when the command was built.
+/// </summary>
+internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
+    private ObjectGroup document;
+    private List<MeshModel> previousItems;
+    private List<MeshModel> currentItems;
+
+    public ObjectEditCommand(ObjectGroup group, List<MeshModel> items) {
+        SetDocument(group);
+        SetCurrentItems(items);
+        // Previous items are captured here, so the command must be created before the group is
+        // changed.
+        SetPreviousItems(group.xgx());
+    }
+
+    public ObjectEditCommand(ObjectGroup group, MeshModel item) {
+        SetDocument(group);
+        SetCurrentItems(new List<MeshModel> { item });
+        SetPreviousItems(group.xgx());
+    }
+
+    public ObjectGroup GetDocument() {
+        return document;
+    }
+
+    public void SetDocument(ObjectGroup group) {
+        document = group;
+    }
+
+    public List<MeshModel> GetPreviousItems() {
+        return previousItems;
+    }
+
+    public void SetPreviousItems(List<MeshModel> items) {
+        previousItems = items;
+    }
+
+    public List<MeshModel> GetCurrentItems() {
+        return currentItems;
+    }
+
+    public void SetCurrentItems(List<MeshModel> items) {
+        currentItems = items;
+    }
+
+    /// <summary>
+    /// Puts the new items into the group, recalculates their bounds and resets triangulation. It
+    /// then refreshes the preview and slicing.
+    /// </summary>
+    public void ApplyCurrent() {
+        GetDocument().xgy(GetCurrentItems());
+        foreach (MeshModel item in GetCurrentItems()) {
+            item.RecalcBounds();
+        }
+
+        GetDocument().ResetTriangulation(false);
+        SceneState.undoHistory.mdi(GetDocument());
+        SceneState.undoHistory.mdj(GetDocument());
+        SceneState.RefreshPreview();
+        SceneState.RefreshSlicing();
+    }
+
+    public void ApplyPrevious() {
+        // Undo path: restores the items captured at construction, followed by the same refresh
+        // steps.
+        GetDocument().xgy(GetPreviousItems());
+        foreach (MeshModel item in GetCurrentItems()) {
+            item.RecalcBounds();
+        }
+
+        GetDocument().ResetTriangulation(false);
+        SceneState.undoHistory.mdi(GetDocument());
+        SceneState.undoHistory.mdj(GetDocument());
+        SceneState.RefreshPreview();
+        SceneState.RefreshSlicing();
+    }
+
+    /// <summary>
+    /// Execute runs the same path as redo.
+    /// </summary>
+    public void Execute() {
+        ApplyCurrent();
+    }
+
+    public string GetDescription() {
+        return EncodedStringTable.LookupString(-2032522860) + GetDocument().atpq;
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// Property grid that raises its own change event and exposes size, position and state under
+/// different names.
+/// </summary>
+public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBag
+{
+    private EventHandler? _propertyvalueChanged;
+
+    private string? _name;
+
+    public ObjectPropertyGrid()
+    {
+        // A GUID name gives each instance a distinct Label by default.
+        base.Name = Guid.NewGuid().ToString();
+        Index = 1;
+        AutoSize = true;
+        HelpVisible = false;
+        ToolbarVisible = false;
+        MinimumSize = new System.Drawing.Size(100, 500);
+
+        base.PropertyValueChanged += OnPropertyValueChanged;
+    }
+
+    private void OnPropertyValueChanged(object? sender, PropertyValueChangedEventArgs e)
+    {
+        // The sender becomes the grid itself and the original edit arguments are dropped.
+        if (_propertyvalueChanged is not null)
+            _propertyvalueChanged(this, EventArgs.Empty);
+    }
+
+    public void AddChangedHandler(EventHandler value)
+    {
+        _propertyvalueChanged = (EventHandler?)Delegate.Combine(_propertyvalueChanged, value);
+    }
+
+    public void RemoveChangedHandler(EventHandler value)
+    {
+        _propertyvalueChanged = (EventHandler?)Delegate.Remove(_propertyvalueChanged, value);
+    }
+
+    public void Attach(object value)
+    {
+        base.SelectedObject = value;
+    }
+
+    public string Label
+    {
+        get => base.Name;
+        set => base.Name = value;
+    }
+
+    /// <summary>
+    /// Hides Control.Tag with a separate string field; the real Tag is reached through Data.
+    /// </summary>
+    public new string? Tag
+    {
+        get => _name;
+        set => _name = value;
+    }
+
+    public bool IsActive
+    {
+        get => base.Enabled;
+        set => base.Enabled = value;
+    }
+
+    /// <summary>
+    /// Priority reads and writes Height.
+    /// </summary>
+    public int Priority
+    {
+        get => base.Height;
+        set => base.Height = value;
+    }
+
+    /// <summary>
+    /// Order reads and writes Width.
+    /// </summary>
+    public int Order
+    {
+        get => base.Width;
+        set => base.Width = value;
+    }
+
+    /// <summary>
+    /// IsLocked is bound to Visible, so setting it true shows the control.
+    /// </summary>
+    public bool IsLocked
+    {
+        get => base.Visible;
+        set => base.Visible = value;
+    }
+
+    /// <summary>
+    /// Depth is Location.Y and Weight is Location.X; each setter keeps the other coordinate.
+    /// </summary>
+    public int Depth
+    {
+        get => base.Location.Y;
+        set => base.Location = new System.Drawing.Point(base.Location.X, value);
+    }
+
+    public int Weight
+    {
+        get => base.Location.X;
+        set => base.Location = new System.Drawing.Point(value, base.Location.Y);
+    }
+
+    public int Rank { get; set; }
+
+
+    public object Data
+    {
+        get => base.Tag;
+        set => base.Tag = value;
+    }
+
+    public int Index { get; set; }
+}

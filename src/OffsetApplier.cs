@@ -1,0 +1,13 @@
+internal sealed class OffsetApplier : ShaderParameter
+{
+    public void ApplyOffset(ref Vector33 offset)
+    {
+        int location = abgu;
+        // A negative location means there is no uniform to write, so nothing is sent.
+        if (location < 0)
+            return;
+        GlApi glApi = AppStartup.GetThemeManager();
+        Vector33 value = offset;
+        glApi.__n5b459374502a4063d5958503(location, value.dje_z4YYDLJFR_ejd, value.dje_zSSQQKY5C_ejd, value.dje_zQ2HGKRSG_ejd);
+    }
+}

@@ -1,0 +1,69 @@
+/// <summary>
+/// A class that trims contours against offset copies of their neighbours, based on Clipper calculations.
+/// </summary>
+internal sealed class OffsetStage : SupportProcessor
+{
+    private float Offset = 0.05f;
+    public OffsetStage(float offset) : base(ResourceStrings2.mgr())
+    {
+        xlz(true);
+        IsProcessed = false;
+        Offset = offset;
+    }
+    /// <summary>
+    /// For each group from xma, if it has both ilu and imp contours, the ilu contours are cut by
+    /// offset copies of the rest. The result replaces them.
+    /// </summary>
+    public override void Process(List<Contour> Contours, int c, List<Layer> SI)
+    {
+        // The last layer and a non-positive offset leave Contours unchanged.
+        if (c == SI.Count - 1) return;
+        if (Offset <= 0) return;
+        var swNew = __n861583f76c70c1dd123a4842();
+        var holeIndexAndHoles = xma(Contours);
+        foreach (var item in holeIndexAndHoles)
+        {
+            var value = item.Value;
+            if (value.Count(x => x.ilu) != 0 && value.Count(x => x.imp()) != 0)
+            {
+                var clipper = new ClipperLib.Clipper();
+                List<Contour> zeroeds = new List<Contour>();
+                var holes = new List<List<ClipperLib.IntPoint>>();
+                foreach (var poly in item.Value)
+                {
+                    var path = GeometryUtil.ToClipperPath(poly.ilh);
+                    if (poly.ilu)
+                    {
+                        clipper.AddPath(path, ClipperLib.PolyType.ptSubject, true);
+                        zeroeds.Add(poly);
+                    }
+                    else
+                        holes.Add(path);
+                }
+                var ofPolys = GeometryUtil.OffsetPaths(holes, Offset, true);
+                clipper.AddPaths(ofPolys, ClipperLib.PolyType.ptClip, true);
+                var newerSlices = new List<List<ClipperLib.IntPoint>>();
+                clipper.Execute(ClipperLib.ClipType.ctDifference, newerSlices, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
+                // An empty difference keeps the original ilu contours.
+                if (newerSlices.Count > 0)
+                {
+                    var template = item.Value.Where(x => x.imp()).First();
+                    for (int i = 0; i < newerSlices.Count; i++)
+                    {
+                        // New contours copy their properties from the first imp contour of the
+                        // group.
+                        var polyslice = new Contour(GeometryUtil.FromClipperPathDouble(newerSlices[i]), template.ilr, template.ilo, false, template.ils, true, template.iln, template.inv(), template.ins());
+                        Contours.Add(polyslice);
+                    }
+                    // Contours can be changed here because the loop walks holeIndexAndHoles, not
+                    // Contours.
+                    foreach (var aPoly in zeroeds)
+                    {
+                        Contours.Remove(aPoly);
+                    }
+                }
+            }
+        }
+        __n4fcb737b2b26f4002a768d9b(swNew);
+    }
+}

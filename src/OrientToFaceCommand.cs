@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+
+        [ToolbarHint(CommandCategory.Move, "The orient to face and zero command allows you to orient your object to a specific mesh face and place that face on the build platform instantly. Select the face to orient your object.  ", 0)]
+        internal sealed class OrientToFaceCommand : ElementBase2
+        {
+            public OrientToFaceCommand() : base(EncodedStringTable.LookupString(-2032648784))
+            {
+                SetCategory(EncodedStringTable.LookupString(-2032450767));
+                SetDescription(EncodedStringTable.LookupString(-2032450767));
+                Priority = 1070;
+                SetElementType(typeof(PolylineDemoPainter));
+                SetHelpText(LocalizedStrings.LocalizedText297());
+            }
+
+            public override string GetTag()
+            {
+                return LocalizedStrings.LocalizedText299();
+            }
+
+            public override string GetDescription()
+            {
+                return LocalizedStrings.LocalizedText300();
+            }
+
+            protected override void OnChanged(EventArgs e)
+            {
+                base.OnChanged(e);
+                ActionMenuItem operation = new ActionMenuItem(LocalizedStrings.LocalizedText299(), HandleFaceSelected, OnCancel, true);
+                operation.SetMessageAction(delegate(ItemSlot o)
+                {
+                    Vector33 offset = o.Source - SceneState.pqc;
+                    // The preview line is a twentieth of the distance from pqc, so 100 units away
+                    // gives 5. When viewMode is not default, it is pqh * 75 instead.
+                    float length = offset.asyg() / 20f;
+                    if (SceneState.viewMode != default)
+                    {
+                        length = SceneState.pqh * 75f;
+                    }
+
+                    Vector33 start = o.Source;
+                    Vector33 normal = o.Destination;
+                    AppStartup.GetMainWindow().lza.glv(start, start + normal * length, SceneState.GetSettings().NodeColor, 2f);
+                    AppStartup.GetMainWindow().lza.gma(SceneOverlay.BuildRibbonSegments(start, start + normal * length, SceneState.GetSettings().NodeColor));
+                });
+                // Hidden and read-only are set only if the tool was accepted. OnCancel clears
+                // read-only again.
+                if (SceneState.SetTool(operation, false))
+                {
+                    SetHidden(true);
+                    SetReadOnly(true);
+                }
+            }
+
+            public void OnCancel()
+            {
+                SetReadOnly(false);
+            }
+
+            public void HandleFaceSelected(SliceInfo info)
+            {
+                ObjectGroup model = info.Style;
+                Vector33 position = info.End;
+                // Models with a non-default alignment, or that cannot be selected, are left
+                // untouched.
+                if (model.GetAlignment() != default)
+                {
+                    return;
+                }
+
+                if (!SelectionHelper.TrySelectItem(model))
+                {
+                    return;
+                }
+
+                AppStartup.GetMainWindow()?.lza?.gmi();
+                // pow is true only around each model change and is reset before ApplyMoveGroup,
+                // which runs after each of the two steps.
+                SceneState.pow = true;
+                model.__nbd44493068ca4b57b6e38ff6(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().vno());
+                SceneState.pow = false;
+                SceneState.ApplyMoveGroup(false);
+                SceneState.pow = true;
+                // Read after the first step is applied, so the value comes from the turned model.
+                // First throws if the model has no mesh child.
+                float height = ((IEnumerable<MeshModel>)model.xgx()).First().CreateFace(info.Id, model.Id).jag.dje_zQ2HGKRSG_ejd;
+                model.__n742004b1ab05819f059bdf2f(0f, 0f, -height);
+                SceneState.pow = false;
+                SceneState.ApplyMoveGroup(false);
+            }
+        }

@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Pairs an item array with its layer height so it can be added to or removed from height groups.
+/// </summary>
+internal sealed class PageBucket : CreationTimestamp, ICommandTarget
+{
+    private ObjectGroup store;
+    private float key;
+    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] items;
+
+    public PageBucket(ObjectGroup store, float key, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] items)
+    {
+        SetStore(store);
+        SetKey(key);
+        SetItems(items);
+    }
+
+    #region Consolidated Get Set
+
+    public ObjectGroup GetStore()
+    {
+        return store;
+    }
+
+    public void SetStore(ObjectGroup o)
+    {
+        store = o;
+    }
+
+    public float GetKey()
+    {
+        return key;
+    }
+
+    public void SetKey(float f)
+    {
+        key = f;
+    }
+
+    public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] GetItems()
+    {
+        return items;
+    }
+
+    public void SetItems(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] v)
+    {
+        items = v;
+    }
+    #endregion
+
+    #region Public Methods
+
+    public void RemoveItemFromBucket()
+    {
+        // Throws if xgx is empty or its first element is not a CurvesDisplay.
+        var firstLayerGroup = ((CurvesDisplay)GetStore().xgx().First());
+
+        foreach (var heightGroup in firstLayerGroup.GetLayers())
+        {
+            // Every height group is checked, not only this key's.
+            if (heightGroup.Value.Contains(GetItems()))
+            {
+                heightGroup.Value.Remove(GetItems());
+            }
+        }
+
+        firstLayerGroup.ComputeBounds();
+        firstLayerGroup.Process();
+    }
+
+    public void AddItemToBucket()
+    {
+
+        var firstLayerGroup = ((CurvesDisplay)GetStore().xgx().First());
+        var heightGroups = firstLayerGroup.GetLayers();
+
+        var targetHeight = GetKey();
+
+        // The height key must already exist and match exactly as a float.
+        heightGroups[targetHeight].Add(this.GetItems());
+
+        firstLayerGroup.ComputeBounds();
+        firstLayerGroup.Process();
+    }
+
+    public void Remove()
+    {
+        this.RemoveItemFromBucket();
+    }
+
+    public string GetLabel()
+    {
+        return "[Bed] PrintObject_Slice_PrintRegion_Fill_Path: " + this.GetStore().atpq;
+    }
+    #endregion
+}

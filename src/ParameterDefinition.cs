@@ -1,0 +1,37 @@
+/// <summary>
+/// Plain data record for one numeric parameter: value, default, hard limits, alarm limits, step and
+/// display details.
+/// </summary>
+internal sealed class ParameterDefinition
+{
+    public string ControlType { get; set; }
+
+    public double currentvalue { get; set; }
+
+    public double defaultvalue { get; set; }
+
+    public double maxvalue { get; set; }
+
+    public double minvalue { get; set; }
+
+    public double maxalarmvalue { get; set; }
+
+    public double minalarmvalue { get; set; }
+
+    public double stepvalue { get; set; }
+
+    /// <summary>
+    /// Number of decimals shown; escaped with @ because decimal is a C# keyword.
+    /// </summary>
+    public int @decimal { get; set; }
+
+    public string tooltip { get; set; }
+
+    public string showname { get; set; }
+
+    public string Unit { get; set; }
+
+    public bool visible { get; set; }
+
+    public bool enable { get; set; }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+
+internal sealed class ParameterPage : PersistentControl
+{
+    private LabelControl headerLabel;
+    private IFrameSettings headerFrame;
+    private INamedColorItem primaryColorItem;
+    private INamedColorItem secondaryColorItem;
+    private IFloatSettings firstValueInput;
+    private IFloatSettings spacingInput;
+    private CheckBoxInput offsetCheckBox;
+    private IFloatSettings offsetInput;
+    private IFloatSettings extraValueInput;
+    private LabelControl footerLabel;
+    private IFrameSettings footerFrame;
+    private IItemSelector<Triangle6> triangleSelector;
+    private bool selectionConfirmed;
+    private List<Triangle6> previousSelection = new List<Triangle6>();
+
+    public ParameterPage(IToolItem a)
+        : base(a, AppHost.ltp)
+    {
+        InitializeUI();
+        MessageBus.GetInstance().Subscribe<ChangedMessage2>(delegate (ChangedMessage2 d)
+        {
+            RefreshView();
+        }, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<ChangedMessage>(HandleSettingsChanged, GetInstanceId());
+        // Syncs the scene flags with the controls before the first publish.
+        RefreshView();
+        MessageBus.GetInstance().Publish(new OptionFlags());
+    }
+
+    protected override void OnInitializeLayout()
+    {
+        offsetCheckBox.__n6f7762d4d2704dc60456b4df(OnValueChanged);
+        offsetInput.AddChanged(OnValueChanged);
+        spacingInput.AddChanged(OnValueChanged);
+        triangleSelector.__nfb78a74016666a2393756b48(OnSelectClicked);
+        triangleSelector.__n26010b08e63cab79003a5e1a(OnEnterClicked);
+        triangleSelector.__n13fef1d45a8b69e289adb60f(OnResetToolClicked);
+        triangleSelector.__ndbe2bc840282d34b40efc568(OnRefreshClicked);
+    }
+
+    private void OnResetToolClicked(object a, EventArgs d)
+    {
+        SceneState.SetTool(new EmptyCommand(), a: true);
+    }
+
+    private void OnEnterClicked(object a, EventArgs d)
+    {
+        SceneState.activeMode.RunEnterAction();
+    }
+
+    private void OnRefreshClicked(object a, EventArgs d)
+    {
+        AppStartup.GetMainWindow().lza.gly();
+        RefreshView();
+    }
+
+    private void OnSelectClicked(object a, EventArgs d)
+    {
+        SelectionTool tool = new SelectionTool(DialogMode.px, OnSelectionCancelled, delegate
+        {
+            selectionConfirmed = true;
+            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().lza.ghm.jpl().ToList());
+            if (triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0)
+            {
+                AppStartup.GetMainWindow().lza.glx(AppStartup.GetMainWindow().lza.ghm.jpl());
+            }
+            AppStartup.GetMainWindow().lza.gmf();
+            SceneState.ResetTool();
+            triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
+            RefreshView();
+            __nde7341ae0c3713d7dcde9b00(a: true);
+        });
+        tool.SetIsPersistent(false);
+        tool.SetKeepSelection(false);
+        // Panel state changes only when the tool is accepted. Otherwise the view is just
+        // refreshed.
+        if (SceneState.SetTool(tool, a: false))
+        {
+            triangleSelector.__n2195e165d1824eb5db4024c1(a: true);
+            // Copied with ToList before the selection is cleared by the next call, so a cancelled
+            // pick can put the old selection back.
+            previousSelection = AppStartup.GetMainWindow().lza.glz().ToList();
+            AppStartup.GetMainWindow().lza.gly();
+            AppStartup.GetMainWindow().lza.ghm.jpn(previousSelection, fio: true);
+            __nde7341ae0c3713d7dcde9b00(a: false);
+        }
+        RefreshView();
+    }
+
+    private void OnSelectionCancelled()
+    {
+        // When the confirm callback has already run, it reapplied the selection and restored the
+        // controls itself, so here only the flag is cleared for the next pick.
+        if (selectionConfirmed)
+        {
+            selectionConfirmed = false;
+        }
+        else
+        {
+            if (previousSelection.Count > 0)
+            {
+                AppStartup.GetMainWindow().lza.glx(previousSelection);
+            }
+            AppStartup.GetMainWindow().lza.gmf();
+            triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
+            __nde7341ae0c3713d7dcde9b00(a: true);
+            RefreshView();
+        }
+    }
+
+    private void OnValueChanged(object a, EventArgs d)
+    {
+        RefreshView();
+    }
+
+    protected void HandleSettingsChanged(ChangedMessage a)
+    {
+    }
+
+    protected override void OnSaveRequested(object a, EventArgs d)
+    {
+        if (triangleSelector.__n1e622155d7ac6b289136c127() || SelectionHelper.TryApplySelection(true))
+        {
+            List<ObjectGroup> nfp = SceneState.GetActiveObjects();
+            Dictionary<Guid, List<int>> dictionary = new Dictionary<Guid, List<int>>();
+            // Picked faces take precedence. The active objects are replaced by the models that own
+            // those faces, and models no longer in stlObjects are skipped.
+            if (triangleSelector.__n1e622155d7ac6b289136c127())
+            {
+                nfp.Clear();
+                foreach (IGrouping<Guid, Triangle6> item in from ui in triangleSelector.__n5a7ae1006433c10bbc057c7c()
+                                                            group ui by ui.GetId())
+                {
+                    ObjectGroup stl = SceneState.stlObjects.FirstOrDefault((ObjectGroup ka) => ka.Id == item.Key);
+                    if (stl != null)
+                    {
+                        nfp.Add(stl);
+                        // Grouping gives one key per model, so Add never sees a duplicate. Faces
+                        // from model A (3 faces) and model B (1 face) give two entries, holding 3
+                        // and 1 layer values.
+                        dictionary.Add(stl.Id, item.Select((Triangle6 t) => t.GetLayer()).ToList());
+                    }
+                }
+            }
+            // A failed validation returns before any mode change or undo entry, so the scene is
+            // left untouched.
+            if (!SelectionHelper.ValidateSelection(nfp, false))
+            {
+                return;
+            }
+            // Mode three holds only while the commands are built and recorded. Mode one is set
+            // right after.
+            SelectionHelper.SetModeThree();
+            // All placements go into one composite, so a single undo reverts every model together.
+            CompositeGroup group = new CompositeGroup();
+            foreach (ObjectGroup item2 in nfp)
+            {
+                // Models with no picked faces pass null rather than an empty list.
+                List<int> list = null;
+                if (dictionary.ContainsKey(item2.Id))
+                {
+                    list = dictionary[item2.Id];
+                }
+                group.AddChild(new PlacementCommand(item2, firstValueInput.GetWidth(), offsetCheckBox.__ndc79fa97a52efe56bfe026c7(), offsetInput.GetWidth(), spacingInput.GetWidth(), extraValueInput.GetWidth(), list));
+            }
+            SceneState.undoHistory.mdn(group, false);
+            SelectionHelper.SetModeOne();
+            AppStartup.GetMainWindow().lza.gly();
+            triangleSelector.__n6a23ac8ab4ce91d9497b4937();
+            MessageBus.GetInstance().Publish(new OptionFlags());
+        }
+    }
+
+    protected override void RefreshView()
+    {
+        // Nothing is recalculated or published while a workspace is active.
+        if (SceneState.GetActiveWorkspace() != null)
+        {
+            return;
+        }
+        isCollapsed = true;
+        // ppa and poz always end up opposite here. ppa is true only when faces are picked and no
+        // tool is running.
+        if (SceneState.HasNonDefaultTool())
+        {
+            SceneState.ppa = false;
+            SceneState.poz = true;
+        }
+        else
+        {
+            SceneState.ppa = triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0;
+            SceneState.poz = !SceneState.ppa;
+        }
+        // The inputs are enabled only when objects or faces are selected and no tool is active.
+        bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0) && !SceneState.HasNonDefaultTool();
+        __nde7341ae0c3713d7dcde9b00(flag);
+        offsetInput.SetActive(flag && offsetCheckBox.__ndc79fa97a52efe56bfe026c7());
+        // The offset is written as 0 while the box is unchecked, so the value left in the input
+        // has no effect.
+        if (offsetCheckBox.__ndc79fa97a52efe56bfe026c7())
+        {
+            SceneState.ppb = offsetInput.GetWidth();
+        }
+        else
+        {
+            SceneState.ppb = 0f;
+        }
+        SceneState.ppc = spacingInput.GetWidth();
+        isCollapsed = false;
+        MessageBus.GetInstance().Publish(new OptionFlags());
+    }
+
+    public override void Dispose()
+    {
+        // Both flags are cleared so they do not stay set after the panel is gone.
+        SceneState.poz = false;
+        SceneState.ppa = false;
+        AppStartup.GetMainWindow().lza.gmf();
+        AppStartup.GetMainWindow().lza.gly();
+        base.Dispose();
+    }
+
+    protected override void __nde7341ae0c3713d7dcde9b00(bool a)
+    {
+        base.__nde7341ae0c3713d7dcde9b00(a);
+    }
+}

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+
+using FCore.objects;
+
+/// <summary>
+/// Links a scene object to an item in its apyk list: starting adds the item and Stop removes it.
+/// </summary>
+internal sealed class PartListSync : BindingBase, IControlHandle
+
+{
+    private FCore.objects.RenderContext _stl;
+
+    private IIdentifiedItem _item;
+
+    public PartListSync(FCore.objects.RenderContext stl, IIdentifiedItem item)
+    {
+        SetTarget(stl);
+        SetItem(item);
+    }
+
+    public FCore.objects.RenderContext GetTarget() { return _stl; }
+
+    public void SetTarget(FCore.objects.RenderContext value) { _stl = value; }
+
+    public IIdentifiedItem GetItem() { return _item; }
+
+    public void SetItem(IIdentifiedItem value) { _item = value; }
+
+    /// <summary>
+    /// Does nothing when the target has no apyk; calling it twice adds the item twice, since
+    /// List.Add does not check for duplicates.
+    /// </summary>
+    public void __n6699959ffabbf6f7c2845efa()
+
+    {
+        if (GetTarget().apyk != null)
+        {
+            List<IIdentifiedItem> list = GetTarget().apyk.amuh();
+            list.Add(GetItem());
+        }
+    }
+
+    /// <summary>
+    /// List.Remove drops only the first match, so an item added twice needs two Stop calls.
+    /// </summary>
+    public void Stop()
+
+    {
+        if (GetTarget().apyk != null)
+        {
+            List<IIdentifiedItem> list = GetTarget().apyk.amuh();
+            list.Remove(GetItem());
+        }
+    }
+
+    /// <summary>
+    /// Pause adds the item again rather than removing it.
+    /// </summary>
+    public void Pause()
+    {
+        __n6699959ffabbf6f7c2845efa();
+    }
+
+    /// <summary>
+    /// The label is a resource string followed by the target's aseg.
+    /// </summary>
+    public string __n49b6bb8ce25f6bb78b0eace3()
+    {
+        string text = ResourceStrings.GetString(1582524918);
+        return text + GetTarget().aseg;
+    }
+}

@@ -1,0 +1,91 @@
+using System.Linq;
+using FCore.fobject;
+using FCore.fservices.KeyService;
+using FCore.objects;
+
+[ToolbarHint("Paste", CommandCategory.Edit,
+    "Will paste the items copied to the clipboard to the build platform.", 0)]
+internal sealed class PasteCommand : ElementBase2
+{
+    /// <summary>
+    /// The counter is static and shared by all instances, and the shown code never resets it. Each
+    /// paste moves one offset step further than the previous one.
+    /// </summary>
+    public static int PasteCount;
+
+    public PasteCommand() : base(EncodedStringTable.LookupString(-2032532146))
+    {
+        SetCategory(EncodedStringTable.LookupString(-2032480485));
+        SetDescription(EncodedStringTable.LookupString(-2032480485));
+
+        SetElementType(typeof(buq));
+
+        __n09ccaa8d69285215973080cb(FKey.Control | FKey.A | FKey.Escape | FKey.F3 | FKey.F15);
+        __n96eddc89df60fbedf7124ad3(true);
+        SetHelpText(LocalizedStrings.rjo());
+    }
+
+    public override string GetTag() => LocalizedStrings.LocalizedText0252();
+
+    public override string GetDescription() => LocalizedStrings.LocalizedText0252();
+
+    protected override void OnChanged(EventArgs a)
+    {
+        base.OnChanged(a);
+        // The count goes up before the offsets are used, so even the first paste is shifted by one
+        // offset step.
+        PasteCount++;
+        CompositeGroup batch = new();
+        SelectionHelper.SetModeThree();
+
+        // The bounds cover the selected models and the labels of the selected linked copies.
+        BoundingBox2 bounds = new(SceneState.stlObjects.Where(x => x.xhf()).ToList(), true);
+        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.xhf()))
+        {
+            bounds.voi(copy.CreateLabel(true));
+        }
+
+        float offsetY = 0f;
+        float offsetX = 0f;
+        // The shift is made across the smaller of the two vnp components, at 1.1 times that
+        // component. For 50 by 20 this gives offsetY 22, and the second paste moves 44.
+        if (bounds.vnp().dje_z4YYDLJFR_ejd > bounds.vnp().dje_zSSQQKY5C_ejd)
+        {
+            offsetY = bounds.vnp().dje_zSSQQKY5C_ejd * 1.1f;
+        }
+        else
+        {
+            offsetX = bounds.vnp().dje_z4YYDLJFR_ejd * 1.1f;
+        }
+
+        foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.xhf()))
+        {
+            ObjectGroup clone = obj.CloneGroup();
+            clone.__n7b1392a53dcb3e67b00c92d1(0u);
+            clone.Translate(PasteCount * offsetX, PasteCount * offsetY, 0f);
+            batch.AddChild(new ModelRegistrar(clone));
+        }
+
+        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.xhf()))
+        {
+            FLinkedCopy duplicate = copy.Duplicate();
+            // A linked copy is pasted only when its source model is in stlObjects. SingleOrDefault
+            // throws if more than one model matches.
+            if (SceneState.stlObjects.SingleOrDefault(x => x.Id.Equals(copy.GetSourceId())) != null)
+            {
+                duplicate.__n7b1392a53dcb3e67b00c92d1(0u);
+                duplicate.Translate(PasteCount * offsetX, PasteCount * offsetY, 0f);
+                batch.AddChild(new LinkedCopyEntry(duplicate));
+            }
+        }
+
+        // An empty batch is not pushed onto the undo history.
+        if (batch.HasChildren())
+        {
+            SceneState.undoHistory.mdn(batch, false);
+        }
+
+        SelectionHelper.SetModeOne();
+        MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
+    }
+}

@@ -1,0 +1,16 @@
+internal sealed class PathSetting : SettingsBase
+{
+
+    [PropertyValueConverter("Path", null)]
+    public string FilePath
+    {
+        get { return pathToFolder; }
+        set { pathToFolder = value; }
+    }
+
+    /// <summary>
+    /// The default path is the result of AppHost.ajry() joined directly to a resource string, with
+    /// no separator added between them.
+    /// </summary>
+    private string pathToFolder = AppHost.ajry() + ResourceStrings.GetString(1582505820);
+}

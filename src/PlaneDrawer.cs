@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Draws batches of flat textured quads, each made of two triangles (six vertices).
+/// </summary>
+internal sealed class PlaneDrawer : MeshBase
+{
+    private Vector3[] vertices;
+    private Vector2[] texCoords;
+
+    /// <summary>
+    /// SetBuffers must run first; null arrays throw on .Length. Slot 0 gets 3 floats per vertex and
+    /// slot 1 gets 2.
+    /// </summary>
+    public override void Begin()
+    {
+        AppHost.ajqo().QueryCount(1, out this.akur);
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.akur);
+        this.akus = AppHost.ajqo().GetErrorCode();
+        this.akut = AppHost.ajqo().GetErrorCode();
+        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.akus);
+        AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
+        AppHost.ajqo().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.ajqo().DrawElements(0);
+        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.akut);
+        AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
+        AppHost.ajqo().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.ajqo().DrawElements(1);
+        // Unbinds the array object and buffer so later buffer calls cannot change this setup.
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, 0);
+    }
+
+    protected override void Refresh()
+    {
+    }
+
+    public void PopTransform()
+    {
+        if (!this.UpdateIfNeeded())
+            return;
+
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.akur);
+        // Capacity is the vertex count set by SetBuffers. For BuildQuads output it is a multiple
+        // of 6.
+        AppHost.ajqo().DrawArrays(DrawCall.Triangles, 0, this.Capacity);
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(0);
+    }
+
+    public void DrawWithTransform(Matrix4 transform)
+    {
+        if (!this.UpdateIfNeeded())
+            return;
+
+        // Passes opaque black with the flag off. DrawWithColor passes the caller's color with the
+        // flag on.
+        Graphics2.aftd().qck(transform, new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(0f, 0f, 0f, 1f), false);
+        this.PopTransform();
+        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+    }
+
+    public void DrawWithColor(Matrix4 transform, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    {
+        if (!this.UpdateIfNeeded())
+            return;
+
+        Graphics2.aftd().qck(transform, color, true);
+        this.PopTransform();
+        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+    }
+
+    public void DrawAt(float scaleX, float scaleY, float x, float y, float z)
+    {
+        if (!this.UpdateIfNeeded())
+            return;
+
+        // The Z factor stays 1 because the quads are flat.
+        var transform = Matrix4.abap(scaleX, scaleY, 1f) * Matrix4.abao(x, y, z);
+        this.DrawWithTransform(transform);
+    }
+
+    public void DrawAtWithColor(float scaleX, float scaleY, float x, float y, float z, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    {
+        if (!this.UpdateIfNeeded())
+            return;
+
+        var transform = Matrix4.abap(scaleX, scaleY, 1f) * Matrix4.abao(x, y, z);
+        this.DrawWithColor(transform, color);
+    }
+
+    /// <summary>
+    /// The static sprite helpers draw the shared SelectionBox quad, not this instance. The quad's
+    /// default facing axis is rotated onto the given normal.
+    /// </summary>
+    public static void DrawSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal)
+    {
+        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        Graphics2.aftd().qck(transform, new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(1f, 1f, 1f, 1f), false);
+        AppHost.ajpy().pdd.SelectionBox.PopTransform();
+        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+    }
+
+    public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    {
+        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        Graphics2.aftd().qck(transform, color, true);
+        AppHost.ajpy().pdd.SelectionBox.PopTransform();
+        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+    }
+
+    public static void DrawSpriteLayer(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer)
+    {
+        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        // The depth-test binding is changed for the layered draw. ApplyDepthTest runs afterwards
+        // to restore it.
+        AppHost.ajqo().BindBuffer(BufferBinding.DepthTest);
+        Graphics2.afsz().yka(transform, cie.Sprite, layer, false);
+        AppHost.ajpy().pdd.SelectionBox.PopTransform();
+        Graphics2.afsz().__na870f6c2d00bd201e232da5a();
+        AppHost.ajpy().pdd.ApplyDepthTest();
+    }
+
+    public void BuildTexCoords(Vector3[] polygonArray)
+    {
+        var textCoordsArray = new Vector2[polygonArray.Length];
+        // Only whole groups of six are filled. Any extra vertices keep the default (0,0) texture
+        // coordinate.
+        for (var i = 0; i < textCoordsArray.Length / 6; i++)
+        {
+            // The UV order matches BuildQuads corner for corner: min/min, max/min, max/max, then
+            // min/min, max/max, min/max.
+            textCoordsArray[i * 6] = new Vector2(0, 0);
+            textCoordsArray[i * 6 + 1] = new Vector2(1, 0);
+            textCoordsArray[i * 6 + 2] = new Vector2(1, 1);
+            textCoordsArray[i * 6 + 3] = new Vector2(0, 0);
+            textCoordsArray[i * 6 + 4] = new Vector2(1, 1);
+            textCoordsArray[i * 6 + 5] = new Vector2(0, 1);
+        }
+
+        SetBuffers(polygonArray, textCoordsArray);
+    }
+
+    public void BuildQuads(List<Placement> vertexIndices, float vertexSize)
+    {
+        // Six vertices per placement, all at z = vertexSize. Three placements give 18 vertices.
+        var vertexArray = new Vector3[vertexIndices.Count * 6];
+        var counter = 0;
+        foreach (var v in vertexIndices)
+        {
+            vertexArray[counter * 6] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6 + 1] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6 + 2] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6 + 3] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6 + 4] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6 + 5] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
+            counter++;
+        }
+
+        BuildTexCoords(vertexArray);
+    }
+
+    public void SetBuffers(Vector3[] polygonArray, Vector2[] textCoordsArray)
+    {
+        this.vertices = polygonArray;
+        this.texCoords = textCoordsArray;
+        // This only stores the arrays. The GPU upload happens in Begin.
+        this.Capacity = polygonArray.Length;
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using SkiaSharp;
+
+[CriticalFeature("FCore.io.FTypes.FGeometryPlane")]
+sealed class PlaneGeometryShape : Mesh, IModelProvider {
+    public Vector3 StartPoint;
+	public Vector3 PlaneNormal;
+	public Vector3 EndPoint;
+	public List<Vector3> Points;
+	public float Scale;
+	public RenderContext Style;
+	private MeshBuilder outline = new MeshBuilder(16, 0f, ResourceStrings.GetString(1582530468));
+	public PlaneGeometryShape ()  : base(AppSettings.vmu(1), SKColors.Orange) {
+
+	}
+	public PlaneGeometryShape (RenderContext stl, Vector3 c, Vector3 n, float r)  : base(AppSettings.vmu(1), SKColors.Orange) {
+        Style = stl;
+		sov(new Vector3[0]);
+		sox(new Triangle2[0]);
+		snd = new GumballFlags(true, true, false, false);
+		// Scale must be set before BuildOutline, because the disc radius is read from it while the
+		// triangles are built.
+		Scale = r;
+		sot(0.65F);
+		spn(true);
+		BuildOutline(n, c);
+	}
+	public short PropertyCount
+	{
+		get { return 0; }
+	}
+	public void LoadModel(IValueSetter h) {
+		if (!SerializationHelper.akct)
+        	base.LoadModel(h);
+		SerializationHelper.akcz(h, PropertyCount);
+	}
+	public void __n4b141bfbf220d0f8babc0578(IValueReader h) {
+		if (!SerializationHelper.akct)
+        	base.__n4b141bfbf220d0f8babc0578(h);
+		SerializationHelper.akcy(h);
+	}
+    public void BuildOutline(Vector3 center, Vector3 normal) {
+		sry();
+		// The fixed offset keeps vecDef from equalling the normal, so the vector derived from the
+		// two can give a starting direction in the plane.
+		Vector3 vecDef = normal + new Vector3(1.234234F, 2.3453434F, 3.3454354F);
+		PlaneGeometryShape self = this;
+		Vector3 aVec2 = Vector3.aruw(vecDef, normal);
+		self.EndPoint = aVec2.arui();
+		var segments = 16;
+		// Each step rotates about the normal by 2π/16, which is 22.5 degrees. After 16 steps the
+		// direction comes back to its start, so the disc closes.
+		Matrix4 m = Matrix4.abaj(normal, ((float)(2d * Math.PI / (double)segments)));
+		Points = new List<Vector3>();
+		outline.amqx();
+		Vector3 yVec = this.EndPoint;
+		Vector3 nVec = Vector3.Rotate(yVec, m);
+		for (int i = 0; i < segments; ++i)
+		{
+			// Each pass adds one wedge from the centre to two neighbouring rim points.
+			outline.amqy(center, center + yVec * Scale, center + nVec * Scale);
+			yVec = Vector3.Rotate(yVec, m);
+			nVec = Vector3.Rotate(nVec, m);
+		}
+		StartPoint = center;
+		PlaneNormal = normal;
+	}
+
+	public override bool ContainsIndex(uint index) {
+		if ( index < sph())
+			return false;
+
+		// This is true only when index equals sph(), so the shape owns a single index.
+		return index < sph() + 1u;
+	}
+
+	public override void OnInitialize() {
+		return;
+	}
+
+	public override void __n3834b1840bbaf66500118dee(SliceHeader? header = null, GlTexture texture = null) {
+		// Blending is on only for this draw, so the colour's alpha of 150 shows the disc as
+		// semi-transparent.
+		AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
+		Matrix4 center = ssb();
+
+		outline.amrh(center, BitmapHelpers.ToNormalizedColor(new SKColor(125, 125, 0, 150)));
+		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+	}
+
+	public override void ResetState() {
+		base.ResetState();
+		outline.__nd6e27d67d32d0e98f5c8010b();
+	}
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// A segment given by its two end points.
+/// </summary>
+public struct PointPair
+{
+	public Vector3 Start;
+
+	public Vector3 End;
+
+	public PointPair(Vector3 start, Vector3 end)
+	{
+		Start = start;
+		End = end;
+	}
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using FCore.objects;
+
+internal static class Profiler
+{
+    public static PreviewRenderer Preview;
+
+    /// <summary>
+    /// Runs inline when AppHost.ajow is set or when already on the UI thread; otherwise it is
+    /// handed to the host, and it is dropped if there is no host.
+    /// </summary>
+    public static void RunOnUiThread(Action action)
+    {
+        if (AppHost.ajow)
+        {
+            action();
+            return;
+        }
+
+        if (IsUiThread())
+        {
+            action();
+            return;
+        }
+
+        AppHost.ajpy()?.pfc(action);
+    }
+
+    public static bool IsUiThread()
+    {
+        return Thread.CurrentThread.ManagedThreadId.Equals(AppHost.ajpx);
+    }
+
+    public static void ViewFromFront()
+    {
+        var host = AppHost.ajpy();
+        host.pew(CursorKind.VIEW_FROM_FRONT);
+    }
+
+    public static void ViewFromAbove()
+    {
+        var host = AppHost.ajpy();
+        host.pew(CursorKind.VIEW_FROM_ABOVE);
+    }
+
+    public static bool RegenerateSelectedBase(bool apply)
+    {
+        var models = AppSettings.vfo;
+        // Returns true at once if a selected model already matches; only otherwise does it try the
+        // single unselected candidate.
+        if (models.Where(model => model.qwu() && model.apyv() == SegmentKind.BOX && model.aseh).Count() > 0)
+        {
+            return true;
+        }
+        var candidates = AppSettings.vfo;
+        // Single & evaluates both sides; the action needs exactly one candidate and apply set.
+        if (candidates.Where(model => model.apyv() == SegmentKind.BOX && model.aseh).Count() == 1 & apply)
+        {
+            var targets = AppSettings.vfo;
+            targets.Where(model => model.apyv() == SegmentKind.BOX && model.aseh).First()
+                .__n5fed9fd59f0762e0596840d2(0u);
+            EventBus.rst()
+                .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+            return true;
+        }
+        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+        return false;
+    }
+
+    public static void ShowSelectionHint()
+    {
+        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+    }
+
+    public static int GetToolTipShowTime()
+    {
+        if (AppSettings.vln() != null)
+        {
+            int showTimeMs = AppSettings.vln().ToolTipShowTimeMs;
+            // Values outside 1–30 s fall back to the 5 s default.
+            if (showTimeMs >= 1000 && showTimeMs <= 30000)
+            {
+                return showTimeMs;
+            }
+        }
+
+        return 5000;
+    }
+
+    public static int GetToolTipDelay()
+    {
+        if (AppSettings.vln() != null)
+        {
+            int delayMs = AppSettings.vln().ToolTipDelayMs;
+            // Values outside 50–1000 ms fall back to 250 ms.
+            if (delayMs >= 50 && delayMs <= 1000)
+            {
+                return delayMs;
+            }
+        }
+
+        return 250;
+    }
+
+    public static bool RegenerateSelectedBases(bool apply)
+    {
+        var models = AppSettings.vfo;
+        // Unlike RegenerateSelectedBase, this needs more than one matching model.
+        if (models.Where(model => model.qwu() && model.apyv() == SegmentKind.BOX && model.aseh).Count() > 1)
+        {
+            return true;
+        }
+        var candidates = AppSettings.vfo;
+        if (candidates.Where(model => model.apyv() == SegmentKind.BOX && model.aseh).Count() > 1 & apply)
+        {
+            var targets = AppSettings.vfo;
+            foreach (RenderContext model in targets.Where(model => model.apyv() == SegmentKind.BOX && model.aseh))
+            {
+                model.__n5fed9fd59f0762e0596840d2(0u);
+            }
+
+            EventBus.rst()
+                .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+            return true;
+        }
+
+        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+        return false;
+    }
+
+    public static bool ClearSupports(RenderContext model)
+    {
+        var models = new List<RenderContext>();
+        models.Add(model);
+        return ClearSupports(models);
+    }
+
+    public static bool ClearSupports(List<RenderContext> models)
+    {
+        int supportCount = 0;
+        foreach (RenderContext model in models)
+        {
+            supportCount += model.apyx().Count;
+        }
+
+        // With nothing to clear, returns true and asks nothing.
+        if (supportCount == 0)
+        {
+            return true;
+        }
+
+        // Only after confirmation is everything gathered into one batch, including base removal
+        // for models that have a base.
+        if (AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.nce(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
+        {
+            var batch = new SupportBatch();
+            foreach (RenderContext model in models)
+            {
+                batch.agyf.AddRange(model.aqag(true, false).agyf);
+                if (model.apyk != null)
+                {
+                    batch.agyf.Add(new kx(model));
+                }
+            }
+            AppSettings.vft.isr(batch, false);
+            return true;
+        }
+
+        return false;
+    }
+
+    public static bool ClearBases(List<RenderContext> models)
+    {
+        int baseCount = 0;
+        foreach (RenderContext model in models)
+        {
+            if (model.apyk != null)
+            {
+                baseCount++;
+            }
+        }
+
+        if (baseCount == 0)
+        {
+            return true;
+        }
+
+        if (AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.mme(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
+        {
+            var batch = new SupportBatch();
+            foreach (RenderContext model in models)
+            {
+                if (model.apyk != null)
+                {
+                    batch.agyf.Add(new kx(model));
+                }
+            }
+            AppSettings.vft.isr(batch, false);
+            return true;
+        }
+
+        return false;
+    }
+}

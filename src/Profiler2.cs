@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading.Tasks;
+
+/// <summary>
+/// Places Pending parts one at a time on ActiveTrack; each ends in Finished or Failed. SetActive
+/// must run before ProcessNext.
+/// </summary>
+internal sealed class Profiler2 {
+	public PathShape ActiveTrack;
+
+	public List<PathShape> Pending = new List<PathShape>();
+
+	public List<PathShape> Finished = new List<PathShape>();
+
+	public List<PathShape> Failed = new List<PathShape>();
+
+	public NfpBuilder Solver;
+
+	public List<LongVector[]> SegmentCache;
+
+	public List<LongVector[]> Segments = new List<LongVector[]>();
+
+	private NestOrigin2 nestOrigin;
+
+	private float halfGap;
+
+	private long scale;
+
+	public List<string> Warnings = new List<string>();
+
+	private bool sorted;
+
+	private bool holesFiltered;
+
+	public bool UseParallel = true;
+
+	public bool UseRelaxation = true;
+
+	public bool allowReverse;
+
+	public static Dictionary<ProfileSection, Stopwatch> PhaseTimers = new Dictionary<ProfileSection, Stopwatch>();
+
+	public static object SyncRoot = new object();
+
+	public Profiler2(long scale, float gap, NestOrigin2 origin, bool useRelaxation, bool allowReverse) {
+		nestOrigin = origin;
+		// Parts use half the gap, e.g. gap 2 gives halfGap 1; the sheet gets 0.
+		halfGap = gap / 2f;
+		this.scale = scale;
+		// nestOrigin is never None after construction.
+		if (origin == NestOrigin2.None) {
+			nestOrigin = NestOrigin2.BottomLeft;
+		}
+		UseRelaxation = useRelaxation;
+		this.allowReverse = allowReverse;
+	}
+
+	public static void ResetTimers() {
+		PhaseTimers.Clear();
+		foreach (ProfileSection section in Enum.GetValues(typeof(ProfileSection))) {
+			PhaseTimers.Add(section, new Stopwatch());
+		}
+	}
+
+	public static void StartPhase(ProfileSection a) { }
+
+	public static void EndPhase(ProfileSection a) { }
+
+	public void QueueInitial(PathShape a) {
+		a.ipo = PolygonKind.Part;
+		a.iqw(scale, halfGap, UseRelaxation, allowReverse);
+		StartPhase(ProfileSection.Offset);
+		EndPhase(ProfileSection.Offset);
+		// An empty angle list still gets one try at 0.0.
+		if (a.iql.Count == 0) {
+			a.iql.Add(0.0);
+		}
+		Pending.Add(a);
+	}
+
+	public void AddFinished(PathShape a) {
+		a.ipo = PolygonKind.Part;
+		a.iqw(scale, halfGap, UseRelaxation, allowReverse);
+		Finished.Add(a);
+	}
+
+	public void SetActive(PathShape a) {
+		a.ipo = PolygonKind.Sheet;
+		a.iqw(scale, 0.0, false, false);
+		// irc is called only when the sheet's ipu winds counter-clockwise.
+		if (PolygonGeometry.IsCounterClockwise(a.ipu)) {
+			a.irc();
+		}
+		ActiveTrack = a;
+	}
+
+	public void ProcessNext() {
+		if (Pending.Count == 0) {
+			return;
+		}
+		// Runs once, before the first sort, and only with UseRelaxation.
+		if (!holesFiltered && UseRelaxation) {
+			FilterSmallHoles();
+			holesFiltered = true;
+		}
+		// Sorted once, by ipz descending then iph ascending. Parts queued later are appended
+		// unsorted.
+		if (!sorted) {
+			Pending = Pending.OrderByDescending((PathShape a) => a.ipz).ThenBy((PathShape a) => a.iph).ToList();
+			sorted = true;
+		}
+		PathShape current = Pending[0];
+		if (current.iql.Count == 0) {
+			current.iql.Add(0.0);
+		}
+		List<HandlePair> results = new List<HandlePair>();
+		// Result order follows thread timing, and PickBest keeps the first of equal candidates, so
+		// ties can resolve differently between runs.
+		if (UseParallel) {
+			// Each angle rotates its own copy, so threads never share a shape; results is locked
+			// because List is not thread-safe.
+			Parallel.ForEach(current.iql, (double angle) => {
+				PathShape candidate = new PathShape(current);
+				candidate.iri(angle);
+				LongVector position;
+				if (TryPlace(candidate, out position)) {
+					lock (SyncRoot)
+					{
+						results.Add(new HandlePair(candidate, position, angle));
+					}
+				}
+			});
+		} else {
+			// Every pair here holds the same current object, so only the chosen angle and position
+			// are used below.
+			foreach (double t in current.iql) {
+				current.iri(t);
+				if (TryPlace(current, out var position)) {
+					results.Add(new HandlePair(current, position, t));
+				}
+				current.irj();
+			}
+		}
+		HandlePair best = PickBest(results);
+		if (best != null) {
+			current.iri(best.weight);
+			current.ips = best.weight;
+			// ipt moves ipu[0] onto best.origin, e.g. origin (100,50) and ipu[0] (20,10) give
+			// (80,40).
+			current.ipt = best.origin - current.ipu[0];
+			current.irh(ref current.ipt);
+			Finished.Add(current);
+		} else {
+			Failed.Add(current);
+		}
+		// The head is removed whether placed or failed, so RunAll always ends.
+		Pending.RemoveAt(0);
+	}
+
+	public bool TryPlace(PathShape a, out LongVector d) {
+		// A failed placement returns this InitialPoint sentinel.
+		d = InitialPoint();
+		StartPhase(ProfileSection.InnerFit);
+		NfpBuilder inner = new NfpBuilder(ActiveTrack, a);
+		inner.RunStep();
+		EndPhase(ProfileSection.InnerFit);
+		if (!inner.IsDone) {
+			return false;
+		}
+		StartPhase(ProfileSection.OuterFit);
+		List<LongVector[]> list = new List<LongVector[]>();
+		foreach (PathShape t in Finished) {
+			NfpBuilder outer = new NfpBuilder(t, a);
+			outer.RunStep();
+			// That placed part then adds no blocked region. The lock matters because this runs on
+			// parallel threads.
+			if (!outer.IsDone) {
+				lock (SyncRoot)
+				{
+					Warnings.Add(ResourceStrings.GetString(1582506182) + t.ipl + ResourceStrings.GetString(1582503020) + a.ipl);
+				}
+			} else {
+				list.AddRange(outer.now);
+			}
+		}
+		EndPhase(ProfileSection.OuterFit);
+		StartPhase(ProfileSection.Union);
+		List<LongVector[]> blocked = PolygonGeometry.UnionPolygons(list);
+		EndPhase(ProfileSection.Union);
+		StartPhase(ProfileSection.Difference);
+		// Only the first polygon of inner.now bounds the free region.
+		List<LongVector[]> free = PolygonGeometry.SubtractPolygons(inner.now[0], blocked);
+		EndPhase(ProfileSection.Difference);
+		d = SelectPosition(free);
+		// An extreme aimg means no vertex was selected.
+		if (d.aimg == long.MaxValue || d.aimg == long.MinValue) {
+			return false;
+		}
+		return true;
+	}
+
+	public void RunAll() {
+		while (Pending.Count > 0) {
+			ProcessNext();
+		}
+	}
+
+	/// <summary>
+	/// minArea is the smallest ipi signed area over pending and finished parts. Pending parts with
+	/// iqa below it drop ipj loops whose absolute area is not above minArea, then rerun iqw.
+	/// </summary>
+	private void FilterSmallHoles() {
+		float minArea = float.MaxValue;
+		foreach (PathShape item in Pending) {
+			float area = GeometryUtil.SignedArea(item.ipi);
+			if (area < minArea) {
+				minArea = area;
+			}
+		}
+		foreach (PathShape item in Finished) {
+			float area = GeometryUtil.SignedArea(item.ipi);
+			if (area < minArea) {
+				minArea = area;
+			}
+		}
+		foreach (PathShape item in Pending) {
+			if (!(item.iqa < minArea)) {
+				continue;
+			}
+			List<Vector2[]> list = new List<Vector2[]>();
+			foreach (Vector2[] array in item.ipj) {
+				if (Math.Abs(GeometryUtil.SignedArea(array)) > minArea) {
+					list.Add(array);
+				}
+			}
+			item.ipj = list;
+			item.iqw(scale, halfGap, UseRelaxation, allowReverse);
+		}
+	}
+
+	/// <summary>
+	/// Corner modes take the extreme vertex of all free polygons, other axis on ties, e.g.
+	/// BottomLeft: least aimg, then least Y. The sentinel lies beyond every real point, so the
+	/// first vertex replaces it.
+	/// </summary>
+	private LongVector SelectPosition(List<LongVector[]> a) {
+		LongVector point = default(LongVector);
+		LongVector d = InitialPoint();
+		if (nestOrigin != NestOrigin2.Center) {
+			foreach (LongVector[] array in a) {
+				for (int i = 0; i < array.Length; i++) {
+					point = array[i];
+					if (nestOrigin == NestOrigin2.BottomLeft || nestOrigin == NestOrigin2.None) {
+						if (point.aimg < d.aimg) {
+							d = point;
+						} else if (point.aimg == d.aimg && point.Y < d.Y) {
+							d = point;
+						}
+					} else if (nestOrigin == NestOrigin2.TopRight) {
+						if (point.aimg > d.aimg) {
+							d = point;
+						} else if (point.aimg == d.aimg && point.Y > d.Y) {
+							d = point;
+						}
+					} else if (nestOrigin == NestOrigin2.TopLeft) {
+						if (point.Y > d.Y) {
+							d = point;
+						} else if (point.Y == d.Y && point.aimg < d.aimg) {
+							d = point;
+						}
+					} else if (nestOrigin == NestOrigin2.BottomRight) {
+						if (point.Y < d.Y) {
+							d = point;
+						} else if (point.Y == d.Y && point.aimg > d.aimg) {
+							d = point;
+						}
+					}
+				}
+			}
+		} else {
+			// With nothing placed, iqo is used unless a counter-clockwise free polygon reports it
+			// Outside.
+			if (Finished.Count == 0) {
+				LongVector center = ActiveTrack.iqo();
+				PointLocation location = PointLocation.Unknown;
+				bool useCenter = true;
+				foreach (LongVector[] array2 in a) {
+					bool counterClockwise = PolygonGeometry.IsCounterClockwise(array2);
+					// Reverse changes the free polygon in place.
+					if (!counterClockwise) {
+						PolygonGeometry.Reverse(array2);
+					}
+					PolygonGeometry.ClassifyPointInPolygon(ref location, array2, ref center);
+					if (location == PointLocation.Outside && counterClockwise) {
+						useCenter = false;
+						break;
+					}
+				}
+				if (useCenter) {
+					d = ActiveTrack.iqo();
+					return d;
+				}
+			}
+			foreach (LongVector[] array3 in a) {
+				for (int i = 0; i < array3.Length; i++) {
+					// Afterwards the vertex nearest iqo by squared distance wins.
+					if (d.aimg == long.MaxValue) {
+						d = array3[i];
+						continue;
+					}
+					LongVector offset = d - ActiveTrack.iqo();
+					long bestDistance = offset.LengthSquared();
+					offset = array3[i] - ActiveTrack.iqo();
+					if (offset.LengthSquared() < bestDistance) {
+						d = array3[i];
+					}
+				}
+			}
+		}
+		return d;
+	}
+
+	/// <summary>
+	/// Null for an empty list. Strict comparisons keep the earlier pair on ties.
+	/// </summary>
+	private HandlePair PickBest(List<HandlePair> a) {
+		if (a == null || a.Count == 0) {
+			return null;
+		}
+		HandlePair best = a[0];
+		for (int i = 1; i < a.Count; i++) {
+			if (nestOrigin == NestOrigin2.BottomLeft) {
+				LongVector right = a[i].rightHandle;
+				LongVector bestRight = best.rightHandle;
+				if (right.aimg < bestRight.aimg || (right.aimg == bestRight.aimg && right.Y < bestRight.Y)) {
+					best = a[i];
+				}
+			}
+			else if (nestOrigin == NestOrigin2.TopRight) {
+				LongVector left = a[i].leftHandle;
+				LongVector bestLeft = best.leftHandle;
+				if (left.aimg > bestLeft.aimg || (left.aimg == bestLeft.aimg && left.Y > bestLeft.Y)) {
+					best = a[i];
+				}
+			}
+			else if (nestOrigin == NestOrigin2.TopLeft) {
+				LongVector left2 = a[i].leftHandle;
+				LongVector bestLeft2 = best.leftHandle;
+				if (left2.Y > bestLeft2.Y || (left2.Y == bestLeft2.Y && left2.aimg < bestLeft2.aimg)) {
+					best = a[i];
+				}
+			}
+			else if (nestOrigin == NestOrigin2.BottomRight) {
+				LongVector right2 = a[i].rightHandle;
+				LongVector bestRight2 = best.rightHandle;
+				if (right2.Y < bestRight2.Y || (right2.Y == bestRight2.Y && right2.aimg > bestRight2.aimg)) {
+					best = a[i];
+				}
+			}
+			else if (nestOrigin == NestOrigin2.Center) {
+				LongVector offset = best.origin - ActiveTrack.iqo();
+				long bestDistance = offset.LengthSquared();
+				offset = a[i].origin - ActiveTrack.iqo();
+				if (offset.LengthSquared() < bestDistance) {
+					best = a[i];
+				}
+			}
+		}
+		return best;
+	}
+
+	private LongVector InitialPoint() {
+		LongVector result = new LongVector(long.MaxValue, long.MaxValue);
+		if (nestOrigin == NestOrigin2.TopRight) {
+			result = new LongVector(long.MinValue, long.MinValue);
+		}
+		if (nestOrigin == NestOrigin2.TopLeft) {
+			result = new LongVector(long.MaxValue, long.MinValue);
+		}
+		if (nestOrigin == NestOrigin2.BottomRight) {
+			result = new LongVector(long.MinValue, long.MaxValue);
+		}
+		if (nestOrigin == NestOrigin2.Center) {
+			result = new LongVector(long.MaxValue, long.MaxValue);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Percent of placed area over the used strip: the dje_zTB2J43P4_ejd extent times num2, or the
+	/// dje_z2TBKPFUF_ejd extent times num; Center uses num2 * num. Area 50, extent 10, num2 20
+	/// gives 25.
+	/// </summary>
+	public float ComputeCoverage() {
+		float num = (float)ActiveTrack.iqp().aimg / (float)scale;
+		float num2 = (float)ActiveTrack.iqp().Y / (float)scale;
+		// Returns 0 before any division when nothing is placed.
+		if (Finished.Count == 0) {
+			return 0f;
+		}
+		Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
+		Vector2 max = new Vector2(float.MinValue, float.MinValue);
+		float num3 = 0f;
+		foreach (PathShape shape in Finished) {
+			foreach (Vector2[] item in shape.iqt()) {
+				num3 += GeometryUtil.SignedArea(item);
+				foreach (Vector2 point in item) {
+					min.dje_zTB2J43P4_ejd = Math.Min(point.dje_zTB2J43P4_ejd, min.dje_zTB2J43P4_ejd);
+					min.dje_z2TBKPFUF_ejd = Math.Min(point.dje_z2TBKPFUF_ejd, min.dje_z2TBKPFUF_ejd);
+					max.dje_zTB2J43P4_ejd = Math.Max(point.dje_zTB2J43P4_ejd, max.dje_zTB2J43P4_ejd);
+					max.dje_z2TBKPFUF_ejd = Math.Max(point.dje_z2TBKPFUF_ejd, max.dje_z2TBKPFUF_ejd);
+				}
+			}
+		}
+		float num4 = num2 * num;
+		if (nestOrigin == NestOrigin2.BottomLeft || nestOrigin == NestOrigin2.TopRight) {
+			num4 = (max.dje_zTB2J43P4_ejd - min.dje_zTB2J43P4_ejd) * num2;
+		}
+		else if (nestOrigin == NestOrigin2.BottomRight || nestOrigin == NestOrigin2.TopLeft) {
+			num4 = (max.dje_z2TBKPFUF_ejd - min.dje_z2TBKPFUF_ejd) * num;
+		}
+		return 100f * num3 / num4;
+	}
+} 

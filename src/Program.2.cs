@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+using SkiaSharp;
+
+[ImageAttribute(SettingsPage.Slice, "\nWith this tool you can upload your slice job over the UDP Protocol to your printer. \nSupported printers are the ones that have the latest CTB (chitubox) boards that support network printing.", 0)]
+internal sealed class UdpUploadCommand : CommandBase
+{
+    public UdpUploadCommand() : base(ResourceStrings.GetString(1582510804))
+    {
+        phg(ResourceStrings.GetString(1582452030));
+        phi(ResourceStrings.GetString(1582452007));
+        phm(typeof(ShapeSampleDrawing));
+        pge = (1037);
+        phj(ResourceStrings2.ngt());
+    }
+
+    public override string GetCommandName()
+    {
+        return ResourceStrings2.nfw();
+    }
+
+    public override String __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.nfx();
+    }
+
+    protected override void OnActivated(EventArgs e)
+    {
+        base.OnActivated(e);
+        // Activating from the command passes no job file, so the upload flow starts without a
+        // preselected job.
+        RunUdpUpload(null);
+    }
+
+    public void RunUdpUpload(String jobFile)
+    {
+        // When the UDP upload section is switched off in settings, only a message is shown and no
+        // upload dialog is built.
+        if (!AppSettings.vof().SectionUdpUpload)
+        {
+            AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.liz());
+            return;
+        }
+
+        using oh frm = new oh(AppSettings.vof().UdpServerPort, AppSettings.vof().UdpClientPort);
+        new crw(AppHost.ajpf.__n9fb38ac9727929f0677769e7(), AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
+    }
+}
+
+[ImageAttribute(("Diagnose slice job"), SettingsPage.Job, "The diagnose feature gives you the ability to run a set of checks on your slice jobs. \r\nThis helps you to verify that slicing was successful and printing can be to.", 0)]
+internal sealed class DiagnoseJobCommand : CommandBase
+{
+    public DiagnoseJobCommand() : base(ResourceStrings.GetString(1582493492))
+    {
+        phg(ResourceStrings.GetString(1582531749));
+        phi(ResourceStrings.GetString(1582531749));
+        __n58e0553f635037be4d8081c3(true);
+        phm(typeof(wq));
+        phj(ResourceStrings2.lps());
+    }
+
+    public override string GetCommandName()
+    {
+        return ResourceStrings2.kzn();
+    }
+
+    public override String __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.kzo();
+    }
+
+    protected override void OnActivated(EventArgs e)
+    {
+        base.OnActivated(e);
+        // The diagnose page is only opened when peh reports true for SelectionPage.
+        if (AppHost.ajpy().peh<SelectionPage>())
+        {
+            ISceneNode s = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531749), false);
+            SelectionPage page = new SelectionPage(s);
+            pht(page, s);
+        }
+    }
+}
+
+[ImageAttribute(SettingsPage.View, "Islands can cause failed parts. The draw island command shows the islands in your view when you orient the model. Consider adding extra drainage holes or a different orientation.", 0)]
+internal sealed class IslandsViewCommand : CommandBase2
+{
+    public IslandsViewCommand() : base(ResourceStrings.GetString(1582374061))
+    {
+        phg(ResourceStrings.GetString(1582534569));
+        phi(ResourceStrings.GetString(1582442730));
+        phm(typeof(bys));
+        RefreshIslandType();
+        pge = (1037);
+    }
+
+    public override string GetCommandName()
+    {
+        return ResourceStrings2.mta();
+    }
+
+    public override String __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings2.mtb();
+    }
+
+    protected override void OnActivated(EventArgs e)
+    {
+        base.OnActivated(e);
+        // The setting is flipped before the icon refresh and redraw, since both read the new
+        // value.
+        AppSettings.vln().ShowIslands = !AppSettings.vln().ShowIslands;
+        RefreshIslandType();
+        // Every render context is refreshed so the island display changes in all views, not just
+        // the active one.
+        foreach (RenderContext stls in AppSettings.vfo)
+        {
+            stls.__n6ed9013eb2ddc989508b87a1();
+        }
+
+        EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
+    }
+
+    public override void RefreshIslandType()
+    {
+        SKBitmap img;
+        // The icon and the type set below both follow ShowIslands, so they always match the
+        // current state.
+        if (!AppSettings.vln().ShowIslands)
+        {
+            img = TypeHelper.agsw(typeof(ahy), null);
+        }
+        else
+        {
+            img = TypeHelper.agsw(typeof(bys), null);
+        }
+
+        __nd3d37e4de933904bf7866428(img);
+        Type t = !AppSettings.vln().ShowIslands ? typeof(ahy) : typeof(bys);
+        phm(t);
+        __n79c4d23fc99238796477da36(AppSettings.vln().ShowIslands);
+    }
+}
+
+internal sealed class IdentifiedValue
+{
+    private Guid itemId;
+    private object itemValue;
+
+    /// <summary>
+    /// When no id is given, it defaults to Guid.Empty.
+    /// </summary>
+    public IdentifiedValue(object value, Guid id = default(Guid))
+    {
+        SetItemId(id);
+        SetItemValue(value);
+    }
+
+    public Guid GetItemId()
+    {
+        return itemId;
+    }
+
+    public void SetItemId(Guid id)
+    {
+        itemId = id;
+    }
+
+    public object GetItemValue()
+    {
+        return itemValue;
+    }
+
+    public void SetItemValue(object value)
+    {
+        itemValue = value;
+    }
+}
+
+internal sealed class SliceSettingsPanel : IPresenter
+{
+    private INamedItem section;
+    private IDisplaySettings settingsGrid;
+    private IColorItem colorOption;
+    private IFloatItem xyResolution;
+    private IImageToggle reduceMesh;
+    private IScalableItem reducePercent;
+    private IImageToggle keepSliceCurves;
+
+    public SliceSettingsPanel(ISceneNode node) : base(node, ResourceStrings2.mvu(), typeof(GuideOverlay))
+    {
+        ampi();
+        // Both subscriptions refresh the enabled state when the scene or a binding changes.
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), ampb());
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), ampb());
+        // Sets the initial enabled state from the current selection.
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void BuildControls()
+    {
+        ggh(true);
+        section = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mvu(), null);
+        settingsGrid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        colorOption = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mvv());
+        // The default of 0.1 falls between the bounds of 0.05 and 1.
+        xyResolution = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582391611), 0.1f, 0.05f, 1f, 0.01f, ResourceStrings.GetString(1582504287));
+        reduceMesh = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582391588), ResourceStrings2.mlp(), true);
+        // Reduction defaults to 70 with a range of 0 to 95 in steps of 1.
+        reducePercent = AppHost.ajpg.__n49d8bcac4c4509095f02f243(ResourceStrings.GetString(1582391767), 70, 0, 95, 1, ResourceStrings.GetString(1582507575));
+        keepSliceCurves = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582391751), ResourceStrings2.lsa(), false);
+        // Column widths of 40 and 60 add up to 100.
+        settingsGrid.SetPalette(new float[]{40f, 60f});
+        settingsGrid.SetOptions(new object[]{colorOption});
+        settingsGrid.SetOptions(new object[]{ResourceStrings2.nkr(), xyResolution});
+        settingsGrid.SetOptions(new object[]{reduceMesh});
+        settingsGrid.SetOptions(new object[]{ResourceStrings2.mlm(), reducePercent});
+        settingsGrid.SetOptions(new object[]{keepSliceCurves});
+        section.AddChild(settingsGrid);
+        amou.AddChildren(new IPropertyBag[]{section, amox});
+    }
+
+    protected override void InitializeContent()
+    {
+        base.InitializeContent();
+    }
+
+    private void OnChanged(ChangedEventArgs e)
+    {
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    private void OnBindingChanged(ObjectBinding binding)
+    {
+        // ampa is set while the enabled state is being updated, so binding events raised by that
+        // update return here instead of starting another refresh.
+        if (ampa)
+        {
+            return;
+        }
+
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void StartSliceJob(object sender, EventArgs e)
+    {
+        // With ggg set, the button calls the other branch instead of building a new job.
+        if (!ggg)
+        {
+            RemoveFacesSettings c = new RemoveFacesSettings();
+            c.ReducePct = reducePercent.Level();
+            c.XyResolution = xyResolution.Ratio();
+            c.KeepSliceCurves = keepSliceCurves.IsChecked();
+            c.ReduceMesh = reduceMesh.IsChecked();
+            c.xqv = GetSelectedModels();
+            // Called after the settings are captured and before the job starts.
+            __n3e2b1432df9f91725a12a5ac();
+            // Anything other than BackgroundWorkStarted means no job runs, so the panel is reset
+            // here and OnJobFinished will not follow.
+            if (CommandRegistry.adou.ajfs(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
+            {
+                __ndd03df2bf453e731755a5c0e(null);
+                return;
+            }
+        }
+        else
+        {
+            __n5bcbc444fea8b56fb0f0887a();
+        }
+    }
+
+    private void OnJobFinished(bool success, object result, string message)
+    {
+        // The result message is handed on and the base reset runs inside the same delegate.
+        Profiler.pxo(() =>
+        {
+            AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+            base.__n0a1daff4b4c6cd93407b250c(null);
+        });
+    }
+
+    private List<RenderContext> GetSelectedModels()
+    {
+        // Only selected items of kind Model, Assembly or Part count; any other kind is left out
+        // even when selected.
+        return AppSettings.vfo.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Model || s.apyv() == ItemKind3.Assembly || s.apyv() == ItemKind3.Part).ToList();
+    }
+
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        // The refresh is skipped entirely whenever vkh() returns a non-null value.
+        if (AppSettings.vkh() != null)
+        {
+            return;
+        }
+
+        // Guard against re-entry; SetEnabledState can raise binding changes that would call back
+        // into OnBindingChanged.
+        ampa = true;
+        int count = GetSelectedModels().Count;
+        // An empty selection disables the panel, so a reduction job cannot be started with no
+        // models.
+        SetEnabledState(count > 0);
+        ampa = false;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+    }
+
+    protected override void SetEnabledState(bool enabled)
+    {
+        base.SetEnabledState(enabled);
+        section.IsActive(enabled);
+    }
+}

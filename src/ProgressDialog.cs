@@ -1,0 +1,101 @@
+#nullable enable
+/// <summary>
+/// Progress window whose close request is routed through the reporter set by Attach.
+/// </summary>
+internal sealed class ProgressDialog : PanelBase
+{
+    private IProgressReporter? reporter;
+
+    public object? Result;
+
+    private IFrameSettings frame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    private INamedColorItem topicItem = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(string.Empty);
+
+    private ProgressBar progressBar = AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
+
+    public ProgressDialog(IPrintMachine mainui, string labeltext)
+        : base(mainui, labeltext, false, true, false)
+    {
+        BuildLayout();
+        // While the reporter returns true, it is told to act and closing is refused; otherwise the
+        // window may close.
+        mainui.SetCanClose(() =>
+        {
+            if (reporter.__n6fe97ac1564ef0b97b121c1b())
+            {
+                reporter.__n6b5442a6a64fd9dbc7c94940();
+                return false;
+            }
+
+            return true;
+        });
+    }
+
+    private void BuildLayout()
+    {
+        anfg(true);
+        aneu.SetPriority(400);
+        frame.SetValues(new float[1] { 100f });
+        frame.ApplyValues(new object[1] { topicItem });
+        frame.ApplyValues(new object[1] { progressBar });
+        anev.SetVisible(false);
+        progressBar.SetVisible(true);
+        ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+    }
+
+    protected override void OnShown(object sender, System.EventArgs e)
+    {
+    }
+
+    protected override void OnHidden(object sender, System.EventArgs e)
+    {
+    }
+
+    public void UpdateStatus(string newTopic, int newLength, int newIndex, string description)
+    {
+        // Callers may be off the UI thread, so control updates are marshalled to it.
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            topicItem.SetTitle(newTopic);
+            progressBar.__ncb24548b119df575bf69547a(newIndex);
+            progressBar.__n0502c28f35d7b616c15d2fc7(newLength);
+        });
+    }
+
+    public void ShowResult(bool success, object value, string? message)
+    {
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            // The active workspace gets the message before it is cleared; when none is set, the
+            // call is skipped.
+            SceneState.GetActiveWorkspace()?.__nc8cbc3047b9863b4a6349d07(message);
+            SceneState.SetActiveWorkspace(null);
+            // Passes 0 through the same call that UpdateStatus uses for the length.
+            progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            Result = value;
+            aneu.Redraw();
+        });
+    }
+
+    public void SetMessage(bool newEnable, string newTopic)
+    {
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            SceneState.GetActiveWorkspace()?.__nc8cbc3047b9863b4a6349d07(newTopic);
+            SceneState.SetActiveWorkspace(null);
+            progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            aneu.Redraw();
+        });
+    }
+
+    public void Attach(IProgressReporter newReporter)
+    {
+        // The reporter is kept for the close check and also becomes the active workspace.
+        reporter = newReporter;
+        SceneState.SetActiveWorkspace(newReporter);
+        // This reads back through SceneState, so it must follow SetActiveWorkspace.
+        SceneState.GetActiveWorkspace().__n7864cc666a9cb21a89104981(false);
+        __n4c206a22275a16e424d0fcb1();
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+sealed class ProgressTask : BackgroundJob
+{
+    private string key;
+    private string value;
+    private bool ret = false;
+    private PrintJob _frm;
+
+    public ProgressTask(ExportContext2 context, LogCallback log, PrintJob frm) : base(context, log)
+    {
+        _frm = frm;
+    }
+
+    protected override void Execute()
+    {
+        try
+        {
+            // Process receives HasFailed as a delegate, so it can query the failed state while it
+            // works.
+            _frm.Process(new Func<bool>(HasFailed));
+            if (HasFailed())
+            {
+                completionCallback.Invoke(true, null);
+            }
+        }
+        catch (Exception ex)
+        {
+            failed = true;
+            completionCallback.Invoke(true, LocalizedStrings.LocalizedText2032499183() + Environment.NewLine + ex.Message);
+        }
+        completionCallback.Invoke(false, null);
+    }
+}

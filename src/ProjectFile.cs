@@ -1,0 +1,62 @@
+using FCore.io;
+using System;
+using System.IO;
+
+[ToolbarHint(@"PRJFILE_EXT", CommandCategory.Save,
+    "\r\n    The program's own project files are files which contain objects and supports created by the software. \r\n    You can use this to open previous print jobs to edit/process them again.\r\n    ",
+    0)]
+internal sealed class ProjectFile : ExportTask
+{
+    protected override void SaveContent()
+    {
+        if (string.IsNullOrEmpty(GetFilePath()))
+            throw new ArgumentNullException(EncodedStringTable.LookupString(-2032615471));
+
+        BeginExport();
+        cSave();
+
+        SceneState.undoHistory?.MarkClean();
+        EndExport();
+
+        completionCallback?.Invoke(false, null);
+    }
+
+    private void cSave()
+    {
+        var vLongVersion = 0L;
+        RenvatixFileV2 renvatix = null;
+        ProgressTrackingStream bRenvatixFileWriter;
+
+        using (var fileStream = File.Open(GetFilePath(), FileMode.Create))
+        {
+            renvatix = new RenvatixFileV2();
+            renvatix.SetStlObjects(CloneObjects(GetSelectedObjects()));
+            renvatix.SetLinkedCopies(CloneLinkedCopies(GetSelectedObjects()));
+            vLongVersion = 0;
+
+            foreach (var vA in renvatix.GetStlObjects()) vLongVersion += vA.GetByteCount();
+
+            vLongVersion = (long)(1.1f * vLongVersion);
+
+            using (bRenvatixFileWriter = new ProgressTrackingStream(fileStream, true))
+            {
+                int vSuggestedBuffersToMake = (int)Math.Ceiling(vLongVersion / 100.0);
+                bRenvatixFileWriter.SetTotalBytes(vLongVersion);
+                var vSuggestedBufferSize = vSuggestedBuffersToMake > 4096 ? 4096 : vSuggestedBuffersToMake;
+                using (var vBufferedStream = new BufferedStream(bRenvatixFileWriter, vSuggestedBufferSize))
+                {
+                    using (var vBinaryWriterHelper = new BinarySerializer(vBufferedStream))
+                    {
+                        renvatix.Save(vBinaryWriterHelper);
+                        vBinaryWriterHelper.Flush();
+
+                        vBufferedStream.Flush();
+                        bRenvatixFileWriter.Flush();
+
+                        vBinaryWriterHelper.WriteUInt32(bRenvatixFileWriter.Checksum.Value);
+                    }
+                }
+            }
+        }
+    }
+}

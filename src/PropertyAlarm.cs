@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+internal sealed class SkiaOverlay : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SkiaSharp.SKColor skColor = aken();
+        // Draws two strokes of width 2 in the same colour, the second with its first two arguments
+        // swapped and its bool set to false.
+        akfh(0.2f, 0f, 0.6f, 0.8f, skColor, true, 2f);
+        akfh(0f, 0.2f, 0.6f, 0.8f, skColor, false, 2f);
+    }
+}
+/// <summary>
+/// Settings records are bound by System.Text.Json using the lower-case property names as the JSON
+/// keys; only type and unit are renamed.
+/// </summary>
+internal sealed class ToggleSetting
+{
+    [JsonPropertyName("type")]
+    public string TypeName { get; set; }
+    public bool currentvalue { get; set; }
+    public bool defaultvalue { get; set; }
+    public string tooltip { get; set; }
+    public string showname { get; set; }
+    public bool visible { get; set; }
+    public bool enable { get; set; }
+}
+/// <summary>
+/// The alarm bounds are stored next to the hard min and max limits, with decimal giving the digits
+/// shown.
+/// </summary>
+internal sealed class NumericSetting3
+{
+    [JsonPropertyName("type")]
+    public string TypeName { get; set; }
+    public double currentvalue { get; set; }
+    public double defaultvalue { get; set; }
+    public double maxvalue { get; set; }
+    public double minvalue { get; set; }
+    public double maxalarmvalue { get; set; }
+    public double minalarmvalue { get; set; }
+    public double stepvalue { get; set; }
+    public int @decimal { get; set; }
+    public string tooltip { get; set; }
+    public string showname { get; set; }
+    [JsonPropertyName("unit")]
+    public string Unit { get; set; }
+    public bool visible { get; set; }
+    public bool enable { get; set; }
+}
+/// <summary>
+/// Holds untyped parallel lists: showlist supplies the labels and valuelist the matching values,
+/// with currentvalue an int.
+/// </summary>
+internal sealed class ChoiceSetting
+{
+    [JsonPropertyName("type")]
+    public string TypeName { get; set; }
+    public int currentvalue { get; set; }
+    public int defaultvalue { get; set; }
+    public string tooltip { get; set; }
+    public string showname { get; set; }
+    public bool visible { get; set; }
+    public bool enable { get; set; }
+    public List<object> showlist { get; set; }
+    public List<object> valuelist { get; set; }
+}

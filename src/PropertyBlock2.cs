@@ -1,0 +1,61 @@
+using FCore.io;
+
+[CriticalFeature(FTypes.IfTestObj2)]
+internal sealed class PropertyBlock2 : StateRecord, IModelProvider
+{
+    public PropertyBlock2()
+    {
+    }
+
+    private Orientation GetOrientation()
+    {
+        return _orientation;
+    }
+
+    public short PropertyCount
+    {
+        get
+        {
+            return _propertyCount;
+        }
+    }
+
+    public void SetPropertyCount2(short a)
+    {
+        _propertyCount = a;
+    }
+
+    /// <summary>
+    /// Six values are assigned in a fixed order, matching the default PropertyCount of 6. Changing
+    /// the order or the number of values changes the layout passed to the setter.
+    /// </summary>
+    public void LoadModel(IValueSetter a)
+    {
+        // Base fields are skipped during shallow serialization.
+        if (!SerializationHelper.IsShallow)
+        {
+            base.LoadModel(a);
+        }
+        SerializationHelper.ApplyDepth(a, PropertyCount);
+        a.Assign<ObjectSettings>(_primarySettings);
+        a.Assign(_mode);
+        a.Assign(_size);
+        a.Assign<ObjectSettings>(_secondarySettings);
+        a.Assign(_position);
+        a.Assign(GetOrientation());
+    }
+
+    private ObjectSettings _primarySettings = new ObjectSettings();
+
+    private int _mode = 2;
+
+    private int _size = 22;
+
+    private ObjectSettings _secondarySettings = new ObjectSettings();
+
+    private Vector3 _position = Vector3.One;
+
+    private Orientation _orientation = Orientation.Identity;
+
+    private short _propertyCount = 6;
+}

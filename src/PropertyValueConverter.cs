@@ -1,0 +1,25 @@
+using System.Reflection;
+
+internal sealed class PropertyValueConverter : PropertyConverter
+{
+    /// <summary>
+    /// Stores the text unchanged and always reports success. The property must accept a string, or
+    /// SetValue throws.
+    /// </summary>
+    public override bool TrySetPropertyValue(object target, PropertyInfo property, string value)
+    {
+        property.SetValue(target, value);
+        return true;
+    }
+
+    public override string FormatPropertyValue(object target, PropertyInfo property)
+    {
+        // A null value uses its own resource text instead of the prefixed form.
+        object value = property.GetValue(target);
+        if (value == null)
+        {
+            return ResourceStrings.GetString(1582527041);
+        }
+        return this.asds + ResourceStrings.GetString(1582528055) + GeometryExtensions.ToStringOrEmpty(value);
+    }
+}

@@ -1,0 +1,98 @@
+#pragma warning disable CS1591
+
+using System;
+
+[ImageAttribute("Recent files", SettingsPage.File, "Recently opened files", 0)]
+internal sealed class RecentFilesTool : CommandBase
+{
+    public RecentFilesTool() : base(ResourceStrings.GetString(1582376900))
+    {
+        SetName(ResourceStrings.GetString(1582533984));
+        SetText(ResourceStrings.GetString(1582533984));
+        DependsonType(typeof(CurvesDemoPage));
+        SetSingleClickPerSelect(false);
+        SetItemType(1);
+
+        PreferredMenuOrder = 1165;
+
+        SetShowOutSideOnlyInRibbon(false);
+
+        SetImage(ResourceStrings2.RecentFilesImage());
+    }
+
+    public override string GetTypeKey()
+    {
+        return ResourceStrings2.RecentFilesTooltip();
+    }
+
+    public override string GetPreviewTooltip()
+    {
+        return ResourceStrings2.RecentFilesTooltip();
+    }
+
+    protected override void HandleEvent(EventArgs e)
+    {
+        base.HandleEvent(e);
+
+        // Only file-opened events carry a path to load; any other event stops after the base
+        // handling.
+        if (e is FileOpenedEventArgs)
+        {
+            FileOpenedEventArgs x = (FileOpenedEventArgs)e;
+
+            PathSettings n = new PathSettings();
+            // A null tag means no file was chosen, so loading is skipped.
+            if (x.GetTag() == null)
+                return;
+            // The tag is turned into a string and used as the path to load.
+            n.Path = GeometryExtensions.ToStringOrEmpty(x.GetTag());
+            CommandRegistry.Loader.LoadData(n);
+        }
+    }
+    public void RefreshRecentFiles()
+    {
+        // Runs inside the profiler's guarded call so an error while building the list stays inside
+        // it.
+        Profiler.SafeRun(delegate
+        {
+            foreach (CallbackSet cmd in GetCallbackSets())
+            {
+                // Callback sets without an items-ready handler are skipped.
+                if (cmd.OnItemsReady != null)
+                    cmd.OnItemsReady(GetRecentFileItems());
+
+            }
+
+        });
+
+    }
+
+    /// <summary>
+    /// Builds one preview item per recent file, using the path as both title and description, in
+    /// stored order.
+    /// </summary>
+    public override System.Collections.Generic.List<PreviewItem> GetRecentFileItems()
+    {
+
+        System.Collections.Generic.List<PreviewItem> ret =
+        new System.Collections.Generic.List<PreviewItem>();
+
+        // An unset recent-files list gives an empty result instead of failing.
+        if (AppSettings.GetInstance().RecentFiles == null)
+            return ret;
+
+
+        foreach (string s in AppSettings.GetInstance().RecentFiles)
+        {
+            PreviewItem item = new PreviewItem();
+            item.Title = s;
+            item.Description = s;
+            ret.Add(item);
+        }
+
+
+        return ret;
+
+    }
+
+}

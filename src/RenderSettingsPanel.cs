@@ -1,0 +1,183 @@
+using System;
+
+public sealed class RenderSettingsPanel : SettingsPanelBase
+{
+	private INamedItem container;
+
+	private IDisplaySettings displaySettings;
+
+	private IImageToggle mirrorXToggle;
+
+	private IImageToggle mirrorYToggle;
+
+	private IImageToggle mirrorZToggle;
+
+	private IImageToggle copyToggle;
+
+	/// <summary>
+	/// Loads settings and subscribes to change events before the first enable-state refresh, so the
+	/// refresh sees current values.
+	/// </summary>
+	public RenderSettingsPanel(ISceneNode node)
+		: base(node, CommandRegistry.adnm)
+	{
+		LoadSettings();
+		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
+		__n78dd573e308160cefd5fb3a9();
+	}
+
+	protected override void BuildControls()
+	{
+		BuildFullLayout();
+		// Each toggle is created by the host; only mirror on X starts checked.
+		container = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lyy(), null);
+		displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+		mirrorXToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582484053), ResourceStrings2.lyz(), true);
+		mirrorYToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582373883), ResourceStrings2.lza(), false);
+		mirrorZToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582392815), ResourceStrings2.lzb(), false);
+		copyToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582392807), ResourceStrings2.kvf(), false);
+		displaySettings.SetPalette(new float[1] { 100f });
+		displaySettings.SetOptions(new object[] { mirrorXToggle });
+		displaySettings.SetOptions(new object[] { mirrorYToggle });
+		displaySettings.SetOptions(new object[] { mirrorZToggle });
+		displaySettings.SetOptions(new object[] { copyToggle });
+		container.AddChild(displaySettings);
+		amou.AddChildren(new IPropertyBag[] { container, amox });
+	}
+
+	protected override void OnSecondaryChanged(object sender, EventArgs e)
+	{
+		// Any secondary control change reapplies the mirror using all four toggles together.
+		ApplyMirror(mirrorXToggle.IsChecked(), mirrorYToggle.IsChecked(), mirrorZToggle.IsChecked(), copyToggle.IsChecked());
+	}
+
+	private void OnSettingsChanged(ChangedEventArgs args)
+	{
+		__n78dd573e308160cefd5fb3a9();
+	}
+
+	/// <summary>
+	/// The ampa flag is set around the enable change so handlers can tell the change came from
+	/// code; controls are enabled only when the count is above zero.
+	/// </summary>
+	protected override void __n78dd573e308160cefd5fb3a9()
+	{
+		if (AppSettings.vkh() == null)
+		{
+			ampa = true;
+			SetSecondaryControlEnabled(AppSettings.vkz() > 0);
+			ampa = false;
+		}
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+	}
+
+	protected override void SetSecondaryControlEnabled(bool enabled)
+	{
+		base.SetSecondaryControlEnabled(enabled);
+		container.IsActive(enabled);
+	}
+
+	private void ApplyMirror(bool mirrorX, bool mirrorY, bool mirrorZ, bool asCopy)
+	{
+		// Mirroring on Z runs a different precondition check than the X/Y-only case; if either
+		// check fails, nothing is changed.
+		if (mirrorZ)
+		{
+			if (!Profiler.pxx(AppSettings.vla()))
+			{
+				return;
+			}
+		}
+		else if (!Profiler.pxy(AppSettings.vla()))
+		{
+			return;
+		}
+		Profiler.pxq();
+		// A factor of -1 on an axis mirrors it; 1 leaves it unchanged.
+		float scaleX = (mirrorX ? (-1f) : 1f);
+		float scaleY = (mirrorY ? (-1f) : 1f);
+		float scaleZ = (mirrorZ ? (-1f) : 1f);
+		if (asCopy)
+		{
+			SupportBatch batch = new SupportBatch();
+			foreach (RenderContext model in AppSettings.vla())
+			{
+				// For copies, each mirrored axis gets an offset from the model's extent on that
+				// axis so the copy sits beside the original.
+				float offsetX = ((scaleX == -1f) ? model.apzb().abjb().dje_zTB2J43P4_ejd : 0f);
+				float offsetY = ((scaleY == -1f) ? model.apzb().abjb().dje_z2TBKPFUF_ejd : 0f);
+				float offsetZ = ((scaleZ == -1f) ? model.apzb().abjb().Height : 0f);
+				RenderContext copy = model.apzn();
+				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().abja());
+				// The offset is applied only when Z is not mirrored.
+				if (scaleZ > 0f)
+				{
+					copy.__nd231c1e674d7a8d4d6a97607(offsetX, offsetY, offsetZ);
+				}
+				// An odd number of mirrored axes, for example one or three, gives a negative
+				// product, which flips triangle winding, so aqah is called on the copy.
+				if (scaleX * scaleY * scaleZ < 0f)
+				{
+					copy.aqah();
+				}
+				copy.aqab(true);
+				foreach (ChildItem child in copy.apyx())
+				{
+					if (child is Bendable)
+					{
+						((Bendable)child).adum();
+					}
+				}
+				copy.apyk = null;
+				batch.agyh(new StlItemHolder(copy));
+			}
+			AppSettings.vft.isr(batch, false);
+		}
+		else
+		{
+			// These flags stay set for the whole in-place pass and are cleared after every model
+			// is transformed.
+			AppSettings.vfz = true;
+			AppSettings.vga = true;
+			foreach (RenderContext model in AppSettings.vla())
+			{
+				Matrix4 matrix = MatrixFactory.jrx(scaleX, scaleY, scaleZ, model.apyz().abja());
+				// The model's height is rotated through the mirror matrix to find how far to shift
+				// it in Z so it rests back at the same level.
+				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.apzb().abiy().Height), matrix);
+				float shift = 0f;
+				if (scaleZ < 0f)
+				{
+					shift = model.apzb().abiw().Height - model.apzb().abiy().Height;
+				}
+				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().abja());
+				foreach (Mesh mesh in model.qwm())
+				{
+					// Each child mesh gets the same Z shift as the model so they stay aligned.
+					mesh.srw(new Vector3(0f, 0f, 0f - rotated.Height + shift));
+				}
+				foreach (ChildItem child in model.apyx())
+				{
+					foreach (Mesh childMesh in child.qwm())
+					{
+						childMesh.srw(new Vector3(0f, 0f, 0f - rotated.Height + shift));
+					}
+				}
+				model.apyk = null;
+			}
+			AppSettings.vfz = false;
+			AppSettings.vlv(false);
+			AppSettings.vga = false;
+			// Refreshes each model only after the flags are cleared.
+			foreach (RenderContext model in AppSettings.vla())
+			{
+				model.aqab(true);
+			}
+		}
+		Profiler.pxr();
+	}
+}

@@ -1,0 +1,32 @@
+internal sealed class RepairPanel : ViewportBinder
+{
+    public ActionBinding MainCamera = new ActionBinding(ResourceStrings.GetString(1582455579));
+    public ActionBinding SecondaryCamera = new ActionBinding(ResourceStrings.GetString(1582458622));
+
+    public RepairPanel() : base(ResourceStrings.GetString(1582458596))
+    {
+        string a = ResourceStrings.GetString(1582458508);
+        amhf(ResourceStrings.GetString(1582457056), new string[] { ResourceStrings.GetString(1582458588) });
+        amhh(a);
+    }
+
+    /// <summary>
+    /// The matrix and camera value are always bound. The secondary binding receives
+    /// AppSettings.OutsideBuildTableMargin by reference only when applySecondary is true.
+    /// </summary>
+    public void ApplyView(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd cameraValue, bool applySecondary)
+    {
+        AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+        Bind(ref matrix);
+        MainCamera.anbb(ref cameraValue);
+        if (applySecondary)
+        {
+            SecondaryCamera.anbb(ref AppSettings.OutsideBuildTableMargin);
+        }
+    }
+
+    public override void ResetState()
+    {
+        base.ResetState();
+    }
+}

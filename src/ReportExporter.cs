@@ -1,0 +1,578 @@
+using FCore;
+using FCore.pelleria;
+using FCore.objects;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+/// <summary>
+///Test The Machine
+/// </summary>
+internal sealed partial class ReportExporter : ChartViewBase
+{
+	// Zone 2: Fields
+	readonly Compositor compositor;
+	bool cancelRequested;
+	bool isRunning;
+	string screenshotDirectory;
+	bool waitingForMachineList;
+	int totalMachineCount;
+	int processedMachineCount;
+	Dictionary<WhiteLabel, List<FMachineListDto>> machinesByLabel = new();
+	INamedItem titleItem = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mgn(), null);
+	IDisplaySettings displayItem1 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	IToggleItem inputFolderBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413871), string.Empty);
+	IToggleItem outputFolderBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582414041), string.Empty);
+	IImageItem browseInputButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings2.mpt(), null);
+	IImageItem browseOutputButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings2.mpt(), null);
+	IDisplaySettings displayItem2 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	IDisplaySettings displayItem3 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	IImageToggle allMachinesToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582414026), ResourceStrings.GetString(1582414069), false);
+	IToggleItem fileTypesBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413976), string.Empty);
+	IToggleItem machineListBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413963), string.Empty);
+	IToggleItem logBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582414007), string.Empty);
+	IImageItem loadMachinesButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings.GetString(1582413995), null);
+	IIntSettings progressBar = AppHost.ajpg.__na7eca8b6880ceebdd6b6d020();
+	IIntSettings overallProgressBar = AppHost.ajpg.__na7eca8b6880ceebdd6b6d020();
+	IImageToggle orientAndSupportToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582447333), ResourceStrings.GetString(1582414163), false);
+
+	// Zone 3: Constructors and finalizers
+	public ReportExporter(Compositor compositor, ItemEventArgs args)
+		: base(args, ResourceStrings.GetString(1582378921),  true,  true,  false)
+	{
+		InitializeLayout();
+		inputFolderBox.__n49bd77805b73deabe7c1d383((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414181));
+		outputFolderBox.__n49bd77805b73deabe7c1d383((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414110));
+		browseOutputButton.AddClickedHandler(OnBrowseOutputClicked);
+		browseInputButton.AddClickedHandler(OnBrowseInputClicked);
+		loadMachinesButton.AddClickedHandler(OnLoadMachinesClicked);
+		this.compositor = compositor;
+		categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+		args.__ne17240e16658cba16678a404(OnStart);
+		args.__n5ee7590037cb8929b6c977d1(OnCancel);
+	}
+
+	// Zone 4: Methods
+	void OnBrowseInputClicked(object? sender, EventArgs e)
+	{
+		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
+		if (dialog.__na237b08343d77cf55d1a1ba0())
+		{
+			inputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
+			UpdateFileTypeSummary();
+		}
+	}
+
+	void OnBrowseOutputClicked(object? sender, EventArgs e)
+	{
+		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
+		if (dialog.__na237b08343d77cf55d1a1ba0())
+		{
+			outputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
+		}
+	}
+
+	void UpdateFileTypeSummary()
+	{
+		// A missing input folder shows a message and leaves the previous summary unchanged.
+		if (!Directory.Exists(inputFolderBox.Heading()))
+		{
+			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582414312));
+			return;
+		}
+
+		string[] files = Directory.GetFiles(inputFolderBox.Heading());
+		Dictionary<string, int> counts = new Dictionary<string, int>();
+		foreach (string file in files)
+		{
+			string extension = FileUtils.GetLowerExtension(file);
+			// Files are counted per lower-cased extension, so ".STL" and ".stl" share one entry.
+			if (counts.ContainsKey(extension))
+			{
+				counts[extension]++;
+			}
+			else
+			{
+				counts.Add(extension, 1);
+			}
+		}
+
+		// The summary is rebuilt from empty on each browse rather than appended to.
+		fileTypesBox.__n49bd77805b73deabe7c1d383(string.Empty);
+		foreach (KeyValuePair<string, int> item in counts)
+		{
+			fileTypesBox.__n49bd77805b73deabe7c1d383(fileTypesBox.Heading() + ResourceStrings.GetString(1582499358) + item
+				.Key + ResourceStrings.GetString(1582414217) + item.Value.ToString()
+				+ Environment.NewLine);
+		}
+	}
+
+	void OnLoadMachinesClicked(object? sender, EventArgs e)
+	{
+		LoadMachineList();
+	}
+
+	void LoadMachineList()
+	{
+		int timeout = 9999;
+		ProjectActions actions = new ProjectActions();
+		LogCallback progress = OnMachineListProgress;
+		CommandCallback completed = OnMachineListLoaded;
+		actions.BeginDownloadText(timeout, progress, completed, true);
+	}
+
+	void OnMachineListLoaded(bool failed, object result, string message)
+	{
+		Profiler.pxo(delegate
+		{
+			categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+			progressBar.Spacing(0);
+			if (failed)
+			{
+				if (!string.IsNullOrEmpty(message))
+				{
+					AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.kvo() + Environment.NewLine + Environment.NewLine + Environment.NewLine + message.Replace(ResourceStrings.GetString(1582503938), string.Empty));
+				}
+			}
+			else
+			{
+				// Sorting by Name fixes both the listing order and the order in which machines are
+				// processed later.
+				List<FMachineListDto> list = ((List<FMachineListDto>)result)
+					.OrderBy(machine => machine.Name)
+					.ToList();
+				// This adds to the running total on each successful load, so after the all-labels
+				// pass it holds the sum over every label.
+				totalMachineCount += list.Count;
+				machineListBox.__n49bd77805b73deabe7c1d383(string.Empty);
+				foreach (FMachineListDto item in list)
+				{
+					machineListBox.__n49bd77805b73deabe7c1d383(machineListBox.Heading() + item.Name + Environment.NewLine);
+				}
+				// Dictionary.Add throws if this white label already has a list. OnStart clears the
+				// dictionary before it reloads every label.
+				machinesByLabel.Add(ThemeConfig.GetWhiteLabel(), list);
+				waitingForMachineList = false;
+			}
+		});
+	}
+
+	void OnMachineListProgress(string message, int current, int total, string detail)
+	{
+		Profiler.pxo(delegate
+		{
+			categoryAxis.__n49bd77805b73deabe7c1d383(message);
+			progressBar.Spacing(MathUtil.ToPercent(current, total));
+		});
+	}
+
+	void QueueResetProgress()
+	{
+		Profiler.pxo(ResetProgress);
+	}
+
+	void OnStepCompleted(bool success, string message)
+	{
+		Profiler.pxo(delegate
+		{
+			QueueResetProgress();
+		});
+	}
+
+	void OnJobProgress(string message, int current, int total, string detail)
+	{
+		Profiler.pxo(delegate
+		{
+			progressBar.Spacing(MathUtil.ToPercent(current, total));
+			categoryAxis.__n49bd77805b73deabe7c1d383(message + ResourceStrings.GetString(1582499350) + current.ToString() + ResourceStrings.GetString(1582503838) + total.ToString() + ResourceStrings.GetString(1582499342));
+		});
+	}
+
+	void UpdateOverallProgress(int current, int total)
+	{
+		Profiler.pxo(delegate
+		{
+			overallProgressBar.__n8e9cddfe3fee25c74446259c(total);
+			overallProgressBar.Spacing(current);
+			categoryAxis.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings.GetString(1582413896), current, total));
+		});
+	}
+
+	void AppendLog(string line)
+	{
+		Profiler.pxo(delegate
+		{
+			logBox.__n49bd77805b73deabe7c1d383(logBox.Heading() + line + Environment.NewLine);
+		});
+	}
+
+	void ReplaceLastLogLine(string line)
+	{
+		Profiler.pxo(delegate
+		{
+			// The search skips the final newline and finds the one before the last line. For
+			// example, "a\r\nb\r\n" becomes "a\r\nb" and gives index 1, so Remove leaves "a",
+			// which then becomes "a\r\nnew\r\n". With only one line, index is -1 and Remove throws
+			// ArgumentOutOfRangeException.
+			int index = logBox.Heading().Substring(0, logBox.Heading().Length - Environment.NewLine.Length).LastIndexOf(Environment.NewLine);
+			logBox.__n49bd77805b73deabe7c1d383(logBox.Heading().Remove(index));
+			IToggleItem box = logBox;
+			box.__n49bd77805b73deabe7c1d383(box.Heading() + Environment.NewLine + line + Environment.NewLine);
+		});
+	}
+
+	void ClearLog()
+	{
+		Profiler.pxo(ClearLogNow);
+	}
+
+	bool OpenModel(string path)
+	{
+		FileWorkflow.OpenFile(path, false,  true,  false,  false, null);
+		Profiler.pxo(delegate
+		{
+			AppendLog(ResourceStrings.GetString(1582413950) + Path.GetFileName(path));
+		});
+		return true;
+	}
+
+	bool OnStart()
+	{
+		// This is set on the shared settings before any model is opened, so imports during the run
+		// use auto-scaling.
+		AppSettings.GetSettings().AutoScaleOnImport = true;
+		screenshotDirectory = (outputFolderBox.Heading() + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414270));
+		// Each start wipes and recreates the screenshot folder, so screenshots from an earlier run
+		// do not survive.
+		if (Directory.Exists(screenshotDirectory))
+		{
+			Directory.Delete(screenshotDirectory,  true);
+		}
+		Directory.CreateDirectory(screenshotDirectory);
+		// The file list is read once here, so files added to the folder after start are not
+		// processed.
+		List<string> list = Directory.GetFiles(inputFolderBox.Heading()).ToList();
+		// The whole batch runs on a pool thread. OnStart returns as soon as the task is queued.
+		Task.Run(delegate
+		{
+			if (allMachinesToggle.IsChecked())
+			{
+				machinesByLabel.Clear();
+				WhiteLabel[] array = (WhiteLabel[])Enum.GetValues(typeof(WhiteLabel));
+				foreach (WhiteLabel whiteLabel in array)
+				{
+					WhiteLabel? customer = whiteLabel;
+					xq.khh(customer);
+					AppendLog(ResourceStrings.GetString(1582413930) + whiteLabel);
+					waitingForMachineList = true;
+					LoadMachineList();
+					// Polls every 100 ms. Only the success branch of OnMachineListLoaded clears
+					// this flag, so each white label's list must load before the next one starts.
+					while (waitingForMachineList)
+					{
+						Thread.Sleep(100);
+					}
+				}
+
+				processedMachineCount = 0;
+				UpdateOverallProgress(0, totalMachineCount);
+				WhiteLabel[] array2 = (WhiteLabel[])Enum.GetValues(typeof(WhiteLabel));
+				foreach (WhiteLabel customer in array2)
+				{
+					xq.khh(customer);
+					// The indexer throws KeyNotFoundException for any white label whose list did
+					// not load in the first pass.
+					foreach (FMachineListDto item in machinesByLabel[customer])
+					{
+						// Cancellation is checked only between machines. The machine in progress
+						// runs to the end of all its profiles.
+						if (cancelRequested)
+						{
+							return;
+						}
+						ProcessMachine(item);
+						processedMachineCount++;
+						UpdateOverallProgress(processedMachineCount, totalMachineCount);
+					}
+				}
+			}
+			else
+			{
+				foreach (string file in list)
+				{
+					// Cancellation is checked only between files. A file already started runs to
+					// completion.
+					if (cancelRequested)
+					{
+						return;
+					}
+					ProcessModel(file, false);
+				}
+			}
+		});
+		return false;
+	}
+
+	bool OnCancel()
+	{
+		if (isRunning)
+		{
+			// While running, a cancel request only sets the flag and returns false. Otherwise it
+			// returns true.
+			cancelRequested = true;
+			return false;
+		}
+		return true;
+	}
+
+	protected override void OnPrimaryChanged(object sender, EventArgs e)
+	{
+	}
+
+	protected override void OnSecondaryChanged(object sender, EventArgs e)
+	{
+	}
+
+	void ProcessModel(string file, bool perMachine)
+	{
+		for (int i = 0; i < 1; i++)
+		{
+			DebugDrawing.FlushAll();
+			// This is the position of the active profile within the machine's list, logged as
+			// index and count. IndexOf gives -1 if the profile is not in that list.
+			int index = AppSettings.GetSelectedMachine().printprofiles.IndexOf(AppSettings.GetPrintProfile());
+			int count = AppSettings.GetSelectedMachine().printprofiles.Count;
+			// By default each input file gets its own folder under the output folder. Per-machine
+			// runs instead nest label, machine and profile folders so every profile keeps separate
+			// results.
+			string outputDirectory = outputFolderBox.Heading() + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582414245);
+			if (perMachine)
+			{
+				outputDirectory = outputFolderBox.Heading() + FileUtils.GetDirectorySeparator() + ThemeConfig.GetWhiteLabel().ToString() + FileUtils.GetDirectorySeparator() + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + FileUtils.GetDirectorySeparator() + FileUtils.SanitizeFileName(AppSettings.GetPrintProfile().PName);
+			}
+			// Any earlier results in this folder are deleted recursively before the folder is
+			// recreated.
+			if (Directory.Exists(outputDirectory))
+			{
+				Directory.Delete(outputDirectory,  true);
+			}
+			Directory.CreateDirectory(outputDirectory);
+			string sliceDirectory = outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414427);
+			Directory.CreateDirectory(sliceDirectory);
+			ClearLog();
+			AppendLog(ResourceStrings.GetString(1582414405) + AppSettings.GetSelectedMachine().Name);
+			AppendLog(ResourceStrings.GetString(1582414453) + index + ResourceStrings.GetString(1582503838) + count + ResourceStrings.GetString(1582503739) + AppSettings.GetPrintProfile().PName);
+			AppendLog(ResourceStrings.GetString(1582414432) + Path.GetFileName(file));
+			// Preparation is skipped when the file name contains either marker string, or whenever
+			// the orient-and-support toggle is off.
+			bool skipPreparation = file.Contains(ResourceStrings.GetString(1582502794)) || file.Contains(ResourceStrings.GetString(1582414356));
+			if (!orientAndSupportToggle.IsChecked())
+			{
+				skipPreparation =  true;
+			}
+			RenderContext model = null;
+			// In per-machine mode the model is opened and awaited only while processedMachineCount
+			// is 0.
+			if (!perMachine || (perMachine && processedMachineCount == 0))
+			{
+				OpenModel(file);
+				AppendLog(ResourceStrings.GetString(1582414340));
+				model = AppSettings.LoadedModels.Last();
+				Stopwatch stopwatch = new Stopwatch();
+				stopwatch.Start();
+				AppendLog(ResourceStrings.GetString(1582414542) + stopwatch.ElapsedMilliseconds);
+				// Waits until the model is neither inverted nor tracing. It checks every 500 ms
+				// and rewrites the last log line with the elapsed milliseconds instead of adding a
+				// new line each time.
+				while (model.IsInverted() || model.IsTracing())
+				{
+					ReplaceLastLogLine(ResourceStrings.GetString(1582414542) + stopwatch.ElapsedMilliseconds);
+					Thread.Sleep(500);
+				}
+				stopwatch.Stop();
+				AppendLog(ResourceStrings.GetString(1582414576) + stopwatch.ElapsedMilliseconds + ResourceStrings.GetString(1582507890));
+			}
+			if (!skipPreparation)
+			{
+				AppendLog(ResourceStrings.GetString(1582414519));
+				QueueResetProgress();
+				AutoOrientateSettings settings = new AutoOrientateSettings();
+				settings.AmountOfCalculations = 8;
+				settings.CriticalBuildAngle = 30f;
+				settings.MoveToHeightAbovePlatform = 0f;
+				settings.OptimizeOrientationFor = AutoOrientateOptimization.Surface;
+				settings.xqv.Add(model);
+				AppSettings.SetActiveView(new OrientationOptimizer2(OnJobProgress, OnStepCompleted, AppSettings.GetSelectedMachine(), settings));
+				AppSettings.GetActiveView().__n861583f76c70c1dd123a4842( true);
+				AppendLog(ResourceStrings.GetString(1582414679));
+				AppendLog(ResourceStrings.GetString(1582414711));
+				List<RenderContext> models = new List<RenderContext>(1)
+				{
+					model
+				};
+				AppSettings.SetActiveView(new BackgroundJob(OnJobProgress, OnStepCompleted, models, AppSettings.GetSupportProfile(),  false));
+				BackgroundJob job = (BackgroundJob)AppSettings.GetActiveView();
+				job.fvk( true,  true,  true);
+				AppendLog(ResourceStrings.GetString(1582414617));
+				AppendLog(ResourceStrings.GetString(1582414593));
+				model.RefreshBoxes();
+				BoundingBox modelBox = model.GetSecondaryBox();
+				BoundingBox volume = AppSettings.GetSelectedMachine().GetBuildVolumeBounds();
+				// Only these two components are compared with the build volume. The third
+				// component never triggers scaling.
+				if (modelBox.GetMax().dje_zTB2J43P4_ejd > volume.GetMax().dje_zTB2J43P4_ejd || modelBox.GetMax().dje_z2TBKPFUF_ejd > volume.GetMax().dje_z2TBKPFUF_ejd || modelBox.GetMin().dje_zTB2J43P4_ejd < volume.GetMin().dje_zTB2J43P4_ejd || modelBox.GetMin().dje_z2TBKPFUF_ejd < volume.GetMin().dje_z2TBKPFUF_ejd)
+				{
+					// Each axis takes the smaller of max/max and min/min, with Abs applied. For
+					// example, a volume max of 100 over a model max of 125 gives 0.8, and a volume
+					// min of -100 over a model min of -50 gives 2, so that axis uses 0.8. A model
+					// component of 0 divides to infinity, and Min then picks the other ratio.
+					float scaleX = Math.Min(Math.Abs(volume.GetMax().dje_zTB2J43P4_ejd / modelBox.GetMax().dje_zTB2J43P4_ejd), Math.Abs(volume.GetMin().dje_zTB2J43P4_ejd / modelBox.GetMin().dje_zTB2J43P4_ejd));
+					float scaleY = Math.Min(Math.Abs(volume.GetMax().dje_z2TBKPFUF_ejd / modelBox.GetMax().dje_z2TBKPFUF_ejd), Math.Abs(volume.GetMin().dje_z2TBKPFUF_ejd / modelBox.GetMin().dje_z2TBKPFUF_ejd));
+					float scale = Math.Min(scaleX, scaleY);
+					model.__n5fed9fd59f0762e0596840d2(0u);
+					Vector3 center = model.__nafba07bd32e277b56eec890f();
+					// The same factor is used on all three axes, so proportions are kept. The
+					// pivot uses the center's first two components and 0 for the third.
+					model.ScaleAroundPoint(scale,  scale,  scale, new Vector3(center.dje_zTB2J43P4_ejd, center.dje_z2TBKPFUF_ejd, 0f));
+					model.RefreshBoxes();
+					model.ScheduleUpdate();
+					model.__n876dfb36c4e770fb887ae07e(0u);
+				}
+			}
+			Profiler.pxo(delegate
+			{
+				// Two 1024x768 previews are made on the same background, one with supports and one
+				// without.
+				SKBitmap withSupports = CommandRegistry.adkp.agrn(1024, 768, true, SKColors.Bisque, true, model);
+				SKBitmap withoutSupports = CommandRegistry.adkp.agrn(1024, 768, false, SKColors.Bisque, true, model);
+				SKBitmap overview = CommandRegistry.adkp.agrl();
+				BitmapHelpers.SaveAsPng(overview, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582484305));
+				BitmapHelpers.SaveAsPng(withoutSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582537890));
+				BitmapHelpers.SaveAsPng(withSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582413833));
+			});
+			AppendLog(ResourceStrings.GetString(1582414800));
+			SliceJob2 sliceJob = new SliceJob2(sliceDirectory, OnJobProgress, (bool success, object result, string message) =>
+			{
+				Profiler.pxo(delegate
+				{
+					QueueResetProgress();
+				});
+			}, AppSettings.GetSelectedMachine(), AppSettings.GetPrintProfile());
+			AppSettings.SetActiveView(sliceJob);
+			sliceJob.__n861583f76c70c1dd123a4842(true);
+			AppendLog(ResourceStrings.GetString(1582414841));
+			SKColor color = SKColors.LightCyan;
+			int count1 = 0;
+			double deviation1 = 0.0;
+			int count2 = 0;
+			double deviation2 = 0.0;
+			if (deviation1 > 5.0)
+			{
+				color = (SKColors.Orange);
+			}
+			if (deviation2 > 5.0)
+			{
+				color = (SKColors.DarkRed);
+			}
+			// The screenshot name is built from the file name, sanitized machine name, both
+			// deviations formatted with the same format string, and both counts.
+			BitmapHelpers.SaveAsPng(CommandRegistry.adkp.agrn(1024,  768,  false, color,  true, model), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
+			// A project file is saved only outside per-machine mode, and only when the colour has
+			// moved off LightCyan.
+			if (color != SKColors.LightCyan && !perMachine)
+			{
+				new ProjectFileSaver(null, null, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414745), false).__n861583f76c70c1dd123a4842(true);
+			}
+			Profiler.pxo(delegate
+			{
+				AppSettings.SetActiveView(null);
+				// Outside per-machine mode the model is released after every file. In per-machine
+				// mode this happens only when processedMachineCount equals totalMachineCount.
+				if (!perMachine || (perMachine && processedMachineCount == totalMachineCount))
+				{
+					model.DisposeResources();
+					AppSettings.LoadedModels.Clear();
+				}
+				AppSettings.UndoStack.isq();
+				GC.Collect();
+				EventBus.Instance().Register(new ChangedMessage(true,  false,  false,  true,  false,  true));
+				QueueResetProgress();
+			});
+			if (color == SKColors.DarkRed)
+			{
+				break;
+			}
+		}
+	}
+
+	void ProcessMachine(FMachineListDto machineEntry)
+	{
+		bool waitingForMachine = true;
+		ProjectActions actions = new ProjectActions();
+		int timeout = 9999;
+		Guid typeId = machineEntry.TypeId;
+		LogCallback progress = OnMachineProgress;
+		CommandCallback completed = OnMachineLoaded;
+		actions.DownloadMachine(timeout, typeId,  true, progress, completed);
+		// Blocks until OnMachineLoaded runs, which clears the flag on both success and failure.
+		while (waitingForMachine)
+		{
+			Thread.Sleep(50);
+		}
+		string modelPath = ResourceStrings.GetString(1582414729);
+		// Runs the fixed model once for every print profile of the selected machine. The profile
+		// is selected through Profiler.pxo before each run.
+		foreach (PrintProfile profile in AppSettings.GetSelectedMachine().printprofiles)
+		{
+			Profiler.pxo(delegate
+			{
+				AppSettings.SelectPrintProfileById(profile.PId);
+			});
+			ProcessModel(modelPath,  true);
+		}
+
+		void OnMachineProgress(string message, int current, int total, string detail)
+		{
+			Profiler.pxo(delegate
+			{
+				progressBar.Spacing(MathUtil.ToPercent(current, total));
+				categoryAxis.__n49bd77805b73deabe7c1d383(message);
+			});
+		}
+
+		void OnMachineLoaded(bool failed, object result, string message)
+		{
+			Profiler.pxo(delegate
+			{
+				progressBar.Spacing(0);
+				categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+				// A null result leaves the previously selected machine in place. On success,
+				// Machines2 is emptied first so it holds only the downloaded machine.
+				if (result != null)
+				{
+					Machine machine = (Machine)result;
+					AppSettings.GetSettings().Machines2.Clear();
+					AppSettings.GetSettings().Machines2.Add(machine);
+					AppSettings.SelectMachineById(machine.Id);
+				}
+				waitingForMachine = false;
+			});
+		}
+	}
+
+	void ResetProgress()
+	{
+		progressBar.Spacing( 0);
+		categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+	}
+
+	void ClearLogNow()
+	{
+		logBox.__n49bd77805b73deabe7c1d383(string.Empty);
+	}
+}

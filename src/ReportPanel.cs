@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using FCore.pelleria;
+using FCore.objects;
+
+/// <summary>
+/// Panel that orients models in the background and resets their rotations.
+/// </summary>
+internal sealed class ReportPanel : IPresenter
+{
+	private INamedItem autoOrientateItem;
+	private IDisplaySettings displaySettings;
+	private IChoiceSetting<AutoOrientateOptimization> optimizationSetting;
+	private IPropertyBag2 calculationsSetting;
+	private IFloatItem heightAbovePlatformSetting;
+	private IFloatItem criticalAngleSetting;
+	private IImageItem resetOrientationButton;
+
+	public ReportPanel(ISceneNode form)
+		: base(form, ResourceStrings2.kpf(), typeof(SamplePreview))
+	{
+		ampi();
+		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, ampb());
+		__n78dd573e308160cefd5fb3a9();
+	}
+
+	protected override void __n4dd8aa05b8004472b2074318()
+	{
+
+		IImageItem obj = resetOrientationButton;
+		obj.AddClickedHandler(OnResetClicked);
+	}
+
+	protected override void __na4e28ff34e7b47559758dfe3(object sender, EventArgs e)
+	{
+		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393292) + ggg);
+		if (ggg)
+		{
+			__n5bcbc444fea8b56fb0f0887a();
+			return;
+		}
+		// Uses the list from vla, falling back to vkr when it is empty; with both empty nothing
+		// starts.
+		List<RenderContext> list3 = AppSettings.vla();
+		if (list3.Count == 0)
+		{
+			list3 = AppSettings.vkr();
+		}
+		if (list3.Count == 0)
+		{
+			return;
+		}
+		// The calculation count is the integer square root of the setting, e.g. 50 gives 7.
+		int num3 = (int)Math.Sqrt(calculationsSetting.GetFirstIndex());
+		AutoOrientateSettings settings = new AutoOrientateSettings();
+		settings.AmountOfCalculations = num3;
+		settings.CriticalBuildAngle = criticalAngleSetting.Ratio;
+		settings.MoveToHeightAbovePlatform = heightAbovePlatformSetting.Ratio;
+		settings.OptimizeOrientationFor = optimizationSetting.__ndee509e6db8bc7a31842ee09();
+		settings.xqv = list3;
+		__n3e2b1432df9f91725a12a5ac();
+		// If background work did not start, the panel is finished immediately with null.
+		if (CommandRegistry.adni.gsk(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
+		{
+			__ndd03df2bf453e731755a5c0e(null);
+		}
+	}
+
+	private void OnAutoOrientateFinished(bool success, string message)
+	{
+		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393320) + ggg);
+		// The finish callback may arrive off the UI thread, so the message and completion are
+		// marshalled through Profiler.pxo.
+		Profiler.pxo(() =>
+		{
+			AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+			base.__n0a1daff4b4c6cd93407b250c(null);
+		});
+	}
+
+	/// <summary>
+	/// ampa is set while the panel updates itself, so setting events raised during that update are
+	/// ignored.
+	/// </summary>
+	private void OnSettingChanged(object a, EventArgs d)
+	{
+		if (ampa)
+		{
+			return;
+		}
+		__n78dd573e308160cefd5fb3a9();
+	}
+
+	private void OnChanged(ChangedEventArgs a)
+	{
+		__n78dd573e308160cefd5fb3a9();
+	}
+
+	protected override void __n78dd573e308160cefd5fb3a9()
+	{
+		if (AppSettings.vkh() != null)
+		{
+			return;
+		}
+		ampa = true;
+		__n21cfb6e929753bc7bf75d074(AppSettings.vkz() > 0);
+		ampa = false;
+	}
+
+	private void OnResetClicked(object c, EventArgs args)
+	{
+		if (!Profiler.pxx(AppSettings.vla()))
+		{
+			return;
+		}
+		// vfz is set around each rotation change and cleared before vlv, once for aqak and once
+		// for aqaj(0).
+		foreach (RenderContext item in AppSettings.vla())
+		{
+			AppSettings.vfz = true;
+			item.aqak();
+			AppSettings.vfz = false;
+			AppSettings.vlv(false);
+			AppSettings.vfz = true;
+			item.aqaj(0f);
+			AppSettings.vfz = false;
+			AppSettings.vlv(false);
+		}
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+	}
+
+	protected override void __n21cfb6e929753bc7bf75d074(bool trr)
+	{
+		base.__n21cfb6e929753bc7bf75d074(trr);
+		autoOrientateItem.__n512dab30db33982eaf3c6407(trr);
+	}
+}

@@ -1,0 +1,34 @@
+internal sealed class ScaleSettingsPage : ViewportBinder
+{
+    public ValueUpdater ScaleUpdater = new ValueUpdater(ResourceStrings.GetString(1582457255));
+
+    public ActionBinding ScaleEditor = new ActionBinding(ResourceStrings.GetString(1582455579));
+
+    public ScaleSettingsPage()
+        : base(ResourceStrings.GetString(1582460414))
+    {
+        string imageKey = ResourceStrings.GetString(1582460391);
+        amhf(ResourceStrings.GetString(1582460628), new string[] { ResourceStrings.GetString(1582458588) });
+        amhh(imageKey);
+    }
+
+    /// <summary>
+    /// The zoom is sent to the host before the matrix, scale and offset are bound.
+    /// </summary>
+    public void ApplyScaleSettings(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd offset, float zoom, float scale)
+    {
+        AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(zoom);
+        Bind(ref matrix);
+        ScaleUpdater.UpdateValue(scale);
+        ScaleEditor.anbb(ref offset);
+    }
+
+    /// <summary>
+    /// After the base reset, the host zoom returns to 1 so that it matches the reset view.
+    /// </summary>
+    public override void ResetScale()
+    {
+        base.ResetScale();
+        AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
+    }
+}

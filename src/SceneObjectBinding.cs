@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using FCore.objects;
+
+/// <summary>
+/// Pairs a scene object with its model item so the item can be taken out of, and put back into, the
+/// parent's list.
+/// </summary>
+internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
+	{
+		private ObjectGroup sceneObject;
+
+		private ModelItem sceneNode;
+
+		public SceneObjectBinding(ObjectGroup target, ModelItem node)
+		{
+			SetSceneObject(target);
+			SetSceneNode(node);
+			GetSceneNode().SetLocked(false);
+		}
+
+		public ObjectGroup GetSceneObject()
+		{
+			return sceneObject;
+		}
+
+		public void SetSceneObject(ObjectGroup target)
+		{
+			sceneObject = target;
+		}
+
+		public ModelItem GetSceneNode()
+		{
+			return sceneNode;
+		}
+
+		public void SetSceneNode(ModelItem node)
+		{
+			sceneNode = node;
+		}
+
+		public void RemoveFromParentList()
+		{
+			// Both list operations do nothing when arge is null.
+			if (GetSceneObject().arge != null)
+			{
+				List<ModelItem> list = GetSceneObject().arge.afvi();
+				list.Remove(GetSceneNode());
+			}
+		}
+
+		public void AddToParentList()
+		{
+			if (GetSceneObject().arge != null)
+			{
+				List<ModelItem> list = GetSceneObject().arge.afvi();
+				// List.Add does not check for an existing entry, so calling this twice lists the
+				// node twice.
+				list.Add(GetSceneNode());
+			}
+		}
+
+		public void Remove()
+		{
+			// Only detaches the node; both references are kept, so AddToParentList can put it
+			// back.
+			RemoveFromParentList();
+		}
+
+		public string GetDisplayName()
+		{
+			return EncodedStringTable.LookupString(-2032522585) + GetSceneObject().atpq;
+		}
+	}

@@ -1,0 +1,35 @@
+internal sealed class SceneViewTool : ToolBase
+{
+	public CounterControl ZoomControl = new CounterControl(EncodedStringTable.LookupString(-2032416524));
+
+	public PointWriter SelectionTracker = new PointWriter(EncodedStringTable.LookupString(-2032456704));
+
+	public SceneViewTool()
+		: base(EncodedStringTable.LookupString(-2032417619))
+	{
+		string text = EncodedStringTable.LookupString(-2032417612);
+		nrh(EncodedStringTable.LookupString(-2032417973), new string[1] { EncodedStringTable.LookupString(-2032457959) });
+		nrj(text);
+	}
+
+	/// <summary>
+	/// The scale goes to the theme manager before the matrix, zoom and selection vertex are
+	/// applied.
+	/// </summary>
+	public void ApplyView(Matrix42 matrix, Vector4 vertex, float scale, float zoom)
+	{
+		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(scale);
+		affj(ref matrix);
+		ZoomControl.ajai(zoom);
+		SelectionTracker.SubmitVertex(ref vertex);
+	}
+
+	/// <summary>
+	/// Puts the theme manager scale back to 1, alongside the base reset.
+	/// </summary>
+	public override void ResetScale()
+	{
+		base.ResetScale();
+		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(1f);
+	}
+}

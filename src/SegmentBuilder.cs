@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// Turns one layer's contours into mc segments, runs their processing stages on every segment and
+/// writes them to a report.
+/// </summary>
+internal sealed class SegmentBuilder
+{
+    private List<Contour> parts;
+
+    private double pixelSize;
+
+    private double margin;
+
+    private List<float> colorsA;
+
+    private List<float> colorsE;
+
+    private float edgeColorValue;
+
+    private List<mc> segments;
+
+    private int edgeColorIndex;
+
+    private bool completed;
+
+    private StringBuilder output;
+
+    private bool includeLinked;
+
+    #region Constructor
+
+    public SegmentBuilder(List<Contour> partIds, double pixelSize, double lineThickness, List<float> LDrawColorValuesA, List<float> LDrawColorValuesE, float lDrawEdgeColorValue, int lDrawEdgeColorIndex, bool isSubmodel)
+    {
+        this.pixelSize = pixelSize;
+        this.margin = lineThickness;
+        this.edgeColorValue = lDrawEdgeColorValue;
+        this.colorsA = LDrawColorValuesA;
+        this.colorsE = LDrawColorValuesE;
+        this.edgeColorIndex = lDrawEdgeColorIndex;
+        this.parts = partIds;
+        this.includeLinked = isSubmodel;
+        this.output = new StringBuilder();
+    }
+    #endregion
+    #region Getters and Setters
+    private List<Contour> GetParts()
+    {
+        return this.parts;
+    }
+
+    private void SetParts(List<Contour> value)
+    {
+        this.parts = value;
+    }
+
+    private double GetPixelSize()
+    {
+        return this.pixelSize;
+    }
+
+    private void SetPixelSize(double value)
+    {
+        this.pixelSize = value;
+    }
+
+    public double GetMargin()
+    {
+        return this.margin;
+    }
+
+    public void SetMargin(double value)
+    {
+        this.margin = value;
+    }
+
+    private List<float> GetColorsA()
+    {
+        return this.colorsA;
+    }
+
+    private void SetColorsA(List<float> value)
+    {
+        this.colorsA = value;
+    }
+
+    private List<float> GetColorsE()
+    {
+        return this.colorsE;
+    }
+
+    private void SetColorsE(List<float> value)
+    {
+        this.colorsE = value;
+    }
+
+    private float GetEdgeColorValue()
+    {
+        return this.edgeColorValue;
+    }
+
+    private void SetEdgeColorValue(float value)
+    {
+        this.edgeColorValue = value;
+    }
+
+    public List<mc> GetSegments()
+    {
+        return this.segments;
+    }
+
+    public void SetSegments(List<mc> value)
+    {
+        this.segments = value;
+    }
+
+    private int GetEdgeColorIndex()
+    {
+        return this.edgeColorIndex;
+    }
+
+    private void SetEdgeColorIndex(int value)
+    {
+        this.edgeColorIndex = value;
+    }
+
+    public bool GetCompleted()
+    {
+        return this.completed;
+    }
+
+    public void SetCompleted(bool value)
+    {
+        this.completed = value;
+    }
+
+    public StringBuilder GetOutput()
+    {
+        return this.output;
+    }
+
+    public void SetOutput(StringBuilder value)
+    {
+        this.output = value;
+    }
+
+    public bool GetIncludeLinked()
+    {
+        return this.includeLinked;
+    }
+
+    public void SetIncludeLinked(bool value)
+    {
+        this.includeLinked = value;
+    }
+    #endregion
+    #region Methods
+    /// <summary>
+    /// Each contour where imm() is true becomes a segment. Each other contour is attached as a hole
+    /// to an enclosing imm() contour only when no other imm() contour lies between them.
+    /// </summary>
+    public void BuildSegments()
+    {
+        List<Point2D> lowerPrimitiveMethods;
+        List<List<Point2D>> higherPrimitiveMethodsVert = new List<List<Point2D>>();
+        List<List<Point2D>> lowerPrimitiveMethodsVert = new List<List<Point2D>>();
+
+        foreach (Contour currentPart in this.GetParts())
+        {
+            if (currentPart.imm())
+            {
+                higherPrimitiveMethodsVert.Add(currentPart.ilh);
+            }
+            else
+            {
+                lowerPrimitiveMethodsVert.Add(currentPart.ilh);
+            }
+        }
+
+        // Replaces any earlier list, so building again discards the segments built before.
+        this.SetSegments(new List<mc>());
+
+        // Ordered by iln. WriteReport's groups keep the order in which each hal() key first
+        // appears here.
+        foreach (Contour brickLinkElement in this.GetParts().Where(e => e.imm()).OrderBy(e => e.iln))
+        {
+            // With includeLinked set, ilu contours are not made into segments. They still count as
+            // enclosing outlines below, since the higher list was filled from all parts.
+            if (brickLinkElement.ilu && this.GetIncludeLinked())
+            {
+                continue;
+            }
+
+            lowerPrimitiveMethods = brickLinkElement.ilh;
+            mc newLDrawObject = new mc(lowerPrimitiveMethods, brickLinkElement.ilu ? this.GetColorsE() : this.GetColorsA(), this.GetEdgeColorValue(), (float)this.GetPixelSize(), this.GetEdgeColorIndex(), brickLinkElement.iln, brickLinkElement.ilu);
+
+            foreach (List<Point2D> lowerPrimitiveMethodsVertLine in lowerPrimitiveMethodsVert)
+            {
+                // Only the first point of each contour is tested, which holds as long as contours
+                // never cross one another.
+                if (GeometryUtil.ClassifyPoint(lowerPrimitiveMethods, lowerPrimitiveMethodsVertLine[0]) == 'i')
+                {
+                    bool hasIntersections = false;
+
+                    foreach (List<Point2D> higherPrimitiveMethodsVertLine in higherPrimitiveMethodsVert)
+                    {
+                        // Reference comparison keeps the segment's own outline from counting as
+                        // one lying between.
+                        if (lowerPrimitiveMethods != higherPrimitiveMethodsVertLine &&
+                            GeometryUtil.ClassifyPoint(higherPrimitiveMethodsVertLine, lowerPrimitiveMethodsVertLine[0]) == 'i' &&
+                            GeometryUtil.ClassifyPoint(lowerPrimitiveMethods, higherPrimitiveMethodsVertLine[0]) == 'i')
+                        {
+                            hasIntersections = true;
+                            break;
+                        }
+                    }
+
+                    // Example: outline A holds outline B, and B holds hole H. H goes to B only,
+                    // not to A.
+                    if (!hasIntersections)
+                    {
+                        newLDrawObject.gzn().Add(lowerPrimitiveMethodsVertLine);
+                    }
+                }
+            }
+
+            this.GetSegments().Add(newLDrawObject);
+        }
+    }
+
+    public void FinishSegments()
+    {
+        foreach (mc newObject in this.GetSegments())
+        {
+            newObject.hap();
+        }
+    }
+
+    public void ApplyAdjustments(SegmentBuilder previousNode, SegmentBuilder nextNode)
+    {
+        foreach (mc newObject in this.GetSegments())
+        {
+            newObject.har(previousNode, nextNode);
+        }
+    }
+
+    /// <summary>
+    /// gzx() is read at gzz()'s last index, so gzz() must not be empty.
+    /// </summary>
+    public void MergeTrailingRuns()
+    {
+        foreach (mc currentObject in this.GetSegments())
+        {
+            if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
+            {
+                currentObject.gzp().AddRange(currentObject.gzx()[currentObject.gzz().Count - 1]);
+            }
+        }
+    }
+
+    public void MergeTrailingRunsCopy()
+    {
+        foreach (mc currentObject in this.GetSegments())
+        {
+            if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
+            {
+                currentObject.gzp().AddRange(currentObject.gzx()[currentObject.gzz().Count - 1]);
+            }
+        }
+    }
+
+    public void ProcessSegments()
+    {
+        foreach (mc newObject in this.GetSegments())
+        {
+            newObject.has();
+        }
+    }
+
+    /// <summary>
+    /// hat() runs only when edgeColorIndex + 1 differs from the argument, while hau() runs for
+    /// every segment. Completed is set only after all segments are done.
+    /// </summary>
+    public void SeelnoDor(int part1LDUFactor)
+    {
+        mc newObject = default;
+        foreach (mc oObject in this.GetSegments())
+        {
+            newObject = oObject;
+            if (this.GetEdgeColorIndex() + 1 != part1LDUFactor)
+            {
+                newObject.hat();
+            }
+            newObject.hau();
+        }
+
+        this.SetCompleted(true);
+    }
+
+    /// <summary>
+    /// The linked copy is checked last, so its part number wins when the id is in both lists. If
+    /// the id is in neither, the part number stays empty.
+    /// </summary>
+    private void WritePartHeader(StreamWriter writer, Guid BLId)
+    {
+        string partNo = string.Empty;
+        var model = AppSettings.LoadedModels.FirstOrDefault(w => w.Id.Equals(BLId));
+        if (model != null)
+            partNo = model.aseg;
+        var copy = AppSettings.LinkedCopies.FirstOrDefault(w => w.Id.Equals(BLId));
+        if (copy != null)
+            partNo = copy.aseg;
+        writer.WriteLine(ResourceStrings.GetString(1582408189) + BLId.ToString() + ResourceStrings.GetString(1582503020) + partNo);
+    }
+
+
+    public void WriteReport(StreamWriter writer)
+    {
+        // GroupBy reads the filtered list once, when the loop starts, so marking parts with
+        // hai(true) inside the loop does not change the groups.
+        foreach (IGrouping<Guid, mc> partGroup in this.GetSegments().Where(m => !m.hah()).GroupBy(m => m.hal()))
+        {
+            this.WritePartHeader(writer, partGroup.Key);
+
+
+            foreach (mc part in partGroup)
+            {
+                if (part.han())
+                    writer.WriteLine(ResourceStrings.GetString(1582408177));
+                else
+                    writer.WriteLine(ResourceStrings.GetString(1582408162));
+
+                part.hay(writer);
+                part.hai(true);
+            }
+        }
+
+        // Writes, in hal() order and without a header, any segment still unreported. The loop ends
+        // only if hai(true) makes hah() return true.
+        while (this.GetSegments().Count(m => !m.hah()) > 0)
+        {
+            mc firstPart = null;
+
+            firstPart = this.GetSegments().Where(m => !m.hah()).OrderBy(m => m.hal()).ToList().ElementAtOrDefault(0);
+
+            if (firstPart != null)
+            {
+                firstPart.hay(writer);
+                firstPart.hai(true);
+            }
+        }
+    }
+
+    public void ResetSegments()
+    {
+        foreach (mc newObject in this.GetSegments())
+        {
+            newObject.hbi();
+        }
+    }
+    #endregion
+}

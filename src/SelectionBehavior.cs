@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+
+internal sealed class SelectionBehavior : ScreenBase
+{
+    public SelectionBehavior(string name, Action exitAction) : base(name, true, false, true)
+    {
+        this.SetExitAction(exitAction);
+    }
+
+    public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo slice)
+    {
+    }
+
+    /// <summary>
+    /// Only the first node in ghb for which anpp() returns true is used. If there is none, the
+    /// selection is left unchanged. All three filters call anpp(), so every handler picks the same
+    /// node.
+    /// </summary>
+    public void SelectMatchingItem(bho message)
+    {
+        Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.SelectedNodeFilter;
+        // The delegate is created once and cached in a static field shared by all instances.
+        if (filter == null)
+        {
+            filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsFirstFilterMatch);
+            SelectionBehavior.SelectionPredicates.SelectedNodeFilter = filter;
+        }
+        cyv node = AppStartup.GetMainWindow().lza.ghb.Where(filter).FirstOrDefault<cyv>();
+        if (node != null)
+        {
+            SceneState.objectSelection.adpp(node.anpg);
+            SceneState.objectSelection.adof.qir(true);
+            SceneState.objectSelection.adof.qiw(false);
+            SceneState.objectSelection.adof.qil = false;
+            SceneState.objectSelection.adof.qim = false;
+            SceneState.objectSelection.adqe(1);
+        }
+    }
+
+    private void OnStationRefresh(StationRefreshEvent message)
+    {
+        Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.AlternateNodeFilter;
+        if (filter == null)
+        {
+            filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsAlternateFilterMatch);
+            SelectionBehavior.SelectionPredicates.AlternateNodeFilter = filter;
+        }
+        cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
+        if (node != null)
+        {
+            SceneState.objectSelection.adpp(node.anpg);
+            SceneState.undoHistory.mdn(new EventBinding(node, SceneState.objectSelection.adpk.xai()), false);
+        }
+    }
+
+    public override void Enter()
+    {
+        base.Enter();
+        MessageBus.GetInstance().Subscribe<OffsetPoint>(delegate (OffsetPoint point)
+        {
+        }, this.GetId());
+        // Adds the same Offset to both anpg and anph, so the two values keep their difference.
+        MessageBus.GetInstance().Subscribe<OffsetState>(delegate (OffsetState offsetState)
+        {
+            Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.TargetNodeFilter;
+            if (filter == null)
+            {
+                filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsTargetFilterMatch);
+                SelectionBehavior.SelectionPredicates.TargetNodeFilter = filter;
+            }
+            cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
+            if (node != null)
+            {
+                node.anpg += offsetState.Offset;
+                node.anph += offsetState.Offset;
+            }
+        }, this.GetId());
+        MessageBus.GetInstance().Subscribe<bho>(new Action<bho>(this.SelectMatchingItem), this.GetId());
+        MessageBus.GetInstance().Subscribe<StationRefreshEvent>(new Action<StationRefreshEvent>(this.OnStationRefresh), this.GetId());
+        // Resets adqe to 0 and qir to false, the reverse of what SelectMatchingItem sets.
+        MessageBus.GetInstance().Subscribe<bch>(delegate (bch message)
+        {
+            SceneState.objectSelection.adqe(0);
+            SceneState.objectSelection.adof.qir(false);
+        }, this.GetId());
+    }
+
+    /// <summary>
+    /// The exit action runs after base.Exit and may be null.
+    /// </summary>
+    public override void Exit(bool exitFlag)
+    {
+        base.Exit(exitFlag);
+        this.GetExitAction()?.Invoke();
+    }
+
+    [Serializable]
+    private sealed class SelectionPredicates
+    {
+        public static readonly SelectionBehavior.SelectionPredicates Instance = new SelectionBehavior.SelectionPredicates();
+
+        public static Func<cyv, bool> SelectedNodeFilter;
+
+        public static Func<cyv, bool> TargetNodeFilter;
+
+        public static Func<cyv, bool> AlternateNodeFilter;
+
+        internal bool IsFirstFilterMatch(cyv node)
+        {
+            return node.anpp();
+        }
+
+        internal bool IsTargetFilterMatch(cyv node)
+        {
+            return node.anpp();
+        }
+
+        internal bool IsAlternateFilterMatch(cyv node)
+        {
+            return node.anpp();
+        }
+    }
+}

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// Reflection-based registry that maps FileTypeAttribute ids to types, plus a self-check of
+/// read/write symmetry.
+/// </summary>
+internal static class SerializationHelper
+{
+    /// <summary>
+    /// Shared counter; serializers move it while IsChecking is set, and ValidateSerializers reads
+    /// it.
+    /// </summary>
+    public static short Depth;
+    public static bool IsChecking;
+    private static Dictionary<int, Type> _classNames;
+    private static Dictionary<Type, int> _nameClasses;
+    public static bool IsValidated = false;
+    public static List<string> ReadPropertyNames = new List<string>();
+    public static List<string> WritePropertyNames = new List<string>();
+    public static void DecrementDepth()
+    {
+        Depth--;
+    }
+    public static void IncrementDepth()
+    {
+        Depth++;
+    }
+    public static short LoadDepth(IValueReader a)
+    {
+        Depth = a.ReadInt16();
+        return Depth;
+    }
+    public static void ApplyDepth(SettingsWriter a, short FParams)
+    {
+        a.LogShort(FParams);
+    }
+    public static Dictionary<Type, int> GetTypeToIdMap()
+    {
+        if (_nameClasses == null)
+        {
+            BuildTypeMaps();
+        }
+        return _nameClasses;
+    }
+    public static Dictionary<int, Type> GetIdToTypeMap()
+    {
+        if (_classNames == null)
+        {
+            BuildTypeMaps();
+        }
+        return _classNames;
+    }
+    /// <summary>
+    /// Dictionary.Add throws on a repeated TypeId, so every id must be unique. Only the first
+    /// attribute is used, and inherit is false, so subclasses need their own attribute. When
+    /// reached through the lazy getters, the calling assembly is the one containing this class.
+    /// </summary>
+    public static void BuildTypeMaps()
+    {
+        _classNames = new Dictionary<int, Type>();
+        _nameClasses = new Dictionary<Type, int>();
+        Assembly callingAssembly = Assembly.GetCallingAssembly();
+        callingAssembly.GetTypes();
+        foreach (Type item in callingAssembly.GetTypes())
+        {
+            object[] customAttributes = item.GetCustomAttributes(typeof(FileTypeAttribute), inherit: false);
+            if (customAttributes != null && customAttributes.Length != 0)
+            {
+                FileTypeAttribute subRequest10 = customAttributes[0] as FileTypeAttribute;
+                _classNames.Add((int)subRequest10.TypeId, item);
+                _nameClasses.Add(item, (int)subRequest10.TypeId);
+            }
+        }
+    }
+    /// <summary>
+    /// Instantiates every attributed type through its parameterless constructor, which must exist,
+    /// and logs any mismatch instead of throwing.
+    /// </summary>
+    public static void ValidateSerializers()
+    {
+        ValueLogger writer = new ValueLogger();
+        DefaultValues reader = new DefaultValues();
+        Assembly callingAssembly = null;
+        try
+        {
+            callingAssembly = Assembly.GetCallingAssembly();
+            // Forces type loading inside the try, so a load failure is written to the console
+            // before it is rethrown.
+            callingAssembly.GetTypes();
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(ex);
+            throw;
+        }
+        foreach (Type item in callingAssembly.GetTypes())
+        {
+            object[] customAttributes = item.GetCustomAttributes(typeof(FileTypeAttribute), inherit: false);
+            bool flag = false;
+            if (customAttributes != null && customAttributes.Length != 0)
+            {
+                FileTypeAttribute fwsType = customAttributes[0] as FileTypeAttribute;
+                flag = true;
+                ISerializableSettings obj = (ISerializableSettings)Activator.CreateInstance(item);
+                int num = 0;
+                int num2 = 0;
+                IsChecking = true;
+                Depth = 0;
+                ReadPropertyNames.Clear();
+                WritePropertyNames.Clear();
+                // Depth is not reset between the two passes. After writing, Depth must equal
+                // PropertyCount, and after reading from there it must equal minus PropertyCount.
+                // For example, with 3 properties the expected values are 3, then -3.
+                obj.WriteState(writer);
+                num = Depth;
+                obj.ReadState(reader);
+                num2 = -1 * Depth;
+                if (num != obj.PropertyCount || num2 != obj.PropertyCount || num2 != num)
+                {
+                    DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032603095) + item.Name + EncodedStringTable.LookupString(-2032603128) + num2 + EncodedStringTable.LookupString(-2032603106) + num + EncodedStringTable.LookupString(-2032603026) + obj.PropertyCount);
+                }
+                // The comparison is positional and case-sensitive, so properties must be read in
+                // exactly the order they were written.
+                if (!areStringListsEqual(ReadPropertyNames, WritePropertyNames))
+                {
+                    DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032603010) + item.Name + EncodedStringTable.LookupString(-2032513939));
+                    DebugDraw.LogMessage(string.Join(EncodedStringTable.LookupString(-2032505045), ReadPropertyNames.ToArray()));
+                    DebugDraw.LogMessage(string.Join(EncodedStringTable.LookupString(-2032505045), WritePropertyNames.ToArray()));
+                }
+                // The enum name for TypeId must equal the class name.
+                FCore.io.FTypes fTypes = (FCore.io.FTypes)fwsType.TypeId;
+                if (!fTypes.ToString().Equals(item.Name))
+                {
+                    string hdl = EncodedStringTable.LookupString(-2032603054);
+                    string name = item.Name;
+                    string fp = EncodedStringTable.LookupString(-2032513939);
+                    fTypes = (FCore.io.FTypes)fwsType.TypeId;
+                    DebugDraw.LogMessage(hdl + name + fp + fTypes.ToString());
+                }
+                Depth = 0;
+                IsChecking = false;
+            }
+            Type interface1 = item.GetInterface(EncodedStringTable.LookupString(-2032602902));
+            if (interface1 == null)
+            {
+                continue;
+            }
+            // The first method of the interface looked up by name must be declared on this type
+            // itself, not inherited.
+            if (!item.GetInterfaceMap(interface1).TargetMethods[0].DeclaringType.Equals(item))
+            {
+                DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032602889) + item.Name + EncodedStringTable.LookupString(-2032602925));
+            }
+            // Types that implement that interface but carry no FileTypeAttribute are logged.
+            if (!flag)
+            {
+                DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032602889) + item.Name + EncodedStringTable.LookupString(-2032603272));
+            }
+        }
+    }
+    public static void WriteNewEntries()
+    {
+        List<string> list = null;
+        string path = EncodedStringTable.LookupString(-2032603228);
+        string path2 = EncodedStringTable.LookupString(-2032603194);
+        list = getAllMemberStrings(path);
+        List<string> list2 = getAllMemberStrings(path2);
+        List<string> list3 = new List<string>();
+        foreach (string item in list2)
+        {
+            if (!list.Contains(item))
+            {
+                list3.Add(item);
+            }
+        }
+        string value = string.Empty;
+        foreach (string subRequest11 in list3)
+        {
+            value = value + subRequest11 + Environment.NewLine;
+        }
+    }
+    /// <summary>
+    /// A missing file yields an empty list. Every surviving entry must resolve through
+    /// Type.GetType, or an exception naming its last dot segment is thrown.
+    /// </summary>
+    private static List<string> getAllMemberStrings(string FParams)
+    {
+        List<string> list;
+        if (!File.Exists(FParams))
+        {
+            return new List<string>();
+        }
+        string[] array = File.ReadAllLines(FParams);
+        list = new List<string>();
+        string text;
+        string[] array2;
+        foreach (string value in array)
+        {
+            foreach (Match item in Regex.Matches(value, EncodedStringTable.LookupString(-2032603521)))
+            {
+                // At most 50 characters are taken from each match. For example, "A.B.C,x" is cut
+                // at the comma to "A.B.C".
+                text = value.Substring(item.Index, Math.Min(value.Length - item.Index, 50));
+                if (text.Contains(','))
+                {
+                    array2 = text.Split(',');
+                    text = array2[0];
+                    if (text.Contains('\u0001') || text.Contains('\u0002') || text.Contains('\u0003'))
+                    {
+                        array2 = text.Split(new char[3] { '\u0001', '\u0002', '\u0003' }, StringSplitOptions.RemoveEmptyEntries);
+                        list.Add(array2[0]);
+                    }
+                    else
+                    {
+                        list.Add(array2[0]);
+                    }
+                }
+                else if (text.Contains('\u0001') || text.Contains('\u0002') || text.Contains('\u0003'))
+                {
+                    string[] array3 = text.Split(new char[3] { '\u0001', '\u0002', '\u0003' }, StringSplitOptions.RemoveEmptyEntries);
+                    list.Add(array3[0]);
+                }
+            }
+        }
+        // Duplicates are removed before filtering, so each name is checked only once.
+        list = list.Distinct().Where(delegate (string entry)
+        {
+            if (entry.Contains(EncodedStringTable.LookupString(-2032511467)))
+            {
+                return false;
+            }
+            if (entry.Contains(EncodedStringTable.LookupString(-2032469748)))
+            {
+                return false;
+            }
+            return !entry.Contains(EncodedStringTable.LookupString(-2032602671)) ? true : false;
+        }).ToList();
+        string[] array4;
+        string hdl;
+        foreach (string item2 in list)
+        {
+            array4 = item2.Split('.');
+            hdl = array4[array4.Length - 1];
+            if (Type.GetType(item2) == null)
+            {
+                throw new Exception(EncodedStringTable.LookupString(-2032603575) + hdl);
+            }
+        }
+        return list;
+    }
+    private static bool areStringListsEqual(List<string> FParams, List<string> FGraphicLayer)
+    {
+        if (FParams.Count != FGraphicLayer.Count)
+        {
+            return false;
+        }
+        for (int i = 0; i < FParams.Count; i++)
+        {
+            if (!FParams[i].Equals(FGraphicLayer[i]))
+            {
+                return false;
+            }
+            continue;
+        }
+        return true;
+    }
+}

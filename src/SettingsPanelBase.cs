@@ -1,0 +1,315 @@
+using FCore.pelleria;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Settings panel whose control captions are saved to and restored from UISerialization.
+/// </summary>
+internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
+    private string name;
+    private SKBitmap bitmap;
+    private Type type;
+    public readonly ISceneNode node;
+    protected IImageItem mainItem;
+    protected IImageItem secondaryItem;
+    protected IDisplaySettings grid;
+    protected IColorItem valueLabel;
+    protected bool flagA;
+    protected bool flagB;
+
+    protected abstract void BuildControls();
+    protected abstract void __n78dd573e308160cefd5fb3a9();
+
+    protected abstract void OnSecondaryChanged(
+        object sender,
+        EventArgs e
+        );
+
+    //unique GUID for every entity
+    private Guid instanceId = Guid.NewGuid();
+    private bool ready = true;
+
+    public SettingsPanelBase(
+        ISceneNode sceneNode,
+        CommandBase command
+        ) {
+        node = sceneNode;
+        SetName(command.Title());
+        SetType(command.__nfaafa8794197997235541d8a());
+        SetBitmap(command.__nccf2f40c843548150b329749());
+    }
+
+    public SettingsPanelBase(
+        ISceneNode sceneNode,
+        string panelName,
+        Type panelType
+        ) {
+        node = sceneNode;
+        SetName(panelName);
+
+        // The icon size is 24 when ajox is set and 16 otherwise.
+        int i = 24;
+
+        if (!(AppHost.ajox)) {
+            i = 16;
+        }
+
+        SetType(panelType);
+        SetBitmap(
+            TypeHelper.agsw(
+                panelType,
+                i
+                )
+            );
+    }
+
+    //returns id of entity
+    public Guid GetInstanceId() {
+        return instanceId;
+    }
+
+    public void SetInstanceId(Guid value) {
+        instanceId = value;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string GetName() {
+        return name;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetName(string value) {
+        name = value;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public SKBitmap GetBitmap() {
+        return bitmap;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetBitmap(SKBitmap value) {
+        bitmap = value;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public Type GetType2() {
+        return type;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetType(Type value) {
+        type = value;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public bool IsReady() {
+        return ready;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetReady(bool value) {
+        ready = value;
+    }
+
+    protected void BuildFullLayout() {
+        grid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+
+        CreateMainControl();
+
+        secondaryItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+
+        valueLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(string.Empty);
+        // Column weights 30/40/30 match the three options in order: main, label, secondary.
+        grid.SetPalette(new float[] { 30, 40, 30 });
+        grid.SetOptions(
+            new object[] {
+                mainItem,
+                valueLabel,
+                secondaryItem
+            });
+    }
+
+    protected void BuildSimpleLayout() {
+        grid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        CreateMainControl();
+
+        // The second column holds a resource string as text beside the main control.
+        grid.SetPalette(new float[] { 30, 70 });
+
+        grid.SetOptions(
+            new object[] {
+                mainItem,
+                ResourceStrings.GetString(
+                    1582503020
+                    )
+            });
+    }
+
+    protected void CreateMainControl() {
+        mainItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(
+            OnMainControlChanged,
+            ResourceStrings2.ktx(),
+            TypeHelper.agsw(typeof(ToggleSwitch), null)
+            );
+
+        mainItem.Tag(ResourceStrings2.kty());
+    }
+
+    protected void CreateValueLabel() {
+        valueLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(string.Empty);
+    }
+
+
+    //creates the secondary control
+    protected void CreateSecondaryControl() {
+        secondaryItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+    }
+
+    //loads the ui - serialization
+    protected void LoadSettings() {
+        // Controls must exist before the saved captions are applied to them; the hooks then run in
+        // this order.
+        BuildControls();
+        ApplyUiSettings(AppSettings.vln().UISerialization);
+        OnControlsCreated();
+        OnLoaded();
+        OnSettingsApplied();
+    }
+
+    protected virtual void OnLoaded() {
+    }
+
+    protected virtual void OnControlsCreated() {
+    }
+
+    protected virtual void OnSettingsApplied() {
+    }
+
+    //handles changes of the main control
+    protected virtual void OnMainControlChanged(
+        object sender,
+        EventArgs e
+        ) {
+        AppHost.ajpy().pdz();
+    }
+
+    //disables or enables the secondary control
+    protected virtual void SetSecondaryControlEnabled(bool enabled) {
+        secondaryItem.IsActive(enabled);
+    }
+
+    public void Release() {
+        // Fires the secondary handler once by hand, using the secondary item as sender.
+        OnSecondaryChanged(secondaryItem, EventArgs.Empty);
+    }
+
+    public void __nc378a1e6f68a34da731dfad0() {
+        node.__nc378a1e6f68a34da731dfad0();
+    }
+
+    //saves the array in the uiserialization of the program
+    public void SaveUiSettings(List<PelleRiaKeyValue> settings) {
+        // Nothing is saved when the node's flag is set; the same flag skips individual items.
+        if (node.__n19e6584ff7883adbd37cc59f()) {
+            return;
+        }
+
+        ICaptionedItem current = default;
+
+        foreach (ICaptionedItem item in node.__ne9e9caea5e135f3914d6bb6e()) {
+            if (item.__n19e6584ff7883adbd37cc59f()) {
+                continue;
+            }
+
+            current = item;
+
+            // Key is node name plus separator plus item label, so duplicate labels in a node share
+            // one entry.
+            var s = GetSettingsKey(current);
+
+            string ex = s;
+
+            bool found;
+
+            int i;
+
+            // The first matching key is updated in place; a new entry is added only when none
+            // matches.
+            for (i = 0, found = false; i < settings.Count; i++) {
+                if (settings[i].Key.Equals(ex)) {
+                    settings[i].Value
+                        = current.Caption();
+                    found = true;
+                    break;
+                }
+            }
+
+            if (!found) {
+                settings.Add(
+                    new PelleRiaKeyValue(
+                        ex,
+                        current.Caption()
+                        )
+                    );
+            }
+        }
+    }
+
+    private string GetSettingsKey(ICaptionedItem item) {
+        var s
+            = node.GetName()
+                + ResourceStrings.GetString(1582508459)
+                + item.Label();
+
+        return s;
+    }
+
+    //sets the captions from the uiserialization list
+    public void ApplyUiSettings(List<PelleRiaKeyValue> settings) {
+        if (node.__n19e6584ff7883adbd37cc59f()) {
+            return;
+        }
+
+        ICaptionedItem current = default;
+
+        foreach (ICaptionedItem item in node.__ne9e9caea5e135f3914d6bb6e()) {
+            if (item.__n19e6584ff7883adbd37cc59f()) {
+                continue;
+            }
+
+            current = item;
+
+            string s = GetSettingsKey(current);
+
+            string ss = default;
+
+            // Every matching entry is applied, so with duplicate keys the last value wins.
+            for (int i = 0; i < settings.Count; i++) {
+                ss = s;
+
+                if (settings[i].Key.Equals(ss)) {
+                    current.Caption(settings[i].Value);
+                }
+            }
+        }
+    }
+
+    //when the group is removed from the ui, the resources are removed and the
+    //uiserialization data is stored
+    public virtual void Dispose() {
+        // Creates the list when needed so the save below always has a target.
+        if (AppSettings.vln().UISerialization == null) {
+            AppSettings.vln().UISerialization = new List<PelleRiaKeyValue>();
+        }
+
+        SaveUiSettings(AppSettings.vln().UISerialization);
+
+        // Event registrations for this instance are cleared only when its count is positive.
+        if (EventBus.rst().__n68a069ab3ae56d5cf87caaa6(GetInstanceId()) > 0) {
+            EventBus.rst()
+                .__nd773111b5fe20f67afedc5d5(GetInstanceId());
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using Axtra3D.Bridge.SDK;
+using Axtra3D.Bridge.SDK.GUI;
+using FAxtra3DGUIBase;
+using FCore;
+using FCore.objects;
+using System;
+
+[ImageAttribute(SettingsPage.View, "Cups can result in to high suction forces and poor surface finish. Consider adding extra drainage holes or a different orientation.", 0)]
+internal sealed class ShowCupsToggle : CommandBase2
+{
+    public ShowCupsToggle() : base(EventText.ToggleCup)
+    {
+        Image = BMPTool.ToUART<GUICups_Off>();
+        AlternativeImage = BMPTool.ToUART<GUICups>();
+        EventHandler = typeof(SamplePreviewPainter);
+        RefreshState();
+
+        KeyDown = 1037;
+    }
+    public override string GetCommandName { get { return ResourceStrings2.ShowCupsToolTip(); } }
+    public override string ToolTipTextActive { get { return ResourceStrings2.ShowCupsToolTipActive(); } }
+
+    protected override void OnExecute(EventArgs e)
+    {
+        base.OnExecute(e);
+
+        AppSettings.GetSettingsState().ShowCups = !AppSettings.GetSettingsState().ShowCups; // Toggle the value.
+        // Refresh first so the icon and handler reflect the new value before models react to it.
+        RefreshState();
+
+        // Every loaded model updates its active state for the new cup visibility.
+        foreach (RenderContext stl in AppSettings.Stls)
+        {
+            stl.UpdateIsActive();
+        }
+        EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
+    }
+
+    public override void RefreshState()
+    {
+        SkiaSharp.SKBitmap img;
+        if (!AppSettings.GetSettingsState().ShowCups)
+        {
+            img = TypeHelper.GetBitmap(typeof(PolygonShape), null);
+        }
+        else
+        {
+            img = TypeHelper.GetBitmap(typeof(SamplePreviewPainter), null);
+        }
+
+        CheckHovering(img);
+
+        // Chosen by the same condition as the bitmap, keeping the handler type and image in step.
+        EventHandler = (!AppSettings.GetSettingsState().ShowCups) ? typeof(PolygonShape) : typeof(SamplePreviewPainter);
+        PrepareContextMenuMenuToggleButton(AppSettings.GetSettingsState().ShowCups);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Linq;
+
+internal sealed class SizedCacheList : BuildLayer {
+    public override void Dispose() {
+    }
+
+    public override long GetEstimatedSize() {
+        // Counts 16 bytes per ahpz entry across all chunks, so 100 entries give 1600 bytes.
+        return GetItems().Sum<Chunk>(a => a.ahpz.Count) * 8 * 2;
+    }
+}

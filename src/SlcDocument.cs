@@ -1,0 +1,135 @@
+using System.Linq;
+using FCore.io;
+
+/// <summary>
+/// Display Models based on slices.
+/// When loaded, the geometry is not available, because to save calculation time.
+/// </summary>
+[CriticalFeature(FTypes.FSlcFileDisplay)]
+internal sealed class SlcDocument : RenderContext, IModelProvider
+{
+    /// <summary>
+    /// Both lists are created empty here, so the getters never return null after construction.
+    /// </summary>
+    public SlcDocument(string fileName)
+        : base(fileName)
+    {
+        SetObjectNames(new());
+        SetObjectItems(new());
+        apze(AppSettings.vln().DisplayObjectNames);
+        apyw(ItemKind3.FSlcFileDisplay);
+    }
+
+    private System.Collections.Generic.List<string> objectNames;
+
+    /// <summary>
+    /// CLI sections containing all models
+    /// </summary>
+    public System.Collections.Generic.List<string> GetObjectNames()
+         
+    {
+        return objectNames;
+    }
+
+    /// <summary>
+    /// CLI sections containing all models
+    /// </summary>
+    public void SetObjectNames(System.Collections.Generic.List<string> a) 
+    {
+        objectNames = a;
+    }
+
+    private System.Collections.Generic.List<ObjectReference> objectItems;
+
+    /// <summary>
+    /// CLI sections containing all models
+    /// </summary>
+    public System.Collections.Generic.List<ObjectReference>
+        GetObjectItems() 
+    {
+        return objectItems;
+    }
+
+    /// <summary>
+    /// CLI sections containing all models
+    /// </summary>
+    public void SetObjectItems(System.Collections.Generic.List<ObjectReference> a)
+    {
+        objectItems = a;
+    }
+
+    private float scaleValue;
+
+    public float GetScaleValue()
+        
+    {
+        return scaleValue;
+    }
+
+    public void SetScaleValue(float value) 
+    {
+        scaleValue = value;
+    }
+
+    /// <summary>
+    /// The bounding box is built from the first mesh only, so this assumes at least one mesh; with
+    /// none, First throws.
+    /// </summary>
+    public override void RebuildSlices()
+    {
+        BoundingBox bounds = new(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
+        qwm().First().ssa(false);
+        bounds.TransformCorners(qwm().First().ssa(false));
+        apza(bounds);
+        // The second box is given a copy so that moving one box does not move the other.
+        apzc(bounds.Clone());
+    }
+
+    /// <summary>
+    /// The same tool matrix is applied to both boxes so they stay in step.
+    /// </summary>
+    public override void SetTool(Matrix4 tool)
+    {
+        apyz().TransformCorners(tool);
+        apzb().TransformCorners(tool);
+    }
+
+    public override Vector3 GetBoundingBox()
+    {
+        return apyz().Center();
+    }
+
+    public override void __n3834b1840bbaf66500118dee()
+    {
+        // Meshes are only processed when aseh is set, because the geometry is not loaded with the
+        // slices.
+        if (aseh)
+        {
+            foreach (Mesh mesh in qwm())
+            {
+                mesh.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// This type adds no stored properties of its own.
+    /// </summary>
+    public short PropertyCount => 0;
+
+    public void LoadModel(IValueSetter setter)
+    {
+        // The base data is handled only when akct is not set; this document's own part is always
+        // handled.
+        if (!SerializationHelper.akct)
+            base.LoadModel(setter);
+        SerializationHelper.akcz(setter, PropertyCount);
+    }
+
+    public new void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    {
+        if (!SerializationHelper.akct)
+            base.__n4b141bfbf220d0f8babc0578(reader);
+        SerializationHelper.akcy(reader);
+    }
+}

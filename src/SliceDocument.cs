@@ -1,0 +1,138 @@
+using FCore.pelleria;
+
+using SkiaSharp;
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+/// <summary>
+/// Each PngImageCodec in asly is one layer image, saved to and loaded from the folder aslz.
+/// </summary>
+internal class SliceDocument : ElementContext
+{
+    private int bitDepth;
+
+    private bool mirrorX;
+
+    public override string GetFolderPath() => aslz;
+
+    public override void __n25344fafd2d523a18ca5bd28(List<Layer> slices)
+    {
+        SliceDocument document = this;
+
+        foreach (Layer slice in slices)
+        {
+            // The current count becomes the layer index, so indexes follow append order; the
+            // filename stays null until the first save.
+            PngImageCodec codec = new PngImageCodec(document.asly.Count, slice.PositionZMm, slice.ThicknessMm, null);
+            codec.AssignItems(slice.GetItems());
+            document.asly.Add(codec);
+        }
+    }
+
+    protected override void SaveSlice(int sliceNumber)
+    {
+        SliceDocument document = this;
+
+        // Only the first codec with a matching LayerIndex is saved; with no match nothing is
+        // written.
+        PngImageCodec codec = (PngImageCodec)document.asly.Where(slice => slice.LayerIndex == sliceNumber).FirstOrDefault();
+
+        if (codec == null)
+        {
+            return;
+        }
+
+        if (codec.Filename == null)
+        {
+            // The name is built once and stored, so later saves of this layer reuse it.
+            codec.Filename = codec.ReplaceTokens(adeq(), document);
+        }
+
+        // FileMode.Create overwrites any existing file with this name.
+        using (FileStream output = new FileStream(document.aslz + FileUtils.GetDirectorySeparator() + codec.Filename, FileMode.Create))
+        {
+            codec.Deserialize(output, document);
+        }
+    }
+
+    public override bool TryLoadSlice(Stream stream, string itemName)
+    {
+        // Both sides are lowercased, so the checks ignore case; loaded codecs get index 0 and zero
+        // Z and thickness.
+        if (FileUtils.GetLowerExtension(itemName).Equals(ResourceStrings.GetString(1582500438)) && 
+            !itemName.ToLower().Contains(ResourceStrings.GetString(1582402523)))
+        {
+            PngImageCodec codec = new PngImageCodec(0, 0.0f, 0.0f, itemName);
+            codec.__n4b141bfbf220d0f8babc0578(stream, this);
+            asly.Add(codec);
+            return true;
+        }
+        return false;
+    }
+
+    public SliceDocument(string zipPath) : base(zipPath)
+    {
+        adfh(true);
+    }
+
+    public SliceDocument(string zipPath, Machine machineSettings, PrintProfile printProfile, SKBitmap bitmap, int layerNumber, float zHeightMm)
+            : base(machineSettings, printProfile, zipPath)
+    {
+        adfh(true);
+        asmc = layerNumber;
+        // Mirroring is reset first, so only the mirrored format turns it on; unknown formats fall
+        // back to 32 bits.
+        SetMirrorX(false);
+        if (machineSettings.SliceFormatId == SliceFormat.Png8)
+        {
+            SetBitDepth(8);
+            return;
+        }
+
+        if (machineSettings.SliceFormatId == SliceFormat.Png24)
+        {
+            SetBitDepth(24);
+            return;
+
+        }
+
+        if (machineSettings.SliceFormatId == SliceFormat.Png24_MonoScreenXDir)
+        {
+            SetBitDepth(24);
+            SetMirrorX(value: true);
+        }
+        else
+        {
+            SetBitDepth(32);
+        }
+    }
+
+    #region Wrappers
+
+    public int GetBitDepth()
+    {
+        SliceDocument document = this;
+        return document.bitDepth;
+    }
+
+    public void SetBitDepth(int n)
+    {
+        bitDepth = n;
+    }
+
+    public bool IsMirrorX()
+    {
+        SliceDocument document = this;
+        return document.mirrorX;
+    }
+
+    public void SetMirrorX(bool value)
+    {
+        mirrorX = value;
+    }
+
+    #endregion
+}

@@ -1,0 +1,78 @@
+using FCore.objects;
+using System.Collections.Generic;
+using System.Linq;
+
+[CriticalFeature(FCore.io.FTypes.FSprueMulti)]
+internal sealed class SprueMultiPart : Bendable, IModelProvider {
+    public void LoadModel(IValueSetter setter) {
+        if (!SerializationHelper.akct) {
+            base.LoadModel(setter);
+        }
+        SerializationHelper.akcz(setter, PropertyCount);
+    }
+    public void __n4b141bfbf220d0f8babc0578(IValueReader reader) {
+        if (!SerializationHelper.akct) {
+            base.__n4b141bfbf220d0f8babc0578(reader);
+        }
+        SerializationHelper.akcy(reader);
+    }
+    public short PropertyCount { get { return 0; } }
+    public SprueMultiPart DuplicateSelf() {
+        return (SprueMultiPart)CreateCopy();
+    }
+    protected override EditableObject CreateCopy() {
+        SprueMultiPart copy = (SprueMultiPart)base.CreateCopy();
+        copy.gwg(gwf().CreateCopy());
+        return copy;
+    }
+    /// <summary>
+    /// Builds one junction on the averaged object point, pushed along the averaged direction by
+    /// DistanceJunction, then an end a further Length beyond it. An empty objectPoints or
+    /// directions list makes Average throw.
+    /// </summary>
+    public void BuildSprueGeometry(List<Vector3> objectPoints, List<Vector3> directions) {
+        adts();
+        FSprueMultiSettings settings = (FSprueMultiSettings)gwf();
+        float avgX = objectPoints.Average(p => p.dje_zTB2J43P4_ejd);
+        float avgY = objectPoints.Average(p => p.dje_z2TBKPFUF_ejd);
+        float avgZ = objectPoints.Average(p => p.dje_zTFK5YCCZ_ejd);
+        Vector3 center = new Vector3(avgX, avgY, avgZ);
+        // ForEach hands each element to the lambda by value, so if Vector3 is a struct this call
+        // leaves the list unchanged and the average below uses the vectors as given.
+        directions.ForEach(v => v.arui());
+        Vector3 direction = new Vector3(
+            directions.Average(v => v.dje_zTB2J43P4_ejd),
+            directions.Average(v => v.dje_z2TBKPFUF_ejd),
+            directions.Average(v => v.dje_zTFK5YCCZ_ejd)
+        );
+        // Example: center (0,0,10), direction (0,0,-1), DistanceJunction 3 and Length 5 give a
+        // junction at z 7 and an end at z 2.
+        Vector3 junctionPoint = center + direction * settings.DistanceJunction;
+        Vector3 endPoint = junctionPoint + direction * settings.Length;
+        BeamNode junction = new BeamNode(gwh(), SegmentKind.Junction, junctionPoint, settings.DiameterJunction, 0, AnchorKind.None, 1);
+        for (int i = 0; i < objectPoints.Count; i++) {
+            BeamNode objectNode = new BeamNode(gwh(), SegmentKind.JustSprue, objectPoints[i], settings.DiameterObject, 0, AnchorKind.None, 1);
+            // Every object point gets its own arm, and all arms meet at the single shared junction
+            // node.
+            Connection arm = new Connection(LinkKind.Arms, objectNode, junction, -1, LinkMode.Auto);
+            adtt(arm);
+        }
+        BeamNode endNode = new BeamNode(gwh(), SegmentKind.End, endPoint, settings.DiameterEnd, 0, AnchorKind.None, 1);
+        // The middle link takes its own DiameterMiddle in fixed mode, while the arms pass -1 in
+        // auto mode.
+        Connection middle = new Connection(LinkKind.CrossConnections, junction, endNode, settings.DiameterMiddle, LinkMode.Fixed);
+        adtt(middle);
+    }
+    public override void ApplySettings(FAttachedObjectSettings settings) {
+        FSprueMultiSettings sprueSettings = (FSprueMultiSettings)settings;
+        gwg(sprueSettings);
+        foreach (BeamNode node in adtd().Where(n => n.pwi() == SegmentKind.JustSprue)) {
+            node.pxd(sprueSettings.DiameterObject, true);
+        }
+        // FirstOrDefault followed by a member call throws when no junction, cross connection or
+        // end node exists, so these calls need geometry built by BuildSprueGeometry first.
+        adtd().Where(n => n.pwi() == SegmentKind.Junction).FirstOrDefault().pxd(sprueSettings.DiameterJunction, false);
+        adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault().aiix(sprueSettings.DiameterMiddle);
+        adtd().Where(n => n.pwi() == SegmentKind.End).FirstOrDefault().pxd(sprueSettings.DiameterEnd, false);
+    }
+}

@@ -1,0 +1,40 @@
+#region
+
+using System;
+
+#endregion
+
+sealed partial class SprueRingTool : CommandBase {
+    public SprueRingTool() : base(ResourceStrings.GetString(1582378042)) {
+        SetLabel(ResourceStrings.GetString(1582533319));
+        SetTooltip(ResourceStrings.GetString(1582533319));
+        SetIsDirty(true);
+        SetItemType(typeof(SprueRingItem));
+        SetCategory(ResourceStrings2.GetToolCategory());
+    }
+
+    public override string Code => ResourceStrings2.GetSprueRingName();
+
+    public override string DisplayName => ResourceStrings2.GetSprueRingName();
+
+    protected override void OnChanged(EventArgs e) {
+        base.OnChanged(e);
+        // The checked state, visibility and settings editor are set only when SetTool accepts the
+        // new spawner.
+        if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.GetSprueRingName(), Activate, Deactivate, true, 0, false), false)) {
+            IsChecked = true;
+            IsVisible = true;
+            ISceneNode node = AppHost.SceneRoot.GetOrAddNode(ResourceStrings.GetString(1582550688), true);
+            AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueRingSettings, false);
+            AppHost.GetPanelHost().ShowPanel(editor, node, true);
+        }
+    }
+
+    /// <summary>
+    /// This is handed to the BatchSpawner above. It only hides the tool and leaves IsChecked as it
+    /// was.
+    /// </summary>
+    public void Deactivate() {
+        IsVisible = false;
+    }
+}

@@ -1,0 +1,85 @@
+using OpenTK.Mathematics;
+using System.Linq;
+using System;
+
+internal sealed class StatusPanel : SettingsPanelBase
+{
+	private INamedItem panelItem = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mxg(), null);
+
+	private IDisplaySettings row = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+
+	public StatusPanel(ISceneNode parent)
+		: base(parent, CommandRegistry.adqt)
+	{
+		LoadSettings();
+		EventBus.rst().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
+		__n78dd573e308160cefd5fb3a9();
+		amow.IsLocked(false);
+	}
+
+	protected override void BuildControls()
+	{
+		BuildFullLayout();
+		row.SetPalette(50f, 50f);
+		row.SetOptions(ResourceStrings2.mxh());
+		panelItem.AddChild(row);
+		amou.AddChildren(panelItem, amox);
+	}
+
+	/// <summary>
+	/// The model is chosen from the first triangle only, and all selected triangles are applied to
+	/// that model's first mesh.
+	/// </summary>
+	private void OnTrianglesSelected(CrpListWrapper message)
+	{
+		if (message.Crps == null)
+		{
+			return;
+		}
+		if (message.Crps.Count == 0)
+		{
+			return;
+		}
+		RenderContext model = AppSettings.vfo.FirstOrDefault((RenderContext candidate) => candidate.Id.Equals(message.Crps[0].algj()));
+		if (model == null)
+		{
+			return;
+		}
+		// This assumes the model has at least one mesh; First throws when there are none.
+		Mesh mesh = model.qwm().First();
+		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.algp()).ToList());
+		mesh.Finish();
+	}
+
+	protected override void OnSecondaryChanged(object sender, EventArgs e)
+	{
+	}
+
+	protected override void __n78dd573e308160cefd5fb3a9()
+	{
+		Profiler.pxo(delegate
+		{
+			ampa = true;
+			ampa = false;
+		});
+	}
+
+	/// <summary>
+	/// Resets the shared cursor and selection state, then sends a change notice so other parts of
+	/// the program refresh.
+	/// </summary>
+	public override void Dispose()
+	{
+		base.Dispose();
+		AppHost.ajpy().pdd.aagb();
+		AppHost.ajpy().pex(null);
+		AppHost.ajpy().pdd.aadn(CursorKind.Default);
+		EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+	}
+
+	protected override void SetSecondaryControlEnabled(bool enabled)
+	{
+		base.SetSecondaryControlEnabled(enabled);
+		panelItem.IsActive(enabled);
+	}
+}

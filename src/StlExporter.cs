@@ -1,0 +1,218 @@
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Xml.Serialization;
+
+[ImageAttribute(".amf", SettingsPage.Open, "\nThe additive manufacturing format is a zipped .xml format used in the 3d printing industry. It's an alternative standard to the old stl files. \n", 0)]
+internal sealed class StlExporter : ModelImporter
+{
+    private bool mergeVolumes = true;
+
+    public StlExporter(CommandCallback binFile, LogCallback bed, string path, bool merge = true) : base(binFile, bed, path)
+    {
+        mergeVolumes = merge;
+        useImportedMeshes = true;
+    }
+
+    protected override void __ne04cd95bd36a9583f1adfd33()
+    {
+        // An empty or null path is rejected before the archive is opened.
+        if (string.IsNullOrEmpty(GetFilePath())) throw new ArgumentNullException(ResourceStrings.GetString(1582406624));
+        ExportModels();
+    }
+
+    public void ExportModels()
+    {
+        XmlSerializer xmlSerializer = new XmlSerializer(typeof(AmfDocument));
+        AmfDocument deserialize = null;
+        using (ZipArchive zipFile = ZipFile.OpenRead(GetFilePath()))
+        {
+            // Only the first archive entry is read. With no entries, deserialize stays null.
+            ZipArchiveEntry zipEntry = zipFile.Entries.FirstOrDefault<ZipArchiveEntry>();
+            if (zipEntry != null)
+            {
+                using (Stream systemStream = zipEntry.Open())
+                {
+                    deserialize = (AmfDocument)xmlSerializer.Deserialize(systemStream);
+                }
+            }
+        }
+        if (mergeVolumes)
+        {
+            foreach (ModelObject item in deserialize.Objects)
+            {
+                // The material id is overwritten for each volume, so the merged mesh takes the
+                // colour of the last volume's material.
+                var m = new { TargetId = ResourceStrings.GetString(1582531355) };
+                // Despite their names, vertices gets one normal per triangle and indices gets
+                // three corner positions per triangle, in the same order.
+                var vertices = new List<Vector3>();
+                var indices = new List<Vector3>();
+
+                int total = item.CountTriangles();
+                // With 900 triangles, steps is 30, so a log is written at v = 1, 31, 61 and so on,
+                // about 30 times. Below 30 triangles, steps is 0 and every triangle is logged.
+                int steps = total / 30;
+                int UP = 0;
+                int v = 0;
+                foreach (Volume objectmesh in item.MeshContent.dje_zHTTUFVZ7_ejd)
+                {
+                    m = new
+                    {
+                        TargetId = objectmesh.Materialid
+                    };
+                    foreach (Triangle4 triangle in objectmesh.Triangles)
+                    {
+                        Vector3 p = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p2 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p3 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        vertices.Add(Vector3.aruw(p2 - p, p3 - p).arui());
+                        indices.Add(p);
+                        indices.Add(p2);
+                        indices.Add(p3);
+                        v++;
+                        if (UP * steps < v)
+                        {
+                            UP++;
+                            ProgressReporter.Log(v, total, ResourceStrings2.mlf());
+                        }
+                    }
+                }
+                FaceMesh fStl = new FaceMesh(AppSettings.ReserveNextId(vertices.Count), AppSettings.NextModelColor());
+                var mat = deserialize.Materials.Where(a => a.Id == m.TargetId).FirstOrDefault();
+                if (mat != null)
+                {
+                    // Each 0..1 component is scaled to a byte, so 1.0 gives 255 and 0.5 gives 127
+                    // because the cast truncates.
+                    fStl.sqc(new SKColor((byte)(mat.Color.dje_zUY6QVCGW_ejd * 255), (byte)(mat.Color.dje_zM84EF9QH_ejd * 255), (byte)(mat.Color.dje_zBRPHYAF7_ejd * 255), (byte)(mat.Color.dje_zRKMQ465J_ejd * 255)));
+                }
+                // There is one Triangle2 per collected normal, so face i gets normal i and corners
+                // 3i to 3i+2 of the array added to meshTriangles.
+                fStl.sox(new Triangle2[vertices.Count]);
+                for (int i = 0; i < fStl.sow().Length; i++)
+                {
+                    fStl.sow()[i].Normal = vertices[i];
+                }
+                // meshTriangles and importedObjects grow together, so their entries at the same
+                // index belong to the same object.
+                meshTriangles.Add(indices.ToArray());
+                importedObjects.Add(new RenderContext(GetFileName() + ResourceStrings.GetString(1582406589) + item.Id + ResourceStrings.GetString(1582499342), fStl));
+            }
+        }
+        else
+        {
+            // This branch makes one FaceMesh per volume and groups them under one RenderContext
+            // per object, instead of one merged mesh.
+            useImportedMeshes = false;
+            foreach (ModelObject item in deserialize.Objects)
+            {
+                _ = item.CountTriangles() / 30;
+                List<FaceMesh> meshes = new List<FaceMesh>();
+                foreach (var objectmesh in item.MeshContent.dje_zHTTUFVZ7_ejd)
+                {
+                    // The mesh stays gray unless the volume's material id matches a material.
+                    FaceMesh fStl = new FaceMesh(AppSettings.ReserveNextId(objectmesh.Triangles.Count), SKColors.Gray);
+                    fStl.sox(new Triangle2[objectmesh.Triangles.Count]);
+                    List<Vector3> distinctDbg = new List<Vector3>();
+                    int v = 0;
+                    foreach (Triangle4 triangle in objectmesh.Triangles)
+                    {
+                        Vector3 p = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p2 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p3 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        fStl.sow()[v].Normal = Vector3.aruw(p2 - p, p3 - p).arui();
+                        distinctDbg.Add(p);
+                        distinctDbg.Add(p2);
+                        distinctDbg.Add(p3);
+                        v++;
+                    }
+                    // Positions are passed three per triangle in the same order as the normals set
+                    // above.
+                    fStl.WeldVertices(distinctDbg.ToArray(), 30, 30, true, null);
+                    fStl.AssignNeighbors(60, 35, true);
+                    var mat = deserialize.Materials.Where(a => a.Id == objectmesh.Materialid).FirstOrDefault();
+                    if (mat != null)
+                    {
+                        fStl.sqc(new SKColor((byte)(mat.Color.dje_zM84EF9QH_ejd * 255), (byte)(mat.Color.dje_zBRPHYAF7_ejd * 255), (byte)(mat.Color.dje_zRKMQ465J_ejd * 255), (byte)(mat.Color.dje_zUY6QVCGW_ejd * 255)));
+                    }
+                    meshes.Add(fStl);
+                }
+                importedObjects.Add(new RenderContext(GetFileName(), meshes));
+            }
+        }
+    }
+}
+
+internal struct EdgeCut
+{
+    public Coordinate3D Start;
+
+    public Coordinate3D End;
+
+    public int FirstIndex;
+
+    public int SecondIndex;
+
+    public int ThirdIndex;
+
+    public int FourthIndex;
+
+    public int FifthIndex;
+
+    /// <summary>
+    /// The fourth and fifth indices start at -1, which marks them as unset.
+    /// </summary>
+    public EdgeCut(Coordinate3D start, Coordinate3D end, int first, int second, int third)
+    {
+        Start = start;
+        End = end;
+        FirstIndex = first;
+        SecondIndex = second;
+        ThirdIndex = third;
+        FourthIndex = -1;
+        FifthIndex = -1;
+    }
+
+    public EdgeCut(Coordinate3D start, Coordinate3D end)
+    {
+        Start = start;
+        End = end;
+        FirstIndex = -1;
+        SecondIndex = -1;
+        ThirdIndex = -1;
+        FourthIndex = -1;
+        FifthIndex = -1;
+    }
+
+    /// <summary>
+    /// Start and End swap, and so do the index pairs Second/Third and Fourth/Fifth. FirstIndex
+    /// stays put, so calling this twice restores the original.
+    /// </summary>
+    public void SwapEnds()
+    {
+        Coordinate3D temp = Start;
+        Start = End;
+        End = temp;
+        int tempIndex = SecondIndex;
+        SecondIndex = ThirdIndex;
+        ThirdIndex = tempIndex;
+        int tempFourth = FourthIndex;
+        FourthIndex = FifthIndex;
+        FifthIndex = tempFourth;
+    }
+}
+
+internal sealed class SceneBuilder : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        // The two ovals, 0.6 wide at x 0 and x 0.4, overlap between 0.4 and 0.6. The rectangle
+        // from 0.3 to 0.7 covers that overlap.
+        DrawFilledOval(ThemeConfig.GetBorderFillColor(), 0f, 0f, 0.6f, 2f);
+        DrawFilledOval(ThemeConfig.GetBorderFillColor(), 0.4f, 0f, 0.6f, 2f);
+        DrawRectangle(0.3f, 0f, 0.4f, 1f, ThemeConfig.GetAccentFillColor(), false, 1f);
+    }
+}

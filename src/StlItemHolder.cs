@@ -1,0 +1,86 @@
+/// <summary>
+/// Holds one RenderContext and registers or unregisters it with the shared application collections.
+/// </summary>
+internal sealed class StlItemHolder : BindingBase, IControlHandle {
+    private RenderContext stl;
+
+    public RenderContext GetStl() {
+        return stl;
+    }
+
+    public void SetStl(
+        RenderContext value
+        ) {
+        stl = value;
+    }
+
+    public StlItemHolder(
+        RenderContext initialStl
+        ) {
+        SetStl(
+            initialStl
+            );
+    }
+
+    /// <summary>
+    /// Adds the held item to vfo and records it as committed, deleted and finished in vft.
+    /// </summary>
+    public void __n6699959ffabbf6f7c2845efa() {
+        AppSettings.vkl(
+            GetStl()
+            );
+
+        AppSettings.vfo.Add(
+            GetStl()
+            );
+
+        AppSettings.vft
+            .AddCommitted(
+                GetStl()
+                );
+        AppSettings.vft
+            .AddDeleted(
+                GetStl()
+                );
+        AppSettings.vft
+            .AddFinished(
+                GetStl()
+                );
+    }
+
+    /// <summary>
+    /// Removes the item from vfo but still records the same three vft entries as registration does.
+    /// </summary>
+    public void Stop() {
+        AppSettings.vfo.Remove(
+            GetStl()
+            );
+
+        AppSettings
+            .vft
+            .AddCommitted(
+                GetStl()
+                );
+        AppSettings
+            .vft
+            .AddDeleted(
+                GetStl()
+                );
+        AppSettings
+            .vft
+            .AddFinished(
+                GetStl()
+                );
+    }
+
+    /// <summary>
+    /// Pausing reruns the registration path, not Stop.
+    /// </summary>
+    public void Pause() {
+        __n6699959ffabbf6f7c2845efa();
+    }
+
+    public string __n49b6bb8ce25f6bb78b0eace3() {
+        return GetStl().aseg + ResourceStrings.GetString(1582524992);
+    }
+}

@@ -1,0 +1,333 @@
+using FCore.objects;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class ReportCommand : CommandBase
+{
+    /// <summary>
+    /// Command that prints the machine, profile and setting entries selected for a given machine
+    /// id; it takes exactly the arguments that MachineRecord parses.
+    /// </summary>
+    public ReportCommand() : base(ResourceStrings.GetString(1582375514))
+    {
+        phg(ResourceStrings.GetString(1582375490));
+        phi(ResourceStrings.GetString(1582375490));
+        __n8729d21a2a599cc691896ba5(false);
+        phq(true);
+        phs(1);
+    }
+
+    public override string Name()
+    {
+        return ResourceStrings.GetString(1582375490);
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc()
+    {
+        return ResourceStrings.GetString(1582375490);
+    }
+
+    protected override void OnLoad(EventArgs a)
+    {
+        base.OnLoad(a);
+    }
+
+    /// <summary>
+    /// Switches the active machine to the record's id before reading, so the three lines printed
+    /// always describe that machine, not the one previously active.
+    /// </summary>
+    public CommandResult ReportEntities(MachineRecord record)
+    {
+        AppSettings.vom(record.MachineId);
+        AppHost.ajse(ResourceStrings.GetString(1582493430) + AppSettings.vof().Id + ResourceStrings.GetString(1582503020) + AppSettings.vof().Name + ResourceStrings.GetString(1582499431));
+        AppHost.ajse(ResourceStrings.GetString(1582493343) + AppSettings.voh().PId + ResourceStrings.GetString(1582503020) + AppSettings.voh().PName + ResourceStrings.GetString(1582499431));
+        AppHost.ajse(ResourceStrings.GetString(1582493314) + AppSettings.vol().SId + ResourceStrings.GetString(1582503020) + AppSettings.vol().SName + ResourceStrings.GetString(1582499431));
+        return CommandResult.Success;
+    }
+
+    /// <summary>
+    /// Arguments that fail to parse give InvalidArguments; an id matching no entry in Machines2
+    /// prints a message and gives Error without changing the active machine.
+    /// </summary>
+    public override CommandResult Execute(params string[] a)
+    {
+        MachineRecord request = new MachineRecord();
+        if (!request.__ndaa998afc9fc027477681189(a))
+        {
+            return CommandResult.InvalidArguments;
+        }
+
+        // Count(...) == 0 walks the whole list; it only tests whether any machine has this id.
+        if (AppSettings.vln().Machines2.Count(b => b.Id.Equals(request.MachineId)) == 0)
+        {
+            AppHost.ajse(ResourceStrings.GetString(1582493347));
+            return CommandResult.Error;
+        }
+        return ReportEntities(request);
+    }
+
+    /// <summary>
+    /// Prints the command name with the marker string removed, followed by the usage text of an
+    /// empty MachineRecord.
+    /// </summary>
+    public override void PrintSummary()
+    {
+        MachineRecord record = new MachineRecord();
+        AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + record.kgs());
+    }
+}
+
+/// <summary>
+/// Box-shaped support candidate: a position plus width, length and depth, all stored exactly as
+/// given.
+/// </summary>
+internal sealed class SupportCandidate : IModelItem
+{
+    public Vector3 Position;
+    public float Width;
+    public float Length;
+    public float Depth;
+    public SupportCandidate(float width, float length, float depth, Vector3 position)
+    {
+        Position = position;
+        Width = width;
+        Length = length;
+        Depth = depth;
+    }
+}
+
+/// <summary>
+/// Background job that casts a rotated grid of parallel rays through each model and adds a line
+/// across each gap where a ray leaves a part and then re-enters the same part. All result commands
+/// go into one batch that is handed back when the job ends.
+/// </summary>
+internal sealed class SupportGenerator : ComputeTask, IComputeJob, IDisposable
+{
+    private List<RenderContext> models;
+    private float gridSpacing;
+    private float nodeSize;
+    private bool mergeLines;
+    private SupportBatch batch;
+    private int[] componentIds;
+    private int componentCount;
+    private float[] componentVolumes;
+
+    private int[] GetComponentIds() { return componentIds; }
+
+    private void SetComponentIds(int[] ids) { componentIds = ids; }
+
+    private int GetComponentCount() { return componentCount; }
+
+    private void SetComponentCount(int count) { componentCount = count; }
+
+    private float[] GetComponentVolumes() { return componentVolumes; }
+
+    private void SetComponentVolumes(float[] volumes) { componentVolumes = volumes; }
+
+    public SupportGenerator(LogCallback log, CommandCallback callback, List<RenderContext> models, float spacing, float size, bool merge) : base(callback, log)
+    {
+        this.models = models;
+        nodeSize = size;
+        gridSpacing = spacing;
+        mergeLines = merge;
+        batch = new SupportBatch();
+    }
+
+    /// <summary>
+    /// Handles one model at a time, in list order. Setting nuk stops the job; once it is set, any
+    /// later model is skipped and the batch gathered so far is reported.
+    /// </summary>
+    protected override void __ne04cd95bd36a9583f1adfd33()
+    {
+        foreach (RenderContext selectedObject in models)
+        {
+            if (nuk)
+            {
+                break;
+            }
+            Mesh mesh = selectedObject.qwm().FirstOrDefault();
+            if (mesh != null)
+            {
+                Vector3 size = selectedObject.apyz().abjb();
+                Vector3 center = selectedObject.apyz().abja();
+                PropertyBlock block = new PropertyBlock(selectedObject, new FAttachedObjectSettings());
+                // The grid is a cube whose edge is the size vector's arue() value, centred on the
+                // model's bounds, so the grid reaches across the model whichever way it is turned.
+                float halfSize = size.arue() / 2f;
+                Vector3 halfExtent = new Vector3(halfSize);
+                LineGridBuilder grid = new LineGridBuilder(center - halfExtent, center + halfExtent, gridSpacing);
+                // The two turns of 45 and 35.264 degrees tilt the ray direction off the axes
+                // toward a space diagonal (35.264 degrees is atan(1/√2)). This keeps rays from
+                // running along axis-aligned faces.
+                grid.TransformPoints(MatrixFactory.jru(45f, 0f, 0f, center));
+                grid.TransformPoints(MatrixFactory.jru(0f, 35.264f, 0f, center));
+                ProgressReporter.amav(5, 100, ResourceStrings2.kzm());
+                // Face labels are computed from the first mesh only, and volumes are summed per
+                // label. Later lookups index these arrays by face index and by label.
+                Tuple<int[], int> components = ((FaceMesh)selectedObject.qwm().First()).LabelComponents(null);
+                SetComponentIds(components.Item1);
+                SetComponentCount(components.Item2);
+                SetComponentVolumes(new float[GetComponentCount()]);
+                for (int i = 0; i < GetComponentCount(); i++)
+                {
+                    GetComponentVolumes()[i] = ComputeWeight(mesh, i);
+                }
+
+                // If no component has a negative signed volume, the job stops at once and reports.
+                // Gaps are only filled inside components whose volume is negative.
+                if (GetComponentVolumes().Count(v => v < 0f) == 0)
+                {
+                    nuk = true;
+                    ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
+                    break;
+                }
+
+                for (int i = 0; i < grid.StartPoints.Count; i++)
+                {
+                    if (nuk)
+                    {
+                        break;
+                    }
+
+                    AddSupports(selectedObject, grid.StartPoints[i], grid.EndPoints[i], block);
+                    // Progress runs from 0 to 75 across the rays and is clamped to the range
+                    // 0..100.
+                    ProgressReporter.amav(ArrayUtil2.ajyv((int)((float)i / (float)grid.StartPoints.Count * 75f), 100, 0), 100, ResourceStrings2.lkb());
+                }
+
+                // If no ray produced a line, the job stops here, and any models after this one are
+                // not processed.
+                if (block.qwm().Count == 0)
+                {
+                    nuk = true;
+                    ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
+                    break;
+                }
+
+                if (nuk)
+                {
+                    break;
+                }
+
+                // When merging, all lines become one mesh in the node line colour, so a single
+                // object is added instead of one per line.
+                if (mergeLines)
+                {
+                    ProgressReporter.amav(95, 100, ResourceStrings2.lrm());
+                    FaceMesh merged = FaceMesh.MergeMeshes(block.qwm(), new SKColor?(AppSettings.vln().NodeLineColor));
+                    EmptyPropertyList mergedList = new EmptyPropertyList(selectedObject, new FAttachedObjectSettings());
+                    mergedList.qwm().Add(merged);
+                    batch.agyh(new ModelCommand(selectedObject, mergedList));
+                }
+                else
+                {
+                    batch.agyh(new ModelCommand(selectedObject, block));
+                }
+
+                if (nuk)
+                {
+                    break;
+                }
+            }
+        }
+
+        nul = false;
+        ProgressNotifier.Invoke(nuk, batch, null);
+    }
+
+    /// <summary>
+    /// Casts one ray from start toward end and adds a Line connection into target for each
+    /// qualifying gap between consecutive hits.
+    /// </summary>
+    public void AddSupports(RenderContext model, Vector3 start, Vector3 end, Bendable target)
+    {
+        Vector3 dir = (end - start).arui();
+        Ray ray = new Ray(start, dir);
+        List<Entity> hits = model.apzf().amyh(ray, model.qwm().First());
+
+        // Hits are sorted by thf() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
+        // along the ray.
+        hits = hits.OrderBy(b => b.thf()).ToList();
+
+        List<Entity> newRs = new List<Entity>();
+        foreach (var left in hits)
+        {
+            bool skip = false;
+            foreach (var right in newRs)
+            {
+                // Hits closer than 0.0001 are treated as one hit, for example where a ray strikes
+                // a shared edge and two faces report it. This keeps the count even.
+                if (Math.Abs(right.thf() - left.thf()) < 0.0001)
+                {
+                    skip = true;
+                }
+            }
+
+            if (!skip)
+            {
+                newRs.Add(left);
+            }
+        }
+
+        hits = newRs;
+
+        // Needs an even count of at least 4, meaning at least two solid spans. Odd counts are
+        // ignored, because pairing would be ambiguous.
+        if (hits.Count >= 4 && hits.Count % 2 == 0)
+        {
+            for (int i = 1; i < hits.Count - 2; i += 2)
+            {
+                int l = i + 1;
+                int fl = GetComponentIds()[hits[i].tha];
+                int fr = GetComponentIds()[hits[l].tha];
+                if (fl == fr)
+                {
+                    if (GetComponentVolumes()[fl] < 0f)
+                    {
+                        float dirResultL = Vector3.aruu(hits[0].thb.sqs(hits[i].tha), dir);
+                        float dirResultR = Vector3.aruu(hits[0].thb.sqs(hits[l].tha), dir);
+                        // The sign test on the face normals against the ray direction needs hit i
+                        // to face along the ray and hit i+1 to face against it.
+                        if (dirResultL > 0f && dirResultR < 0f)
+                        {
+                            Vector3 left = hits[i].thj();
+                            Vector3 right = hits[l].thj();
+                            BeamNode leftPoint = new BeamNode(model, SegmentKind.Line, left, nodeSize, 0f, AnchorKind.None, 1f);
+                            BeamNode rightPoint = new BeamNode(model, SegmentKind.Line, right, nodeSize, 0f, AnchorKind.None, 1f);
+                            Connection line = new Connection(LinkKind.Line, leftPoint, rightPoint, -1f, LinkMode.Default);
+                            target.adtt(line);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Signed volume of a component by the divergence theorem: the sum of area·(n·v0)/3 over its
+    /// faces. For example, a face of area 2 with n·v0 = 3 adds 2. Faces giving NaN are skipped.
+    /// </summary>
+    public float ComputeWeight(Mesh mesh, int component)
+    {
+        float total = 0f, area = 0f, height = 0f;
+        for (int i = 0; i < mesh.sow().Length; i++)
+        {
+            if (GetComponentIds()[i] == component)
+            {
+                Vector3 v0 = mesh.srb(mesh.sqx(i, 0));
+                Vector3 v1 = mesh.srb(mesh.sqx(i, 1));
+                Vector3 v2 = mesh.srb(mesh.sqx(i, 2));
+                Vector3 faceNormal = mesh.sqs(i);
+                height = faceNormal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + faceNormal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + faceNormal.dje_zTFK5YCCZ_ejd * v0.dje_zTFK5YCCZ_ejd;
+                area = ArrayUtil2.ajzb(v0, v1, v2, faceNormal);
+                if (!float.IsNaN(area) && !float.IsNaN(height))
+                {
+                    total += area * height / 3f;
+                }
+            }
+        }
+        return total;
+    }
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using FCore.pelleria;
+
+[ImageAttribute(SettingsPage.SupportGenerationBasic, "The support command will bring you to the support generation command. ", 0)]
+internal sealed class SupportCommand2 : CommandBase
+{
+	public SupportCommand2()
+		: base(ResourceStrings.GetString(1582528486))
+	{
+		phg(ResourceStrings.GetString(1582446853));
+		phi(ResourceStrings.GetString(1582446853));
+		phm(typeof(GizmoScene));
+		__nb705886059e41814b3c05015(true);
+		phj(ResourceStrings2.ljz());
+		phq(true);
+	}
+
+	/// <summary>
+	/// An empty profile id keeps the current profile; an id that is not known fails before any job
+	/// starts.
+	/// </summary>
+	public CommandResult ExecuteWithProfile(LogCallback log, NotifyHandler notify, abs arguments)
+	{
+		if (arguments.asdv != Guid.Empty)
+		{
+			SupportProfile supportProfile = AppSettings.vof().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.asdv));
+			if (supportProfile == null)
+			{
+				AppHost.ajse(ResourceStrings.GetString(1582378265));
+				return CommandResult.Error;
+			}
+			// The chosen profile is selected globally before the job is built, because the job
+			// reads the current settings.
+			AppSettings.von(arguments.asdv);
+		}
+		BackgroundJob job = new BackgroundJob(log, notify, arguments.xqv, AppSettings.vol(), false);
+		AppSettings.vki(job);
+		// The command returns right after starting the job, so the result only reports that
+		// background work has begun.
+		job.fvj(true, true, true);
+		return CommandResult.BackgroundWorkStarted;
+	}
+
+	public override CommandResult Execute(params string[] args)
+	{
+		abs arguments = new abs();
+		// Arguments that cannot be parsed stop the command before any profile or job is touched.
+		if (!arguments.__ndaa998afc9fc027477681189(args))
+		{
+			return CommandResult.InvalidArguments;
+		}
+		return ExecuteWithProfile(null, null, arguments);
+	}
+
+	protected override void OnLoaded(EventArgs e)
+	{
+		base.OnLoaded(e);
+		if (AppHost.ajpy().peh<ckw>())
+		{
+			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
+			ckw panel = new ckw(node);
+			pht(panel, node);
+		}
+	}
+
+	public override string GetCommandName()
+	{
+		return ResourceStrings2.nah();
+	}
+
+	public override string __n2f613f4dfeabb1b45565e8fc()
+	{
+		return ResourceStrings2.nah();
+	}
+
+	public override void PrintInfo()
+	{
+		abs arguments = new abs();
+		AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());
+	}
+}

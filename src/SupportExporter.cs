@@ -1,0 +1,431 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using FCore.fobject;
+using FCore.pelleria;
+using SkiaSharp;
+
+internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
+{
+	public SupportExporter(bool useLinkedCopies, List<PrintJob> jobs, NotifyHandler handler, LogCallback log, bool exportFiles, bool exportOption, float exportSpacing, NestOrigin nestOrigin, int exportCount) : base(handler, log)
+	{
+		this.useLinkedCopies = useLinkedCopies;
+		this.jobs = jobs;
+		this.exportFiles = exportFiles;
+		this.exportOption = exportOption;
+		this.exportSpacing = exportSpacing;
+		this.nestOrigin = nestOrigin;
+		this.exportCount = exportCount;
+	}
+
+	protected override void __ne04cd95bd36a9583f1adfd33()
+	{
+		// Ids of the included models are taken before any copies exist; duplicates made later are
+		// appended to this same list.
+		List<Guid> list = (from a in this.jobs
+						   where a.IsIncluded
+						   select a.ModelId).ToList<Guid>();
+		List<FLinkedCopy> linkedCopies = null;
+		float criticalBuildAngle = AppSettings.vle();
+		foreach (PrintJob job in from a in this.jobs
+								 where a.IsIncluded && a.OrientationMode != AutoOrientateOptimization.None
+								 select a)
+		{
+			// Cancellation is checked before each model in every per-job loop, so a cancelled run
+			// stops between models, reports through the callback and skips the export.
+			bool failed = this.failedFlag;
+			if (failed)
+			{
+				this.callback(true, null);
+				return;
+			}
+			// Orientation is optimised for one model at a time, with the model left at height 0
+			// above the platform.
+			AutoOrientateSettings settings = new AutoOrientateSettings
+			{
+				AmountOfCalculations = 8,
+				OptimizeOrientationFor = job.OrientationMode,
+				MoveToHeightAbovePlatform = 0f,
+				CriticalBuildAngle = criticalBuildAngle
+			};
+			List<RenderContext> list2 = new List<RenderContext>();
+			list2.Add(job.Model);
+			settings.xqv = list2;
+			OrientationOptimizer2 optimizer = new OrientationOptimizer2(this.GetContext(), null, AppSettings.vof(), settings);
+			((IComputeJob)optimizer).Run(true);
+			((IDisposable)optimizer).Dispose();
+			// A change message after each model lets listeners refresh while the job is still
+			// running.
+			EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+		}
+		// Jobs whose profile name equals the mcg resource string get no profile applied; any other
+		// name must match an existing support profile, and names with no match are skipped.
+		using (IEnumerator<PrintJob> enumerator = (from a in this.jobs
+												   where a.IsIncluded && a.ProfileName != ResourceStrings2.mcg()
+												   select a).GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				PrintJob job = enumerator.Current;
+				bool failed = this.failedFlag;
+				if (failed)
+				{
+					this.callback(true, null);
+					return;
+				}
+				FCore.pelleria.SupportProfile supportProfile = AppSettings.vof().supportprofiles.FirstOrDefault((FCore.pelleria.SupportProfile a) => a.SName.Equals(job.ProfileName));
+				if (supportProfile != null)
+				{
+					BackgroundJob supportJob = new BackgroundJob(this.GetContext(), null, new List<RenderContext>
+					{
+						job.Model
+					}, supportProfile, false);
+					supportJob.fvk(true, true, true);
+					supportJob.Dispose();
+					EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
+				}
+			}
+		}
+		SupportBatch batch = new SupportBatch();
+		// This loop has no IsIncluded filter; it gathers supports from models whose profile equals
+		// the mcg resource string and that also have an orientation mode.
+		foreach (PrintJob job in from a in this.jobs
+								 where a.ProfileName == ResourceStrings2.mcg() && a.OrientationMode != AutoOrientateOptimization.None
+								 select a)
+		{
+			SupportBatch supports = job.Model.aqag(true, true);
+			if (supports.agyg())
+			{
+				batch.agyi(supports.agyf);
+			}
+		}
+		CommandRegistry.adle.rdp(false);
+		foreach (PrintJob job in from a in this.jobs
+								 where a.IsIncluded
+								 select a)
+		{
+			bool failed = this.failedFlag;
+			if (failed)
+			{
+				this.callback(true, null);
+				return;
+			}
+			// Only Copies greater than 1 adds anything; the original counts as one, so Copies = 3
+			// adds 2 copies and 0 or 1 adds none.
+			if (job.Copies > 1)
+			{
+				// Each extra copy is either a linked copy at the origin or a full duplicate model;
+				// the choice is the same for every job in this run.
+				for (int k = 0; k < job.Copies - 1; k++)
+				{
+					if (this.useLinkedCopies)
+					{
+						if (linkedCopies == null)
+						{
+							linkedCopies = new List<FLinkedCopy>();
+						}
+						FLinkedCopy item = new FLinkedCopy(job.Model, Vector3.Zero2);
+						batch.agyh(new LinkedCopyWrapper(item));
+						linkedCopies.Add(item);
+					}
+					else
+					{
+						// A duplicate gets its own Id, which is added to list so the export below
+						// also nests it beside the originals.
+						RenderContext d = job.Model.apzn();
+						d.__n5fed9fd59f0762e0596840d2(0U);
+						batch.agyh(new StlItemHolder(d));
+						d.__n876dfb36c4e770fb887ae07e(0U);
+						list.Add(d.Id);
+					}
+				}
+			}
+		}
+		// Copies are added to the scene in one batch call, and only when at least one was queued.
+		if (batch.agyg())
+		{
+			AppSettings.vft.isr(batch, false);
+		}
+		if (this.exportFiles)
+		{
+			float sizeX = AppSettings.vof().SizeX;
+			float sizeY = AppSettings.vof().SizeY;
+			// The export area is the platform centred on the origin, shrunk by the dead-zone
+			// margins when enabled; with SizeX = 200 and DeadzoneXmin = DeadzoneXmax = 10, X runs
+			// from -90 for a width of 180.
+			if (AppSettings.vof().SectionDeadZone)
+			{
+				Rect area = new Rect(-sizeX / 2f + AppSettings.vof().DeadzoneXmin, -sizeY / 2f + AppSettings.vof().DeadzoneYmin, sizeX - AppSettings.vof().DeadzoneXmin - AppSettings.vof().DeadzoneXmax, sizeY - AppSettings.vof().DeadzoneYmin - AppSettings.vof().DeadzoneYmax);
+				AppSettings.vkk(area);
+			}
+			else
+			{
+				Rect area = new Rect(-sizeX / 2f, -sizeY / 2f, sizeX, sizeY);
+				AppSettings.vkk(area);
+			}
+			ExportOptions exportOptions = new ExportOptions();
+			exportOptions.asst = false;
+			exportOptions.assu = this.exportCount;
+			exportOptions.asta = this.nestOrigin;
+			exportOptions.asss = this.exportSpacing;
+			exportOptions.assx = false;
+			// The nesting bounds are min/max edges built from the area set just above, as origin
+			// plus extent on each axis.
+			exportOptions.astb = AppSettings.vkj().jev;
+			exportOptions.astd = AppSettings.vkj().jev + AppSettings.vkj().jex;
+			exportOptions.astc = AppSettings.vkj().jew;
+			exportOptions.aste = AppSettings.vkj().jew + AppSettings.vkj().jey;
+			exportOptions.assz = this.exportOption;
+			// Linked copies have no model Id, so they are passed to the export separately from the
+			// model list.
+			if (linkedCopies != null && linkedCopies.Count > 0)
+			{
+				exportOptions.xqw.AddRange(linkedCopies);
+			}
+			foreach (Guid guid in list)
+			{
+				// Ids whose model is no longer in the scene are skipped.
+				RenderContext stl = AppSettings.vfo.FirstOrDefault((RenderContext a) => a.Id.Equals(guid));
+				if (stl != null)
+				{
+					exportOptions.xqv.Add(stl);
+				}
+			}
+			CommandRegistry.adnj.jyn(this.GetContext(), (NotifyHandler)null, exportOptions, true);
+			// The temporary export area is cleared after the export. The completion callback is
+			// invoked only on this export path.
+			AppSettings.vkk(null);
+			NotifyHandler handler = this.callback;
+			handler?.Invoke(false, null);
+		}
+	}
+
+	private bool useLinkedCopies;
+
+	private List<PrintJob> jobs;
+
+	private bool exportFiles;
+
+	private bool exportOption;
+
+	private float exportSpacing;
+
+	private NestOrigin nestOrigin;
+
+	private int exportCount;
+}
+
+/// <summary>
+/// Wraps a FolderBrowserDialog that can create new folders; Dispose releases the dialog.
+/// </summary>
+internal sealed class FolderPicker : Compositor, IDisposable
+{
+	public FolderPicker()
+	{
+		this.SetDialog(new FolderBrowserDialog());
+		this.GetDialog().ShowNewFolderButton = true;
+	}
+
+	private FolderBrowserDialog GetDialog()
+	{
+		return this.dialog;
+	}
+
+	private void SetDialog(FolderBrowserDialog value)
+	{
+		this.dialog = value;
+	}
+
+	public string GetSelectedFolder()
+	{
+		return this.GetDialog().SelectedPath;
+	}
+
+	public void SetSelectedFolder(string path)
+	{
+		this.GetDialog().SelectedPath = path;
+	}
+
+	/// <summary>
+	/// True only when the user confirms with OK; cancel or close returns false.
+	/// </summary>
+	public bool ShowPicker()
+	{
+		return this.GetDialog().ShowDialog() == DialogResult.OK;
+	}
+
+	public void Dispose()
+	{
+		this.GetDialog().Dispose();
+	}
+
+	private FolderBrowserDialog dialog;
+}
+
+internal sealed class MagicsHelpCommand : CommandBase
+{
+	public MagicsHelpCommand() : base(ResourceStrings.GetString(1582520822))
+	{
+		base.phg(ResourceStrings.GetString(1582543103));
+		base.phi(ResourceStrings.GetString(1582543020));
+		base.pge = 1044;
+		base.phm(typeof(DiagramIcon));
+		base.phj(ResourceStrings2.llj());
+	}
+
+	public override string Title()
+	{
+		return ResourceStrings2.ksw();
+	}
+
+	public override string __n2f613f4dfeabb1b45565e8fc()
+	{
+		return ResourceStrings2.ksz();
+	}
+
+	protected override void OnExecute(EventArgs args)
+	{
+		base.OnExecute(args);
+		new UpdateForm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.vjk).__na237b08343d77cf55d1a1ba0();
+	}
+}
+
+[ImageAttribute("Import magics thin supports", SettingsPage.File, "Import a set of files exported by Materialise magics with thin walled supports.", 0)]
+internal sealed class ImportThinSupportsCommand : CommandBase
+{
+	public ImportThinSupportsCommand() : base(ResourceStrings.GetString(1582373402))
+	{
+		base.phg(ResourceStrings.GetString(1582562991));
+		base.phi(ResourceStrings.GetString(1582562991));
+		base.phj(ResourceStrings2.mes());
+		base.__n58e0553f635037be4d8081c3(true);
+		base.phm(typeof(ckm));
+	}
+
+	public override string Title()
+	{
+		return ResourceStrings2.lxf();
+	}
+
+	public override string __n2f613f4dfeabb1b45565e8fc()
+	{
+		return ResourceStrings2.lxf();
+	}
+
+	protected override void OnExecute(EventArgs args)
+	{
+		base.OnExecute(args);
+		// The import fields are set only when the settings dialog succeeds. ImportRequested is set
+		// before the follow-up command runs, so that command sees the thickness and suffix.
+		if (bnu.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.vln().ImportSupportSettings))
+		{
+			FImportSupportSettings fimportSupportSettings = (FImportSupportSettings)AppHost.ajqa().abbx();
+			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;
+			this.SupportSuffix = fimportSupportSettings.SupportFilesSuffix;
+			this.ImportRequested = true;
+			CommandRegistry.adkf.__n8eedb0eec2ff9e9ac325f17d();
+		}
+	}
+
+	public bool ImportRequested;
+
+	public float SupportThickness;
+
+	public string SupportSuffix = string.Empty;
+}
+
+/// <summary>
+/// Runs a single action as a compute task; a null OnComplete finishes without doing anything.
+/// </summary>
+internal sealed class ActionRunner : ComputeTask
+{
+	public ActionRunner(CommandCallback commandCallback, LogCallback log, Action onComplete) : base(commandCallback, log)
+	{
+		this.OnComplete = onComplete;
+	}
+
+	protected override void __ne04cd95bd36a9583f1adfd33()
+	{
+		Action action = this.OnComplete;
+		if (action == null)
+		{
+			return;
+		}
+		action();
+	}
+
+	public Action OnComplete;
+}
+
+/// <summary>
+/// Draws three short strokes on the left and three on the right, then two nested triangles pointing
+/// right, the outer one larger than the inner.
+/// </summary>
+internal sealed class ArrowSketch : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		float num = 2f;
+		this.akft(0f, 0.1f, 0.3f, 0.1f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0f, 0.3f, 0.3f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0f, 0.7f, 0.3f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0f, 0.9f, 0.3f, 0.9f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0.7f, 0.3f, 1f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0.7f, 0.5f, 1f, 0.5f, ThemeConfig.GetAccentFillColor(), num);
+		this.akft(0.7f, 0.7f, 1f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
+		this.akfe(new SKPoint[]
+		{
+			new SKPoint(0.25f, 0.25f),
+			new SKPoint(0.25f, 0.75f),
+			new SKPoint(0.75f, 0.5f)
+		}, this.akeo(), false, ResourceStrings.GetString(1582508818), 1f);
+		this.akfe(new SKPoint[]
+		{
+			new SKPoint(0.35f, 0.35f),
+			new SKPoint(0.35f, 0.66f),
+			new SKPoint(0.65f, 0.5f)
+		}, this.aken(), false, ResourceStrings.GetString(1582508818), 1f);
+	}
+}
+
+/// <summary>
+/// Draws four vertical bars and a circle in the accent colour, then a red X in the top-left
+/// quarter.
+/// </summary>
+internal sealed class TargetSketch : CanvasBase
+{
+	protected override void __n48766b38cd5f3c43dec8519c()
+	{
+		this.akft(0.2f, 0.4f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.akft(0.4f, 0.4f, 0.4f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.akft(0.6f, 0.4f, 0.6f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.akft(0.8f, 0.4f, 0.8f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.akez(new SKPoint(0.5f, 0.4f), 0.6f, ThemeConfig.GetAccentFillColor(), false);
+		this.akft(0.05f, 0.05f, 0.45000002f, 0.45000002f, SKColors.Red, 2f);
+		this.akft(0.45000002f, 0.05f, 0.05f, 0.45000002f, SKColors.Red, 2f);
+	}
+}
+
+internal sealed class SupportedCheck : AppOptions
+{
+	public override bool IsSupported()
+	{
+		return aly.sah();
+	}
+}
+
+/// <summary>
+/// Process receives one set of contours at a time with its index; Finish runs once after all sets
+/// and does nothing unless overridden.
+/// </summary>
+internal abstract class SupportProcessor : HandlerBase
+{
+	public abstract void Process(List<Contour> contours, int index, List<Layer> layers);
+
+	public virtual void Finish(List<Layer> layers)
+	{
+	}
+
+	public bool IsProcessed;
+}

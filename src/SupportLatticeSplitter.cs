@@ -1,0 +1,1516 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using FCore.objects;
+using SkiaSharp;
+
+[CriticalFeature( FCore.io.FTypes.FSupportLatticeSplit )]
+internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
+{
+    private float maximumZ;
+    private float minimumZ;
+
+    public static Stopwatch neighborTimer = new Stopwatch();
+    public static Stopwatch beamTimer = new Stopwatch();
+    public static Stopwatch orderTimer = new Stopwatch();
+    public static Stopwatch collisionTimer = new Stopwatch();
+
+    public short PropertyCount
+    {
+        get
+        {
+            return 0;
+        }
+    }
+    public new void LoadModel( IValueSetter setter )
+    {
+
+        if( !SerializationHelper.akct )
+        {
+            base.LoadModel( setter );
+        }
+        SerializationHelper.akcz( setter, PropertyCount );
+    }
+    public new void ReadModel( IValueReader reader )
+    {
+
+        if( !SerializationHelper.akct )
+        {
+            base.ReadModel( reader );
+        }
+        SerializationHelper.akcy( reader );
+    }
+
+    public SupportLatticeSplitter CloneSupport(  )
+    {
+        SupportLatticeSplitter source = this;
+        SupportLatticeSplitter clone;
+
+        clone = (SupportLatticeSplitter)( source.CloneCore(  ) );
+
+        return clone;
+    }
+
+    protected override EditableObject CloneCore(  )
+    {
+        SupportLatticeSplitter clone;
+
+
+        clone = (SupportLatticeSplitter)( base.CloneCore(  ) );
+        clone.gwg( gwf(  ).__nc3075fe77575959dc1704d4d(  ) );
+
+        return clone;
+    }
+
+    /// <summary>
+    /// Builds the whole lattice in steps. First it merges close pillars and pairs pillars into
+    /// split beams. Then it adds tip braces, lays out feet, joints and tips, and links them into
+    /// connections. Next it removes joints that two collinear links pass straight through, and
+    /// finally it adds the free point-pair beams. The pillar list should hold items whose heights
+    /// are already set.
+    /// </summary>
+    public void BuildSupports( List<IIdentifiedItem> pillars, List<PointPair> pointPairs, SignedDistanceGrid grid )
+    {
+
+        // With no pillars, the height range is left as it was; it is reset again in step 2 anyway.
+        if( pillars.Count > 0 )
+        {
+            maximumZ = pillars.Max( pillar => pillar.zvu.Height );
+            minimumZ = pillars.Min( pillar => pillar.zwo.Height );
+        }
+
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            // Keeps the original lower and upper heights before AssignBeamSegments lowers split
+            // points and end points.
+            pillar.zwi = pillar.zwo.Height;
+            pillar.zwh = pillar.zvu.Height;
+        }
+        // Merging must happen before beam assignment so merged pillars are never used as split
+        // partners or neighbours.
+        pillars = MergeNearbyPillars( pillars );
+
+        {
+            Stopwatch stepTimer = new Stopwatch();
+            stepTimer.Start();
+            AssignBeamSegments( pillars, 0, grid );
+            foreach( IIdentifiedItem pillar in pillars )
+            {
+                // The top point joins the pillar's point set. Below, the bottom point is added
+                // only for pillars that are not split, because split pillars end on their partners
+                // instead.
+                pillar.zwf.Add( pillar.zwm );
+            }
+            // Tip braces are planned here, after the split assignment, because the blocking rules
+            // read the split flag and split height.
+            PlaceTipBraces( pillars );
+            foreach( IIdentifiedItem pillar in pillars.Where( p => !p.zvy ) )
+            {
+                pillar.zwf.Add( pillar.zwo );
+            }
+            stepTimer.Stop();
+            DebugDrawing.LogDebugMessage( "split lattice 1 elapsed: " + stepTimer.ElapsedMilliseconds + ResourceStrings.GetString( 1582507890 ) );
+        }
+
+        #region step 2: generate lattice
+        {
+            // Starts step 2 by calling adts, then rebuilds joints from the collected point sets.
+            adts(  );
+            FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+            foreach( IIdentifiedItem pillar in pillars )
+            {
+                pillar.zxo(  );
+            }
+            // The range is reset to extremes so UpdateHeightRange recomputes it from the stored
+            // original heights, not from heights changed during splitting.
+            maximumZ = float.MinValue;
+            minimumZ = float.MaxValue;
+            UpdateHeightRange( pillars );
+
+            // Layout runs in parallel per pillar and registers the created nodes afterwards, so
+            // every node is in place before any connection below references it.
+            LayoutPillars( pillars, settings );
+            #region generate support beams that connect the canopies of support pillars
+
+            {
+                // Pairs are stored in both directions so a ring brace between the same two points
+                // is only built once, whichever pillar sees it first.
+                HashSet<PointPair> usedPairs = new HashSet<PointPair>(  );
+                Stopwatch latticeTimer = new Stopwatch();
+
+                latticeTimer.Start(  );
+                Stopwatch segmentTimer = new Stopwatch();
+                Stopwatch canopyTimer = new Stopwatch();
+                Stopwatch ringTimer = new Stopwatch();
+                Stopwatch tipTimer = new Stopwatch();
+                Stopwatch contactTimer = new Stopwatch();
+                foreach( IIdentifiedItem t in pillars )
+                {
+                    // The sorted list this builds is thrown away; zwf keeps its own order.
+                    t.zwf.OrderByDescending( point => point.Height ).ToList(  );
+
+                    segmentTimer.Start(  );
+                    // Chains the pillar's nodes top to bottom. The segment that ends in a foot
+                    // becomes a trunk, which RouteSupportLines later follows to find the foot. All
+                    // other segments are braces.
+                    for( int segmentIndex = 0; segmentIndex < t.zwu.Count - 1; segmentIndex++ )
+                    {
+                        BeamNode currentNode = t.zwu[segmentIndex];
+                        BeamNode nextNode = t.zwu[segmentIndex + 1];
+                        LinkKind kind = LinkKind.Brace;
+                        if( nextNode.pwi(  ) == SegmentKind.Foot )
+                        {
+                            kind = LinkKind.Trunk;
+                        }
+                        Connection segmentLink = new Connection( kind, currentNode, nextNode, -1, Bendable.adud( settings.Type ) );
+                        adtu( segmentLink );
+                    }
+                    segmentTimer.Stop(  );
+
+                    #region connect top points of widest canopy pillar to the joints of smaller pillars
+
+                    canopyTimer.Start(  );
+                    // A split pillar links its top joint to the joints nearest its two split end
+                    // points on the partner pillars.
+                    if( t.zvy )
+                    {
+                        BeamNode topJoint = t.zwu.Last(  );
+                        Vector3 firstPoint = MathUtil.FindNearestByZ( t.zwb.zwf.ToList(  ), t.zwp );
+                        Vector3 secondPoint = MathUtil.FindNearestByZ( t.zwc.zwf.ToList(  ), t.zwq );
+                        BeamNode firstJoint = FindClosestNode( t.zwb.zwu, firstPoint );
+                        BeamNode secondJoint = FindClosestNode( t.zwc.zwu, secondPoint );
+                        if( topJoint != null && firstJoint != null )
+                        {
+                            Connection firstLink = new Connection( LinkKind.Brace, topJoint, firstJoint, -1, Bendable.adud( settings.Type ) );
+                            adtu( firstLink );
+                        }
+                        if( topJoint != null && secondJoint != null )
+                        {
+                            Connection secondLink = new Connection( LinkKind.Brace, topJoint, secondJoint, -1, Bendable.adud( settings.Type ) );
+                            adtu( secondLink );
+                        }
+                    }
+                    canopyTimer.Stop(  );
+                    #endregion
+
+                    #region connect top joints with free support rings
+
+                    ringTimer.Start(  );
+                    if( t.zwk.Count > 0 )
+                    {
+                        // Only braces not yet marked handled are processed, and each is marked
+                        // handled on every path so it is never revisited.
+                        foreach( BraceLink brace in t.zwk.Where( b => !b.xmu(  ) ) )
+                        {
+                            Vector3 startPoint = MathUtil.FindNearestByZ( brace.xmm(  ).zwf.ToList(  ), brace.xmq(  ) );
+                            BeamNode startJoint = FindClosestNode( brace.xmm(  ).zwu, startPoint );
+
+                            Vector3 endPoint = MathUtil.FindNearestByZ( brace.xmo(  ).zwf.ToList(  ), brace.xms(  ) );
+                            BeamNode endJoint = FindClosestNode( brace.xmo(  ).zwu, endPoint );
+                            // Braces whose joints sit lower than twice the larger joint diameter
+                            // are dropped. For example, joints of 0.8 and 1.0 need both joints at
+                            // height 2.0 or more.
+                            float minimumHeight = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) ) * 2;
+                            if( startJoint.pwk(  ).Height < minimumHeight || endJoint.pwk(  ).Height < minimumHeight )
+                            {
+                                brace.xmv( true );
+                            }
+                            else
+                            {
+                                PointPair forwardPair = new PointPair( startPoint, endPoint );
+                                PointPair backwardPair = new PointPair( endPoint, startPoint );
+                                if( usedPairs.Add( forwardPair ) == false || usedPairs.Add( backwardPair ) == false )
+                                {
+                                    brace.xmv( true );
+                                }
+                                else
+                                {
+                                    float braceDiameter = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) );
+                                    // The brace is only built when its segment, widened by 20
+                                    // percent of the diameter, does not clip the model grid.
+                                    if( grid.ClipSegment( new Segment2 {ajlu = startPoint, ajlv = endPoint}, braceDiameter * 1.2f, null ) == false )
+                                    {
+                                        if( startJoint != null && endJoint != null )
+                                        {
+                                            Connection braceLink = new Connection( LinkKind.Brace, startJoint, endJoint, -1, Bendable.adud( settings.Type ) );
+                                            adtu( braceLink );
+                                        }
+                                    }
+                                    brace.xmv( true );
+                                }
+                            }
+                        }
+                    }
+                    ringTimer.Stop(  );
+                    #endregion
+
+                    #region connect top joints with pillar tips
+
+                    tipTimer.Start(  );
+                    {
+                        // Tips are only joined for pillars with the zvw flag that are not split;
+                        // the same rule decides whether tips are created in LayoutNode and
+                        // registered in LayoutPillars.
+                        if( t.zvw && t.zvy == false )
+                        {
+                            foreach( BeamNode tip in t.zwv )
+                            {
+                                BeamNode lastJoint = t.zwu.Last(  );
+                                if( lastJoint != null )
+                                {
+                                    Connection tipLink = new Connection( LinkKind.Trunk, tip, lastJoint, settings.TipBeamDiameter,
+                                        Bendable.adud( settings.Type ) );
+                                    adtu( tipLink );
+                                }
+                            }
+                        }
+                        tipTimer.Stop(  );
+                        contactTimer.Start(  );
+                        BeamNode crownJoint = t.zwu[0];
+                        {
+                            // The contact point is pulled back from the surface point by
+                            // TipContactDepth along zvv, then linked to the top joint.
+                            Vector3 contactPoint = t.zvu - ( t.zvv * settings.TipContactDepth );
+                            BeamNode contactNode = new BeamNode( gwh(  ), SegmentKind.Contact, contactPoint,
+                                settings.DiameterTop, 0, AnchorKind.None, 1
+                            );
+                            adtv( contactNode );
+                            if( crownJoint != null && contactNode != null )
+                            {
+                                Connection contactLink = new Connection( LinkKind.Contact, contactNode, crownJoint, settings.TipBeamDiameter,
+                                    Bendable.adud( settings.Type ) );
+
+                                adtu( contactLink );
+                            }
+
+                            // Pillars merged into this one get their own contact nodes, but all
+                            // share this pillar's top joint.
+                            foreach( IIdentifiedItem merged in t.zws )
+                            {
+                                Vector3 mergedContactPoint = merged.zvu - ( merged.zvv * settings.TipContactDepth );
+                                BeamNode mergedContactNode = new BeamNode( gwh(  ), SegmentKind.Contact, mergedContactPoint,
+                                    settings.DiameterTop, 0, AnchorKind.None, 1
+                                );
+                                adtv( mergedContactNode );
+                                if( crownJoint != null && mergedContactNode != null )
+                                {
+                                    Connection mergedLink = new Connection( LinkKind.Contact, mergedContactNode, crownJoint, settings.TipBeamDiameter, Bendable.adud( settings.Type ) );
+
+                                    adtu( mergedLink );
+                                }
+                            }
+                            contactTimer.Stop(  );
+                        }
+
+                        #endregion
+                    }
+
+                }
+                latticeTimer.Stop(  );
+                DebugDrawing.LogDebugMessage( "gen lattice" + latticeTimer.ElapsedMilliseconds );
+                Stopwatch jointTimer = new Stopwatch();
+                jointTimer.Start(  );
+                {
+                    List<Connection> removedLinks = new List<Connection>();
+                    List<BeamNode> removedJoints = new List<BeamNode>();
+                    #region connect joints
+                    // A joint with exactly two links whose neighbours share the same x and y,
+                    // within 0.001, is a straight pass-through. It is replaced by a single brace.
+                    // Removals wait until after the loop, because removing during it would shift
+                    // adtd and skip entries.
+                    for( int nodeIndex = 0; nodeIndex < adtd(  ).Count; nodeIndex++ )
+                    {
+                        BeamNode joint = adtd(  )[nodeIndex];
+                        if( joint.pwi(  ) != SegmentKind.Joint || joint.pwu(  ).Count != 2 )
+                        {
+                            continue;
+                        }
+
+                        BeamNode upperNode = joint.pwu(  )[0].aiiy( joint );
+                        BeamNode lowerNode = joint.pwu(  )[1].aiiy( joint );
+                        Vector2 upperPosition = upperNode.pwk(  ).arvi(  );
+                        if( ( upperPosition - lowerNode.pwk(  ).arvi(  ) ).aqzs(  ) >= 0.001f )
+                        {
+                            continue;
+                        }
+
+                        removedLinks.Add( joint.pwu(  )[0] );
+                        removedLinks.Add( joint.pwu(  )[1] );
+                        removedJoints.Add( joint );
+
+                        Connection bridge = new Connection( LinkKind.Brace, upperNode, lowerNode, -1, Bendable.adud( settings.Type ) );
+                        adtt( bridge );
+
+                        // The old links are taken off the neighbours here; the global lists are
+                        // cleaned after the loop.
+                        upperNode.pwu(  ).Remove( joint.pwu(  )[0] );
+                        lowerNode.pwu(  ).Remove( joint.pwu(  )[1] );
+                    }
+
+                    foreach( Connection removedLink in removedLinks )
+                    {
+                        adtf(  ).Remove( removedLink );
+                    }
+                    foreach( BeamNode removedJoint in removedJoints )
+                    {
+                        adtd(  ).Remove( removedJoint );
+                    }
+                    jointTimer.Stop(  );
+                    DebugDrawing.LogDebugMessage( "split lattice 2 elapsed: " + jointTimer.ElapsedMilliseconds );
+                    #endregion
+                    AddPointPairBeams( pointPairs, settings );
+                }
+            }
+            #endregion
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Marks as merged each unmerged neighbour whose top point lies closer than 1.5 times the top
+    /// joint diameter. Neighbours that already absorbed others are skipped, so merging is only one
+    /// level deep. Returns only the pillars that survive.
+    /// </summary>
+    private List<IIdentifiedItem> MergeNearbyPillars( List<IIdentifiedItem> pillars )
+    {
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        // For example, diameter 0.5 and multiplier 2 give a merge distance of 1.5 and a squared
+        // limit of 2.25.
+        float mergeDistance = settings.Diameter * settings.TopJointThicknessMultiplier * 1.5f;
+        float mergeDistanceSquared = mergeDistance * mergeDistance;
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            if( pillar.zwt )
+            {
+                continue;
+            }
+            foreach( IIdentifiedItem neighbour in pillar.zwr )
+            {
+                if( neighbour.zwt )
+                {
+                    continue;
+                }
+                if( neighbour.zws.Count > 0 )
+                {
+                    continue;
+                }
+                if( ( neighbour.zwm - pillar.zwm ).aruh(  ) >= mergeDistanceSquared )
+                {
+                    continue;
+                }
+
+                neighbour.zwt = true;
+                pillar.zws.Add( neighbour );
+            }
+        }
+        return pillars.Where( p => !p.zwt ).ToList(  );
+    }
+
+    private void LayoutPillars( List<IIdentifiedItem> pillars, FSupportLatticeSplitSettings settings )
+    {
+        SupportLatticeSplitter.FootPlacementContext context = new SupportLatticeSplitter.FootPlacementContext();
+        context.Nodes = pillars;
+        context.Settings = settings;
+        context.Owner = this;
+        {
+            Stopwatch layoutTimer = new Stopwatch();
+            layoutTimer.Start();
+            bbh.wvw(  );
+            // Each LayoutNode call touches only its own pillar, so nodes are registered with the
+            // owner afterwards, on this thread.
+            ParallelRunner.ajmu( true, 0, context.Nodes.Count, context.LayoutNode );
+            foreach( IIdentifiedItem pillar in context.Nodes )
+            {
+                foreach( BeamNode node in pillar.zwu )
+                {
+                    adtv( node );
+                }
+
+                if( pillar.zvw && pillar.zvy == false && pillar.zvl )
+                {
+                    foreach( BeamNode tip in pillar.zwv )
+                    {
+                        adtv( tip );
+                    }
+                }
+            }
+            layoutTimer.Stop(  );
+            DebugDrawing.LogDebugMessage( "split lattice 3 elapsed: " + layoutTimer.ElapsedMilliseconds );
+        }
+    }
+
+    /// <summary>
+    /// Adds standalone beams for point pairs. Pairs with a height gap at or below 30 percent of the
+    /// beam diameter are skipped. Gaps smaller than the diameter shrink the diameter to the gap,
+    /// e.g. a 1.2 diameter with a 0.6 gap gives 0.6. A bottom point at plate level gets a foot; any
+    /// other bottom point gets a contact.
+    /// </summary>
+    private void AddPointPairBeams( List<PointPair> pointPairs, FSupportLatticeSplitSettings settings )
+    {
+        Vector3 bottomPoint = default(Vector3), topPoint = default(Vector3);
+        float diameter;
+        float heightDifference;
+        Stopwatch pairTimer = new Stopwatch();
+        pairTimer.Start(  );
+        foreach( PointPair pair in pointPairs )
+        {
+            topPoint = pair.aicl;
+            bottomPoint = pair.aicm;
+            heightDifference = Math.Abs( topPoint.Height - bottomPoint.Height );
+            diameter = settings.DiameterTop * 1.2f;
+
+            if( heightDifference <= 0.3f * diameter )
+            {
+                continue;
+            }
+
+            if( heightDifference <= diameter )
+            {
+                diameter = diameter * ( heightDifference / diameter );
+            }
+            if( bottomPoint.Height - gwh(  ).apyt(  ) < 0.001f )
+            {
+                BeamNode contactNode = new BeamNode( gwh(  ), SegmentKind.Contact, topPoint,
+                    diameter, 0, AnchorKind.None, 1
+                );
+
+                // The foot is lifted by a quarter of the gap, capped at half the foot height, so
+                // it never rises above the top point.
+                bottomPoint.Height = gwh(  ).apyt(  ) + Math.Min( 0.25f * heightDifference, settings.FootHeight / 2f );
+                BeamNode footNode = new BeamNode( gwh(  ), SegmentKind.Foot, bottomPoint,
+                    diameter * 1.8f, diameter * 1.8f, AnchorKind.None, diameter * 1.6f
+                );
+                Connection footLink = new Connection( LinkKind.Pair, footNode, contactNode, -1, Bendable.adud( settings.Type ) );
+
+                adtt( footLink );
+            }
+
+            else
+            {
+                BeamNode topNode = new BeamNode( gwh(  ), SegmentKind.Contact, topPoint,
+                    diameter, 0, AnchorKind.None, 1
+                );
+                BeamNode bottomNode = new BeamNode( gwh(  ), SegmentKind.Contact, bottomPoint,
+                    diameter, 0, AnchorKind.None, 1
+                );
+                Connection pairLink = new Connection( LinkKind.Pair, topNode, bottomNode, -1, Bendable.adud( settings.Type ) );
+
+                adtt( pairLink );
+            }
+        }
+        pairTimer.Stop(  );
+        DebugDrawing.LogDebugMessage( "split lattice 4 elapsed: " + pairTimer.ElapsedMilliseconds );
+    }
+
+    /// <summary>
+    /// Returns the node exactly at target if there is one, otherwise the nearest node by distance.
+    /// Returns null only for an empty list.
+    /// </summary>
+    public BeamNode FindClosestNode( List<BeamNode> nodes, Vector3 target )
+    {
+        SupportLatticeSplitter.TargetPointFilter filter = new SupportLatticeSplitter.TargetPointFilter();
+        filter.TargetPoint = target;
+        BeamNode exactNode = nodes.Where( filter.MatchesTarget ).FirstOrDefault(  );
+
+        if( exactNode != null )
+        {
+            return exactNode;
+        }
+
+        float closestDistance = float.MaxValue;
+        BeamNode closestNode = null;
+        foreach( BeamNode node in nodes )
+        {
+            Vector3 offset = node.pwk(  ) - filter.TargetPoint;
+            float distance = offset.arue(  );
+            if( distance < closestDistance )
+            {
+                closestNode = node;
+                closestDistance = distance;
+            }
+        }
+        return closestNode;
+    }
+
+    /// <summary>
+    /// Applies new settings to existing nodes. Contact and tip diameters, foot sizes and the top
+    /// joint thickness are updated. Top joints are rescaled by the ratio of new to old multiplier,
+    /// so the old settings must be read before gwg replaces them.
+    /// </summary>
+    public override void ApplySettings( FAttachedObjectSettings newSettings )
+    {
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)newSettings;
+        // With no current settings, previous equals new and the thickness ratio is 1, leaving
+        // joints unchanged.
+        FSupportLatticeSplitSettings previousSettings = (FSupportLatticeSplitSettings)newSettings;
+        if( gwf(  ) != null )
+        {
+            previousSettings = (FSupportLatticeSplitSettings)gwf(  );
+        }
+        gwg( settings );
+
+        foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Contact ) )
+        {
+            node.pxd( settings.DiameterTop, false );
+            Connection link = node.pwu(  ).FirstOrDefault(  );
+            if( link == null )
+            {
+                continue;
+            }
+            if( link.aiia(  ) == LinkKind.Pair )
+            {
+                link.aiiw( link.aiit( node ), settings.DiameterTop );
+            }
+            else
+            {
+                link.aiiw( link.aiit( node ), settings.TipBeamDiameter );
+            }
+        }
+
+        foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Tip ) )
+        {
+            node.pxd( settings.DiameterTop, false );
+            Connection link = node.pwu(  ).FirstOrDefault(  );
+            if( link != null )
+            {
+                if( link.aiia(  ) == LinkKind.Pair )
+                {
+                    link.aiiw( link.aiit( node ), settings.DiameterTop );
+                }
+                else
+                {
+                    link.aiiw( link.aiit( node ), settings.TipBeamDiameter );
+                }
+            }
+        }
+
+        if( settings.UseAbsoluteFootDiameters )
+        {
+            #region set foot segments diameters
+            foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Foot ) )
+            {
+                node.pxe( settings.DiameterFootBottom, settings.DiameterFootTop, settings.FootHeight );
+            }
+            #endregion
+        }
+        else
+        {
+            #region set foot segments diameters
+            foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Foot ) )
+            {
+                // Relative feet take 1.4 times the current diameter at the bottom.
+                node.pxe( node.pwm(  ) * 1.4f, node.pwm(  ), settings.FootHeight );
+            }
+            #endregion
+        }
+
+        #region update joint thickness
+        foreach( Connection link in adtf(  ).Where( l => l.aiia(  ) == LinkKind.Contact ) )
+        {
+            // The non-contact end of each contact link is the top joint that was built with
+            // TopJointThicknessMultiplier. For example, changing the multiplier from 2 to 3 scales
+            // it by 1.5.
+            foreach( BeamNode node in link.aiii(  ).Where( n => n.pwi(  ) != SegmentKind.Contact ) )
+            {
+                node.pxc( settings.TopJointThicknessMultiplier / previousSettings.TopJointThicknessMultiplier, true, false );
+            }
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Only widens the stored range; callers reset it first for a fresh range.
+    /// </summary>
+    public void UpdateHeightRange( List<IIdentifiedItem> pillars )
+    {
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            if( pillar.zwh > maximumZ )
+            {
+                maximumZ = pillar.zwh;
+            }
+            if( pillar.zwi < minimumZ )
+            {
+                minimumZ = pillar.zwi;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Pillars taper from the top diameter down to a base. The extra width at the base grows with
+    /// the pillar's share of the full height range. For example, with diameter 1, scale 2, pillar
+    /// span 10 and total span 20, the extra is 0.5, so the pillar is 1.5 at its bottom and 1 at its
+    /// top. A zero span falls back to diameter times scale.
+    /// </summary>
+    public float InterpolateDiameter( IIdentifiedItem pillar, float height, FSupportLatticeSplitSettings settings )
+    {
+        if( settings.DiameterScaleFactor != 1 )
+        {
+            if( maximumZ - minimumZ == 0 )
+            {
+                DebugDrawing.LogDebugMessage( "error 1482 - maximumZ - minimumZ is 0" );
+                return settings.Diameter * settings.DiameterScaleFactor;
+            }
+            if( pillar.zwh - pillar.zwi == 0 )
+            {
+                DebugDrawing.LogDebugMessage( "error 1483 - abutment.zMax - abutment.zMin is 0 " );
+                return settings.Diameter * settings.DiameterScaleFactor;
+            }
+            float extraDiameter = ( pillar.zwh - pillar.zwi ) / ( maximumZ - minimumZ ) * ( settings.DiameterScaleFactor - 1 ) * settings.Diameter;
+            return settings.Diameter + ( 1f - ( height - pillar.zwi ) / ( pillar.zwh - pillar.zwi ) ) * extraDiameter;
+        }
+
+        return settings.Diameter;
+    }
+
+    /// <summary>
+    /// Recursively pairs pillars into split beams. Each pillar looks for two opposite neighbours,
+    /// and the highest split pillars are chosen first. A pillar whose best beams all clash, or
+    /// whose ten attempts run out, is marked so later passes skip it. Recursion stops once no
+    /// pillar has a candidate beam; each pass marks or splits at least the pillars that try.
+    /// </summary>
+    public void AssignBeamSegments( List<IIdentifiedItem> pillars, int depth, SignedDistanceGrid grid )
+    {
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            pillar.zvx = false;
+            pillar.zvz = false;
+
+            neighborTimer.Start(  );
+            List<IIdentifiedItem> candidates = pillar.zwr.Where( p =>
+                !p.zvy && !p.zwj && p.zvl && !p.zwt ).ToList(  );
+            FindNeighbourBraces( candidates, pillar );
+            neighborTimer.Stop(  );
+            beamTimer.Start( );
+            List<CurveEdge> edges = BuildBraceList( pillar.zwd, pillar );
+            pillar.zwe = edges;
+            beamTimer.Stop( );
+        }
+
+        if ( pillars.Sum( p => p.zwe.Count ) == 0 )
+        {
+            return;
+        }
+
+        // Higher split points get first choice, since partners are marked and cannot be taken by
+        // lower pillars.
+        pillars = pillars.OrderByDescending( p => p.zwn.Height ).ToList(  );
+        orderTimer.Start( );
+        foreach ( IIdentifiedItem t in pillars )
+        {
+            if ( t.zwe.Count > 0 && 
+            t.zvz == false )
+            {
+                /* check that there aren't existing bridges where joints would need to be drilled
+                over if a vertical pillar was added*/
+                CurveEdge edge = t.zwe.FirstOrDefault(  );
+                bool searching = true;
+                bool collides = false;
+                int attempts = 0;
+                // Up to ten edges are tried, taking the cheapest first. Edges whose two arms clip
+                // the model are discarded.
+                while ( searching && attempts < 10 )
+                {
+                    Vector3 fromPoint = new Vector3 ( edge.From.agem.dje_zTB2J43P4_ejd, edge.From.agem.dje_z2TBKPFUF_ejd, edge.From.agem.Height - edge.Thickness );
+                    Vector3 toPoint = new Vector3 ( edge.To.agem.dje_zTB2J43P4_ejd, edge.To.agem.dje_z2TBKPFUF_ejd, edge.To.agem.Height - edge.Thickness );
+                    Vector3 splitPoint = new Vector3 ( t.zwn.dje_zTB2J43P4_ejd, t.zwn.dje_z2TBKPFUF_ejd, t.zwn.Height - edge.Thickness );
+                    collides = false;
+                    collisionTimer.Start(  );
+                    collides = grid.ClipSegment( new Segment2 { ajlu = splitPoint, ajlv = fromPoint }, settings.Diameter, null );
+                    if ( collides == false )
+                    {
+                        collides = grid.ClipSegment( new Segment2 { ajlu = splitPoint, ajlv = toPoint }, settings.Diameter, null );
+                    }
+                    collisionTimer.Stop(  );
+
+                    attempts++;
+                    if ( collides == false )
+                    {
+                        searching = false;
+                    }
+                    else
+                    {
+                        t.zwe.Remove( edge );
+                        if ( t.zwe.Count > 0 )
+                        {
+                            edge = t.zwe.FirstOrDefault(  );
+                            searching = true;
+                        }
+                        else
+                        {
+                            searching = false;
+                        }
+                    }
+                }
+
+                if ( collides )
+                {
+                    t.zwj = true;
+                }
+                else if ( !edge.From.agej.zvy && !edge.To.agej.zvy )
+                {
+                    // Split point and both end points drop by the beam thickness, and each
+                    // partner's split height is clamped so it never sits above its new end point.
+                    t.zwn.Height -= edge.Thickness;
+                    edge.From.agem.Height -= edge.Thickness;
+                    edge.To.agem.Height -= edge.Thickness;
+                    if ( edge.From.agej.zwn.Height > edge.From.agem.Height )
+                    {
+                        edge.From.agej.zwn.Height = edge.From.agem.Height;
+                    }
+
+                    if ( edge.To.agej.zwn.Height > edge.To.agem.Height )
+                    {
+                        edge.To.agej.zwn.Height = edge.To.agem.Height;
+                    }
+
+                    t.zwp = edge.From.agem;
+                    t.zwq = edge.To.agem;
+                    t.zwb = edge.From.agej;
+                    t.zwc = edge.To.agej;
+                    t.zvy = true;
+                    t.zwa = depth;
+                    edge.From.agej.zvz = true;
+                    edge.To.agej.zvz = true;
+                    t.zwf.Add(t.zwn);
+                    edge.From.agej.zwf.Add(edge.From.agem);
+                    edge.To.agej.zwf.Add(edge.To.agem);
+                }
+            }
+        }
+        orderTimer.Stop(  );
+        depth++;
+        AssignBeamSegments( pillars.Where( p => !p.zvy && !p.zwj ).ToList(  ), depth, grid );
+    }
+
+    public void FindNeighbourBraces( List<IIdentifiedItem> candidates, IIdentifiedItem pillar )
+    {
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        // Neighbours within six pillar diameters qualify. The band point sits below this pillar's
+        // split point by the horizontal distance, giving a 45 degree arm. It must lie between the
+        // neighbour's bottom plus diameter and its top plus Density.
+        float searchRange = 6 * settings.Diameter;
+        Vector2 offset;
+        float distanceSquared;
+        Vector3 bandPoint;
+
+        float searchRangeSquared = searchRange * searchRange;
+        pillar.zwd = new List<ValueBand>();
+
+        foreach( IIdentifiedItem other in candidates )
+        {
+            if( pillar == other )
+            {
+                continue;
+            }
+            // These quick axis checks only reject neighbours ahead in positive x or y; the squared
+            // test below covers every direction.
+            if( other.zwm.dje_zTB2J43P4_ejd - pillar.zwm.dje_zTB2J43P4_ejd > searchRange )
+            {
+                continue;
+            }
+
+            if( other.zwm.dje_z2TBKPFUF_ejd - pillar.zwm.dje_z2TBKPFUF_ejd > searchRange )
+            {
+                continue;
+            }
+
+            offset = other.zwm.arvi(  ) - pillar.zwm.arvi(  );
+            distanceSquared = offset.aqzu(  );
+            if( distanceSquared >= searchRangeSquared )
+            {
+                continue;
+            }
+
+            bandPoint = new Vector3(other.zwm.dje_zTB2J43P4_ejd, other.zwm.dje_z2TBKPFUF_ejd,
+                pillar.zwn.Height - offset.aqzs(  ));
+            float upperLimit = other.zwm.Height + settings.Density;
+            float lowerLimit = other.zwo.Height + ( settings.Diameter * settings.DiameterScaleFactor );
+            if( bandPoint.Height >= upperLimit )
+            {
+                continue;
+            }
+
+            if( bandPoint.Height <= lowerLimit )
+            {
+                continue;
+            }
+
+            float angle = (float)Math.Atan2( offset.dje_z2TBKPFUF_ejd, offset.dje_zTB2J43P4_ejd ) * MathUtil.abde;
+
+            pillar.zwd.Add( new ValueBand( other, (float)Math.Sqrt( distanceSquared ), bandPoint, angle, settings.Density ) );
+        }
+    }
+
+    /// <summary>
+    /// Pairs each band with bands whose direction lies within 30 degrees of the opposite direction,
+    /// so the split beam forms a roughly straight V. Edges whose ends would drop onto or below a
+    /// pillar bottom are skipped. Edges are sorted by summed distance, shortest first.
+    /// </summary>
+    public List<CurveEdge> BuildBraceList( List<ValueBand> bands, IIdentifiedItem pillar )
+    {
+        List<CurveEdge> edges = new List<CurveEdge>(  );
+        foreach( ValueBand band in bands )
+        {
+            float maxAngle = MathUtil.NormalizeAngle180( band.agel + 180f + 30f );
+            float minAngle = MathUtil.NormalizeAngle180( band.agel + 180f - 30f );
+            List<ValueBand> opposite = bands.Where( b => b.agel <= maxAngle && b.agel >= minAngle )
+                .OrderBy( b => b.agek ).ToList(  );
+            if( opposite.Count > 0 )
+            {
+                foreach( ValueBand other in opposite )
+                {
+                    float thickness = Math.Max( other.ageo, band.ageo );
+                    if( other.agem.Height - thickness <= other.agej.zwo.Height )
+                    {
+                        continue;
+                    }
+                    if( band.agem.Height - thickness <= band.agej.zwo.Height )
+                    {
+                        continue;
+                    }
+                    edges.Add( new CurveEdge( band, other, band.agek + other.agek, thickness ) );
+                }
+            }
+        }
+        return edges.OrderBy( e => e.Weight ).ToList(  );
+    }
+
+    public bool IsWithinRange( Vector3 point, Vector3 bottom, Vector3 top )
+    {
+        if( point.Height <= top.Height )
+        {
+            if( point.Height >= bottom.Height )
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// For each height range of each pillar, finds neighbours between 1.5 diameters and 10
+    /// diameters away. Zig-zag braces are stepped down at 45 degrees and scored by how many steps
+    /// fit both ranges. The top scorer and the best neighbour not yet braced to this pillar are
+    /// braced.
+    /// </summary>
+    public void PlaceTipBraces( List<IIdentifiedItem> pillars )
+    {
+        List<BraceCandidate> candidates;
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+
+        float maximumDistance = 10 * settings.Diameter;
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            SupportLatticeSplitter.BeamRouteContext context = new SupportLatticeSplitter.BeamRouteContext();
+            context.CurrentNode = pillar;
+
+            foreach( PointPair range in context.CurrentNode.zxm( settings ) )
+            {
+                Vector3 rangeTop = range.aicl;
+                Vector3 rangeBottom = range.aicm;
+
+                candidates = new List<BraceCandidate>( );
+
+                foreach( IIdentifiedItem other in pillars.Where( context.IsOtherNode ) )
+                {
+                    float distance = ( other.zwm.arvi(  ) - context.CurrentNode.zwm.arvi(  ) ).aqzs(  );
+                    if( distance >= maximumDistance || distance <= ( 1.5f * settings.Diameter * settings.DiameterScaleFactor) )
+                    {
+                        continue;
+                    }
+
+                    Vector3 otherTop = other.zwm;
+                    Vector3 otherBottom = other.zxn( settings );
+                    Vector3 ownPoint = rangeTop;
+                    Vector3 otherPoint = otherTop;
+                    int hits = 0;
+                    int step = 0;
+                    bool done = false;
+                    // Alternately lowers the other end and then this end by the distance, giving a
+                    // 45 degree zig-zag; it stops once either end drops below its range bottom.
+                    while( done == false )
+                    {
+                        if( step % 2 == 0 )
+                        {
+                            otherPoint.Height = ownPoint.Height - distance;
+                        }
+                        else
+                        {
+                            ownPoint.Height = otherPoint.Height - distance;
+                        }
+                        if( otherPoint.Height < otherBottom.Height ||
+                           ownPoint.Height < rangeBottom.Height )
+                        {
+                            done = true;
+                        }
+                        else
+                        {
+                            step++;
+                        }
+                        if( IsWithinRange( otherPoint, otherBottom, otherTop ) && IsWithinRange( ownPoint, rangeBottom, rangeTop ) )
+                        {
+                            hits++;
+                        }
+                    }
+                    if ( hits > 0 )
+                    {
+                        candidates.Add( new BraceCandidate( other, hits, distance ) );
+                    }
+                }
+
+                if ( candidates.Count <= 0 )
+                {
+                    continue;
+                }
+                List<BraceCandidate> chosen = new List<BraceCandidate>();
+                BraceCandidate best = candidates.OrderByDescending( c => c.ajsz ).First(  );
+                chosen.Add( best );
+
+                if ( candidates.Count > 1 )
+                {
+                    List<BraceCandidate> freeCandidates = new List<BraceCandidate>();
+                    foreach( BraceCandidate candidate in candidates.OrderByDescending( c => c.ajsz ).Skip( 1 ) )
+                    {
+                        if( candidate.ajta.zwk.Count( context.TouchesCurrentNode ) != 0 )
+                        {
+                            continue;
+                        }
+
+                        freeCandidates.Add( candidate );
+                    }
+
+                    if( freeCandidates.Count > 0 )
+                    {
+                        chosen.Add( freeCandidates.First(  ) );
+                    }
+                }
+
+                foreach( BraceCandidate selected in chosen )
+                {
+                    Vector3 targetTop = selected.ajta.zwm;
+                    Vector3 targetBottom = selected.ajta.zxn(settings);
+
+                    Vector3 startPoint = rangeTop;
+                    Vector3 endPoint = targetTop;
+                    int braceStep = 0;
+                    bool finished = false;
+                    while( finished == false )
+                    {
+                        if( braceStep % 2 == 0 )
+                        {
+                            endPoint.Height = startPoint.Height - selected.ajtb;
+                        }
+                        else
+                        {
+                            startPoint.Height = endPoint.Height - selected.ajtb;
+                        }
+                        if( endPoint.Height < targetBottom.Height ||
+                            startPoint.Height < rangeBottom.Height )
+                        {
+                            finished = true;
+                        }
+                        else
+                        {
+                            braceStep++;
+                        }
+
+                        // The clearance is four times the larger local diameter. New braces closer
+                        // than this to an existing brace at both ends, or lower than this above
+                        // zero, are skipped.
+                        float ownDiameter = InterpolateDiameter( context.CurrentNode, startPoint.Height, settings )*4;
+                        float otherDiameter = InterpolateDiameter( selected.ajta, endPoint.Height, settings )*4;
+                        float clearance = Math.Max( ownDiameter, otherDiameter );
+                        if ( IsWithinRange( endPoint, targetBottom, targetTop) && IsWithinRange( startPoint, rangeBottom, rangeTop ) )
+                        {
+                            bool blocked = false;
+                            foreach( BraceLink existing in context.CurrentNode.zwk )
+                            {
+                                if ( Math.Abs( existing.xmq(  ).Height - startPoint.Height ) < clearance && 
+                                     Math.Abs( existing.xms(  ).Height - endPoint.Height ) < clearance )
+                                {
+                                    blocked = true;
+                                }
+                                if( Math.Abs( existing.xmq(  ).Height - endPoint.Height ) < clearance && 
+                                    Math.Abs( existing.xms(  ).Height - startPoint.Height ) < clearance )
+                                {
+                                    blocked = true;
+                                }
+                            }
+                            foreach( BraceLink existing in selected.ajta.zwk )
+                            {
+                                if( Math.Abs( existing.xmq(  ).Height - endPoint.Height ) < clearance && 
+                                    Math.Abs( existing.xms(  ).Height - startPoint.Height ) < clearance )
+                                {
+                                    blocked = true;
+                                }
+
+                                if( Math.Abs( existing.xmq(  ).Height - startPoint.Height ) < clearance && 
+                                    Math.Abs( existing.xms(  ).Height - endPoint.Height ) < clearance )
+                                {
+                                    blocked = true;
+                                }
+                            }
+
+                            if( endPoint.Height < clearance ||
+                                startPoint.Height < clearance )
+                            {
+                                blocked = true;
+                            }
+
+                            // A brace must not rise toward a split pillar's split point from below
+                            // within one diameter, so it does not run into the split beam.
+                            if ( context.CurrentNode.zvy 
+                            && Math.Abs( startPoint.Height - context.CurrentNode.zwn.Height ) < settings.Diameter 
+                            && startPoint.Height > endPoint.Height )
+                            {
+                                blocked = true;
+                            }
+
+                            if( selected.ajta.zvy 
+                            && Math.Abs( endPoint.Height - selected.ajta.zwn.Height ) < settings.Diameter 
+                            && endPoint.Height > startPoint.Height )
+                            {
+                                blocked = true;
+                            }
+
+                            if( blocked == false )
+                            {
+                                BraceLink brace = new BraceLink( context.CurrentNode, selected.ajta, startPoint, endPoint );
+                                context.CurrentNode.zwk.Add( brace );
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    private void DrawDebugPillars( List<IIdentifiedItem> pillars )
+    {
+        foreach( IIdentifiedItem pillar in pillars )
+        {
+            foreach( Vector3 point in pillar.zwf )
+            {
+                DebugDrawing.DrawPoint( point, false, SKColors.DarkBlue, 10f, null );
+            }
+            DebugDrawing.AddLine( new ArrowLine( pillar.zwm, pillar.zvu, SKColors.Pink, null, 1f, false, false ) );
+            if( pillar.zvy )
+            {
+                SKColor color = SKColors.LightGreen;
+                if( pillar.zwa == 1 )
+                {
+                    color = SKColors.Green;
+                }
+                else if( pillar.zwa == 2 )
+                {
+                    color = SKColors.DarkGreen;
+                }
+
+                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwp, color, null, 1f, false, false ) );
+                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwq, color, null, 1f, false, false ) );
+                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwm, SKColors.Black, null, 1f, false, false ) );
+                continue;
+            }
+
+            DebugDrawing.AddLine( new ArrowLine( pillar.zwm, pillar.zwo, SKColors.Black, null, 1f, false, false ) );
+        }
+    }
+
+    /// <summary>
+    /// Finds links still flagged with the intersecting colour (skipping those whose second node is
+    /// a contact) and tries to slide their nodes sideways until the segment clears the model. Links
+    /// that cannot be moved are rechecked at the end and keep or lose the intersecting colour by
+    /// that final test.
+    /// </summary>
+    public void RouteSupportLines( SignedDistanceGrid grid, float maximumAngle )
+    {
+        List<Connection> pending = new List<Connection>();
+
+        foreach( Connection link in adtf(  ) )
+        {
+            if( link.aiik(  ).soq(  ) != AppSettings.vln(  ).IntersectingSupportColor )
+            {
+                continue;
+            }
+            if( link.aija(  ).pwi(  ) != SegmentKind.Contact )
+            {
+                pending.Add( link );
+            }
+        }
+        List<Connection> resolved = new List<Connection>();
+        // Horizontal offset directions, scaled by the node diameter when applied. The list repeats
+        // itself: in the first half only the second node is moved, in the second half the first
+        // node moves too (unless it is a tip). So the index test against Length / 2 depends on
+        // both halves keeping the same length.
+        Vector3[] offsets =
+        {
+            new Vector3(0.5f, 0f, 0f),
+            new Vector3(-0.5f, 0f, 0f),
+            new Vector3(0f, -0.5f, 0f),
+            new Vector3(0f, 0.5f, 0f),
+            new Vector3(0.5f, 0.5f, 0f),
+            new Vector3(-0.5f, -0.5f, 0f),
+            new Vector3(0.5f, -0.5f, 0f),
+            new Vector3(-0.5f, 0.5f, 0f),
+            new Vector3(1f, 0f, 0f),
+            new Vector3(-1f, 0f, 0f),
+            new Vector3(0f, -1f, 0f),
+            new Vector3(0f, 1f, 0f),
+            new Vector3(1f, 1f, 0f),
+            new Vector3(-1f, -1f, 0f),
+            new Vector3(1f, -1f, 0f),
+            new Vector3(-1f, 1f, 0f),
+            new Vector3(2f, 0f, 0f),
+            new Vector3(-2f, 0f, 0f),
+            new Vector3(0f, -2f, 0f),
+            new Vector3(0f, 2f, 0f),
+            new Vector3(2f, 2f, 0f),
+            new Vector3(-2f, -2f, 0f),
+            new Vector3(2f, -2f, 0f),
+            new Vector3(-2f, 2f, 0f),
+            new Vector3(3f, 0f, 0f),
+            new Vector3(-3f, 0f, 0f),
+            new Vector3(0f, -3f, 0f),
+            new Vector3(0f, 3f, 0f),
+            new Vector3(3f, 3f, 0f),
+            new Vector3(-3f, -3f, 0f),
+            new Vector3(3f, -3f, 0f),
+            new Vector3(-3f, 3f, 0f),
+            new Vector3(0.5f, 0f, 0f),
+            new Vector3(-0.5f, 0f, 0f),
+            new Vector3(0f, -0.5f, 0f),
+            new Vector3(0f, 0.5f, 0f),
+            new Vector3(0.5f, 0.5f, 0f),
+            new Vector3(-0.5f, -0.5f, 0f),
+            new Vector3(0.5f, -0.5f, 0f),
+            new Vector3(-0.5f, 0.5f, 0f),
+            new Vector3(1f, 0f, 0f),
+            new Vector3(-1f, 0f, 0f),
+            new Vector3(0f, -1f, 0f),
+            new Vector3(0f, 1f, 0f),
+            new Vector3(1f, 1f, 0f),
+            new Vector3(-1f, -1f, 0f),
+            new Vector3(1f, -1f, 0f),
+            new Vector3(-1f, 1f, 0f),
+            new Vector3(2f, 0f, 0f),
+            new Vector3(-2f, 0f, 0f),
+            new Vector3(0f, -2f, 0f),
+            new Vector3(0f, 2f, 0f),
+            new Vector3(2f, 2f, 0f),
+            new Vector3(-2f, -2f, 0f),
+            new Vector3(2f, -2f, 0f),
+            new Vector3(-2f, 2f, 0f),
+            new Vector3(3f, 0f, 0f),
+            new Vector3(-3f, 0f, 0f),
+            new Vector3(0f, -3f, 0f),
+            new Vector3(0f, 3f, 0f),
+            new Vector3(3f, 3f, 0f),
+            new Vector3(-3f, -3f, 0f),
+            new Vector3(3f, -3f, 0f),
+            new Vector3(-3f, 3f, 0f)
+        };
+
+        while( pending.Count > 0 )
+        {
+            float radius;
+            SupportLatticeSplitter.PlacementPair pair = new SupportLatticeSplitter.PlacementPair();
+            // Highest links are handled first; the list is re-sorted every pass because moving a
+            // node can change heights seen by later links.
+            pending = pending.OrderByDescending( c => c.aija(  ).pwk(  ).Height ).ToList(  );
+
+            Connection current = pending.First(  );
+            pending.RemoveAt( 0 );
+
+            pair.FirstBeam = current.aiiz(  );
+            pair.SecondBeam = current.aija(  );
+            // Radius is half the larger of the two node diameters, e.g. diameters 0.8 and 1.2 give
+            // a radius of 0.6.
+            radius = Math.Max( pair.FirstBeam.pwm(  ), pair.SecondBeam.pwm(  ) ) / 2;
+            // A link whose segment no longer clashes is recoloured as normal and needs no nudge.
+            if( grid.alpx( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
+            {
+                current.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+                continue;
+            }
+
+            bool isTipNode = pair.FirstBeam.pwi(  ) == SegmentKind.Tip;
+            adtp( pair.FirstBeam );
+            adtq( pair.SecondBeam );
+            #region gather neighbors
+
+            // Neighbours exclude the other end of the same link, so the link itself never blocks
+            // its own move.
+            List<BeamNode> secondNeighbours = adtr( pair.SecondBeam ).Where( pair.IsOtherGuid ).ToList(  );
+            List<BeamNode> firstNeighbours = adtr( pair.FirstBeam ).Where( pair.DiffersFromSecond ).ToList(  );
+            #endregion
+
+            bool moved = false;
+
+            for( int index = 0; index < offsets.Length; index++ )
+            {
+                // Offsets are multiplied by the node diameter, so offset (0.5, 0, 0) on a 1.2 wide
+                // node shifts it 0.6 along x.
+                Vector3 secondCandidate = pair.SecondBeam.pwk(  ) + ( offsets[index] * pair.SecondBeam.pwm(  ) );
+                float secondRadius = pair.SecondBeam.pwm(  );
+
+                bool blocked = false;
+                foreach( BeamNode neighbour in secondNeighbours )
+                {
+                    float horizontalDistance = ( neighbour.pwk(  ).arvi(  ) - secondCandidate.arvi(  ) ).aqzs(  );
+                    float verticalDistance = Math.Abs( neighbour.pwk(  ).Height - secondCandidate.Height );
+                    // A candidate is rejected when some neighbour would sit at an angle flatter
+                    // than half of maximumAngle from horizontal. Neighbours exactly level or
+                    // exactly overhead are not judged.
+                    if( horizontalDistance > 0 && verticalDistance > 0 )
+                    {
+                        float angle = (float)Math.Atan( verticalDistance / horizontalDistance ) * MathUtil.abde;
+
+                        // For example, with maximumAngle 60, any neighbour less than 30 degrees
+                        // above or below the candidate blocks it.
+                        if( angle < ( maximumAngle * .5f ) )
+                        {
+                            blocked = true;
+                        }
+                    }
+                }
+                if( blocked == false )
+                {
+                    float firstRadius = pair.FirstBeam.pwm(  );
+                    // The first node is only checked and moved in the second half of the offset
+                    // table.
+                    if( index >= offsets.Length / 2 )
+                    {
+                        Vector3 firstCandidate = pair.FirstBeam.pwk(  ) + ( offsets[index] * pair.FirstBeam.pwm(  ) );
+                        blocked = false;
+                        foreach( BeamNode firstNeighbour in firstNeighbours )
+                        {
+                            float horizontal = ( firstNeighbour.pwk(  ).arvi(  ) - firstCandidate.arvi(  ) ).aqzs(  );
+                            float vertical = Math.Abs( firstNeighbour.pwk(  ).Height - firstCandidate.Height );
+                            if( !( horizontal > 0 ) || !( vertical > 0 ) ||
+                                !( (float)Math.Atan( vertical / horizontal ) * MathUtil.abde < ( maximumAngle * .5f ) ) )
+                            {
+                                continue;
+                            }
+
+                            blocked = true;
+                        }
+
+                        if( blocked )
+                        {
+                            continue;
+                        }
+                    }
+
+                    Vector3 secondShift = offsets[index] * secondRadius;
+                    Vector3 firstShift = offsets[index] * firstRadius;
+                    // The shift is applied first and then tested. If the segment still clashes,
+                    // the same shift is subtracted again, so the nodes end where they began before
+                    // the next offset is tried.
+                    pair.SecondBeam.pxb( secondShift, Guid.Empty, false );
+                    // Tip nodes stay fixed so the contact point on the model does not move.
+                    if (index >= offsets.Length / 2 
+                        && isTipNode == false )
+                    {
+                        pair.FirstBeam.pxb( firstShift, Guid.Empty, false );
+                    }
+                    if (grid.alpx( pair.FirstBeam.pwk(  ), 
+                        pair.SecondBeam.pwk(  ), radius, null ) )
+                    {
+                        pair.SecondBeam.pxb( -secondShift, Guid.Empty, false );
+
+                        if( index >= offsets.Length / 2 && isTipNode == false )
+                        {
+                            pair.FirstBeam.pxb( -firstShift, Guid.Empty, false );
+                        }
+                        continue;
+                    }
+
+                    current.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+                    moved = true;
+
+                    // After a successful move, the foot under the first node is moved below it in
+                    // x and y only, keeping the foot height. If there is no trunk link or no foot
+                    // on it, the search stops there.
+                    if ( pair.FirstBeam.pwu(  ).Count( l => l.aiia(  ) == LinkKind.Trunk )
+                         <= 0 )
+                    {
+                        break;
+                    }
+                    Connection trunk = pair.FirstBeam.pwu(  ).FirstOrDefault( l => l.aiia(  ) == LinkKind.Trunk 
+                    );
+                    if( trunk.aiii(  ).Count( n => n.pwi(  ) == SegmentKind.Foot ) <=
+                        0 )
+                    {
+                        break;
+                    }
+                    BeamNode foot = trunk.aiii(  ).FirstOrDefault( n => n.pwi(  ) == SegmentKind.Foot 
+                    );
+                    Vector3 footOffset = pair.FirstBeam.pwk(  ) - foot.pwk(  );
+                    // Zeroing the height keeps the foot on the build plate.
+                    footOffset.Height = 0.0f;
+                    foot.pxb( footOffset, Guid.Empty, false );
+                    break;
+                }
+            }
+            // Only links for which no offset worked go to the final recheck; moved links were
+            // already recoloured.
+            if( moved == false )
+            {
+                resolved.Add( current );
+            }
+        }
+
+        foreach( Connection link in resolved )
+        {
+            // Same half-of-larger-diameter radius as in the main loop.
+            float linkRadius = ( Math.Max( link.aiii(  ).First(  ).pwm(  ), link.aiii(  ).Last(  ).pwm(  ) ) / 2 );
+            if( grid.alpx( 
+                link.aiii(  ).First(  ).pwk(  ), link.aiii(  ).Last(  ).pwk(  ), linkRadius, null ) )
+            {
+                link.aiik(  ).sqc( AppSettings.vln(  ).IntersectingSupportColor );
+                continue;
+            }
+            link.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+        }
+    }
+
+    sealed private class TargetPointFilter
+    {
+        public Vector3 TargetPoint;
+        internal bool MatchesTarget( BeamNode node )
+        {
+            if( node.pwk(  ) == TargetPoint )
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+    sealed private class BeamRouteContext
+    {
+        public IIdentifiedItem CurrentNode;
+        internal bool IsOtherNode( IIdentifiedItem node )
+        {
+            if( node != CurrentNode )
+            {
+                return true;
+            }
+            return false;
+        }
+        internal bool TouchesCurrentNode( BraceLink brace )
+        {
+            if( brace.xmm(  ) == CurrentNode || brace.xmo(  ) == CurrentNode )
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+    sealed private class FootPlacementContext
+    {
+        public List<IIdentifiedItem> Nodes;
+        public FSupportLatticeSplitSettings Settings;
+        public SupportLatticeSplitter Owner;
+        /// <summary>
+        /// Builds one pillar's nodes top to bottom. Near-duplicate points closer than the diameter
+        /// are removed. Points up to the snap height become feet at half the foot height. The first
+        /// remaining point is a top joint, thickened by TopJointThicknessMultiplier.
+        /// </summary>
+        internal void LayoutNode( int index, ParallelLoopState loopState )
+        {
+            IIdentifiedItem pillar = Nodes[index];
+            List<Vector3> points = MathUtil.RemoveNearDuplicates( pillar.zwf.OrderByDescending( point => point.Height )
+                .ToList(  ), Settings.Diameter );
+
+            float baseDiameter = Owner.InterpolateDiameter( pillar, Owner.gwh(  ).apyt(  ), Settings );
+            // For example, a base diameter of 1 and a foot height of 2 give a snap height of plate
+            // plus 1.
+            float snapHeight = Owner.gwh(  ).apyt(  ) + Math.Max( 1.1f * baseDiameter * 0.5f, Settings.FootHeight * .5f );
+
+            for( int pointIndex = 0; pointIndex < points.Count; pointIndex++ )
+            {
+                if( points[pointIndex].Height <= snapHeight )
+                {
+                    points[pointIndex] = new Vector3( points[pointIndex].dje_zTB2J43P4_ejd, points[pointIndex].dje_z2TBKPFUF_ejd,
+                        Owner.gwh(  ).apyt(  ) + ( 0.5f * Settings.FootHeight ) );
+                }
+            }
+
+            int jointCount = 0;
+            foreach( Vector3 point in points )
+            {
+                if( point.Height <= snapHeight )
+                {
+                    float topDiameter = Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.gwh(  ).apyt(  ), Settings );
+                    float bottomDiameter = Owner.InterpolateDiameter( pillar, Owner.gwh(  ).apyt(  ), Settings ) * 1.4f;
+
+                    if( Settings.UseAbsoluteFootDiameters )
+                    {
+                        topDiameter = Settings.DiameterFootTop;
+                        bottomDiameter = Settings.DiameterFootBottom;
+                    }
+                    BeamNode foot = new BeamNode( Owner.gwh(  ), SegmentKind.Foot, point, topDiameter, bottomDiameter,
+                        AnchorKind.None, topDiameter
+                    );
+                    foot.pwn( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.gwh(  ).apyt(  ), Settings ) );
+
+                    pillar.zwu.Add( foot );
+                    pillar.zww = foot;
+                }
+                else
+                {
+                    float thickness = 1;
+                    // jointCount also counts feet, so the thick top joint is only made when the
+                    // highest point is not a foot.
+                    if( jointCount == 0 )
+                    {
+                        thickness = Settings.TopJointThicknessMultiplier;
+                    }
+                    BeamNode joint = new BeamNode( Owner.gwh(  ), SegmentKind.Joint, point, thickness * Owner.InterpolateDiameter( pillar, point.Height, Settings ), 0f,
+                        AnchorKind.None, 1f
+                    );
+                    pillar.zwu.Add( joint );
+                }
+
+                jointCount++;
+            }
+            pillar.zwf = new HashSet<Vector3>(  );
+            foreach( Vector3 point in points )
+            {
+                pillar.zwf.Add( point );
+            }
+
+            /* create tip */
+            if( pillar.zvw && pillar.zvy == false && pillar.zvl )
+            {
+                foreach( Vector3 tipPoint in pillar.zwg )
+                {
+                    BeamNode tip = new BeamNode( Owner.gwh(  ), SegmentKind.Tip, tipPoint,
+                        Settings.DiameterTop, 0, AnchorKind.None, 1
+                    );
+                    pillar.zwv.Add( tip );
+                }
+            }
+        }
+
+    }
+    sealed private class PlacementPair
+    {
+        public BeamNode FirstBeam;
+        public BeamNode SecondBeam;
+        internal bool IsOtherGuid( BeamNode node )
+        {
+            return node.pwe(  ) != FirstBeam.pwe(  );
+        }
+        internal bool DiffersFromSecond( BeamNode node )
+        {
+            return node.pwe(  ) != SecondBeam.pwe(  );
+        }
+    }
+}

@@ -1,0 +1,53 @@
+#pragma warning disable
+using System;
+using FCore.pelleria;
+using FCore.objects;
+
+internal sealed class SupportSettingsPanel2 : ChartViewBase {
+    private SupportProfile selectedParameters;
+    private INamedItem _nameItem;
+    private IDisplaySettings _displaySettings;
+    private IPropertyBag2 _presetSelector;
+    private IFloatItem _heightValue;
+    private IFloatItem _widthValue;
+    private IFloatItem _depthValue;
+    private IEnumOption<FSupportGeometryType> _geometryType;
+    private INamedItem _secondNameItem;
+    private IDisplaySettings _secondDisplaySettings;
+
+    protected override void OnSecondaryChanged(object sender, EventArgs e) {
+    }
+
+    /// <summary>
+    /// Passes height, width and depth in that order, while LoadValues fills width from X and height
+    /// from Y. Keep both orders in step.
+    /// </summary>
+    protected override void OnPrimaryChanged(object sender, EventArgs e) {
+        this.selectedParameters.ApplyGeometry(this._heightValue.Ratio(), this._widthValue.Ratio(), _depthValue.Ratio(), _geometryType.__ndee509e6db8bc7a31842ee09());
+    }
+
+    public void LoadValues(Point3F data) {
+        this._widthValue.Ratio(data.X);
+        this._heightValue.Ratio(data.Y);
+        this._depthValue.Ratio(data.Z);
+    }
+
+    public void RefreshView() {
+        this.Model.Refresh();
+    }
+
+    private void OnPresetChanged(object sender, EventArgs e) {
+        // Indexes 0 to 3 pick small, medium, standard and large. Any other index, including a
+        // negative one, gives the XLarge preset.
+        if (_presetSelector.GetFirstIndex() == 0)
+            LoadValues(SupportProfile.CreateSmallPreset());
+        else if (_presetSelector.GetFirstIndex() == 1)
+            LoadValues(SupportProfile.CreateMediumPreset());
+        else if (_presetSelector.GetFirstIndex() == 2)
+            LoadValues(SupportProfile.CreateStandardPreset());
+        else if (_presetSelector.GetFirstIndex() == 3)
+            LoadValues(SupportProfile.CreateLargePreset());
+        else
+            LoadValues(SupportProfile.CreateXLargePreset());
+    }
+}

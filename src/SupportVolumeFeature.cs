@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using FCore.io;
+
+[CriticalFeature(FTypes.FSupportVolumeSupport)]
+class SupportVolumeFeature : ChildItem, IModelProvider
+{
+
+    /// <summary>
+    /// Thickness of the generated base; also the one value this feature serializes.
+    /// </summary>
+    private float _layerThickness = 0.025f;
+
+    /// <summary>
+    /// Number of properties written by LoadModel; the reader side expects the same count.
+    /// </summary>
+    public short PropertyCount
+    {
+        get { return 1; }
+    }
+
+    public void LoadModel(IValueSetter writer)
+    {
+        // Base data is written only when the helper flag is off; the read side checks the same
+        // flag so both stay in step.
+        if (!SerializationHelper.akct)
+        {
+            base.LoadModel(writer);
+        }
+
+        SerializationHelper.akcz(writer, PropertyCount);
+        // Write order must match the read order in the method below.
+        writer.Assign(GetLayerThickness());
+    }
+
+    public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    {
+        if (!SerializationHelper.akct)
+        {
+            base.__n4b141bfbf220d0f8babc0578(reader);
+        }
+
+        SerializationHelper.akcy(reader);
+        SetLayerThickness(reader.__naba042aa4640b5ce46f74d5f());
+    }
+
+    private float GetLayerThickness()
+    {
+        return _layerThickness;
+    }
+
+    private void SetLayerThickness(float layerThickness)
+    {
+        _layerThickness = layerThickness;
+    }
+
+    public override void ResetLayerFlags()
+    {
+        foreach (Mesh mesh in qwm())
+        {
+            mesh.snd.SetAll(false);
+            mesh.snd.Visible = true;
+            mesh.snd.Active = true;
+            mesh.snd.SnapAngle = true;
+        }
+    }
+
+    /// <summary>
+    /// Builds a closed base solid over the contour: flat bottom and top caps joined by five
+    /// stitched wall bands between inset rings.
+    /// </summary>
+    public void BuildSupportLayers(List<Vector2> contour)
+    {
+        // Called before adding the new mesh, so repeated builds do not stack old geometry.
+        __na41c499414ba9c9aee938531();
+
+        float basePosition = gwh().apyt();
+        // Inset factors for the two inner rings; the smaller factor gives the deeper ring of the
+        // middle band.
+        const float BaseThickness = 0.95f;
+        const float BaseTopThickness = 0.9f;
+
+        List<List<Vector2>> contours = new List<List<Vector2>>() { contour };
+
+        List<Triangle> bottomCap = HatchBuilder.alnr(contours, basePosition, true);
+        List<Triangle> topCap = HatchBuilder.alnr(contours, basePosition + GetLayerThickness(), false);
+
+        List<Vector2> bottomcontours = GeometryUtil.afyw(contour, BaseThickness);
+        List<Vector2> bottomcontourstop = GeometryUtil.afyw(contour, BaseTopThickness);
+
+        // The walls step inward and back out over the thickness: full contour at 0, ring 0.95 at
+        // 10%, ring 0.9 from 25% to 75%, ring 0.95 at 90%, full contour at the top. With thickness
+        // 0.025 the middle band spans 0.00625 to 0.01875 above the base.
+        List<Triangle> topWall = ContourBuilder.StitchRings(ContourBuilder.FlattenToPlaneZ(bottomcontours, basePosition + 0.9f * GetLayerThickness()), ContourBuilder.FlattenToPlaneZ(contour, basePosition + GetLayerThickness()), false);
+        List<Triangle> upperStep = ContourBuilder.StitchRings(ContourBuilder.FlattenToPlaneZ(bottomcontourstop, basePosition + 0.75f * GetLayerThickness()), ContourBuilder.FlattenToPlaneZ(bottomcontours, basePosition + 0.9f * GetLayerThickness()), false);
+        List<Triangle> middleWall = ContourBuilder.StitchRings(ContourBuilder.FlattenToPlaneZ(bottomcontourstop, basePosition + 0.25f * GetLayerThickness()), ContourBuilder.FlattenToPlaneZ(bottomcontourstop, basePosition + 0.75f * GetLayerThickness()), false);
+        List<Triangle> lowerStep = ContourBuilder.StitchRings(ContourBuilder.FlattenToPlaneZ(bottomcontours, basePosition + 0.1f * GetLayerThickness()), ContourBuilder.FlattenToPlaneZ(bottomcontourstop, basePosition + 0.25f * GetLayerThickness()), false);
+        List<Triangle> bottomWall = ContourBuilder.StitchRings(ContourBuilder.FlattenToPlaneZ(contour, basePosition), ContourBuilder.FlattenToPlaneZ(bottomcontours, basePosition + 0.1f * GetLayerThickness()), false);
+
+        List<Triangle> triangles = new List<Triangle>();
+
+        triangles.AddRange(bottomCap);
+        triangles.AddRange(topCap);
+        triangles.AddRange(topWall);
+        triangles.AddRange(upperStep);
+        triangles.AddRange(middleWall);
+        triangles.AddRange(lowerStep);
+        triangles.AddRange(bottomWall);
+        FaceMesh faceMesh = new FaceMesh(AppSettings.vln().NodeLineColor, triangles);
+
+        qwm().Add(faceMesh);
+    }
+
+    public override void OffsetLayers(float x, float y, float z)
+    {
+        foreach (Mesh mesh in qwm())
+        {
+            mesh.srw(x, y, z);
+        }
+    }
+
+    public override void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 origin)
+    {
+        // Only a nonzero z value is applied; x and y alone are ignored here.
+        if (z != 0)
+        {
+            foreach (Mesh mesh in qwm())
+            {
+                mesh.srv(x, y, z, origin, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+
+/// <summary>
+/// Panel with buttons that each choose a surface type and notify the view.
+/// </summary>
+internal sealed partial class SurfaceTypeDialog : PanelBase
+{
+    /// <summary>
+    /// Full plate area is the result when no button is clicked.
+    /// </summary>
+    private DialogResult selectedType = DialogResult.FFullPlateAreaInput;
+
+    private IFrameSettings layout = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private Button2 freeSurfaceButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText246(), null);
+    private Button2 fullAreaButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText213(), null);
+    private Button2 minButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.ResourceText1752(), null);
+    private Button2 maxButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.ResourceText1762(), null);
+
+    public SurfaceTypeDialog(string title, string areaGUID)
+        : base(AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032641278), true), title, true, true, false)
+    {
+        aepm(areaGUID);
+
+        // Each handler stores its type before the notification call, so anything reading
+        // GetSelectedType during that call sees the new choice.
+        fullAreaButton.__nbae67104dd7e78dffd5a9ea9(
+            delegate (object o, EventArgs t) { SetSelectedType(DialogResult.FFullPlateAreaInput); LanguageControl.__n811fc59a15fb6c8d2f147696(); });
+        freeSurfaceButton.__nbae67104dd7e78dffd5a9ea9(OnFreeSurfaceClicked);
+        maxButton.__nbae67104dd7e78dffd5a9ea9(OnMaxClicked);
+        minButton.__nbae67104dd7e78dffd5a9ea9(OnMinClicked);
+    }
+
+    public DialogResult GetSelectedType() { return selectedType; }
+    public void SetSelectedType(DialogResult value) { selectedType = value; }
+
+    private void OnMinClicked(object sender, EventArgs e)
+    {
+        SetSelectedType(DialogResult.FFootprintMinInput);
+        LanguageControl.__n811fc59a15fb6c8d2f147696();
+    }
+
+    private void OnMaxClicked(object sender, EventArgs e)
+    {
+        SetSelectedType(DialogResult.FFootprintMaxInput);
+        LanguageControl.__n811fc59a15fb6c8d2f147696();
+    }
+
+    private void OnFreeSurfaceClicked(object sender, EventArgs e)
+    {
+        SetSelectedType(DialogResult.FFSurfaceIncludesOnlyFreeHHC);
+        LanguageControl.__n811fc59a15fb6c8d2f147696();
+    }
+
+    /// <summary>
+    /// Activation and deactivation leave the selected type unchanged.
+    /// </summary>
+    protected override void OnActivated(object sender, EventArgs e)
+    {
+    }
+
+    protected override void OnDeactivated(object sender, EventArgs e)
+    {
+    }
+}

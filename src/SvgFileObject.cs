@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+
+using FCore.objects;
+
+/// <summary>
+/// Scene object for an SVG model; it adds no properties of its own, so PropertyCount is always
+/// zero.
+/// </summary>
+[CriticalFeature(FCore.io.FTypes.FSvgFileDisplay)]
+internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvider
+{
+    public SvgFileObject(String filename) : base(filename)
+    {
+        apze(AppSettings.vln().DisplayObjectNames);
+        apyw(ItemKind3.Svg);
+
+    }
+    public short PropertyCount
+
+    {
+        get { return 0; }
+
+    }
+
+    /// <summary>
+    /// The base state is written only when SerializationHelper.akct is false; the property count is
+    /// written in both cases.
+    /// </summary>
+    public new void LoadModel(IValueSetter bw)
+    {
+        if (!SerializationHelper.akct)
+
+            base.LoadModel(bw);
+
+        SerializationHelper.akcz(bw, PropertyCount);
+    }
+
+    /// <summary>
+    /// Mirrors LoadModel: base state is read only when SerializationHelper.akct is false, then the
+    /// trailing part is always read.
+    /// </summary>
+    public new void __n4b141bfbf220d0f8babc0578(IValueReader ms)
+    {
+        if (!SerializationHelper.akct)
+
+            base.__n4b141bfbf220d0f8babc0578(ms);
+
+        SerializationHelper.akcy(ms);
+    }
+
+
+    public override Vector3 GetGeometry()
+    {
+        return apyz().Center();
+    }
+
+    /// <summary>
+    /// Uses only the first mesh, so this throws if qwm() is empty; the box is taken from its min
+    /// and max and moved by its ssa(false) transform.
+    /// </summary>
+    public override void InitializeBounds()
+    {
+        BoundingBox box = new BoundingBox(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
+        box.TransformCorners(qwm().First().ssa(false));
+        apza(box);
+        // The second box is a clone so that later transforms of one box do not move the other.
+        apzc(box.Clone());
+    }
+
+    /// <summary>
+    /// Both stored boxes are transformed in place by the same matrix.
+    /// </summary>
+    public override void SetMaterial(Matrix4 matrix)
+    {
+        BoundingBox ibb = apyz();
+        ibb.TransformCorners(matrix);
+
+        apzb().TransformCorners(matrix);
+    }
+
+    public override void __n3834b1840bbaf66500118dee()
+    {
+        // Meshes are processed only when aseh is set, each with no slice header and a null second
+        // argument.
+        if (aseh)
+        {
+            foreach (Mesh wsm in qwm())
+
+                wsm.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Numerics;
+using System.Text;
+
+internal sealed class SwapNodeCommand : BindingBase, IControlHandle
+{
+    private RenderContext store;
+
+    private Bendable primaryNode;
+
+    private Bendable secondaryNode;
+
+    private string primaryName;
+
+    private string secondaryName;
+
+    public SwapNodeCommand(RenderContext store, Bendable first, Bendable second)
+    {
+        SetStore(store);
+        // The node with more connections becomes primary, so the fewer connections are moved. On a
+        // tie, first is primary.
+        if (first.adtf().Count >= second.adtf().Count)
+        {
+            SetPrimaryNode(first);
+            SetSecondaryNode(second);
+            SetSecondaryName(second.aseg);
+            SetPrimaryName(first.aseg);
+        }
+        else
+        {
+            SetPrimaryNode(second);
+            SetSecondaryNode(first);
+            SetSecondaryName(first.aseg);
+            SetPrimaryName(second.aseg);
+        }
+    }
+
+    public RenderContext GetStore()
+    {
+        return store;
+    }
+
+    public void SetStore(RenderContext a)
+    {
+        store = a;
+    }
+
+    public Bendable GetPrimaryNode()
+    {
+        return primaryNode;
+    }
+
+    public void SetPrimaryNode(Bendable a)
+    {
+        primaryNode = a;
+    }
+
+    public Bendable GetSecondaryNode()
+    {
+        return secondaryNode;
+    }
+
+    public void SetSecondaryNode(Bendable a)
+    {
+        secondaryNode = a;
+    }
+
+    private string GetPrimaryName()
+    {
+        return primaryName;
+    }
+
+    private void SetPrimaryName(string a)
+    {
+        primaryName = a;
+    }
+
+    private void SetSecondaryName(string a)
+    {
+        secondaryName = a;
+    }
+
+    public void Apply()
+    {
+        // Each connection of the secondary node is handed to the primary through adtt; Stop undoes
+        // this with adua over the same list.
+        foreach (Connection item in GetSecondaryNode().adtf())
+        {
+            GetPrimaryNode().adtt(item);
+        }
+        // The secondary node leaves the store's apyx collection. Stop adds it back.
+        GetStore().apyx().Remove(GetSecondaryNode());
+        GetPrimaryNode().aseg = ResourceStrings2.lxt();
+        // isk, isl and ism run after every change so the store is refreshed after both Apply and
+        // Stop.
+        AppSettings.vft.isk(GetStore());
+        AppSettings.vft.isl(GetStore());
+        AppSettings.vft.ism(GetStore());
+    }
+
+    public void Stop()
+    {
+        foreach (Connection item in GetSecondaryNode().adtf())
+        {
+            GetPrimaryNode().adua(item);
+        }
+        GetStore().apyx().Add(GetSecondaryNode());
+        // Restores the primary name saved in the constructor, undoing the rename made in Apply.
+        GetPrimaryNode().aseg = GetPrimaryName();
+        AppSettings.vft.isk(GetStore());
+        AppSettings.vft.isl(GetStore());
+        AppSettings.vft.ism(GetStore());
+    }
+
+    /// <summary>
+    /// Redo repeats Apply, which needs the state Stop leaves behind.
+    /// </summary>
+    public void Pause()
+    {
+        Apply();
+    }
+
+    public string GetDescription()
+    {
+        return ResourceStrings.GetString(1582525091) + GetSecondaryNode().aseg + ResourceStrings.GetString(1582525248) + GetPrimaryNode().aseg + ResourceStrings.GetString(1582525303) + GetStore().aseg;
+    }
+}

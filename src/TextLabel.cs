@@ -1,0 +1,52 @@
+using SkiaSharp;
+
+internal sealed class TextLabel : ContentItem
+{
+    private string text;
+
+    public TextLabel(string value)
+    {
+        SetText(value);
+    }
+
+    public string GetText()
+    {
+        return text;
+    }
+
+    public void SetText(string value)
+    {
+        text = value;
+    }
+
+    public override void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds)
+    {
+        SKFont sKFont = ColorPalette.vaa(GetText());
+        SKPaint sKPaint = new SKPaint(sKFont);
+        try
+        {
+            sKPaint.TextAlign = SKTextAlign.Left;
+            sKPaint.IsAntialias = true;
+            DrawingHelpers.DrawWrappedText(canvas, sKFont, GetText(), bounds, panel.GetForeground(), SKTextAlign.Left);
+        }
+        finally
+        {
+            sKPaint.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The first non-empty size is cached in ufj and returned from then on, even if the text or the
+    /// panel width changes. An empty result is measured again on the next call.
+    /// </summary>
+    public override SKSize Measure(ContentPanel panel)
+    {
+        if (ufj != SKSize.Empty)
+        {
+            return ufj;
+        }
+
+        ufj = DrawingHelpers.MeasureWrappedText(ColorPalette.vaa(GetText()), GetText(), panel.GetContentWidth());
+        return ufj;
+    }
+}

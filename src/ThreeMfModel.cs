@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+
+[XmlRoot(ElementName = "vertex")]
+public sealed class Vertex
+{
+    [XmlElement(ElementName = "coordinates")]
+    public Coordinates Coordinates { get; set; }
+}
+
+/// <summary>
+/// Only the types with an explicit namespace are tied to the 3MF core schema. Vertex, Mesh3,
+/// Vertices and Volume map to elements with no namespace of their own.
+/// </summary>
+[XmlRoot(ElementName = "triangle", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+public sealed class Triangle3
+{
+    [XmlAttribute(AttributeName = "v1")]
+    public int V1 { get; set; }
+
+    [XmlAttribute(AttributeName = "v2")]
+    public int V2 { get; set; }
+
+    [XmlAttribute(AttributeName = "v3")]
+    public int V3 { get; set; }
+}
+
+[XmlRoot(ElementName = "mesh")]
+public sealed class Mesh3
+{
+    [XmlElement(ElementName = "vertices")]
+    public Vertices Vertices { get; set; }
+
+    [XmlElement(ElementName = "volume")]
+    public List<Volume> Volumes { get; set; }
+}
+
+[XmlRoot(ElementName = "model", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+public sealed class Model
+{
+    [XmlElement(ElementName = "metadata", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+    public List<MetadataEntry> Metadata { get; set; }
+
+    [XmlElement(ElementName = "resources", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+    public Resources2 Resources { get; set; }
+
+    [XmlElement(ElementName = "build", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+    public BuildDocument Build { get; set; }
+
+    [XmlAttribute(AttributeName = "unit")]
+    public string Unit { get; set; }
+
+    /// <summary>
+    /// The lang attribute is in the reserved XML namespace, so it serializes as xml:lang.
+    /// </summary>
+    [XmlAttribute(AttributeName = "lang", Namespace = "http://www.w3.org/XML/1998/namespace")]
+    public string Lang { get; set; }
+
+    /// <summary>
+    /// Mapping xmlns as an ordinary attribute makes the namespace declaration round-trip as a plain
+    /// string value.
+    /// </summary>
+    [XmlAttribute(AttributeName = "xmlns")]
+    public string Xmlns { get; set; }
+
+    [XmlText]
+    public string Text { get; set; }
+
+    /// <summary>
+    /// Returns 0 when resources or the object list are absent instead of throwing. An object
+    /// without meshes still throws inside CountMeshTriangles.
+    /// </summary>
+    public int TotalTriangleCount()
+    {
+        int total = 0;
+        if (Resources == null || Resources.Objects == null)
+        {
+            return 0;
+        }
+        if (Resources.Objects.Count > 0)
+        {
+            foreach (ModelObject modelObject in Resources.Objects)
+            {
+                total += modelObject.CountMeshTriangles();
+            }
+        }
+        return total;
+    }
+}
+
+[XmlRoot(ElementName = "object", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+public sealed class ModelObject
+{
+    [XmlElement(ElementName = "mesh", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+    public List<Mesh2> Meshes { get; set; }
+
+    [XmlAttribute(AttributeName = "id")]
+    public int Id { get; set; }
+
+    [XmlAttribute(AttributeName = "type")]
+    public string Type { get; set; }
+
+    [XmlAttribute(AttributeName = "name")]
+    public string Name { get; set; }
+
+    /// <summary>
+    /// Defaults to -1 so that an object read without a pid attribute differs from one whose pid is
+    /// 0.
+    /// </summary>
+    [XmlAttribute(AttributeName = "pid")]
+    public int PId { get; set; } = -1;
+
+    /// <summary>
+    /// Same rule as PId: -1 marks an absent pindex attribute, since 0 is a valid index.
+    /// </summary>
+    [XmlAttribute(AttributeName = "pindex")]
+    public int PIndex { get; set; } = -1;
+
+    /// <summary>
+    /// Sums triangles across every mesh of this object. Throws if Meshes is null, which happens
+    /// when the XML has no mesh element and nothing assigns the list, or if a mesh lacks its
+    /// triangles element.
+    /// </summary>
+    public int CountMeshTriangles()
+    {
+        if (Meshes.Count > 0)
+        {
+            return Meshes.Sum(mesh => mesh.Triangles.Triangles.Count);
+        }
+        return 0;
+    }
+}
+
+[XmlRoot(ElementName = "vertices")]
+public sealed class Vertices
+{
+    [XmlElement(ElementName = "vertex")]
+    public List<Vertex> VertexItems { get; set; }
+}
+
+[XmlRoot(ElementName = "basematerials", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+public sealed class BaseMaterials
+{
+    [XmlElement(ElementName = "base", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
+    public List<BaseMaterial> Bases { get; set; }
+
+    [XmlAttribute(AttributeName = "id")]
+    public int Id { get; set; }
+}
+
+[XmlRoot(ElementName = "volume")]
+public sealed class Volume
+{
+    [XmlElement(ElementName = "metadata")]
+    public VolumeMetadata Metadata { get; set; }
+
+    [XmlElement(ElementName = "triangle")]
+    public List<Triangle4> Triangles { get; set; }
+
+    [XmlAttribute(AttributeName = "materialid")]
+    public string Materialid { get; set; }
+}

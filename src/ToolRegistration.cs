@@ -1,0 +1,36 @@
+internal sealed class ToolRegistration : CommandBase
+{
+    public ToolRegistration() : base(ResourceStrings.GetString(1582374554))
+    {
+        phg(GetDisplayName());
+        phi(__n2f613f4dfeabb1b45565e8fc());
+        phm(typeof(PolygonTestPattern));
+        __nb705886059e41814b3c05015(true);
+        phj(ResourceStrings2.ljz());
+        phq(false);
+        pge = 1159;
+    }
+
+	public override string GetDisplayName()
+	{
+		return ResourceStrings.GetString(1582374591);
+	}
+
+	public override string __n2f613f4dfeabb1b45565e8fc()
+	{
+		return ResourceStrings.GetString(1582374562);
+	}
+
+	protected override void OnLoaded(System.EventArgs e)
+	{
+		base.OnLoaded(e);
+		// A designer is built and attached to the named scene node only when this host check for
+		// SupportColumnDesigner passes. Otherwise loading adds nothing beyond the base.
+		if (AppHost.ajpy().peh<SupportColumnDesigner>())
+		{
+			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758));
+			SupportColumnDesigner designer = new SupportColumnDesigner(node);
+			pht(designer, node);
+		}
+	}
+}

@@ -1,0 +1,169 @@
+using SkiaSharp;
+
+        /// <summary>
+        /// Sphere mesh of radius 0.5, with Segments slices around it and Segments rings from pole
+        /// to pole. Segments must be at least 2, or the loops write past the arrays.
+        /// </summary>
+        internal sealed class TorusModel : ConfigFlags
+        {
+            public int Segments = 9;
+
+            public TorusModel(int segments) : base(EncodedStringTable.LookupString(-2032456646))
+            {
+                this.Segments = segments;
+                BuildGeometry();
+                __n3e114ccdf04583211ee7077e();
+            }
+
+            public override void BuildGeometry()
+            {
+                int index = 0;
+                float radius = 0.5f;
+                int segmentCount = Segments;
+                int ringCount = Segments;
+                // Each slice has one triangle in each pole ring and two in every ring between, so
+                // 2*rings-2. With 9 segments that is 9*16 = 144 triangles and 432 corners.
+                int triangleCount = segmentCount * (ringCount * 2 - 2);
+                double segmentStep = 6.283185307179586 / segmentCount;
+                double ringStep = 3.141592653589793 / ringCount;
+                amjn = new Vector33[triangleCount * 3];
+                amjo = new Vector33[amjn.Length];
+                // Every longitude gets the same fixed shift. This turns the whole mesh and leaves
+                // the triangle count unchanged.
+                double angleOffset = 0.11729999631643295;
+                for (int i = 0; i < segmentCount; i++)
+                {
+                    // Wraps the last slice back to slice 0, so the surface closes without a gap.
+                    int nextSegment = (i + 1) % segmentCount;
+                    for (int j = 0; j < ringCount; j++)
+                    {
+                        int nextRing = j + 1;
+                        double longitude = i * segmentStep + angleOffset;
+                        double nextLongitude = nextSegment * segmentStep + angleOffset;
+                        double latitude = j * ringStep;
+                        double nextLatitude = nextRing * ringStep;
+                        // The first ring starts at latitude 0, so one triangle per slice is
+                        // enough.
+                        if (j == 0)
+                        {
+                            Vector33 first = MathUtil.pad(radius, longitude, latitude);
+                            Vector33 second = MathUtil.pad(radius, longitude, nextLatitude);
+                            Vector33 third = MathUtil.pad(radius, nextLongitude, nextLatitude);
+                            amjn[index * 3] = first;
+                            amjn[index * 3 + 1] = second;
+                            amjn[index * 3 + 2] = third;
+                            index++;
+                        }
+                        else if (j == ringCount - 1)
+                        {
+                            Vector33 first = MathUtil.pad(radius, longitude, latitude);
+                            Vector33 second = MathUtil.pad(radius, nextLongitude, latitude);
+                            Vector33 third = MathUtil.pad(radius, longitude, nextLatitude);
+                            // Written as second, first, third so the winding matches the other
+                            // rings. The normals below follow this order.
+                            amjn[index * 3] = second;
+                            amjn[index * 3 + 1] = first;
+                            amjn[index * 3 + 2] = third;
+                            index++;
+                        }
+                        else
+                        {
+                            Vector33 topLeft = MathUtil.pad(radius, longitude, latitude);
+                            Vector33 topRight = MathUtil.pad(radius, nextLongitude, latitude);
+                            Vector33 bottomLeft = MathUtil.pad(radius, longitude, nextLatitude);
+                            Vector33 bottomRight = MathUtil.pad(radius, nextLongitude, nextLatitude);
+                            amjn[index * 3] = topLeft;
+                            amjn[index * 3 + 1] = bottomLeft;
+                            amjn[index * 3 + 2] = topRight;
+                            index++;
+                            amjn[index * 3] = topRight;
+                            amjn[index * 3 + 1] = bottomLeft;
+                            amjn[index * 3 + 2] = bottomRight;
+                            index++;
+                        }
+                    }
+                }
+                // One normal per triangle, built from its two edges out of the first corner and
+                // copied to all three corners, which gives flat shading. Changing the corner order
+                // above changes the result.
+                for (int k = 0; k < amjn.Length / 3; k++)
+                {
+                    Vector33 edge1 = amjn[k * 3 + 1] - amjn[k * 3];
+                    Vector33 edge2 = amjn[k * 3 + 2] - amjn[k * 3];
+                    Vector33 normal = Vector33.asyu(edge1, edge2).asyi();
+                    amjo[k * 3] = normal;
+                    amjo[k * 3 + 1] = normal;
+                    amjo[k * 3 + 2] = normal;
+                }
+            }
+
+            public void DrawMesh(Vector33 position, float size, SKColor color)
+            {
+                // Begin runs first whenever amjr is set, before any drawing state is applied.
+                if (amjr)
+                {
+                    Begin();
+                }
+
+                GradientStyle style = ServiceRegistry.GetTools();
+                style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), 0u);
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(amjm);
+                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, amjv());
+                // Repeated with 0 after drawing, so amjm is not left in place for later draws.
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+                ServiceRegistry.GetMaterials().Refresh();
+            }
+
+            public void DrawMeshWithFlags(Vector33 position, float size, SKColor color, uint flags)
+            {
+                if (amjr)
+                {
+                    Begin();
+                }
+
+                GradientStyle style = ServiceRegistry.GetTools();
+                style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), flags);
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(amjm);
+                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, amjv());
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+                ServiceRegistry.GetMaterials().Refresh();
+            }
+
+            /// <summary>
+            /// Appends amjq and amjp into shared arrays, which the caller must size. Triangle
+            /// indices are shifted by vertexCount before the vertex loop raises it, so with 100
+            /// vertices already present, index 3 becomes 103. The zgy links shift by the triangle
+            /// count at entry. Vertices are scaled and then offset, and offset is not changed.
+            /// </summary>
+            public void AppendGeometry(Triangle2[] triangles, Vector33[] vertices, ref int vertexCount, ref int triangleCount, ref Vector33 offset, float scale)
+            {
+                int triangleStart = triangleCount;
+                for (int i = 0; i < amjq.Length; i++)
+                {
+                    triangles[triangleCount].zgx.afvt = amjq[i].zgx.afvt + vertexCount;
+                    triangles[triangleCount].zgx.afvu = amjq[i].zgx.afvu + vertexCount;
+                    triangles[triangleCount].zgx.afvv = amjq[i].zgx.afvv + vertexCount;
+                    triangles[triangleCount].zgy.afvt = amjq[i].zgy.afvt + triangleStart;
+                    triangles[triangleCount].zgy.afvu = amjq[i].zgy.afvu + triangleStart;
+                    triangles[triangleCount].zgy.afvv = amjq[i].zgy.afvv + triangleStart;
+                    triangles[triangleCount].zgw.dje_z4YYDLJFR_ejd = amjq[i].zgw.dje_z4YYDLJFR_ejd;
+                    triangles[triangleCount].zgw.dje_zSSQQKY5C_ejd = amjq[i].zgw.dje_zSSQQKY5C_ejd;
+                    triangles[triangleCount].zgw.dje_zQ2HGKRSG_ejd = amjq[i].zgw.dje_zQ2HGKRSG_ejd;
+                    triangleCount++;
+                }
+
+                for (int j = 0; j < amjp.Length; j++)
+                {
+                    vertices[vertexCount].dje_z4YYDLJFR_ejd = amjp[j].dje_z4YYDLJFR_ejd * scale + offset.dje_z4YYDLJFR_ejd;
+                    vertices[vertexCount].dje_zSSQQKY5C_ejd = amjp[j].dje_zSSQQKY5C_ejd * scale + offset.dje_zSSQQKY5C_ejd;
+                    vertices[vertexCount].dje_zQ2HGKRSG_ejd = amjp[j].dje_zQ2HGKRSG_ejd * scale + offset.dje_zQ2HGKRSG_ejd;
+                    vertexCount++;
+                }
+            }
+
+            public override void RenderWithTransform(Matrix42 transform, Vector4 color, uint flags)
+            {
+                SelectionStyle style = ServiceRegistry.GetUndoStack();
+                style.ApplyStyle(transform, color, flags, amjv());
+            }
+        }

@@ -1,0 +1,16 @@
+using SkiaSharp;
+
+internal sealed class TriangleIcon3 : CanvasBase
+{
+    /// <summary>
+    /// Draws the icon in unit coordinates from 0 to 1: a half arc, a short line, and a small
+    /// triangle arrowhead at the lower left.
+    /// </summary>
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKColor color = akes();
+        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 180f, 180f, 3f);
+        akft(0.8f, 0.5f, 0.8f, 0.8f, color, 3f);
+        akfe(new SKPoint[] { new SKPoint(0.4f, 0.5f), new SKPoint(0f, 0.5f), new SKPoint(0.2f, 0.8f) }, color, false, ResourceStrings.GetString(1582508818), 1f);
+    }
+}

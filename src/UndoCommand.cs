@@ -1,0 +1,48 @@
+using System;
+using FCore.fservices;
+
+[ToolbarHint("Undo", CommandCategory.Edit, "Will undo the last command.", 0)]
+internal sealed class UndoCommand : ElementBase2
+{
+	public UndoCommand()
+		: base(EncodedStringTable.LookupString(-2032532224))
+	{
+		SetCategory(EncodedStringTable.LookupString(-2032483157));
+		SetDescription(EncodedStringTable.LookupString(-2032466812));
+		// The shortcut is one FKey value combining several key values with the Control flag.
+		__n09ccaa8d69285215973080cb(KeyService.FKey.Escape | KeyService.FKey.F7 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
+		__n96eddc89df60fbedf7124ad3(true);
+		SetPreview(true);
+		SetSortOrder(0);
+		SetElementType(typeof(ArcArrowIcon));
+		SetHelpText(EncodedStringTable.LookupString(-2032513257));
+	}
+
+	public override string GetTag()
+	{
+		return LocalizedStrings.ResourceText0512();
+	}
+
+	public override string GetDescription()
+	{
+		return LocalizedStrings.ResourceText0522();
+	}
+
+	/// <summary>
+	/// The toolbar path and Run both call mdo on the undo history, so both act the same.
+	/// </summary>
+	protected override void OnChanged(EventArgs e)
+	{
+		base.OnChanged(e);
+		SceneState.undoHistory.mdo();
+	}
+
+	/// <summary>
+	/// Always reports Success, whatever the undo history holds.
+	/// </summary>
+	public override CommandResult Run(params string[] args)
+	{
+		SceneState.undoHistory.mdo();
+		return CommandResult.Success;
+	}
+}

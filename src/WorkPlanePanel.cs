@@ -1,0 +1,222 @@
+using System;
+using System.Linq;
+using FCore.pelleria;
+using FCore.objects;
+
+/// <summary>
+/// Cuts the one target model along a plane into numbered parts, optionally repairing each part, as
+/// one undo step.
+/// </summary>
+internal sealed class WorkPlanePanel : PersistentControl
+{
+    private LabelControl titleLabel;
+    private IFrameSettings settingsFrame;
+    private INamedColorItem firstColorItem;
+    private INamedColorItem secondColorItem;
+    private IEnumSetting<PlaneDirection> planeDirection;
+    private IFloatSettings customX;
+    private IFloatSettings customY;
+    private IFloatSettings customZ;
+    private CheckBoxInput repairPartsBox;
+    private awn planeTool;
+
+    public WorkPlanePanel(IToolItem parent) : base(parent, AppHost.ltq)
+    {
+        InitializeUI();
+        // planeTool is assigned only when the active mode is awn.
+        if (SceneState.IsToolOfType(typeof(awn)))
+        {
+            planeTool = (awn) SceneState.activeMode;
+        }
+
+        // Exactly one active object takes precedence; otherwise exactly one selected item is used.
+        // Other counts leave the plane unplaced.
+        if (SceneState.CountActiveObjects() == 1)
+        {
+            planeTool.vzm(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
+        }
+        else if (SceneState.CountSelectionSize() == 1)
+        {
+            planeTool.vzm(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
+        }
+
+        MessageBus.GetInstance().Subscribe<SliceInfo>(new Action<SliceInfo>(OnSliceInfo), GetInstanceId());
+
+        RefreshView();
+    }
+
+    protected override void OnInitializeLayout()
+    {
+        base.OnInitializeLayout();
+        customX.AddChanged(new EventHandler(OnPlaneChanged));
+        customY.AddChanged(new EventHandler(OnPlaneChanged));
+        customZ.AddChanged(new EventHandler(OnPlaneChanged));
+        // The direction setting reports through AddStarted, the custom components through
+        // AddChanged.
+        planeDirection.AddStarted(new EventHandler(OnPlaneChanged));
+    }
+
+    private void OnPlaneChanged(object sender, EventArgs e)
+    {
+        // Changes raised while UpdateControls sets the controls are ignored.
+        if (isCollapsed)
+        {
+            return;
+        }
+
+        planeTool.vzn(default(Vector33?), GetPlaneNormal());
+        RefreshView();
+    }
+
+    protected override void OnSaveRequested(object sender, EventArgs e)
+    {
+        axz target = AppStartup.GetMainWindow().lza.gia;
+        if (target == null || target.wig == null)
+        {
+            return;
+        }
+
+        ObjectGroup group = target.wig;
+        // Only a group whose first model is a Mesh can be cut; this is checked before
+        // TrySelectItem, so other groups leave the selection alone.
+        if (!(group.xgx().FirstOrDefault() is Mesh))
+        {
+            return;
+        }
+
+        if (!SelectionHelper.TrySelectItem(group))
+        {
+            return;
+        }
+
+        Mesh mesh = (Mesh) group.xgx().First();
+        // Every path past this point reaches SetModeOne below, on success and on failure.
+        SelectionHelper.SetModeThree();
+        PageOverlay result = TriangleSlicer.SliceTriangles(group, target.hnq(target.wib), target.hng(target.wic), mesh,
+            repairPartsBox.__ndc79fa97a52efe56bfe026c7());
+        // isActive marks a failed cut; its label is logged and the scene is not changed.
+        if (result.isActive)
+        {
+            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(result.label);
+        }
+        else
+        {
+            CompositeGroup commands = new CompositeGroup();
+            // The command for the source group comes first, then the parts, all in one undo step.
+            commands.AddChild(new StlListCommand(group));
+            // Parts are numbered from 1 in the order the slicer returns them.
+            int index = 1;
+            foreach (Mesh part in result.sources)
+            {
+                if (repairPartsBox.__ndc79fa97a52efe56bfe026c7())
+                {
+                    ProcessingReport report = PathSolver.Solve(part);
+                    // A failed repair still adds the unrepaired part, so no part is dropped.
+                    if (report.Failed)
+                    {
+                        AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(report.Message);
+                        ObjectGroup rawPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
+                        commands.AddChild(new ModelRegistrar(rawPart));
+                    }
+                    else
+                    {
+                        ObjectGroup repairedPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), report.Secondary);
+                        commands.AddChild(new ModelRegistrar(repairedPart));
+                    }
+                }
+                else
+                {
+                    ObjectGroup plainPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
+                    commands.AddChild(new ModelRegistrar(plainPart));
+                }
+
+                index++;
+            }
+
+            if (commands.HasChildren())
+            {
+                SceneState.undoHistory.mdn(commands, false);
+            }
+
+            // vzo is called only after a successful cut.
+            planeTool.vzo();
+        }
+
+        SelectionHelper.SetModeOne();
+        // The same flags are published after both outcomes; Dispose publishes default flags.
+        MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, true, false, true));
+    }
+
+    private void OnChanged(ChangedMessage2 message)
+    {
+        RefreshView();
+    }
+
+    protected override void RefreshView()
+    {
+        SelectionHelper.InvokeOnUiThread(new Action(UpdateControls));
+    }
+
+    private Vector33 GetPlaneNormal()
+    {
+        PlaneDirection direction = planeDirection.GetOption();
+        // This normal is used for any direction other than Z, Y or Custom.
+        Vector33 normal = Vector33.dje_z43CFA4MS_ejd;
+        if (direction == PlaneDirection.Z)
+        {
+            normal = Vector33.dje_zUD6HX7RF_ejd;
+        }
+
+        if (direction == PlaneDirection.Y)
+        {
+            normal = Vector33.dje_zX2QVLTZW_ejd;
+        }
+
+        if (direction == PlaneDirection.Custom)
+        {
+            // Custom builds the normal from the three entered components.
+            normal = new Vector33(customX.GetWidth(), customY.GetWidth(), customZ.GetWidth()).asyi();
+        }
+
+        return normal;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
+    }
+
+    protected override void __nde7341ae0c3713d7dcde9b00(bool a)
+    {
+        base.__nde7341ae0c3713d7dcde9b00(a);
+        titleLabel.SetActive(a);
+    }
+
+    private void OnSliceInfo(SliceInfo message)
+    {
+        RefreshView();
+    }
+
+    /// <summary>
+    /// Runs through InvokeOnUiThread. The custom fields are enabled only for Custom, and the panel
+    /// only while the main window has a gia target.
+    /// </summary>
+    private void UpdateControls()
+    {
+        isCollapsed = true;
+        customX.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
+        customY.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
+        customZ.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
+        if (AppStartup.GetMainWindow().lza.gia != null)
+        {
+            __nde7341ae0c3713d7dcde9b00(true);
+        }
+        else
+        {
+            __nde7341ae0c3713d7dcde9b00(false);
+        }
+
+        isCollapsed = false;
+    }
+}

@@ -1,0 +1,333 @@
+using System;
+
+/// <summary>
+/// Plain value holder. Setters store values as given, so any ordering between the min, max and
+/// alarm limits is left to whoever fills it.
+/// </summary>
+internal sealed class ParameterDescriptor7
+{
+    string _type;
+    public string type { get => _type; set => _type = value; }
+    double _currentvalue;
+    public double currentvalue { get => _currentvalue; set => _currentvalue = value; }
+    double _defaultvalue;
+    public double defaultvalue { get => _defaultvalue; set => _defaultvalue = value; }
+    double _maxvalue;
+    public double maxvalue { get => _maxvalue; set => _maxvalue = value; }
+    double _minvalue;
+    public double minvalue { get => _minvalue; set => _minvalue = value; }
+    double _maxalarmvalue;
+    public double maxalarmvalue { get => _maxalarmvalue; set => _maxalarmvalue = value; }
+    double _minalarmvalue;
+    public double minalarmvalue { get => _minalarmvalue; set => _minalarmvalue = value; }
+    double _stepvalue;
+    public double stepvalue { get => _stepvalue; set => _stepvalue = value; }
+    int _decimal;
+    public int @decimal { get => _decimal; set => _decimal = value; }
+    string _tooltip;
+    public string tooltip { get => _tooltip; set => _tooltip = value; }
+    string _showname;
+    public string showname { get => _showname; set => _showname = value; }
+    string _unit;
+    public string unit { get => _unit; set => _unit = value; }
+    bool _visible;
+    public bool visible { get => _visible; set => _visible = value; }
+    bool _enable;
+    public bool enable { get => _enable; set => _enable = value; }
+}
+
+
+
+/// <summary>
+/// Each field wraps one renderer parameter, named through the string table when the view is
+/// constructed.
+/// </summary>
+internal sealed class LayerSettingsView : ToolBase
+{
+    public LayerUpdate Viewer = new LayerUpdate(EncodedStringTable.LookupString(-2032404198));
+    public OffsetApplier MoveDelta = new OffsetApplier(EncodedStringTable.LookupString(-2032456564));
+    public OffsetApplier SceneOffset = new OffsetApplier(EncodedStringTable.LookupString(-2032404104));
+    public CounterControl MarginLeft = new CounterControl(EncodedStringTable.LookupString(-2032404109));
+    public CounterControl MarginTop = new CounterControl(EncodedStringTable.LookupString(-2032404140));
+    public IntInput ShadingMode = new IntInput(EncodedStringTable.LookupString(-2032404062));
+    public IntInput ShowFirstLayer = new IntInput(EncodedStringTable.LookupString(-2032404082));
+    public IntInput SelectedPrintBed = new IntInput(EncodedStringTable.LookupString(-2032404076));
+    public OffsetApplier ObjectColor = new OffsetApplier(EncodedStringTable.LookupString(-2032403989));
+    public PointWriter BuildTableBounds = new PointWriter(EncodedStringTable.LookupString(-2032415827));
+    public PointWriter ClipPlane = new PointWriter(EncodedStringTable.LookupString(-2032403982));
+    public CounterControl RenderDelay = new CounterControl(EncodedStringTable.LookupString(-2032404029));
+    public CounterControl LowestSliceHeight = new CounterControl(EncodedStringTable.LookupString(-2032404015));
+    public CounterControl BedWidth = new CounterControl(EncodedStringTable.LookupString(-2032404422));
+    public IntInput ViewMode = new IntInput(EncodedStringTable.LookupString(-2032410758));
+    public PointWriter LayerColor = new PointWriter(EncodedStringTable.LookupString(-2032404450));
+    public PointWriter CriticalAreaColor = new PointWriter(EncodedStringTable.LookupString(-2032404370));
+    public PointWriter NonCriticalAreaColor = new PointWriter(EncodedStringTable.LookupString(-2032404362));
+    public PointWriter FirstLayerColor = new PointWriter(EncodedStringTable.LookupString(-2032404391));
+    public IntInput SelectSingleObject = new IntInput(EncodedStringTable.LookupString(-2032404313));
+    public CounterControl SceneValue1 = new CounterControl(EncodedStringTable.LookupString(-2032456611));
+    public CounterControl SceneValue2 = new CounterControl(EncodedStringTable.LookupString(-2032456534));
+    public OffsetApplier PrintabilityColor = new OffsetApplier(EncodedStringTable.LookupString(-2032404303));
+    public IntInput DrawPrintability = new IntInput(EncodedStringTable.LookupString(-2032404326));
+    public OffsetApplier PrintabilityLowColor = new OffsetApplier(EncodedStringTable.LookupString(-2032404254));
+    public OffsetApplier PrintabilityHighColor = new OffsetApplier(EncodedStringTable.LookupString(-2032404240));
+    public CounterControl ProfileParam1 = new CounterControl(EncodedStringTable.LookupString(-2032404282));
+    public CounterControl ProfileParam2 = new CounterControl(EncodedStringTable.LookupString(-2032404272));
+    public CounterControl ProfileParam3 = new CounterControl(EncodedStringTable.LookupString(-2032404702));
+    public CounterControl ProfileParam4 = new CounterControl(EncodedStringTable.LookupString(-2032404688));
+    public CounterControl ProfileParam5 = new CounterControl(EncodedStringTable.LookupString(-2032404730));
+    public CounterControl ProfileParam6 = new CounterControl(EncodedStringTable.LookupString(-2032404720));
+    public CounterControl ProfileParam7 = new CounterControl(EncodedStringTable.LookupString(-2032404638));
+    public OffsetApplier ProfileColor = new OffsetApplier(EncodedStringTable.LookupString(-2032404660));
+
+    public LayerSettingsView() : base(EncodedStringTable.LookupString(-2032404671))
+    {
+        string cfg = EncodedStringTable.LookupString(-2032404562);
+        nrh(EncodedStringTable.LookupString(-2032407790), new string[] { EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877) });
+        nrj(cfg);
+    }
+
+    /// <summary>
+    /// Sends the full set of layer-view values on every call. The printability and profile values
+    /// are sent only when gv has a value, so a null gv leaves them unsent.
+    /// </summary>
+    public void ApplyLayerParameters(Matrix42 gls, Matrix42 selglid, Vector4 c1, CameraModeKind cameraMode, float renderAfterSeconds, bool isSelected, bool isHighlighted, Vector4? threadLayerColor, DrawOptions? gv)
+    {
+        affj(ref gls);
+        Matrix32 view = new Matrix32(selglid);
+        Viewer.SendLayerUpdate(ref view, true);
+        Vector33 moveDelta = SceneState.GetMoveDelta();
+        MoveDelta.ApplyOffset(ref moveDelta);
+        SceneOffset.ApplyOffset(ref SceneState.pqc);
+        ViewMode.SetInt((int)cameraMode);
+        LowestSliceHeight.ajai(SceneState.lowestSliceHeight);
+        BedWidth.ajai(SceneState.GetMachine().SizeX);
+        BuildTableBounds.SubmitVertex(ref SceneState.buildTableBounds);
+
+        // The default plane has normal -X and offset 1. When poy is set, the normal part is zeroed
+        // and only the w term of 1 is left.
+        Vector4 clipPlane = new Vector4(-1f, 0f, 0f, 1f);
+        if (SceneState.poy)
+        {
+            clipPlane = new Vector4(0f, 0f, 0f, 1f);
+        }
+        ClipPlane.SubmitVertex(ref clipPlane);
+
+        Vector33 objectColor = c1.asgi();
+        // Highlight brightens the base colour by 1.2 before asyn, so 0.5 becomes 0.6. Selection is
+        // applied afterwards and replaces either result.
+        if (isHighlighted)
+        {
+            objectColor = Vector33.asyn(c1.asgi() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
+        }
+        if (isSelected)
+        {
+            objectColor = DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().SelectionColor);
+        }
+        ObjectColor.ApplyOffset(ref objectColor);
+
+        RenderDelay.ajai(renderAfterSeconds);
+        MarginLeft.ajai(RenderQueue.afer);
+        MarginTop.ajai(RenderQueue.afes);
+
+        int shading = AppHost.lpo.qmf();
+        // Shading is forced to 0 while poz or ppa is set, whatever AppHost reports.
+        if (SceneState.poz || SceneState.ppa)
+        {
+            shading = 0;
+        }
+        ShadingMode.SetInt(shading);
+        SelectSingleObject.SetBool(SceneState.poz);
+        SceneValue1.ajai(SceneState.ppb);
+        SceneValue2.ajai(SceneState.ppc);
+
+        // Layer colour defaults to opaque black. The thread colour replaces it, and selection wins
+        // over both, using the RGBA form of the same selection colour as the object's RGB.
+        Vector4 layerColor = new Vector4(0f, 0f, 0f, 1f);
+        if (threadLayerColor.HasValue)
+        {
+            layerColor = threadLayerColor.Value;
+        }
+        if (isSelected)
+        {
+            layerColor = DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor);
+        }
+        SelectedPrintBed.SetBool(isSelected);
+        LayerColor.SubmitVertex(ref layerColor);
+
+        Vector4 at;
+        at = DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().CriticalAreaColor);
+        CriticalAreaColor.SubmitVertex(ref at);
+        at = DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().NonCriticalAreaColor);
+        NonCriticalAreaColor.SubmitVertex(ref at);
+        at = DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().FirstLayerColor);
+        FirstLayerColor.SubmitVertex(ref at);
+        ShowFirstLayer.SetBool(SceneState.GetSettings().ShowFirstLayerColor);
+
+        if (gv.HasValue)
+        {
+            // The flag is sent as an int, 1 or 0.
+            DrawPrintability.SetInt(SceneState.GetSettings().DrawPrintibility ? 1 : 0);
+            Vector33 printability = DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().PrintabilityColor);
+            PrintabilityColor.ApplyOffset(ref printability);
+            Vector33 lowColor = gv.Value.aeeg;
+            PrintabilityLowColor.ApplyOffset(ref lowColor);
+            Vector33 highColor = gv.Value.aeeh;
+            PrintabilityHighColor.ApplyOffset(ref highColor);
+            ProfileParam1.ajai(gv.Value.aedy);
+            ProfileParam2.ajai(gv.Value.aedz);
+            ProfileParam3.ajai(gv.Value.aeea);
+            ProfileParam4.ajai(gv.Value.aeeb);
+            ProfileParam5.ajai(gv.Value.aeec);
+            ProfileParam6.ajai(gv.Value.aeed);
+            ProfileParam7.ajai(gv.Value.aeee);
+            Vector33 profileColor = gv.Value.aeef;
+            ProfileColor.ApplyOffset(ref profileColor);
+        }
+    }
+
+    public override void RefreshDisplay()
+    {
+        // The base refresh runs before the main window call.
+        base.RefreshDisplay();
+        AppStartup.GetMainWindow().lza.gkg();
+    }
+}
+
+
+
+internal sealed partial class MachineProfilePage : PanelBase
+{
+    MachineSelectorBase<FCore.pelleria.Machine> machineSelector;
+
+    MachineSelectorBase<FCore.pelleria.PrintProfile> profileSelector;
+
+    ColorBrush machineImage;
+
+    IFrameSettings firstInputBox = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    IFrameSettings secondInputBox = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+
+    INamedColorItem sizeButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+
+    INamedColorItem optionButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText035());
+
+    INamedColorItem actionButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText083());
+
+    /// <summary>
+    /// Handlers are attached before the lists and selections are filled. The machine is selected
+    /// before the profile, because the profile list comes from the chosen machine in
+    /// OnMachineChanged.
+    /// </summary>
+    public MachineProfilePage(IPrintMachine frm) : base(frm, LocalizedStrings.rhp(), true, true, false)
+    {
+        aifm();
+        machineSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnMachineChanged));
+        profileSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnProfileChanged));
+        // Machines are copied into a new list sorted by Name, so the settings collection itself is
+        // not reordered.
+        machineSelector.FObjects = System.Linq.Enumerable.ToList<FCore.pelleria.Machine>(System.Linq.Enumerable.OrderBy(SceneState.GetSettings().Machines2, (FCore.pelleria.Machine a) => a.Name));
+        machineSelector.FSelectedObject = SceneState.GetMachine();
+        profileSelector.FSelectedObject = SceneState.GetPrintProfile();
+    }
+
+    void OnMachineChanged(object ao, EventArgs e)
+    {
+        machineImage.__n6ee1769aad8ce81741d894d8(machineSelector.FSelectedObject.RenderImage(150, false, false));
+        // The profile list is rebuilt on every machine change, sorted by PName, from the newly
+        // selected machine only.
+        profileSelector.FObjects =
+        System.Linq.Enumerable.ToList(
+            System.Linq.Enumerable.OrderBy(machineSelector.FSelectedObject.printprofiles, (FCore.pelleria.PrintProfile a) => a.PName));
+
+        float cursize;
+
+        // cursize is reused for all three figures. Assignments inside the expression run left to
+        // right, so each ToString formats the value just assigned. Width and height come from the
+        // usable area, while depth is the full SizeZ.
+        cursize = machineSelector.FSelectedObject.GetUsableWidth();
+        sizeButton.SetTitle(LocalizedStrings.LocalizedText1122() +
+            EncodedStringTable.LookupString(-2032513792) + Environment.NewLine +
+            cursize.ToString(EncodedStringTable.LookupString(-2032643871)) + EncodedStringTable.LookupString(-2032621891) +
+            (cursize = machineSelector.FSelectedObject.GetUsableHeight()).ToString(EncodedStringTable.LookupString(-2032643871)) + EncodedStringTable.LookupString(-2032621891) +
+            (cursize = machineSelector.FSelectedObject.SizeZ).ToString(EncodedStringTable.LookupString(-2032643871)) +
+            EncodedStringTable.LookupString(-2032614195));
+        return;
+    }
+    void OnProfileChanged(object ao, EventArgs e)
+    {
+    }
+
+    protected override void OnPageEntered(object ao, EventArgs e)
+    {
+    }
+
+    protected override void OnSaveSelection(object ao, EventArgs e)
+    {
+        // Both selectors must hold a selection here. A null FSelectedObject throws before anything
+        // is saved, and if only the profile is missing, the machine has already been selected.
+        SceneState.SelectMachine(machineSelector.FSelectedObject.Id);
+        SceneState.SelectPrintProfile(profileSelector.FSelectedObject.PId);
+    }
+}
+
+
+
+internal sealed class CheckerboardPage : IconDrawer
+{
+    /// <summary>
+    /// Draws on a unit square as a 4x4 grid of 0.25 cells, with rows running down as y grows.
+    /// </summary>
+    protected override void OnPaintContent()
+    {
+        float unitWidth = 0.25f;
+        float unitHeight = 0.25f;
+        SkiaSharp.SKColor color;
+        for (int row = 0; row < 4; row++)
+        {
+            for (int col = 0; col < 4; col++)
+            {
+                color = GetInverseContrastColor();
+                // Cells right of the diagonal take the contrast colour and cells left of it the
+                // inverse. Row 0 col 3 is contrast and row 3 col 0 is inverse, giving six cells on
+                // each side.
+                if (col > row)
+                {
+                    color = GetContrastColor();
+                }
+
+                // The four diagonal cells are overridden with gray last.
+                if (col == row)
+                {
+
+                    color = SkiaSharp.SKColors.Gray;
+                }
+
+                DrawRectangle(col * unitWidth, row * unitHeight, unitWidth, unitHeight, color, false, 1f);
+            }
+        }
+
+        // Every cell is drawn again in gray with the flag set. This comes after the coloured pass
+        // so the gray lies on top.
+        for (int row = 0; row < 4; row++)
+        {
+            for (int col = 0; col < 4; col++)
+            {
+                DrawRectangle(col * unitWidth, row * unitHeight, unitWidth, unitHeight, SkiaSharp.SKColors.Gray, true, 1f);
+            }
+        }
+
+        // Triangle vertices sit near the lower-right corner, around the end of the diagonal line.
+        SkiaSharp.SKPoint[] poiminfo = new SkiaSharp.SKPoint[]{
+                    new SkiaSharp.SKPoint(0.4f, 0.4f),
+                    new SkiaSharp.SKPoint(0.9f, 0.6f),
+                    new SkiaSharp.SKPoint(0.6f, 0.9f),};
+
+        // The wide contrast line is drawn first and the narrower inverse line over it later, so a
+        // contrast edge stays visible on each side.
+        DrawLine(0.7f, 0.7f, 1f, 1f, GetContrastColor(), 3f);
+
+        DrawPolygon(poiminfo, GetInverseContrastColor(), true, EncodedStringTable.LookupString(-2032477356), 1);
+
+        DrawLine(0.7f, 0.7f, 0.95f, 0.95f, GetInverseContrastColor(), 2);
+    }
+}

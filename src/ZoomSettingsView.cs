@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+
+internal sealed class ZoomSettingsView : PanelBase
+{
+    private ExportModeSource zoomSelector;
+    private LabelControl label = AppStartup.notifier.__na11ea41e9b8b397e3670c099(string.Empty, null);
+    private IFrameSettings frame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFloatSettings customZoom = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032622835), 10f, 10f, 600f, 1f, EncodedStringTable.LookupString(-2032502504), string.Empty);
+    /// <summary>
+    /// The -1 entry stands for the custom zoom and must stay last. OnZoomSelected and GetZoom treat
+    /// index Count - 1 as custom.
+    /// </summary>
+    private List<int> zoomLevels = new List<int>() { 400, 200, 100, 75, 50, -1 };
+
+    public ZoomSettingsView(IPrintMachine machine) : base(machine, LocalizedStrings.ResourceText2052(), true, true, false)
+    {
+        machine.SetChecked(false);
+        Build();
+    }
+
+    private void Build()
+    {
+        anfg(true);
+        frame.SetValues(new float[] { 100f });
+        List<string> names = new List<string>();
+        foreach (int level in zoomLevels)
+        {
+            // Positive levels are shown as their number; the custom entry gets a localized label.
+            if (level > 0)
+            {
+                names.Add(level.ToString());
+            }
+            else
+            {
+                names.Add(LocalizedStrings.LocalizedText2032495607());
+            }
+        }
+        zoomSelector = AppStartup.notifier.__nfa46222017fd249f9527444e(EncodedStringTable.LookupString(-2032622823), new EventHandler(OnZoomSelected), names, null);
+        // The custom field stays disabled until the custom entry is chosen.
+        customZoom.SetActive(false);
+        customZoom.AddChanged(new EventHandler(OnCustomZoomChanged));
+        frame.ApplyValues(new object[] { zoomSelector });
+        frame.ApplyValues(new object[] { customZoom });
+        label.__nb02293a91ce4f031a1c8050a(frame);
+        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { label, PreviewControl });
+    }
+
+    private void OnCustomZoomChanged(object sender, EventArgs e)
+    {
+        AppHost.lpj.FitPerspectiveCamera(GetZoom());
+    }
+
+    private void OnZoomSelected(object sender, EventArgs e)
+    {
+        // Enables the custom field only while the last entry is selected.
+        customZoom.SetActive(zoomSelector.__n1f2b120265942db3a7518696() == zoomLevels.Count - 1);
+        AppHost.lpj.FitPerspectiveCamera(GetZoom());
+    }
+
+    private int GetZoom()
+    {
+        if (zoomSelector.__n1f2b120265942db3a7518696() == zoomLevels.Count - 1)
+        {
+            // The custom value is truncated, e.g. 150.7 becomes 150.
+            return (int)customZoom.GetWidth();
+        }
+        // Otherwise the level comes straight from the list, e.g. index 2 gives 100.
+        return zoomLevels[zoomSelector.__n1f2b120265942db3a7518696()];
+    }
+
+    protected override void OnEnter(object sender, EventArgs e)
+    {
+    }
+
+    protected override void OnLeave(object sender, EventArgs e)
+    {
+    }
+}

@@ -1,0 +1,274 @@
+using System;
+using System.Collections.Generic;
+
+using FCore.objects;
+
+public sealed class BeamJoint
+{
+    public float Value;
+    public SlopeSegment StartNode;
+    public SlopeSegment EndNode;
+    public float Weight;
+    /// <summary>
+    /// Parameters come in the order start, end, value, weight, which differs from the field order.
+    /// </summary>
+    public BeamJoint(SlopeSegment _start, SlopeSegment _end, float _value, float _weight)
+    {
+        Value = _value;
+        StartNode = _start;
+        EndNode = _end;
+        Weight = _weight;
+    }
+}
+
+[FileType(FCore.io.FTypes.FSupportInkjet)]
+internal sealed partial class InkjetSupport : AttachedObjectGroup, ISerializableSettings
+{
+    private ImageHolder mesh;
+
+    public short PropertyCount { get { return 0; } }
+
+    public void Serialize(SettingsWriter writer)
+    {
+        // Base state is written only when SerializationHelper.amyd is false. LoadProperties must
+        // follow the same order to read the data back.
+        if (!SerializationHelper.amyd) { base.Serialize(writer); }
+        // PropertyCount is 0, so this type adds no properties of its own.
+        SerializationHelper.ApplyDepth(writer, PropertyCount);
+    }
+
+    public void LoadProperties(IValueReader reader)
+    {
+        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        SerializationHelper.LoadDepth(reader);
+    }
+
+    public ImageHolder GetMesh()
+    {
+        return mesh;
+    }
+
+    public void SetMesh(ImageHolder value)
+    {
+        mesh = value;
+    }
+
+    public override void __naeab91eb693ca33b8f8adcd0()
+    {
+        foreach (MeshModel model in xgx())
+        {
+            // Every model of this support has all display options turned off.
+            model.DisplayOptions.SetAll(false);
+        }
+    }
+
+    public InkjetSupport CloneSupport()
+    {
+        return (InkjetSupport)CopyState();
+    }
+
+    protected override ObjectCopy CopyState()
+    {
+        // The copy starts without a mesh, so it never holds this object's ImageHolder. It is
+        // rebuilt lazily on the next draw.
+        InkjetSupport copy = (InkjetSupport)base.CopyState();
+        copy.SetMesh(null);
+        return copy;
+    }
+
+    /// <summary>
+    /// Repeated calls are harmless because of the null check. This always reports 0.
+    /// </summary>
+    public override long ReleaseMesh()
+    {
+        if (GetMesh() != null)
+        {
+            GetMesh().__nc60d3e66b15456faa0e990f5();
+        }
+        SetMesh(null);
+        return 0L;
+    }
+
+    /// <summary>
+    /// Only the x/y offset is applied; z is ignored, and nothing happens when both x and y are 0.
+    /// </summary>
+    public override void MoveBy(float x, float y, float z)
+    {
+        if (x != 0f || y != 0f)
+        {
+            foreach (MeshModel model in xgx())
+            {
+                model.ApplyScale(x, y, 0f);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Applies only when z is nonzero; a transform with z equal to 0 leaves the models unchanged.
+    /// </summary>
+    public override void TransformBy(float x, float y, float z, Vector33 center)
+    {
+        if (z != 0f)
+        {
+            foreach (MeshModel model in xgx())
+            {
+                model.ApplyTransform(x, y, z, center, false);
+            }
+        }
+    }
+
+    public override void __n0d77eebadd43114df3d5c2d6()
+    {
+        // Skipped while the grid is shown, the scene is busy or slicing is active.
+        if (SceneState.showGrid || SceneState.GetBusy() || SceneState.isBusyFlag || SceneState.sliceActive)
+        {
+            return;
+        }
+        if (GetMesh() == null)
+        {
+            akep();
+        }
+        Vector33 center = GetOwner().GetSecondaryBounds().vno();
+        // Each owner gets its own small lift, e.g. index 2 gives 0.02 + 2 × 0.005 = 0.03. An owner
+        // missing from stlObjects gets 0.015.
+        float offset = 0.02f + SceneState.stlObjects.IndexOf(GetOwner()) * 0.005f;
+        Matrix42.xav(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, offset);
+        // The second call applies the exact negation of the first.
+        Matrix42.xav(-center.dje_z4YYDLJFR_ejd, -center.dje_zSSQQKY5C_ejd, -offset);
+    }
+
+    public override void UpdateHelpers(Matrix42 matrix, bool force)
+    {
+        if (GetMesh() != null)
+        {
+            Quaternion rotation = matrix.xak(true);
+            // A quaternion with zero x, y and z means no rotation, so the mesh is rebuilt only on
+            // a real rotation or when forced.
+            if (rotation.GetX() != 0f || rotation.GetY() != 0f || rotation.GetZ() != 0f || force)
+            {
+                akep();
+            }
+        }
+    }
+}
+
+[FileType(FCore.io.FTypes.FSupportBasicMeshHole)]
+internal sealed class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableSettings
+{
+    public short PropertyCount { get { return 0; } }
+
+    public void Serialize(SettingsWriter writer)
+    {
+        if (!SerializationHelper.amyd) { base.Serialize(writer); }
+        SerializationHelper.ApplyDepth(writer, PropertyCount);
+    }
+
+    public void LoadProperties(IValueReader reader)
+    {
+        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        SerializationHelper.LoadDepth(reader);
+    }
+
+    /// <summary>
+    /// Unlike InkjetSupport, the primary and secondary display flags are switched back on after
+    /// everything is cleared.
+    /// </summary>
+    public override void __naeab91eb693ca33b8f8adcd0()
+    {
+        foreach (MeshModel model in xgx())
+        {
+            model.DisplayOptions.SetAll(false);
+            model.DisplayOptions.PrimaryAll = true;
+            model.DisplayOptions.PrimaryFirst = true;
+            model.DisplayOptions.PrimarySecond = true;
+            model.DisplayOptions.SecondaryAll = true;
+            model.DisplayOptions.SecondaryFirst = true;
+            model.DisplayOptions.SecondarySecond = true;
+        }
+    }
+
+    /// <summary>
+    /// All three axes are passed on every call, with no zero check.
+    /// </summary>
+    public override void MoveBy(float x, float y, float z)
+    {
+        foreach (MeshModel model in xgx())
+        {
+            model.ApplyScale(x, y, z);
+        }
+    }
+
+    public override void TransformBy(float x, float y, float z, Vector33 center)
+    {
+        foreach (MeshModel model in xgx())
+        {
+            model.ApplyTransform(x, y, z, center, false);
+        }
+    }
+}
+
+[FileType(FCore.io.FTypes.FSupportSingle)]
+internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
+{
+    public short PropertyCount { get { return 0; } }
+
+    public void Serialize(SettingsWriter writer)
+    {
+        if (!SerializationHelper.amyd) { base.Serialize(writer); }
+        SerializationHelper.ApplyDepth(writer, PropertyCount);
+    }
+
+    public void LoadProperties(IValueReader reader)
+    {
+        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        SerializationHelper.LoadDepth(reader);
+    }
+
+    public SingleSupport2 CloneSingle()
+    {
+        return (SingleSupport2)CopyState();
+    }
+
+    /// <summary>
+    /// The copy has its settings replaced through a call on this object's settings; GetSettings
+    /// must not be null here.
+    /// </summary>
+    protected override ObjectCopy CopyState()
+    {
+        SingleSupport2 copy = (SingleSupport2)base.CopyState();
+        copy.SetSettings(GetSettings().__nb6090f8fcfff99d36d8486bf());
+        return copy;
+    }
+
+    /// <summary>
+    /// Builds the top, middle and foot members plus the tip and main lines, and appends them to the
+    /// caller's lists in that order.
+    /// </summary>
+    public static void BuildSupport(ref Vector33 top, ref Vector33 bottom, FSupportSingleSettings settings, ObjectGroup model,
+        List<StructuralMember> members, List<NodeLine> lines, List<BraceElement> braces)
+    {
+        Vector33 middlePoint = GeometryHelpers.Integrate(ref bottom, ref top, settings.TopBeamLength, settings.UseCustomAngle, settings.CustomAngle);
+        // The foot sits under the middle point at half the foot height plus model.GetAngle(), e.g.
+        // FootHeight 2 with 0 gives z = 1.
+        Vector33 footPoint = new Vector33(middlePoint.dje_z4YYDLJFR_ejd, middlePoint.dje_zSSQQKY5C_ejd, settings.FootHeight / 2f + model.GetAngle());
+        StructuralMember topMember = new StructuralMember(AxisMode.Top, ref top, settings.DiameterTop);
+        StructuralMember middleMember = new StructuralMember(AxisMode.Middle, ref middlePoint, settings.DiameterMiddle);
+        StructuralMember footMember = new StructuralMember(ElementKind.Foot, AxisMode.Bottom, ref footPoint, settings.DiameterFootBottom, settings.DiameterFootTop);
+        NodeLine tipLine = new NodeLine(BeamKind.Tip, topMember, middleMember, settings.TipBeamDiameter, settings.DiameterMiddle);
+        NodeLine mainLine = new NodeLine(BeamKind.Main, footMember, middleMember, settings.DiameterBottom, settings.DiameterMiddle);
+        // Bracing needs both the setting and an attached lattice that has at least one beam.
+        if (settings.Brace)
+        {
+            SupportLattice lattice = model.FindAttachedObject(EdgeLayer.Lattice);
+            if (lattice != null && lattice.GetBeams().Count > 0)
+            {
+                LabelLayout.PlaceLabelPair(mainLine, lattice.GetBeams(), braces, null, null, null, null, null, null, null);
+            }
+        }
+        members.Add(topMember);
+        members.Add(middleMember);
+        members.Add(footMember);
+        lines.Add(tipLine);
+        lines.Add(mainLine);
+    }
+}

@@ -1,0 +1,664 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime;
+using System.Threading;
+using SkiaSharp;
+
+#nullable disable
+
+/// <summary>
+/// Plain value holder with no logic. Nothing here keeps currentvalue within minvalue..maxvalue or
+/// the alarm bounds, so callers must enforce that.
+/// </summary>
+internal sealed class BottomLayerLiftHeight2
+{
+    public string DataType { get; set; }
+
+    public double currentvalue { get; set; }
+
+    public double defaultvalue { get; set; }
+
+    public double maxvalue { get; set; }
+
+    public double minvalue { get; set; }
+
+    public double maxalarmvalue { get; set; }
+
+    public double minalarmvalue { get; set; }
+
+    public double stepvalue { get; set; }
+
+    public int @decimal { get; set; }
+
+    public string tooltip { get; set; }
+
+    public string showname { get; set; }
+
+    public string Unit { get; set; }
+
+    public bool visible { get; set; }
+
+    public bool enable { get; set; }
+}
+
+/// <summary>
+/// Panel that moves, rotates and places the displayed models. Every action builds a fresh
+/// TransformSettings and passes it to CommandRegistry.adnl.kbs.
+/// </summary>
+internal sealed class AxisJogPanel : SettingsPanelBase
+{
+    private INamedItem moveGroup;
+    private INamedItem positionGroup;
+    private INamedItem rotateGroup;
+    private IDisplaySettings moveTable;
+    private IDisplaySettings positionTable;
+    private IDisplaySettings rotateTable;
+    private IImageItem moveButton1;
+    private IImageItem moveButton2;
+    private IImageItem moveButton3;
+    private IImageItem moveButton4;
+    private IImageItem moveButton5;
+    private IImageItem moveButton6;
+    private IFloatItem moveStepX;
+    private IFloatItem moveStepY;
+    private IFloatItem moveStepZ;
+    private IFloatItem positionX;
+    private IFloatItem positionY;
+    private IFloatItem positionZ;
+    private IEnumOption<FCore.pelleria.BoundingBoxSideLocation> positionOrigin;
+    private IImageItem rotateButton1;
+    private IImageItem rotateButton2;
+    private IImageItem rotateButton3;
+    private IImageItem rotateButton4;
+    private IImageItem rotateButton5;
+    private IImageItem rotateButton6;
+    private IFloatItem rotateAngleX;
+    private IFloatItem rotateAngleY;
+    private IFloatItem rotateAngleZ;
+    private IImageToggle rotateAroundCenterToggle;
+    private IImageToggle alignToPixelGridToggle;
+
+    public AxisJogPanel(ISceneNode node) : base(node, CommandRegistry.adnl)
+    {
+        // Settings are loaded before the subscription and the first refresh, because the refresh
+        // reads the groups and fields.
+        LoadSettings();
+        ChecksStatusBinder.IsLocked(false);
+        EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void OnLoaded()
+    {
+        positionX.AddScaleChangedHandler(OnPositionChanged);
+        positionY.AddScaleChangedHandler(OnPositionChanged);
+        positionZ.AddScaleChangedHandler(OnPositionChanged);
+        positionOrigin.AddChangedHandler(OnOriginChanged);
+    }
+
+    protected override void OnSecondaryChanged(object sender, EventArgs e)
+    {
+    }
+
+    private void OnModelsChanged(ChangedEventArgs e)
+    {
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    /// <summary>
+    /// Refreshes the panel from the current models. ampa stays true while values are written, so
+    /// OnPositionChanged and OnOriginChanged ignore these writes and do not move anything.
+    /// </summary>
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        ampa = true;
+        int count = AppSettings.CountDisplayModels();
+        // This must come before the next line. SetSecondaryControlEnabled activates positionGroup
+        // whenever any model exists, and the next line narrows that to exactly one model.
+        SetSecondaryControlEnabled(count > 0);
+        positionGroup.IsActive(count == 1);
+
+        // Each axis gets its own theme colour while models exist, and all go gray when there are
+        // none.
+        if (count > 0)
+        {
+            moveStepX.SetTint(ThemeConfig.GetAlertColor());
+            moveStepY.SetTint(ThemeConfig.GetHighlightColor());
+            moveStepZ.SetTint(ThemeConfig.GetLinkColor());
+        }
+        else
+        {
+            moveStepX.SetTint(SKColors.LightGray);
+            moveStepY.SetTint(SKColors.LightGray);
+            moveStepZ.SetTint(SKColors.LightGray);
+        }
+
+        // Only a single model has one box to show. With zero or several models the fields read 0.
+        if (AppSettings.CountDisplayModels() == 1)
+        {
+            RenderContext model = AppSettings.GetDisplayModels().First();
+            positionX.Ratio(model.GetPrimaryBox().abja().dje_zTB2J43P4_ejd);
+            positionY.Ratio(model.GetPrimaryBox().abja().dje_z2TBKPFUF_ejd);
+            positionZ.Ratio(model.GetPrimaryBox().abja().Height);
+        }
+        else
+        {
+            positionX.Ratio(0f);
+            positionY.Ratio(0f);
+            positionZ.Ratio(0f);
+        }
+
+        ampa = false;
+    }
+
+    /// <summary>
+    /// The button heading picks the axis. The first matching resource string wins, and a heading
+    /// matching neither falls through to Z. A second resource string in the heading flips the step
+    /// to negative.
+    /// </summary>
+    private void OnMoveButtonClick(object sender, EventArgs e)
+    {
+        string heading = ((IImageItem)sender).Heading().ToString();
+
+        if (heading.Contains(ResourceStrings.GetString(1582384996)))
+        {
+            MoveRelative(moveStepX.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1), 0f, 0f);
+            return;
+        }
+
+        if (heading.Contains(ResourceStrings.GetString(1582384924)))
+        {
+            MoveRelative(0f, moveStepY.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1), 0f);
+            return;
+        }
+
+        MoveRelative(0f, 0f, moveStepZ.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1));
+    }
+
+    /// <summary>
+    /// Same heading rules as OnMoveButtonClick, with the step taken from the angle fields.
+    /// </summary>
+    private void OnRotateButtonClick(object sender, EventArgs e)
+    {
+        string heading = ((IImageItem)sender).Heading().ToString();
+
+        if (heading.Contains(ResourceStrings.GetString(1582384996)))
+        {
+            Rotate(rotateAngleX.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1), 0f, 0f);
+            return;
+        }
+
+        if (heading.Contains(ResourceStrings.GetString(1582384924)))
+        {
+            Rotate(0f, rotateAngleY.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1), 0f);
+            return;
+        }
+
+        Rotate(0f, 0f, rotateAngleZ.Ratio() * (heading.Contains(ResourceStrings.GetString(1582502986)) ? -1 : 1));
+    }
+
+    private void OnPositionChanged(object sender, EventArgs e)
+    {
+        // Skip writes made by the refresh itself, so showing a model's position does not move it.
+        if (ampa)
+            return;
+
+        MoveAbsolute(positionX.Ratio(), positionY.Ratio(), positionZ.Ratio());
+    }
+
+    private void OnOriginChanged(object sender, EventArgs e)
+    {
+        if (ampa)
+            return;
+
+        MoveAbsolute(positionX.Ratio(), positionY.Ratio(), positionZ.Ratio());
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+    }
+
+    protected override void SetSecondaryControlEnabled(bool enabled)
+    {
+        base.SetSecondaryControlEnabled(enabled);
+        positionGroup.IsActive(enabled);
+        moveGroup.IsActive(enabled);
+        rotateGroup.IsActive(enabled);
+        alignToPixelGridToggle.IsActive(enabled);
+    }
+
+    /// <summary>
+    /// Captures the toggles, the origin and the current model list at call time. Later changes to
+    /// any of them do not affect a command that has already been sent.
+    /// </summary>
+    private TransformSettings CreateTransformSettings()
+    {
+        TransformSettings settings = new TransformSettings
+        {
+            RotateAroundCommonCenter = rotateAroundCenterToggle.IsChecked(),
+            AutomaticAlignToPixelGrid = alignToPixelGridToggle.IsChecked(),
+            AbsoluteTranslationOrigin = positionOrigin.__ndee509e6db8bc7a31842ee09()
+        };
+        settings.StlObjects = AppSettings.GetDisplayModels();
+        return settings;
+    }
+
+    private void MoveRelative(float x, float y, float z)
+    {
+        TransformSettings settings = CreateTransformSettings();
+        settings.TranslationX = x;
+        settings.TranslationY = y;
+        settings.TranslationZ = z;
+        CommandRegistry.adnl.kbs(settings);
+    }
+
+    /// <summary>
+    /// The same fields as MoveRelative, but read as a target position measured from the selected
+    /// origin.
+    /// </summary>
+    private void MoveAbsolute(float x, float y, float z)
+    {
+        TransformSettings settings = CreateTransformSettings();
+        settings.IsAbsoluteTranslation = true;
+        settings.TranslationX = x;
+        settings.TranslationY = y;
+        settings.TranslationZ = z;
+        CommandRegistry.adnl.kbs(settings);
+    }
+
+    private void Rotate(float x, float y, float z)
+    {
+        TransformSettings settings = CreateTransformSettings();
+        settings.IsRotation = true;
+        settings.RotationX = x;
+        settings.RotationY = y;
+        settings.RotationZ = z;
+        CommandRegistry.adnl.kbs(settings);
+    }
+}
+
+internal sealed class PolygonPainter : CanvasBase
+{
+    /// <summary>
+    /// The top face is drawn after the front, so it overlaps their shared edge at y = 1.
+    /// </summary>
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKPoint[] front = new SKPoint[]
+        {
+            new SKPoint(0f, 0.2f),
+            new SKPoint(0f, 1f),
+            new SKPoint(0.8f, 1f),
+            new SKPoint(0.8f, 0.2f)
+        };
+        DrawPolygon(front, HighlightColor(), false, ResourceStrings.GetString(1582508818), 1f);
+
+        SKPoint[] top = new SKPoint[]
+        {
+            new SKPoint(0f, 1f),
+            new SKPoint(0.8f, 1f),
+            new SKPoint(1f, 0.6f),
+            new SKPoint(0.2f, 0.6f)
+        };
+        DrawPolygon(top, ShadowColor(), false, ResourceStrings.GetString(1582508818), 1f);
+    }
+}
+
+internal static class ProgressReporter
+{
+    private static int lastPercent = 0;
+    private static object syncRoot = new object();
+    private static string messageFormat = ResourceStrings.GetString(1582508388);
+
+    /// <summary>
+    /// Reports are dropped on the thread whose id is stored in AppHost.ajpx, and whenever there is
+    /// no active view.
+    /// </summary>
+    private static bool CanReport()
+    {
+        if (AppHost.ajpx == Thread.CurrentThread.ManagedThreadId)
+            return false;
+
+        if (AppSettings.GetActiveView() == null)
+            return false;
+
+        return true;
+    }
+
+    public static void Log(int current, int total, string message, RenderContext model)
+    {
+        Log(current, total, ResourceStrings.GetString(1582502364) + model.aseg + ResourceStrings.GetString(1582502356) + message);
+    }
+
+    public static void Log(int current, int total, string message, string name)
+    {
+        Log(current, total, ResourceStrings.GetString(1582502364) + name + ResourceStrings.GetString(1582502356) + message);
+    }
+
+    public static void Log(int current, int total, string message)
+    {
+        if (!CanReport())
+            return;
+
+        // A current value below the last stored percent resets the tracking, so a new run can
+        // report from the start.
+        if (current < lastPercent)
+            lastPercent = 0;
+
+        int percent = MathUtil.ToPercent(current, total);
+        // Only rising percentages get through. After 40 is reported, another call at 40 is dropped
+        // and 41 is passed on.
+        if (percent <= lastPercent)
+            return;
+
+        lock (syncRoot)
+        {
+            lastPercent = percent;
+        }
+
+        string text = string.Format(messageFormat, new object[] { message, percent, current, total });
+
+        // With AppHost.ajow set, progress goes to the console instead of the view.
+        if (AppHost.ajow)
+        {
+            Console.WriteLine(text);
+            return;
+        }
+
+        if (AppSettings.GetActiveView() != null && AppSettings.GetActiveView().__nc0ff412396f0a9e6a5cc32bc() != null)
+            AppSettings.GetActiveView().__nc0ff412396f0a9e6a5cc32bc().Invoke(text, current, total, string.Empty);
+    }
+}
+
+internal sealed class AccessRightsHelper
+{
+    /// <summary>
+    /// Full makes the item locked and active. Hidden makes it unlocked and inactive. ReadOnly makes
+    /// it locked and inactive. Any other value leaves the item as it was.
+    /// </summary>
+    public static void ApplyRights(INamedItem item, int rights)
+    {
+        FCore.pelleria.FRights right = (FCore.pelleria.FRights)rights;
+
+        if (right == FCore.pelleria.FRights.Full)
+        {
+            item.IsLocked(true);
+            item.IsActive(true);
+            return;
+        }
+
+        if (right == FCore.pelleria.FRights.Hidden)
+        {
+            item.IsLocked(false);
+            item.IsActive(false);
+            return;
+        }
+
+        if (right == FCore.pelleria.FRights.ReadOnly)
+        {
+            item.IsLocked(true);
+            item.IsActive(false);
+        }
+    }
+
+    public static bool CanEdit(int rights)
+    {
+        FCore.pelleria.FRights right = (FCore.pelleria.FRights)rights;
+        return right == FCore.pelleria.FRights.ReadOnly || right == FCore.pelleria.FRights.Full;
+    }
+}
+
+internal sealed class GaugeArcPainter : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        // A 180-degree sector starting at 0 degrees. The oval drawn next sits on top of it.
+        DrawSector(SKColors.Gray, 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
+        DrawFilledOval(ForegroundColor(), 0.1f, 0.35f, 0.8f, 0.3f);
+    }
+}
+
+internal sealed class LatticeSupportGenerator : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        // Two uprights and two crossing diagonals, then a base line and a top bar.
+        DrawLine(0.2f, 0.2f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+        DrawLine(0.8f, 0.2f, 0.8f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+        DrawLine(0.2f, 0.2f, 0.8f, 0.9f, ThemeConfig.GetBorderFillColor(), 2f);
+        DrawLine(0.8f, 0.2f, 0.2f, 0.9f, ThemeConfig.GetBorderFillColor(), 2f);
+        DrawLine(0f, 0.95f, 1f, 0.95f, ThemeConfig.GetHeaderFillColor(), 3f);
+        DrawRectangle(0f, 0f, 1f, 0.2f, ThemeConfig.GetAccentFillColor(), false, 1f);
+    }
+}
+
+internal static class MemoryCompactor
+{
+    public static void CollectGarbage()
+    {
+        // The logged time covers both the setting change and the collection.
+        Stopwatch stopwatch = new Stopwatch();
+        stopwatch.Start();
+        // CompactOnce applies to the next blocking full collection and then resets to Default, so
+        // it must be set right before GC.Collect.
+        GCSettings.LargeObjectHeapCompactionMode = GCLargeObjectHeapCompactionMode.CompactOnce;
+        GC.Collect();
+        stopwatch.Stop();
+        DebugDrawing.LogDebugTiming(ResourceStrings.GetString(1582508303), stopwatch);
+    }
+}
+
+internal sealed class ScanSettingsPage : IPresenter
+{
+    private INamedItem hollowGroup;
+    private IDisplaySettings hollowTable;
+    private IColorItem hollowInfoLabel;
+    private IColorItem wallThicknessLabel;
+    private IFloatItem wallThickness;
+    private IColorItem resolutionLabel;
+    private IPropertyBag2 resolution;
+    private IColorItem cellSizeLabel;
+    private IImageToggle runAfterToggle;
+    private INamedItem reduceGroup;
+    private IDisplaySettings reduceTable;
+    private IImageToggle reduceMeshToggle;
+    private IColorItem reduceLabel;
+    private IPropertyBag2 reduceBy;
+    private IColorItem warningLabel;
+
+    public ScanSettingsPage(ISceneNode node) : base(node, ResourceStrings2.lmg(), typeof(ShapeDefaults))
+    {
+        LoadSettings();
+        EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void BuildControls()
+    {
+        ggh(true);
+
+        hollowGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lmh(), null);
+        hollowTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        hollowInfoLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lmb());
+        wallThicknessLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.nja());
+        wallThickness = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582389605), 1f, 0.05f, 50f, 0.1f, ResourceStrings.GetString(1582504287));
+        resolutionLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mmz());
+        resolution = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582389534), 100, 100, 400, 1, ResourceStrings.GetString(1582507575), false);
+        resolution.SetPriority(0);
+        cellSizeLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.meh());
+        runAfterToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582389519), ResourceStrings2.ndb(), false);
+        warningLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.njb());
+        warningLabel.SetCategory(ItemKind.Warning);
+
+        hollowTable.SetPalette(new float[] { 40f, 60f });
+        hollowTable.SetOptions(new object[] { hollowInfoLabel });
+        hollowTable.SetOptions(new object[] { wallThicknessLabel, wallThickness });
+        hollowTable.SetOptions(new object[] { resolutionLabel, resolution });
+        hollowTable.SetOptions(new object[] { cellSizeLabel });
+        hollowTable.SetOptions(new object[] { warningLabel });
+        hollowTable.SetOptions(new object[] { runAfterToggle });
+        hollowGroup.AddChild(hollowTable);
+
+        reduceGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mlp(), null);
+        reduceTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        reduceMeshToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582389556), ResourceStrings2.mlo(), true);
+        reduceBy = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582389547), 20, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
+        reduceLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mlm());
+
+        reduceTable.SetPalette(new float[] { 40f, 60f });
+        reduceTable.SetOptions(new object[] { reduceMeshToggle });
+        reduceTable.SetOptions(new object[] { reduceLabel });
+        reduceTable.SetOptions(new object[] { reduceBy });
+        reduceGroup.AddChild(reduceTable);
+
+        BindingManager.AddChildren(new IPropertyBag[] { hollowGroup, reduceGroup, amox });
+    }
+
+    protected override void SubscribeEvents()
+    {
+        resolution.AddChangedHandler(OnSettingChanged);
+        reduceMeshToggle.AddLoadedHandler(OnSettingChanged);
+        reduceBy.AddChangedHandler(OnSettingChanged);
+        wallThickness.AddScaleChangedHandler(OnSettingChanged);
+    }
+
+    protected override void OnSaveRequested(object sender, EventArgs e)
+    {
+        // When ggg is set, the click goes to the other handler instead of starting hollowing.
+        if (!ggg)
+        {
+            if (!Profiler.pxy(AppSettings.GetDisplayModels().ToList()))
+                return;
+
+            HollowingSettings settings = new HollowingSettings();
+            settings.ReduceBy = reduceBy.GetFirstIndex();
+            settings.ReduceMesh = reduceMeshToggle.IsChecked();
+            settings.WallThickness = wallThickness.Ratio();
+            settings.Resolution = resolution.GetFirstIndex();
+            // The model list is copied here, so later selection changes do not alter a job that is
+            // running.
+            settings.StlObjects = AppSettings.GetDisplayModels().ToList();
+
+            __n3e2b1432df9f91725a12a5ac();
+
+            // Only BackgroundWorkStarted leaves the rest to OnHollowingFinished. Every other
+            // result is handled right here.
+            if (CommandRegistry.adqj.gfu(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
+            {
+                __ndd03df2bf453e731755a5c0e(null);
+                return;
+            }
+        }
+        else
+        {
+            __n5bcbc444fea8b56fb0f0887a();
+        }
+    }
+
+    private void OnHollowingFinished(bool cancelled, object result, string message)
+    {
+        Profiler.pxo(() =>
+        {
+            // The message is shown in every case, including on cancel.
+            AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
+
+            // The result is applied only on a finish that is neither cancelled nor carries a
+            // message. It must then be a SupportBatch, or the cast throws.
+            if (!cancelled && string.IsNullOrEmpty(message))
+            {
+                SupportBatch batch = (SupportBatch)result;
+                AppSettings.UndoStack.isr(batch, false);
+
+                // The follow-up command runs only after a successful hollowing.
+                if (runAfterToggle.IsChecked())
+                    CommandRegistry.admc.__n8eedb0eec2ff9e9ac325f17d();
+            }
+
+            // This runs for success, cancel and error alike.
+            base.__n0a1daff4b4c6cd93407b250c(null);
+        });
+    }
+
+    private void OnSettingChanged(object sender, EventArgs e)
+    {
+        // Changes made by the refresh itself are ignored, so the refresh does not re-enter.
+        if (ampa)
+            return;
+
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    private void OnModelsChanged(ChangedEventArgs e)
+    {
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        // The refresh runs only while there is no active view.
+        if (AppSettings.GetActiveView() != null)
+            return;
+
+        ampa = true;
+        SetControlsEnabled(AppSettings.CountDisplayModels() > 0);
+        reduceBy.IsActive(reduceMeshToggle.IsChecked());
+        // The warning is cleared first, and any model below may set it again. With several models,
+        // the last model that warns decides the text.
+        warningLabel.IsLocked(false);
+
+        if (AppSettings.CountDisplayModels() > 0)
+        {
+            // Starting at float.MinValue lets the first model set the value. The label then shows
+            // the largest cell size across all models.
+            float maxCellSize = float.MinValue;
+            float cellSize, minDimension;
+
+            foreach (RenderContext model in AppSettings.GetDisplayModels())
+            {
+                // The resolution maps through integer division. 100 gives 100/3 - 33 = 0, 101 also
+                // gives 0, and 400 gives 133 - 33 = 100.
+                cellSize = CellLookupTables.wdk(model.GetPrimaryBox().abjb(), resolution.GetFirstIndex() / 3 - 33);
+                minDimension = Math.Min(model.GetPrimaryBox().abjb().dje_zTB2J43P4_ejd, Math.Min(model.GetPrimaryBox().abjb().Height, model.GetPrimaryBox().abjb().dje_z2TBKPFUF_ejd));
+                maxCellSize = Math.Max(cellSize, maxCellSize);
+
+                // A model under 4 cells across its smallest side warns. For example, a smallest
+                // side of 10 with a cell of 3 gives 3.33.
+                if (minDimension / cellSize < 4f)
+                {
+                    warningLabel.IsLocked(true);
+                    warningLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.msn());
+                }
+                else if (wallThickness.Ratio() > minDimension / 3f)
+                {
+                    warningLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.lmf());
+                    warningLabel.IsLocked(true);
+                }
+            }
+
+            cellSizeLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.meh() + ResourceStrings.GetString(1582503020) + maxCellSize.ToString(ResourceStrings.GetString(1582456484)) + ResourceStrings.GetString(1582389723));
+        }
+        else
+        {
+            cellSizeLabel.__n49bd77805b73deabe7c1d383(string.Empty);
+        }
+
+        ampa = false;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+    }
+
+    /// <summary>
+    /// The base state is set first, and then both groups follow it.
+    /// </summary>
+    protected override void SetControlsEnabled(bool enabled)
+    {
+        base.SetControlsEnabled(enabled);
+        hollowGroup.IsActive(enabled);
+        reduceGroup.IsActive(enabled);
+    }
+}

@@ -1,0 +1,155 @@
+#pragma warning disable
+using System;
+using System.Collections.Generic;
+
+internal sealed class HelpCommand : CommandBase {
+    public HelpCommand()
+        : base(ResourceStrings.GetString(1582376832)) {
+        SetLabel(ResourceStrings.GetString(1582376865));
+        SetTooltip(ResourceStrings.GetString(1582376865));
+        IsLocked(false);
+        SetIsLoaded(true);
+        SetIndex(0);
+    }
+
+    public override string Code() {
+        return ResourceStrings.GetString(1582376865);
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings.GetString(1582376865);
+    }
+    protected override void OnChanged(EventArgs e) {
+        base.OnChanged(e);
+    }
+    /// <summary>
+    /// Returns InvalidArguments, not Error, when no settings are loaded. Any exception while saving
+    /// is reported with its message and returns Error.
+    /// </summary>
+    public override CommandResult __ne04cd95bd36a9583f1adfd33(params string[] parameters) {
+        try {
+            if (AppSettings.GetSettings() == null) {
+                AppHost.ajse(ResourceStrings.GetString(1582374985));
+                return CommandResult.InvalidArguments;
+            }
+            // The last used machine and print profile are recorded only when both are selected.
+            // This happens before saving so that the written file includes them.
+            if (AppSettings.GetSelectedMachine() != null && AppSettings.GetSettings() != null && AppSettings.GetPrintProfile() != null) {
+                AppSettings.GetSettings().LastUsedMachine = AppSettings.GetSelectedMachine().Id;
+                AppSettings.GetSettings().LastUsedMachinePrintProfile = AppSettings.GetPrintProfile().PId;
+            }
+            // An empty path is passed, and the path returned is the one reported to the user.
+            string savedPath = ProjectActions.SaveSettings(AppSettings.GetSettings(), string.Empty);
+            AppHost.ajse(ResourceStrings.GetString(1582375016) + savedPath);
+        }
+        catch (Exception e) {
+            AppHost.ajse(ResourceStrings2.ldn() + ResourceStrings.GetString(1582503739) + ResourceStrings2.ljx() + Environment.NewLine + e.Message);
+            return CommandResult.Error;
+        }
+        return CommandResult.Success;
+    }
+    public override void Commit() {
+        AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+    }
+}
+
+internal sealed class VersionCommand : CommandBase {
+    public VersionCommand()
+        : base(ResourceStrings.GetString(1582520680)) {
+        SetLabel(ResourceStrings.GetString(1582528776));
+        SetTooltip(ResourceStrings.GetString(1582528776));
+        SetItemType(typeof(ImageIcon));
+        SetCategory(ResourceStrings2.kkm());
+    }
+
+    public override string Code() {
+        return ResourceStrings2.kkm();
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings2.kkm();
+    }
+    protected override void OnChanged(EventArgs e) {
+        base.OnChanged(e);
+        // The info screen opens only after the base handler has run.
+        new InfoScreen(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582505306), true)).__na237b08343d77cf55d1a1ba0();
+    }
+}
+
+[ImageAttribute("Import Configuration", SettingsPage.File, "Allows you to import a predefined configuration file (.xml)", 0)]
+internal sealed class ImportConfigurationCommand : CommandBase {
+    public ImportConfigurationCommand()
+        : base(ResourceStrings.GetString(1582518663)) {
+        SetLabel(ResourceStrings.GetString(1582555137));
+        SetTooltip(ResourceStrings.GetString(1582555137));
+        SetItemType(typeof(LineSampleDrawing));
+        SetCategory(ResourceStrings2.kuk());
+        SetIsLoaded(true);
+    }
+
+    public override string Code() {
+        return ResourceStrings2.lnn();
+    }
+
+    public override string __n2f613f4dfeabb1b45565e8fc() {
+        return ResourceStrings2.lnn();
+    }
+    protected override void OnChanged(EventArgs e) {
+        using (ProfileFileDialog fileService = AppHost.ajpf.__n9fb38ac9727929f0677769e7()) {
+            // The import runs only if the dialog returns true.
+            if (fileService.__na237b08343d77cf55d1a1ba0(new List<ExportFileName>() { new ExportFileName(ResourceStrings.GetString(1582374351), ResourceStrings.GetString(1582374337)) }, false, false, ResourceStrings2.mes(), -1)) {
+                PathSetting comLine = new PathSetting();
+                comLine.FilePath = fileService.__nd69e25cb96d537f7048739c5();
+                ImportConfiguration(comLine);
+            }
+        }
+    }
+    public CommandResult ImportConfiguration(PathSetting parameters) {
+        // A null or empty path is reported and returns Error without touching the current
+        // settings.
+        if (string.IsNullOrEmpty(parameters.FilePath) || parameters.FilePath.Length == 0) {
+            AppHost.ajse(ResourceStrings.GetString(1582374381));
+            return CommandResult.Error;
+        }
+        try {
+            var pelleRia = ProjectActions.LoadSettings(parameters.FilePath);
+            // A non-empty message means the loaded settings are rejected, and they are never
+            // applied.
+            var error_msg = SettingsHelper.GetMachineListPath(pelleRia);
+            if (!string.IsNullOrEmpty(error_msg)) {
+                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(error_msg);
+                return CommandResult.Error;
+            }
+
+            // Settings are replaced only after loading and checking succeed, so a failure before
+            // this point leaves the old ones in place.
+            AppSettings.SetSettings(pelleRia);
+
+            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mrz() + ResourceStrings.GetString(1582503020) + parameters.FilePath, ResourceStrings2.mol());
+            AppHost.ajpy()?.peq();
+
+            // The refresh request is raised last, so its handlers see the new settings.
+            EventBus.Instance().Register<RefreshRequest>(new RefreshRequest()); // invoke message handler
+            return CommandResult.Success;
+        }
+        catch (Exception e) {
+            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldk() + ResourceStrings.GetString(1582503739) + e.Message);
+            return CommandResult.Error;
+        }
+    }
+    /// <summary>
+    /// Parses the arguments into a PathSetting. A parse failure returns InvalidArguments before any
+    /// file is read.
+    /// </summary>
+    public override CommandResult ImportConfiguration(params string[] parameters) {
+        PathSetting command_line = new PathSetting();
+        if (!command_line.__ndaa998afc9fc027477681189(parameters)) {
+            return CommandResult.InvalidArguments;
+        }
+        return ImportConfiguration(command_line);
+    }
+    public override void Commit() {
+        PathSetting commandLine = new PathSetting();
+        AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + commandLine.kgs());
+    }
+}

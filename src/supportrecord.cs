@@ -1,0 +1,20 @@
+/// <summary>
+/// Endpoints and grid position of one support. Fields are public and mutable.
+/// </summary>
+sealed class SupportRecord
+{
+    public global::Vector33 Start;
+    public global::Vector33 End;
+    public int Index;
+    public int Column;
+    public int Row;
+
+    public SupportRecord(int index, int column, int row, global::Vector33 start, global::Vector33 end)
+    {
+        Index = index;
+        Column = column;
+        Row = row;
+        Start = start;
+        End = end;
+    }
+}
