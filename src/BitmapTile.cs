@@ -1,7 +1,7 @@
 using FClip;
 using FCore;
 using FCore.geometry;
-using Geometry;
+using static Geometry;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SkiaSharp;
 using FCore;
-using FCore.io.FTypes;
+using static FCore.io.FTypes;
 
 [FileType(typeof(FCylinder))]
 internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using FCore.code;
 using FCore.pelleria;
-using static FCore.fservices.KeyService;
+using FCore.fservices.KeyService;
 
 /// <summary>
 /// Opens a local client webpage on the default browser

@@ -1,4 +1,4 @@
-internal static class Launcher
+internal static partial class Launcher
 {
     /// <summary>
     /// Windows Forms needs the main thread in a single-threaded apartment.
@@ -6,6 +6,6 @@ internal static class Launcher
     [System.STAThread]
     private static void Main(string[] args)
     {
-        AppRunner.Run(args);
+        Run(args);
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal static class Launcher
+internal static partial class Launcher
 {
     [STAThread]
     private static void Run(string[] args)

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using FCore.io.FTypes;
+using static FCore.io.FTypes;
 using FCore.objects;
 
 [CriticalFeature(typeof(FGcodeFileDisplay))]

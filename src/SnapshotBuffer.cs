@@ -1,4 +1,4 @@
-using FCore.io.FTypes;
+using static FCore.io.FTypes;
 
 [FileType(typeof(FInfillFlattened))]
 sealed class SnapshotBuffer : AttachedObjectGroup, ISerializableSettings

@@ -6,8 +6,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using static AppStartup;
-using static MiteZa.pelleria;
-using static MiteZa.objects;
+using MiteZa.pelleria;
+using MiteZa.objects;
 
 class SupportPlacementTool : PersistentControl
 {

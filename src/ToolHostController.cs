@@ -48,7 +48,7 @@ using FCore.fvectors.basic;
 using FCore.fvectors.fmagnitude;
 using FCore.fwindings;
 using FCore.objects;
-using FCore.WhiteLabel;
+using static FCore.WhiteLabel;
 using RenderingEngine.fsp;
 using SkiaSharp;
 

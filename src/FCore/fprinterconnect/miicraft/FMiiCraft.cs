@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Drawing;
 using Point = System.Drawing.Point;
-using ProDotNetZip;
 using System.Runtime.Serialization.Formatters.Binary;
 using FCore.fmodel.fslice;
 using FCore.fprinterconnect.nanodlp;

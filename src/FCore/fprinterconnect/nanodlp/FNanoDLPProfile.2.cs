@@ -10,7 +10,6 @@ using System.Text;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Drawing;
 using Point = System.Drawing.Point;
-using ProDotNetZip;
 using System.Runtime.Serialization.Formatters.Binary;
 using FCore.fmodel.fslice;
 using System.Net.Http;
