@@ -107,7 +107,7 @@ public sealed class RadioChoiceGroup : UserControl, ExportModeSource, IBindableC
         }
     }
 
-    #region interface
+    #region Interface
 
     public int GetSelectedIndex()
     {
