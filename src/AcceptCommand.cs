@@ -25,9 +25,9 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
         Vector3 size;
         int nAll = this.records.Count * this.items.Count;
         num = 0;
-        foreach (ItemRecord record in this.records)
+        foreach (ItemRecord itemRecord in this.records)
         {
-            Matrix4 zpl = record.acpu;
+            Matrix4 zpl = itemRecord.acpu;
             foreach (Bendable sk in this.items)
             {
                 // Failure is checked before each pair. The callback then gets a null result and
