@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-internal static class BinaryExtensions
+internal static partial class BinaryExtensions
 {
 	/// <summary>
 	/// Compares to whole seconds only; milliseconds, smaller ticks and Kind are ignored.

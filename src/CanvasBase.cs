@@ -120,6 +120,11 @@ internal class CanvasBase
 	}
 	protected virtual void OnDraw()
 	{
+		__n48766b38cd5f3c43dec8519c();
+	}
+	// The drawing step under the name most subclasses override.
+	protected virtual void __n48766b38cd5f3c43dec8519c()
+	{
 	}
 	public void LogEncodedImage()
 	{

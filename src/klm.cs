@@ -401,7 +401,7 @@ internal sealed class ThreeMfExporter2 : ExportTask
     }
 }
 
-internal static class BinaryExtensions
+internal static partial class BinaryExtensions
 {
     public static byte[] ReverseBytes(this byte[] bytes)
     {
