@@ -452,19 +452,6 @@ sealed class NaturalStringComparer<T0> : IComparer<string>, IDisposable
     }
 }
 
-sealed class CirclePainter : CanvasBase
-{
-    protected override void __n48766b38cd5f3c43dec8519c()
-    {
-        DrawDot(new SKPoint(0.4f, 0.4f), 0.8f, ThemeConfig.GetAccentFillColor(), false);
-        DrawCrosshair(new SKPoint(0.4f, 0.4f), 0.8f, ForegroundColor());
-        // Red at alpha 127, about half transparent, so the accent dot shows through where they
-        // overlap.
-        var fill = new SKColor(255, 0, 0, 127);
-        DrawDot(new SKPoint(0.7f, 0.7f), 0.6f, fill, false);
-        DrawRing(new SKPoint(0.7f, 0.7f), 0.6f, SKColors.Red, 1);
-    }
-}
 
 sealed class AttachedObjectTab : EditorPage
 {

@@ -16,19 +16,6 @@ internal sealed class PlacementSettings : PartSearchFilter
     public int AlignToMultipleOfPixels { get { return _AlignToMultipleOfPixels; } set { this._AlignToMultipleOfPixels = value; } }
 }
 
-internal struct Point3D
-{
-    public double X;
-    public double Y;
-    public double Z;
-
-    public Point3D(double nx, double ny, double nz)
-    {
-        X = nx;
-        Y = ny;
-        Z = nz;
-    }
-}
 
 internal sealed class FileImageLoader : ImageSourceBase
 {

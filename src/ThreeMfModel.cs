@@ -26,15 +26,6 @@ public sealed class Triangle3
     public int V3 { get; set; }
 }
 
-[XmlRoot(ElementName = "mesh")]
-public sealed class Mesh3
-{
-    [XmlElement(ElementName = "vertices")]
-    public Vertices Vertices { get; set; }
-
-    [XmlElement(ElementName = "volume")]
-    public List<Volume> Volumes { get; set; }
-}
 
 [XmlRoot(ElementName = "model", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
 public sealed class Model

@@ -140,21 +140,6 @@ internal interface IEntityProvider
 	System.Collections.Generic.IEnumerable<ChildItem> ValueEntries();
 	System.Guid Identifier();
 }
-/// <summary>
-/// Default is 0, so an unset or default(LicenseType) field reads as Default. LicenseType and
-/// LicenseLevel agree by number only for 0 to 4. From 5 on they differ (5 is Sprues here and
-/// Educational there), so a numeric cast between them changes meaning.
-/// </summary>
-internal enum LicenseType
-{
-	Default = 0,
-	Hobby = 1,
-	Commercial = 2,
-	Industrial = 3,
-	ServerLicense = 4,
-	Sprues = 5,
-	DrabeTec = 6
-}
 public interface ICaptionedItem : IPropertyBag
 {
 	string? Caption();
@@ -428,18 +413,6 @@ public interface IDocumentSession : System.IDisposable
 	string Owner();
 }
 /// <summary>
-/// Unknown is 0, so default(ChangeKind) is Unknown.
-/// </summary>
-public enum ChangeKind
-{
-	Unknown = 0,
-	BugFix = 1,
-	FeatureAdded = 2,
-	FeatureImproved = 3,
-	DocumentationUpdated = 4,
-	Other = 5
-}
-/// <summary>
 /// Values are the codes glGetError reports. Several names share a value (1286 three times, 32817
 /// twice), so ToString and Enum.GetName cannot tell the aliases apart.
 /// </summary>
@@ -543,7 +516,6 @@ internal interface IMeshBuffer
 	void Fill( int index, int value );
 	void Translate( int x, int y, int z );
 }
-public delegate void LogCallback( string? message, int line, int column, string? source );
 internal interface IStepperProvider
 {
 	IStepper? CreateStepper();

@@ -159,18 +159,6 @@ internal sealed class ImportJobFolderCommand : ElementBase2 {
     }
 }
 
-internal struct LongRect {
-    public long Left;
-    public long Top;
-    public long Right;
-    public long Bottom;
-    public LongRect(long left, long top, long right, long bottom) {
-        Left = left;
-        Top = top;
-        Right = right;
-        Bottom = bottom;
-    }
-}
 
 internal sealed class SupportGenerator2 : PersistentControl {
     private LabelControl groupLabel;

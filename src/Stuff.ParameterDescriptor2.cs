@@ -1,0 +1,21 @@
+/// <summary>
+/// Plain data record for one parameter: its value, default, hard limits, alarm limits, step,
+/// decimal places and display details.
+/// </summary>
+internal sealed class ParameterDescriptor2
+{
+    public string ParameterType { get; set; }
+    public double currentvalue { get; set; }
+    public double defaultvalue { get; set; }
+    public double maxvalue { get; set; }
+    public double minvalue { get; set; }
+    public double maxalarmvalue { get; set; }
+    public double minalarmvalue { get; set; }
+    public double stepvalue { get; set; }
+    public int @decimal { get; set; }
+    public string tooltip { get; set; }
+    public string showname { get; set; }
+    public string Unit { get; set; }
+    public bool visible { get; set; }
+    public bool enable { get; set; }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+[ImageAttribute("Open", SettingsPage.File, "Open a file of any of the aviable types. This clears the build platform with any current work.", 0)]
+internal sealed class OpenFileCommand : CommandBase
+{
+  public OpenFileCommand()
+    : base(ResourceStrings.GetString(1582518621))
+  {
+    this.SetLabel(ResourceStrings.GetString(1582531467));
+    this.SetTooltip(ResourceStrings.GetString(1582531467));
+    this.SetItemType(typeof (PolygonPainter));
+    this.__n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+    this.SetIsLoaded(true);
+    this.SetIndex(1);
+    this.SetCategory(ResourceStrings2.mes());
+  }
+
+  public override string Code() => ResourceStrings2.mes();
+
+  public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.mes();
+
+  protected override void OnChanged(EventArgs a)
+  {
+    base.OnChanged(a);
+    // When iso() reports zero, files open without asking.
+    if (AppSettings.UndoStack.iso() == 0)
+    {
+      this.OpenFiles(false, false);
+      return;
+    }
+    bool? nullable = AppHost.ajqe().__n8d05bf96465b23e77b15ecd4(ResourceStrings2.mot(), ResourceStrings2.moo());
+    bool? flag = nullable;
+    // A null answer means the dialog was dismissed, and nothing happens.
+    if (!flag.HasValue)
+      return;
+    // A true answer runs qnz and does not open files.
+    if (flag.GetValueOrDefault())
+    {
+      CommandRegistry.adkn.qnz(false, true);
+      return;
+    }
+    flag = nullable;
+    bool flag1 = false;
+    if (!(flag.GetValueOrDefault() == flag1 & flag.HasValue))
+      return;
+    this.OpenFiles(false, false);
+  }
+
+  public void OpenFiles(bool a, bool d)
+  {
+    using (ProfileFileDialog dialog = AppHost.ajpf.__n9fb38ac9727929f0677769e7())
+    {
+      if (!dialog.__na237b08343d77cf55d1a1ba0(AppHost.ajra(), true, true, a ? ResourceStrings2.lno() : ResourceStrings2.mes(), AppSettings.GetSettings().OpenDialogFilterIndex))
+        return;
+      // Saves the chosen filter index so the next dialog starts on it.
+      AppSettings.GetSettings().OpenDialogFilterIndex = dialog.__nd699319c777848b4bac13c2d();
+      // The workspace is cleared only when replacing work and at least one file was chosen. It is
+      // cleared before any file loads.
+      if (!a && dialog.__n4ae1e1a3da472931d6f69e37().Length != 0)
+        FileWorkflow.ResetWorkspace();
+      string[] files = dialog.__n4ae1e1a3da472931d6f69e37();
+      // While afjg is set, paths without afji open first and paths with it open after. The a and d
+      // flags are not passed on here. Clearing afjg afterwards limits this ordering to a single
+      // open.
+      if (CommandRegistry.adkj.afjg)
+      {
+        List<string> stringList1 = new List<string>();
+        List<string> stringList2 = new List<string>();
+        foreach (string path in files)
+        {
+          if (path.Contains(CommandRegistry.adkj.afji))
+            stringList2.Add(path);
+          else
+            stringList1.Add(path);
+        }
+        foreach (string path in stringList1)
+          FileWorkflow.OpenFile(path, false, false, false, false, null);
+        foreach (string path in stringList2)
+          FileWorkflow.OpenFile(path, false, false, false, false, null);
+        CommandRegistry.adkj.afjg = false;
+      }
+      else
+      {
+        foreach (string path in files)
+          FileWorkflow.OpenFile(path, false, false, a, d, null);
+      }
+    }
+  }
+
+  public CommandResult OpenPath(PathSettings a)
+  {
+    // A missing path reports Error. Otherwise the call returns BackgroundWorkStarted once the open
+    // has been started.
+    if (string.IsNullOrEmpty(a.Path) || a.Path.Length == 0)
+    {
+      AppHost.ajse(ResourceStrings.GetString(1582374381));
+      return CommandResult.Error;
+    }
+    FileWorkflow.OpenFile(a.Path, false, false, false, false, null);
+    return CommandResult.BackgroundWorkStarted;
+  }
+
+  public override CommandResult OpenPath(params string[] a)
+  {
+    PathSettings a1 = new PathSettings();
+    // Arguments that fail to parse give InvalidArguments without opening anything.
+    return a1.__ndaa998afc9fc027477681189(a) ? this.OpenPath(a1) : CommandResult.InvalidArguments;
+  }
+
+  public override void Commit()
+  {
+    PathSettings settings = new PathSettings();
+    AppHost.ajse(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.kgs());
+  }
+}

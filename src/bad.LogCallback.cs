@@ -1,0 +1,1 @@
+public delegate void LogCallback( string? message, int line, int column, string? source );
