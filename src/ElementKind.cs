@@ -1,0 +1,16 @@
+/// <summary>
+/// Shape of a lattice element (NodeLine, BraceElement, StructuralMember); stored as an int. New values go at the end: the numbers are written to files.
+/// </summary>
+public enum ElementKind
+{
+    Base,
+    B2,
+    B3,
+    BOTTOM_CIRCLE,
+    Cone,
+    Foot,
+    Lattice,
+    Marked,
+    Pyramid,
+    Sphere
+}
