@@ -5,7 +5,7 @@ using SkiaSharp;
 using FCore;
 using static FCore.io.FTypes;
 
-[FileType(typeof(FCylinder))]
+[FileType(FTypes.FCylinder)]
 internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 {
     public static bool UnitMeshBuilt = false;

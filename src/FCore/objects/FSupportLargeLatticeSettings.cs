@@ -12,12 +12,45 @@ namespace FCore.objects
 {
     /// <summary>
     /// Settings for the large lattice support, grouped by Category in the editor. The stored layout
-    /// holds 26 values, and not all of them are fields.
+    /// holds 26 values.
     /// </summary>
     [Serializable]
     [ObjectType(FTypes.FSupportLargeLatticeSettings)]
     public sealed class FSupportLargeLatticeSettings : FAttachedObjectSettings, IPersistentSettings
     {
+        [FRange(Category = "SupportGeneration", Min = 0.1f, Max = 10f, Delta = .1f, Editable = false, Name = "SamplingStrategy")]
+        public PointPlacement PointPlacement;
+
+        [FRange(Category = "SupportGeneration", Min = 0.1f, Max = 10f, Delta = .1f, Editable = false, Name = "SurfaceSampling")]
+        public PointSampling PointSampling;
+
+        [FRange(Category = "SupportGeneration", Min = 5f, Max = 175f, Delta = 1f, Editable = false, NameVisible = true, Name = "Density", Unit = "")]
+        public int Density = 100;
+
+        [FRange(Category = "SupportGeneration", Min = 0f, Max = 50f, Delta = 1f, Editable = false, Name = "CreaseOffset", NameVisible = true)]
+        public bool CreaseOffset = true;
+
+        [FRange(Category = "SupportGeneration", Min = 0f, Max = 10f, Delta = .1f, Editable = false, Name = "CreaseOffset", NameVisible = true)]
+        public float CreaseOffsetAmount = 0.5f;
+
+        [FRange(Category = "SupportGeneration", Min = 0f, Max = 90f, Delta = 1f, Editable = false, Name = "CriticalBuildAngle", NameVisible = true)]
+        public float CriticalAngle = 30;
+
+        [FRange(Category = "SupportGeneration", Min = 0f, Max = 50f, Delta = 1f, Editable = false, Name = "PlaceAboveBaseAt", NameVisible = true)]
+        public bool PlaceAboveBase = true;
+
+        [FRange(Category = "SupportGeneration", Min = 0.1f, Max = 100000f, Delta = 1f, Editable = false, Name = "PlaceAboveBaseAt", NameVisible = true)]
+        public float PlaceAboveBaseAmount = 10;
+
+        [FRange(Category = "Structure", Min = 0f, Max = 50f, Delta = 1f, Editable = false, Name = "CreateSegmentsInEachDirection", NameVisible = true)]
+        public bool Sections = true;
+
+        [FRange(Category = "Structure", Min = 4f, Max = 100f, Delta = 1f, Editable = false, NameVisible = true, Name = "XSections")]
+        public int XSections = 10;
+
+        [FRange(Category = "Structure", Min = 4f, Max = 100f, Delta = 1f, Editable = false, NameVisible = true, Name = "YSections")]
+        public int YSections = 10;
+
         [FRange(Category = "PartConnection", Min = 0.1f, Max = 5f, Delta = 0.1f, Editable = false, Name = "TipDiameter", NameVisible = true)]
         public float DiameterTop = 0.5f;
 
@@ -80,7 +113,7 @@ namespace FCore.objects
         }
 
         /// <summary>
-        /// Counts every value written below: 11 fields, 3 constants, 4 fields, then 8 constants.
+        /// Counts every value written below (26).
         /// </summary>
         public short PropertyCount => 26;
 
@@ -100,26 +133,23 @@ namespace FCore.objects
             f.Write(DiameterFootTop);
             f.Write(DiameterFootBottom);
             f.Write(ExtraVerticalStiffness);
-            // These three constants and the eight after StructureType hold slots in the layout,
-            // and ReadProperties reads and discards them. Dropping or reordering any of them would
-            // shift every later value.
-            f.Write(true);
-            f.Write(10);
-            f.Write(10);
+            f.Write(Sections);
+            f.Write(XSections);
+            f.Write(YSections);
             f.Write(MaxVerticalUnsupportedHeight);
             f.Write(MinimizeInternalSupports);
             f.Write(PreventGenerationOutsidePlatform);
             // StructureType must stay the last field before the constant tail, because
             // ReadProperties can stop right after it.
             f.Write((int)StructureType);
-            f.Write(100);
-            f.Write(true);
-            f.Write(.5f);
-            f.Write(30f);
-            f.Write(0);
-            f.Write(0);
-            f.Write(true);
-            f.Write(10f);
+            f.Write(Density);
+            f.Write(CreaseOffset);
+            f.Write(CreaseOffsetAmount);
+            f.Write(CriticalAngle);
+            f.Write((int)PointPlacement);
+            f.Write((int)PointSampling);
+            f.Write(PlaceAboveBase);
+            f.Write(PlaceAboveBaseAmount);
         }
 
         public void ReadProperties(ObjectReader f)
@@ -138,11 +168,9 @@ namespace FCore.objects
             DiameterFootTop = f.ReadFloat();
             DiameterFootBottom = f.ReadFloat();
             ExtraVerticalStiffness = f.ReadFloat();
-            // These reads are discarded, but they keep the stream aligned with the three constants
-            // written at this point.
-            f.ReadFlag();
-            f.ReadInt();
-            f.ReadInt();
+            Sections = f.ReadFlag();
+            XSections = f.ReadInt();
+            YSections = f.ReadInt();
             MaxVerticalUnsupportedHeight = f.ReadInt();
             MinimizeInternalSupports = f.ReadFlag();
             PreventGenerationOutsidePlatform = f.ReadFlag();
@@ -150,20 +178,18 @@ namespace FCore.objects
             // FLargeLatticeStructureType, which DrawOverlay treats like any type other than
             // Heavier or Full.
             StructureType = (FLargeLatticeStructureType)f.ReadInt();
-            // When Depth is 0 the eight trailing values are not consumed. Any value that must be
-            // restored therefore has to come before this point.
+            // When Depth is 0 (older files) the eight trailing values are not in the stream; they
+            // keep their current values.
             if (SettingsSerializationHelper.Depth == 0)
                 return;
-            // Consumes the eight trailing constants, matching the types and order used in
-            // WriteProperties.
-            f.ReadInt();
-            f.ReadFlag();
-            f.ReadFloat();
-            f.ReadFloat();
-            f.ReadInt();
-            f.ReadInt();
-            f.ReadFlag();
-            f.ReadFloat();
+            Density = f.ReadInt();
+            CreaseOffset = f.ReadFlag();
+            CreaseOffsetAmount = f.ReadFloat();
+            CriticalAngle = f.ReadFloat();
+            PointPlacement = (PointPlacement)f.ReadInt();
+            PointSampling = (PointSampling)f.ReadInt();
+            PlaceAboveBase = f.ReadFlag();
+            PlaceAboveBaseAmount = f.ReadFloat();
         }
 
         /// <summary>

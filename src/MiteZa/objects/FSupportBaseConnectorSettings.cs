@@ -4,7 +4,7 @@ using SkiaSharp;
 using MiteZa.io;
 using MiteZa.pelleria;
 
-namespace MiteZa.objects {
+namespace FCore.objects {
     [Serializable, ObjectType(FTypes.FSupportBaseConnectorSettings)]
     public sealed class FSupportBaseConnectorSettings : FAttachedObjectSettings, IPersistentSettings {
         [FRange(Min = 0.1f, Max = 10f, Delta = 0.1f, Editable = true, Name = "BaseplateThickness")]

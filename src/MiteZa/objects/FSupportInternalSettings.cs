@@ -5,7 +5,7 @@ using MiteZa.manifold;
 using System;
 using SkiaSharp;
 
-namespace MiteZa.objects
+namespace FCore.objects
 {
     [Serializable]
     [ObjectType(FTypes.FSupportInternalSettings)]

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// One undo step made of several commands: Start runs them in order, Stop undoes them in reverse
+/// order, Pause (redo) runs them again in order. The undo history merges commands into a batch
+/// and drops empty batches.
+/// </summary>
+internal sealed class SupportBatch : BindingBase, IControlHandle
+{
+    /// <summary>The commands of the step, in the order they run.</summary>
+    public List<IControlHandle> agyf = new List<IControlHandle>();
+
+    /// <summary>Same list as agyf.</summary>
+    public List<IControlHandle> Items
+    {
+        get { return agyf; }
+    }
+
+    public void Add(IControlHandle command)
+    {
+        if (command != null)
+        {
+            agyf.Add(command);
+        }
+    }
+
+    public void agyh(IControlHandle command)
+    {
+        Add(command);
+    }
+
+    public void AddItem(IControlHandle command)
+    {
+        Add(command);
+    }
+
+    public void agyi(IEnumerable<IControlHandle> commands)
+    {
+        AddRange(commands);
+    }
+
+    public void AddRange(IEnumerable<IControlHandle> commands)
+    {
+        if (commands == null)
+        {
+            return;
+        }
+        foreach (IControlHandle command in commands)
+        {
+            Add(command);
+        }
+    }
+
+    /// <summary>True when the batch holds at least one command.</summary>
+    public bool agyg()
+    {
+        return agyf.Count > 0;
+    }
+
+    public bool HasItems()
+    {
+        return agyg();
+    }
+
+    public bool HasCommands()
+    {
+        return agyg();
+    }
+
+    public bool CanExec()
+    {
+        return agyg();
+    }
+
+    /// <summary>
+    /// Removes every command of exactly this type, also from nested batches, and tells whether the
+    /// batch is empty afterwards (the history then drops it).
+    /// </summary>
+    public bool RemoveAllOfType(System.Type type)
+    {
+        for (int i = agyf.Count - 1; i >= 0; i--)
+        {
+            IControlHandle command = agyf[i];
+            if (command is SupportBatch inner)
+            {
+                if (inner.RemoveAllOfType(type))
+                {
+                    agyf.RemoveAt(i);
+                }
+            }
+            else if (command.GetType().Equals(type))
+            {
+                agyf.RemoveAt(i);
+            }
+        }
+        return agyf.Count == 0;
+    }
+
+    public void Start()
+    {
+        foreach (IControlHandle command in agyf)
+        {
+            command.Start();
+        }
+    }
+
+    public void Stop()
+    {
+        for (int i = agyf.Count - 1; i >= 0; i--)
+        {
+            agyf[i].Stop();
+        }
+    }
+
+    public void Pause()
+    {
+        foreach (IControlHandle command in agyf)
+        {
+            command.Pause();
+        }
+    }
+
+    /// <summary>The titles of the commands, joined by commas.</summary>
+    public string Title()
+    {
+        return string.Join(", ", agyf.Select(c => c.Title()).Where(t => !string.IsNullOrEmpty(t)));
+    }
+}
