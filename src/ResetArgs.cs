@@ -1,3 +1,6 @@
-internal sealed class ResetArgs
+/// <summary>
+/// Event bus message: the scene was reset, so running support generation is cancelled.
+/// </summary>
+internal sealed class ResetArgs : IModelItem
 {
 }
