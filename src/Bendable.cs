@@ -938,6 +938,18 @@ internal class Bendable : ChildItem, IModelProvider
             }
         }
     }
+    /// <summary>Same as ToGeometryKind.</summary>
+    public static LinkMode GetConnectionStyle(FSupportGeometryType type)
+    {
+        return ToGeometryKind(type);
+    }
+
+    /// <summary>Same as ToGeometryKind.</summary>
+    public static LinkMode adud(FSupportGeometryType type)
+    {
+        return ToGeometryKind(type);
+    }
+
     /// <summary>
     /// Any type not listed maps to NormalNode.
     /// </summary>

@@ -100,6 +100,12 @@ public sealed partial class Connection : IModelProvider
         GetShape().Style.SetLinkKind(kind);
     }
 
+    /// <summary>A connection between two nodes; see the list constructor.</summary>
+    public Connection(LinkKind kind, BeamNode start, BeamNode end, float width = -1f, LinkMode mode = LinkMode.Cylinder)
+        : this(kind, new List<BeamNode> { start, end }, width, mode)
+    {
+    }
+
     public Guid GetId()
     {
         return Id;

@@ -1,5 +1,7 @@
 /// <summary>
-/// Kind of a sprue/support node (SupportNode); stored as an int. New values go at the end: the numbers are written to files.
+/// Kind of the end of a support element: of a sprue/support node (SupportNode) and of a lattice
+/// beam (NodeLine.EndKind, also named BeamKind). Stored as an int in support files, so new values
+/// go at the end.
 /// </summary>
 public enum EndKind
 {
@@ -30,5 +32,22 @@ public enum EndKind
     Sprue,
     Square,
     TerrainDeepen,
-    Tip
+    Tip,
+    Standard,
+    B2P,
+    Brace,
+    Branch,
+    Column,
+    ConnectTip,
+    ContactTip,
+    DIAMETER_GRADIENT_BOTTOM,
+    Main,
+    Pillar,
+    Root,
+    TipBridge,
+    Trunk,
+    Vertical,
+    dje_zDTMJM0VC,
+    dje_zFCBO3PIS,
+    dje_zVU9YGOQ9
 }

@@ -10,3 +10,6 @@ global using BraceEndStyle = ConnectionKind;
 global using ccb = SupportRaft;
 // The base connector among a model's children (next to the base plate) is SupportConnector.
 global using ConnectorItem = SupportConnector;
+// The end kind of a lattice beam (NodeLine.EndKind) is the same enum as a support node's end
+// kind: code compares the two directly.
+global using BeamKind = EndKind;

@@ -1,26 +1,30 @@
 /// <summary>
-/// Cross-section / build mode of a support connection. New values go at the end: the numbers are written to files.
+/// Cross-section a support connection (Connection) is built with: a round cylinder, a prism with 3
+/// to 6 sides, an arc, or a sprue ring. The other names are the ones callers use for the same
+/// shapes: NormalNode and Flange3..6 (from the profile's geometry type), Closed (a closed ring),
+/// and the width modes of the sprue code (Auto, Manual, Fixed, Once, Taper, Straight, Default),
+/// which are all round connections.
 /// </summary>
 public enum LinkMode
 {
-    Default,
-    Arc,
-    Auto,
-    Closed,
     Cylinder,
-    Fixed,
-    Flange3,
-    Flange4,
-    Flange5,
-    Flange6,
-    Hexagonal,
-    Manual,
-    NormalNode,
-    Once,
-    Pentagonal,
-    SprueRing,
+    Triangular,
     Square,
-    Straight,
-    Taper,
-    Triangular
+    Pentagonal,
+    Hexagonal,
+    Arc,
+    SprueRing,
+    NormalNode = Cylinder,
+    Flange3 = Triangular,
+    Flange4 = Square,
+    Flange5 = Pentagonal,
+    Flange6 = Hexagonal,
+    Closed = SprueRing,
+    Default = Cylinder,
+    Auto = Cylinder,
+    Manual = Cylinder,
+    Once = Cylinder,
+    Taper = Cylinder,
+    Fixed = Cylinder,
+    Straight = Cylinder
 }

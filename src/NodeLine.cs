@@ -21,6 +21,11 @@ public sealed partial class NodeLine : ElementBase, ISerializableSettings, IPick
 		EndSize = endSize ?? endNode.Size;
 	}
 
+	/// <summary>A round (Cone) beam between two lattice members.</summary>
+	public NodeLine(BeamKind endKind, StructuralMember startNode, StructuralMember endNode, float ? startSize = null, float ? endSize = null)
+		: this(ElementKind.Cone, endKind, startNode, endNode, startSize, endSize) {
+	}
+
 	uint pickMask;
 
 	[SpecialName]

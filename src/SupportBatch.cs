@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// order, Pause (redo) runs them again in order. The undo history merges commands into a batch
 /// and drops empty batches.
 /// </summary>
-internal sealed class SupportBatch : BindingBase, IControlHandle
+public sealed class SupportBatch : BindingBase, IControlHandle
 {
     /// <summary>The commands of the step, in the order they run.</summary>
     public List<IControlHandle> agyf = new List<IControlHandle>();
