@@ -120,6 +120,18 @@ public sealed class SupportBatch : BindingBase, IControlHandle
         }
     }
 
+    /// <summary>Runs the commands in order (same as Start).</summary>
+    public void Execute()
+    {
+        Start();
+    }
+
+    /// <summary>Same as Title.</summary>
+    public string Description()
+    {
+        return Title();
+    }
+
     /// <summary>The titles of the commands, joined by commas.</summary>
     public string Title()
     {
