@@ -1,0 +1,53 @@
+/// <summary>
+/// Kind of the end of a support element: of a sprue/support node (SupportNode) and of a lattice
+/// beam (NodeLine.EndKind, also named BeamKind). Stored as an int in support files, so new values
+/// go at the end.
+/// </summary>
+public enum EndKind
+{
+    None,
+    Base,
+    Begin,
+    Bottom,
+    Closed,
+    Cone,
+    Crack,
+    Cylinder,
+    Doppel,
+    End,
+    Flat,
+    Hollow,
+    Joined,
+    Joint,
+    Junction,
+    LINE_POINT_BASE,
+    LINE_POINT_RADIUS,
+    Middle,
+    ModelTip,
+    Object,
+    Open,
+    Prism,
+    Round,
+    Single,
+    Sprue,
+    Square,
+    TerrainDeepen,
+    Tip,
+    Standard,
+    B2P,
+    Brace,
+    Branch,
+    Column,
+    ConnectTip,
+    ContactTip,
+    DIAMETER_GRADIENT_BOTTOM,
+    Main,
+    Pillar,
+    Root,
+    TipBridge,
+    Trunk,
+    Vertical,
+    dje_zDTMJM0VC,
+    dje_zFCBO3PIS,
+    dje_zVU9YGOQ9
+}
