@@ -25,7 +25,7 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
         return clone;
     }
     
-    public static void GenerateLattice(List<global::Vector33> toolTips, List<global::Vector33> toolDirections, global::FCore.objects.FSupportLatticeSettings settings, global::FCore.objects.ObjectGroup inputStl, List<global::StructuralMember> softOverhangCylinder, List<global::NodeLine> contactBeam, List<global::BraceElement> removedSupporters, global::TileGrid sliceCollection)
+    public static void GenerateLattice(List<global::Vector3> toolTips, List<global::Vector3> toolDirections, global::FCore.objects.FSupportLatticeSettings settings, global::FCore.objects.ObjectGroup inputStl, List<global::StructuralMember> softOverhangCylinder, List<global::NodeLine> contactBeam, List<global::BraceElement> removedSupporters, global::TileGrid sliceCollection)
     {
         // The bounds are padded by one grid cell on every side, so tips near the model's edge
         // still have grid points within reach.
@@ -57,8 +57,8 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
         int idx = 0;
         foreach(Vector33 tp in toolTips)
         {
-            global::Vector33 dir = toolDirections[idx];
-            global::Vector33 guidePoint = tp - settings.TipContactDepth*dir;
+            global::Vector3 dir = toolDirections[idx];
+            global::Vector3 guidePoint = tp - settings.TipContactDepth*dir;
             foreach (ItemProperties p in toolPoints)
             {
                 if (System.Math.Abs(p.GetWidth() - guidePoint.X) <= settings.GridSizeX &&
@@ -69,7 +69,7 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
                     // truncated. For example, guide Z 10, bottomZ 0 and GridSizeZ 2 give (10 - 0 -
                     // 4) / 2 = 3, so the column starts at Z 6.
                     int supportHeight = (int)((guidePoint.Z - bottomZ - 2*settings.GridSizeZ)/settings.GridSizeZ);
-                    global::Vector33 drawBottom = new Vector33(p.GetWidth(), p.GetHeight(), bottomZ + supportHeight*settings.GridSizeZ);
+                    global::Vector3 drawBottom = new Vector33(p.GetWidth(), p.GetHeight(), bottomZ + supportHeight*settings.GridSizeZ);
                     // A point shared by several tips keeps the member that starts lowest.
                     if (p.GetMaterial() == null || drawBottom.Z < p.GetMaterial().Position.Z)
                     {
@@ -107,10 +107,10 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
         idx = 0;
         foreach (Vector33 tp in toolTips)
         {
-            global::Vector33 dir = toolDirections[idx];
-            global::Vector33 guidePoint = tp - settings.TipContactDepth*dir;
+            global::Vector3 dir = toolDirections[idx];
+            global::Vector3 guidePoint = tp - settings.TipContactDepth*dir;
             // The column under the tip starts six tip diameters below the guide point.
-            global::Vector33 secondCylinderBottom = new Vector33(guidePoint.X, guidePoint.Y,
+            global::Vector3 secondCylinderBottom = new Vector33(guidePoint.X, guidePoint.Y,
                 guidePoint.Z - 6*settings.DiameterTop);
             var firstCylinder = new StructuralMember(AxisMode.Tip, ref guidePoint, settings.DiameterTop);
             var secondCylinder = new StructuralMember(AxisMode.Column, ref secondCylinderBottom, settings.Diameter);

@@ -9,3 +9,7 @@ global using Matrix3x3 = Matrix32;
 global using Matrix3 = Matrix32;
 global using DoublePoint = Point2D;
 global using Vector2D = Vector2;
+global using Plane = Vector4;
+global using CellState = PointLocation;
+global using Point3D2 = Coordinate3D;
+global using DoubleRotation = Rotation3;

@@ -57,6 +57,7 @@ public struct Point2D : IEquatable<Point2D>
 
     public double Length() { return Math.Sqrt(X * X + Y * Y); }
     public double atcp() { return Length(); }
+    public double arbx() { return Length(); }
     public double LengthSquared() { return X * X + Y * Y; }
 
     /// <summary>Copy scaled to length 1; a zero vector stays zero.</summary>
@@ -77,6 +78,8 @@ public struct Point2D : IEquatable<Point2D>
             Y /= length;
         }
     }
+
+    public Point2D arcb() { return Normalized(); }
 
     public static double Dot(Point2D a, Point2D b) { return a.X * b.X + a.Y * b.Y; }
     public static double arcl(Point2D a, Point2D b) { return Dot(a, b); }

@@ -84,6 +84,8 @@ public struct Vector2 : IEquatable<Vector2>
     public float asoa() { return Length(); }
     public float LengthSquared() { return X * X + Y * Y; }
     public float aqzu() { return LengthSquared(); }
+    public float asob() { return LengthSquared(); }
+    public float LengthFast() { return Length(); }
     /// <summary>X times Y, the area of a rectangle of this size.</summary>
     public float Area() { return X * Y; }
 

@@ -152,6 +152,10 @@ public struct Vector3 : IEquatable<Vector3>
     public float asyg() { return Length(); }
     public float LengthSquared() { return X * X + Y * Y + Z * Z; }
     public float arug() { return LengthSquared(); }
+    public float asyh() { return LengthSquared(); }
+    public float aruh() { return Length(); }
+    public float Magnitude() { return Length(); }
+    public float LengthFast() { return Length(); }
     public float MaxComponent() { return Math.Max(X, Math.Max(Y, Z)); }
 
     /// <summary>Copy scaled to length 1; a zero vector stays zero.</summary>
@@ -165,6 +169,7 @@ public struct Vector3 : IEquatable<Vector3>
     public Vector3 arui() { return Normalized(); }
     public Vector3 asyi() { return Normalized(); }
     public Vector3 normal() { return Normalized(); }
+    public Vector3 Norm() { return Normalized(); }
 
     /// <summary>Scales this vector to length 1 in place (a zero vector stays zero) and returns it.</summary>
     public Vector3 Normalize()
@@ -210,6 +215,8 @@ public struct Vector3 : IEquatable<Vector3>
         X = xy.X;
         Y = xy.Y;
     }
+
+    public void SetXy(Vector2 xy) { SetXY(xy); }
 
     // ---- static products ----
     public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }

@@ -52,6 +52,7 @@ public struct Vector4 : IEquatable<Vector4>
     public static readonly Vector4 Zero2 = Zero;
     public static readonly Vector4 dje_z45KHDVGK_ejd = Zero;
     public static readonly Vector4 One = new Vector4(1f, 1f, 1f, 1f);
+    public static readonly Vector4 dje_zVB7MNFX5_ejd = One;
     public static readonly Vector4 UnitX = new Vector4(1f, 0f, 0f, 0f);
     public static readonly Vector4 UnitY = new Vector4(0f, 1f, 0f, 0f);
     public static readonly Vector4 UnitZ = new Vector4(0f, 0f, 1f, 0f);
@@ -66,6 +67,7 @@ public struct Vector4 : IEquatable<Vector4>
     public float dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
     public float dje_zQ2HGKRSG_ejd { get { return Z; } set { Z = value; } }
     public float dje_zSZWYV6P3_ejd { get { return W; } set { W = value; } }
+    public float dje_z9EZFXXFL_ejd { get { return W; } set { W = value; } }
     public float dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
     public float dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
     public float dje_zTFK5YCCZ_ejd { get { return Z; } set { Z = value; } }
@@ -101,6 +103,7 @@ public struct Vector4 : IEquatable<Vector4>
     public Vector3 GetXyz() { return Xyz(); }
     public Vector3 ToVector3() { return Xyz(); }
     public Vector3 asgi() { return Xyz(); }
+    public Vector3 argb() { return Xyz(); }
 
     /// <summary>Sets the first three components, keeping W.</summary>
     public void SetXyz(Vector3 xyz)

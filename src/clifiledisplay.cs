@@ -41,7 +41,7 @@ sealed class CliFileDisplay : global::FCore.objects.ObjectGroup, global::ISerial
     public void WriteProperties(global::SettingsWriter writer) { if (!global::SerializationHelper.SkipBase) { base.WriteProperties(writer); } global::SerializationHelper.ApplyDepth(writer, PropertyCount); }
     public void ReadProperties(global::IValueReader reader) { if (!global::SerializationHelper.SkipBase) { base.ReadProperties(reader); } global::SerializationHelper.LoadDepth(reader); }
 
-    public override global::Vector33 ComputeStatistics()
+    public override global::Vector3 ComputeStatistics()
     {
         // The statistic reported is only the centre of the primary bounds.
         return GetPrimaryBounds().GetCenter();
@@ -58,7 +58,7 @@ sealed class CliFileDisplay : global::FCore.objects.ObjectGroup, global::ISerial
         SetSecondaryBounds(bounds.Copy());
     }
 
-    public override void ApplyMatrix(global::Matrix42 matrix)
+    public override void ApplyMatrix(global::Matrix4 matrix)
     {
         // Only the bounds are transformed here, not the meshes.
         GetPrimaryBounds().Transform(matrix);

@@ -3,13 +3,13 @@
 /// </summary>
 sealed class SupportRecord
 {
-    public global::Vector33 Start;
-    public global::Vector33 End;
+    public global::Vector3 Start;
+    public global::Vector3 End;
     public int Index;
     public int Column;
     public int Row;
 
-    public SupportRecord(int index, int column, int row, global::Vector33 start, global::Vector33 end)
+    public SupportRecord(int index, int column, int row, global::Vector3 start, global::Vector3 end)
     {
         Index = index;
         Column = column;
