@@ -13,3 +13,20 @@ global using Plane = Vector4;
 global using CellState = PointLocation;
 global using Point3D2 = Coordinate3D;
 global using DoubleRotation = Rotation3;
+// Small 2D float pairs used as points, sizes, directions and curve profile points.
+global using FloatPoint = Vector2;
+global using Point2F = Vector2;
+global using DPointF = Vector2;
+global using PointF2D = Vector2;
+global using CurvePoint = Vector2;
+global using Direction2D = Vector2;
+global using DoubleSize = Vector2;
+global using XYZ = Vector2;
+global using ThicknessPoint = Vector2;
+global using Size2 = Vector2;
+global using Vector3F = Vector2;
+global using MachineSize = Vector2;
+// 3D float points under other names.
+global using PointSource = Vector3;
+global using Vector3D = Vector3;
+global using PointFloat = Vector3;
