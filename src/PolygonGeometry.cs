@@ -579,8 +579,8 @@ static class PolygonGeometry {
 		min.Y = long.MaxValue;
 		max.X = long.MinValue;
 		max.Y = long.MinValue;
-		max.Index = -1;
-		min.Index = -1;
+		max.Occupant = -1;
+		min.Occupant = -1;
 		for(int i = 0; i < points.Length; i++) {
 			min.X = System.Math.Min(min.X, points[i].X);
 			min.Y = System.Math.Min(min.Y, points[i].Y);
@@ -594,7 +594,7 @@ static class PolygonGeometry {
 		GetBounds(points, out min, out max);
 		size.X = max.X - min.X;
 		size.Y = max.Y - min.Y;
-		size.Index = -1;
+		size.Occupant = -1;
 	}
 
 	/// <summary>
@@ -817,7 +817,7 @@ static class PolygonGeometry {
 			result[i].X = (long)System.Math.Round((decimal)(points[i].X * scale), System.MidpointRounding.AwayFromZero);
 			result[i].Y = (long)System.Math.Round((decimal)(points[i].Y * scale), System.MidpointRounding.AwayFromZero);
 			if(assignIndex) {
-				result[i].Index = i + indexOffset;
+				result[i].Occupant = i + indexOffset;
 			}
 		}
 		return result;
