@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Result of triangulating a polygon with holes: the merged outline and the triangles as index
+/// triples into it. The LongVector triangulator (PolygonTriangulator) fills akfv/akfw, the LongPoint
+/// one fills Points/Triangles.
+/// </summary>
+internal sealed class TriangulationResult
+{
+    /// <summary>Outline points (holes bridged in), LongVector form.</summary>
+    public LongVector[] akfv;
+    /// <summary>Triangles as indices into <see cref="akfv"/>.</summary>
+    public List<VoxelIndex> akfw = new List<VoxelIndex>();
+    /// <summary>Outline points, LongPoint form.</summary>
+    public LongPoint[] Points;
+    /// <summary>Triangles as indices into <see cref="Points"/>.</summary>
+    public List<RgbTriple> Triangles = new List<RgbTriple>();
+}
