@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// An integer clip rectangle in pixel coordinates (y grows downward: top is the smaller y).
 /// The obfuscated names are the same edges: qcu = left, qcv = top, qcw = right, qcx = bottom.

@@ -5,14 +5,8 @@ global using Vector22 = Vector2;
 global using Vector2F = Vector2;
 global using dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd = Vector2;
 global using dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd = Vector4;
-global using Matrix3x3 = Matrix32;
-global using Matrix3 = Matrix32;
-global using DoublePoint = Point2D;
 global using Vector2D = Vector2;
 global using Plane = Vector4;
-global using CellState = PointLocation;
-global using Point3D2 = Coordinate3D;
-global using DoubleRotation = Rotation3;
 // Small 2D float pairs used as points, sizes, directions and curve profile points.
 global using FloatPoint = Vector2;
 global using Point2F = Vector2;

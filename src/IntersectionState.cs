@@ -1,3 +1,4 @@
+using System;
 /// <summary>How two segments meet (filled by PolygonGeometry.ComputeSegmentIntersection).</summary>
 internal enum HitKind
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
@@ -9,7 +10,7 @@ using System.Runtime.InteropServices;
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Explicit)]
-public struct Matrix4 : IEquatable<Matrix4>
+public partial struct Matrix4 : IEquatable<Matrix4>
 {
     [FieldOffset(0)] public Vector4 Row0;
     [FieldOffset(16)] public Vector4 Row1;
@@ -284,7 +285,7 @@ public struct Matrix4 : IEquatable<Matrix4>
 
     /// <summary>The rotation part as a quaternion. With <paramref name="rowNormalise"/> the rows are
     /// scaled to unit length first, so a scaled matrix still gives a pure rotation.</summary>
-    public Quaternion ExtractRotation(bool rowNormalise)
+    public RotationMatrix GetRotation(bool rowNormalise)
     {
         Vector3 row0 = Row0.Xyz(), row1 = Row1.Xyz(), row2 = Row2.Xyz();
         if (rowNormalise)
@@ -339,15 +340,7 @@ public struct Matrix4 : IEquatable<Matrix4>
             z /= length;
             w /= length;
         }
-        return new Quaternion((float)x, (float)y, (float)z, (float)w);
-    }
-
-    public Quaternion xak(bool rowNormalise) { return ExtractRotation(rowNormalise); }
-
-    public RotationMatrix GetRotation(bool rowNormalise)
-    {
-        Quaternion q = ExtractRotation(rowNormalise);
-        return new RotationMatrix((float)q.GetX(), (float)q.GetY(), (float)q.GetZ(), (float)q.GetW());
+        return new RotationMatrix((float)x, (float)y, (float)z, (float)w);
     }
 
     // ---- products ----
@@ -575,11 +568,6 @@ public struct Matrix4 : IEquatable<Matrix4>
 
     public static void FromBasis(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis, out Matrix4 result) { result = FromBasis(xAxis, yAxis, zAxis); }
     public static void CreateFromAxes(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis, out Matrix4 result) { result = FromBasis(xAxis, yAxis, zAxis); }
-
-    public static Matrix4 CreateFromQuaternion(Quaternion q)
-    {
-        return FromQuaternion((float)q.GetX(), (float)q.GetY(), (float)q.GetZ(), (float)q.GetW());
-    }
 
     public static Matrix4 CreateFromQuaternion(RotationMatrix q) { return FromQuaternion(q.X, q.Y, q.Z, q.W); }
 

@@ -1,3 +1,4 @@
+using System;
 /// <summary>A rectangle at any angle, given by its four corners in order.</summary>
 public struct OrientedBox
 {

@@ -1,3 +1,4 @@
+using System;
 /// <summary>The nesting origin on the build plate, in millimetres.</summary>
 [Serializable]
 public sealed class OriginPoint

@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// A 2D curve at a fixed height, picked from slice curves and drawn by a <see cref="ShapeRenderer"/>.
 /// Obfuscated members: akjd = Points, akjc = Elevation, akjb = Closed, akje = the renderer.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>A closed loop of 2D points (an outline or a hole of a region).</summary>

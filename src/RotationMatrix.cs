@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// A rotation held as a unit quaternion (x, y, z, w): the quaternion of the "Matrix4" code family
 /// (FromAxisAngle/akiv build it, Matrix4.CreateFromQuaternion and Matrix4.GetRotation convert).

@@ -1,3 +1,4 @@
+using System;
 /// <summary>A horizontal run of pixels in one image row: start column, length (at most 255) and grey value.</summary>
 public struct SegmentRange
 {

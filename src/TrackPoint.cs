@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// A candidate placement found while sliding a part along a container segment: the part, the
 /// segment it touches, the part's position and the parameter along the track.

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
@@ -7,7 +8,7 @@ using System.Runtime.InteropServices;
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Sequential)]
-public struct Vector2 : IEquatable<Vector2>
+public partial struct Vector2 : IEquatable<Vector2>
 {
     public float X;
     public float Y;
@@ -129,12 +130,6 @@ public struct Vector2 : IEquatable<Vector2>
     public static Vector2 ComponentMin(Vector2 a, Vector2 b) { return Min(a, b); }
     public static Vector2 ComponentMax(Vector2 a, Vector2 b) { return Max(a, b); }
 
-    /// <summary>Rotates the vector (as the point (x, y, 0)) by a unit quaternion and drops Z.</summary>
-    public static Vector2 Transform(Vector2 v, Quaternion q)
-    {
-        Vector3 r = Vector3.Transform(new Vector3(v.X, v.Y, 0f), q);
-        return new Vector2(r.X, r.Y);
-    }
 
     public static Vector2 Transform(Vector2 v, RotationMatrix q)
     {
@@ -150,8 +145,6 @@ public struct Vector2 : IEquatable<Vector2>
     }
 
     public static Vector2 arao(Vector2 v, RotationMatrix q) { return Transform(v, q); }
-    public static Vector2 arao(Vector2 v, Quaternion q) { return Transform(v, q); }
-    public static Vector2 asot(Vector2 v, Quaternion q) { return Transform(v, q); }
     public static Vector2 asot(Vector2 v, RotationMatrix q) { return Transform(v, q); }
 
     /// <summary>Parses "x, y", "(x, y)", "x; y" or "x y" (invariant culture).</summary>

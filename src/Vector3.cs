@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
@@ -9,7 +10,7 @@ using System.Runtime.InteropServices;
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Sequential)]
-public struct Vector3 : IEquatable<Vector3>
+public partial struct Vector3 : IEquatable<Vector3>
 {
     public float X;
     public float Y;
@@ -203,7 +204,7 @@ public struct Vector3 : IEquatable<Vector3>
     public Vector2 getVector() { return Xy(); }
     public Vector2 arvi() { return Xy(); }
     public Vector2 aszf() { return Xy(); }
-    public Vector2D ToVector2D() { return new Vector2D(X, Y); }
+    public Vector2 ToVector2D() { return new Vector2(X, Y); }
     public Vector2 ToXZ() { return new Vector2(X, Z); }
     public Vector2 arvk() { return ToXZ(); }
     public Vector2 ToYZ() { return new Vector2(Y, Z); }
@@ -328,14 +329,6 @@ public struct Vector3 : IEquatable<Vector3>
     public static void aszb(ref Vector3 v, ref Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
     public static void aszb(Vector3 v, Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
 
-    /// <summary>Rotates a vector by a unit quaternion.</summary>
-    public static Vector3 Transform(Vector3 v, Quaternion q)
-    {
-        // v' = v + 2w(q x v) + 2 q x (q x v)
-        Vector3 u = new Vector3((float)q.GetX(), (float)q.GetY(), (float)q.GetZ());
-        Vector3 t = 2f * Cross(u, v);
-        return v + (float)q.GetW() * t + Cross(u, t);
-    }
 
     // ---- checks and text ----
 

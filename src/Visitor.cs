@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Base of the shapes that query the triangle octree (box, sphere, beam, segment). A plain
 /// Visitor is the empty shape: it contains and hits nothing, so every triangle is clear of it.

@@ -123,6 +123,10 @@ namespace FCore.pelleria
 		Random,
 		[PropertyInfoAttribute("SupportSurfaceSamplingGrid")]
 		Grid,
+		Hexagonal,
+		Circle,
+		Skeleton,
+		ContourOffsets,
 	}
 
 	#endregion
