@@ -429,7 +429,7 @@ internal class TestSettings : ISerializableSettings
 	/// <summary>
 	/// Must read in the same order Write writes: the depth header, then three ints.
 	/// </summary>
-	public void Read(IValueReader reader)
+	public void Deserialize(IValueReader reader)
 	{
 		SerializationHelper.LoadDepth(reader);
 		firstValue = reader.ReadInt();
@@ -437,7 +437,7 @@ internal class TestSettings : ISerializableSettings
 		thirdValue = reader.ReadInt();
 	}
 
-	public void Write(SettingsWriter writer)
+	public void Serialize(SettingsWriter writer)
 	{
 		// PropertyCount goes into the depth header. SetPropertyCount changes only that header, not
 		// the number of ints written.

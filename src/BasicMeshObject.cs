@@ -26,11 +26,11 @@ internal sealed class BasicMeshObject : AttachedObjectGroup, ISerializableSettin
         SerializationHelper.ApplyDepth(pWriter, PropertyCount);
     }
 
-    public void ReadProperties(IValueReader pReader)
+    public void Deserialize(IValueReader pReader)
     {
         if (!SerializationHelper.SkipBase)
         {
-            base.ReadProperties(pReader);
+            base.Deserialize(pReader);
         }
 
         SerializationHelper.LoadDepth(pReader);

@@ -454,4 +454,44 @@ internal sealed class BinarySerializer : SettingsWriter, IDisposable
 			}
 		}
 	}
+
+	#region SettingsWriter
+	// The overloads the serialized objects call, each on the typed writer above.
+	public override void LogShort(short value) => WriteInt16(value);
+	public override void Write(bool value) => WriteBool(value);
+	public override void Write(byte value) => WriteByte(value);
+	public override void Write(short value) => WriteInt162(value);
+	public override void Write(int value) => WriteInt32(value);
+	public override void Write(uint value) => WriteUInt32(value);
+	public override void Write(long value) => WriteInt64(value);
+	public override void Write(float value) => WriteSingle(value);
+	public override void Write(double value) => WriteDouble(value);
+	public override void Write(string value) => WriteString(value);
+	public override void Write(System.Guid value) => WriteGuid(value);
+	public override void Write(System.Drawing.Color value) => WriteColor(value);
+	public override void Write(SkiaSharp.SKColor value) => WriteSkColor(value);
+	public override void Write(FSupportGeometryType value) => WriteSupportGeometryType(value);
+	public override void Write(Vector2 value) => WriteVector2(value);
+	public override void Write(Vector33 value) => WriteVector3(value);
+	public override void Write(Vector4 value) => WriteVector4(value);
+	public override void Write(Matrix2x2 value) => WriteMatrix2(value);
+	public override void Write(Matrix32 value) => WriteMatrix3(value);
+	public override void Write(Matrix42 value) => WriteMatrix4(value);
+	public override void Write(BoundingBox2 value) => WriteTransform(value);
+	public override void Write(byte[] value) => WriteByteArray(value);
+	public override void Write(int[] value) => WriteIntArray(value);
+	public override void Write(float[] value) => WriteFloatArray(value);
+	public override void Write(double[] value) => WriteDoubleArray(value);
+	public override void Write(Vector2[] value) => WriteVector2Array(value);
+	public override void Write(Vector33[] value) => WriteVector3Array(value);
+	public override void Write(Triangle2[] value) => WriteTriangleArray(value);
+	public override void Write(IndexPair2[] value) => WriteRectArray(value);
+	public override void Write(System.Collections.Generic.List<int> value) => WriteIntList(value);
+	public override void Write(System.Collections.Generic.List<System.Guid> value) => WriteGuidList(value);
+	public override void Write(System.Collections.Generic.List<System.Collections.Generic.List<HalfEdge>> value) => WriteHalfEdgeLists(value);
+	public override void Write(System.Collections.Generic.Dictionary<float, System.Collections.Generic.List<System.Collections.Generic.List<Span2>>> value) => WriteFloatKeyedListMap(value);
+	public override void Write(System.Collections.Generic.SortedDictionary<float, System.Collections.Generic.List<Vector2[]>> value) => WriteSortedVector2ListMap(value);
+	public override void Write<T>(T value) => WriteObject(value);
+	public override void Write<T>(System.Collections.Generic.List<T> value) => WriteObjectList(value);
+	#endregion
 }

@@ -18,9 +18,9 @@ internal sealed class BitmapTexture : MeshModel, ISerializableSettings {
         // PropertyCount is 0, so nothing is written past the base data.
         SerializationHelper.ApplyDepth(data, PropertyCount);
     }
-    public void RenderOverlay(IValueReader data) {
+    public void Deserialize(IValueReader data) {
         if (!SerializationHelper.SkipBaseData) {
-            base.RenderOverlay(data);
+            base.Deserialize(data);
         }
         SerializationHelper.LoadDepth(data);
     }

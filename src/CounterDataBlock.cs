@@ -37,9 +37,9 @@ internal sealed class CounterDataBlock : TestSettings, ISerializableSettings {
     /// Must mirror Write step for step: base block only when TestAdditionalProps is off, then
     /// depth, then aaa and bbb.
     /// </summary>
-    public void Read(IValueReader reader) {
+    public void Deserialize(IValueReader reader) {
         if (!SerializationHelper.TestAdditionalProps) {
-            base.Read(reader);
+            base.Deserialize(reader);
         }
 
         SerializationHelper.LoadDepth(reader);
@@ -48,9 +48,9 @@ internal sealed class CounterDataBlock : TestSettings, ISerializableSettings {
         bbb = reader.ReadInt();
     }
 
-    public void Write(SettingsWriter writer) {
+    public void Serialize(SettingsWriter writer) {
         if (!SerializationHelper.TestAdditionalProps) {
-            base.Write(writer);
+            base.Serialize(writer);
         }
 
         // Writes the current PropertyCount, which SetPropertyCount2 can change after construction.

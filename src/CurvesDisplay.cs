@@ -82,9 +82,9 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
     /// Fields are read in the order Serialize writes them. Layers are read only when Depth is
     /// nonzero.
     /// </summary>
-    public void DeserializeState(IValueReader reader) {
+    public void Deserialize(IValueReader reader) {
         if (!SerializationHelper.ForceSerialization) {
-            base.DeserializeState(reader);
+            base.Deserialize(reader);
         }
 
         SerializationHelper.LoadDepth(reader);

@@ -47,7 +47,7 @@ internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
     /// <summary>
     /// Write
     /// </summary>
-    public void WriteProperties(SettingsWriter wtr)
+    public void Serialize(SettingsWriter wtr)
     {
         // ReadProperties tests the same flag before reading base state. Both sides must agree, or
         // the three floats are read at the wrong offset.
@@ -68,7 +68,7 @@ internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
     /// <summary>
     /// Read
     /// </summary>
-    public void ReadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SettingsFitsInFloatFormat)
         {

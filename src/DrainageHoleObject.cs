@@ -18,10 +18,10 @@ internal sealed class DrainageHoleObject : AttachedObjectGroup, ISerializableSet
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void Draw(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.IsSuppressed)
-            base.Draw(reader);
+            base.Deserialize(reader);
         SerializationHelper.LoadDepth(reader);
     }
 

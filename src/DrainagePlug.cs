@@ -22,11 +22,11 @@ internal sealed class DrainagePlug : AttachedObjectGroup, ISerializableSettings
         SerializationHelper.ApplyDepth(c, PropertyCount);
     }
 
-    public override void ReadProperties(IValueReader z)
+    public override void Deserialize(IValueReader z)
     {
         if (!SerializationHelper.Enabled)
         {
-            base.ReadProperties(z);
+            base.Deserialize(z);
         }
         SerializationHelper.LoadDepth(z);
     }

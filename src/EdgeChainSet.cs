@@ -20,7 +20,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
     /// </summary>
     public short PropertyCount => 1;
 
-    public void Save(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         // The depth header is written first and Load reads it first, so the two methods must keep
         // the same order.
@@ -28,7 +28,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
         writer.__n89a3ba5b02c35a706b037253(Chains);
     }
 
-    public void Load(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         SerializationHelper.LoadDepth(reader);
         Chains = reader.ReadLayerLists();

@@ -18,11 +18,11 @@ internal sealed class SprueStarPart : AttachedLineObject, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void ApplyDefaults(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseProperties)
         {
-            base.ApplyDefaults(reader);
+            base.Deserialize(reader);
         }
         SerializationHelper.LoadDepth(reader);
     }

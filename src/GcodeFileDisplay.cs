@@ -43,20 +43,20 @@ internal sealed class GcodeFileDisplay : ObjectGroup, ISerializableSettings
     /// When SerializationHelper.Enabled, base properties are skipped and only the depth for zero
     /// properties is written. ReadProperties must follow the same branch.
     /// </summary>
-    public override void WriteProperties(SettingsWriter c)
+    public override void Serialize(SettingsWriter c)
     {
         if (!SerializationHelper.Enabled)
         {
-            base.WriteProperties(c);
+            base.Serialize(c);
         }
         SerializationHelper.ApplyDepth(c, PropertyCount);
     }
 
-    public override void ReadProperties(IValueReader z)
+    public override void Deserialize(IValueReader z)
     {
         if (!SerializationHelper.Enabled)
         {
-            base.ReadProperties(z);
+            base.Deserialize(z);
         }
         SerializationHelper.LoadDepth(z);
     }

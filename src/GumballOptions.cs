@@ -51,7 +51,7 @@ public struct GumballOptions : ISerializableSettings
     /// Implementation of ISerializableSettings interface.
     /// </summary>
     /// <param name="r">A value reader.</param>
-    public void Read(IValueReader r)
+    public void Deserialize(IValueReader r)
     {
         SerializationHelper.LoadDepth(r);
 
@@ -75,7 +75,7 @@ public struct GumballOptions : ISerializableSettings
     /// Implementation of ISerializableSettings interface.
     /// </summary>
     /// <param name="w">A settings writer.</param>
-    public void Write(SettingsWriter w)
+    public void Serialize(SettingsWriter w)
     {
         // The count written here comes from PropertyCount and must equal the eight flags written
         // below.

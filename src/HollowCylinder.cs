@@ -28,7 +28,7 @@ internal sealed class HollowCylinder : Mesh, ISerializableSettings
         get => 0;
     }
 
-    public void WriteProperties(SettingsWriter a)
+    public void Serialize(SettingsWriter a)
     {
 		if (!SerializationHelper.ShowAbbrievationOnly)
         	base.Serialize(a);
@@ -38,7 +38,7 @@ internal sealed class HollowCylinder : Mesh, ISerializableSettings
     /// <summary>
     /// Reads must follow the same order and condition as WriteProperties.
     /// </summary>
-    public void ReadProperties(IValueReader a)
+    public void Deserialize(IValueReader a)
     {
         if (!SerializationHelper.ShowAbbrievationOnly)
             base.Deserialize(a);

@@ -44,10 +44,10 @@ internal sealed class InstancedGeometry : MeshModel, ISerializableSettings
     }
 
     /// <inheritdoc/>
-    public void ReadState(IValueReader r)
+    public void Deserialize(IValueReader r)
     {
         if (!SerializationHelper.SkipBaseData)
-            base.ReadState(r);
+            base.Deserialize(r);
 
         SerializationHelper.LoadDepth(r);
         _instanceCount = r.ReadInt();

@@ -20,11 +20,11 @@ internal sealed class MultiSprueSupport : AttachedLineObject, ISerializableSetti
 		SerializationHelper.ApplyDepth(stream, PropertyCount);
 	}
 
-	public new void Read(IValueReader stream)
+	public new void Deserialize(IValueReader stream)
 	{
 		if (!SerializationHelper.IsMinimized)
 		{
-			base.Read(stream);
+			base.Deserialize(stream);
 		}
 
 		SerializationHelper.LoadDepth(stream);

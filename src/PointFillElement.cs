@@ -144,11 +144,11 @@ internal sealed class PointFillElement : ModelItem, ISerializableSettings
     /// <summary>
     /// The write order must match ReadState exactly, because the values carry no names.
     /// </summary>
-    public void WriteState(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         if (!SerializationHelper.SkipBaseState)
         {
-            base.WriteState(writer);
+            base.Serialize(writer);
         }
         SerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -162,11 +162,11 @@ internal sealed class PointFillElement : ModelItem, ISerializableSettings
         writer.Write(IsActive());
     }
 
-    public void ReadState(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseState)
         {
-            base.ReadState(reader);
+            base.Deserialize(reader);
         }
         SerializationHelper.LoadDepth(reader);
 

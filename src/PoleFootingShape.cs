@@ -17,10 +17,10 @@ internal sealed class PoleFootingShape : AttachedLineObject, ISerializableSettin
     SerializationHelper.ApplyDepth(writer, this.PropertyCount);
   }
 
-  public void ApplyStyle(IValueReader reader)
+  public void Deserialize(IValueReader reader)
   {
     if (!SerializationHelper.IsUserVersion)
-      base.ApplyStyle(reader);
+      base.Deserialize(reader);
     SerializationHelper.LoadDepth(reader);
   }
 

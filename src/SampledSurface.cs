@@ -118,33 +118,33 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
     /// </summary>
     public short PropertyCount => 7;
 
-    public void WriteState(SettingsWriter builder)
+    public void Serialize(SettingsWriter builder)
     {
         // Must call the overridden method in the base class to work
         if (!SerializationHelper.amyd)
         {
-            base.WriteState(builder);
+            base.Serialize(builder);
         }
 
         // Properties order ... MUST MATCH the properties count.
         SerializationHelper.ApplyDepth(builder, PropertyCount);
         // ReadState mirrors this order exactly, so change both together. Sampling is stored as its
         // int value, so renumbering PointSampling members changes what saved files mean.
-        builder.__n89a3ba5b02c35a706b037253(GetOffset());
-        builder.__n89a3ba5b02c35a706b037253(GetSpacing());
-        builder.__n89a3ba5b02c35a706b037253(GetIndices());
-        builder.__n89a3ba5b02c35a706b037253((int)GetSampling());
-        builder.__n89a3ba5b02c35a706b037253(GetPolygons());
-        builder.__n89a3ba5b02c35a706b037253(GetTolerance());
-        builder.__n89a3ba5b02c35a706b037253(IsSmoothed());
+        builder.Write(GetOffset());
+        builder.Write(GetSpacing());
+        builder.Write(GetIndices());
+        builder.Write((int)GetSampling());
+        builder.Write(GetPolygons());
+        builder.Write(GetTolerance());
+        builder.Write(IsSmoothed());
     }
 
-    public void ReadState(IValueReader deserializer)
+    public void Deserialize(IValueReader deserializer)
     {
         // Must call the overridden method in the base class to work
         if (!SerializationHelper.amyd)
         {
-            base.ReadState(deserializer);
+            base.Deserialize(deserializer);
         }
 
         // Read properties order ... MUST MATCH the properties count.

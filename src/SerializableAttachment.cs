@@ -12,7 +12,7 @@ internal sealed class SerializableAttachment : AttachedObjectGroup, ISerializabl
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void ReadAttachment(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         SerializationHelper.LoadDepth(reader);
     }

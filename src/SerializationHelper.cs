@@ -72,8 +72,8 @@ internal static class SerializationHelper
             if (customAttributes != null && customAttributes.Length != 0)
             {
                 FileTypeAttribute subRequest10 = customAttributes[0] as FileTypeAttribute;
-                _classNames.Add((int)subRequest10.TypeId, item);
-                _nameClasses.Add(item, (int)subRequest10.TypeId);
+                _classNames.Add(subRequest10.Type, item);
+                _nameClasses.Add(item, subRequest10.Type);
             }
         }
     }
@@ -116,9 +116,9 @@ internal static class SerializationHelper
                 // Depth is not reset between the two passes. After writing, Depth must equal
                 // PropertyCount, and after reading from there it must equal minus PropertyCount.
                 // For example, with 3 properties the expected values are 3, then -3.
-                obj.WriteState(writer);
+                obj.Serialize(writer);
                 num = Depth;
-                obj.ReadState(reader);
+                obj.Deserialize(reader);
                 num2 = -1 * Depth;
                 if (num != obj.PropertyCount || num2 != obj.PropertyCount || num2 != num)
                 {
@@ -133,13 +133,13 @@ internal static class SerializationHelper
                     DebugDraw.LogMessage(string.Join(EncodedStringTable.LookupString(-2032505045), WritePropertyNames.ToArray()));
                 }
                 // The enum name for TypeId must equal the class name.
-                FCore.io.FTypes fTypes = (FCore.io.FTypes)fwsType.TypeId;
+                FCore.io.FTypes fTypes = (FCore.io.FTypes)fwsType.Type;
                 if (!fTypes.ToString().Equals(item.Name))
                 {
                     string hdl = EncodedStringTable.LookupString(-2032603054);
                     string name = item.Name;
                     string fp = EncodedStringTable.LookupString(-2032513939);
-                    fTypes = (FCore.io.FTypes)fwsType.TypeId;
+                    fTypes = (FCore.io.FTypes)fwsType.Type;
                     DebugDraw.LogMessage(hdl + name + fp + fTypes.ToString());
                 }
                 Depth = 0;
@@ -269,4 +269,120 @@ internal static class SerializationHelper
         }
         return true;
     }
+
+    #region Names the serialized classes use
+    // While IsChecking is set (the symmetry check), every class writes and reads only its own
+    // values: the base part is skipped, so the depth counter ends at exactly PropertyCount. The
+    // classes test this under the names below.
+    public static bool SkipBase { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseProperties { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseData { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseMembers { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseState { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseFields { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseCall { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseSerialization { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipBaseWrite { get => IsChecking; set => IsChecking = value; }
+    public static bool SkipSerialization { get => IsChecking; set => IsChecking = value; }
+    public static bool SuppressBase { get => IsChecking; set => IsChecking = value; }
+    public static bool akct { get => IsChecking; set => IsChecking = value; }
+    public static bool amyd { get => IsChecking; set => IsChecking = value; }
+    public static bool Enabled { get => IsChecking; set => IsChecking = value; }
+    public static bool NoBackingSettings { get => IsChecking; set => IsChecking = value; }
+    public static bool JsonSave { get => IsChecking; set => IsChecking = value; }
+    public static bool IsExporting { get => IsChecking; set => IsChecking = value; }
+    public static bool IsShallow { get => IsChecking; set => IsChecking = value; }
+    public static bool CompactMode { get => IsChecking; set => IsChecking = value; }
+    public static bool BaseDataDisabled { get => IsChecking; set => IsChecking = value; }
+    public static bool Branded { get => IsChecking; set => IsChecking = value; }
+    public static bool EnableBinaryFiles { get => IsChecking; set => IsChecking = value; }
+    public static bool FastFileIO { get => IsChecking; set => IsChecking = value; }
+    public static bool ForceSerialization { get => IsChecking; set => IsChecking = value; }
+    public static bool IsFCADFormat { get => IsChecking; set => IsChecking = value; }
+    public static bool IsLegacyFormat { get => IsChecking; set => IsChecking = value; }
+    public static bool IsMinimized { get => IsChecking; set => IsChecking = value; }
+    public static bool IsNoCommon { get => IsChecking; set => IsChecking = value; }
+    public static bool IsRelease { get => IsChecking; set => IsChecking = value; }
+    public static bool IsStrangeMode { get => IsChecking; set => IsChecking = value; }
+    public static bool IsSuppressed { get => IsChecking; set => IsChecking = value; }
+    public static bool IsTestMode { get => IsChecking; set => IsChecking = value; }
+    public static bool IsUserVersion { get => IsChecking; set => IsChecking = value; }
+    public static bool NewSerializingEnabled { get => IsChecking; set => IsChecking = value; }
+    public static bool OverwriteForCompatibility { get => IsChecking; set => IsChecking = value; }
+    public static bool PropertiesOnly { get => IsChecking; set => IsChecking = value; }
+    public static bool SettingsFitsInFloatFormat { get => IsChecking; set => IsChecking = value; }
+    public static bool ShowAbbrievationOnly { get => IsChecking; set => IsChecking = value; }
+    public static bool TestAdditionalProps { get => IsChecking; set => IsChecking = value; }
+    public static bool UseCompactFormat { get => IsChecking; set => IsChecking = value; }
+    public static bool OPTIMIZE_SIZE { get => IsChecking; set => IsChecking = value; }
+    public static bool UseProtoV2 { get => IsChecking; set => IsChecking = value; }
+    public static bool UseInternalPersistance { get => IsChecking; set => IsChecking = value; }
+    public static bool CompatibilityMode { get => IsChecking; set => IsChecking = value; }
+
+    /// <summary>
+    /// Version of the binary stream being read; streams of version 0 end some classes early.
+    /// </summary>
+    public static int BinVersion = 1;
+
+    /// <summary>
+    /// The depth counter under its other names.
+    /// </summary>
+    public static short depth { get => Depth; set => Depth = value; }
+    public static short akcq { get => Depth; set => Depth = value; }
+
+    /// <summary>
+    /// Markers recorded while reading (Log) and writing (Entries, amyc) during the symmetry check.
+    /// </summary>
+    public static List<string> Log => ReadPropertyNames;
+    public static List<string> Entries => WritePropertyNames;
+    public static List<string> amyc => WritePropertyNames;
+
+    public static void Decrement()
+    {
+        DecrementDepth();
+    }
+
+    public static void Increment()
+    {
+        IncrementDepth();
+    }
+
+    public static Dictionary<Type, int> GetTypeCodes()
+    {
+        return GetTypeToIdMap();
+    }
+
+    public static Dictionary<int, Type> GetTypesById()
+    {
+        return GetIdToTypeMap();
+    }
+
+    /// <summary>
+    /// Writes a class's depth marker (its property count) to a model writer.
+    /// </summary>
+    public static void ApplyDepth(IValueSetter a, short count)
+    {
+        a.AssignShort(count);
+    }
+
+    // Writing the depth marker, under the names the classes use.
+    public static void akcz(SettingsWriter a, short count) => ApplyDepth(a, count);
+    public static void akcz(IValueSetter a, short count) => ApplyDepth(a, count);
+    public static void WriteHeader(SettingsWriter a, short count) => ApplyDepth(a, count);
+    public static void WriteHeader(IValueSetter a, short count) => ApplyDepth(a, count);
+    public static void WritePropertyCount(SettingsWriter a, short count) => ApplyDepth(a, count);
+    public static void WritePropertyCount(IValueSetter a, short count) => ApplyDepth(a, count);
+    public static void WriteProperties(SettingsWriter a, short count) => ApplyDepth(a, count);
+    public static void WriteProperties(IValueSetter a, short count) => ApplyDepth(a, count);
+    public static void ReadProperties(IValueSetter a, short count) => ApplyDepth(a, count);
+
+    // Reading the depth marker, under the names the classes use.
+    public static short CaptureDepth(IValueReader a) => LoadDepth(a);
+    public static short akcy(IValueReader a) => LoadDepth(a);
+    public static short ReadProperties(IValueReader a) => LoadDepth(a);
+    public static short ReadPropertyCount(IValueReader a) => LoadDepth(a);
+    public static short CopyProperties(IValueReader a) => LoadDepth(a);
+    public static short ReadHeader(IValueReader a) => LoadDepth(a);
+    public static short CheckHeader(IValueReader a) => LoadDepth(a);
+    #endregion
 }

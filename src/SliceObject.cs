@@ -55,11 +55,11 @@ internal sealed class SliceObject : ObjectGroup, ISerializableSettings
 	/// </summary>
 	public short PropertyCount => 0;
 
-	public void WriteProperties(SettingsWriter c)
+	public void Serialize(SettingsWriter c)
 	{
 		if (!SerializationHelper.SuppressBase)
 		{
-			base.WriteProperties(c);
+			base.Serialize(c);
 		}
 
 		// The load must mirror this order: the base properties only when SuppressBase is false,
@@ -67,11 +67,11 @@ internal sealed class SliceObject : ObjectGroup, ISerializableSettings
 		SerializationHelper.ApplyDepth(c, PropertyCount);
 	}
 
-	public void LoadProperties(IValueReader a)
+	public void Deserialize(IValueReader a)
 	{
 		if (!SerializationHelper.SuppressBase)
 		{
-			base.LoadProperties(a);
+			base.Deserialize(a);
 		}
 
 		SerializationHelper.LoadDepth(a);

@@ -17,11 +17,11 @@ sealed class SnapshotBuffer : AttachedObjectGroup, ISerializableSettings
 
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
-    public void LoadState(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipBase)
         {
-            base.LoadState(reader);
+            base.Deserialize(reader);
         }
 
         // Reads in the same order Serialize writes: base fields unless skipped, then the count

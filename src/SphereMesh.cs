@@ -71,11 +71,11 @@ internal sealed partial class SphereMesh : MeshModel, ISerializableSettings
         }
     }
 
-    public void ApplyLayoutContext(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipSerialization)
         {
-            base.ApplyLayoutContext(reader);
+            base.Deserialize(reader);
         }
     }
 

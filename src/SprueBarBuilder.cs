@@ -27,13 +27,13 @@ internal sealed class SprueBarBuilder : AttachedLineObject, ISerializableSetting
 
    }
 
-   public void AddGeometry(IValueReader istream)
+   public void Deserialize(IValueReader istream)
    {
 
        if (!SerializationHelper.OverwriteForCompatibility)
        {
 
-           base.AddGeometry(istream);
+           base.Deserialize(istream);
 
        }
 

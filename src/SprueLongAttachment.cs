@@ -19,11 +19,11 @@ internal sealed class SprueLongAttachment : AttachedLineObject, ISerializableSet
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void ReadAttachment(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.amyd)
         {
-            base.ReadAttachment(reader);
+            base.Deserialize(reader);
         }
 
         SerializationHelper.LoadDepth(reader);

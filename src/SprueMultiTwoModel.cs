@@ -17,10 +17,10 @@ internal sealed class SprueMultiTwoModel : AttachedLineObject, ISerializableSett
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void AcceptVisitor(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.IsTestMode)
-            base.AcceptVisitor(reader);
+            base.Deserialize(reader);
         SerializationHelper.LoadDepth(reader);
     }
 

@@ -12,10 +12,10 @@ internal sealed class SprueRingFeature : AttachedLineObject, ISerializableSettin
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void HandleEvent(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.PropertiesOnly)
-            base.HandleEvent(reader);
+            base.Deserialize(reader);
 
         SerializationHelper.LoadDepth(reader);
     }

@@ -13,7 +13,7 @@ internal sealed class SprueSingle : AttachedLineObject, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, this.PropertyCount);
     }
 
-    public void Prepare(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.amyd)
             base.Deserialize(reader);

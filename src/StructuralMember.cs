@@ -60,7 +60,7 @@ public sealed class StructuralMember : ElementBase, ISerializableSettings, IPick
     /// radii and the indices.
     /// </summary>
     public short PropertyCount => 7;
-    public void WriteProperties(SettingsWriter serializer) {
+    public void Serialize(SettingsWriter serializer) {
         SerializationHelper.ApplyDepth(serializer, PropertyCount);
         serializer.Write(this.Id); serializer.Write(this.Position); serializer.Write((int)this.Kind);
         serializer.Write((int)this.Orientation);
@@ -70,7 +70,7 @@ public sealed class StructuralMember : ElementBase, ISerializableSettings, IPick
     /// <summary>
     /// Reads must follow the exact order of WriteProperties, or every later field is misread.
     /// </summary>
-    public void ReadProperties(IValueReader deserializer) {
+    public void Deserialize(IValueReader deserializer) {
         SerializationHelper.LoadDepth(deserializer);
         this.Id = deserializer.ReadGuid();
         this.Position = deserializer.ReadVertex();

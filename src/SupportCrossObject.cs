@@ -21,11 +21,11 @@ internal sealed class SupportCrossObject : AttachedObjectGroup, ISerializableSet
 		SerializationHelper.ApplyDepth(aWriter, this.PropertyCount);
 	}
 
-	public void ReadFrom(IValueReader aReader)
+	public void Deserialize(IValueReader aReader)
 	{
 		if (!SerializationHelper.SkipBaseProperties)
 		{
-			base.ReadFrom(aReader);
+			base.Deserialize(aReader);
 		}
 
 		// Must read in the same order that Serialize writes: base state first, then the depth

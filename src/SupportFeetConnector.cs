@@ -17,11 +17,11 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		SerializationHelper.ApplyDepth(writer, PropertyCount);
 	}
 
-	public void LoadState(IValueReader reader)
+	public void Deserialize(IValueReader reader)
 	{
 		if (!SerializationHelper.SkipBaseProperties)
 		{
-			base.LoadState(reader);
+			base.Deserialize(reader);
 		}
 		SerializationHelper.LoadDepth(reader);
 	}

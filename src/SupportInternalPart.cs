@@ -16,11 +16,11 @@ internal sealed class SupportInternalPart : AttachedLineObject, ISerializableSet
         SerializationHelper.ApplyDepth(c, PropertyCount);
     }
 
-    public override void ReadProperties(IValueReader z)
+    public override void Deserialize(IValueReader z)
     {
         if (!SerializationHelper.Enabled)
         {
-            base.ReadProperties(z);
+            base.Deserialize(z);
         }
         SerializationHelper.LoadDepth(z);
     }

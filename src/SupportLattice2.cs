@@ -188,12 +188,12 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
     /// Reads the properties.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    public void WriteExtras(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         // Base properties are read only when Serialize wrote them, under the same compact-format
         // flag.
         if (!SerializationHelper.UseCompactFormat)
-            base.WriteExtras(reader);
+            base.Deserialize(reader);
 
         SerializationHelper.LoadDepth(reader);
     }

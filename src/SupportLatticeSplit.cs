@@ -16,9 +16,9 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void ReadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.SkipBase) base.ReadProperties(reader);
+        if (!SerializationHelper.SkipBase) base.Deserialize(reader);
 
         SerializationHelper.LoadDepth(reader);
     }

@@ -109,7 +109,7 @@ public sealed class SupportObjectSet : ISerializableSettings, IDisposable
    /// </summary>
    public short PropertyCount => 6;
 
-   public void SerializeSettings(SettingsWriter ostream)
+   public void Serialize(SettingsWriter ostream)
    {
 
        SerializationHelper.ApplyDepth(ostream, PropertyCount);

@@ -56,11 +56,11 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     /// <summary>
     /// Serialize the surface data.
     /// </summary>
-    public new void WriteState(SettingsWriter asw)
+    public new void Serialize(SettingsWriter asw)
     {
         // Base state is written only when SerializationHelper.amyd is false. ReadState applies the
         // same test, so both sides read and write the same fields.
-        if (!SerializationHelper.amyd) base.WriteState(asw);
+        if (!SerializationHelper.amyd) base.Serialize(asw);
         SerializationHelper.ApplyDepth(asw, PropertyCount);
         // The write order must match ReadState: triangle indices first, then the flag.
         asw.__n89a3ba5b02c35a706b037253(GetElementIds());
@@ -70,9 +70,9 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     /// <summary>
     /// Deserialize the surface data.
     /// </summary>
-    public new void ReadState(IValueReader fr)
+    public new void Deserialize(IValueReader fr)
     {
-        if (!SerializationHelper.amyd) base.ReadState(fr);
+        if (!SerializationHelper.amyd) base.Deserialize(fr);
         SerializationHelper.LoadDepth(fr);
         SetElementIds(fr.ReadInts());
         // When the loaded depth is 0, no flag follows the indices, and isFlipped keeps its current

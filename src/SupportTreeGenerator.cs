@@ -20,11 +20,11 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
         SerializationHelper.ApplyDepth(writer, this.PropertyCount);
     }
 
-    public void ReadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.amyd)
         {
-            base.ReadProperties(reader);
+            base.Deserialize(reader);
         }
 
         SerializationHelper.LoadDepth(reader);

@@ -10,16 +10,16 @@ internal sealed class SvgFileDisplay : FCore.objects.ObjectGroup, ISerializableS
     }
     public short PropertyCount { get => 0; }
 
-    public void WriteProperties(SettingsWriter serializer)
+    public void Serialize(SettingsWriter serializer)
     {
         // Base group data is written only outside the FCAD format. Reading follows the same rule
         // so both sides stay aligned.
         if (!SerializationHelper.IsFCADFormat)
-            base.WriteProperties(serializer);
+            base.Serialize(serializer);
         SerializationHelper.ApplyDepth(serializer, PropertyCount);
     }
 
-    public void ReadSvgProperties(IValueReader deserializer)
+    public void Deserialize(IValueReader deserializer)
     {
         if (!SerializationHelper.IsFCADFormat)
             base.ReadProperties(deserializer);

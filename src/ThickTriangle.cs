@@ -22,11 +22,11 @@ internal sealed class ThickTriangle : MeshModel, ISerializableSettings
 		SerializationHelper.ApplyDepth(writer, PropertyCount);
 	}
 
-	public void LoadProperties(IValueReader reader)
+	public void Deserialize(IValueReader reader)
 	{
 		if (!SerializationHelper.FastFileIO)
 		{
-			base.LoadProperties(reader);
+			base.Deserialize(reader);
 		}
 		SerializationHelper.LoadDepth(reader);
 	}

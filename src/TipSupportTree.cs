@@ -21,10 +21,10 @@ internal sealed class TipSupportTree : AttachedLineObject, ISerializableSettings
         SerializationHelper.ApplyDepth(ar, PropertyCount);
     }
 
-    public void WriteChildren(IValueReader ar)
+    public void Deserialize(IValueReader ar)
     {
         if (!SerializationHelper.EnableBinaryFiles)
-            base.WriteChildren(ar);
+            base.Deserialize(ar);
         SerializationHelper.LoadDepth(ar);
     }
 

@@ -8,7 +8,7 @@ using SkiaSharp;
 /// the overload is chosen by the argument's compile-time type.
 /// </summary>
 internal sealed class ValueLogger : SettingsWriter {
-    public void LogShort(short value) {
+    public override void LogShort(short value) {
     }
     /// <summary>
     /// Nested collection types each get their own marker, separate from their element types.
@@ -171,4 +171,43 @@ internal sealed class ValueLogger : SettingsWriter {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483893));
     }
+
+    #region SettingsWriter
+    // Each written value records its marker through the matching LogValue overload.
+    public override void Write(bool value) => LogValue(value);
+    public override void Write(byte value) => LogValue(value);
+    public override void Write(short value) => LogValue(value);
+    public override void Write(int value) => LogValue(value);
+    public override void Write(uint value) => LogValue(value);
+    public override void Write(long value) => LogValue(value);
+    public override void Write(float value) => LogValue(value);
+    public override void Write(double value) => LogValue(value);
+    public override void Write(string value) => LogValue(value);
+    public override void Write(Guid value) => LogValue(value);
+    public override void Write(Color value) => LogValue(value);
+    public override void Write(SKColor value) => LogValue(value);
+    public override void Write(FSupportGeometryType value) => LogValue(value);
+    public override void Write(Vector2 value) => LogValue(value);
+    public override void Write(Vector33 value) => LogValue(value);
+    public override void Write(Vector4 value) => LogValue(value);
+    public override void Write(Matrix2x2 value) => LogValue(value);
+    public override void Write(Matrix32 value) => LogValue(value);
+    public override void Write(Matrix42 value) => LogValue(value);
+    public override void Write(BoundingBox2 value) => LogValue(value);
+    public override void Write(byte[] value) => LogValue(value);
+    public override void Write(int[] value) => LogValue(value);
+    public override void Write(float[] value) => LogValue(value);
+    public override void Write(double[] value) => LogValue(value);
+    public override void Write(Vector2[] value) => LogValue(value);
+    public override void Write(Vector33[] value) => LogValue(value);
+    public override void Write(Triangle2[] value) => LogValue(value);
+    public override void Write(IndexPair2[] value) => LogValue(value);
+    public override void Write(List<int> value) => LogValue(value);
+    public override void Write(List<Guid> value) => LogValue(value);
+    public override void Write(List<List<HalfEdge>> value) => LogValue(value);
+    public override void Write(Dictionary<float, List<List<Span2>>> value) => LogValue(value);
+    public override void Write(SortedDictionary<float, List<Vector2[]>> value) => LogValue(value);
+    public override void Write<T>(T value) => LogValue(value);
+    public override void Write<T>(List<T> value) => LogValue(value);
+    #endregion
 }

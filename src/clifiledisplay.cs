@@ -38,8 +38,8 @@ sealed class CliFileDisplay : global::FCore.objects.ObjectGroup, global::ISerial
     }
 
     public short PropertyCount { get { return 0; } }
-    public void WriteProperties(global::SettingsWriter writer) { if (!global::SerializationHelper.SkipBase) { base.WriteProperties(writer); } global::SerializationHelper.ApplyDepth(writer, PropertyCount); }
-    public void ReadProperties(global::IValueReader reader) { if (!global::SerializationHelper.SkipBase) { base.ReadProperties(reader); } global::SerializationHelper.LoadDepth(reader); }
+    public void Serialize(global::SettingsWriter writer) { if (!global::SerializationHelper.SkipBase) { base.Serialize(writer); } global::SerializationHelper.ApplyDepth(writer, PropertyCount); }
+    public void Deserialize(global::IValueReader reader) { if (!global::SerializationHelper.SkipBase) { base.Deserialize(reader); } global::SerializationHelper.LoadDepth(reader); }
 
     public override global::Vector33 ComputeStatistics()
     {

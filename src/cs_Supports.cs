@@ -37,9 +37,9 @@ internal sealed partial class InkjetSupport : AttachedObjectGroup, ISerializable
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void LoadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 
@@ -163,9 +163,9 @@ internal sealed class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableS
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void LoadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 
@@ -218,9 +218,9 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void LoadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 

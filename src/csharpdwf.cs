@@ -73,7 +73,7 @@ public class ModelItem : ISerializableSettings, IDisposable
     /// Field order must match ReadState exactly. PropertyCount has to equal the number of values
     /// written here. Locked and Model are not stored.
     /// </summary>
-    public void WriteState(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         SerializationHelper.ApplyDepth(writer, PropertyCount);
         writer.Write(GetItemId());
@@ -84,7 +84,7 @@ public class ModelItem : ISerializableSettings, IDisposable
         writer.Write(GetColor());
     }
 
-    public void ReadState(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         SerializationHelper.LoadDepth(reader);
         // The stored id replaces the one made in the constructor.

@@ -3,6 +3,11 @@ using System.ComponentModel;
 
 internal sealed class LocalizedCategoryAttribute : CategoryAttribute
 {
+    public LocalizedCategoryAttribute(string category)
+        : base(category)
+    {
+    }
+
     /// <summary>
     /// The key itself is used when the lookup returns null or empty, or throws, so a category name
     /// always shows.

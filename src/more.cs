@@ -723,11 +723,11 @@ internal sealed partial class BoxShape : MeshModel, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void Prepare(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseData)
         {
-            base.Prepare(reader);
+            base.Deserialize(reader);
         }
         // This mirrors Serialize. Base data is read only when it was written under the same
         // SkipBaseData setting.

@@ -131,7 +131,7 @@ public sealed class Node : ISerializableSettings, IPickable
     /// Writes the point.
     /// </summary>
     /// <param name="writer"></param>
-    public void WriteState(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         // Fields are written in a fixed order that ReadState reads back one for one; reordering
         // either side breaks saved files.
@@ -155,7 +155,7 @@ public sealed class Node : ISerializableSettings, IPickable
     /// Reads the point.
     /// </summary>
     /// <param name="reader"></param>
-    public void ReadState(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
         SerializationHelper.LoadDepth(reader);
 

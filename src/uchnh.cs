@@ -434,11 +434,11 @@ internal sealed class SprueReservoirElement : AttachedLineObject, ISerializableS
 		SerializationHelper.ApplyDepth(bagvalue, this.PropertyCount);
 	}
 
-	public void ReadFrom(IValueReader bagdata)
+	public void Deserialize(IValueReader bagdata)
 	{
 		if (!SerializationHelper.SkipBaseProperties)
 		{
-			base.ReadFrom(bagdata);
+			base.Deserialize(bagdata);
 		}
 		SerializationHelper.LoadDepth(bagdata);
 	}

@@ -129,4 +129,31 @@ internal sealed class ToolbarHintAttribute : Attribute
         get => position;
         set => position = value;
     }
+
+    /// <summary>
+    /// The icon under the name the help generator uses ([ImageAttribute] is this attribute).
+    /// </summary>
+    public SKBitmap Image
+    {
+        get => icon;
+        set => icon = value;
+    }
+
+    /// <summary>
+    /// The title under the name the help generator uses.
+    /// </summary>
+    public string Name
+    {
+        get => title;
+        set => title = value;
+    }
+
+    /// <summary>
+    /// The shortcut text under the name the help generator uses.
+    /// </summary>
+    public string Tag
+    {
+        get => shortcut;
+        set => shortcut = value;
+    }
 }

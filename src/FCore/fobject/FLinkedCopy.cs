@@ -64,11 +64,11 @@ public sealed class FLinkedCopy : ObjectCopy, ISerializableSettings, IPickable
 
     public short PropertyCount => 4;
 
-    public void WriteProperties(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         if (!SerializationHelper.SkipBaseWrite)
         {
-            base.WriteProperties(writer);
+            base.Serialize(writer);
         }
 
         // PropertyCount must equal the number of writes that follow, and they must stay in this

@@ -21,12 +21,12 @@ namespace FCore.objects
         /// Writing and reading must stay symmetric: whatever WriteProperties emits, ReadProperties
         /// has to consume in the same order. Neither method is virtual.
         /// </summary>
-        public void WriteProperties(SettingsWriter w)
+        public void Serialize(SettingsWriter w)
         {
             SerializationHelper.ApplyDepth(w, PropertyCount);
         }
 
-        public void ReadProperties(IValueReader e)
+        public void Deserialize(IValueReader e)
         {
             SerializationHelper.LoadDepth(e);
         }

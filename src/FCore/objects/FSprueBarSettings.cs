@@ -45,11 +45,11 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 6;
 
-        public void WriteProperties(ObjectWriter p)
+        public void Serialize(ObjectWriter p)
         {
             // The base block is written only when OPTIMIZE_SIZE is false. ReadProperties makes the
             // same test, so the reader and writer stay aligned.
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.WriteProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Serialize(p);
 
             SettingsSerializationHelper.ApplyDepth(p, PropertyCount);
             // ReadProperties must read in exactly this order, so a new field goes at the end of
@@ -62,9 +62,9 @@ namespace FCore.objects
             p.Write(Length);
         }
 
-        public void ReadProperties(ObjectReader p)
+        public void Deserialize(ObjectReader p)
         {
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.ReadProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Deserialize(p);
 
             SettingsSerializationHelper.LoadDepth(p);
             DiameterObject = p.ReadFloat();

@@ -28,20 +28,20 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 2;
         
-        public void WriteProperties(ObjectWriter p)
+        public void Serialize(ObjectWriter p)
         {
             // The base block is written only when OPTIMIZE_SIZE is false. ReadProperties tests the
             // same flag, so both sides stay aligned.
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.WriteProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Serialize(p);
 
             SettingsSerializationHelper.ApplyDepth(p, PropertyCount);
             p.Write(DiameterObject);
             p.Write(DiameterMiddle);
         }
 
-        public void ReadProperties(ObjectReader p)
+        public void Deserialize(ObjectReader p)
         {
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.ReadProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Deserialize(p);
 
             SettingsSerializationHelper.LoadDepth(p);
             // Reads in the same order as WriteProperties. Values are taken as stored, without the

@@ -45,11 +45,11 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 8;
 
-        public void WriteProperties(ObjectWriter p)
+        public void Serialize(ObjectWriter p)
         {
             // The base block is written only when OPTIMIZE_SIZE is false. ReadProperties tests the
             // same flag.
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.WriteProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Serialize(p);
 
             SettingsSerializationHelper.ApplyDepth(p, PropertyCount);
             // ReadProperties must read in exactly this sequence, so a new field goes at the end of
@@ -64,9 +64,9 @@ namespace FCore.objects
             p.Write(Length);
         }
 
-        public void ReadProperties(ObjectReader p)
+        public void Deserialize(ObjectReader p)
         {
-            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.ReadProperties(p);
+            if (!SettingsSerializationHelper.OPTIMIZE_SIZE) base.Deserialize(p);
 
             SettingsSerializationHelper.LoadDepth(p);
             // Values are taken as stored, without the FRange limits.

@@ -41,13 +41,13 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 6;
 
-        public void WriteProperties(SettingsWriter writer)
+        public void Serialize(SettingsWriter writer)
         {
             // ReadProperties tests the same flag. Data written with base properties skipped reads
             // back in step only while the flag has the same value.
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             }
             SerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -60,11 +60,11 @@ namespace FCore.objects
             writer.WriteFloat(this.DiameterEnd);
             writer.WriteFloat(this.Length);
         }
-        public void ReadProperties(IValueReader reader)
+        public void Deserialize(IValueReader reader)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
             SerializationHelper.LoadDepth(reader);
             this.DiameterObject = reader.ReadFloat();

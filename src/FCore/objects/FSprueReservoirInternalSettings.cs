@@ -29,11 +29,11 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 3;
 
-        public void WriteProperties(SettingsWriter writer)
+        public void Serialize(SettingsWriter writer)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             }
             SerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -44,11 +44,11 @@ namespace FCore.objects
             writer.WriteFloat(this.DiameterEnd);
         }
 
-        public void ReadProperties(IValueReader reader)
+        public void Deserialize(IValueReader reader)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
             SerializationHelper.LoadDepth(reader);
             this.DiameterBegin = reader.ReadFloat();

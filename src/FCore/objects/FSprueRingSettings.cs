@@ -32,11 +32,11 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 5;
 
-        public void WriteProperties(SettingsWriter writer)
+        public void Serialize(SettingsWriter writer)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             }
             SerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -49,11 +49,11 @@ namespace FCore.objects
             writer.WriteFloat(this.RingOuterDiameter);
         }
 
-        public void ReadProperties(IValueReader reader)
+        public void Deserialize(IValueReader reader)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
             SerializationHelper.LoadDepth(reader);
             this.DiameterObject = reader.ReadFloat();

@@ -31,11 +31,11 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 4;
 
-        public void WriteProperties(SettingsWriter writer)
+        public void Serialize(SettingsWriter writer)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             }
             SerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -47,11 +47,11 @@ namespace FCore.objects
             writer.WriteFloat(this.Length);
         }
 
-        public void ReadProperties(IValueReader reader)
+        public void Deserialize(IValueReader reader)
         {
             if (!SerializationHelper.SkipBaseProperties)
             {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
             SerializationHelper.LoadDepth(reader);
             this.DiameterBegin = reader.ReadFloat();

@@ -44,22 +44,22 @@ namespace FCore.objects
         /// The float order here must match ReadProperties exactly, since values are read back by
         /// position with no names.
         /// </summary>
-        public void WriteProperties(ObjectWriter writer)
+        public void Serialize(ObjectWriter writer)
         {
             // Base properties go into the stream only in the older format, so writer and reader
             // must check the same flag.
             if (!SettingsSerializationHelper.UseProtoV2)
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             SettingsSerializationHelper.ApplyDepth(writer, PropertyCount);
             writer.Write(DiameterObject);
             writer.Write(DiameterMiddle);
             writer.Write(DiameterJoint);
         }
 
-        public void ReadProperties(ObjectReader reader)
+        public void Deserialize(ObjectReader reader)
         {
             if (!SettingsSerializationHelper.UseProtoV2)
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             // Consumes the depth marker written by ApplyDepth before the three diameters.
             SettingsSerializationHelper.LoadDepth(reader);
             DiameterObject = reader.ReadFloat();

@@ -97,10 +97,10 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 7;
 
-        public void WriteProperties(ObjectWriter f)
+        public void Serialize(ObjectWriter f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.WriteProperties(f);
+                base.Serialize(f);
             SettingsSerializationHelper.ApplyDepth(f, PropertyCount);
             // This order is the stored layout and must match ReadProperties line for line. Type
             // goes last, as an int.
@@ -113,10 +113,10 @@ namespace FCore.objects
             f.Write((int)Type);
         }
 
-        public void ReadProperties(ObjectReader f)
+        public void Deserialize(ObjectReader f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.ReadProperties(f);
+                base.Deserialize(f);
             SettingsSerializationHelper.LoadDepth(f);
             DiameterTop = f.ReadFloat();
             TipBeamDiameter = f.ReadFloat();

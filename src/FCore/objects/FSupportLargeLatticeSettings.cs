@@ -84,10 +84,10 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 26;
 
-        public void WriteProperties(ObjectWriter f)
+        public void Serialize(ObjectWriter f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.WriteProperties(f);
+                base.Serialize(f);
             SettingsSerializationHelper.ApplyDepth(f, PropertyCount);
             f.Write(DiameterTop);
             f.Write(TipBeamDiameter);
@@ -122,10 +122,10 @@ namespace FCore.objects
             f.Write(10f);
         }
 
-        public void ReadProperties(ObjectReader f)
+        public void Deserialize(ObjectReader f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.ReadProperties(f);
+                base.Deserialize(f);
             SettingsSerializationHelper.LoadDepth(f);
             DiameterTop = f.ReadFloat();
             TipBeamDiameter = f.ReadFloat();

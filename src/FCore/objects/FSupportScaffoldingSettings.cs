@@ -13,23 +13,23 @@ namespace FCore.objects
     {
         public short PropertyCount { get { return 6; } }
     
-        public void WriteProperties(ObjectWriter writer)
+        public void Serialize(ObjectWriter writer)
         {
             // Reading checks this same flag, so it must hold the same value for the read as for
             // the write.
             if (!SettingsSerializationHelper.SkipBaseProperties)
             {
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             }
     
             SettingsSerializationHelper.WritePropertyCount(writer, PropertyCount);
         }
     
-        public void ReadProperties(ObjectReader reader)
+        public void Deserialize(ObjectReader reader)
         {
             if (!SettingsSerializationHelper.SkipBaseProperties)
             {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
     
             // Reads must mirror WriteProperties in order, base properties then the count, or the

@@ -138,11 +138,11 @@ namespace FCore.objects
             }
         }
 
-        public new void WriteProperties(ObjectWriter writer)
+        public new void Serialize(ObjectWriter writer)
         {
             //First base properties
             if (!SettingsSerializationHelper.SkipBaseProperties)
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             // The seven writes below must match PropertyCount and the order the reader expects.
             SettingsSerializationHelper.ApplyDepth(writer, PropertyCount);
 

@@ -21,12 +21,12 @@ namespace MiteZa.objects {
         /// added or removed.
         /// </summary>
         public short PropertyCount { get => 4; }
-        public void WriteProperties(ObjectWriter writer)
+        public void Serialize(ObjectWriter writer)
         {
             // In compatibility mode the base block is neither written nor read, so both methods
             // must test the same flag.
             if(!SettingsSerializationHelper.CompatibilityMode)
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             SettingsSerializationHelper.ApplyDepth(writer, PropertyCount);
             // Field order here must match ReadProperties exactly; moving or inserting a value
             // shifts every later read.
@@ -35,9 +35,9 @@ namespace MiteZa.objects {
             writer.Write(Hollow);
             writer.Write(Width);
         }
-        public void ReadProperties(ObjectReader reader) {
+        public void Deserialize(ObjectReader reader) {
             if(!SettingsSerializationHelper.CompatibilityMode) {
-                base.ReadProperties(reader);
+                base.Deserialize(reader);
             }
             SettingsSerializationHelper.LoadDepth(reader);
             Height = reader.ReadFloat();

@@ -52,14 +52,14 @@ namespace MiteZa.objects
             }
         }
 
-        public void WriteProperties(ObjectWriter outStream)
+        public void Serialize(ObjectWriter outStream)
         {
             // The base block is written only when this flag is false, so it must have the same
             // value when the data is read back, or every later value is read from the wrong
             // offset.
             if (!SettingsSerializationHelper.UseInternalPersistance)
             {
-                base.WriteProperties(outStream);
+                base.Serialize(outStream);
             }
 
             // PropertyCount must equal the number of values written after this call; change it
@@ -76,11 +76,11 @@ namespace MiteZa.objects
             outStream.Write(Type);
         }
 
-        public void ReadProperties(ObjectReader refBinStream)
+        public void Deserialize(ObjectReader refBinStream)
         {
             if (!SettingsSerializationHelper.UseInternalPersistance)
             {
-                base.ReadProperties(refBinStream);
+                base.Deserialize(refBinStream);
             }
 
             // Reads must mirror WriteProperties one for one; see the order there.

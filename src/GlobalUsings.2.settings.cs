@@ -1,0 +1,21 @@
+// Settings/attributes/serialization part: names the callers use for types that exist under another name.
+
+// [ImageAttribute(SettingsPage.X, "help", 0)] has exactly the constructor shapes of [ToolbarHint(CommandCategory.X, "help", 0)]:
+// one attribute under two names (HelpGenerator reads Image/Name/Tag, ManualViewer reads Icon/Title/Shortcut).
+global using ImageAttribute = ZalvaRa.ToolbarHintAttribute;
+// ToolbarHint's category enum is the help/settings page enum of bad.cs.
+global using CommandCategory = SettingsPage;
+
+// [CriticalFeature(FTypes.X)] and [ObjectType(FTypes.X)] are the FileTypeAttribute that SerializationHelper reads
+// to map FTypes ids to types.
+global using CriticalFeatureAttribute = FileTypeAttribute;
+global using ObjectTypeAttribute = FileTypeAttribute;
+
+// The sprue/support settings classes (FSprueBarSettings, FSupportInternalSettings, ...) derive from
+// FAttachedObjectSettings, an ISerializableSettings, and call its write/read methods with their
+// ObjectWriter/ObjectReader: the same interface, writer and reader under other names.
+global using IPersistentSettings = ISerializableSettings;
+global using ObjectWriter = SettingsWriter;
+global using ObjectReader = IValueReader;
+// Same static helper (ApplyDepth, LoadDepth, the skip-base flags).
+global using SettingsSerializationHelper = SerializationHelper;
