@@ -21,7 +21,7 @@ internal sealed class AutoOrientationSettings : PartSearchFilter
 
     private FCore.pelleria.AutoOrientateOptimization optimizeOrientationFor;
 
-    [EnumSetting("OptimizeOrientationFor", null, typeof(FCore.pelleria.AutoOrientateOptimization), true)]
+    [@EnumSetting("OptimizeOrientationFor", null, typeof(FCore.pelleria.AutoOrientateOptimization), true)]
     public FCore.pelleria.AutoOrientateOptimization OptimizeOrientationFor
     {
         get

@@ -19,3 +19,6 @@ global using ObjectWriter = SettingsWriter;
 global using ObjectReader = IValueReader;
 // Same static helper (ApplyDepth, LoadDepth, the skip-base flags).
 global using SettingsSerializationHelper = SerializationHelper;
+
+// PrintProfile.2.cs marks with [BinarySerializableAttribute] exactly the properties PrintProfile.cs marks with [ItemName].
+global using BinarySerializableAttribute = ItemNameAttribute;

@@ -27,7 +27,7 @@ internal sealed class MachineUpdateSettings : AttributeDescriber
 		}
 	}
 
-	[EnumSetting("MergePrintProfiles", null, typeof(MachineUpdateOptions.MergeOptions), false)]
+	[@EnumSetting("MergePrintProfiles", null, typeof(MachineUpdateOptions.MergeOptions), false)]
 	public MachineUpdateOptions.MergeOptions MergePrintProfiles
 	{
 		get
@@ -40,7 +40,7 @@ internal sealed class MachineUpdateSettings : AttributeDescriber
 		}
 	}
 
-	[EnumSetting("MergeSupportProfiles", null, typeof(MachineUpdateOptions.MergeOptions), false)]
+	[@EnumSetting("MergeSupportProfiles", null, typeof(MachineUpdateOptions.MergeOptions), false)]
 	public MachineUpdateOptions.MergeOptions MergeSupportProfiles
 	{
 		get

@@ -5,7 +5,7 @@ using System.Linq;
 internal sealed class PlacementSettings : PartSearchFilter
 {
     private FCore.pelleria.BoundingBoxSideLocation _boundingBoxSideLocation;
-    [EnumSetting("BoundingBoxPoint", null, typeof(FCore.pelleria.AutoOrientateOptimization), true)]
+    [@EnumSetting("BoundingBoxPoint", null, typeof(FCore.pelleria.AutoOrientateOptimization), true)]
     public FCore.pelleria.BoundingBoxSideLocation BoundingBoxPoint { get { return _boundingBoxSideLocation; } set { this._boundingBoxSideLocation = value; } }
 
     private int _AlignToMultipleOfPixels = 10;

@@ -12,7 +12,7 @@ internal sealed class SettingItem2 : AttributeDescriber
 
     public SettingItem2() { }
 
-    [EnumSetting("SettingType", null, typeof(FSettingType), false)]
+    [@EnumSetting("SettingType", null, typeof(FSettingType), false)]
     public FSettingType SettingType {
         get { return settingType; }
         set { settingType = value; }

@@ -13,7 +13,7 @@ internal sealed class SettingItem3 : AttributeDescriber
     /// <summary>
     /// The attributes expose both properties to the property editor.
     /// </summary>
-    [EnumSetting("SettingType", null, typeof(FCore.pelleria.FSettingType), false)]
+    [@EnumSetting("SettingType", null, typeof(FCore.pelleria.FSettingType), false)]
     public FCore.pelleria.FSettingType SettingType
     {
         get

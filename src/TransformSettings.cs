@@ -33,7 +33,7 @@ internal sealed class TransformSettings : PartSearchFilter
 	[BoolPropertyEditor("IsAbsoluteTranslation", null)]
 	public bool IsAbsoluteTranslation { get; set; }
 
-	[EnumSetting("AbsoluteTranslationOrigin", null, typeof(BoundingBoxSideLocation), false)]
+	[@EnumSetting("AbsoluteTranslationOrigin", null, typeof(BoundingBoxSideLocation), false)]
 	public BoundingBoxSideLocation AbsoluteTranslationOrigin { get; set; }
 
 	[BoolPropertyEditor("RotateAroundCommonCenter", null)]

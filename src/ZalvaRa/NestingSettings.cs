@@ -181,7 +181,7 @@ internal sealed class NestingSettings : PartSearchFilter
     /// Gets or sets the origin.
     /// </summary>
     /// <value>The origin.</value>
-    [EnumSetting("Origin", null, typeof(NestOrigin))]
+    [@EnumSetting("Origin", null, typeof(NestOrigin))]
     public NestOrigin Origin
     {
         // No initializer, so this starts at the enum's zero value.
@@ -193,7 +193,7 @@ internal sealed class NestingSettings : PartSearchFilter
     /// Gets or sets the part order.
     /// </summary>
     /// <value>The part order.</value>
-    [EnumSetting("PartOrder", null, typeof(NestingPartOrder))]
+    [@EnumSetting("PartOrder", null, typeof(NestingPartOrder))]
     public NestingPartOrder PartOrder
     {
         // Also starts at the enum's zero value.

@@ -86,7 +86,7 @@ namespace FCore.pelleria
             }
         }
 
-        [EnumSetting("EndOfLineChar", "EndOfLineCharDesc", SettingPage.AdvancedUserMode, SettingKey.Cli, typeof(FEndOfLineChar))]
+        [EnumSettingAttribute("EndOfLineChar", "EndOfLineCharDesc", SettingPage.AdvancedUserMode, SettingKey.Cli, typeof(FEndOfLineChar))]
         public FEndOfLineChar EndOfLineChar
         {
             get { return _eol; }

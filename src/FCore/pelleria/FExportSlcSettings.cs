@@ -118,7 +118,7 @@ namespace FCore.pelleria
             }
         }
 
-        [EnumSetting("EndOfLineChar", "EndOfLineCharDesc", SettingPage.AdvancedUserMode, SettingKey.Slc, typeof(FEndOfLineChar))]
+        [EnumSettingAttribute("EndOfLineChar", "EndOfLineCharDesc", SettingPage.AdvancedUserMode, SettingKey.Slc, typeof(FEndOfLineChar))]
         public FEndOfLineChar EndOfLineChar
         {
             get { return _eol; }
