@@ -20,7 +20,7 @@ internal sealed class DefaultValues : IValueReader
     /// Each call builds a new empty collection, so callers may fill the result without affecting
     /// later reads.
     /// </summary>
-    public Dictionary<float, List<List<Span2>>> ReadSpanLayers()
+    public Dictionary<float, List<List<Span2>>> ReadSpanMap()
     {
         SerializationHelper.DecrementDepth();
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032483355));
@@ -213,13 +213,13 @@ internal sealed class DefaultValues : IValueReader
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032483647));
         return 1;
     }
-    public Vector2 ReadPoint()
+    public Vector2 ReadSegment()
     {
         SerializationHelper.DecrementDepth();
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032483628));
         return Vector2.Zero;
     }
-    public Vector2[] ReadPoints()
+    public Vector2[] ReadSegments()
     {
         SerializationHelper.DecrementDepth();
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032483911));

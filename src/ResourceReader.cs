@@ -43,7 +43,7 @@ ResourceReader : IValueReader, System.IDisposable
             br.ReadInt16();
 
     public Dictionary<float, List<List<Span2>>>
-    ReadSegmentLayers()
+    ReadSpanMap()
     {
         SerializationHelper.DecrementDepth();
         int length = br.ReadInt32();
@@ -629,7 +629,7 @@ ResourceReader : IValueReader, System.IDisposable
     }
 
     public Vector22
-    ReadPoint2()
+    ReadSegment()
     {
         SerializationHelper.DecrementDepth();
         return new Vector22(
@@ -637,7 +637,7 @@ ResourceReader : IValueReader, System.IDisposable
                     br.ReadSingle());
     }
 
-    public Vector22[] ReadPoints2()
+    public Vector22[] ReadSegments()
     {
         SerializationHelper.DecrementDepth();
         int length = br.ReadInt32();

@@ -149,7 +149,7 @@ namespace ZalvaRa
             {
                 // Range, label, category, visibility and editability all come from the attribute
                 // on the field of the runtime settings type.
-                FRange range = FRangeAttribute.GetMinMax(settings.GetType(), field.Name);
+                FRangeAttribute range = FRangeAttribute.GetMinMax(settings.GetType(), field.Name);
 
                 if (field.FieldType == typeof(float))
                 {

@@ -25,13 +25,13 @@ namespace FCore.pelleria
         /// fields are searched, by exact case-sensitive name; with no match the defaults below are
         /// returned.
         /// </summary>
-        public static FRange GetMinMax(Type o, string property)
+        public static FRangeAttribute GetMinMax(Type o, string property)
         {
             var variable = new
             {
                 PROPERTYNAME = property
             };
-            var x = new FRange();
+            var x = new FRangeAttribute();
             // -1 marks Decimals as unset. It becomes 1 only when an attribute is found, so a field
             // without one keeps -1.
             x.Decimals = -1;
