@@ -42,4 +42,38 @@ internal sealed class ChoiceItem
             thumbnail = value;
         }
     }
+
+	// The same text, subtitle and picture under the names EnumHelper gives them (EnumEntry is
+	// this class).
+	public string GetName ()
+	{
+		return title;
+	}
+
+	public void SetText (string value)
+	{
+		title = value;
+	}
+
+	public string GetFallbackText ()
+	{
+		return subtitle;
+	}
+
+	public void SetFallbackText (string value)
+	{
+		subtitle = value;
+	}
+
+	public SKBitmap Icon
+	{
+		get
+		{
+			return thumbnail;
+		}
+		set
+		{
+			thumbnail = value;
+		}
+	}
 }

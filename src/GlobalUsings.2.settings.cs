@@ -22,3 +22,6 @@ global using SettingsSerializationHelper = SerializationHelper;
 
 // PrintProfile.2.cs marks with [BinarySerializableAttribute] exactly the properties PrintProfile.cs marks with [ItemName].
 global using BinarySerializableAttribute = ItemNameAttribute;
+
+// EnumHelper's enum entry (text, fallback text, icon) is ChoiceItem (title, subtitle, thumbnail) of ChoiceItemFactory.
+global using EnumEntry = ChoiceItem;

@@ -113,6 +113,34 @@ internal abstract class ListItemBase : System.Attribute
         }
     }
 
+    /// <summary>
+    /// IsReadOnly under the names the setting attributes give it: the setting is shown indented
+    /// under the one before it (ChoiceItemFactory moves its label and field right).
+    /// </summary>
+    public bool Indented
+    {
+        get
+        {
+            return _isReadOnly;
+        }
+        set
+        {
+            _isReadOnly = value;
+        }
+    }
+
+    public bool Visible
+    {
+        get
+        {
+            return _isReadOnly;
+        }
+        set
+        {
+            _isReadOnly = value;
+        }
+    }
+
     public int Priority
     {
         get

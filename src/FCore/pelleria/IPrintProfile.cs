@@ -1,0 +1,9 @@
+namespace FCore.pelleria
+{
+    /// <summary>
+    /// A profile kept in the settings file (machine, print or support profile).
+    /// </summary>
+    public interface IPrintProfile
+    {
+    }
+}
