@@ -53,16 +53,16 @@ internal static class AppSettings
     private static float totalCost;
     private static IProfileManager sliceEngine;
     private static MiteZa.pelleria.Machine selectedMachine;
-    private static MiteZa.pelleria.PrintProfile printProfile;
-    private static MiteZa.pelleria.PrintProfile pendingPrintProfile;
-    private static MiteZa.pelleria.SupportProfile supportProfile;
+    private static FCore.pelleria.PrintProfile printProfile;
+    private static FCore.pelleria.PrintProfile pendingPrintProfile;
+    private static FCore.pelleria.SupportProfile supportProfile;
     public static int currentVersion;
     public static int latestVersion;
     public static bool machineListReady;
     public static bool machineListFailed;
     public static bool hasNewVersion;
     public static bool hasUpdatedMachines;
-    public static List<MiteZa.pelleria.FMachineListDto> MachineUpdates;
+    public static List<FCore.pelleria.FMachineListDto> MachineUpdates;
     public static List<MiteZa.fcode.versioncheck.PublishesDto> PublishedVersions;
     public static string LineSeparator = Environment.NewLine;
     public static float DefaultSpacing = 2f;
@@ -83,8 +83,8 @@ internal static class AppSettings
     public static HashSet<string> PendingPreviews = new HashSet<string>();
     public static GumballTool ViewOptions = new GumballTool();
 
-    private static MiteZa.pelleria.workflow.FWorkFlow activeWorkflow = null;
-    private static MiteZa.pelleria.FWorkFlowStep activeWorkflowStep = null;
+    private static FCore.pelleria.workflow.FWorkFlow activeWorkflow = null;
+    private static FCore.pelleria.FWorkFlowStep activeWorkflowStep = null;
 
     public static bool IsSliceEnabled = false;
     public static bool IsSupportEnabled = false;
@@ -721,7 +721,7 @@ internal static class AppSettings
             }
 
             // The copy is unlocked, added to the selected machine, made current and saved.
-            MiteZa.pelleria.SupportProfile w = GetSupportProfile().Duplicate(GetSupportProfile().SMachineId, true, string.Empty);
+            FCore.pelleria.SupportProfile w = GetSupportProfile().Duplicate(GetSupportProfile().SMachineId, true, string.Empty);
             w.SName = text_ok;
             w.SLocked = false;
             GetSelectedMachine().supportprofiles.Add(w);
@@ -764,7 +764,7 @@ internal static class AppSettings
     /// <summary>
     /// Gets the active workflow.
     /// </summary>
-    public static MiteZa.pelleria.workflow.FWorkFlow ActiveWorkflow
+    public static FCore.pelleria.workflow.FWorkFlow ActiveWorkflow
     {
         get
         {
@@ -780,7 +780,7 @@ internal static class AppSettings
     /// <summary>
     /// Gets the active workflow step.
     /// </summary>
-    public static MiteZa.pelleria.FWorkFlowStep ActiveWorkflowStep
+    public static FCore.pelleria.FWorkFlowStep ActiveWorkflowStep
     {
         get
         {
@@ -793,7 +793,7 @@ internal static class AppSettings
         }
     }
 
-    public static void SetActiveWorkflow(MiteZa.pelleria.workflow.FWorkFlow a)
+    public static void SetActiveWorkflow(FCore.pelleria.workflow.FWorkFlow a)
     {
         ActiveWorkflow = a;
 
@@ -841,7 +841,7 @@ internal static class AppSettings
         ActiveWorkflowStep = null;
         if (ActiveWorkflow != null)
         {
-            if (ListBounds.IsIndexValid<MiteZa.pelleria.FWorkFlowStep>(ActiveWorkflow.Steps, a))
+            if (ListBounds.IsIndexValid<FCore.pelleria.FWorkFlowStep>(ActiveWorkflow.Steps, a))
             {
                 ActiveWorkflowStep = ActiveWorkflow.Steps[a];
                 DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582503481) + ActiveWorkflowStep.Name + ResourceStrings.GetString(1582503020) + a.ToString());
@@ -1325,28 +1325,28 @@ internal static class AppSettings
         DragDistance = DragOffset.Abs();
     }
 
-    public static float GetUnitScale(MiteZa.pelleria.FUnit a)
+    public static float GetUnitScale(FCore.pelleria.FUnit a)
     {
         switch (a)
         {
-            case MiteZa.pelleria.FUnit.Millimeters:
+            case FCore.pelleria.FUnit.Millimeters:
                 return 1f;
-            case MiteZa.pelleria.FUnit.Micrometers:
+            case FCore.pelleria.FUnit.Micrometers:
                 // These are factors to millimetres. For example, 2 inches times 25.4 gives 50.8.
                 return 0.001f;
-            case MiteZa.pelleria.FUnit.Nanometers:
+            case FCore.pelleria.FUnit.Nanometers:
                 return 1e-06f;
-            case MiteZa.pelleria.FUnit.Meters:
+            case FCore.pelleria.FUnit.Meters:
                 return 1000f;
-            case MiteZa.pelleria.FUnit.Centimeters:
+            case FCore.pelleria.FUnit.Centimeters:
                 return 100f;
-            case MiteZa.pelleria.FUnit.Inches:
+            case FCore.pelleria.FUnit.Inches:
                 return 25.4f;
-            case MiteZa.pelleria.FUnit.Micro_inches:
+            case FCore.pelleria.FUnit.Micro_inches:
                 return 2.54e+07f;
-            case MiteZa.pelleria.FUnit.Feet:
+            case FCore.pelleria.FUnit.Feet:
                 return 304.8f;
-            case MiteZa.pelleria.FUnit.Yards:
+            case FCore.pelleria.FUnit.Yards:
                 return 914.4f;
             // Unknown units are treated as millimetres.
             default:
@@ -1799,17 +1799,17 @@ internal static class AppSettings
         selectedMachine = a;
     }
 
-    public static MiteZa.pelleria.PrintProfile GetPrintProfile()
+    public static FCore.pelleria.PrintProfile GetPrintProfile()
     {
         return printProfile;
     }
 
-    public static void SetPrintProfile(MiteZa.pelleria.PrintProfile a)
+    public static void SetPrintProfile(FCore.pelleria.PrintProfile a)
     {
         printProfile = a;
     }
 
-    public static MiteZa.pelleria.PrintProfile PendingPrintProfile
+    public static FCore.pelleria.PrintProfile PendingPrintProfile
     {
         get
         {
@@ -1822,7 +1822,7 @@ internal static class AppSettings
         }
     }
 
-    public static MiteZa.pelleria.SupportProfile GetSupportProfile()
+    public static FCore.pelleria.SupportProfile GetSupportProfile()
     {
         // On first use this takes the selected machine's first support profile. It throws if no
         // machine is selected or the machine has no support profiles.
@@ -1879,7 +1879,7 @@ internal static class AppSettings
     public static void SelectSupportProfileById(Guid a)
     {
         // An unknown id changes nothing and raises no event.
-        MiteZa.pelleria.SupportProfile m = GetSelectedMachine().supportprofiles.Where(o => o.SId.Equals(a)).FirstOrDefault();
+        FCore.pelleria.SupportProfile m = GetSelectedMachine().supportprofiles.Where(o => o.SId.Equals(a)).FirstOrDefault();
         if (m == null)
         {
             return;
@@ -1894,7 +1894,7 @@ internal static class AppSettings
 
     public static void SelectPrintProfileById(Guid a)
     {
-        MiteZa.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.Where(o => o.PId.Equals(a)).FirstOrDefault();
+        FCore.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.Where(o => o.PId.Equals(a)).FirstOrDefault();
         if (m == null)
         {
             return;
@@ -1913,7 +1913,7 @@ internal static class AppSettings
 
         EventBus.Instance().Register<PrintProfileChangedEvent>(new PrintProfileChangedEvent());
 
-        MiteZa.pelleria.SupportProfile cs = null;
+        FCore.pelleria.SupportProfile cs = null;
         // The preferred support profile is looked up by id first, then by unique key. When neither
         // matches, the current support profile stays.
         if (m.SupportProfileIdPreferred.HasValue == true)
@@ -1934,7 +1934,7 @@ internal static class AppSettings
 
     public static void SelectPendingPrintProfile(Guid a)
     {
-        MiteZa.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.Where(o => o.PId.Equals(a)).FirstOrDefault();
+        FCore.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.Where(o => o.PId.Equals(a)).FirstOrDefault();
         if (m == null)
         {
             return;
@@ -1962,7 +1962,7 @@ internal static class AppSettings
             return;
         }
 
-        MiteZa.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.FirstOrDefault(o => o.PUniqueKey.Equals(a));
+        FCore.pelleria.PrintProfile m = GetSelectedMachine().printprofiles.FirstOrDefault(o => o.PUniqueKey.Equals(a));
         if (m != null)
         {
             SelectPrintProfileById(m.PId);
@@ -2044,7 +2044,7 @@ internal static class AppSettings
             return false;
         }
 
-        MiteZa.pelleria.FMachineListDto w = MachineUpdates.FirstOrDefault(o => o.TypeId == a.TypeId);
+        FCore.pelleria.FMachineListDto w = MachineUpdates.FirstOrDefault(o => o.TypeId == a.TypeId);
         // An update counts only with a newer date and a non-empty comment. GetMachineUpdateNote
         // also returns a note when the comment is empty.
         if (w != null && a.LastUpdated < w.LastUpdate && string.IsNullOrEmpty(w.LastUpdateComment) == false)
@@ -2072,7 +2072,7 @@ internal static class AppSettings
             return string.Empty;
         }
 
-        MiteZa.pelleria.FMachineListDto w = MachineUpdates.FirstOrDefault(o => o.TypeId == a.TypeId);
+        FCore.pelleria.FMachineListDto w = MachineUpdates.FirstOrDefault(o => o.TypeId == a.TypeId);
         if (w != null)
         {
             if (a.LastUpdated < w.LastUpdate)
@@ -2115,13 +2115,13 @@ internal static class AppSettings
         }
         else
         {
-            MachineUpdates = (List<MiteZa.pelleria.FMachineListDto>)m;
+            MachineUpdates = (List<FCore.pelleria.FMachineListDto>)m;
 
             try
             {
                 foreach (MiteZa.pelleria.Machine machine in GetSettings().Machines2)
                 {
-                    MiteZa.pelleria.FMachineListDto machinedto = MachineUpdates.FirstOrDefault(o => o.TypeId == machine.TypeId);
+                    FCore.pelleria.FMachineListDto machinedto = MachineUpdates.FirstOrDefault(o => o.TypeId == machine.TypeId);
                     if (machinedto != null && machine.LastUpdated < machinedto.LastUpdate && string.IsNullOrEmpty(machinedto.LastUpdateComment) == false)
                     {
                         hasUpdatedMachines = true;
@@ -2277,11 +2277,11 @@ internal static class AppSettings
 
         try
         {
-            List<MiteZa.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<MiteZa.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
+            List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
             // The stamp is written and the old media cache cleared before the new items are saved.
             SaveMediaUpdateTime();
-            MiteZa.pelleria.ProductMediaDto.ClearCache();
-            foreach (MiteZa.pelleria.ProductMediaDto item in media)
+            FCore.pelleria.ProductMediaDto.ClearCache();
+            foreach (FCore.pelleria.ProductMediaDto item in media)
             {
                 item.Save();
             }

@@ -116,13 +116,13 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
     /// helper sets its own dimensions through its out parameters; any other shape leaves
     /// supportPattern null.
     /// </summary>
-    private void BuildSupportPattern(int size, int offset, MiteZa.pelleria.InkjetSupportShape shape) {
+    private void BuildSupportPattern(int size, int offset, FCore.pelleria.InkjetSupportShape shape) {
         patternWidth = size + offset;
         patternHeight = size + offset;
-        if (shape == MiteZa.pelleria.InkjetSupportShape.Square) {
+        if (shape == FCore.pelleria.InkjetSupportShape.Square) {
             BuildSquarePattern(size, offset);
         }
-        else if (shape == MiteZa.pelleria.InkjetSupportShape.Honeycomb) {
+        else if (shape == FCore.pelleria.InkjetSupportShape.Honeycomb) {
             BuildHoneycombPattern(size, offset);
         }
     }
@@ -351,7 +351,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
     private void CleanUpMemoryIfNeeded() {
         // && binds tighter than ||: memory is compacted every 10 layers under Aggressive, every 50
         // under Default, never under other settings.
-        if (SceneState.GetSettings().SliceMemoryCleanUp == MiteZa.pelleria.SliceMemoryCleanUp.Aggressive && processedLayerCount % 10 == 0 || SceneState.GetSettings().SliceMemoryCleanUp == MiteZa.pelleria.SliceMemoryCleanUp.Default && processedLayerCount % 50 == 0) {
+        if (SceneState.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Aggressive && processedLayerCount % 10 == 0 || SceneState.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Default && processedLayerCount % 50 == 0) {
             Stopwatch sw = new Stopwatch();
             sw.Start();
             MemoryCompactor.CompactMemory();
