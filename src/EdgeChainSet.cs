@@ -25,7 +25,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
         // The depth header is written first and Load reads it first, so the two methods must keep
         // the same order.
         SerializationHelper.ApplyDepth(writer, PropertyCount);
-        writer.__n89a3ba5b02c35a706b037253(Chains);
+        writer.Write(Chains);
     }
 
     public void Deserialize(IValueReader reader)

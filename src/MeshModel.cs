@@ -286,6 +286,26 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
         writer.Write<GumballOptions>(DisplayOptions);
     }
 
+    /// <summary>
+    /// Reads the values in the order Serialize writes them.
+    /// </summary>
+    public void Deserialize(IValueReader reader) {
+        SerializationHelper.LoadDepth(reader);
+        SetUniqueId(reader.ReadGuid());
+        SetSourceId(reader.ReadGuid());
+        SetColor(reader.ReadSKColor());
+        SetScale(reader.ReadFloat());
+        SetVertices(reader.ReadVertices());
+        SetTriangles(reader.ReadBodies());
+        SetCreases(reader.ReadFaces());
+        HideCreases = reader.ReadFlag();
+        SetVolume(reader.ReadFloat());
+        SetSignedVolume(reader.ReadFloat());
+        MainTransform = reader.ReadBounds();
+        SetBounds(reader.ReadPair());
+        DisplayOptions = reader.ReadComponent<GumballOptions>();
+    }
+
     private Vector33[] GetUpdateVertices() {
         return updateVertices;
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FCore.io;
 
 /// <summary>
-/// Fixed sample values for exercising the writer. Only Serialize is defined here.
+/// Fixed sample values for exercising the writer and the reader.
 /// </summary>
 [FileType(FTypes.IfTestObj1)]
 internal class SerializableState : ISerializableSettings
@@ -53,7 +53,7 @@ internal class SerializableState : ISerializableSettings
         this.coordinateMode = coordinateMode;
     }
 
-    public short PropertyCount
+    public virtual short PropertyCount
     {
         get
         {
@@ -67,7 +67,7 @@ internal class SerializableState : ISerializableSettings
         propertyCount = d;
     }
 
-    public void Serialize(SettingsWriter serializer)
+    public virtual void Serialize(SettingsWriter serializer)
     {
         // Write order is depth, four ints, two lists, two matrices, then the 1000-int and
         // 2000-float arrays. A reader must follow the same order.
@@ -84,5 +84,23 @@ internal class SerializableState : ISerializableSettings
 
         serializer.Write(countArray);
         serializer.Write(testList);
+    }
+
+    /// <summary>
+    /// Reads the values in the order Serialize writes them.
+    /// </summary>
+    public virtual void Deserialize(IValueReader reader)
+    {
+        SerializationHelper.LoadDepth(reader);
+        TestPropA = reader.ReadInt();
+        TestPropB = reader.ReadInt();
+        TestPropC = reader.ReadInt();
+        TestPropD = reader.ReadInt();
+        TestPointList = reader.ReadComponents<TestSettings>();
+        TestStructBeamList = reader.ReadComponents<TestSettings>();
+        primitiveType = reader.ReadMarker();
+        SetCoordinateMode(reader.ReadBounds());
+        countArray = reader.ReadIntArray();
+        testList = reader.ReadFloats();
     }
 }

@@ -46,4 +46,21 @@ internal sealed class SerializedProperties : SerializableState, ISerializableSet
         writer.Write(vector3Value);
         writer.Write(GetVector4Value());
     }
+
+    /// <summary>
+    /// Reads the values in the order Serialize writes them, base part first.
+    /// </summary>
+    public override void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.SkipBase)
+        { base.Deserialize(reader); }
+
+        SerializationHelper.LoadDepth(reader);
+        primarySettings = reader.ReadComponent<TestSettings>();
+        firstValue = reader.ReadInt();
+        secondValue = reader.ReadInt();
+        secondarySettings = reader.ReadComponent<TestSettings>();
+        vector3Value = reader.ReadVertex();
+        vector4Value = reader.ReadTransform();
+    }
 }

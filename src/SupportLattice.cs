@@ -115,12 +115,12 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
         PrepareBeforeSave();
 
-        writer.__n89a3ba5b02c35a706b037253((int)GetSettings2());
-        writer.__n89a3ba5b02c35a706b037253(GetIsActive());
-        writer.__n89a3ba5b02c35a706b037253(GetIsLocked());
-        writer.__n89a3ba5b02c35a706b037253<StructuralMember>(GetNodes());
-        writer.__n89a3ba5b02c35a706b037253<NodeLine>(GetBeams());
-        writer.__n89a3ba5b02c35a706b037253<BraceElement>(plates);
+        writer.Write((int)GetSettings2());
+        writer.Write(GetIsActive());
+        writer.Write(GetIsLocked());
+        writer.Write<StructuralMember>(GetNodes());
+        writer.Write<NodeLine>(GetBeams());
+        writer.Write<BraceElement>(plates);
 
         CleanUpAfterSave();
     }

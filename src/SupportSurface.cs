@@ -63,8 +63,8 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
         if (!SerializationHelper.amyd) base.Serialize(asw);
         SerializationHelper.ApplyDepth(asw, PropertyCount);
         // The write order must match ReadState: triangle indices first, then the flag.
-        asw.__n89a3ba5b02c35a706b037253(GetElementIds());
-        asw.__n89a3ba5b02c35a706b037253(GetIsFlipped());
+        asw.Write(GetElementIds());
+        asw.Write(GetIsFlipped());
     }
 
     /// <summary>

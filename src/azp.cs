@@ -329,17 +329,17 @@ public sealed class SupportNode : ISerializableSettings
     public void Serialize(SettingsWriter w)
     {
         SerializationHelper.ApplyDepth(w, PropertyCount);
-        w.__n89a3ba5b02c35a706b037253(GetId());
-        w.__n89a3ba5b02c35a706b037253(GetParentId());
+        w.Write(GetId());
+        w.Write(GetParentId());
         // The kind is stored as its integer value, so renumbering EndKind changes how saved files
         // load.
-        w.__n89a3ba5b02c35a706b037253((int)GetKind());
-        w.__n89a3ba5b02c35a706b037253(GetPosition());
-        w.__n89a3ba5b02c35a706b037253(GetHeight());
-        w.__n89a3ba5b02c35a706b037253(IsSelected());
-        w.__n89a3ba5b02c35a706b037253(GetIndex());
+        w.Write((int)GetKind());
+        w.Write(GetPosition());
+        w.Write(GetHeight());
+        w.Write(IsSelected());
+        w.Write(GetIndex());
         // Children and the view are not part of the stream.
-        w.__n89a3ba5b02c35a706b037253(GetLinkedIndices());
+        w.Write(GetLinkedIndices());
     }
     /// <summary>
     /// 反序列化Node

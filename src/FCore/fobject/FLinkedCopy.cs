@@ -80,6 +80,23 @@ public sealed class FLinkedCopy : ObjectCopy, ISerializableSettings, IPickable
         writer.Write(GetScale());
     }
 
+    /// <summary>
+    /// Reads the values in the order Serialize writes them, base part first.
+    /// </summary>
+    public void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.SkipBaseWrite)
+        {
+            base.Deserialize(reader);
+        }
+
+        SerializationHelper.LoadDepth(reader);
+        SetSourceId(reader.ReadGuid());
+        SetOffset(reader.ReadVertex());
+        Gumball = reader.ReadComponent<GumballOptions>();
+        SetScale(reader.ReadFloat());
+    }
+
     public FLinkedCopy Duplicate()
     {
         return (FLinkedCopy)CloneCore();
