@@ -169,7 +169,7 @@ internal sealed class ActiveWork : ModelImporter
             return false;
         }
 
-        GetProjectConfig().Normalize();
+        GetProjectConfig().ReadProjectExtras();
         return true;
     }
 

@@ -25,3 +25,8 @@ global using BinarySerializableAttribute = ItemNameAttribute;
 
 // EnumHelper's enum entry (text, fallback text, icon) is ChoiceItem (title, subtitle, thumbnail) of ChoiceItemFactory.
 global using EnumEntry = ChoiceItem;
+
+// The job-folder project file (models, printParameters, materialParameters, placementParameters) ActiveWork reads is ProjectManifest.
+global using ProjectConfig = ProjectManifest;
+// PrinterProfile.advanced holds the lowercase JSON fields (antialiaslevel, compensation_x, ...) of PrintConfig.
+global using AdvancedSettings = PrintConfig;
