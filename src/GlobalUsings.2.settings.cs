@@ -30,3 +30,24 @@ global using EnumEntry = ChoiceItem;
 global using ProjectConfig = ProjectManifest;
 // PrinterProfile.advanced holds the lowercase JSON fields (antialiaslevel, compensation_x, ...) of PrintConfig.
 global using AdvancedSettings = PrintConfig;
+
+// Descriptor objects of the support/raft/print JSON settings (currentvalue, defaultvalue, min/max, tooltip, ...).
+// The two copies of the support settings (SupportSettings.cs, SupportSettings2.cs) give the same field different
+// descriptor names; the missing names point at the descriptor of the same field in the other copy (or of the same shape).
+global using TouchTipDistanceParameter = ParameterEntry2;
+global using LiftHeightParameter = ParameterDescriptor10;
+global using CrossSpacingParameter = DecimalSettings;
+global using BossHeightParameter = SettingDescriptor2;
+global using ForkDistanceParameter = NumericParameter8;
+global using AdsorptionRadiusParameter = ParameterDescriptor10;
+global using BottomDensityParameter = MonitoredParameter;
+global using GaugeSettings2 = NumericParameterInfo2;
+global using ContactOffsetParameter = ParameterSpec2;
+global using EnhancedAutoOption = ToggleSetting2;
+global using SlimAttachOption = BoolSetting;
+global using CrossEnableSetting = BoolSetting2;
+global using HeightValue = ParameterDescriptor12;
+global using PrintingSecondValue = PrintingMinuteValue;
+global using SettingValue = ParameterDescriptor6;
+global using SettingChoice = SettingOption;
+global using SettingParameter = SettingOption;
