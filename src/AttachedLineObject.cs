@@ -122,6 +122,53 @@ public class AttachedLineObject : AttachedObjectGroup, ISerializableSettings
     }
 
     /// <summary>
+    /// Reads the values in the order Serialize writes them, then turns the saved positions back
+    /// into links: each node gets its joints, each joint its nodes. A position of -1 links nothing.
+    /// </summary>
+    public void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.SkipBaseProperties)
+        {
+            base.Deserialize(reader);
+        }
+        SerializationHelper.LoadDepth(reader);
+        SetFixed(reader.ReadFlag());
+        SetBusy(reader.ReadFlag());
+        SetSegments(reader.ReadComponents<SupportNode>() ?? new List<SupportNode>());
+        SetJoints(reader.ReadComponents<NodeLine2>() ?? new List<NodeLine2>());
+        foreach (SupportNode segment in GetSegments())
+        {
+            segment.GetChildren().Clear();
+            if (segment.GetLinkedIndices() == null)
+            {
+                continue;
+            }
+            foreach (int index in segment.GetLinkedIndices())
+            {
+                if (index >= 0 && index < GetJoints().Count)
+                {
+                    segment.GetChildren().Add(GetJoints()[index]);
+                }
+            }
+        }
+        foreach (NodeLine2 joint in GetJoints())
+        {
+            joint.GetPoints().Clear();
+            if (joint.GetIndices() == null)
+            {
+                continue;
+            }
+            foreach (int index in joint.GetIndices())
+            {
+                if (index >= 0 && index < GetSegments().Count)
+                {
+                    joint.GetPoints().Add(GetSegments()[index]);
+                }
+            }
+        }
+    }
+
+    /// <summary>
     /// Clears children first, then both lists.
     /// </summary>
     protected void ResetLists()

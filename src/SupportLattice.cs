@@ -126,6 +126,26 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
     }
 
     /// <summary>
+    /// Reads the six values in the order Serialize writes them, then turns the saved index lists
+    /// back into references.
+    /// </summary>
+    public void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.amyd)
+            base.Deserialize(reader);
+        SerializationHelper.LoadDepth(reader);
+
+        SetSettings((EdgeLayer)reader.ReadInt());
+        SetIsActive(reader.ReadFlag());
+        SetIsLocked(reader.ReadFlag());
+        SetNodes(reader.ReadComponents<StructuralMember>() ?? new List<StructuralMember>());
+        SetBeams(reader.ReadComponents<NodeLine>() ?? new List<NodeLine>());
+        plates = reader.ReadComponents<BraceElement>() ?? new List<BraceElement>();
+
+        RestoreLinksFromIndices();
+    }
+
+    /// <summary>
     /// Replaces references between parts with positions in the lattice lists so they can be written
     /// flat. Node connections become beam indices, beam ends become node indices, beam branches
     /// become plate indices, and plate ends become beam indices. IndexOf gives -1 for a part that

@@ -124,6 +124,23 @@ public sealed class SupportObjectSet : ISerializableSettings, IDisposable
    }
 
    /// <summary>
+   /// Reads the six values in the order Serialize writes them.
+   /// </summary>
+   public void Deserialize(IValueReader istream)
+   {
+
+       SerializationHelper.LoadDepth(istream);
+
+       this.SetObjects(istream.ReadComponents<Node>());
+       this.SetIndexesOne(istream.ReadInts());
+       this.SetIndexesTwo(istream.ReadInts());
+       this.SetOperations(istream.ReadComponents<ModelItem>());
+       this.SetIndexesThree(istream.ReadInts());
+       this.SetSupportSettings(istream.ReadComponent<SupportSurface>());
+
+   }
+
+   /// <summary>
    /// Nodes and items are rebound to mesh in place, and no copies are made.
    /// </summary>
    public void ApplyStyle(ObjectGroup mesh)

@@ -156,6 +156,24 @@ namespace FCore.objects
         }
 
         /// <summary>
+        /// Reads the seven values in the order Serialize writes them, base part first.
+        /// </summary>
+        public new void Deserialize(ObjectReader reader)
+        {
+            if (!SettingsSerializationHelper.SkipBaseProperties)
+                base.Deserialize(reader);
+            SettingsSerializationHelper.LoadDepth(reader);
+
+            SetAngle(reader.ReadFloat());
+            SetAlignment((DisplayLayer)reader.ReadInt());
+            SetChildren(reader.ReadComponents<AttachedObjectGroup>() ?? new List<AttachedObjectGroup>());
+            SetPrimaryBounds(reader.ReadPair());
+            SetSecondaryBounds(reader.ReadPair());
+            SetShowObjectNames(reader.ReadFlag());
+            supports = reader.ReadComponent<SupportObjectSet>();
+        }
+
+        /// <summary>
         /// Blocks the calling thread, polling every 50 ms, while the busy flag is set. If no octree
         /// is held, it builds one synchronously on this thread.
         /// </summary>
