@@ -89,8 +89,8 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
 
         SerializationHelper.LoadDepth(reader);
         SetLayerCount(reader.ReadInt());
-        SetPrimaryGroups(reader.ReadSpanGroups());
-        SetSecondaryGroups(reader.ReadSpanGroups());
+        SetPrimaryGroups(reader.ReadSpanMap());
+        SetSecondaryGroups(reader.ReadSpanMap());
         if (SerializationHelper.Depth == 0) {
             return;
         }

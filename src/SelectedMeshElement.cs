@@ -93,9 +93,9 @@ internal sealed class SelectedMeshElement : DrawableElement, IModelProvider
 
         SerializationHelper.CaptureDepth(reader);
 
-        SetStartValue(reader.ReadSingle());
-        SetEndValue(reader.ReadSingle());
-        SetIndices(reader.Readi32List());
+        SetStartValue(reader.ReadFloat());
+        SetEndValue(reader.ReadFloat());
+        SetIndices(reader.ReadInts());
     }
 
     public override DrawableElement CloneWithStyle(RenderContext a)

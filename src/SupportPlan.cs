@@ -73,12 +73,12 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
         if (!SerializationHelper.NewSerializingEnabled)
             base.Deserialize(nBinReader);
         SerializationHelper.CaptureDepth(nBinReader);
-        SetFaceIndices(nBinReader.ReadInt32List());
+        SetFaceIndices(nBinReader.ReadInts());
         // A depth of 0 means the stream holds only the face list, so the support flag keeps its
         // current value.
         if (SerializationHelper.depth == 0)
             return;
-        SetSupport(nBinReader.ReadBoolean());
+        SetSupport(nBinReader.ReadFlag());
     }
 
     public override DrawableElement CloneWithStyle(RenderContext _parentStl)

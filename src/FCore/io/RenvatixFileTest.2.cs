@@ -41,7 +41,7 @@ public sealed class RenvatixFileTest {
     /// </summary>
     /// <param name="f">Given value reader</param>
     public void Deserialize(IValueReader f) {
-        header = Encoding.UTF8.GetString(f.ReadByteArray());
+        header = Encoding.UTF8.GetString(f.ReadBytes());
         version = f.ReadInt();
         // Only files written by a newer version are refused; older and equal versions pass this
         // check.
