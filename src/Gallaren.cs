@@ -656,19 +656,3 @@ internal sealed class LayerData : LayerWriter
         }
     }
 }
-
-
-internal sealed class FileTypeAttribute : Attribute
-{
-    public short Type;
-    public short Version;
-
-
-    /// <summary>
-    /// Version is not set here and stays 0 unless given as a named argument.
-    /// </summary>
-    public FileTypeAttribute(FCore.io.FTypes type)
-    {
-        Type = (short)type;
-    }
-}
