@@ -51,7 +51,6 @@ using FCore.var.UI.Menu.Scenes.Context;
 using FCore.var.UI.Panels;
 using FCore.var.UI.Services;
 using FCore.Lang.Extensions;
-using static FCore.sys.Components.TabControl.TabControlCore;
 using FCore.dgn.IO;
 using FCore.sys.Resources.Languages;
 using FCore.var.Configuration.Profiles.Styles;
