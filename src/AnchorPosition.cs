@@ -12,5 +12,17 @@ internal enum AnchorPosition
     TopMid,
     TopRight,
     RightMid,
-    LeftMid
+    LeftMid,
+    /// <summary>
+    /// Not anchored: the item is not laid out by its container.
+    /// </summary>
+    None,
+    MidMid,
+    /// <summary>
+    /// Against the left or right edge of the view, at the top (the tool panel toggle).
+    /// </summary>
+    EdgeLeft,
+    EdgeRight,
+    LeftTop = EdgeLeft,
+    RightTop = EdgeRight
 }

@@ -51,3 +51,7 @@ global using PrintingSecondValue = PrintingMinuteValue;
 global using SettingValue = ParameterDescriptor6;
 global using SettingChoice = SettingOption;
 global using SettingParameter = SettingOption;
+
+// The layout items of one layer anchor with Theme, the other's with AnchorPosition: the same anchor values
+// (Theme.EdgeLeft/EdgeRight are AnchorPosition.LeftTop/RightTop for the tool panel toggle).
+global using Theme = AnchorPosition;
