@@ -73,7 +73,7 @@ public class AttachedLineObject : AttachedObjectGroup, ISerializableSettings
     /// <summary>
     /// Must equal the number of values written after ApplyDepth: fixed, busy, segments and joints.
     /// </summary>
-    public short PropertyCount
+    public virtual short PropertyCount
     {
         get
         {
@@ -81,7 +81,7 @@ public class AttachedLineObject : AttachedObjectGroup, ISerializableSettings
         }
     }
 
-    public void Serialize(SettingsWriter writer)
+    public virtual void Serialize(SettingsWriter writer)
     {
         if (!SerializationHelper.SkipBaseProperties)
         {
@@ -125,7 +125,7 @@ public class AttachedLineObject : AttachedObjectGroup, ISerializableSettings
     /// Reads the values in the order Serialize writes them, then turns the saved positions back
     /// into links: each node gets its joints, each joint its nodes. A position of -1 links nothing.
     /// </summary>
-    public void Deserialize(IValueReader reader)
+    public virtual void Deserialize(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseProperties)
         {

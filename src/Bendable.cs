@@ -52,7 +52,7 @@ internal class Bendable : ChildItem, IModelProvider
     {
         segments = value;
     }
-    public short PropertyCount { get { return 4; } }
+    public virtual short PropertyCount { get { return 4; } }
     /// <summary>
     /// Before writing, each node and segment gets its references refreshed as plain indexes: the
     /// mesh's position in GetChildren() and the positions of linked items in Segments() or Nodes().

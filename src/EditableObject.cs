@@ -136,7 +136,7 @@ public class EditableObject : IModelProvider, IItemProvider
     /// <summary>
     /// This must equal the number of Assign calls in LoadModel, currently seven.
     /// </summary>
-    public short PropertyCount => 7;
+    public virtual short PropertyCount => 7;
 
     public void LoadModel(IValueSetter setter)
     {

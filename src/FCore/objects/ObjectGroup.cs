@@ -130,7 +130,7 @@ namespace FCore.objects
             showObjectNames = value;
         }
 
-        public short PropertyCount
+        public virtual short PropertyCount
         {
             get
             {
@@ -138,7 +138,7 @@ namespace FCore.objects
             }
         }
 
-        public new void Serialize(ObjectWriter writer)
+        public new virtual void Serialize(ObjectWriter writer)
         {
             //First base properties
             if (!SettingsSerializationHelper.SkipBaseProperties)
@@ -158,7 +158,7 @@ namespace FCore.objects
         /// <summary>
         /// Reads the seven values in the order Serialize writes them, base part first.
         /// </summary>
-        public new void Deserialize(ObjectReader reader)
+        public new virtual void Deserialize(ObjectReader reader)
         {
             if (!SettingsSerializationHelper.SkipBaseProperties)
                 base.Deserialize(reader);
