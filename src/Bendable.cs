@@ -58,7 +58,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// mesh's position in GetChildren() and the positions of linked items in Segments() or Nodes().
     /// IndexOf gives -1 for an item that is not in the list.
     /// </summary>
-    public void LoadModel(IValueSetter writer)
+    public virtual void LoadModel(IValueSetter writer)
     {
         if (!SerializationHelper.akct) base.LoadModel(writer);
         // PropertyCount is 4 to match the four Assign calls below. A new field needs both the

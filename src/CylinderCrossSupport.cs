@@ -77,11 +77,11 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
         sw.Assign(this.GetSegmentCount());
     }
 
-    public new void ReadFrom(IValueReader sw)
+    public new void ReadModel(IValueReader sw)
     {
         if (!SerializationHelper.SkipBase)
         {
-            base.ReadFrom(sw);
+            base.ReadModel(sw);
         }
 
         SerializationHelper.ReadHeader(sw);

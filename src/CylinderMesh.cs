@@ -78,11 +78,11 @@ internal sealed class CylinderMesh : Mesh, IModelProvider
         SerializationHelper.ApplyDepth(setter, PropertyCount);
     }
 
-    public void SaveModel(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseMembers)
         {
-            base.SaveModel(reader);
+            base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
     }

@@ -13,9 +13,9 @@ internal sealed class DrainagePlug : ChildItem, IModelProvider {
 
         SerializationHelper.ApplyDepth(a, PropertyCount);
     }
-    public void SaveModel(IValueReader a) {
+    public void ReadModel(IValueReader a) {
         if (!SerializationHelper.IsExporting) {
-            base.SaveModel(a);
+            base.ReadModel(a);
         }
 
         SerializationHelper.CaptureDepth(a);

@@ -167,10 +167,10 @@ internal sealed class SprueBar : Bendable, IModelProvider
     SerializationHelper.ApplyDepth(a, this.PropertyCount);
   }
 
-  public void __n4b141bfbf220d0f8babc0578(IValueReader a)
+  public void ReadModel(IValueReader a)
   {
     if (!SerializationHelper.akct)
-      base.__n4b141bfbf220d0f8babc0578(a);
+      base.ReadModel(a);
     SerializationHelper.CaptureDepth(a);
   }
 

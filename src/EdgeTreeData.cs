@@ -33,7 +33,7 @@ internal sealed class EdgeTreeData : IModelProvider
 		setter.Assign(EdgeGroups);
 	}
 
-	public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+	public void ReadModel(IValueReader reader)
 	{
 		SerializationHelper.akcy(reader);
 		EdgeGroups = reader.ReadPointLists();

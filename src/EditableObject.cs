@@ -138,7 +138,7 @@ public class EditableObject : IModelProvider, IItemProvider
     /// </summary>
     public virtual short PropertyCount => 7;
 
-    public void LoadModel(IValueSetter setter)
+    public virtual void LoadModel(IValueSetter setter)
     {
         // ApplyDepth is given PropertyCount, so adding or removing an Assign below means changing
         // PropertyCount with it.

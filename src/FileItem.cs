@@ -25,11 +25,11 @@ internal sealed class FileItem : ChildItem, IModelProvider
         SerializationHelper.ApplyDepth(setter, PropertyCount);
     }
 
-    public void SaveModel(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.SuppressBase)
         {
-            base.SaveModel(reader);
+            base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
     }

@@ -30,7 +30,7 @@ public struct GumballFlags : IModelProvider
     /// Fields are read in the same order LoadModel writes them. Both methods must change together,
     /// or stored files will be read into the wrong fields.
     /// </summary>
-    public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         SerializationHelper.akcy(reader);
         Visible = reader.__n0e3bccf5d6670b1add5b4606();

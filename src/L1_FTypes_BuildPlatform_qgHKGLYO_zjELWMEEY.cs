@@ -49,11 +49,11 @@ internal sealed class Layer2 : RenderContext, IModelProvider
 		SerializationHelper.ApplyDepth(a, PropertyCount);
 	}
 
-	public new void __n4b141bfbf220d0f8babc0578(IValueReader a)
+	public new void ReadModel(IValueReader a)
 	{
 		if (!SerializationHelper.akct)
 		{
-			base.__n4b141bfbf220d0f8babc0578(a);
+			base.ReadModel(a);
 		}
 		SerializationHelper.CaptureDepth(a);
 	}

@@ -35,9 +35,9 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
         	base.LoadModel(h);
 		SerializationHelper.akcz(h, PropertyCount);
 	}
-	public void __n4b141bfbf220d0f8babc0578(IValueReader h) {
+	public void ReadModel(IValueReader h) {
 		if (!SerializationHelper.akct)
-        	base.__n4b141bfbf220d0f8babc0578(h);
+        	base.ReadModel(h);
 		SerializationHelper.akcy(h);
 	}
     public void BuildOutline(Vector3 center, Vector3 normal) {

@@ -84,18 +84,18 @@ internal sealed class SelectedMeshElement : DrawableElement, IModelProvider
         writer.Assign(GetIndices());
     }
 
-    public new void Deserialize(IValueReader reader)
+    public new void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.SkipBaseFields)
         {
-            base.Deserialize(reader);
+            base.ReadModel(reader);
         }
 
         SerializationHelper.CaptureDepth(reader);
 
         SetStartValue(reader.ReadFloat());
         SetEndValue(reader.ReadFloat());
-        SetIndices(reader.ReadInts());
+        SetIndices(reader.ReadIntList());
     }
 
     public override DrawableElement CloneWithStyle(RenderContext a)

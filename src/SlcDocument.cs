@@ -126,10 +126,10 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         SerializationHelper.akcz(setter, PropertyCount);
     }
 
-    public new void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    public new void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.akct)
-            base.__n4b141bfbf220d0f8babc0578(reader);
+            base.ReadModel(reader);
         SerializationHelper.akcy(reader);
     }
 }

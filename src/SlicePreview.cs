@@ -58,11 +58,11 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
         SerializationHelper.ApplyDepth(owerwritePropFilter, PropertyCount);
     }
 
-    public void __n4b141bfbf220d0f8babc0578(IValueReader prop)
+    public void ReadModel(IValueReader prop)
     {
         if (!SerializationHelper.akct)
         {
-            base.__n4b141bfbf220d0f8babc0578(prop);
+            base.ReadModel(prop);
         }
         SerializationHelper.CaptureDepth(prop);
     }

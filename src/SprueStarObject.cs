@@ -20,11 +20,11 @@ internal sealed class SprueStarObject : Bendable, IModelProvider
         SerializationHelper.ApplyDepth(helper, PropertyCount);
     }
 
-    public override void IWrite(IValueReader helper)
+    public override void ReadModel(IValueReader helper)
     {
         if (!SerializationHelper.NoBackingSettings)
         {
-            base.IWrite(helper);
+            base.ReadModel(helper);
         }
         SerializationHelper.CaptureDepth(helper);
     }

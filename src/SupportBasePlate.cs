@@ -24,11 +24,11 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     /// <summary>
     /// Reading mirrors LoadModel, so both sides must check akct the same way.
     /// </summary>
-    public void __n4b141bfbf220d0f8babc0578(IValueReader r)
+    public void ReadModel(IValueReader r)
     {
         if (!SerializationHelper.akct)
         {
-            base.__n4b141bfbf220d0f8babc0578(r);
+            base.ReadModel(r);
         }
         SerializationHelper.akcy(r);
     }

@@ -21,12 +21,12 @@ internal sealed class SupportBasicObject : Bendable, IModelProvider
         SerializationHelper.ApplyDepth(helper, PropertyCount);
     }
 
-    public override void IWrite(IValueReader helper)
+    public override void ReadModel(IValueReader helper)
     {
         // Mirrors LoadModel, which reads the same parts in the same order.
         if (!SerializationHelper.NoBackingSettings)
         {
-            base.IWrite(helper);
+            base.ReadModel(helper);
         }
         SerializationHelper.CaptureDepth(helper);
     }

@@ -26,11 +26,11 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// <summary>
     /// Mirrors LoadModel: base fields are read under the same flag, then the depth, then the ids.
     /// </summary>
-    public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.akct)
         {
-            base.__n4b141bfbf220d0f8babc0578(reader);
+            base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
         SetConnectedIds(reader.__ne4aaea1a34a11ef260add08b());

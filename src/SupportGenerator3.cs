@@ -21,9 +21,9 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
         }
         SerializationHelper.ApplyDepth(setter, PropertyCount);
     }
-    public void __n4b141bfbf220d0f8babc0578(IValueReader reader) {
+    public void ReadModel(IValueReader reader) {
         if (!SerializationHelper.akct) {
-            base.__n4b141bfbf220d0f8babc0578(reader);
+            base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
     }

@@ -28,13 +28,13 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
         SerializationHelper.ApplyDepth(cw, PropertyCount);
     }
 
-    public void __n4b141bfbf220d0f8babc0578(IValueReader cr)
+    public void ReadModel(IValueReader cr)
     {
         // Same pattern as LoadModel: the base read is skipped when akct is set, and CaptureDepth
         // always runs.
         if (!SerializationHelper.akct)
         {
-            base.__n4b141bfbf220d0f8babc0578(cr);
+            base.ReadModel(cr);
         }
         SerializationHelper.CaptureDepth(cr);
     }

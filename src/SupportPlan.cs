@@ -68,12 +68,12 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
         nBinWriter.Assign(IsSupport());
     }
 
-    public void Deserialize(IValueReader nBinReader)
+    public void ReadModel(IValueReader nBinReader)
     {
         if (!SerializationHelper.NewSerializingEnabled)
-            base.Deserialize(nBinReader);
+            base.ReadModel(nBinReader);
         SerializationHelper.CaptureDepth(nBinReader);
-        SetFaceIndices(nBinReader.ReadInts());
+        SetFaceIndices(nBinReader.ReadIntList());
         // A depth of 0 means the stream holds only the face list, so the support flag keeps its
         // current value.
         if (SerializationHelper.depth == 0)

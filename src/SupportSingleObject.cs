@@ -20,10 +20,10 @@ sealed class SupportSingleObject : Bendable, IModelProvider
         SerializationHelper.ReadProperties(setter, PropertyCount);
     }
 
-    public void SaveModel(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.BaseDataDisabled)
-            base.SaveModel(reader);
+            base.ReadModel(reader);
         SerializationHelper.WriteProperties(reader);
     }
 

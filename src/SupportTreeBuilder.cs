@@ -26,11 +26,11 @@ sealed class SupportTreeBuilder : Bendable, IModelProvider
         SerializationHelper.ApplyDepth(bw, PropertyCount);
 
     }
-    public void ReadStream(IValueReader br)
+    public void ReadModel(IValueReader br)
     {
         if (!SerializationHelper.SkipBase)
         {
-            base.ReadStream(br);
+            base.ReadModel(br);
         }
         SerializationHelper.CaptureDepth(br);
     }

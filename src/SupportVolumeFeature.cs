@@ -32,11 +32,11 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         writer.Assign(GetLayerThickness());
     }
 
-    public void __n4b141bfbf220d0f8babc0578(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.akct)
         {
-            base.__n4b141bfbf220d0f8babc0578(reader);
+            base.ReadModel(reader);
         }
 
         SerializationHelper.akcy(reader);

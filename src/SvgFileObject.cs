@@ -40,11 +40,11 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// Mirrors LoadModel: base state is read only when SerializationHelper.akct is false, then the
     /// trailing part is always read.
     /// </summary>
-    public new void __n4b141bfbf220d0f8babc0578(IValueReader ms)
+    public new void ReadModel(IValueReader ms)
     {
         if (!SerializationHelper.akct)
 
-            base.__n4b141bfbf220d0f8babc0578(ms);
+            base.ReadModel(ms);
 
         SerializationHelper.akcy(ms);
     }

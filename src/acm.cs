@@ -39,10 +39,10 @@ internal sealed class FolderItem : ChildItem, IModelProvider
         SerializationHelper.ApplyDepth(setter, PropertyCount);
     }
 
-    public void SaveModel(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.SkipBase)
-            base.SaveModel(reader);
+            base.ReadModel(reader);
         SerializationHelper.CaptureDepth(reader);
     }
 

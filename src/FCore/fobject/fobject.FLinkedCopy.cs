@@ -84,10 +84,10 @@ public sealed class FLinkedCopy : EditableObject, IModelProvider
 
   public override Int16 PropertyCount => 4;
 
-  public override void WriteProperties(IValueSetter writer)
+  public override void LoadModel(IValueSetter writer)
   {
     if (!SerializationHelper.SkipBaseProperties)
-      base.WriteProperties(writer);
+      base.LoadModel(writer);
 
     SerializationHelper.WritePropertyCount(writer, PropertyCount);
     // Four values, matching PropertyCount. Readers must take them in this same order.

@@ -70,13 +70,13 @@ namespace FCore.objects
         /// Unpacks object from the given stream
         /// </summary>
         /// <param name="reader"></param>
-        public new void Unpack(IValueReader reader)
+        public new void ReadModel(IValueReader reader)
         {
             // Must mirror the base-call check in LoadModel, or the reader would expect base fields
             // that were never written.
             if (!SerializationHelper.SkipBaseCall)
             {
-                base.Unpack(reader);
+                base.ReadModel(reader);
             }
             // Fields are read back in exactly the order LoadModel writes them, each as a
             // single-precision float; a mismatch shifts every later value.

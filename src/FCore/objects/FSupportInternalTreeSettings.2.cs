@@ -73,10 +73,10 @@ public sealed class FSupportInternalTreeSettings : FAttachedObjectSettings, IMod
         writer.Assign((int)Type);
     }
 
-    public void Read(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.JsonSave)
-            base.Read(reader);
+            base.ReadModel(reader);
 
         SerializationHelper.CheckHeader(reader);
 

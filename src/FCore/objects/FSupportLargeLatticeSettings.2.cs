@@ -162,10 +162,10 @@ public sealed class FSupportLargeLatticeSettings : FAttachedObjectSettings, IMod
         writer.Assign(PlaceAboveBaseAmount);
     }
 
-    public void Read(IValueReader reader)
+    public void ReadModel(IValueReader reader)
     {
         if (!SerializationHelper.JsonSave)
-            base.Read(reader);
+            base.ReadModel(reader);
 
         SerializationHelper.CheckHeader(reader);
 
