@@ -82,15 +82,15 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
     /// Fields are read in the order Serialize writes them. Layers are read only when Depth is
     /// nonzero.
     /// </summary>
-    public void DeserializeState(IValueReader reader) {
+    public void Deserialize(IValueReader reader) {
         if (!SerializationHelper.ForceSerialization) {
-            base.DeserializeState(reader);
+            base.Deserialize(reader);
         }
 
         SerializationHelper.LoadDepth(reader);
         SetLayerCount(reader.ReadInt());
-        SetPrimaryGroups(reader.ReadSpanGroups());
-        SetSecondaryGroups(reader.ReadSpanGroups());
+        SetPrimaryGroups(reader.ReadSpanMap());
+        SetSecondaryGroups(reader.ReadSpanMap());
         if (SerializationHelper.Depth == 0) {
             return;
         }

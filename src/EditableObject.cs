@@ -136,9 +136,9 @@ public class EditableObject : IModelProvider, IItemProvider
     /// <summary>
     /// This must equal the number of Assign calls in LoadModel, currently seven.
     /// </summary>
-    public short PropertyCount => 7;
+    public virtual short PropertyCount => 7;
 
-    public void LoadModel(IValueSetter setter)
+    public virtual void LoadModel(IValueSetter setter)
     {
         // ApplyDepth is given PropertyCount, so adding or removing an Assign below means changing
         // PropertyCount with it.

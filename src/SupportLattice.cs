@@ -115,14 +115,34 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
         PrepareBeforeSave();
 
-        writer.__n89a3ba5b02c35a706b037253((int)GetSettings2());
-        writer.__n89a3ba5b02c35a706b037253(GetIsActive());
-        writer.__n89a3ba5b02c35a706b037253(GetIsLocked());
-        writer.__n89a3ba5b02c35a706b037253<StructuralMember>(GetNodes());
-        writer.__n89a3ba5b02c35a706b037253<NodeLine>(GetBeams());
-        writer.__n89a3ba5b02c35a706b037253<BraceElement>(plates);
+        writer.Write((int)GetSettings2());
+        writer.Write(GetIsActive());
+        writer.Write(GetIsLocked());
+        writer.Write<StructuralMember>(GetNodes());
+        writer.Write<NodeLine>(GetBeams());
+        writer.Write<BraceElement>(plates);
 
         CleanUpAfterSave();
+    }
+
+    /// <summary>
+    /// Reads the six values in the order Serialize writes them, then turns the saved index lists
+    /// back into references.
+    /// </summary>
+    public void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.amyd)
+            base.Deserialize(reader);
+        SerializationHelper.LoadDepth(reader);
+
+        SetSettings((EdgeLayer)reader.ReadInt());
+        SetIsActive(reader.ReadFlag());
+        SetIsLocked(reader.ReadFlag());
+        SetNodes(reader.ReadComponents<StructuralMember>() ?? new List<StructuralMember>());
+        SetBeams(reader.ReadComponents<NodeLine>() ?? new List<NodeLine>());
+        plates = reader.ReadComponents<BraceElement>() ?? new List<BraceElement>();
+
+        RestoreLinksFromIndices();
     }
 
     /// <summary>

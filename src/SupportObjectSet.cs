@@ -109,7 +109,7 @@ public sealed class SupportObjectSet : ISerializableSettings, IDisposable
    /// </summary>
    public short PropertyCount => 6;
 
-   public void SerializeSettings(SettingsWriter ostream)
+   public void Serialize(SettingsWriter ostream)
    {
 
        SerializationHelper.ApplyDepth(ostream, PropertyCount);
@@ -120,6 +120,23 @@ public sealed class SupportObjectSet : ISerializableSettings, IDisposable
        ostream.Write<ModelItem>(this.GetOperations());
        ostream.Write(this.GetIndexesThree());
        ostream.Write<SupportSurface>(this.GetSupportSettings());
+
+   }
+
+   /// <summary>
+   /// Reads the six values in the order Serialize writes them.
+   /// </summary>
+   public void Deserialize(IValueReader istream)
+   {
+
+       SerializationHelper.LoadDepth(istream);
+
+       this.SetObjects(istream.ReadComponents<Node>());
+       this.SetIndexesOne(istream.ReadInts());
+       this.SetIndexesTwo(istream.ReadInts());
+       this.SetOperations(istream.ReadComponents<ModelItem>());
+       this.SetIndexesThree(istream.ReadInts());
+       this.SetSupportSettings(istream.ReadComponent<SupportSurface>());
 
    }
 

@@ -64,11 +64,11 @@ public sealed class FLinkedCopy : ObjectCopy, ISerializableSettings, IPickable
 
     public short PropertyCount => 4;
 
-    public void WriteProperties(SettingsWriter writer)
+    public void Serialize(SettingsWriter writer)
     {
         if (!SerializationHelper.SkipBaseWrite)
         {
-            base.WriteProperties(writer);
+            base.Serialize(writer);
         }
 
         // PropertyCount must equal the number of writes that follow, and they must stay in this
@@ -78,6 +78,23 @@ public sealed class FLinkedCopy : ObjectCopy, ISerializableSettings, IPickable
         writer.Write(GetOffset());
         writer.Write(Gumball);
         writer.Write(GetScale());
+    }
+
+    /// <summary>
+    /// Reads the values in the order Serialize writes them, base part first.
+    /// </summary>
+    public void Deserialize(IValueReader reader)
+    {
+        if (!SerializationHelper.SkipBaseWrite)
+        {
+            base.Deserialize(reader);
+        }
+
+        SerializationHelper.LoadDepth(reader);
+        SetSourceId(reader.ReadGuid());
+        SetOffset(reader.ReadVertex());
+        Gumball = reader.ReadComponent<GumballOptions>();
+        SetScale(reader.ReadFloat());
     }
 
     public FLinkedCopy Duplicate()

@@ -117,10 +117,10 @@ namespace FCore.objects
         /// </summary>
         public short PropertyCount => 26;
 
-        public void WriteProperties(ObjectWriter f)
+        public void Serialize(ObjectWriter f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.WriteProperties(f);
+                base.Serialize(f);
             SettingsSerializationHelper.ApplyDepth(f, PropertyCount);
             f.Write(DiameterTop);
             f.Write(TipBeamDiameter);
@@ -152,10 +152,10 @@ namespace FCore.objects
             f.Write(PlaceAboveBaseAmount);
         }
 
-        public void ReadProperties(ObjectReader f)
+        public void Deserialize(ObjectReader f)
         {
             if (!SettingsSerializationHelper.SkipBase)
-                base.ReadProperties(f);
+                base.Deserialize(f);
             SettingsSerializationHelper.LoadDepth(f);
             DiameterTop = f.ReadFloat();
             TipBeamDiameter = f.ReadFloat();

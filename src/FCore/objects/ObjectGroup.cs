@@ -130,7 +130,7 @@ namespace FCore.objects
             showObjectNames = value;
         }
 
-        public short PropertyCount
+        public virtual short PropertyCount
         {
             get
             {
@@ -138,11 +138,11 @@ namespace FCore.objects
             }
         }
 
-        public new void WriteProperties(ObjectWriter writer)
+        public new virtual void Serialize(ObjectWriter writer)
         {
             //First base properties
             if (!SettingsSerializationHelper.SkipBaseProperties)
-                base.WriteProperties(writer);
+                base.Serialize(writer);
             // The seven writes below must match PropertyCount and the order the reader expects.
             SettingsSerializationHelper.ApplyDepth(writer, PropertyCount);
 
@@ -153,6 +153,24 @@ namespace FCore.objects
             writer.Write(GetSecondaryBounds());
             writer.Write(GetShowObjectNames());
             writer.Write<SupportObjectSet>(supports);
+        }
+
+        /// <summary>
+        /// Reads the seven values in the order Serialize writes them, base part first.
+        /// </summary>
+        public new virtual void Deserialize(ObjectReader reader)
+        {
+            if (!SettingsSerializationHelper.SkipBaseProperties)
+                base.Deserialize(reader);
+            SettingsSerializationHelper.LoadDepth(reader);
+
+            SetAngle(reader.ReadFloat());
+            SetAlignment((DisplayLayer)reader.ReadInt());
+            SetChildren(reader.ReadComponents<AttachedObjectGroup>() ?? new List<AttachedObjectGroup>());
+            SetPrimaryBounds(reader.ReadPair());
+            SetSecondaryBounds(reader.ReadPair());
+            SetShowObjectNames(reader.ReadFlag());
+            supports = reader.ReadComponent<SupportObjectSet>();
         }
 
         /// <summary>
