@@ -1,0 +1,28 @@
+/// <summary>
+/// Cursor and view-host modes: the mouse cursors a view shows, the on/off state of a mode and the
+/// host modes (HMI, screen protector edit, status).
+/// </summary>
+public enum CursorKind
+{
+    Default,
+    Off,
+    On,
+    Hand,
+    HandPan,
+    Pan,
+    Crosshair,
+    Cross,
+    CursorMove,
+    Rotate,
+    ZoomIn,
+    ZoomOut,
+    SlideX,
+    Fall,
+    Wait,
+    VIEW_FROM_ABOVE,
+    VIEW_FROM_FRONT,
+    HMI_MODE,
+    SCREEN_PROTECTOR_EDIT,
+    STATUS_NORMAL,
+    STATUS_HOVER
+}
