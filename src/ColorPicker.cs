@@ -1,3 +1,23 @@
-public interface ColorPicker
+using System;
+using SkiaSharp;
+
+/// <summary>
+/// A colour selection dialog (ColorPickerDialog).
+/// </summary>
+public interface ColorPicker : IDisposable
 {
+    /// <summary>Shows the dialog starting at the given colour; returns the chosen colour, or the given one when cancelled.</summary>
+    SKColor PickColor(SKColor color);
+
+    string GetCustomColors();
+}
+
+/// <summary>
+/// The other names the panels use for ColorPicker members.
+/// </summary>
+public static class ColorPickerExtensions
+{
+    public static SKColor ShowDialog(this ColorPicker picker, SKColor color) => picker.PickColor(color);
+
+    public static SKColor __n4c206a22275a16e424d0fcb1(this ColorPicker picker, SKColor color) => picker.PickColor(color);
 }

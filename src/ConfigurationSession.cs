@@ -1,3 +1,34 @@
-public interface ConfigurationSession
+using System;
+
+/// <summary>
+/// A folder selection dialog (FolderPicker).
+/// </summary>
+public interface ConfigurationSession : IDisposable
 {
+    string GetSelectedPath();
+
+    void SetSelectedPath(string value);
+
+    /// <summary>Shows the dialog; true when the user chose a folder.</summary>
+    bool ShowFolderDialog();
+}
+
+/// <summary>
+/// The other names the panels use for ConfigurationSession members.
+/// </summary>
+public static class ConfigurationSessionExtensions
+{
+    public static bool ShowDialog(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
+
+    public static bool IsOpen(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
+
+    public static bool __n4c206a22275a16e424d0fcb1(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
+
+    public static string GetPath(this ConfigurationSession dialog) => dialog.GetSelectedPath();
+
+    public static string GetSelectedFolder(this ConfigurationSession dialog) => dialog.GetSelectedPath();
+
+    public static string __nd19d696bd0e97ae5f8bae0b6(this ConfigurationSession dialog) => dialog.GetSelectedPath();
+
+    public static void SetInitialFolder(this ConfigurationSession dialog, string path) => dialog.SetSelectedPath(path);
 }

@@ -1,3 +1,20 @@
-public interface IValueEditor
+/// <summary>
+/// A text input with a caption (TextInputControl); the value is the text.
+/// </summary>
+public interface IValueEditor : ICaptionedItem
 {
+}
+
+/// <summary>
+/// The other names the panels use for IValueEditor members.
+/// </summary>
+public static class IValueEditorExtensions
+{
+    public static string GetText(this IValueEditor editor) => editor.GetValue() as string ?? string.Empty;
+
+    public static void SetText(this IValueEditor editor, string text) => editor.SetValue(text);
+
+    public static string __na4bc0b89e390326e9c2e38dc(this IValueEditor editor) => editor.GetText();
+
+    public static void __n7e8109af8df550691c82c415(this IValueEditor editor, string text) => editor.SetValue(text);
 }
