@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+/// <summary>
+/// Base of the panels shown in a dialog window (IPrintMachine). The constructor names the window
+/// and wires its two events to the panel: Completed (the window was accepted) to the first of the
+/// panel's two (object, EventArgs) overrides, Closed to the second. The panels name that pair in
+/// their own way (OnShown/OnHidden, OnAccepted/OnCancelled, OnEnter/OnLeave...), so each name is
+/// declared here as a virtual no-op and the pair a panel overrides is found once per panel type,
+/// in declaration order.
+/// anfg builds the button row (Cancel, caption, OK) kept in aney; panels add it to the window
+/// after their own content.
+/// </summary>
+internal abstract class PanelBase : IDisposable
+{
+    private static readonly Dictionary<Type, MethodInfo[]> handlerPairs = new Dictionary<Type, MethodInfo[]>();
+
+    /// <summary>The window the panel is shown in.</summary>
+    protected readonly IPrintMachine aneu;
+
+    /// <summary>The OK button (built by anfg).</summary>
+    protected Button2 anew;
+
+    /// <summary>The Cancel button (built by anfg).</summary>
+    protected Button2 anev;
+
+    /// <summary>The button row (built by anfg).</summary>
+    protected IPersistable aney;
+
+    private string title;
+    private bool disposed;
+
+    protected PanelBase(IPrintMachine window, string title, bool enabled = true, bool selected = true, bool locked = false)
+    {
+        this.title = title ?? string.Empty;
+        window.SetName(this.title);
+        window.SetEnabled(enabled);
+        window.SetSelected(selected);
+        window.SetLocked(locked);
+        window.SetActive(true);
+        aneu = window;
+        window.AddCompletedHandler(OnWindowCompleted);
+        window.AddClosedHandler(OnWindowClosed);
+    }
+
+    /// <summary>The window the panel is shown in (the name newer panels use for aneu).</summary>
+    protected IPrintMachine LanguageControl => aneu;
+
+    /// <summary>The button row (the name newer panels use for aney).</summary>
+    protected IPersistable PreviewControl => aney;
+
+    public string GetTitle() => title;
+
+    public void SetTitle(string value)
+    {
+        title = value ?? string.Empty;
+        aneu.SetName(title);
+    }
+
+    /// <summary>
+    /// Builds the OK and Cancel buttons; with withLayout also the row holding Cancel, the caption
+    /// and OK, in that order (columns 30/40/30).
+    /// </summary>
+    protected void anfg(bool withLayout)
+    {
+        anew = AppStartup.notifier.CreateButton(null, "OK", null);
+        anew.ApplyOkResult(aneu);
+        anev = AppStartup.notifier.CreateButton(null, "Cancel", null);
+        anev.ApplyCancelResult(aneu);
+        if (withLayout)
+        {
+            IFrameSettings row = AppStartup.notifier.CreateRuleSet(null);
+            row.SetValues(new float[] { 30f, 40f, 30f });
+            row.ApplyValues(new object[] { anev, string.Empty, anew });
+            aney = row;
+        }
+    }
+
+    /// <summary>Shows the window with the panel and waits until it is closed.</summary>
+    public virtual void ShowDialog()
+    {
+        aneu.Show();
+    }
+
+    /// <summary>Closes the panel's window.</summary>
+    public virtual void __n4c206a22275a16e424d0fcb1()
+    {
+        aneu.Remove();
+    }
+
+    public virtual void Close()
+    {
+        __n4c206a22275a16e424d0fcb1();
+    }
+
+    public virtual void Refresh()
+    {
+        aneu.Refresh();
+    }
+
+    /// <summary>Lets a machine list select a machine when none is selected.</summary>
+    public virtual void EnsureDefaultMachine()
+    {
+    }
+
+    /// <summary>The second step of a two-step panel; nothing by default.</summary>
+    public virtual void RunSecondStep()
+    {
+    }
+
+    public virtual void Dispose()
+    {
+        if (disposed)
+        {
+            return;
+        }
+        disposed = true;
+        aneu.RemoveCompletedHandler(OnWindowCompleted);
+        aneu.RemoveClosedHandler(OnWindowClosed);
+    }
+
+    private void OnWindowCompleted(object sender, EventArgs e)
+    {
+        RaiseHandler(0, sender, e);
+    }
+
+    private void OnWindowClosed(object sender, EventArgs e)
+    {
+        RaiseHandler(1, sender, e);
+    }
+
+    private void RaiseHandler(int index, object sender, EventArgs e)
+    {
+        MethodInfo[] pair = GetHandlerPair(GetType());
+        if (index < pair.Length)
+        {
+            pair[index].Invoke(this, new object[] { sender, e });
+        }
+    }
+
+    /// <summary>
+    /// The (object, EventArgs) handlers of this class that the panel type overrides, in the order
+    /// the panel declares them.
+    /// </summary>
+    private static MethodInfo[] GetHandlerPair(Type type)
+    {
+        lock (handlerPairs)
+        {
+            if (!handlerPairs.TryGetValue(type, out MethodInfo[] pair))
+            {
+                pair = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(m => m.DeclaringType != typeof(PanelBase)
+                        && m.GetBaseDefinition().DeclaringType == typeof(PanelBase)
+                        && IsHandler(m))
+                    .OrderBy(m => m.MetadataToken)
+                    .ToArray();
+                handlerPairs[type] = pair;
+            }
+            return pair;
+        }
+    }
+
+    private static bool IsHandler(MethodInfo method)
+    {
+        System.Reflection.ParameterInfo[] parameters = method.GetParameters();
+        return parameters.Length == 2 && parameters[0].ParameterType == typeof(object) && parameters[1].ParameterType == typeof(EventArgs);
+    }
+
+    // The names the panels give their pair of window handlers.
+    protected virtual void OnShown(object sender, EventArgs e) { }
+    protected virtual void OnHidden(object sender, EventArgs e) { }
+    protected virtual void OnEnter(object sender, EventArgs e) { }
+    protected virtual void OnLeave(object sender, EventArgs e) { }
+    protected virtual void Leave(object sender, EventArgs e) { }
+    protected virtual void OnLoad(object sender, EventArgs e) { }
+    protected virtual void OnLoaded(object sender, EventArgs e) { }
+    protected virtual void OnUnloaded(object sender, EventArgs e) { }
+    protected virtual void OnInitialized(object sender, EventArgs e) { }
+    protected virtual void OnClose(object sender, EventArgs e) { }
+    protected virtual void OnClosed(object sender, EventArgs e) { }
+    protected virtual void OnClosing(object sender, EventArgs e) { }
+    protected virtual void OnActivated(object sender, EventArgs e) { }
+    protected virtual void OnDeactivated(object sender, EventArgs e) { }
+    protected virtual void OnAccepted(object sender, EventArgs e) { }
+    protected virtual void OnCancelled(object sender, EventArgs e) { }
+    protected virtual void OnAppearing(object sender, EventArgs e) { }
+    protected virtual void OnDisappearing(object sender, EventArgs e) { }
+    protected virtual void OnDialogShown(object sender, EventArgs e) { }
+    protected virtual void OnDialogClosed(object sender, EventArgs e) { }
+    protected virtual void OnPanelShown(object sender, EventArgs e) { }
+    protected virtual void OnPanelClosed(object sender, EventArgs e) { }
+    protected virtual void OnViewShown(object sender, EventArgs e) { }
+    protected virtual void OnViewHidden(object sender, EventArgs e) { }
+    protected virtual void OnRowShown(object sender, EventArgs e) { }
+    protected virtual void OnOptionChanged(object sender, EventArgs e) { }
+    protected virtual void OnPageEntered(object sender, EventArgs e) { }
+    protected virtual void OnSaveSelection(object sender, EventArgs e) { }
+    protected virtual void OnPrimaryAction(object sender, EventArgs e) { }
+    protected virtual void OnSecondaryAction(object sender, EventArgs e) { }
+    protected virtual void OnBeforeRefresh(object sender, EventArgs e) { }
+    protected virtual void OnAfterRefresh(object sender, EventArgs e) { }
+    protected virtual void OnClicked(object sender, EventArgs e) { }
+    protected virtual void OnReleased(object sender, EventArgs e) { }
+    protected virtual void OnSave(object sender, EventArgs e) { }
+    protected virtual void OnSaved(object sender, EventArgs e) { }
+    protected virtual void OnReset(object sender, EventArgs e) { }
+    protected virtual void OnApplying(object sender, EventArgs e) { }
+    protected virtual void OnUploadClicked(object sender, EventArgs e) { }
+    protected virtual void OnSelectionCleared(object sender, EventArgs e) { }
+    protected virtual void OnSeventhEvent(object sender, EventArgs e) { }
+    protected virtual void OnEighthEvent(object sender, EventArgs e) { }
+    protected virtual void HandleShown(object sender, EventArgs e) { }
+    protected virtual void HandleHidden(object sender, EventArgs e) { }
+    protected virtual void HandleClosing(object sender, EventArgs e) { }
+    protected virtual void HandleCancel(object sender, EventArgs e) { }
+    protected virtual void HandleRefresh(object sender, EventArgs e) { }
+    protected virtual void ApplySelection(object sender, EventArgs e) { }
+    protected virtual void ApplyChanges(object sender, EventArgs e) { }
+    protected virtual void ApplyToolbars(object sender, EventArgs e) { }
+    protected virtual void SaveToExportFile(object sender, EventArgs e) { }
+    protected virtual void onBtnApplySettings(object sender, EventArgs e) { }
+    protected virtual void onBtnApplyDefaults(object sender, EventArgs e) { }
+    protected virtual void __n4a7158a84dd17306dea31ecc(object sender, EventArgs e) { }
+    protected virtual void __n1e7fd2a0602baa6dc410be1c(object sender, EventArgs e) { }
+}
