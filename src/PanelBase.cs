@@ -32,6 +32,12 @@ internal abstract class PanelBase : IDisposable
     private string title;
     private bool disposed;
 
+    /// <summary>For panels that take no window: they get a new window of their own.</summary>
+    protected PanelBase()
+        : this(AppStartup.dialogFactory.CreateDirectoryStore(string.Empty, true), string.Empty)
+    {
+    }
+
     protected PanelBase(IPrintMachine window, string title, bool enabled = true, bool selected = true, bool locked = false)
     {
         this.title = title ?? string.Empty;
