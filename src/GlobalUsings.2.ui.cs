@@ -1,0 +1,3 @@
+// KeyService is the namespace that holds FKey (FCore.fservices.KeyService); files that import
+// FCore.fservices write KeyService.FKey, which a using directive alone does not make visible.
+global using KeyService = FCore.fservices.KeyService;
