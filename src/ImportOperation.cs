@@ -14,6 +14,7 @@ using FCore.unit.commands;
 using Axtra3D.Bridge.SDK;
 using FLibrary.common;
 using SkiaSharp;
+using DialogResult = SurfaceTypeChoice;
 
 /// <summary>
 /// Imports parts into the scene and gathers every scene change into ActionQueue, so that the whole

@@ -1,4 +1,5 @@
 using System;
+using DialogResult = SurfaceTypeChoice;
 
 /// <summary>
 /// Panel with buttons that each choose a surface type and notify the view.

@@ -1,0 +1,18 @@
+/// <summary>
+/// The answer of SurfaceTypeDialog (the files that use it name it DialogResult through a using
+/// alias, because a global DialogResult would hide System.Windows.Forms.DialogResult): the surface
+/// type chosen with one of the dialog's buttons, and the answers of the oversize-part scale prompt
+/// (fhp scale this part, fhr scale all, fhq keep this part, fht keep all, fhs cancel).
+/// </summary>
+internal enum SurfaceTypeChoice
+{
+    FFullPlateAreaInput,
+    FFootprintMinInput,
+    FFootprintMaxInput,
+    FFSurfaceIncludesOnlyFreeHHC,
+    fhp,
+    fhq,
+    fhr,
+    fhs,
+    fht
+}
