@@ -10,7 +10,7 @@ using System.Reflection;
 /// their own way (OnShown/OnHidden, OnAccepted/OnCancelled, OnEnter/OnLeave...), so each name is
 /// declared here as a virtual no-op and the pair a panel overrides is found once per panel type,
 /// in declaration order.
-/// anfg builds the button row (Cancel, caption, OK) kept in aney; panels add it to the window
+/// anfg builds the button row (Cancel, caption StatusHint, OK) kept in aney; panels add it to the window
 /// after their own content.
 /// </summary>
 internal abstract class PanelBase : IDisposable
@@ -28,6 +28,9 @@ internal abstract class PanelBase : IDisposable
 
     /// <summary>The button row (built by anfg).</summary>
     protected IPersistable aney;
+
+    /// <summary>The caption between the buttons of the row (built by anfg).</summary>
+    protected INamedColorItem StatusHint;
 
     private string title;
     private bool disposed;
@@ -57,6 +60,18 @@ internal abstract class PanelBase : IDisposable
     /// <summary>The button row (the name newer panels use for aney).</summary>
     protected IPersistable PreviewControl => aney;
 
+    /// <summary>The OK button (the names newer panels use for anew).</summary>
+    protected Button2 InstallControl => anew;
+
+    protected Button2 ActionButton => anew;
+
+    protected Button2 StartButton => anew;
+
+    /// <summary>The Cancel button (the names newer panels use for anev).</summary>
+    protected Button2 ProgressControl => anev;
+
+    protected Button2 CancelButton => anev;
+
     public string GetTitle() => title;
 
     public void SetTitle(string value)
@@ -75,11 +90,12 @@ internal abstract class PanelBase : IDisposable
         anew.ApplyOkResult(aneu);
         anev = AppStartup.notifier.CreateButton(null, "Cancel", null);
         anev.ApplyCancelResult(aneu);
+        StatusHint = AppStartup.notifier.CreateLabel(string.Empty);
         if (withLayout)
         {
             IFrameSettings row = AppStartup.notifier.CreateRuleSet(null);
             row.SetValues(new float[] { 30f, 40f, 30f });
-            row.ApplyValues(new object[] { anev, string.Empty, anew });
+            row.ApplyValues(new object[] { anev, StatusHint, anew });
             aney = row;
         }
     }
