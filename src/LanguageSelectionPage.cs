@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using MiteZa.code;
+using FCore.code;
 
 /// <summary>
 /// First-run page: language choice, an optional bundled settings profile and a UI style.
