@@ -45,7 +45,7 @@ internal sealed class IconCache
 
         // The type needs a constructor taking the size as an int. A type that is not an IconDrawer
         // yields null and is never cached.
-        drawer = Activator.CreateInstance(iconType, iconSize) as IconDrawer;
+        drawer = IconDrawer.Create(iconType, iconSize);
 
         if (drawer == null)
             return null;

@@ -31,6 +31,34 @@ class IconDrawer {
     protected float OutlineWidth = 0.5f;
 
     public IconDrawer(int size, string label) {
+        Render(size, label);
+    }
+
+    /// <summary>
+    /// For drawers without a constructor of their own: Create makes them and then draws them with
+    /// Render.
+    /// </summary>
+    protected IconDrawer() {
+    }
+
+    /// <summary>
+    /// Makes the drawer of the given type at the given size: through its (int size) constructor
+    /// when it has one, otherwise through its parameterless constructor followed by Render, with
+    /// no label. Gives null for a type that is not an IconDrawer.
+    /// </summary>
+    public static IconDrawer Create(Type type, int size) {
+        if (type == null || !typeof(IconDrawer).IsAssignableFrom(type) || type.IsAbstract) {
+            return null;
+        }
+        if (type.GetConstructor(new[] { typeof(int) }) != null) {
+            return (IconDrawer)Activator.CreateInstance(type, size);
+        }
+        IconDrawer drawer = (IconDrawer)Activator.CreateInstance(type, true);
+        drawer.Render(size, null);
+        return drawer;
+    }
+
+    protected void Render(int size, string label) {
         Label = label;
 
         this.size = size;
