@@ -59,7 +59,7 @@ internal interface ControlFactory
 
     IEnumSetting<T> CreateEnumRadioGroup<T>(string name, EventHandler onChanged) where T : Enum;
 
-    TextBox CreateStringList(string[] lines);
+    System.Windows.Forms.TextBox CreateStringList(string[] lines);
 
     IListItemHost CreateCountItem(int itemSize);
 
@@ -238,5 +238,5 @@ internal static class ControlFactoryExtensions
 
     public static ITreeSelection __ndf4bf1ca9e217b8f74694d9b(this ControlFactory f) => f.CreateStatusItem();
 
-    public static TextBox __n9cd201d687479652bd7ea5c3(this ControlFactory f, string[] lines) => f.CreateStringList(lines);
+    public static System.Windows.Forms.TextBox __n9cd201d687479652bd7ea5c3(this ControlFactory f, string[] lines) => f.CreateStringList(lines);
 }

@@ -35,7 +35,7 @@ public sealed class DefaultFactory : DialogFactory
 
     public MainForm CreateTimer()
     {
-        return new CursorFactory();
+        return new MainForm();
     }
 
     public IToolItem CreateFileStore(string text, bool wrap = false)

@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using System;
 using System.Collections.Generic;
 using SkiaSharp;
@@ -6,7 +7,7 @@ using SkiaSharp;
 /// Every method builds a new control on each call and returns it behind the factory's interface
 /// type, so callers should not depend on the concrete class.
 /// </summary>
-public sealed class ElementFactory : ControlFactory
+internal sealed class ElementFactory : ControlFactory
 {
     /// <summary>
     /// With the defaults, the button has empty text and no icon.
