@@ -172,3 +172,43 @@ internal sealed class LeftViewIcon : IconDrawer
         DrawHexagonFaces(GetBaseColor(), GetAccentColor(), GetBaseColor());
     }
 }
+
+/// <summary>Placeholder icon of the command menu entries (blank).</summary>
+internal sealed class CommandMenuItem : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the custom control panel (blank).</summary>
+internal sealed class CustomControlPanel : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the model view panel (blank).</summary>
+internal sealed class ModelViewPanel : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of a panel type entry (blank).</summary>
+internal sealed class PanelType : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the scale tool panel (blank).</summary>
+internal sealed class ScaleToolPanel : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the selection panel (blank).</summary>
+internal sealed class SelectionView : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the tool belt panel (blank).</summary>
+internal sealed class ToolbeltPanel : IconDrawer
+{
+}
+
+/// <summary>Placeholder icon of the object tree panel (blank).</summary>
+internal sealed class TObjectTreeView : IconDrawer
+{
+}
