@@ -71,7 +71,7 @@ internal static class AppSettings
     /// <summary>
     /// The loaded models
     /// </summary>
-    public static List<MiteZa.objects.RenderContext> LoadedModels = new List<MiteZa.objects.RenderContext>();
+    public static List<FCore.objects.RenderContext> LoadedModels = new List<FCore.objects.RenderContext>();
 
     /// <summary>
     /// The linked copies
@@ -100,7 +100,7 @@ internal static class AppSettings
     private static Matrix4 savedExtraTransform = Matrix4.None2;
     public static ShadingMode ViewMode = ShadingMode.Default;
     public static ViewStyle RenderStyle = ViewStyle.Solid;
-    public static List<MiteZa.objects.RenderContext> SelectedModels = new List<MiteZa.objects.RenderContext>();
+    public static List<FCore.objects.RenderContext> SelectedModels = new List<FCore.objects.RenderContext>();
     public static ModeBase activeTool = new PlaceholderMode();
     public static SelectionMode Selection = SelectionMode.None;
     public static bool IsOverlayShown = false;
@@ -423,7 +423,7 @@ internal static class AppSettings
         }
     }
 
-    public static List<MiteZa.objects.RenderContext> GetRegularModels()
+    public static List<FCore.objects.RenderContext> GetRegularModels()
     {
         // Regular models are those that are marked and of the Model kind.
         return LoadedModels.Where(a => a.IsMarked()).Where(a => a.GetMode() == ItemKind3.Model).ToList();
@@ -434,7 +434,7 @@ internal static class AppSettings
         return LinkedCopies.Where(a => a.IsMarked()).ToList();
     }
 
-    public static List<MiteZa.objects.RenderContext> GetActiveModels()
+    public static List<FCore.objects.RenderContext> GetActiveModels()
     {
         return LoadedModels.Where(a => a.Visible).Where(a => a.GetMode() == ItemKind3.Model).ToList();
     }
@@ -444,9 +444,9 @@ internal static class AppSettings
         return LinkedCopies.Where(a => a.Visible).ToList();
     }
 
-    public static List<MiteZa.objects.RenderContext> GetSlicedModels(bool a)
+    public static List<FCore.objects.RenderContext> GetSlicedModels(bool a)
     {
-        List<MiteZa.objects.RenderContext> clippedOrAllSupports = new List<MiteZa.objects.RenderContext>();
+        List<FCore.objects.RenderContext> clippedOrAllSupports = new List<FCore.objects.RenderContext>();
         BoundingBox d = GetSelectedMachine().GetBuildVolumeBounds();
         List<ItemKind3> including = new List<ItemKind3>() { ItemKind3.Model, ItemKind3.Support, ItemKind3.Raft };
         if (a)
@@ -458,7 +458,7 @@ internal static class AppSettings
 
         // Only visible parts are taken, ordered by name so the list order is stable. Labels, bases
         // and drains are added only when a is true.
-        foreach (MiteZa.objects.RenderContext mesh in LoadedModels.Where(z => z.Visible).Where(z => including.Contains(z.GetMode())).OrderBy(z => z.Name))
+        foreach (FCore.objects.RenderContext mesh in LoadedModels.Where(z => z.Visible).Where(z => including.Contains(z.GetMode())).OrderBy(z => z.Name))
         {
             BoundingBox bbx = mesh.GetSecondaryBox();
 
@@ -527,7 +527,7 @@ internal static class AppSettings
     {
         List<PreviewItem2> r = new List<PreviewItem2>();
 
-        foreach (MiteZa.objects.RenderContext x in GetSlicedModels(true))
+        foreach (FCore.objects.RenderContext x in GetSlicedModels(true))
         {
             SKBitmap icon = BitmapHelpers.CreateShapeIcon(x.GetChildren().First().GetColor(), 15, 15, false);
             r.Add(new PreviewItem2(x.Name, x.GetTotalSize(), x.GetInkjetSize(), icon));
@@ -535,7 +535,7 @@ internal static class AppSettings
 
         foreach (MiteZa.fobject.FLinkedCopy obx in GetSlicedCopies())
         {
-            MiteZa.objects.RenderContext linkelement = LoadedModels.FirstOrDefault(t => t.Id.Equals(obx.GetLinkedId()));
+            FCore.objects.RenderContext linkelement = LoadedModels.FirstOrDefault(t => t.Id.Equals(obx.GetLinkedId()));
             if (linkelement is not null)
             {
                 // Copy rows show the copy's own length next to the linked model's inkjet size.
@@ -585,7 +585,7 @@ internal static class AppSettings
         }
     }
 
-    public static List<MiteZa.objects.RenderContext> GetDisplayModels()
+    public static List<FCore.objects.RenderContext> GetDisplayModels()
     {
         if (CountActiveModels() <= 1)
         {
@@ -597,7 +597,7 @@ internal static class AppSettings
         }
     }
 
-    public static List<MiteZa.objects.RenderContext> GetPreviewModels()
+    public static List<FCore.objects.RenderContext> GetPreviewModels()
     {
         if (CountActiveModels() <= 1)
         {
@@ -863,11 +863,11 @@ internal static class AppSettings
         UndoStack.Push(b, a);
     }
 
-    public static SupportBatch BuildChangeSet(List<MiteZa.objects.RenderContext> a)
+    public static SupportBatch BuildChangeSet(List<FCore.objects.RenderContext> a)
     {
         SupportBatch q = new SupportBatch();
 
-        List<MiteZa.objects.RenderContext> exl = LoadedModels;
+        List<FCore.objects.RenderContext> exl = LoadedModels;
         if (a != null)
         {
             exl = a;
@@ -877,7 +877,7 @@ internal static class AppSettings
         // taken from any model before it.
         Matrix4? lastTransform = null;
 
-        foreach (MiteZa.objects.RenderContext t in exl)
+        foreach (FCore.objects.RenderContext t in exl)
         {
             // The flags are set once per model and are not cleared between its meshes. Once a mesh
             // sets them, they stay set for the rest of that model's meshes and its child items.
@@ -1099,7 +1099,7 @@ internal static class AppSettings
 
     public static void ResetModelStates()
     {
-        foreach (MiteZa.objects.RenderContext stl in LoadedModels)
+        foreach (FCore.objects.RenderContext stl in LoadedModels)
         {
             stl.Reset();
         }
@@ -1112,7 +1112,7 @@ internal static class AppSettings
 
     public static void ClearModelSelection()
     {
-        foreach (MiteZa.objects.RenderContext stl in LoadedModels.Where(a => a.Visible))
+        foreach (FCore.objects.RenderContext stl in LoadedModels.Where(a => a.Visible))
         {
             stl.DrawByState();
         }
@@ -1120,7 +1120,7 @@ internal static class AppSettings
 
     public static void ResetSelectedMaterials()
     {
-        foreach (MiteZa.objects.RenderContext x in LoadedModels)
+        foreach (FCore.objects.RenderContext x in LoadedModels)
         {
             if (!x.Visible)
             {
@@ -1136,7 +1136,7 @@ internal static class AppSettings
 
     public static void RefreshModelBounds()
     {
-        foreach (MiteZa.objects.RenderContext stl in LoadedModels)
+        foreach (FCore.objects.RenderContext stl in LoadedModels)
         {
             stl.UpdateRenderState();
         }
@@ -1385,7 +1385,7 @@ internal static class AppSettings
         float volume = 0f;
         float area = 0f;
 
-        foreach (MiteZa.objects.RenderContext model in LoadedModels.Where(a => a.Visible && (a.GetMode() == ItemKind3.Raft || a.GetMode() == ItemKind3.Support || a.GetMode() == ItemKind3.Model || a.GetMode() == ItemKind3.Drain || a.GetMode() == ItemKind3.Label || a.GetMode() == ItemKind3.Base)))
+        foreach (FCore.objects.RenderContext model in LoadedModels.Where(a => a.Visible && (a.GetMode() == ItemKind3.Raft || a.GetMode() == ItemKind3.Support || a.GetMode() == ItemKind3.Model || a.GetMode() == ItemKind3.Drain || a.GetMode() == ItemKind3.Label || a.GetMode() == ItemKind3.Base)))
         {
             // Each model counts once for itself plus once per visible linked copy, so a model with
             // two visible copies adds three times its size.
@@ -1464,7 +1464,7 @@ internal static class AppSettings
         Vector3 min = new Vector3(float.MaxValue);
         Vector3 max = new Vector3(float.MinValue);
 
-        foreach (MiteZa.objects.RenderContext model in GetActiveModels())
+        foreach (FCore.objects.RenderContext model in GetActiveModels())
         {
             max = Vector3.Max(model.GetSecondaryBox().GetMax(), max);
             min = Vector3.Min(model.GetSecondaryBox().GetMin(), min);
@@ -1516,7 +1516,7 @@ internal static class AppSettings
         float halfY = machine.SizeY / 2f;
         float maxZ = machine.SizeZ;
 
-        foreach (MiteZa.objects.RenderContext model in GetActiveModels())
+        foreach (FCore.objects.RenderContext model in GetActiveModels())
         {
             if (model.GetSecondaryBox() == null)
             {
@@ -1905,7 +1905,7 @@ internal static class AppSettings
         ViewRefresher.IsUpToDate = false;
         if (GetSettings().UseMaterialColors == true)
         {
-            foreach (MiteZa.objects.RenderContext ay in LoadedModels)
+            foreach (FCore.objects.RenderContext ay in LoadedModels)
             {
                 ay.GetChildren().First().SetColorSafe(GetPrintProfile().GetSkColor());
             }

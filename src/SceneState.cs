@@ -2127,7 +2127,7 @@ internal static class SceneState
                 }
                 try
                 {
-                    var info = JsonSerializer.Deserialize<bbc>(Cipher.ota(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
+                    var info = JsonSerializer.Deserialize<ProductMediaInfo>(Cipher.ota(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
                     // A newer media date on the server triggers the full media download. Any error
                     // in the transfer or in decoding is dropped quietly.
                     if (IsMediaOutdated(info.LastUpdatedUtc))

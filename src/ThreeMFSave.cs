@@ -97,7 +97,7 @@ sealed class ThreeMFSave : FileScanBase
                 Id = 1,
                 Bases = new List<BaseMaterial>()
             },
-            Objects = new List<ObjectType>()
+            Objects = new List<ModelObject>()
         };
 
         model.Build = new BuildDocument()
@@ -129,7 +129,7 @@ sealed class ThreeMFSave : FileScanBase
             };
             model.Resources.BaseMaterials.Bases.Add(mat);
 
-            ObjectType objType = new ObjectType()
+            ModelObject objType = new ModelObject()
             {
                 PIndex = materialCount,
                 PId = 1,

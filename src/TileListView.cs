@@ -201,4 +201,13 @@ public sealed class TileListView : ListView, IListItemHost, IPersistable
     {
         size = a;
     }
+    void IListItemHost.AddItemActivated(EventHandler handler) => AddItemDoubleClickHandler(handler);
+
+    void IListItemHost.AddSelectionChanged(EventHandler handler) => AddSelectionChangedHandler(handler);
+
+    List<object> IListItemHost.GetSelectedItems() => SelectedTags();
+
+    List<object> IListItemHost.GetSelectedTags() => SelectedTags();
+
+    void IListItemHost.Reset() => ClearItems();
 }

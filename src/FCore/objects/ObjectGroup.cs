@@ -10,7 +10,7 @@ using SkiaSharp;
 namespace FCore.objects
 {
     [ObjectType(FCore.io.FTypes.FStl)]
-    public class ObjectGroup : Bag, IPersistentSettings, IBoundable
+    public partial class ObjectGroup : Bag, IPersistentSettings, IBoundable
     {
         private float angle;
         private DisplayLayer alignment;

@@ -1,0 +1,8 @@
+/// <summary>
+/// Nesting result problems.
+/// </summary>
+public enum BinResultKind
+{
+    BinTypeUnknown,
+    BinDimensionsToSmall,
+}

@@ -1,0 +1,14 @@
+using SkiaSharp;
+
+/// <summary>
+/// One block of a ContentPanel (text, icon, bitmap): it measures itself for the panel width and
+/// draws into the rectangle the panel gives it. ufj caches the measured size.
+/// </summary>
+internal abstract class ContentItem
+{
+    public SKSize ufj = SKSize.Empty;
+
+    public abstract void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds);
+
+    public abstract SKSize Measure(ContentPanel panel);
+}

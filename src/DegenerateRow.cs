@@ -1,0 +1,12 @@
+using SkiaSharp;
+
+/// <summary>
+/// Icon drawn for the degenerate faces row of the mesh check table.
+/// </summary>
+internal sealed class DegenerateRow : IconDrawer
+{
+    protected override void OnPaintContent()
+    {
+        DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.8f), new SKPoint(0.9f, 0.8f), new SKPoint(0.5f, 0.7f) }, GetAccentColor(), true, null, 1f);
+    }
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Layer a scene object is drawn and listed in. Part, Imported and Stl (3, 4, 7) are the mesh parts that can be split.
+/// </summary>
+public enum DisplayLayer
+{
+    None,
+    Default,
+    Model,
+    Part,
+    Imported,
+    Support,
+    Generated,
+    Stl,
+    Single,
+    Common,
+    Main,
+    Service,
+    Script,
+    Leader,
+    Link,
+    Clamp,
+    Overlay,
+    MARKER,
+    OBJECT,
+    FBitmap,
+    FMatrix,
+    FMesh,
+    FModel,
+    FStl,
+    LoadedManifold,
+    SliceContours,
+    Slices,
+    Svg,
+    flr_1,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Display modes.
+/// </summary>
+public enum DisplayMode
+{
+    Normal,
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// How supports and parts are drawn.
+/// </summary>
+public enum DisplayState
+{
+    Default,
+    Normal,
+    All,
+    ContactsOnly,
+    Lines,
+    SeeThrough,
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace FCore.objects
+{
+    /// <summary>
+    /// Members of a scene part that its callers use under other names: the support set (points,
+    /// marks, settings) and a few shortcuts onto the part's own methods.
+    /// </summary>
+    public partial class ObjectGroup
+    {
+        private uint supportFlags;
+
+        // The part's support set, under every name the callers use for it.
+
+        public SupportObjectSet SupportData { get => supports; set => supports = value; }
+
+        public SupportObjectSet SupportParams { get => supports; set => supports = value; }
+
+        public SupportObjectSet SupportSet { get => supports; set => supports = value; }
+
+        public SupportObjectSet SupportObjects { get => supports; set => supports = value; }
+
+        public SupportObjectSet SupportChildren { get => supports; set => supports = value; }
+
+        public SupportObjectSet Attachments { get => supports; set => supports = value; }
+
+        public SupportObjectSet attachments { get => supports; set => supports = value; }
+
+        public SupportObjectSet MarkData { get => supports; set => supports = value; }
+
+        public SupportObjectSet Marks { get => supports; set => supports = value; }
+
+        public SupportObjectSet modelsimulation { get => supports; set => supports = value; }
+
+        public SupportObjectSet Owner { get => supports; set => supports = value; }
+
+        public SupportObjectSet arge { get => supports; set => supports = value; }
+
+        /// <summary>
+        /// Cleared on existing parts before a new part is pushed onto the undo history.
+        /// </summary>
+        public bool NeedsIteration { get; set; } = true;
+
+        /// <summary>
+        /// The part's meshes, to which new shapes are added.
+        /// </summary>
+        public List<MeshModel> Children() => GetMeshes();
+
+        /// <summary>
+        /// Replaces the part's meshes with the given ones.
+        /// </summary>
+        public void xgy(List<MeshModel> items)
+        {
+            SetMeshes(new List<MeshModel>(items));
+            ResetTriangulation(true);
+        }
+
+        public BoundingBox2 argr() => GetPrimaryBounds();
+
+        /// <summary>
+        /// Applies a transform to every mesh of the part and its attached objects.
+        /// </summary>
+        public void arig(Matrix42 transform) => SetAllShapesPosition(transform);
+
+        public void __ne4d5d38f65caf47504e8a241(float margin, bool moveToOrigin, int copies, bool useSecondary)
+            => ScaleToFit(margin, moveToOrigin, copies, useSecondary);
+
+        public uint GetSupportFlags() => supportFlags;
+
+        public void SetSupportFlags(uint flags) => supportFlags = flags;
+
+        /// <summary>
+        /// Runs after supports were generated: pending updates are applied and the overlay rebuilt.
+        /// </summary>
+        public void __na06a0fd69218b8fe6f7eb98f()
+        {
+            ApplyPendingUpdate();
+            UpdateOverlay();
+        }
+    }
+}

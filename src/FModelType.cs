@@ -1,0 +1,7 @@
+/// <summary>
+/// Model kinds.
+/// </summary>
+public enum FModelType
+{
+    ModelObject,
+}

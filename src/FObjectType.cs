@@ -1,0 +1,7 @@
+/// <summary>
+/// Object kinds.
+/// </summary>
+public enum FObjectType
+{
+    mesh,
+}

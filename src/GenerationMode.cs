@@ -1,0 +1,12 @@
+/// <summary>
+/// Stage of a generation tool.
+/// </summary>
+public enum GenerationMode
+{
+    Settings,
+    Preview,
+    Path,
+    Selecting,
+    Modify,
+    multiple,
+}

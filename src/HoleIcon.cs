@@ -1,0 +1,13 @@
+using SkiaSharp;
+
+/// <summary>
+/// Icon drawn for a hole in a mesh.
+/// </summary>
+internal sealed class HoleIcon : IconDrawer
+{
+    protected override void OnPaintContent()
+    {
+        DrawRing(new SKPoint(0.5f, 0.5f), 0.7f, GetContrastColor(), 2f);
+        DrawDot(new SKPoint(0.5f, 0.5f), 0.3f, GetAccentColor(), false);
+    }
+}

@@ -1,0 +1,13 @@
+using SkiaSharp;
+
+/// <summary>
+/// Icon drawn for mesh repair.
+/// </summary>
+internal sealed class MeshRepairAction : IconDrawer
+{
+    protected override void OnPaintContent()
+    {
+        DrawCube(GetAccentColor(), 1f);
+        DrawTick(0.1f, 0.1f);
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Mesh kinds.
+/// </summary>
+public enum MeshTypes
+{
+    ExternalShovel,
+}

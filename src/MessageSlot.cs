@@ -1,0 +1,7 @@
+/// <summary>
+/// Slots of status messages.
+/// </summary>
+public enum MessageSlot
+{
+    HoleDetection,
+}

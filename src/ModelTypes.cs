@@ -1,0 +1,7 @@
+/// <summary>
+/// Model file types.
+/// </summary>
+public enum ModelTypes
+{
+    STL,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Navigator drawn in the view.
+/// </summary>
+public enum NavigatorType
+{
+    None,
+    ViewCube,
+}

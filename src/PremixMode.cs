@@ -1,0 +1,9 @@
+/// <summary>
+/// How two materials are mixed.
+/// </summary>
+public enum PremixMode
+{
+    Separate,
+    Dual,
+    Alternating,
+}

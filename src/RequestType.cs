@@ -1,0 +1,10 @@
+/// <summary>
+/// Login request kinds.
+/// </summary>
+public enum RequestType
+{
+    FLoginToServer,
+    FLoginToIndustrial,
+    FLoginLogout,
+    FLoginLeaseRenewal,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of user resource.
+/// </summary>
+public enum ResourceKind
+{
+    UserObjects,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Selection kinds.
+/// </summary>
+public enum SelectionKind
+{
+    None,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Selection modes.
+/// </summary>
+public enum SelectionMode
+{
+    Default,
+    None,
+}

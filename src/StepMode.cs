@@ -1,0 +1,7 @@
+/// <summary>
+/// How a value steps.
+/// </summary>
+public enum StepMode
+{
+    Slide,
+}

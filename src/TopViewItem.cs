@@ -1,0 +1,12 @@
+using SkiaSharp;
+
+/// <summary>
+/// Icon drawn for the top view.
+/// </summary>
+internal sealed class TopViewItem : IconDrawer
+{
+    protected override void OnPaintContent()
+    {
+        DrawRectangle(0.15f, 0.15f, 0.7f, 0.7f, GetAccentColor(), true, 2f);
+    }
+}

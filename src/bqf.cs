@@ -1,0 +1,12 @@
+using SkiaSharp;
+
+/// <summary>
+/// Icon drawn for selection.
+/// </summary>
+internal sealed class bqf : IconDrawer
+{
+    protected override void OnPaintContent()
+    {
+        DrawRectangle(0.1f, 0.1f, 0.8f, 0.8f, GetContrastColor(), true, 1f);
+    }
+}
