@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>
+/// Callbacks a toolbar element (ElementBase2) calls on each of its views when its state changes.
+/// The element fires the short names; views register under the long names, which are the same
+/// callbacks: enabled = SelectableChanged, hidden = ExpandedChanged, read-only = CheckedChanged,
+/// element type = ValueTypeChanged.
+/// </summary>
+public sealed class ElementEvents
+{
+    /// <summary>The icon changed.</summary>
+    public Action<SKBitmap> aagj;
+
+    /// <summary>The element's actions changed.</summary>
+    public Action<List<bqm>> ActionsChanged;
+
+    public Action<bool> SelectableChanged;
+
+    public Action<bool> ExpandedChanged;
+
+    public Action<bool> CheckedChanged;
+
+    public Action ValueTypeChanged;
+
+    public Action<bool> aagg { get => SelectableChanged; set => SelectableChanged = value; }
+
+    public Action<bool> aagh { get => ExpandedChanged; set => ExpandedChanged = value; }
+
+    public Action<bool> aagi { get => CheckedChanged; set => CheckedChanged = value; }
+
+    public Action aagk { get => ValueTypeChanged; set => ValueTypeChanged = value; }
+}
