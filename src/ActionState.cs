@@ -1,3 +1,64 @@
-public class ActionState
+using System;
+
+/// <summary>
+/// Pick tool shown while a face is picked to lay it on the platform (hover shows the normal). While open it passes every pick (DocumentLoadedArgs) to the
+/// picked callback and every hover message to the hover callback; closing it calls the cancel
+/// callback once.
+/// </summary>
+internal sealed class ActionState
 {
+    private readonly Guid id = Guid.NewGuid();
+    private readonly Action<DocumentLoadedArgs> picked;
+    private readonly Action cancelled;
+    private Action<SelectedEvent> hover;
+    private bool open;
+
+    public string Title { get; }
+
+    /// <summary>
+    /// When true the tool stays open after a pick; otherwise it closes after the first one.
+    /// </summary>
+    public bool StayOpen { get; }
+
+    public ActionState(string title, Action<DocumentLoadedArgs> picked, Action cancelled, bool stayOpen)
+    {
+        Title = title;
+        this.picked = picked;
+        this.cancelled = cancelled;
+        StayOpen = stayOpen;
+    }
+
+    public void SetMoving(Action<SelectedEvent> handler) => hover = handler;
+
+    public bool IsOpen() => open;
+
+    public void Open()
+    {
+        if (open)
+            return;
+        open = true;
+        EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnPicked, id);
+        EventBus.Instance().Subscribe<SelectedEvent>(OnHover, id);
+    }
+
+    public void Close()
+    {
+        if (!open)
+            return;
+        open = false;
+        EventBus.Instance().Unsubscribe(id);
+        cancelled?.Invoke();
+    }
+
+    private void OnPicked(DocumentLoadedArgs args)
+    {
+        picked?.Invoke(args);
+        if (!StayOpen)
+            Close();
+    }
+
+    private void OnHover(SelectedEvent args)
+    {
+        hover?.Invoke(args);
+    }
 }

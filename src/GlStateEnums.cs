@@ -42,3 +42,24 @@ public enum VertexRange
     TextureWrapS = 0x2802,
     TextureWrapT = 0x2803,
 }
+
+/// <summary>Faces a polygon mode applies to (glPolygonMode).</summary>
+public enum MaterialFace
+{
+    Front = 0x0404,
+    Back = 0x0405,
+    FrontAndBack = 0x0408,
+}
+
+/// <summary>Component type of vertex attributes (glVertexAttribPointer).</summary>
+public enum VertexFormat
+{
+    Byte = 0x1400,
+    UnsignedByte = 0x1401,
+    Short = 0x1402,
+    UnsignedShort = 0x1403,
+    Int = 0x1404,
+    UnsignedInt = 0x1405,
+    Float = 0x1406,
+    Double = 0x140A,
+}

@@ -1,3 +1,17 @@
-public class RepairLog
+using System.Collections.Generic;
+
+/// <summary>
+/// What a mesh repair produced: the undo batch with one replace-mesh command per repaired model
+/// (wwh) and the report lines shown to the user (wwj).
+/// </summary>
+public sealed class RepairLog
 {
+    private readonly SupportBatch commands = new SupportBatch();
+    private readonly List<string> lines = new List<string>();
+
+    public SupportBatch wwh() => commands;
+
+    public List<string> wwj() => lines;
+
+    public override string ToString() => string.Join(System.Environment.NewLine, lines);
 }

@@ -1,3 +1,27 @@
+/// <summary>
+/// A pick on a curves, matrix or bitmap part: screen position, modifier flags, the part (aewx),
+/// the picked id (aewz) and the pick ray.
+/// </summary>
 public sealed class SelectionEvent : ObjectBase, IModelItem
 {
+    public readonly int X;
+    public readonly int Y;
+    public readonly int Flags;
+    public readonly InverseRay Ray;
+
+    /// <summary>The picked part.</summary>
+    public readonly ObjectGroup aewx;
+
+    /// <summary>The picked id (segment or triangle).</summary>
+    public readonly uint aewz;
+
+    public SelectionEvent(int x, int y, int flags, ObjectGroup group, uint targetId, InverseRay ray)
+    {
+        X = x;
+        Y = y;
+        Flags = flags;
+        aewx = group;
+        aewz = targetId;
+        Ray = ray;
+    }
 }

@@ -1,3 +1,64 @@
-public class abo
+using System;
+
+/// <summary>
+/// Pick tool shown while a face of a part is picked to align it (hover shows the preview). While open it passes every pick (DocumentLoadedArgs) to the
+/// picked callback and every hover message to the hover callback; closing it calls the cancel
+/// callback once.
+/// </summary>
+internal sealed class abo
 {
+    private readonly Guid id = Guid.NewGuid();
+    private readonly Action<DocumentLoadedArgs> picked;
+    private readonly Action cancelled;
+    private Action<bxj> hover;
+    private bool open;
+
+    public string Title { get; }
+
+    /// <summary>
+    /// When true the tool stays open after a pick; otherwise it closes after the first one.
+    /// </summary>
+    public bool StayOpen { get; }
+
+    public abo(string title, Action<DocumentLoadedArgs> picked, Action cancelled, bool stayOpen)
+    {
+        Title = title;
+        this.picked = picked;
+        this.cancelled = cancelled;
+        StayOpen = stayOpen;
+    }
+
+    public void rff(Action<bxj> handler) => hover = handler;
+
+    public bool IsOpen() => open;
+
+    public void Open()
+    {
+        if (open)
+            return;
+        open = true;
+        EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnPicked, id);
+        EventBus.Instance().Subscribe<bxj>(OnHover, id);
+    }
+
+    public void Close()
+    {
+        if (!open)
+            return;
+        open = false;
+        EventBus.Instance().Unsubscribe(id);
+        cancelled?.Invoke();
+    }
+
+    private void OnPicked(DocumentLoadedArgs args)
+    {
+        picked?.Invoke(args);
+        if (!StayOpen)
+            Close();
+    }
+
+    private void OnHover(bxj args)
+    {
+        hover?.Invoke(args);
+    }
 }

@@ -1,3 +1,14 @@
-public class aqs
+/// <summary>
+/// A support structure attached to a part (listed with the supports in the object tree).
+/// </summary>
+public class aqs : AttachedObjectGroup
 {
+    public aqs()
+    {
+    }
+
+    public aqs(ObjectGroup owner, FAttachedObjectSettings settings, string name)
+        : base(owner, settings, name)
+    {
+    }
 }
