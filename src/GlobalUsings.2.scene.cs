@@ -1,3 +1,4 @@
 // Joins made for the scene/model and mesh parts: names callers use for types that exist under another name.
 global using ObjectTypeAttribute = FileTypeAttribute;
 global using MeshErrorType = MeshDefect;
+global using SingleItemCommand = ItemSelectionHandler;
