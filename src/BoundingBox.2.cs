@@ -11,6 +11,25 @@ public sealed class BoundingBox : IEquatable<BoundingBox>
 
 	private Vector3 minPoint;
 
+	// Members of the other copy (BoundingBox.cs), merged here.
+	public Vector33 Position;
+
+	public float Scale;
+
+	private List<int> indices = new List<int>();
+
+	public List<int> GetIndices() => indices;
+
+	public void SetIndices(List<int> a) => indices = a;
+
+	public Vector3 Min { get => GetMin(); set => SetMin(value); }
+
+	public Vector3 Max { get => GetMax(); set => SetMax(value); }
+
+	public Vector3 GetSize() => Size();
+
+	public Vector3 GetCenter() => Center();
+
 	public BoundingBox(Vector3 a, Vector3 d)
 	{
 		SetMin(a);

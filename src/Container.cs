@@ -38,7 +38,7 @@ internal sealed class Container
     private MeshBuilder polygonsToVisualize2;
     private Mesh rulerRectangle;
     public MeshBuilder HighlightBatch;
-    public MessageBus ReferenceGrid;
+    public ItemModelCollection ReferenceGrid;
     public PlaneDrawer SelectionBox;
     public ContourRenderer coordinateSystem;
     public WireMesh SectorBatch;
@@ -416,7 +416,7 @@ internal sealed class Container
         polygonsToVisualize = new MeshBuilder(100, 0.01f, ResourceStrings.GetString(1582395033));
         polygonsToVisualize2 = new MeshBuilder(100, 0f, ResourceStrings.GetString(1582395069));
         HighlightBatch = new MeshBuilder(100, 0.01f, ResourceStrings.GetString(1582395231));
-        ReferenceGrid = new MessageBus();
+        ReferenceGrid = new ItemModelCollection();
         SelectionBox = new PlaneDrawer(ResourceStrings.GetString(1582395205));
         // Unit quad centred on the origin, which DrawAt and DrawAtWithColor scale and place.
         SelectionBox.BuildQuads(new List<Placement>() { new Placement(new Vector2(-0.5f, -0.5f), new Vector2(0.5f, 0.5f)) }, 0.0f);

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 /// another namespace.
 /// </summary>
 [XmlRoot(ElementName = "mesh", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-public sealed class Mesh
+public sealed class ThreeMfMesh
 {
 	private VertexCollection vertices;
 

@@ -4,7 +4,7 @@ using SkiaSharp;
 using System.Collections.Generic;
 using System.Linq;
 
-sealed class MessageBus
+sealed class ItemModelCollection
 {
     public List<ItemModel> models = new();
 

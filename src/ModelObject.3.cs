@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 [XmlRoot(ElementName = "object", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
 public sealed class ModelObject
 {
-	private List<Mesh> meshes;
+	private List<ThreeMfMesh> meshes;
 
 	private int id;
 
@@ -21,7 +21,7 @@ public sealed class ModelObject
 	private int pIndex = -1;
 
 	[XmlElement(ElementName = "mesh", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-	public List<Mesh> Meshes
+	public List<ThreeMfMesh> Meshes
 	{
 		get
 		{
@@ -106,7 +106,7 @@ public sealed class ModelObject
 	{
 		if (Meshes.Count > 0)
 		{
-			return Meshes.Sum((Mesh mesh) => mesh.Triangles.Triangles.Count);
+			return Meshes.Sum((ThreeMfMesh mesh) => mesh.Triangles.Triangles.Count);
 		}
 		return 0;
 	}

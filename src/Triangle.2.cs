@@ -49,6 +49,22 @@ public sealed class Triangle
         SetHighlighted(false);
     }
 
+    /// <summary>
+    /// Corner-only triangle (the index-triple struct of Triangle.cs joined here): gray, no id,
+    /// position 0.
+    /// </summary>
+    public Triangle(Vector3 first, Vector3 second, Vector3 third)
+        : this(first, second, third, SKColors.Gray, Guid.Empty, 0)
+    {
+    }
+
+    // Corner names of the struct copy (Triangle.cs).
+    public Vector3 First { get => vertexA; set => vertexA = value; }
+
+    public Vector3 Second { get => vertexB; set => vertexB = value; }
+
+    public Vector3 Third { get => vertexC; set => vertexC = value; }
+
     public Vector3 GetVertexA2()
     {
         return vertexA;

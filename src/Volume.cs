@@ -11,12 +11,12 @@ public sealed class Volume
     /// </summary>
     [XmlElement(ElementName = "metadata")]
     public Metadata2? Header { get => agwi; set => agwi = value; }
-    private List<Triangle2>? agwj;
+    private List<AmfTriangle>? agwj;
     /// <summary>
     /// XmlElement on a list writes each triangle as a direct sibling with no wrapping element.
     /// </summary>
     [XmlElement(ElementName = "triangle")]
-    public List<Triangle2>? Triangles { get => agwj; set => agwj = value; }
+    public List<AmfTriangle>? Triangles { get => agwj; set => agwj = value; }
     private string? agwk;
     [XmlAttribute(AttributeName = "materialid")]
     public string? Materialid { get => agwk; set => agwk = value; }

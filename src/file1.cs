@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 /// as child elements named v1, v2 and v3.
 /// </summary>
 [System.Xml.Serialization.XmlRoot(ElementName="triangle")]
-public sealed class Triangle2
+public sealed class AmfTriangle
 {
 	[System.Xml.Serialization.XmlElement(ElementName="v1")]
 	public int V1 { get; set; }

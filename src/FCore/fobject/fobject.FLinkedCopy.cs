@@ -342,4 +342,23 @@ public sealed class FLinkedCopy : EditableObject, IModelProvider
   {
     return part.Id == GetLinkedId();
   }
+  // Members of the other copy (FLinkedCopy.cs) that callers use, ported under its names.
+  public Guid GetSourceId() => GetLinkedId();
+
+  public void SetSourceId(Guid value) => SetLinkedId(value);
+
+  public RenderContext GetSourceModel() => EnsureLinkedObject() ? GetLinkedObject() : null;
+
+  public Single GetSourceHeight() => GetLinkedLength();
+
+  /// <summary>
+  /// The floor height taken from the linked part (the other copy called it scale).
+  /// </summary>
+  public Single GetScale() => GetWeight();
+
+  public void AssignNewId() => Id = Guid.NewGuid();
+
+  public FLinkedCopy Duplicate() => CloneCopy();
+
+  public BoundingBox CreateLabel(Boolean secondary) => GetBoundingShape(secondary);
 }
