@@ -406,7 +406,7 @@ internal class StlImporter : ImportOperation
             }
             // Only the first mesh of the group is thickened, using the scale passed to the
             // constructor.
-            var centerline = MeshBuilder.BuildThickenedMesh(selectedObjects, importScale);
+            var centerline = ThickenedMeshBuilder.BuildThickenedMesh(selectedObjects, importScale);
             centerline.RecalcBounds();
             centerline.SetVisibleColor(SceneState.GetSettings().NodeLineColor);
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class MeshBuilder
+internal sealed class ThickenedMeshBuilder
 {
   /// <summary>
   /// Turns each face into a closed slab of 8 triangles (24 vertices). The faces stay separate
