@@ -39,7 +39,9 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
     {
         this.models = models;
         Output = new RepairLog();
-        serviceUrl = ResourceStrings.GetString(1582504727);
+        // The service address is a setting; a localhost address is served by the stand-in.
+        serviceUrl = RepairServiceSettings.Address;
+        MeshRepairServiceStandIn.EnsureRunning(serviceUrl);
         // online false selects the local tool for the whole job.
         useLocalTool = !online;
         encryptionKey = System.Text.Encoding.ASCII.GetBytes(ResourceStrings.GetString(1582504759));

@@ -60,7 +60,9 @@ internal sealed class MeshRepairTask : ContextBase, IProgressReporter, IDisposab
 	{
 		objectGroups = objects;
 		Report = new ExportContext();
-		serviceUrl = EncodedStringTable.LookupString(-2032501285);
+		// The service address is a setting; a localhost address is served by the stand-in.
+		serviceUrl = RepairServiceSettings.Address;
+		MeshRepairServiceStandIn.EnsureRunning(serviceUrl);
 		useLocalTool = !useService;
 		encryptionKey = Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032501701));
 		toolPath = AppStartup.GetExecutableDirectory() + FileSystemHelper.GetSeparator() + ToolFileName;
