@@ -5,7 +5,12 @@ using SkiaSharp;
 /// </summary>
 internal sealed class AutoArrangeTopLeftPlacement : CanvasBase
 {
-    protected override void Render()
+    public AutoArrangeTopLeftPlacement(int size)
+        : base(size, nameof(AutoArrangeTopLeftPlacement))
+    {
+    }
+
+    protected override void OnDraw()
     {
         DrawRectangle(0f, 0f, 0.9f, 0.9f, ForegroundColor(), true, 1f);
         // In SkiaSharp y grows downward, so (0.2, 0.2) is the top-left.

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class CornerTriangles : IconDrawer
 {
+    public CornerTriangles(int size)
+        : base(size, nameof(CornerTriangles))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawPolygon(new SKPoint[] { new SKPoint(0f, 0f), new SKPoint(0.4f, 0f), new SKPoint(0f, 0.4f) }, GetAccentColor(), false, null, 1f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class DegenerateRow : IconDrawer
 {
+    public DegenerateRow(int size)
+        : base(size, nameof(DegenerateRow))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.8f), new SKPoint(0.9f, 0.8f), new SKPoint(0.5f, 0.7f) }, GetAccentColor(), true, null, 1f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class DemoShapes2 : IconDrawer
 {
+    public DemoShapes2(int size)
+        : base(size, nameof(DemoShapes2))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRing(new SKPoint(0.5f, 0.5f), 0.7f, GetContrastColor(), 2f);

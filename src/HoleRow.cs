@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class HoleRow : IconDrawer
 {
+    public HoleRow(int size)
+        : base(size, nameof(HoleRow))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRectangle(0.1f, 0.1f, 0.8f, 0.8f, GetBaseColor(), false, 1f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class HolesPageView : IconDrawer
 {
+    public HolesPageView(int size)
+        : base(size, nameof(HolesPageView))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRing(new SKPoint(0.3f, 0.5f), 0.3f, GetContrastColor(), 1f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class LinkedCopyTool : IconDrawer
 {
+    public LinkedCopyTool(int size)
+        : base(size, nameof(LinkedCopyTool))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawCube(GetAccentColor(), 1f);

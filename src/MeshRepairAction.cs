@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class MeshRepairAction : IconDrawer
 {
+    public MeshRepairAction(int size)
+        : base(size, nameof(MeshRepairAction))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawCube(GetAccentColor(), 1f);

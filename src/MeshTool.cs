@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class MeshTool : IconDrawer
 {
+    public MeshTool(int size)
+        : base(size, nameof(MeshTool))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawCube(GetAccentColor(), 1f);

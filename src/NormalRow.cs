@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class NormalRow : IconDrawer
 {
+    public NormalRow(int size)
+        : base(size, nameof(NormalRow))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawArrow(GetContrastColor(), GetAccentColor(), new SKPoint(0.5f, 0.9f), new SKPoint(0.5f, 0.1f), 2f, 2f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class RemoveFacesProps : IconDrawer
 {
+    public RemoveFacesProps(int size)
+        : base(size, nameof(RemoveFacesProps))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawHexagonFaces(GetAccentColor(), GetBaseColor(), GetShadeColor());

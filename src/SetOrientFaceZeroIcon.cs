@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class SetOrientFaceZeroIcon : IconDrawer
 {
+    public SetOrientFaceZeroIcon(int size)
+        : base(size, nameof(SetOrientFaceZeroIcon))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.9f), new SKPoint(0.9f, 0.9f), new SKPoint(0.5f, 0.4f) }, GetAccentColor(), true, null, 1f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class ShapeScene : IconDrawer
 {
+    public ShapeScene(int size)
+        : base(size, nameof(ShapeScene))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawCube(GetAccentColor(), 1f);

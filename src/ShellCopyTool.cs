@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class ShellCopyTool : IconDrawer
 {
+    public ShellCopyTool(int size)
+        : base(size, nameof(ShellCopyTool))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawOvalOutline(GetContrastColor(), 0.1f, 0.1f, 0.8f, 0.8f, 2f);

@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class cld : IconDrawer
 {
+    public cld(int size)
+        : base(size, nameof(cld))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.6f), new SKPoint(0.9f, 0.6f), new SKPoint(0.7f, 0.9f), new SKPoint(0.3f, 0.9f) }, GetAccentColor(), true, null, 1f);

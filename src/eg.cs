@@ -5,6 +5,11 @@ using SkiaSharp;
 /// </summary>
 internal sealed class eg : IconDrawer
 {
+    public eg(int size)
+        : base(size, nameof(eg))
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawCube(GetBaseColor(), 1f);
