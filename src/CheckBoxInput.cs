@@ -2,7 +2,7 @@ using System;
 using SkiaSharp;
 
 /// <summary>
-/// A check box of a panel (TextItem): a caption, an optional image and the checked state.
+/// A check box of a panel (CheckBoxItem): a caption, an optional image and the checked state.
 /// </summary>
 public interface CheckBoxInput : IPersistable
 {

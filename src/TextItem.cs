@@ -1,102 +1,49 @@
-using System;
-using System.Windows.Forms;
-using SkiaSharp;
+using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
-/// Check box of a panel: the caption text beside the box, the checked state as its value and an
-/// optional hint shown as tooltip.
+/// A named text value offered to expressions and scripts (e.g. the profile name or a file name).
 /// </summary>
-public sealed class TextItem : CheckBox, CheckBoxInput, IPersistable
+internal sealed class TextItem : ListElement
 {
-    private string tooltipText = string.Empty;
-    private readonly ToolTip toolTip = new ToolTip();
-    private int id;
-    private int order;
-    private int level;
-    private int indent;
-    private int offset;
-    private int size;
-    private object tag;
+    private string value;
 
-    public TextItem(string name, string text, bool isChecked = false, string hint = "")
+    public TextItem(string name, string value)
+        : base(name)
     {
-        Name = name ?? string.Empty;
-        Text = text ?? string.Empty;
-        AutoSize = true;
-        Checked = isChecked;
-        if (!string.IsNullOrEmpty(hint))
-        {
-            SetTooltip(hint);
-        }
+        SetValue(value);
     }
 
-    public bool IsChecked() => Checked;
-
-    public void SetChecked(bool value) => Checked = value;
-
-    public void AddCheckedChanged(EventHandler handler) => CheckedChanged += handler;
-
-    public void RemoveCheckedChanged(EventHandler handler) => CheckedChanged -= handler;
-
-    public bool IsEnabled() => Enabled && Checked;
-
-    public new void Refresh()
+    public string GetValue()
     {
-        toolTip.RemoveAll();
-        base.Refresh();
+        return value;
     }
 
-    public void SetImage(SKBitmap image)
+    public void SetValue(string v)
     {
-        Image = image == null ? null : GraphicsExtensions.ToDrawingBitmap(image);
-        TextImageRelation = TextImageRelation.ImageBeforeText;
+        value = v ?? string.Empty;
     }
 
-    public string GetLabel() => Name;
-
-    public void ChangeLabel(string label) => Name = label;
-
-    public string GetTooltip() => tooltipText;
-
-    public void SetTooltip(string tooltip)
+    /// <summary>
+    /// Text has no number format; the value is given as it is.
+    /// </summary>
+    public override string FormatValue(string format, CultureInfo culture)
     {
-        tooltipText = tooltip ?? string.Empty;
-        toolTip.SetToolTip(this, tooltipText);
+        return GetValue();
     }
 
-    public bool IsActive() => Enabled;
+    /// <summary>
+    /// Text has no numeric value, so nothing is added to the number lists.
+    /// </summary>
+    public override void AppendValues(List<string> names, List<double> values)
+    {
+    }
 
-    public void SetActive(bool value) => Enabled = value;
-
-    public int GetId() => id;
-
-    public void SetId(int value) => id = value;
-
-    public int GetOrder() => order;
-
-    public void SetOrder(int value) => order = value;
-
-    public bool IsVisible() => Visible;
-
-    public void SetVisible(bool value) => Visible = value;
-
-    public int GetIndent() => indent;
-
-    public void SetIndent(int value) => indent = value;
-
-    public int GetLevel() => level;
-
-    public void SetLevel(int value) => level = value;
-
-    public int GetOffset() => offset;
-
-    public void ChangeOffset(int value) => offset = value;
-
-    public object GetTag() => tag;
-
-    public void SetTag(object value) => tag = value;
-
-    public int GetSize() => size;
-
-    public void SetSize(int value) => size = value;
+    public override bool CopyFrom(ListElement other)
+    {
+        if (!other.GetName().Equals(GetName()) || !other.GetType().Equals(GetType()))
+            return false;
+        SetValue(((TextItem)other).GetValue());
+        return true;
+    }
 }
