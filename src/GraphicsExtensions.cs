@@ -18,9 +18,9 @@ public static class GraphicsExtensions
         if (image == null) return null;
         // 24-bit pixels are redrawn as 32-bit ARGB so every pixel has four bytes. Other formats
         // pass as they are, and a non-Bitmap image throws on the cast.
-        if (image.PixelFormat == PixelFormat.Format24bppRgb)
+        if (image.PixelFormat == System.Drawing.Imaging.PixelFormat.Format24bppRgb)
         {
-            using var convertedImage = new System.Drawing.Bitmap(image.Width, image.Height, PixelFormat.Format32bppArgb);
+            using var convertedImage = new System.Drawing.Bitmap(image.Width, image.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             using (var graphic = Graphics.FromImage(convertedImage))
                 graphic.DrawImage(image,
                     new Rectangle(0, 0, image.Width, image.Height),

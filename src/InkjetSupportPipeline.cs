@@ -351,7 +351,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
     private void CleanUpMemoryIfNeeded() {
         // && binds tighter than ||: memory is compacted every 10 layers under Aggressive, every 50
         // under Default, never under other settings.
-        if (SceneState.GetSettings().SliceMemoryCleanUp == MiteZa.pelleria.SliceMemoryCleanUp.Aggressive && processedLayerCount % 10 == 0 || SceneState.GetSettings().SliceMemoryCleanUp == MiteZa.pelleria.SliceMemoryCleanUp.Default && processedLayerCount % 50 == 0) {
+        if (SceneState.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Aggressive && processedLayerCount % 10 == 0 || SceneState.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Default && processedLayerCount % 50 == 0) {
             Stopwatch sw = new Stopwatch();
             sw.Start();
             MemoryCompactor.CompactMemory();

@@ -1,0 +1,110 @@
+/// <summary>Which support lattice of a model is meant (ObjectGroup.FindAttachedObject).</summary>
+public enum EdgeLayer
+{
+    Default = 0,
+    Outer,
+    Bridges,
+    Lattice,
+    Supports,
+    dje_zFQ876IE2,
+    synchrotron,
+}
+
+/// <summary>
+/// A plate check or background task whose status line is shown, cleared or replaced
+/// (status bar, notifications).
+/// </summary>
+public enum ValidationResult
+{
+    Pending = 0,
+    Ready,
+    Running,
+    Tests,
+    PartBelowPlatform,
+    PartOutsideXY,
+    Overhangs,
+    Bridges,
+    BrokenModels,
+    BrokenPlatform,
+    Unsupported,
+}
+
+/// <summary>Pixel layout of a rendered layer bitmap.</summary>
+public enum ColorType
+{
+    Gray8 = 0,
+    Gray = Gray8,
+    Grayscale = Gray8,
+    Rgba8888,
+}
+
+/// <summary>Anti-aliasing supersampling of layer rasters (samples per pixel).</summary>
+public enum AntiAliasSamples
+{
+    None = 1,
+    X4 = 4,
+    X16 = 16,
+    Samples16 = X16,
+    X256 = 256,
+}
+
+/// <summary>Timed phases of the nesting (no-fit-polygon) code.</summary>
+public enum ProfileSection
+{
+    Offset,
+    Union,
+    Difference,
+    ConvexSum,
+    InnerFit,
+    OuterFit,
+    NfpStep,
+    TriangleSums,
+}
+
+/// <summary>How a layer writer lays out layers: one image each, dual images, or batches.</summary>
+public enum LayerMode
+{
+    Single = 0,
+    Dual,
+    Batch,
+}
+
+/// <summary>Printer type handed to the Superfine slicer SDK (SetPrinterType).</summary>
+public enum ExportMode : uint
+{
+    Default = 0,
+}
+
+/// <summary>OpenGL pixel formats used by the GL call recorder (values as in GL).</summary>
+public enum PixelFormat
+{
+    Rgb = 0x1907,
+    Rgba = 0x1908,
+    Bgr = 0x80E0,
+    Bgra = 0x80E1,
+    Red = 0x1903,
+    DepthComponent = 0x1902,
+}
+
+/// <summary>OpenGL pixel component types (values as in GL).</summary>
+public enum PixelType
+{
+    UnsignedByte = 0x1401,
+    Float = 0x1406,
+}
+
+/// <summary>OpenGL internal texture formats (values as in GL).</summary>
+public enum PixelInternalFormat
+{
+    Rgb = 0x1907,
+    Rgba = 0x1908,
+    R8 = 0x8229,
+    Rgba8 = 0x8058,
+}
+
+/// <summary>OpenGL pixel store parameters (values as in GL).</summary>
+public enum PixelStoreParameter
+{
+    UnpackAlignment = 0x0CF5,
+    PackAlignment = 0x0D05,
+}
