@@ -178,4 +178,13 @@ internal sealed class ByteBuffer : BaseEncoder
     public void Compact()
     {
     }
+
+    public override int GetRowCount() => Height();
+    public override void BeginRow(int row) => Reserve(row);
+    public override void EndRow(int row) => Trim(row);
+    public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => FillRange(startX, row, endX, value, gray, ref runCount, ref valueSum);
+    public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => FillFromBytes(x, row, count, data, offset, gray, ref runCount, ref valueSum);
+    public override bool IsPrecomputed() => IsReadOnly();
+    public override byte[] GetBytes() => Buffer();
+    public override void ReturnToPool(ItemPool pool, int key) => DetachFrom(pool, key);
 }

@@ -1,3 +1,257 @@
+using System.Collections.Generic;
+using System.IO;
+using FCore.pelleria;
+using SkiaSharp;
+
+/// <summary>
+/// A print job that writes raster layers (PNG folders, TIFF stacks, single-file formats): adds to
+/// DataOptions the machine's raster geometry (resolution, pixel size, origin), the profile's
+/// XY compensation, the writer's timings and the short names its subclasses use.
+/// Subclasses override the layer steps under one of several names (for example SaveSlice,
+/// WriteLayer, ExportLayer or WriteItemAt for "write layer i"); each name's default passes on
+/// to the next one, so whichever one a subclass overrides is reached.
+/// </summary>
 public abstract class ElementContext : DataOptions
 {
+    private readonly Machine machine;
+    private readonly PrintProfile profile;
+    private bool exported;
+    private ColorType colorType = ColorType.Gray8;
+
+    protected ElementContext(Machine machine, PrintProfile profile, string path)
+        : base(machine, path)
+    {
+        this.machine = machine;
+        this.profile = profile;
+    }
+
+    protected ElementContext(string path)
+        : base(path)
+    {
+        machine = AppSettings.GetSelectedMachine();
+    }
+
+    public Machine GetMachine() => machine;
+
+    public PrintProfile GetPrintProfile() => profile;
+
+    // ---- short names used by the subclasses ----
+
+    /// <summary>The layers of the job.</summary>
+    protected List<Layer> asly => Slices;
+
+    /// <summary>The job's output folder or file.</summary>
+    protected string aslz => Path;
+
+    protected string FilePath => Path;
+
+    protected List<Layer> LayerArguments => Slices;
+
+    /// <summary>Number of layers.</summary>
+    protected int asmc
+    {
+        get => SliceCount;
+        set => SliceCount = value;
+    }
+
+    protected int _layerCount => SliceCount;
+
+    /// <summary>Marks the job as written by this program (layers may be written in parallel).</summary>
+    protected void adfh(bool a) => exported = a;
+
+    /// <summary>True when the job is written by this program: layers may then be written in parallel.</summary>
+    protected bool adfg() => exported;
+
+    /// <summary>Sets the pixel layout of the layer images.</summary>
+    protected void amcl(ColorType type) => colorType = type;
+
+    public ColorType GetColorType() => colorType;
+
+    /// <summary>The machine's layer file name pattern (tokens are replaced per layer).</summary>
+    protected string adeq() => machine?.SliceFileName ?? string.Empty;
+
+    /// <summary>The first layer with a brim, when the format has one.</summary>
+    protected Layer SpecialSliceWithBrim { get; set; }
+
+    protected bool hasSpecialSliceWithBrim;
+
+    /// <summary>Called after a job file was read.</summary>
+    protected virtual void FinishLoading()
+    {
+        OnImported();
+    }
+
+    // ---- raster geometry ----
+
+    /// <summary>Layer image size in pixels.</summary>
+    public IntPair amci() => machine == null ? new IntPair(0, 0) : new IntPair(machine.PixelsX, machine.PixelsY);
+
+    public IntPair GetResolution() => amci();
+
+    /// <summary>Pixel size in mm (X, Y).</summary>
+    public Vector2 amco() => machine == null ? new Vector2(1f, 1f) : machine.GetMmToFloatDimensionFactorConvertFactor();
+
+    public Vector2 GetPixelSize() => amco();
+
+    /// <summary>Dots per inch in X and Y (25.4 mm / pixel size).</summary>
+    public Vector2 GetDpi()
+    {
+        Vector2 size = amco();
+        return new Vector2(size.X == 0f ? 0f : 25.4f / size.X, size.Y == 0f ? 0f : 25.4f / size.Y);
+    }
+
+    /// <summary>Build plate position (mm) of the image's first pixel: the plate is centred on 0,0.</summary>
+    public Vector2 GetOrigin() => machine == null ? new Vector2(0f, 0f) : new Vector2(-machine.SizeX / 2f, -machine.SizeY / 2f);
+
+    /// <summary>The profile's XY compensation in mm: X for normal layers, Y for bottom layers.</summary>
+    public Vector2 GetCompensation() => profile == null ? new Vector2(0f, 0f) : new Vector2(profile.XYCompensation, profile.XYCompensationBottom);
+
+    // ---- timings (ms) of the writer, shown in the slice report ----
+
+    public long ProcessMs { get; set; }
+
+    public long PrepareMs { get; set; }
+
+    public long WriteMs { get; set; }
+
+    public long CompressMs { get; set; }
+
+    // ---- DataOptions steps, passed on to the names the subclasses override ----
+
+    public override void ApplyLayers(List<Layer> layers) => __n25344fafd2d523a18ca5bd28(layers);
+
+    /// <summary>Takes the sliced layers.</summary>
+    public virtual void __n25344fafd2d523a18ca5bd28(List<Layer> slices)
+    {
+        Slices = slices;
+        SliceCount = slices.Count;
+    }
+
+    public override void RunHandlers(List<HandlerBase> handlers, List<LayerSetting> settings, bool value, System.Func<bool> cancel)
+        => __naccc72b8a5919683f007bc50(handlers, settings, value, cancel);
+
+    /// <summary>Runs the pixel handlers over every layer; the default writes each layer in turn.</summary>
+    public virtual void __naccc72b8a5919683f007bc50(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
+    {
+        if (!writeOutput)
+        {
+            return;
+        }
+        for (int i = 0; i < Slices.Count; i++)
+        {
+            if (isCancelled != null && isCancelled())
+            {
+                return;
+            }
+            RenderLayer(i);
+        }
+    }
+
+    protected override void RenderLayer(int index) => WriteItemAt(index);
+
+    protected virtual void WriteItemAt(int index) => SaveSlice(index);
+
+    protected virtual void SaveSlice(int sliceNumber) => WriteLayer(sliceNumber);
+
+    protected virtual void WriteLayer(int index) => ExportLayer(index);
+
+    /// <summary>Writes layer index; the last of the names, so the default does nothing.</summary>
+    protected virtual void ExportLayer(int index)
+    {
+    }
+
+    public override bool TryImportFile(Stream fs, string entryFullName) => TryLoadSlice(fs, entryFullName);
+
+    public virtual bool TryLoadSlice(Stream stream, string itemName) => TryImport(stream, itemName);
+
+    public virtual bool TryImport(Stream stream, string fileName) => TryLoadLayer(stream, fileName);
+
+    /// <summary>Reads one entry of a job; false when it is not a layer of this format.</summary>
+    public virtual bool TryLoadLayer(Stream stream, string name) => false;
+
+    /// <summary>The job's output folder.</summary>
+    public virtual string GetFolderPath() => GetRootPath();
+
+    public virtual string GetRootPath() => GetOutputFolder();
+
+    public virtual string GetOutputFolder() => Path;
+
+    /// <summary>The job's file name.</summary>
+    public virtual string GetFileName() => System.IO.Path.GetFileName(Path);
+
+    public override string GetSliceFormatName() => machine == null ? string.Empty : machine.SliceFormatId.ToString();
+
+    public override void PrepareOutputFolder() => CreateDirectories();
+
+    /// <summary>Empties or creates the output folder.</summary>
+    public virtual void CreateDirectories() => base.PrepareOutputFolder();
+
+    public override bool CreateOutputFolder() => OutputExists();
+
+    /// <summary>Asks before an existing output is replaced; false stops the export.</summary>
+    public virtual bool OutputExists() => base.CreateOutputFolder();
+
+    /// <summary>Opens the output file (single-file formats).</summary>
+    public virtual void OpenOutput()
+    {
+    }
+
+    /// <summary>Closes the output file (single-file formats).</summary>
+    public virtual void CloseStreams()
+    {
+    }
+
+    public override void SliceLayers(System.Func<bool> cancel) => ExportToFile(cancel);
+
+    /// <summary>Writes the whole job.</summary>
+    public virtual void ExportToFile(System.Func<bool> cancel) => base.SliceLayers(cancel);
+
+    public override void ImportFiles(System.Func<bool> cancel) => ExportMapped(cancel);
+
+    /// <summary>Reads the whole job.</summary>
+    public virtual void ExportMapped(System.Func<bool> cancel) => base.ImportFiles(cancel);
+
+    // ---- the rest of DataOptions ----
+
+    private readonly HashSet<uint> setLayers = new HashSet<uint>();
+    private readonly Dictionary<uint, Vector2> layerSizes = new Dictionary<uint, Vector2>();
+    private uint currentLayer;
+
+    public override void SetLayerIndex(uint index)
+    {
+        currentLayer = index;
+        setLayers.Add(index);
+    }
+
+    public override bool IsLayerSet(uint index) => setLayers.Contains(index);
+
+    public override void SetLayerSize(uint index, Vector2 size) => layerSizes[index] = size;
+
+    public override void Prepare()
+    {
+        setLayers.Clear();
+        layerSizes.Clear();
+    }
+
+    public override void SetSliceCount(int count) => SliceCount = count;
+
+    public override SliceMetrics GetSliceMetrics()
+    {
+        IntPair resolution = amci();
+        SliceMetrics metrics = new SliceMetrics();
+        metrics.WidthPixels = resolution.First;
+        metrics.HeightPixels = resolution.Second;
+        metrics.WidthMm = machine?.SizeX ?? 0f;
+        metrics.HeightMm = machine?.SizeY ?? 0f;
+        metrics.LayerNumber = SliceCount;
+        return metrics;
+    }
+
+    public override void ReleaseResources()
+    {
+        foreach (Layer layer in Slices)
+        {
+            layer?.Dispose();
+        }
+    }
 }

@@ -13,7 +13,7 @@ internal sealed class TiffCodec : RasterLayer
 	protected override ILayerData CreateOutput(ElementContext context, ChunkHeader header)
 	{
 		ImageInfo2 info = (ImageInfo2)(object)context;
-		return new PageDescriptor(context.GetPixelSize(), context.GetResolution(), info.IsInverted(), info.GetBitsPerSample());
+		return new PageDescriptor(context.GetResolution(), context.GetDpi(), info.IsInverted(), info.GetBitsPerSample());
 	}
 
 	public override void LoadFromStream(Stream stream, ElementContext context)
@@ -80,15 +80,15 @@ internal sealed class TiffCodec : RasterLayer
 		using MemoryStream memoryStream = new MemoryStream();
 		using (Tiff tiff = Tiff.ClientOpen(ResourceStrings.GetString(1582508242), ResourceStrings.GetString(1582508227), memoryStream, new TiffStream()))
 		{
-			int width = context.GetPixelSize().First;
-			int height = context.GetPixelSize().Second;
+			int width = context.GetResolution().First;
+			int height = context.GetResolution().Second;
 			tiff.SetField(TiffTag.IMAGEWIDTH, new object[1] { width });
 			tiff.SetField(TiffTag.IMAGELENGTH, new object[1] { height });
 			tiff.SetField(TiffTag.COMPRESSION, new object[1] { Compression.LZW });
 			tiff.SetField(TiffTag.PHOTOMETRIC, new object[1] { Photometric.MINISBLACK });
 			tiff.SetField(TiffTag.ROWSPERSTRIP, new object[1] { height });
-			tiff.SetField(TiffTag.XRESOLUTION, new object[1] { context.GetResolution().X });
-			tiff.SetField(TiffTag.YRESOLUTION, new object[1] { context.GetResolution().Y });
+			tiff.SetField(TiffTag.XRESOLUTION, new object[1] { context.GetDpi().X });
+			tiff.SetField(TiffTag.YRESOLUTION, new object[1] { context.GetDpi().Y });
 			tiff.SetField(TiffTag.SUBFILETYPE, new object[1] { 0 });
 			tiff.SetField(TiffTag.BITSPERSAMPLE, new object[1] { info.GetBitsPerSample() });
 			tiff.SetField(TiffTag.FILLORDER, new object[1] { FillOrder.MSB2LSB });

@@ -354,4 +354,13 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
     public void Render(ItemPool pool, int unusedSuppressor)
     {
     }
+
+    public override int GetRowCount() => Height();
+    public override void BeginRow(int row) => AdvanceToRow(row);
+    public override void EndRow(int row) => WriteScanline(row);
+    public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => FillRun(startX, row, endX, value, gray, ref runCount, ref valueSum);
+    public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => FillRunFromBytes(x, row, count, data, offset, gray, ref runCount, ref valueSum);
+    public override bool IsPrecomputed() => IsReady();
+    public override byte[] GetBytes() => ToByteArray();
+    public override void ReturnToPool(ItemPool pool, int key) => Render(pool, key);
 }

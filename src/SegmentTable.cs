@@ -130,7 +130,7 @@ class SegmentTable : BaseEncoder
     {
         if (GetSegments() != null) { SetSegments(null); }
     }
-    public void EndRow(int row)
+    public override void EndRow(int row)
     {
 
     }
@@ -142,6 +142,14 @@ class SegmentTable : BaseEncoder
     {
 
     }
+
+    public override int GetRowCount() => Height;
+    public override void BeginRow(int row) { }
+    public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => AddRun(startX, row, endX, value, gray, ref runCount, ref valueSum);
+    public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => AddLiteralRun(x, row, count, data, offset, gray, ref runCount, ref valueSum);
+    public override bool IsPrecomputed() => IsReadOnly;
+    public override byte[] GetBytes() => GetData();
+    public override void ReturnToPool(ItemPool pool, int key) => Initialize(pool, key);
 }
 class BitmapElement : ContentItem
 {

@@ -354,4 +354,13 @@ internal sealed class PngImageEncoder : BaseEncoder
             rowBuffer = null;
        }
    }
+
+     public override int GetRowCount() => ImageHeight;
+     public override void BeginRow(int row) => WriteRowsUntil(row);
+     public override void EndRow(int row) => WriteRow(row);
+     public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => FillRangeAndCount(startX, row, endX, value, gray, ref runCount, ref valueSum);
+     public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => CopyBytesAndCount(x, row, count, data, offset, gray, ref runCount, ref valueSum);
+     public override bool IsPrecomputed() => IsReady;
+     public override byte[] GetBytes() => CloseAndGetBytes();
+     public override void ReturnToPool(ItemPool pool, int key) => ReportProgress(pool, key);
 }
