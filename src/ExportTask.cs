@@ -1,3 +1,192 @@
-public abstract class ExportTask
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+/// <summary>
+/// A background task that writes the plate (or the selected models) to a file: STL, OBJ, PLY,
+/// 3MF, AMF, STLC, SLC, SLA G-code, project files. It holds the output path, whether only the
+/// selected models are written, the models and linked copies to write, and reports start, end
+/// and result (the completion callback gets success and a message).
+/// Subclasses override the writing step under one of several names; each name's default passes
+/// on to the next one, so whichever one a subclass overrides is reached.
+/// Static helpers list the models, linked copies and triangle counts of an export.
+/// </summary>
+public abstract class ExportTask : BackgroundTask
 {
+    private string path;
+    private string fileName;
+    private readonly bool selectedOnly;
+    private readonly Stopwatch watch = new Stopwatch();
+    private string description;
+
+    /// <summary>Models to write (set by the subclass, or listed from the scene).</summary>
+    protected List<ObjectGroup> Models = new List<ObjectGroup>();
+
+    /// <summary>Parts to slice (contour exports).</summary>
+    protected List<ObjectGroup> Parts = new List<ObjectGroup>();
+
+    /// <summary>Linked copies to write.</summary>
+    protected List<FLinkedCopy> LinkedCopies = new List<FLinkedCopy>();
+
+    protected ExportTask(ExportContext2 context, LogCallback log, string path, bool selectedOnly)
+        : base(context, log)
+    {
+        this.path = path;
+        this.selectedOnly = selectedOnly;
+    }
+
+    // ---- the completion callback under its several names ----
+
+    protected ExportContext2 completionCallback => callback;
+    protected ExportContext2 ExportFinished => callback;
+    protected ExportContext2 Completed => callback;
+    protected ExportContext2 amfv => callback;
+
+    // ---- path and names ----
+
+    public string GetPath() => path;
+    public void SetPath(string value) => path = value;
+    protected string yiu() => path;
+    protected string GetOutputPath() => path;
+    protected string GetFilePath() => path;
+    protected string PathOfFile => path;
+    protected void yiv(string value) => path = value;
+
+    /// <summary>File name of the output (without folder).</summary>
+    protected string GetFileName() => fileName ?? System.IO.Path.GetFileName(path);
+    protected void yip(string value) => fileName = value;
+
+    /// <summary>Name of the document inside an archive (the file name).</summary>
+    protected string GetDocumentName() => GetFileName();
+
+    protected void SetDescription(string value) => description = value;
+    public string GetDescription() => description;
+
+    // ---- selection ----
+
+    public bool GetSelectedOnly() => selectedOnly;
+    protected bool yis() => selectedOnly;
+    protected bool GetExportContext() => selectedOnly;
+
+    /// <summary>The models this export writes.</summary>
+    protected List<ObjectGroup> GetSelectedObjects() => GetModels(selectedOnly);
+
+    protected List<ObjectGroup> yil
+    {
+        get => Parts;
+        set => Parts = value;
+    }
+
+    protected List<FLinkedCopy> yim
+    {
+        get => LinkedCopies;
+        set => LinkedCopies = value;
+    }
+
+    /// <summary>The progress callback (message, current, total, detail).</summary>
+    protected LogCallback GetProgressCallback() => GetContext();
+    protected LogCallback __nebbec013976c680a33b3696c() => GetContext();
+
+    // ---- start and end ----
+
+    /// <summary>Marks the start of the writing (for the time report).</summary>
+    protected void BeginExport() => watch.Restart();
+    protected void StartExport() => BeginExport();
+    protected void PrepareExport() => BeginExport();
+    protected void ReportStarted() => BeginExport();
+    protected void yiw() => BeginExport();
+
+    /// <summary>Marks the end of the writing and logs its time.</summary>
+    protected void EndExport()
+    {
+        watch.Stop();
+        OnFinishedInMs(watch.ElapsedMilliseconds);
+    }
+    protected void ReportFinished() => EndExport();
+    protected void yix() => EndExport();
+
+    /// <summary>Logs how long the export took.</summary>
+    protected void OnFinishedInMs(long milliseconds)
+    {
+        DebugDrawing.LogDebugMessage(GetType().Name + " " + milliseconds + " ms");
+    }
+    protected void yir(long milliseconds) => OnFinishedInMs(milliseconds);
+
+    // ---- the writing step ----
+
+    protected override void Execute() => Run();
+
+    protected virtual void Run() => ExecuteExport();
+
+    protected virtual void ExecuteExport() => Export();
+
+    protected virtual void Export() => SaveContent();
+
+    protected virtual void SaveContent() => SaveFile();
+
+    protected virtual void SaveFile() => WriteZipPackage();
+
+    protected virtual void WriteZipPackage() => WriteArchive();
+
+    /// <summary>Writes the file; the last of the names, so the default writes nothing.</summary>
+    protected virtual void WriteArchive()
+    {
+    }
+
+    // ---- models of an export ----
+
+    /// <summary>The selected models when selectedOnly, else every visible model.</summary>
+    public static List<ObjectGroup> GetModels(bool selectedOnly) => selectedOnly ? SceneState.GetActiveObjects() : SceneState.GetSelectedObjects();
+
+    /// <summary>The selected linked copies when selectedOnly, else every visible one.</summary>
+    public static List<FLinkedCopy> GetLinkedCopies(bool selectedOnly) => selectedOnly ? SceneState.GetActiveLinkedCopies() : SceneState.GetSelectedLinkedCopies();
+
+    public static List<ObjectGroup> CollectModels(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<ObjectGroup> GetParts(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<ObjectGroup> GetObjects(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<ObjectGroup> GetMeshes(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<FLinkedCopy> GetTransforms(bool selectedOnly) => GetLinkedCopies(selectedOnly);
+    public static List<ObjectGroup> GetOutputInfo(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<ObjectGroup> GetExportedObjects(bool selectedOnly) => GetModels(selectedOnly);
+    public static List<ObjectGroup> yiy(bool selectedOnly) => GetModels(selectedOnly);
+
+    /// <summary>The groups of the given models that have meshes.</summary>
+    public static List<ObjectGroup> GetObjectGroups(List<ObjectGroup> models) => models == null ? new List<ObjectGroup>() : models.Where(m => m != null && m.GetMeshes().Count > 0).ToList();
+
+    /// <summary>Number of models (and linked copies) an export would write.</summary>
+    public static int yja(bool selectedOnly) => GetModels(selectedOnly).Count + GetLinkedCopies(selectedOnly).Count;
+
+    /// <summary>
+    /// Counts the triangles the STL writer writes for these lists and flags, and the progress
+    /// steps (one per model mesh, one per support group).
+    /// </summary>
+    public static void CountItems(List<ObjectGroup> models, List<FLinkedCopy> linkedCopies, bool includeModels, bool includeSupports, out int triangleCount, out int total)
+    {
+        triangleCount = 0;
+        total = 0;
+        IEnumerable<ObjectGroup> sources = (models ?? new List<ObjectGroup>())
+            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(c => c.GetSourceModel()));
+        foreach (ObjectGroup model in sources)
+        {
+            if (includeModels)
+            {
+                foreach (MeshModel mesh in model.GetMeshes())
+                {
+                    total++;
+                    triangleCount += mesh.GetTriangles().Length;
+                }
+            }
+            if (includeSupports)
+            {
+                foreach (AttachedObjectGroup support in model.GetChildren())
+                {
+                    total++;
+                    foreach (MeshModel mesh in support.GetMeshes())
+                    {
+                        triangleCount += mesh.GetTriangles().Length;
+                    }
+                }
+            }
+        }
+    }
 }
