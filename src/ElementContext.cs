@@ -28,7 +28,7 @@ public abstract class ElementContext : DataOptions
     protected ElementContext(string path)
         : base(path)
     {
-        machine = AppSettings.GetSelectedMachine();
+        machine = SceneState.GetMachine();
     }
 
     public Machine GetMachine() => machine;
@@ -84,21 +84,17 @@ public abstract class ElementContext : DataOptions
     // ---- raster geometry ----
 
     /// <summary>Layer image size in pixels.</summary>
-    public IntPair amci() => machine == null ? new IntPair(0, 0) : new IntPair(machine.PixelsX, machine.PixelsY);
+    public IntPair amci() => machine == null ? new IntPair(0, 0) : machine.GetPixelDimensions();
 
     public IntPair GetResolution() => amci();
 
     /// <summary>Pixel size in mm (X, Y).</summary>
-    public Vector2 amco() => machine == null ? new Vector2(1f, 1f) : machine.GetMmToFloatDimensionFactorConvertFactor();
+    public Vector2 amco() => machine == null ? new Vector2(1f, 1f) : machine.GetPixelPitch();
 
     public Vector2 GetPixelSize() => amco();
 
     /// <summary>Dots per inch in X and Y (25.4 mm / pixel size).</summary>
-    public Vector2 GetDpi()
-    {
-        Vector2 size = amco();
-        return new Vector2(size.X == 0f ? 0f : 25.4f / size.X, size.Y == 0f ? 0f : 25.4f / size.Y);
-    }
+    public Vector2 GetDpi() => machine == null ? new Vector2(25.4f, 25.4f) : machine.GetDotsPerInch();
 
     /// <summary>Build plate position (mm) of the image's first pixel: the plate is centred on 0,0.</summary>
     public Vector2 GetOrigin() => machine == null ? new Vector2(0f, 0f) : new Vector2(-machine.SizeX / 2f, -machine.SizeY / 2f);

@@ -108,7 +108,7 @@ public abstract class ExportTask : BackgroundTask
     /// <summary>Logs how long the export took.</summary>
     protected void OnFinishedInMs(long milliseconds)
     {
-        DebugDrawing.LogDebugMessage(GetType().Name + " " + milliseconds + " ms");
+        DebugDrawing.LogDebugMessage(this.GetType().Name + " " + milliseconds + " ms");
     }
     protected void yir(long milliseconds) => OnFinishedInMs(milliseconds);
 

@@ -69,7 +69,7 @@ public abstract class ExporterBase : ExportTaskBase
                     break;
                 }
                 WriteSlice(index);
-                ProgressReporter.Report(index, Slices.Count, LocalizedStrings.ResourceText1562());
+                ProgressReporter.Log(index, Slices.Count, LocalizedStrings.ResourceText1562());
             }
             FinishArchive(stream);
         }
@@ -107,7 +107,7 @@ public abstract class ExporterBase : ExportTaskBase
                     return;
                 }
                 WriteLayer(stream, index);
-                ProgressReporter.Report(index, count, LocalizedStrings.LocalizedText1402());
+                ProgressReporter.Log(index, count, LocalizedStrings.LocalizedText1402());
             }
             WriteEpilogue(stream);
         }
