@@ -76,10 +76,9 @@ public abstract class ElementContext : DataOptions
     protected bool hasSpecialSliceWithBrim;
 
     /// <summary>Called after a job file was read.</summary>
-    protected virtual void FinishLoading()
-    {
-        OnImported();
-    }
+    protected virtual void FinishLoading() => FinishRead();
+
+    protected virtual void FinishRead() => OnImported();
 
     // ---- raster geometry ----
 
@@ -116,8 +115,20 @@ public abstract class ElementContext : DataOptions
 
     public override void ApplyLayers(List<Layer> layers) => __n25344fafd2d523a18ca5bd28(layers);
 
+    public virtual void __n25344fafd2d523a18ca5bd28(List<Layer> slices) => Slices_Convert(slices);
+
+    public virtual void Slices_Convert(List<Layer> slices) => FillLayers(slices);
+
+    public virtual void FillLayers(List<Layer> slices) => AddLayers(slices);
+
+    public virtual void AddLayers(List<Layer> slices) => UpdateLayers(slices);
+
+    public virtual void UpdateLayers(List<Layer> slices) => separatelayers(slices);
+
+    public virtual void separatelayers(List<Layer> slices) => ImportLayers(slices);
+
     /// <summary>Takes the sliced layers.</summary>
-    public virtual void __n25344fafd2d523a18ca5bd28(List<Layer> slices)
+    public virtual void ImportLayers(List<Layer> slices)
     {
         Slices = slices;
         SliceCount = slices.Count;
@@ -145,7 +156,9 @@ public abstract class ElementContext : DataOptions
 
     protected override void RenderLayer(int index) => WriteItemAt(index);
 
-    protected virtual void WriteItemAt(int index) => SaveSlice(index);
+    protected virtual void WriteItemAt(int index) => RefreshLayer(index);
+
+    protected virtual void RefreshLayer(int index) => SaveSlice(index);
 
     protected virtual void SaveSlice(int sliceNumber) => WriteLayer(sliceNumber);
 
@@ -188,12 +201,16 @@ public abstract class ElementContext : DataOptions
     public virtual bool OutputExists() => base.CreateOutputFolder();
 
     /// <summary>Opens the output file (single-file formats).</summary>
-    public virtual void OpenOutput()
+    public virtual void OpenOutput() => WriteFile();
+
+    public virtual void WriteFile()
     {
     }
 
     /// <summary>Closes the output file (single-file formats).</summary>
-    public virtual void CloseStreams()
+    public virtual void CloseStreams() => FinishWrite();
+
+    public virtual void FinishWrite()
     {
     }
 
@@ -205,7 +222,9 @@ public abstract class ElementContext : DataOptions
     public override void ImportFiles(System.Func<bool> cancel) => ExportMapped(cancel);
 
     /// <summary>Reads the whole job.</summary>
-    public virtual void ExportMapped(System.Func<bool> cancel) => base.ImportFiles(cancel);
+    public virtual void ExportMapped(System.Func<bool> cancel) => ProcessLayers(cancel);
+
+    public virtual void ProcessLayers(System.Func<bool> cancel) => base.ImportFiles(cancel);
 
     // ---- the rest of DataOptions ----
 

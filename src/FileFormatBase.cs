@@ -15,25 +15,34 @@ internal abstract class FileFormatBase : ElementContext
     private string _fileExtension;
     protected FileStream oStream;
 
-    protected abstract void WriteHeader(Stream oStream);
-    protected abstract void BeginWrite(Stream inStream);
-    protected abstract void WriteItem(Stream inStream, int index);
+    // The formats name these steps differently; each name passes on to the next one.
+    protected virtual void WriteHeader(Stream oStream) => WriteContent(oStream);
+    protected virtual void WriteContent(Stream oStream) => WriteToStream(oStream);
+    protected virtual void WriteToStream(Stream oStream) { }
+    protected virtual void BeginWrite(Stream inStream) => ReadContent(inStream);
+    protected virtual void ReadContent(Stream inStream) => ReadFile(inStream);
+    protected virtual void ReadFile(Stream inStream) { }
+    protected virtual void WriteItem(Stream inStream, int index) => ReadLayer(inStream, index);
+    protected virtual void ReadLayer(Stream inStream, int index) => ReadPage(inStream, index);
+    protected virtual void ReadPage(Stream inStream, int index) => AddLayer(inStream, index);
+    protected virtual void AddLayer(Stream inStream, int index) { }
+    protected virtual void ReadTrailer(Stream inStream) { }
 
     /// <summary>
     /// Save constructor; it also clears the special brim slice.
     /// </summary>
     public FileFormatBase(FCore.pelleria.Machine m, PrintProfile p, string filepath) : base(m, p, filepath) //Save Functions
     {
-        FileName = Path.GetFileName(filepath);
-        FileExtension = Path.GetExtension(filepath);
+        FileName = System.IO.Path.GetFileName(filepath);
+        FileExtension = System.IO.Path.GetExtension(filepath);
         hasSpecialSliceWithBrim = false;
         SpecialSliceWithBrim = null;
     }
 
     public FileFormatBase(string filename) : base(filename) //Open Function
     {
-        FileName = Path.GetFileName(filename);
-        FileExtension = Path.GetExtension(filename);
+        FileName = System.IO.Path.GetFileName(filename);
+        FileExtension = System.IO.Path.GetExtension(filename);
     }
 
     #region abstracts
@@ -55,9 +64,7 @@ internal abstract class FileFormatBase : ElementContext
     protected virtual void WriteFooter(Stream oStream)
     {
     }
-    protected virtual void WriteTrailer(Stream inStream)
-    {
-    }
+    protected virtual void WriteTrailer(Stream inStream) => ReadTrailer(inStream);
 
     #endregion
 
