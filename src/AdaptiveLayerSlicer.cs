@@ -12,7 +12,7 @@ internal sealed class AdaptiveLayerSlicer : LayerSlicerBase, IProfileManager {
     /// crossing each slice. Each slice then gets the thickest layer that keeps the slope within one
     /// pixel, and neighbouring slices are merged greedily.
     /// </summary>
-    public void CalculateLayers(System.Collections.Generic.List<RenderContext> models,
+    public override void CalculateLayers(System.Collections.Generic.List<RenderContext> models,
         FCore.pelleria.PrintProfile profile) {
         if (Profiler.IsActive()) {
             AppHost.GetMainWindow().SetCursor(CursorKind.Wait);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using FCore.fobject;
 
 /// <summary>
 /// A background task that writes the plate (or the selected models) to a file: STL, OBJ, PLY,

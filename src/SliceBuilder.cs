@@ -10,7 +10,7 @@ sealed class SliceBuilder : LayerBuilderBase, IProfileManager
     /// A null profile yields zero layers. The list is kept when the count and first thickness
     /// already match, so no rebuild and no event fire.
     /// </summary>
-    public void BuildLayers(List<RenderContext> objects, PrintProfile profile)
+    public override void BuildLayers(List<RenderContext> objects, PrintProfile profile)
     {
         float height = LayerMath.GetMaxHeight(objects);
         float layerHeight = profile != null ? profile.GetLayerHeight() : 0f;
