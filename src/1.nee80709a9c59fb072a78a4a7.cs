@@ -2,7 +2,7 @@
 /// Builds the layer stack from a thickness table with one "count thickness-in-microns exposure" row
 /// per line, and keeps a per-layer exposure list parallel to the slices.
 /// </summary>
-internal sealed class LayerThicknessCache : SliceCollection, ILayerSource
+internal sealed class LayerThicknessCache : LayerSourceBase, ILayerSource
 {
 	private string lastThicknessData;
 
@@ -120,19 +120,19 @@ internal sealed class LayerThicknessCache : SliceCollection, ILayerSource
 		using (SkiaSharp.SKCanvas canvas = new SkiaSharp.SKCanvas(bitmap))
 		{
 			canvas.Clear(background);
-			if (get_SliceCount() > 0)
+			if (SliceCount > 0)
 			{
 				int margin = 16;
 				// Rows share the height left inside the two 16 px margins. For example, 400 px and
 				// 92 slices give 4 px per row. Each bar is drawn at least 1 px tall.
-				float rowHeight = (float)(height - (2 * margin)) / (float)get_SliceCount();
+				float rowHeight = (float)(height - (2 * margin)) / (float)SliceCount;
 				float drawHeight = System.Math.Max(1f, rowHeight);
 				float maxWidth = System.Linq.Enumerable.Max(GetSliceList(), s => s.Width);
 				float minWidth = System.Linq.Enumerable.Min(GetSliceList(), s => s.Width);
 
 				using (SkiaSharp.SKPaint paint = new SkiaSharp.SKPaint())
 				{
-					for (int j = 0; j < get_SliceCount(); j++)
+					for (int j = 0; j < SliceCount; j++)
 					{
 						// The thickest layer maps to 0.01 and the thinnest to 0.99.
 						float blend = System.Math.Max(0.01f, System.Math.Min(0.99f, (maxWidth - GetSliceList()[j].Width) / (maxWidth - minWidth)));

@@ -1,3 +1,4 @@
+/// <summary>Message published when a layer source has planned new layer heights.</summary>
 public class LayersLoadedEvent
 {
 }
