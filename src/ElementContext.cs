@@ -25,6 +25,11 @@ public abstract class ElementContext : DataOptions
         this.profile = profile;
     }
 
+    protected ElementContext(Machine machine, string path)
+        : this(machine, null, path)
+    {
+    }
+
     protected ElementContext(string path)
         : base(path)
     {
@@ -47,6 +52,23 @@ public abstract class ElementContext : DataOptions
 
     protected List<Layer> LayerArguments => Slices;
 
+    protected List<Layer> Layers => Slices;
+
+    protected List<Layer> NewSTLSupports => Slices;
+
+    protected string OutputFolder => Path;
+
+    protected string Filename => Path;
+
+    protected string TMP_SVG_Base => Path;
+
+    /// <summary>Copies, support group or shape number the job was made for (set by the job).</summary>
+    protected int DesignQuantity { get; set; }
+
+    protected int SlicerSupportGuid { get; set; }
+
+    protected int ShapeNumber { get; set; }
+
     /// <summary>Number of layers.</summary>
     protected int asmc
     {
@@ -59,6 +81,12 @@ public abstract class ElementContext : DataOptions
     /// <summary>Marks the job as written by this program (layers may be written in parallel).</summary>
     protected void adfh(bool a) => exported = a;
 
+    protected void UpdateSkin(bool value) => adfh(value);
+
+    protected void SetStampEnabled(bool value) => adfh(value);
+
+    protected void SetSupportType(bool value) => adfh(value);
+
     /// <summary>True when the job is written by this program: layers may then be written in parallel.</summary>
     protected bool adfg() => exported;
 
@@ -69,6 +97,47 @@ public abstract class ElementContext : DataOptions
 
     /// <summary>The machine's layer file name pattern (tokens are replaced per layer).</summary>
     protected string adeq() => machine?.SliceFileName ?? string.Empty;
+
+    protected string GetBaseName() => adeq();
+
+    protected string GetNameTemplate() => adeq();
+
+    protected string GetOptimizer() => adeq();
+
+    private System.DateTime exportStarted = System.DateTime.MinValue;
+
+    /// <summary>Empties or creates the output folder and notes when this export started.</summary>
+    protected void MakeSvgZip()
+    {
+        exportStarted = System.DateTime.Now;
+        PrepareOutputFolder();
+    }
+
+    /// <summary>Deletes the files of the output folder that this export did not write.</summary>
+    protected void DeleteNonCurrentSvgFiles()
+    {
+        if (!Directory.Exists(Path))
+        {
+            return;
+        }
+        foreach (string file in Directory.GetFiles(Path))
+        {
+            if (File.GetLastWriteTime(file) < exportStarted)
+            {
+                File.Delete(file);
+            }
+        }
+    }
+
+    /// <summary>Empties or creates the output folder before writing.</summary>
+    protected void PrepareExport() => PrepareOutputFolder();
+
+    protected void BeginExport() => PrepareOutputFolder();
+
+    /// <summary>Writes the job's export files and archive after the layers.</summary>
+    protected void MemorySave() => ExportAndArchive();
+
+    protected void UpdateLastSaveTime() => ExportAndArchive();
 
     /// <summary>The first layer with a brim, when the format has one.</summary>
     protected Layer SpecialSliceWithBrim { get; set; }
@@ -127,8 +196,12 @@ public abstract class ElementContext : DataOptions
 
     public virtual void separatelayers(List<Layer> slices) => ImportLayers(slices);
 
+    public virtual void ImportLayers(List<Layer> slices) => AddSupportArray(slices);
+
+    public virtual void AddSupportArray(List<Layer> slices) => NowWriteFiles(slices);
+
     /// <summary>Takes the sliced layers.</summary>
-    public virtual void ImportLayers(List<Layer> slices)
+    public virtual void NowWriteFiles(List<Layer> slices)
     {
         Slices = slices;
         SliceCount = slices.Count;
@@ -137,8 +210,17 @@ public abstract class ElementContext : DataOptions
     public override void RunHandlers(List<HandlerBase> handlers, List<LayerSetting> settings, bool value, System.Func<bool> cancel)
         => __naccc72b8a5919683f007bc50(handlers, settings, value, cancel);
 
-    /// <summary>Runs the pixel handlers over every layer; the default writes each layer in turn.</summary>
     public virtual void __naccc72b8a5919683f007bc50(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
+        => ExportSlices(handlers, layerSettings, writeOutput, isCancelled);
+
+    public virtual void ExportSlices(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
+        => AddWorkFile(handlers, layerSettings, writeOutput, isCancelled);
+
+    public virtual void AddWorkFile(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
+        => NowWriteLayers(handlers, layerSettings, writeOutput, isCancelled);
+
+    /// <summary>Runs the pixel handlers over every layer; the default writes each layer in turn.</summary>
+    public virtual void NowWriteLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
     {
         if (!writeOutput)
         {
@@ -164,8 +246,10 @@ public abstract class ElementContext : DataOptions
 
     protected virtual void WriteLayer(int index) => ExportLayer(index);
 
+    protected virtual void ExportLayer(int index) => SetLayerIndex(index);
+
     /// <summary>Writes layer index; the last of the names, so the default does nothing.</summary>
-    protected virtual void ExportLayer(int index)
+    protected virtual void SetLayerIndex(int index)
     {
     }
 
@@ -183,7 +267,11 @@ public abstract class ElementContext : DataOptions
 
     public virtual string GetRootPath() => GetOutputFolder();
 
-    public virtual string GetOutputFolder() => Path;
+    public virtual string GetOutputFolder() => GetOutputPath();
+
+    public virtual string GetOutputPath() => GetOutputName();
+
+    public virtual string GetOutputName() => Path;
 
     /// <summary>The job's file name.</summary>
     public virtual string GetFileName() => System.IO.Path.GetFileName(Path);
@@ -216,8 +304,21 @@ public abstract class ElementContext : DataOptions
 
     public override void SliceLayers(System.Func<bool> cancel) => ExportToFile(cancel);
 
+    public virtual void ExportToFile(System.Func<bool> cancel) => Execute(cancel);
+
+    public virtual void Execute(System.Func<bool> cancel) => Export(cancel);
+
+    public virtual void Export(System.Func<bool> cancel) => ExportLayers(cancel);
+
     /// <summary>Writes the whole job.</summary>
-    public virtual void ExportToFile(System.Func<bool> cancel) => base.SliceLayers(cancel);
+    public virtual void ExportLayers(System.Func<bool> cancel) => base.SliceLayers(cancel);
+
+    /// <summary>Export progress in percent.</summary>
+    protected virtual void OnProgress(int progress) => OnStepChanged(progress);
+
+    protected virtual void OnStepChanged(int progress)
+    {
+    }
 
     public override void ImportFiles(System.Func<bool> cancel) => ExportMapped(cancel);
 

@@ -4,3 +4,9 @@ global using ExportContext2 = NotifyHandler;
 // The layer planners' base: AdaptiveLayerSlicer, LayerPlanner (kz) and SliceBuilder (LayerBuilderBase) share it.
 global using kz = LayerSlicerBase;
 global using LayerBuilderBase = LayerSlicerBase;
+// AMF export: a material is Material (id and Color2), a metadata element is AmfMetadata.
+global using AmfMaterial = Material;
+global using dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd = AmfMetadata;
+// Raster jobs built on ElementContext under other base names (ExportJob, ExportJob2, SvgExportLayer).
+global using ExportBase = ElementContext;
+global using LayerExporterBase = ElementContext;

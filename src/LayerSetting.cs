@@ -1,3 +1,15 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A check run over the layers of a raster job after slicing (for example unsupported or
+/// unresolved regions): it collects per layer, possibly from several threads, then adds its
+/// findings to the job's problem list.
+/// </summary>
 public abstract class LayerSetting
 {
+    /// <summary>Looks at layer layerIndex of layerCount.</summary>
+    public abstract void CollectLayer(Layer layer, int layerIndex, int layerCount);
+
+    /// <summary>Adds what was found to problems (nothing when all is well).</summary>
+    public abstract void ReportProblems(List<string> problems);
 }

@@ -72,7 +72,7 @@ sealed class SvgExportLayer : LayerExporterBase
     {
         return false;
     }
-    public override void NowWriteLayers(List<HandlerBase> spolys, List<Shell> shells, bool reverse, Func<bool> checker)
+    public override void NowWriteLayers(List<HandlerBase> spolys, List<LayerSetting> shells, bool reverse, Func<bool> checker)
     {
 
     }

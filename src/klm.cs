@@ -353,7 +353,7 @@ internal sealed class ThreeMfExporter2 : ExportTask
             float alpha = System.Linq.Enumerable.First<MeshModel>(group.GetMeshes()).GetColor().Alpha / 256f;
             // There is one material per group, with an id equal to the group's position. Every
             // volume of the group, including those from attached children, refers to it.
-            document.Materials.Add(new AmfMaterial() { Color = new ColorValue() { A = alpha, B = blue, G = green, R = red }, Id = index.ToString() });
+            document.Materials.Add(new AmfMaterial() { Color = new Color2() { Alpha = alpha, Blue = blue, Green = green, Red = red }, Id = index.ToString() });
             MeshObject meshObject = new MeshObject();
             meshObject.Mesh = new Mesh3();
             meshObject.Mesh.Vertices = new VertexList();
