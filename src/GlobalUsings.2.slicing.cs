@@ -10,3 +10,12 @@ global using dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd = AmfMetadata;
 // Raster jobs built on ElementContext under other base names (ExportJob, ExportJob2, SvgExportLayer).
 global using ExportBase = ElementContext;
 global using LayerExporterBase = ElementContext;
+// Files that write pelleria.SliceFormat (and other pelleria.X) with only `using FCore;`.
+global using pelleria = FCore.pelleria;
+// Types of these parts that exist under another name or namespace.
+global using PrintProfileCommand = FCore.fui.Configuration.Panels.PrintProfileCommand;
+global using GCodeEndOfLineChar = FCore.fjobV2.machineexportfiles.gcode_zaxis.GCodeEndOfLineChar;
+global using AmfRoot = AMFRoot;
+global using SVGExporter = SvgExporter;
+global using FGcodeFileDisplay = GcodeFileDisplay;
+global using StlExporter2 = StlExporter;
