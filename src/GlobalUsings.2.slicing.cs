@@ -19,3 +19,5 @@ global using AmfRoot = AMFRoot;
 global using SVGExporter = SvgExporter;
 global using FGcodeFileDisplay = GcodeFileDisplay;
 global using StlExporter2 = StlExporter;
+// A sprue profile point (position along the axis, half width) is a Vector2, as DrawAlongAxis takes.
+global using ProfilePoint = Vector2;

@@ -108,3 +108,20 @@ public enum PixelStoreParameter
     UnpackAlignment = 0x0CF5,
     PackAlignment = 0x0D05,
 }
+
+/// <summary>How one slice contour lies relative to another (GeometryUtil.Relate).</summary>
+public enum ContourRelation
+{
+    /// <summary>Apart: no common area or edge.</summary>
+    None = 0,
+    /// <summary>The first lies inside the second.</summary>
+    Inside,
+    /// <summary>The first contains the second.</summary>
+    Contains,
+    /// <summary>Both cover the same area.</summary>
+    Equal,
+    /// <summary>They share part of their area.</summary>
+    Overlapping,
+    /// <summary>They share edges or points only.</summary>
+    Touching,
+}
