@@ -1,0 +1,23 @@
+// Names of the slicing and file parts that are one type with another (same members, used the same way).
+// ExportContext2 is the completion callback of background jobs: (success, message), as NotifyHandler.
+global using ExportContext2 = NotifyHandler;
+// The layer planners' base: AdaptiveLayerSlicer, LayerPlanner (kz) and SliceBuilder (LayerBuilderBase) share it.
+global using kz = LayerSlicerBase;
+global using LayerBuilderBase = LayerSlicerBase;
+// AMF export: a material is Material (id and Color2), a metadata element is AmfMetadata.
+global using AmfMaterial = Material;
+global using dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd = AmfMetadata;
+// Raster jobs built on ElementContext under other base names (ExportJob, ExportJob2, SvgExportLayer).
+global using ExportBase = ElementContext;
+global using LayerExporterBase = ElementContext;
+// Files that write pelleria.SliceFormat (and other pelleria.X) with only `using FCore;`.
+global using pelleria = FCore.pelleria;
+// Types of these parts that exist under another name or namespace.
+global using PrintProfileCommand = FCore.fui.Configuration.Panels.PrintProfileCommand;
+global using GCodeEndOfLineChar = FCore.fjobV2.machineexportfiles.gcode_zaxis.GCodeEndOfLineChar;
+global using AmfRoot = AMFRoot;
+global using SVGExporter = SvgExporter;
+global using FGcodeFileDisplay = GcodeFileDisplay;
+global using StlExporter2 = StlExporter;
+// A sprue profile point (position along the axis, half width) is a Vector2, as DrawAlongAxis takes.
+global using ProfilePoint = Vector2;
