@@ -458,7 +458,7 @@ public sealed class GlCallRecorder : GlApi
 	/// f must hold c by d pixels in format n and type e, with rows padded to the pack alignment,
 	/// which defaults to 4. For 640 by 480 RGBA bytes that is 1,228,800 bytes.
 	/// </summary>
-	public void ReadPixels<T>(int a, int b, int c, int d, PixelFormat n, PixelType e, T[] f) where T : struct
+	public void ReadPixels<T>(int a, int b, int c, int d, BufferFlags n, PixelType e, T[] f) where T : struct
 	{
 		OpenTK.Graphics.OpenGL.GL.ReadPixels<T>(a, b, c, d, (OpenTK.Graphics.OpenGL.PixelFormat)n, (OpenTK.Graphics.OpenGL.PixelType)e, f);
 	}
@@ -502,7 +502,7 @@ public sealed class GlCallRecorder : GlApi
 	/// When no pixel unpack buffer is bound, a y of zero allocates the texture without uploading
 	/// pixels.
 	/// </summary>
-	public void TexImage2DPointer(TextureTarget n, int r, PixelInternalFormat w, int h, int s, int j, PixelFormat t, PixelType u, nint y)
+	public void TexImage2DPointer(TextureTarget n, int r, PixelInternalFormat w, int h, int s, int j, BufferFlags t, PixelType u, nint y)
 	{
 		OpenTK.Graphics.OpenGL.GL.TexImage2D((OpenTK.Graphics.OpenGL.TextureTarget)n, r, (OpenTK.Graphics.OpenGL.PixelInternalFormat)w, h, s, j, (OpenTK.Graphics.OpenGL.PixelFormat)t, (OpenTK.Graphics.OpenGL.PixelType)u, y);
 	}
@@ -510,7 +510,7 @@ public sealed class GlCallRecorder : GlApi
 	/// <summary>
 	/// j is the border and must be 0 in a core profile.
 	/// </summary>
-	public void TexImage2DArray<T>(TextureTarget n, int r, PixelInternalFormat w, int h, int s, int j, PixelFormat t, PixelType u, T[] p) where T : struct
+	public void TexImage2DArray<T>(TextureTarget n, int r, PixelInternalFormat w, int h, int s, int j, BufferFlags t, PixelType u, T[] p) where T : struct
 	{
 		OpenTK.Graphics.OpenGL.GL.TexImage2D<T>((OpenTK.Graphics.OpenGL.TextureTarget)n, r, (OpenTK.Graphics.OpenGL.PixelInternalFormat)w, h, s, j, (OpenTK.Graphics.OpenGL.PixelFormat)t, (OpenTK.Graphics.OpenGL.PixelType)u, p);
 	}

@@ -223,7 +223,7 @@ internal sealed class RenderTarget : IDisposable
         AppStartup.GetThemeManager().ReadBuffer(ReadBufferMode.ColorAttachment0);
 
         // OpenGL returns rows bottom-up, so y = 0 is the bottom row.
-        AppStartup.GetThemeManager().ReadPixels(0, 0, width, height, PixelFormat.Rgba, PixelType.UnsignedByte, _logValues);
+        AppStartup.GetThemeManager().ReadPixels(0, 0, width, height, BufferFlags.Rgba, PixelType.UnsignedByte, _logValues);
 
         for (int i = 0; i < _values.Length; i++)
         {

@@ -1,0 +1,20 @@
+// Second names of GL enums: each pair has the same members used the same way (gaps.md section (c)),
+// and IDrawCommandSink takes the GlApi enums under these names.
+global using BufferBinding = EnableCap;
+global using DrawCall = DrawMode;
+global using RendererInfo = StringName;
+global using VertexBinding = RenderbufferFormat;
+global using ProgramInfo = GetPName;
+global using PipelineState = FramebufferAttachment;
+global using CopySource = StencilFace;
+global using ClearValue = StencilFunction;
+global using LinePoint = BlendFactor;
+global using RenderState = BlitFilter;
+global using DrawBatch = TextureTarget;
+global using ShaderProgram2 = RenderbufferTarget;
+global using BufferHandle = FramebufferStatus;
+global using FramebufferHandle = DrawBufferMode;
+global using FenceHandle = MipmapTarget;
+global using SamplerDesc = PolygonMode2;
+global using BufferAccess = PixelType;
+global using VertexLayout = PixelInternalFormat;
