@@ -1,0 +1,86 @@
+/// <summary>
+/// A GL texture made from a bitmap: GlTexture under the name most of the UI uses, with the member names
+/// those callers use. Bind/Unbind draw with it, End (and Dispose) delete the GL texture.
+/// </summary>
+public class ImageHolder : GlTexture, System.IDisposable
+{
+    public ImageHolder(string name)
+        : base(name)
+    {
+    }
+
+    public ImageHolder(SkiaSharp.SKBitmap bitmap, string name)
+        : base(bitmap, name)
+    {
+    }
+
+    /// <summary>True once the GL texture exists.</summary>
+    public bool IsLoaded()
+    {
+        return HasHandle();
+    }
+
+    /// <summary>Takes the bitmap's pixels; they are uploaded at the next Bind.</summary>
+    public void Load(SkiaSharp.SKBitmap bitmap)
+    {
+        LoadBitmap(bitmap);
+    }
+
+    public void SetBitmap(SkiaSharp.SKBitmap bitmap)
+    {
+        LoadBitmap(bitmap);
+    }
+
+    public void adiy(SkiaSharp.SKBitmap bitmap)
+    {
+        LoadBitmap(bitmap);
+    }
+
+    /// <summary>Takes raw pixels of the given size and format; BGRA data is swapped to RGBA in place.</summary>
+    public void adiz(byte[] data, int width, int height, BufferFlags pixelFormat)
+    {
+        LoadRaw(data, width, height, pixelFormat);
+    }
+
+    public int adip()
+    {
+        return GetWidth();
+    }
+
+    public int adir()
+    {
+        return GetHeight();
+    }
+
+    /// <summary>Uploads pending pixels if needed and binds the texture; blend turns on alpha blending.</summary>
+    public void Bind(bool blend)
+    {
+        Apply(blend);
+    }
+
+    public void BindTarget(bool blend)
+    {
+        Apply(blend);
+    }
+
+    public void UnbindTarget()
+    {
+        Unbind();
+    }
+
+    /// <summary>Deletes the GL texture; the next Bind creates a new one.</summary>
+    public void End()
+    {
+        Suspend();
+    }
+
+    public void __nc60d3e66b15456faa0e990f5()
+    {
+        Suspend();
+    }
+
+    public void Dispose()
+    {
+        Suspend();
+    }
+}
