@@ -18,3 +18,6 @@ global using FenceHandle = MipmapTarget;
 global using SamplerDesc = PolygonMode2;
 global using BufferAccess = PixelType;
 global using VertexLayout = PixelInternalFormat;
+global using ShadingMode = LayoutMode;
+global using ViewStyle = CameraModeKind;
+global using PickKind = PrimitiveKind;

@@ -1,0 +1,57 @@
+/// <summary>
+/// The camera view of the 3D view (SceneState.viewMode, AppSettings.ViewMode): perspective, the six axis views,
+/// isometric and orthographic, plus the other modes callers test for. ShadingMode is the same enum.
+/// Perspective is 0: OrientToFaceTool treats mode 0 as the perspective view.
+/// </summary>
+public enum LayoutMode
+{
+    Perspective = 0,
+    Top = 1,
+    Bottom = 2,
+    Left = 3,
+    Right = 4,
+    Front = 5,
+    Back = 6,
+    Isometric = 7,
+    Orthographic = 8,
+    PerspectiveFar = 9,
+    User = 10,
+    Orbit = 11,
+    Wireframe = 12,
+    Slices = 13,
+    Pixels = 14,
+    GDIFloat = 15,
+    GraytScaleByte = 16,
+    ConstructingTrimmingSurfaces = 17,
+    peo = 18,
+    peq = 19,
+    None = 20,
+    Hidden = 21,
+
+    /// <summary>The start-up view.</summary>
+    Default = Perspective,
+
+    /// <summary>The isometric view command sets this.</summary>
+    KonturOnly = Isometric,
+
+    /// <summary>Top view (the camera looks down the Z axis).</summary>
+    DisplayCameraViewTop = Top,
+
+    /// <summary>A camera looking straight down, as the raster snapshot uses.</summary>
+    Flat = Top,
+
+    /// <summary>The zoom-by-scale (orthographic) view.</summary>
+    TopDown = Orthographic,
+
+    /// <summary>Perspective-like view whose label size follows the camera distance.</summary>
+    XY = Perspective,
+    MticsColor = PerspectiveFar,
+
+    // View directions of the exported side-view pictures.
+    TOP_TO_BOTTOM = Top,
+    BOTTOM_TO_TOP = Bottom,
+    RIGHT_TO_LEFT = Left,
+    LEFT_TO_RIGHT = Right,
+    FRONT_TO_BACK = Front,
+    BACK_TO_FRONT = Back,
+}
