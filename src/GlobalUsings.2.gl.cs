@@ -21,3 +21,7 @@ global using VertexLayout = PixelInternalFormat;
 global using ShadingMode = LayoutMode;
 global using ViewStyle = CameraModeKind;
 global using PickKind = PrimitiveKind;
+global using ArrayUniform = VertexAttribType;
+// Four-float values the renderers pass as colours and matrix rows: the program's Vector4.
+global using dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd = Vector4;
+global using Color4 = Vector4;
