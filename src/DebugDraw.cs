@@ -272,7 +272,7 @@ internal static class DebugDraw
     static public void LogScene(string sender)
     {
         ErrorCode es = AppStartup.GetThemeManager().GetLastError();
-        if (es == ErrorCode.None) return;
+        if (es == ErrorCode.NoError) return;
         // The error name is passed as the sender, and the given sender becomes the message text.
         Log(es.ToString(), sender);
 

@@ -160,3 +160,19 @@ public enum PixelInternalFormat
     DepthComponent24 = 0x81A6,
     Depth24Stencil8 = 0x88F0
 }
+
+/// <summary>
+/// Stencil actions under the names IDrawCommandSink.SetAttributeLayout takes (glStencilOp): StencilOperation's
+/// GL values.
+/// </summary>
+public enum AttributeDesc
+{
+    Zero = 0x0000,
+    Invert = 0x150A,
+    Keep = 0x1E00,
+    Replace = 0x1E01,
+    Increment = 0x1E02,
+    Decrement = 0x1E03,
+    IncrementWrap = 0x8507,
+    DecrementWrap = 0x8508
+}

@@ -198,19 +198,6 @@ public enum FramebufferStatus
 }
 
 /// <summary>
-/// Shader stage for glCreateShader.
-/// </summary>
-public enum ShaderStageKind
-{
-    FragmentShader = 0x8B30,
-    VertexShader = 0x8B31,
-    GeometryShader = 0x8DD9,
-    TessEvaluationShader = 0x8E87,
-    TessControlShader = 0x8E88,
-    ComputeShader = 0x91B9
-}
-
-/// <summary>
 /// Faces culled by glCullFace.
 /// </summary>
 public enum CullFaceMode
@@ -241,23 +228,6 @@ public enum FrontFaceDirection
 {
     Cw = 0x0900,
     Ccw = 0x0901
-}
-
-/// <summary>
-/// glGetError results. None and NoError are both GL_NO_ERROR.
-/// </summary>
-public enum ErrorCode
-{
-    None = 0,
-    NoError = 0x0000,
-    InvalidEnum = 0x0500,
-    InvalidValue = 0x0501,
-    InvalidOperation = 0x0502,
-    StackOverflow = 0x0503,
-    StackUnderflow = 0x0504,
-    OutOfMemory = 0x0505,
-    InvalidFramebufferOperation = 0x0506,
-    ContextLost = 0x0507
 }
 
 /// <summary>

@@ -25,3 +25,13 @@ global using ArrayUniform = VertexAttribType;
 // Four-float values the renderers pass as colours and matrix rows: the program's Vector4.
 global using dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd = Vector4;
 global using Color4 = Vector4;
+// GL enums that already exist in bad.cs, under the names GlApi/GlCallRecorder use.
+global using ShaderStageKind = ShaderType;
+global using ErrorCode = GlError;
+// IDrawCommandSink's names for GL enums (the same members as the GlApi enums).
+global using BlendState = ReadBufferMode;
+global using ResourceBinding = CullFaceMode;
+global using SamplerState = MaterialFace;
+global using VertexRange = TextureParameter;
+global using VertexFormat = PixelStoreParameter;
+global using InfoLog = ConfigKey;

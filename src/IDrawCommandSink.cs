@@ -14,7 +14,7 @@ internal interface IDrawCommandSink
     void SetPointSize(int size);
     void DrawItem(DrawBatch batch, int index);
     void UseProgram(ShaderProgram2 program, int index);
-    void BindTarget(RenderTarget target, int index);
+    void BindTarget(FramebufferTarget target, int index);
     void DrawBuffer(BufferTarget target, int count);
     void DrawLabel(int x, int y, string text);
     void DrawRect(int x, int y, int width, int height);
@@ -30,7 +30,7 @@ internal interface IDrawCommandSink
     /// Offset is native-sized, and T2 must be a value type so it can be copied as raw data.
     /// </summary>
     void UploadBuffer<T2>(BufferTarget target, nint offset, T2[] data, BufferUsage usage) where T2 : struct;
-    BufferHandle CreateHandle(RenderTarget target);
+    BufferHandle CreateHandle(FramebufferTarget target);
     void SetProgram(ProgramHandle program);
     void SetViewport(int x, int y, int width, int height);
     /// <summary>
@@ -59,8 +59,8 @@ internal interface IDrawCommandSink
     void UnbindBuffer(BufferBinding binding);
     void DrawArrays(DrawCall call, int first, int count);
     void DrawElements(int count);
-    void BindPipeline(RenderTarget target, PipelineState state, ShaderProgram2 program, int index);
-    void SetRenderState(RenderSettings settings);
+    void BindPipeline(FramebufferTarget target, PipelineState state, ShaderProgram2 program, int index);
+    void SetRenderState(FrontFaceDirection settings);
     int GetErrorCode();
     /// <summary>
     /// Waits on the fence before anything that depends on earlier work.

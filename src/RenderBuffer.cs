@@ -39,7 +39,7 @@ internal sealed class RenderBuffer : IDisposable
 
         AppHost.GetGraphics().QueryValue(1, out _fboHandle);
 
-        AppHost.GetGraphics().BindTarget(RenderTarget.Framebuffer, _fboHandle);
+        AppHost.GetGraphics().BindTarget(FramebufferTarget.Framebuffer, _fboHandle);
 
         AppHost.GetGraphics().QueryInt(1, out _texture);
 
@@ -47,7 +47,7 @@ internal sealed class RenderBuffer : IDisposable
 
         AppHost.GetGraphics().BindVertexBuffer(ShaderProgram2.Renderbuffer, VertexBinding.Rgba8, _width, _height);
 
-        AppHost.GetGraphics().BindPipeline(RenderTarget.Framebuffer, PipelineState.ColorAttachment0, ShaderProgram2.Renderbuffer, _texture);
+        AppHost.GetGraphics().BindPipeline(FramebufferTarget.Framebuffer, PipelineState.ColorAttachment0, ShaderProgram2.Renderbuffer, _texture);
 
         AppHost.GetGraphics().QueryInt(1, out _depthTexture);
 
@@ -55,11 +55,11 @@ internal sealed class RenderBuffer : IDisposable
 
         AppHost.GetGraphics().BindVertexBuffer(ShaderProgram2.Renderbuffer, VertexBinding.Depth24Stencil8, _width, _height);
 
-        AppHost.GetGraphics().BindPipeline(RenderTarget.Framebuffer, PipelineState.DepthStencilAttachment, ShaderProgram2.Renderbuffer, _depthTexture);
+        AppHost.GetGraphics().BindPipeline(FramebufferTarget.Framebuffer, PipelineState.DepthStencilAttachment, ShaderProgram2.Renderbuffer, _depthTexture);
 
         AppHost.GetGraphics().BindBuffer(ShaderProgram2.Renderbuffer, 0);
 
-        AppHost.GetGraphics().BindTarget(RenderTarget.Framebuffer, previousFramebuffer);
+        AppHost.GetGraphics().BindTarget(FramebufferTarget.Framebuffer, previousFramebuffer);
     }
 
     public uint GetPixel(int x, int y)
@@ -173,7 +173,7 @@ internal sealed class RenderBuffer : IDisposable
         bool wasDrainEnabled = AppSettings.IsDrainEnabled;
         AppSettings.IsDrainEnabled = true;
 
-        AppHost.GetGraphics().BindTarget(RenderTarget.Framebuffer, _fboHandle);
+        AppHost.GetGraphics().BindTarget(FramebufferTarget.Framebuffer, _fboHandle);
         AppHost.GetGraphics().SetViewport(1f, 1f, 1f, 1f);
         AppHost.GetGraphics().SetProgram(ProgramHandle.ColorDepthStencilBuffer);
 
@@ -209,7 +209,7 @@ internal sealed class RenderBuffer : IDisposable
             __fpixels[i] = (uint)(__fbytes[i * 4] | (__fbytes[i * 4 + 1] << 8) | (__fbytes[i * 4 + 2] << 16) | (__fbytes[i * 4 + 3] << 24));
         };
 
-        AppHost.GetGraphics().BindTarget(RenderTarget.Framebuffer, previousFramebuffer);
+        AppHost.GetGraphics().BindTarget(FramebufferTarget.Framebuffer, previousFramebuffer);
         AppSettings.IsDrainEnabled = wasDrainEnabled;
 
         if ((int)AppSettings.GetSettings().AntiAliasingInterface != 0)
