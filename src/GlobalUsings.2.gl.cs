@@ -35,3 +35,9 @@ global using SamplerState = MaterialFace;
 global using VertexRange = TextureParameter;
 global using VertexFormat = PixelStoreParameter;
 global using InfoLog = ConfigKey;
+// Other names of existing classes (same constructor and members): the curve pick kind, a numeric JSON setting,
+// the G-code part, the helper-tip selection command.
+global using RenderOption = PrimitiveKind;
+global using cgl = GaugeConfig;
+global using qy = GcodeFileDisplay;
+global using bug = ItemSelection;

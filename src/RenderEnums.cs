@@ -91,6 +91,9 @@ public enum PrimitiveKind
     Points = 0x0000,
     Lines = 0x0001,
     Triangles = 0x0004,
+
+    /// <summary>Line picking (the name the curve pick pass uses).</summary>
+    CheckGLError = Lines,
 }
 
 /// <summary>
