@@ -1,3 +1,4 @@
+using FCore.fobject;
 using SkiaSharp;
 
 /// <summary>
