@@ -1,0 +1,243 @@
+using System.Reflection;
+
+/// <summary>
+/// The element registry of the AppHost layer: every ElementBase2 command the program holds, found
+/// by name (console) or id (toolbars, workflows), the command groups, and the named element slots
+/// that panels and workflows use.
+/// </summary>
+internal static partial class AppHost
+{
+    private static List<ElementBase2> elements;
+    private static readonly Dictionary<string, ElementBase2> elementSlots = new Dictionary<string, ElementBase2>(StringComparer.Ordinal);
+    private static readonly Dictionary<string, string> elementSlotTypes = new Dictionary<string, string>(StringComparer.Ordinal);
+    private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
+
+    /// <summary>
+    /// All ElementBase2 commands: one instance of every concrete subclass that can be made with a
+    /// parameterless constructor, plus those added with AddElement. Built on first use.
+    /// </summary>
+    public static List<ElementBase2> GetAllElements()
+    {
+        lock (gate)
+        {
+            if (elements == null)
+            {
+                elements = new List<ElementBase2>();
+                foreach (Type type in SafeTypes(typeof(ElementBase2).Assembly))
+                {
+                    if (type.IsAbstract || type.ContainsGenericParameters || !typeof(ElementBase2).IsAssignableFrom(type))
+                        continue;
+                    ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    if (ctor == null)
+                        continue;
+                    try
+                    {
+                        elements.Add((ElementBase2)ctor.Invoke(null));
+                    }
+                    catch (Exception ex)
+                    {
+                        AddDebug("AppHost: element " + type.Name + " not created: " + (ex.InnerException ?? ex).Message);
+                    }
+                }
+            }
+            return elements;
+        }
+    }
+
+    private static IEnumerable<Type> SafeTypes(Assembly assembly)
+    {
+        try
+        {
+            return assembly.GetTypes();
+        }
+        catch (ReflectionTypeLoadException ex)
+        {
+            return ex.Types.Where(t => t != null);
+        }
+    }
+
+    public static void AddElement(ElementBase2 element)
+    {
+        List<ElementBase2> all = GetAllElements();
+        lock (gate)
+        {
+            if (!all.Contains(element))
+                all.Add(element);
+        }
+    }
+
+    /// <summary>Finds an element by its name (case-insensitive), as typed on the console.</summary>
+    public static ElementBase2 FindElement(string name)
+    {
+        if (string.IsNullOrEmpty(name))
+            return null;
+        return GetAllElements().FirstOrDefault(e => string.Equals(e.GetName(), name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    /// <summary>Finds an element by id (a GUID string), by type name or by name.</summary>
+    public static ElementBase2 FindCommand(string commandId)
+    {
+        if (string.IsNullOrEmpty(commandId))
+            return null;
+        List<ElementBase2> all = GetAllElements();
+        if (Guid.TryParse(commandId, out Guid id))
+        {
+            ElementBase2 byId = all.FirstOrDefault(e => e.GetId() == id);
+            if (byId != null)
+                return byId;
+        }
+        return all.FirstOrDefault(e => string.Equals(e.GetType().Name, commandId, StringComparison.Ordinal))
+            ?? FindElement(commandId);
+    }
+
+    public static ElementBase2 lvk(string commandId) => FindCommand(commandId);
+
+    /// <summary>Runs an element by name with no arguments (the console's "name" line).</summary>
+    public static void RunCommand(string name)
+    {
+        CommandLineQueue.ExecuteCommand(new[] { name });
+    }
+
+    public static List<CommandGroup> CommandGroups => commandGroups;
+
+    public static List<CommandGroup> lvb => commandGroups;
+
+    public static void AddCommandGroup(CommandGroup group)
+    {
+        if (!commandGroups.Contains(group))
+            commandGroups.Add(group);
+    }
+
+    /// <summary>Puts an element into a named slot (the AppHost member its callers use).</summary>
+    public static void SetElementSlot(string slot, ElementBase2 element)
+    {
+        lock (gate)
+            elementSlots[slot] = element;
+    }
+
+    /// <summary>Names the ElementBase2 subclass that fills a slot when nothing was put there.</summary>
+    public static void SetElementSlotType(string slot, string typeName)
+    {
+        lock (gate)
+            elementSlotTypes[slot] = typeName;
+    }
+
+    private static ElementBase2 GetElementSlot(string slot)
+    {
+        lock (gate)
+        {
+            if (elementSlots.TryGetValue(slot, out ElementBase2 element))
+                return element;
+        }
+        string typeName;
+        lock (gate)
+        {
+            if (!elementSlotTypes.TryGetValue(slot, out typeName))
+                return null;
+        }
+        ElementBase2 found = GetAllElements().FirstOrDefault(e => e.GetType().Name == typeName);
+        if (found != null)
+            SetElementSlot(slot, found);
+        return found;
+    }
+
+    // ---- file filters -------------------------------------------------------------------------
+
+    /// <summary>Filters of the project save dialog.</summary>
+    public static List<ExportFileName> FileFilters() => new List<ExportFileName>(ThemeConfig.DefaultLabels);
+
+    public static List<ExportFileName> GetFileFilters() => FileFilters();
+
+    /// <summary>Filters of the model open dialog.</summary>
+    public static List<ExportFileName> ajra() => ModelFilters();
+
+    public static List<ExportFileName> GetModelFileFilters() => ModelFilters();
+
+    /// <summary>Filters of the support-profile export dialog.</summary>
+    public static List<ExportFileName> ajrc() => new List<ExportFileName>(ThemeConfig.ExtraLabels);
+
+    public static List<ExportFileName> GetImageFileFilters() => new List<ExportFileName>
+    {
+        new ExportFileName("PNG", ".png"),
+        new ExportFileName("JPEG", ".jpg"),
+        new ExportFileName("Bitmap", ".bmp"),
+    };
+
+    private static List<ExportFileName> ModelFilters() => new List<ExportFileName>
+    {
+        new ExportFileName("STL", ".stl"),
+        new ExportFileName("OBJ", ".obj"),
+        new ExportFileName("3MF", ".3mf"),
+        new ExportFileName("PLY", ".ply"),
+    };
+
+    // ---- element slots ------------------------------------------------------------------------
+
+    public static ElementBase2 ActiveItemElement => GetElementSlot(nameof(ActiveItemElement));
+    public static ElementBase2 BottomPanel => GetElementSlot(nameof(BottomPanel));
+    public static ElementBase2 DeviceConnectorPane => GetElementSlot(nameof(DeviceConnectorPane));
+    public static ElementBase2 DisplayCalibration => GetElementSlot(nameof(DisplayCalibration));
+    public static ElementBase2 EXPORT_ATTACHMENTS => GetElementSlot(nameof(EXPORT_ATTACHMENTS));
+    public static ElementBase2 EXPORT_FILE => GetElementSlot(nameof(EXPORT_FILE));
+    public static ElementBase2 EXPORT_FIX => GetElementSlot(nameof(EXPORT_FIX));
+    public static ElementBase2 NEST_ARRANGE => GetElementSlot(nameof(NEST_ARRANGE));
+    public static ElementBase2 NEST_FILE => GetElementSlot(nameof(NEST_FILE));
+    public static ElementBase2 NEST_STRETCH => GetElementSlot(nameof(NEST_STRETCH));
+    public static ElementBase2 OBJECT_SLICE => GetElementSlot(nameof(OBJECT_SLICE));
+    public static ElementBase2 OBJECT_VOLUME_LINES => GetElementSlot(nameof(OBJECT_VOLUME_LINES));
+    public static ElementBase2 OPTIMIZE_LINE_ORDER => GetElementSlot(nameof(OPTIMIZE_LINE_ORDER));
+    public static ElementBase2 OPTIMIZE_MULTI_SLICE => GetElementSlot(nameof(OPTIMIZE_MULTI_SLICE));
+    public static ElementBase2 OPTIMIZE_OPTIMIZE_OBJECT => GetElementSlot(nameof(OPTIMIZE_OPTIMIZE_OBJECT));
+    public static ElementBase2 OPTIMIZE_OPTIMIZE_SLICES => GetElementSlot(nameof(OPTIMIZE_OPTIMIZE_SLICES));
+    public static ElementBase2 OPTIMIZE_OPTIMIZE_TORCH_PARAMETERS => GetElementSlot(nameof(OPTIMIZE_OPTIMIZE_TORCH_PARAMETERS));
+    public static ElementBase2 OPTIMIZE_TUBE_LINE_FEED => GetElementSlot(nameof(OPTIMIZE_TUBE_LINE_FEED));
+    public static ElementBase2 REPAIR_DIVIDE_AND_FILL => GetElementSlot(nameof(REPAIR_DIVIDE_AND_FILL));
+    public static ElementBase2 REPAIR_FILL_CUT_BREAK_POINT => GetElementSlot(nameof(REPAIR_FILL_CUT_BREAK_POINT));
+    public static ElementBase2 REPAIR_FIX => GetElementSlot(nameof(REPAIR_FIX));
+    public static ElementBase2 REPAIR_MERGE => GetElementSlot(nameof(REPAIR_MERGE));
+    public static ElementBase2 REPAIR_MERGE_CLEAN => GetElementSlot(nameof(REPAIR_MERGE_CLEAN));
+    public static ElementBase2 SHV_EDITOR_NEW_SHAPE => GetElementSlot(nameof(SHV_EDITOR_NEW_SHAPE));
+    public static ElementBase2 SHV_EDITOR_OPEN_EDITOR => GetElementSlot(nameof(SHV_EDITOR_OPEN_EDITOR));
+    public static ElementBase2 Workspace => GetElementSlot(nameof(Workspace));
+    public static ElementBase2 bottomViewCommand => GetElementSlot(nameof(bottomViewCommand));
+    public static ElementBase2 defaultToolCommand1 => GetElementSlot(nameof(defaultToolCommand1));
+    public static ElementBase2 defaultToolCommand2 => GetElementSlot(nameof(defaultToolCommand2));
+    public static ElementBase2 defaultToolCommand3 => GetElementSlot(nameof(defaultToolCommand3));
+    public static ElementBase2 defaultToolCommand4 => GetElementSlot(nameof(defaultToolCommand4));
+    public static ElementBase2 defaultToolCommand5 => GetElementSlot(nameof(defaultToolCommand5));
+    public static ElementBase2 defaultToolCommand6 => GetElementSlot(nameof(defaultToolCommand6));
+    public static ElementBase2 defaultToolCommand7 => GetElementSlot(nameof(defaultToolCommand7));
+    public static ElementBase2 frontViewCommand => GetElementSlot(nameof(frontViewCommand));
+    public static ElementBase2 leftViewCommand => GetElementSlot(nameof(leftViewCommand));
+    public static ElementBase2 lno => GetElementSlot(nameof(lno));
+    public static ElementBase2 lnr => GetElementSlot(nameof(lnr));
+    public static ElementBase2 lof => GetElementSlot(nameof(lof));
+    public static ElementBase2 loh => GetElementSlot(nameof(loh));
+    public static ElementBase2 loi => GetElementSlot(nameof(loi));
+    public static ElementBase2 lov => GetElementSlot(nameof(lov));
+    public static ElementBase2 low => GetElementSlot(nameof(low));
+    public static ElementBase2 lox => GetElementSlot(nameof(lox));
+    public static ElementBase2 loy => GetElementSlot(nameof(loy));
+    public static ElementBase2 loz => GetElementSlot(nameof(loz));
+    public static ElementBase2 lpa => GetElementSlot(nameof(lpa));
+    public static ElementBase2 lpi => GetElementSlot(nameof(lpi));
+    public static ElementBase2 lpu => GetElementSlot(nameof(lpu));
+    public static ElementBase2 lqd => GetElementSlot(nameof(lqd));
+    public static ElementBase2 lqh => GetElementSlot(nameof(lqh));
+    public static ElementBase2 lqm => GetElementSlot(nameof(lqm));
+    public static ElementBase2 lqo => GetElementSlot(nameof(lqo));
+    public static ElementBase2 lqp => GetElementSlot(nameof(lqp));
+    public static ElementBase2 lrk => GetElementSlot(nameof(lrk));
+    public static ElementBase2 lsp => GetElementSlot(nameof(lsp));
+    public static ElementBase2 ltp => GetElementSlot(nameof(ltp));
+    public static ElementBase2 ltq => GetElementSlot(nameof(ltq));
+    public static ElementBase2 ltt => GetElementSlot(nameof(ltt));
+    public static ElementBase2 ltv => GetElementSlot(nameof(ltv));
+    public static ElementBase2 lub => GetElementSlot(nameof(lub));
+    public static ElementBase2 primaryItem => GetElementSlot(nameof(primaryItem));
+    public static ElementBase2 quaternaryItem => GetElementSlot(nameof(quaternaryItem));
+    public static ElementBase2 secondaryItem => GetElementSlot(nameof(secondaryItem));
+    public static ElementBase2 supportGeneratorElement => GetElementSlot(nameof(supportGeneratorElement));
+    public static ElementBase2 tertiaryItem => GetElementSlot(nameof(tertiaryItem));
+    public static ElementBase2 topViewCommand => GetElementSlot(nameof(topViewCommand));
+}
