@@ -383,7 +383,7 @@ internal sealed class SdkHost
                 {
                     // Only a build that did not complete shows an error. isBuilding is cleared in
                     // both cases.
-                    AppSettings.GetActiveView()?.ShowErrorMessage("FAILED: Building File Operation was cancelled");
+                    AppSettings.GetActiveView()?.PublishCommands("FAILED: Building File Operation was cancelled");
                 }
 
                 isBuilding = false;
@@ -400,7 +400,7 @@ internal sealed class SdkHost
         }
         catch (Exception exc)
         {
-            AppSettings.GetActiveView()?.ShowErrorMessage("Axtra Unit/Job Test Failed: " + exc.Message);
+            AppSettings.GetActiveView()?.PublishCommands("Axtra Unit/Job Test Failed: " + exc.Message);
         }
     }
 

@@ -492,7 +492,7 @@ internal sealed class SaveCommand : ElementBase2
 		// of saving.
 		if (ColorPalette.GetDownloadFolder().Equals(FCore.WhiteLabel.DordaNor) && PrintSessionLoader.GetSettings() != null)
 		{
-			AppHost host = AppHost.Instance;
+			var host = AppHost.Instance();
 			System.EventArgs args = new System.EventArgs();
 			host.Refresh(args);
 			return;

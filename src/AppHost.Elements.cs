@@ -222,6 +222,7 @@ internal static partial class AppHost
     public static ElementBase2 lpa => GetElementSlot(nameof(lpa));
     public static ElementBase2 lpi => GetElementSlot(nameof(lpi));
     public static ElementBase2 lpu => GetElementSlot(nameof(lpu));
+    public static ElementBase2 ObjectTransformElement => GetElementSlot(nameof(ObjectTransformElement));
     public static ElementBase2 lqd => GetElementSlot(nameof(lqd));
     public static ElementBase2 lqh => GetElementSlot(nameof(lqh));
     public static ElementBase2 lqm => GetElementSlot(nameof(lqm));

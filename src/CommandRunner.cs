@@ -121,7 +121,7 @@ internal sealed class CommandRunner {
                 System.Threading.Thread.Sleep(100);
                 if (AppSettings.GetActiveView() == null) {
                     waiting = false;
-                } else if (!AppSettings.GetActiveView().IsBusy()) {
+                } else if (!AppSettings.GetActiveView().IsRunning()) {
                     waiting = false;
                 }
             }

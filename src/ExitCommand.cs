@@ -34,7 +34,7 @@ internal sealed class ExitCommand : CommandBase
     public bool SaveAndExit()
     {
         if (AppSettings.GetActiveView() != null &&
-            AppSettings.GetActiveView().IsBusy())
+            AppSettings.GetActiveView().IsRunning())
         {
             AppHost.Instance().ShowWarning(ResourceStrings2.BusyWarning());
             return true;

@@ -307,7 +307,7 @@ sealed class SummaryPanel : IPresenter
             AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.__n3bf5c5d0d1d5f91f995b4f37().Equals(0)));
 
             __n3e2b1432df9f91725a12a5ac();
-            AppSettings.GetActiveView().__n861583f76c70c1dd123a4842(false);
+            AppSettings.GetActiveView().Run(false);
         }
         else
         {
@@ -317,7 +317,7 @@ sealed class SummaryPanel : IPresenter
 
     void OnCommandCompleted(bool cancelled, object result, string message) => Profiler.pxo(() =>
     {
-        AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
+        AppSettings.GetActiveView().PublishCommands(message);
         // The result is pushed to the undo stack only when the run was not cancelled and no
         // message came back.
         if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.isr((SupportBatch)result, false);

@@ -45,7 +45,7 @@ internal sealed class FinishInfillPage : IPresenter {
             // The generator view is set before BeginOperation, and editing on it is locked while
             // it runs.
             BeginOperation();
-            AppSettings.GetActiveView().SetEditable(false);
+            AppSettings.GetActiveView().Run(false);
             return;
         }
         // While busy, the same action button cancels the running operation.
@@ -57,7 +57,7 @@ internal sealed class FinishInfillPage : IPresenter {
             if (AppSettings.GetActiveView() == null) {
                 return;
             }
-            AppSettings.GetActiveView().SetStatusMessage(message);
+            AppSettings.GetActiveView().PublishCommands(message);
             // Only a non-quiet call with an empty message counts as success. In that case the
             // message target is taken as the SupportBatch to push onto the undo stack.
             if (!quiet && string.IsNullOrEmpty(message)) {

@@ -53,7 +53,7 @@ sealed class ObjectTransformPanel : PersistentControl
 	CheckBoxInput rotateAroundCenterCheckBox;
 	CheckBoxInput alignToPixelGridCheckBox;
 
-	public ObjectTransformPanel(IToolItem a) : base(a, AppHost.Instance)
+	public ObjectTransformPanel(IToolItem a) : base(a, AppHost.ObjectTransformElement)
 	{
 		InitializeUI();
 		secondaryAction.SetVisible(false);
@@ -224,7 +224,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveX;
 		loSettings.TranslationY = mfMoveY;
 		loSettings.TranslationZ = mfMoveZ;
-		AppHost.Instance.ApplyTransform(loSettings);
+		AppHost.Instance().ApplyTransform(loSettings);
 	}
 
 	void MoveTo(float mfMoveToX, float mfMoveToY, float mfMoveToZ)
@@ -235,7 +235,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveToX;
 		loSettings.TranslationY = mfMoveToY;
 		loSettings.TranslationZ = mfMoveToZ;
-		AppHost.Instance.ApplyTransform(loSettings);
+		AppHost.Instance().ApplyTransform(loSettings);
 	}
 
 	void Rotate(float mfRotateX, float mfRotateY, float mfRotateZ)
@@ -246,7 +246,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.RotationX = mfRotateX;
 		loSettings.RotationY = mfRotateY;
 		loSettings.RotationZ = mfRotateZ;
-		AppHost.Instance.ApplyTransform(loSettings);
+		AppHost.Instance().ApplyTransform(loSettings);
 	}
 }
 

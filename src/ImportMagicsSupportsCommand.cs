@@ -46,7 +46,7 @@ internal sealed class ImportMagicsSupportsCommand : ElementBase2
                 // Set only after thickness and suffix are copied, so a true flag always comes with
                 // the values from the same confirmation.
                 this.supportsImported = true;
-                AppHost.Current.Refresh();
+                AppHost.Current().Refresh();
             }
         }
     }

@@ -291,7 +291,7 @@ internal sealed partial class LightMaskPanel : PanelBase
 
         AppStartup.GetErrorLogger().ShowMessage(LocalizedStrings.LocalizedText063());
 
-        AppHost.Instance.RedrawView();
+        AppHost.Instance().RedrawView();
     }
 
     private void CalculateBytes(object s, EventArgs e)

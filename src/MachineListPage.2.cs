@@ -83,7 +83,7 @@ internal sealed partial class MachineListPage : ChartViewBase
 
         if (lstResults.GetTags().Count == 0)
         {
-            AppHost.Dialogs().ShowNotification(ResourceStrings2.NoSelectionTitle(), ResourceStrings2.NoSelectionDetails());
+            AppHost.Dialogs.ShowNotification(ResourceStrings2.NoSelectionTitle(), ResourceStrings2.NoSelectionDetails());
             return false;
         }
 
@@ -121,7 +121,7 @@ internal sealed partial class MachineListPage : ChartViewBase
 
         if (AppSettings.GetSettings().Machines2.Count == 0)
         {
-            if (AppHost.Dialogs().ShowQuestion(ResourceStrings2.NoMachinesQuestion(), ResourceStrings2.NoMachinesCaption()))
+            if (AppHost.Dialogs.ShowQuestion(ResourceStrings2.NoMachinesQuestion(), ResourceStrings2.NoMachinesCaption()))
             {
                 Environment.Exit(0);
             }
@@ -280,7 +280,7 @@ internal sealed partial class MachineListPage : ChartViewBase
         if (hasError)
         {
             if (!string.IsNullOrEmpty(s))
-                AppHost.Dialogs().ShowMessage(s.Replace(ResourceStrings.GetString(1582503938), string.Empty));
+                AppHost.Dialogs.ShowMessage(s.Replace(ResourceStrings.GetString(1582503938), string.Empty));
             return;
         }
 
@@ -293,7 +293,7 @@ internal sealed partial class MachineListPage : ChartViewBase
             // The warning is informational, and the machine is still added.
             string formatWarning = AppHost.SliceFormats().GetWarning(machine.SliceFormatId);
             if (!string.IsNullOrEmpty(formatWarning))
-                AppHost.Dialogs().ShowNotice(formatWarning, ResourceStrings2.SliceFormatCaption(), ItemKind.Warning);
+                AppHost.Dialogs.ShowNotice(formatWarning, ResourceStrings2.SliceFormatCaption(), ItemKind.Warning);
 
             AppSettings.GetSettings().Machines2.Add(machine);
             AppSettings.MakeMachineNameUnique(machine);
@@ -329,7 +329,7 @@ internal sealed partial class MachineListPage : ChartViewBase
             {
                 if (!string.IsNullOrEmpty(message))
                 {
-                    AppHost.Dialogs().ShowMessage(ResourceStrings2.ImportWarningText() + Environment.NewLine + Environment.NewLine + Environment.NewLine
+                    AppHost.Dialogs.ShowMessage(ResourceStrings2.ImportWarningText() + Environment.NewLine + Environment.NewLine + Environment.NewLine
                         + message.Replace(ResourceStrings.GetString(1582503938), string.Empty));
                 }
             }

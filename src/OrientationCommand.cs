@@ -49,7 +49,7 @@ internal sealed class OrientationCommand : CommandBase
 			return CommandResult.Cancelled;
 		}
 		AppSettings.SetActiveView(new OrientationOptimizer2(log, notify, AppSettings.GetSelectedMachine(), settings));
-		AppSettings.GetActiveView().__n861583f76c70c1dd123a4842(false);
+		AppSettings.GetActiveView().Run(false);
 		return CommandResult.BackgroundWorkStarted;
 	}
 

@@ -90,7 +90,7 @@ internal sealed class PageEditor : ChartViewBase
     {
         if (!job.IsRunning())
             return true;
-        job.Cancel();
+        job.Abort();
         return false;
     }
 

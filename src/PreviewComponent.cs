@@ -345,7 +345,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
   private void CancelGeneration()
   {
     if (AppSettings.GetActiveView().IsRunning())
-      AppSettings.GetActiveView().Cancel();
+      AppSettings.GetActiveView().Abort();
     // The button stays disabled with the cancelling text. RefreshControls re-enables it after
     // OnJobCompleted clears the active view.
     this.generateButton.SetText(ResourceStrings2.Cancelling());
@@ -399,7 +399,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
     // RefreshControls returns early while a view is set.
     Profiler.Run((Action) (() =>
     {
-      AppSettings.GetActiveView()?.Finish(message);
+      AppSettings.GetActiveView()?.PublishCommands(message);
       AppSettings.GetActiveView()?.Dispose();
       AppSettings.SetActiveView(null);
       AppSettings.ResetTool();

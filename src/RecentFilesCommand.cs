@@ -40,7 +40,7 @@ internal sealed class RecentFilesCommand : ElementBase2
 			}
 
 			args.FilePath = ListUtil.ToPathString(l.GetPayload());
-			AppHost.Current.OpenRecentFile(args);
+			AppHost.Current().OpenRecentFile(args);
 		}
 	}
 

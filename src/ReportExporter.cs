@@ -408,7 +408,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				settings.OptimizeOrientationFor = AutoOrientateOptimization.Surface;
 				settings.xqv.Add(model);
 				AppSettings.SetActiveView(new OrientationOptimizer2(OnJobProgress, OnStepCompleted, AppSettings.GetSelectedMachine(), settings));
-				AppSettings.GetActiveView().__n861583f76c70c1dd123a4842( true);
+				AppSettings.GetActiveView().Run( true);
 				AppendLog(ResourceStrings.GetString(1582414679));
 				AppendLog(ResourceStrings.GetString(1582414711));
 				List<RenderContext> models = new List<RenderContext>(1)

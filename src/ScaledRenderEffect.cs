@@ -93,10 +93,10 @@ internal sealed class DataBoundControl : SettingsPanelBase {
         if ( containerType != null ) {
             // Only the type constructor sets containerType, so the name/group constructor always
             // takes the else branch.
-            container = AppHost.Instance.CreateContainer( containerType );
+            container = AppHost.Instance().CreateContainer( containerType );
         }
         else {
-            container = AppHost.Instance.CreateContainer( containerName, containerGroup );
+            container = AppHost.Instance().CreateContainer( containerName, containerGroup );
         }
 
         container.Refresh();

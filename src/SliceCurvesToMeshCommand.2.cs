@@ -53,7 +53,7 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         // on the background view.
         _opt = opt;
         AppSettings.SetActiveView(new ActionRunner(callback, log, new Action(ConvertSelection)));
-        AppSettings.GetActiveView().Start(false);
+        AppSettings.GetActiveView().Run(false);
         return CommandResult.BackgroundWorkStarted;
     }
 
@@ -90,7 +90,7 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         {
             // Cancellation is checked once per model, so a model already being built is finished
             // first.
-            if (AppSettings.GetActiveView().IsCancellationRequested())
+            if (AppSettings.GetActiveView().IsFailed())
             {
                 break;
             }
@@ -110,7 +110,7 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
                 if (_opt.ReduceMesh)
                 {
                     MeshEdgeFlipOptimizer optimizer = new MeshEdgeFlipOptimizer(null, null, new List<RenderContext>(), _opt.ReducePct, true);
-                    mesh = optimizer.OptimizeMesh(mesh, _opt.ReducePct, true, AppSettings.GetActiveView().IsCancellationRequested);
+                    mesh = optimizer.OptimizeMesh(mesh, _opt.ReducePct, true, AppSettings.GetActiveView().IsFailed);
                 }
                 RenderContext item = new RenderContext(fStl.Name + ResourceStrings.GetString(1582375827));
                 EditableObject target = item;
@@ -125,7 +125,7 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
             }
         }
         // If cancellation was requested at any point, none of the converted models are kept.
-        if (fullActionCommand.CanExec() && !AppSettings.GetActiveView().IsCancellationRequested())
+        if (fullActionCommand.CanExec() && !AppSettings.GetActiveView().IsFailed())
         {
             AppSettings.UndoStack.Execute(fullActionCommand, false);
         }

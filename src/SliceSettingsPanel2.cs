@@ -381,7 +381,7 @@ internal sealed class SliceSettingsPanel2 : ChartViewBase
 		// Inputs are locked before Start so they cannot change while the job runs; OnSliceFinished
 		// unlocks them.
 		OpenCheck(false);
-		AppSettings.GetActiveView().Start(false);
+		AppSettings.GetActiveView().Run(false);
 		return false;
 	}
 
@@ -395,9 +395,9 @@ internal sealed class SliceSettingsPanel2 : ChartViewBase
 		{
 			// The active view is read again after the dialog, since OnSliceFinished may have
 			// cleared it while the dialog was open.
-			if (AppSettings.GetActiveView().FIsRunning() && AppHost.GetMessenger().SelectionBox(ResourceStrings2.SlicingBusyTitle(), ResourceStrings2.StopSlicingText()) && AppSettings.GetActiveView() != null)
+			if (AppSettings.GetActiveView().IsRunning() && AppHost.GetMessenger().SelectionBox(ResourceStrings2.SlicingBusyTitle(), ResourceStrings2.StopSlicingText()) && AppSettings.GetActiveView() != null)
 			{
-				AppSettings.GetActiveView().Stop();
+				AppSettings.GetActiveView().Abort();
 			}
 			return false;
 		}
@@ -440,7 +440,7 @@ internal sealed class SliceSettingsPanel2 : ChartViewBase
 		{
 			// Complete runs before the active view is cleared, because the view is looked up
 			// through AppSettings.
-			AppSettings.GetActiveView()?.Complete(message);
+			AppSettings.GetActiveView()?.PublishCommands(message);
 			AppSettings.SetActiveView(null);
 			OpenCheck(true);
 			progress_bar.Spacing(0);

@@ -267,7 +267,7 @@ internal sealed class SupportController : PersistentControl {
         task.SetIsPaused(true);
         task.SetEnterAction(new Action(RequestGeneration));
         SceneState.SetTool(task, false);
-        AppHost.Instance.SetToolPanelVisible(true);
+        AppHost.Instance().SetToolPanelVisible(true);
     }
     public void RequestGeneration() {
         // The run button starts or cancels. With no active workspace it starts a run, and with one
@@ -369,7 +369,7 @@ internal sealed class SupportController : PersistentControl {
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
     }
     private void OnConfirmClicked(object a, EventArgs d) {
-        AppHost.Instance.FinishTool();
+        AppHost.Instance().FinishTool();
     }
     private void OnMarkClicked(object a, EventArgs d) {
         StartSupportJob();
@@ -395,7 +395,7 @@ internal sealed class SupportController : PersistentControl {
         page.SetIsPaused(true);
         page.SetEnterAction(new Action(RequestGeneration));
         SceneState.SetTool(page, false);
-        AppHost.Instance.SetToolPanelVisible(true);
+        AppHost.Instance().SetToolPanelVisible(true);
     }
     /// <summary>
     /// Generation is cancelled only if the workspace is running. The controls stay disabled with a

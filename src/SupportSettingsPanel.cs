@@ -410,7 +410,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
         // GetActiveView is dereferenced without a null check here.
         if (AppSettings.GetActiveView().IsRunning())
         {
-            AppSettings.GetActiveView().Cancel();
+            AppSettings.GetActiveView().Abort();
         }
         generateButton.SetText(ResourceStrings2.GenerateText());
         // Buttons stay disabled after a cancel until OnJobFinished calls SetIdle(true) and
@@ -469,7 +469,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
         {
             // The active view must be cleared before RefreshState, because RefreshState returns
             // early while a view exists.
-            AppSettings.GetActiveView()?.Complete(profileName);
+            AppSettings.GetActiveView()?.PublishCommands(profileName);
             AppSettings.GetActiveView()?.Dispose();
             AppSettings.SetActiveView(null);
             AppSettings.ResetTool();

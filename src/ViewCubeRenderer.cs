@@ -228,7 +228,7 @@ internal sealed class ViewCubeRenderer
 		v.Normalize();
         // Orthographic views are reset before the camera turns.
         if (ViewHelper.IsOrthographic(SceneState.viewMode))
-            AppHost.Current.ResetView(null, null);
+            AppHost.Current().ResetView(null, null);
 
         AppStartup.GetMainWindow().Viewport.LookAlong(v);
     }

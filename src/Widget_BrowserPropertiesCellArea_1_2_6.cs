@@ -69,7 +69,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
     }
     private void OnProcessingFinished(bool silent, object target, string message) {
         Profiler.pxo(() => {
-            AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
+            AppSettings.GetActiveView().PublishCommands(message);
             // An undo entry is recorded only for a non-silent finish with an empty message. In
             // that case target must be a SupportBatch, or the cast throws.
             if (!silent && string.IsNullOrEmpty(message)) {

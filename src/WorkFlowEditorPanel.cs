@@ -264,13 +264,13 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		string text = dialog.GetValue();
 		if (string.IsNullOrEmpty(text))
 		{
-			AppHost.Dialogs().ShowError(ResourceStrings2.EnterName());
+			AppHost.Dialogs.ShowError(ResourceStrings2.EnterName());
 			return;
 		}
 		// Flow names must be unique; the comparison uses exact, case-sensitive string equality.
 		if (WorkFlows.Select((FWorkFlow a) => a.Name).ToList().Contains(text))
 		{
-			AppHost.Dialogs().ShowError(ResourceStrings2.NameAlreadyExists());
+			AppHost.Dialogs.ShowError(ResourceStrings2.NameAlreadyExists());
 			return;
 		}
 		WorkFlows.Add(new FWorkFlow(text, true));
@@ -287,7 +287,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		{
 			return;
 		}
-		if (AppHost.Dialogs().Confirm(ResourceStrings2.ConfirmDelete(), ResourceStrings2.ConfirmDeleteTitle()))
+		if (AppHost.Dialogs.Confirm(ResourceStrings2.ConfirmDelete(), ResourceStrings2.ConfirmDeleteTitle()))
 		{
 			int selectedIndex = WorkFlowsCbx.GetValue2();
 			WorkFlows.RemoveAt(selectedIndex);
@@ -382,7 +382,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		{
 			return;
 		}
-		if (AppHost.Dialogs().Confirm(ResourceStrings2.ConfirmDelete(), ResourceStrings2.ConfirmDeleteTitle()))
+		if (AppHost.Dialogs.Confirm(ResourceStrings2.ConfirmDelete(), ResourceStrings2.ConfirmDeleteTitle()))
 		{
 			// The node is removed from the tree first; the model step is then looked up by the
 			// captured FKey.
@@ -532,7 +532,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		}
 		if (WorkFlows[WorkFlowsCbx.GetValue2()].ContainsCommand(commandId))
 		{
-			AppHost.Dialogs().ShowInfo(ResourceStrings.GetString(1582386699) + commandId + ResourceStrings.GetString(1582499342));
+			AppHost.Dialogs.ShowInfo(ResourceStrings.GetString(1582386699) + commandId + ResourceStrings.GetString(1582499342));
 			return;
 		}
 		if (WorkFlows[WorkFlowsCbx.GetValue2()].Steps.Count == 0)

@@ -367,8 +367,8 @@ internal static class ProgressReporter
             return;
         }
 
-        if (AppSettings.GetActiveView() != null && AppSettings.GetActiveView().__nc0ff412396f0a9e6a5cc32bc() != null)
-            AppSettings.GetActiveView().__nc0ff412396f0a9e6a5cc32bc().Invoke(text, current, total, string.Empty);
+        if (AppSettings.GetActiveView() != null && AppSettings.GetActiveView().GetContext() != null)
+            AppSettings.GetActiveView().GetContext().Invoke(text, current, total, string.Empty);
     }
 }
 
@@ -562,7 +562,7 @@ internal sealed class ScanSettingsPage : IPresenter
         Profiler.pxo(() =>
         {
             // The message is shown in every case, including on cancel.
-            AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
+            AppSettings.GetActiveView().PublishCommands(message);
 
             // The result is applied only on a finish that is neither cancelled nor carries a
             // message. It must then be a SupportBatch, or the cast throws.
