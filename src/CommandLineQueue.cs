@@ -166,7 +166,7 @@ internal sealed class CommandLineQueue
                 {
                     waiting = false;
                 }
-                else if (!SceneState.GetActiveWorkspace().IsWorking())
+                else if (!SceneState.GetActiveWorkspace().IsRunning())
                 {
                     waiting = false;
                 }

@@ -140,7 +140,7 @@ internal sealed class MinimumSizesPage : ProgressPageBase
             SceneState.SetActiveWorkspace(new SupportCheckJob(new LogCallback(ReportProgress), new ExportContext2(OnCheckFinished), SceneState.GetSelectionForEdit(), true, true, true, true, true, true, true, true));
 
             BeginProgress();
-            SceneState.GetActiveWorkspace().Start(false);
+            SceneState.GetActiveWorkspace().Start2(false);
 
             return;
         }
@@ -159,7 +159,7 @@ internal sealed class MinimumSizesPage : ProgressPageBase
             // The cast assumes the active workspace is still the SupportCheckJob set in
             // OnSaveRequested.
             SupportCheckJob job = (SupportCheckJob)SceneState.GetActiveWorkspace();
-            SceneState.GetActiveWorkspace().SetStatusMessage(message);
+            SceneState.GetActiveWorkspace().WriteLog(message);
             AppStartup.GetApplicationTimer().SetMode(PointerMode.Point);
 
             int secondaryObjects = 0, secondaryTotal = 0, errorObjects = 0, primaryObjects = 0, primaryTotal = 0, invalidObjects = 0, tertiaryObjects = 0, tertiaryTotal = 0;

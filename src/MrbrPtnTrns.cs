@@ -187,7 +187,7 @@ internal sealed class NestingJobPage : PanelBase
             marginBox.GetWidth()
             ));
 
-        SceneState.GetActiveWorkspace().Start(false);
+        SceneState.GetActiveWorkspace().Start2(false);
 
         InstallControl.SetActive(false);
 
@@ -215,7 +215,7 @@ internal sealed class NestingJobPage : PanelBase
 
                     LanguageControl.SetInteractive(true);
 
-                    SceneState.GetActiveWorkspace().Stop();
+                    SceneState.GetActiveWorkspace().Cancel();
                 }
 
                 return false;
@@ -285,7 +285,7 @@ internal sealed class NestingJobPage : PanelBase
             ProgressText.SetTitle(string.Empty);
             // The null-conditional allows for the workspace having already been cleared. It is
             // released right after the message is passed on.
-            SceneState.GetActiveWorkspace()?.SetStatusMessage(message);
+            SceneState.GetActiveWorkspace()?.WriteLog(message);
             SceneState.SetActiveWorkspace(null);
 
             ProgressControl.SetActive(true);

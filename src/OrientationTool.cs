@@ -48,7 +48,7 @@ internal sealed class OrientationTool : ElementBase2
         }
 
         SceneState.SetActiveWorkspace(new OrientationWorkspace(log, context, SceneState.GetMachine(), settings));
-        SceneState.GetActiveWorkspace().Start(false);
+        SceneState.GetActiveWorkspace().Start2(false);
         return CommandResult.BackgroundWorkStarted;
     }
 

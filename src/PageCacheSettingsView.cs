@@ -134,7 +134,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 		// there.
 		SelectionHelper.InvokeOnUiThread(delegate
 		{
-			SceneState.GetActiveWorkspace().ShowMessage(message);
+			SceneState.GetActiveWorkspace().WriteLog(message);
 			// Only a non-silent run with no message adds to undo history; payload must then be a
 			// CompositeGroup.
 			if (!isSilent && string.IsNullOrEmpty(message))

@@ -459,7 +459,7 @@ internal sealed class ProfileManager
         catch (Exception ex)
         {
             // With no active workspace the message is dropped.
-            SceneState.GetActiveWorkspace()?.__n9142ff3dfae130f382625ceb(EncodedStringTable.LookupString(-2032522048) + ex.Message);
+            SceneState.GetActiveWorkspace()?.WriteLog(EncodedStringTable.LookupString(-2032522048) + ex.Message);
         }
     }
 
@@ -485,7 +485,7 @@ internal sealed class ProfileManager
         {
             if (!e.Completed)
             {
-                SceneState.GetActiveWorkspace()?.__n9142ff3dfae130f382625ceb(EncodedStringTable.LookupString(-2032521093));
+                SceneState.GetActiveWorkspace()?.WriteLog(EncodedStringTable.LookupString(-2032521093));
             }
             // Cleared on every outcome, so the wait loop in StartBuild always ends once BuildEnd
             // arrives.

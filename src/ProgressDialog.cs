@@ -22,9 +22,9 @@ internal sealed class ProgressDialog : PanelBase
         // window may close.
         mainui.SetCanClose(() =>
         {
-            if (reporter.__n6fe97ac1564ef0b97b121c1b())
+            if (reporter.IsRunning())
             {
-                reporter.__n6b5442a6a64fd9dbc7c94940();
+                reporter.Cancel();
                 return false;
             }
 
@@ -69,7 +69,7 @@ internal sealed class ProgressDialog : PanelBase
         {
             // The active workspace gets the message before it is cleared; when none is set, the
             // call is skipped.
-            SceneState.GetActiveWorkspace()?.__nc8cbc3047b9863b4a6349d07(message);
+            SceneState.GetActiveWorkspace()?.WriteLog(message);
             SceneState.SetActiveWorkspace(null);
             // Passes 0 through the same call that UpdateStatus uses for the length.
             progressBar.__n0502c28f35d7b616c15d2fc7(0);
@@ -82,7 +82,7 @@ internal sealed class ProgressDialog : PanelBase
     {
         SelectionHelper.InvokeOnUiThread(delegate
         {
-            SceneState.GetActiveWorkspace()?.__nc8cbc3047b9863b4a6349d07(newTopic);
+            SceneState.GetActiveWorkspace()?.WriteLog(newTopic);
             SceneState.SetActiveWorkspace(null);
             progressBar.__n0502c28f35d7b616c15d2fc7(0);
             aneu.Redraw();
@@ -95,7 +95,7 @@ internal sealed class ProgressDialog : PanelBase
         reporter = newReporter;
         SceneState.SetActiveWorkspace(newReporter);
         // This reads back through SceneState, so it must follow SetActiveWorkspace.
-        SceneState.GetActiveWorkspace().__n7864cc666a9cb21a89104981(false);
+        SceneState.GetActiveWorkspace().Start2(false);
         __n4c206a22275a16e424d0fcb1();
     }
 }

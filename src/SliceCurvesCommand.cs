@@ -35,7 +35,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         base.OnChanged(e);
         SceneState.SetActiveWorkspace(new WorkerJob(new MessageCallback(OnJobFinished), new LogCallback(OnProgress), new Action(SplitSelectedParts)));
         AppStartup.GetMainWindow()?.mar();
-        SceneState.GetActiveWorkspace().__n7864cc666a9cb21a89104981(false);
+        SceneState.GetActiveWorkspace().Start2(false);
     }
 
     private void OnProgress(string name, int start, int end, string message)
@@ -54,7 +54,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
 
     private void OnJobFinished(bool failed, object result, string message)
     {
-        SceneState.GetActiveWorkspace().__nc8cbc3047b9863b4a6349d07(message);
+        SceneState.GetActiveWorkspace().WriteLog(message);
         // Cleared only after the message is handed on, so the workspace lookup above still finds
         // the job.
         SceneState.SetActiveWorkspace(null);
@@ -121,7 +121,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         }
         // The same workspace check handed to SplitIntoLayers decides here. When it is true, the
         // group is dropped and the job still reports success.
-        if (group.HasChildren() && !SceneState.GetActiveWorkspace().__n514a2d24f290653a67392373())
+        if (group.HasChildren() && !SceneState.GetActiveWorkspace().HasFailed())
         {
             SceneState.undoHistory.mdn(group, false);
         }

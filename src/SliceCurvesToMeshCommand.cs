@@ -57,7 +57,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
         // The job must be the active workspace before it starts, because ConvertSlicesToMesh casts
         // GetActiveWorkspace() back to WorkerJob.
         SceneState.SetActiveWorkspace(new WorkerJob(finishCommand, log, new Action(ConvertSlicesToMesh)));
-        SceneState.GetActiveWorkspace().Start(false);
+        SceneState.GetActiveWorkspace().Start2(false);
         return CommandResult.BackgroundWorkStarted;
     }
 
@@ -99,7 +99,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
             fStl = fListElement;
             // Cancellation is checked before each object, so an object already being converted
             // finishes first.
-            if (SceneState.GetActiveWorkspace().IsCancellationPending())
+            if (SceneState.GetActiveWorkspace().HasFailed())
             {
                 break;
             }
@@ -130,7 +130,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
                     fNewLayer = meshSimplifier.Simplify(fNewLayer,
                         flayerJobSettings.ReducePct,
                         true,
-                        SceneState.GetActiveWorkspace().IsCancellationPending);
+                        SceneState.GetActiveWorkspace().HasFailed);
                 }
 
                 ObjectGroup fNewSTL = new ObjectGroup(fStl.ModelName + EncodedStringTable.LookupString(-2032650175));
@@ -147,7 +147,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
 
         // If cancelled, nothing is applied, even for objects already converted.
         if (commandManager.HasChildren() &&
-            !SceneState.GetActiveWorkspace().IsCancellationPending())
+            !SceneState.GetActiveWorkspace().HasFailed())
         {
             SceneState.undoHistory.Execute(commandManager, false);
         }
