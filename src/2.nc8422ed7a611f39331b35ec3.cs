@@ -66,4 +66,13 @@ internal sealed class NestAreaItem : CreationTimestamp, ICommandTarget
 	{
 		return EncodedStringTable.LookupString(-2032522266) + GetNestArea().Name;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => AddToNestAreas();
+
+    void ICommandTarget.UpdateReverse() => RemoveFromNestAreas();
+
+    void ICommandTarget.Shutdown() => Apply();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

@@ -60,4 +60,13 @@ internal sealed class ActionBatch : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032522553);
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => UpdateAll();
+
+    void ICommandTarget.UpdateReverse() => RefreshAll();
+
+    void ICommandTarget.Shutdown() => Reload();
+
+    string ICommandTarget.DescribeAll() => GetTitle();
 }

@@ -108,4 +108,13 @@ internal sealed class ChildLink : CreationTimestamp, ICommandTarget
     }
 
     #endregion
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => AddToChildren();
+
+    void ICommandTarget.UpdateReverse() => RemoveFromChildren();
+
+    void ICommandTarget.Shutdown() => Attach();
+
+    string ICommandTarget.DescribeAll() => GetLabel();
 }

@@ -53,4 +53,13 @@ internal sealed class DistinctItemList : CreationTimestamp, ICommandTarget
     }
 
     public string GetDescription() => EncodedStringTable.LookupString(-2032522317);
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Apply();
+
+    void ICommandTarget.UpdateReverse() => Revert();
+
+    void ICommandTarget.Shutdown() => Redo();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }

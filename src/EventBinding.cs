@@ -50,4 +50,13 @@ internal sealed class EventBinding : CreationTimestamp, ICommandTarget
     public String Describe() {
         return EncodedStringTable.LookupString(-2032523165) + GetHandler().ToString();
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Execute();
+
+    void ICommandTarget.UpdateReverse() => Undo();
+
+    void ICommandTarget.Shutdown() => Redo();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

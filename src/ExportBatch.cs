@@ -133,4 +133,13 @@ public sealed class ExportBatch : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032522499) + this.Lattice.GetOwner().atpq;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Export();
+
+    void ICommandTarget.UpdateReverse() => ExportInReverse();
+
+    void ICommandTarget.Shutdown() => ExportDefault();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

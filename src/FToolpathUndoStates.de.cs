@@ -56,4 +56,13 @@ internal sealed class AttachedObjectCommand : CreationTimestamp, ICommandTarget
 		parts[4] = EncodedStringTable.LookupString(-2032509569);
 		return string.Concat(parts);
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Undo();
+
+    void ICommandTarget.UpdateReverse() => Redo();
+
+    void ICommandTarget.Shutdown() => Execute();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }

@@ -54,4 +54,13 @@ internal sealed class StlListCommand : CreationTimestamp, ICommandTarget
 		string description = prefix + GetStl().Name;
 		return description;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Undo();
+
+    void ICommandTarget.UpdateReverse() => Redo();
+
+    void ICommandTarget.Shutdown() => Execute();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }

@@ -62,4 +62,13 @@ internal sealed class ItemNudger : CreationTimestamp, ICommandTarget
     {
         return "Offset ";
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Execute();
+
+    void ICommandTarget.UpdateReverse() => Undo();
+
+    void ICommandTarget.Shutdown() => Redo();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

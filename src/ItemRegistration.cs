@@ -93,4 +93,13 @@ internal sealed class ItemRegistration : CreationTimestamp, ICommandTarget
         // different keys.
         return GetItem().Key + EncodedStringTable.LookupString(-2032522728) + GetStore().Key;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Detach();
+
+    void ICommandTarget.UpdateReverse() => Attach();
+
+    void ICommandTarget.Shutdown() => Unlink();
+
+    string ICommandTarget.DescribeAll() => GetCombinedKey();
 }

@@ -36,4 +36,13 @@ internal sealed class ItemSelection : CreationTimestamp, ICommandTarget
         // Every instance returns the same fixed key.
         return "axf";
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveItem();
+
+    void ICommandTarget.UpdateReverse() => AddAndNotify();
+
+    void ICommandTarget.Shutdown() => ReplaceItem();
+
+    string ICommandTarget.DescribeAll() => GetKey();
 }

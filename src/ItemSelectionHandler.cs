@@ -53,4 +53,13 @@ internal sealed class ItemSelectionHandler : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032522317);
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Select();
+
+    void ICommandTarget.UpdateReverse() => Deselect();
+
+    void ICommandTarget.Shutdown() => Execute();
+
+    string ICommandTarget.DescribeAll() => GetLabel();
 }

@@ -41,4 +41,13 @@ internal sealed class LinkedCopyEntry : CreationTimestamp, ICommandTarget
     }
 
     public string GetCopyLabel() => GetLinkedCopy().Name + EncodedStringTable.LookupString(-2032522406);
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RegisterCopy();
+
+    void ICommandTarget.UpdateReverse() => UnregisterCopy();
+
+    void ICommandTarget.Shutdown() => Reregister();
+
+    string ICommandTarget.DescribeAll() => GetCopyLabel();
 }

@@ -40,4 +40,13 @@ internal sealed class LinkedCopyItem : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032522651) + GetLinkedCopy().pCopyOfTransformationMatrix;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveFromList();
+
+    void ICommandTarget.UpdateReverse() => AddToList();
+
+    void ICommandTarget.Shutdown() => Detach();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

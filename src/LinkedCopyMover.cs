@@ -79,4 +79,13 @@ internal class LinkedCopyMover : CreationTimestamp, ICommandTarget
     {
         return "Rotate Anticlockwise " + GetTarget().Name + "(" + GetNewScale();
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => StepForward();
+
+    void ICommandTarget.UpdateReverse() => StepBackward();
+
+    void ICommandTarget.Shutdown() => Advance();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

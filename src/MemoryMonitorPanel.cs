@@ -437,4 +437,13 @@ internal sealed class LinkedCopyCommand : CreationTimestamp, ICommandTarget
 	{
 		return EncodedStringTable.LookupString(-2032523201);
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ApplyFirst();
+
+    void ICommandTarget.UpdateReverse() => ApplySecond();
+
+    void ICommandTarget.Shutdown() => Apply();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }

@@ -50,4 +50,13 @@ internal sealed class ModelRegistrar : CreationTimestamp, ICommandTarget
     {
         return GetModel().Name + EncodedStringTable.LookupString(-2032522291);
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Register();
+
+    void ICommandTarget.UpdateReverse() => Unregister();
+
+    void ICommandTarget.Shutdown() => Reload();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

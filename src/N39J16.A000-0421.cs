@@ -67,4 +67,13 @@ internal sealed class TreeItemAdapter : CreationTimestamp, ICommandTarget
 		string text = EncodedStringTable.LookupString(-2032522621);
 		return text + this.GetModel().Name;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveFromParent();
+
+    void ICommandTarget.UpdateReverse() => AddToParent();
+
+    void ICommandTarget.Shutdown() => Detach();
+
+    string ICommandTarget.DescribeAll() => GetLabel();
 }

@@ -90,4 +90,13 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
     public string GetDescription() {
         return EncodedStringTable.LookupString(-2032522860) + GetDocument().atpq;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ApplyCurrent();
+
+    void ICommandTarget.UpdateReverse() => ApplyPrevious();
+
+    void ICommandTarget.Shutdown() => Execute();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }

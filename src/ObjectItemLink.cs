@@ -59,4 +59,13 @@ internal sealed class ObjectItemLink : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032523102) + GetObject().name;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => AddItem();
+
+    void ICommandTarget.UpdateReverse() => RemoveItem();
+
+    void ICommandTarget.Shutdown() => Attach();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

@@ -64,6 +64,15 @@ internal sealed class ObjectTracker : CreationTimestamp, ICommandTarget
 	{
 		return this.GetItem().DisplayName + EncodedStringTable.LookupString(-2032522386) + this.GetObjects().DisplayName;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => AddAndRegister();
+
+    void ICommandTarget.UpdateReverse() => RemoveAndUnregister();
+
+    void ICommandTarget.Shutdown() => Attach();
+
+    string ICommandTarget.DescribeAll() => BuildDisplayText();
 }
 
 public sealed class ByteBuffer2

@@ -95,4 +95,13 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
         return "[Bed] PrintObject_Slice_PrintRegion_Fill_Path: " + this.GetStore().atpq;
     }
     #endregion
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveItemFromBucket();
+
+    void ICommandTarget.UpdateReverse() => AddItemToBucket();
+
+    void ICommandTarget.Shutdown() => Remove();
+
+    string ICommandTarget.DescribeAll() => GetLabel();
 }

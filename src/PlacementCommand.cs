@@ -122,4 +122,13 @@ internal sealed class PlacementCommand : CreationTimestamp, ICommandTarget
 		float value = GetWeight();
 		return prefix + value.ToString() + " x " + GetModel().atpq;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Execute();
+
+    void ICommandTarget.UpdateReverse() => Undo();
+
+    void ICommandTarget.Shutdown() => Redo();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

@@ -73,4 +73,13 @@ internal sealed class ScaledState : CreationTimestamp, ICommandTarget
 	{
 		_oldScale = oldScale;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ApplySecondValue();
+
+    void ICommandTarget.UpdateReverse() => ApplyFirstValue();
+
+    void ICommandTarget.Shutdown() => Reset();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

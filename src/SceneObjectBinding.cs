@@ -70,4 +70,13 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 		{
 			return EncodedStringTable.LookupString(-2032522585) + GetSceneObject().atpq;
 		}
-	}
+	
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveFromParentList();
+
+    void ICommandTarget.UpdateReverse() => AddToParentList();
+
+    void ICommandTarget.Shutdown() => Remove();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
+}

@@ -312,4 +312,13 @@ class NestAreaEditor : CreationTimestamp, ICommandTarget
     {
         return "Oluklar/Yuvalar - " + GetArea().Name;
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => RemoveArea();
+
+    void ICommandTarget.UpdateReverse() => AddArea();
+
+    void ICommandTarget.Shutdown() => Refresh();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

@@ -82,4 +82,13 @@ sealed class SettingsBinding : CreationTimestamp, ICommandTarget
     {
         return $"{EncodedStringTable.LookupString(-2032522816)}{GetTarget().Name}";
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ApplyStartValue();
+
+    void ICommandTarget.UpdateReverse() => ApplyEndValue();
+
+    void ICommandTarget.Shutdown() => Apply();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

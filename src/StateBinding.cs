@@ -52,4 +52,13 @@ internal sealed class StateBinding : CreationTimestamp, ICommandTarget
 	{
 		return "Add Attachment " + this.GetState().atpq;
 	}
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ClearArgument();
+
+    void ICommandTarget.UpdateReverse() => ApplyArgument();
+
+    void ICommandTarget.Shutdown() => Reset();
+
+    string ICommandTarget.DescribeAll() => Describe();
 }

@@ -55,4 +55,13 @@ sealed class UndoableListItem : CreationTimestamp, ICommandTarget
     {
         return EncodedStringTable.LookupString(-2032522447);
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => Remove3();
+
+    void ICommandTarget.UpdateReverse() => Restore();
+
+    void ICommandTarget.Shutdown() => Undo();
+
+    string ICommandTarget.DescribeAll() => GetDisplayName();
 }

@@ -77,6 +77,15 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
                return triangle.GetLayer();
           }
      }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => NotifyRemoved();
+
+    void ICommandTarget.UpdateReverse() => NotifyAdded();
+
+    void ICommandTarget.Shutdown() => ExecuteNotify();
+
+    string ICommandTarget.DescribeAll() => GetDescription();
 }
 
 internal sealed class TriangleOutlineIcon : IconDrawer

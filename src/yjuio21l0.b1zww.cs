@@ -69,4 +69,13 @@ internal sealed class TransformApplier : CreationTimestamp, ICommandTarget {
     public string GetKey() {
         return "flip";
     }
+
+    // ICommandTarget: do, undo (run in reverse order by groups), redo, description.
+    void ICommandTarget.Initialize() => ApplyPrimary();
+
+    void ICommandTarget.UpdateReverse() => ApplySecondary();
+
+    void ICommandTarget.Shutdown() => Apply();
+
+    string ICommandTarget.DescribeAll() => GetKey();
 }
