@@ -3,7 +3,7 @@
 /// its children forward for do and redo and last-to-first for undo. Each step class names these
 /// members its own way and maps them explicitly.
 /// </summary>
-internal interface ICommandTarget
+public interface ICommandTarget
 {
     /// <summary>Does the step.</summary>
     void Initialize();
