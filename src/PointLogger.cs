@@ -1,5 +1,7 @@
 internal sealed class PointLogger : ProgramFeature
 {
+    public PointLogger(string name) : base(name) { }
+
   public void LogPoint(ref Vector3 point)
   {
     // A negative location means nothing is bound, so no value is sent.

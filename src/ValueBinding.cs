@@ -3,6 +3,8 @@
 	/// </summary>
 	internal sealed class ValueBinding : ProgramFeature
 	{
+    public ValueBinding(string name) : base(name) { }
+
 		/// <summary>
 		/// Writes the matrix to the bound location, if there is one.
 		/// </summary>
