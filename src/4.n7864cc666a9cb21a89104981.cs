@@ -8,12 +8,12 @@ internal sealed class OptionRow : PanelBase
 
 	private bool isChecked;
 
-	private IOptionItem optionItem = AppStartup.Controls.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032506459), string.Empty);
+	private IOptionItem optionItem = AppStartup.Controls.CreateNamedItem(EncodedStringTable.LookupString(-2032506459), string.Empty);
 
-	private IFrameSettings frame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+	private IFrameSettings frame = AppStartup.Controls.CreateRuleSet(null);
 
 	public OptionRow(string text, string title)
-		: base(AppStartup.DialogService.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032640813), true), string.Empty, true, true, false)
+		: base(AppStartup.DialogService.CreateDirectoryStore(EncodedStringTable.LookupString(-2032640813), true), string.Empty, true, true, false)
 	{
 		BuildLayout(text);
 		optionItem.SetTitle(title);

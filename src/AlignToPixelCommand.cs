@@ -34,7 +34,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 		}
 		if (AppStartup.GetMainWindow().mae<BoundingBoxPanel>())
 		{
-			IToolItem toolItem = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032477602), false);
+			IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032477602), false);
 			BoundingBoxPanel renderableObject = new BoundingBoxPanel(toolItem);
 			PlaceElement(renderableObject, toolItem);
 		}

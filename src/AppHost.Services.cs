@@ -120,7 +120,7 @@ internal static partial class AppHost
     public static dynamic Windows() => GetService(nameof(Windows));
     public static dynamic Worker => GetService(nameof(Worker));
     public static dynamic ajpf => Dialogs2();
-    public static dynamic ajpg => Controls2();
+    public static ToolkitFactory ajpg => AppStartup.notifier as ToolkitFactory;
     public static dynamic ajpy() => GetService(nameof(ajpy));
     public static dynamic ajqa() => GetService(nameof(ajqa));
     public static dynamic ajqe() => LoggerService();

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 
-internal static class AppStartup
+internal static partial class AppStartup
 {
     public static  ThrottledRedraw      Host;
     private static DocumentManager      mainWindow;
@@ -318,7 +318,7 @@ internal static class AppStartup
         {
             if (!consoleMode)
             {
-                new MachineListScreen(dialogFactory.__n4ff929b3cb511f17d88bc61d("UI_MSG_WELCOME_TO_PELLAVIO_UNLIMITED", true)).EnsureDefaultMachine();
+                new MachineListScreen(dialogFactory.CreateDirectoryStore("UI_MSG_WELCOME_TO_PELLAVIO_UNLIMITED", true)).EnsureDefaultMachine();
             }
 
             if (SceneState.GetSettings().Machines2.Count == 0)
@@ -382,7 +382,7 @@ internal static class AppStartup
         // mode.
         if (SceneState.GetSettings().ChooseMachineOnStartup && !consoleMode)
         {
-            new MachineProfilePage(dialogFactory.__n4ff929b3cb511f17d88bc61d(
+            new MachineProfilePage(dialogFactory.CreateDirectoryStore(
             "UI_MSG_WELCOME", true)).__n4c206a22275a16e424d0fcb1();
         }
     }
@@ -428,7 +428,7 @@ internal static class AppStartup
             else
             {
                 // Used when neither GUI nor console mode is set.
-                new LanguageSettingsPage(dialogFactory.__n4ff929b3cb511f17d88bc61d(
+                new LanguageSettingsPage(dialogFactory.CreateDirectoryStore(
                 "UI_MSG_SELECT_UISURFACELANGUAGE", true)).__n4c206a22275a16e424d0fcb1();
             }
         }

@@ -34,7 +34,7 @@ internal sealed partial class BooleanHoleTool : ElementBase2
         {
             SetHidden(true);
             SetReadOnly(true);
-            IToolItem toolItem = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+            IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             // The editor is bound to the drainage hole settings of the current support profile.
             AttachedObjectEditor editor = new AttachedObjectEditor(toolItem, true, SceneState.GetSupportProfile().DrainageHoleSettings);
             AppStartup.GetMainWindow().mad(editor, toolItem, true);

@@ -51,20 +51,20 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	protected override void BuildControls()
 	{
 		BuildFullLayout();
-		group = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.klv());
-		table = AppHost.ajpg.__n0f02b7764acce536799dc196();
-		heightLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.llh());
-		heightInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582380790), 50f, 10f, 200f, 1f, ResourceStrings.GetString(1582504287));
-		thicknessLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.kud());
-		thicknessInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582388983), 4f, 1f, 200f, 1f, ResourceStrings.GetString(1582504287));
-		countXLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lja());
-		countXInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582388966), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
-		countYLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.ljb());
-		countYInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582388890), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
-		minSizeLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lyw());
-		minSizeInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582388878), 0.5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
-		angleLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lie());
-		angleInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582552024), 30f, 0.1f, 180f, 1f, ResourceStrings.GetString(1582508935));
+		group = AppHost.ajpg.CreateContainer(ResourceStrings2.klv());
+		table = AppHost.ajpg.CreateSelectableItem();
+		heightLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.llh());
+		heightInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582380790), 50f, 10f, 200f, 1f, ResourceStrings.GetString(1582504287));
+		thicknessLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kud());
+		thicknessInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388983), 4f, 1f, 200f, 1f, ResourceStrings.GetString(1582504287));
+		countXLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lja());
+		countXInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388966), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
+		countYLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.ljb());
+		countYInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388890), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
+		minSizeLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lyw());
+		minSizeInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388878), 0.5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+		angleLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lie());
+		angleInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552024), 30f, 0.1f, 180f, 1f, ResourceStrings.GetString(1582508935));
 		table.SetPalette(70f, 30f);
 		table.SetOptions(heightLabel, heightInput);
 		table.SetOptions(thicknessLabel, thicknessInput);

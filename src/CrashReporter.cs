@@ -9,7 +9,7 @@ using FCore.fui.OtherDialogs.ErrorReport;
 
 internal sealed partial class CrashReporter : PanelBase
 {
-    public ChartSeries ReportSettings = (ChartSeries)AppStartup.notifier.__n7060e314650e15ff529d05de();
+    public ChartSeries ReportSettings = (ChartSeries)AppStartup.notifier.CreateSeparatorItem();
 
     /// <summary>
     /// Shared by every path that fills or reads a report. Null means there is nothing to report,
@@ -19,35 +19,35 @@ internal sealed partial class CrashReporter : PanelBase
 
     private CultureInfo culture;
 
-    public IFrameSettings ContentFrame = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    public IFrameSettings ContentFrame = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public INamedColorItem TitleLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem TitleLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public INamedColorItem BodyLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem BodyLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public INamedColorItem StatusLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem StatusLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1762(), (EventBinding)null);
+    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText1762(), (EventBinding)null);
 
-    public IFrameSettings SaveCommand = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    public IFrameSettings SaveCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public IOptionItem UserRemarks = (IOptionItem)AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032609462), string.Empty);
+    public IOptionItem UserRemarks = (IOptionItem)AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609462), string.Empty);
 
-    public IOptionItem UserEmail = (IOptionItem)AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032609444), string.Empty);
+    public IOptionItem UserEmail = (IOptionItem)AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609444), string.Empty);
 
     private bool state;
 
-    public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
+    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.CreateSpacer();
 
-    public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513257));
+    public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
 
-    public Button2 SaveButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2332(), null);
+    public Button2 SaveButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2332(), null);
 
-    public Button2 SendButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText3132(), null);
+    public Button2 SendButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText3132(), null);
 
-    public Button2 DismissButton = (Button2)AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032497549(), null);
+    public Button2 DismissButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497549(), null);
 
     private string reportUploadUrl = EncodedStringTable.LookupString(-2032513481);
 
@@ -115,7 +115,7 @@ internal sealed partial class CrashReporter : PanelBase
             {
                 try
                 {
-                    IReportWriter writer = (IReportWriter)AppStartup.dialogFactory.__n8257271a2487d6b7bec9a237();
+                    IReportWriter writer = (IReportWriter)AppStartup.dialogFactory.CreateSession();
                     try
                     {
                         writer.WriteEntries(AppStartup.GetServiceLinks(), false);

@@ -24,7 +24,7 @@ internal sealed class DiagnoseSliceJob : ElementBase2
         base.OnChanged(e);
         if (AppStartup.GetMainWindow().mae<ParameterPanel2>())
         {
-            IToolItem fas = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4("Startup gCode block", false);
+            IToolItem fas = AppStartup.dialogFactory.CreateFileStore("Startup gCode block", false);
             ParameterPanel2 ctbtest = new ParameterPanel2(fas);
             PlaceElement(ctbtest, fas);
         }

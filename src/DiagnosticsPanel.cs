@@ -6,13 +6,13 @@ using System;
 /// </summary>
 internal sealed class DiagnosticsPanel : CommandBase
 {
-	private IFrameSettings settingsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(default(ard));
-	private Button2 copyInfoButton = AppStartup.notifier.__nae62da8d568eb2908369316a((das)null, LocalizedStrings.rjv());
-	private IOptionItem infoText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654460), string.Empty);
-	private CheckBoxInput logGlErrorsCheckBox = AppStartup.notifier.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032654437), LocalizedStrings.LocalizedText292(), false, string.Empty);
-	private Button2 copyExtensionsButton = AppStartup.notifier.__nae62da8d568eb2908369316a((das)null, LocalizedStrings.rjv());
-	private IOptionItem extensionsText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654364), string.Empty);
-	private IOptionItem modulesText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654348), string.Empty);
+	private IFrameSettings settingsFrame = AppStartup.notifier.CreateRuleSet(default(ard));
+	private Button2 copyInfoButton = AppStartup.notifier.CreateButton((das)null, LocalizedStrings.rjv());
+	private IOptionItem infoText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654460), string.Empty);
+	private CheckBoxInput logGlErrorsCheckBox = AppStartup.notifier.CreateTextItem(EncodedStringTable.LookupString(-2032654437), LocalizedStrings.LocalizedText292(), false, string.Empty);
+	private Button2 copyExtensionsButton = AppStartup.notifier.CreateButton((das)null, LocalizedStrings.rjv());
+	private IOptionItem extensionsText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654364), string.Empty);
+	private IOptionItem modulesText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654348), string.Empty);
 	public DiagnosticsPanel()
 		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029())
 	{

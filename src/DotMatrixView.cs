@@ -3,17 +3,17 @@ using ast = SkiaSharp;
 
 internal sealed class DotMatrixView : ChartViewBase {
  private FCore.pelleria.Machine machine; 
- private IDisplaySettings rootSettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
- private IImageStyle previewImage = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(250, 250, null, null, null);
- private INamedItem settingsGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.kri(), null);
- private IDisplaySettings settings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
- private IFloatItem heightItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377815), 5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IImageToggle dotsToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582377799), ResourceStrings2.klf(), true);
- private IFloatItem dotDiameterItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377851), 8f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IFloatItem columnCountItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377832), 8f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
- private IFloatItem rowCountItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377753), 5f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
- private IFloatItem columnSpacingItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377742), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IFloatItem rowSpacingItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582377790), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IDisplaySettings rootSettings = AppHost.ajpg.CreateSelectableItem(null);
+ private IImageStyle previewImage = AppHost.ajpg.CreatePictureBox(250, 250, null, null, null);
+ private INamedItem settingsGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.kri(), null);
+ private IDisplaySettings settings = AppHost.ajpg.CreateSelectableItem(null);
+ private IFloatItem heightItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377815), 5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IImageToggle dotsToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.klf(), true);
+ private IFloatItem dotDiameterItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377851), 8f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IFloatItem columnCountItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377832), 8f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
+ private IFloatItem rowCountItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377753), 5f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
+ private IFloatItem columnSpacingItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377742), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IFloatItem rowSpacingItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377790), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
  public DotMatrixView(ItemEventArgs args, FCore.pelleria.Machine machine)
   : base(args, ResourceStrings2.kwc(), true, true, false) {
   this.machine = machine;

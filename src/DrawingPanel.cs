@@ -10,13 +10,13 @@ internal sealed class DrawingPanel : SettingsPanelBase
 {
     private RenderContext stl;
 
-    private INamedItem messenger = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lgj(), null);
+    private INamedItem messenger = AppHost.ajpg.CreateContainer(ResourceStrings2.lgj(), null);
 
-    private IDisplaySettings displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+    private IDisplaySettings displaySettings = AppHost.ajpg.CreateSelectableItem(null);
 
-    private IImageToggle imageToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582377799), ResourceStrings2.lhl(), true);
+    private IImageToggle imageToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.lhl(), true);
 
-    private IToggleItem names = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582388938), string.Empty);
+    private IToggleItem names = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582388938), string.Empty);
 
     private HashSet<Guid> stlIDs = new HashSet<Guid>();
 

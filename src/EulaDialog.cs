@@ -5,11 +5,11 @@ internal sealed class EulaDialog : ChartViewBase
 {
 	private bool viewOnly;
 
-	private IToggleItem eulaText = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582417003), string.Empty);
+	private IToggleItem eulaText = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417003), string.Empty);
 
-	private IColorItem header = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mid());
+	private IColorItem header = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mid());
 
-	private IDisplaySettings layoutTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	private IDisplaySettings layoutTable = AppHost.ajpg.CreateSelectableItem(null);
 
 	public EulaDialog(ItemEventArgs args, bool readOnly)
 		: base(args, ResourceStrings2.lcw(), true, true, false)

@@ -29,7 +29,7 @@ internal sealed class ExportConfigurationCommand : ElementBase2
 	/// </summary>
 	protected override void OnChanged(System.EventArgs e)
 	{
-		using (IReportWriter writer = AppStartup.dialogFactory.__n8257271a2487d6b7bec9a237())
+		using (IReportWriter writer = AppStartup.dialogFactory.CreateSession())
 		{
 			writer.WriteEntries(new System.Collections.Generic.List<TemplateEntry> { new TemplateEntry(EncodedStringTable.LookupString(-2032662590), EncodedStringTable.LookupString(-2032662572)) }, false);
 			if (writer.IsOpen())

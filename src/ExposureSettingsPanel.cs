@@ -8,29 +8,29 @@ internal sealed partial class ExposureSettingsPanel : PanelBase
 
     private PrintProfile profile;
 
-    private LabelControl inputLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText035(), null);
+    private LabelControl inputLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText035(), null);
 
-    private IFrameSettings inputFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings inputFrame = AppStartup.Controls.CreateRuleSet(null);
 
-    private IFloatSettings cureDepthInput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032469017), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
+    private IFloatSettings cureDepthInput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032469017), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
 
-    private IFloatSettings lightIntensityInput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032499975), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
+    private IFloatSettings lightIntensityInput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032499975), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
 
-    private LabelControl materialLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1882(), null);
+    private LabelControl materialLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText1882(), null);
 
-    private IFrameSettings materialFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings materialFrame = AppStartup.Controls.CreateRuleSet(null);
 
-    private IFloatSettings criticalDoseInput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032500047), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651699), string.Empty);
+    private IFloatSettings criticalDoseInput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032500047), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651699), string.Empty);
 
-    private IFloatSettings penetrationDepthInput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032500003), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
+    private IFloatSettings penetrationDepthInput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032500003), 100f, 1f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651660), string.Empty);
 
-    private IFloatSettings correctionInput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032450915), 0f, -1000f, 1000f, 1f, EncodedStringTable.LookupString(-2032502504), string.Empty);
+    private IFloatSettings correctionInput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032450915), 0f, -1000f, 1000f, 1f, EncodedStringTable.LookupString(-2032502504), string.Empty);
 
-    private IFrameSettings resultFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings resultFrame = AppStartup.Controls.CreateRuleSet(null);
 
-    private IFloatSettings criticalEnergyOutput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032500076), 100f, -200000f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651710), string.Empty);
+    private IFloatSettings criticalEnergyOutput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032500076), 100f, -200000f, 2E+06f, 1f, EncodedStringTable.LookupString(-2032651710), string.Empty);
 
-    private IFloatSettings exposureTimeOutput = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032500313), 0f, -200000f, 200000f, 1f, EncodedStringTable.LookupString(-2032502315), string.Empty);
+    private IFloatSettings exposureTimeOutput = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032500313), 0f, -200000f, 200000f, 1f, EncodedStringTable.LookupString(-2032502315), string.Empty);
 
     public ExposureSettingsPanel(IPrintMachine machine, PrintProfile printProfile, float cureDepth)
         : base(machine, LocalizedStrings.rgf(), true, true, false)

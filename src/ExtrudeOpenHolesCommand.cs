@@ -35,7 +35,7 @@ internal sealed class ExtrudeOpenHolesCommand : ElementBase2
         base.OnChanged(e);
         if (AppStartup.GetMainWindow().mae<LineEditorPanel>())
         {
-            IToolItem toolItem = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032478588), false);
+            IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032478588), false);
             LineEditorPanel panel = new LineEditorPanel(toolItem);
             PlaceElement(panel, toolItem);
         }

@@ -276,13 +276,13 @@ sealed class SummaryPanel : IPresenter
     protected override void Build()
     {
         ggh(true);
-        group = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mlp(), null);
-        layout = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-        titleLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mlq());
-        modeInput = AppHost.ajpg.__n16d6c515bd9d8fa08a399055(ResourceStrings.GetString(1582393252), OnInputChanged, new List<string> { ResourceStrings2.nfl(), ResourceStrings2.nfm() }, null);
-        summaryLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mmz());
+        group = AppHost.ajpg.CreateContainer(ResourceStrings2.mlp(), null);
+        layout = AppHost.ajpg.CreateSelectableItem(null);
+        titleLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mlq());
+        modeInput = AppHost.ajpg.CreateGallery(ResourceStrings.GetString(1582393252), OnInputChanged, new List<string> { ResourceStrings2.nfl(), ResourceStrings2.nfm() }, null);
+        summaryLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
         // Percentage input: default 35, range 0 to 100, step 1.
-        percentInput = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582391380), 35, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
+        percentInput = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582391380), 35, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
         layout.SetPalette(new [] { 100f });
         layout.SetOptions(new object[] { titleLabel });
         layout.SetOptions(new object[] { modeInput });
@@ -470,7 +470,7 @@ sealed class AttachedObjectTab : EditorPage
 {
     ISceneNode container;
     AttachedSettingsEditor editor;
-    IDisplaySettings layout = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+    IDisplaySettings layout = AppHost.ajpg.CreateSelectableItem(null);
     FCore.objects.FAttachedObjectSettings settings;
     public AttachedObjectTab(FCore.objects.FAttachedObjectSettings source) : base(source.__n2b34c7bb2afcd23c2b9cb502(), source.__n2b34c7bb2afcd23c2b9cb502(), source.__n9264d4d38eef93fc159aeef9(), null)
     {

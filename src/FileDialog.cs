@@ -20,17 +20,17 @@ using SkiaSharp;
 
         public bool PrimaryChanged;
 
-        private yn exposureItem = cma.ajpg.__n58d13b05f5163fcb1d7768c0(xw.mzg(), null);
+        private yn exposureItem = cma.ajpg.CreateContainer(xw.mzg(), null);
 
-        private yn offTimeItem = cma.ajpg.__n58d13b05f5163fcb1d7768c0(xw.mzj(), null);
+        private yn offTimeItem = cma.ajpg.CreateContainer(xw.mzj(), null);
 
-        private tb exposureGroup = cma.ajpg.__n0f02b7764acce536799dc196(null);
+        private tb exposureGroup = cma.ajpg.CreateSelectableItem(null);
 
-        private tb offTimeGroup = cma.ajpg.__n0f02b7764acce536799dc196(null);
+        private tb offTimeGroup = cma.ajpg.CreateSelectableItem(null);
 
-        private bio headerItem = cma.ajpg.__n3f278b33de4faeace5d67b65(xw.mzk());
+        private bio headerItem = cma.ajpg.CreateThemedLabel(xw.mzk());
 
-        private ceh selectedImage = cma.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582417012), string.Empty);
+        private ceh selectedImage = cma.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417012), string.Empty);
 
         public FileDialog(ItemEventArgs uwXmlClass0)
             : base(uwXmlClass0, xw.mpq(), true, true, false)
@@ -68,7 +68,7 @@ using SkiaSharp;
             BuildChart(true);
             exposureGroup.SetPalette(new float[] { 100f });
             offTimeGroup.SetPalette(new float[] { 100f });
-            imageSelector = cma.ajpg.__n16d6c515bd9d8fa08a399055(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
+            imageSelector = cma.ajpg.CreateGallery(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
             exposureGroup.SetOptions(new object[] { imageSelector });
             selectedImage.Order(350);
             offTimeGroup.SetOptions(new object[] { selectedImage });

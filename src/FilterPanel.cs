@@ -37,16 +37,16 @@ internal sealed class FilterPanel : ProgressPageBase
     protected override void BuildLayout()
     {
         this.InitializeControls(true);
-        this.panel = AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText0983(), null);
+        this.panel = AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText0983(), null);
 
-        this.frameSettings = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+        this.frameSettings = AppStartup.notifier.CreateRuleSet(null);
 
-        this.colorItem = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText0993());
+        this.colorItem = AppStartup.notifier.CreateLabel(LocalizedStrings.LocalizedText0993());
 
-        this.resolutionInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032599852), 0.1f, 0.05f, 1f, 0.01f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-        this.reduceMeshInput = AppStartup.notifier.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032600281), LocalizedStrings.LocalizedText1532(), true, string.Empty);
-        this.reducePctInput = AppStartup.notifier.__n1322c1075eb784ddf816ba4f(EncodedStringTable.LookupString(-2032600272), 70, 0, 95, 1, EncodedStringTable.LookupString(-2032502504), string.Empty);
-        this.keepSliceCurvesInput = AppStartup.notifier.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032600320), LocalizedStrings.ResourceText267(), false, string.Empty);
+        this.resolutionInput = AppStartup.notifier.CreateSlider(EncodedStringTable.LookupString(-2032599852), 0.1f, 0.05f, 1f, 0.01f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+        this.reduceMeshInput = AppStartup.notifier.CreateTextItem(EncodedStringTable.LookupString(-2032600281), LocalizedStrings.LocalizedText1532(), true, string.Empty);
+        this.reducePctInput = AppStartup.notifier.CreateIntSlider(EncodedStringTable.LookupString(-2032600272), 70, 0, 95, 1, EncodedStringTable.LookupString(-2032502504), string.Empty);
+        this.keepSliceCurvesInput = AppStartup.notifier.CreateTextItem(EncodedStringTable.LookupString(-2032600320), LocalizedStrings.ResourceText267(), false, string.Empty);
 
         this.frameSettings.SetValues(new[] { 40f, 60f });
         this.frameSettings.ApplyValues(new object[] { this.colorItem });

@@ -182,7 +182,7 @@ internal sealed class GCodeExportPage : PanelBase
         // slices but still writes a file.
         if (int.TryParse(countText, out sliceCount))
         {
-            var saveDialog = AppStartup.DialogService.__n8257271a2487d6b7bec9a237();
+            var saveDialog = AppStartup.DialogService.CreateSession();
             saveDialog.Append(EncodedStringTable.LookupString(-2032512465), EncodedStringTable.LookupString(-2032651950));
             saveDialog.SetName(ResolveFileName());
             if (saveDialog.IsOpen())

@@ -7,3 +7,4 @@ global using bio = IColorItem;
 global using bco = OnlineLicense;
 global using ard = System.Collections.Generic.List<IPersistable>;
 global using das = System.EventHandler;
+global using cze = SceneEntity;

@@ -69,17 +69,17 @@ internal sealed class GraphPanel : PersistentControl
     {
         BuildFullLayout();
 
-        groupControl = AppStartup.notifier.__na11ea41e9b8b397e3670c099(
+        groupControl = AppStartup.notifier.CreateGroup(
             LocalizedStrings.qzw(),
                                   null);
 
-        frameSettings = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(
+        frameSettings = AppStartup.notifier.CreateRuleSet(
           null);
 
-        heightLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        heightLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.ResourceText087());
 
-        heightInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        heightInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032652151),
             50,
             10,
@@ -88,10 +88,10 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032500861),
             string.Empty);
 
-        diameterLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        diameterLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.riq());
 
-        diameterInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        diameterInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032611799),
             4,
             1,
@@ -100,10 +100,10 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032500861),
             string.Empty);
 
-        columnsLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        columnsLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.ResourceText028());
 
-        columnsInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        columnsInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032611782),
             2,
             1,
@@ -112,10 +112,10 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032513267),
             string.Empty);
 
-        rowsLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        rowsLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.ResourceText029());
 
-        rowsInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        rowsInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032611826),
             2,
             1,
@@ -124,10 +124,10 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032513267),
             string.Empty);
 
-        braceLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        braceLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.LocalizedText127());
 
-        braceInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        braceInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032611838),
             0.5F,
             0.1F,
@@ -136,10 +136,10 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032500861),
             string.Empty);
 
-        angleLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(
+        angleLabel = AppStartup.notifier.CreateLabel(
             LocalizedStrings.ResourceText006());
 
-        angleInput = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(
+        angleInput = AppStartup.notifier.CreateSlider(
             EncodedStringTable.LookupString(-2032485233),
             30,
             0.1F,
@@ -301,7 +301,7 @@ internal sealed class GraphPanel : PersistentControl
     }
 
     private void ClearPreviewMessages() {
-        AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.Preview);
+        AppStartup.GetApplicationTimer().AddEntity(cze.Preview);
     }
 
     protected override void __nde7341ae0c3713d7dcde9b00(bool active)
@@ -551,7 +551,7 @@ internal sealed class GraphPanel : PersistentControl
         {
             if (!bounds.vol(vertex))
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(
+                AppStartup.GetApplicationTimer().AddNamedEntity(
                     LocalizedStrings.ResourceText008(),
                     MessageButtons.Warning,
                     cze.Preview);

@@ -5,14 +5,14 @@ using FCore.objects;
 
 internal sealed class GroupedItemsPage : PersistentControl
 {
-    private LabelControl titleLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1612(), null);
+    private LabelControl titleLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText1612(), null);
     private SelectionTool selectionTool;
     private INamedColorItem colorItem;
-    private IFrameSettings frameSettings = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings frameSettings = AppStartup.Controls.CreateRuleSet(null);
     private CheckBoxInput optionCheckBox;
-    private CheckBoxInput keepLandscapeCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849("sKeepLandscapeOrientation", LocalizedStrings.LocalizedText1523(), true, "");
-    private CheckBoxInput arrangeItemsCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849("sArrangeItems", LocalizedStrings.ResourceText262(), true, "");
-    private IOptionItem autoOrienterItem = AppStartup.Controls.__nf445431352f0fd657795d378("sAutoOrienter", "");
+    private CheckBoxInput keepLandscapeCheckBox = AppStartup.Controls.CreateTextItem("sKeepLandscapeOrientation", LocalizedStrings.LocalizedText1523(), true, "");
+    private CheckBoxInput arrangeItemsCheckBox = AppStartup.Controls.CreateTextItem("sArrangeItems", LocalizedStrings.ResourceText262(), true, "");
+    private IOptionItem autoOrienterItem = AppStartup.Controls.CreateNamedItem("sAutoOrienter", "");
 
     public GroupedItemsPage(IToolItem host) : base(host, AppHost.ltt)
     {

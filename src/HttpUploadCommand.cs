@@ -43,8 +43,8 @@ internal sealed class HttpUploadCommand : ElementBase2
 			AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.ResourceText027());
 			return;
 		}
-		DialogBase dialog = AppStartup.dialogFactory.__nae7480efddba41ca078fe5eb();
-		IPrintMachine machine = AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032663950), true);
+		DialogBase dialog = AppStartup.dialogFactory.CreateBuffer();
+		IPrintMachine machine = AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032663950), true);
 		string url = SceneState.GetMachine().HttpUploadUrl;
 		new UploadJob(dialog, machine, url, slicePath).Refresh();
 	}

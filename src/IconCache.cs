@@ -78,7 +78,7 @@ internal sealed class IconCache
 
         black = ColorPalette.IsGetCommonFlatIconsBlack;
 
-        SkiaSharp.SKBitmap icon = AppStartup.GetPrintService().GetIcon(name, black);
+        SkiaSharp.SKBitmap icon = AppStartup.GetPrintService().LoadWithFallback(name, black);
 
         if (icon == null)
             return null;

@@ -35,12 +35,12 @@ internal sealed class ImportSliceJob : ElementBase2
         base.OnChanged(e);
         if (ColorPalette.uth.Count != 0)
         {
-            using DialogBase fileDialog = AppStartup.dialogFactory.__nae7480efddba41ca078fe5eb();
+            using DialogBase fileDialog = AppStartup.dialogFactory.CreateBuffer();
             // ColorPalette.uth is passed to the file dialog, and nothing happens unless the dialog
             // returns true.
             if (fileDialog.__n4c206a22275a16e424d0fcb1(ColorPalette.uth, true, false, LocalizedStrings.ResourceText159(), -1))
             {
-                using ProgressDialog progress = new ProgressDialog(AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032662938), true), LocalizedStrings.ResourceText159());
+                using ProgressDialog progress = new ProgressDialog(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032662938), true), LocalizedStrings.ResourceText159());
                 IProgressReporter loadTask = new DataLoadTask(new MessageCallback(progress.ShowResult), new LogCallback(progress.UpdateStatus), fileDialog.__n553fbe29ae9b3100a7092e4a(), false);
                 progress.Attach(loadTask);
                 // On a null result the job list and the scene are left untouched.

@@ -36,7 +36,7 @@ internal sealed class InfillFeature : ElementBase2
         {
             // This uses the same category key as SetCategory in the constructor, so keep the two
             // keys equal.
-            IToolItem toolItem = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032479133), false);
+            IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032479133), false);
             InfillPage page = new InfillPage(toolItem);
             PlaceElement(page, toolItem);
         }

@@ -3,11 +3,11 @@ using SkiaSharp;
 
 internal sealed class InfoDialog : ChartViewBase
 {
-	private IImageStyle iconStyle = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, null, null, null);
+	private IImageStyle iconStyle = AppHost.ajpg.CreatePictureBox(16, 16, null, null, null);
 
-	private IImageToggle optionToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582481672), ResourceStrings2.lay(), false);
+	private IImageToggle optionToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582481672), ResourceStrings2.lay(), false);
 
-	private IDisplaySettings layoutTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	private IDisplaySettings layoutTable = AppHost.ajpg.CreateSelectableItem(null);
 
 	public InfoDialog(ItemEventArgs args, string title, string message, SKBitmap image = null)
 		: base(args, title, true, true, false)

@@ -34,7 +34,7 @@ internal sealed partial class InternalPropsCommand : ElementBase2
         {
             SetHidden(true);
             SetReadOnly(true);
-            IToolItem item = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+            IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             // The editor is bound to the settings object of the support profile that is active at
             // this moment.
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportInternalPropSettings);

@@ -38,7 +38,7 @@ internal sealed partial class InternalSupportTool : SupportOptionsBase
             SetHidden(true);
             SetReadOnly(true);
 
-            IToolItem item = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+            IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportInternalSetting);
             AppStartup.GetMainWindow().mad(editor, item, true);
         }

@@ -20,7 +20,7 @@ internal sealed class ItemListView : SettingsPanelBase
     {
         // Created here so it exists before the layout is built and before it is added to amou
         // together with amox.
-        eventSource = AppHost.ajpg.__n3a12785a2e4f8376b1bab20d();
+        eventSource = AppHost.ajpg.CreateBlankItem();
         BuildSimpleLayout();
         amou.AddChildren(new IPropertyBag[2]
         {

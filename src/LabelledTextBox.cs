@@ -2,8 +2,8 @@ using System;
 
 internal sealed class LabelledTextBox : ChartViewBase {
     private string label;
-    private IToggleItem labelItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582511775), string.Empty);
-    private IDisplaySettings displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+    private IToggleItem labelItem = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582511775), string.Empty);
+    private IDisplaySettings displaySettings = AppHost.ajpg.CreateSelectableItem(null);
     public LabelledTextBox(ItemEventArgs args, string name, string caption) : base(args, name, true, true, false) {
         BuildLayout(caption);
     }

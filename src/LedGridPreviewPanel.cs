@@ -6,17 +6,17 @@ using System;
 internal sealed class LedGridPreviewPanel : PanelBase
 {
     private Machine machine;
-    private IFrameSettings flayout = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-    private ColorBrush HolesPBox = AppStartup.Controls.__neeea842b1e790c0e703631fa(250, 250, null, null, null);
-    private LabelControl raster = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.rft(), null);
-    private IFrameSettings tlayout = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-    private IFloatSettings pro = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032651899), 5f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-    private CheckBoxInput nCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032651883), LocalizedStrings.qzb(), true, string.Empty);
-    private IFloatSettings pro2 = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032651799), 8f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-    private IFloatSettings pro3 = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032651784), 8f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032513267), string.Empty);
-    private IFloatSettings pro4 = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032651825), 5f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032513267), string.Empty);
-    private IFloatSettings pro5 = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032651810), 10f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-    private IFloatSettings pro6 = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032652242), 10f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    private IFrameSettings flayout = AppStartup.Controls.CreateRuleSet(null);
+    private ColorBrush HolesPBox = AppStartup.Controls.CreateImageBox(250, 250, null, null, null);
+    private LabelControl raster = AppStartup.Controls.CreateGroup(LocalizedStrings.rft(), null);
+    private IFrameSettings tlayout = AppStartup.Controls.CreateRuleSet(null);
+    private IFloatSettings pro = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651899), 5f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    private CheckBoxInput nCheckBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032651883), LocalizedStrings.qzb(), true, string.Empty);
+    private IFloatSettings pro2 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651799), 8f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    private IFloatSettings pro3 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651784), 8f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032513267), string.Empty);
+    private IFloatSettings pro4 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651825), 5f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032513267), string.Empty);
+    private IFloatSettings pro5 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651810), 10f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    private IFloatSettings pro6 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032652242), 10f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
 
     public LedGridPreviewPanel(IPrintMachine parent, Machine m) : base(parent, LocalizedStrings.LocalizedText2032494431(), true, true, false)
     {

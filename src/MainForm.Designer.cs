@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SkiaSharp;
 
-public sealed partial class MainForm : Form, IItemCollection
+public partial class MainForm : Form, IItemCollection
 {
     private TableLayoutPanel toolPanelsLayout;
     private Panel toolPanelsScroller;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-public sealed partial class MainForm : Form, IItemCollection
+public partial class MainForm : Form, IItemCollection
 {
     private ContextMenuStrip panelmenuStrip;
     private ContextMenuStrip toolspanelmenuStrip;

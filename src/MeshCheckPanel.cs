@@ -16,27 +16,27 @@ internal sealed class MeshCheckPanel : IPresenter {
 
   protected override void BuildCheckItems() {
     ggh(true);
-    checksGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.kzp(), null);
-    checksTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+    checksGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.kzp(), null);
+    checksTable = AppHost.ajpg.CreateSelectableItem(null);
     // Each count item gets a fresh GUID as its name so that no two items collide. Its text starts
     // empty until the first refresh fills in the counts.
-    nakedEdgesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nakedEdgesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nakedEdgesItem.Tag(ResourceStrings2.mas());
-    planarHolesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    planarHolesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     planarHolesItem.Tag(ResourceStrings2.mhv());
-    nonPlanarHolesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nonPlanarHolesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nonPlanarHolesItem.Tag(ResourceStrings2.mcl());
-    nonManifoldEdgesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    nonManifoldEdgesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nonManifoldEdgesItem.Tag(ResourceStrings2.mcj());
-    intersectingFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    intersectingFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     intersectingFacesItem.Tag(ResourceStrings2.lqf());
-    invertedNormalsItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    invertedNormalsItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     invertedNormalsItem.Tag(ResourceStrings2.lqm());
-    degenerateFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    degenerateFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     degenerateFacesItem.Tag(ResourceStrings2.kyj());
-    duplicateFacesItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    duplicateFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     duplicateFacesItem.Tag(ResourceStrings2.lcb());
-    disjointPartsItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(Guid.NewGuid().ToString(), string.Empty);
+    disjointPartsItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     disjointPartsItem.Tag(ResourceStrings2.lan());
 
     // Four column setups are configured to match the four cells of each row below: the kind icon,
@@ -48,15 +48,15 @@ internal sealed class MeshCheckPanel : IPresenter {
     // Each toggle cell carries its MeshDefect value as a tag, and OnDefectToggleClicked reads that
     // tag back to pick which flag to flip. The rows, the item fields and the enum values must stay
     // in step.
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(PathShapePainter), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(NormalRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(DegenerateRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(DisjointRow), null), null, null), AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.__n25f5d85a5e5e52375780abc8(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(PathShapePainter), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(NormalRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(DegenerateRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(DisjointRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
     checksGroup.AddChild(checksTable);
     BindingManager.AddChildren(new IPropertyBag[] { checksGroup, amox });
   }

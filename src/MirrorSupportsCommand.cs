@@ -33,7 +33,7 @@ internal sealed class MirrorSupportsCommand : ElementBase2
             if (AppStartup.GetMainWindow().mae<daq>())
             {
                 IToolItem plane_Params = AppStartup.dialogFactory.
-                    __nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032650881), false);
+                    CreateFileStore(EncodedStringTable.LookupString(-2032650881), false);
                 daq Edit = new daq(plane_Params);
                 // Pressing Enter on the tool runs the editor's secondary action.
                 Dlg.SetEnterAction(new Action(Edit.TriggerSecondaryAction));

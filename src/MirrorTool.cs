@@ -31,12 +31,12 @@ internal sealed class MirrorTool : PersistentControl
     {
         BuildFullLayout();
 
-        groupLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText129(), null);
-        optionsFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-        mirrorXBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032643107), LocalizedStrings.LocalizedText130(), true, string.Empty);
-        mirrorYBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032664498), LocalizedStrings.LocalizedText131(), false, string.Empty);
-        mirrorZBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032614698), LocalizedStrings.LocalizedText132(), false, string.Empty);
-        createCopyBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032615122), LocalizedStrings.rjs(), false, string.Empty);
+        groupLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText129(), null);
+        optionsFrame = AppStartup.Controls.CreateRuleSet(null);
+        mirrorXBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032643107), LocalizedStrings.LocalizedText130(), true, string.Empty);
+        mirrorYBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032664498), LocalizedStrings.LocalizedText131(), false, string.Empty);
+        mirrorZBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032614698), LocalizedStrings.LocalizedText132(), false, string.Empty);
+        createCopyBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032615122), LocalizedStrings.rjs(), false, string.Empty);
         optionsFrame.SetValues(new float[]{100f});
         optionsFrame.ApplyValues(new object[]{mirrorXBox});
         optionsFrame.ApplyValues(new object[]{mirrorYBox});

@@ -108,7 +108,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
             }
           }
 
-          var selector = new PrintProfileSelector(AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d("Choose custom Material Channel Assignment!", true), printprofiles, FPrintProfileId);
+          var selector = new PrintProfileSelector(AppStartup.dialogFactory.CreateDirectoryStore("Choose custom Material Channel Assignment!", true), printprofiles, FPrintProfileId);
           selector.__n4c206a22275a16e424d0fcb1();
           // If nothing is selected, the assignment is left as it was, but the bus message is still
           // published.
@@ -516,7 +516,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     var group = SceneState.stlObjects.FirstOrDefault(a => a.Id == FObjectId);
     if (group != null)
     {
-      using (var colorPicker = AppStartup.dialogFactory.__nc489e8997183799901aa582e())
+      using (var colorPicker = AppStartup.dialogFactory.CreateStore())
       {
         var sk = colorPicker.__n4c206a22275a16e424d0fcb1(FColor);
         kc = sk;

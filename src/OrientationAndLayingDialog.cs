@@ -326,7 +326,7 @@ internal sealed class SupportEditor : ProgressPageBase
     {
         // Buttons are disabled before the job starts so a second job cannot be launched from this
         // page. The job receives the current ids, vertices and selection as arguments.
-        AppStartup.GetApplicationTimer().ShowMessage(LocalizedStrings.LocalizedText2032496387(), MessageButtons.Cancel, MessageSlot.HoleDetection);
+        AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText2032496387(), MessageButtons.Cancel, MessageSlot.HoleDetection);
         // The combo's value is cast directly to HoleDetectionMode, so the combo's 0–2 range must
         // match that enum.
         SceneState.SetActiveWorkspace(new HoleDetectionJob(new LogCallback(ReportProgress), new MessageCallback(OnDetectionFinished), (HoleDetectionMode)this.modeCombo.GetWidth(), this.currentPart, this.vertices, this.distanceSlider.GetWidth(), this.selectedHoleId, this.triangleHoleIds, this.holeCount, holeID));
@@ -547,10 +547,10 @@ internal sealed class SupportEditor : ProgressPageBase
                             this.selectedHoles.Add(candidate);
                     }
                 }
-                AppStartup.GetApplicationTimer().HideMessage(MessageSlot.HoleDetection);
+                AppStartup.GetApplicationTimer().AddEntity(MessageSlot.HoleDetection);
             }
 
-            AppStartup.GetApplicationTimer().HideMessage(MessageSlot.HoleDetection);
+            AppStartup.GetApplicationTimer().AddEntity(MessageSlot.HoleDetection);
             MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
             SetStatus(LocalizedStrings.LocalizedText2032484956());
             SceneState.ApplyViewSettings(false);

@@ -4,13 +4,13 @@ using System.Linq;
 #nullable disable
     internal sealed partial class ParameterPanel2 : ProgressPageBase
     {
-        private LabelControl titleLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText2032478305(), null);
-        private IFrameSettings frameSettings = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-        private IOptionItem optionItem = AppStartup.Controls.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032611534), string.Empty);
-        private ColorBrush firstBrush = AppStartup.Controls.__neeea842b1e790c0e703631fa(100, 200, null, null, null);
-        private ColorBrush secondBrush = AppStartup.Controls.__neeea842b1e790c0e703631fa(100, 200, null, null, null);
-        private INamedColorItem firstNamedItem = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty);
-        private INamedColorItem secondNamedItem = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty);
+        private LabelControl titleLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText2032478305(), null);
+        private IFrameSettings frameSettings = AppStartup.Controls.CreateRuleSet(null);
+        private IOptionItem optionItem = AppStartup.Controls.CreateNamedItem(EncodedStringTable.LookupString(-2032611534), string.Empty);
+        private ColorBrush firstBrush = AppStartup.Controls.CreateImageBox(100, 200, null, null, null);
+        private ColorBrush secondBrush = AppStartup.Controls.CreateImageBox(100, 200, null, null, null);
+        private INamedColorItem firstNamedItem = AppStartup.Controls.CreateLabel(string.Empty);
+        private INamedColorItem secondNamedItem = AppStartup.Controls.CreateLabel(string.Empty);
 
         /// <summary>
         /// Subscribes under its instance id so every ChangedMessage2 refreshes the view, then

@@ -104,10 +104,10 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     protected void BuildFullLayout()
     {
         // Each build replaces tableLayout and primaryAction with new instances.
-        tableLayout = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+        tableLayout = AppStartup.notifier.CreateRuleSet(null);
         CreatePrimaryAction();
-        secondaryAction = AppStartup.notifier.__nae62da8d568eb2908369316a(OnSaveRequested, LocalizedStrings.LocalizedText284(), IconCache.GetIcon(typeof(ShapeSketchPage), null));
-        valueLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(string.Empty);
+        secondaryAction = AppStartup.notifier.CreateButton(OnSaveRequested, LocalizedStrings.LocalizedText284(), IconCache.GetIcon(typeof(ShapeSketchPage), null));
+        valueLabel = AppStartup.notifier.CreateLabel(string.Empty);
         // Column shares add up to 100. The object order below must follow the same left-to-right
         // order.
         tableLayout.SetValues(new float[] { 30, 40, 30 });
@@ -119,7 +119,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected void BuildShortLayout()
     {
-        tableLayout = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+        tableLayout = AppStartup.notifier.CreateRuleSet(null);
         CreatePrimaryAction();
         // Two columns, 30 and 70, add up to 100.
         tableLayout.SetValues(new float[] { 30, 70 });
@@ -131,7 +131,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected void CreatePrimaryAction()
     {
-        primaryAction = AppStartup.notifier.__nae62da8d568eb2908369316a(OnPrimaryClicked, LocalizedStrings.rii(), IconCache.GetIcon(typeof(CrossMarker), null));
+        primaryAction = AppStartup.notifier.CreateButton(OnPrimaryClicked, LocalizedStrings.rii(), IconCache.GetIcon(typeof(CrossMarker), null));
         primaryAction.SetTooltip(LocalizedStrings.rij());
     }
 
@@ -140,7 +140,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected void CreateValueLabel()
     {
-        valueLabel = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(string.Empty);
+        valueLabel = AppStartup.notifier.CreateLabel(string.Empty);
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected void CreateSecondaryAction()
     {
-        secondaryAction = AppStartup.notifier.__nae62da8d568eb2908369316a(OnSaveRequested, LocalizedStrings.LocalizedText284(), IconCache.GetIcon(typeof(ShapeSketchPage), null));
+        secondaryAction = AppStartup.notifier.CreateButton(OnSaveRequested, LocalizedStrings.LocalizedText284(), IconCache.GetIcon(typeof(ShapeSketchPage), null));
     }
 
     /// <summary>

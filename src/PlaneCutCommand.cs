@@ -36,7 +36,7 @@ internal sealed class PlaneCutCommand : ElementBase2
             // Enter on the tool trigger the panel's secondary action.
             if (AppStartup.GetMainWindow().mae<WorkPlanePanel>())
             {
-                IToolItem item = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032480294), false);
+                IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032480294), false);
                 WorkPlanePanel panel = new WorkPlanePanel(item);
                 tool.SetEnterAction(new System.Action(panel.TriggerSecondaryAction));
                 PlaceElement(panel, item);

@@ -35,12 +35,12 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	protected override void BuildControls()
 	{
 		BuildFullLayout();
-		group = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0( ResourceStrings2.mia(), null );
-		grid = AppHost.ajpg.__n0f02b7764acce536799dc196( null );
-		heightInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d( ResourceStrings.GetString( 1582380790 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		offsetInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d( ResourceStrings.GetString( 1582377815 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		wallInput = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d( ResourceStrings.GetString( 1582393232 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		filterToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326( ResourceStrings.GetString( 1582393223 ), ResourceStrings2.meq(), false );
+		group = AppHost.ajpg.CreateContainer( ResourceStrings2.mia(), null );
+		grid = AppHost.ajpg.CreateSelectableItem( null );
+		heightInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582380790 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		offsetInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582377815 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		wallInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582393232 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		filterToggle = AppHost.ajpg.CreateTextItem( ResourceStrings.GetString( 1582393223 ), ResourceStrings2.meq(), false );
 
 		grid.SetPalette( new float[] { 60, 40 } );
 		grid.SetOptions( new object[] { ResourceStrings2.mib() } );

@@ -35,7 +35,7 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
         {
             // A new group is created on each invocation and passed both to the generator and to
             // PlaceElement.
-            IToolItem group = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032480727), false);
+            IToolItem group = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032480727), false);
             SupportGenerator2 tool = new SupportGenerator2(group);
             PlaceElement(tool, group);
         }

@@ -40,7 +40,7 @@ internal sealed class PrintChecksCommand : ElementBase2
 
         if (AppStartup.GetMainWindow().mae<MinimumSizesPage>())
         {
-            IToolItem toolItem = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032480765), false);
+            IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032480765), false);
 
             MinimumSizesPage page = new MinimumSizesPage(toolItem);
 

@@ -181,7 +181,7 @@ internal sealed class PrintJobNode : FTreeListObjects.FTreeNode
 	public void PickColor()
 	{
 		PrintJob d = SceneState.extraObjects.FirstOrDefault(MatchesColorJob);
-		using (ColorPicker o = AppStartup.dialogFactory.__nc489e8997183799901aa582e())
+		using (ColorPicker o = AppStartup.dialogFactory.CreateStore())
 		{
 			SKColor t = o.__n4c206a22275a16e424d0fcb1(FColor);
 			// An empty colour means no choice was made, so the job and node keep their colour.

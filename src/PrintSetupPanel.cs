@@ -136,7 +136,7 @@ internal sealed class PrintSetupPanel : PanelBase
 
     private void OnBrowseFolderClick(object sender, System.EventArgs e)
     {
-        using (ConfigurationSession session = AppStartup.dialogFactory.__n54416108ca7d978c3929f96c())
+        using (ConfigurationSession session = AppStartup.dialogFactory.CreateReader())
         {
             if (session.__n4c206a22275a16e424d0fcb1())
             {

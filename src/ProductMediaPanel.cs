@@ -24,7 +24,7 @@ internal sealed class ProductMediaPanel : PersistentControl
 
     protected override void BuildLayout()
     {
-        this.layout = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4();
+        this.layout = AppStartup.Controls.CreateRuleSet();
         this.layout.SetValues(new float[2] { 70f, 30f });
         // Text media is shown only when non-empty. Every other type is treated as an image.
         if (this.media.Type == FCore.pelleria.ProductMediaType.WelcomeBoxText)
@@ -45,7 +45,7 @@ internal sealed class ProductMediaPanel : PersistentControl
                 // becomes 350×200. The cast truncates fractions.
                 int num2 = (int)((float)num / (float)bitmap.Width * (float)bitmap.Height);
                 SKBitmap sKBitmap = DrawingHelpers.ResizeToSize(bitmap, num, num2);
-                this.imageBrush = AppStartup.Controls.__neeea842b1e790c0e703631fa(sKBitmap.Width, sKBitmap.Height, sKBitmap, this.OnMediaClicked);
+                this.imageBrush = AppStartup.Controls.CreateImageBox(sKBitmap.Width, sKBitmap.Height, sKBitmap, this.OnMediaClicked);
                 this.imageBrush.__n74820784a8449a03cb976863(enable: true);
                 this.layout.SetLimit(5);
                 this.layout.ApplyValues(this.imageBrush);
@@ -55,7 +55,7 @@ internal sealed class ProductMediaPanel : PersistentControl
         // The link button depends only on Url, not on the media type.
         if (!string.IsNullOrEmpty(this.media.Url))
         {
-            this.linkButton = AppStartup.Controls.__nae62da8d568eb2908369316a(this.OnMediaClicked, LocalizedStrings.ResourceText171());
+            this.linkButton = AppStartup.Controls.CreateButton(this.OnMediaClicked, LocalizedStrings.ResourceText171());
             this.layout.ApplyValues("KeyPreisLoc", this.linkButton);
         }
 

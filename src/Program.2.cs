@@ -202,15 +202,15 @@ internal sealed class SliceSettingsPanel : IPresenter
     protected override void BuildControls()
     {
         ggh(true);
-        section = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mvu(), null);
-        settingsGrid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-        colorOption = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mvv());
+        section = AppHost.ajpg.CreateContainer(ResourceStrings2.mvu(), null);
+        settingsGrid = AppHost.ajpg.CreateSelectableItem(null);
+        colorOption = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mvv());
         // The default of 0.1 falls between the bounds of 0.05 and 1.
-        xyResolution = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582391611), 0.1f, 0.05f, 1f, 0.01f, ResourceStrings.GetString(1582504287));
-        reduceMesh = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582391588), ResourceStrings2.mlp(), true);
+        xyResolution = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582391611), 0.1f, 0.05f, 1f, 0.01f, ResourceStrings.GetString(1582504287));
+        reduceMesh = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582391588), ResourceStrings2.mlp(), true);
         // Reduction defaults to 70 with a range of 0 to 95 in steps of 1.
-        reducePercent = AppHost.ajpg.__n49d8bcac4c4509095f02f243(ResourceStrings.GetString(1582391767), 70, 0, 95, 1, ResourceStrings.GetString(1582507575));
-        keepSliceCurves = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582391751), ResourceStrings2.lsa(), false);
+        reducePercent = AppHost.ajpg.CreateNumericUpDown(ResourceStrings.GetString(1582391767), 70, 0, 95, 1, ResourceStrings.GetString(1582507575));
+        keepSliceCurves = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582391751), ResourceStrings2.lsa(), false);
         // Column widths of 40 and 60 add up to 100.
         settingsGrid.SetPalette(new float[]{40f, 60f});
         settingsGrid.SetOptions(new object[]{colorOption});

@@ -8,11 +8,11 @@ internal sealed class ProgressDialog : PanelBase
 
     public object? Result;
 
-    private IFrameSettings frame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
 
-    private INamedColorItem topicItem = AppStartup.notifier.__n5354fd647353a2ead26ecbd9(string.Empty);
+    private INamedColorItem topicItem = AppStartup.notifier.CreateLabel(string.Empty);
 
-    private ProgressBar progressBar = AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
+    private ProgressBar progressBar = AppStartup.notifier.CreateSpacer();
 
     public ProgressDialog(IPrintMachine mainui, string labeltext)
         : base(mainui, labeltext, false, true, false)

@@ -1,18 +1,18 @@
 #nullable enable
 internal sealed class ProgressPanel : PanelBase
 {
-    private LabelControl titleLabel = AppStartup.notifier.__na11ea41e9b8b397e3670c099(string.Empty, null);
+    private LabelControl titleLabel = AppStartup.notifier.CreateGroup(string.Empty, null);
 
-    private IOptionItem optionItem = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032641248), string.Empty);
+    private IOptionItem optionItem = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032641248), string.Empty);
 
-    private IFrameSettings frame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
 
     /// <summary>
     /// The slider length and initial value go to aneu, but the option item gets the initial value
     /// shifted by 100.
     /// </summary>
     public ProgressPanel(int slidertottallength, int sliderinitialvalue, string labeltext, string historyname, string? groupheadertext = null)
-        : base(AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032641221), true), labeltext, true, true, false)
+        : base(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032641221), true), labeltext, true, true, false)
     {
         BuildLayout(historyname, groupheadertext);
         // For example, an initial value of 150 sets the option to 50.

@@ -30,12 +30,12 @@ public sealed class RenderSettingsPanel : SettingsPanelBase
 	{
 		BuildFullLayout();
 		// Each toggle is created by the host; only mirror on X starts checked.
-		container = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lyy(), null);
-		displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-		mirrorXToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582484053), ResourceStrings2.lyz(), true);
-		mirrorYToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582373883), ResourceStrings2.lza(), false);
-		mirrorZToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582392815), ResourceStrings2.lzb(), false);
-		copyToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582392807), ResourceStrings2.kvf(), false);
+		container = AppHost.ajpg.CreateContainer(ResourceStrings2.lyy(), null);
+		displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+		mirrorXToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582484053), ResourceStrings2.lyz(), true);
+		mirrorYToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582373883), ResourceStrings2.lza(), false);
+		mirrorZToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582392815), ResourceStrings2.lzb(), false);
+		copyToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582392807), ResourceStrings2.kvf(), false);
 		displaySettings.SetPalette(new float[1] { 100f });
 		displaySettings.SetOptions(new object[] { mirrorXToggle });
 		displaySettings.SetOptions(new object[] { mirrorYToggle });

@@ -24,22 +24,22 @@ internal sealed partial class ReportExporter : ChartViewBase
 	int totalMachineCount;
 	int processedMachineCount;
 	Dictionary<WhiteLabel, List<FMachineListDto>> machinesByLabel = new();
-	INamedItem titleItem = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mgn(), null);
-	IDisplaySettings displayItem1 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-	IToggleItem inputFolderBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413871), string.Empty);
-	IToggleItem outputFolderBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582414041), string.Empty);
-	IImageItem browseInputButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings2.mpt(), null);
-	IImageItem browseOutputButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings2.mpt(), null);
-	IDisplaySettings displayItem2 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-	IDisplaySettings displayItem3 = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-	IImageToggle allMachinesToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582414026), ResourceStrings.GetString(1582414069), false);
-	IToggleItem fileTypesBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413976), string.Empty);
-	IToggleItem machineListBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582413963), string.Empty);
-	IToggleItem logBox = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582414007), string.Empty);
-	IImageItem loadMachinesButton = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(null, ResourceStrings.GetString(1582413995), null);
-	IIntSettings progressBar = AppHost.ajpg.__na7eca8b6880ceebdd6b6d020();
-	IIntSettings overallProgressBar = AppHost.ajpg.__na7eca8b6880ceebdd6b6d020();
-	IImageToggle orientAndSupportToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582447333), ResourceStrings.GetString(1582414163), false);
+	INamedItem titleItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mgn(), null);
+	IDisplaySettings displayItem1 = AppHost.ajpg.CreateSelectableItem(null);
+	IToggleItem inputFolderBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413871), string.Empty);
+	IToggleItem outputFolderBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582414041), string.Empty);
+	IImageItem browseInputButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.mpt(), null);
+	IImageItem browseOutputButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.mpt(), null);
+	IDisplaySettings displayItem2 = AppHost.ajpg.CreateSelectableItem(null);
+	IDisplaySettings displayItem3 = AppHost.ajpg.CreateSelectableItem(null);
+	IImageToggle allMachinesToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582414026), ResourceStrings.GetString(1582414069), false);
+	IToggleItem fileTypesBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413976), string.Empty);
+	IToggleItem machineListBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413963), string.Empty);
+	IToggleItem logBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582414007), string.Empty);
+	IImageItem loadMachinesButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings.GetString(1582413995), null);
+	IIntSettings progressBar = AppHost.ajpg.CreateProgressIndicator();
+	IIntSettings overallProgressBar = AppHost.ajpg.CreateProgressIndicator();
+	IImageToggle orientAndSupportToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582447333), ResourceStrings.GetString(1582414163), false);
 
 	// Zone 3: Constructors and finalizers
 	public ReportExporter(Compositor compositor, ItemEventArgs args)

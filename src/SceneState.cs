@@ -1683,40 +1683,40 @@ internal static class SceneState
             if (AppStartup.GetApplicationTimer() == null)
                 return;
 
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.BelowPlatform);
+            AppStartup.GetApplicationTimer().AddEntity(cze.BelowPlatform);
             if (belowPlateCount > 0 && GetSettings().WarningPartBelowBuidPlatform)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(LocalizedStrings.ResourceText242() + EncodedStringTable.LookupString(-2032513250) + belowPlateNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BelowPlatform);
+                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.ResourceText242() + EncodedStringTable.LookupString(-2032513250) + belowPlateNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BelowPlatform);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.OutsidePlatform);
+            AppStartup.GetApplicationTimer().AddEntity(cze.OutsidePlatform);
             if (outsideXyCount > 0 && GetSettings().WarningPartOutsideXYPlatform)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(LocalizedStrings.LocalizedText147() + EncodedStringTable.LookupString(-2032513250) + outsideXyNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OutsidePlatform);
+                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText147() + EncodedStringTable.LookupString(-2032513250) + outsideXyNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OutsidePlatform);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.SupportIssues);
+            AppStartup.GetApplicationTimer().AddEntity(cze.SupportIssues);
             if (supportVolumeTotal > 0)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(supportVolumeTotal.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495309() + EncodedStringTable.LookupString(-2032513250) + supportNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.SupportIssues);
+                AppStartup.GetApplicationTimer().AddNamedEntity(supportVolumeTotal.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495309() + EncodedStringTable.LookupString(-2032513250) + supportNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.SupportIssues);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.ExtraIssues);
+            AppStartup.GetApplicationTimer().AddEntity(cze.ExtraIssues);
             if (extraCount > 0)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(extraCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText238() + EncodedStringTable.LookupString(-2032513250) + extraNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.ExtraIssues);
+                AppStartup.GetApplicationTimer().AddNamedEntity(extraCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText238() + EncodedStringTable.LookupString(-2032513250) + extraNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.ExtraIssues);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.FloatingParts);
+            AppStartup.GetApplicationTimer().AddEntity(cze.FloatingParts);
             if (floatingCount > 0)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(floatingCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText005() + EncodedStringTable.LookupString(-2032513250) + floatingNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.FloatingParts);
+                AppStartup.GetApplicationTimer().AddNamedEntity(floatingCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText005() + EncodedStringTable.LookupString(-2032513250) + floatingNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.FloatingParts);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.BrokenModels);
+            AppStartup.GetApplicationTimer().AddEntity(cze.BrokenModels);
             if (brokenModelCount > 0)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(brokenModelCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0232() + EncodedStringTable.LookupString(-2032513250) + brokenModelNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BrokenModels);
+                AppStartup.GetApplicationTimer().AddNamedEntity(brokenModelCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0232() + EncodedStringTable.LookupString(-2032513250) + brokenModelNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BrokenModels);
             }
-            AppStartup.GetApplicationTimer().__n80cd6ee9510ef8ec607ede95(cze.OverlayWarnings);
+            AppStartup.GetApplicationTimer().AddEntity(cze.OverlayWarnings);
             if (warnCount > 0)
             {
-                AppStartup.GetApplicationTimer().__n900f109bd162bd1c26bc9a11(warnCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0222() + EncodedStringTable.LookupString(-2032513250) + warnNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OverlayWarnings);
+                AppStartup.GetApplicationTimer().AddNamedEntity(warnCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0222() + EncodedStringTable.LookupString(-2032513250) + warnNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OverlayWarnings);
             }
         });
     }
@@ -2075,7 +2075,7 @@ internal static class SceneState
             ApplicationTimer timer = AppStartup.GetApplicationTimer();
             if (timer != null)
             {
-                timer.__n945d9d530466a1f5dedf5832(message, typeof(ArcGaugeDrawer), true, delegate (object sender, EventArgs e) { AppHost.lsp.Refresh(); });
+                timer.AddCommandWidget(message, typeof(ArcGaugeDrawer), true, delegate (object sender, EventArgs e) { AppHost.lsp.Refresh(); });
             }
         }
         if (machineUpdateAvailable)
@@ -2083,7 +2083,7 @@ internal static class SceneState
             ApplicationTimer timer = AppStartup.GetApplicationTimer();
             if (timer == null)
                 return;
-            timer.__n945d9d530466a1f5dedf5832(LocalizedStrings.ResourceText0672(), typeof(ArcGaugeDrawer), true, delegate (object sender, EventArgs e) { AppHost.lns.ndp(EncodedStringTable.LookupString(-2032513212), null); });
+            timer.AddCommandWidget(LocalizedStrings.ResourceText0672(), typeof(ArcGaugeDrawer), true, delegate (object sender, EventArgs e) { AppHost.lns.ndp(EncodedStringTable.LookupString(-2032513212), null); });
         }
     }
 

@@ -4,9 +4,9 @@ using FCore.objects;
 
 internal sealed class SelectionPage : PersistentControl
 {
-	private LabelControl titleLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1363(), null);
+	private LabelControl titleLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText1363(), null);
 
-	private IFrameSettings columnSettings = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+	private IFrameSettings columnSettings = AppStartup.Controls.CreateRuleSet(null);
 
 	public SelectionPage(IToolItem item) : base(item, (ElementBase2)AppHost.ltv)
 	{

@@ -114,13 +114,13 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     }
 
     protected void BuildFullLayout() {
-        grid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        grid = AppHost.ajpg.CreateSelectableItem(null);
 
         CreateMainControl();
 
-        secondaryItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
 
-        valueLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(string.Empty);
+        valueLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
         // Column weights 30/40/30 match the three options in order: main, label, secondary.
         grid.SetPalette(new float[] { 30, 40, 30 });
         grid.SetOptions(
@@ -132,7 +132,7 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     }
 
     protected void BuildSimpleLayout() {
-        grid = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+        grid = AppHost.ajpg.CreateSelectableItem(null);
         CreateMainControl();
 
         // The second column holds a resource string as text beside the main control.
@@ -148,7 +148,7 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     }
 
     protected void CreateMainControl() {
-        mainItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(
+        mainItem = AppHost.ajpg.CreateImageButton(
             OnMainControlChanged,
             ResourceStrings2.ktx(),
             TypeHelper.agsw(typeof(ToggleSwitch), null)
@@ -158,13 +158,13 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     }
 
     protected void CreateValueLabel() {
-        valueLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(string.Empty);
+        valueLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
     }
 
 
     //creates the secondary control
     protected void CreateSecondaryControl() {
-        secondaryItem = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
     }
 
     //loads the ui - serialization

@@ -45,9 +45,9 @@ internal sealed class SliceExportPage : ChartViewBase
         List<string> natalist = ScriptTemplate.knownNames.ToList();
         natalist.AddRange(availableavars);
         
-        gcodestart = AppHost.ajpg.__nba44bafdd1803571b18be0b1(natalist.ToArray());
-        gcodelayer = AppHost.ajpg.__nba44bafdd1803571b18be0b1(natalist.ToArray());
-        gcodeend = AppHost.ajpg.__nba44bafdd1803571b18be0b1(natalist.ToArray());
+        gcodestart = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
+        gcodelayer = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
+        gcodeend = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
         
         // Palettes give column shares: 80/20 here, 30/70 for label and field rows below.
         boxmaintabstretch.SetPalette(new float[] { 80, 20 });

@@ -16,17 +16,17 @@ internal sealed class SplashScreen : PanelBase
     /// <summary>
     /// 布局绘画区域
     /// </summary>
-    private IFrameSettings _layout_canvas = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings _layout_canvas = AppStartup.notifier.CreateRuleSet(null);
 
     /// <summary>
     /// 布局显示区域
     /// </summary>
-    private IFrameSettings _layout_show = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings _layout_show = AppStartup.notifier.CreateRuleSet(null);
 
     /// <summary>
     /// 文本框
     /// </summary>
-    private IOptionItem _tbx_info = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032641168), string.Empty);
+    private IOptionItem _tbx_info = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032641168), string.Empty);
 
     /// <summary>
     /// The form name is set only after the layout is built, from the same ColorPalette.uus() value
@@ -52,7 +52,7 @@ internal sealed class SplashScreen : PanelBase
         if (ColorPalette.uzo() != null)
         {
             var bitmap = ColorPalette.uzo();
-            _area = AppStartup.notifier.__neeea842b1e790c0e703631fa(bitmap.Width, bitmap.Height, bitmap, null, null);
+            _area = AppStartup.notifier.CreateImageBox(bitmap.Width, bitmap.Height, bitmap, null, null);
         }
 
         _layout_show.SetValues(new float[] { 100f });

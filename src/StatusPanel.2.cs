@@ -4,9 +4,9 @@ using System;
 
 internal sealed class StatusPanel : SettingsPanelBase
 {
-	private INamedItem panelItem = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mxg(), null);
+	private INamedItem panelItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mxg(), null);
 
-	private IDisplaySettings row = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	private IDisplaySettings row = AppHost.ajpg.CreateSelectableItem(null);
 
 	public StatusPanel(ISceneNode parent)
 		: base(parent, CommandRegistry.adqt)

@@ -24,19 +24,19 @@ class SupportPlacementTool : PersistentControl
     public List<List<Vector33>> holePoints = new List<List<Vector33>>();
     public Dictionary<Guid, List<LayerGrid>> supportBoxes = new Dictionary<Guid, List<LayerGrid>>();
 
-    LabelControl titleLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.rcu(), null);
-    LabelControl modeLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText2032497364(), null);
-    LabelControl hintLabel = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText1493(), null);
+    LabelControl titleLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.rcu(), null);
+    LabelControl modeLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText2032497364(), null);
+    LabelControl hintLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText1493(), null);
 
-    IFrameSettings headerFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-    IFrameSettings settingsFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-    IFrameSettings footerFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    IFrameSettings headerFrame = AppStartup.Controls.CreateRuleSet(null);
+    IFrameSettings settingsFrame = AppStartup.Controls.CreateRuleSet(null);
+    IFrameSettings footerFrame = AppStartup.Controls.CreateRuleSet(null);
 
-    IOptionItem infoItem = AppStartup.Controls.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032610865), string.Empty);
-    IFloatSettings spacingSetting = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032461937), 4f, 0.1f, 1000, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-    IFloatSettings offsetSetting = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610849), 0, 0f, 100f, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-    CheckBoxInput divideCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032611285), LocalizedStrings.LocalizedText2602(), true, string.Empty);
-    DecimalBox treeGroupSizeBox = AppStartup.Controls.__n1322c1075eb784ddf816ba4f(EncodedStringTable.LookupString(-2032611275), 3, 1, 10, 1,
+    IOptionItem infoItem = AppStartup.Controls.CreateNamedItem(EncodedStringTable.LookupString(-2032610865), string.Empty);
+    IFloatSettings spacingSetting = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032461937), 4f, 0.1f, 1000, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    IFloatSettings offsetSetting = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610849), 0, 0f, 100f, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    CheckBoxInput divideCheckBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032611285), LocalizedStrings.LocalizedText2602(), true, string.Empty);
+    DecimalBox treeGroupSizeBox = AppStartup.Controls.CreateIntSlider(EncodedStringTable.LookupString(-2032611275), 3, 1, 10, 1,
         EncodedStringTable.LookupString(-2032513267), string.Empty);
 
     public SupportPlacementTool(IToolItem a) : base(a, AppHost.lrk)

@@ -251,7 +251,7 @@ internal sealed class SupportProfilePanel : ChartViewBase
 		if (AppHost.ajox)
 		{
 			tabs.__nd381d0971214c42051cecb61(800);
-			rootNode = AppHost.ajpg.__nfd81a727d52f39c4762b0b23(400);
+			rootNode = AppHost.ajpg.CreateCounter(400);
 			rootNode.AddChild((IPropertyBag)tabs);
 			((ISceneNode)Model).AddChildren(new IPropertyBag[3] { headerLayout, rootNode, layout });
 		}

@@ -14,13 +14,13 @@ internal sealed class SupportWindow : ChartViewBase
 {
 	private TemplateRenderer renderer;
 
-	private IDisplaySettings layoutRow = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	private IDisplaySettings layoutRow = AppHost.ajpg.CreateSelectableItem(null);
 
-	private IToggleItem formulaItem = AppHost.ajpg.__n5f0e6ba1130d271092c7b813(ResourceStrings.GetString(1582481983), string.Empty);
+	private IToggleItem formulaItem = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582481983), string.Empty);
 
-	private ITreeItemCollection variableTree = AppHost.ajpg.__nc0c1df4af219340c7ffcb932();
+	private ITreeItemCollection variableTree = AppHost.ajpg.CreateDefaultText();
 
-	private IDisplaySettings tokenColumn = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+	private IDisplaySettings tokenColumn = AppHost.ajpg.CreateSelectableItem(null);
 
 	private List<string> tokenGroup1 = new List<string>
 	{
@@ -145,7 +145,7 @@ internal sealed class SupportWindow : ChartViewBase
 	/// </summary>
 	private IDisplaySettings BuildTokenButtons(List<string> tokens)
 	{
-		IDisplaySettings panel = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+		IDisplaySettings panel = AppHost.ajpg.CreateSelectableItem(null);
 		int perRow = 1;
 		if (tokens.Count >= 5)
 		{
@@ -164,7 +164,7 @@ internal sealed class SupportWindow : ChartViewBase
 		List<IPropertyBag> list = new List<IPropertyBag>();
 		foreach (string token in tokens)
 		{
-			IPropertyBag button = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(delegate
+			IPropertyBag button = AppHost.ajpg.CreateImageButton(delegate
 			{
 				formulaItem.SetSubtitle(token);
 			}, token, null);
@@ -179,7 +179,7 @@ internal sealed class SupportWindow : ChartViewBase
 		// flush, so the final call adds an empty row.
 		if (list.Count < perRow)
 		{
-			list.Add((IPropertyBag)AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings.GetString(1582503020)));
+			list.Add((IPropertyBag)AppHost.ajpg.CreateThemedLabel(ResourceStrings.GetString(1582503020)));
 		}
 		panel.SetOptions(list.ToArray());
 		list.Clear();

@@ -10,14 +10,14 @@ internal sealed partial class SurfaceTypeDialog : PanelBase
     /// </summary>
     private DialogResult selectedType = DialogResult.FFullPlateAreaInput;
 
-    private IFrameSettings layout = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
-    private Button2 freeSurfaceButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText246(), null);
-    private Button2 fullAreaButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText213(), null);
-    private Button2 minButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.ResourceText1752(), null);
-    private Button2 maxButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.ResourceText1762(), null);
+    private IFrameSettings layout = AppStartup.notifier.CreateRuleSet(null);
+    private Button2 freeSurfaceButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText246(), null);
+    private Button2 fullAreaButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText213(), null);
+    private Button2 minButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.ResourceText1752(), null);
+    private Button2 maxButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.ResourceText1762(), null);
 
     public SurfaceTypeDialog(string title, string areaGUID)
-        : base(AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032641278), true), title, true, true, false)
+        : base(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032641278), true), title, true, true, false)
     {
         aepm(areaGUID);
 

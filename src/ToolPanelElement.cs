@@ -23,7 +23,7 @@ internal sealed class ToolPanelElement : ElementBase2
         // only the base handling runs.
         if (AppStartup.GetMainWindow().mae<cjs>())
         {
-            IToolItem reader = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032663109), false);
+            IToolItem reader = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032663109), false);
             cjs cont = new(reader);
             PlaceElement(cont, reader);
         }

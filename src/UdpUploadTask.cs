@@ -40,7 +40,7 @@ internal sealed class UdpUploadTask : ElementBase2
         // as the panel call returns, so nothing may keep using it after that.
         using (UdpDiscoveryClient udpPrinter = new UdpDiscoveryClient(SceneState.GetMachine().UdpServerPort, SceneState.GetMachine().UdpClientPort))
         {
-            new ServicesPanel(AppStartup.dialogFactory.__nae7480efddba41ca078fe5eb(), AppStartup.dialogFactory.__n4ff929b3cb511f17d88bc61d(EncodedStringTable.LookupString(-2032651109), true), udpPrinter, fileName).__n4c206a22275a16e424d0fcb1();
+            new ServicesPanel(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032651109), true), udpPrinter, fileName).__n4c206a22275a16e424d0fcb1();
         }
     }
 }

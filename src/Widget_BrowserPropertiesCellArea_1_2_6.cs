@@ -23,16 +23,16 @@ internal sealed class MemoryMonitorPanel : IPresenter {
     }
     protected override void __n9b295d7ee629a6a7f3852e4b() {
         ggh(true);
-        rootItem = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mtu(), null);
-        displaySettings = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-        headerItem = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mtv());
-        infoItem = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mmz());
-        resolutionItem = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582391650), 100, 100, 300, 1, ResourceStrings.GetString(1582507575), false);
-        scaleItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582391575), 0.1f, 0.01f, 5f, 0.01f, ResourceStrings.GetString(1582504287));
-        offsetLabelItem = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.med());
-        offsetItem = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582393232), 0f, -5f, 5f, 0.1f, ResourceStrings.GetString(1582504287));
-        volumeItem = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mtw());
-        noteItem = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.njb());
+        rootItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mtu(), null);
+        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+        headerItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mtv());
+        infoItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
+        resolutionItem = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582391650), 100, 100, 300, 1, ResourceStrings.GetString(1582507575), false);
+        scaleItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582391575), 0.1f, 0.01f, 5f, 0.01f, ResourceStrings.GetString(1582504287));
+        offsetLabelItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.med());
+        offsetItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582393232), 0f, -5f, 5f, 0.1f, ResourceStrings.GetString(1582504287));
+        volumeItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mtw());
+        noteItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.njb());
         noteItem.SetCategory(ItemKind.Hint);
         displaySettings.SetPalette(new float[2] { 60f, 40f });
         displaySettings.SetOptions(new object[1] { headerItem });

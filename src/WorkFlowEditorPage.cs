@@ -20,49 +20,49 @@ internal sealed class WorkFlowEditorPage : CommandBase {
     /// </summary>
     private bool isLoading;
 
-    private IFrameSettings topFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings topFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    private LabelControl titleLabel = AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.ResourceText1462(), null);
+    private LabelControl titleLabel = AppStartup.notifier.CreateGroup(LocalizedStrings.ResourceText1462(), null);
 
-    private IFrameSettings workFlowFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings workFlowFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    private ComboControl2 workFlowCombo = AppStartup.notifier.__nae187b28eae090922b5cd7d6(EncodedStringTable.LookupString(-2032609064), (EventHandler)null, new List<string>());
+    private ComboControl2 workFlowCombo = AppStartup.notifier.CreateListSelector(EncodedStringTable.LookupString(-2032609064), (EventHandler)null, new List<string>());
 
-    private Button2 renameWorkFlowButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032523580(), null);
+    private Button2 renameWorkFlowButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032523580(), null);
 
-    private Button2 addWorkFlowButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.qyr(), null);
+    private Button2 addWorkFlowButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.qyr(), null);
 
-    private Button2 deleteWorkFlowButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032478363(), null);
+    private Button2 deleteWorkFlowButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032478363(), null);
 
-    private LabelControl workFlowNameLabel = AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.ResourceText1452(), null);
+    private LabelControl workFlowNameLabel = AppStartup.notifier.CreateGroup(LocalizedStrings.ResourceText1452(), null);
 
-    private IFrameSettings stepsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings stepsFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    private CheckBoxInput loadAtStartupCheckBox = AppStartup.notifier.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032609494), LocalizedStrings.LocalizedText022(), false, string.Empty);
+    private CheckBoxInput loadAtStartupCheckBox = AppStartup.notifier.CreateTextItem(EncodedStringTable.LookupString(-2032609494), LocalizedStrings.LocalizedText022(), false, string.Empty);
 
-    private ITreeSelection stepsTree = AppStartup.notifier.__ndf4bf1ca9e217b8f74694d9b();
+    private ITreeSelection stepsTree = AppStartup.notifier.CreateStatusItem();
 
-    private Button2 moveUpButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.ResourceText0592(), null);
+    private Button2 moveUpButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.ResourceText0592(), null);
 
-    private Button2 moveDownButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032497503(), null);
+    private Button2 moveDownButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497503(), null);
 
-    private Button2 addStepButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.rae(), null);
+    private Button2 addStepButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.rae(), null);
 
-    private Button2 deleteStepButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032496241(), null);
+    private Button2 deleteStepButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032496241(), null);
 
-    private Button2 renameStepButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, LocalizedStrings.LocalizedText2032498288(), null);
+    private Button2 renameStepButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032498288(), null);
 
-    private LabelControl commandsLabel = AppStartup.notifier.__na11ea41e9b8b397e3670c099(LocalizedStrings.rdr(), null);
+    private LabelControl commandsLabel = AppStartup.notifier.CreateGroup(LocalizedStrings.rdr(), null);
 
-    private IFrameSettings commandsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings commandsFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    private IFrameSettings commandButtonsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
+    private IFrameSettings commandButtonsFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    private Button2 addCommandButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, EncodedStringTable.LookupString(-2032609056), null);
+    private Button2 addCommandButton = AppStartup.notifier.CreateButton(null, EncodedStringTable.LookupString(-2032609056), null);
 
-    private Button2 removeCommandButton = AppStartup.notifier.__nae62da8d568eb2908369316a(null, EncodedStringTable.LookupString(-2032609031), null);
+    private Button2 removeCommandButton = AppStartup.notifier.CreateButton(null, EncodedStringTable.LookupString(-2032609031), null);
 
-    private ITreeSelection commandsTree = AppStartup.notifier.__ndf4bf1ca9e217b8f74694d9b();
+    private ITreeSelection commandsTree = AppStartup.notifier.CreateStatusItem();
 
     public WorkFlowEditorPage() : base(EncodedStringTable.LookupString(-2032483101), LocalizedStrings.ResourceText1462(), typeof(OffsetTrianglesPainter), (List<CommandBase>)null) {
     }

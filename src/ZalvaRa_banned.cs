@@ -203,15 +203,15 @@ internal sealed partial class MachineProfilePage : PanelBase
 
     ColorBrush machineImage;
 
-    IFrameSettings firstInputBox = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    IFrameSettings firstInputBox = AppStartup.Controls.CreateRuleSet(null);
 
-    IFrameSettings secondInputBox = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
+    IFrameSettings secondInputBox = AppStartup.Controls.CreateRuleSet(null);
 
-    INamedColorItem sizeButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(EncodedStringTable.LookupString(-2032513267));
+    INamedColorItem sizeButton = AppStartup.Controls.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    INamedColorItem optionButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText035());
+    INamedColorItem optionButton = AppStartup.Controls.CreateLabel(LocalizedStrings.LocalizedText035());
 
-    INamedColorItem actionButton = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText083());
+    INamedColorItem actionButton = AppStartup.Controls.CreateLabel(LocalizedStrings.LocalizedText083());
 
     /// <summary>
     /// Handlers are attached before the lists and selections are filled. The machine is selected

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 internal sealed class ZoomSettingsView : PanelBase
 {
     private ExportModeSource zoomSelector;
-    private LabelControl label = AppStartup.notifier.__na11ea41e9b8b397e3670c099(string.Empty, null);
-    private IFrameSettings frame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(null);
-    private IFloatSettings customZoom = AppStartup.notifier.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032622835), 10f, 10f, 600f, 1f, EncodedStringTable.LookupString(-2032502504), string.Empty);
+    private LabelControl label = AppStartup.notifier.CreateGroup(string.Empty, null);
+    private IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
+    private IFloatSettings customZoom = AppStartup.notifier.CreateSlider(EncodedStringTable.LookupString(-2032622835), 10f, 10f, 600f, 1f, EncodedStringTable.LookupString(-2032502504), string.Empty);
     /// <summary>
     /// The -1 entry stands for the custom zoom and must stay last. OnZoomSelected and GetZoom treat
     /// index Count - 1 as custom.
@@ -36,7 +36,7 @@ internal sealed class ZoomSettingsView : PanelBase
                 names.Add(LocalizedStrings.LocalizedText2032495607());
             }
         }
-        zoomSelector = AppStartup.notifier.__nfa46222017fd249f9527444e(EncodedStringTable.LookupString(-2032622823), new EventHandler(OnZoomSelected), names, null);
+        zoomSelector = AppStartup.notifier.CreateImageList(EncodedStringTable.LookupString(-2032622823), new EventHandler(OnZoomSelected), names, null);
         // The custom field stays disabled until the custom entry is chosen.
         customZoom.SetActive(false);
         customZoom.AddChanged(new EventHandler(OnCustomZoomChanged));

@@ -737,7 +737,7 @@ internal sealed class ExportSelectedCommand : ElementBase2
         }
         else
         {
-            using (IReportWriter folderDialog = AppStartup.dialogFactory.__n8257271a2487d6b7bec9a237())
+            using (IReportWriter folderDialog = AppStartup.dialogFactory.CreateSession())
             {
                 folderDialog.SetTag(LocalizedStrings.LocalizedText2032478642());
                 folderDialog.WriteEntries(AppStartup.GetMachineLinks(), false);

@@ -74,7 +74,7 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
             SetHidden(true);
             SetReadOnly(true);
             IToolItem supp = AppStartup.dialogFactory.
-                __nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+                CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             AttachedObjectEditor edit = new AttachedObjectEditor(supp, true,
                 SceneState.GetSupportProfile().SupportSingleSetting);
             AppStartup.GetMainWindow().mad(edit, supp, true);

@@ -479,17 +479,17 @@ internal sealed class ScanSettingsPage : IPresenter
     {
         ggh(true);
 
-        hollowGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.lmh(), null);
-        hollowTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-        hollowInfoLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.lmb());
-        wallThicknessLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.nja());
-        wallThickness = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(ResourceStrings.GetString(1582389605), 1f, 0.05f, 50f, 0.1f, ResourceStrings.GetString(1582504287));
-        resolutionLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mmz());
-        resolution = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582389534), 100, 100, 400, 1, ResourceStrings.GetString(1582507575), false);
+        hollowGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.lmh(), null);
+        hollowTable = AppHost.ajpg.CreateSelectableItem(null);
+        hollowInfoLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lmb());
+        wallThicknessLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.nja());
+        wallThickness = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582389605), 1f, 0.05f, 50f, 0.1f, ResourceStrings.GetString(1582504287));
+        resolutionLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
+        resolution = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582389534), 100, 100, 400, 1, ResourceStrings.GetString(1582507575), false);
         resolution.SetPriority(0);
-        cellSizeLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.meh());
-        runAfterToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582389519), ResourceStrings2.ndb(), false);
-        warningLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.njb());
+        cellSizeLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.meh());
+        runAfterToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582389519), ResourceStrings2.ndb(), false);
+        warningLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.njb());
         warningLabel.SetCategory(ItemKind.Warning);
 
         hollowTable.SetPalette(new float[] { 40f, 60f });
@@ -501,11 +501,11 @@ internal sealed class ScanSettingsPage : IPresenter
         hollowTable.SetOptions(new object[] { runAfterToggle });
         hollowGroup.AddChild(hollowTable);
 
-        reduceGroup = AppHost.ajpg.__n58d13b05f5163fcb1d7768c0(ResourceStrings2.mlp(), null);
-        reduceTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-        reduceMeshToggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(ResourceStrings.GetString(1582389556), ResourceStrings2.mlo(), true);
-        reduceBy = AppHost.ajpg.__n9f0de1079a3da03938a586ff(ResourceStrings.GetString(1582389547), 20, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
-        reduceLabel = AppHost.ajpg.__n3f278b33de4faeace5d67b65(ResourceStrings2.mlm());
+        reduceGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.mlp(), null);
+        reduceTable = AppHost.ajpg.CreateSelectableItem(null);
+        reduceMeshToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582389556), ResourceStrings2.mlo(), true);
+        reduceBy = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582389547), 20, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
+        reduceLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mlm());
 
         reduceTable.SetPalette(new float[] { 40f, 60f });
         reduceTable.SetOptions(new object[] { reduceMeshToggle });

@@ -41,7 +41,7 @@ internal sealed partial class LatticeSupportCommand : ElementBase2
         {
             SetHidden(true);
             SetReadOnly(true);
-            IToolItem item = AppStartup.dialogFactory.__nda56d8c609422e7b57a216c4(EncodedStringTable.LookupString(-2032498201), true);
+            IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             // The editor edits the lattice setting of the current support profile.
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportLatticeSetting);
             AppStartup.GetMainWindow().mad(editor, item, true);

@@ -71,7 +71,7 @@ namespace ZalvaRa
 
         protected override void BuildControls()
         {
-            previewImage = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(150, 400);
+            previewImage = AppHost.ajpg.CreatePictureBox(150, 400);
             floatInputs = new Dictionary<string, IFloatItem>();
             boolInputs = new Dictionary<string, IImageToggle>();
             enumInputs = new Dictionary<string, IIntSetting>();
@@ -88,10 +88,10 @@ namespace ZalvaRa
 
             reloadOption.Tag(ResourceStrings2.mms());
 
-            amox = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
-            amow = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter)));
-            amov = AppHost.ajpg.__n2410b1cbd3f9e13df453dcc8(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.agsw(typeof(ToggleSwitch)));
-            amoy = AppHost.ajpg.__n3f278b33de4faeace5d67b65("");
+            amox = AppHost.ajpg.CreateSelectableItem(null);
+            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter)));
+            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.agsw(typeof(ToggleSwitch)));
+            amoy = AppHost.ajpg.CreateThemedLabel("");
 
             amox.SetPalette([31, 13, 13, 13, 30]);
             amox.SetOptions(new object[] { amov, profileOption, secondOption, reloadOption, amow });
@@ -129,13 +129,13 @@ namespace ZalvaRa
                 enumInput.Refresh();
             }
 
-            previewImage = AppHost.ajpg.__n25f5d85a5e5e52375780abc8(150, 400);
+            previewImage = AppHost.ajpg.CreatePictureBox(150, 400);
             floatInputs.Clear();
             boolInputs.Clear();
             enumInputs.Clear();
             intInputs.Clear();
 
-            IDisplaySettings inputsTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+            IDisplaySettings inputsTable = AppHost.ajpg.CreateSelectableItem(null);
             inputsTable.SetPalette([60, 40]);
 
             // FieldInfos is shared with WriteControlsTo and ReadControlsFrom, which look each
@@ -153,7 +153,7 @@ namespace ZalvaRa
 
                 if (field.FieldType == typeof(float))
                 {
-                    IFloatItem input = AppHost.ajpg.__nae7cceb17873c16b6cef8f5d(field.Name, range.Min, range.Min, range.Max, range.Delta, range.Unit);
+                    IFloatItem input = AppHost.ajpg.CreateUnitInput(field.Name, range.Min, range.Min, range.Max, range.Delta, range.Unit);
                     input.Precision(range.Decimals);
                     input.AddFocusHandler(new EventHandler(OnPreviewInputChanged));
                     input.AddBlurHandler(new EventHandler(OnPreviewInputChanged));
@@ -184,7 +184,7 @@ namespace ZalvaRa
 
                 if (field.FieldType == typeof(int))
                 {
-                    IScalableItem input = AppHost.ajpg.__n49d8bcac4c4509095f02f243(field.Name, (int)range.Min, (int)range.Min, (int)range.Max, (int)range.Delta, range.Unit);
+                    IScalableItem input = AppHost.ajpg.CreateNumericUpDown(field.Name, (int)range.Min, (int)range.Min, (int)range.Max, (int)range.Delta, range.Unit);
                     if (editMode)
                     {
                         input.IsActive(range.Editable);
@@ -201,7 +201,7 @@ namespace ZalvaRa
 
                 else if (field.FieldType == typeof(bool))
                 {
-                    IImageToggle toggle = AppHost.ajpg.__ncf8c4c2e300728ad3d093326(field.Name, "", false);
+                    IImageToggle toggle = AppHost.ajpg.CreateTextItem(field.Name, "", false);
                     toggle.AddFocusHandler(new EventHandler(OnPreviewInputChanged));
                     toggle.AddBlurHandler(new EventHandler(OnPreviewInputChanged));
 
@@ -213,7 +213,7 @@ namespace ZalvaRa
                     toggle.Data(range.Category);
                     toggle.Tag(range.Name);
                     toggle.IsLocked(range.ControlVisible);
-                    AppHost.ajpg.__n3f278b33de4faeace5d67b65(range.Name).IsLocked(range.ControlVisible);
+                    AppHost.ajpg.CreateThemedLabel(range.Name).IsLocked(range.ControlVisible);
 
                     if (range.ControlVisible)
                     {
@@ -224,7 +224,7 @@ namespace ZalvaRa
                 }
                 else if (field.FieldType.BaseType == typeof(Enum))
                 {
-                    IIntSetting list = AppHost.ajpg.__n5e725e79362afe5e633b20cb(field.Name, (EventHandler)null, field.FieldType);
+                    IIntSetting list = AppHost.ajpg.CreateMenu(field.Name, (EventHandler)null, field.FieldType);
                     list.AddEnabledHandler(new EventHandler(OnPreviewInputChanged));
                     list.AddSelectedHandler(new EventHandler(OnPreviewInputChanged));
                     list.Data(range.Category);
@@ -248,11 +248,11 @@ namespace ZalvaRa
             // stay in one table with header rows.
             if (visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()).Count() > 1 && visibleControls.Count > 10)
             {
-                IDocumentNode scrollPanels = AppHost.ajpg.__nfcd8d2a1855d77a4245b6326();
+                IDocumentNode scrollPanels = AppHost.ajpg.CreateDefaultStyle();
                 int panelIndex = 0;
                 foreach (var group in visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()))
                 {
-                    IDisplaySettings groupTable = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+                    IDisplaySettings groupTable = AppHost.ajpg.CreateSelectableItem(null);
                     groupTable.SetPalette([60, 40]);
 
                     string caption = GeometryExtensions.ToStringOrEmpty(group.Key);
@@ -283,7 +283,7 @@ namespace ZalvaRa
 
                     if (!String.IsNullOrEmpty(caption))
                     {
-                        IColorItem header = AppHost.ajpg.__n3f278b33de4faeace5d67b65(caption);
+                        IColorItem header = AppHost.ajpg.CreateThemedLabel(caption);
                         header.IsHighlighted(true);
                         inputsTable.SetOptions(new object[] { header });
                     }
@@ -322,7 +322,7 @@ namespace ZalvaRa
             // Adds an empty two-column row after the inputs.
             inputsTable.SetOptions(new object[] { "", "" });
 
-            IDisplaySettings layout = AppHost.ajpg.__n0f02b7764acce536799dc196(null);
+            IDisplaySettings layout = AppHost.ajpg.CreateSelectableItem(null);
             layout.ConfigureLight(2, false, 100);
             layout.ConfigureLight(2, true, 150);
             layout.SetOptions(new object[] { inputsTable, previewImage });

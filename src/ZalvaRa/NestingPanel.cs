@@ -111,14 +111,14 @@ internal sealed class NestingPanel : PersistentControl
     protected override void BuildLayout()
     {
         BuildFullLayout();
-        countGroup = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.rjo(), null);
-        countFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-        countLabel = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.ResourceText0322());
+        countGroup = AppStartup.Controls.CreateGroup(LocalizedStrings.rjo(), null);
+        countFrame = AppStartup.Controls.CreateRuleSet(null);
+        countLabel = AppStartup.Controls.CreateLabel(LocalizedStrings.ResourceText0322());
         // Copy count defaults to 2 within 1–1000, step 1. The grid counts below default to 2×1×1,
         // so their product already matches it.
-        copyCount = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032611000), 2.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032513267));
-        modeSelector = AppStartup.Controls.__nfa46222017fd249f9527444e(EncodedStringTable.LookupString(-2032610980), null, [LocalizedStrings.rdl(), LocalizedStrings.LocalizedText057()]);
-        linkedCopyCheckBox = AppStartup.Controls.__n04a4de75c303f9d2cb522849(EncodedStringTable.LookupString(-2032610904), LocalizedStrings.LocalizedText018(), default);
+        copyCount = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032611000), 2.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032513267));
+        modeSelector = AppStartup.Controls.CreateImageList(EncodedStringTable.LookupString(-2032610980), null, [LocalizedStrings.rdl(), LocalizedStrings.LocalizedText057()]);
+        linkedCopyCheckBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032610904), LocalizedStrings.LocalizedText018(), default);
         linkedCopyCheckBox.SetTooltip(LocalizedStrings.LocalizedText021());
         // The two values sum to 100, as the grid frame's three do (35 + 35 + 30).
         countFrame.SetValues([70.0f, 30.0f]);
@@ -132,31 +132,31 @@ internal sealed class NestingPanel : PersistentControl
         countFrame.ApplyValues([
             linkedCopyCheckBox
         ]);
-        gridGroup = AppStartup.Controls.__na11ea41e9b8b397e3670c099(LocalizedStrings.LocalizedText057(), null);
-        gridFrame = AppStartup.Controls.__na1c7044b4a00e0f0ca7b21f4(null);
-        countHeaderLabel = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText251());
-        spacingHeaderLabel = AppStartup.Controls.__n5354fd647353a2ead26ecbd9(LocalizedStrings.LocalizedText1493());
-        countX = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610887), 2.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607268));
-        countY = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610930), 1.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607276));
-        countZ = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610941), 1.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607700));
+        gridGroup = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText057(), null);
+        gridFrame = AppStartup.Controls.CreateRuleSet(null);
+        countHeaderLabel = AppStartup.Controls.CreateLabel(LocalizedStrings.LocalizedText251());
+        spacingHeaderLabel = AppStartup.Controls.CreateLabel(LocalizedStrings.LocalizedText1493());
+        countX = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610887), 2.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607268));
+        countY = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610930), 1.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607276));
+        countZ = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610941), 1.0f, 1.0f, 1000.0f, 1.0f, EncodedStringTable.LookupString(-2032607700));
         countX.SetLayer(0);
         countY.SetLayer(0);
         countZ.SetLayer(0);
         copyCount.SetLayer(0);
         // Spacing may be negative. A spacing of -5 on a 20-wide selection gives a step of 15, so
         // neighbouring copies overlap by 5.
-        spacingX = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610928), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
-        spacingY = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610843), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
-        spacingZ = AppStartup.Controls.__n8d7f8d0d6f0c5a6b2802373a(EncodedStringTable.LookupString(-2032610822), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
+        spacingX = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610928), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
+        spacingY = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610843), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
+        spacingZ = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032610822), 3.0f, -1000.0f, 1000.0f, 0.1f, EncodedStringTable.LookupString(-2032500861));
         gridFrame.SetValues([35.0f,
             35.0f,
             30.0f]);
         // Each grid row starts with an empty label, so the count and spacing fields line up under
         // their headers in the second and third slots.
-        gridFrame.ApplyValues([AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty), countHeaderLabel, spacingHeaderLabel]);
-        gridFrame.ApplyValues([AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty), countX, spacingX]);
-        gridFrame.ApplyValues([AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty), countY, spacingY]);
-        gridFrame.ApplyValues([AppStartup.Controls.__n5354fd647353a2ead26ecbd9(string.Empty), countZ, spacingZ]);
+        gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countHeaderLabel, spacingHeaderLabel]);
+        gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countX, spacingX]);
+        gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countY, spacingY]);
+        gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countZ, spacingZ]);
         countGroup.__nb02293a91ce4f031a1c8050a(countFrame);
         gridGroup.__nb02293a91ce4f031a1c8050a(gridFrame);
         Owner.AddItems(new IPersistable[] { countGroup, gridGroup, tableLayout });

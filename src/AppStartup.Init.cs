@@ -1,0 +1,77 @@
+using System.Threading;
+
+/// <summary>
+/// The set-up step of the start chain (Program.RunApplication calls acly): stores the services the
+/// start chain made, then runs the start steps of AppStartup in order: culture, link lists,
+/// settings, white label, licence controller, commands, language choice, machines, update check,
+/// auto save. Shutdown(handle) finishes the start once the main window exists (AppHost.Initialize).
+/// </summary>
+internal static partial class AppStartup
+{
+    /// <summary>Id of the thread that owns the windows.</summary>
+    public static int ackj => ownerThreadId;
+
+    /// <summary>The control factory (the start chain's ControlFactory).</summary>
+    public static ControlFactory Controls => notifier;
+
+    /// <summary>The dialog factory (the start chain's DialogFactory).</summary>
+    public static DialogFactory DialogService => dialogFactory;
+
+    public static void acly(DialogFactory factory, ControlFactory controls, object platform, Navigator keys, ErrorLogger logger, GlApi gl, IStlSplitter splitter, FCore.WhiteLabel? whiteLabel)
+    {
+        ownerThreadId = Thread.CurrentThread.ManagedThreadId;
+        AppHost.ajpx = ownerThreadId;
+        dialogFactory = factory;
+        notifier = controls;
+        SetNavigator(keys);
+        SetErrorLogger(logger);
+        SetThemeManager(gl);
+        SetDeviceMonitor(splitter);
+        if (platform is Clipboard router)
+            SetCommandRouter(router);
+        AppHost.Register(platform, nameof(platform));
+        AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
+
+        InitializeCulture();
+        BuildLinkLists();
+
+        // A settings file that cannot be read is replaced by defaults; the message is shown when
+        // the start finishes (Shutdown).
+        SettingsManager.TryLoadSettings();
+
+        // The white label given by the caller wins; with none, ApplyProfile takes the one the licence
+        // or the key file beside the program names.
+        MachineProfiles.ApplyProfile(whiteLabel);
+
+        SetAppController(CreateController(whiteLabel ?? ThemeConfig.GetWhiteLabel()));
+
+        CommandRegistry.RegisterCommands();
+        CommandRegistry.ApplyLicenseFilters();
+
+        ShowLanguageSelection();
+        LoadMachineSettings();
+        StartUpdateCheck();
+        AutoSave.Start();
+    }
+
+    /// <summary>
+    /// The licence controller. When the licence controller cannot start (its protected code is not
+    /// in this build), a controller that grants nothing is used, so the licence checks stay closed.
+    /// </summary>
+    private static AppController CreateController(FCore.WhiteLabel whiteLabel)
+    {
+        try
+        {
+            return new LicenseManager2(whiteLabel, true);
+        }
+        catch (Exception ex)
+        {
+            AppHost.AddDebug("Licence controller not started: " + ex.Message);
+            return new UnlicensedController();
+        }
+    }
+
+    private sealed class UnlicensedController : AppController
+    {
+    }
+}
