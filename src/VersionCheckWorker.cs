@@ -1,0 +1,78 @@
+using System.Text.Json;
+using FCore.fcode.versioncheck;
+
+/// <summary>
+/// Fetches the list of published program versions from the vendor's web service, on a thread,
+/// and hands it (List of PublishesDto, newest first as served) to the callback. The service address
+/// is the setting VendorWebService.BaseUrl; the list is read from "{base}/publishes?label={label}".
+/// </summary>
+internal sealed class VersionCheckWorker : ComputeTask
+{
+    private readonly FCore.WhiteLabel whiteLabel;
+    private volatile bool cancelled;
+
+    public VersionCheckWorker(CommandCallback callback, LogCallback log, FCore.WhiteLabel whiteLabel)
+        : base(callback, log)
+    {
+        this.whiteLabel = whiteLabel;
+    }
+
+    public void Start(bool thread)
+    {
+        cancelled = false;
+        Run(thread);
+    }
+
+    public void Cancel()
+    {
+        cancelled = true;
+        Abort();
+    }
+
+    protected override void Execute()
+    {
+        string baseUrl = VendorWebService.BaseUrl;
+        if (string.IsNullOrEmpty(baseUrl))
+        {
+            configuration?.Invoke(true, null, "No address of the vendor web service is set.");
+            return;
+        }
+        GetContext()?.Invoke("Checking for updates", 0, 100, string.Empty);
+        try
+        {
+            using (var client = new HttpClient())
+            {
+                client.Timeout = TimeSpan.FromSeconds(30);
+                string url = baseUrl.TrimEnd('/') + "/publishes?label=" + Uri.EscapeDataString(whiteLabel.ToString());
+                string json = client.GetStringAsync(url).GetAwaiter().GetResult();
+                if (cancelled)
+                {
+                    configuration?.Invoke(true, null, ResourceStrings2.Cancelled());
+                    return;
+                }
+                List<PublishesDto> list = JsonSerializer.Deserialize<List<PublishesDto>>(json, new JsonSerializerOptions { PropertyNameCaseInsensitive = true }) ?? new List<PublishesDto>();
+                GetContext()?.Invoke(string.Empty, 100, 100, string.Empty);
+                configuration?.Invoke(false, list, string.Empty);
+            }
+        }
+        catch (Exception ex)
+        {
+            configuration?.Invoke(true, null, cancelled ? ResourceStrings2.Cancelled() : ex.Message);
+        }
+    }
+}
+
+/// <summary>
+/// Address of the vendor's web service (machine and material lists, published versions). It comes
+/// from the environment variable RESINPREP_WEB_URL; there is no built-in address.
+/// </summary>
+internal static class VendorWebService
+{
+    private static string baseUrl = Environment.GetEnvironmentVariable("RESINPREP_WEB_URL");
+
+    public static string BaseUrl
+    {
+        get => baseUrl;
+        set => baseUrl = value;
+    }
+}
