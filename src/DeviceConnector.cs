@@ -87,6 +87,15 @@ internal abstract class DeviceConnector
     /// Status starts null and devices start as an empty list. Warnings, print profiles and all
     /// handlers stay null until they are set.
     /// </summary>
+    /// <summary>Used by the connector classes: the capabilities come from the class itself.</summary>
+    protected DeviceConnector()
+    {
+        SetDeviceName(GetType().Name);
+        SetHost(new PrinterHandle(this));
+        SetStatus(null);
+        SetDevices(new List<FDevice>());
+    }
+
     public DeviceConnector(PrinterHandle host, string _name, Type _t, string _uri)
     {
         SetDeviceName(_name);
