@@ -1,0 +1,22 @@
+/// <summary>A file upload over HTTP (multipart POST) run as a progress job (FileUploader).</summary>
+internal interface IHttpTask
+{
+    string GetUrl();
+
+    void SetUrl(string url);
+
+    string GetFilePath();
+
+    void SetFilePath(string path);
+
+    string GetExtraValue();
+
+    void SetExtraValue(string value);
+
+    /// <summary>Checks and stores the address and file; returns an error text or null.</summary>
+    string Validate(string apiUrl, string filePath, string updateFolder = null);
+
+    Task UploadAsync();
+
+    bool HasExtraField();
+}
