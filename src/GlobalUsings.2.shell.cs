@@ -8,3 +8,4 @@ global using bco = OnlineLicense;
 global using ard = System.Collections.Generic.List<IPersistable>;
 global using das = System.EventHandler;
 global using cze = SceneEntity;
+global using PrinterSettings = PrintSettings;
