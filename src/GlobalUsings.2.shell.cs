@@ -9,3 +9,4 @@ global using ard = System.Collections.Generic.List<IPersistable>;
 global using das = System.EventHandler;
 global using cze = SceneEntity;
 global using PrinterSettings = PrintSettings;
+global using NanoDLPProfile = FCore.fprinterconnect.nanodlp.FNanoDLPProfile;
