@@ -3,7 +3,7 @@ using System.Windows.Forms;
 /// <summary>
 /// The mouse cursors of the 3D view for each cursor shape.
 /// </summary>
-internal sealed class CursorFactory
+internal sealed class CursorFactory : MainForm
 {
     /// <summary>The cursor for the shape; Custom and unknown shapes give the default cursor.</summary>
     public static Cursor fte(CursorShape shape)

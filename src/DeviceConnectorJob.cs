@@ -1,8 +1,7 @@
-using System.Threading.Tasks;
-
 /// <summary>
-/// Sends a sliced job file to a printer through its device connector and starts the print when the
-/// upload succeeded. Run returns at once; the work goes on in the background.
+/// Sends a sliced job to the machine through its device connector (DeviceConnectorCommand):
+/// connect to the machine's saved address, send the file with progress on the status line,
+/// disconnect, and report the result.
 /// </summary>
 internal sealed class DeviceConnectorJob
 {
@@ -19,29 +18,41 @@ internal sealed class DeviceConnectorJob
         this.path = path;
     }
 
-    public DeviceConnector GetConnector()
+    public void Run()
     {
-        return connector;
+        Task.Run(RunAsync);
     }
 
-    public string GetPath()
+    public async Task<OperationResult<bool>> RunAsync()
     {
-        return path;
+        OperationResult<bool> result = await SendAsync().ConfigureAwait(false);
+        if (result.IsSuccess())
+            AppHost.ShowMessage("Sent " + Path.GetFileName(path) + " to " + connector.GetDeviceName());
+        else
+            result.Report();
+        return result;
     }
 
-    public Task Run()
+    private async Task<OperationResult<bool>> SendAsync()
     {
-        return Task.Run(async () =>
+        if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            return new OperationResult<bool>("No sliced file to send" + (string.IsNullOrEmpty(path) ? "." : ": " + path));
+        string address = AppSettings.GetSelectedMachine().DeviceConnectorMachineAddress;
+        if (connector.GetHost().SupportsConnection())
         {
-            if (connector == null || string.IsNullOrEmpty(path))
-            {
-                return;
-            }
-            var upload = await connector.UploadAsync(path);
-            if (upload != null && upload.IsSuccess)
-            {
-                await connector.StartPrintAsync();
-            }
-        });
+            OperationResult<bool> connected = await connector.ConnectAsync(address).ConfigureAwait(false);
+            if (!connected.IsSuccess())
+                return connected;
+        }
+        try
+        {
+            LogCallback report = (message, current, total, detail) => AppHost.SetStatus(message + " " + current + "/" + total);
+            return await connector.SendFileAsync(report, path, Path.GetFileName(path), string.Empty).ConfigureAwait(false);
+        }
+        finally
+        {
+            if (connector.GetHost().SupportsConnection())
+                await connector.DisconnectAsync().ConfigureAwait(false);
+        }
     }
 }

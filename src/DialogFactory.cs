@@ -4,7 +4,7 @@ using System;
 /// Builds the dialogs and windows (DefaultFactory): file, folder and colour dialogs, the windows
 /// that host panels (IPrintMachine) and tool windows (IToolItem).
 /// </summary>
-public interface DialogFactory
+internal interface DialogFactory
 {
     ColorPicker CreateStore();
 
@@ -29,7 +29,7 @@ public interface DialogFactory
 /// The other names the panels use for DialogFactory methods; each builds the same dialog or window
 /// as the DialogFactory method it calls.
 /// </summary>
-public static class DialogFactoryExtensions
+internal static class DialogFactoryExtensions
 {
     // Windows that host a panel.
     public static IPrintMachine CreateWindowHost(this DialogFactory f, string title, bool create = true) => f.CreateDirectoryStore(title, create);
