@@ -24,7 +24,7 @@ internal sealed class ElementFactory : ControlFactory
 
     public CheckBoxInput CreateTextItem(string name, string text, bool multiline = false, string hint = "")
     {
-        return new TextItem(name, text, multiline, hint);
+        return new CheckBoxItem(name, text, multiline, hint);
     }
 
     public INamedColorItem CreateLabel(string text = "")

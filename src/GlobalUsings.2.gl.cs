@@ -23,7 +23,6 @@ global using ViewStyle = CameraModeKind;
 global using PickKind = PrimitiveKind;
 global using ArrayUniform = VertexAttribType;
 // Four-float values the renderers pass as colours and matrix rows: the program's Vector4.
-global using dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd = Vector4;
 global using Color4 = Vector4;
 // GL enums that already exist in bad.cs, under the names GlApi/GlCallRecorder use.
 global using ShaderStageKind = ShaderType;
