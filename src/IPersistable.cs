@@ -5,14 +5,13 @@
 public interface IPersistable
 {
     string GetLabel();
-    void ChangeLabel(string label);
+    void SetLabel(string label);
     string GetTooltip();
     void SetTooltip(string tooltip);
     bool IsActive();
     void SetActive(bool value);
-    int GetId();
-    void SetId(int value);
-    int GetOrder();
+    int GetHeight();
+    void SetHeight(int value);
     void SetOrder(int value);
     bool IsVisible();
     void SetVisible(bool value);
@@ -21,7 +20,7 @@ public interface IPersistable
     int GetLevel();
     void SetLevel(int value);
     int GetOffset();
-    void ChangeOffset(int value);
+    void SetOffset(int value);
     object GetTag();
     void SetTag(object tag);
     int GetSize();

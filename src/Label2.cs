@@ -11,8 +11,6 @@ public sealed class Label2 : Label, INamedColorItem, IPersistable
     private string tooltipText = string.Empty;
     private readonly ToolTip toolTip = new ToolTip();
     private bool locked;
-    private int id;
-    private int order;
     private int level;
     private int indent;
     private int offset;
@@ -68,7 +66,7 @@ public sealed class Label2 : Label, INamedColorItem, IPersistable
 
     public string GetLabel() => Name;
 
-    public void ChangeLabel(string label) => Name = label;
+    public void SetLabel(string label) => Name = label;
 
     public string GetTooltip() => tooltipText;
 
@@ -82,13 +80,12 @@ public sealed class Label2 : Label, INamedColorItem, IPersistable
 
     public void SetActive(bool value) => Enabled = value;
 
-    public int GetId() => id;
+    public int GetHeight() => Height;
 
-    public void SetId(int value) => id = value;
+    public void SetHeight(int value) => Height = value;
 
-    public int GetOrder() => order;
-
-    public void SetOrder(int value) => order = value;
+    /// <summary>Sets the width (the pair of GetWidth in the controls of this program).</summary>
+    public void SetOrder(int value) => Width = value;
 
     public bool IsVisible() => Visible;
 
@@ -104,7 +101,7 @@ public sealed class Label2 : Label, INamedColorItem, IPersistable
 
     public int GetOffset() => offset;
 
-    public void ChangeOffset(int value) => offset = value;
+    public void SetOffset(int value) => offset = value;
 
     public object GetTag() => tag;
 

@@ -10,8 +10,6 @@ public sealed class TextItem : CheckBox, CheckBoxInput, IPersistable
 {
     private string tooltipText = string.Empty;
     private readonly ToolTip toolTip = new ToolTip();
-    private int id;
-    private int order;
     private int level;
     private int indent;
     private int offset;
@@ -54,7 +52,7 @@ public sealed class TextItem : CheckBox, CheckBoxInput, IPersistable
 
     public string GetLabel() => Name;
 
-    public void ChangeLabel(string label) => Name = label;
+    public void SetLabel(string label) => Name = label;
 
     public string GetTooltip() => tooltipText;
 
@@ -68,13 +66,12 @@ public sealed class TextItem : CheckBox, CheckBoxInput, IPersistable
 
     public void SetActive(bool value) => Enabled = value;
 
-    public int GetId() => id;
+    public int GetHeight() => Height;
 
-    public void SetId(int value) => id = value;
+    public void SetHeight(int value) => Height = value;
 
-    public int GetOrder() => order;
-
-    public void SetOrder(int value) => order = value;
+    /// <summary>Sets the width (the pair of GetWidth in the controls of this program).</summary>
+    public void SetOrder(int value) => Width = value;
 
     public bool IsVisible() => Visible;
 
@@ -90,7 +87,7 @@ public sealed class TextItem : CheckBox, CheckBoxInput, IPersistable
 
     public int GetOffset() => offset;
 
-    public void ChangeOffset(int value) => offset = value;
+    public void SetOffset(int value) => offset = value;
 
     public object GetTag() => tag;
 
