@@ -37,6 +37,9 @@ internal abstract class IPresenter : SettingsPanelBase
     {
     }
 
+    /// <summary>The panel's main button (the name some panels use for mainItem).</summary>
+    protected IImageItem ConfirmButton => mainItem;
+
     protected override void BuildControls()
     {
         GetSteps().Build?.Invoke(this, null);

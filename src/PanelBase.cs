@@ -57,6 +57,9 @@ internal abstract class PanelBase : IDisposable
     /// <summary>The window the panel is shown in (the name newer panels use for aneu).</summary>
     protected IPrintMachine LanguageControl => aneu;
 
+    /// <summary>The window (the name some panels use for aneu).</summary>
+    protected IPrintMachine ContentView => aneu;
+
     /// <summary>The button row (the name newer panels use for aney).</summary>
     protected IPersistable PreviewControl => aney;
 
