@@ -35,7 +35,7 @@ public sealed class DefaultFactory : DialogFactory
 
     public MainForm CreateTimer()
     {
-        return new MainForm();
+        return new CursorFactory();
     }
 
     public IToolItem CreateFileStore(string text, bool wrap = false)
