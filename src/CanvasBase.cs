@@ -121,9 +121,25 @@ internal class CanvasBase
 	protected virtual void OnDraw()
 	{
 		__n48766b38cd5f3c43dec8519c();
+		Draw();
+		Render();
+		DrawContent();
+		DrawIcon();
 	}
-	// The drawing step under the name most subclasses override.
+	// The drawing step under the other names the subclasses override; each subclass overrides one.
 	protected virtual void __n48766b38cd5f3c43dec8519c()
+	{
+	}
+	protected virtual void Draw()
+	{
+	}
+	protected virtual void Render()
+	{
+	}
+	protected virtual void DrawContent()
+	{
+	}
+	protected virtual void DrawIcon()
 	{
 	}
 	public void LogEncodedImage()
