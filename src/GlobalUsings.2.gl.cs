@@ -41,3 +41,5 @@ global using RenderOption = PrimitiveKind;
 global using cgl = GaugeConfig;
 global using qy = GcodeFileDisplay;
 global using bug = ItemSelection;
+global using OverlayModel = MeshModel;
+global using ChildRecord = ShapeGroupMembership;

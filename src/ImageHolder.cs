@@ -68,6 +68,17 @@ public class ImageHolder : GlTexture, System.IDisposable
         Unbind();
     }
 
+    /// <summary>Binds the texture for a model draw (MeshModel.Draw); blend turns on alpha blending.</summary>
+    public void BeginPass(bool blend)
+    {
+        Apply(blend);
+    }
+
+    public void EndPass()
+    {
+        Unbind();
+    }
+
     /// <summary>Deletes the GL texture; the next Bind creates a new one.</summary>
     public void End()
     {
