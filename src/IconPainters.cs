@@ -185,3 +185,20 @@ internal sealed class PolygonPreviewOverlay : IconDrawer
         DrawArrow(GetAccentColor(), GetAccentColor(), new SKPoint(0.05f, 0.05f), new SKPoint(0.55f, 0.6f), 1f, 3f);
     }
 }
+
+/// <summary>Licence removal icon: a key with a cross.</summary>
+internal sealed class GlobalSettings : IconDrawer
+{
+    public GlobalSettings(int size) : base(size, string.Empty)
+    {
+    }
+
+    protected override void OnPaintContent()
+    {
+        DrawRing(new SKPoint(0.3f, 0.35f), 0.35f, GetPrimaryColor(), 2f);
+        DrawLine(0.42f, 0.47f, 0.85f, 0.9f, GetPrimaryColor(), 2f);
+        DrawLine(0.7f, 0.75f, 0.8f, 0.65f, GetPrimaryColor(), 2f);
+        DrawLine(0.55f, 0.05f, 0.95f, 0.45f, SKColors.Red, 2f);
+        DrawLine(0.95f, 0.05f, 0.55f, 0.45f, SKColors.Red, 2f);
+    }
+}
