@@ -33,11 +33,15 @@ namespace OpenTK
             DoubleBuffered = false;
         }
 
-        /// <summary>The GL context of this control; null until the window handle exists.</summary>
+        /// <summary>The GL context of this control; asking for it creates the window handle (and so the context) if needed.</summary>
         [Browsable(false)]
         public IGraphicsContext Context
         {
-            get { return context; }
+            get
+            {
+                ValidateState();
+                return context;
+            }
         }
 
         [Browsable(false)]
@@ -69,20 +73,35 @@ namespace OpenTK
 
         public void MakeCurrent()
         {
-            if (context == null)
-            {
-                throw new InvalidOperationException("The GL context is created with the control's window handle.");
-            }
+            ValidateState();
             context.MakeCurrent(windowInfo);
         }
 
         public void SwapBuffers()
         {
+            ValidateState();
+            context.SwapBuffers();
+        }
+
+        /// <summary>Creates the window handle, and with it the context, when it does not exist yet.</summary>
+        private void ValidateState()
+        {
+            if (IsDisposed)
+            {
+                throw new ObjectDisposedException(GetType().Name);
+            }
+            if (!IsHandleCreated)
+            {
+                CreateControl();
+            }
+            if (!IsHandleCreated)
+            {
+                CreateHandle();
+            }
             if (context == null)
             {
-                throw new InvalidOperationException("The GL context is created with the control's window handle.");
+                throw new InvalidOperationException("No GL context could be made for the control's window.");
             }
-            context.SwapBuffers();
         }
 
         protected override void OnHandleCreated(EventArgs e)
