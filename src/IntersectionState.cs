@@ -1,21 +1,4 @@
 using System;
-/// <summary>How two segments meet (filled by PolygonGeometry.ComputeSegmentIntersection).</summary>
-internal enum HitKind
-{
-    None = 0,
-    /// <summary>The segments cross at an inner point of both.</summary>
-    IntersectingLine,
-    /// <summary>The segments cross and the crossing is an end point of one of them.</summary>
-    IntersectingPointOnLine,
-    /// <summary>Collinear segments sharing a stretch.</summary>
-    Overlapping,
-    /// <summary>An end point of one segment lies on the other (not collinear).</summary>
-    TouchingPoint,
-    /// <summary>Collinear segments touching at one point.</summary>
-    TouchingPointOnLine,
-    Crossing = IntersectingLine,
-    Touching = TouchingPoint,
-}
 
 /// <summary>
 /// Result of intersecting two integer segments A (first) and B (second): whether and where they

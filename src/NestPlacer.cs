@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using pelleria = FCore.pelleria;
 
 /// <summary>
 /// Finds the translation for Host that keeps it clear of Neighbors and closest to Anchor,

@@ -86,29 +86,6 @@ public enum PixelFormat
     DepthComponent = 0x1902,
 }
 
-/// <summary>OpenGL pixel component types (values as in GL).</summary>
-public enum PixelType
-{
-    UnsignedByte = 0x1401,
-    Float = 0x1406,
-}
-
-/// <summary>OpenGL internal texture formats (values as in GL).</summary>
-public enum PixelInternalFormat
-{
-    Rgb = 0x1907,
-    Rgba = 0x1908,
-    R8 = 0x8229,
-    Rgba8 = 0x8058,
-}
-
-/// <summary>OpenGL pixel store parameters (values as in GL).</summary>
-public enum PixelStoreParameter
-{
-    UnpackAlignment = 0x0CF5,
-    PackAlignment = 0x0D05,
-}
-
 /// <summary>How one slice contour lies relative to another (GeometryUtil.Relate).</summary>
 public enum ContourRelation
 {
