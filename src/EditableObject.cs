@@ -152,6 +152,21 @@ public class EditableObject : IModelProvider, IItemProvider
         setter.Assign(GetNote());
     }
 
+    /// <summary>
+    /// Reads the values in the order LoadModel writes them.
+    /// </summary>
+    public virtual void ReadModel(IValueReader reader)
+    {
+        SerializationHelper.LoadDepth(reader);
+        Id = reader.ReadGuid();
+        Name = reader.ReadString();
+        Visible = reader.ReadBool();
+        SetChildren(reader.ReadList<Mesh>() ?? new List<Mesh>());
+        SetOffset(reader.ReadProfileValue());
+        PrintProfileId = reader.ReadGuid();
+        SetNote(reader.ReadString());
+    }
+
     private uint selectionMask;
 
     public uint GetSelectionMask()

@@ -359,7 +359,7 @@ public class Mesh : IModelProvider, ILifecycle
         bounds = p;
     }
 
-    public short PropertyCount
+    public virtual short PropertyCount
     {
         get { return propertyCount; }
     }
@@ -373,7 +373,7 @@ public class Mesh : IModelProvider, ILifecycle
     /// Writes values in a fixed order after PropertyCount. The reader must take them in the same
     /// order, and PropertyCount must equal the number of Assign calls (13).
     /// </summary>
-    public void LoadModel(IValueSetter setter)
+    public virtual void LoadModel(IValueSetter setter)
     {
         SerializationHelper.ApplyDepth(setter, PropertyCount);
         setter.Assign(GetId());
@@ -389,6 +389,27 @@ public class Mesh : IModelProvider, ILifecycle
         setter.Assign(BaseTransform);
         setter.Assign(GetBounds());
         setter.Assign<GumballFlags>(Style);
+    }
+
+    /// <summary>
+    /// Reads the values in the order LoadModel writes them.
+    /// </summary>
+    public virtual void ReadModel(IValueReader reader)
+    {
+        SerializationHelper.LoadDepth(reader);
+        SetId(reader.ReadGuid());
+        SetSourceId(reader.ReadGuid());
+        SetColor(reader.ReadSkColor());
+        SetScale(reader.ReadFloat());
+        SetVertices(reader.ReadVector3Array());
+        SetTriangles(reader.ReadVertexArray());
+        SetEdges(reader.ReadFaceArray());
+        IsLocked = reader.ReadBool();
+        SetArea(reader.ReadFloat());
+        SetVolume(reader.ReadFloat());
+        BaseTransform = reader.ReadDisplayModel();
+        SetBounds(reader.ReadMeshSegment());
+        Style = reader.ReadItem<GumballFlags>();
     }
 
     protected uint GetBaseIndex()

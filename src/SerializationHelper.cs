@@ -19,6 +19,7 @@ internal static class SerializationHelper
     public static bool IsChecking;
     private static Dictionary<int, Type> _classNames;
     private static Dictionary<Type, int> _nameClasses;
+    private static Dictionary<int, Type> _modelClassNames;
     public static bool IsValidated = false;
     public static List<string> ReadPropertyNames = new List<string>();
     public static List<string> WritePropertyNames = new List<string>();
@@ -56,13 +57,17 @@ internal static class SerializationHelper
         return _classNames;
     }
     /// <summary>
-    /// Dictionary.Add throws on a repeated TypeId, so every id must be unique. Only the first
-    /// attribute is used, and inherit is false, so subclasses need their own attribute. When
-    /// reached through the lazy getters, the calling assembly is the one containing this class.
+    /// Only the first attribute is used, and inherit is false, so subclasses need their own
+    /// attribute. When reached through the lazy getters, the calling assembly is the one containing
+    /// this class. The program holds two families of serializable classes that share the FTypes ids:
+    /// the ISerializableSettings classes (read by ResourceReader through GetIdToTypeMap) and the
+    /// IModelProvider classes (read by GeometryBinaryReader through GetTypesById). Each family gets
+    /// its own id-to-type map; within a family the first class found for an id keeps it.
     /// </summary>
     public static void BuildTypeMaps()
     {
         _classNames = new Dictionary<int, Type>();
+        _modelClassNames = new Dictionary<int, Type>();
         _nameClasses = new Dictionary<Type, int>();
         Assembly callingAssembly = Assembly.GetCallingAssembly();
         callingAssembly.GetTypes();
@@ -72,8 +77,12 @@ internal static class SerializationHelper
             if (customAttributes != null && customAttributes.Length != 0)
             {
                 FileTypeAttribute subRequest10 = customAttributes[0] as FileTypeAttribute;
-                _classNames.Add(subRequest10.Type, item);
-                _nameClasses.Add(item, subRequest10.Type);
+                Dictionary<int, Type> idMap = typeof(IModelProvider).IsAssignableFrom(item) ? _modelClassNames : _classNames;
+                if (!idMap.ContainsKey(subRequest10.Type))
+                {
+                    idMap.Add(subRequest10.Type, item);
+                }
+                _nameClasses[item] = subRequest10.Type;
             }
         }
     }
@@ -102,7 +111,9 @@ internal static class SerializationHelper
         {
             object[] customAttributes = item.GetCustomAttributes(typeof(FileTypeAttribute), inherit: false);
             bool flag = false;
-            if (customAttributes != null && customAttributes.Length != 0)
+            // Only the ISerializableSettings family is checked here; the IModelProvider classes
+            // share the attribute but are written through IValueSetter.
+            if (customAttributes != null && customAttributes.Length != 0 && typeof(ISerializableSettings).IsAssignableFrom(item))
             {
                 FileTypeAttribute fwsType = customAttributes[0] as FileTypeAttribute;
                 flag = true;
@@ -352,9 +363,16 @@ internal static class SerializationHelper
         return GetTypeToIdMap();
     }
 
+    /// <summary>
+    /// Id-to-type map of the IModelProvider classes.
+    /// </summary>
     public static Dictionary<int, Type> GetTypesById()
     {
-        return GetIdToTypeMap();
+        if (_modelClassNames == null)
+        {
+            BuildTypeMaps();
+        }
+        return _modelClassNames;
     }
 
     /// <summary>
