@@ -45,6 +45,24 @@ internal sealed class PropertyBlock2 : StateRecord, IModelProvider
         a.Assign(GetOrientation());
     }
 
+    /// <summary>
+    /// Reads the values in the order LoadModel writes them, base fields first unless shallow.
+    /// </summary>
+    public void ReadModel(IValueReader a)
+    {
+        if (!SerializationHelper.IsShallow)
+        {
+            base.ReadModel(a);
+        }
+        SerializationHelper.LoadDepth(a);
+        _primarySettings = a.ReadItem<ObjectSettings>();
+        _mode = a.ReadInt();
+        _size = a.ReadInt();
+        _secondarySettings = a.ReadItem<ObjectSettings>();
+        _position = a.ReadProfileValue();
+        _orientation = a.ReadConfigValue();
+    }
+
     private ObjectSettings _primarySettings = new ObjectSettings();
 
     private int _mode = 2;

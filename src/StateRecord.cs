@@ -78,4 +78,22 @@ class StateRecord : IModelProvider
         s.Assign(_ints);
         s.Assign(_floats);
     }
+
+    /// <summary>
+    /// Reads the values in the order LoadModel writes them.
+    /// </summary>
+    public void ReadModel(IValueReader r)
+    {
+        SerializationHelper.LoadDepth(r);
+        _first = r.ReadInt();
+        _second = r.ReadInt();
+        _third = r.ReadInt();
+        _fourth = r.ReadInt();
+        _settingsA = r.ReadList<ObjectSettings>();
+        _settingsB = r.ReadList<ObjectSettings>();
+        _rotation = r.ReadSupportGroup();
+        SetTransform(r.ReadDisplayModel());
+        _ints = r.ReadIntArray();
+        _floats = r.ReadFloatArray();
+    }
 }
