@@ -259,6 +259,28 @@ internal class AttributeDescriber
 		return true;
 	}
 
+	/// <summary>
+	/// Reads "key=value" console arguments into the tagged properties. Subclasses that take other
+	/// arguments as well (a part id, for example) override the method under its other name.
+	/// </summary>
+	public bool Parse(params string[] args)
+	{
+		return __ndbace9d0c02850d72a861630(args);
+	}
+
+	public virtual bool __ndbace9d0c02850d72a861630(params string[] args)
+	{
+		return ApplyValues(args);
+	}
+
+	/// <summary>
+	/// The usage text of the console command: every tagged property with its current value.
+	/// </summary>
+	public string GetUsage()
+	{
+		return DescribeProperties();
+	}
+
 	public string DescribeProperties()
 	{
 		string str1 = string.Empty;

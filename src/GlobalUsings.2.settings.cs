@@ -55,3 +55,6 @@ global using SettingParameter = SettingOption;
 // The layout items of one layer anchor with Theme, the other's with AnchorPosition: the same anchor values
 // (Theme.EdgeLeft/EdgeRight are AnchorPosition.LeftTop/RightTop for the tool panel toggle).
 global using Theme = AnchorPosition;
+
+// The support command's console options (SupportProfileId, parts to support) are the SupportProfileSettings PowerLatticeCommand parses.
+global using CommandOptions = SupportProfileSettings;

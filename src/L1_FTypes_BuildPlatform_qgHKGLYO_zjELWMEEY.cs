@@ -174,6 +174,22 @@ internal class SettingsBase
 		return true;
 	}
 
+	/// <summary>
+	/// Reads the console arguments into the tagged properties (ValidateAttributes).
+	/// </summary>
+	public bool Parse(params string[] args)
+	{
+		return ValidateAttributes(args);
+	}
+
+	/// <summary>
+	/// The usage text of the console command (DescribeAttributes).
+	/// </summary>
+	public string GetUsage()
+	{
+		return DescribeAttributes();
+	}
+
 	public string DescribeAttributes()
 	{
 		string text = "";

@@ -59,7 +59,7 @@ internal sealed class SupportCommand : ElementBase2
 			SceneState.SelectSupportProfile(options.SupportProfileId);
 		}
 		// Built after the profile switch so it gets the newly selected profile.
-		SupportGenerator generator = new SupportGenerator(log, context, options.Parameters, SceneState.GetSupportProfile());
+		SupportGenerator generator = new SupportGenerator(log, context, options.selectedParts, SceneState.GetSupportProfile());
 		SceneState.SetActiveWorkspace(generator);
 		generator.Start(true, true, true);
 		// The result reports that work started, not how it ended.
