@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FCore.objects;
 
-[CriticalFeature("FCore.io.FTypes.FAttachedLineObject")]
+[CriticalFeature(FCore.io.FTypes.FAttachedLineObject)]
 internal class Bendable : ChildItem, IModelProvider
 {
     private bool showAllSupports;

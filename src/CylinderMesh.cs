@@ -5,7 +5,7 @@ using SkiaSharp;
 /// Vertex layout built by BuildGeometry: 0 is the bottom center, 1..s the bottom ring, s+1 the top
 /// center and s+2..2s+1 the top ring, where s = (MeshDetail + 1) * 8.
 /// </summary>
-[CriticalFeature("MiteZa.io.FTypes.FCylinder")]
+[CriticalFeature(FCore.io.FTypes.FCylinder)]
 internal sealed class CylinderMesh : Mesh, IModelProvider
 {
     public static bool templateReady;

@@ -10,7 +10,7 @@ using SkiaSharp;
 /// translation in Row3. Neighbour slot j of a triangle lies across corners j and j+1, and -1 marks
 /// an open edge. Pick ids run from the base index, one per triangle.
 /// </summary>
-[CriticalFeature("FCore.io.FTypes.FGeometry")]
+[CriticalFeature(FCore.io.FTypes.FGeometry)]
 public class Mesh : IModelProvider, ILifecycle
 {
     #region properties

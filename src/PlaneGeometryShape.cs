@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SkiaSharp;
 
-[CriticalFeature("FCore.io.FTypes.FGeometryPlane")]
+[CriticalFeature(FCore.io.FTypes.FGeometryPlane)]
 sealed class PlaneGeometryShape : Mesh, IModelProvider {
     public Vector3 StartPoint;
 	public Vector3 PlaneNormal;

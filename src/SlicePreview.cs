@@ -3,7 +3,7 @@ using System.Linq;
 using static FCore.io.FTypes;
 using FCore.objects;
 
-[CriticalFeature(typeof(FGcodeFileDisplay))]
+[CriticalFeature(FCore.io.FTypes.FGcodeFileDisplay)]
 internal sealed class SlicePreview : RenderContext, IModelProvider
 {
     /// <summary>

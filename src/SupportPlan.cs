@@ -4,7 +4,7 @@ using SkiaSharp;
 using System;
 
 
-[CriticalFeature("FCore.io.FTypes.FNoSupportSurface")]
+[CriticalFeature(FCore.io.FTypes.FNoSupportSurface)]
 public sealed class SupportPlan : DrawableElement, IModelProvider
 {
     #region Properties
