@@ -176,7 +176,15 @@ namespace FCore.io
         FSupportLargeLattice,
         FSupportLargeLatticeSettings,
         FGeometryLines,
-        FNoSupportSurface
+        FNoSupportSurface,
+        // The support lattice family (lattice, nodes, beams, braces) and instanced geometry.
+        FAttachedLineObjectV2,
+        FNodeV2,
+        FNodeLineV2,
+        FBrace,
+        FGeometryInstanced,
+        // The no-support surface under the name SupportSurface uses.
+        FSupportNoSupportSurface = FNoSupportSurface
 
     }
 }
