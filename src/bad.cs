@@ -239,52 +239,6 @@ public interface IColorItem : IPropertyBag
 	void Color( SkiaSharp.SKColor value );
 	void SetCategory( ItemKind kind );
 }
-/// <summary>
-/// Every page has an explicit number, so reordering the names does not shift existing values. A new
-/// page should take the next unused number instead of reusing or renumbering one.
-/// </summary>
-internal enum SettingsPage
-{
-	Layout = 0,
-	Navigation = 1,
-	Shortcuts = 2,
-	File = 3,
-	Open = 4,
-	Save = 5,
-	Edit = 6,
-	View = 7,
-	Move = 8,
-	Supports = 9,
-	SupportGenerationBasic = 10,
-	SupportGenerationAdvanced = 11,
-	SupportEditing = 12,
-	Mesh = 13,
-	Slice = 14,
-	Job = 15,
-	Help = 16,
-	Configuration = 17,
-	General = 18,
-	Viewport = 19,
-	ToolBelt = 20,
-	Appearance = 21,
-	Slicing = 22,
-	Graphics = 23,
-	Logging = 24,
-	Machines = 25,
-	MachineBuildPlatform = 26,
-	MachineSupportProfiles = 27,
-	MachinePrintProfiles = 28,
-	MachinePrintProfilePreProcessing = 29,
-	MachinePrintProfilesPostProcessing = 30,
-	MachinePrintProfilesDLP = 31,
-	MachinePrintProfilesSLA = 32,
-	MachineCalibration = 33,
-	MachineSliceSetup = 34,
-	MachineWorkflow = 35,
-	PrintChecks = 36,
-	MachinePrintProfilesAdaptiveLayerHeight = 37,
-	SliceCurves = 38
-}
 internal interface IImageLoader
 {
 	SkiaSharp.SKBitmap? LoadImage( string? path );
@@ -349,53 +303,6 @@ public interface IIntSettings : IPropertyBag
 	void Height( int value );
 	int Spacing();
 	void Spacing( int value );
-}
-/// <summary>
-/// The Assign overloads match the IValueReader read methods type for type. Adding a type on one
-/// side without the other leaves that type readable but not assignable, or the reverse.
-/// </summary>
-public interface IValueSetter
-{
-	/// <summary>
-	/// AssignShort is a separate member beside Assign(short), so the two may be implemented
-	/// differently.
-	/// </summary>
-	void AssignShort( short value );
-	void Assign<T>( System.Collections.Generic.List<T>? value ) where T : IModelProvider;
-	void Assign<T>( T? value ) where T : IModelProvider;
-	void Assign( FCore.objects.FSupportGeometryType value );
-	void Assign( System.Collections.Generic.List<System.Guid>? value );
-	void Assign( System.Collections.Generic.List<int>? value );
-	void Assign( System.Collections.Generic.List<System.Collections.Generic.List<Bounds>?>? value );
-	void Assign( System.Collections.Generic.Dictionary<float, System.Collections.Generic.List<System.Collections.Generic.List<Segment2>>>? value );
-	void Assign( System.Collections.Generic.SortedDictionary<float, System.Collections.Generic.List<Vector2[]>?>? value );
-	void Assign( int[]? value );
-	void Assign( byte[]? value );
-	void Assign( float[]? value );
-	void Assign( double[]? value );
-	void Assign( string? value );
-	void Assign( System.Guid value );
-	void Assign( System.Drawing.Color value );
-	void Assign( SkiaSharp.SKColor value );
-	void Assign( Triangle2[]? value );
-	void Assign( BoundsRect[]? value );
-	void Assign( Vector3[]? value );
-	void Assign( Vector2[]? value );
-	void Assign( bool value );
-	void Assign( int value );
-	void Assign( short value );
-	void Assign( byte value );
-	void Assign( float value );
-	void Assign( double value );
-	void Assign( uint value );
-	void Assign( long value );
-	void Assign( Vector2 value );
-	void Assign( Vector3 value );
-	void Assign( dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd value );
-	void Assign( Matrix2x2 value );
-	void Assign( Matrix3x3 value );
-	void Assign( Matrix4 value );
-	void Assign( BoundingBox value );
 }
 public interface IControlHandle
 {

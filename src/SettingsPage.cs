@@ -1,0 +1,46 @@
+/// <summary>
+/// Every page has an explicit number, so reordering the names does not shift existing values. A new
+/// page should take the next unused number instead of reusing or renumbering one.
+/// </summary>
+internal enum SettingsPage
+{
+	Layout = 0,
+	Navigation = 1,
+	Shortcuts = 2,
+	File = 3,
+	Open = 4,
+	Save = 5,
+	Edit = 6,
+	View = 7,
+	Move = 8,
+	Supports = 9,
+	SupportGenerationBasic = 10,
+	SupportGenerationAdvanced = 11,
+	SupportEditing = 12,
+	Mesh = 13,
+	Slice = 14,
+	Job = 15,
+	Help = 16,
+	Configuration = 17,
+	General = 18,
+	Viewport = 19,
+	ToolBelt = 20,
+	Appearance = 21,
+	Slicing = 22,
+	Graphics = 23,
+	Logging = 24,
+	Machines = 25,
+	MachineBuildPlatform = 26,
+	MachineSupportProfiles = 27,
+	MachinePrintProfiles = 28,
+	MachinePrintProfilePreProcessing = 29,
+	MachinePrintProfilesPostProcessing = 30,
+	MachinePrintProfilesDLP = 31,
+	MachinePrintProfilesSLA = 32,
+	MachineCalibration = 33,
+	MachineSliceSetup = 34,
+	MachineWorkflow = 35,
+	PrintChecks = 36,
+	MachinePrintProfilesAdaptiveLayerHeight = 37,
+	SliceCurves = 38
+}
