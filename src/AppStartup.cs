@@ -15,8 +15,6 @@ internal static partial class AppStartup
     private static CrashReporter        profileStore;
     public static  DialogFactory        dialogFactory;
     public static  ControlFactory       notifier;
-    public static  ControlFactory       Controls => notifier;
-    public static  DialogFactory        DialogService => dialogFactory;
     private static ErrorLogger          errorLogger;
     private static ApplicationTimer     applicationTimer;
     private static AppController        appController;
