@@ -491,7 +491,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
                 return lModelArrayPos;
             }
 
-            PointSample lCircle = CircleGeometry.FitCircle(pickedPoints[0], pickedPoints[1], pickedPoints[2]);
+            CircleFit lCircle = CircleGeometry.FitCircle(pickedPoints[0], pickedPoints[1], pickedPoints[2]);
             if (!lCircle.IsValid)
             {
                 return lModelArrayPos;
@@ -612,7 +612,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
                 return;
             }
 
-            PointSample lCircle = CircleGeometry.FitCircle(pickedPoints[0], pickedPoints[1], pickedPoints[2]);
+            CircleFit lCircle = CircleGeometry.FitCircle(pickedPoints[0], pickedPoints[1], pickedPoints[2]);
             if (!lCircle.IsValid)
             {
                 return;
