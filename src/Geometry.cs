@@ -179,10 +179,17 @@ internal static class Geometry
 
     // ---- in-place edits ----
 
-    /// <summary>Reverses the order of the points in place.</summary>
-    public static void ReverseInPlace(LongPoint[] points) { Array.Reverse(points); }
-    public static void ReversePoints(LongPoint[] points) { Array.Reverse(points); }
-    public static void zkq(LongPoint[] points) { Array.Reverse(points); }
+    /// <summary>Reverses the order of the points in place (PolygonGeometry.Reverse: coordinates are
+    /// swapped end for end, the middle of an odd count stays put).</summary>
+    public static void ReverseInPlace(LongPoint[] points)
+    {
+        LongVector[] vectors = ToVectors(points);
+        PolygonGeometry.Reverse(vectors);
+        CopyBack(vectors, points);
+    }
+
+    public static void ReversePoints(LongPoint[] points) { ReverseInPlace(points); }
+    public static void zkq(LongPoint[] points) { ReverseInPlace(points); }
 
     /// <summary>Rotates the sequence left by one: element 0 moves to the end.</summary>
     public static void RotatePoints(LongPoint[] points)
@@ -196,14 +203,17 @@ internal static class Geometry
         points[points.Length - 1] = first;
     }
 
-    /// <summary>Multiplies every coordinate by <paramref name="factor"/> (rounded to the nearest integer).</summary>
-    public static void Scale(LongPoint[] points, double factor)
+    /// <summary>
+    /// Turns the points in place by <paramref name="angle"/> degrees, counter-clockwise with Y up,
+    /// about the origin (PolygonGeometry.Rotate: coordinates truncated toward zero). The callers name
+    /// it Scale, but the value is a rotation level: PolygonRegion.Levels holds candidate angles in
+    /// degrees (edge angles, then an even spread up to 300) and Inset keeps the chosen one.
+    /// </summary>
+    public static void Scale(LongPoint[] points, double angle)
     {
-        for (int i = 0; i < points.Length; i++)
-        {
-            points[i].X = (long)Math.Round(points[i].X * factor);
-            points[i].Y = (long)Math.Round(points[i].Y * factor);
-        }
+        LongVector[] vectors = ToVectors(points);
+        PolygonGeometry.Rotate(vectors, angle);
+        CopyBack(vectors, points);
     }
 
     public static void Translate(LongPoint[] points, ref LongPoint offset)
