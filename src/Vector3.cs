@@ -83,14 +83,20 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static readonly Vector3 UnitZ = new Vector3(0f, 0f, 1f);
     /// <summary>Up direction for camera-style frames (LookAt); markers facing +Z need an up that is not Z.</summary>
     public static readonly Vector3 Up = UnitY;
-    /// <summary>Down along the build axis (-Z), the direction support tips and rays point.</summary>
-    public static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
-    /// <summary>Direction of a support tip (along the build axis).</summary>
+    /// <summary>
+    /// +Z despite the name: the direction from a support's contact point into the model above it.
+    /// The callers rely on that: SupportBasicObject sinks the tip by TipContactDepth * Down "so the
+    /// contact node lies inside the model", and SurfaceSampler casts rays from below the model's
+    /// box along Down to hit the model.
+    /// </summary>
+    public static readonly Vector3 Down = UnitZ;
+    /// <summary>Direction a support tip sinks into the model (+Z, as <see cref="Down"/>).</summary>
     public static readonly Vector3 Direction = UnitZ;
     /// <summary>The look target of the default camera: the origin.</summary>
     public static readonly Vector3 LookTarget = Zero;
-    /// <summary>Axis of the front view (the viewer looks along -ViewAxis... i.e. toward +Y from -Y).</summary>
-    public static readonly Vector3 ViewAxis = new Vector3(0f, -1f, 0f);
+    /// <summary>Axis of the front/back views: SetViewDirection takes the direction from the target to
+    /// the camera (the bottom view passes -UnitZ), so the front view passes -ViewAxis = -Y.</summary>
+    public static readonly Vector3 ViewAxis = UnitY;
 
     // obfuscated names of the constants (family "Vector3")
     public static readonly Vector3 dje_z7WWY7QBC_ejd = Zero;
