@@ -1200,7 +1200,7 @@ internal static class BitmapHelpers
 		// The crossbar joins points 5x the stroke width along each leg from the corner p2.
 		var tip1 = linePosition1 + linePosition2.Normalized() * size * 5f;
 		var tip2 = linePosition1 + linePosition3.Normalized() * size * 5f;
-		a.DrawLine(tip2.ToSkPoint(), tip1.ToSkPoint(), b);
+		a.DrawLine(ToSkPoint(tip2), ToSkPoint(tip1), b);
 
 	}
 

@@ -20,7 +20,7 @@ global using ThicknessPoint = Vector2;
 global using Size2 = Vector2;
 global using Vector3F = Vector2;
 global using MachineSize = Vector2;
+global using PointFloat = Vector2;
 // 3D float points under other names.
 global using PointSource = Vector3;
 global using Vector3D = Vector3;
-global using PointFloat = Vector3;
