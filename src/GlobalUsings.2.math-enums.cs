@@ -1,4 +1,2 @@
 // CellState is the same enum as PointLocation (same values, same use).
 global using CellState = PointLocation;
-// Orientation2 is the same enum as PathMode (CreaseLine takes PathMode.Minima/Edge as its Orientation2).
-global using Orientation2 = PathMode;
