@@ -2,3 +2,5 @@
 global using ObjectTypeAttribute = FileTypeAttribute;
 global using MeshErrorType = MeshDefect;
 global using SingleItemCommand = ItemSelectionHandler;
+global using HoleExtrusionPanel = LineEditorPanel;
+global using cqy = ILineElement;
