@@ -4,3 +4,4 @@ global using MeshErrorType = MeshDefect;
 global using SingleItemCommand = ItemSelectionHandler;
 global using HoleExtrusionPanel = LineEditorPanel;
 global using cqy = ILineElement;
+global using OptionFlags = ChangedMessage;

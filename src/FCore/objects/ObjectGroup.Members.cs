@@ -79,5 +79,34 @@ namespace FCore.objects
             ApplyPendingUpdate();
             UpdateOverlay();
         }
+
+        /// <summary>
+        /// Faces connected to <paramref name="start"/> whose normals stay within the angle of
+        /// their neighbours (region growing on the first mesh); open-edge loops are collected
+        /// into <paramref name="loops"/> when given.
+        /// </summary>
+        public List<Triangle6> FloodByAngle(int start, float angle, bool collectBorder, List<List<IndexPair>> loops)
+        {
+            MeshModel mesh = GetMeshes().FirstOrDefault();
+            if (mesh == null)
+                return new List<Triangle6>();
+            return mesh.ExtractRegion(start, mesh.GetColor(), Id, angle, collectBorder, loops);
+        }
+
+        // The analysis toggles (z minima, shallow parts, collisions, large cross sections) change a
+        // scene setting; the part then rebuilds its analysis overlay, which reads those settings.
+
+        public void RefreshZMinima() => UpdateOverlay();
+
+        public void CalculateShallowParts() => UpdateOverlay();
+
+        public void UpdateCollisions() => UpdateOverlay();
+
+        public void UpdateSurfaceParts() => UpdateOverlay();
+
+        /// <summary>
+        /// Parts can be edited (moved, cut, supported) unless they are hidden.
+        /// </summary>
+        public bool PartsEditable => atpr;
     }
 }
