@@ -12,7 +12,7 @@ using SkiaSharp;
 namespace FCore.objects
 {
 	[CriticalFeature(FTypes.FStl)]
-	public class RenderContext : EditableObject, IModelProvider, IEntityProvider
+	public partial class RenderContext : EditableObject, IModelProvider, IEntityProvider
 	{
 
 		#region _2_PROPERTIES_START

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+
+namespace FCore.objects
+{
+    /// <summary>
+    /// Names the callers use for members RenderContext (and its base EditableObject) already has:
+    /// the meshes, the name and visibility, and the obfuscated accessors that follow the order of
+    /// the fields and methods of RenderContext (overlay = apyk, base height = apyt, mode = apyv,
+    /// children = apyx, boxes = apyz..apzc, tracer = apzf).
+    /// </summary>
+    public partial class RenderContext
+    {
+        private Vector3 originalSize;
+
+        /// <summary>The meshes (paths) of the model.</summary>
+        public List<Mesh> qwm() => ((EditableObject)this).GetChildren();
+
+        public List<Mesh> GetMeshes() => qwm();
+
+        public List<Mesh> Meshes() => qwm();
+
+        public string aseg { get => Name; set => Name = value; }
+
+        public string PartName => Name;
+
+        public bool aseh { get => Visible; set => Visible = value; }
+
+        public SupportData apyk { get => overlay; set => overlay = value; }
+
+        public float apyt() => GetBaseHeight();
+
+        public void apyu(float value) => SetBaseHeight(value);
+
+        public ItemKind3 apyv() => GetMode();
+
+        public void apyw(ItemKind3 value) => SetMode(value);
+
+        public ItemKind3 GetKind() => GetMode();
+
+        public List<ChildItem> apyx() => GetChildren();
+
+        public void apyy(List<ChildItem> value) => SetChildren(value);
+
+        public BoundingBox apyz() => GetPrimaryBox();
+
+        public void apza(BoundingBox value) => SetPrimaryBox(value);
+
+        public BoundingBox apzb() => GetSecondaryBox();
+
+        public void apzc(BoundingBox value) => SetSecondaryBox(value);
+
+        public OctreeNode apzf() => GetTracer();
+
+        public RenderContext apzn() => Clone();
+
+        /// <summary>
+        /// Size the model had when it was loaded.
+        /// </summary>
+        public void qwp(Vector3 size) => originalSize = size;
+
+        public Vector3 GetOriginalSize() => originalSize;
+    }
+}
