@@ -361,4 +361,6 @@ public sealed class FLinkedCopy : EditableObject, IModelProvider
   public FLinkedCopy Duplicate() => CloneCopy();
 
   public BoundingBox CreateLabel(Boolean secondary) => GetBoundingShape(secondary);
+
+  public BoundingBox GetBoundingBox(Boolean secondary) => GetBoundingShape(secondary);
 }

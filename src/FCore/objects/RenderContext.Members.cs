@@ -59,5 +59,21 @@ namespace FCore.objects
         public void qwp(Vector3 size) => originalSize = size;
 
         public Vector3 GetOriginalSize() => originalSize;
+
+        /// <summary>Box with supports and attached objects (the world box).</summary>
+        public BoundingBox GetWorldBounds() => GetSecondaryBox();
+
+        public void ComputeWorldBounds() => RefreshBoxes();
+
+        /// <summary>Box of the model's own meshes.</summary>
+        public BoundingBox GetBounds() => GetPrimaryBox();
+
+        /// <summary>Selected models are the marked ones.</summary>
+        public bool IsSelected() => IsMarked();
+
+        public bool IsHighlighted { get; set; }
+
+        /// <summary>Moves the model by an offset.</summary>
+        public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
     }
 }
