@@ -176,29 +176,31 @@ public sealed class MeshSimplifier
                 PushEdge(heap, c.A, n, quadric, px, py, pz, version, border);
         }
 
-        // Compact the result.
-        int[] newIndex = new int[vertexCount];
+        // Compact the result: only vertices of faces that are left are kept.
+        int[] newIndex = Enumerable.Repeat(-1, vertexCount).ToArray();
         List<Vector33> vertices = new List<Vector33>();
-        for (int i = 0; i < vertexCount; i++)
-        {
-            newIndex[i] = -1;
-            if (!vertexRemoved[i] && vertexFaces[i].Count > 0)
-            {
-                newIndex[i] = vertices.Count;
-                vertices.Add(new Vector33((float)px[i], (float)py[i], (float)pz[i]));
-            }
-        }
         List<Triangle2> triangles = new List<Triangle2>();
         for (int f = 0; f < faceCount; f++)
         {
             if (faceRemoved[f])
                 continue;
-            int a = newIndex[faces[f][0]], b = newIndex[faces[f][1]], c = newIndex[faces[f][2]];
-            if (a < 0 || b < 0 || c < 0 || a == b || b == c || a == c)
+            int[] face = faces[f];
+            if (face[0] == face[1] || face[1] == face[2] || face[0] == face[2])
                 continue;
-            double[] plane = Plane(faces[f], px, py, pz);
+            int[] corners = new int[3];
+            for (int k = 0; k < 3; k++)
+            {
+                int v = face[k];
+                if (newIndex[v] < 0)
+                {
+                    newIndex[v] = vertices.Count;
+                    vertices.Add(new Vector33((float)px[v], (float)py[v], (float)pz[v]));
+                }
+                corners[k] = newIndex[v];
+            }
+            double[] plane = Plane(face, px, py, pz);
             Vector3 normal = plane == null ? new Vector3(0f, 0f, 0f) : new Vector3((float)plane[0], (float)plane[1], (float)plane[2]);
-            triangles.Add(new Triangle2(a, b, c, normal));
+            triangles.Add(new Triangle2(corners[0], corners[1], corners[2], normal));
         }
 
         mesh.ClearAdjacency();
