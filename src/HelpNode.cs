@@ -65,7 +65,7 @@ internal sealed class HelpNode
         body.Append("<h").Append(heading).Append('>').Append(WebUtility.HtmlEncode(title)).Append("</h").Append(heading).Append(">\n");
         foreach (HelpEntry entry in entries)
         {
-            body.Append("<p><b>").Append(WebUtility.HtmlEncode(entry.Title)).Append("</b> ")
+            body.Append("<p><b>").Append(WebUtility.HtmlEncode(entry.Name)).Append("</b> ")
                 .Append(WebUtility.HtmlEncode(entry.Text)).Append("</p>\n");
         }
         foreach (ZalvaRa.ToolbarHintAttribute attribute in attributes.Where(a => a.Action.ToString() == page.ToString()))

@@ -4,11 +4,11 @@ using System.Globalization;
 /// <summary>
 /// A named text value offered to expressions and scripts (e.g. the profile name or a file name).
 /// </summary>
-internal sealed class TextItem : ListElement
+internal sealed class TextValueItem : ListElement
 {
     private string value;
 
-    public TextItem(string name, string value)
+    public TextValueItem(string name, string value)
         : base(name)
     {
         SetValue(value);
@@ -43,7 +43,7 @@ internal sealed class TextItem : ListElement
     {
         if (!other.GetName().Equals(GetName()) || !other.GetType().Equals(GetType()))
             return false;
-        SetValue(((TextItem)other).GetValue());
+        SetValue(((TextValueItem)other).GetValue());
         return true;
     }
 }
