@@ -1,7 +1,5 @@
 // Joins made for the scene/model and mesh parts: names callers use for types that exist under another name.
-global using ObjectTypeAttribute = FileTypeAttribute;
 global using MeshErrorType = MeshDefect;
 global using SingleItemCommand = ItemSelectionHandler;
 global using HoleExtrusionPanel = LineEditorPanel;
 global using cqy = ILineElement;
-global using OptionFlags = ChangedMessage;
