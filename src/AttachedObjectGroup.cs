@@ -8,7 +8,7 @@ using FCore.objects;
 /// it keeps its owner part, its settings and the meshes it is drawn with. Subclasses rebuild
 /// their meshes in OnSettingsChanged / InitializeShape.
 /// </summary>
-public class AttachedObjectGroup : Bag
+public class AttachedObjectGroup : Bag, ISerializableSettings
 {
     private ObjectGroup owner;
     private FAttachedObjectSettings settings;
@@ -114,27 +114,32 @@ public class AttachedObjectGroup : Bag
 
     // ----- serialization: base data first, then the settings -----
 
-    public void Serialize(SettingsWriter writer)
+    /// <summary>
+    /// Number of values AttachedObjectGroup itself writes after its depth marker (the settings).
+    /// </summary>
+    public override short PropertyCount => 1;
+
+    public override void Serialize(SettingsWriter writer)
     {
-        WriteProperties(writer);
+        base.Serialize(writer);
+        SerializationHelper.ApplyDepth(writer, 1);
         writer.Write<FAttachedObjectSettings>(settings);
     }
 
-    private void ReadBase(IValueReader reader)
+    public override void Deserialize(IValueReader reader)
     {
-        ReadProperties(reader);
+        base.Deserialize(reader);
+        SerializationHelper.LoadDepth(reader);
         settings = reader.ReadComponent<FAttachedObjectSettings>();
     }
 
-    public void Draw(IValueReader reader) => ReadBase(reader);
+    // Older names of Deserialize used by some attached objects.
 
-    public void Deserialize(IValueReader reader) => ReadBase(reader);
+    public void Draw(IValueReader reader) => Deserialize(reader);
 
-    public void LoadState(IValueReader reader) => ReadBase(reader);
+    public void LoadState(IValueReader reader) => Deserialize(reader);
 
-    public void ReadFrom(IValueReader reader) => ReadBase(reader);
+    public void ReadFrom(IValueReader reader) => Deserialize(reader);
 
-    public void WriteExtras(IValueReader reader) => ReadBase(reader);
-
-    public new void LoadProperties(IValueReader reader) => ReadBase(reader);
+    public void WriteExtras(IValueReader reader) => Deserialize(reader);
 }

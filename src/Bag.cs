@@ -607,32 +607,40 @@ public class Bag : ObjectCopy
         return new List<Expression>();
     }
 
-    public void WriteProperties(ObjectWriter writer)
-    {
-        writer.Write(Id);
-        writer.Write(objectName);
-        writer.Write(visible);
-        writer.Write<MeshModel>(meshes);
-    }
-
-    public virtual void WriteProperties(SettingsWriter writer)
-    {
-        writer.Write(Id);
-        writer.Write(objectName);
-        writer.Write(visible);
-        writer.Write<MeshModel>(meshes);
-    }
+    private const short OwnPropertyCount = 4;
 
     /// <summary>
-    /// Reads what WriteProperties writes, in the same order.
+    /// Number of values Bag itself writes after its depth marker.
     /// </summary>
-    public virtual void ReadProperties(IValueReader reader)
+    public virtual short PropertyCount => OwnPropertyCount;
+
+    /// <summary>
+    /// Writes the depth marker and the base data of the object: id, name, visibility and meshes.
+    /// Deserialize reads them back in the same order.
+    /// </summary>
+    public virtual void Serialize(SettingsWriter writer)
     {
+        SerializationHelper.ApplyDepth(writer, OwnPropertyCount);
+        writer.Write(Id);
+        writer.Write(objectName);
+        writer.Write(visible);
+        writer.Write<MeshModel>(meshes);
+    }
+
+    public virtual void Deserialize(IValueReader reader)
+    {
+        SerializationHelper.LoadDepth(reader);
         Id = reader.ReadGuid();
         objectName = reader.ReadString();
         visible = reader.ReadBool();
         meshes = reader.ReadComponents<MeshModel>() ?? new List<MeshModel>();
     }
 
-    public void LoadProperties(IValueReader reader) => ReadProperties(reader);
+    // Older names of the same two methods.
+
+    public virtual void WriteProperties(SettingsWriter writer) => Serialize(writer);
+
+    public virtual void ReadProperties(IValueReader reader) => Deserialize(reader);
+
+    public void LoadProperties(IValueReader reader) => Deserialize(reader);
 }
