@@ -1,24 +1,5 @@
 // OpenGL enum values used by the draw sinks (they are cast to the OpenTK enums).
 
-/// <summary>glBlendEquation modes.</summary>
-public enum BlendEquationMode
-{
-    FuncAdd = 0x8006,
-    Min = 0x8007,
-    Max = 0x8008,
-    FuncSubtract = 0x800A,
-    FuncReverseSubtract = 0x800B,
-}
-
-/// <summary>glReadBuffer sources.</summary>
-public enum ReadBufferMode
-{
-    None = 0,
-    Front = 0x0404,
-    Back = 0x0405,
-    ColorAttachment0 = 0x8CE0,
-}
-
 /// <summary>Draw buffer a blend setting applies to.</summary>
 public enum BlendState
 {
@@ -41,14 +22,6 @@ public enum VertexRange
     TextureMinFilter = 0x2801,
     TextureWrapS = 0x2802,
     TextureWrapT = 0x2803,
-}
-
-/// <summary>Faces a polygon mode applies to (glPolygonMode).</summary>
-public enum MaterialFace
-{
-    Front = 0x0404,
-    Back = 0x0405,
-    FrontAndBack = 0x0408,
 }
 
 /// <summary>Component type of vertex attributes (glVertexAttribPointer).</summary>

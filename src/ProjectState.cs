@@ -20,10 +20,12 @@ internal sealed class ProjectState : CorrectionBase
     public bool ProfileLoaded;
 
     public ProjectState()
+        : base("Non-linear grayscale filter")
     {
     }
 
     public ProjectState(PrintProfile printProfile, Machine machine)
+        : base("Non-linear grayscale filter")
     {
         if (printProfile != null)
             ProfileLoaded = Parse(printProfile.NonLinearGrayScaleFilter);
