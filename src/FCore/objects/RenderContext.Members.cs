@@ -75,5 +75,39 @@ namespace FCore.objects
 
         /// <summary>Moves the model by an offset.</summary>
         public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
+
+        public BoundingBox GetBoundingBox() => GetSecondaryBox();
+
+        public BoundingBox Bounds() => GetPrimaryBox();
+
+        public List<Mesh> Models() => qwm();
+
+        public bool IsEnable => Visible;
+
+        public void UpdateBounds() => RefreshBoxes();
+
+        /// <summary>Position of the model: the centre of its own box.</summary>
+        public Vector3 GetTranslation() => GetPrimaryBox().Center();
+
+        /// <summary>Scales the model by factors about a pivot.</summary>
+        public void Scale(float x, float y, float z, Vector3 pivot) => ScaleAroundPoint(x, y, z, pivot);
+
+        /// <summary>Uploads the meshes again on the next draw.</summary>
+        public void RebuildBuffers()
+        {
+            foreach (Mesh mesh in qwm())
+                mesh.Finish();
+        }
+
+        /// <summary>
+        /// Puts the model on another floor: the base height becomes <paramref name="floor"/> and the
+        /// bottom of its box is moved onto it.
+        /// </summary>
+        public void SetPosition(float floor)
+        {
+            SetBaseHeight(floor);
+            RefreshBoxes();
+            AdjustHeight(0f);
+        }
     }
 }
