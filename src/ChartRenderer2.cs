@@ -56,7 +56,7 @@ internal sealed class ChartRenderer2 : PersistentControl
         foreach (ObjectGroup group in SceneState.GetSelectedObjects())
         {
             List<AttachedObjectGroup> children = group.GetChildren();
-            foreach (AttachedObjectGroup child in children.Where(c => c.IsVisible()))
+            foreach (AttachedObjectGroup child in children.Where(c => c.IsVisible))
             {
                 SupportLattice lattice = child as SupportLattice;
                 if (lattice != null)
