@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+
+namespace FCore.objects
+{
+    /// <summary>
+    /// Names the callers use for members RenderContext (and its base EditableObject) already has:
+    /// the meshes, the name and visibility, and the obfuscated accessors that follow the order of
+    /// the fields and methods of RenderContext (overlay = apyk, base height = apyt, mode = apyv,
+    /// children = apyx, boxes = apyz..apzc, tracer = apzf).
+    /// </summary>
+    public partial class RenderContext
+    {
+        private Vector3 originalSize;
+
+        /// <summary>The meshes (paths) of the model.</summary>
+        public List<Mesh> qwm() => ((EditableObject)this).GetChildren();
+
+        public List<Mesh> GetMeshes() => qwm();
+
+        public List<Mesh> Meshes() => qwm();
+
+        public string aseg { get => Name; set => Name = value; }
+
+        public string PartName => Name;
+
+        public bool aseh { get => Visible; set => Visible = value; }
+
+        public SupportData apyk { get => overlay; set => overlay = value; }
+
+        public float apyt() => GetBaseHeight();
+
+        public void apyu(float value) => SetBaseHeight(value);
+
+        public ItemKind3 apyv() => GetMode();
+
+        public void apyw(ItemKind3 value) => SetMode(value);
+
+        public ItemKind3 GetKind() => GetMode();
+
+        public List<ChildItem> apyx() => GetChildren();
+
+        public void apyy(List<ChildItem> value) => SetChildren(value);
+
+        public BoundingBox apyz() => GetPrimaryBox();
+
+        public void apza(BoundingBox value) => SetPrimaryBox(value);
+
+        public BoundingBox apzb() => GetSecondaryBox();
+
+        public void apzc(BoundingBox value) => SetSecondaryBox(value);
+
+        public OctreeNode apzf() => GetTracer();
+
+        public RenderContext apzn() => Clone();
+
+        /// <summary>
+        /// Size the model had when it was loaded.
+        /// </summary>
+        public void qwp(Vector3 size) => originalSize = size;
+
+        public Vector3 GetOriginalSize() => originalSize;
+
+        /// <summary>Box with supports and attached objects (the world box).</summary>
+        public BoundingBox GetWorldBounds() => GetSecondaryBox();
+
+        public void ComputeWorldBounds() => RefreshBoxes();
+
+        /// <summary>Box of the model's own meshes.</summary>
+        public BoundingBox GetBounds() => GetPrimaryBox();
+
+        /// <summary>Selected models are the marked ones.</summary>
+        public bool IsSelected() => IsMarked();
+
+        public bool IsHighlighted { get; set; }
+
+        /// <summary>Moves the model by an offset.</summary>
+        public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
+
+        public BoundingBox GetBoundingBox() => GetSecondaryBox();
+
+        public BoundingBox Bounds() => GetPrimaryBox();
+
+        public List<Mesh> Models() => qwm();
+
+        public bool IsEnable => Visible;
+
+        public void UpdateBounds() => RefreshBoxes();
+
+        /// <summary>Position of the model: the centre of its own box.</summary>
+        public Vector3 GetTranslation() => GetPrimaryBox().Center();
+
+        /// <summary>Scales the model by factors about a pivot.</summary>
+        public void Scale(float x, float y, float z, Vector3 pivot) => ScaleAroundPoint(x, y, z, pivot);
+
+        /// <summary>Uploads the meshes again on the next draw.</summary>
+        public void RebuildBuffers()
+        {
+            foreach (Mesh mesh in qwm())
+                mesh.Finish();
+        }
+
+        /// <summary>
+        /// Puts the model on another floor: the base height becomes <paramref name="floor"/> and the
+        /// bottom of its box is moved onto it.
+        /// </summary>
+        public void SetPosition(float floor)
+        {
+            SetBaseHeight(floor);
+            RefreshBoxes();
+            AdjustHeight(0f);
+        }
+    }
+}
