@@ -291,7 +291,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
     public List<ListElement> GetVariables()
     {
         List<ListElement> variables = new List<ListElement>();
-        TextValueItem nameItem = new TextValueItem(ResourceStrings.GetString(1582537860), string.Empty);
+        TextItem nameItem = new TextItem(ResourceStrings.GetString(1582537860), string.Empty);
         if (!string.IsNullOrEmpty(Path))
         {
             // Empty segments are dropped, so "C:\jobs\part1" and "C:\jobs\part1\" both yield
@@ -317,7 +317,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
         return new List<ListElement>()
         {
             new FloatItem(ResourceStrings.GetString(1582521065), 1f),
-            new TextValueItem(ResourceStrings.GetString(1582537860), ResourceStrings.GetString(1582537914))
+            new TextItem(ResourceStrings.GetString(1582537860), ResourceStrings.GetString(1582537914))
         };
     }
 

@@ -87,7 +87,7 @@ internal sealed class TemplateRenderer
             else if (localpropertyinfo.PropertyType.Name.Equals(ResourceStrings.GetString(1582534747)))
             {
                 string text = componentobject != null ? (string)localpropertyinfo.GetValue(componentobject) : ResourceStrings.GetString(1582491035);
-                newProp = new TextValueItem(displayname, text);
+                newProp = new TextItem(displayname, text);
             }
 
             else if (localpropertyinfo.PropertyType.Name.Equals(ResourceStrings.GetString(1582535005)))
@@ -105,7 +105,7 @@ internal sealed class TemplateRenderer
             else if (localpropertyinfo.PropertyType.BaseType != null && localpropertyinfo.PropertyType.BaseType.Name.Equals(ResourceStrings.GetString(1582491021)))
             {
                 string text = componentobject != null ? GeometryExtensions.ToStringOrEmpty(localpropertyinfo.GetValue(componentobject)) : ResourceStrings.GetString(1582491014);
-                newProp = new TextValueItem(displayname, text);
+                newProp = new TextItem(displayname, text);
             }
             // list
             else if (localpropertyinfo.PropertyType.Name.StartsWith(ResourceStrings.GetString(1582490916)))

@@ -4,11 +4,11 @@ using System.Globalization;
 /// <summary>
 /// A named text value offered to expressions and scripts (e.g. the profile name or a file name).
 /// </summary>
-internal sealed class TextValueItem : ListElement
+internal sealed class TextItem : ListElement
 {
     private string value;
 
-    public TextValueItem(string name, string value)
+    public TextItem(string name, string value)
         : base(name)
     {
         SetValue(value);
@@ -43,7 +43,7 @@ internal sealed class TextValueItem : ListElement
     {
         if (!other.GetName().Equals(GetName()) || !other.GetType().Equals(GetType()))
             return false;
-        SetValue(((TextValueItem)other).GetValue());
+        SetValue(((TextItem)other).GetValue());
         return true;
     }
 }
