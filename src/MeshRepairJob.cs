@@ -39,9 +39,8 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
     {
         this.models = models;
         Output = new RepairLog();
-        // The service address is a setting; a localhost address is served by the stand-in.
-        serviceUrl = RepairServiceSettings.Address;
-        MeshRepairServiceStandIn.EnsureRunning(serviceUrl);
+        // A set service address (RESINPREP_REPAIR_SERVICE) takes the place of the built-in one.
+        serviceUrl = RepairServiceSettings.Address ?? ResourceStrings.GetString(1582504727);
         // online false selects the local tool for the whole job.
         useLocalTool = !online;
         encryptionKey = System.Text.Encoding.ASCII.GetBytes(ResourceStrings.GetString(1582504759));

@@ -60,9 +60,8 @@ internal sealed class MeshRepairTask : ContextBase, IProgressReporter, IDisposab
 	{
 		objectGroups = objects;
 		Report = new ExportContext();
-		// The service address is a setting; a localhost address is served by the stand-in.
-		serviceUrl = RepairServiceSettings.Address;
-		MeshRepairServiceStandIn.EnsureRunning(serviceUrl);
+		// A set service address (RESINPREP_REPAIR_SERVICE) takes the place of the built-in one.
+		serviceUrl = RepairServiceSettings.Address ?? EncodedStringTable.LookupString(-2032501285);
 		useLocalTool = !useService;
 		encryptionKey = Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032501701));
 		toolPath = AppStartup.GetExecutableDirectory() + FileSystemHelper.GetSeparator() + ToolFileName;

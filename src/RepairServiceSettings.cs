@@ -1,14 +1,12 @@
 using System;
 
 /// <summary>
-/// Where the online mesh repair service is. The address can be set with the environment variable
-/// RESINPREP_REPAIR_SERVICE; it defaults to the loopback stand-in (stubs/MeshRepairServiceStandIn),
-/// which is started on first use when the address is a localhost one.
+/// Where the online mesh repair service is, when it is set: by the environment variable
+/// RESINPREP_REPAIR_SERVICE (for example the loopback stand-in of stubs/MeshRepairServiceStandIn.cs),
+/// or by code. Null when nothing is set; the built-in address is used then.
 /// </summary>
 public static class RepairServiceSettings
 {
-    public const string DefaultAddress = "http://localhost:5391/";
-
     private static string address;
 
     public static string Address
@@ -18,7 +16,7 @@ public static class RepairServiceSettings
             if (string.IsNullOrEmpty(address))
             {
                 string fromEnvironment = Environment.GetEnvironmentVariable("RESINPREP_REPAIR_SERVICE");
-                address = string.IsNullOrEmpty(fromEnvironment) ? DefaultAddress : fromEnvironment;
+                address = string.IsNullOrEmpty(fromEnvironment) ? null : fromEnvironment;
             }
             return address;
         }
