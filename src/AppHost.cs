@@ -73,12 +73,19 @@ internal static partial class AppHost
             Register(name, service);
     }
 
-    public static object GetService(string name)
+    /// <summary>The service registered under the name, or null.</summary>
+    public static object FindService(string name)
     {
         lock (gate)
         {
             return services.TryGetValue(name, out object service) ? service : null;
         }
+    }
+
+    /// <summary>The service registered under the name; a logging stand-in when there is none.</summary>
+    public static object GetService(string name)
+    {
+        return FindService(name) ?? new MissingService(name);
     }
 
     public static void SetToolHost(ToolHostController host)
@@ -107,9 +114,9 @@ internal static partial class AppHost
 
     public static ApplicationLicense GetLicense() => license;
 
-    public static IFileLoader GetNotifications() => GetService("GetNotifications") as IFileLoader;
+    public static IFileLoader GetNotifications() => FindService("GetNotifications") as IFileLoader;
 
-    public static IImageStore GetImageStore() => GetService("GetImageStore") as IImageStore;
+    public static IImageStore GetImageStore() => FindService("GetImageStore") as IImageStore;
 
     public static string GetLicenseKeyArgument() => LicenseKeyArgument;
 
@@ -126,12 +133,17 @@ internal static partial class AppHost
         windowHandle = handle;
         ajpx = Thread.CurrentThread.ManagedThreadId;
         initialized = true;
+        // The window exists now: finish the start (settings error, settings applied, native bridge).
+        AppStartup.Shutdown(handle);
     }
 
     public static void EnsureInitialized()
     {
         if (!initialized)
-            Initialize(windowHandle);
+        {
+            ajpx = Thread.CurrentThread.ManagedThreadId;
+            initialized = true;
+        }
     }
 
     public static nint GetWindowHandle() => windowHandle;
