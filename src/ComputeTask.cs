@@ -5,6 +5,11 @@ abstract class ComputeTask : BackgroundTask
 {
 	public CommandCallback configuration;
 
+	/// <summary>The callback under the names the jobs and BackgroundTask use.</summary>
+	public CommandCallback ResultCallback => configuration;
+
+	protected CommandCallback ProgressNotifier => configuration;
+
 	public ComputeTask(CommandCallback callback, LogCallback log)
 		: base(null, log)
 	{
