@@ -1,0 +1,31 @@
+/// <summary>
+/// A picking mode that places items one after another (tree, internal and lattice supports): the
+/// start action runs when the placement is confirmed, the stop action when the mode ends. With a
+/// count above 0 the name shows how many items it takes; looping keeps the mode after each run.
+/// The AppStartup layer's twin of this mode is RepeatPlaceTool.
+/// </summary>
+internal sealed class BatchSpawner : ModeBase
+{
+    public int RepeatCount;
+
+    private bool looping;
+
+    public BatchSpawner(string name, Action startAction, Action stopAction, bool enabled = true, int count = 0, bool loop = false)
+        : base(name + "  " + (count > 0 ? count.ToString() : "*"), true, enabled, true)
+    {
+        SetStartAction(startAction);
+        SetStopAction(stopAction);
+        RepeatCount = count;
+        looping = loop;
+    }
+
+    public bool IsLooping() => looping;
+
+    public void SetLooping(bool value) => looping = value;
+
+    public override void Deactivate(bool actionExecuted)
+    {
+        base.Deactivate(actionExecuted);
+        GetStopAction()?.Invoke();
+    }
+}
