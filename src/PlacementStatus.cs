@@ -1,0 +1,9 @@
+/// <summary>Outcome of placing one part while nesting.</summary>
+internal enum PlacementStatus
+{
+    None,
+    Placed,
+    NoContact,
+    TooLarge,
+    InvalidKind,
+}
