@@ -54,6 +54,40 @@ internal static partial class AppStartup
         AutoSave.Start();
     }
 
+    /// <summary>The argument that starts the program in console mode (no windows).</summary>
+    public const string ConsoleArgument = "--console";
+
+    /// <summary>True when the arguments ask for console mode.</summary>
+    public static bool IsConsoleRequest(string[] args)
+    {
+        return args != null && args.Any(a => string.Equals(a, ConsoleArgument, StringComparison.OrdinalIgnoreCase) || string.Equals(a, "-console", StringComparison.OrdinalIgnoreCase) || string.Equals(a, "/console", StringComparison.OrdinalIgnoreCase));
+    }
+
+    /// <summary>
+    /// Console start: the same set-up as acly without windows (no dialog or control factory, no
+    /// GL), then Start3 runs the commands given after the console argument and reads further
+    /// commands from standard input. The licence checks of the commands (SceneState.VerifyLicense)
+    /// run as in the windowed program.
+    /// </summary>
+    public static void RunConsole(string[] args)
+    {
+        consoleMode = true;
+        ApplyPlatform(false);
+        ownerThreadId = Thread.CurrentThread.ManagedThreadId;
+        AppHost.ajpx = ownerThreadId;
+        SetErrorLogger(new bct());
+        AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
+        InitializeCulture();
+        BuildLinkLists();
+        SettingsManager.TryLoadSettings();
+        MachineProfiles.ApplyProfile(null);
+        SetAppController(CreateController(ThemeConfig.GetWhiteLabel()));
+        CommandRegistry.RegisterCommands();
+        CommandRegistry.ApplyLicenseFilters();
+        string[] commands = args.Where(a => !IsConsoleRequest(new[] { a })).ToArray();
+        Start3(commands);
+    }
+
     /// <summary>
     /// The licence controller. When the licence controller cannot start (its protected code is not
     /// in this build), a controller that grants nothing is used, so the licence checks stay closed.
