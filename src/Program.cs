@@ -7,6 +7,11 @@ public static class Program
     [STAThread]
     public static void Main(string[] args)
     {
+        if (AppStartup.IsConsoleRequest(args))
+        {
+            AppStartup.RunConsole(args);
+            return;
+        }
         RunApplication(args);
     }
 
