@@ -20,8 +20,6 @@ using SkiaSharp;
 /// import is one undo step.
 /// </summary>
 internal abstract class ImportOperation : ContextBase {
-  /// <summary>Undo steps of this import, pushed to the undo history as one step.</summary>
-  public CompositeGroup ActionQueue = new CompositeGroup();
   string filePath;
   string fileName;
   protected bool IsCancelled;
