@@ -6,7 +6,7 @@ using FCore.fcode.versioncheck;
 /// and hands it (List of PublishesDto, newest first as served) to the callback. The service address
 /// is the setting VendorWebService.BaseUrl; the list is read from "{base}/publishes?label={label}".
 /// </summary>
-internal sealed class VersionCheckWorker : ComputeTask
+internal class VersionCheckWorker : ComputeTask
 {
     private readonly FCore.WhiteLabel whiteLabel;
     private volatile bool cancelled;
@@ -74,5 +74,73 @@ internal static class VendorWebService
     {
         get => baseUrl;
         set => baseUrl = value;
+    }
+}
+
+/// <summary>The AppHost layer's name of the version check (AppSettings.WaitForVersionCheck).</summary>
+internal sealed class VersionCheckTask : VersionCheckWorker
+{
+    public VersionCheckTask(CommandCallback callback, LogCallback log, FCore.WhiteLabel whiteLabel)
+        : base(callback, log, whiteLabel)
+    {
+    }
+}
+
+/// <summary>
+/// Downloads a file (the installer of a new version) on a thread with progress, and hands its
+/// bytes to the callback; Cancel stops it with the message ResourceStrings2.Cancelled().
+/// </summary>
+internal sealed class DownloadWorker : ComputeTask
+{
+    private readonly string url;
+    private readonly CancellationTokenSource cancel = new CancellationTokenSource();
+
+    public DownloadWorker(CommandCallback callback, LogCallback log, string url)
+        : base(callback, log)
+    {
+        this.url = url;
+    }
+
+    public void Start(bool thread) => Run(thread);
+
+    public void Cancel()
+    {
+        cancel.Cancel();
+        Abort();
+    }
+
+    protected override void Execute()
+    {
+        try
+        {
+            using (var client = new HttpClient())
+            using (HttpResponseMessage response = client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancel.Token).GetAwaiter().GetResult())
+            {
+                response.EnsureSuccessStatusCode();
+                long total = response.Content.Headers.ContentLength ?? -1;
+                using (Stream input = response.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
+                using (var output = new MemoryStream())
+                {
+                    var buffer = new byte[81920];
+                    int read;
+                    while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        cancel.Token.ThrowIfCancellationRequested();
+                        output.Write(buffer, 0, read);
+                        if (total > 0)
+                            GetContext()?.Invoke("Downloading", (int)(output.Length * 100 / total), 100, string.Empty);
+                    }
+                    configuration?.Invoke(false, output.ToArray(), string.Empty);
+                }
+            }
+        }
+        catch (OperationCanceledException)
+        {
+            configuration?.Invoke(true, null, ResourceStrings2.Cancelled());
+        }
+        catch (Exception ex)
+        {
+            configuration?.Invoke(true, null, ex.Message);
+        }
     }
 }
