@@ -9,7 +9,23 @@ internal static partial class AppHost
 {
     private static List<ElementBase2> elements;
     private static readonly Dictionary<string, ElementBase2> elementSlots = new Dictionary<string, ElementBase2>(StringComparer.Ordinal);
-    private static readonly Dictionary<string, string> elementSlotTypes = new Dictionary<string, string>(StringComparer.Ordinal);
+    /// <summary>
+    /// The command element behind each panel slot: the panel whose constructor passes the slot to
+    /// its base is the one that command opens.
+    /// </summary>
+    private static readonly Dictionary<string, string> elementSlotTypes = new Dictionary<string, string>(StringComparer.Ordinal)
+    {
+        { "BottomPanel", "ExtrudeOpenHolesCommand" },    // LineEditorPanel
+        { "ObjectTransformElement", "TransformSelectionCommand" }, // ObjectTransformPanel
+        { "lqd", "FloorGenerator" },                     // GraphPanel
+        { "lqh", "AlignToPixelCommand" },                // BoundingBoxPanel
+        { "lqm", "ScaleTool" },                          // ShrinkageCalibrationPage
+        { "lqo", "MirrorCommand" },                      // MirrorTool
+        { "lqp", "ArrayCopyTool" },                      // NestingPanel
+        { "ltp", "ZBleedCorrectionTool" },               // ParameterPage
+        { "ltq", "PlaneCutCommand" },                    // WorkPlanePanel
+        { "ltv", "SmoothMeshCommand" },                  // SelectionPage
+    };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
 
     /// <summary>
