@@ -25,6 +25,11 @@ internal static partial class AppHost
         { "ltp", "ZBleedCorrectionTool" },               // ParameterPage
         { "ltq", "PlaneCutCommand" },                    // WorkPlanePanel
         { "ltv", "SmoothMeshCommand" },                  // SelectionPage
+        // The view commands the SpaceMouse view buttons run.
+        { "topViewCommand", "SwitchToTopView" },
+        { "bottomViewCommand", "SwitchToBottomViewCommand" },
+        { "leftViewCommand", "ViewLeftCommand" },
+        { "frontViewCommand", "FrontViewCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
 
