@@ -13,5 +13,4 @@ global using NanoDLPProfile = FCore.fprinterconnect.nanodlp.FNanoDLPProfile;
 global using dje_z29K7H6XDBVLUVZZ_ejd = FCore.fcode.ui.SiApp.SiResult;
 global using dje_zY38C5WLTF9CUEWZ_ejd = FCore.fcode.ui.SiApp.SiOpenWinParams;
 global using dje_zQ6FCGTV674CQYQQ_ejd = FCore.fcode.ui.SiApp.SiHintType;
-global using InfoLog = System.Text.StringBuilder;
 global using CommandBar = ZalvaRa.ButtonBar;
