@@ -24,7 +24,7 @@ internal static class AppSettings
     private static Rect cameraState;
     public static UndoRedoHistory UndoStack;
     public static UndoRedoHistory SavedUndoStack;
-    private static MiteZa.code.PelleRia settings;
+    private static FCore.code.PelleRia settings;
     private static bool isRefreshing;
     private static bool isLoading;
     private static float zoomLevel;
@@ -63,7 +63,7 @@ internal static class AppSettings
     public static bool hasNewVersion;
     public static bool hasUpdatedMachines;
     public static List<FCore.pelleria.FMachineListDto> MachineUpdates;
-    public static List<MiteZa.fcode.versioncheck.PublishesDto> PublishedVersions;
+    public static List<FCore.fcode.versioncheck.PublishesDto> PublishedVersions;
     public static string LineSeparator = Environment.NewLine;
     public static float DefaultSpacing = 2f;
     public static float PlatformSpacing = 8.4f;
@@ -76,7 +76,7 @@ internal static class AppSettings
     /// <summary>
     /// The linked copies
     /// </summary>
-    public static List<MiteZa.fobject.FLinkedCopy> LinkedCopies = new List<MiteZa.fobject.FLinkedCopy>();
+    public static List<FCore.fobject.FLinkedCopy> LinkedCopies = new List<FCore.fobject.FLinkedCopy>();
 
     public static List<DataOptions> SupportObjects = new List<DataOptions>();
     public static ConcurrentDictionary<string, Layer2> PreviewCache = new ConcurrentDictionary<string, Layer2>();
@@ -429,7 +429,7 @@ internal static class AppSettings
         return LoadedModels.Where(a => a.IsMarked()).Where(a => a.GetMode() == ItemKind3.Model).ToList();
     }
 
-    public static List<MiteZa.fobject.FLinkedCopy> GetEnabledCopies()
+    public static List<FCore.fobject.FLinkedCopy> GetEnabledCopies()
     {
         return LinkedCopies.Where(a => a.IsMarked()).ToList();
     }
@@ -439,7 +439,7 @@ internal static class AppSettings
         return LoadedModels.Where(a => a.Visible).Where(a => a.GetMode() == ItemKind3.Model).ToList();
     }
 
-    public static List<MiteZa.fobject.FLinkedCopy> GetActiveCopies()
+    public static List<FCore.fobject.FLinkedCopy> GetActiveCopies()
     {
         return LinkedCopies.Where(a => a.Visible).ToList();
     }
@@ -488,12 +488,12 @@ internal static class AppSettings
         return clippedOrAllSupports;
     }
 
-    public static List<MiteZa.fobject.FLinkedCopy> GetSlicedCopies()
+    public static List<FCore.fobject.FLinkedCopy> GetSlicedCopies()
     {
-        List<MiteZa.fobject.FLinkedCopy> clippedOrAllCopies = new List<MiteZa.fobject.FLinkedCopy>();
+        List<FCore.fobject.FLinkedCopy> clippedOrAllCopies = new List<FCore.fobject.FLinkedCopy>();
         BoundingBox d = GetSelectedMachine().GetBuildVolumeBounds();
 
-        foreach (MiteZa.fobject.FLinkedCopy copy in LinkedCopies.Where(a => a.Visible).OrderBy(z => z.Name))
+        foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies.Where(a => a.Visible).OrderBy(z => z.Name))
         {
             // Copies whose linked object cannot be resolved are skipped.
             if (copy.EnsureLinkedObject())
@@ -533,7 +533,7 @@ internal static class AppSettings
             r.Add(new PreviewItem2(x.Name, x.GetTotalSize(), x.GetInkjetSize(), icon));
         }
 
-        foreach (MiteZa.fobject.FLinkedCopy obx in GetSlicedCopies())
+        foreach (FCore.fobject.FLinkedCopy obx in GetSlicedCopies())
         {
             FCore.objects.RenderContext linkelement = LoadedModels.FirstOrDefault(t => t.Id.Equals(obx.GetLinkedId()));
             if (linkelement is not null)
@@ -751,12 +751,12 @@ internal static class AppSettings
         return result;
     }
 
-    public static MiteZa.code.PelleRia GetSettings()
+    public static FCore.code.PelleRia GetSettings()
     {
         return settings;
     }
 
-    public static void SetSettings(MiteZa.code.PelleRia a)
+    public static void SetSettings(FCore.code.PelleRia a)
     {
         settings = a;
     }
@@ -934,7 +934,7 @@ internal static class AppSettings
             }
         }
 
-        foreach (MiteZa.fobject.FLinkedCopy p in LinkedCopies)
+        foreach (FCore.fobject.FLinkedCopy p in LinkedCopies)
         {
             Matrix4 d = p.TakePendingTransform();
             if (d != Matrix4.Zero && d != Matrix4.None2)
@@ -1104,7 +1104,7 @@ internal static class AppSettings
             stl.Reset();
         }
 
-        foreach (MiteZa.fobject.FLinkedCopy copy in LinkedCopies)
+        foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies)
         {
             copy.Reset();
         }
@@ -1141,7 +1141,7 @@ internal static class AppSettings
             stl.UpdateRenderState();
         }
 
-        foreach (MiteZa.fobject.FLinkedCopy copy in LinkedCopies)
+        foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies)
         {
             copy.PrintOutline();
         }
@@ -1601,7 +1601,7 @@ internal static class AppSettings
         float halfY = machine.SizeY / 2f;
         float maxZ = machine.SizeZ;
 
-        foreach (MiteZa.fobject.FLinkedCopy copy in LinkedCopies.Where(a => a.Visible))
+        foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies.Where(a => a.Visible))
         {
             BoundingBox box = copy.GetBoundingShape(true);
             if (box != null)
@@ -2187,10 +2187,10 @@ internal static class AppSettings
         {
             if (!failed)
             {
-                PublishedVersions = (List<MiteZa.fcode.versioncheck.PublishesDto>)result;
+                PublishedVersions = (List<FCore.fcode.versioncheck.PublishesDto>)result;
                 // Only the first stable entry, in received order, is compared with the current
                 // version.
-                List<MiteZa.fcode.versioncheck.PublishesDto> stable = PublishedVersions.Where(p => p.Stable).ToList();
+                List<FCore.fcode.versioncheck.PublishesDto> stable = PublishedVersions.Where(p => p.Stable).ToList();
                 if (stable.Count > 0)
                 {
                     if (stable[0].Version > currentVersion)
