@@ -1,3 +1,4 @@
-internal class LayerEvent
+/// <summary>Message published when a layer planner has made new layer heights.</summary>
+internal sealed class LayerEvent
 {
 }
