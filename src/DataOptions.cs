@@ -33,6 +33,8 @@ public abstract class DataOptions : IDisposable, IItemProvider
     private List<MemoryStream> mStreams = new List<MemoryStream>();
     private List<string> mStreamNames = new List<string>();
     private List<MachineExportFile> jobFiles = new List<MachineExportFile>();
+    /// <summary>Steps run on each layer image before it is written (set by the slice job).</summary>
+    public List<ExportAddon> Addons = new List<ExportAddon>();
     private List<SKBitmap> slices_tiff = new List<SKBitmap>();
     private Vector2 Volume;
 

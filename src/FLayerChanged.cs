@@ -1,3 +1,4 @@
-internal class FLayerChanged
+/// <summary>Message published when the shown slice layer changed.</summary>
+internal sealed class FLayerChanged
 {
 }

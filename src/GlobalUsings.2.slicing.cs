@@ -21,3 +21,7 @@ global using FGcodeFileDisplay = GcodeFileDisplay;
 global using StlExporter2 = StlExporter;
 // A sprue profile point (position along the axis, half width) is a Vector2, as DrawAlongAxis takes.
 global using ProfilePoint = Vector2;
+// A resin post-processor is a LayerSetting (the second list a job's ProcessLayers takes).
+global using ResinPostProcessor = LayerSetting;
+// The last layer modifier of a slice job prepares and then releases the merged vertices.
+global using FinalLayerModifier = ModelCleaner;

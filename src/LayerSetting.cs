@@ -12,4 +12,15 @@ public abstract class LayerSetting
 
     /// <summary>Adds what was found to problems (nothing when all is well).</summary>
     public abstract void ReportProblems(List<string> problems);
+
+    /// <summary>What the last Run found.</summary>
+    public List<string> Problems { get; private set; } = new List<string>();
+
+    /// <summary>Runs after every layer was collected: gathers the problems found.</summary>
+    public virtual void Run(object jobContext)
+    {
+        List<string> problems = new List<string>();
+        ReportProblems(problems);
+        Problems = problems;
+    }
 }
