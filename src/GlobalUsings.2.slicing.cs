@@ -25,3 +25,15 @@ global using ProfilePoint = Vector2;
 global using ResinPostProcessor = LayerSetting;
 // The last layer modifier of a slice job prepares and then releases the merged vertices.
 global using FinalLayerModifier = ModelCleaner;
+// Parameters of the printer's parameter file (FPrintParaManager): numeric ones are ParameterDefinition,
+// the transition layer type is a text parameter.
+global using NormalLayerLiftSpeed = ParameterDefinition;
+global using NormalLayerDropSpeed2 = ParameterDefinition;
+global using TransitionLayerType = TextParameter;
+// Parameter types of the resin profile under the names the other copy of ResinProfile uses.
+global using ResinKind = ValueDescriptor2;
+global using rr = CostAmount;
+global using bcp = ChoiceParameter;
+global using aqu = ParameterSetting2;
+global using cbb = TextSettings2;
+global using bot = TransparencyFlag;

@@ -125,3 +125,22 @@ public enum ContourRelation
     /// <summary>They share edges or points only.</summary>
     Touching,
 }
+
+/// <summary>Answer to "the part is larger than the build volume, scale it?" on import.</summary>
+public enum ConflictChoice
+{
+    /// <summary>No answer (dialog closed): ask again for the next part.</summary>
+    None = 0,
+    /// <summary>Do not scale, and do not ask again.</summary>
+    aazn,
+    /// <summary>Scale this part and every later one without asking.</summary>
+    aazp,
+    /// <summary>Scale this part.</summary>
+    aazq,
+}
+
+/// <summary>What a loaded model is (only models are nested).</summary>
+public enum StlKind
+{
+    Model = 0,
+}
