@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using FCore.fobject;
 
@@ -11,13 +10,11 @@ using FCore.fobject;
 /// Subclasses override the writing step under one of several names; each name's default passes
 /// on to the next one, so whichever one a subclass overrides is reached.
 /// Static helpers list the models, linked copies and triangle counts of an export.
+/// An ExportTask is a FileScanBase (the exporters' common base): the path is its source path,
+/// the selected-only flag its recursive flag, and the timing its StartOperation/StopOperation.
 /// </summary>
-public abstract class ExportTask : BackgroundTask
+internal abstract class ExportTask : FileScanBase
 {
-    private string path;
-    private string fileName;
-    private readonly bool selectedOnly;
-    private readonly Stopwatch watch = new Stopwatch();
     private string description;
 
     /// <summary>Models to write (set by the subclass, or listed from the scene).</summary>
@@ -26,14 +23,10 @@ public abstract class ExportTask : BackgroundTask
     /// <summary>Parts to slice (contour exports).</summary>
     protected List<ObjectGroup> Parts = new List<ObjectGroup>();
 
-    /// <summary>Linked copies to write.</summary>
-    protected List<FLinkedCopy> LinkedCopies = new List<FLinkedCopy>();
-
     protected ExportTask(ExportContext2 context, LogCallback log, string path, bool selectedOnly)
-        : base(context, log)
+        : base(context, log, path, selectedOnly)
     {
-        this.path = path;
-        this.selectedOnly = selectedOnly;
+        LinkedCopies = new List<FLinkedCopy>();
     }
 
     // ---- the completion callback under its several names ----
@@ -45,17 +38,14 @@ public abstract class ExportTask : BackgroundTask
 
     // ---- path and names ----
 
-    public string GetPath() => path;
-    public void SetPath(string value) => path = value;
-    protected string yiu() => path;
-    protected string GetOutputPath() => path;
-    protected string GetFilePath() => path;
-    protected string PathOfFile => path;
-    protected void yiv(string value) => path = value;
-
-    /// <summary>File name of the output (without folder).</summary>
-    protected string GetFileName() => fileName ?? System.IO.Path.GetFileName(path);
-    protected void yip(string value) => fileName = value;
+    public string GetPath() => GetSourcePath();
+    public void SetPath(string value) => SetSourcePath(value);
+    protected string yiu() => GetSourcePath();
+    protected string GetOutputPath() => GetSourcePath();
+    protected string GetFilePath() => GetSourcePath();
+    protected string PathOfFile => GetSourcePath();
+    protected void yiv(string value) => SetSourcePath(value);
+    protected void yip(string value) => SetFileName(value);
 
     /// <summary>Name of the document inside an archive (the file name).</summary>
     protected string GetDocumentName() => GetFileName();
@@ -65,12 +55,12 @@ public abstract class ExportTask : BackgroundTask
 
     // ---- selection ----
 
-    public bool GetSelectedOnly() => selectedOnly;
-    protected bool yis() => selectedOnly;
-    protected bool GetExportContext() => selectedOnly;
+    public bool GetSelectedOnly() => GetRecursive();
+    protected bool yis() => GetRecursive();
+    protected bool GetExportContext() => GetRecursive();
 
     /// <summary>The models this export writes.</summary>
-    protected List<ObjectGroup> GetSelectedObjects() => GetModels(selectedOnly);
+    protected List<ObjectGroup> GetSelectedObjects() => GetModels(GetRecursive());
 
     protected List<ObjectGroup> yil
     {
@@ -91,7 +81,7 @@ public abstract class ExportTask : BackgroundTask
     // ---- start and end ----
 
     /// <summary>Marks the start of the writing (for the time report).</summary>
-    protected void BeginExport() => watch.Restart();
+    protected void BeginExport() => StartOperation();
     protected void StartExport() => BeginExport();
     protected void PrepareExport() => BeginExport();
     protected void ReportStarted() => BeginExport();
@@ -100,8 +90,8 @@ public abstract class ExportTask : BackgroundTask
     /// <summary>Marks the end of the writing and logs its time.</summary>
     protected void EndExport()
     {
-        watch.Stop();
-        OnFinishedInMs(watch.ElapsedMilliseconds);
+        StopOperation();
+        OnFinishedInMs(GetElapsedMs());
     }
     protected void ReportFinished() => EndExport();
     protected void yix() => EndExport();
@@ -117,7 +107,9 @@ public abstract class ExportTask : BackgroundTask
 
     protected override void Execute() => Run();
 
-    protected virtual void Run() => ExecuteExport();
+    protected virtual void Run() => ExportFile();
+
+    protected virtual void ExportFile() => ExecuteExport();
 
     protected virtual void ExecuteExport() => Export();
 

@@ -49,11 +49,11 @@ internal static class FileWorkflow
 		{
 			return;
 		}
-		if (ActiveWork.acwr(args))
+		if (ActiveWork.ValidateArguments(args))
 		{
-			ActiveWork.acwe(args[1]);
-			ActiveWork.acwg(args[3]);
-			ActiveWork.acwi(args.Length == 5);
+			ActiveWork.SetBasePath(args[1]);
+			ActiveWork.SetResourceFolder(args[3]);
+			ActiveWork.SetIsInitialized(args.Length == 5);
 			CommandRegistry.adkn.__ne3734057dc1e124996d03783(false);
 			CommandRegistry.adko.__ne3734057dc1e124996d03783(false);
 			return;
@@ -187,7 +187,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("ply"))
 		{
-			importer = new aul(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, true);
+			importer = new PlyImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, FCore.pelleria.FUnit.Millimeters);
 		}
 		else if (id.Equals("3mf"))
 		{

@@ -37,3 +37,11 @@ global using bcp = ChoiceParameter;
 global using aqu = ParameterSetting2;
 global using cbb = TextSettings2;
 global using bot = TransparencyFlag;
+// FileWorkflow's open/export dispatch: the class that reads or writes each format.
+global using bdc = ProjectFileDocument;
+global using abp = ObjImporter;
+global using czo = CompressedStlImporter;
+global using cjx = SliceFileImporter;
+global using adi = StlcBinaryExporter;
+global using bhv = ObjExporter;
+global using bxh = StlExporter;
