@@ -238,6 +238,19 @@ public class Contour
         return copy;
     }
 
+    /// <summary>Scales the points about the origin (a factor of -1 mirrors); a mirror turns the winding back.</summary>
+    public void iol(float factorX, float factorY)
+    {
+        for (int i = 0; i < points.Count; i++)
+        {
+            points[i] = new Point2D(points[i].X * factorX, points[i].Y * factorY);
+        }
+        if (factorX * factorY < 0f)
+        {
+            points.Reverse();
+        }
+    }
+
     /// <summary>Drops repeated points and points on a straight line between their neighbours.</summary>
     public void Simplify()
     {

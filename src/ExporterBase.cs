@@ -22,6 +22,12 @@ public abstract class ExporterBase : ExportTaskBase
     {
     }
 
+    /// <summary>A job whose path is set later.</summary>
+    protected ExporterBase()
+        : base(string.Empty)
+    {
+    }
+
     public PrintProfile GetPrintProfile() => profile;
 
     /// <summary>The job file's extension (with its dot).</summary>

@@ -53,7 +53,7 @@ internal sealed class SlaGCodeExporter : ExportTask
     private List<BuildLayer> partsToSlice;
 
     public SlaGCodeExporter(ExportContext2 owner, LogCallback path, string what, List<BuildLayer> partstoslice)
-        : base(owner, path, what, zUpAdjustments: false)
+        : base(owner, path, what, false)
     {
         yiv(what);
         yip(Path.GetFileName(what));

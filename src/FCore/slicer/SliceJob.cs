@@ -75,6 +75,8 @@ namespace FCore.slicer
             }
         }
 
+        public void writeFile(string file) => Save(file);
+
         /// <summary>Reads a job written by Save.</summary>
         public static SliceJob Load(string file)
         {
