@@ -1,0 +1,23 @@
+/// <summary>
+/// One slot (a thousandth of a height unit) of a contour layer's level table: the level whose
+/// height falls in the slot (-1: none), the nearest level above the slot and the nearest below
+/// (-1: none).
+/// </summary>
+internal struct chf
+{
+    /// <summary>Level in this slot, or -1.</summary>
+    public int ahps;
+
+    /// <summary>Nearest level above the slot, or -1.</summary>
+    public int ahpt;
+
+    /// <summary>Nearest level below the slot, or -1.</summary>
+    public int ahpu;
+
+    public chf(int level, int above, int below)
+    {
+        ahps = level;
+        ahpt = above;
+        ahpu = below;
+    }
+}
