@@ -45,3 +45,13 @@ global using cjx = SliceFileImporter;
 global using adi = StlcBinaryExporter;
 global using bhv = ObjExporter;
 global using bxh = StlExporter;
+// The AMF importer reads the document root AMFRoot.
+global using dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd = AMFRoot;
+// 3MF / AMF XML elements that exist under other names.
+global using MetadataXmlObject = MetadataEntry;
+global using ThreeMFMetadata = MetadataEntry;
+global using BaseXmlObject = BaseMaterial;
+global using ObjectXmlObject = ModelObject;
+global using ThreeMFObject = ModelObject;
+global using MeshTriangles = TrianglesXmlObject;
+global using VolumeMetadata = AmfMetadata;
