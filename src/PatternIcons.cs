@@ -3,6 +3,11 @@ using SkiaSharp;
 /// <summary>Icon of the empty support pattern: an outlined square with nothing inside.</summary>
 internal sealed class EmptyPattern : IconDrawer
 {
+    public EmptyPattern(int size)
+        : base(size, null)
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRectangle(0.1f, 0.1f, 0.8f, 0.8f, GetContrastColor(), true, 1f);
@@ -12,6 +17,11 @@ internal sealed class EmptyPattern : IconDrawer
 /// <summary>Icon of pixel snapping: a 4 x 4 pixel grid with the middle pixels filled.</summary>
 internal sealed class PixelSnapIcon : IconDrawer
 {
+    public PixelSnapIcon(int size)
+        : base(size, null)
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRectangle(0.25f, 0.25f, 0.5f, 0.5f, GetAccentColor(), false, 1f);
@@ -28,6 +38,11 @@ internal sealed class PixelSnapIcon : IconDrawer
 /// <summary>Icon of the pixel grid switched off: the grid crossed out.</summary>
 internal sealed class PixelGridOffIcon : IconDrawer
 {
+    public PixelGridOffIcon(int size)
+        : base(size, null)
+    {
+    }
+
     protected override void OnPaintContent()
     {
         for (int x = 0; x < 4; x++)
@@ -44,6 +59,11 @@ internal sealed class PixelGridOffIcon : IconDrawer
 /// <summary>The badge marking a default profile: a filled dot with a ring.</summary>
 internal sealed class DefaultBadgeImage : IconDrawer
 {
+    public DefaultBadgeImage(int size)
+        : base(size, null)
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawDot(new SKPoint(0.5f, 0.5f), 0.7f, GetAccentColor(), false);
@@ -54,6 +74,11 @@ internal sealed class DefaultBadgeImage : IconDrawer
 /// <summary>Icon of the job (nesting) settings: three stacked plates.</summary>
 internal sealed class JobSettingsIcon : IconDrawer
 {
+    public JobSettingsIcon(int size)
+        : base(size, null)
+    {
+    }
+
     protected override void OnPaintContent()
     {
         DrawRectangle(0.15f, 0.15f, 0.7f, 0.15f, GetContrastColor(), false, 1f);
