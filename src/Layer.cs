@@ -257,4 +257,51 @@ public abstract class Layer : IDisposable, IItemProvider
     public abstract long GetDataSize();
     
     public abstract void Dispose();
+
+    // ---- the same values under the names other files use ----
+
+    /// <summary>The layer's contours.</summary>
+    public List<Contour> qvh() => GetItems();
+
+    public void qvi(List<Contour> value) => SetItems(value);
+
+    public List<Contour> GetContours() => GetItems();
+
+    public List<Contour> QqPolies() => GetItems();
+
+    public float Thickness => ThicknessMm;
+
+    public float LayerHeight => ThicknessMm;
+
+    public float Height => PositionZMm;
+
+    public float Z => PositionZMm;
+
+    public float ZPosition
+    {
+        get => PositionZMm;
+        set => PositionZMm = value;
+    }
+
+    /// <summary>Z of the middle of the layer.</summary>
+    public float asdy
+    {
+        get => PositionZMm;
+        set => PositionZMm = value;
+    }
+
+    /// <summary>Layer thickness (negative while unset).</summary>
+    public float asdz
+    {
+        get => ThicknessMm;
+        set => ThicknessMm = value;
+    }
+
+    public int Index => LayerIndex;
+
+    public float ZTop => TopMm;
+
+    public float TopZ => TopMm;
+
+    public float ZBottom => BottomMm;
 }

@@ -1,0 +1,19 @@
+/// <summary>Message published when the current print profile was changed.</summary>
+internal sealed class PrintProfileChangedEvent
+{
+}
+
+/// <summary>Message published when a print profile change is pending (edited, not yet applied).</summary>
+internal sealed class PendingProfileChangedEvent
+{
+}
+
+/// <summary>Message published when the list of print jobs changed.</summary>
+internal sealed class JobsChangedMessage
+{
+}
+
+/// <summary>Message published after an imported slice job was added to the job list.</summary>
+internal sealed class cff
+{
+}
