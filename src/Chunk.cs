@@ -5,7 +5,8 @@ using System.Linq;
 /// One closed outline of a slice layer (part, support, hole or support curve), in millimetres.
 /// Callers reach the same few values under several names (the members below that only forward
 /// to another one); the constructor order is
-/// (points, z, kind, hole, layer index, support, object id, group id, exposure).
+/// (points, z, kind, flagged, layer index, support, object id, group id, exposure). Whether it is
+/// a hole follows from the winding: holes are clockwise (negative area).
 /// </summary>
 public class Chunk
 {
@@ -22,7 +23,7 @@ public class Chunk
     private float minNormalZ = float.MaxValue;
     private float maxNormalZ = float.MinValue;
 
-    public Chunk(List<DoublePoint> points, double z, int kind, bool isHole, int layerIndex, bool isSupport, Guid objectId, Guid groupId, float exposure)
+    public Chunk(List<DoublePoint> points, double z, int kind, bool flagged, int layerIndex, bool isSupport, Guid objectId, Guid groupId, float exposure)
     {
         pts = points ?? new List<DoublePoint>();
         Height = z;
@@ -32,18 +33,18 @@ public class Chunk
         ObjectId = objectId;
         GroupId = groupId;
         Exposure = exposure;
+        ahqm = flagged;
         UpdateBounds();
         UpdateArea();
-        // A hole is wound clockwise (negative area); the flag follows the winding unless it is forced.
-        hole = isHole || area < 0.0;
+        // A hole is wound clockwise (negative area).
+        hole = area < 0.0;
     }
 
     /// <summary>A copy of the template's values with other points.</summary>
     public Chunk(List<DoublePoint> points, Chunk template)
-        : this(points, template.Height, template.Kind, false, template.LayerIndex, template.IsSupport, template.ObjectId, template.GroupId, template.Exposure)
+        : this(points, template.Height, template.Kind, template.ahqm, template.LayerIndex, template.IsSupport, template.ObjectId, template.GroupId, template.Exposure)
     {
         UsesAlternate = template.UsesAlternate;
-        ahqm = template.ahqm;
         IsSupportCurve = template.IsSupportCurve;
         IsNegative = template.IsNegative;
     }
@@ -85,7 +86,7 @@ public class Chunk
 
     public bool Enabled { get => enabled; set => enabled = value; }
 
-    /// <summary>Which material stack (WelbeTia 3MF) the outline goes to.</summary>
+    /// <summary>Flagged outline (second material / flagged layer): WelbeTia 3MF puts it in the second stack.</summary>
     public bool ahqm { get; set; }
 
     public DoublePoint Min { get; private set; }
@@ -275,7 +276,7 @@ public class Chunk
     public Chunk ahsq(Guid id, DoublePoint offset)
     {
         List<DoublePoint> moved = pts.Select(p => new DoublePoint(p.X + offset.X, p.Y + offset.Y)).ToList();
-        Chunk copy = new Chunk(moved, Height, Kind, hole, LayerIndex, IsSupport, id, GroupId, Exposure);
+        Chunk copy = new Chunk(moved, Height, Kind, ahqm, LayerIndex, IsSupport, id, GroupId, Exposure);
         copy.hole = hole;
         copy.UsesAlternate = UsesAlternate;
         copy.ahqm = ahqm;
