@@ -55,3 +55,4 @@ global using ObjectXmlObject = ModelObject;
 global using ThreeMFObject = ModelObject;
 global using MeshTriangles = TrianglesXmlObject;
 global using VolumeMetadata = AmfMetadata;
+global using awz = MemorySizeEstimator;
