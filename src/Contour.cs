@@ -16,6 +16,7 @@ public class Contour
     private List<Contour> above = new List<Contour>();
     private Guid groupId;
     private float thickness;
+    private bool merged;
 
     // flags of the support analysis (SupportGenerator2)
     private bool reached;
@@ -93,6 +94,10 @@ public class Contour
 
     public bool IsOuter() => !ilt;
 
+    /// <summary>True for an outline made by joining others (set by the operation that joined them).</summary>
+    public bool IsMerged() => merged;
+    public void SetMerged(bool value) => merged = value;
+
     /// <summary>Part outlines matter (are kept first); support outlines do not.</summary>
     public bool IsImportant() => !ilu;
     public bool imp() => IsImportant();
@@ -121,6 +126,8 @@ public class Contour
         }
     }
 
+    public Point2D Min => MinPoint;
+    public Point2D Max => MaxPoint;
     public Point2D BoundsMin => MinPoint;
     public Point2D BoundsMax => MaxPoint;
     public Point2D ilj => MinPoint;

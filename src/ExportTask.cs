@@ -103,6 +103,9 @@ internal abstract class ExportTask : FileScanBase
     }
     protected void yir(long milliseconds) => OnFinishedInMs(milliseconds);
 
+    /// <summary>Runs the export, on this thread when synchronous.</summary>
+    public void StartTimer(bool synchronous) => Run(synchronous);
+
     // ---- the writing step ----
 
     protected override void Execute() => Run();

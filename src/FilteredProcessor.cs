@@ -26,6 +26,9 @@ internal sealed class FilteredProcessor : ActionHandlerBase
 
     public double GetDistance() => distance;
 
+    /// <summary>True when the processor changes the outlines (a distance other than 0).</summary>
+    public bool afui() => distance != 0.0;
+
     public void Apply(Layer layer) => HandleAction(layer);
 
     public override void HandleAction(Layer layer)

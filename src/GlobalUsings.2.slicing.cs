@@ -53,6 +53,6 @@ global using ThreeMFMetadata = MetadataEntry;
 global using BaseXmlObject = BaseMaterial;
 global using ObjectXmlObject = ModelObject;
 global using ThreeMFObject = ModelObject;
-global using MeshTriangles = TrianglesXmlObject;
+
 global using VolumeMetadata = AmfMetadata;
 global using awz = MemorySizeEstimator;

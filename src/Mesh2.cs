@@ -13,7 +13,7 @@ public sealed class Mesh2
     /// </summary>
     [XmlElement(ElementName = "vertices", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
     public MeshVertices Vertices { get => vertices; set => vertices = value; }
-    private MeshTriangles triangles;
+    private TrianglesXmlObject triangles;
     [XmlElement(ElementName = "triangles", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-    public MeshTriangles Triangles { get => triangles; set => triangles = value; }
+    public TrianglesXmlObject Triangles { get => triangles; set => triangles = value; }
 }

@@ -30,6 +30,23 @@ internal sealed class WorkspaceJob
     public Vector3 StartNormal;
     public Vector3 EndNormal;
 
+    /// <summary>Place the text automatically (on the model's label spot) instead of between the points.</summary>
+    public bool atjs;
+
+    /// <summary>The text (NodeText).</summary>
+    public string atjh
+    {
+        get => NodeText;
+        set => NodeText = value;
+    }
+
+    /// <summary>The models to write on (SelectedObjects).</summary>
+    public List<ObjectGroup> msm
+    {
+        get => SelectedObjects;
+        set => SelectedObjects = value;
+    }
+
     /// <summary>
     /// Reads name=value pairs: objectid, text, font, destination, flip, followoutline, maxheight,
     /// spacing, letterspacing, start, end, startnormal, endnormal (vectors as x,y,z with dots).
