@@ -56,3 +56,4 @@ global using ThreeMFObject = ModelObject;
 
 global using VolumeMetadata = AmfMetadata;
 global using awz = MemorySizeEstimator;
+global using FStl = FCore.objects.RenderContext;
