@@ -1,19 +1,34 @@
+using FCore.def.Configuration.Machines;
+using FCore.def.Configuration.Profiles.Prints;
+using FCore.fui.Configuration.Props.Prints;
+using FCore.sys.Components.PropertyGrid;
+using FCore.var.Configuration.Machines;
+using FCore.var.Configuration.Profiles.Prints;
+using FCore.var.Systems.Application;
+using FCore.var.UI.Documents;
+using FCore.var.UI.Panels;
+using KernelCSLib.Sys;
+using System.Windows.Forms;
+
 namespace FCore.fui.Configuration.Panels
 {
     /// <summary>
-    /// The buttons of the print profile panel. A machine can hide some of them
-    /// (Machine.ButtonsPrintProfileRemoved); Unknown (0) is never hidden.
+    /// Actions that can be applied to a print profile. Values are positional, so only append new
+    /// commands.
     /// </summary>
     public enum PrintProfileCommand
     {
-        Unknown = 0,
+        /// <summary>
+        /// This is zero, the default value, so an unset command never triggers a real action.
+        /// </summary>
+        Unknown,
         Create,
-        Edit,
         Copy,
+        Export,
+        Import,
         CopyToOtherMachine,
         Delete,
         Default,
-        Import,
-        Export,
+        Edit
     }
 }
