@@ -16,6 +16,7 @@ public class Contour
     private List<Contour> above = new List<Contour>();
     private Guid groupId;
     private float thickness;
+    private bool merged;
 
     // flags of the support analysis (SupportGenerator2)
     private bool reached;
@@ -93,6 +94,10 @@ public class Contour
 
     public bool IsOuter() => !ilt;
 
+    /// <summary>True for an outline made by joining others (set by the operation that joined them).</summary>
+    public bool IsMerged() => merged;
+    public void SetMerged(bool value) => merged = value;
+
     /// <summary>Part outlines matter (are kept first); support outlines do not.</summary>
     public bool IsImportant() => !ilu;
     public bool imp() => IsImportant();
@@ -121,6 +126,8 @@ public class Contour
         }
     }
 
+    public Point2D Min => MinPoint;
+    public Point2D Max => MaxPoint;
     public Point2D BoundsMin => MinPoint;
     public Point2D BoundsMax => MaxPoint;
     public Point2D ilj => MinPoint;
@@ -236,6 +243,19 @@ public class Contour
         Contour copy = new Contour(moved, Z, homeLayer, ilt, layerId, ilu, iln, groupId, thickness);
         copy.normals = normals;
         return copy;
+    }
+
+    /// <summary>Scales the points about the origin (a factor of -1 mirrors); a mirror turns the winding back.</summary>
+    public void iol(float factorX, float factorY)
+    {
+        for (int i = 0; i < points.Count; i++)
+        {
+            points[i] = new Point2D(points[i].X * factorX, points[i].Y * factorY);
+        }
+        if (factorX * factorY < 0f)
+        {
+            points.Reverse();
+        }
     }
 
     /// <summary>Drops repeated points and points on a straight line between their neighbours.</summary>

@@ -21,3 +21,41 @@ global using FGcodeFileDisplay = GcodeFileDisplay;
 global using StlExporter2 = StlExporter;
 // A sprue profile point (position along the axis, half width) is a Vector2, as DrawAlongAxis takes.
 global using ProfilePoint = Vector2;
+// A resin post-processor is a LayerSetting (the second list a job's ProcessLayers takes).
+global using ResinPostProcessor = LayerSetting;
+// The last layer modifier of a slice job prepares and then releases the merged vertices.
+global using FinalLayerModifier = ModelCleaner;
+// Parameters of the printer's parameter file (FPrintParaManager): numeric ones are ParameterDefinition,
+// the transition layer type is a text parameter.
+global using NormalLayerLiftSpeed = ParameterDefinition;
+global using NormalLayerDropSpeed2 = ParameterDefinition;
+global using TransitionLayerType = TextParameter;
+// Parameter types of the resin profile under the names the other copy of ResinProfile uses.
+global using ResinKind = ValueDescriptor2;
+global using rr = CostAmount;
+global using bcp = ChoiceParameter;
+global using aqu = ParameterSetting2;
+global using cbb = TextSettings2;
+global using bot = TransparencyFlag;
+// FileWorkflow's open/export dispatch: the class that reads or writes each format.
+global using bdc = ProjectFileDocument;
+global using abp = ObjImporter;
+global using czo = CompressedStlImporter;
+global using cjx = SliceFileImporter;
+global using adi = StlcBinaryExporter;
+global using bhv = ObjExporter;
+global using bxh = StlExporter;
+// The AMF importer reads the document root AMFRoot.
+global using dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd = AMFRoot;
+// 3MF / AMF XML elements that exist under other names.
+global using MetadataXmlObject = MetadataEntry;
+global using ThreeMFMetadata = MetadataEntry;
+global using BaseXmlObject = BaseMaterial;
+global using ObjectXmlObject = ModelObject;
+global using ThreeMFObject = ModelObject;
+
+global using VolumeMetadata = AmfMetadata;
+global using awz = MemorySizeEstimator;
+global using FStl = FCore.objects.RenderContext;
+// The printer's JSON parameter document (printerinfo, material, support) is ProjectFile (ProjectFile.2.cs).
+global using ProfileDocument = ProjectFile;
