@@ -122,7 +122,10 @@ internal sealed partial class PrinterClient : DeviceConnector
             "00000003-0000-1000-8000-00805f9b34fb\r\n" +
             "00000004-0000-1000-8000-00805f9b34fb\r\n";
 
-        var sdcpBroadcastAddress = "255.255.255.255";
+        // The machine's connector address, when it is an IP address, takes the place of the broadcast
+        // (a run can point it at a printer or at the loopback stand-in, stubs/printers/SdcpPrinterStandIn.cs).
+        var machineAddress = SceneState.GetMachine()?.DeviceConnectorMachineAddress ?? string.Empty;
+        var sdcpBroadcastAddress = IsValidIpAddress(machineAddress) ? machineAddress : "255.255.255.255";
 
         // Send discovery
         byte[] messageBytes = Encoding.UTF8.GetBytes(sdcpDiscoveryMessage);
@@ -134,7 +137,8 @@ internal sealed partial class PrinterClient : DeviceConnector
 
         // Receive on the listener task blocks with no timeout; this empty datagram to our own port
         // wakes it, so it sees isListening is false and exits before the socket is closed.
-        udpClient.Send(new byte[] { }, 0, "255.255.255.255", LOCAL_PORT); // Unblock the receive
+        // It goes the way discovery went: it reaches this socket for the broadcast and for a loopback address.
+        udpClient.Send(new byte[] { }, 0, sdcpBroadcastAddress, LOCAL_PORT); // Unblock the receive
 
         // Gives the listener time to leave Receive before Close; closing a socket that is still
         // blocked in Receive makes Receive throw inside the background task.
