@@ -69,7 +69,7 @@ public abstract class LoopbackHttpStandIn : IDisposable
         }
     }
 
-    public void Start()
+    public virtual void Start()
     {
         listener = new HttpListener();
         listener.Prefixes.Add(Address);
@@ -78,7 +78,7 @@ public abstract class LoopbackHttpStandIn : IDisposable
         thread.Start();
     }
 
-    public void Stop()
+    public virtual void Stop()
     {
         try
         {
