@@ -305,7 +305,13 @@ internal sealed class UdpDiscoveryClient : IJobRunner, IDisposable
 			// A new list per send, so responses holds only what arrived after this send began.
 			this.responses = new List<string>();
 		}
-		if (this.target == null)
+		if (this.target == null && IPAddress.TryParse(SceneState.GetMachine()?.DeviceConnectorMachineAddress ?? string.Empty, out IPAddress machineAddress))
+		{
+			// The machine's connector address, when it is an IP address, takes the place of the
+			// broadcast (a printer, or the loopback stand-in of stubs/printers/CtbUdpPrinterStandIn.cs).
+			endPoint = new IPEndPoint(machineAddress, this.remotePort);
+		}
+		else if (this.target == null)
 		{
 			// With no target, the last byte of the first local IPv4 address is replaced by 255 to
 			// broadcast.
