@@ -24,7 +24,10 @@ sealed class LicenseClient : IValidator
         productId = prodid;
         machineKey = SystemInfo.ComputeMachineKey();
 
-        url = "http://licenses.vendor.example/JSONHandler.ashx?globalcustomerid=" + globalid.ToString() + "&prodid=" + prodid.ToString();
+        // A set licence server address (RESINPREP_LICENSE_URL, e.g. the refusing stand-in of
+        // stubs/LicenseServerStandIn.cs) takes the place of the built-in one.
+        string server = Environment.GetEnvironmentVariable("RESINPREP_LICENSE_URL");
+        url = (string.IsNullOrEmpty(server) ? "http://licenses.vendor.example/JSONHandler.ashx" : server) + "?globalcustomerid=" + globalid.ToString() + "&prodid=" + prodid.ToString();
 
         labelName = GetLabelName((FCore.WhiteLabel)prodid);
 

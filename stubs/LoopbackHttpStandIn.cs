@@ -1,4 +1,4 @@
-// Shared part of the printer, licence and web-service stand-ins in stubs/ (not a replacement of its own):
+// Shared part of the printer (stubs/printers/), licence and web-service stand-ins (not a replacement of its own):
 // a small HTTP server on the loopback interface (127.0.0.1) built on HttpListener, which
 //   - routes each request by the same string keys (EncodedStringTable) the program's connectors build
 //     their URLs from, so both sides stay in step whatever text the string table holds: a route is a
