@@ -1941,7 +1941,9 @@ internal static class SceneState
         {
             query = EncodedStringTable.LookupString(-2032513910) + query;
         }
-        return EncodedStringTable.LookupString(-2032513481) + path + query;
+        // A set web service address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one.
+        string baseUrl = string.IsNullOrEmpty(VendorWebService.BaseUrl) ? EncodedStringTable.LookupString(-2032513481) : VendorWebService.BaseUrl.TrimEnd('/') + "/";
+        return baseUrl + path + query;
     }
 
     public static Boolean IsMachineUpdateAvailable(FCore.pelleria.Machine machine)
