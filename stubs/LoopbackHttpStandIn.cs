@@ -52,7 +52,7 @@ public abstract class LoopbackHttpStandIn : IDisposable
     public int Port { get; private set; }
 
     /// <summary>The base address the program is pointed at, e.g. http://127.0.0.1:8080/.</summary>
-    public string Address => "http://127.0.0.1:" + Port + "/";
+    public string Address => "http://" + IPAddress.Loopback + ":" + Port + "/";
 
     /// <summary>Files received, by the name they were sent under.</summary>
     public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();

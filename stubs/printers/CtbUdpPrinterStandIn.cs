@@ -123,7 +123,7 @@ public sealed class CtbUdpPrinterStandIn : IDisposable
         string text = Encoding.ASCII.GetString(data);
         var commands = new (int Key, Func<string, IEnumerable<string>> Run, string What)[]
         {
-            (-2032484105, arg => new[] { K(-2032484156) + "CTBStandIn" + K(-2032513257) + K(-2032484129) + "127.0.0.1" }, "discovery"),
+            (-2032484105, arg => new[] { K(-2032484156) + "CTBStandIn" + K(-2032513257) + K(-2032484129) + IPAddress.Loopback }, "discovery"),
             (-2032484143, arg => new[] { K(-2032468069) + " idle" }, "status"),
             (-2032468187, arg => Files.Select(f => f.Key + K(-2032513257) + f.Value.Length).ToList(), "list"),
             (-2032468161, Open, "open"),

@@ -70,7 +70,7 @@ public sealed class SdcpPrinterStandIn : IDisposable
         udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, DiscoveryPort));
         new Thread(ServeDiscovery) { IsBackground = true, Name = "SdcpDiscovery" }.Start();
         List<int> ports = new List<int> { HttpPort };
-        if (Uri.TryCreate(EncodedStringTable.LookupString(-2032431633) + "127.0.0.1" + EncodedStringTable.LookupString(-2032431645), UriKind.Absolute, out Uri ws) && ws.Port > 0 && ws.Port != HttpPort)
+        if (Uri.TryCreate(EncodedStringTable.LookupString(-2032431633) + IPAddress.Loopback + EncodedStringTable.LookupString(-2032431645), UriKind.Absolute, out Uri ws) && ws.Port > 0 && ws.Port != HttpPort)
             ports.Add(ws.Port);
         foreach (int port in ports)
         {
@@ -134,7 +134,7 @@ public sealed class SdcpPrinterStandIn : IDisposable
                     Name = "SDCP stand-in",
                     MachineName = "SDCP stand-in",
                     BrandName = "StandIn",
-                    MainboardIP = "127.0.0.1",
+                    MainboardIP = IPAddress.Loopback.ToString(),
                     MainboardID = MainboardId,
                     ProtocolVersion = "V3.0.0",
                     FirmwareVersion = "V1.0.0",
@@ -473,7 +473,7 @@ public sealed class SdcpPrinterStandIn : IDisposable
                     break;
                 case FSdcpCmd.EnableDisableVideo:
                     bool enable = args.ValueKind == JsonValueKind.Object && args.TryGetProperty("Enable", out JsonElement en) && en.GetInt32() == 1;
-                    replyData = new { Ack = 0, VideoUrl = enable ? "rtsp://127.0.0.1:554/video" : string.Empty };
+                    replyData = new { Ack = 0, VideoUrl = enable ? "rtsp://" + IPAddress.Loopback + ":554/video" : string.Empty };
                     break;
                 default:
                     replyData = new { Ack = 1 };
