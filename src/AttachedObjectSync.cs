@@ -8,7 +8,7 @@ using FCore.objects;
 /// Command that shows an attached-object settings editor and copies its settings into the app
 /// settings.
 /// </summary>
-internal sealed class AttachedObjectSync : CommandBase
+internal sealed class AttachedObjectSync : TreeCommandBase
 {
 	private IToolItem toolItem;
 

@@ -5,7 +5,7 @@ using FTreeListObjects;
 /// A command that owns a checked tool item and a tree of child commands. The key is the display
 /// name.
 /// </summary>
-internal abstract class CommandBase
+internal abstract class TreeCommandBase
 {
     private string key;
 
@@ -22,28 +22,28 @@ internal abstract class CommandBase
     /// A null Children list is replaced with an empty one so ToTreeItem can iterate it. The icon is
     /// set only when a type is given.
     /// </summary>
-    public CommandBase(string displayName, string caption,
-        System.Type type = null, List<CommandBase> Children = null)
+    public TreeCommandBase(string displayName, string caption,
+        System.Type type = null, List<TreeCommandBase> Children = null)
     {
         toolItem = AppStartup.dialogFactory.CreateToolItem(displayName, false);
         GetResource().SetChecked(true);
 
         SetKey(displayName);
         SetChildren(Children);
-        if (Children == null) SetChildren(new List<CommandBase>());
+        if (Children == null) SetChildren(new List<TreeCommandBase>());
         SetCaption(caption);
         if (type != null) SetIcon(IconCache.GetIcon(type, iconSize));
     }
     /// <summary>
     /// A null bitmap leaves the command without an icon.
     /// </summary>
-    public CommandBase(string displayName,string caption,
+    public TreeCommandBase(string displayName,string caption,
         SkiaSharp.SKBitmap bitmap=null) {
         toolItem = AppStartup.dialogFactory.CreateToolItem(displayName, false);
         GetResource().SetChecked(true);
 
         SetKey(displayName);
-        SetChildren(new List<CommandBase>());
+        SetChildren(new List<TreeCommandBase>());
         SetCaption(caption);
         SetIcon(bitmap);
     }
@@ -93,15 +93,15 @@ internal abstract class CommandBase
         this.isEnabled=isEnabled;
     }
 
-    private List<CommandBase> children;
+    private List<TreeCommandBase> children;
 
-    public List<CommandBase> GetChildren()
+    public List<TreeCommandBase> GetChildren()
     {
         var objflChildren=children;
         return objflChildren;
     }
 
-    public void SetChildren(List<CommandBase> children)
+    public void SetChildren(List<TreeCommandBase> children)
     {
         this.children=children;
     }

@@ -42,7 +42,7 @@ internal sealed class ConfigurationPanelCommand : ElementBase2
 
         // The whole tree is rebuilt on every call. Nothing from a previous opening is reused, and
         // labels and license checks are read again each time.
-        var groupsTopLevel = new List<CommandBase>();
+        var groupsTopLevel = new List<TreeCommandBase>();
         // Everything below is nested under this General group. Visualisation, import, export,
         // supporting, sprues, slicing, graphics, backup and diagnostics become its children, not
         // top-level groups.

@@ -4,7 +4,7 @@ using System;
 /// Settings page for system, build, graphics extension and module details. The text is filled in
 /// OnDeactivate, and the checkbox value is written back in IsReady.
 /// </summary>
-internal sealed class DiagnosticsPanel : CommandBase
+internal sealed class DiagnosticsPanel : TreeCommandBase
 {
 	private IFrameSettings settingsFrame = AppStartup.notifier.__na1c7044b4a00e0f0ca7b21f4(default(ard));
 	private Button2 copyInfoButton = AppStartup.notifier.__nae62da8d568eb2908369316a((das)null, LocalizedStrings.rjv());

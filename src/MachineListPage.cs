@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-internal sealed class MachineListPage : CommandBase
+internal sealed class MachineListPage : TreeCommandBase
 {
     /// <summary>
     /// One size serves both the list view and RenderImage, so thumbnails are rendered at the size

@@ -7,7 +7,7 @@ using SkiaSharp;
 using FCore.fui.Configuration.Panels;
 using FCore.pelleria;
 
-internal sealed partial class MachineSettingsPanel : CommandBase
+internal sealed partial class MachineSettingsPanel : TreeCommandBase
 {
     private bool isInitialized;
     private FCore.pelleria.Machine machine;

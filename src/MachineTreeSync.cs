@@ -10,7 +10,7 @@ using FTreeListObjects;
 /// </summary>
 internal sealed class MachineTreeSync : PanelBase
 {
-    private List<CommandBase> items;
+    private List<TreeCommandBase> items;
     private IFrameSettings frameSettings;
     private IFrameSettings detailFrameSettings;
     private Button2 reloadButton;
@@ -25,11 +25,11 @@ internal sealed class MachineTreeSync : PanelBase
     /// <summary>
     /// Returns flat list of the enabled items of the tree
     /// </summary>
-    private List<CommandBase> GetEnabledItems()
+    private List<TreeCommandBase> GetEnabledItems()
     {
         // Walks only three levels: roots, children and grandchildren. An enabled child is returned
         // even when its parent is disabled.
-        var result = new List<CommandBase>();
+        var result = new List<TreeCommandBase>();
         foreach (var root in items)
         {
             if (root.GetIsEnabled())
@@ -59,9 +59,9 @@ internal sealed class MachineTreeSync : PanelBase
     /// <summary>
     /// Returns flat list of all items of the tree
     /// </summary>
-    private List<CommandBase> GetAllItems()
+    private List<TreeCommandBase> GetAllItems()
     {
-        var result = new List<CommandBase>();
+        var result = new List<TreeCommandBase>();
         foreach (var root in items)
         {
             result.Add(root);
@@ -92,7 +92,7 @@ internal sealed class MachineTreeSync : PanelBase
             return;
         }
 
-        var machineItems = new List<CommandBase>();
+        var machineItems = new List<TreeCommandBase>();
         // Entries are taken in name order. Existing panels are reused by key so their state
         // survives the rebuild.
         foreach (var machine in SceneState.GetSettings().Machines2.OrderBy(entry => entry.Name))
@@ -222,7 +222,7 @@ internal sealed class MachineTreeSync : PanelBase
     /// <summary>
     /// After an option is clicked, replace the panel and set the title accordingly.
     /// </summary>
-    private void SelectItem(CommandBase item, string subKey = null)
+    private void SelectItem(TreeCommandBase item, string subKey = null)
     {
         if (item == null)
         {

@@ -1,4 +1,4 @@
-internal sealed class PlatformLayout : CommandBase
+internal sealed class PlatformLayout : TreeCommandBase
 {
     private IFrameSettings angleProp = AppStartup.notifier.CreateFrameSettings(null);
 

@@ -4,13 +4,13 @@ using System.Collections.Generic;
 /// <summary>
 /// Settings group that builds one control per setting key when activated.
 /// </summary>
-internal sealed class StyleGroup : CommandBase {
+internal sealed class StyleGroup : TreeCommandBase {
     private SettingPage page;
     private List<SettingKey> keys;
     private List<SettingBindingAttribute> bindings;
     private List<IPersistable> controls = new List<IPersistable>();
 
-    public StyleGroup(string name, string description, SettingPage settingPage, List<SettingKey> settingKeys, Type type = null) : base(name, description, type, (List<CommandBase>)null) {
+    public StyleGroup(string name, string description, SettingPage settingPage, List<SettingKey> settingKeys, Type type = null) : base(name, description, type, (List<TreeCommandBase>)null) {
         SetPage(settingPage);
         SetKeys(settingKeys);
         // Bindings are resolved once, at construction, for the given page and keys.

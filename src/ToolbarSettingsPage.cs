@@ -8,7 +8,7 @@ using System.Linq;
 
 using FKey = FCore.fservices.KeyService.FKey;
 
-internal sealed class ToolbarSettingsPage : CommandBase
+internal sealed class ToolbarSettingsPage : TreeCommandBase
 {
         private List<FToolbar> toolbars;
         private IFrameSettings toolbarListFrame;

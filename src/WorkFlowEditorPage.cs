@@ -11,7 +11,7 @@ using FTreeListObjects;
 /// Edits copies of the settings' workflows. Changes reach the settings only when IsReady writes
 /// duplicates back.
 /// </summary>
-internal sealed class WorkFlowEditorPage : CommandBase {
+internal sealed class WorkFlowEditorPage : TreeCommandBase {
     private List<FWorkFlow> workFlows;
 
     /// <summary>
@@ -64,7 +64,7 @@ internal sealed class WorkFlowEditorPage : CommandBase {
 
     private ITreeSelection commandsTree = AppStartup.notifier.__ndf4bf1ca9e217b8f74694d9b();
 
-    public WorkFlowEditorPage() : base(EncodedStringTable.LookupString(-2032483101), LocalizedStrings.ResourceText1462(), typeof(OffsetTrianglesPainter), (List<CommandBase>)null) {
+    public WorkFlowEditorPage() : base(EncodedStringTable.LookupString(-2032483101), LocalizedStrings.ResourceText1462(), typeof(OffsetTrianglesPainter), (List<TreeCommandBase>)null) {
     }
 
     /// <summary>

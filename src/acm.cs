@@ -125,9 +125,14 @@ public abstract class CommandBase : IProfileItem
         Entries(new List<CallbackSet>());
     }
 
-    public abstract string Code();
+    public virtual string Code() => __na0691aff49f81f8ef09e4692();
 
-    public abstract string Description();
+    public virtual string Description() => __n2f613f4dfeabb1b45565e8fc();
+
+    // Code and Description under the names some commands override.
+    public virtual string __na0691aff49f81f8ef09e4692() => string.Empty;
+
+    public virtual string __n2f613f4dfeabb1b45565e8fc() => string.Empty;
 
     public List<CallbackSet> Entries()
     {
@@ -176,6 +181,12 @@ public abstract class CommandBase : IProfileItem
     }
 
     protected virtual void OnChanged(EventArgs e)
+    {
+        __n2aedca268e4cb7350a3a5d84(e);
+    }
+
+    // OnChanged under the name some commands override; a base call runs the handlers.
+    protected virtual void __n2aedca268e4cb7350a3a5d84(EventArgs e)
     {
         // Reads _changed once, so a handler removed on another thread during the call may still
         // run this time.
