@@ -6,7 +6,7 @@ using SkiaSharp;
 /// Each method builds one new control per call and hands its arguments unchanged to that control's
 /// constructor. Nothing is cached or shared between calls, so every returned instance is separate.
 /// </summary>
-public sealed class ElementFactory : ToolkitFactory
+public sealed class ToolkitElementFactory : ToolkitFactory
 {
     public IImageItem CreateImageButton(EventHandler clickHandler, string caption = "", SKBitmap image = null)
     {
@@ -145,7 +145,7 @@ public sealed class ElementFactory : ToolkitFactory
         EventHandler eventHandler = changedHandler;
         List<string> list = items;
         List<SKBitmap> list2 = images;
-        return new RadioChoiceGroup(text, eventHandler, list, list2);
+        return new IntegerRadioGroup(text, eventHandler, list, list2);
     }
 
     public INamedItem CreateContainer(string caption, List<IPropertyBag> children = null)
@@ -208,7 +208,7 @@ public sealed class ElementFactory : ToolkitFactory
 
     public IImageNode CreateStandardItem()
     {
-        ItemPanel result = new ItemPanel();
+        ImageItemPanel result = new ImageItemPanel();
         return result;
     }
 
@@ -231,7 +231,7 @@ public sealed class ElementFactory : ToolkitFactory
     IEnumOption<T> ToolkitFactory.CreateEnumComboBox<T>(string caption)
     {
         string text = caption;
-        EnumComboBox<T> result = new EnumComboBox<T>(text);
+        EnumOptionComboBox<T> result = new EnumOptionComboBox<T>(text);
         return result;
     }
 
@@ -242,7 +242,7 @@ public sealed class ElementFactory : ToolkitFactory
     {
         string text = caption;
         EventHandler eventHandler = changedHandler;
-        EnumRadioGroup<T> result = new EnumRadioGroup<T>(text, eventHandler);
+        EnumChoiceRadioGroup<T> result = new EnumChoiceRadioGroup<T>(text, eventHandler);
         return result;
     }
 

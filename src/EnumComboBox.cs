@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
    /// them. The selected index is treated as the enum value, so the mapping holds only when T's
    /// values run 0, 1, 2... in that order.
    /// </summary>
-   public sealed class EnumComboBox<T> : ComboBox, IEnumOption<T>, ICaptionedItem, IPropertyBag where T : Enum
+   public sealed class EnumOptionComboBox<T> : ComboBox, IEnumOption<T>, ICaptionedItem, IPropertyBag where T : Enum
    {
       bool hide;
       string name;
@@ -23,7 +23,7 @@ using System.Drawing.Drawing2D;
       
       int iconSize=16;
 
-    public EnumComboBox(string _name)
+    public EnumOptionComboBox(string _name)
     {
         Name = _name;
         index = 1;

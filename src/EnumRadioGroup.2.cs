@@ -9,7 +9,7 @@ using SkiaSharp;
 /// <summary>
 /// Radio Button List from enum data
 /// </summary>
-public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRadioType>, ICaptionedItem, IPropertyBag where TRadioType : Enum
+public sealed class EnumChoiceRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRadioType>, ICaptionedItem, IPropertyBag where TRadioType : Enum
 {
     private List<RadioButton> _radioButtons = new List<RadioButton>();
     private EventHandler _valueChangedEvent;
@@ -18,7 +18,7 @@ public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRa
     private string _configKey;
     private int _Index = 0;
 
-    public EnumRadioGroup(string configKey, EventHandler valueChangedEvent)
+    public EnumChoiceRadioGroup(string configKey, EventHandler valueChangedEvent)
     {
         this.Label = configKey;
         this.Index = 1;

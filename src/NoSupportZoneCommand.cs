@@ -108,7 +108,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
             }
 
             SupportPlan plan = new SupportPlan(false, ResourceStrings.GetString(1582376679), masks, model);
-            batch.agyh(new SupportCommand(current, plan));
+            batch.agyh(new SupportPlanChange(current, plan));
         }
 
         // The batch goes to the undo stack only when agyg returns true, so a run that adds nothing

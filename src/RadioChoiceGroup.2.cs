@@ -3,14 +3,14 @@ using SkiaSharp;
 /// <summary>
 /// A wrapper for a list of Radio Buttons. Each index in the list corresponds to each button.
 /// </summary>
-public sealed class RadioChoiceGroup : UserControl, IntegerInput, ICaptionedItem, IPropertyBag
+public sealed class IntegerRadioGroup : UserControl, IntegerInput, ICaptionedItem, IPropertyBag
 
 {
     /// <summary>
     /// Buttons are stacked 25 px apart from (2,2), and the first one starts checked. The control
     /// height is the button count times 25, so three texts give 75.
     /// </summary>
-    public RadioChoiceGroup(string name, EventHandler? value, List<string> texts, List<SkiaSharp.SKBitmap>? icons = null)
+    public IntegerRadioGroup(string name, EventHandler? value, List<string> texts, List<SkiaSharp.SKBitmap>? icons = null)
     {
         Name = name;
         Index = 1;

@@ -142,7 +142,7 @@ internal sealed class ParentTreeNode : FTreeListObjects.FTreeNode {
 /// Scrollable panel exposing its WinForms properties through the property-bag interfaces; several
 /// accessors map onto size, location and visibility instead of separate fields.
 /// </summary>
-public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag {
+public sealed class ImageItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag {
 
     private List<IPropertyBag> children;
 
@@ -150,7 +150,7 @@ public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag 
     private int index;
     private int rank;
 
-    public ItemPanel()
+    public ImageItemPanel()
         : base() {
         // A fresh GUID gives each panel a distinct Name, which Label reads back.
         Label( Guid.NewGuid().ToString() );

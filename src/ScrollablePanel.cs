@@ -60,7 +60,7 @@ public sealed class ScrollablePanel : NoAutoScrollPanel, IRootNode, IContainerIt
 
 	public void AddChild(IPropertyBag item)
 	{
-		ItemPanel r_control;
+		ImageItemPanel r_control;
 		Clear();
 		// Adds one panel height of scroll room below the content.
 		SetAutoScrollMargin(0, base.Height);
@@ -72,7 +72,7 @@ public sealed class ScrollablePanel : NoAutoScrollPanel, IRootNode, IContainerIt
 			r_input_control.FillEmptyCells();
 			((System.Windows.Forms.Control)r_input_control).Dock = System.Windows.Forms.DockStyle.Top;
 		}
-		if ((object)(r_control = item as ItemPanel) != null)
+		if ((object)(r_control = item as ImageItemPanel) != null)
 		{
 			((System.Windows.Forms.Control)r_control).Dock = System.Windows.Forms.DockStyle.None;
 		}

@@ -1,4 +1,4 @@
-internal sealed class SupportCommand : BindingBase, IControlHandle
+internal sealed class SupportPlanChange : BindingBase, IControlHandle
 {
     private RenderContext store;
 
@@ -6,7 +6,7 @@ internal sealed class SupportCommand : BindingBase, IControlHandle
 
     private SupportPlan secondary;
 
-    public SupportCommand(RenderContext objectDataBody, SupportPlan objectMatrix)
+    public SupportPlanChange(RenderContext objectDataBody, SupportPlan objectMatrix)
 	{
 		this.SetStore(objectDataBody);
 		this.SetPrimary(objectMatrix);
