@@ -2,7 +2,7 @@
 /// Integer settings entry carrying hard limits, alarm limits, a step and a display unit; no setter
 /// enforces any of these values.
 /// </summary>
-internal sealed class IntSettingItem
+internal sealed class IntSettingRecord
 {
     private string atype;
     private int acurval;

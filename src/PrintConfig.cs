@@ -13,7 +13,7 @@ internal sealed class PrintConfig
     /// changing one of them leaves its partner unchanged.
     /// </summary>
     public PwmValue bottomlightintensitypwm { get; set; }
-    public IntSettingItem bottomlightintensitypwmshowmode { get; set; }
+    public IntSettingRecord bottomlightintensitypwmshowmode { get; set; }
     public NumericParameter2 normallightintensitypwm { get; set; }
     public NumericParameter6 normallightintensitypwmshowmode { get; set; }
     #endregion

@@ -68,7 +68,7 @@ internal sealed class PrintSettings
 
     public NumericSetting4 buildareaoffsetleft { get; set; }
 
-    public SettingItem2 buildareaoffsetright { get; set; }
+    public DoubleSettingItem buildareaoffsetright { get; set; }
 
     public boy buildareaoffsettop { get; set; }
 
