@@ -78,7 +78,7 @@ internal sealed class ActivateLicenseCommand : NamedCommand
 		return CommandResult.Success;
 	}
 
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		CommandArguments arguments = new CommandArguments();
 		// Arguments that fail to parse stop here, before any prompt.

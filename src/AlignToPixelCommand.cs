@@ -67,7 +67,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 	/// <summary>
 	/// Returns InvalidArguments and moves nothing when the settings reject the arguments.
 	/// </summary>
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		PlacementSettings settings = new PlacementSettings();
 		if (!settings.__ndbace9d0c02850d72a861630(args))

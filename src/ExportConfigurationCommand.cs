@@ -69,7 +69,7 @@ internal sealed class ExportConfigurationCommand : ElementBase2
 	/// Arguments that fail to parse return InvalidArguments, which stays distinct from a failed
 	/// save.
 	/// </summary>
-	public override CommandResult Export(params System.String[] args)
+	public override CommandResult Run(params System.String[] args)
 	{
 		PathConfig pathConfig = new PathConfig();
 		if (!pathConfig.__ndbace9d0c02850d72a861630(args))

@@ -54,7 +54,7 @@ internal sealed class HollowOperation : ElementBase2
 		return CommandResult.BackgroundWorkStarted;
 	}
 
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		HollowSettings o = new HollowSettings();
 		if (!o.TryParse(args))

@@ -83,7 +83,7 @@ internal sealed class ImportConfigurationCommand : ElementBase2
         }
     }
 
-    public override CommandResult Execute(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         var settings = new StoragePathSettings();
         // Arguments that fail to parse return InvalidArguments without attempting an import.

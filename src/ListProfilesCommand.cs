@@ -59,7 +59,7 @@ internal sealed class ListProfilesCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult Run2(params string[] astrargs)
+    public override CommandResult Run(params string[] astrargs)
     {
         MachineIdentity4 arguments = new MachineIdentity4();
         // If parsing fails, the method returns InvalidArguments without running.

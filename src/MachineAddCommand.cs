@@ -86,7 +86,7 @@ internal sealed class MachineAddCommand : ElementBase2
 		return CommandResult.Success;
 	}
 
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		var o = new TypeIdHolder();
 		if (!o.TryParse(args))

@@ -51,7 +51,7 @@ internal sealed class MachineInfoCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult Execute(params string[] a)
+    public override CommandResult Run(params string[] a)
     {
         // Returns InvalidArguments when parsing fails. Returns Error when no configured machine
         // has the id, and otherwise runs the typed overload.

@@ -56,7 +56,7 @@ internal sealed class OrientationTool : ElementBase2
     /// Argument entry point. Unparsable arguments return InvalidArguments before any selection
     /// check. Log and context are passed as null.
     /// </summary>
-    public override CommandResult StartOrientation(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         var settings = new AutoOrientationSettings();
         if (!settings.ParseArguments(args))

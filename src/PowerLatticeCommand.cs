@@ -89,7 +89,7 @@ sealed class PowerLatticeCommand : ElementBase2
     /// <summary>
     /// Command-line entry, so no log callback or export context is passed.
     /// </summary>
-    public override CommandResult ExecuteWithArguments(params string[] argv)
+    public override CommandResult Run(params string[] argv)
     {
         SupportProfileSettings msharg = new SupportProfileSettings();
         if(!msharg.Parse(argv))

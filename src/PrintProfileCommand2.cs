@@ -50,7 +50,7 @@ internal sealed class PrintProfileCommand2 : ElementBase2
 		return CommandResult.Success;
 	}
 
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		PrintProfileOptions options = new PrintProfileOptions();
 		if (!options.Parse(args))

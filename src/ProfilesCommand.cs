@@ -57,7 +57,7 @@ internal sealed class ProfilesCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult ListProfiles(params string[] cmdLine)
+    public override CommandResult Run(params string[] cmdLine)
     {
         MachineIdentity cc = new MachineIdentity();
 

@@ -44,7 +44,7 @@ internal sealed class SelectionLogCommand : ElementBase2
 		return CommandResult.Success;
 	}
 
-	public override CommandResult LogSelection(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		var filter = new PartFilter();
 		// Unparsable arguments log nothing.

@@ -63,7 +63,7 @@ internal sealed class SliceCommand : ElementBase2
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult StartSlicing(params string[] cv)
+    public override CommandResult Run(params string[] cv)
     {
         SliceOptions options = new SliceOptions();
 

@@ -61,7 +61,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult Execute(params string[] parameter)
+    public override CommandResult Run(params string[] parameter)
     {
         ReduceSettings para = new ReduceSettings();
         if (!para.ParseCmdLineOptions(parameter))

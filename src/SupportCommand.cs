@@ -66,7 +66,7 @@ internal sealed class SupportCommand : ElementBase2
 		return CommandResult.BackgroundWorkStarted;
 	}
 
-	public override CommandResult Execute(params string[] args)
+	public override CommandResult Run(params string[] args)
 	{
 		CommandOptions options = new CommandOptions();
 		if (!options.Parse(args))

@@ -116,7 +116,7 @@ sealed class TextCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult Execute(params string[] a)
+    public override CommandResult Run(params string[] a)
     {
         var scriptSettings = new WorkspaceJob();
         if (!scriptSettings.ParseArguments(a))

@@ -59,7 +59,7 @@ sealed internal class TransformSelectionCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult ExecuteTransform(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         TransformSettings settings = new TransformSettings();
         bool argumentParseResult = settings.triggerManually(args);

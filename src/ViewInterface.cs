@@ -315,7 +315,7 @@ internal sealed class NestingCommand : ElementBase2
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult StartNesting(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         // Text arguments are parsed into fresh settings. Parse failure returns InvalidArguments
         // before any workspace is touched.

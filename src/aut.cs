@@ -231,7 +231,7 @@ internal sealed class MachineSaveCommand : ElementBase2
 		return CommandResult.Success;
 	}
 
-	public override CommandResult UpdateMachineFromArgs(params string[] arguments)
+	public override CommandResult Run(params string[] arguments)
 	{
 		MachineUpdateSettings request = new MachineUpdateSettings();
 		if (!request.ParseArguments(arguments))

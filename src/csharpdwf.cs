@@ -663,7 +663,7 @@ internal sealed class RemoveMachineCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult Execute(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         MachineIdentity2 request = new MachineIdentity2();
         if (!request.TryParse(args))

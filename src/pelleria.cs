@@ -184,7 +184,7 @@ internal sealed class SetParameterCommand : ElementBase2 {
         AppStartup.LogConsole(com.SettingType.ToString() + "." + com.Name + " = " + ListUtil.FormatValue(pi.GetValue(obj, null)));
         return CommandResult.Success;
     }
-    public override CommandResult Execute(params string[] args) {
+    public override CommandResult Run(params string[] args) {
         SettingItem2 com = new SettingItem2();
         if (com.Parse(args)==false) {
             return CommandResult.InvalidArguments;
