@@ -118,7 +118,15 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
     private LogCallback context;
     private bool silent;
 
-    protected abstract void Execute();
+    protected virtual void Execute()
+    {
+        __ne04cd95bd36a9583f1adfd33();
+    }
+
+    // Execute under the name many tasks override.
+    protected virtual void __ne04cd95bd36a9583f1adfd33()
+    {
+    }
 
     protected List<string> preCommands = new List<string>();
 

@@ -195,7 +195,13 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected virtual void SetSecondaryActionEnabled(bool enabled)
     {
-        secondaryAction.SetActive(enabled);
+        __nde7341ae0c3713d7dcde9b00(enabled);
+    }
+
+    // SetSecondaryActionEnabled under the name most panels override; a base call sets the button.
+    protected virtual void __nde7341ae0c3713d7dcde9b00(bool a)
+    {
+        secondaryAction.SetActive(a);
     }
 
     /// <summary>

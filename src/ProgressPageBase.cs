@@ -34,7 +34,9 @@ internal abstract class ProgressPageBase : PersistentControl
 
     protected virtual void ActivedUI(bool a)
     {
-        secondaryAction.SetActive(a);
+        // The same step as SetSecondaryActionEnabled, so panels overriding it under its
+        // obfuscated name follow the processing state too.
+        __nde7341ae0c3713d7dcde9b00(a);
     }
 
     protected virtual void BeginProcessing()

@@ -145,6 +145,10 @@ internal abstract class ScreenBase {
         }
     }
     public virtual void HandleSliceInfo(SliceInfo info) {
+        __nf4cdbe30e9537acffe0f3d07(info);
+    }
+    // HandleSliceInfo under the name the tools override.
+    public virtual void __nf4cdbe30e9537acffe0f3d07(SliceInfo info) {
     }
     public virtual void HandleUpdate(UpdateArgs args) {
         // Update messages reach the update action only while isLocked is true. Otherwise they are

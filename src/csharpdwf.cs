@@ -192,6 +192,12 @@ public class ModelItem : ISerializableSettings, IDisposable
 
     public virtual void UpdateFromMesh(MeshModel mesh)
     {
+        __n0d77eebadd43114df3d5c2d6(mesh);
+    }
+
+    // UpdateFromMesh under the name the surface items override.
+    public virtual void __n0d77eebadd43114df3d5c2d6(MeshModel mesh)
+    {
     }
 
     public virtual void Dispose()
