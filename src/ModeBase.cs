@@ -130,6 +130,12 @@ abstract class ModeBase
     /// </summary>
     public virtual void OnDocumentLoaded(DocumentLoadedArgs p_macro)
     {
+        __nb41116bcab13878c70bb28d8(p_macro);
+    }
+
+    // OnDocumentLoaded under the name some tools override.
+    public virtual void __nb41116bcab13878c70bb28d8(DocumentLoadedArgs args)
+    {
     }
 
     /// <summary>
