@@ -1,8 +1,8 @@
 using System;
 
-sealed class OpenFileCommand : ElementBase2
+sealed class OpenLinkCommand : ElementBase2
 {
-    public OpenFileCommand() : base(EncodedStringTable.LookupString(-2032651051))
+    public OpenLinkCommand() : base(EncodedStringTable.LookupString(-2032651051))
     {
         SetCategory(EncodedStringTable.LookupString(-2032483192));
         SetDescription(EncodedStringTable.LookupString(-2032483192));

@@ -102,7 +102,7 @@ internal sealed class OpenFileCommand : CommandBase
     return CommandResult.BackgroundWorkStarted;
   }
 
-  public override CommandResult OpenPath(params string[] a)
+  public override CommandResult Execute(params string[] a)
   {
     PathSettings a1 = new PathSettings();
     // Arguments that fail to parse give InvalidArguments without opening anything.
