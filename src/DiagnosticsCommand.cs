@@ -54,7 +54,7 @@ internal sealed class DiagnosticsCommand : NamedPage
     /// Command-line entry point. Arguments that fail to parse return InvalidArguments and no report
     /// is built.
     /// </summary>
-    public override CommandResult WriteReport(params string[] args)
+    public override CommandResult Execute(params string[] args)
     {
         CommandArguments arguments = new CommandArguments();
         if (!arguments.TryParse(args))

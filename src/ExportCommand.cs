@@ -45,7 +45,7 @@ sealed class ExportCommand : NamedCommand
         return CommandResult.Success;
     }
 
-    public override CommandResult Execute(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         CommandArgs cmd = new CommandArgs();
         // Unparsable arguments stop here and never build or show a report.

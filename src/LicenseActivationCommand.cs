@@ -78,7 +78,7 @@ internal sealed class LicenseActivationCommand : NamedPage
         }
         return CommandResult.Success;
     }
-    public override CommandResult Activate(params string[] a)
+    public override CommandResult Execute(params string[] a)
     {
         Args args = new();
         // Arguments are checked first. An invalid list returns InvalidArguments and no license is

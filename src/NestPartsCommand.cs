@@ -63,7 +63,7 @@ internal sealed class NestPartsCommand : CommandBase
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult StartNesting(params string[] args)
+    public override CommandResult Execute(params string[] args)
     {
         ExportOptions options = new ExportOptions();
         if (!options.Parse(args))

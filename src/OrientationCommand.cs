@@ -57,7 +57,7 @@ internal sealed class OrientationCommand : CommandBase
 	/// A parse failure returns InvalidArguments before any work. A run started this way gets no log
 	/// or notify callbacks.
 	/// </summary>
-	public override CommandResult ExecuteOrientation(params string[] args)
+	public override CommandResult Execute(params string[] args)
 	{
 		AutoOrientateSettings settings = new AutoOrientateSettings();
 		if (!settings.__ndaa998afc9fc027477681189(args))

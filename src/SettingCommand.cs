@@ -128,7 +128,7 @@ internal sealed class SettingCommand : CommandBase
     /// Turns raw arguments into an entry and returns InvalidArguments before any setting is
     /// touched.
     /// </summary>
-    public override CommandResult ApplySetting(params string[] mvorwarg)
+    public override CommandResult Execute(params string[] mvorwarg)
     {
         SettingEntry2 settingEntry = new SettingEntry2();
         if (!settingEntry.ValidateAttributes(mvorwarg))

@@ -46,7 +46,7 @@ sealed class TransformCommand : CommandBase
         return CommandResult.Success;
     }
 
-    public override CommandResult ApplyTransform(params string[] args)
+    public override CommandResult Execute(params string[] args)
     {
         var cmdArgs = new TransformSettings();
         if (!cmdArgs.ValidateAttributes(args))

@@ -26,7 +26,7 @@ internal sealed class HelpCommand : CommandBase {
     /// Returns InvalidArguments, not Error, when no settings are loaded. Any exception while saving
     /// is reported with its message and returns Error.
     /// </summary>
-    public override CommandResult __ne04cd95bd36a9583f1adfd33(params string[] parameters) {
+    public override CommandResult Execute(params string[] parameters) {
         try {
             if (AppSettings.GetSettings() == null) {
                 AppHost.ajse(ResourceStrings.GetString(1582374985));
