@@ -30,9 +30,9 @@ internal sealed class StlLinkExporter : CommandBase
         return ResourceStrings2.StlLinkToolTip();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
 
         ExportMesh(AppSettings.GetMachineSetup().StlLinkPath);
     }

@@ -111,9 +111,9 @@ internal sealed class AddMachineCommand : CommandBase
         return ResourceStrings.GetString(1582373911);
     }
 
-    protected override void OnLoad(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnLoad(e);
+        base.OnChanged(e);
     }
 
     public CommandResult AddMachine(MachineArguments settings)

@@ -41,9 +41,9 @@ internal sealed class AddTextCommand : CommandBase
         return ResourceStrings2.AddTextDescription();
     }
 
-    protected override void OnExecute(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnExecute(a);
+        base.OnChanged(a);
         var helper = new SketchTool(ResourceStrings2.SelectTextPoints(), OnCancelled);
         helper.EnableSelection(true);
         helper.EnableVisualization(true);

@@ -30,9 +30,9 @@ internal sealed partial class BasicSupport : CommandBase
     #endregion
 
     #region OnLoaded
-    protected override void OnLoaded(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnLoaded(a);
+        base.OnChanged(a);
         SimpleConnectDialog dialog = new SimpleConnectDialog(ResourceStrings2.BasicSupportTitle(), new Action<DocumentLoadedArgs>(Send_Setup_Back), new Action(ClearHighlight), true);
         dialog.SetHoverHandler(new Action<SupportHit>(DrawSupportPath));
         // Tool state and the settings panel are set up only when the dialog actually opens.

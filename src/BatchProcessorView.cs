@@ -29,9 +29,9 @@ internal sealed class BatchProcessorView : CommandBase
     /// Showing the command opens the batch dialog, then posts a ChangedMessage so listeners
     /// refresh.
     /// </summary>
-    protected override void OnShown(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnShown(e);
+        base.OnChanged(e);
 
         new dm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490024), true)).__na237b08343d77cf55d1a1ba0();
 

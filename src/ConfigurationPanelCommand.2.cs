@@ -29,9 +29,9 @@ internal sealed class ConfigurationPanelCommand : CommandBase
     /// <summary>
     /// Loading the command opens the dialog straight away, with no section or item preselected.
     /// </summary>
-    protected override void OnLoad(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnLoad(a);
+        base.OnChanged(a);
         OpenPanel(null, null);
     }
     /// <summary>

@@ -31,7 +31,7 @@ sealed class CopySupportsCommand : CommandBase
 	/// Opens a non-cancelable dialog first; the command is only marked checked and busy when the
 	/// dialog returns true.
 	/// </summary>
-	protected override void OnActivated(EventArgs e)
+	protected override void OnChanged(EventArgs e)
 	{
 		// ResetBusyState is passed as the callback so the tool can clear the busy flag when it
 		// finishes.

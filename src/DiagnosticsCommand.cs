@@ -23,9 +23,9 @@ internal sealed class DiagnosticsCommand : NamedPage
         return ResourceStrings2.Diagnostics();
     }
 
-    protected override void OnShown(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnShown(e);
+        base.OnChanged(e);
         WriteReport(new CommandArguments());
     }
 

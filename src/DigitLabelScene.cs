@@ -24,9 +24,9 @@ internal sealed class DigitLabelScene : CommandBase
         return ResourceStrings.GetString(1582490197);
     }
 
-    protected override void OnShown(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnShown(a);
+        base.OnChanged(a);
         var mesh = BuildScene();
         var fstl = new RenderContext(ResourceStrings.GetString(1582490238), mesh);
         AppSettings.vft.isr(new StlItemHolder(fstl), false);

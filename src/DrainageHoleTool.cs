@@ -25,9 +25,9 @@ sealed partial class DrainageHoleTool : CommandBase
     /// Hole mode and the checked state are set only if the tool dialog actually opens. If it
     /// doesn't, the command leaves no mode behind.
     /// </summary>
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
 
         // ResetHoleMode is handed over as the close callback, so closing the dialog always leaves
         // hole mode.

@@ -20,9 +20,9 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
     public override string GetCommandName { get { return ResourceStrings2.ExactSupportCollisionToolTip(); } }
     public override string ToolTipTextActive { get { return ResourceStrings2.ExactSupportCollisionToolTipActive(); } }
 
-    protected override void OnExecute(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnExecute(e);
+        base.OnChanged(e);
 
         // The setting is read and written through GetSettingsState, so the flip holds until the
         // next execute toggles it back.

@@ -49,9 +49,9 @@ internal sealed class HelpGenerator : CommandBase
         ShowHelp(sectionSearchUrl);
     }
 
-    protected override void OnActivated(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnActivated(a);
+        base.OnChanged(a);
 
         // A configured external help target takes over, and the generated page is then not built.
         if (!string.IsNullOrEmpty(ThemeConfig.GetEmptyText()))

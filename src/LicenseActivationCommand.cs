@@ -19,9 +19,9 @@ internal sealed class LicenseActivationCommand : NamedPage
     }
     public override string DisplayName => ResourceStrings2.GetCurrentCategory();
     public override string Category => ResourceStrings2.GetCurrentCategory();
-    protected override void OnShown(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnShown(a);
+        base.OnChanged(a);
         // Removal starts as soon as the page is shown. This class asks for no confirmation.
         Activate(new Args());
     }

@@ -15,9 +15,9 @@ sealed class LicenseActivationForm : NamedPage
     {
         return ResourceStrings2.LicenseTitle();
     }
-    protected override void OnShown(System.EventArgs a)
+    protected override void OnChanged(System.EventArgs a)
     {
-        base.OnShown(a);
+        base.OnChanged(a);
         // In unattended mode activation uses the command-line key and the application exits on
         // failure.
         if (AppHost.Unattended)

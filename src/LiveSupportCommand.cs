@@ -24,9 +24,9 @@ internal sealed class LiveSupportCommand : CommandBase2
         return ResourceStrings2.LiveSupportKey();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // Each activation flips the global setting. The icon is then refreshed, and a change
         // message is posted so listeners react.
         AppSettings.GetSettings().LiveSupportHelp = !AppSettings.GetSettings().LiveSupportHelp;

@@ -24,9 +24,9 @@ internal sealed class MinimaViewToggle : CommandBase2
     {
         return ResourceStrings2.ShowCriticalMinimaToolTip();
     }
-    protected override void OnActivated(EventArgs arg)
+    protected override void OnChanged(EventArgs arg)
     {
-        base.OnActivated(arg);
+        base.OnChanged(arg);
         // Each activation flips the setting.
         AppSettings.SettingNode().ShowZMinima = !AppSettings.SettingNode().ShowZMinima;
         RefreshIcon();

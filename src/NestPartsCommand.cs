@@ -31,9 +31,9 @@ internal sealed class NestPartsCommand : CommandBase
         return ResourceStrings2.NestingToolTip();
     }
 
-    protected override void OnLoad(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnLoad(e);
+        base.OnChanged(e);
         // Opens the job settings view only when the active view asks for it.
         if (AppHost.GetActiveView().NeedsView<JobSettingsPanel>())
         {

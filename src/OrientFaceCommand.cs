@@ -29,9 +29,9 @@ internal sealed class OrientFaceCommand : CommandBase
         return ResourceStrings2.SetOrientZeroFaceToolTip();
     }
 
-    protected override void OnActivated(EventArgs arg)
+    protected override void OnChanged(EventArgs arg)
     {
-        base.OnActivated(arg);
+        base.OnChanged(arg);
 
         // virtual overlay start event
         ActionState action = new ActionState(ResourceStrings2.SetOrientZeroFaceName(),

@@ -32,9 +32,9 @@ internal sealed class PrintChecksTool : CommandBase
     /// Runs the print checks on demand by opening the generation settings view in its job tab
     /// group.
     /// </summary>
-    protected override void HandleEvent(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.HandleEvent(e);
+        base.OnChanged(e);
 
         // The page is only created when the host allows a generation settings view to be opened;
         // otherwise the click does nothing beyond the base handling.

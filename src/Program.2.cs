@@ -26,9 +26,9 @@ internal sealed class UdpUploadCommand : CommandBase
         return ResourceStrings2.nfx();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // Activating from the command passes no job file, so the upload flow starts without a
         // preselected job.
         RunUdpUpload(null);
@@ -71,9 +71,9 @@ internal sealed class DiagnoseJobCommand : CommandBase
         return ResourceStrings2.kzo();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // The diagnose page is only opened when peh reports true for SelectionPage.
         if (AppHost.ajpy().peh<SelectionPage>())
         {
@@ -106,9 +106,9 @@ internal sealed class IslandsViewCommand : CommandBase2
         return ResourceStrings2.mtb();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // The setting is flipped before the icon refresh and redraw, since both read the new
         // value.
         AppSettings.vln().ShowIslands = !AppSettings.vln().ShowIslands;

@@ -30,9 +30,9 @@ internal sealed class RecentFilesTool : CommandBase
         return ResourceStrings2.RecentFilesTooltip();
     }
 
-    protected override void HandleEvent(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.HandleEvent(e);
+        base.OnChanged(e);
 
         // Only file-opened events carry a path to load; any other event stops after the base
         // handling.

@@ -33,9 +33,9 @@ internal sealed class RemoveFacesCommand : CommandBase
         /// <summary>
         /// Pass the command body
         /// </summary>
-        protected override void OnExecute(EventArgs a)
+        protected override void OnChanged(EventArgs a)
         {
-            base.OnExecute(a);
+            base.OnChanged(a);
             // The request carries EndBusy as its end action, so the busy state set below is
             // cleared when generation finishes, not when this method returns.
             GenerationRequest request = new GenerationRequest(GenerationMode.Modify, new Action(EndBusy), null);

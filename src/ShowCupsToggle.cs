@@ -20,9 +20,9 @@ internal sealed class ShowCupsToggle : CommandBase2
     public override string GetCommandName { get { return ResourceStrings2.ShowCupsToolTip(); } }
     public override string ToolTipTextActive { get { return ResourceStrings2.ShowCupsToolTipActive(); } }
 
-    protected override void OnExecute(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnExecute(e);
+        base.OnChanged(e);
 
         AppSettings.GetSettingsState().ShowCups = !AppSettings.GetSettingsState().ShowCups; // Toggle the value.
         // Refresh first so the icon and handler reflect the new value before models react to it.

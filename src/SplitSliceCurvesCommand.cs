@@ -33,9 +33,9 @@ internal sealed class SplitSliceCurvesCommand : CommandBase
         return ResourceStrings2.SplitCurvesDescriptionPrefix() + this.FullDescription;
     }
 
-    protected override void OnExecute(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnExecute(a);
+        base.OnChanged(a);
 
         // The runner must be registered before Run, because SplitCurves and the callbacks read it
         // back through GetActiveRunner.

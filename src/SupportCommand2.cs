@@ -53,9 +53,9 @@ internal sealed class SupportCommand2 : CommandBase
 		return ExecuteWithProfile(null, null, arguments);
 	}
 
-	protected override void OnLoaded(EventArgs e)
+	protected override void OnChanged(EventArgs e)
 	{
-		base.OnLoaded(e);
+		base.OnChanged(e);
 		if (AppHost.ajpy().peh<ckw>())
 		{
 			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);

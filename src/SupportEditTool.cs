@@ -31,9 +31,9 @@ internal sealed class SupportEditTool : CommandBase
     /// Runs the base handling, resets to the default state, then opens the attached-settings editor
     /// for the current selection in its own tab group.
     /// </summary>
-    protected override void HandleEvent(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.HandleEvent(e);
+        base.OnChanged(e);
         AppHost.GetInstance().ActivateDefaultState();
         FCore.objects.FAttachedObjectSettings FASSettings = AttachedSettingsEditor.FindAttachedSettings();
         // Nothing is opened when no attached settings are found for the selection.

@@ -238,9 +238,9 @@ internal sealed class MagicsHelpCommand : CommandBase
 		return ResourceStrings2.ksz();
 	}
 
-	protected override void OnExecute(EventArgs args)
+	protected override void OnChanged(EventArgs args)
 	{
-		base.OnExecute(args);
+		base.OnChanged(args);
 		new UpdateForm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.vjk).__na237b08343d77cf55d1a1ba0();
 	}
 }
@@ -267,9 +267,9 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		return ResourceStrings2.lxf();
 	}
 
-	protected override void OnExecute(EventArgs args)
+	protected override void OnChanged(EventArgs args)
 	{
-		base.OnExecute(args);
+		base.OnChanged(args);
 		// The import fields are set only when the settings dialog succeeds. ImportRequested is set
 		// before the follow-up command runs, so that command sees the thickness and suffix.
 		if (bnu.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.vln().ImportSupportSettings))

@@ -21,9 +21,9 @@ internal sealed class ToolRegistration : CommandBase
 		return ResourceStrings.GetString(1582374562);
 	}
 
-	protected override void OnLoaded(System.EventArgs e)
+	protected override void OnChanged(System.EventArgs e)
 	{
-		base.OnLoaded(e);
+		base.OnChanged(e);
 		// A designer is built and attached to the named scene node only when this host check for
 		// SupportColumnDesigner passes. Otherwise loading adds nothing beyond the base.
 		if (AppHost.ajpy().peh<SupportColumnDesigner>())

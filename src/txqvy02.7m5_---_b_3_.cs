@@ -116,9 +116,9 @@ internal class NamedPage : CommandBase
 		}
 	}
 
-	protected override void OnShown(EventArgs e)
+	protected override void OnChanged(EventArgs e)
 	{
-		base.OnShown(e);
+		base.OnChanged(e);
 	}
 }
 
