@@ -19,13 +19,13 @@ internal sealed class StlLinkExporter : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolName()
+    public override string Code()
     {
         return ResourceStrings2.StlLinkName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings2.StlLinkToolTip();
     }

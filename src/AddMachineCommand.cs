@@ -100,13 +100,13 @@ internal sealed class AddMachineCommand : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetDisplayName()
+    public override string Code()
     {
         return ResourceStrings.GetString(1582373911);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings.GetString(1582373911);
     }

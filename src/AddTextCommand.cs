@@ -31,12 +31,12 @@ internal sealed class AddTextCommand : CommandBase
         IsExactParamsCheck = true;
     }
 
-    public override string GetName()
+    public override string Code()
     {
         return ResourceStrings2.AddTextName();
     }
 
-    public override string GetDescription()
+    public override string Description()
     {
         return ResourceStrings2.AddTextDescription();
     }

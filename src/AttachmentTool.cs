@@ -24,7 +24,7 @@ internal sealed class AttachmentTool : CommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string Key()
+	public override string Description()
 	{
 		return ResourceStrings2.AttachmentToolCode();
 	}

@@ -39,7 +39,7 @@ internal sealed class BaseConnectorTool : CommandBase3
 		return ResourceStrings2.BaseConnectorCode();
 	}
 
-	public override string Title()
+	public override string Description()
 	{
 		return ResourceStrings2.BaseConnectorTitle();
 	}

@@ -23,7 +23,7 @@ internal sealed partial class BasicSupport : CommandBase
     #region Tooltip
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Name() { return ResourceStrings2.BasicSupportTitle(); }
+    public override string Code() { return ResourceStrings2.BasicSupportTitle(); }
     [System.Runtime.CompilerServices.SpecialName]
     public override string Description() { return ResourceStrings2.BasicSupportHelp(); }
 

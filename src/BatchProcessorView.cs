@@ -15,7 +15,7 @@ internal sealed class BatchProcessorView : CommandBase
         phj(ResourceStrings2.kqj());
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.kqj();
     }

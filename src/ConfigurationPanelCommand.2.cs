@@ -17,7 +17,7 @@ internal sealed class ConfigurationPanelCommand : CommandBase
         phj(ResourceStrings2.kuk());
     }
 
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.kuk();
     }

@@ -17,12 +17,12 @@ sealed class CopySupportsCommand : CommandBase
 	}
 
 	override
-	public string GetDisplayName()
+	public string Code()
 	{
 		return ResourceStrings2.CopySupportsTitle();
 	}
 
-	public override string GetDescription()
+	public override string Description()
 	{
 		return ResourceStrings2.CopySupportsDescription();
 	}

@@ -14,9 +14,9 @@ internal sealed class CrossSectionToggleTool : CommandBase2
         Reset();
     }
 
-    public override string Code => ResourceStrings2.ToggleShowingaCrossSectionCap_Name();
+    public override string Code() => ResourceStrings2.ToggleShowingaCrossSectionCap_Name();
 
-    public override string ToolDescription => ResourceStrings2.ToggleShowingaCrossSectionCap_Name();
+    public override string Description() => ResourceStrings2.ToggleShowingaCrossSectionCap_Name();
 
     protected override void OnChanged(EventArgs e)
     {

@@ -13,12 +13,12 @@ internal sealed class DiagnosticsCommand : NamedPage
         SetFlag(true);
     }
 
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.Diagnostics();
     }
 
-    public override string ToolTipText()
+    public override string Description()
     {
         return ResourceStrings2.Diagnostics();
     }

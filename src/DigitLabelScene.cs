@@ -14,7 +14,7 @@ internal sealed class DigitLabelScene : CommandBase
         pgf = true;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings.GetString(1582490197);
     }

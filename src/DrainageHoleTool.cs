@@ -11,12 +11,12 @@ sealed partial class DrainageHoleTool : CommandBase
         SetDescription(ResourceStrings2.GetDrainageHoleDescription());
     }
 
-    public override String GetTitle()
+    public override String Code()
     {
         return ResourceStrings2.GetDrainageHoleTitle();
     }
 
-    public override String GetTooltip()
+    public override String Description()
     {
         return ResourceStrings2.GetDrainageHoleTooltip();
     }

@@ -17,8 +17,9 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         RefreshState();
         KeyDown = 1042;
     }
-    public override string GetCommandName { get { return ResourceStrings2.ExactSupportCollisionToolTip(); } }
-    public override string ToolTipTextActive { get { return ResourceStrings2.ExactSupportCollisionToolTipActive(); } }
+    public override string Code()
+    { return ResourceStrings2.ExactSupportCollisionToolTip(); }
+    public override string Description() => ResourceStrings2.ExactSupportCollisionToolTipActive();
 
     protected override void OnChanged(EventArgs e)
     {

@@ -21,7 +21,7 @@ internal sealed class ExitCommand : CommandBase
     }
 
     public override string Code() => ResourceStrings2.ExitTitle();
-    public override string Tooltip() => ResourceStrings2.ExitTitle();
+    public override string Description() => ResourceStrings2.ExitTitle();
     protected override void OnChanged(EventArgs e)
     {
         SaveAndExit();

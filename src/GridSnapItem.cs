@@ -12,8 +12,8 @@ internal sealed class GridSnapItem : CommandBase2
         UpdateIcon();
     }
 
-    public override string GetTitle() => ResourceStrings2.GridSnapTitle();
-    public override string GetTooltip() => ResourceStrings2.GridSnapTooltip();
+    public override string Code() => ResourceStrings2.GridSnapTitle();
+    public override string Description() => ResourceStrings2.GridSnapTooltip();
     protected override void OnClicked(EventArgs e)
     {
         base.OnClicked(e);

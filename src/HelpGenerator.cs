@@ -34,7 +34,7 @@ internal sealed class HelpGenerator : CommandBase
         phj(ResourceStrings2.llj());
     }
 
-    public override string Title()
+    public override string Code()
     {
         return ResourceStrings2.llk();
     }

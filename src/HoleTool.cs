@@ -15,7 +15,7 @@ internal sealed partial class HoleTool : CommandBase
 
     public override string Code() => ResourceStrings2.GenerateDrainageHoles();
 
-    public override string GetSuccessMessage() => ResourceStrings2.GenerateDrainageHolesSuccess();
+    public override string Description() => ResourceStrings2.GenerateDrainageHolesSuccess();
 
     protected override void OnChanged(System.EventArgs a)
     {

@@ -15,16 +15,16 @@ internal sealed class ImportFileCommand : CommandBase
         SetCategory(ResourceStrings2.GetObjectsCategory());
     }
 
-    public override string Code
+    public override string Code()
     {
         // Code and DisplayName return the same import name.
-        get { return ResourceStrings2.GetImportName(); }
+        return ResourceStrings2.GetImportName();
     }
 
-    public override string DisplayName
-    {
-        get { return ResourceStrings2.GetImportName(); }
-    }
+    public override string Description()
+    { return ResourceStrings2.GetImportName(); }
+
+
 
     protected override void OnChanged(EventArgs e)
     {

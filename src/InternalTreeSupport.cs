@@ -19,7 +19,7 @@ internal sealed partial class InternalTreeSupport : CommandBase3
         return ResourceStrings2.InnerTreeSupport();
     }
 
-    public override string GroupCode()
+    public override string Description()
     {
         return ResourceStrings2.InnerTreeSupport();
     }

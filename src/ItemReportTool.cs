@@ -20,7 +20,7 @@ internal sealed class ItemReportTool : CommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string Key()
+	public override string Description()
 	{
 		return ResourceStrings2.ItemReportToolCode();
 	}

@@ -20,9 +20,9 @@ internal sealed class JobPropertiesCommand : CommandBase
         SetCategory(ResourceStrings2.GetJobsGroup());
     }
 
-    public override string Code => ResourceStrings2.GetJobCategory();
+    public override string Code() => ResourceStrings2.GetJobCategory();
 
-    public override string TagText => ResourceStrings2.GetJobCategory();
+    public override string Description() => ResourceStrings2.GetJobCategory();
 
     /// <summary>
     /// A SelectedItemPanel is added only when the panel host accepts one. The scene node is fetched

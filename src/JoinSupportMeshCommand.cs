@@ -18,7 +18,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Title() {
+    public override string Code() {
         return ResourceStrings2.lrn();
     }
 

@@ -18,7 +18,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		pge = 1248;
 	}
 
-	public override string GetDisplayName()
+	public override string Code()
 	{
 		return ResourceStrings2.mtf();
 	}

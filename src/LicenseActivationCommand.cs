@@ -17,8 +17,8 @@ internal sealed class LicenseActivationCommand : NamedPage
         SetSettingsType(typeof(GlobalSettings));
         SetProtected(true);
     }
-    public override string DisplayName => ResourceStrings2.GetCurrentCategory();
-    public override string Category => ResourceStrings2.GetCurrentCategory();
+    public override string Code() => ResourceStrings2.GetCurrentCategory();
+    public override string Description() => ResourceStrings2.GetCurrentCategory();
     protected override void OnChanged(EventArgs a)
     {
         base.OnChanged(a);

@@ -12,14 +12,14 @@ internal sealed class ListMachinesCommand : CommandBase
     SetIndex(0);
   }
 
-  public override string Code
-  {
-    get { return ResourceStrings2.ListMachinesText(); }
-  }
-  public override string Description
-  {
-    get { return ResourceStrings2.ListMachinesText(); }
-  }
+  public override string Code()
+  { return ResourceStrings2.ListMachinesText(); }
+
+
+  public override string Description()
+  { return ResourceStrings2.ListMachinesText(); }
+
+
   protected override void OnChanged(EventArgs e)
   {
     base.OnChanged(e);

@@ -14,12 +14,12 @@ internal sealed class LiveSupportCommand : CommandBase2
         RefreshHelper();
     }
 
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.LiveSupportCode();
     }
 
-    public override string Identifier()
+    public override string Description()
     {
         return ResourceStrings2.LiveSupportKey();
     }

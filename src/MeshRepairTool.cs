@@ -11,8 +11,8 @@ sealed class MeshRepairTool : CommandBase
         SetCategory(ResourceStrings2.MeshRepair());
     }
 
-    public override string Code => ResourceStrings2.MeshRepair();
-    public override string Tooltip_Description => ResourceStrings2.MeshRepairDescription();
+    public override string Code() => ResourceStrings2.MeshRepair();
+    public override string Description() => ResourceStrings2.MeshRepairDescription();
 
     protected override void OnChanged(EventArgs a)
     {

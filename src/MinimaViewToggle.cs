@@ -16,11 +16,11 @@ internal sealed class MinimaViewToggle : CommandBase2
         // Called here so the button matches the stored setting before the first click.
         RefreshIcon();
     }
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.CriticalMinima();
     }
-    public override string GetToolTipDescription()
+    public override string Description()
     {
         return ResourceStrings2.ShowCriticalMinimaToolTip();
     }

@@ -15,21 +15,21 @@ internal sealed class ShrinkWrapTool : CommandBase
         this.SetCategory(ResourceStrings2.MeshToolsCategory());
     }
 
-    public override string Code
+    public override string Code()
     {
-        get
-        {
             return ResourceStrings2.ShrinkWrapCode();
         }
-    }
 
-    public override string Title
+
+
+
+    public override string Description()
     {
-        get
-        {
             return ResourceStrings2.ShrinkWrapTitle();
         }
-    }
+
+
+
 
     protected override void OnChanged(EventArgs aca)
     {
@@ -60,21 +60,21 @@ internal sealed class HttpUploadTool : CommandBase
         this.SetCategory(ResourceStrings2.SliceToolsCategory());
     }
 
-    public override string Code
+    public override string Code()
     {
-        get
-        {
             return ResourceStrings2.HttpUploadName();
         }
-    }
 
-    public override string Title
+
+
+
+    public override string Description()
     {
-        get
-        {
             return ResourceStrings2.HttpUploadName();
         }
-    }
+
+
+
 
     protected override void OnChanged(EventArgs aca)
     {

@@ -23,7 +23,7 @@ internal sealed class NanoDlpUploadTool : CommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string Key()
+	public override string Description()
 	{
 		return ResourceStrings2.NanoDlpToolCode();
 	}

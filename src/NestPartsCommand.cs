@@ -20,13 +20,13 @@ internal sealed class NestPartsCommand : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetDisplayName()
+    public override string Code()
     {
         return ResourceStrings2.NestingName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings2.NestingToolTip();
     }

@@ -20,7 +20,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         pge = 1185;
     }
 
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.lwg();
     }

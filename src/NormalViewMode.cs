@@ -18,7 +18,7 @@ internal sealed class NormalViewMode : CommandBase4
         return ResourceStrings2.getNormalViewMode();
     }
 
-    public override string getSupport()
+    public override string Description()
     {
         return ResourceStrings2.getNormalViewMode();
     }

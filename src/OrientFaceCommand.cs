@@ -19,12 +19,12 @@ internal sealed class OrientFaceCommand : CommandBase
         SetCaption(ResourceStrings2.SetOrientZeroFace());
     }
 
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.SetOrientZeroFaceName();
     }
 
-    public override string GetToolTipDescription()
+    public override string Description()
     {
         return ResourceStrings2.SetOrientZeroFaceToolTip();
     }

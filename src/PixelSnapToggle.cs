@@ -15,11 +15,11 @@ sealed class PixelSnapToggle : CommandBase2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string DisplayName()
+    public override string Code()
         => ResourceStrings2.PixelSnapName();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Caption()
+    public override string Description()
         => ResourceStrings2.PixelSnapCaption();
 
     protected override void OnToggled(EventArgs a)

@@ -6,13 +6,13 @@ using System;
 
 internal sealed class PrintChecksTool : CommandBase
 {
-    public override string GetPreviewTooltip()
+    public override string Code()
     {
 
         return ResourceStrings2.PrintChecksTooltip();
     }
 
-    public override string GetTypeKey()
+    public override string Description()
     {
 
         return ResourceStrings2.PrintChecksKey();

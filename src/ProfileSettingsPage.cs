@@ -16,7 +16,7 @@ internal sealed partial class ProfileSettingsPage : CommandBase
     
     public override string Code() => ResourceStrings2.GetCommandCode();
     
-    public override string Context() => ResourceStrings2.GetCommandCode();
+    public override string Description() => ResourceStrings2.GetCommandCode();
 
     protected override void OnChanged(EventArgs e)
     {

@@ -16,7 +16,7 @@ internal sealed class UdpUploadCommand : CommandBase
         phj(ResourceStrings2.ngt());
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.nfw();
     }
@@ -61,7 +61,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         phj(ResourceStrings2.lps());
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.kzn();
     }
@@ -96,7 +96,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         pge = (1037);
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.mta();
     }

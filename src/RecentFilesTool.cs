@@ -20,12 +20,12 @@ internal sealed class RecentFilesTool : CommandBase
         SetImage(ResourceStrings2.RecentFilesImage());
     }
 
-    public override string GetTypeKey()
+    public override string Code()
     {
         return ResourceStrings2.RecentFilesTooltip();
     }
 
-    public override string GetPreviewTooltip()
+    public override string Description()
     {
         return ResourceStrings2.RecentFilesTooltip();
     }

@@ -17,18 +17,18 @@ internal sealed class RemoveFacesCommand : CommandBase
         /// <summary>
         /// Name of the command.
         /// </summary>
-        public override string Name
-        {
-            get { return ResourceStrings2.RemoveFacesName(); }
-        }
+        public override string Code()
+        { return ResourceStrings2.RemoveFacesName(); }
+
+
 
         /// <summary>
         /// Full name of the command.
         /// </summary>
-        public override string DebugFullName
-        {
-            get { return ResourceStrings2.RemoveFacesFullName(); }
-        }
+        public override string Description()
+        { return ResourceStrings2.RemoveFacesFullName(); }
+
+
 
         /// <summary>
         /// Pass the command body

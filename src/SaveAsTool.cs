@@ -21,7 +21,7 @@ internal sealed class SaveAsTool : CommandBase
 		return ResourceStrings2.SaveAsName();
 	}
 
-	public override string GetHelpTitle()
+	public override string Description()
 	{
 		return ResourceStrings2.SaveAsName();
 	}

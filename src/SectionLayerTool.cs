@@ -12,9 +12,9 @@ internal sealed class SectionLayerTool : CommandBase3
         SetCategory(ResourceStrings2.SectionLayers_Category());
     }
 
-    public override string Code => ResourceStrings2.SectionLayers_Name();
+    public override string Code() => ResourceStrings2.SectionLayers_Name();
 
-    public override string ToolDescription => ResourceStrings2.SectionLayers_Name();
+    public override string Description() => ResourceStrings2.SectionLayers_Name();
 
     protected override void OnChanged(EventArgs e)
     {

@@ -19,9 +19,9 @@ internal sealed class SelectionController : CommandBase
         SetImage(ResourceStrings2.SelectIcon());
     }
 
-    public override string Name => ResourceStrings.GetString(1582375166);
+    public override string Code() => ResourceStrings.GetString(1582375166);
 
-    public override string DisplayName => ResourceStrings.GetString(1582375166);
+    public override string Description() => ResourceStrings.GetString(1582375166);
 
     protected override void OnStateChanged(EventArgs e)
     {

@@ -15,7 +15,7 @@ internal sealed class SettingCommand : CommandBase
     }
 
     public override string Code() => "";
-    public override string Tooltip() => "";
+    public override string Description() => "";
 
     protected override void OnChanged(EventArgs e)
     {

@@ -17,8 +17,9 @@ internal sealed class ShowCupsToggle : CommandBase2
 
         KeyDown = 1037;
     }
-    public override string GetCommandName { get { return ResourceStrings2.ShowCupsToolTip(); } }
-    public override string ToolTipTextActive { get { return ResourceStrings2.ShowCupsToolTipActive(); } }
+    public override string Code()
+    { return ResourceStrings2.ShowCupsToolTip(); }
+    public override string Description() => ResourceStrings2.ShowCupsToolTipActive();
 
     protected override void OnChanged(EventArgs e)
     {

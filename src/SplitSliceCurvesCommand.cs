@@ -23,12 +23,12 @@ internal sealed class SplitSliceCurvesCommand : CommandBase
         IsExactParamsCheck = false;
     }
 
-    public override string GetName()
+    public override string Code()
     {
         return ResourceStrings2.SplitCurvesNamePrefix() + this.ShortDescription;
     }
 
-    public override string GetDescription()
+    public override string Description()
     {
         return ResourceStrings2.SplitCurvesDescriptionPrefix() + this.FullDescription;
     }

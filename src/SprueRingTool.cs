@@ -13,9 +13,9 @@ sealed partial class SprueRingTool : CommandBase {
         SetCategory(ResourceStrings2.GetToolCategory());
     }
 
-    public override string Code => ResourceStrings2.GetSprueRingName();
+    public override string Code() => ResourceStrings2.GetSprueRingName();
 
-    public override string DisplayName => ResourceStrings2.GetSprueRingName();
+    public override string Description() => ResourceStrings2.GetSprueRingName();
 
     protected override void OnChanged(EventArgs e) {
         base.OnChanged(e);

@@ -16,7 +16,7 @@ sealed partial class SprueSettingsCommand : CommandBase
         => ResourceStrings2.SprueSettingsName();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Caption()
+    public override string Description()
         => ResourceStrings2.SprueSettingsName();
 
     protected override void OnChanged(EventArgs a)

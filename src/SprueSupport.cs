@@ -16,7 +16,7 @@ internal sealed partial class SprueSupport : CommandBase
         return ResourceStrings2.getSprueSupport();
     }
 
-    public override string getSupport()
+    public override string Description()
     {
         return ResourceStrings2.getSprueSupport();
     }

@@ -64,7 +64,7 @@ internal sealed class SupportCommand2 : CommandBase
 		}
 	}
 
-	public override string GetCommandName()
+	public override string Code()
 	{
 		return ResourceStrings2.nah();
 	}

@@ -5,13 +5,13 @@ internal sealed class SupportEditTool : CommandBase
 {
 
 
-    public override string GetPreviewTooltip()
+    public override string Code()
     {
 
         return ResourceStrings2.SupportEditorTooltip();
     }
 
-    public override string GetTypeKey()
+    public override string Description()
     {
         return ResourceStrings2.SupportEditorTooltip();
     }

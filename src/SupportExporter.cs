@@ -228,7 +228,7 @@ internal sealed class MagicsHelpCommand : CommandBase
 		base.phj(ResourceStrings2.llj());
 	}
 
-	public override string Title()
+	public override string Code()
 	{
 		return ResourceStrings2.ksw();
 	}
@@ -257,7 +257,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		base.phm(typeof(ckm));
 	}
 
-	public override string Title()
+	public override string Code()
 	{
 		return ResourceStrings2.lxf();
 	}

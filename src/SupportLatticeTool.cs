@@ -28,7 +28,7 @@ internal sealed partial class SupportLatticeTool : CommandBase
         return ResourceStrings2.LatticeSupportName();
     }
 
-    public override string GetHelpTitle()
+    public override string Description()
     {
         return ResourceStrings2.LatticeSupportName();
     }

@@ -14,9 +14,9 @@ sealed partial class SupportTool2 : CommandBase
         SetCategory(ResourceStrings2.SingleSupport());
     }
 
-    public override string Code => ResourceStrings2.SingleSupport();
+    public override string Code() => ResourceStrings2.SingleSupport();
 
-    public override string Tooltip_Description => ResourceStrings2.SingleSupport();
+    public override string Description() => ResourceStrings2.SingleSupport();
 
     protected override void OnChanged(EventArgs a)
     {

@@ -21,9 +21,9 @@ internal sealed class SupportViewCommand : CommandBase4
         SetDefaultKeys(KeyService.FKey.F1 | KeyService.FKey.F3 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
     }
 
-    public override string Code => ResourceStrings2.GetViewCategory();
+    public override string Code() => ResourceStrings2.GetViewCategory();
 
-    public override string TagText => ResourceStrings2.GetViewCategory();
+    public override string Description() => ResourceStrings2.GetViewCategory();
 
     /// <summary>
     /// Toggles the support view mode. When visible it selects Classed_Style; otherwise it makes the

@@ -17,7 +17,7 @@ internal class SwitchMachineCommand : CommandBase
 
     public override string Code() => ResourceStrings.GetString(1582377077);
 
-    public override string Context() => ResourceStrings.GetString(1582377077);
+    public override string Description() => ResourceStrings.GetString(1582377077);
 
     protected override void OnChanged(EventArgs e)
     {

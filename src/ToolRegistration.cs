@@ -11,7 +11,7 @@ internal sealed class ToolRegistration : CommandBase
         pge = 1159;
     }
 
-	public override string GetDisplayName()
+	public override string Code()
 	{
 		return ResourceStrings.GetString(1582374591);
 	}

@@ -15,7 +15,7 @@ internal sealed class ToolbarCommand : CommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string AlternateCode()
+	public override string Description()
 	{
 		return ResourceStrings2.GetCommandCode();
 	}

@@ -17,7 +17,7 @@ sealed class TransformCommand : CommandBase
     [System.Runtime.CompilerServices.SpecialName]
     public override string Code() => ResourceStrings2.TransformName();
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Caption() => ResourceStrings2.TransformName();
+    public override string Description() => ResourceStrings2.TransformName();
 
     protected override void OnChanged(EventArgs a)
     {

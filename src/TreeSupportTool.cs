@@ -15,21 +15,21 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		SetCategory(ResourceStrings2.klz());
 	}
 
-	public override string Code
+	public override string Code()
 	{
-		get
-		{
 			return ResourceStrings2.kml();
 		}
-	}
 
-	public override string CategoryHeader
+
+
+
+	public override string Description()
 	{
-		get
-		{
 			return ResourceStrings2.kml();
 		}
-	}
+
+
+
 
 	protected override void OnChanged(EventArgs a)
 	{

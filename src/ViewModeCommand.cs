@@ -11,15 +11,15 @@ internal sealed class ViewModeCommand : CommandBase
         SetCategory(ResourceStrings2.ViewCategory());
     }
 
-    public override String Code
+    public override String Code()
     {
-        get
-        {
             return ResourceStrings2.ViewMode();
         }
-    }
 
-    public override string HintPath => ResourceStrings2.ViewMode();
+
+
+
+    public override string Description() => ResourceStrings2.ViewMode();
 
     protected override void OnChanged(EventArgs args)
     {

@@ -13,7 +13,7 @@ internal sealed class ViewPanel : CommandBase
         return ResourceStrings2.GetCommandCode();
     }
 
-    public override string Identifier()
+    public override string Description()
     {
         return ResourceStrings2.GetCommandCode();
     }

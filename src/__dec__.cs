@@ -98,14 +98,14 @@ internal sealed class SupportArrayCommand : CommandBase
         SetCategory(ResourceStrings2.SupportsCategory());
     }
 
-    public override string Code
-    {
-      get => ResourceStrings2.ArraySupportCode();
-    }
-    public override string Parameters
-    {
-      get => ResourceStrings2.ArraySupportParameters();
-    }
+    public override string Code() => ResourceStrings2.ArraySupportCode();
+
+
+
+    public override string Description() => ResourceStrings2.ArraySupportParameters();
+
+
+
     protected override void OnChanged (EventArgs e)
     {
       SketchTool tool = new (ResourceStrings2.ArraySupportCode(), new Action(OnCancel));

@@ -390,7 +390,7 @@ internal sealed class ToolCommand : CommandBase
         return ResourceStrings2.ViewSettingsCode();
     }
 
-    public override string Identifier()
+    public override string Description()
     {
         return ResourceStrings2.ViewSettingsCode();
     }
@@ -432,7 +432,7 @@ internal sealed class ShowSliceProperties : CommandBase
         return ResourceStrings2.SlicePropertiesCode();
     }
 
-    public override string Identifier()
+    public override string Description()
     {
         return ResourceStrings2.SlicePropertiesCode();
     }

@@ -126,9 +126,9 @@ internal sealed class PanelView : CommandBase
         base.OnEventRaised(e);
     }
 
-    public override string GetTitle() => ResourceStrings.GetString(1582375076);
+    public override string Code() => ResourceStrings.GetString(1582375076);
 
-    public override string GetToolTip() => ResourceStrings.GetString(1582375076);
+    public override string Description() => ResourceStrings.GetString(1582375076);
 
     /// <summary>
     /// Every item's state is set to zero before the notifications go out, so listeners see the

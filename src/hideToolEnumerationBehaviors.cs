@@ -46,7 +46,7 @@ internal sealed class FloorSwitchTool : CommandBase
 
     public override string Code() => ResourceStrings2.FloorSwitchCode();
 
-    public override string HelpCode() => ResourceStrings2.FloorSwitchHelp();
+    public override string Description() => ResourceStrings2.FloorSwitchHelp();
 
     protected override void OnChanged(EventArgs e)
     {
@@ -76,7 +76,7 @@ internal sealed class ProfileInfoCommand : CommandBase
         return ResourceStrings.GetString(1582374701);
     }
 
-    public override string HelpCode()
+    public override string Description()
     {
         return ResourceStrings.GetString(1582374701);
     }

@@ -100,21 +100,21 @@ internal class NamedPage : CommandBase
 		this.SetDescription(ResourceStrings2.NamedPageText());
 	}
 
-	public override string DisplayName
+	public override string Code()
 	{
-		get
-		{
 			return ResourceStrings2.NamedPageTitle();
 		}
-	}
 
-	public override string HintText
+
+
+
+	public override string Description()
 	{
-		get
-		{
 			return ResourceStrings2.NamedPageHint();
 		}
-	}
+
+
+
 
 	protected override void OnChanged(EventArgs e)
 	{
