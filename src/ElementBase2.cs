@@ -1,4 +1,11 @@
-public abstract class ElementBase2 : IProjectItem
+/// <summary>
+/// Base of the commands of the AppStartup layer. It is a CommandBase too, so the same command
+/// object serves the CommandRegistry, the toolbars and CommandRunner: its setters also set the
+/// matching CommandBase state (category = label, description = tooltip, help text = category,
+/// read-only = checked, expanded = enabled, hidden = shown, element type = item type), and Code,
+/// Description, Execute and Commit run GetTag, GetDescription, Run and Save.
+/// </summary>
+public abstract class ElementBase2 : CommandBase, IProjectItem
 {
 	/// <summary>
 	/// Each notifier pairs one child with a holder shared across the loop, so every queued
@@ -94,7 +101,8 @@ public abstract class ElementBase2 : IProjectItem
 
 	private System.Collections.Generic.List<ElementEvents> children;
 
-	public int Priority = 1036;
+	// Stored as CommandBase.DefaultSize (also 1036 by default), the toolbar order value.
+	public int Priority { get => DefaultSize; set => DefaultSize = value; }
 
 	private System.EventHandler changed;
 
@@ -145,7 +153,7 @@ public abstract class ElementBase2 : IProjectItem
 	/// The argument becomes the display name, not the path field. Path is set only through
 	/// SetHelpText.
 	/// </summary>
-	public ElementBase2(string path)
+	public ElementBase2(string path) : base(path)
 	{
 		SetName(path);
 		SetId(System.Guid.NewGuid());
@@ -203,13 +211,15 @@ public abstract class ElementBase2 : IProjectItem
 	/// <summary>
 	/// Handlers run first. AppHost.lvc is set afterwards, and only while the notifying flag is on.
 	/// </summary>
-	protected virtual void OnChanged(System.EventArgs e)
+	protected override void OnChanged(System.EventArgs e)
 	{
 		changed?.Invoke(this, e);
 		if (IsNotifying())
 		{
 			AppHost.lvc = this;
 		}
+		// Then the CommandBase handlers (toolbar entries) run.
+		base.OnChanged(e);
 	}
 
 	public string GetName()
@@ -220,6 +230,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetName(string value)
 	{
 		name = value;
+		base.Name(value);
 	}
 
 	public System.Guid GetId()
@@ -230,6 +241,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetId(System.Guid value)
 	{
 		id = value;
+		base.SetId(value);
 	}
 
 	public bool IsReadOnly()
@@ -255,6 +267,7 @@ public abstract class ElementBase2 : IProjectItem
 				SelectionHelper.InvokeOnUiThread(notifier.InvokeLockedHandler);
 			}
 		}
+		base.IsVisible(value);
 	}
 
 	public bool IsExpanded()
@@ -280,6 +293,7 @@ public abstract class ElementBase2 : IProjectItem
 				SelectionHelper.InvokeOnUiThread(notifier.InvokeEnabledHandler);
 			}
 		}
+		base.IsExpanded(value);
 	}
 
 	public bool IsNotifying()
@@ -290,6 +304,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetNotifying(bool value)
 	{
 		notifying = value;
+		SetIsDirty(value);
 	}
 
 	public bool IsHidden()
@@ -315,6 +330,7 @@ public abstract class ElementBase2 : IProjectItem
 				SelectionHelper.InvokeOnUiThread(notifier.InvokeVisibleHandler);
 			}
 		}
+		IsEnabled(value);
 	}
 
 	public object GetTag2()
@@ -325,6 +341,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetTag(object value)
 	{
 		tag = value;
+		SetPayload(value);
 	}
 
 	public string GetCategory()
@@ -335,6 +352,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetCategory(string value)
 	{
 		category = value;
+		SetLabel(value);
 	}
 
 	public string GetDescription2()
@@ -345,6 +363,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetDescription(string value)
 	{
 		description = value;
+		SetTooltip(value);
 	}
 
 	public string GetPath()
@@ -355,6 +374,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetHelpText(string value)
 	{
 		path = value;
+		base.SetCategory(value);
 	}
 
 	public bool IsCompressed()
@@ -365,6 +385,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetCompressed(bool value)
 	{
 		compressed = value;
+		base.IsDirty(value);
 	}
 
 	protected string BuildBrandTag()
@@ -413,6 +434,7 @@ public abstract class ElementBase2 : IProjectItem
 				SelectionHelper.InvokeOnUiThread(notifier.InvokeAction);
 			}
 		}
+		SetItemType(value);
 	}
 
 	/// <summary>
@@ -440,6 +462,7 @@ public abstract class ElementBase2 : IProjectItem
 				SelectionHelper.InvokeOnUiThread(notifier.InvokeBitmapHandler);
 			}
 		}
+		SetPreviewImage(value);
 	}
 
 	public FCore.fservices.KeyService.FKey GetKey()
@@ -450,6 +473,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetKey(FCore.fservices.KeyService.FKey value)
 	{
 		key = value;
+		Shortcut(value);
 	}
 
 	public bool IsVisible()
@@ -500,6 +524,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetPreview(bool value)
 	{
 		preview = value;
+		SetIsLoaded(value);
 	}
 
 	public int GetSortOrder()
@@ -510,6 +535,7 @@ public abstract class ElementBase2 : IProjectItem
 	public void SetSortOrder(int value)
 	{
 		sortOrder = value;
+		SetIndex(value);
 	}
 
 	public virtual void Close()
@@ -544,6 +570,14 @@ public abstract class ElementBase2 : IProjectItem
 		// Logs the name with one table string stripped.
 		AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty));
 	}
+
+	public override string Code() => GetTag();
+
+	public override string Description() => GetDescription();
+
+	public override CommandResult Execute(string[] args) => Run(args);
+
+	public override void Commit() => Save();
 
 	public void PlaceElement(ControlBase control, IToolItem toolItem)
 	{
