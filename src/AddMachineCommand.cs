@@ -146,7 +146,7 @@ internal sealed class AddMachineCommand : CommandBase
         return AddMachine(arguments);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         MachineArguments arguments = new MachineArguments();
         AppHost.Log(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.GetUsage());

@@ -145,7 +145,7 @@ internal sealed class AddTextCommand : CommandBase
         return ExecuteWithSettings(paramst);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         TextShapeOptions paramst = new TextShapeOptions();
 

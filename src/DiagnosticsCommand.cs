@@ -64,7 +64,7 @@ internal sealed class DiagnosticsCommand : NamedPage
         return WriteReport(arguments);
     }
 
-    public override void PrintHelp()
+    public override void Commit()
     {
         CommandArguments arguments = new CommandArguments();
         AppHost.WriteLine(GetCommandText().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());

@@ -40,7 +40,7 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshState()
+    public override void Reset()
     {
         SkiaSharp.SKBitmap img;
         if (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision)

@@ -14,9 +14,9 @@ internal sealed class GridSnapItem : CommandBase2
 
     public override string Code() => ResourceStrings2.GridSnapTitle();
     public override string Description() => ResourceStrings2.GridSnapTooltip();
-    protected override void OnClicked(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnClicked(e);
+        base.OnChanged(e);
         // Flips the shared flag first; the icon refresh and the change message below both read the
         // new value, so they must come after this line.
         AppSettings.GetSettings().GridSnap = !AppSettings.GetSettings().GridSnap;
@@ -28,7 +28,7 @@ internal sealed class GridSnapItem : CommandBase2
     /// Derives item type, preview and visibility from the current flag, so calling it again at any
     /// time brings the item back in line with the setting.
     /// </summary>
-    public override void UpdateIcon()
+    public override void Reset()
     {
         Type vobject = AppSettings.GetSettings().GridSnap ? typeof(CurveSketch) : typeof(GrayTriangleIcon);
         SetItemType(vobject);

@@ -27,10 +27,10 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
         return ResourceStrings2.lro();
     }
 
-    protected override void OnExecuted(
+    protected override void OnChanged(
         EventArgs e
         ) {
-        base.OnExecuted(e);
+        base.OnChanged(e);
         JoinSupportMesh();
     }
 

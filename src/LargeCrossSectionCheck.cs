@@ -28,9 +28,9 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		return ResourceStrings2.mtf();
 	}
 
-	protected override void OnToggleChanged(EventArgs a)
+	protected override void OnChanged(EventArgs a)
 	{
-		base.OnToggleChanged(a);
+		base.OnChanged(a);
 		// Flips the stored setting rather than reading the toggle state, so each event must fire
 		// exactly once.
 		AppSettings.GetSettings().ShowLargeCrossSections = !AppSettings.GetSettings().ShowLargeCrossSections;
@@ -45,7 +45,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		EventBus.Instance().Register(new ChangedMessage(true, false, false, false, false, true));
 	}
 
-	public override void UpdateIllustration()
+	public override void Reset()
 	{
 		if (AppSettings.GetSettings().ShowLargeCrossSections)
 		{

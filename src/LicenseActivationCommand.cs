@@ -92,7 +92,7 @@ internal sealed class LicenseActivationCommand : NamedPage
             return CommandResult.InvalidArguments;
         }
     }
-    public override void ShowInfo()
+    public override void Commit()
     {
         var args = new Args();
         AppHost.WriteLine(GetName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +

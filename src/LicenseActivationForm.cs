@@ -7,7 +7,7 @@ sealed class LicenseActivationForm : NamedPage
         this.SetDescription(ResourceStrings.GetString(1582550949));
         this.SetCanvasType(typeof(SampleCanvas));
     }
-    public override System.String DisplayName()
+    public override System.String Code()
     {
         return ResourceStrings2.LicenseTitle();
     }

@@ -34,7 +34,7 @@ internal sealed class LiveSupportCommand : CommandBase2
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage());
     }
 
-    public override void RefreshHelper()
+    public override void Reset()
     {
         SKBitmap image;
         // Circle icon when the helper is on, cross icon when it is off.

@@ -43,7 +43,7 @@ internal sealed class MinimaViewToggle : CommandBase2
     /// Image, icon type and sticky state all follow ShowZMinima: off gives the zero-minima image,
     /// on gives the critical-minima image and a sticky button.
     /// </summary>
-    public override void RefreshIcon()
+    public override void Reset()
     {
         SKBitmap img;
 

@@ -75,7 +75,7 @@ internal sealed class NestPartsCommand : CommandBase
         return StartNesting(null, null, options, pending: false);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         ExportOptions options = new ExportOptions();
         // The command prefix is removed from the name before the usage text is appended.

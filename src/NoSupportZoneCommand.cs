@@ -30,9 +30,9 @@ internal sealed class NoSupportZoneCommand : CommandBase
         return ResourceStrings2.lwh();
     }
 
-    protected override void OnGenerate(System.EventArgs a)
+    protected override void OnChanged(System.EventArgs a)
     {
-        base.OnGenerate(a);
+        base.OnChanged(a);
 
         // The two callbacks are handed over here: EndSupportGeneration runs when the editing ends,
         // and GenerateNoSupportZones turns the current marks into support plans.

@@ -22,9 +22,9 @@ sealed class PixelSnapToggle : CommandBase2
     public override string Description()
         => ResourceStrings2.PixelSnapCaption();
 
-    protected override void OnToggled(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnToggled(a);
+        base.OnChanged(a);
 
         // Flipped before RefreshIcon so the icon reflects the new value.
         AppSettings.GetSettings().PixelSnap = !AppSettings.GetSettings().PixelSnap;
@@ -33,7 +33,7 @@ sealed class PixelSnapToggle : CommandBase2
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshIcon()
+    public override void Reset()
     {
         // Item type and preview both follow the setting: PixelSnapIcon when on, the checkerboard
         // pattern when off.

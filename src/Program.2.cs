@@ -123,7 +123,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshIslandType()
+    public override void Reset()
     {
         SKBitmap img;
         // The icon and the type set below both follow ShowIslands, so they always match the

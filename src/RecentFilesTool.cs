@@ -59,7 +59,7 @@ internal sealed class RecentFilesTool : CommandBase
             {
                 // Callback sets without an items-ready handler are skipped.
                 if (cmd.OnItemsReady != null)
-                    cmd.OnItemsReady(GetRecentFileItems());
+                    cmd.OnItemsReady(Children());
 
             }
 
@@ -71,7 +71,7 @@ internal sealed class RecentFilesTool : CommandBase
     /// Builds one preview item per recent file, using the path as both title and description, in
     /// stored order.
     /// </summary>
-    public override System.Collections.Generic.List<PreviewItem> GetRecentFileItems()
+    public override System.Collections.Generic.List<PreviewItem> Children()
     {
 
         System.Collections.Generic.List<PreviewItem> ret =

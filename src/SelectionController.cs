@@ -23,10 +23,10 @@ internal sealed class SelectionController : CommandBase
 
     public override string Description() => ResourceStrings.GetString(1582375166);
 
-    protected override void OnStateChanged(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
 
-        base.OnStateChanged(e);
+        base.OnChanged(e);
     }
     #endregion
 

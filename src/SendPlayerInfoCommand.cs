@@ -14,7 +14,7 @@ internal sealed class SendPlayerInfoCommand : CommandBase
 
     [System.Runtime.CompilerServices.SpecialName] public override string Code() => ResourceStrings.GetString(1582374876);
 
-    [System.Runtime.CompilerServices.SpecialName] public override string Title() => ResourceStrings.GetString(1582374876);
+    [System.Runtime.CompilerServices.SpecialName] public override string Description() => ResourceStrings.GetString(1582374876);
 
     protected override void OnChanged(System.EventArgs e)
     {

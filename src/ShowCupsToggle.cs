@@ -37,7 +37,7 @@ internal sealed class ShowCupsToggle : CommandBase2
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshState()
+    public override void Reset()
     {
         SkiaSharp.SKBitmap img;
         if (!AppSettings.GetSettingsState().ShowCups)

@@ -74,7 +74,7 @@ internal sealed class SupportCommand2 : CommandBase
 		return ResourceStrings2.nah();
 	}
 
-	public override void PrintInfo()
+	public override void Commit()
 	{
 		abs arguments = new abs();
 		AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());

@@ -10,7 +10,7 @@ internal sealed class ToolSelectCommand : CommandBase
 
     [System.Runtime.CompilerServices.SpecialName] public override string Code() => ResourceStrings2.ToolCode();
 
-    [System.Runtime.CompilerServices.SpecialName] public override string Title() => ResourceStrings2.ToolCode();
+    [System.Runtime.CompilerServices.SpecialName] public override string Description() => ResourceStrings2.ToolCode();
 
     protected override void OnChanged(System.EventArgs e)
     {

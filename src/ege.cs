@@ -121,9 +121,9 @@ internal sealed class PanelView : CommandBase
         this.SetIcon(ResourceStrings2.GetPanelIcon());
     }
 
-    protected override void OnEventRaised(System.EventArgs e)
+    protected override void OnChanged(System.EventArgs e)
     {
-        base.OnEventRaised(e);
+        base.OnChanged(e);
     }
 
     public override string Code() => ResourceStrings.GetString(1582375076);
