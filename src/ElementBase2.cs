@@ -419,6 +419,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		return elementType;
 	}
 
+	// IProjectItem's name of the element type.
+	public System.Type GetItemType() => GetElementType();
+
 	/// <summary>
 	/// Children get a bare callback with no value.
 	/// </summary>
@@ -484,6 +487,8 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	public void SetVisible(bool value)
 	{
 		visible = value;
+		// IProfileItem pairs IsVisible of this layer with IsSelected.
+		base.IsSelected(value);
 	}
 
 	public bool IsModified()

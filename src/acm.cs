@@ -129,6 +129,9 @@ public abstract class CommandBase : IProfileItem
 
     public virtual string Description() => __n2f613f4dfeabb1b45565e8fc();
 
+    // IProfileItem's name of the description.
+    public string Title() => Description();
+
     // Code and Description under the names some commands override.
     public virtual string __na0691aff49f81f8ef09e4692() => string.Empty;
 
@@ -548,6 +551,38 @@ public abstract class CommandBase : IProfileItem
         var host = AppHost.GetToolHost();
         host.ActivateTool(preview, node, false);
     }
+
+    // The setters under the other names some commands call (same order in their constructors:
+    // label, tooltip, item type, category, toolbar order; then checked/shown state).
+    protected void phg(string label) => SetLabel(label);
+
+    protected void phi(string tooltip) => SetTooltip(tooltip);
+
+    protected void phm(Type itemType) => SetItemType(itemType);
+
+    protected void phj(string category) => SetCategory(category);
+
+    protected int pge
+    {
+        get => DefaultSize;
+        set => DefaultSize = value;
+    }
+
+    public void SetName(string name) => Name(name);
+
+    public void SetDescription(string tooltip) => SetTooltip(tooltip);
+
+    public void SetShortcut(KeyService.FKey shortcut) => Shortcut(shortcut);
+
+    public void __n09ccaa8d69285215973080cb(KeyService.FKey shortcut) => Shortcut(shortcut);
+
+    public void __n79c4d23fc99238796477da36(bool value) => IsVisible(value);
+
+    public void __n3cd63ec957c7d2b9ffecc001(bool value) => IsEnabled(value);
+
+    public string __n8489a3e36a4dced3fe05c84d() => Name();
+
+    public void pht(IPreviewProvider preview, ISceneNode node) => AddEntry(preview, node);
 }
 
 
