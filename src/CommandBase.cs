@@ -10,7 +10,7 @@ internal abstract class TreeCommandBase
     private string key;
 
     private string caption;
-    public abstract void OnActivate();
+    public virtual void OnActivate() { }
     public abstract void OnDeactivate();
     public abstract bool IsReady();
 

@@ -14,7 +14,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 	private IOptionItem extensionsText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654364), string.Empty);
 	private IOptionItem modulesText = AppStartup.notifier.__nf445431352f0fd657795d378(EncodedStringTable.LookupString(-2032654348), string.Empty);
 	public DiagnosticsPanel()
-		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029())
+		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029(), (SkiaSharp.SKBitmap)null)
 	{
 	}
 	public override void OnActivate()
