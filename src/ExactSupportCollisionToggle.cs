@@ -14,7 +14,7 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         Image = BMPTool.ToUART<GUICalculatePartInterfaceCheck_Off>();
         AlternativeImage = BMPTool.ToUART<GUICalculatePartInterfaceCheck>();
         EventHandler = typeof(ToggleCalculatePartInterfaceCheck);
-        RefreshState();
+        Reset();
         KeyDown = 1042;
     }
     public override string Code()
@@ -29,7 +29,7 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         // next execute toggles it back.
         AppSettings.GetSettingsState().CalculateExactPartSupportCollision = !AppSettings.GetSettingsState().CalculateExactPartSupportCollision;
         // Refresh before notifying models so the icon and handler already match the new setting.
-        RefreshState();
+        Reset();
 
         // Each loaded model re-evaluates its active state against the changed setting; with no
         // models loaded only the message below goes out.

@@ -9,7 +9,7 @@ internal sealed class GridSnapItem : CommandBase2
         SetLabel("Snap");
         SetTooltip("Grid");
         SetItemType(typeof(CurveSketch));
-        UpdateIcon();
+        Reset();
     }
 
     public override string Code() => ResourceStrings2.GridSnapTitle();
@@ -20,7 +20,7 @@ internal sealed class GridSnapItem : CommandBase2
         // Flips the shared flag first; the icon refresh and the change message below both read the
         // new value, so they must come after this line.
         AppSettings.GetSettings().GridSnap = !AppSettings.GetSettings().GridSnap;
-        UpdateIcon();
+        Reset();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, false, false, true));
     }
 

@@ -14,7 +14,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		phg(ResourceStrings.GetString(1582442823));
 		phi(ResourceStrings.GetString(1582442823));
 		phm(typeof(CurveShape));
-		UpdateIllustration();
+		Reset();
 		pge = 1248;
 	}
 
@@ -35,7 +35,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		// exactly once.
 		AppSettings.GetSettings().ShowLargeCrossSections = !AppSettings.GetSettings().ShowLargeCrossSections;
 		// Runs after the flip so the icon shows the new value.
-		UpdateIllustration();
+		Reset();
 		// Every loaded model redraws its shadow with the new setting before the change message
 		// goes out.
 		foreach (RenderContext item in AppSettings.LoadedModels)

@@ -11,7 +11,7 @@ internal sealed class LiveSupportCommand : CommandBase2
         SetTooltip(ResourceStrings.GetString(1582449187));
         SetItemType(typeof(CircleSketch));
         // Run in the constructor so the icon matches the stored setting from the start.
-        RefreshHelper();
+        Reset();
     }
 
     public override string Code()
@@ -30,7 +30,7 @@ internal sealed class LiveSupportCommand : CommandBase2
         // Each activation flips the global setting. The icon is then refreshed, and a change
         // message is posted so listeners react.
         AppSettings.GetSettings().LiveSupportHelp = !AppSettings.GetSettings().LiveSupportHelp;
-        RefreshHelper();
+        Reset();
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage());
     }
 

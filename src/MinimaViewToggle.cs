@@ -14,7 +14,7 @@ internal sealed class MinimaViewToggle : CommandBase2
         this.SetToolTipDescription(ResourceStrings.GetString(1582442900));
         SetType(typeof(SetViewCriticalMinimaIcon));
         // Called here so the button matches the stored setting before the first click.
-        RefreshIcon();
+        Reset();
     }
     public override string Code()
     {
@@ -29,7 +29,7 @@ internal sealed class MinimaViewToggle : CommandBase2
         base.OnChanged(arg);
         // Each activation flips the setting.
         AppSettings.SettingNode().ShowZMinima = !AppSettings.SettingNode().ShowZMinima;
-        RefreshIcon();
+        Reset();
         // Every model redraws its shadow so the change shows at once.
         foreach (RenderContext f in AppSettings.ListFStl)
         {

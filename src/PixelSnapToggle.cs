@@ -10,7 +10,7 @@ sealed class PixelSnapToggle : CommandBase2
         SetTooltip(ResourceStrings.GetString(1582438022));
         SetItemType(typeof(PixelSnapIcon));
         // Replaces the item type set above with the one matching the current setting.
-        RefreshIcon();
+        Reset();
         DefaultSize = 1118;
     }
 
@@ -28,7 +28,7 @@ sealed class PixelSnapToggle : CommandBase2
 
         // Flipped before RefreshIcon so the icon reflects the new value.
         AppSettings.GetSettings().PixelSnap = !AppSettings.GetSettings().PixelSnap;
-        RefreshIcon();
+        Reset();
         // Published only after the setting has changed.
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }

@@ -92,7 +92,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         phg(ResourceStrings.GetString(1582534569));
         phi(ResourceStrings.GetString(1582442730));
         phm(typeof(bys));
-        RefreshIslandType();
+        Reset();
         pge = (1037);
     }
 
@@ -112,7 +112,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         // The setting is flipped before the icon refresh and redraw, since both read the new
         // value.
         AppSettings.vln().ShowIslands = !AppSettings.vln().ShowIslands;
-        RefreshIslandType();
+        Reset();
         // Every render context is refreshed so the island display changes in all views, not just
         // the active one.
         foreach (RenderContext stls in AppSettings.vfo)

@@ -13,7 +13,7 @@ internal sealed class ShowCupsToggle : CommandBase2
         Image = BMPTool.ToUART<GUICups_Off>();
         AlternativeImage = BMPTool.ToUART<GUICups>();
         EventHandler = typeof(SamplePreviewPainter);
-        RefreshState();
+        Reset();
 
         KeyDown = 1037;
     }
@@ -27,7 +27,7 @@ internal sealed class ShowCupsToggle : CommandBase2
 
         AppSettings.GetSettingsState().ShowCups = !AppSettings.GetSettingsState().ShowCups; // Toggle the value.
         // Refresh first so the icon and handler reflect the new value before models react to it.
-        RefreshState();
+        Reset();
 
         // Every loaded model updates its active state for the new cup visibility.
         foreach (RenderContext stl in AppSettings.Stls)
