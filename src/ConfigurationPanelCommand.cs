@@ -28,6 +28,11 @@ internal sealed class ConfigurationPanelCommand : ElementBase2
         ShowConfigurationPanel(null,null);
     }
 
+    /// <summary>
+    /// The name the machine/print/support panels call (MachinePrintPanel).
+    /// </summary>
+    public void OpenPanel(string? tabInView, string? settingInView) => ShowConfigurationPanel(tabInView, settingInView);
+
     /// <summary>   
     /// Opens a setting window
     /// </summary>
