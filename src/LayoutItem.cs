@@ -34,7 +34,12 @@ internal abstract class LayoutItem : IStepper
     private string label = EncodedStringTable.LookupString(-2032575189);
 
     public abstract void Begin();
-    public abstract void Draw();
+    public virtual void Draw() => __n0d77eebadd43114df3d5c2d6();
+
+    // Draw under the name some items override.
+    public virtual void __n0d77eebadd43114df3d5c2d6()
+    {
+    }
     public abstract bool HitTest(int x, int y);
     public abstract bool OnMouseDown(int x, int y);
     public abstract bool OnDrag(int x, int y, int button, bool shift);
