@@ -243,7 +243,12 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract void Begin();
 
-    public abstract void Render();
+    public virtual void Render() => __n3834b1840bbaf66500118dee();
+
+    // Render under the name the panels override.
+    public virtual void __n3834b1840bbaf66500118dee()
+    {
+    }
 
     public abstract bool HitTest(int p0, int p1);
 
@@ -259,7 +264,10 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract bool TryResize(int p0, int p1);
 
-    public abstract bool HandleKey(FCore.fservices.KeyService.FKey p0);
+    public virtual bool HandleKey(FCore.fservices.KeyService.FKey p0) => __nceae7c0d6baae9490795a12a(p0);
+
+    // HandleKey under the name the panels override; unhandled by default.
+    public virtual bool __nceae7c0d6baae9490795a12a(FCore.fservices.KeyService.FKey p0) => false;
 
     public abstract void OnGotFocus();
 
