@@ -10,7 +10,12 @@ public abstract class ByteWriterBase : TimedOperation
 {
     public bool isEnabled;
 
-    public abstract void WriteBytes(byte[] p0, int p1);
+    public virtual void WriteBytes(byte[] p0, int p1) => __n3c3affa2507a39a0df02728c(p0, p1);
+
+    // WriteBytes under the name some writers override.
+    public virtual void __n3c3affa2507a39a0df02728c(byte[] p0, int p1)
+    {
+    }
 
     public abstract void WriteBytesRange(byte[] p0, int p1, int p2);
 

@@ -224,7 +224,10 @@ internal sealed class ArcRenderer : IconDrawer
 
 internal class AttributeDescriber
 {
-	public virtual bool ApplyValues(string[] setvalues)
+	public virtual bool ApplyValues(string[] setvalues) => __ndbace9d0c02850d72a861630(setvalues);
+
+	// ApplyValues under the name some argument records override; a base call parses the values.
+	public virtual bool __ndbace9d0c02850d72a861630(params string[] setvalues)
 	{
 		foreach (System.Reflection.PropertyInfo property in GetType().GetProperties())
 		{

@@ -7,7 +7,12 @@ internal abstract class ElapsedTracker
     public long totalElapsedMs;
     private bool enabled;
 
-    public abstract void Apply(RenderContext context);
+    public virtual void Apply(RenderContext context) => __n08af5a37b1fadc77ea33ada0(context);
+
+    // Apply under the name some trackers override.
+    public virtual void __n08af5a37b1fadc77ea33ada0(RenderContext context)
+    {
+    }
 
     public abstract void LoadFrom(RenderContext context);
 

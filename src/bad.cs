@@ -495,7 +495,15 @@ internal abstract class MachineLocator
 	/// The result is nullable and the out values report the outcome. Callers should check found
 	/// before using the returned machine.
 	/// </summary>
-	public abstract FCore.pelleria.Machine? FindMachine( string? name, out bool found, out string? message );
+	public virtual FCore.pelleria.Machine? FindMachine( string? name, out bool found, out string? message ) => __n4b141bfbf220d0f8babc0578( name, out found, out message );
+
+	// FindMachine under the name the machine readers override; finds nothing by default.
+	public virtual FCore.pelleria.Machine? __n4b141bfbf220d0f8babc0578( string? name, out bool found, out string? message )
+	{
+		found = false;
+		message = null;
+		return null;
+	}
 }
 internal interface IStepper
 {
