@@ -100,20 +100,20 @@ internal sealed class AddMachineCommand : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetDisplayName()
+    public override string Code()
     {
         return ResourceStrings.GetString(1582373911);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings.GetString(1582373911);
     }
 
-    protected override void OnLoad(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnLoad(e);
+        base.OnChanged(e);
     }
 
     public CommandResult AddMachine(MachineArguments settings)
@@ -146,7 +146,7 @@ internal sealed class AddMachineCommand : CommandBase
         return AddMachine(arguments);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         MachineArguments arguments = new MachineArguments();
         AppHost.Log(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.GetUsage());

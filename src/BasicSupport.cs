@@ -23,16 +23,16 @@ internal sealed partial class BasicSupport : CommandBase
     #region Tooltip
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Name() { return ResourceStrings2.BasicSupportTitle(); }
+    public override string Code() { return ResourceStrings2.BasicSupportTitle(); }
     [System.Runtime.CompilerServices.SpecialName]
     public override string Description() { return ResourceStrings2.BasicSupportHelp(); }
 
     #endregion
 
     #region OnLoaded
-    protected override void OnLoaded(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnLoaded(a);
+        base.OnChanged(a);
         SimpleConnectDialog dialog = new SimpleConnectDialog(ResourceStrings2.BasicSupportTitle(), new Action<DocumentLoadedArgs>(Send_Setup_Back), new Action(ClearHighlight), true);
         dialog.SetHoverHandler(new Action<SupportHit>(DrawSupportPath));
         // Tool state and the settings panel are set up only when the dialog actually opens.

@@ -14,21 +14,22 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         Image = BMPTool.ToUART<GUICalculatePartInterfaceCheck_Off>();
         AlternativeImage = BMPTool.ToUART<GUICalculatePartInterfaceCheck>();
         EventHandler = typeof(ToggleCalculatePartInterfaceCheck);
-        RefreshState();
+        Reset();
         KeyDown = 1042;
     }
-    public override string GetCommandName { get { return ResourceStrings2.ExactSupportCollisionToolTip(); } }
-    public override string ToolTipTextActive { get { return ResourceStrings2.ExactSupportCollisionToolTipActive(); } }
+    public override string Code()
+    { return ResourceStrings2.ExactSupportCollisionToolTip(); }
+    public override string Description() => ResourceStrings2.ExactSupportCollisionToolTipActive();
 
-    protected override void OnExecute(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnExecute(e);
+        base.OnChanged(e);
 
         // The setting is read and written through GetSettingsState, so the flip holds until the
         // next execute toggles it back.
         AppSettings.GetSettingsState().CalculateExactPartSupportCollision = !AppSettings.GetSettingsState().CalculateExactPartSupportCollision;
         // Refresh before notifying models so the icon and handler already match the new setting.
-        RefreshState();
+        Reset();
 
         // Each loaded model re-evaluates its active state against the changed setting; with no
         // models loaded only the message below goes out.
@@ -39,7 +40,7 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshState()
+    public override void Reset()
     {
         SkiaSharp.SKBitmap img;
         if (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision)

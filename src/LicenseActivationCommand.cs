@@ -17,11 +17,11 @@ internal sealed class LicenseActivationCommand : NamedPage
         SetSettingsType(typeof(GlobalSettings));
         SetProtected(true);
     }
-    public override string DisplayName => ResourceStrings2.GetCurrentCategory();
-    public override string Category => ResourceStrings2.GetCurrentCategory();
-    protected override void OnShown(EventArgs a)
+    public override string Code() => ResourceStrings2.GetCurrentCategory();
+    public override string Description() => ResourceStrings2.GetCurrentCategory();
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnShown(a);
+        base.OnChanged(a);
         // Removal starts as soon as the page is shown. This class asks for no confirmation.
         Activate(new Args());
     }
@@ -78,7 +78,7 @@ internal sealed class LicenseActivationCommand : NamedPage
         }
         return CommandResult.Success;
     }
-    public override CommandResult Activate(params string[] a)
+    public override CommandResult Execute(params string[] a)
     {
         Args args = new();
         // Arguments are checked first. An invalid list returns InvalidArguments and no license is
@@ -92,7 +92,7 @@ internal sealed class LicenseActivationCommand : NamedPage
             return CommandResult.InvalidArguments;
         }
     }
-    public override void ShowInfo()
+    public override void Commit()
     {
         var args = new Args();
         AppHost.WriteLine(GetName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +

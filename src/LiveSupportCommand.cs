@@ -11,30 +11,30 @@ internal sealed class LiveSupportCommand : CommandBase2
         SetTooltip(ResourceStrings.GetString(1582449187));
         SetItemType(typeof(CircleSketch));
         // Run in the constructor so the icon matches the stored setting from the start.
-        RefreshHelper();
+        Reset();
     }
 
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.LiveSupportCode();
     }
 
-    public override string Identifier()
+    public override string Description()
     {
         return ResourceStrings2.LiveSupportKey();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // Each activation flips the global setting. The icon is then refreshed, and a change
         // message is posted so listeners react.
         AppSettings.GetSettings().LiveSupportHelp = !AppSettings.GetSettings().LiveSupportHelp;
-        RefreshHelper();
+        Reset();
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage());
     }
 
-    public override void RefreshHelper()
+    public override void Reset()
     {
         SKBitmap image;
         // Circle icon when the helper is on, cross icon when it is off.

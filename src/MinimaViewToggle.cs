@@ -14,22 +14,22 @@ internal sealed class MinimaViewToggle : CommandBase2
         this.SetToolTipDescription(ResourceStrings.GetString(1582442900));
         SetType(typeof(SetViewCriticalMinimaIcon));
         // Called here so the button matches the stored setting before the first click.
-        RefreshIcon();
+        Reset();
     }
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.CriticalMinima();
     }
-    public override string GetToolTipDescription()
+    public override string Description()
     {
         return ResourceStrings2.ShowCriticalMinimaToolTip();
     }
-    protected override void OnActivated(EventArgs arg)
+    protected override void OnChanged(EventArgs arg)
     {
-        base.OnActivated(arg);
+        base.OnChanged(arg);
         // Each activation flips the setting.
         AppSettings.SettingNode().ShowZMinima = !AppSettings.SettingNode().ShowZMinima;
-        RefreshIcon();
+        Reset();
         // Every model redraws its shadow so the change shows at once.
         foreach (RenderContext f in AppSettings.ListFStl)
         {
@@ -43,7 +43,7 @@ internal sealed class MinimaViewToggle : CommandBase2
     /// Image, icon type and sticky state all follow ShowZMinima: off gives the zero-minima image,
     /// on gives the critical-minima image and a sticky button.
     /// </summary>
-    public override void RefreshIcon()
+    public override void Reset()
     {
         SKBitmap img;
 

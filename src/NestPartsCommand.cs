@@ -20,20 +20,20 @@ internal sealed class NestPartsCommand : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetDisplayName()
+    public override string Code()
     {
         return ResourceStrings2.NestingName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings2.NestingToolTip();
     }
 
-    protected override void OnLoad(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnLoad(e);
+        base.OnChanged(e);
         // Opens the job settings view only when the active view asks for it.
         if (AppHost.GetActiveView().NeedsView<JobSettingsPanel>())
         {
@@ -63,7 +63,7 @@ internal sealed class NestPartsCommand : CommandBase
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult StartNesting(params string[] args)
+    public override CommandResult Execute(params string[] args)
     {
         ExportOptions options = new ExportOptions();
         if (!options.Parse(args))
@@ -75,7 +75,7 @@ internal sealed class NestPartsCommand : CommandBase
         return StartNesting(null, null, options, pending: false);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         ExportOptions options = new ExportOptions();
         // The command prefix is removed from the name before the usage text is appended.

@@ -16,7 +16,7 @@ internal sealed class UdpUploadCommand : CommandBase
         phj(ResourceStrings2.ngt());
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.nfw();
     }
@@ -26,9 +26,9 @@ internal sealed class UdpUploadCommand : CommandBase
         return ResourceStrings2.nfx();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // Activating from the command passes no job file, so the upload flow starts without a
         // preselected job.
         RunUdpUpload(null);
@@ -61,7 +61,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         phj(ResourceStrings2.lps());
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.kzn();
     }
@@ -71,9 +71,9 @@ internal sealed class DiagnoseJobCommand : CommandBase
         return ResourceStrings2.kzo();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // The diagnose page is only opened when peh reports true for SelectionPage.
         if (AppHost.ajpy().peh<SelectionPage>())
         {
@@ -92,11 +92,11 @@ internal sealed class IslandsViewCommand : CommandBase2
         phg(ResourceStrings.GetString(1582534569));
         phi(ResourceStrings.GetString(1582442730));
         phm(typeof(bys));
-        RefreshIslandType();
+        Reset();
         pge = (1037);
     }
 
-    public override string GetCommandName()
+    public override string Code()
     {
         return ResourceStrings2.mta();
     }
@@ -106,13 +106,13 @@ internal sealed class IslandsViewCommand : CommandBase2
         return ResourceStrings2.mtb();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
         // The setting is flipped before the icon refresh and redraw, since both read the new
         // value.
         AppSettings.vln().ShowIslands = !AppSettings.vln().ShowIslands;
-        RefreshIslandType();
+        Reset();
         // Every render context is refreshed so the island display changes in all views, not just
         // the active one.
         foreach (RenderContext stls in AppSettings.vfo)
@@ -123,7 +123,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshIslandType()
+    public override void Reset()
     {
         SKBitmap img;
         // The icon and the type set below both follow ShowIslands, so they always match the

@@ -20,19 +20,19 @@ internal sealed class RecentFilesTool : CommandBase
         SetImage(ResourceStrings2.RecentFilesImage());
     }
 
-    public override string GetTypeKey()
+    public override string Code()
     {
         return ResourceStrings2.RecentFilesTooltip();
     }
 
-    public override string GetPreviewTooltip()
+    public override string Description()
     {
         return ResourceStrings2.RecentFilesTooltip();
     }
 
-    protected override void HandleEvent(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.HandleEvent(e);
+        base.OnChanged(e);
 
         // Only file-opened events carry a path to load; any other event stops after the base
         // handling.
@@ -59,7 +59,7 @@ internal sealed class RecentFilesTool : CommandBase
             {
                 // Callback sets without an items-ready handler are skipped.
                 if (cmd.OnItemsReady != null)
-                    cmd.OnItemsReady(GetRecentFileItems());
+                    cmd.OnItemsReady(Children());
 
             }
 
@@ -71,7 +71,7 @@ internal sealed class RecentFilesTool : CommandBase
     /// Builds one preview item per recent file, using the path as both title and description, in
     /// stored order.
     /// </summary>
-    public override System.Collections.Generic.List<PreviewItem> GetRecentFileItems()
+    public override System.Collections.Generic.List<PreviewItem> Children()
     {
 
         System.Collections.Generic.List<PreviewItem> ret =

@@ -13,20 +13,21 @@ internal sealed class ShowCupsToggle : CommandBase2
         Image = BMPTool.ToUART<GUICups_Off>();
         AlternativeImage = BMPTool.ToUART<GUICups>();
         EventHandler = typeof(SamplePreviewPainter);
-        RefreshState();
+        Reset();
 
         KeyDown = 1037;
     }
-    public override string GetCommandName { get { return ResourceStrings2.ShowCupsToolTip(); } }
-    public override string ToolTipTextActive { get { return ResourceStrings2.ShowCupsToolTipActive(); } }
+    public override string Code()
+    { return ResourceStrings2.ShowCupsToolTip(); }
+    public override string Description() => ResourceStrings2.ShowCupsToolTipActive();
 
-    protected override void OnExecute(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnExecute(e);
+        base.OnChanged(e);
 
         AppSettings.GetSettingsState().ShowCups = !AppSettings.GetSettingsState().ShowCups; // Toggle the value.
         // Refresh first so the icon and handler reflect the new value before models react to it.
-        RefreshState();
+        Reset();
 
         // Every loaded model updates its active state for the new cup visibility.
         foreach (RenderContext stl in AppSettings.Stls)
@@ -36,7 +37,7 @@ internal sealed class ShowCupsToggle : CommandBase2
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshState()
+    public override void Reset()
     {
         SkiaSharp.SKBitmap img;
         if (!AppSettings.GetSettingsState().ShowCups)

@@ -192,6 +192,12 @@ public class ModelItem : ISerializableSettings, IDisposable
 
     public virtual void UpdateFromMesh(MeshModel mesh)
     {
+        __n0d77eebadd43114df3d5c2d6(mesh);
+    }
+
+    // UpdateFromMesh under the name the surface items override.
+    public virtual void __n0d77eebadd43114df3d5c2d6(MeshModel mesh)
+    {
     }
 
     public virtual void Dispose()
@@ -663,7 +669,7 @@ internal sealed class RemoveMachineCommand : ElementBase2
         return CommandResult.Success;
     }
 
-    public override CommandResult Execute(params string[] args)
+    public override CommandResult Run(params string[] args)
     {
         MachineIdentity2 request = new MachineIdentity2();
         if (!request.TryParse(args))
