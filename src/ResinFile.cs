@@ -377,6 +377,128 @@ internal sealed class ResinFile : ExporterBase
         }
     }
 
+    /// <summary>The file being written; layers are appended to it by WriteSlice.</summary>
+    private System.IO.Stream output;
+
+    /// <summary>Start of the layer section (trailer text, its length, the count and the table).</summary>
+    public uint alic => trailerOffset;
+
+    public ResinFile(string path) : base(path)
+    {
+        FileExtension = System.IO.Path.GetExtension(path);
+    }
+
+    /// <summary>
+    /// A new job: the Anycubic container of PWS and of the PW0 / PWMX / PM3 ... family (PwFormat).
+    /// The extension follows the machine's format, in the order PrintJob.OpenFile lists them. The
+    /// last value is the model volume in mm3. The section texts are not given by the code and stay
+    /// zero-filled at their lengths.
+    /// </summary>
+    public ResinFile(string path, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SkiaSharp.SKBitmap preview, int layerCount, float volumeMm3)
+        : base(machine, profile, path)
+    {
+        SetExported(false);
+        SetPathWithExtension(path, GetExtensionFor(machine.SliceFormatId));
+        FileExtension = System.IO.Path.GetExtension(Path);
+        MagicHeader = new char[12];
+        sectionName = new char[12];
+        reserved = new char[12];
+        thumbnailTag = new char[4];
+        trailer = new char[12];
+        Version = 1;
+        ResolutionX = machine.PixelsX;
+        ResolutionY = machine.PixelsY;
+        // Pixel size in µm: the reader takes resolution x pixel size / 1000 as the build size.
+        XyPixelSize = machine.PixelsX > 0 ? machine.SizeX / machine.PixelsX * 1000f : 0f;
+        ZThickness = profile.LayerThickness / 1000f;
+        ExposureTime = profile.ExposureTime / 1000f;
+        OffTime = profile.ExposureOffTimeBetweenLayers / 1000f;
+        BottomExposureTime = profile.ExposureTimeBottom / 1000f;
+        BottomLayers = profile.ExposureNrOfBottomLayers;
+        ZUpHeight = profile.ZLiftDistance;
+        ZUpSpeed = profile.ZLiftSpeed;
+        ZDownSpeed = profile.ZLiftSpeedRetract;
+        Volume = volumeMm3 / 1000f;
+        Weight = profile.Density * Volume;
+        Price = profile.Cost / 1000f * Volume;
+        AntiAliasingLevel = System.Math.Max(1, FCore.pelleria.PrintProfile.GetAntiAliasingLevel(profile.AntiAliasing));
+        LayersCount = (uint)layerCount;
+        LayerCount = layerCount;
+        SetThumbnail(preview, 224, 168);
+    }
+
+    /// <summary>Extension of the job file for a format of this container.</summary>
+    private static string GetExtensionFor(SliceFormat format)
+    {
+        switch (format)
+        {
+            case SliceFormat.PW0: return EncodedStringTable.LookupString(-2032527727);
+            case SliceFormat.PWMS: return EncodedStringTable.LookupString(-2032528019);
+            case SliceFormat.PWMO: return EncodedStringTable.LookupString(-2032528067);
+            case SliceFormat.PMSQ: return EncodedStringTable.LookupString(-2032528036);
+            case SliceFormat.PWMA: return EncodedStringTable.LookupString(-2032527988);
+            case SliceFormat.PWMB: return EncodedStringTable.LookupString(-2032527876);
+            case SliceFormat.PM3: return EncodedStringTable.LookupString(-2032528450);
+            case SliceFormat.PM3M: return EncodedStringTable.LookupString(-2032528489);
+            case SliceFormat.PWU: return EncodedStringTable.LookupString(-2032528437);
+            case SliceFormat.DL2P: return EncodedStringTable.LookupString(-2032528835);
+            case SliceFormat.PM3R: return EncodedStringTable.LookupString(-2032528338);
+            case SliceFormat.PMX2: return EncodedStringTable.LookupString(-2032528378);
+            case SliceFormat.PM3N: return EncodedStringTable.LookupString(-2032528285);
+            case SliceFormat.PM5: return EncodedStringTable.LookupString(-2032469193);
+            case SliceFormat.PM5S: return EncodedStringTable.LookupString(-2032528205);
+            case SliceFormat.PX6S: return EncodedStringTable.LookupString(-2032528299);
+            case SliceFormat.PWMX: return EncodedStringTable.LookupString(-2032528159);
+            case SliceFormat.M5SP: return EncodedStringTable.LookupString(-2032528878);
+            case SliceFormat.PW0_Anycubic: return EncodedStringTable.LookupString(-2032529032);
+            default: return EncodedStringTable.LookupString(-2032527691);
+        }
+    }
+
+    /// <summary>The preview at 2 bytes per pixel (5-6-5 bits, low byte first).</summary>
+    private void SetThumbnail(SkiaSharp.SKBitmap preview, int width, int height)
+    {
+        thumbnailWidth = width;
+        thumbnailHeight = height;
+        thumbnailPixels = new byte[width * height * 2];
+        if (preview == null)
+        {
+            return;
+        }
+
+        SkiaSharp.SKBitmap bitmap = DrawingHelpers.ResizeBitmap(preview, width, height);
+        GetPreviewBitmaps().Add(bitmap);
+        for (int y = 0; y < height; y++)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                SkiaSharp.SKColor color = bitmap.GetPixel(x, y);
+                int word = ((color.Red >> 3) << 11) | ((color.Green >> 2) << 5) | (color.Blue >> 3);
+                int index = (y * width + x) * 2;
+                thumbnailPixels[index] = (byte)word;
+                thumbnailPixels[index + 1] = (byte)(word >> 8);
+            }
+        }
+    }
+
+    /// <summary>Layer data goes at the end of the file; its 32-byte record into the table.</summary>
+    protected override void WriteSlice(int index)
+    {
+        if (output == null || index < 0 || index >= Slices.Count)
+        {
+            return;
+        }
+
+        output.Seek(0, System.IO.SeekOrigin.End);
+        ((LayeredImageData)Slices[index]).Serialize(output, this);
+    }
+
+    protected override void __n80a379baee49ee7f5bb52471(System.IO.Stream stream)
+    {
+        stream.Flush();
+        output = null;
+    }
+
     /// <summary>
     /// Each new layer takes Slices.Count as its index before it is added, so its number follows any
     /// slices already present. Exposure comes from the build layer; lift height and down speed come
@@ -394,6 +516,12 @@ internal sealed class ResinFile : ExporterBase
 
     protected override void WriteHeader(System.IO.Stream stream)
     {
+        output = stream;
+        // The table holds one 32-byte record per layer held.
+        if (this.Slices.Count > 0)
+        {
+            LayersCount = (uint)this.Slices.Count;
+        }
         // 172 is the byte count written before thumbnailPixels: 12 magic, 36 for nine offsets, 12
         // name, 4 length, 40 for ten floats, 28 for seven ints and floats, 12 extra, 12 reserved,
         // 16 preview fields. Example: a 300×200 preview is 120000 bytes, so trailerOffset is
