@@ -271,7 +271,7 @@ internal class CtbFormat : ExporterBase
         // The key scrambles each layer with its own index; 0 leaves the data as stored.
         if (GetEncryptionKey() > 0u)
         {
-            layer.SetRawData(KeystreamGenerator.ApplyKeystream(GetEncryptionKey(), (uint)index, layer.GetRawData()));
+            layer.SetRawData(LayerCipher.Encrypt(GetEncryptionKey(), (uint)index, layer.GetRawData()));
         }
 
         return layer;
