@@ -9,7 +9,7 @@ using System.IO;
 /// 76-byte extra block, the machine name and, for version 4, a disclaimer plus a 464-byte settings
 /// block. The layer table follows, 36 bytes per layer, starting at FileEnd.
 /// </summary>
-internal sealed class ShapeDataContext : FileFormatBase
+internal class ShapeDataContext : FileFormatBase
 {
     public int HeaderReserved1;
     public int HeaderReserved2;
