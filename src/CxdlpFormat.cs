@@ -102,7 +102,7 @@ internal sealed class CxdlpFormat : ExporterBase
         BinaryExtensions.WriteUInt16BigEndian(writer, Version);
     }
 
-    /// <summary>Layers follow each other in index order; the section size is the record bytes.</summary>
+    /// <summary>Layers follow each other in index order; each block is written as it stands.</summary>
     protected override void WriteSlice(int index)
     {
         if (output == null || index < 0 || index >= Slices.Count)
@@ -110,10 +110,8 @@ internal sealed class CxdlpFormat : ExporterBase
             return;
         }
 
-        PackedLayerData layer = (PackedLayerData)Slices[index];
-        layer.SetSectionSize(layer.GetRecordCount() * 6u);
         output.Seek(0, SeekOrigin.End);
-        layer.WriteData(output, this);
+        ((PackedLayerData)Slices[index]).WriteData(output, this);
     }
 
     /// <summary>The header size and text close the file.</summary>
