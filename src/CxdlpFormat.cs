@@ -143,9 +143,9 @@ internal sealed class CxdlpFormat : ExporterBase
             throw new InvalidDataException();
         }
 
-        // The file holds no build size; it is left to the machine's pixel size, so only the grid
-        // and the layer count are set here.
-        InitializeSize(GetResolution().X, GetResolution().Y, atyr, atys, (int)LayerCount2);
+        // The file holds no build size: it is the current machine's.
+        Machine machine = SceneState.GetMachine();
+        InitializeSize(machine != null ? machine.SizeX : 0f, machine != null ? machine.SizeY : 0f, atyr, atys, (int)LayerCount2);
         LayerCount = (int)LayerCount2;
     }
 
