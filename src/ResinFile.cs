@@ -455,7 +455,10 @@ internal sealed class ResinFile : ExporterBase
         }
     }
 
-    /// <summary>The preview at 2 bytes per pixel (5-6-5 bits, low byte first).</summary>
+    /// <summary>
+    /// The preview at 2 bytes per pixel: one little-endian 5-5-5 word each (PixelRunCodec without
+    /// runs), the size the reader takes from width and height.
+    /// </summary>
     private void SetThumbnail(SkiaSharp.SKBitmap preview, int width, int height)
     {
         thumbnailWidth = width;
@@ -468,17 +471,7 @@ internal sealed class ResinFile : ExporterBase
 
         SkiaSharp.SKBitmap bitmap = DrawingHelpers.ResizeBitmap(preview, width, height);
         GetPreviewBitmaps().Add(bitmap);
-        for (int y = 0; y < height; y++)
-        {
-            for (int x = 0; x < width; x++)
-            {
-                SkiaSharp.SKColor color = bitmap.GetPixel(x, y);
-                int word = ((color.Red >> 3) << 11) | ((color.Green >> 2) << 5) | (color.Blue >> 3);
-                int index = (y * width + x) * 2;
-                thumbnailPixels[index] = (byte)word;
-                thumbnailPixels[index + 1] = (byte)(word >> 8);
-            }
-        }
+        thumbnailPixels = PixelRunCodec.EncodeRgb555Rle(DrawingHelpers.GetPixelBytes(bitmap, false), false, true);
     }
 
     /// <summary>Layer data goes at the end of the file; its 32-byte record into the table.</summary>
@@ -517,10 +510,12 @@ internal sealed class ResinFile : ExporterBase
     protected override void WriteHeader(System.IO.Stream stream)
     {
         output = stream;
-        // The table holds one 32-byte record per layer held.
+        // The table holds one 32-byte record per layer held. Its section length (the count and
+        // the records) puts dataOffset just past the table.
         if (this.Slices.Count > 0)
         {
             LayersCount = (uint)this.Slices.Count;
+            lastLayerOffset = 4 + 32 * LayersCount;
         }
         // 172 is the byte count written before thumbnailPixels: 12 magic, 36 for nine offsets, 12
         // name, 4 length, 40 for ten floats, 28 for seven ints and floats, 12 extra, 12 reserved,
