@@ -1236,7 +1236,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
             if (ext.Equals(".pw0") || ext.Equals(".pwc") || ext.Equals(".pwms") || ext.Equals(".pwmo") || ext.Equals(".pmsq") || ext.Equals(".pwma") || ext.Equals(".pwmb")
                 || ext.Equals(".pm3") || ext.Equals(".pm3m") || ext.Equals(".pwu") || ext.Equals(".dl2p") || ext.Equals(".pm3r") || ext.Equals(".pmx2") || ext.Equals(".pm3n") || ext.Equals(".pm5") || ext.Equals(".pm5s") || ext.Equals(".pwx") || ext.Equals(".pwmx") || ext.Equals(".m5sp"))
             {
-                return new CtbFile(p);
+                return new SlicerFileHeader(p);
             }
             if (ext.Equals(ResourceStrings.GetString(1582517883)) || ext.Equals(ResourceStrings.GetString(1582517812)) || ext.Equals(ResourceStrings.GetString(1582517784)) || ext.Equals(ResourceStrings.GetString(1582538433)))
             {
@@ -1244,7 +1244,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
             }
             if (ext.Equals(ResourceStrings.GetString(1582517968)))
             {
-                return new CtbFile(p);
+                return new SlicerFileHeader(p);
             }
             // A ".wypx" that reaches this branch becomes ThreeMfPrintFile. A valid zip archive
             // with that extension was already taken by the branch above as LayerWriter.
@@ -1316,7 +1316,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
         }
         else if ((m.SliceFormatId == SliceFormat.PW0) || (m.SliceFormatId == SliceFormat.PWMS) || (m.SliceFormatId == SliceFormat.PWMO) || (m.SliceFormatId == SliceFormat.PMSQ) || (m.SliceFormatId == SliceFormat.PWMA) || (m.SliceFormatId == SliceFormat.PWMB) || (m.SliceFormatId == SliceFormat.PM3) || (m.SliceFormatId == SliceFormat.PM3M) || (m.SliceFormatId == SliceFormat.PWU) || (m.SliceFormatId == SliceFormat.DL2P) || (m.SliceFormatId == SliceFormat.PM3R) || (m.SliceFormatId == SliceFormat.PMX2) || (m.SliceFormatId == SliceFormat.PM3N) || (m.SliceFormatId == SliceFormat.PM5) || (m.SliceFormatId == SliceFormat.PM5S) || (m.SliceFormatId == SliceFormat.PX6S) || (m.SliceFormatId == SliceFormat.PWMX) || (m.SliceFormatId == SliceFormat.M5SP))
         {
-            printJob = new CtbFile(path, m, pp, bit, slices, layerHeight);
+            printJob = new SlicerFileHeader(path, m, pp, bit, slices, layerHeight);
         }
         else if (m.SliceFormatId == SliceFormat.PWSZ)
         {
@@ -1328,7 +1328,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
         }
         else if (m.SliceFormatId == SliceFormat.PW0_Anycubic)
         {
-            printJob = new CtbFile(path, m, pp, bit, slices, layerHeight);
+            printJob = new SlicerFileHeader(path, m, pp, bit, slices, layerHeight);
         }
         else if (m.SliceFormatId == SliceFormat.PWS_Anycubic)
         {

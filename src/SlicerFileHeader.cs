@@ -526,6 +526,85 @@ using System.Drawing.Imaging;
             }
         }
 
+        public SlicerFileHeader(string file) : base(file)
+        {
+        }
+
+        /// <summary>
+        /// A new job: the Anycubic container of PWS and of the PW0 / PWMX / PM3 ... family (the
+        /// other copy is ResinFile). The extension follows the machine's format, as
+        /// DataOptions.CreateFromFile lists them. The last value is the model volume in mm3. The
+        /// section texts are not given by the code and stay zero-filled at their lengths.
+        /// </summary>
+        public SlicerFileHeader(string file, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
+            : base(machine, profile, file)
+        {
+            SetFilePath(file, GetExtensionFor(machine.SliceFormatId));
+            Signature = new char[12];
+            SettingsTag = new char[12];
+            PreviewTag = new char[12];
+            PreviewMark = new char[4];
+            LayerTableTag = new char[12];
+            Version = 1;
+            ResX = machine.PixelsX;
+            ResY = machine.PixelsY;
+            // Pixel size in µm: the reader takes resolution x pixel size / 1000 as the build size.
+            XyPixelSize = machine.PixelsX > 0 ? machine.SizeX / machine.PixelsX * 1000f : 0f;
+            ZThickness = profile.LayerThickness / 1000f;
+            ExposureTime = profile.ExposureTime / 1000f;
+            OffTime = profile.ExposureOffTimeBetweenLayers / 1000f;
+            BottomExposureTime = profile.ExposureTimeBottom / 1000f;
+            BottomLayers = profile.ExposureNrOfBottomLayers;
+            ZUpHeight = profile.ZLiftDistance;
+            ZUpSpeed = profile.ZLiftSpeed;
+            ZDownSpeed = profile.ZLiftSpeedRetract;
+            Volume = volumeMm3 / 1000f;
+            Weight = profile.Density * Volume;
+            Price = profile.Cost / 1000f * Volume;
+            AntiAliasingLevel = Math.Max(1, FCore.pelleria.PrintProfile.GetAntiAliasingLevel(profile.AntiAliasing));
+            LayersCount = (uint)Math.Max(0, layerCount);
+            // The section after its tag: the count and one 32-byte record per layer.
+            LayerTableSize = 4 + 32 * LayersCount;
+            PreviewWidth = 224;
+            PreviewHeight = 168;
+            PreviewData = new byte[PreviewWidth * PreviewHeight * 2];
+            if (preview != null)
+            {
+                // One little-endian 5-5-5 word per pixel, as DecodeRle16RgbaLe reads it back.
+                using (SKBitmap bitmap = BitmapHelpers.ResizeBitmap(preview, PreviewWidth, PreviewHeight))
+                {
+                    PreviewData = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(bitmap, false), false, true);
+                }
+            }
+        }
+
+        private static string GetExtensionFor(SliceFormat format)
+        {
+            switch (format)
+            {
+                case SliceFormat.PW0: return ".pw0";
+                case SliceFormat.PWMS: return ".pwms";
+                case SliceFormat.PWMO: return ".pwmo";
+                case SliceFormat.PMSQ: return ".pmsq";
+                case SliceFormat.PWMA: return ".pwma";
+                case SliceFormat.PWMB: return ".pwmb";
+                case SliceFormat.PM3: return ".pm3";
+                case SliceFormat.PM3M: return ".pm3m";
+                case SliceFormat.PWU: return ".pwu";
+                case SliceFormat.DL2P: return ".dl2p";
+                case SliceFormat.PM3R: return ".pm3r";
+                case SliceFormat.PMX2: return ".pmx2";
+                case SliceFormat.PM3N: return ".pm3n";
+                case SliceFormat.PM5: return ".pm5";
+                case SliceFormat.PM5S: return ".pm5s";
+                case SliceFormat.PX6S: return ".pwx";
+                case SliceFormat.PWMX: return ".pwmx";
+                case SliceFormat.M5SP: return ".m5sp";
+                case SliceFormat.PW0_Anycubic: return ResourceStrings.GetString(1582517968);
+                default: return ".pws";
+            }
+        }
+
         /// <summary>
         /// Writes the general file header to the specified stream.
         /// </summary>
