@@ -17,7 +17,9 @@ internal sealed class LayerImageFile : ShapeDataContext
     public LayerImageFile(string file, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
         : base(2, file, machine, profile, preview, layerCount, volumeMm3)
     {
-        SetFilePath(file, ".phz");
+        SetPath(file, ".phz");
+        FileName = System.IO.Path.GetFileName(Path);
+        FileExtension = System.IO.Path.GetExtension(Path);
         // PHZ layer data is stored as encoded, without the keystream.
         SetDataOffset(0u);
     }

@@ -34,7 +34,9 @@ internal sealed class ResinPrintFile : FileFormatBase
     public ResinPrintFile(string file, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
         : base(machine, profile, file)
     {
-        SetFilePath(file, ResourceStrings.GetString(1582517280));
+        SetPath(file, ResourceStrings.GetString(1582517280));
+        FileName = System.IO.Path.GetFileName(Path);
+        FileExtension = System.IO.Path.GetExtension(Path);
         Version = machine.SliceFormatId == SliceFormat.CXDLP_V3 ? (ushort)3 : (ushort)2;
         ResolutionX = (ushort)machine.PixelsX;
         ResolutionY = (ushort)machine.PixelsY;
@@ -111,7 +113,7 @@ internal sealed class ResinPrintFile : FileFormatBase
 
         // The file holds no build size: it is the selected machine's. The layers follow at the
         // current position.
-        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
+        var machine = AppSettings.GetSelectedMachine();
         ReadLayers(machine != null ? machine.SizeX : 0f, machine != null ? machine.SizeY : 0f, ResolutionX, ResolutionY, (int)LayerCount2);
     }
 

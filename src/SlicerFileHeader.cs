@@ -539,7 +539,9 @@ using System.Drawing.Imaging;
         public SlicerFileHeader(string file, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
             : base(machine, profile, file)
         {
-            SetFilePath(file, GetExtensionFor(machine.SliceFormatId));
+            SetPath(file, GetExtensionFor(machine.SliceFormatId));
+            FileName = System.IO.Path.GetFileName(Path);
+            FileExtension = System.IO.Path.GetExtension(Path);
             Signature = new char[12];
             SettingsTag = new char[12];
             PreviewTag = new char[12];
