@@ -72,6 +72,82 @@ internal sealed class CalibrationRecord : FileFormatBase
     public ushort unknown17;
     public byte[] TrailerData;
 
+    public CalibrationRecord(string file) : base(file)
+    {
+    }
+
+    /// <summary>
+    /// A new GOO / PRZ job (the other copy is GooFormat, with the same layout). The texts the code
+    /// does not give stay zero-filled at their lengths; the grid, build size, layer height and
+    /// layer count are the values the reader passes on to the job size.
+    /// </summary>
+    public CalibrationRecord(string file, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
+        : base(machine, profile, file)
+    {
+        SetPath(file, machine.SliceFormatId == SliceFormat.PRZ ? ".prz" : ".goo");
+        FileName = System.IO.Path.GetFileName(Path);
+        FileExtension = System.IO.Path.GetExtension(Path);
+        magicSeq = new byte[4];
+        versionX = new byte[8];
+        versionXEnd = new char[32];
+        machineName = new char[24];
+        laserPowerName = new char[24];
+        hardwareID = new char[32];
+        isotonicID = new char[32];
+        GCodeProgram = new char[32];
+        string name = machine.Name ?? string.Empty;
+        for (int i = 0; i < machineName.Length && i < name.Length; i++)
+        {
+            machineName[i] = name[i] < 128 ? name[i] : '_';
+        }
+
+        unknown1N = GetNewLineBytes();
+        unknown2N = GetNewLineBytes();
+        smallPreviewData = EncodePreview(preview, 116);
+        largePreviewData = EncodePreview(preview, 290);
+        printDuration = layerCount;
+        normalExposureSec = (ushort)machine.PixelsX;
+        scalePreview = (ushort)machine.PixelsY;
+        spaceX = machine.SizeX;
+        spaceY = machine.SizeY;
+        layerHeight = profile.LayerThickness / 1000f;
+        ScaleX = 1f;
+        ScaleY = 1f;
+        ScaleZ = 1f;
+        Comment = new char[8];
+        TrailerData = new byte[11];
+    }
+
+    /// <summary>
+    /// One big-endian word per pixel, red in the top five bits, green from bit 6, blue in the low
+    /// five bits: the form PixelRunCodec.DecodeRle16RgbaBe reads back.
+    /// </summary>
+    private static byte[] EncodePreview(SKBitmap preview, int size)
+    {
+        byte[] data = new byte[size * size * 2];
+        if (preview == null)
+        {
+            return data;
+        }
+
+        using (SKBitmap bitmap = BitmapHelpers.ResizeBitmap(preview, size, size))
+        {
+            for (int y = 0; y < size; y++)
+            {
+                for (int x = 0; x < size; x++)
+                {
+                    SKColor color = bitmap.GetPixel(x, y);
+                    int word = ((color.Red >> 3) << 11) | ((color.Green >> 3) << 6) | (color.Blue >> 3);
+                    int index = (y * size + x) * 2;
+                    data[index] = (byte)(word >> 8);
+                    data[index + 1] = (byte)word;
+                }
+            }
+        }
+
+        return data;
+    }
+
     public static byte[] GetNewLineBytes()
     {
         // This returns a CR LF pair.
