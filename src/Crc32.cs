@@ -11,6 +11,13 @@ internal sealed class Crc32
 
     public uint Checksum;
 
+    /// <summary>Same running state as Checksum (the name some callers use).</summary>
+    public uint crc
+    {
+        get { return Checksum; }
+        set { Checksum = value; }
+    }
+
     public Crc32()
     {
         for (uint i = 0; i < 256; i++)
@@ -66,6 +73,12 @@ internal sealed class Crc32
                 Checksum = table[(ushort)b] ^ Checksum >> 8;
             }
         }
+    }
+
+    /// <summary>Same as Update(List&lt;byte[]&gt;).</summary>
+    public void UpdateAll(List<byte[]> buffers)
+    {
+        Update(buffers);
     }
 
     public void Update(byte value)

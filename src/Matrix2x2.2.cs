@@ -21,6 +21,8 @@ public struct Matrix2x2 : IEquatable<Matrix2x2>
     }
     public static readonly Matrix2x2 Identity = new Matrix2x2(Vector2.UnitX, Vector2.UnitY);
     public static readonly Matrix2x2 Ones = new Matrix2x2(Vector2.Zero2, Vector2.Zero2);
+    /// <summary>All four entries 0 (the same value as Ones; both names are used).</summary>
+    public static readonly Matrix2x2 Zero = new Matrix2x2(Vector2.Zero2, Vector2.Zero2);
 
     public float Determinant()
     {

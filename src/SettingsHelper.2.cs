@@ -70,4 +70,20 @@ internal static class SettingsHelper {
 
         return string.Empty;
     }
+
+    /// <summary>Same as ApplyCulture (the name some callers use).</summary>
+    public static void SetCulture(FCore.code.PelleRia settings, string culture) {
+        ApplyCulture(settings, culture);
+    }
+
+    /// <summary>
+    /// Returns a message only when no machines are set, and an empty string otherwise.
+    /// </summary>
+    public static string GetMachinesPath(FCore.code.PelleRia settings) {
+        if (settings.Machines2 == null || settings.Machines2.Count == 0) {
+            return LocalizedStrings.LocalizedText044() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243();
+        }
+
+        return string.Empty;
+    }
 }

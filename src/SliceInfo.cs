@@ -53,4 +53,9 @@ internal static class MemoryCompactor
         stopwatch.Stop();
         DebugDraw.LogTimedMessage(EncodedStringTable.LookupString(-2032505331), stopwatch);
     }
+    /// <summary>Same as CompactMemory (the name some callers use).</summary>
+    public static void CollectGarbage()
+    {
+        CompactMemory();
+    }
 }
