@@ -347,7 +347,7 @@ internal static class AppSettings
                 }
                 else if (ext.Equals(ResourceStrings.GetString(1582503137)))
                 {
-                    importer = new StlExporter(null, null, imgpath, true);
+                    importer = new AmfModelImporter(null, null, imgpath, true);
                 }
                 else
                 {

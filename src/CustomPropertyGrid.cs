@@ -57,6 +57,18 @@ public sealed class CustomPropertyGrid : PropertyGrid, IEventSource, IPersistabl
         SelectedObject = data;
     }
 
+    public void Attach(object target) {
+        SetData(target);
+    }
+
+    public void AddChangedHandler(EventHandler handler) {
+        AddChanged(handler);
+    }
+
+    public void RemoveChangedHandler(EventHandler handler) {
+        RemoveChanged(handler);
+    }
+
     public string GetLabel() {
         return Name;
     }

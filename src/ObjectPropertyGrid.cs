@@ -46,6 +46,21 @@ public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBa
         base.SelectedObject = value;
     }
 
+    public void SetData(object data)
+    {
+        Attach(data);
+    }
+
+    public void AddChanged(EventHandler handler)
+    {
+        AddChangedHandler(handler);
+    }
+
+    public void RemoveChanged(EventHandler handler)
+    {
+        RemoveChangedHandler(handler);
+    }
+
     public string Label
     {
         get => base.Name;

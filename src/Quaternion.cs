@@ -23,6 +23,18 @@ public struct Quaternion : System.IEquatable<Quaternion> {
 
     public Vector33 CopyVector() => this.GetVectorPart();
 
+    public Vector33 GetVector() => this.GetVectorPart();
+
+    /// <summary>Same as Length (other copy's name).</summary>
+    public float Norm() => this.Length();
+
+    /// <summary>Same as LengthSquared (other copy's name).</summary>
+    public float NormSquared() => this.LengthSquared();
+
+    public Quaternion NormalizedCopy() => this.Normalized();
+
+    public Quaternion ConjugatedCopy() => this.Conjugated();
+
     public void SetVector(Vector33 a) {
         this.SetVectorPart(a);
     }

@@ -7,11 +7,11 @@ using System.Linq;
 using System.Xml.Serialization;
 
 [ImageAttribute(".amf", SettingsPage.Open, "\nThe additive manufacturing format is a zipped .xml format used in the 3d printing industry. It's an alternative standard to the old stl files. \n", 0)]
-internal sealed class StlExporter : ModelImporter
+internal sealed class AmfModelImporter : ModelImporter
 {
     private bool mergeVolumes = true;
 
-    public StlExporter(CommandCallback binFile, LogCallback bed, string path, bool merge = true) : base(binFile, bed, path)
+    public AmfModelImporter(CommandCallback binFile, LogCallback bed, string path, bool merge = true) : base(binFile, bed, path)
     {
         mergeVolumes = merge;
         useImportedMeshes = true;

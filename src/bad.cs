@@ -230,12 +230,6 @@ internal interface IImageLoader
 	SkiaSharp.SKBitmap? LoadImageCached( string? path, bool useCache );
 	byte[]? LoadBytes( string? path );
 }
-public interface IEventSource : IPropertyBag
-{
-	void Attach( object? target );
-	void AddChangedHandler( System.EventHandler handler );
-	void RemoveChangedHandler( System.EventHandler handler );
-}
 public enum ShaderType
 {
 	/// <summary>
@@ -404,7 +398,7 @@ internal abstract class MachineLocator
 	/// </summary>
 	public abstract FCore.pelleria.Machine? FindMachine( string? name, out bool found, out string? message );
 }
-internal interface IStepper
+internal interface IItemStepper
 {
 	bool HasNext();
 	object? Current();
@@ -425,7 +419,7 @@ internal interface IMeshBuffer
 }
 internal interface IStepperProvider
 {
-	IStepper? CreateStepper();
+	IItemStepper? CreateStepper();
 }
 public interface IFloatItem : ICaptionedItem, IPropertyBag
 {
