@@ -1,4 +1,15 @@
 static class LineClipper {
+    /* Same outcode for a Bounds2D rectangle (its fields left/top/right/bottom) */
+    public static int ComputeOutcode(int x, int y, Bounds2D rec) {
+        return ((x > rec.right) ? 1 : 0)
+             | ((y > rec.bottom) ? 2 : 0)
+             | ((x < rec.left) ? 4 : 0)
+             | ((y < rec.top) ? 8 : 0);
+    }
+    /* Vertical part of the outcode for a Bounds2D rectangle */
+    public static int ComputeEdgeCode(int y, Bounds2D rec) {
+        return ((y > rec.bottom) ? 1 : 0) << 1 | ((y < rec.top) ? 1 : 0) << 3;
+    }
     /* Compute the outcode for a point (ala Cohen&Sutherland) */
     public static int ComputeRegionCode(int x, int y, IntRect r) {
         // The bits are 1 right, 2 below, 4 left and 8 above. Below means y > Bottom, so y grows

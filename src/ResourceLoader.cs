@@ -57,4 +57,53 @@ internal static class ResourceLoader
 		}
 		return invoker;
 	}
+
+	// The members below read a second embedded resource through ScriptHost/HostContext. Callers
+	// use both sets (GetInvoker/GetResourceStream and GetSharedInstance/OpenEmbeddedStream).
+	private static HostContext host;
+
+	/// <summary>
+	/// ThreadStatic gives each thread its own cached stream, so each thread decrypts the resource
+	/// once on first use.
+	/// </summary>
+	[ThreadStatic]
+	private static Stream resourceStream;
+
+	public static string GetResourceName()
+	{
+		return EncodedStringTable.LookupString(-2032511142);
+	}
+
+	public static Stream OpenEmbeddedStream()
+	{
+		if (resourceStream == null)
+		{
+			resourceStream = StreamDecryptor.Decrypt(typeof(ResourceLoader).Assembly.GetManifestResourceStream("57dd63cc06fd41efa82c6efe40ffde00"), ResourceKey, GetResourceName());
+		}
+		return resourceStream;
+	}
+
+	internal static void InvokeWithArgs(ScriptHost scriptHost)
+	{
+		object[] locale = new object[] { scriptHost };
+		GetSharedInstance().Execute(OpenEmbeddedStream(), "fiVH^?!L`D", locale);
+	}
+
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public static ScriptHost GetSharedInstance()
+	{
+		bool flag = false;
+		if (host == null)
+		{
+			host = new HostContext();
+			flag = true;
+		}
+		// Every call returns a new ScriptHost, but all of them wrap the one HostContext.
+		ScriptHost scriptHost = new ScriptHost(host);
+		if (flag)
+		{
+			InvokeWithArgs(scriptHost);
+		}
+		return scriptHost;
+	}
 }

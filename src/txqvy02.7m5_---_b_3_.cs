@@ -59,7 +59,7 @@ public struct IndexPair : IEquatable<GridPosition>
 	/// <summary>Indicates whether this instance and a specified object are equal.</summary>
 	public bool Equals(GridPosition a)
 	{
-		return this.Start == a.row && this.End == a.column;
+		return this.Start == a.Column && this.End == a.Row;
 	}
 
 	/// <summary>
@@ -75,6 +75,33 @@ public struct IndexPair : IEquatable<GridPosition>
 	public int Start;
 	public int End;
 	public int Tag;
+
+	/// <summary>Same as Start (the name some callers use).</summary>
+	public int First
+	{
+		get { return this.Start; }
+		set { this.Start = value; }
+	}
+
+	/// <summary>Same as End (the name some callers use).</summary>
+	public int Second
+	{
+		get { return this.End; }
+		set { this.End = value; }
+	}
+
+	/// <summary>Same as Tag (the name some callers use).</summary>
+	public int Extra
+	{
+		get { return this.Tag; }
+		set { this.Tag = value; }
+	}
+
+	/// <summary>Same as Subtract: positions[Second] - positions[First].</summary>
+	public Vector3 GetDifference(Vector3[] positions)
+	{
+		return this.Subtract(positions);
+	}
 }
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
