@@ -4004,5 +4004,166 @@ namespace FCore.code
                 //default so nothing
             }
         }
+
+        // Settings the other copy (PelleRia.cs, now left out) also held; callers use them.
+        [ExtraFlagItem("AutoSave", "AutoSaveDesc", SettingPage.Backup, SettingKey.AutoSave, false)]
+        public bool AutoSave { get; set; } = false;
+
+        [ScaledMeasure("AutoSaveMinutes", null, SettingPage.Backup, SettingKey.AutoSave, 0, 1d, 20d, 1d, "min")]
+        public int AutoSaveEveryMinutes { get; set; } = 5;
+
+        [LabeledCommand("AutoSaveFolder", "AutoSaveFolderDesc", SettingPage.Backup, SettingKey.AutoSave, "", false)]
+        public string AutoSaveFolder { get; set; }
+
+        [ExtraFlagItem("CollisionDetection", "CollisionDetectionDesc", SettingPage.Appearance, SettingKey.Collisions, false)]
+        public bool CollisionDetection { get; set; } = false;
+
+        /// <summary>
+        /// Copies every SKColor property into its int partner as packed ARGB. It overwrites every
+        /// partner unconditionally. Running it before LoadColorPropertiesFromIndex therefore discards
+        /// whatever ints were loaded, including the non-zero CupColor_int and IslandColor_int defaults.
+        /// </summary>
+        public void ConvertColorPropertiesToHex()
+        {
+            // GetProperties returns public properties only. The public field Version and any
+            // non-public member are never visited by either colour method.
+            var props = GetType().GetProperties();
+
+            foreach (System.Reflection.PropertyInfo prop in props)
+            {
+                // The exact type test leaves out nullable SKColor and every non-colour property, so
+                // only plain SKColor properties take part.
+                if (prop.PropertyType == typeof(SkiaSharp.SKColor))
+                {
+                    SkiaSharp.SKColor val = (SkiaSharp.SKColor)prop.GetValue(this, null);
+                    // Pairing is by name only: colour property X is stored in X_int. Renaming either
+                    // side, or adding an SKColor property without an int partner, silently drops that
+                    // colour from the round trip. Every SKColor property in this class currently has a
+                    // partner, testcolor included.
+                    System.Reflection.PropertyInfo intProp = System.Linq.Enumerable.FirstOrDefault(props, p => p.Name == prop.Name + "_int");
+                    if (intProp != null)
+                    {
+                        intProp.SetValue(this, DrawingHelpers.ToArgb(val), null);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// CriticalAreaColor and NonCriticalAreaColor are initialised from SKColors constants, not from
+        /// the palette. If their int partners are 0, a load replaces them only when the palette has a
+        /// property of the same name.
+        /// </summary>
+        [LabelledItem("CriticalAreaColor", null, SettingPage.Appearance, SettingKey.Overhang, "")]
+        public SkiaSharp.SKColor CriticalAreaColor { get; set; } = SkiaSharp.SKColors.Red;
+
+        public int CriticalAreaColor_int { get; set; }
+
+        [LabelledItem("FirstLayerColor", null, SettingPage.Appearance, SettingKey.BottomLayer, "")]
+        public SkiaSharp.SKColor FirstLayerColor { get; set; } = SkiaSharp.SKColors.GreenYellow;
+
+        public int FirstLayerColor_int { get; set; }
+
+        [ExtraFlagItem("LimitRotationToBuildPlatform", "LimitRotationToBuildPlatformDesc", SettingPage.Viewport, SettingKey.ObjectManipulator, false)]
+        public bool LimitRotationToBuildPlatform { get; set; } = true;
+
+        /// <summary>
+        /// The reverse of ConvertColorPropertiesToHex: it rebuilds each SKColor from its int partner. A
+        /// colour keeps its current value, normally its initializer, in two cases: it has no partner,
+        /// or its partner is 0 and no palette property of the same name yields a value.
+        /// </summary>
+        public void LoadColorPropertiesFromIndex()
+        {
+            var props = GetType().GetProperties();
+
+            foreach (System.Reflection.PropertyInfo prop in props)
+            {
+                if (prop.PropertyType == typeof(SkiaSharp.SKColor))
+                {
+                    System.Reflection.PropertyInfo intProp = System.Linq.Enumerable.FirstOrDefault(props, p => p.Name == prop.Name + "_int");
+                    if (intProp != null)
+                    {
+                        // A stored value of 0 is read as "nothing stored", and the colour is then
+                        // taken from a ColorPalette property of the same name, if there is one. A
+                        // colour whose packed ARGB value is exactly 0 (fully transparent black) is
+                        // therefore never restored from its int.
+                        var val = (int)intProp.GetValue(this, null);
+
+                        if (val != 0)
+                            prop.SetValue(this, DrawingHelpers.FromArgb(val), null);
+                        else
+                            try
+                            {
+                                Type paletteType = typeof(ColorPalette);
+                                // The lookup uses the setting's own name, such as "BackgroundColor",
+                                // and not the palette calls used in the initializers. A palette with
+                                // no property of that name leaves the initializer value in place.
+                                System.Reflection.PropertyInfo paletteProp = paletteType.GetProperty(prop.Name);
+                                if (paletteProp != null)
+                                {
+                                    // The Type object is passed as the target. For a static property
+                                    // the target is ignored. An instance property, or a value that
+                                    // does not unbox to SKColor, throws here; the catch below swallows
+                                    // it, and the loop moves on to the next colour.
+                                    SkiaSharp.SKColor paletteColor = (SkiaSharp.SKColor)paletteProp.GetValue(paletteType);
+                                    prop.SetValue(this, paletteColor, null);
+                                }
+
+                            }
+                            catch (System.Exception)
+                            {
+                                //No usable default color in the palette; leave the property as it is.
+                            }
+                    }
+                }
+            }
+        }
+
+        [EnumSettingAttribute("NavigatorType", "NavigatorTypeDesc", SettingPage.Viewport, SettingKey.Navigator, typeof(FCore.pelleria.NavigatorType))]
+        public FCore.pelleria.NavigatorType NavigatorType { get; set; } = FCore.pelleria.NavigatorType.ViewCube;
+
+        [LabelledItem("NonCriticalAreaColor", null, SettingPage.Appearance, SettingKey.Overhang, "")]
+        public SkiaSharp.SKColor NonCriticalAreaColor { get; set; } = SkiaSharp.SKColors.Orange;
+
+        public int NonCriticalAreaColor_int { get; set; }
+
+        [ExtraFlagItem("ShowFirstLayer", "ShowFirstLayerDesc", SettingPage.Appearance, SettingKey.BottomLayer, false)]
+        public bool ShowFirstLayerColor { get; set; } = true;
+
+        [ScaledMeasure("SnapPartsToPlatformOnXYRotationHeight", "SnapPartsToPlatformOnXYRotationHeightDesc", SettingPage.Viewport, SettingKey.ObjectManipulator, 2, -1000d, 1000d, 1d, "mm")]
+        public float SnapPartsToHeightValue { get; set; } = 0;
+
+        [ExtraFlagItem("SnapPartsToPlatformOnXYRotation", "SnapPartsToPlatformOnXYRotationDesc", SettingPage.Viewport, SettingKey.ObjectManipulator, false)]
+        public bool SnapPartsToPlatformOnXYRotation { get; set; } = true;
+
+        /// <summary>
+        /// Same pattern: the palette call behind SelectionColor, passed through DrawingHelpers.Brighten
+        /// with 30. Edits to SelectionColor do not carry over.
+        /// </summary>
+        [LabelledItem("SupportAdjacentSelectionColor", null, SettingPage.Appearance, SettingKey.Colors, "")]
+        public SkiaSharp.SKColor SupportAdjacentSelectionColor { get; set; } = DrawingHelpers.Brighten(ColorPalette.uwo(), 30);
+
+        /// <summary>
+        /// Int partners for the SKColor properties, each named after its colour plus "_int". They start
+        /// at 0, which LoadColorPropertiesFromIndex treats as unset.
+        /// </summary>
+        public int SupportAdjacentSelectionColor_int { get; set; }
+
+        /// <summary>
+        /// This is a derived default: the same palette call as NodeLineColor, passed through
+        /// DrawingHelpers.Brighten with 60, and fixed at construction. Later edits to NodeLineColor do
+        /// not move this colour.
+        /// </summary>
+        [LabelledItem("SupportPreviewColor", null, SettingPage.Appearance, SettingKey.Colors, "")]
+        public SkiaSharp.SKColor SupportPreviewColor { get; set; } = DrawingHelpers.Brighten(ColorPalette.uws(), 60);
+
+        public int SupportPreviewColor_int { get; set; }
+
+        [ExtraFlagItem("SupportTipColorsByPointType", "SupportTipColorsByPointTypeDesc", SettingPage.Supporting, SettingKey.Supporting, false)]
+        public bool SupportTipColorsByPointType { get; set; } = true;
+
+        [EnumSettingAttribute("SupportUnionOperation", "SupportUnionOperationDesc", SettingPage.Slicing, SettingKey.SliceClipping, typeof(FCore.pelleria.FUnionSupportCurveOperation))]
+        public FCore.pelleria.FUnionSupportCurveOperation SupportUnionType { get; set; }
+
     }
 }
