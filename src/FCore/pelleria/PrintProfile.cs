@@ -263,6 +263,31 @@ namespace FCore.pelleria
         }
 
         /// <summary>
+        /// The IProfileManager that plans layers for the current mode (the other copy's layer
+        /// source family). Any mode not listed uses SliceBuilder.
+        /// </summary>
+        public IProfileManager GetLayerCalculator()
+        {
+            if (this.LayerMode == FLayerMode.AdaptiveOnSurfaceAngle) return new AdaptiveLayerSlicer();
+            if (this.LayerMode == FLayerMode.Formula) return new LayerPlanner();
+            if (this.LayerMode == FLayerMode.DataTable) return new DataTableLayerSlicer();
+
+            return new SliceBuilder();
+        }
+
+        /// <summary>Same as GetLayerOffsets (the name some callers use); the arguments are in the same order.</summary>
+        public static List<float> BuildOffsetList(float totalwidthmm, float startoffset, float widthmm, bool useCustomFeatures, string customstr)
+        {
+            return GetLayerOffsets(totalwidthmm, startoffset, widthmm, useCustomFeatures, customstr);
+        }
+
+        /// <summary>Same as EstimateTotalTime (the name some callers use), in milliseconds.</summary>
+        public int EstimateTotalTimeMs(int nrOfLayers)
+        {
+            return EstimateTotalTime(nrOfLayers);
+        }
+
+        /// <summary>
         /// Picks the layer source for the current mode. Any mode not listed, including new enum
         /// members, falls to the last branch.
         /// </summary>

@@ -1072,6 +1072,171 @@ namespace FCore.pelleria
 			SupportLargeLatticeSettings.TipContactDepth = separatorTipPos * minDiameter;
 		}
 
+		/// <summary>Same as RenderPreview (the name some callers use).</summary>
+		public SKBitmap RenderImage(int size, bool sizeBadge)
+		{
+			return RenderPreview(size, sizeBadge);
+		}
+
+		public void ApplyGeometry(float a, float d, float fh, FSupportGeometryType st)
+		{
+			// The foot top is always 1mm wider than the foot bottom. With d = 1.5, top = 5.5 and
+			// bottom = 4.5.
+			float fdt = d * 3 + 1.0f;
+			float fdb = d * 3 + 0.0f;
+			// The tip contact depth is 10% of the tip diameter and the tip beam is 70% of it. With
+			// a = 0.8 that gives 0.08 and 0.56.
+			float cdo = 0.1f;
+			float btf = 0.7f;
+
+			SupportSingleSetting.DiameterTop = a;
+			SupportSingleSetting.DiameterMiddle = d;
+			SupportSingleSetting.DiameterBottom = d * 1.2f;
+			SupportSingleSetting.FootHeight = fh;
+			SupportSingleSetting.DiameterFootTop = fdt;
+			SupportSingleSetting.DiameterFootBottom = fdb;
+			// The single-support top beam scales with the tip: 4 × 0.8 = 3.2. The profile-level
+			// TopBeamLength below scales with the column instead.
+			SupportSingleSetting.TopBeamLength = a * 4.0f;
+			SupportSingleSetting.Type = st;
+			SupportSingleSetting.TipContactDepth = cdo * SupportSingleSetting.DiameterTop;
+			SupportSingleSetting.TipBeamDiameter = btf * SupportSingleSetting.DiameterTop;
+
+			SupportBasicSettings.DiameterTop = a;
+			SupportBasicSettings.DiameterBottom = d * 1.2f;
+			SupportBasicSettings.FootHeight = fh;
+			SupportBasicSettings.DiameterFootTop = fdt;
+			SupportBasicSettings.DiameterFootBottom = fdb;
+			SupportBasicSettings.Type = st;
+			// This reads SupportSingleSetting.DiameterTop, which equals a only because it was
+			// assigned above. Keep this block after the single-support block.
+			SupportBasicSettings.TipContactDepth = cdo * SupportSingleSetting.DiameterTop;
+			SupportBasicSettings.TipBeamDiameter = btf * SupportSingleSetting.DiameterTop;
+
+			SupportLatticeSetting.DiameterTop = a;
+			SupportLatticeSetting.Diameter = d;
+			SupportLatticeSetting.FootHeight = fh;
+			SupportLatticeSetting.DiameterFootTop = fdt;
+			SupportLatticeSetting.DiameterFootBottom = fdb;
+			// The grid cell is 3.6 × d; with d = 1.5 that is 5.4 on every axis.
+			SupportLatticeSetting.GridSizeX = 0.6f * d * 3 * 2;
+			SupportLatticeSetting.GridSizeY = 0.6f * d * 3 * 2;
+			SupportLatticeSetting.GridSizeZ = 0.6f * d * 3 * 2;
+			SupportLatticeSetting.Type = st;
+			SupportLatticeSetting.TipContactDepth = cdo * SupportLatticeSetting.DiameterTop;
+			SupportLatticeSetting.TipBeamDiameter = btf * SupportLatticeSetting.DiameterTop;
+
+			SupportTreeSetting.DiameterObject = a;
+			SupportTreeSetting.DiameterJunction = d;
+			SupportTreeSetting.DiameterJunction2 = d * 1.5f;
+			SupportTreeSetting.DiameterBottom = d * 2f;
+			SupportTreeSetting.FootHeight = fh * 1.0f;
+			SupportTreeSetting.DiameterFootTop = fdt;
+			SupportTreeSetting.DiameterFootBottom = fdb;
+			// With d = 1.5, the object distance is 7.2 × d = 10.8 and the junction distance is 5.4
+			// × d = 8.1.
+			SupportTreeSetting.DistanceObject = 1.2f * d * 3 * 2;
+			SupportTreeSetting.DistanceJunction = 1.2f * d * 3 * 1.5f;
+			SupportTreeSetting.Type = st;
+			SupportTreeSetting.TipContactDepth = cdo * SupportTreeSetting.DiameterObject;
+			SupportTreeSetting.TipBeamDiameter = btf * SupportTreeSetting.DiameterObject;
+
+			SupportInternalSetting.DiameterTop = a;
+			SupportInternalSetting.DiameterMiddle = d;
+			// Internal supports end in a tip-sized diameter at both ends, so the foot beam is 70%
+			// of a as well.
+			SupportInternalSetting.DiameterBottom = a;
+			SupportInternalSetting.Type = st;
+			SupportInternalSetting.TipContactDepth = cdo * SupportInternalSetting.DiameterTop;
+			SupportInternalSetting.TipBeamDiameter = btf * SupportInternalSetting.DiameterTop;
+			SupportInternalSetting.TipFootBeamDiameter = btf * SupportInternalSetting.DiameterBottom;
+
+			SupportInternalPropSettings.DiameterTop = a;
+			SupportInternalPropSettings.Type = st;
+			// This reads SupportInternalSetting.DiameterTop, set to a just above, so this block
+			// must follow the internal block.
+			SupportInternalPropSettings.TipContactDepth = cdo * SupportInternalSetting.DiameterTop;
+			SupportInternalPropSettings.TipBeamDiameter = btf * SupportInternalSetting.DiameterTop;
+
+			SupportInternalTreeSetting.DiameterTop = a;
+			SupportInternalTreeSetting.DiameterMiddle = d;
+			SupportInternalTreeSetting.DiameterBottom = a * 1.5f;
+			SupportInternalTreeSetting.Type = st;
+			SupportInternalTreeSetting.TipContactDepth = cdo * SupportInternalTreeSetting.DiameterTop;
+			SupportInternalTreeSetting.TipBeamDiameter = btf * SupportInternalTreeSetting.DiameterTop;
+			SupportInternalTreeSetting.TipFootBeamDiameter = btf * SupportInternalTreeSetting.DiameterBottom;
+
+			// The base plate is twice the foot height (3 for fh = 1.5), offset by one foot height.
+			// Its holes match the foot bottom diameter.
+			SupportBasePlateSetting.Height = 2 * fh;
+			SupportBasePlateSetting.Offset = fh;
+			SupportBasePlateSetting.AddHoles = true;
+			SupportBasePlateSetting.Hollow = true;
+			SupportBasePlateSetting.Type = BasePlateType.Contour_Beta;
+			SupportBasePlateSetting.AddText = true;
+			SupportBasePlateSetting.HoleDiameter = fdb;
+
+			SupportBaseConnectorSetting.Height = 2 * fh;
+			// With d = 1.5, the connector is 6 wide and the drainage holes below are 4.5 across.
+			SupportBaseConnectorSetting.Width = 4 * d;
+			SupportBaseConnectorSetting.Offset = fh;
+			SupportBaseConnectorSetting.Hollow = true;
+
+			DrainageHoleSettings.DiameterInside = 3 * d;
+			DrainageHoleSettings.DiameterOutside = 3 * d;
+
+			TipDiameter = a;
+			Diameter = d;
+			FootHeight = fh;
+			FootDiameterTop = fdt;
+			FootDiameterBottom = fdb;
+			// With d = 1.5 this gives 3 + 3 = 6.
+			TopBeamLength = 3 + d * 2;
+			TopBeamJointMultiplier = 1.1f;
+			TipBeamDiameter = TipDiameter * btf;
+			TipContactDepth = cdo * a;
+
+			// The cross settings are reset to their defaults on every call, so earlier changes to
+			// them are discarded. Lattice-split, scaffolding and feet-connector settings are left
+			// untouched.
+			SupportCrossSettings = new FSupportCrossSettings();
+
+			SupportLargeLatticeSettings.DiameterTop = a;
+			SupportLargeLatticeSettings.ColumnThickness = d;
+			SupportLargeLatticeSettings.FootHeight = fh;
+			SupportLargeLatticeSettings.DiameterFootTop = fdt;
+			SupportLargeLatticeSettings.DiameterFootBottom = fdb;
+			SupportLargeLatticeSettings.TipBeamDiameter = TipDiameter * btf;
+			SupportLargeLatticeSettings.TipContactDepth = cdo * a;
+		}
+
+
+		// Presets in the other copy's form (Point3F: stick diameter, tip diameter, foot height).
+		/// <summary>
+		/// Components are (column diameter, tip diameter, foot height) as consumed by
+		/// ApplyGeometry.
+		/// </summary>
+		public static Point3F CreateSmallPreset()
+		{
+			return new Point3F(0.6f, 0.2f, 0.6f);
+		}
+
+		public static Point3F CreateStandardPreset()
+		{
+			return new Point3F(1.5f, 0.8f, 1.5f);
+		}
+
+		public static Point3F CreateLargePreset()
+		{
+			return new Point3F(2.0f, 1.0f, 1.6f);
+		}
+
+		public static Point3F CreateXLargePreset()
+		{
+			return new Point3F(2.5f, 1.2f, 2.0f);
+		}
+
+
 		public static Coordinate3 CreateExtraFinePreset()
 		{
 			return new Coordinate3(0.6f, 0.2f, 0.6f);
