@@ -265,6 +265,27 @@ namespace FCore.pelleria
 			return output;
 		}
 		/// <summary>
+		/// Copy for another machine whose file name gets the prefix and an underscore in front:
+		/// prefix "A" and name "x.txt" give "A_x.txt". An empty prefix keeps the name.
+		/// </summary>
+		public MachineExportFile CloneAsNamed(Guid aMachineId, string aPrefix)
+		{
+			// Every setting is carried over. Only the id and the owning machine change.
+			MachineExportFile obj = (MachineExportFile)this.MemberwiseClone();
+			obj.Id = Guid.NewGuid();
+			obj.FMachineId = aMachineId;
+			if (aPrefix.Length > 0)
+			{
+				obj.FFileName = aPrefix.Trim() + "_" + this.FFileName;
+			}
+			else
+			{
+				obj.FFileName = this.FFileName;
+			}
+
+			return obj;
+		}
+		/// <summary>
 		/// Returns the string name of this filetype
 		/// </summary>
 		/// <returns></returns>
