@@ -21,7 +21,7 @@ internal sealed class AnycubicZipJob : ExporterBase
 
     private LayerTiming layerTiming;
 
-    private SystemInfo thumbnails;
+    private SystemInfoRecord thumbnails;
 
     private ModelFile printInfo;
 
@@ -66,13 +66,13 @@ internal sealed class AnycubicZipJob : ExporterBase
         layerTiming = semiPreviewSettingManifest;
     }
 
-    public SystemInfo GetThumbnails()
+    public SystemInfoRecord GetThumbnails()
     {
-        SystemInfo result = thumbnails;
+        SystemInfoRecord result = thumbnails;
         return result;
     }
 
-    public void SetThumbnails(SystemInfo deviceCounterManifest)
+    public void SetThumbnails(SystemInfoRecord deviceCounterManifest)
     {
         thumbnails = deviceCounterManifest;
     }
@@ -132,7 +132,7 @@ internal sealed class AnycubicZipJob : ExporterBase
         SetLayersManifest(new LayersControllerManifest(machineSaved, printSettings, nlayerHeight1));
         // fnvzCurrentZ is divided by 1000, so 50 becomes 0.05.
         SetLayerTiming(new LayerTiming(printSettings, fnvzCurrentZ / 1000f, (float)printSettings.EstimatePrintSeconds(machineSaved, nlayerHeight1)));
-        SetThumbnails(new SystemInfo());
+        SetThumbnails(new SystemInfoRecord());
         SetPrintInfo(new ModelFile(machineSaved, printSettings, nlayerHeight1));
         SKBitmap item = DrawingHelpers.ResizeBitmap(skPreviewLoaded, GetSettingsManifest().Previews.Small[0], GetSettingsManifest().Previews.Small[1]);
         SKBitmap item2 = DrawingHelpers.ResizeBitmap(skPreviewLoaded, GetSettingsManifest().Previews.Medium[0], GetSettingsManifest().Previews.Medium[1]);

@@ -22,7 +22,7 @@ internal sealed class JsonMachineReader : MachineLocator
         result = true;
         errormesage = string.Empty;
         string scontent = File.ReadAllText(filename);
-        ProjectFile apfinfo = JsonSerializer.Deserialize<ProjectFile>(scontent);
+        ProjectFileRecord apfinfo = JsonSerializer.Deserialize<ProjectFileRecord>(scontent);
         if (apfinfo == null)
         {
             result = false;
@@ -39,7 +39,7 @@ internal sealed class JsonMachineReader : MachineLocator
     /// Every G-code template and every print profile is taken from material[0], so an empty
     /// material or slice list throws here.
     /// </summary>
-    public static Machine ToMachine(ProjectFile apfinfo)
+    public static Machine ToMachine(ProjectFileRecord apfinfo)
     {
         Machine machine = new Machine(MachineType.DLP, "Axtra2 CTB Projects");
         machine.SliceFormatId = SliceFormat.CTBSdk;

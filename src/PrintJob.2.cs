@@ -1,4 +1,4 @@
-internal sealed class PrintJob {
+internal sealed class PrintJobEntry {
     public System.Guid ModelId;
     public string Title;
     public RenderContext Model;
@@ -11,7 +11,7 @@ internal sealed class PrintJob {
     /// Takes the name of the current machine's first support profile. First() throws if that
     /// machine has no support profiles.
     /// </summary>
-    public PrintJob(RenderContext model) {
+    public PrintJobEntry(RenderContext model) {
         IsIncluded = true;
         ModelId = model.Id;
         Copies = 1;
@@ -24,6 +24,6 @@ internal sealed class PrintJob {
     /// <summary>
     /// Leaves all fields at their defaults except IsIncluded, which is true.
     /// </summary>
-    public PrintJob() {
+    public PrintJobEntry() {
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Plain record with no initialization. A new instance has null lists, null strings and zero
 /// current_* values.
 /// </summary>
-internal sealed class ProjectFile {
+internal sealed class ProjectFileRecord {
     private string createTime;
     private string projectId;
     private string projectVersion;

@@ -8,7 +8,7 @@ using SkiaSharp;
 
 internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 {
-	public SupportExporter(bool useLinkedCopies, List<PrintJob> jobs, NotifyHandler handler, LogCallback log, bool exportFiles, bool exportOption, float exportSpacing, NestOrigin nestOrigin, int exportCount) : base(handler, log)
+	public SupportExporter(bool useLinkedCopies, List<PrintJobEntry> jobs, NotifyHandler handler, LogCallback log, bool exportFiles, bool exportOption, float exportSpacing, NestOrigin nestOrigin, int exportCount) : base(handler, log)
 	{
 		this.useLinkedCopies = useLinkedCopies;
 		this.jobs = jobs;
@@ -28,7 +28,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 						   select a.ModelId).ToList<Guid>();
 		List<FLinkedCopy> linkedCopies = null;
 		float criticalBuildAngle = AppSettings.vle();
-		foreach (PrintJob job in from a in this.jobs
+		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.IsIncluded && a.OrientationMode != AutoOrientateOptimization.None
 								 select a)
 		{
@@ -61,13 +61,13 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 		}
 		// Jobs whose profile name equals the mcg resource string get no profile applied; any other
 		// name must match an existing support profile, and names with no match are skipped.
-		using (IEnumerator<PrintJob> enumerator = (from a in this.jobs
+		using (IEnumerator<PrintJobEntry> enumerator = (from a in this.jobs
 												   where a.IsIncluded && a.ProfileName != ResourceStrings2.mcg()
 												   select a).GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				PrintJob job = enumerator.Current;
+				PrintJobEntry job = enumerator.Current;
 				bool failed = this.failedFlag;
 				if (failed)
 				{
@@ -90,7 +90,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 		SupportBatch batch = new SupportBatch();
 		// This loop has no IsIncluded filter; it gathers supports from models whose profile equals
 		// the mcg resource string and that also have an orientation mode.
-		foreach (PrintJob job in from a in this.jobs
+		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.ProfileName == ResourceStrings2.mcg() && a.OrientationMode != AutoOrientateOptimization.None
 								 select a)
 		{
@@ -101,7 +101,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			}
 		}
 		CommandRegistry.adle.rdp(false);
-		foreach (PrintJob job in from a in this.jobs
+		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.IsIncluded
 								 select a)
 		{
@@ -203,7 +203,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 
 	private bool useLinkedCopies;
 
-	private List<PrintJob> jobs;
+	private List<PrintJobEntry> jobs;
 
 	private bool exportFiles;
 

@@ -1,13 +1,13 @@
 using System.Runtime.InteropServices;
 using System.Text.Json.Serialization;
 
-internal sealed class SystemInfo
+internal sealed class SystemInfoRecord
 {
     /// <summary>
     /// Property initializers run first, so these calls run twice per instance; the constructor
     /// values are the ones kept.
     /// </summary>
-    public SystemInfo()
+    public SystemInfoRecord()
     {
         MachineId = ColorPalette.getmark();
         AppVersion = SceneState.installedVersion.ToString();
