@@ -242,4 +242,28 @@ internal sealed class WebSocketClient
 		onClosed?.Invoke();
 		DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032434949));
 	}
+
+	/// <summary>Same as AddMessageReceivedHandler (the other copy's name).</summary>
+	public void AddMessageHandler(System.Action<string> handler)
+	{
+		AddMessageReceivedHandler(handler);
+	}
+
+	/// <summary>Same as RemoveMessageReceivedHandler (the other copy's name).</summary>
+	public void RemoveMessageHandler(System.Action<string> handler)
+	{
+		RemoveMessageReceivedHandler(handler);
+	}
+
+	/// <summary>Same as AddOpenedHandler (the other copy's name).</summary>
+	public void AddConnectedHandler(System.Action handler)
+	{
+		AddOpenedHandler(handler);
+	}
+
+	/// <summary>Same as RemoveOpenedHandler (the other copy's name).</summary>
+	public void RemoveConnectedHandler(System.Action handler)
+	{
+		RemoveOpenedHandler(handler);
+	}
 }

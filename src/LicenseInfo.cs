@@ -11,6 +11,13 @@ internal sealed class LicenseInfo
 	public Guid LicenseId;
 	public DateTime IssueDate;
 	public LicenseMode LicenseType;
+
+	/// <summary>Same as LicenseType (the name some callers use).</summary>
+	public LicenseMode Mode
+	{
+		get { return LicenseType; }
+		set { LicenseType = value; }
+	}
 	public LicenseLevel Edition;
 	public bool HasExpiry;
 	public DateTime ExpiryDate;
