@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 /// <summary>
 ///     Implementation of IUploadService that provides file upload via HTTP.
 /// </summary>
-internal sealed class FileUploader : ComputeTask, IComputeJob, IDisposable, IUploadService
+internal sealed class FileUploader : ComputeTask, IComputeJob, IDisposable, IUploadService, IHttpTask
 {
     private string _uploadUrl;
 
@@ -205,5 +205,42 @@ internal sealed class FileUploader : ComputeTask, IComputeJob, IDisposable, IUpl
     public bool HasExtraField()
     {
         return !string.IsNullOrEmpty(_additionalParameterName);
+    }
+
+    // The names of the other copy (IHttpTask); same values as Url, FilePath and ExtraFieldValue.
+    public string GetUrl()
+    {
+        return Url;
+    }
+
+    public void SetUrl(string url)
+    {
+        Url = url;
+    }
+
+    public string GetFilePath()
+    {
+        return FilePath;
+    }
+
+    public void SetFilePath(string path)
+    {
+        FilePath = path;
+    }
+
+    public string GetExtraValue()
+    {
+        return ExtraFieldValue;
+    }
+
+    public void SetExtraValue(string value)
+    {
+        ExtraFieldValue = value;
+    }
+
+    /// <summary>Same as Configure (the other copy's name).</summary>
+    public string Validate(string apiUrl, string filePath, string updateFolder = null)
+    {
+        return Configure(apiUrl, filePath, updateFolder);
     }
 }

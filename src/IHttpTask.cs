@@ -1,4 +1,4 @@
-/// <summary>A file upload over HTTP (multipart POST) run as a progress job (FileUploader).</summary>
+/// <summary>A file upload over HTTP (multipart POST); FileUploader implements it with the IUploadService names.</summary>
 internal interface IHttpTask
 {
     string GetUrl();
