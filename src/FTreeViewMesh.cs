@@ -147,14 +147,14 @@ internal sealed class DataChunk : RasterLayer
 }
 
 
-internal sealed class Segment : VisitorBase
+internal sealed class SegmentShape : VisitorBase
 {
     Vector3 start;
     Vector3 end;
     Ray bounds;
     float radius;
 
-    public Segment(Vector3 s, Vector3 e)
+    public SegmentShape(Vector3 s, Vector3 e)
     {
         SetStart(s);
         SetEnd(e);
@@ -208,13 +208,13 @@ internal sealed class Segment : VisitorBase
     }
 
 
-    public Segment Clone5()
+    public SegmentShape Clone5()
     {
-        return (Segment)CloneCore();
+        return (SegmentShape)CloneCore();
     }
     protected override VisitorBase CloneCore()
     {
-        Segment ret = (Segment)base.CloneCore();
+        SegmentShape ret = (SegmentShape)base.CloneCore();
 
 
         ret.SetStart(start);

@@ -454,12 +454,12 @@ using System.Threading.Tasks;
                 // The frustum is passed on unchanged.
                 shadow = visitor;
                 DebugDrawing.LogDebugMessage("Volume unsupportedly  ");
-            }else if(visitor is Segment)
+            }else if(visitor is SegmentShape)
             {
-                Segment segment = (Segment)visitor;
+                SegmentShape segment = (SegmentShape)visitor;
                 Vector3 start = mesh.ToLocal(segment.GetStart());
                 Vector3 end = mesh.ToLocal(segment.GetEnd());
-                shadow = new Segment(start, end);
+                shadow = new SegmentShape(start, end);
             }
             
             return CollectEntities(shadow, mesh);

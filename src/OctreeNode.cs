@@ -204,10 +204,10 @@ public sealed class OctreeNode {
         } else if (bb is Frustum frustum) {
             bb2 = frustum;
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
-        } else if (bb is Segment highLine) {
+        } else if (bb is SegmentShape highLine) {
             var pos = arcArr.srf(highLine.afgl());
             var forw = arcArr.srf(highLine.afgn());
-            bb2 = new Segment(
+            bb2 = new SegmentShape(
                 pos,
                 forw);
         }
