@@ -10,7 +10,7 @@ public sealed class ChunkHeader
 {
     private int bufferSize;
     private int[] itemIndices;
-    public List<ByteBuffer> Items = new();
+    public List<ByteBuffer2> Items = new();
     public ChunkHeader(int TriangleCount, int StartingIndex)
     {
         itemIndices = new int[TriangleCount];
@@ -20,17 +20,17 @@ public sealed class ChunkHeader
     /// The lock is static, so every instance shares it.
     /// </summary>
     public static readonly object syncRoot = new();
-    public ByteBuffer Acquire(int TriangleData)
+    public ByteBuffer2 Acquire(int TriangleData)
     {
         lock (syncRoot)
         {
             // Reuses the first free buffer after clearing it, and otherwise grows the pool.
             // Buffers are never removed.
-            ByteBuffer FIRST = Items.FirstOrDefault(x => !x.InUse);
+            ByteBuffer2 FIRST = Items.FirstOrDefault(x => !x.IsDirty);
             if (FIRST != null)
             {
                 itemIndices[TriangleData] = Items.IndexOf(FIRST);
-                FIRST.ClearBytes();
+                FIRST.Clear();
             }
             else
             {
@@ -38,7 +38,7 @@ public sealed class ChunkHeader
                 itemIndices[TriangleData] = Items.Count;
                 Items.Add(FIRST);
             }
-            FIRST.InUse = true;
+            FIRST.IsDirty = true;
             return FIRST;
         }
     }
@@ -58,7 +58,7 @@ public sealed class ChunkHeader
     {
         lock (syncRoot)
         {
-            Items[itemIndices[IndexOf]].InUse = false;
+            Items[itemIndices[IndexOf]].IsDirty = false;
         }
     }
 }

@@ -90,7 +90,7 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
     }
 }
 //------------------------------------------------------------------------------------------
-internal sealed class PointPair
+internal sealed class LongPointPair
 {
     public LongPoint topP;
     public LongPoint bottomP;
@@ -98,7 +98,7 @@ internal sealed class PointPair
     /// <summary>
     /// Holds a top and bottom point; both fields are public and can be changed after construction.
     /// </summary>
-    public PointPair(LongPoint _topP, LongPoint _bottomP)
+    public LongPointPair(LongPoint _topP, LongPoint _bottomP)
     {
         topP = _topP;
         bottomP = _bottomP;
