@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds two corner vectors, an optional range and an index. The index is -1 when none is given.
 /// </summary>
-internal sealed class Bounds
+internal sealed class SurfacePlacement
 {
     private Vector33 m_first;
     private Vector33 m_second;
@@ -11,7 +11,7 @@ internal sealed class Bounds
     private Vector33? m_range;
     private int m_index;
 
-    public Bounds(Vector33 first, Vector33 second, Vector33? range, int index = -1)
+    public SurfacePlacement(Vector33 first, Vector33 second, Vector33? range, int index = -1)
     {
         SetFirst(first);
         SetSecond(second);

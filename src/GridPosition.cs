@@ -75,4 +75,54 @@ public struct GridPosition : IEquatable<GridPosition>
         }
         return false;
     }
+
+    // The names the other copy (ege.cs) gave the same fields, matched by their order there:
+    // row/column are the first/second constructor values (Column/Row here), rowSpan/columnSpan
+    // are ColumnSpan/RowSpan, position/origin are Origin/Extent, min/max size are the primary and
+    // secondary vectors, offsetX/offsetY are PositionX/PositionY. Mesh.cs and the edge struct
+    // Bounds use these names.
+    private bool m_hidden;
+    private bool m_locked;
+
+    public int row { readonly get { return Column; } set { Column = value; } }
+
+    public int column { readonly get { return Row; } set { Row = value; } }
+
+    public int rowSpan { readonly get { return ColumnSpan; } set { ColumnSpan = value; } }
+
+    public int columnSpan { readonly get { return RowSpan; } set { RowSpan = value; } }
+
+    public Vector33 position { readonly get { return Origin; } set { Origin = value; } }
+
+    public Vector33 origin { readonly get { return Extent; } set { Extent = value; } }
+
+    public float offsetX { readonly get { return PositionX; } set { PositionX = value; } }
+
+    public float offsetY { readonly get { return PositionY; } set { PositionY = value; } }
+
+    public bool isSelected { readonly get { return IsSelected; } set { IsSelected = value; } }
+
+    public bool isHidden { readonly get { return m_hidden; } set { m_hidden = value; } }
+
+    public bool isLocked { readonly get { return m_locked; } set { m_locked = value; } }
+
+    public readonly Vector33 GetMinSize()
+    {
+        return m_primary;
+    }
+
+    public void SetMinSize(Vector33 value)
+    {
+        m_primary = value;
+    }
+
+    public readonly Vector33 GetMaxSize()
+    {
+        return m_secondary;
+    }
+
+    public void SetMaxSize(Vector33 value)
+    {
+        m_secondary = value;
+    }
 }

@@ -193,7 +193,7 @@ sealed class TextCommand : ElementBase2
         }
 
         var triangles = new List<Triangle6>();
-        List<Bounds> placements = null;
+        List<SurfacePlacement> placements = null;
 
         if (d.FollowOutline)
         {
@@ -245,9 +245,9 @@ sealed class TextCommand : ElementBase2
         }
     }
 
-    private List<Bounds> Getclippings(ObjectGroup allElements, List<Glyph> bitmapDatas, WorkspaceJob data)
+    private List<SurfacePlacement> Getclippings(ObjectGroup allElements, List<Glyph> bitmapDatas, WorkspaceJob data)
     {
-        var result = new List<Bounds>();
+        var result = new List<SurfacePlacement>();
         var startTop = data.StartPoint + data.StartNormal * 1f;
         var endTop = data.EndPoint + data.EndNormal * 1f;
         var direction = (data.EndPoint - data.StartPoint).Normalized();
@@ -263,7 +263,7 @@ sealed class TextCommand : ElementBase2
         while (total < (data.StartPoint - data.EndPoint).Length() && bitmapDataIndex < bitmapDatas.Count)
         {
             var current = bitmapDatas[bitmapDataIndex];
-            result.Add(new Bounds(point, normal, direction, -1));
+            result.Add(new SurfacePlacement(point, normal, direction, -1));
             bitmapDataIndex++;
 
             if (bitmapDataIndex < bitmapDatas.Count)
@@ -306,9 +306,9 @@ sealed class TextCommand : ElementBase2
         return result;
     }
 
-    private List<Bounds> GetClippingsMirror(MeshModel mesh, ObjectGroup allElements, List<Glyph> bitmapDatas, WorkspaceJob data)
+    private List<SurfacePlacement> GetClippingsMirror(MeshModel mesh, ObjectGroup allElements, List<Glyph> bitmapDatas, WorkspaceJob data)
     {
-        var result = new List<Bounds>();
+        var result = new List<SurfacePlacement>();
         mesh.GetTransformedVertices();
         mesh.GetTransformedNormals();
 
@@ -373,7 +373,7 @@ sealed class TextCommand : ElementBase2
                         // The normal lies in the slice plane, perpendicular to the segment. For
                         // example, direction (1,0,0) gives normal (0,-1,0).
                         var normal = new Vector33(segmentDirection.Y, -segmentDirection.X, 0f).Normalized();
-                        result.Add(new Bounds(point, normal, segmentDirection, -1));
+                        result.Add(new SurfacePlacement(point, normal, segmentDirection, -1));
                     }
                 }
 
