@@ -312,4 +312,10 @@ using System.Diagnostics;
       string str3 = a;
       return dataFolder + str1 + str2 + str3;
     }
+
+    /// <summary>Same as CreateKey (the name some callers use).</summary>
+    public static string ComposeKey(string a, Guid d)
+    {
+      return CreateKey(a, d);
+    }
   }

@@ -1,4 +1,4 @@
-internal sealed class ViewState
+internal sealed class CameraViewState
 {
 	public float Zoom;
 
