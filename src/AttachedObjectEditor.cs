@@ -10,7 +10,7 @@ using System.Linq;
 internal sealed class AttachedObjectEditor : PersistentControl
 {
     private ChartSeries previewAreaPanel;
-    private PreviewRenderer _propertyGrid;
+    private ObjectSettingsPanel _propertyGrid;
     private Button2 btn_openBgFileLocation;
     private Button2 btn_changePreviewSize;
     private Button2 btn_close;
@@ -64,7 +64,7 @@ internal sealed class AttachedObjectEditor : PersistentControl
             _propertyGrid.Dispose();
         }
 
-        _propertyGrid = new PreviewRenderer(settings);
+        _propertyGrid = new ObjectSettingsPanel(settings);
         _propertyGrid.AddChangedHandler(currentSettings_SettingsChanged);
 
         previewLabel = EncodedStringTable.LookupString(-2032513257) + settings.GetTitle();

@@ -7,7 +7,7 @@ using System.Linq;
 /// Processes each selected model in turn. Stops early once amfo is set, and reports through Context
 /// only at the end or when no hollow layer is found.
 /// </summary>
-internal sealed class ContourBuilder : ContextBase, IProgressReporter, IDisposable
+internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisposable
 {
         private List<ObjectGroup> objects;
 
@@ -29,7 +29,7 @@ internal sealed class ContourBuilder : ContextBase, IProgressReporter, IDisposab
 
         private float[] layerVolumes;
 
-        public ContourBuilder(LogCallback starter, MessageCallback completed, List<ObjectGroup> stlList, float layerDepth, float voxelSize, bool onlybottom)
+        public InfillLayerBuilder(LogCallback starter, MessageCallback completed, List<ObjectGroup> stlList, float layerDepth, float voxelSize, bool onlybottom)
         : base(completed, starter)
     {
         this.objects = stlList;

@@ -56,7 +56,7 @@ internal sealed class InfillPage : ProgressPageBase
         {
             // The selection is copied into a list when the button is clicked. The job becomes the
             // active workspace before it starts, which RefreshView and OnBuildFinished depend on.
-            SceneState.SetActiveWorkspace(new ContourBuilder(new LogCallback(ReportProgress), new MessageCallback(OnBuildFinished), SceneState.GetSelectionForEdit().ToList<ObjectGroup>(), spacingInput.GetWidth(), thicknessInput.GetWidth(), optionCheckBox.GetValue()));
+            SceneState.SetActiveWorkspace(new InfillLayerBuilder(new LogCallback(ReportProgress), new MessageCallback(OnBuildFinished), SceneState.GetSelectionForEdit().ToList<ObjectGroup>(), spacingInput.GetWidth(), thicknessInput.GetWidth(), optionCheckBox.GetValue()));
             BeginProgress();
             SceneState.GetActiveWorkspace().Start2(false);
             return;

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Reflection;
 
 ///Support object settings GUI managment class
-internal sealed class PreviewRenderer : IDisposable
+internal sealed class ObjectSettingsPanel : IDisposable
 {
     //Holders
     protected FieldInfo[] SettingFields;
@@ -30,7 +30,7 @@ internal sealed class PreviewRenderer : IDisposable
     /// Create new object 
     /// </summary>
     /// <param name="Obj"></param>
-    public PreviewRenderer(FAttachedObjectSettings Obj)
+    public ObjectSettingsPanel(FAttachedObjectSettings Obj)
     {
         // Keeps the value-change handlers from redrawing or notifying listeners while controls are
         // created and filled.

@@ -36,8 +36,8 @@ internal sealed class SupportController : PersistentControl {
     private EnumSelector<PointPlacement> placementSelector;
     private int profileVersion;
     private SupportSettingsModel settingsModel;
-    private PreviewRenderer footSettings;
-    private PreviewRenderer structureSettings;
+    private ObjectSettingsPanel footSettings;
+    private ObjectSettingsPanel structureSettings;
     private List<ObjectGroup> pendingObjects;
     /// <summary>
     /// Set only while OnSelectionRefreshed adds a profile. OnProfileLoaded reads it so the panel
@@ -84,7 +84,7 @@ internal sealed class SupportController : PersistentControl {
             settings = null;
         }
         if (settings != null) {
-            footSettings = new PreviewRenderer(settings);
+            footSettings = new ObjectSettingsPanel(settings);
             settingsDock.AddNode(footSettings.RootPanel, EncodedStringTable.LookupString(-2032600335), true);
         }
     }
@@ -117,7 +117,7 @@ internal sealed class SupportController : PersistentControl {
             settings = SceneState.GetSupportProfile().SupportLargeLatticeSettings;
         }
         if (settings != null) {
-            structureSettings = new PreviewRenderer(settings);
+            structureSettings = new ObjectSettingsPanel(settings);
             settingsDock.AddNode(structureSettings.RootPanel, EncodedStringTable.LookupString(-2032600347), true);
         }
     }

@@ -8,13 +8,13 @@ internal sealed class SupportProfileDialog : PanelBase
     private FCore.pelleria.SupportProfile oldprofile;
     private FCore.objects.FAttachedObjectSettings guiobject;
 
-    private PreviewRenderer CustomSupport;
+    private ObjectSettingsPanel CustomSupport;
 
     public SupportProfileDialog(IPrintMachine machine, FCore.pelleria.SupportProfile oldprofile, FCore.objects.FAttachedObjectSettings guiobject) : base(machine, LocalizedStrings.LocalizedText2032523580(), true, true, false)
     {
         // This must be created before CreateDialog, which adds its RootPanel. Reordering would
         // dereference a null field.
-        CustomSupport = new PreviewRenderer(guiobject);
+        CustomSupport = new ObjectSettingsPanel(guiobject);
 
         this.oldprofile = oldprofile;
         this.guiobject = guiobject;
