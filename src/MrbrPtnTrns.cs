@@ -51,16 +51,16 @@ internal sealed class RectangleSketch2 : IconDrawer
     }
 }
 
-public sealed class ItemCollection
+public sealed class ChunkCollection
 {
     public List<Chunk> Items = new List<Chunk>();
-    public ItemCollection() { }
+    public ChunkCollection() { }
 
     /// <summary>
     /// Returns false when either collection is empty. Items are compared with ==, and the cost
     /// grows with the product of both counts.
     /// </summary>
-    public bool SharesItemWith(ItemCollection a)
+    public bool SharesItemWith(ChunkCollection a)
     {
         foreach (Chunk first in Items)
         {
@@ -76,7 +76,7 @@ public sealed class ItemCollection
         return false;
     }
 
-    public void RemoveItemsFrom(ItemCollection a)
+    public void RemoveItemsFrom(ChunkCollection a)
     {
         foreach (Chunk item in a.Items)
         {
