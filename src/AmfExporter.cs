@@ -59,7 +59,7 @@ internal sealed class AmfExporter : FileScanBase {
                 Text = GetFileName()
             }
         );
-        document.Objects = new List<ModelObject>();
+        document.Objects = new List<MeshObject>();
         document.Materials = new List<Material>();
         int index = 0;
         // One material per object. Its id is the loop index, and the object's volumes reference
@@ -85,7 +85,7 @@ internal sealed class AmfExporter : FileScanBase {
                     Id = index.ToString()
                 }
             );
-            var modelObject = new ModelObject();
+            var modelObject = new MeshObject();
             modelObject.MeshContent = new Mesh3();
             modelObject.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd = new Vertices();
             modelObject.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.VertexItems = new List<Vertex>();

@@ -23,7 +23,7 @@ public sealed class AmfDocument
     }
 
     [XmlElement(ElementName = "object")]
-    public List<ModelObject> Objects
+    public List<MeshObject> Objects
     {
         get
         {
@@ -86,11 +86,11 @@ public sealed class AmfDocument
     public int CountMeshParts()
     {
         int result = 0;
-        using (List<ModelObject>.Enumerator enumerator = this.Objects.GetEnumerator())
+        using (List<MeshObject>.Enumerator enumerator = this.Objects.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
-                ModelObject modelObject = enumerator.Current;
+                MeshObject modelObject = enumerator.Current;
                 using (List<Volume>.Enumerator enumerator2 = modelObject.MeshContent.Volumes.GetEnumerator())
                 {
                     while (enumerator2.MoveNext())
@@ -104,7 +104,7 @@ public sealed class AmfDocument
         return result;
     }
     private List<MetadataEntry> metadata;
-    private List<ModelObject> objects;
+    private List<MeshObject> objects;
     private List<Material> materials;
     private string unit;
     private string version;

@@ -17,6 +17,10 @@ public sealed class MeshObject
     [XmlAttribute(AttributeName = "id")]
     public string Id { get => id; set => id = value; }
 
+    /// <summary>Same as Mesh (the name the AMF exporter and importer use); not written to XML.</summary>
+    [XmlIgnore]
+    public Mesh3 MeshContent { get => mesh; set => mesh = value; }
+
     /// <summary>
     /// Totals the triangles over every volume. An empty volume list gives 0, and a null Mesh
     /// throws.
@@ -26,12 +30,18 @@ public sealed class MeshObject
         Volume2 volume = default;
         int count = 0;
 
-        foreach (Volume2 item in Mesh.dje_zFYFE8FFT_ejd)
+        foreach (Volume2 item in Mesh.Volumes)
         {
             volume = item;
             count += volume.Triangles.Count;
         }
 
         return count;
+    }
+
+    /// <summary>Same as SumCounts (the name some callers use).</summary>
+    public int CountTriangles()
+    {
+        return SumCounts();
     }
 }

@@ -42,7 +42,7 @@ internal sealed class AmfModelImporter : ModelImporter
         }
         if (mergeVolumes)
         {
-            foreach (ModelObject item in deserialize.Objects)
+            foreach (MeshObject item in deserialize.Objects)
             {
                 // The material id is overwritten for each volume, so the merged mesh takes the
                 // colour of the last volume's material.
@@ -107,7 +107,7 @@ internal sealed class AmfModelImporter : ModelImporter
             // This branch makes one FaceMesh per volume and groups them under one RenderContext
             // per object, instead of one merged mesh.
             useImportedMeshes = false;
-            foreach (ModelObject item in deserialize.Objects)
+            foreach (MeshObject item in deserialize.Objects)
             {
                 _ = item.CountTriangles() / 30;
                 List<FaceMesh> meshes = new List<FaceMesh>();
