@@ -145,7 +145,7 @@ sealed class ThreeMFSave : FileScanBase
             {
                 Triangles = new TriangleCollection()
                 {
-                    Triangle = new List<Triangle3>()
+                    Triangle = new List<ThreeMfTriangle>()
                 },
                 Vertices = new VertexCollection()
                 {
@@ -202,7 +202,7 @@ sealed class ThreeMFSave : FileScanBase
         }
         for (int i = 0; i < t.GetTriangles().Length; i++)
         {
-            Triangle3 tex = new Triangle3();
+            ThreeMfTriangle tex = new ThreeMfTriangle();
             tex.V1 = t.GetTriangles()[i].Indices[0] + GetVertexOffset();
             tex.V2 = t.GetTriangles()[i].Indices[1] + GetVertexOffset();
             tex.V3 = t.GetTriangles()[i].Indices[2] + GetVertexOffset();

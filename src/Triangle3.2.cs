@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 /// which is a valid index.
 /// </summary>
 [XmlRoot(ElementName = "triangle", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-public class Triangle3 {
+public class ThreeMfTriangle {
 	private int v1;
 
 	private int v2;

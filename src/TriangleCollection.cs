@@ -3,14 +3,14 @@ using System.Xml.Serialization;
 
 [XmlRoot(ElementName = "triangles", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
 public sealed class TriangleCollection {
-	private List<Triangle3> triangle;
+	private List<ThreeMfTriangle> triangle;
 
 	/// <summary>
 	/// Repeated triangle elements bind straight into this list with no wrapper, so an empty
 	/// triangles element yields null.
 	/// </summary>
 	[XmlElement(ElementName = "triangle", Namespace = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-	public List<Triangle3> Triangle
+	public List<ThreeMfTriangle> Triangle
 	{
 		get
 		{
