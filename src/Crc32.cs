@@ -11,6 +11,13 @@ internal sealed class Crc32
 
     public uint Checksum;
 
+    /// <summary>Same running state as Checksum (the name ProjectFile and ProjectFileSaver read).</summary>
+    public uint Value
+    {
+        get { return Checksum; }
+        set { Checksum = value; }
+    }
+
     /// <summary>Same running state as Checksum (the name some callers use).</summary>
     public uint crc
     {

@@ -4119,8 +4119,8 @@ namespace FCore.code
             }
         }
 
-        [EnumSettingAttribute("NavigatorType", "NavigatorTypeDesc", SettingPage.Viewport, SettingKey.Navigator, typeof(FCore.pelleria.NavigatorType))]
-        public FCore.pelleria.NavigatorType NavigatorType { get; set; } = FCore.pelleria.NavigatorType.ViewCube;
+        [EnumSettingAttribute("NavigatorType", "NavigatorTypeDesc", SettingPage.Viewport, SettingKey.Navigator, typeof(NavigatorType))]
+        public NavigatorType NavigatorType { get; set; } = NavigatorType.ViewCube;
 
         [LabelledItem("NonCriticalAreaColor", null, SettingPage.Appearance, SettingKey.Overhang, "")]
         public SkiaSharp.SKColor NonCriticalAreaColor { get; set; } = SkiaSharp.SKColors.Orange;
@@ -4141,7 +4141,7 @@ namespace FCore.code
         /// with 30. Edits to SelectionColor do not carry over.
         /// </summary>
         [LabelledItem("SupportAdjacentSelectionColor", null, SettingPage.Appearance, SettingKey.Colors, "")]
-        public SkiaSharp.SKColor SupportAdjacentSelectionColor { get; set; } = DrawingHelpers.Brighten(ColorPalette.uwo(), 30);
+        public SkiaSharp.SKColor SupportAdjacentSelectionColor { get; set; } = DrawingHelpers.Brighten(ThemeConfig.GetSelectionColor(), 30);
 
         /// <summary>
         /// Int partners for the SKColor properties, each named after its colour plus "_int". They start
@@ -4155,7 +4155,7 @@ namespace FCore.code
         /// not move this colour.
         /// </summary>
         [LabelledItem("SupportPreviewColor", null, SettingPage.Appearance, SettingKey.Colors, "")]
-        public SkiaSharp.SKColor SupportPreviewColor { get; set; } = DrawingHelpers.Brighten(ColorPalette.uws(), 60);
+        public SkiaSharp.SKColor SupportPreviewColor { get; set; } = DrawingHelpers.Brighten(ThemeConfig.GetTableBorderColor(), 60);
 
         public int SupportPreviewColor_int { get; set; }
 

@@ -287,6 +287,18 @@ namespace FCore.pelleria
             return EstimateTotalTime(nrOfLayers);
         }
 
+        /// <summary>Same as GetBottomLayerCount (the name some callers use).</summary>
+        public int GetNrOfBottomLayers(MachineType mt)
+        {
+            return GetBottomLayerCount(mt);
+        }
+
+        /// <summary>Same as GetBackgroundColor: the profile colour parsed from Color.</summary>
+        public SKColor GetSkColor()
+        {
+            return GetBackgroundColor();
+        }
+
         /// <summary>
         /// Picks the layer source for the current mode. Any mode not listed, including new enum
         /// members, falls to the last branch.
