@@ -9,6 +9,9 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class CustomPropertyGrid : PropertyGrid, IEventSource, IPersistable {
     private EventHandler changed;
+    private string bagTag;
+    private int index;
+    private int rank;
     private string tooltip;
     private int offset;
     private int size;
@@ -157,5 +160,92 @@ public sealed class CustomPropertyGrid : PropertyGrid, IEventSource, IPersistabl
 
     public void SetSize(int value) {
         size = value;
+    }
+
+    // IPropertyBag (the other control family's names), mapped onto the same state as the
+    // IPersistable members above: Label is the name, Priority/Order the height/width,
+    // IsLocked the visibility, Depth/Weight the Y/X position and Data the control Tag.
+    string IPropertyBag.Label() {
+        return GetLabel();
+    }
+
+    void IPropertyBag.Label(string value) {
+        SetLabel(value);
+    }
+
+    string IPropertyBag.Tag() {
+        return bagTag;
+    }
+
+    void IPropertyBag.Tag(string value) {
+        bagTag = value;
+    }
+
+    void IPropertyBag.IsActive(bool value) {
+        SetActive(value);
+    }
+
+    int IPropertyBag.Priority() {
+        return GetHeight();
+    }
+
+    void IPropertyBag.Priority(int value) {
+        SetHeight(value);
+    }
+
+    int IPropertyBag.Order() {
+        return GetWidth();
+    }
+
+    void IPropertyBag.Order(int value) {
+        SetOrder(value);
+    }
+
+    bool IPropertyBag.IsLocked() {
+        return IsVisible();
+    }
+
+    void IPropertyBag.IsLocked(bool value) {
+        SetVisible(value);
+    }
+
+    int IPropertyBag.Weight() {
+        return GetIndent();
+    }
+
+    void IPropertyBag.Weight(int value) {
+        SetIndent(value);
+    }
+
+    int IPropertyBag.Depth() {
+        return GetLevel();
+    }
+
+    void IPropertyBag.Depth(int value) {
+        SetLevel(value);
+    }
+
+    int IPropertyBag.Index() {
+        return index;
+    }
+
+    void IPropertyBag.Index(int value) {
+        index = value;
+    }
+
+    object IPropertyBag.Data() {
+        return GetTag();
+    }
+
+    void IPropertyBag.Data(object value) {
+        SetTag(value);
+    }
+
+    int IPropertyBag.Rank() {
+        return rank;
+    }
+
+    void IPropertyBag.Rank(int value) {
+        rank = value;
     }
 }
