@@ -7,11 +7,11 @@ using System.Linq;
 using System.Xml.Serialization;
 
 [ImageAttribute(".amf", SettingsPage.Open, "\nThe additive manufacturing format is a zipped .xml format used in the 3d printing industry. It's an alternative standard to the old stl files. \n", 0)]
-internal sealed class StlExporter : ModelImporter
+internal sealed class AmfModelImporter : ModelImporter
 {
     private bool mergeVolumes = true;
 
-    public StlExporter(CommandCallback binFile, LogCallback bed, string path, bool merge = true) : base(binFile, bed, path)
+    public AmfModelImporter(CommandCallback binFile, LogCallback bed, string path, bool merge = true) : base(binFile, bed, path)
     {
         mergeVolumes = merge;
         useImportedMeshes = true;
@@ -42,7 +42,7 @@ internal sealed class StlExporter : ModelImporter
         }
         if (mergeVolumes)
         {
-            foreach (ModelObject item in deserialize.Objects)
+            foreach (MeshObject item in deserialize.Objects)
             {
                 // The material id is overwritten for each volume, so the merged mesh takes the
                 // colour of the last volume's material.
@@ -107,7 +107,7 @@ internal sealed class StlExporter : ModelImporter
             // This branch makes one FaceMesh per volume and groups them under one RenderContext
             // per object, instead of one merged mesh.
             useImportedMeshes = false;
-            foreach (ModelObject item in deserialize.Objects)
+            foreach (MeshObject item in deserialize.Objects)
             {
                 _ = item.CountTriangles() / 30;
                 List<FaceMesh> meshes = new List<FaceMesh>();
