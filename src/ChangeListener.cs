@@ -59,4 +59,7 @@ internal sealed class ChangeListener : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582527689) + GetHandler().ToString();
     }
+
+    public void Start() => Resume();
+    public string? Title() => Describe();
 }

@@ -180,6 +180,9 @@ sealed class ItemCollection : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582524847);
     }
+
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }
 
 sealed class MaskGrayscaleValue

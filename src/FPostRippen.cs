@@ -215,6 +215,9 @@ internal sealed class StlPositioner : BindingBase, IControlHandle
         float value = GetNewValue();
         return prefix + name + separator + value.ToString();
     }
+
+    public void Start() => Apply();
+    public string? Title() => GetDescription();
 }
 #endregion
 

@@ -20,7 +20,7 @@ internal sealed class FStlRegistration : BindingBase, IControlHandle
     {
         SetItem(stl);
     }
-    public override void Remove()
+    public void Remove()
     {
         AppSettings.fStls.Remove(GetItem());
         // Redraw only when playback is idle. While playing, the running render loop is assumed to
@@ -44,8 +44,11 @@ internal sealed class FStlRegistration : BindingBase, IControlHandle
     {
         Remove();
     }
-    public override string GetItemSuffix()
+    public string GetItemSuffix()
     {
         return ResourceStrings.GetString(1582525137) + GetItem().Name;
     }
+
+    public void Start() => Remove();
+    public string? Title() => GetItemSuffix();
 }

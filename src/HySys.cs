@@ -75,6 +75,9 @@ internal sealed class ParameterBinding : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582524918) + GetItem().Owner.Name;
     }
+
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }
 
 /// <summary>

@@ -57,4 +57,7 @@ internal sealed class ItemBinding2 : BindingBase, IControlHandle
 	{
 		return ResourceStrings.GetString(1582525335) + Model.aseg;
 	}
+
+	public void Start() => ClearOverlay();
+	public string? Title() => GetDisplayName();
 }

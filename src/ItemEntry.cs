@@ -48,4 +48,7 @@ internal sealed class ItemEntry : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582524713);
     }
+
+    public void Start() => Execute();
+    public string? Title() => GetName();
 }

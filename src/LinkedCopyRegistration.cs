@@ -22,4 +22,7 @@ internal sealed class LinkedCopyRegistration : BindingBase, IControlHandle
     public string GetStatusText () {
         return ResourceStrings.GetString (1582524986) + GetLinkedCopy ().aseg;
     }
+
+    public void Start() => Unregister();
+    public string? Title() => GetStatusText();
 }

@@ -46,4 +46,7 @@ sealed class LinkedCopyWrapper : BindingBase, IControlHandle
     {
         return LinkedCopy().Name + ResourceStrings.GetString(1582524820);
     }
+
+    public void Start() => Execute();
+    public string? Title() => GetDescription();
 }

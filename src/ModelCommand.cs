@@ -56,4 +56,7 @@ internal sealed class ModelCommand : BindingBase, IControlHandle
     /// Text is the item name, a resource string, then the container name.
     /// </summary>
     public string GetDescription() => GetItem().Name + ResourceStrings.GetString(1582524868) + GetContainer().Name;
+
+    public void Start() => Execute();
+    public string? Title() => GetDescription();
 }

@@ -58,4 +58,7 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
         // A null aseg is concatenated as empty, leaving only the resource string.
         return ResourceStrings.GetString(1582527717) + State().aseg; 
     }
+
+    public void Start() => __n6699959ffabbf6f7c2845efa();
+    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }

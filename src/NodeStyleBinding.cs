@@ -64,4 +64,7 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582525172) + GetStyle().aseg;
     }
+
+    public void Start() => __n6699959ffabbf6f7c2845efa();
+    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }

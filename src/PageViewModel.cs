@@ -47,4 +47,7 @@ internal sealed class PageViewModel : BindingBase, IControlHandle
 	{
 		return ResourceStrings.GetString(1582524847);
 	}
+
+	public void Start() => Revert();
+	public string? Title() => GetDescription();
 }

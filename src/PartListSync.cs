@@ -69,4 +69,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
         string text = ResourceStrings.GetString(1582524918);
         return text + GetTarget().aseg;
     }
+
+    public void Start() => __n6699959ffabbf6f7c2845efa();
+    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }

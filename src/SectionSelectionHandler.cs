@@ -43,4 +43,7 @@ internal sealed class SectionSelectionHandler : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582524847);
     }
+
+    public void Start() => Apply();
+    public string? Title() => GetDescription();
 }

@@ -68,4 +68,7 @@ internal sealed class ShapeGroupMembership : BindingBase, IControlHandle
     {
         return GetGroup().Name + ResourceStrings.GetString(1582524943) + GetShape().Name;
     }
+
+    public void Start() => __n6699959ffabbf6f7c2845efa();
+    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }

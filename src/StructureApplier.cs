@@ -84,4 +84,7 @@ internal sealed class StructureApplier : BindingBase, IControlHandle
 		string text = ResourceStrings.GetString(1582525428);
 		return text + GetStructure().Name;
 	}
+
+	public void Start() => __n6699959ffabbf6f7c2845efa();
+	public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }

@@ -76,4 +76,7 @@ internal sealed class SupportCommand : BindingBase, IControlHandle
 	{
 		return ResourceStrings.GetString(1582527555) + this.GetStore().Name;
 	}
+
+    public void Start() => Transform();
+    public string? Title() => OnButtonTextGet();
 }

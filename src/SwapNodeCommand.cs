@@ -126,4 +126,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582525091) + GetSecondaryNode().aseg + ResourceStrings.GetString(1582525248) + GetPrimaryNode().aseg + ResourceStrings.GetString(1582525303) + GetStore().aseg;
     }
+
+    public void Start() => Apply();
+    public string? Title() => GetDescription();
 }

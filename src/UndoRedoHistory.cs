@@ -75,7 +75,7 @@ internal sealed class UndoRedoHistory {
             return;
         }
         BeginTransaction();
-        command.Execute();
+        command.Start();
         // With merge set, the command is folded into the top undo entry. A batch on top gets the
         // command appended; a plain command on top is wrapped together with it in a new batch, so
         // one Undo reverts both.
@@ -245,7 +245,7 @@ internal sealed class UndoRedoHistory {
         // oldest.
         foreach (IControlHandle entry in undoStack) {
             IControlHandle command = entry as IControlHandle;
-            result.Add(new System.Tuple<string, string>(command.Subtitle(), command.Description()));
+            result.Add(new System.Tuple<string, string>(command.Subtitle(), command.Title()));
         }
         return result;
     }

@@ -60,4 +60,7 @@ internal sealed class UniqueItemList : BindingBase, IControlHandle
     {
         return ResourceStrings.GetString(1582524847);
     }
+
+    public void Start() => PickingWasCanceled();
+    public string? Title() => GetName();
 }

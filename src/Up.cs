@@ -768,6 +768,9 @@ internal sealed class LinkedCopyMover : BindingBase, IControlHandle
 		return ResourceStrings.GetString(1582525186)
 						+ this.GetCopy().aseg + ResourceStrings.GetString(1582525233) + this.GetToHeight().ToString();
 	}
+
+	public void Start() => __n6699959ffabbf6f7c2845efa();
+	public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }
 
 /// <summary>

@@ -356,4 +356,7 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 			ResourceStrings.GetString(1582499342)
 		});
 	}
+
+	public void Start() => __n6699959ffabbf6f7c2845efa();
+	public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
 }	//SettingsTarget

@@ -464,6 +464,9 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     public void Pause() => this.Detach();
 
     public string GetDescription() => ResourceStrings.GetString(1582525072) + this.GetItem().name;
+
+    public void Start() => Detach();
+    public string? Title() => GetDescription();
 }
 
 public struct GridPosition : System.IEquatable<GridPosition>

@@ -40,4 +40,7 @@ internal sealed class ContextPublisher : BindingBase, IControlHandle
         // Throws if the context or its olz member is null.
         return ResourceStrings.GetString(1582524918) + GetContext().olz.aseg;
     }
+
+    public void Start() => Play();
+    public string? Title() => GetTitle();
 }
