@@ -146,4 +146,27 @@ public sealed class CustomPropertyGrid : PropertyGrid, IEventSource, IPersistabl
     public void SetSize(int value) {
         size = value;
     }
+
+    // IPropertyBag names for the IPersistable members above.
+    string? IPropertyBag.Label() => GetLabel();
+    void IPropertyBag.Label(string? value) => SetLabel(value);
+    string? IPropertyBag.Tag() => GetTooltip();
+    void IPropertyBag.Tag(string? value) => SetTooltip(value);
+    void IPropertyBag.IsActive(bool value) => SetActive(value);
+    int IPropertyBag.Priority() => GetHeight();
+    void IPropertyBag.Priority(int value) => SetHeight(value);
+    int IPropertyBag.Order() => GetWidth();
+    void IPropertyBag.Order(int value) => SetOrder(value);
+    bool IPropertyBag.IsLocked() => IsVisible();
+    void IPropertyBag.IsLocked(bool value) => SetVisible(value);
+    int IPropertyBag.Depth() => GetLevel();
+    void IPropertyBag.Depth(int value) => SetLevel(value);
+    int IPropertyBag.Weight() => GetIndent();
+    void IPropertyBag.Weight(int value) => SetIndent(value);
+    int IPropertyBag.Index() => GetOffset();
+    void IPropertyBag.Index(int value) => SetOffset(value);
+    object? IPropertyBag.Data() => GetTag();
+    void IPropertyBag.Data(object? value) => SetTag(value);
+    int IPropertyBag.Rank() => GetSize();
+    void IPropertyBag.Rank(int value) => SetSize(value);
 }

@@ -36,7 +36,7 @@ sealed class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
         CullAgent = new SupportBatch();
         Taper = I;
     }
-    protected override void Run()
+    protected override void Execute()
     {
         foreach (RenderContext A in CulledVersion)
         {

@@ -50,7 +50,7 @@ internal sealed class SlcExporter : FileScanBase
 
     #region Methods
 
-    protected override void DoWork()
+    protected override void Execute()
     {
         // A path is required before anything is written or sliced.
         if (String.IsNullOrEmpty(GetSourcePath()))

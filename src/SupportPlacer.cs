@@ -30,7 +30,7 @@ internal sealed class SupportPlacer : BackgroundTask
         _areaMaxY = options.AreaMaxY;
         _origin = options.Origin;
     }
-    protected override void _genSupports()
+    protected override void Execute()
     {
         // Groups enabled models by layer height rounded to three decimals, so heights differing
         // only by float noise share one group.

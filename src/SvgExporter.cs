@@ -119,7 +119,7 @@ internal sealed class SvgExporter : FileScanBase
 
     #endregion
 
-    protected override void ExportInner()
+    protected override void Execute()
     {
         // An empty target path is rejected before any progress operation starts.
         if (string.IsNullOrEmpty(GetSourcePath()))

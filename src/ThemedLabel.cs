@@ -193,4 +193,28 @@ public sealed class ThemedLabel : System.Windows.Forms.Label, IColorItem, IPrope
         get { return rank; }
         set { rank = value; }
     }
+
+    // IPropertyBag in its method form, onto the properties above.
+    string? IPropertyBag.Label() => Label;
+    void IPropertyBag.Label(string? value) => Label = value;
+    string? IPropertyBag.Tag() => Tag;
+    void IPropertyBag.Tag(string? value) => Tag = value;
+    bool IPropertyBag.IsActive() => IsActive;
+    void IPropertyBag.IsActive(bool value) => IsActive = value;
+    int IPropertyBag.Priority() => Priority;
+    void IPropertyBag.Priority(int value) => Priority = value;
+    int IPropertyBag.Order() => Order;
+    void IPropertyBag.Order(int value) => Order = value;
+    bool IPropertyBag.IsLocked() => IsLocked;
+    void IPropertyBag.IsLocked(bool value) => IsLocked = value;
+    int IPropertyBag.Weight() => Weight;
+    void IPropertyBag.Weight(int value) => Weight = value;
+    int IPropertyBag.Depth() => Depth;
+    void IPropertyBag.Depth(int value) => Depth = value;
+    int IPropertyBag.Index() => Index;
+    void IPropertyBag.Index(int value) => Index = value;
+    object? IPropertyBag.Data() => Data;
+    void IPropertyBag.Data(object? value) => Data = value;
+    int IPropertyBag.Rank() => Rank;
+    void IPropertyBag.Rank(int value) => Rank = value;
 }

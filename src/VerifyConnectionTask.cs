@@ -26,7 +26,7 @@ internal sealed class VerifyConnectionTask : BackgroundTask
     #region Methods
 
     /// <inheritdoc />
-    protected override void ThreadBody()
+    protected override void Execute()
     {
         try
         {

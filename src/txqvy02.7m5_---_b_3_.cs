@@ -250,7 +250,7 @@ internal sealed class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	/// Order matters: layer modifiers change every model before slicing, and are undone in reverse
 	/// order near the end of this method so each modifier restores the state the next one left.
 	/// </summary>
-	protected override void DoMyWork()
+	protected override void Execute()
 	{
 		GC.Collect();
 		DebugTrace.Begin();
