@@ -261,4 +261,34 @@ internal sealed class DefaultValues : IValueReader
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032483677));
         return string.Empty;
     }
+
+    // The other version's read names, served by a FallbackValues (its defaults).
+    private FallbackValues other;
+    private FallbackValues Other => other ??= new FallbackValues();
+    public byte ReadByte() => Other.ReadByte();
+    public byte[] ReadByteArray() => Other.ReadByteArray();
+    public dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue() => Other.ReadConfigValue();
+    public Matrix4 ReadDisplayModel() => Other.ReadDisplayModel();
+    public double[] ReadDoubleArray() => Other.ReadDoubleArray();
+    public BoundsRect[] ReadFaceArray() => Other.ReadFaceArray();
+    public float[] ReadFloatArray() => Other.ReadFloatArray();
+    public FSupportGeometryType ReadGeometryType() => Other.ReadGeometryType();
+    public List<System.Guid> ReadGuidList() => Other.ReadGuidList();
+    public SortedDictionary<float, List<Vector2[]>> ReadHeightMap() => Other.ReadHeightMap();
+    public List<int> ReadIntList() => Other.ReadIntList();
+    public T ReadItem<T>() where T : IModelProvider => Other.ReadItem<T>();
+    public Dictionary<float, List<List<Segment2>>> ReadLayerMap() => Other.ReadLayerMap();
+    public List<T> ReadList<T>() where T : IModelProvider => Other.ReadList<T>();
+    public BoundingBox ReadMeshSegment() => Other.ReadMeshSegment();
+    public Vector2 ReadModelSetting() => Other.ReadModelSetting();
+    public Vector2[] ReadModelSettings() => Other.ReadModelSettings();
+    public List<List<Bounds>> ReadPointLists() => Other.ReadPointLists();
+    public Matrix2x2 ReadProfileSet() => Other.ReadProfileSet();
+    public Vector3 ReadProfileValue() => Other.ReadProfileValue();
+    public short ReadShort() => Other.ReadShort();
+    public SkiaSharp.SKColor ReadSkColor() => Other.ReadSkColor();
+    public Matrix3x3 ReadSupportGroup() => Other.ReadSupportGroup();
+    public string ReadText() => Other.ReadText();
+    public Vector3[] ReadVector3Array() => Other.ReadVector3Array();
+    public Triangle2[] ReadVertexArray() => Other.ReadVertexArray();
 }

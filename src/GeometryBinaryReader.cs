@@ -50,4 +50,36 @@ internal sealed class GeometryBinaryReader : IValueReader, IDisposable
 	public Vector3 ReadProfileValue() { SerializationHelper.Decrement(); return new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); }
 	public Vector3[] ReadVector3Array() { SerializationHelper.Decrement(); int fList = ReadCount(12); if (fList == -1) return null; var l = new Vector3[fList]; for (int i = 0; i < l.Length; i++) l[i] = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); return l; }
 	public Vector4 ReadConfigValue() { SerializationHelper.Decrement(); return new Vector4(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); }
+
+	// The other version's read names, served by a ResourceReader over the same data.
+	private ResourceReader other;
+	private ResourceReader Other => other ??= new ResourceReader(reader.BaseStream);
+	public Triangle2[] ReadBodies() => Other.ReadBodies();
+	public Matrix42 ReadBounds() => Other.ReadBounds();
+	public byte ReadByteValue() => Other.ReadByteValue();
+	public byte[] ReadBytes() => Other.ReadBytes();
+	public T ReadComponent<T>() where T : ISerializableSettings => Other.ReadComponent<T>();
+	public List<T> ReadComponents<T>() where T : ISerializableSettings => Other.ReadComponents<T>();
+	public double[] ReadDoubles() => Other.ReadDoubles();
+	public Matrix2x2 ReadEntry() => Other.ReadEntry();
+	public IndexPair2[] ReadFaces() => Other.ReadFaces();
+	public bool ReadFlag() => Other.ReadFlag();
+	public float[] ReadFloats() => Other.ReadFloats();
+	public List<Guid> ReadGuids() => Other.ReadGuids();
+	public List<int> ReadInts() => Other.ReadInts();
+	public List<List<HalfEdge>> ReadLayerLists() => Other.ReadLayerLists();
+	public Matrix32 ReadMarker() => Other.ReadMarker();
+	public string ReadName() => Other.ReadName();
+	public BoundingBox2 ReadPair() => Other.ReadPair();
+	public SkiaSharp.SKColor ReadSKColor() => Other.ReadSKColor();
+	public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd ReadSegment() => Other.ReadSegment();
+	public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] ReadSegments() => Other.ReadSegments();
+	public short ReadShortValue() => Other.ReadShortValue();
+	public Dictionary<float, List<List<Span2>>> ReadSpanMap() => Other.ReadSpanMap();
+	public FSupportGeometryType ReadSupportType() => Other.ReadSupportType();
+	public string ReadText() => ReadLegacyString();
+	public Vector4 ReadTransform() => Other.ReadTransform();
+	public SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> ReadTriangleMap() => Other.ReadTriangleMap();
+	public Vector33 ReadVertex() => Other.ReadVertex();
+	public Vector33[] ReadVertices() => Other.ReadVertices();
 }

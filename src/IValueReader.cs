@@ -52,4 +52,36 @@ public interface IValueReader
     Matrix32 ReadMarker();
     Matrix42 ReadBounds();
     BoundingBox2 ReadPair();
+
+    // The names below are the ones the ReadModel methods (IModelProvider) call; the names above are
+    // the ones the Deserialize methods (ISerializableSettings) call. Each reader serves both.
+    List<T> ReadList<T>() where T : IModelProvider;
+    T ReadItem<T>() where T : IModelProvider;
+    List<System.Guid> ReadGuidList();
+    List<int> ReadIntList();
+    List<List<Bounds>> ReadPointLists();
+    Dictionary<float, List<List<Segment2>>> ReadLayerMap();
+    SortedDictionary<float, List<Vector2[]>> ReadHeightMap();
+    FSupportGeometryType ReadGeometryType();
+    byte[] ReadByteArray();
+    float[] ReadFloatArray();
+    double[] ReadDoubleArray();
+    string ReadText();
+    SKColor ReadSkColor();
+    Triangle2[] ReadVertexArray();
+    BoundsRect[] ReadFaceArray();
+    Vector3[] ReadVector3Array();
+    Vector2[] ReadModelSettings();
+    short ReadShort();
+    byte ReadByte();
+    Vector2 ReadModelSetting();
+    Vector3 ReadProfileValue();
+    /// <summary>
+    /// This return type is used as named. IValueSetter has an Assign overload taking the same type.
+    /// </summary>
+    dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue();
+    Matrix2x2 ReadProfileSet();
+    Matrix3x3 ReadSupportGroup();
+    Matrix4 ReadDisplayModel();
+    BoundingBox ReadMeshSegment();
 }

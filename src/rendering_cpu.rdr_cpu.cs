@@ -244,4 +244,35 @@ internal sealed class FallbackValues : IValueReader
         SerializationHelper.Log.Add(ResourceStrings.GetString(1582534747));
         return string.Empty;
     }
+
+    // The other version's read names, served by a DefaultValues (its defaults).
+    private DefaultValues other;
+    private DefaultValues Other => other ??= new DefaultValues();
+    public Triangle2[] ReadBodies() => Other.ReadBodies();
+    public Matrix42 ReadBounds() => Other.ReadBounds();
+    public byte ReadByteValue() => Other.ReadByteValue();
+    public byte[] ReadBytes() => Other.ReadBytes();
+    public T ReadComponent<T>() where T : ISerializableSettings => Other.ReadComponent<T>();
+    public List<T> ReadComponents<T>() where T : ISerializableSettings => Other.ReadComponents<T>();
+    public double[] ReadDoubles() => Other.ReadDoubles();
+    public Matrix2x2 ReadEntry() => Other.ReadEntry();
+    public IndexPair2[] ReadFaces() => Other.ReadFaces();
+    public bool ReadFlag() => Other.ReadFlag();
+    public float[] ReadFloats() => Other.ReadFloats();
+    public List<Guid> ReadGuids() => Other.ReadGuids();
+    public List<int> ReadInts() => Other.ReadInts();
+    public List<List<HalfEdge>> ReadLayerLists() => Other.ReadLayerLists();
+    public Matrix32 ReadMarker() => Other.ReadMarker();
+    public string ReadName() => Other.ReadName();
+    public BoundingBox2 ReadPair() => Other.ReadPair();
+    public SkiaSharp.SKColor ReadSKColor() => Other.ReadSKColor();
+    public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd ReadSegment() => Other.ReadSegment();
+    public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] ReadSegments() => Other.ReadSegments();
+    public short ReadShortValue() => Other.ReadShortValue();
+    public Dictionary<float, List<List<Span2>>> ReadSpanMap() => Other.ReadSpanMap();
+    public FSupportGeometryType ReadSupportType() => Other.ReadSupportType();
+    public Vector4 ReadTransform() => Other.ReadTransform();
+    public SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> ReadTriangleMap() => Other.ReadTriangleMap();
+    public Vector33 ReadVertex() => Other.ReadVertex();
+    public Vector33[] ReadVertices() => Other.ReadVertices();
 }
