@@ -236,4 +236,10 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
     {
         this._index = value;
     }
+
+    // IPersistable names for the members above.
+    public void SetLabel(string label) => __na03a320dfaf5e2691a4e3bfb(label);
+    public int GetHeight() => __n0ef51882ccbe86c7e589f3a2();
+    public void SetHeight(int value) => __n5d849526bf14308face809aa(value);
+    public void SetOffset(int value) => __n5c8f1a752bceba642c396e40(value);
 }

@@ -169,4 +169,9 @@ public sealed class CustomPropertyGrid : PropertyGrid, IEventSource, IPersistabl
     void IPropertyBag.Data(object? value) => SetTag(value);
     int IPropertyBag.Rank() => GetSize();
     void IPropertyBag.Rank(int value) => SetSize(value);
+
+    // bad.cs IEventSource names for the members above.
+    public void AddChangedHandler(EventHandler handler) => AddChanged(handler);
+    public void RemoveChangedHandler(EventHandler handler) => RemoveChanged(handler);
+    public void Attach(object? target) => SetData(target);
 }

@@ -466,4 +466,13 @@ public sealed class NumericInputControl : UserControl, IFloatSettings, IBindable
     {
         _size = size;
     }
+
+    // IFloatSettings and IPersistable names for the members above.
+    public void SetHeight(float value) => SetMinimum(value);
+    public float GetOpacity() => GetIncrement();
+    public void SetPrecision(int value) => SetLayer(value);
+    public void AddClicked(EventHandler handler) => AddEntered(handler);
+    public void RemoveClicked(EventHandler handler) => RemoveEntered(handler);
+    int IPersistable.GetHeight() => GetControlHeight();
+    void IPersistable.SetHeight(int value) => SetControlHeight(value);
 }

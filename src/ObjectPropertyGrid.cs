@@ -143,4 +143,32 @@ public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBa
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    // IPersistable in its Get/Set form, onto the properties above.
+    string IPersistable.GetLabel() => Label;
+    void IPersistable.SetLabel(string label) => Label = label;
+    string IPersistable.GetTooltip() => Tag;
+    void IPersistable.SetTooltip(string tooltip) => Tag = tooltip;
+    bool IPersistable.IsActive() => IsActive;
+    void IPersistable.SetActive(bool value) => IsActive = value;
+    int IPersistable.GetHeight() => Priority;
+    void IPersistable.SetHeight(int value) => Priority = value;
+    void IPersistable.SetOrder(int value) => Order = value;
+    bool IPersistable.IsVisible() => IsLocked;
+    void IPersistable.SetVisible(bool value) => IsLocked = value;
+    int IPersistable.GetIndent() => Weight;
+    void IPersistable.SetIndent(int value) => Weight = value;
+    int IPersistable.GetLevel() => Depth;
+    void IPersistable.SetLevel(int value) => Depth = value;
+    int IPersistable.GetOffset() => Index;
+    void IPersistable.SetOffset(int value) => Index = value;
+    object IPersistable.GetTag() => Data;
+    void IPersistable.SetTag(object tag) => Data = tag;
+    int IPersistable.GetSize() => Rank;
+    void IPersistable.SetSize(int value) => Rank = value;
+
+    // IEventSource.cs names for the members above.
+    public void AddChanged(EventHandler handler) => AddChangedHandler(handler);
+    public void RemoveChanged(EventHandler handler) => RemoveChangedHandler(handler);
+    public void SetData(object data) => Attach(data);
 }
