@@ -27,7 +27,7 @@ internal sealed class BitmapSlice : RasterLayer
     /// <summary>
     /// Reads one 32-byte layer table entry (4+4+4×4+8 bytes), then the layer data it points to.
     /// </summary>
-    public override void ReadFrom(Stream stream, ElementContext context)
+    public override void Serialize(Stream stream, ElementContext context)
     {
         var fileHeader = (SlicerFileHeader)context;
         var reader = new BinaryReader(stream);
@@ -138,7 +138,7 @@ internal sealed class BitmapSlice : RasterLayer
         return pixels;
     }
 
-    public override void SetPixels(byte[] pixels, ElementContext context)
+    public override void LoadBytes(byte[] pixels, ElementContext context)
     {
         var fileHeader = (SlicerFileHeader)context;
         // The base mask takes every pixel with a value of at least 1.

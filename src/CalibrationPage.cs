@@ -272,7 +272,7 @@ class CalibrationPage : RasterLayer
     /// Field order and widths must match the writing order in Deserialize exactly. One field out of
     /// place shifts every field after it.
     /// </summary>
-    public override void Read(Stream fs, ElementContext c)
+    public override void Serialize(Stream fs, ElementContext c)
     {
         CalibrationRecord c1 = (CalibrationRecord)c;
         BinaryReader bin = new BinaryReader(fs);
@@ -523,7 +523,7 @@ class CalibrationPage : RasterLayer
     /// zeros extend it and an empty run is never written. Empty input yields only the code byte and
     /// a check byte of 0xFF.
     /// </summary>
-    public override void get_encoded_rle_layer(byte[] unencodedData, ElementContext c)
+    public override void LoadBytes(byte[] unencodedData, ElementContext c)
     {
         CalibrationRecord layerres = (CalibrationRecord)c;
 

@@ -117,7 +117,7 @@ internal sealed class CtbLayer : RasterLayer
         return AppHost.GetCacheRoot() + folder;
     }
 
-    public override void Load(Stream layerBinaryStream, ElementContext file)
+    public override void Serialize(Stream layerBinaryStream, ElementContext file)
     {
         var reader = ((CtbExportJob)file).GetReader();
         // The SDK layer data is disposed when Load returns, so the image lists are handed over
@@ -203,7 +203,7 @@ internal sealed class CtbLayer : RasterLayer
         return PixelRunCodec.ExpandRunLists((int)data.ResolutionX, (int)data.ResolutionY, GetRunLengths(), GetPixelColors());
     }
 
-    public override void Encode(byte[] buffer, ElementContext cur)
+    public override void LoadBytes(byte[] buffer, ElementContext cur)
     {
         _ = (CtbExportJob)cur;
         // Item1 holds the run lengths and Item2 the per-run colors; both lists must stay paired

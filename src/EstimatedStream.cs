@@ -4,7 +4,7 @@ internal sealed class EstimatedStream : Layer
 {
     public override void Dispose() { }
 
-    public override long GetEstimatedSize()
+    public override long GetMemorySize()
     {
         var lineObjects = this.GetItems();
 

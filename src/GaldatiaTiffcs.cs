@@ -16,7 +16,7 @@ internal sealed class TiffCodec : RasterLayer
 		return new PageDescriptor(context.GetResolution(), context.GetDpi(), info.IsInverted(), info.GetBitsPerSample());
 	}
 
-	public override void LoadFromStream(Stream stream, ElementContext context)
+	public override void Serialize(Stream stream, ElementContext context)
 	{
 		using MemoryStream memoryStream = new MemoryStream();
 		stream.CopyTo(memoryStream);
@@ -73,7 +73,7 @@ internal sealed class TiffCodec : RasterLayer
 		return pixels;
 	}
 
-	public override void EncodeBytes(byte[] pixels, ElementContext context)
+	public override void LoadBytes(byte[] pixels, ElementContext context)
 	{
 		ImageInfo2 info = (ImageInfo2)(object)context;
 		int bitsPerSample = info.GetBitsPerSample();

@@ -29,7 +29,7 @@ internal sealed class GeometryRecord : RasterLayer
 	/// Reads one 36-byte header entry, then follows DataOffset to load the image bytes, and
 	/// restores the stream position so the next header can be read in order.
 	/// </summary>
-	public override void Read(Stream stream, ElementContext context)
+	public override void Serialize(Stream stream, ElementContext context)
 	{
 		BinaryReader binaryReader = new BinaryReader(stream);
 		Start = binaryReader.ReadSingle();
@@ -86,7 +86,7 @@ internal sealed class GeometryRecord : RasterLayer
 		return PixelRunCodec.DecodeAlphaRuns(shapeContext.ImageWidth, shapeContext.ImageHeight, GetImageData());
 	}
 
-	public override void StoreBytes(byte[] data, ElementContext context)
+	public override void LoadBytes(byte[] data, ElementContext context)
 	{
 		ShapeDataContext shapeContext = (ShapeDataContext)(object)context;
 		SetImageData(PixelRunCodec.EncodeHalvedRuns(data, shapeContext.GetImageSize().Width, shapeContext.GetImageSize().Height));

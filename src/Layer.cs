@@ -254,7 +254,7 @@ public abstract class Layer : IDisposable, IItemProvider
         return Layer.CreatePartList();
     }
     
-    public abstract long GetDataSize();
+    public abstract long GetMemorySize();
     
     public abstract void Dispose();
 }

@@ -3,7 +3,7 @@ using System.Linq;
 
 internal sealed class MeasuredSizeTracker : Layer {
     public override void Dispose() {}
-    public override long GetSizeInBytes()
+    public override long GetMemorySize()
 	{
 		List<Contour> source = GetItems();
 		// Estimates 8 * 2 = 16 bytes per contour point. For example, 3 contours of 10 points give

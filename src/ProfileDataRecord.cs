@@ -90,7 +90,7 @@ internal sealed class ProfileDataRecord : RasterLayer
     /// floats plus a direction byte), then an 8-byte footer. For example, 3 segments take 48 + 51 +
     /// 8 = 107 bytes.
     /// </summary>
-    public override void ReadFrom(Stream stream, ElementContext context)
+    public override void Serialize(Stream stream, ElementContext context)
     {
         if (HasVectorData())
         {
@@ -214,7 +214,7 @@ internal sealed class ProfileDataRecord : RasterLayer
             (int)slice.GetPrinter().Resolution.Height, GetImageData());
     }
 
-    public override void StoreBytes(byte[] data, ElementContext context)
+    public override void LoadBytes(byte[] data, ElementContext context)
     {
         // Stored nibble-run encoded. ProcessBytes decodes it using the printer resolution, so data
         // must be width × height bytes for that printer.
