@@ -1,6 +1,6 @@
 using System;
 using SkiaSharp;
-using MiteZa.fservices.KeyService;
+using FCore.fservices.KeyService;
 
 /// <summary>
 /// Side-panel tab with an arrow whose direction flips each time a click completes inside it.

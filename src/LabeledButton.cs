@@ -69,7 +69,7 @@ internal sealed class LabeledButton : LayoutItem
     }
 
     /// <inheritdoc/>
-    public override void Render()
+    public override void Draw()
     {
         if (IsDirty)
             Begin();

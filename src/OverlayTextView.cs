@@ -114,7 +114,7 @@ internal sealed class OverlayTextView : LayoutItem
         IsDirty = false;
     }
 
-    public override void Render()
+    public override void Draw()
     {
         if (IsDirty)
         {

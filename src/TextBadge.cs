@@ -151,7 +151,7 @@ sealed class TextBadge : LayoutElement
         return false;
     }
 
-    public override bool OnKey(FCore.fservices.KeyService.FKey pa)
+    public override bool HandleKey(FCore.fservices.KeyService.FKey pa)
     {
         return false;
     }

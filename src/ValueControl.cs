@@ -196,7 +196,7 @@ internal sealed class TextButton : LayoutElement
         isDirty = false;
     }
 
-    public override void OnPaint()
+    public override void Draw()
     {
         if (isDirty)
         {
@@ -353,7 +353,7 @@ internal sealed class TextButton : LayoutElement
         return false;
     }
 
-    public override bool OnKeyDown(FCore.fservices.KeyService.FKey atKeySym)
+    public override bool HandleKey(FCore.fservices.KeyService.FKey atKeySym)
     {
         return false;
     }

@@ -243,7 +243,7 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract void Begin();
 
-    public abstract void Render();
+    public abstract void Draw();
 
     public abstract bool HitTest(int p0, int p1);
 

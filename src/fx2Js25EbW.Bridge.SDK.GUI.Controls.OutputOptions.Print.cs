@@ -218,7 +218,7 @@ internal sealed class ItemGridPanel : LayoutItem
           IsDirty = false;
      }
 
-     public override void Render()
+     public override void Draw()
      {
           if (IsDirty)
           {

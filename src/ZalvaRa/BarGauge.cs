@@ -69,7 +69,7 @@ namespace ZalvaRa
             Process();
         }
 
-        public override void Render()
+        public override void Draw()
         {
             if (!IsActive)
             {

@@ -231,7 +231,7 @@ namespace ZalvaRa
             IsDirty = false;
         }
 
-        public override void Render()
+        public override void Draw()
         {
             if (IsDirty)
             {
