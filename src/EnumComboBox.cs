@@ -273,4 +273,9 @@ using System.Drawing.Drawing2D;
        void IPropertyBag.Data(object? value) => Data = value;
        int IPropertyBag.Rank() => Rank;
        void IPropertyBag.Rank(int value) => Rank = value;
+
+       bool ICaptionedItem.IsEnabled() => IsEnabled;
+       void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
+
+       T IEnumOption<T>.GetValue() => FwfSelectedItem();
 }

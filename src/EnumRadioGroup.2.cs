@@ -326,4 +326,7 @@ public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRa
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    bool ICaptionedItem.IsEnabled() => IsEnabled;
+    void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
 }

@@ -322,4 +322,21 @@ public sealed class ExtendedTextBox : TextBox, IToggleItem, ICaptionedItem, IPro
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    bool ICaptionedItem.IsEnabled() => IsEnabled;
+    void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
+
+    // IToggleItem in its method form, onto the properties and event above.
+    bool IToggleItem.IsOn() => IsOn;
+    void IToggleItem.IsOn(bool value) => IsOn = value;
+    bool IToggleItem.IsPinned() => IsPinned;
+    void IToggleItem.IsPinned(bool value) => IsPinned = value;
+    string? IToggleItem.Heading() => Heading;
+    void IToggleItem.Heading(string? value) => Heading = value;
+    SKColor IToggleItem.Color() => BackgroundColor;
+    void IToggleItem.Color(SKColor value) => BackgroundColor = value;
+    bool IToggleItem.IsExpanded() => IsExpanded;
+    void IToggleItem.IsExpanded(bool value) => IsExpanded = value;
+    void IToggleItem.AddToggledHandler(EventHandler handler) => ValueChanged += handler;
+    void IToggleItem.RemoveToggledHandler(EventHandler handler) => ValueChanged -= handler;
 }

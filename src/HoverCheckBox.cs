@@ -408,4 +408,12 @@ public sealed class HoverCheckBox : CheckBox, IImageToggle, ICaptionedItem, IPro
 	void IPropertyBag.Data(object? value) => Data = value;
 	int IPropertyBag.Rank() => Rank;
 	void IPropertyBag.Rank(int value) => Rank = value;
+
+	bool ICaptionedItem.IsEnabled() => IsEnabled;
+	void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
+
+	// IImageToggle in its method form, onto the properties above.
+	bool IImageToggle.IsChecked() => IsChecked;
+	void IImageToggle.IsChecked(bool value) => IsChecked = value;
+	bool IImageToggle.IsReady() => IsReady;
 }

@@ -432,4 +432,20 @@ public sealed class NumericUpDownControl : System.Windows.Forms.UserControl, ISc
 	void IPropertyBag.Data(object? value) => Data = value;
 	int IPropertyBag.Rank() => Rank;
 	void IPropertyBag.Rank(int value) => Rank = value;
+
+	bool ICaptionedItem.IsEnabled() => IsEnabled;
+	void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
+
+	// IScalableItem in its method form, onto the properties above.
+	int IScalableItem.Level() => Level;
+	void IScalableItem.Level(int value) => Level = value;
+	int IScalableItem.Offset() => Offset;
+	void IScalableItem.Offset(int value) => Offset = value;
+	int IScalableItem.Scale() => Scale;
+	void IScalableItem.Scale(int value) => Scale = value;
+	int IScalableItem.Step() => Increment;
+	void IScalableItem.Step(int value) => Increment = value;
+	string? IScalableItem.Hint() => Hint;
+	void IScalableItem.Hint(string? value) => Hint = value;
+	bool IScalableItem.IsReady() => IsReady;
 }

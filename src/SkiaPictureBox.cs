@@ -238,4 +238,14 @@ public sealed class SkiaPictureBox : System.Windows.Forms.PictureBox, IImageStyl
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    // IImageStyle in its method form, onto the properties above.
+    SkiaSharp.SKBitmap? IImageStyle.Image() => Image;
+    void IImageStyle.Image(SkiaSharp.SKBitmap? value) => Image = value;
+    bool IImageStyle.IsChecked() => IsChecked;
+    void IImageStyle.IsChecked(bool value) => IsChecked = value;
+    bool IImageStyle.IsPinned() => IsPinned;
+    void IImageStyle.IsPinned(bool value) => IsPinned = value;
+    SkiaSharp.SKColor IImageStyle.Tint() => Tint;
+    void IImageStyle.Tint(SkiaSharp.SKColor value) => Tint = value;
 }

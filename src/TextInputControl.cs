@@ -307,4 +307,7 @@ public sealed class TextInputControl : UserControl, IValueEditor, ICaptionedItem
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    bool ICaptionedItem.IsEnabled() => IsEnabled;
+    void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
 }
