@@ -24,6 +24,6 @@ public interface ILayerData
     void WriteRegion(int layer, int x, int y, byte[] data, int length, bool antialias, ref long area, ref long count);
     void ResizeWidth(int width);
     void ResizeHeight(int height);
-    void Clear();
+    void Complete();
     void CopyFrom(ChunkHeader header, int index);
 }

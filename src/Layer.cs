@@ -196,7 +196,10 @@ public abstract class Layer : IDisposable, IItemProvider
         this.SetItems(item);
     }
     
-    public virtual string ReplacePlaceholders(string str, DataOptions runinfo)
+    /// <summary>The name some callers use for ReplaceTokens.</summary>
+    public string ReplacePlaceholders(string str, DataOptions runinfo) => ReplaceTokens(str, runinfo);
+
+    public virtual string ReplaceTokens(string str, DataOptions runinfo)
     {
         // Replacements run in order on the previous result, so a token contained in a later token
         // would be consumed first. A null str throws.

@@ -381,4 +381,10 @@ internal sealed class PageDescriptor : ILayerData
 	public void CopyFrom(ChunkHeader header, System.Int32 index)
 	{
 	}
+
+	// ILayerData names for the members above.
+	public System.Int32 GetWidth() => GetRowCount();
+	public System.Boolean IsLoaded() => IsAvailable();
+	public System.Byte[] GetData() => ToBytes();
+	public void Complete() => Finish();
 }

@@ -405,4 +405,10 @@ internal sealed class PngImageWriter : ILayerData
     }
 
     #endregion
+
+    // ILayerData names for the members above.
+    public int GetWidth() => Height;
+    public bool IsLoaded() => IsSupported();
+    public byte[] GetData() => GetTestFrame();
+    public void Complete() => ApplyToSaveBmp();
 }

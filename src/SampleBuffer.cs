@@ -168,4 +168,9 @@ internal sealed class SampleBuffer : ILayerData
 	public void Flush()
 	{
 	}
+
+	// ILayerData names for the members above.
+	public int GetWidth() => GetRowCount();
+	public bool IsLoaded() => IsCompressed();
+	public void Complete() => Flush();
 }

@@ -223,4 +223,10 @@ internal sealed class ScanlineBuffer : ILayerData
     public void CopyFrom(ChunkHeader header, int index)
     {
     }
+
+    // ILayerData names for the members above.
+    public int GetWidth() => Height;
+    public bool IsLoaded() => IsSupported();
+    public byte[] GetData() => GetTestFrame();
+    public void Complete() => ApplyToSaveBmp();
 }
