@@ -669,4 +669,9 @@ public sealed class DefaultText : TreeView, ITreeItemCollection, IPropertyBag
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    ObservableCollection<FTreeItem>? ITreeItemCollection.Items() => Items;
+    void ITreeItemCollection.Items(ObservableCollection<FTreeItem>? value) => Items = value;
+    FTreeItem? ITreeItemCollection.SelectedItem() => SelectedItem;
+    void ITreeItemCollection.SelectedItem(FTreeItem? value) => SelectedItem = value;
 }

@@ -291,4 +291,7 @@ public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag 
     public void Rank( int value ) {
         rank = value;
     }
+
+    List<IPropertyBag?>? IContainerItem.Items() => GetChildren();
+    void IContainerItem.Items(List<IPropertyBag?>? value) => SetChildren(value);
 }

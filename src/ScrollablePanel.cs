@@ -230,4 +230,7 @@ public sealed class ScrollablePanel : NoAutoScrollPanel, IRootNode, IContainerIt
 	{
 		rank = value;
 	}
+
+	System.Collections.Generic.List<IPropertyBag?>? IContainerItem.Items() => GetChildren();
+	void IContainerItem.Items(System.Collections.Generic.List<IPropertyBag?>? value) => SetChildren(value);
 }

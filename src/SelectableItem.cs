@@ -320,4 +320,7 @@ public sealed class SelectableItem : TableLayoutPanel, IDisplaySettings, IContai
         this.indent = value;
     }
     #endregion
+
+    List<IPropertyBag?>? IContainerItem.Items() => GetItems();
+    void IContainerItem.Items(List<IPropertyBag?>? value) => SetItems(value);
 }

@@ -192,4 +192,12 @@ internal sealed class SourceImpl : IDocumentSession, System.IDisposable
         return System.IO.Path.GetExtension(Path).Replace(ResourceStrings.GetString(1582499358), string.Empty).ToLower();
     }
     #endregion
+
+    // IDocumentSession in its method form, onto the properties above.
+    string? IDocumentSession.Path() => Path;
+    void IDocumentSession.Path(string value) => Path = value;
+    int IDocumentSession.Revision() => Revision;
+    void IDocumentSession.Revision(int value) => Revision = value;
+    string? IDocumentSession.Code() => Code;
+    void IDocumentSession.Code(string value) => Code = value;
 }

@@ -217,4 +217,11 @@ public sealed class ThemedLabel : System.Windows.Forms.Label, IColorItem, IPrope
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    string? IColorItem.Heading() => Heading;
+    void IColorItem.Heading(string? value) => Heading = value;
+    bool IColorItem.IsHighlighted() => IsHighlighted;
+    void IColorItem.IsHighlighted(bool value) => IsHighlighted = value;
+    SKColor IColorItem.Color() => Color;
+    void IColorItem.Color(SKColor value) => Color = value;
 }
