@@ -6,7 +6,7 @@ public sealed class GuidConverter : PropertyConverter
 	/// <summary>
 	/// On a parse failure it reports the text and leaves the property unchanged.
 	/// </summary>
-	public override bool TryAssign(object target, System.Reflection.PropertyInfo property, string text)
+	public override bool Matches(object target, System.Reflection.PropertyInfo property, string text)
 	{
 		System.Guid result = System.Guid.Empty;
 		if (!System.Guid.TryParse(text, out result))

@@ -489,7 +489,7 @@ sealed class HexSlicer : SupportCommandBase
     }
 
 
-    public override void AddInkjetSupport(List<Chunk> bits, int currentSlice, List<BuildLayer> stls)
+    public override void Do(List<Chunk> bits, int currentSlice, List<BuildLayer> stls)
     {
         if (!barbs_protrude)
             return;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 internal sealed class ModelCleaner : ElapsedTracker
 {
-    public override void DiscardMeshData(RenderContext A)
+    public override void Apply(RenderContext A)
     {
         var sw = BeginTiming();
         A.Initialize();

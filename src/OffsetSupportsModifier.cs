@@ -18,7 +18,7 @@ internal sealed class OffsetSupportsModifier : SupportCommandBase
         offsetInMm = offsetperimeterinmm;
     }
 
-    public override void ApplyToLayer(List<Chunk> allspans, int layernum, List<BuildLayer> layers)
+    public override void Do(List<Chunk> allspans, int layernum, List<BuildLayer> layers)
     {
         
         // The last layer in the list is left unchanged.

@@ -7,7 +7,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 	/// Parses separated 2D points into a list; empty parts are skipped, and the property is set
 	/// only if every part parses.
 	/// </summary>
-	public override bool TrySetValue(object target, System.Reflection.PropertyInfo property, string text)
+	public override bool Matches(object target, System.Reflection.PropertyInfo property, string text)
 	{
 		string[] parts = text.Split(PropertyConverter.oxm, System.StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
@@ -38,7 +38,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 		return string.Format(ResourceStrings.GetString(1582529846), PropertyConverter.oxn, PropertyConverter.oxm);
 	}
 
-	public override string GetDisplayText(object target, System.Reflection.PropertyInfo property)
+	public override string FormatValue(object target, System.Reflection.PropertyInfo property)
 	{
 		if (property.GetValue(target) == null)
 		{

@@ -6,13 +6,13 @@ internal sealed class PropertyValueConverter : PropertyConverter
     /// Stores the text unchanged and always reports success. The property must accept a string, or
     /// SetValue throws.
     /// </summary>
-    public override bool TrySetPropertyValue(object target, PropertyInfo property, string value)
+    public override bool Matches(object target, PropertyInfo property, string value)
     {
         property.SetValue(target, value);
         return true;
     }
 
-    public override string FormatPropertyValue(object target, PropertyInfo property)
+    public override string FormatValue(object target, PropertyInfo property)
     {
         // A null value uses its own resource text instead of the prefixed form.
         object value = property.GetValue(target);

@@ -25,7 +25,7 @@ internal sealed class RangedIntegerField : PropertyConverter
     /// Rejects non-integers and values outside Minimum..Maximum, both inclusive, and shows an
     /// error; the property is left unchanged on failure.
     /// </summary>
-    public override bool TryParseValue(object target, PropertyInfo property, string text)
+    public override bool Matches(object target, PropertyInfo property, string text)
     {
         int value = 0;
         if (!int.TryParse(text, out value))

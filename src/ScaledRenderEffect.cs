@@ -22,7 +22,7 @@ internal sealed class ScaledRenderEffect : ElapsedTracker {
         : base( ResourceStrings.GetString( 1582509604 ) ) {
         scaleX = x; scaleY = y; scaleZ = z; isEnabled = enabled;
     }
-    public override void ApplyTo( RenderContext context ) {
+    public override void Apply( RenderContext context ) {
         // A zero factor on any axis would collapse the model and make the reciprocal in LoadFrom
         // divide by zero, so the effect is skipped entirely in that case.
         if ( !isEnabled || scaleZ * scaleY * scaleX == 0 )return;
