@@ -574,4 +574,8 @@ public sealed class FolderTreeView : TreeView, ITreeSelection, IPersistable
     public void SetTag(object a) { Tag = a; }
     public int GetSize() => size;
     public void SetSize(int a) { size = a; }
+
+    // ITreeSelection names for FItems.
+    public ObservableCollection<FTreeItem> GetItems() => FItems;
+    public void SetItems(ObservableCollection<FTreeItem> items) => FItems = items;
 }

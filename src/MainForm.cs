@@ -83,4 +83,9 @@ public partial class MainForm : Form, IItemCollection
     {
         graphtoolbarmenuStrip.Show(glView, new(x, y));
     }
+
+    // IItemCollection names for members of this form.
+    public void ReorderItem(int from, int to) => ShowGraphToolbarMenu(from, to);
+    public void CloseKind(ItemKind2 kind) => HidePanel(kind);
+    public void Code(string value) => SetCode(value);
 }

@@ -126,4 +126,9 @@ internal sealed class MatchTableDecoder : IMeshBuffer
 	{
 		return values;
 	}
+
+	// IMeshBuffer names for the members above.
+	public void Clear() => Reset();
+	public void Fill(int index, int value) => AddValue(index, value);
+	public byte[]? GetData() => GetValues();
 }

@@ -323,4 +323,8 @@ public sealed class SelectableItem : TableLayoutPanel, IDisplaySettings, IContai
 
     List<IPropertyBag?>? IContainerItem.Items() => GetItems();
     void IContainerItem.Items(List<IPropertyBag?>? value) => SetItems(value);
+
+    // IDisplaySettings names for the background colour members above.
+    public SKColor GetColor() => GetBackgroundColor();
+    public void SetColor(SKColor color) => SetBackgroundColor(color);
 }

@@ -42,4 +42,9 @@ internal sealed class SupportLayerEntry : CreationTimestamp, ICommandTarget
     {
         return owner.DisplayName;
     }
+
+    void ICommandTarget.Initialize() => Execute();
+    void ICommandTarget.UpdateReverse() => Revert();
+    void ICommandTarget.Shutdown() => Execute();
+    string ICommandTarget.DescribeAll() => GetLabel();
 }

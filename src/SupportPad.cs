@@ -21,4 +21,7 @@ internal sealed class SupportPad : AttachedObjectGroup, ISerializableSettings
     public SupportPad()
     {
     }
+
+    /// <summary>Writes no properties of its own (AttachedObjectGroup.Serialize writes the base and settings).</summary>
+    public short PropertyCount => 0;
 }

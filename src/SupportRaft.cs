@@ -31,4 +31,7 @@ internal sealed class SupportRaft : AttachedObjectGroup, ISerializableSettings
         float cy = (min.Y + max.Y) / 2f;
         GetMeshes().Add(new BoxShape(SceneState.GetSettings().NodeColor, new Vector33(cx, cy, floor), new Vector33(cx, cy, floor + settings.Height), width, depth));
     }
+
+    /// <summary>Writes no properties of its own (AttachedObjectGroup.Serialize writes the base and settings).</summary>
+    public short PropertyCount => 0;
 }

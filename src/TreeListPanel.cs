@@ -480,4 +480,7 @@ public sealed class TreeListPanel : UserControl, ITreeNodeContainer, IPropertyBa
     void IPropertyBag.Data(object? value) => Data = value;
     int IPropertyBag.Rank() => Rank;
     void IPropertyBag.Rank(int value) => Rank = value;
+
+    ObservableCollection<FTreeNode>? ITreeNodeContainer.Nodes() => Nodes;
+    void ITreeNodeContainer.Nodes(ObservableCollection<FTreeNode>? value) => Nodes = value;
 }
