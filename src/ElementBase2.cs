@@ -550,4 +550,6 @@ public abstract class ElementBase2 : IProjectItem
 		DocumentManager documentManager = AppStartup.GetMainWindow();
 		documentManager.mad(control, toolItem, false);
 	}
+
+	public System.Type GetItemType() => GetElementType();
 }

@@ -162,4 +162,8 @@ public class FileHandleImpl : TableLayoutPanel, ISceneNode
         // Processes pending window messages before returning.
         Application.DoEvents();
     }
+
+    // ISceneNode names for the members above.
+    public bool IsVisible() => GetVisible();
+    public List<ICaptionedItem> GetChildren() => getallproperty();
 }

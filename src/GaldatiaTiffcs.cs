@@ -415,4 +415,6 @@ internal sealed partial class PathRenderer : IMeshOperations
 		}
 		return value;
 	}
+
+	public bool IsValid() => BeginScan();
 }

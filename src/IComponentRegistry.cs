@@ -7,7 +7,7 @@ using System;
 internal interface IComponentRegistry
 {
     void Register<T>(T? item) where T : IModelItem;
-    void Unregister<T>(T? item) where T : IModelItem;
+    void AddPending<T>(T? item) where T : IModelItem;
     void Resolve<T>();
     void Clear();
     int GetCount();

@@ -21,6 +21,6 @@ internal interface IJobRunner : IDisposable
     void Stop();
     List<ConfigLine> GetActions();
     string GetResult();
-    List<string> GetMessages();
+    List<string> ListFiles();
     string Format(string text);
 }

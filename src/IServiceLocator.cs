@@ -13,6 +13,6 @@ internal interface IServiceLocator
     /// <summary>
     /// The select flag decides whether the opened item becomes selected.
     /// </summary>
-    ISceneNode OpenNode(string path, bool select);
+    ISceneNode OpenSceneFile(string path, bool select);
     ItemEventArgs OpenMaterial(string path, bool select);
 }

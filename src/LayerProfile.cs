@@ -158,4 +158,6 @@ internal sealed class LayerProfile : GridCellList, IProfileManager
 
         return bm;
     }
+
+    public void ApplyProfile(List<RenderContext> models, PrintProfile profile) => CreateStairs(models, profile);
 }

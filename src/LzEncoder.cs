@@ -94,4 +94,8 @@ internal sealed class LzEncoder : IDeviceSession {
     public byte[] GetBuffer() {
         return this._buffer;
     }
+
+    // IDeviceSession names for the members above.
+    public void SetRange(int start, int end) => Prepare(start, end);
+    public void SetRegion(int x, int y, int size) => AddRun(x, y, size);
 }
