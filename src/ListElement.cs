@@ -17,6 +17,11 @@ public abstract class ListElement
 
 	public abstract bool CopyFrom(ListElement other);
 
+	/// <summary>The names callers use for AppendValues and CopyFrom.</summary>
+	public void CollectValues(List<string> names, List<double> values) => AppendValues(names, values);
+
+	public bool ContainsNode(ListElement other) => CopyFrom(other);
+
 	/// <summary>
 	/// The prefix is added only when it is missing, so "speed" and "$speed" both become "$speed". A
 	/// null name throws.
@@ -53,7 +58,7 @@ public abstract class ListElement
 		description = value;
 	}
 
-	public virtual string ToString2()
+	public virtual string ToTreeString()
 	{
 		return BuildText() + Environment.NewLine;
 	}

@@ -91,22 +91,22 @@ internal sealed class PathNode : ListElement
 	/// <summary>
 	/// Adds no entries of its own; only children contribute names and values.
 	/// </summary>
-	public override void CollectValues(List<string> names, List<double> values)
+	public override void AppendValues(List<string> names, List<double> values)
 	{
 		foreach (ListElement child in this.GetChildren())
 		{
-			child.CollectValues(names, values);
+			child.AppendValues(names, values);
 		}
 	}
 
 	/// <summary>
 	/// Only children are tested; the node itself is never matched.
 	/// </summary>
-	public override bool ContainsNode(ListElement node)
+	public override bool CopyFrom(ListElement node)
 	{
 		foreach (ListElement child in this.GetChildren())
 		{
-			if (child.ContainsNode(node))
+			if (child.CopyFrom(node))
 			{
 				return true;
 			}

@@ -10,7 +10,7 @@ internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rota
     /// position, direction and colour, and only the direction slot is passed with the normalize
     /// flag set.
     /// </summary>
-    public override void UploadBuffers() {
+    public override void Begin() {
         if (positions == null)
             return;
         AppHost.DrawSink().QueryCount(1, out vao);
@@ -41,7 +41,7 @@ internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rota
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
-    protected override void ReuploadBuffers() {
+    protected override void Refresh() {
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo1);
         AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(positions.Length * Vector3.SizeInBytes), positions, BufferUsage.StreamDraw);
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo2);
