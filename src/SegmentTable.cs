@@ -172,7 +172,7 @@ class BitmapElement : ContentItem
         SKBitmap scaled = DrawingHelpers.ScaleToWidth(bitmap, (int)panel.GetContentWidth());
         canvas.DrawBitmap(scaled, rect);
     }
-    public override SKSize GetDesiredSize(ContentPanel panel)
+    public override SKSize Measure(ContentPanel panel)
     {
 		// The size is computed once. Later changes to the panel width or the bitmap do not alter
 		// the value returned.

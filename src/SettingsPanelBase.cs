@@ -312,4 +312,6 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
                 .__nd773111b5fe20f67afedc5d5(GetInstanceId());
         }
     }
+
+    public void Invalidate() => __nc378a1e6f68a34da731dfad0();
 }

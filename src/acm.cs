@@ -129,6 +129,9 @@ public abstract class CommandBase : IProfileItem
 
     public abstract string Description();
 
+    /// <summary>The IProfileItem name for Description.</summary>
+    public string Title() => Description();
+
     public List<CallbackSet> Entries()
     {
         var self = this;
