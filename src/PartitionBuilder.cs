@@ -37,7 +37,7 @@ sealed class PartitionBuilder
 			{
 				secondaryRow = secondaryBuffer.__ne6f94897a251bceaac404eab();
 			}
-			for (int row = 0; row < layer.__nbadd1f408645c21f6e1614de(); row++)
+			for (int row = 0; row < layer.GetWidth(); row++)
 			{
 				if (primaryRow < 0 && secondaryRow < 0)
 				{

@@ -95,7 +95,7 @@ public abstract class RasterLayer : Layer
         MatchTableDecoder supportDecoder;
         MatchTableDecoder decoder = new MatchTableDecoder();
         ILayerData output = this.CreateOutput(context, header);
-        output.SetExposures(exposures);
+        output.SetLayers(exposures);
         output.SetDepth(Index);
         PathRenderer supportRenderer = null;
         supportDecoder = null;
