@@ -360,12 +360,6 @@ internal abstract class MachineLocator
 	/// </summary>
 	public abstract FCore.pelleria.Machine? FindMachine( string? name, out bool found, out string? message );
 }
-internal interface IStepper
-{
-	bool HasNext();
-	object? Current();
-	void Advance();
-}
 internal interface IMeshBuffer
 {
 	void SetBitCount( int count );
