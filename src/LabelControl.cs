@@ -355,7 +355,7 @@ internal sealed class LabelControl : LayoutElement
         return false;
     }
 
-    public override bool onKeysClicked(KeyService.FKey key)
+    public override bool HandleKey(KeyService.FKey key)
     {
         return false;
     }
