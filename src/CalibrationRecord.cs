@@ -261,7 +261,7 @@ internal sealed class CalibrationRecord : FileFormatBase
         // The layer Z is taken at mid-layer: with a layerHeight of 0.05, page 0 sits at 0.025 and
         // page 2 at 0.125.
         var layer = new CalibrationPage(idx, 0.5f * layerHeight + idx * layerHeight, layerHeight);
-        layer.ReadFrom(input, this);
+        layer.Serialize(input, this);
         layers.Add(layer);
     }
 

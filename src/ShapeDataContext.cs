@@ -750,7 +750,7 @@ internal sealed class ShapeDataContext : FileFormatBase
         // Z is the middle of the layer. For example, a height of 0.05 at layer 2 gives 0.025 + 0.1
         // = 0.125 mm. Exposure and off time are left at 0 for records read this way.
         GeometryRecord line = new GeometryRecord(layer_index, 0.5f * LayerHeightMm + layer_index * LayerHeightMm, LayerHeightMm, 0.0f, 0.0f);
-        line.ReadFrom(stream, this);
+        line.Serialize(stream, this);
         // With a zero key the layer data stays as read. The keystream takes both the key and the
         // layer index, so every layer must be handled with the same index it was stored under.
         if (GetDataOffset() > 0u)

@@ -247,7 +247,7 @@ internal sealed class ItemGridPanel : LayoutItem
                     }
                     TextLabel2 item = items[index];
                     item.SetPosition(x, y);
-                    item.Render();
+                    item.Draw();
                     x += item.Width + padding;
                     minHeight = Math.Min(items[index].Height, minHeight);
                     index++;

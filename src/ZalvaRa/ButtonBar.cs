@@ -250,7 +250,7 @@ namespace ZalvaRa
                 float num = X + GetMargin() + GetPadding() + (float)i * (GetTitleHeight() + 2f * GetPadding());
                 float num2 = Y + GetPadding();
                 items[i].SetLayout(num, num2, GetTitleHeight(), GetTitleHeight(), Spacing + 0.9f, FillColor);
-                items[i].Render();
+                items[i].Draw();
 
                 if (items[i].IsRefreshPending())
                 {
@@ -267,7 +267,7 @@ namespace ZalvaRa
                         }
 
                         items[i].GetChildren()[j].SetLayout(num, num7 + (float)j * (GetTitleHeight() + 2f * GetPadding()) + GetPadding(), GetTitleHeight(), GetTitleHeight(), Spacing + 0.9f, FillColor);
-                        items[i].GetChildren()[j].Render();
+                        items[i].GetChildren()[j].Draw();
 
                         if (j == hoveredRow - 1)
                         {
