@@ -589,4 +589,6 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		DocumentManager documentManager = AppStartup.GetMainWindow();
 		documentManager.mad(control, toolItem, false);
 	}
+
+	public System.Type GetItemType() => GetElementType();
 }

@@ -137,6 +137,9 @@ public abstract class CommandBase : IProfileItem
 
     public virtual string __n2f613f4dfeabb1b45565e8fc() => string.Empty;
 
+    /// <summary>The IProfileItem name for Description.</summary>
+    public string Title() => Description();
+
     public List<CallbackSet> Entries()
     {
         var self = this;

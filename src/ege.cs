@@ -243,9 +243,9 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract void Begin();
 
-    public virtual void Render() => __n3834b1840bbaf66500118dee();
+    public virtual void Draw() => __n3834b1840bbaf66500118dee();
 
-    // Render under the name the panels override.
+    // Draw under the name the panels override.
     public virtual void __n3834b1840bbaf66500118dee()
     {
     }
@@ -472,5 +472,8 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     public void Pause() => this.Detach();
 
     public string GetDescription() => ResourceStrings.GetString(1582525072) + this.GetItem().name;
+
+    public void Start() => Detach();
+    public string? Title() => GetDescription();
 }
 
