@@ -39,50 +39,6 @@ public interface IProfileItem
 /// Some reads share a return type, such as ReadFlag and ReadBool, or ReadInt16 and ReadShort. They
 /// are separate members, so an implementation is free to encode them differently.
 /// </summary>
-public interface IValueReader
-{
-	bool ReadFlag();
-	short ReadInt16();
-	System.Collections.Generic.List<T>? ReadList<T>() where T : IModelProvider;
-	T? ReadItem<T>() where T : IModelProvider;
-	System.Collections.Generic.List<System.Guid>? ReadGuidList();
-	System.Collections.Generic.List<int>? ReadIntList();
-	System.Collections.Generic.List<System.Collections.Generic.List<Bounds>?>? ReadPointLists();
-	System.Collections.Generic.Dictionary<float, System.Collections.Generic.List<System.Collections.Generic.List<Segment2>>>? ReadLayerMap();
-	System.Collections.Generic.SortedDictionary<float, System.Collections.Generic.List<Vector2[]>?>? ReadHeightMap();
-	FCore.objects.FSupportGeometryType ReadGeometryType();
-	int[]? ReadIntArray();
-	byte[]? ReadByteArray();
-	float[]? ReadFloatArray();
-	double[]? ReadDoubleArray();
-	string? ReadString();
-	string? ReadText();
-	System.Guid ReadGuid();
-	System.Drawing.Color ReadColor();
-	SkiaSharp.SKColor ReadSkColor();
-	Triangle2[]? ReadVertexArray();
-	BoundsRect[]? ReadFaceArray();
-	Vector3[]? ReadVector3Array();
-	Vector2[]? ReadModelSettings();
-	bool ReadBool();
-	int ReadInt();
-	short ReadShort();
-	byte ReadByte();
-	float ReadFloat();
-	double ReadDouble();
-	uint ReadUInt();
-	long ReadLong();
-	Vector2 ReadModelSetting();
-	Vector3 ReadProfileValue();
-	/// <summary>
-	/// This return type is used as named. IValueSetter has an Assign overload taking the same type.
-	/// </summary>
-	dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue();
-	Matrix2x2 ReadProfileSet();
-	Matrix3x3 ReadSupportGroup();
-	Matrix4 ReadDisplayModel();
-	BoundingBox ReadMeshSegment();
-}
 public interface IItemCollection
 {
 	string? Code();
