@@ -33,9 +33,9 @@ internal sealed class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableS
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void LoadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 
@@ -88,9 +88,9 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
-    public void LoadProperties(IValueReader reader)
+    public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.LoadProperties(reader); }
+        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 
