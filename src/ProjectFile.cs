@@ -7,6 +7,10 @@ using System.IO;
     0)]
 internal sealed class ProjectFile : ExportTask
 {
+    public ProjectFile(ExportContext2 context, LogCallback log, string path, bool selectedOnly) : base(context, log, path, selectedOnly)
+    {
+    }
+
     protected override void SaveContent()
     {
         if (string.IsNullOrEmpty(GetFilePath()))

@@ -1,0 +1,423 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FCore.pelleria;
+
+/// <summary>
+/// Opens, imports and exports files for the AppStartup/SceneState layer; the twin of FileWorkflow,
+/// whose importers are ModelImporter jobs while these are ImportOperation jobs (and ExportTask jobs
+/// for writing). Only one import or export runs at a time: it is the scene's active workspace
+/// (SceneState.GetActiveWorkspace), and later imports wait in pendingLoads until the running one
+/// completes. The current file path is the one FileWorkflow keeps, so both layers name the same
+/// document.
+/// </summary>
+internal static class ConfigLoader
+{
+    /// <summary>Set by SaveCommand: the workspace is reset once the save has finished.</summary>
+    public static bool primarySaveFlag;
+
+    /// <summary>Set by SaveCommand: the scene is refreshed once the save has finished.</summary>
+    public static bool secondarySaveFlag;
+
+    /// <summary>Imports waiting for the running one; the view takes no input while any wait.</summary>
+    public static Queue<ImportOperation> pendingLoads = new Queue<ImportOperation>();
+
+    /// <summary>Callbacks keyed by the path they were registered for; the first one for a path wins.</summary>
+    public static Dictionary<string, Action<ImportOperation>> loadCallbacks = new Dictionary<string, Action<ImportOperation>>();
+
+    /// <summary>Imports made with skipPlacement, kept for their callers until the queue runs dry.</summary>
+    public static List<ImportOperation> unplacedLoads = new List<ImportOperation>();
+
+    /// <summary>The export job that is running (imports are held by SceneState's active workspace).</summary>
+    private static BackgroundTask activeExport;
+
+    /// <summary>Number of recent files kept in the settings.</summary>
+    private const int RecentFileCount = 10;
+
+    /// <summary>The full path of the current document, or an empty string when there is none.</summary>
+    public static string GetCurrentFileName()
+    {
+        return FileWorkflow.GetCurrentFilePath() ?? string.Empty;
+    }
+
+    /// <summary>The current document's file name without folder (used in slice job names).</summary>
+    public static string GetHardwareName()
+    {
+        return FileWorkflow.GetCurrentFileName();
+    }
+
+    /// <summary>
+    /// Start-up arguments: a job folder call for ActiveWork, otherwise every argument naming an
+    /// existing file is kept and opened once the main window is up (FileWorkflow.OpenStartupFiles).
+    /// </summary>
+    public static void abix(string[] args)
+    {
+        FileWorkflow.HandleStartupArgs(args ?? new string[0]);
+    }
+
+    /// <summary>True while an import or export job runs.</summary>
+    public static bool IsBusy()
+    {
+        return SceneState.GetActiveWorkspace() != null || activeExport != null;
+    }
+
+    // ---- new document ------------------------------------------------------------------------
+
+    /// <summary>
+    /// Empties the scene: parts, linked copies and print jobs are released and removed, the undo
+    /// history starts again, the current file is forgotten and listeners hear that the scene
+    /// changed.
+    /// </summary>
+    public static void LoadDefaultJob()
+    {
+        foreach (PrintJob job in SceneState.extraObjects)
+        {
+            job.Dispose();
+        }
+        SceneState.stlObjects.Clear();
+        SceneState.linkedCopies.Clear();
+        SceneState.extraObjects.Clear();
+        SceneState.selectedObjects.Clear();
+        SceneState.undoHistory = new ProfileRegistry();
+        SceneState.savedUndoHistory = null;
+        SceneState.ResetTool();
+        FileWorkflow.SetCurrentFilePath(string.Empty);
+        SceneState.isDirty = false;
+        MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
+    }
+
+    /// <summary>Same as LoadDefaultJob (used before a batch of imports replaces the scene).</summary>
+    public static void abja()
+    {
+        LoadDefaultJob();
+    }
+
+    // ---- open / import -----------------------------------------------------------------------
+
+    /// <summary>
+    /// Opens a model, contour or project file. replaceExisting replaces the matching part of the
+    /// scene; synchronous runs the import on the calling thread; keepCurrentFile stops a project
+    /// from becoming the current document; skipPlacement leaves the parts where the file puts them
+    /// and out of the scene queue. The callback runs after the import has been applied.
+    /// </summary>
+    public static void Load(string path, bool replaceExisting, bool synchronous, bool keepCurrentFile, bool skipPlacement, Action<ImportOperation> callback)
+    {
+        if (callback != null)
+        {
+            loadCallbacks.TryAdd(path, callback);
+        }
+        if (!File.Exists(path))
+        {
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + path);
+            return;
+        }
+        FileInfo fileInfo = new FileInfo(path);
+        if (fileInfo.Length == 0L)
+        {
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754() + "  " + fileInfo.Name);
+            return;
+        }
+        ImportOperation import = CreateImport(path, fileInfo.Extension.ToLowerInvariant(), keepCurrentFile);
+        if (import == null)
+        {
+            AppStartup.GetErrorLogger().ShowWarning(fileInfo.Extension + Environment.NewLine + path);
+            return;
+        }
+        import.ReplaceExisting = replaceExisting;
+        import.SkipPlacement = skipPlacement;
+        AddToRecentFiles(path);
+        if (IsBusy())
+        {
+            pendingLoads.Enqueue(import);
+        }
+        else
+        {
+            StartLoad(import, synchronous);
+        }
+    }
+
+    /// <summary>Same as Load (ReplaceFileCommand).</summary>
+    public static void LoadFile(string path, bool replaceExisting, bool synchronous, bool keepCurrentFile, bool skipPlacement, Action<ImportOperation> callback)
+    {
+        Load(path, replaceExisting, synchronous, keepCurrentFile, skipPlacement, callback);
+    }
+
+    /// <summary>Same as Load (AutoSave recovery opens its backup with keepCurrentFile set).</summary>
+    public static void OpenProjectFile(string path, bool replaceExisting, bool synchronous, bool keepCurrentFile, bool skipPlacement, Action<ImportOperation> callback)
+    {
+        Load(path, replaceExisting, synchronous, keepCurrentFile, skipPlacement, callback);
+    }
+
+    /// <summary>Same as Load, under the parameter names its callers give.</summary>
+    public static void abjb(string path, bool replaceExisting, bool importDelayed, bool setFrozen, bool automaticPlacement, Action<ImportOperation> callback)
+    {
+        Load(path, replaceExisting, importDelayed, setFrozen, automaticPlacement, callback);
+    }
+
+    /// <summary>
+    /// Picks the importer by extension (the extensions each importer names in its ToolbarHint).
+    /// Contour formats take the import settings kept in the program settings. A project becomes the
+    /// current document unless keepCurrentFile is set. Returns null for a format nothing reads.
+    /// </summary>
+    private static ImportOperation CreateImport(string path, string extension, bool keepCurrentFile)
+    {
+        MessageCallback done = new MessageCallback(CompleteLoad);
+        LogCallback progress = new LogCallback(PostLoadStatus);
+        string projectExtension = ThemeConfig.GetMissingText();
+        if (!string.IsNullOrEmpty(projectExtension) && extension == projectExtension.ToLowerInvariant())
+        {
+            if (!keepCurrentFile)
+            {
+                FileWorkflow.SetCurrentFilePath(path);
+            }
+            return new ProjectFileLoader(done, progress, path);
+        }
+        switch (extension)
+        {
+            case ".stl":
+                return new StlImporter(done, progress, path);
+            case ".obj":
+                return new ObjFileImporter(done, progress, path);
+            case ".amf":
+                return new AmfImporter(done, progress, path, true);
+            case ".3mf":
+                return new ThreeMfImporter(done, progress, path);
+            case ".stlc":
+                return new StlcImporter(done, progress, path);
+            case ".gcode":
+                return new GCodeImporter(done, progress, path);
+            case ".printrequest":
+                return new ExocadImporter(done, progress, path);
+            case ".slc":
+            {
+                FImportSlcSettings slc = SceneState.GetSettings().ImportSlcSettings ?? new FImportSlcSettings();
+                // ImportSLC keeps the contours as curves, so the importer's convert-to-mesh flag is
+                // its opposite.
+                return new SliceFileImporter(done, progress, path, !slc.ImportSLC, slc.XYResolution, slc.KeepSLCFile, slc.ReduceMesh, (int)slc.ReduceMeshPct, slc.UseMultiThreading, slc.SplitIntoSeperateParts);
+            }
+            case ".cli":
+            {
+                FImportCliSettings cli = SceneState.GetSettings().ImportCliSettings ?? new FImportCliSettings();
+                return new CliFileImporter(done, progress, path, !cli.ImportSLC, cli.XYResolution, cli.KeepSLCFile, cli.ReduceMesh, (int)cli.ReduceMeshPct, cli.UseMultiThreading);
+            }
+            case ".svg":
+            {
+                FImportSvgSettings svg = SceneState.GetSettings().ImportSvgSettings ?? new FImportSvgSettings();
+                return new SvgFileFormat(done, progress, path, !svg.ImportSvg, svg.XYResolution, svg.KeepSvgFile, svg.ReduceMesh, (int)svg.ReduceMeshPct);
+            }
+        }
+        return null;
+    }
+
+    private static void StartLoad(ImportOperation import, bool synchronous)
+    {
+        SceneState.SetActiveWorkspace(import);
+        import.Start2(synchronous);
+    }
+
+    /// <summary>Keeps at most ten distinct paths, newest first.</summary>
+    private static void AddToRecentFiles(string path)
+    {
+        var settings = SceneState.GetSettings();
+        if (settings == null)
+        {
+            return;
+        }
+        if (settings.RecentFiles == null)
+        {
+            settings.RecentFiles = new List<string>();
+        }
+        settings.RecentFiles.Remove(path);
+        settings.RecentFiles.Insert(0, path);
+        if (settings.RecentFiles.Count > RecentFileCount)
+        {
+            settings.RecentFiles.RemoveRange(RecentFileCount, settings.RecentFiles.Count - RecentFileCount);
+        }
+    }
+
+    /// <summary>Import progress goes to the progress reporter on the UI thread.</summary>
+    public static void PostLoadStatus(string text, int progress, int total, string detail)
+    {
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            ProgressReporter.Log(progress, total, text);
+        });
+    }
+
+    /// <summary>
+    /// An error or abort shows its message; a finished import puts its parts into the scene. The
+    /// path's callback then runs, and the next waiting import starts (not after an abort, which
+    /// drops the callbacks but keeps the queue).
+    /// </summary>
+    public static void CompleteLoad(bool failed, object result, string message)
+    {
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            ImportOperation import = (result as ImportOperation) ?? (SceneState.GetActiveWorkspace() as ImportOperation);
+            if (failed || !string.IsNullOrEmpty(message))
+            {
+                if (!string.IsNullOrEmpty(message))
+                {
+                    AppStartup.GetErrorLogger().ShowError(message);
+                }
+            }
+            else if (import != null)
+            {
+                import.ProcessImports();
+                if (import.SkipPlacement)
+                {
+                    unplacedLoads.Add(import);
+                }
+            }
+            SceneState.SetActiveWorkspace(null);
+            if (import != null && import.GetFilePath() != null && loadCallbacks.TryGetValue(import.GetFilePath(), out Action<ImportOperation> callback))
+            {
+                loadCallbacks.Remove(import.GetFilePath());
+                callback(import);
+            }
+            if (pendingLoads.Count > 0 && !failed)
+            {
+                StartLoad(pendingLoads.Dequeue(), false);
+            }
+            else
+            {
+                loadCallbacks.Clear();
+                unplacedLoads.Clear();
+                MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
+            }
+        });
+    }
+
+    // ---- save / export -----------------------------------------------------------------------
+
+    /// <summary>
+    /// Writes the scene (or only the selected parts) to path, choosing the writer by extension.
+    /// Refused while an import or export runs, without a path, or with nothing to write.
+    /// skipSettings writes STL with default settings instead of the saved ones.
+    /// </summary>
+    public static void Save(string path, bool skipSettings, bool selectionOnly)
+    {
+        if (IsBusy())
+        {
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.ResourceText1282());
+            return;
+        }
+        if (string.IsNullOrEmpty(path))
+        {
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754());
+            return;
+        }
+        if (ExportTask.yja(selectionOnly) == 0)
+        {
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText234());
+            return;
+        }
+        BackgroundTask export = CreateExport(path, Path.GetExtension(path).ToLowerInvariant(), skipSettings, selectionOnly);
+        if (export == null)
+        {
+            AppStartup.GetErrorLogger().ShowWarning(Path.GetExtension(path) + Environment.NewLine + path);
+            return;
+        }
+        abjh(export);
+    }
+
+    /// <summary>Same as Save (SaveCommand: the project under the current or a chosen name).</summary>
+    public static void SaveProject(string path, bool skipSettings, bool selectionOnly)
+    {
+        Save(path, skipSettings, selectionOnly);
+    }
+
+    /// <summary>Same as Save (StlLinkTool writes the scene for another program).</summary>
+    public static void ExportToFile(string path, bool skipSettings, bool selectionOnly)
+    {
+        Save(path, skipSettings, selectionOnly);
+    }
+
+    /// <summary>Same as Save (ExportSelectedCommand).</summary>
+    public static void abjg(string path, bool skipSettings, bool selectionOnly)
+    {
+        Save(path, skipSettings, selectionOnly);
+    }
+
+    /// <summary>
+    /// Picks the writer by extension (the extensions each exporter names in its ToolbarHint). A
+    /// project save makes path the current document.
+    /// </summary>
+    private static BackgroundTask CreateExport(string path, string extension, bool skipSettings, bool selectionOnly)
+    {
+        ExportContext2 done = new ExportContext2(abjj);
+        LogCallback progress = new LogCallback(abji);
+        var settings = SceneState.GetSettings();
+        string projectExtension = ThemeConfig.GetMissingText();
+        if (!string.IsNullOrEmpty(projectExtension) && extension == projectExtension.ToLowerInvariant())
+        {
+            FileWorkflow.SetCurrentFilePath(path);
+            return new ProjectFile(done, progress, path, selectionOnly);
+        }
+        switch (extension)
+        {
+            case ".stl":
+                FExportStlSettings stl = skipSettings || settings?.ExportStlSettings == null ? new FExportStlSettings() : settings.ExportStlSettings;
+                return new StlExporter(done, progress, path, stl, selectionOnly, null, null);
+            case ".ply":
+                return new PlyExportTask(done, progress, path, settings?.ExportPlySettings ?? new FExportPlySettings(), selectionOnly);
+            case ".3mf":
+                return new ThreeMfExporter(done, progress, path, selectionOnly);
+            case ".amf":
+                return new ThreeMfExporter2(done, progress, path, selectionOnly);
+            case ".stlc":
+                return new StlcBinaryExporter(done, progress, path, selectionOnly);
+            case ".slc":
+                return new SlcExportTask(done, progress, path, settings?.ExportSlcSettings ?? new FExportSlcSettings(), selectionOnly);
+        }
+        return null;
+    }
+
+    /// <summary>Runs an export job; a file that cannot be written is reported.</summary>
+    public static void abjh(BackgroundTask export)
+    {
+        activeExport = export;
+        try
+        {
+            export.Run(false);
+        }
+        catch (IOException ex)
+        {
+            activeExport = null;
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498936() + "  " + ex.Message);
+        }
+    }
+
+    /// <summary>Export progress goes to the progress reporter on the UI thread.</summary>
+    public static void abji(string text, int progress, int total, string detail)
+    {
+        PostLoadStatus(text, progress, total, detail);
+    }
+
+    /// <summary>
+    /// Export end: a message is shown, the job is released, and a reset or refresh asked for by
+    /// SaveCommand runs once.
+    /// </summary>
+    public static void abjj(bool success, string message)
+    {
+        SelectionHelper.InvokeOnUiThread(delegate
+        {
+            if (!string.IsNullOrEmpty(message))
+            {
+                AppStartup.GetErrorLogger().ShowError(message);
+            }
+            activeExport = null;
+            if (primarySaveFlag)
+            {
+                primarySaveFlag = false;
+                LoadDefaultJob();
+            }
+            if (secondarySaveFlag)
+            {
+                secondarySaveFlag = false;
+                SceneState.NotifyObjectsChanged();
+            }
+        });
+    }
+}
