@@ -38,7 +38,7 @@ internal static class FileWorkflow
 	}
 
 	/// <summary>
-	/// With no arguments nothing happens. When ActiveWork.acwr accepts the arguments, they are read
+	/// With no arguments nothing happens. When ActiveWork.ValidateArguments accepts the arguments, they are read
 	/// by position (indices 1 and 3, and a count of exactly 5 sets a flag), so fewer than four
 	/// arguments would throw here. Otherwise each argument naming an existing file is kept for
 	/// OpenStartupFiles, and other arguments are dropped without a message.
@@ -49,11 +49,11 @@ internal static class FileWorkflow
 		{
 			return;
 		}
-		if (ActiveWork.acwr(args))
+		if (ActiveWork.ValidateArguments(args))
 		{
-			ActiveWork.acwe(args[1]);
-			ActiveWork.acwg(args[3]);
-			ActiveWork.acwi(args.Length == 5);
+			ActiveWork.SetBasePath(args[1]);
+			ActiveWork.SetResourceFolder(args[3]);
+			ActiveWork.SetIsInitialized(args.Length == 5);
 			CommandRegistry.adkn.__ne3734057dc1e124996d03783(false);
 			CommandRegistry.adko.__ne3734057dc1e124996d03783(false);
 			return;
@@ -540,7 +540,7 @@ internal static class FileWorkflow
 				FileWorkflow.OpenFile(file, replaceExisting, runFlag, keepCurrentFile, skipPlacement, null);
 			}
 		}
-		if (!string.IsNullOrEmpty(ActiveWork.acwd()))
+		if (!string.IsNullOrEmpty(ActiveWork.GetBasePath()))
 		{
 			FileWorkflow.ActivateDocument(new ActiveWork(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus)), false);
 		}
