@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 
 [ImageAttribute(".slc", SettingsPage.Open, "\n      (Slice file). A binary file consisting of 2D Curves at different Z levels. Can be converted to PNG slices after import or alternatively it can be converted to a mesh.\n    ", 0)]
-internal sealed class SliceFileImporter : ModelImporter
+internal sealed class SlcModelImporter : ModelImporter
 {
   private bool convertToMesh;
   private bool surfaceOption;
@@ -16,7 +16,7 @@ internal sealed class SliceFileImporter : ModelImporter
   private int optimizeThreshold = 80;
   private bool splitParts;
 
-  public SliceFileImporter(CommandCallback commandCallback, LogCallback logCallback, string filePath, bool convertToMesh, float surfaceTolerance, bool keepSlices, bool optimizeMesh, int optimizeThreshold, bool surfaceOption, bool splitParts)
+  public SlcModelImporter(CommandCallback commandCallback, LogCallback logCallback, string filePath, bool convertToMesh, float surfaceTolerance, bool keepSlices, bool optimizeMesh, int optimizeThreshold, bool surfaceOption, bool splitParts)
     : base(commandCallback, logCallback, filePath)
   {
     this.convertToMesh = convertToMesh;

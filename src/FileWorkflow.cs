@@ -171,7 +171,7 @@ internal static class FileWorkflow
 			}
 			CommandCallback onComplete = new CommandCallback(FileWorkflow.CompleteImport);
 			LogCallback onStatus = new LogCallback(FileWorkflow.PostImportStatus);
-			importer = new bdc(onComplete, onStatus, path);
+			importer = new ProjectFileDocument(onComplete, onStatus, path);
 		}
 		else if (id.Equals("hds"))
 		{
@@ -183,7 +183,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("obj"))
 		{
-			importer = new abp(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new ObjImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
 		}
 		else if (id.Equals("ply"))
 		{
@@ -195,7 +195,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("rcp"))
 		{
-			importer = new czo(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new CompressedStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
 		}
 		else if (id.Equals("scan"))
 		{
@@ -213,7 +213,7 @@ internal static class FileWorkflow
 			FCore.pelleria.FImportSlcSettings slcSettings = (FCore.pelleria.FImportSlcSettings)AppHost.ajqa().abbx();
 			// The importer takes the negated ImportSLC flag, so the flag and the constructor
 			// argument have opposite meanings.
-			importer = new cjx(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !slcSettings.ImportSLC, slcSettings.XYResolution, slcSettings.KeepSLCFile, slcSettings.ReduceMesh, (int)slcSettings.ReduceMeshPct, slcSettings.UseMultiThreading, slcSettings.SplitIntoSeperateParts);
+			importer = new SlcModelImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !slcSettings.ImportSLC, slcSettings.XYResolution, slcSettings.KeepSLCFile, slcSettings.ReduceMesh, (int)slcSettings.ReduceMeshPct, slcSettings.UseMultiThreading, slcSettings.SplitIntoSeperateParts);
 		}
 		else if (id.Equals("cli"))
 		{
@@ -240,7 +240,7 @@ internal static class FileWorkflow
 				return;
 			}
 			FCore.pelleria.FUnit unit = ((FCore.pelleria.FImportPlySettings)AppHost.ajqa().abbx()).ImportUnit;
-			importer = new na(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, unit);
+			importer = new PlyImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, unit);
 		}
 		// When this flag is set, any importer chosen above is replaced by the STL importer built
 		// with the registry's parameters, whatever the extension.
@@ -391,7 +391,7 @@ internal static class FileWorkflow
 				CommandRegistry.adpc.ajvq = false;
 				return;
 			}
-			FileScanBase exporter = null;
+			BackgroundTask exporter = null;
 			// The extension is compared with its leading dot here, while OpenFile removes dots
 			// before comparing.
 			if (extension.Equals(ThemeConfig.GetMissingText()))
@@ -399,7 +399,7 @@ internal static class FileWorkflow
 				FileWorkflow.SetCurrentFile(path);
 				NotifyHandler onResult = new NotifyHandler(FileWorkflow.PostExportResult);
 				LogCallback onProgress = new LogCallback(FileWorkflow.PostExportStatus);
-				exporter = new cka(onResult, onProgress, path, selectionOnly);
+				exporter = new ProjectFileSaver(onResult, onProgress, path, selectionOnly);
 			}
 			else if (extension.Equals(".stl"))
 			{
@@ -411,15 +411,15 @@ internal static class FileWorkflow
 				{
 					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
 				}
-				exporter = new bxh(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
+				exporter = new StlExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
 			}
 			else if (extension.Equals(".wrl"))
 			{
-				exporter = new cqi(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+				exporter = new ThreeMFSave(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
 			}
 			else if (extension.Equals(".obj"))
 			{
-				exporter = new bhv(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+				exporter = new ObjExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
 			}
 			else if (extension.Equals(".ply"))
 			{
@@ -430,11 +430,11 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".scan"))
 			{
-				exporter = new cqk(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+				exporter = new AmfExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
 			}
 			else if (extension.Equals(".rcp"))
 			{
-				exporter = new adi(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
+				exporter = new StlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, selectionOnly);
 			}
 			else if (extension.Equals(".slc"))
 			{
@@ -462,7 +462,7 @@ internal static class FileWorkflow
 		}
 	}
 
-	public static void RunExport(FileScanBase exporter)
+	public static void RunExport(BackgroundTask exporter)
 	{
 		AppSettings.vki(exporter);
 		AppHost.ajpy().QueueDefaultMode();

@@ -1,6 +1,9 @@
 [ImageAttribute(".obj", SettingsPage.Save, "\r\n    (Wavefront .obj file) Similar to .stl also .obj files can be exported. These are created with only triangles and no textures.\r\n    ", 0)]
 internal sealed class ObjExporter : FileScanBase
 {
+	public ObjExporter(NotifyHandler notify, LogCallback log, string path, bool selectionOnly) : base(notify, log, path, selectionOnly)
+	{
+	}
 	private System.Collections.Generic.List<Mesh> meshes;
 	public System.Collections.Generic.List<Mesh> GetMeshes()
 	{

@@ -5,6 +5,10 @@ using FCore.io;
 [ImageAttribute("PRJFILE_EXT", SettingsPage.Save, "\n    The program's own project files are files which contain objects and supports created by the software. \n    You can use this to open previous print jobs to edit/process them again.\n    ", 0)]
 internal sealed class ProjectFileSaver : FileScanBase
 {
+  public ProjectFileSaver(NotifyHandler notify, LogCallback log, string path, bool selectionOnly) : base(notify, log, path, selectionOnly)
+  {
+  }
+
   protected override void Execute()
   {
     if (string.IsNullOrEmpty(this.GetSourcePath()))
