@@ -1,9 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using FCore.pelleria;
-
 /// <summary>
 /// Opens, imports and exports files for the AppStartup/SceneState layer; the twin of FileWorkflow,
 /// whose importers are ModelImporter jobs while these are ImportOperation jobs (and ExportTask jobs
@@ -26,14 +20,14 @@ internal static class ConfigLoader
     /// <summary>Callbacks keyed by the path they were registered for; the first one for a path wins.</summary>
     public static Dictionary<string, Action<ImportOperation>> loadCallbacks = new Dictionary<string, Action<ImportOperation>>();
 
-    /// <summary>Imports made with skipPlacement, kept for their callers until the queue runs dry.</summary>
-    public static List<ImportOperation> unplacedLoads = new List<ImportOperation>();
-
     /// <summary>The export job that is running (imports are held by SceneState's active workspace).</summary>
     private static BackgroundTask activeExport;
 
     /// <summary>Number of recent files kept in the settings.</summary>
     private const int RecentFileCount = 10;
+
+    /// <summary>Files above this size (bytes) ask first when the large-file warning is on.</summary>
+    private const long LargeFileSize = 500000000L;
 
     /// <summary>The full path of the current document, or an empty string when there is none.</summary>
     public static string GetCurrentFileName()
@@ -48,16 +42,26 @@ internal static class ConfigLoader
     }
 
     /// <summary>
-    /// Start-up arguments: a job folder call for ActiveWork, otherwise every argument naming an
-    /// existing file is kept and opened once the main window is up (FileWorkflow.OpenStartupFiles).
+    /// Start-up arguments. A job-folder call (four or five arguments that PrintSessionLoader
+    /// accepts: base folder at 1, output folder at 3, a fifth argument marks models as loaded) sets
+    /// up the print session of this layer; FileWorkflow.HandleStartupArgs then does the same for
+    /// ActiveWork, or keeps every argument naming an existing file in FileWorkflow.PendingFiles,
+    /// which the window start opens (FileWorkflow.OpenStartupFiles).
     /// </summary>
     public static void abix(string[] args)
     {
-        FileWorkflow.HandleStartupArgs(args ?? new string[0]);
+        args = args ?? new string[0];
+        if (args.Length > 0 && PrintSessionLoader.ValidateArguments(args))
+        {
+            PrintSessionLoader.SetBaseDirectory(args[1]);
+            PrintSessionLoader.SetOutputDirectory(args[3]);
+            PrintSessionLoader.SetHasLoadedModels(args.Length == 5);
+        }
+        FileWorkflow.HandleStartupArgs(args);
     }
 
     /// <summary>True while an import or export job runs.</summary>
-    public static bool IsBusy()
+    private static bool IsBusy()
     {
         return SceneState.GetActiveWorkspace() != null || activeExport != null;
     }
@@ -117,6 +121,15 @@ internal static class ConfigLoader
         {
             AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754() + "  " + fileInfo.Name);
             return;
+        }
+        // The size is shown in whole decimal megabytes (1,234,567,890 bytes shows as 1234).
+        if (fileInfo.Length > LargeFileSize && (SceneState.GetSettings()?.WarnForLargeFile ?? false) && !AppStartup.consoleMode)
+        {
+            long sizeMb = fileInfo.Length / 1000000L;
+            if (!AppStartup.GetErrorLogger().AskYesNo(fileInfo.Name + "  " + sizeMb.ToString() + " MB", fileInfo.Name))
+            {
+                return;
+            }
         }
         ImportOperation import = CreateImport(path, fileInfo.Extension.ToLowerInvariant(), keepCurrentFile);
         if (import == null)
@@ -247,8 +260,8 @@ internal static class ConfigLoader
 
     /// <summary>
     /// An error or abort shows its message; a finished import puts its parts into the scene. The
-    /// path's callback then runs, and the next waiting import starts (not after an abort, which
-    /// drops the callbacks but keeps the queue).
+    /// path's callback then runs, and the next waiting import starts; after an error or abort the
+    /// waiting imports and callbacks are dropped.
     /// </summary>
     public static void CompleteLoad(bool failed, object result, string message)
     {
@@ -265,10 +278,6 @@ internal static class ConfigLoader
             else if (import != null)
             {
                 import.ProcessImports();
-                if (import.SkipPlacement)
-                {
-                    unplacedLoads.Add(import);
-                }
             }
             SceneState.SetActiveWorkspace(null);
             if (import != null && import.GetFilePath() != null && loadCallbacks.TryGetValue(import.GetFilePath(), out Action<ImportOperation> callback))
@@ -282,8 +291,10 @@ internal static class ConfigLoader
             }
             else
             {
+                // A failed or cancelled import ends the batch: the waiting imports are dropped so
+                // that the view takes input again.
+                pendingLoads.Clear();
                 loadCallbacks.Clear();
-                unplacedLoads.Clear();
                 MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
             }
         });

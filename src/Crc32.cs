@@ -11,6 +11,9 @@ internal sealed class Crc32
 
     public uint Checksum;
 
+    /// <summary>The running checksum (the name the project writers read).</summary>
+    public uint Value => Checksum;
+
     public Crc32()
     {
         for (uint i = 0; i < 256; i++)

@@ -15,6 +15,11 @@ using FCore.objects;
 /// </summary>
 internal sealed class ModelExporter : ExportTask
 {
+    /// <summary>The target is the session's project folder, so no path is given.</summary>
+    public ModelExporter(ExportContext2 context, LogCallback log) : base(context, log, string.Empty, false)
+    {
+    }
+
     /// <summary>
     /// Each step runs only if the previous one succeeded. The first failure ends the run and the
     /// callback.

@@ -1,4 +1,5 @@
 using FCore.io;
+using FCore.fobject;
 using System;
 using System.IO;
 
@@ -9,6 +10,25 @@ internal sealed class ProjectFile : ExportTask
 {
     public ProjectFile(ExportContext2 context, LogCallback log, string path, bool selectedOnly) : base(context, log, path, selectedOnly)
     {
+    }
+
+    /// <summary>Writes the project; synchronous runs on the calling thread and returns when written.</summary>
+    public void Start2(bool synchronous = false) => Run(synchronous);
+
+    /// <summary>
+    /// Deep copies of the models (children and supports included), so the file is written from a
+    /// snapshot that edits made during a background save do not change.
+    /// </summary>
+    private static List<ObjectGroup> CloneObjects(List<ObjectGroup> models)
+    {
+        return models.Select(m => m.CloneGroup()).ToList();
+    }
+
+    /// <summary>Copies of the linked copies of this export whose source is one of the models.</summary>
+    private List<FLinkedCopy> CloneLinkedCopies(List<ObjectGroup> models)
+    {
+        HashSet<Guid> ids = new HashSet<Guid>(models.Select(m => m.Id));
+        return GetLinkedCopies(GetSelectedOnly()).Where(c => ids.Contains(c.GetSourceId())).Select(c => c.CloneCopy()).ToList();
     }
 
     protected override void SaveContent()
