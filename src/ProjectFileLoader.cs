@@ -107,7 +107,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 			foreach (AttachedLineObject item2 in item.GetChildren().Where((AttachedObjectGroup a) => a is AttachedLineObject).Cast<AttachedLineObject>().ToList())
 			{
 				item.GetChildren().Remove(item2);
-				item.EnsureAttachedObject(null).omt(item2);
+				item.EnsureAttachedObject(null).LoadFromModel(item2);
 			}
 		}
 		// Objects and linked copies are handed over only after every group has been processed.

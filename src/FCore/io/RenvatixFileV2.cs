@@ -107,5 +107,22 @@ namespace FCore.io
 
             writer.Write(GetLinkedCopies());
         }
+
+        /// <summary>
+        /// Reads what Save wrote, in the same order: header, version, objects, linked copies.
+        /// checksum is the CRC-32 of the file body and storedChecksum the 4 bytes the writer put
+        /// after it; when they differ the file is damaged and nothing is read.
+        /// </summary>
+        internal void arfv(ResourceReader reader, uint checksum, uint storedChecksum)
+        {
+            if (checksum != storedChecksum)
+            {
+                throw new FirmwareException("The project file is damaged: its checksum does not match its contents.");
+            }
+            this.header = Encoding.UTF8.GetString(reader.ReadBytes() ?? new byte[0]);
+            this.version = reader.ReadInt();
+            SetStlObjects(reader.ReadComponents<ObjectGroup>() ?? new List<ObjectGroup>());
+            SetLinkedCopies(reader.ReadComponents<FLinkedCopy>() ?? new List<FLinkedCopy>());
+        }
     }
 }
