@@ -196,6 +196,8 @@ internal static class ConfigLoader
                 return new AmfImporter(done, progress, path, true);
             case ".3mf":
                 return new ThreeMfImporter(done, progress, path);
+            case ".ply":
+                return new PlyFileImporter(done, progress, path, (SceneState.GetSettings().ImportPlySettings ?? new FImportPlySettings()).ImportUnit);
             case ".stlc":
                 return new StlcImporter(done, progress, path);
             case ".gcode":

@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 using FCore.objects;
 using SkiaSharp;
 
-internal sealed class PlyImporter : ImportOperation
+internal sealed class PlyFileImporter : ImportOperation
 {
     private Mesh currentMesh;
 
@@ -23,7 +23,7 @@ internal sealed class PlyImporter : ImportOperation
     public int[] vertexComponentIndices = new int[3];
 
 
-    public PlyImporter(MessageCallback messageCallback, LogCallback logCallback, string path, FCore.pelleria.FUnit unit) : base(messageCallback, logCallback, path)
+    public PlyFileImporter(MessageCallback messageCallback, LogCallback logCallback, string path, FCore.pelleria.FUnit unit) : base(messageCallback, logCallback, path)
     {
         SetGroups(new List<ParsedRecord>());
         unitScale = SceneState.GetUnitScale(unit);
