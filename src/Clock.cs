@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>
 /// Time stamps: local-time ticks (autosave file names and the recovery date read back from them)
 /// and Unix epoch times for printer messages and log file names.

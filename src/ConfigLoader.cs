@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FCore.pelleria;
+
 /// <summary>
 /// Opens, imports and exports files for the AppStartup/SceneState layer; the twin of FileWorkflow,
 /// whose importers are ModelImporter jobs while these are ImportOperation jobs (and ExportTask jobs
