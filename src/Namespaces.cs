@@ -321,3 +321,6 @@ namespace Utilities.Extensions { }
 namespace VariousUtils { }
 namespace ZalvaRa.FForms.Classes { }
 namespace ZalvaRa.extensions { }
+namespace OpenTK.Mathematics { }
+namespace OpenTK.Compute.OpenCL { }
+namespace OpenTK.Windowing.Common.Input { }
