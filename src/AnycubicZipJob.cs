@@ -127,7 +127,7 @@ internal sealed class AnycubicZipJob : ExporterBase
     {
         CompactNames = compactNames;
         SetExported(false);
-        SetPathWithExtension(strFileName, PrintJob.GetFileExtension(machineSaved.SliceFormatId, machineSaved.ZipExtension));
+        SetPathWithExtension(strFileName, ExporterBase.GetFileExtension(machineSaved.SliceFormatId, machineSaved.ZipExtension));
         SetSettingsManifest(new SettingsManifest(machineSaved, printSettings));
         SetLayersManifest(new LayersControllerManifest(machineSaved, printSettings, nlayerHeight1));
         // fnvzCurrentZ is divided by 1000, so 50 becomes 0.05.

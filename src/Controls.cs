@@ -592,12 +592,12 @@ internal sealed class PackedRecord2 : LayerWriter
     {
         CtbFormat format = (CtbFormat)file;
         // The buffer argument is not used; a new array comes from the decoder.
-        return ImageCodec.Decode(format.ResolutionX, format.ResolutionY, GetRawData());
+        return PixelRunCodec.DecodeAlphaRuns(format.ResolutionX, format.ResolutionY, GetRawData());
     }
 
     public override void SetBytes(byte[] data, SliceBase file)
     {
         CtbFormat format = (CtbFormat)file;
-        SetRawData(ImageCodec.Encode(data, format.GetImageSize().Width, format.GetImageSize().Height));
+        SetRawData(PixelRunCodec.EncodeHalvedRuns(data, format.GetImageSize().Width, format.GetImageSize().Height));
     }
 }

@@ -1171,7 +1171,7 @@ internal sealed class CtbFile : ExporterBase
         CheckPreviewDimensions(GetPreview1Width(), GetPreview1Height());
         // The decoded pixels are wrapped as Bgra8888 at the declared width and height, which is 4
         // bytes per pixel.
-        SKBitmap preview1 = DrawingHelpers.CreateBitmapFromPixels(ImageCodec.qxm((int)GetPreview1Width(), (int)GetPreview1Height(), _preview1Data), (int)GetPreview1Width(), (int)GetPreview1Height(), SKColorType.Bgra8888);
+        SKBitmap preview1 = DrawingHelpers.CreateBitmapFromPixels(PixelRunCodec.DecodeRle16BgraLe((int)GetPreview1Width(), (int)GetPreview1Height(), _preview1Data), (int)GetPreview1Width(), (int)GetPreview1Height(), SKColorType.Bgra8888);
         GetPreviewBitmaps().Add(preview1);
 
         SetPreview2Width(d.ReadUInt32());
@@ -1184,7 +1184,7 @@ internal sealed class CtbFile : ExporterBase
         SetPreview2Reserved5(d.ReadUInt32());
         _preview2Data = d.ReadBytes(GetCheckedLength(a, GetPreview2DataSize()));
         CheckPreviewDimensions(GetPreview2Width(), GetPreview2Height());
-        SKBitmap preview2 = DrawingHelpers.CreateBitmapFromPixels(ImageCodec.qxm((int)GetPreview2Width(), (int)GetPreview2Height(), _preview2Data), (int)GetPreview2Width(), (int)GetPreview2Height(), SKColorType.Bgra8888);
+        SKBitmap preview2 = DrawingHelpers.CreateBitmapFromPixels(PixelRunCodec.DecodeRle16BgraLe((int)GetPreview2Width(), (int)GetPreview2Height(), _preview2Data), (int)GetPreview2Width(), (int)GetPreview2Height(), SKColorType.Bgra8888);
         GetPreviewBitmaps().Add(preview2);
 
         SetParameter1(d.ReadSingle());

@@ -1140,7 +1140,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
             }
             else if (compressedTypeName != null && compressedTypeName.Equals(".wypx"))
             {
-                printJob = new LayerWriter(p);
+                printJob = new RavPrintJob(p);
             }
             else if (mainExtensions.ContainsKey(".uv"))
             {
@@ -1249,7 +1249,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
                 return new SlicerFileHeader(p);
             }
             // A ".wypx" that reaches this branch becomes ThreeMfPrintFile. A valid zip archive
-            // with that extension was already taken by the branch above as LayerWriter.
+            // with that extension was already taken by the branch above as RavPrintJob.
             if (ext.Equals(".wypx"))
             {
                 return new ThreeMfPrintFile(p);
@@ -1294,7 +1294,7 @@ public abstract class DataOptions : IDisposable, IItemProvider
         }
         else if (m.SliceFormatId == SliceFormat.PulseSlicer_RAV)
         {
-            printJob = new LayerWriter(path, m, pp, bit, slices, layerHeight);
+            printJob = new RavPrintJob(path, m, pp, bit, slices, layerHeight);
         }
         else if (m.SliceFormatId == SliceFormat.CWS)
         {

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FCore.pelleria;
 
 /// <summary>
@@ -7,12 +8,12 @@ using FCore.pelleria;
 /// WritePreamble reads the header (and the layer count), WriteLayer reads layer i, WriteEpilogue
 /// ends the reading. (The reading steps kept the "Write" names of the format classes.)
 /// </summary>
-public abstract class ExporterBase : ExportTaskBase
+public abstract class ExporterBase : SliceBase
 {
     private readonly PrintProfile profile;
 
     protected ExporterBase(Machine machine, PrintProfile profile, string path)
-        : base(machine, path)
+        : base(machine, profile, path)
     {
         this.profile = profile;
     }
@@ -58,28 +59,75 @@ public abstract class ExporterBase : ExportTaskBase
     }
 
     /// <summary>Asks before an existing file is replaced; false stops the export.</summary>
-    public override bool OutputExists() => FileSystemHelper.DeleteFileWithPrompt(Path);
+    public override bool TryCreateDirectory() => FileSystemHelper.DeleteFileWithPrompt(Path);
 
-    /// <summary>Writes the job file: header, every layer, then the end.</summary>
-    public override void __ndde41cd73b8b5e370fb5cd96(System.Func<bool> cancel)
+    /// <summary>The job file while it is being written (from PrepareDirectory to FinishExport).</summary>
+    private Stream output;
+
+    protected Stream GetOutput() => output;
+
+    /// <summary>Opens the job file and writes its header, so the layers can follow as they are made.</summary>
+    public override void PrepareDirectory()
     {
         PrepareExport();
-        using (FileStream stream = new FileStream(Path, FileMode.Create, FileAccess.ReadWrite))
+        output = new FileStream(Path, FileMode.Create, FileAccess.ReadWrite);
+        WriteHeader(output);
+    }
+
+    /// <summary>Writes layer index at the end of the job file (the formats with a layer table override this).</summary>
+    protected override void WriteSlice(int index)
+    {
+        LayerWriter layer = Slices.OfType<LayerWriter>().FirstOrDefault(x => x.LayerIndex == index);
+        if (layer == null || output == null)
         {
-            WriteHeader(stream);
-            for (int index = 0; index < Slices.Count; index++)
+            return;
+        }
+        layer.WriteTo(output, this);
+    }
+
+    /// <summary>Ends and closes the job file, then writes the machine's export files.</summary>
+    public override void FinishExport()
+    {
+        if (output != null)
+        {
+            FinishArchive(output);
+            output.Dispose();
+            output = null;
+        }
+        base.FinishExport();
+    }
+
+    /// <summary>Writes the job file: header, every layer, then the end.</summary>
+    public override void Export(System.Func<bool> cancel)
+    {
+        PrepareDirectory();
+        for (int index = 0; index < Slices.Count; index++)
+        {
+            // A cancelled export still ends the file, so what was written stays readable.
+            if (cancel != null && cancel())
             {
-                // A cancelled export still ends the file, so what was written stays readable.
-                if (cancel != null && cancel())
-                {
-                    break;
-                }
-                WriteSlice(index);
-                ProgressReporter.Log(index, Slices.Count, LocalizedStrings.ResourceText1562());
+                break;
             }
-            FinishArchive(stream);
+            WriteSlice(index);
+            ProgressReporter.Log(index, Slices.Count, LocalizedStrings.ResourceText1562());
         }
         FinishExport();
+    }
+
+    /// <summary>The job file's extension (with its dot).</summary>
+    public override string GetFileExtension() => FileExtension ?? System.IO.Path.GetExtension(Path);
+
+    /// <summary>
+    /// Extension of a job file of format: the machine's archive extension for the zip formats
+    /// (PWSZ), else the format's name.
+    /// </summary>
+    public static string GetFileExtension(SliceFormat format, string zipExtension)
+    {
+        if (format == SliceFormat.PWSZ || format == SliceFormat.PWSZ_Vector)
+        {
+            return string.IsNullOrEmpty(zipExtension) ? ".pwsz" : "." + zipExtension.Replace(".", string.Empty);
+        }
+        return "." + format.ToString().ToLowerInvariant();
     }
 
     // ---- reading ----

@@ -600,7 +600,7 @@ internal sealed class LayerData : LayerWriter
         LayerInfo2 info = (LayerInfo2)slice;
 
         if (!info.IsAntiAliased())
-            return ImageCodec.Decode(info.ResolutionX, info.ResolutionY, GetImageData(), 1);
+            return PixelRunCodec.DecodeMaskRuns(info.ResolutionX, info.ResolutionY, GetImageData(), 1);
 
         byte[] decoded;
         int i, level, j;
@@ -611,7 +611,7 @@ internal sealed class LayerData : LayerWriter
         // share is 64; with level 3 it is 85.
         step = (byte)(256 / info.AntiAliasLevel);
 
-        decoded = ImageCodec.Decode(info.ResolutionX, info.ResolutionY, GetImageData(), 1);
+        decoded = PixelRunCodec.DecodeMaskRuns(info.ResolutionX, info.ResolutionY, GetImageData(), 1);
         for (i = 0; i < decoded.Length; i++)
             if (decoded[i] > 0)
                 image[i] += step;
@@ -624,7 +624,7 @@ internal sealed class LayerData : LayerWriter
             if (level == info.AntiAliasLevel - 2)
                 step--;
 
-            decoded = ImageCodec.Decode(info.ResolutionX, info.ResolutionY, GetLevelImages()[level], 1);
+            decoded = PixelRunCodec.DecodeMaskRuns(info.ResolutionX, info.ResolutionY, GetLevelImages()[level], 1);
             for (j = 0; j < decoded.Length; j++)
                 if (decoded[j] > 0)
                     image[j] += step;
@@ -638,7 +638,7 @@ internal sealed class LayerData : LayerWriter
     {
         LayerInfo2 info = (LayerInfo2)slice;
 
-        SetImageData(ImageCodec.Encode(image, 1));
+        SetImageData(PixelRunCodec.EncodeThresholdRuns(image, 1));
         DataLength = GetImageData().Length;
 
         if (info.IsAntiAliased())
@@ -651,7 +651,7 @@ internal sealed class LayerData : LayerWriter
                 int threshold = level * step + 3;
                 // Level images are appended, so index level - 1 holds that level only when the
                 // list starts empty.
-                GetLevelImages().Add(ImageCodec.Encode(image, (byte)threshold));
+                GetLevelImages().Add(PixelRunCodec.EncodeThresholdRuns(image, (byte)threshold));
             }
         }
     }

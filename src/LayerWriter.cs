@@ -1,276 +1,383 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using FCore.objects;
-using SkiaSharp;
 
 /// <summary>
-/// Writes each sliced layer as image files into two material folders under the output root. Mode
-/// decides which image goes into which folder.
+/// A raster layer of a PrintJob-side job (SliceBase): it rasterises its contours into the job's
+/// pixel grid, keeps the layer as the job's own encoded bytes (afzj) plus optional level images
+/// (afzl, the anti-aliasing masks of some formats), and reads, writes, decodes and encodes them
+/// through four steps each format overrides. The format classes override each step under one of
+/// several names; each name's default passes on to the next, so whichever one a format overrides
+/// is reached:
+/// read ReadFrom -> __n57e1e90eba5a6b3df5388857 -> ReadData/Deserialize/ReadContent/ReadStream/
+/// ReadFromStream/ReadBody/Load; write WriteTo -> __n07fcd0029c2e61bb96bab5c8 -> WriteData/Serialize/...;
+/// decode RenderBytes -> __n4be4397651529b4ae6b538c2 -> DecodeRleImage/Decode/RenderPixels/...;
+/// encode EncodeBytes -> __nbad5cb3140fbc588415cb5ee -> SetDecodedPixels/SaveValuesInPNG/....
 /// </summary>
-internal sealed class LayerWriter : ElementContext {
-    public LayerMode Mode;
+public abstract class LayerWriter : BuildLayer
+{
+    private byte[] data;
 
-    private int maxEntries = 8;
-    private Guid primaryProfileId = Guid.Empty;
-    private Guid secondaryProfileId = Guid.Empty;
-    private string primaryFolderName = ResourceStrings.GetString(1582561051);
-    private string secondaryFolderName = ResourceStrings.GetString(1582439367);
-    private string primaryFolder = string.Empty;
-    private string secondaryFolder = string.Empty;
+    private List<byte[]> levelImages = new List<byte[]>();
 
-    /// <summary>
-    /// Mode is set only when a pending print profile exists and the selected machine has more than
-    /// one material. The same profile on both gives Batch and different profiles give Dual.
-    /// Otherwise Mode keeps its default value.
-    /// </summary>
-    public LayerWriter(string path, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile printProfile, SKBitmap preview, int layerCount, float scale) : base(machine, printProfile, path) {
-        adfh(true);
-        asmc = layerCount;
+    /// <summary>Exposed (white) pixels of the last rasterisation.</summary>
+    public int afzg;
 
-        SetPrimaryProfileId(AppSettings.GetPrintProfile().PId);
-        if (AppSettings.PendingPrintProfile != null) {
-            if (AppSettings.GetSelectedMachine().MaterialCount > 1) {
-                SetSecondaryProfileId(AppSettings.PendingPrintProfile.PId);
-                if (GetPrimaryProfileId().Equals(GetSecondaryProfileId()))
-                    Mode = LayerMode.Batch;
-                else
-                    Mode = LayerMode.Dual;
+    /// <summary>Unexposed (black) pixels of the last rasterisation.</summary>
+    public int afzh;
+
+    /// <summary>All pixels of the layer image.</summary>
+    public int afzi;
+
+    protected LayerWriter(int layerIndex, float zMm, float thicknessMm, string filename = null)
+        : base(layerIndex, zMm, thicknessMm, filename)
+    {
+    }
+
+    // ---- the layer's values under the names the formats use ----
+
+    public int atfd => LayerIndex;
+
+    public float atff => ZPositionMm;
+
+    public float atfh => ZTop;
+
+    public string atfm => Filename;
+
+    public int WhitePixelCount => afzg;
+
+    public List<Chunk> fqc() => GetItems();
+
+    // ---- encoded data ----
+
+    /// <summary>The layer in the job's own encoding.</summary>
+    public byte[] afzj() => data;
+
+    public void afzk(byte[] value) => data = value;
+
+    /// <summary>Further encoded images of the layer (anti-aliasing levels).</summary>
+    public List<byte[]> afzl() => levelImages;
+
+    public void afzm(List<byte[]> value) => levelImages = value;
+
+    public byte[] GetData() => afzj();
+
+    public void SetData(byte[] value) => afzk(value);
+
+    public byte[] GetImageData() => afzj();
+
+    public void SetImageData(byte[] value) => afzk(value);
+
+    public byte[] GetRawData() => afzj();
+
+    public void SetRawData(byte[] value) => afzk(value);
+
+    public List<byte[]> GetLevelImages() => afzl();
+
+    /// <summary>Takes bytes an encoder already finished (filtered and encoded).</summary>
+    public void SetBytes(byte[] value) => afzk(value);
+
+    /// <summary>Length of the encoded layer with its level images.</summary>
+    public virtual long __n8cfd5475ba38796883c217c5()
+    {
+        long size = data != null ? data.Length : 0;
+        if (levelImages != null)
+        {
+            foreach (byte[] image in levelImages)
+            {
+                size += image != null ? image.Length : 0;
             }
         }
-        primaryFolder = aslz + FileUtils.GetDirectorySeparator() + primaryFolderName;
-        secondaryFolder = aslz + FileUtils.GetDirectorySeparator() + secondaryFolderName;
-
-        // Dual slicing splits contours by profile id, so every model and part needs a profile id
-        // before slicing.
-        if (Mode == LayerMode.Dual)
-            ApplyDefaultPrintProfiles();
+        return size;
     }
 
-    public LayerWriter(string path) : base(path) {
-        adfh(true);
+    public override long GetEstimatedSize() => __n8cfd5475ba38796883c217c5();
+
+    /// <summary>Drops the encoded data, after which GetEstimatedSize reports zero.</summary>
+    public override void Dispose()
+    {
+        data = null;
+        levelImages = new List<byte[]>();
     }
 
-    public int GetMaxEntries() {
-        return maxEntries;
+    // ---- file name ----
+
+    public override string ExpandFilenamePattern(string pattern, PrintJob job) => AppendSuffix(pattern, job);
+
+    public virtual string AppendSuffix(string name, PrintJob job) => DecorateName(name, job);
+
+    public virtual string DecorateName(string name, PrintJob job) => base.ExpandFilenamePattern(name, job);
+
+    // ---- reading ----
+
+    /// <summary>Reads the layer from stream (the job's layer record or file).</summary>
+    public void ReadFrom(Stream stream, SliceBase job) => __n57e1e90eba5a6b3df5388857(stream, job);
+
+    public virtual void __n57e1e90eba5a6b3df5388857(Stream stream, SliceBase job) => ReadData(stream, job);
+
+    public virtual void ReadData(Stream stream, SliceBase job) => Deserialize(stream, job);
+
+    public virtual void Deserialize(Stream stream, SliceBase job) => ReadContent(stream, job);
+
+    public virtual void ReadContent(Stream stream, SliceBase job) => ReadStream(stream, job);
+
+    public virtual void ReadStream(Stream stream, SliceBase job) => ReadFromStream(stream, job);
+
+    public virtual void ReadFromStream(Stream stream, SliceBase job) => ReadBody(stream, job);
+
+    public virtual void ReadBody(Stream stream, SliceBase job) => Load(stream, job);
+
+    public virtual void Load(Stream stream, SliceBase job) => throw new NotSupportedException(GetType().Name + " does not read layers");
+
+    // ---- writing ----
+
+    /// <summary>Writes the layer to stream (the job's layer record or file).</summary>
+    public void WriteTo(Stream stream, SliceBase job) => __n07fcd0029c2e61bb96bab5c8(stream, job);
+
+    public virtual void __n07fcd0029c2e61bb96bab5c8(Stream stream, SliceBase job) => WriteData(stream, job);
+
+    public virtual void WriteData(Stream stream, SliceBase job) => Serialize(stream, job);
+
+    public virtual void Serialize(Stream stream, SliceBase job) => WriteContent(stream, job);
+
+    public virtual void WriteContent(Stream stream, SliceBase job) => WriteStream(stream, job);
+
+    public virtual void WriteStream(Stream stream, SliceBase job) => WriteToStream(stream, job);
+
+    public virtual void WriteToStream(Stream stream, SliceBase job) => WriteBody(stream, job);
+
+    public virtual void WriteBody(Stream stream, SliceBase job) => Save(stream, job);
+
+    public virtual void Save(Stream stream, SliceBase job) => throw new NotSupportedException(GetType().Name + " does not write layers");
+
+    // ---- decoding: encoded layer -> one byte per pixel ----
+
+    /// <summary>The layer image, one byte per pixel, row-major; buffer is reused when given.</summary>
+    public byte[] RenderBytes(SliceBase job, byte[] buffer) => __n4be4397651529b4ae6b538c2(job, buffer);
+
+    public virtual byte[] __n4be4397651529b4ae6b538c2(SliceBase job, byte[] buffer = null) => DecodeRleImage(job, buffer);
+
+    public virtual byte[] DecodeRleImage(SliceBase job, byte[] buffer = null) => Decode(job, buffer);
+
+    public virtual byte[] Decode(SliceBase job, byte[] buffer = null) => RenderPixels(job, buffer);
+
+    public virtual byte[] RenderPixels(SliceBase job, byte[] buffer = null) => GetDecodedPixels(job, buffer);
+
+    public virtual byte[] GetDecodedPixels(SliceBase job, byte[] buffer = null) => DecodePixels(job, buffer);
+
+    public virtual byte[] DecodePixels(SliceBase job, byte[] buffer = null) => DecodeImage(job, buffer);
+
+    public virtual byte[] DecodeImage(SliceBase job, byte[] buffer = null) => CreateBuffer(job, buffer);
+
+    public virtual byte[] CreateBuffer(SliceBase job, byte[] buffer = null) => ReadPixels(job, buffer);
+
+    public virtual byte[] ReadPixels(SliceBase job, byte[] buffer = null) => ToBytes(job, buffer);
+
+    public virtual byte[] ToBytes(SliceBase job, byte[] buffer = null) => EncodeImage(job, buffer);
+
+    public virtual byte[] EncodeImage(SliceBase job, byte[] buffer = null) => GetBytes(job, buffer);
+
+    public virtual byte[] GetBytes(SliceBase job, byte[] buffer = null) => throw new NotSupportedException(GetType().Name + " does not decode layers");
+
+    // ---- encoding: one byte per pixel -> encoded layer ----
+
+    /// <summary>Encodes the layer image (one byte per pixel) into the job's encoding.</summary>
+    public void EncodeBytes(byte[] pixels, SliceBase job) => __nbad5cb3140fbc588415cb5ee(pixels, job);
+
+    public virtual void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job) => SetDecodedPixels(pixels, job);
+
+    public virtual void SetDecodedPixels(byte[] pixels, SliceBase job) => SaveValuesInPNG(pixels, job);
+
+    public virtual void SaveValuesInPNG(byte[] pixels, SliceBase job) => EncodeImage(pixels, job);
+
+    public virtual void EncodeImage(byte[] pixels, SliceBase job) => FromBytes(pixels, job);
+
+    public virtual void FromBytes(byte[] pixels, SliceBase job) => SetImage(pixels, job);
+
+    public virtual void SetImage(byte[] pixels, SliceBase job) => SetBytes(pixels, job);
+
+    public virtual void SetBytes(byte[] pixels, SliceBase job) => throw new NotSupportedException(GetType().Name + " does not encode layers");
+
+    // ---- image size of a read job ----
+
+    /// <summary>Plate size (mm) and pixel size of the layer image, for jobs read from files.</summary>
+    public Tuple<DPointF, IntPair> ReadImageInfo(SliceBase job) => ReadImageMetadata(job);
+
+    public virtual Tuple<MachineSize, IntPair> ReadImageMetadata(SliceBase job) => GetImageSize(job);
+
+    public virtual Tuple<Vector2, IntPair> GetImageSize(SliceBase job)
+    {
+        Vector3F plate = job.GetResolution();
+        return new Tuple<Vector2, IntPair>(new Vector2(plate.X, plate.Y), job.GetImageSize());
     }
 
-    public void SetMaxEntries(int value) {
-        maxEntries = value;
-    }
+    // ---- rasterising ----
 
-    public Guid GetPrimaryProfileId() {
-        return primaryProfileId;
-    }
+    /// <summary>The image the contours are drawn into; the formats with their own encoder override this.</summary>
+    protected virtual BaseEncoder CreateImageHeader(SliceBase job, ItemPool pool) => CreateImageInfo(job, pool);
 
-    public void SetPrimaryProfileId(Guid value) {
-        primaryProfileId = value;
-    }
-
-    public Guid GetSecondaryProfileId() {
-        return secondaryProfileId;
-    }
-
-    public void SetSecondaryProfileId(Guid value) {
-        secondaryProfileId = value;
+    protected virtual BaseEncoder CreateImageInfo(SliceBase job, ItemPool pool)
+    {
+        IntPair size = job.GetImageSize();
+        return new ByteBuffer(LayerIndex, size.First, size.Second, pool);
     }
 
     /// <summary>
-    /// Fills in only empty profile ids and leaves chosen ones alone. Models get the primary
-    /// profile. Parts get the primary profile when IsCompatible() is true and the pending one
-    /// otherwise. Does nothing unless a pending profile exists and the machine has more than one
-    /// material.
+    /// Draws the layer's contours into a new image of the job's pixel grid (nonzero winding: outer
+    /// outlines counter-clockwise, holes clockwise), with samples x samples coverage per pixel when
+    /// anti-aliasing is on, and counts the exposed pixels.
     /// </summary>
-    public static void ApplyDefaultPrintProfiles() {
-        Guid primaryId = AppSettings.GetPrintProfile().PId;
-        if (AppSettings.PendingPrintProfile != null) {
-            if (AppSettings.GetSelectedMachine().MaterialCount > 1) {
-                Guid secondaryId = AppSettings.PendingPrintProfile.PId;
+    public BaseEncoder Rasterize(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
+    {
+        BaseEncoder image = CreateImageHeader(job, pool);
+        IntPair size = job.GetImageSize();
+        long exposed = 0;
+        long valueSum = 0;
+        if (image.IsPrecomputed())
+        {
+            return image;
+        }
+        int width = size.First;
+        int height = size.Second;
+        DPointF pixel = job.GetPixelSize();
+        Vector3F plate = job.GetResolution();
+        int perAxis = Math.Max(1, (int)Math.Round(Math.Sqrt((int)samples)));
 
-
-                foreach (RenderContext model in AppSettings.LoadedModels) {
-                    var modelProfileId = model.PrintProfileId;
-                    if (modelProfileId.Equals(Guid.Empty))
-                        model.PrintProfileId = primaryId;
-
-                    foreach (ChildItem child in model.GetChildren()) {
-                        var childProfileId = child.PrintProfileId;
-                        if (childProfileId.Equals(Guid.Empty)) {
-                            if (child.IsCompatible())
-                                child.PrintProfileId = primaryId;
-                            else
-                                child.PrintProfileId = secondaryId;
-                        }
+        // Edges in pixel units: x to the right, y down the image rows.
+        List<double[]> edges = new List<double[]>();
+        if (contours != null)
+        {
+            foreach (Chunk contour in contours)
+            {
+                if (contour == null || !contour.Enabled || contour.Points == null || contour.Points.Count < 3)
+                {
+                    continue;
+                }
+                int count = contour.Points.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    DoublePoint a = contour.Points[i];
+                    DoublePoint b = contour.Points[(i + 1) % count];
+                    double ax = ToColumn(a.X, plate.X, pixel.X, width, job.FlipX);
+                    double bx = ToColumn(b.X, plate.X, pixel.X, width, job.FlipX);
+                    double ay = ToRow(a.Y, plate.Y, pixel.Y, height, job.FlipY);
+                    double by = ToRow(b.Y, plate.Y, pixel.Y, height, job.FlipY);
+                    if (ay != by)
+                    {
+                        edges.Add(new[] { ax, ay, bx, by });
                     }
                 }
             }
         }
-    }
 
-    public override string GetRootPath() {
-        return aslz;
-    }
-
-    /// <summary>
-    /// Both folders are created in every mode. Single and Dual write into both, and Batch
-    /// alternates between them.
-    /// </summary>
-    public override void CreateDirectories() {
-        base.CreateDirectories();
-
-        var primaryPath = aslz + FileUtils.GetDirectorySeparator() + primaryFolderName;
-        var secondaryPath = aslz + FileUtils.GetDirectorySeparator() + secondaryFolderName;
-
-        System.IO.Directory.CreateDirectory(primaryPath);
-        System.IO.Directory.CreateDirectory(secondaryPath);
-    }
-
-    public override void __naccc72b8a5919683f007bc50(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, Func<bool> isCancelled) {
-        bool useMultiThread = true;
-
-        // Writing output turns multithreading off when adfg() is false, and the settings flag can
-        // turn it off as well.
-        if (writeOutput)
-            if (!adfg())
-                useMultiThread = false;
-        
-        if (!AppSettings.GetSettings().CPUSlicingMultiThreaded)
-            useMultiThread = false;
-
-        // One buffer is shared by all iterations, each passing its own layer index.
-        ChunkHeader buffer = new ChunkHeader(asly.Count, amci().acce * amci().accf);
-        
-        ParallelRunner.ajmu(useMultiThread, true, ResourceStrings2.mws(), isCancelled, 0, asly.Count, (index, loopState) => {
-            PngImageFormat layer = (PngImageFormat)asly[index];
-
-            amcp(handlers);
-            var sw = new Stopwatch();
-
-            List<Contour> models = layer.GetItems();
-            List<Contour> rightSide = new List<Contour>();
-
-            // Outside Dual mode every contour goes into the first image, and the second image is
-            // built from an empty list. In Dual mode a contour matching neither profile id lands
-            // in neither image.
-            if (Mode == LayerMode.Dual) {
-                models = layer.GetItems().Where(m => m.inv().Equals(GetPrimaryProfileId())).ToList();
-                rightSide = layer.GetItems().Where(m => m.inv().Equals(GetSecondaryProfileId())).ToList();
+        float[] coverage = new float[width];
+        byte[] row = new byte[width];
+        List<KeyValuePair<double, int>> crossings = new List<KeyValuePair<double, int>>();
+        float weight = 1f / (perAxis * perAxis);
+        for (int y = 0; y < height; y++)
+        {
+            Array.Clear(coverage, 0, width);
+            bool any = false;
+            for (int s = 0; s < perAxis; s++)
+            {
+                double sampleY = y + (s + 0.5) / perAxis;
+                crossings.Clear();
+                foreach (double[] e in edges)
+                {
+                    double y0 = e[1];
+                    double y1 = e[3];
+                    if ((sampleY >= y0 && sampleY < y1) || (sampleY >= y1 && sampleY < y0))
+                    {
+                        double x = e[0] + (sampleY - y0) * (e[2] - e[0]) / (y1 - y0);
+                        crossings.Add(new KeyValuePair<double, int>(x, y1 > y0 ? 1 : -1));
+                    }
+                }
+                if (crossings.Count < 2)
+                {
+                    continue;
+                }
+                crossings.Sort((p, q) => p.Key.CompareTo(q.Key));
+                int winding = 0;
+                for (int c = 0; c < crossings.Count - 1; c++)
+                {
+                    winding += crossings[c].Value;
+                    if (winding == 0)
+                    {
+                        continue;
+                    }
+                    any = true;
+                    AddSpan(coverage, crossings[c].Key, crossings[c + 1].Key, perAxis, weight);
+                }
             }
-            layer.SetHasAlpha(models.Count > 0);
-            layer.SetIsInterlaced(rightSide.Count > 0);
-
-
-            sw.Start();
-            var leftSide = layer.ProcessLayer(buffer, models, this, amck(), amcd); 
-            sw.Stop();
-            // Interlocked is needed because iterations can run in parallel and add to the same
-            // totals.
-            System.Threading.Interlocked.Add(ref ambz, sw.ElapsedMilliseconds);
-            // ImageData is one slot reused for both images. The first result is kept in DataBytes
-            // and the second in AuxBytes. The slot is then cleared so WriteLayer refills it from
-            // those stores.
-            layer.SetImageData(leftSide.__n5caed46f5e195050899b1489());
-            amcq(layer);
-            layer.SetDataBytes(layer.GetImageData());
-
-            sw.Restart();
-            var rightSID = layer.ProcessLayer(buffer, rightSide, this, amck(), amcd);
-            sw.Stop();
-            System.Threading.Interlocked.Add(ref ambz, sw.ElapsedMilliseconds);
-            layer.SetImageData(rightSID.__n5caed46f5e195050899b1489());
-            amcq(layer);
-            layer.SetAuxBytes(layer.GetImageData());
-            layer.SetImageData(null);
-
-            if (writeOutput) {
-                sw.Restart();
-                WriteLayer(index);
-                layer.Dispose();
-                sw.Stop();
-                System.Threading.Interlocked.Add(ref amcb, sw.ElapsedMilliseconds);
+            if (!any)
+            {
+                continue;
             }
-            rightSID.CopyFrom(buffer, index);
-            amcr(index);
-        });
-    }
-
-    /// <summary>
-    /// Each new layer takes the current list count as its index, so indices continue after any
-    /// layers already present.
-    /// </summary>
-    public override void __n25344fafd2d523a18ca5bd28(List<Layer> sourceLayers) {
-        foreach (Layer sourceLayer in sourceLayers) {
-            PngImageFormat layer = new PngImageFormat(asly.Count, sourceLayer.PositionZMm, sourceLayer.ThicknessMm, null);
-            layer.AssignItems(sourceLayer.GetItems());
-            asly.Add(layer);
+            image.BeginRow(y);
+            for (int x = 0; x < width; x++)
+            {
+                row[x] = (byte)Math.Min(255, (int)Math.Round(coverage[x] * 255f));
+            }
+            int start = 0;
+            while (start < width)
+            {
+                int end = start;
+                while (end + 1 < width && row[end + 1] == row[start])
+                {
+                    end++;
+                }
+                if (row[start] != 0)
+                {
+                    image.WriteRepeat(start, y, end, row[start], perAxis > 1, ref exposed, ref valueSum);
+                }
+                start = end + 1;
+            }
+            image.EndRow(y);
         }
+        afzi = width * height;
+        afzg = (int)exposed;
+        afzh = afzi - afzg;
+        return image;
     }
 
-    /// <summary>
-    /// Layers are looked up by LayerIndex, not by list position, and an unknown index writes
-    /// nothing. The filename is built from the token template once and then kept on the layer.
-    /// </summary>
-    protected override void WriteLayer(int index) {
-        var found = asly.Where(n => n.LayerIndex == index).FirstOrDefault();
-        
-        if (found == null)
+    private static double ToColumn(double x, float plateWidth, float pixelWidth, int width, bool flip)
+    {
+        // The plate's centre is the origin; column 0 is its left edge.
+        double column = (x + plateWidth / 2.0) / pixelWidth;
+        return flip ? width - column : column;
+    }
+
+    private static double ToRow(double y, float plateHeight, float pixelHeight, int height, bool flip)
+    {
+        // Row 0 is the plate's far (top) edge unless the machine flips Y.
+        double row = (y + plateHeight / 2.0) / pixelHeight;
+        return flip ? row : height - row;
+    }
+
+    /// <summary>Adds the covered part of each pixel of the span from x0 to x1 on one sub-row.</summary>
+    private static void AddSpan(float[] coverage, double x0, double x1, int perAxis, float weight)
+    {
+        int width = coverage.Length;
+        if (perAxis == 1)
+        {
+            // Without anti-aliasing a pixel is set when its centre lies inside.
+            int first = Math.Max(0, (int)Math.Ceiling(x0 - 0.5));
+            int last = Math.Min(width - 1, (int)Math.Ceiling(x1 - 0.5) - 1);
+            for (int x = first; x <= last; x++)
+            {
+                coverage[x] = 1f;
+            }
             return;
-
-        var layer = (PngImageFormat)found;
-
-        if(layer.Filename == null)
-            layer.Filename = layer.ReplaceTokens(adeq(), this);
-
-        var primaryFile = primaryFolder + FileUtils.GetDirectorySeparator() + layer.Filename;
-        var secondaryFile = secondaryFolder + FileUtils.GetDirectorySeparator() + layer.Filename;
-
-        // Single writes both images under the same filename. FileMode.Create replaces any existing
-        // file.
-        if (Mode == LayerMode.Single) {
-            layer.SetImageData(layer.GetDataBytes());
-            using (var fs = new FileStream(primaryFile, FileMode.Create))
-                layer.Deserialize(fs, this);
-
-
-            layer.SetImageData(layer.GetAuxBytes());
-            using (var fs = new FileStream(secondaryFile, FileMode.Create))
-                layer.Deserialize(fs, this);
-        } else if (Mode == LayerMode.Batch) {
-            layer.SetImageData(layer.GetDataBytes());
-            // Batch writes only the first image and alternates folders by layer: layers 0, 2, 4 go
-            // to the primary folder and 1, 3 to the secondary.
-            if (index%2 == 0) {
-                using (var fs = new FileStream(primaryFile, FileMode.Create))
-                    layer.Deserialize(fs, this);
-            }
-            else {
-                using (var fs = new FileStream(secondaryFile, FileMode.Create))
-                    layer.Deserialize(fs, this);
-            }
-        } else if (Mode == LayerMode.Dual) {
-            layer.SetImageData(layer.GetDataBytes());
-            using (var fs = new FileStream(primaryFile, FileMode.Create))
-                layer.Deserialize(fs, this);
-
-            layer.SetImageData(layer.GetAuxBytes());
-            using (var fs = new FileStream(secondaryFile, FileMode.Create))
-                layer.Deserialize(fs, this);
         }
-    }
-
-    public override bool TryImport(Stream stream, string fileName) {
-        // Claims a file only when its lowercase extension matches and its lowercase name lacks the
-        // excluded fragment. The stream is read only on a match.
-        if(FileUtils.GetLowerExtension(fileName).Equals(ResourceStrings.GetString(1582500438)) && !fileName.ToLower().Contains(ResourceStrings.GetString(1582402523))){
-            var codec = new PngImageCodec(0, 0f, 0f, fileName);
-            codec.__n4b141bfbf220d0f8babc0578(stream, this);
-
-            asly.Add(codec);
-            return true;
+        for (int s = 0; s < perAxis; s++)
+        {
+            double offset = (s + 0.5) / perAxis;
+            int first = Math.Max(0, (int)Math.Ceiling(x0 - offset));
+            int last = Math.Min(width - 1, (int)Math.Ceiling(x1 - offset) - 1);
+            for (int x = first; x <= last; x++)
+            {
+                coverage[x] += weight;
+            }
         }
-
-        return false;
     }
 }

@@ -36,7 +36,7 @@ internal sealed class LayeredImageData : LayerWriter
         r.BaseStream.Position = DataOffset;
         var b = r.ReadBytes(DataLength);
 
-        var c = ImageCodec.qxd(width, height, b, antiAliasing);
+        var c = PixelRunCodec.SplitRunChunks(width, height, b, antiAliasing);
 
         afzk(c[0]);
 
@@ -79,14 +79,14 @@ internal sealed class LayeredImageData : LayerWriter
     {
         var z = (ResinFile)k;
         if (z.AntiAliasingLevel == 1)
-            return ImageCodec.qxa(z.ResolutionX, z.ResolutionY, afzj(), 1);
+            return PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzj(), 1);
 
         byte[] b;
         var g = new byte[z.ResolutionX * z.ResolutionY];
 
         var step = (byte)(256 / z.AntiAliasingLevel);
 
-        b = ImageCodec.qxa(z.ResolutionX, z.ResolutionY, afzj(), 1);
+        b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzj(), 1);
 
         for (int i = 0; i < b.Length; i++)
         {
@@ -99,7 +99,7 @@ internal sealed class LayeredImageData : LayerWriter
             // The last mask adds one less, which keeps the total within a byte. At level 4 the
             // step is 64, and 64 + 64 + 64 + 63 = 255; four 64s would wrap to 0.
             if (i == z.AntiAliasingLevel - 2) step -= 1;
-            b = ImageCodec.qxa(z.ResolutionX, z.ResolutionY, afzl()[i], 1);
+            b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzl()[i], 1);
 
             for (int c = 0; c < b.Length; c++)
             {
@@ -131,7 +131,7 @@ internal sealed class LayeredImageData : LayerWriter
         // Serialize writes Header as it stands, so it must stay 8 bytes to keep the slot at 32.
         Header = new byte[8];
 
-        afzk(ImageCodec.qxe(a, (byte)baseLevel));
+        afzk(PixelRunCodec.EncodeThresholdRuns(a, (byte)baseLevel));
 
         if (z.AntiAliasingLevel > 1)
         {
@@ -142,7 +142,7 @@ internal sealed class LayeredImageData : LayerWriter
                 // At level 4 the step is 64, which gives thresholds 67, 131 and 195. Masks are
                 // appended to afzl(), and RenderPixels reads that list from index 0.
                 int level = (i * step) + 3;
-                byte[] mask = ImageCodec.qxe(a, (byte)level);
+                byte[] mask = PixelRunCodec.EncodeThresholdRuns(a, (byte)level);
                 afzl().Add(mask);
             }
         }

@@ -135,10 +135,10 @@ internal sealed class MeshBlock : LayerWriter {
         // With CompactNames set, this returns a zero-filled buffer whose length is the product of
         // the two manifest dimensions, with no decoding.
         if (zipJob.CompactNames) return new byte[(int)(zipJob.GetSettingsManifest().audt.aued * zipJob.GetSettingsManifest().audt.auee)];
-        return ImageCodec.qxb((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, afzj());
+        return PixelRunCodec.DecodeNibbleRuns((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, afzj());
     }
     public override void __nbad5cb3140fbc588415cb5ee(byte[] data, SliceBase job) {
         _ = (AnycubicZipJob)job;
-        afzk(ImageCodec.qxc(data));
+        afzk(PixelRunCodec.EncodeNibbleRuns(data));
     }
 }

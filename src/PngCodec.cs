@@ -3,6 +3,8 @@ using System.IO;
 
 internal class PngCodec : LayerWriter
 {
+    public PngCodec(int layerIndex, float zMm, float thicknessMm, string filename) : base(layerIndex, zMm, thicknessMm, filename) { }
+
     public override string AppendSuffix(string name, PrintJob job)
     {
         return base.AppendSuffix(name, job) + EncodedStringTable.LookupString(-2032513189);

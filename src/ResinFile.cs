@@ -631,7 +631,7 @@ internal sealed class ResinFile : ExporterBase
         }
         thumbnailPixels = binaryReader.ReadBytes((int)thumbnailSize);
         // The decoded pixels become a Bgra8888 bitmap of the stored width and height.
-        SkiaSharp.SKBitmap item = DrawingHelpers.CreateBitmapFromPixels(global::ImageCodec.Decode(thumbnailWidth, thumbnailHeight, thumbnailPixels), thumbnailWidth, thumbnailHeight, SkiaSharp.SKColorType.Bgra8888);
+        SkiaSharp.SKBitmap item = DrawingHelpers.CreateBitmapFromPixels(PixelRunCodec.DecodeRle16RgbaLe(thumbnailWidth, thumbnailHeight, thumbnailPixels), thumbnailWidth, thumbnailHeight, SkiaSharp.SKColorType.Bgra8888);
         this.GetPreviewBitmaps().Add(item);
         // The seek uses an absolute offset, so any bytes between the preview and the trailer are
         // skipped.

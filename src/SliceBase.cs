@@ -345,7 +345,12 @@ public abstract class SliceBase : PrintJob
 
 
 
-    public override void DrawPreview()
+    // PrintJob names these two steps Reset and GetJobDescriptor.
+    public override void Reset() => DrawPreview();
+
+    public override JobDescriptor GetJobDescriptor() => GetSelectedStats();
+
+    public virtual void DrawPreview()
     {
         if (!IsEnabled())
         {
@@ -577,7 +582,7 @@ public abstract class SliceBase : PrintJob
     }
 
 
-    public override JobDescriptor GetSelectedStats()
+    public virtual JobDescriptor GetSelectedStats()
     {
         if (GetTextTile() != null && GetTextTile().IsHighlighted())
         {

@@ -68,7 +68,7 @@ internal sealed class SurfaceDataBlock : LayerWriter {
     public override byte[] ToBytes(SliceBase format, byte[] buffer = null)
     {
         PhzFormat phz = (PhzFormat)format;
-        return ImageCodec.Encode(phz.ResolutionX, phz.ResolutionY, GetData());
+        return PixelRunCodec.DecodeAlphaRuns(phz.ResolutionX, phz.ResolutionY, GetData());
     }
 
     public override void FromBytes(byte[] data, SliceBase format)
@@ -85,6 +85,6 @@ internal sealed class SurfaceDataBlock : LayerWriter {
             Scale = phz.LightOffDelay;
         }
 
-        SetData(ImageCodec.Decode(data, phz.ResolutionX, phz.ResolutionY));
+        SetData(PixelRunCodec.EncodeHalvedRuns(data, phz.ResolutionX, phz.ResolutionY));
     }
 }

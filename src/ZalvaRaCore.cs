@@ -34,7 +34,7 @@ internal sealed class PngImageFormat : RasterLayer
 
   protected override ILayerData CreateOutput(ElementContext a, ChunkHeader d)
   {
-    LayerWriter writer = (LayerWriter) a;
+    RavPrintJob writer = (RavPrintJob) a;
     return new PngImageWriter(a.amci(), a.amco(), writer.GetMaxEntries(), false);
   }
 
@@ -59,7 +59,7 @@ internal sealed class PngImageFormat : RasterLayer
   /// </summary>
   public override byte[] ProcessBytes(ElementContext a, byte[] d = null)
   {
-    LayerWriter writer = (LayerWriter) a;
+    RavPrintJob writer = (RavPrintJob) a;
     using (MemoryStream memoryStream = new MemoryStream(this.GetImageData()))
     {
       Hjg.Pngcs.PngReader pngReader = new Hjg.Pngcs.PngReader(memoryStream);
@@ -89,7 +89,7 @@ internal sealed class PngImageFormat : RasterLayer
   /// </summary>
   public override void __n3c4c415c721bcf92795abbe7(byte[] a, ElementContext d)
   {
-    LayerWriter writer = (LayerWriter) d;
+    RavPrintJob writer = (RavPrintJob) d;
     int width = writer.amci().acce;
     int height = writer.amci().Second;
     using (MemoryStream memoryStream = new MemoryStream())

@@ -145,7 +145,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         // over WriteAll, so it must not change between these steps.
         if (!HasFailed() && forceDirectWriteToDisk)
         {
-            GetExporter().PrepareDirectWrite();
+            GetExporter().PrepareDirectory();
         }
 
         if (!HasFailed())
@@ -177,7 +177,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
             else
             {
                 exportWatch.Start();
-                GetExporter().WriteAll(() => { return HasFailed(); });
+                GetExporter().Export(() => { return HasFailed(); });
                 exportWatch.Stop();
             }
         }
