@@ -32,4 +32,8 @@ public abstract class BaseEncoder
 
     /// <summary>Gives the buffer of layer key back to the pool.</summary>
     public abstract void ReturnToPool(ItemPool pool, int key);
+
+    public byte[] Encode() => GetBytes();
+
+    public void Release(ItemPool pool, int key) => ReturnToPool(pool, key);
 }

@@ -128,6 +128,8 @@ public class Chunk
     public Guid GetGroupId() => GroupId;
     public Guid GetTransform() => GroupId;
     public Guid GetHandle() => GroupId;
+    /// <summary>The print profile (material) the contour is sliced for, kept in the group id.</summary>
+    public Guid GetMaterialId() => GroupId;
     public Guid GetPerimeterCount() => GroupId;
     public Guid ahsm() => GroupId;
     public float GetExposure() => Exposure;

@@ -598,6 +598,6 @@ internal sealed class PackedRecord2 : LayerWriter
     public override void SetBytes(byte[] data, SliceBase file)
     {
         CtbFormat format = (CtbFormat)file;
-        SetRawData(PixelRunCodec.EncodeHalvedRuns(data, format.GetImageSize().Width, format.GetImageSize().Height));
+        SetRawData(PixelRunCodec.EncodeHalvedRuns(data, format.GetImageSize().First, format.GetImageSize().Second));
     }
 }

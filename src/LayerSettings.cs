@@ -43,6 +43,16 @@ internal sealed class LayerSettings
     [System.Text.Json.Serialization.JsonPropertyName("zup_speed")]
     public float ZUpSpeed { get => zup_speed; set => zup_speed = value; }
 
+    // The names the Anycubic zip job uses: the layer's bottom, thickness and lift.
+    [System.Text.Json.Serialization.JsonIgnore]
+    public float ZPosition { get => layer_minheight; set => layer_minheight = value; }
+    [System.Text.Json.Serialization.JsonIgnore]
+    public float Thickness { get => layer_thickness; set => layer_thickness = value; }
+    [System.Text.Json.Serialization.JsonIgnore]
+    public float LiftHeight { get => zup_height; set => zup_height = value; }
+    [System.Text.Json.Serialization.JsonIgnore]
+    public float LiftSpeed { get => zup_speed; set => zup_speed = value; }
+
     /// <summary>
     /// Gives the key/value pairs without enclosing braces.
     /// </summary>

@@ -38,6 +38,8 @@ public abstract class LayerWriter : BuildLayer
 
     public int atfd => LayerIndex;
 
+    public int Index => LayerIndex;
+
     public float atff => ZPositionMm;
 
     public float atfh => ZTop;
@@ -227,6 +229,9 @@ public abstract class LayerWriter : BuildLayer
     /// outlines counter-clockwise, holes clockwise), with samples x samples coverage per pixel when
     /// anti-aliasing is on, and counts the exposed pixels.
     /// </summary>
+    public BaseEncoder Render(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
+        => Rasterize(pool, contours, job, samples, operations);
+
     public BaseEncoder Rasterize(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
     {
         BaseEncoder image = CreateImageHeader(job, pool);

@@ -6,6 +6,17 @@ internal sealed class MeshBlock : LayerWriter {
     private string label;
     private bool structured;
     private byte[] header, tag, digest, trailer;
+    /// <summary>
+    /// One layer entry of the Anycubic zip job. z is the layer's bottom; entries named with the
+    /// vector suffix hold outlines instead of an image. Lift height and speed stay in the job's
+    /// layer manifest.
+    /// </summary>
+    public MeshBlock(string entryName, int index, float exposureSeconds, float zBottomMm, float thicknessMm, float liftHeight, float liftSpeed)
+        : base(index, zBottomMm + 0.5f * thicknessMm, thicknessMm, entryName) {
+        ExposureTimeMs = exposureSeconds * 1000f;
+        SetLabel(entryName);
+        SetStructured(entryName != null && entryName.EndsWith(EncodedStringTable.LookupString(-2032627247)));
+    }
     public float GetScale() { return scale; }
     public void SetScale(float value) { scale = value; }
     public uint GetFlags() { return flags; }

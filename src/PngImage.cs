@@ -16,6 +16,9 @@ sealed class PngImage : SliceBase
     public PremixMode sliceType;
     private int layerThickness = 8;
 
+    /// <summary>Bits per pixel of the layer PNGs.</summary>
+    public int jiz() => layerThickness;
+
     private Guid firstMaterial = Guid.Empty;
     private Guid secondMaterial = Guid.Empty;
     
@@ -150,9 +153,9 @@ sealed class PngImage : SliceBase
     /// Both subfolders must exist before WriteSlice opens files in them. FileMode.Create does not
     /// create directories.
     /// </summary>
-    public override void CreateTemporaryExportFolder()
+    public override void PrepareDirectory()
     {
-        base.CreateTemporaryExportFolder();
+        base.PrepareDirectory();
 
         Directory.CreateDirectory(Path + FileSystemHelper.GetSeparator() + fileFirstMachine);
         Directory.CreateDirectory(Path + FileSystemHelper.GetSeparator() + fileSecondMachine);
@@ -175,11 +178,11 @@ sealed class PngImage : SliceBase
         }
 
         // One pool sized for slice count × pixels per image.
-        var lpl = new ItemPool(Slices.Count, GetImageSize().Width * GetImageSize().Height);
+        var lpl = new ItemPool(Slices.Count, GetImageSize().First * GetImageSize().Second);
 
         ParallelRunner.TimedLoopWithStop(multiThreaded, true, LocalizedStrings.LocalizedText1223(), cancellationToken, 0, Slices.Count, (layerID, state) =>
         {
-            var lr = (PngImageFormat)Slices[layerID];
+            var lr = (PngLayerImage)Slices[layerID];
 
             FilterLayers(operations);
 
@@ -240,12 +243,12 @@ sealed class PngImage : SliceBase
 
     public override void ApplySlices(List<BuildLayer> result)
     {
-        PngImageFormat item;
+        PngLayerImage item;
         foreach (var outline in result)
         {
             // Layer indices continue from the current slice count. WriteSlice finds layers by this
             // index.
-            item = new PngImageFormat(Slices.Count, outline.ZPositionMm, outline.ThicknessMm, null);
+            item = new PngLayerImage(Slices.Count, outline.ZPositionMm, outline.ThicknessMm, null);
             item.AssignItems(outline.GetItems());
             Slices.Add(item);
         }
@@ -253,14 +256,14 @@ sealed class PngImage : SliceBase
 
     protected override void WriteSlice(int layerID)
     {
-        PngImageFormat lre;
+        PngLayerImage lre;
         // Looked up by LayerIndex rather than list position. A missing layer writes nothing.
         var facade = Slices.Where(i => i.LayerIndex == layerID).FirstOrDefault();
 
         if (facade == null)
             return;
 
-        lre = (PngImageFormat)facade;
+        lre = (PngLayerImage)facade;
 
         if (lre.Filename == null)
         {

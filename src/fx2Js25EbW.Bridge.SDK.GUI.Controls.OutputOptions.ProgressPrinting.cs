@@ -91,6 +91,8 @@ internal sealed class PngImageEncoder : BaseEncoder
           }
      }
 
+     public PngImageEncoder(IntPair size, DPointF pixelsPerInch, int bitsPerPixel, bool packedRgb) : this(size.First, size.Second, pixelsPerInch.X, pixelsPerInch.Y, bitsPerPixel, packedRgb) { }
+
      public PngImageEncoder(int width, int height, float scaleX, float scaleY, int bitsPerPixel, bool packedRgb)
      {
           // rowBuffer is sized before the packed-RGB division, so it keeps 3 bytes per pixel.

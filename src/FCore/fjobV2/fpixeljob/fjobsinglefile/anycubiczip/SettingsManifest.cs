@@ -23,6 +23,10 @@ namespace FCore.fjobV2.fpixeljob.fjobsinglefile.anycubiczip
         /// The C# name differs from the key; the output uses "machine_extern".
         /// </summary>
         [JsonPropertyName("machine_extern")] public MachineExtern MachineExtern2 { get; set; } = new MachineExtern();
+
+        /// <summary>The machine type under the names the job and its layers use (its preview sizes, its resolution).</summary>
+        [JsonIgnore] public SettingsMachineType audt => MachineType;
+        [JsonIgnore] public SettingsMachineType Previews => MachineType;
         #endregion
 
         #region constructor
@@ -115,6 +119,14 @@ namespace FCore.fjobV2.fpixeljob.fjobsinglefile.anycubiczip
             [JsonPropertyName("cloudprev_back_color")] public float[] cloudprev_back_color { get; set; } = new float[] { 0.0f, 0.28f, 0.39f };
 
             [JsonPropertyName("cloudprev_imag_size")] public int[] cloudprev_imag_size { get; set; } = new int[] { 800, 600 };
+
+            /// <summary>Layer image width and height in pixels.</summary>
+            [JsonIgnore] public uint aued => res_x;
+            [JsonIgnore] public uint auee => res_y;
+            /// <summary>The three preview sizes (width, height): small, medium and the cloud preview.</summary>
+            [JsonIgnore] public int[] Small => prev_image_size;
+            [JsonIgnore] public int[] Medium => prev2_image_size;
+            [JsonIgnore] public int[] Large => cloudprev_imag_size;
             #endregion
 
             #region constructor

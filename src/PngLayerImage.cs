@@ -6,7 +6,9 @@ using Hjg.Pngcs;
 /// Layer writer that keeps each slice as encoded PNG bytes and decodes them back to one byte per
 /// pixel.
 /// </summary>
-internal sealed class PngImageFormat : LayerWriter {
+internal sealed class PngLayerImage : LayerWriter {
+    public PngLayerImage(int layerIndex, float zMm, float thicknessMm, string filename) : base(layerIndex, zMm, thicknessMm, filename) { }
+
     private byte[] pngData;
     private byte[] rawPixels;
     private bool useFilter;
@@ -77,7 +79,7 @@ internal sealed class PngImageFormat : LayerWriter {
             if (pixels == null) {
                 // A null buffer is allocated at width × height bytes. A buffer passed in must hold
                 // at least rows × columns bytes.
-                pixels = new byte[image.GetImageSize().aarg * image.GetImageSize().Second];
+                pixels = new byte[image.GetImageSize().First * image.GetImageSize().Second];
             }
 
             // Row length is bit depth / 8 × columns. For example, 8 bits and 1920 columns give
@@ -99,7 +101,7 @@ internal sealed class PngImageFormat : LayerWriter {
 
     public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice) {
         PngImage image = (PngImage)slice;
-        int width = image.GetImageSize().aarg;
+        int width = image.GetImageSize().First;
         int height = image.GetImageSize().Second;
         using (MemoryStream stream = new MemoryStream()) {
             // Encoded as 8-bit grayscale without alpha or palette.
