@@ -19,6 +19,15 @@ public abstract class ByteWriterBase : TimedOperation
 
     public abstract void WriteBytesRange(byte[] p0, int p1, int p2);
 
+    /// <summary>
+    /// True for writers that work row by row (isEnabled), so an encoder can apply them while the
+    /// layer is rasterised; the others run on the finished image.
+    /// </summary>
+    public bool IncludeSupportStructures => isEnabled;
+
+    /// <summary>Applies the writer to a finished layer image (layerNumber is 1-based).</summary>
+    public void Apply(byte[] image, int layerNumber) => WriteBytes(image, layerNumber);
+
     public ByteWriterBase(string a, bool d) : base(a)
     {
         isEnabled = d;

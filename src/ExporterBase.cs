@@ -70,7 +70,8 @@ public abstract class ExporterBase : SliceBase
     public override void PrepareDirectory()
     {
         PrepareExport();
-        output = new FileStream(Path, FileMode.Create, FileAccess.ReadWrite);
+        // Shared, so a job whose file a native library writes (PrintJobFile) can still open it.
+        output = new FileStream(Path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
         WriteHeader(output);
     }
 
@@ -85,8 +86,8 @@ public abstract class ExporterBase : SliceBase
         layer.WriteTo(output, this);
     }
 
-    /// <summary>Ends and closes the job file, then writes the machine's export files.</summary>
-    public override void FinishExport()
+    /// <summary>Writes the end of the job file (archive end, checksum) and closes it.</summary>
+    protected void CloseOutput()
     {
         if (output != null)
         {
@@ -94,6 +95,12 @@ public abstract class ExporterBase : SliceBase
             output.Dispose();
             output = null;
         }
+    }
+
+    /// <summary>Ends and closes the job file, then writes the machine's export files.</summary>
+    public override void FinishExport()
+    {
+        CloseOutput();
         base.FinishExport();
     }
 
@@ -111,6 +118,7 @@ public abstract class ExporterBase : SliceBase
             WriteSlice(index);
             ProgressReporter.Log(index, Slices.Count, LocalizedStrings.ResourceText1562());
         }
+        CloseOutput();
         FinishExport();
     }
 

@@ -10,6 +10,8 @@ public abstract class ReportCollector
     /// </summary>
     public abstract void Collect(BuildLayer layer, int index, int count);
 
+    public void Apply(BuildLayer layer, int index, int count) => Collect(layer, index, count);
+
     public abstract void BuildReport(List<string> lines);
 
     protected ConcurrentBag<string> Entries = new ConcurrentBag<string>();
