@@ -33,6 +33,14 @@ public abstract class BaseEncoder
     /// <summary>Gives the buffer of layer key back to the pool.</summary>
     public abstract void ReturnToPool(ItemPool pool, int key);
 
+    /// <summary>
+    /// The row-by-row writers (ByteWriterBase.ageb) the encoder applies to each finished row, and
+    /// the 0-based layer they are applied for.
+    /// </summary>
+    public virtual void SetRowFilters(System.Collections.Generic.List<ByteWriterBase> filters, int layerIndex)
+    {
+    }
+
     public byte[] Encode() => GetBytes();
 
     public void Release(ItemPool pool, int key) => ReturnToPool(pool, key);

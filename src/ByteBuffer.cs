@@ -179,6 +179,7 @@ internal sealed class ByteBuffer : BaseEncoder
     {
     }
 
+    public override void SetRowFilters(System.Collections.Generic.List<ByteWriterBase> filters, int layerIndex) { SetEntries(filters); SetLayer(layerIndex); }
     public override int GetRowCount() => Height();
     public override void BeginRow(int row) => Reserve(row);
     public override void EndRow(int row) => Trim(row);

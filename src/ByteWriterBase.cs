@@ -1,6 +1,5 @@
 using FCore.objects;
 using OpenTK.Graphics.OpenGL;
-using OpenTK.Mathematics;
 
 /// <summary>
 /// Base for byte writers. isEnabled is a public field set once by the constructor, and anyone may
@@ -24,6 +23,8 @@ public abstract class ByteWriterBase : TimedOperation
     /// layer is rasterised; the others run on the finished image.
     /// </summary>
     public bool IncludeSupportStructures => isEnabled;
+
+    public bool ageb => isEnabled;
 
     /// <summary>Applies the writer to a finished layer image (layerNumber is 1-based).</summary>
     public void Apply(byte[] image, int layerNumber) => WriteBytes(image, layerNumber);

@@ -235,13 +235,10 @@ public abstract class LayerWriter : BuildLayer
     public BaseEncoder Rasterize(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
     {
         BaseEncoder image = CreateImageHeader(job, pool);
+        image.SetRowFilters(operations, LayerIndex);
         IntPair size = job.GetImageSize();
         long exposed = 0;
         long valueSum = 0;
-        if (image.IsPrecomputed())
-        {
-            return image;
-        }
         int width = size.First;
         int height = size.Second;
         DPointF pixel = job.GetPixelSize();

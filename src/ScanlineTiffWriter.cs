@@ -355,6 +355,7 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
     {
     }
 
+    public override void SetRowFilters(List<ByteWriterBase> filters, int layerIndex) { SetLayers(filters); SetLayerValue(layerIndex); }
     public override int GetRowCount() => Height();
     public override void BeginRow(int row) => AdvanceToRow(row);
     public override void EndRow(int row) => WriteScanline(row);

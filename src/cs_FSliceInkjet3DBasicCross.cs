@@ -10,6 +10,8 @@ using FCore.pelleria;
 
 internal sealed class BasicLayerFactory : PngCodec
 {
+    public BasicLayerFactory(int layerIndex, float zMm, float thicknessMm, string filename) : base(layerIndex, zMm, thicknessMm, filename) { }
+
     public override string AppendSuffix(string pattern, PrintJob job)
     {
         return base.AppendSuffix(pattern, job);

@@ -357,6 +357,7 @@ internal sealed class PngImageEncoder : BaseEncoder
        }
    }
 
+     public override void SetRowFilters(List<ByteWriterBase> filters, int layerIndex) { RowFilters = filters; InterlacePass = layerIndex; }
      public override int GetRowCount() => ImageHeight;
      public override void BeginRow(int row) => WriteRowsUntil(row);
      public override void EndRow(int row) => WriteRow(row);
