@@ -9,6 +9,8 @@ public struct IntPair : IEquatable<IntPair>
 
 	public int Second;
 
+	public int aarg => First;
+
 	/// <summary>
 	/// Sets both values to the same number.
 	/// </summary>
