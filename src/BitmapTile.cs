@@ -11,8 +11,16 @@ using System.Linq;
 /// One sliced layer image drawn as a quad in the 3D view, with a pixel grid, a selection frame and
 /// pick-id support.
 /// </summary>
-internal sealed class BitmapTile : ImageHolder, IPickable
+internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
 {
+    /// <summary>Frees the tile's GL texture.</summary>
+    public void ReleaseResources() => Dispose();
+
+    // Queued on RenderQueue, a dropped tile deletes its texture on the GL thread.
+    void IStepper.Begin() { }
+    void IStepper.Process() { }
+    void IStepper.End() => End();
+
     public SKColor Color;
     private bool enabled = true;
     public int Index = -1;

@@ -36,6 +36,11 @@ public sealed class RegionFilter {
         SetFirstRegions(new List<BoundedPolyline>());
         SetSecondRegions(new List<BoundedPolyline>());
     }
+    // The names the slice preview uses: islands are drawn as the first list, large areas as the second.
+    public bool ShowTriangles => ShowIslands;
+    public bool ShowPoints => ShowLargeAreas;
+    public List<BoundedPolyline> GetTriangles() => GetFirstRegions();
+    public List<BoundedPolyline> GetPoints() => GetSecondRegions();
     public List<BoundedPolyline> GetFirstRegions() {
         return firstRegions;
     }
