@@ -135,6 +135,63 @@ internal sealed class CtbFile : ExporterBase
     }
 
     /// <summary>
+    /// A new job (SliceFormat.CXDLP_V4): the header takes the machine's pixels, display size and
+    /// type name, the profile's layer height and bottom layers, the layer count and the two
+    /// previews; the layer table follows the header at LayerDefinitionAddress. The last value is
+    /// the model volume the slice session passes; this header has no field for it.
+    /// </summary>
+    public CtbFile(string path, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
+        : base(machine, profile, path)
+    {
+        SetExported(false);
+        // The CXDLP extension, as CxdlpFormat gives it.
+        SetPathWithExtension(path, EncodedStringTable.LookupString(-2032528536));
+        FileExtension = System.IO.Path.GetExtension(Path);
+
+        // The type name is stored zero-terminated; its size counts the terminator.
+        PrinterModel = Encoding.ASCII.GetBytes(GetMachineTypeName(machine) + "\0");
+        PrinterModelSize = (uint)PrinterModel.Length;
+        ResolutionX = (ushort)machine.PixelsX;
+        ResolutionY = (ushort)machine.PixelsY;
+        DisplayWidth = machine.SizeX;
+        DisplayHeight = machine.SizeY;
+        // The profile keeps the thickness in µm.
+        LayerHeight = profile.LayerThickness / 1000f;
+        PrintHeight = layerCount * LayerHeight;
+        BottomLayerCount = (uint)profile.ExposureNrOfBottomLayers;
+        LayerCount2 = (uint)layerCount;
+        LayerCount = layerCount;
+
+        // Previews 1 and 2 at the sizes of GetPreviewSizes, as 16-bit run-length words.
+        SKSizeI[] sizes = GetPreviewSizes();
+        _preview1Data = EncodePreview(preview, sizes[0]);
+        SetPreview1Width((uint)sizes[0].Width);
+        SetPreview1Height((uint)sizes[0].Height);
+        SetPreview1DataSize((uint)_preview1Data.Length);
+        _preview2Data = EncodePreview(preview, sizes[1]);
+        SetPreview2Width((uint)sizes[1].Width);
+        SetPreview2Height((uint)sizes[1].Height);
+        SetPreview2DataSize((uint)_preview2Data.Length);
+
+        // WriteHeader writes the address as stored, so it is set to the header's length: the
+        // sized fields, 92 bytes of resolution to Reserved9, two previews of 32 bytes plus data,
+        // and 144 bytes of parameters and timestamp.
+        LayerDefinitionAddress = (uint)(4 + HeaderValue.Length + 2 + 4 + PrinterModel.Length + 92
+            + 32 + _preview1Data.Length + 32 + _preview2Data.Length + 144);
+    }
+
+    /// <summary>The preview resized to size, as PixelRunCodec's 5-5-5 run-length words.</summary>
+    private static byte[] EncodePreview(SKBitmap preview, SKSizeI size)
+    {
+        if (preview == null)
+        {
+            return new byte[0];
+        }
+        using SKBitmap resized = DrawingHelpers.ResizeBitmap(preview, size.Width, size.Height);
+        return PixelRunCodec.EncodeRgb555Rle(DrawingHelpers.GetPixelBytes(resized, false), false, true);
+    }
+
+    /// <summary>
     /// A new array is returned on each call, so a caller may change it without affecting later
     /// calls.
     /// </summary>
