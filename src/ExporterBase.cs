@@ -126,17 +126,86 @@ public abstract class ExporterBase : SliceBase
     public override string GetFileExtension() => FileExtension ?? System.IO.Path.GetExtension(Path);
 
     /// <summary>
-    /// Extension of a job file of format: the machine's archive extension for the zip formats
-    /// (PWSZ), else the format's name.
+    /// Extension (without its dot) of the job file PrintJob.CreateForFormat writes for format, as
+    /// each single-file job sets it; for the Anycubic zip formats it is the machine's archive
+    /// extension. Null for the formats written as a folder of layer files.
+    /// (PrintSetupPanel calls this PrintJob.esz, AnycubicZipJob PrintJob.GetFileExtension.)
     /// </summary>
     public static string GetFileExtension(SliceFormat format, string zipExtension)
     {
-        if (format == SliceFormat.PWSZ || format == SliceFormat.PWSZ_Vector)
+        string extension;
+        switch (format)
         {
-            return string.IsNullOrEmpty(zipExtension) ? ".pwsz" : "." + zipExtension.Replace(".", string.Empty);
+            case SliceFormat.CTB:
+            case SliceFormat.CTBSdk:
+                extension = EncodedStringTable.LookupString(-2032526287);
+                break;
+            case SliceFormat.CXDLP:
+            case SliceFormat.CXDLP_V3:
+            case SliceFormat.CXDLP_V4:
+                extension = EncodedStringTable.LookupString(-2032528536);
+                break;
+            case SliceFormat._3wn:
+                extension = EncodedStringTable.LookupString(-2032627002);
+                break;
+            case SliceFormat.Photon:
+            case SliceFormat.Photon_V2:
+                extension = EncodedStringTable.LookupString(-2032527761);
+                break;
+            case SliceFormat.Cbddlp:
+            case SliceFormat.Cbddlp_V2:
+                extension = EncodedStringTable.LookupString(-2032528172);
+                break;
+            case SliceFormat.PhotonS:
+                extension = EncodedStringTable.LookupString(-2032527807);
+                break;
+            case SliceFormat.PHZ_SonicMini:
+                extension = EncodedStringTable.LookupString(-2032527860);
+                break;
+            case SliceFormat.OSF:
+                extension = EncodedStringTable.LookupString(-2032528576);
+                break;
+            case SliceFormat.GOO:
+                extension = EncodedStringTable.LookupString(-2032528709);
+                break;
+            case SliceFormat.PRZ:
+                extension = EncodedStringTable.LookupString(-2032528830);
+                break;
+            case SliceFormat.PWSZ:
+            case SliceFormat.PWSZ_Vector:
+                extension = string.IsNullOrEmpty(zipExtension) ? format.ToString().ToLowerInvariant() : zipExtension;
+                break;
+            case SliceFormat.PWS:
+            case SliceFormat.PWS_Anycubic:
+            case SliceFormat.PW0:
+            case SliceFormat.PWMS:
+            case SliceFormat.PWMO:
+            case SliceFormat.PMSQ:
+            case SliceFormat.PWMA:
+            case SliceFormat.PWMB:
+            case SliceFormat.PM3:
+            case SliceFormat.PM3M:
+            case SliceFormat.PWU:
+            case SliceFormat.DL2P:
+            case SliceFormat.PM3R:
+            case SliceFormat.PMX2:
+            case SliceFormat.PM3N:
+            case SliceFormat.PM5:
+            case SliceFormat.PM5S:
+            case SliceFormat.PX6S:
+            case SliceFormat.PWMX:
+            case SliceFormat.M5SP:
+            case SliceFormat.PW0_Anycubic:
+                extension = ResinFile.GetExtensionFor(format);
+                break;
+            default:
+                return null;
         }
-        return "." + format.ToString().ToLowerInvariant();
+        return extension.TrimStart('.');
     }
+
+    /// <summary>True for the formats written as one job file (PrintSetupPanel calls this PrintJob.esy).</summary>
+    public static bool IsSingleFileFormat(SliceFormat format) => GetFileExtension(format, null) != null;
 
     // ---- reading ----
 

@@ -254,11 +254,11 @@ internal sealed class PrintSetupPanel : PanelBase
             fileNameInput.SetTitle(Guid.NewGuid().ToString());
         }
 
-        // Formats accepted by esy take their extension from esz and return early, skipping the Zip
+        // Single-file formats (esy) take their extension from esz (ExporterBase) and return early, skipping the Zip
         // check.
-        if (PrintJob.esy(SceneState.GetMachine().SliceFormatId))
+        if (ExporterBase.IsSingleFileFormat(SceneState.GetMachine().SliceFormatId))
         {
-            extensionLabel.SetTitle(EncodedStringTable.LookupString(-2032509585) + PrintJob.esz(SceneState.GetMachine().SliceFormatId, SceneState.GetMachine().ZipExtension));
+            extensionLabel.SetTitle(EncodedStringTable.LookupString(-2032509585) + ExporterBase.GetFileExtension(SceneState.GetMachine().SliceFormatId, SceneState.GetMachine().ZipExtension));
             fileNameLabel.SetTitle(LocalizedStrings.LocalizedText2032484851());
 
             return;

@@ -428,7 +428,7 @@ internal sealed class ResinFile : ExporterBase
     }
 
     /// <summary>Extension of the job file for a format of this container.</summary>
-    private static string GetExtensionFor(SliceFormat format)
+    internal static string GetExtensionFor(SliceFormat format)
     {
         switch (format)
         {
