@@ -226,8 +226,9 @@ public abstract class LayerWriter : BuildLayer
 
     /// <summary>
     /// Draws the layer's contours into a new image of the job's pixel grid (nonzero winding: outer
-    /// outlines counter-clockwise, holes clockwise), with samples x samples coverage per pixel when
-    /// anti-aliasing is on, and counts the exposed pixels.
+    /// outlines counter-clockwise, holes clockwise; negative contours subtract), with
+    /// sqrt(samples) x sqrt(samples) coverage per pixel when anti-aliasing is on, hands the
+    /// encoder the row writers, and counts the exposed pixels (afzg, afzh, afzi).
     /// </summary>
     public BaseEncoder Render(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
         => Rasterize(pool, contours, job, samples, operations);
@@ -256,6 +257,8 @@ public abstract class LayerWriter : BuildLayer
                     continue;
                 }
                 int count = contour.Points.Count;
+                // A negative contour (cut-out) counts against the winding of what it covers.
+                double sign = contour.IsNegative ? -1.0 : 1.0;
                 for (int i = 0; i < count; i++)
                 {
                     DoublePoint a = contour.Points[i];
@@ -266,7 +269,7 @@ public abstract class LayerWriter : BuildLayer
                     double by = ToRow(b.Y, plate.Y, pixel.Y, height, job.FlipY);
                     if (ay != by)
                     {
-                        edges.Add(new[] { ax, ay, bx, by });
+                        edges.Add(new[] { ax, ay, bx, by, sign });
                     }
                 }
             }
@@ -291,7 +294,7 @@ public abstract class LayerWriter : BuildLayer
                     if ((sampleY >= y0 && sampleY < y1) || (sampleY >= y1 && sampleY < y0))
                     {
                         double x = e[0] + (sampleY - y0) * (e[2] - e[0]) / (y1 - y0);
-                        crossings.Add(new KeyValuePair<double, int>(x, y1 > y0 ? 1 : -1));
+                        crossings.Add(new KeyValuePair<double, int>(x, (y1 > y0 ? 1 : -1) * (int)e[4]));
                     }
                 }
                 if (crossings.Count < 2)
