@@ -16,6 +16,9 @@ public abstract class ExporterBase : SliceBase
         : base(machine, profile, path)
     {
         this.profile = profile;
+        // The job is one file, not a folder to zip (PrintSetupPanel skips the Zip check for these
+        // formats).
+        Zipped = false;
     }
 
     protected ExporterBase(string path)
