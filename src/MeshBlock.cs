@@ -6,6 +6,17 @@ internal sealed class MeshBlock : LayerWriter {
     private string label;
     private bool structured;
     private byte[] header, tag, digest, trailer;
+    /// <summary>
+    /// One layer entry of the Anycubic zip job. z is the layer's bottom; entries named with the
+    /// vector suffix hold outlines instead of an image. Lift height and speed stay in the job's
+    /// layer manifest.
+    /// </summary>
+    public MeshBlock(string entryName, int index, float exposureSeconds, float zBottomMm, float thicknessMm, float liftHeight, float liftSpeed)
+        : base(index, zBottomMm + 0.5f * thicknessMm, thicknessMm, entryName) {
+        ExposureTimeMs = exposureSeconds * 1000f;
+        SetLabel(entryName);
+        SetStructured(entryName != null && entryName.EndsWith(EncodedStringTable.LookupString(-2032627247)));
+    }
     public float GetScale() { return scale; }
     public void SetScale(float value) { scale = value; }
     public uint GetFlags() { return flags; }
@@ -135,10 +146,10 @@ internal sealed class MeshBlock : LayerWriter {
         // With CompactNames set, this returns a zero-filled buffer whose length is the product of
         // the two manifest dimensions, with no decoding.
         if (zipJob.CompactNames) return new byte[(int)(zipJob.GetSettingsManifest().audt.aued * zipJob.GetSettingsManifest().audt.auee)];
-        return ImageCodec.qxb((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, afzj());
+        return PixelRunCodec.DecodeNibbleRuns((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, afzj());
     }
     public override void __nbad5cb3140fbc588415cb5ee(byte[] data, SliceBase job) {
         _ = (AnycubicZipJob)job;
-        afzk(ImageCodec.qxc(data));
+        afzk(PixelRunCodec.EncodeNibbleRuns(data));
     }
 }

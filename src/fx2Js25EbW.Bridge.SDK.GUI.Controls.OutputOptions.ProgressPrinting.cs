@@ -91,6 +91,8 @@ internal sealed class PngImageEncoder : BaseEncoder
           }
      }
 
+     public PngImageEncoder(IntPair size, DPointF pixelsPerInch, int bitsPerPixel, bool packedRgb) : this(size.First, size.Second, pixelsPerInch.X, pixelsPerInch.Y, bitsPerPixel, packedRgb) { }
+
      public PngImageEncoder(int width, int height, float scaleX, float scaleY, int bitsPerPixel, bool packedRgb)
      {
           // rowBuffer is sized before the packed-RGB division, so it keeps 3 bytes per pixel.
@@ -355,6 +357,7 @@ internal sealed class PngImageEncoder : BaseEncoder
        }
    }
 
+     public override void SetRowFilters(List<ByteWriterBase> filters, int layerIndex) { RowFilters = filters; InterlacePass = layerIndex; }
      public override int GetRowCount() => ImageHeight;
      public override void BeginRow(int row) => WriteRowsUntil(row);
      public override void EndRow(int row) => WriteRow(row);
