@@ -634,7 +634,7 @@ internal static class CommandRegistry
                         CommandBase command = FindCommandById(commandId);
                         if (command != null)
                         {
-                            toolbar.FShortCuts.Add(EnumText.GetText(command.Shortcut()));
+                            toolbar.FShortCuts.Add(command.Shortcut().ToDisplayString());
                         }
                     }
                 }
@@ -707,7 +707,7 @@ internal static class CommandRegistry
         {
             foreach (CommandBase command in CollectAllCommands())
             {
-                command.IsExpanded(ThemeConfig.SearchPaths.Contains(command.GetId()));
+                command.IsExpanded(ThemeConfig.SearchPaths.Contains(command.Name()));
             }
         }
         else
@@ -716,7 +716,7 @@ internal static class CommandRegistry
             {
                 foreach (CommandBase command in CollectAllCommands())
                 {
-                    command.IsExpanded(!ThemeConfig.ExcludedItems.Contains(command.GetId()));
+                    command.IsExpanded(!ThemeConfig.ExcludedItems.Contains(command.Name()));
                 }
             }
             if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.FENVATO)
@@ -789,7 +789,7 @@ internal static class CommandRegistry
             {
                 // The loop keeps scanning after a match; only the final flag matters, so breaking
                 // early would not change the result.
-                if (toolbar.CommandsIds.Contains(command.GetId()))
+                if (toolbar.CommandsIds.Contains(command.Name()))
                 {
                     known = true;
                 }
@@ -837,6 +837,127 @@ internal static class CommandRegistry
         }
         // Returns null when no registered group holds the id, including commands in removed
         // groups.
-        return CollectAllCommands().FirstOrDefault(command => command.GetId().Equals(commandId));
+        string suffix = ResourceStrings.GetString(1582527902);
+        return CollectAllCommands().FirstOrDefault(command => command.Name() != null && (command.Name().EndsWith(suffix) ? command.Name() : command.Name() + suffix).Equals(commandId));
     }
+
+    // ---------------------------------------------------------------------------------------------
+    // Names other files use for the registry's commands and groups.
+
+    /// <summary>The command whose change handler ran last with its dirty flag set (CommandBase.OnChanged).</summary>
+    public static CommandBase LastChanged;
+
+    // The obfuscated field names (adXX) callers still use. They were given in field order, so each
+    // points at the field of that order; where the original order had fields this file does not
+    // declare, the use decides (what the caller does with it).
+    public static FileCommand2 adke => FileCommand2;               // OpenFiles after a requested refresh
+    public static FileCommand3 adkf => FileCommand3;               // import run by the thin-support import
+    public static RecentFilesTool adkh => RecentFilesTool;         // recent list refresh
+    public static FileCommand5 adki => FileCommand5;               // replace: ids of the parts to replace
+    public static ImportThinSupportsCommand adkj => ImportThinSupportsCommand; // thin-support import settings
+    public static FileCommand8 adkn => FileCommand8;               // save
+    public static FileCommand9 adko => FileCommand9;               // save as
+    public static FileCommand10 adkp => FileCommand10;             // top-view renders
+    public static FileCommand11 adkq => FileCommand11;             // exit
+    public static ConfigurationPanelCommand adkr => ConfigurationPanelCommand;
+    public static EditCommand1 adkw => EditCommand1;               // undo
+    public static EditCommand5 adlb => EditCommand5;
+    public static EditCommand8 adle => EditCommand8;               // deselect all
+    public static PanelView adli => PanelView;                     // ResetItems(models) = select these
+    public static ViewCommand8 adls => ViewCommand8;               // the seven camera views CommandBase3 unchecks
+    public static ViewCommand9 adlt => ViewCommand9;
+    public static ViewCommand10 adlu => ViewCommand10;
+    public static ViewCommand11 adlv => ViewCommand11;
+    public static ViewCommand12 adlw => ViewCommand12;
+    public static ViewCommand13 adlx => ViewCommand13;
+    public static ViewCommand14 adly => ViewCommand14;
+    public static TransparentViewMode admc => TransparentViewMode; // run after a hollowing to look inside
+    public static ViewCommand27 admm => ViewCommand27;             // critical surface preview state
+    public static PixelGridCommand admt => PixelGridCommand;       // pixel grid shown while aligning
+    public static PositionCommand5 adnb => PositionCommand5;       // floors panel owner
+    public static PositionCommand10 adni => PositionCommand10;     // automatic orientation
+    public static NestPartsCommand adnj => NestPartsCommand;       // nesting of a model list
+    public static PositionCommand11 adnk => PositionCommand11;     // scale panel owner
+    public static PositionCommand12 adnl => PositionCommand12;     // transform panel owner
+    public static PositionCommand13 adnm => PositionCommand13;     // mirror panel owner
+    public static SupportTool16 adog => SupportTool16;             // platform closure panel owner
+    public static ToolRegistration adom => ToolRegistration;       // support column designer owner
+    public static PowerLatticeCommand adon => PowerLatticeCommand; // licence state of the power lattice
+    public static SliceCurveCommand1 adou => SliceCurveCommand1;   // slice curves to mesh
+    public static ExportCommand1 adox => ExportCommand1;           // slice after the job-folder hand-off
+    public static StlLinkExporter adpc => StlLinkExporter;         // export hand-off flag
+    public static ExportCommand7 adpg => ExportCommand7;           // device connector
+    public static HelpCommand1 adpi => HelpCommand1;               // web link
+    public static MeshCommand3 adqe => MeshCommand3;
+    public static MeshCommand7 adqj => MeshCommand7;               // hollowing
+    public static MeshCommand14 adqq => MeshCommand14;             // extrude holes panel owner
+    public static MeshCommand16 adqt => MeshCommand16;             // smoothing panel owner
+    public static JobCommand3 adqy => JobCommand3;                 // slice properties panel owner
+    public static DiagnoseJobCommand adqz => DiagnoseJobCommand;
+
+    // Readable names of the same commands.
+    public static FileCommand8 SaveCommand => FileCommand8;
+    public static EditCommand1 UndoCommand => EditCommand1;
+    public static EditCommand8 DeselectAll => EditCommand8;
+    public static EditCommand8 ClearSelectionCommand => EditCommand8;
+    public static SelectionController SelectCommand => SelectionController;
+    public static PanelView Selection => PanelView;
+    public static ConfigurationPanelCommand ConfigurationPanel => ConfigurationPanelCommand;
+    public static FileCommand2 Window => FileCommand2;
+    public static PositionCommand13 MirrorCommand => PositionCommand13;
+    public static PositionCommand9 ArrayCommand => PositionCommand9;
+    public static SupportTool8 SupportArray => SupportTool8;
+    public static AddTextCommand AddText => AddTextCommand;
+    public static AddTextCommand TextTool => AddTextCommand;
+    public static ViewCommand27 ShaderState => ViewCommand27;
+    public static FileCommand10 Renderer => FileCommand10;
+    public static MagicsHelpCommand UpdateCommand => MagicsHelpCommand;
+    public static RecentFilesTool RecentFiles => RecentFilesTool;
+    // The camera commands the view buttons and the SpaceMouse keys run.
+    public static ViewCommand8 TopViewCommand => ViewCommand8;
+    public static ViewCommand9 BottomViewCommand => ViewCommand9;
+    public static ViewCommand10 LeftViewCommand => ViewCommand10;
+    public static ViewCommand12 FrontViewCommand => ViewCommand12;
+    // The four support draw modes CommandBase4 unchecks before checking its own.
+    public static ViewCommand19 FirstTab => ViewCommand19;
+    public static ViewCommand20 SecondTab => ViewCommand20;
+    public static ViewCommand21 ThirdTab => ViewCommand21;
+    public static ViewCommand22 FourthTab => ViewCommand22;
+    // The commands made but kept off the toolbars, shown in the view panel (Container.AddViewPanel).
+    public static ViewCommand1 ViewPanelCommand1 => ViewCommand1;
+    public static ViewCommand2 ViewPanelCommand2 => ViewCommand2;
+    public static ViewCommand3 ViewPanelCommand3 => ViewCommand3;
+    public static ViewCommand4 ViewPanelCommand4 => ViewCommand4;
+    public static ViewCommand5 ViewPanelCommand5 => ViewCommand5;
+    public static ViewCommand6 ViewPanelCommand6 => ViewCommand6;
+    public static ViewCommand7 ViewPanelCommand7 => ViewCommand7;
+    // Group icons of the view panel.
+    public static ViewCommand16 ViewModeGroupCommand => ViewCommand16;
+    public static SupportCommand2 SupportGroupCommand => SupportCommand2;
+    public static PositionCommand12 TransformGroupCommand => PositionCommand12;
+    // Uploads and hand-offs run after slicing.
+    public static ExportCommand2 NanoDlpWriter => ExportCommand2;
+    public static ExportCommand7 DeviceConnector => ExportCommand7;
+    public static ExportCommand3 HttpUpload => ExportCommand3;
+    public static UdpUploadCommand UdpUpload => UdpUploadCommand;
+    public static ExportCommand4 StartExternalProgram => ExportCommand4;
+
+    // The groups under the names the enable/disable passes and the shortcut handlers use.
+    public static ToolbarSettings FileCommands => FileToolbar;
+    public static ToolbarSettings EditCommands => EditToolbar;
+    public static ToolbarSettings ViewCommands => ViewToolbar;
+    public static ToolbarSettings ModelCommands => MeshToolbar;
+    public static ToolbarSettings SupportCommands => SupportToolbar;
+    public static ToolbarSettings SliceCommands => JobToolbar;
+    public static ToolbarSettings ExportCommands => ExportToolbar;
+    public static ToolbarSettings ArrangeCommands => PositionToolbar;
+    // In embedded mode the same eight groups are searched for a pressed shortcut.
+    public static ToolbarSettings EmbeddedCommands1 => FileCommands;
+    public static ToolbarSettings EmbeddedCommands2 => EditCommands;
+    public static ToolbarSettings EmbeddedCommands3 => ViewCommands;
+    public static ToolbarSettings EmbeddedCommands4 => ModelCommands;
+    public static ToolbarSettings EmbeddedCommands5 => SupportCommands;
+    public static ToolbarSettings EmbeddedCommands6 => SliceCommands;
+    public static ToolbarSettings EmbeddedCommands7 => ExportCommands;
+    public static ToolbarSettings EmbeddedCommands8 => ArrangeCommands;
 }

@@ -54,6 +54,8 @@ internal sealed class ToolbarSettings
         return items;
     }
 
+    public List<CommandBase> GetCommands() => GetItems();
+
 
     public void SetItems(List<CommandBase> Items)
     {

@@ -93,6 +93,10 @@ public abstract class CommandBase : IProfileItem
     private string _name;
     private Guid _id;
     public  bool   Selected;
+    /// <summary>Set for the commands of the debug group; the new-command report skips them.</summary>
+    public  bool   IsDebugOnly;
+    /// <summary>Settings version in which the command was added (the new-command report compares it).</summary>
+    public  int    VersionAdded;
     private bool _isVisible;
 
     public  int  DefaultSize    = 1036;
@@ -533,6 +537,9 @@ public abstract class CommandBase : IProfileItem
         var self = this;
         self.OnChanged(e);
     }
+
+    /// <summary>A command runs only while it is enabled and shown.</summary>
+    public virtual bool CanExecute() => IsEnabled() && IsExpanded();
 
     public virtual CommandResult Execute(string[] args)
     {
