@@ -587,6 +587,19 @@ public abstract class CommandBase : IProfileItem
 
     public void __n3cd63ec957c7d2b9ffecc001(bool value) => IsEnabled(value);
 
+    // Running a command as a click does, and enabling it, under the names the registry's callers use.
+    public void __n8eedb0eec2ff9e9ac325f17d() => RaiseChanged();
+
+    public void __n8eedb0eec2ff9e9ac325f17d(EventArgs e) => RaiseChanged(e);
+
+    public void Execute() => RaiseChanged();
+
+    public void Execute(EventArgs e) => RaiseChanged(e);
+
+    public void __ne3734057dc1e124996d03783(bool value) => IsEnabled(value);
+
+    public void SetEnabled(bool value) => IsEnabled(value);
+
     public string __n8489a3e36a4dced3fe05c84d() => Name();
 
     public void pht(IPreviewProvider preview, ISceneNode node) => AddEntry(preview, node);
