@@ -4,6 +4,11 @@ using System.Diagnostics;
 [ImageAttribute(SettingsPage.Slice, "\nWith the Stl Link tool you can export your work as Stl mesh to other software that might be printer specific. The Stl Link tool can be setup in the machine workflow properties tab.", 0)]
 internal sealed class StlLinkExporter : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public bool ajvq { get => ExportPending; set => ExportPending = value; }
+
+    public void ajvt() => LaunchStlLink();
+
     public bool ExportPending = false;
 
     private string exportPath = string.Empty;

@@ -451,6 +451,9 @@ internal class TestSettings : ISerializableSettings
 [ToolbarHint("Save", CommandCategory.File, "Save your work as the current file. Gives the ability to enter a filename if the current work hasn't been saved yet.", 0)]
 internal sealed class SaveCommand : ElementBase2
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public void qnz(bool primary, bool secondary) => SetSaveFlags(primary, secondary);
+
 
 	public SaveCommand() : base(EncodedStringTable.LookupString(-2032531856))
 	{

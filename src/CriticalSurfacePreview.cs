@@ -4,6 +4,15 @@ using SkiaSharp;
 [ToolbarHint(CommandCategory.View, "With the critical surface preview you can quickly enable or disable the visibilty of critical build area's on your parts. You can find this setting also in the configuration window.", 0)]
 internal sealed class CriticalSurfacePreview : Command
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public int sbg() => GetState();
+
+    public void sbh(int state) => SetState(state);
+
+    public int GetMode() => GetState();
+
+    public void SetMode(int state) => SetState(state);
+
     private int state;
 
     /// <summary>

@@ -3,6 +3,11 @@ using System;
 [ToolbarHint("Deselect all", CommandCategory.Edit, "Deselect all selected objects.", 0)]
 internal sealed class DeselectAllCommand : ElementBase2
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public void rdp(bool notify) => DeselectAll(notify);
+
+    public void ClearSelection(bool notify) => DeselectAll(notify);
+
     public DeselectAllCommand() : base(EncodedStringTable.LookupString(-2032531993))
     {
         SetCategory(EncodedStringTable.LookupString(-2032496523));

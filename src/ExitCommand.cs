@@ -5,6 +5,13 @@ using System;
 [Image("Exit", SettingsPage.File, "Will close the program", 0)]
 internal sealed class ExitCommand : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public bool rcu => SaveStarted;
+
+    public bool rcv => SaveConfirmed;
+
+    public bool rcw() => SaveAndExit();
+
     public bool SaveStarted = false;
     public bool SaveConfirmed = false;
 

@@ -8,6 +8,9 @@ using FCore.objects;
 [Image(SettingsPage.Move, "There are 2 nesting algoritms included in the program. The first is a regular rectangular algoritm that is fast. It uses the bounding box of each object to place objects. The second is a more advanced irregular shape algoritm. This algoritm determines how irregular shaped parts are best positioned together to minimize the total area. You can give in how many rotations per part should be tried. More rotations means equally more computation time. ", 0)]
 internal sealed class NestPartsCommand : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public CommandResult jyn(LogCallback callback, NotifyHandler env, ExportOptions settings, bool pending) => StartNesting(callback, env, settings, pending);
+
     public NestPartsCommand()
         : base(ResourceStrings.GetString(1582521921))
     {

@@ -3,6 +3,9 @@ using System;
 [ImageAttribute(SettingsPage.Move, "With the orientation tool you have everything to orient your model automatically according to some decision critiria. (minimum critical surface, build time etc.). You can also orient your model to a face.  ", 0)]
 internal sealed class OrientationCommand : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public CommandResult gsk(LogCallback log, NotifyHandler notify, AutoOrientateSettings settings) => ExecuteOrientation(log, notify, settings);
+
 	public OrientationCommand()
 		: base(ResourceStrings.GetString(1582521849))
 	{

@@ -5,6 +5,9 @@ using System;
 [ImageAttribute("Recent files", SettingsPage.File, "Recently opened files", 0)]
 internal sealed class RecentFilesTool : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public void orj() => RefreshRecentFiles();
+
     public RecentFilesTool() : base(ResourceStrings.GetString(1582376900))
     {
         SetName(ResourceStrings.GetString(1582533984));

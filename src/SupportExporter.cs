@@ -248,6 +248,13 @@ internal sealed class MagicsHelpCommand : CommandBase
 [ImageAttribute("Import magics thin supports", SettingsPage.File, "Import a set of files exported by Materialise magics with thin walled supports.", 0)]
 internal sealed class ImportThinSupportsCommand : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public bool afjg { get => ImportRequested; set => ImportRequested = value; }
+
+    public float afjh { get => SupportThickness; set => SupportThickness = value; }
+
+    public string afji { get => SupportSuffix; set => SupportSuffix = value; }
+
 	public ImportThinSupportsCommand() : base(ResourceStrings.GetString(1582373402))
 	{
 		base.phg(ResourceStrings.GetString(1582562991));

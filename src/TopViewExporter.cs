@@ -12,6 +12,11 @@ using FCore.fobject;
 [ToolbarHint("Top view", CommandCategory.File, "Export your build platform as a topview (.png) with part names. Can be used in post production", 0)]
 internal sealed class TopViewExporter : ElementBase2
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public SKBitmap agrn(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
+
+    public SKBitmap agrl() => RenderFullView();
+
     public TopViewExporter() : base(EncodedStringTable.LookupString(-2032531794))
     {
         SetCategory(EncodedStringTable.LookupString(-2032500149));

@@ -4,6 +4,9 @@ using FCore.objects;
 [Image(SettingsPage.Move, @"You can add relative translations or translate your selection to an absolute position. Rotations can be added as well manually here.", 0)]
 sealed class TransformCommand : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public CommandResult kbs(TransformSettings settings) => ApplyTransform(settings);
+
     public TransformCommand() : base(ResourceStrings.GetString(1582521745))
     {
         SetLabel(ResourceStrings.GetString(1582451900));

@@ -113,6 +113,9 @@ internal sealed class GaugeConfig
 
 internal sealed class PanelView : CommandBase
 {
+    // Names the registry's callers use (CommandRegistry.adXX).
+    public void ytw(List<RenderContext> items) => ResetItems(items);
+
     public PanelView()
       : base(ResourceStrings.GetString(1582375040))
     {
