@@ -360,6 +360,8 @@ internal sealed class ToolHostController
         this.CreatePanels();
         AppSettings.ApplyChanges();
         AppHost.OnPanelsCreated();
+        // The start-up report of commands added since the settings were saved (a StartUp setting).
+        CommandRegistry.ReportNewCommands(AppSettings.GetSettings());
         this.workspace.SetReady(true);
         this.workspace.Start();
         CommandRegistry.StartupCommand1.Execute();
