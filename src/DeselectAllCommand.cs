@@ -6,7 +6,6 @@ internal sealed class DeselectAllCommand : ElementBase2
     // Names the registry's callers use (CommandRegistry.adXX).
     public void rdp(bool notify) => DeselectAll(notify);
 
-
     public DeselectAllCommand() : base(EncodedStringTable.LookupString(-2032531993))
     {
         SetCategory(EncodedStringTable.LookupString(-2032496523));

@@ -28,6 +28,6 @@ sealed class ImportCommand : CommandBase
     protected override void OnChanged(EventArgs V0)
     {
         base.OnChanged(V0);
-        CommandRegistry.Current.ImportModel(true, true);
+        CommandRegistry.Window.OpenImportFile(true, true);
     }
 }
