@@ -67,9 +67,9 @@ global using ViewCommand29 = LiveIntersectionCommand;        // [cat] after the 
 global using ViewCommand30 = ShallowSliceCommand;            // [set] print-check view
 
 // Position group.
-global using PositionCommand1 = ToolbarCommand;              // [cat] centre on the table, z=0
-global using PositionCommand2 = ScaleHeightButton;           // [cat] move-to-height button
-global using PositionCommand3 = MoveToHeightCommand;         // [cat] move-to-height button
+global using PositionCommand1 = ScaleHeightButton;           // [cat] move to height 0; toolbar order 1,3,2 = height 0, low, high
+global using PositionCommand2 = MoveToHeightButton2;         // [cat] move to the machine's high table distance (the name MoveToHeightCommand is held by two classes, height 0 and high)
+global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)
 global using PositionCommand6 = OrientToFaceTool;            // [cat] next to Orient-to-face-and-zero
@@ -80,6 +80,7 @@ global using PositionCommand10 = OrientationCommand;         // [id] adni.gsk(..
 global using PositionCommand11 = ScaleTool;                  // [id] adnk owns ShrinkageScalePanel
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
 global using PositionCommand13 = MirrorCommand;              // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z)
+global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
 global using PositionCommand15 = OrientToPlaneCommand;       // [set]
 
 // Support group (SupportTool2 is a class of its own).
