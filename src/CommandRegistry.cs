@@ -913,6 +913,9 @@ internal static class CommandRegistry
     public static FileCommand10 Renderer => FileCommand10;
     public static MagicsHelpCommand UpdateCommand => MagicsHelpCommand;
     public static RecentFilesTool RecentFiles => RecentFilesTool;
+    // Owners of the panels the commands open.
+    public static MeshCommand6 MeasureAxes => MeshCommand6;                // Z-bleed measurement panel
+    public static JobCommand2 SelectedItemSettings => JobCommand2;         // job properties panel
     // The camera commands the view buttons and the SpaceMouse keys run.
     public static ViewCommand8 TopViewCommand => ViewCommand8;
     public static ViewCommand9 BottomViewCommand => ViewCommand9;
