@@ -93,6 +93,10 @@ public abstract class CommandBase : IProfileItem
     private string _name;
     private Guid _id;
     public  bool   Selected;
+    /// <summary>Set for the commands of the debug group; the new-command report skips them.</summary>
+    public  bool   IsDebugOnly;
+    /// <summary>Settings version in which the command was added (the new-command report compares it).</summary>
+    public  int    VersionAdded;
     private bool _isVisible;
 
     public  int  DefaultSize    = 1036;
@@ -537,6 +541,9 @@ public abstract class CommandBase : IProfileItem
         self.OnChanged(e);
     }
 
+    /// <summary>A command runs only while it is enabled and shown.</summary>
+    public virtual bool CanExecute() => IsEnabled() && IsExpanded();
+
     public virtual CommandResult Execute(string[] args)
     {
         return CommandResult.Success;
@@ -582,6 +589,19 @@ public abstract class CommandBase : IProfileItem
     public void __n79c4d23fc99238796477da36(bool value) => IsVisible(value);
 
     public void __n3cd63ec957c7d2b9ffecc001(bool value) => IsEnabled(value);
+
+    // Running a command as a click does, and enabling it, under the names the registry's callers use.
+    public void __n8eedb0eec2ff9e9ac325f17d() => RaiseChanged();
+
+    public void __n8eedb0eec2ff9e9ac325f17d(EventArgs e) => RaiseChanged(e);
+
+    public void Execute() => RaiseChanged();
+
+    public void Execute(EventArgs e) => RaiseChanged(e);
+
+    public void __ne3734057dc1e124996d03783(bool value) => IsEnabled(value);
+
+    public void SetEnabled(bool value) => IsEnabled(value);
 
     public string __n8489a3e36a4dced3fe05c84d() => Name();
 
