@@ -1,9 +1,10 @@
+// Stand-in for the resources behind LocalizedStrings, which are not in this source: the resource
+// manager reads src/LocalizedStrings.resx, shipped empty, so GetString answers null for every key.
 using System.Globalization;
 using System.Resources;
 
 internal sealed partial class LocalizedStrings
 {
-    // The texts come from LocalizedStrings.resx, shipped empty: GetString answers null for every key.
     private static ResourceManager resourceManager;
 
     internal static CultureInfo resourceCulture;
