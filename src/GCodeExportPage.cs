@@ -13,9 +13,9 @@ internal sealed class GCodeExportPage : PanelBase
 {
     private Machine machine;
     private List<string> extraKeywords;
-    private TextBox startGCodeBox;
-    private TextBox layerGCodeBox;
-    private TextBox endGCodeBox;
+    private System.Windows.Forms.TextBox startGCodeBox;
+    private System.Windows.Forms.TextBox layerGCodeBox;
+    private System.Windows.Forms.TextBox endGCodeBox;
     private IFrameSettings mainLayout;
     private IFrameSettings fileSettingsLayout;
     private IFrameSettings buttonLayout;

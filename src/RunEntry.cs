@@ -6,6 +6,11 @@ internal struct RunEntry
     public int blockLength;
     public int old_valueTextStartUntil;
     public int old_valueTextLength;
+    // Cell names of the rasterizer (x, cover, area; Lyrn is the x the row sort orders by).
+    public int X => x;
+    public int Lyrn => x;
+    public int Cover => blockStartPosition;
+    public int Area => blockLength;
     public void Reset()
     {
         // MaxValue makes the next Differs report a change for any other position.

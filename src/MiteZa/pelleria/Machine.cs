@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using SkiaSharp;
 using MiteZa.fjobV2.machineexportfiles.gcode_zaxis;
 using MiteZa.pelleria.public_objects;
+using NestArea = FCore.pelleria.public_objects.NestArea;
 using MiteZa.fui.Configuration.Panels;
 
 namespace MiteZa.pelleria;
