@@ -1,0 +1,46 @@
+using FCore.pelleria;
+
+/// <summary>
+/// Console arguments of the pixel align command (PixelAlignCommand): the parts (PartBase), the
+/// point of each part's bounding box that is snapped, and the multiple of pixels it snaps to.
+/// </summary>
+internal sealed class cuu : PartBase
+{
+    private BoundingBoxSideLocation boxPoint = BoundingBoxSideLocation.XMinYMinZMin;
+
+    private int pixelMultiple = 1;
+
+    /// <summary>The bounding box point that is moved onto the pixel grid.</summary>
+    [Choice("BoundingBoxPoint", null, typeof(BoundingBoxSideLocation), true)]
+    public BoundingBoxSideLocation asuo
+    {
+        get { return boxPoint; }
+        set { boxPoint = value; }
+    }
+
+    /// <summary>The grid step in pixels (1 = every pixel).</summary>
+    [RangedIntegerField("PixelMultiple", null, 1, 1000, 1, "px", false)]
+    public int asup
+    {
+        get { return pixelMultiple; }
+        set { pixelMultiple = value; }
+    }
+
+    /// <summary>The parts to align (filled by the argument check).</summary>
+    public System.Collections.Generic.List<FCore.objects.RenderContext> xqv
+    {
+        get { return StlObjects; }
+    }
+
+    /// <summary>The linked copies to align.</summary>
+    public System.Collections.Generic.List<FCore.fobject.FLinkedCopy> xqw
+    {
+        get { return LinkedCopies; }
+    }
+
+    /// <summary>Parses and checks the arguments; false stops the command.</summary>
+    public bool __ndaa998afc9fc027477681189(params string[] args)
+    {
+        return ValidateAttributes(args);
+    }
+}
