@@ -315,6 +315,7 @@ namespace MiteZa.fservices.KeyService { }
 namespace MiteZa.fui.Configuration.Panels { }
 namespace MiteZa.io { }
 namespace MiteZa.manifold { }
+namespace MiteZa.objects { }
 namespace MiteZa.pelleria.public_objects { }
 namespace RenderingEngine.fsp { }
 namespace Utilities.Extensions { }

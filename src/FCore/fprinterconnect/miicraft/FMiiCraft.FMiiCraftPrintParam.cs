@@ -17,7 +17,6 @@ using FCore;
 using System.Net.Http;
 using FCore.fprinterconnect.sdcp_ctb;
 using System.Net.WebSockets;
-using static FCore.fmodel.FVoxelPolySolids;
 
 namespace FCore.fprinterconnect.miicraft
 {

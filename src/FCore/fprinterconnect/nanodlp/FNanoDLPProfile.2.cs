@@ -15,7 +15,6 @@ using FCore.fmodel.fslice;
 using System.Net.Http;
 using System.Text.Json;
 using System.Net.WebSockets;
-using static FCore.fmodel.FVoxelPolySolids;
 
 namespace FCore.fprinterconnect.nanodlp
 {
