@@ -18,3 +18,4 @@ global using xz = ChoiceParameter2;
 global using ft = ColorMesh;
 global using arn = ColoredLineBuffer;
 global using PngImageCodec = PngImageFormat;
+global using amb = UnixMillisDateTimeConverter;

@@ -33,7 +33,7 @@ internal static class PropertyAccess
         }
     }
 
-    public static all<T> Load<T>(string path)
+    public static OperationResult<T> Load<T>(string path)
     {
         try
         {
@@ -42,18 +42,18 @@ internal static class PropertyAccess
             T configInfo = JsonSerializer.Deserialize<T>(fs, CreateOptions(false));
             if (configInfo != null)
             {
-                return new all<T>(configInfo);
+                return new OperationResult<T>(configInfo);
             }
             else
             {
                 // A null result, such as a JSON literal null, is reported as an error rather than
                 // a value.
-                return new all<T>(ResourceStrings.GetString(1582301237));
+                return new OperationResult<T>(ResourceStrings.GetString(1582301237));
             }
         }
         catch (Exception ex)
         {
-            return new all<T>(ex.Message);
+            return new OperationResult<T>(ex.Message);
         }
     }
 }
