@@ -421,7 +421,7 @@ internal sealed class MessageService : ILogger
     }
     public void LogWithFlag(string text, bool showMessage)
     {
-        Clipboard.SetText(text);
+        System.Windows.Forms.Clipboard.SetText(text);
         if (showMessage)
         {
             Warn(text, ResourceStrings2.CopiedToClipboard());

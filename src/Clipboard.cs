@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using FCore.pelleria;
+using SkiaSharp;
+
+/// <summary>
+/// The platform services AppStartup routes to (its command router, set from the platform object
+/// the start chain is given): the system clipboard, the programs and files registered for a file
+/// type with their icons, and the platform's notes on slice formats. The obfuscated names are the
+/// ones the panels call: __n083e4c6a710b2de6e339f7d6 copies text, __n3fb3d19cf4bca011553c2ec6 and
+/// __n25dded10b3679c895f63242d are the list and icon calls under other names,
+/// __n851edcceb99187cf03b7be61 is the slice-format note under another name.
+/// </summary>
+internal interface Clipboard
+{
+    /// <summary>Puts text on the system clipboard.</summary>
+    void __n083e4c6a710b2de6e339f7d6(string text);
+
+    /// <summary>Paths of the files (programs) registered for the given file type.</summary>
+    IEnumerable<string> GetFilePaths(string fileType);
+
+    /// <summary>The same list as GetFilePaths.</summary>
+    List<string> __n3fb3d19cf4bca011553c2ec6(string fileType);
+
+    /// <summary>The icon of a file, or null when it has none.</summary>
+    SKBitmap GetBitmapFromFile(string path);
+
+    /// <summary>The icon of a program file (as GetBitmapFromFile).</summary>
+    SKBitmap __n25dded10b3679c895f63242d(string path);
+
+    /// <summary>An image read from a file path, or null.</summary>
+    SKBitmap LoadBitmap(string path);
+
+    /// <summary>
+    /// A note on a slice format this platform cannot fully serve (shown or logged), or null/empty
+    /// when there is none.
+    /// </summary>
+    string GetSliceFormatWarning(SliceFormat format);
+
+    /// <summary>The same note as GetSliceFormatWarning.</summary>
+    string __n851edcceb99187cf03b7be61(SliceFormat format);
+
+    /// <summary>True when the platform's local services (such as the local mesh repair) can run.</summary>
+    bool IsAvailable();
+}
