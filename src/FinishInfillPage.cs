@@ -41,7 +41,7 @@ internal sealed class FinishInfillPage : IPresenter {
         if (!IsBusy) {
             // The display models are copied into a list at click time, so later changes to them do
             // not reach this run. Spacing is passed before thickness.
-            AppSettings.SetActiveView(new SupportGenerator(new LogCallback(ReportProgress), new CommandCallback(OnGeneratorFinished), System.Linq.Enumerable.ToList<RenderContext>((System.Collections.Generic.IEnumerable<RenderContext>)AppSettings.GetDisplayModels()), _spacingInput.Ratio(), _thicknessInput.Ratio(), _primaryToggle.IsChecked()));
+            AppSettings.SetActiveView(new InfillSupportGenerator(new LogCallback(ReportProgress), new CommandCallback(OnGeneratorFinished), System.Linq.Enumerable.ToList<RenderContext>((System.Collections.Generic.IEnumerable<RenderContext>)AppSettings.GetDisplayModels()), _spacingInput.Ratio(), _thicknessInput.Ratio(), _primaryToggle.IsChecked()));
             // The generator view is set before BeginOperation, and editing on it is locked while
             // it runs.
             BeginOperation();

@@ -31,12 +31,12 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
         {
             AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText216());
         }
-        else if (AppStartup.GetMainWindow().mae<SupportGenerator2>())
+        else if (AppStartup.GetMainWindow().mae<PlatformClosurePanel>())
         {
             // A new group is created on each invocation and passed both to the generator and to
             // PlaceElement.
             IToolItem group = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032480727), false);
-            SupportGenerator2 tool = new SupportGenerator2(group);
+            PlatformClosurePanel tool = new PlatformClosurePanel(group);
             PlaceElement(tool, group);
         }
     }

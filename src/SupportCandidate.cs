@@ -29,7 +29,7 @@ internal sealed class SupportCandidate : IModelItem
 /// across each gap where a ray leaves a part and then re-enters the same part. All result commands
 /// go into one batch that is handed back when the job ends.
 /// </summary>
-internal sealed class SupportGenerator : ComputeTask, IComputeJob, IDisposable
+internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDisposable
 {
     private List<RenderContext> models;
     private float gridSpacing;
@@ -52,7 +52,7 @@ internal sealed class SupportGenerator : ComputeTask, IComputeJob, IDisposable
 
     private void SetComponentVolumes(float[] volumes) { componentVolumes = volumes; }
 
-    public SupportGenerator(LogCallback log, CommandCallback callback, List<RenderContext> models, float spacing, float size, bool merge) : base(callback, log)
+    public InfillSupportGenerator(LogCallback log, CommandCallback callback, List<RenderContext> models, float spacing, float size, bool merge) : base(callback, log)
     {
         this.models = models;
         nodeSize = size;

@@ -160,14 +160,14 @@ internal sealed class ImportJobFolderCommand : ElementBase2 {
 }
 
 
-internal sealed class SupportGenerator2 : PersistentControl {
+internal sealed class PlatformClosurePanel : PersistentControl {
     private LabelControl groupLabel;
     private IFrameSettings settingsFrame;
     private IFloatSettings heightInput;
     private IFloatSettings wallInput;
     private IFloatSettings offsetInput;
     private CheckBoxInput selectedOnlyCheck;
-    public SupportGenerator2(IToolItem owner) : base(owner, AppHost.supportGeneratorElement) {
+    public PlatformClosurePanel(IToolItem owner) : base(owner, AppHost.supportGeneratorElement) {
         InitializeUI();
         MessageBus.GetInstance().Subscribe<ModelUnloadedMessage>(message => RefreshView(), GetInstanceId());
         MessageBus.GetInstance().Subscribe<SceneChangedMessage>(OnSceneChanged, GetInstanceId());
