@@ -161,4 +161,7 @@ internal sealed partial class ExpressionNode : NamedFunction
                 return GetRightOperand().Evaluate(values);
         }
     }
+
+    // CanEvaluate under the name the other copy of the formula classes calls.
+    public static bool CanParse(string formula, string[] variableNames, List<string> errors) => CanEvaluate(formula, variableNames, errors);
 }

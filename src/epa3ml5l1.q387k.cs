@@ -130,4 +130,7 @@ internal sealed class ExpressionNode2 : ParameterizedFunction {
         return this.GetTerm().Evaluate(values);
 
     }
+
+    // CheckSyntax under the name the other copy's callers use.
+    public static bool Matches(string expression, string[] variables, List<string> unknowns) => CheckSyntax(expression, variables, unknowns);
 }
