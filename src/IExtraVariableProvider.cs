@@ -9,7 +9,11 @@ internal interface IExtraVariableProvider
     /// Получить список дополнительных переменных
     /// </summary>
     List<Expression> GetExtraVariables();
+}
 
+// The interface's static member, beside it: the net48 runtime has no static members in interfaces.
+internal static class ExtraVariableProvider
+{
     /// <summary>
     /// Статический метод для получения дополнительных переменных по умолчанию
     /// </summary>

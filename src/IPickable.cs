@@ -6,12 +6,15 @@ internal interface IPickable {
     void SetPickFlags(uint p0);
     void ClearPick();
     bool HasPick(uint p0);
+}
 
+// The interface's default method as an extension: the net48 runtime has no default interface methods.
+internal static class PickableExtensions {
     /// <summary>
-    /// Default interface method. It passes this object to RenderTarget.WriteState, so implementers
+    /// It passes the object to RenderTarget.WriteState, so implementers
     /// get it without writing it themselves.
     /// </summary>
-    public void SetPick() {
-        RenderTarget.WriteState(this);
+    public static void SetPick(this IPickable pickable) {
+        RenderTarget.WriteState(pickable);
     }
 }

@@ -102,11 +102,15 @@ public interface IPrintMachine : IToolItem
     bool IsDirty();
 
     void SetDirty(bool value);
+}
 
+// The interface's default method as an extension: the net48 runtime has no default interface methods.
+internal static class PrintMachineExtensions
+{
     /// <summary>
-    /// Default interface method with an empty body, so implementers need not provide it.
+    /// Empty by default, so implementers need not provide it.
     /// </summary>
-    public void FBringToFront()
+    public static void FBringToFront(this IPrintMachine machine)
     {
     }
 }
