@@ -2,6 +2,12 @@ using System;
 
 internal sealed class NamePrefixAttribute : Attribute
 {
+    /// <summary>A marker without a name of its own: the prefix is the fixed part alone.</summary>
+    public NamePrefixAttribute()
+        : this(string.Empty)
+    {
+    }
+
     public NamePrefixAttribute(string a)
     {
         Prefix = a;
