@@ -1,13 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore;
+using FCore.pelleria;
 using SkiaSharp;
 
 /// <summary>
-/// Shared accent colours, so all drawing code uses the same palette.
+/// Shared accent colours, so all drawing code uses the same palette. This is the older name of the
+/// theme and white-label store: members that ThemeConfig already holds forward to it (the
+/// obfuscated names follow ThemeConfig's declaration order); the white-label branding values that
+/// only MachineProfiles sets (paths, preview colours, flags) are stored here.
 /// </summary>
-internal sealed class ColorPalette
+internal sealed partial class ColorPalette
 {
     public static readonly SKColor AccentYellow = SKColors.Yellow;
     public static readonly SKColor AccentSkyBlue = SKColors.DeepSkyBlue;
     public static readonly SKColor AccentGreen = SKColors.LawnGreen;
     public static readonly SKColor AccentDarkGreen = SKColors.DarkGreen;
     public static readonly SKColor AccentPurple = SKColors.Purple;
+
+    #region White label and names (ThemeConfig)
+
+    public static WhiteLabel GetWhiteLabel() => ThemeConfig.GetWhiteLabel();
+    public static void SetWhiteLabel(WhiteLabel a) => ThemeConfig.SetWhiteLabel(a);
+    /// <summary>The white label (callers compare it with WhiteLabel values and print its name).</summary>
+    public static WhiteLabel GetDownloadFolder() => ThemeConfig.GetWhiteLabel();
+    public static WhiteLabel uuo() => ThemeConfig.GetWhiteLabel();
+
+    public static string uus() => ThemeConfig.GetTitleLabel()!;
+    public static string getmark() => ThemeConfig.GetTitleLabel()!;
+    public static string GetApplicationName() => ThemeConfig.GetTitleLabel()!;
+    /// <summary>Folder under the common application data folder (the licence folder is built from it).</summary>
+    public static string GetAppDataFolderName() => ThemeConfig.GetTitleLabel()!;
+    /// <summary>Text written into the 80-byte binary STL header.</summary>
+    public static string GetHeaderText() => ThemeConfig.GetTitleLabel()!;
+    /// <summary>Value put after the comment key in the SLC header (the SLC exporter writes the title there).</summary>
+    public static string GetTimestamp() => ThemeConfig.GetTitleLabel()!;
+    /// <summary>Replaces the title placeholder of the manual page.</summary>
+    public static string GetStyleSheet() => ThemeConfig.GetTitleLabel()!;
+    public static string GetProductName() => ThemeConfig.GetProductName();
+    /// <summary>Online manual address; empty when the manual is local.</summary>
+    public static string GetHelpUrl() => ThemeConfig.GetEmptyText()!;
+    public static string uvg() => ThemeConfig.GetMissingText()!;
+    /// <summary>Extension of project files (with the dot).</summary>
+    public static string GetProjectExtension() => ThemeConfig.GetMissingText()!;
+    public static string uvo() => ThemeConfig.GetNextLabel()!;
+    /// <summary>Extension of exported machine files (with the dot).</summary>
+    public static string MachineFileExtension() => ThemeConfig.GetRetryText()!;
+    public static string vbq() => ThemeConfig.GetMachineLabel();
+
+    #endregion
+
+    #region Flags (ThemeConfig)
+
+    public static bool usp => ThemeConfig.UseDarkMode;
+    public static bool isDarkTheme => ThemeConfig.UseDarkMode;
+    public static bool IsDarkTheme => ThemeConfig.UseDarkMode;
+    public static bool IsGetCommonFlatIcons => ThemeConfig.IsPreviewMode;
+    public static bool IsGetCommonFlatIconsBlack => ThemeConfig.KeepMembraneColors;
+    public static bool utp => ThemeConfig.IsCjkFont;
+    public static float utq => ThemeConfig.FontSize;
+    public static FontResolver? utr => ThemeConfig.FontHandler;
+    public static bool uyg() => ThemeConfig.GetShowLegend();
+    public static bool van() => ThemeConfig.GetShowScale();
+    public static bool UseEncryptedSettings() => ThemeConfig.GetShowFooter();
+    public static bool UsesDefaults() => ThemeConfig.GetFontLoaded();
+    /// <summary>When set, the build platform is drawn over the models rather than under them.</summary>
+    public static bool platformOnTop = false;
+
+    /// <summary>
+    /// Resets the theme to its defaults before a white-label step sets its own values. The white
+    /// label itself is kept.
+    /// </summary>
+    public static void ResetDefaults()
+    {
+        ResetBranding();
+        ThemeConfig.ApplyDefaults();
+    }
+
+    #endregion
+
+    #region Lists
+
+    public static List<SliceFormat> availableSliceFormats
+    {
+        get => ThemeConfig.SupportedFormats;
+        set => ThemeConfig.SupportedFormats = value;
+    }
+    public static List<SliceFormat> SupportedSliceFormats => ThemeConfig.SupportedFormats;
+    public static List<FDeviceConnectorType> deviceConnectorTypesToSkip
+    {
+        get => ThemeConfig.ConnectorTypes;
+        set => ThemeConfig.ConnectorTypes = value;
+    }
+    public static List<KeyValuePair<string, string>> ppSliceProgress => ThemeConfig.DisplayPairs;
+    /// <summary>Text replacements applied to every localised string (key replaced by value).</summary>
+    public static List<KeyValuePair<string, string>> TextReplacements => ThemeConfig.DisplayPairs;
+    /// <summary>Keys of items that get no tree node.</summary>
+    public static List<string> ExcludedKeys => ThemeConfig.RecentFiles;
+    /// <summary>
+    /// File-type entries (name, extension) for exports; ThemeConfig.DefaultLabels holds the same
+    /// pairs as ExportFileName.
+    /// </summary>
+    public static List<TemplateEntry> configContext = new List<TemplateEntry>();
+    public static List<TemplateEntry> Templates => configContext;
+    public static List<TemplateEntry> uth => configContext;
+    /// <summary>Open-dialog filter for machine files, from ThemeConfig.ExtraLabels.</summary>
+    public static List<TemplateEntry> MachineFileFilter =>
+        ThemeConfig.ExtraLabels.Select(e => new TemplateEntry(e.GetBaseName(), e.GetSuffix())).ToList();
+    public static List<string> additionalFormatNames = new List<string>();
+    public static List<string> deviceDriveletterRequired = new List<string>();
+
+    #endregion
+
+    #region Fonts (ThemeConfig)
+
+    public static SKFont vaa(string text) => ThemeConfig.ResolveFont(text)!;
+    public static SKFont GetFont(string text) => ThemeConfig.ResolveFont(text)!;
+    public static SKFont GetLabelFont(string text) => ThemeConfig.ResolveFont(text)!;
+    public static SKFont GetFontFor(string text) => ThemeConfig.ResolveFont(text)!;
+    public static SKFont GetFontAgainstWidth(string text) => ThemeConfig.ResolveFont(text)!;
+    public static float GetFontHeight() => ThemeConfig.GetBaseFontSize();
+
+    #endregion
+
+    #region Bitmaps (ThemeConfig)
+
+    public static SKBitmap uzm() => ThemeConfig.GetLogoBitmap()!;
+    public static SKBitmap GetLogoImage() => ThemeConfig.GetLogoBitmap()!;
+    public static SKBitmap? uzo() => ThemeConfig.GetIconBitmap();
+    public static SKBitmap? SplashBitmap => ThemeConfig.BigDPILogoOriginal;
+    /// <summary>Logo drawn on the build platform.</summary>
+    public static SKBitmap? logoBitmap => ThemeConfig.BannerBitmap;
+    /// <summary>Platform logo used instead of logoBitmap with an industrial licence (only when loaded).</summary>
+    public static SKBitmap? industrialLogoBitmap => ThemeConfig.WatermarkBitmap;
+    public static float logoScale => ThemeConfig.OverlayOpacity;
+    public static bool showLogo => ThemeConfig.ReduceBarClampingForSmallBeds;
+
+    #endregion
+
+    #region Colours (ThemeConfig)
+
+    // Viewport defaults (PelleRia), in ThemeConfig order.
+    public static SKColor uvq() => ThemeConfig.GetLightTextColor();
+    public static SKColor uvs() => ThemeConfig.GetDefaultTextColor();
+    public static SKColor uvu() => ThemeConfig.GetDisabledColor();
+    public static SKColor uvw() => ThemeConfig.GetLightBackgroundColor();
+    public static SKColor uvy() => ThemeConfig.GetErrorColor();
+    public static SKColor uwa() => ThemeConfig.GetOkColor();
+    public static SKColor uwc() => ThemeConfig.GetInfoColor();
+    public static SKColor uwe() => ThemeConfig.GetAlertColor();
+    public static SKColor uwg() => ThemeConfig.GetHighlightColor();
+    public static SKColor uwi() => ThemeConfig.GetLinkColor();
+    public static SKColor uwk() => ThemeConfig.GetWarnColor();
+    public static SKColor uwm() => ThemeConfig.GetAccentColor();
+    public static SKColor uwo() => ThemeConfig.GetSelectionColor();
+    public static SKColor uwq() => ThemeConfig.GetTableHeaderColor();
+    public static SKColor uws() => ThemeConfig.GetTableBorderColor();
+    public static SKColor uwu() => ThemeConfig.GetTableTextColor();
+    public static SKColor uww() => ThemeConfig.GetSliderColor();
+    public static SKColor uxc() => ThemeConfig.GetProgressColor();
+    public static SKColor uxg() => ThemeConfig.GetToolbarColor();
+    public static SKColor uxi() => ThemeConfig.GetToolbarTextColor();
+    public static SKColor uxk() => ThemeConfig.GetToolbarHoverColor();
+    public static SKColor uxm() => ThemeConfig.GetToolbarPressedColor();
+    public static SKColor uxo() => ThemeConfig.GetToolbarBorderColor();
+    public static SKColor uxq() => ThemeConfig.GetScrollbarColor();
+    public static SKColor uxs() => ThemeConfig.GetPanelColor();
+    public static SKColor uyi() => ThemeConfig.GetSelectedColor();
+    public static SKColor uys() => ThemeConfig.GetCanvasColor();
+    public static SKColor uyu() => ThemeConfig.GetDarkGridColor();
+    public static SKColor uzk() => ThemeConfig.GetOutlineColor();
+    public static SKColor uzq() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor uzs() => ThemeConfig.GetBorderFillColor();
+    public static SKColor vbx() => ThemeConfig.GetFocusColor();
+    public static SKColor vby() => ThemeConfig.GetThemedMutedColor();
+    public static SKColor vbz() => ThemeConfig.GetThemedShadeColor();
+    /// <summary>
+    /// Text colour for labels on the focus colour: white, or black when white is too close to it.
+    /// ThemeConfig's distinctness test uses its own fixed limit, so the limit passed here is not
+    /// needed.
+    /// </summary>
+    public static SKColor vcc(float a) => ThemeConfig.GetContrastTextColor();
+
+    // Icon drawing: strokes use the accent fill, lines the border fill, bases the header fill.
+    public static SKColor GetStrokePaint() => ThemeConfig.GetAccentFillColor();
+    public static SKColor GetMutedColor() => ThemeConfig.GetAccentFillColor();
+    public static SKColor AccentColor() => ThemeConfig.GetAccentFillColor();
+    public static SKColor GraySelect() => ThemeConfig.GetAccentFillColor();
+    public static SKColor HighlightColor() => ThemeConfig.GetAccentFillColor();
+    public static SKColor IconColor => ThemeConfig.GetAccentFillColor();
+    public static SKColor GetLineColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetPrimaryColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetActiveColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetArrowColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetGuideColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetSecondaryColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetArrowOutlineColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetBaseColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetFillPaint() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetGroundColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetIconColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetShadowColor() => ThemeConfig.GetHeaderFillColor();
+    /// <summary>Label text colour on the focus colour (as vcc).</summary>
+    public static SKColor GetShadowColor(float a) => vcc(a);
+    public static SKColor GetShadeColor(float a) => vcc(a);
+    public static SKColor SecondaryColor() => ThemeConfig.GetTableBorderColor();
+    public static SKColor GetSecondaryPaint() => ThemeConfig.GetTableBorderColor();
+    public static SKColor GetPrimaryPaint() => ThemeConfig.GetAccentColor();
+    public static SKColor GetAccentColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetHighlightColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetForegroundColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetLabelShadowColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetStrokeColor() => ThemeConfig.GetAccentColor();
+    public static SKColor OutlineColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetAccent() => ThemeConfig.GetAccentColor();
+    public static SKColor MutedColor() => ThemeConfig.GetAccentColor();
+    /// <summary>The accent colour with the given opacity (0 to 1).</summary>
+    public static SKColor WithOpacity(float a) => ThemeConfig.GetAccentColor().WithAlpha((byte)Math.Round(Math.Clamp(a, 0f, 1f) * 255f));
+    /// <summary>The accent colour as #RRGGBB, for HTML text.</summary>
+    public static string GetAccentColorHex()
+    {
+        SKColor c = ThemeConfig.GetAccentColor();
+        return "#" + c.Red.ToString("X2") + c.Green.ToString("X2") + c.Blue.ToString("X2");
+    }
+    /// <summary>The accent colour as text for hints (#RRGGBB).</summary>
+    public static string AccentColorName() => GetAccentColorHex();
+    public static SKColor GetTextColor() => ThemeConfig.GetFocusColor();
+    public static SKColor GetPanelColor() => ThemeConfig.GetPanelColor();
+    public static SKColor GetFillColor() => ThemeConfig.GetSelectionColor();
+    public static SKColor GetBorderColor() => ThemeConfig.GetThemedMutedColor();
+    /// <summary>Frame colour of a message label, by its kind.</summary>
+    public static SKColor GetButtonColor(MessageButtons a)
+    {
+        switch (a)
+        {
+            case MessageButtons.Error:
+                return ThemeConfig.GetErrorColor();
+            case MessageButtons.Warning:
+                return ThemeConfig.GetWarnColor();
+            case MessageButtons.Success:
+                return ThemeConfig.GetOkColor();
+            case MessageButtons.Info:
+                return ThemeConfig.GetInfoColor();
+            default:
+                return ThemeConfig.GetFocusColor();
+        }
+    }
+    // Axes: X red (error), Y green (ok), Z blue (info) as in the viewport defaults; the move
+    // steps are tinted like the gumball (alert, highlight, link).
+    public static SKColor AxisXColor() => ThemeConfig.GetErrorColor();
+    public static SKColor AxisYColor() => ThemeConfig.GetOkColor();
+    public static SKColor GetAxisXColor() => ThemeConfig.GetAlertColor();
+    public static SKColor GetAxisYColor() => ThemeConfig.GetHighlightColor();
+    public static SKColor GetAxisZColor() => ThemeConfig.GetLinkColor();
+    // Viewport.
+    public static SKColor GetBackgroundColor() => ThemeConfig.GetThemedBackgroundColor();
+    public static SKColor GetBackgroundGradientColor() => ThemeConfig.GetThemedBackdropColor();
+    public static SKColor GetGridColor() => ThemeConfig.GetThemedGridColor();
+    public static SKColor GetDefaultColor() => ThemeConfig.GetThemedGridColor();
+    /// <summary>Cross-section outline: the settings colour, or its default before settings exist.</summary>
+    public static SKColor GetSectionColor() => SceneState.GetSettings() == null ? ThemeConfig.GetTableTextColor() : SceneState.GetSettings().CrossSectionColor;
+    /// <summary>Colour of an attachment that is not selected: not drawn.</summary>
+    public static SKColor GetTransparentColor() => SKColors.Transparent;
+
+    #endregion
+
+    #region Callbacks
+
+    public static Action? RefreshRequested
+    {
+        get => ThemeConfig.RefreshCallback;
+        set => ThemeConfig.RefreshCallback = value;
+    }
+    /// <summary>Called with the licence serial when the SDK must start / stop.</summary>
+    public static Action<string>? SdkInitializer;
+    public static Action<string>? SdkTerminator;
+    /// <summary>Called with the controller when the program has started / is ending.</summary>
+    public static Action<AppController>? atmr;
+    public static Action<AppController>? atms;
+    public static Action<SupportProfile>? SupportProfileSaved;
+    public static Action<SupportProfile>? SupportProfileAdded;
+    public static Action<SupportProfile>? SupportProfileDeleted;
+    public static Action<SupportProfile>? SupportProfileChanged
+    {
+        get => SupportProfileSaved;
+        set => SupportProfileSaved = value;
+    }
+    public static Action<SupportProfile>? atmx
+    {
+        get => SupportProfileAdded;
+        set => SupportProfileAdded = value;
+    }
+    public static Action<SupportProfile>? atmy
+    {
+        get => SupportProfileSaved;
+        set => SupportProfileSaved = value;
+    }
+    public static Action<PrintProfile>? PrintProfileSaved;
+    public static Action<PrintProfile>? PrintProfileAdded;
+    public static Action<PrintProfile>? PrintProfileDeleted;
+    public static Action<PrintProfile>? PrintProfileChanged
+    {
+        get => PrintProfileSaved;
+        set => PrintProfileSaved = value;
+    }
+    /// <summary>Opens an outside editor for a print profile and returns the edited profile.</summary>
+    public static Func<PrintProfile, PrintProfile>? PrintProfileEditor;
+    public static Func<PrintProfile, PrintProfile>? PrintProfileEditHandler
+    {
+        get => PrintProfileEditor;
+        set => PrintProfileEditor = value;
+    }
+    private static FeatureSupportCheck? featureSupportCheck;
+    public static FeatureSupportCheck? GetFeatureSupportCheck() => featureSupportCheck;
+    public static void SetFeatureSupportCheck(FeatureSupportCheck? a) => featureSupportCheck = a;
+
+    #endregion
 }
