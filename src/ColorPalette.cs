@@ -38,7 +38,8 @@ internal sealed partial class ColorPalette
     public static string GetTimestamp() => ThemeConfig.GetTitleLabel()!;
     /// <summary>Replaces the title placeholder of the manual page.</summary>
     public static string GetStyleSheet() => ThemeConfig.GetTitleLabel()!;
-    public static string GetProductName() => ThemeConfig.GetProductName();
+    /// <summary>Product name written into G-code headers and exported files (the title label).</summary>
+    public static string GetProductName() => ThemeConfig.GetTitleLabel()!;
     /// <summary>Online manual address; empty when the manual is local.</summary>
     public static string GetHelpUrl() => ThemeConfig.GetEmptyText()!;
     public static string uvg() => ThemeConfig.GetMissingText()!;
@@ -57,7 +58,7 @@ internal sealed partial class ColorPalette
     public static bool isDarkTheme => ThemeConfig.UseDarkMode;
     public static bool IsDarkTheme => ThemeConfig.UseDarkMode;
     public static bool IsGetCommonFlatIcons => ThemeConfig.IsPreviewMode;
-    public static bool IsGetCommonFlatIconsBlack => ThemeConfig.KeepMembraneColors;
+    public static bool IsGetCommonFlatIconsBlack => ThemeConfig.UseDarkMode;
     public static bool utp => ThemeConfig.IsCjkFont;
     public static float utq => ThemeConfig.FontSize;
     public static FontResolver? utr => ThemeConfig.FontHandler;
@@ -216,8 +217,8 @@ internal sealed partial class ColorPalette
     public static SKColor OutlineColor() => ThemeConfig.GetAccentColor();
     public static SKColor GetAccent() => ThemeConfig.GetAccentColor();
     public static SKColor MutedColor() => ThemeConfig.GetAccentColor();
-    /// <summary>The accent colour with the given opacity (0 to 1).</summary>
-    public static SKColor WithOpacity(float a) => ThemeConfig.GetAccentColor().WithAlpha((byte)Math.Round(Math.Clamp(a, 0f, 1f) * 255f));
+    /// <summary>Same as vcc (the contrast text colour).</summary>
+    public static SKColor WithOpacity(float a) => vcc(a);
     /// <summary>The accent colour as #RRGGBB, for HTML text.</summary>
     public static string GetAccentColorHex()
     {

@@ -30,8 +30,8 @@ internal sealed class EulaForm : PanelBase
         {
             InstallControl.SetTitle(LocalizedStrings.ResourceText127());
         }
-        // The format string receives the palette's accent colour as its argument.
-        eulaText.SetTitle(string.Format(LocalizedStrings.LocalizedText2032499029(), ColorPalette.GetAccentColor()));
+        // The format string receives the close label as its argument (as in EulaDialog).
+        eulaText.SetTitle(string.Format(LocalizedStrings.LocalizedText2032499029(), ThemeConfig.GetCloseLabel()));
         eulaText.SetFlag(true);
         eulaText.SetVisible3(true);
         eulaText.SetOrder(600);
