@@ -100,12 +100,14 @@ internal sealed partial class ColorPalette
     /// <summary>Keys of items that get no tree node.</summary>
     public static List<string> ExcludedKeys => ThemeConfig.RecentFiles;
     /// <summary>
-    /// File-type entries (name, extension) for exports; ThemeConfig.DefaultLabels holds the same
-    /// pairs as ExportFileName.
+    /// File-type entries (name, extension) a white label adds for exports. ThemeConfig.DefaultLabels
+    /// holds the default pairs (as ExportFileName); Templates and uth read both.
     /// </summary>
     public static List<TemplateEntry> configContext = new List<TemplateEntry>();
-    public static List<TemplateEntry> Templates => configContext;
-    public static List<TemplateEntry> uth => configContext;
+    /// <summary>The default file-type entries followed by those the white label added (a copy).</summary>
+    public static List<TemplateEntry> Templates =>
+        ThemeConfig.DefaultLabels.Select(e => new TemplateEntry(e.GetBaseName(), e.GetSuffix())).Concat(configContext).ToList();
+    public static List<TemplateEntry> uth => Templates;
     /// <summary>Open-dialog filter for machine files, from ThemeConfig.ExtraLabels.</summary>
     public static List<TemplateEntry> MachineFileFilter =>
         ThemeConfig.ExtraLabels.Select(e => new TemplateEntry(e.GetBaseName(), e.GetSuffix())).ToList();
