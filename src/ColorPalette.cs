@@ -138,7 +138,8 @@ internal sealed partial class ColorPalette
     /// <summary>Platform logo used instead of logoBitmap with an industrial licence (only when loaded).</summary>
     public static SKBitmap? industrialLogoBitmap => ThemeConfig.WatermarkBitmap;
     public static float logoScale => ThemeConfig.OverlayOpacity;
-    public static bool showLogo => ThemeConfig.ReduceBarClampingForSmallBeds;
+    /// <summary>When cleared, no logo is drawn on the build platform.</summary>
+    public static bool showLogo = true;
 
     #endregion
 
