@@ -8,6 +8,11 @@ using System.IO;
 /// </summary>
 internal class CanvasBase
 {
+	// Subclasses without a constructor of their own draw at the settings icon size, unnamed.
+	protected CanvasBase()
+		: this(TypeHelper.GetIconSize(), string.Empty)
+	{
+	}
 	public CanvasBase(int size, string name)
 	{
 		Name = name;
@@ -125,6 +130,24 @@ internal class CanvasBase
 		Render();
 		DrawContent();
 		DrawIcon();
+		ApplyTheme();
+		Configure();
+		CreateGraphicContent();
+		CreateTexture();
+		DrawImages();
+		DrawNoiseStuff();
+		DrawPlaceholder();
+		DrawScene();
+		DrawShape();
+		Execute();
+		FillNodeData();
+		FillThreads();
+		InitData();
+		InitializeInternal();
+		InitializeNodeData();
+		Paint();
+		Store();
+		createView();
 	}
 	// The drawing step under the other names the subclasses override; each subclass overrides one.
 	protected virtual void __n48766b38cd5f3c43dec8519c()
@@ -140,6 +163,60 @@ internal class CanvasBase
 	{
 	}
 	protected virtual void DrawIcon()
+	{
+	}
+	protected virtual void ApplyTheme()
+	{
+	}
+	protected virtual void Configure()
+	{
+	}
+	protected virtual void CreateGraphicContent()
+	{
+	}
+	protected virtual void CreateTexture()
+	{
+	}
+	protected virtual void DrawImages()
+	{
+	}
+	protected virtual void DrawNoiseStuff()
+	{
+	}
+	protected virtual void DrawPlaceholder()
+	{
+	}
+	protected virtual void DrawScene()
+	{
+	}
+	protected virtual void DrawShape()
+	{
+	}
+	protected virtual void Execute()
+	{
+	}
+	protected virtual void FillNodeData()
+	{
+	}
+	protected virtual void FillThreads()
+	{
+	}
+	protected virtual void InitData()
+	{
+	}
+	protected virtual void InitializeInternal()
+	{
+	}
+	protected virtual void InitializeNodeData()
+	{
+	}
+	protected virtual void Paint()
+	{
+	}
+	protected virtual void Store()
+	{
+	}
+	protected virtual void createView()
 	{
 	}
 	public void LogEncodedImage()
