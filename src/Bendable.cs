@@ -300,7 +300,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// restrained is set. Otherwise only Tip and Sphere nodes are shifted by their rotation offset,
     /// and the meshes do not turn.
     /// </summary>
-    public override void __na614ba209cdea206692f8977(float deltaX, float deltaY, float deltaZ, Vector3 rotationPoint)
+    public override void ApplyTransform(float deltaX, float deltaY, float deltaZ, Vector3 rotationPoint)
     {
         var modelVector = MatrixFactory.RotateAroundAxis(deltaX, deltaY, deltaZ, rotationPoint);
         if (deltaZ != 0)
@@ -342,7 +342,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// Same rule as the axis version: restrained turns everything, otherwise only Tip and Sphere
     /// nodes move.
     /// </summary>
-    public override void __na614ba209cdea206692f8977(Vector3 deltaX, Vector3 deltaY, Vector3 deltaZ)
+    public override void ApplyTransform(Vector3 deltaX, Vector3 deltaY, Vector3 deltaZ)
     {
         var modelVector = MatrixFactory.AlignVectorsRotation(deltaX, deltaY, deltaZ);
         if (GetRestrained())
@@ -501,7 +501,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// drawn through their mesh, and so is any node that touches one. ReleaseResources mirrors
     /// these branches, so the two methods must change together.
     /// </summary>
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         if (AppSettings.Selection == bqz.Default)
         {
@@ -527,7 +527,7 @@ internal class Bendable : ChildItem, IModelProvider
             {
                 if (line.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor))
                 {
-                    line.GetShape().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                    line.GetShape().Render(default(SliceHeader?), null);
                 }
                 else
                 {
@@ -538,7 +538,7 @@ internal class Bendable : ChildItem, IModelProvider
             {
                 if (p.pwu().Where(a => a.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor)).Count() > 0)
                 {
-                    p.pww().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                    p.pww().Render(default(SliceHeader?), null);
                 }
                 else
                 {
@@ -550,11 +550,11 @@ internal class Bendable : ChildItem, IModelProvider
         {
             foreach (var p in Nodes().Where(a => a.pwo()))
             {
-                p.pww().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                p.pww().Render(default(SliceHeader?), null);
             }
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
-                line.GetShape().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                line.GetShape().Render(default(SliceHeader?), null);
             }
         }
     }

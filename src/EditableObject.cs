@@ -558,11 +558,11 @@ public class EditableObject : IModelProvider, IItemProvider
         return default(Vector3);
     }
 
-    public virtual void ResetSlices()
+    public virtual void Render()
     {
         foreach (Mesh child in GetChildren())
         {
-            child.ResetSlices(default(SliceHeader?), null);
+            child.Render(default(SliceHeader?), null);
         }
     }
 

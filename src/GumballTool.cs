@@ -208,11 +208,11 @@ internal sealed class GumballTool : IDisposable {
             } else {
                 foreach (RenderContext obj in AppSettings.vfo) {
                     if (obj.qwu()) {
-                        obj.__na614ba209cdea206692f8977(a.ugw, a.ugx, a.ugy, GetPivot());
+                        obj.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
                     } else {
                         IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.qwu());
                         foreach (ChildItem child in selectedChildren) {
-                            child.__na614ba209cdea206692f8977(a.ugw, a.ugx, a.ugy, GetPivot());
+                            child.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
                         }
                     }
                 }

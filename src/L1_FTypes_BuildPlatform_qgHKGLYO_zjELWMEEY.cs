@@ -58,7 +58,7 @@ internal sealed class Layer2 : RenderContext, IModelProvider
 		SerializationHelper.CaptureDepth(a);
 	}
 
-	public override void __n3834b1840bbaf66500118dee()
+	public override void Render()
 	{
 		if (AppSettings.IsDrainEnabled)
 		{
@@ -81,7 +81,7 @@ internal sealed class Layer2 : RenderContext, IModelProvider
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
 		ViewStyle renderStyle = AppSettings.RenderStyle;
 		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
-		qwm().First().__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+		qwm().First().Render(default(SliceHeader?), null);
 		AppSettings.RenderStyle = renderStyle;
 		CommandRegistry.admm.sbh(num);
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;

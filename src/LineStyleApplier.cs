@@ -37,7 +37,7 @@ internal sealed class LineStyleApplier {
     }
     public void Apply() {
         beginPainting();
-        this.target.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+        this.target.Render(default(SliceHeader?), null);
         endPainting();
     }
     private void beginPainting() {

@@ -322,7 +322,7 @@ internal sealed class NestingTask : BackgroundTask
                 if (placed.ips != 0.0)
 
                 {
-                    stl.__na614ba209cdea206692f8977(0f, 0f, (float)placed.ips, Vector3.Zero2);
+                    stl.ApplyTransform(0f, 0f, (float)placed.ips, Vector3.Zero2);
                 }
                 stl.__nd231c1e674d7a8d4d6a97607(position);
             }

@@ -119,7 +119,7 @@ internal sealed class OrientToPlaneCommand : CommandBase
 				// Each model change is wrapped in IsSliceEnabled true/false and followed by a
 				// workflow update; keep that order.
 				AppSettings.IsSliceEnabled = true;
-				model.__na614ba209cdea206692f8977(direction, new Vector3(0f, 0f, -1f), model.GetPrimaryBox().Center());
+				model.ApplyTransform(direction, new Vector3(0f, 0f, -1f), model.GetPrimaryBox().Center());
 				AppSettings.IsSliceEnabled = false;
 				AppSettings.RunWorkflowUpdate(false);
 				AppSettings.IsSliceEnabled = true;

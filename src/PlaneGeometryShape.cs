@@ -79,7 +79,7 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		return;
 	}
 
-	public override void __n3834b1840bbaf66500118dee(SliceHeader? header = null, GlTexture texture = null) {
+	public override void Render(SliceHeader? header = null, GlTexture texture = null) {
 		// Blending is on only for this draw, so the colour's alpha of 150 shows the disc as
 		// semi-transparent.
 		AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);

@@ -99,7 +99,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         return apyz().Center();
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         // Meshes are only processed when aseh is set, because the geometry is not loaded with the
         // slices.
@@ -107,7 +107,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         {
             foreach (Mesh mesh in qwm())
             {
-                mesh.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                mesh.Render(default(SliceHeader?), null);
             }
         }
     }

@@ -103,7 +103,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
         meshBuffer.SetData(positions, colors);
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         // Returns without drawing anything while aseh is false.
         if (!aseh)

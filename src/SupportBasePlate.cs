@@ -554,7 +554,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         __n5fed9fd59f0762e0596840d2(0u);
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         if (AppSettings.vgq)
         {
@@ -578,7 +578,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             this.qwm().First().sot(1f);
         }
 
-        base.__n3834b1840bbaf66500118dee();
+        base.Render();
     }
 
     public override void UpdateSecondary()
@@ -596,7 +596,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         base.UpdateSecondary();
     }
 
-    public override void __na614ba209cdea206692f8977(float x_dir, float z_dir, float deg, Vector3 center)
+    public override void ApplyTransform(float x_dir, float z_dir, float deg, Vector3 center)
     {
         // Rotation applies only when deg is non-zero and both direction components are zero. All
         // other rotations are ignored.

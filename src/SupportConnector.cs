@@ -161,7 +161,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// A negative drag component shrinks the first child to 0.3 and, with drain enabled, skips the
     /// base call. Otherwise the scale goes back to 1.
     /// </summary>
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         if (AppSettings.IsOverlayShown)
         {
@@ -185,7 +185,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
                 GetChildren().First().SetScale(1);
             }
         }
-        base.__n3834b1840bbaf66500118dee();
+        base.Render();
     }
 
     /// <summary>
@@ -207,7 +207,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// <summary>
     /// Applied only when z alone is nonzero; any other combination leaves the children unchanged.
     /// </summary>
-    public override void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 pivot)
+    public override void ApplyTransform(float x, float y, float z, Vector3 pivot)
     {
         if (z != 0 && x == 0 && y == 0)
         {

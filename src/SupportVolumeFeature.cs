@@ -118,7 +118,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         }
     }
 
-    public override void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 origin)
+    public override void ApplyTransform(float x, float y, float z, Vector3 origin)
     {
         // Only a nonzero z value is applied; x and y alone are ignored here.
         if (z != 0)

@@ -79,7 +79,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
         apzb().TransformCorners(matrix);
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         // Meshes are processed only when aseh is set, each with no slice header and a null second
         // argument.
@@ -87,7 +87,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
         {
             foreach (Mesh wsm in qwm())
 
-                wsm.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                wsm.Render(default(SliceHeader?), null);
         }
     }
 }
