@@ -55,6 +55,12 @@ public sealed class Triangle6 {
 		SetColor(SKColors.Gray);
 	}
 
+	/// <summary>
+	/// Corners only: the colour, id and layer the parameterless constructor leaves (Gray, empty id, layer 0).
+	/// </summary>
+	public Triangle6(Vector33 vertexA, Vector33 vertexB, Vector33 vertexC) : this(vertexA, vertexB, vertexC, SKColors.Gray, Guid.Empty, 0) {
+	}
+
 	public Triangle6(Vector33 vertexA, Vector33 vertexB, Vector33 vertexC, SKColor fillColor, Guid triangleId, int layerIndex) {
 		VertexA = vertexA;
 		VertexB = vertexB;
