@@ -2,7 +2,8 @@ using System;
 
 internal sealed class NamePrefixAttribute : Attribute
 {
-    public NamePrefixAttribute(string a)
+    // Bare [NamePrefix] takes the name of the member it marks, as the explicit uses pass it.
+    public NamePrefixAttribute([System.Runtime.CompilerServices.CallerMemberName] string a = "")
     {
         Prefix = a;
         // The fixed prefix is added only when it is missing, so a name that already has it is not
