@@ -20,6 +20,8 @@ public sealed class StructuralMember : ElementBase, ISerializableSettings, IPick
     private uint _LocalId;
     public List<NodeLine> Connections=[];
     public StructuralMember() { }
+    // Without a kind the member keeps the default shape, as the parameterless constructor leaves it.
+    public StructuralMember(AxisMode orientation, ref Vector33 position, float radius, float topRadius = 0.0f) : this(default(ElementKind), orientation, ref position, radius, topRadius) { }
     public StructuralMember(ElementKind kind, AxisMode orientation, ref  Vector33 position, float radius, float topRadius=0.0f) {
         this.Id = Guid.NewGuid();
         this.Kind = kind;
