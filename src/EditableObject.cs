@@ -566,6 +566,30 @@ public class EditableObject : IModelProvider, IItemProvider
         }
     }
 
+    // Steps with no body of their own here; RenderContext and its items fill them in.
+    public virtual void FinalizePaths()
+    {
+    }
+
+    public virtual void UpdateRenderState()
+    {
+    }
+
+    public virtual void DisposeResources()
+    {
+    }
+
+    public virtual void ReleaseAll()
+    {
+    }
+
+    // The names callers use for these steps in other code versions.
+    public void OffsetBy(float x, float y, float z) => Move(x, y, z);
+
+    public Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 origin) => Transform(x, y, z, origin);
+
+    public float GetTotalSize() => GetTotalWidth();
+
     public virtual void ReleaseResources()
     {
         foreach (Mesh child in GetChildren())

@@ -310,7 +310,7 @@ namespace FCore.objects
 			return copy;
 		}
 
-		public override long GetPersistedSize()
+		public override long GetByteSize()
 		{
 			long size = 0L;
 			foreach (Mesh mesh in GetMeshes())
@@ -319,7 +319,7 @@ namespace FCore.objects
 			}
 			foreach (EditableObject child in GetChildren())
 			{
-				size += child.GetPersistedSize();
+				size += child.GetByteSize();
 			}
 			return size;
 		}
@@ -336,7 +336,7 @@ namespace FCore.objects
 			}
 		}
 
-		public override void ApplyDefaultStyle()
+		public override void ResetStyles()
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
@@ -344,7 +344,7 @@ namespace FCore.objects
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.ApplyDefaultStyle();
+				child.ResetStyles();
 			}
 		}
 
@@ -990,7 +990,7 @@ namespace FCore.objects
 			return false;
 		}
 
-		public override void OffsetBy(float x, float y, float z)
+		public override void Move(float x, float y, float z)
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
@@ -998,11 +998,11 @@ namespace FCore.objects
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.OffsetBy(x, y, z);
+				child.Move(x, y, z);
 			}
 		}
 
-		public override void TranslateBy(float x, float y, float z)
+		public override void Translate(float x, float y, float z)
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
@@ -1010,7 +1010,7 @@ namespace FCore.objects
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.TranslateBy(x, y, z);
+				child.Translate(x, y, z);
 			}
 		}
 
@@ -1035,15 +1035,15 @@ namespace FCore.objects
 			}
 		}
 
-		public override void Rotate(float x, float y, float z, Vector3 angles)
+		public override void ApplyTransform(float x, float y, float z, Vector3 angles)
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
-				mesh.Rotate(x, y, z, angles, false);
+				mesh.ApplyTransform(x, y, z, angles, false);
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.Rotate(x, y, z, angles);
+				child.ApplyTransform(x, y, z, angles);
 			}
 		}
 
@@ -1062,19 +1062,19 @@ namespace FCore.objects
 			}
 		}
 
-		public override void Rotate(Vector3 pivot, Vector3 from, Vector3 to)
+		public override void ApplyTransform(Vector3 pivot, Vector3 from, Vector3 to)
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
-				mesh.Rotate(pivot, from, to, false);
+				mesh.ApplyTransform(pivot, from, to, false);
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.Rotate(pivot, from, to);
+				child.ApplyTransform(pivot, from, to);
 			}
 		}
 
-		public override Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 pivot)
+		public override Vector3 Transform(float x, float y, float z, Vector3 pivot)
 		{
 			foreach (Mesh mesh in GetMeshes())
 			{
@@ -1082,7 +1082,7 @@ namespace FCore.objects
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				child.ScaleAroundPoint(x, y, z, pivot);
+				child.Transform(x, y, z, pivot);
 			}
 			return pivot;
 		}
@@ -1164,7 +1164,7 @@ namespace FCore.objects
 			return batch;
 		}
 
-		public override float GetTotalSize()
+		public override float GetTotalWidth()
 		{
 			float total = 0f;
 			foreach (Mesh mesh in GetMeshes())
@@ -1173,7 +1173,7 @@ namespace FCore.objects
 			}
 			foreach (ChildItem child in GetChildren())
 			{
-				total += child.GetTotalSize();
+				total += child.GetTotalWidth();
 			}
 			return total;
 		}
@@ -1193,7 +1193,7 @@ namespace FCore.objects
 			{
 				foreach (ChildItem child in GetChildren())
 				{
-					total += child.GetTotalSize();
+					total += child.GetTotalWidth();
 				}
 			}
 			return total;
@@ -1964,9 +1964,9 @@ namespace FCore.objects
 		/// A null primary box falls back to a unit box at the origin. A null secondary box reuses
 		/// whichever box the first block used.
 		/// </summary>
-		public override List<ListElement> GetPropertyEntries()
+		public override List<ListElement> GetVariables()
 		{
-			List<ListElement> entries = base.GetPropertyEntries();
+			List<ListElement> entries = base.GetVariables();
 			BoundingBox box = new BoundingBox(Vector3.Zero2, Vector3.One);
 			if (GetPrimaryBox() != null)
 			{
