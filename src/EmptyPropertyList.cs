@@ -24,12 +24,12 @@ internal sealed class EmptyPropertyList : ChildItem, IModelProvider {
     public EmptyPropertyList Clone()
     {
         // Nothing needs copying beyond what the base clone does.
-        EmptyPropertyList shallow = (EmptyPropertyList)CreateClone();
+        EmptyPropertyList shallow = (EmptyPropertyList)CloneCore();
         return shallow;
     }
-    protected override EditableObject CreateClone()
+    protected override EditableObject CloneCore()
     {
-        EmptyPropertyList shallow = (EmptyPropertyList) base.CreateClone();
+        EmptyPropertyList shallow = (EmptyPropertyList) base.CloneCore();
 
 
         return shallow;

@@ -38,8 +38,8 @@ internal sealed class PropertyBlock : Bendable, IModelProvider
         return (PropertyBlock)CreateCopy();
     }
 
-    protected override EditableObject CreateCopy()
+    protected override EditableObject CloneCore()
     {
-        return (PropertyBlock)base.CreateCopy();
+        return (PropertyBlock)base.CloneCore();
     }
 }

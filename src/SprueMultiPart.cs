@@ -20,8 +20,8 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     public SprueMultiPart DuplicateSelf() {
         return (SprueMultiPart)CreateCopy();
     }
-    protected override EditableObject CreateCopy() {
-        SprueMultiPart copy = (SprueMultiPart)base.CreateCopy();
+    protected override EditableObject CloneCore() {
+        SprueMultiPart copy = (SprueMultiPart)base.CloneCore();
         copy.gwg(gwf().CreateCopy());
         return copy;
     }
@@ -63,7 +63,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
         Connection middle = new Connection(LinkKind.CrossConnections, junction, endNode, settings.DiameterMiddle, LinkMode.Fixed);
         adtt(middle);
     }
-    public override void ApplySettings(FAttachedObjectSettings settings) {
+    public override void OnSettingsChanged(FAttachedObjectSettings settings) {
         FSprueMultiSettings sprueSettings = (FSprueMultiSettings)settings;
         gwg(sprueSettings);
         foreach (BeamNode node in adtd().Where(n => n.pwi() == SegmentKind.JustSprue)) {

@@ -36,9 +36,9 @@ internal sealed class SprueReservoir : Bendable, IModelProvider
         (SprueReservoir)CreateCopy();
 
     // Clones this specialized instance
-    protected override EditableObject CreateCopy()
+    protected override EditableObject CloneCore()
     {
-        var clone = (SprueReservoir)base.CreateCopy();
+        var clone = (SprueReservoir)base.CloneCore();
         // The settings are cloned so the copy and the original do not share one settings object.
         clone.SetSettings(GetSettings().Clone());
         return clone;
@@ -56,7 +56,7 @@ internal sealed class SprueReservoir : Bendable, IModelProvider
         AddConnection(middle);
     }
 
-    public override void ApplySettings(FCore.objects.FAttachedObjectSettings settings)
+    public override void OnSettingsChanged(FCore.objects.FAttachedObjectSettings settings)
     {
         var s = (FCore.objects.FSprueReservoirInternalSettings)settings;
         SetSettings(s);

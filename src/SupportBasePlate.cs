@@ -47,14 +47,14 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         return (SupportBasePlate)CreateCopy();
     }
 
-    protected override EditableObject CreateCopy()
+    protected override EditableObject CloneCore()
     {
-        SupportBasePlate fSupportBaseplate = (SupportBasePlate)base.CreateCopy();
+        SupportBasePlate fSupportBaseplate = (SupportBasePlate)base.CloneCore();
         fSupportBaseplate.gwg(gwf().__nc3075fe77575959dc1704d4d());
         return fSupportBaseplate;
     }
 
-    public override void ResetSegments()
+    public override void ResetStyles()
     {
         // Every mesh is reset to all flags off, then set visible, active and snapping to angle.
         foreach (Mesh mesh in this.qwm())
@@ -543,14 +543,14 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
     }
 
-    public override void ApplySettings(FAttachedObjectSettings object_setttings)
+    public override void OnSettingsChanged(FAttachedObjectSettings object_setttings)
     {
         // Settings must be stored first, because GenerateGeometry reads them through gwf.
         gwg((FSupportBasePlateSetting)object_setttings);
         GenerateGeometry(null);
 
         // Segment flags are reset after regeneration because the mesh list was replaced.
-        ResetSegments();
+        ResetStyles();
         __n5fed9fd59f0762e0596840d2(0u);
     }
 
@@ -581,7 +581,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         base.Render();
     }
 
-    public override void UpdateSecondary()
+    public override void ReleaseResources()
     {
         if (AppSettings.vgq)
         {
@@ -593,7 +593,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             return;
         }
 
-        base.UpdateSecondary();
+        base.ReleaseResources();
     }
 
     public override void ApplyTransform(float x_dir, float z_dir, float deg, Vector3 center)
@@ -609,7 +609,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
     }
 
-    public override void ApplyOffset(float mouseX, float mouseY, float zValue)
+    public override void Translate(float mouseX, float mouseY, float zValue)
     {
         // The mesh moves only in the plane. zValue is never used and 0 is passed for Z.
         if (mouseX != 0f || mouseY != 0f)

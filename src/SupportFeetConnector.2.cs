@@ -429,7 +429,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
         Select(0u);
     }
 
-    public override void Draw()
+    public override void Render()
     {
         if (AppSettings.IsOverlayShown)
         {
@@ -452,10 +452,10 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
         {
             GetChildren().First().SetScale(1f);
         }
-        base.Draw();
+        base.Render();
     }
 
-    public override void Rotate(float x, float y, float z, Vector3 center)
+    public override void ApplyTransform(float x, float y, float z, Vector3 center)
     {
         // Only a pure Z rotation is applied. Any rotation involving X or Y is ignored, which keeps
         // the connector flat.

@@ -540,7 +540,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     /// joint thickness are updated. Top joints are rescaled by the ratio of new to old multiplier,
     /// so the old settings must be read before gwg replaces them.
     /// </summary>
-    public override void ApplySettings( FAttachedObjectSettings newSettings )
+    public override void OnSettingsChanged( FAttachedObjectSettings newSettings )
     {
         FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)newSettings;
         // With no current settings, previous equals new and the thickness ratio is 1, leaving

@@ -116,7 +116,7 @@ sealed class SupportSingleObject : Bendable, IModelProvider
         return new() { supportPoint, beamEndPoint, baseCylinderEndPoint };
     }
 
-    public override void ApplySettings(FCore.objects.FAttachedObjectSettings settings)
+    public override void OnSettingsChanged(FCore.objects.FAttachedObjectSettings settings)
     {
         FSupportSingleSettings settings1 = (FSupportSingleSettings)settings;
         SetSettings(settings1);

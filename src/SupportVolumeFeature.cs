@@ -53,7 +53,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         _layerThickness = layerThickness;
     }
 
-    public override void ResetLayerFlags()
+    public override void ResetStyles()
     {
         foreach (Mesh mesh in qwm())
         {
@@ -110,7 +110,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         qwm().Add(faceMesh);
     }
 
-    public override void OffsetLayers(float x, float y, float z)
+    public override void Translate(float x, float y, float z)
     {
         foreach (Mesh mesh in qwm())
         {
