@@ -18,8 +18,41 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     protected bool flagA;
     protected bool flagB;
 
-    protected abstract void BuildControls();
-    protected abstract void __n78dd573e308160cefd5fb3a9();
+    // Panels that build their controls in OnLoaded leave this empty.
+    protected virtual void BuildControls() {
+    }
+
+    // The refresh step, under the other names the panels override; each panel overrides one.
+    protected virtual void __n78dd573e308160cefd5fb3a9() {
+        ApplyDefaults();
+        RefreshControls();
+        RefreshParameters();
+        RefreshState();
+        ResetSelection();
+        UpdateFromSettings();
+        UpdatePreview();
+        UpdateState();
+        UpdateView();
+    }
+
+    protected virtual void ApplyDefaults() {
+    }
+    protected virtual void RefreshControls() {
+    }
+    protected virtual void RefreshParameters() {
+    }
+    protected virtual void RefreshState() {
+    }
+    protected virtual void ResetSelection() {
+    }
+    protected virtual void UpdateFromSettings() {
+    }
+    protected virtual void UpdatePreview() {
+    }
+    protected virtual void UpdateState() {
+    }
+    protected virtual void UpdateView() {
+    }
 
     protected abstract void OnSecondaryChanged(
         object sender,
