@@ -90,7 +90,8 @@ internal abstract class PersistentControl : ControlBase, IDisposable
 
     // ========== UI LIFECYCLE HOOKS (Template Methods) ==========
 
-    protected abstract void BuildLayout();
+    // Panels that lay out in OnInitializeLayout leave this empty.
+    protected virtual void BuildLayout() { }
 
     protected abstract void RefreshView();
 
@@ -198,8 +199,24 @@ internal abstract class PersistentControl : ControlBase, IDisposable
         __nde7341ae0c3713d7dcde9b00(enabled);
     }
 
-    // SetSecondaryActionEnabled under the name most panels override; a base call sets the button.
+    // SetSecondaryActionEnabled under the names the panels override, each panel one of them; a
+    // base call goes down the chain to the one that sets the button.
     protected virtual void __nde7341ae0c3713d7dcde9b00(bool a)
+    {
+        SetControlsEnabled(a);
+    }
+
+    protected virtual void SetControlsEnabled(bool a)
+    {
+        OnRenderViewChanged(a);
+    }
+
+    protected virtual void OnRenderViewChanged(bool a)
+    {
+        ActivedUI(a);
+    }
+
+    protected virtual void ActivedUI(bool a)
     {
         secondaryAction.SetActive(a);
     }
