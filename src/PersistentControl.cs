@@ -196,11 +196,16 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected virtual void SetSecondaryActionEnabled(bool enabled)
     {
-        __nde7341ae0c3713d7dcde9b00(enabled);
+        ActivedUI(enabled);
     }
 
     // SetSecondaryActionEnabled under the names the panels override, each panel one of them; a
-    // base call goes down the chain to the one that sets the button.
+    // base call goes down the chain to the last one, which sets the button.
+    protected virtual void ActivedUI(bool a)
+    {
+        __nde7341ae0c3713d7dcde9b00(a);
+    }
+
     protected virtual void __nde7341ae0c3713d7dcde9b00(bool a)
     {
         SetControlsEnabled(a);
@@ -213,10 +218,15 @@ internal abstract class PersistentControl : ControlBase, IDisposable
 
     protected virtual void OnRenderViewChanged(bool a)
     {
-        ActivedUI(a);
+        SetContentEnabled(a);
     }
 
-    protected virtual void ActivedUI(bool a)
+    protected virtual void SetContentEnabled(bool a)
+    {
+        UpdateEnabled(a);
+    }
+
+    protected virtual void UpdateEnabled(bool a)
     {
         secondaryAction.SetActive(a);
     }

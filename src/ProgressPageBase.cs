@@ -12,6 +12,11 @@ internal abstract class ProgressPageBase : PersistentControl
     protected bool isBusy;
     #endregion
 
+    protected ProgressPageBase(IToolItem areaProvider, string title, Type windowType)
+        : base(areaProvider, title, windowType)
+    {
+    }
+
     /// <summary>
     /// With bInit false the controls are created but not placed in the layout, so a subclass can
     /// arrange them itself.
@@ -32,7 +37,7 @@ internal abstract class ProgressPageBase : PersistentControl
         }
     }
 
-    protected virtual void ActivedUI(bool a)
+    protected override void ActivedUI(bool a)
     {
         // The same step as SetSecondaryActionEnabled, so panels overriding it under its
         // obfuscated name follow the processing state too.
