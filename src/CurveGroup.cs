@@ -208,7 +208,7 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 		needsUpload = false;
 	}
 
-	public override void Draw(SliceHeader? header = default(SliceHeader?), GlTexture texture = null)
+	public override void Render(SliceHeader? header = default(SliceHeader?), GlTexture texture = null)
 	{
 		if (renderer == null || needsUpload)
 		{
@@ -461,7 +461,7 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 		SetBounds(new BoundingBox(min, max));
 	}
 
-	public override float CalculateVolume()
+	public override float ComputeVolume()
 	{
 		// Cached until volumeDirty is set again.
 		if (volumeDirty)
@@ -483,8 +483,8 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 		return GetVolume();
 	}
 
-	public override float CalculateArea()
+	public override float ComputeSurfaceArea()
 	{
-		return base.CalculateArea();
+		return base.ComputeSurfaceArea();
 	}
 }

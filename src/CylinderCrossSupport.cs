@@ -90,13 +90,13 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
 
     public CylinderCrossSupport Duplicate()
     {
-        return (CylinderCrossSupport)(object)this.Clone();
+        return (CylinderCrossSupport)(object)this.CloneInternal();
     }
 
     // Cloning.
-    protected override Mesh Clone()
+    protected override Mesh CloneInternal()
     {
-        return (CylinderCrossSupport)(object)base.Clone();
+        return (CylinderCrossSupport)(object)base.CloneInternal();
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
         UpdateGeometry();
     }
 
-    public override float GetArea()
+    public override float ComputeSurfaceArea()
     {
         // Return the precalculated value.
         // If the value hasn't been calculated yet, then calculate it then return.
@@ -242,7 +242,7 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
         return this.GetCachedArea();
     }
 
-    public override float GetVolume()
+    public override float ComputeVolume()
     {
         if (this.volumeDirty)
         {

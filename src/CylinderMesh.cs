@@ -300,7 +300,7 @@ internal sealed class CylinderMesh : Mesh, IModelProvider
         LinkTriangles();
     }
 
-    public override float CalculateArea()
+    public override float ComputeSurfaceArea()
     {
         // The area is cached until areaDirty is set again. It treats the solid as a closed
         // cylinder using the mean of both end radii, so cones are approximated.
@@ -313,7 +313,7 @@ internal sealed class CylinderMesh : Mesh, IModelProvider
         return GetArea();
     }
 
-    public override float CalculateVolume()
+    public override float ComputeVolume()
     {
         // The volume is also cached and uses the mean radius, πr²h.
         if (volumeDirty)

@@ -135,15 +135,15 @@ internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
     /// </summary>
     public CylinderPrimitive Copy()
     {
-        return (CylinderPrimitive)CloneCore();
+        return (CylinderPrimitive)CloneInternal();
     }
 
     /// <summary>
     /// CloneCore
     /// </summary>
-    protected override MeshModel CloneCore()
+    protected override Mesh CloneInternal()
     {
-        return (CylinderPrimitive)base.CloneCore();
+        return (CylinderPrimitive)base.CloneInternal();
     }
 
     /// <summary>

@@ -47,12 +47,12 @@ internal sealed class HollowCylinder : Mesh, ISerializableSettings
 
     public HollowCylinder CloneShape()
     {
-        return (HollowCylinder)CloneCore();
+        return (HollowCylinder)CloneInternal();
     }
 
-    protected override MeshModel CloneCore()
+    protected override Mesh CloneInternal()
     {
-        return (HollowCylinder)base.CloneCore();
+        return (HollowCylinder)base.CloneInternal();
     }
 
     public void BuildGeometry(float innerDiameter, float outerDiameter, float height)

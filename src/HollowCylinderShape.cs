@@ -55,9 +55,9 @@ internal sealed class HollowCylinderShape : FaceMesh, IModelProvider
         return (HollowCylinderShape)CloneCore();
     }
 
-    protected override Mesh CloneCore()
+    protected override Mesh CloneInternal()
     {
-        return (HollowCylinderShape)base.CloneCore();
+        return (HollowCylinderShape)base.CloneInternal();
     }
 
     /// <summary>

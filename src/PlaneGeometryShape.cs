@@ -75,7 +75,7 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		return index < sph() + 1u;
 	}
 
-	public override void OnInitialize() {
+	public override void Begin() {
 		return;
 	}
 
@@ -89,8 +89,8 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
 	}
 
-	public override void ResetState() {
-		base.ResetState();
+	public override void Suspend() {
+		base.Suspend();
 		outline.__nd6e27d67d32d0e98f5c8010b();
 	}
 }

@@ -41,7 +41,7 @@ internal sealed partial class WireBox : Mesh, IModelProvider {
         return (WireBox)Clone();
     }
 
-    protected override Mesh Clone() {
-        return (WireBox)base.Clone();
+    protected override Mesh CloneInternal() {
+        return (WireBox)base.CloneInternal();
     }
 }
