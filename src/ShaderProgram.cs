@@ -255,7 +255,37 @@ class ShaderProgram
     {
         AppHost.GetDrawSink().UseProgram(ProgramHandle);
     }
+    // The unbind step under the names the programs override, each program one of them; a base
+    // call goes down the chain to the last one, which unbinds.
     public virtual void UnbindProgram()
+    {
+        CheckAntiAliasing();
+    }
+    public virtual void CheckAntiAliasing()
+    {
+        OnEnter();
+    }
+    public virtual void OnEnter()
+    {
+        RefreshAntiAliasing();
+    }
+    public virtual void RefreshAntiAliasing()
+    {
+        RefreshView();
+    }
+    public virtual void RefreshView()
+    {
+        ResetPhase();
+    }
+    public virtual void ResetPhase()
+    {
+        ResetScale();
+    }
+    public virtual void ResetScale()
+    {
+        ResetState();
+    }
+    public virtual void ResetState()
     {
         AppHost.GetDrawSink().UseProgram(0);
     }
