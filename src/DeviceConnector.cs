@@ -595,6 +595,17 @@ internal abstract class DeviceConnector
         return new OperationResult<bool>(EncodedStringTable.LookupString(-2032431288));
     }
 
+    // Network connectors that find printers by broadcast override this.
+    public virtual async Task<OperationResult<bool>> DiscoverDevicesAsync()
+    {
+        return new OperationResult<bool>(EncodedStringTable.LookupString(-2032431288));
+    }
+
+    public virtual async Task<OperationResult<bool>> StartVideoAsync(int startLayer, int endLayer)
+    {
+        return new OperationResult<bool>(EncodedStringTable.LookupString(-2032431288));
+    }
+
     public virtual async Task<OperationResult<bool>> MoveToAsync(int x, int y)
     {
         return new OperationResult<bool>(EncodedStringTable.LookupString(-2032431288));
