@@ -40,13 +40,19 @@ internal abstract class PropertyEditorBase : Attribute
     public string atjt => DisplayName;
 
     /// <summary>Parses text, checks it and writes the property; false (property unchanged) when the text is rejected.</summary>
-    public bool TrySetValue(object target, PropertyInfo property, string text) => Validate(target, property, text);
+    public virtual bool TrySetValue(object target, PropertyInfo property, string text) => Validate(target, property, text);
 
     public virtual bool Validate(object target, PropertyInfo property, string text) => SetValueFromText(target, property, text);
 
     public virtual bool SetValueFromText(object target, PropertyInfo property, string text) => TryParseValue(target, property, text);
 
-    public virtual bool TryParseValue(object target, PropertyInfo property, string text) => TryParseInRange(target, property, text);
+    public virtual bool TryParseValue(object target, PropertyInfo property, string text) => ParseValue(target, property, text);
+
+    public virtual bool ParseValue(object target, PropertyInfo property, string text) => SetPropertyValue(target, property, text);
+
+    public virtual bool SetPropertyValue(object target, PropertyInfo property, string text) => TrySetFromString(target, property, text);
+
+    public virtual bool TrySetFromString(object target, PropertyInfo property, string text) => TryParseInRange(target, property, text);
 
     public virtual bool TryParseInRange(object target, PropertyInfo property, string text)
     {
@@ -77,7 +83,11 @@ internal abstract class PropertyEditorBase : Attribute
     }
 
     /// <summary>"name=value" for the property's current value.</summary>
-    public virtual string FormatValue(object target, PropertyInfo property) => GetDisplayText(target, property);
+    public virtual string FormatValue(object target, PropertyInfo property) => DescribeValue(target, property);
+
+    public virtual string DescribeValue(object target, PropertyInfo property) => FormatPropertyValue(target, property);
+
+    public virtual string FormatPropertyValue(object target, PropertyInfo property) => GetDisplayText(target, property);
 
     public virtual string GetDisplayText(object target, PropertyInfo property)
     {

@@ -147,8 +147,26 @@ internal abstract class ScreenBase {
     public virtual void HandleSliceInfo(SliceInfo info) {
         __nf4cdbe30e9537acffe0f3d07(info);
     }
-    // HandleSliceInfo under the name the tools override.
+    // HandleSliceInfo under the names the tools override, each tool one of them.
     public virtual void __nf4cdbe30e9537acffe0f3d07(SliceInfo info) {
+        HandleClick(info);
+    }
+    public virtual void HandleClick(SliceInfo info) {
+        OnPick(info);
+    }
+    public virtual void OnPick(SliceInfo info) {
+        OnViewportClick(info);
+    }
+    public virtual void OnViewportClick(SliceInfo info) {
+        ViewUpdate(info);
+    }
+    public virtual void ViewUpdate(SliceInfo info) {
+    }
+    // The overlay drawing step, under both names the tools override; modes without an overlay draw nothing.
+    public virtual void Render() {
+        __n0d77eebadd43114df3d5c2d6();
+    }
+    public virtual void __n0d77eebadd43114df3d5c2d6() {
     }
     public virtual void HandleUpdate(UpdateArgs args) {
         // Update messages reach the update action only while isLocked is true. Otherwise they are
