@@ -328,6 +328,8 @@ public class Bag : ObjectCopy
         needsUpdate = true;
     }
 
+    public virtual void MoveBy(Vector33 offset) => MoveBy(offset.X, offset.Y, offset.Z);
+
     public virtual void ApplyScale(float x, float y, float z)
     {
         MoveBy(x, y, z);

@@ -65,7 +65,7 @@ internal sealed class BasicMeshObject : AttachedObjectGroup, ISerializableSettin
     /// <summary>
     /// Every mesh gets the same transform, always with the final argument false.
     /// </summary>
-    public override void ApplyTransform(float pX, float pY, float pZ, Vector33 pVector)
+    public override void ScaleBy(float pX, float pY, float pZ, Vector33 pVector)
     {
         foreach (MeshModel mesh in GetMeshes())
         {

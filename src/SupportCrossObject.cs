@@ -524,7 +524,7 @@ internal sealed class SupportCrossObject : AttachedObjectGroup, ISerializableSet
 		}
 	}
 
-	public override void Scale(Single aX, Single aY, Single aParameter, Vector33 aTransl)
+	public override void ScaleBy(Single aX, Single aY, Single aParameter, Vector33 aTransl)
 	{
 		// A zero third factor leaves all meshes unchanged.
 		if (aParameter == 0)

@@ -80,7 +80,7 @@ internal sealed class SupportVolumeObject : AttachedObjectGroup, ISerializableSe
             model.ApplyScale(x, y, z);
         }
     }
-    public override void ApplyTransform(float x, float y, float angle, Vector33 center) {
+    public override void ScaleBy(float x, float y, float angle, Vector33 center) {
         // Only a nonzero angle is passed on; with angle 0 the x and y offsets are ignored as well.
         if (angle != 0f) {
             foreach (MeshModel model in GetChildren()) {

@@ -68,7 +68,7 @@ internal sealed class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableS
         }
     }
 
-    public override void TransformBy(float x, float y, float z, Vector33 center)
+    public override void ScaleBy(float x, float y, float z, Vector33 center)
     {
         foreach (MeshModel model in xgx())
         {
