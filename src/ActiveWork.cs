@@ -104,7 +104,7 @@ internal sealed class ActiveWork : ModelImporter
     /// null check. Settings are applied before the project file is read, so they stay applied even
     /// if reading it throws.
     /// </summary>
-    protected override void RunImport()
+    protected override void Execute()
     {
         if (!LoadProjectConfig())
         {

@@ -27,7 +27,7 @@ internal sealed class CompressedStlImporter : ModelImporter {
     }
 
 
-    protected override void ImportModel()
+    protected override void Execute()
     {
         Mesh obj = null;
         if (string.IsNullOrEmpty(GetFilePath()))

@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 
 /// <summary>
-/// Base for model-file importers. Execute derives per-part area, volume and bounds from
+/// Base for model-file importers. OnRunFinished derives per-part area, volume and bounds from
 /// meshTriangles, and FinishImport then places, replaces or queues each part.
 /// </summary>
 internal abstract class ModelImporter : ComputeTask
@@ -51,7 +51,7 @@ internal abstract class ModelImporter : ComputeTask
 
     /// <summary>
     /// Holds flat triangle lists, three vertices per triangle, indexed in step with
-    /// importedObjects. Execute and FinishImport assume the two lists line up by position.
+    /// importedObjects. OnRunFinished and FinishImport assume the two lists line up by position.
     /// </summary>
     public List<Vector3[]> meshTriangles = new List<Vector3[]>();
 
@@ -99,9 +99,9 @@ internal abstract class ModelImporter : ComputeTask
         fileName = a;
     }
 
-    public override void Begin()
+    public override void PrepareRun()
     {
-        base.Begin();
+        base.PrepareRun();
         timer.Start();
         __nc0ff412396f0a9e6a5cc32bc()?.Invoke(ResourceStrings2.myu(), 0, 100, null);
     }
@@ -110,7 +110,7 @@ internal abstract class ModelImporter : ComputeTask
     /// Uses the divergence theorem: each triangle adds |cross| * (n·v0), and the sum divided by 6
     /// gives signed volume. The same |cross| values summed and halved give surface area.
     /// </summary>
-    public override void Execute()
+    public override void OnRunFinished()
     {
         ProgressReporter.amav(100, 100, ResourceStrings2.lva());
         if (meshTriangles != null)

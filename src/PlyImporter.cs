@@ -59,7 +59,7 @@ internal sealed class PlyImporter : ModelImporter
         this.elements = elements;
     }
 
-    protected override void processParseActivity()
+    protected override void Execute()
     {
         if (string.IsNullOrEmpty(GetFilePath()))
         {

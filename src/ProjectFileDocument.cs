@@ -15,7 +15,7 @@ internal sealed class ProjectFileDocument : ModelImporter
 		autoArrangeParts = false;
 	}
 
-	protected override void LoadDocument()
+	protected override void Execute()
 	{
 		if (string.IsNullOrEmpty(GetFilePath()))
 		{

@@ -9,7 +9,7 @@ internal sealed class ObjImporter : ModelImporter
 		this.useImportedMeshes = true;
 	}
 
-	protected override void Import()
+	protected override void Execute()
 	{
 		if (string.IsNullOrEmpty(this.GetFilePath()))
 		{
