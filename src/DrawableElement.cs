@@ -169,7 +169,23 @@ public class DrawableElement : IModelProvider, IDisposable
 		return list.Count;
 	}
 
+	// The drawing step under the names the elements override, each element one of them.
 	public virtual void UpdateMesh(Mesh mesh)
+	{
+		Draw(mesh);
+	}
+
+	public virtual void Draw(Mesh mesh)
+	{
+		Render(mesh);
+	}
+
+	public virtual void Render(Mesh mesh)
+	{
+		UpdateBuffer(mesh);
+	}
+
+	public virtual void UpdateBuffer(Mesh mesh)
 	{
 	}
 
