@@ -101,13 +101,13 @@ namespace FCore.objects
             Length = reader.ReadSingle();
         }
 
-        public override FAttachedObjectSettings CreateCopy()
+        public override FAttachedObjectSettings CreateInstance()
         {
             // MemberwiseClone is enough here because every field of this class is a float value.
             return (FSprueMultiSettings)MemberwiseClone();
         }
 
-        public override void DrawDiagram(int w, int h, SKCanvas canvas, string reservoirText = "")
+        public override void DrawOverlay(int w, int h, SKCanvas canvas, string reservoirText = "")
         {
             float rd = 20f, rd_top = 40, x = 60, x2 = 40f;
             // Integer division: with h = 300 the grip height is 60, and cTop then sits at 50 + 60
@@ -172,17 +172,17 @@ namespace FCore.objects
 
         }
 
-        public override SKBitmap LoadIcon()
+        public override SKBitmap GetIcon()
         {
             return (TypeHelper.AssemblyImage(typeof(SprueResource), null));
         }
 
-        public override Type GetTargetType()
+        public override Type GetIconType()
         {
             return typeof(SprueResource);
         }
 
-        public override string GetDisplayName()
+        public override string GetTitle()
         {
             return ResourceStrings2.Multisprue();
         }
