@@ -149,7 +149,7 @@ internal sealed class Frustum : VisitorBase
     /// <summary>
     /// Returns false when the triangle meets the widened segment and true otherwise.
     /// </summary>
-    public override bool Intersects(Entity entity)
+    public override bool IntersectsTriangle(Entity entity)
     {
         // The triangle is picked from the entity's mesh by its Index, and its three corners are
         // read.

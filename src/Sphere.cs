@@ -156,7 +156,7 @@ internal sealed class Sphere : VisitorBase
     /// <summary>
     /// 球体是否与这个三角形相交
     /// </summary>
-    public override bool IntersectsMeshFace(Entity tri)
+    public override bool IntersectsTriangle(Entity tri)
     {
         // Same steps as IntersectsTriangle with vertices and normal read from the mesh by face
         // index; keep both in step when changing either.
