@@ -169,11 +169,11 @@ internal sealed class PlaceholderMode : ModeBase
 
     public PlaceholderMode() : base(ResourceStrings2.PlaceholderModeName(), false, false, false)
     {
-        // This mode has no shader and Run does nothing; it only occupies a mode slot.
+        // This mode has no shader and RunStartAction does nothing; it only occupies a mode slot.
         AssignShader(null);
     }
 
-    public override void Run()
+    public override void RunStartAction()
     {
 
     }

@@ -133,8 +133,18 @@ abstract class ModeBase
         __nb41116bcab13878c70bb28d8(p_macro);
     }
 
-    // OnDocumentLoaded under the name some tools override.
+    // OnDocumentLoaded under the names the tools override, each tool one of them.
     public virtual void __nb41116bcab13878c70bb28d8(DocumentLoadedArgs args)
+    {
+        OnExecute(args);
+    }
+
+    public virtual void OnExecute(DocumentLoadedArgs args)
+    {
+        OnModelPicked(args);
+    }
+
+    public virtual void OnModelPicked(DocumentLoadedArgs args)
     {
     }
 
