@@ -1353,13 +1353,16 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
         AppStartup.GetThemeManager().BindBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
+    // The draw step under the name the models override; Draw is the same step.
+    public void Draw(DrawOptions? options, ImageHolder target) => Render(options, target);
+
     /// <summary>
     /// While a drag preview is active, PendingTransform is folded into MainTransform only for this
     /// draw. The second block multiplies by its inverse (PendingNormalTransform) to put
     /// MainTransform back. It then draws the mesh again in translucent grey at its unmoved pose.
     /// The two multiplications cancel only while PendingTransform stays unchanged between them.
     /// </summary>
-    public virtual void Draw(DrawOptions? options, ImageHolder target) {
+    public virtual void Render(DrawOptions? options = null, ImageHolder target = null) {
         if (SceneState.objectSelection.IsDragging && PendingTransform != Matrix42.Identity && !SceneState.sliceVisible) {
             MainTransform *= PendingTransform;
             NormalTransform = MainTransform.Inverted();
