@@ -75,7 +75,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// The bounding box is built from the first mesh only, so this assumes at least one mesh; with
     /// none, First throws.
     /// </summary>
-    public override void RebuildSlices()
+    public override void RefreshBoxes()
     {
         BoundingBox bounds = new(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
         qwm().First().ssa(false);
@@ -88,7 +88,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// <summary>
     /// The same tool matrix is applied to both boxes so they stay in step.
     /// </summary>
-    public override void SetTool(Matrix4 tool)
+    public override void ApplyTransformToBoxes(Matrix4 tool)
     {
         apyz().TransformCorners(tool);
         apzb().TransformCorners(tool);

@@ -59,7 +59,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// Uses only the first mesh, so this throws if qwm() is empty; the box is taken from its min
     /// and max and moved by its ssa(false) transform.
     /// </summary>
-    public override void InitializeBounds()
+    public override void RefreshBoxes()
     {
         BoundingBox box = new BoundingBox(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
         box.TransformCorners(qwm().First().ssa(false));
@@ -71,7 +71,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// <summary>
     /// Both stored boxes are transformed in place by the same matrix.
     /// </summary>
-    public override void SetMaterial(Matrix4 matrix)
+    public override void ApplyTransformToBoxes(Matrix4 matrix)
     {
         BoundingBox ibb = apyz();
         ibb.TransformCorners(matrix);
