@@ -30,7 +30,7 @@ internal sealed class ExocadImporter : StlImporter
     /// Deserializes the .printrequest XML into files, then reads each listed STL into this
     /// importer. A read or parse failure goes to ErrorCallback, not an exception.
     /// </summary>
-    protected override void DoImport()
+    protected override void Execute()
     {
         if (string.IsNullOrEmpty(GetFilename()))
         {

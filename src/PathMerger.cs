@@ -23,7 +23,7 @@ internal sealed class PathMerger : SupportCommandBase
     /// <summary>
     /// The last layer has nothing above it to merge into, so it returns before the timer starts.
     /// </summary>
-    public override void __n3c3affa2507a39a0df02728c(List<Chunk> volumetricStl, int layerNum, List<BuildLayer> stlSequence)
+    public override void Do(List<Chunk> volumetricStl, int layerNum, List<BuildLayer> stlSequence)
     {
         if (layerNum == stlSequence.Count - 1)
         {

@@ -363,7 +363,7 @@ internal sealed class TargetSketch : CanvasBase
 
 internal sealed class SupportedCheck : AppOptions
 {
-	public override bool IsSupported()
+	public override bool IsAvailable()
 	{
 		return aly.sah();
 	}

@@ -132,13 +132,16 @@ public abstract class CommandBase : IProfileItem
     // IProfileItem's name of the description.
     public string Title() => Description();
 
-    // Code and Description under the names some commands override.
-    public virtual string __na0691aff49f81f8ef09e4692() => string.Empty;
+    // Code and Description under the other names the commands override, each command one of them.
+    public virtual string __na0691aff49f81f8ef09e4692() => Identifier();
 
-    public virtual string __n2f613f4dfeabb1b45565e8fc() => string.Empty;
+    public virtual string Identifier() => string.Empty;
 
-    /// <summary>The IProfileItem name for Description.</summary>
-    public string Title() => Description();
+    public virtual string __n2f613f4dfeabb1b45565e8fc() => Caption();
+
+    public virtual string Caption() => Get_ScriptMethodHelp();
+
+    public virtual string Get_ScriptMethodHelp() => string.Empty;
 
     public List<CallbackSet> Entries()
     {

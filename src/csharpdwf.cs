@@ -195,8 +195,13 @@ public class ModelItem : ISerializableSettings, IDisposable
         __n0d77eebadd43114df3d5c2d6(mesh);
     }
 
-    // UpdateFromMesh under the name the surface items override.
+    // UpdateFromMesh under the names the surface items override, each item one of them.
     public virtual void __n0d77eebadd43114df3d5c2d6(MeshModel mesh)
+    {
+        Render(mesh);
+    }
+
+    public virtual void Render(MeshModel mesh)
     {
     }
 
