@@ -12,6 +12,9 @@ public abstract class Expression
 
 	public abstract void __nabcc867ce9e89701c6444bc1(List<string> names, List<double> defaultValues);
 
+	// The name some callers use for the step above.
+	public void CollectValues(List<string> names, List<double> defaultValues) => __nabcc867ce9e89701c6444bc1(names, defaultValues);
+
 	public abstract bool MatchesExpression(Expression other);
 
 	/// <summary>
