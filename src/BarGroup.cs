@@ -29,21 +29,16 @@ internal sealed class BarGroup : LayoutElement
     /// Redraw is requested only on an actual change, but the value is always pushed to every
     /// button.
     /// </summary>
-    public override bool IsFocusable
+    public override bool IsFocusable() => focusable;
+
+    public override void SetFocusable(bool value)
     {
-        get
-        {
-            return focusable;
-        }
-        set
-        {
-            if (value != focusable)
-                Finish();
+        if (value != focusable)
+            Finish();
 
-            foreach (var button in buttons) { button.IsFocusable = value; }
+        foreach (var button in buttons) { button.SetFocusable(value); }
 
-            focusable = value;
-        }
+        focusable = value;
     }
 
     /// <summary>

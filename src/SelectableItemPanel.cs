@@ -43,21 +43,19 @@ internal sealed class SelectableItemPanel : LayoutElement
         RecalculateLayout();
     }
 
-    public override bool IsFocusable
-    {
-        get { return focusable; }
-        set
-        {
-            if (value != focusable)
-                Finish();
+    public override bool IsFocusable() => focusable;
 
-            // The new value is pushed to every tab, even when it did not change.
-            foreach (LabelControl tabCtrl in tabsControl)
-            {
-                tabCtrl.IsFocusable = value;
-            }
-            focusable = value;
+    public override void SetFocusable(bool value)
+    {
+        if (value != focusable)
+            Finish();
+
+        // The new value is pushed to every tab, even when it did not change.
+        foreach (LabelControl tabCtrl in tabsControl)
+        {
+            tabCtrl.SetFocusable(value);
         }
+        focusable = value;
     }
 
     private float GetButtonPadding()
