@@ -70,6 +70,11 @@ public class ChildItem : EditableObject, IModelProvider
 {
     FAttachedObjectSettings settings;
     RenderContext model;
+    // Items made without an owner or settings start with neither (CloneCore keeps null settings null).
+    public ChildItem()
+    {
+    }
+
     public ChildItem(RenderContext forthis, FAttachedObjectSettings settings, string name) : base(name)
     {
         SetModel(forthis);

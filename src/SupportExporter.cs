@@ -375,6 +375,10 @@ internal sealed class SupportedCheck : AppOptions
 /// </summary>
 internal abstract class SupportProcessor : HandlerBase
 {
+	protected SupportProcessor(string name) : base(name)
+	{
+	}
+
 	public abstract void Process(List<Contour> contours, int index, List<Layer> layers);
 
 	public virtual void Finish(List<Layer> layers)
