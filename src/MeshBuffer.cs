@@ -1,6 +1,9 @@
 using System;
 
 sealed class MeshBuffer : MeshBase {
+    public MeshBuffer(string name) : base(name) {
+    }
+
     Vector3[] m_UpPointsElementArray;
     Vector3[] m_DownPointsElementArray;
 

@@ -6,6 +6,10 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class PlaneDrawer : MeshBase
 {
+    public PlaneDrawer(string name) : base(name)
+    {
+    }
+
     private Vector3[] vertices;
     private Vector2[] texCoords;
 

@@ -8,6 +8,10 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal sealed class PointRenderer : MeshBase
 {
+	public PointRenderer(string name) : base(name)
+	{
+	}
+
 	private Vector3[] vertices;
 
 	/// <summary>

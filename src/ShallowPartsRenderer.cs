@@ -7,6 +7,10 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class ShallowPartsRenderer : MeshBase
 {
+    public ShallowPartsRenderer(string name) : base(name)
+    {
+    }
+
     private Vector3[]? positions;
 
     private Vector3[]? colors;
