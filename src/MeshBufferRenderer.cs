@@ -2,6 +2,11 @@ using System;
 
 internal sealed class MeshBufferRenderer : ProcessTaskBase
 {
+	// One pick id per point: one vertex each.
+	public MeshBufferRenderer(string name) : base(name, 1)
+	{
+	}
+
 	private Vector33[] vertices;
 
 	public override void Begin()

@@ -6,6 +6,11 @@ using System.Collections.Generic;
 // ========================================================================================
 internal sealed class MeshRenderer : ProcessTaskBase
 {
+    // One pick id per triangle: 3 vertices each.
+    public MeshRenderer(string name) : base(name, 3)
+    {
+    }
+
     private Vector33[] vertexData;
     private Vector33[] normalData;
 

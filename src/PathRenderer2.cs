@@ -7,6 +7,11 @@ using System.Linq;
 /// </summary>
 internal sealed class PathRenderer2 : ProcessTaskBase
 {
+	// One pick id per line: 2 vertices each.
+	public PathRenderer2(string name) : base(name, 2)
+	{
+	}
+
 	private Vector33[] vertices;
 
 	public int GetLineCount()

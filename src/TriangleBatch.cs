@@ -5,6 +5,10 @@ using System.Collections.Generic;
 /// StepCount vertices.
 /// </summary>
 internal sealed class TriangleBatch : ProcessTaskBase {
+	// One pick id per triangle: 3 vertices each.
+	public TriangleBatch(string name) : base(name, 3) {
+	}
+
 	private Vector33[] vertices;
 
 	private Vector22[] uvs;

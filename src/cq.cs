@@ -5,6 +5,11 @@ using System.Drawing;
 
 internal sealed class ShapeRenderer : ProcessTaskBase
 {
+    // One pick id per triangle: 3 vertices each.
+    public ShapeRenderer(string name) : base(name, 3)
+    {
+    }
+
     private Vector33[] positions;
     private Vector33[] directions;
     private Vector33[] colors;
