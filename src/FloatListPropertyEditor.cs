@@ -4,6 +4,10 @@ using System.Reflection;
 
 internal sealed class FloatListPropertyEditor : PropertyConverter
 {
+    public FloatListPropertyEditor(string key, string value) : base(key, value)
+    {
+    }
+
     public override bool Matches(object o, PropertyInfo property, string value)
     {
         // Empty pieces are dropped, so an empty string, or one made only of separators, is

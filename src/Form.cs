@@ -2,6 +2,10 @@ using System.Reflection;
 
 internal sealed class PointAttribute : PropertyConverter
 {
+    public PointAttribute(string key, string value) : base(key, value)
+    {
+    }
+
     public override bool Matches(object propertyOwner, PropertyInfo property, string input)
     {
         if (!Vector3.TryParse(input, out Vector3 result))

@@ -1,8 +1,12 @@
 using System;
 using System.Text;
 
-public sealed class GuidConverter : PropertyConverter
+internal sealed class GuidConverter : PropertyConverter
 {
+	public GuidConverter(string key, string value) : base(key, value)
+	{
+	}
+
 	/// <summary>
 	/// On a parse failure it reports the text and leaves the property unchanged.
 	/// </summary>

@@ -2,6 +2,10 @@ using System.Reflection;
 
 internal sealed class PartOnlyAttribute : PropertyConverter
 {
+	public PartOnlyAttribute(string key, string value) : base(key, value)
+	{
+	}
+
 	public override bool Matches(object target, PropertyInfo property, string text)
 	{
 		bool result = false;

@@ -3,6 +3,10 @@ using SkiaSharp;
 
 internal sealed class PropertyListConverter : PropertyConverter
 {
+	public PropertyListConverter(string key, string value) : base(key, value)
+	{
+	}
+
 	/// <summary>
 	/// Parses separated 2D points into a list; empty parts are skipped, and the property is set
 	/// only if every part parses.

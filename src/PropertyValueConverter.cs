@@ -2,6 +2,10 @@ using System.Reflection;
 
 internal sealed class PropertyValueConverter : PropertyConverter
 {
+    public PropertyValueConverter(string key, string value) : base(key, value)
+    {
+    }
+
     /// <summary>
     /// Stores the text unchanged and always reports success. The property must accept a string, or
     /// SetValue throws.

@@ -1,6 +1,6 @@
 using System;
 
-public sealed class RenderSettingsPanel : SettingsPanelBase
+internal sealed class RenderSettingsPanel : SettingsPanelBase
 {
 	private INamedItem container;
 
