@@ -43,7 +43,8 @@ internal sealed class ProgressStreamContent : HttpContent
         return SerializeToStreamAsync(stream, context, default(CancellationToken));
     }
 
-    protected override Task SerializeToStreamAsync(Stream stream, TransportContext context, CancellationToken cancellationToken)
+    // net48's HttpContent has no overload with a token; the two-argument override calls this one.
+    protected Task SerializeToStreamAsync(Stream stream, TransportContext context, CancellationToken cancellationToken)
     {
         ProgressStreamContent.CopyState state = new ProgressStreamContent.CopyState();
         state.owner = this;
