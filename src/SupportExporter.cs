@@ -385,5 +385,10 @@ internal abstract class SupportProcessor : HandlerBase
 	{
 	}
 
+	// Runs on the models after processing; nothing unless overridden.
+	public virtual void ApplyPostProcessing(List<RenderContext> objects)
+	{
+	}
+
 	public bool IsProcessed;
 }
