@@ -1,5 +1,11 @@
-internal sealed class LayerUpdate : ShaderParameter
+internal sealed class LayerUpdate : ProgramFeature
 {
+    public LayerUpdate(string name) : base(name)
+    {
+    }
+
+    protected override string GetGlslType() => "mat3";
+
     public void SendLayerUpdate(ref Matrix32 matrix, bool transpose)
     {
         // A negative abgu skips the upload; otherwise nine matrix components are sent in order.

@@ -1,5 +1,11 @@
-internal sealed class OffsetApplier : ShaderParameter
+internal sealed class OffsetApplier : ProgramFeature
 {
+    public OffsetApplier(string name) : base(name)
+    {
+    }
+
+    protected override string GetGlslType() => "vec3";
+
     public void ApplyOffset(ref Vector33 offset)
     {
         int location = abgu;

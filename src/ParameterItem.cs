@@ -558,8 +558,14 @@ internal sealed class ProcessingTask : ContextBase, IProgressReporter, IDisposab
 		Context(cancelRequested, results, null);
 	}
 }
-internal sealed class ItemFlagsApplier : ShaderParameter
+internal sealed class ItemFlagsApplier : ProgramFeature
 {
+	public ItemFlagsApplier(string name) : base(name)
+	{
+	}
+
+	protected override string GetGlslType() => "mat4";
+
 	public void ApplyFlags(ref Matrix42 a, bool b)
 	{
 		// A negative location means there is no uniform to set, so nothing is uploaded.

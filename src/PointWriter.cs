@@ -1,5 +1,11 @@
-internal sealed class PointWriter : ShaderParameter
+internal sealed class PointWriter : ProgramFeature
 {
+    public PointWriter(string name) : base(name)
+    {
+    }
+
+    protected override string GetGlslType() => "vec4";
+
     public void SubmitVertex(ref Vector4 value)
     {
         // A negative location is skipped, so no Uniform4 call is made.
