@@ -10,6 +10,10 @@ using System.Reflection;
 
 internal sealed class BoolPropertyEditor : PropertyEditorBase
 {
+    public BoolPropertyEditor(string name, string description) : base(name, description)
+    {
+    }
+
     public override bool ParseValue(object target, PropertyInfo pi, string value)
     {
         // bool.TryParse accepts only "true" or "false", in any case and with surrounding

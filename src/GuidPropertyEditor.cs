@@ -3,6 +3,10 @@ using System.Reflection;
 
 internal sealed class GuidPropertyEditor : PropertyEditorBase
 {
+	public GuidPropertyEditor(string name, string description) : base(name, description)
+	{
+	}
+
 	/// <summary>
 	/// On unparsable text the property keeps its value, a message is logged and false is returned.
 	/// </summary>

@@ -2,6 +2,10 @@ using System.Reflection;
 
 internal sealed class StringPropertyEditor : PropertyEditorBase
 {
+    public StringPropertyEditor(string name, string description) : base(name, description)
+    {
+    }
+
     public override bool SetPropertyValue(object target, PropertyInfo property, string value)
     {
         // The text is assigned unchanged, with no conversion, and the call always reports success.

@@ -106,6 +106,10 @@ internal sealed class TriangleDemoPainter : IconDrawer
 }
 internal sealed class NestedListFieldHandler : PropertyEditorBase
 {
+    public NestedListFieldHandler(string name, string description) : base(name, description)
+    {
+    }
+
     /// <summary>
     /// Groups are split by ngb and positions inside a group by nfz, then each position is parsed by
     /// asow. The property is only set when the whole string parses. On any failure the message is
