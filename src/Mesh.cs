@@ -191,6 +191,14 @@ public class Mesh : IModelProvider, ILifecycle
         Style = new GumballFlags(true, true, false, false);
         SetColorSafe(color);
     }
+    /// <summary>
+    /// For a mesh whose triangles come later (importers): no pick ids are reserved yet, so the base
+    /// index is 0 until ReserveIndices runs.
+    /// </summary>
+    public Mesh(SKColor color)
+        : this(0u, color)
+    {
+    }
     #endregion
 
     /// <summary>
