@@ -8,12 +8,36 @@ using System.IO;
 /// </summary>
 internal class CanvasBase
 {
-	// Subclasses without a constructor of their own draw at the settings icon size, unnamed.
+	/// <summary>
+	/// For canvases without a constructor of their own: Create makes them and then draws them.
+	/// </summary>
 	protected CanvasBase()
-		: this(TypeHelper.GetIconSize(), string.Empty)
 	{
 	}
 	public CanvasBase(int size, string name)
+	{
+		DrawBitmap(size, name);
+	}
+	/// <summary>
+	/// Makes the canvas of the given type at the given size: through its (int size) constructor when
+	/// it has one, otherwise through its parameterless constructor and then drawing it, unnamed.
+	/// Gives null for a type that is not a CanvasBase.
+	/// </summary>
+	public static CanvasBase Create(Type type, int size)
+	{
+		if (type == null || !typeof(CanvasBase).IsAssignableFrom(type) || type.IsAbstract)
+		{
+			return null;
+		}
+		if (type.GetConstructor(new[] { typeof(int) }) != null)
+		{
+			return (CanvasBase)Activator.CreateInstance(type, size);
+		}
+		CanvasBase canvas = (CanvasBase)Activator.CreateInstance(type, true);
+		canvas.DrawBitmap(size, string.Empty);
+		return canvas;
+	}
+	private void DrawBitmap(int size, string name)
 	{
 		Name = name;
 		canvasSize = size;

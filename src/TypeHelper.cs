@@ -38,9 +38,8 @@ internal sealed class TypeHelper
 		{
 			return sKBitmap;
 		}
-		// The type needs a constructor taking a single int size. Types that are not CanvasBase
-		// return null and leave an empty cache list.
-		CanvasBase canvas = Activator.CreateInstance(type, new object[1] { num }) as CanvasBase;
+		// Types that are not CanvasBase return null and leave an empty cache list.
+		CanvasBase canvas = CanvasBase.Create(type, num);
 		if (canvas == null)
 		{
 			return null;
