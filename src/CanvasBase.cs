@@ -8,7 +8,36 @@ using System.IO;
 /// </summary>
 internal class CanvasBase
 {
+	/// <summary>
+	/// For canvases without a constructor of their own: Create makes them and then draws them.
+	/// </summary>
+	protected CanvasBase()
+	{
+	}
 	public CanvasBase(int size, string name)
+	{
+		DrawBitmap(size, name);
+	}
+	/// <summary>
+	/// Makes the canvas of the given type at the given size: through its (int size) constructor when
+	/// it has one, otherwise through its parameterless constructor and then drawing it, unnamed.
+	/// Gives null for a type that is not a CanvasBase.
+	/// </summary>
+	public static CanvasBase Create(Type type, int size)
+	{
+		if (type == null || !typeof(CanvasBase).IsAssignableFrom(type) || type.IsAbstract)
+		{
+			return null;
+		}
+		if (type.GetConstructor(new[] { typeof(int) }) != null)
+		{
+			return (CanvasBase)Activator.CreateInstance(type, size);
+		}
+		CanvasBase canvas = (CanvasBase)Activator.CreateInstance(type, true);
+		canvas.DrawBitmap(size, string.Empty);
+		return canvas;
+	}
+	private void DrawBitmap(int size, string name)
 	{
 		Name = name;
 		canvasSize = size;
@@ -125,6 +154,24 @@ internal class CanvasBase
 		Render();
 		DrawContent();
 		DrawIcon();
+		ApplyTheme();
+		Configure();
+		CreateGraphicContent();
+		CreateTexture();
+		DrawImages();
+		DrawNoiseStuff();
+		DrawPlaceholder();
+		DrawScene();
+		DrawShape();
+		Execute();
+		FillNodeData();
+		FillThreads();
+		InitData();
+		InitializeInternal();
+		InitializeNodeData();
+		Paint();
+		Store();
+		createView();
 	}
 	// The drawing step under the other names the subclasses override; each subclass overrides one.
 	protected virtual void __n48766b38cd5f3c43dec8519c()
@@ -140,6 +187,60 @@ internal class CanvasBase
 	{
 	}
 	protected virtual void DrawIcon()
+	{
+	}
+	protected virtual void ApplyTheme()
+	{
+	}
+	protected virtual void Configure()
+	{
+	}
+	protected virtual void CreateGraphicContent()
+	{
+	}
+	protected virtual void CreateTexture()
+	{
+	}
+	protected virtual void DrawImages()
+	{
+	}
+	protected virtual void DrawNoiseStuff()
+	{
+	}
+	protected virtual void DrawPlaceholder()
+	{
+	}
+	protected virtual void DrawScene()
+	{
+	}
+	protected virtual void DrawShape()
+	{
+	}
+	protected virtual void Execute()
+	{
+	}
+	protected virtual void FillNodeData()
+	{
+	}
+	protected virtual void FillThreads()
+	{
+	}
+	protected virtual void InitData()
+	{
+	}
+	protected virtual void InitializeInternal()
+	{
+	}
+	protected virtual void InitializeNodeData()
+	{
+	}
+	protected virtual void Paint()
+	{
+	}
+	protected virtual void Store()
+	{
+	}
+	protected virtual void createView()
 	{
 	}
 	public void LogEncodedImage()

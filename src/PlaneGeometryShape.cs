@@ -75,11 +75,11 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		return index < sph() + 1u;
 	}
 
-	public override void OnInitialize() {
+	public override void Begin() {
 		return;
 	}
 
-	public override void __n3834b1840bbaf66500118dee(SliceHeader? header = null, GlTexture texture = null) {
+	public override void Render(SliceHeader? header = null, GlTexture texture = null) {
 		// Blending is on only for this draw, so the colour's alpha of 150 shows the disc as
 		// semi-transparent.
 		AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
@@ -89,8 +89,8 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
 	}
 
-	public override void ResetState() {
-		base.ResetState();
+	public override void Suspend() {
+		base.Suspend();
 		outline.__nd6e27d67d32d0e98f5c8010b();
 	}
 }

@@ -75,7 +75,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// The bounding box is built from the first mesh only, so this assumes at least one mesh; with
     /// none, First throws.
     /// </summary>
-    public override void RebuildSlices()
+    public override void RefreshBoxes()
     {
         BoundingBox bounds = new(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
         qwm().First().ssa(false);
@@ -88,7 +88,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// <summary>
     /// The same tool matrix is applied to both boxes so they stay in step.
     /// </summary>
-    public override void SetTool(Matrix4 tool)
+    public override void ApplyTransformToBoxes(Matrix4 tool)
     {
         apyz().TransformCorners(tool);
         apzb().TransformCorners(tool);
@@ -99,7 +99,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         return apyz().Center();
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void Render()
     {
         // Meshes are only processed when aseh is set, because the geometry is not loaded with the
         // slices.
@@ -107,7 +107,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         {
             foreach (Mesh mesh in qwm())
             {
-                mesh.__n3834b1840bbaf66500118dee(default(SliceHeader?), null);
+                mesh.Render(default(SliceHeader?), null);
             }
         }
     }

@@ -370,7 +370,7 @@ internal sealed class TargetSketch : CanvasBase
 
 internal sealed class SupportedCheck : AppOptions
 {
-	public override bool IsSupported()
+	public override bool IsAvailable()
 	{
 		return aly.sah();
 	}
@@ -382,9 +382,18 @@ internal sealed class SupportedCheck : AppOptions
 /// </summary>
 internal abstract class SupportProcessor : HandlerBase
 {
+	protected SupportProcessor(string name) : base(name)
+	{
+	}
+
 	public abstract void Process(List<Contour> contours, int index, List<Layer> layers);
 
 	public virtual void Finish(List<Layer> layers)
+	{
+	}
+
+	// Runs on the models after processing; nothing unless overridden.
+	public virtual void ApplyPostProcessing(List<RenderContext> objects)
 	{
 	}
 

@@ -53,7 +53,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         _layerThickness = layerThickness;
     }
 
-    public override void ResetLayerFlags()
+    public override void ResetStyles()
     {
         foreach (Mesh mesh in qwm())
         {
@@ -110,7 +110,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         qwm().Add(faceMesh);
     }
 
-    public override void OffsetLayers(float x, float y, float z)
+    public override void Translate(float x, float y, float z)
     {
         foreach (Mesh mesh in qwm())
         {
@@ -118,7 +118,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         }
     }
 
-    public override void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 origin)
+    public override void ApplyTransform(float x, float y, float z, Vector3 origin)
     {
         // Only a nonzero z value is applied; x and y alone are ignored here.
         if (z != 0)
