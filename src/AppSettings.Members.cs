@@ -1,0 +1,450 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using SkiaSharp;
+
+/// <summary>
+/// Second names of AppSettings members. Callers reach the same state under the names of the other
+/// layer (short v.. names, in the declaration order of the members they stand for) and under
+/// descriptive names; each one here returns, sets or calls the member that holds that state.
+/// </summary>
+internal static partial class AppSettings
+{
+    // ---- Licence (kept in force: these call the checks themselves) ----
+
+    public static void vkd() => ExitIfLicenseExpired();
+
+    // ---- Settings object ----
+
+    public static FCore.code.PelleRia vln() => GetSettings();
+    public static FCore.code.PelleRia Current() => GetSettings();
+    public static FCore.code.PelleRia GetInstance() => GetSettings();
+    public static FCore.code.PelleRia GetPreferences() => GetSettings();
+    public static FCore.code.PelleRia GetUserSettings() => GetSettings();
+    public static FCore.code.PelleRia GetSettingsState() => GetSettings();
+    public static FCore.code.PelleRia GetViewSettings() => GetSettings();
+    public static FCore.code.PelleRia GetConfig() => GetSettings();
+    public static FCore.code.PelleRia SettingNode() => GetSettings();
+    public static FCore.code.PelleRia GetCurrent() => GetSettings();
+    public static FCore.code.PelleRia GetColors() => GetSettings();
+    public static FCore.code.PelleRia User() => GetSettings();
+    public static FCore.code.PelleRia DisplayOptions() => GetSettings();
+    public static FCore.code.PelleRia Config() => GetSettings();
+    public static FCore.code.PelleRia Settings() => GetSettings();
+    public static FCore.code.PelleRia GetData() => GetSettings();
+    public static FCore.code.PelleRia GetGlobal() => GetSettings();
+    public static FCore.code.PelleRia GetExportSettings() => GetSettings();
+    public static void vlo(FCore.code.PelleRia a) => SetSettings(a);
+
+    // ---- Machine, print profile, support profile ----
+
+    public static MiteZa.pelleria.Machine vof() => GetSelectedMachine();
+    public static void vog(MiteZa.pelleria.Machine a) => SetSelectedMachine(a);
+    public static MiteZa.pelleria.Machine Instance() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine Machine() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetPrinterSettings() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetMachineSettings() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine BuildVolume() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
+    public static void SetCurrentMachine(MiteZa.pelleria.Machine a) => SetSelectedMachine(a);
+    public static void SelectMachine(MiteZa.pelleria.Machine a) => SelectMachineById(a.Id);
+    public static void vom(Guid a) => SelectMachineById(a);
+
+    public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
+    public static void voi(FCore.pelleria.PrintProfile a) => SetPrintProfile(a);
+    public static FCore.pelleria.PrintProfile GetResin() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile Slicing() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetSliceSettings() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetProfile() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetActiveProfile() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile ActiveProfile => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetSelectedPrintProfile() => GetPrintProfile();
+    public static void SetSelectedPrintProfile(Guid a) => SelectPrintProfileById(a);
+    public static void voo(Guid a) => SelectPrintProfileById(a);
+
+    public static FCore.pelleria.SupportProfile vol() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile Support() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile Analysis() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetSupportSettings() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile Icons() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetMainForm() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetSelectedSupportProfile() => GetSupportProfile();
+    public static void SetSelectedSupportProfile(Guid a) => SelectSupportProfileById(a);
+    public static void SelectSupportProfile(Guid a) => SelectSupportProfileById(a);
+    public static void von(Guid a) => SelectSupportProfileById(a);
+    public static bool vlm() => CanEditSupportProfile();
+    public static void vll(object a, EventArgs d) => OnApplySupportProfile(a, d);
+
+    public static int CurrentVersion
+    {
+        get => currentVersion;
+        set => currentVersion = value;
+    }
+
+    // ---- Models, copies, support objects, previews ----
+
+    public static List<FCore.objects.RenderContext> vfo => LoadedModels;
+    public static List<FCore.objects.RenderContext> Objects => LoadedModels;
+    public static List<FCore.objects.RenderContext> Models => LoadedModels;
+    public static List<FCore.objects.RenderContext> Stls => LoadedModels;
+    public static List<FCore.objects.RenderContext> fStls => LoadedModels;
+    public static List<FCore.objects.RenderContext> ListFStl => LoadedModels;
+    public static List<FCore.objects.RenderContext> Items => LoadedModels;
+    public static List<FCore.objects.RenderContext> Parts => LoadedModels;
+    public static List<FCore.objects.RenderContext> AllObjects => LoadedModels;
+    public static List<FCore.objects.RenderContext> AllParts => LoadedModels;
+    public static List<FCore.objects.RenderContext> DataItems => LoadedModels;
+    public static List<FCore.fobject.FLinkedCopy> vfp => LinkedCopies;
+    public static List<FCore.fobject.FLinkedCopy> Copies => LinkedCopies;
+    public static List<DataOptions> vfq => SupportObjects;
+    public static List<DataOptions> DataSources => SupportObjects;
+    public static ConcurrentDictionary<string, Layer2> vfr => PreviewCache;
+    public static ConcurrentDictionary<string, Layer2> PlatformLayers => PreviewCache;
+    public static HashSet<string> vfs => PendingPreviews;
+
+    public static void vkl(EditableObject a) => MakeNamesUnique(a);
+    public static void vkm(MiteZa.pelleria.Machine a) => MakeMachineNameUnique(a);
+    public static void vkn(string a) => RemovePreviewModel(a);
+    public static void DeleteFile(string a) => RemovePreviewModel(a);
+    public static void vko(MiteZa.pelleria.Machine a) => LoadPlatformStl(a);
+
+    /// <summary>Selected models (marked, of the model kind).</summary>
+    public static List<FCore.objects.RenderContext> vkp() => GetRegularModels();
+    public static List<FCore.objects.RenderContext> GetSelectedModels() => GetRegularModels();
+    public static List<FCore.objects.RenderContext> SelectedObjects() => GetRegularModels();
+    public static List<FCore.fobject.FLinkedCopy> vkq() => GetEnabledCopies();
+    public static List<FCore.fobject.FLinkedCopy> GetSelectedCopies() => GetEnabledCopies();
+    public static List<FCore.objects.RenderContext> vkr() => GetActiveModels();
+    public static List<FCore.objects.RenderContext> GetModels() => GetActiveModels();
+    public static List<FCore.fobject.FLinkedCopy> vks() => GetActiveCopies();
+    public static List<FCore.fobject.FLinkedCopy> GetCopies() => GetActiveCopies();
+    public static List<FCore.objects.RenderContext> vkt(bool a) => GetSlicedModels(a);
+    public static List<FCore.objects.RenderContext> GetObjects(bool a) => GetSlicedModels(a);
+    public static List<FCore.fobject.FLinkedCopy> vku() => GetSlicedCopies();
+    public static List<FCore.fobject.FLinkedCopy> GetLinkedCopies() => GetSlicedCopies();
+    public static List<PreviewItem2> vkv() => BuildPreviewList();
+    public static int vkw() => CountRegularModels();
+    public static int GetSelectedModelCount() => CountRegularModels();
+    public static int GetSelectedCount() => CountRegularModels();
+    public static int SelectedCount() => CountRegularModels();
+    public static int vkx() => CountEnabledCopies();
+    public static int GetSelectedCopyCount() => CountEnabledCopies();
+    public static int vky() => CountActiveModels();
+    public static int GetModelCount() => CountActiveModels();
+    public static int vkz() => CountDisplayModels();
+    public static List<FCore.objects.RenderContext> vla() => GetDisplayModels();
+    public static List<FCore.objects.RenderContext> vlb() => GetPreviewModels();
+    public static void vlc() => PushUndoStack();
+    public static void vld() => PopUndoStack();
+    public static float vle() => GetOverhangAngle();
+    public static float vlf() => GetOverhangCosine();
+    public static float vlg() => GetSupportAngle();
+    public static float vlh() => GetSupportCosine();
+    public static void vli() => ResetPrinterState();
+
+    // ---- Undo history ----
+
+    public static UndoRedoHistory vft
+    {
+        get => UndoStack;
+        set => UndoStack = value;
+    }
+
+    public static UndoRedoHistory History => UndoStack;
+    public static UndoRedoHistory Scene => UndoStack;
+    public static UndoRedoHistory Processor => UndoStack;
+    public static UndoRedoHistory CommandRunner => UndoStack;
+
+    // ---- Active job (the background computation the panels start, poll and cancel) ----
+
+    public static IComputeJob vkh() => GetActiveView();
+    public static void vki(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveRunner() => GetActiveView();
+    public static void SetActiveRunner(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetWorker() => GetActiveView();
+    public static void SetWorker(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetBackgroundTask() => GetActiveView();
+    public static void SetBackgroundTask(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob CurrentJob() => GetActiveView();
+    public static void StartJob(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveJob() => GetActiveView();
+    public static void SetActiveJob(IComputeJob a) => SetActiveView(a);
+    public static void AddBackgroundJob(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveExport() => GetActiveView();
+    public static void ResetTaskState() => SetActiveView(null);
+
+    // ---- Nesting area (offset and spacing of the arrangement preview) ----
+
+    public static Rect vkj() => GetCameraState();
+    public static void vkk(Rect a) => SetCameraState(a);
+    public static Rect GetPreviewRect() => GetCameraState();
+    public static void SetPreviewRect(Rect a) => SetCameraState(a);
+
+    // ---- Workflow ----
+
+    public static void vlv(bool a) => RunWorkflowUpdate(a);
+    public static void SetDrawFaceMod(bool a) => RunWorkflowUpdate(a);
+    public static SupportBatch vlw(List<FCore.objects.RenderContext> a) => BuildChangeSet(a);
+    public static void StartWorkflow(FCore.pelleria.workflow.FWorkFlow a) => SetActiveWorkflow(a);
+
+    // ---- Transforms ----
+
+    public static Matrix4 vlx() => GetBaseTransform();
+    public static void vly(Matrix4 a) => SetBaseTransform(a);
+    public static Matrix4 vlz() => GetExtraTransform();
+    public static void vma(Matrix4 a) => SetExtraTransform(a);
+    public static ref Matrix4 vmb() => ref GetCombinedTransformRef();
+    public static void vmc() => SaveTransforms();
+    public static void vmd() => RestoreTransforms();
+
+    // ---- Active tool ----
+
+    public static bool vme(ModeBase a) => IsSameTool(a);
+    public static bool vmf() => HasCustomTool();
+    public static bool HasActiveMode() => HasCustomTool();
+    public static void vmg() => ResetTool();
+    public static bool vmh(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool StartTool(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool OpenForm(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool ShowToolDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool DoLeftSelect(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool TryLockModel(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool SetMode(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool IsToolActive(Type a) => IsToolOfType(a);
+    public static ModeBase vgo
+    {
+        get => activeTool;
+        set => activeTool = value;
+    }
+
+    public static ModeBase ActiveMode => activeTool;
+
+    /// <summary>No tool other than the placeholder is active.</summary>
+    public static bool IsIdle() => !HasCustomTool();
+
+    // ---- Scene views ----
+
+    public static void vmi(bool a) => RefreshSceneViews(a);
+    public static void NotifyObjectsChanged(bool a) => RefreshSceneViews(a);
+    public static void RefreshView(bool inEditor) => RefreshSceneViews(inEditor);
+    public static void vmj() => ResetModelStates();
+    public static void vmk() => ClearModelSelection();
+    public static void vml() => ResetSelectedMaterials();
+    public static void vmm() => RefreshModelBounds();
+    public static void vmn() => ResetSupportObjects();
+    public static bool vmo() => GetIsRefreshing();
+    public static void vmp(bool a) => SetIsRefreshing(a);
+    public static bool vmq() => GetIsLoading();
+    public static void vmr(bool a) => SetIsLoading(a);
+    public static float vms() => GetZoomLevel();
+    public static void vmt(float a) => SetZoomLevel(a);
+
+    // ---- Ids (each drawn mesh reserves ids for picking) and colours ----
+
+    public static uint vmu(int a) => ReserveNextId(a);
+    public static uint ToUnsigned(int a) => ReserveNextId(a);
+    public static uint NextUniqueId(int a) => ReserveNextId(a);
+    public static uint AllocateTriangles(int a) => ReserveNextId(a);
+    public static uint CreateBuffer(int a) => ReserveNextId(a);
+    public static uint GetMeshCapacity(int a) => ReserveNextId(a);
+    public static uint GetDefaultLayerIndex(int a) => ReserveNextId(a);
+    public static uint vmv() => GetNextId();
+    public static uint SelectionIdLimit() => GetNextId();
+    public static void vmw() => ResetIdCounter();
+    public static int vmx() => GetColorIndex();
+    public static void vmy(int a) => SetColorIndex(a);
+    public static SKColor vmz() => NextModelColor();
+    public static SKColor GetMeshOptions() => NextModelColor();
+    public static SKColor vna(int a) => GetPaletteColor(a);
+
+    // ---- Modifier keys (the main window sets them from each key event) ----
+
+    public static bool vnb() => GetGridVisible();
+    public static void vnc(bool a) => SetGridVisible(a);
+    public static bool vnd() => GetAxesVisible();
+    public static void vne(bool a) => SetAxesVisible(a);
+    public static bool IsControlDown() => GetAxesVisible();
+    public static bool vnf() => GetShadowEnabled();
+    public static void vng(bool a) => SetShadowEnabled(a);
+    public static bool IsShiftDown() => GetShadowEnabled();
+
+    // ---- Pointer, drag and view ----
+
+    public static Vector3 vhd
+    {
+        get => PointerPosition;
+        set => PointerPosition = value;
+    }
+
+    public static Vector3 InView3DDVP => PointerPosition;
+    public static Vector3 CameraPosition => PointerPosition;
+
+    public static Vector3 vhe
+    {
+        get => OriginPoint;
+        set => OriginPoint = value;
+    }
+
+    public static Vector3 vhf
+    {
+        get => DragStartPosition;
+        set => DragStartPosition = value;
+    }
+
+    public static Vector3 vhg
+    {
+        get => DragOffset;
+        set => DragOffset = value;
+    }
+
+    public static Vector3 vhh
+    {
+        get => DragDistance;
+        set => DragDistance = value;
+    }
+
+    public static float vhi
+    {
+        get => ModelScale;
+        set => ModelScale = value;
+    }
+
+    public static float ModelFactor => ModelScale;
+    public static float View3DActiveLayer => ModelScale;
+    public static float Zoom => ModelScale;
+
+    public static Vector3 vnh() => GetDragDistance();
+    public static void vni() => UpdateDragOffset();
+
+    public static ShadingMode vgl
+    {
+        get => ViewMode;
+        set => ViewMode = value;
+    }
+
+    public static ShadingMode CameraMode => ViewMode;
+    public static ShadingMode CurrentShadingMode => ViewMode;
+    public static ShadingMode InView3DActiveLayer => ViewMode;
+
+    public static ViewStyle vgm
+    {
+        get => RenderStyle;
+        set => RenderStyle = value;
+    }
+
+    public static ViewStyle Style => RenderStyle;
+
+    public static ViewStyle CurrentViewStyle
+    {
+        get => RenderStyle;
+        set => RenderStyle = value;
+    }
+
+    public static List<FCore.objects.RenderContext> vgn => SelectedModels;
+
+    public static SelectionMode vgp
+    {
+        get => Selection;
+        set => Selection = value;
+    }
+
+    public static SelectionMode SelectionMode => Selection;
+
+    public static bool vgq
+    {
+        get => IsOverlayShown;
+        set => IsOverlayShown = value;
+    }
+
+    public static GumballTool vfw => ViewOptions;
+    public static GumballTool Gizmo => ViewOptions;
+    public static GumballTool View => ViewOptions;
+
+    // ---- Flags set around a change (moves, rotations) ----
+
+    public static bool vfz
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool IsBatchUpdating
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool DrawFaceModSel
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool IsSuspended() => IsSliceEnabled;
+
+    public static bool vga
+    {
+        get => IsSupportEnabled;
+        set => IsSupportEnabled = value;
+    }
+
+    public static bool vgb
+    {
+        get => IsRaftEnabled;
+        set => IsRaftEnabled = value;
+    }
+
+    public static bool vgc
+    {
+        get => IsDrainEnabled;
+        set => IsDrainEnabled = value;
+    }
+
+    public static bool vgd
+    {
+        get => IsMultiMaterial;
+        set => IsMultiMaterial = value;
+    }
+
+    // ---- Mesh-check overlays (Mesh draws a defect class while its flag is set) ----
+
+    public static bool vhk { get => IsMeasuring; set => IsMeasuring = value; }
+    public static bool vhl { get => IsSnapping; set => IsSnapping = value; }
+    public static bool vhm { get => IsMoving; set => IsMoving = value; }
+    public static bool vhn { get => IsRotating; set => IsRotating = value; }
+    public static bool vho { get => IsScaling; set => IsScaling = value; }
+    public static bool vhp { get => IsSelecting; set => IsSelecting = value; }
+    public static bool vhq { get => IsDirty; set => IsDirty = value; }
+    public static bool vhr { get => IsAutoArranging; set => IsAutoArranging = value; }
+    public static bool vhs { get => IsPreviewing; set => IsPreviewing = value; }
+
+    // ---- Units, languages, totals ----
+
+    public static float vnj(FCore.pelleria.FUnit a) => GetUnitScale(a);
+    public static void vnk() => LoadLanguages();
+    public static Tuple<float, float, float, float> vnl() => ComputeModelTotals();
+    public static float vnm() => GetTotalVolume();
+    public static void vnn(float a) => SetTotalVolume(a);
+    public static float vno() => GetTotalArea();
+    public static void vnp(float a) => SetTotalArea(a);
+    public static float vnq() => GetTotalWeight();
+    public static void vnr(float a) => SetTotalWeight(a);
+    public static float vns() => GetTotalCost();
+    public static void vnt(float a) => SetTotalCost(a);
+    public static BoundingBox vnu() => ComputeBuildBounds();
+
+    // ---- Slice engine and print state ----
+
+    public static IProfileManager vnv() => GetSliceEngine();
+    public static void vnw(IProfileManager a) => SetSliceEngine(a);
+    public static IProfileManager GetPlatform() => GetSliceEngine();
+    public static IProfileManager CurrentSlicer() => GetSliceEngine();
+    public static void vod() => RefreshPrintState();
+
+    // ---- Slice range ----
+
+    public static Plane vpb(int a) => GetSlicePlane(a);
+}
