@@ -49,8 +49,8 @@ internal static partial class AppSettings
     public static MiteZa.pelleria.Machine BuildVolume() => GetSelectedMachine();
     public static MiteZa.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
     public static MiteZa.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
-    public static void SetCurrentMachine(MiteZa.pelleria.Machine a) => SetSelectedMachine(a);
-    public static void SelectMachine(MiteZa.pelleria.Machine a) => SelectMachineById(a.Id);
+    public static void SetCurrentMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
+    public static void SelectMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
     public static void vom(Guid a) => SelectMachineById(a);
 
     public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
@@ -447,4 +447,114 @@ internal static partial class AppSettings
     // ---- Slice range ----
 
     public static Plane vpb(int a) => GetSlicePlane(a);
+
+    // ---- Viewport (the 3D view the host registers) ----
+
+    public static dynamic RenderView => AppHost.GetViewport();
+    public static dynamic ViewState => AppHost.GetViewport();
+    public static dynamic fGlcanvas() => AppHost.GetViewport();
+    public static void InvalidateView() => AppHost.GetViewport().Invalidate();
+    public static void RedrawView() => AppHost.GetViewport().Redraw(true);
+
+    /// <summary>
+    /// The five Ctrl+F-key view chords: preset n shows the view direction n of ShadingMode
+    /// (perspective, top, bottom, left, right); the caller redraws afterwards.
+    /// </summary>
+    public static void SetViewPreset(int a)
+    {
+        ViewMode = (ShadingMode)a;
+    }
+
+    // ---- Open document ----
+
+    public static dynamic GetProject() => AppHost.Document;
+    public static dynamic GetActiveProject() => AppHost.Document;
+
+    /// <summary>Recomputes the placement warnings after the scene changed (each undo/redo step).</summary>
+    public static void RefreshStatus() => RefreshPrintState();
+    public static void UpdateVisibility() => RefreshPrintState();
+
+    // ---- Edit mode (the screen-protector editor sets it; picks publish points while it is on) ----
+
+    private static bool designMode;
+
+    public static void SetEditMode(bool a)
+    {
+        designMode = a;
+    }
+
+    public static bool IsDesignMode() => designMode;
+
+    // ---- Interaction modes the tool host clears ----
+
+    private static bool measuring;
+    private static bool slicing;
+    private static bool painting;
+
+    public static void SetMeasuring(bool a) => measuring = a;
+    public static bool GetMeasuring() => measuring;
+    public static void SetSlicing(bool a) => slicing = a;
+    public static bool GetSlicing() => slicing;
+    public static void SetPainting(bool a) => painting = a;
+    public static bool GetPainting() => painting;
+
+    // ---- Support placement run ----
+
+    private static bool busy;
+    private static bool groundProduced;
+
+    /// <summary>Set while the support placer runs.</summary>
+    public static bool IsBusy
+    {
+        get => busy;
+        set => busy = value;
+    }
+
+    public static void SetGroundProduced(bool a) => groundProduced = a;
+    public static bool GetGroundProduced() => groundProduced;
+
+    // ---- Exposure calibration (a pending request adds a calibration filter to the next export) ----
+
+    private static bool calibrationPending;
+    public static float CalibrationStart;
+    public static float CalibrationStep;
+
+    public static bool IsCalibrationPending() => calibrationPending;
+
+    public static void SetCalibrationPending(bool a)
+    {
+        calibrationPending = a;
+    }
+
+    // ---- Light-mask test piece: base plate height and highest pillar, in mm ----
+
+    public static float BaseHeight = 3f;
+    public static float MaximumHeight = 10f;
+
+    // ---- Ids ----
+
+    /// <summary>A fresh picking id for a mesh that got a new Guid.</summary>
+    public static uint GenerateHash(Guid a) => ReserveNextId(1);
+
+    /// <summary>True while any gizmo drag, rotation or batch move is in progress.</summary>
+    public static bool IsAnyTransforming() => IsSliceEnabled || ViewOptions.IsEngaged;
+
+    /// <summary>Set while the gizmo is engaged (dragged).</summary>
+    public static bool IsDragging => ViewOptions.IsEngaged;
+
+    public static Point2D ExportPhase = Point2D.Zero2;
+
+    /// <summary>Applies the current settings to the print state (after start-up and on redraw requests).</summary>
+    public static void ApplyChanges() => RefreshPrintState();
+
+    /// <summary>The print profile the calibration pages are exposed with.</summary>
+    public static FCore.pelleria.PrintProfile GetGcodeContent() => GetPrintProfile();
+
+    /// <summary>The progress value the export job hands on with its file (the third local setting).</summary>
+    public static float GetProgressTimerInterval() => GetZoomLevel();
+
+    /// <summary>When set, attached meshes of linked copies are not rasterized.</summary>
+    public static bool HideAttachedOnCopies;
+
+    public static UndoRedoHistory ContextManager => UndoStack;
 }

@@ -1725,7 +1725,7 @@ internal static partial class AppSettings
         Profiler.RunOnUi(RefreshViews);
     }
 
-    private static void RefreshViews()
+    public static void RefreshViews()
     {
         // Before the toolbar is ready, the layer count and notifications are skipped.
         if (AppHost.GetMainWindow().Toolbar == null)
