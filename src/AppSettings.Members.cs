@@ -557,4 +557,28 @@ internal static partial class AppSettings
     public static bool HideAttachedOnCopies;
 
     public static UndoRedoHistory ContextManager => UndoStack;
+
+    public static MiteZa.pelleria.Machine GetMachine() => GetSelectedMachine();
+    public static List<DataOptions> FListLayer => SupportObjects;
+    public static bool ShowDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool StartPointPicking(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+
+    /// <summary>The lock the optimiser threads share.</summary>
+    public static object vix => syncRoot;
+
+    /// <summary>The published versions the update form lists.</summary>
+    public static List<FCore.fcode.versioncheck.PublishesDto> vjk => PublishedVersions;
+
+    /// <summary>The shading style meshes are drawn with.</summary>
+    public static ViewStyle DefaultShader => RenderStyle;
+
+    /// <summary>
+    /// Tint of geometry outside the build table, bound into the shader by reference; its fourth
+    /// component is cleared while the sliced-model pass draws.
+    /// </summary>
+    public static Plane OutsideBuildTableColor
+    {
+        get => OutsideBuildTableMargin;
+        set => OutsideBuildTableMargin = value;
+    }
 }

@@ -48,14 +48,14 @@ internal sealed class RedoCommand : CommandBase {
         // The base handler runs first, then the redo is applied through the shared settings
         // instance.
         base.OnClick(a);
-        AppSettings.Instance.Redo();
+        AppSettings.UndoStack.Redo();
     }
 
     /// <summary>
     /// Always reports success; the outcome of the redo itself is not checked.
     /// </summary>
     public override CommandResult Execute(params String[] a) {
-        AppSettings.Instance.Redo();
+        AppSettings.UndoStack.Redo();
         return CommandResult.Success;
     }
 
