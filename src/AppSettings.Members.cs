@@ -581,4 +581,15 @@ internal static partial class AppSettings
         get => OutsideBuildTableMargin;
         set => OutsideBuildTableMargin = value;
     }
+
+    // ---- UV selection being edited (null while none is) ----
+
+    private static IUvSelection uvSelection;
+
+    public static IUvSelection GetUvSelection() => uvSelection;
+
+    public static void SetUvSelection(IUvSelection a)
+    {
+        uvSelection = a;
+    }
 }
