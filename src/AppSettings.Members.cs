@@ -363,6 +363,9 @@ internal static partial class AppSettings
     public static GumballTool Gizmo => ViewOptions;
     public static GumballTool View => ViewOptions;
 
+    /// <summary>The transform gizmo as the model drawing asks whether it is shown (like Gizmo.IsShown()).</summary>
+    public static GumballTool InfoPanel => ViewOptions;
+
     // ---- Flags set around a change (moves, rotations) ----
 
     public static bool vfz
@@ -454,6 +457,7 @@ internal static partial class AppSettings
     public static dynamic ViewState => AppHost.GetViewport();
     public static dynamic fGlcanvas() => AppHost.GetViewport();
     public static void InvalidateView() => AppHost.GetViewport().Invalidate();
+    public static void Invalidate() => InvalidateView();
     public static void RedrawView() => AppHost.GetViewport().Redraw(true);
 
     /// <summary>
