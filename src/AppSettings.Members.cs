@@ -66,7 +66,7 @@ internal static partial class AppSettings
     public static void voo(Guid a) => SelectPrintProfileById(a);
 
     public static FCore.pelleria.SupportProfile vol() => GetSupportProfile();
-    public static FCore.pelleria.SupportProfile Support() => GetSupportProfile();
+    public static FCore.code.PelleRia Support() => GetSettings();
     public static FCore.pelleria.SupportProfile Analysis() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile GetSupportSettings() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile Icons() => GetSupportProfile();

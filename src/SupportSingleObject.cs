@@ -107,7 +107,7 @@ sealed class SupportSingleObject : Bendable, IModelProvider
     /// </summary>
     public static List<Vector3> CreateSupportPoints(RenderContext supportStl, Vector3 supportPoint, Vector3 normal)
     {
-        FSupportSingleSettings supSet = AppSettings.GetInstance().SupportSingleSetting;
+        FSupportSingleSettings supSet = AppSettings.GetSupportProfile().SupportSingleSetting;
 
         Vector3 direction = GetBeamDirection(normal, supSet);
         Vector3 beamEndPoint = supportPoint + direction * supSet.TopBeamLength;
