@@ -35,12 +35,10 @@ internal static partial class AppSettings
     public static FCore.code.PelleRia GetData() => GetSettings();
     public static FCore.code.PelleRia GetGlobal() => GetSettings();
     public static FCore.code.PelleRia GetExportSettings() => GetSettings();
-    public static void vlo(FCore.code.PelleRia a) => SetSettings(a);
 
     // ---- Machine, print profile, support profile ----
 
     public static MiteZa.pelleria.Machine vof() => GetSelectedMachine();
-    public static void vog(MiteZa.pelleria.Machine a) => SetSelectedMachine(a);
     public static MiteZa.pelleria.Machine Instance() => GetSelectedMachine();
     public static MiteZa.pelleria.Machine Machine() => GetSelectedMachine();
     public static MiteZa.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
@@ -54,7 +52,6 @@ internal static partial class AppSettings
     public static void vom(Guid a) => SelectMachineById(a);
 
     public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
-    public static void voi(FCore.pelleria.PrintProfile a) => SetPrintProfile(a);
     public static FCore.pelleria.PrintProfile GetResin() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile Slicing() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetSliceSettings() => GetPrintProfile();
@@ -103,13 +100,9 @@ internal static partial class AppSettings
     public static List<DataOptions> DataSources => SupportObjects;
     public static ConcurrentDictionary<string, Layer2> vfr => PreviewCache;
     public static ConcurrentDictionary<string, Layer2> PlatformLayers => PreviewCache;
-    public static HashSet<string> vfs => PendingPreviews;
 
     public static void vkl(EditableObject a) => MakeNamesUnique(a);
-    public static void vkm(MiteZa.pelleria.Machine a) => MakeMachineNameUnique(a);
-    public static void vkn(string a) => RemovePreviewModel(a);
     public static void DeleteFile(string a) => RemovePreviewModel(a);
-    public static void vko(MiteZa.pelleria.Machine a) => LoadPlatformStl(a);
 
     /// <summary>Selected models (marked, of the model kind).</summary>
     public static List<FCore.objects.RenderContext> vkp() => GetRegularModels();
@@ -123,27 +116,17 @@ internal static partial class AppSettings
     public static List<FCore.fobject.FLinkedCopy> GetCopies() => GetActiveCopies();
     public static List<FCore.objects.RenderContext> vkt(bool a) => GetSlicedModels(a);
     public static List<FCore.objects.RenderContext> GetObjects(bool a) => GetSlicedModels(a);
-    public static List<FCore.fobject.FLinkedCopy> vku() => GetSlicedCopies();
     public static List<FCore.fobject.FLinkedCopy> GetLinkedCopies() => GetSlicedCopies();
-    public static List<PreviewItem2> vkv() => BuildPreviewList();
     public static int vkw() => CountRegularModels();
     public static int GetSelectedModelCount() => CountRegularModels();
     public static int GetSelectedCount() => CountRegularModels();
     public static int SelectedCount() => CountRegularModels();
     public static int vkx() => CountEnabledCopies();
     public static int GetSelectedCopyCount() => CountEnabledCopies();
-    public static int vky() => CountActiveModels();
     public static int GetModelCount() => CountActiveModels();
     public static int vkz() => CountDisplayModels();
     public static List<FCore.objects.RenderContext> vla() => GetDisplayModels();
-    public static List<FCore.objects.RenderContext> vlb() => GetPreviewModels();
-    public static void vlc() => PushUndoStack();
-    public static void vld() => PopUndoStack();
     public static float vle() => GetOverhangAngle();
-    public static float vlf() => GetOverhangCosine();
-    public static float vlg() => GetSupportAngle();
-    public static float vlh() => GetSupportCosine();
-    public static void vli() => ResetPrinterState();
 
     // ---- Undo history ----
 
@@ -187,18 +170,13 @@ internal static partial class AppSettings
 
     public static void vlv(bool a) => RunWorkflowUpdate(a);
     public static void SetDrawFaceMod(bool a) => RunWorkflowUpdate(a);
-    public static SupportBatch vlw(List<FCore.objects.RenderContext> a) => BuildChangeSet(a);
     public static void StartWorkflow(FCore.pelleria.workflow.FWorkFlow a) => SetActiveWorkflow(a);
 
     // ---- Transforms ----
 
     public static Matrix4 vlx() => GetBaseTransform();
     public static void vly(Matrix4 a) => SetBaseTransform(a);
-    public static Matrix4 vlz() => GetExtraTransform();
-    public static void vma(Matrix4 a) => SetExtraTransform(a);
     public static ref Matrix4 vmb() => ref GetCombinedTransformRef();
-    public static void vmc() => SaveTransforms();
-    public static void vmd() => RestoreTransforms();
 
     // ---- Active tool ----
 
@@ -227,20 +205,9 @@ internal static partial class AppSettings
 
     // ---- Scene views ----
 
-    public static void vmi(bool a) => RefreshSceneViews(a);
     public static void NotifyObjectsChanged(bool a) => RefreshSceneViews(a);
     public static void RefreshView(bool inEditor) => RefreshSceneViews(inEditor);
-    public static void vmj() => ResetModelStates();
-    public static void vmk() => ClearModelSelection();
-    public static void vml() => ResetSelectedMaterials();
-    public static void vmm() => RefreshModelBounds();
-    public static void vmn() => ResetSupportObjects();
-    public static bool vmo() => GetIsRefreshing();
-    public static void vmp(bool a) => SetIsRefreshing(a);
     public static bool vmq() => GetIsLoading();
-    public static void vmr(bool a) => SetIsLoading(a);
-    public static float vms() => GetZoomLevel();
-    public static void vmt(float a) => SetZoomLevel(a);
 
     // ---- Ids (each drawn mesh reserves ids for picking) and colours ----
 
@@ -251,20 +218,14 @@ internal static partial class AppSettings
     public static uint CreateBuffer(int a) => ReserveNextId(a);
     public static uint GetMeshCapacity(int a) => ReserveNextId(a);
     public static uint GetDefaultLayerIndex(int a) => ReserveNextId(a);
-    public static uint vmv() => GetNextId();
     public static uint SelectionIdLimit() => GetNextId();
     public static void vmw() => ResetIdCounter();
-    public static int vmx() => GetColorIndex();
-    public static void vmy(int a) => SetColorIndex(a);
     public static SKColor vmz() => NextModelColor();
     public static SKColor GetMeshOptions() => NextModelColor();
-    public static SKColor vna(int a) => GetPaletteColor(a);
 
     // ---- Modifier keys (the main window sets them from each key event) ----
 
-    public static bool vnb() => GetGridVisible();
     public static void vnc(bool a) => SetGridVisible(a);
-    public static bool vnd() => GetAxesVisible();
     public static void vne(bool a) => SetAxesVisible(a);
     public static bool IsControlDown() => GetAxesVisible();
     public static bool vnf() => GetShadowEnabled();
@@ -281,12 +242,6 @@ internal static partial class AppSettings
 
     public static Vector3 InView3DDVP => PointerPosition;
     public static Vector3 CameraPosition => PointerPosition;
-
-    public static Vector3 vhe
-    {
-        get => OriginPoint;
-        set => OriginPoint = value;
-    }
 
     public static Vector3 vhf
     {
@@ -316,9 +271,6 @@ internal static partial class AppSettings
     public static float View3DActiveLayer => ModelScale;
     public static float Zoom => ModelScale;
 
-    public static Vector3 vnh() => GetDragDistance();
-    public static void vni() => UpdateDragOffset();
-
     public static ShadingMode vgl
     {
         get => ViewMode;
@@ -329,12 +281,6 @@ internal static partial class AppSettings
     public static ShadingMode CurrentShadingMode => ViewMode;
     public static ShadingMode InView3DActiveLayer => ViewMode;
 
-    public static ViewStyle vgm
-    {
-        get => RenderStyle;
-        set => RenderStyle = value;
-    }
-
     public static ViewStyle Style => RenderStyle;
 
     public static ViewStyle CurrentViewStyle
@@ -342,8 +288,6 @@ internal static partial class AppSettings
         get => RenderStyle;
         set => RenderStyle = value;
     }
-
-    public static List<FCore.objects.RenderContext> vgn => SelectedModels;
 
     public static SelectionMode vgp
     {
@@ -394,22 +338,10 @@ internal static partial class AppSettings
         set => IsSupportEnabled = value;
     }
 
-    public static bool vgb
-    {
-        get => IsRaftEnabled;
-        set => IsRaftEnabled = value;
-    }
-
     public static bool vgc
     {
         get => IsDrainEnabled;
         set => IsDrainEnabled = value;
-    }
-
-    public static bool vgd
-    {
-        get => IsMultiMaterial;
-        set => IsMultiMaterial = value;
     }
 
     // ---- Mesh-check overlays (Mesh draws a defect class while its flag is set) ----
@@ -426,23 +358,14 @@ internal static partial class AppSettings
 
     // ---- Units, languages, totals ----
 
-    public static float vnj(FCore.pelleria.FUnit a) => GetUnitScale(a);
-    public static void vnk() => LoadLanguages();
     public static Tuple<float, float, float, float> vnl() => ComputeModelTotals();
     public static float vnm() => GetTotalVolume();
-    public static void vnn(float a) => SetTotalVolume(a);
-    public static float vno() => GetTotalArea();
-    public static void vnp(float a) => SetTotalArea(a);
     public static float vnq() => GetTotalWeight();
-    public static void vnr(float a) => SetTotalWeight(a);
     public static float vns() => GetTotalCost();
-    public static void vnt(float a) => SetTotalCost(a);
-    public static BoundingBox vnu() => ComputeBuildBounds();
 
     // ---- Slice engine and print state ----
 
     public static IProfileManager vnv() => GetSliceEngine();
-    public static void vnw(IProfileManager a) => SetSliceEngine(a);
     public static IProfileManager GetPlatform() => GetSliceEngine();
     public static IProfileManager CurrentSlicer() => GetSliceEngine();
     public static void vod() => RefreshPrintState();
@@ -496,11 +419,8 @@ internal static partial class AppSettings
     private static bool painting;
 
     public static void SetMeasuring(bool a) => measuring = a;
-    public static bool GetMeasuring() => measuring;
     public static void SetSlicing(bool a) => slicing = a;
-    public static bool GetSlicing() => slicing;
     public static void SetPainting(bool a) => painting = a;
-    public static bool GetPainting() => painting;
 
     // ---- Support placement run ----
 
@@ -515,7 +435,6 @@ internal static partial class AppSettings
     }
 
     public static void SetGroundProduced(bool a) => groundProduced = a;
-    public static bool GetGroundProduced() => groundProduced;
 
     // ---- Exposure calibration (a pending request adds a calibration filter to the next export) ----
 
