@@ -1,0 +1,518 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using SkiaSharp;
+
+/// <summary>
+/// Second names of AppSettings members. Callers reach the same state under the names of the other
+/// layer (short v.. names, in the declaration order of the members they stand for) and under
+/// descriptive names; each one here returns, sets or calls the member that holds that state.
+/// </summary>
+internal static partial class AppSettings
+{
+    // ---- Licence (kept in force: these call the checks themselves) ----
+
+    public static void vkd() => ExitIfLicenseExpired();
+
+    // ---- Settings object ----
+
+    public static FCore.code.PelleRia vln() => GetSettings();
+    public static FCore.code.PelleRia Current() => GetSettings();
+    public static FCore.code.PelleRia GetInstance() => GetSettings();
+    public static FCore.code.PelleRia GetPreferences() => GetSettings();
+    public static FCore.code.PelleRia GetUserSettings() => GetSettings();
+    public static FCore.code.PelleRia GetSettingsState() => GetSettings();
+    public static FCore.code.PelleRia GetViewSettings() => GetSettings();
+    public static FCore.code.PelleRia GetConfig() => GetSettings();
+    public static FCore.code.PelleRia SettingNode() => GetSettings();
+    public static FCore.code.PelleRia GetCurrent() => GetSettings();
+    public static FCore.code.PelleRia GetColors() => GetSettings();
+    public static FCore.code.PelleRia User() => GetSettings();
+    public static FCore.code.PelleRia DisplayOptions() => GetSettings();
+    public static FCore.code.PelleRia Config() => GetSettings();
+    public static FCore.code.PelleRia Settings() => GetSettings();
+    public static FCore.code.PelleRia GetData() => GetSettings();
+    public static FCore.code.PelleRia GetGlobal() => GetSettings();
+    public static FCore.code.PelleRia GetExportSettings() => GetSettings();
+
+    // ---- Machine, print profile, support profile ----
+
+    public static MiteZa.pelleria.Machine vof() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine Instance() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine Machine() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetPrinterSettings() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetMachineSettings() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine BuildVolume() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
+    public static MiteZa.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
+    public static void SetCurrentMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
+    public static void SelectMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
+    public static void vom(Guid a) => SelectMachineById(a);
+
+    public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetResin() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile Slicing() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetSliceSettings() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetProfile() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetActiveProfile() => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile ActiveProfile => GetPrintProfile();
+    public static FCore.pelleria.PrintProfile GetSelectedPrintProfile() => GetPrintProfile();
+    public static void SetSelectedPrintProfile(Guid a) => SelectPrintProfileById(a);
+    public static void voo(Guid a) => SelectPrintProfileById(a);
+
+    public static FCore.pelleria.SupportProfile vol() => GetSupportProfile();
+    public static FCore.code.PelleRia Support() => GetSettings();
+    public static FCore.pelleria.SupportProfile Analysis() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetSupportSettings() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile Icons() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetMainForm() => GetSupportProfile();
+    public static FCore.pelleria.SupportProfile GetSelectedSupportProfile() => GetSupportProfile();
+    public static void SetSelectedSupportProfile(Guid a) => SelectSupportProfileById(a);
+    public static void SelectSupportProfile(Guid a) => SelectSupportProfileById(a);
+    public static void von(Guid a) => SelectSupportProfileById(a);
+    public static bool vlm() => CanEditSupportProfile();
+    public static void vll(object a, EventArgs d) => OnApplySupportProfile(a, d);
+
+    public static int CurrentVersion
+    {
+        get => currentVersion;
+        set => currentVersion = value;
+    }
+
+    // ---- Models, copies, support objects, previews ----
+
+    public static List<FCore.objects.RenderContext> vfo => LoadedModels;
+    public static List<FCore.objects.RenderContext> Objects => LoadedModels;
+    public static List<FCore.objects.RenderContext> Models => LoadedModels;
+    public static List<FCore.objects.RenderContext> Stls => LoadedModels;
+    public static List<FCore.objects.RenderContext> fStls => LoadedModels;
+    public static List<FCore.objects.RenderContext> ListFStl => LoadedModels;
+    public static List<FCore.objects.RenderContext> Items => LoadedModels;
+    public static List<FCore.objects.RenderContext> Parts => LoadedModels;
+    public static List<FCore.objects.RenderContext> AllObjects => LoadedModels;
+    public static List<FCore.objects.RenderContext> AllParts => LoadedModels;
+    public static List<FCore.objects.RenderContext> DataItems => LoadedModels;
+    public static List<FCore.fobject.FLinkedCopy> vfp => LinkedCopies;
+    public static List<FCore.fobject.FLinkedCopy> Copies => LinkedCopies;
+    public static List<DataOptions> vfq => SupportObjects;
+    public static List<DataOptions> DataSources => SupportObjects;
+    public static ConcurrentDictionary<string, Layer2> vfr => PreviewCache;
+    public static ConcurrentDictionary<string, Layer2> PlatformLayers => PreviewCache;
+
+    public static void vkl(EditableObject a) => MakeNamesUnique(a);
+    public static void DeleteFile(string a) => RemovePreviewModel(a);
+
+    /// <summary>Selected models (marked, of the model kind).</summary>
+    public static List<FCore.objects.RenderContext> vkp() => GetRegularModels();
+    public static List<FCore.objects.RenderContext> GetSelectedModels() => GetRegularModels();
+    public static List<FCore.objects.RenderContext> SelectedObjects() => GetRegularModels();
+    public static List<FCore.fobject.FLinkedCopy> vkq() => GetEnabledCopies();
+    public static List<FCore.fobject.FLinkedCopy> GetSelectedCopies() => GetEnabledCopies();
+    public static List<FCore.objects.RenderContext> vkr() => GetActiveModels();
+    public static List<FCore.objects.RenderContext> GetModels() => GetActiveModels();
+    public static List<FCore.fobject.FLinkedCopy> vks() => GetActiveCopies();
+    public static List<FCore.fobject.FLinkedCopy> GetCopies() => GetActiveCopies();
+    public static List<FCore.objects.RenderContext> vkt(bool a) => GetSlicedModels(a);
+    public static List<FCore.objects.RenderContext> GetObjects(bool a) => GetSlicedModels(a);
+    public static List<FCore.fobject.FLinkedCopy> GetLinkedCopies() => GetSlicedCopies();
+    public static int vkw() => CountRegularModels();
+    public static int GetSelectedModelCount() => CountRegularModels();
+    public static int GetSelectedCount() => CountRegularModels();
+    public static int SelectedCount() => CountRegularModels();
+    public static int vkx() => CountEnabledCopies();
+    public static int GetSelectedCopyCount() => CountEnabledCopies();
+    public static int GetModelCount() => CountActiveModels();
+    public static int vkz() => CountDisplayModels();
+    public static List<FCore.objects.RenderContext> vla() => GetDisplayModels();
+    public static float vle() => GetOverhangAngle();
+
+    // ---- Undo history ----
+
+    public static UndoRedoHistory vft
+    {
+        get => UndoStack;
+        set => UndoStack = value;
+    }
+
+    public static UndoRedoHistory History => UndoStack;
+    public static UndoRedoHistory Scene => UndoStack;
+    public static UndoRedoHistory Processor => UndoStack;
+    public static UndoRedoHistory CommandRunner => UndoStack;
+
+    // ---- Active job (the background computation the panels start, poll and cancel) ----
+
+    public static IComputeJob vkh() => GetActiveView();
+    public static void vki(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveRunner() => GetActiveView();
+    public static void SetActiveRunner(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetWorker() => GetActiveView();
+    public static void SetWorker(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetBackgroundTask() => GetActiveView();
+    public static void SetBackgroundTask(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob CurrentJob() => GetActiveView();
+    public static void StartJob(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveJob() => GetActiveView();
+    public static void SetActiveJob(IComputeJob a) => SetActiveView(a);
+    public static void AddBackgroundJob(IComputeJob a) => SetActiveView(a);
+    public static IComputeJob GetActiveExport() => GetActiveView();
+    public static void ResetTaskState() => SetActiveView(null);
+
+    // ---- Nesting area (offset and spacing of the arrangement preview) ----
+
+    public static Rect vkj() => GetCameraState();
+    public static void vkk(Rect a) => SetCameraState(a);
+    public static Rect GetPreviewRect() => GetCameraState();
+    public static void SetPreviewRect(Rect a) => SetCameraState(a);
+
+    // ---- Workflow ----
+
+    public static void vlv(bool a) => RunWorkflowUpdate(a);
+    public static void SetDrawFaceMod(bool a) => RunWorkflowUpdate(a);
+    public static void StartWorkflow(FCore.pelleria.workflow.FWorkFlow a) => SetActiveWorkflow(a);
+
+    // ---- Transforms ----
+
+    public static Matrix4 vlx() => GetBaseTransform();
+    public static void vly(Matrix4 a) => SetBaseTransform(a);
+    public static ref Matrix4 vmb() => ref GetCombinedTransformRef();
+
+    // ---- Active tool ----
+
+    public static bool vme(ModeBase a) => IsSameTool(a);
+    public static bool vmf() => HasCustomTool();
+    public static bool HasActiveMode() => HasCustomTool();
+    public static void vmg() => ResetTool();
+    public static bool vmh(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool StartTool(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool OpenForm(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool ShowToolDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool DoLeftSelect(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool TryLockModel(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool SetMode(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool IsToolActive(Type a) => IsToolOfType(a);
+    public static ModeBase vgo
+    {
+        get => activeTool;
+        set => activeTool = value;
+    }
+
+    public static ModeBase ActiveMode => activeTool;
+
+    /// <summary>No tool other than the placeholder is active.</summary>
+    public static bool IsIdle() => !HasCustomTool();
+
+    // ---- Scene views ----
+
+    public static void NotifyObjectsChanged(bool a) => RefreshSceneViews(a);
+    public static void RefreshView(bool inEditor) => RefreshSceneViews(inEditor);
+    public static bool vmq() => GetIsLoading();
+
+    // ---- Ids (each drawn mesh reserves ids for picking) and colours ----
+
+    public static uint vmu(int a) => ReserveNextId(a);
+    public static uint ToUnsigned(int a) => ReserveNextId(a);
+    public static uint NextUniqueId(int a) => ReserveNextId(a);
+    public static uint AllocateTriangles(int a) => ReserveNextId(a);
+    public static uint CreateBuffer(int a) => ReserveNextId(a);
+    public static uint GetMeshCapacity(int a) => ReserveNextId(a);
+    public static uint GetDefaultLayerIndex(int a) => ReserveNextId(a);
+    public static uint SelectionIdLimit() => GetNextId();
+    public static void vmw() => ResetIdCounter();
+    public static SKColor vmz() => NextModelColor();
+    public static SKColor GetMeshOptions() => NextModelColor();
+
+    // ---- Modifier keys (the main window sets them from each key event) ----
+
+    public static void vnc(bool a) => SetGridVisible(a);
+    public static void vne(bool a) => SetAxesVisible(a);
+    public static bool IsControlDown() => GetAxesVisible();
+    public static bool vnf() => GetShadowEnabled();
+    public static void vng(bool a) => SetShadowEnabled(a);
+    public static bool IsShiftDown() => GetShadowEnabled();
+
+    // ---- Pointer, drag and view ----
+
+    public static Vector3 vhd
+    {
+        get => PointerPosition;
+        set => PointerPosition = value;
+    }
+
+    public static Vector3 InView3DDVP => PointerPosition;
+    public static Vector3 CameraPosition => PointerPosition;
+
+    public static Vector3 vhf
+    {
+        get => DragStartPosition;
+        set => DragStartPosition = value;
+    }
+
+    public static Vector3 vhg
+    {
+        get => DragOffset;
+        set => DragOffset = value;
+    }
+
+    public static Vector3 vhh
+    {
+        get => DragDistance;
+        set => DragDistance = value;
+    }
+
+    public static float vhi
+    {
+        get => ModelScale;
+        set => ModelScale = value;
+    }
+
+    public static float ModelFactor => ModelScale;
+    public static float View3DActiveLayer => ModelScale;
+    public static float Zoom => ModelScale;
+
+    public static ShadingMode vgl
+    {
+        get => ViewMode;
+        set => ViewMode = value;
+    }
+
+    public static ShadingMode CameraMode => ViewMode;
+    public static ShadingMode CurrentShadingMode => ViewMode;
+    public static ShadingMode InView3DActiveLayer => ViewMode;
+
+    public static ViewStyle Style => RenderStyle;
+
+    public static ViewStyle CurrentViewStyle
+    {
+        get => RenderStyle;
+        set => RenderStyle = value;
+    }
+
+    public static SelectionMode vgp
+    {
+        get => Selection;
+        set => Selection = value;
+    }
+
+    public static SelectionMode SelectionMode => Selection;
+
+    public static bool vgq
+    {
+        get => IsOverlayShown;
+        set => IsOverlayShown = value;
+    }
+
+    public static GumballTool vfw => ViewOptions;
+    public static GumballTool Gizmo => ViewOptions;
+    public static GumballTool View => ViewOptions;
+
+    /// <summary>The transform gizmo as the model drawing asks whether it is shown (like Gizmo.IsShown()).</summary>
+    public static GumballTool InfoPanel => ViewOptions;
+
+    // ---- Flags set around a change (moves, rotations) ----
+
+    public static bool vfz
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool IsBatchUpdating
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool DrawFaceModSel
+    {
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
+    }
+
+    public static bool IsSuspended() => IsSliceEnabled;
+
+    public static bool vga
+    {
+        get => IsSupportEnabled;
+        set => IsSupportEnabled = value;
+    }
+
+    public static bool vgc
+    {
+        get => IsDrainEnabled;
+        set => IsDrainEnabled = value;
+    }
+
+    // ---- Mesh-check overlays (Mesh draws a defect class while its flag is set) ----
+
+    public static bool vhk { get => IsMeasuring; set => IsMeasuring = value; }
+    public static bool vhl { get => IsSnapping; set => IsSnapping = value; }
+    public static bool vhm { get => IsMoving; set => IsMoving = value; }
+    public static bool vhn { get => IsRotating; set => IsRotating = value; }
+    public static bool vho { get => IsScaling; set => IsScaling = value; }
+    public static bool vhp { get => IsSelecting; set => IsSelecting = value; }
+    public static bool vhq { get => IsDirty; set => IsDirty = value; }
+    public static bool vhr { get => IsAutoArranging; set => IsAutoArranging = value; }
+    public static bool vhs { get => IsPreviewing; set => IsPreviewing = value; }
+
+    // ---- Units, languages, totals ----
+
+    public static Tuple<float, float, float, float> vnl() => ComputeModelTotals();
+    public static float vnm() => GetTotalVolume();
+    public static float vnq() => GetTotalWeight();
+    public static float vns() => GetTotalCost();
+
+    // ---- Slice engine and print state ----
+
+    public static IProfileManager vnv() => GetSliceEngine();
+    public static IProfileManager GetPlatform() => GetSliceEngine();
+    public static IProfileManager CurrentSlicer() => GetSliceEngine();
+    public static void vod() => RefreshPrintState();
+
+    // ---- Slice range ----
+
+    public static Plane vpb(int a) => GetSlicePlane(a);
+
+    // ---- Viewport (the 3D view the host registers) ----
+
+    public static dynamic RenderView => AppHost.GetViewport();
+    public static dynamic ViewState => AppHost.GetViewport();
+    public static dynamic fGlcanvas() => AppHost.GetViewport();
+    public static void InvalidateView() => AppHost.GetViewport().Invalidate();
+    public static void Invalidate() => InvalidateView();
+    public static void RedrawView() => AppHost.GetViewport().Redraw(true);
+
+    /// <summary>
+    /// The five Ctrl+F-key view chords: preset n shows the view direction n of ShadingMode
+    /// (perspective, top, bottom, left, right); the caller redraws afterwards.
+    /// </summary>
+    public static void SetViewPreset(int a)
+    {
+        ViewMode = (ShadingMode)a;
+    }
+
+    // ---- Open document ----
+
+    public static dynamic GetProject() => AppHost.Document;
+    public static dynamic GetActiveProject() => AppHost.Document;
+
+    /// <summary>Recomputes the placement warnings after the scene changed (each undo/redo step).</summary>
+    public static void RefreshStatus() => RefreshPrintState();
+    public static void UpdateVisibility() => RefreshPrintState();
+
+    // ---- Edit mode (the screen-protector editor sets it; picks publish points while it is on) ----
+
+    private static bool designMode;
+
+    public static void SetEditMode(bool a)
+    {
+        designMode = a;
+    }
+
+    public static bool IsDesignMode() => designMode;
+
+    // ---- Interaction modes the tool host clears ----
+
+    private static bool measuring;
+    private static bool slicing;
+    private static bool painting;
+
+    public static void SetMeasuring(bool a) => measuring = a;
+    public static void SetSlicing(bool a) => slicing = a;
+    public static void SetPainting(bool a) => painting = a;
+
+    // ---- Support placement run ----
+
+    private static bool busy;
+    private static bool groundProduced;
+
+    /// <summary>Set while the support placer runs.</summary>
+    public static bool IsBusy
+    {
+        get => busy;
+        set => busy = value;
+    }
+
+    public static void SetGroundProduced(bool a) => groundProduced = a;
+
+    // ---- Exposure calibration (a pending request adds a calibration filter to the next export) ----
+
+    private static bool calibrationPending;
+    public static float CalibrationStart;
+    public static float CalibrationStep;
+
+    public static bool IsCalibrationPending() => calibrationPending;
+
+    public static void SetCalibrationPending(bool a)
+    {
+        calibrationPending = a;
+    }
+
+    // ---- Light-mask test piece: base plate height and highest pillar, in mm ----
+
+    public static float BaseHeight = 3f;
+    public static float MaximumHeight = 10f;
+
+    // ---- Ids ----
+
+    /// <summary>A fresh picking id for a mesh that got a new Guid.</summary>
+    public static uint GenerateHash(Guid a) => ReserveNextId(1);
+
+    /// <summary>True while any gizmo drag, rotation or batch move is in progress.</summary>
+    public static bool IsAnyTransforming() => IsSliceEnabled || ViewOptions.IsEngaged;
+
+    /// <summary>Set while the gizmo is engaged (dragged).</summary>
+    public static bool IsDragging => ViewOptions.IsEngaged;
+
+    public static Point2D ExportPhase = Point2D.Zero2;
+
+    /// <summary>Applies the current settings to the print state (after start-up and on redraw requests).</summary>
+    public static void ApplyChanges() => RefreshPrintState();
+
+    /// <summary>The print profile the calibration pages are exposed with.</summary>
+    public static FCore.pelleria.PrintProfile GetGcodeContent() => GetPrintProfile();
+
+    /// <summary>The progress value the export job hands on with its file (the third local setting).</summary>
+    public static float GetProgressTimerInterval() => GetZoomLevel();
+
+    /// <summary>When set, attached meshes of linked copies are not rasterized.</summary>
+    public static bool HideAttachedOnCopies;
+
+    public static UndoRedoHistory ContextManager => UndoStack;
+
+    public static MiteZa.pelleria.Machine GetMachine() => GetSelectedMachine();
+    public static List<DataOptions> FListLayer => SupportObjects;
+    public static bool ShowDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+    public static bool StartPointPicking(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
+
+    /// <summary>The lock the optimiser threads share.</summary>
+    public static object vix => syncRoot;
+
+    /// <summary>The published versions the update form lists.</summary>
+    public static List<FCore.fcode.versioncheck.PublishesDto> vjk => PublishedVersions;
+
+    /// <summary>The shading style meshes are drawn with.</summary>
+    public static ViewStyle DefaultShader => RenderStyle;
+
+    /// <summary>
+    /// Tint of geometry outside the build table, bound into the shader by reference; its fourth
+    /// component is cleared while the sliced-model pass draws.
+    /// </summary>
+    public static Plane OutsideBuildTableColor
+    {
+        get => OutsideBuildTableMargin;
+        set => OutsideBuildTableMargin = value;
+    }
+
+    // ---- UV selection being edited (null while none is) ----
+
+    private static IUvSelection uvSelection;
+
+    public static IUvSelection GetUvSelection() => uvSelection;
+
+    public static void SetUvSelection(IUvSelection a)
+    {
+        uvSelection = a;
+    }
+}
