@@ -17,7 +17,7 @@ internal static partial class AppStartup
     /// <summary>The dialog factory (the start chain's DialogFactory).</summary>
     public static DialogFactory DialogService => dialogFactory;
 
-    public static void acly(DialogFactory factory, ControlFactory controls, object platform, Navigator keys, ErrorLogger logger, GlApi gl, IStlSplitter splitter, FCore.WhiteLabel? whiteLabel)
+    public static void acly(DialogFactory factory, ControlFactory controls, CommandRouter router, Navigator keys, ErrorLogger logger, GlApi gl, IStlSplitter splitter, FCore.WhiteLabel? whiteLabel)
     {
         ownerThreadId = Thread.CurrentThread.ManagedThreadId;
         AppHost.ajpx = ownerThreadId;
@@ -27,9 +27,9 @@ internal static partial class AppStartup
         SetErrorLogger(logger);
         SetThemeManager(gl);
         SetDeviceMonitor(splitter);
-        if (platform is Clipboard router)
-            SetCommandRouter(router);
-        AppHost.Register(platform, nameof(platform));
+        SetCommandRouter(router);
+        // The platform services are also what AppHost.Instance()/GetPlatform() hand out.
+        AppHost.Register(router, "platform", "Instance", "GetInstance", "GetPlatform");
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
         InitializeCulture();
@@ -76,6 +76,7 @@ internal static partial class AppStartup
         ownerThreadId = Thread.CurrentThread.ManagedThreadId;
         AppHost.ajpx = ownerThreadId;
         SetErrorLogger(new bct());
+        SetCommandRouter(new CommandRouter());
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
         InitializeCulture();
         BuildLinkLists();

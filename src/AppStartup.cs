@@ -19,7 +19,7 @@ internal static partial class AppStartup
     private static ApplicationTimer     applicationTimer;
     private static AppController        appController;
     private static Navigator            navigator;
-    private static Clipboard            commandRouter;
+    private static CommandRouter        commandRouter;
     private static GlApi                themeManager;
     private static ImageSourceBase      printService;
     private static IStlSplitter         deviceMonitor;
@@ -115,13 +115,13 @@ internal static partial class AppStartup
         navigator = a;
     }
 
-    public static Clipboard GetCommandRouter()
+    public static CommandRouter GetCommandRouter()
     {
         return commandRouter;
     }
 
     public static void SetCommandRouter(
-    Clipboard           a)
+    CommandRouter       a)
     {
         commandRouter = a;
     }

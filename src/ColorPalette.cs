@@ -3,7 +3,7 @@ using SkiaSharp;
 /// <summary>
 /// Shared accent colours, so all drawing code uses the same palette.
 /// </summary>
-internal sealed class ColorPalette
+internal sealed partial class ColorPalette
 {
     public static readonly SKColor AccentYellow = SKColors.Yellow;
     public static readonly SKColor AccentSkyBlue = SKColors.DeepSkyBlue;

@@ -36,7 +36,7 @@ public static class Program
         Application.SetCompatibleTextRenderingDefault(false);
 
         AppStartup.ApplyPlatform(false);
-        AppStartup.acly(factory, controlFactory, new aih(), new KeyConverter(), logger, glApi, splitter, default(FCore.WhiteLabel?));
+        AppStartup.acly(factory, controlFactory, new CommandRouter(), new KeyConverter(), logger, glApi, splitter, default(FCore.WhiteLabel?));
         ConfigLoader.abix(args);
 
         MainForm mainForm = AppStartup.dialogFactory.CreateTimer();

@@ -1,0 +1,141 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using SkiaSharp;
+
+/// <summary>
+/// The platform services the start chain hands to AppStartup.acly (AppStartup.GetCommandRouter):
+/// bitmaps from files, the files of a folder (images to pick, programs to export to), the icon of a
+/// program, text to the clipboard, whether the desktop tools can run, and the warning for a slice
+/// format the current label does not offer.
+/// </summary>
+public class CommandRouter
+{
+    /// <summary>
+    /// True when the desktop tools beside the program (the local mesh repair tool and other helper
+    /// programs) can be started, that is, on Windows.
+    /// </summary>
+    public virtual bool IsAvailable()
+    {
+        return Environment.OSVersion.Platform == PlatformID.Win32NT;
+    }
+
+    /// <summary>
+    /// Loads a bitmap. A relative name is looked up beside the program and then in the data folder.
+    /// Null when no readable image is found.
+    /// </summary>
+    public virtual SKBitmap LoadBitmap(string name)
+    {
+        if (string.IsNullOrEmpty(name))
+            return null;
+        string path = ResolvePath(name);
+        return path == null ? null : GetBitmapFromFile(path);
+    }
+
+    /// <summary>Decodes an image file; null when the file is missing or not an image.</summary>
+    public virtual SKBitmap GetBitmapFromFile(string path)
+    {
+        if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            return null;
+        try
+        {
+            return SKBitmap.Decode(path);
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The files of a folder, sorted by name. A relative folder is taken below the data folder.
+    /// Empty when the folder does not exist.
+    /// </summary>
+    public virtual System.Collections.Generic.List<string> GetFilePaths(string folder)
+    {
+        var result = new System.Collections.Generic.List<string>();
+        if (string.IsNullOrEmpty(folder))
+            return result;
+        string path = Path.IsPathRooted(folder) ? folder : Path.Combine(AppStartup.GetDataFolder(), folder);
+        if (!Directory.Exists(path))
+            return result;
+        result.AddRange(Directory.GetFiles(path));
+        result.Sort(StringComparer.OrdinalIgnoreCase);
+        return result;
+    }
+
+    /// <summary>The programs (files) configured in a folder; see GetFilePaths.</summary>
+    public System.Collections.Generic.List<string> __n3fb3d19cf4bca011553c2ec6(string folder) => GetFilePaths(folder);
+
+    /// <summary>
+    /// The icon the system shows for a program file, as a bitmap. Throws when the file has none,
+    /// so the caller can skip the program.
+    /// </summary>
+    public virtual SKBitmap __n25dded10b3679c895f63242d(string program)
+    {
+        using (Icon icon = Icon.ExtractAssociatedIcon(program))
+        using (Bitmap bitmap = icon.ToBitmap())
+        using (var stream = new MemoryStream())
+        {
+            bitmap.Save(stream, ImageFormat.Png);
+            stream.Position = 0;
+            return SKBitmap.Decode(stream);
+        }
+    }
+
+    /// <summary>Puts the text on the system clipboard (nothing for empty text).</summary>
+    public virtual void __n083e4c6a710b2de6e339f7d6(string text)
+    {
+        if (string.IsNullOrEmpty(text))
+            return;
+        try
+        {
+            System.Windows.Forms.Clipboard.SetText(text);
+        }
+        catch (Exception ex)
+        {
+            AppHost.AddDebug("Clipboard not available: " + ex.Message);
+        }
+    }
+
+    /// <summary>
+    /// A warning when the current label does not offer the machine's slice format; null when the
+    /// format is offered.
+    /// </summary>
+    public virtual string GetSliceFormatWarning(FCore.pelleria.SliceFormat format)
+    {
+        var available = ColorPalette.availableSliceFormats;
+        if (available == null || available.Contains(format))
+            return null;
+        return "The slice format " + format + " is not available in this edition; slice files of this machine cannot be written.";
+    }
+
+    public string __n851edcceb99187cf03b7be61(FCore.pelleria.SliceFormat format) => GetSliceFormatWarning(format);
+
+    private static string ResolvePath(string name)
+    {
+        if (Path.IsPathRooted(name))
+            return File.Exists(name) ? name : null;
+        foreach (string folder in new[] { SafeExecutableDirectory(), AppStartup.GetDataFolder() })
+        {
+            if (string.IsNullOrEmpty(folder))
+                continue;
+            string path = Path.Combine(folder, name);
+            if (File.Exists(path))
+                return path;
+        }
+        return null;
+    }
+
+    private static string SafeExecutableDirectory()
+    {
+        try
+        {
+            return AppStartup.GetExecutableDirectory();
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using FCore.objects;
+
+/// <summary>
+/// The undo history of the SceneState/ElementBase2 layer (SceneState.undoHistory). Each step is an
+/// <see cref="ICommandTarget"/>: running a step calls Initialize, undo calls UpdateReverse and redo
+/// calls Shutdown. With merge set, a step is folded into the top undo entry (a CompositeGroup on top
+/// gets it appended, a single step on top is wrapped with it in a new group), so one undo reverts
+/// both. Any new step clears the redo stack. The paired object notifications the steps send while
+/// they run (mdi/mdj, MarkChanged/Refresh, Track, NotifyChanging/NotifyChanged, MarkModified) collect
+/// the changed object groups and refresh their overlays; the history counts changes since the last
+/// save (MarkClean) and tells listeners after each step.
+/// </summary>
+public sealed class ProfileRegistry
+{
+    private Stack<ICommandTarget> undoStack = new Stack<ICommandTarget>();
+
+    private Stack<ICommandTarget> redoStack = new Stack<ICommandTarget>();
+
+    private readonly List<ObjectGroup> changedObjects = new List<ObjectGroup>();
+
+    private int changesSinceClean;
+
+    /// <summary>Clock ticks of the last change (a step run, undone or redone).</summary>
+    public long LastChangeTicks { get; private set; }
+
+    /// <summary>Raised after each step, undo, redo or clear.</summary>
+    public event EventHandler Changed;
+
+    // Running steps
+
+    public void Execute(ICommandTarget step, bool merge)
+    {
+        if (step == null)
+            return;
+        if (step is CompositeGroup group && !group.HasChildren())
+            return;
+        step.Initialize();
+        if (!merge || undoStack.Count == 0)
+        {
+            undoStack.Push(step);
+        }
+        else
+        {
+            ICommandTarget previous = undoStack.Pop();
+            if (previous is CompositeGroup previousGroup)
+            {
+                previousGroup.AddChild(step);
+                undoStack.Push(previousGroup);
+            }
+            else
+            {
+                var combined = new CompositeGroup();
+                combined.AddChild(previous);
+                combined.AddChild(step);
+                undoStack.Push(combined);
+            }
+        }
+        redoStack.Clear();
+        OnStepDone();
+    }
+
+    public void mdn(ICommandTarget step, bool merge = false) => Execute(step, merge);
+
+    public void Push(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void Add(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void AddItem(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void AddToHistory(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void AddNewMesh(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void Record(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void InvokeActionToExecute(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    // Undo and redo
+
+    /// <summary>Undoes the last step and moves it to the redo stack.</summary>
+    public void Undo()
+    {
+        if (undoStack.Count == 0)
+            return;
+        ICommandTarget step = undoStack.Pop();
+        step.UpdateReverse();
+        redoStack.Push(step);
+        OnStepDone();
+    }
+
+    public void mdo() => Undo();
+
+    /// <summary>Redoes the last undone step and moves it back to the undo stack.</summary>
+    public void Redo()
+    {
+        if (redoStack.Count == 0)
+            return;
+        ICommandTarget step = redoStack.Pop();
+        step.Shutdown();
+        undoStack.Push(step);
+        OnStepDone();
+    }
+
+    /// <summary>
+    /// Undoes every step of this history, newest first. Undone steps are dropped, so nothing can be
+    /// redone from them (a tool that pushed a fresh history on entry discards its changes this way).
+    /// </summary>
+    public void Restore()
+    {
+        if (undoStack.Count == 0)
+            return;
+        while (undoStack.Count > 0)
+            undoStack.Pop().UpdateReverse();
+        redoStack.Clear();
+        OnStepDone();
+    }
+
+    public void Revert() => Restore();
+
+    public void Clear()
+    {
+        undoStack.Clear();
+        redoStack.Clear();
+        changedObjects.Clear();
+        RaiseChanged();
+    }
+
+    public int GetCount() => undoStack.Count;
+
+    public int GetUndoCount() => undoStack.Count;
+
+    public int GetRedoCount() => redoStack.Count;
+
+    /// <summary>Number of changes (steps run, undone or redone) since the last save.</summary>
+    public int mdk() => changesSinceClean;
+
+    /// <summary>The project was saved: nothing is pending any more.</summary>
+    public void MarkClean()
+    {
+        changesSinceClean = 0;
+        RaiseChanged();
+    }
+
+    /// <summary>Tells listeners the undo/redo state again (enable states of the undo and redo commands).</summary>
+    public void mdu() => RaiseChanged();
+
+    /// <summary>Descriptions of the undo steps, newest first.</summary>
+    public List<string> GetDescriptions()
+    {
+        var result = new List<string>();
+        foreach (ICommandTarget step in undoStack)
+            result.Add(step.DescribeAll());
+        return result;
+    }
+
+    // Dropping steps of one type
+
+    /// <summary>
+    /// Drops every step of exactly this type from both stacks (subclasses stay); groups lose such
+    /// children and are dropped when nothing is left in them.
+    /// </summary>
+    public void RemoveEntriesOfType(Type type)
+    {
+        undoStack = Filter(undoStack, type);
+        redoStack = Filter(redoStack, type);
+        RaiseChanged();
+    }
+
+    /// <summary>
+    /// Used when a view mode is entered again: steps of the given type belong to the previous mode
+    /// and are dropped, as ModelView.RegisterPluginTypes does for its own step types.
+    /// </summary>
+    public void RegisterType(Type type) => RemoveEntriesOfType(type);
+
+    private static Stack<ICommandTarget> Filter(Stack<ICommandTarget> stack, Type type)
+    {
+        var kept = new Stack<ICommandTarget>();
+        // A stack enumerates from the top; reversing rebuilds the original order.
+        var entries = new List<ICommandTarget>(stack);
+        entries.Reverse();
+        foreach (ICommandTarget entry in entries)
+        {
+            if (entry is CompositeGroup group)
+            {
+                group.Children.RemoveAll(child => child.GetType().Equals(type));
+                if (group.HasChildren())
+                    kept.Push(group);
+            }
+            else if (!entry.GetType().Equals(type))
+            {
+                kept.Push(entry);
+            }
+        }
+        return kept;
+    }
+
+    // Notifications sent by the steps for the objects they change
+
+    /// <summary>Records that a step changed this object group.</summary>
+    public void mdi(ObjectGroup target)
+    {
+        if (target != null && !changedObjects.Contains(target))
+            changedObjects.Add(target);
+    }
+
+    /// <summary>Refreshes the derived data (overlay) of a changed object group.</summary>
+    public void mdj(ObjectGroup target)
+    {
+        if (target == null)
+            return;
+        mdi(target);
+        target.UpdateOverlay();
+    }
+
+    public void MarkChanged(ObjectGroup target) => mdi(target);
+
+    public void MarkModified(ObjectGroup target) => mdi(target);
+
+    public void Track(ObjectGroup target) => mdi(target);
+
+    public void NotifyChanging(ObjectGroup target) => mdi(target);
+
+    public void Refresh(ObjectGroup target) => mdj(target);
+
+    public void NotifyChanged(ObjectGroup target) => mdj(target);
+
+    /// <summary>Object groups changed by the steps run so far.</summary>
+    public List<ObjectGroup> GetChangedObjects() => new List<ObjectGroup>(changedObjects);
+
+    private void OnStepDone()
+    {
+        changesSinceClean++;
+        LastChangeTicks = Clock.GetTicks();
+        MessageBus.GetInstance().Publish(new RefreshArgs());
+        RaiseChanged();
+    }
+
+    private void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
+}
