@@ -332,7 +332,7 @@ internal static partial class AppStartup
         // Machines2 is never empty here because of the fallback above. EnsureProfiles must run
         // before First(), since First() throws on an empty profile list.
         SceneState.SetMachine(SceneState.GetSettings().Machines2.FirstOrDefault<Machine>());
-        SceneState.GetMachine().EnsureProfiles();
+        SceneState.GetMachine().EnsureDefaultProfiles();
         SceneState.SetPrintProfile(SceneState.GetMachine().printprofiles.First<PrintProfile>());
         if (SceneState.GetSettings().SelectLastUsedMachineOnStartUp && SceneState.GetSettings().LastUsedMachine.HasValue)
         {
@@ -342,7 +342,7 @@ internal static partial class AppStartup
             if (fromMachines2 != null)
             {
                 SceneState.SetMachine(fromMachines2);
-                fromMachines2.EnsureProfiles();
+                fromMachines2.EnsureDefaultProfiles();
                 SceneState.SetPrintProfile(fromMachines2.printprofiles.First<PrintProfile>());
                 if (SceneState.GetSettings().LastUsedMachinePrintProfile.HasValue)
                 {
@@ -363,7 +363,7 @@ internal static partial class AppStartup
                 if (machines2.Default)
                 {
                     SceneState.SetMachine(machines2);
-                    machines2.EnsureProfiles();
+                    machines2.EnsureDefaultProfiles();
                     bool flag = false;
                     foreach (PrintProfile printprofile in machines2.printprofiles)
                     {

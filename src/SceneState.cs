@@ -1766,7 +1766,7 @@ internal static class SceneState
 
         // Profiles are ensured before First is called on them below, which would throw on an empty
         // list.
-        GetMachine().EnsureProfiles();
+        GetMachine().EnsureDefaultProfiles();
         // Profiles marked Default sort first, then the rest by name.
         SelectSupportProfile(GetMachine().supportprofiles.OrderByDescending(a => a.Default).ThenBy(a => a.SName).First().SId);
         SelectPrintProfile(MachineSettingsHelper.GetPrimaryProfiles(GetMachine()).First().PId);
