@@ -19,20 +19,20 @@ internal sealed class StlLinkExporter : CommandBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolName()
+    public override string Code()
     {
         return ResourceStrings2.StlLinkName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetToolTip()
+    public override string Description()
     {
         return ResourceStrings2.StlLinkToolTip();
     }
 
-    protected override void OnActivated(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnActivated(e);
+        base.OnChanged(e);
 
         ExportMesh(AppSettings.GetMachineSetup().StlLinkPath);
     }

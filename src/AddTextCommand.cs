@@ -31,19 +31,19 @@ internal sealed class AddTextCommand : CommandBase
         IsExactParamsCheck = true;
     }
 
-    public override string GetName()
+    public override string Code()
     {
         return ResourceStrings2.AddTextName();
     }
 
-    public override string GetDescription()
+    public override string Description()
     {
         return ResourceStrings2.AddTextDescription();
     }
 
-    protected override void OnExecute(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnExecute(a);
+        base.OnChanged(a);
         var helper = new SketchTool(ResourceStrings2.SelectTextPoints(), OnCancelled);
         helper.EnableSelection(true);
         helper.EnableVisualization(true);
@@ -145,7 +145,7 @@ internal sealed class AddTextCommand : CommandBase
         return ExecuteWithSettings(paramst);
     }
 
-    public override void PrintUsage()
+    public override void Commit()
     {
         TextShapeOptions paramst = new TextShapeOptions();
 

@@ -13,19 +13,19 @@ internal sealed class DiagnosticsCommand : NamedPage
         SetFlag(true);
     }
 
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.Diagnostics();
     }
 
-    public override string ToolTipText()
+    public override string Description()
     {
         return ResourceStrings2.Diagnostics();
     }
 
-    protected override void OnShown(EventArgs e)
+    protected override void OnChanged(EventArgs e)
     {
-        base.OnShown(e);
+        base.OnChanged(e);
         WriteReport(new CommandArguments());
     }
 
@@ -54,7 +54,7 @@ internal sealed class DiagnosticsCommand : NamedPage
     /// Command-line entry point. Arguments that fail to parse return InvalidArguments and no report
     /// is built.
     /// </summary>
-    public override CommandResult WriteReport(params string[] args)
+    public override CommandResult Execute(params string[] args)
     {
         CommandArguments arguments = new CommandArguments();
         if (!arguments.TryParse(args))
@@ -64,7 +64,7 @@ internal sealed class DiagnosticsCommand : NamedPage
         return WriteReport(arguments);
     }
 
-    public override void PrintHelp()
+    public override void Commit()
     {
         CommandArguments arguments = new CommandArguments();
         AppHost.WriteLine(GetCommandText().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());

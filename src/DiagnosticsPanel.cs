@@ -4,7 +4,7 @@ using System;
 /// Settings page for system, build, graphics extension and module details. The text is filled in
 /// OnDeactivate, and the checkbox value is written back in IsReady.
 /// </summary>
-internal sealed class DiagnosticsPanel : CommandBase
+internal sealed class DiagnosticsPanel : TreeCommandBase
 {
 	private IFrameSettings settingsFrame = AppStartup.notifier.CreateRuleSet(default(ard));
 	private Button2 copyInfoButton = AppStartup.notifier.CreateButton((das)null, LocalizedStrings.rjv());
@@ -14,7 +14,7 @@ internal sealed class DiagnosticsPanel : CommandBase
 	private IOptionItem extensionsText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654364), string.Empty);
 	private IOptionItem modulesText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654348), string.Empty);
 	public DiagnosticsPanel()
-		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029())
+		: base(EncodedStringTable.LookupString(-2032444407), LocalizedStrings.LocalizedText029(), (SkiaSharp.SKBitmap)null)
 	{
 	}
 	public override void OnActivate()

@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
    /// them. The selected index is treated as the enum value, so the mapping holds only when T's
    /// values run 0, 1, 2... in that order.
    /// </summary>
-   public sealed class EnumComboBox<T> : ComboBox, IEnumOption<T>, ICaptionedItem, IPropertyBag where T : Enum
+   public sealed class EnumOptionComboBox<T> : ComboBox, IEnumOption<T>, ICaptionedItem, IPropertyBag where T : Enum
    {
       bool hide;
       string name;
@@ -23,7 +23,7 @@ using System.Drawing.Drawing2D;
       
       int iconSize=16;
 
-    public EnumComboBox(string _name)
+    public EnumOptionComboBox(string _name)
     {
         Name = _name;
         index = 1;
@@ -249,4 +249,33 @@ using System.Drawing.Drawing2D;
         rank = value;
       }
   }
+
+       // IPropertyBag in its method form, onto the properties above.
+       string? IPropertyBag.Label() => Label;
+       void IPropertyBag.Label(string? value) => Label = value;
+       string? IPropertyBag.Tag() => Tag;
+       void IPropertyBag.Tag(string? value) => Tag = value;
+       bool IPropertyBag.IsActive() => IsActive;
+       void IPropertyBag.IsActive(bool value) => IsActive = value;
+       int IPropertyBag.Priority() => Priority;
+       void IPropertyBag.Priority(int value) => Priority = value;
+       int IPropertyBag.Order() => Order;
+       void IPropertyBag.Order(int value) => Order = value;
+       bool IPropertyBag.IsLocked() => IsLocked;
+       void IPropertyBag.IsLocked(bool value) => IsLocked = value;
+       int IPropertyBag.Weight() => Weight;
+       void IPropertyBag.Weight(int value) => Weight = value;
+       int IPropertyBag.Depth() => Depth;
+       void IPropertyBag.Depth(int value) => Depth = value;
+       int IPropertyBag.Index() => Index;
+       void IPropertyBag.Index(int value) => Index = value;
+       object? IPropertyBag.Data() => Data;
+       void IPropertyBag.Data(object? value) => Data = value;
+       int IPropertyBag.Rank() => Rank;
+       void IPropertyBag.Rank(int value) => Rank = value;
+
+       bool ICaptionedItem.IsEnabled() => IsEnabled;
+       void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
+
+       T IEnumOption<T>.GetValue() => FwfSelectedItem();
 }

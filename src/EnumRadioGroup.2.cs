@@ -9,7 +9,7 @@ using SkiaSharp;
 /// <summary>
 /// Radio Button List from enum data
 /// </summary>
-public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRadioType>, ICaptionedItem, IPropertyBag where TRadioType : Enum
+public sealed class EnumChoiceRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRadioType>, ICaptionedItem, IPropertyBag where TRadioType : Enum
 {
     private List<RadioButton> _radioButtons = new List<RadioButton>();
     private EventHandler _valueChangedEvent;
@@ -18,7 +18,7 @@ public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRa
     private string _configKey;
     private int _Index = 0;
 
-    public EnumRadioGroup(string configKey, EventHandler valueChangedEvent)
+    public EnumChoiceRadioGroup(string configKey, EventHandler valueChangedEvent)
     {
         this.Label = configKey;
         this.Index = 1;
@@ -302,4 +302,31 @@ public sealed class EnumRadioGroup<TRadioType> : UserControl, IChoiceSetting<TRa
     private int _TabIndex;
 
 
+
+    // IPropertyBag in its method form, onto the properties above.
+    string? IPropertyBag.Label() => Label;
+    void IPropertyBag.Label(string? value) => Label = value;
+    string? IPropertyBag.Tag() => Tag;
+    void IPropertyBag.Tag(string? value) => Tag = value;
+    bool IPropertyBag.IsActive() => IsActive;
+    void IPropertyBag.IsActive(bool value) => IsActive = value;
+    int IPropertyBag.Priority() => Priority;
+    void IPropertyBag.Priority(int value) => Priority = value;
+    int IPropertyBag.Order() => Order;
+    void IPropertyBag.Order(int value) => Order = value;
+    bool IPropertyBag.IsLocked() => IsLocked;
+    void IPropertyBag.IsLocked(bool value) => IsLocked = value;
+    int IPropertyBag.Weight() => Weight;
+    void IPropertyBag.Weight(int value) => Weight = value;
+    int IPropertyBag.Depth() => Depth;
+    void IPropertyBag.Depth(int value) => Depth = value;
+    int IPropertyBag.Index() => Index;
+    void IPropertyBag.Index(int value) => Index = value;
+    object? IPropertyBag.Data() => Data;
+    void IPropertyBag.Data(object? value) => Data = value;
+    int IPropertyBag.Rank() => Rank;
+    void IPropertyBag.Rank(int value) => Rank = value;
+
+    bool ICaptionedItem.IsEnabled() => IsEnabled;
+    void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
 }

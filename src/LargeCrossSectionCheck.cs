@@ -14,11 +14,11 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		phg(ResourceStrings.GetString(1582442823));
 		phi(ResourceStrings.GetString(1582442823));
 		phm(typeof(CurveShape));
-		UpdateIllustration();
+		Reset();
 		pge = 1248;
 	}
 
-	public override string GetDisplayName()
+	public override string Code()
 	{
 		return ResourceStrings2.mtf();
 	}
@@ -28,14 +28,14 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		return ResourceStrings2.mtf();
 	}
 
-	protected override void OnToggleChanged(EventArgs a)
+	protected override void OnChanged(EventArgs a)
 	{
-		base.OnToggleChanged(a);
+		base.OnChanged(a);
 		// Flips the stored setting rather than reading the toggle state, so each event must fire
 		// exactly once.
 		AppSettings.GetSettings().ShowLargeCrossSections = !AppSettings.GetSettings().ShowLargeCrossSections;
 		// Runs after the flip so the icon shows the new value.
-		UpdateIllustration();
+		Reset();
 		// Every loaded model redraws its shadow with the new setting before the change message
 		// goes out.
 		foreach (RenderContext item in AppSettings.LoadedModels)
@@ -45,7 +45,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		EventBus.Instance().Register(new ChangedMessage(true, false, false, false, false, true));
 	}
 
-	public override void UpdateIllustration()
+	public override void Reset()
 	{
 		if (AppSettings.GetSettings().ShowLargeCrossSections)
 		{

@@ -196,7 +196,10 @@ public abstract class Layer : IDisposable, IItemProvider
         this.SetItems(item);
     }
     
-    public virtual string ReplacePlaceholders(string str, DataOptions runinfo)
+    /// <summary>The name some callers use for ReplaceTokens.</summary>
+    public string ReplacePlaceholders(string str, DataOptions runinfo) => ReplaceTokens(str, runinfo);
+
+    public virtual string ReplaceTokens(string str, DataOptions runinfo)
     {
         // Replacements run in order on the previous result, so a token contained in a later token
         // would be consumed first. A null str throws.
@@ -254,7 +257,54 @@ public abstract class Layer : IDisposable, IItemProvider
         return Layer.CreatePartList();
     }
     
-    public abstract long GetDataSize();
+    public abstract long GetMemorySize();
     
     public abstract void Dispose();
+
+    // ---- the same values under the names other files use ----
+
+    /// <summary>The layer's contours.</summary>
+    public List<Contour> qvh() => GetItems();
+
+    public void qvi(List<Contour> value) => SetItems(value);
+
+    public List<Contour> GetContours() => GetItems();
+
+    public List<Contour> QqPolies() => GetItems();
+
+    public float Thickness => ThicknessMm;
+
+    public float LayerHeight => ThicknessMm;
+
+    public float Height => PositionZMm;
+
+    public float Z => PositionZMm;
+
+    public float ZPosition
+    {
+        get => PositionZMm;
+        set => PositionZMm = value;
+    }
+
+    /// <summary>Z of the middle of the layer.</summary>
+    public float asdy
+    {
+        get => PositionZMm;
+        set => PositionZMm = value;
+    }
+
+    /// <summary>Layer thickness (negative while unset).</summary>
+    public float asdz
+    {
+        get => ThicknessMm;
+        set => ThicknessMm = value;
+    }
+
+    public int Index => LayerIndex;
+
+    public float ZTop => TopMm;
+
+    public float TopZ => TopMm;
+
+    public float ZBottom => BottomMm;
 }

@@ -20,7 +20,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         pge = 1185;
     }
 
-    public override string Name()
+    public override string Code()
     {
         return ResourceStrings2.lwg();
     }
@@ -30,9 +30,9 @@ internal sealed class NoSupportZoneCommand : CommandBase
         return ResourceStrings2.lwh();
     }
 
-    protected override void OnGenerate(System.EventArgs a)
+    protected override void OnChanged(System.EventArgs a)
     {
-        base.OnGenerate(a);
+        base.OnChanged(a);
 
         // The two callbacks are handed over here: EndSupportGeneration runs when the editing ends,
         // and GenerateNoSupportZones turns the current marks into support plans.
@@ -108,7 +108,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
             }
 
             SupportPlan plan = new SupportPlan(false, ResourceStrings.GetString(1582376679), masks, model);
-            batch.agyh(new SupportCommand(current, plan));
+            batch.agyh(new SupportPlanChange(current, plan));
         }
 
         // The batch goes to the undo stack only when agyg returns true, so a run that adds nothing

@@ -46,6 +46,21 @@ public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBa
         base.SelectedObject = value;
     }
 
+    public void SetData(object data)
+    {
+        Attach(data);
+    }
+
+    public void AddChanged(EventHandler handler)
+    {
+        AddChangedHandler(handler);
+    }
+
+    public void RemoveChanged(EventHandler handler)
+    {
+        RemoveChangedHandler(handler);
+    }
+
     public string Label
     {
         get => base.Name;
@@ -119,4 +134,56 @@ public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBa
     }
 
     public int Index { get; set; }
+
+    // IPropertyBag in its method form, onto the properties above.
+    string? IPropertyBag.Label() => Label;
+    void IPropertyBag.Label(string? value) => Label = value;
+    string? IPropertyBag.Tag() => Tag;
+    void IPropertyBag.Tag(string? value) => Tag = value;
+    bool IPropertyBag.IsActive() => IsActive;
+    void IPropertyBag.IsActive(bool value) => IsActive = value;
+    int IPropertyBag.Priority() => Priority;
+    void IPropertyBag.Priority(int value) => Priority = value;
+    int IPropertyBag.Order() => Order;
+    void IPropertyBag.Order(int value) => Order = value;
+    bool IPropertyBag.IsLocked() => IsLocked;
+    void IPropertyBag.IsLocked(bool value) => IsLocked = value;
+    int IPropertyBag.Weight() => Weight;
+    void IPropertyBag.Weight(int value) => Weight = value;
+    int IPropertyBag.Depth() => Depth;
+    void IPropertyBag.Depth(int value) => Depth = value;
+    int IPropertyBag.Index() => Index;
+    void IPropertyBag.Index(int value) => Index = value;
+    object? IPropertyBag.Data() => Data;
+    void IPropertyBag.Data(object? value) => Data = value;
+    int IPropertyBag.Rank() => Rank;
+    void IPropertyBag.Rank(int value) => Rank = value;
+
+    // IPersistable in its Get/Set form, onto the properties above.
+    string IPersistable.GetLabel() => Label;
+    void IPersistable.SetLabel(string label) => Label = label;
+    string IPersistable.GetTooltip() => Tag;
+    void IPersistable.SetTooltip(string tooltip) => Tag = tooltip;
+    bool IPersistable.IsActive() => IsActive;
+    void IPersistable.SetActive(bool value) => IsActive = value;
+    int IPersistable.GetHeight() => Priority;
+    void IPersistable.SetHeight(int value) => Priority = value;
+    void IPersistable.SetOrder(int value) => Order = value;
+    bool IPersistable.IsVisible() => IsLocked;
+    void IPersistable.SetVisible(bool value) => IsLocked = value;
+    int IPersistable.GetIndent() => Weight;
+    void IPersistable.SetIndent(int value) => Weight = value;
+    int IPersistable.GetLevel() => Depth;
+    void IPersistable.SetLevel(int value) => Depth = value;
+    int IPersistable.GetOffset() => Index;
+    void IPersistable.SetOffset(int value) => Index = value;
+    object IPersistable.GetTag() => Data;
+    void IPersistable.SetTag(object tag) => Data = tag;
+    int IPersistable.GetSize() => Rank;
+    void IPersistable.SetSize(int value) => Rank = value;
+
+    // IEventSource.cs names for the members above.
+    public void AddChanged(EventHandler handler) => AddChangedHandler(handler);
+    public void RemoveChanged(EventHandler handler) => RemoveChangedHandler(handler);
+    public void SetData(object data) => Attach(data);
 }

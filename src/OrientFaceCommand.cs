@@ -19,19 +19,19 @@ internal sealed class OrientFaceCommand : CommandBase
         SetCaption(ResourceStrings2.SetOrientZeroFace());
     }
 
-    public override string DisplayName()
+    public override string Code()
     {
         return ResourceStrings2.SetOrientZeroFaceName();
     }
 
-    public override string GetToolTipDescription()
+    public override string Description()
     {
         return ResourceStrings2.SetOrientZeroFaceToolTip();
     }
 
-    protected override void OnActivated(EventArgs arg)
+    protected override void OnChanged(EventArgs arg)
     {
-        base.OnActivated(arg);
+        base.OnChanged(arg);
 
         // virtual overlay start event
         ActionState action = new ActionState(ResourceStrings2.SetOrientZeroFaceName(),

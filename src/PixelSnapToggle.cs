@@ -10,30 +10,30 @@ sealed class PixelSnapToggle : CommandBase2
         SetTooltip(ResourceStrings.GetString(1582438022));
         SetItemType(typeof(PixelSnapIcon));
         // Replaces the item type set above with the one matching the current setting.
-        RefreshIcon();
+        Reset();
         DefaultSize = 1118;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string DisplayName()
+    public override string Code()
         => ResourceStrings2.PixelSnapName();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Caption()
+    public override string Description()
         => ResourceStrings2.PixelSnapCaption();
 
-    protected override void OnToggled(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnToggled(a);
+        base.OnChanged(a);
 
         // Flipped before RefreshIcon so the icon reflects the new value.
         AppSettings.GetSettings().PixelSnap = !AppSettings.GetSettings().PixelSnap;
-        RefreshIcon();
+        Reset();
         // Published only after the setting has changed.
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void RefreshIcon()
+    public override void Reset()
     {
         // Item type and preview both follow the setting: PixelSnapIcon when on, the checkerboard
         // pattern when off.

@@ -7,12 +7,13 @@ using FCore.objects;
 /// <see cref="ICommandTarget"/>: running a step calls Initialize, undo calls UpdateReverse and redo
 /// calls Shutdown. With merge set, a step is folded into the top undo entry (a CompositeGroup on top
 /// gets it appended, a single step on top is wrapped with it in a new group), so one undo reverts
-/// both. Any new step clears the redo stack. The paired object notifications the steps send while
+/// both. Execute (mdn, Push) does a step and records it; the Add names and Record record a step that
+/// was already done. Any new step clears the redo stack. The paired object notifications the steps send while
 /// they run (mdi/mdj, MarkChanged/Refresh, Track, NotifyChanging/NotifyChanged, MarkModified) collect
 /// the changed object groups and refresh their overlays; the history counts changes since the last
 /// save (MarkClean) and tells listeners after each step.
 /// </summary>
-public sealed class ProfileRegistry
+internal sealed class ProfileRegistry
 {
     private Stack<ICommandTarget> undoStack = new Stack<ICommandTarget>();
 
@@ -30,6 +31,7 @@ public sealed class ProfileRegistry
 
     // Running steps
 
+    /// <summary>Does the step and records it.</summary>
     public void Execute(ICommandTarget step, bool merge)
     {
         if (step == null)
@@ -37,6 +39,17 @@ public sealed class ProfileRegistry
         if (step is CompositeGroup group && !group.HasChildren())
             return;
         step.Initialize();
+        Record(step, merge);
+    }
+
+    /// <summary>
+    /// Records a step that was already done (a background job or a panel applied it): with merge
+    /// set it is folded into the top undo entry, so one undo reverts both. The redo stack is cleared.
+    /// </summary>
+    public void Record(ICommandTarget step, bool merge)
+    {
+        if (step == null)
+            return;
         if (!merge || undoStack.Count == 0)
         {
             undoStack.Push(step);
@@ -65,17 +78,15 @@ public sealed class ProfileRegistry
 
     public void Push(ICommandTarget step, bool merge) => Execute(step, merge);
 
-    public void Add(ICommandTarget step, bool merge) => Execute(step, merge);
-
-    public void AddItem(ICommandTarget step, bool merge) => Execute(step, merge);
-
-    public void AddToHistory(ICommandTarget step, bool merge) => Execute(step, merge);
-
-    public void AddNewMesh(ICommandTarget step, bool merge) => Execute(step, merge);
-
-    public void Record(ICommandTarget step, bool merge) => Execute(step, merge);
-
     public void InvokeActionToExecute(ICommandTarget step, bool merge) => Execute(step, merge);
+
+    public void Add(ICommandTarget step, bool merge) => Record(step, merge);
+
+    public void AddItem(ICommandTarget step, bool merge) => Record(step, merge);
+
+    public void AddToHistory(ICommandTarget step, bool merge) => Record(step, merge);
+
+    public void AddNewMesh(ICommandTarget step, bool merge) => Record(step, merge);
 
     // Undo and redo
 

@@ -3,14 +3,14 @@ using SkiaSharp;
 /// <summary>
 /// A wrapper for a list of Radio Buttons. Each index in the list corresponds to each button.
 /// </summary>
-public sealed class RadioChoiceGroup : UserControl, IntegerInput, ICaptionedItem, IPropertyBag
+public sealed class IntegerRadioGroup : UserControl, IntegerInput, ICaptionedItem, IPropertyBag
 
 {
     /// <summary>
     /// Buttons are stacked 25 px apart from (2,2), and the first one starts checked. The control
     /// height is the button count times 25, so three texts give 75.
     /// </summary>
-    public RadioChoiceGroup(string name, EventHandler? value, List<string> texts, List<SkiaSharp.SKBitmap>? icons = null)
+    public IntegerRadioGroup(string name, EventHandler? value, List<string> texts, List<SkiaSharp.SKBitmap>? icons = null)
     {
         Name = name;
         Index = 1;
@@ -126,4 +126,31 @@ public sealed class RadioChoiceGroup : UserControl, IntegerInput, ICaptionedItem
     public object? Data { get { return base.Tag; } set { base.Tag = value; } }
     private int _Rank;
     public int Rank { get { return _Rank; } set { _Rank = value; } }
+
+    // IPropertyBag in its method form, onto the properties above.
+    string? IPropertyBag.Label() => Label;
+    void IPropertyBag.Label(string? value) => Label = value;
+    string? IPropertyBag.Tag() => Tag;
+    void IPropertyBag.Tag(string? value) => Tag = value;
+    bool IPropertyBag.IsActive() => IsActive;
+    void IPropertyBag.IsActive(bool value) => IsActive = value;
+    int IPropertyBag.Priority() => Priority;
+    void IPropertyBag.Priority(int value) => Priority = value;
+    int IPropertyBag.Order() => Order;
+    void IPropertyBag.Order(int value) => Order = value;
+    bool IPropertyBag.IsLocked() => IsLocked;
+    void IPropertyBag.IsLocked(bool value) => IsLocked = value;
+    int IPropertyBag.Weight() => Weight;
+    void IPropertyBag.Weight(int value) => Weight = value;
+    int IPropertyBag.Depth() => Depth;
+    void IPropertyBag.Depth(int value) => Depth = value;
+    int IPropertyBag.Index() => Index;
+    void IPropertyBag.Index(int value) => Index = value;
+    object? IPropertyBag.Data() => Data;
+    void IPropertyBag.Data(object? value) => Data = value;
+    int IPropertyBag.Rank() => Rank;
+    void IPropertyBag.Rank(int value) => Rank = value;
+
+    bool ICaptionedItem.IsEnabled() => IsEnabled;
+    void ICaptionedItem.IsEnabled(bool value) => IsEnabled = value;
 }

@@ -17,25 +17,25 @@ internal sealed class RemoveFacesCommand : CommandBase
         /// <summary>
         /// Name of the command.
         /// </summary>
-        public override string Name
-        {
-            get { return ResourceStrings2.RemoveFacesName(); }
-        }
+        public override string Code()
+        { return ResourceStrings2.RemoveFacesName(); }
+
+
 
         /// <summary>
         /// Full name of the command.
         /// </summary>
-        public override string DebugFullName
-        {
-            get { return ResourceStrings2.RemoveFacesFullName(); }
-        }
+        public override string Description()
+        { return ResourceStrings2.RemoveFacesFullName(); }
+
+
 
         /// <summary>
         /// Pass the command body
         /// </summary>
-        protected override void OnExecute(EventArgs a)
+        protected override void OnChanged(EventArgs a)
         {
-            base.OnExecute(a);
+            base.OnChanged(a);
             // The request carries EndBusy as its end action, so the busy state set below is
             // cleared when generation finishes, not when this method returns.
             GenerationRequest request = new GenerationRequest(GenerationMode.Modify, new Action(EndBusy), null);

@@ -22,7 +22,7 @@ internal sealed class ScaledRenderEffect : ElapsedTracker {
         : base( ResourceStrings.GetString( 1582509604 ) ) {
         scaleX = x; scaleY = y; scaleZ = z; isEnabled = enabled;
     }
-    public override void ApplyTo( RenderContext context ) {
+    public override void Apply( RenderContext context ) {
         // A zero factor on any axis would collapse the model and make the reciprocal in LoadFrom
         // divide by zero, so the effect is skipped entirely in that case.
         if ( !isEnabled || scaleZ * scaleY * scaleX == 0 )return;
@@ -142,7 +142,7 @@ internal sealed class ParentTreeNode : FTreeListObjects.FTreeNode {
 /// Scrollable panel exposing its WinForms properties through the property-bag interfaces; several
 /// accessors map onto size, location and visibility instead of separate fields.
 /// </summary>
-public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag {
+public sealed class ImageItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag {
 
     private List<IPropertyBag> children;
 
@@ -150,7 +150,7 @@ public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag 
     private int index;
     private int rank;
 
-    public ItemPanel()
+    public ImageItemPanel()
         : base() {
         // A fresh GUID gives each panel a distinct Name, which Label reads back.
         Label( Guid.NewGuid().ToString() );
@@ -291,4 +291,7 @@ public sealed class ItemPanel : Panel, IImageNode, IContainerItem, IPropertyBag 
     public void Rank( int value ) {
         rank = value;
     }
+
+    List<IPropertyBag?>? IContainerItem.Items() => GetChildren();
+    void IContainerItem.Items(List<IPropertyBag?>? value) => SetChildren(value);
 }

@@ -23,19 +23,19 @@ internal sealed class SplitSliceCurvesCommand : CommandBase
         IsExactParamsCheck = false;
     }
 
-    public override string GetName()
+    public override string Code()
     {
         return ResourceStrings2.SplitCurvesNamePrefix() + this.ShortDescription;
     }
 
-    public override string GetDescription()
+    public override string Description()
     {
         return ResourceStrings2.SplitCurvesDescriptionPrefix() + this.FullDescription;
     }
 
-    protected override void OnExecute(EventArgs a)
+    protected override void OnChanged(EventArgs a)
     {
-        base.OnExecute(a);
+        base.OnChanged(a);
 
         // The runner must be registered before Run, because SplitCurves and the callbacks read it
         // back through GetActiveRunner.

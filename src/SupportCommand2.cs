@@ -53,9 +53,9 @@ internal sealed class SupportCommand2 : CommandBase
 		return ExecuteWithProfile(null, null, arguments);
 	}
 
-	protected override void OnLoaded(EventArgs e)
+	protected override void OnChanged(EventArgs e)
 	{
-		base.OnLoaded(e);
+		base.OnChanged(e);
 		if (AppHost.ajpy().peh<ckw>())
 		{
 			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
@@ -64,7 +64,7 @@ internal sealed class SupportCommand2 : CommandBase
 		}
 	}
 
-	public override string GetCommandName()
+	public override string Code()
 	{
 		return ResourceStrings2.nah();
 	}
@@ -74,7 +74,7 @@ internal sealed class SupportCommand2 : CommandBase
 		return ResourceStrings2.nah();
 	}
 
-	public override void PrintInfo()
+	public override void Commit()
 	{
 		abs arguments = new abs();
 		AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());

@@ -121,14 +121,14 @@ internal sealed class PanelView : CommandBase
         this.SetIcon(ResourceStrings2.GetPanelIcon());
     }
 
-    protected override void OnEventRaised(System.EventArgs e)
+    protected override void OnChanged(System.EventArgs e)
     {
-        base.OnEventRaised(e);
+        base.OnChanged(e);
     }
 
-    public override string GetTitle() => ResourceStrings.GetString(1582375076);
+    public override string Code() => ResourceStrings.GetString(1582375076);
 
-    public override string GetToolTip() => ResourceStrings.GetString(1582375076);
+    public override string Description() => ResourceStrings.GetString(1582375076);
 
     /// <summary>
     /// Every item's state is set to zero before the notifications go out, so listeners see the
@@ -243,7 +243,12 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract void Begin();
 
-    public abstract void Render();
+    public virtual void Draw() => __n3834b1840bbaf66500118dee();
+
+    // Draw under the name the panels override.
+    public virtual void __n3834b1840bbaf66500118dee()
+    {
+    }
 
     public abstract bool HitTest(int p0, int p1);
 
@@ -259,7 +264,10 @@ internal abstract class LayoutElement : ILifecycle
 
     public abstract bool TryResize(int p0, int p1);
 
-    public abstract bool HandleKey(FCore.fservices.KeyService.FKey p0);
+    public virtual bool HandleKey(FCore.fservices.KeyService.FKey p0) => __nceae7c0d6baae9490795a12a(p0);
+
+    // HandleKey under the name the panels override; unhandled by default.
+    public virtual bool __nceae7c0d6baae9490795a12a(FCore.fservices.KeyService.FKey p0) => false;
 
     public abstract void OnGotFocus();
 
@@ -464,61 +472,8 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     public void Pause() => this.Detach();
 
     public string GetDescription() => ResourceStrings.GetString(1582525072) + this.GetItem().name;
+
+    public void Start() => Detach();
+    public string? Title() => GetDescription();
 }
 
-public struct GridPosition : System.IEquatable<GridPosition>
-{
-    public float offsetX;
-    public float offsetY;
-    public int row;
-    public int column;
-    public int rowSpan;
-    public int columnSpan;
-    public bool isHidden;
-    public bool isLocked;
-    public bool isSelected;
-    private Vector3 minSize;
-    private Vector3 maxSize;
-    public Vector3 position;
-    public Vector3 origin;
-
-    /// <summary>
-    /// Every field is set here because a struct constructor has to set all of them; sizes, origin
-    /// and offsets start at zero.
-    /// </summary>
-    public GridPosition(int row, int column)
-    {
-        this.row = row;
-        this.column = column;
-        this.position = new Vector3();
-        this.rowSpan = 0;
-        this.columnSpan = 0;
-        this.isHidden = false;
-        this.isLocked = false;
-        this.isSelected = false;
-        this.SetMinSize(new Vector3());
-        this.SetMaxSize(new Vector3());
-        this.origin = new Vector3();
-        this.offsetX = 0.0f;
-        this.offsetY = 0.0f;
-    }
-
-    public readonly Vector3 GetMinSize() => this.minSize;
-
-    public void SetMinSize(Vector3 value) => this.minSize = value;
-
-    public readonly Vector3 GetMaxSize() => this.maxSize;
-
-    public void SetMaxSize(Vector3 value) => this.maxSize = value;
-
-    /// <summary>
-    /// The hash uses only row and column, matching Equals; spans, sizes, offsets and flags don't
-    /// count toward identity.
-    /// </summary>
-    public override int GetHashCode() => (391 + this.row.GetHashCode()) * 23 + this.column.GetHashCode();
-
-    /// <summary>
-    /// Two positions in the same cell are equal even if their offsets, spans or flags differ.
-    /// </summary>
-    public bool Equals(GridPosition other) => this.row == other.row && this.column == other.column;
-}

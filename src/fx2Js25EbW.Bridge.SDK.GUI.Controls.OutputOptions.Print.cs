@@ -218,7 +218,7 @@ internal sealed class ItemGridPanel : LayoutItem
           IsDirty = false;
      }
 
-     public override void Render()
+     public override void Draw()
      {
           if (IsDirty)
           {
@@ -247,7 +247,7 @@ internal sealed class ItemGridPanel : LayoutItem
                     }
                     TextLabel2 item = items[index];
                     item.SetPosition(x, y);
-                    item.Render();
+                    item.Draw();
                     x += item.Width + padding;
                     minHeight = Math.Min(items[index].Height, minHeight);
                     index++;

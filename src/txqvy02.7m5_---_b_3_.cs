@@ -59,7 +59,7 @@ public struct IndexPair : IEquatable<GridPosition>
 	/// <summary>Indicates whether this instance and a specified object are equal.</summary>
 	public bool Equals(GridPosition a)
 	{
-		return this.Start == a.row && this.End == a.column;
+		return this.Start == a.Column && this.End == a.Row;
 	}
 
 	/// <summary>
@@ -75,6 +75,33 @@ public struct IndexPair : IEquatable<GridPosition>
 	public int Start;
 	public int End;
 	public int Tag;
+
+	/// <summary>Same as Start (the name some callers use).</summary>
+	public int First
+	{
+		get { return this.Start; }
+		set { this.Start = value; }
+	}
+
+	/// <summary>Same as End (the name some callers use).</summary>
+	public int Second
+	{
+		get { return this.End; }
+		set { this.End = value; }
+	}
+
+	/// <summary>Same as Tag (the name some callers use).</summary>
+	public int Extra
+	{
+		get { return this.Tag; }
+		set { this.Tag = value; }
+	}
+
+	/// <summary>Same as Subtract: positions[Second] - positions[First].</summary>
+	public Vector3 GetDifference(Vector3[] positions)
+	{
+		return this.Subtract(positions);
+	}
 }
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -100,25 +127,25 @@ internal class NamedPage : CommandBase
 		this.SetDescription(ResourceStrings2.NamedPageText());
 	}
 
-	public override string DisplayName
+	public override string Code()
 	{
-		get
-		{
 			return ResourceStrings2.NamedPageTitle();
 		}
-	}
 
-	public override string HintText
+
+
+
+	public override string Description()
 	{
-		get
-		{
 			return ResourceStrings2.NamedPageHint();
 		}
-	}
 
-	protected override void OnShown(EventArgs e)
+
+
+
+	protected override void OnChanged(EventArgs e)
 	{
-		base.OnShown(e);
+		base.OnChanged(e);
 	}
 }
 
@@ -250,7 +277,7 @@ internal sealed class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	/// Order matters: layer modifiers change every model before slicing, and are undone in reverse
 	/// order near the end of this method so each modifier restores the state the next one left.
 	/// </summary>
-	protected override void DoMyWork()
+	protected override void Execute()
 	{
 		GC.Collect();
 		DebugTrace.Begin();
