@@ -753,8 +753,16 @@ internal static class AppSettings
 
     public static FCore.code.PelleRia GetSettings()
     {
-        return settings;
+        // One settings object for the program: SettingsManager.TryLoadSettings stores it in SceneState.
+        return settings ?? SceneState.GetSettings();
     }
+
+    /// <summary>The user's settings (the callers of the scene layer use these names).</summary>
+    public static FCore.code.PelleRia Current() => GetSettings();
+
+    public static FCore.code.PelleRia GetUserSettings() => GetSettings();
+
+    public static FCore.code.PelleRia vln() => GetSettings();
 
     public static void SetSettings(FCore.code.PelleRia a)
     {

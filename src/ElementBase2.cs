@@ -584,11 +584,10 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 	public override void Commit() => Save();
 
-	public void PlaceElement(ControlBase control, IToolItem toolItem)
+	internal void PlaceElement(ControlBase control, IToolItem toolItem)
 	{
 		DocumentManager documentManager = AppStartup.GetMainWindow();
 		documentManager.mad(control, toolItem, false);
 	}
 
-	public System.Type GetItemType() => GetElementType();
 }

@@ -193,7 +193,7 @@ class IconDrawer {
         // icon. A fill shader replaces the paint's RGB colour.
         return SKShader.CreateLinearGradient(new SKPoint(rect.Left, rect.Top), new SKPoint(rect.Right, rect.Bottom), new SKColor[2] {
             color,
-            Brighten(color, 50)
+            color.Brighten(50)
         }, new float[2] {
             0f,
             1f
