@@ -4,7 +4,7 @@ using System.Linq;
 
 using SkiaSharp;
 
-internal static class MathUtil
+internal static partial class MathUtil
 {
 	public static float DegreesToRadians = 0.017453292f;
 
