@@ -30,6 +30,16 @@ internal static class BoxExtensions
     /// <summary>True when the two boxes overlap.</summary>
     public static bool voj(this BoundingBox2 box, BoundingBox2 other) => box.Intersects(other);
 
+    /// <summary>Grows the box so that it also holds the other box.</summary>
+    public static void Include(this BoundingBox2 box, BoundingBox2 other)
+    {
+        if (other == null)
+            return;
+        Vector3 a = box.GetMin(), b = box.GetMax(), c = other.GetMin(), d = other.GetMax();
+        box.SetMin(new Vector3(System.Math.Min(a.X, c.X), System.Math.Min(a.Y, c.Y), System.Math.Min(a.Z, c.Z)));
+        box.SetMax(new Vector3(System.Math.Max(b.X, d.X), System.Math.Max(b.Y, d.Y), System.Math.Max(b.Z, d.Z)));
+    }
+
     public static BoundingBox2 Copy(this BoundingBox2 box) => new BoundingBox2(box.GetMin(), box.GetMax());
 
     /// <summary>Moves the box with the matrix: the new box holds the eight transformed corners.</summary>

@@ -2,7 +2,7 @@
 /// Something in the 3D view that a text label can point at: its name and the point the label is
 /// anchored to. Labels find their entity by reference.
 /// </summary>
-public class SceneEntity
+public partial class SceneEntity
 {
     public string Name;
 

@@ -7,7 +7,7 @@ namespace ZalvaRa
     /*
         This module defines a series of utilities for dealing with numeric and alphanumeric data.
     */
-    internal static class StringUtil
+    internal static partial class StringUtil
     {
         public static string Letters = EncodedStringTable.LookupString(-2032505733);
 

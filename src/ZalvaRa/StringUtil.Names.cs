@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace ZalvaRa
+{
+    /// <summary>StringUtil under the names its callers use.</summary>
+    internal static partial class StringUtil
+    {
+        /// <summary>Shortens a long text to maxLength characters and a continuation mark (see Truncate).</summary>
+        public static string ugi(string text, int maxLength) => Truncate(text, maxLength);
+
+        /// <summary>Drops the last count characters (a trailing separator).</summary>
+        public static string ugg(string text, int count) => RemoveLast(text, count);
+
+        /// <summary>Drops the first count characters.</summary>
+        public static string ugh(string text, int count) => RemoveFirst(text, count);
+
+        /// <summary>A name not yet in the list (see GetUniqueName).</summary>
+        public static string ugv(List<string> existing, string name, bool caseSensitive, bool useCopyWord) => GetUniqueName(existing, name, caseSensitive, useCopyWord);
+
+        /// <summary>The text as a byte array of fixed length, filled up with the fill byte.</summary>
+        public static byte[] ugm(string text, int length, byte fill) => ToFixedByteArray(text, length, fill);
+    }
+}
