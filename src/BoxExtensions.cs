@@ -60,11 +60,11 @@ internal static class BoxExtensions
         box.SetMax(high);
     }
 
-    public static Vector3 vnl(this BoundingBox box) => box.Min;
+    public static Vector3 vnl(this BoundingBox box) => box.GetMin();
 
-    public static Vector3 vnj(this BoundingBox box) => box.Max;
+    public static Vector3 vnj(this BoundingBox box) => box.GetMax();
 
-    public static Vector3 vnp(this BoundingBox box) => box.Max - box.Min;
+    public static Vector3 vnp(this BoundingBox box) => box.GetMax() - box.GetMin();
 
-    public static Vector3 vno(this BoundingBox box) => (box.Min + box.Max) / 2f;
+    public static Vector3 vno(this BoundingBox box) => (box.GetMin() + box.GetMax()) / 2f;
 }
