@@ -20,6 +20,10 @@ internal static partial class MathUtil
 
     public static double pai(double a, double b, double c) => Max3(a, b, c);
 
+    public static float pah(float a, float b, float c, float d) => Min4(a, b, c, d);
+
+    public static float pai(float a, float b, float c, float d) => Max4(a, b, c, d);
+
     /// <summary>Degrees to radians (multiply an angle in degrees).</summary>
     public static float DegToRad => DegreesToRadians;
 

@@ -1441,7 +1441,7 @@ public class Mesh : IModelProvider, ILifecycle
                         timers[4].Start();
                         Vector3 across = positions[secondIndex] - positions[firstIndex];
                         Vector3 direction = across.Normalized();
-                        float angle = MathUtil.ArcCosineClamped(Vector3.DotProduct(ref normal, ref direction)) * MathUtil.RadToDeg;
+                        float angle = MathUtil.ArcCosineClamped(Vector3.DotProduct(normal, direction)) * MathUtil.RadToDeg;
                         timers[4].Stop();
                         timers[5].Start();
                         // A fold is kept only when it is steeper than 80° against the current
@@ -1671,7 +1671,7 @@ public class Mesh : IModelProvider, ILifecycle
 
     public void ApplyMatrix(Matrix4 matrix)
     {
-        if(AppSettings.ViewOptions.IsInteracting || AppSettings.IsSliceEnabled)
+        if(AppSettings.ViewOptions.IsEngaged || AppSettings.IsSliceEnabled)
         {
             // While the user interacts or slicing is on, matrices only collect in pendingTransform
             // and BaseTransform stays as it was. Render shows the pending part per frame, and
@@ -1822,7 +1822,7 @@ public class Mesh : IModelProvider, ILifecycle
 
     public virtual void Render(SliceHeader? slice, GlTexture texture)
     {
-        if(AppSettings.ViewOptions.IsInteracting && pendingTransform != Matrix4.None2 && !AppSettings.IsSliceUpdating)
+        if(AppSettings.ViewOptions.IsEngaged && pendingTransform != Matrix4.None2 && !AppSettings.IsSliceUpdating)
         {
             // While interacting, the queued matrix is folded into BaseTransform for this frame
             // only. The block below multiplies by pendingInverseTransform under the same condition
@@ -1840,13 +1840,13 @@ public class Mesh : IModelProvider, ILifecycle
 
         Graphics2.GetMeshShader().Apply(GetActiveTransform(false), GetActiveTransform(true), BitmapHelpers.ToNormalizedColor(GetColor()), AppSettings.RenderStyle, GetScale(), IsHighlighted(), IsVisibleInView(), default(Color4?), slice);
 
-        if(!AppSettings.ViewOptions.IsInteracting)
+        if(!AppSettings.ViewOptions.IsEngaged)
             texture?.Apply(true);
 
         DrawTriangles();
         texture?.Unbind();
 
-        if(AppSettings.ViewOptions.IsInteracting && pendingTransform != Matrix4.None2 && !AppSettings.IsSliceUpdating)
+        if(AppSettings.ViewOptions.IsEngaged && pendingTransform != Matrix4.None2 && !AppSettings.IsSliceUpdating)
         {
             // draw the original position as a ghost
             BaseTransform *= pendingInverseTransform;
@@ -2145,7 +2145,7 @@ public class Mesh : IModelProvider, ILifecycle
     {
         if(IsLocked)
             return;
-        if(!AppSettings.GetSettings().DrawCreases || AppSettings.ViewOptions.IsInteracting)
+        if(!AppSettings.GetSettings().DrawCreases || AppSettings.ViewOptions.IsEngaged)
             return;
         if(!(this is FaceMesh))
             return;
@@ -2181,7 +2181,7 @@ public class Mesh : IModelProvider, ILifecycle
         List<List<Bounds>> chains = new List<List<Bounds>>();
         foreach(BoundsRect edge in edgesByVertex[vertex])
         {
-            GridPosition fold = CreateFoldEdge(edge.Start, edge.Stop, edge.FirstTriangle, edge.SecondTriangle, normals, positions, maxAngle, tolerance);
+            GridPosition fold = CreateFoldEdge(edge.Start, edge.Stop, edge.AltStart, edge.AltStop, normals, positions, maxAngle, tolerance);
             if(!fold.isLocked)
                 continue;
 
@@ -2225,7 +2225,7 @@ public class Mesh : IModelProvider, ILifecycle
             {
                 if(edge.Stop != previous)
                 {
-                    GridPosition fold = CreateFoldEdge(edge.Start, edge.Stop, edge.FirstTriangle, edge.SecondTriangle, normals, positions, maxAngle, tolerance);
+                    GridPosition fold = CreateFoldEdge(edge.Start, edge.Stop, edge.AltStart, edge.AltStop, normals, positions, maxAngle, tolerance);
                     if(fold.isLocked && fold.isSelected)
                     {
                         if(!ascendingOnly || !(fold.GetMaxSize().Z < fold.GetMinSize().Z))
@@ -2341,8 +2341,8 @@ public class Mesh : IModelProvider, ILifecycle
         for(int i = 0; i < GetEdges().Length; i++)
         {
             folds[i] = new GridPosition(GetEdges()[i].Start, GetEdges()[i].Stop);
-            folds[i].rowSpan = GetEdges()[i].FirstTriangle;
-            folds[i].columnSpan = GetEdges()[i].SecondTriangle;
+            folds[i].rowSpan = GetEdges()[i].AltStart;
+            folds[i].columnSpan = GetEdges()[i].AltStop;
 
             Vector3 start = TransformPoint(GetVertices()[folds[i].row]);
             Vector3 end = TransformPoint(GetVertices()[folds[i].column]);
@@ -2362,8 +2362,8 @@ public class Mesh : IModelProvider, ILifecycle
                 span = start - end;
             span.Normalize();
 
-            int firstIndex = GetTriangles()[GetEdges()[i].FirstTriangle].VertexIndices.ChooseComponent(GetEdges()[i].Start, GetEdges()[i].Stop);
-            int secondIndex = GetTriangles()[GetEdges()[i].SecondTriangle].VertexIndices.ChooseComponent(GetEdges()[i].Start, GetEdges()[i].Stop);
+            int firstIndex = GetTriangles()[GetEdges()[i].AltStart].VertexIndices.ChooseComponent(GetEdges()[i].Start, GetEdges()[i].Stop);
+            int secondIndex = GetTriangles()[GetEdges()[i].AltStop].VertexIndices.ChooseComponent(GetEdges()[i].Start, GetEdges()[i].Stop);
             sum = TransformPoint(GetVertices()[secondIndex]) - TransformPoint(GetVertices()[firstIndex]);
             Vector3 direction = sum.Normalized();
 
@@ -2492,7 +2492,7 @@ public class Mesh : IModelProvider, ILifecycle
         {
             // Inkjet machines add a bottom slab of layers × downward area × layer height, e.g. 3 ×
             // 2 × 0.05 = 0.3.
-            float bottomLayers = AppSettings.GetSelectedMachine().InkjetSupportBottomLayers * downwardArea * AppSettings.GetPrintProfile().GetLayerHeight();
+            float bottomLayers = AppSettings.GetSelectedMachine().InkjetSupportBottomLayers * downwardArea * AppSettings.GetPrintProfile().GetLayerThicknessMm();
             weighted += bottomLayers;
         }
         return weighted;
