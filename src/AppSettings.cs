@@ -16,7 +16,7 @@ using SkiaSharp;
 /// Shared state of the application: loaded models, selected machine and profiles,
 /// workflow, active tool, slice range and placement warnings.
 /// </summary>
-internal static class AppSettings
+internal static partial class AppSettings
 {
     private static DateTime? licenseExpiry;
     private static bool licenseVerified;

@@ -6,7 +6,7 @@ using SkiaSharp;
 /// <summary>
 /// The cache holds one bitmap per icon type and width, and is filled on first request.
 /// </summary>
-internal sealed class TypeHelper
+internal sealed partial class TypeHelper
 {
 	public static Dictionary<Type, List<SKBitmap>> BitmapCache = new Dictionary<Type, List<SKBitmap>>();
 
