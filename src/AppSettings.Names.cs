@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+/// <summary>AppSettings members under the names their callers use.</summary>
+internal static partial class AppSettings
+{
+    /// <summary>The selected machine.</summary>
+    public static FCore.pelleria.Machine vof() => GetSelectedMachine();
+
+    /// <summary>The loaded models.</summary>
+    public static List<FCore.objects.RenderContext> vfo => LoadedModels;
+
+    /// <summary>The shading (camera) mode of the view.</summary>
+    public static ShadingMode vgl
+    {
+        get => ViewMode;
+        set => ViewMode = value;
+    }
+
+    /// <summary>True when the given tool is the active one.</summary>
+    public static bool vme(ModeBase tool) => IsSameTool(tool);
+
+    /// <summary>The active tool (mode); the placeholder mode when none is active.</summary>
+    public static ModeBase ActiveMode => activeTool;
+
+    /// <summary>True when a tool other than the placeholder mode is active.</summary>
+    public static bool HasActiveMode() => HasCustomTool();
+
+    /// <summary>Activates a tool (see SetTool).</summary>
+    public static bool SetMode(ModeBase mode, bool zoomExtends) => SetTool(mode, zoomExtends);
+
+    /// <summary>The undo history of this layer.</summary>
+    public static UndoRedoHistory History => UndoStack;
+}
