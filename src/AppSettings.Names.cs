@@ -30,4 +30,25 @@ internal static partial class AppSettings
 
     /// <summary>The undo history of this layer.</summary>
     public static UndoRedoHistory History => UndoStack;
+
+    /// <summary>The selected machine (its origin and size).</summary>
+    public static FCore.pelleria.Machine Instance() => GetSelectedMachine();
+
+    /// <summary>The selected print profile.</summary>
+    public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
+
+    /// <summary>The user's settings under the names of their groups.</summary>
+    public static FCore.code.PelleRia GetPreferences() => GetSettings();
+
+    public static FCore.code.PelleRia GetViewSettings() => GetSettings();
+
+    public static FCore.code.PelleRia GetSettingsState() => GetSettings();
+
+    public static FCore.code.PelleRia GetConfig() => GetSettings();
+
+    /// <summary>The running background job (support generation, checks).</summary>
+    public static IComputeJob vkh() => GetActiveView();
+
+    /// <summary>Sets the running background job.</summary>
+    public static void vki(IComputeJob job) => SetActiveView(job);
 }
