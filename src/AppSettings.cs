@@ -1058,7 +1058,7 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.FileCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         // Save, Undo and Select stay enabled whatever aa is. UndoStack must be set before this
@@ -1067,7 +1067,7 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.EditCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         UndoStack.UpdateStateFlags();
@@ -1076,32 +1076,32 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.ViewCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ModelCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.SupportCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.SliceCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ExportCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ArrangeCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
     }
 

@@ -18,6 +18,9 @@ internal sealed class DocumentManager
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
     }
 
+    private ControlBase activeTool;
+    private IToolItem activeToolItem;
+
     public MainForm GetForm() => form;
 
     public ToolHostController GetHost() => host;
@@ -42,4 +45,124 @@ internal sealed class DocumentManager
         if (!form.IsDisposed)
             form.Dispose();
     }
+
+    // The tool panel of the scene layer (the same steps as ToolHostController's tool host, for the
+    // scene layer's tools: editors and controllers shown in a tool item).
+
+    /// <summary>Toolbars and menus are usable (false while a workflow runs).</summary>
+    public void lzu(bool enabled) => host.SetHostEnabled(enabled);
+
+    /// <summary>The primary action of a tool panel: closes the active tool.</summary>
+    public void lzw() => maj();
+
+    /// <summary>
+    /// Shows a tool in its tool item. The same kind of tool already active is only shown again
+    /// unless replace is set; otherwise the previous tool is closed first.
+    /// </summary>
+    public void mad(ControlBase tool, IToolItem item, bool replace)
+    {
+        if (tool == null)
+            return;
+        if (activeTool != null && activeTool.GetType() == tool.GetType() && !replace)
+        {
+            activeToolItem?.Show();
+            return;
+        }
+        maj();
+        // The tool is stored before its item is shown, so code running while it shows sees it.
+        activeTool = tool;
+        activeToolItem = item;
+        item?.Show();
+    }
+
+    /// <summary>True when no tool of type T is active; when one is, its item is shown again.</summary>
+    public bool mae<T>()
+    {
+        if (activeTool == null || activeTool.GetType() != typeof(T))
+            return true;
+        activeToolItem?.Show();
+        return false;
+    }
+
+    /// <summary>The active tool, or null.</summary>
+    public ControlBase maf() => activeTool;
+
+    /// <summary>The preview scale of the active attached-object editor; 0.5 otherwise.</summary>
+    public float mag() => activeTool is AttachedObjectEditor editor ? editor.GetAttachedScale() : 0.5f;
+
+    /// <summary>Shows the active tool's caption on its item.</summary>
+    public void mah()
+    {
+        if (activeTool is PersistentControl control && activeToolItem != null)
+            activeToolItem.SetCaption(control.GetCaption());
+    }
+
+    /// <summary>Closes the active tool when it is of type T.</summary>
+    public void mai<T>()
+    {
+        if (activeTool != null && activeTool.GetType() == typeof(T))
+            maj();
+    }
+
+    /// <summary>Disposes the active tool and removes its item; nothing when no tool is active.</summary>
+    public void maj()
+    {
+        if (activeTool == null)
+            return;
+        ControlBase tool = activeTool;
+        IToolItem item = activeToolItem;
+        activeTool = null;
+        activeToolItem = null;
+        (tool as IDisposable)?.Dispose();
+        item?.Remove();
+    }
+
+    /// <summary>True when no tool is active.</summary>
+    public bool mak() => activeTool == null;
+
+    /// <summary>Saves the active attached-object editor's settings to the support profile.</summary>
+    public void mal()
+    {
+        if (activeTool is AttachedObjectEditor editor)
+            editor.SaveAttachedSettings();
+    }
+
+    /// <summary>The settings the active attached-object editor holds, or null.</summary>
+    public FCore.objects.FAttachedObjectSettings mam() => (activeTool as AttachedObjectEditor)?.GetAttachedSettings();
+
+    public void mar() => host.QueueDefaultMode();
+
+    public void mas() => host.QueueAlternateMode();
+
+    /// <summary>The mouse cursor of the main window.</summary>
+    public void mat(CursorShape shape)
+    {
+        System.Windows.Forms.Cursor cursor;
+        switch (shape)
+        {
+            case CursorShape.Wait: cursor = System.Windows.Forms.Cursors.WaitCursor; break;
+            case CursorShape.Hand: cursor = System.Windows.Forms.Cursors.Hand; break;
+            case CursorShape.Move:
+            case CursorShape.Pan: cursor = System.Windows.Forms.Cursors.SizeAll; break;
+            case CursorShape.Creation: cursor = System.Windows.Forms.Cursors.Cross; break;
+            default: cursor = System.Windows.Forms.Cursors.Default; break;
+        }
+        if (form.InvokeRequired)
+            form.BeginInvoke(new Action(() => form.Cursor = cursor));
+        else
+            form.Cursor = cursor;
+    }
+
+    public void mau(SkiaSharp.SKBitmap bitmap) => host.SetHostBitmap(bitmap);
+
+    public void maw(int x, int y) => host.SetHostOffset(x, y);
+
+    public void max(int x, int y) => host.SetHostExtent(x, y);
+
+    public void may(int x, int y) => host.SetHostAnchor(x, y);
+
+    public void maz(Action action) => host.SetHostCallback(action);
+
+    /// <summary>Switches the machine panel and the part tree refresh on or off.</summary>
+    public void mba(bool active) => host.SetMachineViewActive(active);
 }
