@@ -707,7 +707,7 @@ internal static class CommandRegistry
         {
             foreach (CommandBase command in CollectAllCommands())
             {
-                command.IsExpanded(ThemeConfig.SearchPaths.Contains(command.GetId()));
+                command.IsExpanded(ThemeConfig.SearchPaths.Contains(CommandId(command)));
             }
         }
         else
@@ -716,7 +716,7 @@ internal static class CommandRegistry
             {
                 foreach (CommandBase command in CollectAllCommands())
                 {
-                    command.IsExpanded(!ThemeConfig.ExcludedItems.Contains(command.GetId()));
+                    command.IsExpanded(!ThemeConfig.ExcludedItems.Contains(CommandId(command)));
                 }
             }
             if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.FENVATO)
@@ -789,7 +789,7 @@ internal static class CommandRegistry
             {
                 // The loop keeps scanning after a match; only the final flag matters, so breaking
                 // early would not change the result.
-                if (toolbar.CommandsIds.Contains(command.GetId()))
+                if (toolbar.CommandsIds.Contains(CommandId(command)))
                 {
                     known = true;
                 }
@@ -837,6 +837,12 @@ internal static class CommandRegistry
         }
         // Returns null when no registered group holds the id, including commands in removed
         // groups.
-        return CollectAllCommands().FirstOrDefault(command => command.GetId().Equals(commandId));
+        return CollectAllCommands().FirstOrDefault(command => CommandId(command).Equals(commandId));
     }
+
+    /// <summary>
+    /// The id a toolbar, a white label list or a workflow names a command by: its class name
+    /// (ending in the command suffix FindCommandById adds), as AppHost.FindCommand reads it.
+    /// </summary>
+    public static string CommandId(CommandBase command) => command.GetType().Name;
 }
