@@ -27,7 +27,7 @@ internal sealed partial class CrashReporter : PanelBase
 
     public INamedColorItem StatusLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText1762(), (EventBinding)null);
+    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText1762(), null);
 
     public IFrameSettings SaveCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
