@@ -14,6 +14,23 @@ internal sealed partial class ColorPalette
     /// <summary>The stroke colour of icons and outlines: the theme's accent colour.</summary>
     public static SKColor GetStrokePaint() => ThemeConfig.GetAccentColor();
 
+    // Icon colours, the same rules IconDrawer uses for its own icons.
+
+    /// <summary>Gold in light mode, the stroke colour in dark mode.</summary>
+    public static SKColor GetAccentColor() => usp ? GetStrokePaint() : SKColors.Gold;
+
+    /// <summary>Goldenrod in light mode, the stroke colour darkened by 30 per channel in dark mode.</summary>
+    public static SKColor GetShadeColor() => usp ? DrawingHelpers.OffsetChannels(GetStrokePaint(), -30) : SKColors.Goldenrod;
+
+    /// <summary>Dark blue in light mode, the stroke colour in dark mode.</summary>
+    public static SKColor GetPrimaryColor() => usp ? GetStrokePaint() : SKColors.DarkBlue;
+
+    /// <summary>The complementary hue of the stroke colour in light mode, gray in dark mode.</summary>
+    public static SKColor GetBaseColor() => usp ? SKColors.Gray : DrawingHelpers.ComplementaryHsv(GetStrokePaint());
+
+    /// <summary>Icon lines: black in light mode, white in dark mode.</summary>
+    public static SKColor GetLineColor() => usp ? SKColors.White : SKColors.Black;
+
     /// <summary>A font that can draw the text in the user's culture.</summary>
     public static SKFont vaa(string text) => ThemeConfig.ResolveFont(text) ?? new SKFont(SKTypeface.Default, 12f);
 
