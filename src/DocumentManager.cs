@@ -18,12 +18,20 @@ internal sealed class DocumentManager
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
     }
 
+    private ModelView view;
     private ControlBase activeTool;
     private IToolItem activeToolItem;
 
     public MainForm GetForm() => form;
 
     public ToolHostController GetHost() => host;
+
+    /// <summary>
+    /// The 3D view of the scene layer, made on first use over a GL viewport from the dialog factory
+    /// (4 samples). The window's viewport panel holds the AppHost layer's GlView; the scene layer's
+    /// view is not placed in the window yet.
+    /// </summary>
+    public ModelView lza => view ??= new ModelView(AppStartup.dialogFactory.CreateGraphicsContext(4));
 
     /// <summary>The 3D view of the window.</summary>
     public Container Viewport => host.workspace;

@@ -3,7 +3,7 @@
 /// selection changes, and owns the GL helper layers and the on-screen widget list. Coordinates it
 /// keeps for widgets and the picker are bottom-up; rays take top-down event coordinates.
 /// </summary>
-internal sealed class ModelView {
+internal sealed partial class ModelView {
     private readonly IViewportHost host;
     public bool needsRefresh;
     /// <summary>
