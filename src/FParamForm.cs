@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 using SkiaSharp;
 
-sealed class EventBus : IComponentRegistry
+sealed partial class EventBus : IComponentRegistry
 {
     static readonly IComponentRegistry instance = new EventBus();
     /// <summary>

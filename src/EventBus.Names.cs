@@ -1,0 +1,17 @@
+/// <summary>The shared message registry (EventBus.Instance) under the names its callers use.</summary>
+sealed partial class EventBus
+{
+    public static IComponentRegistry GetInstance() => Instance();
+
+    public static IComponentRegistry GetRegistry() => Instance();
+
+    public static IComponentRegistry Current() => Instance();
+
+    public static IComponentRegistry Get() => Instance();
+
+    public static IComponentRegistry GetDefault() => Instance();
+
+    public static IComponentRegistry Registry() => Instance();
+
+    public static IComponentRegistry rst() => Instance();
+}
