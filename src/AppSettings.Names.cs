@@ -51,4 +51,11 @@ internal static partial class AppSettings
 
     /// <summary>Sets the running background job.</summary>
     public static void vki(IComputeJob job) => SetActiveView(job);
+
+    /// <summary>True while many objects are changed in one go (the key handler's batch moves).</summary>
+    public static bool IsBatchUpdating;
+
+    public static void SetMeasuring(bool value) => IsMeasuring = value;
+
+    public static void SetSlicing(bool value) => IsSliceEnabled = value;
 }
