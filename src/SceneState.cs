@@ -2313,7 +2313,7 @@ internal static class SceneState
                 if (layer != null)
                 {
                     sliceActive = true;
-                    sliceLowerBound = layer.adwd;
+                    sliceLowerBound = layer.Center;
                     lowerSliceIndex = min;
                     // The lower plane's normal points up and the upper plane's normal points down,
                     // so together they bracket the range.
@@ -2328,7 +2328,7 @@ internal static class SceneState
                 if (layer != null)
                 {
                     sliceActive = true;
-                    sliceUpperBound = layer.adwd;
+                    sliceUpperBound = layer.Center;
                     upperSliceIndex = max;
                     upperSlicePlane = new Vector4(0f, 0f, -1f, sliceUpperBound);
                     hasUpperSlice = true;
@@ -2345,7 +2345,7 @@ internal static class SceneState
                 if (layer != null)
                 {
                     sliceActive = true;
-                    sliceLowerBound = layer.adwd;
+                    sliceLowerBound = layer.Center;
                     lowerSliceIndex = min;
                     // In single mode the lower marker takes the downward normal instead. This
                     // matches IsAtSliceLimit, which treats everything above it as outside.
