@@ -683,7 +683,7 @@ public partial class MainForm : Form, IItemCollection
     }
 
     private void InitializeComponent() {
-        components = new Container();
+        components = new System.ComponentModel.Container();
         _ = new ComponentResourceManager(typeof(MainForm));
         mainMenuStrip = new MenuStrip();
         panelToolbeltSplitContainer = new SplitContainer();

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using FCore.objects;
 
-internal static class Profiler
+internal static partial class Profiler
 {
     public static PreviewRenderer Preview;
 
