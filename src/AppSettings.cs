@@ -740,10 +740,10 @@ internal static partial class AppSettings
     {
         bool result = true;
 
-        List<MiteZa.fui.Configuration.Panels.SupportProfileCommand> building = GetSelectedMachine().GetSupportProfileCommands();
+        List<FCore.fui.Configuration.Panels.SupportProfileCommand> building = GetSelectedMachine().GetSupportProfileCommands();
 
         // Editing needs an unlocked profile and an Edit command from the machine.
-        if (GetSupportProfile().SLocked || building.Contains(MiteZa.fui.Configuration.Panels.SupportProfileCommand.Edit) == false)
+        if (GetSupportProfile().SLocked || building.Contains(FCore.fui.Configuration.Panels.SupportProfileCommand.Edit) == false)
         {
             result = false;
         }
@@ -1714,7 +1714,7 @@ internal static partial class AppSettings
         // new one reports disabled.
         if (GetSliceEngine().IsEnabled() | aa)
         {
-            GetSliceEngine().Update(GetSlicedModels(true), GetPrintProfile());
+            GetSliceEngine().ApplyProfile(GetSlicedModels(true), GetPrintProfile());
         }
 
         // Names are trimmed only after both placement passes have appended to them.
@@ -2265,7 +2265,7 @@ internal static partial class AppSettings
 
         try
         {
-            LastUpdateDto info = JsonSerializer.Deserialize<LastUpdateDto>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
+            LastUpdateDto info = JsonSerializer.Deserialize<LastUpdateDto>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             if (IsNewerThanLastMediaUpdate(info.LastUpdatedUtc))
             {
                 DownloadProductMedia();
@@ -2285,7 +2285,7 @@ internal static partial class AppSettings
 
         try
         {
-            List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
+            List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             // The stamp is written and the old media cache cleared before the new items are saved.
             SaveMediaUpdateTime();
             FCore.pelleria.ProductMediaDto.ClearCache();
