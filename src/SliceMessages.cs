@@ -1,10 +1,10 @@
 /// <summary>Message published when the current print profile was changed.</summary>
-internal sealed class PrintProfileChangedEvent
+internal sealed class PrintProfileChangedEvent : IModelItem
 {
 }
 
 /// <summary>Message published when a print profile change is pending (edited, not yet applied).</summary>
-internal sealed class PendingProfileChangedEvent
+internal sealed class PendingProfileChangedEvent : IModelItem
 {
 }
 
