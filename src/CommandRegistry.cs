@@ -818,9 +818,9 @@ internal static partial class CommandRegistry
     /// </summary>
     public static void RaiseCommandsChanged()
     {
-        if (CommandsChangedCommand != null && CommandsChangedCommand.CanExecute())
+        if (CommandsChangedCommand != null && CommandsChangedCommand.IsEnabled())
         {
-            CommandsChangedCommand.Execute(new EventArgs());
+            CommandsChangedCommand.RaiseChanged(new EventArgs());
         }
     }
 

@@ -183,7 +183,7 @@ internal sealed class ToolHostController
             // chord would both execute.
             if (c.IsEnabled() && c.IsExpanded() && c.IsSelected() && hostReady && c.Shortcut() == b)
             {
-                c.Execute();
+                c.RaiseChanged();
             }
         }
 
@@ -206,7 +206,7 @@ internal sealed class ToolHostController
             {
                 if (c.IsEnabled() && c.IsExpanded() && c.Shortcut() == b && hostReady)
                 {
-                    c.Execute();
+                    c.RaiseChanged();
                 }
             }
         }
