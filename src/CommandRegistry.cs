@@ -634,7 +634,7 @@ internal static partial class CommandRegistry
                         CommandBase command = FindCommandById(commandId);
                         if (command != null)
                         {
-                            toolbar.FShortCuts.Add(EnumText.GetText(command.Shortcut()));
+                            toolbar.FShortCuts.Add(EnumText.ToDisplayString(command.Shortcut()));
                         }
                     }
                 }

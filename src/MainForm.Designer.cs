@@ -348,7 +348,7 @@ public partial class MainForm : Form, IItemCollection
         if (item.Shortcut() != default) {
             menuItem.ShowShortcutKeys = true;
             if (item.IsSelected()) {
-                menuItem.ShortcutKeyDisplayString = EnumText.uwu(item.Shortcut());
+                menuItem.ShortcutKeyDisplayString = EnumText.ToDisplayString(item.Shortcut());
             }
             else {
                 try {
@@ -369,7 +369,7 @@ public partial class MainForm : Form, IItemCollection
 
                 subItem.Click += (sender, e) => {
                     var args = new FileOpenedEventArgs();
-                    args.ajek(child.Description);
+                    args.SetValue(child.Description);
                     item.__n8eedb0eec2ff9e9ac325f17d(args);
                 };
 
@@ -389,7 +389,7 @@ public partial class MainForm : Form, IItemCollection
                     var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.eon(child.Thumbnail));
                     subItem.Click += (sender, e) => {
                         var args = new FileOpenedEventArgs();
-                        args.ajek(child.Description);
+                        args.SetValue(child.Description);
                         item.__n8eedb0eec2ff9e9ac325f17d(args);
                     };
                     subItem.ToolTipText = child.Description;

@@ -436,7 +436,7 @@ internal sealed class ToolHostController
             {
                 CommandBase command = CommandRegistry.FindCommandById(toolbar.CommandsIds[i]);
                 // Ids that resolve to no command are skipped without error.
-                if (command != null) { command.SetShortcut(EnumText.ToKey(toolbar.FShortCuts[i])); }
+                if (command != null) { command.SetShortcut(EnumText.ParseKeyString(toolbar.FShortCuts[i])); }
             }
         }
     }
