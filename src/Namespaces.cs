@@ -315,9 +315,13 @@ namespace MiteZa.fservices.KeyService { }
 namespace MiteZa.fui.Configuration.Panels { }
 namespace MiteZa.io { }
 namespace MiteZa.manifold { }
+namespace MiteZa.objects { }
 namespace MiteZa.pelleria.public_objects { }
 namespace RenderingEngine.fsp { }
 namespace Utilities.Extensions { }
 namespace VariousUtils { }
 namespace ZalvaRa.FForms.Classes { }
 namespace ZalvaRa.extensions { }
+namespace OpenTK.Mathematics { }
+namespace OpenTK.Compute.OpenCL { }
+namespace OpenTK.Windowing.Common.Input { }
