@@ -16,8 +16,5 @@ namespace ZalvaRa
 
         /// <summary>A name not yet in the list (see GetUniqueName).</summary>
         public static string ugv(List<string> existing, string name, bool caseSensitive, bool useCopyWord) => GetUniqueName(existing, name, caseSensitive, useCopyWord);
-
-        /// <summary>The text as a byte array of fixed length, filled up with the fill byte.</summary>
-        public static byte[] ugm(string text, int length, byte fill) => ToFixedByteArray(text, length, fill);
     }
 }
