@@ -52,7 +52,7 @@ internal static partial class AppSettings
     private static float totalWeight;
     private static float totalCost;
     private static IProfileManager sliceEngine;
-    private static MiteZa.pelleria.Machine selectedMachine;
+    private static FCore.pelleria.Machine selectedMachine;
     private static FCore.pelleria.PrintProfile printProfile;
     private static FCore.pelleria.PrintProfile pendingPrintProfile;
     private static FCore.pelleria.SupportProfile supportProfile;
@@ -259,7 +259,7 @@ internal static partial class AppSettings
         a.Name = StringUtils.MakeUniqueName(ids, a.Name, false, true);
     }
 
-    public static void MakeMachineNameUnique(MiteZa.pelleria.Machine a)
+    public static void MakeMachineNameUnique(FCore.pelleria.Machine a)
     {
         List<string> ids = new List<string>();
         ids.AddRange(GetSettings().Machines2.Where(z => z.Id != a.Id).Select(t => t.Name));
@@ -288,7 +288,7 @@ internal static partial class AppSettings
         }
     }
 
-    public static void LoadPlatformStl(MiteZa.pelleria.Machine a)
+    public static void LoadPlatformStl(FCore.pelleria.Machine a)
     {
         string docname = a.PlatformStlFileName;
         if (docname is null)
@@ -307,7 +307,7 @@ internal static partial class AppSettings
         Task.Run(() => LoadStlForPlatform(imgpath, docname, a));
     }
 
-    private static void LoadStlForPlatform(string imgpath, string docname, MiteZa.pelleria.Machine a)
+    private static void LoadStlForPlatform(string imgpath, string docname, FCore.pelleria.Machine a)
     {
         try
         {
@@ -740,10 +740,10 @@ internal static partial class AppSettings
     {
         bool result = true;
 
-        List<MiteZa.fui.Configuration.Panels.SupportProfileCommand> building = GetSelectedMachine().GetSupportProfileCommands();
+        List<FCore.fui.Configuration.Panels.SupportProfileCommand> building = GetSelectedMachine().GetSupportProfileCommands();
 
         // Editing needs an unlocked profile and an Edit command from the machine.
-        if (GetSupportProfile().SLocked || building.Contains(MiteZa.fui.Configuration.Panels.SupportProfileCommand.Edit) == false)
+        if (GetSupportProfile().SLocked || building.Contains(FCore.fui.Configuration.Panels.SupportProfileCommand.Edit) == false)
         {
             result = false;
         }
@@ -753,8 +753,16 @@ internal static partial class AppSettings
 
     public static FCore.code.PelleRia GetSettings()
     {
-        return settings;
+        // One settings object for the program: SettingsManager.TryLoadSettings stores it in SceneState.
+        return settings ?? SceneState.GetSettings();
     }
+
+    /// <summary>The user's settings (the callers of the scene layer use these names).</summary>
+    public static FCore.code.PelleRia Current() => GetSettings();
+
+    public static FCore.code.PelleRia GetUserSettings() => GetSettings();
+
+    public static FCore.code.PelleRia vln() => GetSettings();
 
     public static void SetSettings(FCore.code.PelleRia a)
     {
@@ -1050,7 +1058,7 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.FileCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         // Save, Undo and Select stay enabled whatever aa is. UndoStack must be set before this
@@ -1059,7 +1067,7 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.EditCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         UndoStack.UpdateStateFlags();
@@ -1068,32 +1076,32 @@ internal static partial class AppSettings
 
         foreach (CommandBase x in CommandRegistry.ViewCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ModelCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.SupportCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.SliceCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ExportCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
 
         foreach (CommandBase x in CommandRegistry.ArrangeCommands.GetCommands())
         {
-            x.SetEnabled(aa);
+            x.IsEnabled(aa);
         }
     }
 
@@ -1507,7 +1515,7 @@ internal static partial class AppSettings
 
     private static void CheckModelPlacement()
     {
-        MiteZa.pelleria.Machine machine = GetSelectedMachine();
+        FCore.pelleria.Machine machine = GetSelectedMachine();
         float deadXmin = machine.SectionDeadZone ? machine.DeadzoneXmin : 0f;
         float deadXmax = machine.SectionDeadZone ? machine.DeadzoneXmax : 0f;
         float deadYmin = machine.SectionDeadZone ? machine.DeadzoneYmin : 0f;
@@ -1592,7 +1600,7 @@ internal static partial class AppSettings
 
     private static void CheckCopyPlacement()
     {
-        MiteZa.pelleria.Machine machine = GetSelectedMachine();
+        FCore.pelleria.Machine machine = GetSelectedMachine();
         float deadXmin = machine.SectionDeadZone ? machine.DeadzoneXmin : 0f;
         float deadXmax = machine.SectionDeadZone ? machine.DeadzoneXmax : 0f;
         float deadYmin = machine.SectionDeadZone ? machine.DeadzoneYmin : 0f;
@@ -1706,7 +1714,7 @@ internal static partial class AppSettings
         // new one reports disabled.
         if (GetSliceEngine().IsEnabled() | aa)
         {
-            GetSliceEngine().Update(GetSlicedModels(true), GetPrintProfile());
+            GetSliceEngine().ApplyProfile(GetSlicedModels(true), GetPrintProfile());
         }
 
         // Names are trimmed only after both placement passes have appended to them.
@@ -1789,12 +1797,12 @@ internal static partial class AppSettings
         }
     }
 
-    public static MiteZa.pelleria.Machine GetSelectedMachine()
+    public static FCore.pelleria.Machine GetSelectedMachine()
     {
         return selectedMachine;
     }
 
-    public static void SetSelectedMachine(MiteZa.pelleria.Machine a)
+    public static void SetSelectedMachine(FCore.pelleria.Machine a)
     {
         selectedMachine = a;
     }
@@ -2021,7 +2029,7 @@ internal static partial class AppSettings
         return ResourceStrings.GetString(1582503244) + a + query;
     }
 
-    public static bool IsMachineUpdateAvailable(MiteZa.pelleria.Machine a)
+    public static bool IsMachineUpdateAvailable(FCore.pelleria.Machine a)
     {
         if (a == null)
         {
@@ -2055,7 +2063,7 @@ internal static partial class AppSettings
         return false;
     }
 
-    public static string GetMachineUpdateNote(MiteZa.pelleria.Machine a)
+    public static string GetMachineUpdateNote(FCore.pelleria.Machine a)
     {
         if (machineListReady == false)
         {
@@ -2119,7 +2127,7 @@ internal static partial class AppSettings
 
             try
             {
-                foreach (MiteZa.pelleria.Machine machine in GetSettings().Machines2)
+                foreach (FCore.pelleria.Machine machine in GetSettings().Machines2)
                 {
                     FCore.pelleria.FMachineListDto machinedto = MachineUpdates.FirstOrDefault(o => o.TypeId == machine.TypeId);
                     if (machinedto != null && machine.LastUpdated < machinedto.LastUpdate && string.IsNullOrEmpty(machinedto.LastUpdateComment) == false)
@@ -2257,7 +2265,7 @@ internal static partial class AppSettings
 
         try
         {
-            LastUpdateDto info = JsonSerializer.Deserialize<LastUpdateDto>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
+            LastUpdateDto info = JsonSerializer.Deserialize<LastUpdateDto>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             if (IsNewerThanLastMediaUpdate(info.LastUpdatedUtc))
             {
                 DownloadProductMedia();
@@ -2277,7 +2285,7 @@ internal static partial class AppSettings
 
         try
         {
-            List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.GetJsonOptions(false));
+            List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             // The stamp is written and the old media cache cleared before the new items are saved.
             SaveMediaUpdateTime();
             FCore.pelleria.ProductMediaDto.ClearCache();
