@@ -17,11 +17,8 @@ internal static partial class AppSettings
 
     // ---- Settings object ----
 
-    public static FCore.code.PelleRia vln() => GetSettings();
-    public static FCore.code.PelleRia Current() => GetSettings();
     public static FCore.code.PelleRia GetInstance() => GetSettings();
     public static FCore.code.PelleRia GetPreferences() => GetSettings();
-    public static FCore.code.PelleRia GetUserSettings() => GetSettings();
     public static FCore.code.PelleRia GetSettingsState() => GetSettings();
     public static FCore.code.PelleRia GetViewSettings() => GetSettings();
     public static FCore.code.PelleRia GetConfig() => GetSettings();
@@ -225,12 +222,7 @@ internal static partial class AppSettings
 
     // ---- Modifier keys (the main window sets them from each key event) ----
 
-    public static void vnc(bool a) => SetGridVisible(a);
-    public static void vne(bool a) => SetAxesVisible(a);
-    public static bool IsControlDown() => GetAxesVisible();
     public static bool vnf() => GetShadowEnabled();
-    public static void vng(bool a) => SetShadowEnabled(a);
-    public static bool IsShiftDown() => GetShadowEnabled();
 
     // ---- Pointer, drag and view ----
 

@@ -183,7 +183,4 @@ public sealed class ObjectPropertyGrid : PropertyGrid, IEventSource, IPropertyBa
     void IPersistable.SetSize(int value) => Rank = value;
 
     // IEventSource.cs names for the members above.
-    public void AddChanged(EventHandler handler) => AddChangedHandler(handler);
-    public void RemoveChanged(EventHandler handler) => RemoveChangedHandler(handler);
-    public void SetData(object data) => Attach(data);
 }

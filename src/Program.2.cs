@@ -74,11 +74,11 @@ internal sealed class DiagnoseJobCommand : CommandBase
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        // The diagnose page is only opened when peh reports true for SelectionPage.
-        if (AppHost.ajpy().peh<SelectionPage>())
+        // The diagnose page is only opened when peh reports true for JobDiagnosisPage.
+        if (AppHost.ajpy().peh<JobDiagnosisPage>())
         {
             ISceneNode s = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531749), false);
-            SelectionPage page = new SelectionPage(s);
+            JobDiagnosisPage page = new JobDiagnosisPage(s);
             pht(page, s);
         }
     }

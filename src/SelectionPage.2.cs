@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-internal sealed partial class SelectionPage : IPresenter
+internal sealed partial class JobDiagnosisPage : IPresenter
 {
     private INamedItem selectionGroup = AppHost.Factory.CreateGroup(ResourceStrings2.SelectionTitle(), null);
     private IDisplaySettings selectionTable = AppHost.Factory.CreateTable(null);
@@ -11,7 +11,7 @@ internal sealed partial class SelectionPage : IPresenter
     private IColorItem beforeCaption = AppHost.Factory.CreateLabel(string.Empty);
     private IColorItem afterCaption = AppHost.Factory.CreateLabel(string.Empty);
 
-    public SelectionPage(ISceneNode parent)
+    public JobDiagnosisPage(ISceneNode parent)
         : base(parent, ResourceStrings2.SelectionTitle(), typeof(SelectionView))
     {
         LoadSettings();
@@ -105,7 +105,7 @@ internal sealed partial class SelectionPage : IPresenter
     private sealed partial class StatusContext
     {
         public string Message;
-        public SelectionPage Owner;
+        public JobDiagnosisPage Owner;
         public bool Flag;
         public object Payload;
     }
