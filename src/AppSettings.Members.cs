@@ -38,15 +38,15 @@ internal static partial class AppSettings
 
     // ---- Machine, print profile, support profile ----
 
-    public static MiteZa.pelleria.Machine vof() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine Instance() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine Machine() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine GetPrinterSettings() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine GetMachineSettings() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine BuildVolume() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
-    public static MiteZa.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
+    public static FCore.pelleria.Machine vof() => GetSelectedMachine();
+    public static FCore.pelleria.Machine Instance() => GetSelectedMachine();
+    public static FCore.pelleria.Machine Machine() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetPrinterSettings() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetMachineSettings() => GetSelectedMachine();
+    public static FCore.pelleria.Machine BuildVolume() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
     public static void SetCurrentMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
     public static void SelectMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
     public static void vom(Guid a) => SelectMachineById(a);
@@ -481,7 +481,7 @@ internal static partial class AppSettings
 
     public static UndoRedoHistory ContextManager => UndoStack;
 
-    public static MiteZa.pelleria.Machine GetMachine() => GetSelectedMachine();
+    public static FCore.pelleria.Machine GetMachine() => GetSelectedMachine();
     public static List<DataOptions> FListLayer => SupportObjects;
     public static bool ShowDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool StartPointPicking(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);

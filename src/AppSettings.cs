@@ -52,7 +52,7 @@ internal static partial class AppSettings
     private static float totalWeight;
     private static float totalCost;
     private static IProfileManager sliceEngine;
-    private static MiteZa.pelleria.Machine selectedMachine;
+    private static FCore.pelleria.Machine selectedMachine;
     private static FCore.pelleria.PrintProfile printProfile;
     private static FCore.pelleria.PrintProfile pendingPrintProfile;
     private static FCore.pelleria.SupportProfile supportProfile;
@@ -259,7 +259,7 @@ internal static partial class AppSettings
         a.Name = StringUtils.MakeUniqueName(ids, a.Name, false, true);
     }
 
-    public static void MakeMachineNameUnique(MiteZa.pelleria.Machine a)
+    public static void MakeMachineNameUnique(FCore.pelleria.Machine a)
     {
         List<string> ids = new List<string>();
         ids.AddRange(GetSettings().Machines2.Where(z => z.Id != a.Id).Select(t => t.Name));
@@ -288,7 +288,7 @@ internal static partial class AppSettings
         }
     }
 
-    public static void LoadPlatformStl(MiteZa.pelleria.Machine a)
+    public static void LoadPlatformStl(FCore.pelleria.Machine a)
     {
         string docname = a.PlatformStlFileName;
         if (docname is null)
@@ -307,7 +307,7 @@ internal static partial class AppSettings
         Task.Run(() => LoadStlForPlatform(imgpath, docname, a));
     }
 
-    private static void LoadStlForPlatform(string imgpath, string docname, MiteZa.pelleria.Machine a)
+    private static void LoadStlForPlatform(string imgpath, string docname, FCore.pelleria.Machine a)
     {
         try
         {
@@ -1507,7 +1507,7 @@ internal static partial class AppSettings
 
     private static void CheckModelPlacement()
     {
-        MiteZa.pelleria.Machine machine = GetSelectedMachine();
+        FCore.pelleria.Machine machine = GetSelectedMachine();
         float deadXmin = machine.SectionDeadZone ? machine.DeadzoneXmin : 0f;
         float deadXmax = machine.SectionDeadZone ? machine.DeadzoneXmax : 0f;
         float deadYmin = machine.SectionDeadZone ? machine.DeadzoneYmin : 0f;
@@ -1592,7 +1592,7 @@ internal static partial class AppSettings
 
     private static void CheckCopyPlacement()
     {
-        MiteZa.pelleria.Machine machine = GetSelectedMachine();
+        FCore.pelleria.Machine machine = GetSelectedMachine();
         float deadXmin = machine.SectionDeadZone ? machine.DeadzoneXmin : 0f;
         float deadXmax = machine.SectionDeadZone ? machine.DeadzoneXmax : 0f;
         float deadYmin = machine.SectionDeadZone ? machine.DeadzoneYmin : 0f;
@@ -1789,12 +1789,12 @@ internal static partial class AppSettings
         }
     }
 
-    public static MiteZa.pelleria.Machine GetSelectedMachine()
+    public static FCore.pelleria.Machine GetSelectedMachine()
     {
         return selectedMachine;
     }
 
-    public static void SetSelectedMachine(MiteZa.pelleria.Machine a)
+    public static void SetSelectedMachine(FCore.pelleria.Machine a)
     {
         selectedMachine = a;
     }
@@ -2021,7 +2021,7 @@ internal static partial class AppSettings
         return ResourceStrings.GetString(1582503244) + a + query;
     }
 
-    public static bool IsMachineUpdateAvailable(MiteZa.pelleria.Machine a)
+    public static bool IsMachineUpdateAvailable(FCore.pelleria.Machine a)
     {
         if (a == null)
         {
@@ -2055,7 +2055,7 @@ internal static partial class AppSettings
         return false;
     }
 
-    public static string GetMachineUpdateNote(MiteZa.pelleria.Machine a)
+    public static string GetMachineUpdateNote(FCore.pelleria.Machine a)
     {
         if (machineListReady == false)
         {
@@ -2119,7 +2119,7 @@ internal static partial class AppSettings
 
             try
             {
-                foreach (MiteZa.pelleria.Machine machine in GetSettings().Machines2)
+                foreach (FCore.pelleria.Machine machine in GetSettings().Machines2)
                 {
                     FCore.pelleria.FMachineListDto machinedto = MachineUpdates.FirstOrDefault(o => o.TypeId == machine.TypeId);
                     if (machinedto != null && machine.LastUpdated < machinedto.LastUpdate && string.IsNullOrEmpty(machinedto.LastUpdateComment) == false)

@@ -58,7 +58,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
     private static object processedLock = new object();
     private static object encodedLock = new object();
 
-    public InkjetSupportPipeline(MiteZa.pelleria.Machine machine, string output_dir) : base(machine, LocalizedStrings.rcc()) {
+    public InkjetSupportPipeline(FCore.pelleria.Machine machine, string output_dir) : base(machine, LocalizedStrings.rcc()) {
         ShowOverlay = true;
         SetVisible(false);
         UseCache = true;

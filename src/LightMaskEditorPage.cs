@@ -6,7 +6,7 @@ using SkiaSharp;
 
 internal sealed partial class LightMaskEditorPage : ChartViewBase
 {
-    private MiteZa.pelleria.Machine machine;
+    private FCore.pelleria.Machine machine;
     private IDocumentNode documentNode = AppHost.ItemFactory.CreateDocumentNode();
     private IDisplaySettings sectionSettings1 = AppHost.ItemFactory.CreateDisplaySettings(null);
     private IDisplaySettings sectionSettings2 = AppHost.ItemFactory.CreateDisplaySettings(null);
@@ -80,7 +80,7 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
 
     public LightMaskEditorPage(
         ItemEventArgs args,
-        MiteZa.pelleria.Machine machineSettings
+        FCore.pelleria.Machine machineSettings
     )
         : base(
             args,

@@ -6,7 +6,7 @@ using MiteZa.objects;
 
 internal sealed partial class LightMaskPanel : PanelBase
 {
-    MiteZa.pelleria.Machine setMac;
+    FCore.pelleria.Machine setMac;
 
 
     IDocumentStore documentStore = AppStartup.notifier.CreateDocumentStore();
@@ -31,7 +31,7 @@ internal sealed partial class LightMaskPanel : PanelBase
     IFrameSettings byteFrame = AppStartup.notifier.CreateFrame(null);
     Button2 addTestGridButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.ResourceText066(), null);
 
-    public LightMaskPanel(IPrintMachine machine, MiteZa.pelleria.Machine setMac) :
+    public LightMaskPanel(IPrintMachine machine, FCore.pelleria.Machine setMac) :
            base(machine, LocalizedStrings.LocalizedText1143(), true, true, false)
     {
         // BuildLayout runs first, and the point boxes must be set before the Apply calls, because

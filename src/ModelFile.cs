@@ -23,7 +23,7 @@ internal sealed class ModelFile {
     private string footer = EncodedStringTable.LookupString(-2032469266);
     private ToolpathStatistics[] entries = System.Array.Empty<ToolpathStatistics>();
     private string trailer = EncodedStringTable.LookupString(-2032469279);
-    public ModelFile(MiteZa.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, int count) {
+    public ModelFile(FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, int count) {
         SetName(ColorPalette.uus());
         SetSize((uint)count);
         // Minimums start at float.MaxValue and maximums at float.MinValue, the most negative

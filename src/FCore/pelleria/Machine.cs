@@ -19,7 +19,7 @@ namespace FCore.pelleria
 	/// </summary>
 	[Serializable]
 	[Localized("Machine")]
-	public sealed class Machine : ProfileBase, IPrintProfile
+	public sealed partial class Machine : ProfileBase, IPrintProfile
 	{
 
 		private List<PrintProfile> printprofileslist;
@@ -1639,6 +1639,7 @@ namespace FCore.pelleria
 			this.printprofiles = new List<PrintProfile>();
 			this.exportfiles = new List<MachineExportFile>();
 			this.customvalues = new List<MachineCustomValues>();
+			this.nestareas = new List<FCore.pelleria.public_objects.NestArea>();
 		}
 
 		/// <summary>
@@ -1674,7 +1675,10 @@ namespace FCore.pelleria
 				// the new Id.
 				machine.printprofiles.Add(printprofile.CloneForMachine(this, machine, false, string.Empty));
 			}
-			
+			foreach (FCore.pelleria.public_objects.NestArea nestarea in this.nestareas)
+			{
+				machine.nestareas.Add(nestarea.CloneForMachine(machine.Id));
+			}
 			return machine;
 		}
 
