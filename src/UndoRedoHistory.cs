@@ -249,4 +249,47 @@ internal sealed class UndoRedoHistory {
         }
         return result;
     }
+
+    // The names callers use for the steps above. The obfuscated ones follow this class's member
+    // order (isk AddCommitted, isl AddDeleted, ism AddFinished, iso GetTransactionDepth, isq
+    // InitStacks, isr Push, ist UndoAll).
+
+    /// <summary>Runs the command and records it as an undo step (see Push).</summary>
+    public void isr(IControlHandle command, bool merge = false) => Push(command, merge);
+
+    public void Execute(IControlHandle command, bool merge) => Push(command, merge);
+
+    public void AddBatch(IControlHandle command, bool merge) => Push(command, merge);
+
+    public void AddItem(IControlHandle command, bool merge) => Push(command, merge);
+
+    public void Apply(IControlHandle command, bool merge) => Push(command, merge);
+
+    public void SetContext(IControlHandle command, bool merge) => Push(command, merge);
+
+    /// <summary>
+    /// The three per-item refresh queues, called in this order after an item changes (geometry,
+    /// then bounds, then collisions); they are processed in the same order when the step ends.
+    /// </summary>
+    public void isk(RenderContext item) => AddCommitted(item);
+
+    public void isl(RenderContext item) => AddDeleted(item);
+
+    public void ism(RenderContext item) => AddFinished(item);
+
+    public void UpdateGeometry(RenderContext item) => AddCommitted(item);
+
+    public void UpdateBounds(RenderContext item) => AddDeleted(item);
+
+    public void UpdateCollisions(RenderContext item) => AddFinished(item);
+
+    /// <summary>Steps recorded since the last reset (a new or opened file); 0 means no changes.</summary>
+    public int iso() => GetTransactionDepth();
+
+    public int GetCount() => GetUndoCount();
+
+    /// <summary>Undoes every step of this history (a mode's own history when it is left).</summary>
+    public void ist() => UndoAll();
+
+    public void Revert() => UndoAll();
 }
