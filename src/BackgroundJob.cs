@@ -6,7 +6,7 @@ using System.Threading;
 /// Execute holds the work. Cancel only sets flags, so Execute has to check HasFailed itself to stop
 /// early.
 /// </summary>
-public abstract class BackgroundJob : IProgressReporter, IDisposable
+public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposable
 {
     protected bool hasFailed;
     protected bool isRunning;
@@ -198,6 +198,15 @@ public abstract class BackgroundJob : IProgressReporter, IDisposable
             AppStartup.GetErrorLogger().LogWarning(StringUtil.Join(warningMessages, EncodedStringTable.LookupString(-2032513267)));
         }
     }
+
+    // The same steps under IComputeJob's names, so a job can be the active job in AppSettings.
+    void IComputeJob.Run(bool thread) => Start2(thread);
+
+    void IComputeJob.Abort() => Cancel();
+
+    bool IComputeJob.IsFailed() => HasFailed();
+
+    void IComputeJob.PublishCommands(string message) => WriteLog(message);
 
     public void Dispose()
     {
