@@ -89,5 +89,94 @@ namespace FCore.pelleria
 		{
 			return GenerateBuildPlatformStl(addHoles, thickness, holesX, holesY, holeDiameter, spacingX, spacingY);
 		}
+
+		/// <summary>
+		/// The platform less the dead zones (when they are on), from Z 0 to SizeZ: the area the
+		/// head may move in.
+		/// </summary>
+		public BoundingBox2 GetMovementBounds()
+		{
+			Vector2 min = GetMinCorner();
+			Vector2 max = GetMaxCorner();
+			return new BoundingBox2(new Vector3(min.X, min.Y, 0f), new Vector3(max.X, max.Y, SizeZ));
+		}
+
+		public BoundingBox2 GetClippingBounds() => GetBuildBounds();
+
+		public Machine Clone() => CloneMachine();
+
+		public static SKBitmap GenerateMachineImage(MachineType type, int size) => CreateMachineBitmap(type, size);
+
+		public SKBitmap GetIcon(int size, bool edit, bool showtext) => RenderBitmap(size, edit, showtext);
+
+		/// <summary>Millimetres per pixel in X and Y.</summary>
+		public Vector2 PixelSizeMm() => GetPixelPitch();
+
+		/// <summary>Usable width and depth (dead zones removed) and the full height.</summary>
+		public Vector3 GetBuildVolume() => GetUsableSize();
+
+		public Vector3 GetHalfSize() => GetHalfUsableSize();
+
+		/// <summary>The platform size in millimetres.</summary>
+		public Vector3 GetSize() => new Vector3(SizeX, SizeY, SizeZ);
+
+		public Vector3 GetOffset() => GetOrigin();
+
+		public Placement GetPlacement() => GetBuildArea();
+
+		/// <summary>Lower corner of the usable plate (dead zones removed) at Z 0.</summary>
+		public Vector3 GetMinBuildPlate()
+		{
+			Vector2 min = GetMinCorner();
+			return new Vector3(min.X, min.Y, 0f);
+		}
+
+		/// <summary>Upper corner of the usable plate (dead zones removed) at SizeZ.</summary>
+		public Vector3 GetMaxBuildPlate()
+		{
+			Vector2 max = GetMaxCorner();
+			return new Vector3(max.X, max.Y, SizeZ);
+		}
+
+		public float GetPlatformMinX() => GetMinX();
+
+		public float GetPlatformMinY() => GetMinY();
+
+		public float GetPlatformMaxX() => GetMaxCorner().X;
+
+		public float GetPlatformMaxY() => GetMaxCorner().Y;
+
+		// Obfuscated names at the callers. The ap.. names follow this class's member order and the
+		// aq.. names the order of the second copy (GetPixelSize .. GetBuildBounds); the result
+		// types at the callers agree.
+		public Vector2 apjn() => GetPixelPitch();
+
+		public Vector2 apjq() => GetPixelPitchMicrons();
+
+		public Placement apjt() => GetBuildArea();
+
+		public float apjv() => GetMaxHeight();
+
+		public Vector3 apkh() => GetUsableSize();
+
+		public BoundingBox apkq() => GetBuildVolumeBounds();
+
+		public BoundingBox apkr() => GetBuildPlatformBounds();
+
+		public Vector2 aqpq() => GetPixelPitch();
+
+		/// <summary>The usable plate area (dead zones removed when they are on), for nesting.</summary>
+		public BoundingBox3 aqpw()
+		{
+			Vector2 min = GetMinCorner();
+			Vector2 max = GetMaxCorner();
+			return new BoundingBox3(min, max);
+		}
+
+		public Vector3 aqqk() => GetUsableSize();
+
+		public Vector3 aqqs() => GetOrigin();
+
+		public BoundingBox2 aqqt() => GetBuildBounds();
 	}
 }
