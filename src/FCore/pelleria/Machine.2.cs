@@ -10,7 +10,7 @@ namespace FCore.pelleria
 	/// its callers use: the nest areas and display settings it stored, and its names for steps this
 	/// class already has, which forward to them.
 	/// </summary>
-	public sealed partial class Machine
+	public sealed partial class Machine : IItemProvider
 	{
 
 		/// <summary>
@@ -35,6 +35,9 @@ namespace FCore.pelleria
 		public bool Display3DOverlay { get; set; }
 
 		public string SelectedPartsTemplate { get; set; }
+
+		/// <summary>The machine's extra template variables (none besides its properties).</summary>
+		List<ListElement> IItemProvider.GetVariables() => GetAlmList();
 
 		public void AssignOwnerIds() => AssignNewMachineId();
 
