@@ -109,5 +109,12 @@ namespace FCore.objects
             RefreshBoxes();
             AdjustHeight(0f);
         }
+
+        // UndoRedoHistory's end-of-step calls, queued by UpdateGeometry/UpdateBounds/UpdateCollisions.
+        public void OnCommitted() => ScheduleUpdate();
+
+        public void OnDeleted() => RefreshBoxes();
+
+        public void OnFinished() => ResetTracer(true);
     }
 }
