@@ -368,6 +368,8 @@ internal class Bendable : ChildItem, IModelProvider
     /// The stored scale is applied once to the highlighted nodes and then reset to 1, so the next
     /// Prepare does not apply it again.
     /// </summary>
+    /// <summary>UndoRedoHistory's pending update at the end of a step: Prepare.</summary>
+    public void ApplyUpdate() => Prepare();
     public override void Prepare()
     {
         if (pendingScale != 1)
