@@ -14,6 +14,9 @@ namespace ZalvaRa
         /// <summary>Drops the first count characters.</summary>
         public static string ugh(string text, int count) => RemoveFirst(text, count);
 
+        /// <summary>The lines as one text, each on its own indented line (see ToBulletList).</summary>
+        public static string Join(List<string> lines, string indent) => ToBulletList(lines, indent);
+
         /// <summary>A name not yet in the list (see GetUniqueName).</summary>
         public static string ugv(List<string> existing, string name, bool caseSensitive, bool useCopyWord) => GetUniqueName(existing, name, caseSensitive, useCopyWord);
     }
