@@ -18,6 +18,9 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
 
     protected abstract void Execute();
 
+    /// <summary>Time spent building support meshes (the support generator's shared stopwatch).</summary>
+    public static System.Diagnostics.Stopwatch MeshTimer => SupportGenerator.sharedStopwatch;
+
     protected List<string> infoMessages = new List<string>();
     protected List<string> warningMessages = new List<string>();
     protected List<string> errorMessages = new List<string>();
