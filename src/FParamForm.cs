@@ -60,7 +60,7 @@ sealed partial class EventBus : IComponentRegistry
     /// Removes every subscription for T whose handler equals the given delegate; does nothing when
     /// T has no subscribers.
     /// </summary>
-    public void Subscribe<T>(Action<T> handler) where T : IModelItem
+    public void Unsubscribe<T>(Action<T> handler) where T : IModelItem
     {
         if (subscribers.TryGetValue(typeof(T), out var list))
         {

@@ -20,5 +20,7 @@ internal interface IComponentRegistry
     /// </summary>
     void Subscribe<T>(Action<T?> callback) where T : IModelItem;
     void Unsubscribe(Guid id);
+    /// <summary>Removes every subscription for T with this handler.</summary>
+    void Unsubscribe<T>(Action<T?> callback) where T : IModelItem;
     int GetIndex(Guid id);
 }
