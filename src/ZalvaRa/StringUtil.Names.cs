@@ -17,6 +17,18 @@ namespace ZalvaRa
         /// <summary>The lines as one text, each on its own indented line (see ToBulletList).</summary>
         public static string Join(List<string> lines, string indent) => ToBulletList(lines, indent);
 
+        /// <summary>Whether text is an absolute http or https address (see IsWebUrl).</summary>
+        public static bool IsValidUrl(string text) => IsWebUrl(text);
+
+        /// <summary>The object/objects label after a count (see GetPluralLabel).</summary>
+        public static string GetCountSuffix(int count) => GetPluralLabel(count);
+
+        /// <summary>Placeholder lines of fill characters hiding values (see RandomFillLines).</summary>
+        public static List<string> CreateMaskedList(int count, int min, int max, char fill) => RandomFillLines(count, min, max, fill);
+
+        /// <summary>Whether the value accepts the format (see CanFormat).</summary>
+        public static bool ugr<T>(T value, string format) where T : System.IFormattable => CanFormat(value, format);
+
         /// <summary>A name not yet in the list (see GetUniqueName).</summary>
         public static string ugv(List<string> existing, string name, bool caseSensitive, bool useCopyWord) => GetUniqueName(existing, name, caseSensitive, useCopyWord);
     }
