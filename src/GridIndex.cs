@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 
 [SuppressMessage("ReSharper", "UnusedMember.Global")]
-public struct GridIndex : IEquatable<GridIndex>
+public partial struct GridIndex : IEquatable<GridIndex>
 {
     public int X;
     public int Y;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 ///     Struktura reprezentująca trójkąt, zawiera trzy liczby całkowite do indeksowania
 ///     pojedynczych wierzchołków jednego obiektu oraz indeksy trójkątów sąsiednich.
 /// </summary>
-public struct Triangle2 : System.IEquatable<Triangle2> {
+public partial struct Triangle2 : System.IEquatable<Triangle2> {
     /// <summary>
     /// Every index starts at -1 and is then overwritten, so an omitted neighbour argument stays -1,
     /// which marks a missing neighbour.

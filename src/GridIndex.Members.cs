@@ -1,0 +1,26 @@
+/// <summary>
+/// The names other parts of the program use for the three components of a <see cref="GridIndex"/>:
+/// A/B/C (first, second, third vertex or neighbour), rcn/rco/rcp, First/Second/Third and Item1-3
+/// all stand for X, Y and Z in that order.
+/// </summary>
+public partial struct GridIndex
+{
+    public int A { get => X; set => X = value; }
+    public int B { get => Y; set => Y = value; }
+    public int C { get => Z; set => Z = value; }
+
+    public int rcn { get => X; set => X = value; }
+    public int rco { get => Y; set => Y = value; }
+    public int rcp { get => Z; set => Z = value; }
+
+    public int First { get => X; set => X = value; }
+    public int Second { get => Y; set => Y = value; }
+    public int Third { get => Z; set => Z = value; }
+
+    public int Item1 { get => X; set => X = value; }
+    public int Item2 { get => Y; set => Y = value; }
+    public int Item3 { get => Z; set => Z = value; }
+
+    public static implicit operator GridIndex(IntTriple value) => new GridIndex(value.X, value.Y, value.Z);
+    public static implicit operator IntTriple(GridIndex value) => new IntTriple(value.X, value.Y, value.Z);
+}
