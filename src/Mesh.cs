@@ -11,7 +11,7 @@ using SkiaSharp;
 /// an open edge. Pick ids run from the base index, one per triangle.
 /// </summary>
 [CriticalFeature(FCore.io.FTypes.FGeometry)]
-public class Mesh : IModelProvider, ILifecycle
+public partial class Mesh : IModelProvider, ILifecycle
 {
     #region properties
 

@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>
+/// The names other parts of the program use for members of <see cref="Mesh"/>. Each forwards to
+/// the member that does the same work; the few written out here (building from a triangle soup,
+/// the boundary loops, the face normal array) follow what their callers do with the result.
+/// </summary>
+public partial class Mesh
+{
+    #region geometry arrays
+
+    public Triangle2[] GetFaces() => GetTriangles();
+    public Triangle2[] sow() => GetTriangles();
+    public Triangle2[] hlp() => GetTriangles();
+    public Triangle2[] smw => GetTriangles();
+    public Triangle2[] samples => GetTriangles();
+    public void hlq(Triangle2[] triangles) => SetTriangles(triangles);
+
+    public Vector3[] sou() => GetVertices();
+    public Vector3[] hln() => GetVertices();
+    public Vector3[] GetVertexArray() => GetVertices();
+    public void hlo(Vector3[] vertices) => SetVertices(vertices);
+
+    /// <summary>World positions of all vertices.</summary>
+    public Vector3[] hnr() => GetTransformedVertices();
+
+    /// <summary>The stored (local) normal of every triangle, one per triangle.</summary>
+    public Vector3[] GetNormals()
+    {
+        Triangle2[] triangles = GetTriangles();
+        Vector3[] normals = new Vector3[triangles.Length];
+        for (int i = 0; i < triangles.Length; i++)
+            normals[i] = triangles[i].Normal;
+        return normals;
+    }
+
+    public Vector3[] GetFaceNormals() => GetNormals();
+
+    /// <summary>Corner positions of vertices at <c>3*i .. 3*i+2</c>, shown while the mesh is busy.</summary>
+    public void spl(Vector3[] cornerPositions) => PublishVertices(cornerPositions);
+
+    #endregion
+
+    #region counts and indices
+
+    public int __n0365f160b514bef6077548a6() => CountTriangles();
+    public int __ncc5aa4f56df594a380339257() => CountTriangles();
+    public int GetTriangleCount() => CountTriangles();
+    public int GetFaceCount() => CountTriangles();
+    public int GetTriangleIdCount() => CountTriangles();
+    public bool MatchesIndex(uint id) => ContainsIndex(id);
+    public int GetFaceIndex(uint id) => GetVertexIndex(id);
+    public uint GetIndex() => GetBaseIndexValue();
+    public void hms() => ReserveIndices();
+    public long GetPersistenceSize() => GetByteSize();
+
+    #endregion
+
+    #region per-triangle queries
+
+    public Vector3 sqx(int triangle, int corner) => GetFaceVertex(triangle, corner);
+    public Vector3[] src(int triangle) => GetTriangleCorners(triangle);
+    public Vector3 sqs(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 sqn(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
+    public float sqy(int triangle) => GetTriangleArea(triangle);
+    public float sqz(int triangle) => GetTriangleArea(triangle);
+    public Triangle hnl(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+    public Entity GetEntity(int triangle) => GetTriangleBox(triangle);
+    public Entity sro(int triangle) => GetTriangleBox(triangle);
+    public Entity[] GetEntities() => BuildBoundingBoxes();
+    public Entity[] srm() => BuildBoundingBoxes();
+    public List<int>[] spt() => GetVertexFaces();
+    public List<int>[] GetVertexTriangles() => GetVertexFaces();
+
+    #endregion
+
+    #region transforms
+
+    public ref GumballFlags snd => ref Style;
+    public ref GumballFlags Gumball => ref Style;
+
+    public Vector3 srf(Vector3 world) => InverseTransformVertex(world);
+    public Vector3 ToLocal(Vector3 world) => InverseTransformVertex(world);
+    public Vector3 ToWorld(Vector3 local) => TransformVertex(local);
+    public Vector3 ToWorld(int vertex) => GetTransformedVertex(vertex);
+    public Vector3 srb(int vertex) => GetTransformedVertex(vertex);
+
+    public Matrix4 ssa(bool inverse) => GetActiveTransform(inverse);
+    public Matrix4 CurrentWorld(bool inverse) => GetActiveTransform(inverse);
+    public Matrix4 GetTransform(bool inverse) => GetActiveTransform(inverse);
+    public bool IsTransformed() => BaseTransform != Matrix4.None2 || pendingTransform != Matrix4.None2;
+
+    public void srw(Vector3 offset) => Translate(offset);
+    public void srw(float x, float y, float z) => Translate(x, y, z);
+    public void srz(Matrix4 matrix) => ApplyMatrix(matrix);
+    public void hol(Matrix4 matrix) => ApplyMatrix(matrix);
+    public void srv(float x, float y, float z, Vector3 center, bool p) => ApplyTransform(x, y, z, center, p);
+    public void Scale(float x, float y, float z, Vector3 pivot) => ScaleBy(x, y, z, pivot);
+
+    #endregion
+
+    #region bounds, area, volume
+
+    public BoundingBox spe() => GetBounds();
+    public void spf(BoundingBox box) => SetBounds(box);
+    public BoundingBox sqq(Matrix4? transform) => ComputeBounds(transform);
+    public void sqp() => RecalculateBounds();
+    public void RecalcBounds() => RecalculateBounds();
+    public void UpdateBounds() => RecalculateBounds();
+    public Vector3 ssn() => GetBoundsCenter();
+    public Vector3? srd(Ray ray) => PickPoint(ray);
+
+    public void spd(float volume) => SetVolume(volume);
+    public void spb(float area) => SetArea(area);
+    public ref bool snr => ref volumeDirty;
+    public ref bool sns => ref areaDirty;
+    public float GetSurfaceArea() => ComputeSurfaceArea();
+    public float ComputeArea() => ComputeSurfaceArea();
+    public float GetSignedVolume() => ComputeVolume();
+
+    #endregion
+
+    #region normals, topology, state
+
+    public void hnc() => RecomputeNormals();
+    public void RecalculateNormals() => RecomputeNormals();
+    public void UpdateNormals() => RecomputeNormals();
+    public void RecalcTriangleNormals() => RecomputeNormals();
+    public void ComputeAdjacency() => BuildAdjacency();
+    public void BuildTopology() => BuildAdjacency();
+
+    public void SetUpdating(bool updating) => SetBusy(updating);
+    public void ResetState() => ResetRenderState();
+    public void RefreshBuffers() => Finish();
+    public Mesh Clone() => Duplicate();
+    public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
+
+    public SKColor sqj() => GetColor();
+    public void sqc(SKColor value) => SetColor(value);
+    public void hmt(SKColor value) => SetColor(value);
+    public bool spm() => IsHighlighted();
+
+    /// <summary>Open boundary loops found by the last <see cref="DetectBoundaryLoops"/>.</summary>
+    public List<List<IndexPair>> BoundaryLoops = new List<List<IndexPair>>();
+
+    public void DetectBoundaryLoops() => BoundaryLoops = FindBoundaryLoops();
+
+    /// <summary>
+    /// Finishes a mesh after its vertices and triangles are filled in: rebuilds the vertex/face
+    /// adjacency, links every triangle to its edge neighbours and recomputes the bounds; area and
+    /// volume are recomputed on next request. The progress range is accepted for the callers'
+    /// progress reporting.
+    /// </summary>
+    public void ylp(int progressStart, int progressRange, bool report)
+    {
+        BuildAdjacency();
+        LinkTriangles();
+        RecalculateBounds();
+        areaDirty = true;
+        volumeDirty = true;
+    }
+
+    public void Refine(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>
+    /// Builds the indexed mesh from a triangle soup (three corner positions per triangle): equal
+    /// corners (by <paramref name="comparer"/>, exact equality when null) become one vertex. Normals
+    /// already stored for the same triangle count are kept, otherwise they are computed from the
+    /// winding.
+    /// </summary>
+    public void yln(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
+    {
+        int triangleCount = corners.Length / 3;
+        Dictionary<Vector3, int> lookup = comparer != null ? new Dictionary<Vector3, int>(comparer) : new Dictionary<Vector3, int>();
+        List<Vector3> vertices = new List<Vector3>();
+        Triangle2[] old = GetTriangles();
+        bool keepNormals = old != null && old.Length == triangleCount;
+        Triangle2[] triangles = new Triangle2[triangleCount];
+        for (int t = 0; t < triangleCount; t++)
+        {
+            int[] ids = new int[3];
+            for (int k = 0; k < 3; k++)
+            {
+                Vector3 corner = corners[t * 3 + k];
+                if (!lookup.TryGetValue(corner, out int id))
+                {
+                    id = vertices.Count;
+                    vertices.Add(corner);
+                    lookup.Add(corner, id);
+                }
+                ids[k] = id;
+            }
+            triangles[t] = new Triangle2(ids[0], ids[1], ids[2], keepNormals ? old[t].Normal : default(Vector3));
+        }
+        SetVertices(vertices.ToArray());
+        SetTriangles(triangles);
+        if (!keepNormals)
+            RecomputeNormals();
+        ClearAdjacency();
+    }
+
+    public void UpdateVertices(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
+        => yln(corners, progressStart, progressRange, report, comparer);
+
+    #endregion
+}
