@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Triangle of a triangulation with links to the triangles across its edges.
 /// </summary>
-sealed class Triangle3
+sealed partial class Triangle3
 {
     /// <summary>
     /// Vertex order defines the edges A-B, B-C and C-A; the neighbour links and constraint flags
