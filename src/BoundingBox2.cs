@@ -4,7 +4,7 @@ using System;
 /// Box stored by its min and max corners; the constructor does not order them, so callers must pass
 /// min first.
 /// </summary>
-public sealed class BoundingBox2 : VisitorBase {
+public sealed partial class BoundingBox2 : VisitorBase {
     private Vector3 max;
 
     private Vector3 min;
