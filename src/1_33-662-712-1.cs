@@ -66,7 +66,7 @@ class KeystreamCipher
 
 
 [CriticalFeature(FCore.io.FTypes.FAttachedObject)]
-public class ChildItem : EditableObject, IModelProvider
+public partial class ChildItem : EditableObject, IModelProvider
 {
     FAttachedObjectSettings settings;
     RenderContext model;
