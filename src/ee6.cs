@@ -4,7 +4,7 @@ using System;
 /// Holds a unit-length direction plus its per-axis reciprocals, computed once so callers don't
 /// divide again for each test.
 /// </summary>
-public struct Ray
+public partial struct Ray
 {
     public Vector3 origin;
 
