@@ -279,7 +279,7 @@ internal sealed class FiveDotIcon : IconDrawer
 }
 
 
-internal struct LongPoint
+internal partial struct LongPoint
 {
     public long X;
     public long Y;

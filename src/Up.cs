@@ -682,7 +682,7 @@ internal struct IndexedPair
 /// A 2D point with whole-number long coordinates and an Occupant index. Equality is checked with
 /// IsSameAs, which compares X and Y only.
 /// </summary>
-internal struct LongVector
+internal partial struct LongVector
 {
 	public long X;
 

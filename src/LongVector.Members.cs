@@ -1,0 +1,11 @@
+using System.Diagnostics.CodeAnalysis;
+
+/// <summary>
+/// The names other parts of the program use for a <see cref="LongVector"/>: aimg is X and aimi the
+/// occupant (the index of the point it came from), returned by reference so they can be assigned.
+/// </summary>
+internal partial struct LongVector
+{
+    [UnscopedRef] public ref long aimg => ref X;
+    [UnscopedRef] public ref int aimi => ref Occupant;
+}
