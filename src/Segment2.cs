@@ -1,4 +1,4 @@
-public sealed class Segment2
+public sealed partial class Segment2
 {
     public float Width;
     public float Center;
