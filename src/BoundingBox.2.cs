@@ -5,7 +5,7 @@ using FCore.fobject;
 using FCore.pelleria;
 using FCore.objects;
 
-public sealed class BoundingBox : IEquatable<BoundingBox>
+public sealed partial class BoundingBox : IEquatable<BoundingBox>
 {
 	private Vector3 maxPoint;
 

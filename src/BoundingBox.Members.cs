@@ -1,0 +1,29 @@
+using FCore.pelleria;
+
+/// <summary>
+/// The names other parts of the program use for members of <see cref="BoundingBox"/>.
+/// </summary>
+public sealed partial class BoundingBox
+{
+    public Vector3 abja() => Center();
+    public Vector3 vno() => Center();
+    public Vector3 abjb() => Size();
+    public Vector3 vnp() => Size();
+    public Vector3 abiy() => GetMin();
+    public Vector3 GetMinimum() => GetMin();
+    public Vector3 GetMinCorner() => GetMin();
+    public Vector3 abiw() => GetMax();
+    public Vector3 vnj() => GetMax();
+    public Vector3 GetMaxCorner() => GetMax();
+    public Vector3 abjn(BoundingBoxSideLocation location) => GetAnchor(location);
+
+    /// <summary>Scales the box about <paramref name="center"/> by the given factors, keeping min below max.</summary>
+    public void abjq(float x, float y, float z, Vector3 center)
+    {
+        Vector3 low = GetMin(), high = GetMax();
+        Vector3 a = new Vector3(center.X + (low.X - center.X) * x, center.Y + (low.Y - center.Y) * y, center.Z + (low.Z - center.Z) * z);
+        Vector3 b = new Vector3(center.X + (high.X - center.X) * x, center.Y + (high.Y - center.Y) * y, center.Z + (high.Z - center.Z) * z);
+        SetMin(Vector3.ComponentMin(a, b));
+        SetMax(Vector3.ComponentMax(a, b));
+    }
+}
