@@ -206,4 +206,31 @@ public partial class Mesh
         => yln(corners, progressStart, progressRange, report, comparer);
 
     #endregion
+
+    #region storage under the names of the derived meshes
+
+    /// <summary>The triangle array, by reference (the name <see cref="FaceMesh"/> uses).</summary>
+    protected ref Triangle2[] faces => ref Triangles;
+
+    /// <summary>The vertex array, by reference.</summary>
+    protected ref Vector3[] vertices => ref Vertices;
+
+    /// <summary>
+    /// Marks every vertex and neighbour index of every triangle as unset (-1), as the
+    /// <see cref="Triangle2"/> constructor does; done on a freshly allocated triangle array before
+    /// the vertex indices are filled in and the neighbours linked.
+    /// </summary>
+    public void ResetTriangleIndices()
+    {
+        Triangle2[] triangles = GetTriangles();
+        if (triangles == null)
+            return;
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            triangles[i].VertexIndices = new GridIndex(-1);
+            triangles[i].NeighborIndices = new GridIndex(-1);
+        }
+    }
+
+    #endregion
 }
