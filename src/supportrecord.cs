@@ -1,7 +1,7 @@
 /// <summary>
 /// Endpoints and grid position of one support. Fields are public and mutable.
 /// </summary>
-sealed class SupportRecord
+sealed partial class SupportRecord
 {
     public global::Vector3 Start;
     public global::Vector3 End;
