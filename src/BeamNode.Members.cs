@@ -40,4 +40,7 @@ public sealed partial class BeamNode
     public BeamNode pxa() => Clone();
     public void pxb(Vector3 offset, Guid sourceId, bool onlyUnselected) => Move(offset, sourceId, onlyUnselected);
     public void MoveBy(Vector3 offset, Guid sourceId, bool onlyUnselected) => Move(offset, sourceId, onlyUnselected);
+
+    public void pxg() => Draw();
+    public void pxf() => DrawPickPoint();
 }

@@ -130,4 +130,6 @@ public sealed partial class BoundingBox2 {
         min = new Vector3(0f, 0f, 0f);
         max = new Vector3(0f, 0f, 0f);
     }
+
+    public void Include(BoundingBox2 other) => voi(other);
 }

@@ -23,4 +23,11 @@ public partial struct GridIndex
 
     public static implicit operator GridIndex(IntTriple value) => new GridIndex(value.X, value.Y, value.Z);
     public static implicit operator IntTriple(GridIndex value) => new IntTriple(value.X, value.Y, value.Z);
+
+    public int afvt { get => X; set => X = value; }
+    public int afvu { get => Y; set => Y = value; }
+    public int afvv { get => Z; set => Z = value; }
+
+    public int PickComponent(int first, int second) => ChooseComponent(first, second);
+    public int GetOther(int first, int second) => ChooseComponent(first, second);
 }

@@ -66,4 +66,13 @@ public partial struct Triangle2 {
             second = VertexIndices[1];
         }
     }
+
+    [UnscopedRef] public ref GridIndex amkw => ref NeighborIndices;
+
+    public float amlo(Vector3[] points) => ComputeArea(points);
+    public float amlm(Vector3[] points, Vector3 direction) => ComputeSolidAngle(points, direction);
+    public int amli(int first, int second) => FindEdgeIndex(first, second);
+    public int amli(int neighbor) => FindNeighborSlot(neighbor);
+    public int amll(int first, int second) => GetOppositeVertex(first, second);
+    public Tile amlv(Vector3 start, int skipEdge, Vector2 direction, Vector3 a, Vector3 b, Vector3 c, List<int>[] vertexNeighbors) => ComputeEdgeCrossing(start, skipEdge, direction, a, b, c, vertexNeighbors);
 }
