@@ -504,49 +504,6 @@ public partial class FaceMesh : Mesh, IModelProvider
     }
 
     /// <summary>
-    /// разметка связных компонент меша
-    /// </summary>
-    public Tuple<int[], int> LabelComponents(Func<bool> _iskn)
-    {
-        int[] components = new int[GetFaces().Length];
-        Queue<int> q = new Queue<int>();
-        int compNum = 0;
-        int i;
-        for (int h = 0; h < components.Length; h++) components[h] = -1;
-
-        for (i = 0; i < components.Length; i++)
-        {
-            if (components[i] == -1)
-            {
-                // Cancellation is checked only before starting a new component; when it fires,
-                // faces not yet reached keep -1 and compNum counts only the finished components.
-                if (_iskn != null && _iskn())
-                    return new Tuple<int[], int>(components, compNum);
-
-                q.Clear(); q.Enqueue(i);
-                while (q.Count > 0)
-                {
-                    int cur = q.Dequeue();
-                    // A face can be queued more than once before it is labelled, so a face already
-                    // labelled is skipped here.
-                    if (components[cur] == -1)
-                    {
-                        components[cur] = compNum;
-                        for (int n = 0; n < 3; n++)
-                        {
-                            int nbr = GetFaces()[cur].NeighborIndices[n];
-                            if (nbr >= 0 && components[nbr] == -1) q.Enqueue(nbr);
-                        }
-                    }
-                }
-
-                compNum++;
-            }
-        }
-        return new Tuple<int[], int>(components, compNum);
-    }
-
-    /// <summary>
     /// Объединение мешей
     /// </summary>
     public static FaceMesh MergeMeshes(List<Mesh> _customMeshes, SKColor? _color)

@@ -233,4 +233,81 @@ public partial class Mesh
     }
 
     #endregion
+
+    #region connected components
+
+    /// <summary>
+    /// разметка связных компонент меша (moved here from FaceMesh, as plain meshes are labelled too)
+    /// </summary>
+    public System.Tuple<int[], int> LabelComponents(System.Func<bool> _iskn)
+    {
+        int[] components = new int[GetFaces().Length];
+        Queue<int> q = new Queue<int>();
+        int compNum = 0;
+        int i;
+        for (int h = 0; h < components.Length; h++) components[h] = -1;
+
+        for (i = 0; i < components.Length; i++)
+        {
+            if (components[i] == -1)
+            {
+                // Cancellation is checked only before starting a new component; when it fires,
+                // faces not yet reached keep -1 and compNum counts only the finished components.
+                if (_iskn != null && _iskn())
+                    return new System.Tuple<int[], int>(components, compNum);
+
+                q.Clear(); q.Enqueue(i);
+                while (q.Count > 0)
+                {
+                    int cur = q.Dequeue();
+                    // A face can be queued more than once before it is labelled, so a face already
+                    // labelled is skipped here.
+                    if (components[cur] == -1)
+                    {
+                        components[cur] = compNum;
+                        for (int n = 0; n < 3; n++)
+                        {
+                            int nbr = GetFaces()[cur].NeighborIndices[n];
+                            if (nbr >= 0 && components[nbr] == -1) q.Enqueue(nbr);
+                        }
+                    }
+                }
+
+                compNum++;
+            }
+        }
+        return new System.Tuple<int[], int>(components, compNum);
+    }
+
+    public System.Tuple<int[], int> ylu(System.Func<bool> cancel) => LabelComponents(cancel);
+    public System.Tuple<int[], int> FindHoleIds(System.Func<bool> cancel) => LabelComponents(cancel);
+
+    #endregion
+
+    #region drawing
+
+    public void __n3834b1840bbaf66500118dee(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
+    public void ResetSlices(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
+
+    /// <summary>Sets how opaque the mesh is drawn (0 transparent .. 1 opaque) through its colour's alpha.</summary>
+    public void SetOpacity(float opacity)
+    {
+        float clamped = opacity < 0f ? 0f : (opacity > 1f ? 1f : opacity);
+        SetColor(GetColor().WithAlpha((byte)System.Math.Round(clamped * 255f)));
+    }
+
+    public void sot(float opacity) => SetOpacity(opacity);
+
+    #endregion
+
+    public Triangle sqw(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+
+    /// <summary>Replaces the object transform (and its inverse); nothing stays pending.</summary>
+    public void SetTransform(Matrix4 transform)
+    {
+        BaseTransform = transform;
+        inverseTransform = transform.Inverted();
+        pendingTransform = Matrix4.None2;
+        pendingInverseTransform = Matrix4.None2;
+    }
 }
