@@ -310,4 +310,18 @@ public partial class Mesh
         pendingTransform = Matrix4.None2;
         pendingInverseTransform = Matrix4.None2;
     }
+
+    public void SmoothNormals(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>Stored bounds taken from a min/max box.</summary>
+    public void hly(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));
+
+    /// <summary>Sets the colour, brightening a near-black one so the mesh stays visible.</summary>
+    public void SetVisibleColor(SKColor value)
+    {
+        if (value.Red < 10 && value.Green < 10 && value.Blue < 10)
+            value = DrawingHelpers.Brighten(value, 40);
+        SetColor(value);
+    }
 }

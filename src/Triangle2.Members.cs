@@ -75,4 +75,10 @@ public partial struct Triangle2 {
     public int amli(int neighbor) => FindNeighborSlot(neighbor);
     public int amll(int first, int second) => GetOppositeVertex(first, second);
     public Tile amlv(Vector3 start, int skipEdge, Vector2 direction, Vector3 a, Vector3 b, Vector3 c, List<int>[] vertexNeighbors) => ComputeEdgeCrossing(start, skipEdge, direction, a, b, c, vertexNeighbors);
+
+    // The names the binary serializer uses; it writes the same 36-byte record the resource reader
+    // reads back: three vertex indices, three neighbour indices, then the normal.
+    [UnscopedRef] public ref GridIndex m_Min => ref VertexIndices;
+    [UnscopedRef] public ref GridIndex m_Max => ref NeighborIndices;
+    [UnscopedRef] public ref Vector3 m_CutPoint => ref Normal;
 }
