@@ -21,11 +21,8 @@ public sealed partial class BoundingBox2 {
     public Vector3 vnj() => GetMax();
     public Vector3 GetOrigin() => GetMin();
 
-    /// <summary>Length of the diagonal from min to max.</summary>
-    public float Diagonal() {
-        Vector3 size = GetSize();
-        return (float)Math.Sqrt(size.X * size.X + size.Y * size.Y + size.Z * size.Z);
-    }
+    /// <summary>The diagonal from min to max, as a vector.</summary>
+    public Vector3 Diagonal() => GetSize();
 
     // The four corners of the bottom face, going round: (minX,minY), (maxX,minY), (maxX,maxY), (minX,maxY).
     public Vector3 vnr() => new Vector3(min.X, min.Y, min.Z);
