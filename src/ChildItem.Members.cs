@@ -90,4 +90,6 @@ public partial class ChildItem
     /// <summary>Aligns the item by the three vectors; <see cref="EditableObject.ApplyTransform(Vector3, Vector3, Vector3)"/> comes here.</summary>
     public virtual void __na614ba209cdea206692f8977(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
     public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => __na614ba209cdea206692f8977(first, second, third);
+
+    public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => Translate(x, y, z);
 }

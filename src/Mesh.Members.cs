@@ -324,4 +324,18 @@ public partial class Mesh
             value = DrawingHelpers.Brighten(value, 40);
         SetColor(value);
     }
+
+    /// <summary>World position of a local point.</summary>
+    public Vector3 srb(Vector3 local) => TransformVertex(local);
+
+    /// <summary>A local direction (such as a normal) turned into world space and normalised; the translation is left out.</summary>
+    public Vector3 sqs(Vector3 localDirection)
+    {
+        Vector3 turned = TransformVertex(localDirection) - TransformVertex(new Vector3(0f, 0f, 0f));
+        float length = turned.Length();
+        return length > 0f ? turned / length : turned;
+    }
+
+    /// <summary>Moves the mesh by (x, y, z); the three-value form callers use to shift a mesh into place.</summary>
+    public void ApplyScale(float x, float y, float z) => Translate(x, y, z);
 }
