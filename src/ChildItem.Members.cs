@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using SkiaSharp;
+
+/// <summary>
+/// The names other parts of the program use for members of <see cref="ChildItem"/> and its base
+/// <see cref="EditableObject"/>.
+/// </summary>
+public partial class ChildItem
+{
+    /// <summary>The meshes this item draws and exports (its live child list).</summary>
+    public List<Mesh> GetMeshes() => GetChildren();
+    public List<Mesh> qwm() => GetChildren();
+    public List<Mesh> __na64aab93d5907b41fe034df2() => GetChildren();
+    public List<Mesh> GetSupportMeshes() => GetChildren();
+
+    public FAttachedObjectSettings gwf() => GetSettings();
+
+    /// <summary>The item's name.</summary>
+    public string aseg
+    {
+        get => Name;
+        set => Name = value;
+    }
+
+    public bool qwu() => IsMarked();
+    public bool IsSelected() => IsMarked();
+    public Vector3 GetOrigin() => GetOffset();
+    public long GetTotalSize() => GetByteSize();
+    public void DisposeResources() => DisposeUnusedChildren();
+
+    /// <summary>Colour of the first mesh; the default colour when there is none.</summary>
+    public SKColor GetColor()
+    {
+        List<Mesh> meshes = GetChildren();
+        return meshes != null && meshes.Count > 0 ? meshes[0].GetColor() : default(SKColor);
+    }
+
+    /// <summary>The point on any of the item's meshes nearest to <paramref name="point"/> (world coordinates).</summary>
+    public Vector3 FindClosestPoint(Vector3 point)
+    {
+        Vector3 best = point;
+        float bestDistance = float.MaxValue;
+        foreach (Mesh mesh in GetChildren())
+        {
+            Vector3 candidate = mesh.FindClosestPoint(point);
+            float distance = (candidate - point).Length();
+            if (distance < bestDistance)
+            {
+                bestDistance = distance;
+                best = candidate;
+            }
+        }
+        return best;
+    }
+
+    public List<Mesh> Models() => GetChildren();
+    public void SetMeshes(List<Mesh> meshes) => SetChildren(meshes);
+
+    /// <summary>Total vertex count of the item's meshes.</summary>
+    public int GetVertexCount() => GetChildren().Sum(mesh => mesh.GetVertexCount());
+
+    /// <summary>Total triangle count of the item's meshes.</summary>
+    public int GetTriangleCount() => GetChildren().Sum(mesh => mesh.CountTriangles());
+
+    /// <summary>Centre of the item (the average of its meshes' centres; see GetAverageSize).</summary>
+    public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
+
+    public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
+    public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
+    public void OffsetBy(float x, float y, float z) => Translate(x, y, z);
+    public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 origin) => Transform(x, y, z, origin);
+    public Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 origin) => Transform(x, y, z, origin);
+
+    /// <summary>
+    /// Draws the item; by default each of its meshes. Items that draw their own parts override it.
+    /// <see cref="EditableObject.ResetSlices"/> and <see cref="Render"/> both come here.
+    /// </summary>
+    public virtual void __n3834b1840bbaf66500118dee() => base.ResetSlices();
+    public override void ResetSlices() => __n3834b1840bbaf66500118dee();
+    public void Render() => __n3834b1840bbaf66500118dee();
+
+    /// <summary>
+    /// Rotates the item by the given angles about <paramref name="origin"/>; items with their own
+    /// parts override it. <see cref="EditableObject.ApplyTransform(float, float, float, Vector3)"/> comes here.
+    /// </summary>
+    public virtual void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 origin) => base.ApplyTransform(x, y, z, origin);
+    public override void ApplyTransform(float x, float y, float z, Vector3 origin) => __na614ba209cdea206692f8977(x, y, z, origin);
+
+    /// <summary>Aligns the item by the three vectors; <see cref="EditableObject.ApplyTransform(Vector3, Vector3, Vector3)"/> comes here.</summary>
+    public virtual void __na614ba209cdea206692f8977(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
+    public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => __na614ba209cdea206692f8977(first, second, third);
+
+    public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => Translate(x, y, z);
+}

@@ -1,0 +1,341 @@
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>
+/// The names other parts of the program use for members of <see cref="Mesh"/>. Each forwards to
+/// the member that does the same work; the few written out here (building from a triangle soup,
+/// the boundary loops, the face normal array) follow what their callers do with the result.
+/// </summary>
+public partial class Mesh
+{
+    #region geometry arrays
+
+    public Triangle2[] GetFaces() => GetTriangles();
+    public Triangle2[] sow() => GetTriangles();
+    public Triangle2[] hlp() => GetTriangles();
+    public Triangle2[] smw => GetTriangles();
+    public Triangle2[] samples => GetTriangles();
+    public void hlq(Triangle2[] triangles) => SetTriangles(triangles);
+
+    public Vector3[] sou() => GetVertices();
+    public Vector3[] hln() => GetVertices();
+    public Vector3[] GetVertexArray() => GetVertices();
+    public void hlo(Vector3[] vertices) => SetVertices(vertices);
+
+    /// <summary>World positions of all vertices.</summary>
+    public Vector3[] hnr() => GetTransformedVertices();
+
+    /// <summary>The stored (local) normal of every triangle, one per triangle.</summary>
+    public Vector3[] GetNormals()
+    {
+        Triangle2[] triangles = GetTriangles();
+        Vector3[] normals = new Vector3[triangles.Length];
+        for (int i = 0; i < triangles.Length; i++)
+            normals[i] = triangles[i].Normal;
+        return normals;
+    }
+
+    public Vector3[] GetFaceNormals() => GetNormals();
+
+    /// <summary>Corner positions of vertices at <c>3*i .. 3*i+2</c>, shown while the mesh is busy.</summary>
+    public void spl(Vector3[] cornerPositions) => PublishVertices(cornerPositions);
+
+    #endregion
+
+    #region counts and indices
+
+    public int __n0365f160b514bef6077548a6() => CountTriangles();
+    public int __ncc5aa4f56df594a380339257() => CountTriangles();
+    public int GetTriangleCount() => CountTriangles();
+    public int GetFaceCount() => CountTriangles();
+    public int GetTriangleIdCount() => CountTriangles();
+    public bool MatchesIndex(uint id) => ContainsIndex(id);
+    public int GetFaceIndex(uint id) => GetVertexIndex(id);
+    public uint GetIndex() => GetBaseIndexValue();
+    public void hms() => ReserveIndices();
+    public long GetPersistenceSize() => GetByteSize();
+
+    #endregion
+
+    #region per-triangle queries
+
+    public Vector3 sqx(int triangle, int corner) => GetFaceVertex(triangle, corner);
+    public Vector3[] src(int triangle) => GetTriangleCorners(triangle);
+    public Vector3 sqs(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 sqn(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
+    public float sqy(int triangle) => GetTriangleArea(triangle);
+    public float sqz(int triangle) => GetTriangleArea(triangle);
+    public Triangle hnl(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+    public Entity GetEntity(int triangle) => GetTriangleBox(triangle);
+    public Entity sro(int triangle) => GetTriangleBox(triangle);
+    public Entity[] GetEntities() => BuildBoundingBoxes();
+    public Entity[] srm() => BuildBoundingBoxes();
+    public List<int>[] spt() => GetVertexFaces();
+    public List<int>[] GetVertexTriangles() => GetVertexFaces();
+
+    #endregion
+
+    #region transforms
+
+    public ref GumballFlags snd => ref Style;
+    public ref GumballFlags Gumball => ref Style;
+
+    public Vector3 srf(Vector3 world) => InverseTransformVertex(world);
+    public Vector3 ToLocal(Vector3 world) => InverseTransformVertex(world);
+    public Vector3 ToWorld(Vector3 local) => TransformVertex(local);
+    public Vector3 ToWorld(int vertex) => GetTransformedVertex(vertex);
+    public Vector3 srb(int vertex) => GetTransformedVertex(vertex);
+
+    public Matrix4 ssa(bool inverse) => GetActiveTransform(inverse);
+    public Matrix4 CurrentWorld(bool inverse) => GetActiveTransform(inverse);
+    public Matrix4 GetTransform(bool inverse) => GetActiveTransform(inverse);
+    public bool IsTransformed() => BaseTransform != Matrix4.None2 || pendingTransform != Matrix4.None2;
+
+    public void srw(Vector3 offset) => Translate(offset);
+    public void srw(float x, float y, float z) => Translate(x, y, z);
+    public void srz(Matrix4 matrix) => ApplyMatrix(matrix);
+    public void hol(Matrix4 matrix) => ApplyMatrix(matrix);
+    public void srv(float x, float y, float z, Vector3 center, bool p) => ApplyTransform(x, y, z, center, p);
+    public void Scale(float x, float y, float z, Vector3 pivot) => ScaleBy(x, y, z, pivot);
+
+    #endregion
+
+    #region bounds, area, volume
+
+    public BoundingBox spe() => GetBounds();
+    public void spf(BoundingBox box) => SetBounds(box);
+    public BoundingBox sqq(Matrix4? transform) => ComputeBounds(transform);
+    public void sqp() => RecalculateBounds();
+    public void RecalcBounds() => RecalculateBounds();
+    public void UpdateBounds() => RecalculateBounds();
+    public Vector3 ssn() => GetBoundsCenter();
+    public Vector3? srd(Ray ray) => PickPoint(ray);
+
+    public void spd(float volume) => SetVolume(volume);
+    public void spb(float area) => SetArea(area);
+    public ref bool snr => ref volumeDirty;
+    public ref bool sns => ref areaDirty;
+    public float GetSurfaceArea() => ComputeSurfaceArea();
+    public float ComputeArea() => ComputeSurfaceArea();
+    public float GetSignedVolume() => ComputeVolume();
+
+    #endregion
+
+    #region normals, topology, state
+
+    public void hnc() => RecomputeNormals();
+    public void RecalculateNormals() => RecomputeNormals();
+    public void UpdateNormals() => RecomputeNormals();
+    public void RecalcTriangleNormals() => RecomputeNormals();
+    public void ComputeAdjacency() => BuildAdjacency();
+    public void BuildTopology() => BuildAdjacency();
+
+    public void SetUpdating(bool updating) => SetBusy(updating);
+    public void ResetState() => ResetRenderState();
+    public void RefreshBuffers() => Finish();
+    public Mesh Clone() => Duplicate();
+    public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
+
+    public SKColor sqj() => GetColor();
+    public void sqc(SKColor value) => SetColor(value);
+    public void hmt(SKColor value) => SetColor(value);
+    public bool spm() => IsHighlighted();
+
+    /// <summary>Open boundary loops found by the last <see cref="DetectBoundaryLoops"/>.</summary>
+    public List<List<IndexPair>> BoundaryLoops = new List<List<IndexPair>>();
+
+    public void DetectBoundaryLoops() => BoundaryLoops = FindBoundaryLoops();
+
+    /// <summary>
+    /// Finishes a mesh after its vertices and triangles are filled in: rebuilds the vertex/face
+    /// adjacency, links every triangle to its edge neighbours and recomputes the bounds; area and
+    /// volume are recomputed on next request. The progress range is accepted for the callers'
+    /// progress reporting.
+    /// </summary>
+    public void ylp(int progressStart, int progressRange, bool report)
+    {
+        BuildAdjacency();
+        LinkTriangles();
+        RecalculateBounds();
+        areaDirty = true;
+        volumeDirty = true;
+    }
+
+    public void Refine(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>
+    /// Builds the indexed mesh from a triangle soup (three corner positions per triangle): equal
+    /// corners (by <paramref name="comparer"/>, exact equality when null) become one vertex. Normals
+    /// already stored for the same triangle count are kept, otherwise they are computed from the
+    /// winding.
+    /// </summary>
+    public void yln(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
+    {
+        int triangleCount = corners.Length / 3;
+        Dictionary<Vector3, int> lookup = comparer != null ? new Dictionary<Vector3, int>(comparer) : new Dictionary<Vector3, int>();
+        List<Vector3> vertices = new List<Vector3>();
+        Triangle2[] old = GetTriangles();
+        bool keepNormals = old != null && old.Length == triangleCount;
+        Triangle2[] triangles = new Triangle2[triangleCount];
+        for (int t = 0; t < triangleCount; t++)
+        {
+            int[] ids = new int[3];
+            for (int k = 0; k < 3; k++)
+            {
+                Vector3 corner = corners[t * 3 + k];
+                if (!lookup.TryGetValue(corner, out int id))
+                {
+                    id = vertices.Count;
+                    vertices.Add(corner);
+                    lookup.Add(corner, id);
+                }
+                ids[k] = id;
+            }
+            triangles[t] = new Triangle2(ids[0], ids[1], ids[2], keepNormals ? old[t].Normal : default(Vector3));
+        }
+        SetVertices(vertices.ToArray());
+        SetTriangles(triangles);
+        if (!keepNormals)
+            RecomputeNormals();
+        ClearAdjacency();
+    }
+
+    public void UpdateVertices(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
+        => yln(corners, progressStart, progressRange, report, comparer);
+
+    #endregion
+
+    #region storage under the names of the derived meshes
+
+    /// <summary>The triangle array, by reference (the name <see cref="FaceMesh"/> uses).</summary>
+    protected ref Triangle2[] faces => ref Triangles;
+
+    /// <summary>The vertex array, by reference.</summary>
+    protected ref Vector3[] vertices => ref Vertices;
+
+    /// <summary>
+    /// Marks every vertex and neighbour index of every triangle as unset (-1), as the
+    /// <see cref="Triangle2"/> constructor does; done on a freshly allocated triangle array before
+    /// the vertex indices are filled in and the neighbours linked.
+    /// </summary>
+    public void ResetTriangleIndices()
+    {
+        Triangle2[] triangles = GetTriangles();
+        if (triangles == null)
+            return;
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            triangles[i].VertexIndices = new GridIndex(-1);
+            triangles[i].NeighborIndices = new GridIndex(-1);
+        }
+    }
+
+    #endregion
+
+    #region connected components
+
+    /// <summary>
+    /// разметка связных компонент меша (moved here from FaceMesh, as plain meshes are labelled too)
+    /// </summary>
+    public System.Tuple<int[], int> LabelComponents(System.Func<bool> _iskn)
+    {
+        int[] components = new int[GetFaces().Length];
+        Queue<int> q = new Queue<int>();
+        int compNum = 0;
+        int i;
+        for (int h = 0; h < components.Length; h++) components[h] = -1;
+
+        for (i = 0; i < components.Length; i++)
+        {
+            if (components[i] == -1)
+            {
+                // Cancellation is checked only before starting a new component; when it fires,
+                // faces not yet reached keep -1 and compNum counts only the finished components.
+                if (_iskn != null && _iskn())
+                    return new System.Tuple<int[], int>(components, compNum);
+
+                q.Clear(); q.Enqueue(i);
+                while (q.Count > 0)
+                {
+                    int cur = q.Dequeue();
+                    // A face can be queued more than once before it is labelled, so a face already
+                    // labelled is skipped here.
+                    if (components[cur] == -1)
+                    {
+                        components[cur] = compNum;
+                        for (int n = 0; n < 3; n++)
+                        {
+                            int nbr = GetFaces()[cur].NeighborIndices[n];
+                            if (nbr >= 0 && components[nbr] == -1) q.Enqueue(nbr);
+                        }
+                    }
+                }
+
+                compNum++;
+            }
+        }
+        return new System.Tuple<int[], int>(components, compNum);
+    }
+
+    public System.Tuple<int[], int> ylu(System.Func<bool> cancel) => LabelComponents(cancel);
+    public System.Tuple<int[], int> FindHoleIds(System.Func<bool> cancel) => LabelComponents(cancel);
+
+    #endregion
+
+    #region drawing
+
+    public void __n3834b1840bbaf66500118dee(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
+    public void ResetSlices(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
+
+    /// <summary>Sets how opaque the mesh is drawn (0 transparent .. 1 opaque) through its colour's alpha.</summary>
+    public void SetOpacity(float opacity)
+    {
+        float clamped = opacity < 0f ? 0f : (opacity > 1f ? 1f : opacity);
+        SetColor(GetColor().WithAlpha((byte)System.Math.Round(clamped * 255f)));
+    }
+
+    public void sot(float opacity) => SetOpacity(opacity);
+
+    #endregion
+
+    public Triangle sqw(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+
+    /// <summary>Replaces the object transform (and its inverse); nothing stays pending.</summary>
+    public void SetTransform(Matrix4 transform)
+    {
+        BaseTransform = transform;
+        inverseTransform = transform.Inverted();
+        pendingTransform = Matrix4.None2;
+        pendingInverseTransform = Matrix4.None2;
+    }
+
+    public void SmoothNormals(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>Stored bounds taken from a min/max box.</summary>
+    public void hly(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));
+
+    /// <summary>Sets the colour, brightening a near-black one so the mesh stays visible.</summary>
+    public void SetVisibleColor(SKColor value)
+    {
+        if (value.Red < 10 && value.Green < 10 && value.Blue < 10)
+            value = DrawingHelpers.Brighten(value, 40);
+        SetColor(value);
+    }
+
+    /// <summary>World position of a local point.</summary>
+    public Vector3 srb(Vector3 local) => TransformVertex(local);
+
+    /// <summary>A local direction (such as a normal) turned into world space and normalised; the translation is left out.</summary>
+    public Vector3 sqs(Vector3 localDirection)
+    {
+        Vector3 turned = TransformVertex(localDirection) - TransformVertex(new Vector3(0f, 0f, 0f));
+        float length = turned.Length();
+        return length > 0f ? turned / length : turned;
+    }
+
+    /// <summary>Moves the mesh by (x, y, z); the three-value form callers use to shift a mesh into place.</summary>
+    public void ApplyScale(float x, float y, float z) => Translate(x, y, z);
+}
