@@ -1959,14 +1959,14 @@ internal sealed class Container
         {
             return;
         }
-        List<LabelControl> items = new List<LabelControl>();
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand1, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand2, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand3, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand4, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand5, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand6, this));
-        items.Add(new LabelControl((IProfileItem)CommandRegistry.ViewPanelCommand7, this));
+        List<OverlayLabel> items = new List<OverlayLabel>();
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand1, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand2, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand3, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand4, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand5, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand6, this));
+        items.Add(new OverlayLabel((IProfileItem)CommandRegistry.ViewPanelCommand7, this));
         SelectableItemPanel viewPanel = new SelectableItemPanel(ResourceStrings.GetString(1582394991), items, this, AnchorPosition.BottomMid);
         GetPanels().Add(viewPanel);
     }
@@ -2014,7 +2014,7 @@ internal sealed class Container
         // The step bar goes in at 0, then left and right both at 1. The result is step bar, right
         // panel, left panel.
         GetPanels().Insert(0, stepBar);
-        List<LabelControl> leftItems = new List<LabelControl>();
+        List<OverlayLabel> leftItems = new List<OverlayLabel>();
         List<string> leftCommandIds = new List<string>();
         leftCommandIds.Add(ResourceStrings.GetString(1582518563));
         leftCommandIds.Add(ResourceStrings.GetString(1582518733));
@@ -2025,12 +2025,12 @@ internal sealed class Container
             CommandBase command = CommandRegistry.FindCommandById(commandId);
             if (command != null)
             {
-                leftItems.Add(new LabelControl((IProfileItem)command, this));
+                leftItems.Add(new OverlayLabel((IProfileItem)command, this));
             }
         }
         SelectableItemPanel leftPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393475), leftItems, this, AnchorPosition.TopLeft);
         GetPanels().Insert(1, leftPanel);
-        List<LabelControl> rightItems = new List<LabelControl>();
+        List<OverlayLabel> rightItems = new List<OverlayLabel>();
         List<string> rightCommandIds = new List<string>();
         rightCommandIds.Add(ResourceStrings.GetString(1582518754));
         rightCommandIds.Add(ResourceStrings.GetString(1582520644));
@@ -2039,7 +2039,7 @@ internal sealed class Container
             CommandBase command = CommandRegistry.FindCommandById(commandId);
             if (command != null)
             {
-                rightItems.Add(new LabelControl((IProfileItem)command, this));
+                rightItems.Add(new OverlayLabel((IProfileItem)command, this));
             }
         }
         SelectableItemPanel rightPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393514), rightItems, this, AnchorPosition.TopRight);
@@ -2079,13 +2079,13 @@ internal sealed class Container
         {
             return;
         }
-        List<LabelControl> items = new List<LabelControl>();
+        List<OverlayLabel> items = new List<OverlayLabel>();
         foreach (string commandId in AppSettings.ActiveWorkflowStep.CommandsIds)
         {
             CommandBase command = CommandRegistry.FindCommandById(commandId);
             if (command != null)
             {
-                items.Add(new LabelControl((IProfileItem)command, this));
+                items.Add(new OverlayLabel((IProfileItem)command, this));
             }
         }
         SelectableItemPanel stepPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393495), items, this, AnchorPosition.TopMid);
@@ -2117,9 +2117,9 @@ internal sealed class Container
             // With no workflows, the menu panels stay removed.
             return;
         }
-        LabelControl workFlowRoot = new LabelControl(typeof(CurvePlot), ResourceStrings2.NoWorkFlowTitle(), new List<LabelControl>(), this);
-        List<LabelControl> items = new List<LabelControl>();
-        items.Add(new LabelControl(typeof(CurvePlot), ResourceStrings2.NoWorkFlowItem(), this, new Action(() =>
+        OverlayLabel workFlowRoot = new OverlayLabel(typeof(CurvePlot), ResourceStrings2.NoWorkFlowTitle(), new List<OverlayLabel>(), this);
+        List<OverlayLabel> items = new List<OverlayLabel>();
+        items.Add(new OverlayLabel(typeof(CurvePlot), ResourceStrings2.NoWorkFlowItem(), this, new Action(() =>
         {
             AppSettings.SetActiveWorkflow(null);
             workFlowRoot.SetTitle(ResourceStrings2.NoWorkFlowTitle());
@@ -2132,7 +2132,7 @@ internal sealed class Container
         {
             // Icons cycle through the 20 types, so the 21st workflow reuses the first.
             int typeIndex = index % stepTypes.Count;
-            items.Add(new LabelControl(stepTypes[typeIndex], workFlow.Name, this, new Action(() =>
+            items.Add(new OverlayLabel(stepTypes[typeIndex], workFlow.Name, this, new Action(() =>
             {
                 AppSettings.SetActiveWorkflow(workFlow);
                 workFlowRoot.SetTitle(workFlow.Name);
@@ -2142,7 +2142,7 @@ internal sealed class Container
             index++;
         }
         workFlowRoot.GetChildren().AddRange(items);
-        SelectableItemPanel workFlowPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393676), new List<LabelControl>() { workFlowRoot }, this, AnchorPosition.LeftMid);
+        SelectableItemPanel workFlowPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393676), new List<OverlayLabel>() { workFlowRoot }, this, AnchorPosition.LeftMid);
         GetPanels().Add(workFlowPanel);
         AppSettings.SetActiveWorkflow(AppSettings.GetSettings().WorkFlows.FirstOrDefault(workFlow => workFlow.Name.Equals(selectedWorkFlowName)));
         AppSettings.SelectWorkflowStepByName(selectedStepName);
@@ -2207,7 +2207,7 @@ internal sealed class Container
 
     private SelectableItemPanel CreateViewToolbar()
     {
-        List<LabelControl> items = new List<LabelControl>();
+        List<OverlayLabel> items = new List<OverlayLabel>();
         FToolbar toolbar = AppSettings.GetSettings().ToolBars.FirstOrDefault(item => item.NameKey.Equals(ResourceStrings.GetString(1582528320)));
         if (toolbar == null || toolbar.CommandsIds == null)
         {
@@ -2244,14 +2244,14 @@ internal sealed class Container
                 }
                 else
                 {
-                    items.Add(new LabelControl(command, this));
+                    items.Add(new OverlayLabel(command, this));
                 }
             }
         }
         // Inserting at 0 in reverse order leaves Transform, Support and View mode at the front.
-        items.Insert(0, new LabelControl(CommandRegistry.ViewModeGroupCommand.ItemType(), ResourceStrings2.ViewModeGroupTitle(), this, viewModeItems));
-        items.Insert(0, new LabelControl(CommandRegistry.SupportGroupCommand.ItemType(), ResourceStrings2.SupportGroupTitle(), this, supportItems));
-        items.Insert(0, new LabelControl(CommandRegistry.TransformGroupCommand.ItemType(), ResourceStrings2.TransformGroupTitle(), this, transformItems));
+        items.Insert(0, new OverlayLabel(CommandRegistry.ViewModeGroupCommand.ItemType(), ResourceStrings2.ViewModeGroupTitle(), this, viewModeItems));
+        items.Insert(0, new OverlayLabel(CommandRegistry.SupportGroupCommand.ItemType(), ResourceStrings2.SupportGroupTitle(), this, supportItems));
+        items.Insert(0, new OverlayLabel(CommandRegistry.TransformGroupCommand.ItemType(), ResourceStrings2.TransformGroupTitle(), this, transformItems));
         SelectableItemPanel toolbarPanel = new SelectableItemPanel(ResourceStrings.GetString(1582393717), items, this, AnchorPosition.BottomMid);
         foreach (CommandBase command in commands)
         {

@@ -13,7 +13,7 @@ internal sealed class SelectableItemPanel : LayoutElement
     private GlTexture backgroundTexture;
 
     //逻辑和数据
-    private List<LabelControl> tabsControl = new List<LabelControl>();
+    private List<OverlayLabel> tabsControl = new List<OverlayLabel>();
     private SKColor selectPartBackgroundColor = SKColors.LightGray;
     private bool usetab = true;
     /// <summary>
@@ -28,7 +28,7 @@ internal sealed class SelectableItemPanel : LayoutElement
     private int hotIndex = -1;
     private int hotChildIndex = -1;
 
-    public SelectableItemPanel(string label, List<LabelControl> items, Container owner, AnchorPosition anchor)
+    public SelectableItemPanel(string label, List<OverlayLabel> items, Container owner, AnchorPosition anchor)
         : base(owner)
     {
         SetLabel(label);
@@ -51,7 +51,7 @@ internal sealed class SelectableItemPanel : LayoutElement
             Finish();
 
         // The new value is pushed to every tab, even when it did not change.
-        foreach (LabelControl tabCtrl in tabsControl)
+        foreach (OverlayLabel tabCtrl in tabsControl)
         {
             tabCtrl.SetFocusable(value);
         }
@@ -80,11 +80,11 @@ internal sealed class SelectableItemPanel : LayoutElement
 
     private void ResetTabOwnerControl()
     {
-        foreach (LabelControl tab in tabsControl)
+        foreach (OverlayLabel tab in tabsControl)
         {
             tab.container = container;
             tab.parentPanel = this;
-            foreach (LabelControl child in tab.GetChildren())
+            foreach (OverlayLabel child in tab.GetChildren())
             {
                 child.parentPanel = this;
                 child.container = container;
@@ -109,7 +109,7 @@ internal sealed class SelectableItemPanel : LayoutElement
 
     public void ResetExpanded()
     {
-        foreach (LabelControl tabCtrl in tabsControl)
+        foreach (OverlayLabel tabCtrl in tabsControl)
         {
             if (tabCtrl.IsToggled())
             {
@@ -206,7 +206,7 @@ internal sealed class SelectableItemPanel : LayoutElement
                 {
                     float left = itemX - GetButtonPadding();
                     float childTop = itemY + GetFontSize() + GetButtonPadding();
-                    List<LabelControl> children = tabsControl[i].GetChildren();
+                    List<OverlayLabel> children = tabsControl[i].GetChildren();
                     for (int k = 0; k < children.Count; k++)
                     {
                         float rowTop = childTop + k * (GetFontSize() + 2 * GetButtonPadding());
@@ -251,7 +251,7 @@ internal sealed class SelectableItemPanel : LayoutElement
 
     public override void Suspend()
     {
-        foreach (LabelControl tab in tabsControl)
+        foreach (OverlayLabel tab in tabsControl)
         {
             tab.Suspend();
         }
@@ -355,7 +355,7 @@ internal sealed class SelectableItemPanel : LayoutElement
                     // then collapses all columns.
                     if (row > 0 && pressedRow > 0 && row == pressedRow)
                     {
-                        LabelControl tab = tabsControl[column];
+                        OverlayLabel tab = tabsControl[column];
                         // A row below the last child is consumed without action.
                         if (tab.GetChildren() == null || row > tab.GetChildren().Count)
                         {
@@ -387,12 +387,12 @@ internal sealed class SelectableItemPanel : LayoutElement
 
     public override void OnGotFocus()
     {
-        foreach (LabelControl tab in tabsControl)
+        foreach (OverlayLabel tab in tabsControl)
         {
             // Bitmaps are rebuilt for children as well as tabs, and the layout then re-reads the
             // scale and font size.
             tab.RebuildBitmaps();
-            foreach (LabelControl child in tab.GetChildren())
+            foreach (OverlayLabel child in tab.GetChildren())
             {
                 child.RebuildBitmaps();
             }
