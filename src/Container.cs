@@ -10,7 +10,7 @@ using FCore.pelleria;
 using FCore.pelleria.workflow;
 using FCore.fservices.KeyService;
 
-internal sealed class Container
+internal sealed partial class Container
 {
     private readonly IPrinterControl awForm;
     public bool NeedsRedraw;

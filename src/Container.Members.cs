@@ -1,0 +1,141 @@
+using SkiaSharp;
+using FCore.fservices.KeyService;
+
+/// <summary>
+/// The other names callers use for Container members, and the view-direction helpers.
+/// </summary>
+internal sealed partial class Container
+{
+    public void Redraw() => QueueRedraw(false);
+
+    public void Redraw(bool resetSelection) => QueueRedraw(resetSelection);
+
+    public float GetScale() => GetUiScale();
+
+    public List<LayoutElement> GetElements() => GetPanels();
+
+    public uint HoveredPickId => HoveredId;
+
+    public RenderBuffer GetPicker() => GetSelection();
+
+    /// <summary>The width of the 3D view; a handle compares it with the width at press to follow a resize.</summary>
+    public int aadj() => ViewWidth();
+
+    public void aadn(CursorKind cursor) => SetCommand(cursor);
+
+    public void SetCursorShape(CursorShape shape) => SetCommand(ToCursorKind(shape));
+
+    public void UpdateCursor(CursorShape shape) => SetCommand(ToCursorKind(shape));
+
+    private static CursorKind ToCursorKind(CursorShape shape)
+    {
+        switch (shape)
+        {
+            case CursorShape.Hand: return CursorKind.Hand;
+            case CursorShape.Pan: return CursorKind.Pan;
+            case CursorShape.Move: return CursorKind.CursorMove;
+            case CursorShape.Rotate: return CursorKind.Rotate;
+            case CursorShape.ZoomIn: return CursorKind.ZoomIn;
+            case CursorShape.ZoomOut: return CursorKind.ZoomOut;
+            case CursorShape.Wait: return CursorKind.Wait;
+            case CursorShape.Creation:
+            case CursorShape.Custom: return CursorKind.Crosshair;
+            default: return CursorKind.Default;
+        }
+    }
+
+    public void ClearOverlay() => ClearOverlays();
+
+    public void ClearPreview(bool includeExtraOverlay) => ClearAnnotations(includeExtraOverlay);
+
+    public void ShowPreview(Mesh mesh, Matrix4? transform, SKColor? color, float width) => AddAnnotation(mesh, transform, color, width);
+
+    public void DrawLine(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
+
+    public void DrawHelperLine(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
+
+    public void ShowHint(string text) => ShowMessage(text);
+
+    public void ClearHint() => HideMessage();
+
+    public void SetMinLayer(int value) => SetSliceStart(value);
+
+    public void SetMaxLayer(int value) => SetSliceEnd(value);
+
+    public void SetReady(bool value) => SetViewReady(value);
+
+    public void HandleNavigationKey(FKey key) => HandleKey(key);
+
+    /// <summary>Returns the GL state (depth test and face culling) to the view's own after a helper drew.</summary>
+    public void ResetState() => ApplyDepthTest();
+
+    public bool IsNavigating() => activeMouseRotating || activeMousePanning || spaceMouseActive;
+
+    /// <summary>In HMI mode the overlay panels of the 3D view are hidden.</summary>
+    public void SetHmiMode(bool hmi) => SetPanelsVisible(!hmi);
+
+    /// <summary>Starts hover tracking and draws the first frame.</summary>
+    public void Start()
+    {
+        HoverTimer()?.Start();
+        QueueRedraw(true);
+    }
+
+    /// <summary>Stops hover tracking and frees the GL resources of the view.</summary>
+    public void Stop()
+    {
+        HoverTimer()?.Stop();
+        ReleaseResources();
+    }
+
+    public InverseRay GetRay(SKPointI point) => CreateInverseRay(point, null, null);
+
+    public InverseRay CreateInverseRay(SKPointI point, Matrix4? extraTransform, Matrix4? baseTransform)
+    {
+        Ray ray = UpdatePickRay(point, extraTransform, baseTransform);
+        return new InverseRay(ray.origin, ray.direction);
+    }
+
+    /// <summary>
+    /// Puts the camera on the side of the target given by direction (from the target to the eye),
+    /// keeping its distance, and redraws.
+    /// </summary>
+    public void SetViewDirection(Vector3 direction)
+    {
+        if (direction.LengthSquared() == 0f)
+        {
+            return;
+        }
+        Vector3 target = AppSettings.DragStartPosition;
+        float distance = (AppSettings.PointerPosition - target).Length();
+        if (distance <= 0f)
+        {
+            distance = 1f;
+        }
+        Vector3 dir = direction.Normalized();
+        AppSettings.PointerPosition = target + dir * distance;
+        // The up vector cannot be parallel to the view direction: views along Z take Y as up.
+        AppSettings.OriginPoint = Math.Abs(dir.Z) > 0.999f ? Vector3.UnitY : Vector3.UnitZ;
+        UpdateCamera();
+        QueueRedraw(true);
+    }
+
+    public void LookAlong(Vector3 direction) => SetViewDirection(direction);
+
+    public void SendCommand(Vector3 direction) => SetViewDirection(direction);
+
+    /// <summary>The default camera: three machine widths back on X and Y at build height, looking at the origin.</summary>
+    public void ResetView()
+    {
+        var machine = AppSettings.GetSelectedMachine();
+        if (machine == null)
+        {
+            return;
+        }
+        AppSettings.PointerPosition = new Vector3(-(3f * machine.SizeX), -3f * machine.SizeY, machine.SizeZ);
+        AppSettings.DragStartPosition = Vector3.Zero2;
+        AppSettings.OriginPoint = Vector3.UnitZ;
+        UpdateCamera();
+        QueueRedraw(true);
+    }
+}
