@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class GumballTool : IDisposable {
+internal sealed partial class GumballTool : IDisposable {
     private uint xArrowId;
     public GumballFlags HandleVisibility;
     public bool XArrowActive;

@@ -1,0 +1,108 @@
+/// <summary>
+/// The other names callers use for GumballTool members (AppSettings.ViewOptions, Gizmo, View,
+/// InfoPanel and vfw are all this one tool).
+/// </summary>
+internal sealed partial class GumballTool
+{
+    // A drag (of a handle or of a model directly) is in progress.
+    public bool IsDragging => IsEngaged;
+
+    public bool IsGizmoDragging => IsEngaged;
+
+    public bool IsInteracting => IsEngaged;
+
+    public bool IsTransforming => IsEngaged;
+
+    /// <summary>While dragging, models draw the pending transform as a preview.</summary>
+    public bool ShowTransformPreview => IsEngaged;
+
+    public bool ShowGhost => IsEngaged;
+
+    /// <summary>The drag moves the selection: an arrow, a plane, or a model dragged directly.</summary>
+    public bool TranslateMode => IsEngaged && (XArrowActive || YArrowActive || ZArrowActive || XYPlaneActive || XZPlaneActive || YZPlaneActive || ViewPlaneActive || TargetNode != null);
+
+    public bool ador => TranslateMode;
+
+    /// <summary>A model is dragged directly rather than through a handle.</summary>
+    public bool adoq => TargetNode != null;
+
+    // Horizontal moves: along X, in the XY plane, along Y.
+    public bool TranslateXMode => XArrowActive;
+
+    public bool TranslateXNegativeMode => XYPlaneActive;
+
+    public bool TranslateYMode => YArrowActive;
+
+    /// <summary>The transform collected by the current drag.</summary>
+    public Matrix4 Transform => Rotation;
+
+    public Matrix4 TransformMatrix => Rotation;
+
+    public Matrix4 DragMatrix => Rotation;
+
+    public Matrix4 umw => Rotation;
+
+    public Matrix4 adpk => Rotation;
+
+    /// <summary>The drag has produced a transform to preview as a box.</summary>
+    public bool HasTransformBox() => !Rotation.Equals(Matrix4.None2);
+
+    public bool HasDragMatrix() => HasTransformBox();
+
+    /// <summary>The gumball stands on a selection.</summary>
+    public bool IsShown() => GetPlacedCount() > 0;
+
+    public bool HasSelection => GetPlacedCount() > 0;
+
+    public int GetHandleCount() => GetPlacedCount();
+
+    public int HelpPlaneCount() => GetPlacedCount();
+
+    public int GetCount() => GetPlacedCount();
+
+    public void unq(int count) => SetPlacedCount(count);
+
+    public void adqe(int count) => SetPlacedCount(count);
+
+    public void DrawHandles(bool reduce) => DrawGumball(reduce);
+
+    public void RenderHelpPlanes(bool reduce) => DrawGumball(reduce);
+
+    public void ClearPicks(bool notify) => ResetDragState();
+
+    /// <summary>Recomputes the pivot and handles from the current selection.</summary>
+    public Vector3 unj() => CommitSelection();
+
+    public Vector3 Update() => CommitSelection();
+
+    public Vector3 adpx() => CommitSelection();
+
+    public Vector3 GetTableCenter() => GetPivot();
+
+    public Vector3 adpo() => GetPivot();
+
+    public void unb(Vector3 pivot) => SetPivot(pivot);
+
+    public void adpp(Vector3 pivot) => SetPivot(pivot);
+
+    /// <summary>The handle flags; a ref so callers can set its fields in place.</summary>
+    public ref GumballFlags ulr => ref HandleVisibility;
+
+    public ref GumballFlags adof => ref HandleVisibility;
+
+    public void StartGizmoDrag(uint handleId, Ray ray) => BeginHandleDrag(handleId, ray);
+
+    public void PickGizmo(uint handleId, Ray ray) => BeginHandleDrag(handleId, ray);
+
+    public void AddDragTarget(RenderContext model, Vector3 grabPoint) => BeginTargetDrag(model, grabPoint);
+
+    public void UpdateGizmoDrag(Ray previous, Ray current) => UpdateFromDrag(previous, current);
+
+    public void DragTo(Ray previous, Ray current) => UpdateFromDrag(previous, current);
+
+    public void EndGizmoDrag(Ray ray) => EndDrag(ray);
+
+    public RenderContext ActiveGizmo => TargetNode;
+
+    public RenderContext DragTarget => TargetNode;
+}
