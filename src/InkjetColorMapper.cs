@@ -196,4 +196,16 @@ struct AxiralleToor
         v = n3.arui();
         return new Tuple<Vector3, Vector3>(n2, v);
     }
+
+    // The other names callers use for these members.
+    public readonly Vector3 ufk() { return GetDirection(); }
+    public void ufl(Vector3 value) { SetDirection(value); }
+    public Tuple<Vector3, Vector3> uge() { return GetEndpoints(); }
+    public Vector3 ufx(Vector3 p) { return ProjectPoint(p); }
+    public float ufw(Vector3 p) { return DistanceFromLevel(p); }
+    public float Evaluate(Vector3 p) { return DistanceFromLevel(p); }
+    public float SignedDistance(Vector3 p) { return DistanceFromLevel(p); }
+    public List<Vector2> ufz(List<Vector3> points) { return ComputeParameterPairs(points); }
+    public Vector3 uga(Vector2 p) { return Interpolate(p); }
+    public float ugb(Ray ray) { return IntersectLine(ray); }
 }

@@ -276,4 +276,31 @@ abstract class ModeBase
     {
         
     }
+
+    /// <summary>
+    /// Escape may end this mode (the enabled flag given at construction). Ending it replaces it
+    /// with a placeholder mode and deactivates it with true, which reverts what it did.
+    /// </summary>
+    public bool CanCancel() => GetEnabled();
+
+    /// <summary>Enter may confirm this mode (the locked flag given at construction).</summary>
+    public bool CanConfirm() => GetLocked();
+
+    public bool rey() => CanConfirm();
+
+    /// <summary>Ends the mode keeping its result: it is deactivated with false.</summary>
+    public void Confirm()
+    {
+        AppSettings.SetMode(new PlaceholderMode(), false);
+    }
+
+    public void __n516a4fd5cdeae3fa4d9dbc94() => Confirm();
+
+    public void rfl(bool autoSave) => SetAutoSave(autoSave);
+
+    /// <summary>The box-selection mode: dragging in the view opens a selection rectangle.</summary>
+    public bool IsSelectionTool() => this is ObjectSelectionTask;
+
+    /// <summary>The mode that takes slice clicks (SliceContext) from the view.</summary>
+    public bool IsSliceTool() => this is SupportTool;
 }

@@ -43,4 +43,16 @@ public sealed class ValueBand
 
         return false;
     }
+
+    // The other names SupportLatticeSplitter uses for these fields.
+    public IIdentifiedItem agej => Position;
+
+    public float agek => Length;
+
+    public float agel => A;
+
+    /// <summary>The support point, by reference so callers can lower its height in place.</summary>
+    public ref Vector3 agem => ref Support;
+
+    public float ageo => LongestPart;
 }

@@ -1,0 +1,49 @@
+using SkiaSharp;
+
+/// <summary>
+/// The other names the panels use for IColorItem members (ThemedLabel). IsLocked is the item's
+/// visibility in these contracts.
+/// </summary>
+public static class ColorItemExtensions
+{
+    public static void __n49bd77805b73deabe7c1d383(this IColorItem item, string text) => item.Heading(text);
+
+    public static void SetPropertyValue(this IColorItem item, string text) => item.Heading(text);
+
+    public static void SetHeading(this IColorItem item, string text) => item.Heading(text);
+
+    public static void Caption(this IColorItem item, string text) => item.Heading(text);
+
+    public static void SetVisible(this IColorItem item, bool visible) => item.IsLocked(visible);
+
+    public static void __na666b8d8a16163d446789046(this IColorItem item, bool visible) => item.IsLocked(visible);
+}
+
+/// <summary>
+/// The other names the panels use for IToggleItem members (ExtendedTextBox): IsOn is multiline,
+/// IsLocked is visibility and Priority is the height.
+/// </summary>
+public static class ToggleItemExtensions
+{
+    public static void __n49bd77805b73deabe7c1d383(this IToggleItem item, string text) => item.Heading(text);
+
+    public static void SetPropertyValue(this IToggleItem item, string text) => item.Heading(text);
+
+    public static void SetHeading(this IToggleItem item, string text) => item.Heading(text);
+
+    public static void SetVisible(this IToggleItem item, bool visible) => item.IsLocked(visible);
+
+    public static void SetMultiline(this IToggleItem item, bool multiline) => item.IsOn(multiline);
+
+    public static void __necd4ff94860648fe7264fa24(this IToggleItem item, bool multiline) => item.IsOn(multiline);
+
+    public static void SetRowAutosize(this IToggleItem item, bool multiline) => item.IsOn(multiline);
+
+    public static void SetRowMinimalHeight(this IToggleItem item, int height) => item.Priority(height);
+
+    public static void SetChecked(this IToggleItem item, bool value) => item.IsOn(value);
+
+    public static void SetTextColor(this IToggleItem item, SKColor color) => item.Color(color);
+
+    public static void AddTextChangedHandler(this IToggleItem item, EventHandler handler) => item.AddChangedHandler(handler);
+}
