@@ -1,5 +1,5 @@
 [CriticalFeatureAttribute(FCore.io.FTypes.FGumballOptions)]
-public struct GumballFlags : IModelProvider
+public partial struct GumballFlags : IModelProvider
 {
     public bool Visible;
     public bool Active;

@@ -75,6 +75,8 @@ internal sealed partial class GumballTool
 
     public Vector3 Update() => CommitSelection();
 
+    public Vector3 Invalidate() => CommitSelection();
+
     public Vector3 adpx() => CommitSelection();
 
     public Vector3 GetTableCenter() => GetPivot();
@@ -104,5 +106,29 @@ internal sealed partial class GumballTool
 
     public RenderContext ActiveGizmo => TargetNode;
 
-    public RenderContext DragTarget => TargetNode;
+    // SceneState.objectSelection callers (ModelView) pass InverseRay and ObjectGroup.
+    private FCore.objects.ObjectGroup dragGroup;
+
+    private static Ray ToRay(InverseRay ray) => new Ray(ray.Origin, ray.Direction);
+
+    public void PickGizmo(uint handleId, InverseRay ray) => BeginHandleDrag(handleId, ToRay(ray));
+
+    public void DragTo(InverseRay previous, InverseRay current) => UpdateFromDrag(ToRay(previous), ToRay(current));
+
+    public void EndDrag(InverseRay ray)
+    {
+        EndDrag(ToRay(ray));
+        dragGroup = null;
+    }
+
+    /// <summary>Begins a direct drag of a scene group; the pivot becomes the grabbed point.</summary>
+    public void AddDragObject(FCore.objects.ObjectGroup group, Vector3 grabPoint)
+    {
+        IsEngaged = true;
+        dragGroup = group;
+        SetPivot(grabPoint);
+    }
+
+    /// <summary>The model or group dragged directly, or null.</summary>
+    public object DragTarget => (object)TargetNode ?? dragGroup;
 }
