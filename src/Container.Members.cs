@@ -138,4 +138,42 @@ internal sealed partial class Container
         UpdateCamera();
         QueueRedraw(true);
     }
+
+    /// <summary>The unit quad centred on the origin (SelectionBox) that sprites and textured quads are drawn with.</summary>
+    public PlaneDrawer Renderer => SelectionBox;
+
+    public PlaneDrawer QuadRenderer => SelectionBox;
+
+    public PlaneDrawer UnitQuad => SelectionBox;
+
+    private MeshBufferRenderer pointRenderer;
+
+    /// <summary>The shared one-point renderer that MeshBufferRenderer.ApplyBuffer places and draws.</summary>
+    public MeshBufferRenderer PointRenderer
+    {
+        get
+        {
+            if (pointRenderer == null)
+            {
+                pointRenderer = new MeshBufferRenderer(nameof(PointRenderer));
+                pointRenderer.SetBuffers(new Vector3[] { Vector3.Zero2 });
+            }
+            return pointRenderer;
+        }
+    }
+
+    private bool hoverDisabled;
+
+    /// <summary>While a tool paints its own selection, hover highlighting is off.</summary>
+    public void DisableHover()
+    {
+        hoverDisabled = true;
+        if (HoveredId != 0)
+        {
+            HoveredId = 0;
+            QueueRedraw(false);
+        }
+    }
+
+    public void EnableHover() => hoverDisabled = false;
 }

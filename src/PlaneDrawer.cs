@@ -171,4 +171,11 @@ internal sealed class PlaneDrawer : MeshBase
         // This only stores the arrays. The GPU upload happens in Begin.
         this.Capacity = polygonArray.Length;
     }
+
+    // The other names callers use: the quad as built, with a transform, and scaled and placed.
+    public void Draw() => PopTransform();
+
+    public void Draw(Matrix4 transform) => DrawWithTransform(transform);
+
+    public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 }
