@@ -176,4 +176,20 @@ internal sealed partial class Container
     }
 
     public void EnableHover() => hoverDisabled = false;
+
+    /// <summary>The picked surface points (ItemModel) drawn as nodes over the scene.</summary>
+    public ItemModelCollection Selection => ReferenceGrid;
+
+    /// <summary>
+    /// While the machine view covers the workspace the 3D view stops rendering; it redraws in full
+    /// when shown again.
+    /// </summary>
+    public void SetMachineViewActive(bool active)
+    {
+        SetViewReady(!active);
+        if (!active)
+        {
+            QueueRedraw(true);
+        }
+    }
 }

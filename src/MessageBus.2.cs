@@ -8,6 +8,8 @@ sealed class ItemModelCollection
 {
     public List<ItemModel> models = new();
 
+    public List<ItemModel> Items => models;
+
     public int GetCount()
     {
         return models.Count;
