@@ -68,7 +68,7 @@ internal static class SceneState
     /// thumbnailCache.
     /// </summary>
     public static HashSet<string> pendingThumbnails = new HashSet<string>();
-    public static SelectionState objectSelection = new SelectionState();
+    public static GumballTool objectSelection = new GumballTool();
 
     // workflow 
     private static FWorkFlow activeWorkFlow = null; // active workflow
