@@ -24,7 +24,7 @@ using FCore.objects;
 /// Process-wide state for the whole workspace. Every member is static, so there is one scene, one
 /// machine and one set of profiles per process, and callers on other threads read the same fields.
 /// </summary>
-internal static class SceneState
+internal static partial class SceneState
 {
     // Licensing
     private static DateTime? licenseExpiry;

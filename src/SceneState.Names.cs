@@ -1,0 +1,115 @@
+/// <summary>
+/// The names callers use for SceneState's fields. Each one is a ref to the field that holds the
+/// value, so assignment, compound assignment and ref passing all reach the same storage. The
+/// obfuscated names follow the field declaration order (pow is the first of the five flags, pqc
+/// the first of the five view vectors), matched against AppSettings' twin members.
+/// </summary>
+internal static partial class SceneState
+{
+    // ---- The five change flags (AppSettings vfz, vga, vgb, vgc, vgd) ----
+
+    /// <summary>Set around a batch of moves or rotations so each single change skips its refresh.</summary>
+    public static ref bool pow => ref featureFlag1;
+    public static ref bool isBatchUpdate => ref featureFlag1;
+    public static ref bool SuppressUpdates => ref featureFlag1;
+    public static ref bool suspendRedraw => ref featureFlag1;
+    public static ref bool isTransformPreview => ref featureFlag1;
+
+    /// <summary>Set while a mirror pass runs; cleared only after the move group is applied.</summary>
+    public static ref bool pox => ref featureFlag2;
+
+    /// <summary>Hides attachments and overlays of meshes and zeroes the clip plane's normal.</summary>
+    public static ref bool poy => ref featureFlag3;
+    public static ref bool hideOverlays => ref featureFlag3;
+
+    /// <summary>Single-object selection shading (forces shading 0).</summary>
+    public static ref bool poz => ref featureFlag4;
+    public static ref bool ToggleValue => ref featureFlag4;
+
+    /// <summary>Face selection shading (forces shading 0).</summary>
+    public static ref bool ppa => ref featureFlag5;
+
+    // ---- The five draw floats ----
+
+    /// <summary>The offset value the parameter page hands to the shader (0 while unchecked).</summary>
+    public static ref float ppb => ref tolerance;
+    public static ref float FirstCount => ref tolerance;
+
+    /// <summary>The spacing value the parameter page hands to the shader.</summary>
+    public static ref float ppc => ref floorOffset;
+    public static ref float SecondCount => ref floorOffset;
+
+    /// <summary>Zoom of the fixed (2D) views: they show 1.5 machine widths at 1.</summary>
+    public static ref float ppd => ref renderScale;
+    public static ref float zoom2D => ref renderScale;
+    public static ref float zoom => ref renderScale;
+    public static ref float orthoZoom => ref renderScale;
+
+    /// <summary>Zoom of the free orthographic view: it shows 2 machine widths at 1.</summary>
+    public static ref float ppe => ref textScale;
+    public static ref float zoomOrtho => ref textScale;
+    public static ref float zoomTarget => ref textScale;
+    public static ref float topZoom => ref textScale;
+
+    /// <summary>Width in world units the 2D views show at zoom 1.</summary>
+    public static ref float ppf => ref viewDistance;
+    public static ref float viewSize => ref viewDistance;
+
+    // ---- Camera (AppSettings vhd..vhi) ----
+
+    /// <summary>Eye position.</summary>
+    public static ref Vector33 pqc => ref pickPosition;
+    public static ref Vector33 cameraPosition => ref pickPosition;
+    public static ref Vector33 CameraPosition => ref pickPosition;
+    public static ref Vector33 eyePosition => ref pickPosition;
+
+    /// <summary>Camera up vector.</summary>
+    public static ref Vector33 pqd => ref pickPositionDown;
+    public static ref Vector33 cameraUp => ref pickPositionDown;
+
+    /// <summary>Point the camera looks at.</summary>
+    public static ref Vector33 pqe => ref pickOrigin;
+    public static ref Vector33 cameraTarget => ref pickOrigin;
+    public static ref Vector33 targetPosition => ref pickOrigin;
+
+    /// <summary>Eye minus target: its length is the viewing distance, its Z is negative from below.</summary>
+    public static ref Vector33 pqf => ref pickDelta;
+    public static ref Vector33 viewVector => ref pickDelta;
+
+    /// <summary>pqf made unit length (UpdateMoveDelta sets both); its Z compares the eye height against the target.</summary>
+    public static ref Vector33 pqg => ref pickDirection;
+    public static ref Vector33 viewDirection => ref pickDirection;
+
+    /// <summary>World units per screen pixel.</summary>
+    public static ref float pqh => ref zoomStep;
+    public static ref float pixelSize => ref zoomStep;
+    public static ref float pixelToWorld => ref zoomStep;
+    public static ref float Zoom => ref zoomStep;
+
+    // ---- Mesh-check overlays (AppSettings vhk..vhs, in MeshCheckPanel order) ----
+
+    public static ref bool ShowNakedEdges => ref displayFlag1;
+    public static ref bool showSelectedEdges => ref displayFlag1;
+    public static ref bool ShowPlanarHoles => ref displayFlag2;
+    public static ref bool showContourLoops => ref displayFlag2;
+    public static ref bool FirstTitlePart => ref displayFlag2;
+    public static ref bool ShowNonManifoldEdges => ref displayFlag3;
+    public static ref bool showFoldEdges => ref displayFlag3;
+    public static ref bool ShowIntersectingFaces => ref displayFlag4;
+    public static ref bool showFacePairs => ref displayFlag4;
+    public static ref bool ShowInvertedNormals => ref displayFlag5;
+    public static ref bool showFlaggedFaces => ref displayFlag5;
+    public static ref bool ShowDegenerateFaces => ref displayFlag6;
+    public static ref bool showHighlightedTriangles => ref displayFlag6;
+    public static ref bool ShowDuplicateFaces => ref displayFlag7;
+    public static ref bool showHighlightedFaces => ref displayFlag7;
+    public static ref bool ShowDisjointParts => ref displayFlag8;
+    public static ref bool ShowNonPlanarHoles => ref displayFlag9;
+    public static ref bool showClosedContours => ref displayFlag9;
+    public static ref bool AllowSubTitle => ref displayFlag9;
+
+    // ---- Platform models ----
+
+    /// <summary>Platform model keys whose asynchronous load has started but not finished.</summary>
+    public static HashSet<string> pendingPlatformModels => pendingThumbnails;
+}
