@@ -3,7 +3,7 @@
 /// toolbars, menu and panels when the window is shown (ToolHostController.OnApplicationStart).
 /// AppStartup.GetMainWindow returns it.
 /// </summary>
-internal sealed class DocumentManager
+internal sealed partial class DocumentManager
 {
     private readonly MainForm form;
     private readonly ToolHostController host;

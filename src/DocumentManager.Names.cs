@@ -1,0 +1,56 @@
+/// <summary>
+/// The names callers use for the main window's members. Each forwards to the member that does the
+/// same step (the obfuscated members follow ToolHostController's declaration order).
+/// </summary>
+internal sealed partial class DocumentManager
+{
+    // ---- The scene layer's 3D view ----
+
+    public ModelView modelView => lza;
+    public ModelView View => lza;
+    public ModelView MainObject => lza;
+    public ModelView renderer => lza;
+    public ModelView Renderer => lza;
+
+    /// <summary>The window's 3D view (it turns the camera to a view direction).</summary>
+    public Container Canvas => host.workspace;
+
+    // ---- Tool panel: "may a tool of type T be opened?" (ToolHostController.ClearToolIfNotOfType) ----
+
+    public bool CanOpen<T>() => mae<T>();
+    public bool CanOpenPanel<T>() => mae<T>();
+    public bool CanOpenTool<T>() => mae<T>();
+    public bool CanShow<T>() => mae<T>();
+    public bool CanDock<T>() => mae<T>();
+    public bool HasPanel<T>() => mae<T>();
+    public bool IsAvailable<T>() => mae<T>();
+    public bool IsCurrentTab<T>() => mae<T>();
+    public bool IsToolAvailable<T>() => mae<T>();
+    public bool FormReferenceExists<T>() => mae<T>();
+    public bool formsOpen<T>() => mae<T>();
+
+    /// <summary>Opening a tool in its item (ToolHostController.ActivateTool).</summary>
+    public void ShowEditor(ControlBase tool, IToolItem item, bool replace) => mad(tool, item, replace);
+    public void ShowPanel(ControlBase tool, IToolItem item, bool replace) => mad(tool, item, replace);
+    public void DockPanel(ControlBase tool, IToolItem item, bool replace) => mad(tool, item, replace);
+    public void VisualObjectSetup(ControlBase tool, IToolItem item, bool replace) => mad(tool, item, replace);
+
+    /// <summary>Closes the active tool when it is of type T (ToolHostController.CloseToolOfType).</summary>
+    public void RefreshPanel<T>() => mai<T>();
+
+    /// <summary>Shows the active tool's caption again (ToolHostController.SyncToolPanelState).</summary>
+    public void RefreshPage() => mah();
+
+    /// <summary>Resets view state and tools after the settings were replaced (ToolHostController.ResetViewState).</summary>
+    public void RefreshView() => host.ResetViewState();
+    public void ReloadView() => host.ResetViewState();
+
+    // ---- Cursor ----
+
+    public void SetCursor(CursorShape shape) => mat(shape);
+
+    /// <summary>The bitmap shown with the cursor (null clears it).</summary>
+    public void SetCursorBitmap(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
+    public void SetCursorImage(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
+    public void SetSidePanel(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
+}
