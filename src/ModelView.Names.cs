@@ -1,57 +1,36 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// The 3D view of the scene layer (DocumentManager.lza) under the names its callers use. The names
-/// follow the order of ModelView's members (SetMode is gji, IsActive gka, GetStatusText gkb,
-/// ApplyCulling gkg, AddBanner glr through ClearLayers gmj, BuildWorkFlowWidgets gmw,
-/// ShowCommandWidgets gmy, SetSliceCount gnk, ShowNotice gnq, HideNotice gnr); each call site's
-/// arguments match the member it maps to.
+/// The names callers use for ModelView's members. The obfuscated fields follow the declaration
+/// order of the original class, anchored by type: ggo/ggp as in Container (pending bitmaps, then the
+/// hovered id), ghe among the support lists, ghm..ghp the public renderers from scaleLayer on.
 /// </summary>
 internal sealed partial class ModelView
 {
-    public void gji(CursorShape shape) => SetMode(shape);
+    /// <summary>Steppers waiting to be disposed on the GL thread (RenderQueue adds under QueueLock).</summary>
+    public System.Collections.Generic.List<IStepper> ggo => pendingDisposables;
 
-    public bool gka() => IsActive();
+    /// <summary>Pick id under the mouse.</summary>
+    public uint ggp => hoveredId;
 
-    public string gkb() => GetStatusText();
+    /// <summary>Note pins placed in the view; picking one makes it the active pin.</summary>
+    public System.Collections.Generic.List<cyv> ghb = new System.Collections.Generic.List<cyv>();
 
-    public void gkg() => ApplyCulling();
+    /// <summary>The braces of the support structure shown in the view.</summary>
+    public System.Collections.Generic.List<BraceElement> ghe => supportItemsC;
 
-    public void glr(MeshModel model, Matrix42? transform, SkiaSharp.SKColor? color = null, float scale = 1f) => AddBanner(model, transform, color, scale);
+    /// <summary>The highlighted-triangle renderer (faces picked for an operation).</summary>
+    public ThickLineRenderer ghm => scaleLayer;
 
-    public void gls(BoundingBox2 item) => AddGrayItem(item);
+    /// <summary>The helper tips placed in the view.</summary>
+    public ItemCollection2 ghn => grid3D;
 
-    public void glt(Vector33 start, Vector33 end, SkiaSharp.SKColor color, float width) => AddLineLayerItem(start, end, color, width);
+    /// <summary>The quad batch for screen-space images and swatches.</summary>
+    public TriangleBatch gho => canvasLayer;
+    public TriangleBatch quadBatch => canvasLayer;
+    public TriangleBatch Batch => canvasLayer;
 
-    public void glv(Vector33 start, Vector33 end, SkiaSharp.SKColor color, float width) => AddNodeLine(start, end, color, width);
+    /// <summary>The unit line segment PathRenderer2.DrawLine scales into place.</summary>
+    public PathRenderer2 ghp => supportLine;
 
-    public void glx(List<Triangle6> triangles) => SetSliceItems(triangles);
-
-    public void gly() => ClearSliceItems();
-
-    public List<Triangle6> glz() => GetSliceItems();
-
-    public void gma(List<Triangle6> triangles) => SetGridItems(triangles);
-
-    public void gmd(Vector33 point) => AddNodeHighlight(point);
-
-    public void gmf() => RegisterPluginTypes();
-
-    public void gmg() => ClearGrid3D();
-
-    public void gmh() => ClearNotes();
-
-    public void gmi() => ClearTransientLayers();
-
-    public void gmj(bool includeOverlay) => ClearLayers(includeOverlay);
-
-    public void gmw() => BuildWorkFlowWidgets();
-
-    public void gmy(int stepIndex) => ShowCommandWidgets(stepIndex);
-
-    public void gnk(int count) => SetSliceCount(count);
-
-    public void gnq(string text) => ShowNotice(text);
-
-    public void gnr() => HideNotice();
+    /// <summary>Shows a job's progress on the view's gauge.</summary>
+    public void gnu(int value, int maximum, string text) => UpdateProgress(value, maximum, text);
 }
