@@ -33,4 +33,33 @@ internal sealed partial class ModelView
 
     /// <summary>Shows a job's progress on the view's gauge.</summary>
     public void gnu(int value, int maximum, string text) => UpdateProgress(value, maximum, text);
+
+    // ---- Methods: the obfuscated names run in ModelView's declaration order (gji = SetMode ...
+    // gka = IsActive, gkb = GetStatusText; glr = AddBanner ... glz = GetSliceItems; gmf..gmj the
+    // clears; gmw, gmy the workflow widgets; gnk the slice count; gnq, gnr the notice) ----
+
+    public void gji(CursorShape shape) => SetMode(shape);
+    public bool gka() => IsActive();
+    public string gkb() => GetStatusText();
+    public void gkg() => ApplyCulling();
+
+    /// <summary>Adds a mesh drawn as a banner; without a transform or colour it is drawn as it is, at scale 1.</summary>
+    public void glr(MeshModel model, System.Nullable<Matrix42> transform = null, System.Nullable<SkiaSharp.SKColor> color = null, float scale = 1f) => AddBanner(model, transform, color, scale);
+    public void gls(BoundingBox2 item) => AddGrayItem(item);
+    public void glt(Vector33 start, Vector33 end, SkiaSharp.SKColor color, float width) => AddLineLayerItem(start, end, color, width);
+    public void glv(Vector33 start, Vector33 end, SkiaSharp.SKColor color, float width) => AddNodeLine(start, end, color, width);
+    public void glx(System.Collections.Generic.List<Triangle6> triangles) => SetSliceItems(triangles);
+    public void gly() => ClearSliceItems();
+    public System.Collections.Generic.List<Triangle6> glz() => GetSliceItems();
+    public void gma(System.Collections.Generic.List<Triangle6> triangles) => SetGridItems(triangles);
+    public void gmf() => RegisterPluginTypes();
+    public void gmg() => ClearGrid3D();
+    public void gmh() => ClearNotes();
+    public void gmi() => ClearTransientLayers();
+    public void gmj(bool includeOverlay = false) => ClearLayers(includeOverlay);
+    public void gmw() => BuildWorkFlowWidgets();
+    public void gmy(int stepIndex) => ShowCommandWidgets(stepIndex);
+    public void gnk(int count) => SetSliceCount(count);
+    public void gnq(string text) => ShowNotice(text);
+    public void gnr() => HideNotice();
 }
