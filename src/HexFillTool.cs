@@ -69,16 +69,16 @@ internal sealed class HexFillTool : PersistentControl {
     }
 
     private void OnClearClicked(object sender, EventArgs e) {
-        AppStartup.GetMainWindow().Viewport.ClearSelection();
+        AppStartup.GetMainWindow().lza.ClearSliceItems();
         RefreshView();
     }
 
     private void OnSelectClicked(object sender, EventArgs e) {
         SelectionTool tool = new SelectionTool(DialogMode.Confirm, () => OnSelectionCancelled(), () => {
             selectionConfirmed = true;
-            faceSelector.SetItems(AppStartup.GetMainWindow().Viewport.SelectionLayer.GetTriangles().ToList());
+            faceSelector.SetItems(AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().ToList());
             if (faceSelector.GetItems().Count > 0) {
-                AppStartup.GetMainWindow().Viewport.SelectTriangles(AppStartup.GetMainWindow().Viewport.SelectionLayer.GetTriangles());
+                AppStartup.GetMainWindow().lza.SetSliceItems(AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles());
             }
 
             AppStartup.GetMainWindow().Viewport.Redraw();
@@ -93,9 +93,9 @@ internal sealed class HexFillTool : PersistentControl {
             faceSelector.SetSelecting(true);
             // The selection is saved for restore on cancel and moved into the selection layer
             // while the tool runs.
-            previousSelection = AppStartup.GetMainWindow().Viewport.GetSelectedTriangles().ToList();
-            AppStartup.GetMainWindow().Viewport.ClearSelection();
-            AppStartup.GetMainWindow().Viewport.SelectionLayer.SetTriangles(previousSelection, true);
+            previousSelection = AppStartup.GetMainWindow().lza.GetSliceItems().ToList();
+            AppStartup.GetMainWindow().lza.ClearSliceItems();
+            AppStartup.GetMainWindow().lza.scaleLayer.SetTriangles(previousSelection, true);
             SetControlsEnabled(false);
         }
 
@@ -111,7 +111,7 @@ internal sealed class HexFillTool : PersistentControl {
         }
 
         if (previousSelection.Count > 0) {
-            AppStartup.GetMainWindow().Viewport.SelectTriangles(previousSelection);
+            AppStartup.GetMainWindow().lza.SetSliceItems(previousSelection);
         }
 
         AppStartup.GetMainWindow().Viewport.Redraw();
@@ -124,7 +124,7 @@ internal sealed class HexFillTool : PersistentControl {
     }
 
     public void ApplyPatternToFeature() {
-        var selected = AppStartup.GetMainWindow().Viewport.GetSelectedTriangles().ToList();
+        var selected = AppStartup.GetMainWindow().lza.GetSliceItems().ToList();
         // Overlays are cleared before the empty check, so an empty selection also removes the old
         // preview.
         AppStartup.GetMainWindow().Viewport.ClearOverlays(true);
@@ -132,7 +132,7 @@ internal sealed class HexFillTool : PersistentControl {
             return;
         }
 
-        AppStartup.GetMainWindow().Viewport.SelectTriangles(selected);
+        AppStartup.GetMainWindow().lza.SetSliceItems(selected);
         // The target group is the one whose Id matches the first selected triangle's id.
         ObjectGroup group = SceneState.stlObjects.FirstOrDefault((ObjectGroup item) => item.Id == selected[0].GetId());
         if (group != null) {

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>
+/// The names scene-layer callers use for the window's 3D view. Each forwards to the member that
+/// holds the same value or does the same step.
+/// </summary>
+internal sealed partial class Container
+{
+    public void SetCursor(CursorShape shape) => SetCursorShape(shape);
+
+    /// <summary>Width and height of the view in pixels (the layout elements place themselves by them).</summary>
+    public int GetWidth() => ViewWidth();
+    public int GetHeight() => ViewHeight();
+
+    /// <summary>Size of the view image the lasso reads back.</summary>
+    public int GetImageWidth() => ViewWidth();
+    public int GetImageHeight() => ViewHeight();
+
+    /// <summary>Draws the outline of a contour at height z.</summary>
+    public void DrawContour(BoundingNode area, float z, SKColor color) => linesToVisualize.AddOutline(area.Vertices, z, color);
+
+    /// <summary>Preview line between two points (a helper line, like DrawHelperLine).</summary>
+    public void PreviewPoints(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
+}
