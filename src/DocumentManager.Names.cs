@@ -12,6 +12,10 @@ internal sealed partial class DocumentManager
     public ModelView renderer => lza;
     public ModelView Renderer => lza;
 
+    /// <summary>The view whose unit meshes (Cylinder, Line, Circle, Disc, Cube, Square) the static draw helpers place.</summary>
+    public ModelView Scene => lza;
+    public ModelView Shapes => lza;
+
     /// <summary>The window's 3D view (it turns the camera to a view direction).</summary>
     public Container Canvas => host.workspace;
 

@@ -62,4 +62,24 @@ internal sealed partial class ModelView
     public void gnk(int count) => SetSliceCount(count);
     public void gnq(string text) => ShowNotice(text);
     public void gnr() => HideNotice();
+
+    // ---- Unit meshes the static draw helpers scale into place (as made in OnViewReady) ----
+
+    /// <summary>Unit cylinder along Z (CylinderMeshRenderer.DrawCylinder).</summary>
+    public CylinderMeshRenderer Cylinder => angleMarker;
+
+    /// <summary>Unit segment from the origin (ShapeRenderer.DrawSegment, DrawArrow).</summary>
+    public ShapeRenderer Line => supportCircle;
+
+    /// <summary>Full unit circle in the XY plane (ShapeRenderer.DrawCircle).</summary>
+    public ShapeRenderer Circle => arcMarkerA;
+
+    /// <summary>The second circle shape (ShapeRenderer.DrawSphere, DrawFilledCircle).</summary>
+    public ShapeRenderer Disc => arcMarkerB;
+
+    /// <summary>Unit cube (ShapeRenderer.DrawBox).</summary>
+    public ShapeRenderer Cube => planeMarker;
+
+    /// <summary>Unit square (ShapeRenderer.DrawRectangle).</summary>
+    public ShapeRenderer Square => lineMarker;
 }
