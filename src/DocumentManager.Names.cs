@@ -16,6 +16,9 @@ internal sealed partial class DocumentManager
     public ModelView Scene => lza;
     public ModelView Shapes => lza;
 
+    /// <summary>The view's preview layers (gray boxes, lines and the split support preview).</summary>
+    public ModelView Overlay => lza;
+
     /// <summary>The window's 3D view (it turns the camera to a view direction).</summary>
     public Container Canvas => host.workspace;
 

@@ -82,4 +82,23 @@ internal sealed partial class ModelView
 
     /// <summary>Unit square (ShapeRenderer.DrawRectangle).</summary>
     public ShapeRenderer Square => lineMarker;
+
+    // ---- Preview layers as the hole pages use them (DocumentManager.Overlay) ----
+
+    /// <summary>Preview support members, beams and braces (drawn in the support preview colour, cleared by ClearLayers).</summary>
+    public System.Collections.Generic.List<StructuralMember> Members => supportItemsD;
+    public System.Collections.Generic.List<NodeLine> Lines => supportItemsE;
+    public System.Collections.Generic.List<BraceElement> Braces => supportItemsF;
+
+    /// <summary>Clears the preview layers, keeping the extra overlay.</summary>
+    public void Clear() => ClearLayers(false);
+
+    /// <summary>Clears the preview layers and the extra overlay.</summary>
+    public void Reset() => ClearLayers(true);
+
+    /// <summary>A box drawn in gray.</summary>
+    public void DrawBox(BoundingBox2 box) => AddGrayItem(box);
+
+    /// <summary>A line on the line layer.</summary>
+    public void DrawLine(Vector33 start, Vector33 end, SkiaSharp.SKColor color, float width) => AddLineLayerItem(start, end, color, width);
 }
