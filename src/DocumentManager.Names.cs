@@ -60,4 +60,10 @@ internal sealed partial class DocumentManager
     public void SetCursorBitmap(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
     public void SetCursorImage(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
     public void SetSidePanel(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
+
+    // ---- Tool panel column ----
+
+    public int GetPanelWidth() => form.GetToolPanelWidth();
+    public void SetPanelWidth(int width) => form.SetToolPanelWidth(width);
+    public void TogglePanel() => form.ToggleToolPanel();
 }
