@@ -22,12 +22,15 @@ internal static partial class SceneState
     public static ref bool poy => ref featureFlag3;
     public static ref bool hideOverlays => ref featureFlag3;
 
-    /// <summary>Single-object selection shading (forces shading 0).</summary>
-    public static ref bool poz => ref featureFlag4;
-    public static ref bool ToggleValue => ref featureFlag4;
+    /// <summary>
+    /// The fourth flag is isBusyFlag: set during the pick pass (RenderTarget, like RenderBuffer sets
+    /// AppSettings.IsDrainEnabled) and by the face-selection page; forces shading 0.
+    /// </summary>
+    public static ref bool poz => ref isBusyFlag;
+    public static ref bool ToggleValue => ref isBusyFlag;
 
-    /// <summary>Face selection shading (forces shading 0).</summary>
-    public static ref bool ppa => ref featureFlag5;
+    /// <summary>The fifth flag is isReady (with isBusyFlag it stops mesh overlays, like IsMultiMaterial).</summary>
+    public static ref bool ppa => ref isReady;
 
     // ---- The five draw floats ----
 
