@@ -1,7 +1,7 @@
 using System;
 using SkiaSharp;
 
-public sealed class Triangle
+public sealed partial class Triangle
 {
     private Vector3 vertexA;
     private Vector3 vertexB;

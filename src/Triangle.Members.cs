@@ -1,0 +1,46 @@
+using System;
+
+/// <summary>
+/// Caller names of the mesh triangle's members (Triangle.2.cs), each forwarding to the member
+/// that does the same.
+/// </summary>
+public sealed partial class Triangle
+{
+    // Snap flags per corner (AutoSplit, HatchBuilder).
+    public bool alfr { get => flagA; set => flagA = value; }
+    public bool alfs { get => flagB; set => flagB = value; }
+    public bool alft { get => flagC; set => flagC = value; }
+    public bool SnapA { get => flagA; set => flagA = value; }
+    public bool SnapB { get => flagB; set => flagB = value; }
+    public bool SnapC { get => flagC; set => flagC = value; }
+    public Guid alfu { get => instanceId; set => instanceId = value; }
+
+    public Vector3 VertexA { get => vertexA; set => vertexA = value; }
+    public Vector3 VertexB { get => vertexB; set => vertexB = value; }
+    public Vector3 VertexC { get => vertexC; set => vertexC = value; }
+
+    public Vector3 alfx() => GetVertexA2();
+    public void alfy(Vector3 a) => SetVertexA2(a);
+    public Vector3 alfz() => GetVertexB2();
+    public void alga(Vector3 a) => SetVertexB2(a);
+    public Vector3 algb() => GetVertexC();
+    public void algc(Vector3 a) => SetVertexC2(a);
+    public Vector3 algd() => GetCenter();
+    public int algp() => GetIndex();
+    public void algz(Vector3 a) => Translate(a);
+    public bool alhg(Vector3 a, float d) => IsNear(a, d);
+    public Vector3 alhh(Vector3 a, Vector3 d, float o) => FindFarVertex(a, d, o);
+
+    public Vector3 GetVertexA() => GetVertexA2();
+    public Vector3 GetVertexB() => GetVertexB2();
+    public Vector3 GetA() => GetVertexA2();
+    public Vector3 GetB() => GetVertexB2();
+    public Vector3 GetC() => GetVertexC();
+    /// <summary>The face normal (callers pass it as the normal of ClosestPointOnTriangleWithNormal).</summary>
+    public Vector3 GetD() => GetCenter();
+    public Vector3 GetNormal() => GetCenter();
+    public void UpdateNormal() => RecomputeCenter();
+    public Vector3 GetCentroid() => ComputeCentroid();
+    public Guid GetId() => GetUniqueId();
+    public Triangle Clone() => CloneTriangle();
+}
