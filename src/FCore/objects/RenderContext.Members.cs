@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FCore.fobject;
 
 namespace FCore.objects
 {
@@ -116,5 +117,61 @@ namespace FCore.objects
         public void OnDeleted() => RefreshBoxes();
 
         public void OnFinished() => ResetTracer(true);
+
+        // Obfuscated accessors after the tracer (apzf), in the order of RenderContext's methods.
+        public bool apzh() => IsTracing();
+
+        public bool apzj() => IsInverted();
+
+        public void apzy() => RebuildTracerDefaultAsync();
+
+        public void apzz(Vector3[] points) => RebuildTracerAsync(points);
+
+        public void aqaa(Vector3[] points) => TraceSelection(points);
+
+        public void aqab(bool runAsync) => ResetTracer(runAsync);
+
+        public void aqaf(List<FLinkedCopy> linkedCopies) => RegenerateIds(linkedCopies);
+
+        public SupportBatch aqag(bool history, bool omitConnectors) => ExtractChildren(history, omitConnectors);
+
+        public void aqah() => ResetPathStates();
+
+        public void aqaj(float h) => AdjustHeight(h);
+
+        public void aqak() => ResetOrientation();
+
+        public void aqal(Matrix4 transform) => ApplyBrushToAll(transform);
+
+        public List<List<Vector2>> aqap(bool useSecondaryBox, bool applyRaft, out bool failed, out float pixelSize, int resolution)
+            => BuildContours(useSecondaryBox, applyRaft, out failed, out pixelSize, resolution);
+
+        public Vector3[] aqas(float factor, bool keepBelowThreshold, float threshold) => ResolveCollisions(factor, keepBelowThreshold, threshold);
+
+        public void aqat(Vector3[] points) => ApplyPoints(points);
+
+        /// <summary>Marked (selected) models, as ChildItem.qwu.</summary>
+        public bool qwu() => IsMarked();
+
+        /// <summary>The slice analysis overlay of the model.</summary>
+        public SliceAnalysisOverlay apys { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public SliceAnalysisOverlay Analysis { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public SliceAnalysisOverlay SliceAnalysis { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public ItemKind3 Kind() => GetMode();
+
+        public ItemKind3 GetModelKind() => GetMode();
+
+        public BoundingBox GetPrimaryBounds() => GetPrimaryBox();
+
+        public bool HasComponentId(uint id) => HasChildWithId(id);
+
+        public Triangle GetTriangle(uint id, bool withNeighbors) => FindHandleById(id, withNeighbors);
+
+        public bool Active => Visible;
+
+        public bool Enabled => Visible;
     }
 }
