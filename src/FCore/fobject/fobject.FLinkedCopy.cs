@@ -12,7 +12,7 @@ namespace FCore.fobject;
 /// Id and resolves the part when first needed.
 /// </summary>
 [CriticalFeature(FTypes.FLinkedCopy)]
-public sealed class FLinkedCopy : EditableObject, IModelProvider
+public sealed partial class FLinkedCopy : EditableObject, IModelProvider
 {
   private Guid _linkedTo;
   private Vector3 _offset;

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using FCore.objects;
+
+namespace FCore.fobject;
+
+/// <summary>
+/// Caller names of the linked copy's members (fobject.FLinkedCopy.cs), each forwarding to the
+/// member that does the same. The aon* names follow the order of the fields and methods there
+/// (GumballState = aona, GetLinkedId = aonf, GetOffset = aonh, GetWeight = aonj, ...).
+/// </summary>
+public sealed partial class FLinkedCopy
+{
+  public string atpq { get => Name; set => Name = value; }
+  public string aseg { get => Name; set => Name = value; }
+  public string ObjectName => Name;
+
+  /// <summary>Shown and printed.</summary>
+  public bool atpr { get => Visible; set => Visible = value; }
+  public bool aseh { get => Visible; set => Visible = value; }
+  public bool IsEnable => Visible;
+  public bool Printable => Visible;
+
+  /// <summary>Selected (marked).</summary>
+  public bool xhf() => IsMarked();
+  public bool qwu() => IsMarked();
+
+  public GumballFlags aona { get => GumballState; set => GumballState = value; }
+  public Guid aonf() => GetLinkedId();
+  public Vector3 aonh() => GetOffset();
+  /// <summary>Base height the copy stands on (compared with RenderContext.apyt).</summary>
+  public Single aonj() => GetWeight();
+  public void aonm() => ResetIdentity();
+  public RenderContext aono() => GetLinkedObject();
+  public Vector3 aonq() => GetRelativeOffset();
+  public BoundingBox aont(Boolean secondary) => GetBoundingShape(secondary);
+  public BoundingBox GetBounds(Boolean secondary) => GetBoundingShape(secondary);
+
+  public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
+  public void __nd231c1e674d7a8d4d6a97607(Single x, Single y, Single z) => Translate(x, y, z);
+  public void __n7b1392a53dcb3e67b00c92d1(UInt32 oldId) => OnDeselected(oldId);
+
+  public void SetScale(Single value) => SetWeight(value);
+  public Boolean ResolveSourceModel() => EnsureLinkedObject();
+  public RenderContext GetSource() => GetSourceModel();
+  public Matrix4 pCopyOfTransformationMatrix => GetTransform();
+  public Matrix4 ConsumeTransform() => TakePendingTransform();
+  public Boolean OwnsIndex(UInt32 index) => MatchesPenIndex(index);
+  public void Reset() => ResetAppearance();
+  public void AppendDescription(List<String> lines) => AppendInfo(lines);
+}
