@@ -1,4 +1,4 @@
-struct EulerRotation
+partial struct EulerRotation
 {
     public float X;
     public float Y;

@@ -1,0 +1,16 @@
+/// <summary>
+/// Caller names of EulerRotation's members, in the order they are declared (X = ugw, Y = ugx,
+/// Z = ugy, Zero = ugz, IsZero = uha).
+/// </summary>
+partial struct EulerRotation
+{
+    public float ugw { get => X; set => X = value; }
+
+    public float ugx { get => Y; set => Y = value; }
+
+    public float ugy { get => Z; set => Z = value; }
+
+    public static EulerRotation ugz => Zero;
+
+    public bool uha() => IsZero();
+}
