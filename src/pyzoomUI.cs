@@ -497,7 +497,7 @@ internal class AppOptions
 /// <summary>
 /// An edge between two points.
 /// </summary>
-internal sealed class Edge
+internal sealed partial class Edge
 {/// <summary>
  /// The first point.
  /// </summary>

@@ -1,0 +1,10 @@
+/// <summary>
+/// Start/End names of the triangulator's edge (pyzoomUI.cs), by reference so callers can pass
+/// them as ref arguments as they do with the fields.
+/// </summary>
+internal sealed partial class Edge
+{
+    public ref LongVector Start => ref First;
+
+    public ref LongVector End => ref Second;
+}
