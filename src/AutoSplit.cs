@@ -238,7 +238,7 @@ sealed class MeshSplitter
 /// <summary>
 /// Refers to one face of Mesh by Index and carries an edge plus cached distance, normal and center.
 /// </summary>
-public struct Entity
+public partial struct Entity
 {
     public Vector3 VertexA;
     public Vector3 VertexB;
