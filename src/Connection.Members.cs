@@ -17,6 +17,8 @@ public sealed partial class Connection
     /// <summary>Active links are the linked ones.</summary>
     public bool IsLinked() => GetActive();
 
+    public void aiis(BeamNode node, Vector3 offset) => ExtendEndpoint(node, offset);
+
     public bool aiit(BeamNode node) => IsTwoPointLine(node);
 
     public void aiiv(BeamNode node, float val, bool directMode, bool lineSlover3dOptions) => SetEndpointWidth(node, val, directMode, lineSlover3dOptions);
