@@ -4,7 +4,7 @@ using System;
 /// Equality and hash use only Column and Row. Two values at the same grid slot are equal whatever
 /// their positions, spans, vectors or flags.
 /// </summary>
-public struct GridPosition : IEquatable<GridPosition>
+public partial struct GridPosition : IEquatable<GridPosition>
 {
     public float PositionX;
     public float PositionY;
