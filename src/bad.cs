@@ -489,7 +489,7 @@ public interface IDescribedContainer : IContainerItem, IPropertyBag
 	System.Type ContentType { get; set; }
 	void Refresh();
 }
-internal struct ViewState2
+internal partial struct ViewState2
 {
 	public Point2D Position;
 	public bool HasPosition;
