@@ -6,7 +6,7 @@ using SkiaSharp;
 /// Corners and EdgeMidpoints are derived from Min, Max and Center and are rebuilt from those
 /// values.
 /// </summary>
-public sealed class Placement
+public sealed partial class Placement
 {
     public List<Vector2> Corners;
     public List<Vector2> EdgeMidpoints;
