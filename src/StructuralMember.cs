@@ -8,7 +8,7 @@ using SkiaSharp;
 /// up to Z * 2.
 /// </summary>
 [FileType(FCore.io.FTypes.FNodeV2)]
-public sealed class StructuralMember : ElementBase, ISerializableSettings, IPickable {
+public sealed partial class StructuralMember : ElementBase, ISerializableSettings, IPickable {
     public Guid Id;
     public Vector33 Position;
     public ElementKind Kind;

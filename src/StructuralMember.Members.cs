@@ -1,0 +1,15 @@
+/// <summary>
+/// Caller names of the support node's fields (StructuralMember.cs), in the order they are declared
+/// there (Position = acgb, BaseRadius = acge). Size and Yaw are the base size the charts and the
+/// undo command read (TransformUndoCommand keeps TopRadius beside it as the other value).
+/// </summary>
+public sealed partial class StructuralMember
+{
+    public Vector33 acgb { get => Position; set => Position = value; }
+
+    public float acge { get => BaseRadius; set => BaseRadius = value; }
+
+    public float Size { get => BaseRadius; set => BaseRadius = value; }
+
+    public float Yaw { get => BaseRadius; set => BaseRadius = value; }
+}
