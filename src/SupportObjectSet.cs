@@ -5,7 +5,7 @@ using FCore.objects;
 using OpenTK.Mathematics;
 
 [FileType(FCore.io.FTypes.FSupporterObjects)]
-public sealed class SupportObjectSet : ISerializableSettings, IDisposable
+public sealed partial class SupportObjectSet : ISerializableSettings, IDisposable
 {
 
    private List<Node> objects;

@@ -1,0 +1,14 @@
+/// <summary>
+/// Caller names of the support set's members (SupportObjectSet.cs), in the order they are declared
+/// there (GetObjects = afvc, GetOperations = afvi, GetSupportSettings = afvm).
+/// </summary>
+public sealed partial class SupportObjectSet
+{
+   public List<Node> afvc() => GetObjects();
+
+   public List<Node> GetNodes() => GetObjects();
+
+   public List<ModelItem> afvi() => GetOperations();
+
+   public SupportSurface afvm() => GetSupportSettings();
+}
