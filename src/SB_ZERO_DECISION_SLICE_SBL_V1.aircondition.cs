@@ -7,7 +7,7 @@ using System.Linq;
 /// An edge between two vertices (FirstIndex, SecondIndex) with up to two neighbouring faces
 /// (ThirdIndex, FourthIndex).
 /// </summary>
-public struct Bounds : IEquatable<Bounds>
+public partial struct Bounds : IEquatable<Bounds>
 {
 	public int FirstIndex;
 
