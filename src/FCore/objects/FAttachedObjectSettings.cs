@@ -9,7 +9,7 @@ namespace FCore.objects
     /// </summary>
     [Serializable]
     [FileType(FTypes.FAttachedObjectSettings)]
-    public class FAttachedObjectSettings : ISerializableSettings
+    public partial class FAttachedObjectSettings : ISerializableSettings
     {
         /// <summary>
         /// With zero properties the base writes only the depth marker, so ShowLettersOnProperties
