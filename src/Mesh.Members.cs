@@ -338,4 +338,21 @@ public partial class Mesh
 
     /// <summary>Moves the mesh by (x, y, z); the three-value form callers use to shift a mesh into place.</summary>
     public void ApplyScale(float x, float y, float z) => Translate(x, y, z);
+
+    /// <summary>Applies a matrix to the mesh (PrintJobRenderer turns it and back).</summary>
+    public void Transform(Matrix4 matrix) => ApplyMatrix(matrix);
+
+    // The mesh-check results, in the order of the fields (MeshCheckPanel: non-manifold edges,
+    // naked edges, planar holes, non-planar holes, intersecting faces, -, duplicate faces,
+    // degenerate faces, inverted normals, disjoint parts).
+    public HashSet<IndexPair> sob { get => SeamEdges; set => SeamEdges = value; }
+    public HashSet<IndexPair> soc { get => CreaseEdges; set => CreaseEdges = value; }
+    public List<List<IndexPair>> sod { get => ChainGroups; set => ChainGroups = value; }
+    public List<List<IndexPair>> soe { get => GapChains; set => GapChains = value; }
+    public List<PairIndex> sof { get => PairedFaces; set => PairedFaces = value; }
+    public List<ArrowLine> sog { get => MarkedLines; set => MarkedLines = value; }
+    public List<int> soh { get => SelectedFaces; set => SelectedFaces = value; }
+    public List<int[]> soi { get => FaceTriples; set => FaceTriples = value; }
+    public HashSet<int> soj { get => FlaggedFaces; set => FlaggedFaces = value; }
+    public int? sok { get => ActiveIndex; set => ActiveIndex = value; }
 }
