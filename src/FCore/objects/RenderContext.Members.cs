@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FCore.fobject;
 
 namespace FCore.objects
@@ -173,5 +174,29 @@ namespace FCore.objects
         public bool Active => Visible;
 
         public bool Enabled => Visible;
+
+        // Base-object names the callers use on models, as ChildItem.Members gives them.
+        public List<Mesh> __na64aab93d5907b41fe034df2() => qwm();
+
+        public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
+
+        public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
+
+        public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 pivot) => Transform(x, y, z, pivot);
+
+        public void __n8d72accd4a86098a7b465d93(Matrix4 matrix, bool inLocalSpace) => ApplyMatrix(matrix, inLocalSpace);
+
+        public void __n645155cbbbef783e24280429(float margin, bool recenter, int copies, bool useSecondaryBox) => FitToView(margin, recenter, copies, useSecondaryBox);
+
+        /// <summary>Vertices of the model's own meshes (PlyExporter adds the children's itself).</summary>
+        public int GetVertexCount() => qwm().Sum(mesh => mesh.GetVertexCount());
+
+        public int GetTriangleCount() => qwm().Sum(mesh => mesh.CountTriangles());
+
+        /// <summary>The ray-hit octree of the model, built if missing.</summary>
+        public OctreeNode GetCollider() => GetTracer();
+
+        /// <summary>A tracer build is running (the same wait ModelImporter does with apzj/apzh).</summary>
+        public bool IsBusy() => IsTracing() || IsInverted();
     }
 }
