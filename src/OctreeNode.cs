@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 /// Node of an octree over element indices; each node keeps the elements that fit no single child
 /// and up to eight children covering its octants.
 /// </summary>
-public sealed class OctreeNode {
+public sealed partial class OctreeNode {
     private BoundingBox2 bounds;
     private OctreeNode[] children = new OctreeNode[8];
     private List<int> items = new List<int>();
