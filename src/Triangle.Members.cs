@@ -43,4 +43,16 @@ public sealed partial class Triangle
     public Vector3 GetCentroid() => ComputeCentroid();
     public Guid GetId() => GetUniqueId();
     public Triangle Clone() => CloneTriangle();
+
+    /// <summary>Recomputes the face normal (SignedDistanceGrid calls it before reading GetD).</summary>
+    public void Refresh() => RecomputeCenter();
+
+    // Neighbor faces across edges AB, BC, CA and the matching edge index in each neighbor
+    // (ToString prints them in this order; Swap exchanges the AB and CA entries).
+    public int NeighborA { get => firstIndex; set => firstIndex = value; }
+    public int NeighborB { get => secondIndex; set => secondIndex = value; }
+    public int NeighborC { get => thirdIndex; set => thirdIndex = value; }
+    public int EdgeA { get => fourthIndex; set => fourthIndex = value; }
+    public int EdgeB { get => fifthIndex; set => fifthIndex = value; }
+    public int EdgeC { get => sixthIndex; set => sixthIndex = value; }
 }

@@ -48,4 +48,5 @@ public sealed partial class FLinkedCopy
   public Boolean OwnsIndex(UInt32 index) => MatchesPenIndex(index);
   public void Reset() => ResetAppearance();
   public void AppendDescription(List<String> lines) => AppendInfo(lines);
+  public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
 }
