@@ -198,5 +198,8 @@ namespace FCore.objects
 
         /// <summary>A tracer build is running (the same wait ModelImporter does with apzj/apzh).</summary>
         public bool IsBusy() => IsTracing() || IsInverted();
+
+        /// <summary>The merged mesh Initialize builds; ModelCleaner hands it to ScaleCache and drops it.</summary>
+        public Mesh mergedVertices { get => mergedMesh; set => mergedMesh = value; }
     }
 }
