@@ -355,4 +355,17 @@ public partial class Mesh
     public List<int[]> soi { get => FaceTriples; set => FaceTriples = value; }
     public HashSet<int> soj { get => FlaggedFaces; set => FlaggedFaces = value; }
     public int? sok { get => ActiveIndex; set => ActiveIndex = value; }
+
+    /// <summary>
+    /// The pending (drag) matrix and its inverse; RenderContext lends the first mesh's pair to its
+    /// working meshes while translating and resets them to None2 afterwards.
+    /// </summary>
+    public Matrix4 StyleMatrix { get => pendingTransform; set => pendingTransform = value; }
+    public Matrix4 BrushMatrix { get => pendingInverseTransform; set => pendingInverseTransform = value; }
+
+    /// <summary>The mesh's identity as RenderContext compares meshes.</summary>
+    public System.Guid GetKey() => GetId();
+
+    /// <summary>Gives the mesh a new pick base index (RenderContext passes AppSettings.GenerateHash).</summary>
+    public void SetHash(uint index) => AssignBaseIndex(index);
 }
