@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using FCore.fobject;
 
 namespace FCore.objects
 {
@@ -116,5 +118,88 @@ namespace FCore.objects
         public void OnDeleted() => RefreshBoxes();
 
         public void OnFinished() => ResetTracer(true);
+
+        // Obfuscated accessors after the tracer (apzf), in the order of RenderContext's methods.
+        public bool apzh() => IsTracing();
+
+        public bool apzj() => IsInverted();
+
+        public void apzy() => RebuildTracerDefaultAsync();
+
+        public void apzz(Vector3[] points) => RebuildTracerAsync(points);
+
+        public void aqaa(Vector3[] points) => TraceSelection(points);
+
+        public void aqab(bool runAsync) => ResetTracer(runAsync);
+
+        public void aqaf(List<FLinkedCopy> linkedCopies) => RegenerateIds(linkedCopies);
+
+        public SupportBatch aqag(bool history, bool omitConnectors) => ExtractChildren(history, omitConnectors);
+
+        public void aqah() => ResetPathStates();
+
+        public void aqaj(float h) => AdjustHeight(h);
+
+        public void aqak() => ResetOrientation();
+
+        public void aqal(Matrix4 transform) => ApplyBrushToAll(transform);
+
+        public List<List<Vector2>> aqap(bool useSecondaryBox, bool applyRaft, out bool failed, out float pixelSize, int resolution)
+            => BuildContours(useSecondaryBox, applyRaft, out failed, out pixelSize, resolution);
+
+        public Vector3[] aqas(float factor, bool keepBelowThreshold, float threshold) => ResolveCollisions(factor, keepBelowThreshold, threshold);
+
+        public void aqat(Vector3[] points) => ApplyPoints(points);
+
+        /// <summary>Marked (selected) models, as ChildItem.qwu.</summary>
+        public bool qwu() => IsMarked();
+
+        /// <summary>The slice analysis overlay of the model.</summary>
+        public SliceAnalysisOverlay apys { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public SliceAnalysisOverlay Analysis { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public SliceAnalysisOverlay SliceAnalysis { get => sliceAnalysis; set => sliceAnalysis = value; }
+
+        public ItemKind3 Kind() => GetMode();
+
+        public ItemKind3 GetModelKind() => GetMode();
+
+        public BoundingBox GetPrimaryBounds() => GetPrimaryBox();
+
+        public bool HasComponentId(uint id) => HasChildWithId(id);
+
+        public Triangle GetTriangle(uint id, bool withNeighbors) => FindHandleById(id, withNeighbors);
+
+        public bool Active => Visible;
+
+        public bool Enabled => Visible;
+
+        // Base-object names the callers use on models, as ChildItem.Members gives them.
+        public List<Mesh> __na64aab93d5907b41fe034df2() => qwm();
+
+        public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
+
+        public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
+
+        public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 pivot) => Transform(x, y, z, pivot);
+
+        public void __n8d72accd4a86098a7b465d93(Matrix4 matrix, bool inLocalSpace) => ApplyMatrix(matrix, inLocalSpace);
+
+        public void __n645155cbbbef783e24280429(float margin, bool recenter, int copies, bool useSecondaryBox) => FitToView(margin, recenter, copies, useSecondaryBox);
+
+        /// <summary>Vertices of the model's own meshes (PlyExporter adds the children's itself).</summary>
+        public int GetVertexCount() => qwm().Sum(mesh => mesh.GetVertexCount());
+
+        public int GetTriangleCount() => qwm().Sum(mesh => mesh.CountTriangles());
+
+        /// <summary>The ray-hit octree of the model, built if missing.</summary>
+        public OctreeNode GetCollider() => GetTracer();
+
+        /// <summary>A tracer build is running (the same wait ModelImporter does with apzj/apzh).</summary>
+        public bool IsBusy() => IsTracing() || IsInverted();
+
+        /// <summary>The merged mesh Initialize builds; ModelCleaner hands it to ScaleCache and drops it.</summary>
+        public Mesh mergedVertices { get => mergedMesh; set => mergedMesh = value; }
     }
 }
