@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FCore.objects;
 
-internal static class LayerMath
+internal static partial class LayerMath
 {
     /// <summary>
     /// Rounds z to the nearest layer boundary, with halfway values rounding up, e.g. layer 0.05 and

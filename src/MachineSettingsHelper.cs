@@ -1,4 +1,5 @@
 using FCore.pelleria;
+using FRights = FCore.pelleria.FRightCodes;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A class that represents a 4x4 transformation matrix.
 /// </summary>
-internal sealed class MatrixFactory
+internal sealed partial class MatrixFactory
 {
     private Guid id;
     private Matrix4 matrix;

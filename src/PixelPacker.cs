@@ -1,4 +1,4 @@
-internal static class PixelPacker
+internal static partial class PixelPacker
 {
     public static int BitsPerPixel;
     public static int Levels;

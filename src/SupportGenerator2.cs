@@ -886,7 +886,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
 
     private List<Contour>[] SliceForRaster(RenderContext part, float layerHeight, float pixelSize)
     {
-        TimelineBuilder builder = new TimelineBuilder(LayerMath.GetLayerCount(LayerMath.GetModelHeight(part), layerHeight), true);
+        TimelineBuilder builder = new TimelineBuilder(LayerMath.CreateLayers(LayerMath.GetModelHeight(part), layerHeight), true);
         builder.CancelCheck = IsFailed;
         builder.Handlers = new List<ActionHandlerBase>();
         builder.ParallelEnabled = false;

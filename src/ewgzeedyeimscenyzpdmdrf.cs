@@ -5,7 +5,7 @@ using SkiaSharp;
 /// This is shared static state. SetMode writes every field, and ApplyMode reads whatever mode and
 /// multiplier were set last, for every caller.
 /// </summary>
-internal static class ByteCodec {
+internal static partial class ByteCodec {
     public static int bitShift;
     public static int blockSize;
     public static int blockMask;

@@ -306,7 +306,7 @@ internal sealed class PolygonPainter : CanvasBase
     }
 }
 
-internal static class ProgressReporter
+internal static partial class ProgressReporter
 {
     private static int lastPercent = 0;
     private static object syncRoot = new object();

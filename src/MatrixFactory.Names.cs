@@ -1,0 +1,30 @@
+using System;
+
+/// <summary>MatrixFactory under the names its callers use, each forwarding to the builder that does the same.</summary>
+internal sealed partial class MatrixFactory
+{
+    /// <summary>Turns by the first nonzero of the x, y, z angles (degrees) about center.</summary>
+    public static Matrix4 jru(float x, float y, float z, Vector3 center) => RotateAroundAxis(x, y, z, center);
+
+    /// <summary>The rotation about center that turns source onto target.</summary>
+    public static Matrix4 jru(Vector3 source, Vector3 target, Vector3 center) => AlignVectorsRotation(source, target, center);
+
+    public static Matrix4 RotationFromTo(Vector3 source, Vector3 target, Vector3 center) => AlignVectorsRotation(source, target, center);
+
+    public static Matrix4 CreateRotation(float x, float y, float z, Vector3 center) => RotateAroundAxis(x, y, z, center);
+
+    public static Matrix4 CreateScale(float x, float y, float z, Vector3 center) => CenterTransform(x, y, z, center);
+
+    public static Matrix4 jrx(float x, float y, float z, Vector3 center) => CenterTransform(x, y, z, center);
+
+    public static Matrix4 jrv(float x, float y, float z) => FromTranslation(x, y, z);
+
+    /// <summary>Places a part drawn on the xy plane onto a plane: +z is turned onto the normal, then moved to the origin point.</summary>
+    public static Matrix4 jrw(Vector3 origin, Vector3 normal) => AlignVectorsRotation(Vector3.UnitZ, normal, Vector3.Zero2) * Matrix4.abao(origin);
+
+    public static MatrixFactory RotateBetween(Vector3 source, Vector3 target, Vector3 center, Guid? matTransId) => CreateFromVectors(source, target, center, matTransId);
+
+    public static MatrixFactory Scale(float x, float y, float z, Vector3 center, Guid? matTransId) => CreateAtPosition(x, y, z, center, matTransId);
+
+    public static MatrixFactory Translate(float x, float y, float z, Guid? matTransId) => CreateTranslated(x, y, z, matTransId);
+}
