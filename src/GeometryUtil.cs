@@ -4,7 +4,7 @@ using System.Linq;
 using ClipperLib;
 using SkiaSharp;
 
-internal sealed class GeometryUtil
+internal sealed partial class GeometryUtil
 {
     /// <summary>
     /// Compares the three sides instead of requiring "left", so a strictly interior point returns

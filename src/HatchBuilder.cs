@@ -1,4 +1,4 @@
-internal sealed class HatchBuilder
+internal sealed partial class HatchBuilder
 {
     /// <summary>
     /// Triangulates all groups into one flat layer at slabThickness. Point indices continue across

@@ -100,4 +100,6 @@ internal static partial class MathUtil
     public static float ozv(float degrees) => CosDegrees(degrees);
 
     public static float ozw(float degrees) => (float)Math.Sin(degrees * DegreesToRadians);
+
+    public const float Pi = (float)Math.PI;
 }

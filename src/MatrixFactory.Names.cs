@@ -27,4 +27,6 @@ internal sealed partial class MatrixFactory
     public static MatrixFactory Scale(float x, float y, float z, Vector3 center, Guid? matTransId) => CreateAtPosition(x, y, z, center, matTransId);
 
     public static MatrixFactory Translate(float x, float y, float z, Guid? matTransId) => CreateTranslated(x, y, z, matTransId);
+
+    public Matrix4 ToMatrix() => GetMatrix();
 }
