@@ -9,6 +9,8 @@ using System.Threading;
 public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposable
 {
     protected bool hasFailed;
+    /// <summary>The failed (or cancelled) flag under the name the jobs poll.</summary>
+    protected bool amfo { get => hasFailed; set => hasFailed = value; }
     protected bool isRunning;
     public bool runSynchronously;
     protected string errorMessage;

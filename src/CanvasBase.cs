@@ -6,7 +6,7 @@ using System.IO;
 /// Square icon drawn once in the constructor. Shape coordinates and sizes are fractions of the
 /// side: 0 to 1 covers the canvas. Widths passed to stroke helpers are in strokeUnit steps.
 /// </summary>
-internal class CanvasBase
+internal partial class CanvasBase
 {
 	/// <summary>
 	/// For canvases without a constructor of their own: Create makes them and then draws them.

@@ -15,8 +15,6 @@ public abstract class ContextBase : BackgroundJob
         Context = callback;
     }
 
-    protected bool amfo { get => hasFailed; set => hasFailed = value; }
-
     protected bool isCancelled { get => hasFailed; set => hasFailed = value; }
 
     protected bool cancelled { get => hasFailed; set => hasFailed = value; }

@@ -18,6 +18,16 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     protected bool flagA;
     protected bool flagB;
 
+    /// <summary>Set while the panel fills its controls, so their change handlers do nothing.</summary>
+    protected bool ampa;
+    protected bool isUpdating { get => ampa; set => ampa = value; }
+    protected bool IsUpdating { get => ampa; set => ampa = value; }
+    /// <summary>The panel's root node (the container its groups are added to).</summary>
+    protected ISceneNode amou => node;
+    protected ISceneNode BindingManager => node;
+    /// <summary>The panel's row of main control, label and secondary control.</summary>
+    protected IDisplaySettings amox { get => grid; set => grid = value; }
+
     // Panels that build their controls in OnLoaded leave this empty.
     protected virtual void BuildControls() {
     }

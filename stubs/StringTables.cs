@@ -1076,4 +1076,17 @@ public static class ResourceStrings2
     public static string affectedLayerIndices => nameof(affectedLayerIndices);
     public static string detectBottomSuspendedRegionErrorDescription => nameof(detectBottomSuspendedRegionErrorDescription);
     public static string detectSupportingBaseMissingCrossSectionProblem => nameof(detectSupportingBaseMissingCrossSectionProblem);
+    // Names the callers reach through the xw alias.
+    public static string kmo() => nameof(kmo);
+    public static string kqh() => nameof(kqh);
+    public static string lmd() => nameof(lmd);
+    public static string loh() => nameof(loh);
+    public static string loi() => nameof(loi);
+    public static string lpy() => nameof(lpy);
+    public static string ltt() => nameof(ltt);
+    public static string mry() => nameof(mry);
+    public static string mxl() => nameof(mxl);
+    public static string mzg() => nameof(mzg);
+    public static string mzj() => nameof(mzj);
+    public static string mzk() => nameof(mzk);
 }
