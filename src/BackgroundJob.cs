@@ -35,6 +35,8 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
         SceneState.GetActiveWorkspace();
     }
 
+    public LogCallback __nebbec013976c680a33b3696c() => GetContext();
+
     public LogCallback GetContext()
     {
         return logCallback;

@@ -16,6 +16,9 @@ public partial class ChildItem
 
     public FAttachedObjectSettings gwf() => GetSettings();
 
+    /// <summary>The model this item belongs to.</summary>
+    public RenderContext gwh() => GetModel();
+
     /// <summary>The item's name.</summary>
     public string aseg
     {

@@ -7,9 +7,11 @@ using SkiaSharp;
 abstract class DrawableBase
 {
     /// <summary>
-    /// Starts as SKSize.Empty, which has zero width and height, until a caller assigns a size.
+    /// The measured size, cached by MeasureSize; SKSize.Empty (zero width and height) until measured.
     /// </summary>
-    public SKSize defaultSize = SKSize.Empty;
+    public SKSize cachedSize = SKSize.Empty;
+
+    public SKSize CachedSize { get => cachedSize; set => cachedSize = value; }
 
     /// <summary>
     ///     Measures the size of the element.

@@ -31,6 +31,8 @@ internal abstract class PanelBase : IDisposable
 
     /// <summary>The caption between the buttons of the row (built by anfg).</summary>
     protected INamedColorItem StatusHint;
+    protected INamedColorItem statusLabel => StatusHint;
+    protected Button2 primaryButton => anew;
 
     private string title;
     private bool disposed;

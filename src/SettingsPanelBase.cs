@@ -19,9 +19,16 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     protected bool flagB;
 
     /// <summary>Set while the panel fills its controls, so their change handlers do nothing.</summary>
-    protected bool ampa;
-    protected bool isUpdating { get => ampa; set => ampa = value; }
-    protected bool IsUpdating { get => ampa; set => ampa = value; }
+    protected bool ampa { get => flagA; set => flagA = value; }
+    protected bool isUpdating { get => flagA; set => flagA = value; }
+    protected bool IsUpdating { get => flagA; set => flagA = value; }
+    /// <summary>Set while the panel's job runs; Apply then stops it instead of starting another.</summary>
+    protected bool ggg { get => flagB; set => flagB = value; }
+    /// <summary>The id the panel subscribes to the event bus under.</summary>
+    protected Guid ampb() => GetInstanceId();
+    /// <summary>The main (apply) and secondary buttons under the names some panels use.</summary>
+    protected IImageItem primaryButton { get => mainItem; set => mainItem = value; }
+    protected IImageItem amow { get => secondaryItem; set => secondaryItem = value; }
     /// <summary>The panel's root node (the container its groups are added to).</summary>
     protected ISceneNode amou => node;
     protected ISceneNode BindingManager => node;
