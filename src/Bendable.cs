@@ -40,6 +40,8 @@ internal class Bendable : ChildItem, IModelProvider
     {
         return nodes;
     }
+    public List<BeamNode> adtd() => Nodes();
+
     public void SetNodes(List<BeamNode> value)
     {
         nodes = value;
@@ -772,6 +774,8 @@ internal class Bendable : ChildItem, IModelProvider
     /// Nothing is checked for duplicates, so calling this twice adds the segment, its mesh and the
     /// back-links twice.
     /// </summary>
+    public void adtu(Connection line) => AddSegment(line);
+
     public void AddSegmentRaw(Connection line)
     {
         Segments().Add(line);

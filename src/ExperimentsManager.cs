@@ -110,6 +110,11 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
 
     protected bool runningFlag;
 
+    /// <summary>The failed (cancelled) and running flags under the names the tasks use.</summary>
+    protected bool nuk { get => failedFlag; set => failedFlag = value; }
+
+    protected bool nul { get => runningFlag; set => runningFlag = value; }
+
     public bool runSynchronously;
 
     protected string errorMessage;

@@ -42,6 +42,12 @@ class ShaderProgram
         ShaderEntry entry = new ShaderEntry(ShaderType.VertexShader, source, attributeNames);
         shaders.Add(entry);
     }
+    /// <summary>The vertex shader and its attribute names, under the name the programs use.</summary>
+    protected void amhf(string source, string[] attributeNames) => AddVertexShader(source, attributeNames);
+
+    /// <summary>The fragment shader, under the name the programs use.</summary>
+    protected void amhh(string source) => AddFragmentShader(source);
+
     protected void AddGeometryShader(string source)
     {
         source = InsertCameraUniforms(source);
