@@ -3,7 +3,7 @@
 /// one instance of each ViewportBinder program, built and compiled by ResetCaches once the GL context exists,
 /// and the GLSL functions the programs include. Accessors return the program their callers draw with.
 /// </summary>
-internal static class Graphics2
+internal static partial class Graphics2
 {
     private static CanvasCommands canvasCommands;
     private static ScaleSettingsPage scaleSettings;
