@@ -799,6 +799,8 @@ internal class Bendable : ChildItem, IModelProvider
     /// <summary>
     /// The node is added only if missing, but its mesh is added on every call.
     /// </summary>
+    public void adtt(BeamNode node) => AddNode(node);
+
     public void AddNodeIfMissing(BeamNode node)
     {
         if (!Nodes().Contains(node))

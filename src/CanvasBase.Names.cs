@@ -24,4 +24,16 @@ internal partial class CanvasBase
 
     /// <summary>A circle's edge drawn with the stroke width.</summary>
     protected void DrawCircle(SKPoint center, float diameter, SKColor color, float width) => DrawRing(center, diameter, color, width);
+
+    protected void akfp(SKColor color, float x, float y, float width, float height, float startAngle, float sweepAngle, float strokeWidth) => DrawArc(color, x, y, width, height, startAngle, sweepAngle, strokeWidth);
+
+    protected SKColor GetLineColor() => ForegroundColor();
+
+    protected SKColor GetForegroundColor() => ForegroundColor();
+
+    /// <summary>The theme's background (the inverse of the foreground).</summary>
+    protected SKColor GetBackgroundColor() => InverseColor();
+
+    /// <summary>The theme's accent colour.</summary>
+    protected SKColor GetAccentColor() => BaseColor();
 }

@@ -115,6 +115,11 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
 
     protected bool nul { get => runningFlag; set => runningFlag = value; }
 
+    /// <summary>Writes a message of the task to the program's log.</summary>
+    protected void Log(string message) => AppStartup.GetErrorLogger().LogInfo(message);
+
+    protected void AddInfo(string message) => Log(message);
+
     public bool runSynchronously;
 
     protected string errorMessage;

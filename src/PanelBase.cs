@@ -33,6 +33,8 @@ internal abstract class PanelBase : IDisposable
     protected INamedColorItem StatusHint;
     protected INamedColorItem statusLabel => StatusHint;
     protected Button2 primaryButton => anew;
+    protected Button2 startButton => anew;
+    protected INamedColorItem StatusLabel => StatusHint;
 
     private string title;
     private bool disposed;

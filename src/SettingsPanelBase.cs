@@ -29,6 +29,7 @@ internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
     /// <summary>The main (apply) and secondary buttons under the names some panels use.</summary>
     protected IImageItem primaryButton { get => mainItem; set => mainItem = value; }
     protected IImageItem amow { get => secondaryItem; set => secondaryItem = value; }
+    protected IColorItem amoy { get => valueLabel; set => valueLabel = value; }
     /// <summary>The panel's root node (the container its groups are added to).</summary>
     protected ISceneNode amou => node;
     protected ISceneNode BindingManager => node;
