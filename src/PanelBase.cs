@@ -31,6 +31,10 @@ internal abstract class PanelBase : IDisposable
 
     /// <summary>The caption between the buttons of the row (built by anfg).</summary>
     protected INamedColorItem StatusHint;
+    protected INamedColorItem statusLabel => StatusHint;
+    protected Button2 primaryButton => anew;
+    protected Button2 startButton => anew;
+    protected INamedColorItem StatusLabel => StatusHint;
 
     private string title;
     private bool disposed;
