@@ -342,20 +342,6 @@ public partial class Mesh
     /// <summary>Applies a matrix to the mesh (PrintJobRenderer turns it and back).</summary>
     public void Transform(Matrix4 matrix) => ApplyMatrix(matrix);
 
-    // The mesh-check results, in the order of the fields (MeshCheckPanel: non-manifold edges,
-    // naked edges, planar holes, non-planar holes, intersecting faces, -, duplicate faces,
-    // degenerate faces, inverted normals, disjoint parts).
-    public HashSet<IndexPair> sob { get => SeamEdges; set => SeamEdges = value; }
-    public HashSet<IndexPair> soc { get => CreaseEdges; set => CreaseEdges = value; }
-    public List<List<IndexPair>> sod { get => ChainGroups; set => ChainGroups = value; }
-    public List<List<IndexPair>> soe { get => GapChains; set => GapChains = value; }
-    public List<PairIndex> sof { get => PairedFaces; set => PairedFaces = value; }
-    public List<ArrowLine> sog { get => MarkedLines; set => MarkedLines = value; }
-    public List<int> soh { get => SelectedFaces; set => SelectedFaces = value; }
-    public List<int[]> soi { get => FaceTriples; set => FaceTriples = value; }
-    public HashSet<int> soj { get => FlaggedFaces; set => FlaggedFaces = value; }
-    public int? sok { get => ActiveIndex; set => ActiveIndex = value; }
-
     /// <summary>
     /// The pending (drag) matrix and its inverse; RenderContext lends the first mesh's pair to its
     /// working meshes while translating and resets them to None2 afterwards.
