@@ -10,3 +10,10 @@ global using ZalvaRa;
 global using FCore.objects;
 global using FCore.pelleria;
 global using FCore.io;
+
+// Declared here as well, so the global usings above hold even while every file of one of these
+// namespaces is still out of the build.
+namespace ZalvaRa { }
+namespace FCore.objects { }
+namespace FCore.pelleria { }
+namespace FCore.io { }

@@ -67,7 +67,6 @@ namespace FCore.dgn.Support.VolumeSupport { }
 namespace FCore.dgn.Support.VolumeSupport.Basic { }
 namespace FCore.dgn.Support.VolumeSupport.Cross { }
 namespace FCore.dgn.Support.VolumeSupport.LargeLattice { }
-namespace FCore.dgn.Support.VolumeSupport.Mesh { }
 namespace FCore.dgn.Underside { }
 namespace FCore.dgn.View.Abstract { }
 namespace FCore.dgn.View.Const { }
@@ -131,7 +130,6 @@ namespace FCore.fprintqueue { }
 namespace FCore.fprintqueue.queue_validator { }
 namespace FCore.fserial.commands.material_printing { }
 namespace FCore.fservices { }
-namespace FCore.fservices.AxtraService.Model { }
 namespace FCore.fservices.Dump { }
 namespace FCore.fservices.KeyService { }
 namespace FCore.fservices.LanguageService { }
@@ -201,9 +199,6 @@ namespace FCore.sys.Components.FTreeList.Base { }
 namespace FCore.sys.Components.PropertyGrid { }
 namespace FCore.sys.Components.TabControl { }
 namespace FCore.sys.Extensions { }
-namespace FCore.sys.Resources.Attributes { }
-namespace FCore.sys.Resources.Icons { }
-namespace FCore.sys.Resources.Languages { }
 namespace FCore.sys.Systems { }
 namespace FCore.sys.Ultils { }
 namespace FCore.tools { }

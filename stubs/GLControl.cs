@@ -166,11 +166,11 @@ namespace OpenTK
         {
             if (Configuration.RunningOnWindows)
             {
-                return Utilities.CreateWindowsWindowInfo(handle);
+                return OpenTK.Platform.Utilities.CreateWindowsWindowInfo(handle);
             }
             if (Configuration.RunningOnMacOS)
             {
-                return Utilities.CreateMacOSWindowInfo(handle);
+                return OpenTK.Platform.Utilities.CreateMacOSWindowInfo(handle);
             }
 
             // Mono's X11 Windows Forms driver keeps its display connection, root window and screen in static fields.
@@ -182,7 +182,7 @@ namespace OpenTK
             IntPtr display = (IntPtr)GetStaticField(xplatui, "DisplayHandle");
             IntPtr rootWindow = (IntPtr)GetStaticField(xplatui, "RootWindow");
             int screen = (int)GetStaticField(xplatui, "ScreenNo");
-            return Utilities.CreateX11WindowInfo(display, screen, handle, rootWindow, IntPtr.Zero);
+            return OpenTK.Platform.Utilities.CreateX11WindowInfo(display, screen, handle, rootWindow, IntPtr.Zero);
         }
 
         private static object GetStaticField(Type type, string name)
