@@ -577,7 +577,7 @@ internal sealed class SupportRegionCommand : ElementBase2
                         Triangle6 face = group.GetMeshes().First().CreateFace(elementId, group.Id);
                         faces.Add(face);
                     }
-                    AppStartup.GetMainWindow().Viewport.FaceSelection.SelectFaces(faces, false);
+                    AppStartup.GetMainWindow().lza.scaleLayer.SetTriangles(faces, false);
                 }
             }
             AppStartup.GetMainWindow().RefreshView();
@@ -597,7 +597,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         foreach (ObjectGroup model in SceneState.stlObjects.Where(m => m.GetAlignment() == default && m.IsActive))
         {
             // Selected faces are shared by all models and are split by model id here.
-            List<Triangle6> faces = AppStartup.GetMainWindow().Viewport.FaceSelection.GetSelectedFaces().Where(f => f.GetId() == model.Id).ToList();
+            List<Triangle6> faces = AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().Where(f => f.GetId() == model.Id).ToList();
             if (model.SupportSet == null)
             {
                 model.SupportSet = new SupportObjectSet();
