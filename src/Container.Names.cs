@@ -19,7 +19,4 @@ internal sealed partial class Container
 
     /// <summary>Draws the outline of a contour at height z.</summary>
     public void DrawContour(BoundingNode area, float z, SKColor color) => linesToVisualize.AddOutline(area.Vertices, z, color);
-
-    /// <summary>Preview line between two points (a helper line, like DrawHelperLine).</summary>
-    public void PreviewPoints(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class ItemCollection2
+internal sealed partial class ItemCollection2
 {
     public List<HelperTip> items = new List<HelperTip>();
 

@@ -39,12 +39,12 @@ sealed class TextCommand : ElementBase2
         controlSettings.SetMessageAction(delegate (ItemSlot slot)
         {
             // Preview dot after the first click.
-            if (AppStartup.GetMainWindow().Viewport.PickedPoints.Points.Count == 1)
+            if (AppStartup.GetMainWindow().lza.grid3D.Tips.Count == 1)
             {
-                HelperTip selectedPoint = AppStartup.GetMainWindow().Viewport.PickedPoints.Points[0];
+                HelperTip selectedPoint = AppStartup.GetMainWindow().lza.grid3D.Tips[0];
                 if (ReferenceEquals(selectedPoint.Target, slot.Item))
                 {
-                    AppStartup.GetMainWindow().Viewport.PreviewPoints(slot.Source + slot.Destination * 0.1f,
+                    AppStartup.GetMainWindow().lza.AddNodeLine(slot.Source + slot.Destination * 0.1f,
                         selectedPoint.Position + selectedPoint.Alignment * 0.1f,
                         SKColors.Blue,
                         2f);
