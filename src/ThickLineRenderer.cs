@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// Each triangle is lifted along its normal by the offset so it shows over the model surface. The vertex buffer
 /// is rebuilt on the next Draw after the set changes; End deletes the GL objects.
 /// </summary>
-public sealed class ThickLineRenderer
+public sealed partial class ThickLineRenderer
 {
     private readonly List<Triangle6> triangles;
     private readonly float offset;
