@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Holds positions and texture coordinates for a triangle list, uploads them in Begin and draws
 /// StepCount vertices.
 /// </summary>
-internal sealed class TriangleBatch : ProcessTaskBase {
+internal sealed partial class TriangleBatch : ProcessTaskBase {
 	// One pick id per triangle: 3 vertices each.
 	public TriangleBatch(string name) : base(name, 3) {
 	}
