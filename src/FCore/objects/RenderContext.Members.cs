@@ -201,5 +201,16 @@ namespace FCore.objects
 
         /// <summary>The merged mesh Initialize builds; ModelCleaner hands it to ScaleCache and drops it.</summary>
         public Mesh mergedVertices { get => mergedMesh; set => mergedMesh = value; }
+
+        /// <summary>
+        /// Meshes of the supports (children other than files, folders, base plates and node groups;
+        /// Rasterizer draws node groups separately after these).
+        /// </summary>
+        public List<Mesh> GetChildMeshes() => CollectLeafPaths(null);
+
+        public List<Mesh> SupportMeshes() => CollectLeafPaths(null);
+
+        /// <summary>The model has children other than files (supports).</summary>
+        public bool HasSupports() => HasNonGroupChildren();
     }
 }
