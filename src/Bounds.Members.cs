@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Caller names of the mesh-edge struct Bounds (SB_ZERO_DECISION_SLICE_SBL_V1.aircondition.cs),
 /// in the order they are declared there (FirstIndex = ghh ... FourthValue = gho,

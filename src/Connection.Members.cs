@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Caller names of the connection's members (Connection.cs), in the order they are declared
 /// there (GetId = aihw, GetOwner = aiia, GetPoints = aiii, GetShape = aiik, ... GetHigherEndpoint = aija).

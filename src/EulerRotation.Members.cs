@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Caller names of EulerRotation's members, in the order they are declared (X = ugw, Y = ugx,
 /// Z = ugy, Zero = ugz, IsZero = uha).

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Intersect is the name AddTextCommand uses for casting a world ray into the model's octree.
 /// </summary>

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Caller names of the nesting rectangle's members (Placement.cs), in the order they are declared
 /// there (Corners = jyt, EdgeMidpoints = jyu, Center = jyw, Translate = jzc ... Inflate = jzh).

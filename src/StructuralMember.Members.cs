@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Caller names of the support node's fields (StructuralMember.cs), in the order they are declared
 /// there (Position = acgb, BaseRadius = acge). Size and Yaw are the base size the charts and the

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// ViewState2 (bad.cs) is used only as the result of GeometryUtil.IntersectSegments: a point, two
 /// segment parameters and seven flags, the same shape as its fields. These are the names that
