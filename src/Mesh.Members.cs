@@ -368,4 +368,13 @@ public partial class Mesh
 
     /// <summary>Gives the mesh a new pick base index (RenderContext passes AppSettings.GenerateHash).</summary>
     public void SetHash(uint index) => AssignBaseIndex(index);
+
+    // Obfuscated names placed by declaration order (sou = GetVertices, sow = GetTriangles,
+    // spt = GetVertexFaces, srf = InverseTransformVertex are the anchors around them).
+    public SKColor soq() => GetColor();
+    public void sps() => EnsureNeighbors();
+    public Vector3[] sqv() => GetTransformedVertices();
+    /// <summary>Bakes the transform and flips the winding (after a mirror, SupportColumnDesigner).</summary>
+    public void sre() => FlipWinding();
+    public Vector3 srg() => GetBoundsCenter();
 }
