@@ -1,0 +1,5 @@
+public interface IColorHolder : IPropertyBag
+{
+	SkiaSharp.SKColor Tint();
+	void Tint( SkiaSharp.SKColor value );
+}

@@ -1,0 +1,8 @@
+public interface IControlHandle
+{
+	void Start();
+	void Stop();
+	void Pause();
+	string? Title();
+	string? Subtitle();
+}

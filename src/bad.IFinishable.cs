@@ -1,0 +1,4 @@
+internal interface IFinishable
+{
+	void Finish();
+}

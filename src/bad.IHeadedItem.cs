@@ -1,0 +1,5 @@
+public interface IHeadedItem : IPropertyBag
+{
+	string? Heading();
+	void Heading( string? value );
+}

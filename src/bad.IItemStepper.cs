@@ -1,0 +1,6 @@
+internal interface IItemStepper
+{
+	bool HasNext();
+	object? Current();
+	void Advance();
+}

@@ -1,0 +1,6 @@
+internal interface ILifecycle
+{
+	void Begin();
+	void Finish();
+	void Suspend();
+}

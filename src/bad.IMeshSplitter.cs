@@ -1,0 +1,4 @@
+internal interface IMeshSplitter
+{
+	System.Tuple<BoundingBox,BoundingBox> SplitMesh( RenderContext context );
+}

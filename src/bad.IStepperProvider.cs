@@ -1,0 +1,4 @@
+internal interface IStepperProvider
+{
+	IItemStepper? CreateStepper();
+}

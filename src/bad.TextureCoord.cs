@@ -1,0 +1,5 @@
+internal struct TextureCoord
+{
+	public float U;
+	public float V;
+}
