@@ -144,6 +144,9 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
 
     protected List<string> fallbackCommands = new List<string>();
 
+    /// <summary>The warnings list (published as one warning by PublishCommands), under the name the importers use.</summary>
+    protected List<string> nun => postCommands;
+
     private Dictionary<Type, string> errorMessagesByType = new Dictionary<Type, string>();
 
     public BackgroundTask(NotifyHandler notifyHandler, LogCallback logCallback)

@@ -9,6 +9,24 @@ internal abstract class MeshBase : ILifecycle {
     protected int TargetIndex;
     protected int AppliedIndex;
     protected int Capacity;
+
+    // The same handles under the names the meshes use: the vertex array is the handle HasHandle
+    // reads, and the first, second and third buffers hold positions, normals (or directions) and
+    // the third attribute (colours or texture coordinates).
+    protected ref int vao => ref IndexBufferId;
+    protected ref int VertexArray => ref IndexBufferId;
+    protected ref int VertexArrayId => ref IndexBufferId;
+    protected ref int vbo1 => ref VertexBufferId;
+    protected ref int BufferId => ref VertexBufferId;
+    protected ref int VertexBuffer => ref VertexBufferId;
+    protected ref int vbo2 => ref NormalBufferId;
+    protected ref int NormalBuffer => ref NormalBufferId;
+    protected ref int vbo3 => ref TextureId;
+    /// <summary>The number of vertices drawn.</summary>
+    protected ref int count => ref Capacity;
+
+    /// <summary>True when the mesh can be drawn (its buffers are brought up to date first).</summary>
+    protected bool IsReady() => UpdateIfNeeded();
     public string Name;
     public bool IsDirty = true;
 
