@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Settings panel whose control captions are saved to and restored from UISerialization.
 /// </summary>
-internal abstract class SettingsPanelBase : IPreviewProvider, IDisposable {
+internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposable {
     private string name;
     private SKBitmap bitmap;
     private Type type;
