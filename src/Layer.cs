@@ -302,6 +302,8 @@ public abstract class Layer : IDisposable, IItemProvider
 
     public int Index => LayerIndex;
 
+    public int asdw => LayerIndex;
+
     public float ZTop => TopMm;
 
     public float TopZ => TopMm;

@@ -27,6 +27,9 @@ internal abstract class PropertyConverter : Attribute
         set { keyField = value; }
     }
 
+    /// <summary>The property's name (the key of the stored key=value pair).</summary>
+    protected string asds => Key;
+
     public string Value
     {
         get { return valueField; }
