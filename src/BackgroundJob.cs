@@ -25,6 +25,7 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
 
     protected List<string> infoMessages = new List<string>();
     protected List<string> warningMessages = new List<string>();
+    protected List<string> Warnings => warningMessages;
     protected List<string> errorMessages = new List<string>();
     private Dictionary<Type, string> exceptionMessages = new Dictionary<Type, string>();
 

@@ -42,6 +42,8 @@ internal class Bendable : ChildItem, IModelProvider
     }
     public List<BeamNode> adtd() => Nodes();
 
+    public List<Connection> adtf() => Segments();
+
     public void SetNodes(List<BeamNode> value)
     {
         nodes = value;
@@ -800,6 +802,8 @@ internal class Bendable : ChildItem, IModelProvider
     /// The node is added only if missing, but its mesh is added on every call.
     /// </summary>
     public void adtt(BeamNode node) => AddNode(node);
+
+    public void adtv(BeamNode node) => AddNodeIfMissing(node);
 
     public void AddNodeIfMissing(BeamNode node)
     {

@@ -36,4 +36,9 @@ internal partial class CanvasBase
 
     /// <summary>The theme's accent colour.</summary>
     protected SKColor GetAccentColor() => BaseColor();
+
+    protected void akfu(float x1, float y1, float x2, float y2, SKColor color, float width) => DrawDashedLine(x1, y1, x2, y2, color, width);
+
+    /// <summary>The theme's inverse colour (white on light, black on dark).</summary>
+    protected SKColor akeo() => InverseColor();
 }

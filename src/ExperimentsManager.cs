@@ -115,6 +115,9 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
 
     protected bool nul { get => runningFlag; set => runningFlag = value; }
 
+    /// <summary>The completion callback under the name the exporters use.</summary>
+    protected NotifyHandler nur => callback;
+
     /// <summary>Writes a message of the task to the program's log.</summary>
     protected void Log(string message) => AppStartup.GetErrorLogger().LogInfo(message);
 

@@ -16,6 +16,7 @@ internal abstract class MeshBase : ILifecycle {
     protected ref int vao => ref IndexBufferId;
     protected ref int VertexArray => ref IndexBufferId;
     protected ref int VertexArrayId => ref IndexBufferId;
+    protected ref int m_VertexArray => ref IndexBufferId;
     protected ref int vbo1 => ref VertexBufferId;
     protected ref int BufferId => ref VertexBufferId;
     protected ref int VertexBuffer => ref VertexBufferId;
