@@ -41,4 +41,6 @@ internal partial class CanvasBase
 
     /// <summary>The theme's inverse colour (white on light, black on dark).</summary>
     protected SKColor akeo() => InverseColor();
+
+    protected SKColor GetSecondaryColor() => SecondaryColor();
 }

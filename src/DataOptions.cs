@@ -189,6 +189,11 @@ public abstract class DataOptions : IDisposable, IItemProvider
         return slices_tiff;
     }
 
+    /// <summary>The preview images, under the names the file formats use.</summary>
+    public List<SKBitmap> GetPreviews() => GetPreviewBitmaps();
+
+    public List<SKBitmap> adfc() => GetPreviewBitmaps();
+
     public void SetPreviewBitmaps(List<SKBitmap> value)
     {
         slices_tiff = value;

@@ -35,6 +35,8 @@ internal abstract class PanelBase : IDisposable
     protected Button2 primaryButton => anew;
     protected Button2 startButton => anew;
     protected INamedColorItem StatusLabel => StatusHint;
+    protected INamedColorItem lblStatus => StatusHint;
+    protected INamedColorItem StatusItem => StatusHint;
 
     private string title;
     private bool disposed;
