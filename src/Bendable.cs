@@ -772,12 +772,12 @@ internal class Bendable : ChildItem, IModelProvider
             }
         }
     }
+    public void adtt(Connection line) => AddSegment(line);
+
     /// <summary>
     /// Nothing is checked for duplicates, so calling this twice adds the segment, its mesh and the
     /// back-links twice.
     /// </summary>
-    public void adtu(Connection line) => AddSegment(line);
-
     public void AddSegmentRaw(Connection line)
     {
         Segments().Add(line);
@@ -790,6 +790,8 @@ internal class Bendable : ChildItem, IModelProvider
             node.pwu().Add(line);
         }
     }
+    public void adtu(Connection line) => AddSegmentRaw(line);
+
     public void AddNode(BeamNode node)
     {
         Nodes().Add(node);
@@ -801,9 +803,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// <summary>
     /// The node is added only if missing, but its mesh is added on every call.
     /// </summary>
-    public void adtt(BeamNode node) => AddNode(node);
-
-    public void adtv(BeamNode node) => AddNodeIfMissing(node);
+    public void adtv(BeamNode node) => AddNode(node);
 
     public void AddNodeIfMissing(BeamNode node)
     {

@@ -43,4 +43,7 @@ internal partial class CanvasBase
     protected SKColor akeo() => InverseColor();
 
     protected SKColor GetSecondaryColor() => SecondaryColor();
+
+    /// <summary>A rectangle (filled, or its edge with outline set).</summary>
+    protected void DrawShape(float x, float y, float width, float height, SKColor color, bool outline, float strokeWidth) => DrawRectangle(x, y, width, height, color, outline, strokeWidth);
 }

@@ -34,11 +34,6 @@ internal static class Graphics2NamedExtensions
 
     public static void EndModel(this Renderer program) => program.UnbindProgram();
 
-    public static void DrawMesh(this RenderedPathNode program, Matrix4 view, Matrix4 model, Vector4 color, ViewStyle style, float thickness, bool isSelected, bool isHighlighted, Vector4? highlight, SliceHeader? printability)
-        => program.ConfigureRenderState(view, model, color, style, thickness, isSelected, isHighlighted, highlight, printability);
-
-    public static void DrawShape(this RenderedPathNode program, Matrix4 view, Matrix4 model, Vector4 color, ViewStyle style, float thickness, bool isSelected, bool isHighlighted, Vector4? highlight, SliceHeader? printability)
-        => program.ConfigureRenderState(view, model, color, style, thickness, isSelected, isHighlighted, highlight, printability);
 
     /// <summary>Binds the flat-colour program with the transform and colour.</summary>
     public static void Apply(this RepairPanel program, Matrix4 transform, Vector4 color, bool outsideMargin) => program.ApplyView(transform, color, outsideMargin);
@@ -48,4 +43,14 @@ internal static class Graphics2NamedExtensions
     public static void UseModelShader(this RepairPanel program, Matrix4 transform, Vector4 color, bool outsideMargin) => program.ApplyView(transform, color, outsideMargin);
 
     public static void EndShader(this RepairPanel program) => program.UnbindProgram();
+}
+
+/// <summary>The mesh program's set-up under the names the drawers use (instance methods, so callers passing dynamic values reach them).</summary>
+internal sealed partial class RenderedPathNode
+{
+    public void DrawMesh(Matrix4 view, Matrix4 model, Vector4 color, ViewStyle style, float thickness, bool isSelected, bool isHighlighted, Vector4? highlight, SliceHeader? printability)
+        => ConfigureRenderState(view, model, color, style, thickness, isSelected, isHighlighted, highlight, printability);
+
+    public void DrawShape(Matrix4 view, Matrix4 model, Vector4 color, ViewStyle style, float thickness, bool isSelected, bool isHighlighted, Vector4? highlight, SliceHeader? printability)
+        => ConfigureRenderState(view, model, color, style, thickness, isSelected, isHighlighted, highlight, printability);
 }

@@ -9,5 +9,5 @@ internal sealed partial class HatchBuilder
     public static List<Triangle> BuildCaps(List<List<Vector2>> outlines, float height, bool flip) => BuildSegmentsFromGroups(outlines, height, flip);
 
     /// <summary>The wall triangles joining the first outline at its height to the second at its height.</summary>
-    public static List<Triangle> alns(List<Vector2> first, List<Vector2> second, float firstHeight, float secondHeight, bool flip) => BuildJoinedSegments(first, second, firstHeight, secondHeight, flip);
+    public static List<Triangle> alns(List<Vector2> first, List<Vector2> second, float firstHeight, float secondHeight, bool connectOuterPoints) => BuildJoinedSegments(first, second, firstHeight, secondHeight, connectOuterPoints);
 }

@@ -4,7 +4,7 @@
 /// Pushes the per-draw view, colour, selection and printability values into this node's shader
 /// bindings, and repaints the view on refresh.
 /// </summary>
-internal sealed class RenderedPathNode : ViewportBinder
+internal sealed partial class RenderedPathNode : ViewportBinder
 {
     public RenderStateBinder NormalMatrix = new RenderStateBinder(ResourceStrings.GetString(1582460977));
     public PointLogger DragDistance = new PointLogger(ResourceStrings.GetString(1582461143));

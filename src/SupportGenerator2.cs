@@ -80,7 +80,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
                 float modelHeight = LayerMath.GetModelHeight(part);
                 UpdateLayerThickness();
 
-                TimelineBuilder builder = new TimelineBuilder(LayerMath.GetLayerCount(modelHeight, layerThickness), true);
+                TimelineBuilder builder = new TimelineBuilder(LayerMath.CreateLayers(modelHeight, layerThickness), true);
                 builder.TrimStartEnabled = true;
                 builder.ClampEnabled = true;
                 builder.ApplyTrendRemoval = true;
