@@ -48,6 +48,10 @@ class ShaderProgram
     /// <summary>The fragment shader, under the name the programs use.</summary>
     protected void amhh(string source) => AddFragmentShader(source);
 
+    protected void LoadShader(string source, string[] attributeNames) => AddVertexShader(source, attributeNames);
+
+    protected void Initialize(string source) => AddFragmentShader(source);
+
     protected void AddGeometryShader(string source)
     {
         source = InsertCameraUniforms(source);
