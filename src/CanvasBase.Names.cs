@@ -36,4 +36,14 @@ internal partial class CanvasBase
 
     /// <summary>The theme's accent colour.</summary>
     protected SKColor GetAccentColor() => BaseColor();
+
+    protected void akfu(float x1, float y1, float x2, float y2, SKColor color, float width) => DrawDashedLine(x1, y1, x2, y2, color, width);
+
+    /// <summary>The theme's inverse colour (white on light, black on dark).</summary>
+    protected SKColor akeo() => InverseColor();
+
+    protected SKColor GetSecondaryColor() => SecondaryColor();
+
+    /// <summary>A rectangle (filled, or its edge with outline set).</summary>
+    protected void DrawShape(float x, float y, float width, float height, SKColor color, bool outline, float strokeWidth) => DrawRectangle(x, y, width, height, color, outline, strokeWidth);
 }

@@ -115,6 +115,9 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
 
     protected bool nul { get => runningFlag; set => runningFlag = value; }
 
+    /// <summary>The completion callback under the name the exporters use.</summary>
+    protected NotifyHandler nur => callback;
+
     /// <summary>Writes a message of the task to the program's log.</summary>
     protected void Log(string message) => AppStartup.GetErrorLogger().LogInfo(message);
 
@@ -143,6 +146,9 @@ public abstract class BackgroundTask : IComputeJob, IDisposable
     protected List<string> postCommands = new List<string>();
 
     protected List<string> fallbackCommands = new List<string>();
+
+    /// <summary>The warnings list (published as one warning by PublishCommands), under the name the importers use.</summary>
+    protected List<string> nun => postCommands;
 
     private Dictionary<Type, string> errorMessagesByType = new Dictionary<Type, string>();
 
