@@ -9,6 +9,8 @@ public static class ColorItemExtensions
 {
     public static void __n49bd77805b73deabe7c1d383(this IColorItem item, string text) => item.Heading(text);
 
+    public static void SetText(this IColorItem item, string text) => item.Heading(text);
+
     public static void SetPropertyValue(this IColorItem item, string text) => item.Heading(text);
 
     public static void SetHeading(this IColorItem item, string text) => item.Heading(text);
@@ -27,6 +29,8 @@ public static class ColorItemExtensions
 public static class ToggleItemExtensions
 {
     public static void __n49bd77805b73deabe7c1d383(this IToggleItem item, string text) => item.Heading(text);
+
+    public static void SetText(this IToggleItem item, string text) => item.Heading(text);
 
     public static void SetPropertyValue(this IToggleItem item, string text) => item.Heading(text);
 
@@ -47,4 +51,21 @@ public static class ToggleItemExtensions
     public static void SetTextColor(this IToggleItem item, SKColor color) => item.Color(color);
 
     public static void AddTextChangedHandler(this IToggleItem item, EventHandler handler) => item.AddChangedHandler(handler);
+}
+
+/// <summary>
+/// The other names the panels use for IImageItem members (ImageButton): Heading is the text,
+/// IsActive is Enabled.
+/// </summary>
+public static class ImageItemExtensions
+{
+    public static void SetText(this IImageItem item, string text) => item.Heading(text);
+
+    public static void __n49bd77805b73deabe7c1d383(this IImageItem item, string text) => item.Heading(text);
+
+    public static void SetEnabled(this IImageItem item, bool enabled) => item.IsActive(enabled);
+
+    public static void Caption(this IImageItem item, string text) => item.Heading(text);
+
+    public static void __na666b8d8a16163d446789046(this IImageItem item, bool visible) => item.IsLocked(visible);
 }
