@@ -18,6 +18,9 @@ public sealed partial class BeamNode
     public float pwm() => GetSize();
     public float Diameter() => GetSize();
     public void pwn(float value) => SetSize(value);
+    /// <summary>The node width is its size (diameter); the mesh is not rescaled.</summary>
+    public float GetWidth() => GetSize();
+    public void SetWidth(float value) => SetSize(value);
     public void pxd(float diameter, bool updateConnections) => SetNodeSize(diameter, updateConnections);
     public void SetDiameter(float diameter, bool updateConnections) => SetNodeSize(diameter, updateConnections);
     public void pxe(float width, float depth, float height) => Resize(width, depth, height);

@@ -50,6 +50,8 @@ public abstract class LayerWriter : BuildLayer
 
     public List<Chunk> fqc() => GetItems();
 
+    public List<Chunk> GetChunks() => GetItems();
+
     // ---- encoded data ----
 
     /// <summary>The layer in the job's own encoding.</summary>
