@@ -46,6 +46,12 @@ public static class ToggleItemExtensions
 
     public static void SetRowMinimalHeight(this IToggleItem item, int height) => item.Priority(height);
 
+    public static void SetHeight(this IToggleItem item, int height) => item.Priority(height);
+
+    public static void SetWidth(this IToggleItem item, int width) => item.Order(width);
+
+    public static void SetEnabled(this IToggleItem item, bool enabled) => item.IsActive(enabled);
+
     public static void SetChecked(this IToggleItem item, bool value) => item.IsOn(value);
 
     public static void SetTextColor(this IToggleItem item, SKColor color) => item.Color(color);
