@@ -75,3 +75,29 @@ public static class ImageItemExtensions
 
     public static void __na666b8d8a16163d446789046(this IImageItem item, bool visible) => item.IsLocked(visible);
 }
+
+/// <summary>
+/// The other names the panels use for IFloatItem members (UnitInputBox): IsActive is Enabled,
+/// IsLocked is visibility.
+/// </summary>
+public static class FloatItemExtensions
+{
+    public static void SetEnabled(this IFloatItem item, bool enabled) => item.IsActive(enabled);
+
+    public static void SetVisible(this IFloatItem item, bool visible) => item.IsLocked(visible);
+}
+
+/// <summary>
+/// The other names the panels use for INamedItem members: the name is the caption the container
+/// shows, IsActive is enabled and IsLocked is visibility (as in the other property-bag items).
+/// </summary>
+public static class NamedItemExtensions
+{
+    public static void SetText(this INamedItem item, string text) => item.SetName(text);
+
+    public static void __n49bd77805b73deabe7c1d383(this INamedItem item, string text) => item.SetName(text);
+
+    public static void SetEnabled(this INamedItem item, bool enabled) => item.IsActive(enabled);
+
+    public static void SetVisible(this INamedItem item, bool visible) => item.IsLocked(visible);
+}
