@@ -101,3 +101,24 @@ public static class NamedItemExtensions
 
     public static void SetVisible(this INamedItem item, bool visible) => item.IsLocked(visible);
 }
+
+/// <summary>
+/// The other names the panels use for INamedColorItem members: the title is the shown text.
+/// </summary>
+public static class NamedColorItemExtensions
+{
+    public static void SetText(this INamedColorItem item, string text) => item.SetTitle(text);
+
+    public static void __n2372f629bb626197b4661359(this INamedColorItem item, bool visible) => item.SetVisible(visible);
+}
+
+/// <summary>
+/// The other names the panels use for IOptionItem members: the flag is the checked state (as
+/// IsOn is for IToggleItem) and __n5d849526bf14308face809aa is the height (as for TextBox).
+/// </summary>
+public static class OptionItemExtensions
+{
+    public static void SetChecked(this IOptionItem item, bool value) => item.SetFlag(value);
+
+    public static void __n5d849526bf14308face809aa(this IOptionItem item, int height) => item.SetHeight(height);
+}
