@@ -363,4 +363,11 @@ public partial class Mesh
     /// <summary>Bakes the transform and flips the winding (after a mirror, SupportColumnDesigner).</summary>
     public void sre() => FlipWinding();
     public Vector3 srg() => GetBoundsCenter();
+
+    // Names RenderContext uses on its meshes.
+    /// <summary>Takes a fresh range of pick ids for the triangles.</summary>
+    public void UpdateHashAndIndexes() => ReserveIndices();
+    /// <summary>No update is running on the mesh.</summary>
+    public bool IsReady() => !IsBusy();
+    public Matrix4 GetRotationMatrix(bool inverse) => GetActiveTransform(inverse);
 }

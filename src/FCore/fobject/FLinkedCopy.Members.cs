@@ -49,4 +49,8 @@ public sealed partial class FLinkedCopy
   public void Reset() => ResetAppearance();
   public void AppendDescription(List<String> lines) => AppendInfo(lines);
   public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
+
+  /// <summary>The pick id is this copy's own id.</summary>
+  public Boolean MatchesLayerIndex(UInt32 id) => MatchesPenIndex(id);
+  public Boolean IsSelectedId(UInt32 id) => IsSelected(id);
 }

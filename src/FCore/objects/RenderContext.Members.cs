@@ -212,5 +212,21 @@ namespace FCore.objects
 
         /// <summary>The model has children other than files (supports).</summary>
         public bool HasSupports() => HasNonGroupChildren();
+
+        // Pick-id tests SelectionController runs on the models.
+        /// <summary>A mesh of the model holds the pick id.</summary>
+        public bool MatchesLayerIndex(uint id) => ContainsMask(id);
+
+        /// <summary>The mesh holding the pick id is highlighted (selected).</summary>
+        public bool IsSelectedId(uint id) => IsLastMatchChecked(id);
+
+        /// <summary>The pick id lies in the merged working meshes.</summary>
+        public bool HasVertexId(uint id) => HasWorkingPathWithId(id);
+
+        /// <summary>Maps a working-mesh pick id back through its segment to the child's id.</summary>
+        public uint GetLineIdFromVertex(uint id) => FindSegmentValue(id);
+
+        /// <summary>Selected (marked) models, as DeselectOtherTypes asks.</summary>
+        public bool IsActive() => IsMarked();
     }
 }
