@@ -370,4 +370,10 @@ public partial class Mesh
     /// <summary>No update is running on the mesh.</summary>
     public bool IsReady() => !IsBusy();
     public Matrix4 GetRotationMatrix(bool inverse) => GetActiveTransform(inverse);
+    /// <summary>The support volume the print needs (inkjet machines add the bottom slab).</summary>
+    public float GetInkjetSize() => ComputePrintVolume();
+    /// <summary>Any crease, seam, face-triple or selected-face overlay to list in the report.</summary>
+    public bool HasReport() => HasOverlays();
+    /// <summary>DrawCreases skips a locked mesh.</summary>
+    public bool HideCreases { get => IsLocked; set => IsLocked = value; }
 }
