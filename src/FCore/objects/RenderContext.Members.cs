@@ -228,5 +228,11 @@ namespace FCore.objects
 
         /// <summary>Selected (marked) models, as DeselectOtherTypes asks.</summary>
         public bool IsActive() => IsMarked();
+
+        /// <summary>Turns meshes and children by the angles about a centre (TransformCommand).</summary>
+        public void RotateAround(float x, float y, float z, Vector3 center) => ApplyTransform(x, y, z, center);
+
+        /// <summary>Turns the model so the source direction points along the target, about a centre.</summary>
+        public void OrientFaceTo(Vector3 source, Vector3 target, Vector3 center) => ApplyTransform(source, target, center);
     }
 }
