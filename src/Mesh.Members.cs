@@ -376,4 +376,6 @@ public partial class Mesh
     public bool HasReport() => HasOverlays();
     /// <summary>DrawCreases skips a locked mesh.</summary>
     public bool HideCreases { get => IsLocked; set => IsLocked = value; }
+    /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
+    public List<int> ste(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
 }
