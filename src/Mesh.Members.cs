@@ -378,4 +378,6 @@ public partial class Mesh
     public bool HideCreases { get => IsLocked; set => IsLocked = value; }
     /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
     public List<int> ste(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
+    /// <summary>The enclosed volume, recomputed when stale (Bendable sums it as its total, like GetTotalWidth).</summary>
+    public float __n3d0ace173ceb39903f1bedf1() => ComputeVolume();
 }
