@@ -237,5 +237,11 @@ namespace FCore.objects
 
         /// <summary>The pick id belongs to one of the model's meshes (HighlightCollection, PickTypes).</summary>
         public bool __n3b66cbc05b995a6a1ce1eb6f(uint id) => ContainsMask(id);
+
+        /// <summary>Computes both boxes again (callers run it when the primary box is missing, or before reading the secondary box).</summary>
+        public void __nc0778b57ed31562f0fe03bac() => RefreshBoxes();
+
+        /// <summary>Moves the stored boxes along with meshes that were just moved (ModelImporter).</summary>
+        public void __n767b579aae92bf2c4ac1688f(Matrix4 transform) => ApplyTransformToBoxes(transform);
     }
 }
