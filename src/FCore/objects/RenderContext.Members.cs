@@ -243,5 +243,14 @@ namespace FCore.objects
 
         /// <summary>Moves the stored boxes along with meshes that were just moved (ModelImporter).</summary>
         public void __n767b579aae92bf2c4ac1688f(Matrix4 transform) => ApplyTransformToBoxes(transform);
+
+        /// <summary>A mesh of the model holds the hit id (SupportTool then asks FindHandleById for it).</summary>
+        public bool HasLayer(uint id) => ContainsMask(id);
+
+        /// <summary>The model's mode (Default is 0).</summary>
+        public ItemKind3 ObjectType() => GetMode();
+
+        /// <summary>The floor height the model stands on; support feet are placed above it.</summary>
+        public float GetBaseOffset() => GetBaseHeight();
     }
 }
