@@ -363,4 +363,21 @@ public partial class Mesh
     /// <summary>Bakes the transform and flips the winding (after a mirror, SupportColumnDesigner).</summary>
     public void sre() => FlipWinding();
     public Vector3 srg() => GetBoundsCenter();
+
+    // Names RenderContext uses on its meshes.
+    /// <summary>Takes a fresh range of pick ids for the triangles.</summary>
+    public void UpdateHashAndIndexes() => ReserveIndices();
+    /// <summary>No update is running on the mesh.</summary>
+    public bool IsReady() => !IsBusy();
+    public Matrix4 GetRotationMatrix(bool inverse) => GetActiveTransform(inverse);
+    /// <summary>The support volume the print needs (inkjet machines add the bottom slab).</summary>
+    public float GetInkjetSize() => ComputePrintVolume();
+    /// <summary>Any crease, seam, face-triple or selected-face overlay to list in the report.</summary>
+    public bool HasReport() => HasOverlays();
+    /// <summary>DrawCreases skips a locked mesh.</summary>
+    public bool HideCreases { get => IsLocked; set => IsLocked = value; }
+    /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
+    public List<int> ste(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
+    /// <summary>The enclosed volume, recomputed when stale (Bendable sums it as its total, like GetTotalWidth).</summary>
+    public float __n3d0ace173ceb39903f1bedf1() => ComputeVolume();
 }

@@ -212,5 +212,45 @@ namespace FCore.objects
 
         /// <summary>The model has children other than files (supports).</summary>
         public bool HasSupports() => HasNonGroupChildren();
+
+        // Pick-id tests SelectionController runs on the models.
+        /// <summary>A mesh of the model holds the pick id.</summary>
+        public bool MatchesLayerIndex(uint id) => ContainsMask(id);
+
+        /// <summary>The mesh holding the pick id is highlighted (selected).</summary>
+        public bool IsSelectedId(uint id) => IsLastMatchChecked(id);
+
+        /// <summary>The pick id lies in the merged working meshes.</summary>
+        public bool HasVertexId(uint id) => HasWorkingPathWithId(id);
+
+        /// <summary>Maps a working-mesh pick id back through its segment to the child's id.</summary>
+        public uint GetLineIdFromVertex(uint id) => FindSegmentValue(id);
+
+        /// <summary>Selected (marked) models, as DeselectOtherTypes asks.</summary>
+        public bool IsActive() => IsMarked();
+
+        /// <summary>Turns meshes and children by the angles about a centre (TransformCommand).</summary>
+        public void RotateAround(float x, float y, float z, Vector3 center) => ApplyTransform(x, y, z, center);
+
+        /// <summary>Turns the model so the source direction points along the target, about a centre.</summary>
+        public void OrientFaceTo(Vector3 source, Vector3 target, Vector3 center) => ApplyTransform(source, target, center);
+
+        /// <summary>The pick id belongs to one of the model's meshes (HighlightCollection, PickTypes).</summary>
+        public bool __n3b66cbc05b995a6a1ce1eb6f(uint id) => ContainsMask(id);
+
+        /// <summary>Computes both boxes again (callers run it when the primary box is missing, or before reading the secondary box).</summary>
+        public void __nc0778b57ed31562f0fe03bac() => RefreshBoxes();
+
+        /// <summary>Moves the stored boxes along with meshes that were just moved (ModelImporter).</summary>
+        public void __n767b579aae92bf2c4ac1688f(Matrix4 transform) => ApplyTransformToBoxes(transform);
+
+        /// <summary>A mesh of the model holds the hit id (SupportTool then asks FindHandleById for it).</summary>
+        public bool HasLayer(uint id) => ContainsMask(id);
+
+        /// <summary>The model's mode (Default is 0).</summary>
+        public ItemKind3 ObjectType() => GetMode();
+
+        /// <summary>The floor height the model stands on; support feet are placed above it.</summary>
+        public float GetBaseOffset() => GetBaseHeight();
     }
 }
