@@ -710,7 +710,7 @@ internal sealed partial class Container
         {
             DrawSelectionRectangle();
         }
-        ViewRefresher.DrawOverlays();
+        ViewRefresher.DrawAxesOnly();
         DrawPanels();
         // With DrawOrientationOnTop set, the orientation is drawn only when no workflows exist.
         if (ThemeConfig.DrawOrientationOnTop && AppSettings.GetSettings().WorkFlows.Count == 0)

@@ -8,7 +8,7 @@ using SkiaSharp;
 /// Static overlay state. Each GPU buffer is built lazily on first draw, when it has no handle, and
 /// reused until ReleaseResources ends it.
 /// </summary>
-internal sealed class SceneOverlay
+internal sealed partial class SceneOverlay
 {
     /// <summary>
     /// Consumed and cleared only by DrawOverlays, so a rebuild request takes effect on the next

@@ -1,0 +1,2 @@
+global using og = BinaryHelper;                                  // og.hyb/og.hxs: the big-endian uint read/write helpers
+global using ViewRefresher = SceneOverlay;                       // the other copy of the view code (Container, AppSettings...) names the overlay statics ViewRefresher
