@@ -29,7 +29,7 @@ internal sealed class NormalViewMode : CommandBase4
         // Tabs and selection are cleared before the mode is shown and the change message is
         // posted.
         ResetTabs();
-        AppSettings.Selection = SelectionKind.None;
+        AppSettings.Selection = SelectionMode.None;
         IsVisible(true);
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage());
     }
@@ -37,7 +37,7 @@ internal sealed class NormalViewMode : CommandBase4
     public override void Reset()
     {
         // The mode is shown again only when nothing is selected.
-        if (AppSettings.Selection == SelectionKind.None)
+        if (AppSettings.Selection == SelectionMode.None)
         {
             IsVisible(true);
         }
