@@ -41,7 +41,7 @@ public partial struct Ray
 /// Modal editor for one settings section. It edits the object returned by CloneSettings, not the
 /// instance passed to the constructor.
 /// </summary>
-internal sealed class SettingsEditor : ChartViewBase
+internal sealed partial class SettingsEditor : ChartViewBase
 {
     private System.Collections.Generic.List<ListItemBase> items;
 
