@@ -50,6 +50,9 @@ public abstract class ElementContext : DataOptions
 
     protected string FilePath => Path;
 
+    /// <summary>The file the CTB SDK opens (the job's path).</summary>
+    protected string FilePathCTB => Path;
+
     protected List<Layer> LayerArguments => Slices;
 
     protected List<Layer> Layers => Slices;
