@@ -39,6 +39,12 @@ internal static class TriangulationBuilder
         return result;
     }
 
+    /// <summary>Triangulate under the name TriangleFactory calls (the result read through anfw/anfx).</summary>
+    public static TriangulationResult nmn(LongPoint[] outer, List<LongPoint[]> holes)
+    {
+        return Triangulate(outer, holes);
+    }
+
     private static LongVector[] ToVectors(LongPoint[] points)
     {
         LongVector[] vectors = new LongVector[points.Length];

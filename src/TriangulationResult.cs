@@ -16,4 +16,22 @@ internal sealed class TriangulationResult
     public LongPoint[] Points;
     /// <summary>Triangles as indices into <see cref="Points"/>.</summary>
     public List<RgbTriple> Triangles = new List<RgbTriple>();
+
+    private RgbTriple[] triangleArray;
+
+    /// <summary>The outline points (<see cref="Points"/>) under the name TriangleFactory reads.</summary>
+    public LongPoint[] anfw => Points;
+
+    /// <summary>The triangles (<see cref="Triangles"/>) as an array, rebuilt when the list changed size.</summary>
+    public RgbTriple[] anfx
+    {
+        get
+        {
+            if (triangleArray == null || triangleArray.Length != Triangles.Count)
+            {
+                triangleArray = Triangles.ToArray();
+            }
+            return triangleArray;
+        }
+    }
 }
