@@ -45,6 +45,22 @@ internal static class TriangulationBuilder
         return Triangulate(outer, holes);
     }
 
+    /// <summary>
+    /// Ear-clips <paramref name="polygon"/> (with optional holes) into triangles of its points, each
+    /// point keeping its Index. Which triangles come out depends on the starting vertex, so a caller
+    /// can rotate the ring and try again.
+    /// </summary>
+    public static List<Triangle3> Build(LongPoint[] polygon, List<LongPoint[]> holes)
+    {
+        TriangulationResult result = Triangulate(polygon, holes);
+        List<Triangle3> triangles = new List<Triangle3>(result.Triangles.Count);
+        foreach (RgbTriple t in result.Triangles)
+        {
+            triangles.Add(new Triangle3(result.Points[t.Red], result.Points[t.Green], result.Points[t.Blue]));
+        }
+        return triangles;
+    }
+
     private static LongVector[] ToVectors(LongPoint[] points)
     {
         LongVector[] vectors = new LongVector[points.Length];
