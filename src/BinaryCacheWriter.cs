@@ -43,7 +43,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// count followed by six floats per segment (start X, Y, Height, end X, Y, Height). A null
     /// dictionary writes only -1, so a reader can tell it from an empty one, which writes 0.
     /// </summary>
-    public void Assign(Dictionary<float, List<List<Segment2>>>? value) {
+    public void Assign(Dictionary<float, List<List<PointPair>>>? value) {
         if (value == null) {
             m_writer.Write((Int32)(-1));
         }

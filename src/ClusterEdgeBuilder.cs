@@ -10,9 +10,9 @@ public static class ClusterEdgeBuilder
     /// <summary>
     /// Prim's algorithm; n points give n - 1 edges (none for fewer than two points).
     /// </summary>
-    public static List<Segment2> BuildClusterEdges(List<Vector3> points)
+    public static List<PointPair> BuildClusterEdges(List<Vector3> points)
     {
-        List<Segment2> edges = new List<Segment2>();
+        List<PointPair> edges = new List<PointPair>();
         int count = points?.Count ?? 0;
         if (count < 2)
             return edges;
@@ -35,7 +35,7 @@ public static class ClusterEdgeBuilder
             }
             inTree[next] = true;
             if (parent[next] >= 0)
-                edges.Add(new Segment2(points[parent[next]], points[next]));
+                edges.Add(new PointPair(points[parent[next]], points[next]));
             for (int i = 0; i < count; i++)
             {
                 if (inTree[i])

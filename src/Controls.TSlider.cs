@@ -78,7 +78,7 @@ internal sealed class TimedSurfaceRenderer : ElapsedTracker {
 }
 internal sealed class PathSet {
 
-	public List<Segment2> Points = new();
+	public List<PointPair> Points = new();
 
 	/// <summary>
 	/// Checks all four endpoint pairings of every segment pair, so the cost is 4 × this.Count ×
@@ -86,8 +86,8 @@ internal sealed class PathSet {
 	/// </summary>
 	public float FindMinimumDistance(PathSet other) {
 		float minDistance = float.MaxValue;
-		foreach (Segment2 otherSegment in other.Points) {
-			foreach (Segment2 segment in Points) {
+		foreach (PointPair otherSegment in other.Points) {
+			foreach (PointPair segment in Points) {
 				Vector3 delta = (otherSegment.ajlu - segment.ajlu);
 				float distance = delta.arue();
 				if (distance < minDistance) {
@@ -116,8 +116,8 @@ internal sealed class PathSet {
 		float minDistance = float.MaxValue;
 		Vector3 start = Vector3.Zero2;
 		Vector3 end = Vector3.Zero2;
-		foreach (Segment2 otherSegment in other.Points) {
-			foreach (Segment2 segment in Points) {
+		foreach (PointPair otherSegment in other.Points) {
+			foreach (PointPair segment in Points) {
 				Vector3 delta = (otherSegment.ajlu - segment.ajlu);
 				float distance = delta.arue();
 				// The comparison is strict, so on a tie the first pairing found is kept.
@@ -152,7 +152,7 @@ internal sealed class PathSet {
 		// Bridges the two sets with one new segment joining their nearest endpoints, then appends
 		// the other set's segments. If either set is empty, no pair is found and the bridge runs
 		// from Vector3.Zero2 to Vector3.Zero2.
-		Points.Add(new Segment2(start, end));
+		Points.Add(new PointPair(start, end));
 		Points.AddRange(other.Points);
 	}
 }

@@ -23,9 +23,9 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 {
 	private int vertexOffset;
 
-	private Dictionary<float, List<List<Segment2>>> primaryGroups;
+	private Dictionary<float, List<List<PointPair>>> primaryGroups;
 
-	private Dictionary<float, List<List<Segment2>>> secondaryGroups;
+	private Dictionary<float, List<List<PointPair>>> secondaryGroups;
 
 	private SortedDictionary<float, List<Vector2[]>> layers;
 
@@ -61,22 +61,22 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 		vertexOffset = value;
 	}
 
-	public Dictionary<float, List<List<Segment2>>> GetPrimaryGroups()
+	public Dictionary<float, List<List<PointPair>>> GetPrimaryGroups()
 	{
 		return primaryGroups;
 	}
 
-	public void SetPrimaryGroups(Dictionary<float, List<List<Segment2>>> value)
+	public void SetPrimaryGroups(Dictionary<float, List<List<PointPair>>> value)
 	{
 		primaryGroups = value;
 	}
 
-	public Dictionary<float, List<List<Segment2>>> GetSecondaryGroups()
+	public Dictionary<float, List<List<PointPair>>> GetSecondaryGroups()
 	{
 		return secondaryGroups;
 	}
 
-	public void SetSecondaryGroups(Dictionary<float, List<List<Segment2>>> value)
+	public void SetSecondaryGroups(Dictionary<float, List<List<PointPair>>> value)
 	{
 		secondaryGroups = value;
 	}

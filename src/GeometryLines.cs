@@ -5,10 +5,10 @@ using SkiaSharp;
 internal sealed class GeometryLines : Mesh, IModelProvider
 {
     private int pointCount;
-    private List<Segment2> lines;
+    private List<PointPair> lines;
     private ContourRenderer renderer;
 
-    public GeometryLines(List<Segment2> lines, SKColor color)
+    public GeometryLines(List<PointPair> lines, SKColor color)
       : base(AppSettings.ReserveNextId(lines.Count), color)
     {
         SetLines(lines);
@@ -27,11 +27,11 @@ internal sealed class GeometryLines : Mesh, IModelProvider
     {
         pointCount = count;
     }
-    public List<Segment2> GetLines()
+    public List<PointPair> GetLines()
     {
         return lines;
     }
-    public void SetLines(List<Segment2> value)
+    public void SetLines(List<PointPair> value)
     {
         lines = value;
     }
@@ -88,7 +88,7 @@ internal sealed class GeometryLines : Mesh, IModelProvider
         {
             renderer = new ContourRenderer(ResourceStrings.GetString(1582530487));
         }
-        renderer.SetVertices(GetLines());
+        renderer.SetVertices(GetLines().SelectMany(line => new[] { line.Start, line.End }).ToArray());
         // The point count is replaced by the renderer's triangle count, so ContainsIndex and
         // CountTriangles follow what was actually built.
         SetPointCount(renderer.TriangleCount());

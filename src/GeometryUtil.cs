@@ -1044,7 +1044,7 @@ internal sealed partial class GeometryUtil
         return false;
     }
 
-    public static bool IsCounterClockwise(List<Segment2> segments)
+    public static bool IsCounterClockwise(List<PointPair> segments)
     {
         // Zero or one segment is treated as counter-clockwise.
         if (segments.Count <= 1)

@@ -60,7 +60,7 @@ public interface IValueReader
     List<System.Guid> ReadGuidList();
     List<int> ReadIntList();
     List<List<Bounds>> ReadPointLists();
-    Dictionary<float, List<List<Segment2>>> ReadLayerMap();
+    Dictionary<float, List<List<PointPair>>> ReadLayerMap();
     SortedDictionary<float, List<Vector2[]>> ReadHeightMap();
     FSupportGeometryType ReadGeometryType();
     byte[] ReadByteArray();

@@ -15,7 +15,7 @@ public interface IValueSetter
 	void Assign( System.Collections.Generic.List<System.Guid>? value );
 	void Assign( System.Collections.Generic.List<int>? value );
 	void Assign( System.Collections.Generic.List<System.Collections.Generic.List<Bounds>?>? value );
-	void Assign( System.Collections.Generic.Dictionary<float, System.Collections.Generic.List<System.Collections.Generic.List<Segment2>>>? value );
+	void Assign( System.Collections.Generic.Dictionary<float, System.Collections.Generic.List<System.Collections.Generic.List<PointPair>>>? value );
 	void Assign( System.Collections.Generic.SortedDictionary<float, System.Collections.Generic.List<Vector2[]>?>? value );
 	void Assign( int[]? value );
 	void Assign( byte[]? value );

@@ -1,7 +1,7 @@
 /// <summary>
 /// A segment given by its two end points.
 /// </summary>
-public struct PointPair
+public partial struct PointPair
 {
 	public Vector3 Start;
 

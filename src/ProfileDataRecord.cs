@@ -109,7 +109,7 @@ internal sealed class ProfileDataRecord : RasterLayer
                 SetPointCount(reader.ReadUInt32());
                 SetTimestamp(reader.ReadUInt32());
 
-                var segments = new List<Segment2>();
+                var segments = new List<PointPair>();
                 for (int i = 0; i < GetPointCount(); i++)
                 {
                     float x1 = reader.ReadSingle();
@@ -126,7 +126,7 @@ internal sealed class ProfileDataRecord : RasterLayer
                         y1 = y2;
                         y2 = swapY;
                     }
-                    segments.Add(new Segment2(new Vector3(x1, y1, Z), new Vector3(x2, y2, Z)));
+                    segments.Add(new PointPair(new Vector3(x1, y1, Z), new Vector3(x2, y2, Z)));
                 }
 
                 SetFooter(reader.ReadBytes(8));

@@ -717,7 +717,7 @@ ResourceReader : IValueReader, System.IDisposable
     public SortedDictionary<float, List<Vector2[]>> ReadHeightMap() => Other.ReadHeightMap();
     public List<int> ReadIntList() => Other.ReadIntList();
     public T ReadItem<T>() where T : IModelProvider => Other.ReadItem<T>();
-    public Dictionary<float, List<List<Segment2>>> ReadLayerMap() => Other.ReadLayerMap();
+    public Dictionary<float, List<List<PointPair>>> ReadLayerMap() => Other.ReadLayerMap();
     public List<T> ReadList<T>() where T : IModelProvider => Other.ReadList<T>();
     public BoundingBox ReadMeshSegment() => Other.ReadMeshSegment();
     public Vector2 ReadModelSetting() => Other.ReadModelSetting();

@@ -529,7 +529,7 @@ internal sealed class SignedDistanceGrid {
 	/// Each cell's entry and exit values are sampled. It returns true if any of them is below the
 	/// level. Each sign change adds a crossing with a signed parameter to crossings.
 	/// </summary>
-	public bool ClipSegment(Segment2 segment, float level, List<Vector4> crossings) {
+	public bool ClipSegment(PointPair segment, float level, List<Vector4> crossings) {
 		Ray ray = new Ray (segment.Start, segment.End - segment.Start);
 		Vector3 delta = segment.End - segment.Start;
 		float length = delta.Length ();
@@ -636,7 +636,7 @@ internal sealed class SignedDistanceGrid {
 		return hit;
 	}
 	public bool ClipSegment(Vector3 start, Vector3 end, float level, List<Vector4> crossings) {
-		Segment2 segment = default(Segment2);
+		PointPair segment = default(PointPair);
 		segment.Start = start;
 		segment.End = end;
 		return ClipSegment (segment, level, crossings);
@@ -752,7 +752,7 @@ internal sealed class SignedDistanceGrid {
 	/// tolerance of the first point are ignored, and the rest alternately close and reopen a
 	/// segment.
 	/// </summary>
-	public void CollectCrossings(ref Vector3 start, ref Vector3 end, float level, List<Vector4> crossings, List<Segment2> segments, bool skipLeading, float tolerance) {
+	public void CollectCrossings(ref Vector3 start, ref Vector3 end, float level, List<Vector4> crossings, List<PointPair> segments, bool skipLeading, float tolerance) {
 		if (!ClipSegmentHits (ref start, ref end, level, crossings)) {
 			return;
 		}
@@ -774,7 +774,7 @@ internal sealed class SignedDistanceGrid {
 				if (open) {
 					open = false;
 					if (!skipLeading || segments.Count != 0) {
-						segments.Add (new Segment2 (current, crossings [i].ToVector3 ()));
+						segments.Add (new PointPair (current, crossings [i].ToVector3 ()));
 					}
 				} else {
 					current = crossings [i].ToVector3 ();
@@ -784,7 +784,7 @@ internal sealed class SignedDistanceGrid {
 		}
 		if (open) {
 			// A piece still open at the end is closed straight down to Height 0 below its start.
-			segments.Add (new Segment2 (current, new Vector3 (current.XY (), 0f)));
+			segments.Add (new PointPair (current, new Vector3 (current.XY (), 0f)));
 		}
 	}
 	/// <summary>

@@ -150,7 +150,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
     private List<Triangle> mountGridLikeSupports(FSupportFeetConnectorSettings settings, List<Vector3> points)
     {
         List<Triangle> render = new List<Triangle>();
-        List<Segment2> lines = new List<Segment2>();
+        List<PointPair> lines = new List<PointPair>();
         // With fewer than 4 points the chosen layout is ignored. CollectSamplePoints can still
         // return exactly 3 points here.
         if (points.Count < 4)
@@ -170,7 +170,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
 
                     foreach (Vector3 point in points)
                     {
-                        lines.Add(new Segment2(new Vector3(point.X, point.Y, 0), new Vector3(gridX, gridY, 0)));
+                        lines.Add(new PointPair(new Vector3(point.X, point.Y, 0), new Vector3(gridX, gridY, 0)));
                     }
                 }
                 else if (settings.Type == FeetConnectorType.Grid)
@@ -181,12 +181,12 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
                     float BaseWidth = settings.Width * 6;
                     for (float x = rect.GetMin().X; x < rect.GetMax().X; x += BaseWidth)
                     {
-                        lines.Add(new Segment2(new Vector3(x, rect.GetMin().Y, 0), new Vector3(x, rect.GetMax().Y, 0)));
+                        lines.Add(new PointPair(new Vector3(x, rect.GetMin().Y, 0), new Vector3(x, rect.GetMax().Y, 0)));
                     }
 
                     for (float y = rect.GetMin().Y; y < rect.GetMax().Y; y += BaseWidth)
                     {
-                        lines.Add(new Segment2(new Vector3(rect.GetMin().X, y, 0), new Vector3(rect.GetMax().X, y, 0)));
+                        lines.Add(new PointPair(new Vector3(rect.GetMin().X, y, 0), new Vector3(rect.GetMax().X, y, 0)));
                     }
                 }
                 else if (settings.Type == FeetConnectorType.GridBuildPlate)
@@ -198,12 +198,12 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
                     // min 0 give x = 5, 15, 25…
                     for (float x = min.X + sz / 2; x < max.X; x += sz)
                     {
-                        lines.Add(new Segment2(new Vector3(x, min.Y, 0), new Vector3(x, max.Y, 0)));
+                        lines.Add(new PointPair(new Vector3(x, min.Y, 0), new Vector3(x, max.Y, 0)));
                     }
 
                     for (float y = min.Y + sz / 2; y < max.Y; y += sz)
                     {
-                        lines.Add(new Segment2(new Vector3(min.X, y, 0), new Vector3(max.X, y, 0)));
+                        lines.Add(new PointPair(new Vector3(min.X, y, 0), new Vector3(max.X, y, 0)));
                     }
                 }
             }
@@ -219,8 +219,8 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
             return new List<Triangle>();
         }
 
-        List<Segment2> linesU = new List<Segment2>();
-        foreach (Segment2 t in lines)
+        List<PointPair> linesU = new List<PointPair>();
+        foreach (PointPair t in lines)
         {
             // Drops a segment whose ends match an accepted one within 0.001 in XY, in either
             // direction, so shared edges are not stripped twice.
@@ -236,7 +236,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
         // same separation makes up the rest. For example, Width 2 gives a 1-wide strip plus 0.5 of
         // offset.
         float separation = settings.Width / 4;
-        foreach (Segment2 t in linesU)
+        foreach (PointPair t in linesU)
         {
             Vector2 deltaLine = (t.p2.getVector() - t.p1.getVector()).getNorm();
             Vector2 q = new Vector2(-deltaLine.Y, deltaLine.X); // Perpendicular vector

@@ -231,7 +231,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                     float braceDiameter = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) );
                                     // The brace is only built when its segment, widened by 20
                                     // percent of the diameter, does not clip the model grid.
-                                    if( grid.ClipSegment( new Segment2 {ajlu = startPoint, ajlv = endPoint}, braceDiameter * 1.2f, null ) == false )
+                                    if( grid.ClipSegment( new PointPair {ajlu = startPoint, ajlv = endPoint}, braceDiameter * 1.2f, null ) == false )
                                     {
                                         if( startJoint != null && endJoint != null )
                                         {
@@ -720,10 +720,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     Vector3 splitPoint = new Vector3 ( t.zwn.dje_zTB2J43P4_ejd, t.zwn.dje_z2TBKPFUF_ejd, t.zwn.Height - edge.Thickness );
                     collides = false;
                     collisionTimer.Start(  );
-                    collides = grid.ClipSegment( new Segment2 { ajlu = splitPoint, ajlv = fromPoint }, settings.Diameter, null );
+                    collides = grid.ClipSegment( new PointPair { ajlu = splitPoint, ajlv = fromPoint }, settings.Diameter, null );
                     if ( collides == false )
                     {
-                        collides = grid.ClipSegment( new Segment2 { ajlu = splitPoint, ajlv = toPoint }, settings.Diameter, null );
+                        collides = grid.ClipSegment( new PointPair { ajlu = splitPoint, ajlv = toPoint }, settings.Diameter, null );
                     }
                     collisionTimer.Stop(  );
 

@@ -18,7 +18,7 @@ internal sealed class ValueLogWriter : IValueSetter
     /// The overload is chosen by the argument's compile-time type. So a List&lt;int&gt; logs a
     /// different label than an int[] holding the same numbers.
     /// </summary>
-    public void Assign(Dictionary<float, List<List<Segment2>>> value)
+    public void Assign(Dictionary<float, List<List<PointPair>>> value)
     {
         // Every logging overload pairs one Increment with one added label, in that order.
         SerializationHelper.Increment();

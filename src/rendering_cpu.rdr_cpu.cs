@@ -16,7 +16,7 @@ internal sealed class FallbackValues : IValueReader
     /// </summary>
     public short ReadInt16() => (short)0;
     public bool IsFallback() => true;
-    public Dictionary<float, List<List<Segment2>>> ReadLayerMap()
+    public Dictionary<float, List<List<PointPair>>> ReadLayerMap()
     {
         SerializationHelper.Decrement();
         SerializationHelper.Log.Add(ResourceStrings.GetString(1582536477));

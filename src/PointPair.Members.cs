@@ -1,0 +1,42 @@
+/// <summary>
+/// The other names callers use for a segment's end points: ajlu/p1/aicl are Start (the upper point
+/// of a support range), ajlv/p2/aicm are End.
+/// </summary>
+public partial struct PointPair
+{
+    public Vector3 ajlu
+    {
+        get => Start;
+        set => Start = value;
+    }
+
+    public Vector3 ajlv
+    {
+        get => End;
+        set => End = value;
+    }
+
+    public Vector3 p1
+    {
+        get => Start;
+        set => Start = value;
+    }
+
+    public Vector3 p2
+    {
+        get => End;
+        set => End = value;
+    }
+
+    public Vector3 aicl
+    {
+        get => Start;
+        set => Start = value;
+    }
+
+    public Vector3 aicm
+    {
+        get => End;
+        set => End = value;
+    }
+}
