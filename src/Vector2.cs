@@ -190,4 +190,5 @@ public partial struct Vector2 : IEquatable<Vector2>
     public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.X / b.X, a.Y / b.Y); }
     public static bool operator ==(Vector2 a, Vector2 b) { return a.Equals(b); }
     public static bool operator !=(Vector2 a, Vector2 b) { return !a.Equals(b); }
+    public Vector2 getNorm() { return Normalized(); }
 }

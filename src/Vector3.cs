@@ -164,6 +164,7 @@ public partial struct Vector3 : IEquatable<Vector3>
     public float Magnitude() { return Length(); }
     public float LengthFast() { return Length(); }
     public float MaxComponent() { return Math.Max(X, Math.Max(Y, Z)); }
+    public float size2D() { return (float)Math.Sqrt(X * X + Y * Y); }
 
     /// <summary>Copy scaled to length 1; a zero vector stays zero.</summary>
     public Vector3 Normalized()
