@@ -1,6 +1,6 @@
 using FCore.objects;
 
-internal sealed class ItemModel
+internal sealed partial class ItemModel
 {
 	public uint Id;
 

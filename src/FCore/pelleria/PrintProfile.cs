@@ -16,7 +16,7 @@ namespace FCore.pelleria
     /// </summary>
     [Serializable]
     [LocalizedName("PrintProfiles")]
-    public sealed class PrintProfile : IExtraVariableProvider, IThumbnailProvider
+    public sealed partial class PrintProfile : IExtraVariableProvider, IThumbnailProvider
     {
         private bool _default;
         private Guid _id;
