@@ -7,7 +7,7 @@ internal sealed class PrinterProfile
 	private bool isVisible;
 	private string profileName;
 	private ResinProfile resinProfile;
-	private PrintSettings printSettings;
+	private ExposureSettings printSettings;
 	private GcodeSections gcodeSections;
 	private AdvancedSettings advancedSettings;
 	
@@ -44,7 +44,7 @@ internal sealed class PrinterProfile
 			resinProfile = value;
 		}
 	}
-	public PrintSettings print
+	public ExposureSettings print
 	{
 		get
 		{

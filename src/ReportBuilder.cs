@@ -11,7 +11,7 @@ using FCore.pelleria;
 /// Renders templates against the settings groups: plain text is copied, $names and brace tokens are
 /// replaced, and list blocks repeat their body once per list item.
 /// </summary>
-internal sealed class ReportBuilder {
+internal sealed partial class ReportBuilder {
 	private string[] variableNames;
 	private double[] variableValues;
 	private ConditionExpression expression;

@@ -85,7 +85,7 @@ internal sealed class TriangleSample : CanvasBase
     }
 }
 
-public abstract class CommandBase : IProfileItem
+public abstract partial class CommandBase : IProfileItem
 {
     private List<CallbackSet> _entries = new();
 
