@@ -18,5 +18,33 @@ namespace FCore.pelleria
         {
             return GetAntiAliasingSamples(a);
         }
+
+        /// <summary>Layer height in millimetres.</summary>
+        public float GetCalculatedLayerThickness()
+        {
+            return GetLayerThicknessMm();
+        }
+
+        /// <summary>Layer thickness in microns, as stored.</summary>
+        public float LayerHeightMicrometers()
+        {
+            return LayerThickness;
+        }
+
+        /// <summary>Estimated print time in seconds for the given number of layers.</summary>
+        public int CalculatePrintTimeSeconds(Machine m, int layers)
+        {
+            return EstimatePrintSeconds(m, layers);
+        }
+
+        public int GetEstimatedPrintTimeSeconds(Machine m, int layers)
+        {
+            return EstimatePrintSeconds(m, layers);
+        }
+
+        public int CalculatedTotalTimeInSeconds(Machine m, int layers)
+        {
+            return EstimatePrintSeconds(m, layers);
+        }
     }
 }
