@@ -5,4 +5,9 @@ public static class TreeItemCollectionNamesExtensions
     {
         return c.SelectedItem();
     }
+
+    public static FTreeListObjects.FTreeItem? __nced852408c4b8bcca5e1cf32(this ITreeItemCollection c)
+    {
+        return c.SelectedItem();
+    }
 }
