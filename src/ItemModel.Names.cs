@@ -5,4 +5,30 @@ internal sealed partial class ItemModel
 	{
 		return GetLabel();
 	}
+
+	/// <summary>The point's position (the start vector).</summary>
+	public Vector3 olv
+	{
+		get { return StartKind; }
+		set { StartKind = value; }
+	}
+
+	/// <summary>The point's normal (the end vector).</summary>
+	public Vector3 olw
+	{
+		get { return EndKind; }
+		set { EndKind = value; }
+	}
+
+	public Vector3 Position
+	{
+		get { return StartKind; }
+		set { StartKind = value; }
+	}
+
+	public Vector3 Normal
+	{
+		get { return EndKind; }
+		set { EndKind = value; }
+	}
 }
