@@ -46,5 +46,21 @@ namespace FCore.pelleria
         {
             return EstimatePrintSeconds(m, layers);
         }
+
+        /// <summary>Layer height in millimetres.</summary>
+        public float apsh()
+        {
+            return GetLayerThicknessMm();
+        }
+
+        public int apsf(MachineType t)
+        {
+            return GetBottomLayerCount(t);
+        }
+
+        public static AntiAliasing apsg(int a)
+        {
+            return ParseAntiAliasing(a);
+        }
     }
 }
