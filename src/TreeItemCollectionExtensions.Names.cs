@@ -1,0 +1,13 @@
+/// <summary>Names callers use on ITreeItemCollection for members that exist under other names.</summary>
+public static class TreeItemCollectionNamesExtensions
+{
+    public static FTreeListObjects.FTreeItem? GetSelectedItem(this ITreeItemCollection c)
+    {
+        return c.SelectedItem();
+    }
+
+    public static FTreeListObjects.FTreeItem? __nced852408c4b8bcca5e1cf32(this ITreeItemCollection c)
+    {
+        return c.SelectedItem();
+    }
+}
