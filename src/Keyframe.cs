@@ -1,4 +1,4 @@
-internal struct Keyframe
+internal partial struct Keyframe
 {
 	public int index;
 

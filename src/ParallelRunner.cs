@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 
-internal static class ParallelRunner
+internal static partial class ParallelRunner
 {
     /// <summary>
     /// By default two cores are left free, floored at 1: 8 cores give 6, 2 cores give 1. The

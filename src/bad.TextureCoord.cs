@@ -1,4 +1,4 @@
-internal struct TextureCoord
+internal partial struct TextureCoord
 {
 	public float U;
 	public float V;
