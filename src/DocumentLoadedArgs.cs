@@ -1,6 +1,6 @@
 using FCore.objects;
 
-internal sealed class DocumentLoadedArgs : IModelItem
+internal sealed partial class DocumentLoadedArgs : IModelItem
 {
     public RenderContext Model;
     public Vector3 PrimarySettings;

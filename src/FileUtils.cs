@@ -5,7 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 
-internal static class FileUtils {
+internal static partial class FileUtils {
 
     public static DirectoryInfo FindRootDirectory() {
         DirectoryInfo kRootDir = new(AppHost.GetApplicationDirectory());
