@@ -8,7 +8,7 @@ using SkiaSharp;
 /// toward EndNode.
 /// </summary>
 [FileType(FTypes.FBrace)]
-public sealed class BraceElement : ISerializableSettings, ElementBase, IPickable
+public sealed partial class BraceElement : ISerializableSettings, ElementBase, IPickable
 {
     public Guid InstanceId;
     public ElementKind Mode;

@@ -1,4 +1,4 @@
-public sealed class BraceLink
+public sealed partial class BraceLink
 {
     private IIdentifiedItem sourcePort;
     private IIdentifiedItem targetPort;
