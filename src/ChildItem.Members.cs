@@ -96,3 +96,9 @@ public partial class ChildItem
 
     public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => Translate(x, y, z);
 }
+
+public partial class ChildItem
+{
+    /// <summary>Attaches the item to a model (SetModel).</summary>
+    public void SetParent(RenderContext model) => SetModel(model);
+}

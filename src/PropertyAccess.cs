@@ -3,7 +3,7 @@ using System.IO;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-internal static class PropertyAccess
+internal static partial class PropertyAccess
 {
     public static JsonSerializerOptions CreateOptions(bool indented)
     {
