@@ -101,4 +101,13 @@ public partial class ChildItem
 {
     /// <summary>Attaches the item to a model (SetModel).</summary>
     public void SetParent(RenderContext model) => SetModel(model);
+
+    /// <summary>Whether the item is marked selected (IsMarked).</summary>
+    public bool IsActive() => IsMarked();
+
+    /// <summary>Whether a mesh of the item holds the picked id (ContainsMask).</summary>
+    public bool MatchesLayerIndex(uint id) => ContainsMask(id);
+
+    /// <summary>Whether a mesh holding the picked id is already highlighted (IsLastMatchChecked).</summary>
+    public bool IsSelectedId(uint id) => IsLastMatchChecked(id);
 }
