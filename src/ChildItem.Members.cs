@@ -96,3 +96,18 @@ public partial class ChildItem
 
     public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => Translate(x, y, z);
 }
+
+public partial class ChildItem
+{
+    /// <summary>Attaches the item to a model (SetModel).</summary>
+    public void SetParent(RenderContext model) => SetModel(model);
+
+    /// <summary>Whether the item is marked selected (IsMarked).</summary>
+    public bool IsActive() => IsMarked();
+
+    /// <summary>Whether a mesh of the item holds the picked id (ContainsMask).</summary>
+    public bool MatchesLayerIndex(uint id) => ContainsMask(id);
+
+    /// <summary>Whether a mesh holding the picked id is already highlighted (IsLastMatchChecked).</summary>
+    public bool IsSelectedId(uint id) => IsLastMatchChecked(id);
+}
