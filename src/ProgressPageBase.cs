@@ -4,7 +4,7 @@ using System;
 /// Base for pages that run one workspace job. The secondary button is Save when idle and Cancel
 /// while busy.
 /// </summary>
-internal abstract class ProgressPageBase : PersistentControl
+internal abstract partial class ProgressPageBase : PersistentControl
 {
     #region field
     protected ProgressBar progressBar;

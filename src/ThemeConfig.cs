@@ -4,7 +4,7 @@ using FCore;
 using FCore.pelleria;
 using SkiaSharp;
 
-static class ThemeConfig
+static partial class ThemeConfig
 {
     private static WhiteLabel WhiteLabelField;
     private static AppOptions OptionsField = new AppOptions();

@@ -293,7 +293,7 @@ internal sealed class UpdateForm : ChartViewBase
     }
 }
 
-internal sealed class MessageService : ILogger
+internal sealed partial class MessageService : ILogger
 {
     public bool TryLog(string text, string caption, ItemKind kind)
     {
