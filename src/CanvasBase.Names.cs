@@ -46,4 +46,10 @@ internal partial class CanvasBase
 
     /// <summary>A rectangle (filled, or its edge with outline set).</summary>
     protected void DrawShape(float x, float y, float width, float height, SKColor color, bool outline, float strokeWidth) => DrawRectangle(x, y, width, height, color, outline, strokeWidth);
+
+    /// <summary>A filled polygon (same parameters as <see cref="DrawPolygon"/>).</summary>
+    protected void DrawHorizontalLine(SKPoint[] points, SKColor color, bool outline, string outlineColor, float outlineWidth) => DrawPolygon(points, color, outline, outlineColor, outlineWidth);
+
+    /// <summary>A dot at a point (same parameters as <see cref="DrawDot"/>; used by the circle marker).</summary>
+    protected void DrawVerticalLine(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
 }
