@@ -1,4 +1,4 @@
-internal sealed class PendingPoint
+internal sealed partial class PendingPoint
 {
     public LongVector Node;
     public TriangleNode Layer;

@@ -1,4 +1,4 @@
-internal struct PlaneSplit
+internal partial struct PlaneSplit
 {
     public float X;
 

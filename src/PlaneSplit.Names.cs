@@ -1,0 +1,11 @@
+/// <summary>Caller names for the signed corner distances and the crossing flag.</summary>
+internal partial struct PlaneSplit
+{
+    public float DistanceA { get => X; set => X = value; }
+
+    public float DistanceB { get => Y; set => Y = value; }
+
+    public float DistanceC { get => Z; set => Z = value; }
+
+    public bool Crosses { get => IsSet; set => IsSet = value; }
+}
