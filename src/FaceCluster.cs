@@ -1,4 +1,4 @@
-internal sealed class FaceCluster
+internal sealed partial class FaceCluster
 {
     /// <summary>
     /// Starts at -1, a value no array index can take.

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Holds a pair of integer values
 /// </summary>
-public struct IntPair : IEquatable<IntPair>
+public partial struct IntPair : IEquatable<IntPair>
 {
 	public int First;
 
