@@ -4,7 +4,7 @@ using System;
 /// A copy of this struct shares the same Corners array, so changing one copy's corners changes the
 /// other's.
 /// </summary>
-public struct Extents
+public partial struct Extents
 {
     public Vector33 Min;
     public Vector33 Max;
