@@ -1,4 +1,4 @@
-internal class MarkerItem
+internal partial class MarkerItem
 {
     public uint identifier;
 
