@@ -1,6 +1,6 @@
 using SkiaSharp;
 
-public struct MeshTriangle
+public partial struct MeshTriangle
 {
     //Triangle Points
     public Vector33 VertexA;
