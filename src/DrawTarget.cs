@@ -1,7 +1,7 @@
 /// <summary>
 /// This class is essential to clip lines, to check if they are in screen area
 /// </summary>
-internal sealed class DrawTarget
+internal sealed partial class DrawTarget
 {
 	/// <summary>
 	/// lastX and lastY are the previous point of the path. lastCode is that point's outcode and is
