@@ -5,7 +5,7 @@ using SkiaSharp;
 /// Holds text and a thumbnail. The bitmap is kept by reference and not disposed here, so its owner
 /// must dispose it.
 /// </summary>
-internal sealed class ChoiceItem
+internal sealed partial class ChoiceItem
 {
 	string title;
 	string subtitle;
