@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 /// Places Pending parts one at a time on ActiveTrack; each ends in Finished or Failed. SetActive
 /// must run before ProcessNext.
 /// </summary>
-internal sealed class Profiler2 {
+internal sealed partial class Profiler2 {
 	public PathShape ActiveTrack;
 
 	public List<PathShape> Pending = new List<PathShape>();
