@@ -226,7 +226,7 @@ internal sealed class CheckerboardTestPattern : CanvasBase
 	}
 }
 
-internal sealed class SliceJob2 : ComputeTask, IComputeJob, IDisposable
+internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 {
 	/// <summary>
 	/// The machine and profile are cloned so settings changed while the job runs do not affect this

@@ -1,0 +1,10 @@
+/// <summary>Caller names for BackgroundTask state used by the slicing job.</summary>
+internal sealed partial class SliceJob2
+{
+	/// <summary>The cancelled/failed flag that Abort also sets.</summary>
+	private bool cancelled { get => failedFlag; set => failedFlag = value; }
+
+	private bool running { get => runningFlag; set => runningFlag = value; }
+
+	public Dictionary<Type, string> GetExceptionMessages() => GetErrorMessagesByType();
+}
