@@ -12,7 +12,7 @@ using System.IO.Compression;
 using System.Linq;
 
 [Localized("PrintJob")]
-public abstract class DataOptions : IDisposable, IItemProvider
+public abstract partial class DataOptions : IDisposable, IItemProvider
 {
     private Guid id;
     private bool switchTopBottomLayersPrintOrder = true;
