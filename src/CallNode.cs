@@ -5,7 +5,8 @@ using System.Linq;
 
 /// <summary>
 /// A function call inside a formula, such as "sqrt(a)" or "max(a, b*2)": the function name and
-/// one sub-formula per argument, split at the commas outside brackets.
+/// one sub-formula per argument, split at the commas outside brackets. Its static Split,
+/// HasKnownArity and Apply serve BinaryExpression, its twin in the other formula tree, too.
 /// </summary>
 internal sealed class CallNode : NamedFunction
 {
@@ -38,6 +39,17 @@ internal sealed class CallNode : NamedFunction
     {
         if (!Split(text?.Trim() ?? string.Empty, out string name, out List<string> parts))
             return false;
+        if (!HasKnownArity(name, parts, errors))
+            return false;
+        return parts.All(part => FormulaEvaluator.Validate(part, variables, errors));
+    }
+
+    /// <summary>
+    /// True for a known function name with the right number of arguments (min and max take any
+    /// number but none); a wrong count is reported in errors.
+    /// </summary>
+    internal static bool HasKnownArity(string name, List<string> parts, List<string> errors)
+    {
         if (!Arity.TryGetValue(name, out int count))
             return false;
         if (count > 0 ? parts.Count != count : parts.Count == 0)
@@ -45,12 +57,17 @@ internal sealed class CallNode : NamedFunction
             errors?.Add(string.Format(CultureInfo.InvariantCulture, "{0}: wrong number of arguments", name));
             return false;
         }
-        return parts.All(part => FormulaEvaluator.Validate(part, variables, errors));
+        return true;
     }
 
     public override double Evaluate(double[] values)
     {
-        double[] a = arguments.Select(argument => argument.Evaluate(values)).ToArray();
+        return Apply(function, arguments.Select(argument => argument.Evaluate(values)).ToArray());
+    }
+
+    /// <summary>The value of the named function for the argument values a (NaN for an unknown name).</summary>
+    internal static double Apply(string function, double[] a)
+    {
         switch (function.ToLowerInvariant())
         {
             case "abs": return Math.Abs(a[0]);
@@ -80,7 +97,7 @@ internal sealed class CallNode : NamedFunction
     /// Splits "name(a, b)" into the name and the argument texts; false when the text is not a
     /// call (no name, no brackets around the whole argument list, unbalanced brackets).
     /// </summary>
-    private static bool Split(string text, out string name, out List<string> parts)
+    internal static bool Split(string text, out string name, out List<string> parts)
     {
         name = string.Empty;
         parts = new List<string>();
@@ -88,7 +105,7 @@ internal sealed class CallNode : NamedFunction
         if (open <= 0 || !text.EndsWith(")"))
             return false;
         name = text.Substring(0, open).Trim();
-        if (!name.All(c => char.IsLetterOrDigit(c) || c == '_') || !char.IsLetter(name[0]))
+        if (name.Length == 0 || !char.IsLetter(name[0]) || !name.All(c => char.IsLetterOrDigit(c) || c == '_'))
             return false;
         string inner = text.Substring(open + 1, text.Length - open - 2);
         int depth = 0, start = 0;
