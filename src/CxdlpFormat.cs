@@ -58,7 +58,7 @@ internal sealed class CxdlpFormat : ExporterBase
     }
 
     /// <summary>A text as a fixed number of ASCII bytes, cut or padded with zeros.</summary>
-    private static byte[] FixedText(string text, int length)
+    internal static byte[] FixedText(string text, int length)
     {
         byte[] bytes = new byte[length];
         byte[] source = Encoding.ASCII.GetBytes(text ?? string.Empty);
@@ -149,7 +149,7 @@ internal sealed class CxdlpFormat : ExporterBase
         LayerCount = (int)LayerCount2;
     }
 
-    private static int CheckedLength(Stream stream, long count)
+    internal static int CheckedLength(Stream stream, long count)
     {
         if (count < 0 || count > stream.Length - stream.Position)
         {

@@ -17,10 +17,10 @@ internal sealed class ResinPrintFile : FileFormatBase
     private const int PrinterModelLength = 7;
 
     public uint HeaderSize = HeaderTextLength;
-    public byte[] HeaderValue = FixedText(EncodedStringTable.LookupString(-2032628392), HeaderTextLength);
+    public byte[] HeaderValue = CxdlpFormat.FixedText(EncodedStringTable.LookupString(-2032628392), HeaderTextLength);
     public ushort Version = 2;
     public uint PrinterModelSize = PrinterModelLength;
-    public byte[] PrinterModel = FixedText(EncodedStringTable.LookupString(-2032628305), PrinterModelLength);
+    public byte[] PrinterModel = CxdlpFormat.FixedText(EncodedStringTable.LookupString(-2032628305), PrinterModelLength);
     public ushort ResolutionX;
     public ushort ResolutionY;
     public float LayerHeight;
@@ -43,15 +43,6 @@ internal sealed class ResinPrintFile : FileFormatBase
         LayerHeight = profile.LayerThickness / 1000f;
         BottomLayerCount = (uint)profile.ExposureNrOfBottomLayers;
         LayerCount2 = (uint)layerCount;
-    }
-
-    /// <summary>A text as a fixed number of ASCII bytes, cut or padded with zeros.</summary>
-    private static byte[] FixedText(string text, int length)
-    {
-        byte[] bytes = new byte[length];
-        byte[] source = Encoding.ASCII.GetBytes(text ?? string.Empty);
-        Array.Copy(source, bytes, Math.Min(source.Length, length));
-        return bytes;
     }
 
     /// <summary>New layers are numbered after the layers held.</summary>
@@ -97,10 +88,10 @@ internal sealed class ResinPrintFile : FileFormatBase
     {
         BinaryReader reader = new BinaryReader(stream);
         HeaderSize = BinaryExtensions.ReadUInt32BigEndian(reader);
-        HeaderValue = reader.ReadBytes(CheckedLength(stream, HeaderSize));
+        HeaderValue = reader.ReadBytes(CxdlpFormat.CheckedLength(stream, HeaderSize));
         Version = BinaryExtensions.ReadUInt16BigEndian(reader);
         PrinterModelSize = BinaryExtensions.ReadUInt32BigEndian(reader);
-        PrinterModel = reader.ReadBytes(CheckedLength(stream, PrinterModelSize));
+        PrinterModel = reader.ReadBytes(CxdlpFormat.CheckedLength(stream, PrinterModelSize));
         ResolutionX = BinaryExtensions.ReadUInt16BigEndian(reader);
         ResolutionY = BinaryExtensions.ReadUInt16BigEndian(reader);
         LayerHeight = BinaryExtensions.ReadSingleBigEndian(reader);
@@ -115,16 +106,6 @@ internal sealed class ResinPrintFile : FileFormatBase
         // current position.
         var machine = AppSettings.GetSelectedMachine();
         ReadLayers(machine != null ? machine.SizeX : 0f, machine != null ? machine.SizeY : 0f, ResolutionX, ResolutionY, (int)LayerCount2);
-    }
-
-    private static int CheckedLength(Stream stream, long count)
-    {
-        if (count < 0 || count > stream.Length - stream.Position)
-        {
-            throw new InvalidDataException();
-        }
-
-        return (int)count;
     }
 
     protected override void WriteItem(Stream stream, int layerIndex)
