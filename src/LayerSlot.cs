@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class LayerSlot
+internal sealed partial class LayerSlot
 {
     public LongPoint Layer;
 

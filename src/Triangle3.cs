@@ -254,7 +254,7 @@ sealed class Triangle3
     /// Only crossings of the three edges count, as reported by Geometry.SegmentsIntersect; no
     /// containment test is made.
     /// </summary>
-    public bool IntersectsRegion(PointPair region)
+    public bool IntersectsRegion(LongPointPair region)
     {
         if (Geometry.SegmentsIntersect(ref VertexA, ref VertexB, ref region.Start, ref region.End))
             return true;

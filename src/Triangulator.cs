@@ -131,7 +131,7 @@ internal sealed class Triangulator
 
         StopTimer(EncodedStringTable.LookupString(-2032454264));
         StartTimer(EncodedStringTable.LookupString(-2032454246));
-        List<PointPair> missingEdges = new List<PointPair>();
+        List<LongPointPair> missingEdges = new List<LongPointPair>();
         foreach (LongPoint[] polygon in polygons)
         {
             // Edges already present after Delaunay insertion are flagged in place. Only the ones
@@ -146,7 +146,7 @@ internal sealed class Triangulator
         // set again before it is used.
         LongPoint min = new LongPoint(0L, 0L);
         LongPoint max = new LongPoint(0L, 0L);
-        foreach (PointPair edge in missingEdges)
+        foreach (LongPointPair edge in missingEdges)
         {
             min.X = Math.Min(edge.Start.X, edge.End.X);
             min.Y = Math.Min(edge.Start.Y, edge.End.Y);
@@ -155,17 +155,17 @@ internal sealed class Triangulator
             if (TryMarkEdge(triangles, ref edge.Start, ref edge.End, ref min, ref max))
                 continue;
             List<Triangle3> crossed = FindCrossedTriangles(triangles, edge, ref min, ref max);
-            List<PointPair> edgesToRestore = new List<PointPair>();
+            List<LongPointPair> edgesToRestore = new List<LongPointPair>();
             foreach (Triangle3 triangle in crossed)
             {
                 // The crossed triangles are about to be replaced. Any constrained edges they hold
                 // are collected so the flags can be set again on the rebuilt triangles.
                 if (triangle.IsConstrainedAB)
-                    edgesToRestore.Add(new PointPair(triangle.A, triangle.B));
+                    edgesToRestore.Add(new LongPointPair(triangle.A, triangle.B));
                 if (triangle.IsConstrainedBC)
-                    edgesToRestore.Add(new PointPair(triangle.B, triangle.C));
+                    edgesToRestore.Add(new LongPointPair(triangle.B, triangle.C));
                 if (triangle.IsConstrainedCA)
-                    edgesToRestore.Add(new PointPair(triangle.C, triangle.A));
+                    edgesToRestore.Add(new LongPointPair(triangle.C, triangle.A));
             }
 
             // The new edge is added so it is flagged in the new triangles too. It is a side of
@@ -207,7 +207,7 @@ internal sealed class Triangulator
                 }
             }
 
-            foreach (PointPair restored in edgesToRestore)
+            foreach (LongPointPair restored in edgesToRestore)
             {
                 min.X = Math.Min(restored.Start.X, restored.End.X);
                 min.Y = Math.Min(restored.Start.Y, restored.End.Y);
@@ -331,11 +331,11 @@ internal sealed class Triangulator
                 // edge of one crosses the other, or if one triangle lies wholly inside the other.
                 if (first != second && !(first.Max.X < second.Min.X || second.Max.X < first.Min.X || first.Max.Y < second.Min.Y || second.Max.Y < first.Min.Y))
                 {
-                    if (second.IntersectsRegion(new PointPair(first.A, first.B)))
+                    if (second.IntersectsRegion(new LongPointPair(first.A, first.B)))
                         throw new Exception(EncodedStringTable.LookupString(-2032454860));
-                    if (second.IntersectsRegion(new PointPair(first.B, first.C)))
+                    if (second.IntersectsRegion(new LongPointPair(first.B, first.C)))
                         throw new Exception(EncodedStringTable.LookupString(-2032454860));
-                    if (second.IntersectsRegion(new PointPair(first.C, first.A)))
+                    if (second.IntersectsRegion(new LongPointPair(first.C, first.A)))
                         throw new Exception(EncodedStringTable.LookupString(-2032454860));
                     bool insideA = Geometry.IsPointInTriangle(ref second.A, ref first.A, ref first.B, ref first.C);
                     bool insideB = Geometry.IsPointInTriangle(ref second.B, ref first.A, ref first.B, ref first.C);
@@ -374,7 +374,7 @@ internal sealed class Triangulator
     /// into the upper chain if it lies left of Start→End, or into the lower chain otherwise. The
     /// crossed list itself supplies only the step count and the first triangle.
     /// </summary>
-    private static void CollectCavityChains(List<Triangle3> crossed, List<LongPoint> upperChain, List<LongPoint> lowerChain, PointPair edge)
+    private static void CollectCavityChains(List<Triangle3> crossed, List<LongPoint> upperChain, List<LongPoint> lowerChain, LongPointPair edge)
     {
         int step = 0;
         Triangle3 current = null;
@@ -550,7 +550,7 @@ internal sealed class Triangulator
     /// returns the edges no triangle holds. For example, with a square whose diagonal split left
     /// one side out, that side would be the only edge returned.
     /// </summary>
-    private static List<PointPair> MarkEdgesAndCollectMissing(List<Triangle3> triangles, LongPoint[] polygon)
+    private static List<LongPointPair> MarkEdgesAndCollectMissing(List<Triangle3> triangles, LongPoint[] polygon)
     {
         StartTimer(EncodedStringTable.LookupString(-2032454561));
         LongPoint[] edgeMin = new LongPoint[polygon.Length];
@@ -565,7 +565,7 @@ internal sealed class Triangulator
         }
 
         StopTimer(EncodedStringTable.LookupString(-2032454561));
-        List<PointPair> missing = new List<PointPair>();
+        List<LongPointPair> missing = new List<LongPointPair>();
         for (int j = 0; j < polygon.Length; j++)
         {
             int next = (j + 1) % polygon.Length;
@@ -604,7 +604,7 @@ internal sealed class Triangulator
 
             if (!found)
             {
-                missing.Add(new PointPair(polygon[j], polygon[next]));
+                missing.Add(new LongPointPair(polygon[j], polygon[next]));
             }
         }
 
@@ -648,7 +648,7 @@ internal sealed class Triangulator
         return false;
     }
 
-    private static List<Triangle3> FindCrossedTriangles(List<Triangle3> triangles, PointPair edge, ref LongPoint min, ref LongPoint max)
+    private static List<Triangle3> FindCrossedTriangles(List<Triangle3> triangles, LongPointPair edge, ref LongPoint min, ref LongPoint max)
     {
         List<Triangle3> crossed = new List<Triangle3>();
         foreach (Triangle3 triangle in triangles)

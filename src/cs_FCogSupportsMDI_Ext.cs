@@ -90,7 +90,7 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
     }
 }
 //------------------------------------------------------------------------------------------
-internal sealed class LongPointPair
+internal sealed partial class LongPointPair
 {
     public LongPoint topP;
     public LongPoint bottomP;
