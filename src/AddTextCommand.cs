@@ -22,7 +22,7 @@ internal sealed class AddTextCommand : CommandBase
 
         RequiresSelection = false;
 
-        Type = typeof(BasicCommand);
+        Type = typeof(WaveGlyph);
 
         Functionality = ResourceStrings2.AddTextFunctionality();
 
@@ -56,13 +56,13 @@ internal sealed class AddTextCommand : CommandBase
             IsInteractive = true;
             IsWaitingForInput = true;
 
-            if (AppHost.GetToolHost().ClearToolIfNotOfType<TextSettingsPanel>())
+            if (AppHost.GetToolHost().ClearToolIfNotOfType<SupportSelectionEditor>())
             {
                 ISceneNode node = AppHost.Forms.CreatePanel(ResourceStrings.GetString(1582489674), false);
-                TextSettingsPanel panel = new TextSettingsPanel(node);
+                SupportSelectionEditor panel = new SupportSelectionEditor(node);
 
-                helper.SetFinishHandler(panel.Close);
-                ShowPanel(panel, node);
+                helper.SetFinishHandler(panel.Release);
+                AddEntry(panel, node);
             }
         }
     }
@@ -93,24 +93,24 @@ internal sealed class AddTextCommand : CommandBase
     {
         // The confirmation runs before the count checks, so declining it returns Cancelled even
         // when the part count is wrong.
-        if (!Profiler.ConfirmSelection(args.Parts))
+        if (!Profiler.ConfirmSelection(args.StlObjects))
         {
             return CommandResult.Cancelled;
         }
 
-        if (args.Parts.Count == 0)
+        if (args.StlObjects.Count == 0)
         {
-            AppHost.SendMessageToConsole(ResourceStrings.GetString(1582489720) + args.TargetId.ToString());
+            AppHost.SendMessageToConsole(ResourceStrings.GetString(1582489720) + args.PartId.ToString());
             return CommandResult.Error;
         }
 
-        if (args.Parts.Count != 1)
+        if (args.StlObjects.Count != 1)
         {
             AppHost.SendMessageToConsole(ResourceStrings.GetString(1582489630));
             return CommandResult.Error;
         }
 
-        RenderContext target = args.Parts[0];
+        RenderContext target = args.StlObjects[0];
         Mesh textMesh = BuildText(args);
         string name = ResourceStrings2.TextLabelPrefix() + ResourceStrings.GetString(1582503020) + args.Label;
 
@@ -178,7 +178,7 @@ internal sealed class AddTextCommand : CommandBase
 
     public Mesh BuildText(TextShapeOptions args)
     {
-        RenderContext mesh = args.Parts[0];
+        RenderContext mesh = args.StlObjects[0];
 
         List<TextOutline> FontLetters = new List<TextOutline>();
 

@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class SketchTool : ModeBase
+internal sealed partial class SketchTool : ModeBase
 {
     public SketchTool(string message, Action OnNextOperation) : base(message, true, true, true)
     {

@@ -27,7 +27,7 @@ internal sealed class TriangleHoleSample : CanvasBase
 }
 
 [CriticalFeature(FCore.io.FTypes.FSupportBasicMeshHole)]
-internal sealed class FolderItem : ChildItem, IModelProvider
+internal sealed partial class FolderItem : ChildItem, IModelProvider
 {
     public short PropertyCount => 0;
     public void LoadModel(IValueSetter setter)
