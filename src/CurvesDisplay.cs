@@ -176,12 +176,12 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
         // While transforming, the pending pose is drawn in the object colour and the current pose
         // in gray.
         if (SceneState.objectSelection.IsTransforming && PendingTransform != Matrix42.Identity && !SceneState.sliceVisible) {
-            ServiceRegistry.GetCamera().Prepare(GetCombinedTransform(), IsSelected() ? DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor) : DrawingHelpers.ToNormalizedRgba(GetColor()), false);
+            ServiceRegistry.GetCamera().ApplyMove(GetCombinedTransform(), IsSelected() ? DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor) : DrawingHelpers.ToNormalizedRgba(GetColor()), false);
             pathRenderer?.Draw();
-            ServiceRegistry.GetCamera().Prepare(GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(SKColors.Gray), false);
+            ServiceRegistry.GetCamera().ApplyMove(GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(SKColors.Gray), false);
             pathRenderer?.Draw();
         } else {
-            ServiceRegistry.GetCamera().Prepare(GetRenderTransform(false), IsSelected() ? DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor) : DrawingHelpers.ToNormalizedRgba(GetColor()), true);
+            ServiceRegistry.GetCamera().ApplyMove(GetRenderTransform(false), IsSelected() ? DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor) : DrawingHelpers.ToNormalizedRgba(GetColor()), true);
             pathRenderer?.Draw();
         }
 

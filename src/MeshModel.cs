@@ -11,7 +11,7 @@ using SkiaSharp;
 /// kept in model space and MainTransform maps it to world space. Adjacency lists are derived data
 /// rebuilt on demand.
 /// </summary>
-[FileType("FCore.io.FTypes.FGeometry")]
+[FileType(FCore.io.FTypes.FGeometry)]
 public class MeshModel : ISerializableSettings, IStepper, IPickable {
     private uint pickMask;
     private uint pickFlags;
@@ -1370,7 +1370,7 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
         if (NeedsBlending()) {
             AppStartup.GetThemeManager().Enable(EnableCap.Blend);
         }
-        ServiceRegistry.GetWorkspace().ApplyShader(GetRenderTransform(false), GetRenderTransform(true), DrawingHelpers.ToNormalizedRgba(GetColor()), SceneState.cameraMode, GetScale(), IsSelected(), IsInSupportMode(), null, options);
+        ServiceRegistry.GetWorkspace().ApplyLayerParameters(GetRenderTransform(false), GetRenderTransform(true), DrawingHelpers.ToNormalizedRgba(GetColor()), SceneState.cameraMode, GetScale(), IsSelected(), IsInSupportMode(), null, options);
         if (!SceneState.objectSelection.IsDragging) {
             target?.BeginPass(true);
         }
@@ -1380,7 +1380,7 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
             MainTransform *= PendingNormalTransform;
             NormalTransform = MainTransform.Inverted();
             AppStartup.GetThemeManager().Enable(EnableCap.Blend);
-            ServiceRegistry.GetWorkspace().ApplyShader(GetRenderTransform(false), GetRenderTransform(true), DrawingHelpers.ToNormalizedRgba(new SKColor(127, 127, 127)), CameraModeKind.Default, 1f, false, false, new Vector4(0.5f, 0.5f, 0.5f, 1f), null);
+            ServiceRegistry.GetWorkspace().ApplyLayerParameters(GetRenderTransform(false), GetRenderTransform(true), DrawingHelpers.ToNormalizedRgba(new SKColor(127, 127, 127)), CameraModeKind.Default, 1f, false, false, new Vector4(0.5f, 0.5f, 0.5f, 1f), null);
             DrawBuffers();
             AppStartup.GetThemeManager().Disable(EnableCap.Blend);
         }
@@ -1601,20 +1601,20 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
                 node.ApplyTransform(this);
                 node.DrawPoint();
             }
-            if (group.Attachments.GetActiveItem() != null) {
-                group.Attachments.GetActiveItem().Draw(this);
+            if (group.Attachments.GetSupportSettings() != null) {
+                group.Attachments.GetSupportSettings().UpdateFromMesh(this);
                 return;
             }
         } else if (SceneState.IsToolOfType(typeof(ObjectMarkPage))) {
-            foreach (ModelItem item in group.Attachments.GetItems()) {
-                item.Draw(this);
+            foreach (ModelItem item in group.Attachments.GetOperations()) {
+                item.UpdateFromMesh(this);
             }
             foreach (Node node in group.Attachments.GetNodes().Where(n => n.IsValid)) {
                 node.ApplyTransform(this);
                 node.DrawPoint();
             }
-        } else if (!SceneState.HasNonDefaultTool() && group.Attachments.GetActiveItem() != null) {
-            group.Attachments.GetActiveItem().Draw(this);
+        } else if (!SceneState.HasNonDefaultTool() && group.Attachments.GetSupportSettings() != null) {
+            group.Attachments.GetSupportSettings().UpdateFromMesh(this);
         }
     }
 
@@ -1642,8 +1642,8 @@ public class MeshModel : ISerializableSettings, IStepper, IPickable {
                 node.ClearPick();
             }
         } else if (SceneState.IsToolOfType(typeof(ObjectMarkPage))) {
-            foreach (ModelItem item in group.Attachments.GetItems()) {
-                item.Draw(this);
+            foreach (ModelItem item in group.Attachments.GetOperations()) {
+                item.UpdateFromMesh(this);
             }
         }
     }
