@@ -243,7 +243,7 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
                         // Only the previous layer counts, so contact with older layers in a stack
                         // does not connect.
                         foreach (Chunk below in stack.GetLayers().Where((Chunk candidate) => candidate.LayerIndex == layerIndex - 1)) {
-                            if (below.Overlaps(chunk) && GeometryHelpers2.ClassifyShapeRelation(chunk, below, false) != CollinearLineIntersectionTypes.None) {
+                            if (below.Overlaps(chunk) && GeometryHelpers2.ClassifyShapeRelation(chunk, below, false) != ShapeRelation.None) {
                                 touchingStacks.Add(stack);
                                 break;
                             }

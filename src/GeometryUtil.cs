@@ -680,7 +680,7 @@ internal sealed partial class GeometryUtil
         return (lineEnd.X - lineStart.X) * (point.Y - lineStart.Y) - (lineEnd.Y - lineStart.Y) * (point.X - lineStart.X) < 0f;
     }
 
-    public static bool IsLeftOfSegment(Segment3 segment, Point2D point)
+    public static bool IsLeftOfSegment(Segment segment, Point2D point)
     {
         double cross = (segment.End.X - segment.Start.X) * (point.Y - segment.Start.Y) - (segment.End.Y - segment.Start.Y) * (point.X - segment.Start.X);
         if (cross > 0d)
@@ -696,7 +696,7 @@ internal sealed partial class GeometryUtil
         return false;
     }
 
-    public static bool IsNearSegment(Segment3 segment, Point2D point)
+    public static bool IsNearSegment(Segment segment, Point2D point)
     {
         if (MathUtil.IsZero((segment.End.X - segment.Start.X) * (point.Y - segment.Start.Y) - (segment.End.Y - segment.Start.Y) * (point.X - segment.Start.X)))
         {
@@ -722,7 +722,7 @@ internal sealed partial class GeometryUtil
         return false;
     }
 
-    public static bool IsRightOfSegment(Segment3 segment, Point2D point)
+    public static bool IsRightOfSegment(Segment segment, Point2D point)
     {
         double cross = (segment.End.X - segment.Start.X) * (point.Y - segment.Start.Y) - (segment.End.Y - segment.Start.Y) * (point.X - segment.Start.X);
         if (cross < 0d)
@@ -743,17 +743,17 @@ internal sealed partial class GeometryUtil
     /// along -x, and crossings are counted separately. Returns 'v' on a vertex, 'e' on an edge, 'i'
     /// inside and 'o' outside.
     /// </summary>
-    public static char ClassifyPoint(List<Segment3> segments, Point2D point)
+    public static char ClassifyPoint(List<Segment> segments, Point2D point)
     {
-        List<Segment3> translated = new List<Segment3>();
+        List<Segment> translated = new List<Segment>();
         for (int i = 0; i < segments.Count; i++)
         {
-            translated.Add(new Segment3(segments[i].Start - point, segments[i].End - point, SKColors.Beige, segments[i].Id));
+            translated.Add(new Segment(segments[i].Start - point, segments[i].End - point, SKColors.Beige, segments[i].layer));
         }
 
         int rightCrossings = 0;
         int leftCrossings = 0;
-        foreach (Segment3 segment in translated)
+        foreach (Segment segment in translated)
         {
             if (segment.Start == Point2D.Zero || segment.End == Point2D.Zero)
             {
@@ -992,7 +992,7 @@ internal sealed partial class GeometryUtil
 
     public static char ClassifyPoint(List<Vector2> polygon, Vector2 point)
     {
-        List<Segment3> segments = new List<Segment3>();
+        List<Segment> segments = new List<Segment>();
         for (int i = 0; i < polygon.Count; i++)
         {
             int next = i + 1;
@@ -1001,7 +1001,7 @@ internal sealed partial class GeometryUtil
                 next = 0;
             }
 
-            segments.Add(new Segment3(new Point2D(polygon[i].X, polygon[i].Y), new Point2D(polygon[next].X, polygon[next].Y), SKColors.Beige, 0));
+            segments.Add(new Segment(new Point2D(polygon[i].X, polygon[i].Y), new Point2D(polygon[next].X, polygon[next].Y), SKColors.Beige, 0));
         }
 
         return ClassifyPoint(segments, new Point2D(point.X, point.Y));
@@ -1009,7 +1009,7 @@ internal sealed partial class GeometryUtil
 
     public static char ClassifyPoint(List<Point2D> polygon, Point2D point)
     {
-        List<Segment3> segments = new List<Segment3>();
+        List<Segment> segments = new List<Segment>();
         for (int i = 0; i < polygon.Count; i++)
         {
             int next = i + 1;
@@ -1018,7 +1018,7 @@ internal sealed partial class GeometryUtil
                 next = 0;
             }
 
-            segments.Add(new Segment3(new Point2D(polygon[i].X, polygon[i].Y), new Point2D(polygon[next].X, polygon[next].Y), SKColors.Beige, 0));
+            segments.Add(new Segment(new Point2D(polygon[i].X, polygon[i].Y), new Point2D(polygon[next].X, polygon[next].Y), SKColors.Beige, 0));
         }
 
         return ClassifyPoint(segments, new Point2D(point.X, point.Y));
@@ -1369,7 +1369,7 @@ internal sealed partial class GeometryUtil
         }
 
         List<List<IntPoint>> solution = new List<List<IntPoint>>();
-        clipper.Execute(ClipType.ctDifference, solution, PolyFillType.pftNonZero, PolyFillType.pftNonZero);
+        clipper.Execute(ClipType.ctDifference, solution, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
         return Clipper.CleanPolygons(solution, 1.415);
     }
 
@@ -1380,7 +1380,7 @@ internal sealed partial class GeometryUtil
         List<List<IntPoint>> solution = new List<List<IntPoint>>();
         // Non-zero fill keeps every region with a non-zero winding count, whatever the
         // orientation.
-        clipper.Execute(ClipType.ctUnion, solution, PolyFillType.pftNonZero, PolyFillType.pftNonZero);
+        clipper.Execute(ClipType.ctUnion, solution, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
         return solution;
     }
 
@@ -1391,7 +1391,7 @@ internal sealed partial class GeometryUtil
         List<List<IntPoint>> solution = new List<List<IntPoint>>();
         // Positive fill keeps only regions with a winding count above zero, so oppositely oriented
         // paths cut holes instead of adding area.
-        clipper.Execute(ClipType.ctUnion, solution, PolyFillType.pftPositive, PolyFillType.pftPositive);
+        clipper.Execute(ClipType.ctUnion, solution, ClipperLib.PolyFillType.pftPositive, ClipperLib.PolyFillType.pftPositive);
         return solution;
     }
 
