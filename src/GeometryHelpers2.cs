@@ -529,7 +529,7 @@ internal sealed class GeometryHelpers2
             return hit;
         }
         double numeratorA = startA.X * (endB.Y - startB.Y) + startB.X * (startA.Y - endB.Y) + endB.X * (startB.Y - startA.Y);
-        hit.ParameterA = numeratorA / denominator;
+        hit.ParameterA = (float)(numeratorA / denominator);
         // Numerators near 0 or near the denominator flag a hit at an endpoint; the tolerance is
         // the one in MathUtil.
         if (MathUtil.IsNearZero(numeratorA))
@@ -541,7 +541,7 @@ internal sealed class GeometryHelpers2
             hit.AtEndA = true;
         }
         double numeratorB = -1f * (startA.X * (startB.Y - endA.Y) + endA.X * (startA.Y - startB.Y) + startB.X * (endA.Y - startA.Y));
-        hit.ParameterB = numeratorB / denominator;
+        hit.ParameterB = (float)(numeratorB / denominator);
         if (MathUtil.IsNearZero(numeratorB))
         {
             hit.AtStartB = true;
@@ -1108,8 +1108,8 @@ internal sealed class GeometryHelpers2
         Vector2F max = new Vector2F(float.MinValue, float.MinValue), min = new Vector2F(float.MaxValue, float.MaxValue);
         foreach (Vector2F point in points)
         {
-            max = ListUtil.Max(point, max);
-            min = ListUtil.Min(point, min);
+            max = Vector2F.Max(point, max);
+            min = Vector2F.Min(point, min);
         }
         min -= new Vector2F(margin, margin); max += new Vector2F(margin, margin); return new BoundingBox3(min, max);
     }
@@ -1292,7 +1292,7 @@ internal sealed class GeometryHelpers2
     {
         int scale = GetPrecisionScale();
         ClipperLib.ClipperOffset clipperOffset = new ClipperLib.ClipperOffset((double)MathUtil.Clamp(SceneState.GetSettings().CurveOffsetMiterLimit, 1f, 25f), 0.25);
-        ClipperLib.JoinType joinType = SceneState.GetSettings().CurveOffsetType;
+        ClipperLib.JoinType joinType = (ClipperLib.JoinType)SceneState.GetSettings().CurveOffsetType;
         clipperOffset.AddPaths(paths, joinType, ClipperLib.EndType.etClosedPolygon);
         List<List<ClipperLib.IntPoint>> solution = new List<List<ClipperLib.IntPoint>>();
         clipperOffset.Execute(ref solution, distance * scale);
@@ -1351,7 +1351,7 @@ internal sealed class GeometryHelpers2
     /// </summary>
     public static FClipper2.JoinType GetJoinType()
     {
-        ClipperLib.JoinType joinType = SceneState.GetSettings().CurveOffsetType;
+        ClipperLib.JoinType joinType = (ClipperLib.JoinType)SceneState.GetSettings().CurveOffsetType;
         if (joinType == ClipperLib.JoinType.jtSquare)
         {
             return FClipper2.JoinType.Square;
