@@ -49,9 +49,9 @@ internal sealed class CylinderMesh : Mesh, IModelProvider
         BackgroundJob.MeshTimer.Stop();
         // Only Z is scaled because the radii are already absolute. Scale must come before the
         // rotation, or the stretch would land on the wrong axis.
-        MatrixFactory scale = MatrixFactory.CreateAtPosition(1f, 1f, length, Vector3.Zero2);
-        MatrixFactory rotation = MatrixFactory.CreateFromVectors(Vector3.UnitZ, top - bottom, Vector3.Zero2);
-        MatrixFactory translation = MatrixFactory.CreateTranslated(bottom.X, bottom.Y, bottom.Height);
+        MatrixFactory scale = MatrixFactory.CreateAtPosition(1f, 1f, length, Vector3.Zero2, null);
+        MatrixFactory rotation = MatrixFactory.CreateFromVectors(Vector3.UnitZ, top - bottom, Vector3.Zero2, null);
+        MatrixFactory translation = MatrixFactory.CreateTranslated(bottom.X, bottom.Y, bottom.Height, null);
         ApplyMatrix(scale.GetMatrix());
         ApplyMatrix(rotation.GetMatrix());
         ApplyMatrix(translation.GetMatrix());

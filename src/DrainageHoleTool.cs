@@ -5,9 +5,9 @@ sealed partial class DrainageHoleTool : CommandBase
 {
     public DrainageHoleTool() : base(ResourceStrings.GetString(1582522013))
     {
-        SetIconName(ResourceStrings.GetString(1582540257));
-        SetShortcut(ResourceStrings.GetString(1582540410));
-        SetSettingsType(typeof(DrainageSettingsPanel));
+        SetLabel(ResourceStrings.GetString(1582540257));
+        SetTooltip(ResourceStrings.GetString(1582540410));
+        SetItemType(typeof(DrainageSettingsPanel));
         SetDescription(ResourceStrings2.GetDrainageHoleDescription());
     }
 
@@ -31,13 +31,13 @@ sealed partial class DrainageHoleTool : CommandBase
 
         // ResetHoleMode is handed over as the close callback, so closing the dialog always leaves
         // hole mode.
-        ToolDialog dl = new ToolDialog(ResourceStrings2.GetDrainageHoleTitle(), new Action<DocumentLoadedArgs>(OnDocumentLoaded), new Action(ResetHoleMode), true);
-        dl.SetHoleCallback(new Action<HoleEventArgs>(OnHolePlaced));
+        CallbackItem dl = new CallbackItem(ResourceStrings2.GetDrainageHoleTitle(), new Action<DocumentLoadedArgs>(OnDocumentLoaded), new Action(ResetHoleMode), true);
+        dl.SetSelectionHandler(new Action<StlPlacement>(OnPlacement));
 
         if (AppSettings.ShowToolDialog(dl, false))
         {
-            SetChecked(true);
-            SetHoleMode(true);
+            IsEnabled(true);
+            IsVisible(true);
 
             // The settings editor is bound to the named node, and its values come from the shared
             // drainage hole settings.
@@ -49,6 +49,6 @@ sealed partial class DrainageHoleTool : CommandBase
 
     public void ResetHoleMode()
     {
-        SetHoleMode(false);
+        IsVisible(false);
     }
 }

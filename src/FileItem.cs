@@ -2,7 +2,7 @@ using FCore.objects;
 using System.Linq;
 
 [CriticalFeature(FCore.io.FTypes.FDrainageHole)]
-internal sealed class FileItem : ChildItem, IModelProvider
+internal sealed partial class FileItem : ChildItem, IModelProvider
 {
     /// <summary>
     /// There are no own properties; zero is the depth passed to ApplyDepth.

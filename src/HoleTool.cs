@@ -29,7 +29,7 @@ internal sealed partial class HoleTool : CommandBase
         // opened; otherwise nothing else changes.
         if (result)
         {
-            SetOperationRunning(true);
+            IsEnabled(true);
             IsVisible(true);
             ISceneNode node = AppHost.Scene.FindNode(ResourceStrings.GetString(1582550688), true);
 
