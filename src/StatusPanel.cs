@@ -1,4 +1,4 @@
-internal sealed class StatusPanel : ToolBase
+internal sealed partial class StatusPanel : ToolBase
 {
     public IntInput SelectedIndex = new IntInput(EncodedStringTable.LookupString(-2032457917));
     public IntInput IsPicked = new IntInput(EncodedStringTable.LookupString(-2032408891));

@@ -1,0 +1,2 @@
+// Names the mesh part joins to existing types.
+global using DrawContext = StatusPanel;
