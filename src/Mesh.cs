@@ -1409,7 +1409,7 @@ public partial class Mesh : IModelProvider, ILifecycle
                     boundaryEdge.rowSpan = current;
                     boundaryEdge.columnSpan = -1;
                     boundaryEdge.position = GetTriangles()[current].Normal;
-                    TransformVertexTo(ref boundaryEdge.position, out boundaryEdge.origin);
+                    TransformVertexTo(ref boundaryEdge.Origin, out boundaryEdge.Extent);
                     boundaries.Add(boundaryEdge);
                 }
                 else
@@ -1441,7 +1441,7 @@ public partial class Mesh : IModelProvider, ILifecycle
                         fold.rowSpan = current;
                         fold.columnSpan = neighbor;
                         fold.position = (GetTriangles()[current].Normal + GetTriangles()[neighbor].Normal) / 2f;
-                        TransformVertexTo(ref fold.position, out fold.origin);
+                        TransformVertexTo(ref fold.Origin, out fold.Extent);
                         Vector3 normal = normals[current];
                         int firstIndex = GetTriangles()[fold.rowSpan].VertexIndices.ChooseComponent(fold.row, fold.column);
                         int secondIndex = GetTriangles()[fold.columnSpan].VertexIndices.ChooseComponent(fold.row, fold.column);

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The clean-up steps the welding and neighbour passes call, under their names.
+/// </summary>
+public partial class FaceMesh
+{
+    /// <summary>
+    /// Drops every vertex no triangle uses (after degenerate faces were removed) and renumbers the
+    /// triangles' corners to match.
+    /// </summary>
+    public void RemoveUnusedVertices()
+    {
+        Vector3[] vertexArray = GetVertices();
+        Triangle2[] triangles = GetTriangles();
+        if (vertexArray == null || triangles == null)
+        {
+            return;
+        }
+
+        bool[] unused = new bool[vertexArray.Length];
+        for (int i = 0; i < unused.Length; i++)
+        {
+            unused[i] = true;
+        }
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            for (int j = 0; j < 3; j++)
+            {
+                int vertex = triangles[i].VertexIndices[j];
+                if (vertex >= 0 && vertex < unused.Length)
+                {
+                    unused[vertex] = false;
+                }
+            }
+        }
+
+        int unusedCount = 0;
+        for (int i = 0; i < unused.Length; i++)
+        {
+            if (unused[i])
+            {
+                unusedCount++;
+            }
+        }
+        if (unusedCount > 0)
+        {
+            RemoveVertices(unused, unusedCount);
+        }
+    }
+
+    /// <summary>
+    /// After the triangle or vertex count changed: the vertex adjacency is dropped (rebuilt on
+    /// demand), area and volume are measured again, and the buffers are uploaded again.
+    /// </summary>
+    public void UpdateCounts()
+    {
+        ClearAdjacency();
+        areaDirty = true;
+        volumeDirty = true;
+        Finish();
+    }
+
+    /// <summary>Drops the vertex adjacency before the triangle links are worked out again.</summary>
+    public void ResetTopology() => ClearAdjacency();
+
+    /// <summary>For each vertex, the triangles that use it.</summary>
+    public List<int>[] GetVertexFaceLists() => GetVertexFaces();
+
+    /// <summary>An empty mesh with the given first pick id and colour (triangles are added later).</summary>
+    public FaceMesh(uint id, SkiaSharp.SKColor color) : base(id, color)
+    {
+    }
+
+    /// <summary>A normal in model space turned by the object transform (unit length).</summary>
+    public Vector3 TransformNormal(Vector3 normal) => TransformVertex(normal);
+
+    /// <summary>Stores the crease (sharp) edges found by the neighbour pass.</summary>
+    public void SetCreaseEdges(BoundsRect[] edges) => SetEdges(edges);
+}
