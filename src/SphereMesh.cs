@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using SkiaSharp;
 
-[FileType(MiteZa.io.FTypes.FSphere)]
+[FileType(FCore.io.FTypes.FSphere)]
 internal sealed partial class SphereMesh : MeshModel, ISerializableSettings
 {
     /// <summary>
