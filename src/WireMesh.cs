@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rotation) {
+internal sealed class WireMesh(string name) : MeshBase(name) {
     private Vector3[] positions;
     private Vector3[] directions;
     private Vector3[] colors;
@@ -21,17 +21,17 @@ internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rota
         vbo3 = AppHost.DrawSink().GetErrorCode();
 
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo1);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(positions.Length * Vector3.SizeInBytes), positions, BufferUsage.StaticDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(positions.Length * Vector3.SizeInBytes), positions, BufferUsage.StaticDraw);
         AppHost.DrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.DrawSink().DrawElements(0);
 
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo2);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(directions.Length * Vector3.SizeInBytes), directions, BufferUsage.StaticDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(directions.Length * Vector3.SizeInBytes), directions, BufferUsage.StaticDraw);
         AppHost.DrawSink().SetUniformArray(1, 3, ArrayUniform.Float, true, Vector3.SizeInBytes, 0);
         AppHost.DrawSink().DrawElements(1);
 
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo3);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(colors.Length * Vector3.SizeInBytes), colors, BufferUsage.StaticDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(colors.Length * Vector3.SizeInBytes), colors, BufferUsage.StaticDraw);
         AppHost.DrawSink().SetUniformArray(2, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.DrawSink().DrawElements(2);
 
@@ -43,11 +43,11 @@ internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rota
 
     protected override void Refresh() {
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo1);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(positions.Length * Vector3.SizeInBytes), positions, BufferUsage.StreamDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(positions.Length * Vector3.SizeInBytes), positions, BufferUsage.StreamDraw);
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo2);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(directions.Length * Vector3.SizeInBytes), directions, BufferUsage.StreamDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(directions.Length * Vector3.SizeInBytes), directions, BufferUsage.StreamDraw);
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo3);
-        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, new(colors.Length * Vector3.SizeInBytes), colors, BufferUsage.StaticDraw);
+        AppHost.DrawSink().BufferData(BufferTarget.ArrayBuffer, (nint)(colors.Length * Vector3.SizeInBytes), colors, BufferUsage.StaticDraw);
         AppHost.DrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
@@ -166,7 +166,7 @@ internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rota
         foreach (ArrowLine line in lines) {
             ends[endIndex] = line.Start;
             ends[endIndex + 1] = line.End;
-            segmentColors[colorIndex] = BitmapHelpers.ToNormalizedRgb(line.Color);
+            segmentColors[colorIndex] = BitmapHelpers.ToNormalizedRgb(line.ColorD);
             endIndex += 2;
             colorIndex++;
         }
