@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using SkiaSharp;
 
 [FileType(FCore.io.FTypes.FCylinderHollow)]
-internal sealed class HollowCylinder : Mesh, ISerializableSettings
+internal sealed class HollowCylinder : MeshModel, ISerializableSettings
 {	
 	/// <summary>
 	/// Geometry is built at unit height (Z 0 to 1), then stretched to the height and shifted so
@@ -47,12 +47,12 @@ internal sealed class HollowCylinder : Mesh, ISerializableSettings
 
     public HollowCylinder CloneShape()
     {
-        return (HollowCylinder)CloneInternal();
+        return (HollowCylinder)CloneCore();
     }
 
-    protected override Mesh CloneInternal()
+    protected override MeshModel CloneCore()
     {
-        return (HollowCylinder)base.CloneInternal();
+        return (HollowCylinder)base.CloneCore();
     }
 
     public void BuildGeometry(float innerDiameter, float outerDiameter, float height)

@@ -52,7 +52,7 @@ internal sealed class HollowCylinderShape : FaceMesh, IModelProvider
 
     public HollowCylinderShape Copy()
     {
-        return (HollowCylinderShape)CloneCore();
+        return (HollowCylinderShape)CloneInternal();
     }
 
     protected override Mesh CloneInternal()
