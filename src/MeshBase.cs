@@ -1,7 +1,7 @@
 /// <summary>
 /// Base class for a project object
 /// </summary>
-internal abstract class MeshBase : ILifecycle {
+internal abstract partial class MeshBase : ILifecycle {
     protected int IndexBufferId = -1;
     protected int TextureId = -1;
     protected int VertexBufferId = -1;
