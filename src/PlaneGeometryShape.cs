@@ -16,14 +16,14 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 	}
 	public PlaneGeometryShape (RenderContext stl, Vector3 c, Vector3 n, float r)  : base(AppSettings.vmu(1), SKColors.Orange) {
         Style = stl;
-		sov(new Vector3[0]);
-		sox(new Triangle2[0]);
+		SetVertices(new Vector3[0]);
+		SetTriangles(new Triangle2[0]);
 		snd = new GumballFlags(true, true, false, false);
 		// Scale must be set before BuildOutline, because the disc radius is read from it while the
 		// triangles are built.
 		Scale = r;
 		sot(0.65F);
-		spn(true);
+		SetHighlighted(true);
 		BuildOutline(n, c);
 	}
 	public short PropertyCount
@@ -41,7 +41,7 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		SerializationHelper.akcy(h);
 	}
     public void BuildOutline(Vector3 center, Vector3 normal) {
-		sry();
+		ResetTransforms();
 		// The fixed offset keeps vecDef from equalling the normal, so the vector derived from the
 		// two can give a starting direction in the plane.
 		Vector3 vecDef = normal + new Vector3(1.234234F, 2.3453434F, 3.3454354F);
@@ -53,13 +53,13 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		// direction comes back to its start, so the disc closes.
 		Matrix4 m = Matrix4.abaj(normal, ((float)(2d * Math.PI / (double)segments)));
 		Points = new List<Vector3>();
-		outline.amqx();
+		outline.Reset();
 		Vector3 yVec = this.EndPoint;
 		Vector3 nVec = Vector3.Rotate(yVec, m);
 		for (int i = 0; i < segments; ++i)
 		{
 			// Each pass adds one wedge from the centre to two neighbouring rim points.
-			outline.amqy(center, center + yVec * Scale, center + nVec * Scale);
+			outline.AddTriangle(center, center + yVec * Scale, center + nVec * Scale);
 			yVec = Vector3.Rotate(yVec, m);
 			nVec = Vector3.Rotate(nVec, m);
 		}
@@ -68,11 +68,11 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 	}
 
 	public override bool ContainsIndex(uint index) {
-		if ( index < sph())
+		if ( index < GetBaseIndexValue())
 			return false;
 
-		// This is true only when index equals sph(), so the shape owns a single index.
-		return index < sph() + 1u;
+		// This is true only when index equals GetBaseIndexValue(), so the shape owns a single index.
+		return index < GetBaseIndexValue() + 1u;
 	}
 
 	public override void Begin() {
@@ -83,14 +83,14 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		// Blending is on only for this draw, so the colour's alpha of 150 shows the disc as
 		// semi-transparent.
 		AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
-		Matrix4 center = ssb();
+		Matrix4 center = GetCombinedTransform();
 
-		outline.amrh(center, BitmapHelpers.ToNormalizedColor(new SKColor(125, 125, 0, 150)));
+		outline.Draw(center, BitmapHelpers.ToNormalizedColor(new SKColor(125, 125, 0, 150)));
 		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
 	}
 
 	public override void Suspend() {
 		base.Suspend();
-		outline.__nd6e27d67d32d0e98f5c8010b();
+		outline.Suspend();
 	}
 }
