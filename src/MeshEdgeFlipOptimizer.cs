@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Reduces each context's first mesh by collapsing shared edges in order of quadric error, keeping
 /// open borders fixed.
 /// </summary>
-sealed class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
+sealed partial class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
 {
     List<RenderContext> CulledVersion;
     int Percentage;
@@ -145,7 +145,7 @@ sealed class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
             VertexQuadrics[a] = VertexQuadric.Zero;
             foreach (int b in VertexFaces[a])
             {
-                VertexQuadrics[a].AddWeighted(TriangleArea[b], ref TriangleQuadrics[b]);
+                VertexQuadrics[a].AddScaled(TriangleArea[b], ref TriangleQuadrics[b]);
             }
         }
     }
@@ -197,7 +197,7 @@ sealed class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
             return GeometryExtensions.ToVector3f(0.5f * (MESH.GetVertices()[v0] + MESH.GetVertices()[v1]));
         Coordinate3D Optimum = Coordinate3D.Zero;
         // The tolerance equals double machine epsilon, so only near-singular systems fall back.
-        if (Q.TryComputeMinimum(ref Optimum, 2.220446049250313e-16))
+        if (Q.TrySolve(ref Optimum, 2.220446049250313e-16))
             return Optimum;
         Coordinate3D P0 = GeometryExtensions.ToVector3f(MESH.GetVertices()[v0]);
         Coordinate3D P1 = GeometryExtensions.ToVector3f(MESH.GetVertices()[v1]);
@@ -271,8 +271,8 @@ sealed class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposable
         if (newpos.LengthSquared() > MaximumDistance * MaximumDistance)
             return FlipResult.TooLong;//distance based discarding
 
-        VertexQuadric Merged = EdgeRecords[EdgeNdx].Quadric;
-        Vector3 Target = GeometryExtensions.ToVector2f(EdgeRecords[EdgeNdx].Position);
+        VertexQuadric Merged = EdgeRecords[EdgeNdx].source;
+        Vector3 Target = GeometryExtensions.ToVector3d(EdgeRecords[EdgeNdx].key);
 
         // Both endpoints are tested so no surviving fan triangle turns over at the target.
         if (IsMutilated(MESH, ref Target, RemoveNdx, VertexFaces[RemoveNdx], FaceNdx, AdjacentNdx))
