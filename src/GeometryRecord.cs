@@ -52,7 +52,7 @@ internal sealed class GeometryRecord : RasterLayer
 	{
 		ShapeDataContext shapeContext = (ShapeDataContext)(object)context;
 		DataOffset = (int)stream.Position;
-		stream.Position = shapeContext.HeaderOffset + Index * 36;
+		stream.Position = shapeContext.LayerDefinitionsOffset + Index * 36;
 		BinaryWriter binaryWriter = new BinaryWriter(stream);
 		binaryWriter.Write(Start);
 		binaryWriter.Write(Extent);
@@ -69,9 +69,9 @@ internal sealed class GeometryRecord : RasterLayer
 		stream.Position = DataOffset;
 		// A key of zero writes plain data; otherwise the image is transformed with a keystream
 		// seeded by the key and the layer index.
-		if (shapeContext.GetEncryptionKey() > 0)
+		if (shapeContext.GetDataOffset() > 0)
 		{
-			byte[] value = KeystreamGenerator.ApplyKeystream(shapeContext.GetEncryptionKey(), (uint)Index, GetImageData());
+			byte[] value = KeystreamGenerator.ApplyKeystream(shapeContext.GetDataOffset(), (uint)Index, GetImageData());
 			binaryWriter.Write(value);
 		}
 		else
@@ -83,12 +83,12 @@ internal sealed class GeometryRecord : RasterLayer
 	public override byte[] ProcessBytes(ElementContext context, byte[] data = null)
 	{
 		ShapeDataContext shapeContext = (ShapeDataContext)(object)context;
-		return PixelRunCodec.DecodeAlphaRuns(shapeContext.ImageWidth, shapeContext.ImageHeight, GetImageData());
+		return PixelRunCodec.DecodeAlphaRuns(shapeContext.ResolutionX, shapeContext.ResolutionY, GetImageData());
 	}
 
 	public override void LoadBytes(byte[] data, ElementContext context)
 	{
 		ShapeDataContext shapeContext = (ShapeDataContext)(object)context;
-		SetImageData(PixelRunCodec.EncodeHalvedRuns(data, shapeContext.GetImageSize().Width, shapeContext.GetImageSize().Height));
+		SetImageData(PixelRunCodec.EncodeHalvedRuns(data, shapeContext.ResolutionX, shapeContext.ResolutionY));
 	}
 }

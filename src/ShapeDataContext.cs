@@ -61,8 +61,8 @@ internal class ShapeDataContext : FileFormatBase
 
     public ShapeDataContext(int version, string file, FCore.pelleria.Machine g, FCore.pelleria.PrintProfile s, SKBitmap preview, int layers_total, float volumeMm3) : base(g, s, file)
     {
-        SetModified(false);
-        SetFilePath(file, ResourceStrings.GetString(1582535268));
+        SetDirtyFlag(false);
+        SetPath(file, ResourceStrings.GetString(1582535268));
 
         // The previews are always resized to 400×300 and 200×125. The width and height written to
         // each preview record follow these sizes.
@@ -187,7 +187,7 @@ internal class ShapeDataContext : FileFormatBase
         RestTimeAfterLift = 0.0f;
         RestTimeBeforeLift = 0.0f;
         BottomRetractHeight2 = 0.0f;
-        LastLayerIndex = (uint)(TotalLayers - 1);
+        LastLayerIndex = (uint)(LayerCount - 1);
     }
 
     public ShapeDataContext(string filePath) : base(filePath)
@@ -755,7 +755,7 @@ internal class ShapeDataContext : FileFormatBase
         // layer index, so every layer must be handled with the same index it was stored under.
         if (GetDataOffset() > 0u)
         {
-            line.SetData(KeystreamGenerator.ApplyKeystream(GetDataOffset(), (uint)layer_index, line.GetData()));
+            line.SetImageData(KeystreamGenerator.ApplyKeystream(GetDataOffset(), (uint)layer_index, line.GetImageData()));
         }
 
         Layers.Add(line);
