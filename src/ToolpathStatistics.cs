@@ -23,7 +23,7 @@ internal sealed class ToolpathStatistics
     
     public ToolpathStatistics(MeshBlock block)
     {
-        SetStart(block.StartHeight);
+        SetStart(block.ZBottom);
         SetOffset(0f);
         
         // LINQ Min and Max throw on an empty sequence. An empty block therefore keeps count,
@@ -33,11 +33,11 @@ internal sealed class ToolpathStatistics
             return;
         }
         SetCount((uint)block.GetChunks().Count);
-        SetTotalLength((float)block.GetChunks().Sum(chunk => chunk.GetLength()));
-        SetMinX((float)block.GetChunks().Min(chunk => chunk.Start.X));
-        SetMinY((float)block.GetChunks().Min(chunk => chunk.Start.Y));
-        SetMaxX((float)block.GetChunks().Max(chunk => chunk.End.X));
-        SetMaxY((float)block.GetChunks().Max(chunk => chunk.End.Y));
+        SetTotalLength((float)block.GetChunks().Sum(chunk => chunk.ahsc()));
+        SetMinX((float)block.GetChunks().Min(chunk => chunk.Min.X));
+        SetMinY((float)block.GetChunks().Min(chunk => chunk.Min.Y));
+        SetMaxX((float)block.GetChunks().Max(chunk => chunk.Max.X));
+        SetMaxY((float)block.GetChunks().Max(chunk => chunk.Max.Y));
     }
 
     public float GetStart()
