@@ -21,7 +21,7 @@ internal sealed class TextLabelView : LayoutItem
 	private SKBitmap bitmap;
 	private SKBitmap grayBitmap;
 	private bool refreshPending;
-	public LayoutPanel host;
+	public ZalvaRa.ButtonBar host;
 
 	/// <summary>
 	/// Plain action label. Activation only invokes the callback.
@@ -53,11 +53,11 @@ internal sealed class TextLabelView : LayoutItem
 		TextLabelView.EventForwarder forwarder = new TextLabelView.EventForwarder();
 		forwarder.source = item;
 		forwarder.owner = this;
-		iconType = forwarder.source.GetValueType();
+		iconType = forwarder.source.GetItemType();
 		labelText = forwarder.source.GetTag();
-		if (forwarder.source.GetShortcutKey() != FCore.fservices.KeyService.FKey.None)
+		if (forwarder.source.GetKey() != FCore.fservices.KeyService.FKey.None)
 		{
-			labelText += EncodedStringTable.LookupString(-2032513250) + KeyExtensions.ToKeyString(forwarder.source.GetShortcutKey()) + EncodedStringTable.LookupString(-2032509569);
+			labelText += EncodedStringTable.LookupString(-2032513250) + KeyExtensions.ToKeyString(forwarder.source.GetKey()) + EncodedStringTable.LookupString(-2032509569);
 		}
 		labelDirty = true;
 		isSelectable = forwarder.source.IsExpanded();
@@ -100,7 +100,7 @@ internal sealed class TextLabelView : LayoutItem
 				ClearRefreshPending();
 				return;
 			}
-			host.ResetSelection();
+			host.ClosePendingMenus();
 			MarkRefreshPending();
 			return;
 		});
@@ -411,7 +411,7 @@ internal sealed class TextLabelView : LayoutItem
 			ClearRefreshPending();
 			return;
 		}
-		host?.ResetSelection();
+		host?.ClosePendingMenus();
 		MarkRefreshPending();
 	}
 
@@ -427,7 +427,7 @@ internal sealed class TextLabelView : LayoutItem
 		{
 			if (changed)
 			{
-				owner.iconType = item.GetValueType();
+				owner.iconType = item.GetItemType();
 				owner.RebuildBitmaps();
 			}
 		}
@@ -455,7 +455,7 @@ internal sealed class TextLabelView : LayoutItem
 
 		internal void ReloadValueType()
 		{
-			owner.iconType = source.GetValueType();
+			owner.iconType = source.GetItemType();
 			owner.RebuildBitmaps();
 		}
 
