@@ -7,7 +7,7 @@ using System.Linq;
 /// several names (members that only forward to another one). Constructor order:
 /// (points, z, kind, hole, layer index, support/closed, part id, group id, thickness).
 /// </summary>
-public class Contour
+public partial class Contour
 {
     private List<Point2D> points;
     private List<Vector33> normals;

@@ -308,7 +308,7 @@ internal sealed class CurveGroup : Mesh, IModelProvider
 						previousSliceContours = group.GetItems().Where((Contour c) => c.SliceIndex == slice - 1).ToList();
 						foreach (Contour previous in previousSliceContours)
 						{
-							if (previous.Overlaps(newCurvesContour) && GeometryUtil.ClassifyShapeRelation(newCurvesContour, previous, false) != EPopulationResult.Disjoint)
+							if (previous.Overlaps(newCurvesContour) && GeometryUtil.ClassifyShapeRelation(newCurvesContour, previous, false) != ShapeRelation.Disjoint)
 							{
 								touchedGroups.Add(group);
 								break;

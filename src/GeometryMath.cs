@@ -57,19 +57,19 @@ internal sealed class GeometryMath {
         if (u >= 0.0 && u <= segmentLength) {
             hasFirst = true;
             result = new IndexedPair(0);
-            result.ailu++;
-            result.ailv = start + u * d;
+            result.Id++;
+            result.First = start + u * d;
         } else {
             result = new IndexedPair(0);
         }
 
         // ailu counts hits (0 to 2); ailw is set only when both roots lie on the segment.
         if (t >= 0.0 && t <= segmentLength) {
-            result.ailu++;
+            result.Id++;
             if (hasFirst) {
-                result.ailw = start + t * d;
+                result.Second = start + t * d;
             } else {
-                result.ailv = start + t * d;
+                result.First = start + t * d;
             }
         }
 
