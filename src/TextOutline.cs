@@ -259,17 +259,16 @@ internal sealed class TextOutline
 			}
 		}
 
-		BitmapTracer tracer = new (bitmapWidth, bitmapHeight, pixels);
-
-		tracer.Trace((int)gap);
-
-		foreach (Region region in tracer.GetRegions())
+		// The white pixels are traced into outlines with holes nested inside them; every outline
+		// and hole (and any island inside a hole) becomes one closed line.
+		ContourTracer tracer = new ContourTracer(pixels, bitmapWidth, bitmapHeight, true, 1, (int)gap);
+		List<ContourNode> pending = tracer.GetContours(255);
+		while (pending.Count > 0)
 		{
-			GetLines().Add(region.GetOuter());
-			foreach (Ring hole in region.GetHoles())
-			{
-				GetLines().Add(hole.GetPoints());
-			}
+			ContourNode node = pending[pending.Count - 1];
+			pending.RemoveAt(pending.Count - 1);
+			GetLines().Add(node.Points.Select(p => new Vector2(p.X, p.Y)).ToList());
+			pending.AddRange(node.InnerPolys);
 		}
 
 		UpdateBounds();
