@@ -15,13 +15,13 @@ class ArrowShape : CanvasBase
         SKPoint[] p1 = [new SKPoint(0.7f, 0)
         ,new SKPoint(0.7f, 0.4f)
         ,new SKPoint(1, 0.2f)];
-        DrawPolygon(p1, color, false, T.rock, 1);
+        DrawPolygon(p1, color, false, ResourceStrings.GetString(1582508818), 1);
 
 
         // Same for the lower line ending at (0.7, 0.8).
         SKPoint[] p2 = [new SKPoint(0.7f, 0.6f)
         ,new SKPoint(0.7f, 1)
         ,new SKPoint(1,0.8f)];
-        DrawPolygon(p2, color, false, T.rock, 1);
+        DrawPolygon(p2, color, false, ResourceStrings.GetString(1582508818), 1);
     }
 }

@@ -120,7 +120,7 @@ internal sealed class CubeGeometry : ConfigFlags {
             triL[triCounter].EdgeIndices.B = TemplateTriangles[j].EdgeIndices.B + num;
             triL[triCounter].EdgeIndices.C = TemplateTriangles[j].EdgeIndices.C + num;
             // Runs after the vertex loop, so the normal uses the final positions.
-            triL[triCounter].ComputeNormal(nvL, out triL[triCounter].Normal);
+            triL[triCounter].Normal = triL[triCounter].ComputeNormal(nvL);
             triCounter++;
         }
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Three integer indices: the corners of a triangle, or a cell of a 3D grid (X, Y, Z).
 /// </summary>
-public struct TriangleIndices
+public partial struct TriangleIndices
 {
     public int X;
     public int Y;
