@@ -235,7 +235,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
 
         Vector33 leftNormal = mesh.GetFaceNormal(edge.LeftNeighbor);
         Vector33 rightNormal = mesh.GetFaceNormal(edge.RightNeighbor);
-        Vector33 delta = edge.num - edge.StartPoint;
+        Vector33 delta = edge.EndPoint - edge.StartPoint;
         Vector33 edgeDirection = delta.asyi();
         if (MathUtil.ozy(leftNormal, rightNormal) > 80.0f)
         {
@@ -288,7 +288,8 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                     // The walk crosses at most 20 faces, so it always ends.
                     for (; steps < 20;)
                     {
-                        state = mesh.GetTriangles()[currentFace].zhx(from, entryEdge, side.aszf(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
+                        Tile crossing = mesh.GetTriangles()[currentFace].zhx(from, entryEdge, side.aszf(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
+                        state = new SearchState { ahkf = crossing.Min, ahkg = crossing.Max, ahkj = crossing.Indices, ahkk = crossing.IsVisible };
                         if (!state.ahkk)
                         {
                             break;

@@ -16,11 +16,11 @@ class LocalizedText
             return string.Empty;
         }
 
-        string text = ResourceStrings2.ResourceManager().GetString(key);
+        string text = LocalizedStrings.GetResourceManager().GetString(key);
         // A missing entry and an empty entry are treated alike and both fall back.
         if (string.IsNullOrEmpty(text)) //try source language.
         {
-            var sourceText = ResourceStrings2.ResourceManager().GetString(key, new System.Globalization.CultureInfo(ResourceStrings.GetString(1582501524)));
+            var sourceText = LocalizedStrings.GetResourceManager().GetString(key, new System.Globalization.CultureInfo(ResourceStrings.GetString(1582501524)));
             if (!string.IsNullOrEmpty(sourceText))
             {
                 text = sourceText;

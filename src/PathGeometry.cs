@@ -320,7 +320,7 @@ internal sealed class PathGeometry {
 					double y = slope * x + intercept;
 					// Row indexes outside rows are dropped, so rows must be presized by the caller
 					// to cover the range wanted.
-					if (ListBounds.IsValidIndex<System.Collections.Generic.List<Point2D>>(rows, row))
+					if (ListBounds.IsIndexValid(rows, row))
 					{
 						rows[row].Add(new Point2D(x, y));
 					}
