@@ -20,7 +20,7 @@ internal sealed class PathNode : ListElement
 			path = ResourceStrings.GetString(1582536906) + path;
 		}
 		this.SetPath(path);
-		this.SetCategory(ResourceStrings.GetString(1582490916));
+		this.SetDescription(ResourceStrings.GetString(1582490916));
 		this.SetValueType(valueType);
 		this.SetChildren(children);
 	}

@@ -430,7 +430,7 @@ internal sealed class PathPlanner
 		{
 			return false;
 		}
-		List<MeshTriangle> triangles = group.GetTriangulation().qop(ray, mesh);
+		List<MeshTriangle> triangles = group.GetTriangulation().CastRay(ray, mesh);
 		if (triangles.Count > 0)
 		{
 			// Among hit triangles, the one with the lowest GetTolerance decides.
@@ -483,7 +483,9 @@ internal sealed class EnumSetting : PropertyEditorBase
 	{
 		object value = null;
 		// On failure the property is left unchanged and false is returned.
-		if (!Enum.TryParse(EnumType, text, out value))
+		// Enum.TryParse(Type, ...) is not in .NET Framework 4.8; Parse throws where it returns false.
+		try { value = Enum.Parse(EnumType, text); } catch (Exception e) when (e is ArgumentException || e is OverflowException) { value = null; }
+		if (value == null)
 		{
 			AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524757), atjt, text));
 			return false;
