@@ -86,9 +86,9 @@ internal sealed class ShapeToolBase : ScreenBase {
             }
 
             // Each mesh is drawn between these two history calls, using the selection colour.
-            ServiceRegistry.GetHistory().kve(Matrix42.wxz, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 4f);
+            ServiceRegistry.GetHistory().ApplyTexturedStyle(Matrix42.wxz, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 4f);
             renderer.DrawMesh();
-            ServiceRegistry.GetHistory().__n4079f5b36f53e5cb9f79dcf6();
+            ServiceRegistry.GetHistory().Reset();
         }
     }
 
