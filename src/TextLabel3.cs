@@ -7,7 +7,7 @@ internal sealed class TextLabel3 : LayoutItem
 	private ImageHolder image;
 
 	public string Text;
-	public ScaleInfo Scale;
+	public float Scale;
 
 	public TextLabel3(string text, ModelView view, SKColor borderColor, SKColor fillColor, Theme theme)
 		: base(view)
