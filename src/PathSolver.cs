@@ -240,7 +240,8 @@ internal sealed class PathSolver
             report.Items.Add(triangle);
         }
 
-        report.Secondary = new Mesh(report.Primary.GetName(), report.Items);
+        // The repaired mesh is built from the collected triangles in the source mesh's colour.
+        report.Secondary = new FaceMesh(report.Primary.GetColor(), report.Items.Select(t => new Triangle(t.VertexA, t.VertexB, t.VertexC)).ToList());
         return report;
     }
 }
