@@ -62,7 +62,7 @@ internal sealed class HollowOperation : ElementBase2
 	public override CommandResult Run(params string[] args)
 	{
 		HollowSettings o = new HollowSettings();
-		if (!o.TryParse(args))
+		if (!o.Parse(args))
 		{
 			return CommandResult.InvalidArguments;
 		}

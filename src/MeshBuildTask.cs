@@ -21,7 +21,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
 
     public MeshBuildTask(LogCallback logCallback, CommandCallback commandCallback, HollowingSettings settings) : base(commandCallback, logCallback)
     {
-        this.models = settings.xqv;
+        this.models = settings.StlObjects;
         this.resolution = settings.Resolution;
 
         this.results = new SupportBatch();
@@ -103,7 +103,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
             {
                 var fillTool = new MeshEdgeFlipOptimizer(null, null, new List<RenderContext>(), this.reduceBy, true);
                 // The reducer receives the abort check so it can stop partway through.
-                newFace = fillTool.OptimizeMesh(newFace, this.reduceBy, true, () => this.failedFlag);
+                newFace = (FaceMesh)fillTool.OptimizeMesh(newFace, this.reduceBy, true, () => this.failedFlag);
             }
 
             if (this.failedFlag)

@@ -63,7 +63,7 @@ internal sealed class MeshCheckPanel : IPresenter {
 
   private void OnDefectToggleClicked(object a, EventArgs d) {
     var q = (IImageStyle)a;
-    var f = (MeshDefect)q.__n7848b5665fa9d19dcea27d48();
+    var f = (MeshDefect)q.Data();
     bool shown = false;
     // Each defect kind has its own highlight flag in AppSettings, so several kinds can be
     // highlighted at once. A kind that matches no branch leaves shown false and resets the icon to
@@ -97,7 +97,7 @@ internal sealed class MeshCheckPanel : IPresenter {
   /// The completion handler is wrapped in Profiler.pxo, and the text result d is passed on, while
   /// the bool is not used here.
   /// </summary>
-  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().__n0894a74fbec41119833b1a6f(d); base.__n0a1daff4b4c6cd93407b250c(null); }); }
+  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().PublishCommands(d); base.__n0a1daff4b4c6cd93407b250c(null); }); }
 
   private void OnChanged(ChangedEventArgs a) { __n78dd573e308160cefd5fb3a9(); }
 

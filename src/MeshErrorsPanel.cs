@@ -132,7 +132,7 @@ internal sealed class MeshErrorsPanel : ProgressPageBase
 
         errorTable.ApplyValues(
         [
-            AppStartup.Controls.CreateIconButton(16, 16, IconCache.GetIcon(typeof(IntersectionIcon), null), null, null),
+            AppStartup.Controls.CreateIconButton(16, 16, IconCache.GetIcon(typeof(PolylineDrawing), null), null, null),
             AppStartup.Controls.CreateTextLabel(LocalizedStrings.ResourceText219()),
             intersectingFaceItem,
             AppStartup.Controls.CreateIconButton(16, 16, IconCache.GetIcon(typeof(CircleDrawer), null),this.OnToggleErrorDisplay, MeshErrorType.IntersectingFace),

@@ -492,7 +492,7 @@ internal sealed class MeshRepairTask : ContextBase, IProgressReporter, IDisposab
 		// was placed.
 		repairedModel.MultiplyTransform(originalModel.GetRenderTransform(false));
 		ObjectEditCommand command = new ObjectEditCommand(currentObject, new List<MeshModel> { repairedModel });
-		Report.GetWorker().Execute(command);
+		Report.GetWorker().AddChild(command);
 		Report.GetMessages().Add(EncodedStringTable.LookupString(-2032502449) + currentObject.Name);
 		// The change is repaired minus original, so 1200 triangles before and 1180 after reports
 		// -20.
