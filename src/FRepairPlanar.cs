@@ -10,7 +10,7 @@ internal sealed class
 	{
 		SetCategory( EncodedStringTable.LookupString( -2032484650 ) );
 		SetDescription( EncodedStringTable.LookupString( -2032485060 ) );
-		SetElementType( typeof( FillOptions ) );
+		SetElementType( typeof( HoleRow ) );
 		SetHelpText( LocalizedStrings.LocalizedText1702() );
 	}
 

@@ -99,7 +99,7 @@ internal sealed class MeshRepairPanel : ProgressPageBase
             // The task becomes the active workspace, so RefreshView leaves the enabled state alone
             // until it is cleared.
             SceneState.SetActiveWorkspace(new MeshRepairTask(new LogCallback(this.ReportProgress), new MessageCallback(this.FileWork), SceneState.GetSelectionForEdit().ToList<ObjectGroup>(), this.chkUseLocalRepair.GetValue()));
-            this.ShowProgress();
+            this.BeginProcessing();
             SceneState.GetActiveWorkspace().Start2(false);
         }
         else
@@ -124,7 +124,7 @@ internal sealed class MeshRepairPanel : ProgressPageBase
             {
                 ExportContext meshToOpen = (ExportContext)outputObject;
                 // Only a non-null, valid worker mesh is added to the undo history.
-                if (meshToOpen.GetWorker() != null && meshToOpen.GetWorker().IsValid())
+                if (meshToOpen.GetWorker() != null && meshToOpen.GetWorker().HasChildren())
                 {
                     SceneState.undoHistory.AddNewMesh(meshToOpen.GetWorker(), false);
                 }
