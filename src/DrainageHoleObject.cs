@@ -3,7 +3,7 @@ using FCore.io;
 using FCore.objects;
 
 [FileType(FTypes.FDrainageHole)]
-internal sealed class DrainageHoleObject : AttachedObjectGroup, ISerializableSettings
+internal sealed partial class DrainageHoleObject : AttachedObjectGroup, ISerializableSettings
 {
     public short PropertyCount => 0;
 

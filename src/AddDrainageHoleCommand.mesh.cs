@@ -1,0 +1,60 @@
+using System;
+using FCore.objects;
+
+/// <summary>
+/// The add-hole tool's handlers: a click on a part adds a drainage hole there, and hovering draws
+/// the axis the hole would take.
+/// </summary>
+internal sealed partial class AddDrainageHoleCommand
+{
+    /// <summary>
+    /// Adds a drainage hole at the clicked point (Start) along the surface normal (End): a
+    /// cylinder from one outer diameter inside the part to half of it outside, inner diameter at
+    /// the inside end and outer at the surface (DrainageHoleObject.OnSettingsChanged keeps them in
+    /// step), with a copy of the support profile's drainage hole settings. It goes through the undo
+    /// history.
+    /// </summary>
+    public void OnHolePlaced(SliceInfo info)
+    {
+        if (info == null || info.Style == null)
+        {
+            return;
+        }
+
+        FDrainageHoleSettings settings = (FDrainageHoleSettings)SceneState.GetSupportProfile().DrainageHoleSettings.CreateInstance();
+        Vector33 normal = info.End;
+        if (normal.Length() == 0f)
+        {
+            normal = Vector33.UnitZ;
+        }
+        normal = normal.Normalized();
+
+        float depth = Math.Max(Math.Max(settings.DiameterInside, settings.DiameterOutside), 0.1f);
+        Vector33 inside = info.Start - normal * depth;
+        Vector33 outside = info.Start + normal * (depth * 0.5f);
+        CylinderPrimitive2 cylinder = new CylinderPrimitive2(SceneState.GetSettings().NodeColor, inside, settings.DiameterInside, outside, settings.DiameterOutside);
+
+        DrainageHoleObject hole = new DrainageHoleObject(info.Style, settings, LocalizedStrings.AddHoleCaption());
+        hole.GetMeshes().Add(cylinder);
+        hole.InitializeShape();
+        SceneState.undoHistory.InvokeActionToExecute(new ObjectTracker(info.Style, hole), false);
+    }
+
+    /// <summary>
+    /// While the pointer is over a part, draws the hole axis from the hovered point (Source) along
+    /// the surface normal (Destination), one outer diameter long.
+    /// </summary>
+    public static void OnSlotMessage(ItemSlot slot)
+    {
+        if (slot == null || slot.Item == null)
+        {
+            return;
+        }
+
+        float length = Math.Max(SceneState.GetSupportProfile().DrainageHoleSettings.DiameterOutside, 0.1f);
+        AppStartup.GetMainWindow().lza.AddNodeLine(slot.Source, slot.Source + slot.Destination * length, SceneState.GetSettings().NodeLineColor, 2f);
+    }
+
+    /// <summary>The hover handler under the name the boolean hole tool uses.</summary>
+    public static void orl(ItemSlot slot) => OnSlotMessage(slot);
+}
