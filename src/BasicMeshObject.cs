@@ -2,7 +2,7 @@
 /// A mesh group whose serialized form adds no properties of its own; PropertyCount is always 0.
 /// </summary>
 [FileType(FCore.io.FTypes.FSupportBasicMesh)]
-internal sealed class BasicMeshObject : AttachedObjectGroup, ISerializableSettings
+internal sealed partial class BasicMeshObject : AttachedObjectGroup, ISerializableSettings
 {
     public short PropertyCount
     {

@@ -8,7 +8,7 @@ public partial class MeshModel
     /// <summary>
     /// Replaces the vertices and triangles with the given faces: shared corners become one vertex
     /// (within ListUtil.ApproxEqual, as AddFaces matches them), the triangles are linked to their
-    /// neighbours and the buffers are marked for upload. The faces are taken in world space, so
+    /// neighbours, the bounds are measured and the buffers are marked for upload. The faces are taken in world space, so
     /// on a new model (no transform yet) they are used as given.
     /// </summary>
     public void SetMesh(List<Triangle6> faces)
@@ -21,6 +21,7 @@ public partial class MeshModel
         }
         BuildAdjacency();
         RelinkTriangles();
+        RecalcBounds();
         Process();
     }
 }

@@ -219,7 +219,9 @@ sealed class TextCommand : ElementBase2
             }
         }
 
-        return new Mesh(SceneState.GetSettings().NodeLineColor, triangles);
+        MeshModel shape = new MeshModel(SceneState.GetSettings().NodeLineColor);
+        shape.SetMesh(triangles);
+        return shape;
     }
 
     private void AddGlyphTriangles(List<Triangle6> triangles, Glyph glyph, Vector33 normal, Vector33 position, Vector33 direction)
@@ -291,7 +293,7 @@ sealed class TextCommand : ElementBase2
                 point = linePoint;
                 normal = ((1f - ratio) * data.StartNormal + ratio * data.EndNormal).Normalized();
 
-                var hits = allElements.GetTriangulation().FindIntersections(ray, allElements.GetModels().First());
+                var hits = allElements.GetTriangulation().CastRay(ray, allElements.GetModels().First());
                 if (hits.Count > 0)
                 {
                     // Of several hits, the one with the smallest tolerance decides the point and

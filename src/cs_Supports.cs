@@ -23,7 +23,7 @@ public sealed class BeamJoint
 
 
 [FileType(FCore.io.FTypes.FSupportBasicMeshHole)]
-internal sealed class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableSettings
+internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISerializableSettings
 {
     public short PropertyCount { get { return 0; } }
 
