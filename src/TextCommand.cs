@@ -219,9 +219,7 @@ sealed class TextCommand : ElementBase2
             }
         }
 
-        MeshModel shape = new MeshModel(SceneState.GetSettings().NodeLineColor);
-        shape.SetMesh(triangles);
-        return shape;
+        return new MeshModel(SceneState.GetSettings().NodeLineColor, triangles);
     }
 
     private void AddGlyphTriangles(List<Triangle6> triangles, Glyph glyph, Vector33 normal, Vector33 position, Vector33 direction)
