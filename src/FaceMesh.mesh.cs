@@ -67,11 +67,6 @@ public partial class FaceMesh
     /// <summary>For each vertex, the triangles that use it.</summary>
     public List<int>[] GetVertexFaceLists() => GetVertexFaces();
 
-    /// <summary>An empty mesh with the given first pick id and colour (triangles are added later).</summary>
-    public FaceMesh(uint id, SkiaSharp.SKColor color) : base(id, color)
-    {
-    }
-
     /// <summary>A normal in model space turned by the object transform (unit length).</summary>
     public Vector3 TransformNormal(Vector3 normal) => TransformVertex(normal);
 

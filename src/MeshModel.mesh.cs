@@ -1,17 +1,10 @@
 using System.Collections.Generic;
-using SkiaSharp;
 
 /// <summary>
 /// Building a model's geometry from a list of loose triangles (the generated shapes do this).
 /// </summary>
 public partial class MeshModel
 {
-    /// <summary>A model of the given colour built from loose triangles (see SetMesh).</summary>
-    public MeshModel(SKColor color, List<Triangle6> faces) : this(color)
-    {
-        SetMesh(faces);
-    }
-
     /// <summary>
     /// Replaces the vertices and triangles with the given faces: shared corners become one vertex
     /// (within ListUtil.ApproxEqual, as AddFaces matches them), the triangles are linked to their
