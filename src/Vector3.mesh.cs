@@ -3,5 +3,5 @@
 /// </summary>
 public partial struct Vector3
 {
-    public static float DotProduct(ref Vector3 a, ref Vector3 b) { return Dot(ref a, ref b); }
+    public static float DotProduct(ref Vector3 a, ref Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
 }
