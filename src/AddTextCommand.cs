@@ -7,7 +7,7 @@ using SkiaSharp;
 [ImageAttribute(SettingsPage.Mesh, @"
 With the text command you can add text to your mesh. You can click 2 points along which the text will be placed.
 ", 0)]
-internal sealed class AddTextCommand : CommandBase
+internal sealed partial class AddTextCommand : CommandBase
 {
     /// <summary>
     /// This is a per-command cache keyed by the character alone, not by the font.

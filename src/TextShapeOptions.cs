@@ -2,7 +2,7 @@
 /// Settings for an embossed text label; setters store values as given, so the FloatSetting ranges
 /// are not enforced here.
 /// </summary>
-internal sealed class TextShapeOptions : PartBase
+internal sealed partial class TextShapeOptions : PartBase
 {
 
     private FCore.fui.ToolsUI.ScaleSimple.TextShape placement;
