@@ -345,56 +345,25 @@ internal sealed class XYCompensationTool : CorrectionBase
 }
 
 /// <summary>
-/// Base of named functions. The parent link and the argument names array are stored as given.
+/// The argument-names view of NamedFunction: the same name, parent link and names array, so the
+/// two trees (CallNode/ExpressionNode and BinaryExpression/ExpressionNode2) can hold each other.
 /// </summary>
-internal abstract class ParameterizedFunction
+internal abstract class ParameterizedFunction : NamedFunction
 {
-
-	private string name;
-
-	private ParameterizedFunction parent;
-
-	private string[] argumentNames;
-
-	protected ParameterizedFunction(string name, string[] argumentNames, ParameterizedFunction parent)
+	protected ParameterizedFunction(string name, string[] argumentNames, NamedFunction parent)
+		: base(name, argumentNames, parent)
 	{
-		// name must not be null, or Replace throws NullReferenceException.
-		SetName(name.Replace(EncodedStringTable.LookupString(-2032513257), string.Empty));
-		SetParent(parent);
-		SetArgumentNames(argumentNames);
-	}
-
-	public string GetName()
-	{
-		return name;
-	}
-
-	public void SetName(string value)
-	{
-		name = value;
-	}
-
-	public ParameterizedFunction GetParent()
-	{
-		return parent;
-	}
-
-	public void SetParent(ParameterizedFunction value)
-	{
-		parent = value;
 	}
 
 	public string[] GetArgumentNames()
 	{
-		return argumentNames;
+		return GetParameterNames();
 	}
 
 	public void SetArgumentNames(string[] value)
 	{
-		argumentNames = value;
+		SetParameterNames(value);
 	}
-
-	public abstract double Evaluate(double[] args);
 }
 
 [FileType(FCore.io.FTypes.IfTestObj3)]

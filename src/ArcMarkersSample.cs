@@ -11,7 +11,7 @@ internal sealed class ArcMarkersSample : CanvasBase
     {
         float markerSize = 0.25f;
         // The arc spans 0 to 180 degrees inside the 0.1 to 0.9 box.
-        akfq(ThemeConfig.GetAccentFillColor(), 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, true, 2f);
+        DrawSector(ThemeConfig.GetAccentFillColor(), 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, true, 2f);
         akez(new SKPoint(0.9f, 0.5f), markerSize, aken(), false);
         akez(new SKPoint(0.1f, 0.5f), markerSize, aken(), false);
         akez(new SKPoint(0.5f, 0.9f), markerSize, aken(), false);

@@ -34,7 +34,7 @@ public struct ArrowLine
             Vector3 dir11 = delta;
             // Perpendicular to the line within the plane normal to ZNorm, used to spread the two
             // barbs sideways.
-            delta = Vector3.Orthogonal(ArrayUtil2.ZNorm(), dir11);
+            delta = Vector3.Orthogonal(Vector3.UnitZ, dir11);
             Vector3 dir12 = delta.Normalize();
             // Barbs sit one ModelFactor back and 0.4 ModelFactor to each side, so the head is 0.8
             // ModelFactor wide for any line length.
@@ -68,7 +68,7 @@ public struct ArrowLine
         {
             Vector3 delta = Start - End;
             Vector3 dir11 = delta.Normalize();
-            delta = Vector3.Orthogonal(ArrayUtil2.ZNorm(), dir11);
+            delta = Vector3.Orthogonal(Vector3.UnitZ, dir11);
             Vector3 dir12 = delta.Normalize();
             ArrowLeft = End + AppSettings.ModelFactor * dir11 + 0.4f * AppSettings.ModelFactor * dir12;
             ArrowRight = End + AppSettings.ModelFactor * dir11 + -0.4f * AppSettings.ModelFactor * dir12;

@@ -40,7 +40,7 @@ public struct ArrowSegment
 
             // Crossing a random direction with the shaft gives a sideways axis at right angles to
             // it, so the head's turn about the shaft differs between segments.
-            dir = Vector33.Cross(RandomUtils.RandomDirection(), perp);
+            dir = Vector33.Cross(ArrayUtil2.RandomDirection(), perp);
 
             var NormalukS = dir.normal();
 
@@ -79,7 +79,7 @@ public struct ArrowSegment
             Vector33 dir = Start - End;
             var perp = dir.normal();
 
-            dir = Vector33.Cross(RandomUtils.RandomDirection(), perp);
+            dir = Vector33.Cross(ArrayUtil2.RandomDirection(), perp);
 
             var NormalukS = dir.normal();
 

@@ -71,7 +71,7 @@ internal class AttributeDescriber
 		}
 		// The separator is added after each entry and one trailing character is dropped, so the
 		// separator must stay one character long.
-		return StringUtil.RemoveLastChars(str1, 1);
+		return StringUtils.RemoveLastChars(str1, 1);
 	}
 
 	public void Configure(IFrameSettings xmlNode)

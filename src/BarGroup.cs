@@ -205,7 +205,7 @@ internal sealed class BarGroup : LayoutElement
                 if (index2 > -1 && index1 == index2)
                 {
                     if (index1 < buttons.Count)
-                        buttons[index1].Click.Invoke(this, EventArgs.Empty);
+                        buttons[index1].ValueChanged?.Invoke(this, EventArgs.Empty);
                 }
             }
 

@@ -4,6 +4,11 @@ using System.Linq;
 
 internal sealed class BufferSizeCalculator : BuildLayer
 {
+    public BufferSizeCalculator(int layerNrZeroBased, float zMm, float thicknessMm, string filename = null)
+        : base(layerNrZeroBased, zMm, thicknessMm, filename)
+    {
+    }
+
     public override void Dispose()
     {
     }

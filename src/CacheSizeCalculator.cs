@@ -8,6 +8,11 @@ using System.Diagnostics.Eventing.Reader;
 using System.Resources;
 class CacheSizeCalculator : BuildLayer
 {
+    public CacheSizeCalculator(int layerNrZeroBased, float zMm, float thicknessMm, string filename = null)
+        : base(layerNrZeroBased, zMm, thicknessMm, filename)
+    {
+    }
+
     #region Overrides of BuildLayer
     public override void Dispose()
     {

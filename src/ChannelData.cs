@@ -3,6 +3,11 @@
 /// </summary>
 internal sealed class ChannelData : Layer
 {
+	public ChannelData(int lnr, float zpos, float tn, string nfile = null)
+		: base(lnr, zpos, tn, nfile)
+	{
+	}
+
 	public override long GetMemorySize()
 	{
 		return 0L;

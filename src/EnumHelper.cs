@@ -193,8 +193,8 @@ internal sealed class EnumHelper
       button.AddClickHandler((sender, e) =>
       {
         var session = AppStartup.dialogFactory.CreateSession();
-        if (session.ShowSelection())
-          textBox.SetTitle(session.GetSelection());
+        if (session.IsOpen())
+          textBox.SetTitle(session.GetName());
       });
       if (!string.IsNullOrEmpty(tooltip))
         textBox.SetTooltip(tooltip);

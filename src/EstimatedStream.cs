@@ -2,6 +2,11 @@ using System.Linq;
 
 internal sealed class EstimatedStream : Layer
 {
+    public EstimatedStream(int lnr, float zpos, float tn, string nfile = null)
+        : base(lnr, zpos, tn, nfile)
+    {
+    }
+
     public override void Dispose() { }
 
     public override long GetMemorySize()

@@ -65,7 +65,7 @@ internal sealed class ExpressionNode3 : NamedFunction
             // may read differently elsewhere.
             return true;
         }
-        if (str.StartsWith(ResourceStrings.GetString(1582499350)) && str.EndsWith(ResourceStrings.GetString(1582499342)) && FormulaEvaluator.IsValid(str.Substring(1, str.Length - 2), variables, objects))
+        if (str.StartsWith(ResourceStrings.GetString(1582499350)) && str.EndsWith(ResourceStrings.GetString(1582499342)) && FormulaEvaluator.Validate(str.Substring(1, str.Length - 2), variables, objects))
         {
             return true;
         }

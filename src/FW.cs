@@ -98,7 +98,7 @@ internal sealed class SettingsPanel2 : PanelBase
 	/// </summary>
 	private void BuildLayout()
 	{
-		destroyButtonOnClose(true);
+		anfg(true);
 
 		machineLayout.SetValues(new float[] { 80f, 20f });
 		machineLayout.ApplyValues(new object[] { machineOption });

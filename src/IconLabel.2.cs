@@ -56,7 +56,7 @@ internal sealed class IconLabel : DrawableBase
 	/// The result stays cached until cachedSize goes back to SKSize.Empty. A text that measures
 	/// exactly zero is measured again on every call.
 	/// </summary>
-	public override SKSize MeasureContent(PreviewRenderer renderer)
+	public override SKSize MeasureSize(PreviewRenderer renderer)
 	{
 		if (cachedSize != SKSize.Empty)
 		{

@@ -18,12 +18,12 @@ internal sealed class LocalizedDescriptionAttribute:DescriptionAttribute
         {
             if (!string.IsNullOrEmpty(ImageName))
             {
-                this.FallbackText = LocalizedStrings.cult().GetString(str);
+                this.FallbackText = LocalizedStrings.GetResourceManager().GetString(str);
                 if (string.IsNullOrEmpty(this.FallbackText))
                     this.FallbackText = ImageName;
             }
             // With no translation for the key, the key text itself becomes the description.
-            DescriptionValue = LocalizedStrings.cult().GetString(str);
+            DescriptionValue = LocalizedStrings.GetResourceManager().GetString(str);
             if(string.IsNullOrEmpty(this.DescriptionValue))
                 this.DescriptionValue = str;
         }

@@ -1,5 +1,10 @@
 internal sealed class MemorySizeEstimator : BuildLayer
 {
+	public MemorySizeEstimator(int layerNrZeroBased, float zMm, float thicknessMm, string filename = null)
+		: base(layerNrZeroBased, zMm, thicknessMm, filename)
+	{
+	}
+
 	public override void Dispose()
 	{
 	}

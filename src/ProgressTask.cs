@@ -18,7 +18,7 @@ sealed class ProgressTask : BackgroundJob
         {
             // Process receives HasFailed as a delegate, so it can query the failed state while it
             // works.
-            _frm.Process(new Func<bool>(HasFailed));
+            _frm.Export(new Func<bool>(HasFailed));
             if (HasFailed())
             {
                 completionCallback.Invoke(true, null);
@@ -26,7 +26,7 @@ sealed class ProgressTask : BackgroundJob
         }
         catch (Exception ex)
         {
-            failed = true;
+            hasFailed = true;
             completionCallback.Invoke(true, LocalizedStrings.LocalizedText2032499183() + Environment.NewLine + ex.Message);
         }
         completionCallback.Invoke(false, null);

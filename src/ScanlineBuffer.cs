@@ -126,9 +126,9 @@ internal sealed class ScanlineBuffer : ILayerData
             List<ValueRun> list = this.segments12Bit[y];
             ValueRun segment = new ValueRun();
 
-            segment.Position = x;
+            segment.number = x;
 
-            segment.Value = val;
+            segment.code = val;
 
 
             list.Add(segment);

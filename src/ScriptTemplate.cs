@@ -180,7 +180,7 @@ internal sealed class ScriptTemplate
             try
             {
 
-                if (FormulaEvaluator.plh(entry.GetName(), knownNames, null))
+                if (FormulaEvaluator.Validate(entry.GetName(), knownNames, null))
                     entry.SetProfile(new FormulaEvaluator(entry.GetName(), knownNames, null));
                 else
                 {
@@ -254,7 +254,7 @@ internal sealed class ScriptTemplate
                         profile.ExposureOffTimeBetweenLayers, profile.RestTimeBeforeLiftBottom, profile.RestTimeBeforeLift,
                         profile.RestTimeAfterLiftBottom, profile.RestTimeAfterLift, profile.TransitionLayers
                     };
-                    var result = entry.GetProfile().__n8e79b0f33c1d94bb7da3ebcb(values);
+                    var result = entry.GetProfile().Evaluate(values);
 
                     // Results with a fractional part above 1E-06 use the first format, and
                     // near-whole results use the second. The value is taken with Math.Abs so

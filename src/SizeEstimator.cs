@@ -6,6 +6,11 @@ using System.Linq;
 /// </summary>
 internal sealed class SizeEstimator : Layer
 {
+    public SizeEstimator(int lnr, float zpos, float tn, string nfile = null)
+        : base(lnr, zpos, tn, nfile)
+    {
+    }
+
     public override void Dispose()
     {
     }

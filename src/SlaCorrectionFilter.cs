@@ -36,7 +36,7 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 		{
 			return;
 		}
-		Stopwatch stopwatch = __n861583f76c70c1dd123a4842();
+		Stopwatch stopwatch = StartTimer();
 		foreach (Contour item in list)
 		{
 			for (int i = 0; i < item.ilh.Count; i++)
@@ -48,7 +48,7 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 				item.ilh[i] += new Point2D(dx, num);
 			}
 		}
-		__n4fcb737b2b26f4002a768d9b(stopwatch);
+		StopTimer(stopwatch);
 	}
 
 	/// <summary>

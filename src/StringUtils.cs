@@ -155,7 +155,7 @@ internal static class StringUtils
     public static string RepeatChar(int min, int max, char x)
     {
         var text = new StringBuilder();
-        var size = ArrayUtil2.Random(min, max);
+        var size = ArrayUtil2.RandomInt(min, max);
         for (var i = 0; i < size; i++)
         {
             text.Append(x);

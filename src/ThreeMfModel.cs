@@ -51,7 +51,7 @@ public sealed class Model
         {
             foreach (ModelObject modelObject in Resources.Objects)
             {
-                total += modelObject.CountMeshTriangles();
+                total += modelObject.SumTriangles();
             }
         }
         return total;

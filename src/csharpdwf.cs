@@ -677,7 +677,7 @@ internal sealed class RemoveMachineCommand : ElementBase2
     public override CommandResult Run(params string[] args)
     {
         MachineIdentity2 request = new MachineIdentity2();
-        if (!request.TryParse(args))
+        if (!request.Parse(args))
         {
             return CommandResult.InvalidArguments;
         }
@@ -698,7 +698,7 @@ internal sealed class RemoveMachineCommand : ElementBase2
     public override void Save()
     {
         MachineIdentity2 identity = new MachineIdentity2();
-        AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty) + EncodedStringTable.LookupString(-2032513257) + identity.DescribeProperties());
+        AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty) + EncodedStringTable.LookupString(-2032513257) + identity.DescribeAttributes());
     }
 }
 

@@ -18,7 +18,7 @@ internal sealed class ExpressionNode2 : ParameterizedFunction {
 
     private ExpressionNode2 leftOperand;
 
-    public ExpressionNode2(string expression, string[] variables, ParameterizedFunction parent) : base(expression, variables, parent) {
+    public ExpressionNode2(string expression, string[] variables, NamedFunction parent) : base(expression, variables, parent) {
         // Every "(-" sequence is removed before scanning.
         expression = expression.Replace("(-", string.Empty);
         int num = -1;

@@ -1,0 +1,4 @@
+// Names the misc files use for types that exist under another name.
+global using LayerGCodeParameter = StringParameter;
+global using EndGCodeParameter = StringParameter;
+global using VmfGeometry = ModelObject;
