@@ -482,7 +482,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         {
             unitTriangles[n].zgw = unitTriangles[n].zhg(unitVertices);
         }
-        Mesh.ylq(unitTriangles);
+        FaceMesh.LinkNeighbors(unitTriangles);
         // Both arrays are stored before the flag is set, so a true flag always means both are
         // assigned.
         CylinderPrimitive2.UnitVertices = unitVertices;

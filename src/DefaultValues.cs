@@ -54,7 +54,7 @@ internal sealed class DefaultValues : IValueReader
     {
         SerializationHelper.DecrementDepth();
         SerializationHelper.ReadPropertyNames.Add(EncodedStringTable.LookupString(-2032484082));
-        return new BoundingBox2();
+        return new BoundingBox2(Vector3.Zero, Vector3.Zero);
     }
     /// <summary>
     /// ReadFlag gives false while ReadBool gives true. Pick the matching member when changing a

@@ -5,6 +5,6 @@ internal sealed class IconSpacingRule : CanvasBase
     /// </summary>
     protected override void Configure()
     {
-        ApplyIconSpacing(16, ThemeConfig.GetAccentFillColor());
+        DrawNumber(16, ThemeConfig.GetAccentFillColor());
     }
 }

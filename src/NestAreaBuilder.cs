@@ -2,7 +2,7 @@ internal static class NestAreaBuilder
 {
     public static FCore.pelleria.public_objects.NestArea CreateNestArea(FCore.pelleria.Machine machine, float margin)
     {
-        BoundingBox3 box = machine.GetBuildArea();
+        Placement box = machine.GetBuildArea();
 
         // A margin of 0 is kept as is. Any other margin is made positive and capped at a quarter
         // of the shorter side. Example: a 400 x 300 area with margin 100 gives min(75, 100) = 75.

@@ -1,4 +1,3 @@
-using static ZalvaRa.ParametersTreeList;
 
 /// <summary>
 /// Holds one numeric setting with its value bounds, its alarm bounds, its step size, its decimal

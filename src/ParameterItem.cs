@@ -791,7 +791,7 @@ internal sealed class ShowIslandsCommand : Command
 		SetReadOnly(SceneState.GetSettings().ShowIslands);
 	}
 }
-internal sealed class AntiAliasPanel : ToolBase
+internal sealed partial class AntiAliasPanel : ToolBase
 {
 	public CounterControl panel = new CounterControl(EncodedStringTable.LookupString(-2032409289));
 

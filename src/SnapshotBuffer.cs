@@ -1,6 +1,6 @@
 using static FCore.io.FTypes;
 
-[FileType(typeof(FInfillFlattened))]
+[FileType(FInfillFlattened)]
 sealed class SnapshotBuffer : AttachedObjectGroup, ISerializableSettings
 {
     /// <summary>

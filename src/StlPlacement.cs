@@ -3,7 +3,7 @@
 /// triangle's centre, index and unit normal. Tools use it to place supports, orient to a face or
 /// align models.
 /// </summary>
-public class StlPlacement
+public class StlPlacement : IModelItem
 {
     public StlPlacement(RenderContext model, Vector3 hitPoint, Vector3 center, int faceIndex, Triangle triangle)
     {

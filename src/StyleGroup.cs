@@ -49,7 +49,7 @@ internal sealed class StyleGroup : TreeCommandBase {
             controls.Add((IPersistable)label);
         }
 
-        GetResource().__n725c32992e22cf990a197f78(controls);
+        GetResource().AddItems(controls);
     }
 
     public override void OnDeactivate() {

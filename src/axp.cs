@@ -45,6 +45,6 @@ internal sealed class AboutCommand : ElementBase2 {
 	protected override void OnChanged(EventArgs e) {
 		base.OnChanged(e);
 		// A new licence form is opened on every change, and its result is ignored.
-		new EulaForm(AppStartup.dialogFactory.CreateDialog(EncodedStringTable.LookupString(-2032662639), true), true).IsOpen();
+		new EulaForm(AppStartup.dialogFactory.CreateDialog(EncodedStringTable.LookupString(-2032662639), true), true).ShowDialog();
 	}
 }

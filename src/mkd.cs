@@ -159,7 +159,7 @@ public sealed class EnumComboBox<T> : ComboBox, EnumSelector<T>, IBindableContro
             var imageEnabled = list.Count(x => x.Icon != null) > 0;
             if (imageEnabled)
             {
-                DrawMode = DrawMode.OwnerDrawFixed;
+                DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
             }
             foreach (var li in list)
             {
