@@ -26,7 +26,7 @@ internal sealed partial class Container
     private long oldTime;
     private long deltaTime = 41L;
     private RenderBuffer bufferClass;
-    private HelperTip helpPointHTStyle;
+    private bbh helpPointHTStyle;
     private bool activeMouseRotating;
     private bool activeMousePanning;
     private OutlineBatch linesToVisualize;
@@ -283,12 +283,12 @@ internal sealed partial class Container
         bufferClass = value;
     }
 
-    private HelperTip HelpPointHTStyle()
+    private bbh HelpPointHTStyle()
     {
         return helpPointHTStyle;
     }
 
-    private void SetHelpPointHTStyle(HelperTip value)
+    private void SetHelpPointHTStyle(bbh value)
     {
         helpPointHTStyle = value;
     }
@@ -695,7 +695,7 @@ internal sealed partial class Container
         AppSettings.UnlockSlice();
         ApplyDepthTest();
         AppSettings.ResetSupportObjects();
-        ReferenceGrid.DrawAll(Matrix4.None2, BitmapHelpers.ToNormalizedColor(AppSettings.GetSettings().NodeColor), 20);
+        ReferenceGrid.DrawAll(Matrix4.None2, AppSettings.GetSettings().NodeColor, 20);
         HighlightBatch.Draw(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Yellow));
         DrawVisualHelpers();
         if (AppSettings.HasCustomTool())
@@ -1009,7 +1009,7 @@ internal sealed partial class Container
     {
         if (rulerRectangle != null)
         {
-            rulerRectangle.Draw(default(SliceHeader?), null);
+            rulerRectangle.Render(default(SliceHeader?), null);
         }
         if (highlights != null && highlights.Count > 0)
         {
@@ -1037,7 +1037,7 @@ internal sealed partial class Container
         polygonsToVisualize2.Draw(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Gray));
         if (ExtraOverlay != null)
         {
-            ExtraOverlay.Draw(default(SliceHeader?), null);
+            ExtraOverlay.Render(default(SliceHeader?), null);
         }
     }
 
@@ -1053,7 +1053,7 @@ internal sealed partial class Container
         }
         if (HelpPointHTStyle() == null)
         {
-            SetHelpPointHTStyle(new HelperTip(1f, Vector3.Zero2, AppSettings.GetSettings().HelperTipColor, false, false));
+            SetHelpPointHTStyle(new bbh(1f, Vector3.Zero2, AppSettings.GetSettings().HelperTipColor, false, false));
         }
         int previousMode = CommandRegistry.ShaderState.GetMode();
         CommandRegistry.ShaderState.SetMode(0);
@@ -1064,7 +1064,7 @@ internal sealed partial class Container
         // sphere.
         if (AppSettings.IsDrainEnabled)
         {
-            Graphics2.GetPickRenderer().DrawPick(transform, DrawKind.Sphere, id, false);
+            ServiceRegistry.GetTools().ApplyGradient(position, size / 2f, BitmapHelpers.ToNormalizedColor(AppSettings.GetSettings().HelperTipColor), id);
         }
         else
         {
@@ -1325,7 +1325,7 @@ internal sealed partial class Container
                     // The pick ray passes through the box centre. Clearing selectionSize stops the
                     // rectangle from being drawn.
                     UpdatePickRay(new SKPointI(selectionFromTo_From.X + selectionSize.Width / 2, selectionFromTo_From.Y + selectionSize.Height / 2), null, null);
-                    CommandRegistry.SelectCommand.Select(pickedIds, CurrentRay);
+                    CommandRegistry.SelectCommand.HandleMultiSelect(pickedIds, CurrentRay);
                     selectionSize = SKSizeI.Empty;
                     EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(false, true, false, true, false, true));
                 }
@@ -1333,7 +1333,7 @@ internal sealed partial class Container
                 {
                     uint pickedId = GetSelection().GetPixel(x, ViewHeight() - y);
                     UpdatePickRay(new SKPointI(x, y), null, null);
-                    CommandRegistry.SelectCommand.Select(pickedId, button, CurrentRay, x, y, screenY, selectionFromTo_From_Time);
+                    CommandRegistry.SelectCommand.HandleClick(pickedId, button, CurrentRay, x, y, screenY, selectionFromTo_From_Time);
                 }
                 else if (button == MouseButtonKind.Right && selectionFromTo_From.X == x && selectionFromTo_From.Y == ViewHeight() - y)
                 {
@@ -1341,7 +1341,7 @@ internal sealed partial class Container
                     {
                         UpdatePickRay(new SKPointI(x, y), null, null);
                         uint pickedId = GetSelection().GetPixel(x, ViewHeight() - y);
-                        CommandRegistry.SelectCommand.Select(pickedId, button, CurrentRay, x, y, screenY, selectionFromTo_From_Time);
+                        CommandRegistry.SelectCommand.HandleClick(pickedId, button, CurrentRay, x, y, screenY, selectionFromTo_From_Time);
                     }
                 }
             }
@@ -1574,10 +1574,10 @@ internal sealed partial class Container
         HighlightBatch.Reset();
         if (AppSettings.UndoStack != null)
         {
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(SectionSelectionHandler));
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(PageViewModel));
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(ItemCollection));
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(UniqueItemList));
+            AppSettings.UndoStack.RemoveType(typeof(SectionSelectionHandler));
+            AppSettings.UndoStack.RemoveType(typeof(PageViewModel));
+            AppSettings.UndoStack.RemoveType(typeof(ItemCollection));
+            AppSettings.UndoStack.RemoveType(typeof(UniqueItemList));
         }
     }
 
@@ -1586,8 +1586,8 @@ internal sealed partial class Container
         ReferenceGrid.Clear();
         if (AppSettings.UndoStack != null)
         {
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(ParameterBinding));
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(ContextPublisher));
+            AppSettings.UndoStack.RemoveType(typeof(ParameterBinding));
+            AppSettings.UndoStack.RemoveType(typeof(ContextPublisher));
         }
     }
 
@@ -1596,7 +1596,7 @@ internal sealed partial class Container
         markers.Clear();
         if (AppSettings.UndoStack != null)
         {
-            AppSettings.UndoStack.AddCommandToInvalidationList(typeof(ChangeListener));
+            AppSettings.UndoStack.RemoveType(typeof(ChangeListener));
         }
     }
 
@@ -2007,7 +2007,7 @@ internal sealed partial class Container
         }
         if (buttons.Count > 0)
         {
-            buttons[0].isFirst = true;
+            buttons[0].isRectangle = true;
             buttons[buttons.Count - 1].hasShadow = true;
         }
         BarGroup stepBar = new BarGroup(ResourceStrings.GetString(1582394907), buttons, this, ThemeConfig.GetFocusColor(), ThemeConfig.GetContrastTextColor(), AnchorPosition.TopMid);
@@ -2154,13 +2154,13 @@ internal sealed partial class Container
         {
             if (panel is BarGroup)
             {
-                panel.SetVisible(visible);
+                panel.visible = visible;
             }
             // Panels labelled like the left workflow panel and the view toolbar keep their current
             // visibility.
             if (panel is SelectableItemPanel && !panel.GetLabel().Equals(ResourceStrings.GetString(1582393475)) && !panel.GetLabel().Equals(ResourceStrings.GetString(1582393717)))
             {
-                panel.SetVisible(visible);
+                panel.visible = visible;
             }
         }
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, true, false, true));
@@ -2326,7 +2326,7 @@ internal sealed partial class Container
 
     private void OnSliceRequested(object sender, EventArgs e)
     {
-        AppSettings.GetSliceEngine().Slice(AppSettings.GetActiveModels(), AppSettings.GetPrintProfile());
+        AppSettings.GetSliceEngine().ApplyProfile(AppSettings.GetActiveModels(), AppSettings.GetPrintProfile());
         AppSettings.RefreshPrintState();
     }
 

@@ -7,7 +7,7 @@ using FCore.objects;
 /// Base of an interactive mode. It keeps the mode's id, name and flags, and binds its handlers to
 /// the event bus under that id while active.
 /// </summary>
-abstract class ModeBase
+abstract partial class ModeBase
 {
     //  MANAGE ACTION GUID
     private Guid m_id;

@@ -1,4 +1,4 @@
-public struct ScreenPoint {
+public partial struct ScreenPoint {
     public int TriangleRef;
     public int PointRef;
     /// <summary>
