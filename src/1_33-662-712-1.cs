@@ -320,7 +320,7 @@ class ModelProcessingTask : ComputeTask, IComputeJob, System.IDisposable
             if (failedFlag == true)
                 break;
             var obj = p;
-            var first = obj.GetChildren().FirstOrDefault();
+            var first = obj.GetMeshes().FirstOrDefault();
             // A model with no children ends the whole run, and later models are not sliced.
             if (first == null)
                 break;

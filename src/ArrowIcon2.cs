@@ -6,7 +6,7 @@ internal sealed class ArrowIcon2 : IconDrawer
 	/// </summary>
 	protected override void OnPaintContent()
 	{
-		DrawText(GetContrastColor(), aius, 0f, 0f, 1f, false);
+		DrawText(GetContrastColor(), primaryText, 0f, 0f, 1f, false);
 		DrawRectangle(0.1f, 0.8f, 0.8f, 0.1f, GetContrastColor(), false, 1f);
 		SkiaSharp.SKPoint[] positions = new SkiaSharp.SKPoint[3]
 		{

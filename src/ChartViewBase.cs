@@ -5,7 +5,7 @@ using SkiaSharp;
 /// Base for chart-style panels: wires the model's primary and secondary change events to the
 /// abstract handlers.
 /// </summary>
-internal abstract class ChartViewBase : IDisposable
+internal abstract partial class ChartViewBase : IDisposable
 {
 	private string title;
 

@@ -22,6 +22,6 @@ internal sealed class CheckerboardSample : CanvasBase
       }
     }
     // Text drawn last so it sits on top of the cells.
-    this.akfo(this.aken(), ResourceStrings.GetString(1582506282), 0.0f, 0.5f, 1f, false);
+    this.DrawLabel(this.aken(), ResourceStrings.GetString(1582506282), 0.0f, 0.5f, 1f, false);
   }
 }

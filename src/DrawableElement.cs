@@ -9,7 +9,7 @@ using SkiaSharp;
 /// model.
 /// </summary>
 [CriticalFeature(FCore.io.FTypes.FCriticalFeature)]
-public class DrawableElement : IModelProvider, IDisposable
+public partial class DrawableElement : IModelProvider, IDisposable
 {
 	private Guid itemId;
 

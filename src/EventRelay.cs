@@ -4,6 +4,9 @@
 /// they have them.
 /// </summary>
 internal sealed class EventRelay : ChartViewBase {
+  public EventRelay(ItemEventArgs model, string title) : base(model, title) {
+  }
+
   private LicensedBranding branding;
   private bool isUpdating;
   private INamedItem firstName;

@@ -7,7 +7,7 @@ sealed class GradientPreset : CanvasBase
     protected override void DrawIcon()
     {
         DrawCircle(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.7f, ThemeConfig.GetAccentFillColor(), 4.5f);
-        DrawCircle(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.9f, GetLineColor(), LineWidth);
+        DrawCircle(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.9f, GetLineColor(), OutlineWidth);
         // A transparent line draws nothing visible.
         DrawLine(.5f, .6f, .5f, 1f, SkiaSharp.SKColors.Transparent, 3f);
     }

@@ -83,7 +83,7 @@ internal sealed class GridCell2 : GlTexture
 	{
 		// Images without a texture are left unchanged, including their index, color and border
 		// flag.
-		if (base.TextureId == -1)
+		if (base.textureId == -1)
 		{
 			return;
 		}

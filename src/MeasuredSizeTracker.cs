@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 internal sealed class MeasuredSizeTracker : Layer {
+    public MeasuredSizeTracker(int lnr, float zpos, float tn, string nfile = null) : base(lnr, zpos, tn, nfile) {}
+
     public override void Dispose() {}
     public override long GetMemorySize()
 	{

@@ -4,6 +4,10 @@ using System.Diagnostics;
 
 internal sealed class ModelCleaner : ElapsedTracker
 {
+    public ModelCleaner() : base("Final layer modifier")
+    {
+    }
+
     public override void Apply(RenderContext A)
     {
         var sw = BeginTiming();

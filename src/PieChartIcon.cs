@@ -5,6 +5,6 @@ internal sealed class PieChartIcon : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
         // Fill shades are taken from the accent color, offset by 60, then 30 twice.
-        akfj(BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 60), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30));
+        DrawCubeTop(BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 60), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30));
     }
 }

@@ -142,7 +142,7 @@ internal sealed class RangeSlider : LayoutItem {
 		{
 			// The flag is set on the UI thread, where drawing reads it.
 			trackDirty = true;
-			MessageBus.GetInstance().Publish(new OptionFlags(renderermesh: true, renderermeshprintarea: false, renderermeshprintareaborder: false, renderermeshprintareabordertransparent: false, preview: false, movemesh: false));
+			MessageBus.GetInstance().Publish(new OptionFlags(true, false, false, false, false, false));
 		});
 	}
 

@@ -3,6 +3,6 @@ internal sealed class ScaledSpacingRule : CanvasBase
     protected override void Configure()
     {
         // Scaled spacing of factor 2 in the accent fill color.
-        ApplyScaledSpacing(ThemeConfig.GetAccentFillColor(), 2f);
+        DrawDotGrid(ThemeConfig.GetAccentFillColor(), 2f);
     }
 }

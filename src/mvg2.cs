@@ -7,7 +7,7 @@ internal sealed class ColorRingScene : CanvasBase
     DrawArc(SKColors.Red, 0.05f, -0.1f, 0.9f, 0.9f, 0f, 360f, 1f);
     DrawDot(new SKPoint(0.5f, 0.1f), 0.9f, ThemeConfig.GetAccentFillColor(), false);
     // Drawn after the dot, so this ring lies over it.
-    DrawArc(ForegroundColor, 0.05f, -0.35f, 0.9f, 0.9f, 0f, 360f, 0.5f);
+    DrawArc(ForegroundColor(), 0.05f, -0.35f, 0.9f, 0.9f, 0f, 360f, 0.5f);
   }
 }
 
