@@ -648,7 +648,7 @@ internal sealed class ExportJob : ExportBase
         string filepath = OutputFolder + FileUtils.GetDirectorySeparator() + Layers[0].ReplacePlaceholders(GetBaseName(), this) + "_progress_inspection.xml";
 
         SlcExporter exporter = new SlcExporter(null, null, filepath, Layers);
-        exporter.StartTimer(true);
+        exporter.Run(true);
 
         // Recorded right after the exporter's timer is started.
         UpdateLastSaveTime();

@@ -186,7 +186,7 @@ internal sealed class ActiveWork : ModelImporter
             try
             {
                 SetDocument(new ProjectFileDocument(null, null, GetFilePath()));
-                GetDocument().Load(true);
+                GetDocument().Run(true);
 
                 foreach (RenderContext item in GetDocument().importedObjects)
                 {
@@ -326,7 +326,7 @@ internal sealed class ActiveWork : ModelImporter
 
         if (config.placementParameters != null)
         {
-            PlacementParameters placement = config.placementParameters;
+            SupportOptions placement = config.placementParameters;
 
             // An id that cannot be parsed leaves the current support profile selected, and the
             // angle is still written to whichever profile is current.

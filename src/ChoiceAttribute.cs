@@ -47,7 +47,15 @@ internal sealed class ChoiceAttribute : PropertyConverter
         object enumRst = null;
         // Enum.TryParse also accepts numeric strings, including undefined values, and
         // comma-separated names.
-        if (!Enum.TryParse(EnumType, input, out enumRst))
+        try
+        {
+            enumRst = Enum.Parse(EnumType, input);
+        }
+        catch (Exception ex) when (ex is ArgumentException || ex is OverflowException)
+        {
+            enumRst = null;
+        }
+        if (enumRst == null)
         {
             AppHost.ShowMessage(string.Format(ResourceStrings.GetString(1582527084), this.Key, input));
 

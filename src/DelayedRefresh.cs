@@ -17,6 +17,10 @@ internal sealed class DelayedRefresh : ChartViewBase
 
 	public int delayMilliseconds;
 
+	public DelayedRefresh(ItemEventArgs model, string title) : base(model, title)
+	{
+	}
+
 	/// <summary>
 	/// Does nothing while inactive. A positive delay blocks the calling thread before the refresh,
 	/// and is skipped when AppHost.ajox is set.
@@ -29,7 +33,7 @@ internal sealed class DelayedRefresh : ChartViewBase
 			{
 				Thread.Sleep(delayMilliseconds);
 			}
-			ViewRefresher2.__n576ac4173a635ad9057731d9();
+			ViewRefresher.RefreshAll();
 		}
 	}
 
