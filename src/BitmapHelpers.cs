@@ -1339,7 +1339,7 @@ internal static class BitmapHelpers
 				gfx.DrawRect(x, y1, y, num, cpWritePoj);
 			}
 		}
-		img.FlipVertical();
+		BitmapHelpers.FlipVertical(img);
 		return img;
 	}
 
@@ -1625,7 +1625,7 @@ internal static class BitmapHelpers
 				var rect = new SKRect(padding, padding, (clipping - padding), (clipping - padding));
 				gfx.DrawRect(rect, p);
 
-				gfx.DrawFittedText(text.ToUpper(), ThemeConfig.ResolveFont(text.ToUpper()), SKColors.White, rect, 4, true);
+				BitmapHelpers.DrawFittedText(gfx, text.ToUpper(), ThemeConfig.ResolveFont(text.ToUpper()), SKColors.White, rect, 4, true);
 			}
 		}
 
@@ -1658,7 +1658,7 @@ internal static class BitmapHelpers
 				var rect = new SKRect(barWidth, (height / 2) - (barHeight / 2), width - barWidth, (height / 2) + (barHeight / 2));
 				gfx.DrawRect(rect, p);
 
-				gfx.DrawFittedText(text, ThemeConfig.ResolveFont(text), SKColors.White, rect, 4, true);
+				BitmapHelpers.DrawFittedText(gfx, text, ThemeConfig.ResolveFont(text), SKColors.White, rect, 4, true);
 			}
 		}
 		return bitmap;

@@ -1064,7 +1064,7 @@ internal sealed partial class Container
         // sphere.
         if (AppSettings.IsDrainEnabled)
         {
-            ServiceRegistry.GetTools().ApplyGradient(position, size / 2f, BitmapHelpers.ToNormalizedColor(AppSettings.GetSettings().HelperTipColor), id);
+            ServiceRegistry.GetCollision().ApplyState(transform, RenderLayer.Picking, id, false);
         }
         else
         {

@@ -175,9 +175,9 @@ internal sealed class GCodeWriter
         }
         // Fails if any template in any of the three lists has mcc false or is not IsValid. This
         // includes templates added before this call.
-        if (GetHeaderLines().Where(line => line.mcc == false || line.IsValid() == false).Count() > 0 ||
-            GetSliceLines().Where(line => line.mcc == false || line.IsValid() == false).Count() > 0 ||
-            GetFooterLines().Where(line => line.mcc == false || line.IsValid() == false).Count() > 0)
+        if (GetHeaderLines().Where(line => line.ExpressionsOk == false || line.IsValid() == false).Count() > 0 ||
+            GetSliceLines().Where(line => line.ExpressionsOk == false || line.IsValid() == false).Count() > 0 ||
+            GetFooterLines().Where(line => line.ExpressionsOk == false || line.IsValid() == false).Count() > 0)
         {
             return false;
         }

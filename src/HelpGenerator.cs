@@ -295,7 +295,7 @@ internal sealed class HelpGenerator : CommandBase
                 if (type.IsSubclassOf(typeof(CommandBase)))
                 {
                     var uiInstance = CommandRegistry.CollectAllCommands().Where(a => a.GetType().Equals(type)).FirstOrDefault();
-                    if (uiInstance != null && uiInstance.__n52d5bc9fe35dda3f6670be8b())
+                    if (uiInstance != null && uiInstance.IsVisible())
                     {
                         var icon = uiInstance.__nccf2f40c843548150b329749(16);
                         if (icon is not null)
@@ -303,7 +303,7 @@ internal sealed class HelpGenerator : CommandBase
 
                         topAttribute.Name = uiInstance.Title();
                         if (uiInstance.__n7d217df9f1cdb17b11b91b83() != FKey.None)
-                            topAttribute.Tag = EnumText.uwu(uiInstance.__n7d217df9f1cdb17b11b91b83());
+                            topAttribute.Tag = EnumText.ToDisplayString(uiInstance.__n7d217df9f1cdb17b11b91b83());
 
                         attributes.Add(topAttribute);
                     }
@@ -417,7 +417,7 @@ internal sealed class HelpGenerator : CommandBase
         {
             if (ui.__n7d217df9f1cdb17b11b91b83() != FKey.None)
             {
-                descriptions = descriptions + EnumText.uwu(ui.__n7d217df9f1cdb17b11b91b83()) + ResourceStrings.GetString(1582370086) + ui.Title() + Environment.NewLine;
+                descriptions = descriptions + EnumText.ToDisplayString(ui.__n7d217df9f1cdb17b11b91b83()) + ResourceStrings.GetString(1582370086) + ui.Title() + Environment.NewLine;
                 oneHadUiName = true;
             }
         }

@@ -113,8 +113,8 @@ public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBa
         if (e.Index == -1) return;
         // bitmaps and names are filled only in preview mode, so for a plain list they stay empty
         // and these bounds checks stop drawing before any image is read.
-        if (!ListBounds.IsValidIndex(bitmaps, e.Index)) return;
-        if (!ListBounds.IsValidIndex(names, e.Index)) return;
+        if (!ListBounds.IsIndexValid(bitmaps, e.Index)) return;
+        if (!ListBounds.IsIndexValid(names, e.Index)) return;
         var image = bitmaps[e.Index];
         Graphics g = e.Graphics;
         g.DrawImage(BitmapConverter.ToBitmap(image), e.Bounds.Left, e.Bounds.Top);
@@ -167,7 +167,7 @@ public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBa
                     // Owner drawing is switched on here and never switched back, so a later list
                     // without previews still goes through OnDrawItem and draws only background and
                     // focus.
-                    this.DrawMode = DrawMode.OwnerDrawFixed;
+                    this.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
                     flg = true;
                 }
             }

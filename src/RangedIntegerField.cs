@@ -30,13 +30,13 @@ internal sealed class RangedIntegerField : PropertyConverter
         int value = 0;
         if (!int.TryParse(text, out value))
         {
-            AppHost.ShowError(string.Format(ResourceStrings.GetString(1582527247), DisplayName, text));
+            AppHost.ShowError(string.Format(ResourceStrings.GetString(1582527247), Key, text));
             return false;
         }
 
         if (value < Minimum || value > Maximum)
         {
-            AppHost.ShowError(string.Format(ResourceStrings.GetString(1582527122), new object[] { DisplayName, text, Minimum, Maximum }));
+            AppHost.ShowError(string.Format(ResourceStrings.GetString(1582527122), new object[] { Key, text, Minimum, Maximum }));
             return false;
         }
 
@@ -51,6 +51,6 @@ internal sealed class RangedIntegerField : PropertyConverter
         if (value == null)
             return ResourceStrings.GetString(1582527041);
 
-        return DisplayName + ResourceStrings.GetString(1582528055) + value.ToString();
+        return Key + ResourceStrings.GetString(1582528055) + value.ToString();
     }
 }

@@ -15,7 +15,7 @@ internal sealed class SampleBuffer : ILayerData
 
 	private byte[] data;
 
-	private ChunkData chunk;
+	private ByteBuffer2 chunk;
 
 	public SampleBuffer(int index, int layerCount, int rowCount, ChunkHeader header)
 	{
@@ -23,7 +23,7 @@ internal sealed class SampleBuffer : ILayerData
 		SetRowCount(rowCount);
 		if (header != null)
 		{
-			chunk = header.GetChunk(index);
+			chunk = header.Acquire(index);
 			data = chunk.Data;
 		}
 		else
@@ -158,7 +158,7 @@ internal sealed class SampleBuffer : ILayerData
 	{
 		// Drops the buffer reference and releases the chunk, so GetData returns null afterwards.
 		data = null;
-		cache?.ReleaseChunk(index);
+		cache?.Release(index);
 	}
 
 	public void ResizeWidth(int ackW)

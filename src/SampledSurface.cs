@@ -244,9 +244,9 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
             return;
         }
 
-        ServiceRegistry.GetMaterials().iok(mesh.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetDiaplayColor()), false, false);
+        ServiceRegistry.GetMaterials().ApplyParameters(mesh.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetDiaplayColor()), false, false);
         visualSelectedVertices.Draw();
-        ServiceRegistry.GetMaterials().__n4079f5b36f53e5cb9f79dcf6();
+        ServiceRegistry.GetMaterials().ResetState();
     }
 
     private SKColor GetDiaplayColor()

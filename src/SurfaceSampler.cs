@@ -330,9 +330,9 @@ sealed class SurfaceSampler : DrawableElement, IModelProvider
         // In drain mode the layer index is drawn in place of a colour.
         if (AppSettings.IsDrainEnabled)
         {
-            Graphics2.LayerShader().Begin(T.GetActiveTransform(false), FaceSide.Both, GetLayerIndex(), false);
+            ServiceRegistry.GetCollision().ApplyState(T.GetActiveTransform(false), RenderLayer.Picking, GetLayerIndex(), false);
             renderer.DrawMesh();
-            Graphics2.LayerShader().End();
+            ServiceRegistry.GetCollision().OnLoad();
             return;
         }
         Graphics2.SurfaceShader().Begin(T.GetActiveTransform(false), BitmapHelpers.ToNormalizedColor(SurfaceColor()), false);

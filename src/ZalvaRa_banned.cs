@@ -91,8 +91,8 @@ internal sealed class LayerSettingsView : ToolBase
         ObjectColor.ApplyOffset(ref objectColor);
 
         RenderDelay.ajai(renderAfterSeconds);
-        MarginLeft.ajai(RenderQueue.afer);
-        MarginTop.ajai(RenderQueue.afes);
+        MarginLeft.ajai(RenderQueue.NonCriticalOverhangCos);
+        MarginTop.ajai(RenderQueue.CriticalOverhangCos);
 
         int shading = AppHost.lpo.qmf();
         // Shading is forced to 0 while poz or ppa is set, whatever AppHost reports.

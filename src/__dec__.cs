@@ -113,8 +113,8 @@ internal sealed class SupportArrayCommand : CommandBase
       // The command is marked running only when the tool was accepted.
       if (AppSettings.SetTool (tool, false))
       {
-        IsRunning = true;
-        IsVisible = true;
+        IsEnabled(true);
+        IsVisible(true);
         if (AppHost.GetPanels().HasPanel<SupportPlacementTool> ())
         {
           ISceneNode node = AppHost.Root.AddNode(ResourceStrings.GetString(1582378682), false);
@@ -126,7 +126,7 @@ internal sealed class SupportArrayCommand : CommandBase
     }
     public void OnCancel ()
     {
-      IsVisible = false;
+      IsVisible(false);
     }
 }
 internal sealed class SupportIconDefinition : CanvasBase

@@ -234,7 +234,7 @@ internal sealed class MachineSaveCommand : ElementBase2
 	public override CommandResult Run(params string[] arguments)
 	{
 		MachineUpdateSettings request = new MachineUpdateSettings();
-		if (!request.ParseArguments(arguments))
+		if (!request.Parse(arguments))
 		{
 			return CommandResult.InvalidArguments;
 		}

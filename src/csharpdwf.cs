@@ -15,6 +15,13 @@ public class ModelItem : ISerializableSettings, IDisposable
     private bool locked;
     public ObjectGroup Model;
 
+    /// <summary>For items read back from a file: visible, with a fresh id; the rest is read.</summary>
+    protected ModelItem()
+    {
+        SetVisible(true);
+        SetItemId(Guid.NewGuid());
+    }
+
     public ModelItem(string label, SKColor color, ObjectGroup model)
     {
         Model = model;
