@@ -90,7 +90,7 @@ internal sealed class SignedDistanceGrid {
 	/// with a cell size of 1 gives 3 padding cells.
 	/// </summary>
 	void InitGrid() {
-		BoundingBox bounds = mesh.GetBounds (null);
+		BoundingBox bounds = mesh.ComputeBounds (null);
 		paddingCells = 1;
 		if (PaddingDistance != 0) {
 			paddingCells = (int)(Math.Abs (PaddingDistance) / CellSize) + 1;
@@ -121,7 +121,7 @@ internal sealed class SignedDistanceGrid {
 				plusMinus [a] [b] = new short[SizeZ];
 			}
 		}
-		ArrayUtil2.Fill (Distances, infinity);
+		ArrayUtil2.FillFloatJagged3 (Distances, infinity);
 	}
 	/// <summary>
 	/// Writes the squared distance to the nearest face into every grid point near a face. The
@@ -160,7 +160,7 @@ internal sealed class SignedDistanceGrid {
 		int ss = paddingCells;
 		float k = paddingSize * 2f;
 		Vector3 origin = GridStart;
-		ParallelRunner.Run (true, 0, part, (batch, state) => {
+		ParallelRunner.For (true, 0, part, (batch, state) => {
 			for (int q = 0; q < length; q++) {
 				int indexOfTri = batch * length + q;
 				if (indexOfTri >= mesh.GetFaces ().Length) {
@@ -275,7 +275,7 @@ internal sealed class SignedDistanceGrid {
 			if (x % 100 == 0 && IsCancelled) {
 				return;
 			}
-			Vector3[] triangle = mesh.GetVertices (x);
+			Vector3[] triangle = mesh.GetTriangleCorners (x);
 
 			Vector3 b = mesh.GetFaceNormal (x);
 

@@ -59,7 +59,7 @@ internal sealed class SphereBounds : Visitor
     public override bool IsTriangleClear(MeshTriangle triangle)
     {
         var mesh = triangle.Mesh;
-        return IsSeparated(mesh.GetFaceNormal(triangle.Index), mesh.GetFaceVertex(triangle.Index, 0), mesh.GetFaceVertex(triangle.Index, 1), mesh.GetFaceVertex(triangle.Index, 2));
+        return IsSeparated(mesh.GetFaceNormal(triangle.Index), mesh.GetTriangleVertex(triangle.Index, 0), mesh.GetTriangleVertex(triangle.Index, 1), mesh.GetTriangleVertex(triangle.Index, 2));
     }
 
     /// <summary>

@@ -12,8 +12,8 @@ sealed class Tessellator : ViewportBinder
     public Tessellator() : base(ResourceStrings.GetString(1582457438))
     {
         var w = ResourceStrings.GetString(1582457458);
-        SetUtilityMenu(ResourceStrings.GetString(1582457511), new string[] { ResourceStrings.GetString(1582458588), ResourceStrings.GetString(1582460361) });
-        SetMinButtonText(w);
+        AddVertexShader(ResourceStrings.GetString(1582457511), new string[] { ResourceStrings.GetString(1582458588), ResourceStrings.GetString(1582460361) });
+        AddFragmentShader(w);
     }
     public void Apply(Matrix4 model)
     {

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 /// broadcasts on remotePort when none is chosen, and collects every reply. A send made while
 /// another is in progress returns false without sending.
 /// </summary>
-internal sealed class UdpDiscoveryClient : IJobRunner, IDisposable
+internal sealed partial class UdpDiscoveryClient : IJobRunner, IDisposable
 {
 	private UdpClient udpClient;
 	private int localPort;
