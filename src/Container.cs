@@ -91,7 +91,7 @@ internal sealed partial class Container
         HoverTimer().Elapsed += new System.Timers.ElapsedEventHandler(OnHoverTimer);
         control.AddStartedHandler(new EventHandler(OnViewLoaded));
         control.AddFinishedHandler(new EventHandler(OnViewResized));
-        control.AddRenderHandler(new EventHandler(OnRender));
+        control.AddErrorHandler(new EventHandler(OnRender));
         control.AddProgressHandler(new EventHandler<MouseEventData>(OnMouseDown));
         control.AddStatusHandler(new EventHandler<MouseEventData>(OnMouseMove));
         control.AddLayerHandler(new EventHandler<MouseEventData>(OnMouseUp));
@@ -943,7 +943,7 @@ internal sealed partial class Container
         BeginOverlay();
         foreach (LayoutElement panel in GetPanels())
         {
-            panel.Draw();
+            if (panel.IsVisible()) panel.Draw();
         }
         EndOverlay();
     }
@@ -2154,13 +2154,13 @@ internal sealed partial class Container
         {
             if (panel is BarGroup)
             {
-                panel.visible = visible;
+                panel.SetVisible(visible);
             }
             // Panels labelled like the left workflow panel and the view toolbar keep their current
             // visibility.
             if (panel is SelectableItemPanel && !panel.GetLabel().Equals(ResourceStrings.GetString(1582393475)) && !panel.GetLabel().Equals(ResourceStrings.GetString(1582393717)))
             {
-                panel.visible = visible;
+                panel.SetVisible(visible);
             }
         }
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, true, false, true));

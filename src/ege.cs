@@ -220,7 +220,7 @@ internal sealed class TextLabel : DrawableBase
     }
 }
 
-internal abstract class LayoutElement : ILifecycle
+internal abstract partial class LayoutElement : ILifecycle
 {
     private AnchorPosition anchor;
     public float x;
