@@ -5,7 +5,7 @@ using System;
 /// Segment between Start and End with colour, width and an optional arrow head at End. Text and
 /// ShowOnPointA are accepted but never stored.
 /// </summary>
-public struct ArrowLine
+public partial struct ArrowLine
 {
     public Vector3 Start;
     public Vector3 End;

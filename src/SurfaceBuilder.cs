@@ -353,9 +353,9 @@ internal sealed class SurfaceBuilder
 				GetDistances()[l] = new float[GetCountY()];
 			}
 
-			ArrayUtil2.Fill(GetDistances(), GetMaxDistance());
-			ArrayUtil2.Fill(GetShiftY(), GetMaxDistance());
-			ArrayUtil2.Fill(GetShiftX(), GetMaxDistance());
+			ArrayUtil2.FillFloatJagged(GetDistances(), GetMaxDistance());
+			ArrayUtil2.FillFloatJagged(GetShiftY(), GetMaxDistance());
+			ArrayUtil2.FillFloatJagged(GetShiftX(), GetMaxDistance());
 		}
 	}
 
@@ -554,10 +554,10 @@ internal sealed class SurfaceBuilder
 			}
 			// Order matters: the middle slice must move to the oldest before the newest overwrites
 			// it. Resetting distances and crossings then prepares the next layer.
-			ArrayUtil2.CopyTo(this.GetShiftY(), this.GetShiftX());
-			ArrayUtil2.CopyTo(this.GetDistances(), this.GetShiftY());
-			ArrayUtil2.Fill(this.GetDistances(), this.GetMaxDistance());
-			ArrayUtil2.Fill(this.GetCrossings(), (short)0);
+			ArrayUtil2.CopyJagged(this.GetShiftY(), this.GetShiftX());
+			ArrayUtil2.CopyJagged(this.GetDistances(), this.GetShiftY());
+			ArrayUtil2.FillFloatJagged(this.GetDistances(), this.GetMaxDistance());
+			ArrayUtil2.FillShortJagged(this.GetCrossings(), (short)0);
 			layerIndex++;
 			ProgressReporter.Report(layerIndex, this.GetCurves().GetLayers().Count, ResourceStrings2.GetProgressCaption(), this.Label);
 		}
@@ -1129,10 +1129,10 @@ internal sealed class SurfaceBuilder
 					// shared across all bands.
 					ProgressReporter.Report(Interlocked.Increment(ref this.owner.processedLayers), this.owner.GetCurves().GetLayers().Count, ResourceStrings2.GetProgressCaption(), this.owner.Label);
 				}
-				ArrayUtil2.CopyTo(band.GetShiftY(), band.GetShiftX());
-				ArrayUtil2.CopyTo(band.GetDistances(), band.GetShiftY());
-				ArrayUtil2.Fill(band.GetDistances(), this.owner.GetMaxDistance());
-				ArrayUtil2.Fill(band.GetCrossings(), (short)0);
+				ArrayUtil2.CopyJagged(band.GetShiftY(), band.GetShiftX());
+				ArrayUtil2.CopyJagged(band.GetDistances(), band.GetShiftY());
+				ArrayUtil2.FillFloatJagged(band.GetDistances(), this.owner.GetMaxDistance());
+				ArrayUtil2.FillShortJagged(band.GetCrossings(), (short)0);
 				layerIndex++;
 				heightIndex++;
 			}
