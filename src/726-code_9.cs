@@ -16,11 +16,11 @@ internal sealed class StlLinkExporter : CommandBase
 
     public StlLinkExporter() : base(ResourceStrings.GetString(1582378219))
     {
-        SetShortcut(ResourceStrings.GetString(1582533309));
+        phg(ResourceStrings.GetString(1582533309));
         SetDescription(ResourceStrings.GetString(1582448309));
 
-        SetIconType(typeof(ShapeScene));
-        SetStatus(ResourceStrings2.StlLinkStatus());
+        phm(typeof(ShapeScene));
+        phj(ResourceStrings2.StlLinkStatus());
     }
 
     [System.Runtime.CompilerServices.SpecialName]

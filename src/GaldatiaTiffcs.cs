@@ -5,6 +5,10 @@ using BitMiracle.LibTiff.Classic;
 
 internal sealed class TiffCodec : RasterLayer
 {
+	public TiffCodec(int index, float height, float thickness, string name = null) : base(index, height, thickness, name)
+	{
+	}
+
 	public override string ReplaceTokens(string text, DataOptions options)
 	{
 		return base.ReplaceTokens(text, options) + ResourceStrings.GetString(1582406599);
@@ -13,7 +17,7 @@ internal sealed class TiffCodec : RasterLayer
 	protected override ILayerData CreateOutput(ElementContext context, ChunkHeader header)
 	{
 		ImageInfo2 info = (ImageInfo2)(object)context;
-		return new PageDescriptor(context.GetResolution(), context.GetDpi(), info.IsInverted(), info.GetBitsPerSample());
+		return new PageDescriptor(context.GetResolution(), context.GetDpi(), info.IsReversed(), info.GetBitDepth());
 	}
 
 	public override void Serialize(Stream stream, ElementContext context)
@@ -76,7 +80,7 @@ internal sealed class TiffCodec : RasterLayer
 	public override void LoadBytes(byte[] pixels, ElementContext context)
 	{
 		ImageInfo2 info = (ImageInfo2)(object)context;
-		int bitsPerSample = info.GetBitsPerSample();
+		int bitsPerSample = info.GetBitDepth();
 		using MemoryStream memoryStream = new MemoryStream();
 		using (Tiff tiff = Tiff.ClientOpen(ResourceStrings.GetString(1582508242), ResourceStrings.GetString(1582508227), memoryStream, new TiffStream()))
 		{
@@ -90,7 +94,7 @@ internal sealed class TiffCodec : RasterLayer
 			tiff.SetField(TiffTag.XRESOLUTION, new object[1] { context.GetDpi().X });
 			tiff.SetField(TiffTag.YRESOLUTION, new object[1] { context.GetDpi().Y });
 			tiff.SetField(TiffTag.SUBFILETYPE, new object[1] { 0 });
-			tiff.SetField(TiffTag.BITSPERSAMPLE, new object[1] { info.GetBitsPerSample() });
+			tiff.SetField(TiffTag.BITSPERSAMPLE, new object[1] { info.GetBitDepth() });
 			tiff.SetField(TiffTag.FILLORDER, new object[1] { FillOrder.MSB2LSB });
 			tiff.SetField(TiffTag.ORIENTATION, new object[1] { Orientation.TOPLEFT });
 			tiff.SetField(TiffTag.SAMPLESPERPIXEL, new object[1] { 1 });
@@ -102,14 +106,14 @@ internal sealed class TiffCodec : RasterLayer
 			{
 				// Each row starts filled with the background value, and for one-bit data only the
 				// set pixels are then changed.
-				byte value = (byte)(info.IsInverted() ? 255 : 0);
+				byte value = (byte)(info.IsReversed() ? 255 : 0);
 				for (int j = 0; j < scanline.Length; j++)
 				{
 					scanline[j] = value;
 				}
 				if (bitsPerSample == 1)
 				{
-					if (info.IsInverted())
+					if (info.IsReversed())
 					{
 						for (int k = 0; k < width; k++)
 						{
@@ -168,7 +172,7 @@ internal sealed class CodecOptionsRegistrar : CanvasBase
 {
 	protected override void ApplyTheme()
 	{
-		SetColor(1, ThemeConfig.GetAccentFillColor());
+		DrawNumber(1, ThemeConfig.GetAccentFillColor());
 	}
 }
 internal sealed partial class PathRenderer : IMeshOperations
@@ -330,7 +334,7 @@ internal sealed partial class PathRenderer : IMeshOperations
 			{
 				return false;
 			}
-			meshBuffer.ResetSpans();
+			meshBuffer.Clear();
 			int count = buffer.GetRowCellCount(currentRow);
 			// Cells of a row are sorted by X; cells sharing an X are merged and their area and
 			// cover summed before any coverage is emitted.
@@ -361,7 +365,7 @@ internal sealed partial class PathRenderer : IMeshOperations
 					int alpha = ScaleValue((cover << (ByteCodec.Shift + 1)) - area);
 					if (alpha != 0)
 					{
-						meshBuffer.AddCell(x, alpha);
+						meshBuffer.Fill(x, alpha);
 					}
 					x++;
 				}

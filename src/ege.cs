@@ -120,8 +120,8 @@ internal sealed class PanelView : CommandBase
       : base(ResourceStrings.GetString(1582375040))
     {
         this.SetName(ResourceStrings.GetString(1582375076));
-        this.SetToolTip(ResourceStrings.GetString(1582375076));
-        this.SetIcon(ResourceStrings2.GetPanelIcon());
+        this.SetTooltip(ResourceStrings.GetString(1582375076));
+        this.SetCategory(ResourceStrings2.GetPanelIcon());
     }
 
     protected override void OnChanged(System.EventArgs e)
@@ -315,7 +315,7 @@ internal abstract partial class LayoutElement : ILifecycle
     /// <summary>
     /// The scaled font size is truncated toward zero, not rounded.
     /// </summary>
-    public int GetFontSize() => (int)(TypeHelper.GetDefaultFontSize() * this.GetScale());
+    public int GetFontSize() => (int)(ThemeConfig.FontSize * this.GetScale());
 
     public virtual void UpdateLayout()
     {
@@ -474,7 +474,7 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     /// </summary>
     public void Pause() => this.Detach();
 
-    public string GetDescription() => ResourceStrings.GetString(1582525072) + this.GetItem().name;
+    public string GetDescription() => ResourceStrings.GetString(1582525072) + this.GetItem().Name;
 
     public void Start() => Detach();
     public string? Title() => GetDescription();
