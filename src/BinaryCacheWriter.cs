@@ -108,10 +108,10 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
             foreach (var list in value) {
                 m_writer.Write(list.Count);
                 foreach (var point in list) {
-                    m_writer.Write(point.Left);
-                    m_writer.Write(point.Top);
-                    m_writer.Write(point.Right);
-                    m_writer.Write(point.Bottom);
+                    m_writer.Write(point.FirstIndex);
+                    m_writer.Write(point.SecondIndex);
+                    m_writer.Write(point.ThirdIndex);
+                    m_writer.Write(point.FourthIndex);
                 }
             }
         }
@@ -255,10 +255,10 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
         else {
             m_writer.Write(value.Length);
             for (var i = 0; i < value.Length; i++) {
-                m_writer.Write(value[i].MinX);
-                m_writer.Write(value[i].MinY);
-                m_writer.Write(value[i].MaxX);
-                m_writer.Write(value[i].MaxY);
+                m_writer.Write(value[i].Start);
+                m_writer.Write(value[i].Stop);
+                m_writer.Write(value[i].AltStart);
+                m_writer.Write(value[i].AltStop);
             }
         }
     }

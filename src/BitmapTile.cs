@@ -36,14 +36,14 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     public BitmapTile(int width, int height, byte[] data, int index, SKColor color, bool mirrored)
       : base(EncodedStringTable.LookupString(-2032468713) + index.ToString())
     {
-        adim(false);
-        adiq(width);
-        adis(height);
+        SetSmoothing(false);
+        SetWidth(width);
+        SetHeight(height);
         Index = index;
-        adio(true);
+        SetPixelated(true);
         Color = color;
         Mirrored = mirrored;
-        adiz(data, width, height, PixelFormat.Bgra);
+        adiz(data, width, height, BufferFlags.Bgra);
     }
 
     public bool IsHighlighted()
@@ -64,13 +64,13 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     public void UpdateData(byte[] data, int index, SKColor color, bool mirrored)
     {
         // While adid is -1 nothing is updated, including index, color and mirror flag.
-        if (adid == -1)
+        if (textureId == -1)
             return;
         Index = index;
         Color = color;
         Mirrored = mirrored;
         // Reuses the size from construction, so data must hold adip() by adir() pixels in BGRA.
-        adiz(data, adip(), adir(), PixelFormat.Bgra);
+        adiz(data, adip(), adir(), BufferFlags.Bgra);
     }
 
     public uint GetPickMask()
@@ -123,7 +123,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         float sizeY = height;
         int signX = flipX ? -1 : 1;
         int signY = flipY ? -1 : 1;
-        tile.adja(true);
+        tile.Apply(true);
         Vector33 origin = new Vector33(0.0f, 0.0f, z);
         // In busy mode the quad is drawn carrying its pick mask, and the grid and frame are
         // skipped.
@@ -134,7 +134,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         }
         else
             TriangleBatch.DrawMarker(origin, signX * sizeX, signY * sizeY, Vector33.dje_zUD6HX7RF_ejd);
-        tile.adjb();
+        tile.Unbind();
         // Corners are centred on the origin and ignore the flip signs. For example, 80 by 60 gives
         // corners at ±40, ±30.
         tile.bottomLeft = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((-1f * sizeX) / 2f, (-1f * sizeY) / 2f);

@@ -11,15 +11,15 @@ internal sealed class CornerMarkIcon : CanvasBase
                 {new SkiaSharp.SKPoint(0.75f,0), new SkiaSharp.SKPoint(1, .25f), new SkiaSharp.SKPoint(1, 0)};
             // All four triangles share the same color, resource string and final argument, so they
             // look alike.
-            DrawPoly(leftUp, Blue(), false, ResourceStrings.GetString(1582508818), 1);
+            DrawPolygon(leftUp, SkiaSharp.SKColors.Blue, false, ResourceStrings.GetString(1582508818), 1);
             SkiaSharp.SKPoint[] leftDown = new SkiaSharp.SKPoint[]
                 {new SkiaSharp.SKPoint(0, 0.75f), new SkiaSharp.SKPoint(0, 1), new SkiaSharp.SKPoint(0.25f, 1)};
-            DrawPoly(leftDown, Blue(), false, ResourceStrings.GetString(1582508818), 1);
+            DrawPolygon(leftDown, SkiaSharp.SKColors.Blue, false, ResourceStrings.GetString(1582508818), 1);
             SkiaSharp.SKPoint[] rightDown = new SkiaSharp.SKPoint[]
                 {new SkiaSharp.SKPoint(0, 0f), new SkiaSharp.SKPoint(0, .25f), new SkiaSharp.SKPoint(0.25f, 0)};
-            DrawPoly(rightDown, Blue(), false, ResourceStrings.GetString(1582508818), 1);
+            DrawPolygon(rightDown, SkiaSharp.SKColors.Blue, false, ResourceStrings.GetString(1582508818), 1);
             SkiaSharp.SKPoint[] rightUp = new SkiaSharp.SKPoint[]
                 {new SkiaSharp.SKPoint(1,0.75f), new SkiaSharp.SKPoint(.75f, 1f), new SkiaSharp.SKPoint(1, 1f)};
-            DrawPoly(rightUp, Blue(), false, ResourceStrings.GetString(1582508818), 1);
+            DrawPolygon(rightUp, SkiaSharp.SKColors.Blue, false, ResourceStrings.GetString(1582508818), 1);
         }
     }
