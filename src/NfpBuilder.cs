@@ -141,9 +141,9 @@ internal sealed class NfpBuilder
 
     public void RunStep()
     {
-        Profiler2.Begin(ProfileSection.NfpStep);
+        Profiler2.StartPhase(ProfileSection.NfpStep);
         ComputeMove();
-        Profiler2.End(ProfileSection.NfpStep);
+        Profiler2.EndPhase(ProfileSection.NfpStep);
         if ((IterationCount == maxIterations && !IsDone) || !IsDone)
         {
             BuildTriangulatedSum();
@@ -915,7 +915,7 @@ internal sealed class NfpBuilder
     // Both polygons are convex, so the path is their Minkowski sum.
     private void BuildConvexSum()
     {
-        Profiler2.Begin(ProfileSection.ConvexSum);
+        Profiler2.StartPhase(ProfileSection.ConvexSum);
         LongVector[] sum = MinkowskiSum(MovingPolygon.Points, FixedPolygon.Points);
         MoveByOffset();
         // Subtracting the zero vector leaves the offset equal to the fixed polygon's first vertex
@@ -931,13 +931,13 @@ internal sealed class NfpBuilder
         HasPath = true;
         IsDone = true;
         Loops.Add(PathPoints.ToArray());
-        Profiler2.End(ProfileSection.ConvexSum);
+        Profiler2.EndPhase(ProfileSection.ConvexSum);
     }
 
     // Builds the path as the union of the Minkowski sums of all triangle pairs of both polygons.
     private void BuildTriangulatedSum()
     {
-        Profiler2.Begin(ProfileSection.TriangleSums);
+        Profiler2.StartPhase(ProfileSection.TriangleSums);
         MoveByOffset();
         // These buffers are reused for every pair of triangles and refilled before each sum.
         LongVector[] triangleA = new LongVector[3];
@@ -967,11 +967,11 @@ internal sealed class NfpBuilder
                 sums.Add(sum);
             }
         }
-        Profiler2.End(ProfileSection.TriangleSums);
-        Profiler2.Begin(ProfileSection.Union);
+        Profiler2.EndPhase(ProfileSection.TriangleSums);
+        Profiler2.StartPhase(ProfileSection.Union);
         // The union replaces any loops stored earlier.
         Loops = PolygonGeometry.UnionPolygons(sums);
-        Profiler2.End(ProfileSection.Union);
+        Profiler2.EndPhase(ProfileSection.Union);
     }
 
     // Minkowski sum of a counter-clockwise and a clockwise polygon by merging their edges sorted by angle.

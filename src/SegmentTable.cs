@@ -76,7 +76,7 @@ class SegmentTable : BaseEncoder
             {
                 GetRuns()[y] = new List<PackedRecord>();
             }
-            GetRuns()[y].Add(new PackedRecord { x = x1, cover = col });
+            GetRuns()[y].Add(new PackedRecord { Index = x1, Flags = col });
             return;
         }
         if (GetSegments()[y] == null) { GetSegments()[y] = new List<SegmentRange>(); };
@@ -110,7 +110,7 @@ class SegmentTable : BaseEncoder
                 //eğer bu önemli bir cover ise
                 if (cover < 255)
                 {
-                    GetRuns()[y].Add(new PackedRecord { x = x, cover = cover });
+                    GetRuns()[y].Add(new PackedRecord { Index = x, Flags = cover });
                 }
             }
             // x advances for skipped pixels too, so stored positions stay aligned with the source
@@ -154,6 +154,7 @@ class SegmentTable : BaseEncoder
 class BitmapElement : ContentItem
 {
     private SKBitmap bitmap;
+    private SKSize cachedSize = SKSize.Empty;
     public BitmapElement(SKBitmap bitmap)
     {
         SetBitmap(bitmap);
