@@ -61,7 +61,7 @@ internal static class ConeMath
         {
             foreach (HalfEdge edge in loop)
             {
-                total += (edge.StartPoint - edge.num).asyg();
+                total += (edge.StartPoint - edge.EndPoint).asyg();
             }
         }
         return total;

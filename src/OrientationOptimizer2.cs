@@ -44,7 +44,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             Mesh mesh = obj.qwm().First();
             mesh.sps();
             float[] areas = new float[mesh.sow().Length];
-            if (rotateOptimization == AutoOrientateOptimization.MinimizeSupportArea)
+            if (rotateOptimization == AutoOrientateOptimization.Surface)
             {
                 for (int t = 0; t < mesh.sow().Length; t++)
                 {
@@ -126,7 +126,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     // (used for MaximumObjects).
                     candidate.maxY = candidate.origin.Height;
                     candidate.maxX = candidate.origin.dje_zTB2J43P4_ejd * candidate.origin.dje_z2TBKPFUF_ejd;
-                    if (rotateOptimization == AutoOrientateOptimization.MinimizeSupportArea)
+                    if (rotateOptimization == AutoOrientateOptimization.Surface)
                     {
                         Vector3 faceNormal = Vector3.Zero2;
                         for (int f = 0; f < mesh.sow().Length; f++)

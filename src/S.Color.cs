@@ -495,8 +495,8 @@ internal static partial class MathUtil
 	/// </summary>
 	public static Vector2 Transform(this Vector2 a, Matrix2x2 t)
 	{
-		float t1 = t.M11() * a.X + t.M12() * a.Y;
-		float t2 = t.M21() * a.X + t.M22() * a.Y;
+		float t1 = t.GetM11() * a.X + t.GetM12() * a.Y;
+		float t2 = t.GetM21() * a.X + t.GetM22() * a.Y;
 		return new Vector2(t1, t2);
 	}
 }
