@@ -6,7 +6,7 @@ internal sealed class OffsetStage : SupportProcessor
     private float Offset = 0.05f;
     public OffsetStage(float offset) : base(ResourceStrings2.mgr())
     {
-        xlz(true);
+        SetEnabled(true);
         IsProcessed = false;
         Offset = offset;
     }
@@ -19,8 +19,8 @@ internal sealed class OffsetStage : SupportProcessor
         // The last layer and a non-positive offset leave Contours unchanged.
         if (c == SI.Count - 1) return;
         if (Offset <= 0) return;
-        var swNew = __n861583f76c70c1dd123a4842();
-        var holeIndexAndHoles = xma(Contours);
+        var swNew = StartTimer();
+        var holeIndexAndHoles = GroupByKey(Contours);
         foreach (var item in holeIndexAndHoles)
         {
             var value = item.Value;
@@ -64,6 +64,6 @@ internal sealed class OffsetStage : SupportProcessor
                 }
             }
         }
-        __n4fcb737b2b26f4002a768d9b(swNew);
+        StopTimer(swNew);
     }
 }

@@ -11,7 +11,7 @@ using System.Reflection;
 /// Without an override the text is converted to the property's type with the invariant culture.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-internal abstract class PropertyEditorBase : Attribute
+internal abstract partial class PropertyEditorBase : Attribute
 {
     /// <summary>Separator of the components of a vector value, as the error messages show it.</summary>
     public static string nga = ",";
