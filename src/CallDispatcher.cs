@@ -6,19 +6,19 @@ internal sealed class CallDispatcher
 {
 	public string Text;
 
-	public Host Target;
+	public LicenseManager2 Target;
 
-	public CallDispatcher(Host host, string text)
+	public CallDispatcher(LicenseManager2 host, string text)
 	{
 		Initialize(text, host);
 	}
 
-	public CallDispatcher(Host host)
+	public CallDispatcher(LicenseManager2 host)
 	{
 		Initialize(host);
 	}
 
-	private void Initialize(string text, Host host)
+	private void Initialize(string text, LicenseManager2 host)
 	{
 		object[] args = new object[3];
 		args[0] = this;
@@ -27,7 +27,7 @@ internal sealed class CallDispatcher
 		ResourceLoader.GetSharedInstance().arrw(ResourceLoader.OpenEmbeddedStream(), "$s6_;?!LaY", args);
 	}
 
-	private void Initialize(Host host)
+	private void Initialize(LicenseManager2 host)
 	{
 		object[] args = new object[2];
 		args[0] = this;

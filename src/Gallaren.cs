@@ -13,7 +13,7 @@ internal sealed class SwitchToTopView : SupportOptionsBase
         SetCategory("ViewTop");
         SetDescription("ViewTop");
         SetElementType(typeof(ScreenSetupOne));
-        SetDefaultKeyCombination(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        SetShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
     }
 
 

@@ -273,7 +273,7 @@ internal sealed class NestingJobPage : PanelBase
         SelectionHelper.InvokeOnUiThread(() =>
         {
             progressBar.SetWidth(MathUtil.Percentage(index, count));
-            ProgressText.SetTitle(index.ToString(EncodedStringTable.LookupString(-2032468332)) + EncodedStringTable.LookupString(-2032513870) + count.ToString(EncodedStringTable.LookupString(-2032468332)) + EncodedStringTable.LookupString(-2032651420) + title + EncodedStringTable.LookupString(-2032651420) + detail);
+            StatusLabel.SetTitle(index.ToString(EncodedStringTable.LookupString(-2032468332)) + EncodedStringTable.LookupString(-2032513870) + count.ToString(EncodedStringTable.LookupString(-2032468332)) + EncodedStringTable.LookupString(-2032651420) + title + EncodedStringTable.LookupString(-2032651420) + detail);
         });
     }
 
@@ -282,7 +282,7 @@ internal sealed class NestingJobPage : PanelBase
         SelectionHelper.InvokeOnUiThread(() =>
         {
             progressBar.SetWidth(0);
-            ProgressText.SetTitle(string.Empty);
+            StatusLabel.SetTitle(string.Empty);
             // The null-conditional allows for the workspace having already been cleared. It is
             // released right after the message is passed on.
             SceneState.GetActiveWorkspace()?.WriteLog(message);

@@ -45,7 +45,7 @@ internal sealed class NestingTask : BackgroundTask
 
         // With None, the constructor returns before any other mapping. Any value not listed leaves
         // origin at its default.
-        if (options.asta == NestOrigin.None)
+        if (options.asta == NestOrigin.Center)
         {
             this.origin = NestOrigin2.None;
 
@@ -448,7 +448,7 @@ internal sealed class NestingTask : BackgroundTask
         }
         this.runningFlag = false;
 
-        Action<bool, string> action = this.callback;
+        NotifyHandler action = this.callback;
 
         if (action == null)
 
