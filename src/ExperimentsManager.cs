@@ -104,7 +104,7 @@ internal sealed class ListItem : ListItemBase
 /// Base for work that runs either on the calling thread or on a background thread. Subclasses
 /// supply Execute.
 /// </summary>
-public abstract class BackgroundTask : IComputeJob, IDisposable
+public abstract partial class BackgroundTask : IComputeJob, IDisposable
 {
     protected bool failedFlag;
 

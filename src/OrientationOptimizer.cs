@@ -37,7 +37,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
     protected override void __ne04cd95bd36a9583f1adfd33()
     {
-        __nc0ff412396f0a9e6a5cc32bc().Invoke(ResourceStrings2.kzm(), 0, 10, string.Empty);
+        GetContext().Invoke(ResourceStrings2.kzm(), 0, 10, string.Empty);
         var sourcePart = model.qwm().First();
         var sourceVertices = sourcePart.sqv();
         var vertices = modelVertices;
@@ -48,7 +48,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
             objectWeights[i] = sourcePart.sow()[i].amlm(vertices, sourceVertices[i]);
         }
 
-        if (__n15d218954d3d55cb7d25f112())
+        if (IsFailed())
         {
             ProgressNotifier.Invoke(true, null, null);
             return;
@@ -134,7 +134,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
                 objects[i].acpx = new BoundingBox(objects[i].acpy, objects[i].acpz);
         }
 
-        if (__n15d218954d3d55cb7d25f112())
+        if (IsFailed())
         {
             ProgressNotifier.Invoke(true, null, null);
             return;
@@ -167,7 +167,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         // skipped, so each candidate is written by one thread only.
         ParallelRunner.ajmu(true, 0, objectCount, (i, state) =>
         {
-            if (__n15d218954d3d55cb7d25f112())
+            if (IsFailed())
             {
                 state.Break();
                 return;
@@ -180,7 +180,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
             // may still arrive out of order.
             Interlocked.Add(ref processedCount, 1);
 
-            __nc0ff412396f0a9e6a5cc32bc().Invoke($"{ResourceStrings2.kzm()}{ResourceStrings.GetString(1582503020)}{processedCount}{ResourceStrings.GetString(1582503838)}{selectedCount}", processedCount, selectedCount, string.Empty);
+            GetContext().Invoke($"{ResourceStrings2.kzm()}{ResourceStrings.GetString(1582503020)}{processedCount}{ResourceStrings.GetString(1582503838)}{selectedCount}", processedCount, selectedCount, string.Empty);
 
             var candidate = objects[i];
             // One buffer per candidate, reused for every angle, so workers never share rotated

@@ -891,9 +891,9 @@ internal sealed class PointFillElement : ModelItem, ISerializableSettings
             _renderer.ClearPick();
             return;
         }
-        ServiceRegistry.GetMaterials().BeginDraw(mesh.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetDisplayColor()), false, false);
+        ServiceRegistry.GetMaterials().ApplyParameters(mesh.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetDisplayColor()), false, false);
         _renderer.Draw();
-        ServiceRegistry.GetMaterials().EndDraw();
+        ServiceRegistry.GetMaterials().ResetState();
     }
 
     public override bool ContainsFlag(uint id)

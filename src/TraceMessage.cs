@@ -2,14 +2,14 @@ internal sealed class TraceMessage
 {
     public string Message;
 
-    public ObjectSource Source;
+    public LicensedBranding Source;
 
-    public TraceMessage(ObjectSource agent, string group)
+    public TraceMessage(LicensedBranding agent, string group)
     {
         Initialize(group, agent);
     }
 
-    public TraceMessage(ObjectSource agent)
+    public TraceMessage(LicensedBranding agent)
     {
         Initialize(agent);
     }
@@ -18,13 +18,13 @@ internal sealed class TraceMessage
     /// The fields are not set in this file. This object, the group and the agent are passed to the
     /// invoker in this order.
     /// </summary>
-    private void Initialize(string group, ObjectSource agent)
+    private void Initialize(string group, LicensedBranding agent)
     {
         object[] array = new object[3] { this, group, agent };
         ResourceLoader.GetInvoker().aqky(ResourceLoader.GetResourceStream(), ")Sj8-`Pfen", array);
     }
 
-    private void Initialize(ObjectSource agent)
+    private void Initialize(LicensedBranding agent)
     {
         object[] array = new object[2] { this, agent };
         ResourceLoader.GetInvoker().aqky(ResourceLoader.GetResourceStream(), "OMJcN`Pfeo", array);
