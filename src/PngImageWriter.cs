@@ -7,7 +7,7 @@ using Hjg.Pngcs;
 /// Streams rows into an in-memory PNG. Each row is built in _blurContent, written through WriteRow,
 /// and the PNG bytes are returned by GetTestFrame.
 /// </summary>
-internal sealed class PngImageWriter : ILayerData
+internal sealed partial class PngImageWriter : ILayerData
 {
     // the bitmap dimensions
     private int _width;

@@ -4,6 +4,10 @@ using System.IO;
 
 internal sealed class PngImageFormat : RasterLayer
 {
+  public PngImageFormat(int index, float height, float thickness, string name = null) : base(index, height, thickness, name)
+  {
+  }
+
   private byte[] dataBytes;
   private byte[] auxBytes;
   private bool hasAlpha;
