@@ -1,7 +1,13 @@
 internal abstract partial class PropertyEditorBase
 {
-    /// <summary>Separators between the entries of a list value, e.g. "1,2;3,4" holds two points.</summary>
-    public static readonly char[] Separators = { ';' };
+    /// <summary>Separator of the points of one list, e.g. "1,2;3,4" holds two points.</summary>
+    public static readonly char[] nfz = { ';' };
+
+    /// <summary>Separator of the lists of a list-of-lists value, e.g. "1,2;3,4|5,6".</summary>
+    public static readonly char[] ngb = { '|' };
+
+    /// <summary>Separators between the entries of a point list (nfz).</summary>
+    public static char[] Separators => nfz;
 
     /// <summary>How one entry of a point list is written, for the error messages.</summary>
     public static string ShortName => "x" + nga + "y";

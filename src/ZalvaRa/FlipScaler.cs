@@ -42,11 +42,11 @@ internal sealed class FlipScaler : ActionHandlerBase
         }
 
         // The timing wraps only the mirroring loop.
-        System.Diagnostics.Stopwatch sw = __n861583f76c70c1dd123a4842();
+        System.Diagnostics.Stopwatch sw = StartTimer();
         foreach (var contour in contours)
         {
-            contour.iol(flipFactorX, flipFactorY);
+            contour.iol((float)flipFactorX, (float)flipFactorY);
         }
-        __n4fcb737b2b26f4002a768d9b(sw);
+        StopTimer(sw);
     }
 }

@@ -13,7 +13,6 @@ namespace ZalvaRa
 	using System.Linq.Expressions;
 	using System.Management;
 	using System.Net.NetworkInformation;
-	using System.ObjectModel;
 	using System.Runtime.CompilerServices;
 	using System.Runtime.ConstrainedExecution;
 	using System.Runtime.InteropServices;
