@@ -119,7 +119,7 @@ internal sealed partial class SupportProfilePanel : PanelBase
 	{
 	}
 
-	protected override void ApplyCurrentValues(object _sender, EventArgs Evt)
+	protected override void OnAccepted(object _sender, EventArgs Evt)
 	{
 		// The profile changes only here. Editing the inputs alone leaves it as it was.
 		this.profile.ApplyDimensions(this.firstValueInput.GetWidth(), this.secondValueInput.GetWidth(), this.thirdValueInput.GetWidth());
@@ -138,7 +138,7 @@ internal sealed partial class SupportProfilePanel : PanelBase
 
 	public void RefreshView()
 	{
-		this.Machine.Refresh();
+		this.ContentView.Refresh();
 	}
 }
 
