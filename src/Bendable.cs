@@ -433,7 +433,7 @@ internal class Bendable : ChildItem, IModelProvider
         {
             item.BuildMarkers();
             // The model must have at least one child, or First() throws.
-            if (item.IntersectsMarkers(GetModel().GetTracer(), GetModel().GetChildren().First()))
+            if (item.IntersectsMarkers(GetModel().GetTracer(), GetModel().GetMeshes().First()))
             {
                 intersectionfound = true;
                 item.GetShape().SetColorSafe(AppSettings.GetSettings().IntersectingSupportColor);
@@ -507,7 +507,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// drawn through their mesh, and so is any node that touches one. ReleaseResources mirrors
     /// these branches, so the two methods must change together.
     /// </summary>
-    public override void Render()
+    public override void __n3834b1840bbaf66500118dee()
     {
         if (AppSettings.Selection == bqz.Default)
         {
@@ -1062,7 +1062,7 @@ internal class Bendable : ChildItem, IModelProvider
     internal void AddBeamSegment(Vector3 startpoint, Vector3 endpoint, Mesh startelement)
     {
         cll sgu = new cll(this);
-        BeamNode startnode = CreateNodeAt(sgu, startpoint, GetModel().GetChildren().FirstOrDefault());
+        BeamNode startnode = CreateNodeAt(sgu, startpoint, GetModel().GetMeshes().FirstOrDefault());
         BeamNode endnode = CreateNodeAt(sgu, endpoint, startelement);
         Connection item = new Connection(LinkKind.Tip, startnode, endnode, AppSettings.GetSupportProfile().TipBeamDiameter);
         sgu.ajmg().Add(item);
@@ -1075,7 +1075,7 @@ internal class Bendable : ChildItem, IModelProvider
     /// </summary>
     protected BeamNode CreateNodeAt(cll sgu, Vector3 point, Mesh element)
     {
-        if (GetModel().GetChildren().First().GetId() == element.GetId())
+        if (GetModel().GetMeshes().First().GetId() == element.GetId())
         {
             BeamNode anode = new BeamNode(GetModel(), SegmentKind.Tip, point, AppSettings.GetSupportProfile().TipDiameter);
             sgu.ajmk().Add(anode);

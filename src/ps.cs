@@ -104,8 +104,8 @@ public sealed class Node : ISerializableSettings, IPickable
         // group.
         if (ownerStructure.SupportData != null)
         {
-            if (ownerStructure.SupportData.GetSupportTips() != null && ownerStructure.SupportData.GetSupportTips().Count > 0)
-                Scale = ownerStructure.SupportData.GetSupportTips()[0].Scale;
+            if (ownerStructure.SupportData.GetObjects() != null && ownerStructure.SupportData.GetObjects().Count > 0)
+                Scale = ownerStructure.SupportData.GetObjects()[0].Scale;
         }
     }
 
