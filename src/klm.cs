@@ -100,7 +100,7 @@ internal sealed class BoundingNode
     {
         // Reversing the vertex order flips the sign of the area, so IsInverted is toggled to stay
         // consistent with ComputeBounds. Bounds and Volume stay valid as they are.
-        System.Array.Reverse<Vector2D>(Vertices);
+        System.Array.Reverse(Vertices);
         IsInverted = !IsInverted;
     }
 }
@@ -329,7 +329,7 @@ internal sealed class ThreeMfExporter2 : ExportTask
         {
             buffer.WriteTo(entry);
         }
-        FinishExport();
+        EndExport();
         Completed?.Invoke(false, null);
     }
 
@@ -391,9 +391,9 @@ internal sealed class ThreeMfExporter2 : ExportTask
         for (int i = 0; i < mesh.GetTriangles().Length; i++)
         {
             Triangle4 triangle = new Triangle4();
-            triangle.V1 = mesh.GetTriangles()[i].Indices[0] + GetVertexOffset();
-            triangle.V2 = mesh.GetTriangles()[i].Indices[1] + GetVertexOffset();
-            triangle.V3 = mesh.GetTriangles()[i].Indices[2] + GetVertexOffset();
+            triangle.Vertex1 = mesh.GetTriangles()[i].Indices[0] + GetVertexOffset();
+            triangle.Vertex2 = mesh.GetTriangles()[i].Indices[1] + GetVertexOffset();
+            triangle.Vertex3 = mesh.GetTriangles()[i].Indices[2] + GetVertexOffset();
             volume.Triangles.Add(triangle);
         }
         target.Volumes.Add(volume);
@@ -406,7 +406,7 @@ internal static partial class BinaryExtensions
     public static byte[] ReverseBytes(this byte[] bytes)
     {
         // Reverses the array in place and returns the same instance.
-        System.Array.Reverse<byte>(bytes);
+        System.Array.Reverse(bytes);
         return bytes;
     }
 
