@@ -9,7 +9,7 @@ internal sealed class PendingProfileChangedEvent : IModelItem
 }
 
 /// <summary>Message published when the list of print jobs changed.</summary>
-internal sealed class JobsChangedMessage
+internal sealed class JobsChangedMessage : ObjectBase
 {
 }
 

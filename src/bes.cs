@@ -366,7 +366,7 @@ internal sealed class ViewportControl : ToolBase
     {
         base.OnActivated();
 
-        if (SceneState.GetSettings().AntiAliasingInterface != FAntiAliasingInterface.NoAntiAliasingInterface)
+        if (SceneState.GetSettings().AntiAliasingInterface != 0)
         {
             RenderQueue.Begin();
         }
