@@ -191,7 +191,7 @@ sealed internal class AlignFacesCommand : CommandBase
     /// </summary>
     public static Vector3 FindClosestFaceVertex(RenderContext m, Vector3 pp, int face)
     {
-        Vector3[] corners = m.GetChildren().First().GetTriangleCorners(face);
+        Vector3[] corners = m.GetMeshes().First().GetTriangleCorners(face);
         Vector3 closest = corners[0];
         if ((corners[1] - pp).arue() < (closest - pp).arue())
         {
@@ -367,7 +367,7 @@ sealed internal class AntiAliasingPanel : ViewportBinder
         base.RefreshAntiAliasing();
         // ScaleCache is initialized again only when an anti-aliasing interface is selected.
         // SetLineWidth always shuts it down before binding.
-        if (AppSettings.GetSettings().AntiAliasingInterface != AntiAliasingInterface.None)
+        if (AppSettings.GetSettings().AntiAliasingInterface != 0)
         {
             ScaleCache.Initialize();
         }
@@ -498,7 +498,7 @@ sealed internal class CheckRequest : BackgroundTask, IComputeJob, IDisposable
     {
         foreach (RenderContext model in models)
         {
-            Mesh mesh = model.GetChildren().FirstOrDefault();
+            Mesh mesh = model.GetMeshes().FirstOrDefault();
             if (mesh == null)
             {
                 continue;
