@@ -182,6 +182,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	{
 		double cos = Math.Cos(angle);
 		double sin = Math.Sin(angle);
+		result = default(Matrix2);
 		result.Row1.dje_zTB2J43P4_ejd = cos;
 		result.Row1.dje_z2TBKPFUF_ejd = sin;
 		result.Row2.dje_zTB2J43P4_ejd = -sin;
@@ -199,6 +200,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	/// </summary>
 	public static void CreateScale(double scale, out Matrix2 result)
 	{
+		result = default(Matrix2);
 		result.Row1.dje_zTB2J43P4_ejd = scale;
 		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
 		result.Row2.dje_zTB2J43P4_ejd = 0.0;
@@ -213,6 +215,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 
 	public static void CreateScale(Point2D scale, out Matrix2 result)
 	{
+		result = default(Matrix2);
 		result.Row1.dje_zTB2J43P4_ejd = scale.dje_zTB2J43P4_ejd;
 		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
 		result.Row2.dje_zTB2J43P4_ejd = 0.0;
@@ -227,6 +230,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 
 	public static void CreateScale(double scaleX, double scaleY, out Matrix2 result)
 	{
+		result = default(Matrix2);
 		result.Row1.dje_zTB2J43P4_ejd = scaleX;
 		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
 		result.Row2.dje_zTB2J43P4_ejd = 0.0;
@@ -244,6 +248,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	/// </summary>
 	public static void Multiply(ref Matrix2 matrix, double scale, out Matrix2 result)
 	{
+		result = matrix;
 		result.Row1.dje_zTB2J43P4_ejd = matrix.Row1.dje_zTB2J43P4_ejd * scale;
 		result.Row1.dje_z2TBKPFUF_ejd = matrix.Row1.dje_z2TBKPFUF_ejd * scale;
 		result.Row2.dje_zTB2J43P4_ejd = matrix.Row2.dje_zTB2J43P4_ejd * scale;
@@ -270,6 +275,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 		double right12 = right.Row1.dje_z2TBKPFUF_ejd;
 		double right21 = right.Row2.dje_zTB2J43P4_ejd;
 		double right22 = right.Row2.dje_z2TBKPFUF_ejd;
+		result = default(Matrix2);
 		result.Row1.dje_zTB2J43P4_ejd = left11 * right11 + left12 * right21;
 		result.Row1.dje_z2TBKPFUF_ejd = left11 * right12 + left12 * right22;
 		result.Row2.dje_zTB2J43P4_ejd = left21 * right11 + left22 * right21;
@@ -284,6 +290,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 
 	public static void Add(ref Matrix2 left, ref Matrix2 right, out Matrix2 result)
 	{
+		result = left;
 		result.Row1.dje_zTB2J43P4_ejd = left.Row1.dje_zTB2J43P4_ejd + right.Row1.dje_zTB2J43P4_ejd;
 		result.Row1.dje_z2TBKPFUF_ejd = left.Row1.dje_z2TBKPFUF_ejd + right.Row1.dje_z2TBKPFUF_ejd;
 		result.Row2.dje_zTB2J43P4_ejd = left.Row2.dje_zTB2J43P4_ejd + right.Row2.dje_zTB2J43P4_ejd;
@@ -298,6 +305,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 
 	public static void Subtract(ref Matrix2 left, ref Matrix2 right, out Matrix2 result)
 	{
+		result = left;
 		result.Row1.dje_zTB2J43P4_ejd = left.Row1.dje_zTB2J43P4_ejd - right.Row1.dje_zTB2J43P4_ejd;
 		result.Row1.dje_z2TBKPFUF_ejd = left.Row1.dje_z2TBKPFUF_ejd - right.Row1.dje_z2TBKPFUF_ejd;
 		result.Row2.dje_zTB2J43P4_ejd = left.Row2.dje_zTB2J43P4_ejd - right.Row2.dje_zTB2J43P4_ejd;
@@ -325,6 +333,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 		// 0.4).
 		double inverse = 1.0 / determinant;
 
+		result = matrix;
 		result.Row1.dje_zTB2J43P4_ejd = matrix.Row2.dje_z2TBKPFUF_ejd * inverse;
 		result.Row1.dje_z2TBKPFUF_ejd = -matrix.Row1.dje_z2TBKPFUF_ejd * inverse;
 		result.Row2.dje_zTB2J43P4_ejd = -matrix.Row2.dje_zTB2J43P4_ejd * inverse;
@@ -339,6 +348,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 
 	public static void Transpose(ref Matrix2 matrix, out Matrix2 result)
 	{
+		result = matrix;
 		result.Row1.dje_zTB2J43P4_ejd = matrix.Row1.dje_zTB2J43P4_ejd;
 		result.Row1.dje_z2TBKPFUF_ejd = matrix.Row2.dje_zTB2J43P4_ejd;
 		result.Row2.dje_zTB2J43P4_ejd = matrix.Row1.dje_z2TBKPFUF_ejd;
