@@ -4,6 +4,10 @@ using System.Linq;
 
 internal sealed class BufferSizeCalculator : BuildLayer
 {
+    public BufferSizeCalculator(int index, float z, float thickness, string filename = null) : base(index, z, thickness, filename)
+    {
+    }
+
     public override void Dispose()
     {
     }

@@ -8,6 +8,10 @@ using System.Diagnostics.Eventing.Reader;
 using System.Resources;
 class CacheSizeCalculator : BuildLayer
 {
+    public CacheSizeCalculator(int index, float z, float thickness, string filename = null) : base(index, z, thickness, filename)
+    {
+    }
+
     #region Overrides of BuildLayer
     public override void Dispose()
     {

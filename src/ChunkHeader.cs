@@ -6,7 +6,7 @@ using System.Linq;
 /// A pool of reusable buffers. itemIndices maps a triangle index, below TriangleCount, to its pool
 /// slot. New buffers are StartingIndex in size.
 /// </summary>
-public sealed class ChunkHeader
+public sealed partial class ChunkHeader
 {
     private int bufferSize;
     private int[] itemIndices;

@@ -96,14 +96,14 @@ internal sealed class CtbLayer : RasterLayer
     /// </summary>
     private string GetLayerDataKey()
     {
-        int layerIndex = this.layerIndex;
+        int layerIndex = this.LayerIndex;
         string key = layerIndex.ToString() + ResourceStrings.GetString(1582406206);
         return GetLayerFolder() + key;
     }
 
     private string GetLayerKey()
     {
-        int layerIndex = this.layerIndex;
+        int layerIndex = this.LayerIndex;
         string key = layerIndex.ToString() + ResourceStrings.GetString(1582406188);
         return GetLayerFolder() + key;
     }
@@ -112,7 +112,7 @@ internal sealed class CtbLayer : RasterLayer
     {
         // Layers are grouped into one cache folder per LayerLogInterval indices, e.g. with an
         // interval of 100, layer 250 lands in folder 2 under the job's Guid.
-        int group = layerIndex / CtbExportJob.LayerLogInterval;
+        int group = LayerIndex / CtbExportJob.LayerLogInterval;
         string folder = jobGuid.ToString() + FileUtils.PathSeparator() + group.ToString() + FileUtils.PathSeparator();
         return AppHost.GetCacheRoot() + folder;
     }
@@ -122,7 +122,7 @@ internal sealed class CtbLayer : RasterLayer
         var reader = ((CtbExportJob)file).GetReader();
         // The SDK layer data is disposed when Load returns, so the image lists are handed over
         // before then.
-        using var data = new CtbSdkInterop.FCtbLayerData((uint)layerIndex);
+        using var data = new CtbSdkInterop.FCtbLayerData((uint)LayerIndex);
         reader.SliceLayer(data);
         {
             ZPosition = data.currZ;
@@ -153,7 +153,7 @@ internal sealed class CtbLayer : RasterLayer
         // Layer-level motion and rest values are ignored when writing; the job's normal or bottom
         // settings are used instead, while Z, exposure, light-off time and Pwm come from this
         // layer.
-        using var cLayer = new CtbSdkInterop.FCtbLayerData((uint)layerIndex)
+        using var cLayer = new CtbSdkInterop.FCtbLayerData((uint)LayerIndex)
         {
             currZ = ZPosition,
             exposureTime = ExposureTime,
@@ -171,7 +171,7 @@ internal sealed class CtbLayer : RasterLayer
         };
 
         // Bottom layers use the bottom motion settings
-        if (layerIndex < ctb.BottomLayerNum)
+        if (LayerIndex < ctb.BottomLayerNum)
         {
             cLayer.liftHeight = ctb.BottomLayerLiftHeight;
             cLayer.liftHeight2 = ctb.BottomLayerLiftHeight2;

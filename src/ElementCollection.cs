@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public sealed class ElementCollection
+public sealed partial class ElementCollection
 {
     public List<Contour> List = new List<Contour>();
 

@@ -12,7 +12,7 @@ sealed class HexSlicer : SupportCommandBase
     float width;
     float height;
     int tapered_segments_count = 1000;
-    List<SliceLayer> cells = new List<SliceLayer>();
+    List<HexCell> cells = new List<HexCell>();
     float meshing_parameter = 0.6f;
     float meshing_parameter_secondary = 0.6f;
     float radius = 0.25f;
@@ -35,7 +35,7 @@ sealed class HexSlicer : SupportCommandBase
 
         // Cylindrical shapes and zero sizes produce no tips. barbs_protrude stays false and both
         // PostProcess and AddInkjetSupport return at once.
-        if (shape == FCore.pelleria.InkjetSupportShape.cylindrical)
+        if (shape == FCore.pelleria.InkjetSupportShape.None)
         {
             barbs_protrude = false;
             return;
@@ -140,7 +140,7 @@ sealed class HexSlicer : SupportCommandBase
         // Each cell's depth is counted down its column from the top layer, bits.Count - 1, to
         // layer 0. A layer where the cell is not solid or has no crossings resets the count. The
         // top layer of a run gets 1, the next one down gets 2, and so on.
-        foreach (SliceLayer cell in cells)
+        foreach (HexCell cell in cells)
         {
             foreach (ScanLine line in cell.cell_layer_stat)
             {
@@ -192,7 +192,7 @@ sealed class HexSlicer : SupportCommandBase
                 min = DoublePoint.Minimize(bit.End_, min);
             }
 
-            SliceLayer cd = new SliceLayer(item.Value[0].LAYER_ID, min, max, meshing_parameter, meshing_parameter_secondary, height, bitmap_length);
+            HexCell cd = new HexCell(item.Value[0].LAYER_ID, min, max, meshing_parameter, meshing_parameter_secondary, height, bitmap_length);
 
             cells.Add(cd);
         }
@@ -208,7 +208,7 @@ sealed class HexSlicer : SupportCommandBase
         using (var enumerator = cells.GetEnumerator())
             while (enumerator.MoveNext())
             {
-                SliceLayer cell = enumerator.Current;
+                HexCell cell = enumerator.Current;
 
                 FCore.objects.ObjectGroup outer_envelope = SceneState.stlObjects.FirstOrDefault(q => q.Id.Equals(cell.cell_layer_GUID));
                 if (outer_envelope is null)
@@ -260,7 +260,7 @@ sealed class HexSlicer : SupportCommandBase
         using (var enumerator = cells.GetEnumerator())
             while (enumerator.MoveNext())
             {
-                SliceLayer cell = enumerator.Current;
+                HexCell cell = enumerator.Current;
 
                 FCore.objects.ObjectGroup outer_envelope = SceneState.stlObjects.FirstOrDefault(q => q.Id.Equals(cell.cell_layer_GUID));
                 if (outer_envelope is null)
@@ -283,7 +283,7 @@ sealed class HexSlicer : SupportCommandBase
                         // Hits are sorted by GetTolerance. A hit whose value is within 0.0001 of
                         // one already kept is dropped, so a ray through a shared edge or vertex
                         // counts once.
-                        List<MeshTriangle> intersections = outer_envelope.GetTriangulation().Intersect(ray, outer_envelope.GetTriangles().First()).OrderBy(f11 => f11.GetTolerance()).ToList();
+                        List<MeshTriangle> intersections = outer_envelope.GetTriangulation().CastRay(ray, outer_envelope.GetTriangles().First()).OrderBy(f11 => f11.GetTolerance()).ToList();
 
                         if (intersections.Count == 0)
                             continue;
@@ -400,7 +400,7 @@ sealed class HexSlicer : SupportCommandBase
                     holes.Add(contour);
             }
 
-            SliceLayer cell = cells.FirstOrDefault(q => q.cell_layer_GUID == group.Key);
+            HexCell cell = cells.FirstOrDefault(q => q.cell_layer_GUID == group.Key);
             int lineCount = cell.cell_layer_stat.Count;
 
             foreach (List<DoublePoint> outer in outers)
@@ -499,7 +499,7 @@ sealed class HexSlicer : SupportCommandBase
 
         List<Chunk> inkjets = new List<Chunk>();
 
-        foreach (SliceLayer cell in cells)
+        foreach (HexCell cell in cells)
         {
             List<Chunk> layerBits = bits.Where(q => q.LAYER_ID == cell.cell_layer_GUID && q.Enabled).ToList();
 

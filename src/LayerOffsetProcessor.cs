@@ -90,7 +90,7 @@ internal class LayerOffsetProcessor : SupportProcessor
                     }
                     // The difference removes what the current layer already covers. Nonzero fill
                     // makes overlapping current contours count once.
-                    cl.Execute(ClipType.ctDifference, fil, PolyFillType.pftNonZero, PolyFillType.pftNonZero);
+                    cl.Execute(ClipType.ctDifference, fil, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
                 }
 
                 if (fil.Count > 0)

@@ -1,4 +1,4 @@
 /// <summary>Message published when a layer source has planned new layer heights.</summary>
-public class LayersLoadedEvent
+public class LayersLoadedEvent : ObjectBase, IModelItem
 {
 }

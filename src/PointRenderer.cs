@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Renders a set of points.
 /// </summary>
-internal sealed class PointRenderer : MeshBase
+internal sealed partial class PointRenderer : MeshBase
 {
 	public PointRenderer(string name) : base(name)
 	{

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// With explicit offsets and Pack 1, the fields take six bytes: Id at 0, Kind at 4, Level at 5.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Pack = 1)]
-internal struct RepeatRun
+internal partial struct RepeatRun
 {
     [FieldOffset(0)]
     public int Id;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Keeps CPU-side position and colour arrays from SetBuffers. Begin uploads them, and Draw renders
 /// Capacity vertices as triangles.
 /// </summary>
-internal sealed class ShallowPartsRenderer : MeshBase
+internal sealed partial class ShallowPartsRenderer : MeshBase
 {
     public ShallowPartsRenderer(string name) : base(name)
     {

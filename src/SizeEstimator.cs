@@ -6,6 +6,10 @@ using System.Linq;
 /// </summary>
 internal sealed class SizeEstimator : Layer
 {
+    public SizeEstimator(int index, float z, float thickness, string filename = null) : base(index, z, thickness, filename)
+    {
+    }
+
     public override void Dispose()
     {
     }

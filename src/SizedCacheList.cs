@@ -1,6 +1,10 @@
 using System.Linq;
 
 internal sealed class SizedCacheList : BuildLayer {
+    public SizedCacheList(int index, float z, float thickness, string filename = null) : base(index, z, thickness, filename)
+    {
+    }
+
     public override void Dispose() {
     }
 

@@ -5,6 +5,10 @@ using ClipperLib;
 
 internal sealed class SliceClipper : CorrectionBase
 {
+    public SliceClipper() : base("Clip layers")
+    {
+    }
+
     /// <summary>
     /// Only the two clipping options do anything; every other setting leaves the layer untouched.
     /// </summary>
@@ -61,7 +65,7 @@ internal sealed class SliceClipper : CorrectionBase
                 List<IntPoint> clipPoly = GeometryHelpers2.ToIntPoints(boundsToCompare.ToPolygon());
                 clipper.AddPath(clipPoly, PolyType.ptClip, true);
                 clipper.Execute(ClipType.ctIntersection, solution,
-                    PolyFillType.pftNonZero, PolyFillType.pftNonZero);
+                    ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
                 if(solution.Count <= 0)
                     continue;
                 for(int j = 0; j < solution.Count; j++)

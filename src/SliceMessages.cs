@@ -9,11 +9,11 @@ internal sealed class PendingProfileChangedEvent : IModelItem
 }
 
 /// <summary>Message published when the list of print jobs changed.</summary>
-internal sealed class JobsChangedMessage
+internal sealed class JobsChangedMessage : ObjectBase, IModelItem
 {
 }
 
 /// <summary>Message published after an imported slice job was added to the job list.</summary>
-internal sealed class cff
+internal sealed class cff : ObjectBase, IModelItem
 {
 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// order in Save and Load.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Pack = 1)]
-struct ValueRun
+partial struct ValueRun
 {
 	[FieldOffset(0)]
 	public int number;
