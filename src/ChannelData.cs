@@ -3,6 +3,10 @@
 /// </summary>
 internal sealed class ChannelData : Layer
 {
+	public ChannelData(int index, float z, float thickness, string filename = null) : base(index, z, thickness, filename)
+	{
+	}
+
 	public override long GetMemorySize()
 	{
 		return 0L;

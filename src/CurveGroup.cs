@@ -19,7 +19,7 @@ using System.Linq;
 /// index up to vertexOffset ids.
 /// </summary>
 [CriticalFeatureAttribute(FTypes.FGeometryCurvesDisplay)]
-internal sealed class CurveGroup : Mesh, IModelProvider
+internal sealed partial class CurveGroup : Mesh, IModelProvider
 {
 	private int vertexOffset;
 

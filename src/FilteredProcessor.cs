@@ -29,7 +29,7 @@ internal sealed class FilteredProcessor : ActionHandlerBase
     /// <summary>True when the processor changes the outlines (a distance other than 0).</summary>
     public bool afui() => distance != 0.0;
 
-    public void Apply(Layer layer) => HandleAction(layer);
+    public new void Apply(Layer layer) => HandleAction(layer);
 
     public override void HandleAction(Layer layer)
     {

@@ -8,7 +8,7 @@ using System.Threading;
 /// Base for timed processing steps. TotalElapsedMs adds up every timed run for the life of the
 /// handler, and the constructor starts it in the running state.
 /// </summary>
-public abstract class HandlerBase
+public abstract partial class HandlerBase
 {
     private string name;
     public long TotalElapsedMs;

@@ -7,7 +7,7 @@ using FCore.objects;
 /// Base for one slice. Subclasses supply the data size and disposal.
 /// </summary>
 [Localized("Layers")]
-public abstract class Layer : IDisposable, IItemProvider
+public abstract partial class Layer : IDisposable, IItemProvider
 {
     
     private Guid id;

@@ -32,11 +32,11 @@ internal class LayerOffsetProcessor : SupportProcessor
             return;
         }
 
-        Stopwatch stopwatch = start_stopwatch();
+        Stopwatch stopwatch = StartTimer();
 
         create_base_shell(layers, sliceLayerIndex, slice_layers[sliceLayerIndex + 1].GetItems());
 
-        mail_stopwatch(stopwatch);
+        StopTimer(stopwatch);
     }
 
     private void create_base_shell(List<Contour> base_layers, int layer_index, List<Contour> next_layers)
@@ -48,7 +48,7 @@ internal class LayerOffsetProcessor : SupportProcessor
 
         // Contours are grouped by the key split_layers_by_id returns, and each group is closed and
         // cut on its own.
-        Dictionary<int, List<Contour>> dict = split_layers_by_id(paths);
+        Dictionary<int, List<Contour>> dict = GroupByKey(paths);
 
         KeyValuePair<int, List<Contour>> upper = new KeyValuePair<int, List<Contour>>();
         foreach (KeyValuePair<int, List<Contour>> entry in dict)

@@ -2,7 +2,7 @@
 /// Decodes run-length layer data row by row. The pixel count and intensity sum carry over across
 /// every call on the same instance.
 /// </summary>
-sealed class PartitionBuilder
+sealed partial class PartitionBuilder
 {
 	public int blockLength;
 

@@ -42,7 +42,7 @@ internal sealed class PrintJobRenderer : ExposureInfo
         Stopwatch sw_complete = StartStopwatch();
         foreach (RenderContext stl in _stls)
         {
-            if (stl.GetKind() != ObjectKind.Model)
+            if (stl.GetKind() != ItemKind3.Model)
                 continue;
             Mesh mesh = stl.GetMeshes().First();
             if (mesh == null)
@@ -75,7 +75,7 @@ internal sealed class PrintJobRenderer : ExposureInfo
             batch.AddEntry(stl.Id, stl.PrintProfileId, stl.GetMeshes().First());
             batch.BuildTimeline(timeline_step);
             mesh.Transform(rotationFirst);
-            ParallelRunner.Run(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509725) + stl.Name, () => false, 0, batch.Channels.Count, (i, state) => RenderSliceX(batch, slice, rotationFirst, i));
+            ParallelRunner.RunFor(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509725) + stl.Name, () => false, 0, batch.Channels.Count, (i, state) => RenderSliceX(batch, slice, rotationFirst, i));
             MemoryGuard.Check();
 
             // The same steps are repeated for Y, this time turning the model +90 degrees about X.
@@ -95,7 +95,7 @@ internal sealed class PrintJobRenderer : ExposureInfo
             batch.AddEntry(stl.Id, stl.PrintProfileId, stl.GetMeshes().First());
             batch.BuildTimeline(timeline_step);
             mesh.Transform(rotationSecond);
-            ParallelRunner.Run(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509718) + stl.Name, () => false, 0, batch.Channels.Count, (i, state) => RenderSliceY(batch, slice, rotationSecond, i));
+            ParallelRunner.RunFor(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509718) + stl.Name, () => false, 0, batch.Channels.Count, (i, state) => RenderSliceY(batch, slice, rotationSecond, i));
             MemoryGuard.Check();
 
             slice.GetMemoryUsage();
@@ -117,7 +117,7 @@ internal sealed class PrintJobRenderer : ExposureInfo
             // that the data must be loaded again with LoadLayer.
             if (cache_on_disk)
             {
-                ParallelRunner.Run(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509707) + stl.Name, () => false, slice.StartZ, slice.StartZ + slice.CountZ, (z, state) => slice.SaveToDisk(z));
+                ParallelRunner.RunFor(GetProgress(), true, ResourceStrings2.GetPrefix() + ResourceStrings.GetString(1582509707) + stl.Name, () => false, slice.StartZ, slice.StartZ + slice.CountZ, (z, state) => slice.SaveToDisk(z));
                 slice.ReleaseData();
             }
 

@@ -38,7 +38,7 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 
 		internal bool MatchesMachineCustomValueId(MachineCustomValues a) {
 			MachineCustomValues MachineCustomValues = a;
-			return MachineCustomValues.VId == machineValueId;
+			return MachineCustomValues.Id == machineValueId;
 		}
 	}
 

@@ -152,11 +152,11 @@ public abstract class RasterLayer : Layer
         FCore.pelleria.PrintProfileCustomValues profileValue = System.Linq.Enumerable.FirstOrDefault(AppSettings.GetProfile().customvalues, new System.Func<FCore.pelleria.PrintProfileCustomValues, bool>(values.MatchesMachineValue));
         if ((profileValue == null))
         {
-            values.MachineValue.GetValue(out peelTime);
+            values.MachineValue.TryParseDefaultFloat(out peelTime);
         }
         else
         {
-            profileValue.GetValue(out peelTime);
+            profileValue.TryGetFloat(out peelTime);
         }
         // Supports use the part peel time unless the machine defines supports_sla_peel_time, which
         // can then be overridden by the profile too.
@@ -170,11 +170,11 @@ public abstract class RasterLayer : Layer
             FCore.pelleria.PrintProfileCustomValues supportProfileValue = System.Linq.Enumerable.FirstOrDefault(AppSettings.GetProfile().customvalues, new System.Func<FCore.pelleria.PrintProfileCustomValues, bool>(values.MatchesAltMachineValue));
             if ((supportProfileValue == null))
             {
-                values.AltMachineValue.GetValue(out supportPeelTime);
+                values.AltMachineValue.TryParseDefaultFloat(out supportPeelTime);
             }
             else
             {
-                supportProfileValue.GetValue(out supportPeelTime);
+                supportProfileValue.TryGetFloat(out supportPeelTime);
             }
         }
         // With both times zero no processing is done, so the original list comes back untouched.
@@ -192,7 +192,7 @@ public abstract class RasterLayer : Layer
                 // the caller's.
                 partContours.Add(partContour.Copy(partContour.Outline, Point2D.Zero));
             }
-            partData = new ChannelData(this.Height, this.Thickness, this.Label);
+            partData = new ChannelData(this.LayerIndex, this.Height, this.Thickness);
             partData.SetContours(partContours);
             partProcessor.Apply(partData);
             FilteredProcessor supportProcessor = new FilteredProcessor(supportPeelTime);
@@ -204,7 +204,7 @@ public abstract class RasterLayer : Layer
             {
                 supportContours.Add(supportContour.Copy(supportContour.Outline, Point2D.Zero));
             }
-            supportData = new ChannelData(this.Height, this.Thickness, this.Label);
+            supportData = new ChannelData(this.LayerIndex, this.Height, this.Thickness);
             supportData.SetContours(supportContours);
             // With SLASkipSupports set, support contours are still merged back below, only without
             // the peel-time processing.
@@ -282,12 +282,12 @@ public abstract class RasterLayer : Layer
         /// </summary>
         internal bool MatchesMachineValue(FCore.pelleria.PrintProfileCustomValues value)
         {
-            return value.PVCustomValueId.Equals(MachineValue.VId);
+            return value.PVCustomValueId.Equals(MachineValue.Id);
         }
 
         internal bool MatchesAltMachineValue(FCore.pelleria.PrintProfileCustomValues value)
         {
-            return value.PVCustomValueId.Equals(AltMachineValue.VId);
+            return value.PVCustomValueId.Equals(AltMachineValue.Id);
         }
     }
 

@@ -380,7 +380,7 @@ internal sealed class SupportedCheck : AppOptions
 /// Process receives one set of contours at a time with its index; Finish runs once after all sets
 /// and does nothing unless overridden.
 /// </summary>
-internal abstract class SupportProcessor : HandlerBase
+internal abstract partial class SupportProcessor : HandlerBase
 {
 	protected SupportProcessor(string name) : base(name)
 	{

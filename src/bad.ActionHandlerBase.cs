@@ -6,4 +6,7 @@ internal abstract class ActionHandlerBase : HandlerBase
 	protected ActionHandlerBase() : base( string.Empty ) { }
 
 	public abstract void HandleAction( Layer? layer );
+
+	/// <summary>Runs the handler on one layer.</summary>
+	public void Apply( Layer? layer ) => HandleAction( layer );
 }

@@ -7,4 +7,8 @@ internal interface IEntityProvider
 	Mesh CurrentEntry();
 	System.Collections.Generic.IEnumerable<ChildItem> ValueEntries();
 	System.Guid Identifier();
+	/// <summary>Id of the provider's object.</summary>
+	System.Guid __n9302a1c5a07ae72c93755edb();
+	/// <summary>Print profile id of the provider's object.</summary>
+	System.Guid __n8e7d4b675144ee73361737bf();
 }

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Caller names for the curve group's layer buckets (zgm/zgn), the recount of its points (zgt),
+/// the re-upload after an edit, and the split into connected groups.
+/// </summary>
+internal sealed partial class CurveGroup
+{
+	public SortedDictionary<float, List<Vector2[]>> zgm() => GetLayers();
+
+	public void zgn(SortedDictionary<float, List<Vector2[]>> value) => SetLayers(value);
+
+	public void zgt() => ComputeBounds();
+
+	/// <summary>Marks the geometry for upload on the next draw.</summary>
+	public void __nb85e59ef2e548816d70e1889() => Finish();
+
+	public static List<CurveGroup> SplitIntoParts(CurveGroup curves, Func<bool> cancelCallback) => SplitIntoGroups(curves, cancelCallback);
+}

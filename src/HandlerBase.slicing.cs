@@ -1,0 +1,18 @@
+/// <summary>
+/// The obfuscated accessor names the layer pipeline uses, in field order: the name (xlu/xlv) and
+/// the enabled flag (xly/xlz), which for layer steps says whether the step may run on several
+/// layers at once.
+/// </summary>
+public abstract partial class HandlerBase
+{
+    public string xlu() => GetName();
+
+    public void xlv(string value) => SetName(value);
+
+    public bool xly() => IsEnabled();
+
+    public void xlz(bool value) => SetEnabled(value);
+
+    /// <summary>Marks whether the step may run on several layers in parallel.</summary>
+    public void EnableToolStatisticsPanel(bool value) => SetEnabled(value);
+}
