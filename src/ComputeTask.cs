@@ -1,7 +1,7 @@
 /// <summary>
 /// Passes null as the first base argument and keeps the callback in the public configuration field.
 /// </summary>
-abstract class ComputeTask : BackgroundTask
+abstract partial class ComputeTask : BackgroundTask
 {
 	public CommandCallback configuration;
 

@@ -172,7 +172,7 @@ internal sealed class JobSettingsPanel : IPresenter
             BeginWork();
             // If the background job does not start, the completion path runs at once so the panel
             // leaves its working state.
-            if (CommandRegistry.Instance.RunInBackground(new LogCallback(ReportProgress), new NotifyHandler(OnExportFinished), options, false) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.NestPartsCommand.StartNesting(new LogCallback(ReportProgress), new NotifyHandler(OnExportFinished), options, false) != CommandResult.BackgroundWorkStarted)
             {
                 ImportThread_RunWorkerCompleted(null);
                 return;
