@@ -11,7 +11,7 @@ using SkiaSharp;
 /// WriteLayer, ExportLayer or WriteItemAt for "write layer i"); each name's default passes on
 /// to the next one, so whichever one a subclass overrides is reached.
 /// </summary>
-public abstract class ElementContext : DataOptions
+public abstract partial class ElementContext : DataOptions
 {
     private readonly Machine machine;
     private readonly PrintProfile profile;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal sealed class PngImageFormat : RasterLayer
+internal sealed partial class PngImageFormat : RasterLayer
 {
   private byte[] dataBytes;
   private byte[] auxBytes;

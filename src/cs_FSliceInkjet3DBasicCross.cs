@@ -28,7 +28,7 @@ internal sealed class BasicLayerFactory : PngCodec
     }
 }
 
-internal sealed class InkjetPrintJob : ExportTaskBase
+internal sealed partial class InkjetPrintJob : ExportTaskBase
 {
     /// <summary>
     /// Defaults used by the path-only constructor; the machine constructor overwrites all of them.

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
+/// the exposure steps applied to each layer image (amcd), the encoding of a layer's pixels
+/// (amcq), the mark that a layer is done (amcr), and the running totals of processing and writing
+/// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
+/// </summary>
+public abstract partial class ElementContext
+{
+    /// <summary>Exposure steps applied to every rendered layer image.</summary>
+    protected List<ExposureInfo> amcd = new List<ExposureInfo>();
+
+    /// <summary>Milliseconds spent rendering layers (summed over threads).</summary>
+    protected long ambz;
+
+    /// <summary>Milliseconds spent writing layers (summed over threads).</summary>
+    protected long amcb;
+
+    protected ColorType amck() => GetColorType();
+
+    /// <summary>Encodes the raw pixels held in the layer's image data into the job's file format.</summary>
+    protected void amcq(RasterLayer layer) => layer.LoadBytes(layer.GetImageData(), this);
+
+    /// <summary>Marks the layer as rendered.</summary>
+    protected void amcr(int index) => SetLayerIndex((uint)index);
+}
