@@ -688,7 +688,7 @@ internal sealed class CtbExportJob : FileFormatBase
                 lightOffTime = BottomLayerLightOffTime;
             else
                 lightOffTime = NormalLayerLightOffTime;
-            CtbLayer ctbLayer = new CtbLayer(Slices.Count, layer.ZPosition, layer.Thickness, layer.Offset, lightOffTime, GetDiskCacheFolder(), UsedDiskCacheLayerModeIsAlways);
+            CtbLayer ctbLayer = new CtbLayer(Slices.Count, layer.ZPosition, layer.Thickness, layer.ExposureTimeSeconds, lightOffTime, GetDiskCacheFolder(), UsedDiskCacheLayerModeIsAlways);
             // The layer data is supplied after construction, once the layer already knows its
             // cache folder and cache mode.
             ctbLayer.SupplyLayer25DData(layer.GetData25D());
@@ -813,7 +813,7 @@ internal sealed class CtbExportJob : FileFormatBase
         {
             return;
         }
-        ctbLayer.Deserialize(InputStream, this);
+        ctbLayer.Deserialize(oStream, this);
     }
 
     /// <summary>
@@ -941,7 +941,7 @@ internal sealed class CtbExportJob : FileFormatBase
         // The Z position is the middle of the layer. With a LayerHeight of 0.05, layer 0 sits at
         // 0.025 and layer 10 at 0.525. The offset and light-off time are 0.
         CtbLayer ctbLayer = new CtbLayer(indexnr, 0.5f * LayerHeight + indexnr * LayerHeight, LayerHeight, 0f, 0f, GetDiskCacheFolder(), UsedDiskCacheLayerModeIsAlways);
-        ctbLayer.ReadLayerData(file, this);
+        ctbLayer.Serialize(file, this);
         Slices.Add(ctbLayer);
     }
 

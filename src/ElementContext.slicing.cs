@@ -24,4 +24,19 @@ public abstract partial class ElementContext
 
     /// <summary>Marks the layer as rendered.</summary>
     protected void amcr(int index) => SetLayerIndex((uint)index);
+
+    /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
+    protected void SetAddPngFiles(bool value) => adfh(value);
+
+    /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
+    protected void AddTitleAndZipFile(string path, string extension) => SetPath(path, extension);
+
+    protected void AddLargePreview(string path, string extension) => SetPath(path, extension);
+
+    /// <summary>The job id, which names the job's layer cache folder.</summary>
+    protected System.Guid GetDiskCacheFolder() => GetJobId();
+
+    protected List<SkiaSharp.SKBitmap> GetBitmaps() => GetPreviewImages();
+
+    protected void UpdateMachineSize(float widthMm, float depthMm, int resolutionX, int resolutionY, int layerCount) => SetupPrintVolume(widthMm, depthMm, resolutionX, resolutionY, layerCount);
 }
