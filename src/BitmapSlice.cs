@@ -67,7 +67,7 @@ internal sealed class BitmapSlice : RasterLayer
 
         // Puts the stream back just past this entry so the next entry is read in sequence.
         reader.BaseStream.Position = start + 32L;
-        dataLength = (int)GetEncodedSize();
+        dataLength = (int)GetMemorySize();
     }
 
     public override void Deserialize(Stream stream, ElementContext context)
@@ -169,6 +169,6 @@ internal sealed class BitmapSlice : RasterLayer
                 GetAuxiliaryBuffers().Add(buffer);
             }
         }
-        dataLength = (int)GetEncodedSize();
+        dataLength = (int)GetMemorySize();
     }
 }

@@ -384,7 +384,7 @@ internal sealed class CellRasterizer
         {
             return;
         }
-        var buffer = new ValueBuffer<ValueSnapshot>(this.cellCount + 4096);
+        var buffer = new ValueBuffer<ValueSnapshot>(this.cellCount + 4096, 0);
         if (this.cells != null)
         {
             buffer.CopyFrom(this.cells);

@@ -343,7 +343,7 @@ internal sealed class ContourTracer
         // Candidates are taken in descending aord order, so every root is in place before any
         // later candidate is tested against it. A candidate goes to the first root that Contains
         // it, through that root's AddChild. A candidate contained by no root becomes a new root.
-        nodes = nodes.OrderByDescending(node => node.aord).ToList();
+        nodes = nodes.OrderByDescending(node => node.Area).ToList();
         List<ContourNode> roots = new List<ContourNode>();
         while (nodes.Count > 0)
         {

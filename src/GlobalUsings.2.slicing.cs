@@ -59,3 +59,7 @@ global using awz = MemorySizeEstimator;
 global using FStl = FCore.objects.RenderContext;
 // The printer's JSON parameter document (printerinfo, material, support) is ProjectFile (ProjectFile.2.cs).
 global using ProfileDocument = ProjectFile;
+// Printer config (PrintConfig, the JSON "advanced" block): the anti-alias level is an int choice with
+// show/value lists like the blur pixel value, the mask switch an on/off setting like the blur switch.
+global using AntiAliasLevelValue = ImageBlurPixelValue;
+global using ImageMaskSetting = BooleanParameterSpec;

@@ -45,7 +45,7 @@ class PrintProfileWriter
             {
                 // Each id ends in "\n", so the value spans lines; with no models the line is just
                 // "obj_id=".
-                content += (stl.ObjectId + "\n");
+                content += (stl.Id + "\n");
             }
             writer.WriteLine("obj_id=" + content);
             // Totals are recomputed first so that GetTotalVolume reads current values.

@@ -157,9 +157,9 @@ internal sealed class ResinPrintFile2 : FileFormatBase
 
         if (Version == 2)
         {
-            if (_printProf.AntiAliasing != LayerAntiAliasing.None)
+            if (_printProf.AntiAliasing != AntiAliasing.off)
             {
-                AntiAliasingLevel = PrintProfile.ConvertAntiAliasingValue(_printProf.AntiAliasing);
+                AntiAliasingLevel = PrintProfile.GetAntiAliasingSamples(_printProf.AntiAliasing);
             }
         }
         ReservedD = 60;
