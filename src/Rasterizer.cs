@@ -677,7 +677,7 @@ internal sealed class Rasterizer : IDisposable
     /// </summary>
     private SKColor ShadeColor(ref Vector3 col, ref Vector3 normal)
     {
-        float dp = Vector3.Dot(ref normal, ref currentLightDirection);
+        float dp = Vector3.Dot(normal, currentLightDirection);
         if (dp > 0)
             return ToSkColor(col * dp);
         return SKColors.Black;

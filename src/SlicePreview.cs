@@ -93,10 +93,10 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
             foreach (ArrowLine item in value)
             {
                 // Both ends get the same colour, so each segment is drawn in one flat colour.
-                colors[index * 2] = BitmapHelpers.ToNormalizedRgb(item.aims);
-                colors[index * 2 + 1] = BitmapHelpers.ToNormalizedRgb(item.aims);
+                colors[index * 2] = BitmapHelpers.ToNormalizedRgb(item.ColorD);
+                colors[index * 2 + 1] = BitmapHelpers.ToNormalizedRgb(item.ColorD);
                 positions[index * 2] = item.Start + offset;
-                positions[index * 2 + 1] = item.aimr + offset;
+                positions[index * 2 + 1] = item.End + offset;
                 index++;
             }
         }
@@ -112,7 +112,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
         }
         if (AppSettings.isSliceActive)
         {
-            Graphics2.afsv().alup(Matrix4.None2, layerOffset);
+            Graphics2.afsv().Apply(Matrix4.None2, layerOffset);
             meshBuffer.Draw();
             Graphics2.afsv().__na870f6c2d00bd201e232da5a();
         }

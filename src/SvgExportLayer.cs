@@ -30,8 +30,8 @@ sealed class SvgExportLayer : LayerExporterBase
         SvgLayerInfo layerSVGLayerInfo;
         foreach (var info in layerinfos)
         {
-            layerSVGLayerInfo = new SvgLayerInfo(Layers.Count, info.Texture, info.Dpi, null);
-            layerSVGLayerInfo.SetLayerFile(info.GetLayerFile());
+            layerSVGLayerInfo = new SvgLayerInfo(Layers.Count, info.PositionZMm, info.ThicknessMm, null);
+            layerSVGLayerInfo.SetLayerFile(info.Filename);
             Layers.Add(layerSVGLayerInfo);
         }
 
@@ -51,7 +51,7 @@ sealed class SvgExportLayer : LayerExporterBase
         // layer there.
         if (ExpTo3Dexportsvgsettings.JoinAllSVGLayersInOneFile)
         {
-            fullsvgfile = TMP_SVG_Base + FileUtils.GetSeparator() + Layers[0].GetLayerName(GetOptimizer(), this) + ResourceStrings.GetString(1582508403);
+            fullsvgfile = TMP_SVG_Base + FileUtils.GetSeparator() + Layers[0].ReplaceTokens(GetOptimizer(), this) + ResourceStrings.GetString(1582508403);
         }
         else
         {

@@ -19,7 +19,7 @@ internal sealed class SvgLayerExporter : ExportTaskBase
         // This constructor enumerates while printing and records the current layer index; the
         // path-only constructor below does neither.
         EnumerateWhilePrinting(true);
-        LayerIndex = currentLayerIndex;
+        LayerCount = currentLayerIndex;
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ internal sealed class SvgLayerExporter : ExportTaskBase
         {
             return;
         }
-        BeginExport();
+        __nf57e1109b3dcde20f59f4f17();
         FExportSvgSettings svgSettings = SceneState.GetSettings().ExportSvgSettings;
         string filePath = _joinedFileName;
 
@@ -78,8 +78,8 @@ internal sealed class SvgLayerExporter : ExportTaskBase
         // The settings store positive flags (LayerAsSvgPolygons, SizeInMm), and the exporter
         // receives their negations.
         SVGExporter svgExporter = new SVGExporter((ExportContext2)null, (LogCallback)null, filePath, _allLayers, svgSettings.JoinAllSVGLayersInOneFile, !svgSettings.LayerAsSvgPolygons, !svgSettings.SizeInMm, false, svgSettings);
-        svgExporter.StartTimer(true);
-        EndExport();
+        svgExporter.Run(true);
+        __n994380f3e7ac33432bdb7d85();
     }
     /// <summary>
     /// SetProgress
