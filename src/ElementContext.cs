@@ -154,8 +154,8 @@ public abstract partial class ElementContext : DataOptions
 
     // ---- raster geometry ----
 
-    /// <summary>Layer image size in pixels.</summary>
-    public IntPair amci() => machine == null ? new IntPair(0, 0) : machine.GetPixelDimensions();
+    /// <summary>Layer image size in pixels: the one an opened file states, else the machine's.</summary>
+    public IntPair amci() => FileResolutionX > 0 && FileResolutionY > 0 ? new IntPair(FileResolutionX, FileResolutionY) : machine == null ? new IntPair(0, 0) : machine.GetPixelDimensions();
 
     public IntPair GetResolution() => amci();
 

@@ -39,4 +39,17 @@ public abstract partial class ElementContext
     protected List<SkiaSharp.SKBitmap> GetBitmaps() => GetPreviewImages();
 
     protected void UpdateMachineSize(float widthMm, float depthMm, int resolutionX, int resolutionY, int layerCount) => SetupPrintVolume(widthMm, depthMm, resolutionX, resolutionY, layerCount);
+
+    /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
+    protected void adft(string path, string extension) => SetPath(path, extension);
+
+    /// <summary>Takes the pixel resolution stated by an opened file.</summary>
+    protected void amcj(IntPair resolution)
+    {
+        FileResolutionX = resolution.First;
+        FileResolutionY = resolution.Second;
+    }
+
+    /// <summary>Takes the print area (mm) stated by an opened file.</summary>
+    protected void adff(Vector2 size) => SetSize(size);
 }

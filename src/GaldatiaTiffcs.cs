@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using BitMiracle.LibTiff.Classic;
 
-internal sealed class TiffCodec : RasterLayer
+internal sealed partial class TiffCodec : RasterLayer
 {
 	public override string ReplaceTokens(string text, DataOptions options)
 	{

@@ -9,4 +9,6 @@ public abstract partial class Layer
     public List<Contour> GetData25D() => GetItems();
 
     public void SupplyLayer25DData(List<Contour> contours) => AssignItems(contours);
+
+    public void qvj(List<Contour> contours) => AssignItems(contours);
 }

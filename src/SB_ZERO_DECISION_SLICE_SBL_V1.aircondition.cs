@@ -160,13 +160,13 @@ internal sealed class TriangleOverlayRenderer : CanvasBase
 	{
 		// The label covers the whole 0 to 1 area and is drawn first, so the rectangle and triangle
 		// land on top of it.
-		DrawLabel(ForegroundColor(), akeh, 0f, 0f, 1f, antialias: false);
-		DrawRectangle(0.1f, 0.8f, 0.8f, 0.1f, ForegroundColor(), antialias: false, 1f);
+		DrawLabel(ForegroundColor(), akeh, 0f, 0f, 1f, false);
+		DrawRectangle(0.1f, 0.8f, 0.8f, 0.1f, ForegroundColor(), false, 1f);
 		DrawPolygon([
 			new SkiaSharp.SKPoint(0.45f, 0.45f),
 			new SkiaSharp.SKPoint(0.95f, 0.45f),
 			new SkiaSharp.SKPoint(0.7f, 0.8f)
-		], ThemeConfig.GetHeaderFillColor(), antialias: false, ResourceStrings.GetString(1582508818), 1f);
+		], ThemeConfig.GetHeaderFillColor(), false, ResourceStrings.GetString(1582508818), 1f);
 	}
 }
 internal sealed class LayerItem
@@ -573,12 +573,12 @@ internal sealed class GridOverlayRenderer : CanvasBase
 			new SkiaSharp.SKPoint(0.25f, 0.25f),
 			new SkiaSharp.SKPoint(0.25f, 0.75f),
 			new SkiaSharp.SKPoint(0.75f, 0.5f)
-		], InverseColor(), antialias: false, ResourceStrings.GetString(1582508818), 1f);
+		], InverseColor(), false, ResourceStrings.GetString(1582508818), 1f);
 		DrawPolygon([
 			new SkiaSharp.SKPoint(0.35f, 0.35f),
 			new SkiaSharp.SKPoint(0.35f, 0.66f),
 			new SkiaSharp.SKPoint(0.65f, 0.5f)
-		], ForegroundColor(), antialias: false, ResourceStrings.GetString(1582508818), 1f);
+		], ForegroundColor(), false, ResourceStrings.GetString(1582508818), 1f);
 	}
 }
 internal sealed class ScaleOverlayRenderer : CanvasBase
@@ -703,14 +703,14 @@ internal sealed class PolygonOverlayRenderer : CanvasBase
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
 		SkiaSharp.SKColor sKColor = ForegroundColor();
-		DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, sKColor, antialias: false, 1f);
+		DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, sKColor, false, 1f);
 		SkiaSharp.SKPoint[] skpoints = new SkiaSharp.SKPoint[3]
 		{
 			new SkiaSharp.SKPoint(0.5f, 0.5f),
 			new SkiaSharp.SKPoint(0.9f, 0.8f),
 			new SkiaSharp.SKPoint(0.9f, 0.2f)
 		};
-		DrawPolygon(skpoints.ToArray(), sKColor, antialias: false, ResourceStrings.GetString(1582508818), 1f);
+		DrawPolygon(skpoints.ToArray(), sKColor, false, ResourceStrings.GetString(1582508818), 1f);
 	}
 }
 /// <summary>

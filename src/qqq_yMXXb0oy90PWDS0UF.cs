@@ -434,8 +434,8 @@ internal sealed class LayerFileFormat : FileFormatBase
 		// pixels times XyResolution, so 1440 pixels at 0.05 gives 72.
 		if (d == 0)
 		{
-			amcj(new IntPair((int)obj.anhk, (int)obj.anhl));
-			adff(new Vector2((float)obj.anhk * (float)XyResolution, (float)obj.anhl * (float)XyResolution));
+			amcj(new IntPair((int)obj.resolutionX, (int)obj.resolutionY));
+			adff(new Vector2((float)obj.resolutionX * (float)XyResolution, (float)obj.resolutionY * (float)XyResolution));
 		}
 		asly.Add(obj);
 	}
@@ -445,7 +445,7 @@ internal sealed class FrameSupportLayer : CanvasBase
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
 		akft(0.1f, 0.1f, 0.9f, 0.1f, ThemeConfig.GetHeaderFillColor(), 2f);
-		akfh(0.25f, 0.25f, 0.5f, 0.5f, ThemeConfig.GetAccentFillColor(), fillShape: true, 2f);
+		akfh(0.25f, 0.25f, 0.5f, 0.5f, ThemeConfig.GetAccentFillColor(), false, 2f);
 	}
 }
 internal sealed class LayerBounds
