@@ -46,7 +46,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
     /// </summary>
     public void DrawSliceOutline(ItemSlot slot)
     {
-        Triangle6 triangle = slot.akac;
+        Triangle6 triangle = slot.Triangle;
         Vector33 destination = slot.Destination;
         Vector33 offset = AlignToSliceCommand.ComputeOffset(triangle, destination);
         float lineWidth = 2f;

@@ -1055,7 +1055,7 @@ internal sealed class ContourLayer {
         // the same units as the points. A tolerance of zero or less skips it.
         if (simplifyTolerance > 0f) {
             foreach (Chunk chunk in GetContourLevels()[index]) {
-                chunk.ahpz = PolylineMath.SimplifyDouglasPeucker(chunk.ahpz, simplifyTolerance);
+                chunk.Points = PolylineMath.SimplifyDouglasPeucker(chunk.Points, simplifyTolerance);
             }
         }
     }

@@ -6,7 +6,7 @@ internal sealed class ReticleGlyph : CanvasBase
     {
         // Coordinates are in unit space, with 0.5 as the centre of the icon.
         DrawCircle(new SKPoint(0.5f, 0.5f), 0.8f, SKColors.LightGray, false);
-        DrawArc(SKColors.Gray, 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
+        DrawSector(SKColors.Gray, 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
     }
 }
 
@@ -23,7 +23,7 @@ internal sealed class TargetGlyph : CanvasBase
 {
     protected override void Draw()
     {
-        FillRectangle(SKColors.Gray, 0f, 0.15f, 1f, 0.7f);
+        DrawRectangle(0f, 0.15f, 1f, 0.7f, SKColors.Gray, false, 1f);
         DrawCircle(new SKPoint(0.5f, 0.5f), 0.55f, GetAccentColor(), false);
         DrawCircle(new SKPoint(0.5f, 0.5f), 0.35f, SKColors.Gray, false);
     }

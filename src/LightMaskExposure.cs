@@ -42,7 +42,7 @@ internal sealed class LightMaskExposure : ExposureInfo
 					{
 						BitmapHelpers.FlipVertical(sKBitmap);
 					}
-					maskPixels = BitmapHelpers.GetPixelBytes(sKBitmap, fHaveNegatives: true);
+					maskPixels = BitmapHelpers.GetPixelBytes(sKBitmap, true);
 				}
 			}
 			finally

@@ -794,7 +794,7 @@ internal sealed class SliceFile : FileFormatBase
 			// The resized bitmap is disposed after encoding; only the encoded bytes are kept.
 			using (SKBitmap val = BitmapHelpers.ResizeBitmap(preview, size.GetWidth(), size.GetHeight()))
 			{
-				byte[] array = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(val, Threaded: false), Forsave: false, UseCompression: true);
+				byte[] array = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(val, false), Forsave: false, UseCompression: true);
 				// The length is recorded in the slot matching imageSizes[i], which WriteContent
 				// relies on when pairing each length with its bytes.
 				LayerDataLengths[i] = array.Length;
