@@ -6,6 +6,11 @@ using System.Linq;
 
 internal sealed class ResinPrintFile3 : FileFormatBase
 {
+    /// <summary>Opens an existing file; the header and layers are read by the import.</summary>
+    public ResinPrintFile3(string filePath) : base(filePath)
+    {
+    }
+
     private readonly SKSizeI[] previewSizes = new SKSizeI[] { };
 
     private static byte[] GetLineBreak()
