@@ -502,14 +502,14 @@ internal sealed class ResinPrintFile2 : FileFormatBase
         {
             l = ll;
 
-            if (this.layerList.Count < BottomLayerCount)
+            if (Layers.Count < BottomLayerCount)
                 exposureTime = BottomLightOffDelay;
             else
                 exposureTime = LightOffDelay;
 
-            ImageLayer l2 = new ImageLayer(this.layerList.Count, l.ZPosition, l.Thickness, l.Offset, exposureTime);
-            l2.CreateDataRaster(l.GetHorizontalPixelSliceMatrix());
-            this.layerList.Add(l2);
+            ImageLayer l2 = new ImageLayer(Layers.Count, l.ZPosition, l.Thickness, l.ExposureTimeSeconds, exposureTime);
+            l2.AssignItems(l.GetItems());
+            Layers.Add(l2);
         }
     }
 
@@ -787,6 +787,6 @@ internal sealed class ResinPrintFile2 : FileFormatBase
         ImageLayer nl = new ImageLayer(startLayerIndex, 0.5f * LayerHeightMm + startLayerIndex * LayerHeightMm, LayerHeightMm, 0f, 0f);
 
         nl.ReadLayerFromFileLW(stream, this);
-        layerList.Add(nl);
+        Layers.Add(nl);
     }
 }
