@@ -52,4 +52,8 @@ public abstract partial class ElementContext
 
     /// <summary>Takes the print area (mm) stated by an opened file.</summary>
     protected void adff(Vector2 size) => SetSize(size);
+
+    protected void SetDrawPrintImageConfig(bool value) => adfh(value);
+
+    protected void InitializeFileInfo(string path, string extension) => SetPath(path, extension);
 }

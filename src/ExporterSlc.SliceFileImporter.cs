@@ -158,7 +158,7 @@ internal sealed class SlcModelImporter : ModelImporter
       CurveGroup curveGroup = new CurveGroup(pointCount);
       curveGroup.SetLayers(sortedDictionary);
       curveGroup.ComputeBounds();
-      info.GetChildren().Add((Mesh) curveGroup);
+      info.GetMeshes().Add((Mesh) curveGroup);
       slices.Add(info);
       Stopwatch stopwatch = new Stopwatch();
       stopwatch.Start();
@@ -174,7 +174,7 @@ internal sealed class SlcModelImporter : ModelImporter
           SlcDocument partDocument = new SlcDocument(this.GetFileName().Replace(ResourceStrings.GetString(1582508414), string.Empty) + ResourceStrings.GetString(1582508459) + partIndex.ToString() + ResourceStrings.GetString(1582508414));
           partDocument.SetObjectNames(info.GetObjectNames().ToList<string>());
           partDocument.SetScaleValue(info.GetScaleValue());
-          partDocument.GetChildren().Add((Mesh) part);
+          partDocument.GetMeshes().Add((Mesh) part);
           slices.Add(partDocument);
           ++partIndex;
         }
@@ -186,7 +186,7 @@ internal sealed class SlcModelImporter : ModelImporter
         foreach (SlcDocument slice in slices)
         {
           // This cast relies on the curve group being the first child, as added above.
-          CurveGroup sliceCurves = (CurveGroup) slice.GetChildren().First<Mesh>();
+          CurveGroup sliceCurves = (CurveGroup) slice.GetMeshes().First<Mesh>();
           SurfaceBuilder converter = new SurfaceBuilder(slice.Name, sliceCurves, true, this.surfaceTolerance, this.surfaceOption);
           converter.Build();
           Mesh pieces = converter.ToMesh();
@@ -196,7 +196,7 @@ internal sealed class SlcModelImporter : ModelImporter
             pieces = optimizer.OptimizeMesh(pieces, this.optimizeThreshold, true, new Func<bool>(this.IsCancelled));
           }
           RenderContext objectBase = new RenderContext(slice.Name + ResourceStrings.GetString(1582375827));
-          objectBase.GetChildren().Add(pieces);
+          objectBase.GetMeshes().Add(pieces);
           this.importedObjects.Add(objectBase);
           if (this.keepSlices)
             this.importedObjects.Add((RenderContext) slice);
@@ -221,8 +221,8 @@ internal sealed class SlcModelImporter : ModelImporter
       }
     }
     // The item is queued whether or not the new thickness was accepted.
-    this.commandQueue.Enqueue(new StlItemHolder(item));
+    this.commandQueue.Add(new StlItemHolder(item));
   }
 
-  private bool IsCancelled() => this.CancellationRequested;
+  private bool IsCancelled() => this.IsFailed();
 }

@@ -678,7 +678,7 @@ internal sealed class SliceFile : FileFormatBase
 		// Z is the centre of the layer. With a thickness of 0.05, layer 0 sits at 0.025 and layer
 		// 2 at 0.125.
 		TerminatedBinaryBlock obj = new TerminatedBinaryBlock(layerIndex, (float)(0.5 * num + layerIndex * num), num, false);
-		obj.ReadData(stream, this);
+		obj.Serialize(stream, this);
 		Layers.Add((Layer)obj);
 	}
 
@@ -716,7 +716,7 @@ internal sealed class SliceFile : FileFormatBase
 		InitializeFileInfo(filename, ResourceStrings.GetString(1582403656));
 		ResolutionX = (ushort)machine.PixelsX;
 		ResolutionY = (ushort)machine.PixelsY;
-		PixelAccuracy = (ushort)(machine.GetLcd().PixelSize * 100f);
+		PixelAccuracy = (ushort)(machine.GetPixelSizeMicrons().X * 100f);
 		// Bit 0 is the X flip and bit 1 is the Y flip, so flipping both axes gives 3 and flipping
 		// only Y gives 2.
 		Mirroring = Convert.ToByte((machine.FlipX ? 1 : 0) | ((machine.FlipY ? 1 : 0) << 1));
@@ -794,7 +794,7 @@ internal sealed class SliceFile : FileFormatBase
 			// The resized bitmap is disposed after encoding; only the encoded bytes are kept.
 			using (SKBitmap val = BitmapHelpers.ResizeBitmap(preview, size.GetWidth(), size.GetHeight()))
 			{
-				byte[] array = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(val, false), Forsave: false, UseCompression: true);
+				byte[] array = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(val, false), false, true);
 				// The length is recorded in the slot matching imageSizes[i], which WriteContent
 				// relies on when pairing each length with its bytes.
 				LayerDataLengths[i] = array.Length;
