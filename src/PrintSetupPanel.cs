@@ -282,7 +282,7 @@ internal sealed class PrintSetupPanel : PanelBase
         // change behind.
         SceneState.RefreshPreview();
 
-        float volume = SceneState.previewBuilder.auby;
+        float volume = SceneState.previewBuilder.Volume;
 
         // Estimated fill height: volume over 1.1 × SizeX × SizeY. Example: volume 110, SizeX 10,
         // SizeY 10 gives 110 / 110 = 1. A zero SizeX or SizeY makes the float result Infinity, or
@@ -513,7 +513,7 @@ internal sealed class PrintSetupPanel : PanelBase
 
         fileNameInput.SetActive(enabled);
 
-        aneu.__n3a304843ad145754873ff6ce(enabled);
+        aneu.SetEnabled(enabled);
     }
 
     protected override void __n4a7158a84dd17306dea31ecc(object a, System.EventArgs d)
@@ -573,7 +573,7 @@ internal sealed class PrintSetupPanel : PanelBase
             // Newlines are removed so the progress text stays on one line.
             owner.progressText.SetTitle(message.Replace(System.Environment.NewLine, string.Empty));
 
-            owner.progressBar.__n0502c28f35d7b616c15d2fc7(MathUtil.pal(percent, total));
+            owner.progressBar.SetProgress(owner.progressBar.Text, MathUtil.pal(percent, total), 100);
         }
     }
 
@@ -617,7 +617,7 @@ internal sealed class PrintSetupPanel : PanelBase
 
             owner.SetControlsEnabled(true);
 
-            owner.progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            owner.progressBar.SetProgress(owner.progressBar.Text, 0, 100);
 
             owner.progressText.SetTitle(string.Empty);
 
