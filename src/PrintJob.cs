@@ -394,7 +394,7 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
 
         result.Add(jobFileName);
         var layerHeight = new FloatItem(EncodedStringTable.LookupString(-2032517698),
-            SceneState.previewBuilder.LayerHeight);
+            SceneState.GetPrintProfile().GetCalculatedLayerThickness());
         result.Add(layerHeight);
         return result;
     }
@@ -434,9 +434,9 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
         }
         catch (Exception ex)
         {
-            AppStartup.GetErrorLogger().ShowError(ex,
-                LocalizedStrings.DirectoryErrorText() + EncodedStringTable.LookupString(-2032513792),
-                Path);
+            AppStartup.GetErrorLogger().ShowError(
+                LocalizedStrings.DirectoryErrorText() + EncodedStringTable.LookupString(-2032513792) +
+                Path + Environment.NewLine + ex.Message);
             return false;
         }
 
@@ -508,7 +508,7 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
             {
                 if (SceneState.GetSlicer().GetLayerCount() > index)
                 {
-                    var exposure = SceneState.GetSlicer().GetLayer(index).GetExposure();
+                    var exposure = SceneState.GetSlicer().GetLayer(index).Width;
                     slice.layerheight = exposure.ToString(EncodedStringTable.LookupString(-2032503058));
                 }
             }
@@ -682,7 +682,7 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
                 // This exporter writes its own files into the export folder, so the file path
                 // computed above is not used for this type.
                 new StlExporter(null, null, Path, SceneState.GetSettings().ExportStlSettings, false,
-                    SceneState.GetSliceableParts(false), SceneState.GetSliceableLinkedCopies()).Start2(true);
+                    SceneState.GetSliceableParts(false), SceneState.GetSliceableLinkedCopies()).Run(true);
             }
             else if (exportFile.FTypeId == MachineExportFileType.SliceLog)
             {
@@ -727,7 +727,7 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
             if (SceneState.GetMachine().Type == MachineType.DLPSLA)
             {
                 var gcodePath = Path + FileSystemHelper.GetSeparator() + SceneState.GetMachine().GcodeFilename;
-                new SlaGCodeExporter(null, null, gcodePath, Slices).Start2(true);
+                new SlaGCodeExporter(null, null, gcodePath, Slices).Run(true);
                 if (ColorPalette.GetDownloadFolder() == WhiteLabel.Axtra3d)
                 {
                     var description = BuildJobName(SceneState.GetPrintProfile(), SceneState.GetMachine(),
