@@ -58,7 +58,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
             bgColor = DrawingHelpers.ParseColor((expFile.FPreviewBgColor));
         }
 
-        antiAlias = SceneState.previewBuilder.AntiAliasing;
+        antiAlias = SceneState.previewBuilder.Volume;
 
         // These three file errors all map to the same localized message.
         GetExceptionMessages().Add(typeof(IOException), LocalizedStrings.LocalizedText2032499183());
@@ -162,7 +162,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
             renderWatch.Stop();
             foreach (ReportCollector elem in completionHandlers)
             {
-                elem.BuildReport(Messages);
+                elem.BuildReport(infoMessages);
             }
         }
 
@@ -322,7 +322,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         // filter.
         if (printProfile.PixelDimmingWallThickness > 1e-06f && printProfile.PixelDimmingPct > 1e-06f)
         {
-            ops.Add(new EdgeFadeEffect(printProfile, machine));
+            ops.Add(new EdgeFadeEffect(machine.PixelsX, machine.PixelsY, machine.SizeX, printProfile.PixelDimmingPct, printProfile.PixelDimmingWallThickness, printProfile.PixelDimmingSkipBottomLayers, printProfile.PixelDimmingUseGrid));
         }
         if (machine.LightMaskActivated)
         {

@@ -303,7 +303,7 @@ namespace FCore.pelleria
         /// Picks the layer source for the current mode. Any mode not listed, including new enum
         /// members, falls to the last branch.
         /// </summary>
-        public ILayerSource CreateLayerModel()
+        internal ILayerSource CreateLayerModel()
         {
             if (LayerMode == FLayerMode.AdaptiveOnSurfaceAngle)
                 return new LayerSource();
