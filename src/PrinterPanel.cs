@@ -377,7 +377,7 @@ internal sealed class PrinterPanel : PanelBase
 	private async void RefreshDevices()
 	{
 		SetControlsEnabled(false);
-		OperationResult<bool> result = await connector.RefreshAsync();
+		OperationResult<bool> result = await connector.FetchStatusAsync();
 		SetControlsEnabled(true);
 		result.Report();
 	}
@@ -552,7 +552,7 @@ internal sealed class PrinterPanel : PanelBase
 		{
 			if (AppStartup.GetErrorLogger().Confirm(LocalizedStrings.ConfirmCaption(), LocalizedStrings.CancelText()))
 			{
-				await connector.CancelUploadAsync();
+				await connector.CancelAsync();
 			}
 			return;
 		}

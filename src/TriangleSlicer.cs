@@ -24,7 +24,7 @@ internal sealed class TriangleSlicer
         var result = new PageOverlay
         {
             owner = currentTransformations3D, startTime = planeNormal,
-            aaks = planePoint
+            endTime = planePoint
         };
 
         Mesh transformed = currentTransformations3D;
