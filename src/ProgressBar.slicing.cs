@@ -4,5 +4,4 @@ internal sealed partial class ProgressBar
     public void SetValue(int value) => SetProgress(Text, value, maximum);
 
     public void SetMaximum(int max) => SetProgress(Text, Value, max);
-
 }
