@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using BitMiracle.LibTiff.Classic;
 
-internal sealed class TiffCodec : RasterLayer
+internal sealed partial class TiffCodec : RasterLayer
 {
 	public TiffCodec(int index, float height, float thickness, string name = null) : base(index, height, thickness, name)
 	{

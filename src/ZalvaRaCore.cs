@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal sealed class PngImageFormat : RasterLayer
+internal sealed partial class PngImageFormat : RasterLayer
 {
   public PngImageFormat(int index, float height, float thickness, string name = null) : base(index, height, thickness, name)
   {

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
+/// the exposure steps applied to each layer image (amcd), the encoding of a layer's pixels
+/// (amcq), the mark that a layer is done (amcr), and the running totals of processing and writing
+/// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
+/// </summary>
+public abstract partial class ElementContext
+{
+    /// <summary>Exposure steps applied to every rendered layer image.</summary>
+    protected List<ExposureInfo> amcd = new List<ExposureInfo>();
+
+    /// <summary>Milliseconds spent rendering layers (summed over threads).</summary>
+    protected long ambz;
+
+    /// <summary>Milliseconds spent writing layers (summed over threads).</summary>
+    protected long amcb;
+
+    protected ColorType amck() => GetColorType();
+
+    /// <summary>Encodes the raw pixels held in the layer's image data into the job's file format.</summary>
+    protected void amcq(RasterLayer layer) => layer.LoadBytes(layer.GetImageData(), this);
+
+    /// <summary>Marks the layer as rendered.</summary>
+    protected void amcr(int index) => SetLayerIndex((uint)index);
+
+    /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
+    protected void SetAddPngFiles(bool value) => adfh(value);
+
+    /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
+    protected void AddTitleAndZipFile(string path, string extension) => SetPath(path, extension);
+
+    protected void AddLargePreview(string path, string extension) => SetPath(path, extension);
+
+    /// <summary>The job id, which names the job's layer cache folder.</summary>
+    protected System.Guid GetDiskCacheFolder() => GetJobId();
+
+    protected List<SkiaSharp.SKBitmap> GetBitmaps() => GetPreviewImages();
+
+    protected void UpdateMachineSize(float widthMm, float depthMm, int resolutionX, int resolutionY, int layerCount) => SetupPrintVolume(widthMm, depthMm, resolutionX, resolutionY, layerCount);
+
+    /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
+    protected void adft(string path, string extension) => SetPath(path, extension);
+
+    /// <summary>Takes the pixel resolution stated by an opened file.</summary>
+    protected void amcj(IntPair resolution)
+    {
+        FileResolutionX = resolution.First;
+        FileResolutionY = resolution.Second;
+    }
+
+    /// <summary>Takes the print area (mm) stated by an opened file.</summary>
+    protected void adff(Vector2 size) => SetSize(size);
+
+    protected void SetDrawPrintImageConfig(bool value) => adfh(value);
+
+    protected void InitializeFileInfo(string path, string extension) => SetPath(path, extension);
+}
