@@ -71,7 +71,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
         var outline = new List<Vector2>();
         try
         {
-            outline = PointSetUtil.gsl(points);
+            outline = PointSetUtil.ConvexHull(points);
         }
         catch (Exception)
         {

@@ -194,19 +194,19 @@ public sealed partial class OctreeNode {
 
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
         } else if (bb is Sphere sphere) {
-            var ab = arcArr.srf(sphere.aixb());
+            var ab = arcArr.srf(sphere.GetCenter());
             // The radius is moved as the offset between the moved origin and the moved point
             // (r,0,0), so a scale in srf carries over to it.
             var ss = arcArr.srf(Vector3.Zero2);
-            var ep = arcArr.srf(new Vector3(sphere.aiwz(), 0f, 0f));
+            var ep = arcArr.srf(new Vector3(sphere.GetRadius(), 0f, 0f));
             float width = (ss - ep).arue();
             bb2 = new Sphere(ab, width);
         } else if (bb is Frustum frustum) {
             bb2 = frustum;
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
         } else if (bb is SegmentShape highLine) {
-            var pos = arcArr.srf(highLine.afgl());
-            var forw = arcArr.srf(highLine.afgn());
+            var pos = arcArr.srf(highLine.GetStart());
+            var forw = arcArr.srf(highLine.GetEnd());
             bb2 = new SegmentShape(
                 pos,
                 forw);

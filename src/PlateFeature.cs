@@ -4,5 +4,5 @@
 /// </summary>
 internal enum PlateFeature
 {
-    Disk,    MirrorDisk,    Orientation,    Tips,    BasePlate,    UnifyMesh
+    Disk,    MirrorDisk,    Orientation,    Tips,    BasePlate,    UnifyMesh,    Profile,    Placement
 }

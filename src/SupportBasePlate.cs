@@ -8,6 +8,21 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 {
     private bool outerWallsAvailable = false;
 
+    public SupportBasePlate()
+    {
+    }
+
+    /// <summary>
+    /// A plate for the model from the given outline (world X/Y); a null outline is computed from
+    /// the settings' plate type.
+    /// </summary>
+    public SupportBasePlate(string name, RenderContext model, List<Vector2> outline, FSupportBasePlateSetting settings)
+        : base(model, settings, name)
+    {
+        GenerateGeometry(outline);
+        ResetStyles();
+    }
+
     public short PropertyCount => 0;
 
     public void LoadModel(IValueSetter wq)
@@ -554,7 +569,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         __n5fed9fd59f0762e0596840d2(0u);
     }
 
-    public override void Render()
+    public override void __n3834b1840bbaf66500118dee()
     {
         if (AppSettings.vgq)
         {
@@ -578,7 +593,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             this.qwm().First().sot(1f);
         }
 
-        base.Render();
+        base.__n3834b1840bbaf66500118dee();
     }
 
     public override void ReleaseResources()

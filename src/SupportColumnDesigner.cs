@@ -312,8 +312,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		placementButton.IsActive(false);
 		applyPlacementButton.IsActive(false);
 		// The bridge and closed-ends options only apply to hollow shapes.
-		bridgeToggle.IsActive(columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.CylinderHollow || columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.ConvexHollow);
-		closeHollowEndsToggle.IsActive(columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.CylinderHollow || columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.ConvexHollow);
+		bridgeToggle.IsActive(columnShapeOption.GetValue() == EyewearColumnShape.CylinderHollow || columnShapeOption.GetValue() == EyewearColumnShape.ConvexHollow);
+		closeHollowEndsToggle.IsActive(columnShapeOption.GetValue() == EyewearColumnShape.CylinderHollow || columnShapeOption.GetValue() == EyewearColumnShape.ConvexHollow);
 		unifyMeshButton.IsActive(false);
 		if (model != null && model.apyx().Count > 0)
 		{
@@ -358,16 +358,16 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		columnEditButton.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582389490));
 		applyColumnButton.IsActive(false);
-		columnSizeInput.IsActive(columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.TopCenter);
-		tipBottomOffsetInput.IsActive(columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip);
-		tipTopOffsetInput.IsActive(columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip);
-		tipWidthInput.IsActive(columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip);
+		columnSizeInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.TopCenter);
+		tipBottomOffsetInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
+		tipTopOffsetInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
+		tipWidthInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
 		if (AppSettings.vme(editTool) && model != null)
 		{
-			List<ItemModel> bracePoints = AppHost.ajpy().pdd.aabw.alvs
+			List<ItemModel> bracePoints = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs)
 				.Where(m => m.omc() != null && m.omc().Contains(ResourceStrings.GetString(1582388905)))
 				.ToList();
-			List<ItemModel> startPoints = GetColumnStartPoints(columnStartOption.__ndee509e6db8bc7a31842ee09(), columnSizeInput.Ratio());
+			List<ItemModel> startPoints = GetColumnStartPoints(columnStartOption.GetValue(), columnSizeInput.Ratio());
 			// With fewer than 3 start points, the drag markers are cleared and all dragged offsets
 			// reset, so stale offsets do not move a later column.
 			if (startPoints.Count < 3)
@@ -389,7 +389,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				// The tip outline is drawn 0.01 along the normal to keep it above the surface it
 				// lies on.
 				Vector3 lift = 0.01f * nodes[0].aktv;
-				if (columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip)
+				if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 				{
 					for (int i = 0; i < tipRing.Count; i++)
 					{
@@ -400,7 +400,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				if (showColumnToggle.IsChecked())
 				{
 					applyColumnButton.IsActive(true);
-					if (columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip)
+					if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 					{
 						tipMesh = BuildTipMesh(tipRing, nodes);
 						AppHost.ajpy().pdd.aafr(tipMesh, Matrix4.None2, previewColor, lineWidth);
@@ -408,8 +408,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 					Vector3 normal = nodes[0].aktv;
 					// The column rings start just below the tip top (0.01 less), so the column
 					// overlaps the tip and does not leave a gap.
-					List<List<Vector3>> rings = BuildColumnRings(nodes, columnThicknessInput.Ratio(), columnShapeOption.__ndee509e6db8bc7a31842ee09(), normal * (tipTopOffsetInput.Ratio() - 0.01f));
-					columnMesh = BuildColumnMesh(rings, columnCurve, columnShapeOption.__ndee509e6db8bc7a31842ee09(), columnThicknessInput.Ratio() * 2f, columnScaleInput.Ratio(), bridgeToggle.IsChecked(), bridgeWidthInput.Ratio(), closeHollowEndsToggle.IsChecked());
+					List<List<Vector3>> rings = BuildColumnRings(nodes, columnThicknessInput.Ratio(), columnShapeOption.GetValue(), normal * (tipTopOffsetInput.Ratio() - 0.01f));
+					columnMesh = BuildColumnMesh(rings, columnCurve, columnShapeOption.GetValue(), columnThicknessInput.Ratio() * 2f, columnScaleInput.Ratio(), bridgeToggle.IsChecked(), bridgeWidthInput.Ratio(), closeHollowEndsToggle.IsChecked());
 					SKColor columnColor = previewColor;
 					if (columnBelowPlate)
 					{
@@ -501,7 +501,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (model == null)
 		{
-			SetModel(e.rct.olz);
+			SetModel(e.Target.Owner);
 		}
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -553,21 +553,21 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (model == null)
 		{
-			SetModel(e.oyv);
+			SetModel(e.store);
 		}
-		if (!ReferenceEquals(e.oyv, model))
+		if (!ReferenceEquals(e.store, model))
 		{
-			SetModel(e.oyv);
+			SetModel(e.store);
 		}
-		string selectionId = ResourceStrings.GetString(1582389398) + e.oyw.Id.ToString();
-		ItemModel picked = new ItemModel(e.oyv, e.oyx, Vector3.Zero2, selectionId, null, 0.5f);
+		string selectionId = ResourceStrings.GetString(1582389398) + e.owner.Id.ToString();
+		ItemModel picked = new ItemModel(e.store, e.position, Vector3.Zero2, selectionId, null, 0.5f);
 		SupportBatch batch = new SupportBatch();
 		batch.agyh(new ParameterBinding(picked));
 		Func<ItemModel, bool> hasSelectionId = m => GeometryExtensions.ToStringOrEmpty(m.omc()).Equals(selectionId);
 		if (AppHost.ajpy().pdd.aabw.alvs.Count(hasSelectionId) == 2)
 		{
-			ItemModel first = AppHost.ajpy().pdd.aabw.alvs.Where(hasSelectionId).First();
-			ItemModel last = AppHost.ajpy().pdd.aabw.alvs.Where(hasSelectionId).Last();
+			ItemModel first = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).First();
+			ItemModel last = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).Last();
 			float firstDistance = (first.olv - picked.olv).arug();
 			float lastDistance = (last.olv - picked.olv).arug();
 			if (firstDistance < lastDistance)
@@ -675,7 +675,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return;
 		}
-		SupportPart part = (SupportPart)list[0].gwj();
+		SupportPart part = (SupportPart)list[0].Clone();
 		Matrix4 transform = MatrixFactory.jrw(this.planeOrigin, this.planeNormal);
 		part.qwm().First().srz(transform);
 		part.qwm().First().sre();
@@ -751,7 +751,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		// The marker that reports ajfj decides which offset is stored. Any label other than the
 		// first three names goes to the end offset.
-		MarkerItem marker = AppHost.ajpy().pdd.aabr.FirstOrDefault(m => m.ajfj());
+		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfj());
 		if (marker == null)
 		{
 			return;
@@ -999,7 +999,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return surfaceHitCache[origin];
 		}
-		List<Entity> hits = model.apzf().amyj(new Ray(origin, target - origin), model.qwm().First());
+		List<Entity> hits = model.apzf().CastRay(new Ray(origin, target - origin), model.qwm().First());
 		if (hits == null || hits.Count == 0)
 		{
 			return null;
@@ -1065,7 +1065,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		profilePreviewImage.Image(bitmap);
 		profilePreviewImage.Order(bitmap.Width);
-		profilePreviewImage.__nd381d0971214c42051cecb61(bitmap.Height);
+		profilePreviewImage.Priority(bitmap.Height);
 	}
 
 	private SKColor GetDimensionColor(bool highlighted)
@@ -1340,8 +1340,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private bool IsHollowShape()
 	{
-		return columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.CylinderHollow
-			|| columnShapeOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnShape.ConvexHollow;
+		return columnShapeOption.GetValue() == EyewearColumnShape.CylinderHollow
+			|| columnShapeOption.GetValue() == EyewearColumnShape.ConvexHollow;
 	}
 
 	private void DrawColumnPreview()
@@ -1390,7 +1390,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			canvas.Clear(SKColors.White);
 			SKPoint[] plate = new SKPoint[] { plateTopLeft, plateTopRight, plateBottomRight, plateBottomLeft };
 			BitmapHelpers.DrawPolygon(canvas, plate, AppSettings.vln().ObjectDefaultColor, true, true);
-			if (columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip)
+			if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 			{
 				SKPoint[] tip = new SKPoint[] { tipTopLeft, tipTopRight, tipBottomRight, tipBottomLeft };
 				BitmapHelpers.DrawPolygon(canvas, tip, AppSettings.vln().NodeLineColor, true, true);
@@ -1413,7 +1413,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				float thicknessY = (columnTop + columnBottom) / 2f;
 				BitmapHelpers.DrawLabeledConnector(GetDimensionColor(columnThicknessInput.IsReady()), canvas, new SKPoint(thicknessStart, thicknessY), new SKPoint(thicknessEnd, thicknessY), null);
 			}
-			if (columnStartOption.__ndee509e6db8bc7a31842ee09() == EyewearColumnStart.FromTip)
+			if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 			{
 				BitmapHelpers.DrawLabeledConnector(GetDimensionColor(tipBottomOffsetInput.IsReady()), canvas, new SKPoint(tipLeft - markerOffset, tipTop), new SKPoint(tipLeft - markerOffset, plateBottom), null);
 				BitmapHelpers.DrawLabeledConnector(GetDimensionColor(tipWidthInput.IsReady()), canvas, new SKPoint(tipLeft, tipTop + labelOffset), new SKPoint(tipRight, tipTop + labelOffset), null);
@@ -1427,7 +1427,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		columnPreviewImage.Image(bitmap);
 		columnPreviewImage.Order(bitmap.Width);
-		columnPreviewImage.__nd381d0971214c42051cecb61(bitmap.Height);
+		columnPreviewImage.Priority(bitmap.Height);
 	}
 
 	private void OnColumnEditClicked(object sender, EventArgs e)
@@ -1483,7 +1483,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (start == EyewearColumnStart.FromTip)
 		{
-			return AppHost.ajpy().pdd.aabw.alvs.Where(m => m.omc() == null).ToList();
+			return ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(m => m.omc() == null).ToList();
 		}
 		Vector2 center = this.model.apyz().Center().arvi();
 		float z = this.model.apyz().GetMax().Height * 0.9F;
@@ -1506,7 +1506,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			upper = parts[1];
 		}
-		Vector3[] vertices = upper.qwm().First().src();
+		Vector3[] vertices = upper.qwm().First().GetWorldVertices();
 		BoundingBox bounds = upper.qwm().First().sqq(null);
 		AxiralleToor? plane = GeometryIntersection.FitPlane(vertices.ToList());
 		if (!plane.HasValue)
@@ -1604,7 +1604,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			foreach (SupportPart part in parts)
 			{
 				Vector3 partCenter = part.qwm().First().ssn();
-				AxiralleToor? partPlane = GeometryIntersection.FitPlane(part.qwm().First().src().ToList());
+				AxiralleToor? partPlane = GeometryIntersection.FitPlane(part.qwm().First().GetWorldVertices().ToList());
 				if (partPlane.HasValue)
 				{
 					if (upperCenter == Vector3.Zero2)
@@ -1658,22 +1658,22 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			AppHost.ajpy().pdd.aaga(this.model, p3, ResourceStrings.GetString(1582389109));
 			return;
 		}
-		MarkerItem marker = AppHost.ajpy().pdd.aabr.FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389072));
+		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389072));
 		if (marker != null)
 		{
 			marker.ajfb = p0;
 		}
-		marker = AppHost.ajpy().pdd.aabr.FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389067));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389067));
 		if (marker != null)
 		{
 			marker.ajfb = p1;
 		}
-		marker = AppHost.ajpy().pdd.aabr.FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389058));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389058));
 		if (marker != null)
 		{
 			marker.ajfb = p2;
 		}
-		marker = AppHost.ajpy().pdd.aabr.FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389109));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389109));
 		if (marker != null)
 		{
 			marker.ajfb = p3;
@@ -1710,7 +1710,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			foreach (OutlineNode node in nodes)
 			{
 				Vector3 point = node.aktu;
-				if (this.columnStartOption.__ndee509e6db8bc7a31842ee09() != EyewearColumnStart.FromTip)
+				if (this.columnStartOption.GetValue() != EyewearColumnStart.FromTip)
 				{
 					point += this.startOffset;
 				}
@@ -1770,7 +1770,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		else if (shape == EyewearColumnShape.Convex || shape == EyewearColumnShape.ConvexHollow)
 		{
-			List<Vector2> hull = PointSetUtil.gsl(nodes.Select(n => n.aktx).ToList());
+			List<Vector2> hull = PointSetUtil.ConvexHull(nodes.Select(n => n.aktx).ToList());
 			List<Vector2> outer = GeometryUtil.afyv(hull, width / 2f);
 			outlines.Add(outer);
 			if (shape == EyewearColumnShape.ConvexHollow)
@@ -1826,7 +1826,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				Vector3 position = center + axes.Item1 * point.dje_zTB2J43P4_ejd + axes.Item2 * point.dje_z2TBKPFUF_ejd + shift;
 				// Outside FromTip, the dragged start offset moves the whole section, matching the
 				// Bézier start point.
-				if (this.columnStartOption.__ndee509e6db8bc7a31842ee09() != EyewearColumnStart.FromTip)
+				if (this.columnStartOption.GetValue() != EyewearColumnStart.FromTip)
 				{
 					position += this.startOffset;
 				}
@@ -2298,7 +2298,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				continue;
 			}
-			Vector3[] vertices = child.qwm().First().src();
+			Vector3[] vertices = child.qwm().First().GetWorldVertices();
 			for (int i = 0; i < vertices.Length; i++)
 			{
 				Vector3 vertex = vertices[i];
@@ -2312,7 +2312,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return new List<Vector2>();
 		}
-		return GeometryUtil.afyv(PointSetUtil.gsl(footprint), offset);
+		return GeometryUtil.afyv(PointSetUtil.ConvexHull(footprint), offset);
 	}
 
 	private void won(object a, EventArgs d)
@@ -2366,7 +2366,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			child.__n5fed9fd59f0762e0596840d2(0U);
 		}
-		CommandRegistry.adqe.pop();
+		CommandRegistry.adqe.JoinConnectedSupports();
 		__n78dd573e308160cefd5fb3a9();
 	}
 

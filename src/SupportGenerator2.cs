@@ -68,7 +68,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             GetContext()?.Invoke(string.Concat(ResourceStrings2.AnalyzingPart(), ResourceStrings.GetString(1582503020), part.Name), parts.IndexOf(part), parts.Count, null);
             // The result dictionaries use Add, so two parts with the same Id throw on the second
             // one.
-            RegionsByPart.Add(part.Id, mesh.FindPlaneSpans(mesh.GetFaces()));
+            RegionsByPart.Add(part.Id, mesh.GetRidgeVertices(mesh.GetWorldVertices()));
 
             if (IsFailed())
                 continue;
@@ -82,10 +82,10 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
 
                 TimelineBuilder builder = new TimelineBuilder(LayerMath.CreateLayers(modelHeight, layerThickness), true);
                 builder.TrimStartEnabled = true;
-                builder.ClampEnabled = true;
+                builder.TrimEndEnabled = true;
                 builder.ApplyTrendRemoval = true;
                 builder.CancelCheck = IsFailed;
-                builder.Handlers = new List<ActionHandlerBase>();
+                builder.Processors = new List<ActionHandlerBase>();
                 builder.ParallelEnabled = false;
                 builder.UseSeparateTracks = true;
                 builder.AddEntriesFromProvider(part);
@@ -131,7 +131,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
                 bool hasBridge = false;
                 foreach (ChildItem child in part.GetChildren())
                 {
-                    if (child is Bendable bendable && bendable.IsBridge(true, false))
+                    if (child is Bendable bendable && bendable.UpdateIntersections(true, false))
                     {
                         hasBridge = true;
                     }
@@ -306,9 +306,9 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             {
                 for (int j = 0; j < groups.Count; j++)
                 {
-                    if (j != i && groups[i].Overlaps(groups[j]))
+                    if (j != i && groups[i].SharesStrokeWith(groups[j]))
                     {
-                        groups[i].Merge(groups[j]);
+                        groups[i].RemoveStrokes(groups[j]);
                         groups.RemoveAt(j);
                         merged = true;
                         break;
@@ -321,7 +321,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
                 merging = false;
         }
 
-        List<LayerGroup> result = groups.Where(g => g.IsLargeEnough()).ToList();
+        List<LayerGroup> result = groups.Where(g => g.HasLargeStroke()).ToList();
         ShellsByPart.Add(part.Id, result);
 
         stopwatch.Stop();
@@ -580,7 +580,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
                     {
                         Layer2 platform = AppSettings.PlatformLayers[platformName];
                         bool onPlatform = false;
-                        foreach (List<Point2D> polygon in platform.GetPolygons())
+                        foreach (List<Point2D> polygon in platform.GetPlainGroups())
                         {
                             foreach (Point2D point in polygon)
                             {
@@ -658,7 +658,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
         {
             // The && binds before ||, so contact nodes count whether or not they are active, and
             // tip nodes only when active.
-            foreach (BeamNode node in ((Bendable)child).GetNodes().Where(n => (n.IsActive() && n.Kind() == SegmentKind.Tip) || n.Kind() == SegmentKind.Contact))
+            foreach (BeamNode node in ((Bendable)child).Nodes().Where(n => (n.IsEnabled() && n.GetKind() == SegmentKind.Tip) || n.GetKind() == SegmentKind.Contact))
             {
                 tips.Add(new Sphere(node.Position(), node.Diameter() / 2f * marginFactor));
             }
@@ -667,13 +667,13 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
         ElementCollection collection = new ElementCollection();
         foreach (Contour contour in hits)
         {
-            Vector3 center = GeometryExtensions.ToVector3d(contour.Centroid());
+            Vector3 center = GeometryExtensions.ToVector3d(new Coordinate3D(contour.Centroid(), contour.Z));
             float nearestDistance = float.MaxValue;
             // With no tips at all this default sphere is the nearest one.
-            Sphere nearest = new Sphere(float.MaxValue);
+            Sphere nearest = new Sphere(Vector3.Zero2, float.MaxValue);
             foreach (Sphere tip in tips)
             {
-                Vector3 offset = center - tip.Center;
+                Vector3 offset = center - tip.GetCenter();
                 float distance = offset.Length();
                 if (distance < nearestDistance)
                 {
@@ -687,18 +687,18 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             bool outside = false;
             foreach (Point2D point in contour.Points)
             {
-                Vector3 offset = GeometryExtensions.ToVector3d(new Coordinate3D(point.X, point.Y, contour.Z)) - nearest.Center;
-                if (offset.Length() > nearest.Radius)
+                Vector3 offset = GeometryExtensions.ToVector3d(new Coordinate3D(point.X, point.Y, contour.Z)) - nearest.GetCenter();
+                if (offset.Length() > nearest.GetRadius())
                 {
                     outside = true;
                     break;
                 }
             }
             if (outside)
-                collection.Contours.Add(contour);
+                collection.List.Add(contour);
         }
 
-        if (collection.Contours.Count > 0)
+        if (collection.List.Count > 0)
         {
             List<ElementCollection> collections = new List<ElementCollection>();
             collections.Add(collection);
@@ -736,10 +736,10 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
 
                         // Each shallow edge becomes a quad spanning half a layer thickness below
                         // and above the contour height.
-                        Vector3 bottomStart = new Vector3(contour.Points[i], (float)contour.Z - 0.5 * thickness);
-                        Vector3 bottomEnd = new Vector3(contour.Points[(i + 1) % count], (float)contour.Z - 0.5 * thickness);
-                        Vector3 topEnd = new Vector3(contour.Points[(i + 1) % count], (float)contour.Z + 0.5 * thickness);
-                        Vector3 topStart = new Vector3(contour.Points[i], (float)contour.Z + 0.5 * thickness);
+                        Vector3 bottomStart = new Vector3(contour.Points[i].ToVector2f(), (float)(contour.Z - 0.5 * thickness));
+                        Vector3 bottomEnd = new Vector3(contour.Points[(i + 1) % count].ToVector2f(), (float)(contour.Z - 0.5 * thickness));
+                        Vector3 topEnd = new Vector3(contour.Points[(i + 1) % count].ToVector2f(), (float)(contour.Z + 0.5 * thickness));
+                        Vector3 topStart = new Vector3(contour.Points[i].ToVector2f(), (float)(contour.Z + 0.5 * thickness));
                         run.Add(new ShallowPart(bottomStart, bottomEnd, topEnd, topStart));
                     }
                     else
@@ -888,7 +888,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
     {
         TimelineBuilder builder = new TimelineBuilder(LayerMath.CreateLayers(LayerMath.GetModelHeight(part), layerHeight), true);
         builder.CancelCheck = IsFailed;
-        builder.Handlers = new List<ActionHandlerBase>();
+        builder.Processors = new List<ActionHandlerBase>();
         builder.ParallelEnabled = false;
         builder.AddEntry(part.Id, Guid.Empty, part.GetMeshes().First());
         builder.BuildTimeline(0f);
@@ -926,7 +926,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             if (support == null)
                 continue;
 
-            foreach (BeamNode node in support.GetNodes().Where(n => n.IsActive() && n.Kind() == SegmentKind.Tip).ToList())
+            foreach (BeamNode node in support.Nodes().Where(n => n.IsEnabled() && n.GetKind() == SegmentKind.Tip).ToList())
             {
                 Vector3 position = node.Position();
                 int radius = (int)(0.5f * tipScale * node.Diameter() / header.Min.X);
@@ -1018,8 +1018,8 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             }
 
             ILayerData buffer = new SampleBuffer(index, header.Flags, header.Count, null);
-            partitionBuilder.Render(buffer, renderer, decoder, null, null, 0);
-            result[index] = buffer.GetPixels();
+            partitionBuilder.Decode(buffer, renderer, decoder, null, null, 0);
+            result[index] = buffer.GetData();
         });
         return result;
     }

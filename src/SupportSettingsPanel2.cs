@@ -23,7 +23,7 @@ internal sealed class SupportSettingsPanel2 : ChartViewBase {
     /// from Y. Keep both orders in step.
     /// </summary>
     protected override void OnPrimaryChanged(object sender, EventArgs e) {
-        this.selectedParameters.ApplyGeometry(this._heightValue.Ratio(), this._widthValue.Ratio(), _depthValue.Ratio(), _geometryType.__ndee509e6db8bc7a31842ee09());
+        this.selectedParameters.ApplyGeometry(this._heightValue.Ratio(), this._widthValue.Ratio(), _depthValue.Ratio(), _geometryType.GetValue());
     }
 
     public void LoadValues(Point3F data) {

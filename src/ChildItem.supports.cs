@@ -1,0 +1,14 @@
+/// <summary>
+/// Names the support items (base plates, sprues, volumes) use for members of <see cref="ChildItem"/>.
+/// </summary>
+public partial class ChildItem
+{
+    /// <summary>A copy of the item with its own settings copy (Copy).</summary>
+    public ChildItem CreateCopy() => Copy();
+
+    /// <summary>Stores the item's settings (SetSettings).</summary>
+    public void gwg(FAttachedObjectSettings settings) => SetSettings(settings);
+
+    /// <summary>Drops all meshes of the item (ClearChildren) before they are rebuilt.</summary>
+    public void __na41c499414ba9c9aee938531() => ClearChildren();
+}
