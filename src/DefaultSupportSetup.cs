@@ -9,6 +9,6 @@ internal sealed class DefaultSupportSetup : CanvasBase
     protected override void DrawContent()
     {
         this.DrawCircle(new SKPoint(0.5f, 0.5f), 0.9f, ThemeConfig.GetAccentFillColor(), 2f);
-        this.FillCircle(new SKPoint(0.5f, 0.5f), 0.25f, this.GetForegroundColor(), false);
+        this.DrawDot(new SKPoint(0.5f, 0.5f), 0.25f, this.GetForegroundColor(), false);
     }
 }

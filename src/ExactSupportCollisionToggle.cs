@@ -11,11 +11,9 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
 {
     public ExactSupportCollisionToggle() : base(EventText.ToggleCalculatePartInterfaceCheck)
     {
-        Image = BMPTool.ToUART<GUICalculatePartInterfaceCheck_Off>();
-        AlternativeImage = BMPTool.ToUART<GUICalculatePartInterfaceCheck>();
-        EventHandler = typeof(ToggleCalculatePartInterfaceCheck);
+        SetItemType(typeof(ToggleCalculatePartInterfaceCheck));
         Reset();
-        KeyDown = 1042;
+        DefaultSize = 1042;
     }
     public override string Code()
     { return ResourceStrings2.ExactSupportCollisionToolTip(); }
@@ -35,7 +33,7 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         // models loaded only the message below goes out.
         foreach (RenderContext stl in AppSettings.Stls)
         {
-            stl.UpdateIsActive();
+            stl.ScheduleUpdate();
         }
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
@@ -45,19 +43,19 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         SkiaSharp.SKBitmap img;
         if (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision)
         {
-            img = TypeHelper.GetBitmap(typeof(GridDemoPage), null);
+            img = TypeHelper.GetIcon(typeof(GridDemoPage), null);
         }
         else
         {
-            img = TypeHelper.GetBitmap(typeof(ToggleCalculatePartInterfaceCheck), null);
+            img = TypeHelper.GetIcon(typeof(ToggleCalculatePartInterfaceCheck), null);
         }
 
-        CheckHovering(img);
+        SetPreviewImage(img);
 
         // The handler type follows the same setting as the bitmap above, so the two always come
         // from the same branch.
-        EventHandler = (!AppSettings.GetSettingsState().CalculateExactPartSupportCollision) ? typeof(GridDemoPage) : typeof(ToggleCalculatePartInterfaceCheck);
+        SetItemType((!AppSettings.GetSettingsState().CalculateExactPartSupportCollision) ? typeof(GridDemoPage) : typeof(ToggleCalculatePartInterfaceCheck));
         // Passes the current setting so the menu entry shows the checked state that matches it.
-        PrepareContextMenuMenuToggleButton(AppSettings.GetSettingsState().CalculateExactPartSupportCollision);
+        IsVisible(AppSettings.GetSettingsState().CalculateExactPartSupportCollision);
     }
 }

@@ -163,7 +163,7 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
                         if (b1 != null && b2 != null)
                         {
                             global::LabelLayout.PlaceLabelPair(b1, new List<NodeLine>() { b2 },
-                                removedSupporters);
+                                removedSupporters, null, null, null, null, null, null, sliceCollection);
                         }
                     }
                 }
@@ -185,7 +185,7 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
                         if (b1 != null && b2 != null)
                         {
                             global::LabelLayout.PlaceLabelPair(b1, new List<NodeLine>() { b2 },
-                                removedSupporters);
+                                removedSupporters, null, null, null, null, null, null, sliceCollection);
                         }
                     }
                 }

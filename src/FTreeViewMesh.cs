@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using VariousUtils;
-using static VariousFunctionsCS.Utility;
-using System.Reflection.Metadata;
 using wstring = System.String;
-using static zten;
 
 internal sealed class DataChunk : RasterLayer
 {
@@ -247,7 +244,7 @@ internal sealed class SegmentShape : VisitorBase
 
         return false;
     }
-    public override bool IsClearOf(Entity p)
+    public override bool IntersectsTriangle(Entity p)
     {
         float dist = p.IntersectRay(bounds);
         if (dist > 0f)

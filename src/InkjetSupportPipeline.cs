@@ -388,6 +388,39 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
     }
 
     /// <summary>
+    /// Replaces every support pixel with the support pattern tiled over the screen. Where the
+    /// support column below an overhang is still shallow (depth 1 to patternStepCount in
+    /// supportDepthMask) the matching step tile is used, so the holes open gradually; deeper
+    /// support uses the full pattern. Runs after MarkSupportUnderMask and before UpdateSupportDepth.
+    /// </summary>
+    private void ApplySupportPattern(byte[] panel) {
+        if (supportPattern == null || patternWidth <= 0 || patternHeight <= 0) {
+            return;
+        }
+        int width = ScreenWidth;
+        int height = panel.Length / width;
+        for (int y = 0; y < height; y++) {
+            int row = y * width;
+            int py = y % patternHeight;
+            for (int x = 0; x < width; x++) {
+                int idx = row + x;
+                if (panel[idx] != supportColor) {
+                    continue;
+                }
+                byte[] tile = supportPattern;
+                int depth = supportDepthMask[idx];
+                if (supportPatternSteps != null && depth > 0 && depth <= supportPatternSteps.Count) {
+                    tile = supportPatternSteps[depth - 1];
+                }
+                int pid = py * patternWidth + (x % patternWidth);
+                if (pid < tile.Length) {
+                    panel[idx] = tile[pid];
+                }
+            }
+        }
+    }
+
+    /// <summary>
     /// Updates the depth mask that MarkSupportUnderMask reads on the next, lower layer. In the
     /// vector pass a background lane resets to 0, a support or inner-support lane counts up by one
     /// and stops at 255, and any other value, such as model, sets 1. The cap matters because a wrap

@@ -242,7 +242,7 @@ internal sealed class MachineTreeSync : PanelBase
         }
         titleItem.SetTitle(item.GetCaption());
         contentSeries.Reset();
-        toolbarService.Clear();
+        toolbarService.ClearItems();
         // An item that was never enabled gets one activate and deactivate pass before being marked
         // enabled, so this runs only on its first selection.
         if (!item.GetIsEnabled())

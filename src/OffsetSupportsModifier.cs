@@ -88,7 +88,7 @@ internal sealed class OffsetSupportsModifier : SupportCommandBase
 
            tresult =  new List<List<IntPoint>>();
              // Difference keeps only the hole area outside the offset outlines.
-             TresCutter.Execute(ClipType.ctDifference, tresult, PolyFillType.pftNonZero, PolyFillType.pftNonZero);
+             TresCutter.Execute(ClipType.ctDifference, tresult, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
 
 
 

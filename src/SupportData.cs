@@ -162,7 +162,7 @@ public sealed class SupportData : IModelProvider, System.IDisposable
         if (reader.ReadBool())
         {
             plan = new SupportPlan();
-            plan.Deserialize(reader);
+            plan.ReadModel(reader);
         }
         List<int> ids = reader.ReadInts();
         filter = ids == null ? null : new HashSet<int>(ids);

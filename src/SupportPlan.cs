@@ -43,7 +43,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
 
     #region DrawableElement Implementations
 
-    public SupportPlan() { }
+    public SupportPlan() : base(0u, string.Empty, SKColors.LightGoldenrodYellow, null) { }
 
     /// <summary>
     /// Creates a new Surface of no support
@@ -161,7 +161,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
                 uniforms[i] = _parentStl.GetTriangles()[f_id].uniforms;
                 for (j = 0; j < 3; j++)
                 {
-                    verts[i * 3 + j] = _parentStl.GetVertices()[_parentStl.GetTriangles()[f_id].points[j]];
+                    verts[i * 3 + j] = _parentStl.GetVertices()[(int)_parentStl.GetTriangles()[f_id].points[j]];
                 }
             }
 

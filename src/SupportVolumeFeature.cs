@@ -10,6 +10,27 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     /// </summary>
     private float _layerThickness = 0.025f;
 
+    public SupportVolumeFeature()
+    {
+    }
+
+    /// <summary>
+    /// A support volume under the outline (world X/Y) of the model, reaching from the model's base
+    /// height up to <paramref name="height"/>; a height at or below the base keeps the default
+    /// thickness.
+    /// </summary>
+    public SupportVolumeFeature(RenderContext model, List<Vector2> outline, float height, FAttachedObjectSettings settings)
+        : base(model, settings, ResourceStrings.GetString(1582539086))
+    {
+        float thickness = height - model.apyt();
+        if (thickness > 0f)
+        {
+            SetLayerThickness(thickness);
+        }
+        BuildSupportLayers(outline);
+        ResetStyles();
+    }
+
     /// <summary>
     /// Number of properties written by LoadModel; the reader side expects the same count.
     /// </summary>
