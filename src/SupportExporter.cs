@@ -51,7 +51,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			};
 			List<RenderContext> list2 = new List<RenderContext>();
 			list2.Add(job.Model);
-			settings.xqv = list2;
+			settings.StlObjects = list2;
 			OrientationOptimizer2 optimizer = new OrientationOptimizer2(this.GetContext(), null, AppSettings.vof(), settings);
 			((IComputeJob)optimizer).Run(true);
 			((IDisposable)optimizer).Dispose();
@@ -172,10 +172,10 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			exportOptions.assx = false;
 			// The nesting bounds are min/max edges built from the area set just above, as origin
 			// plus extent on each axis.
-			exportOptions.astb = AppSettings.vkj().jev;
-			exportOptions.astd = AppSettings.vkj().jev + AppSettings.vkj().jex;
-			exportOptions.astc = AppSettings.vkj().jew;
-			exportOptions.aste = AppSettings.vkj().jew + AppSettings.vkj().jey;
+			exportOptions.astb = AppSettings.vkj().X;
+			exportOptions.astd = AppSettings.vkj().X + AppSettings.vkj().Width;
+			exportOptions.astc = AppSettings.vkj().Y;
+			exportOptions.aste = AppSettings.vkj().Y + AppSettings.vkj().Height;
 			exportOptions.assz = this.exportOption;
 			// Linked copies have no model Id, so they are passed to the export separately from the
 			// model list.
@@ -372,7 +372,7 @@ internal sealed class SupportedCheck : AppOptions
 {
 	public override bool IsAvailable()
 	{
-		return aly.sah();
+		return AppStartup.GetAppController().HasLicense();
 	}
 }
 
