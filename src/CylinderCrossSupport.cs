@@ -39,9 +39,9 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
         MatrixFactory translation = MatrixFactory.Translate(start.X, start.Y, start.Z, default(Guid?));
 
         // Scale comes before rotation so the length stays along the member's axis.
-        this.ApplyTransform(scale.ToMatrix());
-        this.ApplyTransform(rotation.ToMatrix());
-        this.ApplyTransform(translation.ToMatrix());
+        this.ApplyMatrix(scale.ToMatrix());
+        this.ApplyMatrix(rotation.ToMatrix());
+        this.ApplyMatrix(translation.ToMatrix());
 
         this.SetBounds(
             new BoundingBox(
@@ -239,7 +239,7 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
             this.SetArea(2 * size * this.GetBaseWidth() * this.GetSegmentCount());
         }
 
-        return this.GetCachedArea();
+        return this.GetArea();
     }
 
     public override float ComputeVolume()
@@ -255,6 +255,26 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
             this.SetVolume(size * thickness * this.GetSegmentCount() * this.GetBaseWidth());
         }
 
-        return this.GetCachedVolume();
+        return this.GetVolume();
     }
+
+    /// <summary>Fills the triangle array with unset triangles (every index -1) before BuildGeometry sets them.</summary>
+    private void InitializeTriangles()
+    {
+        Triangle2[] triangles = GetTriangles();
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            triangles[i] = new Triangle2(-1, -1, -1, Vector3.Zero2);
+        }
+    }
+
+    /// <summary>After the vertices moved: area and volume are measured again and the buffers are uploaded again.</summary>
+    private void RefreshGeometry()
+    {
+        areaDirty = true;
+        volumeDirty = true;
+        Finish();
+    }
+
+    private void UpdateGeometry() => RefreshGeometry();
 }

@@ -398,7 +398,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
     /// <summary>
     /// Builds the mesh of the columns and braces.
     /// </summary>
-    public Mesh BuildLatticeMesh()
+    public MeshModel BuildLatticeMesh()
     {
         // Three passes visit the columns in the same order: assign each node prism its first
         // vertex, emit triangles, then write vertices. The vertex pass must visit nodes in the
@@ -470,20 +470,20 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
                     // 8–11 the top cap, as the -Z and +Z faces below show; ring 4–7 lies between
                     // them. Side faces between 4–7 and 8–11 take the lower ends of braces, and
                     // side faces between 0–3 and 4–7 take their upper ends.
-                    var a = prisms[x][y][z].FirstVertex;
+                    var a = prisms[x][y][z].Layer;
                     if ((flags & NodeFlags.DiagonalXDown) == NodeFlags.DiagonalXDown)
                     {
                         // The XDown brace joins the -X upper face of the x+1 prism at this layer
                         // to the +X lower face of this column's prism one layer up.
-                        var lower = prisms[x + 1][y][z].FirstVertex;
-                        var upper = prisms[x][y][z + 1].FirstVertex;
+                        var lower = prisms[x + 1][y][z].Layer;
+                        var upper = prisms[x][y][z + 1].Layer;
                         AddQuadFaces(triangles, lower + 4, lower + 8, lower + 11, lower + 7, upper + 1, upper + 5, upper + 6, upper + 2,
                             ref negY, ref diagXZ, ref posY, ref diagNegXNegZ);
                     }
                     if ((flags & NodeFlags.DiagonalYDown) == NodeFlags.DiagonalYDown)
                     {
-                        var lower = prisms[x][y + 1][z].FirstVertex;
-                        var upper = prisms[x][y][z + 1].FirstVertex;
+                        var lower = prisms[x][y + 1][z].Layer;
+                        var upper = prisms[x][y][z + 1].Layer;
                         AddQuadFaces(triangles, lower + 5, lower + 9, lower + 8, lower + 4, upper + 2, upper + 6, upper + 7, upper + 3,
                             ref posX, ref diagYZ, ref negX, ref diagNegYNegZ);
                     }
@@ -495,7 +495,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
                     // ring. A column top gets a flat cap instead.
                     if ((flags & NodeFlags.ColumnUp) == NodeFlags.ColumnUp)
                     {
-                        var top = prisms[x][y][z + 1].FirstVertex;
+                        var top = prisms[x][y][z + 1].Layer;
                         AddQuadFaces(triangles, a + 8, a + 9, a + 10, a + 11, top, top + 1, top + 2, top + 3,
                             ref negY, ref posX, ref posY, ref negX);
                     }
@@ -509,7 +509,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
                     // face of the prism at (x+1,z+1). Without a brace the face is closed.
                     if ((flags & NodeFlags.DiagonalXUp) == NodeFlags.DiagonalXUp)
                     {
-                        var next = prisms[x + 1][y][z + 1].FirstVertex;
+                        var next = prisms[x + 1][y][z + 1].Layer;
                         AddQuadFaces(triangles, a + 5, a + 6, a + 10, a + 9, next, next + 3, next + 7, next + 4,
                             ref diagXNegZ, ref posY, ref diagNegXZ, ref negY);
                     }
@@ -521,7 +521,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
 
                     if ((flags & NodeFlags.DiagonalYUp) == NodeFlags.DiagonalYUp)
                     {
-                        var next = prisms[x][y + 1][z + 1].FirstVertex;
+                        var next = prisms[x][y + 1][z + 1].Layer;
                         AddQuadFaces(triangles, a + 7, a + 11, a + 10, a + 6, next, next + 4, next + 5, next + 1,
                             ref negX, ref diagNegYZ, ref posX, ref diagYNegZ);
                     }
@@ -648,7 +648,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
         }
 
         StartTime(EncodedStringTable.LookupString(-2032606067));
-        var mesh = new Mesh(SceneState.GetSettings().NodeLineColor);
+        var mesh = new MeshModel(SceneState.GetSettings().NodeLineColor);
         mesh.SetTriangles(triangles.ToArray());
         mesh.SetVertices(vertices);
         mesh.SmoothNormals(60, 35, false);
@@ -2466,7 +2466,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
     /// <summary>
     /// Builds the mesh of the tips.
     /// </summary>
-    private Mesh BuildTipMesh()
+    private MeshModel BuildTipMesh()
     {
         StartTime(EncodedStringTable.LookupString(-2032605972));
         var cylinderTriangles = GetCylinderTriangleCount();
@@ -2529,7 +2529,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
         StopTime(EncodedStringTable.LookupString(-2032605972));
 
         StartTime(EncodedStringTable.LookupString(-2032606429));
-        var mesh = new Mesh(SceneState.GetSettings().NodeLineColor);
+        var mesh = new MeshModel(SceneState.GetSettings().NodeLineColor);
         mesh.SetTriangles(triangles);
         mesh.SetVertices(vertices);
         StopTime(EncodedStringTable.LookupString(-2032606429));
@@ -2542,7 +2542,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
     /// <summary>
     /// Builds the mesh of the bridges.
     /// </summary>
-    private Mesh BuildBridgeMesh()
+    private MeshModel BuildBridgeMesh()
     {
         StartTime(EncodedStringTable.LookupString(-2032606355));
         var cylinderTriangles = GetCylinderTriangleCount();
@@ -2609,7 +2609,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
         StopTime(EncodedStringTable.LookupString(-2032606355));
 
         StartTime(EncodedStringTable.LookupString(-2032606429));
-        var mesh = new Mesh(SceneState.GetSettings().NodeLineColor);
+        var mesh = new MeshModel(SceneState.GetSettings().NodeLineColor);
         mesh.SetTriangles(triangles);
         mesh.SetVertices(vertices);
         StopTime(EncodedStringTable.LookupString(-2032606429));
@@ -2622,7 +2622,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
     /// <summary>
     /// Builds the mesh of the low points on single feet.
     /// </summary>
-    private Mesh BuildTopSeedMesh()
+    private MeshModel BuildTopSeedMesh()
     {
         StartTime(EncodedStringTable.LookupString(-2032606347));
         var columnRadius = pillarSettings.ColumnThickness / 2f;
@@ -2712,7 +2712,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
         StopTime(EncodedStringTable.LookupString(-2032606347));
 
         StartTime(EncodedStringTable.LookupString(-2032606429));
-        var mesh = new Mesh(SceneState.GetSettings().NodeLineColor);
+        var mesh = new MeshModel(SceneState.GetSettings().NodeLineColor);
         mesh.SetTriangles(triangles);
         mesh.SetVertices(vertices);
         StopTime(EncodedStringTable.LookupString(-2032606429));

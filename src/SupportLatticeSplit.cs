@@ -70,7 +70,7 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
 
             // Only a ZMinima node's own tip is scaled by the multiplier. Tips of linked nodes
             // below use the plain top diameter.
-            float tipDiameterMultiplier = node.NodeType == NodeKind.ZMinima ? profile.ZMinimaTipMultiplier : 1f;
+            float tipDiameterMultiplier = node.NodeType == EdgeKind.ZMinima ? profile.ZMinimaTipMultiplier : 1f;
 
             StructuralMember fVertexSlant = new StructuralMember(AxisMode.Tip, ref tipEndPoint, settings.DiameterTop * tipDiameterMultiplier);
             StructuralMember fVertexEnd = new StructuralMember(AxisMode.Joint, ref node.ResolvedPosition, settings.Diameter);
@@ -203,9 +203,9 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
             // shortest. At most 10 are tried.
             while (searching && attempts < 10)
             {
-                Vector33 start = joint.StartNode.Target - new Vector33(0f, 0f, joint.Drop);
-                Vector33 end = joint.EndNode.Target - new Vector33(0f, 0f, joint.Drop);
-                Vector33 origin = node.LastResolvedPosition - new Vector33(0f, 0f, joint.Drop);
+                Vector33 start = joint.StartNode.Target - new Vector33(0f, 0f, joint.Weight);
+                Vector33 end = joint.EndNode.Target - new Vector33(0f, 0f, joint.Weight);
+                Vector33 origin = node.LastResolvedPosition - new Vector33(0f, 0f, joint.Weight);
                 // Both arms are tested at the dropped height, with the trunk diameter as
                 // clearance.
                 blocked = sdfGrid.IntersectSegment(ref start, ref origin, settings.Diameter, null);
@@ -240,9 +240,9 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
             }
             else if (!joint.StartNode.Origin.IsCollapsed && !joint.EndNode.Origin.IsCollapsed)
             {
-                node.LastResolvedPosition.Z -= joint.Drop;
-                joint.StartNode.Target.Z -= joint.Drop;
-                joint.EndNode.Target.Z -= joint.Drop;
+                node.LastResolvedPosition.Z -= joint.Weight;
+                joint.StartNode.Target.Z -= joint.Weight;
+                joint.EndNode.Target.Z -= joint.Weight;
 
                 // An origin whose trunk top is above the lowered target is clamped down to it, so
                 // the trunk ends at the join.
@@ -333,7 +333,7 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
         }
 
         // setAttributes relies on this shortest-first order.
-        node.AttachedSupports = node.AttachedSupports.OrderBy(x => x.TotalLength).ToList();
+        node.AttachedSupports = node.AttachedSupports.OrderBy(x => x.Value).ToList();
     }
 
     private static void connectPairs(List<PartPair> connections, ObjectGroup part, SupportProfile profile, FSupportLatticeSplitSettings settings, List<StructuralMember> vertexs, List<NodeLine> startfan)
@@ -350,7 +350,7 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
             // Short pairs take a diameter equal to their height. For example, a top diameter of
             // 0.5 and a height of 0.4 give 0.4.
             if (height <= diameter) diameter *= height / diameter;
-            if (pair.Owner.NodeType == NodeKind.ZMinima) diameter *= profile.ZMinimaTipMultiplier;
+            if (pair.Owner.NodeType == EdgeKind.ZMinima) diameter *= profile.ZMinimaTipMultiplier;
 
             // A bottom at or within 0.001 of the base level becomes a foot. The foot is 1.8 times
             // the connector diameter, and its centre is raised by the smaller of a quarter of the

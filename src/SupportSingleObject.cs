@@ -24,7 +24,7 @@ sealed class SupportSingleObject : Bendable, IModelProvider
     {
         if (!SerializationHelper.BaseDataDisabled)
             base.ReadModel(reader);
-        SerializationHelper.WriteProperties(reader);
+        SerializationHelper.ReadProperties(reader);
     }
 
     public SupportSingleObject CloneSupport()
@@ -44,13 +44,13 @@ sealed class SupportSingleObject : Bendable, IModelProvider
     /// </summary>
     public void BuildSupport(Vector3 supportPoint, Vector3 normal)
     {
-        ClearSegments();
+        ResetCollections();
         FSupportSingleSettings settings = (FSupportSingleSettings)GetSettings();
 
         Vector3 direction = GetBeamDirection(normal, settings);
         // The joint position uses the surface point before the tip is sunk in below.
         Vector3 beamEndPoint = supportPoint + direction * settings.TopBeamLength;
-        Vector3 baseCylinderEndPoint = new(beamEndPoint.X, beamEndPoint.Y, settings.FootHeight / 2f + GetParentContext().GetBaseOffset());
+        Vector3 baseCylinderEndPoint = new(beamEndPoint.X, beamEndPoint.Y, settings.FootHeight / 2f + GetModel().GetBaseOffset());
         // Keeps the joint just above the foot. Below FootHeight+0.5*DiameterMiddle it is raised to
         // FootHeight+0.6*DiameterMiddle.
         if (beamEndPoint.Z < settings.FootHeight + 0.5f * settings.DiameterMiddle)
@@ -59,15 +59,15 @@ sealed class SupportSingleObject : Bendable, IModelProvider
         // Pushes the tip into the surface along the normal by TipContactDepth, for contact.
         supportPoint -= settings.TipContactDepth * normal;
 
-        BeamNode head = new(GetParentContext(), SegmentKind.Tip, supportPoint, settings.DiameterTop, 0f, AnchorKind.None, 1f);
-        BeamNode midCylinder = new(GetParentContext(), SegmentKind.Joint, beamEndPoint, settings.DiameterMiddle, 0f, AnchorKind.None, 1f);
-        BeamNode footCylinder = new(GetParentContext(), SegmentKind.Base, baseCylinderEndPoint, settings.DiameterFootTop, settings.DiameterFootBottom, AnchorKind.None, settings.DiameterBottom);
+        BeamNode head = new(GetModel(), SegmentKind.Tip, supportPoint, settings.DiameterTop, 0f, AnchorKind.None, 1f);
+        BeamNode midCylinder = new(GetModel(), SegmentKind.Joint, beamEndPoint, settings.DiameterMiddle, 0f, AnchorKind.None, 1f);
+        BeamNode footCylinder = new(GetModel(), SegmentKind.Base, baseCylinderEndPoint, settings.DiameterFootTop, settings.DiameterFootBottom, AnchorKind.None, settings.DiameterBottom);
 
         Connection tipBeam = new(LinkKind.Tip, head, midCylinder, settings.TipBeamDiameter, Bendable.GetConnectionStyle(settings.Type));
         Connection footBeam = new(LinkKind.Beam, midCylinder, footCylinder, settings.DiameterBottom, Bendable.GetConnectionStyle(settings.Type));
 
-        AddConnection(tipBeam);
-        AddConnection(footBeam);
+        AddSegment(tipBeam);
+        AddSegment(footBeam);
     }
 
     /// <summary>
@@ -121,6 +121,6 @@ sealed class SupportSingleObject : Bendable, IModelProvider
         FSupportSingleSettings settings1 = (FSupportSingleSettings)settings;
         SetSettings(settings1);
         // The trailing -1 values are passed unchanged to UpdateDimensions.
-        UpdateDimensions(settings1.DiameterTop, settings1.TipBeamDiameter, settings1.DiameterFootBottom, settings1.DiameterFootTop, settings1.FootHeight, settings1.DiameterBottom, settings1.DiameterMiddle, -1f, -1f, -1f);
+        ApplyOffsets(settings1.DiameterTop, settings1.TipBeamDiameter, settings1.DiameterFootBottom, settings1.DiameterFootTop, settings1.FootHeight, settings1.DiameterBottom, settings1.DiameterMiddle, -1f, -1f, -1f);
     }
 }
