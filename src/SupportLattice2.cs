@@ -651,7 +651,7 @@ internal sealed class SupportLattice2 : AttachedObjectGroup, ISerializableSettin
         var mesh = new MeshModel(SceneState.GetSettings().NodeLineColor);
         mesh.SetTriangles(triangles.ToArray());
         mesh.SetVertices(vertices);
-        mesh.SmoothNormals(60, 35, false);
+        mesh.BuildAdjacency();
         mesh.RecalcBounds();
         StopTime(EncodedStringTable.LookupString(-2032606067));
         return mesh;

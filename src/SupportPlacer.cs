@@ -30,12 +30,26 @@ internal sealed class SupportPlacer : BackgroundTask
         _areaMaxY = options.AreaMaxY;
         _origin = options.Origin;
     }
+    /// <summary>
+    /// Layer height of the print profile the object is set to print with; objects without their
+    /// own profile (or with one the machine does not have) use the selected print profile.
+    /// </summary>
+    private static float GetLayerHeight(EditableObject item)
+    {
+        PrintProfile profile = null;
+        if (item.PrintProfileId != Guid.Empty)
+        {
+            profile = AppSettings.GetSelectedMachine().printprofiles.FirstOrDefault(p => p.PId.Equals(item.PrintProfileId));
+        }
+        return (profile ?? AppSettings.GetPrintProfile()).GetLayerHeight();
+    }
+
     protected override void Execute()
     {
         // Groups enabled models by layer height rounded to three decimals, so heights differing
         // only by float noise share one group.
-        var heights = _stls.Where(a => a.GetKind() == StlKind.Model && a.IsEnable)
-            .Select(a => (float)Math.Round(a.GetLayerHeight(), 3))
+        var heights = _stls.Where(a => a.GetKind() == (ItemKind3)StlKind.Model && a.IsEnable)
+            .Select(a => (float)Math.Round(GetLayerHeight(a), 3))
             .Distinct()
             .ToList();
 
@@ -48,22 +62,22 @@ internal sealed class SupportPlacer : BackgroundTask
 
             // Uses the same rounding as the grouping above, so every model lands in exactly one
             // height group.
-            var stls = _stls.Where(a => a.GetKind() == StlKind.Model && a.IsEnable && (float)Math.Round(a.GetLayerHeight(), 3) == height).ToList();
+            var stls = _stls.Where(a => a.GetKind() == (ItemKind3)StlKind.Model && a.IsEnable && (float)Math.Round(GetLayerHeight(a), 3) == height).ToList();
             foreach (var o in stls)
             {
-                nodes.Add(new Placement(o.GetBounds().Min().Point2(), o.GetBounds().Max().Point2(), o.Id));
+                nodes.Add(new Placement(o.GetBounds().GetMin().arvi(), o.GetBounds().GetMax().arvi(), o.Id));
             }
 
             // When no linked copies were passed in, the list is filled on the first group and then
             // reused unchanged for every later group, since the field is no longer null.
             if (_linkedCopies == null)
             {
-                _linkedCopies = AppSettings.LinkedCopies.Where(a => a.IsEnable && (float)Math.Round(a.GetLayerHeight(), 3) == height).ToList();
+                _linkedCopies = AppSettings.LinkedCopies.Where(a => a.IsEnable && (float)Math.Round(GetLayerHeight(a), 3) == height).ToList();
             }
 
             foreach (var o in _linkedCopies)
             {
-                nodes.Add(new Placement(o.GetBounds(true).Min().Point2(), o.GetBounds(true).Max().Point2(), o.Id));
+                nodes.Add(new Placement(o.GetBounds(true).GetMin().arvi(), o.GetBounds(true).GetMax().arvi(), o.Id));
             }
 
             // Largest footprints go first, so they claim space before smaller parts fill the gaps.
@@ -82,16 +96,16 @@ internal sealed class SupportPlacer : BackgroundTask
                 {
                     var st = AppSettings.Stls.FirstOrDefault(a => a.Id.Equals(node.Id));
                     // Drops the object so its lowest point sits at zero height.
-                    var topOffset = new Vector3(0f, 0f, -st.GetBounds().Min().Height);
+                    var topOffset = new Vector3(0f, 0f, -st.GetBounds().GetMin().Height);
                     var dt = toOrigin + topOffset + new Vector3(cap.X, cap.Y, 0f);
-                    st.Move(dt);
+                    st.Move(dt.X, dt.Y, dt.Z);
                 }
                 else if (AppSettings.LinkedCopies.Any(a => a.Id.Equals(node.Id)))
                 {
                     var st = AppSettings.LinkedCopies.FirstOrDefault(a => a.Id.Equals(node.Id));
-                    var topOffset = new Vector3(0f, 0f, -st.GetBounds(true).Min().Height);
+                    var topOffset = new Vector3(0f, 0f, -st.GetBounds(true).GetMin().Height);
                     var dt = toOrigin + topOffset + new Vector3(cap.X, cap.Y, 0f);
-                    st.Move(dt);
+                    st.Move(dt.X, dt.Y, dt.Z);
                 }
 
                 // Each placed node is added to the set that later nodes must avoid.

@@ -161,7 +161,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
                 uniforms[i] = _parentStl.GetTriangles()[f_id].uniforms;
                 for (j = 0; j < 3; j++)
                 {
-                    verts[i * 3 + j] = _parentStl.GetVertices()[(int)_parentStl.GetTriangles()[f_id].points[j]];
+                    verts[i * 3 + j] = _parentStl.GetVertices()[_parentStl.GetTriangles()[f_id].points[(int)j]];
                 }
             }
 
