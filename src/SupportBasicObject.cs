@@ -5,6 +5,17 @@ using FCore.objects;
 [CriticalFeature(FTypes.FSupportBasic)]
 internal sealed class SupportBasicObject : Bendable, IModelProvider
 {
+    public SupportBasicObject()
+    {
+    }
+
+    /// <summary>A basic support for the model from its contact point; it keeps its own copy of the settings.</summary>
+    public SupportBasicObject(RenderContext model, Vector3 top, bool showAll, FSupportBasicSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.BasicSupportTitle(), showAll)
+    {
+        AddBasicSupport(top);
+    }
+
     public override short PropertyCount
     {
         get { return 0; }

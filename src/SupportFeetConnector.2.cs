@@ -72,7 +72,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
                 TimelineBuilder slicer = new TimelineBuilder(dims, AppSettings.GetSettings().CPUSlicingMultiThreaded)
                 {
                     CancelCheck = () => false,
-                    Handlers = new List<ActionHandlerBase>() { new DefaultModifier() },
+                    Processors = new List<ActionHandlerBase>() { new DefaultModifier() },
                     UseSeparateTracks = true
                 };
                 slicer.AddEntriesFromProvider(printJob);
@@ -80,7 +80,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
                 List<Contour> curves = slicer.Channels[0].GetContours();
                 foreach (Contour contour in curves)
                 {
-                    all.Add(GeometryExtensions.ToVector3d(contour.GetCenter()));
+                    all.Add(GeometryExtensions.ToVector3d(new Coordinate3D(contour.GetCenter(), contour.Z)));
                 }
                 if (curves.Count == 0 && all.Count == 0)
                 {
@@ -90,7 +90,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
             }
             catch (Exception)
             {
-                Vector3[] vertices = printJob.GetChildren().First().GetWorldVertices();
+                Vector3[] vertices = printJob.GetMeshes().First().GetWorldVertices();
 
                 List<Vector3> triangleMesh = new List<Vector3>();
                 foreach (Vector3 point in vertices)
@@ -353,10 +353,10 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
                 }
                 else
                 {
-                    meshToRender.Add(new Triangle(p0, p1, p2, settings.Height));
+                    meshToRender.Add(new Triangle(new Vector3(p0, settings.Height), new Vector3(p1, settings.Height), new Vector3(p2, settings.Height)));
                     // The vertex order is reversed compared with the top face so the bottom face
                     // points down.
-                    meshToRender.Add(new Triangle(p1, p0, p2, 0f));
+                    meshToRender.Add(new Triangle(new Vector3(p1, 0f), new Vector3(p0, 0f), new Vector3(p2, 0f)));
                 }
 
                 if (openA)
@@ -429,7 +429,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
         Select(0u);
     }
 
-    public override void Render()
+    public override void __n3834b1840bbaf66500118dee()
     {
         if (AppSettings.IsOverlayShown)
         {
@@ -452,7 +452,7 @@ internal sealed class SupportFeetConnector : ChildItem, IModelProvider
         {
             GetChildren().First().SetScale(1f);
         }
-        base.Render();
+        base.__n3834b1840bbaf66500118dee();
     }
 
     public override void ApplyTransform(float x, float y, float z, Vector3 center)

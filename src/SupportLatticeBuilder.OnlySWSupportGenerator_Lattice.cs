@@ -6,6 +6,20 @@ using System.Linq;
 [CriticalFeature(FCore.io.FTypes.FSupportLattice)]
 internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
 {
+    public SupportLatticeBuilder()
+    {
+    }
+
+    /// <summary>
+    /// A lattice for the model supporting the given points (with their surface normals); it keeps
+    /// its own copy of the settings.
+    /// </summary>
+    public SupportLatticeBuilder(string name, List<Vector3> supportPoints, List<Vector3> normals, RenderContext model, FSupportLatticeSettings settings)
+        : base(model, settings.Clone(), name, true)
+    {
+        GenerateSupports(supportPoints, normals);
+    }
+
     /// <summary>
     /// Always 0; LoadModel passes this to ApplyDepth as the property count.
     /// </summary>

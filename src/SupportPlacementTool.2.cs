@@ -291,7 +291,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
             // The first counter-clockwise contour always beats float.MinValue. If no contour is
             // counter-clockwise, SelectedContour stays empty and the preview draws nothing.
             float largestArea = float.MinValue;
-            Mesh surface = o.Model.GetChildren().First();
+            Mesh surface = o.Model.GetMeshes().First();
 
             foreach (List<IndexPair> contour in ContourGroups)
             {
@@ -325,7 +325,9 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
     /// IsUpdating stays true for the whole rebuild so control changes made here do not start
     /// another rebuild.
     /// </summary>
-    protected override void PlaceSupport()
+    private void PlaceSupport() => UpdatePreview();
+
+    protected override void UpdatePreview()
     {
         Profiler.Run(() =>
         {
@@ -346,7 +348,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
             m_SSAC_lblDirection.SetVisible(true);
             // Tree count applies only to tree supports; the Z offset applies only to the two
             // surface modes.
-            m_SSAC_ndsTreeCountPerTree.SetVisible(ArrayType() == ArrayPlaceSupportType.TreeSupport);
+            m_SSAC_ndsTreeCountPerTree.IsLocked(ArrayType() == ArrayPlaceSupportType.TreeSupport);
             m_SSAC_udsZOffset.SetVisible(DirectionType() == ArrayPlaceSupportDirection.Surface ||
                                          DirectionType() == ArrayPlaceSupportDirection.CriticalSurface);
             m_SSAC_txtFirstPos.SetText(string.Empty);
@@ -409,8 +411,8 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
     private void PlaceSupportPreview(bool apply)
     {
         // StartKind holds the picked position and EndKind the surface normal at that pick.
-        List<Vector3> pickedPoints = AppHost.Viewport().Preview.PickedPoints.Items.Select(p => p.StartKind).ToList();
-        List<Vector3> pickedNormals = AppHost.Viewport().Preview.PickedPoints.Items.Select(p => p.EndKind).ToList();
+        List<Vector3> pickedPoints = ((IEnumerable<ItemModel>)AppHost.Viewport().Preview.PickedPoints.Items).Select(p => p.StartKind).ToList();
+        List<Vector3> pickedNormals = ((IEnumerable<ItemModel>)AppHost.Viewport().Preview.PickedPoints.Items).Select(p => p.EndKind).ToList();
 
         // In CriticalSurface mode the picked points are replaced by the vertices of the selected
         // outer contour.
@@ -418,7 +420,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
         {
             pickedPoints.Clear();
             pickedNormals.Clear();
-            Mesh surface = _tempFStl.GetChildren().First();
+            Mesh surface = _tempFStl.GetMeshes().First();
 
             foreach (IndexPair pair in SelectedContour)
             {
@@ -738,7 +740,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
                 if (gab.HasValue)
                 {
                     Vector3 gac = gab.Value.GetCenter();
-                    Vector3 gad = _tempFStl.GetChildren().First().GetTransformedNormal(gab.Value.Index);
+                    Vector3 gad = _tempFStl.GetMeshes().First().GetTransformedNormal(gab.Value.Index);
                     lock (LockObject)
                     {
                         result.Add(new ConnectionPair(gac, gad));

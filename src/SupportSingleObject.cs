@@ -5,6 +5,20 @@ using FCore.objects;
 [CriticalFeatureAttribute(FCore.io.FTypes.FSupportSingle)]
 sealed class SupportSingleObject : Bendable, IModelProvider
 {
+    public SupportSingleObject()
+    {
+    }
+
+    /// <summary>
+    /// A single support for the model touching it at <paramref name="supportPoint"/> (surface
+    /// normal <paramref name="normal"/>); it keeps its own copy of the settings.
+    /// </summary>
+    public SupportSingleObject(RenderContext model, Vector3 supportPoint, Vector3 normal, bool showAll, FSupportSingleSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.SingleSupport(), showAll)
+    {
+        BuildSupport(supportPoint, normal);
+    }
+
     public short PropertyCount
     {
         get

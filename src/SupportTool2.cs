@@ -9,7 +9,7 @@ sealed partial class SupportTool2 : CommandBase
         SetLabel(ResourceStrings.GetString(1582538841));
         SetTooltip(ResourceStrings.GetString(1582538841));
         SetItemType(typeof(SingleSupportGenerator));
-        Hotkeys = FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control;
+        Shortcut(FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
         SetIsDirty(true);
         SetCategory(ResourceStrings2.SingleSupport());
     }
@@ -31,8 +31,8 @@ sealed partial class SupportTool2 : CommandBase
         // item.
         if (AppSettings.SetTool(bla, false))
         {
-            IsActive = true;
-            IsVisible = true;
+            IsEnabled(true);
+            IsVisible(true);
 
             ISceneNode folder = AppHost.MeshTrain.GetSelectedMeshes(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor prop = new AttachedSettingsEditor(folder, true, AppSettings.GetSupportProfile().SupportSingleSetting, false);
@@ -63,9 +63,22 @@ sealed partial class SupportTool2 : CommandBase
         }
     }
 
+    /// <summary>
+    /// A click on a model places one single support at the clicked point, as one undoable command.
+    /// </summary>
+    public void MakeLiveSettings(DocumentLoadedArgs e)
+    {
+        if (e == null || e.Model == null)
+        {
+            return;
+        }
+        SupportSingleObject support = new SupportSingleObject(e.Model, e.PrimarySettings, e.SecondarySettings, true, AppSettings.GetSupportProfile().SupportSingleSetting);
+        AppSettings.vft.isr(new ModelCommand(e.Model, support), false);
+    }
+
     public void CancelSupportHelp()
     {
         // Only hides the tool. IsActive keeps its value.
-        IsVisible = false;
+        IsVisible(false);
     }
 }

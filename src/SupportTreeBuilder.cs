@@ -15,6 +15,20 @@ using System.Windows.Forms;
 [CriticalFeature(FCore.io.FTypes.FSupportTree)]
 sealed class SupportTreeBuilder : Bendable, IModelProvider
 {
+    public SupportTreeBuilder()
+    {
+    }
+
+    /// <summary>
+    /// A tree for the model joining the given tips (second list: their surface normals, aligned by
+    /// index); it keeps its own copy of the settings.
+    /// </summary>
+    public SupportTreeBuilder(string name, RenderContext model, FSupportTreeSettings settings, List<Vector3> tips, List<Vector3> normals)
+        : base(model, settings.Clone(), name, true)
+    {
+        GenerateSupports(tips, normals);
+    }
+
     public short PropertyCount => 0;
     #region Aa
     public void LoadModel(IValueSetter bw)
