@@ -65,7 +65,7 @@ public sealed partial class BeamNode : IModelProvider
 
         // Runs for every kind, so a segment kind outside the handled branches leaves the mesh null
         // and this line throws.
-        GetMesh().snd.foo(segmentKind);
+        GetMesh().snd.ApplyTool(segmentKind);
     }
 
     public Guid GetId()
@@ -309,7 +309,7 @@ public sealed partial class BeamNode : IModelProvider
         // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.vhh, the same as
         // in Draw, so picking and drawing line up.
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.vhh * 0.1f;
-        PointRenderer.jgr(GetPosition() + offset, GetMesh().sqj());
+        PointRenderer.RenderStaticIndices(GetPosition() + offset, (uint)GetMesh().sqj());
     }
 
     public void Draw()
@@ -317,7 +317,7 @@ public sealed partial class BeamNode : IModelProvider
         var offset = Vector3.Zero2;
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.vhh * 0.1f;
         var color = GetMesh().spm() ? AppSettings.vln().SelectionColor : AppSettings.vln().NodeColor;
-        PointRenderer.jgq(GetPosition() + offset, BitmapHelpers.ToNormalizedColor(color), 15f);
+        PointRenderer.RenderStatic(GetPosition() + offset, BitmapHelpers.ToNormalizedColor(color), 15f);
 
         if (GetKind() == SegmentKind.BOX)
         {

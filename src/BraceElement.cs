@@ -367,7 +367,7 @@ public sealed partial class BraceElement : ISerializableSettings, ElementBase, I
         if (fl.Mode == ElementKind.B3)
         {
             // Brace length × Scale × RenderWidth. Other modes weigh 0.
-            num = (ComputeStartPoint() - ComputeEndPoint()).ToDouble().GetLength() * Scale * RenderWidth;
+            num = (ComputeStartPoint() - ComputeEndPoint()).GetLength() * Scale * RenderWidth;
         }
 
         return num;

@@ -1,6 +1,14 @@
 [CriticalFeature(FCore.io.FTypes.FInfillFlattened)]
 internal sealed class EmptyPropertyList : ChildItem, IModelProvider {
 
+    public EmptyPropertyList() {
+    }
+
+    /// <summary>A flattened infill (its lines merged into one mesh) for the model; the mesh is added afterwards.</summary>
+    public EmptyPropertyList(RenderContext model, FAttachedObjectSettings settings)
+        : base(model, settings, "Infill") {
+    }
+
     /// <summary>
     /// This item has no fields of its own, so its count is always 0.
     /// </summary>

@@ -1,6 +1,16 @@
 [CriticalFeature(FCore.io.FTypes.FInfill)]
 internal sealed class PropertyBlock : Bendable, IModelProvider
 {
+    public PropertyBlock()
+    {
+    }
+
+    /// <summary>An infill of support lines for the model; the lines are added afterwards.</summary>
+    public PropertyBlock(RenderContext model, FAttachedObjectSettings settings)
+        : base(model, settings, "Infill", true)
+    {
+    }
+
     /// <summary>
     /// Always zero, so the written property count records no properties of this block's own.
     /// </summary>

@@ -120,7 +120,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                     AddSupports(selectedObject, grid.StartPoints[i], grid.EndPoints[i], block);
                     // Progress runs from 0 to 75 across the rays and is clamped to the range
                     // 0..100.
-                    ProgressReporter.amav(ArrayUtil2.ajyv((int)((float)i / (float)grid.StartPoints.Count * 75f), 100, 0), 100, ResourceStrings2.lkb());
+                    ProgressReporter.amav(ArrayUtil2.ClampInt((int)((float)i / (float)grid.StartPoints.Count * 75f), 100, 0), 100, ResourceStrings2.lkb());
                 }
 
                 // If no ray produced a line, the job stops here, and any models after this one are
@@ -171,7 +171,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     {
         Vector3 dir = (end - start).arui();
         Ray ray = new Ray(start, dir);
-        List<Entity> hits = model.apzf().amyh(ray, model.qwm().First());
+        List<Entity> hits = model.apzf().CastRayInto(ray, model.qwm().First());
 
         // Hits are sorted by thf() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
         // along the ray.
@@ -247,7 +247,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 Vector3 v2 = mesh.srb(mesh.sqx(i, 2));
                 Vector3 faceNormal = mesh.sqs(i);
                 height = faceNormal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + faceNormal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + faceNormal.dje_zTFK5YCCZ_ejd * v0.dje_zTFK5YCCZ_ejd;
-                area = ArrayUtil2.ajzb(v0, v1, v2, faceNormal);
+                area = ArrayUtil2.TetrahedronVolume(v0, v1, v2, faceNormal);
                 if (!float.IsNaN(area) && !float.IsNaN(height))
                 {
                     total += area * height / 3f;

@@ -93,9 +93,9 @@ internal sealed class SupportSettingsEditor : PanelBase
 	{
 		using (var dialog = AppStartup.dialogFactory.CreateOpenDialog())
 		{
-			if (dialog.ShowOpen(AppStartup.GetPrinterLinks(), true, false, LocalizedStrings.LocalizedText2712(), -1))
+			if (dialog.ShowOpenDialog(AppStartup.GetPrinterLinks(), true, false, LocalizedStrings.LocalizedText2712(), -1))
 			{
-				var m = SKBitmap.Decode(dialog.GetFileName());
+				var m = SKBitmap.Decode(dialog.SelectedFileName());
 
 				// Stored images are always 150×150. Any other size is resized first, and the
 				// preview later renders the image at PreviewSize.

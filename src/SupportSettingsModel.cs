@@ -128,7 +128,7 @@ internal sealed class SupportSettingsModel : IDisposable
         // Outside GUI mode the section store is held at a fixed height of 260.
         if (!AppStartup.guiMode)
         {
-            sectionStore.SetFixedHeight(260);
+            sectionStore.SetHeight(260);
         }
 
         // Without a license, option index 4 of the structure type stays visible but cannot be
@@ -402,8 +402,8 @@ internal sealed class SupportSettingsModel : IDisposable
         zMinimaToggle.SetChecked(p.ZMinima);
         tipMultiplierInput.SetWidth(p.ZMinimaTipMultiplier);
         internalSupportsToggle.SetChecked(p.InternalSupports);
-        lowerBorderToggle.SetChecked(p.InternalSupportsLowerBorder);
-        lowerBorderPropsInput.SetWidth(p.InternalSupportsLowerBorderProps);
+        lowerBorderToggle.SetChecked(p.InternalSupportsLowerBorderProps);
+        lowerBorderPropsInput.SetWidth(p.InternalSupportsLowerBorder);
         feetCountInput.SetValue(p.InternalSupportFeetCount);
 
         structureSegmentsToggle.SetChecked(p.StructureSegments);
@@ -456,8 +456,8 @@ internal sealed class SupportSettingsModel : IDisposable
         p.ZMinima = zMinimaToggle.IsChecked();
         p.ZMinimaTipMultiplier = tipMultiplierInput.GetWidth();
         p.InternalSupports = internalSupportsToggle.IsChecked();
-        p.InternalSupportsLowerBorder = lowerBorderToggle.IsChecked();
-        p.InternalSupportsLowerBorderProps = lowerBorderPropsInput.GetWidth();
+        p.InternalSupportsLowerBorderProps = lowerBorderToggle.IsChecked();
+        p.InternalSupportsLowerBorder = lowerBorderPropsInput.GetWidth();
         p.InternalSupportFeetCount = feetCountInput.GetValue();
 
         p.StructureSegments = structureSegmentsToggle.IsChecked();

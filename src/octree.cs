@@ -227,12 +227,12 @@ public sealed class Octree
                     // A triangle appears once for every partner it meets.
                     hits.Add(new MeshTriangle
                     {
-                        agpl = item,
+                        triangleIndex = item,
                         Mesh = model
                     });
                     hits.Add(new MeshTriangle
                     {
-                        agpl = item2,
+                        triangleIndex = item2,
                         Mesh = otherModel
                     });
                 }
@@ -323,7 +323,7 @@ public sealed class Octree
         max = float.MinValue;
         for (int i = 0; i < points.Length; i++)
         {
-            float num = Vector33.asyt(ref points[i], ref axis);
+            float num = Vector33.asyt(points[i], axis);
             min = Math.Min(min, num);
             max = Math.Max(max, num);
         }
