@@ -3,8 +3,8 @@ using System;
 
 [ToolbarHint(CommandCategory.Supports, "The basic support is the simplest of supports. It's only a vertical column with a configurable tip and foot. It can be used " +
 "in simple scenario's where a vertical support to the ground needs to be placed.", 0)]
-internal sealed partial class SupportTool : ElementBase2 {
-    public SupportTool()
+internal sealed partial class FSupportCommand : ElementBase2 {
+    public FSupportCommand()
         : base(EncodedStringTable.LookupString(-2032650267)) {
         SetCategory(EncodedStringTable.LookupString(-2032482516));
         SetDescription(EncodedStringTable.LookupString(-2032463187));

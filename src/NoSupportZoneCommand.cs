@@ -49,12 +49,12 @@ internal sealed class NoSupportZoneCommand : CommandBase
             {
                 // Only models that already have a non-empty mask are reloaded, so reopening the
                 // command shows the triangles marked last time.
-                if (model.apyk != null && model.apyk.amur() != null && !model.apyk.amur().abeh())
+                if (model.apyk != null && model.apyk.GetPlan() != null && !model.apyk.GetPlan().IsSupport())
                 {
                     List<Triangle> mmask = new List<Triangle>();
                     // Each stored index is turned back into a triangle of the model's first mesh,
                     // tagged with the model's id.
-                    foreach (int i in model.apyk.amur().abef())
+                    foreach (int i in model.apyk.GetPlan().GetFaceIndices())
                     {
                         var triangle = model.qwm()
                             .First()
@@ -83,13 +83,13 @@ internal sealed class NoSupportZoneCommand : CommandBase
         SupportBatch batch = new SupportBatch();
         // Only mesh models whose aseh flag is set get a plan, and each one gets its own plan even
         // when it has no marks, which clears any earlier zone.
-        foreach (RenderContext current in AppSettings.vfo.Where(a => a.apyv() == ftypes.mesh && a.aseh))
+        foreach (RenderContext current in AppSettings.vfo.Where(a => a.apyv() == (ItemKind3)FObjectType.mesh && a.aseh))
         {
             var model = current;
             // Marks are shared across all models, so they are filtered by model id before their
             // indices are taken.
-            List<Triangle> notes = AppHost.ajpy()
-                                  .pdd.aabv.amqw()
+            List<Triangle> notes = ((IEnumerable<Triangle>)AppHost.ajpy()
+                                  .pdd.aabv.amqw())
                                   .Where(a => a.algj() == model.Id)
                                   .ToList();
 
@@ -101,9 +101,9 @@ internal sealed class NoSupportZoneCommand : CommandBase
             List<int> masks = notes.Select(n => n.algp())
                                    .ToList();
             // The old mask is disposed before the new plan replaces it.
-            if (model.apyk.amur() != null)
+            if (model.apyk.GetPlan() != null)
             {
-                model.apyk.amur()
+                model.apyk.GetPlan()
                    .Dispose();
             }
 
