@@ -90,7 +90,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
             // indices are taken.
             List<Triangle> notes = ((IEnumerable<Triangle>)AppHost.ajpy()
                                   .pdd.aabv.amqw())
-                                  .Where(a => a.algj() == model.Id)
+                                  .Where(a => a.GetUniqueId() == model.Id)
                                   .ToList();
 
             if (model.apyk == null)

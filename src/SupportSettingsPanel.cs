@@ -481,7 +481,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
 
     private void SetIdle(bool idle)
     {
-        progressBar.SetVisible(!idle);
+        progressBar.IsLocked(!idle);
         statusLabel.SetVisible(!idle);
         selectObjectsButton.SetEnabled(idle);
         extractButton.SetEnabled(idle);
@@ -699,7 +699,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
             profileSelectButton.SetEnabled(false);
             resetButton.SetEnabled(false);
             primaryButton.SetText(ResourceStrings2.CancelText());
-            primaryButton.SetTooltip(ResourceStrings2.CancelTooltip());
+            primaryButton.Tag(ResourceStrings2.CancelTooltip());
             SetGroupsEnabled(false);
             return;
         }
@@ -717,14 +717,14 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
             profileSelectButton.SetEnabled(false);
             resetButton.SetEnabled(false);
             primaryButton.SetText(ResourceStrings2.CancelText());
-            primaryButton.SetTooltip(ResourceStrings2.CancelTooltip());
+            primaryButton.Tag(ResourceStrings2.CancelTooltip());
             SetGroupsEnabled(false);
             return;
         }
 
         SetGroupsEnabled(true);
         primaryButton.SetText(ResourceStrings2.ApplyText());
-        primaryButton.SetTooltip(ResourceStrings2.ApplyTooltip());
+        primaryButton.Tag(ResourceStrings2.ApplyTooltip());
         createProfileButton.SetEnabled(AppSettings.CanEditSupportProfile());
         profileSelectButton.SetEnabled(true);
         resetButton.SetEnabled(true);

@@ -60,12 +60,12 @@ class SupportTool : ModeBase
         supportDiameter = x;
 
         ToggledMarkerDrawing jt = (new ToggledMarkerDrawing(supportDiameter));
-        AppHost.ajpy().pex(jt.akee);
+        AppHost.ajpy().pex(jt.Bitmap);
         AppHost.ajpy().pdd.aadn(CursorKind.Crosshair);
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
-    public override void OnMouseClick(DocumentLoadedArgs e)
+    public override void OnModelPicked(DocumentLoadedArgs e)
     {
         // Clicks are ignored when Vector3.aruu of these two vectors is positive. UpdateHits
         // applies the same test to each hit.
