@@ -974,7 +974,7 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
         foreach (MeshModel aMesh in xgx())
         {
             aMesh.PendingTransform = aTransform;
-            aMesh.__n0d77eebadd43114df3d5c2d6(default(DrawOptions?), null);
+            aMesh.Render(default(DrawOptions?), null);
         }
         if (GetDisplayMode() == DisplayState.Lines)
         {
@@ -1388,7 +1388,7 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
     /// Like MoveBy: in selection mode it rotates the active nodes when xhd() is true, otherwise it
     /// rotates every node.
     /// </summary>
-    public override void Layout(float x, float y, float z, Vector33 center)
+    public override Vector33 Layout(float x, float y, float z, Vector33 center)
     {
         Matrix42 aRotation = Matrix42.xaw(x, y, z, center);
         if (SceneState.objectSelection.ador || SceneState.pow)
@@ -1409,6 +1409,7 @@ public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
                 aNode.ApplyTransform(ref aRotation);
             }
         }
+        return center;
     }
 
     /// <summary>

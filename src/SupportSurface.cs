@@ -17,7 +17,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     private CylinderMeshRenderer mesh = new CylinderMeshRenderer(0.01f, EncodedStringTable.LookupString(-2032621135));
     private HashSet<int> elementIdSet;       // HashSet for fast lookup
 
-    public SupportSurface() { }
+    public SupportSurface() : base(string.Empty, SkiaSharp.SKColors.LightGoldenrodYellow, null) { }
 
     public SupportSurface(bool isFlipped, string guid, List<int> selectedFaces, ObjectGroup parent)
         : base(guid, SkiaSharp.SKColors.LightGoldenrodYellow, parent)
@@ -179,9 +179,9 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
         if (!SceneState.isBusyFlag)
         {
             AppStartup.GetThemeManager().__n218282c69ad4459acd1b31d5(EnableCap.Blend);
-            ServiceRegistry.GetMaterials().iok(model.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetSurfaceColor(), 0.5f), true, false);
+            ServiceRegistry.GetMaterials().ApplyParameters(model.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetSurfaceColor(), 0.5f), true, false);
             mesh.Draw();
-            ServiceRegistry.GetMaterials().__n4079f5b36f53e5cb9f79dcf6();
+            ServiceRegistry.GetMaterials().ResetState();
             AppStartup.GetThemeManager().__n9d20ba72db725b447e896e4d(EnableCap.Blend);
         }
     }
