@@ -31,7 +31,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     /// directions list makes Average throw.
     /// </summary>
     public void BuildSprueGeometry(List<Vector3> objectPoints, List<Vector3> directions) {
-        adts();
+        ResetCollections();
         FSprueMultiSettings settings = (FSprueMultiSettings)gwf();
         float avgX = objectPoints.Average(p => p.dje_zTB2J43P4_ejd);
         float avgY = objectPoints.Average(p => p.dje_z2TBKPFUF_ejd);
@@ -72,7 +72,9 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
         // FirstOrDefault followed by a member call throws when no junction, cross connection or
         // end node exists, so these calls need geometry built by BuildSprueGeometry first.
         adtd().Where(n => n.pwi() == SegmentKind.Junction).FirstOrDefault().pxd(sprueSettings.DiameterJunction, false);
-        adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault().aiix(sprueSettings.DiameterMiddle);
+        Connection cross = adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault();
+        cross.ApplyWidth(true, sprueSettings.DiameterMiddle);
+        cross.ApplyWidth(false, sprueSettings.DiameterMiddle);
         adtd().Where(n => n.pwi() == SegmentKind.End).FirstOrDefault().pxd(sprueSettings.DiameterEnd, false);
     }
 }

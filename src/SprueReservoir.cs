@@ -48,12 +48,12 @@ internal sealed class SprueReservoir : Bendable, IModelProvider
     {
         // The geometry is rebuilt from scratch: two straight beam ends joined by one in-between
         // connection.
-        ClearGeometry();
+        ResetCollections();
         var s = (FCore.objects.FSprueReservoirInternalSettings)GetSettings();
-        var begin = new BeamNode(GetHost(), SegmentKind.Straight, start, s.DiameterBegin, 0f, AnchorKind.None, 1f);
-        var finish = new BeamNode(GetHost(), SegmentKind.Straight, end, s.DiameterEnd, 0f, AnchorKind.None, 1f);
+        var begin = new BeamNode(GetModel(), SegmentKind.Straight, start, s.DiameterBegin, 0f, AnchorKind.None, 1f);
+        var finish = new BeamNode(GetModel(), SegmentKind.Straight, end, s.DiameterEnd, 0f, AnchorKind.None, 1f);
         var middle = new Connection(LinkKind.Inbetween, begin, finish, s.DiameterMiddle, LinkMode.Once);
-        AddConnection(middle);
+        AddSegment(middle);
     }
 
     public override void OnSettingsChanged(FCore.objects.FAttachedObjectSettings settings)
@@ -63,9 +63,11 @@ internal sealed class SprueReservoir : Bendable, IModelProvider
 
         // Expects at least one straight beam; First and Last throw on an empty result, and with
         // one beam both diameters go to it.
-        GetBeams().Where(x => x.Kind() == SegmentKind.Straight).First().SetDiameter(s.DiameterBegin, true);
-        GetBeams().Where(x => x.Kind() == SegmentKind.Straight).Last().SetDiameter(s.DiameterEnd, false);
+        Nodes().Where(x => x.GetKind() == SegmentKind.Straight).First().SetDiameter(s.DiameterBegin, true);
+        Nodes().Where(x => x.GetKind() == SegmentKind.Straight).Last().SetDiameter(s.DiameterEnd, false);
         // FirstOrDefault returns null when no in-between connection exists, which throws here.
-        GetConnections().FirstOrDefault(x => x.Kind() == LinkKind.Inbetween).SetDiameter(s.DiameterMiddle);
+        Connection middle = Segments().FirstOrDefault(x => x.GetOwner() == LinkKind.Inbetween);
+        middle.ApplyWidth(true, s.DiameterMiddle);
+        middle.ApplyWidth(false, s.DiameterMiddle);
     }
 }

@@ -118,7 +118,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         #region step 2: generate lattice
         {
             // Starts step 2 by calling adts, then rebuilds joints from the collected point sets.
-            adts(  );
+            ResetCollections(  );
             FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
             foreach( IIdentifiedItem pillar in pillars )
             {
@@ -1232,21 +1232,21 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // a radius of 0.6.
             radius = Math.Max( pair.FirstBeam.pwm(  ), pair.SecondBeam.pwm(  ) ) / 2;
             // A link whose segment no longer clashes is recoloured as normal and needs no nudge.
-            if( grid.alpx( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
+            if( grid.ClipSegment( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
             {
                 current.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
                 continue;
             }
 
             bool isTipNode = pair.FirstBeam.pwi(  ) == SegmentKind.Tip;
-            adtp( pair.FirstBeam );
-            adtq( pair.SecondBeam );
+            FindNodesAbove( pair.FirstBeam );
+            FindNodesBelow( pair.SecondBeam );
             #region gather neighbors
 
             // Neighbours exclude the other end of the same link, so the link itself never blocks
             // its own move.
-            List<BeamNode> secondNeighbours = adtr( pair.SecondBeam ).Where( pair.IsOtherGuid ).ToList(  );
-            List<BeamNode> firstNeighbours = adtr( pair.FirstBeam ).Where( pair.DiffersFromSecond ).ToList(  );
+            List<BeamNode> secondNeighbours = FindNeighbourNodes( pair.SecondBeam ).Where( pair.IsOtherGuid ).ToList(  );
+            List<BeamNode> firstNeighbours = FindNeighbourNodes( pair.FirstBeam ).Where( pair.DiffersFromSecond ).ToList(  );
             #endregion
 
             bool moved = false;
@@ -1318,7 +1318,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     {
                         pair.FirstBeam.pxb( firstShift, Guid.Empty, false );
                     }
-                    if (grid.alpx( pair.FirstBeam.pwk(  ), 
+                    if (grid.ClipSegment( pair.FirstBeam.pwk(  ), 
                         pair.SecondBeam.pwk(  ), radius, null ) )
                     {
                         pair.SecondBeam.pxb( -secondShift, Guid.Empty, false );
@@ -1369,7 +1369,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         {
             // Same half-of-larger-diameter radius as in the main loop.
             float linkRadius = ( Math.Max( link.aiii(  ).First(  ).pwm(  ), link.aiii(  ).Last(  ).pwm(  ) ) / 2 );
-            if( grid.alpx( 
+            if( grid.ClipSegment( 
                 link.aiii(  ).First(  ).pwk(  ), link.aiii(  ).Last(  ).pwk(  ), linkRadius, null ) )
             {
                 link.aiik(  ).sqc( AppSettings.vln(  ).IntersectingSupportColor );
