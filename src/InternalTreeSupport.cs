@@ -40,13 +40,32 @@ internal sealed partial class InternalTreeSupport : CommandBase3
         // The command becomes visible and its settings node opens only when the tool is accepted.
         if (AppSettings.SetTool(at, false))
         {
-            SetActive(true);
+            IsEnabled(true);
             IsVisible(true);
 
             ISceneNode newNode = AppHost.Tree.AddListNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor snc = new AttachedSettingsEditor(newNode, true, AppSettings.GetSupportProfile().SupportInternalTreeSetting, false);
             AppHost.GetController().ExecuteMainCommand(snc, newNode, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the pick builds one internal tree on the first picked model: the lowest picked
+    /// point is its base, the others its tips (at least two points), as one undoable command.
+    /// </summary>
+    public void CreateSupports()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count < 2)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        ItemModel basePoint = picks.OrderBy(p => p.StartKind.Z).First();
+        List<ItemModel> tips = picks.Where(p => !ReferenceEquals(p, basePoint)).ToList();
+        SupportInternalTree tree = new SupportInternalTree(model, AppSettings.GetSupportProfile().SupportInternalTreeSetting);
+        tree.BuildTipBeams(basePoint.StartKind, basePoint.EndKind, tips.Select(p => p.StartKind).ToList(), tips.Select(p => p.EndKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, tree), false);
     }
 
     public void DrawSupportLines(StlPlacement mp)
@@ -62,7 +81,7 @@ internal sealed partial class InternalTreeSupport : CommandBase3
         // The mouse hit point goes first, so it takes part in the layout together with the
         // existing support points.
         System.Collections.Generic.List<Vector3> Allnodes = new System.Collections.Generic.List<Vector3>() { mp.position }; //Init with the point where the mouse hits
-        Allnodes.AddRange(AppHost.GetController().Scene.SupportPoints.Items.Select(x => x.StartKind).ToList());
+        Allnodes.AddRange(((IEnumerable<ItemModel>)AppHost.GetController().Scene.SupportPoints.Items).Select(x => x.StartKind).ToList());
 
         var (min, max, nodes) = SupportInternalTree.ComputeTipLayout(Allnodes);
 

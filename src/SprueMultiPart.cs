@@ -4,6 +4,14 @@ using System.Linq;
 
 [CriticalFeature(FCore.io.FTypes.FSprueMulti)]
 internal sealed class SprueMultiPart : Bendable, IModelProvider {
+    public SprueMultiPart() {
+    }
+
+    /// <summary>A multi-part sprue of the model; it keeps its own copy of the settings. BuildSprueGeometry gives it its beams.</summary>
+    public SprueMultiPart(RenderContext model, FSprueMultiSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.SprueSettingsName(), true) {
+    }
+
     public void LoadModel(IValueSetter setter) {
         if (!SerializationHelper.akct) {
             base.LoadModel(setter);

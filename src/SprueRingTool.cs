@@ -22,8 +22,8 @@ sealed partial class SprueRingTool : CommandBase {
         // The checked state, visibility and settings editor are set only when SetTool accepts the
         // new spawner.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.GetSprueRingName(), Activate, Deactivate, true, 0, false), false)) {
-            IsChecked = true;
-            IsVisible = true;
+            IsEnabled(true);
+            IsVisible(true);
             ISceneNode node = AppHost.SceneRoot.GetOrAddNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueRingSettings, false);
             AppHost.GetPanelHost().ShowPanel(editor, node, true);
@@ -35,6 +35,6 @@ sealed partial class SprueRingTool : CommandBase {
     /// was.
     /// </summary>
     public void Deactivate() {
-        IsVisible = false;
+        IsVisible(false);
     }
 }

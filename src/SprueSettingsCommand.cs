@@ -26,12 +26,29 @@ sealed partial class SprueSettingsCommand : CommandBase
         // visible flags stay unchanged. OnApplied and OnCancelled are passed as callbacks.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.SprueSettingsName(), OnApplied, OnCancelled, true, 0, false), false))
         {
-            SetIsActive(true);
+            IsEnabled(true);
             IsVisible(true);
             ISceneNode node = AppHost.Scene.CreateNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueMultiSettings, false);
             AppHost.GetPanelHost().Open(editor, node, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the pick builds one multi-part sprue on the points picked on the first picked
+    /// model (their surface normals give its direction), as one undoable command.
+    /// </summary>
+    public void OnApplied()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueMultiPart sprue = new SprueMultiPart(model, AppSettings.GetSettings().SprueMultiSettings);
+        sprue.BuildSprueGeometry(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, sprue), false);
     }
 
     /// <summary>

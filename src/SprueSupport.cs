@@ -28,7 +28,7 @@ internal sealed partial class SprueSupport : CommandBase
         // HideSupports is passed in as the tool's hide callback.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.getSprueSupport(), new Action(ShowSupports), new Action(HideSupports), true, 0, false), false))
         {
-            SetIsActive(true);
+            IsEnabled(true);
             IsVisible(true);
             ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             // The editor is bound to the found node and edits the sprue star internal settings.

@@ -40,7 +40,7 @@ internal sealed partial class SupportLatticeTool : CommandBase
         // and settings panel unchanged.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.LatticeSupportName(), new Action(CreateSupportLattice), new Action(EndSupportMode), true, 0, false), false))
         { 
-            ActivateDuringDraw(true);
+            IsEnabled(true);
             IsVisible(true);
             ISceneNode marchLayer = AppHost.CommandEngine.GetMarchLayer(ResourceStrings.GetString(1582550688), true);
 
@@ -49,6 +49,23 @@ internal sealed partial class SupportLatticeTool : CommandBase
 
             AppHost.GetWorkspace().ExecuteParameter(newGeo, marchLayer, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the pick builds one lattice under the points picked on the first picked model,
+    /// as one undoable command.
+    /// </summary>
+    public void CreateSupportLattice()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SupportLatticeBuilder lattice = new SupportLatticeBuilder(ResourceStrings2.LatticeSupportName(), picks.Select(p => p.StartKind).ToList(),
+            picks.Select(p => p.EndKind).ToList(), model, AppSettings.GetSupportProfile().SupportLatticeSetting);
+        AppSettings.vft.isr(new ModelCommand(model, lattice), false);
     }
 
     /// <summary>

@@ -40,8 +40,8 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		// The editor is set up only when the tool is accepted.
 		if (AppSettings.SetTool(spawner, false))
 		{
-			StartSupportPickEdit = true;
-			IsVisible = true;
+			IsEnabled(true);
+			IsVisible(true);
 			ISceneNode node = AppHost.ajpf.GetObject_Layer_FilePath_Of_ModelObject_With_EnsureFile(ResourceStrings.GetString(1582550688), true);
 			AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportTreeSetting, false);
 			AppHost.TrayWorker3ds().StartTagAction(editor, node, true);
@@ -78,8 +78,25 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		}
 	}
 
+	/// <summary>
+	/// Confirming the pick builds one tree joining the points picked on the first picked model, as one
+	/// undoable command; a tree needs at least two points.
+	/// </summary>
+	public void StartPicking()
+	{
+		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+		if (picks.Count < 2)
+		{
+			return;
+		}
+		RenderContext model = picks[0].Owner;
+		SupportTreeBuilder tree = new SupportTreeBuilder(ResourceStrings2.TreeSupportName(), model, AppSettings.GetSupportProfile().SupportTreeSetting,
+			picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
+		AppSettings.vft.isr(new ModelCommand(model, tree), false);
+	}
+
 	public void Deselect()
 	{
-		IsVisible = false;
+		IsVisible(false);
 	}
 }

@@ -9,6 +9,16 @@ using FCore.objects;
 [CriticalFeature(FCore.io.FTypes.FSupportInternalTree)]
 internal sealed class SupportInternalTree : Bendable, IModelProvider
 {
+    public SupportInternalTree()
+    {
+    }
+
+    /// <summary>An internal tree support of the model; it keeps its own copy of the settings. BuildTipBeams gives it its beams.</summary>
+    public SupportInternalTree(RenderContext model, FSupportInternalTreeSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.kll(), true)
+    {
+    }
+
     /// <summary>
     /// This hides the base count with zero, so ApplyDepth is given no properties of its own.
     /// </summary>
