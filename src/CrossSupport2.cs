@@ -34,6 +34,23 @@ internal sealed partial class CrossSupport2 : CommandBase
 		}
 	}
 
+	/// <summary>
+	/// Confirming the pick places a cross support on every point picked on the first picked model
+	/// (tip beams along the surface normals), as one undoable command.
+	/// </summary>
+	public void olp()
+	{
+		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+		if (picks.Count == 0)
+		{
+			return;
+		}
+		RenderContext model = picks[0].Owner;
+		FSupportCrossSettings settings = (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
+		SupportCrossBuilder cross = new SupportCrossBuilder(model, picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList(), true, settings);
+		AppSettings.vft.isr(new ModelCommand(model, cross), false);
+	}
+
 	public void Cancel()
 	{
 		IsVisible(false);

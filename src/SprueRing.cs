@@ -5,6 +5,16 @@ using System.Linq;
 [CriticalFeature(FCore.io.FTypes.FSprueRing)]
 internal sealed class SprueRing : Bendable, IModelProvider
 {
+    public SprueRing()
+    {
+    }
+
+    /// <summary>A sprue ring of the model; it keeps its own copy of the settings. BuildRingGeometry gives it its beams.</summary>
+    public SprueRing(RenderContext model, FSprueRingSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.GetSprueRingName(), true)
+    {
+    }
+
     public void LoadModel(IValueSetter sourceWebpackType1)
     {
         if (!SerializationHelper.SkipBaseData)

@@ -31,6 +31,21 @@ sealed partial class SprueRingTool : CommandBase {
     }
 
     /// <summary>
+    /// Confirming the pick builds one sprue ring through the points picked on the first picked
+    /// model, as one undoable command.
+    /// </summary>
+    public void Activate() {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0) {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueRing ring = new SprueRing(model, AppSettings.GetSettings().SprueRingSettings);
+        ring.BuildRingGeometry(picks.Select(p => p.StartKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, ring), false);
+    }
+
+    /// <summary>
     /// This is handed to the BatchSpawner above. It only hides the tool and leaves IsChecked as it
     /// was.
     /// </summary>

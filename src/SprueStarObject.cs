@@ -6,6 +6,16 @@ using FCore.objects;
 [CriticalFeature(FTypes.FSprueStarInternal)]
 internal sealed class SprueStarObject : Bendable, IModelProvider
 {
+    public SprueStarObject()
+    {
+    }
+
+    /// <summary>A sprue star of the model; it keeps its own copy of the settings. AddSprueSegments gives it its beams.</summary>
+    public SprueStarObject(RenderContext model, FSprueStarInternalSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.getSprueSupport(), true)
+    {
+    }
+
     public override short PropertyCount
     {
         get { return 0; }

@@ -37,6 +37,23 @@ internal sealed partial class SprueSupport : CommandBase
         }
     }
 
+    /// <summary>
+    /// Confirming the pick builds one sprue star joining the points picked on the first picked
+    /// model, as one undoable command.
+    /// </summary>
+    public void ShowSupports()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueStarObject star = new SprueStarObject(model, AppSettings.GetSettings().SprueStarInternalSettings);
+        star.AddSprueSegments(picks.Select(p => p.StartKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, star), false);
+    }
+
     public void HideSupports()
     {
         IsVisible(false);
