@@ -48,6 +48,19 @@ internal sealed partial class InternalPropSupport : CommandBase {
 		}
 	}
 
+	/// <summary>
+	/// Confirming the two picks builds one internal prop between them (both on the first picked
+	/// model), as one undoable command.
+	/// </summary>
+	public void gox() {
+		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+		if (picks.Count < 2) return;
+		RenderContext model = picks[0].Owner;
+		InternalSupport prop = new InternalSupport(model, AppSettings.GetSupportProfile().SupportInternalPropSettings);
+		prop.AddSupportBeam(picks[0].StartKind, picks[1].StartKind);
+		AppSettings.vft.isr(new ModelCommand(model, prop), false);
+	}
+
 	public void DrawLiveHelpLine(StlPlacement g) {
 		if (!AppSettings.GetSettings().LiveSupportHelp) return;
 		// Draws only when alvt() returns exactly 1; the line starts at g.position and follows the

@@ -8,6 +8,16 @@ using FCore.objects;
 [CriticalFeatureAttribute(FCore.io.FTypes.FSupportInternalProp)]
 internal sealed class InternalSupport : Bendable, IModelProvider
 {
+	public InternalSupport()
+	{
+	}
+
+	/// <summary>An internal prop of the model; it keeps its own copy of the settings. AddSupportBeam gives it its beam.</summary>
+	public InternalSupport(RenderContext model, FSupportInternalPropSettings settings)
+		: base(model, settings.Clone(), ResourceStrings2.nay(), true)
+	{
+	}
+
 	/// <summary>
 	/// Zero: this class adds no serialized properties of its own.
 	/// </summary>
