@@ -25,20 +25,20 @@ sealed class ModelItemNode : FTreeNode
 
         FSelected = options_.IsLoadedFlag();
 
-        ObjectNode objectNode_ = new ObjectNode(FObjectId);
+        ObjectNode objectNode_ = new ObjectNode(FObjectId.GetValueOrDefault());
         FTreeNode treeNodeSlices_ = new FTreeNode(ResourceStrings2.mwx(), null);
         FTreeNode treeNodePreviews_ = new FTreeNode(ResourceStrings2.mjp(), null);
 
         for (int i = 0; i < options_.SliceCount; ++i) {
 
             // Each slice node gets its index and the job id so it can locate its slice later.
-            treeNodeSlices_.Add(new ItemNode(options_.Slices[i].__n4ea6589996c16b0648910369(), i, FObjectId));
+            treeNodeSlices_.Add(new ItemNode(options_.Slices[i].GetDefaultFilename(), i, FObjectId.GetValueOrDefault()));
         }
 
         for (int i = 0; i < options_.GetPreviewBitmaps().Count; ++i) {
 
             // Preview labels are numbered from 0.
-            treeNodePreviews_.Add(new VolumePreviewNode(ResourceStrings2.mjn() + ResourceStrings.GetString(1582503020) + i.ToString(), i, FObjectId));
+            treeNodePreviews_.Add(new VolumePreviewNode(ResourceStrings2.mjn() + ResourceStrings.GetString(1582503020) + i.ToString(), i, FObjectId.GetValueOrDefault()));
         }
 
         // Children are added in this order: object, previews, slices. The slices node is built
@@ -253,6 +253,23 @@ sealed partial class ReservoirSettingsPage : CommandBase
             AttachedSettingsEditor editor_ = new AttachedSettingsEditor(sceneNode_, true, AppSettings.GetSettings().SprueReservoirInternalSettings, false);
             AppHost.ajpy().peg(editor_, sceneNode_, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the two picks builds one reservoir from the first to the second (both on the
+    /// first picked model), as one undoable command.
+    /// </summary>
+    public void StartReservoirEditing()
+    {
+        System.Collections.Generic.List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count < 2)
+        {
+            return;
+        }
+        FCore.objects.RenderContext model = picks[0].Owner;
+        SprueReservoir reservoir = new SprueReservoir(model, AppSettings.GetSettings().SprueReservoirInternalSettings);
+        reservoir.BuildGeometry(picks[0].StartKind, picks[1].StartKind);
+        AppSettings.vft.isr(new ModelCommand(model, reservoir), false);
     }
 
     public void ResetReservoirState()

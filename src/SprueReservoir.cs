@@ -3,6 +3,16 @@ using System.Linq;
 [CriticalFeature(FCore.io.FTypes.FSprueReservoirInternal)]
 internal sealed class SprueReservoir : Bendable, IModelProvider
 {
+    public SprueReservoir()
+    {
+    }
+
+    /// <summary>A sprue reservoir of the model; it keeps its own copy of the settings. BuildGeometry gives it its beams.</summary>
+    public SprueReservoir(RenderContext model, FCore.objects.FSprueReservoirInternalSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.myc(), true)
+    {
+    }
+
     public void LoadModel(IValueSetter setter)
     {
         // Skips the base data when the helper says so, so the property count and order must match

@@ -106,7 +106,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
         // Labels are placed only when an attached lattice exists and has beams.
         if (lattice != null && lattice.GetBeams().Count > 0)
         {
-            LabelLayout.PlaceLabelPair(footBeam, lattice.GetBeams(), decors);
+            LabelLayout.PlaceLabelPair(footBeam, lattice.GetBeams(), decors, null, null, null, null, null, null, null);
         }
     }
 }

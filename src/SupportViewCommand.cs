@@ -18,7 +18,7 @@ internal sealed class SupportViewCommand : CommandBase4
 
         SetItemType(typeof(CircleMarkerLayer));
 
-        SetDefaultKeys(KeyService.FKey.F1 | KeyService.FKey.F3 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
+        Shortcut(KeyService.FKey.F1 | KeyService.FKey.F3 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
     }
 
     public override string Code() => ResourceStrings2.GetViewCategory();
