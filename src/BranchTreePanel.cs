@@ -116,8 +116,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		stl.qwm().Clear();
 		stl.qwm().Add(mesh);
 		stl.qwp(mesh.spe().Size());
-		stl.__n3d7b9b19500470b090de287d();
-		stl.__n5bfcaaee97c8fbb2ebe5b626();
+		stl.RefreshBoxes();
+		stl.Initialize();
 		stl.apyw(ItemKind3.Positive);
 		stl.apzy();
 		SupportBatch batch = new SupportBatch();

@@ -10,8 +10,8 @@ public interface IDisplaySettings : IContainerItem, IPropertyBag
     /// <summary>
     /// The palette is passed as a flat float array.
     /// </summary>
-    void SetPalette(float[] palette);
-    void SetOptions(object[] options);
+    void SetPalette(params float[] palette);
+    void SetOptions(params object[] options);
     bool IsEnabled();
     void SetEnabled(bool enabled);
     SKColor GetColor();

@@ -16,7 +16,7 @@ public interface ISceneNode
     /// List and array overloads let callers add children without converting first.
     /// </summary>
     void AddChildren(List<IPropertyBag> children);
-    void AddChildren(IPropertyBag[] children);
+    void AddChildren(params IPropertyBag[] children);
     void AddChildren(ISceneNode child);
     List<ICaptionedItem> GetChildren();
     void Reset();
