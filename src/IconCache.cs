@@ -10,7 +10,7 @@ internal sealed class IconCache
     public static System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>> Cache =
         new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>();
 
-    public static SkiaSharp.SKBitmap GetIcon(Type iconType, int? size)
+    public static SkiaSharp.SKBitmap GetIcon(Type iconType, int? size = null)
     {
         int iconSize;
         System.Collections.Generic.List<SkiaSharp.SKBitmap> bitmaps;

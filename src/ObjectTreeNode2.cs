@@ -10,6 +10,17 @@ internal sealed class ObjectTreeNode2 : FTreeListObjects.FTreeNode
         set { m_ParentObjectId = value; }
     }
 
+    public ObjectTreeNode2()
+    {
+    }
+
+    /// <summary>The row of one mesh of the object with id <paramref name="parentObjectId"/>.</summary>
+    public ObjectTreeNode2(MeshModel model, Guid parentObjectId)
+    {
+        FParentObjectId = parentObjectId;
+        BuildNodeName(model);
+    }
+
     public void BuildNodeName(MeshModel model)
     {
         // Rebuilt from the mesh's current triangle count on each call, so call again after the

@@ -102,7 +102,7 @@ internal sealed class SupportWindow : ChartViewBase
 			FTreeItem sectionItem = new FTreeItem();
 			sectionItem.FName = LocalizedText.Localize(section.GetTitle());
 			sectionItem.FChildren = new ObservableCollection<FTreeItem>();
-			foreach (ListElement element in section.items.OrderBy((ListElement item) => item.ryy()))
+			foreach (ListElement element in section.items.OrderBy((ListElement item) => item.GetName()))
 			{
 				// Only integer and float values become tree leaves, and only one level of folder
 				// nesting is shown; deeper elements are left out.
@@ -112,7 +112,7 @@ internal sealed class SupportWindow : ChartViewBase
 					leaf.FName = element.ToString();
 					// A leaf's tag holds the text that gets inserted, and folders keep a null tag
 					// so selecting one inserts nothing.
-					leaf.FTag = element.ryy();
+					leaf.FTag = element.GetName();
 					sectionItem.FChildren.Add(leaf);
 				}
 				else if (element is PathNode node)
@@ -126,7 +126,7 @@ internal sealed class SupportWindow : ChartViewBase
 						{
 							FTreeItem childItem = new FTreeItem();
 							childItem.FName = child.ToString();
-							childItem.FTag = child.ryy();
+							childItem.FTag = child.GetName();
 							folder.FChildren.Add(childItem);
 						}
 					}
@@ -206,7 +206,7 @@ internal sealed class SupportWindow : ChartViewBase
 		tokenColumn.SetOptions(BuildTokenButtons(tokenGroup4));
 		tokenColumn.SetOptions(ResourceStrings.GetString(1582503020));
 		layoutRow.SetOptions(tokenColumn, variableTree);
-		variableTree.__nd381d0971214c42051cecb61(400);
+		variableTree.Priority(400);
 		variableTree.AddExpandedHandler(delegate
 		{
 			if (variableTree.__nced852408c4b8bcca5e1cf32() != null && variableTree.__nced852408c4b8bcca5e1cf32().FTag != null)

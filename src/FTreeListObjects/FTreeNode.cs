@@ -11,7 +11,7 @@ namespace FTreeListObjects
     /// FIcon5, listed in FTreeIcons in column order), a selection flag and child rows. FObjectId is
     /// the id of the scene object the row stands for, or null for a grouping row.
     /// </summary>
-    public class FTreeNode : INotifyPropertyChanged
+    public partial class FTreeNode : INotifyPropertyChanged
     {
         private string name;
         private bool selected;
