@@ -12,12 +12,12 @@ internal sealed partial class BasicSupport : CommandBase
 {
     public BasicSupport() : base(ResourceStrings.GetString(1582378359))
     {
-        IconKey = ResourceStrings.GetString(1582533503);
-        Category = ResourceStrings.GetString(1582446610);
-        TargetType = typeof(Stl);
-        AutoTransition = true;
-        ToolID = 1038;
-        ToolTip = ResourceStrings2.BasicSupportToolTip();
+        SetLabel(ResourceStrings.GetString(1582533503));
+        SetCategory(ResourceStrings.GetString(1582446610));
+        SetItemType(typeof(DefaultSupportSetup));
+        SetIsDirty(true);
+        DefaultSize = 1038;
+        SetTooltip(ResourceStrings2.BasicSupportToolTip());
     }
 
     #region Tooltip
@@ -38,14 +38,27 @@ internal sealed partial class BasicSupport : CommandBase
         // Tool state and the settings panel are set up only when the dialog actually opens.
         if (AppSettings.OpenForm(dialog, false))
         {
-            SetToolActive(true);
-            SetCursorState(true);
+            IsEnabled(true);
+            IsVisible(true);
             ISceneNode settings = AppHost.Settings.GetCategory(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor ui = new AttachedSettingsEditor(settings, true, AppSettings.Icons().SupportBasicSettings, false);
             AppHost.Current().SetSupportSettings(ui, settings, true);
         }
     }
     #endregion
+
+    /// <summary>
+    /// A click on a model places one basic support at the clicked point, as one undoable command.
+    /// </summary>
+    public void Send_Setup_Back(DocumentLoadedArgs e)
+    {
+        if (e == null || e.Model == null)
+        {
+            return;
+        }
+        SupportBasicObject support = new SupportBasicObject(e.Model, e.PrimarySettings, true, AppSettings.GetSupportProfile().SupportBasicSettings);
+        AppSettings.vft.isr(new ModelCommand(e.Model, support), false);
+    }
 
     public void DrawSupportPath(SupportHit cadBase)
     {
@@ -75,7 +88,7 @@ internal sealed partial class BasicSupport : CommandBase
     }
     public void ClearHighlight()
     {
-        SetCursorState(false);
+        IsVisible(false);
     }
 }
 #endregion
