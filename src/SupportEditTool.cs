@@ -19,11 +19,11 @@ internal sealed class SupportEditTool : CommandBase
     public SupportEditTool() : base(ResourceStrings.GetString(1582375900))
     {
         SetName(ResourceStrings.GetString(1582550688));
-        SetText(ResourceStrings.GetString(1582550688));
+        SetTooltip(ResourceStrings.GetString(1582550688));
         // Ties availability of this command to the support type so it only applies to supports.
-        DependsonType(typeof(SupportType));
-        SetAutoSelectValid(true);
-        SetImage(ResourceStrings2.SupportEditorImage());
+        SetItemType(typeof(SupportType));
+        IsLocked(true);
+        SetCategory(ResourceStrings2.SupportEditorImage());
     }
 
 
