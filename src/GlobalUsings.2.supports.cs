@@ -13,3 +13,4 @@ global using ConnectorItem = SupportConnector;
 // The end kind of a lattice beam (NodeLine.EndKind) is the same enum as a support node's end
 // kind: code compares the two directly.
 global using BeamKind = EndKind;
+global using MaxGenFilletAngle = MiddleMaxConnectAngleSettings;   // supportmiddlemaxconnectangle, as in SupportMiddleSettings
