@@ -32,6 +32,11 @@ internal sealed class SupportSettingsPanel2 : ChartViewBase {
         this._depthValue.Ratio(data.Z);
     }
 
+    /// <summary>The medium preset comes as a Coordinate3 with the same component order.</summary>
+    public void LoadValues(Coordinate3 data) {
+        LoadValues(new Point3F(data.X, data.Y, data.Z));
+    }
+
     public void RefreshView() {
         this.Model.Refresh();
     }
