@@ -1,8 +1,18 @@
-/// <summary>Setter names some support commands call in their constructors.</summary>
+/// <summary>
+/// Setter names some support commands call in their constructors. They sit where the readable
+/// commands call SetIsDirty (between item type and category: the command is remembered as the
+/// last used tool) and IsLocked (after the category: the command is shown in its menu).
+/// </summary>
 public abstract partial class CommandBase
 {
+    /// <summary>Remembers the command as the last used tool when it runs (SetIsDirty).</summary>
+    protected void phc(bool value) => SetIsDirty(value);
+
+    /// <summary>Remembers the command as the last used tool when it runs (SetIsDirty).</summary>
+    protected void __nb705886059e41814b3c05015(bool value) => SetIsDirty(value);
+
     /// <summary>Shows the command in its menu (IsLocked).</summary>
-    protected void phc(bool value) => IsLocked(value);
+    protected void phq(bool value) => IsLocked(value);
 
     /// <summary>Shows the command in its menu (IsLocked).</summary>
     protected void __n58e0553f635037be4d8081c3(bool value) => IsLocked(value);
