@@ -4,6 +4,14 @@ using System.Linq;
 
 [CriticalFeature(FCore.io.FTypes.FSprueMulti)]
 internal sealed class SprueMultiPart : Bendable, IModelProvider {
+    public SprueMultiPart() {
+    }
+
+    /// <summary>A multi-part sprue of the model; it keeps its own copy of the settings. BuildSprueGeometry gives it its beams.</summary>
+    public SprueMultiPart(RenderContext model, FSprueMultiSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.SprueSettingsName(), true) {
+    }
+
     public void LoadModel(IValueSetter setter) {
         if (!SerializationHelper.akct) {
             base.LoadModel(setter);
@@ -31,7 +39,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     /// directions list makes Average throw.
     /// </summary>
     public void BuildSprueGeometry(List<Vector3> objectPoints, List<Vector3> directions) {
-        adts();
+        ResetCollections();
         FSprueMultiSettings settings = (FSprueMultiSettings)gwf();
         float avgX = objectPoints.Average(p => p.dje_zTB2J43P4_ejd);
         float avgY = objectPoints.Average(p => p.dje_z2TBKPFUF_ejd);
@@ -72,7 +80,9 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
         // FirstOrDefault followed by a member call throws when no junction, cross connection or
         // end node exists, so these calls need geometry built by BuildSprueGeometry first.
         adtd().Where(n => n.pwi() == SegmentKind.Junction).FirstOrDefault().pxd(sprueSettings.DiameterJunction, false);
-        adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault().aiix(sprueSettings.DiameterMiddle);
+        Connection cross = adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault();
+        cross.ApplyWidth(true, sprueSettings.DiameterMiddle);
+        cross.ApplyWidth(false, sprueSettings.DiameterMiddle);
         adtd().Where(n => n.pwi() == SegmentKind.End).FirstOrDefault().pxd(sprueSettings.DiameterEnd, false);
     }
 }

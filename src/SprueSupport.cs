@@ -28,13 +28,30 @@ internal sealed partial class SprueSupport : CommandBase
         // HideSupports is passed in as the tool's hide callback.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.getSprueSupport(), new Action(ShowSupports), new Action(HideSupports), true, 0, false), false))
         {
-            SetIsActive(true);
+            IsEnabled(true);
             IsVisible(true);
             ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             // The editor is bound to the found node and edits the sprue star internal settings.
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueStarInternalSettings, false);
             AppHost.GetPropertyPanel().ShowEditor(editor, node, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the pick builds one sprue star joining the points picked on the first picked
+    /// model, as one undoable command.
+    /// </summary>
+    public void ShowSupports()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueStarObject star = new SprueStarObject(model, AppSettings.GetSettings().SprueStarInternalSettings);
+        star.AddSprueSegments(picks.Select(p => p.StartKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, star), false);
     }
 
     public void HideSupports()

@@ -23,13 +23,18 @@ internal sealed class SupportSettingsPanel2 : ChartViewBase {
     /// from Y. Keep both orders in step.
     /// </summary>
     protected override void OnPrimaryChanged(object sender, EventArgs e) {
-        this.selectedParameters.ApplyGeometry(this._heightValue.Ratio(), this._widthValue.Ratio(), _depthValue.Ratio(), _geometryType.__ndee509e6db8bc7a31842ee09());
+        this.selectedParameters.ApplyGeometry(this._heightValue.Ratio(), this._widthValue.Ratio(), _depthValue.Ratio(), _geometryType.GetValue());
     }
 
     public void LoadValues(Point3F data) {
         this._widthValue.Ratio(data.X);
         this._heightValue.Ratio(data.Y);
         this._depthValue.Ratio(data.Z);
+    }
+
+    /// <summary>The medium preset comes as a Coordinate3 with the same component order.</summary>
+    public void LoadValues(Coordinate3 data) {
+        LoadValues(new Point3F(data.X, data.Y, data.Z));
     }
 
     public void RefreshView() {
