@@ -4,7 +4,7 @@ using SkiaSharp;
 /// Line segment in 3D that can carry a triangular arrow head at End; the head points are worked out
 /// once, when the segment is built.
 /// </summary>
-public struct ArrowSegment
+public partial struct ArrowSegment
 {
     public Vector33 Start;
     public Vector33 End;

@@ -19,7 +19,7 @@ internal sealed class CanvasCommands : ViewportBinder
     {
         Bind(ref matrix);
         store.anbb(ref data);
-        tracker.wwl(enabled);
+        tracker.Set(enabled);
     }
 
     public override void ResetState()

@@ -198,8 +198,13 @@ internal sealed class GizmoRenderer : MeshBase
 		Matrix4 transform = Matrix4.CreateScale(radius, radius, direction.Length());
 		transform *= MatrixFactory.AlignVectorsRotation(Vector3.UnitZ, direction.Normalized(), Vector3.Zero2);
 		transform *= Matrix4.CreateTranslation(start);
-		Graphics2.GetOverlayCommands().ConfigureBuffered(transform, DrawPass.Overlay, buffer, false);
+		ServiceRegistry.GetCollision().ApplyState(transform, RenderLayer.Highlight, buffer, false);
 		AppHost.GetInstance().Gizmos.LineMesh.DrawMesh();
-		Graphics2.GetOverlayCommands().ResetState();
+		ServiceRegistry.GetCollision().ResetState();
 	}
+
+	// The names GumballTool uses: the arrow shaft in the pick pass (vyd) and in colour (vyc).
+	public static void vyd(Vector3 start, Vector3 end, uint buffer, float thickness) => DrawThickLineBuffered(start, end, buffer, thickness);
+
+	public static void vyc(Vector3 start, Vector3 end, Color4 color, float thickness) => DrawThickLine(start, end, color, thickness);
 }

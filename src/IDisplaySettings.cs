@@ -11,7 +11,7 @@ public interface IDisplaySettings : IContainerItem, IPropertyBag
     /// The palette is passed as a flat float array.
     /// </summary>
     void SetPalette(float[] palette);
-    void SetOptions(object[] options);
+    void SetOptions(params object[] options);
     bool IsEnabled();
     void SetEnabled(bool enabled);
     SKColor GetColor();

@@ -67,7 +67,7 @@ internal sealed partial class ModelView {
     private ItemGridPanel workFlowPanel;
     private int dragStartRow;
     private int dragStartPanelWidth;
-    private IconStrip iconStrip;
+    private ToolSelectorPanel iconStrip;
     private OverlayTextView overlayText;
     public System.Collections.Generic.List<IStepper> pendingDisposables = new System.Collections.Generic.List<IStepper>();
     /// <summary>
@@ -590,7 +590,7 @@ internal sealed partial class ModelView {
         scaleLayer.Draw(Matrix42.Identity, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor));
         DrawHelpers();
         if (SceneState.HasNonDefaultTool()) {
-            SceneState.activeMode.Draw();
+            SceneState.activeMode.Render();
         }
         if (SceneState.objectSelection.GetHandleCount() > 0) {
             SceneState.objectSelection.DrawHandles(false);
@@ -609,7 +609,7 @@ internal sealed partial class ModelView {
         host.SwapBuffers();
         GetPicker().FlushIfDirty();
         // A ChangedMessage2 is published after every completed frame.
-        MessageBus.GetInstance().PublishNew<ChangedMessage2>();
+        MessageBus.GetInstance().Publish(new ChangedMessage2());
         isRendering = false;
     }
     private bool CanRender() {
@@ -864,7 +864,7 @@ internal sealed partial class ModelView {
     private void DisposePending() {
         // Anyone adding to pendingDisposables has to hold RenderQueue.SyncRoot too, or the list
         // may change during this loop.
-        lock (RenderQueue.SyncRoot) {
+        lock (RenderQueue.QueueLock) {
             foreach (IStepper item in pendingDisposables) {
                 item.End();
             }
@@ -1931,7 +1931,7 @@ internal sealed partial class ModelView {
         System.Collections.Generic.List<IProjectItem> supportCommands, pluginCommands, toolCommands;
         foreach (string commandId in toolbar.CommandsIds) {
             ElementBase2 command = AppHost.FindCommand(commandId);
-            if (command != null && command.IsExpanded() && command.IsAvailable()) {
+            if (command != null && command.IsExpanded() && command.IsLocked()) {
                 commands.Add(command);
             }
         }
@@ -1993,10 +1993,10 @@ internal sealed partial class ModelView {
     }
     private void CreateSliceSlider() {
         sliceSlider = new RangeSlider(this, SceneState.GetSettings().SliceTrackBarDouble, Theme.RightMid);
-        sliceSlider.add_ValueChanged(new System.EventHandler(OnSliceRangeChanged));
-        sliceSlider.add_ThumbReleased(new System.EventHandler((object sender, System.EventArgs e) => {
-        } ));
-        sliceSlider.add_Tapped(new System.EventHandler(OnSliceTapped));
+        sliceSlider.ValueChanged += new System.EventHandler(OnSliceRangeChanged);
+        sliceSlider.ThumbReleased += new System.EventHandler((object sender, System.EventArgs e) => {
+        } );
+        sliceSlider.Tapped += new System.EventHandler(OnSliceTapped);
         GetWidgets().Add(sliceSlider);
     }
     public void SetSliceUpper(int index) {
@@ -2026,7 +2026,7 @@ internal sealed partial class ModelView {
         RequestRedraw(true);
     }
     public void CreateOverlayTexts() {
-        iconStrip = new IconStrip(new System.Collections.Generic.List<string>(){EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267)}, new System.Collections.Generic.List<System.Type>(){typeof(SprueRingIconRenderer), typeof(TriangleMarkerScene), typeof(DialGaugeRenderer)}, this, Theme.BottomRight);
+        iconStrip = new ToolSelectorPanel(new System.Collections.Generic.List<string>(){EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267)}, new System.Collections.Generic.List<System.Type>(){typeof(SprueRingIconRenderer), typeof(TriangleMarkerScene), typeof(DialGaugeRenderer)}, this, Theme.BottomRight);
         string text = EncodedStringTable.LookupString(-2032602824) + System.Environment.NewLine;
         text = text + EncodedStringTable.LookupString(-2032602869) + System.Environment.NewLine;
         text = text + EncodedStringTable.LookupString(-2032602756) + System.Environment.NewLine;
@@ -2084,7 +2084,7 @@ internal sealed partial class ModelView {
             return;
         }
         // Redraws only when value or text changed. A null gauge text counts as empty.
-        if (progressGauge.Value != value || !ListUtil.NullToEmpty(progressGauge.Text).Equals(text)) {
+        if (progressGauge.Progress != value || !ListUtil.NullToEmpty(progressGauge.Text).Equals(text)) {
             progressGauge.IsActive = true;
             progressGauge.SetValue(text, value, maximum);
             RequestRedraw(false);

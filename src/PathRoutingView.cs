@@ -59,7 +59,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
         smoothSettings.SetOptions(ResourceStrings2.IterationsLabel(), smoothPassesItem);
         edgeGroup.AddChild(edgeSettings);
         smoothGroup.AddChild(smoothSettings);
-        BindingManager.AddChildren(new IPropertyBag[] { edgeGroup, smoothGroup, actionsGroup });
+        BindingManager.AddChildren(new IPropertyBag[] { edgeGroup, smoothGroup, amox });
     }
 
     protected override void OnLoaded()
@@ -89,7 +89,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
 
     protected void OnProgressReported(ProgressArgs args)
     {
-        edgeCountItem.SetText(AppHost.GetInstance().Viewport.OverlayMesh.GetTriangleCount().ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.EdgesSuffix());
+        edgeCountItem.SetText((string)(AppHost.GetInstance().Viewport.OverlayMesh.GetTriangleCount().ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.EdgesSuffix()));
     }
 
     private void SelectModel(RenderContext model)
@@ -188,7 +188,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
                     Vector3 v4v3 = v4 - v3;
                     Vector3 v2v4 = v2 - v4;
                     Vector3 center = 1f / 3f * (v2 + v3 + v4);
-                    float maxLength = float.Max(float.Max(v2v3.LengthSquared(), v4v3.LengthSquared()), v2v4.LengthSquared());
+                    float maxLength = Math.Max(Math.Max(v2v3.LengthSquared(), v4v3.LengthSquared()), v2v4.LengthSquared());
                     float length = (float)Math.Sqrt(maxLength);
                     Vector3 n2 = Vector3.Zero2;
 
@@ -454,7 +454,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
 
             AppHost.GetInstance().Viewport.OverlayMesh.SetTriangles(triangles, false);
 
-            edgeCountItem.SetText(AppHost.GetInstance().Viewport.OverlayMesh.GetTriangleCount().ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.EdgesSuffix());
+            edgeCountItem.SetText((string)(AppHost.GetInstance().Viewport.OverlayMesh.GetTriangleCount().ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.EdgesSuffix()));
             Profiler.End();
             EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, true, false, true));
         }

@@ -19,15 +19,15 @@ internal sealed class PlaneDrawer : MeshBase
     /// </summary>
     public override void Begin()
     {
-        AppHost.ajqo().QueryCount(1, out this.akur);
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.akur);
-        this.akus = AppHost.ajqo().GetErrorCode();
-        this.akut = AppHost.ajqo().GetErrorCode();
-        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.akus);
+        AppHost.ajqo().QueryCount(1, out this.vao);
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        this.vbo1 = AppHost.ajqo().GetErrorCode();
+        this.vbo2 = AppHost.ajqo().GetErrorCode();
+        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
         AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
         AppHost.ajqo().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.ajqo().DrawElements(0);
-        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.akut);
+        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
         AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
         AppHost.ajqo().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.ajqo().DrawElements(1);
@@ -45,7 +45,7 @@ internal sealed class PlaneDrawer : MeshBase
         if (!this.UpdateIfNeeded())
             return;
 
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.akur);
+        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.vao);
         // Capacity is the vertex count set by SetBuffers. For BuildQuads output it is a multiple
         // of 6.
         AppHost.ajqo().DrawArrays(DrawCall.Triangles, 0, this.Capacity);
@@ -119,9 +119,9 @@ internal sealed class PlaneDrawer : MeshBase
         // The depth-test binding is changed for the layered draw. ApplyDepthTest runs afterwards
         // to restore it.
         AppHost.ajqo().BindBuffer(BufferBinding.DepthTest);
-        Graphics2.afsz().yka(transform, cie.Sprite, layer, false);
+        ServiceRegistry.GetCollision().ApplyState(transform, RenderLayer.Picking, layer, false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
-        Graphics2.afsz().__na870f6c2d00bd201e232da5a();
+        ServiceRegistry.GetCollision().OnLoad();
         AppHost.ajpy().pdd.ApplyDepthTest();
     }
 
@@ -176,6 +176,12 @@ internal sealed class PlaneDrawer : MeshBase
     public void Draw() => PopTransform();
 
     public void Draw(Matrix4 transform) => DrawWithTransform(transform);
+
+    /// <summary>Picking draw of the shared sprite quad (GumballTool's plane handles).</summary>
+    public static void acyw(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer) => DrawSpriteLayer(position, scaleX, scaleY, normal, layer);
+
+    /// <summary>Coloured draw of the shared sprite quad.</summary>
+    public static void acyv(Vector3 position, float scaleX, float scaleY, Vector3 normal, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
 
     public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 }

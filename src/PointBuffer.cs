@@ -28,6 +28,13 @@ internal sealed class PointBuffer
         changed = true;
     }
 
+    /// <summary>Drops every point; the mesh is refilled at the next Draw.</summary>
+    public void Clear()
+    {
+        points.Clear();
+        changed = true;
+    }
+
     /// <summary>Draws every point in the colour color (RGBA, 0 to 1) at the given point size.</summary>
     public void Draw(Matrix42 transform, Vector4 color, float size)
     {

@@ -60,12 +60,11 @@ internal sealed class PointRenderer : MeshBase
 	{
 		if (UpdateIfNeeded())
 		{
-			DrawContext obj = Graphics2.GetDrawContext();
-			obj.Prepare(id, PrimitiveKind.Points, rgb, false);
+			ServiceRegistry.GetCollision().ApplyState(id, RenderLayer.Overlay, rgb, false);
 			AppHost.Gl().BindVertexArray(VertexArrayId);
 			AppHost.Gl().DrawArrays(DrawCall.Points, 0, Capacity);
 			AppHost.Gl().BindVertexArray(0);
-			Graphics2.GetDrawContext().CheckAntiAliasing();
+			ServiceRegistry.GetCollision().OnLoad();
 		}
 	}
 

@@ -4,7 +4,7 @@ using FCore.objects;
 /// Base class for an editing mode. Its Guid owns all of its message-bus subscriptions, it builds
 /// the window title, and it resets selection, undo and view state on exit.
 /// </summary>
-internal abstract class ScreenBase {
+internal abstract partial class ScreenBase {
     private Guid id;
     private string name = string.Empty;
     private bool isEnabled;

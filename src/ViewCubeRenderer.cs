@@ -5,7 +5,7 @@ using SkiaSharp;
 /// Draws the navigator cube, its axes and axis letters in a screen corner. The face sets are built
 /// lazily on the first Draw, and again after Dispose2.
 /// </summary>
-internal sealed class ViewCubeRenderer
+internal sealed partial class ViewCubeRenderer
 {
 	public ImageHolder CubeLabel;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class WireMesh(Matrix4 path_to_rotation) : MeshBase(path_to_rotation) {
+internal sealed partial class WireMesh(string name) : MeshBase(name) {
     private Vector3[] positions;
     private Vector3[] directions;
     private Vector3[] colors;
