@@ -60,7 +60,7 @@ internal sealed class CylinderMeshRenderer : ProcessTaskBase
     {
         // Highlight state is applied only for this draw and reset afterwards, so later draws are
         // not tinted.
-        ServiceRegistry.GetCollision().Apply(State, RenderLayer.Highlight, (IPickable)this);
+        ServiceRegistry.GetCollision().ApplyState(State, RenderLayer.Highlight, (IPickable)this);
         Draw();
         ServiceRegistry.GetCollision().ResetState();
     }
@@ -194,7 +194,7 @@ internal sealed class CylinderMeshRenderer : ProcessTaskBase
         float radius = direction.Length() * thickness * .5f;
         Matrix42 transform = (Matrix42.CreateScale(radius, radius, direction.Length()) * Matrix42.CreateAlignment(Vector33.UnitZ, direction.Normalized(), Vector33.Zero) * Matrix42.CreateTranslation(start));
         // Same placement as DrawCylinder, but drawn on the highlight layer with a packed colour.
-        ServiceRegistry.GetCollision().Apply(transform, RenderLayer.Highlight, color, false);
+        ServiceRegistry.GetCollision().ApplyState(transform, RenderLayer.Highlight, color, false);
         AppStartup.GetMainWindow().Scene.Cylinder.Draw();
         ServiceRegistry.GetCollision().ResetState();
     }

@@ -18,7 +18,7 @@ internal sealed class FrameBorderDrawing : IconDrawer
             new SKPoint(1f, 0f),
             new SKPoint(1f, 0.4f)
         };
-        DrawPolygon(vertices, sKColor, fill: false, EncodedStringTable.LookupString(-2032505798), 1f);
+        DrawPolygon(vertices, sKColor, false, EncodedStringTable.LookupString(-2032505798), 1f);
         DrawLine(0.9f, 0.1f, 0.5f, 0.5f, sKColor, 4f);
     }
 }

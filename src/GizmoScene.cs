@@ -12,6 +12,6 @@ internal sealed class GizmoScene : CanvasBase
         base.DrawLine(0f, 0.95f, 1f, 0.95f, ThemeConfig.GetHeaderFillColor(), 3f);
         // The rectangle is drawn after the lines, so it paints over anything they share.
         base.DrawRectangle(0f, 0f, 1f, 0.2f, ThemeConfig.GetAccentFillColor(), false, 1f);
-        base.DrawText(base.GetFont(), ResourceStrings.GetString(1582506282), 0.1f, 0.25f, 1f, false);
+        base.DrawLabel(base.ForegroundColor(), ResourceStrings.GetString(1582506282), 0.1f, 0.25f, 1f, false);
     }
 }

@@ -60,6 +60,14 @@ internal sealed class PreviewComponent : SettingsPanelBase
   private IFloatItem sampleSpacingInput;
   private bool creatingProfile;
 
+  public PreviewComponent(ISceneNode node)
+    : base(node, CommandRegistry.PowerLatticeCommand)
+  {
+  }
+
+  /// <summary>The panel's main button (generate, or cancel while a task runs).</summary>
+  private IImageItem actionButton => mainItem;
+
   protected override void OnLoaded()
   {
     removeButton.AddClickedHandler(new EventHandler(OnRemoveClicked));

@@ -43,7 +43,7 @@ internal sealed class RenderBuffer : IDisposable
 
         AppHost.GetGraphics().QueryInt(1, out _texture);
 
-        AppHost.GetGraphics().BindBuffer(ShaderProgram2.Renderbuffer, _texture);
+        AppHost.GetGraphics().UseProgram(ShaderProgram2.Renderbuffer, _texture);
 
         AppHost.GetGraphics().BindVertexBuffer(ShaderProgram2.Renderbuffer, VertexBinding.Rgba8, _width, _height);
 
@@ -51,13 +51,13 @@ internal sealed class RenderBuffer : IDisposable
 
         AppHost.GetGraphics().QueryInt(1, out _depthTexture);
 
-        AppHost.GetGraphics().BindBuffer(ShaderProgram2.Renderbuffer, _depthTexture);
+        AppHost.GetGraphics().UseProgram(ShaderProgram2.Renderbuffer, _depthTexture);
 
         AppHost.GetGraphics().BindVertexBuffer(ShaderProgram2.Renderbuffer, VertexBinding.Depth24Stencil8, _width, _height);
 
         AppHost.GetGraphics().BindPipeline(FramebufferTarget.Framebuffer, PipelineState.DepthStencilAttachment, ShaderProgram2.Renderbuffer, _depthTexture);
 
-        AppHost.GetGraphics().BindBuffer(ShaderProgram2.Renderbuffer, 0);
+        AppHost.GetGraphics().UseProgram(ShaderProgram2.Renderbuffer, 0);
 
         AppHost.GetGraphics().BindTarget(FramebufferTarget.Framebuffer, previousFramebuffer);
     }

@@ -81,7 +81,7 @@ internal sealed partial class RenderedPathNode : ViewportBinder
         Thickness.UpdateValue(thickness);
         ScaleX.UpdateValue(ScaleCache.cachedScaleX);
         ScaleY.UpdateValue(ScaleCache.cachedScaleY);
-        CommandState.Set(CommandRegistry.Instance.GetState());
+        CommandState.Set(CommandRegistry.ShaderState.GetState());
 
         // The outline colour defaults to opaque black. An explicit highlight replaces it, and
         // selection overrides both.

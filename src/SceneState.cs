@@ -1223,7 +1223,7 @@ internal static partial class SceneState
         }
         foreach (FLinkedCopy copy in linkedCopies)
         {
-            copy.__n0d77eebadd43114df3d5c2d6();
+            copy.Render();
         }
     }
 
@@ -1244,7 +1244,7 @@ internal static partial class SceneState
 
             foreach (MeshModel mesh in part.xgx())
             {
-                mesh.__n0d77eebadd43114df3d5c2d6(default(DrawOptions?), null);
+                mesh.Render(default(DrawOptions?), null);
             }
         }
     }
@@ -1257,7 +1257,7 @@ internal static partial class SceneState
         }
         foreach (FLinkedCopy copy in linkedCopies)
         {
-            copy.ClearPick();
+            copy.PrintOutline();
         }
     }
 

@@ -56,7 +56,7 @@ internal sealed partial class TriangleBatch : ProcessTaskBase {
 		if (TryRefresh())
 		{
 			// Apply and OnLoad bracket the draw, so they must stay paired.
-			ServiceRegistry.GetLayers().Apply(transform, new Vector4(0f, 0f, 0f, 1f), MeshDrawMode.Textured);
+			ServiceRegistry.GetLayers().HandleClick(transform, new Vector4(0f, 0f, 0f, 1f), MeshDrawMode.Textured);
 			Draw();
 			ServiceRegistry.GetLayers().OnLoad();
 		}
@@ -75,7 +75,7 @@ internal sealed partial class TriangleBatch : ProcessTaskBase {
 	public void Draw(Matrix42 transform, Vector4 color, MeshDrawMode mode) {
 		if (TryRefresh())
 		{
-			ServiceRegistry.GetLayers().Apply(transform, color, mode);
+			ServiceRegistry.GetLayers().HandleClick(transform, color, mode);
 			Draw();
 			ServiceRegistry.GetLayers().OnLoad();
 		}
@@ -101,7 +101,7 @@ internal sealed partial class TriangleBatch : ProcessTaskBase {
 		// The unit quad is scaled to width and height, turned to face the direction and then moved
 		// to the position. The Z scale of 1 keeps its depth unchanged.
 		Matrix42 transform = Matrix42.CreateScale(width, height, 1f) * Matrix42.LookAt(Vector33.Zero, direction, Vector33.Up) * Matrix42.CreateTranslation(position);
-		ServiceRegistry.GetLayers().Apply(transform, new Vector4(1f, 1f, 1f, 1f), MeshDrawMode.Textured);
+		ServiceRegistry.GetLayers().HandleClick(transform, new Vector4(1f, 1f, 1f, 1f), MeshDrawMode.Textured);
 		AppStartup.GetMainWindow().Viewport.UnitQuad.Draw();
 		ServiceRegistry.GetLayers().OnLoad();
 	}
@@ -112,7 +112,7 @@ internal sealed partial class TriangleBatch : ProcessTaskBase {
 	/// </summary>
 	public static void DrawMarker(Vector33 position, float width, float height, Vector33 direction, Vector4 color) {
 		Matrix42 transform = Matrix42.CreateScale(width, height, 1f) * Matrix42.LookAt(Vector33.Zero, direction, Vector33.Up) * Matrix42.CreateTranslation(position);
-		ServiceRegistry.GetLayers().Apply(transform, color, MeshDrawMode.Solid);
+		ServiceRegistry.GetLayers().HandleClick(transform, color, MeshDrawMode.Solid);
 		AppStartup.GetMainWindow().Viewport.UnitQuad.Draw();
 		ServiceRegistry.GetLayers().OnLoad();
 	}
