@@ -10,9 +10,9 @@ internal sealed class MinimaViewToggle : CommandBase2
 {
     public MinimaViewToggle() : base(ResourceStrings.GetString(1582374200))
     {
-        this.SetToolTipName(ResourceStrings.GetString(1582453473));
-        this.SetToolTipDescription(ResourceStrings.GetString(1582442900));
-        SetType(typeof(SetViewCriticalMinimaIcon));
+        this.SetLabel(ResourceStrings.GetString(1582453473));
+        this.SetTooltip(ResourceStrings.GetString(1582442900));
+        SetItemType(typeof(SetViewCriticalMinimaIcon));
         // Called here so the button matches the stored setting before the first click.
         Reset();
     }
@@ -55,9 +55,9 @@ internal sealed class MinimaViewToggle : CommandBase2
         {
             img = TypeHelper.Default(typeof(SetViewCriticalMinimaIcon));
         }
-        UpImage(img);
+        SetPreviewImage(img);
         Type iconType = AppSettings.SettingNode().ShowZMinima ? typeof(SetViewCriticalMinimaIcon) : typeof(SetViewZeroMinimaButton);
-        SetType(iconType);
-        SetToggleSticky(AppSettings.SettingNode().ShowZMinima);
+        SetItemType(iconType);
+        IsVisible(AppSettings.SettingNode().ShowZMinima);
     }
 }

@@ -20,17 +20,17 @@ internal sealed class ShallowPartsRenderer : MeshBase
         AppHost.GetDrawSink().QueryCount(1, out VertexArray);
         AppHost.GetDrawSink().BindVertexArray(VertexArray);
 
-        PositionBuffer = AppHost.GetDrawSink().GetErrorCode();
-        ColorBuffer = AppHost.GetDrawSink().GetErrorCode();
+        vbo1 = AppHost.GetDrawSink().GetErrorCode();
+        vbo2 = AppHost.GetDrawSink().GetErrorCode();
 
-        AppHost.GetDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, PositionBuffer);
+        AppHost.GetDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo1);
         // SetBuffers must run before Begin, because positions and colors are dereferenced here.
         // Two parts upload 12 vertices of Vector3.SizeInBytes bytes each.
         AppHost.GetDrawSink().BufferData(BufferTarget.ArrayBuffer, new IntPtr(positions!.Length * Vector3.SizeInBytes), positions, BufferUsage.StaticDraw);
         AppHost.GetDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.GetDrawSink().DrawElements(0);
 
-        AppHost.GetDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, ColorBuffer);
+        AppHost.GetDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, vbo2);
         AppHost.GetDrawSink().BufferData(BufferTarget.ArrayBuffer, new IntPtr(colors!.Length * Vector3.SizeInBytes), colors, BufferUsage.StaticDraw);
         AppHost.GetDrawSink().SetUniformArray(1, 3, ArrayUniform.Float, true, Vector3.SizeInBytes, 0);
         AppHost.GetDrawSink().DrawElements(1);

@@ -10,12 +10,11 @@ internal sealed class ShowCupsToggle : CommandBase2
 {
     public ShowCupsToggle() : base(EventText.ToggleCup)
     {
-        Image = BMPTool.ToUART<GUICups_Off>();
-        AlternativeImage = BMPTool.ToUART<GUICups>();
-        EventHandler = typeof(SamplePreviewPainter);
+        // The button image and item type follow the setting; Reset sets both.
+        SetItemType(typeof(SamplePreviewPainter));
         Reset();
 
-        KeyDown = 1037;
+        DefaultSize = 1037;
     }
     public override string Code()
     { return ResourceStrings2.ShowCupsToolTip(); }
@@ -32,7 +31,7 @@ internal sealed class ShowCupsToggle : CommandBase2
         // Every loaded model updates its active state for the new cup visibility.
         foreach (RenderContext stl in AppSettings.Stls)
         {
-            stl.UpdateIsActive();
+            stl.RebuildBuffers();
         }
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
@@ -49,10 +48,10 @@ internal sealed class ShowCupsToggle : CommandBase2
             img = TypeHelper.GetBitmap(typeof(SamplePreviewPainter), null);
         }
 
-        CheckHovering(img);
+        SetPreviewImage(img);
 
         // Chosen by the same condition as the bitmap, keeping the handler type and image in step.
-        EventHandler = (!AppSettings.GetSettingsState().ShowCups) ? typeof(PolygonShape) : typeof(SamplePreviewPainter);
-        PrepareContextMenuMenuToggleButton(AppSettings.GetSettingsState().ShowCups);
+        SetItemType((!AppSettings.GetSettingsState().ShowCups) ? typeof(PolygonShape) : typeof(SamplePreviewPainter));
+        IsVisible(AppSettings.GetSettingsState().ShowCups);
     }
 }

@@ -170,7 +170,7 @@ internal sealed class TemplateRenderer
 
             if (i != null)
             {
-                foreach (ListElement lP in i.CreateProperty())
+                foreach (ListElement lP in i.GetVariables())
                     ret.Add(lP);
             }
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 // Triangle with its corner points, its neighbours and the edges that are already covered.
-internal sealed class TriangleNode
+internal sealed partial class TriangleNode
 {
     /// <summary>
     /// Corners are stored in order A, B, C; edges AB, BC and CA match ChildA, ChildB, ChildC and

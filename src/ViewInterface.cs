@@ -345,7 +345,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
     {
         SetCategory(EncodedStringTable.LookupString(-2032478295));
         SetDescription(EncodedStringTable.LookupString(-2032496288));
-        SetHotKey(KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Shift);
+        SetShortcut(KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Shift);
         SetRequiresSelection(true);
         SetElementType(typeof(CrossMarkerScene));
         SetHelpText(LocalizedStrings.LocalizedText2032478363());

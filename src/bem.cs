@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Parses one ternary "left op right ? whenTrue : whenFalse" into four child evaluators. When no
 /// complete ternary is found, the whole text becomes an ExpressionNode2 leaf.
 /// </summary>
-sealed class FormulaEvaluator : NamedFunction
+sealed partial class FormulaEvaluator : NamedFunction
 {
     public enum NodeKind
     {
