@@ -11,7 +11,7 @@ internal sealed class BatchProcessorView : CommandBase
     {
         phg(ResourceStrings.GetString(1582529076));
         phi(ResourceStrings.GetString(1582541553));
-        phm(typeof(ake));
+        phm(typeof(TwoPanelGraphic));
         phj(ResourceStrings2.kqj());
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -33,7 +33,7 @@ internal sealed class BatchProcessorView : CommandBase
     {
         base.OnChanged(e);
 
-        new dm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490024), true)).__na237b08343d77cf55d1a1ba0();
+        new NestingJobPage(AppStartup.dialogFactory.CreateOwner(ResourceStrings.GetString(1582490024), true)).IsOpen();
 
         EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
     }

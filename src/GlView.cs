@@ -75,7 +75,7 @@ public sealed class GlView : GLControl, IPrinterControl
 
     public void SetSettings(ScreenPoint a)
     {
-        Cursor.Position = new Point(a.allm, a.alln);
+        Cursor.Position = new Point(a.TriangleRef, a.PointRef);
     }
 
     public static MouseButtonKind ConvertButtons(MouseButtons a)

@@ -68,7 +68,7 @@ internal sealed class MeshRenderer : ProcessTaskBase
         AppStartup.GetThemeManager().DrawArrays(DrawMode.Triangles, 0, StepCount);
         AppStartup.GetThemeManager().BindVertexArray(0);
 
-        ServiceRegistry.GetRendering().Restore();
+        ServiceRegistry.GetRendering().OnLoad();
     }
 
     public void BuildBuffers(List<PointQuad> quads, Vector33 normal)

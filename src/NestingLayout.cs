@@ -84,14 +84,14 @@ internal sealed class NestingLayout
 					// The Z shift brings the z of vnl() to zero.
 					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd );
 					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
-					fStl.Translate( wVoid );
+					fStl.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}
 				else if ( SceneState.linkedCopies.Any( a => a.Id.Equals( wCloud.Id ) ) )
 				{
 					var fLink = SceneState.linkedCopies.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
 					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).vnl().dje_zQ2HGKRSG_ejd );
 					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
-					fLink.Translate( wVoid );
+					fLink.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}
 
 				wShape.Add( wCloud );

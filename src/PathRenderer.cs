@@ -3,7 +3,7 @@ using FCore.mws2d;
 using FCore.printers.settings;
 using System;
 
-internal sealed class PathRenderer : ProcessTaskBase
+internal sealed partial class PathRenderer : ProcessTaskBase
 {
     private Vector33[] positions;
 

@@ -133,7 +133,7 @@ internal sealed class ObjectSettingsPanel : IDisposable
                     string.Empty);
                 NF.SetLayer(Range.Decimals);
 
-                NF.AddValueChanged(GI_ValueChanged);
+                NF.AddChanged(GI_ValueChanged);
                 NF.AddMoved(GI_ValueChanged);
                 NF.SetTag(Range.Category);
                 NF.SetTooltip(Range.Name);
@@ -209,7 +209,7 @@ internal sealed class ObjectSettingsPanel : IDisposable
                 //Name
                 IFrameSettings SLayout = AppStartup.Controls.CreateTableLayout(null);
                 SLayout.SetValues(new float[] { 60f, 40f });
-                string name = ListUtil.IsOnlyLettersAndNumbers(category.Key);
+                string name = ListUtil.IsOnlyLettersAndNumbers(category.Key?.ToString());
                 if (string.IsNullOrEmpty(name))
                 {
                     // A category whose name comes back empty is named by its position, e.g.
@@ -232,7 +232,7 @@ internal sealed class ObjectSettingsPanel : IDisposable
         {
             foreach (var category in Elements.GroupBy(f => f.GetTag()))
             {
-                var name = ListUtil.IsOnlyLettersAndNumbers(category.Key);
+                var name = ListUtil.IsOnlyLettersAndNumbers(category.Key?.ToString());
                 if (string.IsNullOrEmpty(name))
                 {
                     // In the plain layout, an unnamed category takes the settings object's title

@@ -54,7 +54,7 @@ internal sealed class PartListPanel : PanelBase
             checkBoxes.Add(checkBox);
             grid.ApplyValues(new object[] { checkBox });
         }
-        ((IToolItem)Window).AddItems(new IPersistable[] { grid, ButtonPanel });
+        ((IToolItem)ContentView).AddItems(new IPersistable[] { grid, PreviewControl });
     }
 
     protected override void OnShown(object sender, EventArgs e)
@@ -105,7 +105,7 @@ internal sealed class PartListPanel : PanelBase
 
     public void Present()
     {
-        Window.Refresh();
+        ContentView.Refresh();
     }
 }
 

@@ -28,8 +28,8 @@ internal class ViewportBinder : ShaderProgram
         this.BindProgram();
         // The AppSettings matrix goes to SecondaryBinding and the caller's matrix to
         // PrimaryBinding.
-        SecondaryBinding.anhr(ref AppSettings.vmb(), false);
-        PrimaryBinding.anhr(ref _in, false);
+        SecondaryBinding.WriteSettings(ref AppSettings.vmb(), false);
+        PrimaryBinding.WriteSettings(ref _in, false);
         // Copied into locals because anbb takes its argument by ref.
         var sub1 = AppSettings.vpb(0);
         var sub2 = AppSettings.vpb(1);
