@@ -67,7 +67,7 @@ internal sealed partial class ModelView {
     private ItemGridPanel workFlowPanel;
     private int dragStartRow;
     private int dragStartPanelWidth;
-    private ToolSelectorPanel iconStrip;
+    private IconStrip iconStrip;
     private OverlayTextView overlayText;
     public System.Collections.Generic.List<IStepper> pendingDisposables = new System.Collections.Generic.List<IStepper>();
     /// <summary>
@@ -2026,7 +2026,7 @@ internal sealed partial class ModelView {
         RequestRedraw(true);
     }
     public void CreateOverlayTexts() {
-        iconStrip = new ToolSelectorPanel(new System.Collections.Generic.List<string>(){EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267)}, new System.Collections.Generic.List<System.Type>(){typeof(SprueRingIconRenderer), typeof(TriangleMarkerScene), typeof(DialGaugeRenderer)}, this, Theme.BottomRight);
+        iconStrip = new IconStrip(new System.Collections.Generic.List<string>(){EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267), EncodedStringTable.LookupString(-2032513267)}, new System.Collections.Generic.List<System.Type>(){typeof(SprueRingIconRenderer), typeof(TriangleMarkerScene), typeof(DialGaugeRenderer)}, this, Theme.BottomRight);
         string text = EncodedStringTable.LookupString(-2032602824) + System.Environment.NewLine;
         text = text + EncodedStringTable.LookupString(-2032602869) + System.Environment.NewLine;
         text = text + EncodedStringTable.LookupString(-2032602756) + System.Environment.NewLine;
