@@ -74,7 +74,7 @@ internal sealed class ChartRenderer2 : PersistentControl
     /// </summary>
     private bool UsesActiveParts(SupportLattice lattice)
     {
-        if (!lattice.HasSelection())
+        if (!lattice.xhd())
         {
             return false;
         }
@@ -293,16 +293,16 @@ internal sealed class ChartRenderer2 : PersistentControl
 
         // Leaving an input or moving over it both redraw the diagram, so the dimension being
         // edited is shown in the highlight colour.
-        m_tipSize.AddLeave(new EventHandler(OnHighlightChanged));
-        m_tipContactWidth.AddLeave(new EventHandler(OnHighlightChanged));
-        m_tipBeamWidth.AddLeave(new EventHandler(OnHighlightChanged));
-        m_beamTopWidth.AddLeave(new EventHandler(OnHighlightChanged));
-        m_beamBottomWidth.AddLeave(new EventHandler(OnHighlightChanged));
-        m_braceWidth.AddLeave(new EventHandler(OnHighlightChanged));
-        m_braceHeight.AddLeave(new EventHandler(OnHighlightChanged));
-        m_baseTopRadius.AddLeave(new EventHandler(OnHighlightChanged));
-        m_baseSize.AddLeave(new EventHandler(OnHighlightChanged));
-        m_baseHeight.AddLeave(new EventHandler(OnHighlightChanged));
+        m_tipSize.AddEntered(new EventHandler(OnHighlightChanged));
+        m_tipContactWidth.AddEntered(new EventHandler(OnHighlightChanged));
+        m_tipBeamWidth.AddEntered(new EventHandler(OnHighlightChanged));
+        m_beamTopWidth.AddEntered(new EventHandler(OnHighlightChanged));
+        m_beamBottomWidth.AddEntered(new EventHandler(OnHighlightChanged));
+        m_braceWidth.AddEntered(new EventHandler(OnHighlightChanged));
+        m_braceHeight.AddEntered(new EventHandler(OnHighlightChanged));
+        m_baseTopRadius.AddEntered(new EventHandler(OnHighlightChanged));
+        m_baseSize.AddEntered(new EventHandler(OnHighlightChanged));
+        m_baseHeight.AddEntered(new EventHandler(OnHighlightChanged));
 
         m_tipSize.AddMoved(new EventHandler(OnHighlightChanged));
         m_tipContactWidth.AddMoved(new EventHandler(OnHighlightChanged));

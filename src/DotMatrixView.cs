@@ -26,15 +26,15 @@ internal sealed class DotMatrixView : ChartViewBase {
   heightItem.AddScaleChangedHandler(new System.EventHandler(OnValueChanged));
   // Default dot diameter is a fifteenth of the plate width; for a 200-wide plate that is about
   // 13.3.
-  dotDiameterItem.Ratio = machine.SizeX / 15f;
-  columnCountItem.Ratio = 10f;
+  dotDiameterItem.Ratio(machine.SizeX / 15f);
+  columnCountItem.Ratio(10f);
   // Default spacing spreads the 10 columns across the plate width; for a 200-wide plate that is
   // 20.
-  columnSpacingItem.Ratio = machine.SizeX / columnCountItem.Ratio;
+  columnSpacingItem.Ratio(machine.SizeX / columnCountItem.Ratio());
   // Rows follow the plate's aspect ratio and are truncated; for a 200 by 100 plate with 10 columns
   // that gives 5 rows.
-  rowCountItem.Ratio = (int)((float)machine.SizeY / (float)machine.SizeX * (float)columnCountItem.Ratio);
-  rowSpacingItem.Ratio = columnSpacingItem.Ratio;
+  rowCountItem.Ratio((int)((float)machine.SizeY / (float)machine.SizeX * (float)columnCountItem.Ratio()));
+  rowSpacingItem.Ratio(columnSpacingItem.Ratio());
  }
  private void BuildLayout() {
   BuildChart(true);
@@ -67,8 +67,8 @@ internal sealed class DotMatrixView : ChartViewBase {
    ResourceStrings2.llv() + ResourceStrings.GetString(1582377761),
    rowSpacingItem
   });
-  columnCountItem.Precision = 0;
-  rowCountItem.Precision = 0;
+  columnCountItem.Precision(0);
+  rowCountItem.Precision(0);
   settingsGroup.AddChild(settings);
   rootSettings.SetPalette(new float[] {         
    60f,
@@ -85,14 +85,14 @@ internal sealed class DotMatrixView : ChartViewBase {
   UpdatePreview();
  }
  private void UpdatePreview() {
-  bool dotsEnabled = dotsToggle.IsChecked;
+  bool dotsEnabled = dotsToggle.IsChecked();
   // Counts are truncated to whole numbers, matching the zero precision set on their fields.
-  int columns = (int) columnCountItem.Ratio;
-  int rows = (int) rowCountItem.Ratio;
-  float diameter = dotDiameterItem.Ratio;
-  float columnSpacing = columnSpacingItem.Ratio;
-  float rowSpacing = rowSpacingItem.Ratio;
-  float height = heightItem.Ratio;
+  int columns = (int) columnCountItem.Ratio();
+  int rows = (int) rowCountItem.Ratio();
+  float diameter = dotDiameterItem.Ratio();
+  float columnSpacing = columnSpacingItem.Ratio();
+  float rowSpacing = rowSpacingItem.Ratio();
+  float height = heightItem.Ratio();
   // Maps plate millimetres to preview pixels so the plate is 244 px wide; for a 200-wide plate the
   // scale is 1.22.
   float scale = 244f / machine.SizeX;
@@ -145,18 +145,18 @@ internal sealed class DotMatrixView : ChartViewBase {
   // The plate bitmap is already copied into the frame and can be released; the framed bitmap is
   // kept as the preview image.
   plate.Dispose();
-  previewImage.Image = framed;
+  previewImage.Image(framed);
  }
  protected override void OnSecondaryChanged(object sender, System.EventArgs e) {
  }
  protected override void OnPrimaryChanged(object sender, System.EventArgs e) {
-  bool dotsEnabled = dotsToggle.IsChecked;
-  int columns = (int) columnCountItem.Ratio;
-  int rows = (int) rowCountItem.Ratio;
-  float diameter = dotDiameterItem.Ratio;
-  float columnSpacing = columnSpacingItem.Ratio;
-  float rowSpacing = rowSpacingItem.Ratio;
-  float height = heightItem.Ratio;
+  bool dotsEnabled = dotsToggle.IsChecked();
+  int columns = (int) columnCountItem.Ratio();
+  int rows = (int) rowCountItem.Ratio();
+  float diameter = dotDiameterItem.Ratio();
+  float columnSpacing = columnSpacingItem.Ratio();
+  float rowSpacing = rowSpacingItem.Ratio();
+  float height = heightItem.Ratio();
   string model = machine.GenerateBuildPlatformStl(dotsEnabled, height, columns, rows, diameter, columnSpacing, rowSpacing);
   // An empty or null model is not passed on.
   if (!string.IsNullOrEmpty(model)) {

@@ -30,6 +30,8 @@ public interface IFloatSettings : IBindableControl, IPersistable
     void AddClicked(EventHandler handler);
     void RemoveClicked(EventHandler handler);
     void AddMoved(EventHandler handler);
+    /// <summary>Raised when the input takes the focus (AddMoved is raised when it loses it).</summary>
+    void AddEntered(EventHandler handler);
     void RemoveMoved(EventHandler handler);
     void Refresh();
 }

@@ -227,7 +227,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     // The hidden, locked task's start action is GenerateOrCancelSupports. That call sees this tool
     // type and generates for pendingModels.
-    ObjectSelectionTask task = new ObjectSelectionTask(ResourceStrings2.SelectObjectsTitle(), (RenderContext) null, true);
+    ObjectSelectionTask task = new ObjectSelectionTask(ResourceStrings2.SelectObjectsTitle(), (Action) null, true);
     task.SetVisible(false);
     task.SetLocked(true);
     task.SetStartAction(new Action(this.GenerateOrCancelSupports));

@@ -382,7 +382,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
                     continue;
                 }
                 // A lattice selected as a whole, with no sub-selection, is removed as an object.
-                if (!lattice.HasSubSelection())
+                if (!lattice.xhd())
                 {
                     batch.AddChild(new ItemRegistration(stlObject, child));
                     continue;
