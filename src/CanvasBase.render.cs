@@ -28,4 +28,16 @@ internal partial class CanvasBase
 
     /// <summary>A polygon with its outline drawn 1 wide.</summary>
     protected void akfe(SKPoint[] points, SKColor color, bool outline, string outlineColor) => DrawPolygon(points, color, outline, outlineColor, 1f);
+
+    /// <summary>An open line through the points (the outline helper).</summary>
+    protected void akff(SKPoint[] points, SKColor color, float width) => DrawOutline(points, color, width);
+
+    protected void akfo(SKColor color, string text, float x, float y, float scale, bool bold) => DrawLabel(color, text, x, y, scale, bold);
+
+    protected void akfm(int number, SKColor color) => DrawNumber(number, color);
+
+    protected void DrawDisc(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
+
+    /// <summary>A filled rectangle without outline, colour first.</summary>
+    protected void DrawRectangle(SKColor color, float x, float y, float width, float height) => DrawRectangle(x, y, width, height, color, false, OutlineWidth);
 }

@@ -14,6 +14,6 @@ internal sealed class FanLinesDrawing : IconDrawer
             new SkiaSharp.SKPoint(0f, 0f),
             new SkiaSharp.SKPoint(0.6f, 0.3f),
             new SkiaSharp.SKPoint(0f, 0.6f)
-        }, GetContrastColor(), fill: false, EncodedStringTable.LookupString(-2032505798), 1f);
+        }, GetContrastColor(), false, EncodedStringTable.LookupString(-2032505798), 1f);
     }
 }

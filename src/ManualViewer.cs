@@ -276,9 +276,9 @@ internal sealed class ManualViewer : ElementBase2
                         hint.Title = element.GetTag();
                         // A shortcut value of 0 means none, and the hint's existing Shortcut text
                         // is then left as it was.
-                        if (element.GetShortcut() != 0)
+                        if (element.GetKeyboardShortCut() != 0)
                         {
-                            hint.Shortcut = KeyExtensions.ToKeyString(element.GetShortcut());
+                            hint.Shortcut = KeyExtensions.ToKeyString(element.GetKeyboardShortCut());
                         }
                         _hints.Add(hint);
                     }
@@ -387,9 +387,9 @@ internal sealed class ManualViewer : ElementBase2
         bool flag = false;
         foreach (ElementBase2 element in elements)
         {
-            if (element.GetShortcut() != 0)
+            if (element.GetKeyboardShortCut() != 0)
             {
-                text = text + KeyExtensions.ToKeyString(element.GetShortcut()) + EncodedStringTable.LookupString(-2032658510) + element.GetTag() + Environment.NewLine;
+                text = text + KeyExtensions.ToKeyString(element.GetKeyboardShortCut()) + EncodedStringTable.LookupString(-2032658510) + element.GetTag() + Environment.NewLine;
                 flag = true;
             }
         }

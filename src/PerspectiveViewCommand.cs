@@ -8,7 +8,7 @@ internal sealed class PerspectiveViewCommand : SupportOptionsBase {
         SetCategory(EncodedStringTable.LookupString(-2032480337));
         SetDescription(EncodedStringTable.LookupString(-2032480337));
         SetElementType(typeof(ClockGlyph));
-        SetShortcutKeys(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        SetShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
         SetCompressed(true);
     }
 

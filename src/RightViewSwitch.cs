@@ -10,7 +10,7 @@ internal sealed class RightViewSwitch : SupportOptionsBase
         SetCategory(EncodedStringTable.LookupString(-2032480851));
         SetDescription(EncodedStringTable.LookupString(-2032480851));
         SetElementType(typeof(RightView2));
-        AddShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        SetShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
     }
 
     public override string GetTag() => LocalizedStrings.LocalizedText2072();

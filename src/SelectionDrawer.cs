@@ -4,7 +4,7 @@ internal sealed class SelectionDrawer : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		akef.Clear(InverseColor());
+		Canvas.Clear(InverseColor());
 		DrawLine(0.2f, 0.2f, 0.2f, 0.8f, SKColors.Purple, 2);
 		DrawLine(0.8f, 0.8f, 0.2f, 0.8f, SKColors.Purple, 2);
 	}

@@ -7,13 +7,13 @@ internal sealed class TriangleSampleDrawing : IconDrawer
     {
         // All coordinates lie in 0–1. Both shapes are outlines in red.
         SKColor col = SKColors.Red;
-        DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, col, fill: false, 1f);
+        DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, col, false, 1f);
         SKPoint[] vertices = new SKPoint[3]
         {
             new SKPoint(0.5f, 0.5f),
             new SKPoint(0.9f, 0.8f),
             new SKPoint(0.9f, 0.2f)
         };
-        DrawPolygon(vertices.ToArray(), col, fill: false, EncodedStringTable.LookupString(-2032505798), 1f);
+        DrawPolygon(vertices.ToArray(), col, false, EncodedStringTable.LookupString(-2032505798), 1f);
     }
 }
