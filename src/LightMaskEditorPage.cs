@@ -418,7 +418,7 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
         // Clears every existing selection, so only the new model can end up selected.
         foreach (RenderContext existingModel in AppSettings.Models)
         {
-            existingModel.IsSelected = false;
+            existingModel.SetMarked(false);
         }
 
         AppSettings.Scene.AddItem(new StlItemHolder(model), false);

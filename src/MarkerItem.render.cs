@@ -3,9 +3,15 @@ using SkiaSharp;
 /// <summary>Drawing of a note marker in the model view (ModelView.notes).</summary>
 internal partial class MarkerItem
 {
-    /// <summary>Draws the marker's sphere at its position and size, tagged with its pick id.</summary>
+    /// <summary>Draws the marker's sphere at its position and size (highlighted when enabled).</summary>
     public void Draw()
     {
-        Drawing2.aaau.DrawMeshWithFlags(kind, GetScale(), GetIsEnabled() ? SKColors.Orange : SKColors.Gray, identifier);
+        Drawing2.aaau.DrawMesh(kind, GetScale(), GetIsEnabled() ? SceneState.GetSettings().SelectionColor : SceneState.GetSettings().HelperTipColor);
+    }
+
+    /// <summary>Draws the marker's sphere in the pick pass, tagged with its id.</summary>
+    public void ClearPick()
+    {
+        Drawing2.aaau.DrawMeshWithFlags(kind, GetScale(), SKColors.Gray, identifier);
     }
 }
