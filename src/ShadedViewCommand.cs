@@ -51,7 +51,7 @@ internal sealed class FocusCommand : ElementBase2
 			ToggleFocus(stl);
 		}
 	}
-	public void ToggleFocus(FStl stl)
+	public void ToggleFocus(FCore.objects.ObjectGroup stl)
 	{
 		AppHost.log.Refresh(new ObjectEventArgs());
 
@@ -102,7 +102,7 @@ internal sealed class FocusCommand : ElementBase2
 
 		// The eye sits at center plus 3 × extent, looking at the center. For example, center
 		// (0,0,0) and extent (1,2,1) put the eye at (3,6,3).
-		AppHost.camera.LookAt(new Vector33?(stl.GetPrimaryBounds().GetCenter() + 3f * stl.GetPrimaryBounds().GetExtent()), new Vector33?(stl.GetPrimaryBounds().GetCenter()));
+		AppHost.camera.LookAt(new Vector33?(stl.GetPrimaryBounds().GetCenter() + 3f * stl.GetPrimaryBounds().GetSize()), new Vector33?(stl.GetPrimaryBounds().GetCenter()));
 
 		MessageBus.GetInstance().Publish(new ChangedMessage2());
 
