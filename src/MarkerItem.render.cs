@@ -15,3 +15,18 @@ internal partial class MarkerItem
         Drawing2.aaau.DrawMeshWithFlags(kind, GetScale(), SKColors.Gray, identifier);
     }
 }
+
+/// <summary>The picker's names for the model view's list of note markers.</summary>
+internal static class NoteLabelListExtensions
+{
+    public static int GetCount(this System.Collections.Generic.List<MarkerItem> notes) => notes.Count;
+
+    /// <summary>Draws every note marker in the pick pass.</summary>
+    public static void ClearPicks(this System.Collections.Generic.List<MarkerItem> notes)
+    {
+        foreach (MarkerItem note in notes)
+        {
+            note.ClearPick();
+        }
+    }
+}

@@ -36,6 +36,14 @@ internal sealed class RenderTarget : IDisposable
         bim.SetPickFlags(RenderTarget.generation);
     }
 
+    /// <summary>Hands out count consecutive ids from the current range and returns the first.</summary>
+    public static uint ReserveIds(int count)
+    {
+        uint first = RenderTarget.nextColorID;
+        nextColorID = nextColorID + (uint)count;
+        return first;
+    }
+
     public static uint GetSeed()
     {
         return RenderTarget.nextColorID;

@@ -1,5 +1,8 @@
-/// <summary>Caller name used by ModelView: the cube is being dragged to rotate the view.</summary>
+/// <summary>Caller names used by ModelView and the picker (RenderTarget).</summary>
 internal sealed partial class ViewCubeRenderer
 {
     public bool IsRotating => b_motion;
+
+    /// <summary>Draws the cube in the view's corner; with pick true only the pick colours are drawn.</summary>
+    public void Render(int width, int height, float scale, bool pick) => Draw(width, height, scale, pick);
 }
