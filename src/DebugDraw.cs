@@ -244,7 +244,7 @@ internal static class DebugDraw
         Matrix42 RenderMatrix = Matrix42.CreateScale(size, scale, 1) * Matrix42.CreateRotationX(90.0f * MathUtil.DegToRad) * Matrix42.CreateRotationX(angle * MathUtil.DegToRad) * Matrix42.CreateRotationZ(horangle) * Matrix42.CreateTranslation(p.X, p.Y, p.Z);
 
         texture.Bind(true);
-        AppStartup.GetMainWindow().Viewport.Shader.SetModelMatrix(RenderMatrix);
+        AppStartup.GetMainWindow().Viewport.QuadRenderer.Draw(RenderMatrix);
 
         texture.Unbind();
     }

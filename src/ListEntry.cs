@@ -9,11 +9,13 @@ internal sealed class ListEntry : ListViewItem
 {
     private readonly object data;
 
-    public ListEntry(object data, Bitmap thumbnail, string caption, string[] badges)
+    public ListEntry(object data, Image thumbnail, string caption, string[] badges)
         : base(caption ?? string.Empty)
     {
         this.data = data;
-        akiz = thumbnail;
+        akiz = thumbnail == null ? null : thumbnail as Bitmap ?? new Bitmap(thumbnail);
+        akjb = caption ?? string.Empty;
+        akja = badges ?? new string[0];
         if (badges != null)
         {
             foreach (string badge in badges)
@@ -25,6 +27,12 @@ internal sealed class ListEntry : ListViewItem
 
     /// <summary>The row's thumbnail, or null.</summary>
     public Bitmap akiz { get; set; }
+
+    /// <summary>The caption drawn in the first text column.</summary>
+    public string akjb { get; }
+
+    /// <summary>The badges drawn in the columns after the caption, one per column.</summary>
+    public string[] akja { get; }
 
     /// <summary>The data object the row stands for.</summary>
     public object akjc() => data;

@@ -116,7 +116,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 			m.WallThickness = jgi.GetWidth();
 			m.Resolution = jgk.GetWidth();
 			m.selectedParts = SceneState.GetSelectionForEdit().ToList();
-			BeginWork();
+			BeginProcessing();
 			if (AppHost.Worker.Start(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
 			{
 				SetStatus(null);

@@ -32,7 +32,6 @@ using FCore.var.UI.Panels;
 using KernelCSLib.Sys;
 using System.Windows.Forms;
 using Utilities.Extensions;
-using static FCore.sys.Components.TabControl.TabControlCore;
 namespace FCore.fui.Configuration.Panels
 {
     /// <summary>
