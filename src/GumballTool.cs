@@ -567,15 +567,15 @@ internal sealed partial class GumballTool : IDisposable {
             if (AppSettings.vln().PixelSnap && !total.Equals(Matrix4.None2)) {
                 AppSettings.vfz = true;
                 if (TargetNode != null) {
-                    agl.qof(TargetNode, false);
+                    AlignFacesCommand.AlignObject(TargetNode, false);
                 } else {
                     IEnumerable<RenderContext> selectedNodes = AppSettings.vfo.Where(it1 => it1.qwu());
                     foreach (RenderContext node in selectedNodes) {
-                        agl.qof(node, false);
+                        AlignFacesCommand.AlignObject(node, false);
                     }
                     IEnumerable<FLinkedCopy> selectedLinks = AppSettings.vfp.Where(it1 => it1.qwu());
                     foreach (FLinkedCopy link in selectedLinks) {
-                        agl.qof(link, false);
+                        AlignFacesCommand.AlignLinkedCopy(link, false);
                     }
                 }
                 AppSettings.vfz = false;
