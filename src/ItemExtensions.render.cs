@@ -1,4 +1,3 @@
-#nullable enable
 /// <summary>
 /// The enable/visible names of the panel controls for the integer and progress items, on the same
 /// flags as the other items (ItemExtensions.ColorToggle): enabled is IsActive, visible is IsLocked.
@@ -16,6 +15,4 @@ internal static class RenderItemExtensions
     /// <summary>The tooltip text, kept in the item's tag as PathRoutingView's items do.</summary>
     public static void SetToolTip(this IImageItem item, string text) => item.Tag(text);
 
-    /// <summary>The items placed in the table, in order (an empty list when it holds none).</summary>
-    public static System.Collections.Generic.List<IPropertyBag?> GetChildren(this IDisplaySettings settings) => settings.Items() ?? new System.Collections.Generic.List<IPropertyBag?>();
 }

@@ -234,7 +234,7 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
     public string GetMmValuesText()
     {
         string text = string.Empty;
-        foreach (IPropertyBag item in mmValuesGrid.GetChildren())
+        foreach (IPropertyBag item in mmValuesGrid.Items())
         {
             text = text + ((IFloatItem)item).Ratio().ToString(ResourceStrings.GetString(1582503786)) + ResourceStrings.GetString(1582500785);
         }
@@ -283,9 +283,9 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
         {
             for (int i = 0; i < parts.Length; i++)
             {
-                if (mmValuesGrid.GetChildren().Count > i)
+                if (mmValuesGrid.Items().Count > i)
                 {
-                    ((IFloatItem)mmValuesGrid.GetChildren()[i]).Ratio(float.Parse(parts[i]));
+                    ((IFloatItem)mmValuesGrid.Items()[i]).Ratio(float.Parse(parts[i]));
                 }
             }
         }
@@ -296,7 +296,7 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
     public string GetByteValuesText()
     {
         string text = string.Empty;
-        foreach (IPropertyBag item in bytesValuesGrid.GetChildren())
+        foreach (IPropertyBag item in bytesValuesGrid.Items())
         {
             text = text + ((IScalableItem)item).Level().ToString() + ResourceStrings.GetString(1582500785);
         }
@@ -341,9 +341,9 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
             {
                 // Values past the cell count are dropped. int.Parse throws on non-integer text
                 // such as a decimal, and the constructor does not catch it.
-                if (bytesValuesGrid.GetChildren().Count > i)
+                if (bytesValuesGrid.Items().Count > i)
                 {
-                    ((IScalableItem)bytesValuesGrid.GetChildren()[i]).Level(int.Parse(parts[i]));
+                    ((IScalableItem)bytesValuesGrid.Items()[i]).Level(int.Parse(parts[i]));
                 }
             }
         }
