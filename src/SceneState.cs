@@ -452,7 +452,7 @@ internal static partial class SceneState
                                     ObjectThumbnail texture = new ObjectThumbnail(uniquekey); // buffers for platform and background
                                     // Only the first mesh of the first imported object is used as
                                     // the platform.
-                                    Mesh platform = (Mesh)part.Objects.First().xgx().First();
+                                    MeshModel platform = part.Objects.First().xgx().First();
 
                                     platform.SetUpdating(false);
                                     platform.HideCreases = true;
