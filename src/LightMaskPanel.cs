@@ -277,7 +277,7 @@ internal sealed partial class LightMaskPanel : PanelBase
         #region combine
 
         // Merges every shape into one mesh, so the group ends up holding a single child.
-        Mesh combined = Mesh.Combine(st.Children(), SceneState.GetSettings().NodeLineColor);
+        MeshModel combined = MeshModel.Combine(st.Children(), SceneState.GetSettings().NodeLineColor);
         st.Children().Clear();
         st.Children().Add(combined);
 

@@ -55,4 +55,30 @@ public partial class MeshModel
         RelinkTriangles();
         RecalcBounds();
     }
+
+    /// <summary>
+    /// One mesh holding every given mesh's triangles at their placed positions (each mesh's
+    /// transform is applied to its vertices), in the given colour, with normals, adjacency and
+    /// bounds rebuilt.
+    /// </summary>
+    public static MeshModel Combine(List<MeshModel> meshes, SkiaSharp.SKColor color)
+    {
+        List<Vector33> vertices = new List<Vector33>();
+        List<Triangle2> triangles = new List<Triangle2>();
+        foreach (MeshModel mesh in meshes)
+        {
+            int offset = vertices.Count;
+            vertices.AddRange(mesh.GetTransformedVertices());
+            foreach (Triangle2 triangle in mesh.GetTriangles())
+            {
+                triangles.Add(new Triangle2(triangle.Indices[0] + offset, triangle.Indices[1] + offset, triangle.Indices[2] + offset, triangle.Normal));
+            }
+        }
+        MeshModel result = new MeshModel(color);
+        result.SetVertices(vertices.ToArray());
+        result.SetTriangles(triangles.ToArray());
+        result.RecalcTriangleNormals();
+        result.ylp(0, 0, false);
+        return result;
+    }
 }
