@@ -64,7 +64,7 @@ internal sealed class ThickenedMeshBuilder
             }
        }
 
-       Mesh mesh = new Mesh(model.GetColor());
+       MeshModel mesh = new MeshModel(model.GetColor());
        // There are three list entries per triangle.
        mesh.SetTriangles(new Triangle2[list.Count / 3]);
        mesh.yln(list.ToArray(), 30, 30, true, null);
