@@ -570,7 +570,7 @@ internal static partial class SceneState
                     bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
                     bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
                 {
-                    if (GetSettings().SliceClipping != fym.Disable)
+                    if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         result.Add(part);
                 }
                 else
@@ -604,7 +604,7 @@ internal static partial class SceneState
                         bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
                         bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
                     {
-                        if (GetSettings().SliceClipping != fym.Disable)
+                        if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                             result.Add(copy);
                     }
                     else
