@@ -60,6 +60,14 @@ internal sealed class PreviewComponent : SettingsPanelBase
   private IFloatItem sampleSpacingInput;
   private bool creatingProfile;
 
+  public PreviewComponent(ISceneNode node)
+    : base(node, CommandRegistry.PowerLatticeCommand)
+  {
+  }
+
+  /// <summary>The panel's main button (generate, or cancel while a task runs).</summary>
+  private IImageItem actionButton => mainItem;
+
   protected override void OnLoaded()
   {
     removeButton.AddClickedHandler(new EventHandler(OnRemoveClicked));
@@ -219,7 +227,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     // The hidden, locked task's start action is GenerateOrCancelSupports. That call sees this tool
     // type and generates for pendingModels.
-    ObjectSelectionTask task = new ObjectSelectionTask(ResourceStrings2.SelectObjectsTitle(), (RenderContext) null, true);
+    ObjectSelectionTask task = new ObjectSelectionTask(ResourceStrings2.SelectObjectsTitle(), (Action) null, true);
     task.SetVisible(false);
     task.SetLocked(true);
     task.SetStartAction(new Action(this.GenerateOrCancelSupports));

@@ -452,7 +452,7 @@ internal static partial class SceneState
                                     ObjectThumbnail texture = new ObjectThumbnail(uniquekey); // buffers for platform and background
                                     // Only the first mesh of the first imported object is used as
                                     // the platform.
-                                    Mesh platform = (Mesh)part.Objects.First().xgx().First();
+                                    MeshModel platform = part.Objects.First().xgx().First();
 
                                     platform.SetUpdating(false);
                                     platform.HideCreases = true;
@@ -570,7 +570,7 @@ internal static partial class SceneState
                     bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
                     bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
                 {
-                    if (GetSettings().SliceClipping != fym.Disable)
+                    if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         result.Add(part);
                 }
                 else
@@ -604,7 +604,7 @@ internal static partial class SceneState
                         bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
                         bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
                     {
-                        if (GetSettings().SliceClipping != fym.Disable)
+                        if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                             result.Add(copy);
                     }
                     else
@@ -1223,7 +1223,7 @@ internal static partial class SceneState
         }
         foreach (FLinkedCopy copy in linkedCopies)
         {
-            copy.__n0d77eebadd43114df3d5c2d6();
+            copy.Render();
         }
     }
 
@@ -1244,7 +1244,7 @@ internal static partial class SceneState
 
             foreach (MeshModel mesh in part.xgx())
             {
-                mesh.__n0d77eebadd43114df3d5c2d6(default(DrawOptions?), null);
+                mesh.Render(default(DrawOptions?), null);
             }
         }
     }
@@ -1257,7 +1257,7 @@ internal static partial class SceneState
         }
         foreach (FLinkedCopy copy in linkedCopies)
         {
-            copy.ClearPick();
+            copy.PrintOutline();
         }
     }
 

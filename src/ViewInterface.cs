@@ -35,7 +35,7 @@ internal sealed class PartListPanel : PanelBase
 
     private void BuildLayout()
     {
-        SetAutoScroll(true);
+        anfg(true);
         grid.SetValues(new float[] { 30f, 70f });
         grid.ApplyValues(new object[] { headerLabel });
         grid.ApplyValues(new object[] { toggleButton, EncodedStringTable.LookupString(-2032513257) });
@@ -54,7 +54,7 @@ internal sealed class PartListPanel : PanelBase
             checkBoxes.Add(checkBox);
             grid.ApplyValues(new object[] { checkBox });
         }
-        ((IToolItem)Window).AddItems(new IPersistable[] { grid, ButtonPanel });
+        ((IToolItem)ContentView).AddItems(new IPersistable[] { grid, PreviewControl });
     }
 
     protected override void OnShown(object sender, EventArgs e)
@@ -105,7 +105,7 @@ internal sealed class PartListPanel : PanelBase
 
     public void Present()
     {
-        Window.Refresh();
+        ContentView.Refresh();
     }
 }
 
@@ -345,7 +345,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
     {
         SetCategory(EncodedStringTable.LookupString(-2032478295));
         SetDescription(EncodedStringTable.LookupString(-2032496288));
-        SetHotKey(KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Shift);
+        SetShortcut(KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Shift);
         SetRequiresSelection(true);
         SetElementType(typeof(CrossMarkerScene));
         SetHelpText(LocalizedStrings.LocalizedText2032478363());
@@ -382,7 +382,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
                     continue;
                 }
                 // A lattice selected as a whole, with no sub-selection, is removed as an object.
-                if (!lattice.HasSubSelection())
+                if (!lattice.xhd())
                 {
                     batch.AddChild(new ItemRegistration(stlObject, child));
                     continue;
