@@ -34,7 +34,6 @@ internal partial class CanvasBase
 
     protected void akfo(SKColor color, string text, float x, float y, float scale, bool bold) => DrawLabel(color, text, x, y, scale, bold);
 
-    protected void akfm(int number, SKColor color) => DrawNumber(number, color);
 
     protected void DrawDisc(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
 

@@ -10,8 +10,6 @@ internal partial class CanvasBase
 
     protected SKColor PrimaryColor() => HighlightColor();
 
-    protected SKColor GetPrimaryColor() => HighlightColor();
-
     protected SKColor GetForeColor() => ForegroundColor();
 
     protected void DrawPolyline(SKPoint[] points, SKColor color, bool outline, string outlineColor, float outlineWidth) => DrawPolygon(points, color, outline, outlineColor, outlineWidth);
