@@ -5,7 +5,7 @@ using System.Globalization;
 /// <summary>
 /// Base class for named settings list entries. Every name starts with "$".
 /// </summary>
-public abstract class ListElement
+public abstract partial class ListElement
 {
 	private string name;
 

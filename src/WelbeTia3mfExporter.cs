@@ -28,7 +28,7 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
         FRSjobinfo jobinfo = new FRSjobinfo();
         FRSSource exSource = new FRSSource()
         {
-            Software = ColorPalette.GetProductName(),
+            Application = ColorPalette.GetProductName(),
             Version = SceneState.installedVersion.ToString(),
         };
         // The date uses local time.

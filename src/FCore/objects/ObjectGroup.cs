@@ -226,7 +226,7 @@ namespace FCore.objects
         public virtual void ResetDisplay()
         {
             // Item1 becomes the primary box and Item2 the secondary box.
-            Tuple<BoundingBox2, BoundingBox2> bounds = AppStartup.GetDeviceMonitor().ComputeBounds(this);
+            Tuple<BoundingBox2, BoundingBox2> bounds = AppStartup.GetDeviceMonitor().Split(this);
             SetPrimaryBounds(bounds.Item1);
             SetSecondaryBounds(bounds.Item2);
         }
@@ -652,7 +652,7 @@ namespace FCore.objects
 
         public void DrawChildren()
         {
-            if (SceneState.HasNonDefaultTool() && !SceneState.activeMode.ShowsChildren())
+            if (SceneState.HasNonDefaultTool() && !SceneState.activeMode.GetIsHidden())
                 return;
             if (SceneState.GetPaused())
                 return;
@@ -683,7 +683,7 @@ namespace FCore.objects
             // skipped when the active tool hides them.
             if (SceneState.cameraMode != CameraModeKind.SupportEdit)
                 GetMeshes().ForEach(mesh => mesh.ClearPick());
-            if (SceneState.HasNonDefaultTool() && !SceneState.activeMode.ShowsChildren())
+            if (SceneState.HasNonDefaultTool() && !SceneState.activeMode.GetIsHidden())
                 return;
             foreach (AttachedObjectGroup child in GetChildren())
             {
@@ -1151,7 +1151,7 @@ namespace FCore.objects
                 foreach (ContourNode contour in contours)
                 {
                     List<Vector2D> currentPolygon = new List<Vector2D>();
-                    foreach (Vector2D point in contour.GetOutline())
+                    foreach (DSVertex point in contour.GetOutline())
                     {
                         // Pixel-to-world mapping. With min X 10, density 0.5 and border 5, startX
                         // is 7.5, so pixel 5 maps to X 10, the box edge.
@@ -1165,10 +1165,10 @@ namespace FCore.objects
                     }
                     outlines.Add(currentPolygon);
                     polyCount++;
-                    foreach (ContourNode hole in contour.Holes)
+                    foreach (ContourNode hole in contour.InnerPolys)
                     {
                         List<Vector2D> holePolygon = new List<Vector2D>();
-                        foreach (Vector2D point in hole.GetOutline())
+                        foreach (DSVertex point in hole.GetOutline())
                         {
                             holePolygon.Add(new Vector2D(startX + point.X * density, startY + point.Y * density));
                         }

@@ -1,0 +1,99 @@
+using FCore.objects;
+
+/// <summary>
+/// The print-check overlay of an object group: the counts of the three kinds of issue the last
+/// check of the part found, and whether it found a general issue. The check stores its results
+/// with SetIssues; Update attaches the overlay to the (possibly re-created) part and makes the
+/// stored results current, nxk marks them stale before a new support run.
+/// </summary>
+public sealed class ObjectOverlay : System.IDisposable
+{
+    private ObjectGroup owner;
+    private bool analysed;
+    private int firstIssueCount;
+    private int secondIssueCount;
+    private int thirdIssueCount;
+    private bool generalIssue;
+
+    /// <summary>True while the results are stale (the part changed after the last Update).</summary>
+    public bool nvw;
+
+    public ObjectOverlay(ObjectGroup owner)
+    {
+        this.owner = owner;
+    }
+
+    public ObjectGroup GetOwner() => owner;
+
+    /// <summary>Stores the results of a check of the part.</summary>
+    public void SetIssues(int first, int second, int third, bool general)
+    {
+        firstIssueCount = first;
+        secondIssueCount = second;
+        thirdIssueCount = third;
+        generalIssue = general;
+        analysed = true;
+    }
+
+    /// <summary>Attaches the overlay to the part and makes its results current.</summary>
+    public void Update(ObjectGroup group)
+    {
+        owner = group;
+        analysed = true;
+        nvw = false;
+    }
+
+    /// <summary>Marks the results stale; they are kept until the next Update.</summary>
+    public void nxk()
+    {
+        nvw = true;
+    }
+
+    /// <summary>True once the part was checked.</summary>
+    public bool nwz() => analysed;
+
+    /// <summary>True while the part was not checked.</summary>
+    public bool IsEmpty => !analysed;
+
+    public int GetFirstIssueCount() => firstIssueCount;
+
+    public int GetSecondIssueCount() => secondIssueCount;
+
+    public int GetThirdIssueCount() => thirdIssueCount;
+
+    public bool HasGeneralIssue() => generalIssue;
+
+    /// <summary>The names the print check uses for the three counts.</summary>
+    public int nxa() => GetFirstIssueCount();
+
+    public int nxc() => GetSecondIssueCount();
+
+    public int nxb() => GetThirdIssueCount();
+
+    /// <summary>A copy of the results attached to another part (a clone of the owner).</summary>
+    public ObjectOverlay CloneFor(ObjectGroup group)
+    {
+        ObjectOverlay copy = (ObjectOverlay)MemberwiseClone();
+        copy.owner = group;
+        return copy;
+    }
+
+    /// <summary>Per-face colouring of the meshes; null draws them in their own colour.</summary>
+    public DrawOptions? GetFaceColors() => null;
+
+    /// <summary>Texture marking faces; null marks none.</summary>
+    public ImageHolder GetFaceMarks() => null;
+
+    /// <summary>Draws the part's labels; the overlay holds none besides its counts.</summary>
+    public void DrawLabels(ObjectGroup group)
+    {
+    }
+
+    /// <summary>Forgets the results.</summary>
+    public void Dispose()
+    {
+        analysed = false;
+        firstIssueCount = secondIssueCount = thirdIssueCount = 0;
+        generalIssue = false;
+    }
+}
