@@ -715,22 +715,22 @@ namespace FCore.objects
 				}
 				if (AppSettings.GetConfig().DrawCriticalArea)
 				{
-					CommandRegistry.Graphics.SetBlendMode(1);
+					AppHost.GetDrawCommandSink().SetBlendMode(1);
 				}
 				if (AppSettings.Style != ViewStyle.AttributeIcon || !AppSettings.IsDragging || AppSettings.IsIdle())
 				{
 					mesh.Render(sliceAnalysis?.GetPreviewSettings(), sliceAnalysis?.GetPreviewMesh());
 				}
-				CommandRegistry.Graphics.SetBlendMode(0);
+				AppHost.GetDrawCommandSink().SetBlendMode(0);
 			}
 			if (AppSettings.Style != ViewStyle.AttributeIcon)
 			{
 				if (AppSettings.GetConfig().DrawCriticalArea)
 				{
-					CommandRegistry.Graphics.SetBlendMode(1);
+					AppHost.GetDrawCommandSink().SetBlendMode(1);
 				}
 				DrawByState();
-				CommandRegistry.Graphics.SetBlendMode(0);
+				AppHost.GetDrawCommandSink().SetBlendMode(0);
 			}
 			if (!AppSettings.IsDragging && !AppSettings.IsRotating && !AppSettings.View.TranslateMode)
 			{
@@ -1218,10 +1218,10 @@ namespace FCore.objects
 
 		public List<Vector2> GetOutlinePoints()
 		{
-			Vector3[] outline = GetMeshes().First().GetOutline();
+			Vector3[] outline = GetMeshes().First().GetTransformedVertices();
 			List<Vector2> points = outline.Select((Vector3 point) => point.Xy()).ToList();
 			ProgressReporter.Report(0, 100, ResourceStrings.GetString(1582395402) + Name);
-			return PointSetUtil.Simplify(points);
+			return PointSetUtil.ConvexHull(points);
 		}
 
 		/// <summary>
@@ -1295,14 +1295,14 @@ namespace FCore.objects
 				// The row count comes from the buffer length, so the buffer must hold resolution
 				// entries per row.
 				ContourTracer contourTracer = new ContourTracer(pixels, resolution, pixels.Length / resolution, true, 1, 2);
-				List<Contour> contours = contourTracer.Trace(255);
+				List<ContourNode> contours = contourTracer.GetContours(255);
 				List<List<Vector2>> outers = new List<List<Vector2>>();
 				List<List<Vector2>> holes = new List<List<Vector2>>();
 				int outerCount = 0;
-				foreach (Contour contour in contours)
+				foreach (ContourNode contour in contours)
 				{
 					List<Vector2> outer = new List<Vector2>();
-					foreach (Vector2 point in contour.GetPoints())
+					foreach (DSVertex point in contour.GetOutline())
 					{
 						outer.Add(new Vector2(originX + point.X * pixelSize, originY + point.Y * pixelSize));
 					}
@@ -1314,10 +1314,10 @@ namespace FCore.objects
 					}
 					outers.Add(outer);
 					outerCount++;
-					foreach (Contour holeContour in contour.Holes)
+					foreach (ContourNode holeContour in contour.InnerPolys)
 					{
 						List<Vector2> hole = new List<Vector2>();
-						foreach (Vector2 point in holeContour.GetPoints())
+						foreach (DSVertex point in holeContour.GetOutline())
 						{
 							hole.Add(new Vector2(originX + point.X * pixelSize, originY + point.Y * pixelSize));
 						}
@@ -1414,7 +1414,7 @@ namespace FCore.objects
 			if (IsInverted())
 			{
 				Vector3 size = GetPrimaryBox().Size();
-				Vector3 scalePercent = GetMeshes().First().GetScale() * 100f;
+				Vector3 scalePercent = new Vector3(GetMeshes().First().GetScale() * 100f);
 				ObjectProperties properties = new ObjectProperties();
 				properties.ObjectName = Name;
 				properties.SurfaceMm2 = -1f;
@@ -1434,7 +1434,7 @@ namespace FCore.objects
 				return properties;
 			}
 			Vector3 boxSize = GetSecondaryBox().Size();
-			Vector3 scale = GetMeshes().First().GetScale() * 100f;
+			Vector3 scale = new Vector3(GetMeshes().First().GetScale() * 100f);
 			ObjectProperties report = new ObjectProperties();
 			report.ObjectName = Name;
 			// GetTotalHeight sums surface area and GetTotalSize sums volume, each over own meshes
@@ -1640,9 +1640,9 @@ namespace FCore.objects
 						NeighborA = mesh.GetFaces()[face].Neighbors[0],
 						NeighborB = mesh.GetFaces()[face].Neighbors[1],
 						NeighborC = mesh.GetFaces()[face].Neighbors[2],
-						EdgeA = mesh.GetFaces()[face].NeighborEdges[0],
-						EdgeB = mesh.GetFaces()[face].NeighborEdges[1],
-						EdgeC = mesh.GetFaces()[face].NeighborEdges[2]
+						EdgeA = NeighborEdge(mesh, face, 0),
+						EdgeB = NeighborEdge(mesh, face, 1),
+						EdgeC = NeighborEdge(mesh, face, 2)
 					};
 				}
 				return new Triangle(mesh.GetFaceVertex(face, 0), mesh.GetFaceVertex(face, 1), mesh.GetFaceVertex(face, 2), SKColors.Gray, Id, face);
@@ -1666,14 +1666,14 @@ namespace FCore.objects
 				{
 					if (child is Bendable bendable)
 					{
-						foreach (BeamNode beam in bendable.GetBeams().Where((BeamNode node) => node.IsFilled()))
+						foreach (BeamNode beam in bendable.Nodes().Where((BeamNode node) => node.IsFilled()))
 						{
 							if (beam.GetMesh() != null)
 							{
 								paths.Add(beam.GetMesh());
 							}
 						}
-						foreach (Connection connection in bendable.GetConnections().Where((Connection link) => link.IsLinked()))
+						foreach (Connection connection in bendable.Segments().Where((Connection link) => link.IsLinked()))
 						{
 							if (connection.GetMesh() != null)
 							{
@@ -1711,14 +1711,14 @@ namespace FCore.objects
 				{
 					if (child is Bendable bendable)
 					{
-						foreach (BeamNode beam in bendable.GetBeams().Where((BeamNode node) => node.IsFilled()))
+						foreach (BeamNode beam in bendable.Nodes().Where((BeamNode node) => node.IsFilled()))
 						{
 							if (beam.GetMesh() != null)
 							{
 								paths.Add(beam.GetMesh());
 							}
 						}
-						foreach (Connection connection in bendable.GetConnections().Where((Connection link) => link.IsLinked()))
+						foreach (Connection connection in bendable.Segments().Where((Connection link) => link.IsLinked()))
 						{
 							if (connection.GetMesh() != null)
 							{
@@ -1808,9 +1808,9 @@ namespace FCore.objects
 			foreach (Mesh path in paths)
 			{
 				IndexRange range = new IndexRange();
-				range.start = merged.GetBaseIndex() + offset;
+				range.start = merged.GetBaseIndexValue() + offset;
 				range.length = (uint)path.GetFaces().Length;
-				range.baseIndex = path.GetBaseIndex();
+				range.baseIndex = path.GetBaseIndexValue();
 				segmentRanges.Add(range);
 				offset += (uint)path.GetFaces().Length;
 			}

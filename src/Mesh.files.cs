@@ -1,0 +1,14 @@
+/// <summary>
+/// The names the models (RenderContext) use for the mesh's transform and drawing steps.
+/// </summary>
+public partial class Mesh
+{
+    /// <summary>Forgets the GL handles so the mesh builds its own buffers on the next draw.</summary>
+    public void DetachParent() => ResetRenderState();
+
+    /// <summary>Draws the mesh with no slice and no target texture.</summary>
+    public void UpdateRenderState() => Render(null, null);
+
+    /// <summary>Applies a matrix to the mesh's transform.</summary>
+    public void ApplyTransform(Matrix4 matrix) => ApplyMatrix(matrix);
+}
