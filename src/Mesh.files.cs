@@ -12,3 +12,12 @@ public partial class Mesh
     /// <summary>Applies a matrix to the mesh's transform.</summary>
     public void ApplyTransform(Matrix4 matrix) => ApplyMatrix(matrix);
 }
+
+public partial class Mesh
+{
+    /// <summary>True while the mesh has no vertex buffer to draw from.</summary>
+    public bool IsHidden() => vertexBuffer == -1;
+
+    /// <summary>Draws the triangles with the program set up by the caller.</summary>
+    public void AfterDraw() => DrawTriangles();
+}

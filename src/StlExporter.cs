@@ -58,7 +58,7 @@ internal sealed class AmfModelImporter : ModelImporter
                 int steps = total / 30;
                 int UP = 0;
                 int v = 0;
-                foreach (Volume objectmesh in item.MeshContent.dje_zHTTUFVZ7_ejd)
+                foreach (Volume2 objectmesh in item.MeshContent.Volumes)
                 {
                     m = new
                     {
@@ -66,9 +66,9 @@ internal sealed class AmfModelImporter : ModelImporter
                     };
                     foreach (Triangle4 triangle in objectmesh.Triangles)
                     {
-                        Vector3 p = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
-                        Vector3 p2 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
-                        Vector3 p3 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Z);
+                        Vector3 p2 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Z);
+                        Vector3 p3 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Z);
                         vertices.Add(Vector3.aruw(p2 - p, p3 - p).arui());
                         indices.Add(p);
                         indices.Add(p2);
@@ -87,7 +87,7 @@ internal sealed class AmfModelImporter : ModelImporter
                 {
                     // Each 0..1 component is scaled to a byte, so 1.0 gives 255 and 0.5 gives 127
                     // because the cast truncates.
-                    fStl.sqc(new SKColor((byte)(mat.Color.dje_zUY6QVCGW_ejd * 255), (byte)(mat.Color.dje_zM84EF9QH_ejd * 255), (byte)(mat.Color.dje_zBRPHYAF7_ejd * 255), (byte)(mat.Color.dje_zRKMQ465J_ejd * 255)));
+                    fStl.sqc(new SKColor((byte)(mat.Color.Red * 255), (byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255)));
                 }
                 // There is one Triangle2 per collected normal, so face i gets normal i and corners
                 // 3i to 3i+2 of the array added to meshTriangles.
@@ -111,7 +111,7 @@ internal sealed class AmfModelImporter : ModelImporter
             {
                 _ = item.CountTriangles() / 30;
                 List<FaceMesh> meshes = new List<FaceMesh>();
-                foreach (var objectmesh in item.MeshContent.dje_zHTTUFVZ7_ejd)
+                foreach (var objectmesh in item.MeshContent.Volumes)
                 {
                     // The mesh stays gray unless the volume's material id matches a material.
                     FaceMesh fStl = new FaceMesh(AppSettings.ReserveNextId(objectmesh.Triangles.Count), SKColors.Gray);
@@ -120,9 +120,9 @@ internal sealed class AmfModelImporter : ModelImporter
                     int v = 0;
                     foreach (Triangle4 triangle in objectmesh.Triangles)
                     {
-                        Vector3 p = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex1].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
-                        Vector3 p2 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex2].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
-                        Vector3 p3 = new Vector3(item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTB2J43P4_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_z2TBKPFUF_ejd, item.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.dje_zV8J38HBU_ejd[triangle.Vertex3].dje_zM3WPJ6MF_ejd.dje_zTFK5YCCZ_ejd);
+                        Vector3 p = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Z);
+                        Vector3 p2 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Z);
+                        Vector3 p3 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Z);
                         fStl.sow()[v].Normal = Vector3.aruw(p2 - p, p3 - p).arui();
                         distinctDbg.Add(p);
                         distinctDbg.Add(p2);
@@ -136,7 +136,7 @@ internal sealed class AmfModelImporter : ModelImporter
                     var mat = deserialize.Materials.Where(a => a.Id == objectmesh.Materialid).FirstOrDefault();
                     if (mat != null)
                     {
-                        fStl.sqc(new SKColor((byte)(mat.Color.dje_zM84EF9QH_ejd * 255), (byte)(mat.Color.dje_zBRPHYAF7_ejd * 255), (byte)(mat.Color.dje_zRKMQ465J_ejd * 255), (byte)(mat.Color.dje_zUY6QVCGW_ejd * 255)));
+                        fStl.sqc(new SKColor((byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255), (byte)(mat.Color.Red * 255)));
                     }
                     meshes.Add(fStl);
                 }

@@ -99,12 +99,12 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
 
   public FLinkedCopy CloneCopy()
   {
-    return (FLinkedCopy)CreateClone();
+    return (FLinkedCopy)CloneCore();
   }
 
-  protected override object CreateClone()
+  protected override EditableObject CloneCore()
   {
-    FLinkedCopy baseclone = (FLinkedCopy)base.CreateClone();
+    FLinkedCopy baseclone = (FLinkedCopy)base.CloneCore();
     FLinkedCopy clone = baseclone;
     // The clone shares the same linked part but gets its own picking id, so the two copies are
     // picked separately.
@@ -151,7 +151,7 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
 
     // Recomputed from the part's current centre. In the example above, if the centre moves to
     // (12,0,5), the result goes from (20,0,0) to (18,0,0).
-    return new Vector3((GetOffset() - _linkedCopy.GetSecondaryBox().Center()).ToVector());
+    return GetOffset() - _linkedCopy.GetSecondaryBox().Center();
   }
 
   public override void Render()
@@ -226,7 +226,7 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
     }
   }
 
-  public override void PrintOutline()
+  public void PrintOutline()
   {
     if (!Visible) return;
     if (!EnsureLinkedObject()) return;
@@ -249,19 +249,19 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
     Graphics2.Picking().Flush();
   }
 
-  public override void ResetAppearance()
+  public void ResetAppearance()
   {
     GumballState.SetAll(false);
     GumballState.Visible = true;
     GumballState.Active = true;
   }
 
-  public override Boolean MatchesPenIndex(UInt32 hiddenId)
+  public Boolean MatchesPenIndex(UInt32 hiddenId)
   {
     return _stencilId == hiddenId;
   }
 
-  public override void OnSelected(UInt32 newId)
+  public void OnSelected(UInt32 newId)
   {
     Selected(true);
   }
@@ -326,7 +326,7 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
     return bmatrix;
   }
 
-  public override Single GetLinkedLength()
+  public Single GetLinkedLength()
   {
     if (!EnsureLinkedObject()) return 0;
     return _linkedCopy.GetTotalSize();

@@ -1,0 +1,30 @@
+using System;
+using FCore.objects;
+
+namespace FCore.fobject;
+
+/// <summary>
+/// The EditableObject steps the linked copy fills in, each reaching the copy's own member of the
+/// same role, and the selection flag under the name the copy uses.
+/// </summary>
+public sealed partial class FLinkedCopy
+{
+  /// <summary>Whether the copy is selected (marked).</summary>
+  private Boolean Selected() => IsMarked();
+
+  private void Selected(Boolean value) => SetMarked(value);
+
+  /// <summary>The pick pass.</summary>
+  public override void ReleaseResources() => PrintOutline();
+
+  public override void ResetStyles() => ResetAppearance();
+
+  public override Boolean ContainsMask(UInt32 mask) => MatchesPenIndex(mask);
+
+  public override void Select(UInt32 mask) => OnSelected(mask);
+
+  public override void Deselect(UInt32 mask) => OnDeselected(mask);
+
+  /// <summary>Volume of the linked part.</summary>
+  public override Single GetTotalWidth() => GetLinkedLength();
+}
