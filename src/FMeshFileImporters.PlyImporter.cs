@@ -8,6 +8,13 @@ using System.Xml.Serialization;
 using FCore.objects;
 using SkiaSharp;
 
+/// <summary>
+/// Imports a polygon file as one mesh object. The header is parsed first, and its element list
+/// drives both the ASCII and the binary body readers, which must visit elements in header order.
+/// </summary>
+[ToolbarHint(".ply", CommandCategory.Open, @"
+     (Polygon file format) Used in some 3d scanners & dental industry
+    ", 0)]
 internal sealed class PlyFileImporter : ImportOperation
 {
     private Mesh currentMesh;
@@ -351,13 +358,13 @@ internal sealed class PlyFileImporter : ImportOperation
                     // stays 0.
                     foreach (FormatDescriptor propertie in head.Entries)
                     {
-                        if (propertie.amls == @"x")
+                        if (propertie.payload == @"x")
                         {
-                            if (propertie.amlo == @"float")
+                            if (propertie.kind == @"float")
                             {
                                 X = binReader.ReadSingle();
                             }
-                            else if (propertie.amlo == @"double")
+                            else if (propertie.kind == @"double")
                             {
                                 X = (float)binReader.ReadDouble();
                             }
@@ -367,13 +374,13 @@ internal sealed class PlyFileImporter : ImportOperation
                                 continue;
                             }
                         }
-                        else if (propertie.amls == @"y")
+                        else if (propertie.payload == @"y")
                         {
-                            if (propertie.amlo == @"float")
+                            if (propertie.kind == @"float")
                             {
                                 Y = binReader.ReadSingle();
                             }
-                            else if (propertie.amlo == @"double")
+                            else if (propertie.kind == @"double")
                             {
                                 Y = (float)binReader.ReadDouble();
                             }
@@ -383,13 +390,13 @@ internal sealed class PlyFileImporter : ImportOperation
                                 continue;
                             }
                         }
-                        else if (propertie.amls == @"z")
+                        else if (propertie.payload == @"z")
                         {
-                            if (propertie.amlo == @"float")
+                            if (propertie.kind == @"float")
                             {
                                 Z = binReader.ReadSingle();
                             }
-                            else if (propertie.amlo == @"double")
+                            else if (propertie.kind == @"double")
                             {
                                 Z = (float)binReader.ReadDouble();
                             }
@@ -425,7 +432,7 @@ internal sealed class PlyFileImporter : ImportOperation
                 {
                     foreach (FormatDescriptor propertie in head.Entries)
                     {
-                        if (propertie.amlo == EncodedStringTable.LookupString(-2032618497))
+                        if (propertie.kind == EncodedStringTable.LookupString(-2032618497))
                         {
                             int charCount = 0;
                             if (propertie.firstOperand == @"uchar" ||

@@ -9,14 +9,6 @@ using FCore.objects;
 using SkiaSharp;
 
 /// <summary>
-/// Imports a polygon file as one mesh object. The header is parsed first, and its element list
-/// drives both the ASCII and the binary body readers, which must visit elements in header order.
-/// </summary>
-[ToolbarHint(".ply", CommandCategory.Open, @"
-     (Polygon file format) Used in some 3d scanners & dental industry
-    ", 0)]
-
-/// <summary>
 /// Imports every model part of a 3MF zip archive. Each resource with triangles becomes one object,
 /// or one object per build item that places it. Coordinates are not unit-scaled here.
 /// </summary>
@@ -66,7 +58,7 @@ internal sealed class ThreeMfImporter : ImportOperation
     private void processModel(Stream stream)
     {
         Model file = (Model)new XmlSerializer(typeof(Model)).Deserialize(stream);
-        foreach (var resource in file.Resources.dje_z7RHUKAKN_ejd)
+        foreach (var resource in file.Resources.Objects)
         {
             List<Vector33> verts = new List<Vector33>();
             List<Vector33> normals = new List<Vector33>();
@@ -85,16 +77,16 @@ internal sealed class ThreeMfImporter : ImportOperation
 
             foreach (Mesh2 mesh in resource.Meshes)
             {
-                foreach (Triangle5 triangle in mesh.Triangles.dje_zLG6RS4FV_ejd)
+                foreach (Triangle5 triangle in mesh.Triangles.Triangle)
                 {
                     // Triangles index the mesh's own vertex list. Corners are copied per triangle,
                     // so shared vertices are duplicated in the output.
-                    Vector33 tvv1 = new Vector33(mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V1].X, mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V1].Y,
-                        mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V1].Z);
-                    Vector33 tvv2 = new Vector33(mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V2].X, mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V2].Y,
-                        mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V2].Z);
-                    Vector33 tvv3 = new Vector33(mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V3].X, mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V3].Y,
-                        mesh.Vertices.dje_z78VDJQWK_ejd[triangle.V3].Z);
+                    Vector33 tvv1 = new Vector33(mesh.Vertices.Vertices[triangle.V1].X, mesh.Vertices.Vertices[triangle.V1].Y,
+                        mesh.Vertices.Vertices[triangle.V1].Z);
+                    Vector33 tvv2 = new Vector33(mesh.Vertices.Vertices[triangle.V2].X, mesh.Vertices.Vertices[triangle.V2].Y,
+                        mesh.Vertices.Vertices[triangle.V2].Z);
+                    Vector33 tvv3 = new Vector33(mesh.Vertices.Vertices[triangle.V3].X, mesh.Vertices.Vertices[triangle.V3].Y,
+                        mesh.Vertices.Vertices[triangle.V3].Z);
                     // The normal is added together with its three corners, keeping the
                     // one-to-three pairing that create3mf relies on.
                     normals.Add(Vector33.asyu(tvv2 - tvv1, tvv3 - tvv1).asyi());
@@ -115,10 +107,10 @@ internal sealed class ThreeMfImporter : ImportOperation
             // The default colour is replaced only when both property indices are set and PIndex
             // lies within the colour list.
             if (resource.PropertyId != -1 && resource.PIndex != -1 &&
-                file.Resources.dje_z23LLWXKH3FTFJSLD8PRJQULRDLMQ_ejd != null && file.Resources.dje_z23LLWXKH3FTFJSLD8PRJQULRDLMQ_ejd.dje_z6SC9BAUC_ejd != null &&
-                file.Resources.dje_z23LLWXKH3FTFJSLD8PRJQULRDLMQ_ejd.dje_z6SC9BAUC_ejd.Count > resource.PIndex)
+                file.Resources.BaseMaterials != null && file.Resources.BaseMaterials.Bases != null &&
+                file.Resources.BaseMaterials.Bases.Count > resource.PIndex)
             {
-                newc = DrawingHelpers.ParseColor(file.Resources.dje_z23LLWXKH3FTFJSLD8PRJQULRDLMQ_ejd.dje_z6SC9BAUC_ejd[resource.PIndex].Displaycolor);
+                newc = DrawingHelpers.ParseColor(file.Resources.BaseMaterials.Bases[resource.PIndex].Displaycolor);
             }
 
             string name = ListUtil.epn(resource.Name);
@@ -128,14 +120,14 @@ internal sealed class ThreeMfImporter : ImportOperation
                 name = GetFileName() + @"." + resource.Id + @".stl";
             }
 
-            if ((file.Build != null) && (file.Build.dje_zG3F79QUG_ejd != null) &&
-                file.Build.dje_zG3F79QUG_ejd.Where(r => r.Objectid.Equals(resource.Id)).Count() > 0)
+            if ((file.Build != null) && (file.Build.Items != null) &&
+                file.Build.Items.Where(r => r.Objectid.Equals(resource.Id)).Count() > 0)
             {
                 // One copy per build item placing this resource, named with a running suffix:
                 // "gear" with two items gives "gear.c1.stl" and "gear.c2.stl". Resources that no
                 // build item places are imported once, untransformed.
                 int tvi = 1;
-                foreach (BuildItem buildItem in file.Build.dje_zG3F79QUG_ejd.Where(r =>
+                foreach (BuildItem buildItem in file.Build.Items.Where(r =>
                              r.Objectid.Equals(resource.Id)))
                 {
                     create3mf(verts, normals, newc, name + @".c" + tvi + @".stl", buildItem.Transform);

@@ -1,3 +1,5 @@
 // Joins of the file import/export part.
 // FirmwareException (thrown when a project file's checksum does not match) is the project-load error.
 global using FirmwareException = DocumentLoadException;
+// The 3MF <object> element of Resources2 is ModelObject (meshes, name, property ids).
+global using VmfGeometry = ModelObject;
