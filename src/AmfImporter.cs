@@ -58,8 +58,8 @@ internal sealed class AmfImporter : ImportOperation
                 int pers = 0;
                 int currentvert = 0;
                 string materialid = EncodedStringTable.LookupString(-2032480250);
-                var vertex = o.Mesh.dje_zD9UK9KMMXPNV3G6A6KKTC_ejd.dje_z78VDJQWK_ejd;
-                foreach (var t in o.Mesh.dje_zFYFE8FFT_ejd)
+                var vertex = o.Mesh.Vertices.Items;
+                foreach (var t in o.Mesh.Volumes)
                 {
                     // This is overwritten for each volume, so the object's color comes only from
                     // the last volume's material.
@@ -68,12 +68,12 @@ internal sealed class AmfImporter : ImportOperation
                     {
                         // Indices point into the object-wide vertex list, which all volumes of the
                         // object share.
-                        var c1 = vertex[v.dje_zF8SXGTSK_ejd].dje_zKATBBCLS_ejd;
-                        var c2 = vertex[v.dje_z9K56EWCZ_ejd].dje_zKATBBCLS_ejd;
-                        var c3 = vertex[v.dje_z9BRWVEUF_ejd].dje_zKATBBCLS_ejd;
-                        Vector33 p1 = new(c1.dje_z4YYDLJFR_ejd, c1.dje_zSSQQKY5C_ejd, c1.dje_zQ2HGKRSG_ejd);
-                        Vector33 p2 = new(c2.dje_z4YYDLJFR_ejd, c2.dje_zSSQQKY5C_ejd, c2.dje_zQ2HGKRSG_ejd);
-                        Vector33 p3 = new(c3.dje_z4YYDLJFR_ejd, c3.dje_zSSQQKY5C_ejd, c3.dje_zQ2HGKRSG_ejd);
+                        var c1 = vertex[v.Vertex1].Coordinates;
+                        var c2 = vertex[v.Vertex2].Coordinates;
+                        var c3 = vertex[v.Vertex3].Coordinates;
+                        Vector33 p1 = new(c1.X, c1.Y, c1.Z);
+                        Vector33 p2 = new(c2.X, c2.Y, c2.Z);
+                        Vector33 p3 = new(c3.X, c3.Y, c3.Z);
                         // meshatt gets one entry per triangle. Triangle i owns meshvert entries 3i
                         // to 3i+2, so both lists must grow together.
                         meshatt.Add(Vector33.asyu(p2 - p1, p3 - p1).asyi());
@@ -94,7 +94,7 @@ internal sealed class AmfImporter : ImportOperation
                 var norm = root.Materials.Where(x => x.Id == materialid).FirstOrDefault();
                 // Channels go from 0..1 to bytes, and the cast truncates, so 0.5 gives 127.
                 if (norm != null)
-                    me.hmt(new SKColor((byte)(norm.dje_zFPMQULE2_ejd.dje_zCQXPES7E_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_z56LQM69N_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zZAA85P5J_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zRDXD7SJQ_ejd * 255f)));
+                    me.hmt(new SKColor((byte)(norm.Color.Red * 255f), (byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f)));
                 // The array is sized to the triangle count so that index i lines up with
                 // meshatt[i].
                 me.hlq(new Triangle2[meshatt.Count]);
@@ -119,8 +119,8 @@ internal sealed class AmfImporter : ImportOperation
             foreach (var o in root.Objects)
             {
                 List<Mesh> obj0 = new List<Mesh>();
-                var vertex = o.Mesh.dje_zD9UK9KMMXPNV3G6A6KKTC_ejd.dje_z78VDJQWK_ejd;
-                foreach (var v in o.Mesh.dje_zFYFE8FFT_ejd)
+                var vertex = o.Mesh.Vertices.Items;
+                foreach (var v in o.Mesh.Volumes)
                 {
                     // Gray is kept when the volume's material id has no match.
                     Mesh me = new(SKColors.Gray);
@@ -130,12 +130,12 @@ internal sealed class AmfImporter : ImportOperation
                     int currentvert = 0;
                     foreach (var ve in v.Triangles)
                     {
-                        var c1 = vertex[ve.dje_zF8SXGTSK_ejd].dje_zKATBBCLS_ejd;
-                        var c2 = vertex[ve.dje_z9K56EWCZ_ejd].dje_zKATBBCLS_ejd;
-                        var c3 = vertex[ve.dje_z9BRWVEUF_ejd].dje_zKATBBCLS_ejd;
-                        Vector33 p1 = new(c1.dje_z4YYDLJFR_ejd, c1.dje_zSSQQKY5C_ejd, c1.dje_zQ2HGKRSG_ejd);
-                        Vector33 p2 = new(c2.dje_z4YYDLJFR_ejd, c2.dje_zSSQQKY5C_ejd, c2.dje_zQ2HGKRSG_ejd);
-                        Vector33 p3 = new(c3.dje_z4YYDLJFR_ejd, c3.dje_zSSQQKY5C_ejd, c3.dje_zQ2HGKRSG_ejd);
+                        var c1 = vertex[ve.Vertex1].Coordinates;
+                        var c2 = vertex[ve.Vertex2].Coordinates;
+                        var c3 = vertex[ve.Vertex3].Coordinates;
+                        Vector33 p1 = new(c1.X, c1.Y, c1.Z);
+                        Vector33 p2 = new(c2.X, c2.Y, c2.Z);
+                        Vector33 p3 = new(c3.X, c3.Y, c3.Z);
                         me.hlp()[currentvert].zgw = Vector33.asyu(p2 - p1, p3 - p1).asyi();
                         meshvert.Add(p1);
                         meshvert.Add(p2);
@@ -147,7 +147,7 @@ internal sealed class AmfImporter : ImportOperation
                     me.ylp(60, 35, true);
                     var norm = root.Materials.Where(x => x.Id == v.Materialid).FirstOrDefault();
                     if (norm != null)
-                        me.hmt(new SKColor((byte)(norm.dje_zFPMQULE2_ejd.dje_z56LQM69N_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zZAA85P5J_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zRDXD7SJQ_ejd * 255f), (byte)(norm.dje_zFPMQULE2_ejd.dje_zCQXPES7E_ejd * 255f)));
+                        me.hmt(new SKColor((byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f), (byte)(norm.Color.Red * 255f)));
                     obj0.Add(me);
 
                 }

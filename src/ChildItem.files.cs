@@ -17,4 +17,11 @@ public partial class ChildItem
     /// the model lists as its value entries.
     /// </summary>
     public bool HasContent() => this is FileItem;
+
+    /// <summary>Shown and printed (Visible).</summary>
+    public bool aseh
+    {
+        get => Visible;
+        set => Visible = value;
+    }
 }

@@ -65,9 +65,9 @@ internal abstract class ModelImporter : ComputeTask
         SetFilePath(o);
         SetFileName(Path.GetFileName(o));
         // The three file-access exceptions map to the same message.
-        nuv().Add(typeof(IOException), ResourceStrings2.ldk());
-        nuv().Add(typeof(UnauthorizedAccessException), ResourceStrings2.ldk());
-        nuv().Add(typeof(DirectoryNotFoundException), ResourceStrings2.ldk());
+        GetErrorMessagesByType().Add(typeof(IOException), ResourceStrings2.ldk());
+        GetErrorMessagesByType().Add(typeof(UnauthorizedAccessException), ResourceStrings2.ldk());
+        GetErrorMessagesByType().Add(typeof(DirectoryNotFoundException), ResourceStrings2.ldk());
         skipScaleDecided = false;
         autoScaleDecided = false;
     }
@@ -103,7 +103,7 @@ internal abstract class ModelImporter : ComputeTask
     {
         base.PrepareRun();
         timer.Start();
-        __nc0ff412396f0a9e6a5cc32bc()?.Invoke(ResourceStrings2.myu(), 0, 100, null);
+        GetContext()?.Invoke(ResourceStrings2.myu(), 0, 100, null);
     }
 
     /// <summary>
@@ -186,7 +186,7 @@ internal abstract class ModelImporter : ComputeTask
             }
         }
         // Signals completion with false and passes the collected messages (nuo).
-        this.rzc?.Invoke(false, this, nuo);
+        this.ResultCallback?.Invoke(false, this, errorMessage);
     }
 
     /// <summary>
@@ -289,7 +289,7 @@ internal abstract class ModelImporter : ComputeTask
             }
             if (refreshViewAfterImport)
             {
-                ViewRefresher.jqv();
+                ViewRefresher.RefreshAll();
             }
         }
         timer.Stop();
@@ -375,15 +375,15 @@ internal abstract class ModelImporter : ComputeTask
         BoundingBox box = null;
         if (r != null)
         {
-            if (a.qwm() == null)
+            if (r.qwm() == null)
             {
                 return null;
             }
-            if (a.qwm().Count < 1)
+            if (r.qwm().Count < 1)
             {
                 return null;
             }
-            if (a.qwm().First().spe() == null)
+            if (r.qwm().First().spe() == null)
             {
                 return null;
             }
