@@ -326,7 +326,7 @@ internal class StlImporter : ImportOperation
                 vertex3Detected = false;
                 cc = false;
                 string[] norma = value.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if ((norma.Length == 5) && float.TryParse(norma[2], out StoredNormal.x) && float.TryParse(norma[3], out StoredNormal.y) && float.TryParse(norma[4], out StoredNormal.z))
+                if ((norma.Length == 5) && float.TryParse(norma[2], out StoredNormal.X) && float.TryParse(norma[3], out StoredNormal.Y) && float.TryParse(norma[4], out StoredNormal.Z))
                 {
                     cc = true;
                 }
@@ -339,11 +339,11 @@ internal class StlImporter : ImportOperation
                     // The first three vertex lines that parse fill Vertex1 to Vertex3, and further
                     // ones before the next facet line are ignored. A partly parsed line can leave
                     // stray components, which the next successful parse overwrites.
-                    if (!vertex1Detected && float.TryParse(coords[1], out Vertex1.x) && float.TryParse(coords[2], out Vertex1.y) && float.TryParse(coords[3], out Vertex1.z))
+                    if (!vertex1Detected && float.TryParse(coords[1], out Vertex1.X) && float.TryParse(coords[2], out Vertex1.Y) && float.TryParse(coords[3], out Vertex1.Z))
                     { vertex1Detected = true; }
-                    else if (!vertex2Detected && float.TryParse(coords[1], out Vertex2.x) && float.TryParse(coords[2], out Vertex2.y) && float.TryParse(coords[3], out Vertex2.z))
+                    else if (!vertex2Detected && float.TryParse(coords[1], out Vertex2.X) && float.TryParse(coords[2], out Vertex2.Y) && float.TryParse(coords[3], out Vertex2.Z))
                     { vertex2Detected = true; }
-                    else if (!vertex3Detected && float.TryParse(coords[1], out Vertex3.x) && float.TryParse(coords[2], out Vertex3.y) && float.TryParse(coords[3], out Vertex3.z))
+                    else if (!vertex3Detected && float.TryParse(coords[1], out Vertex3.X) && float.TryParse(coords[2], out Vertex3.Y) && float.TryParse(coords[3], out Vertex3.Z))
                     { vertex3Detected = true; }
                 }
             }
@@ -381,7 +381,7 @@ internal class StlImporter : ImportOperation
         // error.
         if (totalFacetCount != facetIterator)
         {
-            Errors.Add(EncodedStringTable.LookupString(-2032619496));
+            amfr.Add(EncodedStringTable.LookupString(-2032619496));
         }
 
         MeshTriangles.Add(vertices);

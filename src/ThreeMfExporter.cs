@@ -74,7 +74,7 @@ internal sealed class ThreeMfExporter : ExportTask
             }
         }
 
-        ExportationIsOver();
+        EndExport();
         ExportFinished?.Invoke(false, null);
     }
 
@@ -86,15 +86,15 @@ internal sealed class ThreeMfExporter : ExportTask
         model.Lang = "en-US";
         model.Xmlns = "http://schemas.microsoft.com/3dmanufacturing/core/2015/02";
         model.Unit = "millimeter";
-        model.Resources = new ModelResources();
-        model.Resources.Basematerials = new BasematerialsXmlObject();
-        model.Resources.Basematerials.Id = 1;
-        model.Resources.Basematerials.Base = new List<BaseXmlObject>();
+        model.Resources = new Resources2();
+        model.Resources.BaseMaterials = new BaseMaterials();
+        model.Resources.BaseMaterials.Id = 1;
+        model.Resources.BaseMaterials.Bases = new List<BaseXmlObject>();
 
         model.Resources.Objects = new List<ObjectXmlObject>();
 
-        model.Build = new ModelBuild();
-        model.Build.Item = new List<BuildItem>();
+        model.Build = new BuildDocument();
+        model.Build.Items = new List<BuildItem>();
 
         int counter = 1;
         foreach (ObjectGroup stl in ExportTask.GetExportedObjects(GetExportContext())) {
@@ -104,14 +104,14 @@ internal sealed class ThreeMfExporter : ExportTask
 
             // This is taken before the Add, so it equals the position of this object's colour in
             // the base material list, which PIndex refers to.
-            var index = model.Resources.Basematerials.Base.Count;
+            var index = model.Resources.BaseMaterials.Bases.Count;
             var b = new BaseXmlObject();
             b.Name = "Color" + index.ToString(); 
             // Only the first mesh model's colour is used, and First() throws if the object has no
             // mesh models.
             b.Displaycolor = DrawingHelpers.ToHexString(stl.GetMeshModels().First().GetColor());
             
-            model.Resources.Basematerials.Base.Add(b);
+            model.Resources.BaseMaterials.Bases.Add(b);
 
 
             var current_object = new ObjectXmlObject();
@@ -149,7 +149,7 @@ internal sealed class ThreeMfExporter : ExportTask
             item.Objectid = counter;
             // Identity matrix, because the transforms are already applied to the vertices.
             item.Transform = "1 0 0 0 1 0 0 0 1 0 0 0";
-            model.Build.Item.Add(item);
+            model.Build.Items.Add(item);
 
             counter++;
         }
