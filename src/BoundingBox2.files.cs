@@ -5,6 +5,33 @@ using SkiaSharp;
 /// </summary>
 public sealed partial class BoundingBox2
 {
+    /// <summary>
+    /// The box around the outline points of every item of the layers, spanning from the lowest
+    /// layer bottom to the highest layer top (the header extents of a slice file).
+    /// </summary>
+    public BoundingBox2(System.Collections.Generic.List<BuildLayer> layers)
+    {
+        float minX = float.MaxValue, minY = float.MaxValue, minZ = float.MaxValue;
+        float maxX = float.MinValue, maxY = float.MinValue, maxZ = float.MinValue;
+        foreach (BuildLayer layer in layers)
+        {
+            foreach (Chunk item in layer.GetItems())
+            {
+                foreach (var point in item.ahpz)
+                {
+                    minX = System.Math.Min(minX, (float)point.X);
+                    minY = System.Math.Min(minY, (float)point.Y);
+                    maxX = System.Math.Max(maxX, (float)point.X);
+                    maxY = System.Math.Max(maxY, (float)point.Y);
+                }
+            }
+            minZ = System.Math.Min(minZ, layer.ZBottom);
+            maxZ = System.Math.Max(maxZ, layer.ZTop);
+        }
+        SetMin(new Vector3(minX, minY, minZ));
+        SetMax(new Vector3(maxX, maxY, maxZ));
+    }
+
     /// <summary>A copy of the box; min and max are values, so the copy moves independently.</summary>
     public new BoundingBox2 Clone() => (BoundingBox2)base.Clone();
 

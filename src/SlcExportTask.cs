@@ -104,7 +104,7 @@ internal sealed class SlcExportTask : ExportTask
 
 			foreach (FLinkedCopy fs1 in LinkedCopies)
 			{
-				WriteSeparateFiles(fs1.Id, fs1.FileName);
+				WriteSeparateFiles(fs1.Id, fs1.Name);
 			}
 		}
 		else
@@ -200,7 +200,7 @@ internal sealed class SlcExportTask : ExportTask
 
 		// Each header line ends with the configured line ending. When that ending is not CrLf, an
 		// extra CR LF is added.
-		if (settings.EndOfLineChar != FEndOfLineChar.CrLf)
+		if (settings.EndOfLineChar != FEndOfLineChar.CRLF)
 		{
 			writer.Write((byte)13);
 			writer.Write((byte)10);

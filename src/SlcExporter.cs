@@ -76,7 +76,7 @@ internal sealed class SlcExporter : FileScanBase
                 // areas filled. EvenOdd would leave gaps where they overlap.
                 stlPolygonPrinter.AddProcessor(new DefaultModifier()
                 {
-                    FillType =
+                    Mode =
                         this._slicesettings.SeperateSupportFiles ? PolyFillType.NonZero :
                         PolyFillType.EvenOdd
                 });
@@ -115,12 +115,12 @@ internal sealed class SlcExporter : FileScanBase
 
             foreach (RenderContext stl in Objects)
             {
-                WriteSlicedFile(stl.Id, stl.FilePath);
+                WriteSlicedFile(stl.Id, stl.Name);
             }
 
             foreach (FCore.fobject.FLinkedCopy stl in LinkedCopies)
             {
-                WriteSlicedFile(stl.Id, stl.FilePath);
+                WriteSlicedFile(stl.Id, stl.Name);
             }
         }
         else
@@ -139,7 +139,7 @@ internal sealed class SlcExporter : FileScanBase
     {
         // The extension is stripped and added back, so each name has it exactly once. For example,
         // "a.ext" and "a" both give "a.ext".
-        var cleanFileId = FileUtils.GetFileName(path).Replace(ResourceStrings.GetString(1582508414), string.Empty) + ResourceStrings.GetString(1582508414);
+        var cleanFileId = FileSystemHelper.ToSafeFileName(path).Replace(ResourceStrings.GetString(1582508414), string.Empty) + ResourceStrings.GetString(1582508414);
         if (this._slicesettings.SeperateSupportFiles)
         {
             // An empty suffix is replaced with a default. Without it the support file would get
@@ -161,7 +161,7 @@ internal sealed class SlcExporter : FileScanBase
                 WriteSlcStream(fileStream, TimelineBuilder.CloneChannelsWithFilters(id, false, true, _exporteditems), true, false);
             }
 
-            using (var fileStream = IO.File.Create(GetSourcePath() + FileUtils.GetDirectorySeparator() + FileUtils.GetFileName(cleanFileSupportId)))
+            using (var fileStream = IO.File.Create(GetSourcePath() + FileUtils.GetDirectorySeparator() + FileSystemHelper.ToSafeFileName(cleanFileSupportId)))
             {
                 WriteSlcStream(fileStream, TimelineBuilder.CloneChannelsWithFilters(id, true, false, _exporteditems), true, false);
             }
@@ -226,7 +226,7 @@ internal sealed class SlcExporter : FileScanBase
 
             // When the chosen line ending is not CRLF, a CRLF pair is still added after the last
             // header line.
-            if (this._slicesettings.EndOfLineChar != FCore.pelleria.FEndOfLineChar.CrLf)
+            if (this._slicesettings.EndOfLineChar != FCore.pelleria.FEndOfLineChar.CRLF)
             {
                 binaryWriter.Write((byte)13);
                 binaryWriter.Write((byte)10);
@@ -259,7 +259,7 @@ internal sealed class SlcExporter : FileScanBase
         // The table holds one entry, built from the first non-empty layer's Z and thickness.
         binaryWriter.Write((byte)1);
 
-        binaryWriter.Write(lines[firstLayer].ZFromZero);
+        binaryWriter.Write(lines[firstLayer].ZBottom);
         binaryWriter.Write(lines[firstLayer].Thickness);
         binaryWriter.Write(0.004f);
         binaryWriter.Write(0.0f);
@@ -272,7 +272,7 @@ internal sealed class SlcExporter : FileScanBase
 
             if (this._slicesettings.FirstLayerAtZ0)
             {
-                binaryWriter.Write(line.ZFromZero);
+                binaryWriter.Write(line.ZBottom);
             }
             else
             {

@@ -132,7 +132,7 @@ sealed class ThreeMFSave : FileScanBase
             ModelObject objType = new ModelObject()
             {
                 PIndex = materialCount,
-                PId = 1,
+                PropertyId = 1,
                 Type = ResourceStrings.GetString(1582455647)
             };
 
@@ -143,13 +143,13 @@ sealed class ThreeMFSave : FileScanBase
 
             Mesh2 meshGroup = new Mesh2()
             {
-                Triangles = new TriangleCollection()
+                Triangles = new TrianglesXmlObject()
                 {
-                    Triangle = new List<ThreeMfTriangle>()
+                    Triangle = new List<Triangle5>()
                 },
-                Vertices = new VertexCollection()
+                Vertices = new MeshVertices()
                 {
-                    Vertices = new List<Vertex2>()
+                    Vertices = new List<MeshVertex>()
                 }
             };
 
@@ -193,7 +193,7 @@ sealed class ThreeMFSave : FileScanBase
         for (int i = 0; i < t.GetVertices().Length; i++)
         {
             Vector3 point = t.TransformPoint(t.GetVertices()[i]);
-            a.Vertices.Vertices.Add(new Vertex2()
+            a.Vertices.Vertices.Add(new MeshVertex()
             {
                 X = point.X,
                 Y = point.Y,
@@ -202,7 +202,7 @@ sealed class ThreeMFSave : FileScanBase
         }
         for (int i = 0; i < t.GetTriangles().Length; i++)
         {
-            ThreeMfTriangle tex = new ThreeMfTriangle();
+            Triangle5 tex = new Triangle5();
             tex.V1 = t.GetTriangles()[i].Indices[0] + GetVertexOffset();
             tex.V2 = t.GetTriangles()[i].Indices[1] + GetVertexOffset();
             tex.V3 = t.GetTriangles()[i].Indices[2] + GetVertexOffset();
