@@ -3,7 +3,7 @@
 using System;
 
 [ImageAttribute("Recent files", SettingsPage.File, "Recently opened files", 0)]
-internal sealed class RecentFilesTool : CommandBase
+internal sealed partial class RecentFilesTool : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
     public void orj() => RefreshRecentFiles();
@@ -11,12 +11,12 @@ internal sealed class RecentFilesTool : CommandBase
     public RecentFilesTool() : base(ResourceStrings.GetString(1582376900))
     {
         SetName(ResourceStrings.GetString(1582533984));
-        SetText(ResourceStrings.GetString(1582533984));
-        DependsonType(typeof(CurvesDemoPage));
+        SetLabel(ResourceStrings.GetString(1582533984));
+        SetItemType(typeof(CurvesDemoPage));
         SetSingleClickPerSelect(false);
-        SetItemType(1);
+        SetMenuItemKind(1);
 
-        PreferredMenuOrder = 1165;
+        pge = 1165;
 
         SetShowOutSideOnlyInRibbon(false);
 
@@ -45,11 +45,11 @@ internal sealed class RecentFilesTool : CommandBase
 
             PathSettings n = new PathSettings();
             // A null tag means no file was chosen, so loading is skipped.
-            if (x.GetTag() == null)
+            if (x.GetValue() == null)
                 return;
             // The tag is turned into a string and used as the path to load.
-            n.Path = GeometryExtensions.ToStringOrEmpty(x.GetTag());
-            CommandRegistry.Loader.LoadData(n);
+            n.Path = GeometryExtensions.ToStringOrEmpty(x.GetValue());
+            CommandRegistry.FileCommand2.OpenPath(n);
         }
     }
     public void RefreshRecentFiles()
@@ -58,7 +58,7 @@ internal sealed class RecentFilesTool : CommandBase
         // it.
         Profiler.SafeRun(delegate
         {
-            foreach (CallbackSet cmd in GetCallbackSets())
+            foreach (CallbackSet cmd in Entries())
             {
                 // Callback sets without an items-ready handler are skipped.
                 if (cmd.OnItemsReady != null)
