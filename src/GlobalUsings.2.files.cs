@@ -3,3 +3,5 @@
 global using FirmwareException = DocumentLoadException;
 // The 3MF <object> element of Resources2 is ModelObject (meshes, name, property ids).
 global using VmfGeometry = ModelObject;
+// The object group's analysis overlay is named OverlayAnalysis where the minimum-size page creates it.
+global using OverlayAnalysis = ObjectOverlay;

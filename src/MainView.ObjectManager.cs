@@ -34,7 +34,7 @@ internal sealed class ObjectTreePanel : SettingsPanelBase
 
         _objectTreeView = AppHost.Controls.CreateTreeList(ResourceStrings2.TreeView(), 150, 16);
 
-        PanelContent.AddChildren(new IPropertyBag[] { _objectTreeView });
+        BindingManager.AddChildren(new IPropertyBag[] { _objectTreeView });
 
     }
     #endregion
@@ -63,21 +63,21 @@ internal sealed class ObjectTreePanel : SettingsPanelBase
 
     protected override void ResetSelection()
     {
-        Related_SelectionChanged = true;
-        Related_SelectionChanged = false;
+        isUpdating = true;
+        isUpdating = false;
     }
 
     /// <summary>
-    /// Only switches PanelContent.Enabled; no timer is touched here.
+    /// Only switches BindingManager.Enabled; no timer is touched here.
     /// </summary>
     public void StopRefreshTimer()
     {
-        PanelContent.Enabled = false;
+        BindingManager.Enabled = false;
     }
 
     public void StartRefreshTimer()
     {
-        PanelContent.Enabled = true;
+        BindingManager.Enabled = true;
     }
 
     public override void Dispose()
@@ -122,9 +122,9 @@ internal sealed class ObjectTreePanel : SettingsPanelBase
             {
                 existsingTree = _objectTreeView.Nodes().FirstOrDefault(a => a.FObjectId.Equals(item.Id));
                 if (existsingTree == null)
-                    _objectTreeView.AddNode(new CopyTreeNode(item));
+                    _objectTreeView.AddNode(new TreeNodeItem(item));
                 else
-                    ((CopyTreeNode)existsingTree).UpdateCopy(item);
+                    ((TreeNodeItem)existsingTree).Sync(item);
 
             }
             //for layer

@@ -78,6 +78,34 @@ public sealed class ObjectOverlay : System.IDisposable
         return copy;
     }
 
+    /// <summary>Whether the support-relevant checks are part of the analysis.</summary>
+    public bool CalcSupp { get; set; }
+
+    /// <summary>False when the last check found the part unusable (no mesh, no triangles, open mesh).</summary>
+    public bool IsValid { get; private set; } = true;
+
+    /// <summary>
+    /// Takes the results of a minimum-size check for the owner: the part is valid when the job
+    /// recorded no error for it. The issue counts are those stored with SetIssues.
+    /// </summary>
+    public void Analyze(SupportCheckJob job)
+    {
+        IsValid = true;
+        if (job != null && owner != null && job.Errors.TryGetValue(owner.Id, out var errors) && errors.Count > 0)
+        {
+            IsValid = false;
+        }
+        analysed = true;
+        nvw = false;
+    }
+
+    /// <summary>The names the minimum-size page uses for the three counts.</summary>
+    public int CountPrimaryIssues() => GetFirstIssueCount();
+
+    public int CountSecondaryIssues() => GetSecondIssueCount();
+
+    public int CountTertiaryIssues() => GetThirdIssueCount();
+
     /// <summary>Per-face colouring of the meshes; null draws them in their own colour.</summary>
     public DrawOptions? GetFaceColors() => null;
 
@@ -93,6 +121,7 @@ public sealed class ObjectOverlay : System.IDisposable
     public void Dispose()
     {
         analysed = false;
+        IsValid = true;
         firstIssueCount = secondIssueCount = thirdIssueCount = 0;
         generalIssue = false;
     }
