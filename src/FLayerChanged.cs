@@ -1,4 +1,4 @@
 /// <summary>Message published when the shown slice layer changed.</summary>
-internal sealed class FLayerChanged
+internal sealed class FLayerChanged : IModelItem
 {
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-internal sealed class LayerTreeNode : FTreeListObjects.FTreeNode
+internal sealed partial class LayerTreeNode : FTreeListObjects.FTreeNode
 {
     private int zeroBasedLayerNr;
 
