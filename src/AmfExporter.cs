@@ -27,7 +27,7 @@ internal sealed class AmfExporter : FileScanBase {
         }
 
         StartOperation();
-        __nc0ff412396f0a9e6a5cc32bc()?.Invoke(ResourceStrings2.nka(), 1, 100, string.Empty);
+        GetContext()?.Invoke(ResourceStrings2.nka(), 1, 100, string.Empty);
         var document = BuildDocument();
         var serializer = new XmlSerializer(typeof(AmfDocument));
         var serialized = new MemoryStream();
@@ -47,14 +47,14 @@ internal sealed class AmfExporter : FileScanBase {
 
     private AmfDocument BuildDocument() {
         var document = new AmfDocument();
-        document.dje_zY7E8VKAS_ejd = new
+        document.Metadata = new
             List<dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd>();
-        document.dje_zY7E8VKAS_ejd.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
+        document.Metadata.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
                 Type = ResourceStrings.GetString(1582406549),
                 Text = GetFileName()
             }
         );
-        document.dje_zY7E8VKAS_ejd.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
+        document.Metadata.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
                 Type = ResourceStrings.GetString(1582406542),
                 Text = GetFileName()
             }
@@ -87,12 +87,12 @@ internal sealed class AmfExporter : FileScanBase {
             );
             var modelObject = new MeshObject();
             modelObject.MeshContent = new Mesh3();
-            modelObject.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd = new Vertices();
-            modelObject.MeshContent.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.VertexItems = new List<Vertex>();
-            modelObject.MeshContent.Volumes = new List<Volume>();
+            modelObject.MeshContent.Vertices = new VertexList();
+            modelObject.MeshContent.Vertices.Items = new List<Vertex>();
+            modelObject.MeshContent.Volumes = new List<Volume2>();
             // Reset for each object, since each object's vertex list starts again at index 0.
             SetVertexOffset(0);
-            foreach (Mesh mesh in context.GetChildren()) {
+            foreach (Mesh mesh in context.GetMeshes()) {
                 AddMesh(modelObject.MeshContent, mesh, index);
             }
 
@@ -116,7 +116,7 @@ internal sealed class AmfExporter : FileScanBase {
         for (v = 0; v < mesh.GetVertices().Length; v++) {
             // These are always transformed coordinates, with no option to keep the stored ones.
             var point = mesh.TransformPoint(mesh.GetVertices()[v]);
-            target.dje_zC3L4YJBQBN2XXAN5EJ9BE_ejd.VertexItems.Add(
+            target.Vertices.Items.Add(
                 new Vertex {
                     Coordinates = new Coordinates {
                         X = point.X,
@@ -127,7 +127,7 @@ internal sealed class AmfExporter : FileScanBase {
             );
         }
 
-        var volume = new Volume {
+        var volume = new Volume2 {
             Materialid = materialId.ToString(),
             Triangles = new List<Triangle4>()
         };

@@ -10,7 +10,7 @@ public sealed class AmfDocument
     /// document order is kept in the list.
     /// </summary>
     [XmlElement(ElementName = "metadata")]
-    public List<MetadataEntry> Metadata
+    public List<AmfMetadata> Metadata
     {
         get
         {
@@ -91,11 +91,11 @@ public sealed class AmfDocument
             while (enumerator.MoveNext())
             {
                 MeshObject modelObject = enumerator.Current;
-                using (List<Volume>.Enumerator enumerator2 = modelObject.MeshContent.Volumes.GetEnumerator())
+                using (List<Volume2>.Enumerator enumerator2 = modelObject.MeshContent.Volumes.GetEnumerator())
                 {
                     while (enumerator2.MoveNext())
                     {
-                        Volume volume = enumerator2.Current;
+                        Volume2 volume = enumerator2.Current;
                         result += volume.Triangles.Count;
                     }
                 }
@@ -103,7 +103,7 @@ public sealed class AmfDocument
         }
         return result;
     }
-    private List<MetadataEntry> metadata;
+    private List<AmfMetadata> metadata;
     private List<MeshObject> objects;
     private List<Material> materials;
     private string unit;
