@@ -88,7 +88,7 @@ internal static class FileWorkflow
 	{
 		foreach (FCore.objects.RenderContext context in AppSettings.vfo)
 		{
-			context.__na41c499414ba9c9aee938531();
+			context.ReleaseAll();
 		}
 		foreach (DataOptions options in AppSettings.vfq)
 		{
@@ -326,7 +326,7 @@ internal static class FileWorkflow
 			}
 			else
 			{
-				importer.__n0894a74fbec41119833b1a6f(null);
+				importer.PublishCommands(null);
 				importer.FinishImport();
 				if (importer.skipPlacement)
 				{
@@ -493,7 +493,7 @@ internal static class FileWorkflow
 	{
 		Profiler.pxo(delegate
 		{
-			AppSettings.vkh()?.__n0894a74fbec41119833b1a6f(message);
+			AppSettings.vkh()?.PublishCommands(message);
 			AppSettings.vki(null);
 			AppHost.ajpy().QueueAlternateMode();
 			if (FileWorkflow.ResetRequested)
