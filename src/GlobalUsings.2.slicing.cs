@@ -57,5 +57,5 @@ global using ThreeMFObject = ModelObject;
 global using VolumeMetadata = AmfMetadata;
 global using awz = MemorySizeEstimator;
 global using FStl = FCore.objects.RenderContext;
-// The printer's JSON parameter document (printerinfo, material, support) is ProjectFile (ProjectFile.2.cs).
-global using ProfileDocument = ProjectFile;
+// The printer's JSON parameter document (printerinfo, material, support) is ProjectFileRecord (ProjectFile.2.cs).
+global using ProfileDocument = ProjectFileRecord;

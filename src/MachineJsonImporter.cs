@@ -79,17 +79,17 @@ internal sealed class MachineJsonImporter : MachineFileImporter
         {
             machine.printprofiles.Clear();
         }
-        foreach (PrinterProfile item in document.material[0].slice)
+        foreach (SliceItem item in document.material[0].slice)
         {
             PrintProfile printProfile = new PrintProfile(machine);
-            printProfile.PName = item.Name;
+            printProfile.PName = item.name;
             ApplyProfile(printProfile, item);
             machine.printprofiles.Add(printProfile);
         }
         return machine;
     }
 
-    private static void ApplyProfile(PrintProfile profile, PrinterProfile source)
+    private static void ApplyProfile(PrintProfile profile, SliceItem source)
     {
         // Scaled by 1000, so a layer height of 0.05 becomes 50.
         profile.LayerThickness = 1000f * (float)source.print.layerheight.currentvalue;
