@@ -16,9 +16,9 @@ internal sealed class ProjectFileSaver : FileScanBase
     this.StartOperation();
     this.WriteProjectFile();
     // Undo history is cleared only after the write succeeds.
-    AppSettings.UndoStack?.Clear();
+    AppSettings.UndoStack?.InitStacks();
     this.StopOperation();
-    this.Completed?.Invoke(false, (string) null);
+    this.callback?.Invoke(false, (string) null);
   }
 
   private void WriteProjectFile()
@@ -31,7 +31,7 @@ internal sealed class ProjectFileSaver : FileScanBase
       renvatixFileV2.SetLinkedCopies(FileScanBase.FilterLinkedCopies(this.GetRecursive()));
       long length = 0;
       foreach (EditableObject item in renvatixFileV2.GetObjects())
-        length += item.EstimateSize();
+        length += item.GetByteSize();
       // The progress total is 110% of the size estimates. The buffer is a hundredth of that, kept
       // within 1-4096 bytes, so 200000 gives 2000.
       long num2 = (long) (1.1f * length);

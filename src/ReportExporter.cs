@@ -498,7 +498,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 					model.DisposeResources();
 					AppSettings.LoadedModels.Clear();
 				}
-				AppSettings.UndoStack.isq();
+				AppSettings.UndoStack.InitStacks();
 				GC.Collect();
 				EventBus.Instance().Register(new ChangedMessage(true,  false,  false,  true,  false,  true));
 				QueueResetProgress();
