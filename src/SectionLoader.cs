@@ -26,8 +26,8 @@ sealed class SectionLoader : ToolBase
         SetTransform(ref a);
         // Grid size and count are read from the viewport on every call, so they follow the current
         // view.
-        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridViewportSize());
-        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridCount());
+        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewWidth());
+        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewHeight());
         modeSelector.SetInt(1);
         // Textured mode also submits the vector d and a pixel size.
         nodeSource.SubmitVertex(ref d);
@@ -40,8 +40,8 @@ sealed class SectionLoader : ToolBase
 
         AppStartup.GetThemeManager().SetCapability(EnableCap.CullFace);
         SetTransform(ref a);
-        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridViewportSize());
-        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridCount());
+        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewWidth());
+        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewHeight());
         modeSelector.SetInt(0);
         thicknessSlider.SetValue(mfThicknessPx);
     }
@@ -53,8 +53,8 @@ sealed class SectionLoader : ToolBase
 
         AppStartup.GetThemeManager().SetCapability(EnableCap.CullFace);
         SetTransform(ref a);
-        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridViewportSize());
-        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.GetGridCount());
+        rangeMinSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewWidth());
+        rangeMaxSlider.SetValue(AppStartup.GetMainWindow().Viewport.ViewHeight());
         modeSelector.SetInt(2);
         // Indexed mode always uses a thickness of 20.
         thicknessSlider.SetValue(20f);
@@ -68,7 +68,7 @@ sealed class SectionLoader : ToolBase
 
         AppStartup.GetThemeManager().SetLineWidth(1f);
 
-        // Reset restores the line width and recentres the grid.
-        AppStartup.GetMainWindow().Viewport.ResetGridCenter();
+        // Reset restores the line width and the view's own face culling.
+        AppStartup.GetMainWindow().Viewport.ResetState();
     }
 }
