@@ -435,7 +435,7 @@ internal sealed class CliImporter : ModelImporter
                     {
                         AppSettings.voh().LayerThickness = cli.aldu();
 
-                        ProjectActions.afrc(AppSettings.vln(), string.Empty);
+                        ProjectActions.SaveSettings(AppSettings.vln(), string.Empty);
                     }
                 }
             }

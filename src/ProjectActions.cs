@@ -100,7 +100,7 @@ internal sealed class ProjectActions
             machine.VersionHistory = GeometryExtensions.ToStringOrEmpty(machine.VersionHistory).Replace(ResourceStrings.GetString(1582505973), Environment.NewLine);
             foreach (var profile in machine.printprofiles)
             {
-                profile.NormalizeLiftSettings();
+                profile.NormalizeSettings();
                 if (!string.IsNullOrEmpty(profile.LayerThicknessData))
                 {
                     profile.LayerThicknessData = profile.LayerThicknessData.Replace(ResourceStrings.GetString(1582505973), Environment.NewLine);
@@ -108,7 +108,7 @@ internal sealed class ProjectActions
             }
             foreach (var exportfile in machine.exportfiles)
             {
-                exportfile.NormalizeLineEndings();
+                exportfile.NormalizeNewLines();
             }
 
             MachineImporter.ApplyPrintProfiles(machine);

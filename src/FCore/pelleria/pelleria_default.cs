@@ -204,6 +204,7 @@ namespace FCore.pelleria
 		[PropertyInfoAttribute("PrintProfileJson")] PrintProfileJson,
 		[PropertyInfoAttribute("MachineJson")] MachineJson,
 		[PropertyInfoAttribute("JobJson")] JobJson,
+		[PropertyInfoAttribute("Unknow")] Unknow,
 	}
 
 	[global::System.Serializable]
