@@ -348,7 +348,7 @@ internal sealed class CliImporter : ModelImporter
 
             // All layers become one curve group, whose bounding box comes from every point read.
             wsm = new CurveGroup(pointCount);
-            wsm.zgn(lpsd);
+            wsm.SetLayers(lpsd);
             wsm.spf(new BoundingBox(z_min, z_max));
             GetLayerModel().qwm().Add(wsm);
 
@@ -433,7 +433,7 @@ internal sealed class CliImporter : ModelImporter
 
                     if (confirm)
                     {
-                        AppSettings.voh().LayerThickness = cli.aldu();
+                        AppSettings.voh().LayerThickness = (float)cli.aldu();
 
                         ProjectActions.SaveSettings(AppSettings.vln(), string.Empty);
                     }
