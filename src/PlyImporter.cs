@@ -114,7 +114,7 @@ internal sealed class PlyImporter : ModelImporter
                     }
                     else if (a.Substring(0, 8).Equals(ResourceStrings.GetString(1582411522)))
                     {
-                        if (currentElement.Name.Equals(ResourceStrings.GetString(1582411571)))
+                        if (currentElement.Label.Equals(ResourceStrings.GetString(1582411571)))
                         {
                             if (a.Equals(ResourceStrings.GetString(1582411482)))
                             {
@@ -166,7 +166,7 @@ internal sealed class PlyImporter : ModelImporter
 
         foreach (var element in GetElements())
         {
-            if (element.Name.Equals(ResourceStrings.GetString(1582411571)))
+            if (element.Label.Equals(ResourceStrings.GetString(1582411571)))
             {
                 for (j = 0; j < element.Number; j++)
                 {
@@ -213,7 +213,7 @@ internal sealed class PlyImporter : ModelImporter
                     }
                 }
             }
-            else if (element.Name.Equals(ResourceStrings.GetString(1582411733)))
+            else if (element.Label.Equals(ResourceStrings.GetString(1582411733)))
             {
                 for (i = 0; i < element.Number; i++)
                 {
@@ -314,7 +314,7 @@ internal sealed class PlyImporter : ModelImporter
         RenderContext newClone;
         foreach (var element in GetElements())
         {
-            if (element.Name.Equals(ResourceStrings.GetString(1582411571)))
+            if (element.Label.Equals(ResourceStrings.GetString(1582411571)))
             {
                 for (j = 0; j < element.Number; j++)
                 {
@@ -338,7 +338,7 @@ internal sealed class PlyImporter : ModelImporter
                     }
                 }
             }
-            else if (element.Name.Equals(ResourceStrings.GetString(1582411733)))
+            else if (element.Label.Equals(ResourceStrings.GetString(1582411733)))
             {
                 for (i = 0; i < element.Number; i++)
                 {

@@ -87,11 +87,11 @@ sealed class SvgFileFormat : ImportOperation
         // float.MaxValue and max at float.MinValue.
         Vector33 minPoint = new Vector33(float.MaxValue);
         Vector33 maxPoint = new Vector33(float.MinValue);
-        var layers = new SortedDictionary<float, List<Vertex2[]>>();
+        var layers = new SortedDictionary<float, List<Vector2F[]>>();
         foreach (var group in svg.Elements())
         {
             if (!group.Name.LocalName.Equals(EncodedStringTable.LookupString(-2032620089))) continue;
-            var container = new List<Vertex2[]>();
+            var container = new List<Vector2F[]>();
 
             // Height stays 0 when the attribute is missing; TryParse also writes 0 when the value
             // does not parse.
@@ -110,7 +110,7 @@ sealed class SvgFileFormat : ImportOperation
                     var xy = points.Value.Split(
                         new[] { EncodedStringTable.LookupString(-2032513257) },
                         StringSplitOptions.RemoveEmptyEntries);
-                    var polyline = new Vertex2[xy.Length];
+                    var polyline = new Vector2F[xy.Length];
                     for (var p = 0; p < xy.Length; p++)
                     {
                         // Each token must be "x,y" in invariant culture. "1.5,2" gives x 1.5 and y
@@ -147,7 +147,7 @@ sealed class SvgFileFormat : ImportOperation
                             EncodedStringTable.LookupString(-2032477432), string.Empty).Split(
                             new[] { EncodedStringTable.LookupString(-2032513257) },
                             StringSplitOptions.RemoveEmptyEntries);
-                        var polyline = new Vertex2[xy.Length];
+                        var polyline = new Vector2F[xy.Length];
                         for (var p = 0; p < xy.Length; p++)
                         {
                             var x = float.Parse(xy[p].Split(',')[0], CultureInfo.InvariantCulture);
@@ -182,7 +182,7 @@ sealed class SvgFileFormat : ImportOperation
         // the hatch group.
         if (taggedSection)
         {
-            var meshxt = new MeshConverter(stl.ReferenceName, mesh, true, noInfill, false);
+            var meshxt = new MeshConverter(stl.ObjectName, mesh, true, noInfill, false);
             meshxt.Convert();
             MeshModel hatch = meshxt.GetResult();
             if (simplify)
@@ -192,9 +192,9 @@ sealed class SvgFileFormat : ImportOperation
                 hatch = simplifier.Simplify(hatch,
                     simplifyTarget,
                     true,
-                    () => this.Cancelled);
+                    () => this.IsCancelled);
             }
-            ObjectGroup hatch_stl = new(string.Concat(stl.ReferenceName, EncodedStringTable.LookupString(-2032650175)));
+            ObjectGroup hatch_stl = new(string.Concat(stl.ObjectName, EncodedStringTable.LookupString(-2032650175)));
             hatch_stl.GetMeshes().Add(hatch);
             Objects.Add(hatch_stl);
             if (saveSection)

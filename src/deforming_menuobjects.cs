@@ -102,7 +102,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 
 		int layerIndex = s.LayerIndex;
 
-		var stopwatch = __n861583f76c70c1dd123a4842();
+		var stopwatch = StartTimer();
 
 		if (Mode == PolyFillType.EvenOdd) Shrink_Grow_All(l, layerIndex, false);
 		else if (Mode == PolyFillType.Positive) {
@@ -126,7 +126,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			l.AddRange(boosted);
 			l.AddRange(unboosted);
 		}
-		__n4fcb737b2b26f4002a768d9b(stopwatch);
+		StopTimer(stopwatch);
 	}
 
 	/// <summary>
@@ -140,9 +140,9 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 		Dictionary<int, List<Contour>> selectedGrouped = null;
 		// Inkjet machines group contours with xma, all others with xmb.
 		if (AppSettings.GetSelectedMachine().Type == FCore.pelleria.MachineType.Inkjet) {
-			selectedGrouped = xma(selectedEntities);
+			selectedGrouped = GroupByKey(selectedEntities);
 		} else {
-			selectedGrouped = xmb(selectedEntities);
+			selectedGrouped = GroupConnected(selectedEntities);
 		}
 
 		Clipper64 c64;
