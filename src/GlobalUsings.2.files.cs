@@ -5,3 +5,5 @@ global using FirmwareException = DocumentLoadException;
 global using VmfGeometry = ModelObject;
 // The object group's analysis overlay is named OverlayAnalysis where the minimum-size page creates it.
 global using OverlayAnalysis = ObjectOverlay;
+// The machine importer's fallback loader (any extension besides the two known ones) reads the program's own XML machine file.
+global using DefaultFileLoader = MachineSettingsReader;

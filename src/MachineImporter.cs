@@ -26,7 +26,7 @@ internal static class MachineImporter {
                 // rights are applied, because the later steps read machine state.
                 machine.Initialize();
                 foreach (FCore.pelleria.PrintProfile profile in machine.printprofiles) {
-                    profile.SetMachine(machine);
+                    profile.PMachineId = machine.Id;
                 }
 
                 // Rights must be settled before the machine is added and made current, so no
@@ -51,7 +51,7 @@ internal static class MachineImporter {
     }
 
     public static bool LoadSettingsSection(string section, FCore.pelleria.Machine machine) {
-        return PropertyAccess.ReadSection<FCore.pelleria.Machine>(machine, section, true);
+        return PropertyAccess.Save<FCore.pelleria.Machine>(machine, section, true);
     }
 
     public static void ApplyPrintProfiles(FCore.pelleria.Machine machine) {
