@@ -45,10 +45,10 @@ internal sealed class DrainageHoleObject : AttachedObjectGroup, ISerializableSet
     /// </summary>
     public override void InitializeShape()
     {
-        GetModels().First().DisplayOptions.SetBallTip(false);
-        GetModels().First().DisplayOptions.SetDishTop(true);
-        GetModels().First().DisplayOptions.SetPlatformPatch(true);
-        GetModels().First().DisplayOptions.IsDrainageHole = true;
+        GetModels().First().DisplayOptions.SetPrimaryGroup(false);
+        GetModels().First().DisplayOptions.SetSecondaryGroup(true);
+        GetModels().First().DisplayOptions.ThirdFlag = true;
+        GetModels().First().DisplayOptions.FourthFlag = true;
     }
 
     /// <summary>

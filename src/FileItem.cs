@@ -50,10 +50,10 @@ internal sealed class FileItem : ChildItem, IModelProvider
     public override void ResetStyles()
     {
         // Requires at least one child; First() throws on an empty collection.
-        GetChildren().First().Style.SetHighlighted(false);
-        GetChildren().First().Style.SetCastsShadow(true);
-        GetChildren().First().Style.SetReceivesShadow(true);
-        GetChildren().First().Style.IsLocked = true;
+        GetChildren().First().Style.SetTranslateFlags(false);
+        GetChildren().First().Style.SetRotateFlags(true);
+        GetChildren().First().Style.Hidden = true;
+        GetChildren().First().Style.Reversed = true;
     }
 
     public override void OnSettingsChanged(FAttachedObjectSettings settings)
