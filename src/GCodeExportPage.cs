@@ -119,7 +119,7 @@ internal sealed class GCodeExportPage : PanelBase
         }
         // A template that is invalid and also fails mcc is counted in both totals.
         var errorCount = templates.Where(template => !template.IsValid()).Count();
-        var unmatchedCount = templates.Where(template => !template.mcc).Count();
+        var unmatchedCount = templates.Where(template => !template.ExpressionsOk).Count();
         var report = EncodedStringTable.LookupString(-2032651931) + LocalizedStrings.LocalizedText328() + EncodedStringTable.LookupString(-2032651919) + Environment.NewLine + Environment.NewLine;
         report = report + LocalizedStrings.ResourceText047().ToUpper() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine;
         report = report + errorCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText043() + Environment.NewLine;
@@ -145,9 +145,9 @@ internal sealed class GCodeExportPage : PanelBase
             else
             {
                 report = report + LocalizedStrings.ResourceText044().ToUpper() + EncodedStringTable.LookupString(-2032513250) + template.GetCommands().Count + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText041() + EncodedStringTable.LookupString(-2032509569) + Environment.NewLine;
-                if (!template.mcc)
+                if (!template.ExpressionsOk)
                 {
-                    report = report + LocalizedStrings.ResourceText030().ToUpper() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + template.mcd;
+                    report = report + LocalizedStrings.ResourceText030().ToUpper() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + template.ExpressionErrors;
                 }
                 else
                 {
