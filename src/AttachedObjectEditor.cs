@@ -7,7 +7,7 @@ using System.Linq;
 /// Side panel for the settings of attached objects. In apply mode, saving writes the edited
 /// settings to every visible attached object of the same settings type as one undoable step.
 /// </summary>
-internal sealed class AttachedObjectEditor : PersistentControl
+internal sealed partial class AttachedObjectEditor : PersistentControl
 {
     private ChartSeries previewAreaPanel;
     private ObjectSettingsPanel _propertyGrid;
@@ -39,8 +39,8 @@ internal sealed class AttachedObjectEditor : PersistentControl
         secondaryAction = AppStartup.Controls.CreateButton(OnSaveRequested, LocalizedStrings.LocalizedText284(), IconCache.GetIcon(typeof(ShapeSketchPage), null));
         primaryAction = AppStartup.Controls.CreateButton(OnPrimaryClicked, LocalizedStrings.PrimaryActionText(), IconCache.GetIcon(typeof(CrossMarker), null));
         valueLabel = AppStartup.Controls.CreateLabel(string.Empty);
-        tableLayout.SetRowWeights(new float[] { 31f, 13f, 13f, 13f, 30f });
-        tableLayout.SetChildren(new object[] { primaryAction, btn_openBgFileLocation, btn_changePreviewSize, btn_close, secondaryAction });
+        tableLayout.SetValues(new float[] { 31f, 13f, 13f, 13f, 30f });
+        tableLayout.ApplyValues(new object[] { primaryAction, btn_openBgFileLocation, btn_changePreviewSize, btn_close, secondaryAction });
         Owner.AddItems(new IPersistable[] { previewAreaPanel, tableLayout });
     }
 

@@ -1,4 +1,4 @@
 /// <summary>Message published when a profile (or its values) was saved.</summary>
-public class ProfileSavedEvent
+public class ProfileSavedEvent : ObjectBase
 {
 }
