@@ -380,6 +380,6 @@ internal sealed class CliFileImporter : ImportOperation
 
     private bool GetCancelRequested()
     {
-        return CancelRequested;
+        return cancelRequested;
     }
 }

@@ -18,7 +18,7 @@ internal static partial class FileUtils {
     }
 
     public static string GetDirectorySeparator() {
-        if (PlatformDetection.IsWindows()) {
+        if (PlatformChecks.IsWindows()) {
             return ResourceStrings.GetString(1582508705);
         }
         return ResourceStrings.GetString(1582503838);

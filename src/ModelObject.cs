@@ -31,7 +31,7 @@ public sealed class ModelObject {
     /// </summary>
     public int SumTriangles() {
         if (Meshes.Count > 0) {
-            return Meshes.Sum(mesh => mesh.Triangles.Triangles.Count);
+            return Meshes.Sum(mesh => mesh.Triangles.Triangle.Count);
         }
         return 0;
     }

@@ -143,7 +143,7 @@ internal sealed class ProfileManager
         // is logged when every profile loaded.
         if (log.Count > 0)
         {
-            string msg = StringUtil.ugc(log, $"PTJG2S5PVIQHviy0EziDMA==");
+            string msg = StringUtils.JoinLines(log, $"PTJG2S5PVIQHviy0EziDMA==");
             AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(msg);
 
         }

@@ -183,7 +183,7 @@ internal sealed partial class Profiler2 {
 					Warnings.Add(ResourceStrings.GetString(1582506182) + t.ipl + ResourceStrings.GetString(1582503020) + a.ipl);
 				}
 			} else {
-				list.AddRange(outer.now);
+				list.AddRange(outer.Loops);
 			}
 		}
 		EndPhase(ProfileSection.OuterFit);
@@ -191,8 +191,8 @@ internal sealed partial class Profiler2 {
 		List<LongVector[]> blocked = PolygonGeometry.UnionPolygons(list);
 		EndPhase(ProfileSection.Union);
 		StartPhase(ProfileSection.Difference);
-		// Only the first polygon of inner.now bounds the free region.
-		List<LongVector[]> free = PolygonGeometry.SubtractPolygons(inner.now[0], blocked);
+		// Only the first polygon of inner.Loops bounds the free region.
+		List<LongVector[]> free = PolygonGeometry.SubtractPolygons(inner.Loops[0], blocked);
 		EndPhase(ProfileSection.Difference);
 		d = SelectPosition(free);
 		// An extreme aimg means no vertex was selected.

@@ -141,7 +141,7 @@ internal sealed class SvgExporter : FileScanBase
             }
             if (_fExportSettings.RemoveIntersections)
             {
-                layerBuilder.AddProcessor(new DefaultModifier() { FillType = PolyFillType.EvenOdd });
+                layerBuilder.AddProcessor(new DefaultModifier() { Mode = PolyFillType.EvenOdd });
             }
             // An error of 0 is passed when curve reduction is off.
             var reduce_curves_error = _fExportSettings.ReduceCurves ? _fExportSettings.ReduceCurvesAllowedError : 0f;

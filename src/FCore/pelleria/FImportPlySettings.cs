@@ -8,7 +8,7 @@ namespace FCore.pelleria
         /// <summary>
         /// Millimetre is the default unit for imported PLY data.
         /// </summary>
-        private FUnit importUnit = FUnit.Millimeter;
+        private FUnit importUnit = FUnit.Millimeters;
         [EnumAttribute("Unit", "SelectUnit", SettingOwner.Import, SettingSection.Ply, typeof(FUnit))]
         public FUnit ImportUnit { get => importUnit; set => importUnit = value; }
     }
