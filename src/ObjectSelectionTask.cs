@@ -62,7 +62,7 @@ sealed class ObjectSelectionTask : ModeBase
 
             if (model != null && model.overlay != null)
             {
-                var part = model.overlay.GetItems().Where(p => p.HasId(id)).FirstOrDefault();
+                var part = model.overlay.GetItems().Where(p => p.MatchesId(id)).FirstOrDefault();
                 // Several selected ids can belong to one part, so the added list keeps each part
                 // bound only once per batch.
                 if (part != null && !added.Contains(part))

@@ -29,7 +29,7 @@ internal sealed class StlcBinaryExporter : ExportTask
     /// </summary>
     public StlcBinaryExporter(ExportContext2 context, LogCallback log, string path, bool selectedOnly) : base(context, log, path, selectedOnly)
     {
-        SetModels(ExportTask.CollectModels(selectedOnly));
+        SetModels(ExportTask.CollectModels(selectedOnly).SelectMany(group => group.GetMeshes()).ToList());
     }
 
     private List<MeshModel> GetModels()
@@ -98,7 +98,7 @@ internal sealed class StlcBinaryExporter : ExportTask
             // its directory, so result is complete only after this block.
             using (ZipArchive zip = new ZipArchive(result, ZipArchiveMode.Create, true))
             {
-                using (Stream entry = zip.CreateEntry(GetEntryName()).Open())
+                using (Stream entry = zip.CreateEntry(GetFileName()).Open())
                 {
                     raw.WriteTo(entry);
                 }

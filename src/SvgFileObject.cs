@@ -12,7 +12,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
 {
     public SvgFileObject(String filename) : base(filename)
     {
-        apze(AppSettings.vln().DisplayObjectNames);
+        SetVertical(AppSettings.vln().DisplayObjectNames);
         apyw(ItemKind3.Svg);
 
     }
@@ -50,10 +50,12 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     }
 
 
-    public override Vector3 GetGeometry()
+    public Vector3 GetGeometry()
     {
         return apyz().Center();
     }
+
+    public override Vector3 GetAverageSize() => GetGeometry();
 
     /// <summary>
     /// Uses only the first mesh, so this throws if qwm() is empty; the box is taken from its min
