@@ -88,7 +88,7 @@ public sealed class ObjectOverlay : System.IDisposable
     /// Takes the results of a minimum-size check for the owner: the part is valid when the job
     /// recorded no error for it. The issue counts are those stored with SetIssues.
     /// </summary>
-    public void Analyze(SupportCheckJob job)
+    internal void Analyze(SupportCheckJob job)
     {
         IsValid = true;
         if (job != null && owner != null && job.Errors.TryGetValue(owner.Id, out var errors) && errors.Count > 0)
