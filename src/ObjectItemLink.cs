@@ -32,7 +32,7 @@ internal sealed class ObjectItemLink : CreationTimestamp, ICommandTarget
     {
         if (GetObject().attachments != null)
         {
-            List<ModelItem> items = GetObject().attachments.GetItems();
+            List<ModelItem> items = GetObject().attachments.GetOperations();
             items.Add(GetItem());
         }
     }
@@ -41,7 +41,7 @@ internal sealed class ObjectItemLink : CreationTimestamp, ICommandTarget
     {
         if (GetObject().attachments != null)
         {
-            List<ModelItem> items = GetObject().attachments.GetItems();
+            List<ModelItem> items = GetObject().attachments.GetOperations();
             // List.Remove drops only the first match, so an item added twice stays listed once.
             items.Remove(GetItem());
         }

@@ -2,10 +2,10 @@ using SkiaSharp;
 
 internal sealed class ProfileShape : CanvasBase {
     /// <summary>
-    /// akej is set after the base constructor has run.
+    /// Antialias is set after the base constructor has run.
     /// </summary>
     public ProfileShape(int index) : base(index, ResourceStrings.GetString(1582534340)) {
-        akej = true;
+        Antialias = true;
     }
     protected override void __n48766b38cd5f3c43dec8519c() {
         // Outline in unit coordinates: a square whose top right corner is cut at 0.8 and 0.2, with
@@ -16,6 +16,6 @@ internal sealed class ProfileShape : CanvasBase {
         // This rectangle takes akeo() as its colour, while the outline and the small rectangle use
         // the fixed light blue.
         akfh((float)0.2, (float)0.5, (float)0.6, (float)0.35, akeo(), false, 1);
-        akfo(aken(), ResourceStrings.GetString(1582534391), (float)0.2, (float)0.5, 1, false);
+        DrawLabel(aken(), ResourceStrings.GetString(1582534391), (float)0.2, (float)0.5, 1, false);
     }
 }

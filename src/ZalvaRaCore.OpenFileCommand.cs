@@ -111,12 +111,12 @@ internal sealed class OpenFileCommand : CommandBase
   {
     PathSettings a1 = new PathSettings();
     // Arguments that fail to parse give InvalidArguments without opening anything.
-    return a1.__ndaa998afc9fc027477681189(a) ? this.OpenPath(a1) : CommandResult.InvalidArguments;
+    return a1.Parse(a) ? this.OpenPath(a1) : CommandResult.InvalidArguments;
   }
 
   public override void Commit()
   {
     PathSettings settings = new PathSettings();
-    AppHost.ajse(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.kgs());
+    AppHost.ajse(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
   }
 }
