@@ -40,7 +40,7 @@ internal sealed class ImportConfigurationCommand : ElementBase2
                 }, false, false, LocalizedStrings.LocalizedText291(), -1))
             {
                 var settings = new StoragePathSettings();
-                settings.StoragePath = dialog.GetFileName();
+                settings.StoragePath = dialog.GetSelectedFile();
                 this.ImportFile(settings);
             }
         }
@@ -87,7 +87,7 @@ internal sealed class ImportConfigurationCommand : ElementBase2
     {
         var settings = new StoragePathSettings();
         // Arguments that fail to parse return InvalidArguments without attempting an import.
-        if (!settings.TryParse(args))
+        if (!settings.Parse(args))
         {
             return CommandResult.InvalidArguments;
         }

@@ -61,7 +61,7 @@ internal sealed class ProfilesCommand : ElementBase2
     {
         MachineIdentity cc = new MachineIdentity();
 
-        if (!cc.parseCommandLine(cmdLine))
+        if (!cc.Parse(cmdLine))
         {
             // A parse failure returns without writing anything to the console.
             return CommandResult.InvalidArguments;
