@@ -55,7 +55,7 @@ internal sealed class ExportConfigurationCommand : ElementBase2
 		try
 		{
 			SettingsManager.SaveSettings(SceneState.GetSettings(), parsedArguments.Path);
-			AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText3242() + EncodedStringTable.LookupString(-2032513257) + parsedArguments.Path, LocalizedStrings.LocalizedText2312());
+			AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText3242() + EncodedStringTable.LookupString(-2032513257) + parsedArguments.Path, LocalizedStrings.LocalizedText2312());
 			return CommandResult.Success;
 		}
 		catch (System.Exception ex)

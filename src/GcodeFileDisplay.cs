@@ -108,10 +108,10 @@ internal sealed class GcodeFileDisplay : ObjectGroup, ISerializableSettings
         // _initialZ and never rebuilds it.
         if (SceneState.sliceActive)
         {
-            ServiceRegistry.GetLighting().HeightOffset(Matrix42.Identity, _initialZ);
+            ServiceRegistry.GetLighting().PlaceAt(Matrix42.Identity, _initialZ);
             _partsPolygon.DrawVertices();
             // Restores the default offset so later objects are not drawn shifted.
-            ServiceRegistry.GetLighting().SetDefaultHeightOffset();
+            ServiceRegistry.GetLighting().PlaceAt(Matrix42.Identity);
             return;
         }
 

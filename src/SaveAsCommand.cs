@@ -42,7 +42,7 @@ sealed class SaveAsCommand : ElementBase2
             {
                 // The filter index is stored only when the dialog confirms, so cancelling keeps
                 // the previous one.
-                SceneState.GetSettings().SaveDialogFilterIndex = dialog.GetFilterIndex();
+                SceneState.GetSettings().SaveDialogFilterIndex = dialog.GetCount();
                 string fileName = dialog.GetName();
                 ConfigLoader.Save(fileName, false, false);
             }
