@@ -187,7 +187,7 @@ internal sealed class SlaGCodeExporter : ExportTask
         }
     }
 
-    protected override void ExecuteCore()
+    protected override void ExecuteExport()
     {
         // An empty name is rejected as well as null.
         if (string.IsNullOrEmpty(yiu()))
@@ -196,7 +196,7 @@ internal sealed class SlaGCodeExporter : ExportTask
         yiw();
         WriteGCodeFile(yiu());
         yix();
-        amfv?.Invoke(arg1: false, null);
+        amfv?.Invoke(false, null);
     }
 
     public void WriteGCodeFile(string filename)
@@ -300,7 +300,7 @@ internal sealed class SlaGCodeExporter : ExportTask
         double num = 0.0;
         {
             double layerEnergy = 0.0;
-            var zaxisprintrules = new GCodeWriter(hidePositionCommandsFromPlot: false);
+            var zaxisprintrules = new GCodeWriter(false);
             zaxisprintrules.ParseAndValidate(SceneState.GetMachine().GCodeStart, SceneState.GetMachine().GCodeLayer, SceneState.GetMachine().GCodeEnd);
 
             // File.Create truncates an existing file. The outer finally still disposes the stream
