@@ -49,7 +49,7 @@ internal sealed class GcodeExporter : ExportTaskBase
         __nf57e1109b3dcde20f59f4f17();
         // The file name is expanded from the first layer's pattern only.
         string filePath = atex + FileSystemHelper.GetSeparator() + atew[0].ExpandFilenamePattern(erx(), this) + EncodedStringTable.LookupString(-2032650155);
-        new ModelExporter2(null, null, filePath, atew).__n7864cc666a9cb21a89104981(true);
+        new ModelExporter2(null, null, filePath, atew).StartTimer(true);
         __n994380f3e7ac33432bdb7d85();
     }
 
