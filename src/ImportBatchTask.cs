@@ -88,9 +88,9 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         {
             repairTask = new MeshRepairTask(__nebbec013976c680a33b3696c(), null, toRepair, false);
             repairTask.Start2(true);
-            if (repairTask.Report.alcf().HasChildren())
+            if (repairTask.Report.GetWorker().HasChildren())
             {
-                changes.AddChildren(repairTask.Report.alcf().Children);
+                changes.AddChildren(repairTask.Report.GetWorker().Children);
             }
         }
         // A stop here records no undo entry.

@@ -41,7 +41,7 @@ internal sealed class MachineExportPage : PanelBase
         // result fills an 800 by 600 panel.
         ReportBuilder gcodeb = new ReportBuilder(new Type[] { typeof(FCore.pelleria.Machine), typeof(FCore.pelleria.PrintProfile), typeof(PrintJob) });
 
-        new ProgressPanel(800, 600, LocalizedStrings.LocalizedText3093() + EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText3083() + EncodedStringTable.LookupString(-2032509569), gcodeb.GetPdict(), null).Show();
+        new ProgressPanel(800, 600, LocalizedStrings.LocalizedText3093() + EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText3083() + EncodedStringTable.LookupString(-2032509569), gcodeb.GetPdict(), null).ShowDialog();
     }
 
     #endregion
