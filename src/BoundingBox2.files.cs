@@ -32,6 +32,44 @@ public sealed partial class BoundingBox2
         SetMax(new Vector3(maxX, maxY, maxZ));
     }
 
+    /// <summary>
+    /// The box around the parts: their secondary (print) boxes when <paramref name="secondary"/>
+    /// is set, else their primary boxes. Missing boxes are computed first. No parts give an
+    /// inverted box (min at float.MaxValue), which a union leaves to the other box.
+    /// </summary>
+    public BoundingBox2(System.Collections.Generic.List<FCore.objects.ObjectGroup> parts, bool secondary)
+    {
+        SetMin(new Vector3(float.MaxValue));
+        SetMax(new Vector3(float.MinValue));
+        foreach (FCore.objects.ObjectGroup part in parts)
+        {
+            if (part.GetPrimaryBounds() == null || part.GetSecondaryBounds() == null)
+            {
+                part.ResetDisplay();
+            }
+            BoundingBox2 box = secondary ? part.GetSecondaryBounds() : part.GetPrimaryBounds();
+            SetMin(Vector3.Min(box.GetMin(), GetMin()));
+            SetMax(Vector3.Max(box.GetMax(), GetMax()));
+        }
+    }
+
+    /// <summary>The box around the linked copies (each its linked part's box moved to the copy).</summary>
+    public BoundingBox2(System.Collections.Generic.List<FCore.fobject.FLinkedCopy> copies, bool secondary)
+    {
+        SetMin(new Vector3(float.MaxValue));
+        SetMax(new Vector3(float.MinValue));
+        foreach (FCore.fobject.FLinkedCopy copy in copies)
+        {
+            BoundingBox box = copy.GetBoundingShape(secondary);
+            if (box == null)
+            {
+                continue;
+            }
+            SetMin(Vector3.Min(box.GetMin(), GetMin()));
+            SetMax(Vector3.Max(box.GetMax(), GetMax()));
+        }
+    }
+
     /// <summary>A copy of the box; min and max are values, so the copy moves independently.</summary>
     public new BoundingBox2 Clone() => (BoundingBox2)base.Clone();
 

@@ -97,7 +97,7 @@ internal sealed class TopViewExporter : ElementBase2
                 {
                     // Copies are labelled at the centre of CreateLabel(false), not at primary
                     // bounds as parts are.
-                    ds.SetBottomLeftStlName(v.CreateLabel(false).GetCenterPoint(), bmp3, true);
+                    ds.SetBottomLeftStlName(v.CreateLabel(false).Center(), bmp3, true);
                 }
                 partCounter++;
             }
@@ -118,14 +118,16 @@ internal sealed class TopViewExporter : ElementBase2
     {
         var bd = new BoundingBox2(SceneState.stlObjects, true);
         var copyBounds = new BoundingBox2(SceneState.linkedCopies, true);
-        bd.Union(copyBounds);
+        bd.Include(copyBounds);
 
         // Camera distance along the view axis, placed far enough out to sit outside the scene.
         float visualZ = 1e+07f;
 
         if (fitBuildVolume)
         {
-            bd = SceneState.GetMachine().GetBuildVolume();
+            // The build volume is centred on the origin in X and Y and stands on Z 0.
+            Vector33 volume = SceneState.GetMachine().GetBuildVolume();
+            bd = new BoundingBox2(new Vector33(-volume.X / 2f, -volume.Y / 2f, 0f), new Vector33(volume.X / 2f, volume.Y / 2f, volume.Z));
         }
 
         SKBitmap bm = null;
@@ -199,7 +201,7 @@ internal sealed class TopViewExporter : ElementBase2
     {
         var bd = new BoundingBox2( SceneState.stlObjects, true );
         var copyBounds = new BoundingBox2( SceneState.linkedCopies, true );
-        bd.Union( copyBounds );
+        bd.Include( copyBounds );
 
         if (stlObj != null)
         {
