@@ -566,6 +566,10 @@ internal sealed class ItemProperties
 /// </summary>
 internal sealed class NoOpHandler : CorrectionBase
 {
+    public NoOpHandler() : base(string.Empty)
+    {
+    }
+
     public override void Apply(BuildLayer layer)
     {
     }
