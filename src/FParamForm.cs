@@ -414,7 +414,7 @@ sealed class AttachedObjectTab : EditorPage
 
     public override void Build()
     {
-        eqk().AddChildren(container);
+        GetControl().AddChildren(container);
     }
 
     public override void OnClosed()

@@ -32,7 +32,7 @@ internal sealed class GCodeExportPage : PanelBase
     private void InitializeLayout()
     {
         anfg(true);
-        LanguageControl.__nc9865f02001433be48ae38ae(1000);
+        LanguageControl.SetPriority(1000);
         // The reserved template names come first and the page's extra keywords are appended after
         // them. The same list is given to all three editors.
         var keywords = GcodeTemplate.ReservedNames.ToList();
