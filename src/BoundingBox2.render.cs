@@ -7,12 +7,6 @@ public sealed partial class BoundingBox2
     {
     }
 
-    /// <summary>Draws the box as a wire plane of its size at its centre in the given colour.</summary>
-    public void Draw(SkiaSharp.SKColor color)
-    {
-        WireMesh.DrawPlane(GetSize(), GetCenter(), BitmapHelpers.ToNormalizedColor(color));
-    }
-
     /// <summary>
     /// The scene's part boxes (BoundingBox, from linked copies) as boxes of this kind, same corners.
     /// A null box stays null.

@@ -256,15 +256,11 @@ sealed class Triangle3
     /// </summary>
     public bool IntersectsRegion(LongPointPair region)
     {
-        // The segment's ends are whole-number coordinates carried as floats; they are taken back to
-        // points of the triangle's kind for the exact test.
-        LongPoint start = new LongPoint((long)Math.Round(region.Start.X), (long)Math.Round(region.Start.Y));
-        LongPoint end = new LongPoint((long)Math.Round(region.End.X), (long)Math.Round(region.End.Y));
-        if (Geometry.SegmentsIntersect(ref VertexA, ref VertexB, ref start, ref end))
+        if (Geometry.SegmentsIntersect(ref VertexA, ref VertexB, ref region.Start, ref region.End))
             return true;
-        if (Geometry.SegmentsIntersect(ref VertexB, ref VertexC, ref start, ref end))
+        if (Geometry.SegmentsIntersect(ref VertexB, ref VertexC, ref region.Start, ref region.End))
             return true;
-        if (Geometry.SegmentsIntersect(ref VertexC, ref VertexA, ref start, ref end))
+        if (Geometry.SegmentsIntersect(ref VertexC, ref VertexA, ref region.Start, ref region.End))
             return true;
         return false;
     }
