@@ -92,7 +92,7 @@ internal sealed class ChoiceItemFactory
     IColorItem guiLabel = AppHost.Controls.CreateLabel(itemTitle);
     if (item.IsReadOnly)
     {
-      guiLabel.Rank = gap;
+      guiLabel.Rank(gap);
     }
     if (item is ListItem)
     {
@@ -102,7 +102,7 @@ internal sealed class ChoiceItemFactory
       IPropertyBag2 listField = AppHost.Controls.CreateListField(ResourceStrings.GetString(1582387154) + item.PropertyName, (int)listSetting.ReadValue(pelleRia), listSetting.Column, listSetting.Row, listSetting.Group, string.Empty, false);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        listField.Tag = settingsDescription;
+        listField.Tag(settingsDescription);
       }
       listSetting.Condition = new Func<object>(() => listField.GetFirstIndex());
       table.SetOptions(new object[] { guiLabel, listField, LocalizedText.Localize(listSetting.Label) + ResourceStrings.GetString(1582387138) + LocalizedText.Localize(listSetting.Tooltip) });
@@ -113,9 +113,9 @@ internal sealed class ChoiceItemFactory
       IImageToggle checkBox = AppHost.Controls.CreateCheckBox(ResourceStrings.GetString(1582387187) + checkSetting.PropertyName, itemTitle, (bool)checkSetting.ReadValue(pelleRia));
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        checkBox.Tag = settingsDescription;
+        checkBox.Tag(settingsDescription);
       }
-      checkSetting.Condition = new Func<object>(() => checkBox.IsChecked);
+      checkSetting.Condition = new Func<object>(() => checkBox.IsChecked());
       // The check box shows the title itself, so its row holds only the check box.
       table.SetOptions(new object[] { checkBox });
     }
@@ -125,7 +125,7 @@ internal sealed class ChoiceItemFactory
       IColorProperty colorPicker = AppHost.Controls.CreateColorPicker(ResourceStrings.GetString(1582387171) + settingsColor.PropertyName, (SKColor)settingsColor.ReadValue(pelleRia), false);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        colorPicker.Tag = settingsDescription;
+        colorPicker.Tag(settingsDescription);
       }
       settingsColor.Condition = new Func<object>(() => colorPicker.GetColor());
       table.SetOptions(new object[] { guiLabel, colorPicker, GeometryExtensions.ToStringOrEmpty(settingsColor.Label) });
@@ -136,7 +136,7 @@ internal sealed class ChoiceItemFactory
       IIntSetting enumField = AppHost.Controls.CreateEnumDropdown(ResourceStrings.GetString(1582387085) + item.PropertyName, null, enumSetting.EnumType);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        enumField.Tag = settingsDescription;
+        enumField.Tag(settingsDescription);
       }
       // Read as an int and written back through Enum.ToObject, so the property receives a typed
       // enum value and not a bare int.
@@ -149,7 +149,7 @@ internal sealed class ChoiceItemFactory
     {
       NamedSetting fileSetting = (NamedSetting)item;
       IToggleItem fileField = AppHost.Controls.CreateTextField(ResourceStrings.GetString(1582387079) + fileSetting.PropertyName, (string)fileSetting.ReadValue(pelleRia));
-      fileSetting.Condition = new Func<object>(() => fileField.Heading);
+      fileSetting.Condition = new Func<object>(() => fileField.Heading());
       IImageItem browseButton = AppHost.Controls.CreateButton(null, ResourceStrings2.BrowseText(), null);
       browseButton.AddClickedHandler(delegate
       {
@@ -158,12 +158,12 @@ internal sealed class ChoiceItemFactory
         // path.
         if (fileDialog.Refresh())
         {
-          fileField.SetText(fileDialog.GetFileName());
+          fileField.SetText(fileDialog.GetSelectedPath());
         }
       });
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        fileField.Tag = settingsDescription;
+        fileField.Tag(settingsDescription);
       }
       table.SetOptions(new object[] { guiLabel, fileField, browseButton });
     }
@@ -175,21 +175,21 @@ internal sealed class ChoiceItemFactory
       IFloatItem preferenceSlider = AppHost.Controls.CreateSlider(ResourceStrings.GetString(1582387123) + settingsSlider.PropertyName, (float)settingsSlider.Minimum, (float)settingsSlider.Minimum, (float)settingsSlider.Maximum, (float)settingsSlider.Step, string.Empty);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        preferenceSlider.Tag = settingsDescription;
+        preferenceSlider.Tag(settingsDescription);
       }
-      preferenceSlider.Precision = settingsSlider.Precision;
+      preferenceSlider.Precision(settingsSlider.Precision);
       object sliderValue = item.ReadValue(pelleRia);
       // The property must be exactly int or float for these unboxing casts. For int, the Condition
       // truncates the slider value back, so 2.7 becomes 2.
       if (item.PropertyType == typeof(int))
       {
-        preferenceSlider.Ratio = (int)sliderValue;
+        preferenceSlider.Ratio((int)sliderValue);
       }
       else
       {
-        preferenceSlider.Ratio = (float)sliderValue;
+        preferenceSlider.Ratio((float)sliderValue);
       }
-      settingsSlider.Condition = new Func<object>(() => item.PropertyType == typeof(int) ? (object)(int)preferenceSlider.Ratio : (float)preferenceSlider.Ratio);
+      settingsSlider.Condition = new Func<object>(() => item.PropertyType == typeof(int) ? (object)(int)preferenceSlider.Ratio() : (float)preferenceSlider.Ratio());
       string unit = ResourceStrings.GetString(1582503020);
       if (!string.IsNullOrEmpty(settingsSlider.Unit))
       {
@@ -231,10 +231,10 @@ internal sealed class ChoiceItemFactory
       IToggleItem textField = AppHost.Controls.CreateTextField(ResourceStrings.GetString(1582385247) + item.Title, (string)textSetting.ReadValue(pelleRia));
       if (!string.IsNullOrEmpty(settingsDescription))
       {
-        textField.Tag = settingsDescription;
+        textField.Tag(settingsDescription);
       }
       table.SetOptions(new object[] { guiLabel, textField, textSetting.Text });
-      textSetting.Condition = new Func<object>(() => textField.Heading);
+      textSetting.Condition = new Func<object>(() => textField.Heading());
     }
   }
 
@@ -246,9 +246,9 @@ internal sealed class ChoiceItemFactory
   public static void CopyPropertiesFrom(object settingsObject, ISceneNode container)
   {
     PropertyInfo[] properties = settingsObject.GetType().GetProperties();
-    foreach (ICaptionedItem control in container.GetItems())
+    foreach (ICaptionedItem control in container.GetChildren())
     {
-      PropertyInfo property = properties.FirstOrDefault(p => p.Name.Equals(control.Label));
+      PropertyInfo property = properties.FirstOrDefault(p => p.Name.Equals(control.Label()));
       if (property == null)
         continue;
       control.SetValue(property.GetValue(settingsObject));
@@ -261,9 +261,9 @@ internal sealed class ChoiceItemFactory
   public static void CopyPropertiesTo(object settingsObject, ISceneNode container)
   {
     PropertyInfo[] properties = settingsObject.GetType().GetProperties();
-    foreach (ICaptionedItem control in container.GetItems())
+    foreach (ICaptionedItem control in container.GetChildren())
     {
-      PropertyInfo property = properties.FirstOrDefault(p => p.Name.Equals(control.Label));
+      PropertyInfo property = properties.FirstOrDefault(p => p.Name.Equals(control.Label()));
       if (property == null)
         continue;
       property.SetValue(settingsObject, control.GetValue());

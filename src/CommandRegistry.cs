@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
-internal static class CommandRegistry
+internal static partial class CommandRegistry
 {
     public static FileCommand1 FileCommand1;
     public static FileCommand2 FileCommand2;

@@ -29,7 +29,7 @@ public sealed class PickResult
 /// <summary>
 /// Published when a click hits one of the document's highlight triangles: the triangle and where the click was.
 /// </summary>
-public sealed class TrianglePickedEvent
+public sealed class TrianglePickedEvent : IModelItem
 {
     public TrianglePickedEvent(object triangle, int x, int y, int width)
     {

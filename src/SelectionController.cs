@@ -61,7 +61,7 @@ internal sealed class SelectionController : CommandBase
                 // Only default, group, assembly and reference objects are hit-tested here. The
                 // first whose layer, line or vertex ids contain the id wins.
                 var obj = AppSettings.Objects.Where(args => args.Kind() == ItemKind3.Default || args.Kind() == ItemKind3.Group || args.Kind() == ItemKind3.Assembly || args.Kind() == ItemKind3.Reference)
-                            .FirstOrDefault(args => args.MatchesLayerIndex(id) || args.HasLineId(id) || args.HasVertexId(id));
+                            .FirstOrDefault(args => args.MatchesLayerIndex(id) || args.HasComponentId(id) || args.HasVertexId(id));
                 if (obj != null)
                 {
                     // Groups, assemblies and references hand the click to subscribers instead of
@@ -93,10 +93,10 @@ internal sealed class SelectionController : CommandBase
 
                         if (AppSettings.IsDesignMode())
                         {
-                            EventBus.Instance().Publish<DocumentLoadedArgs>(new DocumentLoadedArgs(x, y, width, obj, hitPoint, normal, copy, copy.GetMaterial(), ray));
+                            EventBus.Instance().Publish<DocumentLoadedArgs>(new DocumentLoadedArgs(x, y, width, obj, hitPoint, normal, copy, copy.GetIndex(), ray));
                         }
                     }
-                    else if (obj.HasLineId(id) || obj.HasVertexId(id))
+                    else if (obj.HasComponentId(id) || obj.HasVertexId(id))
                     {
                         if (obj.HasVertexId(id))
                         {
@@ -106,10 +106,10 @@ internal sealed class SelectionController : CommandBase
                         }
 
                         var line = obj.GetChildren().Where(args => args.MatchesLayerIndex(id)).FirstOrDefault();
-                        var mat = obj.GetMesh(id);
+                        var mat = obj.FindPathById(id);
                         if (mat != null)
                         {
-                            var props = mat.Intersect(ray);
+                            var props = mat.PickPoint(ray);
                             if (props.HasValue && AppSettings.IsDesignMode())
                             {
                                 EventBus.Instance().Publish<PointPickedEvent>(new PointPickedEvent(obj, line, props.Value, mat));
@@ -140,7 +140,7 @@ internal sealed class SelectionController : CommandBase
                     else if (AppSettings.IsToolActive(typeof(LockTool)))
                     {
                         var count = 0;
-                        foreach (DrawableElement arg in obj.Components.GetDrawables())
+                        foreach (DrawableElement arg in obj.Components.amun())
                         {
                             if (arg.MatchesLayerIndex(id))
                             {
@@ -157,7 +157,7 @@ internal sealed class SelectionController : CommandBase
                         }
                     }
                 }
-                else if (AppHost.Current().Document.Markers.Any(args => args.SourceId == id))
+                else if (((IEnumerable<dynamic>)AppHost.Current().Document.Markers).Any(args => args.SourceId == id))
                 {
                     foreach (var gos in AppHost.Current().Document.Markers)
                     {
@@ -226,7 +226,7 @@ internal sealed class SelectionController : CommandBase
                             return;
                         }
 
-                        EventBus.Instance().Publish<DocumentLoadedArgs>(new DocumentLoadedArgs(x, y, width, context, hit.Value, triangle.GetNormal(), triangle, triangle.GetMaterial(), ray));
+                        EventBus.Instance().Publish<DocumentLoadedArgs>(new DocumentLoadedArgs(x, y, width, context, hit.Value, triangle.GetNormal(), triangle, triangle.GetIndex(), ray));
                     }
                     else if (picked is ChildItem)
                     {
@@ -265,7 +265,7 @@ internal sealed class SelectionController : CommandBase
                         // In wireframe mode a left click also refines the selection by ray origin.
                         if (keys == MouseButtonKind.Left && AppSettings.CurrentShadingMode == ShadingMode.Wireframe)
                         {
-                            data.SelectAt(id, ray.Origin.ToVector3());
+                            data.SelectAt(id, ray.Origin);
                         }
                     }
                     else
@@ -335,7 +335,7 @@ internal sealed class SelectionController : CommandBase
                     }
 
 
-                    foreach (var c in comp.GetChildren().Where(args => args.IsHighlighted))
+                    foreach (var c in comp.GetChildren().Where(args => args.IsMarked()))
                     {
                         if (c.MatchesLayerIndex(zr))
                         {

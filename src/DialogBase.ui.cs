@@ -1,0 +1,5 @@
+/// <summary>The name the settings panels use for the chosen file of a DialogBase.</summary>
+public static class DialogBaseUiNames
+{
+    public static string GetFileName(this DialogBase dialog) => dialog.SelectedFileName();
+}
