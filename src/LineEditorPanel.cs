@@ -73,14 +73,14 @@ internal sealed class LineEditorPanel : PersistentControl
       SelectionHelper.SetModeOne();
       return;
     }
-    Mesh first = (Mesh) this.stl.GetMeshes().First<MeshModel>();
-    Mesh extrusion = this.BuildExtrusionToPlate(first, true);
+    MeshModel first = this.stl.GetMeshes().First<MeshModel>();
+    MeshModel extrusion = this.BuildExtrusionToPlate(first, true);
     if (extrusion == null)
     {
       SelectionHelper.SetModeOne();
       return;
     }
-    Mesh merged = Mesh.Merge(new List<MeshModel>()
+    MeshModel merged = MeshModel.Merge(new List<MeshModel>()
     {
       first,
       extrusion
@@ -111,16 +111,16 @@ internal sealed class LineEditorPanel : PersistentControl
     this.stl = selected;
     this.nameItem.SetTitle(selected.Name);
     SelectionHelper.SetModeThree();
-    Mesh mesh = (Mesh) selected.GetMeshes().First<MeshModel>();
+    MeshModel mesh = selected.GetMeshes().First<MeshModel>();
     if (this.stlIDSet.Add(selected.Id))
       mesh.ComputeContours();
     SelectionHelper.SetModeOne();
-    Mesh preview = this.BuildExtrusionToPlate(mesh, false);
+    MeshModel preview = this.BuildExtrusionToPlate(mesh, false);
     if (preview != null)
       AppStartup.GetMainWindow().RenderView.ShowPreviewMesh(preview, null, null, 0.5f);
   }
 
-  private Mesh BuildExtrusionToPlate(Mesh mesh, bool withCap)
+  private MeshModel BuildExtrusionToPlate(MeshModel mesh, bool withCap)
   {
     List<List<IndexPair>> loops = new List<List<IndexPair>>();
     if (mesh.ClosedContours != null)
@@ -166,7 +166,7 @@ internal sealed class LineEditorPanel : PersistentControl
     // Null means there were no loops; both callers then do nothing.
     if (triangles.Count == 0)
       return null;
-    return new Mesh(SKColors.AliceBlue, triangles);
+    return new MeshModel(SKColors.AliceBlue, triangles);
   }
 
   public override void Dispose()

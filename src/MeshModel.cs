@@ -12,7 +12,7 @@ using SkiaSharp;
 /// rebuilt on demand.
 /// </summary>
 [FileType("FCore.io.FTypes.FGeometry")]
-public class MeshModel : ISerializableSettings, IStepper, IPickable {
+public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     private uint pickMask;
     private uint pickFlags;
     private Guid uniqueId;

@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using SkiaSharp;
+
+/// <summary>Mesh steps the line editor panel uses: building from faces, merging and open-edge contours.</summary>
+public partial class MeshModel
+{
+    /// <summary>A new mesh of the given colour made of the faces (shared corners are joined).</summary>
+    public MeshModel(SKColor color, List<Triangle6> faces) : this(color)
+    {
+        SetVertices(new Vector33[0]);
+        SetTriangles(new Triangle2[0]);
+        AddFaces(faces);
+        EnsureAdjacency();
+        RecalcBounds();
+    }
+
+    /// <summary>
+    /// One mesh holding the triangles of all the meshes, each in its transformed (world) position.
+    /// It takes the given colour, or the colour of the first mesh when none is given.
+    /// </summary>
+    public static MeshModel Merge(List<MeshModel> meshes, SKColor? color = null)
+    {
+        List<Triangle6> faces = new List<Triangle6>();
+        SKColor mergedColor = color ?? SKColors.Gray;
+        bool first = color == null;
+        foreach (MeshModel mesh in meshes)
+        {
+            if (mesh == null)
+                continue;
+            if (first)
+            {
+                mergedColor = mesh.GetColor();
+                first = false;
+            }
+            foreach (Triangle2 triangle in mesh.GetTriangles())
+            {
+                faces.Add(new Triangle6(
+                    mesh.GetTransformedVertex(triangle.VertexIndices[0]),
+                    mesh.GetTransformedVertex(triangle.VertexIndices[1]),
+                    mesh.GetTransformedVertex(triangle.VertexIndices[2])));
+            }
+        }
+        return new MeshModel(mergedColor, faces);
+    }
+
+    /// <summary>
+    /// Finds the open edges (edges used by one triangle only) and chains them: chains that come back
+    /// to their start go to ClosedContours, chains that end at a dead end go to ContourLoops. Each
+    /// pair holds the two vertex indices of an edge in chain order.
+    /// </summary>
+    public void ComputeContours()
+    {
+        Dictionary<long, int> edgeUse = new Dictionary<long, int>();
+        List<IndexPair> edges = new List<IndexPair>();
+        foreach (Triangle2 triangle in GetTriangles())
+        {
+            for (int k = 0; k < 3; k++)
+            {
+                int a = triangle.VertexIndices[k];
+                int b = triangle.VertexIndices[(k + 1) % 3];
+                long key = EdgeKey(a, b);
+                edgeUse.TryGetValue(key, out int used);
+                edgeUse[key] = used + 1;
+                edges.Add(new IndexPair(a, b));
+            }
+        }
+
+        // Open edges keyed by their start vertex, in the winding of their one triangle.
+        Dictionary<int, List<IndexPair>> openFrom = new Dictionary<int, List<IndexPair>>();
+        HashSet<int> hasIncoming = new HashSet<int>();
+        foreach (IndexPair edge in edges)
+        {
+            if (edgeUse[EdgeKey(edge.Start, edge.End)] != 1)
+                continue;
+            if (!openFrom.TryGetValue(edge.Start, out List<IndexPair> list))
+                openFrom[edge.Start] = list = new List<IndexPair>();
+            list.Add(edge);
+            hasIncoming.Add(edge.End);
+        }
+
+        ClosedContours = new List<List<IndexPair>>();
+        ContourLoops = new List<List<IndexPair>>();
+        // Open chains start where no open edge ends; whatever is left afterwards is closed.
+        List<int> starts = new List<int>();
+        foreach (int vertex in openFrom.Keys)
+            if (!hasIncoming.Contains(vertex))
+                starts.Add(vertex);
+        starts.AddRange(openFrom.Keys);
+        foreach (int start in starts)
+        {
+            while (openFrom.TryGetValue(start, out List<IndexPair> outgoing) && outgoing.Count > 0)
+            {
+                List<IndexPair> chain = new List<IndexPair>();
+                int current = start;
+                while (openFrom.TryGetValue(current, out List<IndexPair> next) && next.Count > 0)
+                {
+                    IndexPair edge = next[next.Count - 1];
+                    next.RemoveAt(next.Count - 1);
+                    chain.Add(edge);
+                    current = edge.End;
+                    if (current == start)
+                        break;
+                }
+                if (current == start)
+                    ClosedContours.Add(chain);
+                else
+                    ContourLoops.Add(chain);
+            }
+        }
+    }
+
+    private static long EdgeKey(int a, int b)
+    {
+        int low = a < b ? a : b;
+        int high = a < b ? b : a;
+        return ((long)low << 32) | (uint)high;
+    }
+}
