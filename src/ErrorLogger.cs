@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// messages and questions to the user and keeps a log of what was shown. How a message reaches the
 /// user (message box, console) is up to the subclass; bct is the one the start chain makes.
 /// </summary>
-internal abstract class ErrorLogger : ILogger
+internal abstract partial class ErrorLogger : ILogger
 {
     private readonly List<string> entries = new List<string>();
 

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// Machine list page
 /// </summary>
-internal sealed partial class MachineListPage : ChartViewBase
+internal sealed partial class MachineDownloadPage : ChartViewBase
 {
     /// <summary>
     /// Holds the fetched profiles plus the built-in default entries. A successful fetch replaces
@@ -30,7 +30,7 @@ internal sealed partial class MachineListPage : ChartViewBase
     private IIntSettings GprogressBar = AppHost.Controls.CreateIntSettings();
     private IImageToggle cbxDownloadOption = AppHost.Controls.CreateImageToggle(ResourceStrings.GetString(1582498930), ResourceStrings2.ToggleImage(), true);
 
-    public MachineListPage(ItemEventArgs a) : base(a, ResourceStrings2.MachineListTitle(), false, true, false)
+    public MachineDownloadPage(ItemEventArgs a) : base(a, ResourceStrings2.MachineListTitle(), false, true, false)
     {
         InitializeComponent();
 
@@ -180,7 +180,7 @@ internal sealed partial class MachineListPage : ChartViewBase
         foreach (FMachineListDto bre in listFiltered)
         {
             // The row tag is the MachineId, which is cast back to Guid on selection.
-            lstResults.AddRow(bre.Name, bre.Image, bre.GetUpdateDetails(), bre.MachineId);
+            lstResults.AddImage(bre.Name, bre.Image, bre.GetUpdateDetails(), bre.MachineId);
         }
 
         // An empty result clears the label instead of showing zero. For example, 3 matches show

@@ -4,7 +4,7 @@ using System;
 /// This panel asks how the primary and secondary machine settings are merged during an update.
 /// Callers read PrimaryMergeOptions and SecondaryMergeOptions once the panel has closed.
 /// </summary>
-internal sealed class MachineUpdateDialog : PanelBase {
+internal sealed partial class MachineUpdateDialog : PanelBase {
     public FCore.fui.Configuration.Dialogs.MachineUpdateOptions.MergeOptions PrimaryMergeOptions;
 
     public FCore.fui.Configuration.Dialogs.MachineUpdateOptions.MergeOptions SecondaryMergeOptions;

@@ -321,7 +321,7 @@ internal sealed class SettingsSummaryItem : EditorPage
 
     private void OnNewMachineClick(object sender, EventArgs e)
     {
-        new MachineListPage(AppHost.Dialogs.GetDialogTitle(ResourceStrings.GetString(1582376858), true)).Refresh();
+        new MachineDownloadPage(AppHost.Dialogs.GetDialogTitle(ResourceStrings.GetString(1582376858), true)).Refresh();
         EventBus.Instance().Register(new ProfileChangedMessage());
         InitControl();
     }

@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>Names the pages use for the enabled state and window steps of the host controls.</summary>
+public static class UiItemExtensions
+{
+    /// <summary>Whether the button can be clicked (its active state).</summary>
+    public static bool IsEnabled(this IImageItem item) => item.IsActive();
+
+    public static void SetEnabled(this IIntSetting item, bool enabled) => item.IsEnabled(enabled);
+
+    public static void SetEnabled(this IImageToggle item, bool enabled) => item.IsEnabled(enabled);
+
+    /// <summary>Leaves the page: the window it is shown in closes.</summary>
+    public static void Back(this ItemEventArgs window) => window.Close();
+
+    /// <summary>Runs the handler when the page's window is first shown.</summary>
+    public static void AddShownHandler(this ItemEventArgs window, EventHandler handler)
+    {
+        if (window is Form form)
+            form.Shown += handler;
+    }
+}
+
+/// <summary>Names the machine list uses for the progress bar.</summary>
+internal static class ProgressBarUiExtensions
+{
+    public static void SetVisible(this ProgressBar bar, bool visible) => bar.visible = visible;
+
+    /// <summary>Sets the percentage (0..100) shown, keeping the bar's text.</summary>
+    public static void SetValue(this ProgressBar bar, int percent) => bar.SetProgress(bar.Text, percent, 100);
+}
