@@ -23,3 +23,9 @@ public abstract partial class CommandBase
 
     public void SetImage(SKBitmap image) => SetPreviewImage(image);
 }
+
+public abstract partial class CommandBase
+{
+    /// <summary>The type of item the command works on (ItemType), as the settings panels ask for it.</summary>
+    public System.Type __nfaafa8794197997235541d8a() => ItemType();
+}

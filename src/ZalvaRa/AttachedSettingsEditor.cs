@@ -43,6 +43,25 @@ namespace ZalvaRa
 
         private bool lockDisplayOptions = false;
         private bool skipRedraw = false;
+        /// <summary>
+        /// An editor for one attached-object settings object. editMode edits the settings of the
+        /// selected objects (the apply button colours them); otherwise the profile's settings are
+        /// shown. lockDisplayOptions keeps the option row unlocked.
+        /// </summary>
+        public AttachedSettingsEditor(ISceneNode node, bool editMode, FAttachedObjectSettings settings, bool lockDisplayOptions)
+            : base(node, settings.__n2b34c7bb2afcd23c2b9cb502(), settings.GetType())
+        {
+            this.editMode = editMode;
+            this.lockDisplayOptions = lockDisplayOptions;
+            contentNode = AppHost.ajpg.CreateStandardItem();
+            profileOption = AppHost.ajpg.CreateImageButton((sender, e) => SaveToProfile());
+            secondOption = AppHost.ajpg.CreateImageButton(new EventHandler(OnSaveSettings));
+            reloadOption = AppHost.ajpg.CreateImageButton(null);
+            SetPendingSettings(settings);
+            LoadSettings();
+            __n78dd573e308160cefd5fb3a9();
+        }
+
         public static void OnSaveSettings(object sender, EventArgs e)
         {
             // Marks a save in progress so OnProfileLoaded skips replacing the editor values during
@@ -89,8 +108,8 @@ namespace ZalvaRa
             reloadOption.Tag(ResourceStrings2.mms());
 
             amox = AppHost.ajpg.CreateSelectableItem(null);
-            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter)));
-            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.agsw(typeof(ToggleSwitch)));
+            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.agsw(typeof(ToggleSwitch), null));
             amoy = AppHost.ajpg.CreateThemedLabel("");
 
             amox.SetPalette([31, 13, 13, 13, 30]);
