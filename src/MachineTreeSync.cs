@@ -8,7 +8,7 @@ using FTreeListObjects;
 /// Keeps the machine branch of the settings tree in step with the saved machine list, and saves and
 /// refreshes settings on load, reload and unload.
 /// </summary>
-internal sealed class MachineTreeSync : PanelBase
+internal sealed partial class MachineTreeSync : PanelBase
 {
     private List<TreeCommandBase> items;
     private IFrameSettings frameSettings;
