@@ -5,7 +5,7 @@ using System.IO;
 using System.Threading;
 using SkiaSharp;
 
-internal static class DebugDraw
+internal static partial class DebugDraw
 {
     public static ColoredLineBuffer PrimaryLineBatch = new ColoredLineBuffer(10000, EncodedStringTable.LookupString(-2032514250));
     public static ThickLineRenderer ThickLineBatch = new ThickLineRenderer(10000, 0.01f, EncodedStringTable.LookupString(-2032514304), false);

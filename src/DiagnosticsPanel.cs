@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 /// <summary>
 /// Settings page for system, build, graphics extension and module details. The text is filled in
@@ -105,7 +106,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 			text3 = text3 + str + Environment.NewLine;
 		}
 		string text4 = string.Empty;
-		ShaderProgram[] modules = ServiceRegistry.Modules;
+		ShaderProgram[] modules = ServiceRegistry.Modules.ToArray();
 		foreach (ShaderProgram module in modules)
 		{
 			// Reports are joined with no separator of their own.

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+/// <summary>Row and page filling under the forms the settings pages use.</summary>
+internal static class FrameSettingsUiNames
+{
+    /// <summary>Adds one row holding the given cells.</summary>
+    public static void ApplyValues(this IFrameSettings frame, params object[] cells) => frame.ApplyValues(cells);
+
+    /// <summary>Puts the controls on the command's page.</summary>
+    public static void __n725c32992e22cf990a197f78(this IToolItem page, List<IPersistable> controls) => page.AddItems(controls);
+
+    public static void __n725c32992e22cf990a197f78(this IToolItem page, IPersistable control) => page.AddItems(new IPersistable[] { control });
+}
