@@ -12,6 +12,27 @@ internal abstract partial class ErrorLogger
             ShowMessage(text);
     }
 
+    /// <summary>Shows a message whose kind (error, warning, information) the buttons value gives.</summary>
+    public void ShowMessage(string text, string caption, MessageButtons kind)
+    {
+        switch (kind)
+        {
+            case MessageButtons.Error:
+                ShowError(text, caption);
+                break;
+            case MessageButtons.Warning:
+                ShowWarning(text, caption);
+                break;
+            case MessageButtons.Info:
+            case MessageButtons.Success:
+                ShowInfo(text, caption);
+                break;
+            default:
+                ShowMessage(text, caption);
+                break;
+        }
+    }
+
     /// <summary>Asks with the given buttons; true when the user answered OK or Yes.</summary>
     public bool Confirm(string text, string caption, MessageButtons buttons) => Question(text, caption, ToBoxButtons(buttons)) == true;
 

@@ -46,6 +46,8 @@ public interface IItemCollection
 	void CloseKind( ItemKind2 kind );
 	void InvokeAction( System.Action? action );
 	void Refresh();
+	/// <summary>Ends the layout pause Refresh began.</summary>
+	void __n02edbb9229bf84cb8f9603b5();
 	void Invalidate();
 	void Close();
 }

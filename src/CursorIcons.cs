@@ -1,0 +1,47 @@
+using SkiaSharp;
+
+/// <summary>Cursor drawing for sliding along X: a horizontal double arrow.</summary>
+internal sealed class bmj : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKColor color = aken();
+        akft(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
+        akft(0.1f, 0.5f, 0.3f, 0.3f, color, 2f);
+        akft(0.1f, 0.5f, 0.3f, 0.7f, color, 2f);
+        akft(0.9f, 0.5f, 0.7f, 0.3f, color, 2f);
+        akft(0.9f, 0.5f, 0.7f, 0.7f, color, 2f);
+    }
+}
+
+/// <summary>Cursor drawing for dropping a part onto the plate: an arrow down onto a line.</summary>
+internal sealed class ana : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKColor color = aken();
+        akft(0.5f, 0.1f, 0.5f, 0.75f, color, 2f);
+        akft(0.5f, 0.75f, 0.3f, 0.55f, color, 2f);
+        akft(0.5f, 0.75f, 0.7f, 0.55f, color, 2f);
+        akft(0.15f, 0.9f, 0.85f, 0.9f, color, 2f);
+    }
+}
+
+/// <summary>Cursor drawing for moving: arrows to all four sides.</summary>
+internal sealed class rz : CanvasBase
+{
+    protected override void __n48766b38cd5f3c43dec8519c()
+    {
+        SKColor color = aken();
+        akft(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
+        akft(0.5f, 0.1f, 0.5f, 0.9f, color, 2f);
+        akft(0.1f, 0.5f, 0.25f, 0.35f, color, 2f);
+        akft(0.1f, 0.5f, 0.25f, 0.65f, color, 2f);
+        akft(0.9f, 0.5f, 0.75f, 0.35f, color, 2f);
+        akft(0.9f, 0.5f, 0.75f, 0.65f, color, 2f);
+        akft(0.5f, 0.1f, 0.35f, 0.25f, color, 2f);
+        akft(0.5f, 0.1f, 0.65f, 0.25f, color, 2f);
+        akft(0.5f, 0.9f, 0.35f, 0.75f, color, 2f);
+        akft(0.5f, 0.9f, 0.65f, 0.75f, color, 2f);
+    }
+}
