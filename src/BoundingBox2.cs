@@ -55,9 +55,9 @@ public sealed partial class BoundingBox2 : VisitorBase {
     /// overlap.
     /// </summary>
     public override bool IntersectsTriangle(NodeBase a) {
-        var dd = a.xfa[0];
-        var dd2 = a.xfa[1];
-        var dd3 = a.xfa[2];
+        var dd = a.Vertices[0];
+        var dd2 = a.Vertices[1];
+        var dd3 = a.Vertices[2];
         var d = dd2 - dd;
         var d2 = dd3 - dd2;
         var d3 = dd - dd3;
@@ -100,10 +100,10 @@ public sealed partial class BoundingBox2 : VisitorBase {
 
     private TextureCoord Project(NodeBase shape, Vector3 ax) {
         TextureCoord result = new() {};
-        result.adss = Vector3.aruu(ax, shape.xfa[0]);
+        result.adss = Vector3.aruu(ax, shape.Vertices[0]);
         result.adst = result.adss;
         for (int i = 1; i < 3; i++) {
-            float num = Vector3.aruu(ax, shape.xfa[i]);
+            float num = Vector3.aruu(ax, shape.Vertices[i]);
             result.adss = Math.Min(result.adss, num);
             result.adst = Math.Max(result.adst, num);
         }

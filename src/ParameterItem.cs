@@ -101,7 +101,7 @@ internal sealed class SettingsDialog : PanelBase
 		: base(parentWindow, LocalizedStrings.LocalizedText296(), true, false, false)
 	{
 		// Apply writes into, and returns, the object that Clone returned.
-		SetSubSettings(checkSettings.Clone());
+		SetSubSettings(checkSettings.CloneSettings());
 		settingKey = window;
 		settingPage = settings;
 		SetBindings(SettingBindingAttribute.FindBindings(settings, new List<SettingKey> { window }));
@@ -130,7 +130,7 @@ internal sealed class SettingsDialog : PanelBase
 
 	private void BuildLayout()
 	{
-		AddNextPanel(true);
+		anfg(true);
 		LabelControl page = EnumHelper.BuildSettingsPage(GetBindings(), settingKey, SceneState.GetSettings());
 		ProgressControl.SetVisible(false);
 		((IToolItem)LanguageControl).AddItems(new IPersistable[] { page, applyToProgramCheckBox, PreviewControl });
@@ -492,7 +492,7 @@ internal sealed class ProcessingTask : ContextBase, IProgressReporter, IDisposab
 		// request too.
 		if (grid != null)
 		{
-			grid.cancelled = true;
+			grid.AbortRequested = true;
 		}
 		if (mesher != null)
 		{
@@ -520,7 +520,7 @@ internal sealed class ProcessingTask : ContextBase, IProgressReporter, IDisposab
 			// Pixel size is recomputed when it is unset or is a tenth or more of the largest bound
 			// extent, e.g. 5 or more for an extent of 50. The computed value stays in the field
 			// for later objects.
-			if (pixelSize <= 0f || pixelSize >= stl.GetPrimaryBounds().GetSize().GetMaxComponent() / 10f)
+			if (pixelSize <= 0f || pixelSize >= stl.GetPrimaryBounds().GetSize().MaxComponent() / 10f)
 			{
 				// With the default maxSize of 100, the integer argument is 100 / 3 - 33 = 0.
 				pixelSize = MarchingCubesMesher.ComputeCellSize(stl.GetPrimaryBounds().GetSize(), maxSize / 3 - 33);
@@ -706,7 +706,7 @@ internal sealed class ViewLeftCommand : SupportOptionsBase
 		SetCategory(EncodedStringTable.LookupString(-2032479407));
 		SetDescription(EncodedStringTable.LookupString(-2032479407));
 		SetElementType(typeof(LeftViewIcon));
-		SetShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+		SetKey(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
 	}
 
 	public override string GetTag()

@@ -2,7 +2,7 @@ using FCore.fservices.KeyService;
 using SkiaSharp;
 using System;
 
-internal sealed class TextLabel3 : LayoutItem
+internal sealed partial class TextLabel3 : LayoutItem
 {
 	private ImageHolder image;
 
