@@ -28,7 +28,7 @@ internal sealed class ActiveItemTracker : PersistentControl
         var job = SceneState.extraObjects.FirstOrDefault(dz => dz.IsReady());
         if (job != null)
         {
-            itemView.SetData(job.GetData());
+            itemView.SetData(job.GetJobDescriptor());
         }
         isCollapsed = false;
     }

@@ -63,7 +63,7 @@ internal sealed class DiagnosticsPage : EditorPage
 
         // The first SetText replaces the old text. Each later line reads the current text and
         // appends to it, so these three calls must stay in this order.
-        DlLicense.SetText(AppHost.GetInstance().DataManager.GetDiagnosticsText());
+        DlLicense.SetText((string)AppHost.GetInstance().DataManager.GetDiagnosticsText());
         // Adds whether the OS is Windows 10 or newer, as True or False.
         DlLicense.SetText(DlLicense.Heading() + ResourceStrings.GetString(1582383037) + OperatingSystem.IsWindowsVersionAtLeast(10, 0, 0, 0).ToString() + Environment.NewLine);
         // The build time shown is DateTime.MinValue when no build stamp can be read.

@@ -73,7 +73,7 @@ internal sealed class DialogInfo
         {
             ((dynamic)option).AddClickedHandler(open);
         }
-        catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException ex)
+        catch (Exception ex) when (ex.GetType().Name == "RuntimeBinderException")
         {
             AppHost.AddDebug("DialogInfo.Attach: " + ex.Message);
         }

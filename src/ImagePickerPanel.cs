@@ -57,7 +57,7 @@ internal sealed class ImagePickerPanel : PanelBase
 
     private void InitializeControls()
     {
-        HeightOffset(true);
+        anfg(true);
 
         imagesFrame.SetValues(new float[] { 100 });
 

@@ -11,6 +11,13 @@ public static class UiItemExtensions
 
     public static void SetEnabled(this IImageToggle item, bool enabled) => item.IsEnabled(enabled);
 
+    /// <summary>Sets the height of the text box in pixels.</summary>
+    public static void __nd381d0971214c42051cecb61(this IToggleItem item, int height)
+    {
+        if (item is Control control)
+            control.Height = height;
+    }
+
     /// <summary>Leaves the page: the window it is shown in closes.</summary>
     public static void Back(this ItemEventArgs window) => window.Close();
 

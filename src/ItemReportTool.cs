@@ -46,6 +46,6 @@ internal sealed class ItemReportTool : CommandBase
 	public override void Commit()
 	{
 		// The help text is logged with every occurrence of one resource string removed.
-		AppHost.WriteLine(GetHelpText().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+		AppHost.WriteLine(GetCaption().Replace(ResourceStrings.GetString(1582527902), string.Empty));
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using FCore.pelleria;
 using SkiaSharp;
+using System.Collections.Generic;
 
 internal sealed class MachineSelectionPanel : ChartViewBase
 {
@@ -12,6 +13,47 @@ internal sealed class MachineSelectionPanel : ChartViewBase
     private IDisplaySettings listSettings;
     private IColorItem highlightItem;
     private ISelectionList<Machine> machineList;
+
+    /// <summary>
+    /// A picker of another machine than the given one (the target of a profile copy). The window
+    /// handed in only gives the title; the panel is shown in a window of its own.
+    /// </summary>
+    public MachineSelectionPanel(IPrintMachine window, Machine current)
+        : this(new PanelWindow((window as System.Windows.Forms.Form)?.Text ?? string.Empty, false), current)
+    {
+        (window as IDisposable)?.Dispose();
+    }
+
+    public MachineSelectionPanel(ItemEventArgs model, Machine current)
+        : base(model, string.Empty, true, true, false)
+    {
+        rootSettings = AppHost.ajpg.CreateSelectableItem(null);
+        listSettings = AppHost.ajpg.CreateSelectableItem(null);
+        previewImage = AppHost.ajpg.CreatePictureBox(PreviewSize, PreviewSize);
+        highlightItem = AppHost.ajpg.CreateThemedLabel(string.Empty);
+        machineList = AppHost.ajpg.CreateTypedButton<Machine>(new EventHandler(OnMachineChanged), string.Empty, nameof(Machine.Name));
+        List<Machine> others = new List<Machine>();
+        foreach (Machine machine in AppSettings.GetSettings().Machines2)
+        {
+            if (current == null || machine.Id != current.Id)
+                others.Add(machine);
+        }
+        machineList.FObjects = others;
+        InitializeView();
+    }
+
+    /// <summary>Shows the picker and waits until it is closed; SelectedMachine then holds the choice.</summary>
+    public void ShowDialog()
+    {
+        if (Model is PanelWindow window)
+            window.ShowModal();
+    }
+
+    private void OnMachineChanged(object sender, EventArgs e)
+    {
+        Machine selected = machineList.FSelectedObject;
+        previewImage.Image(selected == null ? null : Machine.GenerateMachineImage(selected.Type, PreviewSize));
+    }
 
     /// <summary>
     /// Calls run in order: the chart is built first so the items exist before they are configured.

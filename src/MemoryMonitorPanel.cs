@@ -42,7 +42,8 @@ internal sealed class LinkedCopyCommand : CreationTimestamp, ICommandTarget
 
 	private void ApplyTransform(Matrix42 matrix)
 	{
-		linkedCopy.Translate(matrix.GetTranslation());
+		Vector3 offset = matrix.GetTranslation();
+		linkedCopy.Translate(offset.X, offset.Y, offset.Z);
 	}
 
 	public string GetDescription()

@@ -4,6 +4,6 @@ internal sealed class ModeSelector : CanvasBase {
     /// Re-applies the accent fill from the current theme whenever the theme is applied.
     /// </summary>
     protected override void ApplyTheme() {
-        SetAccent(10, ThemeConfig.GetAccentFillColor());
+        DrawNumber(10, ThemeConfig.GetAccentFillColor());
     }
 }

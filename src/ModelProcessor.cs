@@ -5,6 +5,8 @@ using FCore.objects;
 
 internal class ModelProcessor : CommandBase
 {
+    public ModelProcessor(string name) : base(name) { }
+
     public override string Code()
     {
         return ResourceStrings2.ModelProcessorText();

@@ -39,7 +39,7 @@ internal sealed class PanelRefreshArgs : PersistentControl {
     }
     private void OnHelpClick(object sender, System.EventArgs e) {
         string helpText = reportBuilder.GetVariableHelp();
-        new ProgressPanel(800, 600, LocalizedStrings.ResourceText1052(), helpText, null).Show();
+        new ProgressPanel(800, 600, LocalizedStrings.ResourceText1052(), helpText, null).ShowDialog();
     }
     /// <summary>
     /// Toggles edit mode. While editing, the item shows the raw template instead of the built

@@ -7,4 +7,6 @@ internal abstract partial class SettingsPanelBase
     /// <summary>Sets the panel's title.</summary>
     protected void __n4c16ffcab53be51c17b256c4(string title) => SetName(title);
 
+    /// <summary>The panel's control row (grid), as the selected-item panel adds it under its source.</summary>
+    protected IDisplaySettings ContentBag => grid;
 }

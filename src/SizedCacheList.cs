@@ -1,6 +1,10 @@
 using System.Linq;
 
 internal sealed class SizedCacheList : BuildLayer {
+    public SizedCacheList(int layerNrZeroBased, float zMm, float thicknessMm, string filename = null)
+        : base(layerNrZeroBased, zMm, thicknessMm, filename) {
+    }
+
     public override void Dispose() {
     }
 

@@ -23,6 +23,6 @@ internal sealed class StringPropertyEditor : PropertyEditorBase
             return EncodedStringTable.LookupString(-2032524322);
         }
         
-        return DisplayPrefix + EncodedStringTable.LookupString(-2032523668) + ListUtil.ToDisplayString(value);
+        return DisplayName + EncodedStringTable.LookupString(-2032523668) + ListUtil.ToDisplayString(value);
     }
 }

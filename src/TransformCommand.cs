@@ -61,7 +61,7 @@ sealed class TransformCommand : CommandBase
     public override void Commit()
     {
         var transformArgs = new TransformSettings();
-        AppHost.Output(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + transformArgs.DescribeAttributes());
+        AppHost.Output(Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + transformArgs.DescribeAttributes());
     }
 
     private void TranslateRelative(TransformSettings a)

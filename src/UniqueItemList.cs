@@ -44,7 +44,7 @@ internal sealed class UniqueItemList : BindingBase, IControlHandle
 
     public void Stop()
     {
-        MeshBuilder selectionManager = AppHost.GetInstance().DataManager.SelectionManager;
+        dynamic selectionManager = AppHost.GetInstance().DataManager.SelectionManager;
         // The transformation is confirmed before the event is raised, so listeners see the final
         // state.
         selectionManager.ConfirmObjectTransformation(GetItems(), true);

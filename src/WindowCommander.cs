@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 internal sealed class WindowCommander
 {
     [DllImport("user32.dll", EntryPoint = "FindWindow")]
-    private static extern int FindWindow(string lpClassName, string lpWindowName);
+    private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
     [DllImport("user32.dll", EntryPoint = "SendMessage")]
     private static extern int SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
     public static void SendCommand(int command)

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 internal sealed class WindowMessenger
 {
     [DllImport("user32.dll", EntryPoint = "FindWindow")]
-    private static extern Int32 FindWindow(
+    private static extern IntPtr FindWindow(
     String lpClassName,
     String lpWindowName);
 

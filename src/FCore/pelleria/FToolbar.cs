@@ -42,7 +42,7 @@ namespace FCore.pelleria
         public void AddCommand(CommandBase command)
         {
             CommandsIds.Add(command.GetCommandId());
-            FShortCuts.Add(EnumText.ToLiteral(command.GetKeyboardShortCut()));
+            FShortCuts.Add(EnumText.ToDisplayString(command.GetKeyboardShortCut()));
         }
 
         public void AddCommands(List<CommandBase> commands)

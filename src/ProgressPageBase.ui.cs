@@ -1,0 +1,12 @@
+/// <summary>Names the orientation and hole pages use for the processing steps.</summary>
+internal abstract partial class ProgressPageBase
+{
+    /// <summary>Switches the page into its running state (progress bar shown, Cancel on the button).</summary>
+    protected void ShowProgress() => BeginProcessing();
+}
+
+internal abstract partial class ProgressPageBase
+{
+    /// <summary>The running state before a background job starts (BeginProcessing).</summary>
+    protected void __neca84421e6203681a5b29df3() => BeginProcessing();
+}
