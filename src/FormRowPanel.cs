@@ -102,12 +102,12 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
 
             //если ячейка ни в какую не растягивается то поставим ей 1
             if (child.GetOffset() == 0)
-                child.SetSpan(1);
+                child.SetOffset(1);
 
             //если это последний элемент, и столбцов больше чем задано контролов
             //то сделаем его ширину на всю оставшуюся таблицу
             if (o == oChild[^1] && addedColum < ColumnCount -1)
-                child.SetSpan(ColumnCount - oChild.Length + 1);
+                child.SetOffset(ColumnCount - oChild.Length + 1);
 
 
             //add child to Child list

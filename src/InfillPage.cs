@@ -88,7 +88,7 @@ internal sealed class InfillPage : ProgressPageBase
                 if (SceneState.GetSettings().FinishInfillShowTip)
                 {
                     SettingsPanel tip = new SettingsPanel(AppStartup.dialogFactory.CreateDialog(EncodedStringTable.LookupString(-2032654543), true), string.Concat(LocalizedStrings.LocalizedText3173(), EncodedStringTable.LookupString(-2032513939), LocalizedStrings.ResourceText0422()), LocalizedStrings.ResourceText0022(), IconCache.GetIcon(typeof(SampleShapes), null));
-                    tip.Display();
+                    tip.ShowDialog();
                     // Ticking the box in the tip turns it off for good and saves the settings
                     // straight away.
                     if (tip.IsChecked())

@@ -7,7 +7,7 @@ internal sealed class ListMachinesCommand : CommandBase
   {
     SetLabel(ResourceStrings.GetString(1582373816));
     SetTooltip(ResourceStrings.GetString(1582373816));
-    IsLocked = false;
+    IsLocked(false);
     SetIsLoaded(true);
     SetIndex(0);
   }
@@ -50,6 +50,6 @@ internal sealed class ListMachinesCommand : CommandBase
 
   public override void Commit()
   {
-    AppHost.Log(Name.Replace(ResourceStrings.GetString(1582527902), string.Empty));
+    AppHost.Log(Name().Replace(ResourceStrings.GetString(1582527902), string.Empty));
   }
 }
