@@ -37,6 +37,34 @@ internal sealed class LanguageSelectionPage : ChartViewBase
 
     private IColorItem styleDescription;
 
+    private readonly ProjectActions profileDownloads = new ProjectActions();
+
+    /// <summary>
+    /// Builds the page in the given window and starts fetching the bundled settings profiles; the
+    /// profile list fills in when they arrive (ApplyLanguages).
+    /// </summary>
+    public LanguageSelectionPage(ItemEventArgs model)
+        : base(model, string.Empty, true, true, false)
+    {
+        this.languageSection = AppHost.ajpg.CreateContainer(string.Empty);
+        this.cultureList = AppHost.ajpg.CreateTypedButton<CultureInfo>(new EventHandler(this.OnLanguageChanged), string.Empty, nameof(CultureInfo.NativeName));
+        this.languageOptions = AppHost.ajpg.CreateSelectableItem();
+        this.profileSection = AppHost.ajpg.CreateContainer(string.Empty);
+        this.profileChoice = AppHost.ajpg.CreateMenu(string.Empty, null, new List<string>());
+        this.statusItem = AppHost.ajpg.CreateThemedLabel();
+        this.profileOptions = AppHost.ajpg.CreateSelectableItem();
+        this.profileLabel = AppHost.ajpg.CreateThemedLabel();
+        this.styleSection = AppHost.ajpg.CreateContainer(string.Empty);
+        this.styleOptions = AppHost.ajpg.CreateSelectableItem();
+        this.styleChoice = AppHost.ajpg.CreateEnumRadioGroup<UIStyle>(string.Empty, new EventHandler(this.OnStyleChanged));
+        this.styleDescription = AppHost.ajpg.CreateThemedLabel();
+        this.cultureList.FObjects = AppSettings.Languages;
+        this.BuildLayout();
+        this.ApplyTexts();
+        model.AddCloseHandler(new Func<bool>(this.ValidateSelection));
+        this.profileDownloads.DownloadEntriesAsync(new LogCallback(this.PostStatus), new CommandCallback(this.ApplyLanguages), 0);
+    }
+
     private void ApplyTexts()
     {
         this.languageSection.__n49bd77805b73deabe7c1d383(xw.lpy());
@@ -109,7 +137,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
 
     private void UpdateStyleDescription()
     {
-        if (this.styleChoice.__ndee509e6db8bc7a31842ee09() == UIStyle.Advanced)
+        if (this.styleChoice.GetValue() == UIStyle.Advanced)
         {
             this.styleDescription.__n49bd77805b73deabe7c1d383(xw.kqh());
             return;
