@@ -128,5 +128,11 @@ using System.Linq;
             public ParameterPanel2 owner;
             public bool flag;
             public object sender;
+
+            /// <summary>
+            /// Runs on the UI thread when the job has finished: the job is released and its message
+            /// shown as the status.
+            /// </summary>
+            public void jfs() => owner.EndProcessing(title);
         }
     }

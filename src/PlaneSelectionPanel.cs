@@ -307,7 +307,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
                     // themselves are not moved.
                     AppHost.Current().Scene.DrawShape(connection.GetShape(), mirror, null, 0.5f);
                 }
-                foreach (BeamNode node in item.Nodes().Where(n => n.IsSelectable()))
+                foreach (BeamNode node in item.Nodes().Where(n => n.IsEnabled()))
                 {
                     AppHost.Current().Scene.DrawShape(node.GetShape(), mirror, null, 0.5f);
                     if (snapToModelToggle.IsChecked())

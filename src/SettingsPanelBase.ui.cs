@@ -9,4 +9,7 @@ internal abstract partial class SettingsPanelBase
 
     /// <summary>The panel's control row (grid), as the selected-item panel adds it under its source.</summary>
     protected IDisplaySettings ContentBag => grid;
+
+    /// <summary>The control row under the name the measurement panel uses.</summary>
+    protected IDisplaySettings headerItem => grid;
 }

@@ -87,10 +87,10 @@ internal sealed class SwatchButtonSet
             sKColor = sKColor.Brighten(30);
         }
 
-        // Only the centre tile is drawn textured, between Icon.adja and Icon.adjb.
-        this.Icon.adja(enableGammaCorrection: true);
+        // Only the centre tile is drawn textured, between Icon.Bind and Icon.Unbind.
+        this.Icon.Bind(true);
         AppStartup.GetMainWindow().lza.gho.jci(this.Transforms[0], sKColor.ToNormalizedRgba(), MeshDrawMode.Textured);
-        this.Icon.adjb();
+        this.Icon.Unbind();
         SKColor color = sKColor2;
         for (int num = 1; num < 5; num++)
         {
