@@ -79,7 +79,7 @@ sealed class CostSummaryPage : SettingsPanelBase {
 
             // The size comes from the union box, so gaps between models count toward it.
             param.XSize = sum.Size().Width;
-            param.YSize = sum.Size().Length;
+            param.YSize = sum.Size().Length();
             param.ZSize = sum.Size().Height;
             param.ResinPricePerLiter = AppSettings.GetPrintProfile().Cost.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582503709) + AppSettings.GetPrintProfile().CostCurrency + ResourceStrings.GetString(1582391627);
             // Cost is per liter and 1 L is 1,000,000 mm3, so 50 per liter times 200,000 mm3 gives

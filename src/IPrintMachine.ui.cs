@@ -5,4 +5,7 @@ internal static class PrintMachineUiNames
 {
     /// <summary>Runs the handler when the window asks its content to reload (it was marked changed).</summary>
     public static void AddReloadRequested(this IPrintMachine window, EventHandler handler) => window.AddChangedHandler(handler);
+
+    /// <summary>True once the window is closing or closed, so no more updates should be queued to it.</summary>
+    public static bool IsClosing(this IPrintMachine window) => window is System.Windows.Forms.Form form && (form.IsDisposed || form.Disposing);
 }

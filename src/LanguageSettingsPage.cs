@@ -54,7 +54,7 @@ internal sealed class LanguageSettingsPage : PanelBase
 
     private void InitializeLayout()
     {
-        SetAutoLayout(true);
+        anfg(true);
         languageFrame.SetValues(new float[] { 100f });
         languageFrame.ApplyValues(new object[] { cultureSelector });
         languageTitle.SetContent(languageFrame);

@@ -68,7 +68,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     {
         Owner = areaProvider;
         SetCaption(previewData.GetTag());
-        SetValueType(previewData.__n34d19f3907259dfec0d71f1e());
+        SetValueType(previewData.GetElementType());
         SetIconBitmap(previewData.GetIcon(null));
     }
 
@@ -290,10 +290,9 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     private string BuildSettingKey(IBindableControl handle)
     {
-        return new string(
-            Owner.GetCaption() +
+        return Owner.GetCaption() +
             EncodedStringTable.LookupString(-2032505036) +
-            handle.GetLabel());
+            handle.GetLabel();
     }
 
     /// <summary>

@@ -12,4 +12,31 @@ internal abstract partial class SettingsPanelBase
 
     /// <summary>The control row under the name the measurement panel uses.</summary>
     protected IDisplaySettings headerItem => grid;
+
+    /// <summary>The control row under the name the cost summary uses.</summary>
+    protected IDisplaySettings HeaderSource => grid;
+
+    /// <summary>The panel's root node and its control row, as the chart pages name them.</summary>
+    protected ISceneNode ContentRoot => node;
+
+    protected IDisplaySettings ActionBar => grid;
+
+    /// <summary>Lays out the control row: compact puts the caption beside the main button, otherwise
+    /// the value label and the secondary button join it.</summary>
+    protected void SetCompact(bool compact)
+    {
+        if (compact)
+            BuildSimpleLayout();
+        else
+            BuildFullLayout();
+    }
+
+    /// <summary>The job is about to run: the main button turns into Cancel.</summary>
+    protected void ShowProgress() => __n3e2b1432df9f91725a12a5ac();
+
+    /// <summary>Stops the running job.</summary>
+    protected void Cancel() => __n5bcbc444fea8b56fb0f0887a();
+
+    /// <summary>The job's progress.</summary>
+    protected void WriteLog(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
 }
