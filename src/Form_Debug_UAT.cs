@@ -39,7 +39,7 @@ sealed class ObjectMarkPage : ScreenBase
             if (fstl == null) { continue; };
             if (fstl.modelsimulation != null)
             {
-                ModelItem fserrcell = fstl.modelsimulation.GetItems().Where(f => f.ContainsFlag(v)).FirstOrDefault();
+                ModelItem fserrcell = fstl.modelsimulation.GetOperations().Where(f => f.ContainsFlag(v)).FirstOrDefault();
                 if (fserrcell != null)
                 {
                     fserrcell.SetLocked(true);
@@ -167,7 +167,7 @@ sealed class CurveMath2
 
     public List<Vector33> SampleArc(PlaneInfo se4, int n)
     {
-        return SampleArc(se4.Normal, se4.Center, se4.Radius, n);
+        return SampleArc(se4.Normal, se4.Origin, se4.Offset, n);
     }
 
     /// <summary>

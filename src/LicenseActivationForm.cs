@@ -3,9 +3,9 @@ sealed class LicenseActivationForm : NamedPage
 {
     public LicenseActivationForm() : base(ResourceStrings.GetString(1582520610))
     {
-        this.SetHeader(ResourceStrings.GetString(1582550949));
+        this.SetLabel(ResourceStrings.GetString(1582550949));
         this.SetDescription(ResourceStrings.GetString(1582550949));
-        this.SetCanvasType(typeof(SampleCanvas));
+        this.SetItemType(typeof(SampleCanvas));
     }
     public override System.String Code()
     {

@@ -108,5 +108,15 @@ internal sealed partial class JobDiagnosisPage : IPresenter
         public JobDiagnosisPage Owner;
         public bool Flag;
         public object Payload;
+
+        /// <summary>
+        /// Runs on the UI thread when the job reports its end: the message goes to the status line
+        /// and the page leaves its running state.
+        /// </summary>
+        public void Report()
+        {
+            Owner.statusItem.SetText(Message ?? string.Empty);
+            Owner.__n0a1daff4b4c6cd93407b250c(Payload);
+        }
     }
 }
