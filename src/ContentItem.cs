@@ -8,6 +8,9 @@ internal abstract class ContentItem
 {
     public SKSize ufj = SKSize.Empty;
 
+    /// <summary>The measured size (ufj) under the name the icon label uses.</summary>
+    protected SKSize cachedSize { get => ufj; set => ufj = value; }
+
     public abstract void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds);
 
     public abstract SKSize Measure(ContentPanel panel);

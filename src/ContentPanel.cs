@@ -152,10 +152,10 @@ internal sealed class ContentPanel
         this.Items.Clear();
         // This runs after Clear, so only the width reset takes effect here.
         this.ResetLayout();
-        this.Items.Add(new IconLabel(name, icon));
+        this.Items.Add(new ContentIconLabel(name, icon));
         if (text != null)
         {
-            this.Items.Add(new TextLabel(text));
+            this.Items.Add(new ContentTextLabel(text));
         }
         if (image != default(SkiaSharp.SKBitmap))
         {
@@ -173,7 +173,7 @@ internal sealed class ContentPanel
         this.ResetLayout();
         if (!string.IsNullOrEmpty(value: text))
         {
-            this.Items.Add(new TextLabel(text));
+            this.Items.Add(new ContentTextLabel(text));
         }
     }
 

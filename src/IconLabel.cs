@@ -1,12 +1,12 @@
 using System;
 using SkiaSharp;
 
-internal sealed class IconLabel:ContentItem {
+internal sealed class ContentIconLabel:ContentItem {
 	private string text;
 
 	private SKBitmap icon;
 
-	public IconLabel(string text, SKBitmap icon = null) {
+	public ContentIconLabel(string text, SKBitmap icon = null) {
 		SetText(text);
 		SetIcon(icon);
 	}

@@ -1,10 +1,10 @@
 using SkiaSharp;
 
-internal sealed class TextLabel : ContentItem
+internal sealed class ContentTextLabel : ContentItem
 {
     private string text;
 
-    public TextLabel(string value)
+    public ContentTextLabel(string value)
     {
         SetText(value);
     }
