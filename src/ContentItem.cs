@@ -9,7 +9,7 @@ internal abstract class ContentItem
     public SKSize ufj = SKSize.Empty;
 
     /// <summary>The measured size (ufj) under the name the icon label uses.</summary>
-    protected SKSize cachedSize { get => ufj; set => ufj = value; }
+    protected ref SKSize cachedSize => ref ufj;
 
     public abstract void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds);
 
