@@ -72,16 +72,15 @@ public partial class ChildItem
     public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
     public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
     public void OffsetBy(float x, float y, float z) => Translate(x, y, z);
-    public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 origin) => Transform(x, y, z, origin);
-    public Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 origin) => Transform(x, y, z, origin);
+    public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
+    public Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
 
     /// <summary>
     /// Draws the item; by default each of its meshes. Items that draw their own parts override it.
-    /// <see cref="EditableObject.ResetSlices"/> and <see cref="Render"/> both come here.
+    /// <see cref="EditableObject.Render"/> comes here.
     /// </summary>
-    public virtual void __n3834b1840bbaf66500118dee() => base.ResetSlices();
-    public override void ResetSlices() => __n3834b1840bbaf66500118dee();
-    public void Render() => __n3834b1840bbaf66500118dee();
+    public virtual void __n3834b1840bbaf66500118dee() => base.Render();
+    public override void Render() => __n3834b1840bbaf66500118dee();
 
     /// <summary>
     /// Rotates the item by the given angles about <paramref name="origin"/>; items with their own

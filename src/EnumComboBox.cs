@@ -41,9 +41,9 @@ using System.Drawing.Drawing2D;
          e.DrawFocusRectangle();
          if (e.Index == -1)
             return;
-         if (ListBounds.ExistsAt(images, e.Index))
+         if (ListBounds.IsIndexValid(images, e.Index))
          {
-            if (ListBounds.ExistsAt(names, e.Index))
+            if (ListBounds.IsIndexValid(names, e.Index))
             {
                SkiaSharp.SKBitmap img = images[e.Index];
                Graphics gfx = e.Graphics;
@@ -83,7 +83,7 @@ using System.Drawing.Drawing2D;
 
     public void SetEnumType(Type type)
       {
-         List<ChoiceItem> info = ChoiceItemFactory.FwfGetInfo(type);
+         List<ChoiceItem> info = ChoiceItemFactory.GetEnumItems(type);
 
          Items.Clear();
          images.Clear();
@@ -94,7 +94,7 @@ using System.Drawing.Drawing2D;
             // lists are filled only in that case.
             bool hasBitmaps = info.Count((ei) => ei.bmp != null) > 0;
             if (hasBitmaps)
-               this.DrawMode = DrawMode.OwnerDrawFixed;
+               this.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
             foreach (ChoiceItem item in info)
             {
                Items.Add(item.GetText());

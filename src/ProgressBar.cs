@@ -5,7 +5,7 @@ using SkiaSharp;
 /// <summary>
 /// Progress bar drawn into a single texture: a text label plus a thin track with a white fill.
 /// </summary>
-internal sealed class ProgressBar : LayoutElement
+internal sealed partial class ProgressBar : LayoutElement
 {
     GlTexture texture;
     EventHandler clickHandler;
