@@ -359,14 +359,14 @@ class CalibrationPage : RasterLayer
     }
 
     /// <summary>
-    /// Decodes into one byte per pixel over an aith by aiti buffer, and pixels after the last run
+    /// Decodes into one byte per pixel over a buffer of the machine resolution (width by height), and pixels after the last run
     /// stay 0. Missing data, or a run that would pass the end of the buffer, throws
     /// InvalidDataException. A wrong code byte or check byte throws a plain Exception.
     /// </summary>
     public override byte[] ProcessBytes(ElementContext c, byte[] target = null)
     {
         var layerres = (CalibrationRecord)c;
-        var bytesout = new byte[layerres.aith * layerres.aiti];
+        var bytesout = new byte[layerres.GetResolution().First * layerres.GetResolution().Second];
         if (GetImageData() == null || GetImageData().Length < 2)
         {
             throw new InvalidDataException();

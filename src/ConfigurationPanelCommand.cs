@@ -10,7 +10,7 @@ internal sealed class ConfigurationPanelCommand : ElementBase2
         SetCategory(EncodedStringTable.LookupString(-2032493390));
         SetDescription(EncodedStringTable.LookupString(-2032493390));
         SetElementType(typeof(OptionsIcon));
-        SetKey(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Shift | FCore.fservices.KeyService.FKey.Control);
+        SetShortcut(KeyService.FKey.F1 | KeyService.FKey.A | KeyService.FKey.Shift | KeyService.FKey.Control);
         SetHelpText(LocalizedStrings.ConfigurationText());
     }
 

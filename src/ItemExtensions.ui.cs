@@ -32,7 +32,8 @@ public static class UiItemExtensions
 /// <summary>Names the machine list uses for the progress bar.</summary>
 internal static class ProgressBarUiExtensions
 {
-    public static void SetVisible(this ProgressBar bar, bool visible) => bar.visible = visible;
+    /// <summary>Shows or hides the bar (it draws only while interactive).</summary>
+    public static void SetVisible(this ProgressBar bar, bool visible) => bar.isInteractive = visible;
 
     /// <summary>Sets the percentage (0..100) shown, keeping the bar's text.</summary>
     public static void SetValue(this ProgressBar bar, int percent) => bar.SetProgress(bar.Text, percent, 100);

@@ -706,7 +706,7 @@ internal sealed class ViewLeftCommand : SupportOptionsBase
 		SetCategory(EncodedStringTable.LookupString(-2032479407));
 		SetDescription(EncodedStringTable.LookupString(-2032479407));
 		SetElementType(typeof(LeftViewIcon));
-		SetKey(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+		SetShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
 	}
 
 	public override string GetTag()

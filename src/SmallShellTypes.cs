@@ -45,11 +45,11 @@ internal static class ViewHelper
 }
 
 /// <summary>Message: the user finished moving or rotating with the gumball.</summary>
-internal sealed class ManipulationEnded
+internal sealed class ManipulationEnded : IModelItem
 {
 }
 
 /// <summary>Message: the gumball was reset (its view is hidden).</summary>
-internal sealed class GumballReset
+internal sealed class GumballReset : IModelItem
 {
 }

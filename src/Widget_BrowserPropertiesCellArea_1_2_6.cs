@@ -292,7 +292,7 @@ internal sealed class EditTool : ModeBase {
     public void ShowFirstMatch(ManipulationEnded args) {
         // Only the first enabled item is considered. If that item is not a MarkerItem, nothing
         // happens, even when a later enabled item is one.
-        if (AppHost.ajpy().pdd.aabr.Where(item => item.GetIsEnabled()).FirstOrDefault() is MarkerItem marker) {
+        if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).Where(item => item.GetIsEnabled()).FirstOrDefault() is MarkerItem marker) {
             AppSettings.ViewOptions.unb(marker.kind);
             AppSettings.ViewOptions.ulr.fol(true);
             AppSettings.ViewOptions.ulr.foq(false);
@@ -304,7 +304,7 @@ internal sealed class EditTool : ModeBase {
     private void OnSupportCandidate(SupportCandidate candidate) {
     }
     private void OnEditStart(EditStartEvent args) {
-        if (AppHost.ajpy().pdd.aabr.FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
+        if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
             AppSettings.ViewOptions.unb(marker.kind);
             AppSettings.UndoStack.isr(new ChangeListener(marker, AppSettings.ViewOptions.umw.abae()), false);
         }
@@ -318,7 +318,7 @@ internal sealed class EditTool : ModeBase {
         // All handlers are registered under this mode's id.
         EventBus.Instance().Subscribe<SupportCandidate>(new System.Action<SupportCandidate>(OnSupportCandidate), this.GetId());
         EventBus.Instance().Subscribe<VectorHolder>(holder => {
-            if (AppHost.ajpy().pdd.aabr.FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
+            if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
                 // Both kinds are shifted by the same vector so they stay in step.
                 marker.kind += holder.Vector;
                 marker.secondaryKind += holder.Vector;
