@@ -8,4 +8,7 @@ internal static class PrintMachineUiNames
 
     /// <summary>True once the window is closing or closed, so no more updates should be queued to it.</summary>
     public static bool IsClosing(this IPrintMachine window) => window is System.Windows.Forms.Form form && (form.IsDisposed || form.Disposing);
+
+    /// <summary>Closes the window once a choice is made (Remove).</summary>
+    public static void __n811fc59a15fb6c8d2f147696(this IPrintMachine window) => window.Remove();
 }
