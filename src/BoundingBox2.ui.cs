@@ -25,4 +25,9 @@ public sealed partial class BoundingBox2
         SetMin(low);
         SetMax(high);
     }
+
+    /// <summary>The box around the groups' primary bounds.</summary>
+    public BoundingBox2(List<ObjectGroup> groups) : this(groups, false)
+    {
+    }
 }

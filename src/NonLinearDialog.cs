@@ -79,15 +79,15 @@ internal sealed class NonLinearDialog : ChartViewBase
     if (profileStore.TryLoad(inputField.Heading))
     {
       profileStore.IsActive = true;
-      intensityImage.Image = profileStore.RenderIntensity(intensityImage.Order, intensityImage.Priority);
-      previewImage.Image = profileStore.RenderPreview(previewImage.Order, previewImage.Priority);
+      intensityImage.Image(profileStore.RenderIntensity(intensityImage.Order(), intensityImage.Priority()));
+      previewImage.Image(profileStore.RenderPreview(previewImage.Order(), previewImage.Priority()));
       // Copies exactly 256 entries, so both profileStore.Values and the lookup table must hold at
       // least 256.
       for (int i = 0; i < 256; i++)
       {
         lookupTable.GetValues()[i] = profileStore.Values[i];
       }
-      curveImage.Image = lookupTable.Render(curveImage.Order, curveImage.Priority);
+      curveImage.Image(lookupTable.Render(curveImage.Order(), curveImage.Priority()));
       SetReady(true);
       return;
     }
@@ -117,7 +117,7 @@ internal sealed class NonLinearDialog : ChartViewBase
   }
   public string GetPathInput()
   {
-    return inputField.Heading;
+    return inputField.Heading();
   }
   /// <summary>
   /// The path and input are updated only when the window reports it was opened. The resolved path

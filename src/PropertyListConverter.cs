@@ -13,7 +13,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 	/// </summary>
 	public override bool Matches(object target, System.Reflection.PropertyInfo property, string text)
 	{
-		string[] parts = text.Split(PropertyConverter.oxm, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] parts = text.Split(PropertyConverter.PairSeparator, System.StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
 		{
 			AppHost.ajse(string.Format(ResourceStrings.GetString(1582529730), asds, text, GetFormatHint()));
@@ -39,7 +39,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 
 	private string GetFormatHint()
 	{
-		return string.Format(ResourceStrings.GetString(1582529846), PropertyConverter.oxn, PropertyConverter.oxm);
+		return string.Format(ResourceStrings.GetString(1582529846), PropertyConverter.ValueSeparator, PropertyConverter.PairSeparator);
 	}
 
 	public override string FormatValue(object target, System.Reflection.PropertyInfo property)

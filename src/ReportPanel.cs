@@ -54,9 +54,9 @@ internal sealed class ReportPanel : IPresenter
 		int num3 = (int)Math.Sqrt(calculationsSetting.GetFirstIndex());
 		AutoOrientateSettings settings = new AutoOrientateSettings();
 		settings.AmountOfCalculations = num3;
-		settings.CriticalBuildAngle = criticalAngleSetting.Ratio;
-		settings.MoveToHeightAbovePlatform = heightAbovePlatformSetting.Ratio;
-		settings.OptimizeOrientationFor = optimizationSetting.__ndee509e6db8bc7a31842ee09();
+		settings.CriticalBuildAngle = criticalAngleSetting.Ratio();
+		settings.MoveToHeightAbovePlatform = heightAbovePlatformSetting.Ratio();
+		settings.OptimizeOrientationFor = optimizationSetting.GetValue();
 		settings.xqv = list3;
 		__n3e2b1432df9f91725a12a5ac();
 		// If background work did not start, the panel is finished immediately with null.
