@@ -47,7 +47,7 @@ internal sealed class ParameterPage : PersistentControl
 
     private void OnResetToolClicked(object a, EventArgs d)
     {
-        SceneState.SetTool(new EmptyCommand(), a: true);
+        SceneState.SetTool(new EmptyCommand(), true);
     }
 
     private void OnEnterClicked(object a, EventArgs d)
@@ -81,14 +81,14 @@ internal sealed class ParameterPage : PersistentControl
         tool.SetKeepSelection(false);
         // Panel state changes only when the tool is accepted. Otherwise the view is just
         // refreshed.
-        if (SceneState.SetTool(tool, a: false))
+        if (SceneState.SetTool(tool, false))
         {
             triangleSelector.__n2195e165d1824eb5db4024c1(a: true);
             // Copied with ToList before the selection is cleared by the next call, so a cancelled
             // pick can put the old selection back.
             previousSelection = AppStartup.GetMainWindow().lza.glz().ToList();
             AppStartup.GetMainWindow().lza.gly();
-            AppStartup.GetMainWindow().lza.ghm.jpn(previousSelection, fio: true);
+            AppStartup.GetMainWindow().lza.ghm.jpn(previousSelection, replace: true);
             __nde7341ae0c3713d7dcde9b00(a: false);
         }
         RefreshView();

@@ -57,12 +57,12 @@ internal sealed class ReportPanel : IPresenter
 		settings.CriticalBuildAngle = criticalAngleSetting.Ratio();
 		settings.MoveToHeightAbovePlatform = heightAbovePlatformSetting.Ratio();
 		settings.OptimizeOrientationFor = optimizationSetting.GetValue();
-		settings.xqv = list3;
+		settings.StlObjects = list3;
 		__n3e2b1432df9f91725a12a5ac();
 		// If background work did not start, the panel is finished immediately with null.
 		if (CommandRegistry.adni.gsk(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
 		{
-			__ndd03df2bf453e731755a5c0e(null);
+			__n0a1daff4b4c6cd93407b250c(null);
 		}
 	}
 
@@ -73,7 +73,7 @@ internal sealed class ReportPanel : IPresenter
 		// marshalled through Profiler.pxo.
 		Profiler.pxo(() =>
 		{
-			AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+			AppSettings.vkh().PublishCommands(message);
 			base.__n0a1daff4b4c6cd93407b250c(null);
 		});
 	}
@@ -136,6 +136,6 @@ internal sealed class ReportPanel : IPresenter
 	protected override void __n21cfb6e929753bc7bf75d074(bool trr)
 	{
 		base.__n21cfb6e929753bc7bf75d074(trr);
-		autoOrientateItem.__n512dab30db33982eaf3c6407(trr);
+		autoOrientateItem.SetEnabled(trr);
 	}
 }

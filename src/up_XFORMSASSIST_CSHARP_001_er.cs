@@ -212,13 +212,13 @@ internal static class DebugDrawing
 
 	public static void DrawTriangle(Vector3 v0, Vector3 v1, Vector3 v2)
 	{
-		LineBatch.amqy(v0, v1, v2);
+		LineBatch.AddTriangle(v0, v1, v2);
 	}
 
 	public static void DrawEntity(Mesh model, int toolnum, Guid toolguid)
 	{
 		Triangle vtransform = model.sqw(toolnum, toolguid);
-		LineBatch.amqy(vtransform);
+		LineBatch.AddTriangle(vtransform);
 	}
 
 	public static void CacheBitmap(string image_url, string text, Vector3 vextrude, SKColor color)
@@ -258,7 +258,7 @@ internal static class DebugDrawing
 	{
 		if (Debugger.IsAttached)
 		{
-			LineBatch.amqx();
+			LineBatch.Reset();
 		}
 	}
 
@@ -307,7 +307,7 @@ internal static class DebugDrawing
 		}
 		ShapeBatch.tsa(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 3f);
 		PointBatch.fgf(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 13f);
-		LineBatch.amrh(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Green));
+		LineBatch.Draw(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Green));
 		foreach (KeyValuePair<Vector3, GlTexture> item in cachedBitmaps)
 		{
 			Vector3 key = item.Key;
