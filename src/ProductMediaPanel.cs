@@ -16,7 +16,7 @@ internal sealed class ProductMediaPanel : PersistentControl
     private Button2 linkButton;
 
     public ProductMediaPanel(IToolItem parentwindow, FCore.pelleria.ProductMediaDto dto)
-        : base(parentwindow, LocalizedStrings.LocalizedText1863())
+        : base(parentwindow, LocalizedStrings.LocalizedText1863(), typeof(ProductMediaPanel))
     {
         this.media = dto;
         this.InitializeUI();
@@ -27,7 +27,7 @@ internal sealed class ProductMediaPanel : PersistentControl
         this.layout = AppStartup.Controls.CreateRuleSet();
         this.layout.SetValues(new float[2] { 70f, 30f });
         // Text media is shown only when non-empty. Every other type is treated as an image.
-        if (this.media.Type == FCore.pelleria.ProductMediaType.WelcomeBoxText)
+        if (this.media.Type == ProductMediaType.WelcomeBoxText)
         {
             if (!string.IsNullOrEmpty(this.media.Text))
             {
@@ -46,7 +46,7 @@ internal sealed class ProductMediaPanel : PersistentControl
                 int num2 = (int)((float)num / (float)bitmap.Width * (float)bitmap.Height);
                 SKBitmap sKBitmap = DrawingHelpers.ResizeToSize(bitmap, num, num2);
                 this.imageBrush = AppStartup.Controls.CreateImageBox(sKBitmap.Width, sKBitmap.Height, sKBitmap, this.OnMediaClicked);
-                this.imageBrush.__n74820784a8449a03cb976863(enable: true);
+                this.imageBrush.__n74820784a8449a03cb976863(value: true);
                 this.layout.SetLimit(5);
                 this.layout.ApplyValues(this.imageBrush);
             }
