@@ -8,7 +8,7 @@ using System.Linq;
 
 using FKey = FCore.fservices.KeyService.FKey;
 
-internal sealed class ToolbarSettingsPage : TreeCommandBase
+internal sealed partial class ToolbarSettingsPage : TreeCommandBase
 {
         private List<FToolbar> toolbars;
         private IFrameSettings toolbarListFrame;
@@ -150,7 +150,7 @@ internal sealed class ToolbarSettingsPage : TreeCommandBase
         toolbars = new List<FToolbar>();
         foreach (var toolbar in SceneState.GetSettings().ToolBars)
         {
-            toolbars.Add(toolbar.aqhq());
+            toolbars.Add(toolbar.Duplicate());
         }
 
         #endregion
@@ -251,7 +251,7 @@ internal sealed class ToolbarSettingsPage : TreeCommandBase
             SceneState.GetSettings().ToolBars = new List<FToolbar>();
             foreach (var fToolbar in toolbars)
             {
-                SceneState.GetSettings().ToolBars.Add(fToolbar.aqhq());
+                SceneState.GetSettings().ToolBars.Add(fToolbar.Duplicate());
             }
 
             return fReturn;
@@ -480,7 +480,7 @@ internal sealed class ToolbarSettingsPage : TreeCommandBase
 
                 // The default shortcut is appended together with the id, keeping FShortCuts
                 // parallel to CommandsIds.
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.Add(fCommand.__n1b3fadb0e54cb47c4be38784().ToKeyString());
+                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.Add(fCommand.GetKey().ToKeyString());
 
                 ShowSelectedToolbar();
                 UpdateCommandState();

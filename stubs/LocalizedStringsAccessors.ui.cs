@@ -10,3 +10,9 @@ internal sealed partial class LocalizedStrings
     public static string ResourceText155() => nameof(ResourceText155);
     public static string VisualizationText() => nameof(VisualizationText);
 }
+
+internal sealed partial class LocalizedStrings
+{
+    public static string CommandsText() => nameof(CommandsText);
+    public static string ToolbarsText() => nameof(ToolbarsText);
+}
