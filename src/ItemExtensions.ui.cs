@@ -18,6 +18,9 @@ public static class UiItemExtensions
             control.Height = height;
     }
 
+    /// <summary>Enables or disables a section with all its controls (its active state).</summary>
+    public static void __n512dab30db33982eaf3c6407(this INamedItem section, bool enabled) => section.IsActive(enabled);
+
     /// <summary>Leaves the page: the window it is shown in closes.</summary>
     public static void Back(this ItemEventArgs window) => window.Close();
 

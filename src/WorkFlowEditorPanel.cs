@@ -115,7 +115,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		WorkFlows = new List<FWorkFlow>();
 		foreach (FWorkFlow item in AppSettings.Current().WorkFlows)
 		{
-			WorkFlows.Add(item.Clone());
+			WorkFlows.Add(item.Duplicate());
 		}
 		FillCBlockFilesList();
 		UpdateToolbar();
@@ -169,12 +169,12 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 			fTreeItem.FName = LocalizedText.Localize(group.GetToolbarName());
 			fTreeItem.FKey = group.GetToolbarName();
 			fTreeItem.FTag = ResourceStrings.GetString(1582386770);
-			foreach (CommandBase command in group.GetItems().Where((CommandBase a) => a.IsAvailable()))
+			foreach (CommandBase command in group.GetItems().Where((CommandBase a) => a.IsVisible()))
 			{
 				FTreeItem fTreeItem2 = new FTreeItem();
 				fTreeItem2.FName = command.GetCaption();
 				fTreeItem2.FKey = command.GetKey();
-				fTreeItem2.FTag = command.GetId();
+				fTreeItem2.FTag = command.Name();
 				SKBitmap icon = command.GetIcon(16);
 				if (icon != null)
 				{
@@ -214,14 +214,14 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 				CommandBase command = CommandRegistry.FindCommandById(cIds);
 				// Commands that are no longer available are hidden from the tree but kept in the
 				// step's id list.
-				if (!command.IsAvailable())
+				if (!command.IsVisible())
 				{
 					continue;
 				}
 				FTreeItem fTreeItem2 = new FTreeItem();
 				fTreeItem2.FName = command.GetCaption();
-				fTreeItem2.FKey = command.GetId();
-				fTreeItem2.FTag = command.GetId();
+				fTreeItem2.FKey = command.Name();
+				fTreeItem2.FTag = command.Name();
 				SKBitmap icon = command.GetIcon(16);
 				if (icon != null)
 				{
@@ -248,7 +248,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		AppSettings.Current().WorkFlows = new List<FWorkFlow>();
 		foreach (FWorkFlow wFlow in WorkFlows)
 		{
-			AppSettings.Current().WorkFlows.Add(wFlow.Clone());
+			AppSettings.Current().WorkFlows.Add(wFlow.Duplicate());
 		}
 		return false;
 	}
@@ -530,7 +530,7 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		{
 			return;
 		}
-		if (WorkFlows[WorkFlowsCbx.GetValue2()].ContainsCommand(commandId))
+		if (WorkFlows[WorkFlowsCbx.GetValue2()].HasCommand(commandId))
 		{
 			AppHost.Dialogs.ShowInfo(ResourceStrings.GetString(1582386699) + commandId + ResourceStrings.GetString(1582499342));
 			return;
@@ -567,8 +567,8 @@ internal sealed class WorkFlowEditorPanel : EditorPage
 		CommandBase command = CommandRegistry.FindCommandById(uuid);
 		FTreeItem fTreeItem = new FTreeItem();
 		fTreeItem.FName = command.GetCaption();
-		fTreeItem.FKey = command.GetId();
-		fTreeItem.FTag = command.GetId();
+		fTreeItem.FKey = command.Name();
+		fTreeItem.FTag = command.Name();
 		SKBitmap icon = command.GetIcon(16);
 		if (icon != null)
 		{
