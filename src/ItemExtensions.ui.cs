@@ -41,3 +41,14 @@ internal static class ProgressBarUiExtensions
     /// <summary>Sets the percentage (0..100) shown, keeping the bar's text.</summary>
     public static void SetValue(this ProgressBar bar, int percent) => bar.SetProgress(bar.Text, percent, 100);
 }
+
+/// <summary>Showing a chart-style page (ChartViewBase) in its window.</summary>
+internal static class ChartViewUiExtensions
+{
+    /// <summary>Shows the page's window and waits until it is closed.</summary>
+    public static void ShowModal(this ChartViewBase page)
+    {
+        if (page.Model is PanelWindow window)
+            window.ShowModal();
+    }
+}

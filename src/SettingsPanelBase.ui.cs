@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>Members of the panel under the names the attached-settings editor uses.</summary>
 internal abstract partial class SettingsPanelBase
 {
@@ -39,4 +41,27 @@ internal abstract partial class SettingsPanelBase
 
     /// <summary>The job's progress.</summary>
     protected void WriteLog(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+
+    // The same steps under the names the infill page uses.
+    protected void InitializePage() => LoadSettings();
+
+    protected Guid GetSubscriptionId() => GetInstanceId();
+
+    /// <summary>Lays out the control row, with the value label and secondary button when set.</summary>
+    protected void EnableActionButton(bool withSecondary) => ggh(withSecondary);
+
+    protected ISceneNode ParentNode => node;
+
+    protected IDisplaySettings ButtonBar => grid;
+
+    /// <summary>True while the panel's job runs.</summary>
+    protected bool IsBusy => ggg;
+
+    protected void ReportProgress(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+
+    protected void BeginOperation() => __n3e2b1432df9f91725a12a5ac();
+
+    protected void CancelOperation() => __n5bcbc444fea8b56fb0f0887a();
+
+    protected void EndOperation(object result) => __n0a1daff4b4c6cd93407b250c(result);
 }
