@@ -21,6 +21,18 @@ public static class UiItemExtensions
     /// <summary>Enables or disables a section with all its controls (its active state).</summary>
     public static void __n512dab30db33982eaf3c6407(this INamedItem section, bool enabled) => section.IsActive(enabled);
 
+    /// <summary>Lays the page's window out again after its contents changed.</summary>
+    public static void Invalidate(this ItemEventArgs window) => window.Reload();
+
+    public static void SetEnabled(this IImageExporter list, bool enabled) => list.IsActive(enabled);
+
+    /// <summary>Shows or hides the progress bar control.</summary>
+    public static void SetVisible(this IIntSettings bar, bool visible)
+    {
+        if (bar is Control control)
+            control.Visible = visible;
+    }
+
     /// <summary>Leaves the page: the window it is shown in closes.</summary>
     public static void Back(this ItemEventArgs window) => window.Close();
 

@@ -62,7 +62,7 @@ internal sealed class PageEditor : ChartViewBase
         {
             // Completes the shared active job with the key, then clears it, so a second call finds
             // no job and does nothing.
-            AppSettings.GetActiveJob()?.Complete(key);
+            AppSettings.GetActiveJob()?.PublishCommands(key);
             AppSettings.SetActiveJob(null);
             // Spacing 0 resets the length set by QueueTextWrite.
             intSettings.Spacing(0);
@@ -75,7 +75,7 @@ internal sealed class PageEditor : ChartViewBase
     {
         Profiler.Run(() =>
         {
-            AppSettings.GetActiveJob()?.Complete(key);
+            AppSettings.GetActiveJob()?.PublishCommands(key);
             AppSettings.SetActiveJob(null);
             intSettings.Spacing(0);
             Model.Invalidate();

@@ -81,7 +81,7 @@ internal sealed class SettingsSummaryItem : EditorPage
                 }
             }
             // The Machine is stored as the item's tag, and GetSelectedMachines casts it back.
-            _machineList.AddItem(mm.Name, mm.RenderBitmap(_columnItemHeight, false, true), text, mm);
+            _machineList.AddImage(mm.Name, mm.RenderBitmap(_columnItemHeight, false, true), text, mm);
         }
         CalculateButtons();
     }
