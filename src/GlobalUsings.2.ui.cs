@@ -8,3 +8,4 @@ global using bqm = MenuAction;
 global using BindingTool = ObjectSelectionTask;   // binds the picked support parts of a model (ItemBinding)
 global using LockTool = SupportRefreshTool;       // locks the picked drawable elements
 global using ToolButton = ZalvaRa.ButtonBar;      // the labelled button bar in the 3D view (the workflow bar is one)
+global using ImportDialog2 = MachineUpdateDialog;   // the merge-options dialog of a machine update (the settings summary names it so)

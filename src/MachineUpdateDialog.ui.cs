@@ -17,4 +17,11 @@ internal sealed partial class MachineUpdateDialog
         secondaryMergeSetting = AppStartup.notifier.CreateEnumRadioGroup<MachineUpdateOptions.MergeOptions>(nameof(SecondaryMergeOptions), null);
         InitializeLayout();
     }
+
+    // The names the settings summary's update uses.
+    public bool Cancelled => IsDismissed;
+
+    public MachineUpdateOptions.MergeOptions PrintMergeOption => PrimaryMergeOptions;
+
+    public MachineUpdateOptions.MergeOptions SupportMergeOption => SecondaryMergeOptions;
 }
