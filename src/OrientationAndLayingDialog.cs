@@ -313,7 +313,7 @@ internal sealed class SupportEditor : ProgressPageBase
     {
         // Buttons are disabled before the job starts so a second job cannot be launched from this
         // page. The job receives the current ids, vertices and selection as arguments.
-        AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText2032496387(), MessageButtons.Cancel, MessageSlot.HoleDetection);
+        AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText2032496387(), MessageButtons.Cancel, SceneEntity.HoleDetection);
         // The combo's value is cast directly to HoleDetectionMode, so the combo's 0–2 range must
         // match that enum.
         SceneState.SetActiveWorkspace(new HoleDetectionJob(new LogCallback(ReportProgress), new MessageCallback(OnDetectionFinished), (HoleDetectionMode)this.modeCombo.GetWidth(), this.currentPart, this.vertices, this.distanceSlider.GetWidth(), this.selectedHoleId, this.triangleHoleIds, this.holeCount, holeID));
@@ -384,7 +384,6 @@ internal sealed class SupportEditor : ProgressPageBase
         else
             a.context.Select(a.timeoutMs);
 
-        ActiveSupport = a;
         ActiveSupport = a.context;
 
         RefreshView();
@@ -534,10 +533,10 @@ internal sealed class SupportEditor : ProgressPageBase
                             this.selectedHoles.Add(candidate);
                     }
                 }
-                AppStartup.GetApplicationTimer().AddEntity(MessageSlot.HoleDetection);
+                AppStartup.GetApplicationTimer().AddEntity(SceneEntity.HoleDetection);
             }
 
-            AppStartup.GetApplicationTimer().AddEntity(MessageSlot.HoleDetection);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.HoleDetection);
             MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
             SetStatus(LocalizedStrings.LocalizedText2032484956());
             SceneState.ApplyViewSettings(false);
@@ -572,7 +571,7 @@ internal sealed class SupportEditor : ProgressPageBase
         // It stays active so it can act as Cancel.
         this.applyButton.SetActive(true);
         this.applyButton.SetTitle(LocalizedStrings.CancelText());
-        this.progressBar.SetWidth(0);
+        this.progressBar.SetValue(0);
         this.valueLabel.SetTitle(string.Empty);
 
         SceneState.ApplyViewSettings(false);
