@@ -285,7 +285,7 @@ BuildInkjetLayout();
 BuildSliceSetupLayout();
 BuildWorkFlowLayout();
 BuildUserRemarksLayout();
-tabs.SetPageWidth(850);
+tabs.SetSize(850);
 // Tabs are registered in display order with keys taken from MachineViewTab names. OnTabsChanged
 // and OnLoaded parse those keys back, so each key must stay an enum name.
 tabs.SaveNode(FCore.fui.Configuration.Panels.MachineViewTab.BuildPlatformTab.ToString(), LocalizedStrings.BuildPlatformText(), buildPlatformPage, false, null);
@@ -311,7 +311,7 @@ return;
 // key is read after it, not before.
 OnLoaded();
 // Enum.Parse throws when the selected key is not a MachineViewTab name.
-FCore.fui.Configuration.Panels.MachineViewTab tab = System.Enum.Parse<FCore.fui.Configuration.Panels.MachineViewTab>(tabs.GetSelectedKey());
+FCore.fui.Configuration.Panels.MachineViewTab tab = System.Enum.Parse<FCore.fui.Configuration.Panels.MachineViewTab>(tabs.GetPath());
 if (tab == FCore.fui.Configuration.Panels.MachineViewTab.PrintProfilesTab)
 {
 RefreshPrintProfiles();
@@ -327,7 +327,7 @@ isSwitchingTab = true;
 // The flag is raised because SetPath below changes the selected tab, which raises the tabs'
 // changed event. OnTabsChanged returns early while the flag is set, so the redirect does not
 // re-enter OnLoaded.
-FCore.fui.Configuration.Panels.MachineViewTab currentTab = System.Enum.Parse<FCore.fui.Configuration.Panels.MachineViewTab>(tabs.GetSelectedKey());
+FCore.fui.Configuration.Panels.MachineViewTab currentTab = System.Enum.Parse<FCore.fui.Configuration.Panels.MachineViewTab>(tabs.GetPath());
 // An empty viewTabs list restricts no tab. When it has entries, those tabs stay selected only
 // while this machine is the selected one; otherwise the view falls back to the build platform tab.
 if (viewTabs.Count > 0)
@@ -364,7 +364,7 @@ SetDeviceConnectorType(machine.DeviceConnectorType);
 // and DLP-SLA machines that is the inkjet tab, and for inkjet machines it is the calibration tab.
 // After the type checks, any tab whose sections are all switched off on the machine is also
 // opened.
-if (machine.Type == FCore.pelleria.MachineType.LCD)
+if (machine.Type == FCore.pelleria.MachineType.DLP)
 {
 lightMaskLabel.SetVisible(machine.SectionLightMask);
 coordinateCorrectionLabel.SetVisible(false);
@@ -502,7 +502,7 @@ fixtureEarlyCheck.SetActive(true);
 fixtureDistanceInput.SetActive(true);
 fixtureShapeSelector.SetActive(true);
 // Dot width, spacing and count apply only to shaped fixtures; the Line shape leaves them inactive.
-bool isShaped = fixtureShapeSelector.GetSelectedValue() != FCore.pelleria.InkjetSupportShape.Line;
+bool isShaped = fixtureShapeSelector.GetSelectedValue() != FCore.pelleria.InkjetSupportShape.None;
 fixtureDotWidthInput.SetActive(isShaped);
 fixtureDotSpacingInput.SetActive(isShaped);
 fixtureDotCountInput.SetActive(isShaped);
@@ -528,18 +528,18 @@ if (GetIsEnabled())
 {
 // Single-file formats have no model name and show the generated name as a file. Other formats show
 // the same generated name as a folder.
-if (PrintJob.IsSingleFileFormat(GetSliceFormat()))
+if (ExporterBase.IsSingleFileFormat(GetSliceFormat()))
 {
 modelNameInput.SetVisible(false);
 modelNameHint.SetVisible(false);
 outputFolderText.SetTitle(string.Empty);
-outputFileText.SetTitle(EncodedStringTable.LookupString(-2032509585) + PrintJob.GetOutputFileName(GetSliceFormat(), fileNameInput.GetTitle()));
+outputFileText.SetTitle(EncodedStringTable.LookupString(-2032509585) + GetOutputFileName(GetSliceFormat(), fileNameInput.GetTitle()));
 }
 else
 {
 modelNameInput.SetVisible(true);
 modelNameHint.SetVisible(true);
-outputFolderText.SetTitle(EncodedStringTable.LookupString(-2032509585) + PrintJob.GetOutputFileName(GetSliceFormat(), fileNameInput.GetTitle()));
+outputFolderText.SetTitle(EncodedStringTable.LookupString(-2032509585) + GetOutputFileName(GetSliceFormat(), fileNameInput.GetTitle()));
 outputFileText.SetTitle(string.Empty);
 }
 }
