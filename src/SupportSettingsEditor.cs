@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-internal sealed class SupportSettingsEditor : PanelBase
+internal sealed partial class SupportSettingsEditor : PanelBase
 {
 	public SupportProfile Profile;
 	public bool IsSettingsApplied;
