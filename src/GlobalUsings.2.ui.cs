@@ -3,3 +3,9 @@
 global using KeyService = FCore.fservices.KeyService;
 // bqm is the name older commands use for a menu entry (MenuAction).
 global using bqm = MenuAction;
+
+// UI part: tool types the viewport selection tests for, joined to the modes that do that work.
+global using BindingTool = ObjectSelectionTask;   // binds the picked support parts of a model (ItemBinding)
+global using LockTool = SupportRefreshTool;       // locks the picked drawable elements
+global using ToolButton = ZalvaRa.ButtonBar;      // the labelled button bar in the 3D view (the workflow bar is one)
+global using ImportDialog2 = MachineUpdateDialog;   // the merge-options dialog of a machine update (the settings summary names it so)

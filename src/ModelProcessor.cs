@@ -5,9 +5,7 @@ using FCore.objects;
 
 internal class ModelProcessor : CommandBase
 {
-    protected ModelProcessor(string name) : base(name)
-    {
-    }
+    public ModelProcessor(string name) : base(name) { }
 
     public override string Code()
     {

@@ -81,7 +81,7 @@ internal sealed class SettingsSummaryItem : EditorPage
                 }
             }
             // The Machine is stored as the item's tag, and GetSelectedMachines casts it back.
-            _machineList.AddItem(mm.Name, mm.RenderBitmap(_columnItemHeight, false, true), text, mm);
+            _machineList.AddImage(mm.Name, mm.RenderBitmap(_columnItemHeight, false, true), text, mm);
         }
         CalculateButtons();
     }
@@ -321,7 +321,7 @@ internal sealed class SettingsSummaryItem : EditorPage
 
     private void OnNewMachineClick(object sender, EventArgs e)
     {
-        new MachineListPage(AppHost.Dialogs.GetDialogTitle(ResourceStrings.GetString(1582376858), true)).Refresh();
+        new MachineDownloadPage(AppHost.Dialogs.GetDialogTitle(ResourceStrings.GetString(1582376858), true)).Refresh();
         EventBus.Instance().Register(new ProfileChangedMessage());
         InitControl();
     }

@@ -1,0 +1,67 @@
+using System;
+
+/// <summary>Members of the panel under the names the attached-settings editor uses.</summary>
+internal abstract partial class SettingsPanelBase
+{
+    /// <summary>The main (apply) button.</summary>
+    protected IImageItem amov { get => mainItem; set => mainItem = value; }
+
+    /// <summary>Sets the panel's title.</summary>
+    protected void __n4c16ffcab53be51c17b256c4(string title) => SetName(title);
+
+    /// <summary>The panel's control row (grid), as the selected-item panel adds it under its source.</summary>
+    protected IDisplaySettings ContentBag => grid;
+
+    /// <summary>The control row under the name the measurement panel uses.</summary>
+    protected IDisplaySettings headerItem => grid;
+
+    /// <summary>The control row under the name the cost summary uses.</summary>
+    protected IDisplaySettings HeaderSource => grid;
+
+    /// <summary>The panel's root node and its control row, as the chart pages name them.</summary>
+    protected ISceneNode ContentRoot => node;
+
+    protected IDisplaySettings ActionBar => grid;
+
+    /// <summary>Lays out the control row: compact puts the caption beside the main button, otherwise
+    /// the value label and the secondary button join it.</summary>
+    protected void SetCompact(bool compact)
+    {
+        if (compact)
+            BuildSimpleLayout();
+        else
+            BuildFullLayout();
+    }
+
+    /// <summary>The job is about to run: the main button turns into Cancel.</summary>
+    protected void ShowProgress() => __n3e2b1432df9f91725a12a5ac();
+
+    /// <summary>Stops the running job.</summary>
+    protected void Cancel() => __n5bcbc444fea8b56fb0f0887a();
+
+    /// <summary>The job's progress.</summary>
+    protected void WriteLog(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+
+    // The same steps under the names the infill page uses.
+    protected void InitializePage() => LoadSettings();
+
+    protected Guid GetSubscriptionId() => GetInstanceId();
+
+    /// <summary>Lays out the control row, with the value label and secondary button when set.</summary>
+    protected void EnableActionButton(bool withSecondary) => ggh(withSecondary);
+
+    protected ISceneNode ParentNode => node;
+
+    protected IDisplaySettings ButtonBar => grid;
+
+    /// <summary>True while the panel's job runs.</summary>
+    protected bool IsBusy => ggg;
+
+    protected void ReportProgress(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+
+    protected void BeginOperation() => __n3e2b1432df9f91725a12a5ac();
+
+    protected void CancelOperation() => __n5bcbc444fea8b56fb0f0887a();
+
+    protected void EndOperation(object result) => __n0a1daff4b4c6cd93407b250c(result);
+}
