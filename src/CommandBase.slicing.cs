@@ -26,21 +26,6 @@ public abstract partial class CommandBase
     /// <summary>The item type that decides the command's icon and availability.</summary>
     public void DependsonType(Type itemType) => SetItemType(itemType);
 
-    public void SetText(string text) => SetLabel(text);
-
-    /// <summary>
-    /// Shows the themed icon of that name (when the theme service has one) on the command's
-    /// entries.
-    /// </summary>
-    public void SetImage(string imageName)
-    {
-        if (string.IsNullOrEmpty(imageName) || AppHost.ajqq() == null)
-            return;
-        SkiaSharp.SKBitmap image = AppHost.ajqq().__nef9587a93d9f7657812c6eae(imageName, ThemeConfig.agit);
-        if (image != null)
-            SetPreviewImage(image);
-    }
-
     /// <summary>Shows a panel on the given scene node (the same as AddEntry).</summary>
     public void ShowPage(IPreviewProvider page, ISceneNode node) => AddEntry(page, node);
 

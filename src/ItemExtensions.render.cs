@@ -8,8 +8,6 @@ internal static class RenderItemExtensions
 
     public static void SetVisible(this IScalableItem item, bool visible) => item.IsLocked(visible);
 
-    public static void SetVisible(this IIntSettings item, bool visible) => item.IsLocked(visible);
-
     public static void SetEnabled(this IIntSettings item, bool enabled) => item.IsActive(enabled);
 
     /// <summary>The tooltip text, kept in the item's tag as PathRoutingView's items do.</summary>

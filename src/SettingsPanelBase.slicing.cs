@@ -17,8 +17,6 @@ internal abstract partial class SettingsPanelBase
 
     protected void ExceptionMessageErr(object result) => __n0a1daff4b4c6cd93407b250c(result);
 
-    protected void ReportProgress(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
-
     /// <summary>Builds the controls and applies the saved UI settings.</summary>
     protected void InitializeComponent() => ampi();
 }
