@@ -2180,7 +2180,7 @@ internal static partial class AppSettings
 
             c.Register(ResourceStrings2.PrinterUpdatesLabel(), typeof(UpdatePanel), true, (zzz, a) =>
             {
-                CommandRegistry.PrinterSettingsCommand.ExecuteWith(ResourceStrings.GetString(1582502915), null);
+                CommandRegistry.ConfigurationPanel.OpenPanel(ResourceStrings.GetString(1582502915), null);
             });
         }
     }

@@ -963,4 +963,44 @@ internal static class CommandRegistry
     public static ToolbarSettings EmbeddedCommands6 => SliceCommands;
     public static ToolbarSettings EmbeddedCommands7 => ExportCommands;
     public static ToolbarSettings EmbeddedCommands8 => ArrangeCommands;
+
+    // Commands the main window runs or lists by role (ToolHostController).
+    /// <summary>Run after a job folder import opened the layer range: back to the default camera.</summary>
+    public static ViewCommand13 ViewportResetCommand => ViewCommand13;
+    /// <summary>Commands searched for a pressed shortcut: every registered command, once.</summary>
+    public static ToolbarSettings ShortcutCommands
+    {
+        get
+        {
+            ToolbarSettings all = new ToolbarSettings(string.Empty, false, false, false);
+            all.SetItems(CollectAllCommands().Distinct().ToList());
+            return all;
+        }
+    }
+    /// <summary>Run once the workspace started: the default mesh and support draw modes.</summary>
+    public static ViewCommand16 StartupCommand1 => ViewCommand16;
+    public static ViewCommand19 StartupCommand2 => ViewCommand19;
+    // The right-click menu on a model (MainForm.SelectItems, shown by SwapItems).
+    public static EditCommand2 SelectedCommand1 => EditCommand2;          // copy
+    public static EditCommand3 SelectedCommand2 => EditCommand3;          // paste
+    public static EditCommand4 SelectedCommand3 => EditCommand4;          // paste linked copies
+    public static EditCommand7 SelectedCommand4 => EditCommand7;          // select all
+    public static EditCommand8 SelectedCommand5 => EditCommand8;          // deselect all
+    public static EditCommand9 SelectedCommand6 => EditCommand9;          // focus
+    public static FileCommand5 SelectedCommand7 => FileCommand5;          // replace
+    public static FileCommand6 SelectedCommand8 => FileCommand6;          // export selected
+    public static PositionCommand6 SelectedCommand9 => PositionCommand6;  // orient to face
+    public static PositionCommand9 SelectedCommand10 => PositionCommand9; // array
+    public static PositionCommand11 SelectedCommand11 => PositionCommand11; // scale
+    public static PositionCommand12 SelectedCommand12 => PositionCommand12; // transform
+    public static PositionCommand13 SelectedCommand13 => PositionCommand13; // mirror
+    /// <summary>In both the model menu and the support menu: delete.</summary>
+    public static EditCommand5 CommonCommand => EditCommand5;
+    // The right-click menu on a support structure (MainForm.DeselectItems, shown by MoveItem).
+    public static SupportEditTool DeselectedCommand1 => SupportEditTool;
+    public static EditCommand6 DeselectedCommand2 => EditCommand6;
+    // The right-click menu on a slice job (MainForm.ToggleItems, shown by ReorderItem).
+    public static JobCommand2 ToggledCommand1 => JobCommand2;
+    public static JobCommand3 ToggledCommand2 => JobCommand3;
+    public static JobCommand4 ToggledCommand3 => JobCommand4;
 }

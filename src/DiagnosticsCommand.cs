@@ -67,6 +67,6 @@ internal sealed class DiagnosticsCommand : NamedPage
     public override void Commit()
     {
         CommandArguments arguments = new CommandArguments();
-        AppHost.WriteLine(GetCommandText().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());
+        AppHost.WriteLine(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());
     }
 }

@@ -95,7 +95,7 @@ internal sealed class LicenseActivationCommand : NamedPage
     public override void Commit()
     {
         var args = new Args();
-        AppHost.WriteLine(GetName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +
+        AppHost.WriteLine(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +
                                   ResourceStrings.GetString(1582503020) + args.GetCommandLine());
     }
 }

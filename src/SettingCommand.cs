@@ -143,7 +143,7 @@ internal sealed class SettingCommand : CommandBase
         // Changes nothing; it only logs the command name and a fresh entry's attribute
         // description.
         SettingEntry2 vold = new SettingEntry2();
-        AppHost.Log(GetName().Replace("native", string.Empty) + ResourceStrings.GetString(1582503020) + vold.DescribeAttributes());
+        AppHost.Log(GetCommandName().Replace("native", string.Empty) + ResourceStrings.GetString(1582503020) + vold.DescribeAttributes());
         return;
     }
 }

@@ -156,7 +156,7 @@ internal class SwitchMachineCommand : CommandBase
         var m = new MachineMergeSettings();
         // Prints usage: the interactive text without the given substring, followed by the default
         // option properties.
-        AppHost.WriteHosted(Interactive().Replace(ResourceStrings.GetString(1582527902), string.Empty) +
+        AppHost.WriteHosted(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) +
                             ResourceStrings.GetString(1582503020) + m.WriteProperties());
     }
 }

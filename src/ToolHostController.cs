@@ -739,7 +739,7 @@ internal sealed class ToolHostController
     }
     public void SetHostAnchor(int x, int y)
     {
-        this.items.AnchorItem(x, y);
+        this.items.ReorderItem(x, y);
     }
     public void SetHostCallback(Action callback)
     {

@@ -1,0 +1,135 @@
+using System;
+using SkiaSharp;
+
+/// <summary>
+/// Setter names the command constructors use, joined to the members CommandBase has under other
+/// names, plus the few console-command settings nothing else stores.
+/// </summary>
+public abstract partial class CommandBase
+{
+    private string? _commandKey;
+    private Type? _panelType;
+    private string? _iconName;
+    private string? _minimumRequiredVersion;
+    private string? _maximumRequiredVersion;
+
+    /// <summary>The console command name (the registry id, Name(), when none was set).</summary>
+    public string CommandKey => _commandKey ?? Name();
+
+    public void SetCommandKey(string key) => _commandKey = key;
+
+    /// <summary>The name the console usage lines print (the registry id).</summary>
+    public string GetCommandName() => Name();
+
+    /// <summary>The help key is the category, as ElementBase2.SetHelpText stores it.</summary>
+    public void SetHelpKey(string key) => SetCategory(key);
+
+    public void SetDisabled(bool disable) => IsEnabled(!disable);
+
+    /// <summary>Set for commands that need the slicer (console mode runs them after loading a job).</summary>
+    public bool IsSlicerCommand { get; private set; }
+
+    public void SetSlicerCommand(bool isSlicerCommand) => IsSlicerCommand = isSlicerCommand;
+
+    /// <summary>The fewest console arguments the command accepts.</summary>
+    public int MinimumArguments { get; private set; }
+
+    public void SetMinimumArguments(int count) => MinimumArguments = count;
+
+    /// <summary>Set for commands whose panel must not switch the view to perspective.</summary>
+    public bool SuppressPerspectiveMode { get; private set; }
+
+    public void SetSuppressPerspectiveMode(bool supressPerspectiveMode) => SuppressPerspectiveMode = supressPerspectiveMode;
+
+    /// <summary>The settings panel/page type the command opens (null when it opens none).</summary>
+    public Type? PanelType() => _panelType;
+
+    public void SetPanelType(Type panelType) => _panelType = panelType;
+
+    public void SetSettingsType(Type settingsType) => SetPanelType(settingsType);
+
+    public void SetTargetToolProperties(Type propertiesType) => SetPanelType(propertiesType);
+
+    /// <summary>Themed icon name; the drawn icon still comes from ItemType().</summary>
+    public string? IconName() => _iconName;
+
+    public void SetIconName(string name) => _iconName = name;
+
+    public void SetIcon(SKBitmap icon) => SetPreviewImage(icon);
+
+    /// <summary>An icon given by its drawing type is the item type (TypeHelper draws it).</summary>
+    public void SetIcon(Type iconType) => SetItemType(iconType);
+
+    public void SetType(Type iconType) => SetItemType(iconType);
+
+    public void SetCaption(string caption) => SetLabel(caption);
+
+    public void SetToolTipName(string name) => SetLabel(name);
+
+    public void SetToolTipDescription(string text) => SetTooltip(text);
+
+    /// <summary>Toolbar order value (the same store as pge and ElementBase2.Priority).</summary>
+    protected int CommandId
+    {
+        get => DefaultSize;
+        set => DefaultSize = value;
+    }
+
+    protected int Priority
+    {
+        get => DefaultSize;
+        set => DefaultSize = value;
+    }
+
+    /// <summary>
+    /// The shortcut setters. A shortcut only fires when IsSelected() is set (ToolHostController.
+    /// OnKeyDown), so the flag set right after a shortcut is that one.
+    /// </summary>
+    public void SetKeyCode(KeyService.FKey key) => Shortcut(key);
+
+    public void SetHotKey(KeyService.FKey key) => Shortcut(key);
+
+    public void ShortCutKey(KeyService.FKey key) => Shortcut(key);
+
+    public void SetAllowKeyPreventDefault(bool value) => IsSelected(value);
+
+    public void SetShowShortcut(bool value) => IsSelected(value);
+
+    public void SetAvailable(bool value) => IsSelected(value);
+
+    public void __n96eddc89df60fbedf7124ad3(bool value) => IsSelected(value);
+
+    /// <summary>
+    /// Pinned commands go on the normal toolbars (ToolHostController.BuildToolbars); the flag is
+    /// the collapsed flag, true by default, that nothing else reads.
+    /// </summary>
+    public bool IsPinned() => GetIsCollapsed();
+
+    public void __nb705886059e41814b3c05015(bool value) => SetIsCollapsed(value);
+
+    /// <summary>Locked commands go on the selectable toolbars (setter after phm in the ph* order).</summary>
+    protected void phq(bool value) => IsLocked(value);
+
+    /// <summary>Toggle commands: checked is the selected state.</summary>
+    public void SetToggleChecked(bool value) => IsSelected(value);
+
+    /// <summary>A sticky toggle stays checked after it ran.</summary>
+    public bool IsToggleSticky { get; private set; }
+
+    public void SetToggleSticky(bool value) => IsToggleSticky = value;
+
+    /// <summary>The settings-version range the command is offered for.</summary>
+    public void SetMinimumRequiredVersion(string version) => _minimumRequiredVersion = version;
+
+    public void SetMaximumRequiredVersion(string version) => _maximumRequiredVersion = version;
+
+    public string? MinimumRequiredVersion() => _minimumRequiredVersion;
+
+    public string? MaximumRequiredVersion() => _maximumRequiredVersion;
+
+    /// <summary>Protected commands are read-only for the user (not removable from toolbars).</summary>
+    public void SetProtected(bool value) => IsReadOnly(value);
+
+    /// <summary>Display name (the label, or the code when there is none).</summary>
+    public string GetDisplayName() => GetLabel() ?? Code();
+}
