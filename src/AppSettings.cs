@@ -2288,7 +2288,7 @@ internal static partial class AppSettings
             List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             // The stamp is written and the old media cache cleared before the new items are saved.
             SaveMediaUpdateTime();
-            FCore.pelleria.ProductMediaDto.ClearCache();
+            FCore.pelleria.ProductMediaDto.ClearStorage();
             foreach (FCore.pelleria.ProductMediaDto item in media)
             {
                 item.Save();

@@ -78,7 +78,7 @@ internal sealed class ToolHostController
         items = collection;
         workspace = new Container(collection.History());
         items.AddItemAddedHandler(this.OnApplicationStart);
-        collection.AddKeyDownHandler(this.OnKeyDown);
+        collection.AddItemRemovedHandler(this.OnKeyDown);
         // The selection-changed event is routed to OnFilesDropped, which treats the sender as the
         // array of dropped paths.
         collection.AddSelectionChangedHandler(this.OnFilesDropped);
@@ -355,7 +355,7 @@ internal sealed class ToolHostController
         this.BuildToolbars();
         this.BuildSelectableToolbars();
         this.ApplyInitialSelection();
-        this.items.UpdateLayout();
+        this.items.Refresh();
         AppHost.OnToolbarsBuilt();
         this.CreatePanels();
         AppSettings.ApplyChanges();
@@ -448,7 +448,7 @@ internal sealed class ToolHostController
         // through MoveItems with their key as well, and are processed in reverse order.
         if (AppSettings.GetUserSettings().ToolBarOnLeft)
         {
-            foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsVisible()))
+            foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsShownInToolbar()))
             {
                 List<IProfileItem> leftCommands = new List<IProfileItem>();
                 foreach (string id in toolbar.CommandsIds)
@@ -464,7 +464,7 @@ internal sealed class ToolHostController
         }
         else
         {
-            foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsVisible()).Reverse())
+            foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsShownInToolbar()).Reverse())
             {
                 List<IProfileItem> topCommands = new List<IProfileItem>();
                 foreach (string id in toolbar.CommandsIds)
@@ -481,7 +481,7 @@ internal sealed class ToolHostController
     }
     private void BuildSelectableToolbars()
     {
-        foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsSelectable()))
+        foreach (FToolbar toolbar in AppSettings.GetUserSettings().ToolBars.Where(a => a.IsShownInMenu()))
         {
             List<IProfileItem> commands = new List<IProfileItem>();
             foreach (string id in toolbar.CommandsIds)
@@ -502,10 +502,10 @@ internal sealed class ToolHostController
     {
         // The custom control panel exists only for this white label when running embedded, and is
         // added only if the factory returns a control.
-        if (ThemeConfig.GetWhiteLabel() == WhiteLabelEnum.Axtra3d && AppHost.IsEmbedded)
+        if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.Axtra3d && AppHost.IsEmbedded)
         {
             ISceneNode customNode = AppHost.NodeFactory.CreateNode(ResourceStrings.GetString(1582385233), false);
-            this.SetDataBoundControl(DataBoundControlFactory.Create(customNode));
+            this.SetDataBoundControl(SdkHost.CreateControl(customNode));
             if (this.GetDataBoundControl() != null)
             {
                 this.items.CreateItem(ItemKind2.CustomControl, customNode, typeof(CustomControlPanel), this.GetDataBoundControl().GetName(), true, true, false);
@@ -544,7 +544,7 @@ internal sealed class ToolHostController
         // The tool panel is created empty here. ActivateTool later configures, names and opens it.
         this.items.CreateItem(ItemKind2.Tool, null, typeof(ToolPanel), string.Empty, true, false, true);
 
-        ProductMediaDto product_media_dto = ProductMediaDto.Load();
+        ProductMediaDto product_media_dto = ProductMediaDto.FindWelcomeMedia();
         // If product media is present, the support profile tool is opened at start-up, with no
         // forced replacement.
         if (product_media_dto != null)
@@ -583,7 +583,7 @@ internal sealed class ToolHostController
         // The tool is stored before Activate is called, so code running during activation already
         // sees it as the active tool.
         this.SetActiveTool(control);
-        this.GetActiveTool().Activate();
+        this.GetActiveTool().SetReady(true);
 
         if (AppSettings.GetUserSettings().HideMachineAndPartListWhenEnteringTool)
         {
@@ -596,7 +596,7 @@ internal sealed class ToolHostController
                 this.items.OpenKind(ItemKind2.PartList, false, false);
             }
         }
-        this.items.UpdateLayout();
+        this.items.Refresh();
     }
     /// <summary>
     /// Returns true when no tool of type T is active. Despite the name, it closes nothing. When a T
@@ -661,7 +661,7 @@ internal sealed class ToolHostController
         this.SetActiveTool(null);
         this.items.CloseKind(ItemKind2.Tool);
 
-        MemoryCleaner.Collect();
+        MemoryCompactor.CompactMemory();
     }
     public bool HasNoActiveTool() { return this.GetActiveTool() == null; }
     public void RefreshToolView()
@@ -671,15 +671,15 @@ internal sealed class ToolHostController
         // action, in this order.
         if (this.GetActiveTool() is AttachedSettingsEditor) { ((AttachedSettingsEditor)this.GetActiveTool()).SaveToProfile(); }
         if (this.GetActiveTool() is ProfileBoundTool) { ((ProfileBoundTool)this.GetActiveTool()).ApplyProfile(AppSettings.GetActiveProfile()); }
-        if (this.GetActiveTool() is PreviewComponent preview) { preview.ApplyProfile(AppSettings.GetActiveProfile()); }
+        if (this.GetActiveTool() is PreviewComponent preview) { preview.SaveToProfile(AppSettings.GetSupportProfile()); }
     }
     public void ResetViewState()
     {
         // The outside-build-table colour is reset to a zero colour first and set to the machine's
         // warning colour only when the user setting asks for it.
-        AppSettings.OutsideBuildTableColor = new ColorF(0F);
+        AppSettings.OutsideBuildTableColor = new Plane(0F);
         if (AppSettings.GetUserSettings().DrawOutsideBuildTableWarning)
-        { AppSettings.OutsideBuildTableColor = new ColorF(AppSettings.GetMachine().GetWarningColor(), 1F); }
+        { AppSettings.OutsideBuildTableColor = new Plane(AppSettings.GetMachine().GetHalfUsableSize(), 1F); }
 
         foreach (CommandBase obj in CommandRegistry.CollectAllCommands()) { obj.Reset(); }
 
@@ -692,7 +692,7 @@ internal sealed class ToolHostController
 
         this.workspace?.ResetState();
 
-        ViewRefresher.Reset();
+        ViewRefresher.ReleaseResources();
         // Ends with a direct call to the change handler rather than a published message, so this
         // redraw goes only through this controller.
         OnChanged(new ChangedMessage(true, false, false, true, false, true));
@@ -727,7 +727,7 @@ internal sealed class ToolHostController
     }
     public void SetHostTitle(string title)
     {
-        this.items.SetTitle(title);
+        this.items.Code(title);
     }
     public void SetHostOffset(int x, int y)
     {
@@ -749,7 +749,7 @@ internal sealed class ToolHostController
     {
         // The machine panel and the tree refresh timer are always switched together, and both
         // panels must already exist, so this must run after CreatePanels.
-        if (active) { this.GetMachinePrintPanel().Activate(); this.GetObjectTreePanel().StartRefreshTimer(); } else { this.GetMachinePrintPanel().Deactivate(); this.GetObjectTreePanel().StopRefreshTimer(); }
+        if (active) { this.GetMachinePrintPanel().EnableEditing(); this.GetObjectTreePanel().StartRefreshTimer(); } else { this.GetMachinePrintPanel().DisableEditing(); this.GetObjectTreePanel().StopRefreshTimer(); }
         this.workspace.SetMachineViewActive(active);
     }
     public void ResetHost()
