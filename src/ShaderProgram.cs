@@ -7,7 +7,7 @@ using System.Reflection;
 /// Builds a shader program from vertex, geometry and fragment sources; Add* calls must all come
 /// before Build, since Build compiles only the entries already in the list.
 /// </summary>
-class ShaderProgram
+partial class ShaderProgram
 {
     public string ProgramName;
     protected int ProgramHandle;

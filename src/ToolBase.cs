@@ -4,7 +4,7 @@
 /// Each program reacts to being made current in one overridable hook; Apply runs the hooks.
 /// The subclasses use their own names for the three setters, kept here as aliases.
 /// </summary>
-internal abstract class ToolBase
+internal abstract class ToolBase : ShaderProgram
 {
     private static ToolBase current;
     private readonly Dictionary<string, string[]> options = new Dictionary<string, string[]>(StringComparer.Ordinal);
@@ -12,7 +12,7 @@ internal abstract class ToolBase
     private Matrix42 transform;
     private bool hasTransform;
 
-    protected ToolBase(string name)
+    protected ToolBase(string name) : base(name)
     {
         Name = name;
     }
@@ -29,16 +29,18 @@ internal abstract class ToolBase
 
     public bool HasTransform() => hasTransform;
 
-    /// <summary>Declares a compile option and the values it may take.</summary>
+    /// <summary>The vertex shader source and its attribute names (bound to locations 0, 1, ... in order).</summary>
     protected void nrh(string option, string[] values)
     {
         options[option] = values ?? new string[0];
+        AddVertexShader(option, values);
     }
 
-    /// <summary>Adds a source/description line of the program.</summary>
+    /// <summary>The fragment shader source.</summary>
     protected void nrj(string line)
     {
         lines.Add(line ?? string.Empty);
+        AddFragmentShader(line);
     }
 
     /// <summary>Sets the model transform used by the next draw.</summary>
