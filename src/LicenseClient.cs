@@ -261,7 +261,7 @@ sealed class LicenseClient : IValidator
             return "MiraTix";
         else if (pWL == FCore.WhiteLabel.BrileLor3D)
             return "BrileLor3D";
-        else if (pWL == FCore.WhiteLabel.RalleNo)
+        else if (pWL == FCore.WhiteLabel.MicroForm)
             return "RalleNo";
         else if (pWL == FCore.WhiteLabel.CyriBex)
             return "CyriBex";
@@ -361,7 +361,7 @@ sealed class LicenseClient : IValidator
             {
                 using (MemoryStream _ms2 = new MemoryStream(Crypto.DecryptBytes(_req.UploadData(url, _bbs), ThemeConfig.GetWhiteLabel())))
                 using (BinaryReader _br = new BinaryReader(_ms2))
-                    _lso.ReadFrom(_br);
+                    _lso.ReadFromStream(_br);
 
                 expiryDate = _lso.GetTimestamp();
             }

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 
-internal sealed class LicenseInfo
+internal sealed partial class LicenseInfo
 {
 	public int WhiteLabelId;
 	public int ProductId;

@@ -26,7 +26,7 @@ internal sealed class LicenseManager : AppController
 
 	private int productId;
 
-	private Timer leaseTimer;
+	private System.Timers.Timer leaseTimer;
 
 	private DateTime? lastServerTime;
 
@@ -44,7 +44,7 @@ internal sealed class LicenseManager : AppController
 		licenseFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + FileSystemHelper.GetSeparator() + ColorPalette.GetAppDataFolderName() + FileSystemHelper.GetSeparator();
 		FileSystemHelper.EnsureDirectory(licenseFolder);
 		// The interval is in milliseconds: 5 * 60 * 1000 = 300000, so one tick every five minutes.
-		leaseTimer = new Timer(5.0 * 60.0 * 1000.0);
+		leaseTimer = new System.Timers.Timer(5.0 * 60.0 * 1000.0);
 		leaseTimer.Elapsed += OnLeaseTimerElapsed;
 	}
 
@@ -270,7 +270,7 @@ internal sealed class LicenseManager : AppController
 		{
 			return EncodedStringTable.LookupString(-2032579088);
 		}
-		if (a == WhiteLabel.RalleNo)
+		if (a == WhiteLabel.MicroForm)
 		{
 			return EncodedStringTable.LookupString(-2032579737);
 		}
@@ -302,7 +302,7 @@ internal sealed class LicenseManager : AppController
 		{
 			return EncodedStringTable.LookupString(-2032582280);
 		}
-		if (a == WhiteLabel.Formosa)
+		if (a == WhiteLabel.Brinolia)
 		{
 			return EncodedStringTable.LookupString(-2032582417);
 		}
@@ -415,11 +415,11 @@ internal sealed class LicenseManager : AppController
 		}
 		else if (type == LicenseType.Industrial)
 		{
-			result = license.Edition == LicenseEdition.Industrial;
+			result = license.Edition == LicenseLevel.Industrial;
 		}
 		else if (type == LicenseType.ServerLicense)
 		{
-			result = license.Edition == LicenseEdition.Server && license.Mode == LicenseMode.Floating;
+			result = license.Edition == LicenseLevel.Server && license.Mode == LicenseMode.Floating;
 		}
 		else
 		{
@@ -469,7 +469,7 @@ internal sealed class LicenseManager : AppController
 		{
 			return EncodedStringTable.LookupString(-2032591609);
 		}
-		return license.Category.ToString();
+		return license.Edition.ToString();
 	}
 
 	/// <summary>
