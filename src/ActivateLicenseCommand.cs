@@ -514,7 +514,7 @@ internal sealed class SaveCommand : ElementBase2
 			if (dialog.IsOpen())
 			{
 				// The chosen filter is remembered for the next save dialog.
-				SceneState.GetSettings().SaveDialogFilterIndex = dialog.GetFilterIndex();
+				SceneState.GetSettings().SaveDialogFilterIndex = dialog.GetCount();
 				ConfigLoader.SaveProject(dialog.GetName(), false, false);
 			}
 		}

@@ -59,13 +59,20 @@ internal abstract class AppController
         return string.Empty;
     }
 
-    /// <summary>Removes the licence from this computer (returns it to the server).</summary>
-    public virtual void RemoveLicense()
+    /// <summary>
+    /// Removes the licence from this computer (returns it to the server and deletes the file).
+    /// Returns an empty string on success, else the reason it failed.
+    /// </summary>
+    public virtual string RemoveLicense()
     {
         if (this is LicenseManager manager)
-            manager.Deactivate();
-        else if (this is LicenseManager2 manager2)
+            return manager.ReturnLicense();
+        if (this is LicenseManager2 manager2)
+        {
             manager2.RevokeLicense();
+            return string.Empty;
+        }
+        return "No licence is managed by this program.";
     }
 
     /// <summary>At program end: gives a floating lease back to the server.</summary>

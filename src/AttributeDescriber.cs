@@ -1,4 +1,4 @@
-internal class AttributeDescriber
+internal partial class AttributeDescriber
 {
 	public virtual bool ApplyValues(string[] setvalues)
 	{

@@ -5,7 +5,7 @@ using System.IO;
 /// The panel's logic runs in the shared script host. Each member passes its arguments with a fixed
 /// key string that selects the script entry, so behaviour changes belong in the embedded script.
 /// </summary>
-internal sealed class DiagnosticsHandler : PanelBase
+internal sealed partial class DiagnosticsHandler : PanelBase
 {
     private LicenseManager licenseManager;
 

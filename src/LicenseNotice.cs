@@ -16,7 +16,7 @@ class LicenseNotice : NamedCommand
     {
         SetCategory(EncodedStringTable.LookupString(-2032498485));
         SetDescription(EncodedStringTable.LookupString(-2032498485));
-        SetElementType(typeof(SettingsView));
+        SetElementType(typeof(SampleCanvas));
     }
     public override string GetTag()
     {

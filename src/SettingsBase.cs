@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-internal class SettingsBase
+internal partial class SettingsBase
 {
 	public virtual bool ValidateAttributes(string[] a)
 	{

@@ -8,7 +8,7 @@ using SkiaSharp;
 /// Every member below forwards to the shared script host. It passes an object array that starts
 /// with this instance and, for event handlers, adds the sender and event args.
 /// </summary>
-internal sealed class ProcessHost : PanelBase
+internal sealed partial class ProcessHost : PanelBase
 {
     private LicenseManager2 licenseManager;
     private bool optionFlag;
