@@ -16,7 +16,7 @@ internal abstract class CommandBase4 : CommandBase
         CommandRegistry.SecondTab.IsVisible(false);
         CommandRegistry.ThirdTab.IsVisible(false);
         CommandRegistry.FourthTab.IsVisible(false);
-        AppSettings.UndoStack.Remove(typeof(PartListSync));
-        AppSettings.UndoStack.Remove(typeof(ItemBinding));
+        AppSettings.UndoStack.RemoveType(typeof(PartListSync));
+        AppSettings.UndoStack.RemoveType(typeof(ItemBinding));
     }
 }

@@ -231,7 +231,7 @@ namespace FCore.pelleria
 			MRightsNonLinearFilter = 1;
 			MRightsCustomSettings = 1;
 
-			if (type == MachineType.None)
+			if (type == MachineType.DLP)
 			{
 				MRightsSla = 3;
 			}
@@ -249,7 +249,7 @@ namespace FCore.pelleria
 				MRightsSla = 3;
 			}
 
-			if (type == MachineType.None || type == MachineType.DLPSLA)
+			if (type == MachineType.DLP || type == MachineType.DLPSLA)
 			{
 				this.whitelabel = ResourceStrings.GetString(1582502986);
 				// 96 × 54 mm over 1920 × 1080 px gives a square pitch of 0.05 mm.
@@ -1935,7 +1935,7 @@ namespace FCore.pelleria
 		public static SKBitmap CreateMachineBitmap(MachineType type, int size)
 		{
 			SKBitmap bitmap = null;
-			if (type == MachineType.None)
+			if (type == MachineType.DLP)
 			{
 				bitmap = TypeHelper.GetIcon(typeof(DlpMachineImage), size);
 			}
