@@ -46,9 +46,10 @@ public abstract partial class CommandBase
 
     public void SetPanelType(Type panelType) => _panelType = panelType;
 
-    public void SetSettingsType(Type settingsType) => SetPanelType(settingsType);
+    /// <summary>The two setters are given the command's icon drawer type (an IconDrawer), so they set the item type.</summary>
+    public void SetSettingsType(Type iconType) => SetItemType(iconType);
 
-    public void SetTargetToolProperties(Type propertiesType) => SetPanelType(propertiesType);
+    public void SetTargetToolProperties(Type iconType) => SetItemType(iconType);
 
     /// <summary>Themed icon name; the drawn icon still comes from ItemType().</summary>
     public string? IconName() => _iconName;
@@ -56,6 +57,9 @@ public abstract partial class CommandBase
     public void SetIconName(string name) => _iconName = name;
 
     public void SetIcon(SKBitmap icon) => SetPreviewImage(icon);
+
+    /// <summary>An icon given by its themed name.</summary>
+    public void SetIcon(string iconName) => SetIconName(iconName);
 
     /// <summary>An icon given by its drawing type is the item type (TypeHelper draws it).</summary>
     public void SetIcon(Type iconType) => SetItemType(iconType);
@@ -129,6 +133,12 @@ public abstract partial class CommandBase
 
     /// <summary>Protected commands are read-only for the user (not removable from toolbars).</summary>
     public void SetProtected(bool value) => IsReadOnly(value);
+
+    /// <summary>Opens a command's panel as the active tool, keeping one of the same type that is already open.</summary>
+    protected void ShowView(IPreviewProvider view, ISceneNode node) => AppHost.GetToolHost().ActivateTool(view, node, false);
+
+    /// <summary>The page is shown (visible flag).</summary>
+    public void SetFlag(bool value) => IsVisible(value);
 
     /// <summary>Display name (the label, or the code when there is none).</summary>
     public string GetDisplayName() => GetLabel() ?? Code();

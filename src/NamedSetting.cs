@@ -9,7 +9,7 @@ internal sealed class NamedSetting : ListItemBase
 		: base(name, text, owner, section)
 	{
 		Caption = captionText;
-		asle = state;
+		IsReadOnly = state;
 	}
 
 	public string Caption

@@ -16,7 +16,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     {
         SetObjectNames(new());
         SetObjectItems(new());
-        apze(AppSettings.vln().DisplayObjectNames);
+        SetVertical(AppSettings.vln().DisplayObjectNames);
         apyw(ItemKind3.FSlcFileDisplay);
     }
 
@@ -94,7 +94,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         apzb().TransformCorners(tool);
     }
 
-    public override Vector3 GetBoundingBox()
+    public override Vector3 GetAverageSize()
     {
         return apyz().Center();
     }
