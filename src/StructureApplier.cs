@@ -52,7 +52,7 @@ internal sealed class StructureApplier : BindingBase, IControlHandle
 	/// </summary>
 	public void __n6699959ffabbf6f7c2845efa()
 	{
-		CurveGroup group = (CurveGroup)GetStructure().GetChildren().First();
+		CurveGroup group = (CurveGroup)GetStructure().GetMeshes().First();
 		SetPrimarySegments(group.GetLayers());
 		group.SetLayers(GetSecondarySegments());
 		group.ComputeBounds();
@@ -65,7 +65,7 @@ internal sealed class StructureApplier : BindingBase, IControlHandle
 	/// </summary>
 	public void Stop()
 	{
-		CurveGroup group = (CurveGroup)GetStructure().GetChildren().First();
+		CurveGroup group = (CurveGroup)GetStructure().GetMeshes().First();
 		group.SetLayers(GetPrimarySegments());
 		group.ComputeBounds();
 		group.Finish();
