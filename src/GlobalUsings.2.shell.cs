@@ -14,3 +14,8 @@ global using dje_z29K7H6XDBVLUVZZ_ejd = FCore.fcode.ui.SiApp.SiResult;
 global using dje_zY38C5WLTF9CUEWZ_ejd = FCore.fcode.ui.SiApp.SiOpenWinParams;
 global using dje_zQ6FCGTV674CQYQQ_ejd = FCore.fcode.ui.SiApp.SiHintType;
 global using CommandBar = ZalvaRa.ButtonBar;
+// Icon types of the ElementBase2 commands, joined to the icon their CommandBase twin draws.
+global using awy = CircleSample;        // PlaneCutCommand (twin PlaneCutCommand.2.cs)
+global using bbd = GridSampleDrawing;   // PixelGridTool (twin AlignFacesCommand: same help text and order 1118)
+global using cee = CrossPreview;        // ExitTool (twin ExitCommand)
+global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)
