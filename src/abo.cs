@@ -5,7 +5,7 @@ using System;
 /// picked callback and every hover message to the hover callback; closing it calls the cancel
 /// callback once.
 /// </summary>
-internal sealed class abo
+internal sealed class abo : ModeBase
 {
     private readonly Guid id = Guid.NewGuid();
     private readonly Action<DocumentLoadedArgs> picked;
@@ -21,6 +21,7 @@ internal sealed class abo
     public bool StayOpen { get; }
 
     public abo(string title, Action<DocumentLoadedArgs> picked, Action cancelled, bool stayOpen)
+        : base(title, true, false, true)
     {
         Title = title;
         this.picked = picked;
@@ -60,5 +61,19 @@ internal sealed class abo
     private void OnHover(bxj args)
     {
         hover?.Invoke(args);
+    }
+
+    /// <summary>Made the active mode (AppSettings.SetTool): starts listening for picks and hovers.</summary>
+    public override void Subscribe()
+    {
+        base.Subscribe();
+        Open();
+    }
+
+    /// <summary>Left as the active mode: stops listening and runs the cancel callback.</summary>
+    public override void Deactivate(bool actionExecuted)
+    {
+        base.Deactivate(actionExecuted);
+        Close();
     }
 }
