@@ -58,7 +58,7 @@ internal sealed class AlignFaceCommand : CommandBase
         RenderContext stl = selector.zij;
         Vector3 normal = selector.zil;
         // Only mesh objects can be moved; other object types are left untouched.
-        if (stl.apyv() != FObjectType.mesh)
+        if (stl.apyv() != default(ItemKind3))
             return;
         AppHost.ajpy()?.pdd?.aage();
         Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().sqw(selector.zim, stl.Id), normal);

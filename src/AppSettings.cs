@@ -280,7 +280,7 @@ internal static partial class AppSettings
             PreviewCache.TryRemove(a, out helper);
             if (helper != null && helper.GetChildren() != null && helper.GetChildren().Count > 0)
             {
-                foreach (Mesh t in helper.GetChildren())
+                foreach (Mesh t in helper.GetMeshes())
                 {
                     ScaleCache.AddEntryLocked(t);
                 }
@@ -361,7 +361,7 @@ internal static partial class AppSettings
                 if (importer.importedObjects.Count() > 0)
                 {
                     Layer2 nobj = new Layer2(docname);
-                    FaceMesh mesh = (FaceMesh)importer.importedObjects.First().GetChildren().First();
+                    FaceMesh mesh = (FaceMesh)importer.importedObjects.First().GetMeshes().First();
                     mesh.SetBusy(false);
                     mesh.IsLocked = true;
                     // Vertices are welded only when the importer returned triangles.
@@ -382,7 +382,7 @@ internal static partial class AppSettings
 
                     mesh.SetColorSafe(color);
                     nobj.SetChildren(new List<Mesh>());
-                    nobj.GetChildren().Add(mesh);
+                    nobj.GetMeshes().Add(mesh);
 
                     if (a.PlatformAutoCenter)
                     {
@@ -892,7 +892,7 @@ internal static partial class AppSettings
             bool isIdentity = false;
             bool isPlanar = false;
 
-            foreach (Mesh z in t.GetChildren())
+            foreach (Mesh z in t.GetMeshes())
             {
                 Matrix4 m = z.TakePendingTransform();
 
@@ -1135,7 +1135,7 @@ internal static partial class AppSettings
                 continue;
             }
 
-            foreach (Mesh y in x.GetChildren())
+            foreach (Mesh y in x.GetMeshes())
             {
                 y.Reset(default(SliceHeader?), null);
             }

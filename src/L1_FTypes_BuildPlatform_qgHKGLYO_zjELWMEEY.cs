@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 
 [CriticalFeature(FCore.io.FTypes.FBuildPlatform)]
-internal sealed class Layer2 : RenderContext, IModelProvider
+internal sealed partial class Layer2 : RenderContext, IModelProvider
 {
 	private List<List<Point2D>> plainGroups;
 

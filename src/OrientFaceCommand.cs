@@ -93,7 +93,7 @@ internal sealed class OrientFaceCommand : CommandBase
         // DrawFaceModSel is true only while each transform runs and is reset straight after.
         AppSettings.DrawFaceModSel = true;
         // The target (0, 0, -1) turns the picked face downward onto the plate.
-        selectedMesh.OrientFaceTo(selectDpoint3f, new Vector3(0f, 0f, -1f), selectedMesh.GetPrimaryBox().AntiRotationMatrix());
+        selectedMesh.OrientFaceTo(selectDpoint3f, new Vector3(0f, 0f, -1f), selectedMesh.GetPrimaryBox().GetCenter());
         AppSettings.DrawFaceModSel = false;
         AppSettings.SetDrawFaceMod(false);
 
