@@ -339,7 +339,7 @@ internal static partial class AppSettings
                 }
                 else if (ext.Equals(ResourceStrings.GetString(1582503163)))
                 {
-                    importer = new StlImporter((CommandCallback)null, (LogCallback)null, imgpath);
+                    importer = new StlImporter((MessageCallback)null, (LogCallback)null, imgpath);
                 }
                 else if (ext.Equals(ResourceStrings.GetString(1582503148)))
                 {
@@ -473,7 +473,7 @@ internal static partial class AppSettings
                 {
                     // Parts that stick out over the XY edge are sliced only when clipping is on.
                     // Otherwise they are left out of the list.
-                    if (GetSettings().SliceClipping != MiteZa.pelleria.code.enums.SliceClipping.None)
+                    if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                     {
                         clippedOrAllSupports.Add(mesh);
                     }
@@ -507,7 +507,7 @@ internal static partial class AppSettings
                         bbx.GetMin().Y < d.GetMin().Y ||
                         bbx.GetMax().Y > d.GetMax().Y)
                     {
-                        if (GetSettings().SliceClipping != MiteZa.pelleria.code.enums.SliceClipping.None)
+                        if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         {
                             clippedOrAllCopies.Add(copy);
                         }
@@ -1109,7 +1109,7 @@ internal static partial class AppSettings
     {
         foreach (FCore.objects.RenderContext stl in LoadedModels)
         {
-            stl.Reset();
+            stl.Render();
         }
 
         foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies)
@@ -1137,7 +1137,7 @@ internal static partial class AppSettings
 
             foreach (Mesh y in x.GetMeshes())
             {
-                y.Reset(default(SliceHeader?), null);
+                y.Render(default(SliceHeader?), null);
             }
         }
     }
@@ -1590,7 +1590,7 @@ internal static partial class AppSettings
                 }
             }
 
-            if (model.GetMode() == ItemKind3.Model && GetSettings().WarnForBrokenModelsOnPlatform && model.GetChildren().Count > 0 && model.GetChildren()[0].HasOverlays())
+            if (model.GetMode() == ItemKind3.Model && GetSettings().WarnForBrokenModelsOnPlatform && model.GetMeshes().Count > 0 && model.GetMeshes()[0].HasOverlays())
             {
                 brokenPlatformCount++;
                 brokenPlatformNames = brokenPlatformNames + model.Name + ResourceStrings.GetString(1582499431);
@@ -1915,7 +1915,7 @@ internal static partial class AppSettings
         {
             foreach (FCore.objects.RenderContext ay in LoadedModels)
             {
-                ay.GetChildren().First().SetColorSafe(GetPrintProfile().GetSkColor());
+                ay.GetMeshes().First().SetColorSafe(GetPrintProfile().GetSkColor());
             }
         }
 
