@@ -19,3 +19,4 @@ global using awy = CircleSample;        // PlaneCutCommand (twin PlaneCutCommand
 global using bbd = GridSampleDrawing;   // PixelGridTool (twin AlignFacesCommand: same help text and order 1118)
 global using cee = CrossPreview;        // ExitTool (twin ExitCommand)
 global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)
+global using UpdatePanel = DiagramIcon;    // AppSettings update notices: the icon of the update command (MagicsHelpCommand, which opens UpdateForm)
