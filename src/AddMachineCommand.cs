@@ -122,7 +122,7 @@ internal sealed class AddMachineCommand : CommandBase
         // CommandResult.Error.
         AddMachineState state = new AddMachineState();
         state.isPending = true;
-        new ProjectActions().AddMachineProfile(1, settings.MachineId, pending: true, LogSink.SharedSink ?? (LogSink.SharedSink = LogSink.Instance.WriteLine), state.OnComplete);
+        new ProjectActions().DownloadMachine(1, settings.MachineId, true, LogSink.SharedSink ?? (LogSink.SharedSink = LogSink.Instance.WriteLine), state.OnComplete);
         // Polls every 100 ms with no timeout; if OnComplete never runs this loop never exits.
         while (state.isPending)
         {

@@ -6,4 +6,8 @@ internal partial class SettingsBase
 	public bool ParseArguments(params string[] args) => Parse(args);
 
 	public string Usage() => GetUsage();
+
+	public bool TryValidate(params string[] args) => Parse(args);
+
+	public string WriteProperties() => GetUsage();
 }

@@ -9,5 +9,11 @@ namespace FCore.pelleria
 	public sealed partial class Machine : IExtraVariableProvider
 	{
 		public List<Expression> GetExtraVariables() => new List<Expression>();
+
+		/// <summary>
+		/// Readies a machine just read from a file or the server before it is linked and used: it
+		/// gets its default print and support profile when it has none.
+		/// </summary>
+		public void Initialize() => EnsureDefaultProfiles();
 	}
 }
