@@ -20,3 +20,4 @@ global using bbd = GridSampleDrawing;   // PixelGridTool (twin AlignFacesCommand
 global using cee = CrossPreview;        // ExitTool (twin ExitCommand)
 global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)
 global using UpdatePanel = DiagramIcon;    // AppSettings update notices: the icon of the update command (MagicsHelpCommand, which opens UpdateForm)
+global using ShapeDefaults = SphereIconDrawing; // ScanSettingsPage (the hollowing panel): the icon of its command, HollowOperation

@@ -239,7 +239,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         {
             RotateAroundCommonCenter = rotateAroundCenterToggle.IsChecked(),
             AutomaticAlignToPixelGrid = alignToPixelGridToggle.IsChecked(),
-            AbsoluteTranslationOrigin = positionOrigin.__ndee509e6db8bc7a31842ee09()
+            AbsoluteTranslationOrigin = positionOrigin.GetValue()
         };
         settings.StlObjects = AppSettings.GetDisplayModels();
         return settings;
