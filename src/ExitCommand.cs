@@ -68,7 +68,7 @@ internal sealed class ExitCommand : CommandBase
                 if (result is true)
                 {
                     SaveConfirmed = true;
-                    CommandRegistry.SaveCommand.Run(EventArgs.Empty);
+                    CommandRegistry.SaveCommand.Execute(EventArgs.Empty);
                     return true;
                 }
             }

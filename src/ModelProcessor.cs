@@ -5,6 +5,10 @@ using FCore.objects;
 
 internal class ModelProcessor : CommandBase
 {
+    protected ModelProcessor(string name) : base(name)
+    {
+    }
+
     public override string Code()
     {
         return ResourceStrings2.ModelProcessorText();

@@ -4,7 +4,7 @@ internal sealed class SettingKeyAttribute : System.ComponentModel.DisplayNameAtt
   /// </summary>
   public SettingKeyAttribute(string key) {
     try {
-      DisplayNameValue = ResourceStrings2.ResourceManager().GetString(key);
+      DisplayNameValue = LocalizedStrings.GetResourceManager().GetString(key);
       if(string.IsNullOrEmpty(DisplayNameValue)) {
         DisplayNameValue = key;
       }

@@ -10,7 +10,7 @@ internal sealed class ZBleedCompensationCommand : CommandBase
 	{
 		SetLabel(ResourceStrings.GetString(1582542183));
 		SetTooltip(ResourceStrings.GetString(1582542097));
-		this.IsReadOnly(p_checkIsDefault: true);
+		this.IsReadOnly(true);
 		this.SetItemType(typeof(ColorRingScene));
 	}
 
