@@ -131,7 +131,12 @@ internal sealed class PixelGridTool : ElementBase2
         ApplyOffset(group, ComputeSnapOffset(group.GetPrimaryBounds()), recordMove);
     }
 
-    public static void ApplyOffset(ObjectCopy target, Vector33 offset, bool recordMove)
+    public static void ApplyOffset(ObjectCopy target, Vector33 offset, bool recordMove) => ApplyOffset(offset, recordMove, target.Translate);
+
+    /// <summary>The same for a linked copy (an EditableObject).</summary>
+    public static void ApplyOffset(EditableObject target, Vector33 offset, bool recordMove) => ApplyOffset(offset, recordMove, target.Translate);
+
+    private static void ApplyOffset(Vector33 offset, bool recordMove, System.Action<float, float, float> translate)
     {
         // A zero offset skips Translate and records no move.
         if (offset.dje_z4YYDLJFR_ejd != 0f || offset.dje_zSSQQKY5C_ejd != 0f)
@@ -142,7 +147,7 @@ internal sealed class PixelGridTool : ElementBase2
                 // this order.
                 SceneState.pow = true;
             }
-            target.Translate(offset.dje_z4YYDLJFR_ejd, offset.dje_zSSQQKY5C_ejd, 0f);
+            translate(offset.dje_z4YYDLJFR_ejd, offset.dje_zSSQQKY5C_ejd, 0f);
             if (recordMove)
             {
                 SceneState.pow = false;
