@@ -43,7 +43,7 @@ internal sealed class PixelGridTool : ElementBase2
         {
             // Preview line from the nearest face corner to its snapped spot. Both ends get the
             // same 0.002 value in that component.
-            Vector33 corner = NearestGridCorner(slot.Item, slot.Source, slot.akab);
+            Vector33 corner = NearestGridCorner(slot.Item, slot.Source, slot.page);
             Vector33 snapped = SnapToGrid(corner, null);
             corner.dje_zQ2HGKRSG_ejd = 0.002f;
             snapped.dje_zQ2HGKRSG_ejd = 0.002f;
