@@ -10,4 +10,8 @@ internal partial class SettingsBase
 	public bool TryValidate(params string[] args) => Parse(args);
 
 	public string WriteProperties() => GetUsage();
+
+	public bool __ndaa998afc9fc027477681189(params string[] args) => Parse(args);
+
+	public string kgs() => GetUsage();
 }
