@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FCore.objects;
 
-public sealed class SliceAnalysisOverlay : IDisposable
+public sealed partial class SliceAnalysisOverlay : IDisposable
 {
     public bool IsSlicing; //isCalculating
     public bool ForceDisplay;
