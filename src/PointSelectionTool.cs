@@ -27,11 +27,11 @@ internal sealed class PointSelectionTool : ScreenBase
     public SelectionTracker Tracker = new SelectionTracker();
 
     public PointSelectionTool(Action exitAction = default(Action), Action enterAction = default(Action))
-        : base(LocalizedStrings.LocalizedText154(), showInTaskbar: true, showIcon: true, shouldShowBackButton: true)
+        : base(LocalizedStrings.LocalizedText154(), true, true, true)
     {
         SetEnterAction(enterAction);
         SetExitAction(exitAction);
-        SetIsPending(enable: true);
+        SetIsPending(true);
     }
 
     public List<Triangle6> GetPrimaryItems()
@@ -66,7 +66,7 @@ internal sealed class PointSelectionTool : ScreenBase
         StatusIcon statusIcon = new StatusIcon(Radius);
         AppStartup.GetMainWindow().SetCursorBitmap(statusIcon.Bitmap);
         AppStartup.GetMainWindow().Viewport.UpdateCursor(CursorShape.Default);
-        MessageBus.GetInstance().Publish(new OptionFlags(filterAssemblies: true, filterInstances: false, filterPrimitives: false, filterPoints: false, selectOneFromGroup: false, showSelectCursor: true));
+        MessageBus.GetInstance().Publish(new OptionFlags(true, false, false, false, false, true));
     }
 
     public override void OnViewportClick(SliceInfo info)

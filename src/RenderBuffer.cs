@@ -7,7 +7,7 @@ using SkiaSharp;
 /// Offscreen color and depth target. The color read back is copied into a uint array, and the
 /// picking queries read from that array.
 /// </summary>
-internal sealed class RenderBuffer : IDisposable
+internal sealed partial class RenderBuffer : IDisposable
 {
     private uint[] __fpixels;
     private byte[] __fbytes;
