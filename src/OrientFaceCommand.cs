@@ -99,7 +99,7 @@ internal sealed class OrientFaceCommand : CommandBase
 
         AppSettings.DrawFaceModSel = true;
         // Read after rotating, from the first mesh only; a face 3 high lowers the model by 3.
-        float height = selectedMesh.GetMeshes().First().SelectFace(e.Selection, selectedMesh.Id).GetBounds().Height;
+        float height = selectedMesh.GetMeshes().First().CreateFace(e.Selection, selectedMesh.Id).GetCentroid().Z;
         selectedMesh.OffsetBy(0f, 0f, -height);
         AppSettings.DrawFaceModSel = false;
         AppSettings.SetDrawFaceMod(false);
