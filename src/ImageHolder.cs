@@ -2,7 +2,7 @@
 /// A GL texture made from a bitmap: GlTexture under the name most of the UI uses, with the member names
 /// those callers use. Bind/Unbind draw with it, End (and Dispose) delete the GL texture.
 /// </summary>
-public class ImageHolder : GlTexture, System.IDisposable
+public partial class ImageHolder : GlTexture, System.IDisposable
 {
     public ImageHolder(string name)
         : base(name)

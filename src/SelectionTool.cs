@@ -192,7 +192,7 @@ internal sealed class SelectionTool : ScreenBase
 
     public void ApplyBrushOverlay()
     {
-        CurveDemoPage page = new CurveDemoPage(16);
+        IconDrawer page = IconDrawer.Create(typeof(CurveDemoPage), 16);
         AppStartup.GetMainWindow().SetCursorImage(page.Bitmap);
         AppStartup.GetMainWindow().Viewport.SetCursorShape(CursorShape.Custom);
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, false, false, true));
@@ -208,9 +208,9 @@ internal sealed class SelectionTool : ScreenBase
         }
         // With keep-selection on, picking an object that already has selected items clears the
         // selection first, so the new pick replaces it.
-        if (GetKeepSelection() && AppStartup.GetMainWindow().Viewport.Selection.ContainsObject(info.Style.Id))
+        if (GetKeepSelection() && AppStartup.GetMainWindow().lza.scaleLayer.ContainsObject(info.Style.Id))
         {
-            AppStartup.GetMainWindow().Viewport.ClearSelection();
+            AppStartup.GetMainWindow().lza.scaleLayer.Clear();
         }
         if (GetMode() == DialogMode.Brush)
         {
@@ -304,7 +304,7 @@ internal sealed class SelectionTool : ScreenBase
             // viewport selection is selected.
             if (SceneState.IsOverlayVisible())
             {
-                List<Triangle6> connected = CollectConnected(item.Model, AppStartup.GetMainWindow().Viewport.Selection.GetItems());
+                List<Triangle6> connected = CollectConnected(item.Model, AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles());
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(connected, false), false);
                 return;
             }
@@ -368,7 +368,7 @@ internal sealed class SelectionTool : ScreenBase
         List<uint> ids = codes.Where(code => code < 4228250625u).ToList();
         if (SceneState.IsOverlayVisible())
         {
-            List<Triangle6> found = AppStartup.GetMainWindow().Viewport.Selection.FindByIds(ids, null);
+            List<Triangle6> found = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, null);
             if (found.Count > 0)
             {
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(found, false), false);
@@ -431,7 +431,7 @@ internal sealed class SelectionTool : ScreenBase
             {
                 hits = hits.Where(h => h.GetId() == groupId).ToList();
             }
-            List<Triangle6> others = AppStartup.GetMainWindow().Viewport.Selection.GetItems().Where(s => !s.GetId().Equals(groupId)).ToList();
+            List<Triangle6> others = AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().Where(s => !s.GetId().Equals(groupId)).ToList();
             // Only with keep-selection on are items already selected on other objects added as a
             // child, ahead of the new hits, so they travel in the same undo group.
             if (GetKeepSelection() && others.Count > 0)
@@ -449,7 +449,7 @@ internal sealed class SelectionTool : ScreenBase
         {
             // ToList copies the current selection, so brush additions to the viewport selection do
             // not change the reference list used by FindByIds.
-            SetReferenceItems(AppStartup.GetMainWindow().Viewport.Selection.GetItems().ToList());
+            SetReferenceItems(AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().ToList());
             SetSelectedItems(new List<Triangle6>());
             overlay?.RefreshAll();
             return;
@@ -463,7 +463,7 @@ internal sealed class SelectionTool : ScreenBase
             Bitmap = new byte[BitmapHeight * BitmapWidth * 4];
             Brush_Selection_Stroke.Clear();
             BitmapText = new ImageHolder(EncodedStringTable.LookupString(-2032505213));
-            BitmapText.SetData(Bitmap, BitmapWidth, BitmapHeight, PixelFormat.Rgba);
+            BitmapText.adiz(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
         }
     }
 
@@ -498,7 +498,7 @@ internal sealed class SelectionTool : ScreenBase
                 }
             }
             Brush_Selection_Stroke.Add(point);
-            BitmapText.SetData(Bitmap, BitmapWidth, BitmapHeight, PixelFormat.Rgba);
+            BitmapText.adiz(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
         }
     }
 
@@ -570,7 +570,7 @@ internal sealed class SelectionTool : ScreenBase
             List<Triangle6> hits = new List<Triangle6>();
             if (SceneState.IsOverlayVisible())
             {
-                hits = AppStartup.GetMainWindow().Viewport.Selection.FindByIds(ids, GetReferenceItems());
+                hits = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, GetReferenceItems());
             }
             else
             {
@@ -580,9 +580,9 @@ internal sealed class SelectionTool : ScreenBase
                     ObjectGroup owner = SceneState.stlObjects.FirstOrDefault(o => o.ContainsId(id));
                     if (owner != null)
                     {
-                        if (GetKeepSelection() && AppStartup.GetMainWindow().Viewport.Selection.ContainsObject(owner.Id))
+                        if (GetKeepSelection() && AppStartup.GetMainWindow().lza.scaleLayer.ContainsObject(owner.Id))
                         {
-                            AppStartup.GetMainWindow().Viewport.ClearSelection();
+                            AppStartup.GetMainWindow().lza.scaleLayer.Clear();
                         }
                         Triangle6 hit = owner.FindPointById(id, true);
                         if (hit != null && !(Vector33.Dot(hit.GetNormal(), ray.Direction) > 0f))
@@ -601,7 +601,7 @@ internal sealed class SelectionTool : ScreenBase
                     {
                         // Only triangles that TryAdd newly accepts go into the stroke list, so
                         // sweeping over the same area twice adds no duplicates.
-                        if (AppStartup.GetMainWindow().Viewport.Selection.TryAdd(hit))
+                        if (AppStartup.GetMainWindow().lza.scaleLayer.TryAdd(hit))
                         {
                             GetSelectedItems().Add(hit);
                         }
@@ -616,7 +616,7 @@ internal sealed class SelectionTool : ScreenBase
                 }
                 else
                 {
-                    AppStartup.GetMainWindow().Viewport.Selection.AddItems(hits, true);
+                    AppStartup.GetMainWindow().lza.scaleLayer.AddItems(hits, true);
                     GetSelectedItems().AddRange(hits);
                     if (commit)
                     {
@@ -638,15 +638,15 @@ internal sealed class SelectionTool : ScreenBase
         Guid ownerId = Guid.Empty;
         foreach (Triangle6 item in GetSelectedItems())
         {
-            if (!AppStartup.GetMainWindow().Viewport.Selection.Contains(item) && item.FirstIndex != -1)
+            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.FirstIndex != -1)
             {
                 neighbors.Add(item.FirstIndex);
             }
-            if (!AppStartup.GetMainWindow().Viewport.Selection.Contains(item) && item.SecondIndex != -1)
+            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.SecondIndex != -1)
             {
                 neighbors.Add(item.SecondIndex);
             }
-            if (!AppStartup.GetMainWindow().Viewport.Selection.Contains(item) && item.ThirdIndex != -1)
+            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.ThirdIndex != -1)
             {
                 neighbors.Add(item.ThirdIndex);
             }
@@ -676,7 +676,7 @@ internal sealed class SelectionTool : ScreenBase
                     {
                         covered++;
                     }
-                    else if (AppStartup.GetMainWindow().Viewport.Selection.Contains(adjacent, owner.Id))
+                    else if (AppStartup.GetMainWindow().lza.scaleLayer.Contains(adjacent, owner.Id))
                     {
                         covered++;
                     }
@@ -695,7 +695,7 @@ internal sealed class SelectionTool : ScreenBase
 
         if (filled.Count > 0)
         {
-            AppStartup.GetMainWindow().Viewport.Selection.AddItems(filled, true);
+            AppStartup.GetMainWindow().lza.scaleLayer.AddItems(filled, true);
             GetSelectedItems().AddRange(filled);
         }
     }
@@ -957,7 +957,7 @@ internal sealed class SelectionTool : ScreenBase
 
         if (SceneState.IsOverlayVisible())
         {
-            List<Triangle6> found = AppStartup.GetMainWindow().Viewport.Selection.FindByIds(ids, null);
+            List<Triangle6> found = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, null);
             if (found.Count > 0)
             {
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(found, false), false);
