@@ -142,4 +142,13 @@ public abstract partial class CommandBase
 
     /// <summary>Display name (the label, or the code when there is none).</summary>
     public string GetDisplayName() => GetLabel() ?? Code();
+
+    /// <summary>RemoveFacesCommand's names for the two states the other mode commands set after opening their mode
+    /// (__n3cd63ec957c7d2b9ffecc001, __n79c4d23fc99238796477da36).</summary>
+    protected void SetModelChanging(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
+    protected void SetBusy(bool value) => __n79c4d23fc99238796477da36(value);
+
+    /// <summary>Shows the command's panel on its node (AddEntry), under RemoveFacesCommand's name.</summary>
+    protected void UndoRedo(IPreviewProvider panel, ISceneNode node) => AddEntry(panel, node);
 }

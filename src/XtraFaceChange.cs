@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The remove-faces panel (RemoveFacesCommand). While it is open the user marks faces; the main button ends
+/// the mode, whose completion runs ProcessUndoRedo: every model with marked faces gets a copy of its first
+/// mesh without those faces, and all replacements go to the undo history as one step (as its twin
+/// GroupedItemsPage does for the object groups).
+/// </summary>
+internal sealed class XtraFaceChange : SettingsPanelBase
+{
+    public XtraFaceChange(ISceneNode node) : base(node, CommandRegistry.RemoveFacesCommand)
+    {
+        LoadSettings();
+    }
+
+    protected override void BuildControls()
+    {
+        BuildSimpleLayout();
+        BindingManager.AddChildren(new IPropertyBag[] { amox });
+    }
+
+    protected override void OnSecondaryChanged(object sender, EventArgs e)
+    {
+    }
+
+    /// <summary>Removes the marked faces from their models' first meshes as one undo step, then clears the marks.</summary>
+    public void ProcessUndoRedo()
+    {
+        MeshBuilder marks = AppHost.ajpy().pdd.aabv;
+        SupportBatch batch = new SupportBatch();
+        // Marks are shared by all models; they are grouped by the id of the model they belong to.
+        foreach (IGrouping<Guid, Triangle> faces in marks.GetTriangles().GroupBy(t => t.GetId()))
+        {
+            RenderContext model = AppSettings.vfo.FirstOrDefault(m => m.Id.Equals(faces.Key));
+            Mesh original = model?.GetMeshes().FirstOrDefault();
+            if (original == null)
+            {
+                continue;
+            }
+            // The faces are removed from a copy; the model's mesh changes only through the undo step.
+            Mesh mesh = original.Duplicate();
+            mesh.RemoveTriangles(faces.Select(t => t.GetIndex()).Distinct().ToList());
+            (mesh as FaceMesh)?.AssignNeighbors(0, 100, false);
+            batch.Add(new DocumentJob(model, new List<Mesh> { mesh }));
+        }
+        marks.Reset();
+        if (batch.HasItems())
+        {
+            AppSettings.vft.isr(batch, false);
+        }
+    }
+}
