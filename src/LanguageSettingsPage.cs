@@ -10,7 +10,7 @@ using FCore.code;
 /// <summary>
 /// Behavior of the language selection page.
 /// </summary>
-internal sealed class LanguageSettingsPage : PanelBase
+internal sealed partial class LanguageSettingsPage : PanelBase
 {
     public List<FileAttachment> Languages;
     private bool defaultOptionRemoved;
