@@ -88,12 +88,12 @@ internal sealed class DeselectAllCommand : ElementBase2
                 copy.Finish(0u);
             }
 
-            // The main window can be null here, and then the toolbar items are left unchanged.
+            // The main window can be null here, and then the note pins are left unchanged.
             if (AppStartup.GetMainWindow() != null)
             {
-                foreach (ToolbarItem item in AppStartup.GetMainWindow().Toolbar.Items)
+                foreach (cyv item in AppStartup.GetMainWindow().lza.ghb)
                 {
-                    item.SetChecked(false);
+                    item.anpq(false);
                 }
             }
 

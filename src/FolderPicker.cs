@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// One FolderBrowserDialog is created up front and reused for every call. Dispose releases it, so
 /// the picker must not be used afterwards.
 /// </summary>
-sealed class FolderPicker : ConfigurationSession, IDisposable
+sealed partial class FolderPicker : ConfigurationSession, IDisposable
 {
     private FolderBrowserDialog _dialog;
     public FolderPicker()

@@ -210,7 +210,7 @@ internal sealed class PickCommand : ElementBase2
         {
             // With no tool active, the pick selects linked copies, solids and their children
             // directly.
-            ObjectCopy picked = SelectById(id.TargetId, true);
+            object picked = SelectById(id.TargetId, true);
             if (picked == null)
             {
                 PrintJob job = SceneState.extraObjects.FirstOrDefault(id.MatchesLink);
@@ -381,9 +381,9 @@ internal sealed class PickCommand : ElementBase2
     /// child therefore wins over its own group. Returns null when nothing matches or every match
     /// was toggled off.
     /// </summary>
-    private ObjectCopy SelectById(uint pickId, bool includeChildren)
+    private object SelectById(uint pickId, bool includeChildren)
     {
-        ObjectCopy result = null;
+        object result = null;
         foreach (FLinkedCopy copy in SceneState.linkedCopies)
         {
             if (!copy.OwnsIndex(pickId))

@@ -52,6 +52,6 @@ public sealed class ServiceLocator : IServiceLocator
 
 	public ItemEventArgs OpenMaterial(string path, bool flag = true)
 	{
-		return new TextHandleImpl(path, flag);
+		return new PanelWindow(path, flag);
 	}
 }
