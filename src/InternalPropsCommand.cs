@@ -49,4 +49,22 @@ internal sealed partial class InternalPropsCommand : ElementBase2
     {
         SetReadOnly(false);
     }
+
+    /// <summary>
+    /// Live help while placing (as its twin InternalPropSupport.DrawLiveHelpLine): with live support
+    /// help on and exactly one point picked, a line runs from the point under the mouse to that point.
+    /// </summary>
+    public void vhk(ItemSlot slot)
+    {
+        if (!SceneState.GetSettings().LiveSupportHelp)
+        {
+            return;
+        }
+        if (AppStartup.GetMainWindow().lza.ghn.alla() != 1)
+        {
+            return;
+        }
+        Vector33 first = System.Linq.Enumerable.First(AppStartup.GetMainWindow().lza.ghn.alkz).Position;
+        AppStartup.GetMainWindow().lza.DrawLine(slot.Source, first, SceneState.GetSettings().NodeLineColor, 2f);
+    }
 }
