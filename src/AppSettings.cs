@@ -280,7 +280,7 @@ internal static partial class AppSettings
             PreviewCache.TryRemove(a, out helper);
             if (helper != null && helper.GetChildren() != null && helper.GetChildren().Count > 0)
             {
-                foreach (Mesh t in helper.GetChildren())
+                foreach (Mesh t in helper.GetMeshes())
                 {
                     ScaleCache.AddEntryLocked(t);
                 }
@@ -361,7 +361,7 @@ internal static partial class AppSettings
                 if (importer.importedObjects.Count() > 0)
                 {
                     Layer2 nobj = new Layer2(docname);
-                    FaceMesh mesh = (FaceMesh)importer.importedObjects.First().GetChildren().First();
+                    FaceMesh mesh = (FaceMesh)importer.importedObjects.First().GetMeshes().First();
                     mesh.SetBusy(false);
                     mesh.IsLocked = true;
                     // Vertices are welded only when the importer returned triangles.
@@ -382,7 +382,7 @@ internal static partial class AppSettings
 
                     mesh.SetColorSafe(color);
                     nobj.SetChildren(new List<Mesh>());
-                    nobj.GetChildren().Add(mesh);
+                    nobj.GetMeshes().Add(mesh);
 
                     if (a.PlatformAutoCenter)
                     {
@@ -473,7 +473,7 @@ internal static partial class AppSettings
                 {
                     // Parts that stick out over the XY edge are sliced only when clipping is on.
                     // Otherwise they are left out of the list.
-                    if (GetSettings().SliceClipping != MiteZa.pelleria.code.enums.SliceClipping.None)
+                    if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                     {
                         clippedOrAllSupports.Add(mesh);
                     }
@@ -507,7 +507,7 @@ internal static partial class AppSettings
                         bbx.GetMin().Y < d.GetMin().Y ||
                         bbx.GetMax().Y > d.GetMax().Y)
                     {
-                        if (GetSettings().SliceClipping != MiteZa.pelleria.code.enums.SliceClipping.None)
+                        if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         {
                             clippedOrAllCopies.Add(copy);
                         }
@@ -892,7 +892,7 @@ internal static partial class AppSettings
             bool isIdentity = false;
             bool isPlanar = false;
 
-            foreach (Mesh z in t.GetChildren())
+            foreach (Mesh z in t.GetMeshes())
             {
                 Matrix4 m = z.TakePendingTransform();
 
@@ -1109,7 +1109,7 @@ internal static partial class AppSettings
     {
         foreach (FCore.objects.RenderContext stl in LoadedModels)
         {
-            stl.Reset();
+            stl.Render();
         }
 
         foreach (FCore.fobject.FLinkedCopy copy in LinkedCopies)
@@ -1135,9 +1135,9 @@ internal static partial class AppSettings
                 continue;
             }
 
-            foreach (Mesh y in x.GetChildren())
+            foreach (Mesh y in x.GetMeshes())
             {
-                y.Reset(default(SliceHeader?), null);
+                y.Render(default(SliceHeader?), null);
             }
         }
     }
@@ -1590,7 +1590,7 @@ internal static partial class AppSettings
                 }
             }
 
-            if (model.GetMode() == ItemKind3.Model && GetSettings().WarnForBrokenModelsOnPlatform && model.GetChildren().Count > 0 && model.GetChildren()[0].HasOverlays())
+            if (model.GetMode() == ItemKind3.Model && GetSettings().WarnForBrokenModelsOnPlatform && model.GetMeshes().Count > 0 && model.GetMeshes()[0].HasOverlays())
             {
                 brokenPlatformCount++;
                 brokenPlatformNames = brokenPlatformNames + model.Name + ResourceStrings.GetString(1582499431);
@@ -1915,7 +1915,7 @@ internal static partial class AppSettings
         {
             foreach (FCore.objects.RenderContext ay in LoadedModels)
             {
-                ay.GetChildren().First().SetColorSafe(GetPrintProfile().GetSkColor());
+                ay.GetMeshes().First().SetColorSafe(GetPrintProfile().GetSkColor());
             }
         }
 
@@ -2180,7 +2180,7 @@ internal static partial class AppSettings
 
             c.Register(ResourceStrings2.PrinterUpdatesLabel(), typeof(UpdatePanel), true, (zzz, a) =>
             {
-                CommandRegistry.PrinterSettingsCommand.ExecuteWith(ResourceStrings.GetString(1582502915), null);
+                CommandRegistry.ConfigurationPanel.OpenPanel(ResourceStrings.GetString(1582502915), null);
             });
         }
     }
@@ -2288,7 +2288,7 @@ internal static partial class AppSettings
             List<FCore.pelleria.ProductMediaDto> media = JsonSerializer.Deserialize<List<FCore.pelleria.ProductMediaDto>>(Crypto.DecryptToString(d.Result, ThemeConfig.GetWhiteLabel()), PropertyAccess.CreateOptions(false));
             // The stamp is written and the old media cache cleared before the new items are saved.
             SaveMediaUpdateTime();
-            FCore.pelleria.ProductMediaDto.ClearCache();
+            FCore.pelleria.ProductMediaDto.ClearStorage();
             foreach (FCore.pelleria.ProductMediaDto item in media)
             {
                 item.Save();

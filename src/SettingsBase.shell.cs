@@ -1,0 +1,17 @@
+/// <summary>The names the console commands use to read their arguments and print the usage line.</summary>
+internal partial class SettingsBase
+{
+	public bool TryParse(params string[] args) => Parse(args);
+
+	public bool ParseArguments(params string[] args) => Parse(args);
+
+	public string Usage() => GetUsage();
+
+	public bool TryValidate(params string[] args) => Parse(args);
+
+	public string WriteProperties() => GetUsage();
+
+	public bool __ndaa998afc9fc027477681189(params string[] args) => Parse(args);
+
+	public string kgs() => GetUsage();
+}
