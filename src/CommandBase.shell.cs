@@ -79,12 +79,6 @@ public abstract partial class CommandBase
         set => DefaultSize = value;
     }
 
-    protected int Priority
-    {
-        get => DefaultSize;
-        set => DefaultSize = value;
-    }
-
     /// <summary>
     /// The shortcut setters. A shortcut only fires when IsSelected() is set (ToolHostController.
     /// OnKeyDown), so the flag set right after a shortcut is that one.

@@ -28,6 +28,4 @@ public abstract partial class CommandBase
 
     /// <summary>Shows a panel on the given scene node (the same as AddEntry).</summary>
     public void ShowPage(IPreviewProvider page, ISceneNode node) => AddEntry(page, node);
-
-    public void ShowView(IPreviewProvider page, ISceneNode node) => AddEntry(page, node);
 }

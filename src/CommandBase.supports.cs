@@ -8,12 +8,6 @@ public abstract partial class CommandBase
     /// <summary>Remembers the command as the last used tool when it runs (SetIsDirty).</summary>
     protected void phc(bool value) => SetIsDirty(value);
 
-    /// <summary>Remembers the command as the last used tool when it runs (SetIsDirty).</summary>
-    protected void __nb705886059e41814b3c05015(bool value) => SetIsDirty(value);
-
-    /// <summary>Shows the command in its menu (IsLocked).</summary>
-    protected void phq(bool value) => IsLocked(value);
-
     /// <summary>Shows the command in its menu (IsLocked).</summary>
     protected void __n58e0553f635037be4d8081c3(bool value) => IsLocked(value);
 }
