@@ -339,7 +339,7 @@ internal static partial class AppSettings
                 }
                 else if (ext.Equals(ResourceStrings.GetString(1582503163)))
                 {
-                    importer = new StlImporter((CommandCallback)null, (LogCallback)null, imgpath);
+                    importer = new ModelStlImporter((CommandCallback)null, (LogCallback)null, imgpath);
                 }
                 else if (ext.Equals(ResourceStrings.GetString(1582503148)))
                 {

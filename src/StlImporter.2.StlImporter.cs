@@ -16,20 +16,20 @@ using System.Threading;
 /// END
 /// </summary>
 [ImageAttribute(".stl", SettingsPage.Open, "\r\n     (Stereolithography file) The standard file for 3d printing. Binary stl files open significantly faster due to faster reading.\r\n    ", 0)]
-class StlImporter : ModelImporter
+class ModelStlImporter : ModelImporter
 {
     public bool IsFilterMatch;
     public float FilterScale = -1f;
     public string attachedID = string.Empty;
 
-    public StlImporter(CommandCallback mf, LogCallback sb, string fn) : base(mf, sb, fn)
+    public ModelStlImporter(CommandCallback mf, LogCallback sb, string fn) : base(mf, sb, fn)
     {
         useImportedMeshes = true;
         // The setting that asks for normals to be recalculated is stored in the cancelled flag.
         // The readers check this flag to decide whether to ignore the normals held in the file.
         cancelled = AppSettings.vln().ImportMeshReCalculateNormals;
     }
-    public StlImporter(CommandCallback mf, LogCallback sb, string fn, string attachedFlag, float scl) : this(mf, sb, fn)
+    public ModelStlImporter(CommandCallback mf, LogCallback sb, string fn, string attachedFlag, float scl) : this(mf, sb, fn)
     {
         if (fn.Contains(attachedFlag))
         {
@@ -110,7 +110,7 @@ class StlImporter : ModelImporter
         long total_lines_count_calc = (stl_file.BaseStream.Length - sizeof(UInt32) - 80) / 50;
         if ((total_lines_count_reported != total_lines_count_calc))
         {
-            __n7302712617c397b4b42c1593(ResourceStrings2.mzd());
+            Log(ResourceStrings2.mzd());
         }
         // Clamps the triangle count to the smaller of the header value and the count implied by
         // file length, and caps it at int.MaxValue / 3 so that the 3*num vertex array size cannot
@@ -390,9 +390,9 @@ class StlImporter : ModelImporter
                 var originaVector = line_str.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (originaVector.Length==5)
                 {
-                    if (float.TryParse(originaVector[2], out n.dje_zTB2J43P4_ejd) &&
-                        float.TryParse(originaVector[3], out n.dje_z2TBKPFUF_ejd) &&
-                        float.TryParse(originaVector[4], out n.Height))
+                    if (float.TryParse(originaVector[2], out n.X) &&
+                        float.TryParse(originaVector[3], out n.Y) &&
+                        float.TryParse(originaVector[4], out n.Z))
                     {
                         lineLenghOkay = true;
                     }
@@ -407,21 +407,21 @@ class StlImporter : ModelImporter
                 {
                     // The first, second and third parsed vertex lines fill v1, v2 and v3 in turn.
                     // Here vert_check, norm_check and gotdata mark those three slots as filled.
-                    if (!vert_check && float.TryParse(values0[1], out v1.dje_zTB2J43P4_ejd) &&
-                        float.TryParse(values0[2], out v1.dje_z2TBKPFUF_ejd) &&
-                        float.TryParse(values0[3], out v1.Height))
+                    if (!vert_check && float.TryParse(values0[1], out v1.X) &&
+                        float.TryParse(values0[2], out v1.Y) &&
+                        float.TryParse(values0[3], out v1.Z))
                     {
                         vert_check = true;
                     }
-                    else if (!norm_check && float.TryParse(values0[1], out v2.dje_zTB2J43P4_ejd) &&
-                        float.TryParse(values0[2], out v2.dje_z2TBKPFUF_ejd) &&
-                        float.TryParse(values0[3], out v2.Height))
+                    else if (!norm_check && float.TryParse(values0[1], out v2.X) &&
+                        float.TryParse(values0[2], out v2.Y) &&
+                        float.TryParse(values0[3], out v2.Z))
                     {
                         norm_check = true;
                     }
-                    else if (!gotdata && float.TryParse(values0[1], out v3.dje_zTB2J43P4_ejd) &&
-                        float.TryParse(values0[2], out v3.dje_z2TBKPFUF_ejd) &&
-                        float.TryParse(values0[3], out v3.Height))
+                    else if (!gotdata && float.TryParse(values0[1], out v3.X) &&
+                        float.TryParse(values0[2], out v3.Y) &&
+                        float.TryParse(values0[3], out v3.Z))
                     {
                         gotdata = true;
                     }
@@ -492,14 +492,15 @@ class StlImporter : ModelImporter
             Mesh first = mf.qwm().FirstOrDefault();
             if (first == null)
             {
-                this.__n7302712617c397b4b42c1593($"could not find a valid base mesh to attach the bin_stl: {Environment.NewLine}");
+                this.Log($"could not find a valid base mesh to attach the bin_stl: {Environment.NewLine}");
             }
             else
             {
 
                 // The first mesh is copied at FilterScale and then attached as a child of the
                 // project model whose aseg matches attachedID.
-                Mesh meshData = auj.ukk(first, this.FilterScale);
+                Mesh meshData = first.Duplicate();
+                meshData.ScaleBy(this.FilterScale, this.FilterScale, this.FilterScale, Vector3.Zero2);
 
                 meshData.sqp();
                 meshData.sqc(AppSettings.vln().NodeLineColor);
@@ -518,7 +519,7 @@ class StlImporter : ModelImporter
                     commandQueue.agyh(new ModelCommand(parentmf, parentCData));
                     return;
                 }
-                this.__n7302712617c397b4b42c1593($"could not find a parent mesh within the project models to attach the .stl {Environment.NewLine}");
+                this.Log($"could not find a parent mesh within the project models to attach the .stl {Environment.NewLine}");
             }
             return;
         }
