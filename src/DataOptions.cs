@@ -377,7 +377,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
         float layerHeight = new float();
         List<RenderContext> slicedModels = AppSettings.GetSlicedModels(true);
         BoundingBox box = new BoundingBox(slicedModels, true);
-        FCore.slicer.SliceJob PartsData = new FCore.slicer.SliceJob(slicedModels);
+        FCore.slicer.SliceJob PartsData = new FCore.slicer.SliceJob(SceneState.GetSliceableParts(true), AppSettings.GetSlicedCopies());
 
         PartsData.Description = ResolveJobName(AppSettings.GetPrintProfile(), AppSettings.GetSelectedMachine(), Slices.Count);
         // The active models' size is divided by 1000 to match the "ml" unit below. For example,
@@ -417,7 +417,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             {
                 if (AppSettings.GetSliceEngine().GetLayerCount() > cont)
                 {
-                    int adaptiveHeight = AppSettings.GetSliceEngine().GetLayerHeight(cont).ToInt();
+                    int adaptiveHeight = (int)AppSettings.GetSliceEngine().GetProfile(cont).Thickness;
                     parts.layerheight = adaptiveHeight.ToString("0.00");
                 }
             }
@@ -452,7 +452,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             string r = Path + FileUtils.GetDirectorySeparator() + exportfile.FFileName;
 
             ProgressReporter.Log(cont2, AppSettings.GetSelectedMachine().exportfiles.Count, ResourceStrings2.Exporting() + " " + exportfile.FFileName + ResourceStrings.GetString(1582499342));
-            if (exportfile.FTypeId == MachineExportFileType.Metadata)
+            if (exportfile.FTypeId == MachineExportFileType.JobXml)
             {
                 PartsData.writeFile(r);
             }
@@ -487,7 +487,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             {
                 SKColor color = BitmapHelpers.ParseColor(exportfile.FPreviewBgColor);
 
-                using (var render = CommandRegistry.Renderer.GeneratePreviewWithColorAndBoundingBoxAndTransparentBackground(exportfile.FPreviewWidth, exportfile.FPreviewHeight, exportfile.FPreviewTransparentBg, color, exportfile.FPreviewWatermark, null))
+                using (var render = CommandRegistry.Renderer.RenderObjects(exportfile.FPreviewWidth, exportfile.FPreviewHeight, exportfile.FPreviewTransparentBg, color, exportfile.FPreviewWatermark, null))
                 using (var stream = new FileStream(r, FileMode.Create))
                 {
                     render.Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
@@ -495,7 +495,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             else if (exportfile.FTypeId == MachineExportFileType.TopViewWithNames)
             {
-                using (var render = CommandRegistry.Renderer.GenerateTopViewPreviewWithMeasurements())
+                using (var render = CommandRegistry.Renderer.RenderFullView())
                 using (var stream = new FileStream(r, FileMode.Create))
                 {
                     render.Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
@@ -529,7 +529,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
                 {
                     viewType = ShadingMode.Back;
                 }
-                using (var render = CommandRegistry.Renderer.GeneratePreviewFromViewWithColorAndBoundingBoxAndTransparentBackground(exportfile.FPreviewWidth, exportfile.FPreviewHeight, viewType, exportfile.FPreviewTransparentBg, color, exportfile.FPreviewWatermark, exportfile.FPreviewUseMachineBoundingBox))
+                using (var render = CommandRegistry.Renderer.RenderViewport(exportfile.FPreviewWidth, exportfile.FPreviewHeight, viewType, exportfile.FPreviewTransparentBg, color, exportfile.FPreviewWatermark, exportfile.FPreviewUseMachineBoundingBox))
                 using (var stream = new FileStream(r, FileMode.Create))
                 {
                     render.Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
@@ -563,12 +563,12 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             else if (exportfile.FTypeId == MachineExportFileType.SlicePartsLog)
             {
-                PartsLogWriter slicePartsLog = new PartsLogWriter(slicedModels, AppSettings.GetSlicedCopies());
-                slicePartsLog.exportLogToFilename(r);
+                PartsLogWriter slicePartsLog = new PartsLogWriter(SceneState.GetSliceableParts(true), AppSettings.GetSlicedCopies());
+                slicePartsLog.WriteReport(r);
             }
             else if (exportfile.FTypeId == MachineExportFileType.PartStls)
             {
-                var curExport = new StlExporter2(null, null, this.Path, AppSettings.GetSettings().ExportStlSettings, false, AppSettings.GetSlicedModels(false), AppSettings.GetSlicedCopies());
+                var curExport = new StlExporter2(null, null, this.Path, AppSettings.GetSettings().ExportStlSettings, false, SceneState.GetSliceableParts(false), AppSettings.GetSlicedCopies());
                 curExport.StartTimer(true);
             }
             else if (exportfile.FTypeId == MachineExportFileType.SliceLog)
@@ -615,7 +615,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
                 if (AppSettings.GetSelectedMachine().Type == MachineType.DLPSLA)
                 {
                     var _path = this.Path + FileUtils.GetDirectorySeparator() + AppSettings.GetSelectedMachine().GcodeFilename;
-                    var curExportGCode = new SlaGCodeExporter(null, null, _path, Slices);
+                    var curExportGCode = new SlaGCodeExporter(null, null, _path, ToBuildLayers(Slices));
                     curExportGCode.StartTimer(true);
 
                     // For this one white label, an SDK build runs on the folder after the G-code
@@ -647,10 +647,10 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             ProgressReporter.Log(cont2, AppSettings.GetSelectedMachine().exportfiles.Count, ResourceStrings2.Exporting() + " manifest.xml");
 
             var sliceBuildConfig = new FCore.slicer.creationworkshop.SliceBuildConfig(AppSettings.GetPrintProfile(), AppSettings.GetSelectedMachine());
-            sliceBuildConfig.writeXmlFile(this.Path + FileUtils.GetDirectorySeparator());
+            sliceBuildConfig.SaveToXml(this.Path + FileUtils.GetDirectorySeparator());
 
             var gcodeCwsManifest = new FCore.slicer.creationworkshop.manifest(PartsData);
-            gcodeCwsManifest.writeXmlFile(this.Path + FileUtils.GetDirectorySeparator());
+            gcodeCwsManifest.SaveToXml(this.Path + FileUtils.GetDirectorySeparator());
 
             var gcodeBaseMachine = new SliceWriter(true);
             var name = "creationworkshop.gcode";
@@ -665,7 +665,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
         else if (ThemeConfig.GetWhiteLabel() == WhiteLabel.Rensalix || ThemeConfig.GetWhiteLabel() == WhiteLabel.Sybelix || ThemeConfig.GetWhiteLabel() == WhiteLabel.Ixvetix)
         {
             TimeToComplete2.Restart();
-            var writeConfigWelbetiaC = new CwsExporter();
+            var writeConfigWelbetiaC = new SliceReportWriter();
 
             // The file name is the job folder's name with ".json" removed plus ".txt". For
             // example, Path "C:\out\job" gives "C:\out\job\job.txt". Any existing copy is deleted
@@ -677,12 +677,12 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             using (FileStream stream = File.Create(configPathFile))
             {
-                writeConfigWelbetiaC.writeConfig(stream, AppSettings.GetPrintProfile(), AppSettings.GetSelectedMachine(), PartsData);
+                writeConfigWelbetiaC.WriteReport(stream, AppSettings.GetPrintProfile(), AppSettings.GetSelectedMachine(), PartsData);
             }
             TimeToComplete2.Stop();
             mTimes.Add(configPathFile + ": " + TimeToComplete2.ElapsedMilliseconds);
         }
-        else if (ThemeConfig.GetWhiteLabel() == WhiteLabel.DorvoRaMC || ThemeConfig.GetWhiteLabel() == WhiteLabel.TalraRio)
+        else if (ThemeConfig.GetWhiteLabel() == WhiteLabel.GaltaVio || ThemeConfig.GetWhiteLabel() == default(WhiteLabel))
         {
             TimeToComplete2.Restart();
 
@@ -1141,7 +1141,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             // archive is typed by its name alone, whatever files it holds.
             if (!(String.IsNullOrEmpty(compressedTypeName)) && (compressedTypeName.Equals(".zip")))
             {
-                printJob = new PrintDocument(p);
+                printJob = new CwsPrintFile(p);
             }
             else if (compressedTypeName != null && compressedTypeName.Equals(".wypx"))
             {
@@ -1303,7 +1303,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
         }
         else if (m.SliceFormatId == SliceFormat.CWS)
         {
-            printJob = new PrintDocument(path, m, pp, bit, slices, layerHeight);
+            printJob = new CwsPrintFile(path, m, pp, bit, slices, layerHeight);
         }
         else if (m.SliceFormatId == SliceFormat._3wn)
         {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-internal sealed class ResinPrintFile3 : FileFormatBase
+internal sealed partial class ResinPrintFile3 : FileFormatBase
 {
     /// <summary>Opens an existing file; the header and layers are read by the import.</summary>
     public ResinPrintFile3(string filePath) : base(filePath)

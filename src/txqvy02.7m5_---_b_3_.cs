@@ -268,7 +268,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		// one 1024x768 bitmap.
 		if (this.previewBitmap == null)
 		{
-			this.previewBitmap = CommandRegistry.Instance.CreatePreviewBitmap(1024, 768, false, this.previewBgColor, this.previewWatermark, null);
+			this.previewBitmap = CommandRegistry.Renderer.RenderObjects(1024, 768, false, this.previewBgColor, this.previewWatermark, null);
 		}
 		return this.previewBitmap;
 	}
@@ -291,12 +291,12 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 			}
 		}
 		ProgressReporter.Report(1, 100, ResourceStrings2.SlicingStatus());
-		AppSettings.GetPlatform().Prepare(AppSettings.GetObjects(true), AppSettings.GetSliceSettings());
+		AppSettings.GetPlatform().ApplyProfile(AppSettings.GetObjects(true), AppSettings.GetSliceSettings());
 		this.sliceProcessors = this.CreateSliceProcessors();
 		this.supportModifiers = this.CreateSupportModifiers();
 		foreach (SupportProcessor supportModifier in this.supportModifiers)
 		{
-			supportModifier.RenderLayers(AppSettings.GetObjects(false));
+			supportModifier.OnItemsLoaded(AppSettings.GetObjects(false));
 		}
 		// The profile layer thickness is scaled by 0.001 before slicing, so a value of 50 becomes
 		// 0.05.
@@ -311,7 +311,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		}
 		if (!this.IsCancelled())
 		{
-			this.SetExporter(DataOptions.Create(this.fileName, this.machineExport, this.profile2Export, this.GetPreviewBitmap(), this.layers.Count, this.progressTimerInterval));
+			this.SetExporter(DataOptions.CreateForFormat(this.fileName, this.machineExport, this.profile2Export, this.GetPreviewBitmap(), this.layers.Count, this.progressTimerInterval));
 			this.GetExporter().Addons = this.CreateAddons();
 			this.directToDisk = AppSettings.GetPreferences().ForceDirectWriteToDisk;
 			// A MemoryExporter keeps the file in memory, so direct writing is turned off for it
@@ -334,7 +334,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 			this.pixelFilters = this.CreatePixelFilters();
 			foreach (HandlerBase pixelFilter in this.pixelFilters)
 			{
-				pixelFilter.RenderLayers(AppSettings.GetObjects(false));
+				pixelFilter.OnItemsLoaded(AppSettings.GetObjects(false));
 			}
 			this.resinPostProcessors = this.CreateResinPostProcessors();
 			// Pixel filters run inside ProcessLayers per layer; resin post-processors run only
@@ -383,9 +383,9 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	public static TimelineBuilder CreateSlicer(List<FStl> stlObjects, List<FLinkedCopy> linkedCopies, List<ActionHandlerBase> sliceProcessors, List<SupportProcessor> supportModifiers, Func<bool> giveUpFunc, float layerThickness, Stopwatch sw)
 	{
 		sw.Start();
-		TimelineBuilder builder = new TimelineBuilder(AppSettings.GetPlatform().GetBuildArea(), AppSettings.GetPreferences().CPUSlicingMultiThreaded);
+		TimelineBuilder builder = new TimelineBuilder(AppSettings.GetPlatform().GetProfiles(), AppSettings.GetPreferences().CPUSlicingMultiThreaded);
 		builder.CancelCheck = giveUpFunc;
-		builder.Handlers = sliceProcessors;
+		builder.Processors = sliceProcessors;
 		builder.Transforms = supportModifiers;
 		foreach (FStl stlobject in stlObjects)
 		{
@@ -417,12 +417,12 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	{
 		for (int i = 0; i < this.layers.Count; i++)
 		{
-			this.layers[i].Position = AppSettings.GetPlatform().GetLayerPosition(i, this.profile2Export, this.machineExport);
+			this.layers[i].ExposureTimeMs = AppSettings.GetPlatform().GetLayerLimit(i, this.profile2Export, this.machineExport);
 		}
 		this.GetExporter().SetLayers(this.layers);
 		for (int j = 0; j < this.layers.Count; j++)
 		{
-			this.GetExporter().Layers[j].Position = AppSettings.GetPlatform().GetLayerPosition(j, this.profile2Export, this.machineExport);
+			this.GetExporter().Layers[j].ExposureTimeMs = AppSettings.GetPlatform().GetLayerLimit(j, this.profile2Export, this.machineExport);
 		}
 		this.GetExporter().LayerCount = this.GetExporter().Layers.Count;
 		this.GetExporter().Objects.AddRange(AppSettings.GetObjects(true));
@@ -449,7 +449,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 			fillType = PolyFillType.Positive;
 		}
 		DefaultModifier defaultModifier = new DefaultModifier();
-		defaultModifier.FillType = fillType;
+		defaultModifier.Mode = fillType;
 		list.Add(defaultModifier);
 		if (AppSettings.GetPreferences().SliceClipping == SliceClippingOption.ClipPartsOnDeadZoneBorder || AppSettings.GetPreferences().SliceClipping == SliceClippingOption.ClipPartsOnPlatformBorder)
 		{

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The slice job's steps on its exporter (SliceJob2.Execute), under the names it calls them, and
+/// the layer hand-over to the G-code exporter, which takes the other layer design (BuildLayer).
+/// </summary>
+public abstract partial class DataOptions
+{
+    /// <summary>Empties or creates the output folder before layers are written as they are made.</summary>
+    public void BeginDirectWrite() => PrepareOutputFolder();
+
+    /// <summary>Runs the pixel filters and post-processors over the layers, writing each when writeOutput is set.</summary>
+    public void ProcessLayers(List<HandlerBase> handlers, List<LayerSetting> settings, bool writeOutput, Func<bool> cancel) => RunHandlers(handlers, settings, writeOutput, cancel);
+
+    /// <summary>Finishes a direct write: job files, then the archive.</summary>
+    public void CloseDirectWrite() => ExportAndArchive();
+
+    /// <summary>Writes every layer and then the job files (the path without direct write).</summary>
+    public void WriteToFile(Func<bool> cancel) => SliceLayers(cancel);
+
+    /// <summary>
+    /// The layers as BuildLayers with the same index, height, thickness and outlines (holes
+    /// included; the G-code writer tells them apart by winding).
+    /// </summary>
+    protected static List<BuildLayer> ToBuildLayers(List<Layer> layers)
+    {
+        List<BuildLayer> result = new List<BuildLayer>();
+        for (int i = 0; i < layers.Count; i++)
+        {
+            Layer layer = layers[i];
+            List<Chunk> chunks = new List<Chunk>();
+            foreach (Contour contour in layer.GetItems())
+            {
+                chunks.Add(ToChunk(contour));
+                foreach (Contour hole in contour.Holes)
+                {
+                    chunks.Add(ToChunk(hole));
+                }
+            }
+            CacheSizeCalculator buildLayer = new CacheSizeCalculator(i, layer.PositionZMm, layer.ThicknessMm, null);
+            buildLayer.AssignItems(chunks);
+            result.Add(buildLayer);
+        }
+        return result;
+    }
+
+    private static Chunk ToChunk(Contour c) => new Chunk(new List<Point2D>(c.Points), c.Z, c.homeLayer, c.ilt, c.layerId, c.ilu, c.iln, c.inv(), c.ins());
+}
