@@ -13,6 +13,18 @@ public abstract partial class DataOptions
     /// <summary>Runs the pixel filters and post-processors over the layers, writing each when writeOutput is set.</summary>
     public void ProcessLayers(List<HandlerBase> handlers, List<LayerSetting> settings, bool writeOutput, Func<bool> cancel) => RunHandlers(handlers, settings, writeOutput, cancel);
 
+    /// <summary>Hands the pixel steps to the writer for every rendered layer image, then runs the layers.</summary>
+    public void ProcessLayers(List<ExposureInfo> pixelSteps, List<LayerSetting> settings, bool writeOutput, Func<bool> cancel)
+    {
+        SetExposureSteps(pixelSteps);
+        RunHandlers(new List<HandlerBase>(), settings, writeOutput, cancel);
+    }
+
+    /// <summary>Pixel steps for the layer images; only raster writers (ElementContext) apply them.</summary>
+    protected virtual void SetExposureSteps(List<ExposureInfo> steps)
+    {
+    }
+
     /// <summary>Finishes a direct write: job files, then the archive.</summary>
     public void CloseDirectWrite() => ExportAndArchive();
 

@@ -9,7 +9,7 @@ using System.Threading;
 /// Subclasses override the two pixel operations under one of several names; each name's default
 /// passes on to the next one, so whichever one a subclass overrides is reached.
 /// </summary>
-public abstract class ExposureInfo
+public abstract partial class ExposureInfo
 {
     private readonly string name;
     private bool visible;

@@ -332,9 +332,9 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			this.writerWatch.Start();
 			this.pixelFilters = this.CreatePixelFilters();
-			foreach (HandlerBase pixelFilter in this.pixelFilters)
+			foreach (ExposureInfo pixelFilter in this.pixelFilters)
 			{
-				pixelFilter.OnItemsLoaded(AppSettings.GetObjects(false));
+				pixelFilter.RenderLayers(AppSettings.GetObjects(false));
 			}
 			this.resinPostProcessors = this.CreateResinPostProcessors();
 			// Pixel filters run inside ProcessLayers per layer; resin post-processors run only
@@ -482,7 +482,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			if (AppSettings.GetMachine().InkjetAddSupport && AppSettings.GetMachine().InkjetAddSupportInPixelPostProcessor)
 			{
-				list.Add(new PixelSupportAddon(AppSettings.GetMachine(), this.fileName));
+				list.Add(new InkjetSupportAddon(AppSettings.GetMachine(), this.fileName));
 			}
 			if (AppSettings.GetMachine().InkjetSupportBottomLayers > 0)
 			{
@@ -492,9 +492,9 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		return list;
 	}
 
-	protected List<HandlerBase> CreatePixelFilters()
+	protected List<ExposureInfo> CreatePixelFilters()
 	{
-		List<HandlerBase> list = new List<HandlerBase>();
+		List<ExposureInfo> list = new List<ExposureInfo>();
 		if (this.profile2Export.AntiAliasing3d)
 		{
 			list.Add(new PrintJobRenderer(this.profile2Export, this.machineExport));
@@ -502,11 +502,11 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		// Both dimming values must exceed 1E-06, so a value at or near zero turns the filter off.
 		if (this.profile2Export.PixelDimmingWallThickness > 1E-06f && this.profile2Export.PixelDimmingPct > 1E-06f)
 		{
-			list.Add(new LayerCalculator(this.profile2Export, this.machineExport));
+			list.Add(new LayerCalculator(this.machineExport.PixelsX, this.machineExport.PixelsY, this.machineExport.SizeX, this.profile2Export.PixelDimmingPct, this.profile2Export.PixelDimmingWallThickness, this.profile2Export.PixelDimmingSkipBottomLayers, this.profile2Export.PixelDimmingUseGrid));
 		}
 		if (this.machineExport.LightMaskActivated)
 		{
-			list.Add(new LightMaskFilter(this.machineExport));
+			list.Add(new LightMaskExposure(this.machineExport));
 		}
 		// The calibration filter is used for one slice only; the pending flag is cleared as soon
 		// as the filter is added.
@@ -521,7 +521,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		}
 		if (this.machineExport.Type == MachineType.Inkjet)
 		{
-			list.Add(new InkjetPixelFilter(this.profile2Export, this.machineExport));
+			list.Add(new InkjetColorMapper(this.profile2Export, this.machineExport));
 		}
 		return list;
 	}
@@ -554,7 +554,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	private void FinishSlicing()
 	{
 		ProgressReporter.Report(100, 100, ResourceStrings2.SliceDoneStatus());
-		TraceSummary.Write();
+		DebugTrace.Write("trace end");
 		this.sliceProcessTimer.Stop();
 		if (AppSettings.GetPreferences().SliceLog)
 		{
@@ -639,14 +639,14 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			// Writer total adds pixel-filter time to the exporter's process, prepare and write
 			// times; compress time is shown but not part of this sum.
-			long writerTotal = this.pixelFilters.Sum((HandlerBase a) => a.ElapsedMs) + context.ProcessMs + context.PrepareMs + context.WriteMs;
+			long writerTotal = this.pixelFilters.Sum((ExposureInfo a) => a.ElapsedMs) + context.ProcessMs + context.PrepareMs + context.WriteMs;
 			long writerMs = this.writerWatch.ElapsedMilliseconds;
 			float writerRatio = (float)writerTotal / (float)writerMs;
 			list.Add(ResourceStrings.GetString(1582506804) + writerMs.ToString() + ResourceStrings.GetString(1582506633) + writerRatio.ToString(ResourceStrings.GetString(1582506660)));
 			float prepareMs = (float)context.PrepareMs / (float)writerTotal * this.writerWatch.ElapsedMilliseconds;
 			float prepareShare = prepareMs / this.writerWatch.ElapsedMilliseconds;
 			list.Add(ResourceStrings.GetString(1582506962) + prepareMs.ToString(ResourceStrings.GetString(1582506547)) + ResourceStrings.GetString(1582506835) + prepareShare.ToString(ResourceStrings.GetString(1582506821)));
-			foreach (HandlerBase pixelFilter in this.pixelFilters)
+			foreach (ExposureInfo pixelFilter in this.pixelFilters)
 			{
 				float ms = (float)pixelFilter.ElapsedMs / (float)writerTotal * this.writerWatch.ElapsedMilliseconds;
 				float share = ms / this.writerWatch.ElapsedMilliseconds;
@@ -699,10 +699,10 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 				ResourceStrings.GetString(1582506553),
 				stlobject.Name,
 				ResourceStrings.GetString(1582509508),
-				stlobject.GetLoadTimeMs().ToString(),
+				stlobject.GetTriangleCount().ToString(),
 				ResourceStrings.GetString(1582503700)
 			}));
-			total += stlobject.GetLoadTimeMs();
+			total += stlobject.GetTriangleCount();
 			foreach (ChildItem child in stlobject.GetChildren())
 			{
 				list.Add(string.Concat(new string[]
@@ -710,10 +710,10 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 					ResourceStrings.GetString(1582506847),
 					child.Name,
 					ResourceStrings.GetString(1582503709),
-					child.GetLoadTimeMs().ToString(),
+					child.GetTriangleCount().ToString(),
 					ResourceStrings.GetString(1582503700)
 				}));
-				total += child.GetLoadTimeMs();
+				total += child.GetTriangleCount();
 			}
 		}
 		list.Add(ResourceStrings.GetString(1582509555) + total.ToString());
@@ -772,7 +772,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 
 	private List<SupportProcessor> supportModifiers;
 
-	private List<HandlerBase> pixelFilters;
+	private List<ExposureInfo> pixelFilters;
 
 	private List<ResinPostProcessor> resinPostProcessors;
 
