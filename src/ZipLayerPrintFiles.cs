@@ -79,28 +79,34 @@ internal sealed class ChfPrintFile : ZipLayerPrintFile
 }
 
 /// <summary>
-/// SLA G-code job: the layer images stay in the folder and the machine's G-code file is written
-/// beside them (as GcodeJob does in the PrintJob copy).
+/// SLA G-code job: the layer outlines are written as the machine's G-code file in the job folder
+/// (GcodeJob does it in the PrintJob copy); the folder is then finished like other jobs.
 /// </summary>
-internal sealed class GcodeExportTask : SliceDocument
+internal sealed class GcodeExportTask : MemoryExporter
 {
     public GcodeExportTask(string path) : base(path)
     {
     }
 
     public GcodeExportTask(string path, Machine m, PrintProfile pp, SKBitmap bit, int slices, float layerHeight)
-        : base(path, m, pp, bit, slices, layerHeight)
+        : base(m, pp, path)
     {
+        SliceCount = slices;
     }
 
-    public override void OnBeforeArchive()
+    public override void ExportLayers(System.Func<bool> cancel)
     {
         Machine machine = GetMachine();
-        // ExportJobFiles already writes it when the machine asks for G-code with DLP jobs.
-        if (machine == null || Slices.Count == 0 || machine.GCodeExportForDlp)
+        if (Slices.Count == 0 || machine == null || cancel())
         {
             return;
         }
-        new SlaGCodeExporter(null, null, Path + FileUtils.GetDirectorySeparator() + machine.GcodeFilename, ToBuildLayers(Slices)).StartTimer(true);
+        PrepareOutputFolder();
+        // ExportJobFiles writes it itself when the machine asks for G-code with DLP jobs.
+        if (!machine.GCodeExportForDlp)
+        {
+            new SlaGCodeExporter(null, null, Path + FileUtils.GetDirectorySeparator() + machine.GcodeFilename, ToBuildLayers(Slices)).StartTimer(true);
+        }
+        ExportAndArchive();
     }
 }
