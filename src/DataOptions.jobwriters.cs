@@ -32,7 +32,7 @@ public abstract partial class DataOptions
     public void WriteToFile(Func<bool> cancel) => SliceLayers(cancel);
 
     /// <summary>
-    /// The layers as BuildLayers with the same index, height, thickness and outlines (holes
+    /// The layers as BuildLayers with the same index, height, thickness, exposure and outlines (holes
     /// included; the G-code writer tells them apart by winding).
     /// </summary>
     protected static List<BuildLayer> ToBuildLayers(List<Layer> layers)
@@ -52,6 +52,7 @@ public abstract partial class DataOptions
             }
             CacheSizeCalculator buildLayer = new CacheSizeCalculator(i, layer.PositionZMm, layer.ThicknessMm, null);
             buildLayer.AssignItems(chunks);
+            buildLayer.ExposureTimeMs = layer.ExposureTimeMs;
             result.Add(buildLayer);
         }
         return result;
