@@ -1,13 +1,12 @@
 using FCore.pelleria;
 using SkiaSharp;
-using System.Linq;
 
 internal sealed partial class ResinPrintFile3
 {
     /// <summary>
     /// A new CXDLP V4 job: the header takes the format's magic and the machine name, the machine's
     /// pixels and display size, the profile's layer height and bottom layers and the layer count;
-    /// the layer table follows the header (as CtbFile does in the PrintJob copy). The previews stay
+    /// the layer table follows the header at LayerDefinitionAddress (as CtbFile does in the PrintJob copy). The previews stay
     /// empty; the last value (model volume) has no header field.
     /// </summary>
     public ResinPrintFile3(string path, Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float volumeMm3)
@@ -30,5 +29,11 @@ internal sealed partial class ResinPrintFile3
         BottomLayerCount = (uint)profile.ExposureNrOfBottomLayers;
         LayerCount = (uint)layerCount;
         SliceCount = layerCount;
+        // The layer table follows the header; its address is the header's written length.
+        using (var header = new System.IO.MemoryStream())
+        {
+            WriteHeader(header);
+            LayerDefinitionAddress = (uint)(header.Length - 40L * LayerCount);
+        }
     }
 }
