@@ -7,6 +7,18 @@ using System.Collections.Generic;
 /// </summary>
 public abstract partial class DataOptions
 {
+    /// <summary>
+    /// Draws an opened job in the model view (AppSettings.ResetSupportObjects, every frame): the wire
+    /// box of the machine's print area up to the job's height (its slice count times the layer
+    /// thickness, the height AppSettings gives opened jobs).
+    /// </summary>
+    public void Reset()
+    {
+        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
+        float height = SliceCount * AppSettings.GetPrintProfile().GetLayerThicknessMm();
+        new BoundingBox2(new Vector3(-machine.SizeX / 2f, -machine.SizeY / 2f, 0f), new Vector3(machine.SizeX / 2f, machine.SizeY / 2f, height)).Draw(SkiaSharp.SKColors.SteelBlue);
+    }
+
     /// <summary>Empties or creates the output folder before layers are written as they are made.</summary>
     public void BeginDirectWrite() => PrepareOutputFolder();
 
