@@ -149,7 +149,7 @@ internal sealed partial class AddTextCommand : CommandBase
     {
         TextShapeOptions paramst = new TextShapeOptions();
 
-        AppHost.SendMessageToConsole(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty)
+        AppHost.SendMessageToConsole(GetCommandId().Replace(ResourceStrings.GetString(1582527902), string.Empty)
             + ResourceStrings.GetString(1582503020) + paramst.GetUsage());
     }
 

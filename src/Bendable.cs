@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.objects;
 
 [CriticalFeature(FCore.io.FTypes.FAttachedLineObject)]
-internal class Bendable : ChildItem, IModelProvider
+internal partial class Bendable : ChildItem, IModelProvider
 {
     private bool showAllSupports;
     private bool restrained;

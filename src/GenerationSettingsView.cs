@@ -113,7 +113,7 @@ internal sealed class GenerationSettingsView : IPresenter
             // The cast assumes the active generator is the SupportGenerator2 registered in
             // OnApply.
             SupportGenerator2 generator = (SupportGenerator2)AppSettings.vkh();
-            AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+            AppSettings.vkh().PublishCommands(message);
             AppHost.ajqg().__n8128e213fd971d60dca9029d(ValidationResult.Ready);
             // Counters named "Parts" count parts with at least one hit, and "Total" counts every
             // hit; for example, parts with 2 and 3 islands give islandParts 2 and islandTotal 5.

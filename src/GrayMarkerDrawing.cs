@@ -212,8 +212,7 @@ sealed class ObjectTransformPanel : PersistentControl
 			AbsoluteTranslationOrigin = originSelector.GetValue()
 		};
 
-		List<ObjectGroup> loSelection = SceneState.GetSelectionForEdit();
-		loSettings.selectedParts = loSelection;
+		loSettings.StlObjects = AppSettings.GetDisplayModels();
 
 		return loSettings;
 	}

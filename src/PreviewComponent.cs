@@ -324,7 +324,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
         }
       }
     }
-    SupportRefreshTool tool = new SupportRefreshTool(ResourceStrings2.RefreshSupportsTitle(), (RenderContext) null, true);
+    SupportRefreshTool tool = new SupportRefreshTool(ResourceStrings2.RefreshSupportsTitle(), (Action) null, true);
     tool.SetLocked(true);
     tool.SetStartAction(new Action(this.GenerateOrCancelSupports));
     tool.SetVisible(false);

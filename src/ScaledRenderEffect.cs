@@ -177,11 +177,11 @@ public sealed class ImageItemPanel : Panel, IImageNode, IContainerItem, IPropert
         Controls.Clear();
     }
     /// <summary>
-    /// Selection is reset before adding so a newly added item does not arrive already selected.
+    /// A table child gets its empty cells filled before it is added, as the other containers do.
     /// </summary>
     public void AddChild( IPropertyBag child ) {
         if ( child is SelectableItem ) {
-            ( child as SelectableItem ).ResetSelection();
+            ( child as SelectableItem ).FillEmptyCells();
         }
 
         Controls.Add( child as Control );

@@ -297,7 +297,7 @@ internal sealed class NestingCommand : ElementBase2
         if (settings.NestAreas == null || settings.NestAreas.Count == 0)
         {
             NestArea area = NestAreaBuilder.CreateNestArea(SceneState.GetMachine(), 0f);
-            settings.NestAreas = new List<List<Point2D>>();
+            settings.NestAreas = new List<List<Vector2>>();
             settings.NestAreas.Add(NestAreaBuilder.ToPoints(area));
         }
         // The flag picks between the irregular-shape layout and the layout used otherwise. Either
@@ -320,7 +320,7 @@ internal sealed class NestingCommand : ElementBase2
         // Text arguments are parsed into fresh settings. Parse failure returns InvalidArguments
         // before any workspace is touched.
         NestingSettings settings = new NestingSettings();
-        if (!settings.TryParse(args))
+        if (!settings.Parse(args))
         {
             return CommandResult.InvalidArguments;
         }
