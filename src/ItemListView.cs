@@ -43,7 +43,7 @@ internal sealed class ItemListView : SettingsPanelBase
         DataOptions option = options.FirstOrDefault(item => item.IsLoadedFlag());
         if (option != null)
         {
-            eventSource.Attach(option.__n8d87ec973327d0ffad0fdbdd());
+            eventSource.Attach(option.GetSliceMetrics());
         }
 
         ampa = false;

@@ -102,7 +102,7 @@ internal sealed class Layer2 : RenderContext, IModelProvider
 			new BatchItem(bounds.Size().Height, 0.5f * bounds.Size().Height, 0)
 		}, AppSettings.GetSettings().CPUSlicingMultiThreaded);
 		builder.CancelCheck = () => false;
-		builder.abws = new List<ActionHandlerBase>
+		builder.Processors = new List<ActionHandlerBase>
 		{
 			new DefaultModifier()
 		};

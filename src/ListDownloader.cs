@@ -20,6 +20,18 @@ internal sealed class ListDownloader : BackgroundJob
         this.listAddress = listAddress;
     }
 
+    /// <summary>
+    /// Reads the list of the given label from the vendor web service, at the address the version
+    /// check uses ("{base}/publishes?label={label}"); with no service address set the job reports
+    /// a failure.
+    /// </summary>
+    public ListDownloader(MessageCallback done, LogCallback log, FCore.WhiteLabel label)
+        : this(done, log, string.IsNullOrEmpty(VendorWebService.BaseUrl)
+            ? null
+            : VendorWebService.BaseUrl.TrimEnd('/') + "/publishes?label=" + System.Uri.EscapeDataString(label.ToString()))
+    {
+    }
+
     protected override void Execute()
     {
         if (string.IsNullOrEmpty(listAddress))

@@ -276,7 +276,7 @@ sealed class PreviewBuilder : IExtraVariableProvider
         if (SceneState.GetSlicer() != null)
         {
             this.SliceCount = SceneState.GetSlicer().__n660f15cd887e9e37158f892d();
-            this.PrintTime = SceneState.GetPrintProfile().aqzm(SceneState.GetMachine(), this.SliceCount);
+            this.PrintTime = SceneState.GetPrintProfile().FormatPrintTime(SceneState.GetMachine(), this.SliceCount);
         }
         else
         {
@@ -290,7 +290,7 @@ sealed class PreviewBuilder : IExtraVariableProvider
         if (SceneState.GetSlicer() != null)
         {
             this.SliceCount = SceneState.GetSlicer().__n660f15cd887e9e37158f892d();
-            this.PrintTime = SceneState.GetPrintProfile().aqzm(SceneState.GetMachine(), this.SliceCount);
+            this.PrintTime = SceneState.GetPrintProfile().FormatPrintTime(SceneState.GetMachine(), this.SliceCount);
         }
         else
         {

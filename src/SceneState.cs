@@ -1265,7 +1265,7 @@ internal static partial class SceneState
     {
         foreach (PrintJob job in extraObjects)
         {
-            job.__n0d77eebadd43114df3d5c2d6();
+            job.Reset();
         }
     }
 
