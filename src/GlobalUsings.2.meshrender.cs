@@ -1,2 +1,5 @@
 // Mesh and view part: the repair panel MeshRepairTool opens is the open-edge repair panel.
 global using RepairActionView = PathRoutingView;
+// The icons of the right-view and point-line view commands (ViewIcons.meshrender.cs).
+global using RightView2 = RightViewIcon;
+global using cyy = PointLineIcon;

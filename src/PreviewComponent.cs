@@ -389,7 +389,8 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     else
       this.SaveToProfile(supportProfile);
-    BackgroundJob job = new BackgroundJob(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), models, supportProfile, true);
+    // The generator works on the scene's part groups: those of the target models, matched by id.
+    SupportGenerator job = new SupportGenerator(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), SceneState.stlObjects.Where(g => models.Any(m => m.Id == g.Id)).ToList(), supportProfile);
     // The job is set as active view before it starts. From this point GenerateOrCancelSupports
     // cancels, and RefreshControls does nothing.
     AppSettings.SetActiveView(job);
