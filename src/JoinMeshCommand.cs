@@ -43,8 +43,9 @@ internal sealed class JoinMeshCommand : ElementBase2
         {
             // This method only opens a selection view over the active objects and changes no mesh
             // itself.
-            ItemSelectionView selectionView = new ItemSelectionView(AppStartup.dialogFactory.CreateHost(EncodedStringTable.LookupString(-2032524364), true), SceneState.GetActiveObjects());
-            selectionView.Refresh();
+            // The join dialog of the support-mesh command, over the same selection (the regular models).
+            MeshJoinDialog selectionView = new MeshJoinDialog(AppStartup.dialogFactory.CreateHost(EncodedStringTable.LookupString(-2032524364), true), AppSettings.GetRegularModels());
+            selectionView.__na237b08343d77cf55d1a1ba0();
         }
     }
 }

@@ -21,6 +21,9 @@ internal sealed class Layer2 : RenderContext, IModelProvider
 		plainGroups = a;
 	}
 
+	/// <summary>The plain (not flagged) outline groups, under the name the platform panel uses.</summary>
+	public List<List<Point2D>> kgk() => GetPlainGroups();
+
 	public List<List<Point2D>> GetFlaggedGroups()
 	{
 		return flaggedGroups;
