@@ -424,7 +424,7 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
         AppSettings.Scene.AddItem(new StlItemHolder(model), false);
         AppSettings.RefreshView(inEditor: true);
         AppHost.GetLogger().Warn(ResourceStrings2.CalibrationModelAddedText());
-        CommandRegistry.Instance.UpdateCommands();
+        CommandRegistry.RaiseCommandsChanged();
     }
 
     private void OnApplyPointsClicked(
