@@ -1,34 +1,32 @@
-/// <summary>The light mask page's layout: its controls (made with the fields) placed in four tabs.</summary>
+/// <summary>The light mask page's layout (as the light mask panel of the other window lays out the same controls).</summary>
 internal sealed partial class LightMaskEditorPage
 {
     /// <summary>
-    /// Places the controls: the grid size and the two model buttons, the mm values with their
-    /// buttons and grid container, the byte values likewise, and the test model button; each
-    /// group is a tab of the page's document node.
+    /// Places the controls made with the fields: grid size and the two model buttons, the mm
+    /// buttons over the mm grid, the byte buttons over the byte grid, all stacked in the fourth
+    /// section with the test model button; the page's action row goes under it.
     /// </summary>
     private void InitializeItems()
     {
-        sectionSettings1.SetPalette(100f);
-        sectionSettings1.SetOptions(pointsXItem);
-        sectionSettings1.SetOptions(pointsYItem);
-        sectionSettings1.SetOptions(applyPointsButton);
-        sectionSettings1.SetOptions(generateCalibrationModelButton);
+        BuildChart(true);
+        sectionSettings1.SetPalette(50f, 50f);
+        sectionSettings1.SetOptions(pointsXItem, pointsYItem);
+        sectionSettings1.SetOptions(applyPointsButton, generateCalibrationModelButton);
 
-        sectionSettings2.SetPalette(34f, 33f, 33f);
+        sectionSettings2.SetPalette(33f, 33f, 34f);
         sectionSettings2.SetOptions(resetMmButton, copyMmButton, convertMmToBytesButton);
         sectionSettings2.SetOptions(mmContainer);
 
-        sectionSettings3.SetPalette(34f, 33f, 33f);
+        sectionSettings3.SetPalette(33f, 33f, 34f);
         sectionSettings3.SetOptions(resetBytesButton, copyBytesButton, previewMaskButton);
         sectionSettings3.SetOptions(bytesContainer);
 
         sectionSettings4.SetPalette(100f);
+        sectionSettings4.SetOptions(sectionSettings1);
+        sectionSettings4.SetOptions(sectionSettings2);
+        sectionSettings4.SetOptions(sectionSettings3);
         sectionSettings4.SetOptions(generateTestModelButton);
 
-        documentNode.InsertChild(sectionSettings1, ResourceStrings2.LightMask(), true);
-        documentNode.InsertChild(sectionSettings2, ResourceStrings2.LightMaskMmTab(), false);
-        documentNode.InsertChild(sectionSettings3, ResourceStrings2.LightMaskBytesTab(), false);
-        documentNode.InsertChild(sectionSettings4, ResourceStrings2.LightMaskTestTab(), false);
-        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { documentNode });
+        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { sectionSettings4, layout });
     }
 }

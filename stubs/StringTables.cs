@@ -354,10 +354,7 @@ public static class ResourceStrings2
     public static string LicenseTitle() => nameof(LicenseTitle);
     public static string LicenseWarningText() => nameof(LicenseWarningText);
     public static string LightMask() => nameof(LightMask);
-    public static string LightMaskBytesTab() => nameof(LightMaskBytesTab);
-    public static string LightMaskMmTab() => nameof(LightMaskMmTab);
     public static string LightMaskTitle() => nameof(LightMaskTitle);
-    public static string LightMaskTestTab() => nameof(LightMaskTestTab);
     public static string LinkedCopy() => nameof(LinkedCopy);
     public static string LinkedCopyHint() => nameof(LinkedCopyHint);
     public static string LinkingFacesText() => nameof(LinkingFacesText);
