@@ -223,7 +223,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveX;
 		loSettings.TranslationY = mfMoveY;
 		loSettings.TranslationZ = mfMoveZ;
-		AppHost.Instance().ApplyTransform(loSettings);
+		CommandRegistry.adnl.kbs(loSettings);
 	}
 
 	void MoveTo(float mfMoveToX, float mfMoveToY, float mfMoveToZ)
@@ -234,7 +234,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveToX;
 		loSettings.TranslationY = mfMoveToY;
 		loSettings.TranslationZ = mfMoveToZ;
-		AppHost.Instance().ApplyTransform(loSettings);
+		CommandRegistry.adnl.kbs(loSettings);
 	}
 
 	void Rotate(float mfRotateX, float mfRotateY, float mfRotateZ)
@@ -245,7 +245,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.RotationX = mfRotateX;
 		loSettings.RotationY = mfRotateY;
 		loSettings.RotationZ = mfRotateZ;
-		AppHost.Instance().ApplyTransform(loSettings);
+		CommandRegistry.adnl.kbs(loSettings);
 	}
 }
 
