@@ -1,0 +1,13 @@
+/// <summary>
+/// The names the RenderContext copies of the planar hole fill and join-disjoint commands use
+/// (PlanarHoleFillCommand.cs, JoinMeshCommand.2.cs) for the steps the other commands call CanStart,
+/// Begin and End.
+/// </summary>
+internal static partial class Profiler
+{
+    public static bool pxs(bool apply) => CanStart(apply);
+
+    public static void BeginOperation() => Begin();
+
+    public static void EndOperation() => End();
+}
