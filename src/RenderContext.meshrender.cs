@@ -9,28 +9,21 @@ namespace FCore.objects
         public bool IsEditing => editDepth > 0;
 
         /// <summary>
-        /// Opens a geometry edit (scaling, mirroring). Pairs nest; the flags value is kept for the
-        /// callers' signature and does not change the behaviour.
+        /// Opens a geometry edit (a scale applied for the slicing); while open, IsEditing tells
+        /// readers that boxes and buffers are being rebuilt. Pairs nest; the flags value is kept
+        /// for the callers' signature and does not change the behaviour.
         /// </summary>
         public void BeginEdit(int flags)
         {
             editDepth++;
         }
 
-        /// <summary>
-        /// Closes a geometry edit; when the outermost edit ends the model is marked dirty so its
-        /// buffers and boxes are rebuilt before the next use.
-        /// </summary>
+        /// <summary>Closes a geometry edit opened by BeginEdit; an unmatched call does nothing.</summary>
         public void EndEdit(int flags)
         {
-            if (editDepth == 0)
+            if (editDepth > 0)
             {
-                return;
-            }
-            editDepth--;
-            if (editDepth == 0)
-            {
-                SetDirty(true);
+                editDepth--;
             }
         }
 
