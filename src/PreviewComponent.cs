@@ -324,7 +324,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
         }
       }
     }
-    SupportRefreshTool tool = new SupportRefreshTool(ResourceStrings2.RefreshSupportsTitle(), (RenderContext) null, true);
+    SupportRefreshTool tool = new SupportRefreshTool(ResourceStrings2.RefreshSupportsTitle(), (Action) null, true);
     tool.SetLocked(true);
     tool.SetStartAction(new Action(this.GenerateOrCancelSupports));
     tool.SetVisible(false);
@@ -389,7 +389,8 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     else
       this.SaveToProfile(supportProfile);
-    BackgroundJob job = new BackgroundJob(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), models, supportProfile, true);
+    // The generator works on the scene's part groups: those of the target models, matched by id.
+    SupportGenerator job = new SupportGenerator(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), SceneState.stlObjects.Where(g => models.Any(m => m.Id == g.Id)).ToList(), supportProfile);
     // The job is set as active view before it starts. From this point GenerateOrCancelSupports
     // cancels, and RefreshControls does nothing.
     AppSettings.SetActiveView(job);
