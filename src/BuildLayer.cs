@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.objects;
 
 [LocalizedName("Layers")]
-public abstract class BuildLayer : IDisposable, IExtraVariableProvider
+public abstract partial class BuildLayer : IDisposable, IExtraVariableProvider
 {
 	private Guid layerId;
 

@@ -8,7 +8,7 @@ using System.Linq;
 /// (points, z, kind, flagged, layer index, support, object id, group id, exposure). Whether it is
 /// a hole follows from the winding: holes are clockwise (negative area).
 /// </summary>
-public class Chunk
+public partial class Chunk
 {
     private List<DoublePoint> pts;
     private List<DoubleVector> polarPoints;
