@@ -40,9 +40,14 @@ sealed class LayerCache
     private ChunkHeader chunks;
 
     public LayerCache(RenderContext model, float layerHeight, int pixelsX, int pixelsY, float platformWidth, float platformDepth, Vector3 limit, bool useDiskCache)
+        : this(model.Id, model.GetBoundingBox(), layerHeight, pixelsX, pixelsY, platformWidth, platformDepth, limit, useDiskCache)
     {
-        ModelId = model.Id;
-        BoundingBox bounds = model.GetBoundingBox();
+    }
+
+    /// <summary>A cache for the model with this id and bounds (either model design).</summary>
+    public LayerCache(Guid modelId, BoundingBox bounds, float layerHeight, int pixelsX, int pixelsY, float platformWidth, float platformDepth, Vector3 limit, bool useDiskCache)
+    {
+        ModelId = modelId;
         CacheId = Guid.NewGuid();
         // Clamps the model bounds into the range from -limit to limit before sizing the grid.
         bounds.SetMax(Vector3.Min(limit, bounds.GetMax()));

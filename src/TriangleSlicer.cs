@@ -37,7 +37,7 @@ internal sealed class TriangleSlicer
         {
             // The face's vertices are overwritten with the positions from points, looked up
             // through the zgx indices of face i.
-            var face = transformed.hnl(i, Guid.Empty);
+            var face = new Triangle6(points[transformed.hlp()[i].zgx[0]], points[transformed.hlp()[i].zgx[1]], points[transformed.hlp()[i].zgx[2]]);
             face.VertexA = points[transformed.hlp()[i].zgx[0]];
             face.VertexB = points[transformed.hlp()[i].zgx[1]];
             face.VertexC = points[transformed.hlp()[i].zgx[2]];

@@ -577,7 +577,7 @@ internal sealed class SelectionTask : ScreenBase
             return;
         }
         // A filter, when present, must allow the clicked triangle id.
-        if (model.SupportData.GetFilter() != null && !model.SupportData.GetFilter().Allows(click.Id))
+        if (model.SupportData.GetSupportSettings() != null && !model.SupportData.GetSupportSettings().CanSelectElement(click.Id))
         {
             return;
         }
