@@ -46,7 +46,7 @@ sealed class JoinSliceCurvesCommand : ElementBase2
         // closed flag.
         foreach (Polyline pe in curveTool.shapes)
         {
-            PageBucket pf = new PageBucket(pe.Points, pe.Z, pe.Closed);
+            PageBucket pf = new PageBucket(pe.Part, pe.Z, pe.Points);
             pd.AddChild(pf);
         }
         // An empty group is not added, so the undo history gets no entry when nothing was

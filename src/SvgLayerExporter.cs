@@ -77,10 +77,20 @@ internal sealed class SvgLayerExporter : ExportTaskBase
 
         // The settings store positive flags (LayerAsSvgPolygons, SizeInMm), and the exporter
         // receives their negations.
-        SVGExporter svgExporter = new SVGExporter((ExportContext2)null, (LogCallback)null, filePath, _allLayers, svgSettings.JoinAllSVGLayersInOneFile, !svgSettings.LayerAsSvgPolygons, !svgSettings.SizeInMm, false, svgSettings);
+        SVGExporter svgExporter = new SVGExporter((ExportContext2)null, (LogCallback)null, filePath, _allLayers.Select(ToContourLayer).ToList(), svgSettings.JoinAllSVGLayersInOneFile, !svgSettings.LayerAsSvgPolygons, !svgSettings.SizeInMm, false, svgSettings);
         svgExporter.Run(true);
         __n994380f3e7ac33432bdb7d85();
     }
+    /// <summary>
+    /// The layer with its outlines as contours, the form the SVG writer draws.
+    /// </summary>
+    private static Layer ToContourLayer(BuildLayer layer)
+    {
+        ChannelData result = new ChannelData(layer.LayerIndex, layer.ZPositionMm, layer.ThicknessMm, layer.Filename);
+        result.qvi((layer.GetItems() ?? new List<Chunk>()).Select(chunk => new Contour(chunk.Points, chunk.Height, chunk.Kind, chunk.IsHole(), chunk.LayerIndex, chunk.IsSupport, chunk.ObjectId, chunk.GroupId, chunk.Exposure)).ToList());
+        return result;
+    }
+
     /// <summary>
     /// SetProgress
     /// </summary>
