@@ -40,7 +40,10 @@ namespace FCore.falgoritms.slicer
             if (!modelPart.ResolveSourceModel()) {
                 return;
             }
-            FCore.objects.ObjectGroup stl = modelPart.GetSourceModel();
+            FCore.objects.ObjectGroup stl = System.Linq.Enumerable.FirstOrDefault(SceneState.stlObjects, part => part.Id == modelPart.GetLinkedId());
+            if (stl == null) {
+                return;
+            }
             this.Name = stl.Name;
             this.Volume = stl.GetSourceHeight();
             this.Surface = stl.GetSourceDepth();
