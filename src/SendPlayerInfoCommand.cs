@@ -39,6 +39,6 @@ internal sealed class SendPlayerInfoCommand : CommandBase
     public override void Commit()
     {
         // Sends the raw input with every occurrence of the resource token removed.
-        AppHost.SendMessage(this.GetInput().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+        AppHost.SendMessage(this.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty));
     }
 }

@@ -82,7 +82,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
             // without notice.
             if (part.xgx().Count == 1 && part.xgx().First() is CurvesDisplay)
             {
-                List<CurvesDisplay> layers = CurvesDisplay.SplitIntoLayers((CurvesDisplay)part.xgx().First(), new Func<bool>(SceneState.GetActiveWorkspace().__n514a2d24f290653a67392373));
+                List<CurvesDisplay> layers = CurvesDisplay.SplitIntoLayers((CurvesDisplay)part.xgx().First(), new Func<bool>(SceneState.GetActiveWorkspace().HasFailed));
                 int index = 0;
                 foreach (CurvesDisplay layer in layers)
                 {

@@ -64,7 +64,7 @@ internal sealed class SliceCurvesToMeshCommand : ElementBase2
     public override CommandResult Run(params string[] parameter)
     {
         ReduceSettings para = new ReduceSettings();
-        if (!para.ParseCmdLineOptions(parameter))
+        if (!para.Parse(parameter))
         {
             return CommandResult.InvalidArguments;
         }
