@@ -159,7 +159,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
             InverseRay ray = new InverseRay(layerStart, vector);
 
-            List<MeshTriangle> list = stl.GetTriangulation().qon(ray, stl.xgx().First<MeshModel>());
+            List<MeshTriangle> list = stl.GetTriangulation().CastRay(ray, stl.xgx().First<MeshModel>());
 
 
             // Hits are sorted along the ray by GetTolerance. Any hit within 0.0001 of one already
@@ -230,9 +230,9 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
         {
             if (this.GetLayerIndices()[i] == layer)
             {
-                Vector33 vertex = mesh.GetTransformedVertex(mesh.GetTriangleVertex(i, 0));
-                Vector33 vertex2 = mesh.GetTransformedVertex(mesh.GetTriangleVertex(i, 1));
-                Vector33 vertex3 = mesh.GetTransformedVertex(mesh.GetTriangleVertex(i, 2));
+                Vector33 vertex = mesh.TransformPoint(mesh.GetTriangleVertex(i, 0));
+                Vector33 vertex2 = mesh.TransformPoint(mesh.GetTriangleVertex(i, 1));
+                Vector33 vertex3 = mesh.TransformPoint(mesh.GetTriangleVertex(i, 2));
                 Vector33 normal = mesh.GetFaceNormal(i);
                 // num2 is the dot product of the normal with the first vertex. Summing area-like
                 // term × (n·v) / 3 over a closed layer gives its signed volume, which is negative

@@ -46,7 +46,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
     /// </summary>
     public override void Cancel() {
         if (this.sdfGrid != null) {
-            this.sdfGrid.ajud = true;
+            this.sdfGrid.AbortRequested = true;
         }
         if (this.mesher != null) {
             this.mesher.cancelled = true;
@@ -115,7 +115,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             }
             // The list order puts the inner shell first and the original mesh second. The merged
             // result takes the original mesh's color.
-            var combined = Mesh.ylw(new List<MeshModel> {
+            var combined = MeshModel.Merge(new List<MeshModel> {
                 hollow,
                 mesh
             }, mesh.GetColor());

@@ -24,18 +24,18 @@ internal sealed class PrintJobNode : FTreeListObjects.FTreeNode
 
 		// The children are built here but added below in the order parent, previews, layers, so
 		// the layers node is shown last even though it is built first.
-		ParentNode sl = new ParentNode(base.FObjectId);
+		ParentNode sl = new ParentNode(base.FObjectId.GetValueOrDefault());
 		FTreeListObjects.FTreeNode tn5 = new FTreeListObjects.FTreeNode(LocalizedStrings.LocalizedText1273(), default(Guid?));
 		FTreeListObjects.FTreeNode ps = new FTreeListObjects.FTreeNode(LocalizedStrings.LocalizedText0982(), default(Guid?));
 
 		for (i = 0; i < a.LayerCount; i++)
 		{
-			tn5.Add(new LayerTreeNode(a.Slices[i].__n072238f2cc337f2cfff882ab(), i, base.FObjectId));
+			tn5.Add(new LayerTreeNode(a.Slices[i].GetFilenameOrDefault(), i, base.FObjectId.GetValueOrDefault()));
 		}
 
 		for (tn = 0; tn < a.GetPreviewBitmaps().Count; tn++)
 		{
-			ps.Add(new ImageTreeNode(LocalizedStrings.LocalizedText0962() + EncodedStringTable.LookupString(-2032513257) + tn.ToString(), tn, base.FObjectId));
+			ps.Add(new ImageTreeNode(LocalizedStrings.LocalizedText0962() + EncodedStringTable.LookupString(-2032513257) + tn.ToString(), tn, base.FObjectId.GetValueOrDefault()));
 		}
 
 		base.FChildren.Add(sl);
