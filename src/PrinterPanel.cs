@@ -348,7 +348,7 @@ internal sealed class PrinterPanel : PanelBase
 		streamButton.SetTitle(LocalizedStrings.ConnectingText());
 		SetControlsEnabled(false);
 		// The stream is requested at the preview's current width and height.
-		OperationResult<bool> result = await connector.StartStreamAsync(previewImage.GetWidth(), previewImage.GetHeight());
+		OperationResult<bool> result = await connector.StartVideoAsync(previewImage.GetWidth(), previewImage.GetHeight());
 		SetControlsEnabled(true);
 		result.Report();
 	}
@@ -634,7 +634,7 @@ internal sealed class PrinterPanel : PanelBase
 		{
 			jobs = null;
 		}
-		if (fileDialog.Select(jobs, true, false, LocalizedStrings.LocalizedText2842(), -1))
+		if (fileDialog.ShowDialog2(jobs, true, false, LocalizedStrings.LocalizedText2842(), -1))
 		{
 			filePathText.SetTitle(fileDialog.GetSelectedFile());
 		}

@@ -446,7 +446,7 @@ internal sealed partial class ProfilePrintController : PanelBase
                 {
                     part
                 }, SceneState.GetSupportProfile()));
-                ((SupportGenerator)SceneState.GetActiveWorkspace()).Generate(true, true, true);
+                ((SupportGenerator)SceneState.GetActiveWorkspace()).StartImmediate(true, true, true);
                 AppendLog(EncodedStringTable.LookupString(-2032574701));
                 AppendLog(EncodedStringTable.LookupString(-2032574597));
                 part.ResetDisplay();
