@@ -176,10 +176,10 @@ internal sealed class PrintProfileNode : FTreeListObjects.FTreeNode
         var obj = stlObject.GetChildren().FirstOrDefault(a => a.Id == FObjectId);
         if (obj == null)
             return;
-        if(obj.IsEnabled())
-            obj.Disable(0u);
+        if(obj.IsEnabled)
+            obj.Visible = false;
         else
-            obj.Enable(0u);
+            obj.Visible = true;
 
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, true, false, true));
     }

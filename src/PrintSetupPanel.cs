@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class PrintSetupPanel : PanelBase
+internal sealed partial class PrintSetupPanel : PanelBase
 {
     private LabelControl machineLabel;
 
