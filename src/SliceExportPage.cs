@@ -208,7 +208,7 @@ internal sealed class SliceExportPage : ChartViewBase
                 {
                     SliceWriter writer = new SliceWriter(false);
                          
-                    FCore.slicer.SliceJob sjj = new FCore.slicer.SliceJob(AppSettings.vkt(true));
+                    FCore.slicer.SliceJob sjj = new FCore.slicer.SliceJob(SceneState.GetSliceableParts(true), SceneState.GetSliceableLinkedCopies());
                     sjj.Slices = new List<FCore.slicer.Slice>();
                          
                     // Every dummy slice carries identical fixed values, with a white pixel count
@@ -227,7 +227,7 @@ internal sealed class SliceExportPage : ChartViewBase
                         
                     // The writer has to accept all three templates before anything is written; on
                     // refusal the user gets a message and no file.
-                    if (writer.zhx(mch.GCodeStart, mch.GCodeLayer, mch.GCodeEnd))
+                    if (writer.SplitSections(mch.GCodeStart, mch.GCodeLayer, mch.GCodeEnd))
                     {
                         try
                         {
@@ -240,7 +240,7 @@ internal sealed class SliceExportPage : ChartViewBase
                             {
                                 pp = AppSettings.voh();
                             }
-                            writer.zhy(dd.Path(), sjj, mch, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, mch));
+                            writer.ExportGCode(dd.Path(), sjj, mch, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, mch));
                               
                             AppHost.ajqe().__n91dda341045a0987de75cd8d
                             (
