@@ -617,7 +617,7 @@ internal sealed class PrintProfilePanel : PanelBase
 		internal void OnOpenCalibration(object sender, EventArgs e)
 		{
 			ExposureSettingsPanel exposurePanel = new ExposureSettingsPanel(AppStartup.dialogFactory.CreateDialog(EncodedStringTable.LookupString(-2032652505), true), this.Profile, this.Page.exposureInput.GetWidth());
-			exposurePanel.ShowModal();
+			exposurePanel.ShowDialog();
 			// Only positive results are copied back, so a zero or negative result leaves the
 			// fields as they were.
 			if (exposurePanel.ExposureEnergy > 0f)
