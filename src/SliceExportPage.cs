@@ -6,7 +6,7 @@ using System.Linq;
 /// Page for editing a machine's G-code start, layer and end templates, checking their variables and
 /// writing a test file of dummy layers.
 /// </summary>
-internal sealed class SliceExportPage : ChartViewBase
+internal sealed partial class SliceExportPage : ChartViewBase
 { 
     private FCore.pelleria.Machine mch;
 
@@ -106,7 +106,7 @@ internal sealed class SliceExportPage : ChartViewBase
         mch.GCodeLayer = GCodeText.agxr(gcodelayer.Heading()); //GCode layer split sym
         mch.GCodeEnd = GCodeText.agxr(gcodeend.Heading()); // GCode end
         mch.GcodeFilename = GetFileName();
-        mch.GCodeLineEnding = gcodeeolattrib.__ndee509e6db8bc7a31842ee09(); // gcode line ending
+        mch.GCodeLineEnding = gcodeeolattrib.GetValue(); // gcode line ending
         mch.GCodeLineFormat = gcodelineformat.Heading(); // gcode line format
     }
     
