@@ -307,6 +307,7 @@ internal sealed class ModelSerializerHelper
         ParallelRunner.TimedLoopWithStop(outerParallel, outerParallel, LocalizedStrings.LocalizedText1333(), IsCancelled ?? (() => false), 0, entries.Count, (index, state) =>
         {
             SliceEntry entry = entries[index];
+            EnsureTriangleLinks(entry.Mesh);
             ContourLayer layer = new ContourLayer(entry.ObjectId, entry.ProfileId, entry.Mesh, false);
             layer.SetSimplified(entry.IsSupport);
             layer.Generate(innerParallel, !outerParallel, epsilon, IsCancelled ?? (() => false), index, entries.Count, 0f, segments, levelTable);
@@ -325,6 +326,24 @@ internal sealed class ModelSerializerHelper
             cut[index] = layer;
         });
         return cut.Where(layer => layer != null && layer.GetContourLevels() != null && layer.GetContourLevels().Length > 0).ToList();
+    }
+
+    /// <summary>
+    /// The cut chains crossing segments through the triangles' neighbour links, so a mesh whose
+    /// triangles were never linked (every link of its first triangle open) is linked first.
+    /// </summary>
+    private static void EnsureTriangleLinks(MeshModel mesh)
+    {
+        Triangle2[] triangles = mesh.GetTriangles();
+        if (triangles.Length < 2)
+        {
+            return;
+        }
+        if (triangles[0].Neighbors[0] == -1 && triangles[0].Neighbors[1] == -1 && triangles[0].Neighbors[2] == -1)
+        {
+            mesh.EnsureAdjacency();
+            mesh.RelinkTriangles();
+        }
     }
 
     /// <summary>
