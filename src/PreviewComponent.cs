@@ -389,7 +389,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     else
       this.SaveToProfile(supportProfile);
-    BackgroundJob job = new BackgroundJob(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), models, supportProfile, true);
+    AutoSupportJob job = new AutoSupportJob(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), models, supportProfile, true);
     // The job is set as active view before it starts. From this point GenerateOrCancelSupports
     // cancels, and RefreshControls does nothing.
     AppSettings.SetActiveView(job);

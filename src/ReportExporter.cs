@@ -415,8 +415,8 @@ internal sealed partial class ReportExporter : ChartViewBase
 				{
 					model
 				};
-				AppSettings.SetActiveView(new BackgroundJob(OnJobProgress, OnStepCompleted, models, AppSettings.GetSupportProfile(),  false));
-				BackgroundJob job = (BackgroundJob)AppSettings.GetActiveView();
+				AppSettings.SetActiveView(new AutoSupportJob(OnJobProgress, OnStepCompleted, models, AppSettings.GetSupportProfile(),  false));
+				AutoSupportJob job = (AutoSupportJob)AppSettings.GetActiveView();
 				job.fvk( true,  true,  true);
 				AppendLog(ResourceStrings.GetString(1582414617));
 				AppendLog(ResourceStrings.GetString(1582414593));

@@ -34,7 +34,7 @@ internal sealed class SupportCommand2 : CommandBase
 			// reads the current settings.
 			AppSettings.von(arguments.asdv);
 		}
-		BackgroundJob job = new BackgroundJob(log, notify, arguments.xqv, AppSettings.vol(), false);
+		AutoSupportJob job = new AutoSupportJob(log, notify, arguments.xqv, AppSettings.vol(), false);
 		AppSettings.vki(job);
 		// The command returns right after starting the job, so the result only reports that
 		// background work has begun.

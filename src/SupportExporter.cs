@@ -77,7 +77,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 				FCore.pelleria.SupportProfile supportProfile = AppSettings.vof().supportprofiles.FirstOrDefault((FCore.pelleria.SupportProfile a) => a.SName.Equals(job.ProfileName));
 				if (supportProfile != null)
 				{
-					BackgroundJob supportJob = new BackgroundJob(this.GetContext(), null, new List<RenderContext>
+					AutoSupportJob supportJob = new AutoSupportJob(this.GetContext(), null, new List<RenderContext>
 					{
 						job.Model
 					}, supportProfile, false);

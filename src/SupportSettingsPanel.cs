@@ -451,7 +451,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
         {
             SaveControlsToProfile(profile);
         }
-        BackgroundJob job = new BackgroundJob(new LogCallback(OnJobProgress), new NotifyHandler(OnJobFinished), models, profile, false);
+        AutoSupportJob job = new AutoSupportJob(new LogCallback(OnJobProgress), new NotifyHandler(OnJobFinished), models, profile, false);
         // The job is registered as the active view before it starts, so RefreshState skips updates
         // and keeps the Cancel label while it runs.
         AppSettings.SetActiveView(job);

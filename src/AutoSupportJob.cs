@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+using FCore.pelleria;
+
+/// <summary>
+/// The automatic-support job for RenderContext models (support panels, the support command, the
+/// exporters). It runs the existing SupportGenerator, which works on ObjectGroup models: each
+/// context's meshes are handed over as one group, and the support structures the generator
+/// attaches to that group are added back to the context as child items.
+/// </summary>
+internal sealed class AutoSupportJob : BackgroundJob
+{
+    private readonly NotifyHandler notify;
+    private readonly List<RenderContext> models;
+    private readonly SupportProfile profile;
+    private bool analyze;
+    private bool place;
+    private bool build;
+
+    /// <param name="largeLattice">Set by the power-lattice panel: the structure becomes LargeLattice.</param>
+    public AutoSupportJob(LogCallback log, NotifyHandler notify, List<RenderContext> models, SupportProfile profile, bool largeLattice)
+        : base(null, log)
+    {
+        this.notify = notify;
+        this.models = models ?? new List<RenderContext>();
+        this.profile = profile;
+        if (largeLattice && profile != null)
+        {
+            profile.SupportStructureType = SupportStructureType.LargeLattice;
+        }
+    }
+
+    /// <summary>Runs the passes on a background thread and returns at once.</summary>
+    public void Start(bool analyze, bool place, bool build) => Run(analyze, place, build, false);
+
+    /// <summary>Runs the passes in the background (the console command returns while it runs).</summary>
+    public void fvj(bool analyze, bool place, bool build) => Run(analyze, place, build, false);
+
+    /// <summary>Runs the passes on the calling thread and returns when they are done.</summary>
+    public void fvk(bool analyze, bool place, bool build) => Run(analyze, place, build, true);
+
+    private void Run(bool analyze, bool place, bool build, bool synchronous)
+    {
+        this.analyze = analyze;
+        this.place = place;
+        this.build = build;
+        Start2(synchronous);
+    }
+
+    protected override void Execute()
+    {
+        bool failed = false;
+        Dictionary<ObjectGroup, RenderContext> groups = new Dictionary<ObjectGroup, RenderContext>();
+        foreach (RenderContext model in models)
+        {
+            if (model?.GetMeshes() == null || model.GetMeshes().Count == 0)
+                continue;
+            groups.Add(ToGroup(model), model);
+        }
+        if (groups.Count > 0 && !hasFailed)
+        {
+            // The generator reports its end through the callback; it runs on this thread.
+            SupportGenerator generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
+            generator.StartImmediate(analyze, place, build);
+            failed |= generator.HasFailed();
+            foreach (KeyValuePair<ObjectGroup, RenderContext> pair in groups)
+            {
+                AddSupportsTo(pair.Value, pair.Key);
+            }
+        }
+        isRunning = false;
+        notify?.Invoke(failed || hasFailed, null);
+    }
+
+    /// <summary>The context's meshes as one group, placed where the context is.</summary>
+    private static ObjectGroup ToGroup(RenderContext model)
+    {
+        ObjectGroup group = new ObjectGroup(model.Name);
+        foreach (Mesh mesh in model.GetMeshes())
+        {
+            List<Triangle6> faces = new List<Triangle6>();
+            for (int i = 0; i < mesh.GetTriangles().Length; i++)
+            {
+                faces.Add(mesh.CreateTriangle(i, Guid.Empty));
+            }
+            group.GetMeshes().Add(new MeshModel(mesh.GetColor(), faces));
+        }
+        BoundingBox box = model.GetPrimaryBox();
+        group.SetPrimaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));
+        group.SetSecondaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));
+        return group;
+    }
+
+    /// <summary>Each support object the generator attached to the group becomes a child item of the context.</summary>
+    private static void AddSupportsTo(RenderContext model, ObjectGroup group)
+    {
+        foreach (AttachedObjectGroup support in group.GetChildren())
+        {
+            ChildItem item = new ChildItem(model, support.GetSettings(), support.Name);
+            foreach (MeshModel part in support.GetMeshes())
+            {
+                Mesh mesh = new Mesh(part.GetColor());
+                mesh.SetVertices(part.GetTransformedVertices());
+                mesh.SetTriangles(part.GetTriangles().ToArray());
+                item.GetChildren().Add(mesh);
+            }
+            model.GetChildren().Add(item);
+        }
+    }
+}
