@@ -45,6 +45,94 @@ internal sealed class SupportController : PersistentControl {
     /// </summary>
     private static bool isAddingProfile;
 
+    /// <summary>
+    /// The automatic-support panel. lattice is set when the power-lattice command opens it: the
+    /// profile's structure then starts as LargeLattice.
+    /// </summary>
+    public SupportController(IToolItem owner, bool lattice) : base(owner, LocalizedStrings.LocalizedText2213(), typeof(SupportController)) {
+        pendingObjects = new List<ObjectGroup>();
+        if (lattice && PowerLatticeCommand.HasLicense()) {
+            SceneState.GetSupportProfile().SupportStructureType = SupportStructureType.LargeLattice;
+        }
+        InitializeUI();
+        MessageBus.GetInstance().Subscribe<RefreshEvent>(OnRefreshEvent, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<ViewChangedMessage>(OnViewChanged, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<RefreshArgs>(OnRefreshArgs, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<ChangedMessage2>(OnChangedMessage, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<ProfileLoadedArgs>(OnProfileLoaded, GetInstanceId());
+        MessageBus.GetInstance().Subscribe<Notice>(OnNotice, GetInstanceId());
+        UpdateFootSupport();
+        UpdateStructureSupport();
+        RefreshView();
+    }
+
+    /// <summary>
+    /// Profile buttons, object buttons, run button with progress, the profile settings with the
+    /// foot and structure sections, and the locked-item editor (counts, point and crease values,
+    /// mark/confirm/apply), above the base action row.
+    /// </summary>
+    protected override void BuildLayout() {
+        BuildFullLayout();
+        ControlFactory f = AppStartup.Controls;
+        saveProfileButton = f.CreateButton((a, d) => { SaveProfile(SceneState.GetSupportProfile()); SettingsManager.SaveSettings(SceneState.GetSettings(), string.Empty); }, LocalizedStrings.LocalizedText284(), null);
+        addProfileButton = f.CreateButton(OnSelectionRefreshed, "+", null);
+        resetButton = f.CreateButton(null, LocalizedStrings.ButtonResetText(), null);
+        headerFrame = f.CreateRuleSet(null);
+        headerFrame.SetValues(new float[] { 34, 33, 33 });
+        headerFrame.ApplyValues(new object[] { saveProfileButton, addProfileButton, resetButton });
+        selectButton = f.CreateButton(null, string.Empty, null);
+        removeButton = f.CreateButton(null, string.Empty, null);
+        objectsFrame = f.CreateRuleSet(null);
+        objectsFrame.SetValues(new float[] { 50, 50 });
+        objectsFrame.ApplyValues(new object[] { selectButton, removeButton });
+        runButton = f.CreateButton(null, string.Empty, IconCache.GetIcon(typeof(ShapeSketchPage), null));
+        progressBar = f.CreateProgressBar();
+        statusText = f.CreateLabel(string.Empty);
+        actionsFrame = f.CreateRuleSet(null);
+        actionsFrame.SetValues(new float[] { 100 });
+        actionsFrame.ApplyValues(new object[] { runButton });
+        actionsFrame.ApplyValues(new object[] { progressBar });
+        actionsFrame.ApplyValues(new object[] { statusText });
+        settingsModel = new SupportSettingsModel();
+        settingsModel.BuildParameterTree();
+        settingsDock = f.CreateDocumentStore();
+        settingsDock.SaveAs(nameof(settingsModel), LocalizedStrings.LocalizedText2213(), null);
+        settingsDock.AddNode(settingsModel.RootGroup, nameof(settingsModel), true);
+        settingsLabel = f.CreateGroup(LocalizedStrings.LocalizedText2213(), null);
+        settingsLabel.AddNode(settingsDock);
+        pointCountLabel = f.CreateGroup(string.Empty, null);
+        creaseCountLabel = f.CreateGroup(string.Empty, null);
+        SupportProfile profile = SceneState.GetSupportProfile();
+        spacingInput = f.CreateFloatInput(LocalizedStrings.SpacingLabelText(), profile.CriticalSurfaceDensity, 0.1f, 10f, 0.1f, "mm", string.Empty);
+        samplingSelector = f.CreateEnumSelector<PointSampling>(nameof(PointSampling), string.Empty);
+        fillCheck = f.CreateCheckBox(nameof(fillCheck), nameof(SupportProfile.CriticalSurfaceSampleBorder), profile.CriticalSurfaceSampleBorder);
+        rotationInput = f.CreateFloatInput(nameof(SupportProfile.CriticalSurfaceOffset), profile.CriticalSurfaceOffset, 0f, 10f, 0.1f, "mm", string.Empty);
+        pointCountLabel.AddNode(spacingInput);
+        pointCountLabel.AddNode(samplingSelector);
+        pointCountLabel.AddNode(fillCheck);
+        pointCountLabel.AddNode(rotationInput);
+        creaseThicknessInput = f.CreateFloatInput(nameof(SupportProfile.CreaseDensity), profile.CreaseDensity, 0.1f, 10f, 0.1f, "mm", string.Empty);
+        edgeCheck = f.CreateCheckBox(nameof(edgeCheck), nameof(SupportProfile.CreaseOffset), profile.CreaseOffset);
+        offsetInput = f.CreateFloatInput(nameof(SupportProfile.CreaseOffsetAmount), profile.CreaseOffsetAmount, 0f, 10f, 0.1f, "mm", string.Empty);
+        placementSelector = f.CreateEnumSelector<PointPlacement>(nameof(PointPlacement), string.Empty);
+        creaseCountLabel.AddNode(creaseThicknessInput);
+        creaseCountLabel.AddNode(edgeCheck);
+        creaseCountLabel.AddNode(offsetInput);
+        creaseCountLabel.AddNode(placementSelector);
+        markButton = f.CreateButton(null, string.Empty, null);
+        confirmButton = f.CreateButton(null, LocalizedStrings.TextDone(), null);
+        applyButton = f.CreateButton(null, LocalizedStrings.ApplyText(), null);
+        footerFrame = f.CreateRuleSet(null);
+        footerFrame.SetValues(new float[] { 34, 33, 33 });
+        footerFrame.ApplyValues(new object[] { markButton, confirmButton, applyButton });
+        profileFrame = f.CreateRuleSet(null);
+        profileFrame.SetValues(new float[] { 100 });
+        profileFrame.ApplyValues(new object[] { pointCountLabel });
+        profileFrame.ApplyValues(new object[] { creaseCountLabel });
+        profileFrame.ApplyValues(new object[] { footerFrame });
+        Owner.AddItems(new IPersistable[] { headerFrame, objectsFrame, actionsFrame, settingsLabel, profileFrame, tableLayout });
+    }
+
     protected override void OnInitializeLayout() {
         removeButton.AddClickHandler(OnRemoveClicked);
         runButton.AddClickHandler(OnRunClicked);
@@ -143,7 +231,7 @@ internal sealed class SupportController : PersistentControl {
         float thickness = SceneState.GetSupportProfile().CreaseDensity;
         foreach (ObjectGroup obj in GetTargetObjects()) {
             if (obj.SupportData != null) {
-                foreach (ModelItem item in obj.SupportData.GetItems().Where(i => i.IsLocked())) {
+                foreach (ModelItem item in obj.SupportData.GetOperations().Where(i => i.IsLocked())) {
                     PointFillElement fill = item as PointFillElement;
                     if (fill != null) {
                         spacing = fill.GetSpacing();
@@ -153,7 +241,7 @@ internal sealed class SupportController : PersistentControl {
                         pointCount++;
                     }
                     else {
-                        CreaseLine crease = item as CreaseLine;
+                        CreaseChainItem crease = item as CreaseChainItem;
                         if (crease != null) {
                             thickness = crease.GetThickness();
                             creaseCount++;
@@ -320,7 +408,7 @@ internal sealed class SupportController : PersistentControl {
             if (obj.SupportData != null) {
                 Vector33[] vertices = null;
                 Vector33[] normals = null;
-                foreach (ModelItem item in obj.SupportData.GetItems().ToList()) {
+                foreach (ModelItem item in obj.SupportData.GetOperations().ToList()) {
                     if (item.IsLocked()) {
                         // The first mesh's transformed vertices and normals are computed once per
                         // object, and only if it has a locked item. All of that object's items
@@ -340,8 +428,8 @@ internal sealed class SupportController : PersistentControl {
                         // The base height is the object's GetAngle value plus the first slicer
                         // layer height. For example, 5 plus 0.05 gives 5.05.
                         float height = obj.GetAngle() + SceneState.GetSlicer().GetLayer(0).Height;
-                        if (item is CreaseLine) {
-                            CreaseLine crease = (CreaseLine)item;
+                        if (item is CreaseChainItem) {
+                            CreaseChainItem crease = (CreaseChainItem)item;
                             // The panel values are stored on the item before DrawGeometry, so the
                             // new geometry uses them.
                             crease.SetThickness(thickness);
@@ -445,12 +533,12 @@ internal sealed class SupportController : PersistentControl {
         // The workspace is registered before Run, so a second press of the run button goes to
         // CancelGeneration instead of starting another run.
         SceneState.SetActiveWorkspace(generator);
-        generator.Run(detectAreas, placePoints, buildSupports);
+        generator.Start(detectAreas, placePoints, buildSupports);
         SceneState.ApplyViewSettings(false);
         runButton.SetTitle(LocalizedStrings.TextCancel());
         SetControlsEnabled(false);
         statusText.SetTitle(string.Empty);
-        progressBar.SetWidth(0);
+        progressBar.SetValue(0);
     }
     /// <summary>
     /// This may be called off the UI thread, so all work is marshalled. The log is written and the
@@ -505,7 +593,7 @@ internal sealed class SupportController : PersistentControl {
             // Progress is clamped to 0..100, so 150 shows 100 and -1 shows 0, and total is not
             // used.
             statusText.SetTitle(message.PadRight(100));
-            progressBar.SetWidth(MathUtil.Clamp(progress, 0, 100));
+            progressBar.SetValue(MathUtil.Clamp(progress, 0, 100));
         });
     }
     private void LoadProfile(SupportProfile profile) {

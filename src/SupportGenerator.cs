@@ -649,7 +649,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (length > minLength) {
                 EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                 flatSupportCount++;
-                GetCurrentObject().arge.GetOperations().Add(new CreaseLine(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
+                GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
                 foreach (List<HalfEdge> chain in chains) {
                     foreach (HalfEdge edge in chain) {
                         visited[edge.StartIndex] = true;
@@ -687,7 +687,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         }
                         EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                         flatSupportCount++;
-                        GetCurrentObject().arge.GetOperations().Add(new CreaseLine(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
+                        GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
                         foreach (List<HalfEdge> chain in chains) {
                             foreach (HalfEdge edge in chain) {
                                 visited[edge.StartIndex] = true;
@@ -843,7 +843,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 surfaceBased = true;
                 SupportCrossObject cross = new SupportCrossObject(GetCurrentObject(), positions, directions, surfaceBased, settings);
                 GetResultGroup().AddChild(new ObjectTracker(GetCurrentObject(), cross));
-            } else if (source is CreaseLine) {
+            } else if (source is CreaseChainItem) {
                 Queue<Node> queue = new Queue<Node>(group);
                 positions = new List<Vector33>();
                 directions = new List<Vector33>();
@@ -973,7 +973,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (amfo) {
                 return;
             }
-            if (item is CreaseLine) {
+            if (item is CreaseChainItem) {
                 if (item.GetVisible()) {
                     int before = GetCurrentObject().arge.GetObjects().Count;
                     item.DrawGeometry(GetMesh(), GetCurrentObject().arge.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), heights, GetContactFlags());
