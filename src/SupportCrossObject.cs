@@ -11,6 +11,19 @@ internal sealed class SupportCrossObject : AttachedObjectGroup, ISerializableSet
 {
 	public Int16 PropertyCount { get { return 0; } }
 
+	public SupportCrossObject() { }
+
+	/// <summary>
+	/// A cross support wall through the contact points, each reached along its direction. Surface
+	/// based points build one wall per column (points sharing X); other points build one wall in
+	/// their order.
+	/// </summary>
+	public SupportCrossObject(FCore.objects.ObjectGroup owner, List<Vector33> positions, List<Vector33> directions, bool surfaceBased, FCore.objects.FSupportCrossSettings settings)
+		: base(owner, settings, LocalizedStrings.LocalizedText2032478070())
+	{
+		AddSupportGeometry(positions.Select((p, i) => new VectorPair(p, directions[i])).ToList(), surfaceBased);
+	}
+
 	public void Serialize(SettingsWriter aWriter)
 	{
 		if (!SerializationHelper.SkipBaseProperties)
@@ -87,7 +100,7 @@ internal sealed class SupportCrossObject : AttachedObjectGroup, ISerializableSet
 			this.FMakeObject(aPositions, aPolys, aProps);
 		}
 
-		Mesh aPrims = new Mesh(SceneState.GetSettings().NodeLineColor, aPolys);
+		MeshModel aPrims = new MeshModel(SceneState.GetSettings().NodeLineColor, aPolys);
 
 		GetMeshes().Add(aPrims);
 	}

@@ -733,7 +733,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             float topDiameter = GetTopDiameter();
             float bottomDiameter = GetBottomDiameter();
             foreach (Node node in GetCurrentObject().arge.GetObjects().Where(n => n.IsValid)) {
-                PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).vtc(node, GetCurrentObject(), connectionBodies);
+                PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).Apply(node, GetCurrentObject(), connectionBodies);
             }
             foreach (SheetRegion region in GetTileGrid().cells) {
                 if (amfo) {
@@ -819,7 +819,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     private void BuildLattice(List<Node> nodes, ExportBatch batch) {
         List<Vector33> positions = nodes.Select(n => n.Position).ToList();
-        qt.jiq(positions, nodes.Select(n => n.TransformedReference).ToList(), GetProfile().SupportLatticeSetting, GetCurrentObject(), batch.Parts, batch.Supports, batch.Bases, GetTileGrid());
+        FSupportLattice.GenerateLattice(positions, nodes.Select(n => n.TransformedReference).ToList(), GetProfile().SupportLatticeSetting, GetCurrentObject(), batch.Parts, batch.Supports, batch.Bases, GetTileGrid());
     }
 
     private void BuildCrossSupports(List<Node> nodes) {
@@ -1209,7 +1209,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         try {
             SetSdfGrid(new VoxelSdfGrid(GetMesh(), voxelSize, false, 0f, false, true, GetVertices(), GetTriangleNormals()));
             // Set before Generate so that generation uses it.
-            GetSdfGrid().ajue = GetMiddleDiameter();
+            GetSdfGrid().Margin = GetMiddleDiameter();
             GetSdfGrid().Generate();
             GetTimingLog().Record(GetSdfGrid().GetElapsedMilliseconds(), EncodedStringTable.LookupString(-2032621108), true);
         } catch (Exception ex) {

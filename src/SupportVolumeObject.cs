@@ -72,7 +72,7 @@ internal sealed class SupportVolumeObject : AttachedObjectGroup, ISerializableSe
         triangles.AddRange(middle);
         triangles.AddRange(lowerTaper);
         triangles.AddRange(bottomBevel);
-        Mesh mesh = new Mesh(SceneState.GetSettings().NodeLineColor, triangles);
+        MeshModel mesh = new MeshModel(SceneState.GetSettings().NodeLineColor, triangles);
         GetChildren().Add(mesh);
     }
     public override void ApplyScale(float x, float y, float z) {
