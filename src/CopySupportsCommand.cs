@@ -9,10 +9,10 @@ sealed class CopySupportsCommand : CommandBase
 {
 	public CopySupportsCommand() : base(ResourceStrings.GetString(1582378868))
 	{
-		SetKey(ResourceStrings.GetString(1582535688));
+		SetCategory(ResourceStrings.GetString(1582535688));
 		SetName(ResourceStrings.GetString(1582449687));
-		SetCommandType(typeof(PresenterBase));
-		Id = 1038;
+		SetItemType(typeof(PresenterBase));
+		DefaultSize = 1038;
 		SetImage(ResourceStrings2.CopySupportsIcon());
 	}
 
@@ -36,25 +36,25 @@ sealed class CopySupportsCommand : CommandBase
 		// ResetBusyState is passed as the callback so the tool can clear the busy flag when it
 		// finishes.
 		var m = new SketchTool(ResourceStrings2.CopySupportsTitle(), new Action(ResetBusyState));
-		m.SetCancelable(false);
+		m.SetEnabled(false);
 
 		if (AppSettings.ShowDialog(m, false))
 		{
-			SetChecked(true);
-			SetBusy(true);
+			IsInteractive = true;
+			IsWaitingForInput = true;
 			// If the selection presenter cannot start, the command stays checked and busy until
 			// ResetBusyState runs.
 			if (AppHost.GetInstance().CanStart<SelectionPresenter>())
 			{
 				ISceneNode node = AppHost.Scene.FindNode(ResourceStrings.GetString(1582535688), false);
 				var presenter = new SelectionPresenter(node);
-				StartPresenter(presenter, node);
+				AddEntry(presenter, node);
 			}
 		}
 	}
 
 	public void ResetBusyState()
 	{
-		SetBusy(false);
+		IsWaitingForInput = false;
 	}
 }

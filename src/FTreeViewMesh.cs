@@ -4,6 +4,9 @@ using System.Linq;
 using VariousUtils;
 using wstring = System.String;
 
+// DataChunk is the layer record of a file format whose reader (Version, layerDefsOffset, GetExtraOffset3,
+// ResX/ResY) is not in the project, and nothing uses it; it is left out of the build until that format exists.
+#if LAYER_RECORD_FORMAT
 internal sealed class DataChunk : RasterLayer
 {
     public int DataOffset;
@@ -143,6 +146,7 @@ internal sealed class DataChunk : RasterLayer
     }
 }
 
+#endif
 
 internal sealed class SegmentShape : VisitorBase
 {

@@ -56,10 +56,10 @@ internal sealed class SupportCommand2 : CommandBase
 	protected override void OnChanged(EventArgs e)
 	{
 		base.OnChanged(e);
-		if (AppHost.ajpy().peh<ckw>())
+		if (AppHost.ajpy().peh<SupportSettingsPanel>())
 		{
 			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
-			ckw panel = new ckw(node);
+			SupportSettingsPanel panel = new SupportSettingsPanel(node);
 			pht(panel, node);
 		}
 	}

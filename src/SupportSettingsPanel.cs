@@ -76,6 +76,136 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
     /// </summary>
     private static bool isCreatingProfile;
 
+    /// <summary>The side panel of the automatic-support command (SupportCommand2).</summary>
+    public SupportSettingsPanel(ISceneNode node) : base(node, CommandRegistry.SupportCommand2)
+    {
+        LoadSettings();
+        EventBus.Instance().Subscribe<SelectionArgs>(OnSelectionChanged, GetInstanceId());
+        EventBus.Instance().Subscribe<ModelChangedArgs>(OnModelChanged, GetInstanceId());
+        EventBus.Instance().Subscribe<RefreshEvent>(OnRefresh, GetInstanceId());
+        EventBus.Instance().Subscribe<ChangedEventArgs>(OnChanged, GetInstanceId());
+        EventBus.Instance().Subscribe<ProfileLoadedEvent>(OnProfileLoaded, GetInstanceId());
+        EventBus.Instance().Subscribe<ResetArgs>(OnReset, GetInstanceId());
+        RefreshState();
+    }
+
+    /// <summary>
+    /// Profile row, the run row (generate, select, extract, progress, status), then one page per
+    /// settings group (density and placement, tips, structure, foot, internal, locked overlays),
+    /// above the panel's main row.
+    /// </summary>
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        ToolkitFactory f = AppHost.ajpg;
+        profileHeader = f.CreateContainer(LocalizedStrings.LocalizedText2213(), null);
+        createProfileButton = f.CreateImageButton((s, e) => { SaveControlsToProfile(AppSettings.GetSupportProfile()); ProjectActions.SaveSettings(AppSettings.GetSettings(), string.Empty); }, LocalizedStrings.LocalizedText284(), null);
+        profileSelectButton = f.CreateImageButton(OnSettingsUpdated, "+", null);
+        resetButton = f.CreateImageButton(null, LocalizedStrings.ButtonResetText(), null);
+        IDisplaySettings profileRow = f.CreateSelectableItem(null);
+        profileRow.SetPalette(new float[] { 34, 33, 33 });
+        profileRow.SetOptions(new object[] { createProfileButton, profileSelectButton, resetButton });
+        profileHeader.AddChild(profileRow);
+
+        generateButton = f.CreateImageButton(null, LocalizedStrings.TextGenerate(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+        selectObjectsButton = f.CreateImageButton(null, string.Empty, null);
+        extractButton = f.CreateImageButton(null, string.Empty, null);
+        progressBar = f.CreateProgressIndicator();
+        statusLabel = f.CreateThemedLabel(string.Empty);
+        IDisplaySettings runRow = f.CreateSelectableItem(null);
+        runRow.SetPalette(new float[] { 34, 33, 33 });
+        runRow.SetOptions(new object[] { generateButton, selectObjectsButton, extractButton });
+        runRow.SetOptions(new object[] { progressBar });
+        runRow.SetOptions(new object[] { statusLabel });
+        profileHeader.AddChild(runRow);
+
+        densityGroup = Table(f);
+        densityInput = f.CreatePercentRange(nameof(SupportProfile.Density), 50, 1, 100, 1, "%", false);
+        criticalAngleInput = f.CreatePercentRange(nameof(SupportProfile.CriticalAngle), 45, 0, 90, 1, "°", false);
+        spacingInput = f.CreateUnitInput(LocalizedStrings.SpacingLabelText(), 1f, 0.1f, 20f, 0.1f, "mm");
+        pointPlacementOption = f.CreateEnumComboBox<PointPlacement>(nameof(SupportProfile.PointPlacement));
+        pointSamplingOption = f.CreateEnumComboBox<PointSampling>(nameof(SupportProfile.PointSampling));
+        Rows(densityGroup, densityInput, criticalAngleInput, spacingInput, pointPlacementOption, pointSamplingOption);
+        placementGroup = Table(f);
+        placeAboveBaseToggle = f.CreateTextItem(nameof(SupportProfile.PlaceAboveBase), string.Empty);
+        placeAboveBaseAmountInput = f.CreateUnitInput(nameof(SupportProfile.PlaceAboveBaseAmount), 5f, 0f, 50f, 0.5f, "mm");
+        ignoreSmallCreasesToggle = f.CreateTextItem(nameof(SupportProfile.IgnoreSmallCreases), string.Empty);
+        ignoreSmallCreasesInput = f.CreateUnitInput(nameof(SupportProfile.IgnoreSmallCreasesAmount), 1f, 0f, 50f, 0.1f, "mm");
+        ignoreSmallSurfacesToggle = f.CreateTextItem(nameof(SupportProfile.IgnoreSmallSurfaces), string.Empty);
+        ignoreSmallSurfacesInput = f.CreateUnitInput(nameof(SupportProfile.IgnoreSmallSurfacesAmount), 1f, 0f, 50f, 0.1f, "mm²");
+        creaseOffsetToggle = f.CreateTextItem(nameof(SupportProfile.CreaseOffset), string.Empty);
+        creaseOffsetAmountInput = f.CreateUnitInput(nameof(SupportProfile.CreaseOffsetAmount), 0.5f, 0f, 10f, 0.1f, "mm");
+        Rows(placementGroup, placeAboveBaseToggle, placeAboveBaseAmountInput, ignoreSmallCreasesToggle, ignoreSmallCreasesInput, ignoreSmallSurfacesToggle, ignoreSmallSurfacesInput, creaseOffsetToggle, creaseOffsetAmountInput);
+
+        tipGroup = Table(f);
+        tipDiameterInput = f.CreateUnitInput(nameof(SupportProfile.TipDiameter), 0.4f, 0.05f, 5f, 0.05f, "mm");
+        tipBeamDiameterInput = f.CreateUnitInput(nameof(SupportProfile.TipBeamDiameter), 0.8f, 0.05f, 5f, 0.05f, "mm");
+        tipContactDepthInput = f.CreateUnitInput(nameof(SupportProfile.TipContactDepth), 0.2f, 0f, 5f, 0.05f, "mm");
+        topBeamLengthInput = f.CreateUnitInput(nameof(SupportProfile.TopBeamLength), 2f, 0f, 20f, 0.1f, "mm");
+        topBeamJointInput = f.CreateUnitInput(nameof(SupportProfile.TopBeamJointMultiplier), 1.5f, 1f, 5f, 0.1f, "x");
+        Rows(tipGroup, tipDiameterInput, tipBeamDiameterInput, tipContactDepthInput, topBeamLengthInput, topBeamJointInput);
+
+        structureGroup = Table(f);
+        structureTypeOption = f.CreateEnumComboBox<SupportStructureType>(nameof(SupportProfile.SupportStructureType));
+        diameterInput = f.CreateUnitInput(nameof(SupportProfile.Diameter), 1f, 0.1f, 10f, 0.1f, "mm");
+        diameterWideningInput = f.CreateUnitInput(nameof(SupportProfile.DiameterWideningFactor), 1f, 0f, 5f, 0.1f, "x");
+        structureSegmentsToggle = f.CreateTextItem(nameof(SupportProfile.StructureSegments), string.Empty);
+        segmentsXInput = f.CreateUnitInput(nameof(SupportProfile.StructureSegmentsX), 1f, 1f, 20f, 1f, "-");
+        segmentsYInput = f.CreateUnitInput(nameof(SupportProfile.StructureSegmentsY), 1f, 1f, 20f, 1f, "-");
+        Rows(structureGroup, structureTypeOption, diameterInput, diameterWideningInput, structureSegmentsToggle, segmentsXInput, segmentsYInput);
+
+        footGroup = Table(f);
+        footHeightInput = f.CreateUnitInput(nameof(SupportProfile.FootHeight), 1f, 0f, 10f, 0.1f, "mm");
+        footBaseplateToggle = f.CreateTextItem(nameof(SupportProfile.FootAddBaseplate), string.Empty);
+        absoluteFootSizesToggle = f.CreateTextItem(nameof(SupportProfile.FootAbsoluteFootSizes), string.Empty);
+        footDiameterTopInput = f.CreateUnitInput(nameof(SupportProfile.FootDiameterTop), 1f, 0.1f, 20f, 0.1f, "mm");
+        footDiameterBottomInput = f.CreateUnitInput(nameof(SupportProfile.FootDiameterBottom), 2f, 0.1f, 20f, 0.1f, "mm");
+        Rows(footGroup, footHeightInput, footBaseplateToggle, absoluteFootSizesToggle, footDiameterTopInput, footDiameterBottomInput);
+
+        internalGroup = Table(f);
+        internalSupportsToggle = f.CreateTextItem(nameof(SupportProfile.InternalSupports), string.Empty);
+        internalFeetCountInput = f.CreateNumericUpDown(nameof(SupportProfile.InternalSupportFeetCount), 3, 1, 20, 1, "-");
+        lowerBorderPropsToggle = f.CreateTextItem(nameof(SupportProfile.InternalSupportsLowerBorderProps), string.Empty);
+        lowerBorderInput = f.CreateUnitInput(nameof(SupportProfile.InternalSupportsLowerBorder), 1f, 0f, 50f, 0.1f, "mm");
+        Rows(internalGroup, internalSupportsToggle, internalFeetCountInput, lowerBorderPropsToggle, lowerBorderInput);
+
+        overlayGroup = Table(f);
+        overlaySpacingInput = f.CreateUnitInput(LocalizedStrings.SpacingLabelText(), 1f, 0.1f, 20f, 0.1f, "mm");
+        refreshSupportsButton = f.CreateImageButton(null, string.Empty, null);
+        confirmButton = f.CreateImageButton(null, LocalizedStrings.TextDone(), null);
+        applyOverlaysButton = f.CreateImageButton(null, LocalizedStrings.ApplyText(), null);
+        Rows(overlayGroup, overlaySpacingInput);
+        overlayGroup.SetOptions(new object[] { refreshSupportsButton, confirmButton });
+        overlayGroup.SetOptions(new object[] { applyOverlaysButton, string.Empty });
+
+        rootNode = f.CreateDefaultStyle();
+        rootNode.AddLink(nameof(densityGroup), nameof(SupportProfile.Density), densityGroup, true);
+        rootNode.AddLink(nameof(placementGroup), nameof(SupportProfile.PointPlacement), placementGroup, false);
+        rootNode.AddLink(nameof(tipGroup), nameof(SupportProfile.TipDiameter), tipGroup, false);
+        rootNode.AddLink(nameof(structureGroup), nameof(SupportProfile.SupportStructureType), structureGroup, false);
+        rootNode.AddLink(nameof(footGroup), nameof(SupportProfile.FootHeight), footGroup, false);
+        rootNode.AddLink(nameof(internalGroup), nameof(SupportProfile.InternalSupports), internalGroup, false);
+        rootNode.AddLink(nameof(overlayGroup), LocalizedStrings.TextDone(), overlayGroup, false);
+        BindingManager.AddChildren(new IPropertyBag[] { profileHeader, rootNode, ContentBag });
+    }
+
+    /// <summary>A two-column (caption, input) table.</summary>
+    private static IDisplaySettings Table(ToolkitFactory f)
+    {
+        IDisplaySettings table = f.CreateSelectableItem(null);
+        table.SetPalette(new float[] { 60, 40 });
+        return table;
+    }
+
+    /// <summary>One row per input, its caption (tag) beside it.</summary>
+    private static void Rows(IDisplaySettings table, params IPropertyBag[] inputs)
+    {
+        foreach (IPropertyBag input in inputs)
+        {
+            table.SetOptions(new object[] { input.Tag(), input });
+        }
+    }
+
     protected override void OnLoaded()
     {
         extractButton.AddClickedHandler(new EventHandler(OnExtractClicked));
@@ -112,7 +242,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
             // pendingModels.
             task.SetStartAction(new Action(ShowSupportDialog));
             AppSettings.SetTool(task, false);
-            CommandRegistry.Current.SetApplyVisible(true);
+            RefreshState();
         }));
         refreshSupportsButton.AddClickedHandler(new EventHandler(OnRefreshClicked));
         confirmButton.AddClickedHandler(new EventHandler(OnConfirmClicked));
@@ -368,7 +498,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
 
     private void OnConfirmClicked(object sender, EventArgs e)
     {
-        CommandRegistry.Current.Apply();
+        AppSettings.ActiveMode.Confirm();
     }
 
     private void OnRefreshClicked(object sender, EventArgs e)
@@ -402,7 +532,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
         tool.SetLocked(true);
         tool.SetStartAction(new Action(ShowSupportDialog));
         AppSettings.SetTool(tool, false);
-        CommandRegistry.Current.SetApplyVisible(true);
+        RefreshState();
     }
 
     private void StopGeneration()
