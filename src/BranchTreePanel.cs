@@ -270,7 +270,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 				break;
 			}
 		}
-		mesh.smy = true;
+		mesh.IsLocked = true;
 		return mesh;
 	}
 

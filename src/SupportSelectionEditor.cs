@@ -130,7 +130,7 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 		options.Normal1 = normal1;
 		options.Normal2 = normal2;
 		options.Point2Secondary = point2;
-		options.Placement = placementItem.GetSelected();
+		options.Placement = placementItem.GetValue();
 		options.Targets.Add(currentModel);
 
 		return options;

@@ -84,6 +84,16 @@ internal sealed partial class SupportSettingsEditor : PanelBase
 	}
 
 	#endregion
+
+	/// <summary>Lets the editor's window scroll when its content is taller than the window.</summary>
+	private void SetAutoScroll(bool value)
+	{
+		if (LanguageControl is System.Windows.Forms.ScrollableControl window)
+		{
+			window.AutoScroll = value;
+		}
+	}
+
 	private void OnResetDensity(object a, EventArgs e)
 	{
 		model.SetDensity(0.5f);
