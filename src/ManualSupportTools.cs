@@ -43,6 +43,24 @@ internal static class ManualSupportTools
         SceneState.undoHistory.mdn(changes, false);
     }
 
+    /// <summary>
+    /// Gives a new sprue or support object its part, settings and name before its geometry is
+    /// built, and returns it.
+    /// </summary>
+    public static T Prepare<T>(T item, ObjectGroup part, FAttachedObjectSettings settings, string name) where T : AttachedObjectGroup
+    {
+        item.SetOwner(part);
+        item.SetSettings(settings);
+        item.Name = name;
+        return item;
+    }
+
+    /// <summary>Adds the object to its part through the undo history.</summary>
+    public static void Add(AttachedObjectGroup item)
+    {
+        SceneState.undoHistory.mdn(new ObjectTracker(item.GetOwner(), item), false);
+    }
+
     public static void DrawLine(Vector33 from, Vector33 to)
     {
         AppStartup.GetMainWindow().lza.AddNodeLine(from, to, SceneState.GetSettings().NodeLineColor, 2f);

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+
+/// <summary>
+/// Handlers of the sprue place tools: each builds its sprue object from the points picked on a part
+/// and adds it to that part as one undo step.
+/// </summary>
+internal sealed partial class SprueBarCommand
+{
+    /// <summary>A sprue bar along the picked points, its ends moved out along their normals.</summary>
+    public void PlaceSprueBar()
+    {
+        List<HelperTip> picks = ManualSupportTools.Picks();
+        if (ManualSupportTools.PickedPart() == null)
+        {
+            return;
+        }
+        SprueBarBuilder bar = ManualSupportTools.Prepare(new SprueBarBuilder(), picks.First().Target, SceneState.GetSettings().SprueBarSettings, LocalizedStrings.LocalizedText1603());
+        bar.BuildSprue(picks.Select(p => p.Position).ToList(), picks.Select(p => p.Alignment).ToList());
+        ManualSupportTools.Add(bar);
+    }
+}
+
+internal sealed partial class SprueReservoirPage
+{
+    /// <summary>A reservoir from the first picked point to the second.</summary>
+    public void OnConfirmed()
+    {
+        List<HelperTip> picks = ManualSupportTools.Picks();
+        if (picks == null || picks.Count < 2 || picks[0].Target == null)
+        {
+            return;
+        }
+        SprueReservoirElement reservoir = ManualSupportTools.Prepare(new SprueReservoirElement(), picks[0].Target, SceneState.GetSettings().SprueReservoirInternalSettings, LocalizedStrings.LocalizedText1623());
+        reservoir.BuildGeometry(picks[0].Position, picks[1].Position);
+        ManualSupportTools.Add(reservoir);
+    }
+}
+
+internal sealed partial class SprueSettingsPage
+{
+    /// <summary>
+    /// A long sprue from the first picked point to the second, split into segments about two middle
+    /// diameters long (at least one).
+    /// </summary>
+    public void ApplyTool()
+    {
+        List<HelperTip> picks = ManualSupportTools.Picks();
+        if (picks == null || picks.Count < 2 || picks[0].Target == null)
+        {
+            return;
+        }
+        FSprueLongSettings settings = SceneState.GetSettings().SprueLongSettings;
+        float length = (picks[1].Position - picks[0].Position).Length();
+        int segments = Math.Max(1, (int)Math.Ceiling(length / Math.Max(2f * settings.DiameterMiddle, 0.1f)));
+        SprueLongAttachment sprue = ManualSupportTools.Prepare(new SprueLongAttachment(), picks[0].Target, settings, LocalizedStrings.LocalizedText1643());
+        sprue.BuildSprue(picks[0].Position, picks[1].Position, segments);
+        ManualSupportTools.Add(sprue);
+    }
+}
+
+internal sealed partial class SprueStarSettingsPlugin
+{
+    /// <summary>A sprue star joining the picked points at their centre.</summary>
+    public void OnConfirmed()
+    {
+        List<HelperTip> picks = ManualSupportTools.Picks();
+        if (ManualSupportTools.PickedPart() == null)
+        {
+            return;
+        }
+        SprueStarPart star = ManualSupportTools.Prepare(new SprueStarPart(), picks.First().Target, SceneState.GetSettings().SprueStarInternalSettings, LocalizedStrings.LocalizedText1633());
+        star.AddSegments(picks.Select(p => p.Position).ToList());
+        ManualSupportTools.Add(star);
+    }
+}
