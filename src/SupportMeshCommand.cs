@@ -25,6 +25,6 @@ internal sealed class SupportMeshCommand : ElementBase2
         base.OnChanged(e);
 
         // Base handling runs first, then every change opens the ViewHost view in the main window.
-        AppStartup.GetMainWindow().ShowView<ViewHost>();
+        new ViewHost().Show();
     }
 }

@@ -15,6 +15,34 @@ internal sealed class SupportSettingsPanel2 : ChartViewBase {
     private INamedItem _secondNameItem;
     private IDisplaySettings _secondDisplaySettings;
 
+    /// <summary>
+    /// The support geometry page of a profile: a size preset (small to extra large) and the
+    /// height, width, depth and geometry type the primary action applies to the profile.
+    /// </summary>
+    public SupportSettingsPanel2(ItemEventArgs model, SupportProfile profile) : base(model, LocalizedStrings.LocalizedText2213()) {
+        selectedParameters = profile;
+        ToolkitFactory f = AppHost.ajpg;
+        BuildChart(true);
+        _nameItem = f.CreateContainer(LocalizedStrings.LocalizedText2213(), null);
+        _displaySettings = f.CreateSelectableItem(null);
+        _displaySettings.SetPalette(new float[] { 60, 40 });
+        _presetSelector = f.CreatePercentRange("Preset", 1, 0, 4, 1, string.Empty, true);
+        _heightValue = f.CreateUnitInput(nameof(Point3F.Y), 1f, 0f, 100f, 0.1f, "mm");
+        _widthValue = f.CreateUnitInput(nameof(Point3F.X), 1f, 0f, 100f, 0.1f, "mm");
+        _depthValue = f.CreateUnitInput(nameof(Point3F.Z), 1f, 0f, 100f, 0.1f, "mm");
+        _geometryType = f.CreateEnumComboBox<FSupportGeometryType>(nameof(FSupportGeometryType));
+        foreach (IPropertyBag input in new IPropertyBag[] { _presetSelector, _heightValue, _widthValue, _depthValue, _geometryType }) {
+            _displaySettings.SetOptions(new object[] { input.Tag(), input });
+        }
+        _nameItem.AddChild(_displaySettings);
+        _secondNameItem = f.CreateContainer(string.Empty, null);
+        _secondDisplaySettings = layout;
+        _secondNameItem.AddChild(_secondDisplaySettings);
+        _presetSelector.AddChangedHandler(new EventHandler(OnPresetChanged));
+        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { _nameItem, _secondNameItem });
+        LoadValues(SupportProfile.CreateMediumPreset());
+    }
+
     protected override void OnSecondaryChanged(object sender, EventArgs e) {
     }
 
