@@ -57,7 +57,14 @@ internal sealed partial class InkjetSupport : ChildItem, IModelProvider
 		return supp;
 	}
 
-	public override long FreeMemory()
+	/// <summary>The model releases its items' resources here (DisposeResources); the texture goes with the meshes.</summary>
+	public override void DisposeUnusedChildren()
+	{
+		FreeMemory();
+		base.DisposeUnusedChildren();
+	}
+
+	public long FreeMemory()
 	{
 		if (GetActiveSupport() != null)
 		{
@@ -94,7 +101,14 @@ internal sealed partial class InkjetSupport : ChildItem, IModelProvider
 		}
 	}
 
-	public override void BeforeRender()
+	/// <summary>The support texture is made ready before the children are drawn.</summary>
+	public override void Render()
+	{
+		BeforeRender();
+		base.Render();
+	}
+
+	public void BeforeRender()
 	{
 		// Support preparation is skipped while an overlay, refresh, drain or slice is active.
 		if (AppSettings.IsOverlayShown || AppSettings.GetIsRefreshing() || AppSettings.IsDrainEnabled || AppSettings.isSliceActive)
@@ -115,7 +129,10 @@ internal sealed partial class InkjetSupport : ChildItem, IModelProvider
 		Matrix4.CreateTranslation(-center.X, -center.Y, -height);
 	}
 
-	public override void UpdateTransform(Matrix4 movedMatrix, bool forceRebulidSupport)
+	/// <summary>The model hands its matrix to its children here; a rotation rebuilds the support texture.</summary>
+	public override void ApplyMatrix(Matrix4 matrix, bool force) => UpdateTransform(matrix, force);
+
+	public void UpdateTransform(Matrix4 movedMatrix, bool forceRebulidSupport)
 	{
 		// A rebuild needs an existing support and either a non-zero rotation or a forced request.
 		if (GetActiveSupport() != null)
@@ -128,5 +145,40 @@ internal sealed partial class InkjetSupport : ChildItem, IModelProvider
 				PrepareSupport();
 			}
 		}
+	}
+	/// <summary>
+	/// Renders the model's top-down silhouette (the area the inkjet support fills under it) into the
+	/// support texture: 512 pixels wide with a 5-pixel border, the height following the model's
+	/// footprint, support-coloured where the model is and clear elsewhere.
+	/// </summary>
+	private void PrepareSupport()
+	{
+		const int width = 512;
+		const int border = 5;
+		BoundingBox box = GetModel().GetSecondaryBox();
+		float sizeX = box.GetMax().X - box.GetMin().X;
+		float sizeY = box.GetMax().Y - box.GetMin().Y;
+		if (sizeX <= 0f || sizeY <= 0f)
+		{
+			return;
+		}
+		int height = (int)(sizeY / sizeX * (width - 2 * border)) + 2 * border;
+		byte[] mask = GetModel().RenderBitmap(width, border, true, false);
+		SkiaSharp.SKColor color = AppSettings.GetSettings().NodeColor;
+		byte[] rgba = new byte[mask.Length * 4];
+		for (int i = 0; i < mask.Length; i++)
+		{
+			if (mask[i] == 0)
+			{
+				continue;
+			}
+			rgba[i * 4] = color.Red;
+			rgba[i * 4 + 1] = color.Green;
+			rgba[i * 4 + 2] = color.Blue;
+			rgba[i * 4 + 3] = color.Alpha;
+		}
+		GlTexture texture = GetActiveSupport() ?? new GlTexture(nameof(InkjetSupport));
+		texture.LoadRaw(rgba, width, Math.Min(height, mask.Length / width), BufferFlags.Rgba);
+		SetActiveSupport(texture);
 	}
 }
