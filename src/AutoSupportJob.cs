@@ -99,7 +99,8 @@ internal sealed class AutoSupportJob : BackgroundJob
         foreach (AttachedObjectGroup support in group.GetChildren())
         {
             ChildItem item = new ChildItem(model, support.GetSettings(), support.Name);
-            foreach (MeshModel part in support.GetMeshes())
+            // A lattice is tessellated (its beams and nodes become triangles); other supports hand over their meshes.
+            foreach (MeshModel part in support.CreateRenderGroups())
             {
                 Mesh mesh = new Mesh(part.GetColor());
                 mesh.SetVertices(part.GetTransformedVertices());
