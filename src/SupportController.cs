@@ -47,14 +47,15 @@ internal sealed class SupportController : PersistentControl {
 
     /// <summary>
     /// The automatic-support panel. lattice is set when the power-lattice command opens it: the
-    /// profile's structure then starts as LargeLattice.
+    /// panel's structure type then starts as LargeLattice (the profile takes it when it is saved or
+    /// a run starts).
     /// </summary>
     public SupportController(IToolItem owner, bool lattice) : base(owner, LocalizedStrings.LocalizedText2213(), typeof(SupportController)) {
         pendingObjects = new List<ObjectGroup>();
-        if (lattice && PowerLatticeCommand.HasLicense()) {
-            SceneState.GetSupportProfile().SupportStructureType = SupportStructureType.LargeLattice;
-        }
         InitializeUI();
+        if (lattice) {
+            settingsModel.SetStructureType(SupportStructureType.LargeLattice);
+        }
         MessageBus.GetInstance().Subscribe<RefreshEvent>(OnRefreshEvent, GetInstanceId());
         MessageBus.GetInstance().Subscribe<ViewChangedMessage>(OnViewChanged, GetInstanceId());
         MessageBus.GetInstance().Subscribe<RefreshArgs>(OnRefreshArgs, GetInstanceId());
