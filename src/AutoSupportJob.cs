@@ -57,6 +57,13 @@ internal sealed class AutoSupportJob : BackgroundJob
         {
             if (model?.GetMeshes() == null || model.GetMeshes().Count == 0)
                 continue;
+            // The model itself is lifted above the base (as the generator lifts a group), so the
+            // group below is made where the model ends up and the generator leaves it in place.
+            if (analyze && profile.PlaceAboveBase && Math.Abs(model.GetBaseHeight() + profile.PlaceAboveBaseAmount - model.GetPrimaryBox().GetMin().Z) > 0.001f)
+            {
+                model.AdjustHeight(profile.PlaceAboveBaseAmount);
+                model.RefreshBoxes();
+            }
             groups.Add(ToGroup(model), model);
         }
         if (groups.Count > 0 && !hasFailed)
@@ -74,10 +81,12 @@ internal sealed class AutoSupportJob : BackgroundJob
         notify?.Invoke(failed || hasFailed, null);
     }
 
-    /// <summary>The context's meshes as one group, placed where the context is.</summary>
+    /// <summary>The context's meshes as one group, placed where the context is, on the same floor.</summary>
     private static ObjectGroup ToGroup(RenderContext model)
     {
         ObjectGroup group = new ObjectGroup(model.Name);
+        // The group's floor is the model's base height.
+        group.SetAngle(model.GetBaseHeight());
         foreach (Mesh mesh in model.GetMeshes())
         {
             List<Triangle6> faces = new List<Triangle6>();
