@@ -18,6 +18,7 @@ internal sealed class AutoSupportJob : BackgroundJob
     private bool analyze;
     private bool place;
     private bool build;
+    private SupportGenerator generator;
 
     /// <param name="largeLattice">Set by the power-lattice panel: the structure becomes LargeLattice.</param>
     public AutoSupportJob(LogCallback log, NotifyHandler notify, List<RenderContext> models, SupportProfile profile, bool largeLattice)
@@ -49,6 +50,13 @@ internal sealed class AutoSupportJob : BackgroundJob
         Start2(synchronous);
     }
 
+    /// <summary>Cancelling the job cancels the generator it runs.</summary>
+    public override void Cancel()
+    {
+        base.Cancel();
+        generator?.Cancel();
+    }
+
     protected override void Execute()
     {
         bool failed = false;
@@ -69,12 +77,14 @@ internal sealed class AutoSupportJob : BackgroundJob
         if (groups.Count > 0 && !hasFailed)
         {
             // The generator reports its end through the callback; it runs on this thread.
-            SupportGenerator generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
+            generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
             generator.StartImmediate(analyze, place, build);
             failed |= generator.HasFailed();
+            // A cancelled or failed run hands nothing back.
             foreach (KeyValuePair<ObjectGroup, RenderContext> pair in groups)
             {
-                AddSupportsTo(pair.Value, pair.Key);
+                if (!failed && !hasFailed)
+                    AddSupportsTo(pair.Value, pair.Key);
             }
         }
         isRunning = false;
