@@ -389,8 +389,7 @@ internal sealed class PreviewComponent : SettingsPanelBase
     }
     else
       this.SaveToProfile(supportProfile);
-    // The generator works on the scene's part groups: those of the target models, matched by id.
-    SupportGenerator job = new SupportGenerator(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), SceneState.stlObjects.Where(g => models.Any(m => m.Id == g.Id)).ToList(), supportProfile);
+    AutoSupportJob job = new AutoSupportJob(new LogCallback(this.OnProgress), new NotifyHandler(this.OnJobCompleted), models, supportProfile, true);
     // The job is set as active view before it starts. From this point GenerateOrCancelSupports
     // cancels, and RefreshControls does nothing.
     AppSettings.SetActiveView(job);

@@ -649,7 +649,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (length > minLength) {
                 EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                 flatSupportCount++;
-                GetCurrentObject().arge.GetOperations().Add(new CreaseLine(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
+                GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
                 foreach (List<HalfEdge> chain in chains) {
                     foreach (HalfEdge edge in chain) {
                         visited[edge.StartIndex] = true;
@@ -687,7 +687,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         }
                         EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                         flatSupportCount++;
-                        GetCurrentObject().arge.GetOperations().Add(new CreaseLine(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
+                        GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
                         foreach (List<HalfEdge> chain in chains) {
                             foreach (HalfEdge edge in chain) {
                                 visited[edge.StartIndex] = true;
@@ -733,7 +733,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             float topDiameter = GetTopDiameter();
             float bottomDiameter = GetBottomDiameter();
             foreach (Node node in GetCurrentObject().arge.GetObjects().Where(n => n.IsValid)) {
-                PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).vtc(node, GetCurrentObject(), connectionBodies);
+                PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).Apply(node, GetCurrentObject(), connectionBodies);
             }
             foreach (SheetRegion region in GetTileGrid().cells) {
                 if (amfo) {
@@ -819,7 +819,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     private void BuildLattice(List<Node> nodes, ExportBatch batch) {
         List<Vector33> positions = nodes.Select(n => n.Position).ToList();
-        qt.jiq(positions, nodes.Select(n => n.TransformedReference).ToList(), GetProfile().SupportLatticeSetting, GetCurrentObject(), batch.Parts, batch.Supports, batch.Bases, GetTileGrid());
+        FSupportLattice.GenerateLattice(positions, nodes.Select(n => n.TransformedReference).ToList(), GetProfile().SupportLatticeSetting, GetCurrentObject(), batch.Parts, batch.Supports, batch.Bases, GetTileGrid());
     }
 
     private void BuildCrossSupports(List<Node> nodes) {
@@ -843,7 +843,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 surfaceBased = true;
                 SupportCrossObject cross = new SupportCrossObject(GetCurrentObject(), positions, directions, surfaceBased, settings);
                 GetResultGroup().AddChild(new ObjectTracker(GetCurrentObject(), cross));
-            } else if (source is CreaseLine) {
+            } else if (source is CreaseChainItem) {
                 Queue<Node> queue = new Queue<Node>(group);
                 positions = new List<Vector33>();
                 directions = new List<Vector33>();
@@ -973,7 +973,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (amfo) {
                 return;
             }
-            if (item is CreaseLine) {
+            if (item is CreaseChainItem) {
                 if (item.GetVisible()) {
                     int before = GetCurrentObject().arge.GetObjects().Count;
                     item.DrawGeometry(GetMesh(), GetCurrentObject().arge.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), heights, GetContactFlags());
@@ -1209,7 +1209,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         try {
             SetSdfGrid(new VoxelSdfGrid(GetMesh(), voxelSize, false, 0f, false, true, GetVertices(), GetTriangleNormals()));
             // Set before Generate so that generation uses it.
-            GetSdfGrid().ajue = GetMiddleDiameter();
+            GetSdfGrid().Margin = GetMiddleDiameter();
             GetSdfGrid().Generate();
             GetTimingLog().Record(GetSdfGrid().GetElapsedMilliseconds(), EncodedStringTable.LookupString(-2032621108), true);
         } catch (Exception ex) {
