@@ -28,6 +28,38 @@ internal sealed class GCodeExportPage : PanelBase
     private IFrameSettings gcodeLayout;
     private IOptionItem lineFormatItem;
     private IOptionItem additionalItem;
+
+    /// <summary>
+    /// Creates the editors for the machine's templates and fills them from the machine. The
+    /// extra keywords are the variable names of Machine and PrintProfile the templates may use.
+    /// </summary>
+    public GCodeExportPage(IPrintMachine window, Machine machine)
+        : base(window, LocalizedStrings.ResourceText034(), true, true, false)
+    {
+        this.machine = machine;
+        extraKeywords = new ReportBuilder(typeof(Machine), typeof(PrintProfile)).Groups
+            .SelectMany(g => g.Items).Select(x => x.GetSource()).Distinct().ToList();
+        mainLayout = AppStartup.Controls.CreateFrame(null);
+        fileSettingsLayout = AppStartup.Controls.CreateFrame(null);
+        buttonLayout = AppStartup.Controls.CreateFrame(null);
+        gcodeLayout = AppStartup.Controls.CreateFrame(null);
+        fileSettingsGroup = AppStartup.Controls.CreateGroup(LocalizedStrings.ResourceText034());
+        fileNameItem = AppStartup.Controls.CreateNamedItem("GcodeFilename");
+        lineEndingSelector = AppStartup.Controls.CreateEnumSelector<GCodeEndOfLineChar>("GCodeLineEnding", string.Empty);
+        lineFormatItem = AppStartup.Controls.CreateNamedItem("GCodeLineFormat");
+        additionalItem = AppStartup.Controls.CreateNamedItem("Keywords");
+        firstButton = AppStartup.Controls.CreateButton(OnValidateClicked, "Validate");
+        secondButton = AppStartup.Controls.CreateButton(OnTestExportClicked, "Test export");
+        thirdButton = AppStartup.Controls.CreateButton(OnHelpClicked, "Help");
+        InitializeLayout();
+        startGCodeBox.Text = machine.GCodeStart ?? string.Empty;
+        layerGCodeBox.Text = machine.GCodeLayer ?? string.Empty;
+        endGCodeBox.Text = machine.GCodeEnd ?? string.Empty;
+        fileNameItem.SetTitle(machine.GcodeFilename ?? string.Empty);
+        lineEndingSelector.SetSelectedEnum(machine.GCodeLineEnding);
+        lineFormatItem.SetTitle(machine.GCodeLineFormat ?? string.Empty);
+        additionalItem.SetTitle(string.Join(", ", extraKeywords));
+    }
     
     private void InitializeLayout()
     {

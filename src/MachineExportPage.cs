@@ -29,6 +29,69 @@ internal sealed class MachineExportPage : PanelBase
 
     #endregion
 
+    /// <summary>
+    /// Creates the editor for one export file of the machine: file name and type, the preview
+    /// image options and the text content. The controls start with the file's stored values.
+    /// </summary>
+    public MachineExportPage(IPrintMachine window, Machine machine, MachineExportFile exportFile)
+        : base(window, exportFile.FFileName, true, true, false)
+    {
+        currentMachine = machine;
+        currentMachineExportFile = exportFile;
+        ControlFactory f = AppStartup.Controls;
+        lbl_exportfilename = f.CreateGroup("Export file");
+        frame_exportfile = f.CreateFrame(null);
+        cb_exportfiletype = f.CreateEnumSelector<MachineExportFileType>("FTypeId", string.Empty);
+        tb_exportfilename = f.CreateNamedItem("FFileName");
+        btn_preview = f.CreateButton(Btn_previewbuilditemsdealer_click, "Variables");
+        cb_lineending = f.CreateEnumSelector<FEndOfLineChar>("FLineEnding", string.Empty);
+        tb_watermarktext = f.CreateLabel(string.Empty);
+        lbl_preview = f.CreateGroup("Preview");
+        frame_preview = f.CreateFrame(null);
+        nu_width = f.CreateSlider("FPreviewWidth", 100f, 1f, 10000f, 1f, "px");
+        nu_height = f.CreateSlider("FPreviewHeight", 100f, 1f, 10000f, 1f, "px");
+        cp_canvasbackground = f.CreateColorItem("FPreviewBgColor", SkiaSharp.SKColors.White);
+        chb_preview_transparent_bg = f.CreateCheckBox("FPreviewTransparentBg", "Transparent background");
+        chb_watermark = f.CreateCheckBox("FPreviewWatermark", "Watermark");
+        chb_preview_use_machine_boundingbox = f.CreateCheckBox("FPreviewUseMachineBoundingBox", "Use the machine's bounding box");
+        lbl_filecontent = f.CreateGroup("File content");
+        frame_filecontent = f.CreateFrame(null);
+        tb_filecontent = f.CreateNamedItem("FFileContent");
+        tb_filecontent.SetFlag(true);
+
+        frame_exportfile.SetValues(new float[] { 30f, 70f });
+        frame_exportfile.ApplyValues(new object[] { "Type", cb_exportfiletype });
+        frame_exportfile.ApplyValues(new object[] { "File name", tb_exportfilename });
+        frame_exportfile.ApplyValues(new object[] { "Line ending", cb_lineending });
+        frame_exportfile.ApplyValues(new object[] { tb_watermarktext, btn_preview });
+        lbl_exportfilename.SetContent(frame_exportfile);
+        frame_preview.SetValues(new float[] { 50f, 50f });
+        frame_preview.ApplyValues(new object[] { nu_width, nu_height });
+        frame_preview.ApplyValues(new object[] { cp_canvasbackground, chb_preview_transparent_bg });
+        frame_preview.ApplyValues(new object[] { chb_watermark, chb_preview_use_machine_boundingbox });
+        lbl_preview.SetContent(frame_preview);
+        frame_filecontent.SetValues(new float[] { 100f });
+        frame_filecontent.ApplyValues(new object[] { tb_filecontent });
+        lbl_filecontent.SetContent(frame_filecontent);
+        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { lbl_exportfilename, lbl_preview, lbl_filecontent });
+
+        cb_exportfiletype.SetSelectedEnum(exportFile.FTypeId);
+        tb_exportfilename.SetTitle(exportFile.FFileName ?? string.Empty);
+        cb_lineending.SetSelectedEnum(exportFile.FLineEnding);
+        nu_width.SetWidth(exportFile.FPreviewWidth);
+        nu_height.SetWidth(exportFile.FPreviewHeight);
+        if (!string.IsNullOrEmpty(exportFile.FPreviewBgColor))
+        {
+            cp_canvasbackground.SetColor(DrawingHelpers.ParseColor(exportFile.FPreviewBgColor));
+        }
+        chb_preview_transparent_bg.SetValue(exportFile.FPreviewTransparentBg);
+        chb_watermark.SetValue(exportFile.FPreviewWatermark);
+        chb_preview_use_machine_boundingbox.SetValue(exportFile.FPreviewUseMachineBoundingBox);
+        tb_filecontent.SetTitle(exportFile.FFileContent ?? string.Empty);
+        cb_exportfiletype.AddSelectedIndexChanged(Cb_exportfiletype_SelectedIndexChanged);
+        SetVisibleExportFile();
+    }
+
     #region Events
 
     void Btn_previewbuilditemsdealer_click(object sender, EventArgs e)

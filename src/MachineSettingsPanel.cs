@@ -1142,7 +1142,7 @@ RefreshPrintProfiles();
 return;
 }
 }
-PrintProfileDialog dialog = new PrintProfileDialog(AppStartup.dialogFactory.CreateWindowHost(EncodedStringTable.LookupString(-2032608198), true), profile, machine);
+PrintProfilePanel dialog = new PrintProfilePanel(AppStartup.dialogFactory.CreateWindowHost(EncodedStringTable.LookupString(-2032608198), true), profile, machine);
 dialog.ShowDialog();
 // As with support profiles, only a new profile that the dialog loaded is added.
 if (isNew && dialog.IsLoaded)
