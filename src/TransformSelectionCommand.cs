@@ -62,7 +62,7 @@ sealed internal class TransformSelectionCommand : ElementBase2
     public override CommandResult Run(params string[] args)
     {
         TransformSettings settings = new TransformSettings();
-        bool argumentParseResult = settings.triggerManually(args);
+        bool argumentParseResult = settings.Parse(args);
 
         // Unparsable arguments return before anything moves.
         if (!argumentParseResult) return CommandResult.InvalidArguments;
@@ -73,7 +73,7 @@ sealed internal class TransformSelectionCommand : ElementBase2
     public override void Save()
     {
         TransformSettings settings = new TransformSettings();
-        AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty) + EncodedStringTable.LookupString(-2032513257) + settings.DescribeProperties());
+        AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty) + EncodedStringTable.LookupString(-2032513257) + settings.DescribeAttributes());
     }
 
     private void relativeTranslate(TransformSettings s)

@@ -8,7 +8,7 @@ using SkiaSharp;
 /// <summary>
 /// Translation and rotation settings
 /// </summary>
-internal sealed class TransformSettings : PartBase {
+internal sealed partial class TransformSettings : PartBase {
 
 	private float rotationX;
 	private float rotationY;
