@@ -81,7 +81,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			{
 				return;
 			}
-			if (parameter.amic)
+			if (parameter.IsEnabled)
 			{
 				labels[1] = ResourceStrings2.luz();
 				labels[2] = ResourceStrings2.luz();
@@ -92,7 +92,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			{
 				// Values are divided by 1000, so 2500 becomes "2.50Gb". The middle tooltip line is
 				// amhy minus MaxValue, for example 2.50 - 1.00 = 1.50.
-				float num2 = parameter.amhy / 1000f;
+				float num2 = parameter.MinValue / 1000f;
 				float num3 = parameter.MaxValue / 1000f;
 				float num4 = num2 - num3;
 				labels[1] = num2.ToString("0.00") + "Gb";
@@ -118,7 +118,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 
 	/// <summary>
 	/// The tooltip is rebuilt for the hovered entry only, wrapped at 150 units wide with a margin
-	/// of 4 on every side. The old texture is handed to je.gkr first.
+	/// of 4 on every side. The old texture is released (Suspend) first.
 	/// </summary>
 	private void BuildTooltipBitmap()
 	{
@@ -128,7 +128,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		}
 		if (tooltipTexture != null)
 		{
-			je.gkr(tooltipTexture);
+			tooltipTexture.Suspend();
 		}
 		string text = tooltips[hoverIndex];
 		SKFont font = ThemeConfig.ResolveFont(text);
@@ -393,16 +393,16 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		}
 		List<string> list = labels;
 		int index = 0;
-		int assemblyRequestID = AppSettings.vnv().__na5da9059871346f36ba88678();
+		int assemblyRequestID = AppSettings.vnv().GetCount();
 		list[index] = assemblyRequestID.ToString();
 		List<string> list2 = tooltips;
 		int index2 = 0;
-		int assemblyRequestID2 = AppSettings.vnv().__na5da9059871346f36ba88678();
+		int assemblyRequestID2 = AppSettings.vnv().GetCount();
 		list2[index2] = assemblyRequestID2.ToString() + "\n" + ResourceStrings2.ltq();
 		// Slot 0 holds the id value and slot 2 holds text derived from it. Slot 1 is owned by
 		// OnParameterChanged.
-		labels[2] = AppSettings.voh().aptc(AppSettings.vof(), AppSettings.vnv().__na5da9059871346f36ba88678());
-		tooltips[2] = AppSettings.voh().aptb(AppSettings.vof(), AppSettings.vnv().__na5da9059871346f36ba88678());
+		labels[2] = AppSettings.voh().FormatPrintTimeShort(AppSettings.vof(), AppSettings.vnv().GetCount());
+		tooltips[2] = AppSettings.voh().FormatPrintTime(AppSettings.vof(), AppSettings.vnv().GetCount());
 		Finish();
 	}
 }
