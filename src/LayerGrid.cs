@@ -6,7 +6,7 @@ using System.Diagnostics;
 /// Holds a per-layer energy grid and bounds. Only samples whose cube index equals LayerIndex are
 /// counted.
 /// </summary>
-internal sealed class LayerGrid
+internal sealed partial class LayerGrid
 {
     public int LayerIndex;
 

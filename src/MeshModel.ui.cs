@@ -115,4 +115,46 @@ public partial class MeshModel
         int high = a < b ? b : a;
         return ((long)low << 32) | (uint)high;
     }
+
+    /// <summary>
+    /// Labels the connected pieces of the mesh: faces that share a vertex get the same id. Item1
+    /// holds the id of each face (in triangle order), Item2 the number of pieces. When cancel
+    /// returns true the search stops before the next piece, leaving the faces not reached at -1.
+    /// </summary>
+    public System.Tuple<int[], int> FindHoleIds(System.Func<bool> cancel)
+    {
+        Triangle2[] triangles = GetTriangles();
+        List<int>[] vertexFaces = GetVertexFaces();
+        int[] ids = new int[triangles.Length];
+        for (int i = 0; i < ids.Length; i++)
+            ids[i] = -1;
+        int count = 0;
+        Queue<int> queue = new Queue<int>();
+        for (int start = 0; start < triangles.Length; start++)
+        {
+            if (ids[start] != -1)
+                continue;
+            if (cancel != null && cancel())
+                break;
+            ids[start] = count;
+            queue.Enqueue(start);
+            while (queue.Count > 0)
+            {
+                int face = queue.Dequeue();
+                for (int k = 0; k < 3; k++)
+                {
+                    foreach (int next in vertexFaces[triangles[face].VertexIndices[k]])
+                    {
+                        if (ids[next] == -1)
+                        {
+                            ids[next] = count;
+                            queue.Enqueue(next);
+                        }
+                    }
+                }
+            }
+            count++;
+        }
+        return new System.Tuple<int[], int>(ids, count);
+    }
 }

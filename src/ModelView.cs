@@ -903,6 +903,7 @@ internal sealed partial class ModelView {
         inOverlay = false;
     }
     private void DrawHelpers() {
+        if (!helpersEnabled) return;
         if (noticeBanner != null) {
             noticeBanner.Draw(default(System.Nullable<DrawOptions>), null);
         }

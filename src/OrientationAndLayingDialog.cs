@@ -285,7 +285,7 @@ internal sealed class SupportEditor : ProgressPageBase
         if (this.selectedHoleId == -1)
         {
             this.selectedHoleId = holeID;
-            this.holeBounds = GetHoleBounds((Mesh)this.currentPart.GetMeshes().First(), holeID);
+            this.holeBounds = GetHoleBounds(this.currentPart.GetMeshes().First(), holeID);
         }
         else if (holeID == this.selectedHoleId)
         {
@@ -330,7 +330,7 @@ internal sealed class SupportEditor : ProgressPageBase
         // in the same pass so vertex indices and hole ids refer to the same mesh state.
         if (this.triangleHoleIds == null || this.holeCount == -1)
         {
-            Mesh mesh = (Mesh)this.currentPart.GetMeshes().First();
+            MeshModel mesh = this.currentPart.GetMeshes().First();
             SelectionHelper.SetModeThree();
 
             Tuple<int[], int> m = mesh.FindHoleIds(null);
@@ -345,7 +345,7 @@ internal sealed class SupportEditor : ProgressPageBase
         return this.triangleHoleIds[triangleIndex];
     }
 
-    private BoundingBox2 GetHoleBounds(Mesh t, int id)
+    private BoundingBox2 GetHoleBounds(MeshModel t, int id)
     {
         if (this.vertices == null)
             return null;

@@ -11,7 +11,7 @@ using FCore.objects;
 /// EndBeam. Each kind has three lists: all, selected and active.
 /// </summary>
 [FileType(FCore.io.FTypes.FAttachedLineObjectV2)]
-public sealed class SupportLattice : AttachedObjectGroup, ISerializableSettings
+public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableSettings
 {
     #region Members
 
