@@ -70,13 +70,13 @@ internal sealed class WorkPlanePanel : PersistentControl
 
     protected override void OnSaveRequested(object sender, EventArgs e)
     {
-        axz target = AppStartup.GetMainWindow().lza.gia;
-        if (target == null || target.wig == null)
+        // The plane tool holds the model and the cutting plane.
+        if (planeTool == null || planeTool.GetModel() == null)
         {
             return;
         }
 
-        ObjectGroup group = target.wig;
+        ObjectGroup group = planeTool.GetModel();
         // Only a group whose first model is a Mesh can be cut; this is checked before
         // TrySelectItem, so other groups leave the selection alone.
         if (!(group.xgx().FirstOrDefault() is Mesh))
@@ -89,10 +89,10 @@ internal sealed class WorkPlanePanel : PersistentControl
             return;
         }
 
-        Mesh mesh = (Mesh) group.xgx().First();
+        Mesh mesh = (Mesh)(object) group.xgx().First();
         // Every path past this point reaches SetModeOne below, on success and on failure.
         SelectionHelper.SetModeThree();
-        PageOverlay result = TriangleSlicer.SliceTriangles(group, target.hnq(target.wib), target.hng(target.wic), mesh,
+        PageOverlay result = TriangleSlicer.SliceTriangles(group, planeTool.GetPlanePoint(), planeTool.GetPlaneNormal(), mesh,
             repairPartsBox.__ndc79fa97a52efe56bfe026c7());
         // isActive marks a failed cut; its label is logged and the scene is not changed.
         if (result.isActive)
@@ -200,15 +200,15 @@ internal sealed class WorkPlanePanel : PersistentControl
 
     /// <summary>
     /// Runs through InvokeOnUiThread. The custom fields are enabled only for Custom, and the panel
-    /// only while the main window has a gia target.
+    /// only while the plane tool has a model.
     /// </summary>
     private void UpdateControls()
     {
         isCollapsed = true;
-        customX.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
-        customY.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
-        customZ.__nb4a11f3bdbaa528e322282c4(planeDirection.GetOption() == PlaneDirection.Custom);
-        if (AppStartup.GetMainWindow().lza.gia != null)
+        customX.SetActive(planeDirection.GetOption() == PlaneDirection.Custom);
+        customY.SetActive(planeDirection.GetOption() == PlaneDirection.Custom);
+        customZ.SetActive(planeDirection.GetOption() == PlaneDirection.Custom);
+        if (planeTool != null && planeTool.GetModel() != null)
         {
             __nde7341ae0c3713d7dcde9b00(true);
         }
