@@ -33,7 +33,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 		protected override void OnInitializeLayout()
 		{
 			sideSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnSideChanged));
-			pixelMultipleBox.__ne0fddaf972cf17d5da0707a1(new EventHandler(OnPixelMultipleChanged));
+			pixelMultipleBox.AddChanged(new EventHandler(OnPixelMultipleChanged));
 			// Any ChangedMessage2 triggers a full redraw; the subscription is registered under
 			// this panel's instance id.
 			MessageBus.GetInstance().Subscribe<ChangedMessage2>(delegate(ChangedMessage2 message)
@@ -65,7 +65,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			settings.linkedCopies = SceneState.GetActiveLinkedCopies();
 			settings.AlignToMultipleOfPixels = pixelMultipleBox.__ndc79fa97a52efe56bfe026c7();
 			settings.BoundingBoxPoint = sideSelector.__n2601c83e5b166b76d3e9ae24();
-			AppHost.lqh.fqh(settings);
+			((AlignToPixelCommand)AppHost.lqh).Execute(settings);
 			// Redraws after the settings are sent, so the guides are rebuilt from the new state.
 			RefreshView();
 		}
