@@ -81,10 +81,10 @@ internal sealed class JoinSupportsCommand : ElementBase2 {
 
                 if (meshes.Count > 0) {
                     // The merged mesh takes the color of the part's first mesh.
-                    Mesh merged = Mesh.Merge(meshes, s.GetMeshes().First().GetColor());
+                    MeshModel merged = MeshModel.Merge(meshes, s.GetMeshes().First().GetColor());
                     merged.Simplify(30, 30, false);
 
-                    ObjectEditCommand edit = new ObjectEditCommand(s, (MeshModel)merged);
+                    ObjectEditCommand edit = new ObjectEditCommand(s, merged);
                     group.AddChild(edit);
 
                     // Registrations are added after the mesh edit, so the group holds the edit

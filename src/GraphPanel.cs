@@ -213,7 +213,7 @@ internal sealed class GraphPanel : PersistentControl
             EncodedStringTable.LookupString(-2032500861));
 
         // Passing true adds the recursive cell braces that the preview leaves out.
-        Mesh mesh = BuildMesh(true);
+        MeshModel mesh = BuildMesh(true);
 
         stl.xgx().Clear();
 
@@ -272,7 +272,7 @@ internal sealed class GraphPanel : PersistentControl
 
         AppStartup.GetMainWindow().lza.gmj(true);
 
-        Mesh mesh = BuildMesh(false);
+        MeshModel mesh = BuildMesh(false);
 
         AppStartup.GetMainWindow().lza.glr(
             mesh,
@@ -315,7 +315,7 @@ internal sealed class GraphPanel : PersistentControl
     /// Pillars sit on a grid of (columns + 1) × (rows + 1) points. The loops use &lt;=, so the last
     /// index is the far edge rather than a cell.
     /// </summary>
-    private Mesh BuildMesh(bool withBraces)
+    private MeshModel BuildMesh(bool withBraces)
     {
         var parts = new List<MeshModel>();
 
@@ -538,7 +538,7 @@ internal sealed class GraphPanel : PersistentControl
             x += cellX;
         }
 
-        Mesh mesh = Mesh.ylv(
+        MeshModel mesh = MeshModel.Combine(
             parts,
             SceneState.GetSettings().NodeLineColor);
 

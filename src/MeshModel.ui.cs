@@ -157,4 +157,7 @@ public partial class MeshModel
         }
         return new System.Tuple<int[], int>(ids, count);
     }
+
+    /// <summary>Rebuilds adjacency, triangle links and bounds after a merge (Mesh.Simplify's twin).</summary>
+    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
 }
