@@ -58,8 +58,8 @@ internal sealed class DeviceSession : FileFormatBase
     public DeviceSession(string PUFilename, Machine m, PrintProfile p, SKBitmap icon, int zoom, float betweenlayerTimeMS)
     : base(m, p, PUFilename)
     {
-        this.SetHasPreview(false);
-        this.SetFileInfo(PUFilename, ResourceStrings.GetString(1582401811));
+        this.SetAddPngFiles(false);
+        this.AddTitleAndZipFile(PUFilename, ResourceStrings.GetString(1582401811));
         this.printerType = default(ExportMode);
         BoundingBox bounds = AppSettings.ComputeBuildBounds();
 
@@ -261,7 +261,7 @@ internal sealed class DeviceSession : FileFormatBase
         MemoryStream ms = new MemoryStream();
         // The scene is exported whole as binary STL into memory, as one file with Z correction on,
         // so the engine gets a single byte buffer.
-        stlExporter.WriteBinary(ms, FileScanBase.FilterObjects(false), FileScanBase.FilterLinkedCopies(false), true, true, false);
+        stlExporter.WriteBinary(ms, ExportTask.GetObjects(false), ExportTask.GetLinkedCopies(false), true, true, false);
         ms.Position = 0;
         byte[] bytes = ms.ToArray();
         ms.Dispose();
