@@ -36,6 +36,94 @@ internal sealed class NestingPanel2 : ProgressPageBase
   private System.Collections.Generic.List<float> rotationAngles;
   protected SkiaSharp.SKColor areaColor;
 
+  /// <param name="multipleAreas">
+  /// True lets the user keep several platform areas (the area list and its tools are shown);
+  /// false nests on one area built from the machine and the border width.
+  /// </param>
+  public NestingPanel2(IToolItem window, bool multipleAreas)
+    : base(window, LocalizedStrings.ResourceText315(), typeof(SixRegionLayout))
+  {
+    this.useMultipleAreas = multipleAreas;
+    this.rotationAngles = new System.Collections.Generic.List<float>();
+    this.areaColor = SkiaSharp.SKColors.Red;
+    this.InitializeUI();
+    MessageBus.GetInstance().Subscribe<ChangedMessage2>(new System.Action<ChangedMessage2>(this.OnChanged), this.GetInstanceId());
+    MessageBus.GetInstance().Subscribe<ModelUnloadedMessage>(new System.Action<ModelUnloadedMessage>(this.OnModelUnloaded), this.GetInstanceId());
+    this.RefreshAreaList();
+    this.RefreshView();
+  }
+
+  /// <summary>
+  /// The settings group (margin, border, algorithm, origin, part order, rotations and the part
+  /// options) above the area group (list, edit fields and the area tools), then the run buttons.
+  /// </summary>
+  protected override void BuildLayout()
+  {
+    this.InitializeControls(true);
+    ControlFactory f = AppStartup.Controls;
+    this.marginInput = f.CreateSlider("NestMargin", 2f, 0f, 100f, 0.1f, "mm");
+    this.borderInput = f.CreateSlider("NestBorder", 2f, 0f, 100f, 0.1f, "mm");
+    this.algorithmSelector = f.CreateEnumSelector<FCore.pelleria.NestAlgoritm>("NestAlgorithm", string.Empty);
+    this.originSelector = f.CreateEnumSelector<FCore.pelleria.NestOrigin>("NestOrigin", string.Empty);
+    this.partOrderSelector = f.CreateEnumSelector<FCore.pelleria.NestingPartOrder>("NestPartOrder", string.Empty);
+    this.rotationCountInput = f.CreateSlider("NestRotationCount", 4f, 1f, 360f, 1f, "-");
+    this.customAnglesCheck = f.CreateCheckBox("NestUseCustomAngles", "Custom angles");
+    this.customAnglesInput = f.CreateNamedItem("NestCustomAngles", "0,90,180,270");
+    this.overlapBasePlatesCheck = f.CreateCheckBox("NestOverlapBasePlates", "Overlap base plates");
+    this.partInPartCheck = f.CreateCheckBox("NestPartInPart", "Part in part");
+    this.nestAroundHolesCheck = f.CreateCheckBox("NestAroundHoles", "Nest around holes in the platform");
+    this.generalFrame = f.CreateFrame(null);
+    this.generalFrame.SetValues(new float[] { 100f });
+    this.generalFrame.ApplyValues(new object[] { this.marginInput });
+    this.generalFrame.ApplyValues(new object[] { this.borderInput });
+    this.generalFrame.ApplyValues(new object[] { this.algorithmSelector });
+    this.generalFrame.ApplyValues(new object[] { this.originSelector });
+    this.generalFrame.ApplyValues(new object[] { this.partOrderSelector });
+    this.generalFrame.ApplyValues(new object[] { this.rotationCountInput });
+    this.generalFrame.ApplyValues(new object[] { this.customAnglesCheck });
+    this.generalFrame.ApplyValues(new object[] { this.customAnglesInput });
+    this.optionsFrame = f.CreateFrame(null);
+    this.optionsFrame.SetValues(new float[] { 100f });
+    this.optionsFrame.ApplyValues(new object[] { this.overlapBasePlatesCheck });
+    this.optionsFrame.ApplyValues(new object[] { this.partInPartCheck });
+    this.optionsFrame.ApplyValues(new object[] { this.nestAroundHolesCheck });
+
+    this.areaList = f.CreateList<FCore.pelleria.public_objects.NestArea>(18);
+    this.areaNameInput = f.CreateNamedItem("NestAreaName", string.Empty);
+    this.areaColorPicker = f.CreateColorItem("NestAreaColor", SkiaSharp.SKColors.Gray);
+    this.areaEnabledCheck = f.CreateCheckBox("NestAreaEnabled", "Enabled");
+    this.applyAreaButton = f.CreateButton(null, "Apply");
+    this.addDefaultAreaButton = f.CreateButton(null, "Add area");
+    this.drawPolygonButton = f.CreateButton(null, "Draw polygon");
+    this.drawRectangleButton = f.CreateButton(null, "Draw rectangle");
+    this.deleteAreasButton = f.CreateButton(null, "Delete");
+    this.selectedAreaLabel = f.CreateGroup(LocalizedStrings.LocalizedText2032523580());
+    IFrameSettings selectedFrame = f.CreateFrame(null);
+    selectedFrame.SetValues(new float[] { 100f });
+    selectedFrame.ApplyValues(new object[] { this.areaNameInput });
+    selectedFrame.ApplyValues(new object[] { this.areaColorPicker });
+    selectedFrame.ApplyValues(new object[] { this.areaEnabledCheck });
+    selectedFrame.ApplyValues(new object[] { this.applyAreaButton });
+    this.selectedAreaLabel.SetContent(selectedFrame);
+    this.areasFrame = f.CreateFrame(null);
+    this.areasFrame.SetValues(new float[] { 25f, 25f, 25f, 25f });
+    this.areasFrame.ApplyValues(new object[] { this.addDefaultAreaButton, this.drawRectangleButton, this.drawPolygonButton, this.deleteAreasButton });
+
+    this.documentView = f.CreateDefaultItem();
+    this.documentView.SaveNode("Settings", LocalizedStrings.ResourceText315(), this.generalFrame, true, null);
+    this.documentView.SaveNode("Options", "Options", this.optionsFrame, false, null);
+    if (this.useMultipleAreas)
+    {
+      IFrameSettings areaPage = f.CreateFrame(null);
+      areaPage.SetValues(new float[] { 100f });
+      areaPage.ApplyValues(new object[] { this.areaList });
+      areaPage.ApplyValues(new object[] { this.areasFrame });
+      areaPage.ApplyValues(new object[] { this.selectedAreaLabel });
+      this.documentView.SaveNode("Areas", "Areas", areaPage, false, null);
+    }
+    this.Owner.AddItems(new IPersistable[] { this.documentView, this.tableLayout });
+  }
+
   protected override void OnInitializeLayout()
   {
     this.borderInput.AddChanged(new System.EventHandler(this.OnBorderChanged));
@@ -239,7 +327,7 @@ internal sealed class NestingPanel2 : ProgressPageBase
       this.areaNameInput.SetTitle(this.areaList.GetList()[0].Name);
       this.selectedAreaLabel.SetTitle(LocalizedStrings.LocalizedText2032523580() + EncodedStringTable.LookupString(-2032513257) + this.areaNameInput.GetTitle());
       this.areaEnabledCheck.SetChecked(this.areaList.GetList()[0].Enabled);
-      this.areaColorPicker.SetColorText(this.areaList.GetList()[0].Color);
+      this.areaColorPicker.SetColor(DrawingHelpers.ParseColor(this.areaList.GetList()[0].Color));
     }
     else
     {
@@ -516,12 +604,12 @@ internal sealed class NestingPanel2 : ProgressPageBase
     public NestingPanel2 Owner;
 
     /// <summary>
-    /// Runs on the UI thread. It renames the active workspace with the result name, clears the nest
+    /// Runs on the UI thread. It logs the result message on the active workspace, clears the nest
     /// areas and closes progress.
     /// </summary>
     internal void ApplyPendingName()
     {
-      SceneState.GetActiveWorkspace().SetName(this.pendingName);
+      SceneState.GetActiveWorkspace().WriteLog(this.pendingName);
       NestAreaBuilder.ClearNestAreas();
       this.Owner.FinishNesting(null);
     }
