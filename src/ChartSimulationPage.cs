@@ -282,7 +282,7 @@ internal sealed class ChartSimulationPage : SettingsPanelBase
         // All copies are added in one batch after the loop instead of one at a time.
         AppSettings.Scene.AddBatch(batch, false);
         Profiler.End();
-        CommandRegistry.Refresh.Execute(new EventArgs());
+        AppHost.log.Refresh(new EventArgs());
         RefreshState();
     }
 
