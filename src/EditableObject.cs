@@ -3,7 +3,7 @@ using System.Linq;
 using SkiaSharp;
 
 [CriticalFeature(FCore.io.FTypes.FObject)]
-public class EditableObject : IModelProvider, IItemProvider
+public partial class EditableObject : IModelProvider, IItemProvider
 {
     #region || Private fields ||
 

@@ -29,6 +29,90 @@ internal sealed class PlacementForm : ChartViewBase
     // Progress bar that shows how the work proceeds
     private IIntSettings progressBar;
 
+    /// <summary>
+    /// One row per model the importers read: a toggle (place it or not), its mesh status, name,
+    /// number of instances, scale ratio, size and source file. Below the rows sit the placement
+    /// options and the progress bar. The window's Next step runs Apply and its close check runs
+    /// CanFinish.
+    /// </summary>
+    public PlacementForm(List<ModelImporter> documents, ItemEventArgs model)
+        : base(model, "Placement", true, true, false)
+    {
+        entries = new List<PlacementEntry>();
+        foreach (ModelImporter importer in documents)
+        {
+            foreach (FCore.objects.RenderContext item in importer.importedObjects)
+            {
+                entries.Add(new PlacementEntry(item, importer));
+            }
+        }
+        infoImage = IconCache.GetIcon(typeof(StatusIcon), 16);
+        missingImage = IconCache.GetIcon(typeof(AlertIcon), 16);
+        validImage = IconCache.GetIcon(typeof(TickMarkPainter), 16);
+
+        ToolkitFactory f = AppHost.ajpg;
+        BuildChart(true);
+        Model.SetHeight(500);
+        rowToggles = new List<IImageToggle>();
+        levelControls = new List<IScalableItem>();
+        nameControls = new List<IToggleItem>();
+        drawingLabels = new List<IColorItem>();
+        exportLabels = new List<IColorItem>();
+        statusIcons = new List<IImageStyle>();
+        ratioControls = new List<IFloatItem>();
+
+        organizerLabel = f.CreateSelectableItem(null);
+        organizerLabel.SetPalette(new float[] { 6f, 6f, 26f, 12f, 14f, 18f, 18f });
+        organizerLabel.SetOptions(new object[] { string.Empty, string.Empty, "Name", "Count", "Scale", "Size", "File" });
+        foreach (PlacementEntry entry in entries)
+        {
+            IImageToggle toggle = f.CreateTextItem(Guid.NewGuid().ToString(), string.Empty, true);
+            IImageStyle status = f.CreatePictureBox(16, 16, infoImage, null, null);
+            IToggleItem name = f.CreateKeyValue(Guid.NewGuid().ToString(), entry.GetName());
+            IScalableItem level = f.CreateNumericUpDown(Guid.NewGuid().ToString(), 1, 1, 1000, 1, string.Empty);
+            IFloatItem ratio = f.CreateUnitInput(Guid.NewGuid().ToString(), 1f, 0.01f, 100f, 0.01f, "x");
+            BoundingBox box = entry.Model.GetSecondaryBox();
+            Vector3 size = box != null ? box.GetSize() : Vector3.Zero2;
+            IColorItem drawing = f.CreateThemedLabel(size.X.ToString("0.0") + " x " + size.Y.ToString("0.0") + " x " + size.Z.ToString("0.0") + " mm");
+            IColorItem export = f.CreateThemedLabel(entry.Importer.GetFileName());
+            rowToggles.Add(toggle);
+            statusIcons.Add(status);
+            nameControls.Add(name);
+            levelControls.Add(level);
+            ratioControls.Add(ratio);
+            drawingLabels.Add(drawing);
+            exportLabels.Add(export);
+            organizerLabel.SetOptions(new object[] { toggle, status, name, level, ratio, drawing, export });
+        }
+        allList = f.CreateContainer(entries.Count.ToString() + " models");
+        allList.AddChild(organizerLabel);
+        rootNode = f.CreateCounter(300);
+        rootNode.AddChild(allList);
+
+        placementOption = f.CreateEnumComboBox<FCore.code.ImportPartPlacement>("Placement");
+        bundleParts = f.CreateTextItem(Guid.NewGuid().ToString(), "Linked copies", false);
+        bundleCollection = f.CreateTextItem(Guid.NewGuid().ToString(), "Repair meshes with errors", true);
+        progressBar = f.CreateProgressIndicator();
+        distinctionLabel = f.CreateSelectableItem(null);
+        distinctionLabel.SetPalette(new float[] { 100f });
+        distinctionLabel.SetOptions(new object[] { placementOption });
+        distinctionLabel.SetOptions(new object[] { bundleParts });
+        distinctionLabel.SetOptions(new object[] { bundleCollection });
+        distinctionLabel.SetOptions(new object[] { progressBar });
+        remainingList = f.CreateContainer("Options");
+        remainingList.AddChild(distinctionLabel);
+        remainingLabel = f.CreateSelectableItem(null);
+        remainingLabel.SetPalette(new float[] { 100f });
+        remainingLabel.SetOptions(new object[] { remainingList });
+
+        AttachRowHandlers();
+        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { rootNode, remainingLabel, layout });
+        Model.AddNextHandler(new Func<bool>(Apply));
+        Model.AddCloseHandler(new Func<bool>(CanFinish));
+        EventBus.Registry().Subscribe<ObjectSelectionEventArgs>(new Action<ObjectSelectionEventArgs>(OnSelectionChanged), GetInstanceId());
+        RefreshEntries();
+    }
+
     // Lets every row toggle switch the controls of its row.
     private void AttachRowHandlers()
     {
@@ -81,13 +165,13 @@ internal sealed class PlacementForm : ChartViewBase
                 FaceMesh mesh = entry.Item.GetChildren()[0] as FaceMesh;
                 if (mesh != null)
                 {
-                    if (mesh.IsFileMissing())
+                    if (mesh.HasReport())
                     {
                         // A missing file marks the entry invalid and stores the path in the icon
                         // tag; a found file clears the tag.
                         entry.SetValid(new bool?(false));
                         statusIcons[index].Image(missingImage);
-                        statusIcons[index].Tag(mesh.GetFilePath(true));
+                        statusIcons[index].Tag(mesh.BuildReport(true));
                     }
                     else
                     {
@@ -115,13 +199,13 @@ internal sealed class PlacementForm : ChartViewBase
     protected override void OnPrimaryChanged(object sender, EventArgs e)
     {
         IComponentRegistry registry = EventBus.Registry();
-        registry.MarkChanged(GetInstanceId());
+        registry.Unsubscribe(GetInstanceId());
     }
 
     protected override void OnSecondaryChanged(object sender, EventArgs e)
     {
         IComponentRegistry registry = EventBus.Registry();
-        registry.MarkChanged(GetInstanceId());
+        registry.Unsubscribe(GetInstanceId());
     }
 
     /// <summary>
