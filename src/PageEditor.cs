@@ -51,7 +51,7 @@ internal sealed class PageEditor : ChartViewBase
         Profiler.Run(() =>
         {
             colorItem.SetText(text);
-            intSettings.SetOffset(offset);
+            intSettings.Width(offset);
             intSettings.Spacing(length);
         });
     }
