@@ -73,36 +73,38 @@ internal sealed class GroupedItemsPage : PersistentControl
             }
             CompositeGroup compositeGroup = new CompositeGroup();
             // Only the first mesh is edited. First throws if xgx returns none.
-            Mesh meshN = (Mesh)fsf.xgx().First();
+            MeshModel meshN = fsf.xgx().First();
             var list = grouping.Select((Triangle6 p) => p.GetLayer()).ToList();
             // Triangles are removed from a copy, so fsf's mesh is not changed here. The change
             // reaches it only through the commands below.
-            Mesh mesh = (Mesh)meshN.Clone();
+            MeshModel mesh = meshN.Clone();
             mesh.RemoveTriangles(list);
             mesh.ylp(0, 100, false);
 
             if (keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7())
             {
-                List<Mesh> meshs = mesh.ylt();
+                List<MeshModel> meshs = mesh.SplitParts();
                 int num2 = 0;
                 if (arrangeItemsCheckBox.__ndc79fa97a52efe56bfe026c7())
                 {
                     // Keeps only the part with the most triangles. Of parts with 120, 40 and 8
                     // triangles, only the 120 one survives, and a tie goes to the earlier part.
-                    Mesh mesh2 = meshs.OrderByDescending((Mesh p) =>
+                    MeshModel mesh2 = meshs.OrderByDescending((MeshModel p) =>
                     {
                         return p.GetTriangles().Length;
-                    }).First<Mesh>();
-                    ObjectGroup fStl = new ObjectGroup(fsf.atpq + "_arranged", mesh2);
+                    }).First<MeshModel>();
+                    ObjectGroup fStl = new ObjectGroup(fsf.atpq + "_arranged");
+                    fStl.GetMeshes().Add(mesh2);
                     compositeGroup.AddChild(new ModelRegistrar(fStl));
                 }
                 else
                 {
-                    foreach (Mesh item in meshs)
+                    foreach (MeshModel item in meshs)
                     {
                         // Suffixes start at 1, giving name_1, name_2 and so on.
                         num2++;
-                        ObjectGroup fStl2 = new ObjectGroup(fsf.atpq + "_" + num2, item);
+                        ObjectGroup fStl2 = new ObjectGroup(fsf.atpq + "_" + num2);
+                        fStl2.GetMeshes().Add(item);
                         compositeGroup.AddChild(new ModelRegistrar(fStl2));
                     }
                 }

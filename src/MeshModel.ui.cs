@@ -160,4 +160,34 @@ public partial class MeshModel
 
     /// <summary>Rebuilds adjacency, triangle links and bounds after a merge (Mesh.Simplify's twin).</summary>
     public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>
+    /// The connected pieces of the mesh (faces that share a vertex, as FindHoleIds labels them)
+    /// as separate meshes in the mesh's colour, each holding its faces at their placed positions.
+    /// </summary>
+    public List<MeshModel> SplitParts()
+    {
+        System.Tuple<int[], int> labels = FindHoleIds(null);
+        List<Triangle6>[] faces = new List<Triangle6>[labels.Item2];
+        Triangle2[] triangles = GetTriangles();
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            int id = labels.Item1[i];
+            if (id < 0)
+                continue;
+            if (faces[id] == null)
+                faces[id] = new List<Triangle6>();
+            faces[id].Add(new Triangle6(
+                GetTransformedVertex(triangles[i].VertexIndices[0]),
+                GetTransformedVertex(triangles[i].VertexIndices[1]),
+                GetTransformedVertex(triangles[i].VertexIndices[2])));
+        }
+        List<MeshModel> parts = new List<MeshModel>();
+        foreach (List<Triangle6> part in faces)
+        {
+            if (part != null)
+                parts.Add(new MeshModel(GetColor(), part));
+        }
+        return parts;
+    }
 }
