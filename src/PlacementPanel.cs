@@ -50,6 +50,93 @@ internal sealed class PlacementPanel:PanelBase {
 
 	private ProgressBar progressBar;
 
+	/// <summary>The window the panel is shown in.</summary>
+	private IPrintMachine host => aneu;
+
+	/// <summary>The Cancel (close) button of the button row.</summary>
+	private Button2 closeButton => anev;
+
+	/// <summary>Owner id of this panel's message subscriptions.</summary>
+	private readonly Guid ownerId = Guid.NewGuid();
+
+	private Guid GetOwnerId() => ownerId;
+
+	/// <summary>
+	/// One row per object: a check (place it or not), its mesh status, name, number of copies,
+	/// scale, size and triangle count; then the placement options, the progress bar and the
+	/// button row. The window's save step runs StartPlacement and its close check
+	/// CanStartPlacement.
+	/// </summary>
+	public PlacementPanel(IPrintMachine window, List<ObjectInspector> objects)
+		: base(window, LocalizedStrings.LocalizedText024(), true, true, false) {
+		this.objects = objects;
+		defaultImage = IconCache.GetIcon(typeof(StatusIcon), 16);
+		placedImage = IconCache.GetIcon(typeof(AlertIcon), 16);
+		autoImage = IconCache.GetIcon(typeof(TickMarkPainter), 16);
+		ControlFactory f = AppStartup.Controls;
+		anfg(true);
+		enabledChecks = new List<CheckBoxInput>();
+		copyBoxes = new List<DecimalBox>();
+		nameItems = new List<IOptionItem>();
+		rowLabels = new List<INamedColorItem>();
+		columnLabels = new List<INamedColorItem>();
+		placementBrushes = new List<ColorBrush>();
+		opacitySettings = new List<IFloatSettings>();
+
+		rowSettings = f.CreateFrame(null);
+		rowSettings.SetValues(new float[] { 6f, 6f, 26f, 12f, 14f, 18f, 18f });
+		rowSettings.ApplyValues(new object[] { string.Empty, string.Empty, "Name", "Count", "Scale", "Size", "Triangles" });
+		foreach (ObjectInspector item in objects) {
+			CheckBoxInput check = f.CreateCheckBox(Guid.NewGuid().ToString(), string.Empty, true);
+			ColorBrush brush = f.CreateImageBox(16, 16, defaultImage);
+			IOptionItem name = f.CreateNamedItem(Guid.NewGuid().ToString(), item.GetName());
+			name.SetTitle(item.GetName());
+			DecimalBox copies = f.CreateIntSlider(Guid.NewGuid().ToString(), 1, 1, 1000, 1, string.Empty);
+			IFloatSettings scale = f.CreateSlider(Guid.NewGuid().ToString(), 1f, 0.01f, 100f, 0.01f, "x");
+			BoundingBox2 bounds = item.GetBounds();
+			Vector33 size = bounds != null ? bounds.GetMax() - bounds.GetMin() : Vector33.Zero;
+			INamedColorItem sizeLabel = f.CreateLabel(size.X.ToString("0.0") + " x " + size.Y.ToString("0.0") + " x " + size.Z.ToString("0.0") + " mm");
+			INamedColorItem countLabel = f.CreateLabel(item.GetLayer().ToString());
+			enabledChecks.Add(check);
+			placementBrushes.Add(brush);
+			nameItems.Add(name);
+			copyBoxes.Add(copies);
+			opacitySettings.Add(scale);
+			rowLabels.Add(sizeLabel);
+			columnLabels.Add(countLabel);
+			rowSettings.ApplyValues(new object[] { check, brush, name, copies, scale, sizeLabel, countLabel });
+		}
+		infoLabel = f.CreateGroup(objects.Count.ToString() + " objects");
+		infoLabel.SetContent(rowSettings);
+		toolbar = f.CreateScrollPanel(300);
+		toolbar.AddItem(infoLabel);
+
+		placementSelector = f.CreateEnumSelector<FCore.code.ImportPartPlacement>("Placement", string.Empty);
+		autoArrangeCheck = f.CreateCheckBox("LinkedCopies", "Linked copies");
+		keepSupportsCheck = f.CreateCheckBox("RepairMeshes", "Repair meshes with errors", true);
+		progressBar = f.CreateProgressBar();
+		gapSettings = f.CreateFrame(null);
+		gapSettings.SetValues(new float[] { 100f });
+		gapSettings.ApplyValues(new object[] { placementSelector });
+		gapSettings.ApplyValues(new object[] { autoArrangeCheck });
+		gapSettings.ApplyValues(new object[] { keepSupportsCheck });
+		gapSettings.ApplyValues(new object[] { progressBar });
+		hintLabel = f.CreateGroup("Options");
+		hintLabel.SetContent(gapSettings);
+		frameSettings = f.CreateFrame(null);
+		frameSettings.SetValues(new float[] { 100f });
+		frameSettings.ApplyValues(new object[] { toolbar });
+		frameSettings.ApplyValues(new object[] { hintLabel });
+		frameSettings.ApplyValues(new object[] { aney });
+		((IToolItem)host).AddItems(new IPersistable[] { frameSettings });
+
+		SubscribeCheckBoxes();
+		host.SetCanSave(new Func<bool>(StartPlacement));
+		host.SetCanClose(new Func<bool>(CanStartPlacement));
+		MessageBus.GetInstance().Subscribe<SelectionChanged>(new Action<SelectionChanged>(OnSelectionChanged), GetOwnerId());
+		UpdateRows();
+	}
+
 	private void SubscribeCheckBoxes() {
 		foreach (CheckBoxInput check in enabledChecks) {
 			check.AddValueChangedHandler(new EventHandler(OnEnabledChanged));
@@ -87,20 +174,20 @@ internal sealed class PlacementPanel:PanelBase {
 				continue;
 			}
 			// Only objects whose single modifier is a Mesh get their placement icon refreshed.
-			if (item.Source.GetModifiers().Count == 1) {
-				Mesh mesh = item.Source.GetModifiers()[0] as Mesh;
+			if (item.Source.GetMeshes().Count == 1) {
+				MeshModel mesh = item.Source.GetMeshes()[0];
 				if (mesh != null) {
-					if (mesh.HasPlacement()) {
+					if (mesh.HasMarks()) {
 						item.SetIsLocked(false);
 						placementBrushes[num].SetImage(placedImage);
-						placementBrushes[num].SetTooltip(mesh.GetPlacementText(true));
+						placementBrushes[num].SetTooltip(mesh.BuildSummary(true));
 					} else {
 						item.SetIsLocked(true);
 						placementBrushes[num].SetImage(autoImage);
 						placementBrushes[num].SetTooltip(string.Empty);
 					}
 					item.IsEnabled = false;
-					host.Refresh(placementBrushes[num]);
+					host.Refresh();
 				}
 			}
 			num++;
@@ -193,7 +280,7 @@ internal sealed class PlacementPanel:PanelBase {
 			MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, true, true, true, true, true));
 			// When keepOpen is false, the host closes once the controls are restored.
 			if (!keepOpen) {
-				host.Close();
+				Close();
 			}
 		});
 	}
