@@ -9,3 +9,4 @@ global using BindingTool = ObjectSelectionTask;   // binds the picked support pa
 global using LockTool = SupportRefreshTool;       // locks the picked drawable elements
 global using ToolButton = ZalvaRa.ButtonBar;      // the labelled button bar in the 3D view (the workflow bar is one)
 global using ImportDialog2 = MachineUpdateDialog;   // the merge-options dialog of a machine update (the settings summary names it so)
+global using ProfileStore = ProjectState;   // the non-linear filter as NonLinearDialog names it

@@ -27,6 +27,54 @@ internal sealed class NonLinearDialog : ChartViewBase
   private IImageStyle curveImage;
   private bool ready;
   /// <summary>
+  /// Shows the profile's filter: the file (or formula) line with a browse step, the 256 levels
+  /// as text with a load button, and the ramp previews beside the curve. The filter starts from
+  /// the profile's stored values.
+  /// </summary>
+  public NonLinearDialog(ItemEventArgs model, PrintProfile profile, Machine machine)
+    : base(model, ResourceStrings2.IntensityText(), true, true, false)
+  {
+    currentMachine = machine;
+    profileStore = new ProfileStore(profile, machine);
+    lookupTable = new LookupTable();
+    ToolkitFactory f = AppHost.ajpg;
+    rootTable = f.CreateSelectableItem(null);
+    pathGroup = f.CreateContainer(ResourceStrings2.FileText());
+    pathTable = f.CreateSelectableItem(null);
+    pathEditor = f.CreateTextInput(ResourceStrings2.FileText(), profile?.NonLinearGrayScaleFilterFormula ?? string.Empty);
+    inputGroup = f.CreateContainer(ResourceStrings2.IntensityText());
+    inputTable = f.CreateSelectableItem(null);
+    inputField = f.CreateKeyValue(ResourceStrings2.IntensityText(), profile?.NonLinearGrayScaleFilter ?? string.Empty);
+    loadButton = f.CreateImageButton(new EventHandler(OnLoadClicked), ResourceStrings2.OpenText());
+    previewTable = f.CreateSelectableItem(null);
+    previewGroup = f.CreateContainer(ResourceStrings2.PreviewText());
+    intensityImage = f.CreatePictureBox(256, 32);
+    previewImage = f.CreatePictureBox(256, 32);
+    imageTable = f.CreateSelectableItem(null);
+    curveImage = f.CreatePictureBox(256, 256);
+    InitializeGuiElements();
+    inputField.AddChangedHandler(new EventHandler(OnInputChanged));
+    ExportCommandHandler browse = new ExportCommandHandler();
+    browse.Owner = this;
+    browse.Types = new List<Type> { typeof(NonLinearFilter) };
+    // The browse button sits in the narrow column under the file line.
+    pathTable.SetOptions(new object[] { string.Empty, f.CreateImageButton(new EventHandler(browse.OnExport), ResourceStrings2.OpenText()) });
+    if (!string.IsNullOrEmpty(inputField.Heading()))
+    {
+      UpdatePreview();
+    }
+  }
+
+  /// <summary>True once a valid filter was loaded (the dialog can be accepted).</summary>
+  public bool IsAccepted() => ready;
+
+  /// <summary>The filter text: the 256 levels or the file they are read from.</summary>
+  public string GetFilter() => GetPathInput();
+
+  /// <summary>The text of the file/formula line.</summary>
+  public string GetFormula() => GetPath();
+
+  /// <summary>
   /// Child tables are filled and added to their groups first. The root table and layout are
   /// attached to the model last.
   /// </summary>
@@ -76,7 +124,7 @@ internal sealed class NonLinearDialog : ChartViewBase
   /// </summary>
   private void UpdatePreview()
   {
-    if (profileStore.TryLoad(inputField.Heading))
+    if (profileStore.TryLoad(inputField.Heading()))
     {
       profileStore.IsActive = true;
       intensityImage.Image(profileStore.RenderIntensity(intensityImage.Order(), intensityImage.Priority()));

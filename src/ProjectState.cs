@@ -12,7 +12,7 @@ using SkiaSharp;
 /// no gray levels, so Apply leaves them as they are; raster writers map each pixel with Map. The
 /// previews show a black-to-white ramp before and after the map.
 /// </summary>
-internal sealed class ProjectState : CorrectionBase
+internal sealed partial class ProjectState : CorrectionBase
 {
     /// <summary>Output level per input level.</summary>
     public float[] Values = Enumerable.Range(0, 256).Select(i => (float)i).ToArray();
