@@ -37,7 +37,7 @@ internal sealed class ZoomToolbar : ChartViewBase
                 es.Add(ResourceStrings2.CustomValue());
         }
 
-        m_ComboDpi = AppHost.UiFactory.CreateComboBox(ResourceStrings.GetString(1582415735), _event_OnUpdateStlExportLayout, es, null);
+        m_ComboDpi = AppHost.UiFactory.CreateComboBox(ResourceStrings.GetString(1582415735), new EventHandler(_event_OnUpdateStlExportLayout), es, null);
         // The custom input stays disabled until the custom entry is selected.
         m_pCurvatureWindow.IsActive(false);
         m_pCurvatureWindow.AddScaleChangedHandler(_event_OnCurvatureChanged);
