@@ -12,8 +12,12 @@ using FCore.pelleria;
 /// </summary>
 internal sealed partial class MachineSettingsPanel
 {
+    /// <summary>
+    /// The key is the one MachineTreeSync looks the page up by (prefix + machine id), so a rebuilt
+    /// tree reuses the page.
+    /// </summary>
     public MachineSettingsPanel(FCore.pelleria.Machine machine)
-        : base("Machine" + machine.Id, machine.Name, machine.RenderImage(16, false, false))
+        : base(EncodedStringTable.LookupString(-2032654425) + machine.Id, machine.Name, machine.RenderImage(16, false, false))
     {
         this.machine = machine;
         printProfileCommands = machine.GetPrintProfileCommands();
