@@ -9,7 +9,7 @@ using SkiaSharp;
 /// Profile editor page. Each value change redraws the previews from the live control values, and
 /// custom values are copied between the controls and PrintProfile.customvalues by Guid.
 /// </summary>
-internal sealed class PrintProfilePanel : PanelBase
+internal sealed partial class PrintProfilePanel : PanelBase
 {
 	public FCore.pelleria.PrintProfile PrintProfile;
 	private FCore.pelleria.Machine machine;
