@@ -32,7 +32,7 @@ internal sealed class NonLinearDialog : ChartViewBase
   /// the profile's stored values.
   /// </summary>
   public NonLinearDialog(ItemEventArgs model, PrintProfile profile, Machine machine)
-    : base(model, ResourceStrings2.IntensityText(), true, true, false)
+    : base(model, "Non-linear grayscale filter", true, true, false)
   {
     currentMachine = machine;
     profileStore = new ProfileStore(profile, machine);

@@ -68,7 +68,7 @@ internal sealed class PlacementPanel:PanelBase {
 	/// CanStartPlacement.
 	/// </summary>
 	public PlacementPanel(IPrintMachine window, List<ObjectInspector> objects)
-		: base(window, LocalizedStrings.LocalizedText024(), true, true, false) {
+		: base(window, "Placement", true, true, false) {
 		this.objects = objects;
 		defaultImage = IconCache.GetIcon(typeof(StatusIcon), 16);
 		placedImage = IconCache.GetIcon(typeof(AlertIcon), 16);

@@ -41,7 +41,7 @@ internal sealed class NestingPanel2 : ProgressPageBase
   /// false nests on one area built from the machine and the border width.
   /// </param>
   public NestingPanel2(IToolItem window, bool multipleAreas)
-    : base(window, LocalizedStrings.ResourceText315(), typeof(SixRegionLayout))
+    : base(window, "Nesting", typeof(SixRegionLayout))
   {
     this.useMultipleAreas = multipleAreas;
     this.rotationAngles = new System.Collections.Generic.List<float>();
@@ -110,7 +110,7 @@ internal sealed class NestingPanel2 : ProgressPageBase
     this.areasFrame.ApplyValues(new object[] { this.addDefaultAreaButton, this.drawRectangleButton, this.drawPolygonButton, this.deleteAreasButton });
 
     this.documentView = f.CreateDefaultItem();
-    this.documentView.SaveNode("Settings", LocalizedStrings.ResourceText315(), this.generalFrame, true, null);
+    this.documentView.SaveNode("Settings", "Settings", this.generalFrame, true, null);
     this.documentView.SaveNode("Options", "Options", this.optionsFrame, false, null);
     if (this.useMultipleAreas)
     {
