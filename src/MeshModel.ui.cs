@@ -115,4 +115,79 @@ public partial class MeshModel
         int high = a < b ? b : a;
         return ((long)low << 32) | (uint)high;
     }
+
+    /// <summary>
+    /// Labels the connected pieces of the mesh: faces that share a vertex get the same id. Item1
+    /// holds the id of each face (in triangle order), Item2 the number of pieces. When cancel
+    /// returns true the search stops before the next piece, leaving the faces not reached at -1.
+    /// </summary>
+    public System.Tuple<int[], int> FindHoleIds(System.Func<bool> cancel)
+    {
+        Triangle2[] triangles = GetTriangles();
+        List<int>[] vertexFaces = GetVertexFaces();
+        int[] ids = new int[triangles.Length];
+        for (int i = 0; i < ids.Length; i++)
+            ids[i] = -1;
+        int count = 0;
+        Queue<int> queue = new Queue<int>();
+        for (int start = 0; start < triangles.Length; start++)
+        {
+            if (ids[start] != -1)
+                continue;
+            if (cancel != null && cancel())
+                break;
+            ids[start] = count;
+            queue.Enqueue(start);
+            while (queue.Count > 0)
+            {
+                int face = queue.Dequeue();
+                for (int k = 0; k < 3; k++)
+                {
+                    foreach (int next in vertexFaces[triangles[face].VertexIndices[k]])
+                    {
+                        if (ids[next] == -1)
+                        {
+                            ids[next] = count;
+                            queue.Enqueue(next);
+                        }
+                    }
+                }
+            }
+            count++;
+        }
+        return new System.Tuple<int[], int>(ids, count);
+    }
+
+    /// <summary>Rebuilds adjacency, triangle links and bounds after a merge (Mesh.Simplify's twin).</summary>
+    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+
+    /// <summary>
+    /// The connected pieces of the mesh (faces that share a vertex, as FindHoleIds labels them)
+    /// as separate meshes in the mesh's colour, each holding its faces at their placed positions.
+    /// </summary>
+    public List<MeshModel> SplitParts()
+    {
+        System.Tuple<int[], int> labels = FindHoleIds(null);
+        List<Triangle6>[] faces = new List<Triangle6>[labels.Item2];
+        Triangle2[] triangles = GetTriangles();
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            int id = labels.Item1[i];
+            if (id < 0)
+                continue;
+            if (faces[id] == null)
+                faces[id] = new List<Triangle6>();
+            faces[id].Add(new Triangle6(
+                GetTransformedVertex(triangles[i].VertexIndices[0]),
+                GetTransformedVertex(triangles[i].VertexIndices[1]),
+                GetTransformedVertex(triangles[i].VertexIndices[2])));
+        }
+        List<MeshModel> parts = new List<MeshModel>();
+        foreach (List<Triangle6> part in faces)
+        {
+            if (part != null)
+                parts.Add(new MeshModel(GetColor(), part));
+        }
+        return parts;
+    }
 }
