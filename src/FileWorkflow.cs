@@ -173,13 +173,13 @@ internal static class FileWorkflow
 			LogCallback onStatus = new LogCallback(FileWorkflow.PostImportStatus);
 			importer = new ProjectFileDocument(onComplete, onStatus, path);
 		}
-		else if (id.Equals("hds"))
+		else if (id.Equals("hds") || id.Equals("stl"))
 		{
-			importer = new StlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new StlImporter(null, null, path));
 		}
 		else if (id.Equals("lwo"))
 		{
-			importer = new csd(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new GCodeImporter(null, null, path));
 		}
 		else if (id.Equals("obj"))
 		{
@@ -191,7 +191,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("3mf"))
 		{
-			importer = new crh(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new ThreeMfImporter(null, null, path));
 		}
 		else if (id.Equals("rcp"))
 		{
@@ -199,7 +199,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("scan"))
 		{
-			importer = new caq(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
+			importer = new AmfModelImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
 		}
 		else if (id.Equals("slc"))
 		{
@@ -231,7 +231,7 @@ internal static class FileWorkflow
 				return;
 			}
 			FCore.pelleria.FImportSvgSettings svgSettings = (FCore.pelleria.FImportSvgSettings)AppHost.ajqa().abbx();
-			importer = new dx(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !svgSettings.ImportSvg, svgSettings.XYResolution, svgSettings.KeepSvgFile, svgSettings.ReduceMesh, (int)svgSettings.ReduceMeshPct);
+			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new SvgFileFormat(null, null, path, !svgSettings.ImportSvg, svgSettings.XYResolution, svgSettings.KeepSvgFile, svgSettings.ReduceMesh, (int)svgSettings.ReduceMeshPct));
 		}
 		else if (id.Equals("ply"))
 		{
@@ -246,7 +246,7 @@ internal static class FileWorkflow
 		// with the registry's parameters, whatever the extension.
 		if (CommandRegistry.adkj.afjg)
 		{
-			importer = new StlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh);
+			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new StlImporter(null, null, path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh));
 		}
 		// An extension that passed the supported-format check but matched no branch ends here with
 		// no message.

@@ -194,7 +194,7 @@ internal abstract class ModelImporter : ComputeTask
     /// and queue it. After the loop, linked copies are queued, and the batch is submitted only when
     /// agyg() reports queued work.
     /// </summary>
-    public void FinishImport()
+    public virtual void FinishImport()
     {
         foreach (RenderContext item in importedObjects)
         {
