@@ -352,10 +352,10 @@ internal abstract class ImportOperation : ContextBase {
         b2.voh(obj.xgx().First().GetRenderTransform(false));
       }
     } else {
-      FLinkedCopy lc = obj as FLinkedCopy;
+      FLinkedCopy lc = (object)obj as FLinkedCopy;
 
       if (lc != null) {
-        b2 = lc.CreateLabel(true).voc();
+        b2 = ((BoundingBox2)lc.CreateLabel(true)).voc();
       }
     }
 
@@ -418,7 +418,7 @@ internal abstract class ImportOperation : ContextBase {
 
         fsx.ApplyMatrix(Matrix42.xav(center));
       } else {
-        var fl = obj as FLinkedCopy;
+        var fl = (object)obj as FLinkedCopy;
 
         if (fl != null) {
           fl.Translate(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd);

@@ -28,3 +28,29 @@ public sealed partial class FLinkedCopy
   /// <summary>Volume of the linked part.</summary>
   public override Single GetTotalWidth() => GetLinkedLength();
 }
+
+/// <summary>
+/// The copy in the ObjectGroup-side project stream (RenvatixFileV2.Save and arfv): the linked
+/// part, the offset, the copy's own id and the weight, in the order Deserialize reads them.
+/// </summary>
+public sealed partial class FLinkedCopy : ISerializableSettings
+{
+  public void Serialize(SettingsWriter writer)
+  {
+    SerializationHelper.ApplyDepth(writer, PropertyCount);
+    writer.Write(GetLinkedId());
+    writer.Write(new Vector33(GetOffset().X, GetOffset().Y, GetOffset().Z));
+    writer.Write(Id);
+    writer.Write(GetWeight());
+  }
+
+  public void Deserialize(IValueReader reader)
+  {
+    SerializationHelper.LoadDepth(reader);
+    SetLinkedId(reader.ReadGuid());
+    Vector33 offset = reader.ReadVertex();
+    SetOffset(new Vector3(offset.X, offset.Y, offset.Z));
+    Id = reader.ReadGuid();
+    SetWeight(reader.ReadFloat());
+  }
+}

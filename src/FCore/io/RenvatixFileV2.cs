@@ -14,7 +14,7 @@ namespace FCore.io
     /// This class provide the format for the project file of the software.
     /// </summary>
     [Serializable]
-    public sealed class RenvatixFileV2
+    public sealed partial class RenvatixFileV2
     {
         public int version;
         public string header = string.Empty;
