@@ -50,7 +50,7 @@ namespace FCore.objects
             SetChildren(new List<AttachedObjectGroup>());
             SetShowObjectNames(SceneState.GetSettings().DisplayObjectNames);
             SetAlignment(DisplayLayer.Default);
-            GetMeshes().AddRange(meshes);
+            GetMeshes().AddRange(meshes.Select(ToMeshModel));
         }
 
         public ObjectGroup(string name, Mesh mesh)
@@ -59,7 +59,7 @@ namespace FCore.objects
             SetChildren(new List<AttachedObjectGroup>());
             SetShowObjectNames(SceneState.GetSettings().DisplayObjectNames);
             SetAlignment(DisplayLayer.Default);
-            GetMeshes().Add(mesh);
+            GetMeshes().Add(ToMeshModel(mesh));
         }
 
         //Clone
@@ -539,7 +539,7 @@ namespace FCore.objects
                 // GetTriangulation waits until then.
                 SetIsTransforming(true);
                 SetIsBusy(true);
-                Mesh mesh = (Mesh)GetMeshes().First();
+                MeshModel mesh = GetMeshes().First();
                 // While updating is set, FindPointById returns corners in world space.
                 mesh.SetUpdating(true);
                 mesh.UpdateVertices(points, 30, 30, false, ImportOperation.CreateVertexComparer());
@@ -558,7 +558,7 @@ namespace FCore.objects
         {
             SetIsTransforming(true);
             SetIsBusy(true);
-            Mesh mesh = (Mesh)GetMeshes().First();
+            MeshModel mesh = GetMeshes().First();
             mesh.SetUpdating(true);
             mesh.UpdateVertices(points, 30, 30, false, ImportOperation.CreateVertexComparer());
             mesh.Refine(60, 35, false);

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+/// <summary>The triangle-soup build steps under the names ObjectGroup.ApplyPoints calls.</summary>
+public partial class MeshModel
+{
+    /// <summary>Welds three corners per triangle into shared vertices (see yln).</summary>
+    public void UpdateVertices(Vector33[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector33> comparer)
+        => yln(corners, progressStart, progressRange, report, comparer);
+
+    /// <summary>Rebuilds adjacency, neighbour links and bounds (see ylp).</summary>
+    public void Refine(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+}
