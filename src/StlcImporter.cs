@@ -15,7 +15,7 @@ using SkiaSharp;
 [ToolbarHint(".stlc", CommandCategory.Open, "\r\n   A custom binary format that is the most efficient way of storing geometry in terms of storage space. Can be used when transfering files that are very large to other pc's.\r\n    ", 0)]
 sealed class StlcImporter : ImportOperation
 {
-    private Mesh inputMesh;
+    private MeshModel inputMesh;
 
     public StlcImporter(MessageCallback messageCallback, LogCallback logCallback) : base(messageCallback, logCallback)
     {
@@ -26,12 +26,12 @@ sealed class StlcImporter : ImportOperation
         HasMeshData = false;
     }
 
-    public Mesh GetMesh()
+    public MeshModel GetMesh()
     {
         return this.inputMesh;
     }
 
-    public void SetMesh(Mesh value)
+    public void SetMesh(MeshModel value)
     {
         inputMesh = value;
     }
@@ -44,7 +44,7 @@ sealed class StlcImporter : ImportOperation
         using (var fs = File.OpenRead(GetFilePath()))
         {
             var nm = ReadZippedModel(fs);
-            if (nm is Mesh newMesh)
+            if (nm is MeshModel newMesh)
             {
                 new ObjectGroup(GetFileName(), newMesh);
                 Objects.Add(new ObjectGroup(GetFileName(), newMesh));
@@ -87,7 +87,7 @@ sealed class StlcImporter : ImportOperation
                         if (vdp < 0 || fcet < 0 || 8L + (12L * vdp) + (12L * fcet) > entry.Length)
                             throw new InvalidDataException("Vertex or triangle count does not match the model data");
 
-                        SetMesh(new Mesh(SceneState.NextObjectColor()));
+                        SetMesh(new MeshModel(SceneState.NextObjectColor()));
                         GetMesh().SetTriangles(new Triangle2[fcet]);
                         GetMesh().SetVertices(new Vector33[vdp]);
                         GetMesh().ResetTriangleIndices();

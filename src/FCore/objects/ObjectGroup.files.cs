@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace FCore.objects
 {
     public partial class ObjectGroup
@@ -8,6 +10,16 @@ namespace FCore.objects
         public void SetApplyLinkedCopyChanges(bool value) => applyLinkedCopyChanges = value;
 
         public bool GetApplyLinkedCopyChanges() => applyLinkedCopyChanges;
+
+        /// <summary>A group holding one mesh that is already a MeshModel (the STLC reader's).</summary>
+        public ObjectGroup(string name, MeshModel mesh)
+            : base(name)
+        {
+            SetChildren(new List<AttachedObjectGroup>());
+            SetShowObjectNames(SceneState.GetSettings().DisplayObjectNames);
+            SetAlignment(DisplayLayer.Default);
+            GetMeshes().Add(mesh);
+        }
 
         /// <summary>
         /// The group's own mesh for a mesh an importer built: same colour, the same triangle array
