@@ -165,6 +165,7 @@ public class AttachedLineObject : AttachedObjectGroup, ISerializableSettings
                     joint.GetPoints().Add(GetSegments()[index]);
                 }
             }
+            joint.RebuildGraphic();
         }
     }
 

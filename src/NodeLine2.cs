@@ -8,13 +8,13 @@ using SkiaSharp;
 /// smaller diameter of its two end nodes. Indices record its place in the owner's lists when the
 /// owner is saved.
 /// </summary>
-public sealed class NodeLine2
+public sealed partial class NodeLine2
 {
-    private readonly LinkKind kind;
+    private LinkKind kind;
     private List<SupportNode> points;
     private float lineWidth;
-    private readonly ConnectionFlags flags;
-    private readonly Vector33? center;
+    private ConnectionFlags flags;
+    private Vector33? center;
     private MeshModel graphic;
     private List<int> indices = new List<int>();
     private int index = -1;
