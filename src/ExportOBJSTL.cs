@@ -228,7 +228,7 @@ internal sealed class StlExporter : ExportTask
             {
                 // Linked copies write the source model's meshes and supports, moved by the copy's
                 // offset. Progress shows the source name.
-                ObjectGroup source = copy.GetSourceModel();
+                ObjectGroup source = copy.GetSourceGroup();
                 Vector33 offset = copy.GetRelativeOffset();
                 if (includeModels)
                 {
@@ -306,7 +306,7 @@ internal sealed class StlExporter : ExportTask
             {
                 foreach (FLinkedCopy copy in linkedCopies)
                 {
-                    ObjectGroup source = copy.GetSourceModel();
+                    ObjectGroup source = copy.GetSourceGroup();
                     Vector33 offset = copy.GetRelativeOffset();
                     if (includeModels)
                     {

@@ -161,7 +161,7 @@ internal abstract class ExportTask : FileScanBase
         triangleCount = 0;
         total = 0;
         IEnumerable<ObjectGroup> sources = (models ?? new List<ObjectGroup>())
-            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(c => c.GetSourceModel()));
+            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(c => c.GetSourceGroup()));
         foreach (ObjectGroup model in sources)
         {
             if (includeModels)

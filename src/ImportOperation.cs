@@ -328,31 +328,31 @@ internal abstract class ImportOperation : ContextBase {
   /// Returns the part's bounds from before the move. A group without a mesh or mesh bounds returns
   /// null and is left where it is.
   /// </summary>
-  public static BoundingBox3 PlaceObject(ObjectCopy obj, ImportPartPlacement placement, List<BoundingBox3> others) {
+  public static BoundingBox3 PlaceObject(object obj, ImportPartPlacement placement, List<BoundingBox3> others) {
     ObjectGroup fs = obj as ObjectGroup;
     Vector33 center = Vector33.dje_z45KHDVGK_ejd;
     BoundingBox2 b2 = null;
 
     if (fs != null) {
-      if (obj.xgx() == null) {
+      if (fs.xgx() == null) {
         return null;
       }
 
-      if (obj.xgx().Count < 1) {
+      if (fs.xgx().Count < 1) {
         return null;
       }
 
-      if (obj.xgx().First().GetBounds() == null) {
+      if (fs.xgx().First().GetBounds() == null) {
         return null;
       }
 
       b2 = fs.GetSecondaryBounds();
       if (b2 == null) {
-        b2 = obj.xgx().First().GetBounds().voc();
-        b2.voh(obj.xgx().First().GetRenderTransform(false));
+        b2 = fs.xgx().First().GetBounds().voc();
+        b2.voh(fs.xgx().First().GetRenderTransform(false));
       }
     } else {
-      FLinkedCopy lc = (object)obj as FLinkedCopy;
+      FLinkedCopy lc = obj as FLinkedCopy;
 
       if (lc != null) {
         b2 = ((BoundingBox2)lc.CreateLabel(true)).voc();
@@ -418,7 +418,7 @@ internal abstract class ImportOperation : ContextBase {
 
         fsx.ApplyMatrix(Matrix42.xav(center));
       } else {
-        var fl = (object)obj as FLinkedCopy;
+        var fl = obj as FLinkedCopy;
 
         if (fl != null) {
           fl.Translate(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd);

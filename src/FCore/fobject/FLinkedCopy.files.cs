@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using FCore.objects;
 
@@ -24,6 +25,29 @@ public sealed partial class FLinkedCopy
   public override void Select(UInt32 mask) => OnSelected(mask);
 
   public override void Deselect(UInt32 mask) => OnDeselected(mask);
+
+  /// <summary>
+  /// A copy of an ObjectGroup-side part (the import batch makes these): linked by the part's Id and
+  /// stored at the part's centre plus the offset, as the RenderContext constructor does; the
+  /// part's angle is the weight, as for the part's copies of that design.
+  /// </summary>
+  public FLinkedCopy(ObjectGroup partToLink, Vector33 offset) : base(partToLink.Name)
+  {
+    SetLinkedId(partToLink.Id);
+    Vector33 center = partToLink.GetSecondaryBounds().GetCenter() + offset;
+    SetOffset(new Vector3(center.X, center.Y, center.Z));
+    _stencilId = AppSettings.NextUniqueId(1);
+    Visible = true;
+    SetWeight(partToLink.GetAngle());
+    GumballState = default;
+    ResetAppearance();
+  }
+
+  /// <summary>
+  /// The ObjectGroup-side part this copy links to (the scene part with the linked Id), for the
+  /// writers that read parts as ObjectGroups; null when no such part is in the scene.
+  /// </summary>
+  public ObjectGroup GetSourceGroup() => SceneState.stlObjects.FirstOrDefault(group => group.Id == GetLinkedId());
 
   /// <summary>Volume of the linked part.</summary>
   public override Single GetTotalWidth() => GetLinkedLength();
