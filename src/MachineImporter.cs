@@ -24,7 +24,7 @@ internal static class MachineImporter {
             if (machine != null & success) {
                 // Initialisation runs before profiles are linked back to the machine and before
                 // rights are applied, because the later steps read machine state.
-                machine.Initialize();
+                machine.AssignOwnerIds();
                 foreach (FCore.pelleria.PrintProfile profile in machine.printprofiles) {
                     profile.PMachineId = machine.Id;
                 }
