@@ -40,7 +40,7 @@ sealed class ExportCommand : NamedCommand
         }
         else
         {
-            new ProgressPanel(400, 300, LocalizedStrings.LocalizedText003(), feedback, null).Show();
+            new ProgressPanel(400, 300, LocalizedStrings.LocalizedText003(), feedback, null).ShowDialog();
         }
         return CommandResult.Success;
     }

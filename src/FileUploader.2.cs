@@ -136,7 +136,7 @@ internal sealed class FileUploader : ComputeTask, IComputeJob, IDisposable, IUpl
                     using (MultipartFormDataContent multipartFormDataContent =
                            new MultipartFormDataContent(ResourceStrings.GetString(1582534962) + DateTime.Now.Ticks))
                     {
-                        ProgressStreamContent content = new ProgressStreamContent(fileStream, GetContext(), () => IsCanceled());
+                        ProgressStreamContent content = new ProgressStreamContent(fileStream, 4096, GetContext(), () => IsCanceled());
                         multipartFormDataContent.Add(content, _fileParameterName,
                             Path.GetFileName(FilePath));
                         if (!string.IsNullOrEmpty(_additionalParameterName))

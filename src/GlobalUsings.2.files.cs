@@ -9,3 +9,5 @@ global using OverlayAnalysis = ObjectOverlay;
 global using DefaultFileLoader = MachineSettingsReader;
 // The item of a 3MF <build> element (file1.cs Build.Items) is BuildItem (objectid, transform).
 global using dje_z3FGXAXP6G6TSVAAE3CCR7XN5HRMEH3SMMQ_ejd = BuildItem;
+// The import-file command's icon is the import icon its sibling ImportCommand shows.
+global using ImportDialog = PolygonPreviewOverlay;

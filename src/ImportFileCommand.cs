@@ -10,7 +10,7 @@ internal sealed class ImportFileCommand : CommandBase
         SetTooltip(ResourceStrings.GetString(1582532416));
         SetItemType(typeof(ImportDialog));
         // The shortcut is the combined F7, A and Control flags.
-        SetKey(KeyService.FKey.F7 | KeyService.FKey.A | KeyService.FKey.Control);
+        SetShortcut(KeyService.FKey.F7 | KeyService.FKey.A | KeyService.FKey.Control);
         IsDirty(true);
         SetCategory(ResourceStrings2.GetObjectsCategory());
     }

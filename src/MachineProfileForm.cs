@@ -52,6 +52,28 @@ internal sealed partial class MachineProfileForm : ChartViewBase
         _profileList.FSelectedObject = AppSettings.GetPrintProfile();
     }
 
+    /// <summary>
+    /// Creates the two lists and the machine picture, then lays them out as in the machine picker:
+    /// the machine column (title, list, build volume) beside the picture, and the profile column
+    /// (title, list) below. The chart is built first so the items exist before they are placed.
+    /// </summary>
+    private void InitializeControls()
+    {
+        _machineList = AppHost.ajpg.CreateTypedButton<Machine>(null, string.Empty, nameof(Machine.Name));
+        _profileList = AppHost.ajpg.CreateTypedButton<PrintProfile>(null, string.Empty, nameof(PrintProfile.PName));
+        _machineImage = AppHost.ajpg.CreatePictureBox(150, 150);
+        BuildChart(true);
+        _machinePreview.IsHighlighted(true);
+        _profileInfo.IsHighlighted(true);
+        _machineImage.IsChecked(true);
+        _primaryDisplay.ConfigureLight(2, false, 100f);
+        _primaryDisplay.ConfigureLight(2, true, 160f);
+        _secondaryDisplay.SetPalette(new float[] { 100f });
+        _secondaryDisplay.SetOptions(new object[] { _machinePreview, _machineList, _machineInfo, _profileInfo, _profileList });
+        _primaryDisplay.SetOptions(new object[] { _secondaryDisplay, _machineImage });
+        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { _primaryDisplay, layout });
+    }
+
     private void OnProfileSelectionChanged(object sender, EventArgs e)
     {
     }

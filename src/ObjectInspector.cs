@@ -18,7 +18,7 @@ using FCore.objects;
             private bool? _isHidden;
             private float _opacity;
             public ObjectGroup Source;
-            public Mesh Mesh;
+            public MeshModel Mesh;
             public ImportOperation Host;
             public bool IsEnabled = true;
 
@@ -30,9 +30,9 @@ using FCore.objects;
                 SetIsLocked(null);
                 SetOpacity(1f);
                 SetCopies(1);
-                // Only a first child that is a Mesh fills bounds, layer, scale and priority.
+                // Only a first child that is a mesh fills bounds, layer, scale and priority.
                 // Otherwise they keep their zero defaults and Mesh stays null.
-                if (source.xgx().Count > 0 && source.xgx()[0] is Mesh mesh)
+                if (source.xgx().Count > 0 && source.xgx()[0] is MeshModel mesh)
                 {
                     SetBounds(mesh.GetBounds());
                     // Layer holds the triangle id count and scale holds the signed volume,
