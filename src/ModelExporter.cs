@@ -26,7 +26,7 @@ internal sealed class ModelExporter : ExportTask
     /// </summary>
     protected override void Run()
     {
-        setDefaults();
+        BeginExport();
 
         if (!updateManifest())
         {
@@ -58,7 +58,7 @@ internal sealed class ModelExporter : ExportTask
             return;
         }
 
-        setPostDefaults();
+        EndExport();
 
         completionCallback?.Invoke(false, null);
     }

@@ -35,6 +35,38 @@ internal sealed class ProfileUploader : ChartViewBase
     private IIntSettings PB;
 
 
+    /// <summary>
+    /// Builds the dialog: the printer address with its load button, the printer's profiles with
+    /// the chosen profile's settings, and the export choices (format, plate name, prepared file,
+    /// selected parts only) above the progress bar. address is the prepared file to send, or null
+    /// to export the scene. The chart is built first so its buttons exist before they are set.
+    /// </summary>
+    public ProfileUploader(ItemEventArgs context, string address)
+        : base(context, "NanoDLP", true, true, false)
+    {
+        SetFilePath(address);
+        nanoProfiles = new List<NanoDLPProfile>();
+        BuildChart(true);
+        ipselect = AppHost.ajpg.CreateKeyValue("IP", string.Empty);
+        ipselect.AddChangedHandler(SetIP_Port);
+        bt_load = AppHost.ajpg.CreateImageButton(Bt_load_Click, ResourceStrings2.Reload());
+        lbl_title = AppHost.ajpg.CreateContainer("NanoDLP", new List<IPropertyBag> { ipselect, bt_load });
+        cb_Nanodlp_profiles = AppHost.ajpg.CreateTypedButton<NanoDLPProfile>(Cb_profiles_SelectedIndexChanged, string.Empty, nameof(NanoDLPProfile.Title));
+        lbl_nanoconfigruration = AppHost.ajpg.CreateThemedLabel(string.Empty);
+        lbl_log = AppHost.ajpg.CreateContainer(ResourceStrings2.PrintProfiles(), new List<IPropertyBag> { cb_Nanodlp_profiles, lbl_nanoconfigruration });
+        export_type = AppHost.ajpg.CreateGallery(ResourceStrings2.ExportName(), SetIP_Port, new List<string> { "STL", "SLC", ResourceStrings2.FileText() });
+        plate_name = AppHost.ajpg.CreateKeyValue(ResourceStrings2.PlatesTitle(), Path.GetFileNameWithoutExtension(address ?? string.Empty));
+        cb_upload_file = AppHost.ajpg.CreateKeyValue(ResourceStrings2.FileText(), address ?? string.Empty);
+        cb_Layer_Range = AppHost.ajpg.CreateTextItem(ResourceStrings2.Selected(), string.Empty, false);
+        PB = AppHost.ajpg.CreateProgressIndicator();
+        view_settings = AppHost.ajpg.CreateSelectableItem(new List<IPropertyBag> { lbl_title, lbl_log });
+        view_settings_extra = AppHost.ajpg.CreateSelectableItem(null);
+        view_settings_extra.SetOptions(new object[] { export_type, plate_name, cb_upload_file, cb_Layer_Range, PB });
+        ((ISceneNode)Model).AddChildren(new IPropertyBag[] { view_settings, view_settings_extra, layout });
+        prepare_export(true);
+        reload_dialog();
+    }
+
     public string GetFilePath()
     {
         return NanoConfigFile;
@@ -128,11 +160,11 @@ internal sealed class ProfileUploader : ChartViewBase
     /// </summary>
     public string GetBaseUrl()
     {
-        if (string.IsNullOrEmpty(ipselect.Heading))
+        if (string.IsNullOrEmpty(ipselect.Heading()))
         {
             return string.Empty;
         }
-        string ip = ipselect.Heading;
+        string ip = ipselect.Heading();
         if (ip.Last() != '/')
         {
             ip += ResourceStrings.GetString(1582503838);
@@ -253,7 +285,7 @@ internal sealed class ProfileUploader : ChartViewBase
         {
             // Without a prepared file there must be something in the scene to export, and export
             // type 2 cannot proceed.
-            if (FileScanBase.CollectBlocks(cb_Layer_Range.IsChecked).Count == 0)
+            if (FileScanBase.CollectBlocks(cb_Layer_Range.IsChecked()).Count == 0)
             {
                 AppHost.GetLogger().Notify(ResourceStrings2.NothingToExport());
                 return;
@@ -270,17 +302,17 @@ internal sealed class ProfileUploader : ChartViewBase
         // The profile and plate name are read here on the UI thread, before the worker starts.
         NanoDLPProfile profile = cb_Nanodlp_profiles.FSelectedObject;
         // The plate name is escaped because it becomes part of the request URI.
-        string platename = Uri.EscapeDataString(plate_name.Heading);
+        string platename = Uri.EscapeDataString(plate_name.Heading());
         // Cleared before each upload so the wait loop in upload_nano does not end on a flag left
         // over from an earlier run.
         done_req(false);
-        PB.Spacing = 0;
+        PB.Spacing(0);
         prepare_export(false);
         await Task.Run(() =>
         {
             upload_nano(profile, nanoip, platename);
         });
-        PB.Spacing = 0;
+        PB.Spacing(0);
         primarySeries.SetEnabled(true);
         prepare_export(true);
         // Reached even when upload_nano reported an error, because it catches its own exceptions.
@@ -305,9 +337,9 @@ internal sealed class ProfileUploader : ChartViewBase
         else if (export_type.GetValue() == 0)
         {
             set_status(ResourceStrings2.ExportingStl());
-            StlExporter2 exporter = new StlExporter2(null, null, string.Empty, new FExportStlSettings() { SeperateFiles = false, ZCorrection = true }, cb_Layer_Range.IsChecked, null, null);
+            StlExporter2 exporter = new StlExporter2(null, null, string.Empty, new FExportStlSettings() { SeperateFiles = false, ZCorrection = true }, cb_Layer_Range.IsChecked(), null, null);
             MemoryStream stream = new MemoryStream();
-            exporter.WriteBinary(stream, FileScanBase.FilterObjects(false), FileScanBase.FilterLinkedCopies(false), true, true, false);
+            exporter.WriteBinary(stream, ExportTask.GetModels(false), ExportTask.GetLinkedCopies(false), true, true, false);
             stream.Position = 0L;
             data = stream.ToArray();
             stream.Dispose();
@@ -324,7 +356,7 @@ internal sealed class ProfileUploader : ChartViewBase
             slcSettings.SeperateFiles = false;
             slcSettings.LayerThickness = thickness;
             string tempFile = string.Concat(AppHost.GetTempFolder(), ResourceStrings.GetString(1582415155));
-            new SlcExporter((NotifyHandler)null, export_progress, tempFile, slcSettings, cb_Layer_Range.IsChecked).Run(true);
+            new SlcExporter((NotifyHandler)null, export_progress, tempFile, slcSettings, cb_Layer_Range.IsChecked()).Run(true);
             data = File.ReadAllBytes(tempFile);
             fileName = ResourceStrings.GetString(1582415136);
             set_status(string.Empty);
@@ -369,7 +401,7 @@ internal sealed class ProfileUploader : ChartViewBase
     {
         Profiler.Invoke(() =>
         {
-            PB.Spacing = MathUtil.ToPercent(current, total);
+            PB.Spacing(MathUtil.ToPercent(current, total));
             categoryAxis.SetText(text);
         });
     }
@@ -381,7 +413,7 @@ internal sealed class ProfileUploader : ChartViewBase
         Profiler.Invoke(() =>
         {
             // The reported percentage is clamped with 100 and 0 before it reaches the bar.
-            PB.Spacing = ArrayUtil2.ClampInt(e.ProgressPercentage, 100, 0);
+            PB.Spacing(ArrayUtil2.ClampInt(e.ProgressPercentage, 100, 0));
             categoryAxis.SetText(text);
         });
     }
