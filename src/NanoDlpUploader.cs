@@ -44,6 +44,59 @@ internal sealed class NanoDlpUploader : PanelBase
 
     private ProgressBar pbMain;
 
+    /// <summary>The panel's upload button is its primary button.</summary>
+    private Button2 btnUpload => primaryButton;
+
+    /// <summary>
+    /// Builds the panel: the printer address with the refresh button, the printer's profiles with
+    /// the status line, then what to send (converted STL or SLC, or the ready file), the plate
+    /// name, the file, the selected-parts switch and the progress bar. address is the ready slice
+    /// file, or null to convert the scene.
+    /// </summary>
+    public NanoDlpUploader(IPrintMachine window, string address)
+        : base(window, "NanoDLP", true, true, false)
+    {
+        SetBaseAddress(address);
+        FProfileFiles = new List<NanoDLPProfile>();
+        tbMachineAddress = AppStartup.Controls.CreateNamedItem("IP", string.Empty);
+        btnRefreshProfiles = AppStartup.Controls.CreateButton(OnRefreshClicked, LocalizedStrings.LocalizedText1602());
+        lbMachineProfiles = AppStartup.Controls.CreateValueItem<NanoDLPProfile>(OnProfileSelected, nameof(NanoDLPProfile.Title));
+        stbMessages = AppStartup.Controls.CreateLabel(string.Empty);
+        FSendType = AppStartup.Controls.CreateImageList(string.Empty, OnOptionChanged, new List<string> { "STL", "SLC", ResourceStrings2.FileText() });
+        tbUploadName = AppStartup.Controls.CreateNamedItem(ResourceStrings2.PlatesTitle(), Path.GetFileNameWithoutExtension(address ?? string.Empty));
+        tbFile = AppStartup.Controls.CreateNamedItem(ResourceStrings2.FileText(), address ?? string.Empty);
+        cbSelectedOnly = AppStartup.Controls.CreateCheckBox(ResourceStrings2.Selected(), ResourceStrings2.Selected(), false, string.Empty);
+        pbMain = AppStartup.Controls.CreateProgressBar();
+        btnSourceFile = AppStartup.Controls.CreateRuleSet(null);
+        btnUploadMachineProfiles = AppStartup.Controls.CreateRuleSet(null);
+        lblSourceFile = AppStartup.Controls.CreateGroup("NanoDLP", null);
+        lblProfiles = AppStartup.Controls.CreateGroup(ResourceStrings2.PrintProfiles(), null);
+        BuildLayout();
+    }
+
+    /// <summary>
+    /// Rows are added in display order: address and refresh button side by side, then one control
+    /// per row for the profiles and the send options.
+    /// </summary>
+    private void BuildLayout()
+    {
+        anfg(true);
+        btnSourceFile.SetValues(new float[] { 70f, 30f });
+        btnSourceFile.ApplyValues(new object[] { tbMachineAddress, btnRefreshProfiles });
+        btnUploadMachineProfiles.SetValues(new float[] { 100f });
+        btnUploadMachineProfiles.ApplyValues(new object[] { lbMachineProfiles });
+        btnUploadMachineProfiles.ApplyValues(new object[] { stbMessages });
+        btnUploadMachineProfiles.ApplyValues(new object[] { FSendType });
+        btnUploadMachineProfiles.ApplyValues(new object[] { tbUploadName });
+        btnUploadMachineProfiles.ApplyValues(new object[] { tbFile });
+        btnUploadMachineProfiles.ApplyValues(new object[] { cbSelectedOnly });
+        btnUploadMachineProfiles.ApplyValues(new object[] { pbMain });
+        lblSourceFile.SetContent(btnSourceFile);
+        lblProfiles.SetContent(btnUploadMachineProfiles);
+        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { lblSourceFile, lblProfiles, PreviewControl });
+        UpdateControls();
+    }
+
     /// <summary>
     /// Holds the path of a ready slice file. When it is empty, StartUpload converts the scene
     /// instead of reading a file.
