@@ -93,13 +93,13 @@ internal sealed class OrientFaceCommand : CommandBase
         // DrawFaceModSel is true only while each transform runs and is reset straight after.
         AppSettings.DrawFaceModSel = true;
         // The target (0, 0, -1) turns the picked face downward onto the plate.
-        selectedMesh.OrientFaceTo(selectDpoint3f, new Vector3(0f, 0f, -1f), selectedMesh.GetPrimaryBox().AntiRotationMatrix());
+        selectedMesh.OrientFaceTo(selectDpoint3f, new Vector3(0f, 0f, -1f), selectedMesh.GetPrimaryBox().GetCenter());
         AppSettings.DrawFaceModSel = false;
         AppSettings.SetDrawFaceMod(false);
 
         AppSettings.DrawFaceModSel = true;
         // Read after rotating, from the first mesh only; a face 3 high lowers the model by 3.
-        float height = selectedMesh.GetMeshes().First().SelectFace(e.Selection, selectedMesh.Id).GetBounds().Height;
+        float height = selectedMesh.GetMeshes().First().CreateFace(e.Selection, selectedMesh.Id).GetCentroid().Z;
         selectedMesh.OffsetBy(0f, 0f, -height);
         AppSettings.DrawFaceModSel = false;
         AppSettings.SetDrawFaceMod(false);

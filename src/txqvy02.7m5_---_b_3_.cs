@@ -268,7 +268,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		// one 1024x768 bitmap.
 		if (this.previewBitmap == null)
 		{
-			this.previewBitmap = CommandRegistry.Instance.CreatePreviewBitmap(1024, 768, false, this.previewBgColor, this.previewWatermark, null);
+			this.previewBitmap = CommandRegistry.Renderer.RenderObjects(1024, 768, false, this.previewBgColor, this.previewWatermark, null);
 		}
 		return this.previewBitmap;
 	}
@@ -291,12 +291,12 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 			}
 		}
 		ProgressReporter.Report(1, 100, ResourceStrings2.SlicingStatus());
-		AppSettings.GetPlatform().Prepare(AppSettings.GetObjects(true), AppSettings.GetSliceSettings());
+		AppSettings.GetPlatform().ApplyProfile(AppSettings.GetObjects(true), AppSettings.GetSliceSettings());
 		this.sliceProcessors = this.CreateSliceProcessors();
 		this.supportModifiers = this.CreateSupportModifiers();
 		foreach (SupportProcessor supportModifier in this.supportModifiers)
 		{
-			supportModifier.RenderLayers(AppSettings.GetObjects(false));
+			supportModifier.OnItemsLoaded(AppSettings.GetObjects(false));
 		}
 		// The profile layer thickness is scaled by 0.001 before slicing, so a value of 50 becomes
 		// 0.05.
@@ -311,7 +311,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		}
 		if (!this.IsCancelled())
 		{
-			this.SetExporter(DataOptions.Create(this.fileName, this.machineExport, this.profile2Export, this.GetPreviewBitmap(), this.layers.Count, this.progressTimerInterval));
+			this.SetExporter(DataOptions.CreateForFormat(this.fileName, this.machineExport, this.profile2Export, this.GetPreviewBitmap(), this.layers.Count, this.progressTimerInterval));
 			this.GetExporter().Addons = this.CreateAddons();
 			this.directToDisk = AppSettings.GetPreferences().ForceDirectWriteToDisk;
 			// A MemoryExporter keeps the file in memory, so direct writing is turned off for it
@@ -332,7 +332,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			this.writerWatch.Start();
 			this.pixelFilters = this.CreatePixelFilters();
-			foreach (HandlerBase pixelFilter in this.pixelFilters)
+			foreach (ExposureInfo pixelFilter in this.pixelFilters)
 			{
 				pixelFilter.RenderLayers(AppSettings.GetObjects(false));
 			}
@@ -383,9 +383,9 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	public static TimelineBuilder CreateSlicer(List<FStl> stlObjects, List<FLinkedCopy> linkedCopies, List<ActionHandlerBase> sliceProcessors, List<SupportProcessor> supportModifiers, Func<bool> giveUpFunc, float layerThickness, Stopwatch sw)
 	{
 		sw.Start();
-		TimelineBuilder builder = new TimelineBuilder(AppSettings.GetPlatform().GetBuildArea(), AppSettings.GetPreferences().CPUSlicingMultiThreaded);
+		TimelineBuilder builder = new TimelineBuilder(AppSettings.GetPlatform().GetProfiles(), AppSettings.GetPreferences().CPUSlicingMultiThreaded);
 		builder.CancelCheck = giveUpFunc;
-		builder.Handlers = sliceProcessors;
+		builder.Processors = sliceProcessors;
 		builder.Transforms = supportModifiers;
 		foreach (FStl stlobject in stlObjects)
 		{
@@ -417,12 +417,12 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	{
 		for (int i = 0; i < this.layers.Count; i++)
 		{
-			this.layers[i].Position = AppSettings.GetPlatform().GetLayerPosition(i, this.profile2Export, this.machineExport);
+			this.layers[i].ExposureTimeMs = AppSettings.GetPlatform().GetLayerLimit(i, this.profile2Export, this.machineExport);
 		}
 		this.GetExporter().SetLayers(this.layers);
 		for (int j = 0; j < this.layers.Count; j++)
 		{
-			this.GetExporter().Layers[j].Position = AppSettings.GetPlatform().GetLayerPosition(j, this.profile2Export, this.machineExport);
+			this.GetExporter().Layers[j].ExposureTimeMs = AppSettings.GetPlatform().GetLayerLimit(j, this.profile2Export, this.machineExport);
 		}
 		this.GetExporter().LayerCount = this.GetExporter().Layers.Count;
 		this.GetExporter().Objects.AddRange(AppSettings.GetObjects(true));
@@ -449,7 +449,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 			fillType = PolyFillType.Positive;
 		}
 		DefaultModifier defaultModifier = new DefaultModifier();
-		defaultModifier.FillType = fillType;
+		defaultModifier.Mode = fillType;
 		list.Add(defaultModifier);
 		if (AppSettings.GetPreferences().SliceClipping == SliceClippingOption.ClipPartsOnDeadZoneBorder || AppSettings.GetPreferences().SliceClipping == SliceClippingOption.ClipPartsOnPlatformBorder)
 		{
@@ -482,7 +482,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			if (AppSettings.GetMachine().InkjetAddSupport && AppSettings.GetMachine().InkjetAddSupportInPixelPostProcessor)
 			{
-				list.Add(new PixelSupportAddon(AppSettings.GetMachine(), this.fileName));
+				list.Add(new InkjetSupportAddon(AppSettings.GetMachine(), this.fileName));
 			}
 			if (AppSettings.GetMachine().InkjetSupportBottomLayers > 0)
 			{
@@ -492,9 +492,9 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		return list;
 	}
 
-	protected List<HandlerBase> CreatePixelFilters()
+	protected List<ExposureInfo> CreatePixelFilters()
 	{
-		List<HandlerBase> list = new List<HandlerBase>();
+		List<ExposureInfo> list = new List<ExposureInfo>();
 		if (this.profile2Export.AntiAliasing3d)
 		{
 			list.Add(new PrintJobRenderer(this.profile2Export, this.machineExport));
@@ -502,11 +502,11 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		// Both dimming values must exceed 1E-06, so a value at or near zero turns the filter off.
 		if (this.profile2Export.PixelDimmingWallThickness > 1E-06f && this.profile2Export.PixelDimmingPct > 1E-06f)
 		{
-			list.Add(new LayerCalculator(this.profile2Export, this.machineExport));
+			list.Add(new LayerCalculator(this.machineExport.PixelsX, this.machineExport.PixelsY, this.machineExport.SizeX, this.profile2Export.PixelDimmingPct, this.profile2Export.PixelDimmingWallThickness, this.profile2Export.PixelDimmingSkipBottomLayers, this.profile2Export.PixelDimmingUseGrid));
 		}
 		if (this.machineExport.LightMaskActivated)
 		{
-			list.Add(new LightMaskFilter(this.machineExport));
+			list.Add(new LightMaskExposure(this.machineExport));
 		}
 		// The calibration filter is used for one slice only; the pending flag is cleared as soon
 		// as the filter is added.
@@ -521,7 +521,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		}
 		if (this.machineExport.Type == MachineType.Inkjet)
 		{
-			list.Add(new InkjetPixelFilter(this.profile2Export, this.machineExport));
+			list.Add(new InkjetColorMapper(this.profile2Export, this.machineExport));
 		}
 		return list;
 	}
@@ -554,7 +554,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 	private void FinishSlicing()
 	{
 		ProgressReporter.Report(100, 100, ResourceStrings2.SliceDoneStatus());
-		TraceSummary.Write();
+		DebugTrace.Write("trace end");
 		this.sliceProcessTimer.Stop();
 		if (AppSettings.GetPreferences().SliceLog)
 		{
@@ -639,14 +639,14 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			// Writer total adds pixel-filter time to the exporter's process, prepare and write
 			// times; compress time is shown but not part of this sum.
-			long writerTotal = this.pixelFilters.Sum((HandlerBase a) => a.ElapsedMs) + context.ProcessMs + context.PrepareMs + context.WriteMs;
+			long writerTotal = this.pixelFilters.Sum((ExposureInfo a) => a.ElapsedMs) + context.ProcessMs + context.PrepareMs + context.WriteMs;
 			long writerMs = this.writerWatch.ElapsedMilliseconds;
 			float writerRatio = (float)writerTotal / (float)writerMs;
 			list.Add(ResourceStrings.GetString(1582506804) + writerMs.ToString() + ResourceStrings.GetString(1582506633) + writerRatio.ToString(ResourceStrings.GetString(1582506660)));
 			float prepareMs = (float)context.PrepareMs / (float)writerTotal * this.writerWatch.ElapsedMilliseconds;
 			float prepareShare = prepareMs / this.writerWatch.ElapsedMilliseconds;
 			list.Add(ResourceStrings.GetString(1582506962) + prepareMs.ToString(ResourceStrings.GetString(1582506547)) + ResourceStrings.GetString(1582506835) + prepareShare.ToString(ResourceStrings.GetString(1582506821)));
-			foreach (HandlerBase pixelFilter in this.pixelFilters)
+			foreach (ExposureInfo pixelFilter in this.pixelFilters)
 			{
 				float ms = (float)pixelFilter.ElapsedMs / (float)writerTotal * this.writerWatch.ElapsedMilliseconds;
 				float share = ms / this.writerWatch.ElapsedMilliseconds;
@@ -699,10 +699,10 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 				ResourceStrings.GetString(1582506553),
 				stlobject.Name,
 				ResourceStrings.GetString(1582509508),
-				stlobject.GetLoadTimeMs().ToString(),
+				stlobject.GetTriangleCount().ToString(),
 				ResourceStrings.GetString(1582503700)
 			}));
-			total += stlobject.GetLoadTimeMs();
+			total += stlobject.GetTriangleCount();
 			foreach (ChildItem child in stlobject.GetChildren())
 			{
 				list.Add(string.Concat(new string[]
@@ -710,10 +710,10 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 					ResourceStrings.GetString(1582506847),
 					child.Name,
 					ResourceStrings.GetString(1582503709),
-					child.GetLoadTimeMs().ToString(),
+					child.GetTriangleCount().ToString(),
 					ResourceStrings.GetString(1582503700)
 				}));
-				total += child.GetLoadTimeMs();
+				total += child.GetTriangleCount();
 			}
 		}
 		list.Add(ResourceStrings.GetString(1582509555) + total.ToString());
@@ -772,7 +772,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 
 	private List<SupportProcessor> supportModifiers;
 
-	private List<HandlerBase> pixelFilters;
+	private List<ExposureInfo> pixelFilters;
 
 	private List<ResinPostProcessor> resinPostProcessors;
 
