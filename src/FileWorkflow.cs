@@ -175,7 +175,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("hds") || id.Equals("stl"))
 		{
-			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new StlImporter(null, null, path));
+			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path);
 		}
 		else if (id.Equals("lwo"))
 		{
@@ -246,7 +246,7 @@ internal static class FileWorkflow
 		// with the registry's parameters, whatever the extension.
 		if (CommandRegistry.adkj.afjg)
 		{
-			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new StlImporter(null, null, path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh));
+			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh);
 		}
 		// An extension that passed the supported-format check but matched no branch ends here with
 		// no message.
