@@ -31,7 +31,7 @@ internal sealed class RecentFilesCommand : ElementBase2
 
 		if (e is ObjectEventArgs l)
 		{
-			var args = new FilePathSetting();
+			var args = new PathSettings();
 
 			// A null payload opens nothing.
 			if (l.GetPayload() == null)
@@ -39,8 +39,8 @@ internal sealed class RecentFilesCommand : ElementBase2
 				return;
 			}
 
-			args.FilePath = ListUtil.ToPathString(l.GetPayload());
-			AppHost.Current().OpenRecentFile(args);
+			args.Path = ListUtil.ToPathString(l.GetPayload());
+			CommandRegistry.Window.OpenPath(args);
 		}
 	}
 

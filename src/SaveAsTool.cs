@@ -38,7 +38,7 @@ internal sealed class SaveAsTool : CommandBase
         // The dialog is disposed when the block exits, whatever IsOpen returns.
         using (IDocumentSession sfd = AppHost.CommandEngine.GetSaveDialog())
         {
-            sfd.SetTitle(ResourceStrings2.SaveAsName());
+            sfd.Code(ResourceStrings2.SaveAsName());
             sfd.SaveRecords(AppHost.GetFileFilters(), false);
             sfd.Revision(AppSettings.GetSettings().SaveDialogFilterIndex);
 

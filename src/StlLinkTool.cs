@@ -48,7 +48,7 @@ internal sealed class StlLinkTool : ElementBase2
                     LocalizedStrings.LocalizedText3252()))
             {
                 var settingsOpenDialog = new ImagePickerPanel(AppStartup.dialogFactory.GetOwner(EncodedStringTable.LookupString(-2032650426), true));
-                settingsOpenDialog.ShowModal();
+                settingsOpenDialog.ShowDialog();
                 if (!settingsOpenDialog.IsShown || string.IsNullOrEmpty(settingsOpenDialog.GetSelectedName()))
                 {
                     return;
