@@ -25,6 +25,11 @@ internal sealed class ProfileDataRecord : RasterLayer
     private uint timestamp;
     private byte[] footer;
 
+    /// <summary>A layer at its index, height and thickness, as the sibling layer records take.</summary>
+    public ProfileDataRecord(int index, float height, float thickness) : base(index, height, thickness, null)
+    {
+    }
+
     public float GetScale() { return scale; }
     public void SetScale(float value) { scale = value; }
 
@@ -206,12 +211,14 @@ internal sealed class ProfileDataRecord : RasterLayer
 
     public override byte[] ProcessBytes(ElementContext context, byte[] data = null)
     {
-        var slice = (SliceContext)context;
-        if (slice.IsBlank)
-            return new byte[(int)(slice.GetPrinter().Resolution.Width * slice.GetPrinter().Resolution.Height)];
+        // The printer's resolution is the job's machine's pixel grid; a layer without image data
+        // is blank.
+        var printer = context.GetMachine();
+        if (GetImageData() == null)
+            return new byte[printer.PixelsX * printer.PixelsY];
 
-        return PixelRunCodec.DecodeNibbleRuns((int)slice.GetPrinter().Resolution.Width,
-            (int)slice.GetPrinter().Resolution.Height, GetImageData());
+        return PixelRunCodec.DecodeNibbleRuns(printer.PixelsX,
+            printer.PixelsY, GetImageData());
     }
 
     public override void LoadBytes(byte[] data, ElementContext context)
