@@ -58,6 +58,31 @@ internal sealed partial class ReportExporter : ChartViewBase
 	}
 
 	// Zone 4: Methods
+	/// <summary>
+	/// Lays out the controls the fields create, top to bottom: the input folder with its browse
+	/// button, the output folder with its browse button, the all-machines and orient-and-support
+	/// switches with the machine-list button, the file-type, machine-list and log boxes, then the
+	/// two progress bars. The chart is built first so its items exist before they are placed.
+	/// </summary>
+	void InitializeLayout()
+	{
+		BuildChart(true);
+		displayItem1.SetPalette(new float[] { 80f, 20f });
+		displayItem1.SetOptions(new object[] { inputFolderBox, browseInputButton });
+		displayItem1.SetOptions(new object[] { outputFolderBox, browseOutputButton });
+		displayItem2.SetPalette(new float[] { 100f });
+		displayItem2.SetOptions(new object[] { allMachinesToggle });
+		displayItem2.SetOptions(new object[] { orientAndSupportToggle });
+		displayItem2.SetOptions(new object[] { loadMachinesButton });
+		displayItem3.SetPalette(new float[] { 100f });
+		displayItem3.SetOptions(new object[] { fileTypesBox });
+		displayItem3.SetOptions(new object[] { machineListBox });
+		displayItem3.SetOptions(new object[] { logBox });
+		displayItem3.SetOptions(new object[] { progressBar });
+		displayItem3.SetOptions(new object[] { overallProgressBar });
+		((ISceneNode)Model).AddChildren(new IPropertyBag[] { titleItem, displayItem1, displayItem2, displayItem3, layout });
+	}
+
 	void OnBrowseInputClicked(object? sender, EventArgs e)
 	{
 		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
@@ -197,7 +222,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 	{
 		Profiler.pxo(delegate
 		{
-			overallProgressBar.__n8e9cddfe3fee25c74446259c(total);
+			overallProgressBar.Width(total);
 			overallProgressBar.Spacing(current);
 			categoryAxis.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings.GetString(1582413896), current, total));
 		});
@@ -267,7 +292,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				foreach (WhiteLabel whiteLabel in array)
 				{
 					WhiteLabel? customer = whiteLabel;
-					xq.khh(customer);
+					ThemeConfig.SetWhiteLabel(customer.Value);
 					AppendLog(ResourceStrings.GetString(1582413930) + whiteLabel);
 					waitingForMachineList = true;
 					LoadMachineList();
@@ -284,7 +309,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				WhiteLabel[] array2 = (WhiteLabel[])Enum.GetValues(typeof(WhiteLabel));
 				foreach (WhiteLabel customer in array2)
 				{
-					xq.khh(customer);
+					ThemeConfig.SetWhiteLabel(customer);
 					// The indexer throws KeyNotFoundException for any white label whose list did
 					// not load in the first pass.
 					foreach (FMachineListDto item in machinesByLabel[customer])
