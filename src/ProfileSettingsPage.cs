@@ -28,7 +28,7 @@ internal sealed partial class ProfileSettingsPage : CommandBase
                 false))
             return;
         
-        SetChecked(true);
+        IsEnabled(true);
         IsVisible(true);
         var tt = AppHost.GetFeedbackFactory.Show(
         ResourceStrings.GetString(1582550688),

@@ -59,6 +59,12 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	// Zone 4: Methods
 	/// <summary>
+	/// The scene part (ObjectGroup) with the model's Id, which the top-view renderer draws; null
+	/// when the scene holds no such part, and the renderer then draws the whole scene.
+	/// </summary>
+	static ObjectGroup GroupOf(RenderContext model) => SceneState.stlObjects.FirstOrDefault(group => group.Id == model.Id);
+
+	/// <summary>
 	/// Lays out the controls the fields create, top to bottom: the input folder with its browse
 	/// button, the output folder with its browse button, the all-machines and orient-and-support
 	/// switches with the machine-list button, the file-type, machine-list and log boxes, then the
@@ -473,8 +479,8 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				// Two 1024x768 previews are made on the same background, one with supports and one
 				// without.
-				SKBitmap withSupports = CommandRegistry.adkp.agrn(1024, 768, true, SKColors.Bisque, true, model);
-				SKBitmap withoutSupports = CommandRegistry.adkp.agrn(1024, 768, false, SKColors.Bisque, true, model);
+				SKBitmap withSupports = CommandRegistry.adkp.agrn(1024, 768, true, SKColors.Bisque, true, GroupOf(model));
+				SKBitmap withoutSupports = CommandRegistry.adkp.agrn(1024, 768, false, SKColors.Bisque, true, GroupOf(model));
 				SKBitmap overview = CommandRegistry.adkp.agrl();
 				BitmapHelpers.SaveAsPng(overview, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582484305));
 				BitmapHelpers.SaveAsPng(withoutSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582537890));
@@ -506,7 +512,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			}
 			// The screenshot name is built from the file name, sanitized machine name, both
 			// deviations formatted with the same format string, and both counts.
-			BitmapHelpers.SaveAsPng(CommandRegistry.adkp.agrn(1024,  768,  false, color,  true, model), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
+			BitmapHelpers.SaveAsPng(CommandRegistry.adkp.agrn(1024,  768,  false, color,  true, GroupOf(model)), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
 			// A project file is saved only outside per-machine mode, and only when the colour has
 			// moved off LightCyan.
 			if (color != SKColors.LightCyan && !perMachine)
