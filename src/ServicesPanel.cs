@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-internal sealed partial class ServicesPanel : PanelBase
+internal sealed class ServicesPanel : PanelBase
 {
     private readonly DialogBase _folderDialog;
     private readonly IJobRunner _jobRunner;
