@@ -21,6 +21,9 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		plainGroups = a;
 	}
 
+	/// <summary>The plain (not flagged) outline groups, under the name the platform panel uses.</summary>
+	public List<List<Point2D>> kgk() => GetPlainGroups();
+
 	public List<List<Point2D>> GetFlaggedGroups()
 	{
 		return flaggedGroups;
@@ -102,7 +105,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 			new BatchItem(bounds.Size().Height, 0.5f * bounds.Size().Height, 0)
 		}, AppSettings.GetSettings().CPUSlicingMultiThreaded);
 		builder.CancelCheck = () => false;
-		builder.abws = new List<ActionHandlerBase>
+		builder.Processors = new List<ActionHandlerBase>
 		{
 			new DefaultModifier()
 		};
