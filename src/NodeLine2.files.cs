@@ -4,8 +4,10 @@ using System.Collections.Generic;
 /// A line in the saved stream of its AttachedLineObject: kind, diameter, flags, centre, its
 /// points as positions in the owner's node list, its graphic's position and whether it is on.
 /// The owner turns the positions back into node links after reading, and the tube is rebuilt
-/// when the points are in place.
+/// when the points are in place. Its stream id is the first node-line id (FNodeLine), which the
+/// ObjectGroup-side reader has free: Connection holds it only among the model classes.
 /// </summary>
+[FileType(FCore.io.FTypes.FNodeLine)]
 public sealed partial class NodeLine2 : ISerializableSettings
 {
     /// <summary>An empty line for the reader; Deserialize fills it in.</summary>

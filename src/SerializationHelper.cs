@@ -85,6 +85,8 @@ internal static class SerializationHelper
                 _nameClasses[item] = subRequest10.Type;
             }
         }
+        // Classes of both families (FLinkedCopy) are read by ResourceReader too; they take their id there only when no class of that family has it.
+        foreach (Type dual in callingAssembly.GetTypes().Where(t => typeof(IModelProvider).IsAssignableFrom(t) && typeof(ISerializableSettings).IsAssignableFrom(t) && _nameClasses.ContainsKey(t) && !_classNames.ContainsKey(_nameClasses[t]))) _classNames.Add(_nameClasses[dual], dual);
     }
     /// <summary>
     /// Instantiates every attributed type through its parameterless constructor, which must exist,
