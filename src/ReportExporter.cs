@@ -58,6 +58,37 @@ internal sealed partial class ReportExporter : ChartViewBase
 	}
 
 	// Zone 4: Methods
+	/// <summary>
+	/// The scene part (ObjectGroup) with the model's Id, which the top-view renderer draws; null
+	/// when the scene holds no such part, and the renderer then draws the whole scene.
+	/// </summary>
+	static ObjectGroup GroupOf(RenderContext model) => SceneState.stlObjects.FirstOrDefault(group => group.Id == model.Id);
+
+	/// <summary>
+	/// Lays out the controls the fields create, top to bottom: the input folder with its browse
+	/// button, the output folder with its browse button, the all-machines and orient-and-support
+	/// switches with the machine-list button, the file-type, machine-list and log boxes, then the
+	/// two progress bars. The chart is built first so its items exist before they are placed.
+	/// </summary>
+	void InitializeLayout()
+	{
+		BuildChart(true);
+		displayItem1.SetPalette(new float[] { 80f, 20f });
+		displayItem1.SetOptions(new object[] { inputFolderBox, browseInputButton });
+		displayItem1.SetOptions(new object[] { outputFolderBox, browseOutputButton });
+		displayItem2.SetPalette(new float[] { 100f });
+		displayItem2.SetOptions(new object[] { allMachinesToggle });
+		displayItem2.SetOptions(new object[] { orientAndSupportToggle });
+		displayItem2.SetOptions(new object[] { loadMachinesButton });
+		displayItem3.SetPalette(new float[] { 100f });
+		displayItem3.SetOptions(new object[] { fileTypesBox });
+		displayItem3.SetOptions(new object[] { machineListBox });
+		displayItem3.SetOptions(new object[] { logBox });
+		displayItem3.SetOptions(new object[] { progressBar });
+		displayItem3.SetOptions(new object[] { overallProgressBar });
+		((ISceneNode)Model).AddChildren(new IPropertyBag[] { titleItem, displayItem1, displayItem2, displayItem3, layout });
+	}
+
 	void OnBrowseInputClicked(object? sender, EventArgs e)
 	{
 		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
@@ -197,7 +228,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 	{
 		Profiler.pxo(delegate
 		{
-			overallProgressBar.__n8e9cddfe3fee25c74446259c(total);
+			overallProgressBar.Width(total);
 			overallProgressBar.Spacing(current);
 			categoryAxis.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings.GetString(1582413896), current, total));
 		});
@@ -267,7 +298,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				foreach (WhiteLabel whiteLabel in array)
 				{
 					WhiteLabel? customer = whiteLabel;
-					xq.khh(customer);
+					ThemeConfig.SetWhiteLabel(customer.Value);
 					AppendLog(ResourceStrings.GetString(1582413930) + whiteLabel);
 					waitingForMachineList = true;
 					LoadMachineList();
@@ -284,7 +315,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				WhiteLabel[] array2 = (WhiteLabel[])Enum.GetValues(typeof(WhiteLabel));
 				foreach (WhiteLabel customer in array2)
 				{
-					xq.khh(customer);
+					ThemeConfig.SetWhiteLabel(customer);
 					// The indexer throws KeyNotFoundException for any white label whose list did
 					// not load in the first pass.
 					foreach (FMachineListDto item in machinesByLabel[customer])
@@ -448,8 +479,8 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				// Two 1024x768 previews are made on the same background, one with supports and one
 				// without.
-				SKBitmap withSupports = CommandRegistry.adkp.agrn(1024, 768, true, SKColors.Bisque, true, model);
-				SKBitmap withoutSupports = CommandRegistry.adkp.agrn(1024, 768, false, SKColors.Bisque, true, model);
+				SKBitmap withSupports = CommandRegistry.adkp.agrn(1024, 768, true, SKColors.Bisque, true, GroupOf(model));
+				SKBitmap withoutSupports = CommandRegistry.adkp.agrn(1024, 768, false, SKColors.Bisque, true, GroupOf(model));
 				SKBitmap overview = CommandRegistry.adkp.agrl();
 				BitmapHelpers.SaveAsPng(overview, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582484305));
 				BitmapHelpers.SaveAsPng(withoutSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582537890));
@@ -481,7 +512,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			}
 			// The screenshot name is built from the file name, sanitized machine name, both
 			// deviations formatted with the same format string, and both counts.
-			BitmapHelpers.SaveAsPng(CommandRegistry.adkp.agrn(1024,  768,  false, color,  true, model), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
+			BitmapHelpers.SaveAsPng(CommandRegistry.adkp.agrn(1024,  768,  false, color,  true, GroupOf(model)), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
 			// A project file is saved only outside per-machine mode, and only when the colour has
 			// moved off LightCyan.
 			if (color != SKColors.LightCyan && !perMachine)
