@@ -8,7 +8,7 @@ using SkiaSharp;
 /// Adapts a TextBox to the shared item interfaces; several interface members map onto unrelated
 /// control properties, as noted on each.
 /// </summary>
-public sealed class ExtendedTextBox : TextBox, IToggleItem, ICaptionedItem, IPropertyBag
+public sealed partial class ExtendedTextBox : TextBox, IToggleItem, ICaptionedItem, IPropertyBag
 {
     private bool isEnabled;
     private EventHandler keyReleased;

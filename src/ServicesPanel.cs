@@ -20,6 +20,51 @@ internal sealed class ServicesPanel : PanelBase
     private ProgressBar _progressBar;
 
     /// <summary>
+    /// Builds the upload panel in the given window: the job list of the runner, the file to send
+    /// (preset to jobFile when one is given) and the name it gets on the printer, a progress bar and
+    /// the OK/Cancel row. The job list is loaded at once.
+    /// </summary>
+    public ServicesPanel(DialogBase folderDialog, IPrintMachine window, IJobRunner jobRunner, string jobFile)
+        : base(window, window.GetName(), true, true, false)
+    {
+        _folderDialog = folderDialog;
+        _jobRunner = jobRunner;
+        _Items = new List<ConfigLine>();
+
+        _objectListView = AppStartup.notifier.CreateValueItem<ConfigLine>(null, string.Empty);
+        _previewButton = AppStartup.notifier.CreateButton(HandleRefresh, string.Empty, null);
+
+        _folderNameLabel = AppStartup.notifier.CreateNamedItem(string.Empty, jobFile ?? string.Empty);
+        _folderButton = AppStartup.notifier.CreateButton(ChooseFolder, ResourceStrings2.BrowseText(), null);
+        _folderLink = AppStartup.notifier.CreateRuleSet(null);
+        _folderLink.SetValues(new float[] { 80f, 20f });
+        _folderLink.ApplyValues(new object[] { _folderNameLabel, _folderButton });
+        _folderLabel = AppStartup.notifier.CreateGroup(string.Empty, new List<IPersistable> { _folderLink });
+
+        _subfolderNameLabel = AppStartup.notifier.CreateNamedItem(string.Empty, string.IsNullOrEmpty(jobFile) ? string.Empty : Path.GetFileName(jobFile));
+        _subfolderLink = AppStartup.notifier.CreateRuleSet(null);
+        _subfolderLink.SetValues(new float[] { 80f, 20f });
+        _subfolderLink.ApplyValues(new object[] { _subfolderNameLabel, _previewButton });
+        _subfolderLabel = AppStartup.notifier.CreateGroup(string.Empty, new List<IPersistable> { _subfolderLink });
+
+        _progressBar = AppStartup.notifier.CreateSpacer();
+
+        anfg(true);
+        IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
+        frame.SetValues(new float[] { 100f });
+        frame.ApplyValues(new object[] { _objectListView });
+        frame.ApplyValues(new object[] { _folderLabel });
+        frame.ApplyValues(new object[] { _subfolderLabel });
+        frame.ApplyValues(new object[] { _progressBar });
+        ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+
+        Initialize(null, EventArgs.Empty);
+    }
+
+    /// <summary>Shows the panel's window and waits until it is closed.</summary>
+    public void __na237b08343d77cf55d1a1ba0() => ShowDialog();
+
+    /// <summary>
     /// Loads the job list. If GetActions throws, the error is logged and the method returns before
     /// the list view or button states are touched.
     /// </summary>

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 /// The property bag maps onto the control: IsActive is Enabled, Priority the height, Order the
 /// width, IsLocked the visibility, Weight and Depth the x and y position, Data the Control.Tag.
 /// </summary>
-public sealed class Style : TabControl, IDocumentNode
+public sealed partial class Style : TabControl, IDocumentNode
 {
     private string helpText;
     private int index;

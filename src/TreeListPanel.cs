@@ -19,7 +19,7 @@ using Axtra3D.Bridge.SDK.Views.FTreeListTreeView.Objects;
 /// Tree list with a name column and five icon columns; clicking an icon runs that icon's action and
 /// its tooltip is shown on hover.
 /// </summary>
-public sealed class TreeListPanel : UserControl, ITreeNodeContainer, IPropertyBag
+public sealed partial class TreeListPanel : UserControl, ITreeNodeContainer, IPropertyBag
 {
     public ObservableCollection<FTreeNode> Nodes { get; set; }
 

@@ -621,7 +621,7 @@ internal static class EnumExtensions2
     }
 }
 
-public sealed class ImageButton : Button, IImageItem, IPropertyBag
+public sealed partial class ImageButton : Button, IImageItem, IPropertyBag
 {
     private string _text = string.Empty;
     private string          _tag   = null!;
