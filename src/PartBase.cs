@@ -1,6 +1,6 @@
 using System.Linq;
 
-internal class PartBase:SettingsBase {
+internal partial class PartBase:SettingsBase {
   private System.Guid partId = System.Guid.Empty;
 
   public System.Collections.Generic.List<FCore.objects.RenderContext> StlObjects;

@@ -9,7 +9,7 @@ using FCore.objects;
     "\r\n        With this command you can convert an object consisting of slice curves to a mesh. You will loose some accuracy compared to the original mesh. \r\n\r\n",
     0
 )]
-internal sealed class SliceCurvesToMeshCommand : ElementBase2
+internal sealed partial class SliceCurvesToMeshCommand : ElementBase2
 {
     private ReduceSettings flayerJobSettings;
 
