@@ -60,7 +60,7 @@ internal sealed class StlLinkExporter : CommandBase
                 // Stl, so later activations skip the question.
                 AppSettings.GetMachineSetup().StlLinkPath = file.GetSelectedFile();
                 AppSettings.GetMachineSetup().StlLinkFileType = FCore.pelleria.StlLinkTyp.Stl;
-                ProjectActions.SetLinkType(AppSettings.GetActiveProject(), string.Empty);
+                ProjectActions.SaveSettings(AppSettings.GetActiveProject(), string.Empty);
                 path = file.GetSelectedFile();
             }
             else
@@ -175,7 +175,7 @@ internal sealed class PlaceholderMode : ModeBase
     public PlaceholderMode() : base(ResourceStrings2.PlaceholderModeName(), false, false, false)
     {
         // This mode has no shader and RunStartAction does nothing; it only occupies a mode slot.
-        AssignShader(null);
+        SetStopAction(null);
     }
 
     public override void RunStartAction()

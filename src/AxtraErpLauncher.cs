@@ -11,7 +11,6 @@ using FCore.fobject.slicers;
 using FCore.fobject.supports;
 using FCore.fobject.supports.stepper;
 using FCore.objects;
-using TracePoint = FCore.fobject.slicers.TracePoint;
 
 
 /// <summary>
@@ -228,14 +227,14 @@ sealed partial class AxtraErpLauncher : CommandBase
         if(!s_labels.ContainsKey(p_importer.GetFilePath()))
             return;
         // Only models in the default mode get the text.
-        if(l_model.GetMode() != RenderContext.ContextMode.Default)
+        if(l_model.GetMode() != ItemKind3.Default)
             return;
         var l_id_number = s_labels[p_importer.GetFilePath()];
         CommandRegistry.AddText.ExecuteWithSettings(new TextShapeOptions
         {
             AutoPlace = true,
             Label = l_id_number,
-            Items = new List<RenderContext>
+            StlObjects = new List<RenderContext>
             {
                 l_model
             }

@@ -8,7 +8,7 @@ using SkiaSharp;
     /// <summary>
     /// Panel for choosing an illumination image and the exposure settings.
     /// </summary>
-    internal sealed class FileDialog : ChartViewBase
+    internal sealed partial class FileDialog : ChartViewBase
     {
         private List<string> imagePaths;
 

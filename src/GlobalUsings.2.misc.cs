@@ -7,3 +7,4 @@ global using NamedItem = ExtendedTextBox;
 global using Counter = TreeListPanel;
 global using DefaultItem = Style;
 global using wq = GenericItem;
+global using cxb = ImageIcon;

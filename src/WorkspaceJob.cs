@@ -7,7 +7,7 @@ using System.Linq;
 /// start and end points (with surface normals) of the text line, and whether the letters become
 /// part of the model or an attached object. ParseArguments reads them from name=value pairs.
 /// </summary>
-internal sealed class WorkspaceJob
+internal sealed partial class WorkspaceJob
 {
     public enum eDestinationType
     {

@@ -1,0 +1,9 @@
+/// <summary>Names the ERP bridge uses on an operation result.</summary>
+public static class OperationResultMiscExtensions
+{
+    /// <summary>True when the operation failed.</summary>
+    public static bool yvi<T>(this OperationResult<T> result) => !result.IsSuccess();
+
+    /// <summary>Shows the error of a failed operation; returns whether it succeeded.</summary>
+    public static bool yvj<T>(this OperationResult<T> result) => result.Report();
+}
