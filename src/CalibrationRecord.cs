@@ -160,10 +160,10 @@ internal sealed class CalibrationRecord : FileFormatBase
         {
             // Each new page takes its index from the current layer count, so indexes keep counting
             // on from any layers already held.
-            CalibrationPage t = new CalibrationPage(layers.Count,
-                ilo.LayerY, ilo.LayerHeight, (int)ilo.ExposureModifier, AppSettings.GetGcodeContent());
+            CalibrationPage t = new CalibrationPage(Layers.Count,
+                ilo.PositionZMm, ilo.LayerHeight, (int)ilo.ExposureTimeMs, AppSettings.GetGcodeContent());
             t.SetContours(ilo.GetContours());
-            layers.Add(t);
+            Layers.Add(t);
         }
     }
 
@@ -329,7 +329,7 @@ internal sealed class CalibrationRecord : FileFormatBase
 
         // This runs only after the whole header is read, because it needs spaceX, spaceY,
         // normalExposureSec, scalePreview and printDuration.
-        PrepareSpaceAndHeightForNextLayer(spaceX, spaceY, normalExposureSec, scalePreview, printDuration);
+        UpdateMachineSize(spaceX, spaceY, normalExposureSec, scalePreview, printDuration);
     }
 
     protected override void ReadPage(Stream input, int idx)
@@ -338,7 +338,7 @@ internal sealed class CalibrationRecord : FileFormatBase
         // page 2 at 0.125.
         var layer = new CalibrationPage(idx, 0.5f * layerHeight + idx * layerHeight, layerHeight);
         layer.Serialize(input, this);
-        layers.Add(layer);
+        Layers.Add(layer);
     }
 
     protected override void ReadTrailer(Stream ms)

@@ -108,7 +108,7 @@ internal sealed class ToolbarSettings
 
         FToolbar toolbar = new FToolbar(GetToolbarName());
 
-        toolbar.SetCommands(GetItems());
+        toolbar.AddCommands(GetItems());
         toolbar.DeleteAble = GetDeleteAble();
         toolbar.ShowInMenu = GetShowInMenu();
         toolbar.ShowInToolbar = GetShowInToolbar();
