@@ -72,7 +72,7 @@ sealed internal class AlignFacesCommand : CommandBase
         RenderContext fstl = e.Model;
         Vector3 pp = e.PrimarySettings;
 
-        if (fstl.GetMode() != FModelType.ModelObject)
+        if (fstl.GetMode() != ItemKind3.Model)
         {
             return;
         }
@@ -253,7 +253,7 @@ sealed internal partial class ExposureDialog : ChartViewBase
             d.ExposureEnergyMachine = 10;
         }
         exposureTimeInput.Ratio(value);
-        ChoiceItemFactory.CopyPropertiesFrom(d, a);
+        ChoiceItemFactory.CopyPropertiesFrom(d, (ISceneNode)Model);
         exposureTimeInput.AddScaleChangedHandler(new EventHandler((object sender, EventArgs e) => { Calculate(); }));
         layerThicknessInput.AddScaleChangedHandler(new EventHandler((object sender, EventArgs e) => { Calculate(); }));
         criticalDoseInput.AddScaleChangedHandler(new EventHandler(Calculate_EventAddedAsExtra));
@@ -302,7 +302,7 @@ sealed internal partial class ExposureDialog : ChartViewBase
     }
     void SetPrintProfile()
     {
-        ChoiceItemFactory.CopyPropertiesTo(myObject, Model);
+        ChoiceItemFactory.CopyPropertiesTo(myObject, (ISceneNode)Model);
     }
 
     protected override void OnSecondaryChanged(object sender, EventArgs d)

@@ -2,7 +2,7 @@ using FCore.objects;
 using System.Linq;
 
 [FileType(FCore.io.FTypes.FSprueSingle)]
-internal sealed class SprueSingle : AttachedLineObject, ISerializableSettings
+internal sealed partial class SprueSingle : AttachedLineObject, ISerializableSettings
 {
     public void Serialize(SettingsWriter writer)
     {

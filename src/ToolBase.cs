@@ -4,7 +4,7 @@
 /// Each program reacts to being made current in one overridable hook; Apply runs the hooks.
 /// The subclasses use their own names for the three setters, kept here as aliases.
 /// </summary>
-internal abstract class ToolBase
+internal abstract partial class ToolBase
 {
     private static ToolBase current;
     private readonly Dictionary<string, string[]> options = new Dictionary<string, string[]>(StringComparer.Ordinal);

@@ -221,7 +221,7 @@ internal sealed class PlatformClosurePanel : PersistentControl {
     /// null when no outline yields triangles, and also as soon as any outline's top outer ring
     /// collapses, which drops triangles already gathered for earlier outlines.
     /// </summary>
-    private Mesh BuildRimMesh(ObjectThumbnail thumbnail) {
+    private MeshModel BuildRimMesh(ObjectThumbnail thumbnail) {
         DebugDraw.FlushAll();
         List<Triangle6> triangles = new List<Triangle6>();
         foreach (List<DoublePoint> outline in thumbnail.GetOutlines()) {
@@ -287,7 +287,7 @@ internal sealed class PlatformClosurePanel : PersistentControl {
             }
         }
         if (triangles.Count > 0) {
-            return new Mesh(SceneState.GetSettings().NodeColor, triangles);
+            return new MeshModel(SceneState.GetSettings().NodeColor, triangles);
         }
         return null;
     }
@@ -308,7 +308,7 @@ internal sealed class PlatformClosurePanel : PersistentControl {
         SelectionHelper.SetModeThree();
         ObjectThumbnail thumbnail = SceneState.thumbnailCache[platformFile];
         ObjectGroup group = new ObjectGroup(LocalizedStrings.LocalizedText0562());
-        Mesh mesh = BuildRimMesh(thumbnail);
+        MeshModel mesh = BuildRimMesh(thumbnail);
         // Mode three is set before building, so every exit has to switch back to mode one.
         if (mesh == null) {
             SelectionHelper.SetModeOne();
@@ -348,7 +348,7 @@ internal sealed class PlatformClosurePanel : PersistentControl {
         ObjectThumbnail thumbnail = SceneState.thumbnailCache[platformFile];
         // A null cache entry leaves the viewport empty and the label unchanged.
         if (thumbnail != null) {
-            Mesh mesh = BuildRimMesh(thumbnail);
+            MeshModel rim = BuildRimMesh(thumbnail); Mesh mesh = rim == null ? null : new Mesh(rim);
             if (mesh != null) {
                 AppStartup.GetMainWindow().viewport.ShowPreview(mesh, default(Matrix42?), default(SkiaSharp.SKColor?), 0.5f);
                 valueLabel.SetText(string.Empty);
