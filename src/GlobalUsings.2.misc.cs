@@ -8,3 +8,4 @@ global using Counter = TreeListPanel;
 global using DefaultItem = Style;
 global using wq = GenericItem;
 global using cxb = ImageIcon;
+global using ExportSelectedModel = GenericItem;

@@ -12,6 +12,11 @@ internal sealed class PinnedImageBuffer : RasterLayer
 
     public GCHandle PinnedHandle;
 
+    public PinnedImageBuffer(int index, float height, float thickness)
+        : base(index, height, thickness)
+    {
+    }
+
     public override void __n4b141bfbf220d0f8babc0578(Stream stream, ElementContext context)
     {
         throw new NotSupportedException();
@@ -34,9 +39,9 @@ internal sealed class PinnedImageBuffer : RasterLayer
         // may call it.
         if (PinnedImageBuffer.CallbackHolder.Callback == null)
         {
-            PinnedImageBuffer.CallbackHolder.Callback = new dje_z3DS26V2SXCX7G9NHY7V7RY6LH6HVPFDS6ME8MNDVXN7CFGCHF8LX5JRWCNLCZJ4BQEWBDHQS_ejd.dje_z8VNPGV3NQLAS3SZ_ejd(PinnedImageBuffer.OnProgress);
+            PinnedImageBuffer.CallbackHolder.Callback = new SuperfineSlicer.ProgressCallback(PinnedImageBuffer.OnProgress);
         }
-        int result = deviceSession.ydo().aqyl(this.asdw, layerIndex, address, this.pixelData.Length, null);
+        int result = deviceSession.GetEngine().GenerateLayers(this.asdw, layerIndex, address, this.pixelData.Length, null);
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582406167) + this.asdw.ToString() + ResourceStrings.GetString(1582503551) + result.ToString());
     }
 
@@ -66,6 +71,6 @@ internal sealed class PinnedImageBuffer : RasterLayer
 
     private static class CallbackHolder
     {
-        public static dje_z3DS26V2SXCX7G9NHY7V7RY6LH6HVPFDS6ME8MNDVXN7CFGCHF8LX5JRWCNLCZJ4BQEWBDHQS_ejd.dje_z8VNPGV3NQLAS3SZ_ejd Callback;
+        public static SuperfineSlicer.ProgressCallback Callback;
     }
 }

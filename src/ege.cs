@@ -140,7 +140,7 @@ internal sealed class PanelView : CommandBase
     public void ResetItems(List<RenderContext> items)
     {
         foreach (RenderContext item in items)
-            item.SetState(0U);
+            item.SetSelectionMask(0U);
         // A change event is published right away and a change message is posted as well, so both
         // kinds of listener are told about the reset.
         EventBus.GetInstance().Publish<ChangedEventArgs>(new ChangedEventArgs());
@@ -453,9 +453,9 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     /// </summary>
     public void Detach()
     {
-        if (this.GetItem().parent == null)
+        if (this.GetItem().overlay == null)
             return;
-        this.GetItem().parent.GetChildren().Remove(this.GetBinding());
+        this.GetItem().overlay.GetItems().Remove(this.GetBinding());
     }
 
     /// <summary>
@@ -464,9 +464,9 @@ internal sealed class ItemBinding : BindingBase, IControlHandle
     /// </summary>
     public void Stop()
     {
-        if (this.GetItem().parent == null)
+        if (this.GetItem().overlay == null)
             return;
-        this.GetItem().parent.GetChildren().Add(this.GetBinding());
+        this.GetItem().overlay.GetItems().Add(this.GetBinding());
     }
 
     /// <summary>

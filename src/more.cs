@@ -82,7 +82,7 @@ internal sealed class ParentNode : FTreeListObjects.FTreeNode
     }
 
     public ParentNode(System.Guid parentId)
-        : base(LocalizedStrings.ResourceText171())
+        : base(LocalizedStrings.ResourceText171(), default(System.Guid?))
     {
         FParentObjectId = parentId;
     }
