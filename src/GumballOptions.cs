@@ -4,7 +4,7 @@ using FCore.io;
 /// Options that can be selected for Gumball.
 /// </summary>
 [FileType(FTypes.FGumballOptions)]
-public struct GumballOptions : ISerializableSettings
+public partial struct GumballOptions : ISerializableSettings
 {
     /// <summary>
     /// Being a struct, the mutating methods below change only the copy they are called on. A copy

@@ -108,7 +108,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         int num = 0;
 
-        foreach (List<Point2D> list in platform.kgk())
+        foreach (List<Point2D> list in platform.GetPlainGroups())
         {
             List<Vector2> outline = list.Select((Point2D y) => new Vector2((float)y.dje_zTB2J43P4_ejd, (float)y.dje_z2TBKPFUF_ejd)).ToList<Vector2>();
 
@@ -139,7 +139,7 @@ internal sealed class NestingTask : BackgroundTask
         {
             CancelCheck = (() => false),
 
-            abws = new List<ActionHandlerBase>
+            Processors = new List<ActionHandlerBase>
             {
                 new DefaultModifier()
             },

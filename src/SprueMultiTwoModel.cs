@@ -8,7 +8,7 @@ using FCore.objects;
 /// same branch, so reads stay aligned with writes.
 /// </summary>
 [FileType(FCore.io.FTypes.FSprueMulti2)]
-internal sealed class SprueMultiTwoModel : AttachedLineObject, ISerializableSettings
+internal sealed partial class SprueMultiTwoModel : AttachedLineObject, ISerializableSettings
 {
     public void Serialize(SettingsWriter writer)
     {

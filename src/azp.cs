@@ -60,7 +60,7 @@ internal sealed class OrientToFaceTool : ElementBase2
             // divided by 20; in any other view mode it is SceneState.pqh times 75 and this first
             // value is discarded.
             float ratio = offset.asyg() / 20f;
-            if (SceneState.viewMode != FCore.io.FCam.Orth)
+            if (SceneState.viewMode != LayoutMode.Orthographic)
             {
                 ratio = SceneState.pqh * 75f;
             }

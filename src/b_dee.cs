@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.ComponentModel;
 
-internal sealed class UpdateForm : ChartViewBase
+internal sealed partial class UpdateForm : ChartViewBase
 {
     private int startupOption;
     private VersionCheckWorker versionCheck;

@@ -529,7 +529,7 @@ internal sealed class ExportJobTool : ElementBase2
         }
         else
         {
-            using (ConfigurationSession session = AppStartup.dialogFactory.CreateSession())
+            using (ConfigurationSession session = AppStartup.dialogFactory.CreateReader())
             {
                 if (!session.IsOpen())
                 {

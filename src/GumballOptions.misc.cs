@@ -1,0 +1,6 @@
+/// <summary>The name the support node (azp.cs) uses for the end preset.</summary>
+public partial struct GumballOptions
+{
+    /// <summary>Sets the flags for a node of the given end kind (ApplySecondPreset).</summary>
+    public void qiu(EndKind kind) => ApplySecondPreset(kind);
+}
