@@ -193,7 +193,7 @@ internal sealed partial class PathRenderer : IMeshOperations
 
 	private int currentRow;
 
-	public PathRenderer(DrawTarget target, ColorType colorType = ColorType.Gray8)
+	public PathRenderer(DrawTarget target, ColorType colorType = ColorType.Gray8) : base(nameof(PathRenderer), 1)
 	{
 		ByteCodec.Configure(colorType);
 		buffer = new PathBuffer();
