@@ -260,7 +260,7 @@ public sealed class ToolkitElementFactory : ToolkitFactory
     public IImageExporter CreateOrdinal(int size)
     {
         int num = size;
-        ThumbnailListView result = new ThumbnailListView(num);
+        TileListView result = new TileListView(num);
         return result;
     }
 

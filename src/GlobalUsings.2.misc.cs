@@ -9,3 +9,5 @@ global using DefaultItem = Style;
 global using wq = GenericItem;
 global using cxb = ImageIcon;
 global using ExportSelectedModel = GenericItem;
+global using Container2 = Group;
+global using ColorBand = SeparatorLine;

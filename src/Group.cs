@@ -7,7 +7,7 @@ using System.Drawing;
 /// The LabelControl built by ElementFactory.CreateGroup: a GroupBox whose caption is the group name
 /// and whose content control fills it.
 /// </summary>
-public sealed class Group : GroupBox, LabelControl
+public sealed partial class Group : GroupBox, LabelControl
 {
     List<IPersistable> m_children;
     IPersistable m_content;

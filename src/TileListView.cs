@@ -5,7 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SkiaSharp;
 
-public sealed class TileListView : ListView, IListItemHost, IPersistable
+public sealed partial class TileListView : ListView, IListItemHost, IPersistable
 {
     private ImageList imageList;
     private EventHandler itemDoubleClick;
