@@ -5,7 +5,7 @@ using FCore.io;
 /// CylinderPrimitive
 /// </summary>
 [FileType(FTypes.FCylinderCapped)]
-internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
+internal sealed class CylinderPrimitive : MeshModel, ISerializableSettings
 {
     private float _topRadius;
     private float _bottomRadius;
@@ -135,15 +135,15 @@ internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
     /// </summary>
     public CylinderPrimitive Copy()
     {
-        return (CylinderPrimitive)CloneInternal();
+        return (CylinderPrimitive)CloneCore();
     }
 
     /// <summary>
     /// CloneCore
     /// </summary>
-    protected override Mesh CloneInternal()
+    protected override MeshModel CloneCore()
     {
-        return (CylinderPrimitive)base.CloneInternal();
+        return (CylinderPrimitive)base.CloneCore();
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ internal sealed class CylinderPrimitive : Mesh, ISerializableSettings
         List<Vector33> t = t2; // setup shape
         List<Triangle6> t3 = TriangleFactory.SweepAroundAxis(t1, Vector33.Zero, Vector33.UnitZ, t, null); // Setup path
         List<Triangle6> p = t3;
-        ApplyTransform(p);
+        SetMesh(p);
     }
 
     /// <summary>
