@@ -1,7 +1,7 @@
 using System.Linq;
 
 [FileType(FCore.io.FTypes.FSprueRing)]
-internal sealed class SprueRingFeature : AttachedLineObject, ISerializableSettings
+internal sealed partial class SprueRingFeature : AttachedLineObject, ISerializableSettings
 {
     public void Serialize(SettingsWriter writer)
     {
