@@ -1,3 +1,5 @@
+using FCore.fcode.whitelabel_settings.axtra;
+
 /// <summary>Reading the ERP job file of the bridge.</summary>
 internal sealed partial class AxtraErpBridge
 {

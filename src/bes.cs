@@ -94,21 +94,21 @@ internal sealed class ModelExporter2 : ExportTask
         {
             using (FileStream modelStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + fileName))
             {
-                WriteModels(modelStream, ModelSerializerHelper.hxb(id, false, true, layers));
+                WriteModels(modelStream, PartContourFilter.ForPart(id, false, true, layers));
             }
 
             // The support name is passed through ToSafeFileName again because the suffix comes
             // from settings.
             using (FileStream supportStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + FileSystemHelper.ToSafeFileName(supportFileName)))
             {
-                WriteModels(supportStream, ModelSerializerHelper.hxb(id, true, false, layers));
+                WriteModels(supportStream, PartContourFilter.ForPart(id, true, false, layers));
             }
         }
         else
         {
             using (FileStream modelStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + fileName))
             {
-                WriteModels(modelStream, ModelSerializerHelper.hxb(id, false, false, layers));
+                WriteModels(modelStream, PartContourFilter.ForPart(id, false, false, layers));
             }
         }
     }

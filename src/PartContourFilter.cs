@@ -6,14 +6,14 @@ using System.Linq;
 /// Picks the contours of one part out of sliced layers, for the per-part contour export
 /// (ModelExporter2 in bes.cs).
 /// </summary>
-internal static class ModelSerializerHelper
+internal static class PartContourFilter
 {
     /// <summary>
     /// New layers (same index, height, thickness, file name and exposure) holding only the contours
     /// of the part with the given id: supportsOnly keeps only its support contours, modelOnly only
     /// its model contours, and with both false every contour of the part is kept.
     /// </summary>
-    public static List<BuildLayer> hxb(Guid objectId, bool supportsOnly, bool modelOnly, List<BuildLayer> layers)
+    public static List<BuildLayer> ForPart(Guid objectId, bool supportsOnly, bool modelOnly, List<BuildLayer> layers)
     {
         List<BuildLayer> result = new List<BuildLayer>(layers.Count);
         foreach (BuildLayer layer in layers)
