@@ -36,7 +36,7 @@ public sealed class EnumChoiceRadioGroup<TRadioType> : UserControl, IChoiceSetti
 
         // One radio button is built per choice; an empty list leaves the control with no buttons
         // and zero height.
-        List<ChoiceItem> values = ChoiceItemFactory.GetStyleFromEnumType(inType);
+        List<ChoiceItem> values = ChoiceItemFactory.GetEnumItems(inType);
         int top = 2;
         int left = 2;
         int height = 25;
@@ -170,6 +170,8 @@ public sealed class EnumChoiceRadioGroup<TRadioType> : UserControl, IChoiceSetti
     /// run 0, 1, 2 in order.
     /// </summary>
     public TRadioType SelectedValue => (TRadioType)Enum.ToObject(typeof(TRadioType), this._selectedValue);
+
+    TRadioType IChoiceSetting<TRadioType>.GetValue() => SelectedValue;
 
 
     public void SetValue(TRadioType inValue)

@@ -7,7 +7,7 @@ internal sealed class PropertyBlock2 : StateRecord, IModelProvider
     {
     }
 
-    private Orientation GetOrientation()
+    private Vector4 GetOrientation()
     {
         return _orientation;
     }
@@ -73,7 +73,7 @@ internal sealed class PropertyBlock2 : StateRecord, IModelProvider
 
     private Vector3 _position = Vector3.One;
 
-    private Orientation _orientation = Orientation.Identity;
+    private Vector4 _orientation = new Vector4(0f, 0f, 0f, 1f);
 
     private short _propertyCount = 6;
 }

@@ -55,21 +55,21 @@ internal sealed class VoxelGrid
         {
             mdgl = new StateBag();
             mdgl.SetLayerItems(new List<GridState>());
-            mdgl.SetOffsetItems(pg.GetOutline());
+            mdgl.SetOffsetItems(pg.GetOutline().Select(v => new Vector2(v.X, v.Y)).ToList());
             mdgl.SetSlots(pg.Points);
             mdgl.SetFlagByte(255);
-            foreach (var mg in pg.Children)
+            foreach (var mg in pg.InnerPolys)
             {
                 var mp = new GridState();
-                mp.SetItems(mg.GetOutline());
+                mp.SetItems(mg.GetOutline().Select(v => new Vector2(v.X, v.Y)).ToList());
                 mp.SetCells(mg.Points);
                 mp.SetMode(255);
                 mdgl.GetLayerItems().Add(mp);
-                foreach (var pw in mg.Children)
+                foreach (var pw in mg.InnerPolys)
                 {
                     ml = new StateBag();
                     ml.SetLayerItems(new List<GridState>());
-                    ml.SetOffsetItems(pw.GetOutline());
+                    ml.SetOffsetItems(pw.GetOutline().Select(v => new Vector2(v.X, v.Y)).ToList());
                     ml.SetSlots(pw.Points);
                     ml.SetFlagByte(255);
                     GetNodes().Add(ml);
