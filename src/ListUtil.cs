@@ -6,7 +6,7 @@ using System.Text;
 /// Small helpers the program uses everywhere: adding to lists without duplicates, null-safe text,
 /// conversions between the point types, rotations and tolerant comparisons.
 /// </summary>
-internal static class ListUtil
+internal static partial class ListUtil
 {
     /// <summary>
     /// Tolerance of the vector comparisons (model units, mm).
