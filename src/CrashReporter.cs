@@ -39,7 +39,7 @@ internal sealed partial class CrashReporter : PanelBase
 
     public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.CreateSpacer();
+    public ProgressIndicator ProgressBar = new ProgressIndicator();
 
     public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
 

@@ -136,7 +136,7 @@ internal sealed class NestingJobPage : PanelBase
 
     CheckBoxInput optionCheck;
 
-    ProgressBar progressBar;
+    ProgressIndicator progressBar;
     protected void UpdateOriginEnabled()
     {
         // The origin choice applies only to export mode index 1.

@@ -17,7 +17,7 @@ internal sealed class ServicesPanel : PanelBase
     private IOptionItem _folderNameLabel;
     private IOptionItem _subfolderNameLabel;
     private Button2 _folderButton;
-    private ProgressBar _progressBar;
+    private ProgressIndicator _progressBar;
 
     /// <summary>
     /// Builds the upload panel in the given window: the job list of the runner, the file to send
@@ -47,7 +47,8 @@ internal sealed class ServicesPanel : PanelBase
         _subfolderLink.ApplyValues(new object[] { _subfolderNameLabel, _previewButton });
         _subfolderLabel = AppStartup.notifier.CreateGroup(string.Empty, new List<IPersistable> { _subfolderLink });
 
-        _progressBar = AppStartup.notifier.CreateSpacer();
+        _progressBar = new ProgressIndicator();
+        _progressBar.Visible = true;
 
         anfg(true);
         IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// Maps the interface's layout-style accessors onto ProgressBar members: Width is Maximum, Height
 /// is Minimum, Spacing is Value, while Priority and Order are the real control height and width.
 /// </summary>
-public sealed class ProgressIndicator : System.Windows.Forms.ProgressBar, IIntSettings, IPropertyBag
+public sealed partial class ProgressIndicator : System.Windows.Forms.ProgressBar, IIntSettings, IPropertyBag
 {
     private string tag;
 
