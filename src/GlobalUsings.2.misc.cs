@@ -11,3 +11,4 @@ global using cxb = ImageIcon;
 global using ExportSelectedModel = GenericItem;
 global using Container2 = Group;
 global using ColorBand = SeparatorLine;
+global using bwx = PixelAlignPage;
