@@ -6,6 +6,17 @@ using FCore.objects;
 [FileType(FCore.io.FTypes.FSupportFeetConnector)]
 internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableSettings
 {
+	public SupportFeetConnector(ObjectGroup owner, FSupportFeetConnectorSettings settings)
+		: base(owner, settings, settings.GetTitle())
+	{
+		BuildGeometry();
+		ResetDisplayOptions();
+	}
+
+	public SupportFeetConnector()
+	{
+	}
+
 	public short PropertyCount => 0;
 
 	public void Serialize(SettingsWriter writer)
@@ -40,7 +51,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		return copy;
 	}
 
-	public override void ConfigureGumball()
+	public override void ResetDisplayOptions()
 	{
 		foreach (MeshModel mesh in GetMeshes())
 		{
@@ -87,12 +98,12 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 						new SupportCurveOperationCommand(FCore.pelleria.FUnionSupportCurveOperation.Union)
 					}
 				};
-				slicer.AddObject(group);
+				slicer.AddPart(group);
 				slicer.ReduceCurves(SceneState.GetPrintProfile().CurveReductionEpsilon);
 				List<Chunk> chunks = slicer.Layers[0].GetChunks();
 				foreach (Chunk chunk in chunks)
 				{
-					points.Add(ListUtil.Centroid(chunk.GetPoints()));
+					points.Add(new Vector33((Vector2F)GeometryUtil.Centroid(chunk.GetPoints())));
 				}
 				// Throwing here sends control to the vertex fallback when neither the lattice nor
 				// the slice produced a point.
@@ -136,7 +147,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 
 	public void BuildGeometry()
 	{
-		ClearMeshes();
+		ClearChildren();
 		FSupportFeetConnectorSettings settings = (FSupportFeetConnectorSettings)GetSettings();
 		List<Vector33> points = ComputeSupportPoints(GetOwner(), settings.Height);
 		List<Triangle6> triangles = new List<Triangle6>();
@@ -154,7 +165,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		{
 			triangles = BuildStripConnector(settings, points);
 		}
-		Mesh mesh = new Mesh(SceneState.GetSettings().NodeColor, triangles);
+		MeshModel mesh = new MeshModel(SceneState.GetSettings().NodeColor, triangles);
 		GetMeshes().Add(mesh);
 	}
 
@@ -204,8 +215,8 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 			}
 			else if (settings.Type == FeetConnectorType.GridBuildPlate)
 			{
-				Vector2F plateMin = SceneState.GetMachine().GetBuildPlateMin();
-				Vector2F plateMax = SceneState.GetMachine().GetBuildPlateMax();
+				Vector2F plateMin = SceneState.GetMachine().GetMinCorner();
+				Vector2F plateMax = SceneState.GetMachine().GetMaxCorner();
 				float gridSizeMm = SceneState.GetSettings().GridSizeMm;
 				// Lines are shifted by half a cell: with grid size 10 and plate minimum 0, the
 				// lines fall at 5, 15, 25 and so on.
@@ -375,8 +386,8 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 				}
 				else
 				{
-					triangles.Add(new Triangle6(cornerA, cornerB, cornerC, settings.Height));
-					triangles.Add(new Triangle6(cornerB, cornerA, cornerC, 0f));
+					triangles.Add(new Triangle6(new Vector33(cornerA, settings.Height), new Vector33(cornerB, settings.Height), new Vector33(cornerC, settings.Height)));
+					triangles.Add(new Triangle6(new Vector33(cornerB, 0f), new Vector33(cornerA, 0f), new Vector33(cornerC, 0f)));
 				}
 				if (openAB)
 				{
@@ -440,7 +451,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		// options are set.
 		SetSettings((FSupportFeetConnectorSettings)settings);
 		BuildGeometry();
-		ConfigureGumball();
+		ResetDisplayOptions();
 		Select(0u);
 	}
 
@@ -470,7 +481,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		base.Render();
 	}
 
-	public override void ApplyTransform(float x, float y, float z, Vector33 pivot)
+	public override void ScaleBy(float x, float y, float z, Vector33 pivot)
 	{
 		// Only a transform whose x and y are zero and whose z is nonzero is applied. All others
 		// are ignored.
@@ -483,7 +494,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		}
 	}
 
-	public override void ApplyOffset(float x, float y, float z)
+	public override void MoveBy(float x, float y, float z)
 	{
 		if (x != 0f || y != 0f)
 		{
