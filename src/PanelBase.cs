@@ -115,15 +115,16 @@ internal abstract class PanelBase : IDisposable
         aneu.Show();
     }
 
-    /// <summary>Closes the panel's window.</summary>
+    /// <summary>Shows the panel's window (callers make a panel and show it at once with this).</summary>
     public virtual void __n4c206a22275a16e424d0fcb1()
     {
-        aneu.Remove();
+        ShowDialog();
     }
 
+    /// <summary>Closes the panel's window.</summary>
     public virtual void Close()
     {
-        __n4c206a22275a16e424d0fcb1();
+        aneu.Remove();
     }
 
     public virtual void Refresh()
