@@ -4,7 +4,7 @@ using FCore.objects;
 using FCore.pelleria;
 
 [LocalizedName(@"Part geometry information")]
-sealed class PreviewBuilder : IExtraVariableProvider
+sealed partial class PreviewBuilder : IExtraVariableProvider
 {
     #region Properties
     
