@@ -2,7 +2,7 @@
 /// Nesting settings of one part group chosen in the nesting dialog: spacing, orientation
 /// optimization, support profile and whether it takes part.
 /// </summary>
-internal sealed class NestItemSettings
+internal sealed partial class NestItemSettings
 {
     /// <summary>
     /// Spacing to the neighbouring parts in mm.
