@@ -137,6 +137,95 @@ internal sealed class NestingJobPage : PanelBase
     CheckBoxInput optionCheck;
 
     ProgressIndicator progressBar;
+
+    /// <summary>
+    /// Builds the batch dialog: one row per part group of the scene (take part, spacing,
+    /// orientation optimization, support profile) under an "all" row that sets every row at once,
+    /// then the job settings (layout mode, spacing, plate margin, origin, irregular shapes) and the
+    /// progress bar. OK starts the job and keeps the dialog open; Cancel stops a running job
+    /// first.
+    /// </summary>
+    public NestingJobPage(IPrintMachine window)
+        : base(window, "Batch", true, true, false)
+    {
+        List<FCore.pelleria.SupportProfile> profiles = SceneState.GetMachine().supportprofiles;
+        selectAllCheck = AppStartup.Controls.CreateCheckBox("All", "All", true, string.Empty);
+        selectAllCheck.AddCheckedChanged(OnSelectAllChanged);
+        distanceAllBox = AppStartup.Controls.CreateIntSlider("Spacing", 2, 0, 100, 1, "mm", string.Empty);
+        distanceAllBox.AddValueChangedObserver(OnDistanceAllChanged);
+        optimizationAllSelector = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.AutoOrientateOptimization>("OptimizeOrientationFor", string.Empty);
+        optimizationAllSelector.SetSelected(FCore.pelleria.AutoOrientateOptimization.None);
+        optimizationAllSelector.AddSelectedIndexChanged(OnOptimizationAllChanged);
+        profileAllSelector = AppStartup.Controls.CreateValueItem<FCore.pelleria.SupportProfile>(OnProfileAllChanged, nameof(FCore.pelleria.SupportProfile.SName));
+        profileAllSelector.FObjects = profiles;
+        profileAllSelector.FSelectedObject = profiles.FirstOrDefault();
+        optionsTable = AppStartup.Controls.CreateRuleSet(null);
+        optionsTable.SetValues(new float[] { 10f, 30f, 20f, 20f, 20f });
+        optionsTable.ApplyValues(new object[] { selectAllCheck, string.Empty, distanceAllBox, optimizationAllSelector, profileAllSelector });
+
+        nestItems = new List<NestItemSettings>();
+        itemChecks = new List<CheckBoxInput>();
+        itemNames = new List<INamedColorItem>();
+        itemDistances = new List<DecimalBox>();
+        itemOptimizations = new List<EnumSelector<FCore.pelleria.AutoOrientateOptimization>>();
+        itemProfiles = new List<MachineSelectorBase<FCore.pelleria.SupportProfile>>();
+        itemsTable = AppStartup.Controls.CreateRuleSet(null);
+        itemsTable.SetValues(new float[] { 10f, 30f, 20f, 20f, 20f });
+        foreach (ObjectGroup group in SceneState.stlObjects.Where(g => g.GetAlignment() == DisplayLayer.Single))
+        {
+            nestItems.Add(new NestItemSettings { Group = group, Distance = distanceAllBox.GetWidth(), Optimization = optimizationAllSelector.GetSelected(), IsSelected = true });
+            itemChecks.Add(AppStartup.Controls.CreateCheckBox(group.atpq, string.Empty, true, string.Empty));
+            itemNames.Add(AppStartup.Controls.CreateLabel(group.atpq));
+            itemDistances.Add(AppStartup.Controls.CreateIntSlider("Spacing", distanceAllBox.GetWidth(), 0, 100, 1, "mm", string.Empty));
+            EnumSelector<FCore.pelleria.AutoOrientateOptimization> optimization = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.AutoOrientateOptimization>("OptimizeOrientationFor", string.Empty);
+            optimization.SetSelected(optimizationAllSelector.GetSelected());
+            itemOptimizations.Add(optimization);
+            MachineSelectorBase<FCore.pelleria.SupportProfile> profile = AppStartup.Controls.CreateValueItem<FCore.pelleria.SupportProfile>(null, nameof(FCore.pelleria.SupportProfile.SName));
+            profile.FObjects = profiles;
+            profile.FSelectedObject = profileAllSelector.FSelectedObject;
+            itemProfiles.Add(profile);
+            itemsTable.ApplyValues(new object[] { itemChecks[itemChecks.Count - 1], itemNames[itemNames.Count - 1], itemDistances[itemDistances.Count - 1], optimization, profile });
+        }
+
+        // Mode 0 lays out around the centre, 1 from the chosen origin, 2 leaves the parts where they are.
+        exportModeSelector = AppStartup.Controls.CreateImageList("Layout", OnExportModeChanged, new List<string> { "Center", "Origin", "None" });
+        spacingInput = AppStartup.Controls.CreateSlider("Spacing", 2f, 0f, 100f, 0.5f, "mm", string.Empty);
+        marginBox = AppStartup.Controls.CreateIntSlider("Margin", 3, 0, 100, 1, "mm", string.Empty);
+        originSelector = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.NestOrigin>("Origin", string.Empty);
+        optionCheck = AppStartup.Controls.CreateCheckBox("IrregularShapeNesting", "IrregularShapeNesting", true, string.Empty);
+        progressBar = new ProgressIndicator();
+        settingsTable = AppStartup.Controls.CreateRuleSet(null);
+        settingsTable.SetValues(new float[] { 100f });
+        settingsTable.ApplyValues(new object[] { exportModeSelector });
+        settingsTable.ApplyValues(new object[] { spacingInput });
+        settingsTable.ApplyValues(new object[] { marginBox });
+        settingsTable.ApplyValues(new object[] { originSelector });
+        settingsTable.ApplyValues(new object[] { optionCheck });
+        jobTable = AppStartup.Controls.CreateRuleSet(null);
+        jobTable.SetValues(new float[] { 100f });
+        jobTable.ApplyValues(new object[] { optionsTable });
+        jobTable.ApplyValues(new object[] { itemsTable });
+
+        jobGroup = AppStartup.Controls.CreateGroup("Parts", null);
+        jobGroup.SetContent(jobTable);
+        itemsGroup = AppStartup.Controls.CreateGroup("Progress", null);
+        itemsGroup.SetContent(progressBar);
+        settingsGroup = AppStartup.Controls.CreateGroup("Layout", null);
+        settingsGroup.SetContent(settingsTable);
+        anfg(true);
+        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { jobGroup, settingsGroup, itemsGroup, PreviewControl });
+        LanguageControl.SetCanSave(StartNesting);
+        LanguageControl.SetCanClose(ConfirmStopRunningJob);
+        UpdateOriginEnabled();
+    }
+
+    /// <summary>Shows the dialog (the name the batch commands call); true while its window is still active.</summary>
+    public bool IsOpen()
+    {
+        ShowDialog();
+        return aneu.IsActive();
+    }
+
     protected void UpdateOriginEnabled()
     {
         // The origin choice applies only to export mode index 1.
