@@ -263,9 +263,9 @@ internal sealed class PrismMesh : ConfigFlags
 
     public override void Draw(Matrix42 transform, Vector4 color, uint id)
     {
-        SceneRenderer renderer = ServiceRegistry.GetScene();
+        SceneView renderer = ServiceRegistry.GetScene();
 
-        renderer.DrawMesh(transform, color, id, GetVertexCount());
+        renderer.Refresh(transform, color, id, GetVertexCount());
     }
 }
 
