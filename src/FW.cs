@@ -71,7 +71,7 @@ internal sealed class RedoCommand : ElementBase2
 /// Lets the user pick a machine file. The profile named after it is loaded and drawn into two
 /// preview images and a 256-point chart.
 /// </summary>
-internal sealed class SettingsPanel2 : PanelBase
+internal sealed partial class SettingsPanel2 : PanelBase
 {
 	private FCore.pelleria.Machine machine;
 	private ProjectState projectState;

@@ -139,7 +139,7 @@ internal sealed class NestingTask : BackgroundTask
         {
             CancelCheck = (() => false),
 
-            abws = new List<ActionHandlerBase>
+            Processors = new List<ActionHandlerBase>
             {
                 new DefaultModifier()
             },

@@ -524,7 +524,7 @@ internal sealed partial class PrintProfilePanel : PanelBase
 		}
 		internal void OnPathClicked(object sender, EventArgs e)
 		{
-			DialogInfo.Attach(this.Page.reportPathButton, LocalizedStrings.LocalizedText1002(), ReportBuilder.ReportTypes);
+			DialogInfo.Attach(this.Page.reportPathButton, LocalizedStrings.LocalizedText1002(), ReportBuilder.SourceTypes);
 		}
 		internal void OnAnyValueChanged(object sender, EventArgs e)
 		{

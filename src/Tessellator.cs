@@ -22,7 +22,7 @@ sealed class Tessellator : ViewportBinder
     public void Apply(Matrix4 model, float height)
     {
         // Binding the matrix comes before the height is pushed into SettingOfThisDialog.
-        AppHost.GetLogger().OutputLog(1f);
+        AppHost.GetGraphics().__nb3e434c3cd92312e0dc9b4bd(1f);
         Bind(ref model);
         SettingOfThisDialog.UpdateValue(height);
 
@@ -30,6 +30,6 @@ sealed class Tessellator : ViewportBinder
     public override void OnEnter()
     {
         base.OnEnter();
-        AppHost.GetLogger().OutputLog(1f);
+        AppHost.GetGraphics().__nb3e434c3cd92312e0dc9b4bd(1f);
     }
 }
