@@ -111,7 +111,7 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 		channel2Slider.IsActive(channelToggle.IsChecked());
 		channel3Slider.IsActive(channelToggle.IsChecked());
 
-		Vector2 layerRange = machine.GetLayerRange();
+		Vector2 layerRange = machine.GetPixelPitch();
 		// The layer count is the height divided by the smallest layer step, rounded. For example,
 		// a height of 0.5 with a step of 0.05 gives 10 layers. A zero step produces an infinite or
 		// NaN quotient, and the cast to int then gives an undefined count.
@@ -125,7 +125,7 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 		}
 
 		FilteredProcessor SpeedAndIntensity = new FilteredProcessor((double)heightSlider.Ratio());
-		filterPreview.Image(SpeedAndIntensity.Render(previewWidth, previewHeight, machine.GetLayerRange().X));
+		filterPreview.Image(SpeedAndIntensity.Render(previewWidth, previewHeight, machine.GetPixelPitch().X));
 
 		imageSlider1.IsActive(imageToggle.IsChecked());
 		imageSlider2.IsActive(imageToggle.IsChecked());
@@ -136,8 +136,8 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 
 		// The layer step is multiplied by 100 before it is passed to LayerCalculator. The two
 		// previewWidth arguments make the preview square.
-		LayerCalculator SupportSubDivisionMode = new LayerCalculator(previewWidth, previewWidth, machine.GetLayerRange().X * 100f, subdivisionSlider.Ratio(), subdivisionSpacing.Ratio(), 0, subdivisionToggle.IsChecked());
-		subdivisionPreview.Image(SupportSubDivisionMode.Render());
+		LayerCalculator SupportSubDivisionMode = new LayerCalculator(previewWidth, previewWidth, machine.GetPixelPitch().X * 100f, subdivisionSlider.Ratio(), subdivisionSpacing.Ratio(), 0, subdivisionToggle.IsChecked());
+		subdivisionPreview.Image(SupportSubDivisionMode.CreateDotBitmap());
 		// Level and spacing only apply when the subdivision value is above zero.
 		subdivisionLevel.IsActive(subdivisionSlider.Ratio() > 0);
 		subdivisionSpacing.IsActive(subdivisionSlider.Ratio() > 0);
@@ -175,7 +175,7 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 	/// are the last to touch printProfile.
 	/// </summary>
 	protected override void OnPrimaryChanged(object sender, System.EventArgs e) {
-		ChoiceItemFactory.Apply(printProfile, Model);
+		ChoiceItemFactory.CopyPropertiesTo(printProfile, (ISceneNode)Model);
 		StoreCustomValues();
 	}
 }

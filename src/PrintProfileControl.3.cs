@@ -150,14 +150,14 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 		internal void OpenExposureDialog(object sender, System.EventArgs e) {
 			ExposureDialog dialog = new ExposureDialog(AppHost.Dialogs.CreateOwner(ResourceStrings.GetString(1582380876), true), profileSnapshot, owner.exposureSlider.Ratio());
 			dialog.ShowModal();
-			if (dialog.LevelResult > 0)
+			if (dialog.ResultOffset > 0)
 			{
 				// The level result is truncated to int, not rounded.
-				owner.exposureLevel.Level((int)dialog.LevelResult);
+				owner.exposureLevel.Level((int)dialog.ResultOffset);
 			}
-			if (dialog.ExposureResult > 0)
+			if (dialog.ResultDose > 0)
 			{
-				owner.exposureSlider.Ratio(dialog.ExposureResult);
+				owner.exposureSlider.Ratio(dialog.ResultDose);
 			}
 		}
 
