@@ -7,6 +7,16 @@ internal sealed partial class PrintProfileControl : ChartViewBase {
 
 	private FCore.pelleria.Machine machine;
 
+	/// <summary>
+	/// Opens the editor of a print profile for a machine in the given window. The window takes the
+	/// profile's name as its title; OnPrimaryChanged writes the edited values back to the profile.
+	/// </summary>
+	public PrintProfileControl(ItemEventArgs model, FCore.pelleria.PrintProfile profile, FCore.pelleria.Machine machine)
+		: base(model, profile.PName, true, true, false) {
+		printProfile = profile;
+		this.machine = machine;
+	}
+
 	private IDisplaySettings section1;
 
 	private IImageStyle layerPreview;
