@@ -8,6 +8,8 @@ internal sealed class LiveIntersectionCommand : Command
 		this.SetCategory(EncodedStringTable.LookupString(-2032442506));
 		this.SetDescription(EncodedStringTable.LookupString(-2032442487));
 		this.SetElementType(typeof(ArrowOverlay));
+		// Live calculation is on at start; the checked state lives on the command.
+		this.SetReadOnly(true);
 		this.Close();
 		this.Priority = 1038;
 	}
@@ -30,9 +32,12 @@ internal sealed class LiveIntersectionCommand : Command
 	protected override void OnChanged(EventArgs e)
 	{
 		base.OnChanged(e);
+		this.SetReadOnly(!this.IsReadOnly());
 		this.Close();
 		// Mode three is set first and mode one last, so the command always ends in mode one.
 		SelectionHelper.SetModeThree();
+		// Switched on, every model runs its analysis again with the current settings.
+		foreach (FCore.objects.RenderContext stl in AppSettings.Stls) { stl.RenderShadow(); }
 		SelectionHelper.SetModeOne();
 		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, false, false, true));
 	}
