@@ -19,10 +19,10 @@ internal sealed partial class SettingsPanel2
         mainLayout = f.CreateFrame(null);
         machineGroup = f.CreateGroup(LocalizedStrings.LocalizedText228(), null);
         machineLayout = f.CreateFrame(null);
-        machineOption = f.CreatePathItem(LocalizedStrings.LocalizedText228(), profile?.NonLinearGrayScaleFilterFormula ?? string.Empty);
+        machineOption = f.CreatePathItem("NonLinearGrayScaleFilterFormula", profile?.NonLinearGrayScaleFilterFormula ?? string.Empty);
         profileGroup = f.CreateGroup(ResourceStrings2.ProfileInfoLabel(), null);
         profileLayout = f.CreateFrame(null);
-        profileOption = f.CreateNamedItem(profile?.NonLinearGrayScaleFilter ?? string.Empty);
+        profileOption = f.CreateNamedItem("NonLinearGrayScaleFilter", string.Empty);
         profileOption.SetTitle(profile?.NonLinearGrayScaleFilter ?? string.Empty);
         previewLayout = f.CreateFrame(null);
         previewGroup = f.CreateGroup(ResourceStrings2.PreviewText(), null);
@@ -44,7 +44,7 @@ internal sealed partial class SettingsPanel2
         // The path field and the browse button both open the machine file chooser; choosing a
         // file loads the profile named after it. Committing the profile name reloads it.
         DialogLauncher launcher = new DialogLauncher { owner = this, typeList = new List<Type> { typeof(Machine) } };
-        browseButton = f.CreateButton(launcher.Launch, ResourceStrings2.ProfileInfoLabel());
+        browseButton = f.CreateButton(launcher.Launch, "...");
         machineOption.AddClickedHandler(launcher.Launch);
         profileOption.AddClicked(OnFirstInputChanged);
 
