@@ -1214,7 +1214,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             if (ext.Equals(ResourceStrings.GetString(1582517671)))
             {
-                return new ResinPrintFile3(p);
+                return new CxdlpV4PrintFile(p);
             }
             if (ext.Equals(ResourceStrings.GetString(1582517254)))
             {
@@ -1287,7 +1287,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
         }
         else if (m.SliceFormatId == SliceFormat.CXDLP_V4)
         {
-            printJob = new ResinPrintFile3(path, m, pp, bit, slices, layerHeight);
+            printJob = new CxdlpV4PrintFile(path, m, pp, bit, slices, layerHeight);
         }
         else if (m.SliceFormatId == SliceFormat.CTBSdk)
         {

@@ -117,3 +117,19 @@ internal sealed class GcodeExportTask : PrintJobFormatFile
     protected override PrintJob CreateWriter(Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float layerHeight)
         => new GcodeJob(Path, machine, profile, preview, layerCount, layerHeight);
 }
+
+/// <summary>CXDLP V4 job: written by CtbFile, the V4 writer of the PrintJob copy.</summary>
+internal sealed class CxdlpV4PrintFile : PrintJobFormatFile
+{
+    public CxdlpV4PrintFile(string path) : base(path)
+    {
+    }
+
+    public CxdlpV4PrintFile(string path, Machine m, PrintProfile pp, SKBitmap bit, int slices, float layerHeight)
+        : base(path, m, pp, bit, slices, layerHeight)
+    {
+    }
+
+    protected override PrintJob CreateWriter(Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float layerHeight)
+        => new CtbFile(Path, machine, profile, preview, layerCount, layerHeight);
+}
