@@ -59,7 +59,7 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
             {
                 foreach(MeshModel model in fstl.xgx())
                 {
-                    Mesh mesh = model as Mesh;
+                    MeshModel mesh = model;
                     if(mesh != null)
                     {
                         color = mesh.GetColor();
@@ -72,7 +72,7 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
                 scplog.AddChild(new StlListCommand(fstl));
             }
 
-            Mesh basecomp = Mesh.ylw(extracomps, color);
+            MeshModel basecomp = MeshModel.Merge(extracomps, color);
             basecomp.ylp(30, 30, false);
             ObjectGroup fstl2 = new ObjectGroup(name, basecomp);
             scplog.AddChild(new ModelRegistrar(fstl2));
