@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.fprinterconnect;
 using SkiaSharp;
 
-internal sealed class PrinterPanel : PanelBase
+internal sealed partial class PrinterPanel : PanelBase
 {
 	private DeviceConnector connector;
 
