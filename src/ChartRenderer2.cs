@@ -7,7 +7,7 @@ using FCore.objects;
 /// <summary>
 /// Panel showing and editing the dimensions of the selected support lattices
 /// </summary>
-internal sealed class ChartRenderer2 : PersistentControl
+internal sealed partial class ChartRenderer2 : PersistentControl
 {
     private List<SupportLattice> m_lattices;
     private bool m_updating_values;
