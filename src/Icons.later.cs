@@ -11,13 +11,3 @@ internal sealed class buq : IconDrawer
         DrawRectangle(0.42f, 0.42f, 0.4f, 0.45f, ColorPalette.GetStrokePaint(), false, 1f);
     }
 }
-
-/// <summary>Icon of a shown part in the object tree: an eye (outline with a filled pupil).</summary>
-internal sealed class VisibleGlyph : IconDrawer
-{
-    protected override void OnPaintContent()
-    {
-        DrawDot(new SKPoint(0.5f, 0.5f), 0.8f, GetContrastColor(), true);
-        DrawDot(new SKPoint(0.5f, 0.5f), 0.35f, ColorPalette.GetStrokePaint(), false);
-    }
-}

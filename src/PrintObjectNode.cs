@@ -312,7 +312,7 @@ internal sealed class PrintObjectNode : FTreeNode
         {
             return;
         }
-        if (!AppSettings.GetShadowEnabled() && !AppSettings.GetAxesVisible()) { CommandRegistry.Viewport.UpdateOverlay(false); }
+        if (!AppSettings.GetShadowEnabled() && !AppSettings.GetAxesVisible()) { CommandRegistry.adle.rdp(false); }
 
         // If no loaded model has this id, FSelected is left unchanged, but the linked copy and the
         // change message are still handled.

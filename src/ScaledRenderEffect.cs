@@ -128,7 +128,7 @@ internal sealed class DataBoundControl : SettingsPanelBase {
 /// <summary>
 /// Tree node that remembers the id of the object it belongs to and names itself after a mesh index.
 /// </summary>
-internal sealed class ParentTreeNode : FTreeListObjects.FTreeNode {
+internal sealed partial class ParentTreeNode : FTreeListObjects.FTreeNode {
     private Guid parentObjectId;
 
     public Guid FParentObjectId { get => parentObjectId; set => parentObjectId = value; }
