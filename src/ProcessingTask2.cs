@@ -30,7 +30,7 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
             if (model == null)
                 continue;
 
-            if (model is Mesh mesh)
+            if (model is MeshModel mesh)
             {
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.atpq);
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.atpq);
