@@ -33,15 +33,16 @@ internal static partial class AppStartup
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
         InitializeCulture();
-        BuildLinkLists();
 
         // A settings file that cannot be read is replaced by defaults; the message is shown when
         // the start finishes (Shutdown).
         SettingsManager.TryLoadSettings();
 
         // The white label given by the caller wins; with none, ApplyProfile takes the one the licence
-        // or the key file beside the program names.
+        // or the key file beside the program names. Its texts (the "auto" entry) come before the
+        // link lists.
         MachineProfiles.ApplyProfile(whiteLabel);
+        BuildLinkLists();
 
         SetAppController(CreateController(whiteLabel ?? ThemeConfig.GetWhiteLabel()));
 
@@ -79,9 +80,9 @@ internal static partial class AppStartup
         SetCommandRouter(new CommandRouter());
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
         InitializeCulture();
-        BuildLinkLists();
         SettingsManager.TryLoadSettings();
         MachineProfiles.ApplyProfile(null);
+        BuildLinkLists();
         SetAppController(CreateController(ThemeConfig.GetWhiteLabel()));
         CommandRegistry.RegisterCommands();
         CommandRegistry.ApplyLicenseFilters();

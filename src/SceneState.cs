@@ -213,11 +213,10 @@ internal static partial class SceneState
     public static List<PublishesDto> publishedVersions;
 
     /// <summary>
-    /// Parsed once when the class is first touched. A string that does not match the format makes
-    /// ParseExact throw, which surfaces as a TypeInitializationException on the first use of
-    /// SceneState.
+    /// Parsed when it is read. A string that does not match the format makes ParseExact throw
+    /// there, not in the type initializer of SceneState.
     /// </summary>
-    public static readonly DateTime buildDate = DateTime.ParseExact(EncodedStringTable.LookupString(-2032513067), EncodedStringTable.LookupString(-2032513498), CultureInfo.InvariantCulture);
+    public static DateTime buildDate => DateTime.ParseExact(EncodedStringTable.LookupString(-2032513067), EncodedStringTable.LookupString(-2032513498), CultureInfo.InvariantCulture);
 
     private static string baseAddress = EncodedStringTable.LookupString(-2032513481);
     #endregion
