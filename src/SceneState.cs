@@ -1410,23 +1410,39 @@ internal static partial class SceneState
         }
     }
 
+    /// <summary>
+    /// The culture of a name from the string table; a name the runtime does not know as a culture
+    /// (as the stand-in string table gives) is the invariant culture.
+    /// </summary>
+    private static CultureInfo CultureOrInvariant(string name)
+    {
+        try
+        {
+            return new CultureInfo(name);
+        }
+        catch (CultureNotFoundException)
+        {
+            return CultureInfo.InvariantCulture;
+        }
+    }
+
     public static void InitCultures()
     {
         // Each call appends, so calling InitCultures twice leaves duplicates. The list is sorted
         // by DisplayName, which depends on the current UI culture.
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513635)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032511515)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513647)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513563)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513543)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513587)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513599)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513579)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032514007)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513987)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032513999)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032514043)));
-        cultures.Add(new CultureInfo(EncodedStringTable.LookupString(-2032514023)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513635)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032511515)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513647)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513563)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513543)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513587)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513599)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513579)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032514007)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513987)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032513999)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032514043)));
+        cultures.Add(CultureOrInvariant(EncodedStringTable.LookupString(-2032514023)));
         cultures = cultures.OrderBy(c => c.DisplayName).ToList();
     }
 
