@@ -7,6 +7,11 @@ namespace FCore.pelleria;
 
 internal class FMachineListDto
 {
+	/// <summary>For the JSON reader: the machine list the web service sends is read into this.</summary>
+	public FMachineListDto()
+	{
+	}
+
 	/// <summary>
 	/// Builds a default entry for a machine type. Each call gets a new Guid, so two entries for one
 	/// type never share an id. TypeId stays Guid.Empty.

@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using FCore.pelleria;
+using Xunit;
+
+[CollectionDefinition(nameof(PrinterJobTests), DisableParallelization = true)]
+public class PrinterJobCollection
+{
+}
+
+[Collection(nameof(PrinterJobTests))]
+public class PrinterJobTests
+{
+    private static int FreeTcpPort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    private static int FreeUdpPort()
+    {
+        using var u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        return ((IPEndPoint)u.Client.LocalEndPoint).Port;
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task StartStopsAtWhiteLabelKeyCheckWithoutKeyFile()
+    {
+        string exe = new Uri(typeof(MachineProfiles).Assembly.CodeBase).LocalPath;
+        Assert.DoesNotContain(Enum.GetValues(typeof(FCore.WhiteLabel)).Cast<FCore.WhiteLabel>(),
+            w => File.Exists(Path.Combine(Path.GetDirectoryName(exe), w + EncodedStringTable.LookupString(-2032506479))));
+        var start = new ProcessStartInfo("mono", "\"" + exe + "\"")
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = Path.GetDirectoryName(exe),
+        };
+        using Process program = Process.Start(start);
+        var stderr = program.StandardError.ReadToEndAsync();
+        string stdout = await program.StandardOutput.ReadToEndAsync();
+        Assert.True(program.WaitForExit(20000));
+
+        Assert.Equal(1, program.ExitCode);
+        Assert.Contains(EncodedStringTable.LookupString(-2032506398), stdout + await stderr);
+    }
+
+    [Fact]
+    public void MachineListDownloadReadsTheServedList()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-web-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "machine"));
+        Guid id = Guid.NewGuid();
+        File.WriteAllText(Path.Combine(folder, "machine", "GetMachineSolutions.json"),
+            "[{\"MachineId\":\"" + id + "\",\"Name\":\"Stand-in printer\",\"LastUpdate\":\"2023-11-14T22:13:20.123\"}]");
+        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        VendorWebService.BaseUrl = server.Address;
+        try
+        {
+            var done = new ManualResetEventSlim();
+            bool failed = true;
+            object data = null;
+            string message = null;
+            new SettingsManager().DownloadMachineList(0, null, (f, d, m) => { failed = f; data = d; message = m; done.Set(); }, false);
+
+            Assert.True(done.Wait(5000));
+            Assert.False(failed, message);
+            var list = Assert.IsType<List<FMachineListDto>>(data);
+            Assert.Equal(id, Assert.Single(list).MachineId);
+            Assert.Equal("Stand-in printer", list[0].Name);
+            Assert.False(list[0].IsDefault);
+            Assert.Equal(0, list[0].LastUpdate.Millisecond);
+            Assert.StartsWith("GET /machine/GetMachineSolutions", Assert.Single(server.Received));
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void CtbUdpBoardIsFoundAndReportsItsStatus()
+    {
+        int printerPort = FreeUdpPort();
+        using var printer = new CtbUdpPrinterStandIn(printerPort);
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        try
+        {
+            Assert.Equal(IPAddress.Loopback.ToString(), SceneState.GetMachine().DeviceConnectorMachineAddress);
+            using var client = new UdpDiscoveryClient(FreeUdpPort(), printerPort);
+
+            ConfigLine board = Assert.Single(client.GetActions());
+            Assert.Equal("CTBStandIn", board.GetTitle());
+            Assert.Equal("127.0.0.1", board.GetSuffix());
+            Assert.Equal(printerPort, board.GetOrder());
+
+            Assert.Equal(EncodedStringTable.LookupString(-2032468069) + " idle", client.GetResult());
+            Assert.Equal(new[] { "discovery", "status" }, printer.Received.Select(r => r.Split(' ')[0]));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
+}
