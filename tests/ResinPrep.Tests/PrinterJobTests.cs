@@ -90,6 +90,49 @@ public class PrinterJobTests
     }
 
     [Fact]
+    public void MachineListDownloadReportsAMissingList()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-web-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        VendorWebService.BaseUrl = server.Address;
+        try
+        {
+            var done = new ManualResetEventSlim();
+            bool failed = false;
+            object data = new object();
+            new SettingsManager().DownloadMachineList(0, null, (f, d, m) => { failed = f; data = d; done.Set(); }, false);
+
+            Assert.True(done.Wait(5000));
+            Assert.True(failed);
+            Assert.Null(data);
+            Assert.Contains("404", Assert.Single(server.Received));
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaPrinterIsFoundByItsAnnouncement()
+    {
+        using var printer = new EvreViaPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        var client = new EvreViaPrinterClient();
+
+        OperationResult<bool> result = await client.DiscoverDevicesAsync();
+
+        Assert.True(result.yvg());
+        var device = Assert.Single(client.GetDevices());
+        Assert.Equal("127.0.0.1", device.IpAddress);
+        Assert.Equal(EncodedStringTable.LookupString(-2032431316) + EncodedStringTable.LookupString(-2032513250) + EvreViaPrinterStandIn.Serial + EncodedStringTable.LookupString(-2032509569), device.Name);
+    }
+
+    [Fact]
     public void CtbUdpBoardIsFoundAndReportsItsStatus()
     {
         int printerPort = FreeUdpPort();
