@@ -45,12 +45,15 @@ public class PrinterJobTests
             WorkingDirectory = Path.GetDirectoryName(exe),
         };
         using Process program = Process.Start(start);
+        var stdout = program.StandardOutput.ReadToEndAsync();
         var stderr = program.StandardError.ReadToEndAsync();
-        string stdout = await program.StandardOutput.ReadToEndAsync();
-        Assert.True(program.WaitForExit(20000));
+        bool exited = await System.Threading.Tasks.Task.Run(() => program.WaitForExit(20000));
+        if (!exited)
+            program.Kill();
 
+        Assert.True(exited);
         Assert.Equal(1, program.ExitCode);
-        Assert.Contains(EncodedStringTable.LookupString(-2032506398), stdout + await stderr);
+        Assert.Contains(EncodedStringTable.LookupString(-2032506398), await stdout + await stderr);
     }
 
     [Fact]
