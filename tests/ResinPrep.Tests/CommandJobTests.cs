@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+public class CommandJobTests
+{
+    private sealed class RecordingElement : ElementBase2
+    {
+        public string[] Received;
+
+        public RecordingElement(string name) : base(name)
+        {
+            SetPreview(true);
+        }
+
+        public override string GetTag() => "probe";
+
+        public override string GetDescription() => "probe";
+
+        public override CommandResult Run(string[] args)
+        {
+            Received = args;
+            return CommandResult.Success;
+        }
+    }
+
+    private static void UseDefaultSettings()
+    {
+        if (SceneState.GetSettings() != null)
+            return;
+        var settings = new FCore.code.PelleRia();
+        settings.ApplyWhiteLabelDefaults();
+        SceneState.SetSettings(settings);
+    }
+
+    [Fact]
+    public void ConsoleArgumentIsRecognisedAndALineRunsTheNamedCommandWithItsQuotedArguments()
+    {
+        Assert.True(AppStartup.IsConsoleRequest(new[] { "model.stl", "--CONSOLE" }));
+        Assert.False(AppStartup.IsConsoleRequest(new[] { "model.stl", "--consoles" }));
+
+        var element = new RecordingElement("probe" + EncodedStringTable.LookupString(-2032523339));
+        AppHost.AddElement(element);
+
+        CommandLineQueue.ParseLine("probe \"a b\" c");
+
+        Assert.Equal(new[] { "a b", "c" }, element.Received);
+    }
+
+    [Fact]
+    public void LicenceFilterTakesLicensedCommandsOffWithoutALicence()
+    {
+        UseDefaultSettings();
+        CommandRegistry.PowerLatticeCommand = new PowerLatticeCommand();
+        CommandRegistry.FileCommand4 = new ImportCommand();
+        CommandRegistry.ToolRegistration = new ToolRegistration();
+        var keep = new GenerateSupportCommand();
+        CommandRegistry.SupportToolbar.GetItems().AddRange(new List<CommandBase> { keep, CommandRegistry.ToolRegistration, CommandRegistry.PowerLatticeCommand });
+        CommandRegistry.FileToolbar.GetItems().Add(CommandRegistry.FileCommand4);
+        CommandRegistry.SprueToolbar.GetItems().Add(new ProfileSettingsPage());
+        CommandRegistry.CommandGroups.AddRange(new[] { CommandRegistry.FileToolbar, CommandRegistry.SupportToolbar, CommandRegistry.SprueToolbar });
+
+        CommandRegistry.ApplyLicenseFilters();
+
+        Assert.Equal(new CommandBase[] { keep }, CommandRegistry.SupportToolbar.GetItems());
+        Assert.DoesNotContain(CommandRegistry.FileCommand4, CommandRegistry.CollectAllCommands());
+        Assert.DoesNotContain(CommandRegistry.SprueToolbar, CommandRegistry.CommandGroups);
+        Assert.Empty(CommandRegistry.SprueToolbar.GetItems());
+    }
+
+    [Fact]
+    public void UndoAndRedoCommandsTakeBackAndReapplyAddingAModel()
+    {
+        SceneState.undoHistory ??= new ProfileRegistry();
+        var model = new ObjectGroup("part");
+        SceneState.undoHistory.Execute(new ModelRegistrar(model), false);
+        Assert.Contains(model, SceneState.stlObjects);
+
+        new UndoCommand().Run(new string[0]);
+        Assert.DoesNotContain(model, SceneState.stlObjects);
+
+        new RedoCommand().Run(new string[0]);
+        Assert.Contains(model, SceneState.stlObjects);
+    }
+}
