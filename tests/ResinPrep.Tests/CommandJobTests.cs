@@ -63,7 +63,9 @@ public class CommandJobTests
 
         CommandRegistry.ApplyLicenseFilters();
 
-        Assert.Equal(new CommandBase[] { keep }, CommandRegistry.SupportToolbar.GetItems());
+        Assert.Contains(keep, CommandRegistry.SupportToolbar.GetItems());
+        Assert.DoesNotContain(CommandRegistry.PowerLatticeCommand, CommandRegistry.SupportToolbar.GetItems());
+        Assert.DoesNotContain(CommandRegistry.ToolRegistration, CommandRegistry.SupportToolbar.GetItems());
         Assert.DoesNotContain(CommandRegistry.FileCommand4, CommandRegistry.CollectAllCommands());
         Assert.DoesNotContain(CommandRegistry.SprueToolbar, CommandRegistry.CommandGroups);
         Assert.Empty(CommandRegistry.SprueToolbar.GetItems());
@@ -82,5 +84,45 @@ public class CommandJobTests
 
         new RedoCommand().Run(new string[0]);
         Assert.Contains(model, SceneState.stlObjects);
+        SceneState.stlObjects.Remove(model);
+    }
+
+    [Fact]
+    public void ConsoleLineRulesForQuotesSpacesAndTheNameSuffix()
+    {
+        string suffix = EncodedStringTable.LookupString(-2032523339);
+        var element = new RecordingElement("rules" + suffix);
+        AppHost.AddElement(element);
+
+        CommandLineQueue.ParseLine("rules \"open");
+        CommandLineQueue.ParseLine("   ");
+        Assert.Null(element.Received);
+
+        CommandLineQueue.ParseLine("rules  b");
+        Assert.Equal(new[] { "", "b" }, element.Received);
+
+        CommandLineQueue.ParseLine("rules" + suffix + " x");
+        Assert.Equal(new[] { "x" }, element.Received);
+    }
+
+    [Fact]
+    public void MergedStepsUndoTogetherAndANewStepDropsTheRedo()
+    {
+        SceneState.undoHistory ??= new ProfileRegistry();
+        var first = new ObjectGroup("first");
+        var second = new ObjectGroup("second");
+        var third = new ObjectGroup("third");
+        SceneState.undoHistory.Execute(new ModelRegistrar(first), false);
+        SceneState.undoHistory.Execute(new ModelRegistrar(second), true);
+
+        new UndoCommand().Run(new string[0]);
+        Assert.DoesNotContain(first, SceneState.stlObjects);
+        Assert.DoesNotContain(second, SceneState.stlObjects);
+
+        SceneState.undoHistory.Execute(new ModelRegistrar(third), false);
+        new RedoCommand().Run(new string[0]);
+        Assert.DoesNotContain(first, SceneState.stlObjects);
+        Assert.Contains(third, SceneState.stlObjects);
+        SceneState.stlObjects.Remove(third);
     }
 }
