@@ -29,7 +29,9 @@ internal static partial class AppHost
     public static dynamic Forms => Dialogs2();
     public static dynamic GetActiveRenderer() => GetService(nameof(GetActiveRenderer));
     public static dynamic GetActiveView() => GetService(nameof(GetActiveView));
-    public static dynamic GetBoundsCalculator() => GetService(nameof(GetBoundsCalculator));
+    /// <summary>The part bounds of the RenderContext design (RenderContext.RefreshBoxes): BoundsPairCalculator.</summary>
+    public static IMeshSplitter GetBoundsCalculator() => boundsCalculator;
+    private static readonly IMeshSplitter boundsCalculator = new BoundsPairCalculator();
     public static dynamic GetCommandRunner() => GetService(nameof(GetCommandRunner));
     public static IDrawCommandSink GetCommandSink() => AppStartup.GetThemeManager() as IDrawCommandSink;
     public static dynamic GetConfig() => GetService(nameof(GetConfig));

@@ -246,7 +246,7 @@ namespace FCore.objects
 		#region 5_METHOD_START
 		public virtual void RefreshBoxes()
 		{
-			Tuple<BoundingBox, BoundingBox> tuple = AppHost.GetBoundsCalculator().ComputeBounds(this);
+			Tuple<BoundingBox, BoundingBox> tuple = AppHost.GetBoundsCalculator().SplitMesh(this);
 			SetPrimaryBox(tuple.Item1);
 			SetSecondaryBox(tuple.Item2);
 		}
