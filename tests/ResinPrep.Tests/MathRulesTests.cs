@@ -1,0 +1,55 @@
+using Xunit;
+
+public class MathRulesTests
+{
+    private static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.Equal(expected.X, actual.X, 4);
+        Assert.Equal(expected.Y, actual.Y, 4);
+        Assert.Equal(expected.Z, actual.Z, 4);
+    }
+
+    [Fact]
+    public void PointTransformsByScaleThenTranslationAndTheInverseTakesItBack()
+    {
+        Matrix4 m = Matrix4.CreateScale(2f) * Matrix4.CreateTranslation(1f, 2f, 3f);
+        Vector3 p = new Vector3(1f, 1f, 1f);
+
+        Vector3 moved = p * m;
+        Near(new Vector3(3f, 4f, 5f), moved);
+        Near(p, moved * Matrix4.Invert(m));
+    }
+
+    [Fact]
+    public void CrossAndDotGiveTheTriangleNormalAndAngle()
+    {
+        Near(new Vector3(0f, 0f, 1f), Vector3.Cross(new Vector3(1f, 0f, 0f), new Vector3(0f, 1f, 0f)));
+        Assert.Equal(11f, Vector3.Dot(new Vector3(1f, 2f, 3f), new Vector3(3f, 1f, 2f)));
+        Assert.Equal(5f, new Vector3(3f, 4f, 0f).Length(), 5);
+
+        Triangle t = new Triangle(new Vector3(0f, 0f, 0f), new Vector3(2f, 0f, 0f), new Vector3(0f, 2f, 0f));
+        Near(new Vector3(0f, 0f, 1f), t.GetNormal());
+    }
+
+    [Fact]
+    public void RayHitsTheTriangleWhereItCrossesItsPlaneAndNotBehindTheStart()
+    {
+        Triangle t = new Triangle(new Vector3(0f, 0f, 0f), new Vector3(4f, 0f, 0f), new Vector3(0f, 4f, 0f));
+
+        Vector3? hit = GeometryIntersection.IntersectRayTriangle(t, new Ray(new Vector3(1f, 1f, 5f), new Vector3(0f, 0f, -1f)));
+        Assert.True(hit.HasValue);
+        Near(new Vector3(1f, 1f, 0f), hit.Value);
+
+        Assert.Null(GeometryIntersection.IntersectRayTriangle(t, new Ray(new Vector3(1f, 1f, 5f), new Vector3(0f, 0f, 1f))));
+    }
+
+    [Fact]
+    public void SegmentsThatCrossIntersectAndParallelOnesDoNot()
+    {
+        LongPoint a = new LongPoint(0, 0), b = new LongPoint(10, 10), c = new LongPoint(0, 10), d = new LongPoint(10, 0);
+        Assert.True(Geometry.SegmentsIntersect(ref a, ref b, ref c, ref d));
+
+        LongPoint e = new LongPoint(0, 5), f = new LongPoint(10, 15);
+        Assert.False(Geometry.SegmentsIntersect(ref a, ref b, ref e, ref f));
+    }
+}
