@@ -471,7 +471,7 @@ internal abstract class DeviceConnector
     protected string PrependHeader(string contentNoMaxExposureTime)
     {
         // When this check holds, the result is empty, not a header on its own.
-        if (string.IsNullOrWhiteSpace(contentNoMaxExposureTime))
+        if (StringUtil.ugt(contentNoMaxExposureTime))
             return string.Empty;
         // The header is followed by one blank line, then the content.
         return LocalizedStrings.ResourceText224() + System.Environment.NewLine + System.Environment.NewLine + contentNoMaxExposureTime;

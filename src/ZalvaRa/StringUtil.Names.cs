@@ -20,6 +20,9 @@ namespace ZalvaRa
         /// <summary>Whether text is an absolute http or https address (see IsWebUrl).</summary>
         public static bool IsValidUrl(string text) => IsWebUrl(text);
 
+        /// <summary>Whether text is an absolute http or https address: the connectors' address check (DeviceConnector.PrependHeader).</summary>
+        public static bool ugt(string text) => IsWebUrl(text);
+
         /// <summary>The object/objects label after a count (see GetPluralLabel).</summary>
         public static string GetCountSuffix(int count) => GetPluralLabel(count);
 
