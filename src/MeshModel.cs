@@ -550,10 +550,10 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     }
 
     public void RecalcTriangleNormals() {
-        for (int i = 0; i < GetTriangles().Length; i++) {
-            Vector33 edge1 = GetVertices()[GetTriangles()[i].Indices[1]] - GetVertices()[GetTriangles()[i].Indices[0]];
-            Vector33 edge2 = GetVertices()[GetTriangles()[i].Indices[2]] - GetVertices()[GetTriangles()[i].Indices[0]];
-            GetTriangles()[i].Normal = Vector33.Cross(edge1, edge2).Normalized();
+        for (int i = 0; i < Triangles.Length; i++) {
+            Vector33 edge1 = Vertices[Triangles[i].Indices[1]] - Vertices[Triangles[i].Indices[0]];
+            Vector33 edge2 = Vertices[Triangles[i].Indices[2]] - Vertices[Triangles[i].Indices[0]];
+            Triangles[i].Normal = Vector33.Cross(edge1, edge2).Normalized();
         }
     }
 
@@ -575,7 +575,7 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     public void RecalcBounds() {
         Vector33 min = new Vector33(float.MaxValue);
         Vector33 max = new Vector33(float.MinValue);
-        foreach (Vector33 v in GetVertices()) {
+        foreach (Vector33 v in Vertices) {
             if (!float.IsNaN(v.X)) {
                 if (!float.IsNaN(v.Y) && !float.IsNaN(v.Z)) {
                     if (v.X < min.X) {
@@ -2629,21 +2629,21 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
         int start = 0;
         int end = 0;
         int found = -1;
-        for (int i = 0; i < GetTriangles().Length; i++) {
+        for (int i = 0; i < Triangles.Length; i++) {
             for (int j = 0; j < 3; j++) {
-                GetTriangles()[i].Neighbors[j] = -1;
+                Triangles[i].Neighbors[j] = -1;
             }
         }
-        for (int i = 0; i < GetTriangles().Length; i++) {
+        for (int i = 0; i < Triangles.Length; i++) {
             for (int j = 0; j < 3; j++) {
-                if (GetTriangles()[i].Neighbors[j] == -1) {
-                    start = GetTriangles()[i].Indices[j];
+                if (Triangles[i].Neighbors[j] == -1) {
+                    start = Triangles[i].Indices[j];
                     if (j == 2) {
-                        end = GetTriangles()[i].Indices[0];
+                        end = Triangles[i].Indices[0];
                     } else {
-                        end = GetTriangles()[i].Indices[j + 1];
+                        end = Triangles[i].Indices[j + 1];
                     }
-                    GetTriangles()[i].FindEdge(start, end);
+                    Triangles[i].FindEdge(start, end);
                     found = -1;
                     foreach (int first in vertexFaces[start]) {
                         if (first != i) {
@@ -2655,9 +2655,9 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
                         }
                     }
                     if (found != -1) {
-                        GetTriangles()[i].Neighbors[j] = found;
-                        int edge = GetTriangles()[found].GetEdgeIndex(start, end);
-                        GetTriangles()[found].Neighbors[edge] = i;
+                        Triangles[i].Neighbors[j] = found;
+                        int edge = Triangles[found].GetEdgeIndex(start, end);
+                        Triangles[found].Neighbors[edge] = i;
                     }
                 }
             }

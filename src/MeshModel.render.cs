@@ -17,7 +17,7 @@ public partial class MeshModel
         int triangleCount = corners.Length / 3;
         Dictionary<Vector33, int> lookup = comparer != null ? new Dictionary<Vector33, int>(comparer) : new Dictionary<Vector33, int>();
         List<Vector33> vertices = new List<Vector33>();
-        Triangle2[] old = GetTriangles();
+        Triangle2[] old = Triangles;
         bool keepNormals = old != null && old.Length == triangleCount;
         Triangle2[] triangles = new Triangle2[triangleCount];
         for (int t = 0; t < triangleCount; t++)
