@@ -247,6 +247,8 @@ public abstract class LayerWriter : BuildLayer
         DPointF pixel = job.GetPixelSize();
         Vector3F plate = job.GetResolution();
         int perAxis = Math.Max(1, (int)Math.Round(Math.Sqrt((int)samples)));
+        // The encoders pack a coverage level (0..MaxLevel of the job's sample mode) into the pixel byte.
+        PixelPacker.SetMode(samples);
 
         // Edges in pixel units: x to the right, y down the image rows.
         List<double[]> edges = new List<double[]>();
@@ -323,7 +325,7 @@ public abstract class LayerWriter : BuildLayer
             image.BeginRow(y);
             for (int x = 0; x < width; x++)
             {
-                row[x] = (byte)Math.Min(255, (int)Math.Round(coverage[x] * 255f));
+                row[x] = (byte)Math.Min(PixelPacker.MaxLevel, (int)Math.Round(coverage[x] * PixelPacker.MaxLevel));
             }
             int start = 0;
             while (start < width)

@@ -52,20 +52,60 @@ public class SliceJobTests
         return importer.Objects.Single();
     }
 
-    [Fact]
-    public void SlicingACubeGivesOneLayerPerLayerHeightWithTheCubeSectionInEach()
+    private static List<BuildLayer> SliceCube(float size, int layerMicrons)
     {
-        ObjectGroup cube = ImportCube(10f);
-        var profile = new PrintProfile { LayerThickness = 50 };
+        ObjectGroup cube = ImportCube(size);
+        var profile = new PrintProfile { LayerThickness = layerMicrons };
         SceneState.SetPrintProfile(profile);
         SceneState.SetSlicer(profile.CreateLayerModel());
         SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, profile);
+        return SliceSession.CreateLayerSlicer(new List<ObjectGroup> { cube }, null, new List<CorrectionBase>(),
+            new List<SupportCommandBase>(), () => false, layerMicrons * 0.001f, new Stopwatch()).Layers;
+    }
 
-        ModelSerializerHelper slicer = SliceSession.CreateLayerSlicer(new List<ObjectGroup> { cube }, null,
-            new List<CorrectionBase>(), new List<SupportCommandBase>(), () => false, 0.05f, new Stopwatch());
+    [Fact]
+    public void SlicingACubeGivesOneLayerPerLayerHeightWithTheCubeSectionInEach()
+    {
+        List<BuildLayer> layers = SliceCube(10f, 50);
 
-        Assert.Equal(200, slicer.Layers.Count);
-        Chunk outline = Assert.Single(slicer.Layers[100].GetItems());
+        Assert.Equal(200, layers.Count);
+        Chunk outline = Assert.Single(layers[100].GetItems());
         Assert.Equal(100.0, outline.GetArea(), 3);
+        Assert.Equal(0.05f, layers[100].ThicknessMm, 5);
+    }
+
+    [Fact]
+    public void CxdlpJobWrittenFromTheSlicedCubeCarriesMagicResolutionAndLayerCount()
+    {
+        List<BuildLayer> layers = SliceCube(2f, 100);
+        var machine = new Machine { SliceFormatId = SliceFormat.CXDLP, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
+        var profile = SceneState.GetPrintProfile();
+        SceneState.SetMachine(machine);
+        string path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
+
+        PrintJob job = PrintJob.CreateForFormat(path, machine, profile, null, layers.Count, 0f);
+        job.ApplySlices(layers);
+        job.LayerCount = job.Slices.Count;
+        job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
+        job.Export(() => false);
+
+        byte[] file = File.ReadAllBytes(job.Path);
+        byte[] magic = CxdlpFormat.FixedText(EncodedStringTable.LookupString(-2032628392), 9);
+        Assert.Equal(new byte[] { 0, 0, 0, 9 }, file.Take(4).ToArray());
+        Assert.Equal(magic, file.Skip(4).Take(9).ToArray());
+        Assert.Equal(new byte[] { 0, 2 }, file.Skip(13).Take(2).ToArray());
+        Assert.Equal(magic, file.Skip(file.Length - 9).ToArray());
+
+        var read = new CxdlpFormat(job.Path);
+        read.LoadSlices(() => false);
+        Assert.Equal(120, read.atyr);
+        Assert.Equal(80, read.atys);
+        Assert.Equal(0.1f, read.LayerHeight, 5);
+        Assert.Equal(20u, read.LayerCount2);
+        Assert.Equal(20, read.Slices.Count);
+        byte[] pixels = ((PackedLayerData)read.Slices[10]).Decode(read);
+        Assert.Equal(100, pixels.Count(p => p == 255));
+        Assert.Equal(100, pixels.Count(p => p != 0));
+        Assert.Equal(255, pixels[35 * 120 + 65]);
     }
 }
