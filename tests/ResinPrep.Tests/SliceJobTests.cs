@@ -63,6 +63,19 @@ public class SliceJobTests
             new List<SupportCommandBase>(), () => false, layerMicrons * 0.001f, new Stopwatch()).Layers;
     }
 
+    private static PrintJob WriteJob(SliceFormat format, List<BuildLayer> layers)
+    {
+        var machine = new Machine { SliceFormatId = format, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
+        SceneState.SetMachine(machine);
+        string path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
+        PrintJob job = PrintJob.CreateForFormat(path, machine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        job.ApplySlices(layers);
+        job.LayerCount = job.Slices.Count;
+        job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
+        job.Export(() => false);
+        return job;
+    }
+
     [Fact]
     public void SlicingACubeGivesOneLayerPerLayerHeightWithTheCubeSectionInEach()
     {
@@ -78,16 +91,7 @@ public class SliceJobTests
     public void CxdlpJobWrittenFromTheSlicedCubeCarriesMagicResolutionAndLayerCount()
     {
         List<BuildLayer> layers = SliceCube(2f, 100);
-        var machine = new Machine { SliceFormatId = SliceFormat.CXDLP, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
-        var profile = SceneState.GetPrintProfile();
-        SceneState.SetMachine(machine);
-        string path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
-
-        PrintJob job = PrintJob.CreateForFormat(path, machine, profile, null, layers.Count, 0f);
-        job.ApplySlices(layers);
-        job.LayerCount = job.Slices.Count;
-        job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
-        job.Export(() => false);
+        PrintJob job = WriteJob(SliceFormat.CXDLP, layers);
 
         byte[] file = File.ReadAllBytes(job.Path);
         byte[] magic = CxdlpFormat.FixedText(EncodedStringTable.LookupString(-2032628392), 9);
@@ -107,5 +111,28 @@ public class SliceJobTests
         Assert.Equal(100, pixels.Count(p => p == 255));
         Assert.Equal(100, pixels.Count(p => p != 0));
         Assert.Equal(255, pixels[35 * 120 + 65]);
+    }
+
+    [Fact]
+    public void PhotonSJobWrittenFromTheSlicedCubeCarriesVersionPixelSizeAndLayerCount()
+    {
+        List<BuildLayer> layers = SliceCube(2f, 100);
+        PrintJob job = WriteJob(SliceFormat.PhotonS, layers);
+
+        byte[] file = File.ReadAllBytes(job.Path);
+        Assert.Equal(new byte[] { 0, 0, 0, 2, 0, 49 }, file.Take(6).ToArray());
+        Assert.Equal(0.2, BitConverter.ToDouble(file.Skip(6).Take(8).Reverse().ToArray(), 0), 6);
+        Assert.Equal(0.1, BitConverter.ToDouble(file.Skip(14).Take(8).Reverse().ToArray(), 0), 6);
+
+        var read = new PhotonSFormat(job.Path);
+        read.LoadSlices(() => false);
+        Assert.Equal(20u, read.SliceCount);
+        Assert.Equal(20, read.Slices.Count);
+        Assert.Equal(0.2, read.XyResolution, 6);
+        var layer = (RunLengthImage)read.Slices[10];
+        Assert.Equal(120u, layer.Width);
+        Assert.Equal(80u, layer.Height);
+        byte[] pixels = layer.GetDecodedPixels(read);
+        Assert.Equal(100, pixels.Count(p => p != 0));
     }
 }
