@@ -135,4 +135,31 @@ public class SliceJobTests
         byte[] pixels = layer.GetDecodedPixels(read);
         Assert.Equal(100, pixels.Count(p => p != 0));
     }
+
+    [Fact]
+    public void ACancelledSliceKeepsItsLayersEmpty()
+    {
+        ObjectGroup cube = ImportCube(1f);
+        var profile = new PrintProfile { LayerThickness = 100 };
+        SceneState.SetPrintProfile(profile);
+        SceneState.SetSlicer(profile.CreateLayerModel());
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, profile);
+
+        List<BuildLayer> layers = SliceSession.CreateLayerSlicer(new List<ObjectGroup> { cube }, null, new List<CorrectionBase>(),
+            new List<SupportCommandBase>(), () => true, 0.1f, new Stopwatch()).Layers;
+
+        Assert.Equal(10, layers.Count);
+        Assert.All(layers, layer => Assert.Empty(layer.GetItems()));
+    }
+
+    [Fact]
+    public void CxdlpReaderRefusesAHeaderLongerThanTheFile()
+    {
+        PrintJob job = WriteJob(SliceFormat.CXDLP, SliceCube(1f, 100));
+        byte[] file = File.ReadAllBytes(job.Path);
+        file[0] = 0x7f;
+        File.WriteAllBytes(job.Path, file);
+
+        Assert.Throws<InvalidDataException>(() => new CxdlpFormat(job.Path).LoadSlices(() => false));
+    }
 }
