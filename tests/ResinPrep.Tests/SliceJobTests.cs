@@ -46,8 +46,10 @@ public class SliceJobTests
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         AppStartup.consoleMode = true;
-        var importer = new StlImporter(null, null, WriteCubeStl(size)) { SkipPlacement = true };
+        string stl = WriteCubeStl(size);
+        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
         importer.Start2(true);
+        File.Delete(stl);
         importer.ProcessImports();
         return importer.Objects.Single();
     }
@@ -111,6 +113,7 @@ public class SliceJobTests
         Assert.Equal(100, pixels.Count(p => p == 255));
         Assert.Equal(100, pixels.Count(p => p != 0));
         Assert.Equal(255, pixels[35 * 120 + 65]);
+        File.Delete(job.Path);
     }
 
     [Fact]
@@ -134,6 +137,7 @@ public class SliceJobTests
         Assert.Equal(80u, layer.Height);
         byte[] pixels = layer.GetDecodedPixels(read);
         Assert.Equal(100, pixels.Count(p => p != 0));
+        File.Delete(job.Path);
     }
 
     [Fact]
@@ -161,5 +165,6 @@ public class SliceJobTests
         File.WriteAllBytes(job.Path, file);
 
         Assert.Throws<InvalidDataException>(() => new CxdlpFormat(job.Path).LoadSlices(() => false));
+        File.Delete(job.Path);
     }
 }
