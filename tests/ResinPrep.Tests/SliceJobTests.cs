@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using FCore.code;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+public class SliceJobTests
+{
+    private static string WriteCubeStl(float size)
+    {
+        float[][] v =
+        {
+            new[] { 0f, 0f, 0f }, new[] { size, 0f, 0f }, new[] { size, size, 0f }, new[] { 0f, size, 0f },
+            new[] { 0f, 0f, size }, new[] { size, 0f, size }, new[] { size, size, size }, new[] { 0f, size, size },
+        };
+        int[][] faces =
+        {
+            new[] { 0, 2, 1 }, new[] { 0, 3, 2 }, new[] { 4, 5, 6 }, new[] { 4, 6, 7 },
+            new[] { 0, 1, 5 }, new[] { 0, 5, 4 }, new[] { 1, 2, 6 }, new[] { 1, 6, 5 },
+            new[] { 2, 3, 7 }, new[] { 2, 7, 6 }, new[] { 3, 0, 4 }, new[] { 3, 4, 7 },
+        };
+        string path = Path.Combine(Path.GetTempPath(), "cube-" + Guid.NewGuid().ToString("N") + ".stl");
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(new byte[80]);
+            w.Write((uint)faces.Length);
+            foreach (int[] f in faces)
+            {
+                float[] a = v[f[0]], b = v[f[1]], c = v[f[2]];
+                float ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
+                float vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];
+                float nx = uy * vz - uz * vy, ny = uz * vx - ux * vz, nz = ux * vy - uy * vx;
+                float len = (float)Math.Sqrt(nx * nx + ny * ny + nz * nz);
+                w.Write(nx / len); w.Write(ny / len); w.Write(nz / len);
+                foreach (int i in f) { w.Write(v[i][0]); w.Write(v[i][1]); w.Write(v[i][2]); }
+                w.Write((ushort)0);
+            }
+        }
+        return path;
+    }
+
+    private static ObjectGroup ImportCube(float size)
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        AppStartup.consoleMode = true;
+        string stl = WriteCubeStl(size);
+        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+        importer.Start2(true);
+        File.Delete(stl);
+        importer.ProcessImports();
+        return importer.Objects.Single();
+    }
+
+    private static List<BuildLayer> SliceCube(float size, int layerMicrons)
+    {
+        ObjectGroup cube = ImportCube(size);
+        var profile = new PrintProfile { LayerThickness = layerMicrons };
+        SceneState.SetPrintProfile(profile);
+        SceneState.SetSlicer(profile.CreateLayerModel());
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, profile);
+        return SliceSession.CreateLayerSlicer(new List<ObjectGroup> { cube }, null, new List<CorrectionBase>(),
+            new List<SupportCommandBase>(), () => false, layerMicrons * 0.001f, new Stopwatch()).Layers;
+    }
+
+    private static PrintJob WriteJob(SliceFormat format, List<BuildLayer> layers)
+    {
+        var machine = new Machine { SliceFormatId = format, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
+        SceneState.SetMachine(machine);
+        string path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
+        PrintJob job = PrintJob.CreateForFormat(path, machine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        job.ApplySlices(layers);
+        job.LayerCount = job.Slices.Count;
+        job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
+        job.Export(() => false);
+        return job;
+    }
+
+    [Fact]
+    public void SlicingACubeGivesOneLayerPerLayerHeightWithTheCubeSectionInEach()
+    {
+        List<BuildLayer> layers = SliceCube(10f, 50);
+
+        Assert.Equal(200, layers.Count);
+        Chunk outline = Assert.Single(layers[100].GetItems());
+        Assert.Equal(100.0, outline.GetArea(), 3);
+        Assert.Equal(0.05f, layers[100].ThicknessMm, 5);
+    }
+
+    [Fact]
+    public void CxdlpJobWrittenFromTheSlicedCubeCarriesMagicResolutionAndLayerCount()
+    {
+        List<BuildLayer> layers = SliceCube(2f, 100);
+        PrintJob job = WriteJob(SliceFormat.CXDLP, layers);
+
+        byte[] file = File.ReadAllBytes(job.Path);
+        byte[] magic = CxdlpFormat.FixedText(EncodedStringTable.LookupString(-2032628392), 9);
+        Assert.Equal(new byte[] { 0, 0, 0, 9 }, file.Take(4).ToArray());
+        Assert.Equal(magic, file.Skip(4).Take(9).ToArray());
+        Assert.Equal(new byte[] { 0, 2 }, file.Skip(13).Take(2).ToArray());
+        Assert.Equal(magic, file.Skip(file.Length - 9).ToArray());
+
+        var read = new CxdlpFormat(job.Path);
+        read.LoadSlices(() => false);
+        Assert.Equal(120, read.atyr);
+        Assert.Equal(80, read.atys);
+        Assert.Equal(0.1f, read.LayerHeight, 5);
+        Assert.Equal(20u, read.LayerCount2);
+        Assert.Equal(20, read.Slices.Count);
+        byte[] pixels = ((PackedLayerData)read.Slices[10]).Decode(read);
+        Assert.Equal(100, pixels.Count(p => p == 255));
+        Assert.Equal(100, pixels.Count(p => p != 0));
+        Assert.Equal(255, pixels[35 * 120 + 65]);
+        File.Delete(job.Path);
+    }
+
+    [Fact]
+    public void PhotonSJobWrittenFromTheSlicedCubeCarriesVersionPixelSizeAndLayerCount()
+    {
+        List<BuildLayer> layers = SliceCube(2f, 100);
+        PrintJob job = WriteJob(SliceFormat.PhotonS, layers);
+
+        byte[] file = File.ReadAllBytes(job.Path);
+        Assert.Equal(new byte[] { 0, 0, 0, 2, 0, 49 }, file.Take(6).ToArray());
+        Assert.Equal(0.2, BitConverter.ToDouble(file.Skip(6).Take(8).Reverse().ToArray(), 0), 6);
+        Assert.Equal(0.1, BitConverter.ToDouble(file.Skip(14).Take(8).Reverse().ToArray(), 0), 6);
+
+        var read = new PhotonSFormat(job.Path);
+        read.LoadSlices(() => false);
+        Assert.Equal(20u, read.SliceCount);
+        Assert.Equal(20, read.Slices.Count);
+        Assert.Equal(0.2, read.XyResolution, 6);
+        var layer = (RunLengthImage)read.Slices[10];
+        Assert.Equal(120u, layer.Width);
+        Assert.Equal(80u, layer.Height);
+        byte[] pixels = layer.GetDecodedPixels(read);
+        Assert.Equal(100, pixels.Count(p => p != 0));
+        File.Delete(job.Path);
+    }
+
+    [Fact]
+    public void ACancelledSliceKeepsItsLayersEmpty()
+    {
+        ObjectGroup cube = ImportCube(1f);
+        var profile = new PrintProfile { LayerThickness = 100 };
+        SceneState.SetPrintProfile(profile);
+        SceneState.SetSlicer(profile.CreateLayerModel());
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, profile);
+
+        List<BuildLayer> layers = SliceSession.CreateLayerSlicer(new List<ObjectGroup> { cube }, null, new List<CorrectionBase>(),
+            new List<SupportCommandBase>(), () => true, 0.1f, new Stopwatch()).Layers;
+
+        Assert.Equal(10, layers.Count);
+        Assert.All(layers, layer => Assert.Empty(layer.GetItems()));
+    }
+
+    [Fact]
+    public void CxdlpReaderRefusesAHeaderLongerThanTheFile()
+    {
+        PrintJob job = WriteJob(SliceFormat.CXDLP, SliceCube(1f, 100));
+        byte[] file = File.ReadAllBytes(job.Path);
+        file[0] = 0x7f;
+        File.WriteAllBytes(job.Path, file);
+
+        Assert.Throws<InvalidDataException>(() => new CxdlpFormat(job.Path).LoadSlices(() => false));
+        File.Delete(job.Path);
+    }
+}
