@@ -139,10 +139,10 @@ internal static partial class AppSettings
     public static object syncRoot = new object();
 
     /// <summary>
-    /// This is parsed with the invariant culture when the type is initialised. A parse failure
-    /// makes every later use of AppSettings throw.
+    /// Parsed with the invariant culture when it is read. A string that does not match the format
+    /// makes ParseExact throw there, not in the type initializer of AppSettings.
     /// </summary>
-    public static readonly DateTime ReleaseDate = DateTime.ParseExact(ResourceStrings.GetString(1582503090), ResourceStrings.GetString(1582503261), CultureInfo.InvariantCulture);
+    public static DateTime ReleaseDate => DateTime.ParseExact(ResourceStrings.GetString(1582503090), ResourceStrings.GetString(1582503261), CultureInfo.InvariantCulture);
 
     public static float SliceLowerLimit = 0f;
     public static float SliceUpperLimit = 0f;

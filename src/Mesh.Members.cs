@@ -218,11 +218,13 @@ public partial class Mesh
     /// <summary>
     /// Marks every vertex and neighbour index of every triangle as unset (-1), as the
     /// <see cref="Triangle2"/> constructor does; done on a freshly allocated triangle array before
-    /// the vertex indices are filled in and the neighbours linked.
+    /// the vertex indices are filled in and the neighbours linked. It runs while the mesh is busy
+    /// (WeldVertices inside SetProcessing(true)), so it reads the field: GetTriangles would wait for
+    /// the busy flag this very step holds.
     /// </summary>
     public void ResetTriangleIndices()
     {
-        Triangle2[] triangles = GetTriangles();
+        Triangle2[] triangles = Triangles;
         if (triangles == null)
             return;
         for (int i = 0; i < triangles.Length; i++)

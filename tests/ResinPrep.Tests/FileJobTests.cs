@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+public class FileJobTests
+{
+    public FileJobTests()
+    {
+        if (SceneState.GetSettings() == null)
+        {
+            var settings = new FCore.code.PelleRia();
+            settings.ApplyWhiteLabelDefaults();
+            SceneState.SetSettings(settings);
+        }
+    }
+
+    private static readonly float[][] CubeCorners =
+    {
+        new float[] { 1, 2, 3 }, new float[] { 11, 2, 3 }, new float[] { 11, 22, 3 }, new float[] { 1, 22, 3 },
+        new float[] { 1, 2, 33 }, new float[] { 11, 2, 33 }, new float[] { 11, 22, 33 }, new float[] { 1, 22, 33 },
+    };
+
+    private static readonly int[][] CubeFaces =
+    {
+        new[] { 0, 2, 1 }, new[] { 0, 3, 2 }, new[] { 4, 5, 6 }, new[] { 4, 6, 7 },
+        new[] { 0, 1, 5 }, new[] { 0, 5, 4 }, new[] { 2, 3, 7 }, new[] { 2, 7, 6 },
+        new[] { 1, 2, 6 }, new[] { 1, 6, 5 }, new[] { 3, 0, 4 }, new[] { 3, 4, 7 },
+    };
+
+    private static string WriteBinaryCube()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "cube_" + Path.GetRandomFileName() + ".stl");
+        using (var writer = new BinaryWriter(File.Create(path)))
+        {
+            writer.Write(new byte[80]);
+            writer.Write((uint)CubeFaces.Length);
+            foreach (int[] face in CubeFaces)
+            {
+                float[] a = CubeCorners[face[0]], b = CubeCorners[face[1]], c = CubeCorners[face[2]];
+                float ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
+                float vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];
+                float nx = uy * vz - uz * vy, ny = uz * vx - ux * vz, nz = ux * vy - uy * vx;
+                float length = (float)System.Math.Sqrt(nx * nx + ny * ny + nz * nz);
+                writer.Write(nx / length); writer.Write(ny / length); writer.Write(nz / length);
+                foreach (float[] corner in new[] { a, b, c })
+                {
+                    writer.Write(corner[0]); writer.Write(corner[1]); writer.Write(corner[2]);
+                }
+                writer.Write((ushort)0);
+            }
+        }
+        return path;
+    }
+
+    private static void AssertCubeBounds(Vector3 min, Vector3 max)
+    {
+        Assert.Equal(new[] { 1f, 2f, 3f }, new[] { min.X, min.Y, min.Z });
+        Assert.Equal(new[] { 11f, 22f, 33f }, new[] { max.X, max.Y, max.Z });
+    }
+
+    [Fact]
+    public void StlImporterReadsBinaryCube()
+    {
+        string path = WriteBinaryCube();
+        try
+        {
+            var importer = new StlImporter(null, null, path);
+            importer.Start2(true);
+
+            Assert.Equal(36, Assert.Single(importer.MeshTriangles).Length);
+            MeshModel mesh = Assert.Single(Assert.Single(importer.Objects).GetMeshes());
+            Assert.Equal(12, mesh.Triangles.Length);
+            AssertCubeBounds(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax());
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void ModelStlImporterReadsBinaryCube()
+    {
+        string path = WriteBinaryCube();
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+
+            Assert.Equal(36, Assert.Single(importer.meshTriangles).Length);
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Assert.Equal(12, mesh.GetTriangles().Length);
+            AssertCubeBounds(mesh.spe().Min, mesh.spe().Max);
+        }
+        finally { File.Delete(path); }
+    }
+}
