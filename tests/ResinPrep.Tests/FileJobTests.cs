@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using FCore.objects;
 using Xunit;
 
 public class FileJobTests
@@ -13,6 +15,12 @@ public class FileJobTests
             settings.ApplyWhiteLabelDefaults();
             SceneState.SetSettings(settings);
         }
+        if (ThemeConfig.GetTitleLabel() == null)
+            ThemeConfig.ApplyDefaults();
+        if (SceneState.GetMachine() == null)
+            SceneState.SetMachine(new FCore.pelleria.Machine());
+        if (AppSettings.GetSelectedMachine() == null)
+            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
     }
 
     private static readonly float[][] CubeCorners =
@@ -91,6 +99,36 @@ public class FileJobTests
             Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
             Assert.Equal(12, mesh.GetTriangles().Length);
             AssertCubeBounds(mesh.spe().Min, mesh.spe().Max);
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void StlExporterWritesBinaryHeaderCountAndFacets()
+    {
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(CubeCorners.Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(CubeFaces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var group = new FCore.objects.ObjectGroup("cube");
+        group.GetMeshes().Add(mesh);
+        string path = Path.Combine(Path.GetTempPath(), "out_" + Path.GetRandomFileName() + ".stl");
+        try
+        {
+            var exporter = new StlExporter(null, null, path, new FCore.pelleria.FExportStlSettings(), false,
+                new List<FCore.objects.ObjectGroup> { group }, new List<FCore.fobject.FLinkedCopy>());
+            exporter.Run(true);
+
+            byte[] bytes = File.ReadAllBytes(path);
+            Assert.Equal(84 + 12 * 50, bytes.Length);
+            byte[] header = new byte[80];
+            byte[] title = Encoding.ASCII.GetBytes(ColorPalette.GetHeaderText());
+            System.Array.Copy(title, header, System.Math.Min(80, title.Length));
+            Assert.Equal(header, bytes.Take(80).ToArray());
+            Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
+            Assert.Equal(-1f, System.BitConverter.ToSingle(bytes, 84 + 8));
+            Assert.Equal(new[] { 1f, 2f, 3f }, new[] { System.BitConverter.ToSingle(bytes, 96), System.BitConverter.ToSingle(bytes, 100), System.BitConverter.ToSingle(bytes, 104) });
         }
         finally { File.Delete(path); }
     }
