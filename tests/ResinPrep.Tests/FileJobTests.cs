@@ -15,12 +15,12 @@ public class FileJobTests
             settings.ApplyWhiteLabelDefaults();
             SceneState.SetSettings(settings);
         }
+        if (AppStartup.GetErrorLogger() == null)
+            AppStartup.SetErrorLogger(new bct());
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
         if (SceneState.GetMachine() == null)
             SceneState.SetMachine(new FCore.pelleria.Machine());
-        if (AppSettings.GetSelectedMachine() == null)
-            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
     }
 
     private static readonly float[][] CubeCorners =
@@ -129,6 +129,32 @@ public class FileJobTests
             Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
             Assert.Equal(-1f, System.BitConverter.ToSingle(bytes, 84 + 8));
             Assert.Equal(new[] { 1f, 2f, 3f }, new[] { System.BitConverter.ToSingle(bytes, 96), System.BitConverter.ToSingle(bytes, 100), System.BitConverter.ToSingle(bytes, 104) });
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void BinaryReadersTrustTheSmallerFacetCountAndStlImporterDropsFacetsWithoutAUsableNormal()
+    {
+        string path = WriteBinaryCube();
+        try
+        {
+            byte[] bytes = File.ReadAllBytes(path);
+            System.BitConverter.GetBytes(20u).CopyTo(bytes, 80);
+            int facet = 84 + 50 * 5;
+            System.BitConverter.GetBytes(float.NaN).CopyTo(bytes, facet);
+            System.Array.Copy(bytes, facet + 12, bytes, facet + 24, 12);
+            System.Array.Copy(bytes, facet + 12, bytes, facet + 36, 12);
+            File.WriteAllBytes(path, bytes);
+
+            var importer = new StlImporter(null, null, path);
+            importer.Start2(true);
+            Assert.Equal(33, Assert.Single(importer.MeshTriangles).Length);
+            Assert.Equal(11, Assert.Single(Assert.Single(importer.Objects).GetMeshes()).Triangles.Length);
+
+            var modelImporter = new ModelStlImporter(null, null, path);
+            modelImporter.Run(true);
+            Assert.Equal(36, Assert.Single(modelImporter.meshTriangles).Length);
         }
         finally { File.Delete(path); }
     }
