@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 /// </summary>
 internal sealed class BasicConnector : DeviceConnector
 {
-    private HttpClient httpClient;
+    private HttpClient httpClient = new HttpClient();
     private string hostname;
 
     public override List<TemplateEntry> GetDeviceJobs()

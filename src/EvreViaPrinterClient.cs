@@ -13,7 +13,7 @@ using FCore.fprinterconnect.evrevia;
 
 internal sealed class EvreViaPrinterClient : DeviceConnector
 {
-    private HttpClient httpClient;
+    private HttpClient httpClient = new HttpClient();
     private string baseAddress;
     private List<FCore.fprinterconnect.evrevia.FEvreViaModel> models;
     private List<FCore.fprinterconnect.evrevia.FEvreViaProfile> profiles;

@@ -20,7 +20,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
     /// <summary>
     /// The client class to connect.
     /// </summary>
-    private HttpClient httpClient;
+    private HttpClient httpClient = new HttpClient();
 
     /// <summary>
     /// The request url.

@@ -13,7 +13,7 @@ using FCore.fprinterconnect.nanodlp;
 /// Talks to the printer controller over HTTP only, so there are no ports to list.
 /// </summary>
 internal sealed class NanoDlpConnector : DeviceConnector {
-	private HttpClient httpClient;
+	private HttpClient httpClient = new HttpClient();
 	private string baseUrl;
 
 	/// <summary>

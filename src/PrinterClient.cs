@@ -18,11 +18,11 @@ using FCore.fprinterconnect.sdcp_ctb.responses;
 
 internal sealed partial class PrinterClient : DeviceConnector
 {
-    private HttpClient sdcpClient;
+    private HttpClient sdcpClient = new HttpClient();
 
     private WebSocketClient webSocketClient;
 
-    private List<FSdcpFindDeviceResponse> sdcpDiscovery;
+    private List<FSdcpFindDeviceResponse> sdcpDiscovery = new List<FSdcpFindDeviceResponse>();
 
     private string sdcpIpAddress;
 
