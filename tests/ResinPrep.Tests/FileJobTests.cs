@@ -23,43 +23,10 @@ public class FileJobTests
             SceneState.SetMachine(new FCore.pelleria.Machine());
     }
 
-    private static readonly float[][] CubeCorners =
-    {
-        new float[] { 1, 2, 3 }, new float[] { 11, 2, 3 }, new float[] { 11, 22, 3 }, new float[] { 1, 22, 3 },
-        new float[] { 1, 2, 33 }, new float[] { 11, 2, 33 }, new float[] { 11, 22, 33 }, new float[] { 1, 22, 33 },
-    };
+    private static readonly float[] CubeMin = { 1, 2, 3 };
+    private static readonly float[] CubeMax = { 11, 22, 33 };
 
-    private static readonly int[][] CubeFaces =
-    {
-        new[] { 0, 2, 1 }, new[] { 0, 3, 2 }, new[] { 4, 5, 6 }, new[] { 4, 6, 7 },
-        new[] { 0, 1, 5 }, new[] { 0, 5, 4 }, new[] { 2, 3, 7 }, new[] { 2, 7, 6 },
-        new[] { 1, 2, 6 }, new[] { 1, 6, 5 }, new[] { 3, 0, 4 }, new[] { 3, 4, 7 },
-    };
-
-    private static string WriteBinaryCube()
-    {
-        string path = Path.Combine(Path.GetTempPath(), "cube_" + Path.GetRandomFileName() + ".stl");
-        using (var writer = new BinaryWriter(File.Create(path)))
-        {
-            writer.Write(new byte[80]);
-            writer.Write((uint)CubeFaces.Length);
-            foreach (int[] face in CubeFaces)
-            {
-                float[] a = CubeCorners[face[0]], b = CubeCorners[face[1]], c = CubeCorners[face[2]];
-                float ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
-                float vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];
-                float nx = uy * vz - uz * vy, ny = uz * vx - ux * vz, nz = ux * vy - uy * vx;
-                float length = (float)System.Math.Sqrt(nx * nx + ny * ny + nz * nz);
-                writer.Write(nx / length); writer.Write(ny / length); writer.Write(nz / length);
-                foreach (float[] corner in new[] { a, b, c })
-                {
-                    writer.Write(corner[0]); writer.Write(corner[1]); writer.Write(corner[2]);
-                }
-                writer.Write((ushort)0);
-            }
-        }
-        return path;
-    }
+    private static string WriteBinaryCube() => BinaryStlBox.Write(CubeMin, CubeMax);
 
     private static void AssertCubeBounds(Vector3 min, Vector3 max)
     {
@@ -107,8 +74,8 @@ public class FileJobTests
     public void StlExporterWritesBinaryHeaderCountAndFacets()
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
-        mesh.SetVertices(CubeCorners.Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-        mesh.SetTriangles(CubeFaces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.SetVertices(BinaryStlBox.Corners(CubeMin, CubeMax).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
         mesh.RecalcTriangleNormals();
         mesh.RecalcBounds();
         var group = new FCore.objects.ObjectGroup("cube");

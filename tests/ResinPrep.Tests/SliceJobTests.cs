@@ -9,44 +9,11 @@ using Xunit;
 
 public class SliceJobTests
 {
-    private static string WriteCubeStl(float size)
-    {
-        float[][] v =
-        {
-            new[] { 0f, 0f, 0f }, new[] { size, 0f, 0f }, new[] { size, size, 0f }, new[] { 0f, size, 0f },
-            new[] { 0f, 0f, size }, new[] { size, 0f, size }, new[] { size, size, size }, new[] { 0f, size, size },
-        };
-        int[][] faces =
-        {
-            new[] { 0, 2, 1 }, new[] { 0, 3, 2 }, new[] { 4, 5, 6 }, new[] { 4, 6, 7 },
-            new[] { 0, 1, 5 }, new[] { 0, 5, 4 }, new[] { 1, 2, 6 }, new[] { 1, 6, 5 },
-            new[] { 2, 3, 7 }, new[] { 2, 7, 6 }, new[] { 3, 0, 4 }, new[] { 3, 4, 7 },
-        };
-        string path = Path.Combine(Path.GetTempPath(), "cube-" + Guid.NewGuid().ToString("N") + ".stl");
-        using (var w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write(new byte[80]);
-            w.Write((uint)faces.Length);
-            foreach (int[] f in faces)
-            {
-                float[] a = v[f[0]], b = v[f[1]], c = v[f[2]];
-                float ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
-                float vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];
-                float nx = uy * vz - uz * vy, ny = uz * vx - ux * vz, nz = ux * vy - uy * vx;
-                float len = (float)Math.Sqrt(nx * nx + ny * ny + nz * nz);
-                w.Write(nx / len); w.Write(ny / len); w.Write(nz / len);
-                foreach (int i in f) { w.Write(v[i][0]); w.Write(v[i][1]); w.Write(v[i][2]); }
-                w.Write((ushort)0);
-            }
-        }
-        return path;
-    }
-
     private static ObjectGroup ImportCube(float size)
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         AppStartup.consoleMode = true;
-        string stl = WriteCubeStl(size);
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { size, size, size });
         var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
         importer.Start2(true);
         File.Delete(stl);
