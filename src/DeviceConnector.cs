@@ -448,17 +448,17 @@ internal abstract class DeviceConnector
     }
 
     /// <summary>
-    /// Make sure the API endpoint starts with the right prefix and ends with the right version
+    /// Make sure the printer address starts with a web scheme and ends with the expected port
     /// </summary>
     protected virtual string NormalizeAddress(string path, int expectedVersion)
     {
-        // No separator is inserted before the path, so "1/jobs" becomes "/api/v1/jobs". Paths
-        // already starting with "/api/v" or "api/v" are left alone.
-        if (!path.StartsWith("/api/v") && !path.StartsWith("api/v"))
-            path = "/api/v" + path;
-        // A version suffix is appended only for a positive expectedVersion and only when the path
-        // does not already end with either suffix form. Zero or negative leaves the path
-        // untouched.
+        // A bare host ("192.168.1.5") gets the http scheme, so the connectors' web-address check
+        // (PrependHeader) accepts it. Addresses already starting with a scheme are left alone.
+        if (!path.StartsWith("http://") && !path.StartsWith("https://"))
+            path = "http://" + path;
+        // The port (expectedVersion) is appended only when positive and only when the address
+        // does not already end with it, with or without a trailing separator. Zero or negative
+        // leaves the address untouched.
         if (expectedVersion > 0 && !path.EndsWith(EncodedStringTable.LookupString(-2032513792) + expectedVersion.ToString() + EncodedStringTable.LookupString(-2032513870)) &&
             !path.EndsWith(EncodedStringTable.LookupString(-2032513792) + expectedVersion.ToString()))
             path = path + EncodedStringTable.LookupString(-2032513792) + expectedVersion.ToString();

@@ -161,4 +161,38 @@ public class PrinterJobTests
             SceneState.SetMachine(before);
         }
     }
+
+    private static string JobFile(string name, int size)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "resinprep-job-" + Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i * 7)).ToArray());
+        return path;
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task ChiTuBoxHttpPostSendsTheJobFile()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorParam1 = "upload" });
+        string job = JobFile("cube.ctb", 3000);
+        try
+        {
+            DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.ChiTuBox);
+            OperationResult<bool> connected = await connector.ConnectAsync("127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870));
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            OperationResult<bool> sent = await connector.SendFileAsync(null, job, "cube", null);
+
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.ctb"]);
+            Assert.EndsWith("upload: cube.ctb (3000 bytes)", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
