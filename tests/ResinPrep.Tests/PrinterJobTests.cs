@@ -195,4 +195,29 @@ public class PrinterJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task SdcpUploadSendsTheJobInMegabyteChunks()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        string job = JobFile("cube.ctb", 2100000);
+        try
+        {
+            var client = (PrinterClient)DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
+            // The WebSocket address is two hidden strings around the IP: no URI with the stand-in table.
+            // The connect keeps the printer address first; the upload goes there over HTTP.
+            await Assert.ThrowsAsync<UriFormatException>(() => client.ConnectAsync("127.0.0.1"));
+            OperationResult<bool> sent = await client.SendFileAsync(null, job);
+
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["/local/cube.ctb"]);
+            Assert.Equal(new[] { "0 length 1000000", "1000000 length 1000000", "2000000 length 100000" },
+                printer.Received.Where(r => r.StartsWith("upload chunk")).Select(r => r.Split(new[] { " offset " }, 0)[1].Replace(" of 2100000", "")));
+            Assert.Equal(EncodedStringTable.LookupString(-2032432229), sent.GetError()); // file list refresh needs the WebSocket
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
