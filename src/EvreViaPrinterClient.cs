@@ -16,7 +16,7 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
     private HttpClient httpClient = new HttpClient();
     private string baseAddress;
     private List<FCore.fprinterconnect.evrevia.FEvreViaModel> models;
-    private List<FCore.fprinterconnect.evrevia.FEvreViaProfile> profiles;
+    private List<FCore.fprinterconnect.evrevia.FEvreViaProfile> profiles = new List<FCore.fprinterconnect.evrevia.FEvreViaProfile>();
 
     public override string BuildCommand(string inputFile)
     {

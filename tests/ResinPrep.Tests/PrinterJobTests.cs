@@ -220,4 +220,32 @@ public class PrinterJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaConnectUploadsRegistersAndResets()
+    {
+        using var printer = new EvreViaPrinterStandIn(FreeTcpPort(), FreeUdpPort());
+        printer.Start();
+        string job = JobFile("cube.bin", 5000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+            // The paths are hidden-string numbers, so the address ends with a separator they can follow.
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            Assert.Equal(EvreViaPrinterStandIn.Serial, client.GetStatus().SerialNumber);
+            Assert.Equal(new[] { "1", "2" }, client.GetPrintProfiles().Select(p => p.Id));
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, "2");
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.bin"]);
+            Assert.True((await client.ResetAsync()).IsSuccess());
+            Assert.Equal(new[] { "profiles", "register cube.bin (5000 bytes) in profile 2", "reset" },
+                printer.Received.Where(r => !r.Contains("upload") && !r.Contains("device info") && !r.StartsWith("GET")));
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
