@@ -208,7 +208,7 @@ public class PrinterJobTests
             // The WebSocket address is two hidden strings around the IP: no URI with the stand-in table.
             // The connect keeps the printer address first; the upload goes there over HTTP.
             await Assert.ThrowsAsync<UriFormatException>(() => client.ConnectAsync("127.0.0.1"));
-            OperationResult<bool> sent = await client.SendFileAsync(null, job);
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, null);
 
             Assert.Equal(File.ReadAllBytes(job), printer.Files["/local/cube.ctb"]);
             Assert.Equal(new[] { "0 length 1000000", "1000000 length 1000000", "2000000 length 100000" },
@@ -242,6 +242,38 @@ public class PrinterJobTests
             Assert.True((await client.ResetAsync()).IsSuccess());
             Assert.Equal(new[] { "profiles", "register cube.bin (5000 bytes) in profile 2", "reset" },
                 printer.Received.Where(r => !r.Contains("upload") && !r.Contains("device info") && !r.StartsWith("GET")));
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task MiiCraftUploadsStartsAndStopsAJob()
+    {
+        using var printer = new MiiCraftPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        string name = "cube" + EncodedStringTable.LookupString(-2032433908);
+        string job = JobFile(name, 4000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.YoungOptics_Miicraft);
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, null);
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files[name]);
+            Assert.Equal(new[] { name }, client.GetWarnings());
+            Assert.Equal("MC-STANDIN-0001", client.GetStatus().SerialNumber);
+
+            Assert.True((await client.UploadAsync(null)).IsSuccess());
+            Assert.Equal(FMiiCraftState.Printing, printer.State);
+            Assert.True(client.IsReadyState());
+            Assert.True((await client.PauseAsync()).IsSuccess());
+            Assert.Equal(FMiiCraftState.Idle, printer.State);
+            Assert.False(client.IsReadyState());
         }
         finally
         {
