@@ -280,4 +280,28 @@ public class PrinterJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task NanoDlpConnectReadsProfilesAndUploadsTheJob()
+    {
+        using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        string job = JobFile("cube.zip", 6000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.NanoDLP);
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            Assert.Equal(new[] { "1", "2" }, client.GetPrintProfiles().Select(p => p.Id));
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, "2");
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.zip"]);
+            Assert.Equal("upload cube.zip (6000 bytes, part " + EncodedStringTable.LookupString(-2032431769) + " file cube.zip) for 2", printer.Received.Last());
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
