@@ -304,4 +304,30 @@ public class PrinterJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public void HttpUploadCommandPostsTheSliceToTheMachineUploadUrl()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "file");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs" });
+        AppStartup.dialogFactory = new DefaultFactory();
+        string job = JobFile("cube.cws", 2500);
+        try
+        {
+            new HttpUploadCommand().UploadSlice(job);
+
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 5000));
+            Assert.Equal("POST /jobs: cube.cws (2500 bytes)", Assert.Single(printer.Received));
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.cws"]);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            AppStartup.dialogFactory = dialogs;
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
