@@ -330,4 +330,65 @@ public class PrinterJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task ChiTuBoxPostUsesTheMachineFieldNamesForFileAndComment()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "job");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorParam2 = "job", DeviceConnectorParam3 = "title" });
+        string job = JobFile("cube.ctb", 100);
+        try
+        {
+            DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.ChiTuBox);
+            Assert.True((await connector.ConnectAsync(printer.Address)).IsSuccess());
+            OperationResult<bool> sent = await connector.SendFileAsync(null, job, "Cube job", null);
+
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.EndsWith(": cube.ctb (100 bytes), title=Cube job", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaStatusReadsPrintingAsReadyWithProgressAsLayer()
+    {
+        using var printer = new EvreViaPrinterStandIn(FreeTcpPort(), FreeUdpPort());
+        printer.Start();
+        DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+        Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+        Assert.False(client.IsReadyState());
+
+        printer.StartPrinting();
+        Assert.True((await client.FetchStatusAsync()).IsSuccess());
+
+        Assert.True(client.IsReadyState());
+        Assert.Equal(1, client.GetStatus().CurrentLayer);
+        Assert.Equal(100, client.GetStatus().TotalLayers);
+        Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task MiiCraftPauseMarksBusyAndResumeClearsIt()
+    {
+        using var printer = new MiiCraftPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.DentaMileDeskMC5_Connector);
+        Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+        Assert.Equal(SkiaSharp.SKColors.SkyBlue, client.GetStatusColor());
+
+        Assert.True((await client.ResumeAsync()).IsSuccess());
+        Assert.Equal(FMiiCraftState.Pause, printer.State);
+        Assert.Equal(SkiaSharp.SKColors.Orange, client.GetStatusColor());
+        Assert.False((await client.ResumeAsync()).IsSuccess());
+
+        Assert.True((await client.StartPrintAsync()).IsSuccess());
+        Assert.Equal(FMiiCraftState.Printing, printer.State);
+        Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
+    }
 }
