@@ -181,6 +181,7 @@ public class PrinterJobTests
         try
         {
             DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.ChiTuBox);
+            // The path separator is a hidden-string number: the address ends with it, so the port stays a port.
             OperationResult<bool> connected = await connector.ConnectAsync("127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870));
             Assert.True(connected.IsSuccess(), connected.GetError());
             OperationResult<bool> sent = await connector.SendFileAsync(null, job, "cube", null);
