@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using FCore.code;
+using FCore.fcode.whitelabel_settings.axtra;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class ServiceJobTests
+{
+    private static int FreeTcpPort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    private static string Folder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-svc-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>Runs the action in console mode with standard input and output redirected; returns what was written.</summary>
+    private static string InConsole(string input, Action action)
+    {
+        bool console = AppStartup.consoleMode;
+        TextWriter output = Console.Out;
+        TextReader reader = Console.In;
+        var written = new StringWriter();
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        Console.SetIn(new StringReader(input));
+        try
+        {
+            action();
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            Console.SetOut(output);
+            Console.SetIn(reader);
+        }
+        return written.ToString();
+    }
+
+    [Fact]
+    public void UpdateCheckReportsANewerPublishedVersionAndNotAnEqualOne()
+    {
+        string folder = Folder();
+        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        int installed = SceneState.installedVersion;
+        VendorWebService.BaseUrl = server.Address;
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        try
+        {
+            SceneState.installedVersion = 4100;
+            foreach (int served in new[] { 4100, 4205 })
+            {
+                File.WriteAllText(Path.Combine(folder, "publishes.json"), "[{\"Version\":4300,\"Stable\":false},{\"Version\":" + served + ",\"Stable\":true},{\"Version\":4000,\"Stable\":true}]");
+                SceneState.newVersionAvailable = false;
+                SceneState.latestVersion = 0;
+                SceneState.CheckForUpdates();
+                Assert.Equal(served > 4100, SceneState.newVersionAvailable);
+                Assert.Equal(served > 4100 ? 4205 : 0, SceneState.latestVersion);
+            }
+            Assert.Contains(server.Received, r => r.Contains("publishes?label=" + ThemeConfig.GetWhiteLabel()));
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            SceneState.installedVersion = installed;
+            SceneState.newVersionAvailable = false;
+        }
+    }
+
+    [Fact]
+    public void ErpJobFileInTheDataFolderIsReadBackAndSlicedPartsAreMarkedDone()
+    {
+        var previous = SceneState.GetSettings();
+        var selected = AppSettings.GetSelectedMachine();
+        var profile = AppSettings.GetPrintProfile();
+        var settings = new PelleRia();
+        var first = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "first");
+        var second = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "second");
+        first.Validate();
+        second.Validate();
+        second.printprofiles.Add(new FCore.pelleria.PrintProfile(second));
+        second.supportprofiles.Add(new FCore.pelleria.SupportProfile(second.Id));
+        settings.Machines2.AddRange(new[] { first, second });
+        SceneState.SetSettings(settings);
+        AppSettings.SetSelectedMachine(first);
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        try
+        {
+            AxtraErpLauncher.ErpFilePath = null;
+            Assert.True(AxtraErpLauncher.EnsureErpFile());
+            string job = AxtraErpLauncher.ErpFilePath;
+            Assert.StartsWith(AppStartup.GetDataFolder(), job);
+            File.WriteAllText(job, "{\"PlatformName\":\"Plate 7\",\"MachineProfileId\":\"" + second.Id + "\",\"MaterialProfileId\":\"" + second.printprofiles[1].PId
+                + "\",\"SupportProfileId\":\"" + second.supportprofiles[1].SId + "\",\"Files\":[{\"Path\":" + System.Text.Json.JsonSerializer.Serialize(stl)
+                + ",\"Label\":\"A7\"},{\"Path\":\"/no/such/other.stl\"}]}");
+
+            AxtraErpLauncher.ImportErpSettings();
+
+            Assert.Same(second, AppSettings.GetSelectedMachine());
+            Assert.Same(second.printprofiles[1], AppSettings.GetPrintProfile());
+            Assert.Same(second.supportprofiles[1], AppSettings.GetSupportProfile());
+            Assert.Equal("Plate 7", AxtraErpLauncher.PlatformName);
+            for (int i = 0; i < 50 && !AppSettings.LoadedModels.Any(); i++) Thread.Sleep(100);
+            Assert.Single(AppSettings.LoadedModels);
+
+            AxtraErpLauncher.CompleteErpImport();
+
+            var back = System.Text.Json.JsonSerializer.Deserialize<AxtraErpJsonFile>(File.ReadAllText(job));
+            Assert.Equal(new[] { true, false }, back.Files.Select(f => f.Done));
+            Assert.Equal(stl, back.Files[0].Path);
+        }
+        finally
+        {
+            AppSettings.LoadedModels.Clear();
+            SceneState.SetSettings(previous);
+            AppSettings.SetSelectedMachine(selected);
+            AppSettings.SetPrintProfile(profile);
+        }
+    }
+
+    [Fact]
+    public void LicenceRemovalInTheConsoleReportsTheControllersRefusalAndKeepsRunning()
+    {
+        var command = new ActivateLicenseCommand();
+        var controller = AppStartup.GetAppController();
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        CommandResult result = CommandResult.Success;
+        string confirm = EncodedStringTable.LookupString(-2032664498);
+
+        InConsole("no" + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+        Assert.Equal(CommandResult.Cancelled, result);
+
+        string refused = InConsole(confirm + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+        Assert.Equal(CommandResult.Error, result);
+        Assert.Contains(AppStartup.GetAppController().RemoveLicense(), refused);
+        AppStartup.SetAppController(controller);
+    }
+
+    [Fact]
+    public void LicenceManagerWithoutALicenceFileRefusesEveryFeatureAndSetsTheExpiryAhead()
+    {
+        DateTime? expiry = SceneState.GetLicenseExpiry();
+        try
+        {
+            var manager = new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0);
+            Assert.False(manager.TryLoadLicense());
+            Assert.Equal(nameof(LicenseStatus.LicenseCouldNotLoadLicFile), manager.GetStatusName());
+            Assert.False(manager.HasLicense());
+            Assert.False(manager.HasLicense(LicenseType.ServerLicense));
+            Assert.True(manager.IsLimitedLicense());
+            DateTime now = DateTime.Now;
+            manager.ScheduleRetry();
+            double ahead = (SceneState.GetLicenseExpiry().Value - now).TotalSeconds;
+            Assert.InRange(ahead, 10, 15.5);
+        }
+        finally
+        {
+            SceneState.SetLicenseExpiry(expiry);
+        }
+    }
+
+    [Fact]
+    public void ConsoleListsMachinesAndProfilesAndReportsThePartBounds()
+    {
+        var previous = SceneState.GetSettings();
+        var settings = new PelleRia();
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "Console machine");
+        machine.Validate();
+        settings.Machines2.Add(machine);
+        SceneState.SetSettings(settings);
+        SceneState.SetMachine(machine);
+        string stl = BinaryStlBox.Write(new[] { 1f, 2f, 0f }, new[] { 11f, 22f, 5f });
+        try
+        {
+            var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+            string output = InConsole(string.Empty, () =>
+            {
+                importer.Start2(true);
+                importer.ProcessImports();
+                SceneState.stlObjects.AddRange(importer.Objects);
+                Assert.Equal(CommandResult.Success, new MachineListCommand().Run(new string[0]));
+                Assert.Equal(CommandResult.Success, new ProfilesCommand().Run(new string[0]));
+                Assert.Equal(CommandResult.Success, new ListProfilesCommand().Run(new string[0]));
+                Assert.Equal(CommandResult.Success, new ReportCommand().Run(new string[0]));
+            });
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            var part = Assert.Single(importer.Objects);
+            string[] lines = output.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(new[]
+            {
+                machine.Id + sep + "Console machine",
+                machine.printprofiles[0].PId + sep + machine.printprofiles[0].PName,
+                machine.supportprofiles[0].SId + sep + machine.supportprofiles[0].SName,
+            }, lines.Take(3));
+            Assert.StartsWith(part.Id + EncodedStringTable.LookupString(-2032500816) + part.atpq, lines[3]);
+            Assert.Equal(4, lines.Length);
+        }
+        finally
+        {
+            SceneState.stlObjects.Clear();
+            SceneState.SetSettings(previous);
+            File.Delete(stl);
+        }
+    }
+}
