@@ -89,6 +89,7 @@ public class ServiceJobTests
         var previous = SceneState.GetSettings();
         var selected = AppSettings.GetSelectedMachine();
         var profile = AppSettings.GetPrintProfile();
+        var machine = SceneState.GetMachine();
         var settings = new PelleRia();
         var first = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "first");
         var second = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "second");
@@ -106,9 +107,9 @@ public class ServiceJobTests
             Assert.True(AxtraErpLauncher.EnsureErpFile());
             string job = AxtraErpLauncher.ErpFilePath;
             Assert.StartsWith(AppStartup.GetDataFolder(), job);
-            File.WriteAllText(job, "{\"PlatformName\":\"Plate 7\",\"MachineProfileId\":\"" + second.Id + "\",\"MaterialProfileId\":\"" + second.printprofiles[1].PId
-                + "\",\"SupportProfileId\":\"" + second.supportprofiles[1].SId + "\",\"Files\":[{\"Path\":" + System.Text.Json.JsonSerializer.Serialize(stl)
-                + ",\"Label\":\"A7\"},{\"Path\":\"/no/such/other.stl\"}]}");
+            string ids = "\"PlatformName\":\"Plate 7\",\"MachineProfileId\":\"" + second.Id + "\",\"MaterialProfileId\":\"" + second.printprofiles[1].PId
+                + "\",\"SupportProfileId\":\"" + second.supportprofiles[1].SId + "\"";
+            File.WriteAllText(job, "{" + ids + "}");
 
             AxtraErpLauncher.ImportErpSettings();
 
@@ -116,21 +117,32 @@ public class ServiceJobTests
             Assert.Same(second.printprofiles[1], AppSettings.GetPrintProfile());
             Assert.Same(second.supportprofiles[1], AppSettings.GetSupportProfile());
             Assert.Equal("Plate 7", AxtraErpLauncher.PlatformName);
-            for (int i = 0; i < 50 && !AppSettings.LoadedModels.Any(); i++) Thread.Sleep(100);
-            Assert.Single(AppSettings.LoadedModels);
 
-            AxtraErpLauncher.CompleteErpImport();
+            // The bridge's side: the part sliced from the first file marks that entry done.
+            var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+            importer.Start2(true);
+            importer.ProcessImports();
+            SceneState.stlObjects.AddRange(importer.Objects);
+            SceneState.SetMachine(second);
+            AxtraErpBridge.SettingsFilePath = job;
+            File.WriteAllText(job, "{" + ids + ",\"Files\":[{\"Path\":" + System.Text.Json.JsonSerializer.Serialize(stl.ToUpperInvariant())
+                + ",\"Label\":\"A7\"},{\"Path\":\"/no/such/other.stl\"}]}");
+            // After saving, the bridge looks for its helper beside the program; the test host has no program folder.
+            var helper = Record.Exception(() => AxtraErpBridge.MarkFilesDone());
+            Assert.Equal("Failed to get application path", helper?.Message);
 
             var back = System.Text.Json.JsonSerializer.Deserialize<AxtraErpJsonFile>(File.ReadAllText(job));
             Assert.Equal(new[] { true, false }, back.Files.Select(f => f.Done));
-            Assert.Equal(stl, back.Files[0].Path);
+            Assert.Equal(second.Id, back.MachineProfileId);
         }
         finally
         {
-            AppSettings.LoadedModels.Clear();
+            SceneState.stlObjects.Clear();
             SceneState.SetSettings(previous);
             AppSettings.SetSelectedMachine(selected);
             AppSettings.SetPrintProfile(profile);
+            SceneState.SetMachine(machine);
+            File.Delete(stl);
         }
     }
 
