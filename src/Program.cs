@@ -7,6 +7,8 @@ public static class Program
     [STAThread]
     public static void Main(string[] args)
     {
+        // Exceptions no handler catches (any thread, console or window) go to the crash report.
+        AppDomain.CurrentDomain.UnhandledException += CrashReporter.OnUnhandledException;
         if (AppStartup.IsConsoleRequest(args))
         {
             AppStartup.RunConsole(args);

@@ -230,4 +230,102 @@ public class ServiceJobTests
             File.Delete(stl);
         }
     }
+
+    [Fact]
+    public void LicenceActivationWithACodeIsRefusedAndLeavesNoLicence()
+    {
+        var manager = new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0);
+
+        var answer = manager.ActivateWithCode("ABCD-1234");
+
+        Assert.Equal(LicenseStatus.ConnectionError, answer.GetKind());
+        Assert.Equal(9999, answer.GetCount());
+        Assert.False(manager.HasLicense());
+        Assert.False(manager.TryLoadLicense());
+    }
+
+    [Fact]
+    public void CrashInConsoleModeIsReportedOnTheConsole()
+    {
+        string output = InConsole(string.Empty, () => CrashReporter.OnUnhandledException(null, new UnhandledExceptionEventArgs(new InvalidOperationException("disk full"), false)));
+
+        Assert.Equal(new[] { EncodedStringTable.LookupString(-2032609435), "disk full" }, output.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+    }
+
+    [Fact]
+    public void UpdateRulesOnlyTheFirstStableVersionCountsAndAMachineNeedsANewerDateWithAComment()
+    {
+        string folder = Folder();
+        Directory.CreateDirectory(Path.Combine(folder, "machine"));
+        var previous = SceneState.GetSettings();
+        var settings = new PelleRia();
+        var commented = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "commented");
+        var silent = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "silent");
+        settings.Machines2.AddRange(new[] { commented, silent });
+        SceneState.SetSettings(settings);
+        File.WriteAllText(Path.Combine(folder, "publishes.json"), "[{\"Version\":4000,\"Stable\":true},{\"Version\":4500,\"Stable\":true}]");
+        string later = commented.LastUpdated.AddDays(1).ToString("s");
+        File.WriteAllText(Path.Combine(folder, "machine", "GetMachineSolutions.json"), "[{\"TypeId\":\"" + commented.TypeId + "\",\"LastUpdate\":\"" + later + "\",\"LastUpdateComment\":\"new pixels\"},"
+            + "{\"TypeId\":\"" + silent.TypeId + "\",\"LastUpdate\":\"" + later + "\"}]");
+        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        int installed = SceneState.installedVersion;
+        VendorWebService.BaseUrl = server.Address;
+        try
+        {
+            SceneState.installedVersion = 4100;
+            SceneState.newVersionAvailable = SceneState.machineUpdateAvailable = SceneState.machineListLoaded = false;
+            SceneState.CheckForUpdates();
+            for (int i = 0; i < 50 && !SceneState.machineListLoaded; i++) Thread.Sleep(100);
+
+            Assert.False(SceneState.newVersionAvailable);
+            Assert.True(SceneState.machineUpdateAvailable);
+            Assert.True(SceneState.IsMachineUpdateAvailable(commented));
+            Assert.False(SceneState.IsMachineUpdateAvailable(silent));
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            SceneState.installedVersion = installed;
+            SceneState.machineUpdateAvailable = SceneState.machineListLoaded = false;
+            SceneState.machineListDtos = null;
+            SceneState.SetSettings(previous);
+        }
+    }
+
+    [Fact]
+    public void ErpFileRulesMatrixListsAreColumnsAnythingButFourByFourIsIdentityAndEmptyIdsKeepTheProfiles()
+    {
+        var file = new AxtraErpStlSlcFile { TransformationMatrix = Enumerable.Range(0, 4).Select(c => Enumerable.Range(0, 4).Select(r => (float)(c * 10 + r)).ToList()).ToList() };
+        Matrix4 m = file.BuildMatrix();
+        Assert.Equal(13f, m[3, 1]);
+        Assert.Equal(31f, m[1, 3]);
+        file.TransformationMatrix.RemoveAt(3);
+        Assert.Equal(Matrix4.Identity, file.BuildMatrix());
+
+        var previous = SceneState.GetSettings();
+        var selected = AppSettings.GetSelectedMachine();
+        var settings = new PelleRia();
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "kept");
+        machine.Validate();
+        settings.Machines2.Add(machine);
+        SceneState.SetSettings(settings);
+        AppSettings.SetSelectedMachine(machine);
+        try
+        {
+            AxtraErpLauncher.ErpFilePath = null;
+            Assert.True(AxtraErpLauncher.EnsureErpFile());
+            string written = File.ReadAllText(AxtraErpLauncher.ErpFilePath);
+            Assert.Contains("\"MachineProfileId\": \"" + Guid.Empty + "\"", written);
+            Assert.Contains("\"Files\": []", written);
+            AxtraErpLauncher.ImportErpSettings();
+            Assert.Same(machine, AppSettings.GetSelectedMachine());
+        }
+        finally
+        {
+            SceneState.SetSettings(previous);
+            AppSettings.SetSelectedMachine(selected);
+        }
+    }
 }
