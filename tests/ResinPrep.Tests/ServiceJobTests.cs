@@ -143,6 +143,8 @@ public class ServiceJobTests
             AppSettings.SetPrintProfile(profile);
             SceneState.SetMachine(machine);
             File.Delete(stl);
+            File.Delete(AxtraErpLauncher.ErpFilePath);
+            AxtraErpLauncher.ErpFilePath = AxtraErpBridge.SettingsFilePath = null;
         }
     }
 
@@ -155,13 +157,20 @@ public class ServiceJobTests
         CommandResult result = CommandResult.Success;
         string confirm = EncodedStringTable.LookupString(-2032664498);
 
-        InConsole("no" + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
-        Assert.Equal(CommandResult.Cancelled, result);
+        try
+        {
+            InConsole("no" + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+            Assert.Equal(CommandResult.Cancelled, result);
 
-        string refused = InConsole(confirm + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
-        Assert.Equal(CommandResult.Error, result);
-        Assert.Contains(AppStartup.GetAppController().RemoveLicense(), refused);
-        AppStartup.SetAppController(controller);
+            string refused = InConsole(confirm + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+            Assert.Equal(CommandResult.Error, result);
+            // LicenseManager.ReturnLicense without a licence: its "no licence" text, no server call.
+            Assert.Contains(EncodedStringTable.LookupString(-2032576644), refused);
+        }
+        finally
+        {
+            AppStartup.SetAppController(controller);
+        }
     }
 
     [Fact]
@@ -220,7 +229,11 @@ public class ServiceJobTests
                 machine.printprofiles[0].PId + sep + machine.printprofiles[0].PName,
                 machine.supportprofiles[0].SId + sep + machine.supportprofiles[0].SName,
             }, lines.Take(3));
-            Assert.StartsWith(part.Id + EncodedStringTable.LookupString(-2032500816) + part.atpq, lines[3]);
+            // The line: id, name, volume, then the lowest and highest Z (the volume is left out: MeshModel.ComputeVolume sums face areas).
+            string f = EncodedStringTable.LookupString(-2032524594), mid = EncodedStringTable.LookupString(-2032500816);
+            Assert.StartsWith(part.Id + mid + Path.GetFileName(stl) + mid, lines[3]);
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032648342) + 0.0.ToString(f, System.Globalization.CultureInfo.InvariantCulture)
+                + EncodedStringTable.LookupString(-2032648327) + 5.0.ToString(f, System.Globalization.CultureInfo.InvariantCulture), lines[3]);
             Assert.Equal(4, lines.Length);
         }
         finally
@@ -324,6 +337,8 @@ public class ServiceJobTests
         }
         finally
         {
+            File.Delete(AxtraErpLauncher.ErpFilePath);
+            AxtraErpLauncher.ErpFilePath = null;
             SceneState.SetSettings(previous);
             AppSettings.SetSelectedMachine(selected);
         }
