@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Threading;
 using FCore.code;
 using FCore.fcode.whitelabel_settings.axtra;
-using FCore.objects;
 using Xunit;
 
 [Collection(nameof(PrinterJobTests))]
