@@ -362,6 +362,6 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
     public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => FillRun(startX, row, endX, value, gray, ref runCount, ref valueSum);
     public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => FillRunFromBytes(x, row, count, data, offset, gray, ref runCount, ref valueSum);
     public override bool IsPrecomputed() => IsReady();
-    public override byte[] GetBytes() => ToByteArray();
+    public override byte[] GetBytes() { Complete(); return ToByteArray(); }
     public override void ReturnToPool(ItemPool pool, int key) => Render(pool, key);
 }

@@ -364,6 +364,6 @@ internal sealed class PngImageEncoder : BaseEncoder
      public override void WriteRepeat(int startX, int row, int endX, byte value, bool gray, ref long runCount, ref long valueSum) => FillRangeAndCount(startX, row, endX, value, gray, ref runCount, ref valueSum);
      public override void WriteLiteral(int x, int row, int count, byte[] data, int offset, bool gray, ref long runCount, ref long valueSum) => CopyBytesAndCount(x, row, count, data, offset, gray, ref runCount, ref valueSum);
      public override bool IsPrecomputed() => IsReady;
-     public override byte[] GetBytes() => CloseAndGetBytes();
+     public override byte[] GetBytes() { Finish(); return CloseAndGetBytes(); }
      public override void ReturnToPool(ItemPool pool, int key) => ReportProgress(pool, key);
 }

@@ -21,7 +21,7 @@ public class SliceJobTests
         return importer.Objects.Single();
     }
 
-    private static List<BuildLayer> SliceCube(float size, int layerMicrons)
+    internal static List<BuildLayer> SliceCube(float size, int layerMicrons)
     {
         ObjectGroup cube = ImportCube(size);
         var profile = new PrintProfile { LayerThickness = layerMicrons };
