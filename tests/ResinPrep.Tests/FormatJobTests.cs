@@ -4,6 +4,7 @@ using System.Linq;
 using FCore.code;
 using FCore.objects;
 using FCore.pelleria;
+using BitMiracle.LibTiff.Classic;
 using Xunit;
 
 /// <summary>Each print-job format written from a sliced 20 mm cube (1 mm layers) on a 100 x 80 px, 50 x 40 mm plate.</summary>
@@ -12,14 +13,20 @@ public class FormatJobTests : IDisposable
 {
     private readonly Machine machine = SceneState.GetMachine();
     private readonly PrintProfile profile = SceneState.GetPrintProfile();
+    private readonly string name = "job-" + Guid.NewGuid().ToString("N");
 
+    /// <summary>Puts the scene's machine and profile back and deletes every file and folder the test's jobs wrote.</summary>
     public void Dispose()
     {
         SceneState.SetMachine(machine);
         SceneState.SetPrintProfile(profile);
+        foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), name + "*"))
+        {
+            if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
+        }
     }
 
-    private static PrintJob Write(SliceFormat format)
+    private PrintJob Write(SliceFormat format)
     {
         List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 1000);
         PrintProfile profile = SceneState.GetPrintProfile();
@@ -29,8 +36,7 @@ public class FormatJobTests : IDisposable
         var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f,
             SliceFileName = EncodedStringTable.LookupString(-2032468424) };
         SceneState.SetMachine(machine);
-        string path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
-        PrintJob job = PrintJob.CreateForFormat(path, machine, profile, null, layers.Count, 0f);
+        PrintJob job = PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), name + format), machine, profile, null, layers.Count, 0f);
         // As the slice session fills the job (FillStoreWithProfileSpecifics): exposures on the layers, then on the job's slices.
         float Ms(int i) => SceneState.GetSlicer().GetExposureTime(i, profile, machine);
         for (int i = 0; i < layers.Count; i++) layers[i].ExposureTimeMs = Ms(i);
@@ -48,7 +54,18 @@ public class FormatJobTests : IDisposable
         return job;
     }
 
-    private static int Lit(PrintJob job, int layer) => ((LayerWriter)job.Slices[layer]).RenderBytes((SliceBase)job, null).Count(p => p != 0);
+    private static int Lit(PrintJob job, int layer) => Lit(job, (LayerWriter)job.Slices[layer]);
+
+    private static int Lit(PrintJob job, LayerWriter layer) => layer.RenderBytes((SliceBase)job, null).Count(p => p != 0);
+
+    /// <summary>Layer i of a folder job read back from the file the job wrote for it.</summary>
+    private static T ReadLayer<T>(PrintJob job, string folder, int i, T layer) where T : LayerWriter
+    {
+        using (Stream file = File.OpenRead(folder + FileSystemHelper.GetSeparator() + job.Slices[i].Filename)) layer.ReadFrom(file, (SliceBase)job);
+        return layer;
+    }
+
+    private static byte[] Bytes(PrintJob job, string folder, int i) => File.ReadAllBytes(folder + FileSystemHelper.GetSeparator() + job.Slices[i].Filename);
 
     [Fact]
     public void CtbJobCarriesMagicVersionLayersExposureAndResolution()
@@ -67,7 +84,6 @@ public class FormatJobTests : IDisposable
         var read = Read(new CtbFormat(job.Path));
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
     }
 
     [Fact]
@@ -91,7 +107,6 @@ public class FormatJobTests : IDisposable
         int table = (int)read.LayerDefinitionAddress;
         Assert.Equal(new[] { 30f, 2.5f }, new[] { BitConverter.ToSingle(file, table + 2 * 40 + 4), BitConverter.ToSingle(file, table + 3 * 40 + 4) });
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
     }
 
     [Fact]
@@ -109,8 +124,7 @@ public class FormatJobTests : IDisposable
             var read = Read(new LayerInfo2(job.Path));
             Assert.Equal(20, read.Slices.Count);
             Assert.Equal(1600, Lit(read, 10));
-            File.Delete(job.Path);
-        }
+            }
     }
 
     [Fact]
@@ -127,7 +141,6 @@ public class FormatJobTests : IDisposable
         Assert.Equal(20u, read.LayersCount);
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
     }
 
     [Fact]
@@ -144,7 +157,6 @@ public class FormatJobTests : IDisposable
         var read = Read(new PhzFormat(job.Path));
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
     }
 
     [Fact]
@@ -159,7 +171,6 @@ public class FormatJobTests : IDisposable
         Assert.Equal(new[] { 20, 100000, 2500, 30000, 3 }, new[] { read.TotalLayers, read.LayerThickness, read.ExposureTime, read.ExposureTimeBottom, read.NumberOfBottomLayers });
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
     }
 
     [Fact]
@@ -177,6 +188,60 @@ public class FormatJobTests : IDisposable
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(new[] { 30f, 2.5f }, new[] { ((RleLayer)read.Slices[2]).GetExposureTime(), ((RleLayer)read.Slices[3]).GetExposureTime() });
         Assert.Equal(1600, Lit(read, 10));
-        File.Delete(job.Path);
+    }
+
+
+    [Fact]
+    public void PngFolderJobWritesOneGreyOrRgbaImagePerLayer()
+    {
+        foreach (var (format, colorType) in new[] { (SliceFormat.Png, 0), (SliceFormat.Png32, 6) })
+        {
+            PrintJob job = Write(format);
+            Assert.Equal(20, job.Slices.Select(l => l.Filename).Distinct().Count());
+            Assert.Equal(new byte[] { 0, 0, 0, 100, 0, 0, 0, 80, 8, (byte)colorType }, Bytes(job, job.Path, 10).Skip(16).Take(10).ToArray());
+            Assert.Equal(1600, Lit(job, ReadLayer(job, job.Path, 10, new PngCodec(0, 0f, 0f, null))));
+        }
+    }
+
+    [Fact]
+    public void TiffFolderJobWritesOneLzwImagePerLayerInvertedWhenReversed()
+    {
+        foreach (var (format, bits, reversed) in new[] { (SliceFormat.Tiff8, 8, false), (SliceFormat.Tiff1_Reversed, 1, true) })
+        {
+            PrintJob job = Write(format);
+            Assert.Equal(20, job.Slices.Select(l => l.Filename).Distinct().Count());
+            // Read with the mode the program's reader means ("r"; DlpLayer takes it from the string table).
+            using var tiff = Tiff.ClientOpen("layer", "r", new MemoryStream(Bytes(job, job.Path, 10)), new TiffStream());
+            Assert.Equal(new[] { 100, 80, bits, (int)Compression.LZW }, new[] { TiffTag.IMAGEWIDTH, TiffTag.IMAGELENGTH, TiffTag.BITSPERSAMPLE, TiffTag.COMPRESSION }
+                .Select(t => tiff.GetField(t)[0].ToInt()));
+            byte[] row = new byte[tiff.ScanlineSize()];
+            int lit = 0;
+            for (int y = 0; y < 80; y++)
+            {
+                tiff.ReadScanline(row, y);
+                lit += Enumerable.Range(0, 100).Count(x => bits == 8 ? row[x] != 0 : ((row[x / 8] & (128 >> (x % 8))) != 0) != reversed);
+            }
+            Assert.Equal(1600, lit);
+        }
+    }
+
+    [Fact]
+    public void RavJobWritesEachLayerIntoTheFirstMachineFolder()
+    {
+        PrintJob job = Write(SliceFormat.PulseSlicer_RAV);
+        string first = job.Path + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032443622);
+        string second = job.Path + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032439124);
+        Assert.Equal(1600, Lit(job, ReadLayer(job, first, 10, new PngLayerImage(0, 0f, 0f, null))));
+        Assert.Equal(0, Lit(job, ReadLayer(job, second, 10, new PngLayerImage(0, 0f, 0f, null))));
+    }
+
+    [Fact]
+    public void CwsJobWritesRgbaLayerImagesAndZipsTheFolder()
+    {
+        PrintJob job = Write(SliceFormat.CWS);
+        Assert.Equal(new byte[] { 0, 0, 0, 100, 0, 0, 0, 80, 8, 6 }, Bytes(job, job.Path, 19).Skip(16).Take(10).ToArray());
+        Assert.Equal(1600, Lit(job, ReadLayer(job, job.Path, 19, new BasicLayerFactory(0, 0f, 0f, null))));
+        Assert.False(Directory.Exists(job.Path));
+        Assert.True(FileSystemHelper.IsValidZip(job.Path + EncodedStringTable.LookupString(-2032509585) + job.ZipExtension));
     }
 }
