@@ -13,6 +13,8 @@ public class FormatJobTests : IDisposable
 {
     private readonly Machine machine = SceneState.GetMachine();
     private readonly PrintProfile profile = SceneState.GetPrintProfile();
+    private readonly Machine selected = AppSettings.GetSelectedMachine();
+    private readonly PrintProfile selectedProfile = AppSettings.GetPrintProfile();
     private readonly string name = "job-" + Guid.NewGuid().ToString("N");
 
     /// <summary>Puts the scene's machine and profile back and deletes every file and folder the test's jobs wrote.</summary>
@@ -20,13 +22,15 @@ public class FormatJobTests : IDisposable
     {
         SceneState.SetMachine(machine);
         SceneState.SetPrintProfile(profile);
+        AppSettings.SetSelectedMachine(selected);
+        AppSettings.SetPrintProfile(selectedProfile);
         foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), name + "*"))
         {
             if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
         }
     }
 
-    private PrintJob Write(SliceFormat format)
+    private PrintJob Write(SliceFormat format, Action<Machine> setUp = null)
     {
         List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 1000);
         PrintProfile profile = SceneState.GetPrintProfile();
@@ -35,7 +39,11 @@ public class FormatJobTests : IDisposable
         profile.ExposureNrOfBottomLayers = 3;
         var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f,
             SliceFileName = EncodedStringTable.LookupString(-2032468424) };
+        setUp?.Invoke(machine);
         SceneState.SetMachine(machine);
+        // The writers of the other code layer (SVG, the SLC reader) take the machine and profile from AppSettings.
+        AppSettings.SetSelectedMachine(machine);
+        AppSettings.SetPrintProfile(profile);
         PrintJob job = PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), name + format), machine, profile, null, layers.Count, 0f);
         // As the slice session fills the job (FillStoreWithProfileSpecifics): exposures on the layers, then on the job's slices.
         float Ms(int i) => SceneState.GetSlicer().GetExposureTime(i, profile, machine);
@@ -64,6 +72,9 @@ public class FormatJobTests : IDisposable
         using (Stream file = File.OpenRead(folder + FileSystemHelper.GetSeparator() + job.Slices[i].Filename)) layer.ReadFrom(file, (SliceBase)job);
         return layer;
     }
+
+    /// <summary>The one file the job wrote whose name ends in suffix (the vector and G-code jobs name it themselves).</summary>
+    private static string Written(PrintJob job, string suffix) => Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(job.Path) + "*" + suffix).Single();
 
     private static byte[] Bytes(PrintJob job, string folder, int i) => File.ReadAllBytes(folder + FileSystemHelper.GetSeparator() + job.Slices[i].Filename);
 
@@ -243,5 +254,103 @@ public class FormatJobTests : IDisposable
         Assert.Equal(1600, Lit(job, ReadLayer(job, job.Path, 19, new BasicLayerFactory(0, 0f, 0f, null))));
         Assert.False(Directory.Exists(job.Path));
         Assert.True(FileSystemHelper.IsValidZip(job.Path + EncodedStringTable.LookupString(-2032509585) + job.ZipExtension));
+    }
+
+    [Fact]
+    public void SlcJobWritesTheHeaderTableAndOneClosedContourPerLayer()
+    {
+        PrintJob job = Write(SliceFormat.Slc);
+        string file = Written(job, EncodedStringTable.LookupString(-2032505003));
+        byte[] bytes = File.ReadAllBytes(file);
+        int table = Array.IndexOf(bytes, (byte)0x1A) + 1 + 256;
+        Assert.Equal(1, bytes[table]);
+        Assert.Equal(new[] { 0f, 1f }, new[] { BitConverter.ToSingle(bytes, table + 1), BitConverter.ToSingle(bytes, table + 5) });
+
+        var importer = new SlcModelImporter(null, null, file, false, 0.1f, false, false, 0, false, false);
+        importer.ParseStream(new MemoryStream(bytes));
+        var layers = ((CurveGroup)importer.importedObjects.Single().GetMeshes().Single()).GetLayers();
+        Assert.Equal(Enumerable.Range(0, 20).Select(i => i + 0.5f), layers.Keys);
+        Vector2[] contour = layers[10.5f].Single();
+        Assert.Equal(new[] { 0f, 20f, 0f, 20f }, new[] { contour.Min(p => p.X), contour.Max(p => p.X), contour.Min(p => p.Y), contour.Max(p => p.Y) });
+    }
+
+    [Fact]
+    public void BinaryCliJobWritesTheLayerCountThenLayerAndPolylineCommandsInUnits()
+    {
+        FExportCliSettings cli = SceneState.GetSettings().ExportCliSettings;
+        bool binary = cli.Binary;
+        cli.Binary = true;
+        try
+        {
+            byte[] bytes = File.ReadAllBytes(Written(Write(SliceFormat.CLI), EncodedStringTable.LookupString(-2032650155)));
+            string text = System.Text.Encoding.ASCII.GetString(bytes), end = EncodedStringTable.LookupString(-2032616131);
+            Assert.Contains(EncodedStringTable.LookupString(-2032616147) + "20", text.Substring(0, text.IndexOf(end)));
+            var reader = new BinaryReader(new MemoryStream(bytes, text.IndexOf(end) + end.Length, bytes.Length - text.IndexOf(end) - end.Length));
+            var heights = new List<float>();
+            var polylines = new List<float[]>();
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                if (reader.ReadUInt16() == 127) { heights.Add(reader.ReadSingle()); continue; }
+                reader.ReadInt64();
+                polylines.Add(Enumerable.Range(0, reader.ReadInt32() * 2).Select(_ => reader.ReadSingle()).ToArray());
+            }
+            Assert.Equal(Enumerable.Range(0, 21).Select(i => i * 200f), heights);
+            Assert.Equal(20, polylines.Count);
+            Assert.Equal(new[] { 0f, 4000f }, new[] { polylines[10].Min(), polylines[10].Max() });
+        }
+        finally
+        {
+            cli.Binary = binary;
+        }
+    }
+
+    [Fact]
+    public void SlaGcodeJobWritesTheMachineTemplatesAroundEachLayersVectors()
+    {
+        PrintJob job = Write(SliceFormat.GCode_SLA, m => { m.GCodeStart = "; start NROFLAYERS"; m.GCodeLayer = "; at CURRENTLAYERNUMBER"; m.GCodeEnd = "; end"; });
+        string[] lines = File.ReadAllLines(Written(job, SceneState.GetMachine().GcodeFilename));
+        Assert.Equal("; start 20", lines.First());
+        Assert.Equal("; end", lines.Last());
+        int[] layerAt = Enumerable.Range(0, lines.Length).Where(i => lines[i].StartsWith("; at ")).ToArray();
+        Assert.Equal(Enumerable.Range(0, 20).Select(i => "; at " + i), layerAt.Select(i => lines[i]));
+        int[] vectors = layerAt.Zip(layerAt.Skip(1).Concat(new[] { lines.Length - 1 }), (a, b) => b - a - 1).ToArray();
+        Assert.All(vectors, n => Assert.Equal(vectors[0], n));
+        Assert.True(vectors[0] > 4);
+    }
+
+    [Fact]
+    public void SvgJobWritesOneClosedPathPerLayerFile()
+    {
+        PrintJob job = Write(SliceFormat.Svg);
+        string[] files = Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(job.Path) + "*.svg");
+        Assert.Equal(20, files.Length);
+        string svg = File.ReadAllText(files[0]);
+        Assert.Contains("<svg", svg);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(svg, " M"));
+        Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(svg, " L").Count);
+    }
+
+    [Fact]
+    public void PwszJobZipsTheManifestsAndOneImageEntryPerLayer()
+    {
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        PrintJob job = Write(SliceFormat.PWSZ);
+        using var zip = System.IO.Compression.ZipFile.OpenRead(job.Path);
+        string Json(int key) => new StreamReader(zip.GetEntry(EncodedStringTable.LookupString(key)).Open()).ReadToEnd();
+        Assert.Contains("\"res_x\": 100,", Json(-2032627680));
+        Assert.Contains("\"res_y\": 80,", Json(-2032627680));
+        Assert.Contains("\"xy_pixel\": 500,", Json(-2032627680));
+        string layers = Json(-2032627710);
+        Assert.Contains("\"count\": 20,", layers);
+        Assert.Equal(20, System.Text.RegularExpressions.Regex.Matches(layers, "\"layer_thickness\": 1,").Count);
+        string timing = Json(-2032627609);
+        Assert.Contains("\"exposure_time\": 2.5,", timing);
+        Assert.Contains("\"bottom_exposure_time\": 30,", timing);
+        Assert.Contains("\"bottom_layers\": 3,", timing);
+        Assert.Equal(20, zip.Entries.Count(e => e.FullName.StartsWith(EncodedStringTable.LookupString(-2032627207))));
+
+        var layer = new MeshBlock(job.Slices[10].Filename, 10, 2.5f, 10f, 1f, 0f, 0f);
+        using (Stream entry = zip.GetEntry(job.Slices[10].Filename).Open()) layer.ReadFrom(entry, (SliceBase)job);
+        Assert.Equal(1600, Lit(job, layer));
     }
 }
