@@ -79,22 +79,22 @@ public class FormatJobTests : IDisposable
     private static byte[] Bytes(PrintJob job, string folder, int i) => File.ReadAllBytes(folder + FileSystemHelper.GetSeparator() + job.Slices[i].Filename);
 
     [Fact]
-    public void CtbJobCarriesMagicVersionLayersExposureAndResolution()
+    public void CtbJobsCarryMagicVersionLayersExposureAndResolution()
     {
-        PrintJob job = Write(SliceFormat.CTB);
-        byte[] file = File.ReadAllBytes(job.Path);
-        Assert.Equal(0x12FD0086, BitConverter.ToInt32(file, 0));
-        Assert.Equal(2, BitConverter.ToInt32(file, 4));
-        Assert.Equal(1f, BitConverter.ToSingle(file, 32));
-        Assert.Equal(2.5f, BitConverter.ToSingle(file, 36));
-        Assert.Equal(30f, BitConverter.ToSingle(file, 40));
-        Assert.Equal(3, BitConverter.ToInt32(file, 48));
-        Assert.Equal(new[] { 100, 80 }, new[] { BitConverter.ToInt32(file, 52), BitConverter.ToInt32(file, 56) });
-        Assert.Equal(20, BitConverter.ToInt32(file, 68));
+        foreach (var (format, magic, version) in new[] { (SliceFormat.CTB, 0x12FD0086, 2), (SliceFormat.CTBSdk, 0x12FD0106, 4) })
+        {
+            PrintJob job = Write(format);
+            byte[] file = File.ReadAllBytes(job.Path);
+            Assert.Equal(new[] { magic, version }, new[] { BitConverter.ToInt32(file, 0), BitConverter.ToInt32(file, 4) });
+            Assert.Equal(new[] { 1f, 2.5f, 30f }, new[] { BitConverter.ToSingle(file, 32), BitConverter.ToSingle(file, 36), BitConverter.ToSingle(file, 40) });
+            Assert.Equal(new[] { 3, 100, 80 }, new[] { BitConverter.ToInt32(file, 48), BitConverter.ToInt32(file, 52), BitConverter.ToInt32(file, 56) });
+            Assert.Equal(20, BitConverter.ToInt32(file, 68));
 
-        var read = Read(new CtbFormat(job.Path));
-        Assert.Equal(20, read.Slices.Count);
-        Assert.Equal(1600, Lit(read, 10));
+            var read = Read(version == 4 ? new CtbSdkFormat(job.Path) : new CtbFormat(job.Path));
+            Assert.Equal(20, read.Slices.Count);
+            Assert.Equal(version == 4 ? 19u : 0u, read.LastLayerIndex);
+            Assert.Equal(1600, Lit(read, 10));
+        }
     }
 
     [Fact]
