@@ -484,11 +484,11 @@ internal static class PixelRunCodec
         {
             if (n >= color.Length)
                 break;
-            // A lone final byte is skipped, even a literal.
-            if (i + 1 >= data.Length)
-                break;
             int k2 = (data[i] & 127) << 1;
             bool run = (data[i] & 128) == 128;
+            // A run byte needs its length byte; a lone final literal is still a pixel.
+            if (run && i + 1 >= data.Length)
+                break;
             if (!run)
             {
                 color[n++] = (byte)k2;
@@ -543,14 +543,14 @@ internal static class PixelRunCodec
         {
             if (n >= color.Length)
                 break;
-            if (i + 1 >= data.Length)
-                break;
 
             int k2 = data[i] & 254;
             if (k2 != 0)
                 k2++;
 
             bool run = (data[i] & 1) == 1;
+            if (run && i + 1 >= data.Length)
+                break;
             if (!run)
             {
                 // Copy single byte

@@ -353,4 +353,43 @@ public class FormatJobTests : IDisposable
         using (Stream entry = zip.GetEntry(job.Slices[10].Filename).Open()) layer.ReadFrom(entry, (SliceBase)job);
         Assert.Equal(1600, Lit(job, layer));
     }
+
+    [Fact]
+    public void LayerRunLengthCodecsGiveBackTheImageTheyEncode()
+    {
+        // Full rows (runs longer than any run field), single pixels, runs across row ends and a lone last pixel.
+        byte[] image = Enumerable.Range(0, 100 * 80).Select(i => (byte)(i < 1000 || (i > 3000 && i < 7900 && i % 2 == 0) || (i % 100 > 90 && i < 6000) || i == 7999 ? 255 : 0)).ToArray();
+        List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 10000);
+        foreach (SliceFormat format in new[] { SliceFormat.CTB, SliceFormat.CXDLP, SliceFormat.CXDLP_V4, SliceFormat.Photon, SliceFormat.Cbddlp_V2, SliceFormat.PhotonS,
+            SliceFormat.PWS, SliceFormat.PHZ_SonicMini, SliceFormat.OSF, SliceFormat.GOO, SliceFormat.PWSZ, SliceFormat.Png })
+        {
+            var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f };
+            SceneState.SetMachine(machine);
+            var job = (SliceBase)PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), name + format), machine, SceneState.GetPrintProfile(), null, 2, 0f);
+            job.ApplySlices(layers);
+            var layer = (LayerWriter)job.Slices[1];
+            layer.EncodeBytes((byte[])image.Clone(), job);
+            // CTB and PHZ keep 7 bits of each pixel.
+            Assert.True(image.Select(p => p >> 1).SequenceEqual(layer.RenderBytes(job, null).Select(p => p >> 1)), format.ToString());
+        }
+    }
+
+    [Fact]
+    public void HeaderFieldWritersLayBigAndLittleEndianBytesAndRefuseAShortRead()
+    {
+        var stream = new MemoryStream();
+        var writer = new BinaryWriter(stream);
+        BinaryHelper.WriteUInt32(writer, 0x01020304);
+        BinaryHelper.WriteLayerNumber(writer, 0x0506);
+        BinaryHelper.WriteUInt32LE(writer, 0x01020304);
+        writer.WriteUInt32BigEndian(0x0708090A);
+        writer.WriteSingleBigEndian(1f);
+        Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 4, 3, 2, 1, 7, 8, 9, 10, 0x3F, 0x80, 0, 0 }, stream.ToArray());
+
+        var reader = new BinaryReader(new MemoryStream(stream.ToArray()));
+        Assert.Equal(new[] { 0x01020304u, 0x0506u, 0x01020304u, 0x0708090Au }, new[] { BinaryHelper.ReadUInt32(reader), (uint)BinaryHelper.ReadLayerNumber(reader), BinaryHelper.ReadUInt32LE(reader), reader.ReadUInt32BigEndian() });
+        Assert.Equal(1f, reader.ReadSingleBigEndian());
+        Assert.Throws<EndOfStreamException>(() => BinaryHelper.ReadUInt16(reader));
+        Assert.Throws<OverflowException>(() => BinaryHelper.WriteLayerNumber(writer, 70000));
+    }
 }
