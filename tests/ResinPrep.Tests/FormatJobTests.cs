@@ -135,7 +135,7 @@ public class FormatJobTests : IDisposable
             var read = Read(new LayerInfo2(job.Path));
             Assert.Equal(20, read.Slices.Count);
             Assert.Equal(1600, Lit(read, 10));
-            }
+        }
     }
 
     [Fact]
@@ -200,7 +200,6 @@ public class FormatJobTests : IDisposable
         Assert.Equal(new[] { 30f, 2.5f }, new[] { ((RleLayer)read.Slices[2]).GetExposureTime(), ((RleLayer)read.Slices[3]).GetExposureTime() });
         Assert.Equal(1600, Lit(read, 10));
     }
-
 
     [Fact]
     public void PngFolderJobWritesOneGreyOrRgbaImagePerLayer()
@@ -352,6 +351,23 @@ public class FormatJobTests : IDisposable
         var layer = new MeshBlock(job.Slices[10].Filename, 10, 2.5f, 10f, 1f, 0f, 0f);
         using (Stream entry = zip.GetEntry(job.Slices[10].Filename).Open()) layer.ReadFrom(entry, (SliceBase)job);
         Assert.Equal(1600, Lit(job, layer));
+    }
+
+    [Fact]
+    public void DiagnosingAReadBackJobFindsAnUnsupportedIslandAndTheLargeAreas()
+    {
+        var job = Read(new CtbFormat(Write(SliceFormat.CTB).Path));
+        var layer = (LayerWriter)job.Slices[10];
+        byte[] pixels = layer.RenderBytes(job, null);
+        foreach (int p in new[] { 505, 506, 605, 606 }) pixels[p] = 254;
+        layer.EncodeBytes(pixels, job);
+
+        object result = null;
+        new SliceLabeler((message, current, total, detail) => { }, (failed, data, message) => result = data, job).Start2(true);
+        Assert.Same(job, result);
+        BoundedPolyline island = Assert.Single(job.Profile.GetFirstRegions());
+        Assert.Equal(new[] { 10, 5, 6, 5, 6 }, new[] { island.GetIndex(), island.MinX, island.MaxX, island.MinY, island.MaxY });
+        Assert.Equal(Enumerable.Range(1, 19), job.Profile.GetSecondRegions().Select(r => r.GetIndex()).OrderBy(i => i));
     }
 
     [Fact]
