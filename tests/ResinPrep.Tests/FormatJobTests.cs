@@ -276,6 +276,7 @@ public class FormatJobTests : IDisposable
     [Fact]
     public void BinaryCliJobWritesTheLayerCountThenLayerAndPolylineCommandsInUnits()
     {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         FExportCliSettings cli = SceneState.GetSettings().ExportCliSettings;
         bool binary = cli.Binary;
         cli.Binary = true;
