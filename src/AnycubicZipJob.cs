@@ -130,8 +130,9 @@ internal sealed class AnycubicZipJob : ExporterBase
         SetPathWithExtension(strFileName, ExporterBase.GetFileExtension(machineSaved.SliceFormatId, machineSaved.ZipExtension));
         SetSettingsManifest(new SettingsManifest(machineSaved, printSettings));
         SetLayersManifest(new LayersControllerManifest(machineSaved, printSettings, nlayerHeight1));
-        // fnvzCurrentZ is divided by 1000, so 50 becomes 0.05.
-        SetLayerTiming(new LayerTiming(printSettings, fnvzCurrentZ / 1000f, (float)printSettings.EstimatePrintSeconds(machineSaved, nlayerHeight1)));
+        // The layer height comes from the profile's µm (50 becomes 0.05); fnvzCurrentZ is the model
+        // volume the slice session hands every writer (PrintJob.CreateForFormat).
+        SetLayerTiming(new LayerTiming(printSettings, printSettings.LayerThickness / 1000f, (float)printSettings.EstimatePrintSeconds(machineSaved, nlayerHeight1)));
         SetThumbnails(new SystemInfoRecord());
         SetPrintInfo(new ModelFile(machineSaved, printSettings, nlayerHeight1));
         SKBitmap item = DrawingHelpers.ResizeBitmap(skPreviewLoaded, GetSettingsManifest().Previews.Small[0], GetSettingsManifest().Previews.Small[1]);

@@ -44,7 +44,8 @@ public class FormatJobTests : IDisposable
         // The writers of the other code layer (SVG, the SLC reader) take the machine and profile from AppSettings.
         AppSettings.SetSelectedMachine(machine);
         AppSettings.SetPrintProfile(profile);
-        PrintJob job = PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), name + format), machine, profile, null, layers.Count, 0f);
+        // The last value is the model volume (mm3), as the slice session passes it.
+        PrintJob job = PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), name + format), machine, profile, null, layers.Count, 8000f);
         // As the slice session fills the job (FillStoreWithProfileSpecifics): exposures on the layers, then on the job's slices.
         float Ms(int i) => SceneState.GetSlicer().GetExposureTime(i, profile, machine);
         for (int i = 0; i < layers.Count; i++) layers[i].ExposureTimeMs = Ms(i);
@@ -344,6 +345,7 @@ public class FormatJobTests : IDisposable
         Assert.Contains("\"count\": 20,", layers);
         Assert.Equal(20, System.Text.RegularExpressions.Regex.Matches(layers, "\"layer_thickness\": 1,").Count);
         string timing = Json(-2032627609);
+        Assert.Contains("\"layer_height\": 1,", timing);
         Assert.Contains("\"exposure_time\": 2.5,", timing);
         Assert.Contains("\"bottom_exposure_time\": 30,", timing);
         Assert.Contains("\"bottom_layers\": 3,", timing);
