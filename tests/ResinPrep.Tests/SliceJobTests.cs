@@ -7,6 +7,7 @@ using FCore.objects;
 using FCore.pelleria;
 using Xunit;
 
+[Collection(nameof(PrinterJobTests))]
 public class SliceJobTests
 {
     private static ObjectGroup ImportCube(float size)
