@@ -1799,7 +1799,8 @@ internal static partial class AppSettings
 
     public static FCore.pelleria.Machine GetSelectedMachine()
     {
-        return selectedMachine;
+        // The start and the machine commands of the scene layer select the machine in SceneState.
+        return selectedMachine ?? SceneState.GetMachine();
     }
 
     public static void SetSelectedMachine(FCore.pelleria.Machine a)

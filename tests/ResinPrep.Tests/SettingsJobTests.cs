@@ -65,7 +65,6 @@ public class SettingsCommandTests
         string home = Path.Combine(Path.GetTempPath(), "resinprep-data-" + System.Guid.NewGuid().ToString("N"));
         string before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         var previous = SceneState.GetSettings();
-        var machineBefore = AppSettings.GetSelectedMachine();
         var profileBefore = AppSettings.GetPrintProfile();
         System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         if (AppStartup.GetErrorLogger() == null)
@@ -107,9 +106,128 @@ public class SettingsCommandTests
         {
             System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
             SceneState.SetSettings(previous);
-            AppSettings.SetSelectedMachine(machineBefore);
+            AppSettings.SetSelectedMachine(null);
             AppSettings.SetPrintProfile(profileBefore);
             if (Directory.Exists(home)) Directory.Delete(home, true);
+        }
+    }
+}
+
+[Collection(nameof(PrinterJobTests))]
+public class MachineLibraryTests
+{
+    private static FCore.pelleria.Machine NewMachine(string name)
+    {
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, name);
+        machine.Validate();
+        machine.EnsureDefaultProfiles();
+        return machine;
+    }
+
+    [Fact]
+    public void MachinePrintAndSupportProfilesWrittenByTheProgramReadBackWithTheirValues()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-profiles-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        try
+        {
+            var machine = NewMachine("Written machine");
+            machine.PixelsX = 1234;
+            machine.SizeZ = 98.5f;
+            machine.printprofiles[0].ExposureTime = 4321;
+            machine.printprofiles[0].LayerThickness = 0.035f;
+            machine.supportprofiles[0].Density = 3.25f;
+            var settings = new FCore.code.PelleRia();
+            settings.Machines2.Add(machine);
+
+            var read = Assert.Single(SettingsManager.LoadSettings(SettingsManager.SaveSettings(settings, Path.Combine(folder, "settings.xml"))).Machines2);
+            var print = (FCore.pelleria.PrintProfile)new System.Xml.Serialization.XmlSerializer(typeof(FCore.pelleria.PrintProfile))
+                .Deserialize(File.OpenRead(machine.printprofiles[0].SaveToFile(Path.Combine(folder, "print.xml"))));
+            var support = (FCore.pelleria.SupportProfile)new System.Xml.Serialization.XmlSerializer(typeof(FCore.pelleria.SupportProfile))
+                .Deserialize(File.OpenRead(machine.supportprofiles[0].SaveToFile(Path.Combine(folder, "support.xml"))));
+
+            Assert.Equal(machine.Id, read.Id);
+            Assert.Equal(1234, read.PixelsX);
+            Assert.Equal(98.5f, read.SizeZ);
+            Assert.Equal(4321, read.printprofiles[0].ExposureTime);
+            Assert.Equal(0.035f, read.printprofiles[0].LayerThickness);
+            Assert.Equal(3.25f, read.supportprofiles[0].Density);
+            Assert.Equal(machine.printprofiles[0].PId, print.PId);
+            Assert.Equal(4321, print.ExposureTime);
+            Assert.Equal(0.035f, print.LayerThickness);
+            Assert.Equal(machine.supportprofiles[0].SId, support.SId);
+            Assert.Equal(3.25f, support.Density);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void MachinesAreAddedFromTheVendorServiceExportedImportedMadeDefaultAndRemoved()
+    {
+        if (ThemeConfig.GetTitleLabel() == null)
+            ThemeConfig.ApplyDefaults();
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-web-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "machine", "GetMachineSolution"));
+        var served = NewMachine("Library machine");
+        File.WriteAllText(Path.Combine(folder, "machine", "GetMachineSolution", served.TypeId + ".json"),
+            System.Text.Json.JsonSerializer.Serialize(served, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+        bool console = AppStartup.consoleMode;
+        var previous = SceneState.GetSettings();
+        var machineBefore = SceneState.GetMachine();
+        string urlBefore = VendorWebService.BaseUrl;
+        var first = NewMachine("Library machine");
+        var settings = new FCore.code.PelleRia();
+        settings.Machines2.Add(first);
+        SceneState.SetSettings(settings);
+        SceneState.SetMachine(first);
+        AppStartup.consoleMode = true;
+        if (AppStartup.GetCommandRouter() == null)
+            AppStartup.SetCommandRouter(new CommandRouter());
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        using var server = new VendorWebServiceStandIn(port, folder);
+        server.Start();
+        VendorWebService.BaseUrl = server.Address;
+        try
+        {
+            var add = System.Threading.Tasks.Task.Run(() => new MachineAddCommand().Run(new TypeIdHolder { TypeId = served.TypeId }));
+            Assert.True(add.Wait(10000));
+            Assert.Equal(CommandResult.Success, add.Result);
+
+            var added = settings.Machines2[1];
+            Assert.Equal(served.TypeId, added.TypeId);
+            Assert.NotEqual(served.Id, added.Id);
+            Assert.NotEqual("Library machine", added.Name);
+            Assert.Equal(served.printprofiles.Select(p => p.PId), added.printprofiles.Select(p => p.PId));
+            Assert.All(added.printprofiles, p => Assert.Equal(added.Id, p.PMachineId));
+
+            string file = added.ExportXml(Path.Combine(folder, "exported.machine"));
+            MachineSettingsHelper.LoadMachineFile(file, out bool loaded, out string message);
+            Assert.True(loaded, message);
+            Assert.Equal(3, settings.Machines2.Count);
+            Assert.StartsWith(added.Name, settings.Machines2[2].Name);
+            Assert.Equal(3, settings.Machines2.Select(m => m.Name).Distinct().Count());
+            Assert.NotEqual(added.Id, settings.Machines2[2].Id);
+
+            settings.Machines2[2].SetAsDefault();
+            Assert.Equal(new[] { false, false, true }, settings.Machines2.Select(m => m.Default));
+
+            Assert.Equal(CommandResult.Success, new RemoveMachineCommand().RemoveMachine(new MachineIdentity2 { MachineId = first.Id }));
+            Assert.DoesNotContain(first, settings.Machines2);
+            Assert.Same(settings.Machines2[0], SceneState.GetMachine());
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = urlBefore;
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(previous);
+            SceneState.SetMachine(machineBefore);
+            Directory.Delete(folder, true);
         }
     }
 }
