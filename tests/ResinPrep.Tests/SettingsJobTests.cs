@@ -165,7 +165,7 @@ public class MachineLibraryTests
     }
 
     [Fact]
-    public void MachinesAreAddedFromTheVendorServiceExportedImportedMadeDefaultAndRemoved()
+    public async System.Threading.Tasks.Task MachinesAreAddedFromTheVendorServiceExportedImportedMadeDefaultAndRemoved()
     {
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
@@ -196,8 +196,8 @@ public class MachineLibraryTests
         try
         {
             var add = System.Threading.Tasks.Task.Run(() => new MachineAddCommand().Run(new TypeIdHolder { TypeId = served.TypeId }));
-            Assert.True(add.Wait(10000));
-            Assert.Equal(CommandResult.Success, add.Result);
+            Assert.Same(add, await System.Threading.Tasks.Task.WhenAny(add, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.Equal(CommandResult.Success, await add);
 
             var added = settings.Machines2[1];
             Assert.Equal(served.TypeId, added.TypeId);
@@ -228,6 +228,61 @@ public class MachineLibraryTests
             SceneState.SetSettings(previous);
             SceneState.SetMachine(machineBefore);
             Directory.Delete(folder, true);
+        }
+    }
+}
+
+[Collection(nameof(PrinterJobTests))]
+public class ConsoleProfileTests
+{
+    [Fact]
+    public void AParameterSetFromTheConsoleShowsInTheProfile()
+    {
+        bool console = AppStartup.consoleMode;
+        var previous = SceneState.GetSettings();
+        var machineBefore = SceneState.GetMachine();
+        var profileBefore = SceneState.GetPrintProfile();
+        var supportField = typeof(SceneState).GetField("supportProfile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        object supportBefore = supportField.GetValue(null);
+        var output = new StringWriter();
+        var stdout = System.Console.Out;
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "Console machine");
+        machine.Validate();
+        var settings = new FCore.code.PelleRia();
+        settings.Machines2.Add(machine);
+        SceneState.SetSettings(settings);
+        try
+        {
+            SceneState.SelectMachine(machine.Id);
+            AppStartup.consoleMode = true;
+            System.Console.SetOut(output);
+
+            var set = new SetParameterCommand();
+            Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.PrintProfile, Name = "ExposureTime", Value = "5432" }));
+            Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.SupportProfile, Name = "SName", Value = "Console supports" }));
+            Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.PrinterProfile, Name = "SizeZ", Value = "123" }));
+            Assert.Equal(CommandResult.Success, new ListProfilesCommand().Run(new MachineIdentity4()));
+            Assert.Equal(CommandResult.Success, new PrinterInfoCommand().Run(new string[0]));
+            Assert.Equal(CommandResult.Success, new ProfileInfoCommand().Execute(new string[0]));
+
+            Assert.Equal(5432, machine.printprofiles[0].ExposureTime);
+            Assert.Same(machine.printprofiles[0], SceneState.GetPrintProfile());
+            Assert.Equal(123f, machine.SizeZ);
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            var lines = output.ToString().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
+            Assert.Contains("PrintProfile.ExposureTime = 5432", lines);
+            Assert.Contains(machine.supportprofiles[0].SId + sep + "Console supports", lines);
+            Assert.Contains(machine.printprofiles[0].PId + sep + machine.printprofiles[0].PName, lines);
+            Assert.Contains(machine.Id + ResourceStrings.GetString(1582503020) + "Console machine", lines);
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(previous);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+            supportField.SetValue(null, supportBefore);
         }
     }
 }
