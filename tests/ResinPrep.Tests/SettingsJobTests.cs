@@ -286,3 +286,54 @@ public class ConsoleProfileTests
         }
     }
 }
+
+[Collection(nameof(PrinterJobTests))]
+public class MaterialDownloadTests
+{
+    [Fact]
+    public void MaterialListAndMaterialAreDownloadedAndDecryptedFromTheVendorService()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-web-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "Material", "GetMaterialFile"));
+        var id = System.Guid.NewGuid();
+        File.WriteAllText(Path.Combine(folder, "Material", "GetMaterials.json"),
+            "[{\"MaterialId\":\"" + id + "\",\"Name\":\"Grey resin\",\"Producer\":\"Stand-in\"},{\"MaterialId\":\"" + System.Guid.NewGuid() + "\",\"Name\":\"Clear resin\"}]");
+        File.WriteAllText(Path.Combine(folder, "Material", "GetMaterialFile", id + ".json"), "{\"MaterialId\":\"" + id + "\",\"Name\":\"Grey resin\",\"Producer\":\"Stand-in\"}");
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        using var server = new VendorWebServiceStandIn(port, folder, data => Cipher.Encrypt(data, ColorPalette.GetWhiteLabel()));
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        VendorWebService.BaseUrl = server.Address;
+        try
+        {
+            var done = new System.Threading.ManualResetEventSlim();
+            bool failed = true;
+            object list = null, material = null;
+            string message = null;
+            new SettingsManager().DownloadMaterialList(0, null, (f, d, m) => { failed = f; list = d; message = m; done.Set(); }, false);
+            Assert.True(done.Wait(5000));
+            Assert.False(failed, message);
+            done.Reset();
+            new SettingsManager().DownloadMaterial(0, id, null, (f, d, m) => { failed = f; material = d; message = m; done.Set(); });
+            Assert.True(done.Wait(5000));
+            Assert.False(failed, message);
+
+            var materials = Assert.IsType<System.Collections.Generic.List<FCore.pelleria.MaterialDto>>(list);
+            Assert.Equal(new[] { "Grey resin", "Clear resin" }, materials.Select(m => m.Name));
+            Assert.Equal(id, materials[0].MaterialId);
+            var one = Assert.IsType<FCore.pelleria.MaterialDto>(material);
+            Assert.Equal(id, one.MaterialId);
+            Assert.Equal("Stand-in", one.Producer);
+            Assert.Equal(2, server.Received.Count());
+            Assert.Contains("encrypted", server.Received.Last());
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            Directory.Delete(folder, true);
+        }
+    }
+}
