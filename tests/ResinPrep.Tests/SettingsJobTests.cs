@@ -337,3 +337,98 @@ public class MaterialDownloadTests
         }
     }
 }
+
+public class SettingsFrameworkRulesTests
+{
+    [Fact]
+    public void FTypesIdFindsTheSettingsClassAndRangeAndEnumAttributesAreReadByName()
+    {
+        var type = SerializationHelper.GetIdToTypeMap()[(int)FCore.io.FTypes.FSupportBaseConnectorSettings];
+        Assert.Equal(typeof(FCore.objects.FSupportBaseConnectorSettings), type);
+
+        var none = FCore.pelleria.FRangeAttribute.GetMinMax(type, "width");
+        Assert.Equal(-1, none.Decimals);
+        Assert.Equal("width - ", none.Name);
+
+        var item = new SettingItem2();
+        var property = typeof(SettingItem2).GetProperty(nameof(SettingItem2.SettingType));
+        var editor = (EnumSetting)property.GetCustomAttributes(false).Single();
+        Assert.True(editor.ParseValue(item, property, "SupportProfile"));
+        Assert.Equal(FCore.pelleria.FSettingType.SupportProfile, item.SettingType);
+        Assert.False(editor.ParseValue(item, property, "NoProfile"));
+        Assert.Equal(FCore.pelleria.FSettingType.SupportProfile, item.SettingType);
+    }
+
+    [Fact]
+    public void LoadedMachinesGetRightsFromTheirFlagsAndProfilesWithoutRightsTakeTheMachines()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "resinprep-rights-" + System.Guid.NewGuid().ToString("N") + ".xml");
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "Rights machine");
+        machine.Validate();
+        machine.MRightsLayerThickness = 0;
+        machine.SectionLayerThickness = false;
+        machine.SettingAntiAliasing = true;
+        machine.printprofiles[0].RightsDlp = 0;
+        machine.printprofiles[0].PLocked = true;
+        machine.printprofiles[0].PCanCopy = machine.printprofiles[0].PCanDelete = machine.printprofiles[0].PCanEdit = machine.printprofiles[0].PCanExport = true;
+        var settings = new FCore.code.PelleRia();
+        settings.Machines2.Add(machine);
+        try
+        {
+            var read = Assert.Single(SettingsManager.LoadSettings(SettingsManager.SaveSettings(settings, path)).Machines2);
+
+            Assert.Equal(new[] { 3, 1, 1 }, new[] { read.MRightsLayerThickness, read.MRightsAntiAliasing, read.MRightsGeneralProperties });
+            var profile = read.printprofiles[0];
+            Assert.Equal(read.MRightsDlp, (int)profile.RightsDlp);
+            Assert.Equal(3, (int)profile.RightsLayerThickness);
+            Assert.False(profile.PCanCopy || profile.PCanDelete || profile.PCanEdit || profile.PCanExport);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
+
+[Collection(nameof(PrinterJobTests))]
+public class DefaultMachineChoiceTests
+{
+    [Fact]
+    public void TheStartSelectsTheLastUsedMachineAndProfileOrElseTheDefaultOnes()
+    {
+        bool console = AppStartup.consoleMode;
+        var previous = SceneState.GetSettings();
+        var machineBefore = SceneState.GetMachine();
+        var profileBefore = SceneState.GetPrintProfile();
+        var machines = new[] { "A", "B", "C" }.Select(n => new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, n)).ToList();
+        machines.ForEach(m => { m.Validate(); m.printprofiles.Add(new FCore.pelleria.PrintProfile(m)); });
+        machines[1].Default = true;
+        machines[1].printprofiles[1].Default = true;
+        var settings = new FCore.code.PelleRia { SelectLastUsedMachineOnStartUp = false, LastUsedMachine = machines[2].Id, LastUsedMachinePrintProfile = machines[2].printprofiles[1].PId };
+        settings.Machines2.AddRange(machines);
+        AppStartup.consoleMode = true;
+        SceneState.SetSettings(settings);
+        try
+        {
+            AppStartup.LoadMachineSettings();
+            Assert.Same(machines[1], SceneState.GetMachine());
+            Assert.Same(machines[1].printprofiles[1], SceneState.GetPrintProfile());
+
+            settings.SelectLastUsedMachineOnStartUp = true;
+            AppStartup.LoadMachineSettings();
+            Assert.Same(machines[2], SceneState.GetMachine());
+            Assert.Same(machines[2].printprofiles[1], SceneState.GetPrintProfile());
+
+            settings.LastUsedMachinePrintProfile = System.Guid.NewGuid();
+            AppStartup.LoadMachineSettings();
+            Assert.Same(machines[2].printprofiles[0], SceneState.GetPrintProfile());
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(previous);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+        }
+    }
+}
