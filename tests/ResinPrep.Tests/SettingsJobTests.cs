@@ -165,7 +165,7 @@ public class MachineLibraryTests
     }
 
     [Fact]
-    public async System.Threading.Tasks.Task MachinesAreAddedFromTheVendorServiceExportedImportedMadeDefaultAndRemoved()
+    public async System.Threading.Tasks.Task MachinesAreAddedAndUpdatedFromTheVendorServiceListedExportedImportedMadeDefaultAndRemoved()
     {
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
@@ -179,6 +179,9 @@ public class MachineLibraryTests
         var machineBefore = SceneState.GetMachine();
         string urlBefore = VendorWebService.BaseUrl;
         var first = NewMachine("Library machine");
+        first.TypeId = served.TypeId;
+        first.Default = true;
+        first.printprofiles.Add(new FCore.pelleria.PrintProfile(first) { PName = "Old profile" });
         var settings = new FCore.code.PelleRia();
         settings.Machines2.Add(first);
         SceneState.SetSettings(settings);
@@ -206,6 +209,16 @@ public class MachineLibraryTests
             Assert.Equal(served.printprofiles.Select(p => p.PId), added.printprofiles.Select(p => p.PId));
             Assert.All(added.printprofiles, p => Assert.Equal(added.Id, p.PMachineId));
 
+            var update = System.Threading.Tasks.Task.Run(() => new MachineSaveCommand().UpdateMachine(new MachineUpdateSettings { MachineId = first.Id, MergePrintProfiles = FCore.fui.Configuration.Dialogs.MachineUpdateOptions.MergeOptions.Merge }));
+            Assert.Same(update, await System.Threading.Tasks.Task.WhenAny(update, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.Equal(CommandResult.Success, await update);
+            var updated = settings.Machines2[1];
+            Assert.DoesNotContain(first, settings.Machines2);
+            Assert.Equal("Library machine", updated.Name);
+            Assert.True(updated.Default);
+            Assert.Equal(served.printprofiles.Select(p => p.PName).Concat(new[] { "Old profile" }), updated.printprofiles.Select(p => p.PName));
+            Assert.Same(updated, SceneState.GetMachine());
+
             string file = added.ExportXml(Path.Combine(folder, "exported.machine"));
             MachineSettingsHelper.LoadMachineFile(file, out bool loaded, out string message);
             Assert.True(loaded, message);
@@ -217,9 +230,16 @@ public class MachineLibraryTests
             settings.Machines2[2].SetAsDefault();
             Assert.Equal(new[] { false, false, true }, settings.Machines2.Select(m => m.Default));
 
-            Assert.Equal(CommandResult.Success, new RemoveMachineCommand().RemoveMachine(new MachineIdentity2 { MachineId = first.Id }));
-            Assert.DoesNotContain(first, settings.Machines2);
-            Assert.Same(settings.Machines2[0], SceneState.GetMachine());
+            var output = new StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(output);
+            try { Assert.Equal(CommandResult.Success, new MachineListCommand().Run(new string[0])); }
+            finally { System.Console.SetOut(stdout); }
+            Assert.Equal(settings.Machines2.Select(m => m.Id + EncodedStringTable.LookupString(-2032513257) + m.Name), output.ToString().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries));
+
+            Assert.Equal(CommandResult.Success, new RemoveMachineCommand().RemoveMachine(new MachineIdentity2 { MachineId = updated.Id }));
+            Assert.DoesNotContain(updated, settings.Machines2);
+            Assert.Same(added, SceneState.GetMachine());
         }
         finally
         {
