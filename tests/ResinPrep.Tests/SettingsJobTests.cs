@@ -111,6 +111,30 @@ public class SettingsCommandTests
             if (Directory.Exists(home)) Directory.Delete(home, true);
         }
     }
+    [Fact]
+    public void AConfigurationWithoutMachinesOrUnreadableIsRefusedAndTheCurrentOneKept()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "resinprep-config-" + System.Guid.NewGuid().ToString("N") + ".xml");
+        var previous = SceneState.GetSettings();
+        var current = new FCore.code.PelleRia();
+        SceneState.SetSettings(current);
+        if (AppStartup.GetErrorLogger() == null)
+            AppStartup.SetErrorLogger(new bct());
+        try
+        {
+            Assert.Equal(CommandResult.Success, new ExportConfigurationCommand().Export(new PathConfig { Path = path }));
+            Assert.Equal(CommandResult.Error, new ImportConfigurationCommand().ImportFile(new StoragePathSettings { StoragePath = path }));
+            File.WriteAllText(path, "<PelleRia><broken");
+            Assert.Equal(CommandResult.Error, new ImportConfigurationCommand().ImportFile(new StoragePathSettings { StoragePath = path }));
+            Assert.Equal(CommandResult.Error, new ExportConfigurationCommand().Export(new PathConfig { Path = string.Empty }));
+            Assert.Same(current, SceneState.GetSettings());
+        }
+        finally
+        {
+            SceneState.SetSettings(previous);
+            File.Delete(path);
+        }
+    }
 }
 
 [Collection(nameof(PrinterJobTests))]
@@ -281,13 +305,14 @@ public class ConsoleProfileTests
             Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.PrintProfile, Name = "ExposureTime", Value = "5432" }));
             Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.SupportProfile, Name = "SName", Value = "Console supports" }));
             Assert.Equal(CommandResult.Success, set.Execute(new SettingItem2 { SettingType = FCore.pelleria.FSettingType.PrinterProfile, Name = "SizeZ", Value = "123" }));
+            Assert.Equal(CommandResult.Success, new SettingCommand().ApplySetting(new SettingEntry2 { SettingType = FCore.pelleria.FSettingType.MachineSettings, Name = "SizeX", Value = "77" }));
             Assert.Equal(CommandResult.Success, new ListProfilesCommand().Run(new MachineIdentity4()));
             Assert.Equal(CommandResult.Success, new PrinterInfoCommand().Run(new string[0]));
             Assert.Equal(CommandResult.Success, new ProfileInfoCommand().Execute(new string[0]));
 
             Assert.Equal(5432, machine.printprofiles[0].ExposureTime);
             Assert.Same(machine.printprofiles[0], SceneState.GetPrintProfile());
-            Assert.Equal(123f, machine.SizeZ);
+            Assert.Equal(new[] { 77f, 123f }, new[] { machine.SizeX, machine.SizeZ });
             string sep = EncodedStringTable.LookupString(-2032513257);
             var lines = output.ToString().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
             Assert.Contains("PrintProfile.ExposureTime = 5432", lines);
