@@ -211,8 +211,8 @@ public class MachineLibraryTests
         SceneState.SetSettings(settings);
         SceneState.SetMachine(first);
         AppStartup.consoleMode = true;
-        if (AppStartup.GetCommandRouter() == null)
-            AppStartup.SetCommandRouter(new CommandRouter());
+        var router = AppStartup.GetCommandRouter();
+        AppStartup.SetCommandRouter(new CommandRouter());
         var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         listener.Start();
         int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
@@ -268,6 +268,7 @@ public class MachineLibraryTests
         finally
         {
             VendorWebService.BaseUrl = urlBefore;
+            AppStartup.SetCommandRouter(router);
             AppStartup.consoleMode = console;
             SceneState.SetSettings(previous);
             SceneState.SetMachine(machineBefore);
