@@ -3,6 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
+[Collection(nameof(PrinterJobTests))]
 public class CommandJobTests
 {
     private sealed class RecordingElement : ElementBase2
