@@ -45,7 +45,7 @@ public sealed class ShapeGroup
 	}
 
 	/// <summary>
-	/// An empty group never passes. Otherwise the largest contour's ink() must be at least
+	/// An empty group never passes. Otherwise the largest contour's area must be at least
 	/// IslandMinimumSize, and equal counts as large enough.
 	/// </summary>
 	public bool IsLargeEnough()
@@ -54,7 +54,7 @@ public sealed class ShapeGroup
 		{
 			return false;
 		}
-		if (System.Linq.Enumerable.Max(Shapes, (Contour a) => a.ink()) < AppSettings.vln().IslandMinimumSize)
+		if (System.Linq.Enumerable.Max(Shapes, (Contour a) => a.Area()) < AppSettings.vln().IslandMinimumSize)
 		{
 			return false;
 		}

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FCore.code;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class ViewJobTests
+{
+    // A cube on the plate, a cube floating beside it from z 5 (an island) and a pyramid hanging tip down to z 5 (a Z minimum).
+    private static float[][] IslandModel()
+    {
+        var t = new List<float[]>();
+        foreach (float[][] box in new[] { new[] { new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f } }, new[] { new[] { 20f, 0f, 5f }, new[] { 30f, 10f, 15f } } })
+        {
+            float[][] v = BinaryStlBox.Corners(box[0], box[1]);
+            t.AddRange(BinaryStlBox.Faces.Select(f => v[f[0]].Concat(v[f[1]]).Concat(v[f[2]]).ToArray()));
+        }
+        float[] tip = { 42f, 2f, 5f };
+        float[][] b = { new[] { 40f, 0f, 8f }, new[] { 44f, 0f, 8f }, new[] { 44f, 4f, 8f }, new[] { 40f, 4f, 8f } };
+        t.Add(b[0].Concat(b[1]).Concat(b[2]).ToArray());
+        t.Add(b[0].Concat(b[2]).Concat(b[3]).ToArray());
+        for (int k = 0; k < 4; k++) t.Add(tip.Concat(b[(k + 1) % 4]).Concat(b[k]).ToArray());
+        return t.ToArray();
+    }
+
+    // Writes the triangles as a binary STL, reads it with the program's STL importer and welds it as the import does in console mode.
+    private static RenderContext Import(float[][] triangles)
+    {
+        var settings = new PelleRia { ImportMeshReCalculateNormals = true };
+        AppSettings.SetSettings(settings);
+        SceneState.SetSettings(settings);
+        AppSettings.SetPrintProfile(new PrintProfile());
+        var machine = new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f };
+        machine.supportprofiles.Add(new SupportProfile());
+        AppSettings.SetSelectedMachine(machine);
+        string path = Path.Combine(Path.GetTempPath(), "view-" + Path.GetRandomFileName() + ".stl");
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(new byte[80]);
+            w.Write((uint)triangles.Length);
+            foreach (float[] t in triangles)
+            {
+                w.Write(new byte[12]);
+                foreach (float x in t) w.Write(x);
+                w.Write((ushort)0);
+            }
+        }
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        File.Delete(path);
+        importer.importedObjects[0].aqaa(importer.meshTriangles[0]);
+        return importer.importedObjects.Single();
+    }
+
+    [Fact]
+    public void PrintChecksFindTheFloatingCubeAsAnIslandAndTheHangingTipAsAZMinimum()
+    {
+        RenderContext part = Import(IslandModel());
+        AppSettings.LoadedModels.Add(part);
+        try
+        {
+            var checks = new SupportGenerator2(null, (cancelled, error) => { }, new List<RenderContext> { part }, true, true, true, true, true, true, true);
+            checks.Run(true);
+            var overlay = new SliceAnalysisOverlay(part) { ForceDisplay = true };
+            overlay.ApplySliceResult(checks);
+
+            Assert.Equal(1, overlay.GetIslandCount());
+            Assert.Equal(5.025, checks.ClustersByPart[part.Id].Single().Shapes.Min(c => c.Z), 3);
+            Assert.Equal(0, overlay.GetCupCount());
+            Assert.Equal(0, overlay.GetLargeCrossSectionCount());
+            PlaneSpan minimum = Assert.Single(checks.RegionsByPart[part.Id]);
+            Assert.Equal(5f, minimum.Start.Z, 3);
+        }
+        finally
+        {
+            AppSettings.LoadedModels.Remove(part);
+        }
+    }
+}
