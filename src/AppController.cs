@@ -30,6 +30,9 @@ internal abstract class AppController
 
     public bool __ncc35f2d8f49e839c14539f80() => HasLicense();
 
+    /// <summary>The same licence check under the name CommandBase's header texts use (AppHost.GetConfig).</summary>
+    public bool ShowProductName() => HasLicense();
+
     public bool HasFullAccess() => HasLicense(LicenseType.Commercial) || HasLicense(LicenseType.Industrial);
 
     /// <summary>A trial or no licence.</summary>

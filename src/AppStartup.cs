@@ -102,6 +102,8 @@ internal static partial class AppStartup
     AppController           a)
     {
         appController = a;
+        // The commands' header texts ask AppHost.GetConfig() whether to show the product name.
+        AppHost.Register(a, "GetConfig");
     }
 
     public static Navigator GetNavigator()

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FCore.code;
 using FCore.objects;
 using FCore.pelleria;
+using SkiaSharp;
 using Xunit;
 
 [Collection(nameof(PrinterJobTests))]
@@ -29,13 +31,6 @@ public class ViewJobTests
     // Writes the triangles as a binary STL, reads it with the program's STL importer and welds it as the import does in console mode.
     private static RenderContext Import(float[][] triangles)
     {
-        var settings = new PelleRia { ImportMeshReCalculateNormals = true };
-        AppSettings.SetSettings(settings);
-        SceneState.SetSettings(settings);
-        AppSettings.SetPrintProfile(new PrintProfile());
-        var machine = new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f };
-        machine.supportprofiles.Add(new SupportProfile());
-        AppSettings.SetSelectedMachine(machine);
         string path = Path.Combine(Path.GetTempPath(), "view-" + Path.GetRandomFileName() + ".stl");
         using (var w = new BinaryWriter(File.Create(path)))
         {
@@ -58,6 +53,15 @@ public class ViewJobTests
     [Fact]
     public void PrintChecksFindTheFloatingCubeAsAnIslandAndTheHangingTipAsAZMinimum()
     {
+        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
+        PrintProfile profile = AppSettings.GetPrintProfile();
+        Machine machine = AppSettings.GetSelectedMachine();
+        var settings = new PelleRia { ImportMeshReCalculateNormals = true };
+        AppSettings.SetSettings(settings);
+        SceneState.SetSettings(settings);
+        AppSettings.SetPrintProfile(new PrintProfile());
+        AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        AppSettings.GetSelectedMachine().supportprofiles.Add(new SupportProfile());
         RenderContext part = Import(IslandModel());
         AppSettings.LoadedModels.Add(part);
         try
@@ -77,6 +81,47 @@ public class ViewJobTests
         finally
         {
             AppSettings.LoadedModels.Remove(part);
+            AppSettings.SetSettings(before);
+            SceneState.SetSettings(sceneBefore);
+            AppSettings.SetPrintProfile(profile);
+            AppSettings.SetSelectedMachine(machine);
+        }
+    }
+
+    private sealed class NoLicence : AppController
+    {
+    }
+
+    [Fact]
+    public void RegisteredCommandsAreFoundByTheirNameAndFillTheDefaultToolbars()
+    {
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        var icons = new Dictionary<Type, List<SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new List<SKBitmap> { new SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
+        AppController controller = AppStartup.GetAppController();
+        var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
+        var settings = new PelleRia();
+        AppSettings.SetSettings(settings);
+        SceneState.SetSettings(settings);
+        AppStartup.SetAppController(new NoLicence());
+        try
+        {
+            CommandRegistry.RegisterCommands();
+
+            Assert.Same(CommandRegistry.PrintChecksTool, CommandRegistry.FindCommandById(CommandRegistry.PrintChecksTool.Name()));
+            Assert.Same(CommandRegistry.ShowCupsToggle, CommandRegistry.FindCommandById(CommandRegistry.ShowCupsToggle.Name()));
+            Assert.Contains(settings.ToolBars, bar => bar.CommandsIds.Contains(CommandRegistry.IslandsViewCommand.GetCommandId()));
+        }
+        finally
+        {
+            TypeHelper.BitmapCache = icons;
+            AppSettings.SetSettings(before);
+            SceneState.SetSettings(sceneBefore);
+            AppStartup.SetAppController(controller);
+            CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
+            foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
         }
     }
 }
