@@ -328,7 +328,7 @@ public partial class Mesh
     }
 
     /// <summary>World position of a local point.</summary>
-    public Vector3 srb(Vector3 local) => TransformVertex(local);
+    public Vector3 srb(Vector3 local) => TransformPoint(local);
 
     /// <summary>A local direction (such as a normal) turned into world space and normalised; the translation is left out.</summary>
     public Vector3 sqs(Vector3 localDirection)

@@ -124,4 +124,47 @@ public class ViewJobTests
             foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
         }
     }
+
+    [Fact]
+    public void TopViewPutsTheEyeAboveTheTargetAndAPickingRayHitsThePartTop()
+    {
+        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
+        Machine machine = AppSettings.GetSelectedMachine();
+        Vector3 eye = AppSettings.PointerPosition, target = AppSettings.DragStartPosition, up = AppSettings.OriginPoint;
+        var settings = new PelleRia { ImportMeshReCalculateNormals = true };
+        AppSettings.SetSettings(settings);
+        SceneState.SetSettings(settings);
+        AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        RenderContext part = Import(IslandModel());
+        try
+        {
+            var control = new GlView(OpenTK.Graphics.GraphicsMode.Default) { Width = 800, Height = 600 };
+            var view = new Container(control);
+            AppSettings.DragStartPosition = new Vector3(25f, 5f, 10f);
+            AppSettings.PointerPosition = new Vector3(-50f, 5f, 10f);
+
+            view.SendCommand(Vector3.UnitZ);
+
+            // The eye goes above the target at the same distance; the start-up view mode keeps the fixed plate view (1.5 machine widths, centred on 0).
+            Assert.Equal(new Vector3(25f, 5f, 85f), AppSettings.PointerPosition);
+            Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
+            Vector2 screen = view.ToScreenPoint(new Vector3(25f, 5f, 15f));
+            Assert.Equal(800f * (25f / 75f + 1f) / 2f, screen.X, 2);
+            Assert.Equal(600f * (5f / 56.25f + 1f) / 2f, screen.Y, 2);
+            Vector3? hit = part.GetNearestPoint(view.UpdatePickRay(new SKPointI(533, 273), null, null));
+            Assert.True(hit.HasValue);
+            Assert.Equal(15f, hit.Value.Z, 3);
+            Assert.Null(part.GetNearestPoint(view.UpdatePickRay(new SKPointI(700, 100), null, null)));
+            control.Dispose();
+        }
+        finally
+        {
+            AppSettings.PointerPosition = eye;
+            AppSettings.DragStartPosition = target;
+            AppSettings.OriginPoint = up;
+            AppSettings.SetSettings(before);
+            SceneState.SetSettings(sceneBefore);
+            AppSettings.SetSelectedMachine(machine);
+        }
+    }
 }
