@@ -11,8 +11,9 @@ public enum DisplayLayer
     Support,
     Generated,
     Stl,
-    Single,
-    Common,
+    /// <summary>The ordinary part layer, the one ObjectGroup's constructors set (Default): the slice, selection and totals lists test it under this name.</summary>
+    Single = Default,
+    Common = Stl + 2,
     Main,
     Service,
     Script,

@@ -95,10 +95,6 @@ public class ViewJobTests
     [Fact]
     public void RegisteredCommandsAreFoundByTheirNameAndFillTheDefaultToolbars()
     {
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new Dictionary<Type, List<SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new List<SKBitmap> { new SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
         AppController controller = AppStartup.GetAppController();
         var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
@@ -106,6 +102,10 @@ public class ViewJobTests
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
         AppStartup.SetAppController(new NoLicence());
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        var icons = new Dictionary<Type, List<SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new List<SKBitmap> { new SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         try
         {
             CommandRegistry.RegisterCommands();
@@ -165,6 +165,44 @@ public class ViewJobTests
             AppSettings.SetSettings(before);
             SceneState.SetSettings(sceneBefore);
             AppSettings.SetSelectedMachine(machine);
+        }
+    }
+
+    [Fact]
+    public void TopViewPictureIsPlateShapedWithThePartDrawnWhereItStands()
+    {
+        PelleRia sceneBefore = SceneState.GetSettings();
+        Machine machine = SceneState.GetMachine();
+        bool console = AppStartup.consoleMode;
+        if (sceneBefore == null) SceneState.SetSettings(new PelleRia());
+        SceneState.SetMachine(new Machine { SizeX = 100f, SizeY = 50f, SizeZ = 100f });
+        AppStartup.consoleMode = true;
+        string stl = BinaryStlBox.Write(new[] { 10f, 10f, 0f }, new[] { 20f, 20f, 10f });
+        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+        importer.Start2(true);
+        File.Delete(stl);
+        importer.ProcessImports();
+        ObjectGroup cube = importer.Objects.Single();
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            SKBitmap picture = new TopViewExporter().RenderFullView();
+
+            Assert.Equal(1920, picture.Width);
+            Assert.Equal(960, picture.Height);
+            // The plate's 100 mm span 1920 px with the origin in the middle: the cube covers x 1152..1344 and y 96..288 (down), its label across the middle.
+            Assert.True(picture.GetPixel(1160, 280).Red < 100);
+            Assert.True(picture.GetPixel(1340, 100).Red < 100);
+            Assert.Equal(SKColors.White, picture.GetPixel(1140, 280));
+            Assert.Equal(SKColors.White, picture.GetPixel(1160, 300));
+            Assert.Equal(SKColors.White, picture.GetPixel(100, 900));
+        }
+        finally
+        {
+            SceneState.stlObjects.Remove(cube);
+            AppStartup.consoleMode = console;
+            SceneState.SetMachine(machine);
+            SceneState.SetSettings(sceneBefore);
         }
     }
 }
