@@ -51,7 +51,7 @@ public class ViewJobTests
     }
 
     [Fact]
-    public void PrintChecksFindTheFloatingCubeAsAnIslandAndTheHangingTipAsAZMinimum()
+    public void PrintChecksFindTheFloatingCubeAsAnIslandTheHangingTipAsAZMinimumAndBothCubesAsLargeSections()
     {
         PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
         PrintProfile profile = AppSettings.GetPrintProfile();
@@ -60,7 +60,8 @@ public class ViewJobTests
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
         AppSettings.SetPrintProfile(new PrintProfile());
-        AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        // On a 12 x 12 mm plate a 10 mm square section is large (its 40 mm outline passes 70 % of 2 x 24 mm).
+        AppSettings.SetSelectedMachine(new Machine { SizeX = 12f, SizeY = 12f, SizeZ = 100f });
         AppSettings.GetSelectedMachine().supportprofiles.Add(new SupportProfile());
         RenderContext part = Import(IslandModel());
         AppSettings.LoadedModels.Add(part);
@@ -74,7 +75,7 @@ public class ViewJobTests
             Assert.Equal(1, overlay.GetIslandCount());
             Assert.Equal(5.025, checks.ClustersByPart[part.Id].Single().Shapes.Min(c => c.Z), 3);
             Assert.Equal(0, overlay.GetCupCount());
-            Assert.Equal(0, overlay.GetLargeCrossSectionCount());
+            Assert.Equal(2, overlay.GetLargeCrossSectionCount());
             PlaneSpan minimum = Assert.Single(checks.RegionsByPart[part.Id]);
             Assert.Equal(5f, minimum.Start.Z, 3);
         }
