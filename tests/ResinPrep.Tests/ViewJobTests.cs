@@ -132,6 +132,8 @@ public class ViewJobTests
         PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
         Machine machine = AppSettings.GetSelectedMachine();
         Vector3 eye = AppSettings.PointerPosition, target = AppSettings.DragStartPosition, up = AppSettings.OriginPoint;
+        LayoutMode mode = AppSettings.ViewMode;
+        AppSettings.ViewMode = LayoutMode.Default;
         var settings = new PelleRia { ImportMeshReCalculateNormals = true };
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
@@ -163,6 +165,7 @@ public class ViewJobTests
             AppSettings.PointerPosition = eye;
             AppSettings.DragStartPosition = target;
             AppSettings.OriginPoint = up;
+            AppSettings.ViewMode = mode;
             AppSettings.SetSettings(before);
             SceneState.SetSettings(sceneBefore);
             AppSettings.SetSelectedMachine(machine);
