@@ -540,11 +540,11 @@ internal static partial class SceneState
         BoundingBox2 buildBounds = GetMachine().GetBuildBounds();
 
         List<DisplayLayer> layers = new List<DisplayLayer>();
-        layers.Add(DisplayLayer.Default);
+        layers.Add(DisplayLayer.Single);
         layers.Add(DisplayLayer.Leader);
         layers.Add(DisplayLayer.Support);
         // onlybuildpart true widens the result, adding the Script, Clamp and Service layers to
-        // Default, Leader and Support.
+        // Single, Leader and Support.
         if (onlybuildpart)
         {
             layers.Add(DisplayLayer.Script);
