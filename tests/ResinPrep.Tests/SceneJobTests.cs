@@ -1,0 +1,83 @@
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class SceneJobTests
+{
+    public SceneJobTests()
+    {
+        if (SceneState.GetSettings() == null)
+        {
+            var settings = new FCore.code.PelleRia();
+            settings.ApplyWhiteLabelDefaults();
+            SceneState.SetSettings(settings);
+        }
+        if (SceneState.GetMachine() == null)
+            SceneState.SetMachine(new FCore.pelleria.Machine());
+        SceneState.undoHistory ??= new ProfileRegistry();
+        if (AppStartup.GetDeviceMonitor() == null)
+            AppStartup.SetDeviceMonitor(new ItemPairCollector());
+    }
+
+    private static ObjectGroup Cube(string name, float[] min, float[] max, bool selected = true)
+    {
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var group = new ObjectGroup(name);
+        group.GetMeshes().Add(mesh);
+        group.ResetDisplay();
+        if (selected) group.Select(0u);
+        return group;
+    }
+
+    private static float[] Box(ObjectGroup group)
+    {
+        group.ResetDisplay();
+        Vector3 min = group.GetPrimaryBounds().GetMin(), max = group.GetPrimaryBounds().GetMax();
+        return new[] { min.X, min.Y, min.Z, max.X, max.Y, max.Z }.Select(v => (float)Math.Round(v, 3)).ToArray();
+    }
+
+    [Fact]
+    public void TransformSelectionMovesAndTurnsTheChosenParts()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            var command = new TransformSelectionCommand();
+            var move = new TransformSettings { TranslationX = 5, TranslationY = -3, TranslationZ = 2 };
+            move.selectedParts = new System.Collections.Generic.List<ObjectGroup> { cube };
+            Assert.Equal(CommandResult.Success, command.ExecuteTransform(move));
+            Assert.Equal(new[] { 5f, -3f, 2f, 15f, 17f, 32f }, Box(cube));
+
+            var turn = new TransformSettings { IsRotation = true, RotationZ = 90 };
+            turn.selectedParts = move.selectedParts;
+            command.ExecuteTransform(turn);
+            Assert.Equal(new[] { 0f, 2f, 2f, 20f, 12f, 32f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void MoveCommandPutsTheSelectionOnTheFloorAtThePivotAndMoveToHeightOnTheFloor()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 20f, 30f, 5f }, new[] { 30f, 40f, 15f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            SceneState.objectSelection.SetPivot(new Vector3(25f, 35f, 10f));
+            new MoveCommand().RaiseChanged();
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+
+            cube.Translate(0, 0, 7);
+            cube.ResetDisplay();
+            new ZalvaRa.MoveToHeightCommand().RaiseChanged();
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); SceneState.objectSelection.SetPivot(default); }
+    }
+}
