@@ -20,11 +20,11 @@ public class SceneJobTests
             AppStartup.SetDeviceMonitor(new ItemPairCollector());
     }
 
-    private static ObjectGroup Cube(string name, float[] min, float[] max, bool selected = true)
+    private static ObjectGroup Cube(string name, float[] min, float[] max, bool selected = true, int[][] faces = null)
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.SetTriangles((faces ?? BinaryStlBox.Faces).Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
         mesh.RecalcTriangleNormals();
         mesh.RecalcBounds();
         var group = new ObjectGroup(name);
@@ -79,5 +79,21 @@ public class SceneJobTests
             Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
         }
         finally { SceneState.stlObjects.Clear(); SceneState.objectSelection.SetPivot(default); }
+    }
+
+    [Fact]
+    public void MeshCheckFindsTheHoleOfAnOpenCubeAndTheDuplicateFaceOfAClosedOne()
+    {
+        ObjectGroup open = Cube("open", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, faces: BinaryStlBox.Faces.Take(10).ToArray());
+        ObjectGroup doubled = Cube("doubled", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f }, faces: BinaryStlBox.Faces.Concat(BinaryStlBox.Faces.Take(1)).ToArray());
+        SceneState.stlObjects.AddRange(new[] { open, doubled });
+        bool done = false;
+        try { new ProcessingTask2((m, c, t, d) => { }, new NotifyHandler((ok, message) => done = true), SceneState.GetSelectionForEdit()).Start2(true); }
+        finally { SceneState.stlObjects.Clear(); }
+
+        Assert.True(done);
+        MeshModel a = open.GetMeshes()[0], b = doubled.GetMeshes()[0];
+        Assert.Equal(new[] { 4, 0, 1, 0, 0, 1 }, new[] { a.SelectedEdges.Count, a.FoldEdges.Count, a.ContourLoops.Count + a.ClosedContours.Count, a.HighlightedTriangles.Count, a.HighlightedFaces.Count, a.ActiveIndex.Value });
+        Assert.Equal(new[] { 0, 3, 0, 0, 1 }, new[] { b.SelectedEdges.Count, b.FoldEdges.Count, b.ContourLoops.Count + b.ClosedContours.Count, b.HighlightedTriangles.Count, b.HighlightedFaces.Count });
     }
 }
