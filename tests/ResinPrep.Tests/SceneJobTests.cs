@@ -96,4 +96,47 @@ public class SceneJobTests
         Assert.Equal(new[] { 4, 0, 1, 0, 0, 1 }, new[] { a.SelectedEdges.Count, a.FoldEdges.Count, a.ContourLoops.Count + a.ClosedContours.Count, a.HighlightedTriangles.Count, a.HighlightedFaces.Count, a.ActiveIndex.Value });
         Assert.Equal(new[] { 0, 3, 0, 0, 1 }, new[] { b.SelectedEdges.Count, b.FoldEdges.Count, b.ContourLoops.Count + b.ClosedContours.Count, b.HighlightedTriangles.Count, b.HighlightedFaces.Count });
     }
+
+    [Fact]
+    public void OnlineRepairSendsTheMeshToTheServiceAndItsStepPutsTheAnswerInThePart()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        MeshRepairServiceStandIn.EnsureRunning(address);
+        RepairServiceSettings.Address = address;
+        string path = BinaryStlBox.Write(new[] { 1f, 2f, 3f }, new[] { 11f, 22f, 33f });
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            FCore.objects.RenderContext model = Assert.Single(importer.importedObjects);
+            Mesh before = Assert.Single(model.qwm());
+            bool? failed = null;
+            var job = new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => failed = f, new System.Collections.Generic.List<FCore.objects.RenderContext> { model }, true);
+            job.Run(true);
+            Assert.False(failed);
+            Assert.Equal(5, job.Output.wwj().Count);
+
+            job.Output.wwh().Start();
+            Mesh after = Assert.Single(model.qwm());
+            Assert.NotSame(before, after);
+            Assert.Equal(12, after.GetTriangles().Length);
+            Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.spe().Min.X, after.spe().Min.Y, after.spe().Min.Z, after.spe().Max.X, after.spe().Max.Y, after.spe().Max.Z });
+            job.Output.wwh().Stop();
+            Assert.Same(before, Assert.Single(model.qwm()));
+
+            // The scene layer's repair panel hands its task's mesh swap to AddNewMesh, which must do it.
+            ObjectGroup open = Cube("open", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, faces: BinaryStlBox.Faces.Take(10).ToArray());
+            MeshModel repaired = Cube("closed", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+            var swap = new CompositeGroup();
+            swap.AddChild(new ObjectEditCommand(open, new System.Collections.Generic.List<MeshModel> { repaired }));
+            SceneState.undoHistory.AddNewMesh(swap, false);
+            Assert.Same(repaired, Assert.Single(open.GetMeshes()));
+        }
+        finally { RepairServiceSettings.Address = null; MeshRepairServiceStandIn.Stop(); System.IO.File.Delete(path); }
+    }
 }
