@@ -114,8 +114,9 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
                 break;
             }
             // The list order puts the inner shell first and the original mesh second. The merged
-            // result takes the original mesh's color.
-            var combined = MeshModel.Merge(new List<MeshModel> {
+            // result takes the original mesh's color. Combine keeps each mesh's own corners (Merge
+            // looks each corner up among all vertices, minutes for a shell of 10^5 faces).
+            var combined = MeshModel.Combine(new List<MeshModel> {
                 hollow,
                 mesh
             }, mesh.GetColor());

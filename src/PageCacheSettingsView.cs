@@ -117,7 +117,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 			m.Resolution = jgk.GetWidth();
 			m.selectedParts = SceneState.GetSelectionForEdit().ToList();
 			BeginProcessing();
-			if (AppHost.Worker.Start(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
+			if (CommandRegistry.MeshCommand7.ExecuteAsync(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
 			{
 				SetStatus(null);
 			}

@@ -139,4 +139,25 @@ public class SceneJobTests
         }
         finally { RepairServiceSettings.Address = null; MeshRepairServiceStandIn.Stop(); System.IO.File.Delete(path); }
     }
+
+    [Fact]
+    public void HollowingAddsAnInnerShellOneWallInside()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
+        settings.selectedParts.Add(cube);
+        var finished = new System.Threading.ManualResetEventSlim();
+        object edits = null;
+        Assert.Equal(CommandResult.BackgroundWorkStarted, new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => { edits = data; finished.Set(); }, settings));
+        Assert.True(finished.Wait(4000));
+        SceneState.SetActiveWorkspace(null);
+
+        SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
+        MeshModel mesh = Assert.Single(cube.GetMeshes());
+        Assert.True(mesh.Triangles.Length > 24);
+        Assert.Equal(new[] { 0f, 0f, 0f, 20f, 20f, 20f }, Box(cube));
+        float[] inner = mesh.Vertices.Take(mesh.Vertices.Length - 8).Select(v => v.X).ToArray();
+        Assert.Equal(2f, inner.Min(), 1);
+        Assert.Equal(18f, inner.Max(), 1);
+    }
 }
