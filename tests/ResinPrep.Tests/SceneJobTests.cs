@@ -160,4 +160,23 @@ public class SceneJobTests
         Assert.Equal(2f, inner.Min(), 1);
         Assert.Equal(18f, inner.Max(), 1);
     }
+
+    [Fact]
+    public void DrainHoleClickAddsAHoleAlongTheSurfaceNormalWithUndo()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        if (SceneState.GetMachine().supportprofiles.Count == 0)
+            SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
+        new AddDrainageHoleCommand().OnHolePlaced(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 2f), null, 0, default));
+
+        var hole = Assert.IsType<DrainageHoleObject>(Assert.Single(cube.GetChildren()));
+        BoundingBox2 box = hole.GetMeshes()[0].GetTransformedBounds(null);
+        Vector3 min = box.GetMin(), max = box.GetMax();
+        var settings = (FCore.objects.FDrainageHoleSettings)hole.GetSettings();
+        float depth = System.Math.Max(settings.DiameterInside, settings.DiameterOutside);
+        Assert.Equal(new[] { 20f - depth, 20f + depth / 2 }, new[] { min.Z, max.Z });
+        Assert.Equal(10f, (min.X + max.X) / 2, 3);
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(cube.GetChildren());
+    }
 }
