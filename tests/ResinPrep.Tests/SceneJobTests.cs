@@ -179,4 +179,15 @@ public class SceneJobTests
         new UndoCommand().Run(new string[0]);
         Assert.Empty(cube.GetChildren());
     }
+
+    [Fact]
+    public void ZBleedStepLiftsDownwardFacesByTheCorrectionAndRevertsIt()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var step = new SupportBuilder(0.5f, false, 0f, -0.5f, 0f);
+        step.ApplyTo(cube);
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 14.5f }, Box(cube));
+        step.RevertFrom(cube);
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, Box(cube));
+    }
 }
