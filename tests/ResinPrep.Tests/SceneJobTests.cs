@@ -190,4 +190,15 @@ public class SceneJobTests
         step.RevertFrom(cube);
         Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, Box(cube));
     }
+
+    [Fact]
+    public void XyCompensationGrowsAnOutlineByTheCompensation()
+    {
+        var square = new System.Collections.Generic.List<Point2D> { new Point2D(0, 0), new Point2D(10, 0), new Point2D(10, 10), new Point2D(0, 10) };
+        var layer = new ArcMapLayer(5, 1f, 0.05f);
+        layer.SetItems(new System.Collections.Generic.List<Chunk> { new Chunk(square, 1, 0, false, 5, false, Guid.Empty, Guid.Empty, 0f) });
+        new XYCompensationTool(0.5).ProcessLayer(layer);
+        System.Collections.Generic.List<Point2D> points = Assert.Single(layer.GetItems()).Points;
+        Assert.Equal(new[] { -0.5, 10.5, -0.5, 10.5 }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) }.Select(v => Math.Round(v, 3)));
+    }
 }
