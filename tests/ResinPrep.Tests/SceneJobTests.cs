@@ -72,6 +72,10 @@ public class SceneJobTests
             SceneState.objectSelection.SetPivot(new Vector3(25f, 35f, 10f));
             new MoveCommand().RaiseChanged();
             Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 20f, 30f, 5f, 30f, 40f, 15f }, Box(cube));
+            new RedoCommand().Run(new string[0]);
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
 
             cube.Translate(0, 0, 7);
             cube.ResetDisplay();
@@ -200,5 +204,28 @@ public class SceneJobTests
         new XYCompensationTool(0.5).ProcessLayer(layer);
         System.Collections.Generic.List<Point2D> points = Assert.Single(layer.GetItems()).Points;
         Assert.Equal(new[] { -0.5, 10.5, -0.5, 10.5 }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) }.Select(v => Math.Round(v, 3)));
+    }
+
+    [Fact]
+    public void OnlineRepairReportsAFailureWhenTheServiceCannotBeReached()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        RepairServiceSettings.Address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        string path = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 1f, 1f, 1f });
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            bool? failed = null;
+            string error = null;
+            new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => { failed = f; error = m; }, importer.importedObjects, true).Run(true);
+            Assert.True(failed);
+            Assert.False(string.IsNullOrEmpty(error));
+        }
+        finally { RepairServiceSettings.Address = null; System.IO.File.Delete(path); }
     }
 }
