@@ -58,6 +58,11 @@ public class SceneJobTests
             turn.selectedParts = move.selectedParts;
             command.ExecuteTransform(turn);
             Assert.Equal(new[] { 0f, 2f, 2f, 20f, 12f, 32f }, Box(cube));
+
+            var place = new TransformSettings { IsAbsoluteTranslation = true, AbsoluteTranslationOrigin = FCore.pelleria.BoundingBoxSideLocation.XCenterYCenterZMin, TranslationZ = 1 };
+            place.selectedParts = move.selectedParts;
+            command.ExecuteTransform(place);
+            Assert.Equal(new[] { -10f, -5f, 1f, 10f, 5f, 31f }, Box(cube));
         }
         finally { SceneState.stlObjects.Clear(); }
     }
