@@ -20,7 +20,7 @@ public class SceneJobTests
             AppStartup.SetDeviceMonitor(new ItemPairCollector());
     }
 
-    private static ObjectGroup Cube(string name, float[] min, float[] max, bool selected = true, int[][] faces = null)
+    private static ObjectGroup Cube(string name, float[] min, float[] max, int[][] faces = null)
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
@@ -30,7 +30,7 @@ public class SceneJobTests
         var group = new ObjectGroup(name);
         group.GetMeshes().Add(mesh);
         group.ResetDisplay();
-        if (selected) group.Select(0u);
+        group.Select(0u);
         return group;
     }
 
