@@ -23,7 +23,7 @@ public partial class Mesh
     public void hlo(Vector3[] vertices) => SetVertices(vertices);
 
     /// <summary>World positions of all vertices.</summary>
-    public Vector3[] hnr() => GetTransformedVertices();
+    public Vector3[] hnr() => GetWorldVertices();
 
     /// <summary>The stored (local) normal of every triangle, one per triangle.</summary>
     public Vector3[] GetNormals()

@@ -77,9 +77,9 @@ internal sealed class WorkPlanePanel : PersistentControl
         }
 
         ObjectGroup group = planeTool.GetModel();
-        // Only a group whose first model is a Mesh can be cut; this is checked before
-        // TrySelectItem, so other groups leave the selection alone.
-        if (!(group.xgx().FirstOrDefault() is Mesh))
+        // Only a group with a mesh can be cut; this is checked before TrySelectItem, so other
+        // groups leave the selection alone. The slicer works on a Mesh made from it.
+        if (group.xgx().FirstOrDefault() == null)
         {
             return;
         }
@@ -89,7 +89,7 @@ internal sealed class WorkPlanePanel : PersistentControl
             return;
         }
 
-        Mesh mesh = (Mesh)(object) group.xgx().First();
+        Mesh mesh = new Mesh(group.xgx().First());
         // Every path past this point reaches SetModeOne below, on success and on failure.
         SelectionHelper.SetModeThree();
         PageOverlay result = TriangleSlicer.SliceTriangles(group, planeTool.GetPlanePoint(), planeTool.GetPlaneNormal(), mesh,

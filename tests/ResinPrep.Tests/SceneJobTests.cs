@@ -233,4 +233,15 @@ public class SceneJobTests
         }
         finally { RepairServiceSettings.Address = null; System.IO.File.Delete(path); }
     }
+
+    [Fact]
+    public void PlaneCutSplitsACubeAtThePlane()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        cube.GetMeshes()[0].ylp(0, 0, false);
+        PageOverlay result = TriangleSlicer.SliceTriangles(cube, new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, 1f), new Mesh(cube.GetMeshes()[0]), false);
+        Assert.False(result.isActive);
+        Assert.Equal(2, result.sources.Count);
+        Assert.Equal(new[] { 0f, 4f, 4f, 10f }, result.sources.SelectMany(m => new[] { m.spe().Min.Z, m.spe().Max.Z }).OrderBy(z => z).ToArray());
+    }
 }
