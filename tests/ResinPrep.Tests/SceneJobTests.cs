@@ -244,4 +244,13 @@ public class SceneJobTests
         Assert.Equal(2, result.sources.Count);
         Assert.Equal(new[] { 0f, 4f, 4f, 10f }, result.sources.SelectMany(m => new[] { m.spe().Min.Z, m.spe().Max.Z }).OrderBy(z => z).ToArray());
     }
+
+    [Fact]
+    public void SmoothingTheTopFacesMovesTheirCornersToTheMeanOfTheirNeighbours()
+    {
+        MeshModel mesh = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+        mesh.SmoothFaces(new System.Collections.Generic.List<int> { 2, 3 });
+        Assert.Equal(new Vector3(4f, 6f, 6f), mesh.Vertices[4]);
+        Assert.Equal(new Vector3(0f, 0f, 0f), mesh.Vertices[0]);
+    }
 }
