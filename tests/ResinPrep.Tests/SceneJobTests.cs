@@ -1,0 +1,256 @@
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class SceneJobTests
+{
+    public SceneJobTests()
+    {
+        if (SceneState.GetSettings() == null)
+        {
+            var settings = new FCore.code.PelleRia();
+            settings.ApplyWhiteLabelDefaults();
+            SceneState.SetSettings(settings);
+        }
+        if (SceneState.GetMachine() == null)
+            SceneState.SetMachine(new FCore.pelleria.Machine());
+        SceneState.undoHistory ??= new ProfileRegistry();
+        if (AppStartup.GetDeviceMonitor() == null)
+            AppStartup.SetDeviceMonitor(new ItemPairCollector());
+    }
+
+    private static ObjectGroup Cube(string name, float[] min, float[] max, int[][] faces = null)
+    {
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles((faces ?? BinaryStlBox.Faces).Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var group = new ObjectGroup(name);
+        group.GetMeshes().Add(mesh);
+        group.ResetDisplay();
+        group.Select(0u);
+        return group;
+    }
+
+    private static float[] Box(ObjectGroup group)
+    {
+        group.ResetDisplay();
+        Vector3 min = group.GetPrimaryBounds().GetMin(), max = group.GetPrimaryBounds().GetMax();
+        return new[] { min.X, min.Y, min.Z, max.X, max.Y, max.Z }.Select(v => (float)Math.Round(v, 3)).ToArray();
+    }
+
+    [Fact]
+    public void TransformSelectionMovesAndTurnsTheChosenParts()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            var command = new TransformSelectionCommand();
+            var move = new TransformSettings { TranslationX = 5, TranslationY = -3, TranslationZ = 2 };
+            move.selectedParts = new System.Collections.Generic.List<ObjectGroup> { cube };
+            Assert.Equal(CommandResult.Success, command.ExecuteTransform(move));
+            Assert.Equal(new[] { 5f, -3f, 2f, 15f, 17f, 32f }, Box(cube));
+
+            var turn = new TransformSettings { IsRotation = true, RotationZ = 90 };
+            turn.selectedParts = move.selectedParts;
+            command.ExecuteTransform(turn);
+            Assert.Equal(new[] { 0f, 2f, 2f, 20f, 12f, 32f }, Box(cube));
+
+            var place = new TransformSettings { IsAbsoluteTranslation = true, AbsoluteTranslationOrigin = FCore.pelleria.BoundingBoxSideLocation.XCenterYCenterZMin, TranslationZ = 1 };
+            place.selectedParts = move.selectedParts;
+            command.ExecuteTransform(place);
+            Assert.Equal(new[] { -10f, -5f, 1f, 10f, 5f, 31f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void MoveCommandPutsTheSelectionOnTheFloorAtThePivotAndMoveToHeightOnTheFloor()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 20f, 30f, 5f }, new[] { 30f, 40f, 15f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            SceneState.objectSelection.SetPivot(new Vector3(25f, 35f, 10f));
+            new MoveCommand().RaiseChanged();
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 20f, 30f, 5f, 30f, 40f, 15f }, Box(cube));
+            new RedoCommand().Run(new string[0]);
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+
+            cube.Translate(0, 0, 7);
+            cube.ResetDisplay();
+            new ZalvaRa.MoveToHeightCommand().RaiseChanged();
+            Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); SceneState.objectSelection.SetPivot(default); }
+    }
+
+    [Fact]
+    public void MeshCheckFindsTheHoleOfAnOpenCubeAndTheDuplicateFaceOfAClosedOne()
+    {
+        ObjectGroup open = Cube("open", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, faces: BinaryStlBox.Faces.Take(10).ToArray());
+        ObjectGroup doubled = Cube("doubled", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f }, faces: BinaryStlBox.Faces.Concat(BinaryStlBox.Faces.Take(1)).ToArray());
+        SceneState.stlObjects.AddRange(new[] { open, doubled });
+        bool done = false;
+        try { new ProcessingTask2((m, c, t, d) => { }, new NotifyHandler((ok, message) => done = true), SceneState.GetSelectionForEdit()).Start2(true); }
+        finally { SceneState.stlObjects.Clear(); }
+
+        Assert.True(done);
+        MeshModel a = open.GetMeshes()[0], b = doubled.GetMeshes()[0];
+        Assert.Equal(new[] { 4, 0, 1, 0, 0, 1 }, new[] { a.SelectedEdges.Count, a.FoldEdges.Count, a.ContourLoops.Count + a.ClosedContours.Count, a.HighlightedTriangles.Count, a.HighlightedFaces.Count, a.ActiveIndex.Value });
+        Assert.Equal(new[] { 0, 3, 0, 0, 1 }, new[] { b.SelectedEdges.Count, b.FoldEdges.Count, b.ContourLoops.Count + b.ClosedContours.Count, b.HighlightedTriangles.Count, b.HighlightedFaces.Count });
+    }
+
+    [Fact]
+    public void OnlineRepairSendsTheMeshToTheServiceAndItsStepPutsTheAnswerInThePart()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        MeshRepairServiceStandIn.EnsureRunning(address);
+        RepairServiceSettings.Address = address;
+        string path = BinaryStlBox.Write(new[] { 1f, 2f, 3f }, new[] { 11f, 22f, 33f });
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            FCore.objects.RenderContext model = Assert.Single(importer.importedObjects);
+            Mesh before = Assert.Single(model.qwm());
+            bool? failed = null;
+            var job = new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => failed = f, new System.Collections.Generic.List<FCore.objects.RenderContext> { model }, true);
+            job.Run(true);
+            Assert.False(failed);
+            Assert.Equal(5, job.Output.wwj().Count);
+
+            job.Output.wwh().Start();
+            Mesh after = Assert.Single(model.qwm());
+            Assert.NotSame(before, after);
+            Assert.Equal(12, after.GetTriangles().Length);
+            Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.spe().Min.X, after.spe().Min.Y, after.spe().Min.Z, after.spe().Max.X, after.spe().Max.Y, after.spe().Max.Z });
+            job.Output.wwh().Stop();
+            Assert.Same(before, Assert.Single(model.qwm()));
+
+            // The scene layer's repair panel hands its task's mesh swap to AddNewMesh, which must do it.
+            ObjectGroup open = Cube("open", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, faces: BinaryStlBox.Faces.Take(10).ToArray());
+            MeshModel repaired = Cube("closed", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+            var swap = new CompositeGroup();
+            swap.AddChild(new ObjectEditCommand(open, new System.Collections.Generic.List<MeshModel> { repaired }));
+            SceneState.undoHistory.AddNewMesh(swap, false);
+            Assert.Same(repaired, Assert.Single(open.GetMeshes()));
+        }
+        finally { RepairServiceSettings.Address = null; MeshRepairServiceStandIn.Stop(); System.IO.File.Delete(path); }
+    }
+
+    [Fact]
+    public void HollowingAddsAnInnerShellOneWallInside()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
+        settings.selectedParts.Add(cube);
+        var finished = new System.Threading.ManualResetEventSlim();
+        object edits = null;
+        Assert.Equal(CommandResult.BackgroundWorkStarted, new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => { edits = data; finished.Set(); }, settings));
+        Assert.True(finished.Wait(4000));
+        SceneState.SetActiveWorkspace(null);
+
+        SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
+        MeshModel mesh = Assert.Single(cube.GetMeshes());
+        Assert.True(mesh.Triangles.Length > 24);
+        Assert.Equal(new[] { 0f, 0f, 0f, 20f, 20f, 20f }, Box(cube));
+        float[] inner = mesh.Vertices.Take(mesh.Vertices.Length - 8).Select(v => v.X).ToArray();
+        Assert.Equal(2f, inner.Min(), 1);
+        Assert.Equal(18f, inner.Max(), 1);
+    }
+
+    [Fact]
+    public void DrainHoleClickAddsAHoleAlongTheSurfaceNormalWithUndo()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        if (SceneState.GetMachine().supportprofiles.Count == 0)
+            SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
+        new AddDrainageHoleCommand().OnHolePlaced(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 2f), null, 0, default));
+
+        var hole = Assert.IsType<DrainageHoleObject>(Assert.Single(cube.GetChildren()));
+        BoundingBox2 box = hole.GetMeshes()[0].GetTransformedBounds(null);
+        Vector3 min = box.GetMin(), max = box.GetMax();
+        var settings = (FCore.objects.FDrainageHoleSettings)hole.GetSettings();
+        float depth = System.Math.Max(settings.DiameterInside, settings.DiameterOutside);
+        Assert.Equal(new[] { 20f - depth, 20f + depth / 2 }, new[] { min.Z, max.Z });
+        Assert.Equal(10f, (min.X + max.X) / 2, 3);
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(cube.GetChildren());
+    }
+
+    [Fact]
+    public void ZBleedStepLiftsDownwardFacesByTheCorrectionAndRevertsIt()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var step = new SupportBuilder(0.5f, false, 0f, -0.5f, 0f);
+        step.ApplyTo(cube);
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 14.5f }, Box(cube));
+        step.RevertFrom(cube);
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, Box(cube));
+    }
+
+    [Fact]
+    public void XyCompensationGrowsAnOutlineByTheCompensation()
+    {
+        var square = new System.Collections.Generic.List<Point2D> { new Point2D(0, 0), new Point2D(10, 0), new Point2D(10, 10), new Point2D(0, 10) };
+        var layer = new ArcMapLayer(5, 1f, 0.05f);
+        layer.SetItems(new System.Collections.Generic.List<Chunk> { new Chunk(square, 1, 0, false, 5, false, Guid.Empty, Guid.Empty, 0f) });
+        new XYCompensationTool(0.5).ProcessLayer(layer);
+        System.Collections.Generic.List<Point2D> points = Assert.Single(layer.GetItems()).Points;
+        Assert.Equal(new[] { -0.5, 10.5, -0.5, 10.5 }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) }.Select(v => Math.Round(v, 3)));
+    }
+
+    [Fact]
+    public void OnlineRepairReportsAFailureWhenTheServiceCannotBeReached()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        RepairServiceSettings.Address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        string path = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 1f, 1f, 1f });
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            bool? failed = null;
+            string error = null;
+            new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => { failed = f; error = m; }, importer.importedObjects, true).Run(true);
+            Assert.True(failed);
+            Assert.False(string.IsNullOrEmpty(error));
+        }
+        finally { RepairServiceSettings.Address = null; System.IO.File.Delete(path); }
+    }
+
+    [Fact]
+    public void PlaneCutSplitsACubeAtThePlane()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        cube.GetMeshes()[0].ylp(0, 0, false);
+        PageOverlay result = TriangleSlicer.SliceTriangles(cube, new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, 1f), new Mesh(cube.GetMeshes()[0]), false);
+        Assert.False(result.isActive);
+        Assert.Equal(2, result.sources.Count);
+        Assert.Equal(new[] { 0f, 4f, 4f, 10f }, result.sources.SelectMany(m => new[] { m.spe().Min.Z, m.spe().Max.Z }).OrderBy(z => z).ToArray());
+    }
+
+    [Fact]
+    public void SmoothingTheTopFacesMovesTheirCornersToTheMeanOfTheirNeighbours()
+    {
+        MeshModel mesh = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+        mesh.SmoothFaces(new System.Collections.Generic.List<int> { 2, 3 });
+        Assert.Equal(new Vector3(4f, 6f, 6f), mesh.Vertices[4]);
+        Assert.Equal(new Vector3(0f, 0f, 0f), mesh.Vertices[0]);
+    }
+}
