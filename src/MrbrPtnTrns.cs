@@ -171,7 +171,7 @@ internal sealed class NestingJobPage : PanelBase
         itemProfiles = new List<MachineSelectorBase<FCore.pelleria.SupportProfile>>();
         itemsTable = AppStartup.Controls.CreateRuleSet(null);
         itemsTable.SetValues(new float[] { 10f, 30f, 20f, 20f, 20f });
-        foreach (ObjectGroup group in SceneState.stlObjects.Where(g => g.GetAlignment() == DisplayLayer.Default))
+        foreach (ObjectGroup group in SceneState.stlObjects.Where(g => g.GetAlignment() == DisplayLayer.Single))
         {
             nestItems.Add(new NestItemSettings { Group = group, Distance = distanceAllBox.GetWidth(), Optimization = optimizationAllSelector.GetSelected(), IsSelected = true });
             itemChecks.Add(AppStartup.Controls.CreateCheckBox(group.atpq, string.Empty, true, string.Empty));
