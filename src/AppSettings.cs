@@ -1851,7 +1851,7 @@ internal static partial class AppSettings
         // An unknown id falls back to the first machine.
         SetSelectedMachine(GetSettings().Machines2.Where(o => o.Id.Equals(a)).FirstOrDefault());
 
-        if (GetSelectedMachine() == null)
+        if (selectedMachine == null)
         {
             SetSelectedMachine(GetSettings().Machines2.FirstOrDefault());
         }

@@ -13,7 +13,6 @@ public class FormatJobTests : IDisposable
 {
     private readonly Machine machine = SceneState.GetMachine();
     private readonly PrintProfile profile = SceneState.GetPrintProfile();
-    private readonly Machine selected = AppSettings.GetSelectedMachine();
     private readonly PrintProfile selectedProfile = AppSettings.GetPrintProfile();
     private readonly string name = "job-" + Guid.NewGuid().ToString("N");
 
@@ -22,7 +21,7 @@ public class FormatJobTests : IDisposable
     {
         SceneState.SetMachine(machine);
         SceneState.SetPrintProfile(profile);
-        AppSettings.SetSelectedMachine(selected);
+        AppSettings.SetSelectedMachine(null);
         AppSettings.SetPrintProfile(selectedProfile);
         foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), name + "*"))
         {

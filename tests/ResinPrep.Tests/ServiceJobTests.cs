@@ -86,7 +86,6 @@ public class ServiceJobTests
     public void ErpJobFileInTheDataFolderIsReadBackAndSlicedPartsAreMarkedDone()
     {
         var previous = SceneState.GetSettings();
-        var selected = AppSettings.GetSelectedMachine();
         var profile = AppSettings.GetPrintProfile();
         var machine = SceneState.GetMachine();
         var settings = new PelleRia();
@@ -138,7 +137,7 @@ public class ServiceJobTests
         {
             SceneState.stlObjects.Clear();
             SceneState.SetSettings(previous);
-            AppSettings.SetSelectedMachine(selected);
+            AppSettings.SetSelectedMachine(null);
             AppSettings.SetPrintProfile(profile);
             SceneState.SetMachine(machine);
             File.Delete(stl);
@@ -317,7 +316,6 @@ public class ServiceJobTests
         Assert.Equal(Matrix4.Identity, file.BuildMatrix());
 
         var previous = SceneState.GetSettings();
-        var selected = AppSettings.GetSelectedMachine();
         var settings = new PelleRia();
         var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "kept");
         machine.Validate();
@@ -339,7 +337,7 @@ public class ServiceJobTests
             File.Delete(AxtraErpLauncher.ErpFilePath);
             AxtraErpLauncher.ErpFilePath = null;
             SceneState.SetSettings(previous);
-            AppSettings.SetSelectedMachine(selected);
+            AppSettings.SetSelectedMachine(null);
         }
     }
 }

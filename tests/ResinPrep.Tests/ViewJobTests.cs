@@ -53,9 +53,8 @@ public class ViewJobTests
     [Fact]
     public void PrintChecksFindTheFloatingCubeAsAnIslandTheHangingTipAsAZMinimumAndBothCubesAsLargeSections()
     {
-        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
+        PelleRia sceneBefore = SceneState.GetSettings();
         PrintProfile profile = AppSettings.GetPrintProfile();
-        Machine machine = AppSettings.GetSelectedMachine();
         var settings = new PelleRia { ImportMeshReCalculateNormals = true };
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
@@ -82,10 +81,10 @@ public class ViewJobTests
         finally
         {
             AppSettings.LoadedModels.Remove(part);
-            AppSettings.SetSettings(before);
+            AppSettings.SetSettings(null);
             SceneState.SetSettings(sceneBefore);
             AppSettings.SetPrintProfile(profile);
-            AppSettings.SetSelectedMachine(machine);
+            AppSettings.SetSelectedMachine(null);
         }
     }
 
@@ -96,7 +95,7 @@ public class ViewJobTests
     [Fact]
     public void RegisteredCommandsAreFoundByTheirNameAndFillTheDefaultToolbars()
     {
-        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
+        PelleRia sceneBefore = SceneState.GetSettings();
         AppController controller = AppStartup.GetAppController();
         var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
         var settings = new PelleRia();
@@ -118,7 +117,7 @@ public class ViewJobTests
         finally
         {
             TypeHelper.BitmapCache = icons;
-            AppSettings.SetSettings(before);
+            AppSettings.SetSettings(null);
             SceneState.SetSettings(sceneBefore);
             AppStartup.SetAppController(controller);
             CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
@@ -129,8 +128,7 @@ public class ViewJobTests
     [Fact]
     public void TopViewPutsTheEyeAboveTheTargetAndAPickingRayHitsThePartTop()
     {
-        PelleRia before = AppSettings.GetSettings(), sceneBefore = SceneState.GetSettings();
-        Machine machine = AppSettings.GetSelectedMachine();
+        PelleRia sceneBefore = SceneState.GetSettings();
         Vector3 eye = AppSettings.PointerPosition, target = AppSettings.DragStartPosition, up = AppSettings.OriginPoint;
         LayoutMode mode = AppSettings.ViewMode;
         AppSettings.ViewMode = LayoutMode.Default;
@@ -166,9 +164,9 @@ public class ViewJobTests
             AppSettings.DragStartPosition = target;
             AppSettings.OriginPoint = up;
             AppSettings.ViewMode = mode;
-            AppSettings.SetSettings(before);
+            AppSettings.SetSettings(null);
             SceneState.SetSettings(sceneBefore);
-            AppSettings.SetSelectedMachine(machine);
+            AppSettings.SetSelectedMachine(null);
         }
     }
 
