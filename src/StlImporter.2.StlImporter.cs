@@ -90,7 +90,7 @@ class ModelStlImporter : ModelImporter
 
         //Check .stl header & 1st line
         if (!header.ToLower().Substring(0, 5).Contains("solid")) { return false; }
-        if (!line.ToLower().Substring(0, 10).Contains("facet normal")) { return false; }
+        if (!line.ToLower().Contains("facet normal")) { return false; }
 
         //passed check
         return true;
@@ -341,7 +341,7 @@ class ModelStlImporter : ModelImporter
         //find the line you want, not all lines
         while ((line = stl_file.ReadLine()) != null)
         {
-            if (line.ToLower().Contains("facet"))
+            if (line.ToLower().Contains("facet normal"))
             {
                 ++i;
             }
@@ -427,7 +427,7 @@ class ModelStlImporter : ModelImporter
                     }
                 }
             }
-            else if (line_str.Contains("outer"))
+            else if (line_str.Contains("endloop"))
             {
                 if (vert_check && norm_check && gotdata && keepReading)
                 {
@@ -463,8 +463,8 @@ class ModelStlImporter : ModelImporter
             }
         }
 
-        // fc_num falls short of i whenever triangles go unstored or lines were double-counted. The
-        // unused slots remain zero vertices with zero normals.
+        // fc_num falls short of i whenever triangles go unstored. The unused slots remain zero
+        // vertices with zero normals.
         if (i != fc_num)
         {
             nun.Add("the stl file mesh data did not capture the entire file, however it seems you can still edit the file, try saving it and re-loading it");

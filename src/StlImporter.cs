@@ -75,7 +75,7 @@ internal class StlImporter : ImportOperation
         if (sr_l2.Length < 10) return false;
         if (!sr_l1.ToLower().Substring(0, 5).Contains("solid")) return false;
         
-        if (!sr_l2.ToLower().Substring(0, 10).Contains("facet normal")) return false;
+        if (!sr_l2.ToLower().Contains("facet normal")) return false;
         
         return true;
     }
@@ -279,7 +279,7 @@ internal class StlImporter : ImportOperation
         totalFacetCount = 0;
         while ((line = source.ReadLine()) != null)
         {
-            if (line.ToLower().Contains("facet"))
+            if (line.ToLower().Contains("facet normal"))
             {
                 totalFacetCount += 1;
             }

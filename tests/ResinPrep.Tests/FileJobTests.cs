@@ -34,6 +34,95 @@ public class FileJobTests
         Assert.Equal(new[] { 11f, 22f, 33f }, new[] { max.X, max.Y, max.Z });
     }
 
+    private static float[][] CubeCorners => BinaryStlBox.Corners(CubeMin, CubeMax);
+
+    private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "in_" + Path.GetRandomFileName() + ext);
+
+    private static string WriteZip(string ext, string entry, string text)
+    {
+        string path = Temp(ext);
+        using (var zip = new System.IO.Compression.ZipArchive(File.Create(path), System.IO.Compression.ZipArchiveMode.Create))
+        using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
+            w.Write(text);
+        return path;
+    }
+
+    private static string F(float v) => v.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>Runs an ImportOperation the way ConfigLoader starts it and asserts the cube came in whole.</summary>
+    private static void AssertImportsCube(ImportOperation importer, string path)
+    {
+        try
+        {
+            importer.Start2(true);
+            Assert.Equal(36, Assert.Single(importer.MeshTriangles).Length);
+            MeshModel mesh = Assert.Single(Assert.Single(importer.Objects).GetMeshes());
+            Assert.Equal(12, mesh.Triangles.Length);
+            AssertCubeBounds(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax());
+        }
+        finally { File.Delete(path); }
+    }
+
+    /// <summary>The binary cube's facets rewritten as an ASCII STL (same normals, corners and order).</summary>
+    private static string WriteAsciiCube()
+    {
+        string bin = WriteBinaryCube(), path = Temp(".stl");
+        byte[] b = File.ReadAllBytes(bin);
+        File.Delete(bin);
+        var text = new StringBuilder("solid cube\n");
+        for (int o = 84; o < b.Length; o += 50)
+        {
+            var v = Enumerable.Range(0, 12).Select(i => F(System.BitConverter.ToSingle(b, o + 4 * i))).ToArray();
+            text.Append($"  facet normal {v[0]} {v[1]} {v[2]}\n    outer loop\n");
+            for (int k = 3; k < 12; k += 3) text.Append($"      vertex {v[k]} {v[k + 1]} {v[k + 2]}\n");
+            text.Append("    endloop\n  endfacet\n");
+        }
+        File.WriteAllText(path, text.Append("endsolid cube\n").ToString());
+        return path;
+    }
+
+    [Fact]
+    public void BothStlImportersReadAsciiCube()
+    {
+        string path = WriteAsciiCube();
+        var model = new ModelStlImporter(null, null, path);
+        model.Run(true);
+        Vector3 last = Assert.Single(model.meshTriangles)[35];
+        Assert.Equal(new[] { 36f, 1f, 22f, 33f }, new[] { model.meshTriangles[0].Length, last.X, last.Y, last.Z });
+        AssertImportsCube(new StlImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void ObjFileImporterReadsCube()
+    {
+        string path = Temp(".obj");
+        File.WriteAllLines(path, new[] { "# cube" }.Concat(CubeCorners.Select(c => $"v {F(c[0])} {F(c[1])} {F(c[2])}"))
+            .Concat(BinaryStlBox.Faces.Select(f => $"f {f[0] + 1}/1 {f[1] + 1}/1 {f[2] + 1}/1")));
+        AssertImportsCube(new ObjFileImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void AmfImporterReadsCube()
+    {
+        string xml = "<amf unit=\"millimeter\"><object id=\"0\"><mesh><vertices>"
+            + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
+            + "</vertices><volume>" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
+            + "</volume></mesh></object></amf>";
+        string path = WriteZip(".amf", "cube.amf", xml);
+        AssertImportsCube(new AmfImporter(null, null, path, true), path);
+    }
+
+    [Fact]
+    public void ThreeMfImporterReadsCube()
+    {
+        string xml = "<model unit=\"millimeter\" xmlns=\"http://schemas.microsoft.com/3dmanufacturing/core/2015/02\"><resources><object id=\"1\" type=\"model\"><mesh><vertices>"
+            + string.Concat(CubeCorners.Select(c => $"<vertex x=\"{F(c[0])}\" y=\"{F(c[1])}\" z=\"{F(c[2])}\"/>"))
+            + "</vertices><triangles>" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle v1=\"{f[0]}\" v2=\"{f[1]}\" v3=\"{f[2]}\"/>"))
+            + "</triangles></mesh></object></resources><build><item objectid=\"1\"/></build></model>";
+        string path = WriteZip(".3mf", "3D/3dmodel.model", xml);
+        AssertImportsCube(new ThreeMfImporter(null, null, path), path);
+    }
+
     [Fact]
     public void StlImporterReadsBinaryCube()
     {
