@@ -65,15 +65,15 @@ internal sealed class AmfExporter : FileScanBase {
         // One material per object. Its id is the loop index, and the object's volumes reference
         // the same id.
         foreach (RenderContext context in FileScanBase.FilterObjects(GetRecursive())) {
-            // The colour comes from the first child only, so First() throws for an object with no
-            // children. Dividing by 256 maps 255 to 0.99609375, never 1.0.
-            SKColor color = context.GetChildren().First().GetColor();
+            // The colour comes from the first mesh only, so First() throws for an object with no
+            // meshes. Dividing by 256 maps 255 to 0.99609375, never 1.0.
+            SKColor color = context.GetMeshes().First().GetColor();
             float red = color.Red / 256.0f;
-            color = context.GetChildren().First().GetColor();
+            color = context.GetMeshes().First().GetColor();
             float green = color.Green / 256.0f;
-            color = context.GetChildren().First().GetColor();
+            color = context.GetMeshes().First().GetColor();
             float blue = color.Blue / 256.0f;
-            color = context.GetChildren().First().GetColor();
+            color = context.GetMeshes().First().GetColor();
             float alpha = color.Alpha / 256.0f;
             document.Materials.Add(new Material {
                     Color = new Color2 {

@@ -5,6 +5,7 @@ using System.Text;
 using FCore.objects;
 using Xunit;
 
+[Collection(nameof(PrinterJobTests))]
 public class FileJobTests
 {
     public FileJobTests()
@@ -122,6 +123,49 @@ public class FileJobTests
         string path = WriteZip(".3mf", "3D/3dmodel.model", xml);
         AssertImportsCube(new ThreeMfImporter(null, null, path), path);
     }
+
+    /// <summary>Puts the binary cube, opened by the open command's STL importer, into the scene for the action and takes it out again.</summary>
+    private static void WithSceneCube(System.Action action)
+    {
+        string path = WriteBinaryCube();
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(path);
+        var machine = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(machine ?? SceneState.GetMachine());
+        AppSettings.vfo.Add(Assert.Single(importer.importedObjects));
+        try { action(); }
+        finally { AppSettings.vfo.Clear(); AppSettings.SetSelectedMachine(machine); }
+    }
+
+    private static void RunExport(BackgroundTask task)
+    {
+        string error = "not finished";
+        task.callback = (failed, message) => error = message;
+        task.Run(true);
+        Assert.Null(error);
+    }
+
+    [Fact]
+    public void ObjExporterWritesTheSceneCubeAndObjFileImporterReadsItBack()
+    {
+        string path = Temp(".obj");
+        WithSceneCube(() => RunExport(new ObjExporter(null, null, path, false)));
+        string[] lines = File.ReadAllLines(path);
+        Assert.Equal(new[] { 8, 12 }, new[] { lines.Count(l => l.StartsWith("v ")), lines.Count(l => l.StartsWith("f ")) });
+        AssertImportsCube(new ObjFileImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void AmfExporterWritesTheSceneCubeAndAmfImporterReadsItBack()
+    {
+        string path = Temp(".amf");
+        WithSceneCube(() => RunExport(new AmfExporter(null, null, path, false)));
+        AssertImportsCube(new AmfImporter(null, null, path, true), path);
+    }
+
 
     [Fact]
     public void StlImporterReadsBinaryCube()
