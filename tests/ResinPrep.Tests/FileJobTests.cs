@@ -168,6 +168,54 @@ public class FileJobTests
 
 
     [Fact]
+    public void PlyExporterWritesTheSceneCubeAsAsciiPly()
+    {
+        string path = Temp(".ply");
+        WithSceneCube(() => RunExport(new PlyExporter(null, null, path, new FCore.pelleria.FExportPlySettings { Binary = false }, false)));
+        string[] lines = File.ReadAllLines(path);
+        File.Delete(path);
+        Assert.Equal(new[] { "ply", "format ascii 1.0" }, lines.Take(2));
+        Assert.Equal(new[] { "element vertex 8", "element face 12" }, lines.Where(l => l.StartsWith("element")));
+        string[] data = lines.SkipWhile(l => l != "end_header").Skip(1).ToArray();
+        Assert.Equal(new[] { 8, 12 }, new[] { data.Count(l => l.Split(' ').Length == 3), data.Count(l => l.StartsWith("3 ")) });
+        Assert.Contains("11 22 33", data);
+    }
+
+    [Fact]
+    public void StlcExporterWritesTheSceneCubeAndCompressedStlImporterReadsItBack()
+    {
+        string path = Temp(".stlc");
+        WithSceneCube(() => RunExport(new StlcExporter(null, null, path, false)));
+        try
+        {
+            var importer = new CompressedStlImporter(null, null, path);
+            importer.Run(true);
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Assert.Equal(new[] { 8, 12 }, new[] { mesh.GetVertices().Length, mesh.GetTriangles().Length });
+            AssertCubeBounds(mesh.spe().Min, mesh.spe().Max);
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void ThreeMfExporterWritesTheSceneCubeAndThreeMfImporterReadsItBack()
+    {
+        string stl = WriteBinaryCube(), path = Temp(".3mf");
+        var stlImporter = new StlImporter(null, null, stl);
+        stlImporter.Start2(true);
+        stlImporter.SkipPlacement = true;
+        stlImporter.ProcessImports();
+        File.Delete(stl);
+        ObjectGroup cube = Assert.Single(stlImporter.Objects);
+        cube.atpr = true;
+        SceneState.stlObjects.Add(cube);
+        try { RunExport(new ThreeMfExporter(null, null, path, false)); }
+        finally { SceneState.stlObjects.Remove(cube); }
+        AssertImportsCube(new ThreeMfImporter(null, null, path), path);
+    }
+
+
+    [Fact]
     public void StlImporterReadsBinaryCube()
     {
         string path = WriteBinaryCube();
