@@ -20,8 +20,7 @@ ResourceReader : IValueReader, System.IDisposable
     public bool
     ReadBool()
         =>
-            br.BaseStream.Position ==
-            br.BaseStream.Length;
+            ReadFlag();
 
     public void
     Dispose()

@@ -197,23 +197,44 @@ public class FileJobTests
         finally { File.Delete(path); }
     }
 
+    /// <summary>Opens the binary cube as ConfigLoader does (import, then its parts applied without placement) and puts it in the scene for the action.</summary>
+    private static void WithSceneGroupCube(System.Action<ObjectGroup> action)
+    {
+        string stl = WriteBinaryCube();
+        var importer = new StlImporter(null, null, stl);
+        importer.Start2(true);
+        importer.SkipPlacement = true;
+        importer.ProcessImports();
+        File.Delete(stl);
+        ObjectGroup cube = Assert.Single(importer.Objects);
+        SceneState.stlObjects.Add(cube);
+        try { action(cube); }
+        finally { SceneState.stlObjects.Remove(cube); }
+    }
+
     [Fact]
     public void ThreeMfExporterWritesTheSceneCubeAndThreeMfImporterReadsItBack()
     {
-        string stl = WriteBinaryCube(), path = Temp(".3mf");
-        var stlImporter = new StlImporter(null, null, stl);
-        stlImporter.Start2(true);
-        stlImporter.SkipPlacement = true;
-        stlImporter.ProcessImports();
-        File.Delete(stl);
-        ObjectGroup cube = Assert.Single(stlImporter.Objects);
-        cube.atpr = true;
-        SceneState.stlObjects.Add(cube);
-        try { RunExport(new ThreeMfExporter(null, null, path, false)); }
-        finally { SceneState.stlObjects.Remove(cube); }
+        string path = Temp(".3mf");
+        WithSceneGroupCube(cube => RunExport(new ThreeMfExporter(null, null, path, false)));
         AssertImportsCube(new ThreeMfImporter(null, null, path), path);
     }
 
+    [Fact]
+    public void ProjectSavedFromTheSceneOpensWithTheSameCubeInTheSamePlace()
+    {
+        string path = Temp(ThemeConfig.GetMissingText());
+        WithSceneGroupCube(cube => RunExport(new ProjectFile(null, null, path, false)));
+        try
+        {
+            var loader = new ProjectFileLoader(null, null, path);
+            loader.Start2(true);
+            MeshModel mesh = Assert.Single(Assert.Single(loader.Objects).GetMeshes());
+            Assert.Equal(12, mesh.GetTriangles().Length);
+            AssertCubeBounds(mesh.TransformPoint(mesh.GetBounds().GetMin()), mesh.TransformPoint(mesh.GetBounds().GetMax()));
+        }
+        finally { File.Delete(path); }
+    }
 
     [Fact]
     public void StlImporterReadsBinaryCube()
