@@ -237,6 +237,25 @@ public class FileJobTests
     }
 
     [Fact]
+    public void SlcExporterWritesTheSceneCubeAndSliceFileImporterReadsItBack()
+    {
+        string path = Temp(".slc");
+        WithSceneCube(() => RunExport(new SlcExporter(null, null, path, new FCore.pelleria.FExportSlcSettings(), false)));
+        var profile = SceneState.GetPrintProfile();
+        SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+        var importer = new SliceFileImporter(null, null, path, false, 0.05f, false, false, 0, false, false);
+        try { importer.Start2(true); }
+        finally { SceneState.SetPrintProfile(profile); File.Delete(path); }
+        ObjectGroup slices = Assert.Single(importer.Objects);
+        var curves = Assert.IsType<CurvesDisplay>(Assert.Single(slices.GetMeshes()));
+        var b = curves.GetBounds();
+        Assert.Equal(3.025f, curves.GetLayers().Keys.First(), 3);
+        Assert.All(curves.GetLayers().Values, layer => Assert.Single(layer));
+        Assert.Equal(new[] { 1f, 2f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMax().X, b.GetMax().Y });
+    }
+
+
+    [Fact]
     public void StlImporterReadsBinaryCube()
     {
         string path = WriteBinaryCube();
