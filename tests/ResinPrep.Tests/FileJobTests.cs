@@ -256,6 +256,41 @@ public class FileJobTests
 
 
     [Fact]
+    public void AutoSaveTurnedOnWritesTheSceneAsAProjectIntoItsFolder()
+    {
+        var settings = SceneState.GetSettings();
+        var (autoSave, folder) = (settings.AutoSave, settings.AutoSaveFolder);
+        string dir = Path.Combine(Path.GetTempPath(), "autosave_" + Path.GetRandomFileName());
+        string[] saved = null;
+        try
+        {
+            settings.AutoSave = false;
+            settings.AutoSaveFolder = dir + Path.DirectorySeparatorChar;
+            SceneState.undoHistory ??= new ProfileRegistry();
+            AutoSave.Start();
+            WithSceneGroupCube(cube =>
+            {
+                settings.AutoSave = true;
+                MessageBus.GetInstance().Publish(new ModelLoadedMessage());
+                for (int i = 0; i < 100 && (saved = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]).Length == 0 | AutoSave.IsSaving; i++)
+                    System.Threading.Thread.Sleep(50);
+                settings.AutoSave = false;
+                MessageBus.GetInstance().Publish(new ModelLoadedMessage());
+            });
+            string backup = Assert.Single(saved);
+            Assert.EndsWith(ThemeConfig.GetMissingText(), backup);
+            var loader = new ProjectFileLoader(null, null, backup);
+            loader.Start2(true);
+            Assert.Equal(12, Assert.Single(Assert.Single(loader.Objects).GetMeshes()).GetTriangles().Length);
+        }
+        finally
+        {
+            (settings.AutoSave, settings.AutoSaveFolder) = (autoSave, folder);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
     public void StlImporterReadsBinaryCube()
     {
         string path = WriteBinaryCube();
