@@ -291,6 +291,21 @@ public class FileJobTests
     }
 
     [Fact]
+    public void StartUpArgumentsKeepTheModelFilesThatExistForTheWindowToOpen()
+    {
+        string path = WriteBinaryCube();
+        var pending = FileWorkflow.PendingFiles.ToList();
+        try
+        {
+            FileWorkflow.PendingFiles.Clear();
+            ConfigLoader.abix(new[] { path, path + ".missing" });
+            Assert.Equal(new[] { path }, FileWorkflow.PendingFiles);
+        }
+        finally { FileWorkflow.PendingFiles.Clear(); FileWorkflow.PendingFiles.AddRange(pending); File.Delete(path); }
+    }
+
+
+    [Fact]
     public void StlImporterReadsBinaryCube()
     {
         string path = WriteBinaryCube();
