@@ -306,6 +306,43 @@ public class FileJobTests
 
 
     [Fact]
+    public void BinaryStlWhoseHeaderSaysSolidIsStillReadAsBinary()
+    {
+        string path = WriteBinaryCube();
+        byte[] bytes = File.ReadAllBytes(path);
+        Encoding.ASCII.GetBytes("solid cube exported by a CAD program\n").CopyTo(bytes, 0);
+        File.WriteAllBytes(path, bytes);
+        using (var stream = File.OpenRead(path))
+            Assert.False(new ModelStlImporter(null, null, path).IsAsciiStream(stream));
+        AssertImportsCube(new StlImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void CornersWithinTheVertexToleranceAreWeldedAndOthersKeptApart()
+    {
+        float tolerance = SceneState.GetSettings().VertexIndexingTolerance;
+        try
+        {
+            foreach (var (setting, vertices) in new[] { (0.01f, 8), (0f, 9) })
+            {
+                string path = WriteBinaryCube();
+                byte[] bytes = File.ReadAllBytes(path);
+                System.BitConverter.GetBytes(1.001f).CopyTo(bytes, 84 + 12);
+                File.WriteAllBytes(path, bytes);
+                SceneState.GetSettings().VertexIndexingTolerance = setting;
+                var importer = new StlImporter(null, null, path);
+                importer.Start2(true);
+                importer.SkipPlacement = true;
+                importer.ProcessImports();
+                File.Delete(path);
+                Assert.Equal(vertices, Assert.Single(Assert.Single(importer.Objects).GetMeshes()).GetVertices().Length);
+            }
+        }
+        finally { SceneState.GetSettings().VertexIndexingTolerance = tolerance; }
+    }
+
+
+    [Fact]
     public void StlImporterReadsBinaryCube()
     {
         string path = WriteBinaryCube();
