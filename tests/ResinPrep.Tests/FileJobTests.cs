@@ -135,9 +135,10 @@ public class FileJobTests
         File.Delete(path);
         var machine = AppSettings.GetSelectedMachine();
         AppSettings.SetSelectedMachine(machine ?? SceneState.GetMachine());
-        AppSettings.vfo.Add(Assert.Single(importer.importedObjects));
+        var cube = Assert.Single(importer.importedObjects);
+        AppSettings.vfo.Add(cube);
         try { action(); }
-        finally { AppSettings.vfo.Clear(); AppSettings.SetSelectedMachine(machine); }
+        finally { AppSettings.vfo.Remove(cube); AppSettings.SetSelectedMachine(machine); }
     }
 
     private static void RunExport(BackgroundTask task)
