@@ -5,6 +5,7 @@ using System.Text;
 using FCore.objects;
 using Xunit;
 
+[Collection(nameof(PrinterJobTests))]
 public class FileJobTests
 {
     public FileJobTests()
@@ -33,6 +34,314 @@ public class FileJobTests
         Assert.Equal(new[] { 1f, 2f, 3f }, new[] { min.X, min.Y, min.Z });
         Assert.Equal(new[] { 11f, 22f, 33f }, new[] { max.X, max.Y, max.Z });
     }
+
+    private static float[][] CubeCorners => BinaryStlBox.Corners(CubeMin, CubeMax);
+
+    private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "in_" + Path.GetRandomFileName() + ext);
+
+    private static string WriteZip(string ext, string entry, string text)
+    {
+        string path = Temp(ext);
+        using (var zip = new System.IO.Compression.ZipArchive(File.Create(path), System.IO.Compression.ZipArchiveMode.Create))
+        using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
+            w.Write(text);
+        return path;
+    }
+
+    private static string F(float v) => v.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>Runs an ImportOperation the way ConfigLoader starts it and asserts the cube came in whole.</summary>
+    private static void AssertImportsCube(ImportOperation importer, string path)
+    {
+        try
+        {
+            importer.Start2(true);
+            Assert.Equal(36, Assert.Single(importer.MeshTriangles).Length);
+            MeshModel mesh = Assert.Single(Assert.Single(importer.Objects).GetMeshes());
+            Assert.Equal(12, mesh.Triangles.Length);
+            AssertCubeBounds(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax());
+        }
+        finally { File.Delete(path); }
+    }
+
+    /// <summary>The binary cube's facets rewritten as an ASCII STL (same normals, corners and order).</summary>
+    private static string WriteAsciiCube()
+    {
+        string bin = WriteBinaryCube(), path = Temp(".stl");
+        byte[] b = File.ReadAllBytes(bin);
+        File.Delete(bin);
+        var text = new StringBuilder("solid cube\n");
+        for (int o = 84; o < b.Length; o += 50)
+        {
+            var v = Enumerable.Range(0, 12).Select(i => F(System.BitConverter.ToSingle(b, o + 4 * i))).ToArray();
+            text.Append($"  facet normal {v[0]} {v[1]} {v[2]}\n    outer loop\n");
+            for (int k = 3; k < 12; k += 3) text.Append($"      vertex {v[k]} {v[k + 1]} {v[k + 2]}\n");
+            text.Append("    endloop\n  endfacet\n");
+        }
+        File.WriteAllText(path, text.Append("endsolid cube\n").ToString());
+        return path;
+    }
+
+    [Fact]
+    public void BothStlImportersReadAsciiCube()
+    {
+        string path = WriteAsciiCube();
+        var model = new ModelStlImporter(null, null, path);
+        model.Run(true);
+        Vector3 last = Assert.Single(model.meshTriangles)[35];
+        Assert.Equal(new[] { 36f, 1f, 22f, 33f }, new[] { model.meshTriangles[0].Length, last.X, last.Y, last.Z });
+        AssertImportsCube(new StlImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void ObjFileImporterReadsCube()
+    {
+        string path = Temp(".obj");
+        File.WriteAllLines(path, new[] { "# cube" }.Concat(CubeCorners.Select(c => $"v {F(c[0])} {F(c[1])} {F(c[2])}"))
+            .Concat(BinaryStlBox.Faces.Select(f => $"f {f[0] + 1}/1 {f[1] + 1}/1 {f[2] + 1}/1")));
+        AssertImportsCube(new ObjFileImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void AmfImporterReadsCube()
+    {
+        string xml = "<amf unit=\"millimeter\"><object id=\"0\"><mesh><vertices>"
+            + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
+            + "</vertices><volume>" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
+            + "</volume></mesh></object></amf>";
+        string path = WriteZip(".amf", "cube.amf", xml);
+        AssertImportsCube(new AmfImporter(null, null, path, true), path);
+    }
+
+    [Fact]
+    public void ThreeMfImporterReadsCube()
+    {
+        string xml = "<model unit=\"millimeter\" xmlns=\"http://schemas.microsoft.com/3dmanufacturing/core/2015/02\"><resources><object id=\"1\" type=\"model\"><mesh><vertices>"
+            + string.Concat(CubeCorners.Select(c => $"<vertex x=\"{F(c[0])}\" y=\"{F(c[1])}\" z=\"{F(c[2])}\"/>"))
+            + "</vertices><triangles>" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle v1=\"{f[0]}\" v2=\"{f[1]}\" v3=\"{f[2]}\"/>"))
+            + "</triangles></mesh></object></resources><build><item objectid=\"1\"/></build></model>";
+        string path = WriteZip(".3mf", "3D/3dmodel.model", xml);
+        AssertImportsCube(new ThreeMfImporter(null, null, path), path);
+    }
+
+    /// <summary>Puts the binary cube, opened by the open command's STL importer, into the scene for the action and takes it out again.</summary>
+    private static void WithSceneCube(System.Action action)
+    {
+        string path = WriteBinaryCube();
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(path);
+        var machine = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(machine ?? SceneState.GetMachine());
+        var cube = Assert.Single(importer.importedObjects);
+        AppSettings.vfo.Add(cube);
+        try { action(); }
+        finally { AppSettings.vfo.Remove(cube); AppSettings.SetSelectedMachine(machine); }
+    }
+
+    private static void RunExport(BackgroundTask task)
+    {
+        string error = "not finished";
+        task.callback = (failed, message) => error = message;
+        task.Run(true);
+        Assert.Null(error);
+    }
+
+    [Fact]
+    public void ObjExporterWritesTheSceneCubeAndObjFileImporterReadsItBack()
+    {
+        string path = Temp(".obj");
+        WithSceneCube(() => RunExport(new ObjExporter(null, null, path, false)));
+        string[] lines = File.ReadAllLines(path);
+        Assert.Equal(new[] { 8, 12 }, new[] { lines.Count(l => l.StartsWith("v ")), lines.Count(l => l.StartsWith("f ")) });
+        AssertImportsCube(new ObjFileImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void AmfExporterWritesTheSceneCubeAndAmfImporterReadsItBack()
+    {
+        string path = Temp(".amf");
+        WithSceneCube(() => RunExport(new AmfExporter(null, null, path, false)));
+        AssertImportsCube(new AmfImporter(null, null, path, true), path);
+    }
+
+
+    [Fact]
+    public void PlyExporterWritesTheSceneCubeAsAsciiPly()
+    {
+        string path = Temp(".ply");
+        WithSceneCube(() => RunExport(new PlyExporter(null, null, path, new FCore.pelleria.FExportPlySettings { Binary = false }, false)));
+        string[] lines = File.ReadAllLines(path);
+        File.Delete(path);
+        Assert.Equal(new[] { "ply", "format ascii 1.0" }, lines.Take(2));
+        Assert.Equal(new[] { "element vertex 8", "element face 12" }, lines.Where(l => l.StartsWith("element")));
+        string[] data = lines.SkipWhile(l => l != "end_header").Skip(1).ToArray();
+        Assert.Equal(new[] { 8, 12 }, new[] { data.Count(l => l.Split(' ').Length == 3), data.Count(l => l.StartsWith("3 ")) });
+        Assert.Contains("11 22 33", data);
+    }
+
+    [Fact]
+    public void StlcExporterWritesTheSceneCubeAndCompressedStlImporterReadsItBack()
+    {
+        string path = Temp(".stlc");
+        WithSceneCube(() => RunExport(new StlcExporter(null, null, path, false)));
+        try
+        {
+            var importer = new CompressedStlImporter(null, null, path);
+            importer.Run(true);
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Assert.Equal(new[] { 8, 12 }, new[] { mesh.GetVertices().Length, mesh.GetTriangles().Length });
+            AssertCubeBounds(mesh.spe().Min, mesh.spe().Max);
+        }
+        finally { File.Delete(path); }
+    }
+
+    /// <summary>Opens the binary cube as ConfigLoader does (import, then its parts applied without placement) and puts it in the scene for the action.</summary>
+    private static void WithSceneGroupCube(System.Action<ObjectGroup> action)
+    {
+        string stl = WriteBinaryCube();
+        var importer = new StlImporter(null, null, stl);
+        importer.Start2(true);
+        importer.SkipPlacement = true;
+        importer.ProcessImports();
+        File.Delete(stl);
+        ObjectGroup cube = Assert.Single(importer.Objects);
+        SceneState.stlObjects.Add(cube);
+        try { action(cube); }
+        finally { SceneState.stlObjects.Remove(cube); }
+    }
+
+    [Fact]
+    public void ThreeMfExporterWritesTheSceneCubeAndThreeMfImporterReadsItBack()
+    {
+        string path = Temp(".3mf");
+        WithSceneGroupCube(cube => RunExport(new ThreeMfExporter(null, null, path, false)));
+        AssertImportsCube(new ThreeMfImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void ProjectSavedFromTheSceneOpensWithTheSameCubeInTheSamePlace()
+    {
+        string path = Temp(ThemeConfig.GetMissingText());
+        WithSceneGroupCube(cube => RunExport(new ProjectFile(null, null, path, false)));
+        try
+        {
+            var loader = new ProjectFileLoader(null, null, path);
+            loader.Start2(true);
+            MeshModel mesh = Assert.Single(Assert.Single(loader.Objects).GetMeshes());
+            Assert.Equal(12, mesh.GetTriangles().Length);
+            AssertCubeBounds(mesh.TransformPoint(mesh.GetBounds().GetMin()), mesh.TransformPoint(mesh.GetBounds().GetMax()));
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void SlcExporterWritesTheSceneCubeAndSliceFileImporterReadsItBack()
+    {
+        string path = Temp(".slc");
+        WithSceneCube(() => RunExport(new SlcExporter(null, null, path, new FCore.pelleria.FExportSlcSettings(), false)));
+        var profile = SceneState.GetPrintProfile();
+        SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+        var importer = new SliceFileImporter(null, null, path, false, 0.05f, false, false, 0, false, false);
+        try { importer.Start2(true); }
+        finally { SceneState.SetPrintProfile(profile); File.Delete(path); }
+        ObjectGroup slices = Assert.Single(importer.Objects);
+        var curves = Assert.IsType<CurvesDisplay>(Assert.Single(slices.GetMeshes()));
+        var b = curves.GetBounds();
+        Assert.Equal(3.025f, curves.GetLayers().Keys.First(), 3);
+        Assert.All(curves.GetLayers().Values, layer => Assert.Single(layer));
+        Assert.Equal(new[] { 1f, 2f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMax().X, b.GetMax().Y });
+    }
+
+
+    [Fact]
+    public void AutoSaveTurnedOnWritesTheSceneAsAProjectIntoItsFolder()
+    {
+        var settings = SceneState.GetSettings();
+        var (autoSave, folder) = (settings.AutoSave, settings.AutoSaveFolder);
+        string dir = Path.Combine(Path.GetTempPath(), "autosave_" + Path.GetRandomFileName());
+        string[] saved = null;
+        try
+        {
+            settings.AutoSave = false;
+            settings.AutoSaveFolder = dir + Path.DirectorySeparatorChar;
+            SceneState.undoHistory ??= new ProfileRegistry();
+            AutoSave.Start();
+            WithSceneGroupCube(cube =>
+            {
+                settings.AutoSave = true;
+                MessageBus.GetInstance().Publish(new ModelLoadedMessage());
+                for (int i = 0; i < 100 && (saved = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]).Length == 0 | AutoSave.IsSaving; i++)
+                    System.Threading.Thread.Sleep(50);
+                settings.AutoSave = false;
+                MessageBus.GetInstance().Publish(new ModelLoadedMessage());
+            });
+            string backup = Assert.Single(saved);
+            Assert.EndsWith(ThemeConfig.GetMissingText(), backup);
+            var loader = new ProjectFileLoader(null, null, backup);
+            loader.Start2(true);
+            Assert.Equal(12, Assert.Single(Assert.Single(loader.Objects).GetMeshes()).GetTriangles().Length);
+        }
+        finally
+        {
+            (settings.AutoSave, settings.AutoSaveFolder) = (autoSave, folder);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
+    public void StartUpArgumentsKeepTheModelFilesThatExistForTheWindowToOpen()
+    {
+        string path = WriteBinaryCube();
+        var pending = FileWorkflow.PendingFiles.ToList();
+        try
+        {
+            FileWorkflow.PendingFiles.Clear();
+            ConfigLoader.abix(new[] { path, path + ".missing" });
+            Assert.Equal(new[] { path }, FileWorkflow.PendingFiles);
+        }
+        finally { FileWorkflow.PendingFiles.Clear(); FileWorkflow.PendingFiles.AddRange(pending); File.Delete(path); }
+    }
+
+
+    [Fact]
+    public void BinaryStlWhoseHeaderSaysSolidIsStillReadAsBinary()
+    {
+        string path = WriteBinaryCube();
+        byte[] bytes = File.ReadAllBytes(path);
+        Encoding.ASCII.GetBytes("solid cube exported by a CAD program\n").CopyTo(bytes, 0);
+        File.WriteAllBytes(path, bytes);
+        using (var stream = File.OpenRead(path))
+            Assert.False(new ModelStlImporter(null, null, path).IsAsciiStream(stream));
+        AssertImportsCube(new StlImporter(null, null, path), path);
+    }
+
+    [Fact]
+    public void CornersWithinTheVertexToleranceAreWeldedAndOthersKeptApart()
+    {
+        float tolerance = SceneState.GetSettings().VertexIndexingTolerance;
+        try
+        {
+            foreach (var (setting, vertices) in new[] { (0.01f, 8), (0f, 9) })
+            {
+                string path = WriteBinaryCube();
+                byte[] bytes = File.ReadAllBytes(path);
+                System.BitConverter.GetBytes(1.001f).CopyTo(bytes, 84 + 12);
+                File.WriteAllBytes(path, bytes);
+                SceneState.GetSettings().VertexIndexingTolerance = setting;
+                var importer = new StlImporter(null, null, path);
+                importer.Start2(true);
+                importer.SkipPlacement = true;
+                importer.ProcessImports();
+                File.Delete(path);
+                Assert.Equal(vertices, Assert.Single(Assert.Single(importer.Objects).GetMeshes()).GetVertices().Length);
+            }
+        }
+        finally { SceneState.GetSettings().VertexIndexingTolerance = tolerance; }
+    }
+
 
     [Fact]
     public void StlImporterReadsBinaryCube()
