@@ -520,13 +520,13 @@ internal static partial class SceneState
     #endregion
 
     /// <summary>
-    /// Active objects are those with xhf true and layer Default. Helper layers are excluded.
+    /// Active objects are those with xhf true and layer Single. Helper layers are excluded.
     /// </summary>
-    public static List<ObjectGroup> GetActiveObjects() => stlObjects.Where(a => a.xhf()).Where(a => a.GetAlignment() == DisplayLayer.Default).ToList<ObjectGroup>();
+    public static List<ObjectGroup> GetActiveObjects() => stlObjects.Where(a => a.xhf()).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
     public static List<FLinkedCopy> GetActiveLinkedCopies() => linkedCopies.Where(a => a.xhf()).ToList<FLinkedCopy>();
 
-    public static List<ObjectGroup> GetSelectedObjects() => stlObjects.Where(a => a.atpr).Where(a => a.GetAlignment() == DisplayLayer.Default).ToList<ObjectGroup>();
+    public static List<ObjectGroup> GetSelectedObjects() => stlObjects.Where(a => a.atpr).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
     public static List<FLinkedCopy> GetSelectedLinkedCopies() => linkedCopies.Where(a => a.atpr).ToList<FLinkedCopy>();
 
@@ -540,11 +540,11 @@ internal static partial class SceneState
         BoundingBox2 buildBounds = GetMachine().GetBuildBounds();
 
         List<DisplayLayer> layers = new List<DisplayLayer>();
-        layers.Add(DisplayLayer.Default);
+        layers.Add(DisplayLayer.Single);
         layers.Add(DisplayLayer.Leader);
         layers.Add(DisplayLayer.Support);
         // onlybuildpart true widens the result, adding the Script, Clamp and Service layers to
-        // Default, Leader and Support.
+        // Single, Leader and Support.
         if (onlybuildpart)
         {
             layers.Add(DisplayLayer.Script);
@@ -1525,7 +1525,7 @@ internal static partial class SceneState
                 belowPlateCount++;
                 belowPlateNames = belowPlateNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
             }
-            if (part.GetAlignment() == DisplayLayer.Default && part.overlay != null && part.overlay.nwz() && !part.overlay.nvw)
+            if (part.GetAlignment() == DisplayLayer.Single && part.overlay != null && part.overlay.nwz() && !part.overlay.nvw)
             {
                 // supportVolumeTotal and extraCount add up the per-part numbers. warnCount adds
                 // one per part that has warnings.
@@ -1548,14 +1548,14 @@ internal static partial class SceneState
                     warnNames = warnNames + part.atpq + EncodedStringTable.LookupString(-2032513939) + warnings.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText274() + EncodedStringTable.LookupString(-2032509674);
                 }
             }
-            // Only Default-layer parts count as floating. Any minimum Z above zero qualifies, with
+            // Only Single-layer parts count as floating. Any minimum Z above zero qualifies, with
             // no tolerance.
-            if (part.GetAlignment() == DisplayLayer.Default && part.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd > 0f)
+            if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd > 0f)
             {
                 floatingCount++;
                 floatingNames = floatingNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
             }
-            if (part.GetAlignment() == DisplayLayer.Default && GetSettings().WarnForBrokenModelsOnPlatform && part.xgx().Count > 0 && part.xgx()[0].HasMarks())
+            if (part.GetAlignment() == DisplayLayer.Single && GetSettings().WarnForBrokenModelsOnPlatform && part.xgx().Count > 0 && part.xgx()[0].HasMarks())
             {
                 brokenModelCount++;
                 brokenModelNames = brokenModelNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
@@ -1878,7 +1878,7 @@ internal static partial class SceneState
         foreach (ObjectGroup part in stlObjects.Where(a => a.atpr &&
                                                            (a.GetAlignment() == DisplayLayer.Support ||
                                                             a.GetAlignment() == DisplayLayer.Leader ||
-                                                            a.GetAlignment() == DisplayLayer.Default ||
+                                                            a.GetAlignment() == DisplayLayer.Single ||
                                                             a.GetAlignment() == DisplayLayer.Service ||
                                                             a.GetAlignment() == DisplayLayer.Script ||
                                                             a.GetAlignment() == DisplayLayer.Clamp)))
