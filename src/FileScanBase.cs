@@ -93,7 +93,7 @@ internal abstract class FileScanBase : BackgroundTask
     public static List<RenderContext> FilterObjects(bool flag)
     {
         return AppSettings.vfo
-            .Where(stl => stl.apyv() == ItemKind3.Default || stl.apyv() == ItemKind3.Group)
+            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .ToList();
     }
@@ -114,7 +114,7 @@ internal abstract class FileScanBase : BackgroundTask
     public static int CountObjects(bool flag)
     {
         return AppSettings.vfo
-            .Where(stl => stl.apyv() == ItemKind3.Default || stl.apyv() == ItemKind3.Group)
+            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .Count();
     }
@@ -122,7 +122,7 @@ internal abstract class FileScanBase : BackgroundTask
     public static bool HasStreamEntries(bool flag)
     {
         List<RenderContext> objects = AppSettings.vfo
-            .Where(stl => stl.apyv() == ItemKind3.Default || stl.apyv() == ItemKind3.Group)
+            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .ToList();
         // Returns on the first file or folder child; objects with null children are skipped.

@@ -4,8 +4,9 @@
 public enum ItemKind3
 {
     Default,
-    Model,
-    Part,
+    /// <summary>A model part: the kind a RenderContext gets (Default), which most readers test under this name.</summary>
+    Model = Default,
+    Part = 2,
     Group,
     Assembly,
     Support,
