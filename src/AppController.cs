@@ -35,12 +35,12 @@ internal abstract class AppController
 
     public bool HasFullAccess() => HasLicense(LicenseType.Commercial) || HasLicense(LicenseType.Industrial);
 
-    /// <summary>A trial or no licence.</summary>
+    /// <summary>A valid licence of the limited (trial) kind; no licence is not one.</summary>
     public virtual bool IsLimitedLicense()
     {
         if (this is LicenseManager manager)
-            return manager.IsTrial() || !HasLicense();
-        return !HasLicense();
+            return manager.IsTrial() && HasLicense();
+        return false;
     }
 
     public virtual string GetInfoText()

@@ -182,7 +182,7 @@ public class ServiceJobTests
             Assert.Equal(nameof(LicenseStatus.LicenseCouldNotLoadLicFile), manager.GetStatusName());
             Assert.False(manager.HasLicense());
             Assert.False(manager.HasLicense(LicenseType.ServerLicense));
-            Assert.True(manager.IsLimitedLicense());
+            Assert.False(manager.IsLimitedLicense());
             DateTime now = DateTime.Now;
             manager.ScheduleRetry();
             double ahead = (SceneState.GetLicenseExpiry().Value - now).TotalSeconds;
