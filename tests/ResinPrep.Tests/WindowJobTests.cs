@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class WindowJobTests
+{
+    // Program.RunApplication after the licence key check (MachineProfiles.ApplyProfile in acly): its factories, the window
+    // from the dialog factory, registered as the main window; the test's body runs with it, then all is put back.
+    private static void WithMainWindow(Action<DocumentManager> body)
+    {
+        var settings = SceneState.GetSettings();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        ControlFactory controls = AppStartup.notifier;
+        int owner = AppStartup.ownerThreadId;
+        IStlSplitter splitter = AppStartup.GetDeviceMonitor();
+        ErrorLogger logger = AppStartup.GetErrorLogger();
+        var icons = IconCache.Cache;
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
+            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
+        SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile());
+        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+        SceneState.SetSettings(new FCore.code.PelleRia());
+        SceneState.undoHistory ??= new ProfileRegistry();
+        AppStartup.dialogFactory = new DefaultFactory();
+        AppStartup.notifier = new ElementFactory();
+        AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
+        AppStartup.SetDeviceMonitor(new ItemPairCollector());
+        AppStartup.SetErrorLogger(new bct());
+        try
+        {
+            AppStartup.SetMainWindow(new DocumentManager(AppStartup.dialogFactory.CreateTimer()));
+            body(AppStartup.GetMainWindow());
+        }
+        finally
+        {
+            AppStartup.GetMainWindow()?.maj();
+            AppStartup.GetMainWindow()?.mbc();
+            AppStartup.SetMainWindow(null);
+            SceneState.stlObjects.Clear();
+            AppStartup.dialogFactory = dialogs;
+            AppStartup.notifier = controls;
+            AppStartup.ownerThreadId = owner;
+            AppStartup.SetDeviceMonitor(splitter);
+            AppStartup.SetErrorLogger(logger);
+            IconCache.Cache = icons;
+            SceneState.SetSlicer(null);
+            SceneState.SetPrintProfile(null);
+            SceneState.SetSettings(settings);
+        }
+    }
+
+    private static ObjectGroup SelectedCube(float[] min, float[] max)
+    {
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var group = new ObjectGroup("cube");
+        group.GetMeshes().Add(mesh);
+        group.ResetDisplay();
+        group.Select(0u);
+        SceneState.stlObjects.Add(group);
+        return group;
+    }
+
+    private static float[] Box(ObjectGroup group)
+    {
+        group.ResetDisplay();
+        Vector3 min = group.GetPrimaryBounds().GetMin(), max = group.GetPrimaryBounds().GetMax();
+        return new[] { min.X, min.Y, min.Z, max.X, max.Y, max.Z }.Select(v => (float)Math.Round(v, 3)).ToArray();
+    }
+
+    private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
+
+    [Fact]
+    public void TheMainWindowBehindTheKeyCheckHoldsItsThreeDView() => WithMainWindow(window =>
+    {
+        var view = Assert.IsType<GlView>(window.GetForm().History());
+        Assert.Same(window.GetForm(), view.FindForm());
+    });
+
+    [Fact]
+    public void CopyPasteAndDeleteWorkOnTheSelection() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        new CopyToClipboardCommand().RaiseChanged();
+        new PasteCommand().RaiseChanged();
+        Assert.Equal(2, SceneState.stlObjects.Count);
+        ObjectGroup copy = SceneState.stlObjects[1];
+        Assert.Equal(new[] { 11f, 0f, 0f, 21f, 20f, 30f }, Box(copy));
+        new DeleteCommand().RaiseChanged();
+        Assert.Same(copy, Assert.Single(SceneState.stlObjects));
+    });
+
+    [Fact]
+    public void MirrorToolAddsAMirroredCopyBesideTheSelectedCube() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        new MirrorCommand().RaiseChanged();
+        var tool = Assert.IsType<MirrorTool>(window.maf());
+        // X is ticked by default; the copy box is ticked as a click would.
+        Controls((System.Windows.Forms.Control)tool.Owner).OfType<CheckBoxItem>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032615122)).SetChecked(true);
+        tool.TriggerSecondaryAction();
+        Assert.Equal(2, SceneState.stlObjects.Count);
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+        Assert.Equal(new[] { 10f, 0f, 0f, 20f, 20f, 30f }, Box(SceneState.stlObjects[1]));
+        // The corner at the origin lands on the far side of the copy: mirrored, not only moved.
+        Assert.Equal(20f, SceneState.stlObjects[1].GetMeshes()[0].GetTransformedVertex(0).X, 3);
+    });
+}
