@@ -112,4 +112,15 @@ public class WindowJobTests
         // The corner at the origin lands on the far side of the copy: mirrored, not only moved.
         Assert.Equal(20f, SceneState.stlObjects[1].GetMeshes()[0].GetTransformedVertex(0).X, 3);
     });
+
+    [Fact]
+    public void ArrayCopyToolAddsTheCopyOneSpacingBeside() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        new ArrayCopyTool().RaiseChanged();
+        // Two copies in a row, 3 mm apart: the panel's defaults.
+        Assert.IsType<ZalvaRa.NestingPanel>(window.maf()).TriggerSecondaryAction();
+        Assert.Equal(2, SceneState.stlObjects.Count);
+        Assert.Equal(new[] { 13f, 0f, 0f, 23f, 20f, 30f }, Box(SceneState.stlObjects[1]));
+    });
 }
