@@ -10,6 +10,9 @@ internal sealed partial class Container
 
     public void Redraw(bool resetSelection) => QueueRedraw(resetSelection);
 
+    /// <summary>The view is drawn again (AppSettings.ViewState/RenderView callers).</summary>
+    public void Invalidate() => QueueRedraw(false);
+
     public float GetScale() => GetUiScale();
 
     public List<LayoutElement> GetElements() => GetPanels();

@@ -13,7 +13,13 @@ public class WindowJobTests
         var settings = SceneState.GetSettings();
         DialogFactory dialogs = AppStartup.dialogFactory;
         ControlFactory controls = AppStartup.notifier;
-        int owner = AppStartup.ownerThreadId;
+        int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
+        var profile = SceneState.GetPrintProfile();
+        // The names DocumentManager registers the window, its tool host and its view under.
+        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController",
+            "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
+        ToolHostController toolHost = AppHost.GetToolHost();
+        ILayerSource slicer = SceneState.GetSlicer();
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();
         ErrorLogger logger = AppStartup.GetErrorLogger();
         var icons = IconCache.Cache;
@@ -26,7 +32,7 @@ public class WindowJobTests
         SceneState.undoHistory ??= new ProfileRegistry();
         AppStartup.dialogFactory = new DefaultFactory();
         AppStartup.notifier = new ElementFactory();
-        AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
+        AppStartup.ownerThreadId = AppHost.ajpx = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
         try
@@ -36,18 +42,26 @@ public class WindowJobTests
         }
         finally
         {
+            ToolHostController host = AppStartup.GetMainWindow()?.GetHost();
+            // The window's tool host listens on the scene's message bus; a later test must not reach this closed window.
+            EventBus.GetRegistry().Unsubscribe((Action<ChangedMessage>)Delegate.CreateDelegate(typeof(Action<ChangedMessage>), host, "OnChanged"));
+            EventBus.GetRegistry().Unsubscribe((Action<DimensionsEvent>)Delegate.CreateDelegate(typeof(Action<DimensionsEvent>), host, "OnDimensionsChanged"));
+            EventBus.GetRegistry().Unsubscribe((Action<ViewportMessage>)Delegate.CreateDelegate(typeof(Action<ViewportMessage>), host, "OnViewportMessage"));
             AppStartup.GetMainWindow()?.maj();
             AppStartup.GetMainWindow()?.mbc();
             AppStartup.SetMainWindow(null);
+            foreach (var service in services) AppHost.Register(service.Key, service.Value);
+            AppHost.SetToolHost(toolHost);
             SceneState.stlObjects.Clear();
             AppStartup.dialogFactory = dialogs;
             AppStartup.notifier = controls;
             AppStartup.ownerThreadId = owner;
+            AppHost.ajpx = uiThread;
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             IconCache.Cache = icons;
-            SceneState.SetSlicer(null);
-            SceneState.SetPrintProfile(null);
+            SceneState.SetSlicer(slicer);
+            SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
         }
     }
@@ -82,6 +96,8 @@ public class WindowJobTests
     {
         var view = Assert.IsType<GlView>(window.GetForm().History());
         Assert.Same(window.GetForm(), view.FindForm());
+        // A scene change redraws the window's view (the message a hundred scene steps send).
+        Assert.Null(Record.Exception(() => EventBus.GetRegistry().Register(new ChangedMessage())));
     });
 
     [Fact]
