@@ -96,21 +96,25 @@ public class WindowJobTests
     {
         var view = Assert.IsType<GlView>(window.GetForm().History());
         Assert.Same(window.GetForm(), view.FindForm());
-        // A scene change redraws the window's view (the message a hundred scene steps send).
+        // A scene change (the message the scene steps send) redraws the window's view.
         Assert.Null(Record.Exception(() => EventBus.GetRegistry().Register(new ChangedMessage())));
     });
 
     [Fact]
     public void CopyPasteAndDeleteWorkOnTheSelection() => WithMainWindow(window =>
     {
-        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         new CopyToClipboardCommand().RaiseChanged();
         new PasteCommand().RaiseChanged();
         Assert.Equal(2, SceneState.stlObjects.Count);
         ObjectGroup copy = SceneState.stlObjects[1];
         Assert.Equal(new[] { 11f, 0f, 0f, 21f, 20f, 30f }, Box(copy));
+        // Each paste until the next copy goes one step further.
+        new PasteCommand().RaiseChanged();
+        ObjectGroup second = SceneState.stlObjects[2];
+        Assert.Equal(new[] { 22f, 0f, 0f, 32f, 20f, 30f }, Box(second));
         new DeleteCommand().RaiseChanged();
-        Assert.Same(copy, Assert.Single(SceneState.stlObjects));
+        Assert.Equal(new[] { copy, second }, SceneState.stlObjects);
     });
 
     [Fact]
@@ -132,11 +136,20 @@ public class WindowJobTests
     [Fact]
     public void ArrayCopyToolAddsTheCopyOneSpacingBeside() => WithMainWindow(window =>
     {
-        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         new ArrayCopyTool().RaiseChanged();
         // Two copies in a row, 3 mm apart: the panel's defaults.
         Assert.IsType<ZalvaRa.NestingPanel>(window.maf()).TriggerSecondaryAction();
         Assert.Equal(2, SceneState.stlObjects.Count);
         Assert.Equal(new[] { 13f, 0f, 0f, 23f, 20f, 30f }, Box(SceneState.stlObjects[1]));
+    });
+
+    [Fact]
+    public void DeleteKeepsAPartWhoseMeshesAreOnlyPartlySelected() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        cube.GetMeshes().Add(new MeshModel(SkiaSharp.SKColors.Gray));
+        new DeleteCommand().RaiseChanged();
+        Assert.Same(cube, Assert.Single(SceneState.stlObjects));
     });
 }
