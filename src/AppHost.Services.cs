@@ -121,7 +121,9 @@ internal static partial class AppHost
     public static dynamic Viewport() => GetService(nameof(Viewport));
     public static dynamic Windows() => GetService(nameof(Windows));
     public static dynamic Worker => GetService(nameof(Worker));
-    public static dynamic ajpf => Dialogs2();
+    /// <summary>The service locator (ServiceLocator) that makes the GL view, file dialogs and scene nodes.</summary>
+    public static dynamic ajpf => serviceLocator;
+    private static readonly ServiceLocator serviceLocator = new ServiceLocator();
     public static ToolkitFactory ajpg => AppStartup.notifier as ToolkitFactory;
     public static dynamic ajpy() => GetService(nameof(ajpy));
     public static dynamic ajqa() => GetService(nameof(ajqa));

@@ -80,7 +80,7 @@ public partial class MainForm : Form, IItemCollection
         toolPanelsScroller.AutoSize = false;
         toolPanelsScroller.Controls.Add(toolPanelsLayout);
         toolPanelsHost.Controls.Add(toolPanelsScroller);
-        glView = (GlView)new ServiceLocator().GetControl(SettingsHelper.GetAntiAliasingSamples(AppSettings.vln()));
+        glView = (GlView)AppHost.ajpf.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.vln()));
         viewportPanel.Controls.Add(glView);
         glView.BringToFront();
         ResumeLayout();

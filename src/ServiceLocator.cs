@@ -3,7 +3,7 @@ using OpenTK.Graphics;
 /// <summary>
 /// Each call returns a new instance, so callers do not share state through the locator.
 /// </summary>
-public sealed class ServiceLocator : IServiceLocator
+public sealed partial class ServiceLocator : IServiceLocator
 {
 	public IColorMapper GetColorMapper()
 	{

@@ -1,0 +1,20 @@
+/// <summary>
+/// The locator's members under the names that AppHost.ajpf's callers use (with their argument names,
+/// which the dynamic calls pass by name).
+/// </summary>
+public sealed partial class ServiceLocator
+{
+	public ISceneNode __n015a69a70f1aebcacad00a7a(string path, bool syncInvoke) => OpenSceneFile(path, syncInvoke);
+
+	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
+	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();
+
+	public IColorMapper __n1a3cf21b33dc3af9a0f58bff() => GetColorMapper();
+
+	public Compositor __n96b7f4fee0d805829dea732a() => GetCompositor();
+
+	public IDocumentSession __n1eaf165c4ac090f711ff2060() => GetSettingsStore();
+
+	public IPrinterControl __n6aa9ff5cef853b07f9fab4ff(int samples) => GetControl(samples);
+}
