@@ -1,5 +1,6 @@
 // Stand-in for the resources behind LocalizedStrings, which are not in this source: the resource
-// manager reads src/LocalizedStrings.resx, shipped empty, so GetString answers null for every key.
+// manager reads src/LocalizedStrings.resx, shipped empty, so GetString answers each key with the key
+// itself (as the string-table stand-in does), and never with a made-up text.
 using System.Globalization;
 using System.Resources;
 
@@ -10,7 +11,14 @@ internal sealed partial class LocalizedStrings
     internal static CultureInfo resourceCulture;
 
     internal static ResourceManager GetResourceManager() =>
-        resourceManager ??= new ResourceManager("LocalizedStrings", typeof(LocalizedStrings).Assembly);
+        resourceManager ??= new KeyResourceManager();
 
     internal static ResourceManager qya() => GetResourceManager();
+
+    private sealed class KeyResourceManager : ResourceManager
+    {
+        public KeyResourceManager() : base("LocalizedStrings", typeof(LocalizedStrings).Assembly) { }
+
+        public override string GetString(string name, CultureInfo culture) => base.GetString(name, culture) ?? name;
+    }
 }

@@ -8,6 +8,9 @@ using System.Threading;
 using FCore.pelleria;
 using Xunit;
 
+// Mono loads assemblies for test classes that run side by side unreliably (the host crashed now and then): every class runs in turn.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 [CollectionDefinition(nameof(PrinterJobTests), DisableParallelization = true)]
 public class PrinterJobCollection
 {
