@@ -76,6 +76,8 @@ internal sealed class AutoSupportJob : BackgroundJob
         }
         if (groups.Count > 0 && !hasFailed)
         {
+            // The generator takes its floor from the scene slicer's first layer: the slicer plans the layers of these groups.
+            SceneState.GetSlicer().CreateZLayers(groups.Keys.ToList(), SceneState.GetPrintProfile());
             // The generator reports its end through the callback; it runs on this thread.
             generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
             generator.StartImmediate(analyze, place, build);

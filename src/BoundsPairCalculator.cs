@@ -4,12 +4,12 @@ using FCore.objects;
 internal sealed class BoundsPairCalculator : IMeshSplitter
 {
 	/// <summary>
-	/// Needs at least one child. Item1 holds the first child's bounds; Item2 also encloses every
+	/// Needs at least one mesh. Item1 holds the first mesh's bounds; Item2 also encloses every
 	/// mesh of the incompatible children.
 	/// </summary>
 	public Tuple<BoundingBox, BoundingBox> SplitMesh(RenderContext context)
 	{
-		BoundingBox primary = context.GetChildren()[0].ComputeBounds(default(Matrix4?));
+		BoundingBox primary = context.GetMeshes()[0].ComputeBounds(default(Matrix4?));
 		BoundingBox combined = primary.Clone();
 		foreach (ChildItem child in context.GetChildren())
 		{

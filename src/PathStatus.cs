@@ -7,9 +7,10 @@ public enum PathStatus
     force_support_to_model = 3,
     cant_move_up_support_bottom_the_closest_split = 4,
     no_support_to_structure = 5,
-    Base = 6,
-    Model = 7,
-    Support = 8,
+    // The kinds the path's Apply reads are the planner's outcomes under other names.
+    Base = still_strong_supporter,
+    Model = downward_support_safe,
+    Support = good_downward_support,
     Outline = 9,
     Oparea = 10,
 }

@@ -121,6 +121,8 @@ namespace FCore.pelleria
 			this.SId = Guid.NewGuid();
 			this.SMachineId = machine;
 			this.SName = "Lattice Default";
+			// The structure the profile's own getters read for Default (the generator builds no Default).
+			this.SupportStructureType = SupportStructureType.LatticeSplit;
 			Density = 100;
 			CriticalAngle = 30;
 			CreaseOffset = true;
