@@ -33,9 +33,10 @@ public sealed partial class BeamNode : IModelProvider
         SetSize(nodeSize);
         SetKind(segmentKind);
 
-        // Vertical cylinder, sphere and cylinder nodes share one branch: a sphere anchor gets a
+        // Every kind but cube, box and on-top-or-bottom (vertical cylinder, sphere, cylinder and the
+        // support roles: tip, joint, base, contact, foot...) shares one branch: a sphere anchor gets a
         // bbh mesh, any other anchor gets a blc built from both sizes and the length.
-        if (segmentKind == SegmentKind.CYLINDER_V || segmentKind == SegmentKind.SPHERE || segmentKind == SegmentKind.CYLINDER)
+        if (segmentKind != SegmentKind.CUBE && segmentKind != SegmentKind.BOX && segmentKind != SegmentKind.ON_TOP_OR_BOTTOM)
         {
             if (anchorKind == AnchorKind.SPHERE) SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
             else SetMesh(new blc(AppSettings.vln().NodeColor, origin, nodeSize, secondSize, length, true, true));
@@ -63,8 +64,6 @@ public sealed partial class BeamNode : IModelProvider
             SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
         }
 
-        // Runs for every kind, so a segment kind outside the handled branches leaves the mesh null
-        // and this line throws.
         GetMesh().snd.ApplyTool(segmentKind);
     }
 

@@ -88,4 +88,35 @@ public class SupportJobTests
             SceneState.SetPrintProfile(previousProfile);
         }
     }
+
+    [Fact]
+    public void SingleSupportPlacesTipJointAndFootUnderTheClickedPoint()
+    {
+        Machine previous = AppSettings.GetSelectedMachine();
+        UndoRedoHistory previousUndo = AppSettings.UndoStack;
+        var machine = new Machine(MachineType.DLP, "m");
+        AppSettings.SetSelectedMachine(machine);
+        AppSettings.SelectSupportProfile(machine.supportprofiles[0].SId);
+        AppSettings.UndoStack = new UndoRedoHistory();
+        try
+        {
+            RenderContext cube = ImportBox(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
+            // The single-support tool's click (SupportTool2.MakeLiveSettings) builds this support and pushes this command;
+            // the push's end step needs the project document and main window, so the command runs here by itself.
+            new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting)).Execute();
+
+            var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
+            FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+            Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Base }, support.Nodes().Select(n => n.GetKind()).ToArray());
+            Assert.Equal(10f + settings.TipContactDepth, support.Nodes()[0].Position().Z, 4);
+            Assert.Equal(10f - settings.TopBeamLength, support.Nodes()[1].Position().Z, 4);
+            Assert.Equal(settings.FootHeight / 2f, support.Nodes()[2].Position().Z, 4);
+            Assert.All(support.Nodes(), n => Assert.Equal(new[] { 5f, 5f }, new[] { n.Position().X, n.Position().Y }));
+        }
+        finally
+        {
+            AppSettings.SetSelectedMachine(previous);
+            AppSettings.UndoStack = previousUndo;
+        }
+    }
 }
