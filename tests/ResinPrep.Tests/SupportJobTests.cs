@@ -6,7 +6,7 @@ using FCore.pelleria;
 using Xunit;
 
 [Collection(nameof(PrinterJobTests))]
-public class SupportJobTests
+public class SupportJobTests : System.IDisposable
 {
     /// <summary>A GL device with no window: every call does nothing and gives zero, so the support meshes can be built without a context.</summary>
     private sealed class NoGl : System.Runtime.Remoting.Proxies.RealProxy
@@ -21,6 +21,13 @@ public class SupportJobTests
             return new System.Runtime.Remoting.Messaging.ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
         }
     }
+
+    private readonly Machine sceneMachine = SceneState.GetMachine(), appMachine = AppSettings.GetSelectedMachine();
+    private readonly PrintProfile sceneProfile = SceneState.GetPrintProfile();
+    private readonly UndoRedoHistory appUndo = AppSettings.UndoStack;
+    /// <summary>A machine with the program's default profiles, selected in both layers.</summary>
+    private readonly Machine machine = new Machine(MachineType.DLP, "m");
+    private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
     public SupportJobTests()
     {
@@ -41,8 +48,21 @@ public class SupportJobTests
                 AppStartup.SetThemeManager((GlApi)new NoGl().GetTransparentProxy());
             Drawing2.Initialize();
         }
-        if (SceneState.GetMachine() == null)
-            SceneState.SetMachine(new Machine());
+        SceneState.SetMachine(machine);
+        SceneState.SetPrintProfile(machine.printprofiles[0]);
+        SceneState.RefreshSlicing();
+        SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
+        AppSettings.SetSelectedMachine(machine);
+        AppSettings.SelectSupportProfile(machine.supportprofiles[0].SId);
+        AppSettings.UndoStack = new UndoRedoHistory();
+    }
+
+    public void Dispose()
+    {
+        SceneState.SetMachine(sceneMachine);
+        SceneState.SetPrintProfile(sceneProfile);
+        AppSettings.SetSelectedMachine(appMachine);
+        AppSettings.UndoStack = appUndo;
     }
 
     private static RenderContext ImportBox(float[] min, float[] max)
@@ -56,67 +76,83 @@ public class SupportJobTests
         return importer.importedObjects.Single();
     }
 
+    private static void AssertAt(float x, float y, float z, Vector3 position) =>
+        Assert.Equal(new[] { x, y, z }, new[] { position.X, position.Y, position.Z }.Select(v => (float)System.Math.Round(v, 3)).ToArray());
+
     [Fact]
     public void AutoSupportJobSupportsTheUndersideOfARaisedCubeFromThePlate()
     {
-        Machine previous = SceneState.GetMachine();
-        PrintProfile previousProfile = SceneState.GetPrintProfile();
-        var machine = new Machine(MachineType.DLP, "m");
-        SceneState.SetMachine(machine);
-        SceneState.SetPrintProfile(machine.printprofiles[0]);
-        SceneState.RefreshSlicing();
-        SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
-        try
-        {
-            RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
-            machine.supportprofiles[0].PointSampling = PointSampling.Grid;
-            bool? failed = null;
-            new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        machine.supportprofiles[0].PointSampling = PointSampling.Grid;
+        bool? failed = null;
+        new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
 
-            Assert.False(failed);
-            Assert.Equal(8f, cube.GetPrimaryBox().GetMin().Z, 3);
-            Mesh lattice = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren());
-            Assert.Equal(0f, lattice.ComputeBounds(null).Min.Z, 3);
-            Assert.Equal(8f, lattice.ComputeBounds(null).Max.Z, 3);
-            var tips = lattice.GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f).GroupBy(v => ((int)(v.X / 2f), (int)(v.Y / 2f))).ToList();
-            Assert.Equal(25, tips.Count);
-            Assert.All(tips, t => Assert.Equal(new[] { 2 * t.Key.Item1 + 1.0, 2 * t.Key.Item2 + 1.0 }, new[] { Math.Round(t.Average(v => v.X), 2), Math.Round(t.Average(v => v.Y), 2) }));
-        }
-        finally
-        {
-            SceneState.SetMachine(previous);
-            SceneState.SetPrintProfile(previousProfile);
-        }
+        Assert.False(failed);
+        Assert.Equal(8f, cube.GetPrimaryBox().GetMin().Z, 3);
+        Mesh lattice = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren());
+        Assert.Equal(0f, lattice.ComputeBounds(null).Min.Z, 3);
+        Assert.Equal(8f, lattice.ComputeBounds(null).Max.Z, 3);
+        var tips = lattice.GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f).GroupBy(v => ((int)(v.X / 2f), (int)(v.Y / 2f))).ToList();
+        Assert.Equal(25, tips.Count);
+        Assert.All(tips, t => Assert.Equal(new[] { 2 * t.Key.Item1 + 1.0, 2 * t.Key.Item2 + 1.0 }, new[] { System.Math.Round(t.Average(v => v.X), 2), System.Math.Round(t.Average(v => v.Y), 2) }));
     }
 
     [Fact]
     public void SingleSupportPlacesTipJointAndFootUnderTheClickedPoint()
     {
-        Machine previous = AppSettings.GetSelectedMachine();
-        UndoRedoHistory previousUndo = AppSettings.UndoStack;
-        var machine = new Machine(MachineType.DLP, "m");
-        AppSettings.SetSelectedMachine(machine);
-        AppSettings.SelectSupportProfile(machine.supportprofiles[0].SId);
-        AppSettings.UndoStack = new UndoRedoHistory();
-        try
-        {
-            RenderContext cube = ImportBox(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
-            // The single-support tool's click (SupportTool2.MakeLiveSettings) builds this support and pushes this command;
-            // the push's end step needs the project document and main window, so the command runs here by itself.
-            new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting)).Execute();
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
+        // The single-support tool's click (SupportTool2.MakeLiveSettings) builds this support and pushes this command;
+        // the push's end step needs the project document and main window, so the command runs here by itself.
+        new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), Down, true, AppSettings.GetSupportProfile().SupportSingleSetting)).Execute();
 
-            var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
-            FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
-            Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Base }, support.Nodes().Select(n => n.GetKind()).ToArray());
-            Assert.Equal(10f + settings.TipContactDepth, support.Nodes()[0].Position().Z, 4);
-            Assert.Equal(10f - settings.TopBeamLength, support.Nodes()[1].Position().Z, 4);
-            Assert.Equal(settings.FootHeight / 2f, support.Nodes()[2].Position().Z, 4);
-            Assert.All(support.Nodes(), n => Assert.Equal(new[] { 5f, 5f }, new[] { n.Position().X, n.Position().Y }));
-        }
-        finally
-        {
-            AppSettings.SetSelectedMachine(previous);
-            AppSettings.UndoStack = previousUndo;
-        }
+        var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
+        FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+        Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Base }, support.Nodes().Select(n => n.GetKind()).ToArray());
+        AssertAt(5f, 5f, 10f + settings.TipContactDepth, support.Nodes()[0].Position());
+        AssertAt(5f, 5f, 10f - settings.TopBeamLength, support.Nodes()[1].Position());
+        AssertAt(5f, 5f, settings.FootHeight / 2f, support.Nodes()[2].Position());
+    }
+
+    [Fact]
+    public void TreeSupportJoinsTwoPicksThroughTheirJunctionsToOneFoot()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var tree = new SupportTreeBuilder("tree", cube, AppSettings.GetSupportProfile().SupportTreeSetting, new List<Vector3> { new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f) }, new List<Vector3> { Down, Down });
+        new ModelCommand(cube, tree).Execute();
+
+        FSupportTreeSettings s = machine.supportprofiles[0].SupportTreeSetting;
+        // The lowest tip (20) is below the full tree height, so both gaps shrink by 20 / that height.
+        float rate = 20f / (s.DistanceObject + s.DistanceJunction + 4 * s.FootHeight);
+        Assert.Same(tree, Assert.Single(cube.GetChildren()));
+        Assert.Equal(6, tree.Nodes().Count);
+        Assert.Equal(5, tree.Segments().Count);
+        var tips = tree.Nodes().Where(n => n.GetKind() == SegmentKind.SupportTreeSp).ToList();
+        AssertAt(3f, 5f, 20f + s.TipContactDepth, tips[0].Position());
+        AssertAt(7f, 5f, 20f + s.TipContactDepth, tips[1].Position());
+        AssertAt(3f, 5f, (float)System.Math.Round(20f - rate * s.DistanceObject, 3), tree.Nodes().First(n => n.GetKind() == SegmentKind.SupportTreeJ).Position());
+        AssertAt(5f, 5f, (float)System.Math.Round(20f - rate * (s.DistanceObject + s.DistanceJunction), 3), tree.Nodes().Single(n => n.GetKind() == SegmentKind.SupportTreeBranch).Position());
+        AssertAt(5f, 5f, s.FootHeight / 2f, tree.Nodes().Single(n => n.GetKind() == SegmentKind.SupportTreeUe).Position());
+    }
+
+    [Fact]
+    public void LatticeSupportStandsFourGridPostsOnConeFeetUnderOnePick()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var lattice = new SupportLatticeBuilder("lattice", new List<Vector3> { new Vector3(5f, 5f, 20f) }, new List<Vector3> { Down }, cube, AppSettings.GetSupportProfile().SupportLatticeSetting);
+        new ModelCommand(cube, lattice).Execute();
+
+        FSupportLatticeSettings s = machine.supportprofiles[0].SupportLatticeSetting;
+        Assert.Same(lattice, Assert.Single(cube.GetChildren()));
+        AssertAt(5f, 5f, 20f + s.TipContactDepth, lattice.Nodes()[0].Position());
+        AssertAt(5f, 5f, 20f + s.TipContactDepth - 6 * s.DiameterTop, lattice.Nodes()[1].Position());
+        // Grid columns within one step of the pick (x, y in 0 and GridSize), at the level two steps below the tip.
+        var posts = lattice.Nodes().Where(n => n.GetKind() == SegmentKind.Other).Skip(1).Select(n => n.Position()).ToList();
+        var feet = lattice.Nodes().Where(n => n.GetKind() == SegmentKind.Cone).Select(n => n.Position()).ToList();
+        Assert.Equal(4, posts.Count);
+        Assert.Equal(4, feet.Count);
+        Assert.All(posts, p => Assert.Equal(s.GridSizeZ, p.Z, 3));
+        Assert.All(feet, p => Assert.Equal(s.FootHeight / 2f, p.Z, 3));
+        Assert.Equal(new[] { 0f, s.GridSizeX }, posts.Select(p => p.X).Distinct().OrderBy(x => x).ToArray());
+        Assert.Equal(posts.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray(), feet.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray());
     }
 }
