@@ -155,4 +155,20 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(new[] { 0f, s.GridSizeX }, posts.Select(p => p.X).Distinct().OrderBy(x => x).ToArray());
         Assert.Equal(posts.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray(), feet.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray());
     }
+
+    [Fact]
+    public void CrossSupportGivesEachPickATipJointAndFootOnThePlate()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var settings = (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
+        var cross = new SupportCrossBuilder(cube, new List<Vector3> { new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f) }, new List<Vector3> { Down, Down }, true, settings);
+        new ModelCommand(cube, cross).Execute();
+
+        Assert.Same(cross, Assert.Single(cube.GetChildren()));
+        Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Foot, SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Foot }, cross.Nodes().Select(n => n.GetKind()).ToArray());
+        Assert.Equal(4, cross.Segments().Count);
+        AssertAt(7f, 5f, 20f + settings.TipContactDepth, cross.Nodes()[3].Position());
+        AssertAt(7f, 5f, 20f - 2f * settings.Thickness, cross.Nodes()[4].Position());
+        AssertAt(7f, 5f, 0f, cross.Nodes()[5].Position());
+    }
 }
