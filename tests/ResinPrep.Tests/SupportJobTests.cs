@@ -171,4 +171,40 @@ public class SupportJobTests : System.IDisposable
         AssertAt(7f, 5f, 20f - 2f * settings.Thickness, cross.Nodes()[4].Position());
         AssertAt(7f, 5f, 0f, cross.Nodes()[5].Position());
     }
+
+    [Fact]
+    public void MagicsThinSupportFileIsAttachedToTheModelItsNameNames()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "magics-" + Path.GetRandomFileName());
+        Directory.CreateDirectory(folder);
+        string model = Path.Combine(folder, "part_1.stl"), support = Path.Combine(folder, "part_s_1.stl");
+        File.Move(BinaryStlBox.Write(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }), model);
+        File.Move(BinaryStlBox.Write(new[] { 4f, 4f, 0f }, new[] { 6f, 6f, 5f }), support);
+        var part = new ModelStlImporter(null, null, model);
+        part.Run(true);
+        RenderContext parent = part.importedObjects.Single();
+        AppSettings.vfo.Add(parent);
+        try
+        {
+            // The open step of the thin-support import (FileWorkflow.OpenFile with the command's suffix and thickness);
+            // its queue goes to the undo history, whose end step needs the project document and main window, so it runs here.
+            var importer = new ModelStlImporter(null, null, support, "_s", 1f) { skipPlacement = true };
+            importer.Run(true);
+            importer.FinishImport();
+            importer.QueueImportedObject(importer.importedObjects.Single());
+            importer.commandQueue.Execute();
+
+            ChildItem attached = Assert.Single(parent.GetChildren());
+            Assert.Equal("part_s_1.stl", attached.Name);
+            Mesh mesh = Assert.Single(attached.GetChildren());
+            Assert.Equal(12, mesh.GetTriangles().Length);
+            Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 5f }, new[] { mesh.spe().Min.X, mesh.spe().Min.Y, mesh.spe().Min.Z, mesh.spe().Max.X, mesh.spe().Max.Y, mesh.spe().Max.Z });
+        }
+        finally
+        {
+            AppSettings.vfo.Remove(parent);
+            Directory.Delete(folder, true);
+        }
+    }
 }
+
