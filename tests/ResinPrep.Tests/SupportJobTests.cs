@@ -98,6 +98,30 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
+    public void PowerLatticeRunWithoutALicenceBuildsSplitScaffoldingInstead()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PointSampling = PointSampling.Grid;
+        var controller = AppStartup.GetAppController();
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        bool? failed = null;
+        try
+        {
+            Assert.False(PowerLatticeCommand.HasLicense());
+            new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, profile, true).fvk(true, true, true);
+        }
+        finally
+        {
+            AppStartup.SetAppController(controller);
+        }
+
+        Assert.False(failed);
+        Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
+        Assert.Equal(25 * 17, Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Count(v => System.Math.Abs(v.Z - 8f) < 1e-3f));
+    }
+
+    [Fact]
     public void SingleSupportPlacesTipJointAndFootUnderTheClickedPoint()
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
