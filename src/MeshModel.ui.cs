@@ -4,13 +4,14 @@ using SkiaSharp;
 /// <summary>Mesh steps the line editor panel uses: building from faces, merging and open-edge contours.</summary>
 public partial class MeshModel
 {
-    /// <summary>A new mesh of the given colour made of the faces (shared corners are joined).</summary>
+    /// <summary>A new mesh of the given colour made of the faces (shared corners are joined, the triangles linked to their neighbours as SetMesh links them).</summary>
     public MeshModel(SKColor color, List<Triangle6> faces) : this(color)
     {
         SetVertices(new Vector33[0]);
         SetTriangles(new Triangle2[0]);
         AddFaces(faces);
         EnsureAdjacency();
+        RelinkTriangles();
         RecalcBounds();
     }
 

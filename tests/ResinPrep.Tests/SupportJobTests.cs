@@ -92,9 +92,11 @@ public class SupportJobTests : System.IDisposable
         Mesh lattice = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren());
         Assert.Equal(0f, lattice.ComputeBounds(null).Min.Z, 3);
         Assert.Equal(8f, lattice.ComputeBounds(null).Max.Z, 3);
-        var tips = lattice.GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f).GroupBy(v => ((int)(v.X / 2f), (int)(v.Y / 2f))).ToList();
-        Assert.Equal(25, tips.Count);
-        Assert.All(tips, t => Assert.Equal(new[] { 2 * t.Key.Item1 + 1.0, 2 * t.Key.Item2 + 1.0 }, new[] { System.Math.Round(t.Average(v => v.X), 2), System.Math.Round(t.Average(v => v.Y), 2) }));
+        // One tip per contact: the 5 x 5 grid of the underside (odd coordinates) and the crease points every 2 along its rim.
+        var tips = lattice.GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f).Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
+        Assert.Equal(45, tips.Count);
+        Assert.Equal(25, tips.Count(t => t.Item1 % 2 == 1 && t.Item2 % 2 == 1));
+        Assert.All(tips.Where(t => t.Item1 % 2 == 0 || t.Item2 % 2 == 0), t => Assert.True(t.Item1 % 10 == 0 || t.Item2 % 10 == 0));
     }
 
     [Fact]
@@ -118,7 +120,7 @@ public class SupportJobTests : System.IDisposable
 
         Assert.False(failed);
         Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
-        Assert.Equal(25 * 17, Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Count(v => System.Math.Abs(v.Z - 8f) < 1e-3f));
+        Assert.Equal(45 * 17, Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Count(v => System.Math.Abs(v.Z - 8f) < 1e-3f));
     }
 
     [Fact]
@@ -230,5 +232,58 @@ public class SupportJobTests : System.IDisposable
             Directory.Delete(folder, true);
         }
     }
-}
 
+    /// <summary>A 10 x 10 x 0.2 plate tilted about X by the angle, its lowest corner 10 above the plate, as a scene part.</summary>
+    private static ObjectGroup TiltedPlate(double degrees)
+    {
+        double a = degrees * System.Math.PI / 180;
+        Vector3[] corners = BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 0.2f })
+            .Select(c => new Vector3(c[0], (float)(c[1] * System.Math.Cos(a) - c[2] * System.Math.Sin(a)), (float)(c[1] * System.Math.Sin(a) + c[2] * System.Math.Cos(a)))).ToArray();
+        float lowest = corners.Min(c => c.Z);
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(corners.Select(c => new Vector3(c.X, c.Y, c.Z - lowest + 10f)).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.ylp(0, 0, false);
+        var part = new ObjectGroup("plate");
+        part.GetMeshes().Add(mesh);
+        part.SetPrimaryBounds(new BoundingBox2(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax()));
+        part.SetSecondaryBounds(new BoundingBox2(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax()));
+        return part;
+    }
+
+    /// <summary>Runs the support generator's analysis and placement (the support command's first two passes) on the part where it is.</summary>
+    private ObjectGroup Analyse(ObjectGroup part)
+    {
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PlaceAboveBase = false;
+        profile.PointSampling = PointSampling.Grid;
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { part }, SceneState.GetPrintProfile());
+        new SupportGenerator(null, null, new List<ObjectGroup> { part }, profile).StartImmediate(true, true, false);
+        return part;
+    }
+
+    [Fact]
+    public void UndersidesSteeperThanTheCriticalAngleAreCriticalUpToTheNonCriticalAngleNonCriticalAndSteeperOnesUnsupported()
+    {
+        // Profile angles 30 and 60 from the horizontal: an underside tilted 20 is critical, 50 non-critical, 80 needs no surface support.
+        bool[][] surfaces = new[] { 20.0, 50, 80 }.Select(angle => Analyse(TiltedPlate(angle)).arge.GetOperations().OfType<PointFillElement>().Select(p => p.IsActive()).ToArray()).ToArray();
+
+        Assert.Equal(new[] { new[] { true }, new[] { false }, new bool[0] }, surfaces);
+    }
+
+    [Fact]
+    public void ContactsCloserThanATipDiameterKeepOnlyOne()
+    {
+        List<Node> nodes = Analyse(TiltedPlate(0)).arge.GetObjects();
+        float tip = machine.supportprofiles[0].SupportLatticeSplitSetting.DiameterTop;
+
+        List<Node> kept = nodes.Where(n => n.IsValid).ToList();
+        // The surface grid and the rim's crease points: 5 of them fall within a tip diameter of another and are dropped.
+        Assert.Equal(new[] { 50, 45 }, new[] { nodes.Count, kept.Count });
+        Assert.All(nodes, n => Assert.Equal(10f, n.Position.Z, 3));
+        Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Equal(ColorIndex.TooClose, n.ColorCode));
+        Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Contains(kept, k => (k.Position - n.Position).Length() < tip));
+        Assert.All(kept, k => Assert.DoesNotContain(kept, o => o != k && (o.Position - k.Position).Length() < tip));
+    }
+}
