@@ -108,6 +108,12 @@ internal sealed class AutoSupportJob : BackgroundJob
             }
             group.GetMeshes().Add(new MeshModel(mesh.GetColor(), faces));
         }
+        // The model's support or no-support region (its first mesh's faces, kept in order above) masks the group's contacts.
+        if (model.apyk?.GetPlan() != null)
+        {
+            group.SupportParams = new SupportObjectSet();
+            group.SupportParams.SetSupportSettings(new SupportSurface(model.apyk.GetPlan().IsSupport(), model.apyk.GetPlan().GetItemName(), model.apyk.GetPlan().GetFaceIndices(), group));
+        }
         BoundingBox box = model.GetPrimaryBox();
         group.SetPrimaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));
         group.SetSecondaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));

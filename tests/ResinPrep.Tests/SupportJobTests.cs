@@ -100,6 +100,22 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
+    public void AutoSupportJobLeavesTheModelsNoSupportZoneUnsupported()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        machine.supportprofiles[0].PointSampling = PointSampling.Grid;
+        // The no-support zone command's step (NoSupportZoneCommand.GenerateNoSupportZones) for face 0: the underside's half below y = x (its points on the diagonal are sampled from face 1).
+        cube.apyk = new SupportData();
+        new SupportPlanChange(cube, new SupportPlan(false, "zone", new List<int> { 0 }, cube)).Start();
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+
+        var tips = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f)
+            .Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
+        Assert.NotEmpty(tips);
+        Assert.All(tips, t => Assert.True(t.Item2 >= t.Item1));
+    }
+
+    [Fact]
     public void PowerLatticeRunWithoutALicenceBuildsSplitScaffoldingInstead()
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
@@ -285,5 +301,22 @@ public class SupportJobTests : System.IDisposable
         Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Equal(ColorIndex.TooClose, n.ColorCode));
         Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Contains(kept, k => (k.Position - n.Position).Length() < tip));
         Assert.All(kept, k => Assert.DoesNotContain(kept, o => o != k && (o.Position - k.Position).Length() < tip));
+    }
+
+    [Fact]
+    public void ContactsOutsideASupportRegionOrInsideANoSupportRegionAreMasked()
+    {
+        foreach (bool supportRegion in new[] { false, true })
+        {
+            // The region commands' apply step: the marked faces (here face 0, half the underside) become the part's support surface.
+            ObjectGroup part = TiltedPlate(0);
+            part.SupportParams = new SupportObjectSet();
+            SceneState.undoHistory.mdn(new SettingsBinding(part, new SupportSurface(supportRegion, "region", new List<int> { 0 }, part)), false);
+            List<Node> nodes = Analyse(part).arge.GetObjects();
+
+            Assert.Contains(nodes, n => n.ColorCode == ColorIndex.Masked);
+            Assert.Contains(nodes, n => n.IsValid);
+            Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
+        }
     }
 }
