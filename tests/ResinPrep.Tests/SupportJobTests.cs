@@ -319,4 +319,19 @@ public class SupportJobTests : System.IDisposable
             Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
         }
     }
+
+    [Fact]
+    public void AutoSupportJobWithBasePlateFeetLaysAPlateUnderTheModel()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.SupportFootType = SupportFootType.BasePlate;
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+
+        Assert.Equal(2, cube.GetChildren().Count);
+        BoundingBox plate = Assert.Single(cube.GetChildren()[1].GetChildren()).ComputeBounds(null);
+        float grow = profile.SupportBasePlateSetting.Offset;
+        Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 10f + grow, profile.SupportBasePlateSetting.Height },
+            new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
+    }
 }
