@@ -25,6 +25,7 @@ public class SupportJobTests : System.IDisposable
     private readonly Machine sceneMachine = SceneState.GetMachine(), appMachine = AppSettings.GetSelectedMachine();
     private readonly PrintProfile sceneProfile = SceneState.GetPrintProfile();
     private readonly UndoRedoHistory appUndo = AppSettings.UndoStack;
+    private readonly ProfileRegistry sceneUndo = SceneState.undoHistory;
     /// <summary>A machine with the program's default profiles, selected in both layers.</summary>
     private readonly Machine machine = new Machine(MachineType.DLP, "m");
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
@@ -41,7 +42,7 @@ public class SupportJobTests : System.IDisposable
             AppStartup.SetErrorLogger(new bct());
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
-        SceneState.undoHistory ??= new ProfileRegistry();
+        SceneState.undoHistory = new ProfileRegistry();
         if (Drawing2.Cone == null)
         {
             if (AppStartup.GetThemeManager() == null)
@@ -63,6 +64,7 @@ public class SupportJobTests : System.IDisposable
         SceneState.SetPrintProfile(sceneProfile);
         AppSettings.SetSelectedMachine(appMachine);
         AppSettings.UndoStack = appUndo;
+        SceneState.undoHistory = sceneUndo;
     }
 
     private static RenderContext ImportBox(float[] min, float[] max)
@@ -333,5 +335,36 @@ public class SupportJobTests : System.IDisposable
         float grow = profile.SupportBasePlateSetting.Offset;
         Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 10f + grow, profile.SupportBasePlateSetting.Height },
             new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
+    }
+
+    [Fact]
+    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep()
+    {
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
+        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+        importer.Start2(true);
+        File.Delete(stl);
+        importer.ProcessImports();
+        ObjectGroup part = importer.Objects.Single();
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        try
+        {
+            // The single-support tool's click (AddSingleSupportCommand) on the part's underside.
+            new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+
+            var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+            FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+            Assert.Equal(3, lattice.GetNodes().Count);
+            Assert.Equal(2, lattice.GetBeams().Count);
+            AssertAt(5f, 5f, 10f, lattice.GetNodes()[0].Position);
+            AssertAt(5f, 5f, 10f - settings.TopBeamLength, lattice.GetNodes()[1].Position);
+            AssertAt(5f, 5f, settings.FootHeight / 2f, lattice.GetNodes()[2].Position);
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(part.GetChildren());
+        }
+        finally
+        {
+            SceneState.stlObjects.Remove(part);
+        }
     }
 }
