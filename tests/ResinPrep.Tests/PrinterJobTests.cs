@@ -161,4 +161,235 @@ public class PrinterJobTests
             SceneState.SetMachine(before);
         }
     }
+
+    private static string JobFile(string name, int size)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "resinprep-job-" + Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i * 7)).ToArray());
+        return path;
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task ChiTuBoxHttpPostSendsTheJobFile()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorParam1 = "upload" });
+        string job = JobFile("cube.ctb", 3000);
+        try
+        {
+            DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.ChiTuBox);
+            // The path separator is a hidden-string number: the address ends with it, so the port stays a port.
+            OperationResult<bool> connected = await connector.ConnectAsync("127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870));
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            OperationResult<bool> sent = await connector.SendFileAsync(null, job, "cube", null);
+
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.ctb"]);
+            Assert.EndsWith("upload: cube.ctb (3000 bytes)", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task SdcpUploadSendsTheJobInMegabyteChunks()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        string job = JobFile("cube.ctb", 2100000);
+        try
+        {
+            var client = (PrinterClient)DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
+            // The WebSocket address is two hidden strings around the IP: no URI with the stand-in table.
+            // The connect keeps the printer address first; the upload goes there over HTTP.
+            await Assert.ThrowsAsync<UriFormatException>(() => client.ConnectAsync("127.0.0.1"));
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, null);
+
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["/local/cube.ctb"]);
+            Assert.Equal(new[] { "0 length 1000000", "1000000 length 1000000", "2000000 length 100000" },
+                printer.Received.Where(r => r.StartsWith("upload chunk")).Select(r => r.Split(new[] { " offset " }, 0)[1].Replace(" of 2100000", "")));
+            Assert.Equal(EncodedStringTable.LookupString(-2032432229), sent.GetError()); // file list refresh needs the WebSocket
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaConnectUploadsRegistersAndResets()
+    {
+        using var printer = new EvreViaPrinterStandIn(FreeTcpPort(), FreeUdpPort());
+        printer.Start();
+        string job = JobFile("cube.bin", 5000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+            // The paths are hidden-string numbers, so the address ends with a separator they can follow.
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            Assert.Equal(EvreViaPrinterStandIn.Serial, client.GetStatus().SerialNumber);
+            Assert.Equal(new[] { "1", "2" }, client.GetPrintProfiles().Select(p => p.Id));
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, "2");
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.bin"]);
+            Assert.True((await client.ResetAsync()).IsSuccess());
+            Assert.Equal(new[] { "profiles", "register cube.bin (5000 bytes) in profile 2", "reset" },
+                printer.Received.Where(r => !r.Contains("upload") && !r.Contains("device info") && !r.StartsWith("GET")));
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task MiiCraftUploadsStartsAndStopsAJob()
+    {
+        using var printer = new MiiCraftPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        string name = "cube" + EncodedStringTable.LookupString(-2032433908);
+        string job = JobFile(name, 4000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.YoungOptics_Miicraft);
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, null);
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files[name]);
+            Assert.Equal(new[] { name }, client.GetWarnings());
+            Assert.Equal("MC-STANDIN-0001", client.GetStatus().SerialNumber);
+
+            Assert.True((await client.UploadAsync(null)).IsSuccess());
+            Assert.Equal(FMiiCraftState.Printing, printer.State);
+            Assert.True(client.IsReadyState());
+            Assert.True((await client.PauseAsync()).IsSuccess());
+            Assert.Equal(FMiiCraftState.Idle, printer.State);
+            Assert.False(client.IsReadyState());
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task NanoDlpConnectReadsProfilesAndUploadsTheJob()
+    {
+        using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        string job = JobFile("cube.zip", 6000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.NanoDLP);
+            OperationResult<bool> connected = await client.ConnectAsync("127.0.0.1:" + printer.Port + "/");
+            Assert.True(connected.IsSuccess(), connected.GetError());
+            Assert.Equal(new[] { "1", "2" }, client.GetPrintProfiles().Select(p => p.Id));
+
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, "2");
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.zip"]);
+            Assert.Equal("upload cube.zip (6000 bytes, part " + EncodedStringTable.LookupString(-2032431769) + " file cube.zip) for 2", printer.Received.Last());
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public void HttpUploadCommandPostsTheSliceToTheMachineUploadUrl()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "file");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs" });
+        AppStartup.dialogFactory = new DefaultFactory();
+        string job = JobFile("cube.cws", 2500);
+        try
+        {
+            new HttpUploadCommand().UploadSlice(job);
+
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 5000));
+            Assert.Equal("POST /jobs: cube.cws (2500 bytes)", Assert.Single(printer.Received));
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.cws"]);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            AppStartup.dialogFactory = dialogs;
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task ChiTuBoxPostUsesTheMachineFieldNamesForFileAndComment()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "job");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorParam2 = "job", DeviceConnectorParam3 = "title" });
+        string job = JobFile("cube.ctb", 100);
+        try
+        {
+            DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.ChiTuBox);
+            Assert.True((await connector.ConnectAsync(printer.Address)).IsSuccess());
+            OperationResult<bool> sent = await connector.SendFileAsync(null, job, "Cube job", null);
+
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            Assert.EndsWith(": cube.ctb (100 bytes), title=Cube job", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaStatusReadsPrintingAsReadyWithProgressAsLayer()
+    {
+        using var printer = new EvreViaPrinterStandIn(FreeTcpPort(), FreeUdpPort());
+        printer.Start();
+        DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+        Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+        Assert.False(client.IsReadyState());
+
+        printer.StartPrinting();
+        Assert.True((await client.FetchStatusAsync()).IsSuccess());
+
+        Assert.True(client.IsReadyState());
+        Assert.Equal(1, client.GetStatus().CurrentLayer);
+        Assert.Equal(100, client.GetStatus().TotalLayers);
+        Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task MiiCraftPauseMarksBusyAndResumeClearsIt()
+    {
+        using var printer = new MiiCraftPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.DentaMileDeskMC5_Connector);
+        Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+        Assert.Equal(SkiaSharp.SKColors.SkyBlue, client.GetStatusColor());
+
+        Assert.True((await client.ResumeAsync()).IsSuccess());
+        Assert.Equal(FMiiCraftState.Pause, printer.State);
+        Assert.Equal(SkiaSharp.SKColors.Orange, client.GetStatusColor());
+        Assert.False((await client.ResumeAsync()).IsSuccess());
+
+        Assert.True((await client.StartPrintAsync()).IsSuccess());
+        Assert.Equal(FMiiCraftState.Printing, printer.State);
+        Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
+    }
 }

@@ -7,6 +7,7 @@ using FCore.objects;
 using FCore.pelleria;
 using Xunit;
 
+[Collection(nameof(PrinterJobTests))]
 public class SliceJobTests
 {
     private static ObjectGroup ImportCube(float size)
@@ -21,7 +22,7 @@ public class SliceJobTests
         return importer.Objects.Single();
     }
 
-    private static List<BuildLayer> SliceCube(float size, int layerMicrons)
+    internal static List<BuildLayer> SliceCube(float size, int layerMicrons)
     {
         ObjectGroup cube = ImportCube(size);
         var profile = new PrintProfile { LayerThickness = layerMicrons };
