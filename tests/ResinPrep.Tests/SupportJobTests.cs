@@ -337,20 +337,21 @@ public class SupportJobTests : System.IDisposable
             new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
     }
 
+    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside.</summary>
+    private static ObjectGroup AddPartWithASingleSupport()
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        return part;
+    }
+
     [Fact]
     public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep()
     {
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
-        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
-        importer.Start2(true);
-        File.Delete(stl);
-        importer.ProcessImports();
-        ObjectGroup part = importer.Objects.Single();
-        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        ObjectGroup part = AddPartWithASingleSupport();
         try
         {
-            // The single-support tool's click (AddSingleSupportCommand) on the part's underside.
-            new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
 
             var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
             FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
@@ -364,6 +365,34 @@ public class SupportJobTests : System.IDisposable
         }
         finally
         {
+            SceneState.stlObjects.Remove(part);
+        }
+    }
+
+    [Fact]
+    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack()
+    {
+        ObjectGroup part = AddPartWithASingleSupport();
+        bool console = AppStartup.consoleMode;
+        TextReader input = System.Console.In;
+        try
+        {
+            AttachedObjectGroup support = Assert.Single(part.GetChildren());
+            part.atpr = true;
+            AppStartup.consoleMode = true;
+            System.Console.SetIn(new StringReader("n\ny\n"));
+            new DeleteSupportsCommand().Refresh();
+            Assert.Same(support, Assert.Single(part.GetChildren()));
+
+            new DeleteSupportsCommand().Refresh();
+            Assert.Empty(part.GetChildren());
+            new UndoCommand().Run(new string[0]);
+            Assert.Same(support, Assert.Single(part.GetChildren()));
+        }
+        finally
+        {
+            System.Console.SetIn(input);
+            AppStartup.consoleMode = console;
             SceneState.stlObjects.Remove(part);
         }
     }
