@@ -282,7 +282,7 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
-    public void UndersidesSteeperThanTheCriticalAngleAreCriticalUpToTheNonCriticalAngleNonCriticalAndSteeperOnesUnsupported()
+    public void UndersidesTiltedLessThanTheCriticalAngleAreCriticalUpToTheNonCriticalAngleNonCriticalAndSteeperOnesGetNoSurfaceSupport()
     {
         // Profile angles 30 and 60 from the horizontal: an underside tilted 20 is critical, 50 non-critical, 80 needs no surface support.
         bool[][] surfaces = new[] { 20.0, 50, 80 }.Select(angle => Analyse(TiltedPlate(angle)).arge.GetOperations().OfType<PointFillElement>().Select(p => p.IsActive()).ToArray()).ToArray();
