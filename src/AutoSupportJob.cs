@@ -76,6 +76,8 @@ internal sealed class AutoSupportJob : BackgroundJob
         }
         if (groups.Count > 0 && !hasFailed)
         {
+            // The generator takes its floor from the scene slicer's first layer: the slicer plans the layers of these groups.
+            SceneState.GetSlicer().CreateZLayers(groups.Keys.ToList(), SceneState.GetPrintProfile());
             // The generator reports its end through the callback; it runs on this thread.
             generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
             generator.StartImmediate(analyze, place, build);
@@ -105,6 +107,12 @@ internal sealed class AutoSupportJob : BackgroundJob
                 faces.Add(mesh.CreateTriangle(i, Guid.Empty));
             }
             group.GetMeshes().Add(new MeshModel(mesh.GetColor(), faces));
+        }
+        // The model's support or no-support region (its first mesh's faces, kept in order above) masks the group's contacts.
+        if (model.apyk?.GetPlan() != null)
+        {
+            group.SupportParams = new SupportObjectSet();
+            group.SupportParams.SetSupportSettings(new SupportSurface(model.apyk.GetPlan().IsSupport(), model.apyk.GetPlan().GetItemName(), model.apyk.GetPlan().GetFaceIndices(), group));
         }
         BoundingBox box = model.GetPrimaryBox();
         group.SetPrimaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));

@@ -1,0 +1,399 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class SupportJobTests : System.IDisposable
+{
+    /// <summary>A GL device with no window: every call does nothing and gives zero, so the support meshes can be built without a context.</summary>
+    private sealed class NoGl : System.Runtime.Remoting.Proxies.RealProxy
+    {
+        public NoGl() : base(typeof(GlApi)) { }
+
+        public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+        {
+            var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+            System.Type type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+            object result = type != typeof(void) && type.IsValueType ? System.Activator.CreateInstance(type) : null;
+            return new System.Runtime.Remoting.Messaging.ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
+        }
+    }
+
+    private readonly Machine sceneMachine = SceneState.GetMachine(), appMachine = AppSettings.GetSelectedMachine();
+    private readonly PrintProfile sceneProfile = SceneState.GetPrintProfile();
+    private readonly UndoRedoHistory appUndo = AppSettings.UndoStack;
+    private readonly ProfileRegistry sceneUndo = SceneState.undoHistory;
+    /// <summary>A machine with the program's default profiles, selected in both layers.</summary>
+    private readonly Machine machine = new Machine(MachineType.DLP, "m");
+    private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
+
+    public SupportJobTests()
+    {
+        if (SceneState.GetSettings() == null)
+        {
+            var settings = new FCore.code.PelleRia();
+            settings.ApplyWhiteLabelDefaults();
+            SceneState.SetSettings(settings);
+        }
+        if (AppStartup.GetErrorLogger() == null)
+            AppStartup.SetErrorLogger(new bct());
+        if (ThemeConfig.GetTitleLabel() == null)
+            ThemeConfig.ApplyDefaults();
+        SceneState.undoHistory = new ProfileRegistry();
+        if (Drawing2.Cone == null)
+        {
+            if (AppStartup.GetThemeManager() == null)
+                AppStartup.SetThemeManager((GlApi)new NoGl().GetTransparentProxy());
+            Drawing2.Initialize();
+        }
+        SceneState.SetMachine(machine);
+        SceneState.SetPrintProfile(machine.printprofiles[0]);
+        SceneState.RefreshSlicing();
+        SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
+        AppSettings.SetSelectedMachine(machine);
+        AppSettings.SelectSupportProfile(machine.supportprofiles[0].SId);
+        AppSettings.UndoStack = new UndoRedoHistory();
+    }
+
+    public void Dispose()
+    {
+        SceneState.SetMachine(sceneMachine);
+        SceneState.SetPrintProfile(sceneProfile);
+        AppSettings.SetSelectedMachine(appMachine);
+        AppSettings.UndoStack = appUndo;
+        SceneState.undoHistory = sceneUndo;
+    }
+
+    private static RenderContext ImportBox(float[] min, float[] max)
+    {
+        string path = BinaryStlBox.Write(min, max);
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(path);
+        return importer.importedObjects.Single();
+    }
+
+    private static void AssertAt(float x, float y, float z, Vector3 position) =>
+        Assert.Equal(new[] { x, y, z }, new[] { position.X, position.Y, position.Z }.Select(v => (float)System.Math.Round(v, 3)).ToArray());
+
+    [Fact]
+    public void AutoSupportJobSupportsTheUndersideOfARaisedCubeFromThePlate()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        machine.supportprofiles[0].PointSampling = PointSampling.Grid;
+        bool? failed = null;
+        new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+
+        Assert.False(failed);
+        Assert.Equal(8f, cube.GetPrimaryBox().GetMin().Z, 3);
+        Mesh lattice = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren());
+        Assert.Equal(0f, lattice.ComputeBounds(null).Min.Z, 3);
+        Assert.Equal(8f, lattice.ComputeBounds(null).Max.Z, 3);
+        // One tip per contact: the 5 x 5 grid of the underside (odd coordinates) and the crease points every 2 along its rim.
+        var tips = lattice.GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f).Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
+        Assert.Equal(45, tips.Count);
+        Assert.Equal(25, tips.Count(t => t.Item1 % 2 == 1 && t.Item2 % 2 == 1));
+        Assert.All(tips.Where(t => t.Item1 % 2 == 0 || t.Item2 % 2 == 0), t => Assert.True(t.Item1 % 10 == 0 || t.Item2 % 10 == 0));
+    }
+
+    [Fact]
+    public void AutoSupportJobLeavesTheModelsNoSupportZoneUnsupported()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        machine.supportprofiles[0].PointSampling = PointSampling.Grid;
+        // The no-support zone command's step (NoSupportZoneCommand.GenerateNoSupportZones) for face 0: the underside's half below y = x (its points on the diagonal are sampled from face 1).
+        cube.apyk = new SupportData();
+        new SupportPlanChange(cube, new SupportPlan(false, "zone", new List<int> { 0 }, cube)).Start();
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+
+        var tips = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f)
+            .Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
+        Assert.NotEmpty(tips);
+        Assert.All(tips, t => Assert.True(t.Item2 >= t.Item1));
+    }
+
+    [Fact]
+    public void PowerLatticeRunWithoutALicenceBuildsSplitScaffoldingInstead()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PointSampling = PointSampling.Grid;
+        var controller = AppStartup.GetAppController();
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        bool? failed = null;
+        try
+        {
+            Assert.False(PowerLatticeCommand.HasLicense());
+            new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, profile, true).fvk(true, true, true);
+        }
+        finally
+        {
+            AppStartup.SetAppController(controller);
+        }
+
+        Assert.False(failed);
+        Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
+        Assert.Equal(45 * 17, Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Count(v => System.Math.Abs(v.Z - 8f) < 1e-3f));
+    }
+
+    [Fact]
+    public void SingleSupportPlacesTipJointAndFootUnderTheClickedPoint()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
+        // The single-support tool's click (SupportTool2.MakeLiveSettings) builds this support and pushes this command;
+        // the push's end step needs the project document and main window, so the command runs here by itself.
+        new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), Down, true, AppSettings.GetSupportProfile().SupportSingleSetting)).Execute();
+
+        var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
+        FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+        Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Base }, support.Nodes().Select(n => n.GetKind()).ToArray());
+        AssertAt(5f, 5f, 10f + settings.TipContactDepth, support.Nodes()[0].Position());
+        AssertAt(5f, 5f, 10f - settings.TopBeamLength, support.Nodes()[1].Position());
+        AssertAt(5f, 5f, settings.FootHeight / 2f, support.Nodes()[2].Position());
+    }
+
+    [Fact]
+    public void TreeSupportJoinsTwoPicksThroughTheirJunctionsToOneFoot()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var tree = new SupportTreeBuilder("tree", cube, AppSettings.GetSupportProfile().SupportTreeSetting, new List<Vector3> { new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f) }, new List<Vector3> { Down, Down });
+        new ModelCommand(cube, tree).Execute();
+
+        FSupportTreeSettings s = machine.supportprofiles[0].SupportTreeSetting;
+        // The lowest tip (20) is below the full tree height, so both gaps shrink by 20 / that height.
+        float rate = 20f / (s.DistanceObject + s.DistanceJunction + 4 * s.FootHeight);
+        Assert.Same(tree, Assert.Single(cube.GetChildren()));
+        Assert.Equal(6, tree.Nodes().Count);
+        Assert.Equal(5, tree.Segments().Count);
+        var tips = tree.Nodes().Where(n => n.GetKind() == SegmentKind.SupportTreeSp).ToList();
+        AssertAt(3f, 5f, 20f + s.TipContactDepth, tips[0].Position());
+        AssertAt(7f, 5f, 20f + s.TipContactDepth, tips[1].Position());
+        AssertAt(3f, 5f, (float)System.Math.Round(20f - rate * s.DistanceObject, 3), tree.Nodes().First(n => n.GetKind() == SegmentKind.SupportTreeJ).Position());
+        AssertAt(5f, 5f, (float)System.Math.Round(20f - rate * (s.DistanceObject + s.DistanceJunction), 3), tree.Nodes().Single(n => n.GetKind() == SegmentKind.SupportTreeBranch).Position());
+        AssertAt(5f, 5f, s.FootHeight / 2f, tree.Nodes().Single(n => n.GetKind() == SegmentKind.SupportTreeUe).Position());
+    }
+
+    [Fact]
+    public void LatticeSupportStandsFourGridPostsOnConeFeetUnderOnePick()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var lattice = new SupportLatticeBuilder("lattice", new List<Vector3> { new Vector3(5f, 5f, 20f) }, new List<Vector3> { Down }, cube, AppSettings.GetSupportProfile().SupportLatticeSetting);
+        new ModelCommand(cube, lattice).Execute();
+
+        FSupportLatticeSettings s = machine.supportprofiles[0].SupportLatticeSetting;
+        Assert.Same(lattice, Assert.Single(cube.GetChildren()));
+        AssertAt(5f, 5f, 20f + s.TipContactDepth, lattice.Nodes()[0].Position());
+        AssertAt(5f, 5f, 20f + s.TipContactDepth - 6 * s.DiameterTop, lattice.Nodes()[1].Position());
+        // Grid columns within one step of the pick (x, y in 0 and GridSize), at the level two steps below the tip.
+        var posts = lattice.Nodes().Where(n => n.GetKind() == SegmentKind.Other).Skip(1).Select(n => n.Position()).ToList();
+        var feet = lattice.Nodes().Where(n => n.GetKind() == SegmentKind.Cone).Select(n => n.Position()).ToList();
+        Assert.Equal(4, posts.Count);
+        Assert.Equal(4, feet.Count);
+        Assert.All(posts, p => Assert.Equal(s.GridSizeZ, p.Z, 3));
+        Assert.All(feet, p => Assert.Equal(s.FootHeight / 2f, p.Z, 3));
+        Assert.Equal(new[] { 0f, s.GridSizeX }, posts.Select(p => p.X).Distinct().OrderBy(x => x).ToArray());
+        Assert.Equal(posts.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray(), feet.Select(p => (p.X, p.Y)).OrderBy(p => p).ToArray());
+    }
+
+    [Fact]
+    public void CrossSupportGivesEachPickATipJointAndFootOnThePlate()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        var settings = (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
+        var cross = new SupportCrossBuilder(cube, new List<Vector3> { new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f) }, new List<Vector3> { Down, Down }, true, settings);
+        new ModelCommand(cube, cross).Execute();
+
+        Assert.Same(cross, Assert.Single(cube.GetChildren()));
+        Assert.Equal(new[] { SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Foot, SegmentKind.Tip, SegmentKind.Joint, SegmentKind.Foot }, cross.Nodes().Select(n => n.GetKind()).ToArray());
+        Assert.Equal(4, cross.Segments().Count);
+        AssertAt(7f, 5f, 20f + settings.TipContactDepth, cross.Nodes()[3].Position());
+        AssertAt(7f, 5f, 20f - 2f * settings.Thickness, cross.Nodes()[4].Position());
+        AssertAt(7f, 5f, 0f, cross.Nodes()[5].Position());
+    }
+
+    [Fact]
+    public void MagicsThinSupportFileIsAttachedToTheModelItsNameNames()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "magics-" + Path.GetRandomFileName());
+        Directory.CreateDirectory(folder);
+        string model = Path.Combine(folder, "part_1.stl"), support = Path.Combine(folder, "part_s_1.stl");
+        File.Move(BinaryStlBox.Write(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }), model);
+        File.Move(BinaryStlBox.Write(new[] { 4f, 4f, 0f }, new[] { 6f, 6f, 5f }), support);
+        var part = new ModelStlImporter(null, null, model);
+        part.Run(true);
+        RenderContext parent = part.importedObjects.Single();
+        AppSettings.vfo.Add(parent);
+        try
+        {
+            // The open step of the thin-support import (FileWorkflow.OpenFile with the command's suffix and thickness);
+            // its queue goes to the undo history, whose end step needs the project document and main window, so it runs here.
+            var importer = new ModelStlImporter(null, null, support, "_s", 1f) { skipPlacement = true };
+            importer.Run(true);
+            importer.FinishImport();
+            importer.QueueImportedObject(importer.importedObjects.Single());
+            importer.commandQueue.Execute();
+
+            ChildItem attached = Assert.Single(parent.GetChildren());
+            Assert.Equal("part_s_1.stl", attached.Name);
+            Mesh mesh = Assert.Single(attached.GetChildren());
+            Assert.Equal(12, mesh.GetTriangles().Length);
+            Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 5f }, new[] { mesh.spe().Min.X, mesh.spe().Min.Y, mesh.spe().Min.Z, mesh.spe().Max.X, mesh.spe().Max.Y, mesh.spe().Max.Z });
+        }
+        finally
+        {
+            AppSettings.vfo.Remove(parent);
+            Directory.Delete(folder, true);
+        }
+    }
+
+    /// <summary>A 10 x 10 x 0.2 plate tilted about X by the angle, its lowest corner 10 above the plate, as a scene part.</summary>
+    private static ObjectGroup TiltedPlate(double degrees)
+    {
+        double a = degrees * System.Math.PI / 180;
+        Vector3[] corners = BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 0.2f })
+            .Select(c => new Vector3(c[0], (float)(c[1] * System.Math.Cos(a) - c[2] * System.Math.Sin(a)), (float)(c[1] * System.Math.Sin(a) + c[2] * System.Math.Cos(a)))).ToArray();
+        float lowest = corners.Min(c => c.Z);
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(corners.Select(c => new Vector3(c.X, c.Y, c.Z - lowest + 10f)).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.ylp(0, 0, false);
+        var part = new ObjectGroup("plate");
+        part.GetMeshes().Add(mesh);
+        part.SetPrimaryBounds(new BoundingBox2(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax()));
+        part.SetSecondaryBounds(new BoundingBox2(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax()));
+        return part;
+    }
+
+    /// <summary>Runs the support generator's analysis and placement (the support command's first two passes) on the part where it is.</summary>
+    private ObjectGroup Analyse(ObjectGroup part)
+    {
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PlaceAboveBase = false;
+        profile.PointSampling = PointSampling.Grid;
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { part }, SceneState.GetPrintProfile());
+        new SupportGenerator(null, null, new List<ObjectGroup> { part }, profile).StartImmediate(true, true, false);
+        return part;
+    }
+
+    [Fact]
+    public void UndersidesTiltedLessThanTheCriticalAngleAreCriticalUpToTheNonCriticalAngleNonCriticalAndSteeperOnesGetNoSurfaceSupport()
+    {
+        // Profile angles 30 and 60 from the horizontal: an underside tilted 20 is critical, 50 non-critical, 80 needs no surface support.
+        bool[][] surfaces = new[] { 20.0, 50, 80 }.Select(angle => Analyse(TiltedPlate(angle)).arge.GetOperations().OfType<PointFillElement>().Select(p => p.IsActive()).ToArray()).ToArray();
+
+        Assert.Equal(new[] { new[] { true }, new[] { false }, new bool[0] }, surfaces);
+    }
+
+    [Fact]
+    public void ContactsCloserThanATipDiameterKeepOnlyOne()
+    {
+        List<Node> nodes = Analyse(TiltedPlate(0)).arge.GetObjects();
+        float tip = machine.supportprofiles[0].SupportLatticeSplitSetting.DiameterTop;
+
+        List<Node> kept = nodes.Where(n => n.IsValid).ToList();
+        // The surface grid and the rim's crease points: 5 of them fall within a tip diameter of another and are dropped.
+        Assert.Equal(new[] { 50, 45 }, new[] { nodes.Count, kept.Count });
+        Assert.All(nodes, n => Assert.Equal(10f, n.Position.Z, 3));
+        Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Equal(ColorIndex.TooClose, n.ColorCode));
+        Assert.All(nodes.Where(n => !n.IsValid), n => Assert.Contains(kept, k => (k.Position - n.Position).Length() < tip));
+        Assert.All(kept, k => Assert.DoesNotContain(kept, o => o != k && (o.Position - k.Position).Length() < tip));
+    }
+
+    [Fact]
+    public void ContactsOutsideASupportRegionOrInsideANoSupportRegionAreMasked()
+    {
+        foreach (bool supportRegion in new[] { false, true })
+        {
+            // The region commands' apply step: the marked faces (here face 0, half the underside) become the part's support surface.
+            ObjectGroup part = TiltedPlate(0);
+            part.SupportParams = new SupportObjectSet();
+            SceneState.undoHistory.mdn(new SettingsBinding(part, new SupportSurface(supportRegion, "region", new List<int> { 0 }, part)), false);
+            List<Node> nodes = Analyse(part).arge.GetObjects();
+
+            Assert.Contains(nodes, n => n.ColorCode == ColorIndex.Masked);
+            Assert.Contains(nodes, n => n.IsValid);
+            Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
+        }
+    }
+
+    [Fact]
+    public void AutoSupportJobWithBasePlateFeetLaysAPlateUnderTheModel()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.SupportFootType = SupportFootType.BasePlate;
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+
+        Assert.Equal(2, cube.GetChildren().Count);
+        BoundingBox plate = Assert.Single(cube.GetChildren()[1].GetChildren()).ComputeBounds(null);
+        float grow = profile.SupportBasePlateSetting.Offset;
+        Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 10f + grow, profile.SupportBasePlateSetting.Height },
+            new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
+    }
+
+    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside.</summary>
+    private static ObjectGroup AddPartWithASingleSupport()
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        return part;
+    }
+
+    [Fact]
+    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep()
+    {
+        ObjectGroup part = AddPartWithASingleSupport();
+        try
+        {
+
+            var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+            FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+            Assert.Equal(3, lattice.GetNodes().Count);
+            Assert.Equal(2, lattice.GetBeams().Count);
+            AssertAt(5f, 5f, 10f, lattice.GetNodes()[0].Position);
+            AssertAt(5f, 5f, 10f - settings.TopBeamLength, lattice.GetNodes()[1].Position);
+            AssertAt(5f, 5f, settings.FootHeight / 2f, lattice.GetNodes()[2].Position);
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(part.GetChildren());
+        }
+        finally
+        {
+            SceneState.stlObjects.Remove(part);
+        }
+    }
+
+    [Fact]
+    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack()
+    {
+        ObjectGroup part = AddPartWithASingleSupport();
+        bool console = AppStartup.consoleMode;
+        TextReader input = System.Console.In;
+        try
+        {
+            AttachedObjectGroup support = Assert.Single(part.GetChildren());
+            part.atpr = true;
+            AppStartup.consoleMode = true;
+            System.Console.SetIn(new StringReader("n\ny\n"));
+            new DeleteSupportsCommand().Refresh();
+            Assert.Same(support, Assert.Single(part.GetChildren()));
+
+            new DeleteSupportsCommand().Refresh();
+            Assert.Empty(part.GetChildren());
+            new UndoCommand().Run(new string[0]);
+            Assert.Same(support, Assert.Single(part.GetChildren()));
+        }
+        finally
+        {
+            System.Console.SetIn(input);
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Remove(part);
+        }
+    }
+}
