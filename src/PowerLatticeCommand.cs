@@ -27,7 +27,7 @@ sealed class PowerLatticeCommand : ElementBase2
         return s + BuildBrandTagFormatted();
     }
     /// <summary>
-    /// Any one of an industrial, server or developer license is enough (as the AppHost twin asks).
+    /// Any one of an industrial, server or limited license is enough.
     /// </summary>
     public static bool HasLicense()
     {
@@ -39,7 +39,7 @@ sealed class PowerLatticeCommand : ElementBase2
         {
             return true;
         }
-        if(AppHost.GetLicense().IsDeveloperLicense())
+        if(AppStartup.GetAppController().IsLimitedLicense())
         {
             return true;
         }
