@@ -22,7 +22,7 @@ internal static partial class AppSettings
     private static bool licenseVerified;
     private static IComputeJob activeView;
     private static Rect cameraState;
-    public static UndoRedoHistory UndoStack;
+    public static UndoRedoHistory UndoStack = new UndoRedoHistory();
     public static UndoRedoHistory SavedUndoStack;
     private static FCore.code.PelleRia settings;
     private static bool isRefreshing;

@@ -9,7 +9,7 @@ internal sealed class BoundsPairCalculator : IMeshSplitter
 	/// </summary>
 	public Tuple<BoundingBox, BoundingBox> SplitMesh(RenderContext context)
 	{
-		BoundingBox primary = context.GetChildren()[0].ComputeBounds(default(Matrix4?));
+		BoundingBox primary = context.GetMeshes()[0].ComputeBounds(default(Matrix4?));
 		BoundingBox combined = primary.Clone();
 		foreach (ChildItem child in context.GetChildren())
 		{

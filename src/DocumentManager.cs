@@ -16,7 +16,15 @@ internal sealed partial class DocumentManager
         AppHost.Register(form, "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView");
         AppHost.Register(host, "ajpy", "GetController");
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
+        AppHost.Register(this, "Document");
     }
+
+    private bool modified;
+
+    /// <summary>True once an undo step changed a part (UndoRedoHistory sets it, as AppSettings.GetProject()).</summary>
+    public bool IsModified() => modified;
+
+    public void SetModified(bool value) => modified = value;
 
     private ModelView view;
     private ControlBase activeTool;
