@@ -416,17 +416,15 @@ internal static partial class AppSettings
 
     // ---- Support placement run ----
 
-    private static bool busy;
-    private static bool groundProduced;
-
-    /// <summary>Set while the support placer runs.</summary>
+    /// <summary>Set while the support placer runs: its moves collect as pending transforms (vfz).</summary>
     public static bool IsBusy
     {
-        get => busy;
-        set => busy = value;
+        get => IsSliceEnabled;
+        set => IsSliceEnabled = value;
     }
 
-    public static void SetGroundProduced(bool a) => groundProduced = a;
+    /// <summary>The placer's moves become one undo step (vlv).</summary>
+    public static void SetGroundProduced(bool a) => RunWorkflowUpdate(a);
 
     // ---- Exposure calibration (a pending request adds a calibration filter to the next export) ----
 

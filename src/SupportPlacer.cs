@@ -88,9 +88,9 @@ internal sealed class SupportPlacer : BackgroundTask
             for (int i = 0; i < nodes.Count; i++)
             {
                 var node = nodes[i];
-                // Shifts the node's minimum corner to zero before adding the placed position, so
-                // the final position equals the placer's result.
-                var toOrigin = new Vector3(-node.Min.X, -node.Min.Y, 0f);
+                // Shifts the node's centre to zero before adding the placed position (the placer
+                // gives the centre), so the final position equals the placer's result.
+                var toOrigin = new Vector3(-node.Center.X, -node.Center.Y, 0f);
                 var cap = new NestPlacer(node, _connectedNodes, area, _origin, _scale).Place();
                 if (AppSettings.Stls.Any(a => a.Id.Equals(node.Id)))
                 {

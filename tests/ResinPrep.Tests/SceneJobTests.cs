@@ -253,4 +253,74 @@ public class SceneJobTests
         Assert.Equal(new Vector3(4f, 6f, 6f), mesh.Vertices[4]);
         Assert.Equal(new Vector3(0f, 0f, 0f), mesh.Vertices[0]);
     }
+
+    private static FCore.objects.RenderContext Import(float[] min, float[] max)
+    {
+        string path = BinaryStlBox.Write(min, max);
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        System.IO.File.Delete(path);
+        AppSettings.LoadedModels.Add(importer.importedObjects[0]);
+        return importer.importedObjects[0];
+    }
+
+    private static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+
+    /// <summary>Runs a job of the AppHost layer with what the start gives that layer (document, slice engine, undo/redo commands), then puts it back.</summary>
+    private static void AppHostLayer(Action job)
+    {
+        UndoRedoHistory history = AppSettings.UndoStack;
+        AppSettings.UndoStack = new UndoRedoHistory();
+        AppSettings.SetSliceEngine(new SliceBuilder());
+        (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = (new RedoCommand(), new UndoCommand());
+        AppHost.Register("Document", System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(DocumentManager)));
+        try { job(); }
+        finally
+        {
+            AppHost.Register("Document", (object)null);
+            (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = (null, null);
+            AppSettings.SetSliceEngine(null);
+            AppSettings.UndoStack = history;
+            AppSettings.LoadedModels.Clear();
+            AppSettings.SetActiveView(null);
+        }
+    }
+
+    [Fact]
+    public void AutomaticOrientationLaysAStandingPlateFlatForSpeedAsOneUndoStep() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext plate = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 2f, 10f });
+        var settings = new AutoOrientateSettings { OptimizeOrientationFor = FCore.pelleria.AutoOrientateOptimization.Speed, AmountOfCalculations = 16, MoveToHeightAbovePlatform = 0 };
+        settings.xqv.Add(plate);
+        var finished = new System.Threading.ManualResetEventSlim();
+        Assert.Equal(CommandResult.BackgroundWorkStarted, new OrientationCommand().gsk((m, c, t, d) => { }, (stopped, message) => finished.Set(), settings));
+        Assert.True(finished.Wait(4000));
+        float[] box = Box(plate);
+        Assert.Equal(new[] { 20f, 10f, 2f, 0f }, new[] { box[3] - box[0], box[4] - box[1], box[5] - box[2], box[2] });
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { 0f, 0f, 0f, 20f, 2f, 10f }, Box(plate));
+    });
+
+    [Fact]
+    public void RectangularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
+    {
+        AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
+        try
+        {
+            FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
+            var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom };
+            options.Models.AddRange(new[] { a, b });
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            float[] p = Box(a), q = Box(b);
+            Assert.Equal(new[] { 0.5f, 0.5f, 0f, 20.5f, 20.5f, 20f }, p);
+            Assert.True(q[0] >= p[3] || q[1] >= p[4]);
+            Assert.Equal(new[] { 0f, 10f, 10f, 10f }, new[] { q[2], q[3] - q[0], q[4] - q[1], q[5] });
+            Assert.True(q.Min() >= 0 && q[3] <= 50 && q[4] <= 50);
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        }
+        finally { AppSettings.SetPrintProfile(null); }
+    });
 }
