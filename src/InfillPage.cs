@@ -80,7 +80,7 @@ internal sealed class InfillPage : ProgressPageBase
             if (!cancelled && string.IsNullOrEmpty(message))
             {
                 CompositeGroup group = (CompositeGroup)result;
-                SceneState.undoHistory.Record(group, false);
+                SceneState.undoHistory.Execute(group, false);
                 if (afterFinishCheckBox.GetValue())
                 {
                     AppHost.MainView.UpdateView();

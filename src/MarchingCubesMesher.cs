@@ -8,8 +8,9 @@ using SkiaSharp;
 /// inner wall of a hollowed part at level -wall thickness. Each grid cell is split into six
 /// tetrahedra along its main diagonal and every tetrahedron the surface passes through gives one
 /// or two triangles (marching tetrahedra), so the surface is closed where the grid is.
-/// Triangles face toward higher grid values; with <c>inverted</c> they face toward lower values
-/// (the inside of a hollow).
+/// Triangles face toward lower grid values; with <c>inverted</c> they face toward higher values
+/// (outward, as every caller wants: the offset surface, the field normal, and the hollow's inner
+/// wall, which the hollow job then turns toward the cavity with BakeTransform's winding flip).
 /// </summary>
 internal sealed class MarchingCubesMesher
 {
@@ -206,8 +207,9 @@ internal sealed class MarchingCubesMesher
         }
         if (inside.Count == 0 || outside.Count == 0)
             return;
-        // A point on the high side tells which way the triangles must face.
-        int high = outside[0];
+        // A point on the low side tells which way the triangles must face: its value is below the
+        // level, so it never lies on the surface (a high corner can sit exactly at the level).
+        int low = inside[0];
         if (inside.Count == 1 || outside.Count == 1)
         {
             // One corner alone on its side: one triangle cutting its three edges.
@@ -216,7 +218,7 @@ internal sealed class MarchingCubesMesher
             double[] a = Cut(lone, others[0], cx, cy, cz, values);
             double[] b = Cut(lone, others[1], cx, cy, cz, values);
             double[] c = Cut(lone, others[2], cx, cy, cz, values);
-            Emit(a, b, c, cx[high], cy[high], cz[high], output);
+            Emit(a, b, c, cx[low], cy[low], cz[low], output);
         }
         else
         {
@@ -225,8 +227,8 @@ internal sealed class MarchingCubesMesher
             double[] p1 = Cut(inside[0], outside[1], cx, cy, cz, values);
             double[] p2 = Cut(inside[1], outside[1], cx, cy, cz, values);
             double[] p3 = Cut(inside[1], outside[0], cx, cy, cz, values);
-            Emit(p0, p1, p2, cx[high], cy[high], cz[high], output);
-            Emit(p0, p2, p3, cx[high], cy[high], cz[high], output);
+            Emit(p0, p1, p2, cx[low], cy[low], cz[low], output);
+            Emit(p0, p2, p3, cx[low], cy[low], cz[low], output);
         }
     }
 
@@ -246,14 +248,14 @@ internal sealed class MarchingCubesMesher
         };
     }
 
-    private void Emit(double[] a, double[] b, double[] c, double hx, double hy, double hz, List<double[]> output)
+    private void Emit(double[] a, double[] b, double[] c, double lx, double ly, double lz, List<double[]> output)
     {
         double ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
         double vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];
         double nx = uy * vz - uz * vy, ny = uz * vx - ux * vz, nz = ux * vy - uy * vx;
-        double toHigh = nx * (hx - a[0]) + ny * (hy - a[1]) + nz * (hz - a[2]);
-        bool facesHigh = toHigh >= 0;
-        if (facesHigh == inverted)
+        double toLow = nx * (lx - a[0]) + ny * (ly - a[1]) + nz * (lz - a[2]);
+        bool facesHigh = toLow <= 0;
+        if (facesHigh != inverted)
         {
             double[] swap = b;
             b = c;

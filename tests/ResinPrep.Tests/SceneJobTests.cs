@@ -323,4 +323,29 @@ public class SceneJobTests
         }
         finally { AppSettings.SetPrintProfile(null); }
     });
+
+    [Fact]
+    public void InfillBracesTheHollowOfAHollowedCube()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
+        settings.selectedParts.Add(cube);
+        object edits = null;
+        new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => edits = data, settings);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 4000));
+        SceneState.SetActiveWorkspace(null);
+        SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
+
+        object infill = null;
+        string error = "none";
+        new InfillLayerBuilder((m, c, t, d) => { }, (stopped, data, message) => { infill = data; error = message; }, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
+        Assert.Null(error);
+        SceneState.undoHistory.Execute((CompositeGroup)infill, false);
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(new[] { 40, 20 }, new[] { lattice.GetNodes().Count, lattice.GetBeams().Count });
+        // Each brace end sits on the inner wall (the hollowing's 2 mm shell faces the cavity).
+        Assert.All(lattice.GetNodes(), n => Assert.Contains(new[] { n.Position.X, n.Position.Y, n.Position.Z }, v => Math.Abs(v - 2f) < 0.1f || Math.Abs(v - 18f) < 0.1f));
+        SceneState.undoHistory.Undo();
+        Assert.Empty(cube.GetChildren());
+    }
 }
