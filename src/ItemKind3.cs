@@ -4,8 +4,9 @@
 public enum ItemKind3
 {
     Default,
-    Model,
-    Part,
+    /// <summary>A loaded model: Default's other name (parts are made with Default; StlKind.Model and default(ItemKind3) read it as the model kind).</summary>
+    Model = Default,
+    Part = 2,
     Group,
     Assembly,
     Support,
