@@ -75,12 +75,7 @@ internal static class RandomUtils
                     row[i] = value;
     }
 
-    /// <summary>Signed volume of the tetrahedron a, b, c, d.</summary>
-    public static float TetrahedronVolume(Vector33 a, Vector33 b, Vector33 c, Vector33 d)
-    {
-        float bx = b.X - a.X, by = b.Y - a.Y, bz = b.Z - a.Z;
-        float cx = c.X - a.X, cy = c.Y - a.Y, cz = c.Z - a.Z;
-        float dx = d.X - a.X, dy = d.Y - a.Y, dz = d.Z - a.Z;
-        return (bx * (cy * dz - cz * dy) - by * (cx * dz - cz * dx) + bz * (cx * dy - cy * dx)) / 6f;
-    }
+    /// <summary>Signed area of the triangle a, b, c projected onto the direction d (ArrayUtil2's: every
+    /// caller passes the face normal as d and reads the face area, e.g. for (n·a)·area/3 volumes).</summary>
+    public static float TetrahedronVolume(Vector33 a, Vector33 b, Vector33 c, Vector33 d) => ArrayUtil2.TetrahedronVolume(a, b, c, d);
 }

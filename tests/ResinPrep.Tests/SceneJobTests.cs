@@ -348,4 +348,27 @@ public class SceneJobTests
         SceneState.undoHistory.Undo();
         Assert.Empty(cube.GetChildren());
     }
+
+    [Fact]
+    public void InfillOfASolidCubeStopsAndAddsNothing()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        bool? stopped = null;
+        new InfillLayerBuilder((m, c, t, d) => { }, (s, data, message) => stopped = s, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
+        // Stopped: the panel records nothing (a solid part has no inward-facing shell).
+        Assert.True(stopped);
+        Assert.Empty(cube.GetChildren());
+    }
+
+    [Fact]
+    public void MesherFacesOutwardAlsoWhereTheLevelFallsOnGridValues()
+    {
+        var grid = new VoxelSdfGrid(Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).GetMeshes()[0], 1f, true, -2f, false, true, null, null);
+        grid.Generate();
+        var mesher = new MarchingCubesMesher(grid, -2f, true);
+        mesher.Build();
+        MeshModel wall = mesher.BuildMesh();
+        Assert.NotEmpty(wall.Triangles);
+        Assert.All(wall.Triangles, t => Assert.True(Vector3.Dot(t.Normal, wall.Vertices[t.Indices[0]] - new Vector3(10f, 10f, 10f)) > 0));
+    }
 }
