@@ -43,7 +43,7 @@ internal static partial class SceneState
     /// Only one level is saved. PushUndoHistory moves undoHistory here, and PopUndoHistory moves it
     /// back and clears this field.
     /// </summary>
-    public static ProfileRegistry undoHistory;
+    public static ProfileRegistry undoHistory = new ProfileRegistry();
     public static ProfileRegistry savedUndoHistory;
 
     private static PelleRia currentSettings;
