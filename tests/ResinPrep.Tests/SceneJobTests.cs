@@ -371,4 +371,23 @@ public class SceneJobTests
         Assert.NotEmpty(wall.Triangles);
         Assert.All(wall.Triangles, t => Assert.True(Vector3.Dot(t.Normal, wall.Vertices[t.Indices[0]] - new Vector3(10f, 10f, 10f)) > 0));
     }
+
+    [Fact]
+    public void IrregularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
+    {
+        AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
+        try
+        {
+            FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
+            var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom, UseIrregularNesting = true };
+            options.Models.AddRange(new[] { a, b });
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            float[] p = Box(a), q = Box(b);
+            Assert.Equal(new[] { 20f, 20f, 3f, 10f, 10f, 0f }, new[] { p[3] - p[0], p[4] - p[1], p[2], q[3] - q[0], q[4] - q[1], q[2] }.Select(v => (float)Math.Round(v, 2)));
+            Assert.True(q[0] >= p[3] || q[1] >= p[4]);
+            Assert.True(p.Concat(q).Min() >= 0 && Math.Max(p[3], q[3]) <= 50 && Math.Max(p[4], q[4]) <= 50);
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        }
+        finally { AppSettings.SetPrintProfile(null); }
+    });
 }
