@@ -272,6 +272,7 @@ public class SceneJobTests
     private static void AppHostLayer(Action job)
     {
         UndoRedoHistory history = AppSettings.UndoStack;
+        var commands = (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1);
         AppSettings.UndoStack = new UndoRedoHistory();
         AppSettings.SetSliceEngine(new SliceBuilder());
         (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = (new RedoCommand(), new UndoCommand());
@@ -280,7 +281,7 @@ public class SceneJobTests
         finally
         {
             AppHost.Register("Document", (object)null);
-            (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = (null, null);
+            (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = commands;
             AppSettings.SetSliceEngine(null);
             AppSettings.UndoStack = history;
             AppSettings.LoadedModels.Clear();
@@ -337,9 +338,9 @@ public class SceneJobTests
         SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
 
         object infill = null;
-        string error = "none";
-        new InfillLayerBuilder((m, c, t, d) => { }, (stopped, data, message) => { infill = data; error = message; }, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
-        Assert.Null(error);
+        bool? failed = null;
+        new InfillLayerBuilder((m, c, t, d) => { }, (stopped, data, message) => { infill = data; failed = stopped; }, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
+        Assert.False(failed);
         SceneState.undoHistory.Execute((CompositeGroup)infill, false);
         var lattice = Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
         Assert.Equal(new[] { 40, 20 }, new[] { lattice.GetNodes().Count, lattice.GetBeams().Count });
