@@ -253,4 +253,142 @@ public class SceneJobTests
         Assert.Equal(new Vector3(4f, 6f, 6f), mesh.Vertices[4]);
         Assert.Equal(new Vector3(0f, 0f, 0f), mesh.Vertices[0]);
     }
+
+    private static FCore.objects.RenderContext Import(float[] min, float[] max)
+    {
+        string path = BinaryStlBox.Write(min, max);
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        System.IO.File.Delete(path);
+        AppSettings.LoadedModels.Add(importer.importedObjects[0]);
+        return importer.importedObjects[0];
+    }
+
+    private static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+
+    /// <summary>Runs a job of the AppHost layer with what the start gives that layer (document, slice engine, undo/redo commands), then puts it back.</summary>
+    private static void AppHostLayer(Action job)
+    {
+        UndoRedoHistory history = AppSettings.UndoStack;
+        var commands = (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1);
+        AppSettings.UndoStack = new UndoRedoHistory();
+        AppSettings.SetSliceEngine(new SliceBuilder());
+        (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = (new RedoCommand(), new UndoCommand());
+        AppHost.Register("Document", System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(DocumentManager)));
+        try { job(); }
+        finally
+        {
+            AppHost.Register("Document", (object)null);
+            (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1) = commands;
+            AppSettings.SetSliceEngine(null);
+            AppSettings.UndoStack = history;
+            AppSettings.LoadedModels.Clear();
+            AppSettings.SetActiveView(null);
+        }
+    }
+
+    [Fact]
+    public void AutomaticOrientationLaysAStandingPlateFlatForSpeedAsOneUndoStep() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext plate = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 2f, 10f });
+        var settings = new AutoOrientateSettings { OptimizeOrientationFor = FCore.pelleria.AutoOrientateOptimization.Speed, AmountOfCalculations = 16, MoveToHeightAbovePlatform = 0 };
+        settings.xqv.Add(plate);
+        var finished = new System.Threading.ManualResetEventSlim();
+        Assert.Equal(CommandResult.BackgroundWorkStarted, new OrientationCommand().gsk((m, c, t, d) => { }, (stopped, message) => finished.Set(), settings));
+        Assert.True(finished.Wait(4000));
+        float[] box = Box(plate);
+        Assert.Equal(new[] { 20f, 10f, 2f, 0f }, new[] { box[3] - box[0], box[4] - box[1], box[5] - box[2], box[2] });
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { 0f, 0f, 0f, 20f, 2f, 10f }, Box(plate));
+    });
+
+    [Fact]
+    public void RectangularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
+    {
+        AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
+        try
+        {
+            FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
+            var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom };
+            options.Models.AddRange(new[] { a, b });
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            float[] p = Box(a), q = Box(b);
+            Assert.Equal(new[] { 0.5f, 0.5f, 0f, 20.5f, 20.5f, 20f }, p);
+            Assert.True(q[0] >= p[3] || q[1] >= p[4]);
+            Assert.Equal(new[] { 0f, 10f, 10f, 10f }, new[] { q[2], q[3] - q[0], q[4] - q[1], q[5] });
+            Assert.True(q.Min() >= 0 && q[3] <= 50 && q[4] <= 50);
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        }
+        finally { AppSettings.SetPrintProfile(null); }
+    });
+
+    [Fact]
+    public void InfillBracesTheHollowOfAHollowedCube()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
+        settings.selectedParts.Add(cube);
+        object edits = null;
+        new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => edits = data, settings);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 4000));
+        SceneState.SetActiveWorkspace(null);
+        SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
+
+        object infill = null;
+        bool? failed = null;
+        new InfillLayerBuilder((m, c, t, d) => { }, (stopped, data, message) => { infill = data; failed = stopped; }, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
+        Assert.False(failed);
+        SceneState.undoHistory.Execute((CompositeGroup)infill, false);
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(new[] { 40, 20 }, new[] { lattice.GetNodes().Count, lattice.GetBeams().Count });
+        // Each brace end sits on the inner wall (the hollowing's 2 mm shell faces the cavity).
+        Assert.All(lattice.GetNodes(), n => Assert.Contains(new[] { n.Position.X, n.Position.Y, n.Position.Z }, v => Math.Abs(v - 2f) < 0.1f || Math.Abs(v - 18f) < 0.1f));
+        SceneState.undoHistory.Undo();
+        Assert.Empty(cube.GetChildren());
+    }
+
+    [Fact]
+    public void InfillOfASolidCubeStopsAndAddsNothing()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        bool? stopped = null;
+        new InfillLayerBuilder((m, c, t, d) => { }, (s, data, message) => stopped = s, new System.Collections.Generic.List<ObjectGroup> { cube }, 8f, 1f, true).Start2(true);
+        // Stopped: the panel records nothing (a solid part has no inward-facing shell).
+        Assert.True(stopped);
+        Assert.Empty(cube.GetChildren());
+    }
+
+    [Fact]
+    public void MesherFacesOutwardAlsoWhereTheLevelFallsOnGridValues()
+    {
+        var grid = new VoxelSdfGrid(Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).GetMeshes()[0], 1f, true, -2f, false, true, null, null);
+        grid.Generate();
+        var mesher = new MarchingCubesMesher(grid, -2f, true);
+        mesher.Build();
+        MeshModel wall = mesher.BuildMesh();
+        Assert.NotEmpty(wall.Triangles);
+        Assert.All(wall.Triangles, t => Assert.True(Vector3.Dot(t.Normal, wall.Vertices[t.Indices[0]] - new Vector3(10f, 10f, 10f)) > 0));
+    }
+
+    [Fact]
+    public void IrregularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
+    {
+        AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
+        try
+        {
+            FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
+            var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom, UseIrregularNesting = true };
+            options.Models.AddRange(new[] { a, b });
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            float[] p = Box(a), q = Box(b);
+            Assert.Equal(new[] { 20f, 20f, 3f, 10f, 10f, 0f }, new[] { p[3] - p[0], p[4] - p[1], p[2], q[3] - q[0], q[4] - q[1], q[2] }.Select(v => (float)Math.Round(v, 2)));
+            Assert.True(q[0] >= p[3] || q[1] >= p[4]);
+            Assert.True(p.Concat(q).Min() >= 0 && Math.Max(p[3], q[3]) <= 50 && Math.Max(p[4], q[4]) <= 50);
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        }
+        finally { AppSettings.SetPrintProfile(null); }
+    });
 }
