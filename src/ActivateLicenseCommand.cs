@@ -22,14 +22,14 @@ internal sealed class ActivateLicenseCommand : NamedCommand
 	{
 		base.OnChanged(e);
 		// The result is discarded; all feedback comes from ActivateLicense itself.
-		ActivateLicense(new CommandArguments());
+		ActivateLicense(new CommandArgs());
 	}
 
 	/// <summary>
 	/// Removes the license after confirmation. An empty string from RemoveLicense means success and
 	/// ends the program; any other string is the error text.
 	/// </summary>
-	public CommandResult ActivateLicense(CommandArguments arguments)
+	public CommandResult ActivateLicense(CommandArgs arguments)
 	{
 		if (AppStartup.consoleMode)
 		{
@@ -80,7 +80,7 @@ internal sealed class ActivateLicenseCommand : NamedCommand
 
 	public override CommandResult Run(params string[] args)
 	{
-		CommandArguments arguments = new CommandArguments();
+		CommandArgs arguments = new CommandArgs();
 		// Arguments that fail to parse stop here, before any prompt.
 		if (!arguments.Parse(args))
 		{
@@ -91,7 +91,7 @@ internal sealed class ActivateLicenseCommand : NamedCommand
 
 	public override void Save()
 	{
-		CommandArguments arguments = new CommandArguments();
+		CommandArgs arguments = new CommandArgs();
 		AppStartup.LogConsole(GetName().Replace(EncodedStringTable.LookupString(-2032523339), string.Empty) + EncodedStringTable.LookupString(-2032513257) + arguments.GetUsage());
 	}
 

@@ -20,7 +20,7 @@ internal sealed class CommandLineQueue
         while (remaining.Count > 0)
         {
             string arg = remaining.Dequeue();
-            if (AppHost.FindElement(arg) != null)
+            if (AppHost.FindElement(arg) != null || CommandRegistry.FindCommandById(arg) != null)
             {
                 if (current.Count > 0)
                 {
@@ -139,6 +139,12 @@ internal sealed class CommandLineQueue
             name += EncodedStringTable.LookupString(-2032523339);
         }
         ElementBase2 element = AppHost.FindElement(name);
+        // Names only the command registry holds (its CommandBase commands) go to its runner.
+        if (element == null && CommandRegistry.FindCommandById(args[0]) != null)
+        {
+            CommandRunner.RunCommand(args);
+            return;
+        }
         if (element == null)
         {
             AppStartup.LogConsole(EncodedStringTable.LookupString(-2032523381));

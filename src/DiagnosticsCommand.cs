@@ -26,14 +26,14 @@ internal sealed class DiagnosticsCommand : NamedPage
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        WriteReport(new CommandArguments());
+        WriteReport(new CommandArgs());
     }
 
     /// <summary>
     /// The same report goes to two outputs. In console mode it is written line by line, otherwise
     /// it opens in a 400 by 300 report window. The result is always Success.
     /// </summary>
-    public CommandResult WriteReport(CommandArguments arguments)
+    public CommandResult WriteReport(CommandArgs arguments)
     {
         string report = AppHost.GetDiagnostics().BuildReport();
         if (AppHost.IsConsoleMode)
@@ -56,7 +56,7 @@ internal sealed class DiagnosticsCommand : NamedPage
     /// </summary>
     public override CommandResult Execute(params string[] args)
     {
-        CommandArguments arguments = new CommandArguments();
+        CommandArgs arguments = new CommandArgs();
         if (!arguments.TryParse(args))
         {
             return CommandResult.InvalidArguments;
@@ -66,7 +66,7 @@ internal sealed class DiagnosticsCommand : NamedPage
 
     public override void Commit()
     {
-        CommandArguments arguments = new CommandArguments();
+        CommandArgs arguments = new CommandArgs();
         AppHost.WriteLine(GetCommandName().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.Usage());
     }
 }

@@ -126,4 +126,50 @@ public class CommandJobTests
         Assert.Contains(third, SceneState.stlObjects);
         SceneState.stlObjects.Remove(third);
     }
+
+    [Fact]
+    public void AConsoleLineRunsARegistryCommandByItsName()
+    {
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "plate");
+        var selected = AppSettings.GetSelectedMachine();
+        var info = new ProfileInfoCommand();
+        CommandRegistry.ExtraToolbar.GetItems().Add(info);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.ExtraToolbar);
+        AppSettings.SetSelectedMachine(machine);
+        try
+        {
+            CommandLineQueue.ParseLine(info.Name() + " x");
+            Assert.Equal(new[] { machine.Id + ResourceStrings.GetString(1582503020) + "plate", ResourceStrings.GetString(1582528115) + "Success" }, AppHost.ConsoleLines.Skip(AppHost.ConsoleLines.Count - 2));
+        }
+        finally
+        {
+            AppSettings.SetSelectedMachine(selected);
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.ExtraToolbar);
+            CommandRegistry.ExtraToolbar.GetItems().Remove(info);
+        }
+    }
+
+    [Fact]
+    public void LicenceRemovalFromTheConsoleNeedsNoLoadedModelsAndCancelsOnAnotherAnswer()
+    {
+        bool console = AppStartup.consoleMode;
+        var output = Console.Out;
+        var input = Console.In;
+        var written = new System.IO.StringWriter();
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        Console.SetIn(new System.IO.StringReader("no\n"));
+        try
+        {
+            Assert.Equal(0, AppSettings.CountActiveModels());
+            Assert.Equal(CommandResult.Cancelled, new ActivateLicenseCommand().Run(new string[0]));
+            Assert.Contains(EncodedStringTable.LookupString(-2032664569), written.ToString());
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            Console.SetOut(output);
+            Console.SetIn(input);
+        }
+    }
 }

@@ -157,10 +157,10 @@ public class ServiceJobTests
 
         try
         {
-            InConsole("no" + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+            InConsole("no" + Environment.NewLine, () => result = command.ActivateLicense(new CommandArgs()));
             Assert.Equal(CommandResult.Cancelled, result);
 
-            string refused = InConsole(confirm + Environment.NewLine, () => result = command.ActivateLicense(new CommandArguments()));
+            string refused = InConsole(confirm + Environment.NewLine, () => result = command.ActivateLicense(new CommandArgs()));
             Assert.Equal(CommandResult.Error, result);
             // LicenseManager.ReturnLicense without a licence: its "no licence" text, no server call.
             Assert.Contains(EncodedStringTable.LookupString(-2032576644), refused);
