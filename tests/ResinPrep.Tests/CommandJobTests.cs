@@ -172,4 +172,31 @@ public class CommandJobTests
             Console.SetIn(input);
         }
     }
+
+    [Fact]
+    public void AWorkflowShowsTheCommandsOfItsActiveStepInOrder() =>
+        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(window =>
+        {
+            var first = new FCore.pelleria.FWorkFlowStep("a");
+            first.AddCommands(new[] { "MirrorCommand", "ScaleTool" }.Select(AppHost.FindCommand).ToList());
+            var second = new FCore.pelleria.FWorkFlowStep("b");
+            second.AddCommandId(AppHost.FindCommand("SaveAsCommand"));
+            var workflow = new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { first, second } };
+            string[] Shown() => ((List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(-2032602458)))).Select(v => v.labelText).ToArray();
+
+            try
+            {
+                SceneState.SetActiveWorkFlow(workflow);
+                Assert.Same(first, SceneState.ActiveWorkFlowStep);
+                Assert.Equal(new[] { AppHost.FindCommand("MirrorCommand").GetTag(), AppHost.FindCommand("ScaleTool").GetTag() }, Shown());
+
+                SceneState.SetActiveWorkFlowStepByName("b");
+                Assert.Equal(new[] { AppHost.FindCommand("SaveAsCommand").GetTag() }, Shown());
+            }
+            finally
+            {
+                SceneState.SetActiveWorkFlow(null);
+            }
+        }) });
 }
