@@ -150,6 +150,24 @@ public class CommandJobTests
     }
 
     [Fact]
+    public void ARegistryCommandThatIsNoConsoleCommandIsRefusedByName()
+    {
+        var version = new VersionCommand();
+        CommandRegistry.HelpToolbar.GetItems().Add(version);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.HelpToolbar);
+        try
+        {
+            CommandLineQueue.ParseLine(version.Name());
+            Assert.Equal(ResourceStrings.GetString(1582527924) + version.Name() + ResourceStrings.GetString(1582527902) + ResourceStrings.GetString(1582527909), AppHost.ConsoleLines.Last());
+        }
+        finally
+        {
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.HelpToolbar);
+            CommandRegistry.HelpToolbar.GetItems().Remove(version);
+        }
+    }
+
+    [Fact]
     public void LicenceRemovalFromTheConsoleNeedsNoLoadedModelsAndCancelsOnAnotherAnswer()
     {
         bool console = AppStartup.consoleMode;
