@@ -126,4 +126,95 @@ public class CommandJobTests
         Assert.Contains(third, SceneState.stlObjects);
         SceneState.stlObjects.Remove(third);
     }
+
+    [Fact]
+    public void AConsoleLineRunsARegistryCommandByItsName()
+    {
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "plate");
+        var selected = AppSettings.GetSelectedMachine();
+        var info = new ProfileInfoCommand();
+        CommandRegistry.ExtraToolbar.GetItems().Add(info);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.ExtraToolbar);
+        AppSettings.SetSelectedMachine(machine);
+        try
+        {
+            CommandLineQueue.ParseLine(info.Name() + " x");
+            Assert.Equal(new[] { machine.Id + ResourceStrings.GetString(1582503020) + "plate", ResourceStrings.GetString(1582528115) + "Success" }, AppHost.ConsoleLines.Skip(AppHost.ConsoleLines.Count - 2));
+        }
+        finally
+        {
+            AppSettings.SetSelectedMachine(selected);
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.ExtraToolbar);
+            CommandRegistry.ExtraToolbar.GetItems().Remove(info);
+        }
+    }
+
+    [Fact]
+    public void ARegistryCommandThatIsNoConsoleCommandIsRefusedByName()
+    {
+        var version = new VersionCommand();
+        CommandRegistry.HelpToolbar.GetItems().Add(version);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.HelpToolbar);
+        try
+        {
+            CommandLineQueue.ParseLine(version.Name());
+            Assert.Equal(ResourceStrings.GetString(1582527924) + version.Name() + ResourceStrings.GetString(1582527902) + ResourceStrings.GetString(1582527909), AppHost.ConsoleLines.Last());
+        }
+        finally
+        {
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.HelpToolbar);
+            CommandRegistry.HelpToolbar.GetItems().Remove(version);
+        }
+    }
+
+    [Fact]
+    public void LicenceRemovalFromTheConsoleNeedsNoLoadedModelsAndCancelsOnAnotherAnswer()
+    {
+        bool console = AppStartup.consoleMode;
+        var output = Console.Out;
+        var input = Console.In;
+        var written = new System.IO.StringWriter();
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        Console.SetIn(new System.IO.StringReader("no\n"));
+        try
+        {
+            Assert.Equal(0, AppSettings.CountActiveModels());
+            Assert.Equal(CommandResult.Cancelled, new ActivateLicenseCommand().Run(new string[0]));
+            Assert.Contains(EncodedStringTable.LookupString(-2032664569), written.ToString());
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            Console.SetOut(output);
+            Console.SetIn(input);
+        }
+    }
+
+    [Fact]
+    public void AWorkflowShowsTheCommandsOfItsActiveStepInOrder() =>
+        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(window =>
+        {
+            var first = new FCore.pelleria.FWorkFlowStep("a");
+            first.AddCommands(new[] { "MirrorCommand", "ScaleTool" }.Select(AppHost.FindCommand).ToList());
+            var second = new FCore.pelleria.FWorkFlowStep("b");
+            second.AddCommandId(AppHost.FindCommand("SaveAsCommand"));
+            var workflow = new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { first, second } };
+            string[] Shown() => ((List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(-2032602458)))).Select(v => v.labelText).ToArray();
+
+            try
+            {
+                SceneState.SetActiveWorkFlow(workflow);
+                Assert.Same(first, SceneState.ActiveWorkFlowStep);
+                Assert.Equal(new[] { AppHost.FindCommand("MirrorCommand").GetTag(), AppHost.FindCommand("ScaleTool").GetTag() }, Shown());
+
+                SceneState.SetActiveWorkFlowStepByName("b");
+                Assert.Equal(new[] { AppHost.FindCommand("SaveAsCommand").GetTag() }, Shown());
+            }
+            finally
+            {
+                SceneState.SetActiveWorkFlow(null);
+            }
+        }) });
 }
