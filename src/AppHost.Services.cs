@@ -87,7 +87,7 @@ internal static partial class AppHost
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
     public static dynamic NestingRunner => GetService(nameof(NestingRunner));
-    public static dynamic NodeFactory => Controls2();
+    public static dynamic NodeFactory => ajpf;
     public static dynamic Nodes => GetService(nameof(Nodes));
     public static dynamic Notifications() => LoggerService();
     public static dynamic Notifier => LoggerService();
