@@ -130,6 +130,9 @@ internal sealed class ElementFactory : ControlFactory
         return new Counter(name, value, maximum);
     }
 
+    /// <summary>CreateCounter under the name the part list's panel calls (AppHost.Controls, a dynamic call).</summary>
+    public ITreeNodes CreateTreeList(string name, int value, int maximum) => CreateCounter(name, value, maximum);
+
     public ChartSeries CreateSeparatorItem()
     {
         return new ContainerPanel();

@@ -152,4 +152,27 @@ public class WindowJobTests
         new DeleteCommand().RaiseChanged();
         Assert.Same(cube, Assert.Single(SceneState.stlObjects));
     });
+
+    [Fact]
+    public void ThePartListPanelOfTheStartListsTheLoadedParts() => WithMainWindow(window =>
+    {
+        // ToolHostController.CreatePanels: the part list over a scene node from AppHost.NodeFactory.
+        var node = (System.Windows.Forms.Control)AppHost.NodeFactory.CreateNode("parts", true);
+        var panel = new ObjectTreePanel((ISceneNode)node);
+        var part = new RenderContext("cube");
+        AppSettings.ListFStl.Add(part);
+        try
+        {
+            panel.RequestRebuild();
+            // A second rebuild updates the part's entry, it adds none.
+            panel.RequestRebuild();
+            var entry = Assert.IsType<StlTreeNode>(Assert.Single(Controls(node).OfType<TreeListPanel>().Single().Nodes));
+            Assert.Equal(part.Id, entry.FObjectId);
+        }
+        finally
+        {
+            AppSettings.ListFStl.Remove(part);
+            panel.Dispose();
+        }
+    });
 }
