@@ -124,7 +124,9 @@ internal static partial class AppHost
     /// <summary>The service locator (ServiceLocator) that makes the GL view, file dialogs and scene nodes.</summary>
     public static dynamic ajpf => serviceLocator;
     private static readonly ServiceLocator serviceLocator = new ServiceLocator();
-    public static ToolkitFactory ajpg => AppStartup.notifier as ToolkitFactory;
+    /// <summary>The toolkit control factory (ToolkitElementFactory) the panels build their inputs with.</summary>
+    public static ToolkitFactory ajpg => toolkitFactory;
+    private static readonly ToolkitFactory toolkitFactory = new ToolkitElementFactory();
     public static dynamic ajpy() => GetService(nameof(ajpy));
     public static dynamic ajqa() => GetService(nameof(ajqa));
     public static dynamic ajqe() => LoggerService();
