@@ -30,6 +30,14 @@ internal static partial class AppHost
         { "bottomViewCommand", "SwitchToBottomViewCommand" },
         { "leftViewCommand", "ViewLeftCommand" },
         { "frontViewCommand", "FrontViewCommand" },
+        // The camera commands a camera command frees before it locks itself (SupportOptionsBase.ResetOptions),
+        // in CommandRegistry's order (adlt..adly); the first, top, is the lou service.
+        { "lov", "SwitchToBottomViewCommand" },
+        { "low", "ViewLeftCommand" },
+        { "lox", "RightViewSwitch" },
+        { "loy", "FrontViewCommand" },
+        { "loz", "IsometricViewCommand" },
+        { "lpa", "PerspectiveViewCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
 

@@ -127,17 +127,12 @@ internal sealed partial class Container
 
     public void SendCommand(Vector3 direction) => SetViewDirection(direction);
 
-    /// <summary>The default camera: three machine widths back on X and Y at build height, looking at the origin.</summary>
+    /// <summary>
+    /// Applies the camera the view state holds (ChangedMessage.ResetView): the view commands set eye,
+    /// target and view mode first and then ask for it.
+    /// </summary>
     public void ResetView()
     {
-        var machine = AppSettings.GetSelectedMachine();
-        if (machine == null)
-        {
-            return;
-        }
-        AppSettings.PointerPosition = new Vector3(-(3f * machine.SizeX), -3f * machine.SizeY, machine.SizeZ);
-        AppSettings.DragStartPosition = Vector3.Zero2;
-        AppSettings.OriginPoint = Vector3.UnitZ;
         UpdateCamera();
         QueueRedraw(true);
     }

@@ -1,7 +1,10 @@
 /// <summary>
 /// The camera view of the 3D view (SceneState.viewMode, AppSettings.ViewMode): perspective, the six axis views,
 /// isometric and orthographic, plus the other modes callers test for. ShadingMode is the same enum.
-/// Perspective is 0: OrientToFaceTool treats mode 0 as the perspective view.
+/// Perspective is 0: OrientToFaceTool treats mode 0 as the perspective view. Perspective and the free
+/// orthographic view (the isometric command's) are the two free-camera modes: EnumExtensions2.IsValid
+/// (None, Hidden) and the label/grid scalers (PerspectiveFar, Orbit, TopDown) name them so; all other
+/// modes are the fixed axis views.
 /// </summary>
 public enum LayoutMode
 {
@@ -12,11 +15,11 @@ public enum LayoutMode
     Right = 4,
     Front = 5,
     Back = 6,
-    Isometric = 7,
     Orthographic = 8,
-    PerspectiveFar = 9,
+    Isometric = Orthographic,
+    PerspectiveFar = Orthographic,
     User = 10,
-    Orbit = 11,
+    Orbit = Orthographic,
     Wireframe = 12,
     Slices = 13,
     Pixels = 14,
@@ -25,8 +28,8 @@ public enum LayoutMode
     ConstructingTrimmingSurfaces = 17,
     peo = 18,
     peq = 19,
-    None = 20,
-    Hidden = 21,
+    None = Perspective,
+    Hidden = Orthographic,
 
     /// <summary>The start-up view.</summary>
     Default = Perspective,

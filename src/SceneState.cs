@@ -82,8 +82,10 @@ internal static partial class SceneState
     #region DrawMode
     public static float tolerance = 0.001f;
     public static float floorOffset = -0.01f;
-    public static float renderScale = 1;
-    public static float textScale = 1;
+    // The view state is the window's view state (AppSettings, which the 3D view reads): the view
+    // commands of this layer set it under these names.
+    public static ref float renderScale => ref AppSettings.MinScale;
+    public static ref float textScale => ref AppSettings.MaxScale;
     public static float viewDistance = 300f;
 
     /// <summary>
@@ -96,8 +98,8 @@ internal static partial class SceneState
     private static Matrix42 savedOffset = Matrix42.wxz;
     private static Matrix42 savedScale = Matrix42.wxz;
 
-    public static LayoutMode viewMode = LayoutMode.Default;
-    public static CameraModeKind cameraMode = CameraModeKind.Perspective;
+    public static ref LayoutMode viewMode => ref AppSettings.ViewMode;
+    public static ref CameraModeKind cameraMode => ref AppSettings.RenderStyle;
     public static List<ObjectGroup> selectedObjects = new List<ObjectGroup>();
     public static ScreenBase activeMode = new EmptyCommand();
     public static DisplayMode2 displayMode = DisplayMode2.Default;
@@ -122,9 +124,9 @@ internal static partial class SceneState
     #endregion
 
     #region ViewLogic
-    public static Vector33 pickPosition;
-    public static Vector33 pickPositionDown;
-    public static Vector33 pickOrigin;
+    public static ref Vector33 pickPosition => ref AppSettings.PointerPosition;
+    public static ref Vector33 pickPositionDown => ref AppSettings.OriginPoint;
+    public static ref Vector33 pickOrigin => ref AppSettings.DragStartPosition;
     public static Vector33 pickDelta;
     public static Vector33 pickDirection;
     public static float zoomStep = 0.1f;

@@ -125,49 +125,119 @@ public class ViewJobTests
         }
     }
 
-    [Fact]
-    public void TopViewPutsTheEyeAboveTheTargetAndAPickingRayHitsThePartTop()
+    // Runs the body with the window's 3D view (a Container over a GlView under Xvfb) as the main window's viewport, on a
+    // 100 x 60 x 100 machine of the scene, and puts the view state back after.
+    private static void WithWindowView(Action<Container> body)
     {
-        PelleRia sceneBefore = SceneState.GetSettings();
         Vector3 eye = AppSettings.PointerPosition, target = AppSettings.DragStartPosition, up = AppSettings.OriginPoint;
         LayoutMode mode = AppSettings.ViewMode;
-        AppSettings.ViewMode = LayoutMode.Default;
-        var settings = new PelleRia { ImportMeshReCalculateNormals = true };
-        AppSettings.SetSettings(settings);
-        SceneState.SetSettings(settings);
-        AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
-        RenderContext part = Import(IslandModel());
+        CameraModeKind style = AppSettings.RenderStyle;
+        float minScale = AppSettings.MinScale, maxScale = AppSettings.MaxScale;
+        Machine machine = SceneState.GetMachine();
+        PelleRia sceneBefore = SceneState.GetSettings();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        AppStartup.dialogFactory = new DefaultFactory();
+        SceneState.SetSettings(new PelleRia { ImportMeshReCalculateNormals = true });
+        SceneState.SetMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        var control = new GlView(OpenTK.Graphics.GraphicsMode.Default) { Width = 800, Height = 600 };
+        var window = (DocumentManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(DocumentManager));
+        var host = (ToolHostController)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ToolHostController));
+        host.workspace = new Container(control);
+        typeof(DocumentManager).GetField("host", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(window, host);
+        AppStartup.SetMainWindow(window);
         try
         {
-            var control = new GlView(OpenTK.Graphics.GraphicsMode.Default) { Width = 800, Height = 600 };
-            var view = new Container(control);
-            AppSettings.DragStartPosition = new Vector3(25f, 5f, 10f);
-            AppSettings.PointerPosition = new Vector3(-50f, 5f, 10f);
-
-            view.SendCommand(Vector3.UnitZ);
-
-            // The eye goes above the target at the same distance; the start-up view mode keeps the fixed plate view (1.5 machine widths, centred on 0).
-            Assert.Equal(new Vector3(25f, 5f, 85f), AppSettings.PointerPosition);
-            Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
-            Vector2 screen = view.ToScreenPoint(new Vector3(25f, 5f, 15f));
-            Assert.Equal(800f * (25f / 75f + 1f) / 2f, screen.X, 2);
-            Assert.Equal(600f * (5f / 56.25f + 1f) / 2f, screen.Y, 2);
-            Vector3? hit = part.GetNearestPoint(view.UpdatePickRay(new SKPointI(533, 273), null, null));
-            Assert.True(hit.HasValue);
-            Assert.Equal(15f, hit.Value.Z, 3);
-            Assert.Null(part.GetNearestPoint(view.UpdatePickRay(new SKPointI(700, 100), null, null)));
-            control.Dispose();
+            body(host.workspace);
         }
         finally
         {
+            control.Dispose();
+            AppStartup.SetMainWindow(null);
+            AppStartup.dialogFactory = dialogs;
             AppSettings.PointerPosition = eye;
             AppSettings.DragStartPosition = target;
             AppSettings.OriginPoint = up;
             AppSettings.ViewMode = mode;
-            AppSettings.SetSettings(null);
+            AppSettings.RenderStyle = style;
+            AppSettings.MinScale = minScale;
+            AppSettings.MaxScale = maxScale;
+            SceneState.SetMachine(machine);
             SceneState.SetSettings(sceneBefore);
-            AppSettings.SetSelectedMachine(null);
         }
+    }
+
+    [Fact]
+    public void TopViewCommandPutsTheEyeAboveTheTargetAndAPickingRayHitsThePartTop()
+    {
+        WithWindowView(view =>
+        {
+            RenderContext part = Import(IslandModel());
+            AppSettings.DragStartPosition = new Vector3(25f, 5f, 10f);
+            AppSettings.PointerPosition = new Vector3(-50f, 5f, 10f);
+
+            new SwitchToTopView().Execute();
+
+            // The eye goes above the target at the same distance; the top view centres its 1.5 machine widths on the eye.
+            Assert.Equal(LayoutMode.Top, AppSettings.ViewMode);
+            Assert.Equal(new Vector3(25f, 5f, 85f), AppSettings.PointerPosition);
+            Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
+            Vector2 screen = view.ToScreenPoint(new Vector3(40f, 12.5f, 15f));
+            Assert.Equal(400f + 15f / 150f * 800f, screen.X, 2);
+            Assert.Equal(300f + 7.5f / 112.5f * 600f, screen.Y, 2);
+            Vector3? hit = part.GetNearestPoint(view.UpdatePickRay(new SKPointI(400, 300), null, null));
+            Assert.True(hit.HasValue);
+            Assert.Equal(15f, hit.Value.Z, 3);
+            Assert.Null(part.GetNearestPoint(view.UpdatePickRay(new SKPointI(700, 100), null, null)));
+        });
+    }
+
+    [Fact]
+    public void IsometricFrontAndPerspectiveCommandsGiveTheViewItsCamera()
+    {
+        WithWindowView(view =>
+        {
+            // The isometric view is the free orthographic camera: 2 machine widths (200 x 150) seen from (-300, -180, 100).
+            new IsometricViewCommand().Execute();
+            Assert.Equal(LayoutMode.Orthographic, AppSettings.ViewMode);
+            view.UpdateCamera();
+            Assert.Equal(Matrix4.CreateOrthographic(200f, 150f, -100f, 10000f), AppSettings.GetExtraTransform());
+            Assert.Equal(Matrix4.LookAt(new Vector3(-300f, -180f, 100f), Vector3.Zero2, Vector3.UnitZ), AppSettings.GetBaseTransform());
+            Assert.Equal(400f, view.ToScreenPoint(Vector3.Zero2).X, 2);
+            Assert.Equal(300f, view.ToScreenPoint(Vector3.Zero2).Y, 2);
+
+            // The front view looks along +Y from the same distance: x goes right and z goes up on the screen.
+            new FrontViewCommand().Execute();
+            Assert.Equal(LayoutMode.Front, AppSettings.ViewMode);
+            Assert.Equal(-new Vector3(-300f, -180f, 100f).Length(), AppSettings.PointerPosition.Y, 3);
+            Vector2 front = view.ToScreenPoint(new Vector3(15f, 20f, 7.5f));
+            Assert.Equal(480f, front.X, 2);
+            Assert.Equal(340f, front.Y, 2);
+
+            // Perspective: 36 degrees from (0, -180, 100) (3 machine depths back at the machine's height) towards the origin.
+            new PerspectiveViewCommand().Execute();
+            Assert.Equal(LayoutMode.Perspective, AppSettings.ViewMode);
+            view.UpdateCamera();
+            Assert.Equal(Matrix4.CreatePerspectiveFieldOfView(0.62831855f, 800f / 600f, 1f, 10000f), AppSettings.GetExtraTransform());
+            Assert.Equal(new Vector3(0f, -180f, 100f), AppSettings.PointerPosition);
+            Assert.Equal(400f, view.ToScreenPoint(Vector3.Zero2).X, 2);
+            Assert.Equal(300f, view.ToScreenPoint(Vector3.Zero2).Y, 2);
+            Assert.True(view.ToScreenPoint(new Vector3(0f, 0f, 10f)).Y > 300f);
+        });
+    }
+
+    [Fact]
+    public void TransparentViewModeSetsTheStyleBothMeshDrawingsRead()
+    {
+        WithWindowView(view =>
+        {
+            AppSettings.RenderStyle = CameraModeKind.Default;
+
+            new TransparentViewMode().Execute();
+
+            // The window's meshes (Mesh) hand AppSettings.RenderStyle to the shader, the scene layer's (MeshModel) SceneState.cameraMode.
+            Assert.Equal(CameraModeKind.Transparent, AppSettings.RenderStyle);
+            Assert.Equal(CameraModeKind.Transparent, SceneState.cameraMode);
+        });
     }
 
     [Fact]
