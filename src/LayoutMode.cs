@@ -31,8 +31,11 @@ public enum LayoutMode
     None = Perspective,
     Hidden = Orthographic,
 
-    /// <summary>The start-up view.</summary>
-    Default = Perspective,
+    /// <summary>
+    /// The start-up view: the fixed plate view from above, which needs no eye position (nothing in the start sets a
+    /// camera; the perspective view would look from the zero eye at the zero target).
+    /// </summary>
+    Default = Top,
 
     /// <summary>The isometric view command sets this.</summary>
     KonturOnly = Isometric,

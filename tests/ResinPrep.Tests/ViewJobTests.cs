@@ -174,6 +174,10 @@ public class ViewJobTests
             RenderContext part = Import(IslandModel());
             AppSettings.DragStartPosition = new Vector3(25f, 5f, 10f);
             AppSettings.PointerPosition = new Vector3(-50f, 5f, 10f);
+            // The start-up view is the plate seen from above, centred on the eye's x and y.
+            AppSettings.ViewMode = LayoutMode.Default;
+            view.UpdateCamera();
+            Assert.Equal(400f + 75f / 150f * 800f, view.ToScreenPoint(new Vector3(25f, 5f, 15f)).X, 2);
 
             new SwitchToTopView().Execute();
 
