@@ -541,8 +541,10 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
         return GetVertices().Length;
     }
 
+    // Its callers (the part's scale in percent, the preview's and the scale page's factors) read the
+    // transform's scale under this name.
     public Vector33 GetTranslation() {
-        return MainTransform.ExtractTranslation();
+        return MainTransform.ExtractScale();
     }
 
     public Vector33 GetTriangleNormal(int index) {

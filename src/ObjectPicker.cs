@@ -42,6 +42,8 @@ internal sealed class ObjectPicker : CreationTimestamp, ICommandTarget
         mesh.MultiplyTransform(matrix);
         if (owner is ObjectGroup part)
         {
+            // The part's stored boxes follow its meshes (the scale page reads its new size from them).
+            part.ResetDisplay();
             SceneState.undoHistory.mdi(part);
         }
     }

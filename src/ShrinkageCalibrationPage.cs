@@ -49,6 +49,56 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         UpdateShrinkageLabels();
     }
 
+    protected override void BuildLayout()
+    {
+        BuildFullLayout();
+        sizeSectionLabel = AppStartup.Controls.CreateGroup("Size", null);
+        sizeFrame = AppStartup.Controls.CreateRuleSet(null);
+        sizeXInput = AppStartup.Controls.CreateSlider("ScaleSizeX", 1f, 0.01f, 10000f, 0.1f, "mm");
+        sizeYInput = AppStartup.Controls.CreateSlider("ScaleSizeY", 1f, 0.01f, 10000f, 0.1f, "mm");
+        sizeZInput = AppStartup.Controls.CreateSlider("ScaleSizeZ", 1f, 0.01f, 10000f, 0.1f, "mm");
+        linkScaleBox = AppStartup.Controls.CreateCheckBox("ScaleLinkAxes", "XYZ", true);
+        sizeFrame.SetValues(new float[] { 100f });
+        sizeFrame.ApplyValues(new object[] { sizeXInput });
+        sizeFrame.ApplyValues(new object[] { sizeYInput });
+        sizeFrame.ApplyValues(new object[] { sizeZInput });
+        sizeFrame.ApplyValues(new object[] { linkScaleBox });
+        sizeSectionLabel.SetContent(sizeFrame);
+        scaleSectionLabel = AppStartup.Controls.CreateGroup(LocalizedStrings.LocalizedText2422(), null);
+        scaleFrame = AppStartup.Controls.CreateRuleSet(null);
+        scaleFactorInput = AppStartup.Controls.CreateSlider("ScaleFactor", 1f, 0.001f, 1000f, 0.1f);
+        scaleInfoLabel = AppStartup.Controls.CreateLabel();
+        resetScaleButton = AppStartup.Controls.CreateButton(null, LocalizedStrings.ButtonResetText());
+        scaleFrame.SetValues(new float[] { 40f, 30f, 30f });
+        scaleFrame.ApplyValues(new object[] { scaleFactorInput, scaleInfoLabel, resetScaleButton });
+        scaleSectionLabel.SetContent(scaleFrame);
+        shrinkageSectionLabel = AppStartup.Controls.CreateGroup("Shrinkage", null);
+        shrinkageFrame = AppStartup.Controls.CreateRuleSet(null);
+        shrinkageXInput = AppStartup.Controls.CreateSlider("ShrinkageX", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageYInput = AppStartup.Controls.CreateSlider("ShrinkageY", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageZInput = AppStartup.Controls.CreateSlider("ShrinkageZ", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageXLabel = AppStartup.Controls.CreateLabel();
+        shrinkageYLabel = AppStartup.Controls.CreateLabel();
+        shrinkageZLabel = AppStartup.Controls.CreateLabel();
+        loadShrinkageButton = AppStartup.Controls.CreateButton(null, "Load");
+        applyShrinkageButton = AppStartup.Controls.CreateButton(null, LocalizedStrings.ApplyText());
+        shrinkageFrame.SetValues(new float[] { 60f, 40f });
+        shrinkageFrame.ApplyValues(new object[] { shrinkageXInput, shrinkageXLabel });
+        shrinkageFrame.ApplyValues(new object[] { shrinkageYInput, shrinkageYLabel });
+        shrinkageFrame.ApplyValues(new object[] { shrinkageZInput, shrinkageZLabel });
+        shrinkageFrame.ApplyValues(new object[] { loadShrinkageButton, applyShrinkageButton });
+        shrinkageSectionLabel.SetContent(shrinkageFrame);
+        operationSectionLabel = AppStartup.Controls.CreateGroup("Fit", null);
+        operationFrame = AppStartup.Controls.CreateRuleSet(null);
+        operationValueInput = AppStartup.Controls.CreateSlider("FitMargin", 1f, 0f, 1000f, 0.1f, "mm");
+        operationCountInput = AppStartup.Controls.CreateSlider("FitCopies", 1f, 1f, 100f, 1f);
+        operationButton = AppStartup.Controls.CreateButton(null, "Fit");
+        operationFrame.SetValues(new float[] { 40f, 30f, 30f });
+        operationFrame.ApplyValues(new object[] { operationValueInput, operationCountInput, operationButton });
+        operationSectionLabel.SetContent(operationFrame);
+        Owner.AddItems(new IPersistable[] { sizeSectionLabel, scaleSectionLabel, shrinkageSectionLabel, operationSectionLabel, tableLayout });
+    }
+
     protected override void OnInitializeLayout()
     {
         resetScaleButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(ResetScale_Click));

@@ -391,4 +391,34 @@ public class SceneJobTests
         }
         finally { AppSettings.SetPrintProfile(null); }
     });
+
+    [Fact]
+    public void ScaleToolScalesTheSelectedCubeUniformlyPerAxisByTheProfileShrinkageAndBack() =>
+        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        new ScaleTool().RaiseChanged();
+        var page = Assert.IsType<ShrinkageCalibrationPage>(window.maf());
+        System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> all(System.Windows.Forms.Control c) => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k).Prepend(k));
+        var controls = all((System.Windows.Forms.Control)page.Owner).ToList();
+        IFloatSettings input(string name) => (IFloatSettings)controls.Single(c => c.Name == name);
+        void click(string text) => controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == text).PerformClick();
+
+        // Scale about the centre on the floor: the factor, one size with the axes unlinked, the profile's shrinkage.
+        input("ScaleFactor").SetWidth(2f);
+        Assert.Equal(new[] { -5f, -10f, 0f, 15f, 30f, 60f }, Box(cube));
+        controls.OfType<CheckBoxItem>().Single(b => b.GetLabel() == "ScaleLinkAxes").SetChecked(false);
+        input("ScaleSizeX").SetWidth(10f);
+        Assert.Equal(new[] { 0f, -10f, 0f, 10f, 30f, 60f }, Box(cube));
+        SceneState.GetPrintProfile().ShrinkageScaleX = 1.1f;
+        SceneState.GetPrintProfile().ShrinkageScaleY = 1f;
+        SceneState.GetPrintProfile().ShrinkageScaleZ = 0.9f;
+        click("Load");
+        click(LocalizedStrings.ApplyText());
+        Assert.Equal(new[] { -0.5f, -10f, 0f, 10.5f, 30f, 54f }, Box(cube));
+        Assert.Equal(1f, input("ShrinkageX").GetWidth());
+        click(LocalizedStrings.ButtonResetText());
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+    }) });
 }
