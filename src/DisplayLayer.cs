@@ -14,8 +14,9 @@ public enum DisplayLayer
     /// <summary>The ordinary part layer, the one ObjectGroup's constructors set (Default): the slice, selection and totals lists test it under this name.</summary>
     Single = Default,
     Common = Stl + 2,
-    Main,
-    Service,
+    /// <summary>The part layer under the name the support join (JoinSupportsCommand) tests: set nowhere else, it is Default as Single is.</summary>
+    Main = Default,
+    Service = Common + 2,
     Script,
     Leader,
     Link,

@@ -421,4 +421,24 @@ public class SceneJobTests
         click(LocalizedStrings.ButtonResetText());
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
     }) });
+
+    [Fact]
+    public void JoinSupportsMergesAPartsPadIntoItsMeshAsOneUndoStep() =>
+        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        SceneState.stlObjects.Add(cube);
+        MeshModel part = cube.GetMeshes()[0];
+        var pad = new SupportPad(cube, new FCore.objects.FSupportBaseConnectorSettings { Width = 4, Height = 5 }, "pad");
+        cube.GetChildren().Add(pad);
+        new JoinSupportsCommand().RaiseChanged();
+
+        MeshModel joined = Assert.Single(cube.GetMeshes());
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 15f }, Box(cube));
+        Assert.Equal(24, joined.Triangles.Length);
+        Assert.Empty(cube.GetChildren());
+        new UndoCommand().Run(new string[0]);
+        Assert.Same(part, Assert.Single(cube.GetMeshes()));
+        Assert.Same(pad, Assert.Single(cube.GetChildren()));
+    }) });
 }
