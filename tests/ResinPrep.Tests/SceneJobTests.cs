@@ -392,23 +392,31 @@ public class SceneJobTests
         finally { AppSettings.SetPrintProfile(null); }
     });
 
-    [Fact]
-    public void ScaleToolScalesTheSelectedCubeUniformlyPerAxisByTheProfileShrinkageAndBack() =>
-        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+    /// <summary>Runs the body with the main window WindowJobTests builds (the scale page and the join need it), then puts it back.</summary>
+    private static void WithMainWindow(Action<DocumentManager> body) =>
+        typeof(WindowJobTests).GetMethod(nameof(WithMainWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
+
+    /// <summary>Opens the scale tool's page on the main window: its controls by name and its buttons by text.</summary>
+    private static (Func<string, IFloatSettings> input, Action<string> click) ScalePage(DocumentManager window)
     {
-        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        SceneState.stlObjects.Add(cube);
         new ScaleTool().RaiseChanged();
         var page = Assert.IsType<ShrinkageCalibrationPage>(window.maf());
         System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> all(System.Windows.Forms.Control c) => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k).Prepend(k));
         var controls = all((System.Windows.Forms.Control)page.Owner).ToList();
-        IFloatSettings input(string name) => (IFloatSettings)controls.Single(c => c.Name == name);
-        void click(string text) => controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == text).PerformClick();
+        return (name => (IFloatSettings)controls.Single(c => c.Name == name), text => controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == text).PerformClick());
+    }
+
+    [Fact]
+    public void ScaleToolScalesTheSelectedCubeUniformlyPerAxisByTheProfileShrinkageAndBack() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        var (input, click) = ScalePage(window);
 
         // Scale about the centre on the floor: the factor, one size with the axes unlinked, the profile's shrinkage.
         input("ScaleFactor").SetWidth(2f);
         Assert.Equal(new[] { -5f, -10f, 0f, 15f, 30f, 60f }, Box(cube));
-        controls.OfType<CheckBoxItem>().Single(b => b.GetLabel() == "ScaleLinkAxes").SetChecked(false);
+        ((System.Windows.Forms.Control)((ShrinkageCalibrationPage)window.maf()).Owner).Controls.Find("ScaleLinkAxes", true).OfType<CheckBoxItem>().Single().SetChecked(false);
         input("ScaleSizeX").SetWidth(10f);
         Assert.Equal(new[] { 0f, -10f, 0f, 10f, 30f, 60f }, Box(cube));
         SceneState.GetPrintProfile().ShrinkageScaleX = 1.1f;
@@ -420,25 +428,48 @@ public class SceneJobTests
         Assert.Equal(1f, input("ShrinkageX").GetWidth());
         click(LocalizedStrings.ButtonResetText());
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
-    }) });
+    });
 
     [Fact]
-    public void JoinSupportsMergesAPartsPadIntoItsMeshAsOneUndoStep() =>
-        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+    public void ScaleToolFitsTheCubeIntoItsShareOfTheBuildVolumeOnTheOrigin() => WithMainWindow(window =>
     {
-        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
-        SceneState.stlObjects.Add(cube);
-        MeshModel part = cube.GetMeshes()[0];
-        var pad = new SupportPad(cube, new FCore.objects.FSupportBaseConnectorSettings { Width = 4, Height = 5 }, "pad");
-        cube.GetChildren().Add(pad);
-        new JoinSupportsCommand().RaiseChanged();
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 150 });
+        try
+        {
+            ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+            SceneState.stlObjects.Add(cube);
+            var (input, click) = ScalePage(window);
+            // Two copies halve the longer side (50 x 60 x 150), the 5 mm margin leaves 40 x 50 x 140: Y limits the factor to 2.5.
+            input("FitMargin").SetWidth(5f);
+            input("FitCopies").SetWidth(2f);
+            click("Fit");
+            Assert.Equal(new[] { -12.5f, -25f, 0f, 12.5f, 25f, 75f }, Box(cube));
+        }
+        finally { SceneState.SetMachine(machine); }
+    });
 
-        MeshModel joined = Assert.Single(cube.GetMeshes());
-        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 15f }, Box(cube));
-        Assert.Equal(24, joined.Triangles.Length);
-        Assert.Empty(cube.GetChildren());
-        new UndoCommand().Run(new string[0]);
-        Assert.Same(part, Assert.Single(cube.GetMeshes()));
-        Assert.Same(pad, Assert.Single(cube.GetChildren()));
-    }) });
+    [Fact]
+    public void JoinSupportsMergesAPartsSupportsIntoItsMeshAsOneUndoStep() => WithMainWindow(window =>
+    {
+        using (new SupportJobTests()) // the machine and support meshes a support click is built from
+        {
+            ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+            SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
+            new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), null, 0, default));
+            var pad = new SupportPad(cube, new FCore.objects.FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad");
+            cube.GetChildren().Add(pad);
+            MeshModel part = cube.GetMeshes()[0];
+            int lattice = Assert.IsType<SupportLattice>(cube.GetChildren()[0]).CreateRenderGroups()[0].Triangles.Length;
+            new JoinSupportsCommand().RaiseChanged();
+
+            MeshModel joined = Assert.Single(cube.GetMeshes());
+            Assert.Equal(12 + lattice + 12, joined.Triangles.Length);
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 20f }, Box(cube));
+            Assert.Empty(cube.GetChildren());
+            new UndoCommand().Run(new string[0]);
+            Assert.Same(part, Assert.Single(cube.GetMeshes()));
+            Assert.Equal(2, cube.GetChildren().Count);
+        }
+    });
 }
