@@ -745,6 +745,8 @@ internal sealed class ToolHostController
     {
         this.items.InvokeAction(callback);
     }
+    /// <summary>SetHostCallback under the name Profiler hands the window a step to run on its thread.</summary>
+    public void pfc(Action callback) => SetHostCallback(callback);
     public void SetMachineViewActive(bool active)
     {
         // The machine panel and the tree refresh timer are always switched together, and both

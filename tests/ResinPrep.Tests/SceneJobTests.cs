@@ -472,4 +472,26 @@ public class SceneJobTests
             Assert.Equal(2, cube.GetChildren().Count);
         }
     });
+
+    [Fact]
+    public void JoinSupportMeshMakesTheOtherSelectedModelASupportOfThePartAsOneUndoStep() => WithMainWindow(window => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext part = Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f }), post = Import(new[] { 4f, 4f, 0f }, new[] { 6f, 6f, 10f });
+        part.SetMarked(true);
+        post.SetMarked(true);
+        // The dialog offers the first selected model as the part; OK is pressed once it shows.
+        var ok = new System.Windows.Forms.Timer { Interval = 50 };
+        ok.Tick += (o, e) => System.Windows.Forms.Application.OpenForms.OfType<MeshJoinDialog>().ToList().ForEach(d => d.DialogResult = System.Windows.Forms.DialogResult.OK);
+        ok.Start();
+        try { new JoinSupportMeshCommand().JoinSupportMesh(); }
+        finally { ok.Dispose(); }
+
+        Assert.Same(part, Assert.Single(AppSettings.LoadedModels));
+        Mesh support = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(part.GetChildren())).GetChildren());
+        Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 10f }, new[] { support.spe().Min.X, support.spe().Min.Y, support.spe().Min.Z, support.spe().Max.X, support.spe().Max.Y, support.spe().Max.Z });
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { part, post }, AppSettings.LoadedModels);
+        Assert.Empty(part.GetChildren());
+    }));
 }
