@@ -288,6 +288,15 @@ internal sealed class CliFileImporter : ImportOperation
             }
         }
 
+        // The last layer has no following marker, so it is committed here.
+        if (currentLayer.Count > 0)
+        {
+            if (!dictionarylayers.ContainsKey(lastbatchz))
+                dictionarylayers.Add(lastbatchz, currentLayer);
+            else
+                dictionarylayers[lastbatchz].AddRange(currentLayer);
+        }
+
         // If no point was read, min stays float.MaxValue and max stays float.MinValue.
         var fobject = new CurvesDisplay(debugCounter);
         fobject.SetLayers(dictionarylayers);

@@ -346,6 +346,19 @@ internal sealed class CliImporter : ModelImporter
                 }
             }
 
+            // The last layer has no following marker, so it is committed here.
+            if (jui.Count > 0)
+            {
+                if (!lpsd.ContainsKey(last))
+                {
+                    lpsd.Add(last, jui);
+                }
+                else
+                {
+                    lpsd[last].AddRange(jui);
+                }
+            }
+
             // All layers become one curve group, whose bounding box comes from every point read.
             wsm = new CurveGroup(pointCount);
             wsm.SetLayers(lpsd);

@@ -164,7 +164,7 @@ internal sealed class SliceCommand : ElementBase2
                         // An empty output path skips the launch even after confirmation.
                         if (!string.IsNullOrEmpty(filename))
                         {
-                            AppHost.ExternalProgramLauncher.Open(filename);
+                            ((ExternalProgramCommand)AppHost.FindCommand(nameof(ExternalProgramCommand))).RunProgram(filename);
                         }
                     }
                 }

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using FCore.code;
+using FCore.pelleria;
+using Xunit;
+
+/// <summary>Small file jobs: handing an export to another program, importing a CLI file.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class HandoffJobTests
+{
+    [Fact]
+    public void SliceEndHandsTheResultToTheExternalProgramOfTheMachine()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 20f, 20, 20 });
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + dir + "/got.tmp\nwc -c < \"$1\" >> " + dir + "/got.tmp\nmv " + dir + "/got.tmp " + dir + "/got.txt\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        Machine machine = SceneState.GetMachine();
+        bool console = AppStartup.consoleMode;
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramSurpressQuestionToOpen = true, ExternalProgramPath = script });
+        AppStartup.consoleMode = true;
+        try
+        {
+            ((SliceCommand)AppHost.FindCommand(nameof(SliceCommand))).ScheduleSliceCompletion(stl, false);
+            for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "got.txt")); i++) System.Threading.Thread.Sleep(100);
+            string[] got = File.ReadAllLines(Path.Combine(dir, "got.txt"));
+            Assert.Equal(new[] { stl, "684" }, got.Select(l => l.Trim()));
+            Assert.Equal(12u, System.BitConverter.ToUInt32(File.ReadAllBytes(got[0]), 80));
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            AppStartup.consoleMode = console;
+            Directory.Delete(dir, true);
+            File.Delete(stl);
+        }
+    }
+
+    [Fact]
+    public void CliImportReadsBackEveryLayerTheBinaryCliWriterWrote()
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 1000);
+        var written = new MemoryStream();
+        new ModelExporter2(null, null, "cube.cli", layers).WriteBinary(written, layers);
+        // The stand-in string table gives the writer's header end as its key number; the importer looks for its own literal.
+        string end = EncodedStringTable.LookupString(-2032616131), text = Encoding.ASCII.GetString(written.ToArray());
+        int body = text.IndexOf(end) + end.Length;
+        var file = new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + "$$ENDHEADER").Concat(written.ToArray().Skip(body)).ToArray());
+        var importer = new CliFileImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
+        importer.ParseCliData(file);
+        var curves = (CurvesDisplay)importer.Objects.Single().GetLayers().Single();
+        // The writer starts with a marker at the bottom, then one per layer top: each layer is keyed between its bottom and top.
+        Assert.Equal(Enumerable.Range(0, 20).Select(i => 100f + i * 200f), curves.GetLayers().Keys);
+        Assert.All(curves.GetLayers().Values, contours => Assert.Single(contours));
+    }
+}
