@@ -44,7 +44,9 @@ public class HandoffJobTests
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 1000);
         var written = new MemoryStream();
-        new ModelExporter2(null, null, "cube.cli", layers).WriteBinary(written, layers);
+        Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        try { new ModelExporter2(null, null, "cube.cli", layers).WriteBinary(written, layers); } finally { SceneState.SetMachine(machine); }
         // The stand-in string table gives the writer's header end as its key number; the importer looks for its own literal.
         string end = EncodedStringTable.LookupString(-2032616131), text = Encoding.ASCII.GetString(written.ToArray());
         int body = text.IndexOf(end) + end.Length;
