@@ -47,15 +47,19 @@ public class HandoffJobTests
         Machine machine = SceneState.GetMachine();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
         try { new ModelExporter2(null, null, "cube.cli", layers).WriteBinary(written, layers); } finally { SceneState.SetMachine(machine); }
-        // The stand-in string table gives the writer's header end as its key number; the importer looks for its own literal.
+        // The stand-in string table gives the writer's header end as its key number; each importer looks for its own.
         string end = EncodedStringTable.LookupString(-2032616131), text = Encoding.ASCII.GetString(written.ToArray());
         int body = text.IndexOf(end) + end.Length;
-        var file = new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + "$$ENDHEADER").Concat(written.ToArray().Skip(body)).ToArray());
+        MemoryStream File(string marker) => new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + marker).Concat(written.ToArray().Skip(body)).ToArray());
         var importer = new CliFileImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
-        importer.ParseCliData(file);
+        importer.ParseCliData(File("$$ENDHEADER"));
         var curves = (CurvesDisplay)importer.Objects.Single().GetLayers().Single();
+        var other = new CliImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
+        other.ParseStream(File(ResourceStrings.GetString(1582409069)));
+        var otherCurves = (CurveGroup)other.importedObjects.Single().qwm().Single();
         // The writer starts with a marker at the bottom, then one per layer top: each layer is keyed between its bottom and top.
         Assert.Equal(Enumerable.Range(0, 20).Select(i => 100f + i * 200f), curves.GetLayers().Keys);
-        Assert.All(curves.GetLayers().Values, contours => Assert.Single(contours));
+        Assert.Equal(curves.GetLayers().Keys, otherCurves.GetLayers().Keys);
+        Assert.All(curves.GetLayers().Values.Select(v => v.Count).Concat(otherCurves.GetLayers().Values.Select(v => v.Count)), n => Assert.Equal(1, n));
     }
 }
