@@ -67,7 +67,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         WorkerJob job = (WorkerJob)SceneState.GetActiveWorkspace();
         List<ObjectGroup> parts = SceneState.stlObjects
             .Where(part => part.xhf())
-            .Where(part => part.GetAlignment() == (DisplayLayer)7 || part.GetAlignment() == (DisplayLayer)4 || part.GetAlignment() == (DisplayLayer)3)
+            .Where(part => part.GetAlignment() == DisplayLayer.SliceContours || part.GetAlignment() == DisplayLayer.Svg || part.GetAlignment() == DisplayLayer.Slices)
             .ToList();
         // With no matching part, the job reports failure with a message and the undo history is
         // left untouched.

@@ -1,0 +1,104 @@
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class CurveJobTests : System.IDisposable
+{
+    private readonly FCore.pelleria.PrintProfile profile = SceneState.GetPrintProfile();
+    private readonly ILayerSource slicer = SceneState.GetSlicer();
+
+    public CurveJobTests()
+    {
+        if (SceneState.GetSettings() == null)
+        {
+            var settings = new FCore.code.PelleRia();
+            settings.ApplyWhiteLabelDefaults();
+            SceneState.SetSettings(settings);
+        }
+        if (AppStartup.GetErrorLogger() == null)
+            AppStartup.SetErrorLogger(new bct());
+        if (SceneState.GetMachine() == null)
+            SceneState.SetMachine(new FCore.pelleria.Machine());
+        SceneState.undoHistory ??= new ProfileRegistry();
+        SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+    }
+
+    public void Dispose()
+    {
+        SceneState.SetPrintProfile(profile);
+        SceneState.SetSlicer(slicer);
+    }
+
+    /// <summary>Boxes (min, max pairs) opened by the STL importer, written by SlcExporter and read back by SliceFileImporter as one selected slice part.</summary>
+    private static SliceObject SlcOf(params float[][] boxes)
+    {
+        string slc = Path.Combine(Path.GetTempPath(), "curves_" + Path.GetRandomFileName() + ".slc");
+        var machine = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(machine ?? SceneState.GetMachine());
+        var cubes = Enumerable.Range(0, boxes.Length / 2).Select(i =>
+        {
+            string path = BinaryStlBox.Write(boxes[2 * i], boxes[2 * i + 1]);
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            File.Delete(path);
+            return Assert.Single(importer.importedObjects);
+        }).ToList();
+        try
+        {
+            cubes.ForEach(AppSettings.vfo.Add);
+            var export = new SlcExporter(null, null, slc, new FCore.pelleria.FExportSlcSettings(), false);
+            string error = "not finished";
+            export.callback = (failed, message) => error = message;
+            export.Run(true);
+            Assert.Null(error);
+            var slices = new SliceFileImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);
+            slices.Start2(true);
+            var part = Assert.IsType<SliceObject>(Assert.Single(slices.Objects));
+            part.Select(0u);
+            return part;
+        }
+        finally
+        {
+            cubes.ForEach(c => AppSettings.vfo.Remove(c));
+            AppSettings.SetSelectedMachine(machine);
+            File.Delete(slc);
+        }
+    }
+
+    /// <summary>Starts the command the way its toolbar entry does and waits for its job to end.</summary>
+    private static void RunJob(System.Action start)
+    {
+        start();
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 4000)
+            System.Threading.Thread.Sleep(10);
+    }
+
+    [Fact]
+    public void SliceCurvesSplitsTwoSeparateCubesIntoOnePartEachAsOneUndoStep()
+    {
+        SliceObject slices = SlcOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f }, new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 1f });
+        var curves = (CurvesDisplay)slices.GetMeshes().Single();
+        Assert.All(curves.GetLayers().Values, layer => Assert.Equal(2, layer.Count));
+        SceneState.stlObjects.Add(slices);
+        try
+        {
+            RunJob(() => new SliceCurvesCommand().Refresh());
+            Assert.Null(SceneState.GetActiveWorkspace());
+            var parts = SceneState.stlObjects.OfType<SliceObject>().ToList();
+            Assert.Equal(2, parts.Count);
+            Assert.DoesNotContain(slices, parts);
+            var bounds = parts.Select(p => ((CurvesDisplay)p.GetMeshes().Single()).GetBounds()).OrderBy(b => b.GetMin().X).ToList();
+            Assert.Equal(new[] { 0f, 10f, 20f, 30f }, new[] { bounds[0].GetMin().X, bounds[0].GetMax().X, bounds[1].GetMin().X, bounds[1].GetMax().X });
+            Assert.All(parts, p => Assert.Equal(curves.GetLayers().Keys, ((CurvesDisplay)p.GetMeshes().Single()).GetLayers().Keys));
+            SceneState.undoHistory.Undo();
+            Assert.Equal(new[] { slices }, SceneState.stlObjects.OfType<SliceObject>());
+        }
+        finally { SceneState.stlObjects.RemoveAll(p => p is SliceObject); }
+    }
+}
