@@ -129,9 +129,9 @@ internal sealed class FilterPanel : ProgressPageBase
 
     private List<ObjectGroup> GetSelectedObjects()
     {
-        // Only objects passing xhf() that are on the Part, Imported or Stl layer count; the result
+        // Only objects passing xhf() that are on a slice-file layer (SLC, SVG, CLI) count; the result
         // is a snapshot list.
-        return SceneState.stlObjects.Where((ObjectGroup s) => s.xhf()).Where((ObjectGroup s) => s.GetAlignment() == DisplayLayer.Part || s.GetAlignment() == DisplayLayer.Imported || s.GetAlignment() == DisplayLayer.Stl).ToList();
+        return SceneState.stlObjects.Where((ObjectGroup s) => s.xhf()).Where((ObjectGroup s) => s.GetAlignment() == DisplayLayer.SliceContours || s.GetAlignment() == DisplayLayer.Svg || s.GetAlignment() == DisplayLayer.Slices).ToList();
     }
 
     protected override void RefreshView()

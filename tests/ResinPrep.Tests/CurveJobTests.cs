@@ -71,11 +71,11 @@ public class CurveJobTests : System.IDisposable
     }
 
     /// <summary>Starts the command the way its toolbar entry does and waits for its job to end.</summary>
-    private static void RunJob(System.Action start)
+    private static void RunJob(System.Action start, System.Func<bool> done)
     {
         start();
         var watch = System.Diagnostics.Stopwatch.StartNew();
-        while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 4000)
+        while (!done() && watch.ElapsedMilliseconds < 4000)
             System.Threading.Thread.Sleep(10);
     }
 
@@ -88,7 +88,7 @@ public class CurveJobTests : System.IDisposable
         SceneState.stlObjects.Add(slices);
         try
         {
-            RunJob(() => new SliceCurvesCommand().Refresh());
+            RunJob(() => new SliceCurvesCommand().Refresh(), () => SceneState.GetActiveWorkspace() == null);
             Assert.Null(SceneState.GetActiveWorkspace());
             var parts = SceneState.stlObjects.OfType<SliceObject>().ToList();
             Assert.Equal(2, parts.Count);
@@ -100,5 +100,28 @@ public class CurveJobTests : System.IDisposable
             Assert.Equal(new[] { slices }, SceneState.stlObjects.OfType<SliceObject>());
         }
         finally { SceneState.stlObjects.RemoveAll(p => p is SliceObject); }
+    }
+
+    [Fact]
+    public void SliceCurvesToMeshTurnsTheSelectedSlcCubeIntoAMeshPartInItsPlace()
+    {
+        SliceObject slices = SlcOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f });
+        SceneState.stlObjects.Add(slices);
+        try
+        {
+            var command = new SliceCurvesToMeshCommand();
+            string error = "not finished";
+            var settings = new ReduceSettings { ReduceMesh = false, selectedParts = { slices } };
+            RunJob(() => Assert.Equal(CommandResult.BackgroundWorkStarted, command.Execute(null, (failed, data, message) => error = message, settings)), () => error != "not finished");
+            Assert.Null(error);
+            var part = Assert.Single(SceneState.stlObjects);
+            Assert.IsNotType<SliceObject>(part);
+            MeshModel mesh = Assert.Single(part.GetMeshes());
+            var b = mesh.GetBounds();
+            // 20 layers of 0.05 (keys 0.025 .. 0.975), each a slab up to its key with 28 triangles (walls and caps).
+            Assert.Equal(20 * 28, mesh.GetTriangles().Length);
+            Assert.Equal(new[] { 0f, 0f, -0.025f, 10f, 10f, 0.975f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMin().Z, b.GetMax().X, b.GetMax().Y, b.GetMax().Z });
+        }
+        finally { SceneState.SetActiveWorkspace(null); SceneState.stlObjects.Clear(); }
     }
 }
