@@ -904,9 +904,9 @@ internal sealed partial class GeometryUtil
     }
 
     /// <summary>
-    /// Points lying on the other contour's boundary never count as inside. They clear the
-    /// all-inside flag without setting the any-inside flag. An empty first contour yields
-    /// FirstInside. The strict flag is not read.
+    /// Points that are also vertices of the other contour never count as inside. They clear the
+    /// all-inside flag without setting the any-inside flag; points on an edge count as inside.
+    /// An empty first contour yields FirstInside. The strict flag is not read.
     /// </summary>
     public static ShapeRelation ClassifyShapeRelation(Contour first, Contour second, bool strict)
     {
@@ -914,7 +914,7 @@ internal sealed partial class GeometryUtil
         bool firstAnyInside = false;
         foreach (Point2D point in first.Points)
         {
-            if (second.IsOnBoundary(point))
+            if (second.Points.Contains(point))
             {
                 firstAllInside = false;
             }
@@ -946,7 +946,7 @@ internal sealed partial class GeometryUtil
         bool secondAnyInside = false;
         foreach (Point2D point in second.Points)
         {
-            if (first.IsOnBoundary(point))
+            if (first.Points.Contains(point))
             {
                 secondAllInside = false;
             }

@@ -17,7 +17,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         SetObjectNames(new());
         SetObjectItems(new());
         SetVertical(AppSettings.vln().DisplayObjectNames);
-        apyw(ItemKind3.FSlcFileDisplay);
+        apyw(ItemKind3.Slc);
     }
 
     private System.Collections.Generic.List<string> objectNames;

@@ -387,11 +387,11 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
     {
         base.OnChanged(a);
 
-        // Only models passing qwu() that are in slice-curve, slice or contour mode are considered.
+        // Only models passing qwu() that are SLC, SVG or CLI documents are considered.
         // Every other loaded model is left untouched.
         var models = AppSettings.LoadedModels
             .Where(ds => ds.qwu())
-            .Where(ds => ds.GetMode() == ItemKind3.SliceCurves || ds.GetMode() == ItemKind3.Slices || ds.GetMode() == ItemKind3.Contours)
+            .Where(ds => ds.GetMode() == ItemKind3.Slc || ds.GetMode() == ItemKind3.Svg || ds.GetMode() == ItemKind3.Cli)
             .ToList();
         // The early return comes before Profiler.pxq(), so pxq and pxr stay paired on every path.
         if (models.Count == 0)

@@ -8,6 +8,7 @@ public class CurveJobTests : System.IDisposable
 {
     private readonly FCore.pelleria.PrintProfile profile = SceneState.GetPrintProfile();
     private readonly ILayerSource slicer = SceneState.GetSlicer();
+    private readonly FCore.pelleria.PrintProfile loadedProfile = AppSettings.GetPrintProfile();
 
     public CurveJobTests()
     {
@@ -24,16 +25,18 @@ public class CurveJobTests : System.IDisposable
         SceneState.undoHistory ??= new ProfileRegistry();
         SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
         SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+        AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
     }
 
     public void Dispose()
     {
         SceneState.SetPrintProfile(profile);
         SceneState.SetSlicer(slicer);
+        AppSettings.SetPrintProfile(loadedProfile);
     }
 
-    /// <summary>Boxes (min, max pairs) opened by the STL importer, written by SlcExporter and read back by SliceFileImporter as one selected slice part.</summary>
-    private static SliceObject SlcOf(params float[][] boxes)
+    /// <summary>Boxes (min, max pairs) opened by the STL importer and written by SlcExporter to a new .slc file.</summary>
+    private static string WriteSlc(params float[][] boxes)
     {
         string slc = Path.Combine(Path.GetTempPath(), "curves_" + Path.GetRandomFileName() + ".slc");
         var machine = AppSettings.GetSelectedMachine();
@@ -56,18 +59,46 @@ public class CurveJobTests : System.IDisposable
             export.callback = (failed, message) => error = message;
             export.Run(true);
             Assert.Null(error);
-            var slices = new SliceFileImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);
-            slices.Start2(true);
-            var part = Assert.IsType<SliceObject>(Assert.Single(slices.Objects));
-            part.Select(0u);
-            return part;
+            return slc;
         }
         finally
         {
             cubes.ForEach(c => AppSettings.vfo.Remove(c));
             AppSettings.SetSelectedMachine(machine);
-            File.Delete(slc);
         }
+    }
+
+    /// <summary>The boxes' SLC file read back by SliceFileImporter as one selected slice part.</summary>
+    private static SliceObject SlcOf(params float[][] boxes)
+    {
+        string slc = WriteSlc(boxes);
+        var slices = new SliceFileImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);
+        try { slices.Start2(true); }
+        finally { File.Delete(slc); }
+        var part = Assert.IsType<SliceObject>(Assert.Single(slices.Objects));
+        part.Select(0u);
+        return part;
+    }
+
+    /// <summary>The boxes' SLC file read back by the open workflow's SlcModelImporter (curves kept, not split) as one selected, loaded document.</summary>
+    private static SlcDocument SlcDocumentOf(params float[][] boxes)
+    {
+        string slc = WriteSlc(boxes);
+        var importer = new SlcModelImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);
+        try { importer.Run(true); }
+        finally { File.Delete(slc); }
+        var document = Assert.IsType<SlcDocument>(Assert.Single(importer.importedObjects));
+        document.Select(0u);
+        AppSettings.LoadedModels.Add(document);
+        return document;
+    }
+
+    /// <summary>Runs a job of the AppHost layer in the main window as SceneJobTests does (WindowJobTests.WithMainWindow, SceneJobTests.AppHostLayer).</summary>
+    private static void InMainWindow(System.Action job)
+    {
+        const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        System.Action layer = () => typeof(SceneJobTests).GetMethod("AppHostLayer", hidden).Invoke(null, new object[] { job });
+        typeof(WindowJobTests).GetMethod("WithMainWindow", hidden).Invoke(null, new object[] { (System.Action<DocumentManager>)(window => layer()) });
     }
 
     /// <summary>Starts the command the way its toolbar entry does and waits for its job to end.</summary>
@@ -124,4 +155,42 @@ public class CurveJobTests : System.IDisposable
         }
         finally { SceneState.SetActiveWorkspace(null); SceneState.stlObjects.Clear(); }
     }
+
+    [Fact]
+    public void SplitSliceCurvesSplitsTheSelectedSlcDocumentOfTwoCubesIntoTwoDocuments() => InMainWindow(() =>
+    {
+        SlcDocument document = SlcDocumentOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f }, new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 1f });
+        try
+        {
+            RunJob(() => new SplitSliceCurvesCommand().RaiseChanged(), () => AppSettings.GetActiveRunner() == null);
+            Assert.Null(AppSettings.GetActiveRunner());
+            var parts = AppSettings.LoadedModels.OfType<SlcDocument>().ToList();
+            Assert.Equal(2, parts.Count);
+            Assert.DoesNotContain(document, parts);
+            var groups = parts.Select(p => (CurveGroup)p.GetMeshes().Single()).OrderBy(g => g.GetBounds().GetMin().X).ToList();
+            Assert.Equal(new[] { 0f, 10f, 20f, 30f }, groups.SelectMany(g => new[] { g.GetBounds().GetMin().X, g.GetBounds().GetMax().X }));
+            Assert.All(groups, g => Assert.Equal(((CurveGroup)document.GetMeshes().Single()).GetLayers().Keys, g.GetLayers().Keys));
+            Assert.All(groups, g => Assert.All(g.GetLayers().Values, layer => Assert.Single(layer)));
+        }
+        finally { AppSettings.LoadedModels.RemoveAll(p => p is SlcDocument); }
+    });
+
+    [Fact]
+    public void CompactSliceCurvesDropsAnEmptiedLayerAndMovesTheOnesAboveDownAsOneUndoStep() => InMainWindow(() =>
+    {
+        SlcDocument document = SlcDocumentOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f });
+        var curves = (CurveGroup)document.GetMeshes().Single();
+        var keys = curves.GetLayers().Keys.ToList();
+        curves.GetLayers()[keys[5]].Clear();
+        try
+        {
+            new CompactSliceCurvesCommand().RaiseChanged();
+            var compacted = ((CurveGroup)document.GetMeshes().Single()).GetLayers();
+            Assert.Equal(keys.Take(keys.Count - 1), compacted.Keys);
+            Assert.All(compacted.Values, layer => Assert.Single(layer));
+            AppSettings.UndoStack.Undo();
+            Assert.Equal(keys, ((CurveGroup)document.GetMeshes().Single()).GetLayers().Keys);
+        }
+        finally { AppSettings.LoadedModels.Remove(document); }
+    });
 }
