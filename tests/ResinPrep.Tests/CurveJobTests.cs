@@ -193,4 +193,18 @@ public class CurveJobTests : System.IDisposable
         }
         finally { AppSettings.LoadedModels.Remove(document); }
     });
+
+    [Fact]
+    public void CurveGroupingRelationsOfTwoContoursInOneAnotherOnTheEdgeApartAndCrossing()
+    {
+        Contour Square(double x0, double y0, double x1, double y1, params Point2D[] extra) =>
+            new Contour(new[] { new Point2D(x0, y0), new Point2D(x1, y0) }.Concat(extra).Concat(new[] { new Point2D(x1, y1), new Point2D(x0, y1) }).ToList(), 0.0, 0, false, 0, false, System.Guid.Empty, System.Guid.Empty, 0f);
+        var outer = Square(0, 0, 10, 10);
+        Assert.Equal(ShapeRelation.FirstInside, GeometryUtil.ClassifyShapeRelation(Square(2, 2, 4, 4), outer, false));
+        Assert.Equal(ShapeRelation.SecondInside, GeometryUtil.ClassifyShapeRelation(outer, Square(2, 2, 4, 4), false));
+        // The layer above a straight wall: same corners, one point on the edge below (a slicing crossing).
+        Assert.NotEqual(ShapeRelation.Disjoint, GeometryUtil.ClassifyShapeRelation(Square(0, 0, 10, 10, new Point2D(10, 5)), outer, false));
+        Assert.Equal(ShapeRelation.Disjoint, GeometryUtil.ClassifyShapeRelation(Square(20, 0, 30, 10), outer, false));
+        Assert.Equal(ShapeRelation.Overlapping, GeometryUtil.ClassifyShapeRelation(Square(5, -5, 15, 5), outer, false));
+    }
 }
