@@ -115,6 +115,8 @@ public class CurveJobTests : System.IDisposable
     {
         SliceObject slices = SlcOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f }, new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 1f });
         var curves = (CurvesDisplay)slices.GetMeshes().Single();
+        // 1 mm sliced at 0.05 mm: 20 layers at their middles (0.025 .. 0.975), both cubes' curves in each.
+        Assert.Equal(new[] { 20f, 0.025f, 0.975f }, new[] { curves.GetLayers().Count, curves.GetLayers().Keys.First(), curves.GetLayers().Keys.Last() }.Select(v => (float)System.Math.Round(v, 3)));
         Assert.All(curves.GetLayers().Values, layer => Assert.Equal(2, layer.Count));
         SceneState.stlObjects.Add(slices);
         try
