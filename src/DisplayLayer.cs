@@ -1,5 +1,5 @@
 /// <summary>
-/// Layer a scene object is drawn and listed in. Part, Imported and Stl (3, 4, 7) are the mesh parts that can be split.
+/// Layer a scene object is drawn and listed in.
 /// </summary>
 public enum DisplayLayer
 {
