@@ -47,6 +47,36 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
 
 
   /// <summary>
+  /// One row per list: the machine list with the sdcp and machine editor buttons, the print and
+  /// support lists with their editor buttons, and the material colour with the pending list.
+  /// </summary>
+  protected override void BuildControls() {
+    machineList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.Machine>(null, string.Empty, nameof(FCore.pelleria.Machine.Name));
+    printProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
+    supportProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.SupportProfile>(null, string.Empty, nameof(FCore.pelleria.SupportProfile.SName));
+    pendingPrintProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
+    materialColor = AppHost.ajpg.CreateThemedLabel(string.Empty);
+    machinePanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
+    sdcpButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
+    printPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
+    supportPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
+    machineDisplay = AppHost.ajpg.CreateSelectableItem(null);
+    printDisplay = AppHost.ajpg.CreateSelectableItem(null);
+    supportDisplay = AppHost.ajpg.CreateSelectableItem(null);
+    pendingDisplay = AppHost.ajpg.CreateSelectableItem(null);
+    machineDisplay.SetPalette(new float[] { 70, 15, 15 });
+    machineDisplay.SetOptions(new object[] { machineList, sdcpButton, machinePanelButton });
+    printDisplay.SetPalette(new float[] { 85, 15 });
+    printDisplay.SetOptions(new object[] { printProfileList, printPanelButton });
+    supportDisplay.SetPalette(new float[] { 85, 15 });
+    supportDisplay.SetOptions(new object[] { supportProfileList, supportPanelButton });
+    pendingDisplay.SetPalette(new float[] { 15, 85 });
+    pendingDisplay.SetOptions(new object[] { materialColor, pendingPrintProfileList });
+    amou.AddChildren(new IPropertyBag[] { machineDisplay, printDisplay, supportDisplay, pendingDisplay });
+  }
+
+
+  /// <summary>
   /// Handlers are attached here rather than in the constructor because the list and button controls
   /// must already exist.
   /// </summary>
