@@ -17,6 +17,11 @@ internal sealed partial class DocumentManager
         AppHost.Register(host, "ajpy", "GetController");
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
         AppHost.Register(this, "Document");
+        // The scene layer's view lies in the window's viewport panel under the AppHost layer's view,
+        // so its set-up (ModelView.OnViewReady) runs when the window shows.
+        IViewportHost viewHost = AppStartup.dialogFactory.CreateGraphicsContext(4);
+        view = new ModelView(viewHost);
+        ((System.Windows.Forms.Control)form.History()).Parent.Controls.Add((System.Windows.Forms.Control)viewHost);
     }
 
     private bool modified;
@@ -34,12 +39,8 @@ internal sealed partial class DocumentManager
 
     public ToolHostController GetHost() => host;
 
-    /// <summary>
-    /// The 3D view of the scene layer, made on first use over a GL viewport from the dialog factory
-    /// (4 samples). The window's viewport panel holds the AppHost layer's GlView; the scene layer's
-    /// view is not placed in the window yet.
-    /// </summary>
-    public ModelView lza => view ??= new ModelView(AppStartup.dialogFactory.CreateGraphicsContext(4));
+    /// <summary>The 3D view of the scene layer, over a GL viewport from the dialog factory (4 samples).</summary>
+    public ModelView lza => view;
 
     /// <summary>The 3D view of the window.</summary>
     public Container Viewport => host.workspace;

@@ -175,4 +175,55 @@ public class WindowJobTests
             panel.Dispose();
         }
     });
+
+    [Fact]
+    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithMainWindow(window =>
+    {
+        AppController controller = AppStartup.GetAppController();
+        var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
+        var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        bool console = AppStartup.consoleMode;
+        GlApi gl = AppStartup.GetThemeManager();
+        // The GL set-up of the window's views (on its load) stops on the GL stand-in: Program.RunApplication's handler takes it.
+        System.Threading.ThreadExceptionEventHandler onError = (s, e) => { };
+        System.Windows.Forms.Application.ThreadException += onError;
+        AppStartup.consoleMode = true;
+        AppStartup.SetThemeManager(new GlCallRecorder());
+        SceneState.GetSettings().ToolBarOnLeft = true;
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        try
+        {
+            CommandRegistry.RegisterCommands();
+            AppStartup.LoadMachineSettings();
+            var form = (System.Windows.Forms.Form)(object)window.GetForm();
+            // The start stops at its first start-up command (ShadedViewCommand): the scene view's GL set-up stops at its
+            // shaders (the draw sink is the GlApi, which answers none of the sink names), so the tool step finds no view layers.
+            Record.Exception(() => form.Show());
+            // The scene layer's view sits in the window and was made with it.
+            Assert.True(Controls(form).OfType<GlViewport>().Single().IsHandleCreated);
+            FCore.pelleria.Machine machine = SceneState.GetMachine();
+            var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
+            Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
+            Assert.Same(machine, machineList.SelectedItem);
+            var printList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
+            Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
+            Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
+            // The left toolbars hold the registered commands' buttons, tagged with their ids.
+            var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
+                .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
+            Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
+        }
+        finally
+        {
+            System.Windows.Forms.Application.ThreadException -= onError;
+            AppStartup.consoleMode = console;
+            AppStartup.SetThemeManager(gl);
+            TypeHelper.BitmapCache = bitmaps;
+            AppStartup.SetAppController(controller);
+            CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
+            foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
+        }
+    });
 }
