@@ -311,6 +311,8 @@ internal static partial class CommandRegistry
         EditCommand6 = new EditCommand6();
         EditCommand7 = new EditCommand7();
         EditCommand8 = new EditCommand8();
+        // The scene layer reaches the deselect-all command as the service "log" (SceneState.SetTool, PickCommand, its own OnChanged).
+        AppHost.Register(EditCommand8, "log");
         SupportEditTool = new SupportEditTool();
         EditCommand9 = new EditCommand9();
         EditCommand10 = new EditCommand10();

@@ -186,6 +186,7 @@ public class WindowJobTests
             TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         bool console = AppStartup.consoleMode;
         GlApi gl = AppStartup.GetThemeManager();
+        object log = AppHost.FindService("log");
         // The GL set-up of the window's views (on its load) stops on the GL stand-in: Program.RunApplication's handler takes it.
         System.Threading.ThreadExceptionEventHandler onError = (s, e) => { };
         System.Windows.Forms.Application.ThreadException += onError;
@@ -214,12 +215,17 @@ public class WindowJobTests
             var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
                 .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
             Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
+            ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+            // The registered deselect-all command runs through the scene layer's service for it.
+            CommandRegistry.adle.RaiseChanged();
+            Assert.False(cube.IsSelected());
         }
         finally
         {
             System.Windows.Forms.Application.ThreadException -= onError;
             AppStartup.consoleMode = console;
             AppStartup.SetThemeManager(gl);
+            AppHost.Register(log, "log");
             TypeHelper.BitmapCache = bitmaps;
             AppStartup.SetAppController(controller);
             CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
