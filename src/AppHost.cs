@@ -104,6 +104,11 @@ internal static partial class AppHost
 
     private static dynamic GlService() => AppStartup.GetThemeManager();
 
+    private static GlCommandSink drawSink;
+
+    /// <summary>The draw sink over the start's GlApi (GlCommandSink: the GL calls under the sink's names), made once per GlApi.</summary>
+    private static IDrawCommandSink DrawSinkService() => AppStartup.GetThemeManager() == null ? null : drawSink?.Api == AppStartup.GetThemeManager() ? drawSink : drawSink = new GlCommandSink(AppStartup.GetThemeManager());
+
     private static dynamic LoggerService() => AppStartup.GetErrorLogger();
 
     // ---- typed services -----------------------------------------------------------------------

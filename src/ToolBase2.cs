@@ -13,7 +13,7 @@ internal abstract class ToolBase2 : ElementBase2
     /// <summary>Ends the active tool so the view mode applies to a plain view.</summary>
     protected void PrepareView()
     {
-        SceneState.SetTool(null, false);
+        SceneState.ResetTool();
     }
 
     protected void Croak() => PrepareView();

@@ -187,7 +187,7 @@ public class WindowJobTests
         bool console = AppStartup.consoleMode;
         GlApi gl = AppStartup.GetThemeManager();
         object log = AppHost.FindService("log");
-        // The GL set-up of the window's views (on its load) stops on the GL stand-in: Program.RunApplication's handler takes it.
+        // The AppHost layer's view stops in its load (a view toolbar icon): Program.RunApplication's handler takes it.
         System.Threading.ThreadExceptionEventHandler onError = (s, e) => { };
         System.Windows.Forms.Application.ThreadException += onError;
         AppStartup.consoleMode = true;
@@ -199,11 +199,11 @@ public class WindowJobTests
             CommandRegistry.RegisterCommands();
             AppStartup.LoadMachineSettings();
             var form = (System.Windows.Forms.Form)(object)window.GetForm();
-            // The start stops at its first start-up command (ShadedViewCommand): the scene view's GL set-up stops at its
-            // shaders (the draw sink is the GlApi, which answers none of the sink names), so the tool step finds no view layers.
+            // The start stops in its first start-up command (ShadedViewCommand): ending the tool hides the scene layer's command
+            // groups (AppHost.lnc, lnw ...), which nothing makes or registers.
             Record.Exception(() => form.Show());
-            // The scene layer's view sits in the window and was made with it.
-            Assert.True(Controls(form).OfType<GlViewport>().Single().IsHandleCreated);
+            // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
+            Assert.True(window.lza.IsInitialized());
             FCore.pelleria.Machine machine = SceneState.GetMachine();
             var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
             Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
