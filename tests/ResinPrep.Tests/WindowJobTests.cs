@@ -175,4 +175,61 @@ public class WindowJobTests
             panel.Dispose();
         }
     });
+
+    [Fact]
+    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithMainWindow(window =>
+    {
+        AppController controller = AppStartup.GetAppController();
+        var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
+        var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        bool console = AppStartup.consoleMode;
+        GlApi gl = AppStartup.GetThemeManager();
+        object log = AppHost.FindService("log");
+        // The AppHost layer's view stops in its load (a view toolbar icon): Program.RunApplication's handler takes it.
+        System.Threading.ThreadExceptionEventHandler onError = (s, e) => { };
+        System.Windows.Forms.Application.ThreadException += onError;
+        AppStartup.consoleMode = true;
+        AppStartup.SetThemeManager(new GlCallRecorder());
+        SceneState.GetSettings().ToolBarOnLeft = true;
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        try
+        {
+            CommandRegistry.RegisterCommands();
+            AppStartup.LoadMachineSettings();
+            var form = (System.Windows.Forms.Form)(object)window.GetForm();
+            // The start stops in its first start-up command (ShadedViewCommand): ending the tool hides the scene layer's command
+            // groups (AppHost.lnc, lnw ...), which nothing makes or registers.
+            Record.Exception(() => form.Show());
+            // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
+            Assert.True(window.lza.IsInitialized());
+            FCore.pelleria.Machine machine = SceneState.GetMachine();
+            var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
+            Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
+            Assert.Same(machine, machineList.SelectedItem);
+            var printList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
+            Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
+            Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
+            // The left toolbars hold the registered commands' buttons, tagged with their ids.
+            var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
+                .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
+            Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
+            ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+            // The registered deselect-all command runs through the scene layer's service for it.
+            CommandRegistry.adle.RaiseChanged();
+            Assert.False(cube.IsSelected());
+        }
+        finally
+        {
+            System.Windows.Forms.Application.ThreadException -= onError;
+            AppStartup.consoleMode = console;
+            AppStartup.SetThemeManager(gl);
+            AppHost.Register(log, "log");
+            TypeHelper.BitmapCache = bitmaps;
+            AppStartup.SetAppController(controller);
+            CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
+            foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
+        }
+    });
 }
