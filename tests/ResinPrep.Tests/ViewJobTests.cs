@@ -97,7 +97,7 @@ public class ViewJobTests
     {
         PelleRia sceneBefore = SceneState.GetSettings();
         AppController controller = AppStartup.GetAppController();
-        var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
+        Action restoreGroups = SaveCommandGroups();
         var settings = new PelleRia();
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
@@ -120,8 +120,7 @@ public class ViewJobTests
             AppSettings.SetSettings(null);
             SceneState.SetSettings(sceneBefore);
             AppStartup.SetAppController(controller);
-            CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
-            foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
+            restoreGroups();
         }
     }
 
@@ -280,5 +279,20 @@ public class ViewJobTests
             SceneState.SetMachine(machine);
             SceneState.SetSettings(sceneBefore);
         }
+    }
+
+    // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
+    internal static Action SaveCommandGroups()
+    {
+        var toolbars = typeof(CommandRegistry).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+            .Where(f => f.FieldType == typeof(ToolbarSettings)).Select(f => (ToolbarSettings)f.GetValue(null)).Where(t => t != null)
+            .Distinct().ToDictionary(t => t, t => t.GetItems().ToList());
+        var groups = CommandRegistry.CommandGroups.ToList();
+        return () =>
+        {
+            foreach (var toolbar in toolbars) { toolbar.Key.GetItems().Clear(); toolbar.Key.GetItems().AddRange(toolbar.Value); }
+            CommandRegistry.CommandGroups.Clear();
+            CommandRegistry.CommandGroups.AddRange(groups);
+        };
     }
 }

@@ -35,8 +35,13 @@ public class WindowJobTests
         AppStartup.ownerThreadId = AppHost.ajpx = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
+        System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<IdentifiedValue>> busBefore = null;
         try
         {
+            // The window's panels subscribe to the message bus by their own ids; the bus is put back as it was afterwards.
+            var subscribers = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
+                .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
+            busBefore = subscribers.ToDictionary(p => p.Key, p => p.Value.ToList());
             AppStartup.SetMainWindow(new DocumentManager(AppStartup.dialogFactory.CreateTimer()));
             body(AppStartup.GetMainWindow());
         }
@@ -60,6 +65,9 @@ public class WindowJobTests
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             IconCache.Cache = icons;
+            var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
+                .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
+            foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore != null && busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
@@ -180,11 +188,12 @@ public class WindowJobTests
     public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
-        var groups = CommandRegistry.CommandGroups.ToDictionary(g => g, g => g.GetItems().Count);
+        Action restoreGroups = ViewJobTests.SaveCommandGroups();
         var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
         foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
             TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         bool console = AppStartup.consoleMode;
+        FCore.pelleria.Machine machineBefore = SceneState.GetMachine();
         GlApi gl = AppStartup.GetThemeManager();
         object log = AppHost.FindService("log");
         // The AppHost layer's view stops in its load (a view toolbar icon): Program.RunApplication's handler takes it.
@@ -224,12 +233,13 @@ public class WindowJobTests
         {
             System.Windows.Forms.Application.ThreadException -= onError;
             AppStartup.consoleMode = console;
+            SceneState.SetMachine(machineBefore);
+            AppSettings.SetSelectedMachine(null);
             AppStartup.SetThemeManager(gl);
             AppHost.Register(log, "log");
             TypeHelper.BitmapCache = bitmaps;
             AppStartup.SetAppController(controller);
-            CommandRegistry.CommandGroups.RemoveAll(g => !groups.ContainsKey(g));
-            foreach (var g in groups) g.Key.GetItems().RemoveRange(g.Value, g.Key.GetItems().Count - g.Value);
+            restoreGroups();
         }
     });
 }
