@@ -58,7 +58,7 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public static readonly Matrix4 Empty = Identity;
     public static readonly Matrix4 aaxw = Identity;
     public static readonly Matrix4 wxz = Identity;
-    public static readonly Matrix4 wya = Identity;
+    public static readonly Matrix4 wya = Zero;
 
     // ---- elements ----
     public float M11() { return Row0.X; }

@@ -57,7 +57,7 @@ internal sealed class NestingJob : BackgroundJob
                 AddWarning(item.Group.atpq + ": no support profile " + item.ProfileName);
                 continue;
             }
-            new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).Start2(true);
+            new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).StartImmediate(true, true, true);
         }
 
         if (layout && !HasFailed() && selected.Count > 0)

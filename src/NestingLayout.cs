@@ -30,7 +30,7 @@ internal sealed class NestingLayout
 
 	protected override void Execute()
 	{
-		var fFilter    = parts.Where( t => t.GetAlignment() == 0 && t.atpr );
+		var fFilter    = parts.Where( t => t.GetAlignment() == DisplayLayer.Single && t.atpr );
 		// Angles are rounded to three decimals, so 44.9996 and 45.0004 both fall into the 45
 		// group.
 		var volumeList = fFilter.Select( a => (float)Math.Round( a.GetAngle(), 3 ) );
@@ -44,7 +44,7 @@ internal sealed class NestingLayout
 			var vBlock = new BoundingBox3( new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( minX, minY ), new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( maxX, maxY ) );
 			var rList  = new List<BoundingBox3>();
 
-			foreach ( var t in parts.Where( o => o.GetAlignment() == 0 && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
+			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
 			{
 				rList.Add( new BoundingBox3( t.GetSecondaryBounds().vnl().aszf(), t.GetSecondaryBounds().vnj().aszf(), t.Id ) );
 			}

@@ -72,11 +72,12 @@ namespace FCore.objects
         public void SetSupportFlags(uint flags) => supportFlags = flags;
 
         /// <summary>
-        /// Runs after supports were generated: pending updates are applied and the overlay rebuilt.
+        /// Runs after supports were generated: pending updates are applied, the boxes take in the new supports and the overlay is rebuilt.
         /// </summary>
         public void __na06a0fd69218b8fe6f7eb98f()
         {
             ApplyPendingUpdate();
+            ResetDisplay();
             UpdateOverlay();
         }
 
