@@ -286,7 +286,8 @@ internal sealed class ModelSerializerHelper
                 }
                 bool isNegative = child.IsSpecialKind();
                 bool isSupport = child.IsSupport();
-                foreach (MeshModel mesh in child.GetMeshes())
+                // A lattice keeps no meshes of its own: its geometry is built from its nodes and beams.
+                foreach (MeshModel mesh in child is SupportLattice lattice ? lattice.CreateRenderGroups() : child.GetMeshes())
                 {
                     AddEntry(result, part.Id, part.PrintProfileId, mesh, isSupport, isNegative);
                 }

@@ -58,6 +58,8 @@ internal sealed class NestingJob : BackgroundJob
                 continue;
             }
             new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).StartImmediate(true, true, true);
+            // The layout places the part by its box, which must now take in its supports.
+            item.Group.ResetDisplay();
         }
 
         if (layout && !HasFailed() && selected.Count > 0)
