@@ -72,12 +72,11 @@ namespace FCore.objects
         public void SetSupportFlags(uint flags) => supportFlags = flags;
 
         /// <summary>
-        /// Runs after supports were generated: pending updates are applied, the boxes take in the new supports and the overlay is rebuilt.
+        /// Runs after supports were generated: pending updates are applied and the overlay rebuilt.
         /// </summary>
         public void __na06a0fd69218b8fe6f7eb98f()
         {
             ApplyPendingUpdate();
-            ResetDisplay();
             UpdateOverlay();
         }
 
