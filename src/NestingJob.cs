@@ -57,7 +57,9 @@ internal sealed class NestingJob : BackgroundJob
                 AddWarning(item.Group.atpq + ": no support profile " + item.ProfileName);
                 continue;
             }
-            new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).Start2(true);
+            new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).StartImmediate(true, true, true);
+            // The layout places the part by its box, which must now take in its supports.
+            item.Group.ResetDisplay();
         }
 
         if (layout && !HasFailed() && selected.Count > 0)
