@@ -107,7 +107,15 @@ internal static partial class AppHost
     private static GlCommandSink drawSink;
 
     /// <summary>The draw sink over the start's GlApi (GlCommandSink: the GL calls under the sink's names), made once per GlApi.</summary>
-    private static IDrawCommandSink DrawSinkService() => AppStartup.GetThemeManager() == null ? null : drawSink?.Api == AppStartup.GetThemeManager() ? drawSink : drawSink = new GlCommandSink(AppStartup.GetThemeManager());
+    private static IDrawCommandSink DrawSinkService()
+    {
+        GlApi gl = AppStartup.GetThemeManager();
+        if (gl == null)
+            return null;
+        if (drawSink?.Api != gl)
+            drawSink = new GlCommandSink(gl);
+        return drawSink;
+    }
 
     private static dynamic LoggerService() => AppStartup.GetErrorLogger();
 

@@ -35,23 +35,19 @@ public class WindowJobTests
         AppStartup.ownerThreadId = AppHost.ajpx = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
-        System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<IdentifiedValue>> busBefore = null;
+        // The window, its tool host and its panels subscribe to the message bus: the bus is put back as it was afterwards.
+        var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
+            .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
+        var busBefore = bus.ToDictionary(p => p.Key, p => p.Value.ToList());
         try
         {
-            // The window's panels subscribe to the message bus by their own ids; the bus is put back as it was afterwards.
-            var subscribers = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
-                .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
-            busBefore = subscribers.ToDictionary(p => p.Key, p => p.Value.ToList());
             AppStartup.SetMainWindow(new DocumentManager(AppStartup.dialogFactory.CreateTimer()));
             body(AppStartup.GetMainWindow());
         }
         finally
         {
-            ToolHostController host = AppStartup.GetMainWindow()?.GetHost();
-            // The window's tool host listens on the scene's message bus; a later test must not reach this closed window.
-            EventBus.GetRegistry().Unsubscribe((Action<ChangedMessage>)Delegate.CreateDelegate(typeof(Action<ChangedMessage>), host, "OnChanged"));
-            EventBus.GetRegistry().Unsubscribe((Action<DimensionsEvent>)Delegate.CreateDelegate(typeof(Action<DimensionsEvent>), host, "OnDimensionsChanged"));
-            EventBus.GetRegistry().Unsubscribe((Action<ViewportMessage>)Delegate.CreateDelegate(typeof(Action<ViewportMessage>), host, "OnViewportMessage"));
+            // A later test must not reach this closed window through the bus.
+            foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             AppStartup.GetMainWindow()?.maj();
             AppStartup.GetMainWindow()?.mbc();
             AppStartup.SetMainWindow(null);
@@ -65,9 +61,6 @@ public class WindowJobTests
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             IconCache.Cache = icons;
-            var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
-                .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
-            foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore != null && busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
