@@ -56,10 +56,11 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     supportProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.SupportProfile>(null, string.Empty, nameof(FCore.pelleria.SupportProfile.SName));
     pendingPrintProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
     materialColor = AppHost.ajpg.CreateThemedLabel(string.Empty);
-    machinePanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
-    sdcpButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
-    printPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
-    supportPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, TypeHelper.agsw(typeof(EditorTool), null));
+    SkiaSharp.SKBitmap editIcon = TypeHelper.agsw(typeof(EditorTool), null);
+    machinePanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
+    sdcpButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
+    printPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
+    supportPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
     machineDisplay = AppHost.ajpg.CreateSelectableItem(null);
     printDisplay = AppHost.ajpg.CreateSelectableItem(null);
     supportDisplay = AppHost.ajpg.CreateSelectableItem(null);
