@@ -20,7 +20,6 @@ internal static partial class AppSettings
     public static FCore.code.PelleRia GetInstance() => GetSettings();
     public static FCore.code.PelleRia GetPreferences() => GetSettings();
     public static FCore.code.PelleRia GetSettingsState() => GetSettings();
-    public static FCore.code.PelleRia GetViewSettings() => GetSettings();
     public static FCore.code.PelleRia GetConfig() => GetSettings();
     public static FCore.code.PelleRia SettingNode() => GetSettings();
     public static FCore.code.PelleRia GetCurrent() => GetSettings();
@@ -29,7 +28,6 @@ internal static partial class AppSettings
     public static FCore.code.PelleRia DisplayOptions() => GetSettings();
     public static FCore.code.PelleRia Config() => GetSettings();
     public static FCore.code.PelleRia Settings() => GetSettings();
-    public static FCore.code.PelleRia GetData() => GetSettings();
     public static FCore.code.PelleRia GetGlobal() => GetSettings();
     public static FCore.code.PelleRia GetExportSettings() => GetSettings();
 
@@ -40,13 +38,11 @@ internal static partial class AppSettings
     public static FCore.pelleria.Machine Machine() => GetSelectedMachine();
     public static FCore.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
     public static FCore.pelleria.Machine GetPrinterSettings() => GetSelectedMachine();
-    public static FCore.pelleria.Machine GetMachineSettings() => GetSelectedMachine();
     public static FCore.pelleria.Machine BuildVolume() => GetSelectedMachine();
     public static FCore.pelleria.Machine GetCurrentMachine() => GetSelectedMachine();
     public static FCore.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
     public static void SetCurrentMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
     public static void SelectMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
-    public static void vom(Guid a) => SelectMachineById(a);
 
     public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetResin() => GetPrintProfile();
@@ -54,9 +50,6 @@ internal static partial class AppSettings
     public static FCore.pelleria.PrintProfile GetSliceSettings() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetProfile() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetActiveProfile() => GetPrintProfile();
-    public static FCore.pelleria.PrintProfile ActiveProfile => GetPrintProfile();
-    public static FCore.pelleria.PrintProfile GetSelectedPrintProfile() => GetPrintProfile();
-    public static void SetSelectedPrintProfile(Guid a) => SelectPrintProfileById(a);
     public static void voo(Guid a) => SelectPrintProfileById(a);
 
     public static FCore.pelleria.SupportProfile vol() => GetSupportProfile();
@@ -65,8 +58,6 @@ internal static partial class AppSettings
     public static FCore.pelleria.SupportProfile GetSupportSettings() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile Icons() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile GetMainForm() => GetSupportProfile();
-    public static FCore.pelleria.SupportProfile GetSelectedSupportProfile() => GetSupportProfile();
-    public static void SetSelectedSupportProfile(Guid a) => SelectSupportProfileById(a);
     public static void SelectSupportProfile(Guid a) => SelectSupportProfileById(a);
     public static void von(Guid a) => SelectSupportProfileById(a);
     public static bool vlm() => CanEditSupportProfile();
@@ -94,12 +85,10 @@ internal static partial class AppSettings
     public static List<FCore.fobject.FLinkedCopy> vfp => LinkedCopies;
     public static List<FCore.fobject.FLinkedCopy> Copies => LinkedCopies;
     public static List<DataOptions> vfq => SupportObjects;
-    public static List<DataOptions> DataSources => SupportObjects;
     public static ConcurrentDictionary<string, Layer2> vfr => PreviewCache;
     public static ConcurrentDictionary<string, Layer2> PlatformLayers => PreviewCache;
 
     public static void vkl(EditableObject a) => MakeNamesUnique(a);
-    public static void DeleteFile(string a) => RemovePreviewModel(a);
 
     /// <summary>Selected models (marked, of the model kind).</summary>
     public static List<FCore.objects.RenderContext> vkp() => GetRegularModels();
@@ -152,7 +141,6 @@ internal static partial class AppSettings
     public static void StartJob(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetActiveJob() => GetActiveView();
     public static void SetActiveJob(IComputeJob a) => SetActiveView(a);
-    public static void AddBackgroundJob(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetActiveExport() => GetActiveView();
     public static void ResetTaskState() => SetActiveView(null);
 
@@ -391,7 +379,6 @@ internal static partial class AppSettings
 
     /// <summary>Recomputes the placement warnings after the scene changed (each undo/redo step).</summary>
     public static void RefreshStatus() => RefreshPrintState();
-    public static void UpdateVisibility() => RefreshPrintState();
 
     // ---- Edit mode (the screen-protector editor sets it; picks publish points while it is on) ----
 
@@ -455,8 +442,6 @@ internal static partial class AppSettings
     /// <summary>Set while the gizmo is engaged (dragged).</summary>
     public static bool IsDragging => ViewOptions.IsEngaged;
 
-    public static Point2D ExportPhase = Point2D.Zero2;
-
     /// <summary>Applies the current settings to the print state (after start-up and on redraw requests).</summary>
     public static void ApplyChanges() => RefreshPrintState();
 
@@ -474,7 +459,6 @@ internal static partial class AppSettings
     public static FCore.pelleria.Machine GetMachine() => GetSelectedMachine();
     public static List<DataOptions> FListLayer => SupportObjects;
     public static bool ShowDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
-    public static bool StartPointPicking(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
 
     /// <summary>The lock the optimiser threads share.</summary>
     public static object vix => syncRoot;
@@ -501,8 +485,4 @@ internal static partial class AppSettings
 
     public static IUvSelection GetUvSelection() => uvSelection;
 
-    public static void SetUvSelection(IUvSelection a)
-    {
-        uvSelection = a;
-    }
 }

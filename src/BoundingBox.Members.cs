@@ -6,15 +6,11 @@ using FCore.pelleria;
 public sealed partial class BoundingBox
 {
     public Vector3 abja() => Center();
-    public Vector3 vno() => Center();
     public Vector3 abjb() => Size();
-    public Vector3 vnp() => Size();
     public Vector3 abiy() => GetMin();
     public Vector3 GetMinimum() => GetMin();
-    public Vector3 GetMinCorner() => GetMin();
     public Vector3 abiw() => GetMax();
     public Vector3 vnj() => GetMax();
-    public Vector3 GetMaxCorner() => GetMax();
     public Vector3 abjn(BoundingBoxSideLocation location) => GetAnchor(location);
 
     /// <summary>Scales the box about <paramref name="center"/> by the given factors, keeping min below max.</summary>

@@ -20,13 +20,9 @@ public partial struct Bounds
 
 	public Vector3 ghm { readonly get => SecondValue; set => SecondValue = value; }
 
-	public Vector3 ghn { readonly get => ThirdValue; set => ThirdValue = value; }
-
 	public Vector3 gho { readonly get => FourthValue; set => FourthValue = value; }
 
 	public Bounds ghp(Mesh mesh) => ResolveValues(mesh);
-
-	public Vector3 ghq() => ComputeDelta();
 
 	public float ghr() => ComputeDeltaMagnitude();
 

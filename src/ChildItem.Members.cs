@@ -29,7 +29,6 @@ public partial class ChildItem
     public bool qwu() => IsMarked();
     public bool IsSelected() => IsMarked();
     public Vector3 GetOrigin() => GetOffset();
-    public long GetTotalSize() => GetByteSize();
     public void DisposeResources() => DisposeUnusedChildren();
 
     /// <summary>Colour of the first mesh; the default colour when there is none.</summary>
@@ -71,9 +70,7 @@ public partial class ChildItem
 
     public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
     public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
-    public void OffsetBy(float x, float y, float z) => Translate(x, y, z);
     public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
-    public Vector3 ScaleAroundPoint(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
 
     /// <summary>
     /// Draws the item; by default each of its meshes. Items that draw their own parts override it.
@@ -93,7 +90,6 @@ public partial class ChildItem
     public virtual void __na614ba209cdea206692f8977(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
     public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => __na614ba209cdea206692f8977(first, second, third);
 
-    public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => Translate(x, y, z);
 }
 
 public partial class ChildItem

@@ -194,6 +194,4 @@ internal sealed partial class Container
     /// <summary>Shows a part's progress in the progress bar: layer of the layer count, with the part's name.</summary>
     public void UpdateProgress(int layer, int count, string partName) => ShowToolbarText(layer, count, partName);
 
-    /// <summary>Empties the selection, so the next pick replaces it.</summary>
-    public void ClearSelection() => Selection.Clear();
 }

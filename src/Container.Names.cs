@@ -20,6 +20,4 @@ internal sealed partial class Container
     /// <summary>True while the view renders on its own (panning, rotating, wheel, slice bar), so a step that changed the scene need not ask for a redraw.</summary>
     public bool IsPlaying() => IsBusyInteracting();
 
-    /// <summary>Draws the outline of a contour at height z.</summary>
-    public void DrawContour(BoundingNode area, float z, SKColor color) => linesToVisualize.AddOutline(area.Vertices, z, color);
 }

@@ -34,8 +34,6 @@ internal static class DialogFactoryExtensions
     // Windows that host a panel.
     public static IPrintMachine CreateWindowHost(this DialogFactory f, string title, bool create = true) => f.CreateDirectoryStore(title, create);
 
-    public static IPrintMachine __n4ff929b3cb511f17d88bc61d(this DialogFactory f, string title, bool create = true) => f.CreateDirectoryStore(title, create);
-
     public static IPrintMachine CreateDialog(this DialogFactory f, string title, bool create = true) => f.CreateDirectoryStore(title, create);
 
     public static IPrintMachine CreateDialogHost(this DialogFactory f, string title, bool create = true) => f.CreateDirectoryStore(title, create);
@@ -65,15 +63,11 @@ internal static class DialogFactoryExtensions
     // Tool windows.
     public static IToolItem CreateToolItem(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
 
-    public static IToolItem __nda56d8c609422e7b57a216c4(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
-
     public static IToolItem CreateToolHost(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
 
     public static IToolItem CreateToolPanel(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
 
     public static IToolItem CreateToolWindow(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
-
-    public static IToolItem CreateSplitContainer(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
 
     public static IToolItem FindTool(this DialogFactory f, string text, bool wrap = false) => f.CreateFileStore(text, wrap);
 
@@ -98,11 +92,7 @@ internal static class DialogFactoryExtensions
 
     public static DialogBase CreateFileDialog(this DialogFactory f) => f.CreateBuffer();
 
-    public static DialogBase __nae7480efddba41ca078fe5eb(this DialogFactory f) => f.CreateBuffer();
-
     public static ConfigurationSession CreateFolderDialog(this DialogFactory f) => f.CreateReader();
-
-    public static ConfigurationSession __n54416108ca7d978c3929f96c(this DialogFactory f) => f.CreateReader();
 
     public static IReportWriter CreateDialog(this DialogFactory f) => f.CreateSession();
 
@@ -112,9 +102,6 @@ internal static class DialogFactoryExtensions
 
     public static IReportWriter CreateSaveFileDialog(this DialogFactory f) => f.CreateSession();
 
-    public static IReportWriter __n8257271a2487d6b7bec9a237(this DialogFactory f) => f.CreateSession();
-
     public static ColorPicker CreateColorPicker(this DialogFactory f) => f.CreateStore();
 
-    public static ColorPicker __nc489e8997183799901aa582e(this DialogFactory f) => f.CreateStore();
 }

@@ -33,7 +33,6 @@ internal sealed partial class DocumentManager
     public bool IsAvailable<T>() => mae<T>();
     public bool IsCurrentTab<T>() => mae<T>();
     public bool IsToolAvailable<T>() => mae<T>();
-    public bool FormReferenceExists<T>() => mae<T>();
     public bool formsOpen<T>() => mae<T>();
 
     /// <summary>Opening a tool in its item (ToolHostController.ActivateTool).</summary>
@@ -59,7 +58,6 @@ internal sealed partial class DocumentManager
     /// <summary>The bitmap shown with the cursor (null clears it).</summary>
     public void SetCursorBitmap(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
     public void SetCursorImage(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
-    public void SetSidePanel(SkiaSharp.SKBitmap bitmap) => mau(bitmap);
 
     // ---- Tool panel column ----
 

@@ -30,8 +30,6 @@ public partial struct Entity
 
     public void thk(Vector3 a) => SetCenter(a);
 
-    public bool thl(Vector3 a) => ContainsPoint(a);
-
     public float thm(Ray a) => IntersectRay(a);
 
     public bool thn() => IsDegenerate();

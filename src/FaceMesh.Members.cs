@@ -36,5 +36,4 @@ public partial class FaceMesh
         LinkTriangles();
     }
 
-    public Triangle GetTriangle(int index, System.Guid owner) => CreateFace(index, owner);
 }

@@ -9,8 +9,6 @@ internal sealed partial class GumballTool
 
     public bool IsGizmoDragging => IsEngaged;
 
-    public bool IsInteracting => IsEngaged;
-
     public bool IsTransforming => IsEngaged;
 
     /// <summary>While dragging, models draw the pending transform as a preview.</summary>
@@ -73,8 +71,6 @@ internal sealed partial class GumballTool
     /// <summary>Recomputes the pivot and handles from the current selection.</summary>
     public Vector3 unj() => CommitSelection();
 
-    public Vector3 Update() => CommitSelection();
-
     public Vector3 Invalidate() => CommitSelection();
 
     public Vector3 adpx() => CommitSelection();
@@ -94,13 +90,9 @@ internal sealed partial class GumballTool
 
     public void StartGizmoDrag(uint handleId, Ray ray) => BeginHandleDrag(handleId, ray);
 
-    public void PickGizmo(uint handleId, Ray ray) => BeginHandleDrag(handleId, ray);
-
     public void AddDragTarget(RenderContext model, Vector3 grabPoint) => BeginTargetDrag(model, grabPoint);
 
     public void UpdateGizmoDrag(Ray previous, Ray current) => UpdateFromDrag(previous, current);
-
-    public void DragTo(Ray previous, Ray current) => UpdateFromDrag(previous, current);
 
     public void EndGizmoDrag(Ray ray) => EndDrag(ray);
 

@@ -12,13 +12,9 @@ internal static partial class MathUtil
 
     public static float pah(float a, float b, float c) => Min3(a, b, c);
 
-    public static int pah(int a, int b, int c) => Min3(a, b, c);
-
     public static double pah(double a, double b, double c) => Min3(a, b, c);
 
     public static float pai(float a, float b, float c) => Max3(a, b, c);
-
-    public static int pai(int a, int b, int c) => Max3(a, b, c);
 
     public static double pai(double a, double b, double c) => Max3(a, b, c);
 

@@ -48,7 +48,6 @@ public partial class Mesh
     public int __ncc5aa4f56df594a380339257() => CountTriangles();
     public int GetTriangleCount() => CountTriangles();
     public int GetFaceCount() => CountTriangles();
-    public int GetTriangleIdCount() => CountTriangles();
     public bool MatchesIndex(uint id) => ContainsIndex(id);
     public int GetFaceIndex(uint id) => GetVertexIndex(id);
     public uint GetIndex() => GetBaseIndexValue();
@@ -67,10 +66,7 @@ public partial class Mesh
     public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
     public float sqy(int triangle) => GetTriangleArea(triangle);
     public float sqz(int triangle) => GetTriangleArea(triangle);
-    public Triangle hnl(int triangle, System.Guid owner) => CreateFace(triangle, owner);
-    public Entity GetEntity(int triangle) => GetTriangleBox(triangle);
     public Entity sro(int triangle) => GetTriangleBox(triangle);
-    public Entity[] GetEntities() => BuildBoundingBoxes();
     public Entity[] srm() => BuildBoundingBoxes();
     public List<int>[] spt() => GetVertexFaces();
     public List<int>[] GetVertexTriangles() => GetVertexFaces();
@@ -119,7 +115,6 @@ public partial class Mesh
     public ref bool sns => ref areaDirty;
     public float GetSurfaceArea() => ComputeSurfaceArea();
     public float ComputeArea() => ComputeSurfaceArea();
-    public float GetSignedVolume() => ComputeVolume();
 
     #endregion
 
@@ -132,7 +127,6 @@ public partial class Mesh
     public void ComputeAdjacency() => BuildAdjacency();
     public void BuildTopology() => BuildAdjacency();
 
-    public void SetUpdating(bool updating) => SetBusy(updating);
     public void ResetState() => ResetRenderState();
     public void RefreshBuffers() => Finish();
     public Mesh Clone() => Duplicate();
@@ -162,8 +156,6 @@ public partial class Mesh
         areaDirty = true;
         volumeDirty = true;
     }
-
-    public void Refine(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
 
     /// <summary>
     /// Builds the indexed mesh from a triangle soup (three corner positions per triangle): equal
@@ -201,9 +193,6 @@ public partial class Mesh
             RecomputeNormals();
         ClearAdjacency();
     }
-
-    public void UpdateVertices(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
-        => yln(corners, progressStart, progressRange, report, comparer);
 
     #endregion
 
@@ -281,15 +270,12 @@ public partial class Mesh
         return new System.Tuple<int[], int>(components, compNum);
     }
 
-    public System.Tuple<int[], int> ylu(System.Func<bool> cancel) => LabelComponents(cancel);
     public System.Tuple<int[], int> FindHoleIds(System.Func<bool> cancel) => LabelComponents(cancel);
 
     #endregion
 
     #region drawing
 
-    public void __n3834b1840bbaf66500118dee(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
-    public void ResetSlices(SliceHeader? slice, GlTexture texture) => Render(slice, texture);
 
     /// <summary>Sets how opaque the mesh is drawn (0 transparent .. 1 opaque) through its colour's alpha.</summary>
     public void SetOpacity(float opacity)
@@ -313,19 +299,9 @@ public partial class Mesh
         pendingInverseTransform = Matrix4.None2;
     }
 
-    public void SmoothNormals(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
-    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
 
     /// <summary>Stored bounds taken from a min/max box.</summary>
     public void hly(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));
-
-    /// <summary>Sets the colour, brightening a near-black one so the mesh stays visible.</summary>
-    public void SetVisibleColor(SKColor value)
-    {
-        if (value.Red < 10 && value.Green < 10 && value.Blue < 10)
-            value = DrawingHelpers.Brighten(value, 40);
-        SetColor(value);
-    }
 
     /// <summary>World position of a local point.</summary>
     public Vector3 srb(Vector3 local) => TransformPoint(local);
@@ -337,9 +313,6 @@ public partial class Mesh
         float length = turned.Length();
         return length > 0f ? turned / length : turned;
     }
-
-    /// <summary>Moves the mesh by (x, y, z); the three-value form callers use to shift a mesh into place.</summary>
-    public void ApplyScale(float x, float y, float z) => Translate(x, y, z);
 
     /// <summary>Applies a matrix to the mesh (PrintJobRenderer turns it and back).</summary>
     public void Transform(Matrix4 matrix) => ApplyMatrix(matrix);
@@ -376,8 +349,6 @@ public partial class Mesh
     public float GetInkjetSize() => ComputePrintVolume();
     /// <summary>Any crease, seam, face-triple or selected-face overlay to list in the report.</summary>
     public bool HasReport() => HasOverlays();
-    /// <summary>DrawCreases skips a locked mesh.</summary>
-    public bool HideCreases { get => IsLocked; set => IsLocked = value; }
     /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
     public List<int> ste(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
     /// <summary>The enclosed volume, recomputed when stale (Bendable sums it as its total, like GetTotalWidth).</summary>

@@ -75,8 +75,6 @@ internal static partial class SceneState
     public static ref Vector33 cameraTarget => ref pickOrigin;
     public static ref Vector33 targetPosition => ref pickOrigin;
 
-    /// <summary>Eye minus target: its length is the viewing distance, its Z is negative from below.</summary>
-    public static ref Vector33 pqf => ref pickDelta;
     public static ref Vector33 viewVector => ref pickDelta;
 
     /// <summary>pqf made unit length (UpdateMoveDelta sets both); its Z compares the eye height against the target.</summary>

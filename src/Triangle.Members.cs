@@ -15,9 +15,6 @@ public sealed partial class Triangle
     public bool SnapC { get => flagC; set => flagC = value; }
     public Guid alfu { get => instanceId; set => instanceId = value; }
 
-    public Vector3 VertexA { get => vertexA; set => vertexA = value; }
-    public Vector3 VertexB { get => vertexB; set => vertexB = value; }
-    public Vector3 VertexC { get => vertexC; set => vertexC = value; }
 
     public Vector3 alfx() => GetVertexA2();
     public void alfy(Vector3 a) => SetVertexA2(a);

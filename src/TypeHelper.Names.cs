@@ -10,13 +10,7 @@ internal sealed partial class TypeHelper
 
     public static SKBitmap GetBitmap(Type type, int? size) => GetIcon(type, size);
 
-    public static SKBitmap GetSKBitmap(Type type, int? size) => GetIcon(type, size);
-
-    public static SKBitmap LoadBitmapResource(Type type, int? size) => GetIcon(type, size);
-
     public static SKBitmap LoadBitmap(Type type, int? size) => GetIcon(type, size);
-
-    public static SKBitmap AssemblyImage(Type type, int? size) => GetIcon(type, size);
 
     /// <summary>The icon at the icon size of the settings.</summary>
     public static SKBitmap Default(Type type) => GetIcon(type, null);

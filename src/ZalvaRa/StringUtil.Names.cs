@@ -23,9 +23,6 @@ namespace ZalvaRa
         /// <summary>Whether text is an absolute http or https address: the connectors' address check (DeviceConnector.PrependHeader).</summary>
         public static bool ugt(string text) => IsWebUrl(text);
 
-        /// <summary>The object/objects label after a count (see GetPluralLabel).</summary>
-        public static string GetCountSuffix(int count) => GetPluralLabel(count);
-
         /// <summary>Placeholder lines of fill characters hiding values (see RandomFillLines).</summary>
         public static List<string> CreateMaskedList(int count, int min, int max, char fill) => RandomFillLines(count, min, max, fill);
 

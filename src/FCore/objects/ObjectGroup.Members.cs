@@ -67,8 +67,6 @@ namespace FCore.objects
         public void __ne4d5d38f65caf47504e8a241(float margin, bool moveToOrigin, int copies, bool useSecondary)
             => ScaleToFit(margin, moveToOrigin, copies, useSecondary);
 
-        public uint GetSupportFlags() => supportFlags;
-
         public void SetSupportFlags(uint flags) => supportFlags = flags;
 
         /// <summary>

@@ -31,8 +31,6 @@ namespace FCore.objects
 
         public float apyt() => GetBaseHeight();
 
-        public void apyu(float value) => SetBaseHeight(value);
-
         public ItemKind3 apyv() => GetMode();
 
         public void apyw(ItemKind3 value) => SetMode(value);
@@ -40,8 +38,6 @@ namespace FCore.objects
         public ItemKind3 GetKind() => GetMode();
 
         public List<ChildItem> apyx() => GetChildren();
-
-        public void apyy(List<ChildItem> value) => SetChildren(value);
 
         public BoundingBox apyz() => GetPrimaryBox();
 

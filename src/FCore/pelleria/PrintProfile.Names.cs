@@ -63,18 +63,6 @@ namespace FCore.pelleria
             return ParseAntiAliasing(a);
         }
 
-        /// <summary>Summary lines of the z bleed and shrinkage corrections.</summary>
-        public List<string> GetBleedAndShrinkageWarnings(Machine m)
-        {
-            return GetGeometryCorrectionLines(m);
-        }
-
-        /// <summary>Summary lines of the pixel corrections (anti-aliasing, dimming, XY, curve reduction).</summary>
-        public List<string> GetXYAndCurveWarnings(Machine m)
-        {
-            return GetPixelCorrectionLines(m);
-        }
-
         public PrintProfile CloneFor(Machine m_source, Machine m_target, bool clonedAsUserProfile, string nameappend)
         {
             return CloneForMachine(m_source, m_target, clonedAsUserProfile, nameappend);
