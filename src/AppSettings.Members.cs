@@ -448,8 +448,8 @@ internal static partial class AppSettings
     /// <summary>The print profile the calibration pages are exposed with.</summary>
     public static FCore.pelleria.PrintProfile GetGcodeContent() => GetPrintProfile();
 
-    /// <summary>The progress value the export job hands on with its file (the third local setting).</summary>
-    public static float GetProgressTimerInterval() => GetZoomLevel();
+    /// <summary>The models' total volume in mm3 the export job hands to its file writer (the writers keep it as volume).</summary>
+    public static float GetProgressTimerInterval() => GetTotalVolume();
 
     /// <summary>When set, attached meshes of linked copies are not rasterized.</summary>
     public static bool HideAttachedOnCopies;
