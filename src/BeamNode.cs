@@ -308,7 +308,7 @@ public sealed partial class BeamNode : IModelProvider
         // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.vhh, the same as
         // in Draw, so picking and drawing line up.
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.vhh * 0.1f;
-        PointRenderer.RenderStaticIndices(GetPosition() + offset, (uint)GetMesh().sqj());
+        PointRenderer.RenderStaticIndices(GetPosition() + offset, GetMesh().sqj());
     }
 
     public void Draw()

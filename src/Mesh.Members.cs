@@ -132,7 +132,8 @@ public partial class Mesh
     public Mesh Clone() => Duplicate();
     public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
 
-    public SKColor sqj() => GetColor();
+    /// <summary>The mesh's pick id (its first reserved id), which the pick pass draws as the point colour.</summary>
+    public uint sqj() => GetBaseIndexValue();
     public void sqc(SKColor value) => SetColor(value);
     public void hmt(SKColor value) => SetColor(value);
     public bool spm() => IsHighlighted();
