@@ -61,7 +61,8 @@ public partial class Mesh
     public Vector3 sqx(int triangle, int corner) => GetFaceVertex(triangle, corner);
     public Vector3[] src(int triangle) => GetTriangleCorners(triangle);
     public Vector3 sqs(int triangle) => GetTransformedNormal(triangle);
-    public Vector3 sqn(int triangle) => GetTransformedNormal(triangle);
+    /// <summary>The local face normal, in the frame of sqx's local corners (Sphere tests both together).</summary>
+    public Vector3 sqn(int triangle) => GetTriangleNormal(triangle);
     public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
     public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
     public float sqy(int triangle) => GetTriangleArea(triangle);
@@ -106,7 +107,8 @@ public partial class Mesh
     public void sqp() => RecalculateBounds();
     public void RecalcBounds() => RecalculateBounds();
     public void UpdateBounds() => RecalculateBounds();
-    public Vector3 ssn() => GetBoundsCenter();
+    /// <summary>The world centre of mass (srg is the bounds centre); the orientation steps test its quadrant.</summary>
+    public Vector3 ssn() => GetTransformedCenter();
     public Vector3? srd(Ray ray) => PickPoint(ray);
 
     public void spd(float volume) => SetVolume(volume);
