@@ -7,9 +7,11 @@ internal sealed partial class GeometryUtil
     /// <summary>The closed outline grown outward by the distance (inward when negative).</summary>
     public static List<Vector2> agaa(List<Vector2> points, double distance) => OffsetPolygon(points, (float)distance);
 
-    public static List<Vector2> afyv(List<Vector2> points, float distance) => OffsetPolygon(points, distance);
+    /// <summary>Each corner moved the distance along its bisector (the ring keeps its vertex count; afyr..afyx follow the declaration order).</summary>
+    public static List<Vector2> afyv(List<Vector2> points, float distance) => ComputeMiterOffsets(points, distance);
 
-    public static List<Vector2> afyw(List<Vector2> points, float distance) => OffsetPolygon(points, distance);
+    /// <summary>The ring scaled by the factor about its centroid (SupportVolumeFeature stitches its 0.95 and 0.9 rings to the contour point by point).</summary>
+    public static List<Vector2> afyw(List<Vector2> points, float distance) => ScaleAroundCentroid(points, distance);
 
     /// <summary>The open path offset by the distance on both sides.</summary>
     public static List<Vector2> agab(List<Vector2> points, float distance, bool clean) => OffsetOpenPath(points, distance, clean);

@@ -66,7 +66,7 @@ public partial class Mesh
     public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
     public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
     public float sqy(int triangle) => GetTriangleArea(triangle);
-    public float sqz(int triangle) => GetTriangleArea(triangle);
+    public float sqz(int triangle) => GetTriangleMeasure(triangle);
     public Entity sro(int triangle) => GetTriangleBox(triangle);
     public Entity[] srm() => BuildBoundingBoxes();
     public List<int>[] spt() => GetVertexFaces();

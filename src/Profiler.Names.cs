@@ -107,7 +107,8 @@ internal static partial class Profiler
     /// <summary>Asks before the models' supports (and bases) are removed; false when declined.</summary>
     public static bool pxx(List<RenderContext> models) => ClearSupports(models);
 
-    public static bool pxy(List<RenderContext> models) => ClearSupports(models);
+    /// <summary>Asks before the models' bases alone are removed (the member after pxx's ClearSupports); false when declined.</summary>
+    public static bool pxy(List<RenderContext> models) => ClearBases(models);
 
     public static bool ConfirmSelection(List<RenderContext> models) => ClearSupports(models);
 
