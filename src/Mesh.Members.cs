@@ -136,7 +136,8 @@ public partial class Mesh
 
     /// <summary>The mesh's pick id (its first reserved id), which the pick pass draws as the point colour.</summary>
     public uint sqj() => GetBaseIndexValue();
-    public void sqc(SKColor value) => SetColor(value);
+    /// <summary>Sets the colour, lifting a near-black one (SetColorSafe, the member between spt and sqj).</summary>
+    public void sqc(SKColor value) => SetColorSafe(value);
     public void hmt(SKColor value) => SetColor(value);
     public bool spm() => IsHighlighted();
 
