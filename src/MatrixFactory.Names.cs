@@ -19,8 +19,8 @@ internal sealed partial class MatrixFactory
 
     public static Matrix4 jrv(float x, float y, float z) => FromTranslation(x, y, z);
 
-    /// <summary>Places a part drawn on the xy plane onto a plane: +z is turned onto the normal, then moved to the origin point.</summary>
-    public static Matrix4 jrw(Vector3 origin, Vector3 normal) => AlignVectorsRotation(Vector3.UnitZ, normal, Vector3.Zero2) * Matrix4.abao(origin);
+    /// <summary>The mirror across the plane through origin with the (unit) normal; the caller flips the mirrored part's winding (sre).</summary>
+    public static Matrix4 jrw(Vector3 origin, Vector3 normal) => ReflectAcrossPlane(origin, normal);
 
     public static MatrixFactory RotateBetween(Vector3 source, Vector3 target, Vector3 center, Guid? matTransId) => CreateFromVectors(source, target, center, matTransId);
 
