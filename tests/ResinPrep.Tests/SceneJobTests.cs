@@ -494,4 +494,46 @@ public class SceneJobTests
         Assert.Equal(new[] { part, post }, AppSettings.LoadedModels);
         Assert.Empty(part.GetChildren());
     }));
+
+    [Fact]
+    public void PasteLinkedCopiesLinksACopyOneStepAcrossTheShorterSideWithUndo() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            new PasteLinkedCopiesCommand().RaiseChanged();
+            FCore.fobject.FLinkedCopy copy = Assert.Single(SceneState.linkedCopies);
+            // Stored at the part's centre plus 1.1 x its 10 mm width.
+            Assert.Equal(cube.Id, copy.GetLinkedId());
+            Assert.Equal(new Vector3(16f, 10f, 15f), copy.GetOffset());
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(SceneState.linkedCopies);
+        }
+        finally { SceneState.linkedCopies.Clear(); }
+    });
+
+    [Fact]
+    public void SelectAllDeselectAllAndFocusActOnThePrintableParts() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        // The start registers the deselect-all command as the scene layer's service "log".
+        object log = AppHost.FindService("log");
+        AppHost.Register(new DeselectAllCommand(), "log");
+        try
+        {
+            new DeselectAllCommand().RaiseChanged();
+            Assert.Empty(SceneState.GetActiveObjects());
+            new SelectAllCommand().RaiseChanged();
+            Assert.Equal(new[] { a, b }, SceneState.GetActiveObjects());
+            // Focus on the first selected part clears the selection and hides the other; again on it alone shows the other.
+            new FocusCommand().RaiseChanged();
+            Assert.Equal(new[] { true, false, false }, new[] { a.Visible, b.Visible, a.IsSelected() });
+            a.Select(0u);
+            new FocusCommand().RaiseChanged();
+            Assert.Equal(new[] { true, true }, new[] { a.Visible, b.Visible });
+        }
+        finally { AppHost.Register(log, "log"); }
+    });
 }
