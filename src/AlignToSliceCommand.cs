@@ -64,14 +64,14 @@ internal sealed class AlignToSliceCommand : ElementBase2
     }
 
     /// <summary>
-    /// Does nothing when the group's alignment is nonzero or the computed offset is zero. The face
+    /// Does nothing when the group is not on the ordinary layer or the computed offset is zero. The face
     /// is taken from the first MeshModel of the group.
     /// </summary>
     public void ApplyMove(SliceInfo slice)
     {
         ObjectGroup group = slice.Style;
         Vector33 direction = slice.End;
-        if (group.GetAlignment() != 0)
+        if (group.GetAlignment() != DisplayLayer.Default)
         {
             return;
         }

@@ -1160,7 +1160,7 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     }
 
     public void ApplyTransform(Vector33 xAxis, Vector33 yAxis, Vector33 zAxis, bool keepPosition) {
-        MultiplyTransform(Matrix42.CreateRotation(xAxis, yAxis, zAxis));
+        MultiplyTransform(Matrix42.FromBasis(xAxis, yAxis, zAxis));
     }
 
     /// <summary>

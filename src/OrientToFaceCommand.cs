@@ -65,7 +65,7 @@ using FCore.objects;
                 Vector33 position = info.End;
                 // Models with a non-default alignment, or that cannot be selected, are left
                 // untouched.
-                if (model.GetAlignment() != default)
+                if (model.GetAlignment() != DisplayLayer.Default)
                 {
                     return;
                 }

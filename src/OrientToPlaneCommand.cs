@@ -55,7 +55,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
         // Only the target of the first pick is oriented.
         ObjectGroup first = AppStartup.GetMainWindow().lza.ghn.alkz.First<HelperTip>().Target;
         // A target with a non-default alignment is not reoriented; the tool is reset instead.
-        if (first.GetAlignment() != default)
+        if (first.GetAlignment() != DisplayLayer.Default)
         {
             SceneState.ResetTool();
         }

@@ -536,4 +536,41 @@ public class SceneJobTests
         }
         finally { AppHost.Register(log, "log"); }
     });
+
+    [Fact]
+    public void OrientToFaceTurnsThePickedFaceDownOntoTheFloorAsUndoSteps()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // The pick of facet 8 (on x = 10, normal +X) as PickCommand publishes it.
+            new OrientToFaceCommand().HandleFaceSelected(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+            Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void AlignToSliceMovesAnUpwardFaceUpToTheNextLayerTopAndADownwardFaceDownToALayerBottom()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10.02f });
+        SceneState.stlObjects.Add(cube);
+        ILayerSource slicer = SceneState.GetSlicer();
+        var layers = new SupportRebuilder();
+        layers.CreateZLayers(SceneState.stlObjects, new FCore.pelleria.PrintProfile { LayerThickness = 50 });
+        SceneState.SetSlicer(layers);
+        try
+        {
+            // Picks of the top facet 2 (normal +Z) and the bottom facet 0 (normal -Z).
+            new AlignToSliceCommand().ApplyMove(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 10.02f), new Vector3(0f, 0f, 1f), null, 2, default));
+            Assert.Equal(new[] { 0f, 0f, 0.03f, 10f, 10f, 10.05f }, Box(cube));
+            new AlignToSliceCommand().ApplyMove(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 0.03f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10.02f }, Box(cube));
+        }
+        finally { SceneState.SetSlicer(slicer); SceneState.stlObjects.Clear(); }
+    }
 }
