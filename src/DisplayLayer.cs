@@ -26,8 +26,9 @@ public enum DisplayLayer
     OBJECT,
     FBitmap,
     FMatrix,
-    FMesh,
-    FModel,
+    /// <summary>The part layer under the name the pick and the pixel grid tool test (mesh parts): set nowhere else, it is Default as Single is.</summary>
+    FMesh = Default,
+    FModel = FMatrix + 2,
     FStl,
     LoadedManifold,
     SliceContours,

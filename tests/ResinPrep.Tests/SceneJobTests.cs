@@ -573,4 +573,27 @@ public class SceneJobTests
         }
         finally { SceneState.SetSlicer(slicer); SceneState.stlObjects.Clear(); }
     }
+
+    [Fact]
+    public void PixelGridAndAlignToPixelSnapThePartToThePixelGridOfTheMachine()
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        ObjectGroup cube = Cube("cube", new[] { 0.03f, 0.04f, 0f }, new[] { 10.03f, 10.04f, 10f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // A pick of the bottom facet 0 near its corner 0: the corner goes onto the nearest 0.1 mm pixel corner.
+            new PixelGridTool().AlignSelected(new SliceInfo(0, 0, 0, cube, new Vector3(0.1f, 0.1f, 0f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+            // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
+            cube.Translate(0.2f, 0.3f, 0f);
+            cube.ResetDisplay();
+            var settings = new PlacementSettings { BoundingBoxPoint = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, AlignToMultipleOfPixels = 5 };
+            settings.selectedParts.Add(cube);
+            Assert.Equal(CommandResult.Success, new AlignToPixelCommand().Execute(settings));
+            Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));
+        }
+        finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
+    }
 }
