@@ -596,4 +596,16 @@ public class SceneJobTests
         }
         finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
     }
+
+    [Fact]
+    public void OrientFaceOfTheToolbarTurnsThePickedFaceDownOntoTheFloor() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        // The pick of facet 8 (on x = 10, normal +X) as SelectionController publishes it.
+        new OrientFaceCommand().OnFaceSelected(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+        Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+        AppSettings.UndoStack.Undo();
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+    });
 }
