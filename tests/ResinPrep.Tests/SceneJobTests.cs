@@ -608,4 +608,14 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
     });
+
+    [Fact]
+    public void AlignFaceOfTheToolbarMovesAnUpwardFaceUpToTheNextLayerTop() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10.02f });
+        ((SliceBuilder)AppSettings.GetSliceEngine()).BuildLayers(AppSettings.LoadedModels, new FCore.pelleria.PrintProfile { LayerThickness = 50 });
+        // The pick of the top facet 2 (normal +Z).
+        new AlignFaceCommand().ApplyAlign(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 10.02f), new Vector3(0f, 0f, 1f), null, 2, default));
+        Assert.Equal(new[] { 0f, 0f, 0.03f, 10f, 10f, 10.05f }, Box(cube));
+    });
 }
