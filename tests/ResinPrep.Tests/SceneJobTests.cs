@@ -618,4 +618,25 @@ public class SceneJobTests
         new AlignFaceCommand().ApplyAlign(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 10.02f), new Vector3(0f, 0f, 1f), null, 2, default));
         Assert.Equal(new[] { 0f, 0f, 0.03f, 10f, 10f, 10.05f }, Box(cube));
     });
+
+    [Fact]
+    public void AlignFacesAndPixelAlignOfTheToolbarSnapThePartToThePixelGrid() => AppHostLayer(() =>
+    {
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        try
+        {
+            FCore.objects.RenderContext cube = Import(new[] { 0.03f, 0.04f, 0f }, new[] { 10.03f, 10.04f, 10f });
+            // A pick of the bottom facet 0 near its corner 0: the corner goes onto the nearest 0.1 mm pixel corner.
+            new AlignFacesCommand().ApplyAlignment(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(0.1f, 0.1f, 0f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+            // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
+            cube.OffsetBy(0.2f, 0.3f, 0f);
+            cube.RefreshBoxes();
+            var options = new cuu { asuo = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, asup = 5 };
+            options.xqv.Add(cube);
+            Assert.Equal(CommandResult.Success, new PixelAlignCommand().AlignObjects(options));
+            Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));
+        }
+        finally { AppSettings.SetSelectedMachine(null); }
+    });
 }
