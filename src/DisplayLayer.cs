@@ -13,10 +13,11 @@ public enum DisplayLayer
     Stl,
     /// <summary>The ordinary part layer, the one ObjectGroup's constructors set (Default): the slice, selection and totals lists test it under this name.</summary>
     Single = Default,
-    Common = Stl + 2,
+    /// <summary>The part layer under the name the orient-to-face tool and the job header's model list test: set nowhere else, it is Default as Single is.</summary>
+    Common = Default,
     /// <summary>The part layer under the name the support join (JoinSupportsCommand) tests: set nowhere else, it is Default as Single is.</summary>
     Main = Default,
-    Service = Common + 2,
+    Service = Stl + 4,
     Script,
     Leader,
     Link,

@@ -639,4 +639,21 @@ public class SceneJobTests
         }
         finally { AppSettings.SetSelectedMachine(null); }
     });
+
+    [Fact]
+    public void OrientToFaceToolTurnsThePickedFaceDownAndSetsThePartOnTheFloor()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 35f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // The pick of facet 8 (on x = 10, normal +X) as PickCommand publishes it.
+            new OrientToFaceTool().OnFaceSelected(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+            Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 0f, 0f, 5f, 10f, 20f, 35f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
 }
