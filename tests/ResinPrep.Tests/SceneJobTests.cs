@@ -656,4 +656,17 @@ public class SceneJobTests
         }
         finally { SceneState.stlObjects.Clear(); }
     }
+
+    [Fact]
+    public void OrientToPlaneTurnsThePlaneOfThreePicksDownAndSetsThePartOnTheFloor() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 35f });
+        SceneState.stlObjects.Add(cube);
+        // Three picks on the side x = 10 (normal +X), as the tool's clicks leave them in the list the view's GL load makes.
+        window.lza.grid3D = new ItemCollection2();
+        foreach (Vector3 p in new[] { new Vector3(10f, 0f, 10f), new Vector3(10f, 20f, 10f), new Vector3(10f, 0f, 30f) })
+            window.lza.ghn.Add(new HelperTip(cube, p, new Vector3(1f, 0f, 0f)));
+        new OrientToPlaneCommand().OrientSelection();
+        Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+    });
 }
