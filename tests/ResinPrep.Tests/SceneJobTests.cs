@@ -669,4 +669,26 @@ public class SceneJobTests
         new OrientToPlaneCommand().OrientSelection();
         Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
     });
+
+    [Fact]
+    public void FloorGeneratorAddsAFloorOfHalfTheBuildHeightAsOneUndoStep() => WithMainWindow(window =>
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 80 });
+        SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
+        // The preview's message list, which the view's GL load makes.
+        AppStartup.SetApplicationTimer(new EntityFactory(window.lza));
+        try
+        {
+            new FloorGenerator().RaiseChanged();
+            Assert.IsType<GraphPanel>(window.maf()).TriggerSecondaryAction();
+            ObjectGroup floor = Assert.Single(SceneState.stlObjects);
+            Assert.Equal(DisplayLayer.Generated, floor.GetAlignment());
+            // Pillars from the floor to half the 80 mm height, inside a margin of 1% of the 100 mm width.
+            Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(SceneState.stlObjects);
+        }
+        finally { window.maj(); SceneState.SetMachine(machine); AppStartup.SetApplicationTimer(null); }
+    });
 }
