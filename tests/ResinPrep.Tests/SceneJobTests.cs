@@ -712,4 +712,22 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(grid.GetMeshes()));
     });
+
+    [Fact]
+    public void ShrinkWrapRebuildsTheCubeFromItsDistanceGridOneOffsetOutsideAsOneUndoStep() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        Mesh before = Assert.Single(cube.GetMeshes());
+        object result = null;
+        // Cells of 0.5 mm, the wrap 1 mm outside the surface.
+        new ModelProcessingTask((m, c, t, d) => { }, (failed, data, message) => result = data, new System.Collections.Generic.List<FCore.objects.RenderContext> { cube }, 0.5f, 1f).Run(true);
+        AppSettings.UndoStack.Push((SupportBatch)result, false);
+        Mesh wrap = Assert.Single(cube.GetMeshes());
+        Assert.NotSame(before, wrap);
+        Assert.True(wrap.GetTriangles().Length > 12);
+        Assert.All(new[] { wrap.spe().Min.X, wrap.spe().Min.Y, wrap.spe().Min.Z }, v => Assert.Equal(-1f, v, 0.3f));
+        Assert.All(new[] { wrap.spe().Max.X, wrap.spe().Max.Y, wrap.spe().Max.Z }, v => Assert.Equal(11f, v, 0.3f));
+        AppSettings.UndoStack.Undo();
+        Assert.Same(before, Assert.Single(cube.GetMeshes()));
+    });
 }
