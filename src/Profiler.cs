@@ -51,16 +51,16 @@ internal static partial class Profiler
         var models = AppSettings.vfo;
         // Returns true at once if a selected model already matches; only otherwise does it try the
         // single unselected candidate.
-        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Base && model.aseh).Count() > 0)
+        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 0)
         {
             return true;
         }
         var candidates = AppSettings.vfo;
         // Single & evaluates both sides; the action needs exactly one candidate and apply set.
-        if (candidates.Where(model => model.apyv() == ItemKind3.Base && model.aseh).Count() == 1 & apply)
+        if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() == 1 & apply)
         {
             var targets = AppSettings.vfo;
-            targets.Where(model => model.apyv() == ItemKind3.Base && model.aseh).First()
+            targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh).First()
                 .__n5fed9fd59f0762e0596840d2(0u);
             EventBus.rst()
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
@@ -109,15 +109,15 @@ internal static partial class Profiler
     {
         var models = AppSettings.vfo;
         // Unlike RegenerateSelectedBase, this needs more than one matching model.
-        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Base && model.aseh).Count() > 1)
+        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 1)
         {
             return true;
         }
         var candidates = AppSettings.vfo;
-        if (candidates.Where(model => model.apyv() == ItemKind3.Base && model.aseh).Count() > 1 & apply)
+        if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() > 1 & apply)
         {
             var targets = AppSettings.vfo;
-            foreach (RenderContext model in targets.Where(model => model.apyv() == ItemKind3.Base && model.aseh))
+            foreach (RenderContext model in targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh))
             {
                 model.__n5fed9fd59f0762e0596840d2(0u);
             }

@@ -39,7 +39,7 @@ internal sealed class SelectionHelper
         AppStartup.GetMainWindow().mat(CursorShape.Arrow);
 
     /// <summary>
-    /// Candidates are objects with alignment 0 and atpr set. This returns true without changes when
+    /// Candidates are objects on the part layer (Default) with atpr set. This returns true without changes when
     /// any candidate already passes xhf. With apply set and exactly one candidate, it acts on that
     /// one and publishes OptionFlags. With zero or several candidates, or apply false, it logs the
     /// error and returns false.
@@ -48,17 +48,17 @@ internal sealed class SelectionHelper
     {
         if (
             SceneState.stlObjects
-                .Where(item => item.xhf() && item.GetAlignment() == 0 && item.atpr)
+                .Where(item => item.xhf() && item.GetAlignment() == DisplayLayer.Default && item.atpr)
                 .Count() > 0
         ) {return true;}
         if (
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == 0 && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
                 .Count() == 1
             && apply
         ) {
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == 0 && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
                 .First()
                 .__n8fae29cc7ed3650fd0ad1d80(0);
 
@@ -125,19 +125,19 @@ internal sealed class SelectionHelper
     {
         if (
             SceneState.stlObjects
-                .Where(item => item.xhf() && item.GetAlignment() == 0 && item.atpr)
+                .Where(item => item.xhf() && item.GetAlignment() == DisplayLayer.Default && item.atpr)
                 .Count() > 1
         ) {return true;}
         if (
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == 0 && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
                 .Count() > 1
             && apply
         ) {
             foreach (FCore.objects.ObjectGroup stl in
                 SceneState.stlObjects.Where(
                     item =>
-                        item.GetAlignment() == 0 &&
+                        item.GetAlignment() == DisplayLayer.Default &&
                         item.atpr))
             {
                 stl.__n8fae29cc7ed3650fd0ad1d80(0);

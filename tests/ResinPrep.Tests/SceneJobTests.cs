@@ -730,4 +730,27 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Same(before, Assert.Single(cube.GetMeshes()));
     });
+
+    [Fact]
+    public void PlanarHoleFillClosesTheOpenSideOfACubeAsOneUndoStep() => AppHostLayer(() =>
+    {
+        // The cube without its two facets on x = 0, linked as the import links facets, loaded and selected.
+        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Take(10).Select(f => new Triangle2(f[0], f[1], f[2], default)).ToArray());
+        mesh.RecalculateNormals();
+        mesh.AssignNeighbors(60, 35, false);
+        mesh.UpdateBounds();
+        var cube = new FCore.objects.RenderContext("open", mesh);
+        cube.RefreshBoxes(); // as the import boxes the part
+        AppSettings.LoadedModels.Add(cube);
+        cube.SetMarked(true);
+        new PlanarHoleFillCommand().RaiseChanged();
+        Mesh closed = Assert.Single(cube.GetMeshes());
+        Assert.Equal(12, closed.GetTriangles().Length);
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
+    });
 }
