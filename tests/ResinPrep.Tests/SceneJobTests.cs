@@ -753,4 +753,18 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
     });
+
+    [Fact]
+    public void JoinDisjointMeshJoinsTheSelectedPartsIntoOnePartAsOneUndoStep() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 5f });
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        new JoinDisjointMeshCommand().RaiseChanged();
+        ObjectGroup joined = Assert.Single(SceneState.stlObjects);
+        Assert.Equal("a", joined.Name);
+        Assert.Equal(24, Assert.Single(joined.GetMeshes()).Triangles.Length);
+        Assert.Equal(new[] { 0f, 0f, 0f, 30f, 10f, 10f }, Box(joined));
+        new UndoCommand().Run(new string[0]);
+        Assert.Equal(new[] { a, b }, SceneState.stlObjects.OrderBy(o => o.Name));
+    });
 }
