@@ -16,8 +16,8 @@ public partial class FaceMesh
     public void Allocate() => ResetTriangleIndices();
 
     public void SetProcessing(bool value) => SetBusy(value);
-    /// <summary>Marks the geometry for upload on the next draw.</summary>
-    public void UpdateBuffers() => Finish();
+    /// <summary>Bounds of the built geometry (MergeMeshes' callers read them at once) and its upload on the next draw.</summary>
+    public void UpdateBuffers() { RecalculateBounds(); Finish(); }
     public void UpdateGeometry() => RecomputeNormals();
     public void UpdateIndices() => ReserveIndices();
 

@@ -749,6 +749,7 @@ public class SceneJobTests
         Mesh closed = Assert.Single(cube.GetMeshes());
         Assert.Equal(12, closed.GetTriangles().Length);
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, new[] { closed.spe().Min, closed.spe().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }));
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
@@ -766,5 +767,25 @@ public class SceneJobTests
         Assert.Equal(new[] { 0f, 0f, 0f, 30f, 10f, 10f }, Box(joined));
         new UndoCommand().Run(new string[0]);
         Assert.Equal(new[] { a, b }, SceneState.stlObjects.OrderBy(o => o.Name));
+    });
+
+    [Fact]
+    public void AddTextPutsTheLettersOnTheTopOfThePartAsItsSupportPartWithUndo() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 10f, 10f });
+        // Two letters 4 mm high, 1 mm deep, from (4, 5) along +X on the top (z = 10), in a font of this machine.
+        var options = new TextShapeOptions { Label = "II", Height = 4, Depth = 1, FontFamily = "DejaVu Sans", Point2Primary = new Vector3(4f, 5f, 10f), Point2Secondary = new Vector3(16f, 5f, 10f), Normal1 = new Vector3(0f, 0f, 1f), Normal2 = new Vector3(0f, 0f, 1f) };
+        options.StlObjects.Add(cube);
+        Assert.Equal(CommandResult.Success, new AddTextCommand().Execute(options));
+        Mesh text = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(cube.GetChildren())).GetChildren());
+        Assert.NotEmpty(text.GetTriangles());
+        // 1 mm deep, half sunk into the top so the letters join the part.
+        Assert.Equal(new[] { 9.5f, 10.5f }, new[] { text.spe().Min.Z, text.spe().Max.Z }.Select(v => (float)Math.Round(v, 2)));
+        // 4 mm high across the line; the first letter centred on x = 4, the second one spacing further.
+        Assert.Equal(4f, text.spe().Max.Y - text.spe().Min.Y, 2);
+        Assert.InRange(text.spe().Min.X, 3f, 4f);
+        Assert.InRange(text.spe().Max.X, 5f, 7f);
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
     });
 }
