@@ -239,7 +239,7 @@ public class Bag : ObjectCopy
     /// </summary>
     public float __n34a5ee6d5d5298c7a2f55658()
     {
-        volume = meshes.Sum(mesh => mesh.ComputeVolume());
+        volume = meshes.Sum(mesh => mesh.ComputeSignedVolume());
         return volume;
     }
 

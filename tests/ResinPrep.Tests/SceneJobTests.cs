@@ -788,4 +788,19 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
     });
+
+    [Fact]
+    public void ThePartListShowsTheEnclosedVolumeOfACubeInMillilitres()
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 150 });
+        SceneState.stlObjects.Add(Cube("cube", new[] { -5f, -10f, 0f }, new[] { 5f, 10f, 30f }));
+        try
+        {
+            // 10 x 20 x 30 mm = 6000 mm3 = 6 ml (its surface is 2200 mm2).
+            LayerPreview row = SceneState.BuildPreviewItems().First();
+            Assert.Equal(("cube", 6.00f.ToString("F2")), (row.Label, row.Thickness));
+        }
+        finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
+    }
 }
