@@ -803,4 +803,49 @@ public class SceneJobTests
         }
         finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
     }
+
+    [Fact]
+    public void TheFaceToolsLeaveAPartOffThePartLayerWhereItIs()
+    {
+        ObjectGroup cube = Cube("support", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        cube.SetAlignment(DisplayLayer.Support);
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            int steps = SceneState.undoHistory.GetCount();
+            var pick = new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default);
+            new OrientToFaceCommand().HandleFaceSelected(pick);
+            new OrientToFaceTool().OnFaceSelected(pick);
+            new AlignToSliceCommand().ApplyMove(pick);
+            new PixelGridTool().AlignSelected(pick);
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+            Assert.Equal(steps, SceneState.undoHistory.GetCount());
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void JoinAndPasteLinkedOnTooSmallASelectionChangeNothing() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        b.Deselect();
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        bool console = AppStartup.consoleMode;
+        AppStartup.consoleMode = true; // the message goes to the console, not a message box
+        try
+        {
+            // Joining needs two selected parts: one is refused with a message.
+            int messages = AppStartup.GetErrorLogger().GetEntries().Count;
+            new JoinDisjointMeshCommand().RaiseChanged();
+            Assert.Equal(new[] { a, b }, SceneState.stlObjects);
+            Assert.Equal(messages + 1, AppStartup.GetErrorLogger().GetEntries().Count);
+            // Pasting linked copies of nothing records no step.
+            a.Deselect();
+            int steps = SceneState.undoHistory.GetCount();
+            new PasteLinkedCopiesCommand().RaiseChanged();
+            Assert.Empty(SceneState.linkedCopies);
+            Assert.Equal(steps, SceneState.undoHistory.GetCount());
+        }
+        finally { AppStartup.consoleMode = console; }
+    });
 }
