@@ -494,4 +494,358 @@ public class SceneJobTests
         Assert.Equal(new[] { part, post }, AppSettings.LoadedModels);
         Assert.Empty(part.GetChildren());
     }));
+
+    [Fact]
+    public void PasteLinkedCopiesLinksACopyOneStepAcrossTheShorterSideWithUndo() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            new PasteLinkedCopiesCommand().RaiseChanged();
+            FCore.fobject.FLinkedCopy copy = Assert.Single(SceneState.linkedCopies);
+            // Stored at the part's centre plus 1.1 x its 10 mm width.
+            Assert.Equal(cube.Id, copy.GetLinkedId());
+            Assert.Equal(new Vector3(16f, 10f, 15f), copy.GetOffset());
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(SceneState.linkedCopies);
+        }
+        finally { SceneState.linkedCopies.Clear(); }
+    });
+
+    [Fact]
+    public void SelectAllDeselectAllAndFocusActOnThePrintableParts() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        // The start registers the deselect-all command as the scene layer's service "log".
+        object log = AppHost.FindService("log");
+        AppHost.Register(new DeselectAllCommand(), "log");
+        try
+        {
+            new DeselectAllCommand().RaiseChanged();
+            Assert.Empty(SceneState.GetActiveObjects());
+            new SelectAllCommand().RaiseChanged();
+            Assert.Equal(new[] { a, b }, SceneState.GetActiveObjects());
+            // Focus on the first selected part clears the selection and hides the other; again on it alone shows the other.
+            new FocusCommand().RaiseChanged();
+            Assert.Equal(new[] { true, false, false }, new[] { a.Visible, b.Visible, a.IsSelected() });
+            a.Select(0u);
+            new FocusCommand().RaiseChanged();
+            Assert.Equal(new[] { true, true }, new[] { a.Visible, b.Visible });
+        }
+        finally { AppHost.Register(log, "log"); }
+    });
+
+    [Fact]
+    public void OrientToFaceTurnsThePickedFaceDownOntoTheFloorAsUndoSteps()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // The pick of facet 8 (on x = 10, normal +X) as PickCommand publishes it.
+            new OrientToFaceCommand().HandleFaceSelected(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+            Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void AlignToSliceMovesAnUpwardFaceUpToTheNextLayerTopAndADownwardFaceDownToALayerBottom()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10.02f });
+        SceneState.stlObjects.Add(cube);
+        ILayerSource slicer = SceneState.GetSlicer();
+        var layers = new SupportRebuilder();
+        layers.CreateZLayers(SceneState.stlObjects, new FCore.pelleria.PrintProfile { LayerThickness = 50 });
+        SceneState.SetSlicer(layers);
+        try
+        {
+            // Picks of the top facet 2 (normal +Z) and the bottom facet 0 (normal -Z).
+            new AlignToSliceCommand().ApplyMove(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 10.02f), new Vector3(0f, 0f, 1f), null, 2, default));
+            Assert.Equal(new[] { 0f, 0f, 0.03f, 10f, 10f, 10.05f }, Box(cube));
+            new AlignToSliceCommand().ApplyMove(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 0.03f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10.02f }, Box(cube));
+        }
+        finally { SceneState.SetSlicer(slicer); SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void PixelGridAndAlignToPixelSnapThePartToThePixelGridOfTheMachine()
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        ObjectGroup cube = Cube("cube", new[] { 0.03f, 0.04f, 0f }, new[] { 10.03f, 10.04f, 10f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // A pick of the bottom facet 0 near its corner 0: the corner goes onto the nearest 0.1 mm pixel corner.
+            new PixelGridTool().AlignSelected(new SliceInfo(0, 0, 0, cube, new Vector3(0.1f, 0.1f, 0f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+            // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
+            cube.Translate(0.2f, 0.3f, 0f);
+            cube.ResetDisplay();
+            var settings = new PlacementSettings { BoundingBoxPoint = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, AlignToMultipleOfPixels = 5 };
+            settings.selectedParts.Add(cube);
+            Assert.Equal(CommandResult.Success, new AlignToPixelCommand().Execute(settings));
+            Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));
+        }
+        finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void OrientFaceOfTheToolbarTurnsThePickedFaceDownOntoTheFloor() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        // The pick of facet 8 (on x = 10, normal +X) as SelectionController publishes it.
+        new OrientFaceCommand().OnFaceSelected(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+        Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+        AppSettings.UndoStack.Undo();
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+    });
+
+    [Fact]
+    public void AlignFaceOfTheToolbarMovesAnUpwardFaceUpToTheNextLayerTop() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10.02f });
+        ((SliceBuilder)AppSettings.GetSliceEngine()).BuildLayers(AppSettings.LoadedModels, new FCore.pelleria.PrintProfile { LayerThickness = 50 });
+        // The pick of the top facet 2 (normal +Z).
+        new AlignFaceCommand().ApplyAlign(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 10.02f), new Vector3(0f, 0f, 1f), null, 2, default));
+        Assert.Equal(new[] { 0f, 0f, 0.03f, 10f, 10f, 10.05f }, Box(cube));
+    });
+
+    [Fact]
+    public void AlignFacesAndPixelAlignOfTheToolbarSnapThePartToThePixelGrid() => AppHostLayer(() =>
+    {
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        try
+        {
+            FCore.objects.RenderContext cube = Import(new[] { 0.03f, 0.04f, 0f }, new[] { 10.03f, 10.04f, 10f });
+            // A pick of the bottom facet 0 near its corner 0: the corner goes onto the nearest 0.1 mm pixel corner.
+            new AlignFacesCommand().ApplyAlignment(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(0.1f, 0.1f, 0f), new Vector3(0f, 0f, -1f), null, 0, default));
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+            // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
+            cube.OffsetBy(0.2f, 0.3f, 0f);
+            cube.RefreshBoxes();
+            var options = new cuu { asuo = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, asup = 5 };
+            options.xqv.Add(cube);
+            Assert.Equal(CommandResult.Success, new PixelAlignCommand().AlignObjects(options));
+            Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));
+        }
+        finally { AppSettings.SetSelectedMachine(null); }
+    });
+
+    [Fact]
+    public void OrientToFaceToolTurnsThePickedFaceDownAndSetsThePartOnTheFloor()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 35f });
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            // The pick of facet 8 (on x = 10, normal +X) as PickCommand publishes it.
+            new OrientToFaceTool().OnFaceSelected(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default));
+            Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+            new UndoCommand().Run(new string[0]);
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(new[] { 0f, 0f, 5f, 10f, 20f, 35f }, Box(cube));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void OrientToPlaneTurnsThePlaneOfThreePicksDownAndSetsThePartOnTheFloor() => WithMainWindow(window =>
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 35f });
+        SceneState.stlObjects.Add(cube);
+        // Three picks on the side x = 10 (normal +X), as the tool's clicks leave them in the list the view's GL load makes.
+        window.lza.grid3D = new ItemCollection2();
+        foreach (Vector3 p in new[] { new Vector3(10f, 0f, 10f), new Vector3(10f, 20f, 10f), new Vector3(10f, 0f, 30f) })
+            window.lza.ghn.Add(new HelperTip(cube, p, new Vector3(1f, 0f, 0f)));
+        new OrientToPlaneCommand().OrientSelection();
+        Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
+    });
+
+    [Fact]
+    public void FloorGeneratorAddsAFloorOfHalfTheBuildHeightAsOneUndoStep() => WithMainWindow(window =>
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 80 });
+        SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
+        // The preview's message list, which the view's GL load makes.
+        AppStartup.SetApplicationTimer(new EntityFactory(window.lza));
+        try
+        {
+            new FloorGenerator().RaiseChanged();
+            Assert.IsType<GraphPanel>(window.maf()).TriggerSecondaryAction();
+            ObjectGroup floor = Assert.Single(SceneState.stlObjects);
+            Assert.Equal(DisplayLayer.Generated, floor.GetAlignment());
+            // Pillars from the floor to half the 80 mm height, inside a margin of 1% of the 100 mm width.
+            Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(SceneState.stlObjects);
+        }
+        finally { window.maj(); SceneState.SetMachine(machine); AppStartup.SetApplicationTimer(null); }
+    });
+
+    [Fact]
+    public void ReduceMeshHalvesTheTrianglesOfAFlatGridKeepingItsBorderAsOneUndoStep() => AppHostLayer(() =>
+    {
+        // A flat 10 x 10 grid of 4 x 4 cells: 25 corners, 32 triangles, the 9 inner corners free to go.
+        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(Enumerable.Range(0, 25).Select(i => new Vector3(i % 5 * 2.5f, i / 5 * 2.5f, 0f)).ToArray());
+        mesh.SetTriangles(Enumerable.Range(0, 16).Select(c => c / 4 * 5 + c % 4).SelectMany(a => new[] { new Triangle2(a, a + 1, a + 6, default), new Triangle2(a, a + 6, a + 5, default) }).ToArray());
+        mesh.RecalculateNormals();
+        mesh.AssignNeighbors(60, 35, false); // as the import links the facets
+        mesh.UpdateBounds();
+        var grid = new FCore.objects.RenderContext("grid", mesh);
+        object result = null;
+        new MeshEdgeFlipOptimizer((m, c, t, d) => { }, (cancelled, data, message) => result = data, new System.Collections.Generic.List<FCore.objects.RenderContext> { grid }, 50, true).Run(true);
+        AppSettings.UndoStack.Push((SupportBatch)result, false);
+        Mesh reduced = Assert.Single(grid.GetMeshes());
+        Assert.Equal(16, reduced.GetTriangles().Length);
+        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
+        AppSettings.UndoStack.Undo();
+        Assert.Same(mesh, Assert.Single(grid.GetMeshes()));
+    });
+
+    [Fact]
+    public void ShrinkWrapRebuildsTheCubeFromItsDistanceGridOneOffsetOutsideAsOneUndoStep() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        Mesh before = Assert.Single(cube.GetMeshes());
+        object result = null;
+        // Cells of 0.5 mm, the wrap 1 mm outside the surface.
+        new ModelProcessingTask((m, c, t, d) => { }, (failed, data, message) => result = data, new System.Collections.Generic.List<FCore.objects.RenderContext> { cube }, 0.5f, 1f).Run(true);
+        AppSettings.UndoStack.Push((SupportBatch)result, false);
+        Mesh wrap = Assert.Single(cube.GetMeshes());
+        Assert.NotSame(before, wrap);
+        Assert.True(wrap.GetTriangles().Length > 12);
+        Assert.All(new[] { wrap.spe().Min.X, wrap.spe().Min.Y, wrap.spe().Min.Z }, v => Assert.Equal(-1f, v, 0.3f));
+        Assert.All(new[] { wrap.spe().Max.X, wrap.spe().Max.Y, wrap.spe().Max.Z }, v => Assert.Equal(11f, v, 0.3f));
+        AppSettings.UndoStack.Undo();
+        Assert.Same(before, Assert.Single(cube.GetMeshes()));
+    });
+
+    [Fact]
+    public void PlanarHoleFillClosesTheOpenSideOfACubeAsOneUndoStep() => AppHostLayer(() =>
+    {
+        // The cube without its two facets on x = 0, linked as the import links facets, loaded and selected.
+        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Take(10).Select(f => new Triangle2(f[0], f[1], f[2], default)).ToArray());
+        mesh.RecalculateNormals();
+        mesh.AssignNeighbors(60, 35, false);
+        mesh.UpdateBounds();
+        var cube = new FCore.objects.RenderContext("open", mesh);
+        cube.RefreshBoxes(); // as the import boxes the part
+        AppSettings.LoadedModels.Add(cube);
+        cube.SetMarked(true);
+        new PlanarHoleFillCommand().RaiseChanged();
+        Mesh closed = Assert.Single(cube.GetMeshes());
+        Assert.Equal(12, closed.GetTriangles().Length);
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, new[] { closed.spe().Min, closed.spe().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
+    });
+
+    [Fact]
+    public void JoinDisjointMeshJoinsTheSelectedPartsIntoOnePartAsOneUndoStep() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 5f });
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        new JoinDisjointMeshCommand().RaiseChanged();
+        ObjectGroup joined = Assert.Single(SceneState.stlObjects);
+        Assert.Equal("a", joined.Name);
+        Assert.Equal(24, Assert.Single(joined.GetMeshes()).Triangles.Length);
+        Assert.Equal(new[] { 0f, 0f, 0f, 30f, 10f, 10f }, Box(joined));
+        new UndoCommand().Run(new string[0]);
+        Assert.Equal(new[] { a, b }, SceneState.stlObjects.OrderBy(o => o.Name));
+    });
+
+    [Fact]
+    public void AddTextPutsTheLettersOnTheTopOfThePartAsItsSupportPartWithUndo() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 10f, 10f });
+        // Two letters 4 mm high, 1 mm deep, from (4, 5) along +X on the top (z = 10), in a font of this machine.
+        var options = new TextShapeOptions { Label = "II", Height = 4, Depth = 1, FontFamily = "DejaVu Sans", Point2Primary = new Vector3(4f, 5f, 10f), Point2Secondary = new Vector3(16f, 5f, 10f), Normal1 = new Vector3(0f, 0f, 1f), Normal2 = new Vector3(0f, 0f, 1f) };
+        options.StlObjects.Add(cube);
+        Assert.Equal(CommandResult.Success, new AddTextCommand().Execute(options));
+        Mesh text = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(cube.GetChildren())).GetChildren());
+        Assert.NotEmpty(text.GetTriangles());
+        // 1 mm deep, half sunk into the top so the letters join the part.
+        Assert.Equal(new[] { 9.5f, 10.5f }, new[] { text.spe().Min.Z, text.spe().Max.Z }.Select(v => (float)Math.Round(v, 2)));
+        // 4 mm high across the line; the first letter centred on x = 4, the second one spacing further.
+        Assert.Equal(4f, text.spe().Max.Y - text.spe().Min.Y, 2);
+        Assert.InRange(text.spe().Min.X, 3f, 4f);
+        Assert.InRange(text.spe().Max.X, 5f, 7f);
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
+    });
+
+    [Fact]
+    public void ThePartListShowsTheEnclosedVolumeOfACubeInMillilitres()
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 150 });
+        SceneState.stlObjects.Add(Cube("cube", new[] { -5f, -10f, 0f }, new[] { 5f, 10f, 30f }));
+        try
+        {
+            // 10 x 20 x 30 mm = 6000 mm3 = 6 ml (its surface is 2200 mm2).
+            LayerPreview row = SceneState.BuildPreviewItems().First();
+            Assert.Equal(("cube", 6.00f.ToString("F2")), (row.Label, row.Thickness));
+        }
+        finally { SceneState.SetMachine(machine); SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void TheFaceToolsLeaveAPartOffThePartLayerWhereItIs()
+    {
+        ObjectGroup cube = Cube("support", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        cube.SetAlignment(DisplayLayer.Support);
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            int steps = SceneState.undoHistory.GetCount();
+            var pick = new SliceInfo(0, 0, 0, cube, new Vector3(10f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 8, default);
+            new OrientToFaceCommand().HandleFaceSelected(pick);
+            new OrientToFaceTool().OnFaceSelected(pick);
+            new AlignToSliceCommand().ApplyMove(pick);
+            new PixelGridTool().AlignSelected(pick);
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
+            Assert.Equal(steps, SceneState.undoHistory.GetCount());
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    }
+
+    [Fact]
+    public void JoinAndPasteLinkedOnTooSmallASelectionChangeNothing() => WithMainWindow(window =>
+    {
+        ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        b.Deselect();
+        SceneState.stlObjects.AddRange(new[] { a, b });
+        bool console = AppStartup.consoleMode;
+        AppStartup.consoleMode = true; // the message goes to the console, not a message box
+        try
+        {
+            // Joining needs two selected parts: one is refused with a message.
+            int messages = AppStartup.GetErrorLogger().GetEntries().Count;
+            new JoinDisjointMeshCommand().RaiseChanged();
+            Assert.Equal(new[] { a, b }, SceneState.stlObjects);
+            Assert.Equal(messages + 1, AppStartup.GetErrorLogger().GetEntries().Count);
+            // Pasting linked copies of nothing records no step.
+            a.Deselect();
+            int steps = SceneState.undoHistory.GetCount();
+            new PasteLinkedCopiesCommand().RaiseChanged();
+            Assert.Empty(SceneState.linkedCopies);
+            Assert.Equal(steps, SceneState.undoHistory.GetCount());
+        }
+        finally { AppStartup.consoleMode = console; }
+    });
 }
