@@ -38,8 +38,23 @@ internal static partial class AppHost
         { "loy", "FrontViewCommand" },
         { "loz", "IsometricViewCommand" },
         { "lpa", "PerspectiveViewCommand" },
+        // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
+        { "lnr", "SaveCommand" },
+        { "lof", "UndoCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
+    /// <summary>
+    /// The scene layer's command groups, in the order SceneState.ApplyViewSettings turns them off and on
+    /// (as AppSettings.RefreshSceneViews does CommandRegistry's): each holds the elements whose toolbar
+    /// hint names its category, under the name key and flags of CommandRegistry's toolbar of that kind.
+    /// </summary>
+    private static readonly (string Slot, CommandCategory Category, ToolbarSettings Toolbar)[] groupSlots =
+    {
+        ("lnc", CommandCategory.File, CommandRegistry.FileToolbar), ("lnw", CommandCategory.Edit, CommandRegistry.EditToolbar),
+        ("lpy", CommandCategory.View, CommandRegistry.ViewToolbar), ("lqr", CommandCategory.Mesh, CommandRegistry.MeshToolbar),
+        ("lss", CommandCategory.Supports, CommandRegistry.SupportToolbar), ("ltc", CommandCategory.Job, CommandRegistry.JobToolbar),
+        ("ltx", CommandCategory.Slice, CommandRegistry.ExportToolbar), ("lry", CommandCategory.Move, CommandRegistry.PositionToolbar),
+    };
 
     /// <summary>
     /// All ElementBase2 commands: one instance of every concrete subclass that can be made with a
@@ -127,9 +142,29 @@ internal static partial class AppHost
         CommandLineQueue.ExecuteCommand(new[] { name });
     }
 
-    public static List<CommandGroup> CommandGroups => commandGroups;
+    public static List<CommandGroup> CommandGroups => GetCommandGroups();
 
-    public static List<CommandGroup> lvb => commandGroups;
+    public static List<CommandGroup> lvb => GetCommandGroups();
+
+    /// <summary>The command groups: the scene layer's groups are made on first use from the elements.</summary>
+    private static List<CommandGroup> GetCommandGroups()
+    {
+        List<ElementBase2> all = GetAllElements();
+        lock (gate)
+        {
+            if (commandGroups.Count == 0)
+                foreach (var slot in groupSlots)
+                {
+                    var group = new CommandGroup(slot.Toolbar.GetToolbarName(), slot.Toolbar.GetShowInToolbar(), slot.Toolbar.GetShowInMenu());
+                    foreach (ElementBase2 element in all.Where(e => (Attribute.GetCustomAttribute(e.GetType(), typeof(ToolbarHintAttribute)) as ToolbarHintAttribute)?.Action == slot.Category))
+                        group.Add(element);
+                    commandGroups.Add(group);
+                }
+            return commandGroups;
+        }
+    }
+
+    private static CommandGroup GetCommandGroup(string slot) => GetCommandGroups()[Array.FindIndex(groupSlots, s => s.Slot == slot)];
 
     public static void AddCommandGroup(CommandGroup group)
     {

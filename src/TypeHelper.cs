@@ -38,11 +38,12 @@ internal sealed partial class TypeHelper
 		{
 			return sKBitmap;
 		}
-		// Types that are not CanvasBase return null and leave an empty cache list.
+		// Types that are not CanvasBase leave an empty cache list: an IconDrawer (the element type an
+		// ElementBase2 hands on as its item type) is drawn by the scene layer's IconCache, others give null.
 		CanvasBase canvas = CanvasBase.Create(type, num);
 		if (canvas == null)
 		{
-			return null;
+			return IconCache.GetIcon(type, num);
 		}
 		SKBitmap sKBitmap2 = null;
 		// A themed image is used only in preview mode when the canvas names one. Otherwise the

@@ -189,9 +189,11 @@ public class WindowJobTests
         FCore.pelleria.Machine machineBefore = SceneState.GetMachine();
         GlApi gl = AppStartup.GetThemeManager();
         object log = AppHost.FindService("log");
-        // The AppHost layer's view stops in its load (a view toolbar icon): Program.RunApplication's handler takes it.
-        System.Threading.ThreadExceptionEventHandler onError = (s, e) => { };
+        // Program.RunApplication's handler would take what the window's load throws: here it fails the test.
+        Exception loadError = null;
+        System.Threading.ThreadExceptionEventHandler onError = (s, e) => loadError = e.Exception;
         System.Windows.Forms.Application.ThreadException += onError;
+        CameraModeKind style = SceneState.cameraMode;
         AppStartup.consoleMode = true;
         AppStartup.SetThemeManager(new GlCallRecorder());
         SceneState.GetSettings().ToolBarOnLeft = true;
@@ -201,9 +203,11 @@ public class WindowJobTests
             CommandRegistry.RegisterCommands();
             AppStartup.LoadMachineSettings();
             var form = (System.Windows.Forms.Form)(object)window.GetForm();
-            // The start stops in its first start-up command (ShadedViewCommand): ending the tool hides the scene layer's command
-            // groups (AppHost.lnc, lnw ...), which nothing makes or registers.
-            Record.Exception(() => form.Show());
+            SceneState.cameraMode = CameraModeKind.Filler;
+            form.Show();
+            Assert.Null(loadError);
+            // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
+            Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
             // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
             Assert.True(window.lza.IsInitialized());
             FCore.pelleria.Machine machine = SceneState.GetMachine();
@@ -217,6 +221,20 @@ public class WindowJobTests
             var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
                 .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
             Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
+            // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
+            var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
+            Assert.Equal(groups, AppHost.CommandGroups);
+            Assert.Contains(AppHost.lnc.izx(), e => e is NewDocumentCommand);
+            Assert.Contains(AppHost.lry.izx(), e => e is MirrorCommand);
+            // The support mode command starts the selection tool: the groups are off, save and undo stay on.
+            AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
+            Assert.IsType<SelectionTool>(SceneState.activeMode);
+            Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof }), e => Assert.False(e.IsEnabled()));
+            Assert.True(AppHost.lnr.IsEnabled() && AppHost.lof.IsEnabled());
+            // The start-up view command ends the tool: all are on again.
+            AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+            Assert.IsType<EmptyCommand>(SceneState.activeMode);
+            Assert.All(groups.SelectMany(g => g.izx()), e => Assert.True(e.IsEnabled()));
             ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
             // The registered deselect-all command runs through the scene layer's service for it.
             CommandRegistry.adle.RaiseChanged();
@@ -225,6 +243,7 @@ public class WindowJobTests
         finally
         {
             System.Windows.Forms.Application.ThreadException -= onError;
+            SceneState.cameraMode = style;
             AppStartup.consoleMode = console;
             SceneState.SetMachine(machineBefore);
             AppSettings.SetSelectedMachine(null);
