@@ -35,5 +35,10 @@ public static class ChartSeriesExtensions
         {
             panel.AddChild(child);
         }
+        // A settings tree item's page (TreeCommandBase.GetResource) is an IToolItem: shown, not tracked.
+        else if (control is IToolItem page && panel is ContainerPanel container)
+        {
+            container.AddChild(page);
+        }
     }
 }

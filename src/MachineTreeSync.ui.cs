@@ -23,13 +23,16 @@ internal sealed partial class MachineTreeSync
         contentSeries = AppStartup.notifier.CreateChart();
 
         string machinesKey = EncodedStringTable.LookupString(-2032513212);
+        // The tree is built from the whole list (AddItem only refreshes a node the tree already holds).
+        var nodes = new System.Collections.ObjectModel.ObservableCollection<FTreeItem>();
         foreach (TreeCommandBase root in items)
         {
             FTreeItem node = root.ToTreeItem();
             if (node.FKey == machinesKey)
                 machinesNode = node;
-            treeSelection.AddItem(node);
+            nodes.Add(node);
         }
+        treeSelection.SetItems(nodes);
         treeSelection.AddSelectionChanged(OnTreeSelectionChanged);
 
         MessageBus.GetInstance().Subscribe<TextMessage>(OnTextMessage);

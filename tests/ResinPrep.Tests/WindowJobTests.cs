@@ -177,8 +177,9 @@ public class WindowJobTests
         }
     });
 
-    [Fact]
-    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithMainWindow(window =>
+    // The window shown as Program.RunApplication shows it, with the registered commands and the sample machine (console mode keeps
+    // the start's dialogs away, the GL recorder stands in for the driver, blank icons for the drawn ones); all is put back after.
+    private static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
@@ -203,42 +204,11 @@ public class WindowJobTests
             CommandRegistry.RegisterCommands();
             AppStartup.LoadMachineSettings();
             var form = (System.Windows.Forms.Form)(object)window.GetForm();
+            // A draw style the start-up command replaces.
             SceneState.cameraMode = CameraModeKind.Filler;
             form.Show();
             Assert.Null(loadError);
-            // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
-            Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
-            // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
-            Assert.True(window.lza.IsInitialized());
-            FCore.pelleria.Machine machine = SceneState.GetMachine();
-            var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
-            Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
-            Assert.Same(machine, machineList.SelectedItem);
-            var printList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
-            Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
-            Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
-            // The left toolbars hold the registered commands' buttons, tagged with their ids.
-            var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
-                .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
-            Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
-            // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
-            var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
-            Assert.Equal(groups, AppHost.CommandGroups);
-            Assert.Contains(AppHost.lnc.izx(), e => e is NewDocumentCommand);
-            Assert.Contains(AppHost.lry.izx(), e => e is MirrorCommand);
-            // The support mode command starts the selection tool: the groups are off, save and undo stay on.
-            AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
-            Assert.IsType<SelectionTool>(SceneState.activeMode);
-            Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof }), e => Assert.False(e.IsEnabled()));
-            Assert.True(AppHost.lnr.IsEnabled() && AppHost.lof.IsEnabled());
-            // The start-up view command ends the tool: all are on again.
-            AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
-            Assert.IsType<EmptyCommand>(SceneState.activeMode);
-            Assert.All(groups.SelectMany(g => g.izx()), e => Assert.True(e.IsEnabled()));
-            ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-            // The registered deselect-all command runs through the scene layer's service for it.
-            CommandRegistry.adle.RaiseChanged();
-            Assert.False(cube.IsSelected());
+            body(window, form);
         }
         finally
         {
@@ -252,6 +222,93 @@ public class WindowJobTests
             TypeHelper.BitmapCache = bitmaps;
             AppStartup.SetAppController(controller);
             restoreGroups();
+        }
+    });
+
+    [Fact]
+    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithShownWindow((window, form) =>
+    {
+        // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
+        Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
+        // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
+        Assert.True(window.lza.IsInitialized());
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
+        Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
+        Assert.Same(machine, machineList.SelectedItem);
+        var printList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
+        Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
+        Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
+        // The left toolbars hold the registered commands' buttons, tagged with their ids.
+        var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
+            .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
+        Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
+        // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
+        var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
+        Assert.Equal(groups, AppHost.CommandGroups);
+        Assert.Contains(AppHost.lnc.izx(), e => e is NewDocumentCommand);
+        Assert.Contains(AppHost.lry.izx(), e => e is MirrorCommand);
+        // The support mode command starts the selection tool: the groups are off, save and undo stay on.
+        AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
+        Assert.IsType<SelectionTool>(SceneState.activeMode);
+        Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof }), e => Assert.False(e.IsEnabled()));
+        Assert.True(AppHost.lnr.IsEnabled() && AppHost.lof.IsEnabled());
+        // The start-up view command ends the tool: all are on again.
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.All(groups.SelectMany(g => g.izx()), e => Assert.True(e.IsEnabled()));
+        ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        // The registered deselect-all command runs through the scene layer's service for it.
+        CommandRegistry.adle.RaiseChanged();
+        Assert.False(cube.IsSelected());
+    });
+
+    [Fact]
+    public void TheConfigurationDialogListsItsPagesAndAChangedValueReachesTheSettings() => WithShownWindow((window, form) =>
+    {
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-config-" + Guid.NewGuid().ToString("N")), before = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        string[] pages = null, groups = null;
+        // The dialog is modal: a timer does what the user does in it, then presses OK.
+        var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            // OK is pressed even when a step fails, so the dialog never stays open.
+            try
+            {
+                var tree = Controls(dialog).OfType<FolderTreeView>().Single();
+                pages = tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Name).ToArray();
+                tree.SelectedNode = tree.Nodes.Find(nameof(ToolbarSettingsPage), true).Single();
+                groups = Controls(dialog).OfType<FolderTreeView>().Last().Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Name).ToArray();
+                // The backup page: auto save ticked.
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032473983), true).Single();
+                Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.AutoSave))).Checked = true;
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        user.Start();
+        try
+        {
+            Assert.False(SceneState.GetSettings().AutoSave);
+            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            Assert.True(SceneState.GetSettings().AutoSave);
+            Assert.True(SettingsManager.LoadSettings(AppStartup.GetDataFolder() + System.IO.Path.DirectorySeparatorChar + "_settings.dat").AutoSave);
+            // Under General: Interaction (two), Toolbars, Workflows, Visualisation, Import, Export, Supporting, Slicing, Graphics, Backup,
+            // Diagnostics (no sprue page without the licence); the toolbar page lists the scene layer's command groups.
+            Assert.Equal(12, pages.Length);
+            Assert.Equal(AppHost.CommandGroups.Select(g => g.GetNameKey()), groups);
+        }
+        finally
+        {
+            user.Dispose();
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
         }
     });
 }
