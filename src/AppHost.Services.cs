@@ -132,7 +132,8 @@ internal static partial class AppHost
     public static dynamic ajqe() => LoggerService();
     public static dynamic ajqg() => GetService(nameof(ajqg));
     public static dynamic ajqi() => GetService(nameof(ajqi));
-    public static dynamic ajqk() => GetService(nameof(ajqk));
+    /// <summary>The key converter the start chain hands to AppStartup (KeyConverter).</summary>
+    public static Navigator ajqk() => AppStartup.GetNavigator();
     public static dynamic ajqm() => GetService(nameof(ajqm));
     public static dynamic ajqo() => GlService();
     public static dynamic ajqq() => GetService(nameof(ajqq));

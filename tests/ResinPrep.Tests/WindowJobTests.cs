@@ -22,6 +22,7 @@ public class WindowJobTests
         ILayerSource slicer = SceneState.GetSlicer();
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();
         ErrorLogger logger = AppStartup.GetErrorLogger();
+        Navigator keys = AppStartup.GetNavigator();
         var icons = IconCache.Cache;
         // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
         IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
@@ -35,6 +36,7 @@ public class WindowJobTests
         AppStartup.ownerThreadId = AppHost.ajpx = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetNavigator(new KeyConverter());
         // The window, its tool host and its panels subscribe to the message bus: the bus is put back as it was afterwards.
         var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
             .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
@@ -60,6 +62,7 @@ public class WindowJobTests
             AppHost.ajpx = uiThread;
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
+            AppStartup.SetNavigator(keys);
             IconCache.Cache = icons;
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
@@ -310,5 +313,18 @@ public class WindowJobTests
             foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
                 System.IO.Directory.Delete(folder, true);
         }
+    });
+
+    [Fact]
+    public void AKeyPressedInTheViewRunsTheCommandWithThatShortcut() => WithShownWindow((window, form) =>
+    {
+        SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        // Delete is the delete command's shortcut: the window hands the key to the tool host, which runs the command while the view has the focus.
+        Assert.Equal(FCore.fservices.KeyService.FKey.Delete, CommandRegistry.EditCommand5.Shortcut());
+        form.Activate();
+        ((System.Windows.Forms.Control)window.GetForm().History()).Focus();
+        var key = System.Windows.Forms.Message.Create(form.Handle, 0x100, (IntPtr)System.Windows.Forms.Keys.Delete, IntPtr.Zero);
+        form.PreProcessMessage(ref key);
+        Assert.Empty(SceneState.stlObjects);
     });
 }
