@@ -68,7 +68,7 @@ internal sealed partial class PrinterPanel : PanelBase
 
 	private Button2 sendButton;
 
-	private ProgressBar progressBar;
+	private ProgressIndicator progressBar;
 
 	private INamedColorItem progressText;
 

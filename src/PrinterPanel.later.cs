@@ -39,9 +39,9 @@ internal sealed partial class PrinterPanel
         browseButton = f.CreateButton(null, "...");
         jobNameTitle = f.CreateLabel(ResourceStrings2.FileNameText());
         jobNameText = f.CreateNamedItem(string.Empty, string.IsNullOrEmpty(path) ? string.Empty : Path.GetFileNameWithoutExtension(path));
-        sendButton = f.CreateButton(null, ResourceStrings2.JobCategory());
+        sendButton = f.CreateButton(null, LocalizedStrings.ResourceText0692());
         progressText = f.CreateLabel(string.Empty);
-        progressBar = f.CreateProgressBar();
+        progressBar = new ProgressIndicator();
         fileFrame = f.CreateRuleSet(null);
         progressFrame = f.CreateRuleSet(null);
         jobFrame = f.CreateRuleSet(null);

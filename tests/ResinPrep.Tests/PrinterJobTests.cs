@@ -395,4 +395,66 @@ public class PrinterJobTests
         Assert.Equal(FMiiCraftState.Printing, printer.State);
         Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
     }
+
+    [Fact]
+    public void DeviceConnectorPaneConnectsToTheSavedAddressAndSendsTheSlicedFile()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        ControlFactory controls = AppStartup.notifier;
+        int owner = AppStartup.ownerThreadId;
+        var icons = IconCache.Cache;
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
+            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
+            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
+        AppStartup.dialogFactory = new DefaultFactory();
+        AppStartup.notifier = new ElementFactory();
+        AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
+        string job = JobFile("cube.ctb", 1500);
+        // The pane is modal: a timer of its message loop clicks Connect, then Send, then closes it.
+        var steps = new System.Windows.Forms.Timer { Interval = 100 };
+        int ticks = 0;
+        steps.Tick += (s, e) =>
+        {
+            var form = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().LastOrDefault();
+            var buttons = form == null ? new List<ImageButton>() : Buttons(form).ToList();
+            // Send reads Cancel while sending and gets its title back when the send is done.
+            ImageButton send = buttons.FirstOrDefault(b => b.Heading() == LocalizedStrings.ResourceText0692());
+            if (++ticks == 3)
+                Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+            else if (ticks == 6)
+                Click(send);
+            else if (ticks > 50 || (ticks > 6 && printer.Received.Count > 0 && send != null))
+                form?.Close();
+        };
+        steps.Start();
+        try
+        {
+            new DeviceConnectorCommand().SendToDevice(job);
+
+            Assert.InRange(ticks, 7, 50);
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.ctb"]);
+            Assert.Equal("POST /" + EncodedStringTable.LookupString(-2032513870) + ": cube.ctb (1500 bytes)", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            steps.Dispose();
+            SceneState.SetMachine(before);
+            AppStartup.dialogFactory = dialogs;
+            AppStartup.notifier = controls;
+            AppStartup.ownerThreadId = owner;
+            IconCache.Cache = icons;
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    private static IEnumerable<ImageButton> Buttons(System.Windows.Forms.Control parent) =>
+        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Buttons(c).Concat(new[] { c }.OfType<ImageButton>()));
+
+    private static void Click(ImageButton button) =>
+        typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
 }
