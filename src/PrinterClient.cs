@@ -105,9 +105,9 @@ internal sealed partial class PrinterClient : DeviceConnector
                 if (!isListening) break;
 
                 var response = Encoding.UTF8.GetString(data);
-                // Only datagrams ending with this string are kept; the empty unblock datagram and
-                // unrelated traffic on the port are dropped.
-                if (response.EndsWith("00000004-0000-1000-8000-00805f9b34fb"))
+                // Datagrams ending with this string (the last line of the discovery message) are
+                // dropped; the device replies (JSON) are kept.
+                if (!response.EndsWith("00000004-0000-1000-8000-00805f9b34fb"))
                 {
                     responses.Add(response);
                 }

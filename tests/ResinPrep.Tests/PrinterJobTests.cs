@@ -457,4 +457,29 @@ public class PrinterJobTests
 
     private static void Click(ImageButton button) =>
         typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+
+    [Fact]
+    public async System.Threading.Tasks.Task SdcpDiscoveryListsThePrinterThatAnswers()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
+            OperationResult<bool> found = await client.DiscoverDevicesAsync();
+
+            Assert.True(found.IsSuccess(), found.GetError());
+            var device = Assert.Single(client.GetDevices());
+            Assert.Equal("127.0.0.1", device.IpAddress);
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            Assert.Equal("StandIn" + sep + "SDCP stand-in" + sep + "V1.0.0" + EncodedStringTable.LookupString(-2032513250) + "127.0.0.1" + EncodedStringTable.LookupString(-2032509569), device.Name);
+            Assert.StartsWith("discovery from 127.0.0.1:49000", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
 }
