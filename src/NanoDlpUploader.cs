@@ -42,7 +42,7 @@ internal sealed class NanoDlpUploader : PanelBase
 
     private CheckBoxInput cbSelectedOnly;
 
-    private ProgressBar pbMain;
+    private ProgressIndicator pbMain;
 
     /// <summary>The panel's upload button is its primary button.</summary>
     private Button2 btnUpload => primaryButton;
@@ -66,7 +66,7 @@ internal sealed class NanoDlpUploader : PanelBase
         tbUploadName = AppStartup.Controls.CreateNamedItem(ResourceStrings2.PlatesTitle(), Path.GetFileNameWithoutExtension(address ?? string.Empty));
         tbFile = AppStartup.Controls.CreateNamedItem(ResourceStrings2.FileText(), address ?? string.Empty);
         cbSelectedOnly = AppStartup.Controls.CreateCheckBox(ResourceStrings2.Selected(), ResourceStrings2.Selected(), false, string.Empty);
-        pbMain = AppStartup.Controls.CreateProgressBar();
+        pbMain = new ProgressIndicator();
         btnSourceFile = AppStartup.Controls.CreateRuleSet(null);
         btnUploadMachineProfiles = AppStartup.Controls.CreateRuleSet(null);
         lblSourceFile = AppStartup.Controls.CreateGroup("NanoDLP", null);
@@ -135,7 +135,7 @@ internal sealed class NanoDlpUploader : PanelBase
 
     public void CancelUpload()
     {
-        FDialog.Cancel();
+        ShowDialog();
     }
 
     private void UpdateControls()
@@ -457,6 +457,6 @@ internal sealed class NanoDlpUploader : PanelBase
         btnUpload.SetActive(true);
         SetControlsActive(true);
         AppStartup.GetErrorLogger().ShowMessage(LocalizedStrings.ResourceText0752(), LocalizedStrings.ResourceText0702());
-        FDialog.Finish();
+        Close();
     }
 }

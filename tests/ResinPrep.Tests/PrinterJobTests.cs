@@ -396,12 +396,13 @@ public class PrinterJobTests
         Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
     }
 
-    [Fact]
-    public void DeviceConnectorPaneConnectsToTheSavedAddressAndSendsTheSlicedFile()
+    /// <summary>
+    /// Runs <paramref name="open"/>, which shows a modal panel, with the program's factories; a timer of the panel's message loop
+    /// hands <paramref name="step"/> the tick count and the panel's buttons every 100 ms, until it answers true (or 5 s pass):
+    /// then the panel is closed. Returns the ticks taken.
+    /// </summary>
+    private static int Modal(Action open, Func<int, List<ImageButton>, System.Windows.Forms.Form, bool> step)
     {
-        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
-        printer.Start();
-        Machine before = SceneState.GetMachine();
         DialogFactory dialogs = AppStartup.dialogFactory;
         ControlFactory controls = AppStartup.notifier;
         int owner = AppStartup.ownerThreadId;
@@ -409,32 +410,52 @@ public class PrinterJobTests
         // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
         IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
             .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
-        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
-            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
         AppStartup.dialogFactory = new DefaultFactory();
         AppStartup.notifier = new ElementFactory();
         AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
-        string job = JobFile("cube.ctb", 1500);
-        // The pane is modal: a timer of its message loop clicks Connect, then Send, then closes it.
-        var steps = new System.Windows.Forms.Timer { Interval = 100 };
         int ticks = 0;
-        steps.Tick += (s, e) =>
+        using var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
         {
-            var form = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().LastOrDefault();
-            var buttons = form == null ? new List<ImageButton>() : Buttons(form).ToList();
-            // Send reads Cancel while sending and gets its title back when the send is done.
-            ImageButton send = buttons.FirstOrDefault(b => b.Heading() == LocalizedStrings.ResourceText0692());
-            if (++ticks == 3)
-                Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
-            else if (ticks == 6)
-                Click(send);
-            else if (ticks > 50 || (ticks > 6 && printer.Received.Count > 0 && send != null))
-                form?.Close();
+            var form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().LastOrDefault();
+            if (form != null && (step(++ticks, Buttons(form).ToList(), form) || ticks > 50))
+                form.Close();
         };
-        steps.Start();
+        timer.Start();
         try
         {
-            new DeviceConnectorCommand().SendToDevice(job);
+            open();
+            return ticks;
+        }
+        finally
+        {
+            AppStartup.dialogFactory = dialogs;
+            AppStartup.notifier = controls;
+            AppStartup.ownerThreadId = owner;
+            IconCache.Cache = icons;
+        }
+    }
+
+    [Fact]
+    public void DeviceConnectorPaneConnectsToTheSavedAddressAndSendsTheSlicedFile()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
+            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
+        string job = JobFile("cube.ctb", 1500);
+        try
+        {
+            // Connect, then Send (it reads Cancel while sending and gets its title back when the send is done), then close.
+            int ticks = Modal(() => new DeviceConnectorCommand().SendToDevice(job), (tick, buttons, form) =>
+            {
+                if (tick == 3)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+                if (tick == 6)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ResourceText0692()));
+                return tick > 6 && printer.Received.Count > 0 && buttons.Any(b => b.Heading() == LocalizedStrings.ResourceText0692());
+            });
 
             Assert.InRange(ticks, 7, 50);
             Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.ctb"]);
@@ -442,18 +463,39 @@ public class PrinterJobTests
         }
         finally
         {
-            steps.Dispose();
             SceneState.SetMachine(before);
-            AppStartup.dialogFactory = dialogs;
-            AppStartup.notifier = controls;
-            AppStartup.ownerThreadId = owner;
-            IconCache.Cache = icons;
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
 
-    private static IEnumerable<ImageButton> Buttons(System.Windows.Forms.Control parent) =>
-        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Buttons(c).Concat(new[] { c }.OfType<ImageButton>()));
+    [Fact]
+    public void NanoDlpPanelLoadsThePrintersProfiles()
+    {
+        using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        List<string> listed = null;
+        // Type the printer's address, Reload, then read the profile list.
+        int ticks = Modal(() => new NanoDlpCommand().OpenNanoDlp(null), (tick, buttons, form) =>
+        {
+            if (tick == 3)
+            {
+                ((IOptionItem)Controls(form).OfType<ExtendedTextBox>().First()).SetTitle("http://127.0.0.1:" + printer.Port + "/");
+                Click(buttons.First(b => b.Heading() == LocalizedStrings.LocalizedText1602()));
+            }
+            var profiles = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+            listed = profiles.Items.Cast<object>().Select(p => profiles.GetItemText(p)).ToList();
+            return listed.Count > 0;
+        });
+
+        Assert.InRange(ticks, 4, 50);
+        Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
+        Assert.Equal(new[] { "profiles" }, printer.Received);
+    }
+
+    private static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
+
+    private static IEnumerable<ImageButton> Buttons(System.Windows.Forms.Control parent) => Controls(parent).OfType<ImageButton>();
 
     private static void Click(ImageButton button) =>
         typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
