@@ -492,6 +492,39 @@ public class PrinterJobTests
         Assert.Equal(new[] { "profiles" }, printer.Received);
     }
 
+    [Fact]
+    public void UdpUploadPanelListsTheCtbBoardAndOffersTheSlicedFile()
+    {
+        int printerPort = FreeUdpPort();
+        using var printer = new CtbUdpPrinterStandIn(printerPort);
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionUdpUpload = true, UdpServerPort = FreeUdpPort(), UdpClientPort = printerPort, DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        string job = JobFile("cube.ctb", 3000);
+        List<string> boards = null, texts = null;
+        try
+        {
+            int ticks = Modal(() => new UdpUploadTask().UploadSlice(job), (tick, buttons, form) =>
+            {
+                var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+                boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
+                texts = Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle()).ToList();
+                return true;
+            });
+
+            Assert.Equal(1, ticks);
+            // A board is listed by its line text: its value (none from the stand-in), the separator, its address.
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
+            Assert.Equal(new[] { job, "cube.ctb" }, texts);
+            Assert.Equal(new[] { "discovery" }, printer.Received.Select(r => r.Split(' ')[0]));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
     private static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
         parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
 
