@@ -2,8 +2,8 @@ using System.Net.Http.Headers;
 
 /// <summary>
 /// Sends a sliced job file to the machine's HTTP upload address (Machine.HttpUploadUrl) as a
-/// multipart POST with the file in the field "file", reporting progress on the status line and the
-/// result to the user. Used by UploadJob and LoginForm.
+/// multipart POST, reporting progress on the status line and the result to the user. UploadJob and
+/// LoginForm start it through FileUploader (Start).
 /// </summary>
 internal static class HttpSliceUpload
 {
@@ -38,17 +38,24 @@ internal static class HttpSliceUpload
         }
     }
 
-    /// <summary>Runs the upload off the UI thread and reports the result.</summary>
-    public static void Start(string url, string path)
+    /// <summary>
+    /// Hands the upload to FileUploader with the machine's file and extra field names
+    /// (HttpUploadParamFileName, HttpUploadParamName), runs it off the UI thread and reports the result.
+    /// </summary>
+    public static void Start(string url, string path, string fileField, string extraField)
     {
-        Task.Run(async () =>
+        var uploader = new FileUploader((failed, result, message) =>
         {
-            OperationResult<bool> result = await UploadAsync(url, path, AppHost.SetStatus).ConfigureAwait(false);
-            if (result.IsSuccess())
+            if (string.IsNullOrEmpty(message))
                 AppHost.ShowMessage("Uploaded " + Path.GetFileName(path));
             else
-                result.Report();
-        });
+                new OperationResult<bool>(message).Report();
+        }, (message, current, total, detail) => AppHost.SetStatus(message + " " + current + "/" + total), fileField, extraField);
+        string error = uploader.Configure(url, path);
+        if (!string.IsNullOrEmpty(error))
+            new OperationResult<bool>(error).Report();
+        else
+            Task.Run(uploader.UploadAsync);
     }
 }
 
@@ -71,7 +78,7 @@ internal sealed class UploadJob
     /// <summary>Starts the upload.</summary>
     public void Refresh()
     {
-        HttpSliceUpload.Start(url, path);
+        HttpSliceUpload.Start(url, path, SceneState.GetMachine().HttpUploadParamFileName, SceneState.GetMachine().HttpUploadParamName);
     }
 }
 
@@ -94,6 +101,6 @@ internal sealed class LoginForm
     /// <summary>Starts the upload.</summary>
     public void Refresh()
     {
-        HttpSliceUpload.Start(url, path);
+        HttpSliceUpload.Start(url, path, AppSettings.GetSelectedMachine().HttpUploadParamFileName, AppSettings.GetSelectedMachine().HttpUploadParamName);
     }
 }

@@ -312,19 +312,23 @@ public class PrinterJobTests
     [Fact]
     public void HttpUploadCommandPostsTheSliceToTheMachineUploadUrl()
     {
-        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "file");
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "slice");
         printer.Start();
         Machine before = SceneState.GetMachine();
         DialogFactory dialogs = AppStartup.dialogFactory;
-        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs" });
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs", HttpUploadParamFileName = "slice", HttpUploadParamName = "name" });
         AppStartup.dialogFactory = new DefaultFactory();
-        string job = JobFile("cube.cws", 2500);
+        // FileUploader takes zip archives only (a .cws slice is one).
+        string job = JobFile("cube.cws", 0);
+        using (var zip = System.IO.Compression.ZipFile.Open(job, System.IO.Compression.ZipArchiveMode.Update))
+            zip.CreateEntry("1.png");
         try
         {
             new HttpUploadCommand().UploadSlice(job);
 
             Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 5000));
-            Assert.Equal("POST /jobs: cube.cws (2500 bytes)", Assert.Single(printer.Received));
+            // The extra field carries the file name when the machine names a field and no value.
+            Assert.Equal("POST /jobs: cube.cws (" + new FileInfo(job).Length + " bytes), name=cube.cws", Assert.Single(printer.Received));
             Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.cws"]);
         }
         finally
