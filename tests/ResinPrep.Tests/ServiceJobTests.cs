@@ -340,4 +340,34 @@ public class ServiceJobTests
             AppSettings.SetSelectedMachine(null);
         }
     }
+
+    [Fact]
+    public void HelpCommandWritesThePageToTheDataFolderAndOpensIt()
+    {
+        // The desktop's opener (xdg-open) stands in as a script that notes what it was asked to open.
+        string bin = Folder(), opened = Path.Combine(bin, "opened.txt");
+        File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > '" + opened + "'\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+        string page = AppStartup.GetDataFolder() + ResourceStrings.GetString(1582495190);
+        // The label's logo, which the start sets after the key check.
+        var logo = ThemeConfig.GetLogoBitmap();
+        ThemeConfig.SetLogoBitmap(new SkiaSharp.SKBitmap(8, 8));
+        try
+        {
+            new HelpGenerator().RaiseChanged();
+
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(opened), 5000));
+            Assert.Equal(page, File.ReadAllText(opened).Trim());
+            Assert.Equal(ResourceStrings.GetString(1582493663), File.ReadAllText(page));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            ThemeConfig.SetLogoBitmap(logo);
+            Directory.Delete(bin, true);
+            File.Delete(page);
+        }
+    }
 }
