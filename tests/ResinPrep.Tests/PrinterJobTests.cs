@@ -405,7 +405,7 @@ public class PrinterJobTests
     /// hands <paramref name="step"/> the tick count and the panel's buttons every 100 ms, until it answers true (or 5 s pass):
     /// then the panel is closed. Returns the ticks taken.
     /// </summary>
-    private static int Modal(Action open, Func<int, List<ImageButton>, System.Windows.Forms.Form, bool> step)
+    internal static int Modal(Action open, Func<int, List<ImageButton>, System.Windows.Forms.Form, bool> step)
     {
         DialogFactory dialogs = AppStartup.dialogFactory;
         ControlFactory controls = AppStartup.notifier;
@@ -529,12 +529,12 @@ public class PrinterJobTests
         }
     }
 
-    private static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+    internal static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
         parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
 
     private static IEnumerable<ImageButton> Buttons(System.Windows.Forms.Control parent) => Controls(parent).OfType<ImageButton>();
 
-    private static void Click(ImageButton button) =>
+    internal static void Click(ImageButton button) =>
         typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -368,6 +369,32 @@ public class ServiceJobTests
             ThemeConfig.SetLogoBitmap(logo);
             Directory.Delete(bin, true);
             File.Delete(page);
+        }
+    }
+
+    [Fact]
+    public void AboutShowsTheLicenceAgreementToReadOnlyAndRecordsNothing()
+    {
+        var previous = SceneState.GetSettings();
+        SceneState.SetSettings(new PelleRia());
+        List<string> shown = null;
+        try
+        {
+            int ticks = PrinterJobTests.Modal(() => new AboutCommand().RaiseChanged(), (tick, buttons, form) =>
+            {
+                shown = PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle())
+                    .Concat(buttons.Where(b => b.Visible).Select(b => b.Heading())).ToList();
+                PrinterJobTests.Click(buttons.First(b => b.Heading() == LocalizedStrings.ViewOnlyButtonText()));
+                return false;
+            });
+
+            Assert.Equal(1, ticks);
+            Assert.Equal(new[] { string.Format(LocalizedStrings.LocalizedText2032499029(), ThemeConfig.GetCloseLabel()), LocalizedStrings.ViewOnlyButtonText() }, shown);
+            Assert.False(SceneState.GetSettings().AcceptedEULA);
+        }
+        finally
+        {
+            SceneState.SetSettings(previous);
         }
     }
 }
