@@ -49,7 +49,8 @@ public sealed class ValueItem<T> : ComboBox, MachineSelectorBase<T>, IPersistabl
                 Items.Add(DisplayText(item));
             }
             EndUpdate();
-            int index = hadSelection ? objects.IndexOf(selected) : -1;
+            // A new list with nothing selected before selects its first entry (as a bound list does).
+            int index = hadSelection ? objects.IndexOf(selected) : (objects.Count > 0 ? 0 : -1);
             SelectedIndex = index;
         }
     }

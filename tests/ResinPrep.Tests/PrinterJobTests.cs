@@ -405,6 +405,13 @@ public class PrinterJobTests
     /// hands <paramref name="step"/> the tick count and the panel's buttons every 100 ms, until it answers true (or 5 s pass):
     /// then the panel is closed. Returns the ticks taken.
     /// </summary>
+    private sealed class LoopContext : SynchronizationContext
+    {
+        public readonly System.Collections.Concurrent.ConcurrentQueue<Tuple<SendOrPostCallback, object>> Posted = new System.Collections.Concurrent.ConcurrentQueue<Tuple<SendOrPostCallback, object>>();
+
+        public override void Post(SendOrPostCallback d, object state) => Posted.Enqueue(Tuple.Create(d, state));
+    }
+
     internal static int Modal(Action open, Func<int, List<ImageButton>, System.Windows.Forms.Form, bool> step)
     {
         DialogFactory dialogs = AppStartup.dialogFactory;
@@ -417,11 +424,20 @@ public class PrinterJobTests
         AppStartup.dialogFactory = new DefaultFactory();
         AppStartup.notifier = new ElementFactory();
         AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
+        // The panels' awaits come back through the timer below: Mono's WinForms context posts to the thread that first made one
+        // (another test's, when the classes run together).
+        SynchronizationContext context = SynchronizationContext.Current;
+        bool install = System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall;
+        var loop = new LoopContext();
+        System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+        SynchronizationContext.SetSynchronizationContext(loop);
         int ticks = 0;
         using var timer = new System.Windows.Forms.Timer { Interval = 100 };
         timer.Tick += (s, e) =>
         {
-            var form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().LastOrDefault();
+            while (loop.Posted.TryDequeue(out var posted))
+                posted.Item1(posted.Item2);
+            var form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
             if (form != null && (step(++ticks, Buttons(form).ToList(), form) || ticks > 50))
                 form.Close();
         };
@@ -433,6 +449,8 @@ public class PrinterJobTests
         }
         finally
         {
+            SynchronizationContext.SetSynchronizationContext(context);
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = install;
             AppStartup.dialogFactory = dialogs;
             AppStartup.notifier = controls;
             AppStartup.ownerThreadId = owner;
@@ -478,6 +496,7 @@ public class PrinterJobTests
         using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
         printer.Start();
         List<string> listed = null;
+        int selected = -1;
         // Type the printer's address, Reload, then read the profile list.
         int ticks = Modal(() => new NanoDlpCommand().OpenNanoDlp(null), (tick, buttons, form) =>
         {
@@ -488,11 +507,14 @@ public class PrinterJobTests
             }
             var profiles = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
             listed = profiles.Items.Cast<object>().Select(p => profiles.GetItemText(p)).ToList();
+            selected = profiles.SelectedIndex;
             return listed.Count > 0;
         });
 
         Assert.InRange(ticks, 4, 50);
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
+        // The first profile is selected, and its depth and cure time are shown.
+        Assert.Equal(0, selected);
         Assert.Equal(new[] { "profiles" }, printer.Received);
     }
 
