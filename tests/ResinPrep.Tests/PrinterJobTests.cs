@@ -340,6 +340,37 @@ public class PrinterJobTests
     }
 
     [Fact]
+    public void HttpUploadRefusesASliceThatIsNotAZipArchiveAndPostsNothing()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "slice");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        ErrorLogger logger = AppStartup.GetErrorLogger();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        AppStartup.dialogFactory = new DefaultFactory();
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs", HttpUploadParamFileName = "slice" });
+        AppStartup.SetErrorLogger(null);
+        string job = JobFile("cube.cws", 2500);
+        try
+        {
+            new HttpUploadCommand().UploadSlice(job);
+
+            // With no error window the refusal goes to the program's console lines.
+            lock (AppHost.ConsoleLines)
+                Assert.Equal(string.Format(ResourceStrings2.InvalidZipFileContentError(), job), AppHost.ConsoleLines.Last());
+            Thread.Sleep(300);
+            Assert.Empty(printer.Received);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            AppStartup.SetErrorLogger(logger);
+            AppStartup.dialogFactory = dialogs;
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
     public async System.Threading.Tasks.Task ChiTuBoxPostUsesTheMachineFieldNamesForFileAndComment()
     {
         using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "job");
@@ -513,7 +544,7 @@ public class PrinterJobTests
 
         Assert.InRange(ticks, 4, 50);
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
-        // The first profile is selected, and its depth and cure time are shown.
+        // The first profile is selected (the status line then shows its depth and cure time).
         Assert.Equal(0, selected);
         Assert.Equal(new[] { "profiles" }, printer.Received);
     }
