@@ -112,7 +112,7 @@ internal sealed class SliceCommand : ElementBase2
                 // HTTP, UDP, external program. Later options are ignored even if they are enabled.
                 if (useCase.NanoDLP)
                 {
-                    AppHost.NanoDlp.Upload(filename);
+                    ((NanoDlpCommand)AppHost.FindCommand(nameof(NanoDlpCommand))).OpenNanoDlp(filename);
 
                     return;
                 }
@@ -127,20 +127,20 @@ internal sealed class SliceCommand : ElementBase2
                     }
                     else
                     {
-                        AppHost.DeviceConnector.Send(filename);
+                        ((DeviceConnectorCommand)AppHost.FindCommand(nameof(DeviceConnectorCommand))).SendToDevice(filename);
                     }
 
                     return;
                 }
                 else if (useCase.HttpUploadStartAfterSlicing)
                 {
-                    AppHost.HttpUpload.Upload(filename);
+                    ((HttpUploadCommand)AppHost.FindCommand(nameof(HttpUploadCommand))).UploadSlice(filename);
 
                     return;
                 }
                 else if (useCase.UdpUploadStartAfterSlicing)
                 {
-                    AppHost.UdpUpload.Upload(filename);
+                    ((UdpUploadTask)AppHost.FindCommand(nameof(UdpUploadTask))).UploadSlice(filename);
 
                     return;
                 }

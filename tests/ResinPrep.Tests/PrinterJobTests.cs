@@ -522,6 +522,36 @@ public class PrinterJobTests
     }
 
     [Fact]
+    public void SliceEndHandsTheResultToTheDeviceConnectorPane()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorStartAfterSlicing = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
+            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
+        string job = JobFile("plate.ctb", 700);
+        try
+        {
+            // The pane opens with the sliced file: Connect, then Send.
+            Modal(() => ((SliceCommand)AppHost.FindCommand(nameof(SliceCommand))).ScheduleSliceCompletion(job, false), (tick, buttons, form) =>
+            {
+                if (tick == 2)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+                if (tick == 4)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ResourceText0692()));
+                return tick > 4 && printer.Received.Count > 0;
+            });
+
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["plate.ctb"]);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
     public void NanoDlpPanelLoadsThePrintersProfiles()
     {
         using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
