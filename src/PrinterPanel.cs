@@ -377,7 +377,7 @@ internal sealed partial class PrinterPanel : PanelBase
 	private async void RefreshDevices()
 	{
 		SetControlsEnabled(false);
-		OperationResult<bool> result = await connector.FetchStatusAsync();
+		OperationResult<bool> result = await connector.DiscoverDevicesAsync();
 		SetControlsEnabled(true);
 		result.Report();
 	}

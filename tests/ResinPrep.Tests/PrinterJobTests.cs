@@ -552,6 +552,43 @@ public class PrinterJobTests
     }
 
     [Fact]
+    public void DeviceConnectorPaneListsTheSdcpPrinterItFindsAndTakesItsAddress()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.Chitubox_SDCP, DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        List<string> devices = null;
+        string address = null;
+        try
+        {
+            // Clear the address the pane starts with, refresh the devices: the first one found is selected and its address goes to the box.
+            Modal(() => new DeviceConnectorCommand().SendToDevice(null), (tick, buttons, form) =>
+            {
+                var box = (IOptionItem)Controls(form).OfType<ExtendedTextBox>().First(t => ((IPersistable)t).GetLabel() == "IP");
+                if (tick == 2)
+                {
+                    box.SetTitle(string.Empty);
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.LocalizedText1602()));
+                }
+                var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+                devices = list.Items.Cast<object>().Select(d => list.GetItemText(d)).ToList();
+                address = box.GetTitle();
+                return devices.Count > 0;
+            });
+
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            Assert.Equal(new[] { "StandIn" + sep + "SDCP stand-in" + sep + "V1.0.0" + EncodedStringTable.LookupString(-2032513250) + "127.0.0.1" + EncodedStringTable.LookupString(-2032509569) }, devices);
+            Assert.Equal("127.0.0.1", address);
+            Assert.StartsWith("discovery from", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
+
+    [Fact]
     public void NanoDlpPanelLoadsThePrintersProfiles()
     {
         using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
