@@ -224,11 +224,10 @@ internal sealed class ServicesPanel : PanelBase
     }
 
     /// <summary>
-    /// Matches by the line's ToString text. string.Equals(object) is false unless the selected
-    /// object is a string with the same text.
+    /// Matches by the line's ToString text against the selected line's text.
     /// </summary>
     private bool IsSelectedLine(ConfigLine pLine)
     {
-        return pLine.ToString().Equals(_objectListView.FSelectedObject);
+        return pLine.ToString().Equals(_objectListView.FSelectedObject.ToString());
     }
 }

@@ -617,7 +617,7 @@ public class PrinterJobTests
     }
 
     [Fact]
-    public void UdpUploadPanelListsTheCtbBoardAndOffersTheSlicedFile()
+    public void UdpUploadPanelListsTheCtbBoardOffersTheSlicedFileAndStartsOnTheChosenBoard()
     {
         int printerPort = FreeUdpPort();
         using var printer = new CtbUdpPrinterStandIn(printerPort);
@@ -633,14 +633,18 @@ public class PrinterJobTests
                 var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
                 boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
                 texts = Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle()).ToList();
-                return true;
+                // Start (OK): the job goes to the board chosen in the list, not to the machine's address (now elsewhere).
+                SceneState.GetMachine().DeviceConnectorMachineAddress = "127.0.0.2";
+                Click(buttons.First(b => b.Heading() == "OK"));
+                return false;
             });
 
             Assert.Equal(1, ticks);
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 1, 2000));
+            Assert.Equal(new[] { "discovery", "open" }, printer.Received.Select(r => r.Split(' ')[0]));
             // A board is listed by its line text: its value (none from the stand-in), the separator, its address.
             Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
             Assert.Equal(new[] { job, "cube.ctb" }, texts);
-            Assert.Equal(new[] { "discovery" }, printer.Received.Select(r => r.Split(' ')[0]));
         }
         finally
         {
