@@ -68,7 +68,7 @@ internal sealed partial class PrinterPanel : PanelBase
 
 	private Button2 sendButton;
 
-	private ProgressBar progressBar;
+	private ProgressIndicator progressBar;
 
 	private INamedColorItem progressText;
 
@@ -377,7 +377,7 @@ internal sealed partial class PrinterPanel : PanelBase
 	private async void RefreshDevices()
 	{
 		SetControlsEnabled(false);
-		OperationResult<bool> result = await connector.FetchStatusAsync();
+		OperationResult<bool> result = await connector.DiscoverDevicesAsync();
 		SetControlsEnabled(true);
 		result.Report();
 	}

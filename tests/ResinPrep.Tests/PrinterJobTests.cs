@@ -312,24 +312,59 @@ public class PrinterJobTests
     [Fact]
     public void HttpUploadCommandPostsTheSliceToTheMachineUploadUrl()
     {
-        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "file");
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "slice");
         printer.Start();
         Machine before = SceneState.GetMachine();
         DialogFactory dialogs = AppStartup.dialogFactory;
-        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs" });
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs", HttpUploadParamFileName = "slice", HttpUploadParamName = "name" });
         AppStartup.dialogFactory = new DefaultFactory();
-        string job = JobFile("cube.cws", 2500);
+        // FileUploader takes zip archives only (a .cws slice is one).
+        string job = JobFile("cube.cws", 0);
+        using (var zip = System.IO.Compression.ZipFile.Open(job, System.IO.Compression.ZipArchiveMode.Update))
+            zip.CreateEntry("1.png");
         try
         {
             new HttpUploadCommand().UploadSlice(job);
 
             Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 5000));
-            Assert.Equal("POST /jobs: cube.cws (2500 bytes)", Assert.Single(printer.Received));
+            // The extra field carries the file name when the machine names a field and no value.
+            Assert.Equal("POST /jobs: cube.cws (" + new FileInfo(job).Length + " bytes), name=cube.cws", Assert.Single(printer.Received));
             Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.cws"]);
         }
         finally
         {
             SceneState.SetMachine(before);
+            AppStartup.dialogFactory = dialogs;
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public void HttpUploadRefusesASliceThatIsNotAZipArchiveAndPostsNothing()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort(), "slice");
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        ErrorLogger logger = AppStartup.GetErrorLogger();
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        AppStartup.dialogFactory = new DefaultFactory();
+        SceneState.SetMachine(new Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "jobs", HttpUploadParamFileName = "slice" });
+        AppStartup.SetErrorLogger(null);
+        string job = JobFile("cube.cws", 2500);
+        try
+        {
+            new HttpUploadCommand().UploadSlice(job);
+
+            // With no error window the refusal goes to the program's console lines.
+            lock (AppHost.ConsoleLines)
+                Assert.Equal(string.Format(ResourceStrings2.InvalidZipFileContentError(), job), AppHost.ConsoleLines.Last());
+            Thread.Sleep(300);
+            Assert.Empty(printer.Received);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            AppStartup.SetErrorLogger(logger);
             AppStartup.dialogFactory = dialogs;
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
@@ -394,5 +429,260 @@ public class PrinterJobTests
         Assert.True((await client.StartPrintAsync()).IsSuccess());
         Assert.Equal(FMiiCraftState.Printing, printer.State);
         Assert.Equal(SkiaSharp.SKColors.Green, client.GetStatusColor());
+    }
+
+    /// <summary>
+    /// Runs <paramref name="open"/>, which shows a modal panel, with the program's factories; a timer of the panel's message loop
+    /// hands <paramref name="step"/> the tick count and the panel's buttons every 100 ms, until it answers true (or 5 s pass):
+    /// then the panel is closed. Returns the ticks taken.
+    /// </summary>
+    private sealed class LoopContext : SynchronizationContext
+    {
+        public readonly System.Collections.Concurrent.ConcurrentQueue<Tuple<SendOrPostCallback, object>> Posted = new System.Collections.Concurrent.ConcurrentQueue<Tuple<SendOrPostCallback, object>>();
+
+        public override void Post(SendOrPostCallback d, object state) => Posted.Enqueue(Tuple.Create(d, state));
+    }
+
+    internal static int Modal(Action open, Func<int, List<ImageButton>, System.Windows.Forms.Form, bool> step)
+    {
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        ControlFactory controls = AppStartup.notifier;
+        int owner = AppStartup.ownerThreadId;
+        var icons = IconCache.Cache;
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
+            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
+        AppStartup.dialogFactory = new DefaultFactory();
+        AppStartup.notifier = new ElementFactory();
+        AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
+        // The panels' awaits come back through the timer below: Mono's WinForms context posts to the thread that first made one
+        // (another test's, when the classes run together).
+        SynchronizationContext context = SynchronizationContext.Current;
+        bool install = System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall;
+        var loop = new LoopContext();
+        System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+        SynchronizationContext.SetSynchronizationContext(loop);
+        int ticks = 0;
+        using var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            while (loop.Posted.TryDequeue(out var posted))
+                posted.Item1(posted.Item2);
+            var form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+            if (form != null && (step(++ticks, Buttons(form).ToList(), form) || ticks > 50))
+                form.Close();
+        };
+        timer.Start();
+        try
+        {
+            open();
+            return ticks;
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = install;
+            AppStartup.dialogFactory = dialogs;
+            AppStartup.notifier = controls;
+            AppStartup.ownerThreadId = owner;
+            IconCache.Cache = icons;
+        }
+    }
+
+    [Fact]
+    public void DeviceConnectorPaneConnectsToTheSavedAddressAndSendsTheSlicedFile()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
+            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
+        string job = JobFile("cube.ctb", 1500);
+        try
+        {
+            // Connect, then Send (it reads Cancel while sending and gets its title back when the send is done), then close.
+            int ticks = Modal(() => new DeviceConnectorCommand().SendToDevice(job), (tick, buttons, form) =>
+            {
+                if (tick == 3)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+                if (tick == 6)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ResourceText0692()));
+                return tick > 6 && printer.Received.Count > 0 && buttons.Any(b => b.Heading() == LocalizedStrings.ResourceText0692());
+            });
+
+            Assert.InRange(ticks, 7, 50);
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.ctb"]);
+            Assert.Equal("POST /" + EncodedStringTable.LookupString(-2032513870) + ": cube.ctb (1500 bytes)", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public void SliceEndHandsTheResultToTheDeviceConnectorPane()
+    {
+        using var printer = new HttpPostPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorStartAfterSlicing = true, DeviceConnectorType = FDeviceConnectorType.ChiTuBox,
+            DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" + EncodedStringTable.LookupString(-2032513870) });
+        string job = JobFile("plate.ctb", 700);
+        try
+        {
+            // The pane opens with the sliced file: Connect, then Send.
+            Modal(() => ((SliceCommand)AppHost.FindCommand(nameof(SliceCommand))).ScheduleSliceCompletion(job, false), (tick, buttons, form) =>
+            {
+                if (tick == 2)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+                if (tick == 4)
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.ResourceText0692()));
+                return tick > 4 && printer.Received.Count > 0;
+            });
+
+            Assert.Equal(File.ReadAllBytes(job), printer.Files["plate.ctb"]);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public void DeviceConnectorPaneListsTheSdcpPrinterItFindsAndTakesItsAddress()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.Chitubox_SDCP, DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        List<string> devices = null;
+        string address = null;
+        try
+        {
+            // Clear the address the pane starts with, refresh the devices: the first one found is selected and its address goes to the box.
+            Modal(() => new DeviceConnectorCommand().SendToDevice(null), (tick, buttons, form) =>
+            {
+                var box = (IOptionItem)Controls(form).OfType<ExtendedTextBox>().First(t => ((IPersistable)t).GetLabel() == "IP");
+                if (tick == 2)
+                {
+                    box.SetTitle(string.Empty);
+                    Click(buttons.First(b => b.Heading() == LocalizedStrings.LocalizedText1602()));
+                }
+                var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+                devices = list.Items.Cast<object>().Select(d => list.GetItemText(d)).ToList();
+                address = box.GetTitle();
+                return devices.Count > 0;
+            });
+
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            Assert.Equal(new[] { "StandIn" + sep + "SDCP stand-in" + sep + "V1.0.0" + EncodedStringTable.LookupString(-2032513250) + "127.0.0.1" + EncodedStringTable.LookupString(-2032509569) }, devices);
+            Assert.Equal("127.0.0.1", address);
+            Assert.StartsWith("discovery from", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
+
+    [Fact]
+    public void NanoDlpPanelLoadsThePrintersProfiles()
+    {
+        using var printer = new NanoDlpPrinterStandIn(FreeTcpPort());
+        printer.Start();
+        List<string> listed = null;
+        int selected = -1;
+        // Type the printer's address, Reload, then read the profile list.
+        int ticks = Modal(() => new NanoDlpCommand().OpenNanoDlp(null), (tick, buttons, form) =>
+        {
+            if (tick == 3)
+            {
+                ((IOptionItem)Controls(form).OfType<ExtendedTextBox>().First()).SetTitle("http://127.0.0.1:" + printer.Port + "/");
+                Click(buttons.First(b => b.Heading() == LocalizedStrings.LocalizedText1602()));
+            }
+            var profiles = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+            listed = profiles.Items.Cast<object>().Select(p => profiles.GetItemText(p)).ToList();
+            selected = profiles.SelectedIndex;
+            return listed.Count > 0;
+        });
+
+        Assert.InRange(ticks, 4, 50);
+        Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
+        // The first profile is selected (the status line then shows its depth and cure time).
+        Assert.Equal(0, selected);
+        Assert.Equal(new[] { "profiles" }, printer.Received);
+    }
+
+    [Fact]
+    public void UdpUploadPanelListsTheCtbBoardOffersTheSlicedFileAndStartsOnTheChosenBoard()
+    {
+        int printerPort = FreeUdpPort();
+        using var printer = new CtbUdpPrinterStandIn(printerPort);
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionUdpUpload = true, UdpServerPort = FreeUdpPort(), UdpClientPort = printerPort, DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        string job = JobFile("cube.ctb", 3000);
+        List<string> boards = null, texts = null;
+        try
+        {
+            int ticks = Modal(() => new UdpUploadTask().UploadSlice(job), (tick, buttons, form) =>
+            {
+                var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
+                boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
+                texts = Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle()).ToList();
+                // Start (OK): the job goes to the board chosen in the list, not to the machine's address (now elsewhere).
+                SceneState.GetMachine().DeviceConnectorMachineAddress = "127.0.0.2";
+                Click(buttons.First(b => b.Heading() == "OK"));
+                return false;
+            });
+
+            Assert.Equal(1, ticks);
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 1, 2000));
+            Assert.Equal(new[] { "discovery", "open" }, printer.Received.Select(r => r.Split(' ')[0]));
+            // A board is listed by its line text: its value (none from the stand-in), the separator, its address.
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
+            Assert.Equal(new[] { job, "cube.ctb" }, texts);
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    internal static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
+
+    private static IEnumerable<ImageButton> Buttons(System.Windows.Forms.Control parent) => Controls(parent).OfType<ImageButton>();
+
+    internal static void Click(ImageButton button) =>
+        typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+
+    [Fact]
+    public async System.Threading.Tasks.Task SdcpDiscoveryListsThePrinterThatAnswers()
+    {
+        using var printer = new SdcpPrinterStandIn();
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
+            OperationResult<bool> found = await client.DiscoverDevicesAsync();
+
+            Assert.True(found.IsSuccess(), found.GetError());
+            var device = Assert.Single(client.GetDevices());
+            Assert.Equal("127.0.0.1", device.IpAddress);
+            string sep = EncodedStringTable.LookupString(-2032513257);
+            Assert.Equal("StandIn" + sep + "SDCP stand-in" + sep + "V1.0.0" + EncodedStringTable.LookupString(-2032513250) + "127.0.0.1" + EncodedStringTable.LookupString(-2032509569), device.Name);
+            Assert.StartsWith("discovery from 127.0.0.1:49000", Assert.Single(printer.Received));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -338,6 +339,62 @@ public class ServiceJobTests
             AxtraErpLauncher.ErpFilePath = null;
             SceneState.SetSettings(previous);
             AppSettings.SetSelectedMachine(null);
+        }
+    }
+
+    [Fact]
+    public void HelpCommandWritesThePageToTheDataFolderAndOpensIt()
+    {
+        // The desktop's opener (xdg-open) stands in as a script that notes what it was asked to open.
+        string bin = Folder(), opened = Path.Combine(bin, "opened.txt");
+        File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > '" + opened + "'\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+        string page = AppStartup.GetDataFolder() + ResourceStrings.GetString(1582495190);
+        // The label's logo, which the start sets after the key check.
+        var logo = ThemeConfig.GetLogoBitmap();
+        ThemeConfig.SetLogoBitmap(new SkiaSharp.SKBitmap(8, 8));
+        try
+        {
+            new HelpGenerator().RaiseChanged();
+
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(opened), 5000));
+            Assert.Equal(page, File.ReadAllText(opened).Trim());
+            Assert.Equal(ResourceStrings.GetString(1582493663), File.ReadAllText(page));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            ThemeConfig.SetLogoBitmap(logo);
+            Directory.Delete(bin, true);
+            File.Delete(page);
+        }
+    }
+
+    [Fact]
+    public void AboutShowsTheLicenceAgreementToReadOnlyAndRecordsNothing()
+    {
+        var previous = SceneState.GetSettings();
+        SceneState.SetSettings(new PelleRia());
+        List<string> shown = null;
+        try
+        {
+            int ticks = PrinterJobTests.Modal(() => new AboutCommand().RaiseChanged(), (tick, buttons, form) =>
+            {
+                shown = PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle())
+                    .Concat(buttons.Where(b => b.Visible).Select(b => b.Heading())).ToList();
+                PrinterJobTests.Click(buttons.First(b => b.Heading() == LocalizedStrings.ViewOnlyButtonText()));
+                return false;
+            });
+
+            Assert.Equal(1, ticks);
+            Assert.Equal(new[] { string.Format(LocalizedStrings.LocalizedText2032499029(), ThemeConfig.GetCloseLabel()), LocalizedStrings.ViewOnlyButtonText() }, shown);
+            Assert.False(SceneState.GetSettings().AcceptedEULA);
+        }
+        finally
+        {
+            SceneState.SetSettings(previous);
         }
     }
 }
