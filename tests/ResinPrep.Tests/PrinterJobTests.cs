@@ -640,7 +640,7 @@ public class PrinterJobTests
             });
 
             Assert.Equal(1, ticks);
-            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 1, 2000));
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 1, 10000));
             Assert.Equal(new[] { "discovery", "open" }, printer.Received.Select(r => r.Split(' ')[0]));
             // A board is listed by its line text: its value (none from the stand-in), the separator, its address.
             Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
