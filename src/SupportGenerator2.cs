@@ -45,7 +45,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
 
     protected override void Execute()
     {
-        AppHost.Instance().BeginTask(ResourceStrings2.SupportAnalysis(), ItemKind.Analysis, ValidationResult.Running);
+        AppHost.GetStatusBar().ShowStatus(ResourceStrings2.SupportAnalysis(), ItemKind.Analysis, ValidationResult.Running);
 
         foreach (RenderContext part in parts)
         {
@@ -140,7 +140,7 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
             }
         }
 
-        AppHost.Instance().EndTask(ValidationResult.Running);
+        AppHost.GetStatusBar().ClearStatus(ValidationResult.Running);
         // The running flag is cleared before the callback fires, so the callback sees the task as
         // finished.
         runningFlag = false;

@@ -88,6 +88,48 @@ public class ViewJobTests
         }
     }
 
+    [Fact]
+    public void LiveIntersectionToggleSwitchedBackOnRunsThePartsPrintChecksAgain()
+    {
+        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+        {
+            var settings = new PelleRia { ImportMeshReCalculateNormals = true, ShowIslands = true, DrawCriticalArea = true };
+            AppSettings.SetSettings(settings);
+            SceneState.SetSettings(settings);
+            CriticalSurfacePreview analysis = CommandRegistry.ViewCommand27;
+            LiveIntersectionCommand live = CommandRegistry.ViewCommand29;
+            CommandRegistry.ViewCommand27 = new CriticalSurfacePreview();
+            CommandRegistry.ViewCommand29 = new LiveIntersectionCommand();
+            PrintProfile profile = AppSettings.GetPrintProfile();
+            AppSettings.SetPrintProfile(new PrintProfile());
+            AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+            AppSettings.GetSelectedMachine().supportprofiles.Add(new SupportProfile());
+            RenderContext part = Import(IslandModel());
+            AppSettings.LoadedModels.Add(part);
+            try
+            {
+                CommandRegistry.ViewCommand29.Execute();
+                Assert.False(CommandRegistry.AutoAnalyzeCommand.IsChecked());
+                Assert.False(part.SliceAnalysis.IsSlicing);
+
+                CommandRegistry.ViewCommand29.Execute();
+                Assert.True(CommandRegistry.AutoAnalyzeCommand.IsChecked());
+                for (int i = 0; i < 100 && part.SliceAnalysis.IsSlicing; i++) System.Threading.Thread.Sleep(50);
+                Assert.False(part.SliceAnalysis.IsSlicing);
+                Assert.Equal(1, part.SliceAnalysis.GetIslandCount());
+            }
+            finally
+            {
+                AppSettings.LoadedModels.Remove(part);
+                CommandRegistry.ViewCommand27 = analysis;
+                CommandRegistry.ViewCommand29 = live;
+                AppSettings.SetSettings(null);
+                AppSettings.SetPrintProfile(profile);
+                AppSettings.SetSelectedMachine(null);
+            }
+        }) });
+    }
+
     private sealed class NoLicence : AppController
     {
     }
