@@ -91,7 +91,7 @@ public class ViewJobTests
     [Fact]
     public void LiveIntersectionToggleSwitchedBackOnRunsThePartsPrintChecksAgain()
     {
-        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (Action<DocumentManager>)(window =>
+        WithMainWindow(window =>
         {
             var settings = new PelleRia { ImportMeshReCalculateNormals = true, ShowIslands = true, DrawCriticalArea = true };
             AppSettings.SetSettings(settings);
@@ -127,7 +127,7 @@ public class ViewJobTests
                 AppSettings.SetPrintProfile(profile);
                 AppSettings.SetSelectedMachine(null);
             }
-        }) });
+        });
     }
 
     private sealed class NoLicence : AppController
@@ -284,6 +284,31 @@ public class ViewJobTests
             Assert.Equal(CameraModeKind.Transparent, SceneState.cameraMode);
         });
     }
+
+    [Fact]
+    public void CrossSectionAndPixelGridTogglesSetWhatTheViewDrawsBy()
+    {
+        bool labels = SceneOverlay.labelsBuilt;
+        WithWindowView(view =>
+        {
+            // The model view draws the cross-section (on at start) by DrawCrossSection; the scene overlay rebuilds its grid labels when labelsBuilt is false.
+            var crossSection = new CrossSectionToggleTool();
+            crossSection.Execute();
+            Assert.False(SceneState.GetSettings().DrawCrossSection);
+            Assert.True(crossSection.IsVisible());
+            crossSection.Execute();
+            Assert.True(SceneState.GetSettings().DrawCrossSection);
+            Assert.False(crossSection.IsVisible());
+            SceneOverlay.labelsBuilt = true;
+            new PixelGridCommand().Execute();
+            Assert.True(SceneState.GetSettings().ShowPixelGrid);
+            Assert.False(SceneOverlay.labelsBuilt);
+        });
+        SceneOverlay.labelsBuilt = labels;
+    }
+
+    private static void WithMainWindow(Action<DocumentManager> body) => typeof(WindowJobTests).GetMethod("WithMainWindow",
+        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
 
     [Fact]
     public void TopViewPictureIsPlateShapedWithThePartDrawnWhereItStands()
