@@ -100,11 +100,12 @@ public abstract class ExporterBase : SliceBase
         }
     }
 
-    /// <summary>Ends and closes the job file, then writes the machine's export files.</summary>
+    /// <summary>Ends and closes the job file. The folder steps of PrintJob.FinishExport (export files, renames, zip) are for
+    /// jobs written as a folder: Path is this job's file.</summary>
     public override void FinishExport()
     {
         CloseOutput();
-        base.FinishExport();
+        OnAfterExport();
     }
 
     /// <summary>Writes the job file: header, every layer, then the end.</summary>

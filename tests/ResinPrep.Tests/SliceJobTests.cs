@@ -135,4 +135,37 @@ public class SliceJobTests
         Assert.Throws<InvalidDataException>(() => new CxdlpFormat(job.Path).LoadSlices(() => false));
         File.Delete(job.Path);
     }
+
+    [Fact]
+    public void SliceCommandRunFromTheConsoleSlicesTheSceneIntoAJobAtTheGivenPath()
+    {
+        Machine machineBefore = SceneState.GetMachine();
+        PrintProfile profileBefore = SceneState.GetPrintProfile();
+        SceneState.SetMachine(new Machine { SliceFormatId = SliceFormat.CXDLP, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f, SliceJobName = "cube" });
+        SceneState.SetPrintProfile(new PrintProfile { LayerThickness = 100 });
+        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+        SceneState.stlObjects.Add(ImportCube(2f));
+        string path = Path.Combine(Path.GetTempPath(), "slice-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new SliceCommand().Run(new[] { "folder=" + path }));
+            for (int i = 0; i < 200 && SceneState.GetActiveWorkspace().IsRunning(); i++) System.Threading.Thread.Sleep(20);
+
+            // The session ends; its job file (the path with the format's extension) holds the cube's 20 layers.
+            Assert.False(SceneState.GetActiveWorkspace().IsRunning());
+            path = ((SliceSession)SceneState.GetActiveWorkspace()).GetExporter().Path;
+            var read = new CxdlpFormat(path);
+            read.LoadSlices(() => false);
+            Assert.Equal(20, read.Slices.Count);
+            Assert.Equal(100, ((PackedLayerData)read.Slices[10]).Decode(read).Count(p => p != 0));
+        }
+        finally
+        {
+            SceneState.SetActiveWorkspace(null);
+            SceneState.stlObjects.Clear();
+            File.Delete(path);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+        }
+    }
 }
