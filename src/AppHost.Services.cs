@@ -109,7 +109,7 @@ internal static partial class AppHost
     public static dynamic SliceFormats() => GetService(nameof(SliceFormats));
     public static dynamic StatusBar() => GetService(nameof(StatusBar));
     public static dynamic Strings => GetService(nameof(Strings));
-    public static dynamic Tabs => GetService(nameof(Tabs));
+    public static dynamic Tabs => ajpf;
     public static dynamic Toggles => GetService(nameof(Toggles));
     public static dynamic Translations => GetService(nameof(Translations));
     public static dynamic TrayWorker3ds() => GetService(nameof(TrayWorker3ds));

@@ -38,7 +38,7 @@ internal sealed class PrintChecksTool : CommandBase
 
         // The page is only created when the host allows a generation settings view to be opened;
         // otherwise the click does nothing beyond the base handling.
-        if (AppHost.GetInstance().CanOpenPage<GenerationSettingsView>())
+        if (AppStartup.GetMainWindow().mae<GenerationSettingsView>())
         {
             var jobTab = AppHost.Tabs.GetTabGroup(ResourceStrings.GetString(1582533812), false);
 

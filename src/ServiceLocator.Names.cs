@@ -8,6 +8,8 @@ public sealed partial class ServiceLocator
 
 	public ISceneNode CreateNode(string path, bool select) => OpenSceneFile(path, select);
 
+	public ISceneNode GetTabGroup(string path, bool select) => OpenSceneFile(path, select);
+
 	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
 	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();

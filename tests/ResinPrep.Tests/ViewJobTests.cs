@@ -88,24 +88,56 @@ public class ViewJobTests
         }
     }
 
+    // Runs the body in the main window with the island model loaded on a 100 x 60 x 100 machine of the loaded-parts layer, then puts all back.
+    private static void WithLoadedIslandModel(PelleRia settings, Action<RenderContext> body) => WithMainWindow(window =>
+    {
+        AppSettings.SetSettings(settings);
+        SceneState.SetSettings(settings);
+        PrintProfile profile = AppSettings.GetPrintProfile();
+        AppSettings.SetPrintProfile(new PrintProfile());
+        AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        AppSettings.GetSelectedMachine().supportprofiles.Add(new SupportProfile());
+        RenderContext part = Import(IslandModel());
+        AppSettings.LoadedModels.Add(part);
+        try
+        {
+            body(part);
+        }
+        finally
+        {
+            AppSettings.LoadedModels.Remove(part);
+            AppSettings.vki(null);
+            AppSettings.SetSettings(null);
+            AppSettings.SetPrintProfile(profile);
+            AppSettings.SetSelectedMachine(null);
+        }
+    });
+
+    [Fact]
+    public void PrintChecksPageRunsTheChecksOnTheLoadedPartsAndCountsTheIsland()
+    {
+        WithLoadedIslandModel(new PelleRia { ImportMeshReCalculateNormals = true }, part =>
+        {
+            new PrintChecksTool().Execute();
+            // The page's Apply button runs the checks; their end (on the window's thread) gives each part its analysis overlay.
+            var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
+            typeof(GenerationSettingsView).GetMethod("OnApply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+            for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+
+            Assert.Equal(1, part.apys.GetIslandCount());
+        });
+    }
+
     [Fact]
     public void LiveIntersectionToggleSwitchedBackOnRunsThePartsPrintChecksAgain()
     {
-        WithMainWindow(window =>
+        WithLoadedIslandModel(new PelleRia { ImportMeshReCalculateNormals = true, ShowIslands = true, DrawCriticalArea = true }, part =>
         {
-            var settings = new PelleRia { ImportMeshReCalculateNormals = true, ShowIslands = true, DrawCriticalArea = true };
-            AppSettings.SetSettings(settings);
-            SceneState.SetSettings(settings);
+            // The overlay runs only while the critical surface preview (shown, from DrawCriticalArea) and live intersection are on.
             CriticalSurfacePreview analysis = CommandRegistry.ViewCommand27;
             LiveIntersectionCommand live = CommandRegistry.ViewCommand29;
             CommandRegistry.ViewCommand27 = new CriticalSurfacePreview();
             CommandRegistry.ViewCommand29 = new LiveIntersectionCommand();
-            PrintProfile profile = AppSettings.GetPrintProfile();
-            AppSettings.SetPrintProfile(new PrintProfile());
-            AppSettings.SetSelectedMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
-            AppSettings.GetSelectedMachine().supportprofiles.Add(new SupportProfile());
-            RenderContext part = Import(IslandModel());
-            AppSettings.LoadedModels.Add(part);
             try
             {
                 CommandRegistry.ViewCommand29.Execute();
@@ -120,12 +152,8 @@ public class ViewJobTests
             }
             finally
             {
-                AppSettings.LoadedModels.Remove(part);
                 CommandRegistry.ViewCommand27 = analysis;
                 CommandRegistry.ViewCommand29 = live;
-                AppSettings.SetSettings(null);
-                AppSettings.SetPrintProfile(profile);
-                AppSettings.SetSelectedMachine(null);
             }
         });
     }
