@@ -168,4 +168,31 @@ public class SliceJobTests
             SceneState.SetPrintProfile(profileBefore);
         }
     }
+
+    [Fact]
+    public void SliceCommandRunOnAnEmptySceneEndsFailedWithoutAJob()
+    {
+        Machine machineBefore = SceneState.GetMachine();
+        PrintProfile profileBefore = SceneState.GetPrintProfile();
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        SceneState.SetMachine(new Machine { SliceFormatId = SliceFormat.CXDLP, SizeX = 24f, SizeY = 16f, SizeZ = 50f, SliceJobName = "cube" });
+        SceneState.SetPrintProfile(new PrintProfile { LayerThickness = 100 });
+        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+        string name = "slice-" + Guid.NewGuid().ToString("N");
+        try
+        {
+            new SliceCommand().Run(new[] { Path.Combine(Path.GetTempPath(), name) });
+            for (int i = 0; i < 200 && SceneState.GetActiveWorkspace().IsRunning(); i++) System.Threading.Thread.Sleep(20);
+
+            Assert.False(SceneState.GetActiveWorkspace().IsRunning());
+            Assert.True(SceneState.GetActiveWorkspace().HasFailed());
+            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), name + "*"));
+        }
+        finally
+        {
+            SceneState.SetActiveWorkspace(null);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+        }
+    }
 }
