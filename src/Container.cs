@@ -19,7 +19,7 @@ internal sealed partial class Container
     private System.Timers.Timer hoverTimer;
     private SliceBar sliceTrackBar;
     private TextBadge descriptionLabel;
-    private ProgressBar progressBar;
+    private ViewProgressBar progressBar;
     private List<LayoutElement> overlays;
     public List<ILifecycle> PendingBitmaps = new List<ILifecycle>();
     public uint HoveredId;
@@ -2187,7 +2187,7 @@ internal sealed partial class Container
         SetPanels(new List<LayoutElement>());
         GetPanels().Add(new ArrowToggleControl(new EventHandler(OnToolPanelToggle), this, ThemeConfig.GetSelectedColor(), ThemeConfig.GetContrastTextColor(), AppSettings.GetSettings().ToolPanelsOnLeft ? AnchorPosition.LeftTop : AnchorPosition.RightTop));
         CreateSliceBar();
-        progressBar = new ProgressBar(null, this, ThemeConfig.GetSelectedColor(), ThemeConfig.GetContrastTextColor(), AnchorPosition.TopMid);
+        progressBar = new ViewProgressBar(null, this, ThemeConfig.GetSelectedColor(), ThemeConfig.GetContrastTextColor(), AnchorPosition.TopMid);
         GetPanels().Add(progressBar);
         SliderHandleControl resizeHandle = new SliderHandleControl(new EventHandler(OnToolPanelToggle), this, ThemeConfig.GetSelectedColor(), ThemeConfig.GetContrastTextColor(), AppSettings.GetSettings().ToolPanelsOnLeft ? AnchorPosition.LeftTop : AnchorPosition.RightTop);
         resizeHandle.AddDownHandler(new EventHandler(OnToolPanelResizeStart));

@@ -39,7 +39,7 @@ internal sealed partial class CrashReporter : PanelBase
 
     public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public ProgressIndicator ProgressBar = new ProgressIndicator();
+    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
 
     public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
 

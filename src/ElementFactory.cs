@@ -109,7 +109,7 @@ internal sealed class ElementFactory : ControlFactory
 
     public ProgressBar CreateSpacer()
     {
-        return new ProgressBar(null, null, SKColors.White, SKColors.Gray, AnchorPosition.Manual);
+        return new Spacer();
     }
 
     /// <summary>

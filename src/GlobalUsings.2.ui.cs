@@ -10,3 +10,7 @@ global using LockTool = SupportRefreshTool;       // locks the picked drawable e
 global using ToolButton = ZalvaRa.ButtonBar;      // the labelled button bar in the 3D view (the workflow bar is one)
 global using ImportDialog2 = MachineUpdateDialog;   // the merge-options dialog of a machine update (the settings summary names it so)
 global using ProfileStore = ProjectState;   // the non-linear filter as NonLinearDialog names it
+// The panels' progress bar is the WinForms one (ProgressIndicator; the factory's Spacer): the bar
+// drawn in the 3D view is ViewProgressBar.
+global using ProgressBar = ProgressIndicator;
+global using Spacer = ProgressIndicator;

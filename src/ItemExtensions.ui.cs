@@ -47,11 +47,8 @@ public static class UiItemExtensions
 /// <summary>Names the machine list uses for the progress bar.</summary>
 internal static class ProgressBarUiExtensions
 {
-    /// <summary>Shows or hides the bar (it draws only while interactive).</summary>
-    public static void SetVisible(this ProgressBar bar, bool visible) => bar.isInteractive = visible;
-
-    /// <summary>Sets the percentage (0..100) shown, keeping the bar's text.</summary>
-    public static void SetValue(this ProgressBar bar, int percent) => bar.SetProgress(bar.Text, percent, 100);
+    /// <summary>Shows or hides the bar.</summary>
+    public static void SetVisible(this ProgressBar bar, bool visible) => bar.Visible = visible;
 }
 
 /// <summary>Showing a chart-style page (ChartViewBase) in its window.</summary>

@@ -136,7 +136,7 @@ internal sealed class NestingJobPage : PanelBase
 
     CheckBoxInput optionCheck;
 
-    ProgressIndicator progressBar;
+    ProgressBar progressBar;
 
     /// <summary>
     /// Builds the batch dialog: one row per part group of the scene (take part, spacing,

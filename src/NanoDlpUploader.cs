@@ -42,7 +42,7 @@ internal sealed class NanoDlpUploader : PanelBase
 
     private CheckBoxInput cbSelectedOnly;
 
-    private ProgressIndicator pbMain;
+    private ProgressBar pbMain;
 
     /// <summary>The panel's upload button is its primary button.</summary>
     private Button2 btnUpload => primaryButton;

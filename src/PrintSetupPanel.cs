@@ -573,7 +573,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             // Newlines are removed so the progress text stays on one line.
             owner.progressText.SetTitle(message.Replace(System.Environment.NewLine, string.Empty));
 
-            owner.progressBar.SetProgress(owner.progressBar.Text, MathUtil.pal(percent, total), 100);
+            owner.progressBar.__n0502c28f35d7b616c15d2fc7(MathUtil.pal(percent, total));
         }
     }
 
@@ -617,7 +617,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
             owner.SetControlsEnabled(true);
 
-            owner.progressBar.SetProgress(owner.progressBar.Text, 0, 100);
+            owner.progressBar.__n0502c28f35d7b616c15d2fc7(0);
 
             owner.progressText.SetTitle(string.Empty);
 

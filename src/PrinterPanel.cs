@@ -68,7 +68,7 @@ internal sealed partial class PrinterPanel : PanelBase
 
 	private Button2 sendButton;
 
-	private ProgressIndicator progressBar;
+	private ProgressBar progressBar;
 
 	private INamedColorItem progressText;
 

@@ -5,7 +5,7 @@ using SkiaSharp;
 /// <summary>
 /// Progress bar drawn into a single texture: a text label plus a thin track with a white fill.
 /// </summary>
-internal sealed partial class ProgressBar : LayoutElement
+internal sealed partial class ViewProgressBar : LayoutElement
 {
     GlTexture texture;
     EventHandler clickHandler;
@@ -16,7 +16,7 @@ internal sealed partial class ProgressBar : LayoutElement
     int maximum;
     #endregion
 
-    public ProgressBar(EventHandler handler, Container owner, SKColor fill, SKColor border, AnchorPosition anchor)
+    public ViewProgressBar(EventHandler handler, Container owner, SKColor fill, SKColor border, AnchorPosition anchor)
         : base(owner)
     {
         SetAnchor(anchor);

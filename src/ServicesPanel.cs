@@ -17,7 +17,7 @@ internal sealed class ServicesPanel : PanelBase
     private IOptionItem _folderNameLabel;
     private IOptionItem _subfolderNameLabel;
     private Button2 _folderButton;
-    private ProgressIndicator _progressBar;
+    private ProgressBar _progressBar;
 
     /// <summary>
     /// Builds the upload panel in the given window: the job list of the runner, the file to send
