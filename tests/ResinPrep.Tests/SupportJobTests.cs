@@ -396,4 +396,69 @@ public class SupportJobTests : System.IDisposable
             SceneState.stlObjects.Remove(part);
         }
     }
+
+    /// <summary>Runs the body with the main window WindowJobTests builds (the place tools keep their picks in it); the tool is put back to none after.</summary>
+    private static void WithMainWindow(System.Action body)
+    {
+        GlApi gl = AppStartup.GetThemeManager();
+        try
+        {
+            // The view's set-up when its GL surface is ready, on the recording GL device.
+            AppStartup.SetThemeManager(new GlCallRecorder());
+            typeof(WindowJobTests).GetMethod(nameof(WithMainWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(w => { w.lza.OnViewReady(null, System.EventArgs.Empty); body(); }) });
+        }
+        finally
+        {
+            SceneState.activeMode = new EmptyCommand();
+            AppStartup.SetThemeManager(gl);
+        }
+    }
+
+    /// <summary>
+    /// A pick of the place tool the support command sets (RepeatPlaceTool's click step: the point goes to the view's picks through
+    /// the undo history); setting the tool itself needs the shown window's panels, so the tests pick and confirm (Enter) by hand.
+    /// </summary>
+    private static void Pick(ObjectGroup part, Vector3 at, Vector3 normal) =>
+        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, at, normal)), false);
+
+    [Fact]
+    public void InternalPropsToolJoinsItsTwoPicksWithOneBeamAsOneUndoStep() => WithMainWindow(() =>
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        Pick(part, new Vector3(5f, 5f, 10f), Down);
+        Pick(part, new Vector3(5f, 5f, 10.2f), new Vector3(0f, 0f, 1f));
+        new InternalPropsCommand().vhl();
+
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        float depth = machine.supportprofiles[0].SupportInternalPropSettings.TipContactDepth;
+        Assert.Single(lattice.GetBeams());
+        Assert.Equal(2, lattice.GetNodes().Count);
+        AssertAt(5f, 5f, 10f + depth, lattice.GetNodes()[0].Position);
+        AssertAt(5f, 5f, 10.2f - depth, lattice.GetNodes()[1].Position);
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(part.GetChildren());
+    });
+
+    [Fact]
+    public void InternalSupportToolHangsTheLowerPicksFromAHubUnderTheHighestPick() => WithMainWindow(() =>
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        Vector3 up = new Vector3(0f, 0f, 1f);
+        Pick(part, new Vector3(3f, 5f, 10f), up);
+        Pick(part, new Vector3(5f, 5f, 20f), Down);
+        Pick(part, new Vector3(7f, 5f, 10f), up);
+        new InternalSupportTool().qby();
+
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        float depth = machine.supportprofiles[0].SupportInternalSetting.TipContactDepth;
+        Assert.Equal(3, lattice.GetBeams().Count);
+        // The highest pick's tip, the hub above the others' middle by their longest gap (4), and the others' tips.
+        Assert.Equal(4, lattice.GetNodes().Count);
+        AssertAt(5f, 5f, 20f + depth, lattice.GetNodes()[0].Position);
+        AssertAt(5f, 5f, 14f, lattice.GetNodes()[1].Position);
+        AssertAt(3f, 5f, 10f - depth, lattice.GetNodes()[2].Position);
+        AssertAt(7f, 5f, 10f - depth, lattice.GetNodes()[3].Position);
+    });
 }
