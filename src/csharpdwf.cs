@@ -601,7 +601,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         SelectionHelper.SetModeThree();
         CompositeGroup changes = new CompositeGroup();
         // Only active models with the default alignment get regions.
-        foreach (ObjectGroup model in SceneState.stlObjects.Where(m => m.GetAlignment() == default && m.IsActive))
+        foreach (ObjectGroup model in SceneState.stlObjects.Where(m => m.GetAlignment() == DisplayLayer.Single && m.IsActive))
         {
             // Selected faces are shared by all models and are split by model id here.
             List<Triangle6> faces = AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().Where(f => f.GetId() == model.Id).ToList();

@@ -461,4 +461,26 @@ public class SupportJobTests : System.IDisposable
         AssertAt(3f, 5f, 10f - depth, lattice.GetNodes()[2].Position);
         AssertAt(7f, 5f, 10f - depth, lattice.GetNodes()[3].Position);
     });
+
+    [Fact]
+    public void RegionCommandsStoreTheFacesPickedInTheViewAsTheSurfaceThatMasksTheSupportJobsContacts() => WithMainWindow(() =>
+    {
+        foreach (bool supportRegion in new[] { false, true })
+        {
+            ObjectGroup part = TiltedPlate(0);
+            SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+            // The face pick of the command's selection tool: face 0, half the underside, in the view's selection layer.
+            AppStartup.GetMainWindow().lza.ghm.jpn(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
+            // The tool's OK; its last step, back to no tool, needs the shown window's panels (recorded, as the window test's start).
+            Record.Exception(() => { if (supportRegion) new SupportRegionCommand().ApplySupportRegions(); else new NoSupportRegionCommand().ApplyRegionMarkers(); });
+
+            var surface = Assert.IsType<SupportSurface>(part.SupportParams.GetSupportSettings());
+            Assert.Equal(new[] { 0 }, surface.GetElementIds());
+            Assert.Equal(supportRegion, surface.GetIsFlipped());
+            List<Node> nodes = Analyse(part).arge.GetObjects();
+            Assert.Contains(nodes, n => n.IsValid);
+            Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
+            SceneState.stlObjects.Remove(part);
+        }
+    });
 }
