@@ -65,7 +65,7 @@ internal sealed class SupportConnectorCommand : SupportOptionsBase
         }
         else
         {
-            lattice = target.FindAttachedObject(EdgeLayer.Supports);
+            lattice = target.FindAttachedObject(EdgeLayer.Default);
             // If the first pick's target has no attached support lattice, no connection is made
             // and nothing is reported.
             if (lattice != null)

@@ -483,4 +483,23 @@ public class SupportJobTests : System.IDisposable
             SceneState.stlObjects.Remove(part);
         }
     });
+
+    [Fact]
+    public void SupportConnectorJoinsAPointOnThePartToThePickedSupportJointWithATipBeamAsOneUndoStep() => WithMainWindow(() =>
+    {
+        ObjectGroup part = AddPartWithASingleSupport();
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        StructuralMember joint = lattice.GetNodes()[1];
+        Pick(part, new Vector3(2f, 5f, 10f), Down);
+        // A pick on a support carries the picked member's id (the tool's ScreenRequest step).
+        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, joint.Position, default(Vector3), null, joint.Id)), false);
+        new SupportConnectorCommand().ConnectSelected();
+
+        Assert.Equal(4, lattice.GetNodes().Count);
+        Assert.Equal(3, lattice.GetBeams().Count);
+        AssertAt(2f, 5f, 10f, lattice.GetNodes()[3].Position);
+        new UndoCommand().Run(new string[0]);
+        Assert.Equal(3, lattice.GetNodes().Count);
+        Assert.Equal(2, lattice.GetBeams().Count);
+    });
 }
