@@ -69,7 +69,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 		SupportLattice lattice = group.FindAttachedObject(EdgeLayer.Default);
 		if (lattice != null)
 		{
-			foreach (StructuralMember member in lattice.GetNodes().Where((StructuralMember node) => node.Orientation == AxisMode.InternalHole))
+			foreach (StructuralMember member in lattice.GetNodes().Where((StructuralMember node) => node.Orientation == AxisMode.Base))
 			{
 				point = member.Position;
 				// Z is zeroed so every foot lies on the build plate.

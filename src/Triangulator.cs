@@ -964,9 +964,8 @@ internal sealed class Triangulator
             return false;
         if (orientationCA == Orientation.Collinear && orientationAB == Orientation.Collinear)
             return false;
-        if ((orientationAB == Orientation.Clockwise || orientationAB == Orientation.CounterClockwise) &&
-            (orientationBC == Orientation.Clockwise || orientationBC == Orientation.CounterClockwise) &&
-            (orientationCA == Orientation.Clockwise || orientationCA == Orientation.CounterClockwise))
+        if ((orientationAB == Orientation.Clockwise && orientationBC == Orientation.Clockwise && orientationCA == Orientation.Clockwise) ||
+            (orientationAB == Orientation.CounterClockwise && orientationBC == Orientation.CounterClockwise && orientationCA == Orientation.CounterClockwise))
         {
             return true;
         }

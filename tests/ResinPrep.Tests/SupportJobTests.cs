@@ -502,4 +502,34 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(3, lattice.GetNodes().Count);
         Assert.Equal(2, lattice.GetBeams().Count);
     });
+
+    [Fact]
+    public void AutoSupportJobWithFeetConnectorLinksTheLatticesFeetOnThePlate()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PointSampling = PointSampling.Grid;
+        profile.SupportFootType = SupportFootType.FeetConnector;
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+
+        Assert.Equal(2, cube.GetChildren().Count);
+        Mesh connector = Assert.Single(cube.GetChildren()[1].GetChildren());
+        Assert.Equal(new[] { 0f, profile.SupportFeetConnectorSettings.Height }, new[] { connector.ComputeBounds(null).Min.Z, connector.ComputeBounds(null).Max.Z });
+        // Strips between the feet run under the middle of the underside too, not only round the rim (four corners of the part's box).
+        Assert.Contains(connector.GetVertices(), v => v.X > 2f && v.X < 8f && v.Y > 2f && v.Y < 8f);
+    }
+
+    [Fact]
+    public void TriangulatingASquareRingForTheFeetConnectorsCapsFillsTheRingAndLeavesTheHoleOpen()
+    {
+        List<Vector2> Ring(float a, float b) => new List<Vector2> { new Vector2(a, a), new Vector2(b, a), new Vector2(b, b), new Vector2(a, b) };
+        List<Vector2> hole = Ring(3f, 7f);
+        hole.Reverse();
+        List<Triangle6> caps = MeshBuilder2.BuildTriangles(new List<List<Vector2>> { Ring(0f, 10f), hole }, 1f, false, 5000f);
+
+        Assert.Equal(8, caps.Count);
+        Assert.All(caps, t => Assert.Equal(1f, t.VertexA.Z));
+        // The eight triangles cover the ring's area (100 - 16) and none lies in the hole.
+        Assert.Equal(84f, caps.Sum(t => System.Math.Abs((t.VertexB.X - t.VertexA.X) * (t.VertexC.Y - t.VertexA.Y) - (t.VertexC.X - t.VertexA.X) * (t.VertexB.Y - t.VertexA.Y)) / 2f), 3);
+    }
 }

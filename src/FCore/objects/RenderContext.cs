@@ -606,10 +606,11 @@ namespace FCore.objects
 			{
 				return;
 			}
+			// Set before the task is queued (as RebuildTracerDefaultAsync does), so a caller waiting on them never starts before the weld.
+			SetInverted(true);
+			SetTracing(true);
 			await Task.Run(() =>
 			{
-				SetInverted(true);
-				SetTracing(true);
 				FaceMesh mesh = (FaceMesh)GetMeshes().First();
 				mesh.SetProcessing(true);
 				mesh.WeldVertices(points, 30, 30, false, ModelImporter.CreateVertexComparer());
