@@ -532,4 +532,37 @@ public class SupportJobTests : System.IDisposable
         // The eight triangles cover the ring's area (100 - 16) and none lies in the hole.
         Assert.Equal(84f, caps.Sum(t => System.Math.Abs((t.VertexB.X - t.VertexA.X) * (t.VertexC.Y - t.VertexA.Y) - (t.VertexC.X - t.VertexA.X) * (t.VertexB.Y - t.VertexA.Y)) / 2f), 3);
     }
+
+    [Fact]
+    public void SupportProfileCommandSelectsTheProfileTheNextSupportIsBuiltWithAndTheInfoCommandNamesIt()
+    {
+        var other = new SupportProfile(machine.Id) { SName = "fine" };
+        machine.supportprofiles.Add(other);
+        other.SupportSingleSetting.TopBeamLength = 3f;
+        bool console = AppStartup.consoleMode;
+        TextWriter output = System.Console.Out;
+        var log = new StringWriter();
+        ObjectGroup part = null;
+        try
+        {
+            // The console argument (SupportProfileId=id) is read with a separator from the hidden strings: the command's step after it takes the id.
+            Assert.Equal(CommandResult.Success, new SupportProfileCommand2().ApplyProfile(new CommandArgs2 { value = other.SId }));
+            Assert.Equal(CommandResult.Error, new SupportProfileCommand2().ApplyProfile(new CommandArgs2 { value = System.Guid.NewGuid() }));
+            Assert.Same(other, SceneState.GetSupportProfile());
+            AppStartup.consoleMode = true;
+            System.Console.SetOut(log);
+            Assert.Equal(CommandResult.Success, new SupportInfoCommand().Run(new string[0]));
+            Assert.StartsWith(other.SId + "", log.ToString());
+            Assert.EndsWith("fine", log.ToString().TrimEnd());
+
+            part = AddPartWithASingleSupport();
+            AssertAt(5f, 5f, 7f, Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren())).GetNodes()[1].Position);
+        }
+        finally
+        {
+            System.Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Remove(part);
+        }
+    }
 }
