@@ -396,4 +396,204 @@ public class SupportJobTests : System.IDisposable
             SceneState.stlObjects.Remove(part);
         }
     }
+
+    /// <summary>Runs the body with the main window WindowJobTests builds (the place tools keep their picks in it); the tool is put back to none after.</summary>
+    private static void WithMainWindow(System.Action body)
+    {
+        GlApi gl = AppStartup.GetThemeManager();
+        try
+        {
+            // The view's set-up when its GL surface is ready, on the recording GL device.
+            AppStartup.SetThemeManager(new GlCallRecorder());
+            typeof(WindowJobTests).GetMethod(nameof(WithMainWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(w => { w.lza.OnViewReady(null, System.EventArgs.Empty); body(); }) });
+        }
+        finally
+        {
+            SceneState.activeMode = new EmptyCommand();
+            AppStartup.SetThemeManager(gl);
+        }
+    }
+
+    /// <summary>
+    /// A pick of the place tool the support command sets (RepeatPlaceTool's click step: the point goes to the view's picks through
+    /// the undo history); setting the tool itself needs the shown window's panels, so the tests pick and confirm (Enter) by hand.
+    /// </summary>
+    private static void Pick(ObjectGroup part, Vector3 at, Vector3 normal) =>
+        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, at, normal)), false);
+
+    [Fact]
+    public void InternalPropsToolJoinsItsTwoPicksWithOneBeamAsOneUndoStep() => WithMainWindow(() =>
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        Pick(part, new Vector3(5f, 5f, 10f), Down);
+        Pick(part, new Vector3(5f, 5f, 10.2f), new Vector3(0f, 0f, 1f));
+        new InternalPropsCommand().vhl();
+
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        float depth = machine.supportprofiles[0].SupportInternalPropSettings.TipContactDepth;
+        Assert.Single(lattice.GetBeams());
+        Assert.Equal(2, lattice.GetNodes().Count);
+        AssertAt(5f, 5f, 10f + depth, lattice.GetNodes()[0].Position);
+        AssertAt(5f, 5f, 10.2f - depth, lattice.GetNodes()[1].Position);
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(part.GetChildren());
+    });
+
+    [Fact]
+    public void InternalSupportToolHangsTheLowerPicksFromAHubUnderTheHighestPick() => WithMainWindow(() =>
+    {
+        ObjectGroup part = TiltedPlate(0);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        Vector3 up = new Vector3(0f, 0f, 1f);
+        Pick(part, new Vector3(3f, 5f, 10f), up);
+        Pick(part, new Vector3(5f, 5f, 20f), Down);
+        Pick(part, new Vector3(7f, 5f, 10f), up);
+        new InternalSupportTool().qby();
+
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        float depth = machine.supportprofiles[0].SupportInternalSetting.TipContactDepth;
+        Assert.Equal(3, lattice.GetBeams().Count);
+        // The highest pick's tip, the hub above the others' middle by their longest gap (4), and the others' tips.
+        Assert.Equal(4, lattice.GetNodes().Count);
+        AssertAt(5f, 5f, 20f + depth, lattice.GetNodes()[0].Position);
+        AssertAt(5f, 5f, 14f, lattice.GetNodes()[1].Position);
+        AssertAt(3f, 5f, 10f - depth, lattice.GetNodes()[2].Position);
+        AssertAt(7f, 5f, 10f - depth, lattice.GetNodes()[3].Position);
+    });
+
+    [Fact]
+    public void RegionCommandsStoreTheFacesPickedInTheViewAsTheSurfaceThatMasksTheSupportJobsContacts() => WithMainWindow(() =>
+    {
+        foreach (bool supportRegion in new[] { false, true })
+        {
+            ObjectGroup part = TiltedPlate(0);
+            SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+            // The face pick of the command's selection tool: face 0, half the underside, in the view's selection layer.
+            AppStartup.GetMainWindow().lza.ghm.jpn(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
+            // The tool's OK; its last step, back to no tool, needs the shown window's panels (recorded, as the window test's start).
+            Record.Exception(() => { if (supportRegion) new SupportRegionCommand().ApplySupportRegions(); else new NoSupportRegionCommand().ApplyRegionMarkers(); });
+
+            var surface = Assert.IsType<SupportSurface>(part.SupportParams.GetSupportSettings());
+            Assert.Equal(new[] { 0 }, surface.GetElementIds());
+            Assert.Equal(supportRegion, surface.GetIsFlipped());
+            List<Node> nodes = Analyse(part).arge.GetObjects();
+            Assert.Contains(nodes, n => n.IsValid);
+            Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
+            SceneState.stlObjects.Remove(part);
+        }
+    });
+
+    [Fact]
+    public void SupportConnectorJoinsAPointOnThePartToThePickedSupportJointWithATipBeamAsOneUndoStep() => WithMainWindow(() =>
+    {
+        ObjectGroup part = AddPartWithASingleSupport();
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        StructuralMember joint = lattice.GetNodes()[1];
+        Pick(part, new Vector3(2f, 5f, 10f), Down);
+        // A pick on a support carries the picked member's id (the tool's ScreenRequest step).
+        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, joint.Position, default(Vector3), null, joint.Id)), false);
+        new SupportConnectorCommand().ConnectSelected();
+
+        Assert.Equal(4, lattice.GetNodes().Count);
+        Assert.Equal(3, lattice.GetBeams().Count);
+        AssertAt(2f, 5f, 10f, lattice.GetNodes()[3].Position);
+        new UndoCommand().Run(new string[0]);
+        Assert.Equal(3, lattice.GetNodes().Count);
+        Assert.Equal(2, lattice.GetBeams().Count);
+    });
+
+    [Fact]
+    public void AutoSupportJobWithFeetConnectorLinksTheLatticesFeetOnThePlate()
+    {
+        RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PointSampling = PointSampling.Grid;
+        profile.SupportFootType = SupportFootType.FeetConnector;
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+
+        Assert.Equal(2, cube.GetChildren().Count);
+        Mesh connector = Assert.Single(cube.GetChildren()[1].GetChildren());
+        Assert.Equal(new[] { 0f, profile.SupportFeetConnectorSettings.Height }, new[] { connector.ComputeBounds(null).Min.Z, connector.ComputeBounds(null).Max.Z });
+        // Strips between the feet run under the middle of the underside too, not only round the rim (four corners of the part's box).
+        Assert.Contains(connector.GetVertices(), v => v.X > 2f && v.X < 8f && v.Y > 2f && v.Y < 8f);
+    }
+
+    [Fact]
+    public void TriangulatingASquareRingForTheFeetConnectorsCapsFillsTheRingAndLeavesTheHoleOpen()
+    {
+        List<Vector2> Ring(float a, float b) => new List<Vector2> { new Vector2(a, a), new Vector2(b, a), new Vector2(b, b), new Vector2(a, b) };
+        List<Vector2> hole = Ring(3f, 7f);
+        hole.Reverse();
+        List<Triangle6> caps = MeshBuilder2.BuildTriangles(new List<List<Vector2>> { Ring(0f, 10f), hole }, 1f, false, 5000f);
+
+        Assert.Equal(8, caps.Count);
+        Assert.All(caps, t => Assert.Equal(1f, t.VertexA.Z));
+        // The eight triangles cover the ring's area (100 - 16) and none lies in the hole.
+        Assert.Equal(84f, caps.Sum(t => System.Math.Abs((t.VertexB.X - t.VertexA.X) * (t.VertexC.Y - t.VertexA.Y) - (t.VertexC.X - t.VertexA.X) * (t.VertexB.Y - t.VertexA.Y)) / 2f), 3);
+    }
+
+    [Fact]
+    public void SupportProfileCommandSelectsTheProfileTheNextSupportIsBuiltWithAndTheInfoCommandNamesIt()
+    {
+        var other = new SupportProfile(machine.Id) { SName = "fine" };
+        machine.supportprofiles.Add(other);
+        other.SupportSingleSetting.TopBeamLength = 3f;
+        bool console = AppStartup.consoleMode;
+        TextWriter output = System.Console.Out;
+        var log = new StringWriter();
+        ObjectGroup part = null;
+        try
+        {
+            // The console argument (SupportProfileId=id) is read with a separator from the hidden strings: the command's step after it takes the id.
+            Assert.Equal(CommandResult.Success, new SupportProfileCommand2().ApplyProfile(new CommandArgs2 { value = other.SId }));
+            Assert.Equal(CommandResult.Error, new SupportProfileCommand2().ApplyProfile(new CommandArgs2 { value = System.Guid.NewGuid() }));
+            Assert.Same(other, SceneState.GetSupportProfile());
+            AppStartup.consoleMode = true;
+            System.Console.SetOut(log);
+            Assert.Equal(CommandResult.Success, new SupportInfoCommand().Run(new string[0]));
+            Assert.StartsWith(other.SId + "", log.ToString());
+            Assert.EndsWith("fine", log.ToString().TrimEnd());
+
+            part = AddPartWithASingleSupport();
+            AssertAt(5f, 5f, 7f, Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren())).GetNodes()[1].Position);
+        }
+        finally
+        {
+            System.Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Remove(part);
+        }
+    }
+
+    [Fact]
+    public void LiveSupportCommandTurnsTheInternalToolsJoinPreviewOnAndOff() => WithMainWindow(() =>
+    {
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        var icons = new Dictionary<System.Type, List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (System.Type type in new[] { typeof(CircleSketch), typeof(CrossSymbol) })
+            TypeHelper.BitmapCache[type] = new List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        try
+        {
+            ObjectGroup part = TiltedPlate(0);
+            Pick(part, new Vector3(3f, 5f, 10f), new Vector3(0f, 0f, 1f));
+            Pick(part, new Vector3(7f, 5f, 10f), new Vector3(0f, 0f, 1f));
+            var lines = (ColoredLineBuffer)typeof(ModelView).GetField("nodeLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppStartup.GetMainWindow().lza);
+            var hover = new ItemSlot(part, new Vector3(5f, 5f, 20f), Down, 0, null);
+            SceneState.GetSettings().LiveSupportHelp = false;
+            var command = new LiveSupportCommand();
+
+            command.RaiseChanged();
+            Assert.True(SceneState.GetSettings().LiveSupportHelp);
+            InternalSupportTool.qbw(hover);
+            // From the hub the three points meet at: to the two picks and to the hovered point above them.
+            Assert.Equal(3, lines.GetPickId());
+            lines.Reset();
+            command.RaiseChanged();
+            Assert.False(SceneState.GetSettings().LiveSupportHelp);
+            InternalSupportTool.qbw(hover);
+            Assert.Equal(0, lines.GetPickId());
+        }
+        finally { TypeHelper.BitmapCache = icons; }
+    });
 }
