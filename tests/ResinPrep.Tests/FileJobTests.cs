@@ -22,6 +22,8 @@ public class FileJobTests
             ThemeConfig.ApplyDefaults();
         if (SceneState.GetMachine() == null)
             SceneState.SetMachine(new FCore.pelleria.Machine());
+        if (AppStartup.GetDeviceMonitor() == null)
+            AppStartup.SetDeviceMonitor(new ItemPairCollector());
     }
 
     private static readonly float[] CubeMin = { 1, 2, 3 };
@@ -255,6 +257,45 @@ public class FileJobTests
         Assert.Equal(new[] { 1f, 2f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMax().X, b.GetMax().Y });
     }
 
+
+    /// <summary>Opens path as the program does (ConfigLoader.Load, synchronous, parts left where the file puts them) with the given program settings.</summary>
+    private static ImportOperation Open(string path, System.Action<FCore.code.PelleRia> settings = null)
+    {
+        var before = SceneState.GetSettings();
+        var profile = SceneState.GetPrintProfile();
+        bool console = AppStartup.consoleMode;
+        var changed = new FCore.code.PelleRia();
+        changed.ApplyWhiteLabelDefaults();
+        settings?.Invoke(changed);
+        ImportOperation done = null;
+        try
+        {
+            SceneState.SetSettings(changed);
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+            AppStartup.consoleMode = true;
+            ConfigLoader.Load(path, false, true, true, true, i => done = i);
+        }
+        finally { SceneState.SetSettings(before); SceneState.SetPrintProfile(profile); AppStartup.consoleMode = console; }
+        return Assert.IsAssignableFrom<ImportOperation>(done);
+    }
+
+    [Fact]
+    public void SlcOpenedWithTheMeshSettingBecomesAMeshPartAndKeepsItsContoursWhenAsked()
+    {
+        string path = Temp(".slc");
+        WithSceneCube(() => RunExport(new SlcExporter(null, null, path, new FCore.pelleria.FExportSlcSettings(), false)));
+        ImportOperation import;
+        try { import = Open(path, s => s.ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = false, KeepSLCFile = true, ReduceMesh = false }); }
+        finally { File.Delete(path); }
+        Assert.Equal(2, import.Objects.Count);
+        MeshModel mesh = Assert.Single(import.Objects[0].GetMeshes());
+        var b = mesh.GetBounds();
+        // The lowest slab starts half a layer below the first contour (3.025, the middle of the cube's first 0.05 mm layer).
+        Assert.Equal(new[] { 1f, 2f, 2.975f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMin().Z, b.GetMax().X, b.GetMax().Y });
+        var contours = Assert.IsType<CurvesDisplay>(Assert.Single(import.Objects[1].GetMeshes()));
+        Assert.Equal(contours.GetLayers().Keys.Last(), b.GetMax().Z);
+        Assert.StartsWith(import.Objects[1].atpq, import.Objects[0].atpq);
+    }
 
     [Fact]
     public void AutoSaveTurnedOnWritesTheSceneAsAProjectIntoItsFolder()
