@@ -268,6 +268,8 @@ internal static partial class CommandRegistry
         FileCommand3 = new FileCommand3();
         FileCommand4 = new FileCommand4();
         FileCommand5 = new FileCommand5();
+        // The scene layer's importers read the ids of the parts to replace from the service "lnj" (ImportOperation.ReplaceWithExisting).
+        AppHost.Register(FileCommand5, "lnj");
         RecentFilesTool = new RecentFilesTool();
         ImportThinSupportsCommand = new ImportThinSupportsCommand();
         BatchProcessorView = new BatchProcessorView();

@@ -8,8 +8,10 @@ using FCore.objects;
 [ToolbarHint("Replace", CommandCategory.File, "Replace a file in the current document. If more than 1 part is selected matching will be made on part names.", 0)]
 internal sealed class ReplaceFileCommand : ElementBase2
 {
-    // Names the registry's callers use (CommandRegistry.adXX).
+    // Names the registry's callers use (CommandRegistry.adki.agxo, AppHost.lnj.agpi).
     public List<Guid> agxo => SelectedItemIds;
+
+    public List<Guid> agpi => SelectedItemIds;
 
     public List<Guid> SelectedItemIds = new List<Guid>();
 

@@ -297,6 +297,61 @@ public class FileJobTests
         Assert.StartsWith(import.Objects[1].atpq, import.Objects[0].atpq);
     }
 
+    /// <summary>The user's part in the file dialogs: every dialog is confirmed with the given files.</summary>
+    private sealed class ChosenFiles : DialogFactory, DialogBase
+    {
+        private readonly string[] files;
+        public ChosenFiles(params string[] files) => this.files = files;
+        public DialogBase CreateBuffer() => this;
+        public bool ShowDialog2(List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1) => true;
+        public string[] SelectedFileNames() => files;
+        public string SelectedFileName() => files[0];
+        public string GetFilter() => string.Empty;
+        public void SetFilter(string value) { }
+        public int GetFilterIndex() => 1;
+        public void Dispose() { }
+        public ColorPicker CreateStore() => throw new System.NotSupportedException();
+        public ConfigurationSession CreateReader() => throw new System.NotSupportedException();
+        public IReportWriter CreateSession() => throw new System.NotSupportedException();
+        public IViewportHost CreateGraphicsContext(int samples) => throw new System.NotSupportedException();
+        public MainForm CreateTimer() => throw new System.NotSupportedException();
+        public IToolItem CreateFileStore(string text, bool wrap = false) => throw new System.NotSupportedException();
+        public IPrintMachine CreateDirectoryStore(string path, bool create = true) => throw new System.NotSupportedException();
+    }
+
+    [Fact]
+    public void ReplaceFilePutsTheChosenFilesMeshIntoTheSelectedPartAndTheOpenGoesToTheRecentFiles()
+    {
+        string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (dialogs, console, lnj) = (AppStartup.dialogFactory, AppStartup.consoleMode, AppHost.FindService("lnj"));
+        var command = new ReplaceFileCommand();
+        try
+        {
+            WithSceneGroupCube(cube =>
+            {
+                cube.Select(0u);
+                MeshModel old = Assert.Single(cube.GetMeshes());
+                // The File toolbar's replace command, as CommandRegistry.RegisterCommands registers it.
+                AppHost.Register(command, "lnj");
+                (AppStartup.dialogFactory, AppStartup.consoleMode) = (new ChosenFiles(path), true);
+                command.RaiseChanged();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.GetActiveWorkspace() == null && cube.GetMeshes()[0] != old, 5000));
+                Assert.Equal(new[] { cube.Id }, command.SelectedItemIds);
+                Assert.Same(cube, Assert.Single(SceneState.stlObjects));
+                var b = Assert.Single(cube.GetMeshes()).GetBounds();
+                Assert.Equal(new[] { 4f, 5f, 6f }, new[] { b.GetMax().X - b.GetMin().X, b.GetMax().Y - b.GetMin().Y, b.GetMax().Z - b.GetMin().Z });
+                Assert.Equal(path, SceneState.GetSettings().RecentFiles[0]);
+            });
+        }
+        finally
+        {
+            (AppStartup.dialogFactory, AppStartup.consoleMode) = (dialogs, console);
+            AppHost.Register("lnj", lnj);
+            SceneState.GetSettings().RecentFiles.Remove(path);
+            File.Delete(path);
+        }
+    }
+
     [Fact]
     public void AutoSaveTurnedOnWritesTheSceneAsAProjectIntoItsFolder()
     {
