@@ -258,24 +258,19 @@ public class FileJobTests
     }
 
 
-    /// <summary>Opens path as the program does (ConfigLoader.Load, synchronous, parts left where the file puts them) with the given program settings.</summary>
-    private static ImportOperation Open(string path, System.Action<FCore.code.PelleRia> settings = null)
+    /// <summary>Opens path as the program does (ConfigLoader.Load, synchronous, parts left where the file puts them).</summary>
+    private static ImportOperation Open(string path)
     {
-        var before = SceneState.GetSettings();
         var profile = SceneState.GetPrintProfile();
         bool console = AppStartup.consoleMode;
-        var changed = new FCore.code.PelleRia();
-        changed.ApplyWhiteLabelDefaults();
-        settings?.Invoke(changed);
         ImportOperation done = null;
         try
         {
-            SceneState.SetSettings(changed);
             SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
             AppStartup.consoleMode = true;
             ConfigLoader.Load(path, false, true, true, true, i => done = i);
         }
-        finally { SceneState.SetSettings(before); SceneState.SetPrintProfile(profile); AppStartup.consoleMode = console; }
+        finally { SceneState.SetPrintProfile(profile); AppStartup.consoleMode = console; }
         return Assert.IsAssignableFrom<ImportOperation>(done);
     }
 
@@ -284,9 +279,11 @@ public class FileJobTests
     {
         string path = Temp(".slc");
         WithSceneCube(() => RunExport(new SlcExporter(null, null, path, new FCore.pelleria.FExportSlcSettings(), false)));
+        var (settings, recent) = (SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles?.ToList());
+        SceneState.GetSettings().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = false, KeepSLCFile = true, ReduceMesh = false };
         ImportOperation import;
-        try { import = Open(path, s => s.ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = false, KeepSLCFile = true, ReduceMesh = false }); }
-        finally { File.Delete(path); }
+        try { import = Open(path); }
+        finally { (SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles) = (settings, recent); File.Delete(path); }
         Assert.Equal(2, import.Objects.Count);
         MeshModel mesh = Assert.Single(import.Objects[0].GetMeshes());
         var b = mesh.GetBounds();
@@ -349,6 +346,42 @@ public class FileJobTests
             AppHost.Register("lnj", lnj);
             SceneState.GetSettings().RecentFiles.Remove(path);
             File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void RecentFilesListTheOpenedFilesNewestFirstAndPickingOneOpensIt()
+    {
+        string first = WriteBinaryCube(), second = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (recent, open, deselect, thin, tool) = (SceneState.GetSettings().RecentFiles?.ToList(), CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        int models = AppSettings.vfo.Count;
+        try
+        {
+            Open(first);
+            Open(second);
+            Open(first);
+            // The File toolbar's recent-files and open commands and what they read, as CommandRegistry.RegisterCommands makes them.
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+            Assert.Equal(new[] { first, second }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
+            var picked = new FileOpenedEventArgs();
+            picked.SetValue(second);
+            AppStartup.consoleMode = true;
+            CommandRegistry.RecentFilesTool.RaiseChanged(picked);
+            // The open (FileWorkflow.OpenFile) puts the picked file first before its import starts.
+            Assert.Equal(new[] { second, first }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            AppStartup.consoleMode = false;
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            (SceneState.GetSettings().RecentFiles, CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (recent, open, deselect, thin, tool);
+            File.Delete(first);
+            File.Delete(second);
         }
     }
 
