@@ -156,7 +156,7 @@ internal static partial class AppHost
     public static dynamic lrw => GetService(nameof(lrw));
     public static dynamic lry => GetService(nameof(lry));
     public static dynamic lrz => GetService(nameof(lrz));
-    public static dynamic lse => GetService(nameof(lse));
+    public static dynamic lse => GetElementSlot(nameof(lse));
     public static dynamic lsk => GetService(nameof(lsk));
     public static dynamic lsm => GetService(nameof(lsm));
     public static dynamic lss => GetService(nameof(lss));

@@ -415,7 +415,7 @@ internal static class ConfigLoader
 
     /// <summary>
     /// Export end: a message is shown, the job is released, and a reset or refresh asked for by
-    /// SaveCommand runs once.
+    /// SaveCommand runs once, and an Stl link export starts its program.
     /// </summary>
     public static void abjj(bool success, string message)
     {
@@ -435,6 +435,12 @@ internal static class ConfigLoader
             {
                 secondarySaveFlag = false;
                 SceneState.NotifyObjectsChanged();
+            }
+            // An export the Stl link asked for is handed to its program.
+            if (AppHost.lse is StlLinkTool link && link.exportReady)
+            {
+                link.exportReady = false;
+                link.OpenExportedFile();
             }
         });
     }

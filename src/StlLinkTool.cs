@@ -7,6 +7,9 @@ internal sealed class StlLinkTool : ElementBase2
 {
     public bool exportReady;
 
+    // The name ExportToProgramCommand calls it by (AppHost.lse).
+    public void nej(string programPath) => ConfigureStlLink(programPath);
+
     private string exportFilePath = string.Empty;
 
     private string linkedProgramPath = string.Empty;

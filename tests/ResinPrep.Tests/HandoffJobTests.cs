@@ -39,6 +39,46 @@ public class HandoffJobTests
     }
 
     [Fact]
+    public void ExportToProgramHandsTheChosenProgramToTheStlLinkWhoseExportEndStartsItWithTheFile()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + dir + "/got.tmp\nmv " + dir + "/got.tmp " + dir + "/got.txt\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        var link = (StlLinkTool)AppHost.lse;
+        string folder = AppStartup.GetDataFolder() + EncodedStringTable.LookupString(-2032650412) + FileSystemHelper.GetSeparator();
+        bool console = AppStartup.consoleMode;
+        Machine machine = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        AppStartup.consoleMode = true;
+        try
+        {
+            var picked = new ObjectEventArgs();
+            picked.SetPayload(script);
+            new ExportToProgramCommand().RaiseChanged(picked);
+            Assert.True(link.exportReady);
+            Assert.True(Directory.Exists(folder));
+            // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
+            // the export's end is called here as the writer calls it when done.
+            ConfigLoader.abjj(true, null);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 5000));
+            string exported = File.ReadAllText(Path.Combine(dir, "got.txt")).Trim();
+            Assert.StartsWith(folder, exported);
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032509585) + "stl", exported);
+            Assert.False(link.exportReady);
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.SetMachine(machine);
+            link.exportReady = false;
+            Directory.Delete(dir, true);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public void CliImportReadsBackEveryLayerTheBinaryCliWriterWrote()
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
