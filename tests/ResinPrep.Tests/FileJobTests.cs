@@ -421,6 +421,54 @@ public class FileJobTests
     }
 
     [Fact]
+    public void AutoSaveStartOffersTheNewestBackupAndOpensItWhenTheUserAgrees()
+    {
+        var settings = SceneState.GetSettings();
+        var (autoSave, folder, input, console, extension) = (settings.AutoSave, settings.AutoSaveFolder, System.Console.In, AppStartup.consoleMode, ThemeConfig.GetMissingText());
+        // The project extension comes from the hidden strings; the recovery needs one of the shape a file extension has.
+        ThemeConfig.SetMissingText(".rpj");
+        string dir = Path.Combine(Path.GetTempPath(), "autosave_" + Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(dir);
+        void Backup(long ticks, float[] max)
+        {
+            string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, max);
+            var importer = new StlImporter(null, null, stl);
+            importer.Start2(true);
+            importer.SkipPlacement = true;
+            importer.ProcessImports();
+            File.Delete(stl);
+            SceneState.stlObjects.Add(importer.Objects.Single());
+            try { RunExport(new ProjectFile(null, null, dir + ticks + ThemeConfig.GetMissingText(), false)); }
+            finally { SceneState.stlObjects.Clear(); }
+        }
+        var scene = SceneState.stlObjects.ToList();
+        try
+        {
+            SceneState.stlObjects.Clear();
+            Backup(636000000000000000, new[] { 4f, 5, 6 });
+            Backup(637000000000000000, new[] { 7f, 8, 9 });
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (false, dir, true);
+            SceneState.undoHistory ??= new ProfileRegistry();
+            System.Console.SetIn(new StringReader("y\n"));
+            AutoSave.Start();
+            // The recovered project opens, then the backups are cleared.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(dir).Length == 0, 4000));
+            MeshModel mesh = Assert.Single(Assert.Single(SceneState.stlObjects).GetMeshes());
+            Vector3 min = mesh.TransformPoint(mesh.GetBounds().GetMin()), max = mesh.TransformPoint(mesh.GetBounds().GetMax());
+            Assert.Equal(new[] { 7f, 8f, 9f }, new[] { max.X - min.X, max.Y - min.Y, max.Z - min.Z });
+        }
+        finally
+        {
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (autoSave, folder, console);
+            ThemeConfig.SetMissingText(extension);
+            System.Console.SetIn(input);
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
     public void StartUpArgumentsKeepTheModelFilesThatExistForTheWindowToOpen()
     {
         string path = WriteBinaryCube();
