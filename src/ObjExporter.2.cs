@@ -79,11 +79,12 @@ internal sealed class ObjExporter : FileScanBase
 		for (int i = 0; i < mesh.GetVertices().Length; i++)
 		{
 			// The mesh transform is applied first. The machine origin shift then applies to the
-			// first two components only, and the third is written unchanged.
+			// first two components only, and the third is written unchanged. InvariantCulture keeps
+			// '.' as the decimal separator whatever the system locale.
 			Vector3 vertex = mesh.TransformPoint(mesh.GetVertices()[i]);
 			vertex.dje_zTB2J43P4_ejd = vertex.dje_zTB2J43P4_ejd - AppSettings.GetSelectedMachine().OriginX;
 			vertex.dje_z2TBKPFUF_ejd = vertex.dje_z2TBKPFUF_ejd - AppSettings.GetSelectedMachine().OriginY;
-			stwObj.WriteLine("v " + vertex.dje_zTB2J43P4_ejd.ToString() + " " + vertex.dje_z2TBKPFUF_ejd.ToString() + " " + vertex.dje_zTFK5YCCZ_ejd.ToString());
+			stwObj.WriteLine("v " + vertex.dje_zTB2J43P4_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.dje_z2TBKPFUF_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.dje_zTFK5YCCZ_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 		for (int i = 0; i < mesh.GetTriangles().Length; i++)
 		{

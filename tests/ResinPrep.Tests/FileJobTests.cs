@@ -162,6 +162,25 @@ public class FileJobTests
     }
 
     [Fact]
+    public void ObjExporterWritesPointDecimalsUnderACommaCulture()
+    {
+        string path = Temp(".obj");
+        var (culture, machine) = (System.Threading.Thread.CurrentThread.CurrentCulture, AppSettings.GetSelectedMachine());
+        try
+        {
+            // The machine origin moves x by half a millimetre, so the corners get decimals.
+            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { OriginX = 0.5f });
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            WithSceneCube(() => RunExport(new ObjExporter(null, null, path, false)));
+        }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; AppSettings.SetSelectedMachine(machine); }
+        string[] lines = File.ReadAllLines(path);
+        File.Delete(path);
+        Assert.Contains("v 0.5 2 3", lines);
+        Assert.Contains("v 10.5 22 33", lines);
+    }
+
+    [Fact]
     public void AmfExporterWritesTheSceneCubeAndAmfImporterReadsItBack()
     {
         string path = Temp(".amf");
