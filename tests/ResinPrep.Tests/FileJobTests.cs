@@ -538,6 +538,58 @@ public class FileJobTests
     }
 
     [Fact]
+    public void JobFolderStartUpArgumentsSetUpTheMachineAndOpenTheFoldersModel()
+    {
+        string R(int key) => ResourceStrings.GetString(key);
+        // The job folder's paths are built with the program's separator, a hidden string: under its stand-in they are plain names.
+        string dir = Path.Combine(Path.GetTempPath(), "work_" + Path.GetRandomFileName().Replace(".", "")), sep = FileUtils.GetDirectorySeparator(), info = dir + sep + "m" + sep + "n" + sep + "i";
+        // The project config names one model by an entry of seven parts; its last three give the info file below the folder.
+        File.WriteAllText(dir + sep + R(1582408251), "{\"models\": [\"" + string.Join(sep, "a", "prof", "c", "d", "m", "n", "i" + R(1582490053)) + "\"],"
+            + " \"printParameters\": {\"sizeX_mm\": 100, \"sizeY_mm\": 80, \"sizeZ_mm\": 50, \"resolutionX_um\": 50, \"resolutionY_um\": 40, \"resolutionZ_um\": 50}}");
+        File.WriteAllText(info + R(1582490053), "{\"name\": \"part\"}");
+        using (var w = new BinaryWriter(File.Create(info + R(1582410889))))
+        {
+            w.Write(new byte[24]);
+            w.Write(8);
+            w.Write(12);
+            foreach (float[] c in CubeCorners) foreach (float v in c) w.Write((double)v);
+            foreach (int[] f in BinaryStlBox.Faces) foreach (int i in f) w.Write(i);
+        }
+        var (machine, save, saveAs, console) = (AppSettings.GetSelectedMachine(), CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode);
+        int before = AppSettings.vfo.Count;
+        try
+        {
+            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
+            // The save commands the start-up registers (CommandRegistry.RegisterCommands) before it reads the arguments.
+            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (new SaveCommand(), new SaveAsTool(), true);
+            ConfigLoader.abix(new[] { R(1582408583), dir, R(1582408627), dir + "out" });
+            Assert.Equal(dir, ActiveWork.GetBasePath());
+            Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());
+            FileWorkflow.OpenStartupFiles();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > before, 4000));
+            var m = AppSettings.GetSelectedMachine();
+            Assert.Equal(new[] { 100f, 80f, 50f, 2000f, 2000f }, new[] { m.SizeX, m.SizeY, m.SizeZ, m.PixelsX, m.PixelsY });
+            var part = AppSettings.vfo.Last();
+            Assert.Equal(new[] { "part", "prof" }, new[] { part.Name, ActiveWork.GetProfileName() });
+            Assert.Equal(12, Assert.Single(part.qwm()).GetTriangles().Length);
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            AppSettings.vfo.RemoveRange(before, AppSettings.vfo.Count - before);
+            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (save, saveAs, console);
+            AppSettings.SetSelectedMachine(machine);
+            ActiveWork.SetBasePath(null);
+            ActiveWork.SetResourceFolder(null);
+            ActiveWork.SetIsInitialized(false);
+            ActiveWork.SetProfileName(null);
+            foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(dir) + "*"))
+                if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
+        }
+    }
+
+    [Fact]
     public void BinaryStlWhoseHeaderSaysSolidIsStillReadAsBinary()
     {
         string path = WriteBinaryCube();
