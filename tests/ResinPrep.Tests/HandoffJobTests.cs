@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using FCore.code;
 using FCore.pelleria;
+using FCore.objects;
 using Xunit;
 
 /// <summary>Small file jobs: handing an export to another program, importing a CLI file.</summary>
@@ -75,6 +76,41 @@ public class HandoffJobTests
             link.exportReady = false;
             Directory.Delete(dir, true);
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void ExportJobToolsTaskWritesAReadBackJobAgainUnderItsNewName()
+    {
+        var (machine, profile, slicer, console) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer(), AppStartup.consoleMode);
+        string path = Path.Combine(Path.GetTempPath(), "job-" + System.Guid.NewGuid().ToString("N")), copy = path + "-copy";
+        try
+        {
+            List<BuildLayer> layers = SliceJobTests.SliceCube(2f, 100);
+            var written = new Machine { SliceFormatId = SliceFormat.PhotonS, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
+            SceneState.SetMachine(written);
+            PrintJob job = PrintJob.CreateForFormat(path, written, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+            job.ApplySlices(layers);
+            job.LayerCount = job.Slices.Count;
+            job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
+            job.Export(() => false);
+
+            // The tool's steps once a new name is chosen: the read-back job takes it and its task writes the job there.
+            var read = new PhotonSFormat(job.Path);
+            read.LoadSlices(() => false);
+            read.Path = copy;
+            Assert.True(read.TryCreateDirectory());
+            new ProgressTask((failed, message) => { }, null, read).Start2(true);
+            Assert.Equal(File.ReadAllBytes(job.Path), File.ReadAllBytes(copy));
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            SceneState.SetSlicer(slicer);
+            AppStartup.consoleMode = console;
+            File.Delete(path);
+            File.Delete(copy);
         }
     }
 
