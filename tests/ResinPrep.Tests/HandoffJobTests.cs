@@ -40,6 +40,31 @@ public class HandoffJobTests
     }
 
     [Fact]
+    public void ExternalProgramArgumentTemplateGetsTheResultsPathAndNameInPlaceOfTheDefaultArgument()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), result = Path.Combine(dir, "cube.zip");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\nfor a in \"$@\"; do echo \"$a\"; done > " + dir + "/got.tmp\nmv " + dir + "/got.tmp " + dir + "/got.txt\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        Machine machine = SceneState.GetMachine();
+        string L(int key) => EncodedStringTable.LookupString(key);
+        // The template's placeholders (the path and the name of the result) are hidden strings: their stand-ins are used here.
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramPath = script, ExternalProgramArguments = L(-2032662887) + " n=" + L(-2032662805) });
+        try
+        {
+            ((ExternalProgramCommand)AppHost.FindCommand(nameof(ExternalProgramCommand))).RunProgram(result);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 5000));
+            // Each part is joined by the argument separator (a hidden string) and trimmed; the result's path stands only once.
+            Assert.Equal(new[] { L(-2032513257) + result + L(-2032513257) + "n=cube.zip" }, File.ReadAllLines(Path.Combine(dir, "got.txt")));
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
     public void ExportToProgramHandsTheChosenProgramToTheStlLinkWhoseExportEndStartsItWithTheFile()
     {
         string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh");
