@@ -294,6 +294,41 @@ public class FileJobTests
     }
 
     [Fact]
+    public void OpensWhileAnImportRunsWaitAndRunAfterItButAFailedImportDropsThem()
+    {
+        string running = WriteBinaryCube(), waiting = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), dropped = WriteBinaryCube();
+        var (console, recent) = (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles?.ToList());
+        ImportOperation opened = null, never = null;
+        try
+        {
+            AppStartup.consoleMode = true;
+            var first = new StlImporter(ConfigLoader.CompleteLoad, null, running) { SkipPlacement = true };
+            SceneState.SetActiveWorkspace(first);
+            ConfigLoader.Load(waiting, false, false, true, true, i => opened = i);
+            Assert.Null(opened);
+            Assert.Single(ConfigLoader.pendingLoads);
+            first.Start2(true);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => opened != null && SceneState.GetActiveWorkspace() == null, 4000));
+            Assert.Equal(waiting, opened.GetFilePath());
+            Assert.Single(opened.Objects);
+
+            SceneState.SetActiveWorkspace(first);
+            ConfigLoader.Load(dropped, false, false, true, true, i => never = i);
+            ConfigLoader.CompleteLoad(true, first, "failed");
+            Assert.Empty(ConfigLoader.pendingLoads);
+            Assert.Empty(ConfigLoader.loadCallbacks);
+            Assert.Null(SceneState.GetActiveWorkspace());
+            Assert.Null(never);
+        }
+        finally
+        {
+            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
+            SceneState.SetActiveWorkspace(null);
+            foreach (string f in new[] { running, waiting, dropped }) File.Delete(f);
+        }
+    }
+
+    [Fact]
     public void SlcOpenedWithTheMeshSettingBecomesAMeshPartAndKeepsItsContoursWhenAsked()
     {
         string path = Temp(".slc");
