@@ -25,7 +25,6 @@ internal static partial class AppHost
         { "ltp", "ZBleedCorrectionTool" },               // ParameterPage
         { "ltq", "PlaneCutCommand" },                    // WorkPlanePanel
         { "ltv", "SmoothMeshCommand" },                  // SelectionPage
-        { "lse", "StlLinkTool" },                        // ExportToProgramCommand hands it the chosen program
         // The view commands the SpaceMouse view buttons run.
         { "topViewCommand", "SwitchToTopView" },
         { "bottomViewCommand", "SwitchToBottomViewCommand" },
@@ -39,6 +38,8 @@ internal static partial class AppHost
         { "loy", "FrontViewCommand" },
         { "loz", "IsometricViewCommand" },
         { "lpa", "PerspectiveViewCommand" },
+        // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
+        { "lse", "StlLinkTool" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
 

@@ -408,6 +408,7 @@ public class FileJobTests
     {
         string first = WriteBinaryCube(), second = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
         var (recent, open, deselect, thin, tool) = (SceneState.GetSettings().RecentFiles?.ToList(), CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        bool console = AppStartup.consoleMode;
         int models = AppSettings.vfo.Count;
         try
         {
@@ -431,7 +432,7 @@ public class FileJobTests
         {
             System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
             AppSettings.vki(null);
-            AppStartup.consoleMode = false;
+            AppStartup.consoleMode = console;
             AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
             (SceneState.GetSettings().RecentFiles, CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (recent, open, deselect, thin, tool);
             File.Delete(first);
