@@ -476,6 +476,41 @@ public class FileJobTests
     }
 
     [Fact]
+    public void FilesDroppedOnTheWindowAreOpened()
+    {
+        string dropped = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (open, deselect, thin, tool, console) = (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode);
+        var (recent, models) = (SceneState.GetSettings().RecentFiles?.ToList(), AppSettings.vfo.Count);
+        // The tool host subscribes to the message bus: the bus is put back as it was afterwards.
+        var bus = (System.Collections.Concurrent.ConcurrentDictionary<System.Type, List<IdentifiedValue>>)typeof(EventBus)
+            .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
+        var busBefore = bus.ToDictionary(p => p.Key, p => p.Value.ToList());
+        var form = new CursorFactory();
+        try
+        {
+            // What the open reads, as CommandRegistry.RegisterCommands makes it; the window's tool host takes the drops.
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool(), true);
+            new ToolHostController(form);
+            var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
+            typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
+            form.Dispose();
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (open, deselect, thin, tool, console);
+            SceneState.GetSettings().RecentFiles = recent;
+            File.Delete(dropped);
+        }
+    }
+
+    [Fact]
     public void AutoSaveStartOffersTheNewestBackupAndOpensItWhenTheUserAgrees()
     {
         var settings = SceneState.GetSettings();
