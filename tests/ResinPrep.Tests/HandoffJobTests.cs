@@ -67,29 +67,35 @@ public class HandoffJobTests
     [Fact]
     public void ExportToProgramHandsTheChosenProgramToTheStlLinkWhoseExportEndStartsItWithTheFile()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh");
+        // The command's menu lists the programs kept in a folder below the data folder.
+        string dir = Path.Combine(AppStartup.GetDataFolder(), EncodedStringTable.LookupString(-2032511765)), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(Path.GetTempPath(), "got-" + Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
-        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + dir + "/got.tmp\nmv " + dir + "/got.tmp " + dir + "/got.txt\n");
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + got + ".tmp\nmv " + got + ".tmp " + got + "\n");
         System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
         var link = (StlLinkTool)AppHost.lse;
         string folder = AppStartup.GetDataFolder() + EncodedStringTable.LookupString(-2032650412) + FileSystemHelper.GetSeparator();
         bool console = AppStartup.consoleMode;
         Machine machine = SceneState.GetMachine();
+        CommandRouter router = AppStartup.GetCommandRouter();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        AppStartup.SetCommandRouter(new CommandRouter());
         if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
         AppStartup.consoleMode = true;
         try
         {
+            var command = new ExportToProgramCommand();
+            MenuAction program = Assert.Single(command.GetActions());
+            Assert.Equal(new[] { "prog.sh", script }, new[] { program.Text, program.Value });
             var picked = new ObjectEventArgs();
-            picked.SetPayload(script);
-            new ExportToProgramCommand().RaiseChanged(picked);
+            picked.SetPayload(program.Value);
+            command.RaiseChanged(picked);
             Assert.True(link.exportReady);
             Assert.True(Directory.Exists(folder));
             // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
             // the export's end is called here as the writer calls it when done.
             ConfigLoader.abjj(true, null);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 5000));
-            string exported = File.ReadAllText(Path.Combine(dir, "got.txt")).Trim();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 5000));
+            string exported = File.ReadAllText(got).Trim();
             Assert.StartsWith(folder, exported);
             Assert.EndsWith(EncodedStringTable.LookupString(-2032509585) + "stl", exported);
             Assert.False(link.exportReady);
@@ -98,8 +104,11 @@ public class HandoffJobTests
         {
             AppStartup.consoleMode = console;
             SceneState.SetMachine(machine);
+            AppStartup.SetCommandRouter(router);
             link.exportReady = false;
-            Directory.Delete(dir, true);
+            File.Delete(script);
+            if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
+            File.Delete(got);
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
     }
