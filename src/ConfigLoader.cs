@@ -329,6 +329,11 @@ internal static class ConfigLoader
         if (ExportTask.yja(selectionOnly) == 0)
         {
             AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText234());
+            // Nothing is written, so the Stl link has nothing to hand on (as FileWorkflow.ExportFile clears its flag).
+            if (AppHost.lse is StlLinkTool link)
+            {
+                link.exportReady = false;
+            }
             return;
         }
         BackgroundTask export = CreateExport(path, Path.GetExtension(path).ToLowerInvariant(), skipSettings, selectionOnly);

@@ -77,6 +77,8 @@ public class HandoffJobTests
         bool console = AppStartup.consoleMode;
         Machine machine = SceneState.GetMachine();
         CommandRouter router = AppStartup.GetCommandRouter();
+        var (part, scene) = (new FCore.objects.ObjectGroup("part") { atpr = true }, SceneState.stlObjects.ToList());
+        SceneState.stlObjects.Clear();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
         AppStartup.SetCommandRouter(new CommandRouter());
         if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
@@ -88,6 +90,10 @@ public class HandoffJobTests
             Assert.Equal(new[] { "prog.sh", script }, new[] { program.Text, program.Value });
             var picked = new ObjectEventArgs();
             picked.SetPayload(program.Value);
+            // With nothing in the scene nothing is written, and nothing is handed on.
+            command.RaiseChanged(picked);
+            Assert.False(link.exportReady);
+            SceneState.stlObjects.Add(part);
             command.RaiseChanged(picked);
             Assert.True(link.exportReady);
             Assert.True(Directory.Exists(folder));
@@ -105,6 +111,8 @@ public class HandoffJobTests
             AppStartup.consoleMode = console;
             SceneState.SetMachine(machine);
             AppStartup.SetCommandRouter(router);
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
             link.exportReady = false;
             File.Delete(script);
             if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
