@@ -73,9 +73,10 @@ internal sealed class ObjImporter : ModelImporter
 					vId = parts[0];
 					if (vId == ResourceStrings.GetString(1582411188))
 					{
-						float vpx = float.Parse(parts[1]);
-						float vpy = float.Parse(parts[2]);
-						float vpz = float.Parse(parts[3]);
+						// OBJ numbers use '.' whatever the system locale (as the writer puts them).
+						float vpx = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+						float vpy = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+						float vpz = float.Parse(parts[3], System.Globalization.CultureInfo.InvariantCulture);
 						v = new Vector3(vpx, vpy, vpz);
 						maxBoundary = Vector3.Max(v, maxBoundary);
 						minBoundary = Vector3.Min(v, minBoundary);

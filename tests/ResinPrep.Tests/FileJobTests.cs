@@ -162,7 +162,7 @@ public class FileJobTests
     }
 
     [Fact]
-    public void ObjExporterWritesPointDecimalsUnderACommaCulture()
+    public void ObjExportAndTheOpenCommandsObjImportUsePointDecimalsUnderACommaCulture()
     {
         string path = Temp(".obj");
         var (culture, machine) = (System.Threading.Thread.CurrentThread.CurrentCulture, AppSettings.GetSelectedMachine());
@@ -172,12 +172,17 @@ public class FileJobTests
             AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { OriginX = 0.5f });
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             WithSceneCube(() => RunExport(new ObjExporter(null, null, path, false)));
+            string[] lines = File.ReadAllLines(path);
+            Assert.Contains("v 0.5 2 3", lines);
+            Assert.Contains("v 10.5 22 33", lines);
+            // The open command's reader (FileWorkflow.OpenFile) knows the lines by its hidden-string tags: the stand-ins are written.
+            File.WriteAllLines(path, lines.Where(l => l.StartsWith("v ") || l.StartsWith("f ")).Select(l => ResourceStrings.GetString(l[0] == 'v' ? 1582411188 : 1582411141) + l.Substring(1)));
+            var importer = new ObjImporter(null, null, path);
+            importer.Run(true);
+            Vector3[] corners = Assert.Single(importer.meshTriangles);
+            Assert.Equal(new[] { 36f, 0.5f, 10.5f }, new[] { corners.Length, corners.Min(c => c.X), corners.Max(c => c.X) });
         }
-        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; AppSettings.SetSelectedMachine(machine); }
-        string[] lines = File.ReadAllLines(path);
-        File.Delete(path);
-        Assert.Contains("v 0.5 2 3", lines);
-        Assert.Contains("v 10.5 22 33", lines);
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; AppSettings.SetSelectedMachine(machine); File.Delete(path); }
     }
 
     [Fact]
