@@ -41,6 +41,8 @@ internal static partial class AppHost
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },
+        // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
+        { "lse", "StlLinkTool" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
     /// <summary>

@@ -329,6 +329,11 @@ internal static class ConfigLoader
         if (ExportTask.yja(selectionOnly) == 0)
         {
             AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText234());
+            // Nothing is written, so the Stl link has nothing to hand on (as FileWorkflow.ExportFile clears its flag).
+            if (AppHost.lse is StlLinkTool link)
+            {
+                link.exportReady = false;
+            }
             return;
         }
         BackgroundTask export = CreateExport(path, Path.GetExtension(path).ToLowerInvariant(), skipSettings, selectionOnly);
@@ -415,7 +420,7 @@ internal static class ConfigLoader
 
     /// <summary>
     /// Export end: a message is shown, the job is released, and a reset or refresh asked for by
-    /// SaveCommand runs once.
+    /// SaveCommand runs once, and an Stl link export starts its program.
     /// </summary>
     public static void abjj(bool success, string message)
     {
@@ -435,6 +440,12 @@ internal static class ConfigLoader
             {
                 secondarySaveFlag = false;
                 SceneState.NotifyObjectsChanged();
+            }
+            // An export the Stl link asked for is handed to its program.
+            if (AppHost.lse is StlLinkTool link && link.exportReady)
+            {
+                link.exportReady = false;
+                link.OpenExportedFile();
             }
         });
     }

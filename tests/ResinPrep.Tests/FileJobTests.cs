@@ -22,6 +22,8 @@ public class FileJobTests
             ThemeConfig.ApplyDefaults();
         if (SceneState.GetMachine() == null)
             SceneState.SetMachine(new FCore.pelleria.Machine());
+        if (AppStartup.GetDeviceMonitor() == null)
+            AppStartup.SetDeviceMonitor(new ItemPairCollector());
     }
 
     private static readonly float[] CubeMin = { 1, 2, 3 };
@@ -160,6 +162,30 @@ public class FileJobTests
     }
 
     [Fact]
+    public void ObjExportAndTheOpenCommandsObjImportUsePointDecimalsUnderACommaCulture()
+    {
+        string path = Temp(".obj");
+        var (culture, machine) = (System.Threading.Thread.CurrentThread.CurrentCulture, AppSettings.GetSelectedMachine());
+        try
+        {
+            // The machine origin moves x by half a millimetre, so the corners get decimals.
+            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { OriginX = 0.5f });
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            WithSceneCube(() => RunExport(new ObjExporter(null, null, path, false)));
+            string[] lines = File.ReadAllLines(path);
+            Assert.Contains("v 0.5 2 3", lines);
+            Assert.Contains("v 10.5 22 33", lines);
+            // The open command's reader (FileWorkflow.OpenFile) knows the lines by its hidden-string tags: the stand-ins are written.
+            File.WriteAllLines(path, lines.Where(l => l.StartsWith("v ") || l.StartsWith("f ")).Select(l => ResourceStrings.GetString(l[0] == 'v' ? 1582411188 : 1582411141) + l.Substring(1)));
+            var importer = new ObjImporter(null, null, path);
+            importer.Run(true);
+            Vector3[] corners = Assert.Single(importer.meshTriangles);
+            Assert.Equal(new[] { 36f, 0.5f, 10.5f }, new[] { corners.Length, corners.Min(c => c.X), corners.Max(c => c.X) });
+        }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; AppSettings.SetSelectedMachine(machine); File.Delete(path); }
+    }
+
+    [Fact]
     public void AmfExporterWritesTheSceneCubeAndAmfImporterReadsItBack()
     {
         string path = Temp(".amf");
@@ -256,6 +282,169 @@ public class FileJobTests
     }
 
 
+    /// <summary>Opens path as the program does (ConfigLoader.Load, synchronous, parts left where the file puts them).</summary>
+    private static ImportOperation Open(string path)
+    {
+        var profile = SceneState.GetPrintProfile();
+        bool console = AppStartup.consoleMode;
+        ImportOperation done = null;
+        try
+        {
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+            AppStartup.consoleMode = true;
+            ConfigLoader.Load(path, false, true, true, true, i => done = i);
+        }
+        finally { SceneState.SetPrintProfile(profile); AppStartup.consoleMode = console; }
+        return Assert.IsAssignableFrom<ImportOperation>(done);
+    }
+
+    [Fact]
+    public void OpensWhileAnImportRunsWaitAndRunAfterItButAFailedImportDropsThem()
+    {
+        string running = WriteBinaryCube(), waiting = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), dropped = WriteBinaryCube();
+        var (console, recent) = (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles?.ToList());
+        ImportOperation opened = null, never = null;
+        try
+        {
+            AppStartup.consoleMode = true;
+            var first = new StlImporter(ConfigLoader.CompleteLoad, null, running) { SkipPlacement = true };
+            SceneState.SetActiveWorkspace(first);
+            ConfigLoader.Load(waiting, false, false, true, true, i => opened = i);
+            Assert.Null(opened);
+            Assert.Single(ConfigLoader.pendingLoads);
+            first.Start2(true);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => opened != null && SceneState.GetActiveWorkspace() == null, 4000));
+            Assert.Equal(waiting, opened.GetFilePath());
+            Assert.Single(opened.Objects);
+
+            SceneState.SetActiveWorkspace(first);
+            ConfigLoader.Load(dropped, false, false, true, true, i => never = i);
+            ConfigLoader.CompleteLoad(true, first, "failed");
+            Assert.Empty(ConfigLoader.pendingLoads);
+            Assert.Empty(ConfigLoader.loadCallbacks);
+            Assert.Null(SceneState.GetActiveWorkspace());
+            Assert.Null(never);
+        }
+        finally
+        {
+            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
+            SceneState.SetActiveWorkspace(null);
+            foreach (string f in new[] { running, waiting, dropped }) File.Delete(f);
+        }
+    }
+
+    [Fact]
+    public void SlcOpenedWithTheMeshSettingBecomesAMeshPartAndKeepsItsContoursWhenAsked()
+    {
+        string path = Temp(".slc");
+        WithSceneCube(() => RunExport(new SlcExporter(null, null, path, new FCore.pelleria.FExportSlcSettings(), false)));
+        var (settings, recent) = (SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles?.ToList());
+        SceneState.GetSettings().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = false, KeepSLCFile = true, ReduceMesh = false };
+        ImportOperation import;
+        try { import = Open(path); }
+        finally { (SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles) = (settings, recent); File.Delete(path); }
+        Assert.Equal(2, import.Objects.Count);
+        MeshModel mesh = Assert.Single(import.Objects[0].GetMeshes());
+        var b = mesh.GetBounds();
+        // The lowest slab starts half a layer below the first contour (3.025, the middle of the cube's first 0.05 mm layer).
+        Assert.Equal(new[] { 1f, 2f, 2.975f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMin().Z, b.GetMax().X, b.GetMax().Y });
+        var contours = Assert.IsType<CurvesDisplay>(Assert.Single(import.Objects[1].GetMeshes()));
+        Assert.Equal(contours.GetLayers().Keys.Last(), b.GetMax().Z);
+        Assert.StartsWith(import.Objects[1].atpq, import.Objects[0].atpq);
+    }
+
+    /// <summary>The user's part in the file dialogs: every dialog is confirmed with the given files.</summary>
+    private sealed class ChosenFiles : DialogFactory, DialogBase
+    {
+        private readonly string[] files;
+        public ChosenFiles(params string[] files) => this.files = files;
+        public DialogBase CreateBuffer() => this;
+        public bool ShowDialog2(List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1) => true;
+        public string[] SelectedFileNames() => files;
+        public string SelectedFileName() => files[0];
+        public string GetFilter() => string.Empty;
+        public void SetFilter(string value) { }
+        public int GetFilterIndex() => 1;
+        public void Dispose() { }
+        public ColorPicker CreateStore() => throw new System.NotSupportedException();
+        public ConfigurationSession CreateReader() => throw new System.NotSupportedException();
+        public IReportWriter CreateSession() => throw new System.NotSupportedException();
+        public IViewportHost CreateGraphicsContext(int samples) => throw new System.NotSupportedException();
+        public MainForm CreateTimer() => throw new System.NotSupportedException();
+        public IToolItem CreateFileStore(string text, bool wrap = false) => throw new System.NotSupportedException();
+        public IPrintMachine CreateDirectoryStore(string path, bool create = true) => throw new System.NotSupportedException();
+    }
+
+    [Fact]
+    public void ReplaceFilePutsTheChosenFilesMeshIntoTheSelectedPartAndTheOpenGoesToTheRecentFiles()
+    {
+        string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (dialogs, console, lnj) = (AppStartup.dialogFactory, AppStartup.consoleMode, AppHost.FindService("lnj"));
+        var command = new ReplaceFileCommand();
+        try
+        {
+            WithSceneGroupCube(cube =>
+            {
+                cube.Select(0u);
+                MeshModel old = Assert.Single(cube.GetMeshes());
+                // The File toolbar's replace command, as CommandRegistry.RegisterCommands registers it.
+                AppHost.Register(command, "lnj");
+                (AppStartup.dialogFactory, AppStartup.consoleMode) = (new ChosenFiles(path), true);
+                command.RaiseChanged();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.GetActiveWorkspace() == null && cube.GetMeshes()[0] != old, 5000));
+                Assert.Equal(new[] { cube.Id }, command.SelectedItemIds);
+                Assert.Same(cube, Assert.Single(SceneState.stlObjects));
+                var b = Assert.Single(cube.GetMeshes()).GetBounds();
+                Assert.Equal(new[] { 4f, 5f, 6f }, new[] { b.GetMax().X - b.GetMin().X, b.GetMax().Y - b.GetMin().Y, b.GetMax().Z - b.GetMin().Z });
+                Assert.Equal(path, SceneState.GetSettings().RecentFiles[0]);
+            });
+        }
+        finally
+        {
+            (AppStartup.dialogFactory, AppStartup.consoleMode) = (dialogs, console);
+            AppHost.Register("lnj", lnj);
+            SceneState.GetSettings().RecentFiles.Remove(path);
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void RecentFilesListTheOpenedFilesNewestFirstAndPickingOneOpensIt()
+    {
+        string first = WriteBinaryCube(), second = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (recent, open, deselect, thin, tool) = (SceneState.GetSettings().RecentFiles?.ToList(), CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        bool console = AppStartup.consoleMode;
+        int models = AppSettings.vfo.Count;
+        try
+        {
+            Open(first);
+            Open(second);
+            Open(first);
+            // The File toolbar's recent-files and open commands and what they read, as CommandRegistry.RegisterCommands makes them.
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+            Assert.Equal(new[] { first, second }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
+            var picked = new FileOpenedEventArgs();
+            picked.SetValue(second);
+            AppStartup.consoleMode = true;
+            CommandRegistry.RecentFilesTool.RaiseChanged(picked);
+            // The open (FileWorkflow.OpenFile) puts the picked file first before its import starts.
+            Assert.Equal(new[] { second, first }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            AppStartup.consoleMode = console;
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            (SceneState.GetSettings().RecentFiles, CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (recent, open, deselect, thin, tool);
+            File.Delete(first);
+            File.Delete(second);
+        }
+    }
+
     [Fact]
     public void AutoSaveTurnedOnWritesTheSceneAsAProjectIntoItsFolder()
     {
@@ -292,6 +481,89 @@ public class FileJobTests
     }
 
     [Fact]
+    public void FilesDroppedOnTheWindowAreOpened()
+    {
+        string dropped = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var (open, deselect, thin, tool, console) = (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode);
+        var (recent, models) = (SceneState.GetSettings().RecentFiles?.ToList(), AppSettings.vfo.Count);
+        // The tool host subscribes to the message bus: the bus is put back as it was afterwards.
+        var bus = (System.Collections.Concurrent.ConcurrentDictionary<System.Type, List<IdentifiedValue>>)typeof(EventBus)
+            .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
+        var busBefore = bus.ToDictionary(p => p.Key, p => p.Value.ToList());
+        var form = new CursorFactory();
+        try
+        {
+            // What the open reads, as CommandRegistry.RegisterCommands makes it; the window's tool host takes the drops.
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool(), true);
+            new ToolHostController(form);
+            var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
+            typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
+            form.Dispose();
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (open, deselect, thin, tool, console);
+            SceneState.GetSettings().RecentFiles = recent;
+            File.Delete(dropped);
+        }
+    }
+
+    [Fact]
+    public void AutoSaveStartOffersTheNewestBackupAndOpensItWhenTheUserAgrees()
+    {
+        var settings = SceneState.GetSettings();
+        var (autoSave, folder, input, console, extension) = (settings.AutoSave, settings.AutoSaveFolder, System.Console.In, AppStartup.consoleMode, ThemeConfig.GetMissingText());
+        // The project extension comes from the hidden strings; the recovery needs one of the shape a file extension has.
+        ThemeConfig.SetMissingText(".rpj");
+        string dir = Path.Combine(Path.GetTempPath(), "autosave_" + Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(dir);
+        void Backup(long ticks, float[] max)
+        {
+            string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, max);
+            var importer = new StlImporter(null, null, stl);
+            importer.Start2(true);
+            importer.SkipPlacement = true;
+            importer.ProcessImports();
+            File.Delete(stl);
+            SceneState.stlObjects.Add(importer.Objects.Single());
+            try { RunExport(new ProjectFile(null, null, dir + ticks + ThemeConfig.GetMissingText(), false)); }
+            finally { SceneState.stlObjects.Clear(); }
+        }
+        var scene = SceneState.stlObjects.ToList();
+        try
+        {
+            SceneState.stlObjects.Clear();
+            Backup(636000000000000000, new[] { 4f, 5, 6 });
+            Backup(637000000000000000, new[] { 7f, 8, 9 });
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (false, dir, true);
+            SceneState.undoHistory ??= new ProfileRegistry();
+            System.Console.SetIn(new StringReader("y\n"));
+            AutoSave.Start();
+            // The recovered project opens, then the backups are cleared.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(dir).Length == 0, 4000));
+            MeshModel mesh = Assert.Single(Assert.Single(SceneState.stlObjects).GetMeshes());
+            Vector3 min = mesh.TransformPoint(mesh.GetBounds().GetMin()), max = mesh.TransformPoint(mesh.GetBounds().GetMax());
+            Assert.Equal(new[] { 7f, 8f, 9f }, new[] { max.X - min.X, max.Y - min.Y, max.Z - min.Z });
+        }
+        finally
+        {
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (autoSave, folder, console);
+            ThemeConfig.SetMissingText(extension);
+            System.Console.SetIn(input);
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
     public void StartUpArgumentsKeepTheModelFilesThatExistForTheWindowToOpen()
     {
         string path = WriteBinaryCube();
@@ -305,6 +577,93 @@ public class FileJobTests
         finally { FileWorkflow.PendingFiles.Clear(); FileWorkflow.PendingFiles.AddRange(pending); File.Delete(path); }
     }
 
+
+    [Fact]
+    public void ExocadPrintRequestOpensEachListedStlTurnedByItsMatrix()
+    {
+        string a = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), b = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), request = Temp(".printrequest");
+        string Matrix(params int[] m) => "<TransformationMatrix>" + string.Concat(m.Select((v, i) => $"<_{i / 4}{i % 4}>{v}</_{i / 4}{i % 4}>")) + "</TransformationMatrix>";
+        // The second model is turned a quarter about Z.
+        File.WriteAllText(request, $"<PrintRequest><Files><File><Path>{a}</Path>{Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File>"
+            + $"<File><Path>{b}</Path>{Matrix(0, -1, 0, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File></Files></PrintRequest>");
+        var (scene, console) = (SceneState.stlObjects.ToList(), AppStartup.consoleMode);
+        SceneState.undoHistory ??= new ProfileRegistry();
+        try
+        {
+            AppStartup.consoleMode = true;
+            ConfigLoader.Load(request, false, true, true, false, null);
+            var added = SceneState.stlObjects.Except(scene).ToList();
+            Assert.Equal(2, added.Count);
+            float[] Size(ObjectGroup part)
+            {
+                MeshModel mesh = Assert.Single(part.GetMeshes());
+                Vector3 p = mesh.TransformPoint(mesh.GetBounds().GetMin()), q = mesh.TransformPoint(mesh.GetBounds().GetMax());
+                return new[] { System.Math.Abs(q.X - p.X), System.Math.Abs(q.Y - p.Y), System.Math.Abs(q.Z - p.Z) }.Select(v => (float)System.Math.Round(v, 3)).ToArray();
+            }
+            Assert.Equal(new[] { 4f, 5f, 6f }, Size(added[0]));
+            Assert.Equal(new[] { 5f, 4f, 6f }, Size(added[1]));
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            SceneState.GetSettings().RecentFiles?.Remove(request);
+            foreach (string f in new[] { a, b, request }) File.Delete(f);
+        }
+    }
+
+    [Fact]
+    public void JobFolderStartUpArgumentsSetUpTheMachineAndOpenTheFoldersModel()
+    {
+        string R(int key) => ResourceStrings.GetString(key);
+        // The job folder's paths are built with the program's separator, a hidden string: under its stand-in they are plain names.
+        string dir = Path.Combine(Path.GetTempPath(), "work_" + Path.GetRandomFileName().Replace(".", "")), sep = FileUtils.GetDirectorySeparator(), info = dir + sep + "m" + sep + "n" + sep + "i";
+        // The project config names one model by an entry of seven parts; its last three give the info file below the folder.
+        File.WriteAllText(dir + sep + R(1582408251), "{\"models\": [\"" + string.Join(sep, "a", "prof", "c", "d", "m", "n", "i" + R(1582490053)) + "\"],"
+            + " \"printParameters\": {\"sizeX_mm\": 100, \"sizeY_mm\": 80, \"sizeZ_mm\": 50, \"resolutionX_um\": 50, \"resolutionY_um\": 40, \"resolutionZ_um\": 50}}");
+        File.WriteAllText(info + R(1582490053), "{\"name\": \"part\"}");
+        using (var w = new BinaryWriter(File.Create(info + R(1582410889))))
+        {
+            w.Write(new byte[24]);
+            w.Write(8);
+            w.Write(12);
+            foreach (float[] c in CubeCorners) foreach (float v in c) w.Write((double)v);
+            foreach (int[] f in BinaryStlBox.Faces) foreach (int i in f) w.Write(i);
+        }
+        var (machine, save, saveAs, console) = (AppSettings.GetSelectedMachine(), CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode);
+        int before = AppSettings.vfo.Count;
+        try
+        {
+            AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
+            // The save commands the start-up registers (CommandRegistry.RegisterCommands) before it reads the arguments.
+            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (new SaveCommand(), new SaveAsTool(), true);
+            ConfigLoader.abix(new[] { R(1582408583), dir, R(1582408627), dir + "out" });
+            Assert.Equal(dir, ActiveWork.GetBasePath());
+            Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());
+            FileWorkflow.OpenStartupFiles();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > before, 4000));
+            var m = AppSettings.GetSelectedMachine();
+            Assert.Equal(new[] { 100f, 80f, 50f, 2000f, 2000f }, new[] { m.SizeX, m.SizeY, m.SizeZ, m.PixelsX, m.PixelsY });
+            var part = AppSettings.vfo.Last();
+            Assert.Equal(new[] { "part", "prof" }, new[] { part.Name, ActiveWork.GetProfileName() });
+            Assert.Equal(12, Assert.Single(part.qwm()).GetTriangles().Length);
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            AppSettings.vfo.RemoveRange(before, AppSettings.vfo.Count - before);
+            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (save, saveAs, console);
+            AppSettings.SetSelectedMachine(machine);
+            ActiveWork.SetBasePath(null);
+            ActiveWork.SetResourceFolder(null);
+            ActiveWork.SetIsInitialized(false);
+            ActiveWork.SetProfileName(null);
+            foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(dir) + "*"))
+                if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
+        }
+    }
 
     [Fact]
     public void BinaryStlWhoseHeaderSaysSolidIsStillReadAsBinary()

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using FCore.code;
 using FCore.pelleria;
+using FCore.objects;
 using Xunit;
 
 /// <summary>Small file jobs: handing an export to another program, importing a CLI file.</summary>
@@ -35,6 +36,123 @@ public class HandoffJobTests
             AppStartup.consoleMode = console;
             Directory.Delete(dir, true);
             File.Delete(stl);
+        }
+    }
+
+    [Fact]
+    public void ExternalProgramArgumentTemplateGetsTheResultsPathAndNameInPlaceOfTheDefaultArgument()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), result = Path.Combine(dir, "cube.zip");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\nfor a in \"$@\"; do echo \"$a\"; done > " + dir + "/got.tmp\nmv " + dir + "/got.tmp " + dir + "/got.txt\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        Machine machine = SceneState.GetMachine();
+        string L(int key) => EncodedStringTable.LookupString(key);
+        // The template's placeholders (the path and the name of the result) are hidden strings: their stand-ins are used here.
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramPath = script, ExternalProgramArguments = L(-2032662887) + " n=" + L(-2032662805) });
+        try
+        {
+            ((ExternalProgramCommand)AppHost.FindCommand(nameof(ExternalProgramCommand))).RunProgram(result);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 5000));
+            // Each part is joined by the argument separator (a hidden string) and trimmed; the result's path stands only once.
+            Assert.Equal(new[] { L(-2032513257) + result + L(-2032513257) + "n=cube.zip" }, File.ReadAllLines(Path.Combine(dir, "got.txt")));
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
+    public void ExportToProgramHandsTheChosenProgramToTheStlLinkWhoseExportEndStartsItWithTheFile()
+    {
+        // The command's menu lists the programs kept in a folder below the data folder.
+        string dir = Path.Combine(AppStartup.GetDataFolder(), EncodedStringTable.LookupString(-2032511765)), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(Path.GetTempPath(), "got-" + Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + got + ".tmp\nmv " + got + ".tmp " + got + "\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        var link = (StlLinkTool)AppHost.lse;
+        string folder = AppStartup.GetDataFolder() + EncodedStringTable.LookupString(-2032650412) + FileSystemHelper.GetSeparator();
+        bool console = AppStartup.consoleMode;
+        Machine machine = SceneState.GetMachine();
+        CommandRouter router = AppStartup.GetCommandRouter();
+        var (part, scene) = (new FCore.objects.ObjectGroup("part") { atpr = true }, SceneState.stlObjects.ToList());
+        SceneState.stlObjects.Clear();
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        AppStartup.SetCommandRouter(new CommandRouter());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        AppStartup.consoleMode = true;
+        try
+        {
+            var command = new ExportToProgramCommand();
+            MenuAction program = Assert.Single(command.GetActions());
+            Assert.Equal(new[] { "prog.sh", script }, new[] { program.Text, program.Value });
+            var picked = new ObjectEventArgs();
+            picked.SetPayload(program.Value);
+            // With nothing in the scene nothing is written, and nothing is handed on.
+            command.RaiseChanged(picked);
+            Assert.False(link.exportReady);
+            SceneState.stlObjects.Add(part);
+            command.RaiseChanged(picked);
+            Assert.True(link.exportReady);
+            Assert.True(Directory.Exists(folder));
+            // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
+            // the export's end is called here as the writer calls it when done.
+            ConfigLoader.abjj(true, null);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 5000));
+            string exported = File.ReadAllText(got).Trim();
+            Assert.StartsWith(folder, exported);
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032509585) + "stl", exported);
+            Assert.False(link.exportReady);
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.SetMachine(machine);
+            AppStartup.SetCommandRouter(router);
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            link.exportReady = false;
+            File.Delete(script);
+            if (!Directory.EnumerateFileSystemEntries(dir).Any()) Directory.Delete(dir);
+            File.Delete(got);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void ExportJobToolsTaskWritesAReadBackJobAgainUnderItsNewName()
+    {
+        var (machine, profile, slicer, console) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer(), AppStartup.consoleMode);
+        string path = Path.Combine(Path.GetTempPath(), "job-" + System.Guid.NewGuid().ToString("N")), copy = path + "-copy";
+        try
+        {
+            List<BuildLayer> layers = SliceJobTests.SliceCube(2f, 100);
+            var written = new Machine { SliceFormatId = SliceFormat.PhotonS, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
+            SceneState.SetMachine(written);
+            PrintJob job = PrintJob.CreateForFormat(path, written, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+            job.ApplySlices(layers);
+            job.LayerCount = job.Slices.Count;
+            job.ProcessSlices(new List<TimedOperation>(), new List<ReportCollector> { new LayerReport() }, false, () => false);
+            job.Export(() => false);
+
+            // The tool's steps once a new name is chosen: the read-back job takes it and its task writes the job there.
+            var read = new PhotonSFormat(job.Path);
+            read.LoadSlices(() => false);
+            read.Path = copy;
+            Assert.True(read.TryCreateDirectory());
+            new ProgressTask((failed, message) => { }, null, read).Start2(true);
+            Assert.Equal(File.ReadAllBytes(job.Path), File.ReadAllBytes(copy));
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            SceneState.SetSlicer(slicer);
+            AppStartup.consoleMode = console;
+            File.Delete(path);
+            File.Delete(copy);
         }
     }
 
