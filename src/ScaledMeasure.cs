@@ -32,4 +32,6 @@ internal sealed class ScaledMeasure : SettingBindingAttribute
     public decimal Step { get => stepValue; set => stepValue = value; }
     public int Precision { get => precisionValue; set => precisionValue = value; }
     public string UnitSuffix { get => unitSuffixValue; set => unitSuffixValue = value; }
+    /// <summary>UnitSuffix under the name PelleRia.2.cs's attributes give it.</summary>
+    public string Unit { get => unitSuffixValue; set => unitSuffixValue = value; }
 }

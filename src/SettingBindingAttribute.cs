@@ -154,6 +154,12 @@ internal abstract class SettingBindingAttribute : Attribute
     }
 
     /// <summary>
+    /// IsConditional and IsHidden under the names PelleRia.2.cs's attributes give them.
+    /// </summary>
+    public bool HasCondition { get => m_isConditional; set => m_isConditional = value; }
+    public bool IsReadOnly { get => m_isHidden; set => m_isHidden = value; }
+
+    /// <summary>
     /// Only the types listed below are scanned, so a new settings class must be added here before
     /// its properties can appear on a page.
     /// </summary>

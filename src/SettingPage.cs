@@ -12,10 +12,12 @@ internal enum SettingPage
     Appearance = Visualization,
     OptionsImport = 3,
     Import = OptionsImport,
+    ImportOptions = OptionsImport,
     OptionsExport = 4,
     AdvancedUserMode = OptionsExport,
     Supporting = 5,
     Slicing = 6,
     Graphics = 7,
-    Backup = 8
+    Backup = 8,
+    SettingsBackup = Backup
 }

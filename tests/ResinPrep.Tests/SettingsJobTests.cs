@@ -478,3 +478,59 @@ public class DefaultMachineChoiceTests
         }
     }
 }
+
+[Collection(nameof(PrinterJobTests))]
+public class ConfigurationPagesTests
+{
+    private static void WithShownWindow(System.Action<DocumentManager, System.Windows.Forms.Form> body) =>
+        typeof(WindowJobTests).GetMethod(nameof(WithShownWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
+
+    [Fact]
+    public void TheGeneralInteractionAndImportPagesShowThePelleRiaSettingsAndATickedOneReachesTheSettings() => WithShownWindow((window, form) =>
+    {
+        string home = Path.Combine(Path.GetTempPath(), "resinprep-pages-" + System.Guid.NewGuid().ToString("N")), before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        var shown = new System.Collections.Generic.Dictionary<int, string[]>();
+        var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            try
+            {
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
+                // General, the first Interaction page and Import: the names of the controls each page builds.
+                foreach (int page in new[] { -2032486225, -2032633261, -2032478745 })
+                {
+                    tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(page), true).Single();
+                    shown[page] = PrinterJobTests.Controls(dialog).Select(c => c.Name).ToArray();
+                }
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032633261), true).Single();
+                PrinterJobTests.Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.GridSnap))).Checked = true;
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        user.Start();
+        try
+        {
+            Assert.False(SceneState.GetSettings().GridSnap);
+            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            Assert.True(SceneState.GetSettings().GridSnap);
+            // A check box, a slider, a combo box, a two-way switch and a spinner: each kind of row the PelleRia attributes ask for.
+            foreach (var (page, properties) in new[] { (-2032486225, new[] { "DarkTheme", "IconSize", "UIStyle", "ToolPanelsOnLeft", "CheckForUpdates" }),
+                (-2032633261, new[] { "GridSnap", "GridSnapDistance", "Mouse3DCameraMode", "Mouse3DSpeed", "ContextMenuEnabled" }),
+                (-2032478745, new[] { "ImportPlacement", "ScaleOnImport", "VertexIndexingTolerance" }) })
+                Assert.All(properties, p => Assert.Contains(shown[page], n => n.EndsWith(p) || n.StartsWith(p + EncodedStringTable.LookupString(-2032609557))));
+        }
+        finally
+        {
+            user.Dispose();
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            foreach (string folder in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(home) + "*"))
+                Directory.Delete(folder, true);
+        }
+    });
+}

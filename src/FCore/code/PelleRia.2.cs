@@ -9,6 +9,18 @@ using SkiaSharp;
 
 namespace FCore.code
 {
+    // The configuration dialog (StyleGroup, EnumHelper) reads SettingBindingAttribute; these are its setting attributes
+    // under the names of the ListItemBase copy (same constructor shapes, the excluded PelleRia.cs tags the same properties with them).
+    using CheckOptionAttribute = global::ExtraFlagItem;
+    using TitledItem = global::LabelledItem;
+    using RangeAttribute = global::ScaledMeasure;
+    using EnumAttribute = global::EnumSettingAttribute;
+    using ChoiceAttribute2 = global::LabeledItem;
+    using NamedSetting = global::LabeledCommand;
+    using ListItem = global::JobSettings;
+    using SettingOwner = global::SettingPage;
+    using SettingSection = global::SettingKey;
+
     /// <summary>
     /// Holds every user preference in one serializable object. Most members are plain stores:
     /// setters neither validate nor clamp. The limits carried by the Range and ListItem attributes
