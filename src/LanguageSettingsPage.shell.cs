@@ -33,8 +33,9 @@ internal sealed partial class LanguageSettingsPage
         cultureSelector.FObjects = SceneState.cultures.ToList();
         cultureSelector.FSelectedObject = SceneState.cultures.FirstOrDefault(CultureFilter.IsEnglishPredicate ??= CultureFilter.Instance.IsEnglish);
         settingsCombo.SetSelectedIndex(0);
-        ApplyTexts();
+        // The layout builds the OK button (anfg) whose caption ApplyTexts sets.
         InitializeLayout();
+        ApplyTexts();
         LanguageControl.SetCanSave(ValidateSelection);
         new SettingsManager().DownloadItemList(SetStatusText, LoadLanguagesCallback, 300);
     }

@@ -533,4 +533,54 @@ public class ConfigurationPagesTests
                 Directory.Delete(folder, true);
         }
     });
+
+    [Fact]
+    public void AConfirmedResetRestoresTheDefaultSettingsAndKeepsTheMachinesWhenAsked() => WithShownWindow((window, form) =>
+    {
+        string home = Path.Combine(Path.GetTempPath(), "resinprep-reset-" + System.Guid.NewGuid().ToString("N")), before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        var stdin = System.Console.In;
+        var stdout = System.Console.Out;
+        var defaults = new FCore.code.PelleRia();
+        defaults.ApplyWhiteLabelDefaults();
+        // The view reloads its icons at the default settings' size: blank ones stand in for them (their colours come from the hidden strings).
+        foreach (var icons in TypeHelper.BitmapCache.Values)
+            icons.Add(new SkiaSharp.SKBitmap(defaults.IconSize, defaults.IconSize));
+        // The language page the reset shows: OK.
+        var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Last().DialogResult = System.Windows.Forms.DialogResult.OK;
+        };
+        var old = SceneState.GetSettings();
+        old.GridSnap = !defaults.GridSnap;
+        SettingsManager.SaveSettings(old, string.Empty);
+        try
+        {
+            // Reset: yes; keep the machines: yes.
+            System.Console.SetIn(new StringReader("y\ny\n"));
+            System.Console.SetOut(new StringWriter());
+            user.Start();
+            CommandRegistry.ResetConfigurationCommand.RaiseChanged();
+
+            var reset = SceneState.GetSettings();
+            Assert.NotSame(old, reset);
+            Assert.Equal(defaults.GridSnap, reset.GridSnap);
+            Assert.Equal(old.Machines2.Select(m => m.Id), reset.Machines2.Select(m => m.Id));
+            var saved = SettingsManager.LoadSettings(Path.Combine(AppStartup.GetDataFolder(), "_settings.dat"));
+            Assert.Equal(defaults.GridSnap, saved.GridSnap);
+            Assert.Equal(old.Machines2.Select(m => m.Id), saved.Machines2.Select(m => m.Id));
+        }
+        finally
+        {
+            user.Dispose();
+            System.Console.SetIn(stdin);
+            System.Console.SetOut(stdout);
+            SceneState.SetSettings(old);
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            foreach (string folder in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(home) + "*"))
+                Directory.Delete(folder, true);
+        }
+    });
 }
