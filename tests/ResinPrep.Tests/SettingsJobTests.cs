@@ -507,6 +507,8 @@ public class ConfigurationPagesTests
                 }
                 tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032633261), true).Single();
                 PrinterJobTests.Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.GridSnap))).Checked = true;
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032633182), true).Single();
+                PrinterJobTests.Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.SliceTrackBarDouble))).Checked = true;
             }
             finally
             {
@@ -517,8 +519,16 @@ public class ConfigurationPagesTests
         try
         {
             Assert.False(SceneState.GetSettings().GridSnap);
-            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            Assert.False(SceneState.GetSettings().SliceTrackBarDouble);
+            var stdout = System.Console.Out;
+            var output = new StringWriter();
+            System.Console.SetOut(output);
+            try { CommandRegistry.ConfigurationPanelCommand.RaiseChanged(); }
+            finally { System.Console.SetOut(stdout); }
             Assert.True(SceneState.GetSettings().GridSnap);
+            // The track bar setting is marked conditional (HasCondition): its change brings the settings-applied message, once.
+            Assert.True(SceneState.GetSettings().SliceTrackBarDouble);
+            Assert.Single(output.ToString().Split('\n'), l => l.Contains(LocalizedStrings.SettingsAppliedText()));
             // A check box, a slider, a combo box, a two-way switch and a spinner: each kind of row the PelleRia attributes ask for.
             foreach (var (page, properties) in new[] { (-2032486225, new[] { "DarkTheme", "IconSize", "UIStyle", "ToolPanelsOnLeft", "CheckForUpdates" }),
                 (-2032633261, new[] { "GridSnap", "GridSnapDistance", "Mouse3DCameraMode", "Mouse3DSpeed", "ContextMenuEnabled" }),
