@@ -577,10 +577,10 @@ public class ConfigurationPagesTests
             var reset = SceneState.GetSettings();
             Assert.NotSame(old, reset);
             Assert.Equal(defaults.GridSnap, reset.GridSnap);
-            Assert.Equal(old.Machines2.Select(m => m.Id), reset.Machines2.Select(m => m.Id));
+            Assert.Equal(old.Machines2.Single().Id, Assert.Single(reset.Machines2).Id);
             var saved = SettingsManager.LoadSettings(Path.Combine(AppStartup.GetDataFolder(), "_settings.dat"));
             Assert.Equal(defaults.GridSnap, saved.GridSnap);
-            Assert.Equal(old.Machines2.Select(m => m.Id), saved.Machines2.Select(m => m.Id));
+            Assert.Equal(old.Machines2.Single().Id, Assert.Single(saved.Machines2).Id);
         }
         finally
         {
