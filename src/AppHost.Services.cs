@@ -58,7 +58,8 @@ internal static partial class AppHost
     public static dynamic GetMessageBox() => LoggerService();
     public static dynamic GetMessenger() => LoggerService();
     public static dynamic GetNotifier() => LoggerService();
-    public static dynamic GetPanelHost() => GetService(nameof(GetPanelHost));
+    /// <summary>The tool host the commands' panels open in (ToolHostController: CanAdd, CanOpen, Open, ShowPanel).</summary>
+    public static dynamic GetPanelHost() => toolHost;
     public static dynamic GetPanels() => GetService(nameof(GetPanels));
     public static dynamic GetPlatform() => GetService(nameof(GetPlatform));
     public static dynamic GetPropertyPanel() => GetService(nameof(GetPropertyPanel));
@@ -88,7 +89,7 @@ internal static partial class AppHost
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
     public static dynamic NestingRunner => GetService(nameof(NestingRunner));
     public static dynamic NodeFactory => ajpf;
-    public static dynamic Nodes => GetService(nameof(Nodes));
+    public static dynamic Nodes => ajpf;
     public static dynamic Notifications() => LoggerService();
     public static dynamic Notifier => LoggerService();
     public static dynamic PanelCommand => GetService(nameof(PanelCommand));
@@ -99,7 +100,7 @@ internal static partial class AppHost
     public static dynamic Renderer => GetService(nameof(Renderer));
     public static dynamic Root => GetService(nameof(Root));
     public static dynamic Scene => GetService(nameof(Scene));
-    public static dynamic SceneRoot => GetService(nameof(SceneRoot));
+    public static dynamic SceneRoot => ajpf;
     public static dynamic SceneTree => GetService(nameof(SceneTree));
     public static dynamic SelectManager() => GetService(nameof(SelectManager));
     public static dynamic Serializer => GetService(nameof(Serializer));
@@ -119,7 +120,7 @@ internal static partial class AppHost
     public static dynamic UiFactory => Controls2();
     public static dynamic ViewCamera => GetService(nameof(ViewCamera));
     public static dynamic Viewport() => GetService(nameof(Viewport));
-    public static dynamic Windows() => GetService(nameof(Windows));
+    public static dynamic Windows() => toolHost;
     public static dynamic Worker => GetService(nameof(Worker));
     /// <summary>The service locator (ServiceLocator) that makes the GL view, file dialogs and scene nodes.</summary>
     public static dynamic ajpf => serviceLocator;

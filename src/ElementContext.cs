@@ -336,10 +336,13 @@ public abstract partial class ElementContext : DataOptions
     private readonly Dictionary<uint, Vector2> layerSizes = new Dictionary<uint, Vector2>();
     private uint currentLayer;
 
+    // SetLayerIndex and Prepare are the job's select and deselect (RenderContext's under the same caller names: the job
+    // node's click, deselect all): the selected state is the loaded flag the job panels show the selected job by.
     public override void SetLayerIndex(uint index)
     {
         currentLayer = index;
         setLayers.Add(index);
+        SetLoadedFlag(true);
     }
 
     public override bool IsLayerSet(uint index) => setLayers.Contains(index);
@@ -350,6 +353,7 @@ public abstract partial class ElementContext : DataOptions
     {
         setLayers.Clear();
         layerSizes.Clear();
+        SetLoadedFlag(false);
     }
 
     public override void SetSliceCount(int count) => SliceCount = count;

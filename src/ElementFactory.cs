@@ -120,6 +120,9 @@ internal sealed class ElementFactory : ControlFactory
         return new ClickableImageBox(width, height, image, onClick, tag);
     }
 
+    /// <summary>CreateEmptyItem under the name the job panels call it by (AppHost.Controls, PropertySources).</summary>
+    public IEventSource CreateSource() => CreateEmptyItem();
+
     public IEventSource CreateEmptyItem()
     {
         return new CustomPropertyGrid();

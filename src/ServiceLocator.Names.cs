@@ -10,6 +10,14 @@ public sealed partial class ServiceLocator
 
 	public ISceneNode GetTabGroup(string path, bool select) => OpenSceneFile(path, select);
 
+	public ISceneNode GetOrCreateChild(string path, bool select) => OpenSceneFile(path, select);
+
+	public ISceneNode GetOrAddNode(string path, bool select) => OpenSceneFile(path, select);
+
+	public ISceneNode FindNode(string path, bool select) => OpenSceneFile(path, select);
+
+	public ItemEventArgs CreateEventArgs(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
 	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
 	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();

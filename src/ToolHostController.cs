@@ -617,6 +617,11 @@ internal sealed class ToolHostController
 
         return false;
     }
+    /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows).</summary>
+    public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
+    public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
+    public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
+    public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public IPreviewProvider PeekActiveTool() { return this.GetActiveTool(); }
 
     /// <summary>

@@ -327,4 +327,41 @@ public class WindowJobTests
         form.PreProcessMessage(ref key);
         Assert.Empty(SceneState.stlObjects);
     });
+
+    [Fact]
+    public void JobAndSlicePropertiesShowTheSelectedReadBackJob() => WithShownWindow((window, form) =>
+    {
+        // A 20-layer, 100 x 80 px PWS job of a 20 mm cube from the scene layer's writer, read back as the import job command reads it.
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m") { SliceFormatId = FCore.pelleria.SliceFormat.PWS, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f };
+        SceneState.SetMachine(machine);
+        string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "props-" + Guid.NewGuid().ToString("N"));
+        var layers = SliceJobTests.SliceCube(20f, 1000);
+        PrintJob written = PrintJob.CreateForFormat(path, machine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        written.ApplySlices(layers);
+        written.LayerCount = written.Slices.Count;
+        written.ProcessSlices(new System.Collections.Generic.List<TimedOperation>(), new System.Collections.Generic.List<ReportCollector> { new LayerReport() }, false, () => false);
+        written.Export(() => false);
+        // The writer's file name ends in an extension from the hidden strings: the file is read under the format's .pws name.
+        System.IO.File.Move(written.Path, path += ".pws");
+        DataOptions job = null;
+        new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);
+        AppSettings.SupportObjects.Add(job);
+        try
+        {
+            // The job node's click selects the job; each command shows it in its panel in the tool host.
+            job.__n5fed9fd59f0762e0596840d2(0u);
+            new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
+            Assert.IsType<SelectedItemPanel>(AppHost.GetToolHost().PeekActiveTool());
+            Assert.Same(job, Controls(form).OfType<CustomPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            Assert.Equal(20, job.SliceCount);
+            new ShowSliceProperties().RaiseChanged(EventArgs.Empty);
+            var metrics = Assert.IsType<SliceMetrics>(Controls(form).OfType<ObjectPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            Assert.Equal(new[] { 100, 80, 20 }, new[] { metrics.WidthPixels, metrics.HeightPixels, metrics.LayerNumber });
+        }
+        finally
+        {
+            AppSettings.SupportObjects.Remove(job);
+            System.IO.File.Delete(path);
+        }
+    });
 }
