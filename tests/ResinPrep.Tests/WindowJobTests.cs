@@ -364,4 +364,35 @@ public class WindowJobTests
             System.IO.File.Delete(path);
         }
     });
+
+    [Fact]
+    public void WireframeAndShadedCommandsEndTheToolAndSetTheStyleTheMeshesDrawBy() => WithShownWindow((window, form) =>
+    {
+        MeshModel mesh = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f }).GetMeshes()[0];
+        AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
+        AppHost.FindCommand(nameof(WireframeView)).RaiseChanged();
+        // The meshes hand SceneState.cameraMode to the shader and draw blended in the wireframe style.
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.Equal(CameraModeKind.Default, SceneState.cameraMode);
+        Assert.True(mesh.NeedsBlending());
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
+        Assert.False(mesh.NeedsBlending());
+    });
+
+    [Fact]
+    public void ShellCopyOfSupportsStartsItsToolAndEditorAndAViewCommandEndsThem() => WithShownWindow((window, form) =>
+    {
+        SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        ElementBase2 command = AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand));
+        command.RaiseChanged();
+        Assert.IsType<ActionToggle>(SceneState.activeMode);
+        Assert.IsType<SupportEditor>(window.maf());
+        Assert.True(command.IsReadOnly());
+        // Ending the tool (SceneState.ResetTool) runs its close action and closes the editor.
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.False(command.IsReadOnly());
+        Assert.Null(window.maf());
+    });
 }
