@@ -20,4 +20,15 @@ internal sealed partial class Container
     /// <summary>True while the view renders on its own (panning, rotating, wheel, slice bar), so a step that changed the scene need not ask for a redraw.</summary>
     public bool IsPlaying() => IsBusyInteracting();
 
+    // The view's steps under the names AppSettings calls the main window's Toolbar by (as SceneState the scene layer's view's:
+    // gmf..gmh before a tool starts, gmw and gmy for the workflow, gka and gnk for the layer count).
+    public void CloseMenus() => RegisterRendererTypes();
+    public void ClosePopups() => RegisterSelectionTypes();
+    public void ClearHighlights() => RegisterLabelTypes();
+    public void RefreshWorkflow() => RebuildWorkFlowPanels();
+    public void SelectWorkflowStep(int index) => UpdateWorkFlowStep(index);
+    public bool IsReady() => CanRender();
+    /// <summary>The slice bar takes the layer count from the slice engine when it draws: a new count is a redraw.</summary>
+    public void SetLayerCount(int count) => QueueRedraw(false);
+
 }

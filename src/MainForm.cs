@@ -88,4 +88,5 @@ public partial class MainForm : Form, IItemCollection
     public void ReorderItem(int from, int to) => ShowGraphToolbarMenu(from, to);
     public void CloseKind(ItemKind2 kind) => HidePanel(kind);
     public void Code(string value) => SetCode(value);
+    public void SetCursor(CursorKind kind) => ApplyStyle(kind);
 }

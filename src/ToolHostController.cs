@@ -623,6 +623,16 @@ internal sealed class ToolHostController
     public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public IPreviewProvider PeekActiveTool() { return this.GetActiveTool(); }
+    // The AppHost layer's main window (AppHost.GetMainWindow) under its callers' names: the same steps as the scene layer's
+    // window (DocumentManager: lzu, maj, mal, mba, lza) in AppSettings' workflow, tool, profile and view steps.
+    public Container Toolbar => workspace;
+    public Container Viewport => workspace;
+    public void SetCursor(CursorKind mode) => SetHostMode(mode);
+    public void SetNoWorkflow(bool enabled) => SetHostEnabled(enabled);
+    public IPreviewProvider GetActivePanel() => GetActiveTool();
+    public void ResetPrinter() => RefreshToolView();
+    public void RefreshWorkflowStep() => CloseActiveTool();
+    public void RefreshViews(bool active) => SetMachineViewActive(active);
 
     /// <summary>
     /// Falls back to 0.5 unless an AttachedSettingsEditor is the active tool.

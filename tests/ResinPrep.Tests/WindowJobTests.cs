@@ -16,7 +16,7 @@ public class WindowJobTests
         int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
         var profile = SceneState.GetPrintProfile();
         // The names DocumentManager registers the window, its tool host and its view under.
-        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController",
+        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow",
             "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
         ToolHostController toolHost = AppHost.GetToolHost();
         ILayerSource slicer = SceneState.GetSlicer();
@@ -394,5 +394,33 @@ public class WindowJobTests
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.False(command.IsReadOnly());
         Assert.Null(window.maf());
+    });
+
+    [Fact]
+    public void AWorkflowStartedInTheShownWindowHidesTheToolbarsAndShowsItsStepsAndTheStepsCommands() => WithShownWindow((window, form) =>
+    {
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false);
+        flow.Steps.Add(new FCore.pelleria.FWorkFlowStep("a"));
+        flow.Steps.Add(new FCore.pelleria.FWorkFlowStep("b"));
+        flow.Steps[1].CommandsIds.Add(CommandRegistry.SaveCommand.Name());
+        Container view = AppHost.GetToolHost().workspace;
+        var toolbars = Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel;
+        try
+        {
+            // AppSettings' workflow steps reach the window (AppHost.GetMainWindow, the tool host) and its view (Toolbar).
+            AppSettings.SetActiveWorkflow(flow);
+            Assert.False(toolbars.Visible);
+            Assert.IsType<BarGroup>(view.GetPanels()[0]);
+            Assert.Same(flow.Steps[0], AppSettings.ActiveWorkflowStep);
+            AppSettings.SelectWorkflowStepByIndex(1);
+            Assert.Equal(ResourceStrings.GetString(1582393495), Assert.IsType<SelectableItemPanel>(view.GetPanels()[1]).GetLabel());
+            AppSettings.SetActiveWorkflow(null);
+            Assert.True(toolbars.Visible);
+            Assert.DoesNotContain(view.GetPanels(), p => p is BarGroup);
+        }
+        finally
+        {
+            AppSettings.SetActiveWorkflow(null);
+        }
     });
 }
