@@ -351,7 +351,10 @@ public class WindowJobTests
             // The job node's click selects the job; each command shows it in its panel in the tool host.
             job.__n5fed9fd59f0762e0596840d2(0u);
             new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
-            Assert.IsType<SelectedItemPanel>(AppHost.GetToolHost().PeekActiveTool());
+            var panel = Assert.IsType<SelectedItemPanel>(AppHost.GetToolHost().PeekActiveTool());
+            // Run again while its panel is open, the command keeps that panel.
+            new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
+            Assert.Same(panel, AppHost.GetToolHost().PeekActiveTool());
             Assert.Same(job, Controls(form).OfType<CustomPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
             Assert.Equal(20, job.SliceCount);
             new ShowSliceProperties().RaiseChanged(EventArgs.Empty);
