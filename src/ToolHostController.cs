@@ -617,22 +617,7 @@ internal sealed class ToolHostController
 
         return false;
     }
-    /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows).</summary>
-    public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
-    public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
-    public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
-    public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public IPreviewProvider PeekActiveTool() { return this.GetActiveTool(); }
-    // The AppHost layer's main window (AppHost.GetMainWindow) under its callers' names: the same steps as the scene layer's
-    // window (DocumentManager: lzu, maj, mal, mba, lza) in AppSettings' workflow, tool, profile and view steps.
-    public Container Toolbar => workspace;
-    public Container Viewport => workspace;
-    public void SetCursor(CursorKind mode) => SetHostMode(mode);
-    public void SetNoWorkflow(bool enabled) => SetHostEnabled(enabled);
-    public IPreviewProvider GetActivePanel() => GetActiveTool();
-    public void ResetPrinter() => RefreshToolView();
-    public void RefreshWorkflowStep() => CloseActiveTool();
-    public void RefreshViews(bool active) => SetMachineViewActive(active);
 
     /// <summary>
     /// Falls back to 0.5 unless an AttachedSettingsEditor is the active tool.
@@ -762,6 +747,21 @@ internal sealed class ToolHostController
     }
     /// <summary>SetHostCallback under the name Profiler hands the window a step to run on its thread.</summary>
     public void pfc(Action callback) => SetHostCallback(callback);
+    /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows).</summary>
+    public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
+    public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
+    public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
+    public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
+    // The AppHost layer's main window (AppHost.GetMainWindow) under its callers' names: the same steps as the scene layer's
+    // window (DocumentManager: lzu, maj, mal, mba, lza) in AppSettings' workflow, tool, profile and view steps.
+    public Container Toolbar => workspace;
+    public Container Viewport => workspace;
+    public void SetCursor(CursorKind mode) => SetHostMode(mode);
+    public void SetNoWorkflow(bool enabled) => SetHostEnabled(enabled);
+    public IPreviewProvider GetActivePanel() => GetActiveTool();
+    public void ResetPrinter() => RefreshToolView();
+    public void RefreshWorkflowStep() => CloseActiveTool();
+    public void RefreshViews(bool active) => SetMachineViewActive(active);
     public void SetMachineViewActive(bool active)
     {
         // The machine panel and the tree refresh timer are always switched together, and both
