@@ -58,8 +58,7 @@ internal static partial class AppHost
     public static dynamic GetMessageBox() => LoggerService();
     public static dynamic GetMessenger() => LoggerService();
     public static dynamic GetNotifier() => LoggerService();
-    /// <summary>The tool host the commands' panels open in (ToolHostController: CanAdd, CanOpen, Open, ShowPanel).</summary>
-    public static dynamic GetPanelHost() => toolHost;
+    public static dynamic GetPanelHost() => GetService(nameof(GetPanelHost));
     public static dynamic GetPanels() => GetService(nameof(GetPanels));
     public static dynamic GetPlatform() => GetService(nameof(GetPlatform));
     public static dynamic GetPropertyPanel() => GetService(nameof(GetPropertyPanel));
@@ -120,7 +119,7 @@ internal static partial class AppHost
     public static dynamic UiFactory => Controls2();
     public static dynamic ViewCamera => GetService(nameof(ViewCamera));
     public static dynamic Viewport() => GetService(nameof(Viewport));
-    public static dynamic Windows() => toolHost;
+    public static dynamic Windows() => GetService(nameof(Windows));
     public static dynamic Worker => GetService(nameof(Worker));
     /// <summary>The service locator (ServiceLocator) that makes the GL view, file dialogs and scene nodes.</summary>
     public static dynamic ajpf => serviceLocator;

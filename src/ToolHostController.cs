@@ -747,7 +747,7 @@ internal sealed class ToolHostController
     }
     /// <summary>SetHostCallback under the name Profiler hands the window a step to run on its thread.</summary>
     public void pfc(Action callback) => SetHostCallback(callback);
-    /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows).</summary>
+    /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows: the window registers the tool host for them).</summary>
     public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
     public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
     public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
