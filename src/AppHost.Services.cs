@@ -88,7 +88,7 @@ internal static partial class AppHost
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
     public static dynamic NestingRunner => GetService(nameof(NestingRunner));
     public static dynamic NodeFactory => ajpf;
-    public static dynamic Nodes => GetService(nameof(Nodes));
+    public static dynamic Nodes => ajpf;
     public static dynamic Notifications() => LoggerService();
     public static dynamic Notifier => LoggerService();
     public static dynamic PanelCommand => GetService(nameof(PanelCommand));
@@ -99,7 +99,7 @@ internal static partial class AppHost
     public static dynamic Renderer => GetService(nameof(Renderer));
     public static dynamic Root => GetService(nameof(Root));
     public static dynamic Scene => GetService(nameof(Scene));
-    public static dynamic SceneRoot => GetService(nameof(SceneRoot));
+    public static dynamic SceneRoot => ajpf;
     public static dynamic SceneTree => GetService(nameof(SceneTree));
     public static dynamic SelectManager() => GetService(nameof(SelectManager));
     public static dynamic Serializer => GetService(nameof(Serializer));

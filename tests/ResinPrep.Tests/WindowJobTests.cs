@@ -16,7 +16,7 @@ public class WindowJobTests
         int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
         var profile = SceneState.GetPrintProfile();
         // The names DocumentManager registers the window, its tool host and its view under.
-        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController",
+        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows",
             "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
         ToolHostController toolHost = AppHost.GetToolHost();
         ILayerSource slicer = SceneState.GetSlicer();
@@ -326,5 +326,104 @@ public class WindowJobTests
         var key = System.Windows.Forms.Message.Create(form.Handle, 0x100, (IntPtr)System.Windows.Forms.Keys.Delete, IntPtr.Zero);
         form.PreProcessMessage(ref key);
         Assert.Empty(SceneState.stlObjects);
+    });
+
+    [Fact]
+    public void JobAndSlicePropertiesShowTheSelectedReadBackJob() => WithShownWindow((window, form) =>
+    {
+        // A 20-layer, 100 x 80 px PWS job of a 20 mm cube from the scene layer's writer, read back as the import job command reads it.
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m") { SliceFormatId = FCore.pelleria.SliceFormat.PWS, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f };
+        SceneState.SetMachine(machine);
+        string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "props-" + Guid.NewGuid().ToString("N"));
+        var layers = SliceJobTests.SliceCube(20f, 1000);
+        PrintJob written = PrintJob.CreateForFormat(path, machine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        written.ApplySlices(layers);
+        written.LayerCount = written.Slices.Count;
+        written.ProcessSlices(new System.Collections.Generic.List<TimedOperation>(), new System.Collections.Generic.List<ReportCollector> { new LayerReport() }, false, () => false);
+        written.Export(() => false);
+        // The writer's file name ends in an extension from the hidden strings: the file is read under the format's .pws name.
+        System.IO.File.Move(written.Path, path += ".pws");
+        DataOptions job = null;
+        new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);
+        AppSettings.SupportObjects.Add(job);
+        try
+        {
+            // The job node's click selects the job; each command shows it in its panel in the tool host.
+            job.__n5fed9fd59f0762e0596840d2(0u);
+            new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
+            var panel = Assert.IsType<SelectedItemPanel>(AppHost.GetToolHost().PeekActiveTool());
+            // Run again while its panel is open, the command keeps that panel.
+            new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
+            Assert.Same(panel, AppHost.GetToolHost().PeekActiveTool());
+            Assert.Same(job, Controls(form).OfType<CustomPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            Assert.Equal(20, job.SliceCount);
+            new ShowSliceProperties().RaiseChanged(EventArgs.Empty);
+            var metrics = Assert.IsType<SliceMetrics>(Controls(form).OfType<ObjectPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            Assert.Equal(new[] { 100, 80, 20 }, new[] { metrics.WidthPixels, metrics.HeightPixels, metrics.LayerNumber });
+        }
+        finally
+        {
+            AppSettings.SupportObjects.Remove(job);
+            System.IO.File.Delete(path);
+        }
+    });
+
+    [Fact]
+    public void WireframeAndShadedCommandsEndTheToolAndSetTheStyleTheMeshesDrawBy() => WithShownWindow((window, form) =>
+    {
+        MeshModel mesh = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f }).GetMeshes()[0];
+        AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
+        AppHost.FindCommand(nameof(WireframeView)).RaiseChanged();
+        // The meshes hand SceneState.cameraMode to the shader and draw blended in the wireframe style.
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.Equal(CameraModeKind.Default, SceneState.cameraMode);
+        Assert.True(mesh.NeedsBlending());
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
+        Assert.False(mesh.NeedsBlending());
+    });
+
+    [Fact]
+    public void ShellCopyOfSupportsStartsItsToolAndEditorAndAViewCommandEndsThem() => WithShownWindow((window, form) =>
+    {
+        SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        ElementBase2 command = AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand));
+        command.RaiseChanged();
+        Assert.IsType<ActionToggle>(SceneState.activeMode);
+        Assert.IsType<SupportEditor>(window.maf());
+        Assert.True(command.IsReadOnly());
+        // Ending the tool (SceneState.ResetTool) runs its close action and closes the editor.
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.False(command.IsReadOnly());
+        Assert.Null(window.maf());
+    });
+
+    [Fact]
+    public void AWorkflowStartedInTheShownWindowHidesTheToolbarsAndShowsItsStepsAndTheStepsCommands() => WithShownWindow((window, form) =>
+    {
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false);
+        flow.Steps.Add(new FCore.pelleria.FWorkFlowStep("a"));
+        flow.Steps.Add(new FCore.pelleria.FWorkFlowStep("b"));
+        flow.Steps[1].CommandsIds.Add(CommandRegistry.SaveCommand.Name());
+        Container view = AppHost.GetToolHost().workspace;
+        var toolbars = Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel;
+        try
+        {
+            // AppSettings' workflow steps reach the window (AppHost.GetMainWindow, the tool host) and its view (Toolbar).
+            AppSettings.SetActiveWorkflow(flow);
+            Assert.False(toolbars.Visible);
+            Assert.IsType<BarGroup>(view.GetPanels()[0]);
+            Assert.Same(flow.Steps[0], AppSettings.ActiveWorkflowStep);
+            AppSettings.SelectWorkflowStepByIndex(1);
+            Assert.Equal(ResourceStrings.GetString(1582393495), Assert.IsType<SelectableItemPanel>(view.GetPanels()[1]).GetLabel());
+            AppSettings.SetActiveWorkflow(null);
+            Assert.True(toolbars.Visible);
+            Assert.DoesNotContain(view.GetPanels(), p => p is BarGroup);
+        }
+        finally
+        {
+            AppSettings.SetActiveWorkflow(null);
+        }
     });
 }
