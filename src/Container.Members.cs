@@ -194,4 +194,32 @@ internal sealed partial class Container
     /// <summary>Shows a part's progress in the progress bar: layer of the layer count, with the part's name.</summary>
     public void UpdateProgress(int layer, int count, string partName) => ShowToolbarText(layer, count, partName);
 
+    // The names the AppHost layer's callers use on the view (AppHost.ajpy().pdd): its marks, previews and helpers.
+    public List<ILifecycle> aabf => PendingBitmaps;
+    public List<MarkerItem> aabr => markers;
+    /// <summary>The marked triangles (face selection) that remove faces, volume support and no-support zones read.</summary>
+    public MeshBuilder aabv => HighlightBatch;
+    public ItemModelCollection aabw => ReferenceGrid;
+    public PlaneDrawer aabx => SelectionBox;
+    public PlaneGeometryShape aacj { get => ExtraOverlay; set => ExtraOverlay = value; }
+    public Ray aadc => CurrentRay;
+    public int aadl() => ViewHeight();
+    public RenderBuffer aadu() => GetSelection();
+    public float aaec() => GetUiScale();
+    public void aaeh() => ApplyDepthTest();
+    public void aaez() => BeginOverlay();
+    public void aafb() => EndOverlay();
+    public void aafr(Mesh mesh, Matrix4? transform = null, SKColor? color = null, float width = 0.5f) => AddAnnotation(mesh, transform, color, width);
+    public void aaft(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
+    public void aafu(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
+    public void aafv(Vector3 point, float size) => AddNodePoint(point, size);
+    public void aaga(RenderContext model, Vector3 position, string text) => AddLabel(model, position, text);
+    public void aagb() => RegisterRendererTypes();
+    public void aagc() => RegisterSelectionTypes();
+    public void aagd() => RegisterLabelTypes();
+    public void aage() => ClearOverlays();
+    public void aagf(bool value) => ClearAnnotations(value);
+    public void aagh(FCore.fcode.ui.SiApp.SiGetEventData eventData) => HandleSpaceMouse(eventData);
+    public Ray aagj(SKPointI point, Matrix4? extraTransform, Matrix4? baseTransform) => UpdatePickRay(point, extraTransform, baseTransform);
+    public Vector2 aagl(Vector3 point) => ToScreenPoint(point);
 }

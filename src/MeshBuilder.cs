@@ -189,6 +189,10 @@ internal sealed class MeshBuilder : MeshBase
         }
         return vertices[num];
     }
+    // The names the view's callers use on its marks (AppHost.ajpy().pdd.aabv).
+    public int amqv() => GetTriangleCount();
+    public List<Triangle> amqw() => GetTriangles();
+    public void amqy(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);
     public bool HasTriangleWithId(Guid id)
     {
         return vertices.Count(t => t.GetUniqueId() != id) > 0;

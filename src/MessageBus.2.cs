@@ -37,6 +37,12 @@ sealed class ItemModelCollection
         models.Remove(model);
     }
 
+    // The names the view's callers use on its picked points (AppHost.ajpy().pdd.aabw).
+    public List<ItemModel> alvs => models;
+    public int alvt() => GetCount();
+    public void alvv(ItemModel model) => Add(model);
+    public void alvw(ItemModel model) => Remove(model);
+
     public void Clear()
     {
         models.Clear();

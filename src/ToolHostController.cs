@@ -61,6 +61,8 @@ internal sealed class ToolHostController
 {
     private IItemCollection items;
     public Container workspace;
+    /// <summary>The 3D view under the name the AppHost layer's callers use (its marks and previews).</summary>
+    public Container pdd => workspace;
 
     private MachinePrintPanel machinePrintPanel;
     private ObjectTreePanel objectTreePanel;
@@ -663,6 +665,7 @@ internal sealed class ToolHostController
 
         MemoryCompactor.CompactMemory();
     }
+    public void pem() => CloseActiveTool();
     public bool HasNoActiveTool() { return this.GetActiveTool() == null; }
     public void RefreshToolView()
     {
