@@ -848,4 +848,27 @@ public class SceneJobTests
         }
         finally { AppStartup.consoleMode = console; }
     });
+
+    /// <summary>Runs the body in the shown main window (WindowJobTests.WithShownWindow: its 3D view loaded, whose marks the face jobs read) with the AppHost layer's document.</summary>
+    private static void InShownWindow(Action<Container> body) =>
+        typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { (Action<DocumentManager, System.Windows.Forms.Form>)((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd))) });
+
+    /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
+    private static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
+        AppSettings.vft.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
+
+    [Fact]
+    public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        PickFaces(cube, 0, 1, 5);
+        Assert.Equal(3, view.aabv.amqv());
+        // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action).
+        new XtraFaceChange(AppHost.ajpf.OpenSceneFile("faces", false)).ProcessUndoRedo();
+        Assert.Equal(9, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(0, view.aabv.amqv());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(12, cube.qwm().First().GetTriangleCount());
+    });
 }
