@@ -48,7 +48,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
             return;
         // The target model is found from the first selected triangle only; all selected triangles
         // are assumed to lie on that one model.
-        RenderContext stl = AppSettings.vfo.Where(p => p.Id.Equals(AppHost.ajpy().pdd.aabv.amqw().First().algj())).FirstOrDefault();
+        RenderContext stl = AppSettings.vfo.Where(p => p.Id.Equals(((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).First().algj())).FirstOrDefault();
         if (stl == null)
             return;
         Profiler.pxq();

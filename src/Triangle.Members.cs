@@ -23,6 +23,7 @@ public sealed partial class Triangle
     public Vector3 algb() => GetVertexC();
     public void algc(Vector3 a) => SetVertexC2(a);
     public Vector3 algd() => GetCenter();
+    public Guid algj() => GetUniqueId();
     public int algp() => GetIndex();
     public void algz(Vector3 a) => Translate(a);
     public bool alhg(Vector3 a, float d) => IsNear(a, d);

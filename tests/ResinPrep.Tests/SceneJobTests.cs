@@ -871,4 +871,19 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Equal(12, cube.qwm().First().GetTriangleCount());
     });
+
+    [Fact]
+    public void VolumeSupportFillsUnderThePickedFacesUpToTheirHighestPointAsOneUndoStep() => InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        PickFaces(cube, 0, 1);
+        new GenerateSupportCommand().GenerateSupport();
+        var volume = Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
+        // Under the hull of the two bottom faces (z = 5) from the platform up to their highest point; the marks are cleared.
+        BoundingBox box = volume.qwm().First().GetBounds();
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 5f }, new[] { box.GetMin(), box.GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
+        Assert.Equal(0, view.aabv.amqv());
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
+    });
 }
