@@ -486,7 +486,7 @@ public partial class FaceMesh : Mesh, IModelProvider
             Vector3[] trgsV = new Vector3[repIndToSt.Count * 3];
             for (int g = 0; g < repIndToSt.Count; g++)
                 for (int r = 0; r < 3; r++)
-                    trgsV[g * 3 + r] = TransformVertex(GetVertices()[GetFaces()[repIndToSt[g]].VertexIndices[r]]);
+                    trgsV[g * 3 + r] = TransformPoint(GetVertices()[GetFaces()[repIndToSt[g]].VertexIndices[r]]);
 
             // Each part re-welds with no comparer, so only exactly equal positions are merged,
             // unlike the 0.0005 tolerance used in Build.
@@ -527,7 +527,7 @@ public partial class FaceMesh : Mesh, IModelProvider
                 for (int j = 0; j < 3; j++)
                 {
                     int jj = j;
-                    v[n * 3 + j] = (m.TransformVertex(m.GetFaceVertex(i, jj)));
+                    v[n * 3 + j] = (m.TransformPoint(m.GetFaceVertex(i, jj)));
                 }
 
                 n++;
@@ -577,7 +577,7 @@ public partial class FaceMesh : Mesh, IModelProvider
             }
 
             for (i = 0; i < m.GetVertices().Length; i++)
-                sm.GetVertices()[iv + i] = m.TransformVertex(m.GetVertices()[i]);
+                sm.GetVertices()[iv + i] = m.TransformPoint(m.GetVertices()[i]);
 
             iv += m.GetVertices().Length;
             ip += m.GetFaces().Length;

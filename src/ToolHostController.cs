@@ -619,6 +619,7 @@ internal sealed class ToolHostController
 
         return false;
     }
+    public bool peh<T>() => ClearToolIfNotOfType<T>();
     public IPreviewProvider PeekActiveTool() { return this.GetActiveTool(); }
 
     /// <summary>

@@ -886,4 +886,25 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
     });
+
+    [Fact]
+    public void FloorCommandPreviewsTheFloorInTheViewAndAddsItAsAPartAsOneUndoStep() => InShownWindow(view =>
+    {
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 80 });
+        var previews = (System.Collections.IList)typeof(Container).GetField("annotations", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+        try
+        {
+            new GenerateFloorCommand().RaiseChanged();
+            Assert.Single(previews);
+            AppHost.GetToolHost().PeekActiveTool().Release();
+            // Pillars from the platform to half the 80 mm height, inside a margin of 1% of the 100 mm width.
+            FCore.objects.RenderContext floor = Assert.Single(AppSettings.vfo);
+            Assert.Equal(ItemKind3.Positive, floor.apyv());
+            Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
+            AppSettings.UndoStack.Undo();
+            Assert.Empty(AppSettings.vfo);
+        }
+        finally { AppHost.GetToolHost().CloseActiveTool(); AppSettings.SetSelectedMachine(null); }
+        Assert.Empty(previews);
+    });
 }
