@@ -184,4 +184,9 @@ internal sealed class PlaneDrawer : MeshBase
     public static void acyv(Vector3 position, float scaleX, float scaleY, Vector3 normal, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
 
     public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
+
+    /// <summary>The view's quad (AppHost.ajpy().pdd.aabx) drawn under a transform or at a place, as its callers name it.</summary>
+    public void acyu(Matrix4 transform) => DrawWithTransform(transform);
+
+    public void acyu(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 }

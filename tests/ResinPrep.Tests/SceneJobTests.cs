@@ -850,9 +850,18 @@ public class SceneJobTests
     });
 
     /// <summary>Runs the body in the shown main window (WindowJobTests.WithShownWindow: its 3D view loaded, whose marks the face jobs read) with the AppHost layer's document.</summary>
-    private static void InShownWindow(Action<Container> body) =>
-        typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-            .Invoke(null, new object[] { (Action<DocumentManager, System.Windows.Forms.Form>)((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd))) });
+    private static void InShownWindow(Action<Container> body)
+    {
+        // The window's machine panel lists the settings' machines: one selected outside them (left by an earlier job) is put aside meanwhile.
+        FCore.pelleria.Machine selected = (FCore.pelleria.Machine)typeof(AppSettings).GetField("selectedMachine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        AppSettings.SetSelectedMachine(null);
+        try
+        {
+            typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new object[] { (Action<DocumentManager, System.Windows.Forms.Form>)((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd))) });
+        }
+        finally { AppSettings.SetSelectedMachine(selected); }
+    }
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     private static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
