@@ -870,15 +870,16 @@ public class SceneJobTests
     [Fact]
     public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
     {
-        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), other = Import(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
         PickFaces(cube, 0, 1, 5);
-        Assert.Equal(3, view.aabv.amqv());
-        // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action).
+        PickFaces(other, 2);
+        Assert.Equal(4, view.aabv.amqv());
+        // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action): each part loses its own marked faces.
         new XtraFaceChange(AppHost.ajpf.OpenSceneFile("faces", false)).ProcessUndoRedo();
-        Assert.Equal(9, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(new[] { 9, 11 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
         Assert.Equal(0, view.aabv.amqv());
         AppSettings.UndoStack.Undo();
-        Assert.Equal(12, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(new[] { 12, 12 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
     });
 
     [Fact]
