@@ -848,4 +848,73 @@ public class SceneJobTests
         }
         finally { AppStartup.consoleMode = console; }
     });
+
+    /// <summary>Runs the body in the shown main window (WindowJobTests.WithShownWindow: its 3D view loaded, whose marks the face jobs read) with the AppHost layer's document.</summary>
+    private static void InShownWindow(Action<Container> body)
+    {
+        // The window's machine panel lists the settings' machines: one selected outside them (left by an earlier job) is put aside meanwhile.
+        FCore.pelleria.Machine selected = (FCore.pelleria.Machine)typeof(AppSettings).GetField("selectedMachine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        AppSettings.SetSelectedMachine(null);
+        try
+        {
+            typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new object[] { (Action<DocumentManager, System.Windows.Forms.Form>)((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd))) });
+        }
+        finally { AppSettings.SetSelectedMachine(selected); }
+    }
+
+    /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
+    private static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
+        AppSettings.vft.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
+
+    [Fact]
+    public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), other = Import(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        PickFaces(cube, 0, 1, 5);
+        PickFaces(other, 2);
+        Assert.Equal(4, view.aabv.amqv());
+        // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action): each part loses its own marked faces.
+        new XtraFaceChange(AppHost.ajpf.OpenSceneFile("faces", false)).ProcessUndoRedo();
+        Assert.Equal(new[] { 9, 11 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
+        Assert.Equal(0, view.aabv.amqv());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { 12, 12 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
+    });
+
+    [Fact]
+    public void VolumeSupportFillsUnderThePickedFacesUpToTheirHighestPointAsOneUndoStep() => InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        PickFaces(cube, 0, 1);
+        new GenerateSupportCommand().GenerateSupport();
+        var volume = Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
+        // Under the hull of the two bottom faces (z = 5) from the platform up to their highest point; the marks are cleared.
+        BoundingBox box = volume.qwm().First().GetBounds();
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 5f }, new[] { box.GetMin(), box.GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
+        Assert.Equal(0, view.aabv.amqv());
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
+    });
+
+    [Fact]
+    public void FloorCommandPreviewsTheFloorInTheViewAndAddsItAsAPartAsOneUndoStep() => InShownWindow(view =>
+    {
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 80 });
+        var previews = (System.Collections.IList)typeof(Container).GetField("annotations", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+        try
+        {
+            new GenerateFloorCommand().RaiseChanged();
+            Assert.Single(previews);
+            AppHost.GetToolHost().PeekActiveTool().Release();
+            // Pillars from the platform to half the 80 mm height, inside a margin of 1% of the 100 mm width.
+            FCore.objects.RenderContext floor = Assert.Single(AppSettings.vfo);
+            Assert.Equal(ItemKind3.Positive, floor.apyv());
+            Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
+            AppSettings.UndoStack.Undo();
+            Assert.Empty(AppSettings.vfo);
+        }
+        finally { AppHost.GetToolHost().CloseActiveTool(); AppSettings.SetSelectedMachine(null); }
+        Assert.Empty(previews);
+    });
 }
