@@ -43,6 +43,8 @@ internal static partial class AppHost
         { "lof", "UndoCommand" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
+        // The slice command, to which the slice dialog hands its finished job (ScheduleSliceCompletion).
+        { "lrz", "SliceCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
     /// <summary>

@@ -156,7 +156,7 @@ internal static partial class AppHost
     public static dynamic lqw => GetService(nameof(lqw));
     public static dynamic lrw => GetService(nameof(lrw));
     public static CommandGroup lry => GetCommandGroup(nameof(lry));
-    public static dynamic lrz => GetService(nameof(lrz));
+    public static dynamic lrz => GetElementSlot(nameof(lrz));
     public static dynamic lse => GetElementSlot(nameof(lse));
     public static dynamic lsk => GetService(nameof(lsk));
     public static dynamic lsm => GetService(nameof(lsm));

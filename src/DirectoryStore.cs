@@ -8,7 +8,8 @@ using SkiaSharp;
 /// <summary>
 /// The dialog window a panel (PanelBase) is shown in. Controls added with AddItems are stacked top
 /// to bottom. Show() shows the window modally. Closing it with the OK result (an OK button's
-/// ApplyOkResult) raises Completed, any other close raises Closed; SetCanClose can refuse a close.
+/// ApplyOkResult) raises Completed, any other close raises Closed; SetCanSave can refuse
+/// an OK close, SetCanClose any close.
 /// Width and height are set with SetPriority and SetOrder.
 /// </summary>
 public sealed class DirectoryStore : Form, IPrintMachine
@@ -52,7 +53,8 @@ public sealed class DirectoryStore : Form, IPrintMachine
 
     private void OnFormClosing(object sender, FormClosingEventArgs e)
     {
-        if (canClose != null && !canClose())
+        // OK (a button's ApplyOkResult) closes only when the panel's SetCanSave check agrees.
+        if ((DialogResult == DialogResult.OK && canSave != null && !canSave()) || (canClose != null && !canClose()))
         {
             e.Cancel = true;
         }

@@ -630,23 +630,23 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
                 if (job is ExporterBase)
                 {
-                    AppHost.lrz.umg(job.Path, succeeded);
+                    AppHost.lrz.ScheduleSliceCompletion(job.Path, succeeded);
                 }
                 else if (job.Zipped)
                 {
-                    AppHost.lrz.umg(job.Path + EncodedStringTable.LookupString(-2032509585) + job.ZipExtension, succeeded);
+                    AppHost.lrz.ScheduleSliceCompletion(job.Path + EncodedStringTable.LookupString(-2032509585) + job.ZipExtension, succeeded);
                 }
                 else
                 {
-                    AppHost.lrz.umg(job.Path + FileSystemHelper.GetSeparator(), succeeded);
+                    AppHost.lrz.ScheduleSliceCompletion(job.Path + FileSystemHelper.GetSeparator(), succeeded);
                 }
             }
             else
             {
-                AppHost.lrz.umg(null, succeeded);
+                AppHost.lrz.ScheduleSliceCompletion(null, succeeded);
             }
 
-            // Runs only after a failed slice, after the controls are re-enabled.
+            // The flag is the session's failed flag (SliceSession.Execute): a slice that did not fail closes the window.
             if (!succeeded)
             {
                 owner.aneu.__n811fc59a15fb6c8d2f147696();

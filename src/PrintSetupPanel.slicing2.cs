@@ -56,6 +56,11 @@ internal sealed partial class PrintSetupPanel
         outputFrame.ApplyValues(new object[] { fileNameLabel, fileNameInput, extensionLabel });
         outputLabel.__nb02293a91ce4f031a1c8050a(outputFrame);
 
+        // The preview list's columns: picture, name, then the layer thickness and ratio each item carries.
+        layerPreviewList.Configure(labelWidth, string.Empty, false);
+        layerPreviewList.Configure(2 * labelWidth, string.Empty, false);
+        layerPreviewList.Configure(labelWidth, string.Empty, false);
+        layerPreviewList.Configure(labelWidth, string.Empty, true);
         progressFrame.SetValues(new float[] { 100f });
         progressFrame.ApplyValues(new object[] { layerPreviewList });
         progressFrame.ApplyValues(new object[] { warningItem });

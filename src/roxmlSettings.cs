@@ -314,14 +314,15 @@ internal static partial class ProgressReporter
 
     /// <summary>
     /// Reports are dropped on the thread whose id is stored in AppHost.ajpx, and whenever there is
-    /// no active view.
+    /// no active view or workspace.
     /// </summary>
     private static bool CanReport()
     {
         if (AppHost.ajpx == Thread.CurrentThread.ManagedThreadId)
             return false;
 
-        if (AppSettings.GetActiveView() == null)
+        // The scene layer's jobs (the slice dialog's SliceSession) are its active workspace.
+        if (AppSettings.GetActiveView() == null && SceneState.GetActiveWorkspace() == null)
             return false;
 
         return true;
@@ -367,8 +368,7 @@ internal static partial class ProgressReporter
             return;
         }
 
-        if (AppSettings.GetActiveView() != null && AppSettings.GetActiveView().GetContext() != null)
-            AppSettings.GetActiveView().GetContext().Invoke(text, current, total, string.Empty);
+        (AppSettings.GetActiveView()?.GetContext() ?? SceneState.GetActiveWorkspace()?.GetContext())?.Invoke(text, current, total, string.Empty);
     }
 }
 

@@ -195,4 +195,57 @@ public class SliceJobTests
             SceneState.SetPrintProfile(profileBefore);
         }
     }
+
+    [Fact]
+    public void SliceDialogOkSlicesTheSceneIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
+        typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager, System.Windows.Forms.Form>)((window, main) =>
+    {
+        Machine machine = SceneState.GetMachine();
+        machine.SliceFormatId = SliceFormat.CXDLP; machine.PixelsX = 120; machine.PixelsY = 80; machine.SizeX = 24f; machine.SizeY = 16f;
+        // The dialog wants one of the name tokens in the machine's slice file name (the stand-in's text for it).
+        machine.SliceFileName = EncodedStringTable.LookupString(-2032622643);
+        SceneState.GetPrintProfile().LayerThickness = 100;
+        SceneState.GetSettings().DefaultSliceFolder = Path.GetTempPath();
+        SceneState.stlObjects.Add(ImportCube(2f));
+        AppStartup.consoleMode = false;
+        CommandRouter router = AppStartup.GetCommandRouter();
+        AppStartup.SetCommandRouter(new CommandRouter());
+        var bar = new List<int>();
+        SliceSession session = null;
+        ProgressIndicator progress = null;
+        try
+        {
+            int ticks = PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
+            {
+                if (tick != 2) return false;
+                progress = Controls(form).OfType<ProgressIndicator>().Single();
+                PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+                // The session's progress goes to the dialog (on the window's thread): the bar is read after each step.
+                session = (SliceSession)SceneState.GetActiveWorkspace();
+                LogCallback show = session.GetContext();
+                session.SetContext((text, current, total, detail) => { show(text, current, total, detail); bar.Add(progress.Value); });
+                return false;
+            });
+
+            // The dialog closed itself after the slice; its bar ran up to 100 and was put back to 0.
+            Assert.InRange(ticks, 3, 49);
+            Assert.False(session.HasFailed());
+            Assert.Null(SceneState.GetActiveWorkspace());
+            Assert.Contains(bar, v => v > 0 && v < 100);
+            Assert.Equal(100, bar.Last());
+            Assert.Equal(0, progress.Value);
+            var read = new CxdlpFormat(session.GetExporter().Path);
+            read.LoadSlices(() => false);
+            Assert.Equal(20, read.Slices.Count);
+            Assert.Equal(100, ((PackedLayerData)read.Slices[10]).Decode(read).Count(p => p != 0));
+        }
+        finally
+        {
+            AppStartup.SetCommandRouter(router);
+            if (session?.GetExporter() != null) File.Delete(session.GetExporter().Path);
+        }
+    }) });
+
+    private static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
 }
