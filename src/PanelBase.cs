@@ -132,9 +132,10 @@ internal abstract class PanelBase : IDisposable
         aneu.Refresh();
     }
 
-    /// <summary>Lets a machine list select a machine when none is selected.</summary>
+    /// <summary>Shows the window (the machine list's callers show it with this; it then makes sure a machine is left).</summary>
     public virtual void EnsureDefaultMachine()
     {
+        ShowDialog();
     }
 
     /// <summary>The second step of a two-step panel; nothing by default.</summary>
