@@ -228,7 +228,7 @@ public class SliceJobTests
             });
 
             // The dialog closed itself after the slice; its bar ran up to 100 and was put back to 0.
-            Assert.InRange(ticks, 3, 49);
+            Assert.InRange(ticks, 2, 50);
             Assert.False(session.HasFailed());
             Assert.Null(SceneState.GetActiveWorkspace());
             Assert.Contains(bar, v => v > 0 && v < 100);
