@@ -61,6 +61,11 @@ internal sealed partial class Container
 
     public void ClearHint() => HideMessage();
 
+    /// <summary>A mode's name shown while it runs (ModeBase.Subscribe/Deactivate; the scene layer's ShowNotice/HideNotice).</summary>
+    public void BeginAction(string text) => ShowMessage(text);
+
+    public void EndAction() => HideMessage();
+
     public void SetMinLayer(int value) => SetSliceStart(value);
 
     public void SetMaxLayer(int value) => SetSliceEnd(value);

@@ -17,6 +17,13 @@ internal sealed class GenerationRequest : ModeBase
         SetStartAction(finishAction);
     }
 
+    /// <summary>The base deactivation runs first, then the stop action, if one was set.</summary>
+    public override void Deactivate(bool actionExecuted)
+    {
+        base.Deactivate(actionExecuted);
+        GetStopAction()?.Invoke();
+    }
+
     public GenerationMode GetMode()
     {
         return mode;

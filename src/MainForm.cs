@@ -89,4 +89,8 @@ public partial class MainForm : Form, IItemCollection
     public void CloseKind(ItemKind2 kind) => HidePanel(kind);
     public void Code(string value) => SetCode(value);
     public void SetCursor(CursorKind kind) => ApplyStyle(kind);
+    // The names ModeBase calls the window by: the tool host's view (shows the mode's name) and, as the scene layer's
+    // ScreenBase.Exit closes the window's tool (DocumentManager.maj), the tool host's CloseActiveTool.
+    internal Container Workspace => AppHost.GetToolHost().workspace;
+    public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
 }

@@ -376,6 +376,33 @@ public class ViewJobTests
         }
     }
 
+    // SceneJobTests' shown window with the AppHost layer's document, its cube import and its face picks.
+    private static object Scene(string name, params object[] args) =>
+        typeof(SceneJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+    [Fact]
+    public void NoSupportZoneModeTurnsThePickedFacesIntoTheZonePlanAndEndsAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var command = new NoSupportZoneCommand();
+        command.Execute();
+        // The running mode shows its name in the view and holds the command pressed (its stop action releases it).
+        Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
+        Assert.True(view.HasMessage() && command.IsVisible());
+        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        // The mode's apply (its start action) plans the zone from the marks and ends the mode.
+        CommandRegistry.Current.Confirm();
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        SupportPlan plan = cube.apyk.GetPlan();
+        Assert.False(plan.IsSupport());
+        Assert.Equal(new[] { 0, 1, 5 }, plan.GetFaceIndices().OrderBy(i => i));
+        // The mode's end takes the pick steps off the stack (the view's CloseMenus): the plan is the one step left.
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Null(cube.apyk.GetPlan());
+    }));
+
     // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
     internal static Action SaveCommandGroups()
     {
