@@ -46,11 +46,11 @@ internal sealed class RemoveFacesCommand : CommandBase
             SetModelChanging(true);
             SetBusy(true);
             // When the check fails, no change is recorded and the model stays marked as changing.
-            if (AppHost.GetInstance().IsModelValid<XtraFaceChange>())
+            if (AppHost.GetToolHost().ClearToolIfNotOfType<XtraFaceChange>())
             {
                 // The model is looked up under the same resource string used as the command
                 // description.
-                ISceneNode faceModel = AppHost.Models.GetModel(ResourceStrings.GetString(1582536540), false);
+                ISceneNode faceModel = AppHost.ajpf.OpenSceneFile(ResourceStrings.GetString(1582536540), false);
                 XtraFaceChange faceChange = new XtraFaceChange(faceModel);
                 // The completion action is replaced with the undo/redo handler, so EndBusy only
                 // runs if the model check fails.

@@ -667,6 +667,8 @@ internal sealed class ToolHostController
         MemoryCompactor.CompactMemory();
     }
     public void pem() => CloseActiveTool();
+    /// <summary>CloseActiveContext under the name a settings panel's main button calls it by (its place in the declaration order, between pdd and peh).</summary>
+    public void pdz() => CloseActiveContext();
     public bool HasNoActiveTool() { return this.GetActiveTool() == null; }
     public void RefreshToolView()
     {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The remove-faces panel (RemoveFacesCommand). While it is open the user marks faces; the main button ends
-/// the mode, whose completion runs ProcessUndoRedo: every model with marked faces gets a copy of its first
-/// mesh without those faces, and all replacements go to the undo history as one step (as its twin
-/// GroupedItemsPage does for the object groups).
+/// The remove-faces panel (RemoveFacesCommand). While it is open the user marks faces; the main button runs
+/// ProcessUndoRedo and then ends the mode (a tool switch clears the marks before the mode's completion runs it
+/// again, with none left): every model with marked faces gets a copy of its first mesh without those faces,
+/// and all replacements go to the undo history as one step (as its twin GroupedItemsPage does on its button).
 /// </summary>
 internal sealed class XtraFaceChange : SettingsPanelBase
 {
@@ -23,6 +23,12 @@ internal sealed class XtraFaceChange : SettingsPanelBase
 
     protected override void OnSecondaryChanged(object sender, EventArgs e)
     {
+    }
+
+    protected override void OnMainControlChanged(object sender, EventArgs e)
+    {
+        ProcessUndoRedo();
+        base.OnMainControlChanged(sender, e);
     }
 
     /// <summary>Removes the marked faces from their models' first meshes as one undo step, then clears the marks.</summary>

@@ -403,6 +403,24 @@ public class ViewJobTests
         Assert.Null(cube.apyk.GetPlan());
     }));
 
+    [Fact]
+    public void RemoveFacesModeEndedByItsPanelsMainButtonTakesTheMarkedFacesOutAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        new RemoveFacesCommand().Execute();
+        var panel = Assert.IsType<XtraFaceChange>(AppHost.GetToolHost().PeekActiveTool());
+        Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
+        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        typeof(SettingsPanelBase).GetMethod("OnMainControlChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+        // The button cancels the mode (CloseActiveContext); its end closes the panel and runs the panel's ProcessUndoRedo.
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
+        Assert.Equal(9, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(12, cube.qwm().First().GetTriangleCount());
+    }));
+
     // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
     internal static Action SaveCommandGroups()
     {
