@@ -421,6 +421,22 @@ public class ViewJobTests
         Assert.Equal(12, cube.qwm().First().GetTriangleCount());
     }));
 
+    [Fact]
+    public void VolumeSupportModeAppliedOnThePickedFacesAddsTheVolumeAndReleasesItsCommand() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var command = new GenerateSupportCommand();
+        command.Execute();
+        Assert.True(AppSettings.ActiveMode is GenerationRequest && command.IsVisible());
+        Scene("PickFaces", cube, new[] { 0, 1 });
+        // The apply runs the mode's start action (GenerateSupport) and then ends the mode, whose stop action releases the command.
+        CommandRegistry.Current.Confirm();
+        Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+    }));
+
     // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
     internal static Action SaveCommandGroups()
     {
