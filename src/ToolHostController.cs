@@ -343,6 +343,8 @@ internal sealed class ToolHostController
 
         if (this.GetActiveTool() != null) { this.CloseActiveTool(); }
     }
+    /// <summary>CloseActiveContext under the name a settings panel's main button calls it by (its place in the declaration order, between pdd and peh).</summary>
+    public void pdz() => CloseActiveContext();
 
     /// <summary>
     /// Start-up sequence. Shortcuts are applied before the toolbars are built, toolbars come before
@@ -667,8 +669,6 @@ internal sealed class ToolHostController
         MemoryCompactor.CompactMemory();
     }
     public void pem() => CloseActiveTool();
-    /// <summary>CloseActiveContext under the name a settings panel's main button calls it by (its place in the declaration order, between pdd and peh).</summary>
-    public void pdz() => CloseActiveContext();
     public bool HasNoActiveTool() { return this.GetActiveTool() == null; }
     public void RefreshToolView()
     {
