@@ -376,6 +376,67 @@ public class ViewJobTests
         }
     }
 
+    // SceneJobTests' shown window with the AppHost layer's document, its cube import and its face picks.
+    private static object Scene(string name, params object[] args) =>
+        typeof(SceneJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+    [Fact]
+    public void NoSupportZoneModeTurnsThePickedFacesIntoTheZonePlanAndEndsAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var command = new NoSupportZoneCommand();
+        command.Execute();
+        // The running mode shows its name in the view and holds the command pressed (its stop action releases it).
+        Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
+        Assert.True(view.HasMessage() && command.IsVisible());
+        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        // The mode's apply (its start action) plans the zone from the marks and ends the mode.
+        CommandRegistry.Current.Confirm();
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        SupportPlan plan = cube.apyk.GetPlan();
+        Assert.False(plan.IsSupport());
+        Assert.Equal(new[] { 0, 1, 5 }, plan.GetFaceIndices().OrderBy(i => i));
+        // The mode's end takes the pick steps off the stack (the view's CloseMenus): the plan is the one step left.
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Null(cube.apyk.GetPlan());
+    }));
+
+    [Fact]
+    public void RemoveFacesModeEndedByItsPanelsMainButtonTakesTheMarkedFacesOutAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        new RemoveFacesCommand().Execute();
+        var panel = Assert.IsType<XtraFaceChange>(AppHost.GetToolHost().PeekActiveTool());
+        Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
+        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        typeof(SettingsPanelBase).GetMethod("OnMainControlChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+        // The button cancels the mode (CloseActiveContext); its end closes the panel and runs the panel's ProcessUndoRedo.
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
+        Assert.Equal(9, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(12, cube.qwm().First().GetTriangleCount());
+    }));
+
+    [Fact]
+    public void VolumeSupportModeAppliedOnThePickedFacesAddsTheVolumeAndReleasesItsCommand() => Scene("InShownWindow", (Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var command = new GenerateSupportCommand();
+        command.Execute();
+        Assert.True(AppSettings.ActiveMode is GenerationRequest && command.IsVisible());
+        Scene("PickFaces", cube, new[] { 0, 1 });
+        // The apply runs the mode's start action (GenerateSupport) and then ends the mode, whose stop action releases the command.
+        CommandRegistry.Current.Confirm();
+        Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+    }));
+
     // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
     internal static Action SaveCommandGroups()
     {
