@@ -556,12 +556,14 @@ public class ConfigurationPagesTests
         // The view reloads its icons at the default settings' size: blank ones stand in for them (their colours come from the hidden strings).
         foreach (var icons in TypeHelper.BitmapCache.Values)
             icons.Add(new SkiaSharp.SKBitmap(defaults.IconSize, defaults.IconSize));
-        // The language page the reset shows: OK.
+        // The language page the reset shows: no settings preset (its second entry), then OK.
         var user = new System.Windows.Forms.Timer { Interval = 50 };
         user.Tick += (o, e) =>
         {
             user.Stop();
-            System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Last().DialogResult = System.Windows.Forms.DialogResult.OK;
+            var page = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Last();
+            PrinterJobTests.Controls(page).OfType<ComboControl2>().Single(c => ((System.Windows.Forms.Control)c).Name == "settingsCombo").SetSelectedIndex(1);
+            page.DialogResult = System.Windows.Forms.DialogResult.OK;
         };
         var old = SceneState.GetSettings();
         old.GridSnap = !defaults.GridSnap;
