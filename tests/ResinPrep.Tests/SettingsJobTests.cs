@@ -54,6 +54,33 @@ public class SettingsRecoveryTests
             if (Directory.Exists(home)) Directory.Delete(home, true);
         }
     }
+
+    [Fact]
+    public void LoadingSettingsWithBackupsOnCopiesThemIntoTheBackupFolderOncePerDay()
+    {
+        string home = Path.Combine(Path.GetTempPath(), "resinprep-data-" + System.Guid.NewGuid().ToString("N"));
+        string before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        var current = SceneState.GetSettings();
+        System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        try
+        {
+            string backups = Path.Combine(home, "backups") + Path.DirectorySeparatorChar;
+            SettingsManager.SaveSettings(new FCore.code.PelleRia { SettingsFileBackups = true, SettingsBackupPeriod = FCore.pelleria.FPeriod.Daily, SettingsBackFolder = backups });
+
+            Assert.True(SettingsManager.TryLoadSettings());
+            Assert.True(SettingsManager.TryLoadSettings());
+
+            string copy = Assert.Single(Directory.GetFiles(backups));
+            Assert.Equal("settings_backup_" + System.DateTime.Now.ToString("yyyy-MM-dd") + ".dat", Path.GetFileName(copy));
+            Assert.Equal(backups, SettingsManager.LoadSettings(copy).SettingsBackFolder);
+        }
+        finally
+        {
+            SceneState.SetSettings(current);
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            if (Directory.Exists(home)) Directory.Delete(home, true);
+        }
+    }
 }
 
 [Collection(nameof(PrinterJobTests))]
