@@ -34,7 +34,7 @@ sealed partial class SupportTool2 : CommandBase
             IsEnabled(true);
             IsVisible(true);
 
-            ISceneNode folder = AppHost.MeshTrain.GetSelectedMeshes(ResourceStrings.GetString(1582550688), true);
+            ISceneNode folder = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor prop = new AttachedSettingsEditor(folder, true, AppSettings.GetSupportProfile().SupportSingleSetting, false);
             AppHost.GetActiveRenderer().AddOrReplaceListeningProperty(prop, folder, true);
         }

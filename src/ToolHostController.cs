@@ -644,6 +644,8 @@ internal sealed class ToolHostController
         this.items.RenameItem(ItemKind2.Tool, this.GetActiveTool().GetName());
         this.items.SetIcon(ItemKind2.Tool, this.GetActiveTool().GetBitmap());
     }
+    /// <summary>SyncToolPanelState under the name a settings editor calls it by after loading (its place in the declaration order, between peh and pem).</summary>
+    public void pek() => SyncToolPanelState();
     public void CloseToolOfType<T>()
     {
         if (this.GetActiveTool() == null) { return; }

@@ -596,4 +596,22 @@ public class SupportJobTests : System.IDisposable
         }
         finally { TypeHelper.BitmapCache = icons; }
     });
+
+    private static object Scene(string name, params object[] args) =>
+        typeof(SceneJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+    [Fact]
+    public void SingleSupportModePlacesOneSupportAtTheClickedPointAsOneUndoStep() => Scene("InShownWindow", (System.Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var command = new SupportTool2();
+        command.Execute();
+        Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
+        // A click on the part's underside reaches the mode as the view's pick does (DocumentLoadedArgs on the event bus).
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 5f), Down, null, 0, default(Ray)));
+        var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
+    }));
 }
