@@ -36,7 +36,7 @@ sealed partial class SupportTool2 : CommandBase
 
             ISceneNode folder = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor prop = new AttachedSettingsEditor(folder, true, AppSettings.GetSupportProfile().SupportSingleSetting, false);
-            AppHost.GetActiveRenderer().AddOrReplaceListeningProperty(prop, folder, true);
+            AppHost.GetToolHost().ActivateTool(prop, folder, true);
         }
     }
 

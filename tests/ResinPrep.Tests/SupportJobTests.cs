@@ -607,15 +607,18 @@ public class SupportJobTests : System.IDisposable
         var command = new SupportTool2();
         command.Execute();
         Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
+        // The command stays pressed and the tool panel shows the single-support settings.
         Assert.True(command.IsVisible());
+        Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
         // A click on the part's underside reaches the mode as the view's pick does (DocumentLoadedArgs on the event bus).
         EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 5f), Down, null, 0, default(Ray)));
         var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
         AssertAt(5f, 5f, 5f + AppSettings.GetSupportProfile().SupportSingleSetting.TipContactDepth, support.Nodes()[0].Position());
-        // The mode has no apply (not confirmable): the host's close (Escape) ends it and its stop action releases the command.
+        // The mode has no apply (not confirmable): the host's close (Escape) ends it: its stop action releases the command, the panel closes.
         AppHost.GetToolHost().CloseActiveContext();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         Assert.False(command.IsVisible());
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
