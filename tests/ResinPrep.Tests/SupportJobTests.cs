@@ -623,4 +623,23 @@ public class SupportJobTests : System.IDisposable
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
     }));
+
+    [Fact]
+    public void CrossSupportModeShowsItsSettingsAndItsApplyPlacesTheCrossOnThePicksAsOneUndoStep() => Scene("InShownWindow", (System.Action<Container>)(view =>
+    {
+        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var command = new CrossSupport2();
+        command.Execute();
+        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
+        Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+        // Two points picked on the underside, as the view keeps its picks.
+        foreach (float x in new[] { 3f, 7f })
+            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), Down));
+        CommandRegistry.Current.Confirm();
+        var cross = Assert.IsType<SupportCrossBuilder>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(6, cross.Nodes().Count);
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+    }));
 }
