@@ -193,7 +193,7 @@ public class CommandJobTests
 
     [Fact]
     public void AWorkflowShowsTheCommandsOfItsActiveStepInOrder() =>
-        typeof(WindowJobTests).GetMethod("WithMainWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(window =>
+        WindowJobTests.WithMainWindow(window =>
         {
             var first = new FCore.pelleria.FWorkFlowStep("a");
             first.AddCommands(new[] { "MirrorCommand", "ScaleTool" }.Select(AppHost.FindCommand).ToList());
@@ -216,5 +216,5 @@ public class CommandJobTests
             {
                 SceneState.SetActiveWorkFlow(null);
             }
-        }) });
+        });
 }

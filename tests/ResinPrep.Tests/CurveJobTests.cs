@@ -96,9 +96,7 @@ public class CurveJobTests : System.IDisposable
     /// <summary>Runs a job of the AppHost layer in the main window as SceneJobTests does (WindowJobTests.WithMainWindow, SceneJobTests.AppHostLayer).</summary>
     private static void InMainWindow(System.Action job)
     {
-        const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-        System.Action layer = () => typeof(SceneJobTests).GetMethod("AppHostLayer", hidden).Invoke(null, new object[] { job });
-        typeof(WindowJobTests).GetMethod("WithMainWindow", hidden).Invoke(null, new object[] { (System.Action<DocumentManager>)(window => layer()) });
+        WindowJobTests.WithMainWindow(window => SceneJobTests.AppHostLayer(job));
     }
 
     /// <summary>Starts the command the way its toolbar entry does and waits for its job to end.</summary>

@@ -19,7 +19,7 @@ public class PrinterJobCollection
 [Collection(nameof(PrinterJobTests))]
 public class PrinterJobTests
 {
-    private static int FreeTcpPort()
+    internal static int FreeTcpPort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

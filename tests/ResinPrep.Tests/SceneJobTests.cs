@@ -34,7 +34,7 @@ public class SceneJobTests
         return group;
     }
 
-    private static float[] Box(ObjectGroup group)
+    internal static float[] Box(ObjectGroup group)
     {
         group.ResetDisplay();
         Vector3 min = group.GetPrimaryBounds().GetMin(), max = group.GetPrimaryBounds().GetMax();
@@ -109,10 +109,7 @@ public class SceneJobTests
     [Fact]
     public void OnlineRepairSendsTheMeshToTheServiceAndItsStepPutsTheAnswerInThePart()
     {
-        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        port.Start();
-        string address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
-        port.Stop();
+        string address = "http://127.0.0.1:" + PrinterJobTests.FreeTcpPort() + "/";
         MeshRepairServiceStandIn.EnsureRunning(address);
         RepairServiceSettings.Address = address;
         string path = BinaryStlBox.Write(new[] { 1f, 2f, 3f }, new[] { 11f, 22f, 33f });
@@ -214,10 +211,7 @@ public class SceneJobTests
     [Fact]
     public void OnlineRepairReportsAFailureWhenTheServiceCannotBeReached()
     {
-        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        port.Start();
-        RepairServiceSettings.Address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
-        port.Stop();
+        RepairServiceSettings.Address = "http://127.0.0.1:" + PrinterJobTests.FreeTcpPort() + "/";
         string path = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 1f, 1f, 1f });
         try
         {
@@ -254,7 +248,7 @@ public class SceneJobTests
         Assert.Equal(new Vector3(0f, 0f, 0f), mesh.Vertices[0]);
     }
 
-    private static FCore.objects.RenderContext Import(float[] min, float[] max)
+    internal static FCore.objects.RenderContext Import(float[] min, float[] max)
     {
         string path = BinaryStlBox.Write(min, max);
         var importer = new ModelStlImporter(null, null, path);
@@ -269,7 +263,7 @@ public class SceneJobTests
     private static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
 
     /// <summary>Runs a job of the AppHost layer with what the start gives that layer (document, slice engine, undo/redo commands), then puts it back.</summary>
-    private static void AppHostLayer(Action job)
+    internal static void AppHostLayer(Action job)
     {
         UndoRedoHistory history = AppSettings.UndoStack;
         var commands = (CommandRegistry.RedoCommand, CommandRegistry.EditCommand1);
@@ -393,8 +387,7 @@ public class SceneJobTests
     });
 
     /// <summary>Runs the body with the main window WindowJobTests builds (the scale page and the join need it), then puts it back.</summary>
-    private static void WithMainWindow(Action<DocumentManager> body) =>
-        typeof(WindowJobTests).GetMethod(nameof(WithMainWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
+    private static void WithMainWindow(Action<DocumentManager> body) => WindowJobTests.WithMainWindow(body);
 
     /// <summary>Opens the scale tool's page on the main window: its controls by name and its buttons by text.</summary>
     private static (Func<string, IFloatSettings> input, Action<string> click) ScalePage(DocumentManager window)
@@ -850,21 +843,20 @@ public class SceneJobTests
     });
 
     /// <summary>Runs the body in the shown main window (WindowJobTests.WithShownWindow: its 3D view loaded, whose marks the face jobs read) with the AppHost layer's document.</summary>
-    private static void InShownWindow(Action<Container> body)
+    internal static void InShownWindow(Action<Container> body)
     {
         // The window's machine panel lists the settings' machines: one selected outside them (left by an earlier job) is put aside meanwhile.
         FCore.pelleria.Machine selected = (FCore.pelleria.Machine)typeof(AppSettings).GetField("selectedMachine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         AppSettings.SetSelectedMachine(null);
         try
         {
-            typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                .Invoke(null, new object[] { (Action<DocumentManager, System.Windows.Forms.Form>)((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd))) });
+            WindowJobTests.WithShownWindow((window, form) => AppHostLayer(() => body(AppHost.ajpy().pdd)));
         }
         finally { AppSettings.SetSelectedMachine(selected); }
     }
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
-    private static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
+    internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
         AppSettings.vft.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
 
     [Fact]

@@ -12,15 +12,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class ServiceJobTests
 {
-    private static int FreeTcpPort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     private static string Folder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "resinprep-svc-" + Guid.NewGuid().ToString("N"));
@@ -55,7 +46,7 @@ public class ServiceJobTests
     public void UpdateCheckReportsANewerPublishedVersionAndNotAnEqualOne()
     {
         string folder = Folder();
-        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
         server.Start();
         string before = VendorWebService.BaseUrl;
         int installed = SceneState.installedVersion;
@@ -279,7 +270,7 @@ public class ServiceJobTests
         string later = commented.LastUpdated.AddDays(1).ToString("s");
         File.WriteAllText(Path.Combine(folder, "machine", "GetMachineSolutions.json"), "[{\"TypeId\":\"" + commented.TypeId + "\",\"LastUpdate\":\"" + later + "\",\"LastUpdateComment\":\"new pixels\"},"
             + "{\"TypeId\":\"" + silent.TypeId + "\",\"LastUpdate\":\"" + later + "\"}]");
-        using var server = new VendorWebServiceStandIn(FreeTcpPort(), folder);
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
         server.Start();
         string before = VendorWebService.BaseUrl;
         int installed = SceneState.installedVersion;

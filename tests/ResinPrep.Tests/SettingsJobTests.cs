@@ -240,11 +240,7 @@ public class MachineLibraryTests
         AppStartup.consoleMode = true;
         var router = AppStartup.GetCommandRouter();
         AppStartup.SetCommandRouter(new CommandRouter());
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        using var server = new VendorWebServiceStandIn(port, folder);
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
         server.Start();
         VendorWebService.BaseUrl = server.Address;
         try
@@ -372,11 +368,7 @@ public class MaterialDownloadTests
         File.WriteAllText(Path.Combine(folder, "Material", "GetMaterials.json"),
             "[{\"MaterialId\":\"" + id + "\",\"Name\":\"Grey resin\",\"Producer\":\"Stand-in\"},{\"MaterialId\":\"" + System.Guid.NewGuid() + "\",\"Name\":\"Clear resin\"}]");
         File.WriteAllText(Path.Combine(folder, "Material", "GetMaterialFile", id + ".json"), "{\"MaterialId\":\"" + id + "\",\"Name\":\"Grey resin\",\"Producer\":\"Stand-in\"}");
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        using var server = new VendorWebServiceStandIn(port, folder, data => Cipher.Encrypt(data, ColorPalette.GetWhiteLabel()));
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder, data => Cipher.Encrypt(data, ColorPalette.GetWhiteLabel()));
         server.Start();
         string before = VendorWebService.BaseUrl;
         VendorWebService.BaseUrl = server.Address;
@@ -509,8 +501,7 @@ public class DefaultMachineChoiceTests
 [Collection(nameof(PrinterJobTests))]
 public class ConfigurationPagesTests
 {
-    private static void WithShownWindow(System.Action<DocumentManager, System.Windows.Forms.Form> body) =>
-        typeof(WindowJobTests).GetMethod(nameof(WithShownWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
+    private static void WithShownWindow(System.Action<DocumentManager, System.Windows.Forms.Form> body) => WindowJobTests.WithShownWindow(body);
 
     [Fact]
     public void TheGeneralInteractionAndImportPagesShowThePelleRiaSettingsAndATickedOneReachesTheSettings() => WithShownWindow((window, form) =>

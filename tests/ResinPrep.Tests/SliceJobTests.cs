@@ -198,7 +198,7 @@ public class SliceJobTests
 
     [Fact]
     public void SliceDialogOkSlicesTheSceneIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
-        typeof(WindowJobTests).GetMethod("WithShownWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager, System.Windows.Forms.Form>)((window, main) =>
+        WindowJobTests.WithShownWindow((window, main) =>
     {
         Machine machine = SceneState.GetMachine();
         machine.SliceFormatId = SliceFormat.CXDLP; machine.PixelsX = 120; machine.PixelsY = 80; machine.SizeX = 24f; machine.SizeY = 16f;
@@ -218,7 +218,7 @@ public class SliceJobTests
             int ticks = PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
             {
                 if (tick != 2) return false;
-                progress = Controls(form).OfType<ProgressIndicator>().Single();
+                progress = PrinterJobTests.Controls(form).OfType<ProgressIndicator>().Single();
                 PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
                 // The session's progress goes to the dialog (on the window's thread): the bar is read after each step.
                 session = (SliceSession)SceneState.GetActiveWorkspace();
@@ -244,8 +244,5 @@ public class SliceJobTests
             AppStartup.SetCommandRouter(router);
             if (session?.GetExporter() != null) File.Delete(session.GetExporter().Path);
         }
-    }) });
-
-    private static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
-        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
+    });
 }

@@ -405,7 +405,7 @@ public class SupportJobTests : System.IDisposable
         {
             // The view's set-up when its GL surface is ready, on the recording GL device.
             AppStartup.SetThemeManager(new GlCallRecorder());
-            typeof(WindowJobTests).GetMethod(nameof(WithMainWindow), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { (System.Action<DocumentManager>)(w => { w.lza.OnViewReady(null, System.EventArgs.Empty); body(); }) });
+            WindowJobTests.WithMainWindow(w => { w.lza.OnViewReady(null, System.EventArgs.Empty); body(); });
         }
         finally
         {
@@ -597,13 +597,11 @@ public class SupportJobTests : System.IDisposable
         finally { TypeHelper.BitmapCache = icons; }
     });
 
-    private static object Scene(string name, params object[] args) =>
-        typeof(SceneJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
 
     [Fact]
-    public void SingleSupportModePlacesOneSupportAtTheClickedPointAsOneUndoStep() => Scene("InShownWindow", (System.Action<Container>)(view =>
+    public void SingleSupportModePlacesOneSupportAtTheClickedPointAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
-        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         var command = new SupportTool2();
         command.Execute();
         Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
@@ -622,12 +620,12 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
-    }));
+    });
 
     [Fact]
-    public void CrossSupportModeShowsItsSettingsAndItsApplyPlacesTheCrossOnThePicksAsOneUndoStep() => Scene("InShownWindow", (System.Action<Container>)(view =>
+    public void CrossSupportModeShowsItsSettingsAndItsApplyPlacesTheCrossOnThePicksAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
-        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         var command = new CrossSupport2();
         command.Execute();
         Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
@@ -641,5 +639,5 @@ public class SupportJobTests : System.IDisposable
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         Assert.False(command.IsVisible());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
-    }));
+    });
 }

@@ -335,8 +335,7 @@ public class ViewJobTests
         SceneOverlay.labelsBuilt = labels;
     }
 
-    private static void WithMainWindow(Action<DocumentManager> body) => typeof(WindowJobTests).GetMethod("WithMainWindow",
-        System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { body });
+    private static void WithMainWindow(Action<DocumentManager> body) => WindowJobTests.WithMainWindow(body);
 
     [Fact]
     public void TopViewPictureIsPlateShapedWithThePartDrawnWhereItStands()
@@ -376,20 +375,17 @@ public class ViewJobTests
         }
     }
 
-    // SceneJobTests' shown window with the AppHost layer's document, its cube import and its face picks.
-    private static object Scene(string name, params object[] args) =>
-        typeof(SceneJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
 
     [Fact]
-    public void NoSupportZoneModeTurnsThePickedFacesIntoTheZonePlanAndEndsAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    public void NoSupportZoneModeTurnsThePickedFacesIntoTheZonePlanAndEndsAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
-        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         var command = new NoSupportZoneCommand();
         command.Execute();
         // The running mode shows its name in the view and holds the command pressed (its stop action releases it).
         Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
         Assert.True(view.HasMessage() && command.IsVisible());
-        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        SceneJobTests.PickFaces(cube, 0, 1, 5);
         // The mode's apply (its start action) plans the zone from the marks and ends the mode.
         CommandRegistry.Current.Confirm();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
@@ -401,16 +397,16 @@ public class ViewJobTests
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Null(cube.apyk.GetPlan());
-    }));
+    });
 
     [Fact]
-    public void RemoveFacesModeEndedByItsPanelsMainButtonTakesTheMarkedFacesOutAsOneUndoStep() => Scene("InShownWindow", (Action<Container>)(view =>
+    public void RemoveFacesModeEndedByItsPanelsMainButtonTakesTheMarkedFacesOutAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
-        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         new RemoveFacesCommand().Execute();
         var panel = Assert.IsType<XtraFaceChange>(AppHost.GetToolHost().PeekActiveTool());
         Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
-        Scene("PickFaces", cube, new[] { 0, 1, 5 });
+        SceneJobTests.PickFaces(cube, 0, 1, 5);
         typeof(SettingsPanelBase).GetMethod("OnMainControlChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
         // The button cancels the mode (CloseActiveContext); its end closes the panel and runs the panel's ProcessUndoRedo.
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
@@ -419,23 +415,23 @@ public class ViewJobTests
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Equal(12, cube.qwm().First().GetTriangleCount());
-    }));
+    });
 
     [Fact]
-    public void VolumeSupportModeAppliedOnThePickedFacesAddsTheVolumeAndReleasesItsCommand() => Scene("InShownWindow", (Action<Container>)(view =>
+    public void VolumeSupportModeAppliedOnThePickedFacesAddsTheVolumeAndReleasesItsCommand() => SceneJobTests.InShownWindow(view =>
     {
-        var cube = (RenderContext)Scene("Import", new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         var command = new GenerateSupportCommand();
         command.Execute();
         Assert.True(AppSettings.ActiveMode is GenerationRequest && command.IsVisible());
-        Scene("PickFaces", cube, new[] { 0, 1 });
+        SceneJobTests.PickFaces(cube, 0, 1);
         // The apply runs the mode's start action (GenerateSupport) and then ends the mode, whose stop action releases the command.
         CommandRegistry.Current.Confirm();
         Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         Assert.False(command.IsVisible());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
-    }));
+    });
 
     // Registering fills CommandRegistry's static toolbars and lists them in CommandGroups: both are put back as they were.
     internal static Action SaveCommandGroups()

@@ -8,7 +8,7 @@ public class WindowJobTests
 {
     // Program.RunApplication after the licence key check (MachineProfiles.ApplyProfile in acly): its factories, the window
     // from the dialog factory, registered as the main window; the test's body runs with it, then all is put back.
-    private static void WithMainWindow(Action<DocumentManager> body)
+    internal static void WithMainWindow(Action<DocumentManager> body)
     {
         var settings = SceneState.GetSettings();
         DialogFactory dialogs = AppStartup.dialogFactory;
@@ -85,16 +85,6 @@ public class WindowJobTests
         return group;
     }
 
-    private static float[] Box(ObjectGroup group)
-    {
-        group.ResetDisplay();
-        Vector3 min = group.GetPrimaryBounds().GetMin(), max = group.GetPrimaryBounds().GetMax();
-        return new[] { min.X, min.Y, min.Z, max.X, max.Y, max.Z }.Select(v => (float)Math.Round(v, 3)).ToArray();
-    }
-
-    private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
-        parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => Controls(c).Prepend(c));
-
     [Fact]
     public void TheMainWindowBehindTheKeyCheckHoldsItsThreeDView() => WithMainWindow(window =>
     {
@@ -112,11 +102,11 @@ public class WindowJobTests
         new PasteCommand().RaiseChanged();
         Assert.Equal(2, SceneState.stlObjects.Count);
         ObjectGroup copy = SceneState.stlObjects[1];
-        Assert.Equal(new[] { 11f, 0f, 0f, 21f, 20f, 30f }, Box(copy));
+        Assert.Equal(new[] { 11f, 0f, 0f, 21f, 20f, 30f }, SceneJobTests.Box(copy));
         // Each paste until the next copy goes one step further.
         new PasteCommand().RaiseChanged();
         ObjectGroup second = SceneState.stlObjects[2];
-        Assert.Equal(new[] { 22f, 0f, 0f, 32f, 20f, 30f }, Box(second));
+        Assert.Equal(new[] { 22f, 0f, 0f, 32f, 20f, 30f }, SceneJobTests.Box(second));
         new DeleteCommand().RaiseChanged();
         Assert.Equal(new[] { copy, second }, SceneState.stlObjects);
     });
@@ -128,11 +118,11 @@ public class WindowJobTests
         new MirrorCommand().RaiseChanged();
         var tool = Assert.IsType<MirrorTool>(window.maf());
         // X is ticked by default; the copy box is ticked as a click would.
-        Controls((System.Windows.Forms.Control)tool.Owner).OfType<CheckBoxItem>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032615122)).SetChecked(true);
+        PrinterJobTests.Controls((System.Windows.Forms.Control)tool.Owner).OfType<CheckBoxItem>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032615122)).SetChecked(true);
         tool.TriggerSecondaryAction();
         Assert.Equal(2, SceneState.stlObjects.Count);
-        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, Box(cube));
-        Assert.Equal(new[] { 10f, 0f, 0f, 20f, 20f, 30f }, Box(SceneState.stlObjects[1]));
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 30f }, SceneJobTests.Box(cube));
+        Assert.Equal(new[] { 10f, 0f, 0f, 20f, 20f, 30f }, SceneJobTests.Box(SceneState.stlObjects[1]));
         // The corner at the origin lands on the far side of the copy: mirrored, not only moved.
         Assert.Equal(20f, SceneState.stlObjects[1].GetMeshes()[0].GetTransformedVertex(0).X, 3);
     });
@@ -145,7 +135,7 @@ public class WindowJobTests
         // Two copies in a row, 3 mm apart: the panel's defaults.
         Assert.IsType<ZalvaRa.NestingPanel>(window.maf()).TriggerSecondaryAction();
         Assert.Equal(2, SceneState.stlObjects.Count);
-        Assert.Equal(new[] { 13f, 0f, 0f, 23f, 20f, 30f }, Box(SceneState.stlObjects[1]));
+        Assert.Equal(new[] { 13f, 0f, 0f, 23f, 20f, 30f }, SceneJobTests.Box(SceneState.stlObjects[1]));
     });
 
     [Fact]
@@ -170,7 +160,7 @@ public class WindowJobTests
             panel.RequestRebuild();
             // A second rebuild updates the part's entry, it adds none.
             panel.RequestRebuild();
-            var entry = Assert.IsType<StlTreeNode>(Assert.Single(Controls(node).OfType<TreeListPanel>().Single().Nodes));
+            var entry = Assert.IsType<StlTreeNode>(Assert.Single(PrinterJobTests.Controls(node).OfType<TreeListPanel>().Single().Nodes));
             Assert.Equal(part.Id, entry.FObjectId);
         }
         finally
@@ -182,7 +172,7 @@ public class WindowJobTests
 
     // The window shown as Program.RunApplication shows it, with the registered commands and the sample machine (console mode keeps
     // the start's dialogs away, the GL recorder stands in for the driver, blank icons for the drawn ones); all is put back after.
-    private static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
+    internal static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
@@ -236,14 +226,14 @@ public class WindowJobTests
         // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
         Assert.True(window.lza.IsInitialized());
         FCore.pelleria.Machine machine = SceneState.GetMachine();
-        var machineList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
+        var machineList = PrinterJobTests.Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
         Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
         Assert.Same(machine, machineList.SelectedItem);
-        var printList = Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
+        var printList = PrinterJobTests.Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
         Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
         Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
         // The left toolbars hold the registered commands' buttons, tagged with their ids.
-        var buttons = Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
+        var buttons = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
             .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
         Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
         // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
@@ -281,13 +271,13 @@ public class WindowJobTests
             // OK is pressed even when a step fails, so the dialog never stays open.
             try
             {
-                var tree = Controls(dialog).OfType<FolderTreeView>().Single();
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single();
                 pages = tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Name).ToArray();
                 tree.SelectedNode = tree.Nodes.Find(nameof(ToolbarSettingsPage), true).Single();
-                groups = Controls(dialog).OfType<FolderTreeView>().Last().Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Name).ToArray();
+                groups = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Last().Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Name).ToArray();
                 // The backup page: auto save ticked.
                 tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032473983), true).Single();
-                Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.AutoSave))).Checked = true;
+                PrinterJobTests.Controls(dialog).OfType<CheckBoxItem>().Single(c => c.Name.EndsWith(nameof(FCore.code.PelleRia.AutoSave))).Checked = true;
             }
             finally
             {
@@ -355,10 +345,10 @@ public class WindowJobTests
             // Run again while its panel is open, the command keeps that panel.
             new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
             Assert.Same(panel, AppHost.GetToolHost().PeekActiveTool());
-            Assert.Same(job, Controls(form).OfType<CustomPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            Assert.Same(job, PrinterJobTests.Controls(form).OfType<CustomPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
             Assert.Equal(20, job.SliceCount);
             new ShowSliceProperties().RaiseChanged(EventArgs.Empty);
-            var metrics = Assert.IsType<SliceMetrics>(Controls(form).OfType<ObjectPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
+            var metrics = Assert.IsType<SliceMetrics>(PrinterJobTests.Controls(form).OfType<ObjectPropertyGrid>().Single(g => g.SelectedObject != null).SelectedObject);
             Assert.Equal(new[] { 100, 80, 20 }, new[] { metrics.WidthPixels, metrics.HeightPixels, metrics.LayerNumber });
         }
         finally
@@ -407,7 +397,7 @@ public class WindowJobTests
         flow.Steps.Add(new FCore.pelleria.FWorkFlowStep("b"));
         flow.Steps[1].CommandsIds.Add(CommandRegistry.SaveCommand.Name());
         Container view = AppHost.GetToolHost().workspace;
-        var toolbars = Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel;
+        var toolbars = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel;
         try
         {
             // AppSettings' workflow steps reach the window (AppHost.GetMainWindow, the tool host) and its view (Toolbar).
