@@ -45,6 +45,12 @@ internal static partial class AppHost
         { "lse", "StlLinkTool" },
         // The slice command, to which the slice dialog hands its finished job (ScheduleSliceCompletion).
         { "lrz", "SliceCommand" },
+        // The four support draw modes, which a mode frees before it sets itself (PluginRegistrationBase.RegisterPluginTypes),
+        // in CommandRegistry's order (FirstTab..FourthTab): normal, point, point-line, intersection.
+        { "primaryItem", "ViewMode" },
+        { "secondaryItem", "PointViewModeCommand" },
+        { "tertiaryItem", "PointLineViewCommand" },
+        { "quaternaryItem", "IntersectionViewCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
     /// <summary>

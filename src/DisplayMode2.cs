@@ -1,6 +1,6 @@
 /// <summary>
 /// Which geometry the 3D view shows (SceneState.displayMode): the normal model, its points, points and lines,
-/// the intersection view, wireframe or see-through.
+/// or the intersection view.
 /// </summary>
 public enum DisplayMode2
 {
@@ -8,8 +8,10 @@ public enum DisplayMode2
     Points = 1,
     PointLine = 2,
     IntersectMode = 3,
-    Wireframe = 4,
-    SeeThrough = 5,
+    /// <summary>Point mode under the name the support drawing reads it by (SupportLattice.GetDisplayMode: contact lines).</summary>
+    Wireframe = Points,
+    /// <summary>Intersection mode under the name the support drawing reads it by (SupportLattice.GetDisplayMode).</summary>
+    SeeThrough = IntersectMode,
     Model = 6,
 
     Default = Normal,

@@ -104,8 +104,8 @@ internal sealed class LineEditorPanel : PersistentControl
 
   private void SelectObject(ObjectGroup selected)
   {
-    // Objects are hidden even when nothing is selected; Dispose makes them visible again.
-    AppStartup.GetMainWindow().RenderView.SetObjectsVisible(false);
+    // The previous preview is cleared even when nothing is selected; Dispose also clears the extra overlay.
+    AppStartup.GetMainWindow().lza.gmj(false);
     if (selected == null)
       return;
     this.stl = selected;
@@ -117,7 +117,7 @@ internal sealed class LineEditorPanel : PersistentControl
     SelectionHelper.SetModeOne();
     MeshModel preview = this.BuildExtrusionToPlate(mesh, false);
     if (preview != null)
-      AppStartup.GetMainWindow().RenderView.ShowPreviewMesh(preview, null, null, 0.5f);
+      AppStartup.GetMainWindow().lza.glr(preview, null, null, 0.5f);
   }
 
   private MeshModel BuildExtrusionToPlate(MeshModel mesh, bool withCap)
@@ -172,7 +172,7 @@ internal sealed class LineEditorPanel : PersistentControl
   public override void Dispose()
   {
     base.Dispose();
-    AppStartup.GetMainWindow().RenderView.SetObjectsVisible(true);
+    AppStartup.GetMainWindow().lza.gmj(true);
     SceneState.AllowSubTitle = false;
     SceneState.FirstTitlePart = false;
     MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());

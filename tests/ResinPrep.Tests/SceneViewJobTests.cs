@@ -1,0 +1,54 @@
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class SceneViewJobTests
+{
+    [Fact]
+    public void ExtrudeOpenHolesWallsTheOpenBottomOfALiftedCubeDownToThePlateAndCapsItAsOneUndoStep() => WindowJobTests.WithMainWindow(window =>
+    {
+        // A cube from z 5 to 15 without its two bottom facets: one open loop of four edges at z 5, selected.
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Skip(2).Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcBounds();
+        var cube = new ObjectGroup("open");
+        cube.GetMeshes().Add(mesh);
+        cube.ResetDisplay();
+        cube.Select(0u);
+        SceneState.stlObjects.Add(cube);
+
+        new ExtrudeOpenHolesCommand().RaiseChanged();
+        Assert.IsType<LineEditorPanel>(window.maf()).TriggerSecondaryAction();
+
+        // Ten facets, two wall facets per open edge, two cap facets: no open edge is left, the part reaches the plate.
+        MeshModel closed = Assert.Single(cube.GetMeshes());
+        Assert.Equal(10 + 8 + 2, closed.Triangles.Length);
+        closed.ComputeContours();
+        Assert.Empty(closed.ClosedContours.Concat(closed.ContourLoops));
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
+        new UndoCommand().Run(new string[0]);
+        Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
+        window.maj();
+    });
+
+    [Fact]
+    public void PointAndIntersectionViewModesChangeTheSupportDrawingMode()
+    {
+        DisplayMode2 before = SceneState.displayMode;
+        try
+        {
+            // The toolbar's mode commands; the support drawing (and the shaders it hands the mode to) reads SupportLattice.GetDisplayMode.
+            ElementBase2 points = AppHost.secondaryItem, intersection = AppHost.quaternaryItem;
+            points.RaiseChanged();
+            Assert.Equal(DisplayState.Lines, SupportLattice.GetDisplayMode());
+            intersection.RaiseChanged();
+            Assert.Equal(DisplayState.SeeThrough, SupportLattice.GetDisplayMode());
+            Assert.False(points.IsReadOnly());
+            intersection.RaiseChanged();
+            Assert.Equal(DisplayState.Normal, SupportLattice.GetDisplayMode());
+        }
+        finally { SceneState.displayMode = before; }
+    }
+}
