@@ -206,6 +206,8 @@ public partial class Contour
     /// <summary>Surface normals per point, or null when none were kept.</summary>
     public List<Vector33> Normals() => normals;
 
+    public void SetNormals(List<Vector33> value) => normals = value;
+
     /// <summary>True when the point lies on an edge of the outline (within 1e-6 mm).</summary>
     public bool IsOnBoundary(Point2D point)
     {

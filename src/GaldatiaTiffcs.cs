@@ -196,6 +196,8 @@ internal sealed partial class PathRenderer : IMeshOperations
 	public PathRenderer(DrawTarget target, ColorType colorType = ColorType.Gray8) : base(nameof(PathRenderer), 1)
 	{
 		ByteCodec.Configure(colorType);
+		// The cell rasterizer of the buffer reads its levels from PixelPacker: the same mode.
+		PixelPacker.SetMode((AntiAliasSamples)colorType);
 		buffer = new PathBuffer();
 		this.target = target;
 		fillRule = FillRule.NonZero;

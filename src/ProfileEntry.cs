@@ -300,7 +300,7 @@ internal sealed class ProfileEntry
     private List<Contour> CutAt(Vector3[] vertices, Triangle2[] triangles, float z, int layerIndex, float thickness, float threshold)
     {
         // Segments keyed by the edge they start on; an edge is (lower vertex index, higher).
-        Dictionary<long, (long to, Point2D start)> byStart = new Dictionary<long, (long, Point2D)>();
+        Dictionary<long, (long to, Point2D start, Vector3 normal)> byStart = new Dictionary<long, (long, Point2D, Vector3)>();
         int[] corner = new int[3];
         foreach (Triangle2 triangle in triangles)
         {
@@ -340,15 +340,17 @@ internal sealed class ProfileEntry
             Vector3 c0 = vertices[corner[0]], c1 = vertices[corner[1]], c2 = vertices[corner[2]];
             double nx = (c1.Y - c0.Y) * (c2.Z - c0.Z) - (c1.Z - c0.Z) * (c2.Y - c0.Y);
             double ny = (c1.Z - c0.Z) * (c2.X - c0.X) - (c1.X - c0.X) * (c2.Z - c0.Z);
+            // The face normal goes with the segment, for the shallow-part check (Contour.Normals).
+            Vector3 normal = Vector3.Cross(c1 - c0, c2 - c0).Normalized();
             double dx = points[1].X - points[0].X, dy = points[1].Y - points[0].Y;
             // The right side of the direction (dy, -dx) must face the outward normal.
             if (dy * nx - dx * ny < 0)
             {
-                byStart[edges[1]] = (edges[0], points[1]);
+                byStart[edges[1]] = (edges[0], points[1], normal);
             }
             else
             {
-                byStart[edges[0]] = (edges[1], points[0]);
+                byStart[edges[0]] = (edges[1], points[0], normal);
             }
         }
 
@@ -361,12 +363,14 @@ internal sealed class ProfileEntry
                 continue;
             }
             List<Point2D> outline = new List<Point2D>();
+            List<Vector3> normals = new List<Vector3>();
             long edge = startEdge;
             bool closed = false;
-            while (byStart.TryGetValue(edge, out (long to, Point2D start) segment) && !used.Contains(edge))
+            while (byStart.TryGetValue(edge, out (long to, Point2D start, Vector3 normal) segment) && !used.Contains(edge))
             {
                 used.Add(edge);
                 outline.Add(segment.start);
+                normals.Add(segment.normal);
                 edge = segment.to;
                 if (edge == startEdge)
                 {
@@ -386,6 +390,7 @@ internal sealed class ProfileEntry
                 continue;
             }
             contour.ilt = area < 0.0;
+            contour.SetNormals(normals);
             contours.Add(contour);
         }
         return contours;
