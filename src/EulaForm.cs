@@ -48,7 +48,7 @@ internal sealed class EulaForm : PanelBase
     }
 
     /// <summary>
-    /// Reacts only in acceptance mode. View-only showing has no effect here.
+    /// Declining (Cancel) in acceptance mode ends the program; in view-only mode it has no effect.
     /// </summary>
     protected override void OnDialogShown(object sender, EventArgs e)
     {
@@ -59,7 +59,7 @@ internal sealed class EulaForm : PanelBase
     }
 
     /// <summary>
-    /// Acceptance is recorded only when the dialog was opened for acceptance, not for viewing. A
+    /// Acceptance (OK) is recorded only when the dialog was opened for acceptance, not for viewing. A
     /// failed save is ignored, so the flag may then be set only in memory for this session.
     /// </summary>
     protected override void OnDialogClosed(object sender, EventArgs e)

@@ -5,17 +5,21 @@ using System.Reflection;
 
 /// <summary>
 /// Base of the panels shown in a dialog window (IPrintMachine). The constructor names the window
-/// and wires its two events to the panel: Completed (the window was accepted) to the first of the
-/// panel's two (object, EventArgs) overrides, Closed to the second. The panels name that pair in
-/// their own way (OnShown/OnHidden, OnAccepted/OnCancelled, OnEnter/OnLeave...), so each name is
-/// declared here as a virtual no-op and the pair a panel overrides is found once per panel type,
-/// in declaration order.
+/// and wires its two events to the panel's two (object, EventArgs) overrides: Completed (the window
+/// was accepted) to the OK one, Closed to the other. The panels name that pair in their own way
+/// (OnShown/OnHidden, OnAccepted/OnCancelled, OnEnter/OnLeave...), so each name is declared here as
+/// a virtual no-op and the pair a panel overrides is found once per panel type: the one named first
+/// in okHandlerNames is the OK one, else the one declared first.
 /// anfg builds the button row (Cancel, caption StatusHint, OK) kept in aney; panels add it to the window
 /// after their own content.
 /// </summary>
 internal abstract class PanelBase : IDisposable
 {
     private static readonly Dictionary<Type, MethodInfo[]> handlerPairs = new Dictionary<Type, MethodInfo[]>();
+
+    // The names whose handler saves, applies or accepts where its partner does nothing or cancels (the
+    // licence panel's OnDialogClosed records the acceptance, its partner ends the program), by precedence.
+    private static readonly string[] okHandlerNames = { "OnSave", "OnSaved", "OnSaveSelection", "SaveToExportFile", "OnApplying", "ApplyChanges", "ApplyToolbars", "OnAccepted", "OnAfterRefresh", "OnDialogClosed", "OnLoaded", "OnShown" };
 
     /// <summary>The window the panel is shown in.</summary>
     protected readonly IPrintMachine aneu;
@@ -174,8 +178,7 @@ internal abstract class PanelBase : IDisposable
     }
 
     /// <summary>
-    /// The (object, EventArgs) handlers of this class that the panel type overrides, in the order
-    /// the panel declares them.
+    /// The (object, EventArgs) handlers of this class that the panel type overrides, the OK one first.
     /// </summary>
     private static MethodInfo[] GetHandlerPair(Type type)
     {
@@ -187,7 +190,8 @@ internal abstract class PanelBase : IDisposable
                     .Where(m => m.DeclaringType != typeof(PanelBase)
                         && m.GetBaseDefinition().DeclaringType == typeof(PanelBase)
                         && IsHandler(m))
-                    .OrderBy(m => m.MetadataToken)
+                    .OrderBy(m => (uint)Array.IndexOf(okHandlerNames, m.Name))
+                    .ThenBy(m => m.MetadataToken)
                     .ToArray();
                 handlerPairs[type] = pair;
             }

@@ -58,6 +58,8 @@ internal sealed class ServicesPanel : PanelBase
         frame.ApplyValues(new object[] { _subfolderLabel });
         frame.ApplyValues(new object[] { _progressBar });
         ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+        // Start (OK) uploads in the open window, as the other job panels' save checks do: closing it ends the client.
+        window.SetCanSave(() => { ApplySelection(this, EventArgs.Empty); return false; });
 
         Initialize(null, EventArgs.Empty);
     }

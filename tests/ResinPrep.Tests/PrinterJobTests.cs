@@ -630,18 +630,20 @@ public class PrinterJobTests
         {
             int ticks = Modal(() => new UdpUploadTask().UploadSlice(job), (tick, buttons, form) =>
             {
+                // Start leaves the panel open while it uploads (closing it ends the client), busy: OK off, Cancel on. The test closes it.
+                if (tick == 2)
+                    return !buttons.First(b => b.Heading() == "OK").Enabled && buttons.First(b => b.Heading() == "Cancel").Enabled;
                 var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
                 boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
                 texts = Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle()).ToList();
                 // Start (OK): the job goes to the board chosen in the list, not to the machine's address (now elsewhere).
                 SceneState.GetMachine().DeviceConnectorMachineAddress = "127.0.0.2";
                 Click(buttons.First(b => b.Heading() == "OK"));
-                // OK also closes the panel, and the client is disposed when it closes: the open is awaited before that.
                 Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 1, 10000));
                 return false;
             });
 
-            Assert.Equal(1, ticks);
+            Assert.Equal(2, ticks);
             Assert.Equal(new[] { "discovery", "open" }, printer.Received.Select(r => r.Split(' ')[0]));
             // A board is listed by its line text: its value (none from the stand-in), the separator, its address.
             Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
