@@ -18,7 +18,7 @@ internal abstract class PanelBase : IDisposable
     private static readonly Dictionary<Type, MethodInfo[]> handlerPairs = new Dictionary<Type, MethodInfo[]>();
 
     // The names whose handler saves, applies or accepts where its partner does nothing or cancels (the
-    // licence panel's OnDialogClosed records the acceptance, its partner ends the program), by precedence.
+    // licence panel's OnDialogClosed records the acceptance, its partner ends the program), by precedence; unlisted names (-1) sort last.
     private static readonly string[] okHandlerNames = { "OnSave", "OnSaved", "OnSaveSelection", "SaveToExportFile", "OnApplying", "ApplyChanges", "ApplyToolbars", "OnAccepted", "OnAfterRefresh", "OnDialogClosed", "OnLoaded", "OnShown" };
 
     /// <summary>The window the panel is shown in.</summary>

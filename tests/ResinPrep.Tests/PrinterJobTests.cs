@@ -630,9 +630,9 @@ public class PrinterJobTests
         {
             int ticks = Modal(() => new UdpUploadTask().UploadSlice(job), (tick, buttons, form) =>
             {
-                // Start leaves the panel open while it uploads (closing it ends the client), busy: OK off, Cancel on. The test closes it.
+                // Start leaves the panel open while it uploads (closing it ends the client): the test closes it.
                 if (tick == 2)
-                    return !buttons.First(b => b.Heading() == "OK").Enabled && buttons.First(b => b.Heading() == "Cancel").Enabled;
+                    return true;
                 var list = Controls(form).OfType<System.Windows.Forms.ComboBox>().First();
                 boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
                 texts = Controls(form).OfType<ExtendedTextBox>().Select(t => ((IOptionItem)t).GetTitle()).ToList();

@@ -574,14 +574,13 @@ public class ConfigurationPagesTests
         // The view reloads its icons at the default settings' size: blank ones stand in for them (their colours come from the hidden strings).
         foreach (var icons in TypeHelper.BitmapCache.Values)
             icons.Add(new SkiaSharp.SKBitmap(defaults.IconSize, defaults.IconSize));
-        // The language page the reset shows: no settings preset (its second entry), then OK.
+        // The language page the reset shows, cancelled: it saves nothing, so the reset saves the defaults (its OK saves the current settings).
         var user = new System.Windows.Forms.Timer { Interval = 50 };
         user.Tick += (o, e) =>
         {
             user.Stop();
             var page = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Last();
-            PrinterJobTests.Controls(page).OfType<ComboControl2>().Single(c => ((System.Windows.Forms.Control)c).Name == "settingsCombo").SetSelectedIndex(1);
-            page.DialogResult = System.Windows.Forms.DialogResult.OK;
+            page.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         };
         var old = SceneState.GetSettings();
         old.GridSnap = !defaults.GridSnap;
