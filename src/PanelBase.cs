@@ -127,9 +127,10 @@ internal abstract class PanelBase : IDisposable
         aneu.Remove();
     }
 
+    /// <summary>Shows the window, as Show does (the splash screen, settings dialog and mask previews are shown by their callers with this).</summary>
     public virtual void Refresh()
     {
-        aneu.Refresh();
+        ShowDialog();
     }
 
     /// <summary>Shows the window (the machine list's callers show it with this; it then makes sure a machine is left).</summary>
