@@ -30,6 +30,11 @@ public sealed partial class BoundingBox2 : VisitorBase {
         min = a;
     }
 
+    /// <summary>Both corners after their labels, as BoundingBox writes itself (the selection log prints a part's bounds with it).</summary>
+    public override string ToString() {
+        return ResourceStrings.GetString(1582530066) + GetMin().ToString() + Environment.NewLine + ResourceStrings.GetString(1582530055) + GetMax().ToString();
+    }
+
     /// <summary>
     /// Strict on all six faces: points on the boundary are outside.
     /// </summary>
