@@ -1652,7 +1652,8 @@ internal sealed partial class Container
             return;
         }
         SiApp.SiSpwEvent spwEvent = new SiApp.SiSpwEvent();
-        if (SiApp.SiGetEvent(SiAppHost.ViewHandle, 1, eventData, spwEvent) != SiApp.SpwRetVal.SI_IS_EVENT)
+        // The view the start opened (AppStartup.InitializeNativeApp: SiAppBridge).
+        if (SiApp.SiGetEvent(SiAppBridge.viewHandle, 1, eventData, spwEvent) != SiApp.SpwRetVal.SI_IS_EVENT)
         {
             return;
         }

@@ -177,4 +177,25 @@ public class MiscJobTests
             for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, kept[i]);
         }
     });
+
+    [Fact]
+    public void TheHostIsSentTheCurrentPrintProfilesIdAndName()
+    {
+        var profile = AppSettings.GetPrintProfile();
+        var resin = new FCore.pelleria.PrintProfile { PName = "resin" };
+        var sent = new List<string>();
+        Action<string> host = sent.Add;
+        AppSettings.SetPrintProfile(resin);
+        AppHost.HostMessageSent += host;
+        try
+        {
+            Assert.Contains(ResourceStrings.GetString(1582528115) + "Success", RunFromConsole(new SendPlayerInfoCommand()));
+            Assert.Equal(new[] { resin.PId + ResourceStrings.GetString(1582503020) + "resin" }, sent);
+        }
+        finally
+        {
+            AppHost.HostMessageSent -= host;
+            AppSettings.SetPrintProfile(profile);
+        }
+    }
 }
