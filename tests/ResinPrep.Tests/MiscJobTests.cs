@@ -198,4 +198,19 @@ public class MiscJobTests
             AppSettings.SetPrintProfile(profile);
         }
     }
+
+    [Fact]
+    public void WithNoPartsTheSelectionLogRefusesAndTheReportPrintsNoLine()
+    {
+        var parts = SceneState.stlObjects.ToList();
+        SceneState.stlObjects.Clear();
+        try
+        {
+            var log = new SelectionLogCommand();
+            Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + log.Name() + ResourceStrings.GetString(1582527902),
+                string.Format(EncodedStringTable.LookupString(-2032523632), Guid.Empty), ResourceStrings.GetString(1582528115) + "InvalidArguments" }, RunFromConsole(log));
+            Assert.Equal(2, RunFromConsole(new ReportCommand()).Length);
+        }
+        finally { SceneState.stlObjects.AddRange(parts); }
+    }
 }
