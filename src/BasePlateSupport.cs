@@ -26,4 +26,17 @@ internal sealed class BasePlateSupport : SupportOptionsBase
     {
         return LocalizedStrings.qyt();
     }
+
+    /// <summary>
+    /// Lays a base plate with the support profile's settings under every part being edited (the
+    /// support generator's base plate step), all as one undo step.
+    /// </summary>
+    protected override void OnChanged(System.EventArgs e)
+    {
+        base.OnChanged(e);
+        var steps = new CompositeGroup();
+        foreach (FCore.objects.ObjectGroup part in SceneState.GetSelectionForEdit())
+            steps.AddChild(new ObjectTracker(part, new ccb(LocalizedStrings.rea(), part, SceneState.GetSupportProfile().SupportBasePlateSetting)));
+        SceneState.undoHistory.Execute(steps, false);
+    }
 }

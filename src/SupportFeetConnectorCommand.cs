@@ -40,4 +40,17 @@ internal sealed class SupportFeetConnectorCommand : SupportOptionsBase
         return LocalizedStrings.LocalizedText2032484382();
     }
     #endregion
+
+    /// <summary>
+    /// Joins the support feet of every part being edited with a connector built from the support
+    /// profile's settings (the support generator's feet connector step), all as one undo step.
+    /// </summary>
+    protected override void OnChanged(System.EventArgs e)
+    {
+        base.OnChanged(e);
+        var steps = new CompositeGroup();
+        foreach (FCore.objects.ObjectGroup part in SceneState.GetSelectionForEdit())
+            steps.AddChild(new ObjectTracker(part, new SupportFeetConnector(part, SceneState.GetSupportProfile().SupportFeetConnectorSettings)));
+        SceneState.undoHistory.Execute(steps, false);
+    }
 }
