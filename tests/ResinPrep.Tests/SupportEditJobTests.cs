@@ -8,6 +8,7 @@ public class SupportEditJobTests : System.IDisposable
 {
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
     private readonly Machine sceneMachine = SceneState.GetMachine();
+    private readonly PrintProfile sceneProfile = SceneState.GetPrintProfile();
     private readonly ProfileRegistry sceneUndo = SceneState.undoHistory;
     private readonly GlApi gl = AppStartup.GetThemeManager();
     /// <summary>A machine with the program's default support profile, selected in the scene layer.</summary>
@@ -24,6 +25,8 @@ public class SupportEditJobTests : System.IDisposable
         if (AppStartup.GetDeviceMonitor() == null)
             AppStartup.SetDeviceMonitor(new ItemPairCollector());
         SceneState.SetMachine(machine);
+        SceneState.SetPrintProfile(machine.printprofiles[0]);
+        SceneState.RefreshSlicing();
         SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
         SceneState.undoHistory = new ProfileRegistry();
     }
@@ -32,6 +35,7 @@ public class SupportEditJobTests : System.IDisposable
     {
         SceneState.stlObjects.Clear();
         SceneState.SetMachine(sceneMachine);
+        SceneState.SetPrintProfile(sceneProfile);
         SceneState.undoHistory = sceneUndo;
         AppStartup.SetThemeManager(gl);
     }
@@ -59,7 +63,6 @@ public class SupportEditJobTests : System.IDisposable
     {
         ObjectGroup part = Part(new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 15f });
         new BasePlateSupport().RaiseChanged();
-        System.Console.WriteLine(string.Join(",", part.GetChildren().Select(c => c.GetType().Name)));
         var plate = Assert.IsType<SupportRaft>(Assert.Single(part.GetChildren()));
         FSupportBasePlateSetting s = machine.supportprofiles[0].SupportBasePlateSetting;
         float grow = s.Offset + s.ExtraOffset;
@@ -69,20 +72,26 @@ public class SupportEditJobTests : System.IDisposable
     }
 
     [Fact]
-    public void FeetConnectorCommandJoinsTheFeetOfThePartsSupportsAsOneUndoStep()
+    public void FeetConnectorCommandJoinsTheFeetOfThePartsGeneratedSupportsAsOneUndoStep()
     {
         ObjectGroup part = Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
-        foreach (var (x, y) in new[] { (2f, 2f), (8f, 2f), (5f, 8f) })
-            new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(x, y, 10f), Down, null, 0, default));
+        SupportProfile profile = machine.supportprofiles[0];
+        profile.PointSampling = PointSampling.Grid;
+        SceneState.GetSlicer().CreateZLayers(new System.Collections.Generic.List<ObjectGroup> { part }, SceneState.GetPrintProfile());
+        new SupportGenerator(null, null, new System.Collections.Generic.List<ObjectGroup> { part }, profile).StartImmediate(true, true, true);
+        SupportLattice lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        // The underside's 5 x 5 grid (odd coordinates 1..9) stands on 25 feet.
+        Assert.Equal(25, lattice.GetNodes().Count(n => n.Orientation == AxisMode.Base));
         int steps = SceneState.undoHistory.GetCount();
         new SupportFeetConnectorCommand().RaiseChanged();
-        System.Console.WriteLine(string.Join(",", part.GetChildren().Select(c => c.GetType().Name)));
+
         var connector = Assert.IsType<SupportFeetConnector>(part.GetChildren().Last());
         Assert.Equal(2, part.GetChildren().Count);
-        MeshModel mesh = Assert.Single(connector.GetMeshes());
-        System.Console.WriteLine(string.Join(",", Bounds(mesh)));
+        FSupportFeetConnectorSettings s = profile.SupportFeetConnectorSettings;
+        // Strips Width wide between the feet, Height tall on the plate.
+        Assert.Equal(new[] { 1f - s.Width / 2, 1f - s.Width / 2, 0f, 9f + s.Width / 2, 9f + s.Width / 2, s.Height }, Bounds(Assert.Single(connector.GetMeshes())));
         Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
         new UndoCommand().Run(new string[0]);
-        Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        Assert.Same(lattice, Assert.Single(part.GetChildren()));
     }
 }
