@@ -13,7 +13,7 @@ internal static partial class AppHost
     public static dynamic CommandEngine => GetService(nameof(CommandEngine));
     public static dynamic Configuration => GetService(nameof(Configuration));
     public static dynamic ConnectedSelectButton => GetService(nameof(ConnectedSelectButton));
-    public static dynamic ControlFactory => Controls2();
+    public static dynamic ControlFactory => ajpg;
     public static dynamic Controls => Controls2();
     public static dynamic Current() => GetService(nameof(Current));
     public static dynamic DeviceConnector => GetService(nameof(DeviceConnector));
@@ -97,7 +97,7 @@ internal static partial class AppHost
     public static dynamic PropertySources => Controls2();
     public static dynamic RegionSelectButton => GetService(nameof(RegionSelectButton));
     public static dynamic Renderer => GetService(nameof(Renderer));
-    public static dynamic Root => GetService(nameof(Root));
+    public static dynamic Root => ajpf;
     public static dynamic Scene => GetService(nameof(Scene));
     public static dynamic SceneRoot => ajpf;
     public static dynamic SceneTree => GetService(nameof(SceneTree));

@@ -55,6 +55,21 @@ internal sealed partial class Container
 
     public void DrawLine(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
 
+    /// <summary>The view's picks and previews under the names the support array panel uses (AppHost.Viewport().Preview).</summary>
+    public Container Preview => this;
+
+    public ItemModelCollection PickedPoints => ReferenceGrid;
+
+    public void ClearPickedPoints() => RegisterSelectionTypes();
+
+    public void ClearMarkers() => RegisterLabelTypes();
+
+    public void ClearOverlay(bool includeExtraOverlay) => ClearAnnotations(includeExtraOverlay);
+
+    public void DrawPoint(Vector3 point) => AddNodePoint(point, 0f);
+
+    public void DrawMesh(Mesh mesh, Matrix4? transform, SKColor? color, float width) => AddAnnotation(mesh, transform, color, width);
+
     public void DrawHelperLine(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
 
     public void ShowHint(string text) => ShowMessage(text);

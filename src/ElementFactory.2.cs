@@ -246,6 +246,19 @@ public sealed class ToolkitElementFactory : ToolkitFactory
         return result;
     }
 
+    // The names the support array panel creates its controls by (AppHost.ControlFactory).
+    public INamedItem CreateLabel(string caption, List<IPropertyBag> children) => CreateContainer(caption, children);
+
+    public IDisplaySettings CreateSeparator(List<IPropertyBag> children) => CreateSelectableItem(children);
+
+    public IToggleItem CreateTextBox(string caption, string value) => CreateKeyValue(caption, value);
+
+    public IFloatItem CreateDouble(string caption, float value, float minimum, float maximum, float step, string unit) => CreateUnitInput(caption, value, minimum, maximum, step, unit);
+
+    public IImageToggle CreateCheckBox(string caption, string text, bool isChecked) => CreateTextItem(caption, text, isChecked);
+
+    public IScalableItem CreateInteger(string caption, int value, int minimum, int maximum, int step, string unit) => CreateNumericUpDown(caption, value, minimum, maximum, step, unit);
+
     public IHeadedItem CreateCodeBox(string[] lines)
     {
         string[] array = lines;

@@ -54,12 +54,13 @@ internal sealed class ParameterBinding : BindingBase, IControlHandle
 
     public void Apply()
     {
-        AppHost.Instance().Session.Messages.Add(GetItem());
+        // The view's picked points, as its twin ContextPublisher reaches them.
+        AppHost.ajpy().pdd.aabw.alvv(GetItem());
     }
 
     public void Stop()
     {
-        AppHost.Instance().Session.Messages.Remove(GetItem());
+        AppHost.ajpy().pdd.aabw.alvw(GetItem());
         // The item is removed from the session messages before the ContextEvent goes out.
         EventBus.Instance().Register<ContextEvent>(new ContextEvent(GetItem()));
     }

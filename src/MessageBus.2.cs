@@ -40,6 +40,7 @@ sealed class ItemModelCollection
     // The names the view's callers use on its picked points (AppHost.ajpy().pdd.aabw).
     public List<ItemModel> alvs => models;
     public int alvt() => GetCount();
+    public int PointCount() => GetCount();
     public void alvv(ItemModel model) => Add(model);
     public void alvw(ItemModel model) => Remove(model);
 

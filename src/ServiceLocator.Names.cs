@@ -16,6 +16,8 @@ public sealed partial class ServiceLocator
 
 	public ISceneNode FindNode(string path, bool select) => OpenSceneFile(path, select);
 
+	public ISceneNode AddNode(string path, bool select) => OpenSceneFile(path, select);
+
 	public ItemEventArgs CreateEventArgs(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
 	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);

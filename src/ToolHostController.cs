@@ -758,6 +758,7 @@ internal sealed class ToolHostController
     /// <summary>ClearToolIfNotOfType and ActivateTool under the names the commands call the panel host's by (AppHost.GetPanelHost, Windows: the window registers the tool host for them).</summary>
     public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
     public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
+    public bool HasPanel<T>() => ClearToolIfNotOfType<T>();
     public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     // ActivateTool under the name the support tools call it by on AppHost.ajpy() (declared before ClearToolIfNotOfType, which is peh).

@@ -94,4 +94,34 @@ public class SupportEditJobTests : System.IDisposable
         new UndoCommand().Run(new string[0]);
         Assert.Same(lattice, Assert.Single(part.GetChildren()));
     }
+
+    [Fact]
+    public void SupportArrayPlacesSupportsAlongThePickedLineAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        object panels = AppHost.FindService("GetPanels");
+        try
+        {
+            RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+            CommandRegistry.SupportArray.Execute();
+            Assert.IsType<SketchTool>(AppSettings.ActiveMode);
+            var panel = Assert.IsType<SupportPlacementTool>(AppHost.GetToolHost().PeekActiveTool());
+            // Two clicks on the underside reach the panel as the view's pick does (DocumentLoadedArgs on the event bus).
+            foreach (float x in new[] { 1f, 9f })
+                EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 5f), Down, null, 0, default(Ray)));
+            Assert.Equal(2, view.aabw.GetCount());
+            CommandRegistry.Current.Confirm();
+
+            // Basic supports (the panel's first type) along the line (its first direction), spaced to fit the picks (fit to length: 8 - 0.001).
+            var supports = cube.GetChildren().Cast<SupportBasicObject>().ToList();
+            Assert.Equal(new[] { 1f, 8.999f }, supports.Select(b => (float)System.Math.Round(b.Nodes()[0].Position().X, 3)));
+            Assert.All(supports, b => Assert.Equal(5f + AppSettings.GetSupportProfile().SupportBasicSettings.TipContactDepth, b.Nodes()[0].Position().Z, 3));
+            Assert.All(supports, b => Assert.Equal(new[] { 5f, 5f }, b.Nodes().Select(n => n.Position().Y)));
+            // The picks are cleared with their undo steps: the supports are the one step left.
+            Assert.Equal(0, view.aabw.GetCount());
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+            AppSettings.UndoStack.Undo();
+            Assert.Empty(cube.GetChildren());
+        }
+        finally { AppHost.Register("GetPanels", panels); }
+    });
 }
