@@ -96,6 +96,19 @@ public class SupportEditJobTests : System.IDisposable
     }
 
     [Fact]
+    public void FeetConnectorOfARaisedPartWithoutSupportsJoinsTheCornersOfItsBox()
+    {
+        ObjectGroup part = Part(new[] { 0f, 0f, 10f }, new[] { 10f, 20f, 15f });
+        new SupportFeetConnectorCommand().RaiseChanged();
+
+        // No feet and no part within the connector's height of the plate: the four corners of the part's box stand in, linked
+        // along the box's three shortest sides (y = 0, x = 10, y = 20): strips a width wide whose ends reach a quarter width on.
+        float w = machine.supportprofiles[0].SupportFeetConnectorSettings.Width;
+        float[] box = Bounds(Assert.Single(Assert.IsType<SupportFeetConnector>(Assert.Single(part.GetChildren())).GetMeshes()));
+        Assert.Equal(new[] { -w / 4, -w / 2, 0f, 10f + w / 2, 20f + w / 2 }, box.Take(5));
+    }
+
+    [Fact]
     public void SupportArrayPlacesSupportsAlongThePickedLineAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
         object panels = AppHost.FindService("GetPanels");
