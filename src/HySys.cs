@@ -61,7 +61,7 @@ internal sealed class ParameterBinding : BindingBase, IControlHandle
     public void Stop()
     {
         AppHost.ajpy().pdd.aabw.alvw(GetItem());
-        // The item is removed from the session messages before the ContextEvent goes out.
+        // The item is removed from the picked points before the ContextEvent goes out.
         EventBus.Instance().Register<ContextEvent>(new ContextEvent(GetItem()));
     }
 

@@ -59,16 +59,17 @@ public class SupportEditJobTests : System.IDisposable
     private static float[] Bounds(MeshModel mesh) => new[] { mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
 
     [Fact]
-    public void BasePlateCommandLaysAPlateUnderTheSelectedPartAsOneUndoStep()
+    public void BasePlateCommandLaysAPlateUnderEachSelectedPartAsOneUndoStep()
     {
-        ObjectGroup part = Part(new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 15f });
+        ObjectGroup part = Part(new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 15f }), other = Part(new[] { 30f, 0f, 5f }, new[] { 40f, 10f, 15f });
         new BasePlateSupport().RaiseChanged();
-        var plate = Assert.IsType<SupportRaft>(Assert.Single(part.GetChildren()));
+
         FSupportBasePlateSetting s = machine.supportprofiles[0].SupportBasePlateSetting;
         float grow = s.Offset + s.ExtraOffset;
-        Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 20f + grow, s.Height }, Bounds(Assert.Single(plate.GetMeshes())));
+        Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 20f + grow, s.Height }, Bounds(Assert.Single(Assert.IsType<SupportRaft>(Assert.Single(part.GetChildren())).GetMeshes())));
+        Assert.Equal(new[] { 30f - grow, -grow, 0f, 40f + grow, 10f + grow, s.Height }, Bounds(Assert.Single(Assert.IsType<SupportRaft>(Assert.Single(other.GetChildren())).GetMeshes())));
         new UndoCommand().Run(new string[0]);
-        Assert.Empty(part.GetChildren());
+        Assert.Empty(part.GetChildren().Concat(other.GetChildren()));
     }
 
     [Fact]
