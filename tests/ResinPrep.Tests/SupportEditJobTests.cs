@@ -10,7 +10,6 @@ public class SupportEditJobTests : System.IDisposable
     private readonly Machine sceneMachine = SceneState.GetMachine();
     private readonly PrintProfile sceneProfile = SceneState.GetPrintProfile();
     private readonly ProfileRegistry sceneUndo = SceneState.undoHistory;
-    private readonly GlApi gl = AppStartup.GetThemeManager();
     /// <summary>A machine with the program's default support profile, selected in the scene layer.</summary>
     private readonly Machine machine = new Machine(MachineType.DLP, "m");
 
@@ -37,7 +36,6 @@ public class SupportEditJobTests : System.IDisposable
         SceneState.SetMachine(sceneMachine);
         SceneState.SetPrintProfile(sceneProfile);
         SceneState.undoHistory = sceneUndo;
-        AppStartup.SetThemeManager(gl);
     }
 
     /// <summary>A selected box part in the scene.</summary>
@@ -118,7 +116,7 @@ public class SupportEditJobTests : System.IDisposable
             RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
             CommandRegistry.SupportArray.Execute();
             Assert.IsType<SketchTool>(AppSettings.ActiveMode);
-            var panel = Assert.IsType<SupportPlacementTool>(AppHost.GetToolHost().PeekActiveTool());
+            Assert.IsType<SupportPlacementTool>(AppHost.GetToolHost().PeekActiveTool());
             // Two clicks on the underside reach the panel as the view's pick does (DocumentLoadedArgs on the event bus).
             foreach (float x in new[] { 1f, 9f })
                 EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 5f), Down, null, 0, default(Ray)));
