@@ -47,8 +47,11 @@ internal static class ManualSupportTools
     /// Gives a new sprue or support object its part, settings and name before its geometry is
     /// built, and returns it.
     /// </summary>
-    public static T Prepare<T>(T item, ObjectGroup part, FAttachedObjectSettings settings, string name) where T : AttachedObjectGroup
+    public static T Prepare<T>(T item, ObjectGroup part, FAttachedObjectSettings settings, string name) where T : AttachedLineObject
     {
+        // The empty constructor (the file reader's) leaves the node and link lists unset.
+        item.SetSegments(new List<SupportNode>());
+        item.SetJoints(new List<NodeLine2>());
         item.SetOwner(part);
         item.SetSettings(settings);
         item.Name = name;

@@ -2656,7 +2656,8 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
                             }
                         }
                     }
-                    if (found != -1) {
+                    // A zero-length edge (a corner given twice, as a profile point on a sweep's axis) has no neighbour.
+                    if (found != -1 && start != end) {
                         Triangles[i].Neighbors[j] = found;
                         int edge = Triangles[found].GetEdgeIndex(start, end);
                         Triangles[found].Neighbors[edge] = i;

@@ -174,7 +174,7 @@ public sealed class SupportNode : ISerializableSettings
         // The height starts as radius; TerrainDeepen replaces it with size below.
         SetHeight(radius);
         SetKind(type);
-        if (type == EndKind.Cone || type == EndKind.Prism || type == EndKind.Cylinder)
+        if (type != EndKind.Crack && type != EndKind.TerrainDeepen && type != EndKind.Hollow)
         {
             if (nodeType == Anchor.Common)
             {
