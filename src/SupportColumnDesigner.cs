@@ -564,7 +564,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		SupportBatch batch = new SupportBatch();
 		batch.agyh(new ParameterBinding(picked));
 		Func<ItemModel, bool> hasSelectionId = m => GeometryExtensions.ToStringOrEmpty(m.omc()).Equals(selectionId);
-		if (AppHost.ajpy().pdd.aabw.alvs.Count(hasSelectionId) == 2)
+		if (((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Count(hasSelectionId) == 2)
 		{
 			ItemModel first = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).First();
 			ItemModel last = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).Last();

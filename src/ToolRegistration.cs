@@ -28,7 +28,7 @@ internal sealed class ToolRegistration : CommandBase
 		// SupportColumnDesigner passes. Otherwise loading adds nothing beyond the base.
 		if (AppHost.ajpy().peh<SupportColumnDesigner>())
 		{
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758));
+			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758), true);
 			SupportColumnDesigner designer = new SupportColumnDesigner(node);
 			pht(designer, node);
 		}

@@ -46,7 +46,7 @@ public class SprueJobTests
     private static void Pick(ObjectGroup part, float x, float y) =>
         SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, new Vector3(x, y, 5f), Down)), false);
 
-    private static string At(EndKind kind, float x, float y, float z) => kind + " " + string.Join(",", new[] { x, y, z }.Select(v => Math.Round(v, 3)));
+    private static string At(object kind, float x, float y, float z) => kind + " " + string.Join(",", new[] { x, y, z }.Select(v => Math.Round(v, 3)));
 
     /// <summary>Asserts the one sprue the tool added to the part (its links and its nodes, any order); undo takes it off again.</summary>
     private static void AssertAdded<T>(ObjectGroup part, int links, params string[] nodes) where T : AttachedLineObject
@@ -117,5 +117,28 @@ public class SprueJobTests
         FSprueMultiSettings s = SceneState.GetSettings().SprueMultiSettings;
         AssertAdded<MultiSprueSupport>(part, 3, At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 5f, 5f, 5f - s.DistanceJunction),
             At(EndKind.End, 5f, 5f, 5f - s.DistanceJunction - s.Length));
+    });
+
+    [Fact]
+    public void SprueRingModeShowsItsSettingsAndItsApplyRingsThePicksAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        var command = new SprueRingTool();
+        command.Execute();
+        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
+        Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+        // Two points picked on the underside, as the view keeps its picks.
+        foreach (float x in new[] { 3f, 7f })
+            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), Down));
+        CommandRegistry.Current.Confirm();
+        var ring = Assert.IsType<SprueRing>(Assert.Single(cube.GetChildren()));
+        float radius = AppSettings.GetSettings().SprueRingSettings.RingOuterDiameter / 2f;
+        // Each pick's contact, and its end on the ring round their middle (5, 5, 5) towards it.
+        Assert.Equal(new[] { At(SegmentKind.Contact, 3f, 5f, 5f), At(SegmentKind.Contact, 7f, 5f, 5f), At(SegmentKind.End, 5f - radius, 5f, 5f), At(SegmentKind.End, 5f + radius, 5f, 5f) }.OrderBy(t => t),
+            ring.Nodes().Select(n => At(n.GetKind(), n.Position().X, n.Position().Y, n.Position().Z)).OrderBy(t => t));
+        Assert.Equal(3, ring.Segments().Count);
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.False(command.IsVisible());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
     });
 }
