@@ -44,8 +44,8 @@ internal static class ManualSupportTools
     }
 
     /// <summary>
-    /// Gives a new sprue or support object its part, settings and name before its geometry is
-    /// built, and returns it.
+    /// Gives a new sprue or support object its part, its own copy of the settings (as the single
+    /// sprue's and the twin tools' objects keep) and name before its geometry is built, and returns it.
     /// </summary>
     public static T Prepare<T>(T item, ObjectGroup part, FAttachedObjectSettings settings, string name) where T : AttachedLineObject
     {
@@ -53,7 +53,7 @@ internal static class ManualSupportTools
         item.SetSegments(new List<SupportNode>());
         item.SetJoints(new List<NodeLine2>());
         item.SetOwner(part);
-        item.SetSettings(settings);
+        item.SetSettings(settings.CreateInstance());
         item.Name = name;
         return item;
     }

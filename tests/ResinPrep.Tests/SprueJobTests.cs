@@ -74,6 +74,7 @@ public class SprueJobTests
         new SprueBarCommand().PlaceSprueBar();
         FSprueBarSettings s = SceneState.GetSettings().SprueBarSettings;
         float z = 5f - s.DistanceJunction;
+        Assert.NotSame(s, ((SprueBarBuilder)Assert.Single(part.GetChildren())).GetSettings());
         AssertAdded<SprueBarBuilder>(part, 4, At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z), At(EndKind.End, 2f - s.Length, 5f, z));
     });
 
