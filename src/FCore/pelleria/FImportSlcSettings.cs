@@ -33,7 +33,9 @@ public sealed class FImportSlcSettings : FSubSettings
 
 	private bool _useMultiThreading = true;
 
+	// Each setting carries both attribute families: the import prompt (SettingsEditor) reads the first, the configuration dialog's import page (StyleGroup) the second.
 	[ChoiceAttribute2("ImportSLC", "ConvertToMesh", null, SettingOwner.Application, SettingSection.Slc)]
+	[LabeledItem("ImportSLC", "ConvertToMesh", null, SettingPage.OptionsImport, SettingKey.Slc)]
 	public bool ImportSLC
 	{
 		get
@@ -47,6 +49,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	}
 
 	[Range("XYResolution", null, SettingOwner.Application, SettingSection.Slc, 3, 0.009999999776482582, 10d, 0.009999999776482582, "mm", Visible = true)]
+	[ScaledMeasure("XYResolution", null, SettingPage.OptionsImport, SettingKey.Slc, 3, 0.009999999776482582, 10d, 0.009999999776482582, "mm")]
 	public float XYResolution
 	{
 		get
@@ -64,6 +67,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	/// sets it.
 	/// </summary>
 	[CheckOption("SplitSlcIntoSeperateParts", "SplitSlcIntoSeperatePartsDesc", SettingOwner.Application, SettingSection.Slc, false, Visible = false)]
+	[ExtraFlagItem("SplitSlcIntoSeperateParts", "SplitSlcIntoSeperatePartsDesc", SettingPage.OptionsImport, SettingKey.Slc, true)]
 	public bool SplitIntoSeperateParts
 	{
 		get
@@ -77,6 +81,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	}
 
 	[CheckOption("KeepSLCFile", null, SettingOwner.Application, SettingSection.Slc, false, Visible = true)]
+	[ExtraFlagItem("KeepSLCFile", null, SettingPage.OptionsImport, SettingKey.Slc, false)]
 	public bool KeepSLCFile
 	{
 		get
@@ -90,6 +95,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	}
 
 	[CheckOption("ReduceMesh", null, SettingOwner.Application, SettingSection.Slc, false, Visible = true)]
+	[ExtraFlagItem("ReduceMesh", null, SettingPage.OptionsImport, SettingKey.Slc, false)]
 	public bool ReduceMesh
 	{
 		get
@@ -103,6 +109,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	}
 
 	[Range("Percentage", null, SettingOwner.Application, SettingSection.Slc, 0, 10d, 99d, 1d, "%", Visible = true)]
+	[ScaledMeasure("Percentage", null, SettingPage.OptionsImport, SettingKey.Slc, 0, 10d, 99d, 1d, "%")]
 	public float ReduceMeshPct
 	{
 		get
@@ -116,6 +123,7 @@ public sealed class FImportSlcSettings : FSubSettings
 	}
 
 	[CheckOption("UseMultiThreadingForCalculation", null, SettingOwner.Application, SettingSection.Slc, false, Visible = true)]
+	[ExtraFlagItem("UseMultiThreadingForCalculation", null, SettingPage.OptionsImport, SettingKey.Slc, false)]
 	public bool UseMultiThreading
 	{
 		get

@@ -17,7 +17,9 @@ public sealed class FImportSupportSettings : FSubSettings
 	/// </summary>
 	private string _supportFilesSuffix = ResourceStrings.GetString(1582481898);
 
+	// Each setting carries both attribute families: the import prompt (SettingsEditor) reads the first, the configuration dialog's import page (StyleGroup) the second.
 	[Range("Thickness", "AddThickness", SettingOwner.Application, SettingSection.MaterialiseMagicsThinSupports, 2, 0d, 10d, 0.10000000149011612, "mm")]
+	[ScaledMeasure("Thickness", "AddThickness", SettingPage.OptionsImport, SettingKey.MaterialiseMagicsThinSupports, 2, 0d, 10d, 0.10000000149011612, "mm")]
 	public float SupportFilesThickness
 	{
 		get
@@ -31,6 +33,7 @@ public sealed class FImportSupportSettings : FSubSettings
 	}
 
 	[Text("SupportFileNameDistinction", null, SettingOwner.Application, SettingSection.MaterialiseMagicsThinSupports, ".stl", false)]
+	[CommentedItem("SupportFileNameDistinction", null, SettingPage.OptionsImport, SettingKey.MaterialiseMagicsThinSupports, ".stl", false)]
 	public string SupportFilesSuffix
 	{
 		get

@@ -27,7 +27,9 @@ public sealed class FImportSvgSettings : FSubSettings
 
 	private bool _useMultiThreading = true;
 
+	// Each setting carries both attribute families: the import prompt (SettingsEditor) reads the first, the configuration dialog's import page (StyleGroup) the second.
 	[ChoiceAttribute2("ImportSVG", "ConvertToMesh", null, SettingOwner.Application, SettingSection.Svg)]
+	[LabeledItem("ImportSVG", "ConvertToMesh", null, SettingPage.OptionsImport, SettingKey.Svg)]
 	public bool ImportSvg
 	{
 		get
@@ -41,6 +43,7 @@ public sealed class FImportSvgSettings : FSubSettings
 	}
 
 	[Range("XYResolution", null, SettingOwner.Application, SettingSection.Svg, 3, 0.009999999776482582, 10d, 0.009999999776482582, "mm", Visible = true)]
+	[ScaledMeasure("XYResolution", null, SettingPage.OptionsImport, SettingKey.Svg, 3, 0.009999999776482582, 10d, 0.009999999776482582, "mm")]
 	public float XYResolution
 	{
 		get
@@ -54,6 +57,7 @@ public sealed class FImportSvgSettings : FSubSettings
 	}
 
 	[CheckOption("KeepSVGFile", null, SettingOwner.Application, SettingSection.Svg, false, Visible = true)]
+	[ExtraFlagItem("KeepSVGFile", null, SettingPage.OptionsImport, SettingKey.Svg, false)]
 	public bool KeepSvgFile
 	{
 		get
@@ -67,6 +71,7 @@ public sealed class FImportSvgSettings : FSubSettings
 	}
 
 	[CheckOption("ReduceMesh", null, SettingOwner.Application, SettingSection.Svg, false, Visible = true)]
+	[ExtraFlagItem("ReduceMesh", null, SettingPage.OptionsImport, SettingKey.Svg, false)]
 	public bool ReduceMesh
 	{
 		get
@@ -80,6 +85,7 @@ public sealed class FImportSvgSettings : FSubSettings
 	}
 
 	[Range("Percentage", null, SettingOwner.Application, SettingSection.Svg, 0, 10d, 99d, 1d, "%", Visible = true)]
+	[ScaledMeasure("Percentage", null, SettingPage.OptionsImport, SettingKey.Svg, 0, 10d, 99d, 1d, "%")]
 	public float ReduceMeshPct
 	{
 		get
@@ -93,6 +99,7 @@ public sealed class FImportSvgSettings : FSubSettings
 	}
 
 	[CheckOption("UseMultiThreadingForCalculation", null, SettingOwner.Application, SettingSection.Svg, false, Visible = true)]
+	[ExtraFlagItem("UseMultiThreadingForCalculation", null, SettingPage.OptionsImport, SettingKey.Svg, false)]
 	public bool UseMultiThreading
 	{
 		get
