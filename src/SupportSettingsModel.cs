@@ -60,6 +60,56 @@ internal sealed class SupportSettingsModel : IDisposable
     private IFloatSettings segmentsYInput;
 
     /// <summary>
+    /// Makes the groups and inputs BuildParameterTree lays out, each named after the SupportProfile value ApplyProfile and
+    /// ReadProfile copy through it; ranges start at 0 so no stored value is clamped on its way through the panel.
+    /// </summary>
+    public SupportSettingsModel()
+    {
+        ControlFactory f = AppStartup.Controls;
+        CheckBoxInput Toggle(string name) => f.CreateCheckBox(name, name, false);
+        IFloatSettings Amount(string name, float maximum, string unit = "mm", float step = 0.1f) => f.CreateFloatInput(name, 0f, 0f, maximum, step, unit);
+        RootGroup = f.CreateRuleSet(null);
+        (criticalGroup, creaseGroup, nonCriticalGroup, zMinimaGroup, internalGroup, structureGroup) = (f.CreateRuleSet(null), f.CreateRuleSet(null), f.CreateRuleSet(null), f.CreateRuleSet(null), f.CreateRuleSet(null), f.CreateRuleSet(null));
+        sectionStore = f.CreateDocumentStore();
+        densityInput = f.CreatePercentSlider(nameof(SupportProfile.Density), 100, 1, 200, 1, "%");
+        structureTypeSelector = f.CreateEnumSelector<SupportStructureType>(nameof(SupportProfile.SupportStructureType), string.Empty);
+        footTypeSelector = f.CreateEnumSelector<SupportFootType>(nameof(SupportProfile.SupportFootType), string.Empty);
+        criticalSurfaceToggle = Toggle(nameof(SupportProfile.CriticalSurface));
+        criticalDensityInput = Amount(nameof(SupportProfile.CriticalSurfaceDensity), 100f);
+        criticalAngleInput = f.CreatePercentSlider(nameof(SupportProfile.CriticalAngle), 30, 0, 90, 1, "°");
+        criticalSamplingSelector = f.CreateEnumSelector<PointSampling>(nameof(SupportProfile.PointSampling), string.Empty);
+        ignoreSmallSurfacesToggle = Toggle(nameof(SupportProfile.IgnoreSmallSurfaces));
+        ignoreSmallSurfacesAmountInput = Amount(nameof(SupportProfile.IgnoreSmallSurfacesAmount), 1000f, "mm²");
+        criticalSampleBorderToggle = Toggle(nameof(SupportProfile.CriticalSurfaceSampleBorder));
+        criticalOffsetInput = Amount(nameof(SupportProfile.CriticalSurfaceOffset), 100f);
+        nonCriticalSurfaceToggle = Toggle(nameof(SupportProfile.NonCriticalSurface));
+        nonCriticalDensityInput = Amount(nameof(SupportProfile.NonCriticalSurfaceDensity), 100f);
+        nonCriticalAngleInput = f.CreatePercentSlider(nameof(SupportProfile.NonCriticalAngle), 60, 0, 90, 1, "°");
+        nonCriticalSamplingSelector = f.CreateEnumSelector<PointSampling>(nameof(SupportProfile.NonCriticalSurfacePointSampling), string.Empty);
+        nonCriticalIgnoreSmallToggle = Toggle(nameof(SupportProfile.NonCriticalSurfaceIgnoreSmall));
+        nonCriticalMinSizeInput = Amount(nameof(SupportProfile.NonCriticalSurfaceMinSize), 1000f, "mm²");
+        nonCriticalSampleBorderToggle = Toggle(nameof(SupportProfile.NonCriticalSurfaceSampleBorder));
+        nonCriticalOffsetInput = Amount(nameof(SupportProfile.NonCriticalSurfaceOffset), 100f);
+        creaseToggle = Toggle(nameof(SupportProfile.Crease));
+        creaseDensityInput = Amount(nameof(SupportProfile.CreaseDensity), 100f);
+        creaseOffsetToggle = Toggle(nameof(SupportProfile.CreaseOffset));
+        creaseOffsetAmountInput = Amount(nameof(SupportProfile.CreaseOffsetAmount), 100f);
+        ignoreSmallCreasesToggle = Toggle(nameof(SupportProfile.IgnoreSmallCreases));
+        ignoreSmallCreasesAmountInput = Amount(nameof(SupportProfile.IgnoreSmallCreasesAmount), 1000f);
+        zMinimaToggle = Toggle(nameof(SupportProfile.ZMinima));
+        tipMultiplierInput = Amount(nameof(SupportProfile.ZMinimaTipMultiplier), 10f, "x");
+        internalSupportsToggle = Toggle(nameof(SupportProfile.InternalSupports));
+        feetCountInput = f.CreateIntSlider(nameof(SupportProfile.InternalSupportFeetCount), 0, 0, 100, 1, "-");
+        lowerBorderPropsInput = Amount(nameof(SupportProfile.InternalSupportsLowerBorder), 1000f);
+        lowerBorderToggle = Toggle(nameof(SupportProfile.InternalSupportsLowerBorderProps));
+        placeAboveBaseToggle = Toggle(nameof(SupportProfile.PlaceAboveBase));
+        placeAboveBaseAmountInput = Amount(nameof(SupportProfile.PlaceAboveBaseAmount), 1000f);
+        structureSegmentsToggle = Toggle(nameof(SupportProfile.StructureSegments));
+        segmentsXInput = Amount(nameof(SupportProfile.StructureSegmentsX), 100f, "-", 1f);
+        segmentsYInput = Amount(nameof(SupportProfile.StructureSegmentsY), 100f, "-", 1f);
+    }
+
+    /// <summary>
     /// Each group is filled before it is registered with sectionStore. The store is appended to
     /// RootGroup only after all six sections are registered, so it becomes the last entry of the
     /// root.

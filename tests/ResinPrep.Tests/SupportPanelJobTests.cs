@@ -47,14 +47,40 @@ public class SupportPanelJobTests
     });
 
     [Fact]
-    public void ProbeText() => SceneJobTests.InShownWindow(view =>
+    public void AutomaticSupportPanelShowsItsSettingsAndHandsAChangedValueToTheProfileItsRunUses() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        new AddTextCommand().RaiseChanged();
-    });
-
-    [Fact]
-    public void ProbeSupport() => WindowJobTests.WithMainWindow(window =>
-    {
-        new SupportCommand().RaiseChanged();
+        var (controller, machine, print) = (AppStartup.GetAppController(), SceneState.GetMachine(), SceneState.GetPrintProfile());
+        // Unlicensed: the power-lattice structure is offered but disabled (BuildParameterTree).
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        var own = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        SceneState.SetMachine(own);
+        SceneState.SetPrintProfile(own.printprofiles[0]);
+        SceneState.SelectSupportProfile(own.supportprofiles[0].SId);
+        try
+        {
+            new SupportCommand().RaiseChanged();
+            var panel = Assert.IsType<SupportController>(window.maf());
+            var model = (SupportSettingsModel)typeof(SupportController).GetField("settingsModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+            var inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)model.RootGroup).Where(c => typeof(FCore.pelleria.SupportProfile).GetProperty(c.Name) != null).ToList();
+            // One input per profile value the model copies (ApplyProfile/ReadProfile).
+            Assert.Equal(36, inputs.Select(c => c.Name).Distinct().Count());
+            ((NumericInputControl)inputs.Single(c => c.Name == "CriticalSurfaceDensity")).SetWidth(3.5f);
+            ((CheckBoxItem)inputs.Single(c => c.Name == "ZMinima")).Checked = false;
+            // The run's hand-over (Generate reads the panel back into the profile copy it gives SupportGenerator); the
+            // generator is not started here: on this cube the scene layer's SupportGenerator does not end within seconds.
+            FCore.pelleria.SupportProfile copy = own.supportprofiles[0].Duplicate(own.Id, false, string.Empty);
+            panel.SaveProfile(copy);
+            // The changed values, and one the panel loaded from the selected profile (0 in a fresh input).
+            Assert.Equal(new[] { 3.5f, 0.5f }, new[] { copy.CriticalSurfaceDensity, copy.CreaseOffsetAmount });
+            Assert.False(copy.ZMinima);
+            Assert.Equal(2f, own.supportprofiles[0].CriticalSurfaceDensity);
+            window.maj();
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(print);
+            AppStartup.SetAppController(controller);
+        }
     });
 }
