@@ -30,12 +30,12 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 			else if (currentModel != args.Model)
 			{
 				currentModel = args.Model;
-				AppHost.Current().Viewport.ClearPreviews();
+				AppHost.ajpy().pdd.aagc();
 			}
 
 			if (useModelNameItem.IsChecked() && textItem.Heading() != currentModel.Name) textItem.SetHeading(currentModel.Name.Replace(".fstl", string.Empty));
 
-			var selected = AppHost.Current().Viewport.Selection.Items;
+			var selected = AppHost.ajpy().pdd.Selection.Items;
 			var batch = new SupportBatch();
 			if (selected.Count == 2)
 			{
@@ -77,7 +77,7 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 	private void ApplyText(bool autoPlace)
 	{
 		if (!AppSettings.HasCustomTool()) return;
-		if (!autoPlace && AppHost.Current().Viewport.Selection.Items.Count != 2) return;
+		if (!autoPlace && AppHost.ajpy().pdd.Selection.Items.Count != 2) return;
 		if (textItem.Heading().Length == 0) return;
 		if (currentModel == null) return;
 
@@ -88,7 +88,7 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 			CommandRegistry.TextTool.Execute(options);
 		}
 
-		AppHost.Current().Viewport.ClearPreviews();
+		AppHost.ajpy().pdd.aagc();
 		UpdatePreview();
 	}
 
@@ -102,7 +102,7 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 	{
 		if (currentModel == null) return null;
 		if (textItem.Heading().Length == 0) return null;
-		if (!autoPlace && AppHost.Current().Viewport.Selection.Items.Count != 2) return null;
+		if (!autoPlace && AppHost.ajpy().pdd.Selection.Items.Count != 2) return null;
 
 		var point1 = Vector3.Zero2;
 		var point2 = Vector3.Zero2;
@@ -110,8 +110,8 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 		var normal2 = Vector3.Zero2;
 		if (!autoPlace)
 		{
-			var first = AppHost.Current().Viewport.Selection.Items[0];
-			var second = AppHost.Current().Viewport.Selection.Items[1];
+			var first = AppHost.ajpy().pdd.Selection.Items[0];
+			var second = AppHost.ajpy().pdd.Selection.Items[1];
 			point1 = first.StartKind;
 			point2 = second.StartKind;
 			normal1 = first.EndKind;
@@ -140,14 +140,14 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 	{
 		if (!AppSettings.HasCustomTool()) return;
 		isUpdating = true;
-		AppHost.Current().Viewport.ResetOverlay(true);
+		AppHost.ajpy().pdd.aagf(true);
 		ChecksStatusBinder.SetEnabled(false);
 
 		var options = BuildOptions(false);
 		if (options != null)
 		{
 			var mesh = CommandRegistry.TextTool.BuildPreview(options);
-			AppHost.Current().Viewport.ShowPreviewMesh(mesh, null, SKColors.LightGray, 1f);
+			AppHost.ajpy().pdd.aafr(mesh, null, SKColors.LightGray, 1f);
 			ChecksStatusBinder.SetEnabled(true);
 		}
 		applyButton.SetEnabled(currentModel != null);
@@ -165,8 +165,8 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 	public override void Dispose()
 	{
 		base.Dispose();
-		AppHost.Current().Viewport.ResetOverlay(true);
-		AppHost.Current().Viewport.ClearPreviews();
+		AppHost.ajpy().pdd.aagf(true);
+		AppHost.ajpy().pdd.aagc();
 		EventBus.Instance().Register(new ChangedMessage());
 	}
 
