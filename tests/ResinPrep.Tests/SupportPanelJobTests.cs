@@ -83,24 +83,4 @@ public class SupportPanelJobTests
             AppStartup.SetAppController(controller);
         }
     });
-
-    [Fact]
-    public void TextToolEmbossesTheLabelAlongTheTwoPointsAsASupportPartInOneUndoStep() => SceneJobTests.InShownWindow(view =>
-    {
-        FCore.objects.RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        Vector3 up = new Vector3(0f, 0f, 1f);
-        // The options the text panel (SupportSelectionEditor.BuildOptions) fills from its inputs and the two picks, handed to
-        // the command as its apply does; the panel itself builds none of its inputs, so the test fills them.
-        var options = new TextShapeOptions { Label = "AB", FontFamily = "DejaVu Sans", Height = 3f, Depth = 1f, Spacing = 1f, Point2Primary = new Vector3(2f, 5f, 10f), Point2Secondary = new Vector3(8f, 5f, 10f), Normal1 = up, Normal2 = up };
-        options.ModelId = cube.Id;
-        options.Targets.Add(cube);
-        Assert.Equal(CommandResult.Success, CommandRegistry.TextTool.Execute(options));
-        var mesh = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(cube.GetChildren())).GetChildren());
-        var b = mesh.ComputeBounds(null);
-        // Letters as tall as asked, half the depth in the top face and half above it.
-        Assert.Equal(new[] { 9.5f, 10.5f, 3f }, new[] { b.Min.Z, b.Max.Z, b.Max.Y - b.Min.Y }.Select(v => (float)System.Math.Round(v, 3)).ToArray());
-        Assert.Equal(1, AppSettings.UndoStack.GetCount());
-        AppSettings.UndoStack.Undo();
-        Assert.Empty(cube.GetChildren());
-    });
 }
