@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class FileExportJobTests
+{
+    public FileExportJobTests() => new FileJobTests();
+
+    private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "exp_" + Path.GetRandomFileName() + ext);
+
+    /// <summary>A box opened by the open command's STL importer (FileWorkflow.OpenFile), put into that scene for the action on a 100 x 80 px, 50 x 40 mm machine.</summary>
+    private static void WithSceneBox(float[] max, System.Action action)
+    {
+        string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, max);
+        var importer = new ModelStlImporter(null, null, path);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(path);
+        var machine = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f });
+        var box = Assert.Single(importer.importedObjects);
+        AppSettings.vfo.Add(box);
+        try { action(); }
+        finally { AppSettings.vfo.Remove(box); AppSettings.SetSelectedMachine(machine); }
+    }
+
+    private static void Run(BackgroundTask task)
+    {
+        string error = "not finished";
+        task.callback = (failed, message) => error = message;
+        task.Run(true);
+        Assert.Null(error);
+    }
+
+    [Theory]
+    [InlineData(false, false)]
+    [InlineData(true, true)]
+    public void SvgExportWritesOneContourPerLayerInPixelsOrMillimetres(bool joined, bool mm)
+    {
+        string path = Temp(".svg");
+        // The exporter FileWorkflow.ExportFile makes for ".svg" with the settings its dialog gives.
+        var settings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f, JoinAllSVGLayersInOneFile = joined, SizeInMm = mm };
+        try
+        {
+            WithSceneBox(new[] { 10f, 20f, 3f }, () => Run(new SvgExporter(null, null, path, settings, false)));
+            // One file per layer is named by its index behind the folder path and the program's separator (a hidden string).
+            string[] files = joined ? new[] { path } : Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(path) + FileUtils.DirectorySeparator() + "*");
+            Assert.Equal(joined ? 1 : 3, files.Length);
+            string text = string.Concat(files.Select(File.ReadAllText));
+            // Paths: one "M x,y" per contour, numbers in the program's format (a hidden string); 2 px a millimetre.
+            string F(float v) => v.ToString(ResourceStrings.GetString(1582503692));
+            float scale = mm ? 1f : 2f;
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(text, "M").Count);
+            Assert.Contains(" L" + F(10 * scale) + "," + F(20 * scale) + " ", text);
+        }
+        finally
+        {
+            foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
+        }
+    }
+    /// <summary>The user's part in the save dialog of Export selected: it is confirmed with the given path.</summary>
+    private sealed class ChosenPath : DialogFactory, IReportWriter
+    {
+        private string path;
+        public ChosenPath(string path) => this.path = path;
+        public IReportWriter CreateSession() => this;
+        public string GetName() => path;
+        public void SetName(string name) => path = name;
+        public bool IsOpen() => true;
+        public int GetCount() => 1;
+        public void SetCount(int count) { }
+        public string GetTag() => string.Empty;
+        public void SetTag(string tag) { }
+        public void WriteEntries(List<TemplateEntry> entries, bool append) { }
+        public void Append(string key, string value) { }
+        public bool IsClosed() => false;
+        public string GetSource() => path;
+        public void Dispose() { }
+        public DialogBase CreateBuffer() => throw new System.NotSupportedException();
+        public ColorPicker CreateStore() => throw new System.NotSupportedException();
+        public ConfigurationSession CreateReader() => throw new System.NotSupportedException();
+        public IViewportHost CreateGraphicsContext(int samples) => throw new System.NotSupportedException();
+        public MainForm CreateTimer() => throw new System.NotSupportedException();
+        public IToolItem CreateFileStore(string text, bool wrap = false) => throw new System.NotSupportedException();
+        public IPrintMachine CreateDirectoryStore(string path, bool create = true) => throw new System.NotSupportedException();
+    }
+
+    /// <summary>A box opened as ConfigLoader does, for the scene that ConfigLoader's exports write.</summary>
+    private static ObjectGroup GroupBox(float[] max)
+    {
+        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, max);
+        var importer = new StlImporter(null, null, stl);
+        importer.Start2(true);
+        importer.SkipPlacement = true;
+        importer.ProcessImports();
+        File.Delete(stl);
+        return Assert.Single(importer.Objects);
+    }
+
+    [Fact]
+    public void ExportSelectedWritesOnlyTheSelectedPartsTriangles()
+    {
+        string path = Temp(".stl");
+        ObjectGroup kept = GroupBox(new[] { 4f, 5f, 6f }), left = GroupBox(new[] { 10f, 20f, 30f });
+        var (dialogs, scene, console) = (AppStartup.dialogFactory, SceneState.stlObjects.ToList(), AppStartup.consoleMode);
+        try
+        {
+            AppStartup.consoleMode = true; // The export's end (ConfigLoader.abjj) runs at once: the next save is not refused as busy.
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(new[] { kept, left });
+            kept.Select(0u);
+            // The File toolbar's Export selected (FileCommand6) with its save dialog confirmed.
+            AppStartup.dialogFactory = new ChosenPath(path);
+            new ExportSelectedCommand().RaiseChanged();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 4000));
+            byte[] bytes = File.ReadAllBytes(path);
+            Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
+            float[] v = Enumerable.Range(0, 12).SelectMany(f => Enumerable.Range(0, 9).Select(i => System.BitConverter.ToSingle(bytes, 84 + 50 * f + 12 + 4 * i))).ToArray();
+            Assert.Equal(new[] { 0f, 6f }, new[] { v.Min(), v.Max() });
+        }
+        finally
+        {
+            (AppStartup.dialogFactory, AppStartup.consoleMode) = (dialogs, console);
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            File.Delete(path);
+        }
+    }
+}
