@@ -158,4 +158,38 @@ public class FileExportJobTests
         }
         finally { foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(dir) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f); }
     }
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void CliOpensAsCurvesOrAsAMeshWithItsContoursByTheImportSettings(bool curves)
+    {
+        // The open's CLI reader (ConfigLoader -> CliFileImporter) in ASCII: a unit is $$DIMENSION mm; three layers of a 10 x 20 mm outline.
+        string path = Temp(".cli");
+        File.WriteAllText(path, "$$HEADERSTART\n$$ASCII\n$$DIMENSION/0.5\n$$ENDHEADER\n$$GEOMETRYSTART\n" + string.Concat(new[] { "0.2", "0.4", "0.6" }
+            .Select(z => $"$$LAYER/{z}\n$$LINE2D/1,1,5,0,0,20,0,20,40,0,40,0,0\n")) + "$$GEOMETRYEND\n");
+        var (settings, recent, profile, console) = (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles?.ToList(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
+        ImportOperation import = null;
+        try
+        {
+            SceneState.GetSettings().ImportCliSettings = new FCore.pelleria.FImportCliSettings { ImportSLC = curves, KeepSLCFile = true, ReduceMesh = false };
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+            AppStartup.consoleMode = true;
+            ConfigLoader.Load(path, false, true, true, true, i => import = i);
+        }
+        finally
+        {
+            (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles, AppStartup.consoleMode) = (settings, recent, console);
+            SceneState.SetPrintProfile(profile);
+            File.Delete(path);
+        }
+        Assert.Equal(curves ? 1 : 2, import.Objects.Count);
+        var contours = Assert.IsType<CurvesDisplay>(Assert.Single(import.Objects.Last().GetLayers()));
+        Assert.Equal(new[] { 0.1f, 0.2f, 0.3f }, contours.GetLayers().Keys);
+        Assert.All(contours.GetLayers().Values, layer => Assert.Equal(4, Assert.Single(layer).Length));
+        if (curves) return;
+        var b = Assert.Single(import.Objects[0].GetMeshes()).GetBounds();
+        Assert.Equal(new[] { 0f, 0f, 10f, 20f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMax().X, b.GetMax().Y });
+        // Each contour's slab reaches one layer (0.1 mm) below it.
+        Assert.Equal(new[] { 0f, 0.3f }, new[] { b.GetMin().Z, b.GetMax().Z });
+    }
 }
