@@ -181,8 +181,8 @@ internal sealed class SvgExporter : FileScanBase
             maxy = (float)AppSettings.Instance().PixelsY;
         }
         // Width and height become the layers' extent and the offset becomes their minimum. For
-        // example, a minimum of (10,5) and a size of 40x20 with a 0.05 pixel size give an offset
-        // of (200,100) and a size of 800x400.
+        // example, a minimum of (10,5) and a size of 40x20 with a 0.05 pixel size give a size of
+        // 800x400; the offset stays in mm, as the writers subtract it before scaling to pixels.
         if (_limit_to_bounding_box)
         {
             BoundingBox fb = new BoundingBox(_builtLayers);
@@ -192,8 +192,6 @@ internal sealed class SvgExporter : FileScanBase
             _movedBy = moving_by.ToVector2();
             if (LayerInMm)
             {
-                _movedBy.X = _movedBy.X / AppSettings.Instance().PixelSizeMm().X;
-                _movedBy.Y = _movedBy.Y / AppSettings.Instance().PixelSizeMm().Y;
                 maxx = maxx / AppSettings.Instance().PixelSizeMm().X;
                 maxy = maxy / AppSettings.Instance().PixelSizeMm().Y;
             }

@@ -12,9 +12,9 @@ public class FileExportJobTests
     private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "exp_" + Path.GetRandomFileName() + ext);
 
     /// <summary>A box opened by the open command's STL importer (FileWorkflow.OpenFile), put into that scene for the action on a 100 x 80 px, 50 x 40 mm machine.</summary>
-    private static void WithSceneBox(float[] max, System.Action action)
+    private static void WithSceneBox(float[] max, System.Action action, float[] min = null)
     {
-        string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, max);
+        string path = BinaryStlBox.Write(min ?? new[] { 0f, 0, 0 }, max);
         var importer = new ModelStlImporter(null, null, path);
         importer.Run(true);
         importer.skipPlacement = true;
@@ -62,6 +62,24 @@ public class FileExportJobTests
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
+    [Fact]
+    public void SvgLimitedToTheBoundingBoxStartsThePartAtTheCornerInPixels()
+    {
+        // A 10 x 20 mm box standing 10 mm and 20 mm from the origin; 2 px a millimetre.
+        string path = Temp(".svg");
+        var settings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f, JoinAllSVGLayersInOneFile = true, SizeLimitToBoundingBox = true };
+        try
+        {
+            WithSceneBox(new[] { 20f, 40f, 1f }, () => Run(new SvgExporter(null, null, path, settings, false)), new[] { 10f, 20f, 0f });
+            string text = File.ReadAllText(path);
+            string F(float v) => v.ToString(ResourceStrings.GetString(1582503692));
+            Assert.Contains("width=\"" + F(20) + "\" height=\"" + F(40) + "\"", text);
+            Assert.Contains(" L" + F(20) + "," + F(40) + " ", text);
+            Assert.Contains(" L" + F(0) + "," + F(0) + " ", text);
+        }
+        finally { File.Delete(path); }
+    }
+
     /// <summary>The user's part in the save dialog of Export selected: it is confirmed with the given path.</summary>
     private sealed class ChosenPath : DialogFactory, IReportWriter
     {
