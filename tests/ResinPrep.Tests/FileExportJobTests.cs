@@ -130,9 +130,11 @@ public class FileExportJobTests
             AppStartup.consoleMode = true; // The export's end (ConfigLoader.abjj) runs at once: the next save is not refused as busy.
             SceneState.stlObjects.Clear();
             SceneState.stlObjects.AddRange(new[] { kept, left });
-            kept.Select(0u);
-            // The File toolbar's Export selected (FileCommand6) with its save dialog confirmed.
+            // The File toolbar's Export selected (FileCommand6) with its save dialog confirmed: with nothing selected it only reports.
             AppStartup.dialogFactory = new ChosenPath(path);
+            new ExportSelectedCommand().RaiseChanged();
+            Assert.False(File.Exists(path));
+            kept.Select(0u);
             new ExportSelectedCommand().RaiseChanged();
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 4000));
             byte[] bytes = File.ReadAllBytes(path);
