@@ -7,6 +7,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class FileExportJobTests
 {
+    // FileJobTests' set-up: settings, machine, error logger and theme, as the start leaves them.
     public FileExportJobTests() => new FileJobTests();
 
     private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "exp_" + Path.GetRandomFileName() + ext);
@@ -42,7 +43,8 @@ public class FileExportJobTests
     public void SvgExportWritesOneContourPerLayerInPixelsOrMillimetres(bool joined, bool mm)
     {
         string path = Temp(".svg");
-        // The exporter FileWorkflow.ExportFile makes for ".svg" with the settings its dialog gives.
+        // The exporter FileWorkflow.ExportFile makes for ".svg" with the settings its dialog gives (the dialog itself,
+        // SettingsEditor, can't be built: its panel asks the control factory for parts under names no factory has).
         var settings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f, JoinAllSVGLayersInOneFile = joined, SizeInMm = mm };
         try
         {
@@ -62,6 +64,7 @@ public class FileExportJobTests
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
+
     [Fact]
     public void SvgLimitedToTheBoundingBoxStartsThePartAtTheCornerInPixels()
     {
@@ -150,6 +153,7 @@ public class FileExportJobTests
             File.Delete(path);
         }
     }
+
     [Fact]
     public void CliJobWritesTheLayersContoursAsAsciiPolylines()
     {
@@ -178,6 +182,7 @@ public class FileExportJobTests
         }
         finally { foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(dir) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f); }
     }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
