@@ -3,8 +3,8 @@ using SkiaSharp;
 /// <summary>Names callers use for members that exist under other names.</summary>
 public abstract partial class CommandBase
 {
-    /// <summary>The command's identifying code.</summary>
-    public string GetCommandId() => Code();
+    /// <summary>The command's id, its name (as FindCommandById and the toolbars match it).</summary>
+    public string GetCommandId() => Name();
 
     public string GetKey() => Code();
 

@@ -31,9 +31,8 @@ internal sealed class ActiveModeControl
     public void SetShowAllProfiles(bool value) => Mode.SetLocked(value);
 
     /// <summary>
-    /// Runs the active mode's start action and then ends the mode keeping its result, unless the
-    /// action ended it already. Nothing happens without a mode of a tool or when the mode may not
-    /// be confirmed.
+    /// Confirms the active mode (ModeBase.Confirm: its start action, then the end keeping its result).
+    /// Nothing happens without a mode of a tool or when the mode may not be confirmed.
     /// </summary>
     public void Confirm()
     {
@@ -46,11 +45,7 @@ internal sealed class ActiveModeControl
         {
             return;
         }
-        mode.RunStartAction();
-        if (AppSettings.IsSameTool(mode))
-        {
-            mode.Confirm();
-        }
+        mode.Confirm();
     }
 
     public void Apply() => Confirm();

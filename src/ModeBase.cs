@@ -288,10 +288,17 @@ abstract partial class ModeBase
 
     public bool rey() => CanConfirm();
 
-    /// <summary>Ends the mode keeping its result: it is deactivated with false.</summary>
+    /// <summary>
+    /// Ends the mode keeping its result, as its panel's apply does (Enter, the panels' confirm): its start action
+    /// runs, then, unless that ended it already, it is deactivated with false.
+    /// </summary>
     public void Confirm()
     {
-        AppSettings.SetMode(new PlaceholderMode(), false);
+        RunStartAction();
+        if (AppSettings.IsSameTool(this))
+        {
+            AppSettings.SetMode(new PlaceholderMode(), false);
+        }
     }
 
     public void __n516a4fd5cdeae3fa4d9dbc94() => Confirm();

@@ -90,8 +90,12 @@ internal sealed class OverlayLabel : LayoutElement
         {
             var child = new OverlayLabel(item, owner);
             GetChildren().Add(child);
+            // The command notifies every entry of its enabled and shown state too (CommandBase.IsEnabled/IsExpanded):
+            // the group's entry takes them without a change.
             item.Entries().Add(new CallbackSet()
             {
+                OnEnabledChanged = _ => { },
+                OnVisibilityChanged = _ => { },
                 OnSelectionChanged = (s) =>
                 {
                     if (s)

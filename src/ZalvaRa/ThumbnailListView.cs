@@ -269,15 +269,12 @@ public sealed class ThumbnailListView<T> : ListView, IListHolder<T>, IPersistabl
 
         // Setting the item colours here lets the caption in column 1 pick up the selected or
         // normal ForeColor.
-        if (SelectedIndices.Contains(item.Index))
+        // Set only on a change: under Mono each set repaints the list, so setting them while drawing never ends.
+        bool selected = SelectedIndices.Contains(item.Index);
+        if (item.BackColor != (selected ? SystemColors.Highlight : SystemColors.Window))
         {
-            item.BackColor = SystemColors.Highlight;
-            item.ForeColor = Color.White;
-        }
-        else
-        {
-            item.BackColor = SystemColors.Window;
-            item.ForeColor = SystemColors.ControlText;
+            item.BackColor = selected ? SystemColors.Highlight : SystemColors.Window;
+            item.ForeColor = selected ? Color.White : SystemColors.ControlText;
         }
 
         e.DrawBackground();

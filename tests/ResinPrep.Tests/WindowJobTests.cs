@@ -178,7 +178,7 @@ public class WindowJobTests
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
         var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
         foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+            TypeHelper.BitmapCache[type] = new[] { TypeHelper.GetIconSize(), (int)ThemeConfig.FontSize }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList();
         bool console = AppStartup.consoleMode;
         FCore.pelleria.Machine machineBefore = SceneState.GetMachine();
         GlApi gl = AppStartup.GetThemeManager();
