@@ -8,8 +8,10 @@ using Xunit;
 public class CommandRunJobTests
 {
     // A key pressed in the shown window with its 3D view focused, as the form gets it (PreProcessMessage -> ProcessCmdKey).
-    private static void Press(Form form, DocumentManager window, Keys key)
+    private static void Press(Keys key)
     {
+        DocumentManager window = AppStartup.GetMainWindow();
+        var form = (Form)(object)window.GetForm();
         form.Activate();
         ((Control)window.GetForm().History()).Focus();
         var message = Message.Create(form.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
@@ -26,32 +28,32 @@ public class CommandRunJobTests
     }
 
     [Fact]
-    public void ShortcutKeysRunTheirCommandsThroughTheMenuAndTheToolHost() => WindowJobTests.WithShownWindow((window, form) =>
+    public void ShortcutKeysRunTheirCommandsThroughTheMenuAndTheToolHost() => SceneJobTests.InShownWindow(shown =>
     {
         // The view commands' shortcuts run through their View menu items (the toolbars hold the commands by name).
-        var view = PrinterJobTests.Controls(form).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>());
+        var view = PrinterJobTests.Controls((Form)(object)AppStartup.GetMainWindow().GetForm()).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>());
         Assert.Contains(view, i => i.ShortcutKeys == Keys.F6 && CommandRegistry.FindCommandById((string)i.Tag) is WireframeView);
-        Press(form, window, Keys.F6);
+        Press(Keys.F6);
         Assert.Equal(CameraModeKind.Default, SceneState.cameraMode);
-        Press(form, window, Keys.F7);
+        Press(Keys.F7);
         Assert.Equal(CameraModeKind.FilledFrame, SceneState.cameraMode);
-        Press(form, window, Keys.F5);
+        Press(Keys.F5);
         Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
         // Delete runs through the tool host (the view has the focus): the selected part goes.
         SelectedCube();
-        Press(form, window, Keys.Delete);
+        Press(Keys.Delete);
         Assert.Empty(SceneState.stlObjects);
     });
 
     [Fact]
-    public void TheKeyOfADisabledCommandDoesNothing() => WindowJobTests.WithShownWindow((window, form) =>
+    public void TheKeyOfADisabledCommandDoesNothing() => SceneJobTests.InShownWindow(shown =>
     {
         CommandBase wireframe = CommandRegistry.CollectAllCommands().OfType<WireframeView>().First();
         wireframe.SetEnabled(false);
         CommandRegistry.EditCommand5.SetEnabled(false);
         SelectedCube();
-        Press(form, window, Keys.F6);
-        Press(form, window, Keys.Delete);
+        Press(Keys.F6);
+        Press(Keys.Delete);
         Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
         Assert.Single(SceneState.stlObjects);
         wireframe.SetEnabled(true);
@@ -67,8 +69,7 @@ public class CommandRunJobTests
         Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
         foreach (float x in new[] { 3f, 7f })
             ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
-        var form = (Form)(object)AppStartup.GetMainWindow().GetForm();
-        Press(form, AppStartup.GetMainWindow(), Keys.Enter);
+        Press(Keys.Enter);
         var cross = Assert.IsType<SupportCrossBuilder>(Assert.Single(cube.GetChildren()));
         Assert.Equal(6, cross.Nodes().Count);
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
