@@ -25,7 +25,8 @@ internal sealed partial class ToolbarSettingsPage
         showInMenuCheckBox = AppStartup.notifier.CreateCheckBox(nameof(showInMenuCheckBox), nameof(FToolbar.ShowInMenu));
         showInToolbarCheckBox = AppStartup.notifier.CreateCheckBox(nameof(showInToolbarCheckBox), nameof(FToolbar.ShowInToolbar));
         toolbarCommandsList = AppStartup.notifier.CreateList<ElementBase2>(CommandRowSize);
-        // One column, filling the width: the list's Apply sizes its last column.
+        // Its two columns, the icon and the name filling the width (the list's Apply sizes its last column).
+        toolbarCommandsList.Configure(CommandRowSize, string.Empty, false);
         toolbarCommandsList.Configure(CommandRowSize, string.Empty, true);
         moveCommandUpButton = AppStartup.notifier.CreateButton(null, "\u25B2");
         moveCommandDownButton = AppStartup.notifier.CreateButton(null, "\u25BC");
