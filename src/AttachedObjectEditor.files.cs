@@ -23,6 +23,7 @@ internal sealed partial class AttachedObjectEditor
         btn_changePreviewSize = AppStartup.Controls.CreateButton(null, string.Empty, null);
         btn_close = AppStartup.Controls.CreateButton(null, string.Empty, null);
         onSettingsChanged(settings);
+        InitializeUI();
         MessageBus.GetInstance().Subscribe<ProfileLoadedArgs>(onProfileLoaded, GetInstanceId());
         MessageBus.GetInstance().Subscribe<RefreshArgs>(onRefreshRequested, GetInstanceId());
         MessageBus.GetInstance().Subscribe<ChangedMessage2>(onSelectionChanged, GetInstanceId());

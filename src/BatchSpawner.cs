@@ -23,6 +23,25 @@ internal sealed class BatchSpawner : ModeBase
 
     public void SetLooping(bool value) => looping = value;
 
+    /// <summary>
+    /// A click on a part picks the point through the undo stack (the twin's click step: picks on another part are dropped
+    /// first); with a count, the pick that reaches it runs the start action and clears the picks.
+    /// </summary>
+    public override void OnExecute(DocumentLoadedArgs args)
+    {
+        List<ItemModel> picks = PickedSupportPoints.Get();
+        if (picks.Count > 0 && picks[0].Owner != args.Model)
+        {
+            AppHost.ajpy().pdd.ClearPickedPoints();
+        }
+        AppSettings.UndoStack.Execute(new ParameterBinding(new ItemModel(args.Model, args.PrimarySettings, args.SecondarySettings, null, null, 0.5f)), false);
+        if (RepeatCount > 0 && PickedSupportPoints.Get().Count == RepeatCount)
+        {
+            GetStartAction()?.Invoke();
+            AppHost.ajpy().pdd.ClearPickedPoints();
+        }
+    }
+
     public override void Deactivate(bool actionExecuted)
     {
         base.Deactivate(actionExecuted);

@@ -30,14 +30,14 @@ internal sealed partial class ProfileSettingsPage : CommandBase
         
         IsEnabled(true);
         IsVisible(true);
-        var tt = AppHost.GetFeedbackFactory.Show(
+        var tt = AppHost.SceneRoot.FindNode(
         ResourceStrings.GetString(1582550688),
             true);
         ISceneNode dlg = tt;
         var ss = new AttachedSettingsEditor(dlg, true, AppSettings.GetSettings().SprueSingleSettings, false);
         // The editor writes into the settings object itself; ClearBusy hides the command again
         // when the tool ends.
-        AppHost.GetThread().StartWorkProcess(ss, dlg, true);
+        AppHost.GetPanelHost().ShowPanel(ss, dlg, true);
     }
     
     public void ClearBusy()

@@ -28,7 +28,7 @@ sealed partial class SprueSettingsCommand : CommandBase
         {
             IsEnabled(true);
             IsVisible(true);
-            ISceneNode node = AppHost.Scene.CreateNode(ResourceStrings.GetString(1582550688), true);
+            ISceneNode node = AppHost.SceneRoot.CreateNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueMultiSettings, false);
             AppHost.GetPanelHost().Open(editor, node, true);
         }

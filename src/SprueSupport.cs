@@ -33,7 +33,7 @@ internal sealed partial class SprueSupport : CommandBase
             ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             // The editor is bound to the found node and edits the sprue star internal settings.
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueStarInternalSettings, false);
-            AppHost.GetPropertyPanel().ShowEditor(editor, node, true);
+            AppHost.GetPanelHost().ShowPanel(editor, node, true);
         }
     }
 
