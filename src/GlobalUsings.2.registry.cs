@@ -126,7 +126,7 @@ global using SprueCommand4 = SprueRingTool;                  // [set] SprueRingS
 global using SprueCommand5 = SprueSupport;                   // [set] SprueStarInternalSettings
 global using SprueCommand6 = ReservoirSettingsPage;          // [set] SprueReservoirInternalSettings
 global using SprueCommand7 = SprueSettingsCommand;           // [set] SprueMultiSettings
-global using SprueCommand8 = MultiSettingsCommand;           // [set] SprueMulti2Settings
+global using SprueCommand8 = MachineSelectionPage;           // [set] SprueMulti2Settings (MultiSettingsCommand is the scene layer's multi, SprueMultiSettings)
 
 // Slice-curve group.
 global using SliceCurveCommand1 = SliceCurvesToMeshCommand;  // [id] adou.ajfs(... KeepSliceCurves, ReduceMesh)

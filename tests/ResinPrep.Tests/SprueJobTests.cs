@@ -5,142 +5,149 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The sprue tools stand behind the Sprues licence (CommandRegistry.ApplyLicenseFilters drops their toolbar without it):
-/// the tests begin behind it, at the step the tool runs on its picks.
+/// The eight entries of the sprue toolbar (CommandRegistry.SprueCommand1..8), each run as the user runs it in the shown window.
+/// The sprue tools stand behind the Sprues licence (CommandRegistry.ApplyLicenseFilters drops their toolbar without it): the
+/// tests begin behind it, at the toolbar's command.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class SprueJobTests
 {
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
-    /// <summary>A 10 x 10 x 5 cube 5 above the plate, added to the scene as one undo step, in the main window (the place tools keep their picks in its view).</summary>
-    private static void WithCube(Action<ObjectGroup> body)
-    {
-        GlApi gl = AppStartup.GetThemeManager();
-        try
-        {
-            AppStartup.SetThemeManager(new GlCallRecorder());
-            WindowJobTests.WithMainWindow(w =>
-            {
-                w.lza.OnViewReady(null, EventArgs.Empty);
-                var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
-                mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-                mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
-                mesh.RecalcTriangleNormals();
-                mesh.RecalcBounds();
-                var part = new ObjectGroup("cube");
-                part.GetMeshes().Add(mesh);
-                part.ResetDisplay();
-                SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
-                body(part);
-            });
-        }
-        finally
-        {
-            SceneState.activeMode = new EmptyCommand();
-            AppStartup.SetThemeManager(gl);
-        }
-    }
-
-    /// <summary>A pick of the place tool on the part's underside (the tool's click step: the point goes to the view's picks through the undo history).</summary>
-    private static void Pick(ObjectGroup part, float x, float y) =>
-        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, new Vector3(x, y, 5f), Down)), false);
-
     private static string At(object kind, float x, float y, float z) => kind + " " + string.Join(",", new[] { x, y, z }.Select(v => Math.Round(v, 3)));
 
-    /// <summary>Asserts the one sprue the tool added to the part (its links and its nodes, any order); undo takes it off again.</summary>
-    private static void AssertAdded<T>(ObjectGroup part, int links, params string[] nodes) where T : AttachedLineObject
+    /// <summary>A sprue as its link count and its nodes (kind and position, in order).</summary>
+    private static string Sprue(int links, IEnumerable<string> nodes) => links + " links: " + string.Join("; ", nodes.OrderBy(n => n));
+
+    /// <summary>
+    /// An entry of the AppHost layer: its command opens its mode and its settings panel; clicks on the underside (z = 5) of a
+    /// 10 x 10 x 10 cube 5 above the plate at the given x (y = 5) reach the mode as the view's pick does; Enter confirms (a
+    /// mode that runs on each click or at its last pick takes none) and Escape ends it. Mode, panel and command are released
+    /// and the one sprue it added is one undo step. Returns the sprue (Sprue).
+    /// </summary>
+    private static string RunHostEntry<T>(CommandBase entry, params float[] xs) where T : Bendable
     {
-        var sprue = Assert.IsType<T>(Assert.Single(part.GetChildren()));
-        Assert.Equal(links, sprue.GetJoints().Count);
-        Assert.Equal(nodes.OrderBy(n => n), sprue.GetSegments().Select(n => At(n.GetKind(), n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z)).OrderBy(n => n));
-        new UndoCommand().Run(new string[0]);
-        Assert.Empty(part.GetChildren());
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        entry.Execute();
+        Assert.IsNotType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+        foreach (float x in xs)
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 5f), Down, null, 0, default(Ray)));
+        CommandRegistry.Current.Confirm();
+        AppHost.GetToolHost().CloseActiveContext();
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
+        Assert.False(entry.IsVisible());
+        var sprue = Assert.IsType<T>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(cube.GetChildren());
+        return Sprue(sprue.Segments().Count, sprue.Nodes().Select(n => At(n.GetKind(), n.Position().X, n.Position().Y, n.Position().Z)));
+    }
+
+    /// <summary>
+    /// An entry of the scene layer, run as RunHostEntry's: the clicks reach its place tool as the view's pick does, the
+    /// settings panel's apply resumes the tool (a tool that runs at its last pick takes none) and Escape ends it.
+    /// </summary>
+    private static string RunSceneEntry<T>(ElementBase2 entry, params float[] xs) where T : AttachedLineObject
+    {
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var part = new ObjectGroup("cube");
+        part.GetMeshes().Add(mesh);
+        part.ResetDisplay();
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        try
+        {
+            int steps = SceneState.undoHistory.GetCount();
+            entry.Execute();
+            Assert.IsType<RepeatPlaceTool>(SceneState.activeMode);
+            var panel = Assert.IsType<AttachedObjectEditor>(AppStartup.GetMainWindow().maf());
+            foreach (float x in xs)
+                MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(x, 5f, 5f), Down, null, 0, default));
+            panel.TriggerSecondaryAction();
+            SceneState.ResetTool();
+            Assert.IsType<EmptyCommand>(SceneState.activeMode);
+            Assert.Null(AppStartup.GetMainWindow().maf());
+            Assert.False(entry.IsReadOnly());
+            var sprue = Assert.IsType<T>(Assert.Single(part.GetChildren()));
+            Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(part.GetChildren());
+            return Sprue(sprue.GetJoints().Count, sprue.GetSegments().Select(n => At(n.GetKind(), n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z)));
+        }
+        finally { SceneState.stlObjects.Remove(part); }
     }
 
     [Fact]
-    public void SprueToolClickAddsOneRodOutOfTheSurfaceAsOneUndoStep() => WithCube(part =>
+    public void SingleSprueEntryAddsARodFromTheClickedPointAlongTheNormal() => SceneJobTests.InShownWindow(view =>
     {
-        new SprueCommand().ApplySprue(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 5f), new Vector3(0f, 0f, -2f), null, 0, default));
-        float length = SceneState.GetSettings().SprueSingleSettings.Length;
-        AssertAdded<SprueSingle>(part, 1, At(EndKind.Begin, 5f, 5f, 5f), At(EndKind.End, 5f, 5f, 5f - length));
+        var sprue = RunHostEntry<Bendable>(CommandRegistry.SprueCommand1, 5f);
+        float length = AppSettings.GetSettings().SprueSingleSettings.Length;
+        Assert.Equal(Sprue(1, new[] { At(SegmentKind.Straight, 5f, 5f, 5f), At(SegmentKind.Straight, 5f, 5f, 5f - length) }), sprue);
     });
 
     [Fact]
-    public void SprueBarToolJoinsItsPicksAlongABarBelowThemWithAnEndPastTheFirst() => WithCube(part =>
+    public void LongSprueEntrySplitsTheSprueBetweenItsTwoPicksIntoSegmentsTwoMiddleDiametersLong() => SceneJobTests.InShownWindow(view =>
     {
-        Pick(part, 2f, 5f);
-        Pick(part, 8f, 5f);
-        new SprueBarCommand().PlaceSprueBar();
-        FSprueBarSettings s = SceneState.GetSettings().SprueBarSettings;
-        float z = 5f - s.DistanceJunction;
-        Assert.NotSame(s, ((SprueBarBuilder)Assert.Single(part.GetChildren())).GetSettings());
-        AssertAdded<SprueBarBuilder>(part, 4, At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z), At(EndKind.End, 2f - s.Length, 5f, z));
-    });
-
-    [Fact]
-    public void SprueReservoirToolRunsOneReservoirFromTheFirstPickToTheSecond() => WithCube(part =>
-    {
-        Pick(part, 3f, 5f);
-        Pick(part, 7f, 5f);
-        new SprueReservoirPage().OnConfirmed();
-        AssertAdded<SprueReservoirElement>(part, 1, At(EndKind.Sprue, 3f, 5f, 5f), At(EndKind.Sprue, 7f, 5f, 5f));
-    });
-
-    [Fact]
-    public void LongSprueToolSplitsTheSprueBetweenItsPicksIntoSegmentsTwoMiddleDiametersLong() => WithCube(part =>
-    {
-        Pick(part, 0f, 5f);
-        Pick(part, 10f, 5f);
-        new SprueSettingsPage().ApplyTool();
+        var sprue = RunSceneEntry<SprueLongAttachment>(CommandRegistry.SprueCommand2, 0f, 10f);
         int segments = (int)Math.Ceiling(10f / (2f * SceneState.GetSettings().SprueLongSettings.DiameterMiddle));
         Assert.True(segments > 1);
-        AssertAdded<SprueLongAttachment>(part, segments, Enumerable.Range(0, segments + 1)
-            .Select(i => At(i == 0 || i == segments ? EndKind.Object : EndKind.Middle, 10f * i / segments, 5f, 5f)).ToArray());
+        Assert.Equal(Sprue(segments, Enumerable.Range(0, segments + 1).Select(i => At(i == 0 || i == segments ? EndKind.Object : EndKind.Middle, 10f * i / segments, 5f, 5f))), sprue);
     });
 
     [Fact]
-    public void SprueStarToolJoinsItsPicksAtTheirCentre() => WithCube(part =>
+    public void SprueBarEntryJoinsItsPicksAlongABarBelowThemWithAnEndPastTheFirst() => SceneJobTests.InShownWindow(view =>
     {
-        Pick(part, 2f, 5f);
-        Pick(part, 8f, 5f);
-        Pick(part, 5f, 2f);
-        new SprueStarSettingsPlugin().OnConfirmed();
-        AssertAdded<SprueStarPart>(part, 3, At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Object, 5f, 2f, 5f), At(EndKind.Joint, 5f, 4f, 5f));
+        var sprue = RunSceneEntry<SprueBarBuilder>(CommandRegistry.SprueCommand3, 2f, 8f);
+        FSprueBarSettings s = SceneState.GetSettings().SprueBarSettings;
+        float z = 5f - s.DistanceJunction;
+        Assert.Equal(Sprue(4, new[] { At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z), At(EndKind.End, 2f - s.Length, 5f, z) }), sprue);
     });
 
     [Fact]
-    public void MultiSprueToolLinksItsPicksToOneJunctionAlongTheirNormalsAndAnEndBeyond() => WithCube(part =>
+    public void SprueRingEntryRingsThePicksRoundTheirMiddle() => SceneJobTests.InShownWindow(view =>
     {
-        Pick(part, 2f, 5f);
-        Pick(part, 8f, 5f);
-        new MultiSettingsCommand().EnableMultiSettings();
-        FSprueMultiSettings s = SceneState.GetSettings().SprueMultiSettings;
-        AssertAdded<MultiSprueSupport>(part, 3, At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 5f, 5f, 5f - s.DistanceJunction),
-            At(EndKind.End, 5f, 5f, 5f - s.DistanceJunction - s.Length));
-    });
-
-    [Fact]
-    public void SprueRingModeShowsItsSettingsAndItsApplyRingsThePicksAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
-    {
-        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
-        var command = new SprueRingTool();
-        command.Execute();
-        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
-        Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
-        // Two points picked on the underside, as the view keeps its picks.
-        foreach (float x in new[] { 3f, 7f })
-            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), Down));
-        CommandRegistry.Current.Confirm();
-        var ring = Assert.IsType<SprueRing>(Assert.Single(cube.GetChildren()));
+        var sprue = RunHostEntry<SprueRing>(CommandRegistry.SprueCommand4, 3f, 7f);
         float radius = AppSettings.GetSettings().SprueRingSettings.RingOuterDiameter / 2f;
         // Each pick's contact, and its end on the ring round their middle (5, 5, 5) towards it.
-        Assert.Equal(new[] { At(SegmentKind.Contact, 3f, 5f, 5f), At(SegmentKind.Contact, 7f, 5f, 5f), At(SegmentKind.End, 5f - radius, 5f, 5f), At(SegmentKind.End, 5f + radius, 5f, 5f) }.OrderBy(t => t),
-            ring.Nodes().Select(n => At(n.GetKind(), n.Position().X, n.Position().Y, n.Position().Z)).OrderBy(t => t));
-        Assert.Equal(3, ring.Segments().Count);
-        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
-        Assert.False(command.IsVisible());
-        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        Assert.Equal(Sprue(3, new[] { At(SegmentKind.Contact, 3f, 5f, 5f), At(SegmentKind.Contact, 7f, 5f, 5f), At(SegmentKind.End, 5f - radius, 5f, 5f), At(SegmentKind.End, 5f + radius, 5f, 5f) }), sprue);
+    });
+
+    [Fact]
+    public void SprueStarEntryJoinsItsPicksAtTheirCentre() => SceneJobTests.InShownWindow(view =>
+    {
+        var sprue = RunHostEntry<SprueStarObject>(CommandRegistry.SprueCommand5, 3f, 7f);
+        Assert.Equal(Sprue(2, new[] { At(SegmentKind.Object, 3f, 5f, 5f), At(SegmentKind.Object, 7f, 5f, 5f), At(SegmentKind.Joint, 5f, 5f, 5f) }), sprue);
+    });
+
+    [Fact]
+    public void ReservoirEntryRunsOneReservoirFromTheFirstPickToTheSecondAtTheSecondClick() => SceneJobTests.InShownWindow(view =>
+    {
+        var sprue = RunHostEntry<SprueReservoir>(CommandRegistry.SprueCommand6, 3f, 7f);
+        Assert.Equal(Sprue(1, new[] { At(SegmentKind.Straight, 3f, 5f, 5f), At(SegmentKind.Straight, 7f, 5f, 5f) }), sprue);
+    });
+
+    [Fact]
+    public void MultiSprueEntryLinksItsPicksToOneJunctionAlongTheirNormalsAndAnEndBeyond() => SceneJobTests.InShownWindow(view =>
+    {
+        var sprue = RunHostEntry<SprueMultiPart>(CommandRegistry.SprueCommand7, 3f, 7f);
+        FSprueMultiSettings s = AppSettings.GetSettings().SprueMultiSettings;
+        float z = 5f - s.DistanceJunction;
+        Assert.Equal(Sprue(3, new[] { At(SegmentKind.JustSprue, 3f, 5f, 5f), At(SegmentKind.JustSprue, 7f, 5f, 5f), At(SegmentKind.Junction, 5f, 5f, z), At(SegmentKind.End, 5f, 5f, z - s.Length) }), sprue);
+    });
+
+    [Fact]
+    public void MultiSprue2EntryBranchesEachPickToItsJunctionAndJoinsThemPastTheirCentreWithATaperedEnd() => SceneJobTests.InShownWindow(view =>
+    {
+        var sprue = RunSceneEntry<SprueMultiTwoModel>(CommandRegistry.SprueCommand8, 2f, 8f);
+        FSprueMulti2Settings s = SceneState.GetSettings().SprueMulti2Settings;
+        float z = 5f - s.DistanceJunction, top = z - s.DistanceJunction2;
+        Assert.Equal(Sprue(5, new[] { At(EndKind.Doppel, 2f, 5f, 5f), At(EndKind.Doppel, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z),
+            At(EndKind.Single, 5f, 5f, top), At(EndKind.Bottom, 5f, 5f, top - s.Length) }), sprue);
     });
 
     [Fact]
