@@ -1,7 +1,8 @@
 /// <summary>
 /// A picking mode that places items one after another (tree, internal and lattice supports): the
 /// start action runs when the placement is confirmed, the stop action when the mode ends. With a
-/// count above 0 the name shows how many items it takes; looping keeps the mode after each run.
+/// count above 0 the name shows how many items it takes and the pick that reaches it runs the start
+/// action; looping keeps the mode after each run.
 /// The AppStartup layer's twin of this mode is RepeatPlaceTool.
 /// </summary>
 internal sealed class BatchSpawner : ModeBase
