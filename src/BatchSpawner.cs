@@ -1,7 +1,8 @@
 /// <summary>
 /// A picking mode that places items one after another (tree, internal and lattice supports): the
 /// start action runs when the placement is confirmed, the stop action when the mode ends. With a
-/// count above 0 the name shows how many items it takes; looping keeps the mode after each run.
+/// count above 0 the name shows how many items it takes and the pick that reaches it runs the start
+/// action; looping keeps the mode after each run.
 /// The AppStartup layer's twin of this mode is RepeatPlaceTool.
 /// </summary>
 internal sealed class BatchSpawner : ModeBase
@@ -22,6 +23,25 @@ internal sealed class BatchSpawner : ModeBase
     public bool IsLooping() => looping;
 
     public void SetLooping(bool value) => looping = value;
+
+    /// <summary>
+    /// A click on a part picks the point through the undo stack (the twin's click step: picks on another part are dropped
+    /// first); with a count, the pick that reaches it runs the start action and clears the picks.
+    /// </summary>
+    public override void OnExecute(DocumentLoadedArgs args)
+    {
+        List<ItemModel> picks = PickedSupportPoints.Get();
+        if (picks.Count > 0 && picks[0].Owner != args.Model)
+        {
+            AppHost.ajpy().pdd.ClearPickedPoints();
+        }
+        AppSettings.UndoStack.Execute(new ParameterBinding(new ItemModel(args.Model, args.PrimarySettings, args.SecondarySettings, null, null, 0.5f)), false);
+        if (RepeatCount > 0 && PickedSupportPoints.Get().Count == RepeatCount)
+        {
+            GetStartAction()?.Invoke();
+            AppHost.ajpy().pdd.ClearPickedPoints();
+        }
+    }
 
     public override void Deactivate(bool actionExecuted)
     {
