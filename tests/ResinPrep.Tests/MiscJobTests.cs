@@ -122,7 +122,6 @@ public class MiscJobTests
     [Fact]
     public void NewCommandsAreListedAndTheKeptOnesJoinTheQuickAccessToolbar()
     {
-        var before = AppSettings.GetSettings();
         var quick = new FCore.pelleria.FToolbar { DeleteAble = false, CommandsIds = new List<string>() };
         var settings = new FCore.code.PelleRia { CheckForNewlyAddedCommands = true, ToolBarIsSetup = true, ToolBars = new List<FCore.pelleria.FToolbar> { new FCore.pelleria.FToolbar { DeleteAble = true, CommandsIds = new List<string>() }, quick } };
         var added = new VersionCommand { VersionAdded = settings.Version + 1 };
@@ -144,7 +143,7 @@ public class MiscJobTests
         }
         finally
         {
-            AppSettings.SetSettings(before);
+            AppSettings.SetSettings(null);
             CommandRegistry.CommandGroups.Remove(CommandRegistry.HelpToolbar);
             CommandRegistry.HelpToolbar.GetItems().Remove(added);
         }
