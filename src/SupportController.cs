@@ -530,6 +530,8 @@ internal sealed class SupportController : PersistentControl {
         if (runWithCopy) {
             SaveProfile(profile);
         }
+        // The generator takes its floor from the scene slicer's first layer (as in the direct job): the slicer plans these objects' layers first.
+        SceneState.GetSlicer().CreateZLayers(objects, SceneState.GetPrintProfile());
         SupportGenerator generator = new SupportGenerator(new LogCallback(OnProgress), new ExportContext2(OnGenerationFinished), objects, profile);
         // The workspace is registered before Run, so a second press of the run button goes to
         // CancelGeneration instead of starting another run.

@@ -47,7 +47,7 @@ public class SupportPanelJobTests
     });
 
     [Fact]
-    public void AutomaticSupportPanelShowsItsSettingsAndHandsAChangedValueToTheProfileItsRunUses() => WindowJobTests.WithShownWindow((window, form) =>
+    public void AutomaticSupportPanelShowsItsSettingsReadsThemBackForItsRunAndItsRunButtonSupportsARaisedCubeInOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
         var (controller, machine, print) = (AppStartup.GetAppController(), SceneState.GetMachine(), SceneState.GetPrintProfile());
         // Unlicensed: the power-lattice structure is offered but disabled (BuildParameterTree).
@@ -56,6 +56,17 @@ public class SupportPanelJobTests
         SceneState.SetMachine(own);
         SceneState.SetPrintProfile(own.printprofiles[0]);
         SceneState.SelectSupportProfile(own.supportprofiles[0].SId);
+        // A selected cube 5 mm above the plate, added as the program adds a part.
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var part = new FCore.objects.ObjectGroup("cube");
+        part.GetMeshes().Add(mesh);
+        part.ResetDisplay();
+        part.Select(0u);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
         try
         {
             new SupportCommand().RaiseChanged();
@@ -66,18 +77,31 @@ public class SupportPanelJobTests
             Assert.Equal(36, inputs.Select(c => c.Name).Distinct().Count());
             ((NumericInputControl)inputs.Single(c => c.Name == "CriticalSurfaceDensity")).SetWidth(3.5f);
             ((CheckBoxItem)inputs.Single(c => c.Name == "ZMinima")).Checked = false;
-            // The run's hand-over (Generate reads the panel back into the profile copy it gives SupportGenerator); the
-            // generator is not started here: on this cube the scene layer's SupportGenerator does not end within seconds.
+            // The run's hand-over (Generate reads the panel back into the profile copy it gives SupportGenerator).
             FCore.pelleria.SupportProfile copy = own.supportprofiles[0].Duplicate(own.Id, false, string.Empty);
             panel.SaveProfile(copy);
             // The changed values, and one the panel loaded from the selected profile (0 in a fresh input).
             Assert.Equal(new[] { 3.5f, 0.5f }, new[] { copy.CriticalSurfaceDensity, copy.CreaseOffsetAmount });
             Assert.False(copy.ZMinima);
             Assert.Equal(2f, own.supportprofiles[0].CriticalSurfaceDensity);
+            // The run button: the generator runs in the background and ends through the panel's finish step.
+            PrinterJobTests.Click((ImageButton)typeof(SupportController).GetField("runButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            for (int i = 0; i < 100 && SceneState.GetActiveWorkspace() != null; i++) System.Threading.Thread.Sleep(30);
+            Assert.Null(SceneState.GetActiveWorkspace());
+            // The part was lifted to the profile's 8 mm above the plate and stands on supports whose feet are on the plate.
+            Assert.Equal(8f, part.GetPrimaryBounds().GetMin().Z, 3);
+            var supports = part.GetChildren().OfType<AttachedObjectGroup>().ToList();
+            Assert.NotEmpty(supports);
+            Assert.Equal(0f, supports.SelectMany(p => p.CreateRenderGroups()).SelectMany(m => m.GetTransformedVertices()).Min(v => v.Z), 3);
+            // Lift and supports are one undo step.
+            new UndoCommand().Run(new string[0]);
+            Assert.Empty(part.GetChildren());
+            Assert.Equal(5f, SceneJobTests.Box(part)[2], 3);
             window.maj();
         }
         finally
         {
+            SceneState.SetActiveWorkspace(null);
             SceneState.SetMachine(machine);
             SceneState.SetPrintProfile(print);
             AppStartup.SetAppController(controller);
