@@ -84,10 +84,15 @@ public class SupportPanelJobTests
             Assert.Equal(new[] { 3.5f, 0.5f }, new[] { copy.CriticalSurfaceDensity, copy.CreaseOffsetAmount });
             Assert.False(copy.ZMinima);
             Assert.Equal(2f, own.supportprofiles[0].CriticalSurfaceDensity);
-            // The run button: the generator runs in the background and ends through the panel's finish step.
+            // The run button: the generator runs in the background (held at its wait for the part's transform until it is
+            // taken) and ends through the panel's finish step, which clears the run.
+            part.SetIsTransforming(true);
             PrinterJobTests.Click((ImageButton)typeof(SupportController).GetField("runButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
-            for (int i = 0; i < 100 && SceneState.GetActiveWorkspace() != null; i++) System.Threading.Thread.Sleep(30);
+            var run = Assert.IsType<SupportGenerator>(SceneState.GetActiveWorkspace());
+            part.SetIsTransforming(false);
+            for (int i = 0; i < 100 && run.IsRunning(); i++) System.Threading.Thread.Sleep(30);
             Assert.Null(SceneState.GetActiveWorkspace());
+            Assert.False(run.IsRunning() || run.HasFailed());
             // The part was lifted to the profile's 8 mm above the plate and stands on supports whose feet are on the plate.
             Assert.Equal(8f, part.GetPrimaryBounds().GetMin().Z, 3);
             var supports = part.GetChildren().OfType<AttachedObjectGroup>().ToList();
@@ -101,6 +106,7 @@ public class SupportPanelJobTests
         }
         finally
         {
+            part.SetIsTransforming(false);
             SceneState.SetActiveWorkspace(null);
             SceneState.SetMachine(machine);
             SceneState.SetPrintProfile(print);
