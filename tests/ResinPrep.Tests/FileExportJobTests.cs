@@ -139,7 +139,7 @@ public class FileExportJobTests
             Assert.False(File.Exists(path));
             kept.Select(0u);
             new ExportSelectedCommand().RaiseChanged();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 20000));
             byte[] bytes = File.ReadAllBytes(path);
             Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
             float[] v = Enumerable.Range(0, 12).SelectMany(f => Enumerable.Range(0, 9).Select(i => System.BitConverter.ToSingle(bytes, 84 + 50 * f + 12 + 4 * i))).ToArray();

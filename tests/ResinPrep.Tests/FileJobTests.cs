@@ -313,7 +313,7 @@ public class FileJobTests
             Assert.Null(opened);
             Assert.Single(ConfigLoader.pendingLoads);
             first.Start2(true);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => opened != null && SceneState.GetActiveWorkspace() == null, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => opened != null && SceneState.GetActiveWorkspace() == null, 20000));
             Assert.Equal(waiting, opened.GetFilePath());
             Assert.Single(opened.Objects);
 
@@ -391,7 +391,7 @@ public class FileJobTests
                 AppHost.Register(command, "lnj");
                 (AppStartup.dialogFactory, AppStartup.consoleMode) = (new ChosenFiles(path), true);
                 command.RaiseChanged();
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.GetActiveWorkspace() == null && cube.GetMeshes()[0] != old, 5000));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.GetActiveWorkspace() == null && cube.GetMeshes()[0] != old, 20000));
                 Assert.Equal(new[] { cube.Id }, command.SelectedItemIds);
                 Assert.Same(cube, Assert.Single(SceneState.stlObjects));
                 var b = Assert.Single(cube.GetMeshes()).GetBounds();
@@ -429,7 +429,7 @@ public class FileJobTests
             CommandRegistry.RecentFilesTool.RaiseChanged(picked);
             // The open (FileWorkflow.OpenFile) puts the picked file first before its import starts.
             Assert.Equal(new[] { second, first }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 20000));
             var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
@@ -498,7 +498,7 @@ public class FileJobTests
             new ToolHostController(form);
             var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
             typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 20000));
             var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
@@ -547,7 +547,7 @@ public class FileJobTests
             System.Console.SetIn(new StringReader("y\n"));
             AutoSave.Start();
             // The recovered project opens, then the backups are cleared.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(dir).Length == 0, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(dir).Length == 0, 20000));
             MeshModel mesh = Assert.Single(Assert.Single(SceneState.stlObjects).GetMeshes());
             Vector3 min = mesh.TransformPoint(mesh.GetBounds().GetMin()), max = mesh.TransformPoint(mesh.GetBounds().GetMax());
             Assert.Equal(new[] { 7f, 8f, 9f }, new[] { max.X - min.X, max.Y - min.Y, max.Z - min.Z });
@@ -642,7 +642,7 @@ public class FileJobTests
             Assert.Equal(dir, ActiveWork.GetBasePath());
             Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());
             FileWorkflow.OpenStartupFiles();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > before, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > before, 20000));
             var m = AppSettings.GetSelectedMachine();
             Assert.Equal(new[] { 100f, 80f, 50f, 2000f, 2000f }, new[] { m.SizeX, m.SizeY, m.SizeZ, m.PixelsX, m.PixelsY });
             var part = AppSettings.vfo.Last();

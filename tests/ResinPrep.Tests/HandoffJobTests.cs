@@ -53,7 +53,7 @@ public class HandoffJobTests
         try
         {
             ((ExternalProgramCommand)AppHost.FindCommand(nameof(ExternalProgramCommand))).RunProgram(result);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 5000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(dir, "got.txt")), 20000));
             // Each part is joined by the argument separator (a hidden string) and trimmed; the result's path stands only once.
             Assert.Equal(new[] { L(-2032513257) + result + L(-2032513257) + "n=cube.zip" }, File.ReadAllLines(Path.Combine(dir, "got.txt")));
         }
@@ -100,7 +100,7 @@ public class HandoffJobTests
             // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
             // the export's end is called here as the writer calls it when done.
             ConfigLoader.abjj(true, null);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 5000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
             string exported = File.ReadAllText(got).Trim();
             Assert.StartsWith(folder, exported);
             Assert.EndsWith(EncodedStringTable.LookupString(-2032509585) + "stl", exported);

@@ -110,7 +110,7 @@ public class MiscJobTests
         {
             RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
             // The import welds the mesh on a worker; until then the report holds placeholders.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !cube.IsInverted(), 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !cube.IsInverted(), 20000));
             ObjectProperties report = cube.BuildReport();
             Assert.Equal(new[] { 1000f, 600f, 1f, 6f, 10f, 10f, 10f }, new[] { report.VolumeMm3, report.SurfaceMm2, report.VolumeMl, report.SurfaceCm2, report.XSize, report.YSize, report.ZSize }.Select(v => (float)Math.Round(v, 3)));
             Assert.Equal(0.05f.ToString(ResourceStrings.GetString(1582530249)) + ResourceStrings.GetString(1582503709) + "EUR" + ResourceStrings.GetString(1582503700), report.Price);

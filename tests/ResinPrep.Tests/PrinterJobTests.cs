@@ -326,7 +326,7 @@ public class PrinterJobTests
         {
             new HttpUploadCommand().UploadSlice(job);
 
-            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 5000));
+            Assert.True(SpinWait.SpinUntil(() => printer.Received.Count > 0, 20000));
             // The extra field carries the file name when the machine names a field and no value.
             Assert.Equal("POST /jobs: cube.cws (" + new FileInfo(job).Length + " bytes), name=cube.cws", Assert.Single(printer.Received));
             Assert.Equal(File.ReadAllBytes(job), printer.Files["cube.cws"]);

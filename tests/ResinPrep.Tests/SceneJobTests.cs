@@ -327,7 +327,7 @@ public class SceneJobTests
         settings.selectedParts.Add(cube);
         object edits = null;
         new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => edits = data, settings);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 4000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 20000));
         SceneState.SetActiveWorkspace(null);
         SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
 

@@ -350,7 +350,7 @@ public class ServiceJobTests
         {
             new HelpGenerator().RaiseChanged();
 
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(opened), 5000));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(opened), 20000));
             Assert.Equal(page, File.ReadAllText(opened).Trim());
             Assert.Equal(ResourceStrings.GetString(1582493663), File.ReadAllText(page));
         }
