@@ -24,7 +24,7 @@ internal static partial class AppHost
     public static dynamic DrawSink() => DrawSinkService();
     public static dynamic Events => GetService(nameof(Events));
     public static dynamic ExternalProgramLauncher => GetService(nameof(ExternalProgramLauncher));
-    public static dynamic Factory => Controls2();
+    public static dynamic Factory => ajpg;
     public static dynamic Folders => GetService(nameof(Folders));
     public static dynamic Forms => Dialogs2();
     public static dynamic GetActiveRenderer() => GetService(nameof(GetActiveRenderer));

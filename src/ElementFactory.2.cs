@@ -259,6 +259,15 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IScalableItem CreateInteger(string caption, int value, int minimum, int maximum, int step, string unit) => CreateNumericUpDown(caption, value, minimum, maximum, step, unit);
 
+    // The names the dialog windows' base (ChartViewBase) creates its OK/Cancel row by (AppHost.Factory).
+    public IImageItem CreateImageItem(EventHandler key, string text, SKBitmap image) => CreateImageButton(key, text, image);
+
+    public IColorItem CreateColorItem(string caption) => CreateThemedLabel(caption);
+
+    public IDisplaySettings CreateDisplaySettings(List<IPropertyBag> children) => CreateSelectableItem(children);
+
+    public IColorHolder CreateColor(SKColor color, int height) => CreateColorBand(color, height);
+
     public IHeadedItem CreateCodeBox(string[] lines)
     {
         string[] array = lines;

@@ -1,5 +1,5 @@
 /// <summary>
-/// SettingsEditor under the names the file workflow calls it by (bnu.abbw).
+/// SettingsEditor under the names the file workflow calls it by (bnu.abbw, AppHost.ajqa().abbx).
 /// </summary>
 internal sealed partial class SettingsEditor
 {
@@ -8,4 +8,7 @@ internal sealed partial class SettingsEditor
     {
         return ShowEditor(settingOwner, settingSection, settings);
     }
+
+    /// <summary>The chosen settings of the editor ShowEditor last opened (ApplySettings).</summary>
+    public FCore.pelleria.FSubSettings abbx() => ApplySettings();
 }

@@ -28,6 +28,7 @@ namespace FCore.pelleria
         }
 
         [ScaledMeasure("LayerThickness", null, SettingPage.AdvancedUserMode, SettingKey.Svg, 3, 0.001f, 10d, 0.01f, "mm")]
+        [RangeAttribute("LayerThickness", null, SettingOwner.Export, SettingSection.Svg, 3, 0.001f, 10d, 0.01f, "mm")]
         public float LayerThickness
         {
             get { return _LayerThickness; }
@@ -38,6 +39,7 @@ namespace FCore.pelleria
         }
 
         [ScaledMeasure("HorizontalSizeCompensation", null, SettingPage.AdvancedUserMode, SettingKey.Svg, 3, -10d, 10d, 0.01f, "mm")]
+        [RangeAttribute("HorizontalSizeCompensation", null, SettingOwner.Export, SettingSection.Svg, 3, -10d, 10d, 0.01f, "mm")]
         public float HorizontalSizeCompensation
         {
             get { return _HorizontalSizeCompensation; }
@@ -47,6 +49,7 @@ namespace FCore.pelleria
             }
         }
         [ExtraFlagItem("ReduceCurves", null, SettingPage.AdvancedUserMode, SettingKey.Svg, false)]
+        [CheckOptionAttribute("ReduceCurves", null, SettingOwner.Export, SettingSection.Svg, false)]
         public bool ReduceCurves
         {
             get { return _ReduceCurves; }
@@ -61,6 +64,7 @@ namespace FCore.pelleria
         /// unless code or loaded settings change it.
         /// </summary>
         [ScaledMeasure("MaximumDeviationFromCurve", null, SettingPage.AdvancedUserMode, SettingKey.Svg, 3, -10d, 10d, 0.01f, "mm", IsHidden = true)]
+        [RangeAttribute("MaximumDeviationFromCurve", null, SettingOwner.Export, SettingSection.Svg, 3, -10d, 10d, 0.01f, "mm", Indented = true)]
         public float ReduceCurvesAllowedError
         {
             get { return _AllowedError; }
@@ -71,6 +75,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("JoinAllSvgLayersInOneFile", null, SettingPage.AdvancedUserMode, SettingKey.Svg, false)]
+        [CheckOptionAttribute("JoinAllSvgLayersInOneFile", null, SettingOwner.Export, SettingSection.Svg, false)]
         public bool JoinAllSVGLayersInOneFile
         {
             get { return _JoinAllSVGLayersInOneFile; }
@@ -81,6 +86,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("ZipSliceExport", null, SettingPage.AdvancedUserMode, SettingKey.Svg, false)]
+        [CheckOptionAttribute("ZipSliceExport", null, SettingOwner.Export, SettingSection.Svg, false)]
         public bool ZipSliceExport
         {
             get { return _ZipSliceExport; }
@@ -95,6 +101,7 @@ namespace FCore.pelleria
         /// order.
         /// </summary>
         [LabeledItem("LayerAsSvgPolygons", "LayerAsSvgPath", null, SettingPage.AdvancedUserMode, SettingKey.Svg)]
+        [ChoiceAttribute2("LayerAsSvgPolygons", "LayerAsSvgPath", null, SettingOwner.Export, SettingSection.Svg)]
         public bool LayerAsSvgPolygons
         {
             get { return _LayerAsSvgPolygons; }
@@ -109,6 +116,7 @@ namespace FCore.pelleria
         /// order.
         /// </summary>
         [LabeledItem("SizesInMm", "SizesInPixels", null, SettingPage.AdvancedUserMode, SettingKey.Svg)]
+        [ChoiceAttribute2("SizesInMm", "SizesInPixels", null, SettingOwner.Export, SettingSection.Svg)]
         public bool SizeInMm
         {
             get { return _SizeInMm; }
@@ -123,6 +131,7 @@ namespace FCore.pelleria
         /// user enables it.
         /// </summary>
         [ExtraFlagItem("CropOutputToPartBoundingBox", "CropOutputToPartBoundingBoxDesc", SettingPage.AdvancedUserMode, SettingKey.Svg, false)]
+        [CheckOptionAttribute("CropOutputToPartBoundingBox", "CropOutputToPartBoundingBoxDesc", SettingOwner.Export, SettingSection.Svg, false)]
         public bool SizeLimitToBoundingBox
         {
             get { return _SizeLimitToBoundingBox; }
@@ -133,6 +142,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("RemoveIntersections", null, SettingPage.AdvancedUserMode, SettingKey.Svg, false)]
+        [CheckOptionAttribute("RemoveIntersections", null, SettingOwner.Export, SettingSection.Svg, false)]
         public bool RemoveIntersections
         {
             get { return _RemoveIntersections; }
