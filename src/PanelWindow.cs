@@ -9,8 +9,9 @@ using SkiaSharp;
 /// The dialog window a ChartViewBase panel is shown in (its ItemEventArgs model). The panel adds
 /// its controls through ISceneNode.AddChildren; they are stacked top to bottom under an optional
 /// header text, with a status line at the bottom (DebugShow). Refresh shows the window modally.
-/// Closing it with the OK result (an accept button's Activate) raises the primary change handlers,
-/// any other close the secondary ones; the close and cancel checks can keep it open.
+/// Closing it with the OK result (an accept button's Activate) runs the Next step and raises the
+/// primary change handlers, any other close the secondary ones; the Next step and the close and
+/// cancel checks can keep it open.
 /// </summary>
 public sealed class PanelWindow : Form, ItemEventArgs, ISceneNode
 {
@@ -59,7 +60,7 @@ public sealed class PanelWindow : Form, ItemEventArgs, ISceneNode
     private void OnFormClosing(object sender, FormClosingEventArgs e)
     {
         bool accepted = DialogResult == DialogResult.OK;
-        if (accepted && (!ready || (onStart != null && !onStart())))
+        if (accepted && (!ready || (onStart != null && !onStart()) || !Next()))
         {
             e.Cancel = true;
             return;

@@ -51,4 +51,40 @@ public class ExportDialogJobTests
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
+
+    [Fact]
+    public void AdvancedImportPlacesTheCubeTheUserConfirms()
+    {
+        string stl = BinaryStlBox.Write(new[] { -30f, -30f, 5f }, new[] { -20f, -10f, 8f });
+        var (console, scene, recent) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), SceneState.GetSettings().RecentFiles);
+        var (deselect, thin, tool) = (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        // What the open reads, as CommandRegistry.RegisterCommands makes it; the import runs on this thread and its end at once
+        // (console mode: no main window to post it to).
+        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+        AppStartup.consoleMode = true;
+        try
+        {
+            // The advanced import (ImportCommand: OpenImportFile(true, true)) opens the picked file for the placement form; the user
+            // presses its OK (Next: PlacementForm.Apply starts the ImportWorker), and the form closes itself when the worker is done.
+            SceneJobTests.AppHostLayer(() =>
+            {
+                Assert.InRange(PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
+                {
+                    if (tick == 1) PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                    return false;
+                }), 1, 10);
+                // The 10 x 20 x 3 mm cube came in once, set down on the platform in its middle.
+                var box = Assert.Single(AppSettings.vfo.Except(scene)).GetSecondaryBox();
+                Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
+            });
+        }
+        finally
+        {
+            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
+            (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (deselect, thin, tool);
+            AppSettings.vfo.Clear();
+            AppSettings.vfo.AddRange(scene);
+            File.Delete(stl);
+        }
+    }
 }
