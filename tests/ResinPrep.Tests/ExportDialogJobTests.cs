@@ -48,6 +48,7 @@ public class ExportDialogJobTests
             AppSettings.vfo.Remove(box);
             AppSettings.SetSelectedMachine(machine);
             AppSettings.vln().ExportSvgSettings = svg;
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
