@@ -1,0 +1,91 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+// Exports through FileWorkflow.ExportFile with the settings dialog (SettingsEditor) the user confirms.
+[Collection(nameof(PrinterJobTests))]
+public class ExportDialogJobTests
+{
+    public ExportDialogJobTests() => new FileJobTests();
+
+    [Fact]
+    public void SvgExportWritesTheLayersAsTheDialogsJoinChoiceSays()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".svg");
+        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
+        var importer = new ModelStlImporter(null, null, stl);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(stl);
+        var box = Assert.Single(importer.importedObjects);
+        var (machine, svg) = (AppSettings.GetSelectedMachine(), AppSettings.vln().ExportSvgSettings);
+        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f });
+        AppSettings.vln().ExportSvgSettings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f };
+        AppSettings.vfo.Add(box);
+        try
+        {
+            // The File menu's export with its save dialog answered: the settings dialog shows the SVG settings; the user ticks
+            // "join all layers in one file" and presses OK.
+            Assert.Equal(1, PrinterJobTests.Modal(() => FileWorkflow.ExportFile(path, false, false), (tick, buttons, form) =>
+            {
+                var join = PrinterJobTests.Controls(form).OfType<CheckBox>().Single(c => c.Name == ResourceStrings.GetString(1582387187) + "JoinAllSVGLayersInOneFile");
+                Assert.False(join.Checked);
+                join.Checked = true;
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                return false;
+            }));
+            // One file with the three 1 mm layers' contours, no file per layer; the program's settings keep their choice.
+            string text = "";
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { text = File.ReadAllText(path); } catch (IOException) { } return text.Contains("</svg>"); }, 4000));
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(text, "M").Count);
+            Assert.Single(Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*"));
+            Assert.False(AppSettings.vln().ExportSvgSettings.JoinAllSVGLayersInOneFile);
+        }
+        finally
+        {
+            AppSettings.vfo.Remove(box);
+            AppSettings.SetSelectedMachine(machine);
+            AppSettings.vln().ExportSvgSettings = svg;
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
+        }
+    }
+
+    [Fact]
+    public void AdvancedImportPlacesTheCubeTheUserConfirms()
+    {
+        string stl = BinaryStlBox.Write(new[] { -30f, -30f, 5f }, new[] { -20f, -10f, 8f });
+        var (console, scene, recent) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), SceneState.GetSettings().RecentFiles);
+        var (deselect, thin, tool) = (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        // What the open reads, as CommandRegistry.RegisterCommands makes it; the import runs on this thread and its end at once
+        // (console mode: no main window to post it to).
+        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+        AppStartup.consoleMode = true;
+        try
+        {
+            // The advanced import (ImportCommand: OpenImportFile(true, true)) opens the picked file for the placement form; the user
+            // presses its OK (Next: PlacementForm.Apply starts the ImportWorker), and the form closes itself when the worker is done.
+            SceneJobTests.AppHostLayer(() =>
+            {
+                Assert.InRange(PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
+                {
+                    if (tick == 1) PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                    return false;
+                }), 1, 10);
+                // The 10 x 20 x 3 mm cube came in once, set down on the platform in its middle.
+                var box = Assert.Single(AppSettings.vfo.Except(scene)).GetSecondaryBox();
+                Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
+            });
+        }
+        finally
+        {
+            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
+            (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (deselect, thin, tool);
+            AppSettings.vfo.Clear();
+            AppSettings.vfo.AddRange(scene);
+            File.Delete(stl);
+        }
+    }
+}
