@@ -54,6 +54,33 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 		UpdatePreview();
 	}
 
+	/// <summary>
+	/// Makes the inputs the panel reads, each named after the TextShapeOptions value BuildOptions copies from it; the font
+	/// list is the machine's font families, whose index the font input gives.
+	/// </summary>
+	protected override void BuildControls()
+	{
+		ToolkitFactory f = AppHost.ajpg;
+		nameItem = f.CreateContainer(GetName(), null);
+		displaySettings = f.CreateSelectableItem(null);
+		textItem = f.CreateKeyValue(nameof(TextShapeOptions.Label), string.Empty);
+		heightItem = f.CreateUnitInput(nameof(TextShapeOptions.Height), 5f, 0.1f, 1000f, 0.1f, "mm");
+		depthItem = f.CreateUnitInput(nameof(TextShapeOptions.Depth), 1f, 0.1f, 1000f, 0.1f, "mm");
+		spacingItem = f.CreateUnitInput(nameof(TextShapeOptions.Spacing), 0.5f, 0f, 1000f, 0.1f, "mm");
+		fontNames = BitmapHelpers.GetFontFamilyNames();
+		fontItem = f.CreateMenu(nameof(TextShapeOptions.FontFamily), null, fontNames);
+		placementItem = f.CreateEnumComboBox<TextShape>(nameof(TextShapeOptions.Placement));
+		mirrorItem = f.CreateTextItem(nameof(TextShapeOptions.Mirror), nameof(TextShapeOptions.Mirror));
+		useModelNameItem = f.CreateTextItem("UseModelName", "UseModelName");
+		refreshToggle = f.CreateTextItem("Refresh", "Refresh", true);
+		applyButton = f.CreateImageButton(null, ResourceStrings2.ApplyText());
+		displaySettings.SetPalette(new float[] { 100f });
+		foreach (object input in new object[] { textItem, heightItem, depthItem, spacingItem, fontItem, placementItem, mirrorItem, useModelNameItem, refreshToggle, applyButton })
+			displaySettings.SetOptions(new object[] { input });
+		nameItem.AddChild(displaySettings);
+		node.AddChildren(new IPropertyBag[] { nameItem });
+	}
+
 	protected override void OnLoaded()
 	{
 		base.OnLoaded();
