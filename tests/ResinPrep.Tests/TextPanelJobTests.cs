@@ -8,9 +8,10 @@ using Xunit;
 public class TextPanelJobTests
 {
     [Fact]
-    public void TextEntryOfTheToolbarPutsThePanelsTextOnTheTopAsOneSupportPartAndUndoStep() => SceneJobTests.InShownWindow(view =>
+    public void TheTextEntrysPanelLaysItsTextAlongTheOutlineOnApplyAndBetweenTwoPicksOnEnterAsOneSupportPartAndUndoStep() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        // The mesh toolbar's text entry opens its mode and panel; the panel's inputs are filled as the user fills them.
         CommandRegistry.MeshToolbar.GetItems().OfType<AddTextCommand>().Single().RaiseChanged();
         Assert.IsType<SupportSelectionEditor>(AppHost.GetToolHost().PeekActiveTool());
         Control[] inputs = Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).ToArray();
@@ -29,9 +30,11 @@ public class TextPanelJobTests
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
-        // Enter (the text mode's finish: the panel's apply of the picks) lays it from the first pick towards the second on the top.
+        // Enter (the text mode's finish: the panel's apply of the picks, then mode and panel close) lays it from the first pick
+        // towards the second on the top.
         PickTheTop();
         CommandRegistry.Current.Confirm();
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
         float[] top = Bounds(cube, b => new[] { b.Min.Z, b.Max.Z, b.Max.Y - b.Min.Y, b.Min.X });
         Assert.Equal(new[] { 9.5f, 10.5f, 4f }, top.Take(3));
         Assert.InRange(top[3], 1f, 2f);
