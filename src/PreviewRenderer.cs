@@ -470,7 +470,7 @@ internal sealed class ObjectSettingsPanel : IDisposable
         {
             if (field.FieldType.Equals(this.TheType))
             {
-                object? Obj = field.GetValue(SceneState.GetSupportProfile());
+                object? Obj = field.GetValue(profile);
                 if (Obj != null)
                 {
                     FAttachedObjectSettings? f = Obj as FAttachedObjectSettings;

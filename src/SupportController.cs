@@ -644,8 +644,8 @@ internal sealed class SupportController : PersistentControl {
     public void SaveProfile(SupportProfile profile) {
         profile.Version = profileVersion;
         settingsModel.ReadProfile(profile);
-        footSettings?.SaveToProfile(SceneState.GetSupportProfile());
-        structureSettings?.SaveToProfile(SceneState.GetSupportProfile());
+        footSettings?.SaveToProfile(profile);
+        structureSettings?.SaveToProfile(profile);
     }
     /// <summary>
     /// Nothing selected returns an empty list. Active objects take precedence. Otherwise all

@@ -77,22 +77,30 @@ public class SupportPanelJobTests
             Assert.Equal(36, inputs.Select(c => c.Name).Distinct().Count());
             ((NumericInputControl)inputs.Single(c => c.Name == "CriticalSurfaceDensity")).SetWidth(3.5f);
             ((CheckBoxItem)inputs.Single(c => c.Name == "ZMinima")).Checked = false;
+            // A structure sub-setting (the profile's split-lattice panel).
+            var structure = typeof(SupportController).GetField("structureSettings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+            ((System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(structure))["DiameterTop"].SetWidth(0.7f);
             // The run's hand-over (Generate reads the panel back into the profile copy it gives SupportGenerator).
             FCore.pelleria.SupportProfile copy = own.supportprofiles[0].Duplicate(own.Id, false, string.Empty);
             panel.SaveProfile(copy);
             // The changed values, and one the panel loaded from the selected profile (0 in a fresh input).
             Assert.Equal(new[] { 3.5f, 0.5f }, new[] { copy.CriticalSurfaceDensity, copy.CreaseOffsetAmount });
             Assert.False(copy.ZMinima);
-            Assert.Equal(2f, own.supportprofiles[0].CriticalSurfaceDensity);
+            Assert.Equal(new[] { 2f, 0.7f }, new[] { own.supportprofiles[0].CriticalSurfaceDensity, copy.SupportLatticeSplitSetting.DiameterTop });
+            Assert.NotEqual(0.7f, own.supportprofiles[0].SupportLatticeSplitSetting.DiameterTop);
             // The run button: the generator runs in the background (held at its wait for the part's transform until it is
             // taken) and ends through the panel's finish step, which clears the run.
             part.SetIsTransforming(true);
+            AppStartup.consoleMode = false; // As in the window: progress goes to the view, not the console.
             PrinterJobTests.Click((ImageButton)typeof(SupportController).GetField("runButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
             var run = Assert.IsType<SupportGenerator>(SceneState.GetActiveWorkspace());
             part.SetIsTransforming(false);
-            for (int i = 0; i < 100 && run.IsRunning(); i++) System.Threading.Thread.Sleep(30);
+            for (int i = 0; i < 100 && run.IsRunning(); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
+            AppStartup.consoleMode = true;
             Assert.Null(SceneState.GetActiveWorkspace());
             Assert.False(run.IsRunning() || run.HasFailed());
+            // The generator's steps reached the panel's progress bar (ProgressReporter -> the active workspace's callback, OnProgress).
+            Assert.Equal(100, ((ProgressIndicator)typeof(SupportController).GetField("progressBar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).Value);
             // The part was lifted to the profile's 8 mm above the plate and stands on supports whose feet are on the plate.
             Assert.Equal(8f, part.GetPrimaryBounds().GetMin().Z, 3);
             var supports = part.GetChildren().OfType<AttachedObjectGroup>().ToList();
@@ -106,6 +114,7 @@ public class SupportPanelJobTests
         }
         finally
         {
+            AppStartup.consoleMode = true;
             part.SetIsTransforming(false);
             SceneState.SetActiveWorkspace(null);
             SceneState.SetMachine(machine);
