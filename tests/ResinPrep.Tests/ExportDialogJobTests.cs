@@ -54,6 +54,54 @@ public class ExportDialogJobTests
     }
 
     [Fact]
+    public void SlcExportSlicesAtTheLayerThicknessTheDialogSets()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".slc");
+        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
+        var importer = new ModelStlImporter(null, null, stl);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(stl);
+        var box = Assert.Single(importer.importedObjects);
+        AppSettings.vfo.Add(box);
+        try
+        {
+            // The SLC settings dialog lists its fields (each but the suffix box, named by its title, under its property's name) with the saved 0.05 mm layer thickness; the user types 1 and presses OK.
+            Assert.Equal(1, PrinterJobTests.Modal(() => FileWorkflow.ExportFile(path, false, false), (tick, buttons, form) =>
+            {
+                var names = PrinterJobTests.Controls(form).Select(c => c.Name).ToList();
+                Assert.Equal(9, typeof(FCore.pelleria.FExportSlcSettings).GetProperties().Count(p => names.Any(n => n.EndsWith(p.Name))));
+                var thickness = PrinterJobTests.Controls(form).OfType<UnitInputBox>().Single(c => c.Name.EndsWith("LayerThickness")).Controls.OfType<NumericUpDown>().Single();
+                Assert.Equal(0.05m, thickness.Value);
+                thickness.Value = 1m;
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                return false;
+            }));
+            // The table entry starts at 0 with 1 mm; three 1 mm layers (mid heights) of one closed contour each, then the 3 mm top and the end mark.
+            byte[] bytes = null;
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length > 8 && System.BitConverter.ToUInt32(bytes, bytes.Length - 4) == uint.MaxValue; }, 4000));
+            int table = System.Array.IndexOf(bytes, (byte)26) + 257;
+            Assert.Equal(new[] { 0f, 1f }, new[] { System.BitConverter.ToSingle(bytes, table + 1), System.BitConverter.ToSingle(bytes, table + 5) });
+            var layers = new System.Collections.Generic.List<float>();
+            for (int at = table + 17; System.BitConverter.ToUInt32(bytes, at + 4) != uint.MaxValue; at += 8 + 8 + 8 * (int)System.BitConverter.ToUInt32(bytes, at + 8))
+            {
+                Assert.Equal(1u, System.BitConverter.ToUInt32(bytes, at + 4));
+                layers.Add(System.BitConverter.ToSingle(bytes, at));
+            }
+            Assert.Equal(new[] { 0.5f, 1.5f, 2.5f }, layers);
+            Assert.Equal(3f, System.BitConverter.ToSingle(bytes, bytes.Length - 8));
+            Assert.Equal(0.05f, AppSettings.vln().ExportSlcSettings.LayerThickness);
+        }
+        finally
+        {
+            AppSettings.vfo.Remove(box);
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void AdvancedImportPlacesTheCubeTheUserConfirms()
     {
         string stl = BinaryStlBox.Write(new[] { -30f, -30f, 5f }, new[] { -20f, -10f, 8f });

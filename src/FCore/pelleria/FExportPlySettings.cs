@@ -20,6 +20,7 @@ namespace FCore.pelleria
         /// True selects binary and false selects ASCII, matching the label order.
         /// </summary>
         [LabeledItem("BinaryStlDefault", "Ascii", null, SettingPage.AdvancedUserMode, SettingKey.Ply)]
+        [ChoiceAttribute2("BinaryStlDefault", "Ascii", null, SettingOwner.Export, SettingSection.Ply)]
         public bool Binary
         {
             get { return _BinaryStl; }

@@ -36,6 +36,7 @@ namespace FCore.pelleria
         }
 
         [ScaledMeasure("LayerThickness", null, SettingPage.AdvancedUserMode, SettingKey.Slc, 3, 0.001f, 10d, 0.01f, "mm")]
+        [RangeAttribute("LayerThickness", null, SettingOwner.Export, SettingSection.Slc, 3, 0.001f, 10d, 0.01f, "mm")]
         public float LayerThickness
         {
             get { return _LayerThickness; }
@@ -46,6 +47,7 @@ namespace FCore.pelleria
         }
 
         [ScaledMeasure("HorizontalSizeCompensation", null, SettingPage.AdvancedUserMode, SettingKey.Slc, 3, -10d, 10d, 0.01f, "mm")]
+        [RangeAttribute("HorizontalSizeCompensation", null, SettingOwner.Export, SettingSection.Slc, 3, -10d, 10d, 0.01f, "mm")]
         public float HorizontalSizeCompensation
         {
             get { return _HorizontalSizeCompensation; }
@@ -55,6 +57,7 @@ namespace FCore.pelleria
             }
         }
         [ExtraFlagItem("ReduceCurves", null, SettingPage.AdvancedUserMode, SettingKey.Slc, false)]
+        [CheckOptionAttribute("ReduceCurves", null, SettingOwner.Export, SettingSection.Slc, false)]
         public bool ReduceCurves
         {
             get { return _ReduceCurves; }
@@ -69,6 +72,7 @@ namespace FCore.pelleria
         /// unless code or loaded settings change it.
         /// </summary>
         [ScaledMeasure("MaximumDeviationFromCurve", null, SettingPage.AdvancedUserMode, SettingKey.Slc, 3, -10d, 10d, 0.01f, "mm", IsHidden = true)]
+        [RangeAttribute("MaximumDeviationFromCurve", null, SettingOwner.Export, SettingSection.Slc, 3, -10d, 10d, 0.01f, "mm", Indented = true)]
         public float ReduceCurvesAllowedError
         {
             get { return _AllowedError; }
@@ -79,6 +83,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("RemoveIntersections", null, SettingPage.AdvancedUserMode, SettingKey.Slc, false)]
+        [CheckOptionAttribute("RemoveIntersections", null, SettingOwner.Export, SettingSection.Slc, false)]
         public bool RemoveIntersections
         {
             get { return _RemoveIntersections; }
@@ -89,6 +94,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("ExportPartAsSeperateFile", null, SettingPage.AdvancedUserMode, SettingKey.Slc, false)]
+        [CheckOptionAttribute("ExportPartAsSeperateFile", null, SettingOwner.Export, SettingSection.Slc, false)]
         public bool SeperateFiles
         {
             get { return _ExportSeperateFile; }
@@ -99,6 +105,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("ExportSupportsAsSeperateFile", null, SettingPage.AdvancedUserMode, SettingKey.Slc, true)]
+        [CheckOptionAttribute("ExportSupportsAsSeperateFile", null, SettingOwner.Export, SettingSection.Slc, true)]
         public bool SeperateSupportFiles
         {
             get { return _ExportRedSupportsSeperately; }
@@ -109,6 +116,7 @@ namespace FCore.pelleria
         }
 
         [CommentedItem("Suffix", null, SettingPage.AdvancedUserMode, SettingKey.Slc, ".slc", true)]
+        [TextAttribute("Suffix", null, SettingOwner.Export, SettingSection.Slc, ".slc", true)]
         public string SeperateSupportFilesSuffix
         {
             get { return _RedSupportsSeperatelySuffix; }
@@ -119,6 +127,7 @@ namespace FCore.pelleria
         }
 
         [EnumSettingAttribute("EndOfLineChar", "EndOfLineCharDesc", SettingPage.AdvancedUserMode, SettingKey.Slc, typeof(FEndOfLineChar))]
+        [EnumAttribute("EndOfLineChar", "EndOfLineCharDesc", SettingOwner.Export, SettingSection.Slc, typeof(FEndOfLineChar))]
         public FEndOfLineChar EndOfLineChar
         {
             get { return _eol; }
@@ -133,6 +142,7 @@ namespace FCore.pelleria
         /// Z 0 unless the user enables it.
         /// </summary>
         [ExtraFlagItem("ExportFirstLayerAtZ0", "ExportFirstLayerAtZ0Desc", SettingPage.AdvancedUserMode, SettingKey.Slc, false)]
+        [CheckOptionAttribute("ExportFirstLayerAtZ0", "ExportFirstLayerAtZ0Desc", SettingOwner.Export, SettingSection.Slc, false)]
         public bool FirstLayerAtZ0
         {
             get { return _FirstLayerAtZ0; }

@@ -26,6 +26,7 @@ namespace FCore.pelleria
         }
 
         [LabeledItem("BinaryStlDefault", "Ascii", null, SettingPage.AdvancedUserMode, SettingKey.Stl)]
+        [ChoiceAttribute2("BinaryStlDefault", "Ascii", null, SettingOwner.Export, SettingSection.Stl)]
         public bool Binary
         {
             get { return _BinaryStl; }
@@ -49,6 +50,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("ExportStlSeperateFiles", null, SettingPage.AdvancedUserMode, SettingKey.Stl, false)]
+        [CheckOptionAttribute("ExportStlSeperateFiles", null, SettingOwner.Export, SettingSection.Stl, false)]
         public bool SeperateFiles
         {
             get { return _ExportSeperateFile; }
@@ -59,6 +61,7 @@ namespace FCore.pelleria
         }
 
         [ExtraFlagItem("ExportStlSeperateSupportFiles", null, SettingPage.AdvancedUserMode, SettingKey.Stl, true)]
+        [CheckOptionAttribute("ExportStlSeperateSupportFiles", null, SettingOwner.Export, SettingSection.Stl, true)]
         public bool SeperateSupportFiles
         {
             get { return _ExportRedSupportsSeperately; }
@@ -69,6 +72,7 @@ namespace FCore.pelleria
         }
 
         [CommentedItem("Suffix", null, SettingPage.AdvancedUserMode, SettingKey.Stl, ".stl", true)]
+        [TextAttribute("Suffix", null, SettingOwner.Export, SettingSection.Stl, ".stl", true)]
         public string SeperateSupportFilesSuffix
         {
             get { return _RedSupportsSeperatelySuffix; }
@@ -83,6 +87,7 @@ namespace FCore.pelleria
         /// enables the correction.
         /// </summary>
         [ExtraFlagItem("ExportStlZCorrectTo0", null, SettingPage.AdvancedUserMode, SettingKey.Stl, false)]
+        [CheckOptionAttribute("ExportStlZCorrectTo0", null, SettingOwner.Export, SettingSection.Stl, false)]
         public bool ZCorrection
         {
             get { return _ZCorrection; }
