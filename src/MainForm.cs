@@ -94,14 +94,14 @@ public partial class MainForm : Form, IItemCollection
     internal Container Workspace => AppHost.GetToolHost().workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
-    // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool host's tool panel and its close (as
-    // RefreshSolution), the view's redraw.
+    // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,
+    // a tool panel's primary action (PersistentControl.OnPrimaryClicked: the window closes its tool), the view's redraw.
     public void ShowWarning(string text) => AppStartup.GetErrorLogger().ShowWarning(text);
     public bool? ShowYesNo(string text, string caption) => AppStartup.GetErrorLogger().AskYesNoCancel(text, caption);
     public void LogError(string text) => AppStartup.GetErrorLogger().LogError(text);
     public void ShowMessage(string text, string caption) => AppStartup.GetErrorLogger().ShowMessage(text, caption);
     public bool Confirm(string text, string caption) => AppStartup.GetErrorLogger().Confirm(text, caption);
     public void SetToolPanelVisible(bool visible) => OpenKind(ItemKind2.Tool, visible);
-    public void FinishTool() => AppHost.GetToolHost().CloseActiveTool();
+    public void FinishTool() => AppStartup.GetMainWindow().lzw();
     public void RedrawView() => AppSettings.RedrawView();
 }

@@ -34,4 +34,37 @@ public class HostServiceJobTests
             Console.SetIn(input);
         }
     });
+
+    [Fact]
+    public void TheSupportPanelsMarkButtonStartsMarkingWithTheToolPanelOpenAndItsDoneButtonClosesThePanel() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A selected cube, added as the program adds a part.
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var part = new FCore.objects.ObjectGroup("cube");
+        part.GetMeshes().Add(mesh);
+        part.ResetDisplay();
+        part.Select(0u);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        try
+        {
+            new SupportCommand().RaiseChanged();
+            var panel = Assert.IsType<SupportController>(window.maf());
+            var tools = PrinterJobTests.Controls(window.GetForm()).OfType<ToolPanel>().Single(p => Equals(p.Tag, ItemKind2.Tool));
+            window.GetForm().OpenKind(ItemKind2.Tool, false);
+            ImageButton Field(string name) => (ImageButton)typeof(SupportController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+            // Mark (StartSupportJob): the cube's mark page becomes the scene's tool, the panel stays and the tool panel is opened.
+            PrinterJobTests.Click(Field("markButton"));
+            Assert.IsType<ObjectMarkPage>(SceneState.activeMode);
+            Assert.Same(panel, window.maf());
+            Assert.True(tools.IsOpen && tools.Visible);
+            // Done (a tool panel's primary action): the window closes its tool.
+            PrinterJobTests.Click(Field("confirmButton"));
+            Assert.Null(window.maf());
+        }
+        finally { SceneState.SetTool(new EmptyCommand(), false); }
+    });
 }
