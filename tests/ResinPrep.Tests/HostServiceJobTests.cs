@@ -67,4 +67,47 @@ public class HostServiceJobTests
         }
         finally { SceneState.SetTool(new EmptyCommand(), false); }
     });
+
+    [Fact]
+    public void TheLightMaskPanelsGridButtonAddsTheCalibrationGridAsOnePart() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        bool licensed = SceneState.IsLicensed();
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        var panel = new LightMaskPanel(AppStartup.dialogFactory.CreateWindowHost("light mask", true), machine);
+        int parts = SceneState.stlObjects.Count;
+        try
+        {
+            PrinterJobTests.Click((ImageButton)typeof(LightMaskPanel).GetField("addGridButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            // Two marks per grid point, one bar per row and one per column (12 facets a box), merged into one mesh of one part.
+            var grid = Assert.Single(SceneState.stlObjects.Skip(parts));
+            var mesh = Assert.IsType<MeshModel>(Assert.Single(grid.Children()));
+            Assert.Equal((2 * machine.LightMaskPointsX * machine.LightMaskPointsY + machine.LightMaskPointsX + machine.LightMaskPointsY) * 12, mesh.GetTriangles().Length);
+        }
+        finally { SceneState.SetLicensed(licensed); }
+    });
+
+    [Fact]
+    public void TheSupportSettingsPanelsExtractAsksAndAYesTakesTheSupportsOffInOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        cube.SetMarked(true);
+        // A cross support on two picked points (CrossSupport2's confirm).
+        foreach (float x in new[] { 3f, 7f })
+            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
+        new CrossSupport2().olp();
+        Assert.Single(cube.GetChildren());
+        var input = Console.In;
+        Console.SetIn(new System.IO.StringReader("y\n"));
+        try
+        {
+            new SupportCommand2().RaiseChanged();
+            var panel = Assert.IsType<SupportSettingsPanel>(AppHost.ajpy().PeekActiveTool());
+            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("extractButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            Assert.Empty(cube.GetChildren());
+            Assert.Equal(2, AppSettings.UndoStack.GetCount());
+            AppSettings.UndoStack.Undo();
+            Assert.NotEmpty(cube.GetChildren());
+        }
+        finally { Console.SetIn(input); }
+    });
 }
