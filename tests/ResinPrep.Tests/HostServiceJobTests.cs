@@ -1,0 +1,113 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Jobs that reach the main window through AppHost.Instance() (the window DocumentManager registers under that name).</summary>
+[Collection(nameof(PrinterJobTests))]
+public class HostServiceJobTests
+{
+    [Fact]
+    public void ClosingTheWindowWithSomethingToUndoAsksAndADismissedQuestionKeepsTheProgram() => WindowJobTests.WithMainWindow(window =>
+    {
+        var (exit, console, input) = (CommandRegistry.FileCommand11, AppStartup.consoleMode, Console.In);
+        CommandRegistry.FileCommand11 = new ExitCommand();
+        AppStartup.consoleMode = true;
+        Console.SetIn(new System.IO.StringReader("c\n"));
+        try
+        {
+            SceneJobTests.AppHostLayer(() =>
+            {
+                var step = new SupportBatch(); // something to undo
+                step.Add(new SupportBatch());
+                AppSettings.UndoStack.Push(step, false);
+                // The window's closing (MainForm's FormClosing -> ExitCommand.SaveAndExit) asks yes/no/cancel; a cancel holds the close
+                // back and lets the next close ask again.
+                var closing = new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false);
+                typeof(System.Windows.Forms.Form).GetMethod("OnFormClosing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window.GetForm(), new object[] { closing });
+                Assert.True(closing.Cancel);
+                Assert.False(CommandRegistry.FileCommand11.SaveStarted || CommandRegistry.FileCommand11.SaveConfirmed);
+                Assert.EndsWith(ResourceStrings2.ExitQuestion() + " -> cancel", AppStartup.GetErrorLogger().GetEntries().Last());
+            });
+        }
+        finally
+        {
+            (CommandRegistry.FileCommand11, AppStartup.consoleMode) = (exit, console);
+            Console.SetIn(input);
+        }
+    });
+
+    [Fact]
+    public void TheSupportPanelsMarkButtonStartsMarkingWithTheToolPanelOpenAndItsDoneButtonClosesThePanel() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A selected cube, added as the program adds a part.
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var part = new FCore.objects.ObjectGroup("cube");
+        part.GetMeshes().Add(mesh);
+        part.ResetDisplay();
+        part.Select(0u);
+        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        try
+        {
+            new SupportCommand().RaiseChanged();
+            var panel = Assert.IsType<SupportController>(window.maf());
+            var tools = PrinterJobTests.Controls(window.GetForm()).OfType<ToolPanel>().Single(p => Equals(p.Tag, ItemKind2.Tool));
+            window.GetForm().OpenKind(ItemKind2.Tool, false);
+            ImageButton Field(string name) => (ImageButton)typeof(SupportController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+            // Mark (StartSupportJob): the cube's mark page becomes the scene's tool, the panel stays and the tool panel is opened.
+            PrinterJobTests.Click(Field("markButton"));
+            Assert.IsType<ObjectMarkPage>(SceneState.activeMode);
+            Assert.Same(panel, window.maf());
+            Assert.True(tools.IsOpen && tools.Visible);
+            // Done (a tool panel's primary action): the window closes its tool.
+            PrinterJobTests.Click(Field("confirmButton"));
+            Assert.Null(window.maf());
+        }
+        finally { SceneState.SetTool(new EmptyCommand(), false); }
+    });
+
+    [Fact]
+    public void TheLightMaskPanelsGridButtonAddsTheCalibrationGridAsOnePart() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        bool licensed = SceneState.IsLicensed();
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        var panel = new LightMaskPanel(AppStartup.dialogFactory.CreateWindowHost("light mask", true), machine);
+        int parts = SceneState.stlObjects.Count;
+        try
+        {
+            PrinterJobTests.Click((ImageButton)typeof(LightMaskPanel).GetField("addGridButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            // Two marks per grid point, one bar per row and one per column (12 facets a box), merged into one mesh of one part.
+            var grid = Assert.Single(SceneState.stlObjects.Skip(parts));
+            var mesh = Assert.IsType<MeshModel>(Assert.Single(grid.Children()));
+            Assert.Equal((2 * machine.LightMaskPointsX * machine.LightMaskPointsY + machine.LightMaskPointsX + machine.LightMaskPointsY) * 12, mesh.GetTriangles().Length);
+        }
+        finally { SceneState.SetLicensed(licensed); }
+    });
+
+    [Fact]
+    public void TheSupportSettingsPanelsExtractAsksAndAYesTakesTheSupportsOffInOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        var cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        cube.SetMarked(true);
+        // A cross support on two picked points (CrossSupport2's confirm).
+        foreach (float x in new[] { 3f, 7f })
+            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
+        new CrossSupport2().olp();
+        Assert.Single(cube.GetChildren());
+        var input = Console.In;
+        Console.SetIn(new System.IO.StringReader("y\n"));
+        try
+        {
+            new SupportCommand2().RaiseChanged();
+            var panel = Assert.IsType<SupportSettingsPanel>(AppHost.ajpy().PeekActiveTool());
+            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("extractButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            Assert.Empty(cube.GetChildren());
+            Assert.Equal(2, AppSettings.UndoStack.GetCount());
+            AppSettings.UndoStack.Undo();
+            Assert.NotEmpty(cube.GetChildren());
+        }
+        finally { Console.SetIn(input); }
+    });
+}
