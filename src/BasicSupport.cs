@@ -40,9 +40,9 @@ internal sealed partial class BasicSupport : CommandBase
         {
             IsEnabled(true);
             IsVisible(true);
-            ISceneNode settings = AppHost.Settings.GetCategory(ResourceStrings.GetString(1582550688), true);
+            ISceneNode settings = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor ui = new AttachedSettingsEditor(settings, true, AppSettings.Icons().SupportBasicSettings, false);
-            AppHost.Current().SetSupportSettings(ui, settings, true);
+            AppHost.GetPanelHost().ShowPanel(ui, settings, true);
         }
     }
     #endregion

@@ -41,9 +41,9 @@ sealed partial class DrainageHoleTool : CommandBase
 
             // The settings editor is bound to the named node, and its values come from the shared
             // drainage hole settings.
-            ISceneNode node = AppHost.SceneTree.FindNode(ResourceStrings.GetString(1582550688), true);
+            ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().DrainageHoleSettings, false);
-            AppHost.GetCommandRunner().Run(editor, node, true);
+            AppHost.GetPanelHost().ShowPanel(editor, node, true);
         }
     }
 

@@ -31,11 +31,11 @@ internal sealed partial class HoleTool : CommandBase
         {
             IsEnabled(true);
             IsVisible(true);
-            ISceneNode node = AppHost.Scene.FindNode(ResourceStrings.GetString(1582550688), true);
+            ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
 
             // The editor is bound to the drainage hole settings of the current support profile.
             var editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().DrainageHoleSettings, false);
-            AppHost.GetPanels().Show(editor, node, true);
+            AppHost.GetPanelHost().ShowPanel(editor, node, true);
         }
     }
 

@@ -43,9 +43,9 @@ internal sealed partial class InternalTreeSupport : CommandBase3
             IsEnabled(true);
             IsVisible(true);
 
-            ISceneNode newNode = AppHost.Tree.AddListNode(ResourceStrings.GetString(1582550688), true);
+            ISceneNode newNode = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor snc = new AttachedSettingsEditor(newNode, true, AppSettings.GetSupportProfile().SupportInternalTreeSetting, false);
-            AppHost.GetController().ExecuteMainCommand(snc, newNode, true);
+            AppHost.GetPanelHost().ShowPanel(snc, newNode, true);
         }
     }
 

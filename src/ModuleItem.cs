@@ -38,7 +38,7 @@ internal sealed class ShrinkWrapTool : CommandBase
         // nothing beyond the base handling.
         if (AppHost.GetPanelHost().CanAdd<MemoryMonitorPanel>())
         {
-            ISceneNode node = AppHost.Document.CreateNode(ResourceStrings.GetString(1582532893), false);
+            ISceneNode node = AppHost.SceneRoot.CreateNode(ResourceStrings.GetString(1582532893), false);
             MemoryMonitorPanel panel = new MemoryMonitorPanel(node);
             this.AddEntry(panel, node);
         }

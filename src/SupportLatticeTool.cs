@@ -42,12 +42,12 @@ internal sealed partial class SupportLatticeTool : CommandBase
         { 
             IsEnabled(true);
             IsVisible(true);
-            ISceneNode marchLayer = AppHost.CommandEngine.GetMarchLayer(ResourceStrings.GetString(1582550688), true);
+            ISceneNode marchLayer = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
 
             // The editor receives the lattice settings of the current support profile.
             AttachedSettingsEditor newGeo = new AttachedSettingsEditor(marchLayer, true, AppSettings.GetSupportProfile().SupportLatticeSetting, false);
 
-            AppHost.GetWorkspace().ExecuteParameter(newGeo, marchLayer, true);
+            AppHost.GetPanelHost().ShowPanel(newGeo, marchLayer, true);
         }
     }
 

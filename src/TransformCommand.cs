@@ -27,7 +27,7 @@ sealed class TransformCommand : CommandBase
         base.OnChanged(a);
         if (AppHost.GetPanelHost().CanOpen<AxisJogPanel>())
         {
-            ISceneNode node = AppHost.Scene.CreateNode(ResourceStrings.GetString(1582528373), false);
+            ISceneNode node = AppHost.SceneRoot.CreateNode(ResourceStrings.GetString(1582528373), false);
             AxisJogPanel panel = new AxisJogPanel(node);
             AddEntry(panel, node);
         }
