@@ -23,10 +23,7 @@ public class ToolbarClickJobTests1
     private static object ClickAndPick<T>(params float[] xs)
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
-        IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => (i is ToolStripDropDownItem d ? All(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(i));
-        ToolStripItem item = PrinterJobTests.Controls((Form)(object)AppStartup.GetMainWindow().GetForm()).OfType<ToolStrip>().SelectMany(s => All(s.Items))
-            .First(i => i.Tag is string id && CommandRegistry.FindCommandById(id) is T);
-        typeof(ToolStripItem).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(item, new object[] { EventArgs.Empty });
+        Click<T>();
         Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
         foreach (float x in xs)
             EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 20f), Down, null, 0, default(Ray)));
@@ -36,6 +33,15 @@ public class ToolbarClickJobTests1
         Assert.Null(AppHost.GetToolHost().PeekActiveTool());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         return Assert.Single(cube.GetChildren());
+    }
+
+    /// <summary>Clicks the first item of the window's toolbars and menu that holds command T.</summary>
+    private static void Click<T>()
+    {
+        IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => (i is ToolStripDropDownItem d ? All(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(i));
+        ToolStripItem item = PrinterJobTests.Controls((Form)(object)AppStartup.GetMainWindow().GetForm()).OfType<ToolStrip>().SelectMany(s => All(s.Items))
+            .First(i => i.Tag is string id && CommandRegistry.FindCommandById(id) is T);
+        typeof(ToolStripItem).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(item, new object[] { EventArgs.Empty });
     }
 
     [Fact]
@@ -75,5 +81,21 @@ public class ToolbarClickJobTests1
         float d = AppSettings.GetSupportProfile().DrainageHoleSettings.DiameterOutside;
         var v = cylinder.GetWorldVertices();
         Assert.Equal(new[] { 3f - d / 2f, 3f + d / 2f, 20f - d / 2f, 20f + d }, new[] { v.Min(p => p.X), v.Max(p => p.X), v.Min(p => p.Z), v.Max(p => p.Z) }.Select(x => (float)Math.Round(x, 3)));
+    });
+
+    [Fact]
+    public void ShrinkWrapItemRebuildsTheCubeFromItsDistanceGridAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 1f, 1f, 1f });
+        Mesh before = Assert.Single(cube.GetMeshes());
+        Click<ShrinkWrapTool>();
+        // The panel's run button starts the wrap job (cells of the panel's 0.1 mm, no offset); its end is one undo step.
+        Assert.IsType<MemoryMonitorPanel>(AppHost.GetToolHost().PeekActiveTool()).Release();
+        for (DateTime until = DateTime.Now.AddSeconds(4); AppSettings.UndoStack.GetCount() == 0 && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+            Application.DoEvents();
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        Mesh wrap = Assert.Single(cube.GetMeshes());
+        Assert.NotSame(before, wrap);
+        Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f }, new[] { wrap.spe().Min, wrap.spe().Max }.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(v => (float)Math.Round(v, 1)));
     });
 }
