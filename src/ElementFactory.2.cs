@@ -266,6 +266,13 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IDisplaySettings CreateDisplaySettings(List<IPropertyBag> children) => CreateSelectableItem(children);
 
+    // The names the z-bleed compensation panel (MeasurementPanel) creates its controls by.
+    public INamedItem CreateNamedItem(string caption, List<IPropertyBag> children) => CreateContainer(caption, children);
+
+    public IFloatItem CreateFloatItem(string caption, float value, float minimum, float maximum, float step, string unit) => CreateUnitInput(caption, value, minimum, maximum, step, unit);
+
+    public IImageToggle CreateImageToggle(string caption, string text, bool isChecked) => CreateTextItem(caption, text, isChecked);
+
     public IColorHolder CreateColor(SKColor color, int height) => CreateColorBand(color, height);
 
     public IHeadedItem CreateCodeBox(string[] lines)

@@ -93,4 +93,9 @@ public partial class MainForm : Form, IItemCollection
     // ScreenBase.Exit closes the window's tool (DocumentManager.maj), the tool host's CloseActiveTool.
     internal Container Workspace => AppHost.GetToolHost().workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
+    // The tool host's ClearToolIfNotOfType under the name the nesting command asks the window by.
+    public bool NeedsView<T>() => AppHost.GetToolHost().ClearToolIfNotOfType<T>();
+    // The support edit command's steps: back to the placeholder mode (AppSettings.ResetTool), then its editor as the active tool.
+    public void ActivateDefaultState() => AppSettings.ResetTool();
+    public void AddStaticPage(IPreviewProvider page, ISceneNode node, bool replace) => AppHost.GetToolHost().ActivateTool(page, node, replace);
 }

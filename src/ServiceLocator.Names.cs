@@ -18,6 +18,8 @@ public sealed partial class ServiceLocator
 
 	public ISceneNode AddNode(string path, bool select) => OpenSceneFile(path, select);
 
+	public ISceneNode GetObject_Layer_FilePath_Of_ModelObject_With_EnsureFile(string path, bool select) => OpenSceneFile(path, select);
+
 	public ItemEventArgs CreateEventArgs(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
 	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);

@@ -759,6 +759,8 @@ internal sealed class ToolHostController
     public bool CanAdd<T>() => ClearToolIfNotOfType<T>();
     public bool CanOpen<T>() => ClearToolIfNotOfType<T>();
     public bool HasPanel<T>() => ClearToolIfNotOfType<T>();
+    public bool CanShow<T>() => ClearToolIfNotOfType<T>();
+    public bool HasMesh<T>() => ClearToolIfNotOfType<T>();
     public void Open(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     // ActivateTool under the name the support tools call it by on AppHost.ajpy() (declared before ClearToolIfNotOfType, which is peh).
