@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using FCore.objects;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class ToolbarClickJobTests4
+{
+    /// <summary>Clicks the command's button on the main window's toolbars (in their drop-downs), as the user does.</summary>
+    private static void ClickToolbar<T>() where T : CommandBase
+    {
+        IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => i is ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
+        Form main = (Form)(object)AppStartup.GetMainWindow().GetForm();
+        PrinterJobTests.Controls(main).OfType<ToolStrip>().SelectMany(s => All(s.Items)).OfType<ToolStripButton>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T).PerformClick();
+    }
+
+    [Fact]
+    public void ZBleedCompensationFromItsToolbarButtonLiftsTheDownwardFacesOfTheSelectedPartAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        cube.SetMarked(true);
+        ClickToolbar<ZBleedCompensationCommand>();
+        Assert.IsType<MeasurementPanel>(AppHost.GetToolHost().PeekActiveTool());
+        Control[] inputs = Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+        ((IFloatItem)inputs.OfType<UnitInputBox>().First()).Ratio(0.5f);
+        PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+        // The underside is lifted by the correction and the part moved back down onto its old lowest point: the top drops by it.
+        Assert.Equal(new[] { 5f, 14.5f }, new[] { cube.apyz().Min.Z, cube.apyz().Max.Z }.Select(v => (float)Math.Round(v, 3)));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+    });
+}
