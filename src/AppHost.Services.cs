@@ -79,7 +79,7 @@ internal static partial class AppHost
     public static dynamic Instance() => GetService(nameof(Instance));
     public static dynamic ItemFactory => Controls2();
     public static dynamic LassoSelectButton => GetService(nameof(LassoSelectButton));
-    public static dynamic Layout => Controls2();
+    public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
     public static dynamic MeshTrain => GetService(nameof(MeshTrain));

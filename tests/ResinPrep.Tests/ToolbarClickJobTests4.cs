@@ -30,4 +30,20 @@ public class ToolbarClickJobTests4
         Assert.Equal(new[] { 5f, 14.5f }, new[] { cube.apyz().Min.Z, cube.apyz().Max.Z }.Select(v => (float)Math.Round(v, 3)));
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
     });
+
+    [Fact]
+    public void TreeSupportFromItsToolbarButtonJoinsTwoPicksOnTheUndersideInOneTreeAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        ClickToolbar<TreeSupportTool>();
+        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
+        foreach (float x in new[] { 3f, 7f })
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 20f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
+        CommandRegistry.Current.Confirm();
+        // Two tips, their two junctions, the branch and the foot.
+        SupportTreeBuilder tree = Assert.IsType<SupportTreeBuilder>(Assert.Single(cube.GetChildren()));
+        Assert.Equal(new[] { 3f, 7f }, tree.Nodes().Where(n => n.GetKind() == SegmentKind.SupportTreeSp).Select(n => n.Position().X));
+        Assert.Equal(6, tree.Nodes().Count);
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+    });
 }
