@@ -45,7 +45,7 @@ internal sealed class UdpUploadCommand : CommandBase
         }
 
         using oh frm = new oh(AppSettings.vof().UdpServerPort, AppSettings.vof().UdpClientPort);
-        new crw(AppHost.ajpf.__n9fb38ac9727929f0677769e7(), AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
+        new crw(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
     }
 }
 

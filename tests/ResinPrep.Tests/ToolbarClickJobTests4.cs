@@ -46,4 +46,30 @@ public class ToolbarClickJobTests4
         Assert.Equal(6, tree.Nodes().Count);
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
     });
+
+    [Fact]
+    public void UdpUploadFromItsToolbarButtonListsTheCtbBoardThatAnswersTheDiscovery() => SceneJobTests.InShownWindow(view =>
+    {
+        int FreeUdpPort() { using var u = new System.Net.Sockets.UdpClient(0); return ((System.Net.IPEndPoint)u.Client.LocalEndPoint).Port; }
+        int printerPort = FreeUdpPort();
+        using var printer = new CtbUdpPrinterStandIn(printerPort);
+        printer.Start();
+        FCore.pelleria.Machine before = SceneState.GetMachine();
+        var machine = new FCore.pelleria.Machine { SectionUdpUpload = true, UdpServerPort = FreeUdpPort(), UdpClientPort = printerPort, DeviceConnectorMachineAddress = "127.0.0.1" };
+        AppSettings.SetSelectedMachine(machine);
+        SceneState.SetMachine(machine);
+        List<string> boards = null;
+        try
+        {
+            PrinterJobTests.Modal(ClickToolbar<UdpUploadCommand>, (tick, buttons, form) =>
+            {
+                var list = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
+                boards = list.Items.Cast<object>().Select(b => list.GetItemText(b)).ToList();
+                return boards.Count > 0;
+            });
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032513257) + "127.0.0.1" }, boards);
+            Assert.Equal("discovery", printer.Received.First().Split(' ')[0]);
+        }
+        finally { SceneState.SetMachine(before); }
+    });
 }
