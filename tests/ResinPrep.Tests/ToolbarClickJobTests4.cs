@@ -72,4 +72,21 @@ public class ToolbarClickJobTests4
         }
         finally { SceneState.SetMachine(before); }
     });
+
+    [Fact]
+    public void EditSupportFromItsToolbarButtonOpensTheEditorOnTheSelectedSupportsSettings() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        new SupportTool2().Execute();
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 5f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
+        AppHost.GetToolHost().CloseActiveContext();
+        var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
+        support.SetMarked(true);
+        ClickToolbar<SupportEditTool>();
+        // Back in the placeholder mode, the editor shows the single support's settings for the selection.
+        Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
+        var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+        Assert.NotNull(editor.GetSettings<FCore.objects.FSupportSingleSettings>());
+        Assert.Equal(1, ZalvaRa.AttachedSettingsEditor.CountAttachedSettings());
+    });
 }
