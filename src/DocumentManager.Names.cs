@@ -65,7 +65,7 @@ internal sealed partial class DocumentManager
     public void SetPanelWidth(int width) => form.SetToolPanelWidth(width);
     public void TogglePanel() => form.ToggleToolPanel();
 
-    // ---- The HTTP upload's dialog and item (the locator's, as the UDP upload takes them from AppHost.ajpf) ----
+    // ---- The HTTP upload's dialog and item (the locator's file dialog and item args, AppHost.ajpf) ----
 
     public ProfileFileDialog GetProfileDialog() => AppHost.ajpf.GetRenderer();
     public ItemEventArgs CreateItemArgs(string path, bool flag) => AppHost.ajpf.OpenMaterial(path, flag);
