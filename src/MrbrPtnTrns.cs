@@ -156,6 +156,7 @@ internal sealed class NestingJobPage : PanelBase
         optimizationAllSelector = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.AutoOrientateOptimization>("OptimizeOrientationFor", string.Empty);
         optimizationAllSelector.SetSelected(FCore.pelleria.AutoOrientateOptimization.None);
         optimizationAllSelector.AddSelectedIndexChanged(OnOptimizationAllChanged);
+        itemProfiles = new List<MachineSelectorBase<FCore.pelleria.SupportProfile>>();
         profileAllSelector = AppStartup.Controls.CreateValueItem<FCore.pelleria.SupportProfile>(OnProfileAllChanged, nameof(FCore.pelleria.SupportProfile.SName));
         profileAllSelector.FObjects = profiles;
         profileAllSelector.FSelectedObject = profiles.FirstOrDefault();
@@ -168,7 +169,6 @@ internal sealed class NestingJobPage : PanelBase
         itemNames = new List<INamedColorItem>();
         itemDistances = new List<DecimalBox>();
         itemOptimizations = new List<EnumSelector<FCore.pelleria.AutoOrientateOptimization>>();
-        itemProfiles = new List<MachineSelectorBase<FCore.pelleria.SupportProfile>>();
         itemsTable = AppStartup.Controls.CreateRuleSet(null);
         itemsTable.SetValues(new float[] { 10f, 30f, 20f, 20f, 20f });
         foreach (ObjectGroup group in SceneState.stlObjects.Where(g => g.GetAlignment() == DisplayLayer.Single))
