@@ -24,8 +24,9 @@ public enum DisplayLayer
     Clamp,
     Overlay,
     MARKER,
-    OBJECT,
-    FBitmap,
+    /// <summary>The part layer under the name the floor switch (FeatureListPanel) tests: set nowhere else, it is Default as Single is.</summary>
+    OBJECT = Default,
+    FBitmap = MARKER + 2,
     FMatrix,
     /// <summary>The part layer under the name the pick and the pixel grid tool test (mesh parts): set nowhere else, it is Default as Single is.</summary>
     FMesh = Default,

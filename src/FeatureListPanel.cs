@@ -82,10 +82,10 @@ internal sealed class FeatureListPanel : PanelBase
         }
         SceneState.suspendRedraw = false;
 
-        // The group is added to history even when no item moved.
+        // The moves made while suspendRedraw (isTransformPreview) is set wait as pending transforms: running the group applies them.
         CompositeGroup group = SceneState.BuildUndoCommands(null);
         group.AddChildren(commands);
-        SceneState.undoHistory.Add(group, false);
+        SceneState.undoHistory.AddToHistory(group, false);
     }
 
     public float LatestValue()
