@@ -105,7 +105,7 @@ internal sealed class SourceImpl : IDocumentSession, System.IDisposable
         // Reject a file name whose extension matches none of the filters.
         if (!IsDirty())
         {
-            AppHost.ajqe().Notify(ResourceStrings2.ngi() + ResourceStrings.GetString(1582503739) + GetDialog().FileName);
+            AppHost.GetLogger().Notify(ResourceStrings2.ngi() + ResourceStrings.GetString(1582503739) + GetDialog().FileName);
             return false;
         }
 
