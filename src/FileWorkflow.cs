@@ -411,7 +411,7 @@ internal static class FileWorkflow
 				{
 					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
 				}
-				exporter = new StlExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
+				exporter = new bxh(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
 			}
 			else if (extension.Equals(".wrl"))
 			{

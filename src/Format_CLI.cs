@@ -261,7 +261,7 @@ internal sealed class DeviceSession : FileFormatBase
         MemoryStream ms = new MemoryStream();
         // The scene is exported whole as binary STL into memory, as one file with Z correction on,
         // so the engine gets a single byte buffer.
-        stlExporter.WriteBinary(ms, ExportTask.GetObjects(false), ExportTask.GetLinkedCopies(false), true, true, false);
+        stlExporter.WriteBinary(ms, FileScanBase.FilterObjects(false), FileScanBase.FilterLinkedCopies(false), true, true, false);
         ms.Position = 0;
         byte[] bytes = ms.ToArray();
         ms.Dispose();

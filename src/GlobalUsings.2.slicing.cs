@@ -18,7 +18,6 @@ global using GCodeEndOfLineChar = FCore.fjobV2.machineexportfiles.gcode_zaxis.GC
 global using AmfRoot = AMFRoot;
 global using SVGExporter = SvgExporter;
 global using FGcodeFileDisplay = GcodeFileDisplay;
-global using StlExporter2 = StlExporter;
 // A sprue profile point (position along the axis, half width) is a Vector2, as DrawAlongAxis takes.
 global using ProfilePoint = Vector2;
 // A resin post-processor is a LayerSetting (the second list a job's ProcessLayers takes).
@@ -44,7 +43,7 @@ global using czo = CompressedStlImporter;
 global using cjx = SliceFileImporter;
 global using adi = StlcBinaryExporter;
 global using bhv = ObjExporter;
-global using bxh = StlExporter;
+global using bxh = StlExporter2;
 // The AMF importer reads the document root AMFRoot.
 global using dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd = AMFRoot;
 // 3MF / AMF XML elements that exist under other names.

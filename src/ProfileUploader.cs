@@ -339,7 +339,7 @@ internal sealed class ProfileUploader : ChartViewBase
             set_status(ResourceStrings2.ExportingStl());
             StlExporter2 exporter = new StlExporter2(null, null, string.Empty, new FExportStlSettings() { SeperateFiles = false, ZCorrection = true }, cb_Layer_Range.IsChecked(), null, null);
             MemoryStream stream = new MemoryStream();
-            exporter.WriteBinary(stream, ExportTask.GetModels(false), ExportTask.GetLinkedCopies(false), true, true, false);
+            exporter.WriteBinary(stream, FileScanBase.FilterObjects(false), FileScanBase.FilterLinkedCopies(false), true, true, false);
             stream.Position = 0L;
             data = stream.ToArray();
             stream.Dispose();

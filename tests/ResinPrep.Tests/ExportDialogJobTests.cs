@@ -54,6 +54,42 @@ public class ExportDialogJobTests
     }
 
     [Fact]
+    public void StlExportWritesTheOpenedModelsFacetsInWorldCoordinates()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".stl");
+        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
+        var importer = new ModelStlImporter(null, null, stl);
+        importer.Run(true);
+        importer.skipPlacement = true;
+        importer.FinishImport();
+        File.Delete(stl);
+        var box = Assert.Single(importer.importedObjects);
+        AppSettings.vfo.Add(box);
+        try
+        {
+            // The STL settings dialog (binary by default) is confirmed with OK.
+            Assert.Equal(1, PrinterJobTests.Modal(() => FileWorkflow.ExportFile(path, false, false), (tick, buttons, form) =>
+            {
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                return false;
+            }));
+            // 80-byte header, 12 facets of 50 bytes, the corners spanning the box.
+            byte[] bytes = null;
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length >= 84 + 12 * 50; }, 4000));
+            Assert.Equal(84 + 12 * 50, bytes.Length);
+            Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
+            var corners = Enumerable.Range(0, 36).Select(k => Enumerable.Range(0, 3).Select(a => System.BitConverter.ToSingle(bytes, 84 + k / 3 * 50 + 12 + k % 3 * 12 + a * 4)).ToArray()).ToList();
+            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 20f, 3f }, Enumerable.Range(0, 3).Select(a => corners.Min(c => c[a])).Concat(Enumerable.Range(0, 3).Select(a => corners.Max(c => c[a]))));
+        }
+        finally
+        {
+            AppSettings.vfo.Remove(box);
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void SlcExportSlicesAtTheLayerThicknessTheDialogSets()
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".slc");

@@ -1,0 +1,116 @@
+using FCore.fobject;
+using FCore.pelleria;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// STL writer for the loaded models (RenderContext) that the File menu opens: each exported
+/// model's meshes and its children's support meshes, and each linked copy's source moved by the
+/// copy's offset, in world coordinates less the printer origin in X and Y.
+/// </summary>
+internal sealed class StlExporter2 : FileScanBase
+{
+    private FExportStlSettings stlSettings;
+
+    public StlExporter2(NotifyHandler notifyHandler, LogCallback log, string fileName, FExportStlSettings stlSettings, bool recursive, List<RenderContext> objects = null, List<FLinkedCopy> linkedCopies = null)
+        : base(notifyHandler, log, fileName, recursive)
+    {
+        this.stlSettings = stlSettings;
+        this.Objects = objects;
+        this.LinkedCopies = linkedCopies;
+    }
+
+    protected override void Execute()
+    {
+        this.StartOperation();
+        List<RenderContext> objects = this.Objects ?? FileScanBase.FilterObjects(this.GetRecursive());
+        List<FLinkedCopy> copies = this.LinkedCopies ?? FileScanBase.FilterLinkedCopies(this.GetRecursive());
+        using (FileStream fs = File.Create(this.GetSourcePath()))
+        {
+            if (this.stlSettings.Binary)
+            {
+                this.WriteBinary(fs, objects, copies, true, true, true);
+            }
+            else
+            {
+                using StreamWriter sw = new StreamWriter(fs, Encoding.ASCII);
+                sw.WriteLine("solid " + this.GetFileName());
+                foreach (var (normal, corners) in this.Facets(objects, copies, true, true))
+                {
+                    sw.WriteLine("facet normal " + normal.X.ToString("F5") + " " + normal.Y.ToString("F5") + " " + normal.Z.ToString("F5"));
+                    sw.WriteLine("    outer loop");
+                    foreach (Vector3 v in corners)
+                    {
+                        sw.WriteLine("        vertex " + v.X.ToString("F5") + " " + v.Y.ToString("F5") + " " + v.Z.ToString("F5"));
+                    }
+                    sw.WriteLine("    endloop");
+                    sw.WriteLine("endfacet");
+                }
+                sw.Write("endsolid " + this.GetFileName());
+            }
+        }
+        this.StopOperation();
+        this.callback?.Invoke(false, null);
+    }
+
+    /// <summary>
+    /// Binary STL: 80-byte header, uint32 facet count, then per facet the normal, three vertices
+    /// and a zero uint16.
+    /// </summary>
+    public void WriteBinary(Stream stream, List<RenderContext> objects, List<FLinkedCopy> linkedCopies, bool includeModels, bool includeSupports, bool closeWriter)
+    {
+        var facets = this.Facets(objects, linkedCopies, includeModels, includeSupports).ToList();
+        BinaryWriter bw = new BinaryWriter(stream, Encoding.ASCII);
+        byte[] header = new byte[80];
+        byte[] headerText = Encoding.ASCII.GetBytes(ColorPalette.GetHeaderText() ?? string.Empty);
+        Buffer.BlockCopy(headerText, 0, header, 0, Math.Min(headerText.Length, header.Length));
+        bw.Write(header);
+        bw.Write((uint)facets.Count);
+        foreach (var (normal, corners) in facets)
+        {
+            foreach (Vector3 v in corners.Prepend(normal))
+            {
+                bw.Write(v.X);
+                bw.Write(v.Y);
+                bw.Write(v.Z);
+            }
+            bw.Write((ushort)0);
+        }
+        bw.Flush();
+        if (closeWriter)
+        {
+            bw.Dispose();
+        }
+    }
+
+    private IEnumerable<(Vector3, Vector3[])> Facets(List<RenderContext> objects, List<FLinkedCopy> linkedCopies, bool includeModels, bool includeSupports)
+    {
+        var sources = (objects ?? new List<RenderContext>()).Select(stl => (stl, Vector3.Zero))
+            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(copy => (copy.aono(), copy.aonq())));
+        foreach (var (stl, offset) in sources)
+        {
+            IEnumerable<Mesh> meshes = includeModels ? stl.GetMeshes() : Enumerable.Empty<Mesh>();
+            if (includeSupports)
+            {
+                meshes = meshes.Concat(stl.GetChildren().SelectMany(child => child.GetSupportMeshes()));
+            }
+            Vector3 shift = offset + new Vector3(-AppSettings.GetPrinterSettings().OriginX, -AppSettings.GetPrinterSettings().OriginY, 0f);
+            foreach (Mesh mesh in meshes)
+            {
+                for (int i = 0; i < mesh.GetTriangles().Length; i++)
+                {
+                    Triangle2 triangle = mesh.GetTriangles()[i];
+                    Vector3[] corners = Enumerable.Range(0, 3).Select(j => mesh.TransformPoint(mesh.GetVertices()[triangle.VertexIndices[j]]) + shift).ToArray();
+                    for (int c = 0; c < 3 && this.stlSettings.ZCorrection; c++)
+                    {
+                        corners[c].Z = Math.Max(corners[c].Z, 0f);
+                    }
+                    yield return (mesh.TransformNormal(i), corners);
+                }
+            }
+        }
+    }
+}
