@@ -568,7 +568,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             else if (exportfile.FTypeId == MachineExportFileType.PartStls)
             {
-                var curExport = new StlExporter(null, null, this.Path, AppSettings.GetSettings().ExportStlSettings, false, SceneState.GetSliceableParts(false), AppSettings.GetSlicedCopies());
+                var curExport = new StlExporter2(null, null, this.Path, AppSettings.GetSettings().ExportStlSettings, false, AppSettings.GetSlicedModels(false), AppSettings.GetSlicedCopies());
                 curExport.StartTimer(true);
             }
             else if (exportfile.FTypeId == MachineExportFileType.SliceLog)

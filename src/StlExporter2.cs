@@ -23,6 +23,8 @@ internal sealed class StlExporter2 : FileScanBase
         this.LinkedCopies = linkedCopies;
     }
 
+    public void StartTimer(bool synchronous) => Run(synchronous);
+
     protected override void Execute()
     {
         this.StartOperation();
