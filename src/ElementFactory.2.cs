@@ -268,6 +268,19 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IColorHolder CreateColor(SKColor color, int height) => CreateColorBand(color, height);
 
+    // The names the info screen and the job diagnosis page create their controls by (AppHost.Factory).
+    public IToggleItem CreateToggleItem(string caption, string value) => CreateKeyValue(caption, value);
+
+    public IToggleItem CreateStatus(string caption, string value) => CreateKeyValue(caption, value);
+
+    public IImageStyle CreateImage(int width, int height, SKBitmap image, EventHandler clickHandler, object data) => CreatePictureBox(width, height, image, clickHandler, data);
+
+    public INamedItem CreateGroup(string caption, List<IPropertyBag> children) => CreateContainer(caption, children);
+
+    public IDisplaySettings CreateTable(List<IPropertyBag> children) => CreateSelectableItem(children);
+
+    public IColorItem CreateLabel(string caption) => CreateThemedLabel(caption);
+
     public IHeadedItem CreateCodeBox(string[] lines)
     {
         string[] array = lines;

@@ -90,11 +90,17 @@ internal abstract partial class ErrorLogger : ILogger
     /// <summary>Error message (obfuscated name kept from the callers).</summary>
     public void __nb9c259b069f3d1d0b3cef8d6(string text) => ShowError(text);
 
+    public void __n05bf27b6f58461e8ff7dc360(string text) => ShowError(text);
+
     /// <summary>Warning message.</summary>
     public void __n640805539cc454057392262f(string text) => ShowWarning(text);
 
     /// <summary>Information message.</summary>
     public void __n2e56e955467cebef59fe7d30(string text) => ShowInfo(text);
+
+    public void __n91dda341045a0987de75cd8d(string text) => ShowInfo(text);
+
+    public void __n91dda341045a0987de75cd8d(string text, string caption) => ShowInfo(text, caption);
 
     /// <summary>Exception report.</summary>
     public void __nbde63206b1692cb4837402e5(Exception exception, string caption, string text) => LogException(exception, caption, text);
@@ -118,6 +124,8 @@ internal abstract partial class ErrorLogger : ILogger
     public bool AskUserAQuestion(string text, string caption) => AskYesNo(text, caption);
 
     public bool DialogResultQuestion(string text, string caption) => AskYesNo(text, caption);
+
+    public bool ShowQuestion(string text, string caption) => AskYesNo(text, caption);
 
     /// <summary>Yes (true), no (false) or cancel (null).</summary>
     public bool? AskYesNoCancel(string text, string caption) => Question(text, caption, MessageBoxButtons.YesNoCancel);

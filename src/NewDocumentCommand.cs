@@ -60,6 +60,6 @@ internal sealed class NewDocumentCommand : ElementBase2
             }
         }
         // The view reset runs after either reload path, but not on cancel.
-        AppHost.Viewport().ResetView(null, null);
+        AppHost.Viewport().ResetView();
     }
 }

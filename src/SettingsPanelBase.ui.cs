@@ -23,15 +23,9 @@ internal abstract partial class SettingsPanelBase
 
     protected IDisplaySettings ActionBar => grid;
 
-    /// <summary>Lays out the control row: compact puts the caption beside the main button, otherwise
-    /// the value label and the secondary button join it.</summary>
-    protected void SetCompact(bool compact)
-    {
-        if (compact)
-            BuildSimpleLayout();
-        else
-            BuildFullLayout();
-    }
+    /// <summary>Lays out the control row as ggh does: set, the value label and the secondary button join
+    /// the main button (the diagnosis page runs its job from the secondary one); else the caption.</summary>
+    protected void SetCompact(bool compact) => ggh(compact);
 
     /// <summary>The job is about to run: the main button turns into Cancel.</summary>
     protected void ShowProgress() => __n3e2b1432df9f91725a12a5ac();

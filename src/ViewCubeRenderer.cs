@@ -228,7 +228,7 @@ internal sealed partial class ViewCubeRenderer
 		v.Normalize();
         // Orthographic views are reset before the camera turns.
         if (ViewHelper.IsOrthographic(SceneState.viewMode))
-            AppHost.Current().ResetView(null, null);
+            AppHost.Viewport().ResetView();
 
         AppStartup.GetMainWindow().Viewport.LookAlong(v);
     }
