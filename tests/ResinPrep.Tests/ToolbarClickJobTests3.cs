@@ -8,8 +8,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class ToolbarClickJobTests3
 {
-    public ToolbarClickJobTests3() => new SceneJobTests();
-
     // What the error logger records over the click, in console mode (questions read the console: none given answers no).
     private static string[] Logged(Action click)
     {
@@ -56,14 +54,14 @@ public class ToolbarClickJobTests3
     }
 
     [Fact]
-    public void ImportingThinSupportsShowsItsSettingsAndCancellingRequestsNoImport()
+    public void ImportingThinSupportsShowsItsSettingsAndCancellingRequestsNoImport() => WindowJobTests.WithShownWindow((window, form) =>
     {
         string[] shown = null;
         var command = new ImportThinSupportsCommand();
         Assert.Equal(1, PrinterJobTests.Modal(() => command.RaiseChanged(), (tick, buttons, form) => { shown = Texts(form); return true; }));
         Assert.Contains(AppSettings.vln().ImportSupportSettings.SupportFilesSuffix, shown);
         Assert.False(command.ImportRequested);
-    }
+    });
 
     [Fact]
     public void MagicsHelpOpensTheUpdateFormWhoseCheckWithoutAServiceAddressIsReported()
@@ -88,12 +86,12 @@ public class ToolbarClickJobTests3
     }
 
     [Fact]
-    public void StlLinkWithoutAProgramAsksForOneAndDecliningKeepsTheSetup()
+    public void StlLinkWithoutAProgramAsksForOneAndDecliningKeepsTheSetup() => WindowJobTests.WithShownWindow((window, form) =>
     {
         AppSettings.GetMachineSetup().StlLinkPath = string.Empty;
         Assert.Equal(new[] { "question: " + ResourceStrings2.SelectLinkerQuestion() + ": " + ResourceStrings2.SelectLinkerTitle() + " -> False" }, Logged(() => new StlLinkExporter().RaiseChanged()));
         Assert.Equal(string.Empty, AppSettings.GetMachineSetup().StlLinkPath);
-    }
+    });
 
     [Fact]
     public void LicenceActivationWithAnInvalidLicenceShowsTheReminderAndGrantsNothing() => WindowJobTests.WithShownWindow((window, form) =>
