@@ -13,13 +13,7 @@ public class ExportDialogJobTests
     public void SvgExportWritesTheLayersAsTheDialogsJoinChoiceSays()
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".svg");
-        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
-        var importer = new ModelStlImporter(null, null, stl);
-        importer.Run(true);
-        importer.skipPlacement = true;
-        importer.FinishImport();
-        File.Delete(stl);
-        var box = Assert.Single(importer.importedObjects);
+        var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         var (machine, svg) = (AppSettings.GetSelectedMachine(), AppSettings.vln().ExportSvgSettings);
         AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f });
         AppSettings.vln().ExportSvgSettings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f };
@@ -57,13 +51,7 @@ public class ExportDialogJobTests
     public void StlExportWritesTheOpenedModelsFacetsInWorldCoordinates()
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".stl");
-        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
-        var importer = new ModelStlImporter(null, null, stl);
-        importer.Run(true);
-        importer.skipPlacement = true;
-        importer.FinishImport();
-        File.Delete(stl);
-        var box = Assert.Single(importer.importedObjects);
+        var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         AppSettings.vfo.Add(box);
         try
         {
@@ -93,13 +81,7 @@ public class ExportDialogJobTests
     public void SlcExportSlicesAtTheLayerThicknessTheDialogSets()
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".slc");
-        string stl = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f });
-        var importer = new ModelStlImporter(null, null, stl);
-        importer.Run(true);
-        importer.skipPlacement = true;
-        importer.FinishImport();
-        File.Delete(stl);
-        var box = Assert.Single(importer.importedObjects);
+        var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         AppSettings.vfo.Add(box);
         try
         {

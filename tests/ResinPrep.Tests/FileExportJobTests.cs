@@ -13,29 +13,10 @@ public class FileExportJobTests
     private static string Temp(string ext) => Path.Combine(Path.GetTempPath(), "exp_" + Path.GetRandomFileName() + ext);
 
     /// <summary>A box opened by the open command's STL importer (FileWorkflow.OpenFile), put into that scene for the action on a 100 x 80 px, 50 x 40 mm machine.</summary>
-    private static void WithSceneBox(float[] max, System.Action action, float[] min = null)
-    {
-        string path = BinaryStlBox.Write(min ?? new[] { 0f, 0, 0 }, max);
-        var importer = new ModelStlImporter(null, null, path);
-        importer.Run(true);
-        importer.skipPlacement = true;
-        importer.FinishImport();
-        File.Delete(path);
-        var machine = AppSettings.GetSelectedMachine();
-        AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f });
-        var box = Assert.Single(importer.importedObjects);
-        AppSettings.vfo.Add(box);
-        try { action(); }
-        finally { AppSettings.vfo.Remove(box); AppSettings.SetSelectedMachine(machine); }
-    }
+    private static void WithSceneBox(float[] max, System.Action action, float[] min = null) =>
+        FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(min ?? new[] { 0f, 0, 0 }, max)), new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f }, action);
 
-    private static void Run(BackgroundTask task)
-    {
-        string error = "not finished";
-        task.callback = (failed, message) => error = message;
-        task.Run(true);
-        Assert.Null(error);
-    }
+    private static void Run(BackgroundTask task) => FileJobTests.RunExport(task);
 
     [Theory]
     [InlineData(false, false)]

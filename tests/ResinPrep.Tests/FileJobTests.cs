@@ -126,24 +126,31 @@ public class FileJobTests
         AssertImportsCube(new ThreeMfImporter(null, null, path), path);
     }
 
-    /// <summary>Puts the binary cube, opened by the open command's STL importer, into the scene for the action and takes it out again.</summary>
-    private static void WithSceneCube(System.Action action)
+    /// <summary>The single model the open command's STL importer reads from the file at path (the file is then deleted).</summary>
+    internal static RenderContext OpenedStl(string path)
     {
-        string path = WriteBinaryCube();
         var importer = new ModelStlImporter(null, null, path);
         importer.Run(true);
         importer.skipPlacement = true;
         importer.FinishImport();
         File.Delete(path);
-        var machine = AppSettings.GetSelectedMachine();
-        AppSettings.SetSelectedMachine(machine ?? SceneState.GetMachine());
-        var cube = Assert.Single(importer.importedObjects);
-        AppSettings.vfo.Add(cube);
-        try { action(); }
-        finally { AppSettings.vfo.Remove(cube); AppSettings.SetSelectedMachine(machine); }
+        return Assert.Single(importer.importedObjects);
     }
 
-    private static void RunExport(BackgroundTask task)
+    /// <summary>Puts the binary cube, opened by the open command's STL importer, into the scene for the action and takes it out again.</summary>
+    private static void WithSceneCube(System.Action action) => WithInScene(OpenedStl(WriteBinaryCube()), null, action);
+
+    /// <summary>Puts the model into the scene, on the given machine (or the selected one, else the scene's), for the action and takes it out again.</summary>
+    internal static void WithInScene(RenderContext model, FCore.pelleria.Machine use, System.Action action)
+    {
+        var machine = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(use ?? machine ?? SceneState.GetMachine());
+        AppSettings.vfo.Add(model);
+        try { action(); }
+        finally { AppSettings.vfo.Remove(model); AppSettings.SetSelectedMachine(machine); }
+    }
+
+    internal static void RunExport(BackgroundTask task)
     {
         string error = "not finished";
         task.callback = (failed, message) => error = message;

@@ -48,20 +48,7 @@ public class MiscJobTests
     }
 
     // A selected 10 mm cube in the scene layer's part list.
-    private static ObjectGroup SceneCube()
-    {
-        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
-        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
-        mesh.RecalcTriangleNormals();
-        mesh.RecalcBounds();
-        var group = new ObjectGroup("cube");
-        group.GetMeshes().Add(mesh);
-        group.ResetDisplay();
-        group.Select(0u);
-        SceneState.stlObjects.Add(group);
-        return group;
-    }
+    private static ObjectGroup SceneCube() => WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
 
     [Fact]
     public void TheReportCommandPrintsEachPartsVolumeAndHeightRange()

@@ -39,14 +39,14 @@ public class SupportEditJobTests : System.IDisposable
     }
 
     /// <summary>A selected box part in the scene.</summary>
-    private static ObjectGroup Part(float[] min, float[] max)
+    internal static ObjectGroup Part(float[] min, float[] max, string name = "part")
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
         mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
         mesh.RecalcTriangleNormals();
         mesh.RecalcBounds();
-        var part = new ObjectGroup("part");
+        var part = new ObjectGroup(name);
         part.GetMeshes().Add(mesh);
         part.ResetDisplay();
         part.Select(0u);

@@ -57,16 +57,7 @@ public class SupportPanelJobTests
         SceneState.SetPrintProfile(own.printprofiles[0]);
         SceneState.SelectSupportProfile(own.supportprofiles[0].SId);
         // A selected cube 5 mm above the plate, added as the program adds a part.
-        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
-        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
-        mesh.RecalcTriangleNormals();
-        mesh.RecalcBounds();
-        var part = new FCore.objects.ObjectGroup("cube");
-        part.GetMeshes().Add(mesh);
-        part.ResetDisplay();
-        part.Select(0u);
-        SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
+        var part = SupportEditJobTests.Part(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }, "cube");
         try
         {
             new SupportCommand().RaiseChanged();

@@ -70,7 +70,7 @@ public class WindowJobTests
         }
     }
 
-    private static ObjectGroup SelectedCube(float[] min, float[] max)
+    internal static ObjectGroup SelectedCube(float[] min, float[] max)
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
