@@ -92,6 +92,7 @@ internal sealed class StlExporter2 : FileScanBase
     {
         var sources = (objects ?? new List<RenderContext>()).Select(stl => (stl, Vector3.Zero))
             .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(copy => (copy.aono(), copy.aonq())));
+        Vector3 origin = new Vector3(-AppSettings.GetPrinterSettings().OriginX, -AppSettings.GetPrinterSettings().OriginY, 0f);
         foreach (var (stl, offset) in sources)
         {
             IEnumerable<Mesh> meshes = includeModels ? stl.GetMeshes() : Enumerable.Empty<Mesh>();
@@ -99,16 +100,21 @@ internal sealed class StlExporter2 : FileScanBase
             {
                 meshes = meshes.Concat(stl.GetChildren().SelectMany(child => child.GetSupportMeshes()));
             }
-            Vector3 shift = offset + new Vector3(-AppSettings.GetPrinterSettings().OriginX, -AppSettings.GetPrinterSettings().OriginY, 0f);
+            Vector3 shift = offset + origin;
             foreach (Mesh mesh in meshes)
             {
-                for (int i = 0; i < mesh.GetTriangles().Length; i++)
+                Triangle2[] triangles = mesh.GetTriangles();
+                Vector3[] vertices = mesh.GetVertices();
+                for (int i = 0; i < triangles.Length; i++)
                 {
-                    Triangle2 triangle = mesh.GetTriangles()[i];
-                    Vector3[] corners = Enumerable.Range(0, 3).Select(j => mesh.TransformPoint(mesh.GetVertices()[triangle.VertexIndices[j]]) + shift).ToArray();
-                    for (int c = 0; c < 3 && this.stlSettings.ZCorrection; c++)
+                    Vector3[] corners = new Vector3[3];
+                    for (int c = 0; c < 3; c++)
                     {
-                        corners[c].Z = Math.Max(corners[c].Z, 0f);
+                        corners[c] = mesh.TransformPoint(vertices[triangles[i].VertexIndices[c]]) + shift;
+                        if (this.stlSettings.ZCorrection)
+                        {
+                            corners[c].Z = Math.Max(corners[c].Z, 0f);
+                        }
                     }
                     yield return (mesh.TransformNormal(i), corners);
                 }
