@@ -38,6 +38,9 @@ internal static partial class AppHost
         { "loy", "FrontViewCommand" },
         { "loz", "IsometricViewCommand" },
         { "lpa", "PerspectiveViewCommand" },
+        // After the cameras the view commands follow in CommandRegistry's order (lpo, 14 on, is the critical surface preview,
+        // as admm is adly's): the eighth, the support intersection mode, is the one the support connector runs first.
+        { "lpi", "IntersectionViewCommand" },
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },
