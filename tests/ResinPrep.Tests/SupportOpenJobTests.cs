@@ -23,7 +23,14 @@ public class SupportOpenJobTests : System.IDisposable
     {
         SceneState.SetMachine(machine);
         SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
-        body();
+        DisplayMode2 mode = SceneState.displayMode;
+        try { body(); }
+        finally
+        {
+            // The support connector's start switches the support intersection mode on (AppHost.lpi).
+            SceneState.displayMode = mode;
+            AppHost.lpi.SetReadOnly(false);
+        }
     });
 
     [Fact]
@@ -37,13 +44,9 @@ public class SupportOpenJobTests : System.IDisposable
         StructuralMember[] tips = lattice.GetNodes().Where(n => n.Orientation == AxisMode.Tip).Take(2).ToArray();
         int beams = lattice.GetBeams().Count, steps = SceneState.undoHistory.GetCount();
 
-        DisplayMode2 mode = SceneState.displayMode;
-        new SupportConnectorCommand().Execute();
+        CommandRegistry.SupportConnectorCommand.Execute();
         Assert.IsType<RepeatPlaceTool>(SceneState.activeMode);
-        // It first runs the view's support intersection mode (AppHost.lpi).
         Assert.Equal(DisplayMode2.IntersectMode, SceneState.displayMode);
-        SceneState.displayMode = mode;
-        AppHost.lpi.SetReadOnly(false);
         // Two clicks on the lattice's nodes reach the tool as the view's pick does (ScreenRequest with the node's id).
         foreach (StructuralMember tip in tips)
             MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, tip.Position, tip.Id));
@@ -55,5 +58,23 @@ public class SupportOpenJobTests : System.IDisposable
         Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
         new UndoCommand().Run(new string[0]);
         Assert.Equal(beams, lattice.GetBeams().Count);
+    });
+
+    [Fact]
+    public void SupportConnectorWithTwoPicksOnThePartAloneBuildsAnInternalSupportBetweenThem() => InWindow(() =>
+    {
+        ObjectGroup part = SupportEditJobTests.Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+        CommandRegistry.SupportConnectorCommand.Execute();
+        foreach (var (z, nz) in new[] { (10f, -1f), (20f, 1f) })
+            MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, z), new Vector3(0f, 0f, nz), null, 0, default));
+
+        var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        // The internal support's tips a contact depth into the part at each pick, joined through one hub: 3 nodes, 2 beams.
+        float depth = machine.supportprofiles[0].SupportInternalSetting.TipContactDepth;
+        Assert.Equal(new[] { 20f - depth, 10f + depth }, lattice.GetNodes().Where(n => n.Orientation == AxisMode.PointA).Select(n => n.Position.Z));
+        Assert.Equal(3, lattice.GetNodes().Count);
+        Assert.Equal(2, lattice.GetBeams().Count);
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(part.GetChildren());
     });
 }
