@@ -33,14 +33,20 @@ public class SupportOpenJobTests : System.IDisposable
         }
     });
 
-    [Fact]
-    public void SupportConnectorJoinsTwoPickedSupportNodesWithABeamAsOneUndoStep() => InWindow(() =>
+    /// <summary>A box part (0..10, 10..15) with its generated supports (a grid of tips under its underside).</summary>
+    private SupportLattice SupportedPart(out ObjectGroup part)
     {
-        ObjectGroup part = SupportEditJobTests.Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
+        part = SupportEditJobTests.Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
         SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { part }, SceneState.GetPrintProfile());
         new SupportGenerator(null, null, new List<ObjectGroup> { part }, machine.supportprofiles[0]).StartImmediate(true, true, true);
-        SupportLattice lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+        return Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+    }
+
+    [Fact]
+    public void SupportConnectorJoinsTwoPickedSupportNodesWithABeamAsOneUndoStep() => InWindow(() =>
+    {
+        SupportLattice lattice = SupportedPart(out ObjectGroup part);
         StructuralMember[] tips = lattice.GetNodes().Where(n => n.Orientation == AxisMode.Tip).Take(2).ToArray();
         int beams = lattice.GetBeams().Count, steps = SceneState.undoHistory.GetCount();
 
@@ -76,5 +82,23 @@ public class SupportOpenJobTests : System.IDisposable
         Assert.Equal(2, lattice.GetBeams().Count);
         new UndoCommand().Run(new string[0]);
         Assert.Empty(part.GetChildren());
+    });
+
+    [Fact]
+    public void SupportConnectorFromThePartToASupportNodeAddsATipThereWithATipBeam() => InWindow(() =>
+    {
+        SupportLattice lattice = SupportedPart(out ObjectGroup part);
+        StructuralMember node = lattice.GetNodes().First(n => n.Orientation == AxisMode.Tip);
+        int nodes = lattice.GetNodes().Count;
+        CommandRegistry.SupportConnectorCommand.Execute();
+        MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(10f, 5f, 12f), new Vector3(1f, 0f, 0f), null, 0, default));
+        MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, node.Position, node.Id));
+
+        // The free pick becomes a tip, joined to the picked node by a tip beam.
+        StructuralMember tip = lattice.GetNodes().Last();
+        Assert.Equal(nodes + 1, lattice.GetNodes().Count);
+        Assert.Equal((AxisMode.Tip, 10f, 5f, 12f), (tip.Orientation, tip.Position.X, tip.Position.Y, tip.Position.Z));
+        NodeLine beam = lattice.GetBeams().Last();
+        Assert.Equal((EndKind.Tip, tip, node), (beam.EndKind, beam.StartNode, beam.EndNode));
     });
 }
