@@ -134,6 +134,9 @@ internal abstract partial class ErrorLogger : ILogger
 
     public bool __ndf528dd69746a75470679093(string text, string caption) => AskYesNo(text, caption);
 
+    /// <summary>The confirm the AppHost layer asks before it clears supports (as its scene twins ask with Confirm).</summary>
+    public bool __nf5859e0acd80433d6a308163(string text, string caption) => Confirm(text, caption);
+
     // ---- ILogger ------------------------------------------------------------------------------
 
     void ILogger.Log(string message, string caption) => ShowMessage(message, caption);

@@ -101,4 +101,32 @@ public class SupportOpenJobTests : System.IDisposable
         NodeLine beam = lattice.GetBeams().Last();
         Assert.Equal((EndKind.Tip, tip, node), (beam.EndKind, beam.StartNode, beam.EndNode));
     });
+
+    [Fact]
+    public void ZBleedOnASupportedPartAsksToClearItsSupportsFirstAndAYesTakesThemOffBeforeTheChange() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        cube.SetMarked(true);
+        foreach (float x in new[] { 3f, 7f })
+            ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
+        new CrossSupport2().olp();
+        CommandRegistry.MeshCommand6.Execute();
+        var panel = Assert.IsType<MeasurementPanel>(AppHost.GetToolHost().PeekActiveTool());
+        System.Windows.Forms.Control[] inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+        ((IFloatItem)inputs.OfType<UnitInputBox>().First()).Ratio(0.5f);
+        System.IO.TextReader input = System.Console.In;
+        try
+        {
+            // Declined: the supports stay and the part is not changed; accepted: they come off (one step), then the change.
+            foreach (string answer in new[] { "n", "y" })
+            {
+                System.Console.SetIn(new System.IO.StringReader(answer + "\n"));
+                PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+                Assert.Equal(answer == "n" ? 1 : 0, cube.GetChildren().Count);
+                Assert.Equal(answer == "n" ? 15f : 14.5f, (float)System.Math.Round(cube.apyz().Max.Z, 3));
+            }
+            Assert.Equal(3, AppSettings.UndoStack.GetCount());
+        }
+        finally { System.Console.SetIn(input); }
+    });
 }
