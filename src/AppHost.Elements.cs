@@ -38,8 +38,9 @@ internal static partial class AppHost
         { "loy", "FrontViewCommand" },
         { "loz", "IsometricViewCommand" },
         { "lpa", "PerspectiveViewCommand" },
-        // After the cameras the view commands follow in CommandRegistry's order (lpo, 14 on, is the critical surface preview,
-        // as admm is adly's): the eighth, the support intersection mode, is the one the support connector runs first.
+        // After the cameras the view commands follow in CommandRegistry's order, with the zoom settings (lpj) after the eight
+        // draw modes: lpo (14 on) is the critical surface preview as admm is, lpu the pixel grid. The eighth, the support
+        // intersection mode, is the one the support connector runs first.
         { "lpi", "IntersectionViewCommand" },
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
