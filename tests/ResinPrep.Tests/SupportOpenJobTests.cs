@@ -27,7 +27,8 @@ public class SupportOpenJobTests : System.IDisposable
         try { body(); }
         finally
         {
-            // The support connector's start switches the support intersection mode on (AppHost.lpi).
+            // The support connector's place tool stays on after its two picks; its start switches the support intersection mode on (AppHost.lpi).
+            SceneState.ResetTool();
             SceneState.displayMode = mode;
             AppHost.lpi.SetReadOnly(false);
         }
