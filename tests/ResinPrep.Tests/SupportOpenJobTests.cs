@@ -104,6 +104,26 @@ public class SupportOpenJobTests : System.IDisposable
     });
 
     [Fact]
+    public void SupportConnectorFromANodeToABeamSplitsTheBeamAtThePickAndJoinsTheNodeToTheSplit() => InWindow(() =>
+    {
+        SupportLattice lattice = SupportedPart(out ObjectGroup part);
+        NodeLine post = lattice.GetBeams().OrderByDescending(b => (b.StartNode.Position - b.EndNode.Position).Length()).First();
+        StructuralMember node = lattice.GetNodes().First(n => n.Orientation == AxisMode.Tip && n != post.StartNode && n != post.EndNode);
+        Vector3 middle = (post.StartNode.Position + post.EndNode.Position) / 2f;
+        int nodes = lattice.GetNodes().Count, beams = lattice.GetBeams().Count;
+        CommandRegistry.SupportConnectorCommand.Execute();
+        MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, node.Position, node.Id));
+        MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, middle, post.Id));
+
+        // The post is swapped for its two halves at a new joint, and the node joins the joint.
+        Assert.DoesNotContain(post, lattice.GetBeams());
+        Assert.Equal((nodes + 1, beams + 2), (lattice.GetNodes().Count, lattice.GetBeams().Count));
+        StructuralMember joint = Assert.Single(lattice.GetNodes(), n => n.Orientation == AxisMode.Joint && (n.Position - middle).Length() < 1e-4f);
+        Assert.Equal(2, lattice.GetBeams().Count(b => b.EndNode == joint && (b.StartNode == post.StartNode || b.StartNode == post.EndNode)));
+        Assert.Contains(lattice.GetBeams(), b => b.EndKind == EndKind.Standard && b.StartNode == node && b.EndNode == joint);
+    });
+
+    [Fact]
     public void ZBleedOnASupportedPartAsksToClearItsSupportsFirstAndAYesTakesThemOffBeforeTheChange() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
