@@ -362,6 +362,10 @@ internal static partial class CommandRegistry
         ExactSupportCollisionToggle = new ExactSupportCollisionToggle();
         ViewCommand29 = new ViewCommand29();
         PixelGridCommand = new PixelGridCommand();
+        // The pixel grid the scene layer's pixel alignment shows while it runs (AppHost.lpu), and the
+        // critical surface preview state its part drawing reads as shading (AppHost.lpo.qmf).
+        AppHost.SetElementSlot("lpu", PixelGridCommand);
+        AppHost.Register(ViewCommand27, "lpo");
         ViewCommand30 = new ViewCommand30();
         PrintabilityCommand = new PrintabilityCommand();
         ViewToolbar.GetItems().AddRange(new List<CommandBase>

@@ -11,6 +11,8 @@ internal sealed class CriticalSurfacePreview : Command
 
     public int GetMode() => GetState();
 
+    public int qmf() => GetState();
+
     public void SetMode(int state) => SetState(state);
 
     private int state;

@@ -591,6 +591,21 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void PixelAlignmentShowsThePixelGridWhileItRunsAndHidesItAfter() => InShownWindow(view =>
+    {
+        SceneState.GetSettings().ShowPixelGrid = false;
+        var tool = new PixelGridTool();
+        try
+        {
+            tool.Refresh();
+            Assert.True(SceneState.GetSettings().ShowPixelGrid);
+            tool.OnAlignmentEnd();
+            Assert.False(SceneState.GetSettings().ShowPixelGrid);
+        }
+        finally { SceneState.ResetTool(); SceneState.GetSettings().ShowPixelGrid = false; }
+    });
+
+    [Fact]
     public void OrientFaceOfTheToolbarTurnsThePickedFaceDownOntoTheFloor() => AppHostLayer(() =>
     {
         FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
