@@ -267,8 +267,8 @@ internal static class ConfigLoader
 
     /// <summary>
     /// An error or abort shows its message; a finished import puts its parts into the scene. The
-    /// path's callback then runs, and the next waiting import starts; after an error or abort the
-    /// waiting imports and callbacks are dropped.
+    /// next waiting import starts; after an error or abort the waiting imports and callbacks are
+    /// dropped. The path's callback runs last, so a load it starts keeps its own callback.
     /// </summary>
     public static void CompleteLoad(bool failed, object result, string message)
     {
@@ -287,10 +287,10 @@ internal static class ConfigLoader
                 import.ProcessImports();
             }
             SceneState.SetActiveWorkspace(null);
-            if (import != null && import.GetFilePath() != null && loadCallbacks.TryGetValue(import.GetFilePath(), out Action<ImportOperation> callback))
+            Action<ImportOperation> callback = null;
+            if (import != null && import.GetFilePath() != null && loadCallbacks.TryGetValue(import.GetFilePath(), out callback))
             {
                 loadCallbacks.Remove(import.GetFilePath());
-                callback(import);
             }
             if (pendingLoads.Count > 0 && !failed)
             {
@@ -304,6 +304,7 @@ internal static class ConfigLoader
                 loadCallbacks.Clear();
                 MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
             }
+            callback?.Invoke(import);
         });
     }
 
