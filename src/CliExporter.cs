@@ -5,10 +5,11 @@ using System.Linq;
 using System.Text;
 
 /// <summary>
-/// Writes slice outlines as an ASCII CLI file (Common Layer Interface): a header with units,
-/// dimensions and layer count, then per layer "$$LAYER/z" (the layer's top) and one
-/// "$$POLYLINE/1,dir,n,x1,y1,...,x1,y1" per closed outline (dir 1 outer, 0 hole; the first
-/// point is repeated at the end). Coordinates in mm relative to the machine origin.
+/// Writes slice outlines as an ASCII CLI file in the keywords the program's CLI readers take
+/// (CliFileImporter): a header with the unit ("$$DIMENSION/1": 1 mm) and layer count, ended by
+/// "$$ENDHEADER", then per layer "$$LAYER/z" (the layer's top) and one
+/// "$$LINE2D/1,dir,n,x1,y1,...,x1,y1" per closed outline (dir 1 outer, 0 hole; the first
+/// point is repeated at the end). Coordinates in mm relative to the machine origin; lines end in "\n".
 /// </summary>
 internal sealed class CliExporter : ExportTask
 {
@@ -25,7 +26,7 @@ internal sealed class CliExporter : ExportTask
         BeginExport();
         float originX = SceneState.GetMachine()?.OriginX ?? 0f;
         float originY = SceneState.GetMachine()?.OriginY ?? 0f;
-        using (StreamWriter writer = new StreamWriter(GetPath(), false, Encoding.ASCII))
+        using (StreamWriter writer = new StreamWriter(GetPath(), false, Encoding.ASCII) { NewLine = "\n" })
         {
             Write(writer, originX, originY);
         }
@@ -36,25 +37,14 @@ internal sealed class CliExporter : ExportTask
     /// <summary>Writes the CLI text; exposed so the format can be written to any stream.</summary>
     public void Write(TextWriter writer, float originX, float originY)
     {
-        List<Contour> all = layers.Where(l => l?.qvh() != null).SelectMany(l => l.qvh()).ToList();
-        double minX = 0, minY = 0, maxX = 0, maxY = 0;
-        if (all.Count > 0)
-        {
-            minX = all.Min(c => c.MinPoint.X) - originX;
-            minY = all.Min(c => c.MinPoint.Y) - originY;
-            maxX = all.Max(c => c.MaxPoint.X) - originX;
-            maxY = all.Max(c => c.MaxPoint.Y) - originY;
-        }
-        float minZ = layers.Count == 0 ? 0f : layers.Min(l => l.PositionZMm - l.ThicknessMm / 2f);
-        float maxZ = layers.Count == 0 ? 0f : layers.Max(l => l.PositionZMm + l.ThicknessMm / 2f);
         writer.WriteLine("$$HEADERSTART");
         writer.WriteLine("$$ASCII");
         writer.WriteLine("$$UNITS/1");
         writer.WriteLine("$$VERSION/200");
         writer.WriteLine("$$LABEL/1,part1");
-        writer.WriteLine("$$DIMENSION/" + string.Join(",", new[] { minX, minY, minZ, maxX, maxY, maxZ }.Select(Format)));
+        writer.WriteLine("$$DIMENSION/1");
         writer.WriteLine("$$LAYERS/" + layers.Count.ToString(CultureInfo.InvariantCulture));
-        writer.WriteLine("$$HEADEREND");
+        writer.WriteLine("$$ENDHEADER");
         writer.WriteLine("$$GEOMETRYSTART");
         int index = 0;
         foreach (Layer layer in layers)
@@ -66,7 +56,7 @@ internal sealed class CliExporter : ExportTask
                 {
                     continue;
                 }
-                StringBuilder line = new StringBuilder("$$POLYLINE/1,");
+                StringBuilder line = new StringBuilder("$$LINE2D/1,");
                 line.Append(contour.IsOuter() ? "1," : "0,");
                 line.Append((contour.Points.Count + 1).ToString(CultureInfo.InvariantCulture));
                 foreach (Point2D p in contour.Points.Concat(new[] { contour.Points[0] }))

@@ -156,10 +156,10 @@ public class FileExportJobTests
             Assert.Contains("$$LAYERS/3", lines);
             // Each layer's top, then its outline (outer, 8 corners and mid-edge points, the first repeated) in mm from the origin.
             Assert.Equal(new[] { "$$LAYER/1", "$$LAYER/2", "$$LAYER/3" }, lines.Where(l => l.StartsWith("$$LAYER/")));
-            var outlines = lines.Where(l => l.StartsWith("$$POLYLINE/1,1,9,")).Select(l => l.Split('/')[1].Split(',').Skip(3).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToList();
+            var outlines = lines.Where(l => l.StartsWith("$$LINE2D/1,1,9,")).Select(l => l.Split('/')[1].Split(',').Skip(3).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToList();
             Assert.Equal(3, outlines.Count);
             Assert.All(outlines, p => Assert.Equal(new[] { 0f, 10f, 0f, 20f }, new[] { p.Where((v, i) => i % 2 == 0).Min(), p.Where((v, i) => i % 2 == 0).Max(), p.Where((v, i) => i % 2 == 1).Min(), p.Where((v, i) => i % 2 == 1).Max() }));
-            Assert.Contains("$$DIMENSION/0,0,0,10,20,3", lines);
+            Assert.Contains("$$DIMENSION/1", lines);
         }
         finally { foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(dir) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f); }
     }

@@ -1,0 +1,51 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class FileOpenJobTests
+{
+    // FileJobTests' set-up: settings, machine, error logger and theme, as the start leaves them.
+    public FileOpenJobTests() => new FileJobTests();
+
+    [Fact]
+    public void CliJobOfASlicedBoxOpensBackWithItsLayersAndOutlines()
+    {
+        // The 10 x 20 x 3 mm box sliced at 1 mm (TimelineBuilder, as the slice session does) and written by the CLI job of its format.
+        string dir = Path.Combine(Path.GetTempPath(), "cli_" + Path.GetRandomFileName()), path = dir + ".cli";
+        FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f })), new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f }, () =>
+        {
+            var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.vfo), 1f), true);
+            foreach (var part in AppSettings.vfo) builder.AddEntriesFromProvider(part);
+            builder.BuildTimeline(0f);
+            DataOptions job = DataOptions.CreateForFormat(dir, new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.CLI }, new FCore.pelleria.PrintProfile(), null, builder.Channels.Count, 1f);
+            job.SetLayers(builder.Channels);
+            job.WriteToFile(() => false);
+        });
+        // The job's file name ends in a hidden string: it is opened under the name a user would give it.
+        File.Move(Assert.Single(Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(dir) + "*")), path);
+        var (settings, recent, profile, console) = (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles?.ToList(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
+        ImportOperation import = null;
+        try
+        {
+            SceneState.GetSettings().ImportCliSettings = new FCore.pelleria.FImportCliSettings { ImportSLC = true, KeepSLCFile = true };
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 1000 });
+            AppStartup.consoleMode = true;
+            ConfigLoader.Load(path, false, true, true, true, i => import = i);
+        }
+        finally
+        {
+            (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles, AppStartup.consoleMode) = (settings, recent, console);
+            SceneState.SetPrintProfile(profile);
+            File.Delete(path);
+        }
+        // Each layer's top, one outer outline of 8 points (corners and mid-edge points) from 0,0 to 10,20.
+        var contours = Assert.IsType<CurvesDisplay>(Assert.Single(Assert.Single(import.Objects).GetLayers()));
+        Assert.Equal(new[] { 1f, 2f, 3f }, contours.GetLayers().Keys);
+        Assert.All(contours.GetLayers().Values, layer =>
+        {
+            var p = Assert.Single(layer);
+            Assert.Equal(new[] { 8, 0, 10, 0, 20 }, new[] { p.Length, (int)p.Min(c => c.X), (int)p.Max(c => c.X), (int)p.Min(c => c.Y), (int)p.Max(c => c.Y) });
+        });
+    }
+}
