@@ -48,4 +48,34 @@ public class FileOpenJobTests
             Assert.Equal(new[] { 8, 0, 10, 0, 20 }, new[] { p.Length, (int)p.Min(c => c.X), (int)p.Max(c => c.X), (int)p.Min(c => c.Y), (int)p.Max(c => c.Y) });
         });
     }
+
+    [Fact]
+    public void ReduceMeshFromItsToolbarButtonOpensItsPanelOnTheSceneAndHalvesAGrid() => SceneJobTests.InShownWindow(view =>
+    {
+        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(Enumerable.Range(0, 25).Select(i => new Vector3(i % 5 * 2.5f, i / 5 * 2.5f, 0f)).ToArray());
+        mesh.SetTriangles(Enumerable.Range(0, 16).Select(c => c / 4 * 5 + c % 4).SelectMany(a => new[] { new Triangle2(a, a + 1, a + 6, default), new Triangle2(a, a + 6, a + 5, default) }).ToArray());
+        mesh.RecalculateNormals();
+        mesh.AssignNeighbors(60, 35, false);
+        mesh.UpdateBounds();
+        var grid = new FCore.objects.RenderContext("grid", mesh);
+        AppSettings.LoadedModels.Add(grid);
+        ToolbarClick<ReduceMeshTool>();
+        var panel = Assert.IsType<SummaryPanel>(AppHost.GetToolHost().PeekActiveTool());
+        // 50 % of the triangles, applied: the run ends on the window's thread and leaves one undo step.
+        var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+        inputs.OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 50;
+        PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
+        Mesh reduced = Assert.Single(grid.GetMeshes());
+        Assert.Equal(16, reduced.GetTriangles().Length);
+        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
+    });
+
+    private static void ToolbarClick<T>() where T : CommandBase
+    {
+        System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
+        var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
+        PrinterJobTests.Controls(main).OfType<System.Windows.Forms.ToolStrip>().SelectMany(s => All(s.Items)).OfType<System.Windows.Forms.ToolStripButton>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T).PerformClick();
+    }
 }
