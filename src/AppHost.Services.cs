@@ -77,12 +77,12 @@ internal static partial class AppHost
     public static dynamic Images => GetService(nameof(Images));
     public static dynamic Importer => GetService(nameof(Importer));
     public static dynamic Instance() => GetService(nameof(Instance));
-    public static dynamic ItemFactory => Controls2();
+    public static dynamic ItemFactory => ajpg;
     public static dynamic LassoSelectButton => GetService(nameof(LassoSelectButton));
     public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
-    public static dynamic MeshTrain => GetService(nameof(MeshTrain));
+    public static dynamic MeshTrain => ajpf;
     public static dynamic Messages() => LoggerService();
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
@@ -116,7 +116,7 @@ internal static partial class AppHost
     public static dynamic Tree => GetService(nameof(Tree));
     public static dynamic UdpUpload => GetService(nameof(UdpUpload));
     public static dynamic Ui => Controls2();
-    public static dynamic UiFactory => Controls2();
+    public static dynamic UiFactory => ajpg;
     public static dynamic ViewCamera => GetService(nameof(ViewCamera));
     public static dynamic Viewport() => GetService(nameof(Viewport));
     public static dynamic Windows() => GetService(nameof(Windows));

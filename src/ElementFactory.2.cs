@@ -259,6 +259,11 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IScalableItem CreateInteger(string caption, int value, int minimum, int maximum, int step, string unit) => CreateNumericUpDown(caption, value, minimum, maximum, step, unit);
 
+    // The names the open-edge repair panel (PathRoutingView) and the infill panel (FinishInfillPage) create their inputs by (AppHost.ItemFactory, UiFactory).
+    public IScalableItem CreateIntegerItem(string caption, int value, int minimum, int maximum, int step, string unit) => CreateNumericUpDown(caption, value, minimum, maximum, step, unit);
+
+    public IFloatItem CreateNumberInput(string caption, float value, float minimum, float maximum, float step, string unit) => CreateUnitInput(caption, value, minimum, maximum, step, unit);
+
     // The names the dialog windows' base (ChartViewBase) creates its OK/Cancel row by (AppHost.Factory).
     public IImageItem CreateImageItem(EventHandler key, string text, SKBitmap image) => CreateImageButton(key, text, image);
 

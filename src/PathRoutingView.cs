@@ -26,8 +26,8 @@ internal sealed class PathRoutingView : SettingsPanelBase
     RenderContext selectedModel = null;
     INamedItem edgeGroup = AppHost.ItemFactory.CreateGroup(ResourceStrings2.OpenEdgesTitle(), null);
     IDisplaySettings edgeSettings = AppHost.ItemFactory.CreateTable(null);
-    IToggleItem modelNameItem = AppHost.ItemFactory.CreateLabel(ResourceStrings.GetString(1582391798), string.Empty);
-    IToggleItem edgeCountItem = AppHost.ItemFactory.CreateLabel(ResourceStrings.GetString(1582388395), string.Empty);
+    IToggleItem modelNameItem = AppHost.ItemFactory.CreateKeyValue(ResourceStrings.GetString(1582391798), string.Empty);
+    IToggleItem edgeCountItem = AppHost.ItemFactory.CreateKeyValue(ResourceStrings.GetString(1582388395), string.Empty);
     IScalableItem iterationsItem = AppHost.ItemFactory.CreateIntegerItem(ResourceStrings.GetString(1582391778), 1, 1, 30, 1, ResourceStrings.GetString(1582502986));
     IFloatItem maxAngleItem = AppHost.ItemFactory.CreateFloatItem(ResourceStrings.GetString(1582391693), 150, 10, 170, 1, ShaderStrings.LiteralThird);
     INamedItem smoothGroup = AppHost.ItemFactory.CreateGroup(ResourceStrings2.SmoothingTitle(), null);

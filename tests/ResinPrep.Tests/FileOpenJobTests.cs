@@ -72,6 +72,50 @@ public class FileOpenJobTests
         Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
     });
 
+    [Fact]
+    public void FinishInfillFromItsToolbarButtonLinesTheCavityOfAHollowBoxAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        // A 20 mm box with a 10 mm cavity (its facets facing in), opened by the STL importer.
+        string path = Path.Combine(Path.GetTempPath(), "hollow_" + Path.GetRandomFileName() + ".stl");
+        float[][] outer = BinaryStlBox.Corners(new[] { 0f, 0, 0 }, new[] { 20f, 20, 20 }), inner = BinaryStlBox.Corners(new[] { 5f, 5, 5 }, new[] { 15f, 15, 15 });
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(new byte[80]);
+            w.Write(24u);
+            foreach (var (v, f) in BinaryStlBox.Faces.Select(f => (outer, f)).Concat(BinaryStlBox.Faces.Select(f => (inner, new[] { f[0], f[2], f[1] }))))
+            {
+                w.Write(new byte[12]);
+                foreach (float c in f.SelectMany(i => v[i])) w.Write(c);
+                w.Write((ushort)0);
+            }
+        }
+        FCore.objects.RenderContext box = FileJobTests.OpenedStl(path);
+        AppSettings.LoadedModels.Add(box);
+        bool tip = AppSettings.GetSettings().FinishInfillShowTip;
+        AppSettings.GetSettings().FinishInfillShowTip = false;
+        try
+        {
+            ToolbarClick<InfillTool>();
+            Assert.IsType<FinishInfillPage>(AppHost.GetToolHost().PeekActiveTool());
+            PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
+        }
+        finally { AppSettings.GetSettings().FinishInfillShowTip = tip; }
+        // The rays' lines (1 mm thick, 8 mm apart) joined in one mesh that spans the cavity only.
+        Mesh lines = Assert.Single(Assert.Single(box.GetChildren()).qwm());
+        Assert.Equal(new[] { 4.5f, 15.5f }, new[] { lines.spe().Min.X, lines.spe().Max.Z }.Select(v => (float)System.Math.Round(v, 3)));
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(box.GetChildren());
+    });
+
+    [Fact]
+    public void RepairOpenEdgesFromItsToolbarButtonOpensItsPanelInTheScene() => SceneJobTests.InShownWindow(view =>
+    {
+        // The panel's inputs come from the toolkit factory and its node from the scene's node maker; the repair itself draws on a view overlay no class has.
+        ToolbarClick<MeshRepairTool>();
+        Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
+    });
+
     private static void ToolbarClick<T>() where T : CommandBase
     {
         System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
