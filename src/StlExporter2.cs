@@ -9,7 +9,8 @@ using System.Text;
 /// <summary>
 /// STL writer for the loaded models (RenderContext) that the File menu opens: each exported
 /// model's meshes and its children's support meshes, and each linked copy's source moved by the
-/// copy's offset, in world coordinates less the printer origin in X and Y.
+/// copy's offset, in world coordinates less the printer origin in X and Y; with SeperateFiles one
+/// file per model or copy (and its supports) in a folder at the path.
 /// </summary>
 internal sealed class StlExporter2 : FileScanBase
 {
@@ -30,17 +31,55 @@ internal sealed class StlExporter2 : FileScanBase
         this.StartOperation();
         List<RenderContext> objects = this.Objects ?? FileScanBase.FilterObjects(this.GetRecursive());
         List<FLinkedCopy> copies = this.LinkedCopies ?? FileScanBase.FilterLinkedCopies(this.GetRecursive());
-        using (FileStream fs = File.Create(this.GetSourcePath()))
+        if (this.stlSettings.SeperateFiles)
+        {
+            // As the other layer's StlExporter: the path becomes a folder with a file per model and
+            // linked copy, its supports in it or, with SeperateSupportFiles, in a file of their own
+            // named with the suffix (an empty suffix is set to the default and kept).
+            if (File.Exists(this.GetSourcePath()))
+            {
+                File.Delete(this.GetSourcePath());
+            }
+            Directory.CreateDirectory(this.GetSourcePath());
+            bool supportFiles = this.stlSettings.SeperateSupportFiles;
+            if (supportFiles && string.IsNullOrEmpty(this.stlSettings.SeperateSupportFilesSuffix))
+            {
+                this.stlSettings.SeperateSupportFilesSuffix = "_supports";
+            }
+            var parts = objects.Select(stl => (stl.Name, new List<RenderContext> { stl }, new List<FLinkedCopy>()))
+                .Concat(copies.Select(copy => (copy.Name, new List<RenderContext>(), new List<FLinkedCopy> { copy })));
+            foreach (var (name, stl, copy) in parts)
+            {
+                string fileName = FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + ".stl";
+                this.WriteFile(this.GetSourcePath() + FileSystemHelper.GetSeparator() + fileName, stl, copy, true, !supportFiles);
+                if (supportFiles)
+                {
+                    string supportFileName = fileName.Replace(".stl", this.stlSettings.SeperateSupportFilesSuffix + ".stl");
+                    this.WriteFile(this.GetSourcePath() + FileSystemHelper.GetSeparator() + FileSystemHelper.ToSafeFileName(supportFileName), stl, copy, false, true);
+                }
+            }
+        }
+        else
+        {
+            this.WriteFile(this.GetSourcePath(), objects, copies, true, true);
+        }
+        this.StopOperation();
+        this.callback?.Invoke(false, null);
+    }
+
+    private void WriteFile(string path, List<RenderContext> objects, List<FLinkedCopy> copies, bool includeModels, bool includeSupports)
+    {
+        using (FileStream fs = File.Create(path))
         {
             if (this.stlSettings.Binary)
             {
-                this.WriteBinary(fs, objects, copies, true, true, true);
+                this.WriteBinary(fs, objects, copies, includeModels, includeSupports, true);
             }
             else
             {
                 using StreamWriter sw = new StreamWriter(fs, Encoding.ASCII);
                 sw.WriteLine("solid " + this.GetFileName());
-                foreach (var (normal, corners) in this.Facets(objects, copies, true, true))
+                foreach (var (normal, corners) in this.Facets(objects, copies, includeModels, includeSupports))
                 {
                     sw.WriteLine("facet normal " + normal.X.ToString("F5") + " " + normal.Y.ToString("F5") + " " + normal.Z.ToString("F5"));
                     sw.WriteLine("    outer loop");
@@ -54,8 +93,6 @@ internal sealed class StlExporter2 : FileScanBase
                 sw.Write("endsolid " + this.GetFileName());
             }
         }
-        this.StopOperation();
-        this.callback?.Invoke(false, null);
     }
 
     /// <summary>

@@ -116,6 +116,32 @@ public class FileOpenJobTests
         Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
     });
 
+    [Fact]
+    public void StlExportWithSeparateFilesWritesEachOpenedPartAndItsSupportsToFilesOfTheirOwn()
+    {
+        // The File menu's STL exporter (FileWorkflow.ExportFile's bxh) with the dialog's "separate files" and "separate support files" ticked.
+        string path = Path.Combine(Path.GetTempPath(), "sep_" + Path.GetRandomFileName() + ".stl");
+        var parts = new[] { 3f, 5f }.Select(h => FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 10f, h }))).ToList();
+        parts[0].Name = "a";
+        parts[1].Name = "b";
+        AppSettings.vfo.AddRange(parts);
+        try
+        {
+            FileJobTests.RunExport(new StlExporter2(null, null, path, new FCore.pelleria.FExportStlSettings { SeperateFiles = true, SeperateSupportFiles = true, SeperateSupportFilesSuffix = "_s" }, false));
+        // Behind the folder path and the program's separator (a hidden string): a file per part with its 12 facets up to its height, one per part's supports (none).
+            byte[] Bytes(string name) => File.ReadAllBytes(path + FileSystemHelper.GetSeparator() + name);
+            float Top(byte[] b) => Enumerable.Range(0, 36).Max(k => System.BitConverter.ToSingle(b, 84 + k / 3 * 50 + 12 + k % 3 * 12 + 8));
+            Assert.Equal(new[] { 12u, 12u, 0u, 0u }, new[] { "a.stl", "b.stl", "a_s.stl", "b_s.stl" }.Select(n => System.BitConverter.ToUInt32(Bytes(n), 80)));
+            Assert.Equal(new[] { 3f, 5f }, new[] { Top(Bytes("a.stl")), Top(Bytes("b.stl")) });
+            Assert.True(Directory.Exists(path));
+        }
+        finally
+        {
+            foreach (var part in parts) AppSettings.vfo.Remove(part);
+            foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
+        }
+    }
+
     private static void ToolbarClick<T>() where T : CommandBase
     {
         System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
