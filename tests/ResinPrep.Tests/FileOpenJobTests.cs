@@ -52,21 +52,14 @@ public class FileOpenJobTests
     [Fact]
     public void ReduceMeshFromItsToolbarButtonOpensItsPanelOnTheSceneAndHalvesAGrid() => SceneJobTests.InShownWindow(view =>
     {
-        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
-        mesh.SetVertices(Enumerable.Range(0, 25).Select(i => new Vector3(i % 5 * 2.5f, i / 5 * 2.5f, 0f)).ToArray());
-        mesh.SetTriangles(Enumerable.Range(0, 16).Select(c => c / 4 * 5 + c % 4).SelectMany(a => new[] { new Triangle2(a, a + 1, a + 6, default), new Triangle2(a, a + 6, a + 5, default) }).ToArray());
-        mesh.RecalculateNormals();
-        mesh.AssignNeighbors(60, 35, false);
-        mesh.UpdateBounds();
-        var grid = new FCore.objects.RenderContext("grid", mesh);
+        // The flat 32-triangle grid of the reduce job's own test.
+        var grid = SceneJobTests.FlatGrid(out _);
         AppSettings.LoadedModels.Add(grid);
-        ToolbarClick<ReduceMeshTool>();
-        var panel = Assert.IsType<SummaryPanel>(AppHost.GetToolHost().PeekActiveTool());
+        ToolbarClickJobTests4.ClickToolbar<ReduceMeshTool>();
+        Assert.IsType<SummaryPanel>(AppHost.GetToolHost().PeekActiveTool());
         // 50 % of the triangles, applied: the run ends on the window's thread and leaves one undo step.
-        var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
-        inputs.OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 50;
-        PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
+        PanelControls().OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 50;
+        ApplyPanel();
         Mesh reduced = Assert.Single(grid.GetMeshes());
         Assert.Equal(16, reduced.GetTriangles().Length);
         Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
@@ -95,10 +88,9 @@ public class FileOpenJobTests
         AppSettings.GetSettings().FinishInfillShowTip = false;
         try
         {
-            ToolbarClick<InfillTool>();
+            ToolbarClickJobTests4.ClickToolbar<InfillTool>();
             Assert.IsType<FinishInfillPage>(AppHost.GetToolHost().PeekActiveTool());
-            PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
+            ApplyPanel();
         }
         finally { AppSettings.GetSettings().FinishInfillShowTip = tip; }
         // The rays' lines (1 mm thick, 8 mm apart) joined in one mesh that spans the cavity only.
@@ -112,7 +104,7 @@ public class FileOpenJobTests
     public void RepairOpenEdgesFromItsToolbarButtonOpensItsPanelInTheScene() => SceneJobTests.InShownWindow(view =>
     {
         // The panel's inputs come from the toolkit factory and its node from the scene's node maker; the repair itself draws on a view overlay no class has.
-        ToolbarClick<MeshRepairTool>();
+        ToolbarClickJobTests4.ClickToolbar<MeshRepairTool>();
         Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
     });
 
@@ -142,10 +134,12 @@ public class FileOpenJobTests
         }
     }
 
-    private static void ToolbarClick<T>() where T : CommandBase
+    private static System.Windows.Forms.Control[] PanelControls() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+
+    /// <summary>Clicks the open panel's apply button; its run ends on the window's thread and leaves one undo step.</summary>
+    private static void ApplyPanel()
     {
-        System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
-        var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
-        PrinterJobTests.Controls(main).OfType<System.Windows.Forms.ToolStrip>().SelectMany(s => All(s.Items)).OfType<System.Windows.Forms.ToolStripButton>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T).PerformClick();
+        PrinterJobTests.Click(PanelControls().OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
     }
 }

@@ -688,14 +688,7 @@ public class SceneJobTests
     [Fact]
     public void ReduceMeshHalvesTheTrianglesOfAFlatGridKeepingItsBorderAsOneUndoStep() => AppHostLayer(() =>
     {
-        // A flat 10 x 10 grid of 4 x 4 cells: 25 corners, 32 triangles, the 9 inner corners free to go.
-        var mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
-        mesh.SetVertices(Enumerable.Range(0, 25).Select(i => new Vector3(i % 5 * 2.5f, i / 5 * 2.5f, 0f)).ToArray());
-        mesh.SetTriangles(Enumerable.Range(0, 16).Select(c => c / 4 * 5 + c % 4).SelectMany(a => new[] { new Triangle2(a, a + 1, a + 6, default), new Triangle2(a, a + 6, a + 5, default) }).ToArray());
-        mesh.RecalculateNormals();
-        mesh.AssignNeighbors(60, 35, false); // as the import links the facets
-        mesh.UpdateBounds();
-        var grid = new FCore.objects.RenderContext("grid", mesh);
+        FCore.objects.RenderContext grid = FlatGrid(out FaceMesh mesh);
         object result = null;
         new MeshEdgeFlipOptimizer((m, c, t, d) => { }, (cancelled, data, message) => result = data, new System.Collections.Generic.List<FCore.objects.RenderContext> { grid }, 50, true).Run(true);
         AppSettings.UndoStack.Push((SupportBatch)result, false);
@@ -705,6 +698,18 @@ public class SceneJobTests
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(grid.GetMeshes()));
     });
+
+    /// <summary>A flat 10 x 10 grid of 4 x 4 cells: 25 corners, 32 triangles, the 9 inner corners free to go.</summary>
+    internal static FCore.objects.RenderContext FlatGrid(out FaceMesh mesh)
+    {
+        mesh = new FaceMesh(AppSettings.NextUniqueId(1), SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(Enumerable.Range(0, 25).Select(i => new Vector3(i % 5 * 2.5f, i / 5 * 2.5f, 0f)).ToArray());
+        mesh.SetTriangles(Enumerable.Range(0, 16).Select(c => c / 4 * 5 + c % 4).SelectMany(a => new[] { new Triangle2(a, a + 1, a + 6, default), new Triangle2(a, a + 6, a + 5, default) }).ToArray());
+        mesh.RecalculateNormals();
+        mesh.AssignNeighbors(60, 35, false); // as the import links the facets
+        mesh.UpdateBounds();
+        return new FCore.objects.RenderContext("grid", mesh);
+    }
 
     [Fact]
     public void ShrinkWrapRebuildsTheCubeFromItsDistanceGridOneOffsetOutsideAsOneUndoStep() => AppHostLayer(() =>

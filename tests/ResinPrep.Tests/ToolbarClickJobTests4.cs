@@ -9,7 +9,7 @@ using Xunit;
 public class ToolbarClickJobTests4
 {
     /// <summary>Clicks the command's button on the main window's toolbars (in their drop-downs), as the user does.</summary>
-    private static void ClickToolbar<T>() where T : CommandBase
+    internal static void ClickToolbar<T>() where T : CommandBase
     {
         IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => i is ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
         Form main = (Form)(object)AppStartup.GetMainWindow().GetForm();
