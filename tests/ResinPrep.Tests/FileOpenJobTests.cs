@@ -8,12 +8,11 @@ public class FileOpenJobTests
     // FileJobTests' set-up: settings, machine, error logger and theme, as the start leaves them.
     public FileOpenJobTests() => new FileJobTests();
 
-    [Fact]
-    public void CliJobOfASlicedBoxOpensBackWithItsLayersAndOutlines()
+    /// <summary>The part in the STL file sliced at 1 mm (TimelineBuilder, as the slice session does), written by the CLI job of its format and opened again by the open (ConfigLoader -> CliFileImporter) as curves.</summary>
+    private static CurvesDisplay CliJobOpenedBack(string stl)
     {
-        // The 10 x 20 x 3 mm box sliced at 1 mm (TimelineBuilder, as the slice session does) and written by the CLI job of its format.
         string dir = Path.Combine(Path.GetTempPath(), "cli_" + Path.GetRandomFileName()), path = dir + ".cli";
-        FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f })), new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f }, () =>
+        FileJobTests.WithInScene(FileJobTests.OpenedStl(stl), new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f }, () =>
         {
             var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.vfo), 1f), true);
             foreach (var part in AppSettings.vfo) builder.AddEntriesFromProvider(part);
@@ -39,8 +38,33 @@ public class FileOpenJobTests
             SceneState.SetPrintProfile(profile);
             File.Delete(path);
         }
+        return Assert.IsType<CurvesDisplay>(Assert.Single(Assert.Single(import.Objects).GetLayers()));
+    }
+
+    /// <summary>A 20 mm box with a 10 mm cavity (its facets facing in) as a binary STL file.</summary>
+    private static string HollowBoxStl()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "hollow_" + Path.GetRandomFileName() + ".stl");
+        float[][] outer = BinaryStlBox.Corners(new[] { 0f, 0, 0 }, new[] { 20f, 20, 20 }), inner = BinaryStlBox.Corners(new[] { 5f, 5, 5 }, new[] { 15f, 15, 15 });
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(new byte[80]);
+            w.Write(24u);
+            foreach (var (v, f) in BinaryStlBox.Faces.Select(f => (outer, f)).Concat(BinaryStlBox.Faces.Select(f => (inner, new[] { f[0], f[2], f[1] }))))
+            {
+                w.Write(new byte[12]);
+                foreach (float c in f.SelectMany(i => v[i])) w.Write(c);
+                w.Write((ushort)0);
+            }
+        }
+        return path;
+    }
+
+    [Fact]
+    public void CliJobOfASlicedBoxOpensBackWithItsLayersAndOutlines()
+    {
         // Each layer's top, one outer outline of 8 points (corners and mid-edge points) from 0,0 to 10,20.
-        var contours = Assert.IsType<CurvesDisplay>(Assert.Single(Assert.Single(import.Objects).GetLayers()));
+        CurvesDisplay contours = CliJobOpenedBack(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         Assert.Equal(new[] { 1f, 2f, 3f }, contours.GetLayers().Keys);
         Assert.All(contours.GetLayers().Values, layer =>
         {
@@ -68,21 +92,8 @@ public class FileOpenJobTests
     [Fact]
     public void FinishInfillFromItsToolbarButtonLinesTheCavityOfAHollowBoxAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
-        // A 20 mm box with a 10 mm cavity (its facets facing in), opened by the STL importer.
-        string path = Path.Combine(Path.GetTempPath(), "hollow_" + Path.GetRandomFileName() + ".stl");
-        float[][] outer = BinaryStlBox.Corners(new[] { 0f, 0, 0 }, new[] { 20f, 20, 20 }), inner = BinaryStlBox.Corners(new[] { 5f, 5, 5 }, new[] { 15f, 15, 15 });
-        using (var w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write(new byte[80]);
-            w.Write(24u);
-            foreach (var (v, f) in BinaryStlBox.Faces.Select(f => (outer, f)).Concat(BinaryStlBox.Faces.Select(f => (inner, new[] { f[0], f[2], f[1] }))))
-            {
-                w.Write(new byte[12]);
-                foreach (float c in f.SelectMany(i => v[i])) w.Write(c);
-                w.Write((ushort)0);
-            }
-        }
-        FCore.objects.RenderContext box = FileJobTests.OpenedStl(path);
+        // The hollow box opened by the STL importer.
+        FCore.objects.RenderContext box = FileJobTests.OpenedStl(HollowBoxStl());
         AppSettings.LoadedModels.Add(box);
         bool tip = AppSettings.GetSettings().FinishInfillShowTip;
         AppSettings.GetSettings().FinishInfillShowTip = false;
