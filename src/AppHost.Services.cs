@@ -82,7 +82,7 @@ internal static partial class AppHost
     public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
-    public static dynamic MeshTrain => ajpf;
+    public static dynamic MeshTrain => GetService(nameof(MeshTrain));
     public static dynamic Messages() => LoggerService();
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
@@ -98,7 +98,7 @@ internal static partial class AppHost
     public static dynamic RegionSelectButton => GetService(nameof(RegionSelectButton));
     public static dynamic Renderer => GetService(nameof(Renderer));
     public static dynamic Root => ajpf;
-    public static dynamic Scene => ajpf;
+    public static dynamic Scene => GetService(nameof(Scene));
     public static dynamic SceneRoot => ajpf;
     public static dynamic SceneTree => GetService(nameof(SceneTree));
     public static dynamic SelectManager() => GetService(nameof(SelectManager));

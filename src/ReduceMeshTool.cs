@@ -31,7 +31,7 @@ internal sealed class ReduceMeshTool : CommandBase
         // shown. The base handler runs first.
         if (AppHost.GetPanels().CanShow<SummaryPanel>())
         {
-            ISceneNode fNode = AppHost.Scene.FindNode(ResourceStrings.GetString(1582376504), false);
+            ISceneNode fNode = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582376504), false);
             SummaryPanel obj = new SummaryPanel(fNode);
             AddEntry(obj, fNode);
         }

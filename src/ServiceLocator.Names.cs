@@ -16,8 +16,6 @@ public sealed partial class ServiceLocator
 
 	public ISceneNode FindNode(string path, bool select) => OpenSceneFile(path, select);
 
-	public ISceneNode GetSelectedMeshes(string path, bool select) => OpenSceneFile(path, select);
-
 	public ISceneNode AddNode(string path, bool select) => OpenSceneFile(path, select);
 
 	public ISceneNode GetObject_Layer_FilePath_Of_ModelObject_With_EnsureFile(string path, bool select) => OpenSceneFile(path, select);
