@@ -173,21 +173,7 @@ public class FileExportJobTests
         string path = Temp(".cli");
         File.WriteAllText(path, "$$HEADERSTART\n$$ASCII\n$$DIMENSION/0.5\n$$ENDHEADER\n$$GEOMETRYSTART\n" + string.Concat(new[] { "0.2", "0.4", "0.6" }
             .Select(z => $"$$LAYER/{z}\n$$LINE2D/1,1,5,0,0,20,0,20,40,0,40,0,0\n")) + "$$GEOMETRYEND\n");
-        var (settings, recent, profile, console) = (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles?.ToList(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
-        ImportOperation import = null;
-        try
-        {
-            SceneState.GetSettings().ImportCliSettings = new FCore.pelleria.FImportCliSettings { ImportSLC = curves, KeepSLCFile = true, ReduceMesh = false };
-            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
-            AppStartup.consoleMode = true;
-            ConfigLoader.Load(path, false, true, true, true, i => import = i);
-        }
-        finally
-        {
-            (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles, AppStartup.consoleMode) = (settings, recent, console);
-            SceneState.SetPrintProfile(profile);
-            File.Delete(path);
-        }
+        ImportOperation import = FileOpenJobTests.OpenCli(path, curves, 100);
         Assert.Equal(curves ? 1 : 2, import.Objects.Count);
         var contours = Assert.IsType<CurvesDisplay>(Assert.Single(import.Objects.Last().GetLayers()));
         Assert.Equal(new[] { 0.1f, 0.2f, 0.3f }, contours.GetLayers().Keys);

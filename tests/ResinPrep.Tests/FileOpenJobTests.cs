@@ -23,12 +23,18 @@ public class FileOpenJobTests
         });
         // The job's file name ends in a hidden string: it is opened under the name a user would give it.
         File.Move(Assert.Single(Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(dir) + "*")), path);
+        return Assert.IsType<CurvesDisplay>(Assert.Single(Assert.Single(OpenCli(path, true, 1000).Objects).GetLayers()));
+    }
+
+    /// <summary>Opens the CLI file (then deleted) as the open does (ConfigLoader.Load), as curves or a mesh, with a print profile of that layer thickness (µm).</summary>
+    internal static ImportOperation OpenCli(string path, bool curves, int layerThickness)
+    {
         var (settings, recent, profile, console) = (SceneState.GetSettings().ImportCliSettings, SceneState.GetSettings().RecentFiles?.ToList(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
         ImportOperation import = null;
         try
         {
-            SceneState.GetSettings().ImportCliSettings = new FCore.pelleria.FImportCliSettings { ImportSLC = true, KeepSLCFile = true };
-            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 1000 });
+            SceneState.GetSettings().ImportCliSettings = new FCore.pelleria.FImportCliSettings { ImportSLC = curves, KeepSLCFile = true, ReduceMesh = false };
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = layerThickness });
             AppStartup.consoleMode = true;
             ConfigLoader.Load(path, false, true, true, true, i => import = i);
         }
@@ -38,7 +44,7 @@ public class FileOpenJobTests
             SceneState.SetPrintProfile(profile);
             File.Delete(path);
         }
-        return Assert.IsType<CurvesDisplay>(Assert.Single(Assert.Single(import.Objects).GetLayers()));
+        return import;
     }
 
     /// <summary>A 20 mm box with a 10 mm cavity (its facets facing in) as a binary STL file.</summary>
