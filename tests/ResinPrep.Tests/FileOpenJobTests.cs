@@ -137,7 +137,7 @@ public class FileOpenJobTests
         try
         {
             FileJobTests.RunExport(new StlExporter2(null, null, path, new FCore.pelleria.FExportStlSettings { SeperateFiles = true, SeperateSupportFiles = true, SeperateSupportFilesSuffix = "_s" }, false));
-        // Behind the folder path and the program's separator (a hidden string): a file per part with its 12 facets up to its height, one per part's supports (none).
+            // Behind the folder path and the program's separator (a hidden string): a file per part with its 12 facets up to its height, one per part's supports (none).
             byte[] Bytes(string name) => File.ReadAllBytes(path + FileSystemHelper.GetSeparator() + name);
             float Top(byte[] b) => Enumerable.Range(0, 36).Max(k => System.BitConverter.ToSingle(b, 84 + k / 3 * 50 + 12 + k % 3 * 12 + 8));
             Assert.Equal(new[] { 12u, 12u, 0u, 0u }, new[] { "a.stl", "b.stl", "a_s.stl", "b_s.stl" }.Select(n => System.BitConverter.ToUInt32(Bytes(n), 80)));
