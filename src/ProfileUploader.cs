@@ -59,9 +59,15 @@ internal sealed class ProfileUploader : ChartViewBase
         cb_upload_file = AppHost.ajpg.CreateKeyValue(ResourceStrings2.FileText(), address ?? string.Empty);
         cb_Layer_Range = AppHost.ajpg.CreateTextItem(ResourceStrings2.Selected(), string.Empty, false);
         PB = AppHost.ajpg.CreateProgressIndicator();
-        view_settings = AppHost.ajpg.CreateSelectableItem(new List<IPropertyBag> { lbl_title, lbl_log });
+        // One full-width column, one row each: SetOptions reads a column width for every cell.
+        view_settings = AppHost.ajpg.CreateSelectableItem(null);
+        view_settings.SetPalette(new float[] { 100f });
         view_settings_extra = AppHost.ajpg.CreateSelectableItem(null);
-        view_settings_extra.SetOptions(new object[] { export_type, plate_name, cb_upload_file, cb_Layer_Range, PB });
+        view_settings_extra.SetPalette(new float[] { 100f });
+        foreach (object row in new object[] { lbl_title, lbl_log })
+            view_settings.SetOptions(new object[] { row });
+        foreach (object row in new object[] { export_type, plate_name, cb_upload_file, cb_Layer_Range, PB })
+            view_settings_extra.SetOptions(new object[] { row });
         ((ISceneNode)Model).AddChildren(new IPropertyBag[] { view_settings, view_settings_extra, layout });
         prepare_export(true);
         reload_dialog();

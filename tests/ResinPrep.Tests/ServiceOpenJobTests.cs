@@ -60,4 +60,52 @@ public class ServiceOpenJobTests
             File.Delete(stl);
         }
     }
+
+    /// <summary>Runs the click in console mode with a fresh error logger; returns what it logged.</summary>
+    private static string[] Logged(Action click)
+    {
+        var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
+        var logger = new bct();
+        AppStartup.consoleMode = true;
+        Console.SetIn(new StringReader(string.Empty));
+        AppStartup.SetErrorLogger(logger);
+        try { click(); return logger.GetEntries().ToArray(); }
+        finally { AppStartup.consoleMode = console; Console.SetIn(input); AppStartup.SetErrorLogger(previous); }
+    }
+
+    [Fact]
+    public void NanoDlpUploadToolListsThePrintersProfilesAndItsSendStopsAtTheHiddenEncodingName()
+    {
+        using var printer = new NanoDlpPrinterStandIn(PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        string[] listed = null;
+        // Type the address, Reload; with the profiles listed, pick the second and press the upload (OK) button.
+        string[] logged = Logged(() => FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f })), null, () =>
+        {
+            PrinterJobTests.Modal(() => new NanoDlpUploadTool().Upload(null), (tick, buttons, form) =>
+            {
+                var profiles = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
+                if (tick == 2)
+                {
+                    ((IToggleItem)PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().First()).Heading(printer.Address);
+                    PrinterJobTests.Click(buttons.First(b => b.Heading() == ResourceStrings2.Reload()));
+                }
+                else if (listed == null && profiles.Items.Count > 0)
+                {
+                    listed = profiles.Items.Cast<object>().Select(p => profiles.GetItemText(p)).ToArray();
+                    profiles.SelectedIndex = 1;
+                    PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                }
+                return false;
+            });
+            // The OK close starts the upload; it reports on the error window when it has ended.
+            System.Threading.SpinWait.SpinUntil(() => ((bct)AppStartup.GetErrorLogger()).GetEntries().Any() || printer.Received.Count > 1, 10000);
+        }));
+
+        Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
+        // The STL of the scene is made; the request's text encoding is named by a hidden string (a stand-in limit), so the send
+        // ends in the program's error message and nothing is posted.
+        Assert.Equal(new[] { "profiles" }, printer.Received);
+        Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", Assert.Single(logged));
+    }
 }
