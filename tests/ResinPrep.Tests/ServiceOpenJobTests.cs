@@ -108,4 +108,39 @@ public class ServiceOpenJobTests
         Assert.Equal(new[] { "profiles" }, printer.Received);
         Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", Assert.Single(logged));
     }
+
+    [Fact]
+    public void MagicsHelpsUpdateFormListsTheStableVersionsTheWebServicePublishesWithTheirNotes()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-pub-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "publishes.json"), "[{\"Version\":4300,\"Stable\":false,\"ReleaseNotesDetails\":[]},"
+            + "{\"Version\":4205,\"Stable\":true,\"ReleaseNotesDetails\":[{\"Type\":\"Fix\",\"Text\":\"Faster slicing\"}]}]");
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
+        server.Start();
+        string before = VendorWebService.BaseUrl;
+        VendorWebService.BaseUrl = server.Address;
+        string[] listed = null, texts = null;
+        try
+        {
+            // The form checks at once (no versions known yet) with the service address the setting gives.
+            string[] logged = Logged(() => PrinterJobTests.Modal(() => new MagicsHelpCommand().RaiseChanged(), (tick, buttons, form) =>
+            {
+                var versions = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
+                listed = versions.Items.Cast<object>().Select(v => ((FCore.fcode.versioncheck.PublishesDto)v).Version.ToString()).ToArray();
+                texts = PrinterJobTests.Controls(form).Select(c => c.Text).ToArray();
+                return listed.Length > 0;
+            }));
+
+            Assert.Equal(new[] { "4205" }, listed);
+            Assert.Contains(texts, t => t.Contains("Faster slicing"));
+            Assert.Contains(server.Received, r => r.Contains("publishes?label=" + ThemeConfig.GetWhiteLabel()));
+            Assert.Empty(logged);
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = before;
+            Directory.Delete(folder, true);
+        }
+    }
 }
