@@ -28,6 +28,8 @@ internal static partial class AppStartup
         SetThemeManager(gl);
         SetDeviceMonitor(splitter);
         SetCommandRouter(router);
+        // The crash report panel the exception handlers show (CrashReporter.OnThreadException reads it).
+        SetProfileStore(new CrashReporter(factory.CreateDirectoryStore(string.Empty, true)));
         // The platform services are also what AppHost.Instance()/GetPlatform() hand out.
         AppHost.Register(router, "platform", "Instance", "GetInstance", "GetPlatform");
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;

@@ -1,8 +1,9 @@
 /// <summary>
 /// A crash report (CrashReporter): the exception chain (types, messages, stack traces), the
-/// program, system and graphics card, and what the user added. Saved in the report zip or sent.
+/// program, system and graphics card, and what the user added. Saved in the report zip or sent
+/// (as XML: XmlSerializer takes public types only).
 /// </summary>
-internal sealed class Exceptions
+public sealed class Exceptions
 {
     public Guid UniqueId { get; set; } = Guid.NewGuid();
 

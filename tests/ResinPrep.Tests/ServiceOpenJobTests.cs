@@ -143,4 +143,72 @@ public class ServiceOpenJobTests
             Directory.Delete(folder, true);
         }
     }
+
+    /// <summary>The user's part in a save dialog: it is confirmed with the offered name in the folder given.</summary>
+    private sealed class SaveInto : DialogFactory, IReportWriter
+    {
+        private readonly string folder;
+        private string name;
+        public SaveInto(string folder) => this.folder = folder;
+        public IReportWriter CreateSession() => this;
+        public string GetName() => Path.Combine(folder, name);
+        public void SetName(string value) => name = value;
+        public bool IsOpen() => true;
+        public int GetCount() => 1;
+        public void SetCount(int count) { }
+        public string GetTag() => string.Empty;
+        public void SetTag(string tag) { }
+        public void WriteEntries(System.Collections.Generic.List<TemplateEntry> entries, bool append) { }
+        public void Append(string key, string value) { }
+        public bool IsClosed() => true;
+        public string GetSource() => GetName();
+        public void Dispose() { }
+        public DialogBase CreateBuffer() => throw new NotSupportedException();
+        public ColorPicker CreateStore() => throw new NotSupportedException();
+        public ConfigurationSession CreateReader() => throw new NotSupportedException();
+        public IViewportHost CreateGraphicsContext(int samples) => throw new NotSupportedException();
+        public MainForm CreateTimer() => throw new NotSupportedException();
+        public IToolItem CreateFileStore(string text, bool wrap = false) => throw new NotSupportedException();
+        public IPrintMachine CreateDirectoryStore(string path, bool create = true) => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public void AWindowThreadsExceptionShowsTheCrashReportWhoseSaveWritesTheReportZip()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-crash-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        CrashReporter store = AppStartup.GetProfileStore();
+        ErrorLogger logger = AppStartup.GetErrorLogger();
+        var entries = new bct();
+        AppStartup.SetErrorLogger(entries);
+        string[] shown = null;
+        try
+        {
+            // The panel the start makes (acly); an exception of the window thread shows it, and the user saves the report.
+            PrinterJobTests.Modal(() =>
+            {
+                AppStartup.SetProfileStore(new CrashReporter(AppStartup.dialogFactory.CreateDirectoryStore(string.Empty, true)));
+                CrashReporter.OnThreadException(null, new System.Threading.ThreadExceptionEventArgs(new InvalidOperationException("disk full")));
+            }, (tick, buttons, form) =>
+            {
+                shown = PrinterJobTests.Controls(form).Select(c => c.Text).ToArray();
+                AppStartup.dialogFactory = new SaveInto(folder);
+                PrinterJobTests.Click(buttons.Single(b => b.Heading() == LocalizedStrings.LocalizedText2332()));
+                return true;
+            });
+
+            Assert.Contains("disk full", shown);
+            string zip = Assert.Single(Directory.GetFiles(folder));
+            using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+            using (var reader = new StreamReader(Assert.Single(archive.Entries, e => e.FullName == EncodedStringTable.LookupString(-2032609389)).Open()))
+                Assert.Contains("disk full", reader.ReadToEnd());
+            Assert.EndsWith(zip, Assert.Single(entries.GetEntries()));
+        }
+        finally
+        {
+            AppStartup.SetProfileStore(store);
+            AppStartup.SetErrorLogger(logger);
+            Directory.Delete(folder, true);
+        }
+    }
 }
