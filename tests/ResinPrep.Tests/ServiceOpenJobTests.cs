@@ -211,4 +211,31 @@ public class ServiceOpenJobTests
             Directory.Delete(folder, true);
         }
     }
+
+    [Fact]
+    public void HttpUploadToolPostsTheSliceToTheSelectedMachinesUploadUrl() => WindowJobTests.WithMainWindow(window =>
+    {
+        using var printer = new HttpPostPrinterStandIn(PrinterJobTests.FreeTcpPort(), "job");
+        printer.Start();
+        var machine = new FCore.pelleria.Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "print", HttpUploadParamFileName = "job" };
+        var selected = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(machine);
+        // The upload takes zip archives (a slice is one).
+        string job = Path.Combine(Path.GetTempPath(), "resinprep-" + Guid.NewGuid().ToString("N") + ".zip");
+        using (var zip = System.IO.Compression.ZipFile.Open(job, System.IO.Compression.ZipArchiveMode.Create))
+            zip.CreateEntry("1.png");
+        try
+        {
+            new HttpUploadTool().UploadSlice(job);
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => printer.Received.Count > 0, 20000));
+            Assert.Equal("POST /print: " + Path.GetFileName(job) + " (" + new FileInfo(job).Length + " bytes)", Assert.Single(printer.Received));
+            Assert.Equal(File.ReadAllBytes(job), printer.Files[Path.GetFileName(job)]);
+        }
+        finally
+        {
+            AppSettings.SetSelectedMachine(selected);
+            File.Delete(job);
+        }
+    });
 }
