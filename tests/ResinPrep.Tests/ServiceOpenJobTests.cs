@@ -15,14 +15,14 @@ public class ServiceOpenJobTests
     [Fact]
     public void ErpLauncherRunsTheHelperWithTheJobFileAndOpensThePartsItWritesBack()
     {
-        // The helper program beside the program (its folder and name are hidden strings): a script that records its argument,
+        // The helper program beside the program (its folder, name and the path separator are hidden strings: the stand-ins make
+        // one long file name beside the install folder): a script that records its argument,
         // writes the machine and one part into the job file it is given, and ends with 0.
         string helper = FileUtils.JoinPaths(new[] { AppHost.GetInstallFolder(), ResourceStrings.GetString(1582501386), ResourceStrings.GetString(1582490089) }) + ResourceStrings.GetString(1582490083);
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 5f });
         var settings = AppSettings.GetSettings();
         var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "erp");
         machine.Validate();
-        Directory.CreateDirectory(Path.GetDirectoryName(helper));
         File.WriteAllText(helper, "#!/bin/sh\necho \"$1\" > \"$0.arg\"\nf=\"${1#" + ResourceStrings.GetString(1582489868) + "}\"\nprintf '{\"MachineProfileId\":\"" + machine.Id
             + "\",\"PlatformName\":\"Plate 9\",\"Files\":[{\"Path\":\"" + stl + "\"}]}' > \"$f\"\n");
         Process.Start("chmod", "+x \"" + helper + "\"").WaitForExit();
@@ -30,6 +30,10 @@ public class ServiceOpenJobTests
         (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
         AppStartup.consoleMode = true;
         settings.Machines2.Add(machine);
+        // Choosing the machine also chooses its profiles and the build-table margin: they are put back afterwards.
+        var chosen = new[] { "printProfile", "supportProfile", "pendingPrintProfile", "OutsideBuildTableMargin" }
+            .Select(n => typeof(AppSettings).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+            .Select(f => (f, f.GetValue(null))).ToList();
         try
         {
             SceneJobTests.AppHostLayer(() =>
@@ -50,13 +54,15 @@ public class ServiceOpenJobTests
         finally
         {
             settings.Machines2.Remove(machine);
+            foreach (var (field, value) in chosen) field.SetValue(null, value);
             AppSettings.SetSelectedMachine(null);
             (AppStartup.consoleMode, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (console, deselect, thin, tool);
             AppSettings.vfo.Clear();
             AppSettings.vfo.AddRange(scene);
             File.Delete(AxtraErpLauncher.ErpFilePath);
             AxtraErpLauncher.ErpFilePath = AxtraErpLauncher.PlatformName = null;
-            Directory.Delete(Path.GetDirectoryName(helper), true);
+            File.Delete(helper);
+            File.Delete(helper + ".arg");
             File.Delete(stl);
         }
     }
@@ -80,7 +86,9 @@ public class ServiceOpenJobTests
         printer.Start();
         string[] listed = null;
         // Type the address, Reload; with the profiles listed, pick the second and press the upload (OK) button.
-        string[] logged = Logged(() => FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f })), null, () =>
+        var model = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }));
+        AppSettings.vfo.Add(model);
+        string[] logged = Logged(() =>
         {
             PrinterJobTests.Modal(() => new NanoDlpUploadTool().Upload(null), (tick, buttons, form) =>
             {
@@ -100,7 +108,8 @@ public class ServiceOpenJobTests
             });
             // The OK close starts the upload; it reports on the error window when it has ended.
             System.Threading.SpinWait.SpinUntil(() => ((bct)AppStartup.GetErrorLogger()).GetEntries().Any() || printer.Received.Count > 1, 10000);
-        }));
+            AppSettings.vfo.Remove(model);
+        });
 
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
         // The STL of the scene is made; the request's text encoding is named by a hidden string (a stand-in limit), so the send
@@ -218,7 +227,6 @@ public class ServiceOpenJobTests
         using var printer = new HttpPostPrinterStandIn(PrinterJobTests.FreeTcpPort(), "job");
         printer.Start();
         var machine = new FCore.pelleria.Machine { SectionHttpUpload = true, HttpUploadUrl = printer.Address + "print", HttpUploadParamFileName = "job" };
-        var selected = AppSettings.GetSelectedMachine();
         AppSettings.SetSelectedMachine(machine);
         // The upload takes zip archives (a slice is one).
         string job = Path.Combine(Path.GetTempPath(), "resinprep-" + Guid.NewGuid().ToString("N") + ".zip");
@@ -234,7 +242,8 @@ public class ServiceOpenJobTests
         }
         finally
         {
-            AppSettings.SetSelectedMachine(selected);
+            // Unset, the selected machine follows the scene's again.
+            AppSettings.SetSelectedMachine(null);
             File.Delete(job);
         }
     });
