@@ -12,19 +12,21 @@ public class ServiceOpenJobTests
 {
     public ServiceOpenJobTests() => new FileJobTests();
 
-    [Fact]
-    public void ErpLauncherRunsTheHelperWithTheJobFileAndOpensThePartsItWritesBack()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(3)]
+    public void ErpLauncherRunsTheHelperWithTheJobFileAndOpensThePartsItWritesBackOnlyWhenItEndsWithZero(int exitCode)
     {
         // The helper program beside the program (its folder, name and the path separator are hidden strings: the stand-ins make
         // one long file name beside the install folder): a script that records its argument,
-        // writes the machine and one part into the job file it is given, and ends with 0.
+        // writes the machine and one part into the job file it is given, and ends with the exit code.
         string helper = FileUtils.JoinPaths(new[] { AppHost.GetInstallFolder(), ResourceStrings.GetString(1582501386), ResourceStrings.GetString(1582490089) }) + ResourceStrings.GetString(1582490083);
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 5f });
         var settings = AppSettings.GetSettings();
         var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "erp");
         machine.Validate();
         File.WriteAllText(helper, "#!/bin/sh\necho \"$1\" > \"$0.arg\"\nf=\"${1#" + ResourceStrings.GetString(1582489868) + "}\"\nprintf '{\"MachineProfileId\":\"" + machine.Id
-            + "\",\"PlatformName\":\"Plate 9\",\"Files\":[{\"Path\":\"" + stl + "\"}]}' > \"$f\"\n");
+            + "\",\"PlatformName\":\"Plate 9\",\"Files\":[{\"Path\":\"" + stl + "\"}]}' > \"$f\"\nexit " + exitCode + "\n");
         Process.Start("chmod", "+x \"" + helper + "\"").WaitForExit();
         var (console, scene, deselect, thin, tool) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
         (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
@@ -44,6 +46,14 @@ public class ServiceOpenJobTests
                 // The helper got the job file in the data folder; the machine it named is selected, its part opened.
                 Assert.Equal(ResourceStrings.GetString(1582489868) + AxtraErpLauncher.ErpFilePath, File.ReadAllText(helper + ".arg").Trim());
                 Assert.StartsWith(AppStartup.GetDataFolder(), AxtraErpLauncher.ErpFilePath);
+                if (exitCode != 0)
+                {
+                    // A helper that fails is not read back.
+                    Assert.NotSame(machine, AppSettings.GetSelectedMachine());
+                    Assert.Null(AxtraErpLauncher.PlatformName);
+                    Assert.Empty(AppSettings.vfo);
+                    return;
+                }
                 Assert.Same(machine, AppSettings.GetSelectedMachine());
                 Assert.Equal("Plate 9", AxtraErpLauncher.PlatformName);
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > 0, 20000));
