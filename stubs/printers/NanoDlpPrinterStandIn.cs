@@ -6,7 +6,7 @@
 //   POST upload {name} {label or profile}   -> the connector's multipart body (file part kept), or the
 //                                              uploader's prepared body (its multipart file part kept
 //                                              when it has one, else the whole body)
-// Paths are the clients' own string keys (EncodedStringTable; ProfileUploader's from ResourceStrings), so both sides stay in step.
+// Paths are the clients' own string keys (EncodedStringTable; ProfileUploader's profile list from ResourceStrings), so both sides stay in step.
 using System;
 using System.Linq;
 using System.Net;
@@ -21,7 +21,6 @@ public sealed class NanoDlpPrinterStandIn : LoopbackHttpStandIn
         Map("POST", new[] { -2032431376, -2032431393, -2032431831 }, false, (c, v, b) => Upload(c, v, b, EncodedStringTable.LookupString(-2032431769)));
         Map("*", new[] { -2032622150, -2032431393, -2032431831 }, false, (c, v, b) => Upload(c, v, b, null));
         MapText("*", new[] { ResourceStrings.GetString(1582415177) }, false, Profiles);
-        MapText("*", new[] { ResourceStrings.GetString(1582415318), ResourceStrings.GetString(1582469771), ResourceStrings.GetString(1582469813) }, false, (c, v, b) => Upload(c, v, b, null));
     }
 
     private void Profiles(HttpListenerContext context, string[] values, byte[] body)
