@@ -174,11 +174,11 @@ internal sealed class PlaceholderMode : ModeBase
 
     public PlaceholderMode() : base(ResourceStrings2.PlaceholderModeName(), false, false, false)
     {
-        // This mode has no shader and RunStartAction does nothing; it only occupies a mode slot.
+        // This mode has no shader and its entry (Subscribe) does nothing, as the scene layer's EmptyCommand.Enter: it pauses no refresh, so the commands stay on; it only occupies a mode slot.
         SetStopAction(null);
     }
 
-    public override void RunStartAction()
+    public override void Subscribe()
     {
 
     }
