@@ -164,7 +164,8 @@ public partial class Contour
         return points.Count < 2 ? 0.0 : length;
     }
 
-    public double GetInkLength() => Circumference();
+    /// <summary>Area in mm² (the cup minimum size it is held against is an area).</summary>
+    public double GetInkLength() => Area();
 
     /// <summary>Area centroid (the point average for a degenerate outline).</summary>
     public Point2D Centroid()
@@ -311,7 +312,8 @@ public partial class Contour
     public void SetReached(bool value) => reached = value;
     public bool HasSupport() => hasSupport;
     public void SetHasSupport(bool value) => hasSupport = value;
-    public bool NeedsSupport() => needsSupport;
+    /// <summary>Marked, or a hole resting on a hole that needs support (it joins that hole's cup; kept once found).</summary>
+    public bool NeedsSupport() => needsSupport || (needsSupport = !hasSupport && IsHole && below.Any(c => c.IsHole && c.NeedsSupport()));
     public void SetNeedsSupport(bool value) => needsSupport = value;
     public bool IsClustered() => clustered;
     public void SetClustered(bool value) => clustered = value;

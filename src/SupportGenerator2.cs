@@ -563,7 +563,8 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
         {
             foreach (Contour contour in layers[layer])
             {
-                if (contour.HasSupport() || !contour.IsOuter() || contour.IsThin)
+                // A cup is a hollow: only its hole outlines are looked at.
+                if (contour.HasSupport() || contour.IsOuter() || contour.IsThin)
                     continue;
 
                 if (contour.IsOverhang())

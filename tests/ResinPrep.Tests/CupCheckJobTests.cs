@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using FCore.code;
+using FCore.objects;
+using Xunit;
+
+/// <summary>The cups check of the print checks (the page's run; ShowCupsToggle shows what it finds): hollows closed below.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class CupCheckJobTests
+{
+    private static object Checks(string name, params object[] args) => typeof(PrintCheckJobTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+
+    // The print checks page's Apply on the part as the only one loaded; returns its overlay (the part's analysis).
+    private static SliceAnalysisOverlay RunPage(RenderContext part)
+    {
+        AppSettings.LoadedModels.Add(part);
+        try
+        {
+            new PrintChecksTool().Execute();
+            var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
+            typeof(GenerationSettingsView).GetMethod("OnApply", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+            // The page's run is over when its button is back to Apply (the finish step, after every part's overlay is filled).
+            PropertyInfo running = typeof(SettingsPanelBase).GetProperty("ggg", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 100 && (bool)running.GetValue(page); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            return part.apys;
+        }
+        finally { AppSettings.LoadedModels.Remove(part); AppSettings.vki(null); }
+    }
+
+    [Fact]
+    public void PrintChecksPageFindsTheUpsideDownCupsHollowAsOneCupAndNoneInASolidCube() => WindowJobTests.WithMainWindow(window => Checks("WithChecks", new PelleRia(), (Action)(() =>
+    {
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        var icons = new Dictionary<Type, List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        try
+        {
+            // The cup: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes (the default 100 mm² minimum).
+            SliceAnalysisOverlay cup = RunPage((RenderContext)Checks("Import", Checks("Cup")));
+            Assert.Equal(1, cup.GetCupCount());
+            // Drawn as the hollow's outline in each 0.05 mm layer up to its roof.
+            var outlines = (List<List<Vector3>>)typeof(SliceAnalysisOverlay).GetField("cups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cup);
+            List<Vector3> points = outlines.SelectMany(p => p).ToList();
+            Assert.Equal(160, outlines.Count);
+            Assert.Equal(new[] { 2f, 18f, 2f, 18f }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) });
+            Assert.Equal(7.975f, points.Max(p => p.Z), 3);
+
+            Assert.Equal(0, RunPage((RenderContext)Checks("Import", Checks("Box", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, false, false))).GetCupCount());
+        }
+        finally { TypeHelper.BitmapCache = icons; }
+    })));
+
+    [Fact]
+    public void APlateHoleUnderTheHollowDrainsItSoItIsNoCup() => Checks("WithChecks", new PelleRia(), (Action)(() =>
+    {
+        RenderContext cup = (RenderContext)Checks("Import", Checks("Cup"));
+        Func<int> cups = () =>
+        {
+            var checks = new SupportGenerator2(null, (c, e) => { }, new List<RenderContext> { cup }, true, false, false, false, false, false, false);
+            checks.Run(true);
+            return checks.ShellsByPart[cup.Id].Count;
+        };
+        Assert.Equal(1, cups());
+        // The platform's outlines (a perforated plate's sliced holes) with one 2 mm hole under the middle of the hollow: the first
+        // layer's hollow drains there, and each one above it through the one below.
+        AppSettings.Machine().PlatformStlFileName = "plate";
+        AppSettings.Machine().PlatformDraw = true;
+        var plate = new Layer2("plate");
+        plate.SetPlainGroups(new List<List<Point2D>> { new List<Point2D> { new Point2D(9, 9), new Point2D(11, 9), new Point2D(11, 11), new Point2D(9, 11) } });
+        AppSettings.PlatformLayers["plate"] = plate;
+        try { Assert.Equal(0, cups()); }
+        finally { AppSettings.PlatformLayers.TryRemove("plate", out _); }
+    }));
+}
