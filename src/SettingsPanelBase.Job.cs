@@ -28,9 +28,10 @@ internal abstract partial class SettingsPanelBase
         __n78dd573e308160cefd5fb3a9();
     }
 
-    /// <summary>The job's progress, shown as the program's progress.</summary>
+    /// <summary>The job's progress, shown on the view's progress bar (as SliceCurvesCommand's): the job's own
+    /// ProgressReporter.Log calls hand it here, so it isn't passed back there.</summary>
     protected void __nc7dc5f7556812d8ba8d7cee0(string message, int current, int total, string detail)
     {
-        ProgressReporter.Log(current, total, message);
+        SelectionHelper.InvokeOnUiThread(() => AppStartup.GetMainWindow()?.lza?.gnu(current, total, message));
     }
 }

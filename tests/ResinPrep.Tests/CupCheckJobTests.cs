@@ -12,10 +12,11 @@ public class CupCheckJobTests
 {
     private static object Checks(string name, params object[] args) => typeof(PrintCheckJobTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 
-    // The print checks page's Apply on the part as the only one loaded; returns its overlay (the part's analysis).
-    private static SliceAnalysisOverlay RunPage(RenderContext part)
+    // The print checks page's Apply on the loaded parts (its progress is shown past the first part); each part's overlay holds its analysis.
+    private static void RunPage(params RenderContext[] parts)
     {
-        AppSettings.LoadedModels.Add(part);
+        AppSettings.LoadedModels.AddRange(parts);
+        foreach (RenderContext part in parts) part.SetMarked(true);
         try
         {
             new PrintChecksTool().Execute();
@@ -24,9 +25,8 @@ public class CupCheckJobTests
             // The page's run is over when its button is back to Apply (the finish step, after every part's overlay is filled).
             PropertyInfo running = typeof(SettingsPanelBase).GetProperty("ggg", BindingFlags.NonPublic | BindingFlags.Instance);
             for (int i = 0; i < 100 && (bool)running.GetValue(page); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-            return part.apys;
         }
-        finally { AppSettings.LoadedModels.Remove(part); AppSettings.vki(null); }
+        finally { AppSettings.LoadedModels.Clear(); AppSettings.vki(null); }
     }
 
     [Fact]
@@ -39,7 +39,9 @@ public class CupCheckJobTests
         try
         {
             // The cup: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes (the default 100 mm² minimum).
-            SliceAnalysisOverlay cup = RunPage((RenderContext)Checks("Import", Checks("Cup")));
+            var parts = new[] { (RenderContext)Checks("Import", Checks("Cup")), (RenderContext)Checks("Import", Checks("Box", new[] { 30f, 0f, 0f }, new[] { 40f, 10f, 10f }, false, false)) };
+            RunPage(parts);
+            SliceAnalysisOverlay cup = parts[0].apys;
             Assert.Equal(1, cup.GetCupCount());
             // Drawn as the hollow's outline in each 0.05 mm layer up to its roof.
             var outlines = (List<List<Vector3>>)typeof(SliceAnalysisOverlay).GetField("cups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cup);
@@ -48,7 +50,7 @@ public class CupCheckJobTests
             Assert.Equal(new[] { 2f, 18f, 2f, 18f }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) });
             Assert.Equal(7.975f, points.Max(p => p.Z), 3);
 
-            Assert.Equal(0, RunPage((RenderContext)Checks("Import", Checks("Box", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, false, false))).GetCupCount());
+            Assert.Equal(0, parts[1].apys.GetCupCount());
         }
         finally { TypeHelper.BitmapCache = icons; }
     })));
