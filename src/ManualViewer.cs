@@ -259,10 +259,11 @@ internal sealed class ManualViewer : ElementBase2
             if (customAttributes != null && customAttributes.Length != 0)
             {
                 ToolbarHintAttribute hint = customAttributes[0] as ToolbarHintAttribute;
-                // A hint on an element type is kept only when a registered instance of exactly
-                // that type exists and is expanded. The attribute object is modified in place, so
-                // its icon, title and shortcut reflect the live element.
-                if (type.IsSubclassOf(typeof(ElementBase2)))
+                // A hint on a command type is kept only when a registered element of exactly
+                // that type exists and is expanded (the other layer's commands carry the same
+                // attribute as [ImageAttribute] and are none). The attribute object is modified in
+                // place, so its icon, title and shortcut reflect the live element.
+                if (type.IsSubclassOf(typeof(CommandBase)))
                 {
                     ElementBase2 element = AppHost.GetAllElements().Where((ElementBase2 candidate) => candidate.GetType().Equals(type)).FirstOrDefault();
                     if (element != null && element.IsExpanded())
