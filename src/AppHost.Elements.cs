@@ -31,7 +31,8 @@ internal static partial class AppHost
         { "leftViewCommand", "ViewLeftCommand" },
         { "frontViewCommand", "FrontViewCommand" },
         // The camera commands a camera command frees before it locks itself (SupportOptionsBase.ResetOptions),
-        // in CommandRegistry's order (adlt..adly); the first, top, is the lou service.
+        // in CommandRegistry's order (adls..adly): top first (lou, which the slice start also frees: aeeo = ResetOptions).
+        { "lou", "SwitchToTopView" },
         { "lov", "SwitchToBottomViewCommand" },
         { "low", "ViewLeftCommand" },
         { "lox", "RightViewSwitch" },
@@ -42,6 +43,10 @@ internal static partial class AppHost
         // draw modes: lpo (14 on) is the critical surface preview as admm is, lpu the pixel grid. The eighth, the support
         // intersection mode, is the one the support connector runs first.
         { "lpi", "IntersectionViewCommand" },
+        // The zoom settings: the perspective zoom command whose dialog (ZoomSettingsView) fits the camera (FitPerspectiveCamera).
+        { "lpj", "PerspectiveViewCommand2" },
+        // The nesting command, whose panel (NestingPanel2) runs its nesting (Run = StartNesting).
+        { "NestingRunner", "NestingCommand" },
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },

@@ -86,7 +86,7 @@ internal static partial class AppHost
     public static dynamic Messages() => LoggerService();
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
-    public static dynamic NestingRunner => GetService(nameof(NestingRunner));
+    public static dynamic NestingRunner => GetElementSlot(nameof(NestingRunner));
     public static dynamic NodeFactory => ajpf;
     public static dynamic Nodes => ajpf;
     public static dynamic Notifications() => LoggerService();
@@ -148,8 +148,8 @@ internal static partial class AppHost
     public static dynamic log => GetService(nameof(log));
     public static dynamic loj => GetService(nameof(loj));
     public static dynamic lok => GetService(nameof(lok));
-    public static dynamic lou => GetService(nameof(lou));
-    public static dynamic lpj => GetService(nameof(lpj));
+    public static dynamic lou => GetElementSlot(nameof(lou));
+    public static dynamic lpj => GetElementSlot(nameof(lpj));
     public static dynamic lpo => GetService(nameof(lpo));
     public static CommandGroup lpy => GetCommandGroup(nameof(lpy));
     public static CommandGroup lqr => GetCommandGroup(nameof(lqr));

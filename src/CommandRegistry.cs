@@ -278,8 +278,12 @@ internal static partial class CommandRegistry
         FileCommand8 = new FileCommand8();
         FileCommand9 = new FileCommand9();
         FileCommand10 = new FileCommand10();
+        // The top-view renderer whose pictures the print job's preview/view files and the model export's thumbnails are.
+        AppHost.Register(FileCommand10, "Renderer");
         FileCommand11 = new FileCommand11();
         ConfigurationPanelCommand = new ConfigurationPanelCommand();
+        // The configuration panel the scene layer's print setup, machine pages and update notice open at a tab (ShowConfigurationPanel, ndp).
+        AppHost.Register(ConfigurationPanelCommand, "lns", "PanelCommand");
         FileCommand12 = new FileCommand12();
         FileCommand13 = new FileCommand13();
         ResetConfigurationCommand = new ResetConfigurationCommand();
@@ -341,6 +345,8 @@ internal static partial class CommandRegistry
         ViewCommand12 = new ViewCommand12();
         ViewCommand13 = new ViewCommand13();
         ViewCommand14 = new ViewCommand14();
+        // The perspective camera the focus command and the zoom dialog aim (LookAt = SetPerspectiveView: position, target).
+        AppHost.Register(ViewCommand14, "camera", "ViewCamera");
         ViewCommand15 = new ViewCommand15();
         ViewCommand16 = new ViewCommand16();
         ViewCommand17 = new ViewCommand17();

@@ -33,6 +33,9 @@ internal sealed class ConfigurationPanelCommand : ElementBase2
     /// </summary>
     public void OpenPanel(string? tabInView, string? settingInView) => ShowConfigurationPanel(tabInView, settingInView);
 
+    /// <summary>The name the machine update notice calls (AppHost.lns).</summary>
+    public void ndp(string? tabInView, string? settingInView) => ShowConfigurationPanel(tabInView, settingInView);
+
     /// <summary>   
     /// Opens a setting window
     /// </summary>

@@ -41,6 +41,9 @@ internal sealed class PerspectiveViewCommand : SupportOptionsBase {
     /// Does nothing when no machine is set. Zoom is reset to 1. An explicit position or target
     /// replaces the computed default.
     /// </summary>
+    /// <summary>The name the focus command and the zoom dialog call (AppHost.camera, AppHost.ViewCamera).</summary>
+    public void LookAt(System.Nullable<Vector33> position, System.Nullable<Vector33> target) => SetPerspectiveView(position, target);
+
     public void SetPerspectiveView(System.Nullable<Vector33> position, System.Nullable<Vector33> target)
     {
         if (SceneState.GetMachine() == null) {

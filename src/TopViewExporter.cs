@@ -17,6 +17,15 @@ internal sealed class TopViewExporter : ElementBase2
 
     public SKBitmap agrl() => RenderFullView();
 
+    // Names the export writers use (AppHost.Renderer: PrintJob's preview and view files, ModelExporter's thumbnails).
+    public SKBitmap GetPreview(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
+
+    public SKBitmap RenderImage(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
+
+    public SKBitmap GetView(int width, int height, LayoutMode type, bool isTransparent, SKColor specColor, bool drawWatermark, bool fitBuildVolume) => RenderViewport(width, height, type, isTransparent, specColor, drawWatermark, fitBuildVolume);
+
+    public SKBitmap GetTopViewWithNames() => RenderFullView();
+
     public TopViewExporter() : base(EncodedStringTable.LookupString(-2032531794))
     {
         SetCategory(EncodedStringTable.LookupString(-2032500149));

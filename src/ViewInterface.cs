@@ -290,6 +290,9 @@ internal sealed class NestingCommand : ElementBase2
         return false;
     }
 
+    /// <summary>The name the nesting panel calls (AppHost.NestingRunner).</summary>
+    public CommandResult Run(LogCallback log, ExportContext2 context, NestingSettings settings, bool wait) => StartNesting(log, context, settings, wait);
+
     public CommandResult StartNesting(LogCallback log, ExportContext2 context, NestingSettings settings, bool wait)
     {
         // A null or empty list falls back to one area built from the machine. This writes into the

@@ -138,4 +138,7 @@ internal abstract class SupportOptionsBase : ElementBase2
         AppHost.lov.SetReadOnly(false);
         AppHost.lox.SetReadOnly(false);
     }
+
+    /// <summary>The name the slice start calls on the top view (AppHost.lou) before it slices.</summary>
+    public void aeeo() => ResetOptions();
 }

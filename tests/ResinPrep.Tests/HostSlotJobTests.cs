@@ -1,0 +1,83 @@
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+/// <summary>Jobs that reach their command through a named AppHost slot (AppHost.lou, camera, ViewCamera, lpj, Renderer ...).</summary>
+[Collection(nameof(PrinterJobTests))]
+public class HostSlotJobTests
+{
+    [Fact]
+    public void ACameraCommandFreesTheTopViewBeforeItLocksItself()
+    {
+        ElementBase2 top = AppHost.lou, iso = AppHost.loz;
+        try
+        {
+            top.SetReadOnly(true);
+            iso.Refresh();
+            Assert.Equal(new[] { false, true }, new[] { top.IsReadOnly(), iso.IsReadOnly() });
+        }
+        finally { top?.SetReadOnly(false); iso.SetReadOnly(false); }
+    }
+
+    /// <summary>Runs the body in the shown window (the start's commands registered) and puts the camera back.</summary>
+    private static void WithCamera(System.Action body) => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var (mode, position, target, up) = (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp);
+        try { body(); }
+        finally { (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp) = (mode, position, target, up); }
+    });
+
+    [Fact]
+    public void FocusOnAPartAimsThePerspectiveCameraAtIt() => WithCamera(() =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        new FocusCommand().ToggleFocus(cube);
+        // The eye at the centre plus three times the extent, looking at the centre.
+        Assert.Equal(LayoutMode.Perspective, SceneState.viewMode);
+        Assert.Equal(new Vector3(5f, 10f, 15f), SceneState.cameraTarget);
+        Assert.Equal(new Vector3(35f, 70f, 105f), SceneState.cameraPosition);
+    });
+
+    [Fact]
+    public void TheZoomDialogFitsThePerspectiveCameraToTheMachineAtTheChosenZoom() => WithCamera(() =>
+    {
+        var zoom = new ZoomSettingsView(AppStartup.DialogService.CreateDialog("zoom", true));
+        var levels = (ExportModeSource)typeof(ZoomSettingsView).GetField("zoomSelector", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(zoom);
+        void Choose(int level) => ((System.Windows.Forms.RadioButton)((System.Windows.Forms.Control)levels).Controls[level]).PerformClick();
+        Choose(2); // 100 %
+        Vector3 target = SceneState.cameraTarget;
+        float fitted = (SceneState.cameraPosition - target).Length();
+        Choose(1); // 200 %: half the distance
+        Assert.Equal(LayoutMode.Perspective, SceneState.viewMode);
+        Assert.Equal(new Vector3(0f, 0f, SceneState.GetMachine().SizeZ / 2f), target);
+        Assert.True(fitted > SceneState.GetMachine().SizeX);
+        Assert.Equal(fitted / 2f, (SceneState.cameraPosition - target).Length(), 2);
+    });
+
+    [Fact]
+    public void APrintJobWritesTheMachinesTopViewPictureWithItsExportFiles() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        Machine before = SceneState.GetMachine();
+        var machine = new Machine(MachineType.DLP, "m") { SizeX = 100f, SizeY = 50f, SizeZ = 100f, PixelsX = 100, PixelsY = 50, SliceFormatId = SliceFormat.Tiff8, GCodeExportForDlp = false };
+        machine.exportfiles.Add(new MachineExportFile { FFileName = "top.png", FTypeId = MachineExportFileType.TopViewWithNames });
+        string folder = Path.Combine(Path.GetTempPath(), "slots-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        SceneState.SetMachine(machine);
+        try
+        {
+            PrintJob job = PrintJob.CreateForFormat(Path.Combine(folder, "job"), machine, SceneState.GetPrintProfile(), null, 0, 0f);
+            job.PrepareDirectory();
+            typeof(PrintJob).GetMethod("WriteExportFiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(job, null);
+            // The top view with part names, at the job's path and separator as the writer joins them (TopViewExporter.RenderFullView): 1920 px across the plate's longer side.
+            using var picture = SkiaSharp.SKBitmap.Decode(job.Path + FileSystemHelper.GetSeparator() + "top.png");
+            Assert.Equal(new[] { 1920, 960 }, new[] { picture.Width, picture.Height });
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+            Directory.Delete(folder, true);
+        }
+    });
+}
