@@ -25,6 +25,7 @@ internal static partial class AppHost
         { "ltp", "ZBleedCorrectionTool" },               // ParameterPage
         { "ltq", "PlaneCutCommand" },                    // WorkPlanePanel
         { "ltv", "SmoothMeshCommand" },                  // SelectionPage
+        { "supportGeneratorElement", "PlatformClosureSupport" }, // PlatformClosurePanel
         // The view commands the SpaceMouse view buttons run.
         { "topViewCommand", "SwitchToTopView" },
         { "bottomViewCommand", "SwitchToBottomViewCommand" },

@@ -321,6 +321,8 @@ internal static partial class CommandRegistry
         AppHost.Register(EditCommand8, "log");
         SupportEditTool = new SupportEditTool();
         EditCommand9 = new EditCommand9();
+        // The focus the object tree's focus icon runs on its part (AppHost.loj.yoo = ToggleFocus; the icon's menu text is the command's tag).
+        AppHost.Register(EditCommand9, "loj");
         EditCommand10 = new EditCommand10();
         EditToolbar.GetItems().AddRange(new List<CommandBase>
         {
@@ -498,6 +500,8 @@ internal static partial class CommandRegistry
         SplitSliceCurvesCommand = new SplitSliceCurvesCommand();
         JoinSliceCurvesCommand = new JoinSliceCurvesCommand();
         SliceCurveCommand1 = new SliceCurveCommand1();
+        // The slice-curves-to-mesh job its panel (FilterPanel) starts (AppHost.lrw.lbr = Execute).
+        AppHost.Register(SliceCurveCommand1, "lrw");
         SliceCurveCommand2 = new SliceCurveCommand2();
         SliceCurveCommand3 = new SliceCurveCommand3();
         SliceCurvesToolbar.GetItems().AddRange(new List<CommandBase>

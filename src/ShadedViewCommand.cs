@@ -51,6 +51,9 @@ internal sealed class FocusCommand : ElementBase2
 			ToggleFocus(stl);
 		}
 	}
+	/// <summary>The name the object tree's focus icon calls (AppHost.loj).</summary>
+	public void yoo(FCore.objects.ObjectGroup stl) => ToggleFocus(stl);
+
 	public void ToggleFocus(FCore.objects.ObjectGroup stl)
 	{
 		AppHost.log.Refresh(new ObjectEventArgs());

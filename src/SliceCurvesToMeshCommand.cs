@@ -47,6 +47,9 @@ internal sealed partial class SliceCurvesToMeshCommand : ElementBase2
         }
     }
 
+    /// <summary>The name its panel (FilterPanel) calls (AppHost.lrw).</summary>
+    public CommandResult lbr(LogCallback log, MessageCallback finishCommand, ReduceSettings parameter) => Execute(log, finishCommand, parameter);
+
     public CommandResult Execute(LogCallback log, MessageCallback finishCommand,
         ReduceSettings parameter)
     {
