@@ -121,4 +121,22 @@ public class HostSlotJobTests
         var panel = new PlatformClosurePanel(AppStartup.dialogFactory.CreateFileStore("closure", false));
         Assert.Equal(LocalizedStrings.LocalizedText0562(), panel.GetCaption());
     });
+
+    [Fact]
+    public void TheNestingPanelsRunPutsTwoOverlappingPartsApart() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup a = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var areas = SceneState.GetNestAreas();
+        SceneState.SetNestAreas(new System.Collections.Generic.List<FCore.pelleria.public_objects.NestArea> { NestAreaBuilder.CreateNestArea(SceneState.GetMachine(), 0f) });
+        try
+        {
+            new NestingPanel2(AppStartup.dialogFactory.CreateFileStore("nest", false), false).TriggerSecondaryAction();
+            var job = SceneState.GetActiveWorkspace();
+            for (int i = 0; i < 80 && job.IsRunning(); i++) { System.Threading.Thread.Sleep(50); System.Windows.Forms.Application.DoEvents(); }
+            Assert.False(job.IsRunning());
+            Vector3 amin = a.GetPrimaryBounds().GetMin(), amax = a.GetPrimaryBounds().GetMax(), bmin = b.GetPrimaryBounds().GetMin(), bmax = b.GetPrimaryBounds().GetMax();
+            Assert.True(amax.X <= bmin.X || bmax.X <= amin.X || amax.Y <= bmin.Y || bmax.Y <= amin.Y);
+        }
+        finally { SceneState.SetNestAreas(areas); }
+    });
 }
