@@ -25,7 +25,7 @@ internal static partial class AppHost
     public static dynamic Events => GetService(nameof(Events));
     public static dynamic ExternalProgramLauncher => GetService(nameof(ExternalProgramLauncher));
     public static dynamic Factory => ajpg;
-    public static dynamic Folders => GetService(nameof(Folders));
+    public static dynamic Folders => ajpf;
     public static dynamic Forms => Dialogs2();
     public static dynamic GetActiveRenderer() => GetService(nameof(GetActiveRenderer));
     public static dynamic GetActiveView() => GetService(nameof(GetActiveView));
@@ -74,7 +74,7 @@ internal static partial class AppHost
     public static dynamic Gl() => GlService();
     public static dynamic HttpUpload => GetService(nameof(HttpUpload));
     public static dynamic ImageUtils => GetService(nameof(ImageUtils));
-    public static dynamic Images => GetService(nameof(Images));
+    public static dynamic Images => ajpf;
     public static dynamic Importer => GetService(nameof(Importer));
     public static dynamic Instance() => GetService(nameof(Instance));
     public static dynamic ItemFactory => Controls2();
@@ -82,7 +82,7 @@ internal static partial class AppHost
     public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
-    public static dynamic MeshTrain => GetService(nameof(MeshTrain));
+    public static dynamic MeshTrain => ajpf;
     public static dynamic Messages() => LoggerService();
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));

@@ -24,6 +24,13 @@ public sealed partial class ServiceLocator
 
 	public ItemEventArgs __n457240f10ed0bc2d6b24bf02(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
+	// The names the language page (AppHost.Folders), the infill tip (AppHost.Images) and the mesh repair (AppHost.MeshTrain) use.
+	public ItemEventArgs GetFolder(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
+	public ItemEventArgs GetImage(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
+	public ISceneNode GetSelectedMeshes(string path, bool select) => OpenSceneFile(path, select);
+
 	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();
 
 	public IColorMapper __n1a3cf21b33dc3af9a0f58bff() => GetColorMapper();

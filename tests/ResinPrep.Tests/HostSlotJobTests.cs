@@ -139,4 +139,23 @@ public class HostSlotJobTests
         }
         finally { SceneState.SetNestAreas(areas); }
     });
+
+    [Fact]
+    public void TheSliceCurvesToMeshPanelsRunTurnsTheSlcCubeIntoAMeshPart() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A 10 x 10 x 1 mm cube read from an SLC file as slice curves (CurveJobTests.SlcOf).
+        var slices = (SliceObject)typeof(CurveJobTests).GetMethod("SlcOf", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { new[] { new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f } } });
+        SceneState.stlObjects.Add(slices);
+        try
+        {
+            new FilterPanel(AppStartup.dialogFactory.OpenDialog("curves", false)).TriggerSecondaryAction();
+            for (int i = 0; i < 80 && SceneState.GetActiveWorkspace()?.IsRunning() == true; i++) System.Threading.Thread.Sleep(50);
+            var part = Assert.Single(SceneState.stlObjects);
+            Assert.IsNotType<SliceObject>(part);
+            var b = Assert.Single(part.GetMeshes()).GetBounds();
+            Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMax().X, b.GetMax().Y });
+        }
+        finally { SceneState.SetActiveWorkspace(null); }
+    });
 }
