@@ -53,6 +53,8 @@ internal static partial class AppHost
         { "lof", "UndoCommand" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
+        // The pick command, to which the 3D view (ModelView) hands its clicks and box picks.
+        { "pickHandler", "PickCommand" },
         // The slice command, to which the slice dialog hands its finished job (ScheduleSliceCompletion).
         { "lrz", "SliceCommand" },
         // The four support draw modes, which a mode frees before it sets itself (PluginRegistrationBase.RegisterPluginTypes),

@@ -164,7 +164,7 @@ internal static partial class AppHost
     public static CommandGroup ltc => GetCommandGroup(nameof(ltc));
     public static dynamic ltw => GetService(nameof(ltw));
     public static CommandGroup ltx => GetCommandGroup(nameof(ltx));
-    public static dynamic pickHandler => GetService(nameof(pickHandler));
+    public static dynamic pickHandler => GetElementSlot(nameof(pickHandler));
     public static dynamic pluginCommand => GetService(nameof(pluginCommand));
     public static dynamic supportToolCommand => GetService(nameof(supportToolCommand));
     public static dynamic toolCommand => GetService(nameof(toolCommand));

@@ -29,6 +29,11 @@ internal sealed class PickCommand : ElementBase2
         base.OnChanged(e);
     }
 
+    // The names the 3D view calls (AppHost.pickHandler): a click, and a box of picked ids.
+    public void HandlePick(uint pickId, MouseButtonKind button, InverseRay ray, int x, int y, int flags, long pressTicks) => HandleClick(pickId, button, ray, x, y, flags, pressTicks);
+
+    public void HandlePick(HashSet<uint> pickIds, InverseRay ray) => HandleMultiSelect(pickIds, ray);
+
     public void HandleClick(uint pickId, MouseButtonKind button, InverseRay ray, int x, int y, int flags, long pressTicks)
     {
         PickMatcher id = new PickMatcher();
