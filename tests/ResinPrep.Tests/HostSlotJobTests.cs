@@ -82,7 +82,7 @@ public class HostSlotJobTests
     });
 
     [Fact]
-    public void TheSliceDialogsConfigureButtonOpensTheConfigurationAtTheSelectedMachine() => WindowJobTests.WithShownWindow((window, main) =>
+    public void TheSliceDialogsConfigureButtonOpensTheConfigurationDialog() => WindowJobTests.WithShownWindow((window, main) =>
     {
         string shown = null;
         // The configuration dialog (the form with the tree) opens over the slice dialog: its selected page is read, then it is closed.
