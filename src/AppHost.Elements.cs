@@ -25,13 +25,15 @@ internal static partial class AppHost
         { "ltp", "ZBleedCorrectionTool" },               // ParameterPage
         { "ltq", "PlaneCutCommand" },                    // WorkPlanePanel
         { "ltv", "SmoothMeshCommand" },                  // SelectionPage
+        { "supportGeneratorElement", "PlatformClosureSupport" }, // PlatformClosurePanel
         // The view commands the SpaceMouse view buttons run.
         { "topViewCommand", "SwitchToTopView" },
         { "bottomViewCommand", "SwitchToBottomViewCommand" },
         { "leftViewCommand", "ViewLeftCommand" },
         { "frontViewCommand", "FrontViewCommand" },
         // The camera commands a camera command frees before it locks itself (SupportOptionsBase.ResetOptions),
-        // in CommandRegistry's order (adlt..adly); the first, top, is the lou service.
+        // in CommandRegistry's order (adls..adly): top first (lou, which the slice start also frees: aeeo = ResetOptions).
+        { "lou", "SwitchToTopView" },
         { "lov", "SwitchToBottomViewCommand" },
         { "low", "ViewLeftCommand" },
         { "lox", "RightViewSwitch" },
@@ -42,11 +44,17 @@ internal static partial class AppHost
         // draw modes: lpo (14 on) is the critical surface preview as admm is, lpu the pixel grid. The eighth, the support
         // intersection mode, is the one the support connector runs first.
         { "lpi", "IntersectionViewCommand" },
+        // The zoom settings: the perspective zoom command whose dialog (ZoomSettingsView) fits the camera (FitPerspectiveCamera).
+        { "lpj", "PerspectiveViewCommand2" },
+        // The nesting command, whose panel (NestingPanel2) runs its nesting (Run = StartNesting).
+        { "NestingRunner", "NestingCommand" },
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
+        // The pick command, to which the 3D view (ModelView) hands its clicks and box picks.
+        { "pickHandler", "PickCommand" },
         // The slice command, to which the slice dialog hands its finished job (ScheduleSliceCompletion).
         { "lrz", "SliceCommand" },
         // The four support draw modes, which a mode frees before it sets itself (PluginRegistrationBase.RegisterPluginTypes),

@@ -25,7 +25,7 @@ internal static partial class AppHost
     public static dynamic Events => GetService(nameof(Events));
     public static dynamic ExternalProgramLauncher => GetService(nameof(ExternalProgramLauncher));
     public static dynamic Factory => ajpg;
-    public static dynamic Folders => GetService(nameof(Folders));
+    public static dynamic Folders => ajpf;
     public static dynamic Forms => Dialogs2();
     public static dynamic GetActiveRenderer() => GetService(nameof(GetActiveRenderer));
     public static dynamic GetActiveView() => GetService(nameof(GetActiveView));
@@ -74,7 +74,7 @@ internal static partial class AppHost
     public static dynamic Gl() => GlService();
     public static dynamic HttpUpload => GetService(nameof(HttpUpload));
     public static dynamic ImageUtils => GetService(nameof(ImageUtils));
-    public static dynamic Images => GetService(nameof(Images));
+    public static dynamic Images => ajpf;
     public static dynamic Importer => GetService(nameof(Importer));
     public static dynamic Instance() => GetService(nameof(Instance));
     public static dynamic ItemFactory => ajpg;
@@ -82,11 +82,11 @@ internal static partial class AppHost
     public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
-    public static dynamic MeshTrain => GetService(nameof(MeshTrain));
+    public static dynamic MeshTrain => ajpf;
     public static dynamic Messages() => LoggerService();
     public static dynamic Models => GetService(nameof(Models));
     public static dynamic NanoDlp => GetService(nameof(NanoDlp));
-    public static dynamic NestingRunner => GetService(nameof(NestingRunner));
+    public static dynamic NestingRunner => GetElementSlot(nameof(NestingRunner));
     public static dynamic NodeFactory => ajpf;
     public static dynamic Nodes => ajpf;
     public static dynamic Notifications() => LoggerService();
@@ -148,8 +148,8 @@ internal static partial class AppHost
     public static dynamic log => GetService(nameof(log));
     public static dynamic loj => GetService(nameof(loj));
     public static dynamic lok => GetService(nameof(lok));
-    public static dynamic lou => GetService(nameof(lou));
-    public static dynamic lpj => GetService(nameof(lpj));
+    public static dynamic lou => GetElementSlot(nameof(lou));
+    public static dynamic lpj => GetElementSlot(nameof(lpj));
     public static dynamic lpo => GetService(nameof(lpo));
     public static CommandGroup lpy => GetCommandGroup(nameof(lpy));
     public static CommandGroup lqr => GetCommandGroup(nameof(lqr));
@@ -164,7 +164,7 @@ internal static partial class AppHost
     public static CommandGroup ltc => GetCommandGroup(nameof(ltc));
     public static dynamic ltw => GetService(nameof(ltw));
     public static CommandGroup ltx => GetCommandGroup(nameof(ltx));
-    public static dynamic pickHandler => GetService(nameof(pickHandler));
+    public static dynamic pickHandler => GetElementSlot(nameof(pickHandler));
     public static dynamic pluginCommand => GetService(nameof(pluginCommand));
     public static dynamic supportToolCommand => GetService(nameof(supportToolCommand));
     public static dynamic toolCommand => GetService(nameof(toolCommand));
