@@ -22,7 +22,7 @@ sealed class MeshRepairTool : CommandBase
         // HasMesh<RepairActionView>. Otherwise the change adds nothing.
         if (AppHost.GetActiveRenderer().HasMesh<RepairActionView>())
         {
-            ISceneNode s = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582531097), false);
+            ISceneNode s = AppHost.MeshTrain.GetSelectedMeshes(ResourceStrings.GetString(1582531097), false);
             var wi = new RepairActionView(s);
             AddEntry(wi, s);
         }
