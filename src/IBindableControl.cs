@@ -19,8 +19,8 @@ public static class IBindableControlExtensions
     private static readonly string[] SuppressedNames = { "IsSuppressed" };
     private static readonly string[] GetTextNames = { "ReadValueText", "GetValueText", "GetIndexText", "GetSelectedIndexText" };
     private static readonly string[] SetTextNames = { "SetValueFromText", "SetIndexFromText", "SetSelectedFromText", "SetSelectedIndexText" };
-    private static readonly string[] GetValueNames = { "GetValueObject", "GetValue", "GetIndexObject", "GetSelectedValue", "GetSelectedObject" };
-    private static readonly string[] SetValueNames = { "UpdateValue", "SetValue", "SetIndexObject", "SetSelectedObject" };
+    private static readonly string[] GetValueNames = { "GetValueObject", "GetValue", "GetIndexObject", "GetSelectedValue", "GetSelectedObject", "GetValueBoxed" };
+    private static readonly string[] SetValueNames = { "UpdateValue", "SetValue", "SetIndexObject", "SetSelectedObject", "SetValueBoxed" };
 
     /// <summary>The control's label (its Name when it has no label of its own).</summary>
     public static string GetLabel(this IBindableControl control)

@@ -99,6 +99,7 @@ internal sealed partial class MachineSettingsPanel
 
         // Profile tabs.
         supportProfileList = f.CreateList<SupportProfile>(PreviewImageSize);
+        supportProfileList.Configure(PreviewImageSize, string.Empty, true);
         supportProfilesFrame = f.CreateFrame(null);
         supportNewButton = f.CreateButton(null, "New");
         supportCopyButton = f.CreateButton(null, "Copy");
@@ -109,6 +110,7 @@ internal sealed partial class MachineSettingsPanel
         supportDefaultButton = f.CreateButton(null, "Default");
         supportEditButton = f.CreateButton(null, "Edit");
         printProfileList = f.CreateList<PrintProfile>(PreviewImageSize);
+        printProfileList.Configure(PreviewImageSize, string.Empty, true);
         printProfilesFrame = f.CreateFrame(null);
         printNewButton = f.CreateButton(null, "New");
         printCopyButton = f.CreateButton(null, "Copy");
@@ -208,6 +210,7 @@ internal sealed partial class MachineSettingsPanel
         exportFilesLabel = f.CreateGroup("Output files");
         exportFilesFrame = f.CreateFrame(null);
         exportFileList = f.CreateList<MachineExportFile>(PreviewImageSize);
+        exportFileList.Configure(PreviewImageSize, string.Empty, true);
         exportFileNewButton = f.CreateButton(null, "New");
         exportFileCopyButton = f.CreateButton(null, "Copy");
         exportFileDeleteButton = f.CreateButton(null, "Delete");

@@ -14,6 +14,7 @@ internal sealed partial class MachineTreeSync
         : base(window, LocalizedStrings.ConfigurationText())
     {
         this.items = items;
+        UpdateMachineItems();
         frameSettings = AppStartup.notifier.CreateFrame(null);
         detailFrameSettings = AppStartup.notifier.CreateFrame(null);
         reloadButton = AppStartup.notifier.CreateButton(OnReloadRequested, string.Empty, null);
@@ -33,6 +34,9 @@ internal sealed partial class MachineTreeSync
             nodes.Add(node);
         }
         treeSelection.SetItems(nodes);
+        TreeCommandBase first = GetAllItems().FirstOrDefault(item => tabInView != null && item.GetKey().Equals(tabInView)) ?? items.FirstOrDefault();
+        // The tree shows the item's node selected; a tree without a selection selects its first node when shown.
+        treeSelection.SetSelected(new FTreeItem { FKey = first.GetKey() });
         treeSelection.AddSelectionChanged(OnTreeSelectionChanged);
 
         MessageBus.GetInstance().Subscribe<TextMessage>(OnTextMessage);
@@ -49,7 +53,6 @@ internal sealed partial class MachineTreeSync
         anfg(true);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { frameSettings, PreviewControl });
 
-        TreeCommandBase first = GetAllItems().FirstOrDefault(item => tabInView != null && item.GetKey().Equals(tabInView)) ?? items.FirstOrDefault();
         SelectItem(first, settingInView);
     }
 
