@@ -8,7 +8,7 @@ public class ConfigPageJobTests
     [Fact]
     public void TheSliceDialogsConfigureButtonOpensTheConfigurationDialogAtTheMachinesPage() => WindowJobTests.WithShownWindow((window, main) =>
     {
-        string shown = null;
+        string shown = null, title = null;
         using var user = new System.Windows.Forms.Timer { Interval = 50 };
         user.Tick += (o, e) =>
         {
@@ -16,6 +16,7 @@ public class ConfigPageJobTests
             if (dialog == null) return;
             user.Stop();
             shown = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First().SelectedNode?.Name;
+            title = PrinterJobTests.Controls(dialog).OfType<Label2>().First().Text;
             dialog.Close();
         };
         user.Start();
@@ -25,6 +26,7 @@ public class ConfigPageJobTests
             return tick > 2;
         });
         // PrintSetupPanel asks for the current machine's page: machine prefix (string -2032654425) and its id.
-        Assert.Equal("-2032654425" + SceneState.GetMachine().Id, shown);
+        // The tree selects that page's node and the page column is titled with the machine's name.
+        Assert.Equal(new[] { "-2032654425" + SceneState.GetMachine().Id, SceneState.GetMachine().Name }, new[] { shown, title });
     });
 }
