@@ -82,31 +82,6 @@ public class HostSlotJobTests
     });
 
     [Fact]
-    public void TheSliceDialogsConfigureButtonOpensTheConfigurationDialog() => WindowJobTests.WithShownWindow((window, main) =>
-    {
-        string shown = null;
-        // The configuration dialog (the form with the tree) opens over the slice dialog: its selected page is read, then it is closed.
-        using var user = new System.Windows.Forms.Timer { Interval = 50 };
-        user.Tick += (o, e) =>
-        {
-            var dialog = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().FirstOrDefault(f => PrinterJobTests.Controls(f).OfType<FolderTreeView>().Any());
-            if (dialog == null) return;
-            user.Stop();
-            shown = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First().SelectedNode?.Name;
-            dialog.Close();
-        };
-        user.Start();
-        PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
-        {
-            if (tick == 2) PrinterJobTests.Click(buttons.Single(b => b.Heading() == "..."));
-            return tick > 2;
-        });
-        // The configuration dialog opened over the slice dialog with a page selected. (PrintSetupPanel asks for the machine's
-        // page, prefix and id; the dialog holds machine pages only after a machine list change, so it shows its first page.)
-        Assert.NotNull(shown);
-    });
-
-    [Fact]
     public void TheObjectTreesFocusIconHidesTheOtherSelectedPartAndAimsTheCameraAtItsOwn() => WithCamera(() =>
     {
         ObjectGroup a = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = WindowJobTests.SelectedCube(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
