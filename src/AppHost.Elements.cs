@@ -80,7 +80,8 @@ internal static partial class AppHost
 
     /// <summary>
     /// All ElementBase2 commands: one instance of every concrete subclass that can be made with a
-    /// parameterless constructor, plus those added with AddElement. Built on first use.
+    /// parameterless constructor, plus those added with AddElement (CommandRegistry's in place of
+    /// those of their type). Built on first use.
     /// </summary>
     public static List<ElementBase2> GetAllElements()
     {
@@ -127,8 +128,19 @@ internal static partial class AppHost
         List<ElementBase2> all = GetAllElements();
         lock (gate)
         {
-            if (!all.Contains(element))
+            // One of a type the list holds takes that one's place, in the list, the slots and the groups (CommandRegistry
+            // hands on the commands its toolbars and menus run).
+            int i = all.FindIndex(e => e.GetType() == element.GetType());
+            if (i < 0)
                 all.Add(element);
+            else if (all[i] != element)
+            {
+                foreach (string slot in elementSlots.Where(s => s.Value == all[i]).Select(s => s.Key).ToList())
+                    elementSlots[slot] = element;
+                foreach (CommandGroup group in commandGroups.Where(g => g.GetElements().Contains(all[i])))
+                    group.GetElements()[group.GetElements().IndexOf(all[i])] = element;
+                all[i] = element;
+            }
         }
     }
 

@@ -580,6 +580,9 @@ internal static partial class CommandRegistry
             }
         }
 
+        // AppHost's element list and slots give the commands the groups run (the first of each type, as FindCommandById does).
+        foreach (ElementBase2 element in CollectAllCommands().OfType<ElementBase2>().GroupBy(e => e.GetType()).Select(g => g.First()).ToList())
+            AppHost.AddElement(element);
         // AuxiliaryCommand is created but put in no group, so FindCommandById never returns it.
         AuxiliaryCommand = new AuxiliaryCommand();
         // Must run after every group is added to CommandGroups, since both the default toolbars

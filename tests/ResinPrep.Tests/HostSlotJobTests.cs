@@ -158,4 +158,15 @@ public class HostSlotJobTests
         }
         finally { SceneState.SetActiveWorkspace(null); }
     });
+
+    [Fact]
+    public void TheToolbarsIsometricViewFreesTheToolbarsTopView() => SceneJobTests.InShownWindow(view =>
+    {
+        ToolbarClickJobTests4.ClickToolbar<SwitchToTopView>();
+        Assert.True(CommandRegistry.ViewCommand8.IsReadOnly());
+        ToolbarClickJobTests4.ClickToolbar<IsometricViewCommand>();
+        Assert.Equal(new[] { false, true }, new[] { CommandRegistry.ViewCommand8.IsReadOnly(), CommandRegistry.ViewCommand13.IsReadOnly() });
+        // The camera slots the isometric view frees are the toolbar's commands.
+        Assert.Same(CommandRegistry.ViewCommand8, AppHost.lou);
+    });
 }
