@@ -241,10 +241,10 @@ public class WindowJobTests
         Assert.Equal(groups, AppHost.CommandGroups);
         Assert.Contains(AppHost.lnc.izx(), e => e is NewDocumentCommand);
         Assert.Contains(AppHost.lry.izx(), e => e is MirrorCommand);
-        // The support mode command starts the selection tool: the groups are off, save and undo stay on.
+        // The support mode command starts the selection tool: the groups are off, save, undo and deselect all stay on.
         AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
         Assert.IsType<SelectionTool>(SceneState.activeMode);
-        Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof }), e => Assert.False(e.IsEnabled()));
+        Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof, (ElementBase2)AppHost.log }), e => Assert.False(e.IsEnabled()));
         Assert.True(AppHost.lnr.IsEnabled() && AppHost.lof.IsEnabled());
         // The start-up view command ends the tool: all are on again.
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
