@@ -26,6 +26,9 @@ internal sealed class TopViewExporter : ElementBase2
 
     public SKBitmap GetTopViewWithNames() => RenderFullView();
 
+    /// <summary>The critical-area highlight the part drawing (ObjectGroup) sets: the draw sink's blend mode, as its twin RenderContext sets it.</summary>
+    public void SetHighlightMode(int mode) => AppHost.GetDrawCommandSink().SetBlendMode(mode);
+
     public TopViewExporter() : base(EncodedStringTable.LookupString(-2032531794))
     {
         SetCategory(EncodedStringTable.LookupString(-2032500149));

@@ -630,21 +630,21 @@ namespace FCore.objects
                 else
                     mesh.SetScale(1f);
                 if (SceneState.GetSettings().DrawCriticalArea)
-                    AppHost.GetDrawCommandSink().SetBlendMode(1);
+                    AppHost.Renderer.SetHighlightMode(1);
                 // In support edit with the default tool and the busy flag set, the meshes
                 // themselves are skipped.
                 if (SceneState.cameraMode != CameraModeKind.SupportEdit || !SceneState.isBusyFlag || SceneState.HasNonDefaultTool())
                     mesh.Draw(overlay?.GetFaceColors(), overlay?.GetFaceMarks());
                 // Highlight is reset after each mesh so the mode does not carry over to later
                 // draws.
-                AppHost.GetDrawCommandSink().SetBlendMode(0);
+                AppHost.Renderer.SetHighlightMode(0);
             }
             if (SceneState.cameraMode != CameraModeKind.SupportEdit)
             {
                 if (SceneState.GetSettings().DrawCriticalArea)
-                    AppHost.GetDrawCommandSink().SetBlendMode(1);
+                    AppHost.Renderer.SetHighlightMode(1);
                 DrawChildren();
-                AppHost.GetDrawCommandSink().SetBlendMode(0);
+                AppHost.Renderer.SetHighlightMode(0);
             }
             if (!SceneState.isBusyFlag && !SceneState.isReady && !SceneState.objectSelection.IsDragging)
                 overlay?.DrawLabels(this);
