@@ -19,7 +19,7 @@ internal static partial class AppHost
     public static dynamic DeviceConnector => GetService(nameof(DeviceConnector));
     public static dynamic DialogFactory => Dialogs2();
     public static dynamic Dialogs => Dialogs2();
-    public static dynamic DisplaySettings => GetService(nameof(DisplaySettings));
+    public static dynamic DisplaySettings => ajpg;
     public static dynamic Document => GetService(nameof(Document));
     public static dynamic DrawSink() => DrawSinkService();
     public static dynamic Events => GetService(nameof(Events));
@@ -111,7 +111,7 @@ internal static partial class AppHost
     public static dynamic Strings => GetService(nameof(Strings));
     public static dynamic Tabs => ajpf;
     public static dynamic Toggles => GetService(nameof(Toggles));
-    public static dynamic Translations => GetService(nameof(Translations));
+    public static dynamic Translations => ajpf;
     public static dynamic TrayWorker3ds() => GetService(nameof(TrayWorker3ds));
     public static dynamic Tree => GetService(nameof(Tree));
     public static dynamic UdpUpload => GetService(nameof(UdpUpload));

@@ -278,8 +278,8 @@ internal static partial class CommandRegistry
         FileCommand8 = new FileCommand8();
         FileCommand9 = new FileCommand9();
         FileCommand10 = new FileCommand10();
-        // The top-view renderer whose pictures the print job's preview/view files and the model export's thumbnails are.
-        AppHost.Register(FileCommand10, "Renderer");
+        // The top-view renderer whose pictures the print job's preview/view files, the model export's thumbnails and the slice session's job preview are.
+        AppHost.Register(FileCommand10, "Renderer", "ImageUtils");
         FileCommand11 = new FileCommand11();
         ConfigurationPanelCommand = new ConfigurationPanelCommand();
         // The configuration panel the scene layer's print setup, machine pages and update notice open at a tab (ShowConfigurationPanel, ndp).

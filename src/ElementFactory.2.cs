@@ -271,6 +271,9 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IDisplaySettings CreateDisplaySettings(List<IPropertyBag> children) => CreateSelectableItem(children);
 
+    // The name the sprue settings page (SettingsGroup) creates its table by (AppHost.DisplaySettings).
+    public IDisplaySettings Create(List<IPropertyBag> children) => CreateSelectableItem(children);
+
     // The names the z-bleed compensation panel (MeasurementPanel) creates its controls by.
     public INamedItem CreateNamedItem(string caption, List<IPropertyBag> children) => CreateContainer(caption, children);
 

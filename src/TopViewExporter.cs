@@ -20,6 +20,9 @@ internal sealed class TopViewExporter : ElementBase2
     // Names the export writers use (AppHost.Renderer: PrintJob's preview and view files, ModelExporter's thumbnails).
     public SKBitmap GetPreview(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
 
+    // The name the slice session's job preview uses (AppHost.ImageUtils).
+    public SKBitmap CreatePreviewBitmap(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
+
     public SKBitmap RenderImage(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
 
     public SKBitmap GetView(int width, int height, LayoutMode type, bool isTransparent, SKColor specColor, bool drawWatermark, bool fitBuildVolume) => RenderViewport(width, height, type, isTransparent, specColor, drawWatermark, fitBuildVolume);
