@@ -12,8 +12,16 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 [CollectionDefinition(nameof(PrinterJobTests), DisableParallelization = true)]
-public class PrinterJobCollection
+public class PrinterJobCollection : ICollectionFixture<StartLogo>
 {
+}
+
+/// <summary>The white-label logo the start loads after the key check (ThemeConfig.LoadBitmaps), which the watermark of a slice's job preview draws.</summary>
+public sealed class StartLogo : IDisposable
+{
+    private readonly SkiaSharp.SKBitmap logo = ThemeConfig.GetLogoBitmap();
+    public StartLogo() => ThemeConfig.SetLogoBitmap(logo ?? new SkiaSharp.SKBitmap(8, 8));
+    public void Dispose() => ThemeConfig.SetLogoBitmap(logo);
 }
 
 [Collection(nameof(PrinterJobTests))]
