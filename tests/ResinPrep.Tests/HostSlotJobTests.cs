@@ -144,4 +144,24 @@ public class HostSlotJobTests
         // The camera slots the isometric view frees are the toolbar's commands.
         Assert.Same(CommandRegistry.ViewCommand8, AppHost.lou);
     });
+
+    [Fact]
+    public void TheSliceSessionsJobPreviewIsTheScenesTopViewWithTheLogoInItsCorner() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var logo = ThemeConfig.GetLogoBitmap();
+        ThemeConfig.SetLogoBitmap(new SkiaSharp.SKBitmap(8, 8));
+        ThemeConfig.GetLogoBitmap().Erase(SkiaSharp.SKColors.Red);
+        try
+        {
+            using var preview = new SliceSession("job", null, null, SceneState.GetMachine(), SceneState.GetPrintProfile()).GetPreviewBitmap();
+            // 1024 x 768 on white, the cube framed in the middle, the logo (at most 1/8 of the width) 5 px in from the lower right corner.
+            Assert.Equal(new[] { 1024, 768 }, new[] { preview.Width, preview.Height });
+            Assert.Equal(SkiaSharp.SKColors.White, preview.GetPixel(2, 2));
+            Assert.NotEqual(SkiaSharp.SKColors.White, preview.GetPixel(512, 384));
+            Assert.Equal(SkiaSharp.SKColors.Red, preview.GetPixel(1024 - 5 - 64, 768 - 5 - 64));
+            Assert.Equal(SkiaSharp.SKColors.White, preview.GetPixel(1024 - 5 - 140, 768 - 5 - 64));
+        }
+        finally { ThemeConfig.SetLogoBitmap(logo); SceneState.stlObjects.Clear(); }
+    });
 }
