@@ -164,4 +164,14 @@ public class HostSlotJobTests
         }
         finally { ThemeConfig.SetLogoBitmap(logo); SceneState.stlObjects.Clear(); }
     });
+
+    [Fact]
+    public void TheSprueSettingsPagePutsItsTwoColumnTableUnderItsRoot()
+    {
+        var page = new SettingsGroup();
+        page.RunCommand();
+        // The table the toolkit factory made (AppHost.DisplaySettings), split 70 / 30 in per cent.
+        var table = Assert.IsType<SelectableItem>(Assert.Single(((System.Windows.Forms.Control)page.GetControl()).Controls.Cast<System.Windows.Forms.Control>()));
+        Assert.Equal(new[] { 70f, 30f }, table.ColumnStyles.Cast<System.Windows.Forms.ColumnStyle>().Select(c => c.Width));
+    }
 }
