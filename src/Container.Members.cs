@@ -64,6 +64,15 @@ internal sealed partial class Container
 
     public void ClearMarkers() => RegisterLabelTypes();
 
+    /// <summary>The open-edge repair's preview (PathRoutingView): the fill triangles, the points where smoothing stops.</summary>
+    public MeshBuilder OverlayMesh => polygonsToVisualize;
+
+    public void ResetOverlay(bool includeExtraOverlay) => ClearAnnotations(includeExtraOverlay);
+
+    public void ClearPoints() => ClearOverlays();
+
+    public void AddPoint(Vector3 point) => AddNodePoint(point, 0f);
+
     public void ClearOverlay(bool includeExtraOverlay) => ClearAnnotations(includeExtraOverlay);
 
     public void DrawPoint(Vector3 point) => AddNodePoint(point, 0f);

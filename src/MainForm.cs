@@ -92,6 +92,8 @@ public partial class MainForm : Form, IItemCollection
     // The names ModeBase calls the window by: the tool host's view (shows the mode's name) and, as the scene layer's
     // ScreenBase.Exit closes the window's tool (DocumentManager.maj), the tool host's CloseActiveTool.
     internal Container Workspace => AppHost.GetToolHost().workspace;
+    /// <summary>The view the open-edge repair panel draws its preview on (AppHost.GetInstance().Viewport).</summary>
+    internal Container Viewport => Workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,

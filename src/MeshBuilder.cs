@@ -193,6 +193,7 @@ internal sealed class MeshBuilder : MeshBase
     public int amqv() => GetTriangleCount();
     public List<Triangle> amqw() => GetTriangles();
     public void amqy(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);
+    public void SetTriangles(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);
     public bool HasTriangleWithId(Guid id)
     {
         return vertices.Count(t => t.GetUniqueId() != id) > 0;
