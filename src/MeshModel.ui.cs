@@ -46,8 +46,9 @@ public partial class MeshModel
 
     /// <summary>
     /// Finds the open edges (edges used by one triangle only) and chains them: chains that come back
-    /// to their start go to ClosedContours, chains that end at a dead end go to ContourLoops. Each
-    /// pair holds the two vertex indices of an edge in chain order.
+    /// to their start and lie in one plane go to ContourLoops (planar holes), all others to
+    /// ClosedContours (non-planar holes), as the mesh error panel counts them. Each pair holds the
+    /// two vertex indices of an edge in chain order.
     /// </summary>
     public void ComputeContours()
     {
@@ -102,12 +103,22 @@ public partial class MeshModel
                     if (current == start)
                         break;
                 }
-                if (current == start)
-                    ClosedContours.Add(chain);
-                else
+                if (current == start && IsPlanar(chain))
                     ContourLoops.Add(chain);
+                else
+                    ClosedContours.Add(chain);
             }
         }
+    }
+
+    /// <summary>A loop is planar when no edge leaves the plane of its first two (FaceMesh sorts its holes the same way).</summary>
+    private bool IsPlanar(List<IndexPair> loop)
+    {
+        if (loop.Count < 3)
+            return false;
+        Vector33[] v = GetVertices();
+        Vector33 normal = Vector33.Cross(v[loop[0].End] - v[loop[0].Start], v[loop[1].End] - v[loop[1].Start]);
+        return loop.TrueForAll(e => Vector33.Dot(v[e.End] - v[e.Start], normal) <= 0.01f);
     }
 
     private static long EdgeKey(int a, int b)
