@@ -120,7 +120,7 @@ public class FileOpenJobTests
     [Fact]
     public void RepairOpenEdgesFromItsToolbarButtonOpensItsPanelInTheScene() => SceneJobTests.InShownWindow(view =>
     {
-        // The panel's inputs come from the toolkit factory and its node from the scene's node maker; the repair itself draws on a view overlay no class has.
+        // The panel's inputs come from the toolkit factory and its node from the scene's node maker.
         ToolbarClickJobTests4.ClickToolbar<MeshRepairTool>();
         Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
     });
