@@ -27,6 +27,20 @@ public class MeshRepairJobTests
     });
 
     [Fact]
+    public void TheEyeOfTheNakedEdgesRowShowsThemInTheViewUntilTheDiagnosisCloses() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        ToolbarClickJobTests4.ClickToolbar<MeshDiagnosisCommand>();
+        var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
+        var eye = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<ClickableImageBox>().Single(b => MeshDefect.NakedEdge.Equals(b.GetTag()));
+        typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(eye, new object[] { EventArgs.Empty });
+        Assert.True(SceneState.ShowNakedEdges);
+        Assert.False(SceneState.ShowPlanarHoles);
+        window.maj();
+        Assert.False(SceneState.ShowNakedEdges);
+    });
+
+    [Fact]
     public void AHoleOverTwoSidesOfACubeIsANonPlanarHole() => WindowJobTests.WithMainWindow(window =>
     {
         // The top (faces 2 and 3) and the front (faces 4 and 5) taken out: one hole bent over an edge.
