@@ -52,14 +52,20 @@ public class MeshRepairJobTests
         Assert.Equal(6, Assert.Single(mesh.ClosedContours).Count);
     });
 
-    [Fact]
-    public void RepairOpenEdgesFromItsToolbarButtonPreviewsAndFillsTheOpenTopOfACubeAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    /// <summary>An imported cube without its top (faces 2 and 3), its neighbours found again as the import does.</summary>
+    private static RenderContext OpenTopCube()
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         var mesh = (FaceMesh)cube.GetMeshes().First();
-        // The top (faces 2 and 3) taken out, the neighbours found again as the import does.
         mesh.SetTriangles(mesh.GetTriangles().Where((t, i) => i != 2 && i != 3).ToArray());
         mesh.AssignNeighbors(0, 100, false);
+        return cube;
+    }
+
+    [Fact]
+    public void RepairOpenEdgesFromItsToolbarButtonPreviewsAndFillsTheOpenTopOfACubeAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = OpenTopCube();
         ToolbarClickJobTests4.ClickToolbar<MeshRepairTool>();
         Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
         // The panel previews the fill of the open part in the view: two triangles over the square hole.
@@ -67,10 +73,13 @@ public class MeshRepairJobTests
         Assert.All(view.OverlayMesh.GetTriangles().SelectMany(t => new[] { t.GetVertexA2(), t.GetVertexB2(), t.GetVertexC() }), v => Assert.Equal(10f, v.Z));
         var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
         PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-        // Applied: the part's mesh is closed by them, the preview empty, one undo step puts the open mesh back.
+        // Applied: the part's mesh is closed by two faces facing out of the top (their corners smoothed in, as the panel's smoothing is on), the preview
+        // is empty; one undo step puts the open mesh back.
         Mesh repaired = cube.GetMeshes().First();
         Assert.Equal(12, repaired.GetTriangleCount());
+        Assert.All(repaired.GetTriangles().Skip(10), t => Assert.True(t.Normal.Z > 0.8f));
         Assert.Equal(0, view.OverlayMesh.GetTriangleCount());
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Equal(10, cube.GetMeshes().First().GetTriangleCount());
     });
@@ -78,10 +87,7 @@ public class MeshRepairJobTests
     [Fact]
     public void RepairOpenEdgesPreviewsNoFillWhereTheHoleCornersAreWiderThanTheMaxAngle() => SceneJobTests.InShownWindow(view =>
     {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        var mesh = (FaceMesh)cube.GetMeshes().First();
-        mesh.SetTriangles(mesh.GetTriangles().Where((t, i) => i != 2 && i != 3).ToArray());
-        mesh.AssignNeighbors(0, 100, false);
+        OpenTopCube();
         ToolbarClickJobTests4.ClickToolbar<MeshRepairTool>();
         // The square hole's corners are right angles: a max angle of 80 degrees fills none of them.
         var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
