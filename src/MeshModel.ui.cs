@@ -118,7 +118,7 @@ public partial class MeshModel
             return false;
         Vector33[] v = GetVertices();
         Vector33 normal = Vector33.Cross(v[loop[0].End] - v[loop[0].Start], v[loop[1].End] - v[loop[1].Start]);
-        return loop.TrueForAll(e => Vector33.Dot(v[e.End] - v[e.Start], normal) <= 0.01f);
+        return loop.TrueForAll(e => System.Math.Abs(Vector33.Dot(v[e.End] - v[e.Start], normal)) <= 0.01f);
     }
 
     private static long EdgeKey(int a, int b)
