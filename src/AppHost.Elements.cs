@@ -51,6 +51,10 @@ internal static partial class AppHost
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },
+        // The save the exit runs when the user wants the work saved first (ExitTool.TryPrepareExit).
+        { "lno", "SaveCommand" },
+        // The selection of the parts an import added (ImportOperation: nee = ClearSupports, the twin of the registry's adli.ytw).
+        { "lok", "ClearSupportsCommand" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
         // The pick command, to which the 3D view (ModelView) hands its clicks and box picks.

@@ -147,7 +147,7 @@ internal static partial class AppHost
     public static CommandGroup lnw => GetCommandGroup(nameof(lnw));
     public static dynamic log => GetService(nameof(log));
     public static dynamic loj => GetService(nameof(loj));
-    public static dynamic lok => GetService(nameof(lok));
+    public static dynamic lok => GetElementSlot(nameof(lok));
     public static dynamic lou => GetElementSlot(nameof(lou));
     public static dynamic lpj => GetElementSlot(nameof(lpj));
     public static dynamic lpo => GetService(nameof(lpo));

@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 internal sealed class ClearSupportsCommand : ElementBase2
 {
+    // The name the scene layer's callers use (AppHost.lok.nee).
+    public void nee(List<ObjectGroup> stls) => ClearSupports(stls);
+
     public ClearSupportsCommand() : base(EncodedStringTable.LookupString(-2032649291))
     {
         SetCategory(EncodedStringTable.LookupString(-2032649319));

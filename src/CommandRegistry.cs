@@ -472,6 +472,8 @@ internal static partial class CommandRegistry
         SupportTool14 = new SupportTool14();
         ToolRegistration = new ToolRegistration();
         PowerLatticeCommand = new PowerLatticeCommand();
+        // Whether the support profile editor lists the large lattice settings (AppHost.features.IsExpanded, as its twin reads adon).
+        AppHost.Register(PowerLatticeCommand, "features");
         NoSupportZoneCommand = new NoSupportZoneCommand();
         SupportTool15 = new SupportTool15();
         SupportToolbar.GetItems().AddRange(new List<CommandBase>

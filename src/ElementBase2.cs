@@ -270,9 +270,12 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		base.IsVisible(value);
 	}
 
+	/// <summary>
+	/// The CommandBase state: SetExpanded sets it too, and the registry's licence and label filters set only it.
+	/// </summary>
 	public bool IsExpanded()
 	{
-		return expanded;
+		return base.IsExpanded();
 	}
 
 	/// <summary>

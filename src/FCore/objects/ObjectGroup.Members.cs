@@ -10,8 +10,6 @@ namespace FCore.objects
     /// </summary>
     public partial class ObjectGroup
     {
-        private uint supportFlags;
-
         // The part's support set, under every name the callers use for it.
 
         public SupportObjectSet SupportData { get => supports; set => supports = value; }
@@ -67,7 +65,8 @@ namespace FCore.objects
         public void __ne4d5d38f65caf47504e8a241(float margin, bool moveToOrigin, int copies, bool useSecondary)
             => ScaleToFit(margin, moveToOrigin, copies, useSecondary);
 
-        public void SetSupportFlags(uint flags) => supportFlags = flags;
+        /// <summary>Selects the part (the select all's OnSelected) under the name the import's selection calls (ClearSupportsCommand).</summary>
+        public void SetSupportFlags(uint flags) => OnSelected(flags);
 
         /// <summary>
         /// Runs after supports were generated: pending updates are applied and the overlay rebuilt.
