@@ -40,6 +40,29 @@ internal sealed class MachineListPage : TreeCommandBase
     {
     }
 
+    /// <summary>
+    /// The dialog runs this once, on the page's first selection, before OnDeactivate fills the
+    /// list: the list over the row of the nine buttons, then the status line and progress bar.
+    /// </summary>
+    public override void OnActivate()
+    {
+      this.checkUpdatesButton = AppStartup.notifier.CreateButton(new EventHandler(this.CheckUpdatesClick), ResourceStrings2.PrinterUpdatesLabel(), null);
+      this.updateButton = AppStartup.notifier.CreateButton(new EventHandler(this.UpdateClick), ResourceStrings2.UpdateAvailableLabel(), null);
+      this.addButton = AppStartup.notifier.CreateButton(new EventHandler(this.AddClick), ResourceStrings2.New(), null);
+      this.exportButton = AppStartup.notifier.CreateButton(new EventHandler(this.ExportClick), ResourceStrings2.ExportName(), null);
+      this.duplicateButton = AppStartup.notifier.CreateButton(new EventHandler(this.DuplicateClick), ResourceStrings2.TxtCopy(), null);
+      this.importButton = AppStartup.notifier.CreateButton(new EventHandler(this.ImportClick), ResourceStrings2.GetImportName(), null);
+      this.deleteButton = AppStartup.notifier.CreateButton(new EventHandler(this.DeleteClick), ResourceStrings2.Delete(), null);
+      this.setDefaultButton = AppStartup.notifier.CreateButton(new EventHandler(this.SetDefaultClick), ResourceStrings2.GetDefaultName(), null);
+      this.editButton = AppStartup.notifier.CreateButton(new EventHandler(this.EditClick), ResourceStrings2.EditSelectedText(), null);
+      this.frame.SetValues(new float[9] { 11f, 11f, 11f, 11f, 11f, 11f, 11f, 11f, 12f });
+      this.frame.ApplyValues(this.machineList);
+      this.frame.ApplyValues(this.checkUpdatesButton, this.updateButton, this.addButton, this.importButton, this.exportButton, this.duplicateButton, this.setDefaultButton, this.editButton, this.deleteButton);
+      this.frame.ApplyValues(this.statusLabel);
+      this.frame.ApplyValues(this.progressBar);
+      this.GetResource().AddItems(new IPersistable[] { this.frame });
+    }
+
     public override void OnDeactivate()
     {
       // Handlers are attached here and the list is rebuilt from the current settings.
