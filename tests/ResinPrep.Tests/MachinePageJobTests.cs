@@ -11,28 +11,35 @@ using Xunit;
 public class MachinePageJobTests
 {
     /// <summary>
-    /// Opens the configuration dialog at the Machines page in the shown window, selects the machines <paramref name="pick"/> names
-    /// in the page's list and clicks the page's button captioned <paramref name="button"/>; then <paramref name="check"/> sees the dialog.
+    /// Opens the configuration dialog at the Machines page in the shown window, beside the sample machine the start loads a copy
+    /// named "Second"; selects the machines <paramref name="pick"/> names in the page's list and clicks the page's button captioned
+    /// <paramref name="button"/> (from the dialog's loop, so a window it opens gets the ticks: <paramref name="then"/> until it
+    /// answers true); then <paramref name="check"/> sees the dialog. <paramref name="answer"/> answers the page's questions.
     /// </summary>
-    private static void ClickOnMachinesPage(Func<List<Machine>, IEnumerable<Machine>> pick, string button, Action<Form> check, string answer = "") => WindowJobTests.WithShownWindow((window, main) =>
+    private static void ClickOnMachinesPage(Func<List<Machine>, IEnumerable<Machine>> pick, string button, Action<Form> check, string answer = "",
+        Func<List<ImageButton>, Form, bool> then = null) => WindowJobTests.WithShownWindow((window, main) =>
     {
-        // A second machine beside the sample one the start loads: a copy of it, named apart.
         Machine second = SceneState.GetMachine().CloneMachine();
         second.Name = "Second";
         SceneState.GetSettings().Machines2.Add(second);
         TextReader input = Console.In;
-        Console.SetIn(new System.IO.StringReader(answer));
+        Console.SetIn(new StringReader(answer));
         try
         {
             PrinterJobTests.Modal(() => new ConfigurationPanelCommand().OpenPanel(EncodedStringTable.LookupString(-2032513212), null), (tick, buttons, form) =>
             {
-                if (tick != 2) return tick > 2;
+                if (tick < 2) return false;
+                if (!PrinterJobTests.Controls(form).OfType<FolderTreeView>().Any()) return then(buttons, form);
+                if (tick > 2)
+                {
+                    check(form);
+                    return true;
+                }
                 var list = PrinterJobTests.Controls(form).OfType<TileListView>().Single();
                 var chosen = pick(SceneState.GetSettings().Machines2).ToList();
                 foreach (ListViewItem item in list.Items) item.Selected = chosen.Contains(item.Tag);
-                PrinterJobTests.Click(buttons.Single(b => b.Heading() == button));
-                check(form);
-                return true;
+                form.BeginInvoke(new Action(() => PrinterJobTests.Click(buttons.Single(b => b.Heading() == button))));
+                return false;
             });
         }
         finally { Console.SetIn(input); }
@@ -98,6 +105,46 @@ public class MachinePageJobTests
             title = PrinterJobTests.Controls(dialog).OfType<Label2>().First().Text);
         // The page column is titled with the machine's name (the Machines page's own title before).
         Assert.Equal("Second", title);
+    }
+
+    [Fact]
+    public void NewAddsTheMachineChosenInTheMachineListWindow()
+    {
+        string before = VendorWebService.BaseUrl;
+        // Nothing answers there: the list holds the built-in machines the window offers after a failed download.
+        VendorWebService.BaseUrl = "http://127.0.0.1:" + PrinterJobTests.FreeTcpPort();
+        string[] names = null, list = null;
+        string offered = null;
+        try
+        {
+            ClickOnMachinesPage(m => m.Take(0), ResourceStrings2.New(), dialog =>
+            {
+                names = SceneState.GetSettings().Machines2.Select(m => m.Name).OrderBy(n => n).ToArray();
+                list = ListMachines(dialog);
+            }, "", (buttons, window) =>
+            {
+                var offers = PrinterJobTests.Controls(window).OfType<TileListView>().Single();
+                var types = PrinterJobTests.Controls(window).OfType<ChoiceComboBox>().Single();
+                if (types.SelectedIndex != 1)
+                {
+                    // The second tab: the built-in machines (the white label's list, as the start chose it).
+                    types.SelectedIndex = 1;
+                    PrinterJobTests.Click(buttons.Single(b => b.Heading() == LocalizedStrings.LocalizedText1562()));
+                }
+                if (offers.Items.Count == 0) return false;
+                if (offered == null)
+                {
+                    offers.Items[0].Selected = true;
+                    offered = offers.Items[0].Text;
+                    PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+                }
+                return SceneState.GetSettings().Machines2.Count == 3;
+            });
+        }
+        finally { VendorWebService.BaseUrl = before; }
+        Assert.Equal(3, names.Length);
+        Assert.Contains(names, n => n.StartsWith(offered));
+        Assert.Equal(names, list);
     }
 
     private static string[] TreeMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single().Nodes.Cast<TreeNode>()
