@@ -13,7 +13,7 @@ public class MachinePageJobTests
     /// <summary>
     /// Opens the configuration dialog at the Machines page in the shown window, beside the sample machine the start loads a copy
     /// named "Second"; selects the machines <paramref name="pick"/> names in the page's list and clicks the page's button captioned
-    /// <paramref name="button"/> (from the dialog's loop, so a window it opens gets the ticks: <paramref name="then"/> until it
+    /// <paramref name="button"/> (if any; from the dialog's loop, so a window it opens gets the ticks: <paramref name="then"/> until it
     /// answers true); then <paramref name="check"/> sees the dialog. <paramref name="answer"/> answers the page's questions.
     /// </summary>
     private static void ClickOnMachinesPage(Func<List<Machine>, IEnumerable<Machine>> pick, string button, Action<Form> check, string answer = "",
@@ -38,7 +38,7 @@ public class MachinePageJobTests
                 var list = PrinterJobTests.Controls(form).OfType<TileListView>().Single();
                 var chosen = pick(SceneState.GetSettings().Machines2).ToList();
                 foreach (ListViewItem item in list.Items) item.Selected = chosen.Contains(item.Tag);
-                form.BeginInvoke(new Action(() => PrinterJobTests.Click(buttons.Single(b => b.Heading() == button))));
+                if (button != null) form.BeginInvoke(new Action(() => PrinterJobTests.Click(buttons.Single(b => b.Heading() == button))));
                 return false;
             });
         }
@@ -145,6 +145,19 @@ public class MachinePageJobTests
         Assert.Equal(3, names.Length);
         Assert.Contains(names, n => n.StartsWith(offered));
         Assert.Equal(names, list);
+    }
+
+    [Fact]
+    public void SelectingEveryMachineLeavesDeleteOff()
+    {
+        bool[] shown = null;
+        ClickOnMachinesPage(m => m, null, dialog =>
+        {
+            var buttons = PrinterJobTests.Controls(dialog).OfType<ImageButton>().ToList();
+            shown = new[] { ResourceStrings2.TxtCopy(), ResourceStrings2.Delete(), ResourceStrings2.EditSelectedText() }.Select(h => buttons.Single(b => b.Heading() == h).Enabled).ToArray();
+        });
+        // Copy works on any selection, edit on a single machine, and delete keeps one machine.
+        Assert.Equal(new[] { true, false, false }, shown);
     }
 
     private static string[] TreeMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single().Nodes.Cast<TreeNode>()
