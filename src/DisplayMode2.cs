@@ -1,12 +1,13 @@
 /// <summary>
 /// Which geometry the 3D view shows (SceneState.displayMode): the normal model, its points, points and lines,
-/// or the intersection view.
+/// or the intersection view. The values are those of SelectionMode (AppSettings.Selection) for the same modes:
+/// Normal is None, Points is Load, PointLine is Default, IntersectMode is Stress (Bendable's drawing).
 /// </summary>
 public enum DisplayMode2
 {
-    Normal = 0,
-    Points = 1,
-    PointLine = 2,
+    Normal = 1,
+    Points = 2,
+    PointLine = 0,
     IntersectMode = 3,
     /// <summary>Point mode under the name the support drawing reads it by (SupportLattice.GetDisplayMode: contact lines).</summary>
     Wireframe = Points,

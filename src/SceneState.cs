@@ -102,7 +102,9 @@ internal static partial class SceneState
     public static ref CameraModeKind cameraMode => ref AppSettings.RenderStyle;
     public static List<ObjectGroup> selectedObjects = new List<ObjectGroup>();
     public static ScreenBase activeMode = new EmptyCommand();
-    public static DisplayMode2 displayMode = DisplayMode2.Default;
+    // The support draw mode is the window's one too (AppSettings.Selection, which the supports' drawing reads):
+    // DisplayMode2 holds its values under this layer's names.
+    public static DisplayMode2 displayMode { get => (DisplayMode2)AppSettings.Selection; set => AppSettings.Selection = (SelectionMode)value; }
     public static bool showGrid = false;
     #endregion
 
