@@ -52,6 +52,9 @@ internal abstract class AppController
         return string.Empty;
     }
 
+    /// <summary>The info text under the name the diagnostics command reads it by (AppHost.GetDiagnostics).</summary>
+    public string BuildReport() => GetInfoText();
+
     /// <summary>Name of the licence (shown when it has expired).</summary>
     public virtual string __ned9bb3f84ea1a35f21de24cf()
     {

@@ -102,8 +102,9 @@ internal static partial class AppStartup
     AppController           a)
     {
         appController = a;
-        // The commands' header texts ask AppHost.GetConfig() whether to show the product name.
-        AppHost.Register(a, "GetConfig");
+        // The commands' header texts ask AppHost.GetConfig() whether to show the product name; the Help toolbar's
+        // diagnostics command reports AppHost.GetDiagnostics() (as its twin ExportCommand the controller's GetInfoText).
+        AppHost.Register(a, "GetConfig", "GetDiagnostics");
     }
 
     public static Navigator GetNavigator()

@@ -22,4 +22,26 @@ public class ViewModeJobTests
         }
         finally { AppSettings.Selection = before; }
     });
+
+    [Fact]
+    public void DiagnosticsRunFromTheConsoleWritesTheLicenceInfoLineByLine() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // WithShownWindow starts in console mode; the report is the licence controller's info text.
+        string info = AppStartup.GetAppController().GetInfoText();
+        Assert.False(string.IsNullOrEmpty(info));
+        int before = AppHost.ConsoleLines.Count;
+        Assert.Equal(CommandResult.Success, CommandRegistry.DiagnosticsCommand.Execute(new string[0]));
+        Assert.Equal(info.Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None), AppHost.ConsoleLines.Skip(before));
+    });
+
+    [Fact]
+    public void DiagnosticsFromTheHelpToolbarShowsTheReportInItsWindow() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        AppStartup.consoleMode = false;
+        Assert.Contains(CommandRegistry.DiagnosticsCommand, CommandRegistry.HelpToolbar.GetItems());
+        CommandRegistry.DiagnosticsCommand.Execute();
+        ReportWindow report = Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<ReportWindow>());
+        try { Assert.Equal(AppStartup.GetAppController().GetInfoText().Replace("\r\n", "\n").Replace("\n", System.Environment.NewLine), report.GetText()); }
+        finally { report.Close(); report.Dispose(); }
+    });
 }
