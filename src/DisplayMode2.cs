@@ -13,7 +13,8 @@ public enum DisplayMode2
     Wireframe = Points,
     /// <summary>Intersection mode under the name the support drawing reads it by (SupportLattice.GetDisplayMode).</summary>
     SeeThrough = IntersectMode,
-    Model = 6,
+    /// <summary>The normal view mode's name for it (ViewMode, as its twin NormalViewMode sets SelectionMode.None).</summary>
+    Model = Normal,
 
     Default = Normal,
 

@@ -12,13 +12,15 @@ public class ViewModeJobTests
         try
         {
             // The support view group's second and fourth entries; Bendable's drawing takes Load as the contact points only,
-            // Stress as the intersection view; the fourth entry again goes back to the plain view.
+            // Stress as the intersection view (the lattice's drawing reads the same mode); the first entry goes back to the plain view.
             CommandRegistry.SecondTab.Execute();
             Assert.Equal(SelectionMode.Load, AppSettings.Selection);
             CommandRegistry.FourthTab.Execute();
             Assert.Equal(SelectionMode.Stress, AppSettings.Selection);
-            CommandRegistry.FourthTab.Execute();
+            Assert.Equal(DisplayState.SeeThrough, SupportLattice.GetDisplayMode());
+            CommandRegistry.FirstTab.Execute();
             Assert.Equal(SelectionMode.None, AppSettings.Selection);
+            Assert.Equal(DisplayState.Normal, SupportLattice.GetDisplayMode());
         }
         finally { AppSettings.Selection = before; }
     });
