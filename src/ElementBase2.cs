@@ -246,7 +246,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 	public bool IsReadOnly()
 	{
-		return readOnly;
+		// The registry's layer unchecks a command with IsVisible(false) (CommandBase4.ResetTabs, CommandBase3.DisableSwitches):
+		// that frees it as SetReadOnly(false) does.
+		return readOnly && base.IsVisible();
 	}
 
 	/// <summary>

@@ -21,6 +21,8 @@ public class ViewModeJobTests
             CommandRegistry.FirstTab.Execute();
             Assert.Equal(SelectionMode.None, AppSettings.Selection);
             Assert.Equal(DisplayState.Normal, SupportLattice.GetDisplayMode());
+            CommandRegistry.FourthTab.Execute();
+            Assert.Equal(SelectionMode.Stress, AppSettings.Selection);
         }
         finally { AppSettings.Selection = before; }
     });
