@@ -26,12 +26,13 @@ public enum DisplayLayer
     MARKER,
     /// <summary>The part layer under the name the floor switch (FeatureListPanel) tests: set nowhere else, it is Default as Single is.</summary>
     OBJECT = Default,
-    FBitmap = MARKER + 2,
-    FMatrix,
+    /// <summary>The slice-file layers (SLC, CLI, SVG) under the names the pick tests: a click on their curves goes to the active tool (SelectionEvent).</summary>
+    FBitmap = Svg,
+    FMatrix = Slices,
     /// <summary>The part layer under the name the pick and the pixel grid tool test (mesh parts): set nowhere else, it is Default as Single is.</summary>
     FMesh = Default,
-    FModel = FMatrix + 2,
-    FStl,
+    FModel = SliceContours,
+    FStl = MARKER + 6,
     LoadedManifold,
     SliceContours,
     Slices,

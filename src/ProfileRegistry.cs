@@ -8,7 +8,8 @@ using FCore.objects;
 /// calls Shutdown. With merge set, a step is folded into the top undo entry (a CompositeGroup on top
 /// gets it appended, a single step on top is wrapped with it in a new group), so one undo reverts
 /// both. Execute (mdn, Push) does a step and records it, as do AddNewMesh and AddToHistory (the
-/// repair and hollowing panels hand them their background job's mesh swaps, not yet done); the other
+/// repair and hollowing panels hand them their background job's mesh swaps, not yet done) and AddItem (the
+/// slice-curve pick tool hands it its picked curves' removal); the other
 /// Add names and Record record a step that was already done. Any new step clears the redo stack. The paired object notifications the steps send while
 /// they run (mdi/mdj, MarkChanged/Refresh, Track, NotifyChanging/NotifyChanged, MarkModified) collect
 /// the changed object groups and refresh their overlays; the history counts changes since the last
@@ -83,7 +84,7 @@ internal sealed class ProfileRegistry
 
     public void Add(ICommandTarget step, bool merge) => Record(step, merge);
 
-    public void AddItem(ICommandTarget step, bool merge) => Record(step, merge);
+    public void AddItem(ICommandTarget step, bool merge) => Execute(step, merge);
 
     public void AddToHistory(ICommandTarget step, bool merge) => Execute(step, merge);
 

@@ -69,7 +69,7 @@ public class CurveJobTests : System.IDisposable
     }
 
     /// <summary>The boxes' SLC file read back by SliceFileImporter as one selected slice part.</summary>
-    private static SliceObject SlcOf(params float[][] boxes)
+    internal static SliceObject SlcOf(params float[][] boxes)
     {
         string slc = WriteSlc(boxes);
         var slices = new SliceFileImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);
