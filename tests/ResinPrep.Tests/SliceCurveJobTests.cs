@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using FCore.objects;
 using Xunit;
@@ -32,4 +33,65 @@ public class SliceCurveJobTests
         SceneState.undoHistory.Undo();
         Assert.Single(curves.GetLayers()[layers[5].Key]);
     });
+
+    /// <summary>The user's part in the save dialog: the given name is chosen; every other dialog is the program's own.</summary>
+    private sealed class SaveAs : DialogFactory, IReportWriter
+    {
+        private readonly string name;
+        private readonly DialogFactory program;
+        public SaveAs(string name, DialogFactory program) => (this.name, this.program) = (name, program);
+        public IReportWriter CreateSession() => this;
+        public string GetName() => name;
+        public bool IsOpen() => true;
+        public void WriteEntries(System.Collections.Generic.List<TemplateEntry> entries, bool append) { }
+        public void SetName(string value) { }
+        public int GetCount() => 1;
+        public void SetCount(int count) { }
+        public string GetTag() => string.Empty;
+        public void SetTag(string tag) { }
+        public void Append(string key, string value) { }
+        public bool IsClosed() => false;
+        public string GetSource() => name;
+        public void Dispose() { }
+        public ColorPicker CreateStore() => program.CreateStore();
+        public DialogBase CreateBuffer() => program.CreateBuffer();
+        public ConfigurationSession CreateReader() => program.CreateReader();
+        public IViewportHost CreateGraphicsContext(int samples) => program.CreateGraphicsContext(samples);
+        public MainForm CreateTimer() => program.CreateTimer();
+        public IToolItem CreateFileStore(string text, bool wrap = false) => program.CreateFileStore(text, wrap);
+        public IPrintMachine CreateDirectoryStore(string path, bool create = true) => program.CreateDirectoryStore(path, create);
+    }
+
+    [Fact]
+    public void ExportJobToolWritesTheJobInViewAgainUnderTheChosenName()
+    {
+        // The white label's defaults the start applies (its export file types), as FormatJobTests has them.
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        var (machine, profile, slicer) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer());
+        PrintJob written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100));
+        string copy = written.Path + "-copy";
+        // The job as the import reads it back, the one in view.
+        var job = new PhotonSFormat(written.Path);
+        job.LoadSlices(() => false);
+        SceneState.extraObjects.Add(job);
+        try
+        {
+            PrinterJobTests.Modal(() =>
+            {
+                AppStartup.dialogFactory = new SaveAs(copy, AppStartup.dialogFactory);
+                AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged();
+            }, (tick, buttons, form) => SceneState.GetActiveWorkspace() == null);
+            Assert.Equal(copy, job.Path);
+            Assert.Equal(File.ReadAllBytes(written.Path), File.ReadAllBytes(copy));
+        }
+        finally
+        {
+            SceneState.extraObjects.Remove(job);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            SceneState.SetSlicer(slicer);
+            File.Delete(written.Path);
+            File.Delete(copy);
+        }
+    }
 }

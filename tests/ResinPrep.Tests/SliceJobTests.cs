@@ -33,7 +33,7 @@ public class SliceJobTests
             new List<SupportCommandBase>(), () => false, layerMicrons * 0.001f, new Stopwatch()).Layers;
     }
 
-    private static PrintJob WriteJob(SliceFormat format, List<BuildLayer> layers)
+    internal static PrintJob WriteJob(SliceFormat format, List<BuildLayer> layers)
     {
         var machine = new Machine { SliceFormatId = format, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
         SceneState.SetMachine(machine);
