@@ -433,10 +433,9 @@ internal sealed class ExportJobTool : ElementBase2
 
         public static System.Func<PrintJob, bool> CachedPredicate;
 
-        // The job in view: opening a job disables the others (ImportSliceJob); nothing sets a job's ready flag.
         internal bool IsSelectable(PrintJob job)
         {
-            return job.IsEnabled();
+            return job.IsReady();
         }
     }
 
@@ -479,11 +478,11 @@ internal sealed class ExportJobTool : ElementBase2
     {
         ExportContext context = new();
         base.OnChanged(e);
-        // The first enabled job is exported. The predicate delegate is cached on first use so it is
+        // The first ready job is exported. The predicate delegate is cached on first use so it is
         // not rebuilt on every click.
         PrintJob job = SceneState.extraObjects.FirstOrDefault((SelectionFilter.CachedPredicate ??= SelectionFilter.Instance.IsSelectable));
         context.selectedItem = job;
-        // With no enabled job, an error is shown and nothing else happens.
+        // With no ready job, an error is shown and nothing else happens.
         if (job == null)
         {
             AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText220(), LocalizedStrings.LocalizedText2902());

@@ -79,6 +79,8 @@ public class SliceCurveJobTests
             PrinterJobTests.Modal(() =>
             {
                 AppStartup.dialogFactory = new SaveAs(copy, AppStartup.dialogFactory);
+                // The job's node in the job tree is clicked: that selects the job the tool exports.
+                new PrintJobNode(job).Click();
                 AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged();
             }, (tick, buttons, form) => SceneState.GetActiveWorkspace() == null);
             Assert.Equal(copy, job.Path);
