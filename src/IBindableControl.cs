@@ -17,8 +17,9 @@ public static class IBindableControlExtensions
 {
     private static readonly string[] LabelNames = { "GetLabel" };
     private static readonly string[] SuppressedNames = { "IsSuppressed" };
-    private static readonly string[] GetTextNames = { "ReadValueText", "GetValueText", "GetIndexText", "GetSelectedIndexText" };
-    private static readonly string[] SetTextNames = { "SetValueFromText", "SetIndexFromText", "SetSelectedFromText", "SetSelectedIndexText" };
+    // The text box (ExtendedTextBox, the panels' named text item) reads and sets its text as Caption.
+    private static readonly string[] GetTextNames = { "ReadValueText", "GetValueText", "GetIndexText", "GetSelectedIndexText", "Caption" };
+    private static readonly string[] SetTextNames = { "SetValueFromText", "SetIndexFromText", "SetSelectedFromText", "SetSelectedIndexText", "Caption" };
     private static readonly string[] GetValueNames = { "GetValueObject", "GetValue", "GetIndexObject", "GetSelectedValue", "GetSelectedObject", "GetValueBoxed" };
     private static readonly string[] SetValueNames = { "UpdateValue", "SetValue", "SetIndexObject", "SetSelectedObject", "SetValueBoxed" };
 

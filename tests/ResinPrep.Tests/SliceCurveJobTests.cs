@@ -96,4 +96,35 @@ public class SliceCurveJobTests
             File.Delete(copy);
         }
     }
+
+    [Fact]
+    public void DiagnoseSliceJobFindsNoIslandInACubesJobAndMarksTheLargestAreaOfEachLayerAboveTheFirst() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var machine = SceneState.GetMachine();
+        // A 2 mm cube's 20-layer job, read back and selected by a click on its node in the job tree.
+        PrintJob written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100));
+        var job = new PhotonSFormat(written.Path);
+        job.LoadSlices(() => false);
+        SceneState.extraObjects.Add(job);
+        try
+        {
+            new PrintJobNode(job).Click();
+            AppHost.FindCommand(nameof(DiagnoseSliceJob)).RaiseChanged();
+            var page = Assert.IsType<ParameterPanel2>(window.maf());
+            page.TriggerSecondaryAction();
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 20000)
+                System.Windows.Forms.Application.DoEvents();
+            Assert.Null(SceneState.GetActiveWorkspace());
+            // Every layer stands on the one below: no unsupported region; each layer above the first has one region, the largest.
+            Assert.Empty(job.Profile.GetFirstRegions());
+            Assert.Equal(19, job.Profile.GetSecondRegions().Count);
+        }
+        finally
+        {
+            SceneState.extraObjects.Remove(job);
+            SceneState.SetMachine(machine);
+            File.Delete(written.Path);
+        }
+    });
 }
