@@ -13,19 +13,30 @@ public class SliceCurveJobTests
             return CurveJobTests.SlcOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f });
     }
 
-    [Fact]
-    public void JoinSliceCurvesToolTakesThePickedCurveOutOfItsLayerAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    /// <summary>
+    /// The slice cube in the scene, the join-slice-curves tool started from its command and the sixth layer's curve
+    /// clicked the given number of times (the view's pick pass hands the curves their ids: one per curve point, layer by layer).
+    /// </summary>
+    private static CurvesDisplay PickSixthLayer(int clicks)
     {
         SliceObject part = SlcCube();
         SceneState.stlObjects.Add(part);
         var curves = (CurvesDisplay)part.GetMeshes().Single();
-        // The view's pick pass hands the curves their ids: one per curve point, layer by layer.
         RenderTarget.WriteState(curves);
-        var layers = curves.GetLayers().ToList();
-        uint picked = curves.GetPickMask() + (uint)layers.Take(5).Sum(l => l.Value.Sum(c => c.Length)) + 1;
+        uint picked = curves.GetPickMask() + (uint)curves.GetLayers().Take(5).Sum(l => l.Value.Sum(c => c.Length)) + 1;
         AppHost.FindCommand(nameof(JoinSliceCurvesCommand)).RaiseChanged();
         Assert.IsType<ShapeToolBase>(SceneState.activeMode);
-        AppHost.pickHandler.HandlePick(picked, MouseButtonKind.Left, default(InverseRay), 10, 10, 0, System.DateTime.Now.Ticks);
+        for (int i = 0; i < clicks; i++)
+            AppHost.pickHandler.HandlePick(picked, MouseButtonKind.Left, default(InverseRay), 10, 10, 0, System.DateTime.Now.Ticks);
+        return curves;
+    }
+
+    [Fact]
+    public void JoinSliceCurvesToolTakesThePickedCurveOutOfItsLayerAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        CurvesDisplay curves = PickSixthLayer(1);
+        var layers = curves.GetLayers().ToList();
+        // The tool's enter action ends it and applies the picks.
         SceneState.activeMode.RunEnterAction();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.Empty(curves.GetLayers()[layers[5].Key]);
@@ -34,12 +45,24 @@ public class SliceCurveJobTests
         Assert.Single(curves.GetLayers()[layers[5].Key]);
     });
 
+    [Fact]
+    public void JoinSliceCurvesToolDropsACurvePickedTwiceAndThenChangesNothing() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        int steps = SceneState.undoHistory.GetCount();
+        CurvesDisplay curves = PickSixthLayer(2);
+        SceneState.activeMode.RunEnterAction();
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.All(curves.GetLayers().Values, layer => Assert.Single(layer));
+        Assert.Equal(steps, SceneState.undoHistory.GetCount());
+    });
+
     /// <summary>The user's part in the save dialog: the given name is chosen; every other dialog is the program's own.</summary>
     private sealed class SaveAs : DialogFactory, IReportWriter
     {
         private readonly string name;
         private readonly DialogFactory program;
         public SaveAs(string name, DialogFactory program) => (this.name, this.program) = (name, program);
+        public DialogFactory Program => program;
         public IReportWriter CreateSession() => this;
         public string GetName() => name;
         public bool IsOpen() => true;
@@ -62,18 +85,34 @@ public class SliceCurveJobTests
         public IPrintMachine CreateDirectoryStore(string path, bool create = true) => program.CreateDirectoryStore(path, create);
     }
 
+    /// <summary>
+    /// A 2 mm cube's 20-layer PhotonS job (SliceJobTests' writer) read back as the import reads it and put in view with the
+    /// scene's jobs; the body gets it and the written file; afterwards all is put back.
+    /// </summary>
+    private static void WithCubeJob(System.Action<PhotonSFormat, string> body)
+    {
+        var (machine, profile, slicer) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer());
+        string written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100)).Path;
+        var job = new PhotonSFormat(written);
+        job.LoadSlices(() => false);
+        SceneState.extraObjects.Add(job);
+        try { body(job, written); }
+        finally
+        {
+            SceneState.extraObjects.Remove(job);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            SceneState.SetSlicer(slicer);
+            File.Delete(written);
+        }
+    }
+
     [Fact]
-    public void ExportJobToolWritesTheJobInViewAgainUnderTheChosenName()
+    public void ExportJobToolWritesTheSelectedJobAgainUnderTheChosenName() => WithCubeJob((job, written) =>
     {
         // The white label's defaults the start applies (its export file types), as FormatJobTests has them.
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        var (machine, profile, slicer) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer());
-        PrintJob written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100));
-        string copy = written.Path + "-copy";
-        // The job as the import reads it back, the one in view.
-        var job = new PhotonSFormat(written.Path);
-        job.LoadSlices(() => false);
-        SceneState.extraObjects.Add(job);
+        string copy = written + "-copy";
         try
         {
             PrinterJobTests.Modal(() =>
@@ -84,47 +123,39 @@ public class SliceCurveJobTests
                 AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged();
             }, (tick, buttons, form) => SceneState.GetActiveWorkspace() == null);
             Assert.Equal(copy, job.Path);
-            Assert.Equal(File.ReadAllBytes(written.Path), File.ReadAllBytes(copy));
+            Assert.Equal(File.ReadAllBytes(written), File.ReadAllBytes(copy));
         }
-        finally
-        {
-            SceneState.extraObjects.Remove(job);
-            SceneState.SetMachine(machine);
-            SceneState.SetPrintProfile(profile);
-            SceneState.SetSlicer(slicer);
-            File.Delete(written.Path);
-            File.Delete(copy);
-        }
-    }
+        finally { File.Delete(copy); }
+    });
 
     [Fact]
-    public void DiagnoseSliceJobFindsNoIslandInACubesJobAndMarksTheLargestAreaOfEachLayerAboveTheFirst() => WindowJobTests.WithShownWindow((window, form) =>
+    public void ExportJobToolWithNoJobSelectedSaysSoAndWritesNothing() => WithCubeJob((job, written) =>
     {
-        var machine = SceneState.GetMachine();
-        // A 2 mm cube's 20-layer job, read back and selected by a click on its node in the job tree.
-        PrintJob written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100));
-        var job = new PhotonSFormat(written.Path);
-        job.LoadSlices(() => false);
-        SceneState.extraObjects.Add(job);
-        try
-        {
-            new PrintJobNode(job).Click();
-            AppHost.FindCommand(nameof(DiagnoseSliceJob)).RaiseChanged();
-            var page = Assert.IsType<ParameterPanel2>(window.maf());
-            page.TriggerSecondaryAction();
-            var watch = System.Diagnostics.Stopwatch.StartNew();
-            while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 20000)
-                System.Windows.Forms.Application.DoEvents();
-            Assert.Null(SceneState.GetActiveWorkspace());
-            // Every layer stands on the one below: no unsupported region; each layer above the first has one region, the largest.
-            Assert.Empty(job.Profile.GetFirstRegions());
-            Assert.Equal(19, job.Profile.GetSecondRegions().Count);
-        }
-        finally
-        {
-            SceneState.extraObjects.Remove(job);
-            SceneState.SetMachine(machine);
-            File.Delete(written.Path);
-        }
+        // The job is in view, but its node was not clicked.
+        var (console, previous, logger) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), new bct());
+        (AppStartup.consoleMode, AppStartup.dialogFactory) = (true, new SaveAs(written + "-copy", AppStartup.dialogFactory));
+        AppStartup.SetErrorLogger(logger);
+        try { AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged(); }
+        finally { (AppStartup.consoleMode, AppStartup.dialogFactory) = (console, ((SaveAs)AppStartup.dialogFactory).Program); AppStartup.SetErrorLogger(previous); }
+        Assert.Equal(new[] { "error: " + LocalizedStrings.LocalizedText2902() + ": " + LocalizedStrings.LocalizedText220() }, logger.GetEntries());
+        Assert.Equal(written, job.Path);
+        Assert.False(File.Exists(written + "-copy"));
     });
+
+    [Fact]
+    public void DiagnoseSliceJobFindsNoIslandInACubesJobAndMarksTheLargestAreaOfEachLayerAboveTheFirst() => WindowJobTests.WithShownWindow((window, form) => WithCubeJob((job, written) =>
+    {
+        // The job's node in the job tree is clicked: the page runs on the selected job.
+        new PrintJobNode(job).Click();
+        AppHost.FindCommand(nameof(DiagnoseSliceJob)).RaiseChanged();
+        var page = Assert.IsType<ParameterPanel2>(window.maf());
+        page.TriggerSecondaryAction();
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 20000)
+            System.Windows.Forms.Application.DoEvents();
+        Assert.Null(SceneState.GetActiveWorkspace());
+        // Every layer stands on the one below: no unsupported region; each layer above the first has one region, the largest.
+        Assert.Empty(job.Profile.GetFirstRegions());
+        Assert.Equal(19, job.Profile.GetSecondRegions().Count);
+    }));
 }
