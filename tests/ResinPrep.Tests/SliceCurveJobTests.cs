@@ -56,12 +56,12 @@ public class SliceCurveJobTests
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
     });
 
-    /// <summary>The user's part in the save dialog: the given name is chosen; every other dialog is the program's own.</summary>
-    private sealed class SaveAs : DialogFactory, IReportWriter
+    /// <summary>The user's part in the open and save dialogs: the given name is chosen; every other dialog is the program's own.</summary>
+    private sealed class Chosen : DialogFactory, IReportWriter, DialogBase
     {
         private readonly string name;
         private readonly DialogFactory program;
-        public SaveAs(string name, DialogFactory program) => (this.name, this.program) = (name, program);
+        public Chosen(string name, DialogFactory program) => (this.name, this.program) = (name, program);
         public DialogFactory Program => program;
         public IReportWriter CreateSession() => this;
         public string GetName() => name;
@@ -76,8 +76,14 @@ public class SliceCurveJobTests
         public bool IsClosed() => false;
         public string GetSource() => name;
         public void Dispose() { }
+        public DialogBase CreateBuffer() => this;
+        public bool ShowDialog2(System.Collections.Generic.List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1) => true;
+        public string SelectedFileName() => name;
+        public string[] SelectedFileNames() => new[] { name };
+        public string GetFilter() => string.Empty;
+        public void SetFilter(string value) { }
+        public int GetFilterIndex() => 1;
         public ColorPicker CreateStore() => program.CreateStore();
-        public DialogBase CreateBuffer() => program.CreateBuffer();
         public ConfigurationSession CreateReader() => program.CreateReader();
         public IViewportHost CreateGraphicsContext(int samples) => program.CreateGraphicsContext(samples);
         public MainForm CreateTimer() => program.CreateTimer();
@@ -117,7 +123,7 @@ public class SliceCurveJobTests
         {
             PrinterJobTests.Modal(() =>
             {
-                AppStartup.dialogFactory = new SaveAs(copy, AppStartup.dialogFactory);
+                AppStartup.dialogFactory = new Chosen(copy, AppStartup.dialogFactory);
                 // The job's node in the job tree is clicked: that selects the job the tool exports.
                 new PrintJobNode(job).Click();
                 AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged();
@@ -133,13 +139,40 @@ public class SliceCurveJobTests
     {
         // The job is in view, but its node was not clicked.
         var (console, previous, logger) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), new bct());
-        (AppStartup.consoleMode, AppStartup.dialogFactory) = (true, new SaveAs(written + "-copy", AppStartup.dialogFactory));
+        (AppStartup.consoleMode, AppStartup.dialogFactory) = (true, new Chosen(written + "-copy", AppStartup.dialogFactory));
         AppStartup.SetErrorLogger(logger);
         try { AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged(); }
-        finally { (AppStartup.consoleMode, AppStartup.dialogFactory) = (console, ((SaveAs)AppStartup.dialogFactory).Program); AppStartup.SetErrorLogger(previous); }
+        finally { (AppStartup.consoleMode, AppStartup.dialogFactory) = (console, ((Chosen)AppStartup.dialogFactory).Program); AppStartup.SetErrorLogger(previous); }
         Assert.Equal(new[] { "error: " + LocalizedStrings.LocalizedText2902() + ": " + LocalizedStrings.LocalizedText220() }, logger.GetEntries());
         Assert.Equal(written, job.Path);
         Assert.False(File.Exists(written + "-copy"));
+    });
+
+    [Fact]
+    public void ImportSliceJobOfAFileNoJobFormatReadsSaysSoAndLeavesTheJobsAsTheyWere() => WithCubeJob((job, written) =>
+    {
+        // The white label's defaults the start applies (the job file types the open dialog offers).
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        string notes = Path.Combine(Path.GetTempPath(), "notes-" + System.Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(notes, "no job");
+        var (previous, logger) = (AppStartup.GetErrorLogger(), new bct());
+        AppStartup.SetErrorLogger(logger);
+        try
+        {
+            PrinterJobTests.Modal(() =>
+            {
+                AppStartup.dialogFactory = new Chosen(notes, AppStartup.dialogFactory);
+                AppHost.FindCommand(nameof(ImportSliceJob)).RaiseChanged();
+            }, (tick, buttons, form) => SceneState.GetActiveWorkspace() == null);
+        }
+        finally
+        {
+            AppStartup.SetErrorLogger(previous);
+            File.Delete(notes);
+        }
+        Assert.Contains(logger.GetEntries(), e => e.Contains(LocalizedStrings.ResourceText0582()));
+        Assert.Same(job, Assert.Single(SceneState.extraObjects));
+        Assert.True(job.IsEnabled());
     });
 
     [Fact]
