@@ -12,6 +12,8 @@ internal sealed class LayerModel2 : RenderContext
     public LayerModel2(string fileName)
         : base(fileName)
     {
+        // The slice-file kind the slice-curve commands look for, as SLC and SVG documents set theirs.
+        apyw(ItemKind3.Cli);
     }
 
     /// <summary>The CLI header lines.</summary>

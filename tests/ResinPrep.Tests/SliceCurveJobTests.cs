@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using FCore.objects;
 using Xunit;
 
@@ -55,6 +57,50 @@ public class SliceCurveJobTests
         Assert.All(curves.GetLayers().Values, layer => Assert.Single(layer));
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
     });
+
+    [Fact]
+    public void SplitSliceCurvesTakesTheSelectedCliDocumentApartIntoOnePartPerCurveGroup()
+    {
+        var (machine, profile, slicer) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer());
+        var written = new MemoryStream();
+        try
+        {
+            // A 2 mm cube's layers in the binary CLI writer's file, read back by the open workflow's CLI importer.
+            List<BuildLayer> layers = SliceJobTests.SliceCube(2f, 100);
+            SceneState.SetMachine(new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m"));
+            new ModelExporter2(null, null, "cube.cli", layers).WriteBinary(written, layers);
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            SceneState.SetSlicer(slicer);
+        }
+        // The stand-in string table gives the writer's header end as its key number; the importer looks for its own.
+        string end = EncodedStringTable.LookupString(-2032616131), text = Encoding.ASCII.GetString(written.ToArray());
+        int body = text.IndexOf(end) + end.Length;
+        var importer = new CliImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
+        importer.ParseStream(new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + ResourceStrings.GetString(1582409069)).Concat(written.ToArray().Skip(body)).ToArray()));
+        var document = Assert.IsType<LayerModel2>(importer.importedObjects.Single());
+        document.Select(0u);
+        AppSettings.LoadedModels.Add(document);
+        // The curve job profile (CurveJobTests), the AppHost layer and the main window, as the SLC split has them.
+        using (new CurveJobTests())
+        WindowJobTests.WithMainWindow(window => SceneJobTests.AppHostLayer(() =>
+        {
+            try
+            {
+                new SplitSliceCurvesCommand().RaiseChanged();
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (AppSettings.GetActiveRunner() != null && watch.ElapsedMilliseconds < 4000)
+                    System.Threading.Thread.Sleep(10);
+                var part = Assert.IsType<LayerModel2>(Assert.Single(AppSettings.LoadedModels.OfType<LayerModel2>()));
+                Assert.NotSame(document, part);
+                Assert.Equal(((CurveGroup)document.GetMeshes().Single()).GetLayers().Keys, ((CurveGroup)part.GetMeshes().Single()).GetLayers().Keys);
+            }
+            finally { AppSettings.LoadedModels.RemoveAll(p => p is LayerModel2); }
+        }));
+    }
 
     /// <summary>The user's part in the open and save dialogs: the given name is chosen; every other dialog is the program's own.</summary>
     private sealed class Chosen : DialogFactory, IReportWriter, DialogBase
