@@ -44,4 +44,44 @@ public class SupportMirrorJobTests
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.False(command.IsReadOnly());
     });
+    [Fact]
+    public void AddDrainageHoleCommandsClickAddsAHoleAlongTheNormalAndItsEndUnlocksTheCommand() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        ElementBase2 command = AppHost.FindCommand(nameof(AddDrainageHoleCommand));
+        command.RaiseChanged();
+        Assert.IsType<ActionMenuItem>(SceneState.activeMode);
+        Assert.True(command.IsReadOnly());
+        // A click on the top face reaches the mode as the view's pick does.
+        MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 1f), null, 0, default));
+        var hole = Assert.IsType<DrainageHoleObject>(Assert.Single(cube.GetChildren()));
+        Vector3 min = hole.GetMeshes()[0].GetTransformedBounds(null).GetMin(), max = hole.GetMeshes()[0].GetTransformedBounds(null).GetMax();
+        float depth = System.Math.Max(SceneState.GetSupportProfile().DrainageHoleSettings.DiameterInside, SceneState.GetSupportProfile().DrainageHoleSettings.DiameterOutside);
+        Assert.Equal(new[] { 20f - depth, 20f + depth / 2 }, new[] { min.Z, max.Z }.Select(v => (float)Math.Round(v, 3)));
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        Assert.IsType<EmptyCommand>(SceneState.activeMode);
+        Assert.False(command.IsReadOnly());
+    });
+    [Fact]
+    public void HollowFromItsCommandsPanelAddsAnInnerShellOneWallInsideAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        MeshModel before = cube.GetMeshes()[0];
+        int steps = SceneState.undoHistory.GetCount();
+        AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
+        var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
+        // Its resolution slider (the first) set to 200 %; the panel's run (its save step) hollows the selection with a 1 mm wall, its default.
+        PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<NumericSlider>().First().Value = 200;
+        panel.TriggerSecondaryAction();
+        for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+            System.Windows.Forms.Application.DoEvents();
+        Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+        MeshModel mesh = Assert.Single(cube.GetMeshes());
+        float[] inner = mesh.Vertices.Take(mesh.Vertices.Length - 8).Select(v => v.X).ToArray();
+        Assert.Equal(1f, inner.Min(), 1);
+        Assert.Equal(19f, inner.Max(), 1);
+        Assert.Null(SceneState.GetActiveWorkspace());
+        new UndoCommand().Run(new string[0]);
+        Assert.Same(before, Assert.Single(cube.GetMeshes()));
+    });
 }
