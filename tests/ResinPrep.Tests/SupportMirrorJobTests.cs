@@ -84,4 +84,39 @@ public class SupportMirrorJobTests
         new UndoCommand().Run(new string[0]);
         Assert.Same(before, Assert.Single(cube.GetMeshes()));
     });
+    [Fact]
+    public void InfillFromItsCommandsPanelSpansTheCavityOfTheHollowedPartWithBeamsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A selected 20 mm cube hollowed to a 10 mm cavity (the inner box faces inward).
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        MeshModel mesh = cube.GetMeshes()[0];
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).Concat(BinaryStlBox.Corners(new[] { 5f, 5f, 5f }, new[] { 15f, 15f, 15f })).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).Concat(BinaryStlBox.Faces.Select(f => new Triangle2(f[0] + 8, f[2] + 8, f[1] + 8, default(Vector3)))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        int steps = SceneState.undoHistory.GetCount();
+        bool tip = SceneState.GetSettings().FinishInfillShowTip;
+        SceneState.GetSettings().FinishInfillShowTip = false;
+        try
+        {
+            AppHost.FindCommand(nameof(InfillFeature)).RaiseChanged();
+            // The panel's run (its save step) with its defaults: beams 1 mm thick, 8 mm apart.
+            Assert.IsType<InfillPage>(window.maf()).TriggerSecondaryAction();
+            for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                System.Windows.Forms.Application.DoEvents();
+        }
+        finally { SceneState.GetSettings().FinishInfillShowTip = tip; }
+        Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+        SupportLattice lattice = Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
+        // The tilted grid's rays that cross the cavity: a beam each, from wall to wall.
+        Assert.Equal(7, lattice.GetBeams().Count);
+        Assert.All(lattice.GetBeams().SelectMany(b => new[] { b.StartNode.Position, b.EndNode.Position }), p =>
+        {
+            float[] c = new[] { p.X, p.Y, p.Z }.Select(v => (float)Math.Round(v, 3)).ToArray();
+            Assert.All(c, v => Assert.InRange(v, 5f, 15f));
+            Assert.Contains(c, v => v == 5f || v == 15f);
+        });
+        new UndoCommand().Run(new string[0]);
+        Assert.Empty(cube.GetChildren());
+    });
 }
