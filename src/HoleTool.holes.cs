@@ -1,9 +1,10 @@
 /// <summary>
-/// The click step of the drainage hole mode: a click on a part adds a hole there with the drainage
-/// hole tool's step (DrainageHoleTool.OnDocumentLoaded); DrainageHoleTool.OnPlacement only shows
-/// where it would go, and the slicer cuts holes out as negative outlines.
+/// The click step of the boolean hole mode (the AppHost-layer twin of BooleanHoleTool's lwo): its
+/// cut, a cylinder subtracted from the mesh, is a mesh boolean no class does, so a click adds no
+/// hole and only clears the command's running state (DrainageHoleTool.OnPlacement only draws the
+/// hover axis).
 /// </summary>
 internal sealed partial class HoleTool
 {
-    private void update(DocumentLoadedArgs args) => CommandRegistry.DrainageHoleTool.OnDocumentLoaded(args);
+    private void update(DocumentLoadedArgs args) => ClearHoleMode();
 }

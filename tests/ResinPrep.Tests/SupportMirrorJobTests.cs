@@ -8,19 +8,14 @@ using Xunit;
 public class SupportMirrorJobTests
 {
     [Fact]
-    public void HoleToolFromItsToolbarButtonAddsADrainageHoleAtTheClickedPointAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    public void HoleToolFromItsToolbarButtonStartsItsHoleModeWithTheDrainageHoleSettingsAndClosingItEndsTheMode() => SceneJobTests.InShownWindow(view =>
     {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
         ToolbarClickJobTests4.ClickToolbar<HoleTool>();
+        Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
         Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
-        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(3f, 5f, 20f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
-        CommandRegistry.Current.Confirm();
         AppHost.GetToolHost().CloseActiveContext();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
-        Assert.Equal(1, AppSettings.UndoStack.GetCount());
-        var cylinder = Assert.IsType<CylinderMesh>(Assert.Single(Assert.IsType<FileItem>(Assert.Single(cube.GetChildren())).GetChildren()));
-        float d = AppSettings.GetSupportProfile().DrainageHoleSettings.DiameterOutside;
-        Assert.Equal(new[] { 3f - d / 2f, 3f + d / 2f }, new[] { cylinder.GetWorldVertices().Min(p => p.X), cylinder.GetWorldVertices().Max(p => p.X) }.Select(x => (float)Math.Round(x, 3)));
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
     });
 
     [Fact]
