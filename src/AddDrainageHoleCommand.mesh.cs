@@ -11,8 +11,8 @@ internal sealed partial class AddDrainageHoleCommand
     /// Adds a drainage hole at the clicked point (Start) along the surface normal (End): a
     /// cylinder from one outer diameter inside the part to half of it outside, inner diameter at
     /// the inside end and outer at the surface (DrainageHoleObject.OnSettingsChanged keeps them in
-    /// step), with a copy of the support profile's drainage hole settings. It goes through the undo
-    /// history.
+    /// step), with a copy of the settings in the tool's editor (SceneState.GetAttachedSettings: the
+    /// support profile's when no editor is open). It goes through the undo history.
     /// </summary>
     public void OnHolePlaced(SliceInfo info)
     {
@@ -21,7 +21,7 @@ internal sealed partial class AddDrainageHoleCommand
             return;
         }
 
-        FDrainageHoleSettings settings = (FDrainageHoleSettings)SceneState.GetSupportProfile().DrainageHoleSettings.CreateInstance();
+        FDrainageHoleSettings settings = (FDrainageHoleSettings)SceneState.GetAttachedSettings<FDrainageHoleSettings>().CreateInstance();
         Vector33 normal = info.End;
         if (normal.Length() == 0f)
         {

@@ -168,8 +168,9 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void DrainHoleClickAddsAHoleAlongTheSurfaceNormalWithUndo()
+    public void DrainHoleClickAddsAHoleAlongTheSurfaceNormalWithUndo() => WithMainWindow(window =>
     {
+        // The click step takes the settings of the tool's editor through the window (none open here: the profile's).
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
         if (SceneState.GetMachine().supportprofiles.Count == 0)
             SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
@@ -184,7 +185,7 @@ public class SceneJobTests
         Assert.Equal(10f, (min.X + max.X) / 2, 3);
         new UndoCommand().Run(new string[0]);
         Assert.Empty(cube.GetChildren());
-    }
+    });
 
     [Fact]
     public void ZBleedStepLiftsDownwardFacesByTheCorrectionAndRevertsIt()

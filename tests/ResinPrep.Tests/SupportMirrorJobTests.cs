@@ -136,4 +136,28 @@ public class SupportMirrorJobTests
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
         Assert.Empty(cube.GetChildren());
     });
+    [Fact]
+    public void AddDrainageHoleCommandsHoleTakesTheDiametersTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        FCore.objects.FDrainageHoleSettings profile = SceneState.GetSupportProfile().DrainageHoleSettings;
+        float[] before = { profile.DiameterInside, profile.DiameterOutside };
+        AppHost.FindCommand(nameof(AddDrainageHoleCommand)).RaiseChanged();
+        // The docked editor's inputs (its settings grid) as the user types into them.
+        object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.maf()));
+        var inputs = (System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
+        inputs["DiameterInside"].SetWidth(3f);
+        inputs["DiameterOutside"].SetWidth(6f);
+        MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 1f), null, 0, default));
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+
+        var hole = Assert.IsType<DrainageHoleObject>(Assert.Single(cube.GetChildren()));
+        var settings = (FCore.objects.FDrainageHoleSettings)hole.GetSettings();
+        Assert.Equal(new[] { 3f, 6f }, new[] { settings.DiameterInside, settings.DiameterOutside });
+        // One outer diameter into the part, half of it out, the outer diameter wide at the surface.
+        BoundingBox2 box = hole.GetMeshes()[0].GetTransformedBounds(null);
+        Assert.Equal(new[] { 7f, 14f, 13f, 23f }, new[] { box.GetMin().X, box.GetMin().Z, box.GetMax().X, box.GetMax().Z }.Select(v => (float)Math.Round(v, 3)));
+        // The profile keeps its own (the editor saves to it only when the user setting asks).
+        Assert.Equal(before, new[] { profile.DiameterInside, profile.DiameterOutside });
+    });
 }
