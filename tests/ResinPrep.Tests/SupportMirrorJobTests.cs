@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Support editing jobs and the hole tool, each run from its command as the program joins it.</summary>
+/// <summary>Support editing jobs, the hole tools, hollowing and infill, each run from its command as the program joins it.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class SupportMirrorJobTests
 {
@@ -39,6 +39,7 @@ public class SupportMirrorJobTests
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.False(command.IsReadOnly());
     });
+
     [Fact]
     public void AddDrainageHoleCommandsClickAddsAHoleAlongTheNormalAndItsEndUnlocksTheCommand() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -51,12 +52,13 @@ public class SupportMirrorJobTests
         MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 1f), null, 0, default));
         var hole = Assert.IsType<DrainageHoleObject>(Assert.Single(cube.GetChildren()));
         Vector3 min = hole.GetMeshes()[0].GetTransformedBounds(null).GetMin(), max = hole.GetMeshes()[0].GetTransformedBounds(null).GetMax();
-        float depth = System.Math.Max(SceneState.GetSupportProfile().DrainageHoleSettings.DiameterInside, SceneState.GetSupportProfile().DrainageHoleSettings.DiameterOutside);
+        float depth = Math.Max(SceneState.GetSupportProfile().DrainageHoleSettings.DiameterInside, SceneState.GetSupportProfile().DrainageHoleSettings.DiameterOutside);
         Assert.Equal(new[] { 20f - depth, 20f + depth / 2 }, new[] { min.Z, max.Z }.Select(v => (float)Math.Round(v, 3)));
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.False(command.IsReadOnly());
     });
+
     [Fact]
     public void HollowFromItsCommandsPanelAddsAnInnerShellOneWallInsideAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -65,7 +67,8 @@ public class SupportMirrorJobTests
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
         var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
-        // Its resolution slider (the first) set to 200 %; the panel's run (its save step) hollows the selection with a 1 mm wall, its default.
+        // Its resolution slider (the first) set to 200 % (at its default, 100 %, the cell-size step is handed 100 / 3 - 33 = 0 and
+        // takes the part's whole size as one cell: no inner shell); the panel's run (its save step) hollows the selection with a 1 mm wall, its default.
         PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<NumericSlider>().First().Value = 200;
         panel.TriggerSecondaryAction();
         for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
@@ -79,6 +82,7 @@ public class SupportMirrorJobTests
         new UndoCommand().Run(new string[0]);
         Assert.Same(before, Assert.Single(cube.GetMeshes()));
     });
+
     [Fact]
     public void InfillFromItsCommandsPanelSpansTheCavityOfTheHollowedPartWithBeamsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -114,6 +118,7 @@ public class SupportMirrorJobTests
         new UndoCommand().Run(new string[0]);
         Assert.Empty(cube.GetChildren());
     });
+
     [Fact]
     public void InfillOfASolidPartFindsNoCavityAddsNothingAndFreesThePanel() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -136,6 +141,7 @@ public class SupportMirrorJobTests
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
         Assert.Empty(cube.GetChildren());
     });
+
     [Fact]
     public void AddDrainageHoleCommandsHoleTakesTheDiametersTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
     {
