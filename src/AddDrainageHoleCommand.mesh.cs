@@ -12,7 +12,8 @@ internal sealed partial class AddDrainageHoleCommand
     /// cylinder from one outer diameter inside the part to half of it outside, inner diameter at
     /// the inside end and outer at the surface (DrainageHoleObject.OnSettingsChanged keeps them in
     /// step), with a copy of the settings in the tool's editor (SceneState.GetAttachedSettings: the
-    /// support profile's when no editor is open). It goes through the undo history.
+    /// support profile's when no editor is open, or when the editor follows a selected part's other
+    /// attached objects and so holds another settings type). It goes through the undo history.
     /// </summary>
     public void OnHolePlaced(SliceInfo info)
     {
@@ -21,7 +22,7 @@ internal sealed partial class AddDrainageHoleCommand
             return;
         }
 
-        FDrainageHoleSettings settings = (FDrainageHoleSettings)SceneState.GetAttachedSettings<FDrainageHoleSettings>().CreateInstance();
+        FDrainageHoleSettings settings = (FDrainageHoleSettings)(SceneState.GetAttachedSettings<FDrainageHoleSettings>() ?? SceneState.GetSupportProfile().DrainageHoleSettings).CreateInstance();
         Vector33 normal = info.End;
         if (normal.Length() == 0f)
         {

@@ -166,4 +166,20 @@ public class SupportMirrorJobTests
         // The profile keeps its own (the editor saves to it only when the user setting asks).
         Assert.Equal(before, new[] { profile.DiameterInside, profile.DiameterOutside });
     });
+    [Fact]
+    public void AddDrainageHoleOnAPartWhoseOtherAttachedObjectItsEditorFollowsTakesTheProfilesDiameters() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 20f, 20f, 20f });
+        cube.GetChildren().Add(new SupportPad(cube, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
+        AppHost.FindCommand(nameof(AddDrainageHoleCommand)).RaiseChanged();
+        // A scene change: the editor follows the selected part's attached object (its base connector's settings).
+        MessageBus.GetInstance().Publish(new ChangedMessage2());
+        Assert.IsType<FSupportBaseConnectorSettings>(window.mam());
+        MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 1f), null, 0, default));
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+
+        var settings = (FDrainageHoleSettings)Assert.IsType<DrainageHoleObject>(cube.GetChildren().Last()).GetSettings();
+        FDrainageHoleSettings profile = SceneState.GetSupportProfile().DrainageHoleSettings;
+        Assert.Equal(new[] { profile.DiameterInside, profile.DiameterOutside }, new[] { settings.DiameterInside, settings.DiameterOutside });
+    });
 }
