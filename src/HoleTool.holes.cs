@@ -1,7 +1,8 @@
 /// <summary>
-/// The accept step of the drainage hole mode: each click has already added its hole to the part
-/// (DrainageHoleTool.OnPlacement), and the slicer cuts holes out as negative outlines, so accepting
-/// only ends the mode.
+/// The click step of the boolean hole mode (the AppHost-layer twin of BooleanHoleTool's lwo): its
+/// cut, a cylinder subtracted from the mesh, is a mesh boolean no class does, so a click adds no
+/// hole and only clears the command's running state (DrainageHoleTool.OnPlacement only draws the
+/// hover axis).
 /// </summary>
 internal sealed partial class HoleTool
 {
