@@ -49,7 +49,8 @@ internal static class ConfigLoader
     /// <summary>
     /// Start-up arguments. A job-folder call (four or five arguments that PrintSessionLoader
     /// accepts: base folder at 1, output folder at 3, a fifth argument marks models as loaded) sets
-    /// up the print session of this layer; FileWorkflow.HandleStartupArgs then does the same for
+    /// up the print session of this layer and loads it (manifest, project, models) on the start's
+    /// thread, before the window is up; FileWorkflow.HandleStartupArgs then does the same for
     /// ActiveWork, or keeps every argument naming an existing file in FileWorkflow.PendingFiles,
     /// which the window start opens (FileWorkflow.OpenStartupFiles).
     /// </summary>
@@ -61,6 +62,7 @@ internal static class ConfigLoader
             PrintSessionLoader.SetBaseDirectory(args[1]);
             PrintSessionLoader.SetOutputDirectory(args[3]);
             PrintSessionLoader.SetHasLoadedModels(args.Length == 5);
+            StartLoad(new PrintSessionLoader(new MessageCallback(CompleteLoad), new LogCallback(PostLoadStatus)), true);
         }
         FileWorkflow.HandleStartupArgs(args);
     }

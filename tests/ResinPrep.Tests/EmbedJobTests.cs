@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+/// <summary>The program started by a host application: the job folder it hands over on the command line, and the hand-back into it.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class EmbedJobTests
+{
+    private static string L(int key) => EncodedStringTable.LookupString(key);
+
+    // A job folder as the host writes it: the manifest (print size and resolution, one model entry) and the model's descriptor and mesh.
+    // The file names and separators are hidden strings, the folder separator too: their stand-ins are used, so the folder's files lie
+    // side by side in one temp folder.
+    private static string WriteJobFolder()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "embed-" + Path.GetRandomFileName());
+        string dir = Path.Combine(root, "job"), S = FileSystemHelper.GetSeparator(), model = dir + S + "models" + S + "1" + S + "info";
+        Directory.CreateDirectory(root);
+        // Seven fields: the second names the session's model, the last three are the descriptor's path below the job folder.
+        string entry = string.Join(L(-2032513870), "a", "session", "c", "d", "models", "1", "info" + L(-2032632908));
+        File.WriteAllText(dir + S + L(-2032617334), "{\"Id\":\"p1\",\"printParameters\":{\"sizeX_mm\":100,\"sizeY_mm\":50,\"sizeZ_mm\":80,"
+            + "\"resolutionX_um\":50,\"resolutionY_um\":25,\"resolutionZ_um\":50},\"modifications\":[],\"models\":[\"" + entry + "\"]}");
+        File.WriteAllText(model + L(-2032632908), "{\"id\":\"1\",\"name\":\"cube\"}");
+        using (var w = new BinaryWriter(File.Create(model + L(-2032618184))))
+        {
+            float[][] corners = BinaryStlBox.Corners(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+            w.Write(new byte[24]);
+            w.Write(corners.Length);
+            w.Write(BinaryStlBox.Faces.Length);
+            foreach (float[] c in corners) foreach (float v in c) w.Write((double)v);
+            foreach (int[] f in BinaryStlBox.Faces) foreach (int i in f) w.Write(i);
+        }
+        return dir;
+    }
+
+    private static void WithStartedSession(System.Action<string> body)
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
+        SceneState.undoHistory ??= new ProfileRegistry();
+        if (AppStartup.GetDeviceMonitor() == null) AppStartup.SetDeviceMonitor(new ItemPairCollector());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        var (machine, console, scene) = (SceneState.GetMachine(), AppStartup.consoleMode, SceneState.stlObjects.ToList());
+        var pending = FileWorkflow.PendingFiles.ToList();
+        string dir = WriteJobFolder();
+        SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        SceneState.stlObjects.Clear();
+        AppStartup.consoleMode = true;
+        try
+        {
+            // The host's call: a fixed word, the job folder, a fixed word, the output folder (their words are hidden strings).
+            ConfigLoader.abix(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
+            body(dir);
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            FileWorkflow.PendingFiles.Clear();
+            FileWorkflow.PendingFiles.AddRange(pending);
+            PrintSessionLoader.SetBaseDirectory(null);
+            PrintSessionLoader.SetOutputDirectory(null);
+            PrintSessionLoader.SetSettings(null);
+            PrintSessionLoader.SetModels(null);
+            PrintSessionLoader.SetSelectedModelName(null);
+            Directory.Delete(Path.GetDirectoryName(dir), true);
+        }
+    }
+
+    [Fact]
+    public void TheJobFolderOnTheCommandLineIsLoadedAsThePrintSession() => WithStartedSession(dir =>
+    {
+        Assert.Equal(dir, PrintSessionLoader.GetBaseDirectory());
+        Assert.False(PrintSessionLoader.GetHasLoadedModels());
+        // The manifest's print size sets the machine, its resolution the pixel counts (100 mm at 50 µm, 50 mm at 25 µm).
+        Machine machine = SceneState.GetMachine();
+        Assert.Equal(new[] { 100f, 50f, 80f }, new[] { machine.SizeX, machine.SizeY, machine.SizeZ });
+        Assert.Equal(new[] { 2000, 2000 }, new[] { machine.PixelsX, machine.PixelsY });
+        Assert.Equal("cube", Assert.Single(PrintSessionLoader.GetModels()).name);
+        Assert.Equal("session", PrintSessionLoader.GetSelectedModelName());
+        // The model's mesh is in the scene.
+        ObjectGroup part = Assert.Single(SceneState.stlObjects);
+        Assert.Equal("cube", part.Name);
+        Assert.Equal(12, Assert.Single(part.GetMeshes()).GetTriangles().Length);
+    });
+}
