@@ -87,4 +87,29 @@ public class EmbedJobTests
         Assert.Equal("cube", part.Name);
         Assert.Equal(12, Assert.Single(part.GetMeshes()).GetTriangles().Length);
     });
+
+    [Fact]
+    public void LaunchHandsTheSceneBackIntoTheJobFolderItCameFrom() => WithStartedSession(dir =>
+    {
+        FCore.WhiteLabel label = ThemeConfig.GetWhiteLabel();
+        string S = FileSystemHelper.GetSeparator(), models = dir + S + L(-2032617444) + S;
+        // One model folder is there already: a part the session does not know gets the next id.
+        Directory.CreateDirectory(Path.Combine(models, "1"));
+        var extra = new ObjectGroup("extra");
+        extra.GetMeshes().Add(Assert.Single(SceneState.stlObjects[0].GetMeshes()));
+        SceneState.stlObjects.Add(extra);
+        ThemeConfig.SetWhiteLabel(FCore.WhiteLabel.DordaNor);
+        try
+        {
+            AppHost.FindCommand(nameof(LaunchCommand)).RaiseChanged();
+            // The project is saved into the job folder after the manifest is written.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(PrintSessionLoader.EnsureOutputDirectory()), 20000));
+            var manifest = System.Text.Json.JsonDocument.Parse(File.ReadAllText(dir + S + L(-2032617334))).RootElement;
+            string Entry(string id) => L(-2032617455) + "session" + L(-2032617374) + "p1" + L(-2032617396) + id + L(-2032617405);
+            Assert.Equal(new[] { Entry("1"), Entry("2") }, manifest.GetProperty("models").EnumerateArray().Select(e => e.GetString()));
+            var change = Assert.Single(manifest.GetProperty("modifications").EnumerateArray());
+            Assert.Equal(new[] { L(-2032617437), "extra" }, new[] { change.GetProperty("operation").GetString(), change.GetProperty("model").GetString() });
+        }
+        finally { ThemeConfig.SetWhiteLabel(label); }
+    });
 }
