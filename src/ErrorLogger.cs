@@ -87,6 +87,9 @@ internal abstract partial class ErrorLogger : ILogger
         Show("exception", (string.IsNullOrEmpty(text) ? string.Empty : text + Environment.NewLine) + exception, caption, MessageBoxIcon.Error);
     }
 
+    /// <summary>LogException under the name the Axtra SDK helper (SdkHost) reports its failures by.</summary>
+    public void HandleException(Exception exception, string caption, string text) => LogException(exception, caption, text);
+
     /// <summary>Error message (obfuscated name kept from the callers).</summary>
     public void __nb9c259b069f3d1d0b3cef8d6(string text) => ShowError(text);
 

@@ -112,4 +112,28 @@ public class EmbedJobTests
         }
         finally { ThemeConfig.SetWhiteLabel(label); }
     });
+
+    [Fact]
+    public void EmbeddedInTheAxtraHostTheWindowStartsWithoutTheToolbeltAndReportsTheHostControlItCannotBuild()
+    {
+        (FCore.WhiteLabel label, bool embedded) = (ThemeConfig.GetWhiteLabel(), AppHost.IsEmbedded);
+        ThemeConfig.SetWhiteLabel(FCore.WhiteLabel.Axtra3d);
+        AppHost.IsEmbedded = true;
+        try
+        {
+            WindowJobTests.WithShownWindow((window, form) =>
+            {
+                var kinds = PrinterJobTests.Controls(form).OfType<ToolPanel>().Select(p => p.Tag).OfType<ItemKind2>();
+                Assert.Equal(new[] { ItemKind2.MachinePrintProfile, ItemKind2.PartList, ItemKind2.Tool }, kinds.ToArray());
+                // The host's control panel holds the vendor's editor control, whose container no part of this build makes:
+                // the SDK helper reports that, and the panel is left out.
+                Assert.Contains(AppStartup.GetErrorLogger().GetEntries(), e => e.StartsWith("exception: CreateAxtraUiHost: "));
+            });
+        }
+        finally
+        {
+            ThemeConfig.SetWhiteLabel(label);
+            AppHost.IsEmbedded = embedded;
+        }
+    }
 }
