@@ -136,4 +136,49 @@ public class EmbedJobTests
             AppHost.IsEmbedded = embedded;
         }
     }
+
+    [Fact]
+    public void TheExportToolbarsExternalProgramButtonStartsTheMachinesProgramWithNoArguments() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "program-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(dir, "got.txt");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\necho $# > " + got + ".tmp\nmv " + got + ".tmp " + got + "\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        AppSettings.SetSelectedMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramPath = script });
+        try
+        {
+            // The button passes no file: the argument template is not used.
+            CommandRegistry.StartExternalProgram.RaiseChanged();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
+            Assert.Equal("0", File.ReadAllText(got).Trim());
+        }
+        finally { Directory.Delete(dir, true); }
+    });
+
+    [Fact]
+    public void AutoSaveStartClearsTheBackupsWhenTheUserDeclinesTheirRecovery()
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        var settings = SceneState.GetSettings();
+        var (autoSave, folder, input, console, extension) = (settings.AutoSave, settings.AutoSaveFolder, System.Console.In, AppStartup.consoleMode, ThemeConfig.GetMissingText());
+        ThemeConfig.SetMissingText(".rpj");
+        string dir = Path.Combine(Path.GetTempPath(), "autosave_" + Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(dir + "637000000000000000.rpj", "backup");
+        try
+        {
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (false, dir, true);
+            System.Console.SetIn(new StringReader("n\n"));
+            AutoSave.Start();
+            Assert.Empty(Directory.GetFiles(dir));
+        }
+        finally
+        {
+            (settings.AutoSave, settings.AutoSaveFolder, AppStartup.consoleMode) = (autoSave, folder, console);
+            ThemeConfig.SetMissingText(extension);
+            System.Console.SetIn(input);
+            Directory.Delete(dir, true);
+        }
+    }
 }
