@@ -156,6 +156,37 @@ public class EmbedJobTests
     });
 
     [Fact]
+    public void StlLinkStartsItsProgramWithTheTemporaryExportOnceTheExportEnds() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "link-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(dir, "got.txt");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + got + ".tmp\nmv " + got + ".tmp " + got + "\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+        string link = AppSettings.GetMachineSetup().StlLinkPath;
+        var part = new RenderContext("cube");
+        AppSettings.vfo.Add(part);
+        AppSettings.GetMachineSetup().StlLinkPath = script;
+        try
+        {
+            CommandRegistry.StlLinkExporter.RaiseChanged();
+            Assert.True(CommandRegistry.StlLinkExporter.ExportPending);
+            // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
+            // the export's end is called here as the writer calls it when done.
+            FileWorkflow.PostExportResult(true, null);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
+            Assert.StartsWith(AppHost.GetTempFolder(), File.ReadAllText(got).Trim());
+            Assert.EndsWith(ResourceStrings.GetString(1582499358) + "stl", File.ReadAllText(got).Trim());
+            Assert.False(CommandRegistry.StlLinkExporter.ExportPending);
+        }
+        finally
+        {
+            AppSettings.GetMachineSetup().StlLinkPath = link;
+            AppSettings.vfo.Remove(part);
+            Directory.Delete(dir, true);
+        }
+    });
+
+    [Fact]
     public void AutoSaveStartClearsTheBackupsWhenTheUserDeclinesTheirRecovery()
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
