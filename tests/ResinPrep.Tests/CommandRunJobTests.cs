@@ -8,7 +8,7 @@ using Xunit;
 public class CommandRunJobTests
 {
     // A key pressed in the shown window with its 3D view focused, as the form gets it (PreProcessMessage -> ProcessCmdKey).
-    private static void Press(Keys key)
+    internal static void Press(Keys key)
     {
         DocumentManager window = AppStartup.GetMainWindow();
         var form = (Form)(object)window.GetForm();

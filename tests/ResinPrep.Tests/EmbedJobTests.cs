@@ -138,6 +138,28 @@ public class EmbedJobTests
     }
 
     [Fact]
+    public void EmbeddedTheToolbarsCommandsTakeTheirKeysEvenWhereTheirShortcutIsNotTakenOtherwise() => SceneJobTests.InShownWindow(view =>
+    {
+        (bool embedded, bool takesKey) = (AppHost.IsEmbedded, CommandRegistry.EditCommand5.IsSelected());
+        // Delete stays the delete command's key, but outside embedded mode the command no longer takes it.
+        CommandRegistry.EditCommand5.IsSelected(false);
+        try
+        {
+            WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+            CommandRunJobTests.Press(System.Windows.Forms.Keys.Delete);
+            Assert.Single(SceneState.stlObjects);
+            AppHost.IsEmbedded = true;
+            CommandRunJobTests.Press(System.Windows.Forms.Keys.Delete);
+            Assert.Empty(SceneState.stlObjects);
+        }
+        finally
+        {
+            AppHost.IsEmbedded = embedded;
+            CommandRegistry.EditCommand5.IsSelected(takesKey);
+        }
+    });
+
+    [Fact]
     public void TheExportToolbarsExternalProgramButtonStartsTheMachinesProgramWithNoArguments() => WindowJobTests.WithShownWindow((window, form) =>
     {
         string dir = Path.Combine(Path.GetTempPath(), "program-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(dir, "got.txt");
