@@ -460,11 +460,11 @@ internal sealed class SaveCommand : ElementBase2
 			AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText234());
 			return;
 		}
-		// For this white-label folder with session settings loaded, the host is refreshed instead
-		// of saving.
+		// For this white-label folder with session settings loaded, the work is handed back to the
+		// session's job folder (LaunchCommand) instead of saving.
 		if (ColorPalette.GetDownloadFolder().Equals(FCore.WhiteLabel.DordaNor) && PrintSessionLoader.GetSettings() != null)
 		{
-			var host = AppHost.Instance();
+			var host = AppHost.FindCommand(nameof(LaunchCommand));
 			System.EventArgs args = new System.EventArgs();
 			host.Refresh(args);
 			return;

@@ -36,6 +36,9 @@ public class EmbedJobTests
         return dir;
     }
 
+    // The export job that runs (ConfigLoader.abjh) until its end (abjj) releases it.
+    private static bool Exporting() => typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null;
+
     private static void WithStartedSession(System.Action<string> body)
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
@@ -102,13 +105,31 @@ public class EmbedJobTests
         try
         {
             AppHost.FindCommand(nameof(LaunchCommand)).RaiseChanged();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Exporting(), 20000));
             // The project is saved into the job folder after the manifest is written.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(PrintSessionLoader.EnsureOutputDirectory()), 20000));
+            Assert.True(File.Exists(PrintSessionLoader.EnsureOutputDirectory()));
             var manifest = System.Text.Json.JsonDocument.Parse(File.ReadAllText(dir + S + L(-2032617334))).RootElement;
             string Entry(string id) => L(-2032617455) + "session" + L(-2032617374) + "p1" + L(-2032617396) + id + L(-2032617405);
             Assert.Equal(new[] { Entry("1"), Entry("2") }, manifest.GetProperty("models").EnumerateArray().Select(e => e.GetString()));
             var change = Assert.Single(manifest.GetProperty("modifications").EnumerateArray());
             Assert.Equal(new[] { L(-2032617437), "extra" }, new[] { change.GetProperty("operation").GetString(), change.GetProperty("model").GetString() });
+        }
+        finally { ThemeConfig.SetWhiteLabel(label); }
+    });
+
+    [Fact]
+    public void SaveInAJobFolderSessionHandsTheWorkBackToTheJobFolderInsteadOfWritingAProject() => WithStartedSession(dir =>
+    {
+        FCore.WhiteLabel label = ThemeConfig.GetWhiteLabel();
+        Directory.CreateDirectory(dir + FileSystemHelper.GetSeparator() + L(-2032617444) + FileSystemHelper.GetSeparator());
+        ThemeConfig.SetWhiteLabel(FCore.WhiteLabel.DordaNor);
+        try
+        {
+            AppHost.FindCommand(nameof(SaveCommand)).RaiseChanged();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Exporting(), 20000));
+            // The project is saved into the job folder, not as the current file.
+            Assert.True(File.Exists(PrintSessionLoader.EnsureOutputDirectory()));
+            Assert.Equal(string.Empty, ConfigLoader.GetCurrentFileName());
         }
         finally { ThemeConfig.SetWhiteLabel(label); }
     });
