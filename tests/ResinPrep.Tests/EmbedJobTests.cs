@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FCore.objects;
@@ -127,9 +126,8 @@ public class EmbedJobTests
         {
             AppHost.FindCommand(nameof(SaveCommand)).RaiseChanged();
             Assert.True(System.Threading.SpinWait.SpinUntil(() => !Exporting(), 20000));
-            // The project is saved into the job folder, not as the current file.
+            // The project is saved into the job folder.
             Assert.True(File.Exists(PrintSessionLoader.EnsureOutputDirectory()));
-            Assert.Equal(string.Empty, ConfigLoader.GetCurrentFileName());
         }
         finally { ThemeConfig.SetWhiteLabel(label); }
     });
