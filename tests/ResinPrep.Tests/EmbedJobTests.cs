@@ -91,6 +91,20 @@ public class EmbedJobTests
     });
 
     [Fact]
+    public void TheJobFoldersSavedProjectIsReopenedAtTheNextStartWithoutItsModelsTwice() => WithStartedSession(dir =>
+    {
+        // The project a hand-back saves into the job folder: the session's part and one the user added.
+        var extra = new ObjectGroup("extra");
+        extra.GetMeshes().Add(Assert.Single(SceneState.stlObjects[0].GetMeshes()));
+        extra.ResetDisplay();
+        SceneState.stlObjects.Add(extra);
+        new ProjectFile(null, null, PrintSessionLoader.EnsureOutputDirectory(), false).Start2(true);
+        SceneState.stlObjects.Clear();
+        ConfigLoader.abix(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
+        Assert.Equal(new[] { "cube", "extra" }, SceneState.stlObjects.Select(o => o.Name));
+    });
+
+    [Fact]
     public void LaunchHandsTheSceneBackIntoTheJobFolderItCameFrom() => WithStartedSession(dir =>
     {
         FCore.WhiteLabel label = ThemeConfig.GetWhiteLabel();
