@@ -211,6 +211,30 @@ public class EmbedJobTests
     });
 
     [Fact]
+    public void AnExternalProgramFoundNowhereIsReportedWithTheThreePlacesSearched()
+    {
+        ErrorLogger logger = AppStartup.GetErrorLogger();
+        var selected = typeof(AppSettings).GetField("selectedMachine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        object machine = selected.GetValue(null);
+        AppStartup.SetErrorLogger(new bct());
+        AppSettings.SetSelectedMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramPath = "no-such-prog.sh" });
+        try
+        {
+            new ExternalProgramRunner().RaiseChanged();
+            // As given, beside the program, then in its sub folder (a hidden string names it).
+            string error = Assert.Single(AppStartup.GetErrorLogger().GetEntries());
+            string app = AppHost.GetApplicationPath() + FileUtils.GetDirectorySeparator();
+            Assert.Contains("no-such-prog.sh" + Environment.NewLine + Environment.NewLine + app + "no-such-prog.sh" + Environment.NewLine + Environment.NewLine
+                + app + ResourceStrings.GetString(1582501386) + FileUtils.GetDirectorySeparator() + "no-such-prog.sh", error);
+        }
+        finally
+        {
+            selected.SetValue(null, machine);
+            AppStartup.SetErrorLogger(logger);
+        }
+    }
+
+    [Fact]
     public void StlLinkStartsItsProgramWithTheTemporaryExportOnceTheExportEnds() => WindowJobTests.WithShownWindow((window, form) =>
     {
         string dir = Path.Combine(Path.GetTempPath(), "link-" + Path.GetRandomFileName()), script = Path.Combine(dir, "prog.sh"), got = Path.Combine(dir, "got.txt");
