@@ -1,10 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
 using FCore.objects;
+using SkiaSharp;
 
 /// <summary>
 /// The print-check overlay of an object group: the counts of the three kinds of issue the last
 /// check of the part found, and whether it found a general issue. The check stores its results
 /// with SetIssues; Update attaches the overlay to the (possibly re-created) part and makes the
-/// stored results current, nxk marks them stale before a new support run.
+/// stored results current, nxk marks them stale before a new support run. With the collision
+/// detection setting on, Update also finds the faces of the part that meet another part's mesh;
+/// DrawLabels marks them.
 /// </summary>
 public sealed class ObjectOverlay : System.IDisposable
 {
@@ -14,6 +19,7 @@ public sealed class ObjectOverlay : System.IDisposable
     private int secondIssueCount;
     private int thirdIssueCount;
     private bool generalIssue;
+    private HashSet<int> collidingFaces = new HashSet<int>();
 
     /// <summary>True while the results are stale (the part changed after the last Update).</summary>
     public bool nvw;
@@ -35,10 +41,30 @@ public sealed class ObjectOverlay : System.IDisposable
         analysed = true;
     }
 
-    /// <summary>Attaches the overlay to the part and makes its results current.</summary>
+    /// <summary>
+    /// Attaches the overlay to the part and makes its results current. With collision detection
+    /// on, the faces of the part's first mesh that cut the first mesh of another part of the
+    /// scene are found (the parts' octrees, at their placed positions); off, none are.
+    /// </summary>
     public void Update(ObjectGroup group)
     {
         owner = group;
+        collidingFaces = new HashSet<int>();
+        if (SceneState.GetSettings().CollisionDetection && owner.GetMeshes().Count > 0)
+        {
+            MeshModel mesh = owner.GetMeshes().First();
+            foreach (ObjectGroup other in SceneState.stlObjects)
+            {
+                if (other == owner || other.GetMeshes().Count == 0)
+                    continue;
+                // Hits come in pairs (this mesh's triangle, then the other's); only this mesh's are kept.
+                foreach (MeshTriangle hit in owner.GetTriangulation().CollectEdgeAxes(mesh, other.GetMeshes().First(), other.GetTriangulation()))
+                {
+                    if (hit.Mesh == mesh)
+                        collidingFaces.Add(hit.triangleIndex);
+                }
+            }
+        }
         analysed = true;
         nvw = false;
     }
@@ -112,9 +138,22 @@ public sealed class ObjectOverlay : System.IDisposable
     /// <summary>Texture marking faces; null marks none.</summary>
     public ImageHolder GetFaceMarks() => null;
 
-    /// <summary>Draws the part's labels; the overlay holds none besides its counts.</summary>
+    /// <summary>Draws the edges of the part's colliding faces in red, through other parts.</summary>
     public void DrawLabels(ObjectGroup group)
     {
+        if (collidingFaces.Count == 0)
+            return;
+        MeshModel mesh = group.GetMeshes().First();
+        AppStartup.GetThemeManager().Disable(EnableCap.DepthTest);
+        foreach (int face in collidingFaces)
+        {
+            IntTriple corners = mesh.GetTriangles()[face].Indices;
+            for (int i = 0; i < 3; i++)
+            {
+                ShapeRenderer.DrawSegment(mesh.GetTransformedVertex(corners[i]), mesh.GetTransformedVertex(corners[(i + 1) % 3]), DrawingHelpers.ToNormalizedRgba(SKColors.Red), 4f);
+            }
+        }
+        AppStartup.GetThemeManager().Enable(EnableCap.DepthTest);
     }
 
     /// <summary>Forgets the results.</summary>
@@ -124,5 +163,6 @@ public sealed class ObjectOverlay : System.IDisposable
         IsValid = true;
         firstIssueCount = secondIssueCount = thirdIssueCount = 0;
         generalIssue = false;
+        collidingFaces = new HashSet<int>();
     }
 }
