@@ -88,6 +88,9 @@ internal abstract class AppController
             manager.ReturnLicense();
     }
 
-    /// <summary>The controller, handed to the start and end callbacks of the colour palette.</summary>
-    public AppController __nd841bfa17c221ee00323afb9() => this;
+    /// <summary>
+    /// The licence serial handed to the start and end callbacks of the colour palette (the Axtra
+    /// SDK's start and stop take it as a number). The licence checks of this build hold none.
+    /// </summary>
+    public string __nd841bfa17c221ee00323afb9() => null;
 }

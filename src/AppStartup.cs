@@ -592,7 +592,7 @@ internal static partial class AppStartup
 
     public static void Exit()
     {
-        // The controller callback and autosave cleanup run before either exit path.
+        // The SDK stop callback and autosave cleanup run before either exit path.
         ColorPalette.atms?.Invoke(GetAppController().__nd841bfa17c221ee00323afb9());
         AutoSave.Cleanup();
         if (consoleMode)

@@ -280,9 +280,17 @@ internal sealed partial class ColorPalette
     /// <summary>Called with the licence serial when the SDK must start / stop.</summary>
     public static Action<string>? SdkInitializer;
     public static Action<string>? SdkTerminator;
-    /// <summary>Called with the controller when the program has started / is ending.</summary>
-    public static Action<AppController>? atmr;
-    public static Action<AppController>? atms;
+    /// <summary>The same two callbacks under the names the start (AppStartup.Shutdown, Start3) and the exit (AppStartup.Exit) call them by.</summary>
+    public static Action<string>? atmr
+    {
+        get => SdkInitializer;
+        set => SdkInitializer = value;
+    }
+    public static Action<string>? atms
+    {
+        get => SdkTerminator;
+        set => SdkTerminator = value;
+    }
     public static Action<SupportProfile>? SupportProfileSaved;
     public static Action<SupportProfile>? SupportProfileAdded;
     public static Action<SupportProfile>? SupportProfileDeleted;
