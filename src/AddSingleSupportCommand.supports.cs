@@ -8,7 +8,8 @@ internal sealed partial class AddSingleSupportCommand
 {
     /// <summary>
     /// Builds one single support at the clicked point (Start) along the surface normal (End) with
-    /// the profile's single-support settings.
+    /// the single-support settings in the tool's editor (SceneState.GetAttachedSettings; the profile's
+    /// when it holds none).
     /// </summary>
     public void akdz(SliceInfo info)
     {
@@ -18,7 +19,7 @@ internal sealed partial class AddSingleSupportCommand
         }
         Vector33 top = info.Start;
         Vector33 direction = info.End;
-        ManualSupportTools.BuildInto(info.Style, batch => SingleSupport2.BuildSupport(ref top, ref direction, SceneState.GetSupportProfile().SupportSingleSetting, info.Style, batch.Parts, batch.Supports, batch.Bases));
+        ManualSupportTools.BuildInto(info.Style, batch => SingleSupport2.BuildSupport(ref top, ref direction, SceneState.GetAttachedSettings<FCore.objects.FSupportSingleSettings>() ?? SceneState.GetSupportProfile().SupportSingleSetting, info.Style, batch.Parts, batch.Supports, batch.Bases));
     }
 
     /// <summary>

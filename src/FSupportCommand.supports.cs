@@ -4,7 +4,7 @@
 /// </summary>
 internal sealed partial class FSupportCommand
 {
-    /// <summary>Builds a basic support at the clicked point (Start, normal End) with the profile's basic-support settings.</summary>
+    /// <summary>Builds a basic support at the clicked point (Start, normal End) with the basic-support settings in the tool's editor (SceneState.GetAttachedSettings; the profile's when it holds none).</summary>
     public void init(SliceInfo info)
     {
         if (info == null)
@@ -13,7 +13,7 @@ internal sealed partial class FSupportCommand
         }
         Vector33 top = info.Start;
         Vector33 direction = info.End;
-        ManualSupportTools.BuildInto(info.Style, batch => PoleFootingShape.BuildFootingGeometry(ref top, ref direction, SceneState.GetSupportProfile().SupportBasicSettings, info.Style, batch.Parts, batch.Supports, batch.Bases));
+        ManualSupportTools.BuildInto(info.Style, batch => PoleFootingShape.BuildFootingGeometry(ref top, ref direction, SceneState.GetAttachedSettings<FCore.objects.FSupportBasicSettings>() ?? SceneState.GetSupportProfile().SupportBasicSettings, info.Style, batch.Parts, batch.Supports, batch.Bases));
     }
 
     public static void onFooPointSelected(ItemSlot slot) => ManualSupportTools.DrawColumn(slot);

@@ -7,11 +7,11 @@ using System.Linq;
 /// </summary>
 internal sealed partial class InternalSupportTool
 {
-    /// <summary>Builds the internal support from the picked points (positions and normals) with the profile's internal settings.</summary>
+    /// <summary>Builds the internal support from the picked points (positions and normals) with the internal settings in the tool's editor (SceneState.GetAttachedSettings; the profile's when it holds none).</summary>
     public void qby()
     {
         List<HelperTip> picks = ManualSupportTools.Picks();
-        ManualSupportTools.BuildInto(ManualSupportTools.PickedPart(), batch => TipLayoutBuilder.BuildTipLayout(picks.Select(p => p.Position).ToList(), picks.Select(p => p.Alignment).ToList(), SceneState.GetSupportProfile().SupportInternalSetting, picks.First().Target, batch.Parts, batch.Supports, batch.Bases));
+        ManualSupportTools.BuildInto(ManualSupportTools.PickedPart(), batch => TipLayoutBuilder.BuildTipLayout(picks.Select(p => p.Position).ToList(), picks.Select(p => p.Alignment).ToList(), SceneState.GetAttachedSettings<FCore.objects.FSupportInternalSettings>() ?? SceneState.GetSupportProfile().SupportInternalSetting, picks.First().Target, batch.Parts, batch.Supports, batch.Bases));
     }
 
     public static void qbw(ItemSlot slot) => ManualSupportTools.DrawJoinPreview(slot);
