@@ -14,7 +14,7 @@ internal sealed partial class DocumentManager
         host = new ToolHostController(form);
         AppHost.SetToolHost(host);
         AppHost.Register(form, "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView");
-        AppHost.Register(host, "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "GetPanels", "GetActiveRenderer");
+        AppHost.Register(host, "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "GetPanels", "GetActiveRenderer", "TrayWorker3ds");
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
         AppHost.Register(this, "Document");
         // The scene layer's view lies in the window's viewport panel under the AppHost layer's view,

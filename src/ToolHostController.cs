@@ -765,6 +765,8 @@ internal sealed class ToolHostController
     public void ShowPanel(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     // ActivateTool under the name the support tools call it by on AppHost.ajpy() (declared before ClearToolIfNotOfType, which is peh).
     public void peg(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
+    // ActivateTool under the name the tree support tool calls it by on AppHost.TrayWorker3ds().
+    public void StartTagAction(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     // The AppHost layer's main window (AppHost.GetMainWindow) under its callers' names: the same steps as the scene layer's
     // window (DocumentManager: lzu, maj, mal, mba, lza) in AppSettings' workflow, tool, profile and view steps.
     public Container Toolbar => workspace;

@@ -107,4 +107,52 @@ public class SupportToolSettingsJobTests
 
         Assert.Equal(new[] { 12.7f, 17.3f }, Heights(part));
     });
+
+    /// <summary>
+    /// Clicks the toolbar button of tool T (the CommandBase layer), types the contact depth into the settings editor it opens,
+    /// picks the given points on a 10 mm cube 20 above the plate (normals down on its underside, up on its top) and confirms;
+    /// gives the heights of the nodes of what the one undo step added.
+    /// </summary>
+    private static float[] PlaceWithTypedDepth<T>(float depth, params Vector3[] picks) where T : CommandBase
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
+        ToolbarClickJobTests4.ClickToolbar<T>();
+        var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+        var inputs = (System.Collections.Generic.Dictionary<string, IFloatItem>)typeof(ZalvaRa.AttachedSettingsEditor).GetField("floatInputs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
+        inputs["TipContactDepth"].Ratio(depth);
+        foreach (Vector3 p in picks)
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, p, new Vector3(0f, 0f, p.Z < 25f ? -1f : 1f), null, 0, default(Ray)));
+        CommandRegistry.Current.Confirm();
+        AppHost.GetToolHost().CloseActiveContext();
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        return Assert.IsAssignableFrom<Bendable>(Assert.Single(cube.GetChildren())).Nodes().Select(n => (float)Math.Round(n.Position().Z, 3)).ToArray();
+    }
+
+    [Fact]
+    public void BasicSupportButtonsSupportTakesTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(20.7f, PlaceWithTypedDepth<BasicSupport>(0.7f, new Vector3(3f, 5f, 20f))[0]));
+
+    [Fact]
+    public void SingleSupportButtonsSupportTakesTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(20.7f, PlaceWithTypedDepth<SupportTool2>(0.7f, new Vector3(3f, 5f, 20f))[0]));
+
+    [Fact]
+    public void LatticeButtonsTipsTakeTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(2, PlaceWithTypedDepth<SupportLatticeTool>(0.7f, new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f)).Count(z => z == 20.7f)));
+
+    [Fact]
+    public void TreeButtonsTipsTakeTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(2, PlaceWithTypedDepth<TreeSupportTool>(0.7f, new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f)).Count(z => z == 20.7f)));
+
+    [Fact]
+    public void InternalTreeButtonsFootTakesTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(20.7f, PlaceWithTypedDepth<InternalTreeSupport>(0.7f, new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f))[0]));
+
+    [Fact]
+    public void CrossButtonsTipsTakeTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(2, PlaceWithTypedDepth<CrossSupport2>(0.7f, new Vector3(3f, 5f, 20f), new Vector3(7f, 5f, 20f)).Count(z => z == 20.7f)));
+
+    [Fact]
+    public void InternalPropButtonsPropTakesTheContactDepthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        Assert.Equal(new[] { 19.3f, 30.7f }, PlaceWithTypedDepth<InternalPropSupport>(0.7f, new Vector3(5f, 5f, 20f), new Vector3(5f, 5f, 30f))));
 }
