@@ -337,7 +337,7 @@ public class SupportJobTests : System.IDisposable
             new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
     }
 
-    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside.</summary>
+    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside (in the main window, whose tool editor the click reads its settings through).</summary>
     private static ObjectGroup AddPartWithASingleSupport()
     {
         ObjectGroup part = TiltedPlate(0);
@@ -347,7 +347,7 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
-    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep()
+    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep() => WithMainWindow(() =>
     {
         ObjectGroup part = AddPartWithASingleSupport();
         try
@@ -367,10 +367,10 @@ public class SupportJobTests : System.IDisposable
         {
             SceneState.stlObjects.Remove(part);
         }
-    }
+    });
 
     [Fact]
-    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack()
+    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack() => WithMainWindow(() =>
     {
         ObjectGroup part = AddPartWithASingleSupport();
         bool console = AppStartup.consoleMode;
@@ -395,7 +395,7 @@ public class SupportJobTests : System.IDisposable
             AppStartup.consoleMode = console;
             SceneState.stlObjects.Remove(part);
         }
-    }
+    });
 
     /// <summary>Runs the body with the main window WindowJobTests builds (the place tools keep their picks in it); the tool is put back to none after.</summary>
     private static void WithMainWindow(System.Action body)

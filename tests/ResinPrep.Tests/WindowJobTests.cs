@@ -16,7 +16,7 @@ public class WindowJobTests
         int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
         var profile = SceneState.GetPrintProfile();
         // The names DocumentManager registers the window, its tool host and its view under.
-        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows",
+        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "TrayWorker3ds",
             "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
         ToolHostController toolHost = AppHost.GetToolHost();
         ILayerSource slicer = SceneState.GetSlicer();
