@@ -54,6 +54,23 @@ public class SupportToolSettingsJobTests
     });
 
     [Fact]
+    public void SingleSupportOnAPartWhoseOtherAttachedObjectItsEditorFollowsTakesTheProfilesTipBeam() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+        part.GetChildren().Add(new SupportPad(part, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
+        AppHost.FindCommand(nameof(AddSingleSupportCommand)).RaiseChanged();
+        Type(window, "TopBeamLength", 4f);
+        // A scene change: the editor follows the selected part's attached object (its base connector's settings).
+        MessageBus.GetInstance().Publish(new ChangedMessage2());
+        Assert.IsType<FSupportBaseConnectorSettings>(window.mam());
+        Click(part, 5f, 5f, 10f, Down);
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+
+        var lattice = Assert.IsType<SupportLattice>(part.GetChildren().Last());
+        Assert.Equal(10f - SceneState.GetSupportProfile().SupportSingleSetting.TopBeamLength, lattice.GetNodes()[1].Position.Z, 3);
+    });
+
+    [Fact]
     public void LatticeSupportsTipTakesTheContactDepthTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
