@@ -337,17 +337,25 @@ public class SupportJobTests : System.IDisposable
             new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
     }
 
-    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside (in the main window, whose tool editor the click reads its settings through).</summary>
+    /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside.</summary>
     private static ObjectGroup AddPartWithASingleSupport()
     {
         ObjectGroup part = TiltedPlate(0);
         SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
-        new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        System.Action click = () => new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        // The click runs in the main window, whose tool editor it reads its settings through (one made for it empties the scene list at its end).
+        if (AppStartup.GetMainWindow() != null)
+            click();
+        else
+        {
+            WithMainWindow(click);
+            SceneState.stlObjects.Add(part);
+        }
         return part;
     }
 
     [Fact]
-    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep() => WithMainWindow(() =>
+    public void SingleSupportToolClickBuildsIntoThePartsLatticeAsOneUndoStep()
     {
         ObjectGroup part = AddPartWithASingleSupport();
         try
@@ -367,10 +375,10 @@ public class SupportJobTests : System.IDisposable
         {
             SceneState.stlObjects.Remove(part);
         }
-    });
+    }
 
     [Fact]
-    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack() => WithMainWindow(() =>
+    public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack()
     {
         ObjectGroup part = AddPartWithASingleSupport();
         bool console = AppStartup.consoleMode;
@@ -395,7 +403,7 @@ public class SupportJobTests : System.IDisposable
             AppStartup.consoleMode = console;
             SceneState.stlObjects.Remove(part);
         }
-    });
+    }
 
     /// <summary>Runs the body with the main window WindowJobTests builds (the place tools keep their picks in it); the tool is put back to none after.</summary>
     private static void WithMainWindow(System.Action body)
