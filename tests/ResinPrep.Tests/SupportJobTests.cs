@@ -342,7 +342,15 @@ public class SupportJobTests : System.IDisposable
     {
         ObjectGroup part = TiltedPlate(0);
         SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
-        new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        System.Action click = () => new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        // The click runs in the main window, whose tool editor it reads its settings through (one made for it empties the scene list at its end).
+        if (AppStartup.GetMainWindow() != null)
+            click();
+        else
+        {
+            WithMainWindow(click);
+            SceneState.stlObjects.Add(part);
+        }
         return part;
     }
 
