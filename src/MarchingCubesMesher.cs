@@ -44,17 +44,18 @@ internal sealed class MarchingCubesMesher
     }
 
     /// <summary>
-    /// Cell size that puts at most <paramref name="maxCells"/> cells along the longest side of a
-    /// box of the given size. At least one cell is used.
+    /// Cell size for a grid over a box of the given size. <paramref name="detail"/> is the
+    /// resolution setting (100..400 %) mapped to 0..100 by its callers (values outside are
+    /// clamped), as CellLookupTables.ComputeThickness reads it: 0 puts 50 cells along the longest
+    /// side, 100 puts 250.
     /// </summary>
-    public static float ComputeCellSize(Vector33 size, int maxCells)
+    public static float ComputeCellSize(Vector33 size, int detail)
     {
         float longest = Math.Max(Math.Abs(size.X), Math.Max(Math.Abs(size.Y), Math.Abs(size.Z)));
-        if (maxCells < 1)
-            maxCells = 1;
+        detail = Math.Max(0, Math.Min(100, detail));
         if (longest <= 0f)
             return 1f;
-        return longest / maxCells;
+        return longest / (50f + 2f * detail);
     }
 
     /// <summary>
