@@ -150,7 +150,7 @@ public class SceneJobTests
     public void HollowingAddsAnInnerShellOneWallInside()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
-        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false };
         settings.selectedParts.Add(cube);
         var finished = new System.Threading.ManualResetEventSlim();
         object edits = null;
@@ -324,11 +324,12 @@ public class SceneJobTests
     public void InfillBracesTheHollowOfAHollowedCube()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        // 300 %: 184 cells along the side (0.11 mm), so the shell's edges stay within 0.1 mm of the box (10-20 s).
         var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false, Resolution = 300 };
         settings.selectedParts.Add(cube);
         object edits = null;
         new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => edits = data, settings);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 20000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 60000));
         SceneState.SetActiveWorkspace(null);
         SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
 

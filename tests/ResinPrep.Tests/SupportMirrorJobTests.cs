@@ -67,9 +67,9 @@ public class SupportMirrorJobTests
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
         var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
-        // Its resolution slider (the first) set to 200 % (at its default, 100 %, the cell-size step is handed 100 / 3 - 33 = 0 and
-        // takes the part's whole size as one cell: no inner shell); the panel's run (its save step) hollows the selection with a 1 mm wall, its default.
-        PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<NumericSlider>().First().Value = 200;
+        // Its mesh reduction (the box ticked as it opens) unticked; the panel's run (its save step) hollows the selection at its
+        // default resolution (100 %) with a 1 mm wall, its default.
+        PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.CheckBox>().Single(b => b.Checked).Checked = false;
         panel.TriggerSecondaryAction();
         for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
             System.Windows.Forms.Application.DoEvents();
