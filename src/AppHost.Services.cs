@@ -135,7 +135,7 @@ internal static partial class AppHost
     /// <summary>The key converter the start chain hands to AppStartup (KeyConverter).</summary>
     public static Navigator ajqk() => AppStartup.GetNavigator();
     public static dynamic ajqm() => GetService(nameof(ajqm));
-    public static dynamic ajqo() => GlService();
+    public static IDrawCommandSink ajqo() => DrawSinkService();
     public static dynamic ajqq() => GetService(nameof(ajqq));
     public static dynamic camera => GetService(nameof(camera));
     public static dynamic commandRunner => GetService(nameof(commandRunner));

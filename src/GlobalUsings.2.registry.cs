@@ -144,7 +144,7 @@ global using ExportCommand7 = DeviceConnectorCommand;        // [id] adpg run by
 global using JobCommand1 = ImportSliceJob;                   // [cat] import slice job, first
 global using JobCommand2 = JobPropertiesCommand;             // [set]
 global using JobCommand3 = ShowSliceProperties;              // [id] adqy owns ItemListView (made by ShowSliceProperties)
-global using JobCommand4 = JobExportCommand;                 // [set]
+global using JobCommand4 = ExportJobTool;                    // [cat] export a sliced job; the scene layer's, which reads the job list JobCommand1 opens into (JobExportCommand, its CommandBase-layer twin, reads AppSettings.SupportObjects, which nothing fills)
 
 // Help group.
 global using HelpCommand1 = OpenLinkCommand;                 // [id] adpi.vxe(address) from SliceExportPage; label-gated web link

@@ -36,14 +36,14 @@ internal sealed class ItemListView : SettingsPanelBase
 
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        // ampa is raised only while the attach runs. If no support object is loaded, nothing is
-        // attached.
+        // ampa is raised only while the attach runs. If no job of the scene's job list (the one
+        // ImportSliceJob opens into) is ready, nothing is attached.
         ampa = true;
-        List<DataOptions> options = AppSettings.SupportObjects;
-        DataOptions option = options.FirstOrDefault(item => item.IsLoadedFlag());
+        List<PrintJob> options = SceneState.extraObjects;
+        PrintJob option = options.FirstOrDefault(item => item.IsReady());
         if (option != null)
         {
-            eventSource.Attach(option.GetSliceMetrics());
+            eventSource.Attach(option.GetJobDescriptor());
         }
 
         ampa = false;

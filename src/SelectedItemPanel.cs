@@ -48,9 +48,9 @@ internal sealed class SelectedItemPanel : SettingsPanelBase
     protected override void UpdateFromSettings()
     {
         IsUpdating = true;
-        // Only the first loaded support object is bound. With none loaded, the source keeps its
-        // previous attachment.
-        var meas = AppSettings.SupportObjects.FirstOrDefault(a => a.IsLoadedFlag());
+        // Only the first ready job of the scene's job list (the one ImportSliceJob opens into) is
+        // bound. With none ready, the source keeps its previous attachment.
+        var meas = SceneState.extraObjects.FirstOrDefault(a => a.IsReady());
         if (meas != null)
         {
             source.Attach(meas);

@@ -103,7 +103,7 @@ public class SliceCurveJobTests
     }
 
     /// <summary>The user's part in the open and save dialogs: the given name is chosen; every other dialog is the program's own.</summary>
-    private sealed class Chosen : DialogFactory, IReportWriter, DialogBase
+    internal sealed class Chosen : DialogFactory, IReportWriter, DialogBase
     {
         private readonly string name;
         private readonly DialogFactory program;
@@ -141,7 +141,7 @@ public class SliceCurveJobTests
     /// A 2 mm cube's 20-layer PhotonS job (SliceJobTests' writer) read back as the import reads it and put in view with the
     /// scene's jobs; the body gets it and the written file; afterwards all is put back.
     /// </summary>
-    private static void WithCubeJob(System.Action<PhotonSFormat, string> body)
+    internal static void WithCubeJob(System.Action<PhotonSFormat, string> body)
     {
         var (machine, profile, slicer) = (SceneState.GetMachine(), SceneState.GetPrintProfile(), SceneState.GetSlicer());
         string written = SliceJobTests.WriteJob(FCore.pelleria.SliceFormat.PhotonS, SliceJobTests.SliceCube(2f, 100)).Path;
