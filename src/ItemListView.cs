@@ -36,14 +36,19 @@ internal sealed class ItemListView : SettingsPanelBase
 
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        // ampa is raised only while the attach runs. If no job of the scene's job list (the one
-        // ImportSliceJob opens into) is ready, nothing is attached.
+        // ampa is raised only while the attach runs. If no support object is loaded, the first
+        // ready job of the scene's job list (the one ImportSliceJob opens into) is shown; with
+        // neither, nothing is attached.
         ampa = true;
-        List<PrintJob> options = SceneState.extraObjects;
-        PrintJob option = options.FirstOrDefault(item => item.IsReady());
+        List<DataOptions> options = AppSettings.SupportObjects;
+        DataOptions option = options.FirstOrDefault(item => item.IsLoadedFlag());
         if (option != null)
         {
-            eventSource.Attach(option.GetJobDescriptor());
+            eventSource.Attach(option.GetSliceMetrics());
+        }
+        else if (SceneState.extraObjects.FirstOrDefault(job => job.IsReady()) is PrintJob job)
+        {
+            eventSource.Attach(job.GetJobDescriptor());
         }
 
         ampa = false;

@@ -48,9 +48,10 @@ internal sealed class SelectedItemPanel : SettingsPanelBase
     protected override void UpdateFromSettings()
     {
         IsUpdating = true;
-        // Only the first ready job of the scene's job list (the one ImportSliceJob opens into) is
-        // bound. With none ready, the source keeps its previous attachment.
-        var meas = SceneState.extraObjects.FirstOrDefault(a => a.IsReady());
+        // Only the first loaded support object is bound; with none, the first ready job of the
+        // scene's job list (the one ImportSliceJob opens into). With neither, the source keeps its
+        // previous attachment.
+        object meas = (object)AppSettings.SupportObjects.FirstOrDefault(a => a.IsLoadedFlag()) ?? SceneState.extraObjects.FirstOrDefault(a => a.IsReady());
         if (meas != null)
         {
             source.Attach(meas);
