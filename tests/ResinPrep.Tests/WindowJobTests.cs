@@ -192,6 +192,8 @@ public class WindowJobTests
         AppStartup.SetThemeManager(new GlCallRecorder());
         SceneState.GetSettings().ToolBarOnLeft = true;
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        // The window's machine is the one the start loads (a test may have left another selected).
+        AppSettings.SetSelectedMachine(null);
         try
         {
             CommandRegistry.RegisterCommands();
