@@ -28,6 +28,7 @@ public class ErpSdkJobTests
         ColorPalette.SdkTerminator = ProfileManager.TerminateSdk;
         ErrorLogger logger = AppStartup.GetErrorLogger();
         AppController controller = AppStartup.GetAppController();
+        bool console = AppStartup.consoleMode;
         try
         {
             WindowJobTests.WithShownWindow((window, form) =>
@@ -44,11 +45,14 @@ public class ErpSdkJobTests
             // The exit (with the licence controller of the test host, as the window had it) asks the SDK helper to stop it,
             // with the same serial.
             AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+            // The windowed exit (the console's ends the process).
+            AppStartup.consoleMode = false;
             AppStartup.Exit();
             Assert.StartsWith("exception: mr0XUb8yb2jnuYONGey2XA==: System.ArgumentNullException", Assert.Single(log.GetEntries()));
         }
         finally
         {
+            AppStartup.consoleMode = console;
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetAppController(controller);
             (ColorPalette.SdkInitializer, ColorPalette.SdkTerminator) = hooks;
