@@ -142,7 +142,9 @@ internal static partial class AppSettings
     public static IComputeJob GetActiveJob() => GetActiveView();
     public static void SetActiveJob(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetActiveExport() => GetActiveView();
-    public static void ResetTaskState() => SetActiveView(null);
+    // The active job read as BackgroundJob's constructor reads the scene's (SceneState.GetActiveWorkspace): a task made while
+    // another runs (the next of several files opened) leaves the running one alone, FileWorkflow queues it behind.
+    public static void ResetTaskState() => GetActiveView();
 
     // ---- Nesting area (offset and spacing of the arrangement preview) ----
 

@@ -251,4 +251,6 @@ internal sealed partial class Container
     public void aagh(FCore.fcode.ui.SiApp.SiGetEventData eventData) => HandleSpaceMouse(eventData);
     public Ray aagj(SKPointI point, Matrix4? extraTransform, Matrix4? baseTransform) => UpdatePickRay(point, extraTransform, baseTransform);
     public Vector2 aagl(Vector3 point) => ToScreenPoint(point);
+    /// <summary>The import progress FileWorkflow hands the view (value of maximum, with the step's text): the progress bar.</summary>
+    public void aahp(int value, int maximum, string text) => ShowToolbarText(value, maximum, text);
 }

@@ -156,7 +156,7 @@ public abstract partial class BackgroundTask : IComputeJob, IDisposable
     {
         callback = notifyHandler;
         SetContext(logCallback);
-        // Shared task state is reset every time a task is constructed, not only when it runs.
+        // Reads the active job (as BackgroundJob reads the scene's); a running job is not ended by a new task.
         AppSettings.ResetTaskState();
     }
 

@@ -29,12 +29,13 @@ internal sealed class JoinMeshCommand : ElementBase2
     }
 
     /// <summary>
-    /// A join needs two active objects, the part and the support mesh. With fewer, an error message
+    /// A join needs two selected models, the part and the support mesh. With fewer, an error message
     /// is shown and nothing else happens.
     /// </summary>
     public void JoinMesh()
     {
-        if (SceneState.CountActiveObjects() < 2)
+        // Counted on the list the join dialog below is given (the AppHost layer's selected models).
+        if (AppSettings.GetRegularModels().Count < 2)
         {
             AppStartup.GetErrorLogger().ShowMessage(LocalizedStrings.LocalizedText0652() + EncodedStringTable.LookupString(-2032524384));
             return;
