@@ -43,7 +43,8 @@ internal sealed partial class AddDrainageHoleCommand
 
     /// <summary>
     /// While the pointer is over a part, draws the hole axis from the hovered point (Source) along
-    /// the surface normal (Destination), one outer diameter long.
+    /// the surface normal (Destination), one outer diameter long (of the settings a click would place
+    /// with: the tool's editor's, the profile's when it holds none).
     /// </summary>
     public static void OnSlotMessage(ItemSlot slot)
     {
@@ -52,7 +53,7 @@ internal sealed partial class AddDrainageHoleCommand
             return;
         }
 
-        float length = Math.Max(SceneState.GetSupportProfile().DrainageHoleSettings.DiameterOutside, 0.1f);
+        float length = Math.Max((SceneState.GetAttachedSettings<FDrainageHoleSettings>() ?? SceneState.GetSupportProfile().DrainageHoleSettings).DiameterOutside, 0.1f);
         AppStartup.GetMainWindow().lza.AddNodeLine(slot.Source, slot.Source + slot.Destination * length, SceneState.GetSettings().NodeLineColor, 2f);
     }
 

@@ -23,7 +23,8 @@ internal sealed partial class AddSingleSupportCommand
     }
 
     /// <summary>
-    /// Draws the tip beam from the hovered point along the normal, one top-beam length long, and the
+    /// Draws the tip beam from the hovered point along the normal, one top-beam length long (of the
+    /// settings a click would place with: the tool's editor's, the profile's when it holds none), and the
     /// column from its end down to the part's floor.
     /// </summary>
     public static void akdy(ItemSlot slot)
@@ -32,7 +33,7 @@ internal sealed partial class AddSingleSupportCommand
         {
             return;
         }
-        Vector33 joint = slot.Source + slot.Destination.Normalized() * Math.Max(SceneState.GetSupportProfile().SupportSingleSetting.TopBeamLength, 0.1f);
+        Vector33 joint = slot.Source + slot.Destination.Normalized() * Math.Max((SceneState.GetAttachedSettings<FCore.objects.FSupportSingleSettings>() ?? SceneState.GetSupportProfile().SupportSingleSetting).TopBeamLength, 0.1f);
         ManualSupportTools.DrawLine(slot.Source, joint);
         ManualSupportTools.DrawLine(joint, new Vector33(joint.X, joint.Y, slot.Item.GetAngle()));
     }

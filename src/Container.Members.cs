@@ -242,6 +242,9 @@ internal sealed partial class Container
     public void aaft(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
     public void aafu(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
     public void aafv(Vector3 point, float size) => AddNodePoint(point, size);
+    // aafv and aafu under the names the tree support tool's live help draws its preview by (as the support array's tree preview draws it).
+    public void AddSupportNodeModel(Vector3 point, float size) => AddNodePoint(point, size);
+    public void AddSupportNodeBranchLineColor(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
     public void aaga(RenderContext model, Vector3 position, string text) => AddLabel(model, position, text);
     public void aagb() => RegisterRendererTypes();
     public void aagc() => RegisterSelectionTypes();

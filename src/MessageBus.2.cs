@@ -41,6 +41,9 @@ sealed class ItemModelCollection
     public List<ItemModel> alvs => models;
     public int alvt() => GetCount();
     public int PointCount() => GetCount();
+    // alvs and alvt under the names the tree support tool's live help reads the picked points by.
+    public List<ItemModel> mscene3dtags => models;
+    public int mscene3dtag_count() => GetCount();
     public void alvv(ItemModel model) => Add(model);
     public void alvw(ItemModel model) => Remove(model);
 

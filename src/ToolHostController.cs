@@ -63,6 +63,8 @@ internal sealed class ToolHostController
     public Container workspace;
     /// <summary>The 3D view under the name the AppHost layer's callers use (its marks and previews).</summary>
     public Container pdd => workspace;
+    /// <summary>The 3D view under the name the tree support tool's live help calls it by on AppHost.TrayWorker3ds().</summary>
+    public Container trayworker3ds_3d_state => workspace;
 
     private MachinePrintPanel machinePrintPanel;
     private ObjectTreePanel objectTreePanel;
