@@ -14,7 +14,7 @@ public class SupportToolSettingsJobTests
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
     /// <summary>Types value into the named field of the editor the command docked, as the user does.</summary>
-    private static void Type(DocumentManager window, string field, float value)
+    internal static void Type(DocumentManager window, string field, float value)
     {
         object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.maf()));
         var inputs = (System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
