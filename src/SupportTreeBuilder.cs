@@ -125,12 +125,13 @@ sealed class SupportTreeBuilder : Bendable, IModelProvider
 
 
     /// <summary>
-    /// This is a layout-only variant that reads the global profile. It returns (base point, shared
-    /// junction, per-tip junctions, tips) and adds no segments.
+    /// This is a layout-only variant that reads the tree settings a placement takes: the open tool
+    /// editor's, the profile's when it holds none. It returns (base point, shared junction, per-tip
+    /// junctions, tips) and adds no segments.
     /// </summary>
     public static Tuple<Vector3, Vector3, List<Vector3>, List<Vector3>> ComputeSupportLayout(List<Vector3> tips, RenderContext st)
     {
-        var s = AppSettings.GetSupportProfile().SupportTreeSetting;
+        var s = (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting;
         var dj = s.DistanceJunction; var db = s.DistanceObject;
         var minZ = tips.OrderBy(a => a.Height).First().Height - st.GetBaseHeight();
         if (minZ < s.DistanceJunction + s.DistanceJunction + s.DiameterBottom)

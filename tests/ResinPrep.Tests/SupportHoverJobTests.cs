@@ -53,6 +53,32 @@ public class SupportHoverJobTests
     });
 
     [Fact]
+    public void TreeButtonsLiveHelpTakesTheTipDistanceTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
+        bool live = AppSettings.GetSettings().LiveSupportHelp;
+        AppSettings.GetSettings().LiveSupportHelp = true;
+        try
+        {
+            ToolbarClickJobTests4.ClickToolbar<TreeSupportTool>();
+            var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+            Field<System.Collections.Generic.Dictionary<string, IFloatItem>>(editor, "floatInputs")["DistanceObject"].Ratio(3f);
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(3f, 5f, 20f), Down, null, 0, default(Ray)));
+            view.ClearOverlays();
+            EventBus.Instance().Publish(new StlPlacement(cube, new Vector3(7f, 5f, 20f), new Vector3(7f, 5f, 20f), 0, null));
+
+            // The pointer's junction, the start of the line to the pointer, lies the typed distance below it.
+            Assert.Equal(new Vector3(7f, 5f, 17f), Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions")[4]);
+        }
+        finally
+        {
+            view.ClearOverlays();
+            AppHost.GetToolHost().CloseActiveContext();
+            AppSettings.GetSettings().LiveSupportHelp = live;
+        }
+    });
+
+    [Fact]
     public void SingleSupportsHoverDrawsTheTipBeamWithTheLengthTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
