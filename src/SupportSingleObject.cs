@@ -116,12 +116,12 @@ sealed class SupportSingleObject : Bendable, IModelProvider
     }
 
     /// <summary>
-    /// Preview points built from the global settings. Unlike BuildSupport, the joint is not raised
-    /// and the tip is not sunk.
+    /// Preview points built from the settings a placement takes: the open tool editor's, the global
+    /// settings when it holds none. Unlike BuildSupport, the joint is not raised and the tip is not sunk.
     /// </summary>
     public static List<Vector3> CreateSupportPoints(RenderContext supportStl, Vector3 supportPoint, Vector3 normal)
     {
-        FSupportSingleSettings supSet = AppSettings.GetSupportProfile().SupportSingleSetting;
+        FSupportSingleSettings supSet = (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FSupportSingleSettings>() ?? AppSettings.GetSupportProfile().SupportSingleSetting;
 
         Vector3 direction = GetBeamDirection(normal, supSet);
         Vector3 beamEndPoint = supportPoint + direction * supSet.TopBeamLength;

@@ -56,10 +56,10 @@ sealed partial class SupportTool2 : CommandBase
             // drawn after the loop.
             for (int i = 0; i < points.Count - 1; i++)
             {
-                AppHost.GetActiveRenderer().ThreeDBatch.DrawPoint(points[i], size);
-                AppHost.GetActiveRenderer().ThreeDBatch.DrawLine(points[i], points[i + 1], AppSettings.GetSettings().NodeLineColor, 2.0f);
+                AppHost.GetActiveRenderer().pdd.aafv(points[i], size);
+                AppHost.GetActiveRenderer().pdd.DrawLine(points[i], points[i + 1], AppSettings.GetSettings().NodeLineColor, 2.0f);
             }
-            AppHost.GetActiveRenderer().ThreeDBatch.DrawPoint(points.Last(), size);
+            AppHost.GetActiveRenderer().pdd.aafv(points.Last(), size);
         }
     }
 

@@ -79,6 +79,34 @@ public class SupportHoverJobTests
     });
 
     [Fact]
+    public void SingleSupportButtonsLiveHelpDrawsTheTipBeamWithTheLengthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
+        bool live = AppSettings.GetSettings().LiveSupportHelp;
+        AppSettings.GetSettings().LiveSupportHelp = true;
+        try
+        {
+            ToolbarClickJobTests4.ClickToolbar<SupportTool2>();
+            var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
+            Field<System.Collections.Generic.Dictionary<string, IFloatItem>>(editor, "floatInputs")["TopBeamLength"].Ratio(4f);
+            view.ClearOverlays();
+            Vector3 pointer = new Vector3(5f, 5f, 20f);
+            EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
+
+            // The tip beam from the pointer, then the column down from its end.
+            Vector3[] ends = Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions");
+            Assert.Equal(pointer, ends[0]);
+            Assert.Equal(4f, (ends[1] - ends[0]).Length(), 3);
+        }
+        finally
+        {
+            view.ClearOverlays();
+            AppHost.GetToolHost().CloseActiveContext();
+            AppSettings.GetSettings().LiveSupportHelp = live;
+        }
+    });
+
+    [Fact]
     public void SingleSupportsHoverDrawsTheTipBeamWithTheLengthTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
