@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The manual support tools' hover previews, each tool started from its command as the program joins it: with the
-/// pointer over a part the preview is drawn where the pointer is, with the settings a click would place with.
+/// pointer over a part the preview is drawn where the pointer is, with the settings a click would place with (the
+/// ones typed into the tool's editor).
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class SupportHoverJobTests
@@ -15,6 +16,64 @@ public class SupportHoverJobTests
     private static T Field<T>(object owner, string name) =>
         (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 
+    /// <summary>
+    /// With live support help on, clicks the toolbar button of tool T (the CommandBase layer), types value into the
+    /// named field of the editor it opens (none for no field), picks the given points on the underside of a 10 mm cube
+    /// 20 above the plate and moves the pointer there (the view clears its previews and sends where it is); gives the
+    /// ends of the lines the view's preview then holds, and the number of its points.
+    /// </summary>
+    private static (Vector3[] Ends, int Points) Hover<T>(Container view, string field, float value, Vector3 pointer, params Vector3[] picks) where T : CommandBase
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
+        bool live = AppSettings.GetSettings().LiveSupportHelp;
+        AppSettings.GetSettings().LiveSupportHelp = true;
+        try
+        {
+            ToolbarClickJobTests4.ClickToolbar<T>();
+            if (field != null)
+                Field<System.Collections.Generic.Dictionary<string, IFloatItem>>(Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool()), "floatInputs")[field].Ratio(value);
+            foreach (Vector3 p in picks)
+                EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, p, Down, null, 0, default(Ray)));
+            view.ClearOverlays();
+            EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
+            return (Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions").ToArray(), Field<ModelBuffer>(view, "pointsToVisualize").Count);
+        }
+        finally
+        {
+            view.ClearOverlays();
+            AppHost.GetToolHost().CloseActiveContext();
+            AppSettings.GetSettings().LiveSupportHelp = live;
+        }
+    }
+
+    [Fact]
+    public void TreeButtonsLiveHelpDrawsTheTreeThePointerWouldJoinWhereThePointerIs() => SceneJobTests.InShownWindow(view =>
+    {
+        Vector3 pointer = new Vector3(7f, 5f, 20f);
+        var preview = Hover<TreeSupportTool>(view, null, 0f, pointer, new Vector3(3f, 5f, 20f));
+
+        // Foot to hub, then for the pointer and the pick: hub to its junction, junction to it.
+        Assert.Equal(pointer, preview.Ends[5]);
+        Assert.Equal(new Vector3(3f, 5f, 20f), preview.Ends[9]);
+        Assert.Equal(4, preview.Points);
+    });
+
+    [Fact]
+    public void TreeButtonsLiveHelpTakesTheTipDistanceTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+        // The pointer's junction, where its line to the pointer starts, lies the typed distance below it.
+        Assert.Equal(new Vector3(7f, 5f, 17f), Hover<TreeSupportTool>(view, "DistanceObject", 3f, new Vector3(7f, 5f, 20f), new Vector3(3f, 5f, 20f)).Ends[4]));
+
+    [Fact]
+    public void SingleSupportButtonsLiveHelpDrawsTheTipBeamWithTheLengthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
+    {
+        Vector3 pointer = new Vector3(5f, 5f, 20f);
+        Vector3[] ends = Hover<SupportTool2>(view, "TopBeamLength", 4f, pointer).Ends;
+
+        // The tip beam from the pointer, then the column down from its end.
+        Assert.Equal(pointer, ends[0]);
+        Assert.Equal(4f, (ends[1] - ends[0]).Length(), 3);
+    });
+
     /// <summary>The ends of the first line the scene layer's view draws over the part (its node lines), read before the tool is closed (Escape).</summary>
     private static Vector3[] FirstNodeLine(DocumentManager window)
     {
@@ -22,89 +81,6 @@ public class SupportHoverJobTests
         window.maj();
         return line;
     }
-
-    [Fact]
-    public void TreeButtonsLiveHelpDrawsTheTreeThePointerWouldJoinWhereThePointerIs() => SceneJobTests.InShownWindow(view =>
-    {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
-        bool live = AppSettings.GetSettings().LiveSupportHelp;
-        AppSettings.GetSettings().LiveSupportHelp = true;
-        try
-        {
-            ToolbarClickJobTests4.ClickToolbar<TreeSupportTool>();
-            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(3f, 5f, 20f), Down, null, 0, default(Ray)));
-            // The pointer moves over the part's underside: the view clears its previews and sends where it is.
-            view.ClearOverlays();
-            Vector3 pointer = new Vector3(7f, 5f, 20f);
-            EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
-
-            // Foot to hub, and for the pointer and the pick: hub to its junction, junction to it; the pointer is the end of the second.
-            Vector3[] ends = Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions").Take(10).ToArray();
-            Assert.Equal(pointer, ends[5]);
-            Assert.Equal(new Vector3(3f, 5f, 20f), ends[9]);
-            Assert.Equal(4, Field<ModelBuffer>(view, "pointsToVisualize").Count);
-        }
-        finally
-        {
-            view.ClearOverlays();
-            AppHost.GetToolHost().CloseActiveContext();
-            AppSettings.GetSettings().LiveSupportHelp = live;
-        }
-    });
-
-    [Fact]
-    public void TreeButtonsLiveHelpTakesTheTipDistanceTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
-    {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
-        bool live = AppSettings.GetSettings().LiveSupportHelp;
-        AppSettings.GetSettings().LiveSupportHelp = true;
-        try
-        {
-            ToolbarClickJobTests4.ClickToolbar<TreeSupportTool>();
-            var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
-            Field<System.Collections.Generic.Dictionary<string, IFloatItem>>(editor, "floatInputs")["DistanceObject"].Ratio(3f);
-            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(3f, 5f, 20f), Down, null, 0, default(Ray)));
-            view.ClearOverlays();
-            EventBus.Instance().Publish(new StlPlacement(cube, new Vector3(7f, 5f, 20f), new Vector3(7f, 5f, 20f), 0, null));
-
-            // The pointer's junction, the start of the line to the pointer, lies the typed distance below it.
-            Assert.Equal(new Vector3(7f, 5f, 17f), Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions")[4]);
-        }
-        finally
-        {
-            view.ClearOverlays();
-            AppHost.GetToolHost().CloseActiveContext();
-            AppSettings.GetSettings().LiveSupportHelp = live;
-        }
-    });
-
-    [Fact]
-    public void SingleSupportButtonsLiveHelpDrawsTheTipBeamWithTheLengthTypedInItsEditor() => SceneJobTests.InShownWindow(view =>
-    {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
-        bool live = AppSettings.GetSettings().LiveSupportHelp;
-        AppSettings.GetSettings().LiveSupportHelp = true;
-        try
-        {
-            ToolbarClickJobTests4.ClickToolbar<SupportTool2>();
-            var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
-            Field<System.Collections.Generic.Dictionary<string, IFloatItem>>(editor, "floatInputs")["TopBeamLength"].Ratio(4f);
-            view.ClearOverlays();
-            Vector3 pointer = new Vector3(5f, 5f, 20f);
-            EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
-
-            // The tip beam from the pointer, then the column down from its end.
-            Vector3[] ends = Field<Vector3[]>(Field<OutlineBatch>(view, "linesToVisualize"), "positions");
-            Assert.Equal(pointer, ends[0]);
-            Assert.Equal(4f, (ends[1] - ends[0]).Length(), 3);
-        }
-        finally
-        {
-            view.ClearOverlays();
-            AppHost.GetToolHost().CloseActiveContext();
-            AppSettings.GetSettings().LiveSupportHelp = live;
-        }
-    });
 
     [Fact]
     public void SingleSupportsHoverDrawsTheTipBeamWithTheLengthTypedInItsEditor() => WindowJobTests.WithShownWindow((window, form) =>
