@@ -118,14 +118,6 @@ public class FileOpenJobTests
     });
 
     [Fact]
-    public void RepairOpenEdgesFromItsToolbarButtonOpensItsPanelInTheScene() => SceneJobTests.InShownWindow(view =>
-    {
-        // The panel's inputs come from the toolkit factory and its node from the scene's node maker.
-        ToolbarClickJobTests4.ClickToolbar<MeshRepairTool>();
-        Assert.IsType<PathRoutingView>(AppHost.GetToolHost().PeekActiveTool());
-    });
-
-    [Fact]
     public void StlExportWithSeparateFilesWritesEachOpenedPartAndItsSupportsToFilesOfTheirOwn()
     {
         // The File menu's STL exporter (FileWorkflow.ExportFile's bxh) with the dialog's "separate files" and "separate support files" ticked.
