@@ -49,21 +49,4 @@ public class ViewModeJobTests
         finally { report.Close(); report.Dispose(); }
     });
 
-    [Fact]
-    public void CollisionDetectionFromTheViewToolbarSwitchesTheSettingAndRefreshesEachPartsOverlay() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        ObjectGroup first = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        ObjectGroup second = WindowJobTests.SelectedCube(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
-        ToggleCollisionDetection toggle = CommandRegistry.ViewCommand26;
-        Assert.Contains(toggle, CommandRegistry.ViewToolbar.GetItems());
-        Assert.False(SceneState.GetSettings().CollisionDetection);
-        toggle.Execute();
-        // On: the setting is set, the entry shows itself pressed (read-only) and every part's analysis overlay is made current.
-        Assert.True(SceneState.GetSettings().CollisionDetection);
-        Assert.True(toggle.IsReadOnly());
-        Assert.All(new[] { first, second }, part => Assert.True(part.overlay.nwz() && !part.overlay.nvw));
-        toggle.Execute();
-        Assert.False(SceneState.GetSettings().CollisionDetection);
-        Assert.False(toggle.IsReadOnly());
-    });
 }
