@@ -48,5 +48,4 @@ public class ViewModeJobTests
         try { Assert.Equal(AppStartup.GetAppController().GetInfoText().Replace("\r\n", "\n").Replace("\n", System.Environment.NewLine), report.GetText()); }
         finally { report.Close(); report.Dispose(); }
     });
-
 }
