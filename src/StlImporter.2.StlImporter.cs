@@ -511,7 +511,7 @@ class ModelStlImporter : ModelImporter
                 if (parentmf != null)
                 {
 
-                    ChildItem parentCData = new ChildItem(mf, new FAttachedObjectSettings(), mf.aseg);
+                    ChildItem parentCData = new ChildItem(parentmf, new FAttachedObjectSettings(), mf.aseg);
                     parentCData.qwm().Add(meshData);
 
                     // Queues the attachment command and returns, so the default unattached path
