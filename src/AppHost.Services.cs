@@ -44,7 +44,7 @@ internal static partial class AppHost
     public static dynamic GetDrawSink() => DrawSinkService();
     public static dynamic GetFeedbackFactory => GetService(nameof(GetFeedbackFactory));
     public static dynamic GetFormatRegistry() => GetService(nameof(GetFormatRegistry));
-    public static dynamic GetGl() => GlService();
+    public static GlApi GetGl() => GlService();
     public static IDrawCommandSink GetGraphics() => DrawSinkService();
     public static dynamic GetGraphicsState() => GlService();
     public static dynamic GetIconProvider() => GetService(nameof(GetIconProvider));

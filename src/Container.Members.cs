@@ -171,6 +171,8 @@ internal sealed partial class Container
 
     public PlaneDrawer QuadRenderer => SelectionBox;
 
+    public PlaneDrawer quadRenderer => SelectionBox;
+
     public PlaneDrawer UnitQuad => SelectionBox;
 
     private MeshBufferRenderer pointRenderer;
@@ -245,6 +247,10 @@ internal sealed partial class Container
     // aafv and aafu under the names the tree support tool's live help draws its preview by (as the support array's tree preview draws it).
     public void AddSupportNodeModel(Vector3 point, float size) => AddNodePoint(point, size);
     public void AddSupportNodeBranchLineColor(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
+    // aafv and aafu under the names the single support tool's live help (BasicSupport.DrawSupportPath) draws by; DrawHelperTip under the name the picked points draw by.
+    public void AddDebugPoint(Vector3 point, float size) => AddNodePoint(point, size);
+    public void AddDebugLine(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
+    public void ReCreateModelAndDraw(Vector3 position, uint id, float size, bool highlighted) => DrawHelperTip(position, id, size, highlighted);
     public void aaga(RenderContext model, Vector3 position, string text) => AddLabel(model, position, text);
     public void aagb() => RegisterRendererTypes();
     public void aagc() => RegisterSelectionTypes();

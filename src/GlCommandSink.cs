@@ -52,6 +52,9 @@ internal sealed class GlCommandSink : IDrawCommandSink
     /// <summary>glUseProgram.</summary>
     public void SetLineWidth(int width) => gl.UseProgram(width);
 
+    /// <summary>glUseProgram under the name the shader programs bind by (ShaderProgram.BindProgram, Graphics2).</summary>
+    public void UseProgram(int program) => gl.UseProgram(program);
+
     /// <summary>glLinkProgram.</summary>
     public void SetLineCap(int cap) => gl.LinkProgram(cap);
 

@@ -94,6 +94,10 @@ public partial class MainForm : Form, IItemCollection
     internal Container Workspace => AppHost.GetToolHost().workspace;
     /// <summary>The view the open-edge repair panel draws its preview on (AppHost.GetInstance().Viewport).</summary>
     internal Container Viewport => Workspace;
+    /// <summary>The view the picked points, live support help and on-view panels draw on (AppHost.GetMainForm().Renderer / .Viewer, AppHost.GetInstance().renderer).</summary>
+    internal Container Renderer => Workspace;
+    internal Container Viewer => Workspace;
+    internal Container renderer => Workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,

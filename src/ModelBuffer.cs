@@ -48,8 +48,8 @@ public sealed class ModelBuffer
     }
 
     /// <summary>
-    /// Draws every point, moved by the transform, as a dot of the given size. The colour is the
-    /// one the batch draws points with.
+    /// Draws every point, moved by the transform, as a dot of the given colour and size (with the
+    /// view's shared point renderer).
     /// </summary>
     public void Draw(Matrix4 transform, Vector4 color, float size)
     {
@@ -57,6 +57,6 @@ public sealed class ModelBuffer
         lock (sync)
             snapshot = points.ToArray();
         foreach (Vector3 point in snapshot)
-            AppHost.GetActiveRenderer().ThreeDBatch.DrawPoint(Vector3.Rotate(point, transform), size);
+            MeshBufferRenderer.ApplyBuffer(Vector3.Rotate(point, transform), color, size);
     }
 }

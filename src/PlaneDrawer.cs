@@ -185,6 +185,11 @@ internal sealed class PlaneDrawer : MeshBase
 
     public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 
+    /// <summary>The on-view panels' quads (LayoutElement.DrawRect), textured or coloured.</summary>
+    public void DrawQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
+
+    public void DrawQuad(float scaleX, float scaleY, float x, float y, float z, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color) => DrawAtWithColor(scaleX, scaleY, x, y, z, color);
+
     /// <summary>The view's quad (AppHost.ajpy().pdd.aabx) drawn under a transform or at a place, as its callers name it.</summary>
     public void acyu(Matrix4 transform) => DrawWithTransform(transform);
 
