@@ -80,4 +80,13 @@ public class PreviewDrawJobTests
         Assert.Equal(4, drawn.Count(c => (DrawMode)c[1] == DrawMode.Points && (int)c[3] == 1));
         Assert.Contains(drawn, c => (DrawMode)c[1] == DrawMode.Lines && (int)c[3] == 10);
     });
+
+    [Fact]
+    public void BasicSupportButtonsLiveHelpIsDrawnInAFrameOfTheView() => SceneJobTests.InShownWindow(view =>
+    {
+        var drawn = DrawnPreview<BasicSupport>(view, new Vector3(5f, 5f, 20f));
+        // The column's path (BasicSupport.DrawSupportPath): the pointer, the tip's end, the foot on the plate as dots, and its two lines.
+        Assert.Equal(3, drawn.Count(c => (DrawMode)c[1] == DrawMode.Points && (int)c[3] == 1));
+        Assert.Contains(drawn, c => (DrawMode)c[1] == DrawMode.Lines && (int)c[3] == 4);
+    });
 }
