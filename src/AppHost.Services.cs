@@ -41,7 +41,7 @@ internal static partial class AppHost
     public static dynamic GetDialogHost() => GetService(nameof(GetDialogHost));
     public static dynamic GetDialogs() => LoggerService();
     public static IDrawCommandSink GetDrawCommandSink() => DrawSinkService();
-    public static dynamic GetDrawSink() => DrawSinkService();
+    public static IDrawCommandSink GetDrawSink() => DrawSinkService();
     public static dynamic GetFeedbackFactory => GetService(nameof(GetFeedbackFactory));
     public static dynamic GetFormatRegistry() => GetService(nameof(GetFormatRegistry));
     public static GlApi GetGl() => GlService();

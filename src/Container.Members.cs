@@ -19,6 +19,9 @@ internal sealed partial class Container
 
     public uint HoveredPickId => HoveredId;
 
+    /// <summary>The view under the name a mesh reads the hovered pick id by (Mesh.IsVisibleInView: AppHost.GetViewport().PickResult.HoveredId).</summary>
+    public Container PickResult => this;
+
     public RenderBuffer GetPicker() => GetSelection();
 
     /// <summary>The width of the 3D view; a handle compares it with the width at press to follow a resize.</summary>
@@ -251,6 +254,13 @@ internal sealed partial class Container
     public void AddDebugPoint(Vector3 point, float size) => AddNodePoint(point, size);
     public void AddDebugLine(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
     public void ReCreateModelAndDraw(Vector3 position, uint id, float size, bool highlighted) => DrawHelperTip(position, id, size, highlighted);
+    // The names the pick-buffer refresh (RenderBuffer.Render) draws the view's ids by: the marked support triangles, the picked
+    // points, the markers; ResetBuffers returns the GL state to the view's own before the pass, as the frame does before it draws them.
+    public MeshBuilder Supports => HighlightBatch;
+    public ItemModelCollection SupportPoints => ReferenceGrid;
+    public List<MarkerItem> Markers => markers;
+    public void DrawMarker(Vector3 position, uint id, float size, bool highlighted) => DrawHelperTip(position, id, size, highlighted);
+    public void ResetBuffers() => ApplyDepthTest();
     public void aaga(RenderContext model, Vector3 position, string text) => AddLabel(model, position, text);
     public void aagb() => RegisterRendererTypes();
     public void aagc() => RegisterSelectionTypes();

@@ -191,6 +191,9 @@ internal sealed class MeshBuilder : MeshBase
     }
     // The names the view's callers use on its marks (AppHost.ajpy().pdd.aabv).
     public int amqv() => GetTriangleCount();
+    // GetTriangleCount and Draw under the names the pick-buffer refresh uses on the view's Supports.
+    public int Count() => GetTriangleCount();
+    public void Render(Matrix4 transform, Vector4 color) => Draw(transform, color);
     public List<Triangle> amqw() => GetTriangles();
     public void amqy(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);
     public void SetTriangles(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);

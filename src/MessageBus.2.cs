@@ -41,6 +41,9 @@ sealed class ItemModelCollection
     public List<ItemModel> alvs => models;
     public int alvt() => GetCount();
     public int PointCount() => GetCount();
+    // GetCount and DrawAll under the names the pick-buffer refresh and the internal tree support use on the view's SupportPoints (DrawAll draws by id, not by colour).
+    public int Count() => GetCount();
+    internal void Render(Matrix4 matrix, Vector4 color, int border) => DrawAll(matrix, SKColors.Gray, border);
     // alvs and alvt under the names the tree support tool's live help reads the picked points by.
     public List<ItemModel> mscene3dtags => models;
     public int mscene3dtag_count() => GetCount();

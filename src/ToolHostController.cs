@@ -65,6 +65,8 @@ internal sealed class ToolHostController
     public Container pdd => workspace;
     /// <summary>The 3D view under the name the tree support tool's live help calls it by on AppHost.TrayWorker3ds().</summary>
     public Container trayworker3ds_3d_state => workspace;
+    /// <summary>The 3D view under the name the pick-buffer refresh (RenderBuffer.Render) and the internal tree support's live help call it by on AppHost.GetController().</summary>
+    public Container Scene => workspace;
 
     private MachinePrintPanel machinePrintPanel;
     private ObjectTreePanel objectTreePanel;

@@ -53,13 +53,8 @@ public class PreviewDrawJobTests
                 EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, p, Down, null, 0, default(Ray)));
             view.ClearOverlays();
             EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
-            // The pick buffer's refresh at the frame's end is left out (its flag cleared): it asks the view for names it lacks (Scene ...).
-            RenderBuffer pickBuffer = view.GetSelection();
-            typeof(RenderBuffer).GetField("_framebufferReady", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pickBuffer, false);
             AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
-            // The frame: what the view's GL surface runs when it paints (GlView's paint handlers, Container.OnRender among them).
-            object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-            ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
+            DrawFrame(view);
             return noted.Calls.Where(c => (string)c[0] == "DrawArrays").ToList();
         }
         finally
@@ -70,6 +65,13 @@ public class PreviewDrawJobTests
             AppHost.GetToolHost().CloseActiveContext();
             AppSettings.GetSettings().LiveSupportHelp = live;
         }
+    }
+
+    /// <summary>A frame of the view: what the view's GL surface runs when it paints (GlView's paint handlers, Container.OnRender among them).</summary>
+    internal static void DrawFrame(Container view)
+    {
+        object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+        ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
     }
 
     [Fact]
