@@ -14,7 +14,7 @@ public class PreviewDrawJobTests
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
     /// <summary>The GL device the frame draws on: each call goes on to the window's GL recorder and is noted (name, arguments).</summary>
-    private sealed class NotedGl : System.Runtime.Remoting.Proxies.RealProxy
+    internal sealed class NotedGl : System.Runtime.Remoting.Proxies.RealProxy
     {
         private readonly GlApi gl;
         public readonly List<object[]> Calls = new List<object[]>();
@@ -54,7 +54,9 @@ public class PreviewDrawJobTests
             view.ClearOverlays();
             EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
             AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
-            DrawFrame(view);
+            // The frame: what the view's GL surface runs when it paints (GlView's paint handlers, Container.OnRender among them).
+            object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
             return noted.Calls.Where(c => (string)c[0] == "DrawArrays").ToList();
         }
         finally
@@ -65,13 +67,6 @@ public class PreviewDrawJobTests
             AppHost.GetToolHost().CloseActiveContext();
             AppSettings.GetSettings().LiveSupportHelp = live;
         }
-    }
-
-    /// <summary>A frame of the view: what the view's GL surface runs when it paints (GlView's paint handlers, Container.OnRender among them).</summary>
-    internal static void DrawFrame(Container view)
-    {
-        object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-        ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
     }
 
     [Fact]
