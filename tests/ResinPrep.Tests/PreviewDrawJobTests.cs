@@ -14,7 +14,7 @@ public class PreviewDrawJobTests
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
     /// <summary>The GL device the frame draws on: each call goes on to the window's GL recorder and is noted (name, arguments).</summary>
-    private sealed class NotedGl : System.Runtime.Remoting.Proxies.RealProxy
+    internal sealed class NotedGl : System.Runtime.Remoting.Proxies.RealProxy
     {
         private readonly GlApi gl;
         public readonly List<object[]> Calls = new List<object[]>();
@@ -53,9 +53,6 @@ public class PreviewDrawJobTests
                 EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, p, Down, null, 0, default(Ray)));
             view.ClearOverlays();
             EventBus.Instance().Publish(new StlPlacement(cube, pointer, pointer, 0, null));
-            // The pick buffer's refresh at the frame's end is left out (its flag cleared): it asks the view for names it lacks (Scene ...).
-            RenderBuffer pickBuffer = view.GetSelection();
-            typeof(RenderBuffer).GetField("_framebufferReady", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pickBuffer, false);
             AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
             // The frame: what the view's GL surface runs when it paints (GlView's paint handlers, Container.OnRender among them).
             object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
