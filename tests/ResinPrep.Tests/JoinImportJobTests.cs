@@ -82,9 +82,18 @@ public class JoinImportJobTests
             ChildItem attached = Assert.Single(cube.GetChildren().OfType<ChildItem>());
             BoundingBox post = Assert.Single(attached.GetChildren()).ComputeBounds(null);
             Assert.Equal(new[] { 2f, 2f, 0f, 3f, 3f, 2.5f }, new[] { post.Min.X, post.Min.Y, post.Min.Z, post.Max.X, post.Max.Y, post.Max.Z }.Select(v => (float)Math.Round(v, 3)));
+            // Owned by the part: scaled on its own (the gizmo scales while the change is collected, one workflow update makes the
+            // undo step), the support, now (8,8,0)-(12,12,10), widens the part's bounds past its side at 10.
+            AppSettings.IsSliceEnabled = true;
+            attached.Transform(4f, 4f, 4f, Vector3.Zero2);
+            AppSettings.IsSliceEnabled = false;
+            AppSettings.RunWorkflowUpdate(false);
+            BoundingBox box = cube.GetSecondaryBox();
+            Assert.Equal(new[] { 0f, 0f, 0f, 12f, 12f, 15f }, new[] { box.Min.X, box.Min.Y, box.Min.Z, box.Max.X, box.Max.Y, box.Max.Z }.Select(v => (float)Math.Round(v, 3)));
         }
         finally
         {
+            AppSettings.IsSliceEnabled = false;
             CommandRegistry.adkj.afjg = false;
             AppSettings.vln().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
