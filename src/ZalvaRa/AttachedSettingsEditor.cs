@@ -59,6 +59,9 @@ namespace ZalvaRa
             reloadOption = AppHost.ajpg.CreateImageButton(null);
             SetPendingSettings(settings);
             LoadSettings();
+            EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, ampb());
+            EventBus.rst().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, ampb());
+            EventBus.rst().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, ampb());
             __n78dd573e308160cefd5fb3a9();
         }
 
