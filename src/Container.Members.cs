@@ -178,6 +178,9 @@ internal sealed partial class Container
 
     public PlaneDrawer UnitQuad => SelectionBox;
 
+    /// <summary>The shared one-point renderer (FacePlaneBatch) that PointRenderer.RenderStatic places and draws.</summary>
+    public PointRenderer Points => FacePlaneBatch;
+
     private MeshBufferRenderer pointRenderer;
 
     /// <summary>The shared one-point renderer that MeshBufferRenderer.ApplyBuffer places and draws.</summary>

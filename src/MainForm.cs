@@ -98,6 +98,8 @@ public partial class MainForm : Form, IItemCollection
     internal Container Renderer => Workspace;
     internal Container Viewer => Workspace;
     internal Container renderer => Workspace;
+    /// <summary>The view whose shared point renderer PointRenderer.RenderStatic draws with (AppHost.GetInstance().Renderers.Points).</summary>
+    internal Container Renderers => Workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,
