@@ -106,6 +106,11 @@ internal sealed partial class Container
 
     public bool IsNavigating() => activeMouseRotating || activeMousePanning || spaceMouseActive;
 
+    /// <summary>The camera the models ask whether the view is rotated, panned or zoomed (AppHost.GetViewport().Camera.IsMoving()).</summary>
+    public Container Camera => this;
+
+    public bool IsMoving() => IsNavigating();
+
     /// <summary>In HMI mode the overlay panels of the 3D view are hidden.</summary>
     public void SetHmiMode(bool hmi) => SetPanelsVisible(!hmi);
 
@@ -180,6 +185,9 @@ internal sealed partial class Container
 
     /// <summary>The shared one-point renderer (FacePlaneBatch) that PointRenderer.RenderStatic places and draws.</summary>
     public PointRenderer Points => FacePlaneBatch;
+
+    /// <summary>The shared line along unit X (SectorBatch) that WireMesh.DrawLine stretches from point to point.</summary>
+    public WireMesh LineMesh => SectorBatch;
 
     private MeshBufferRenderer pointRenderer;
 

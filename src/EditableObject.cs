@@ -571,8 +571,10 @@ public partial class EditableObject : IModelProvider, IItemProvider
     {
     }
 
+    // The pick pass's step (RenderContext.UpdateRenderState, from AppSettings.RefreshModelBounds): the item's pick draw.
     public virtual void UpdateRenderState()
     {
+        ReleaseResources();
     }
 
     public virtual void DisposeResources()

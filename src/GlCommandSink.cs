@@ -72,6 +72,11 @@ internal sealed class GlCommandSink : IDrawCommandSink
     public void UploadBuffer<T2>(BufferTarget target, nint offset, T2[] data, BufferUsage usage) where T2 : struct
         => gl.BufferData(target, offset, data, usage);
 
+    /// <summary>glBufferData and glBindVertexArray under the names WireMesh and the other mesh drawers call the sink by (AppHost.DrawSink()).</summary>
+    public void BufferData<T2>(BufferTarget target, nint size, T2[] data, BufferUsage usage) where T2 : struct => UploadBuffer(target, size, data, usage);
+
+    public void BindVertexArray(int array) => gl.BindVertexArray(array);
+
     /// <summary>glCheckFramebufferStatus.</summary>
     public BufferHandle CreateHandle(FramebufferTarget target) => gl.CheckFramebufferStatus(target);
 

@@ -100,6 +100,8 @@ public partial class MainForm : Form, IItemCollection
     internal Container renderer => Workspace;
     /// <summary>The view whose shared point renderer PointRenderer.RenderStatic draws with (AppHost.GetInstance().Renderers.Points).</summary>
     internal Container Renderers => Workspace;
+    /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
+    internal Container Meshes => Workspace;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,

@@ -6,8 +6,8 @@ public partial class Mesh
     /// <summary>Forgets the GL handles so the mesh builds its own buffers on the next draw.</summary>
     public void DetachParent() => ResetRenderState();
 
-    /// <summary>Draws the mesh with no slice and no target texture.</summary>
-    public void UpdateRenderState() => Render(null, null);
+    /// <summary>The model's pick-pass draw (RenderContext.UpdateRenderState, from RenderBuffer.Render): the faces by id.</summary>
+    public void UpdateRenderState() => RenderPicks();
 
     /// <summary>Applies a matrix to the mesh's transform.</summary>
     public void ApplyTransform(Matrix4 matrix) => ApplyMatrix(matrix);
