@@ -146,6 +146,13 @@ internal static partial class AppSettings
     // another runs (the next of several files opened) leaves the running one alone, FileWorkflow queues it behind.
     public static void ResetTaskState() => GetActiveView();
 
+    /// <summary>
+    /// The settings of type T in the open support tool's editor (AttachedSettingsEditor), or null when none is open or it holds
+    /// another type: this layer's SceneState.GetAttachedSettings, which the tools' placements and previews fall back from to the profile.
+    /// </summary>
+    public static T GetAttachedSettings<T>() where T : FCore.objects.FAttachedObjectSettings
+        => (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<T>();
+
     // ---- Nesting area (offset and spacing of the arrangement preview) ----
 
     public static Rect vkj() => GetCameraState();

@@ -56,7 +56,7 @@ internal sealed partial class BasicSupport : CommandBase
         {
             return;
         }
-        SupportBasicObject support = new SupportBasicObject(e.Model, e.PrimarySettings, true, (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FCore.objects.FSupportBasicSettings>() ?? AppSettings.GetSupportProfile().SupportBasicSettings);
+        SupportBasicObject support = new SupportBasicObject(e.Model, e.PrimarySettings, true, AppSettings.GetAttachedSettings<FCore.objects.FSupportBasicSettings>() ?? AppSettings.GetSupportProfile().SupportBasicSettings);
         AppSettings.vft.isr(new ModelCommand(e.Model, support), false);
     }
 

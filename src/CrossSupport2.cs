@@ -46,7 +46,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 			return;
 		}
 		RenderContext model = picks[0].Owner;
-		FSupportCrossSettings settings = (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FSupportCrossSettings>() ?? (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
+		FSupportCrossSettings settings = AppSettings.GetAttachedSettings<FSupportCrossSettings>() ?? (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
 		SupportCrossBuilder cross = new SupportCrossBuilder(model, picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList(), true, settings);
 		AppSettings.vft.isr(new ModelCommand(model, cross), false);
 	}

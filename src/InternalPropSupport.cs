@@ -56,7 +56,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
 		if (picks.Count < 2) return;
 		RenderContext model = picks[0].Owner;
-		InternalSupport prop = new InternalSupport(model, (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FCore.objects.FSupportInternalPropSettings>() ?? AppSettings.GetSupportProfile().SupportInternalPropSettings);
+		InternalSupport prop = new InternalSupport(model, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalPropSettings>() ?? AppSettings.GetSupportProfile().SupportInternalPropSettings);
 		prop.AddSupportBeam(picks[0].StartKind, picks[1].StartKind);
 		AppSettings.vft.isr(new ModelCommand(model, prop), false);
 	}

@@ -63,7 +63,7 @@ internal sealed partial class InternalTreeSupport : CommandBase3
         RenderContext model = picks[0].Owner;
         ItemModel basePoint = picks.OrderBy(p => p.StartKind.Z).First();
         List<ItemModel> tips = picks.Where(p => !ReferenceEquals(p, basePoint)).ToList();
-        SupportInternalTree tree = new SupportInternalTree(model, (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FCore.objects.FSupportInternalTreeSettings>() ?? AppSettings.GetSupportProfile().SupportInternalTreeSetting);
+        SupportInternalTree tree = new SupportInternalTree(model, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalTreeSettings>() ?? AppSettings.GetSupportProfile().SupportInternalTreeSetting);
         tree.BuildTipBeams(basePoint.StartKind, basePoint.EndKind, tips.Select(p => p.StartKind).ToList(), tips.Select(p => p.EndKind).ToList());
         AppSettings.vft.isr(new ModelCommand(model, tree), false);
     }

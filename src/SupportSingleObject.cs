@@ -121,7 +121,7 @@ sealed class SupportSingleObject : Bendable, IModelProvider
     /// </summary>
     public static List<Vector3> CreateSupportPoints(RenderContext supportStl, Vector3 supportPoint, Vector3 normal)
     {
-        FSupportSingleSettings supSet = (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FSupportSingleSettings>() ?? AppSettings.GetSupportProfile().SupportSingleSetting;
+        FSupportSingleSettings supSet = AppSettings.GetAttachedSettings<FSupportSingleSettings>() ?? AppSettings.GetSupportProfile().SupportSingleSetting;
 
         Vector3 direction = GetBeamDirection(normal, supSet);
         Vector3 beamEndPoint = supportPoint + direction * supSet.TopBeamLength;

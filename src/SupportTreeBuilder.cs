@@ -131,7 +131,7 @@ sealed class SupportTreeBuilder : Bendable, IModelProvider
     /// </summary>
     public static Tuple<Vector3, Vector3, List<Vector3>, List<Vector3>> ComputeSupportLayout(List<Vector3> tips, RenderContext st)
     {
-        var s = (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting;
+        var s = AppSettings.GetAttachedSettings<FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting;
         var dj = s.DistanceJunction; var db = s.DistanceObject;
         var minZ = tips.OrderBy(a => a.Height).First().Height - st.GetBaseHeight();
         if (minZ < s.DistanceJunction + s.DistanceJunction + s.DiameterBottom)

@@ -90,7 +90,7 @@ internal sealed partial class TreeSupportTool : CommandBase3
 			return;
 		}
 		RenderContext model = picks[0].Owner;
-		SupportTreeBuilder tree = new SupportTreeBuilder(ResourceStrings2.TreeSupportName(), model, (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<FCore.objects.FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting,
+		SupportTreeBuilder tree = new SupportTreeBuilder(ResourceStrings2.TreeSupportName(), model, AppSettings.GetAttachedSettings<FCore.objects.FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting,
 			picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
 		AppSettings.vft.isr(new ModelCommand(model, tree), false);
 	}
