@@ -142,9 +142,9 @@ internal static partial class AppSettings
     public static IComputeJob GetActiveJob() => GetActiveView();
     public static void SetActiveJob(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetActiveExport() => GetActiveView();
-    // The active job read as BackgroundJob's constructor reads the scene's (SceneState.GetActiveWorkspace): a task made while
-    // another runs (the next of several files opened) leaves the running one alone, FileWorkflow queues it behind.
-    public static void ResetTaskState() => GetActiveView();
+    // Nothing is reset, as BackgroundJob's constructor only reads the scene's active job (SceneState.GetActiveWorkspace): a task
+    // made while another runs (the next of several files opened) leaves the running one alone, FileWorkflow queues it behind.
+    public static void ResetTaskState() { }
 
     /// <summary>
     /// The settings of type T in the open support tool's editor (AttachedSettingsEditor), or null when none is open or it holds
