@@ -63,6 +63,9 @@ internal sealed partial class Container
 
     public ItemModelCollection PickedPoints => ReferenceGrid;
 
+    /// <summary>The picked points a view click looks up first (SelectionController: AppHost.Current().Document.ItemModels.FindById).</summary>
+    public ItemModelCollection ItemModels => ReferenceGrid;
+
     public void ClearPickedPoints() => RegisterSelectionTypes();
 
     public void ClearMarkers() => RegisterLabelTypes();

@@ -6,7 +6,8 @@ internal static class ComponentRegistryNames
 
     public static void Post<T>(this IComponentRegistry registry, T item) where T : IModelItem => registry.Register(item);
 
-    public static void Dispatch<T>(this IComponentRegistry registry, T item) where T : IModelItem => registry.Register(item);
+    /// <summary>Queues the message until the view's frame resolves it (AddPending), as the scene layer's SetSticky does.</summary>
+    public static void Dispatch<T>(this IComponentRegistry registry, T item) where T : IModelItem => registry.AddPending(item);
 
     public static void __nc98f44f092d2321d17a2adb1<T>(this IComponentRegistry registry, T item) where T : IModelItem => registry.Register(item);
 

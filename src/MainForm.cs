@@ -102,6 +102,9 @@ public partial class MainForm : Form, IItemCollection
     internal Container Renderers => Workspace;
     /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
     internal Container Meshes => Workspace;
+    /// <summary>The view and the window's check SelectionController picks by (AppHost.Current().Document, IsInspectorOpen: no tool open, as the scene layer's pick asks the main window's mak).</summary>
+    internal Container Document => Workspace;
+    public bool IsInspectorOpen() => AppStartup.GetMainWindow().mak();
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,

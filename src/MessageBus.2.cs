@@ -41,6 +41,7 @@ sealed class ItemModelCollection
     public List<ItemModel> alvs => models;
     public int alvt() => GetCount();
     public int PointCount() => GetCount();
+    public ItemModel FindById(uint id) => FindByKey(id);
     // GetCount and DrawAll under the names the pick-buffer refresh and the internal tree support use on the view's SupportPoints (DrawAll draws by id, not by colour).
     public int Count() => GetCount();
     internal void Render(Matrix4 matrix, Vector4 color, int border) => DrawAll(matrix, SKColors.Gray, border);

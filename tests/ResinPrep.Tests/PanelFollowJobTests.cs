@@ -34,8 +34,9 @@ public class PanelFollowJobTests
         InBasicSupportEditor(editor =>
         {
             support.SetMarked(true);
-            // The selection change as SelectionController hands it on a click.
+            // The selection change as SelectionController queues it on a click and the view's next frame resolves it.
             EventBus.Instance().Dispatch(new ChangedEventArgs());
+            EventBus.Instance().Resolve<ChangedEventArgs>();
             Assert.Null(editor.GetSettings<FSupportBasicSettings>());
             Assert.Equal(4.5f, editor.GetSettings<FSupportSingleSettings>().TopBeamLength);
         });
