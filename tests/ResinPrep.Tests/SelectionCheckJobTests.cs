@@ -40,8 +40,9 @@ public class SelectionCheckJobTests
             uint id = support.GetChildren().First().GetBaseIndexValue();
             CommandRegistry.SelectCommand.HandleClick(id, MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
             Assert.True(support.IsMarked());
+            // The editor reads the selection when the view's next frame hands on the queued change, after the pick selected.
             Frame(view);
-            Assert.Equal(4.5f, editor.GetSettings<FSupportSingleSettings>().TopBeamLength);
+            Assert.Equal(4.5f, editor.GetSettings<FSupportSingleSettings>()?.TopBeamLength);
         }
         finally { AppHost.GetToolHost().CloseActiveContext(); }
     });
