@@ -45,6 +45,28 @@ internal sealed class WorkPlanePanel : PersistentControl
         RefreshView();
     }
 
+    protected override void BuildLayout()
+    {
+        BuildFullLayout();
+
+        titleLabel = AppStartup.Controls.CreateGroup(GetCaption(), null);
+        settingsFrame = AppStartup.Controls.CreateRuleSet(null);
+        planeDirection = AppStartup.Controls.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
+        customX = AppStartup.Controls.CreateSlider(nameof(customX), 0f, -1f, 1f, 0.1f);
+        customY = AppStartup.Controls.CreateSlider(nameof(customY), 0f, -1f, 1f, 0.1f);
+        customZ = AppStartup.Controls.CreateSlider(nameof(customZ), 1f, -1f, 1f, 0.1f);
+        repairPartsBox = AppStartup.Controls.CreateCheckBox(nameof(repairPartsBox), nameof(repairPartsBox), false);
+        settingsFrame.SetValues(new float[]{100f});
+        settingsFrame.ApplyValues(new object[]{planeDirection});
+        settingsFrame.ApplyValues(new object[]{customX});
+        settingsFrame.ApplyValues(new object[]{customY});
+        settingsFrame.ApplyValues(new object[]{customZ});
+        settingsFrame.ApplyValues(new object[]{repairPartsBox});
+        titleLabel.__nb02293a91ce4f031a1c8050a(settingsFrame);
+
+        Owner.AddItems(new IPersistable[]{titleLabel, tableLayout});
+    }
+
     protected override void OnInitializeLayout()
     {
         base.OnInitializeLayout();
