@@ -1810,7 +1810,8 @@ internal static partial class AppSettings
 
     public static FCore.pelleria.PrintProfile GetPrintProfile()
     {
-        return printProfile;
+        // The start and the print profile lists of the scene layer select the profile in SceneState.
+        return printProfile ?? SceneState.GetPrintProfile();
     }
 
     public static void SetPrintProfile(FCore.pelleria.PrintProfile a)

@@ -50,6 +50,52 @@ internal sealed class JobSettingsPanel : IPresenter
         BuildObjectList();
     }
 
+    protected override void BuildLayout()
+    {
+        ggh(true);
+        sectionGeneral = AppHost.ajpg.CreateContainer(ResourceStrings2.JobSettingsTitle(), null);
+        separatorGeneral = AppHost.ajpg.CreateSelectableItem(null);
+        textBoxScale = AppHost.ajpg.CreateUnitInput(nameof(textBoxScale), 1f, 0.01f, 100f, 0.1f);
+        checkBoxAutoSupport = AppHost.ajpg.CreateTextItem(nameof(checkBoxAutoSupport), nameof(checkBoxAutoSupport), false);
+        checkBoxSupportSize = AppHost.ajpg.CreateTextItem(nameof(checkBoxSupportSize), nameof(checkBoxSupportSize), false);
+        radioButtonCustomSize = AppHost.ajpg.CreateTextItem(nameof(radioButtonCustomSize), nameof(radioButtonCustomSize), false);
+        toggleAlternate = AppHost.ajpg.CreateTextItem(nameof(toggleAlternate), nameof(toggleAlternate), false);
+        settingLayoutMode = AppHost.ajpg.CreateMenu(nameof(settingLayoutMode), null, new List<string> { "0", "1", "2" });
+        comboboxNestOrigin = AppHost.ajpg.CreateEnumComboBox<NestOrigin>(nameof(comboboxNestOrigin));
+        textboxObjectRotation = AppHost.ajpg.CreateUnitInput(nameof(textboxObjectRotation), 7f, 1f, 360f, 1f);
+        separatorGeneral.SetPalette(new float[] { 100f });
+        separatorGeneral.SetOptions(new object[] { textBoxScale });
+        separatorGeneral.SetOptions(new object[] { checkBoxAutoSupport });
+        separatorGeneral.SetOptions(new object[] { checkBoxSupportSize });
+        separatorGeneral.SetOptions(new object[] { radioButtonCustomSize });
+        separatorGeneral.SetOptions(new object[] { toggleAlternate });
+        separatorGeneral.SetOptions(new object[] { settingLayoutMode });
+        separatorGeneral.SetOptions(new object[] { comboboxNestOrigin });
+        separatorGeneral.SetOptions(new object[] { textboxObjectRotation });
+        sectionGeneral.AddChild(separatorGeneral);
+        sectionSpacing = AppHost.ajpg.CreateContainer(nameof(sectionSpacing), null);
+        separatorSpacing = AppHost.ajpg.CreateSelectableItem(null);
+        textBoxOffsetX = AppHost.ajpg.CreateUnitInput(nameof(textBoxOffsetX), 0f, -10000f, 10000f, 1f, "mm");
+        textBoxOffsetY = AppHost.ajpg.CreateUnitInput(nameof(textBoxOffsetY), 0f, -10000f, 10000f, 1f, "mm");
+        textBoxNestXSpace = AppHost.ajpg.CreateUnitInput(nameof(textBoxNestXSpace), 0f, 0f, 10000f, 1f, "mm");
+        textBoxNestYSpace = AppHost.ajpg.CreateUnitInput(nameof(textBoxNestYSpace), 0f, 0f, 10000f, 1f, "mm");
+        buttonReset = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ResetValuesText());
+        separatorSpacing.SetPalette(new float[] { 100f });
+        separatorSpacing.SetOptions(new object[] { textBoxOffsetX });
+        separatorSpacing.SetOptions(new object[] { textBoxOffsetY });
+        separatorSpacing.SetOptions(new object[] { textBoxNestXSpace });
+        separatorSpacing.SetOptions(new object[] { textBoxNestYSpace });
+        separatorSpacing.SetOptions(new object[] { buttonReset });
+        sectionSpacing.AddChild(separatorSpacing);
+        sectionPatterns = AppHost.ajpg.CreateContainer(nameof(sectionPatterns), null);
+        separatorPatterns = AppHost.ajpg.CreateSelectableItem(null);
+        textBoxPatterns = AppHost.ajpg.CreateKeyValue(nameof(textBoxPatterns), string.Empty);
+        separatorPatterns.SetPalette(new float[] { 100f });
+        separatorPatterns.SetOptions(new object[] { textBoxPatterns });
+        sectionPatterns.AddChild(separatorPatterns);
+        BindingManager.AddChildren(new IPropertyBag[] { sectionGeneral, sectionSpacing, sectionPatterns, amox });
+    }
+
     /// <summary>
     /// Changing any spacing, offset or layout-mode value rebuilds the list. That refreshes the
     /// preview rectangle and which controls are enabled.

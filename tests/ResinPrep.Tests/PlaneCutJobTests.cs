@@ -24,4 +24,22 @@ public class PlaneCutJobTests
         SceneState.undoHistory.Undo();
         Assert.Same(cube, Assert.Single(SceneState.stlObjects));
     });
+
+    [Fact]
+    public void TheNestPartsPanelFromItsToolbarButtonPutsTwoOverlappingCubesApartOnThePlate() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
+        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
+        PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
+        // The run is over when the panel's button is back to Apply (its finish step).
+        var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+        // The machine's plate (the panel's offset and size fields) from its centre (the first origin): the first cube on the
+        // centre, the second beside it, 1 mm apart.
+        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(a));
+        Assert.Equal(new[] { -16f, -5f, 0f, -6f, 5f, 10f }, Box(b));
+    });
+
+    private static float[] Box(RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
 }
