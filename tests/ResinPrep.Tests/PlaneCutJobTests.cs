@@ -37,9 +37,7 @@ public class PlaneCutJobTests
         Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
         // The machine's plate (the panel's offset and size fields) from its centre (the first origin): the first cube on the
         // centre, the second beside it, 1 mm apart.
-        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(a));
-        Assert.Equal(new[] { -16f, -5f, 0f, -6f, 5f, 10f }, Box(b));
+        Assert.Equal(new[] { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f) }, new[] { a.apyz().Min, a.apyz().Max });
+        Assert.Equal(new[] { new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) }, new[] { b.apyz().Min, b.apyz().Max });
     });
-
-    private static float[] Box(RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
 }
