@@ -24,6 +24,30 @@ internal sealed class ReportPanel : IPresenter
 		__n78dd573e308160cefd5fb3a9();
 	}
 
+	/// <summary>
+	/// The controls the panel reads, with AutoOrientateSettings' own ranges and defaults (64
+	/// calculations, 5 mm, 30°), in the hollowing panel's layout.
+	/// </summary>
+	protected override void BuildControls()
+	{
+		ggh(true);
+		autoOrientateItem = AppHost.ajpg.CreateContainer(ResourceStrings2.kpf(), null);
+		displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+		optimizationSetting = AppHost.ajpg.CreateEnumRadioGroup<AutoOrientateOptimization>(nameof(AutoOrientateSettings.OptimizeOrientationFor), OnSettingChanged);
+		calculationsSetting = AppHost.ajpg.CreatePercentRange(nameof(AutoOrientateSettings.AmountOfCalculations), 64, 16, 324, 1, "-", false);
+		heightAbovePlatformSetting = AppHost.ajpg.CreateUnitInput(nameof(AutoOrientateSettings.MoveToHeightAbovePlatform), 5f, 0f, 100f, 1f, "mm");
+		criticalAngleSetting = AppHost.ajpg.CreateUnitInput(nameof(AutoOrientateSettings.CriticalBuildAngle), 30f, 10f, 90f, 1f, "°");
+		resetOrientationButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ResetValuesText());
+		displaySettings.SetPalette(new float[] { 100f });
+		displaySettings.SetOptions(new object[] { optimizationSetting });
+		displaySettings.SetOptions(new object[] { calculationsSetting });
+		displaySettings.SetOptions(new object[] { heightAbovePlatformSetting });
+		displaySettings.SetOptions(new object[] { criticalAngleSetting });
+		displaySettings.SetOptions(new object[] { resetOrientationButton });
+		autoOrientateItem.AddChild(displaySettings);
+		BindingManager.AddChildren(new IPropertyBag[] { autoOrientateItem, amox });
+	}
+
 	protected override void __n4dd8aa05b8004472b2074318()
 	{
 
