@@ -89,6 +89,65 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         __n78dd573e308160cefd5fb3a9();
     }
 
+    /// <summary>
+    /// The controls the panel reads, with TransformSettings' ranges: a button pair per axis around
+    /// its step (the heading names the axis and, for the first of the pair, the negative sign),
+    /// the position and its origin, the rotation's pairs and toggles.
+    /// </summary>
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        string x = ResourceStrings.GetString(1582384996), y = ResourceStrings.GetString(1582384924), z = ResourceStrings.GetString(1582384916), minus = ResourceStrings.GetString(1582502986);
+        moveGroup = AppHost.ajpg.CreateContainer(nameof(moveGroup), null);
+        moveTable = AppHost.ajpg.CreateSelectableItem(null);
+        moveButton1 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, x + minus);
+        moveButton2 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, x);
+        moveButton3 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, y + minus);
+        moveButton4 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, y);
+        moveButton5 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, z + minus);
+        moveButton6 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, z);
+        moveStepX = AppHost.ajpg.CreateUnitInput(nameof(moveStepX), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveStepY = AppHost.ajpg.CreateUnitInput(nameof(moveStepY), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveStepZ = AppHost.ajpg.CreateUnitInput(nameof(moveStepZ), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveTable.SetPalette(new float[] { 30f, 40f, 30f });
+        moveTable.SetOptions(new object[] { moveButton1, moveStepX, moveButton2 });
+        moveTable.SetOptions(new object[] { moveButton3, moveStepY, moveButton4 });
+        moveTable.SetOptions(new object[] { moveButton5, moveStepZ, moveButton6 });
+        moveGroup.AddChild(moveTable);
+        positionGroup = AppHost.ajpg.CreateContainer(nameof(positionGroup), null);
+        positionTable = AppHost.ajpg.CreateSelectableItem(null);
+        positionX = AppHost.ajpg.CreateUnitInput(nameof(positionX), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionY = AppHost.ajpg.CreateUnitInput(nameof(positionY), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionZ = AppHost.ajpg.CreateUnitInput(nameof(positionZ), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionOrigin = AppHost.ajpg.CreateEnumComboBox<FCore.pelleria.BoundingBoxSideLocation>(nameof(positionOrigin));
+        positionTable.SetPalette(new float[] { 100f });
+        positionTable.SetOptions(new object[] { positionX });
+        positionTable.SetOptions(new object[] { positionY });
+        positionTable.SetOptions(new object[] { positionZ });
+        positionTable.SetOptions(new object[] { positionOrigin });
+        positionGroup.AddChild(positionTable);
+        rotateGroup = AppHost.ajpg.CreateContainer(nameof(rotateGroup), null);
+        rotateTable = AppHost.ajpg.CreateSelectableItem(null);
+        rotateButton1 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, x + minus);
+        rotateButton2 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, x);
+        rotateButton3 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, y + minus);
+        rotateButton4 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, y);
+        rotateButton5 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, z + minus);
+        rotateButton6 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, z);
+        rotateAngleX = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleX), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAngleY = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleY), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAngleZ = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleZ), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAroundCenterToggle = AppHost.ajpg.CreateTextItem(nameof(rotateAroundCenterToggle), nameof(TransformSettings.RotateAroundCommonCenter), false);
+        rotateTable.SetPalette(new float[] { 30f, 40f, 30f });
+        rotateTable.SetOptions(new object[] { rotateButton1, rotateAngleX, rotateButton2 });
+        rotateTable.SetOptions(new object[] { rotateButton3, rotateAngleY, rotateButton4 });
+        rotateTable.SetOptions(new object[] { rotateButton5, rotateAngleZ, rotateButton6 });
+        rotateTable.SetOptions(new object[] { rotateAroundCenterToggle });
+        rotateGroup.AddChild(rotateTable);
+        alignToPixelGridToggle = AppHost.ajpg.CreateTextItem(nameof(alignToPixelGridToggle), nameof(TransformSettings.AutomaticAlignToPixelGrid), false);
+        amou.AddChildren(new IPropertyBag[] { moveGroup, positionGroup, rotateGroup, alignToPixelGridToggle, amox });
+    }
+
     protected override void OnLoaded()
     {
         positionX.AddScaleChangedHandler(OnPositionChanged);
