@@ -67,6 +67,76 @@ sealed class ObjectTransformPanel : PersistentControl
 		RefreshView();
 	}
 
+	/// <summary>
+	/// The controls the panel reads, with TransformSettings' ranges: a button pair per axis around
+	/// its step (the tag names the axis and, for the first of the pair, the negative sign), the
+	/// position and its origin, the rotation's pairs and check boxes.
+	/// </summary>
+	protected override void BuildLayout()
+	{
+		BuildFullLayout();
+		string x = EncodedStringTable.LookupString(-2032607268), y = EncodedStringTable.LookupString(-2032607276), z = EncodedStringTable.LookupString(-2032607700), minus = EncodedStringTable.LookupString(-2032513267);
+		// The button's text is its tag, which the click handlers read.
+		Button2 AxisButton(EventHandler onClick, string tag)
+		{
+			Button2 button = AppStartup.Controls.CreateButton(onClick, tag);
+			button.SetTag(tag);
+			return button;
+		}
+		moveButton1 = AxisButton(OnMoveClick, x + minus);
+		moveButton2 = AxisButton(OnMoveClick, x);
+		moveButton3 = AxisButton(OnMoveClick, y + minus);
+		moveButton4 = AxisButton(OnMoveClick, y);
+		moveButton5 = AxisButton(OnMoveClick, z + minus);
+		moveButton6 = AxisButton(OnMoveClick, z);
+		rotateButton1 = AxisButton(OnRotateClick, x + minus);
+		rotateButton2 = AxisButton(OnRotateClick, x);
+		rotateButton3 = AxisButton(OnRotateClick, y + minus);
+		rotateButton4 = AxisButton(OnRotateClick, y);
+		rotateButton5 = AxisButton(OnRotateClick, z + minus);
+		rotateButton6 = AxisButton(OnRotateClick, z);
+
+		moveLabel = AppStartup.Controls.CreateGroup(nameof(moveLabel), null);
+		moveFrame = AppStartup.Controls.CreateRuleSet(null);
+		moveStepX = AppStartup.Controls.CreateSlider(nameof(moveStepX), 0f, -10000f, 10000f, 0.1f, "mm");
+		moveStepY = AppStartup.Controls.CreateSlider(nameof(moveStepY), 0f, -10000f, 10000f, 0.1f, "mm");
+		moveStepZ = AppStartup.Controls.CreateSlider(nameof(moveStepZ), 0f, -10000f, 10000f, 0.1f, "mm");
+		moveFrame.SetValues(new float[] { 30f, 40f, 30f });
+		moveFrame.ApplyValues(new object[] { moveButton1, moveStepX, moveButton2 });
+		moveFrame.ApplyValues(new object[] { moveButton3, moveStepY, moveButton4 });
+		moveFrame.ApplyValues(new object[] { moveButton5, moveStepZ, moveButton6 });
+		moveLabel.SetContent(moveFrame);
+
+		positionLabel = AppStartup.Controls.CreateGroup(nameof(positionLabel), null);
+		positionFrame = AppStartup.Controls.CreateRuleSet(null);
+		positionX = AppStartup.Controls.CreateSlider(nameof(positionX), 0f, -10000f, 10000f, 0.1f, "mm");
+		positionY = AppStartup.Controls.CreateSlider(nameof(positionY), 0f, -10000f, 10000f, 0.1f, "mm");
+		positionZ = AppStartup.Controls.CreateSlider(nameof(positionZ), 0f, -10000f, 10000f, 0.1f, "mm");
+		originSelector = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.BoundingBoxSideLocation>(nameof(originSelector), string.Empty);
+		positionFrame.SetValues(new float[] { 100f });
+		positionFrame.ApplyValues(new object[] { positionX });
+		positionFrame.ApplyValues(new object[] { positionY });
+		positionFrame.ApplyValues(new object[] { positionZ });
+		positionFrame.ApplyValues(new object[] { originSelector });
+		positionLabel.SetContent(positionFrame);
+
+		rotateLabel = AppStartup.Controls.CreateGroup(nameof(rotateLabel), null);
+		rotateFrame = AppStartup.Controls.CreateRuleSet(null);
+		rotateStepX = AppStartup.Controls.CreateSlider(nameof(rotateStepX), 0f, -360f, 360f, 0.1f, "deg");
+		rotateStepY = AppStartup.Controls.CreateSlider(nameof(rotateStepY), 0f, -360f, 360f, 0.1f, "deg");
+		rotateStepZ = AppStartup.Controls.CreateSlider(nameof(rotateStepZ), 0f, -360f, 360f, 0.1f, "deg");
+		rotateAroundCenterCheckBox = AppStartup.Controls.CreateTextItem(nameof(rotateAroundCenterCheckBox), nameof(TransformSettings.RotateAroundCommonCenter), false, string.Empty);
+		rotateFrame.SetValues(new float[] { 30f, 40f, 30f });
+		rotateFrame.ApplyValues(new object[] { rotateButton1, rotateStepX, rotateButton2 });
+		rotateFrame.ApplyValues(new object[] { rotateButton3, rotateStepY, rotateButton4 });
+		rotateFrame.ApplyValues(new object[] { rotateButton5, rotateStepZ, rotateButton6 });
+		rotateFrame.ApplyValues(new object[] { rotateAroundCenterCheckBox });
+		rotateLabel.SetContent(rotateFrame);
+
+		alignToPixelGridCheckBox = AppStartup.Controls.CreateTextItem(nameof(alignToPixelGridCheckBox), nameof(TransformSettings.AutomaticAlignToPixelGrid), false, string.Empty);
+		Owner.AddItems(new IPersistable[] { moveLabel, positionLabel, rotateLabel, alignToPixelGridCheckBox, tableLayout });
+	}
+
 	protected override void OnInitializeLayout()
 	{
 		positionX.AddChanged(new EventHandler(OnPositionChanged));
@@ -212,7 +282,8 @@ sealed class ObjectTransformPanel : PersistentControl
 			AbsoluteTranslationOrigin = originSelector.GetValue()
 		};
 
-		loSettings.StlObjects = AppSettings.GetDisplayModels();
+		List<ObjectGroup> loSelection = SceneState.GetSelectionForEdit();
+		loSettings.selectedParts = loSelection;
 
 		return loSettings;
 	}
@@ -223,7 +294,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveX;
 		loSettings.TranslationY = mfMoveY;
 		loSettings.TranslationZ = mfMoveZ;
-		CommandRegistry.adnl.kbs(loSettings);
+		((TransformSelectionCommand)AppHost.ObjectTransformElement).ExecuteTransform(loSettings);
 	}
 
 	void MoveTo(float mfMoveToX, float mfMoveToY, float mfMoveToZ)
@@ -234,7 +305,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.TranslationX = mfMoveToX;
 		loSettings.TranslationY = mfMoveToY;
 		loSettings.TranslationZ = mfMoveToZ;
-		CommandRegistry.adnl.kbs(loSettings);
+		((TransformSelectionCommand)AppHost.ObjectTransformElement).ExecuteTransform(loSettings);
 	}
 
 	void Rotate(float mfRotateX, float mfRotateY, float mfRotateZ)
@@ -245,7 +316,7 @@ sealed class ObjectTransformPanel : PersistentControl
 		loSettings.RotationX = mfRotateX;
 		loSettings.RotationY = mfRotateY;
 		loSettings.RotationZ = mfRotateZ;
-		CommandRegistry.adnl.kbs(loSettings);
+		((TransformSelectionCommand)AppHost.ObjectTransformElement).ExecuteTransform(loSettings);
 	}
 }
 
