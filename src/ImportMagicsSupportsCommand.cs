@@ -46,7 +46,9 @@ internal sealed class ImportMagicsSupportsCommand : ElementBase2
                 // Set only after thickness and suffix are copied, so a true flag always comes with
                 // the values from the same confirmation.
                 this.supportsImported = true;
-                AppHost.Current().Refresh();
+                // Hands the values to the thin-support import, which the file import reads, and runs it.
+                (CommandRegistry.adkj.afjg, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh) = (supportsImported, supportFilesSuffix, supportFilesThickness);
+                CommandRegistry.adkf.__n8eedb0eec2ff9e9ac325f17d();
             }
         }
     }

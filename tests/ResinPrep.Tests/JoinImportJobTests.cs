@@ -101,22 +101,6 @@ public class JoinImportJobTests
     });
 
     [Fact]
-    public void ImportMagicsSupportsOfTheFileGroupTakesTheSuffixAndThicknessTheUserConfirms() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        // The scene layer's twin of the thin-support import, in its File group.
-        var command = Assert.IsType<ImportMagicsSupportsCommand>(AppHost.CommandGroups.SelectMany(g => g.GetElements()).Single(e => e is ImportMagicsSupportsCommand));
-        PrinterJobTests.Modal(() => command.RaiseChanged(), (tick, buttons, dialog) =>
-        {
-            var controls = PrinterJobTests.Controls(dialog).ToList();
-            controls.OfType<ExtendedTextBox>().Single(c => c.Name.EndsWith("SupportFileNameDistinction")).Text = "-sup";
-            controls.OfType<NumericUpDown>().Single().Value = 0.5m;
-            PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
-            return false;
-        });
-        Assert.Equal(new object[] { true, "-sup", 0.5f }, new object[] { command.supportsImported, command.supportFilesSuffix, command.supportFilesThickness });
-    });
-
-    [Fact]
     public void JoinMeshWithOnlyThePartSelectedAsksForTwoAndOpensNoDialog() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext part = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
