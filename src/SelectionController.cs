@@ -58,15 +58,15 @@ internal sealed class SelectionController : CommandBase
         {
             if (AppSettings.IsDesignMode())
             {
-                // Only default, group, assembly and reference objects are hit-tested here. The
+                // Only default objects and slice documents (SLC, CLI, SVG) are hit-tested here. The
                 // first whose layer, line or vertex ids contain the id wins.
-                var obj = AppSettings.Objects.Where(args => args.Kind() == ItemKind3.Default || args.Kind() == ItemKind3.Group || args.Kind() == ItemKind3.Assembly || args.Kind() == ItemKind3.Reference)
+                var obj = AppSettings.Objects.Where(args => args.Kind() == ItemKind3.Default || args.Kind() == ItemKind3.Slc || args.Kind() == ItemKind3.Cli || args.Kind() == ItemKind3.Svg)
                             .FirstOrDefault(args => args.MatchesLayerIndex(id) || args.HasComponentId(id) || args.HasVertexId(id));
                 if (obj != null)
                 {
-                    // Groups, assemblies and references hand the click to subscribers instead of
+                    // Slice documents hand the click on their curves to subscribers instead of
                     // being hit-tested per triangle.
-                    if (obj.Kind() == ItemKind3.Group || obj.Kind() == ItemKind3.Assembly || obj.Kind() == ItemKind3.Reference)
+                    if (obj.Kind() == ItemKind3.Slc || obj.Kind() == ItemKind3.Cli || obj.Kind() == ItemKind3.Svg)
                     {
                         EventBus.Instance().Publish<ObjectBinding>(new ObjectBinding(x, y, width, obj, id, ray));
                     }
