@@ -14,24 +14,35 @@ internal sealed class CommandCallbacks : ModeBase
     public List<SupportMesh> yjq = new List<SupportMesh>();
 
     public CommandCallbacks(Action stopAction, Action startAction)
-        : base(ResourceStrings.GetString(1582438645), true, false, true)
+        : base(ResourceStrings.GetString(1582438645), true, true, true)
     {
         SetStopAction(stopAction);
         SetStartAction(startAction);
     }
 
     /// <summary>
+    /// A click on a slice document's curves comes as its binding (SelectionController). The picks
+    /// go on the mode's own undo stack, which ending the mode drops.
+    /// </summary>
+    public override void Subscribe()
+    {
+        base.Subscribe();
+        EventBus.Instance().Subscribe<ObjectBinding>(OnCurvePicked, GetId());
+        AppSettings.PushUndoStack();
+    }
+
+    /// <summary>
     /// Adds the clicked curve of the model's slice curves. Clicks beside the curves and curves
     /// already picked change nothing.
     /// </summary>
-    public override void OnModelPicked(DocumentLoadedArgs args)
+    private void OnCurvePicked(ObjectBinding args)
     {
-        if (args == null || args.Model == null)
+        if (args == null || args.Geometry == null)
         {
             return;
         }
-        uint id = (uint)args.Id;
-        CurveGroup curves = args.Model.qwm().OfType<CurveGroup>().FirstOrDefault(c => c.ContainsIndex(id));
+        uint id = args.Id;
+        CurveGroup curves = args.Geometry.qwm().OfType<CurveGroup>().FirstOrDefault(c => c.ContainsIndex(id));
         if (curves == null)
         {
             return;
@@ -44,7 +55,7 @@ internal sealed class CommandCallbacks : ModeBase
 
         SupportMesh picked = new SupportMesh
         {
-            Model = args.Model,
+            Model = args.Geometry,
             Scale = height,
             Facets = facets,
             Flags = id,

@@ -81,7 +81,7 @@ public class CurveJobTests : System.IDisposable
     }
 
     /// <summary>The boxes' SLC file read back by the open workflow's SlcModelImporter (curves kept, not split) as one selected, loaded document.</summary>
-    private static SlcDocument SlcDocumentOf(params float[][] boxes)
+    internal static SlcDocument SlcDocumentOf(params float[][] boxes)
     {
         string slc = WriteSlc(boxes);
         var importer = new SlcModelImporter(null, null, slc, false, 0.05f, false, false, 0, false, false);

@@ -5,7 +5,8 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The File group's scene-layer import of Magics thin supports, handed to the thin-support import.
+/// The File group's scene-layer import of Magics thin supports, handed to the thin-support import; the slice-curve
+/// toolbar's join tool of the AppHost layer, fed by clicks on a slice document's curves.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class HoleCutJobTests
@@ -46,6 +47,29 @@ public class HoleCutJobTests
             CommandRegistry.adkj.afjg = false;
             AppSettings.vln().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
+        }
+    });
+    [Fact]
+    public void JoinSliceCurvesFromItsToolbarButtonTakesTheClickedCurveOfASlcDocumentOutOfItsLayerAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        using (new CurveJobTests())
+        {
+            SlcDocument document = CurveJobTests.SlcDocumentOf(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f });
+            var curves = (CurveGroup)document.GetMeshes().Single();
+            var layers = curves.GetLayers().ToList();
+            // The sixth layer's curve: its ids follow the first five layers' points.
+            uint picked = curves.GetBaseIndexValue() + (uint)layers.Take(5).Sum(l => l.Value.Sum(c => c.Length)) + 1;
+            ToolbarClickJobTests4.ClickToolbar<JoinSliceCurvesCommand2>();
+            Assert.IsType<CommandCallbacks>(AppSettings.ActiveMode);
+            // The click on the curve as SelectionController hands a slice document's pick on (its first step, the view's item
+            // lookup AppHost.Current().Document.ItemModels, has no class behind it).
+            EventBus.Instance().Publish(new ObjectBinding(10, 10, 0, document, picked, default(Ray)));
+            CommandRegistry.Current.Confirm();
+            Assert.Empty(curves.GetLayers()[layers[5].Key]);
+            Assert.All(layers.Where((l, i) => i != 5), l => Assert.Single(l.Value));
+            Assert.Equal(1, AppSettings.UndoStack.GetCount());
+            AppSettings.UndoStack.Undo();
+            Assert.Single(curves.GetLayers()[layers[5].Key]);
         }
     });
 }
