@@ -33,6 +33,7 @@ public class HoleCutJobTests
                 PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                 return false;
             })));
+            // The white label's texts the start applies (the project file's extension is one).
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
             FileWorkflow.OpenFile(part, false, false, false, false, null);
             FileWorkflow.OpenFile(supports, false, false, false, false, null);
@@ -49,6 +50,7 @@ public class HoleCutJobTests
             System.IO.Directory.Delete(folder, true);
         }
     });
+
     [Fact]
     public void JoinSliceCurvesFromItsToolbarButtonTakesTheClickedCurveOfASlcDocumentOutOfItsLayerAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
