@@ -1,31 +1,125 @@
 using System;
+using System.Linq;
+using FCore.pelleria;
+using FCore.objects;
 
 /// <summary>
-/// Plane editor of the mirror supports tool. Its secondary action (run on Enter) is the "apply"
-/// step; the owner sets it with SetSecondaryAction.
+/// The plane editor of the mirror supports tool (the scene layer's twin of PlaneSelectionPanel): the
+/// plane goes through the part's centre in the chosen direction, and the secondary action (run on
+/// Enter) adds mirrored copies of the part's selected supports across it, tips snapped onto the part,
+/// as one undo step.
 /// </summary>
-internal sealed class daq : ControlBase
+internal sealed class daq : PersistentControl
 {
-    private readonly IToolItem toolItem;
-    private Action secondaryAction;
+    private LabelControl titleLabel;
+    private IFrameSettings settingsFrame;
+    private IEnumSetting<PlaneDirection> planeDirection;
+    private awn planeTool;
 
-    public daq(IToolItem toolItem)
+    public daq(IToolItem parent) : base(parent, AppHost.FindCommand(nameof(MirrorSupportsCommand)))
     {
-        this.toolItem = toolItem;
+        InitializeUI();
+        // planeTool is assigned only when the active mode is awn.
+        if (SceneState.IsToolOfType(typeof(awn)))
+        {
+            planeTool = (awn) SceneState.activeMode;
+        }
+
+        // Exactly one active object takes precedence; otherwise exactly one selected item is used.
+        if (SceneState.CountActiveObjects() == 1)
+        {
+            planeTool.vzm(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
+        }
+        else if (SceneState.CountSelectionSize() == 1)
+        {
+            planeTool.vzm(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
+        }
+
+        RefreshView();
     }
 
-    public IToolItem GetToolItem()
+    protected override void BuildLayout()
     {
-        return toolItem;
+        BuildFullLayout();
+
+        titleLabel = AppStartup.Controls.CreateGroup(GetCaption(), null);
+        settingsFrame = AppStartup.Controls.CreateRuleSet(null);
+        planeDirection = AppStartup.Controls.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
+        settingsFrame.SetValues(new float[]{100f});
+        settingsFrame.ApplyValues(new object[]{planeDirection});
+        titleLabel.__nb02293a91ce4f031a1c8050a(settingsFrame);
+
+        Owner.AddItems(new IPersistable[]{titleLabel, tableLayout});
     }
 
-    public void SetSecondaryAction(Action action)
+    protected override void OnInitializeLayout()
     {
-        secondaryAction = action;
+        base.OnInitializeLayout();
+        planeDirection.AddStarted(new EventHandler(OnPlaneChanged));
     }
 
-    public void TriggerSecondaryAction()
+    private void OnPlaneChanged(object sender, EventArgs e)
     {
-        secondaryAction?.Invoke();
+        planeTool.vzn(default(Vector33?), GetPlaneNormal());
+        RefreshView();
+    }
+
+    /// <summary>
+    /// The selected supports (the lattice's active nodes and beams, with the ends they reach) are
+    /// copied through the mirror; the originals stay.
+    /// </summary>
+    protected override void OnSaveRequested(object sender, EventArgs e)
+    {
+        if (planeTool == null || planeTool.GetModel() == null)
+        {
+            return;
+        }
+
+        SupportLattice lattice = planeTool.GetModel().FindAttachedObject(EdgeLayer.Default);
+        if (lattice == null)
+        {
+            return;
+        }
+
+        Matrix42 mirror = MatrixFactory.jrw(planeTool.GetPlanePoint(), planeTool.GetPlaneNormal());
+        ExportBatch batch = new ExportBatch(lattice);
+        lattice.SplitLattice(ref mirror, true, batch.Parts, batch.Supports, batch.Bases);
+        if (batch.HasContent())
+        {
+            SceneState.undoHistory.Execute(batch, false);
+        }
+
+        // The selection is cleared, so a second Enter does not mirror the same supports again.
+        lattice.Deselect(0u);
+        MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, true, false, true));
+    }
+
+    protected override void RefreshView()
+    {
+        SelectionHelper.InvokeOnUiThread(new Action(UpdateControls));
+    }
+
+    private Vector33 GetPlaneNormal()
+    {
+        PlaneDirection direction = planeDirection.GetOption();
+        // This normal is used for any direction other than Z or Y.
+        Vector33 normal = Vector33.dje_z43CFA4MS_ejd;
+        if (direction == PlaneDirection.Z)
+        {
+            normal = Vector33.dje_zUD6HX7RF_ejd;
+        }
+
+        if (direction == PlaneDirection.Y)
+        {
+            normal = Vector33.dje_zX2QVLTZW_ejd;
+        }
+
+        return normal;
+    }
+
+    /// <summary>The apply button is enabled only while the plane tool has a model.</summary>
+    private void UpdateControls()
+    {
+        __nde7341ae0c3713d7dcde9b00(planeTool != null && planeTool.GetModel() != null);
     }
 }
