@@ -15,6 +15,9 @@ public class WindowJobTests
         ControlFactory controls = AppStartup.notifier;
         int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
         var profile = SceneState.GetPrintProfile();
+        // The start makes its GL device before the window (Program.RunApplication): the recorder stands in for it until the window is closed.
+        GlApi gl = AppStartup.GetThemeManager();
+        AppStartup.SetThemeManager(gl ?? new GlCallRecorder());
         // The names DocumentManager registers the window, its tool host and its view under.
         var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "TrayWorker3ds",
             "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
@@ -67,6 +70,7 @@ public class WindowJobTests
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
+            AppStartup.SetThemeManager(gl);
         }
     }
 
