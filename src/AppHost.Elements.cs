@@ -67,6 +67,12 @@ internal static partial class AppHost
         { "secondaryItem", "PointViewModeCommand" },
         { "tertiaryItem", "PointLineViewCommand" },
         { "quaternaryItem", "IntersectionViewCommand" },
+        // The icons of the 3D view's bottom toolbar groups (ModelView.BuildViewToolbar), as its twin Container.CreateViewToolbar
+        // takes them: camera and support tools the transform command's, support draw modes the support command's, mesh draw
+        // modes the shaded view's.
+        { "supportToolCommand", "TransformSelectionCommand" },
+        { "pluginCommand", "SupportCommand" },
+        { "toolCommand", "ShadedViewCommand" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
     /// <summary>
@@ -331,7 +337,6 @@ internal static partial class AppHost
     public static ElementBase2 lqo => GetElementSlot(nameof(lqo));
     public static ElementBase2 lqp => GetElementSlot(nameof(lqp));
     public static ElementBase2 lrk => GetElementSlot(nameof(lrk));
-    public static ElementBase2 lsp => GetElementSlot(nameof(lsp));
     public static ElementBase2 ltp => GetElementSlot(nameof(ltp));
     public static ElementBase2 ltq => GetElementSlot(nameof(ltq));
     public static ElementBase2 ltt => GetElementSlot(nameof(ltt));

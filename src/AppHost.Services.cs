@@ -160,13 +160,14 @@ internal static partial class AppHost
     public static dynamic lse => GetElementSlot(nameof(lse));
     public static dynamic lsk => GetService(nameof(lsk));
     public static dynamic lsm => GetService(nameof(lsm));
+    public static dynamic lsp => GetService(nameof(lsp));
     public static CommandGroup lss => GetCommandGroup(nameof(lss));
     public static CommandGroup ltc => GetCommandGroup(nameof(ltc));
     public static dynamic ltw => GetService(nameof(ltw));
     public static CommandGroup ltx => GetCommandGroup(nameof(ltx));
     public static dynamic pickHandler => GetElementSlot(nameof(pickHandler));
-    public static dynamic pluginCommand => GetService(nameof(pluginCommand));
-    public static dynamic supportToolCommand => GetService(nameof(supportToolCommand));
-    public static dynamic toolCommand => GetService(nameof(toolCommand));
+    public static dynamic pluginCommand => GetElementSlot(nameof(pluginCommand));
+    public static dynamic supportToolCommand => GetElementSlot(nameof(supportToolCommand));
+    public static dynamic toolCommand => GetElementSlot(nameof(toolCommand));
     public static dynamic viewport => GetService(nameof(viewport));
 }

@@ -554,6 +554,8 @@ internal static partial class CommandRegistry
         LicenseActivationForm = new LicenseActivationForm();
         HelpCommand4 = new HelpCommand4();
         MagicsHelpCommand = new MagicsHelpCommand();
+        // The update the scene layer's new-version notice opens (AppHost.lsp.Refresh = Execute), as AppSettings' notice runs UpdateCommand.
+        AppHost.Register(MagicsHelpCommand, "lsp");
         HelpToolbar.GetItems().AddRange(new List<CommandBase>
         {
             HelpGenerator, HelpCommand1, HelpCommand3, DiagnosticsCommand, LicenseActivationForm, HelpCommand4, MagicsHelpCommand, HelpCommand2

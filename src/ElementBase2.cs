@@ -427,6 +427,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	// IProjectItem's name of the element type.
 	public System.Type GetItemType() => GetElementType();
 
+	// The name the 3D view's bottom toolbar reads its group icons under (AppHost.toolCommand, pluginCommand, supportToolCommand).
+	public System.Type GetIconType() => GetElementType();
+
 	/// <summary>
 	/// Children get a bare callback with no value.
 	/// </summary>

@@ -219,6 +219,9 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 
 internal sealed class MagicsHelpCommand : CommandBase
 {
+	// The name the scene layer's new-version notice calls (AppHost.lsp).
+	public void Refresh() => Execute();
+
 	public MagicsHelpCommand() : base(ResourceStrings.GetString(1582520822))
 	{
 		base.phg(ResourceStrings.GetString(1582543103));
