@@ -31,21 +31,32 @@ public class SlotFillJobTests
         finally { (SceneState.newVersionAvailable, AppSettings.PublishedVersions) = (available, published); }
     });
 
+    /// <summary>The 3D view's widgets made again with a view toolbar of the settings (its name key) holding the commands; the bar's buttons.</summary>
+    private static List<TextLabelView> ViewToolbar(DocumentManager window, params string[] commands)
+    {
+        SceneState.GetSettings().ToolBars.Add(new FCore.pelleria.FToolbar(EncodedStringTable.LookupString(-2032523553)) { CommandsIds = commands.ToList() });
+        typeof(ModelView).GetMethod("CreateWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window.lza, null);
+        var bar = window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032602835));
+        return (List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar);
+    }
+
     [Fact]
     public void TheViewsBottomToolbarGroupsCamerasSupportModesAndMeshModesUnderTheirCommandsIcons() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // The view toolbar of the settings (its name key): a camera, a support draw mode, a mesh draw mode and the undo.
-        SceneState.GetSettings().ToolBars.Add(new FCore.pelleria.FToolbar(EncodedStringTable.LookupString(-2032523553))
-        {
-            CommandsIds = new List<string> { nameof(PerspectiveViewCommand), nameof(PointViewModeCommand), nameof(WireframeView), nameof(UndoCommand) },
-        });
-        typeof(ModelView).GetMethod("CreateWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window.lza, null);
-        var bar = window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032602835));
-        var items = (List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar);
+        var items = ViewToolbar(window, nameof(PerspectiveViewCommand), nameof(PointViewModeCommand), nameof(WireframeView), nameof(UndoCommand));
         // Cameras and support tools under the transform command's icon, support draw modes under the support command's, mesh draw
         // modes under the shaded view's; the undo on its own.
         Assert.Equal(new[] { typeof(UserControlMoveByVector), typeof(FrameIcon), typeof(CirclePreview), AppHost.FindCommand(nameof(UndoCommand)).GetElementType() },
             items.Select(i => i.iconType));
         Assert.Equal(new[] { LocalizedStrings.ResourceText1122(), LocalizedStrings.LocalizedText2823(), LocalizedStrings.LocalizedText1692() }, items.Take(3).Select(i => i.labelText));
+    });
+
+    [Fact]
+    public void TheViewsBottomToolbarShowsOnlyTheGroupsItsCommandsFill() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // Two mesh draw modes: one group, under the shaded view's icon, holding both.
+        var group = Assert.Single(ViewToolbar(window, nameof(WireframeView), nameof(FilledFrameTool)));
+        Assert.Equal(typeof(CirclePreview), group.iconType);
+        Assert.Equal(2, group.GetChildren().Count);
     });
 }
