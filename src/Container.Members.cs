@@ -189,6 +189,12 @@ internal sealed partial class Container
     /// <summary>The shared line along unit X (SectorBatch) that WireMesh.DrawLine stretches from point to point.</summary>
     public WireMesh LineMesh => SectorBatch;
 
+    /// <summary>The shared unit circle, quarter arc, cube and square that WireMesh.DrawPoint, DrawMarker, DrawPlane and DrawQuad scale and place.</summary>
+    public WireMesh PointMesh => CircleBatch;
+    public WireMesh MarkerMesh => ArcBatch;
+    public WireMesh PlaneMesh => DiskBatch;
+    public WireMesh QuadMesh => cone;
+
     private MeshBufferRenderer pointRenderer;
 
     /// <summary>The shared one-point renderer that MeshBufferRenderer.ApplyBuffer places and draws.</summary>

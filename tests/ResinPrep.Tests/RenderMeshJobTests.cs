@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using FCore.objects;
+using Xunit;
+
+/// <summary>
+/// The view's shared wire shapes (the unit line, circle, quarter arc, cube and square the view builds when it loads, which
+/// WireMesh.DrawLine/DrawPoint/DrawMarker/DrawPlane/DrawQuad scale and place through AppHost.Current().Meshes): the drag
+/// selection's rectangle and a part's box while the view is turned, each drawn in a frame of the shown window's view.
+/// </summary>
+[Collection(nameof(PrinterJobTests))]
+public class RenderMeshJobTests
+{
+    // What the mouse does on the view's GL surface (its MouseDown/MouseMove/MouseUp, which the view handles).
+    private static void Mouse(Container view, string what, System.Windows.Forms.MouseButtons button, int x, int y) =>
+        typeof(System.Windows.Forms.Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(view.GetType().GetField("awForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view), new object[] { new System.Windows.Forms.MouseEventArgs(button, 1, x, y, 0) });
+
+    // One frame of the view (its surface's paint, as PointRenderJobTests draws it): the glDrawArrays calls as (mode, count).
+    private static List<(DrawMode, int)> Frame(Container view)
+    {
+        GlApi gl = AppStartup.GetThemeManager();
+        var noted = new PreviewDrawJobTests.NotedGl(gl);
+        AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
+        try
+        {
+            object surface = view.GetType().GetField("awForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+            ((EventHandler)surface.GetType().GetField("paintRequested", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
+        }
+        finally { AppStartup.SetThemeManager(gl); }
+        return noted.Calls.Where(c => (string)c[0] == "DrawArrays").Select(c => ((DrawMode)c[1], (int)c[3])).ToList();
+    }
+
+    // A 10 mm cube on the plate in the shown window's view, made ready to draw (the objects' change hides the machine view; a
+    // frame needs a print profile selected); the body runs with it, then the view is put back.
+    private static void WithCube(Action<Container, RenderContext> body) => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { -5f, -5f, 0f }, new[] { 5f, 5f, 10f });
+        FCore.pelleria.PrintProfile profile = AppSettings.GetPrintProfile();
+        AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
+        try
+        {
+            AppSettings.NotifyObjectsChanged(false);
+            body(view, cube);
+        }
+        finally
+        {
+            AppSettings.SetPrintProfile(profile);
+            view.aagb();
+            AppSettings.LoadedModels.Remove(cube);
+        }
+    });
+
+    [Fact]
+    public void DraggingWithTheLeftButtonDrawsTheSelectionRectangleUntilReleased() => WithCube((view, cube) =>
+    {
+        Mouse(view, "MouseDown", System.Windows.Forms.MouseButtons.Left, 20, 20);
+        // The view takes a move only 40 ms after the last one.
+        System.Threading.Thread.Sleep(60);
+        Mouse(view, "MouseMove", System.Windows.Forms.MouseButtons.Left, 200, 300);
+        // The rectangle is the view's shared square (4 edges, 6 vertices each) stretched over the drag (WireMesh.DrawQuad).
+        Assert.Single(Frame(view), d => d == (DrawMode.Triangles, 24));
+        Mouse(view, "MouseUp", System.Windows.Forms.MouseButtons.Left, 200, 300);
+        Assert.DoesNotContain(Frame(view), d => d == (DrawMode.Triangles, 24));
+    });
+
+    [Fact]
+    public void WhileTheViewIsTurnedAPartIsDrawnAsItsBoundingBox() => WithCube((view, cube) =>
+    {
+        bool boxWhileMoving = AppSettings.GetConfig().BoundingBoxDuringRotatePanZoom;
+        AppSettings.GetConfig().BoundingBoxDuringRotatePanZoom = true;
+        try
+        {
+            // The cube's 12 faces.
+            Assert.Contains(Frame(view), d => d == (DrawMode.Triangles, 36));
+            Mouse(view, "MouseDown", System.Windows.Forms.MouseButtons.Right, 200, 200);
+            // Drawn as its box (RenderContext.DrawSelectionBox): the view's shared cube (12 edges) sized and placed on it (WireMesh.DrawPlane).
+            List<(DrawMode, int)> turning = Frame(view);
+            Assert.Contains(turning, d => d == (DrawMode.Triangles, 72));
+            Assert.DoesNotContain(turning, d => d == (DrawMode.Triangles, 36));
+            // Let go elsewhere (a release where it was pressed is a right click, which opens the context menu).
+            Mouse(view, "MouseUp", System.Windows.Forms.MouseButtons.Right, 240, 200);
+            Assert.Contains(Frame(view), d => d == (DrawMode.Triangles, 36));
+        }
+        finally { AppSettings.GetConfig().BoundingBoxDuringRotatePanZoom = boxWhileMoving; }
+    });
+}
