@@ -29,11 +29,11 @@ internal sealed class ExactSupportCollisionToggle : CommandBase2
         // Refresh before notifying models so the icon and handler already match the new setting.
         Reset();
 
-        // Each loaded model re-evaluates its active state against the changed setting; with no
+        // Each loaded model runs its analysis again with the changed setting; with no
         // models loaded only the message below goes out.
         foreach (RenderContext stl in AppSettings.Stls)
         {
-            stl.ScheduleUpdate();
+            stl.RenderShadow();
         }
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }

@@ -28,10 +28,10 @@ internal sealed class ShowCupsToggle : CommandBase2
         // Refresh first so the icon and handler reflect the new value before models react to it.
         Reset();
 
-        // Every loaded model updates its active state for the new cup visibility.
+        // Every loaded model runs its analysis again for the new cup visibility.
         foreach (RenderContext stl in AppSettings.Stls)
         {
-            stl.RebuildBuffers();
+            stl.RenderShadow();
         }
         EventBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }

@@ -8,7 +8,8 @@ using Xunit;
 /// <summary>
 /// The view's shared wire shapes (the unit line, circle, quarter arc, cube and square the view builds when it loads, which
 /// WireMesh.DrawLine/DrawPoint/DrawMarker/DrawPlane/DrawQuad scale and place through AppHost.Current().Meshes): the drag
-/// selection's rectangle and a part's box while the view is turned, each drawn in a frame of the shown window's view.
+/// selection's rectangle and a part's box while the view is turned, each drawn in a frame of the shown window's view. And the
+/// view toolbar's analysis toggles (exact support collision, cups), after which every loaded part runs its analysis again.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class RenderMeshJobTests
@@ -85,5 +86,67 @@ public class RenderMeshJobTests
             Assert.Contains(Frame(view), d => d == (DrawMode.Triangles, 36));
         }
         finally { AppSettings.GetConfig().BoundingBoxDuringRotatePanZoom = boxWhileMoving; }
+    });
+
+    // The part's live analysis (its SliceAnalysisOverlay) runs only while the critical surface preview (from DrawCriticalArea) and
+    // live intersection are on, and slices at the print profile's layer thickness (the window's, as the scene layer has it); the
+    // toggle runs with them, then the part's run is waited for.
+    private static void WithLiveAnalysis(RenderContext part, Action toggle)
+    {
+        bool critical = AppSettings.GetSettings().DrawCriticalArea;
+        FCore.pelleria.PrintProfile profile = AppSettings.GetPrintProfile();
+        AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
+        (CriticalSurfacePreview analysis, LiveIntersectionCommand live) = (CommandRegistry.ViewCommand27, CommandRegistry.ViewCommand29);
+        AppSettings.GetSettings().DrawCriticalArea = true;
+        (CommandRegistry.ViewCommand27, CommandRegistry.ViewCommand29) = (new CriticalSurfacePreview(), new LiveIntersectionCommand());
+        try
+        {
+            toggle();
+            Assert.NotNull(part.SliceAnalysis);
+            for (int i = 0; i < 100 && part.SliceAnalysis.IsSlicing; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            Assert.False(part.SliceAnalysis.IsSlicing);
+        }
+        finally
+        {
+            (CommandRegistry.ViewCommand27, CommandRegistry.ViewCommand29) = (analysis, live);
+            AppSettings.GetSettings().DrawCriticalArea = critical;
+            AppSettings.SetPrintProfile(profile);
+            AppSettings.LoadedModels.Remove(part);
+        }
+    }
+
+    [Fact]
+    public void TheExactCollisionToggleRunsTheAnalysisOfAPartWithASupportThroughIt() => SceneJobTests.InShownWindow(view =>
+    {
+        // A 10 mm cube from z 10 with one support from the middle of its top face, which runs down through the cube to the plate.
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+        AppSettings.vft.isr(new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 20f), Vector3.UnitZ, true, AppSettings.GetSupportProfile().SupportSingleSetting)));
+        bool exact = AppSettings.GetSettings().CalculateExactPartSupportCollision;
+        try
+        {
+            WithLiveAnalysis(cube, () => CommandRegistry.ExactSupportCollisionToggle.Execute());
+            Assert.True(AppSettings.GetSettings().CalculateExactPartSupportCollision);
+            // The run's result was put on the part (its lists stay null until a run ends without error).
+            Assert.NotNull(typeof(SliceAnalysisOverlay).GetField("zMinima", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cube.SliceAnalysis));
+        }
+        finally { AppSettings.GetSettings().CalculateExactPartSupportCollision = exact; }
+    });
+
+    private static object Checks(string name, params object[] args) => typeof(PrintCheckJobTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+
+    [Fact]
+    public void TheCupsToggleRunsThePartsAnalysisWhichCountsTheUpsideDownCup() => SceneJobTests.InShownWindow(view =>
+    {
+        // The cup of the print checks: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes.
+        var cup = (RenderContext)Checks("Import", Checks("Cup"));
+        AppSettings.LoadedModels.Add(cup);
+        bool cups = AppSettings.GetSettings().ShowCups;
+        try
+        {
+            WithLiveAnalysis(cup, () => CommandRegistry.ShowCupsToggle.Execute());
+            Assert.True(AppSettings.GetSettings().ShowCups);
+            Assert.Equal(1, cup.SliceAnalysis.GetCupCount());
+        }
+        finally { AppSettings.GetSettings().ShowCups = cups; }
     });
 }
