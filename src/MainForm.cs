@@ -102,6 +102,9 @@ public partial class MainForm : Form, IItemCollection
     internal Container Renderers => Workspace;
     /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
     internal Container Meshes => Workspace;
+    /// <summary>The view's shared unit cone (its sphere field, a 10-sided fan to z 1) that GizmoRenderer's static arrow draws stretch (AppHost.GetInstance().Gizmos.LineMesh).</summary>
+    internal MainForm Gizmos => this;
+    internal GizmoRenderer LineMesh => Workspace.sphere;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,

@@ -149,4 +149,29 @@ public class RenderMeshJobTests
         }
         finally { AppSettings.GetSettings().ShowCups = cups; }
     });
+    [Fact]
+    public void ASelectedPartShowsTheGumballsRingAndArrowHeadsAlsoInThePickPass() => WithCube((view, cube) =>
+    {
+        // The part selected, the gumball set on the selection (as a selection change does it).
+        cube.SetMarked(true);
+        try
+        {
+            Assert.Equal(new Vector3(0f, 0f, 5f), AppSettings.ViewOptions.Invalidate());
+            // The handles the part's options allow: a rotation ring (the view's shared quarter arc of 40 segments, WireMesh.DrawMarker)
+            // and two arrows whose heads are the view's shared 10-sided cone (GizmoRenderer.DrawThickLine).
+            List<(DrawMode, int)> drawn = Frame(view);
+            Assert.Single(drawn, d => d == (DrawMode.Triangles, 240));
+            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 60)));
+            // The pick pass at the frame's end draws them again, by their handle ids (DrawMarkerIndexed, DrawThickLineBuffered).
+            view.GetPicker().MarkDirty();
+            drawn = Frame(view);
+            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 240)));
+            Assert.Equal(4, drawn.Count(d => d == (DrawMode.Triangles, 60)));
+        }
+        finally
+        {
+            cube.SetMarked(false);
+            AppSettings.ViewOptions.Invalidate();
+        }
+    });
 }
