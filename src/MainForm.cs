@@ -94,6 +94,9 @@ public partial class MainForm : Form, IItemCollection
     internal Container Workspace => AppHost.GetToolHost().workspace;
     /// <summary>The view the open-edge repair panel draws its preview on (AppHost.GetInstance().Viewport).</summary>
     internal Container Viewport => Workspace;
+    /// <summary>The view's shared unit cone (its sphere field, a 10-sided fan to z 1) that GizmoRenderer's static arrow draws stretch (AppHost.GetInstance().Gizmos.LineMesh).</summary>
+    internal MainForm Gizmos => this;
+    internal GizmoRenderer LineMesh => Workspace.sphere;
     /// <summary>The view the picked points, live support help and on-view panels draw on (AppHost.GetMainForm().Renderer / .Viewer, AppHost.GetInstance().renderer).</summary>
     internal Container Renderer => Workspace;
     internal Container Viewer => Workspace;
@@ -102,9 +105,6 @@ public partial class MainForm : Form, IItemCollection
     internal Container Renderers => Workspace;
     /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
     internal Container Meshes => Workspace;
-    /// <summary>The view's shared unit cone (its sphere field, a 10-sided fan to z 1) that GizmoRenderer's static arrow draws stretch (AppHost.GetInstance().Gizmos.LineMesh).</summary>
-    internal MainForm Gizmos => this;
-    internal GizmoRenderer LineMesh => Workspace.sphere;
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,
