@@ -8,7 +8,8 @@ using Xunit;
 /// <summary>
 /// The view's shared wire shapes (the unit line, circle, quarter arc, cube and square the view builds when it loads, which
 /// WireMesh.DrawLine/DrawPoint/DrawMarker/DrawPlane/DrawQuad scale and place through AppHost.Current().Meshes): the drag
-/// selection's rectangle and a part's box while the view is turned, each drawn in a frame of the shown window's view. And the
+/// selection's rectangle, a part's box while the view is turned and the gumball of a selected part, each drawn in a frame of the
+/// shown window's view (the gumball's arrow heads are the view's shared cone, GizmoRenderer's static draws). And the
 /// view toolbar's analysis toggles (exact support collision, cups), after which every loaded part runs its analysis again.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
@@ -88,6 +89,32 @@ public class RenderMeshJobTests
         finally { AppSettings.GetConfig().BoundingBoxDuringRotatePanZoom = boxWhileMoving; }
     });
 
+    [Fact]
+    public void ASelectedPartShowsTheGumballsRingAndArrowHeadsAlsoInThePickPass() => WithCube((view, cube) =>
+    {
+        // The part selected, the gumball set on the selection (as a selection change does it).
+        cube.SetMarked(true);
+        try
+        {
+            Assert.Equal(new Vector3(0f, 0f, 5f), AppSettings.ViewOptions.Invalidate());
+            // The handles the part's options allow: a rotation ring (the view's shared quarter arc of 40 segments, WireMesh.DrawMarker)
+            // and two arrows whose heads are the view's shared 10-sided cone (GizmoRenderer.DrawThickLine).
+            List<(DrawMode, int)> drawn = Frame(view);
+            Assert.Single(drawn, d => d == (DrawMode.Triangles, 240));
+            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 60)));
+            // The pick pass at the frame's end draws them again, by their handle ids (DrawMarkerIndexed, DrawThickLineBuffered).
+            view.GetPicker().MarkDirty();
+            drawn = Frame(view);
+            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 240)));
+            Assert.Equal(4, drawn.Count(d => d == (DrawMode.Triangles, 60)));
+        }
+        finally
+        {
+            cube.SetMarked(false);
+            AppSettings.ViewOptions.Invalidate();
+        }
+    });
+
     // The part's live analysis (its SliceAnalysisOverlay) runs only while the critical surface preview (from DrawCriticalArea) and
     // live intersection are on, and slices at the print profile's layer thickness (the window's, as the scene layer has it); the
     // toggle runs with them, then the part's run is waited for.
@@ -148,30 +175,5 @@ public class RenderMeshJobTests
             Assert.Equal(1, cup.SliceAnalysis.GetCupCount());
         }
         finally { AppSettings.GetSettings().ShowCups = cups; }
-    });
-    [Fact]
-    public void ASelectedPartShowsTheGumballsRingAndArrowHeadsAlsoInThePickPass() => WithCube((view, cube) =>
-    {
-        // The part selected, the gumball set on the selection (as a selection change does it).
-        cube.SetMarked(true);
-        try
-        {
-            Assert.Equal(new Vector3(0f, 0f, 5f), AppSettings.ViewOptions.Invalidate());
-            // The handles the part's options allow: a rotation ring (the view's shared quarter arc of 40 segments, WireMesh.DrawMarker)
-            // and two arrows whose heads are the view's shared 10-sided cone (GizmoRenderer.DrawThickLine).
-            List<(DrawMode, int)> drawn = Frame(view);
-            Assert.Single(drawn, d => d == (DrawMode.Triangles, 240));
-            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 60)));
-            // The pick pass at the frame's end draws them again, by their handle ids (DrawMarkerIndexed, DrawThickLineBuffered).
-            view.GetPicker().MarkDirty();
-            drawn = Frame(view);
-            Assert.Equal(2, drawn.Count(d => d == (DrawMode.Triangles, 240)));
-            Assert.Equal(4, drawn.Count(d => d == (DrawMode.Triangles, 60)));
-        }
-        finally
-        {
-            cube.SetMarked(false);
-            AppSettings.ViewOptions.Invalidate();
-        }
     });
 }
