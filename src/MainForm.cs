@@ -94,6 +94,9 @@ public partial class MainForm : Form, IItemCollection
     internal Container Workspace => AppHost.GetToolHost().workspace;
     /// <summary>The view the open-edge repair panel draws its preview on (AppHost.GetInstance().Viewport).</summary>
     internal Container Viewport => Workspace;
+    /// <summary>The view's shared unit cone (its sphere field, a 10-sided fan to z 1) that GizmoRenderer's static arrow draws stretch (AppHost.GetInstance().Gizmos.LineMesh).</summary>
+    internal MainForm Gizmos => this;
+    internal GizmoRenderer LineMesh => Workspace.sphere;
     /// <summary>The view the picked points, live support help and on-view panels draw on (AppHost.GetMainForm().Renderer / .Viewer, AppHost.GetInstance().renderer).</summary>
     internal Container Renderer => Workspace;
     internal Container Viewer => Workspace;
