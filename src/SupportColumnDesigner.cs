@@ -125,6 +125,167 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		__n78dd573e308160cefd5fb3a9();
 	}
 
+	/// <summary>
+	/// The controls the designer reads: the model name, then one page per feature (keyed by its
+	/// PlateFeature name, which the refresh and the secondary button compare), each a header over
+	/// its inputs and buttons, above the panel's main row. The base plate's inputs take
+	/// FSupportBasePlateSetting's ranges and defaults; the others, which no settings class holds,
+	/// the factory's (angles and lift as the transform and orientation panels' own).
+	/// </summary>
+	protected override void BuildControls()
+	{
+		BuildFullLayout();
+		modelNameItem = AppHost.ajpg.CreateKeyValue(nameof(modelNameItem), string.Empty);
+		profileSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		profileHeader = AppHost.ajpg.CreateContainer(nameof(profileHeader), null);
+		profilePanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		rimInnerOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(rimInnerOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		rimWidthInput = AppHost.ajpg.CreateUnitInput(nameof(rimWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		rimOuterOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(rimOuterOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		lipDepthInput = AppHost.ajpg.CreateUnitInput(nameof(lipDepthInput), 1f, 0f, 5f, 0.1f, "mm");
+		lipWidthInput = AppHost.ajpg.CreateUnitInput(nameof(lipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		capOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(capOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		showProfileToggle = AppHost.ajpg.CreateTextItem(nameof(showProfileToggle), string.Empty, true);
+		sketchButton = AppHost.ajpg.CreateImageButton(null, nameof(sketchButton));
+		applyProfileButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		profilePanelSettings.SetPalette(new float[] { 50f, 50f });
+		profilePanelSettings.SetOptions(new object[] { rimInnerOffsetInput });
+		profilePanelSettings.SetOptions(new object[] { rimWidthInput });
+		profilePanelSettings.SetOptions(new object[] { rimOuterOffsetInput });
+		profilePanelSettings.SetOptions(new object[] { lipDepthInput });
+		profilePanelSettings.SetOptions(new object[] { lipWidthInput });
+		profilePanelSettings.SetOptions(new object[] { capOffsetInput });
+		profilePanelSettings.SetOptions(new object[] { showProfileToggle });
+		profilePanelSettings.SetOptions(new object[] { sketchButton, applyProfileButton });
+		profileHeader.AddChild(profilePanelSettings);
+		profilePreviewTitle = AppHost.ajpg.CreateContainer(nameof(profilePreviewTitle), null);
+		profilePreviewSettings = AppHost.ajpg.CreateSelectableItem(null);
+		profilePreviewImage = AppHost.ajpg.CreatePictureBox();
+		profilePreviewSettings.SetPalette(new float[] { 100f });
+		profilePreviewSettings.SetOptions(new object[] { profilePreviewImage });
+		profilePreviewTitle.AddChild(profilePreviewSettings);
+		profileSectionSettings.SetPalette(new float[] { 100f });
+		profileSectionSettings.SetOptions(new object[] { profileHeader });
+		profileSectionSettings.SetOptions(new object[] { profilePreviewTitle });
+		placementSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		placementHeader = AppHost.ajpg.CreateContainer(nameof(placementHeader), null);
+		placementPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		placementButton = AppHost.ajpg.CreateImageButton(null, nameof(placementButton));
+		applyPlacementButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		placementPanelSettings.SetPalette(new float[] { 50f, 50f });
+		placementPanelSettings.SetOptions(new object[] { placementButton, applyPlacementButton });
+		placementHeader.AddChild(placementPanelSettings);
+		placementSectionSettings.SetPalette(new float[] { 100f });
+		placementSectionSettings.SetOptions(new object[] { placementHeader });
+		orientationSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		orientationHeader = AppHost.ajpg.CreateContainer(nameof(orientationHeader), null);
+		orientationPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		tiltInput = AppHost.ajpg.CreateUnitInput(nameof(tiltInput), 0f, -360f, 360f, 0.1f, "deg");
+		turnInput = AppHost.ajpg.CreateUnitInput(nameof(turnInput), 0f, -360f, 360f, 0.1f, "deg");
+		heightInput = AppHost.ajpg.CreateUnitInput(nameof(heightInput), 5f, 0f, 100f, 1f, "mm");
+		pitchAxisChoice = AppHost.ajpg.CreateGallery(nameof(pitchAxisChoice), null, new List<string> { ResourceStrings.GetString(1582384996), ResourceStrings.GetString(1582384924) });
+		flipSideChoice = AppHost.ajpg.CreateGallery(nameof(flipSideChoice), null, new List<string> { bool.TrueString, bool.FalseString });
+		orientButton = AppHost.ajpg.CreateImageButton(null, nameof(orientButton));
+		undoOrientButton = AppHost.ajpg.CreateImageButton(null, nameof(undoOrientButton));
+		orientationPanelSettings.SetPalette(new float[] { 50f, 50f });
+		orientationPanelSettings.SetOptions(new object[] { tiltInput });
+		orientationPanelSettings.SetOptions(new object[] { turnInput });
+		orientationPanelSettings.SetOptions(new object[] { heightInput });
+		orientationPanelSettings.SetOptions(new object[] { pitchAxisChoice });
+		orientationPanelSettings.SetOptions(new object[] { flipSideChoice });
+		orientationPanelSettings.SetOptions(new object[] { orientButton, undoOrientButton });
+		orientationHeader.AddChild(orientationPanelSettings);
+		orientationSectionSettings.SetPalette(new float[] { 100f });
+		orientationSectionSettings.SetOptions(new object[] { orientationHeader });
+		columnSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		columnHeader = AppHost.ajpg.CreateContainer(nameof(columnHeader), null);
+		columnPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		columnStartOption = AppHost.ajpg.CreateEnumComboBox<EyewearColumnStart>(nameof(columnStartOption));
+		tipBottomOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(tipBottomOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		tipWidthInput = AppHost.ajpg.CreateUnitInput(nameof(tipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		tipTopOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(tipTopOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnSizeInput = AppHost.ajpg.CreateUnitInput(nameof(columnSizeInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnShapeOption = AppHost.ajpg.CreateEnumComboBox<EyewearColumnShape>(nameof(columnShapeOption));
+		columnThicknessInput = AppHost.ajpg.CreateUnitInput(nameof(columnThicknessInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnScaleInput = AppHost.ajpg.CreateUnitInput(nameof(columnScaleInput), 1f, 0f, 5f, 0.1f, "x");
+		closeHollowEndsToggle = AppHost.ajpg.CreateTextItem(nameof(closeHollowEndsToggle), string.Empty, false);
+		bridgeToggle = AppHost.ajpg.CreateTextItem(nameof(bridgeToggle), string.Empty, false);
+		bridgeWidthInput = AppHost.ajpg.CreateUnitInput(nameof(bridgeWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceAngleInput = AppHost.ajpg.CreateUnitInput(nameof(braceAngleInput), 45f, 0f, 90f, 1f, "deg");
+		braceWidthInput = AppHost.ajpg.CreateUnitInput(nameof(braceWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceDepthInput = AppHost.ajpg.CreateUnitInput(nameof(braceDepthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(braceOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		autoBracePointsToggle = AppHost.ajpg.CreateTextItem(nameof(autoBracePointsToggle), string.Empty, false);
+		showColumnToggle = AppHost.ajpg.CreateTextItem(nameof(showColumnToggle), string.Empty, true);
+		columnEditButton = AppHost.ajpg.CreateImageButton(null, nameof(columnEditButton));
+		applyColumnButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		columnPanelSettings.SetPalette(new float[] { 50f, 50f });
+		columnPanelSettings.SetOptions(new object[] { columnStartOption });
+		columnPanelSettings.SetOptions(new object[] { tipBottomOffsetInput });
+		columnPanelSettings.SetOptions(new object[] { tipWidthInput });
+		columnPanelSettings.SetOptions(new object[] { tipTopOffsetInput });
+		columnPanelSettings.SetOptions(new object[] { columnSizeInput });
+		columnPanelSettings.SetOptions(new object[] { columnShapeOption });
+		columnPanelSettings.SetOptions(new object[] { columnThicknessInput });
+		columnPanelSettings.SetOptions(new object[] { columnScaleInput });
+		columnPanelSettings.SetOptions(new object[] { closeHollowEndsToggle });
+		columnPanelSettings.SetOptions(new object[] { bridgeToggle });
+		columnPanelSettings.SetOptions(new object[] { bridgeWidthInput });
+		columnPanelSettings.SetOptions(new object[] { braceAngleInput });
+		columnPanelSettings.SetOptions(new object[] { braceWidthInput });
+		columnPanelSettings.SetOptions(new object[] { braceDepthInput });
+		columnPanelSettings.SetOptions(new object[] { braceOffsetInput });
+		columnPanelSettings.SetOptions(new object[] { autoBracePointsToggle });
+		columnPanelSettings.SetOptions(new object[] { showColumnToggle });
+		columnPanelSettings.SetOptions(new object[] { columnEditButton, applyColumnButton });
+		columnHeader.AddChild(columnPanelSettings);
+		columnPreviewSettings = AppHost.ajpg.CreateSelectableItem(null);
+		columnPreviewImage = AppHost.ajpg.CreatePictureBox();
+		columnPreviewSettings.SetPalette(new float[] { 100f });
+		columnPreviewSettings.SetOptions(new object[] { columnPreviewImage });
+		columnSectionSettings.SetPalette(new float[] { 100f });
+		columnSectionSettings.SetOptions(new object[] { columnHeader });
+		columnSectionSettings.SetOptions(new object[] { columnPreviewSettings });
+		basePlateSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		basePlateHeader = AppHost.ajpg.CreateContainer(nameof(basePlateHeader), null);
+		basePlatePanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		basePlateHeightInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.Height), 2f, 0.1f, 10f, 0.1f, "mm");
+		basePlateOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.Offset), 1f, 0f, 20f, 0.1f, "mm");
+		basePlateOutlineOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.ExtraOffset), 0f, 0f, 20f, 0.1f, "mm");
+		drainageHolesToggle = AppHost.ajpg.CreateTextItem(nameof(drainageHolesToggle), nameof(FSupportBasePlateSetting.AddDrainageHoles), false);
+		plateTextToggle = AppHost.ajpg.CreateTextItem(nameof(plateTextToggle), nameof(FSupportBasePlateSetting.AddText), true);
+		hollowPlateToggle = AppHost.ajpg.CreateTextItem(nameof(hollowPlateToggle), nameof(FSupportBasePlateSetting.Hollow), true);
+		basePlateButton = AppHost.ajpg.CreateImageButton(null, nameof(basePlateButton));
+		basePlatePanelSettings.SetPalette(new float[] { 100f });
+		basePlatePanelSettings.SetOptions(new object[] { basePlateHeightInput });
+		basePlatePanelSettings.SetOptions(new object[] { basePlateOffsetInput });
+		basePlatePanelSettings.SetOptions(new object[] { basePlateOutlineOffsetInput });
+		basePlatePanelSettings.SetOptions(new object[] { drainageHolesToggle });
+		basePlatePanelSettings.SetOptions(new object[] { plateTextToggle });
+		basePlatePanelSettings.SetOptions(new object[] { hollowPlateToggle });
+		basePlatePanelSettings.SetOptions(new object[] { basePlateButton });
+		basePlateHeader.AddChild(basePlatePanelSettings);
+		basePlateSectionSettings.SetPalette(new float[] { 100f });
+		basePlateSectionSettings.SetOptions(new object[] { basePlateHeader });
+		unifySectionSettings = AppHost.ajpg.CreateSelectableItem(null);
+		unifyHeader = AppHost.ajpg.CreateContainer(nameof(unifyHeader), null);
+		unifyPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
+		unifyMeshButton = AppHost.ajpg.CreateImageButton(null, nameof(unifyMeshButton));
+		unifyPanelSettings.SetPalette(new float[] { 100f });
+		unifyPanelSettings.SetOptions(new object[] { unifyMeshButton });
+		unifyHeader.AddChild(unifyPanelSettings);
+		unifySectionSettings.SetPalette(new float[] { 100f });
+		unifySectionSettings.SetOptions(new object[] { unifyHeader });
+		featureSelector = AppHost.ajpg.CreateDefaultStyle();
+		featureSelector.InsertChild(profileSectionSettings, PlateFeature.Profile.ToString(), true);
+		featureSelector.InsertChild(placementSectionSettings, PlateFeature.Placement.ToString(), false);
+		featureSelector.InsertChild(orientationSectionSettings, PlateFeature.Orientation.ToString(), false);
+		featureSelector.InsertChild(columnSectionSettings, PlateFeature.Tips.ToString(), false);
+		featureSelector.InsertChild(basePlateSectionSettings, PlateFeature.BasePlate.ToString(), false);
+		featureSelector.InsertChild(unifySectionSettings, PlateFeature.UnifyMesh.ToString(), false);
+		amou.AddChildren(new IPropertyBag[] { modelNameItem, featureSelector, amox });
+	}
+
 	protected override void OnLoaded()
 	{
 		base.OnLoaded();
