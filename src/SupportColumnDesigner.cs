@@ -130,7 +130,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// PlateFeature name, which the refresh and the secondary button compare), each a header over
 	/// its inputs and buttons, above the panel's main row. The base plate's inputs take
 	/// FSupportBasePlateSetting's ranges and defaults; the others, which no settings class holds,
-	/// the factory's (angles and lift as the transform and orientation panels' own).
+	/// the factory's, but tilt and turn as the transform panel's rotation, the lift as the
+	/// orientation panel's height above the platform and the brace angle as the support panel's
+	/// critical angle.
 	/// </summary>
 	protected override void BuildControls()
 	{
