@@ -4,9 +4,10 @@ using System.Linq;
 using FCore.objects;
 
 /// <summary>
-/// Background job of the hole page: builds one LayerGrid (box, corners, closedness) for each
-/// connected piece of the part's first mesh that the mode picks around the clicked piece. The
-/// finished callback gets the list of grids, or the cancelled flag when the job was stopped.
+/// Background job of the hole page: builds one LayerGrid (box, corners, closedness, and in Mode
+/// the best-fit transform from the selected piece onto it) for each connected piece of the
+/// part's first mesh that the mode picks around the clicked piece. The finished callback gets
+/// the list of grids, or the cancelled flag when the job was stopped.
 /// </summary>
 internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDisposable
 {
@@ -85,6 +86,13 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
                 picked.Add(id);
         }
 
+        // The best fit of the orientation optimizer: each face's normal, weighted by its area,
+        // fills the grids that are compared.
+        Vector33[] normals = triangles.Select(t => t.Normal).ToArray();
+        float[] weights = triangles.Select((t, i) => t.amlm(vertices, normals[i])).ToArray();
+        LayerGrid source = grids[selectedHoleId];
+        source.Accumulate(10, triangleHoleIds, normals, weights, 5f);
+
         List<LayerGrid> result = new List<LayerGrid>();
         int done = 0;
         foreach (int id in picked)
@@ -96,12 +104,43 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
             }
             LayerGrid grid = grids[id];
             Finish(grid, faces[id], triangles);
+            if (grid != source)
+                Fit(source, grid, triangleHoleIds, normals, weights);
             result.Add(grid);
             done++;
             __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText2032496387(), done, picked.Count, string.Empty);
         }
         isRunning = false;
         Context(amfo, result, null);
+    }
+
+    /// <summary>
+    /// Turns the faces about Z in 5 degree steps and keeps the angle whose grid differs least
+    /// from the selected piece's (the first on ties). Mode moves the selected piece onto this one:
+    /// its box centre to the origin, back by that angle, onto this piece's box centre.
+    /// </summary>
+    private static void Fit(LayerGrid source, LayerGrid grid, int[] ids, Vector33[] normals, float[] weights)
+    {
+        Vector33[] turned = new Vector33[normals.Length];
+        float best = float.MaxValue, bestAngle = 0f;
+        for (float angle = 0f; angle < 360f; angle += 5f)
+        {
+            Matrix42 rotation = Matrix42.aban(angle * MathUtil.abdd);
+            for (int k = 0; k < normals.Length; k++)
+                turned[k] = Vector33.Rotate(normals[k], rotation);
+            grid.Accumulate(10, ids, turned, weights, 5f);
+            float distance = 0f;
+            for (int r = 0; r < 10; r++)
+                for (int g = 0; g < 10; g++)
+                    for (int b = 0; b < 10; b++)
+                        distance += Math.Abs(grid.Energies[r, g, b] - source.Energies[r, g, b]);
+            if (distance < best)
+            {
+                best = distance;
+                bestAngle = angle;
+            }
+        }
+        grid.Mode = Matrix42.abao((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.aban(-bestAngle * MathUtil.abdd) * Matrix42.abao((grid.MinCorner + grid.MaxCorner) * 0.5f);
     }
 
     /// <summary>Boxes that overlap once the first is grown by the distance on every side.</summary>

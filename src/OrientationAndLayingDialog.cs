@@ -245,6 +245,29 @@ internal sealed class SupportEditor : ProgressPageBase
         RefreshView();
     }
 
+    protected override void BuildLayout()
+    {
+        InitializeControls(true);
+        // The page disables the base's secondary action while a job runs.
+        this.secondaryButton = this.secondaryAction;
+        this.frame1.SetValues(new float[] { 100f });
+        this.frame1.ApplyValues(new object[] { this.selectionInfo });
+        this.cancelButton.SetContent(this.frame1);
+        this.frame2.SetValues(new float[] { 100f });
+        this.frame2.ApplyValues(new object[] { this.modeCombo });
+        this.frame2.ApplyValues(new object[] { this.distanceSlider });
+        this.holeActionButton.SetContent(this.frame2);
+        this.frame3.SetValues(new float[] { 100f });
+        this.frame3.ApplyValues(new object[] { this.holesInfo });
+        this.frame3.ApplyValues(new object[] { AppStartup.notifier.CreateButton(new EventHandler(OnResetClicked), nameof(OnResetClicked)) });
+        this.resetButton.SetContent(this.frame3);
+        this.frame4.SetValues(new float[] { 100f });
+        this.frame4.ApplyValues(new object[] { this.supportInfo });
+        this.frame4.ApplyValues(new object[] { this.splitOption });
+        this.frame4.ApplyValues(new object[] { this.applyButton });
+        Owner.AddItems(new IPersistable[] { this.cancelButton, this.holeActionButton, this.resetButton, this.frame4, this.tableLayout });
+    }
+
     protected override void OnInitializeLayout()
     {
         this.applyButton.AddClick(new EventHandler(OnApplyClicked));
