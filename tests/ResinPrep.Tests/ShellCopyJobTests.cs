@@ -12,7 +12,10 @@ public class ShellCopyJobTests
     [Fact]
     public void CopySupportsCopiesTheFirstShellsSupportsUnderTheSecondShellAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        using (new SupportJobTests())
+        FCore.pelleria.Machine machine = SceneState.GetMachine(), supports = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        SceneState.SetMachine(supports);
+        SceneState.SelectSupportProfile(supports.supportprofiles[0].SId);
+        try
         {
             // One part, two shells: 10 mm cubes 10 above the plate, the second 20 to the right of the first.
             ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
@@ -31,23 +34,24 @@ public class ShellCopyJobTests
 
             ToolbarClickJobTests4.ClickToolbar<CopySupportsCommand>();
             var editor = Assert.IsType<SupportEditor>(window.maf());
-            // A click on the first shell (its face 0), on each support node (the view's pick ids), then on the second shell (face 12).
+            // A click on the first shell (its face 0), on each support beam (the view's pick ids), then on the second shell (face 12).
             MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
-            MeshModel group = lattice.xgx()[0];
-            RenderTarget.WriteState(group);
-            uint id = group.GetPickMask();
-            foreach (StructuralMember node in lattice.GetNodes().Where(n => n.Orientation != AxisMode.Base).ToList())
+            lattice.RebuildRenderGeometry();
+            MeshModel beams = lattice.xgx()[2];
+            RenderTarget.WriteState(beams);
+            uint id = beams.GetPickMask();
+            foreach (NodeLine beam in lattice.GetBeams())
             {
-                MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, id, node.Position, node.Id));
-                id += (uint)node.GetIndexCount();
+                MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, id, beam.StartNode.Position, beam.Id));
+                id += (uint)beam.GetHandleSize();
             }
             MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(25f, 5f, 10f), Down, null, 12, default));
-            for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.GetActiveWorkspace()?.IsRunning() == true && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+            ImageButton apply = PrinterJobTests.Controls((System.Windows.Forms.Control)editor.Owner).OfType<ImageButton>().Single(b => b.Text == LocalizedStrings.ApplyText());
+            // The shell's detection runs in the background; its end lists the second shell and enables Apply.
+            for (DateTime until = DateTime.Now.AddSeconds(20); !apply.Enabled && DateTime.Now < until; System.Threading.Thread.Sleep(20))
                 System.Windows.Forms.Application.DoEvents();
-            System.Windows.Forms.Application.DoEvents();
-
             // The page's Apply button copies the picked supports onto the second shell.
-            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)editor.Owner).OfType<ImageButton>().Single(b => b.Text == LocalizedStrings.ApplyText()));
+            PrinterJobTests.Click(apply);
             for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
                 System.Windows.Forms.Application.DoEvents();
 
@@ -57,5 +61,6 @@ public class ShellCopyJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Equal(before.Length, lattice.GetNodes().Count);
         }
+        finally { SceneState.SetMachine(machine); }
     });
 }
