@@ -20,7 +20,7 @@ public class SelectModeJobTests
     }
 
     [Fact]
-    public void PlaneThenConnectedSelectModeSelectTheClickedSideThenTheWholeCube() => WindowJobTests.WithShownWindow((window, form) =>
+    public void PlaneThenConnectedSelectCommandsSelectTheClickedSideThenTheWholeCube() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         // Finished as an importer finishes a loaded mesh: each facet knows its edge neighbours.
