@@ -63,8 +63,7 @@ public class HoleCutJobTests
             uint picked = curves.GetBaseIndexValue() + (uint)layers.Take(5).Sum(l => l.Value.Sum(c => c.Length)) + 1;
             ToolbarClickJobTests4.ClickToolbar<JoinSliceCurvesCommand2>();
             Assert.IsType<CommandCallbacks>(AppSettings.ActiveMode);
-            // The click on the curve as SelectionController hands a slice document's pick on (its first step, the view's item
-            // lookup AppHost.Current().Document.ItemModels, has no class behind it).
+            // The click on the curve as SelectionController hands a slice document's pick on.
             EventBus.Instance().Publish(new ObjectBinding(10, 10, 0, document, picked, default(Ray)));
             CommandRegistry.Current.Confirm();
             Assert.Empty(curves.GetLayers()[layers[5].Key]);
