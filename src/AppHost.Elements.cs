@@ -48,6 +48,8 @@ internal static partial class AppHost
         { "lpj", "PerspectiveViewCommand2" },
         // The nesting command, whose panel (NestingPanel2) runs its nesting (Run = StartNesting).
         { "NestingRunner", "NestingCommand" },
+        // The orientation tool, whose panel (AutoOrientPanel) runs its orientation (Run = StartOrientation).
+        { "commandRunner", "OrientationTool" },
         // The commands SceneState.ApplyViewSettings keeps enabled while a tool runs (with log, deselect all).
         { "lnr", "SaveCommand" },
         { "lof", "UndoCommand" },

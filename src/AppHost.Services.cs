@@ -138,7 +138,7 @@ internal static partial class AppHost
     public static IDrawCommandSink ajqo() => DrawSinkService();
     public static dynamic ajqq() => GetService(nameof(ajqq));
     public static dynamic camera => GetService(nameof(camera));
-    public static dynamic commandRunner => GetService(nameof(commandRunner));
+    public static dynamic commandRunner => GetElementSlot(nameof(commandRunner));
     public static dynamic features => GetService(nameof(features));
     public static CommandGroup lnc => GetCommandGroup(nameof(lnc));
     public static dynamic lne => GetService(nameof(lne));

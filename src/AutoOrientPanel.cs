@@ -27,6 +27,30 @@ internal sealed class AutoOrientPanel : ProgressPageBase
         this.RefreshView();
     }
 
+    /// <summary>
+    /// The controls the panel reads, with AutoOrientationSettings' own ranges and defaults (64
+    /// calculations, 5 mm, 30°), in the hollowing page's layout (MemoryMonitorPanel).
+    /// </summary>
+    protected override void BuildLayout()
+    {
+        InitializeControls(true);
+        pnlMain = AppStartup.notifier.CreateGroupLabel(LocalizedStrings.AutoOrientationTitle(), null);
+        optionsGrid = AppStartup.notifier.CreateTable(null);
+        autoOrientationOptionsValueControl = AppStartup.notifier.CreateEnumRadioGroup<AutoOrientateOptimization>(nameof(AutoOrientationSettings.OptimizeOrientationFor), FlowChanged);
+        threeOptimizedNumberControl = AppStartup.notifier.CreateIntegerInput(nameof(AutoOrientationSettings.AmountOfCalculations), 64, 16, 324, 1, "-", false, string.Empty);
+        heightAbovePlatformControl = AppStartup.notifier.CreateFloatInput(nameof(AutoOrientationSettings.MoveToHeightAbovePlatform), 5f, 0f, 100f, 1f, "mm", string.Empty);
+        criticalAngleControl = AppStartup.notifier.CreateFloatInput(nameof(AutoOrientationSettings.CriticalBuildAngle), 30f, 10f, 90f, 1f, "°", string.Empty);
+        btnResetOrientation = AppStartup.notifier.CreateButton(null, LocalizedStrings.ButtonResetText(), null);
+        optionsGrid.SetValues(new float[] { 100f });
+        optionsGrid.ApplyValues(new object[] { autoOrientationOptionsValueControl });
+        optionsGrid.ApplyValues(new object[] { threeOptimizedNumberControl });
+        optionsGrid.ApplyValues(new object[] { heightAbovePlatformControl });
+        optionsGrid.ApplyValues(new object[] { criticalAngleControl });
+        optionsGrid.ApplyValues(new object[] { btnResetOrientation });
+        pnlMain.SetContent(optionsGrid);
+        Owner.AddItems(new IPersistable[] { pnlMain, tableLayout });
+    }
+
     protected override void OnInitializeLayout()
     {
         this.btnResetOrientation.AddClickHandler(new EventHandler(OrientationReset));

@@ -35,6 +35,9 @@ internal sealed class OrientationTool : ElementBase2
         }
     }
 
+    /// <summary>The name the orientation panel calls (AppHost.commandRunner).</summary>
+    public CommandResult Run(LogCallback log, ExportContext2 context, AutoOrientationSettings settings) => StartOrientation(log, context, settings);
+
     /// <summary>
     /// A failed selection check returns Cancelled without touching the workspace. Otherwise the
     /// active workspace is replaced and started. The call returns BackgroundWorkStarted at once,
