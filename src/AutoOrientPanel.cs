@@ -74,7 +74,7 @@ internal sealed class AutoOrientPanel : ProgressPageBase
                 return;
             }
             // The control value is square-rooted and truncated: 100 gives 10 samples, 50 gives 7.
-            var samples = (int)Math.Sqrt((double)threeOptimizedNumberControl.GetValue());
+            var samples = (int)Math.Sqrt(threeOptimizedNumberControl.GetWidth());
             var procerssor = new AutoOrientationSettings
             {
                 AmountOfCalculations = samples,
