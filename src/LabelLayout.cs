@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using static System.Math;
 
 /// <summary>
-/// Spreads diagonal braces between neighbouring support lines whose EndKind is None.
+/// Spreads diagonal braces between neighbouring support lines whose EndKind is Main (the columns).
 /// </summary>
 internal static class LabelLayout
 {
@@ -22,7 +22,7 @@ internal static class LabelLayout
         LabelLayout.activeGrid = grid;
         foreach (NodeLine line in lines)
         {
-            if (line.EndKind == EndKind.None)
+            if (line.EndKind == EndKind.Main)
             {
                 LabelLayout.PlaceLabelPair(line, lines, braces, null, null, null, null, null, grid, tiles);
             }
@@ -34,7 +34,7 @@ internal static class LabelLayout
 
     public static void PlaceLabelPair(NodeLine line, List<NodeLine> lines, List<BraceElement> braces, float? criticalAngle, float? minHeight, float? braceSize, float? braceWidth, float? maxDistance, VoxelSdfGrid grid, TileGrid tiles)
     {
-        if (line.EndKind != EndKind.None)
+        if (line.EndKind != EndKind.Main)
             return;
 
         if (lines.Count == 0)
@@ -93,7 +93,7 @@ internal static class LabelLayout
             index++;
             // Keys join one line's Id with the other line's ToString. Both orders are stored after
             // placing, so the partner's own pass skips this line.
-            if (other.EndKind == EndKind.None && other != line)
+            if (other.EndKind == EndKind.Main && other != line)
             {
                 if (!LabelLayout.trackPairs || !LabelLayout.handledPairs.Contains(line.Id.ToString() + EncodedStringTable.LookupString(-2032505036) + other.ToString()))
                 {

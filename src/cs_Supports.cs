@@ -129,7 +129,7 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
         // Bracing needs both the setting and an attached lattice that has at least one beam.
         if (settings.Brace)
         {
-            SupportLattice lattice = model.FindAttachedObject(EdgeLayer.Lattice);
+            SupportLattice lattice = model.FindAttachedObject(EdgeLayer.Default);
             if (lattice != null && lattice.GetBeams().Count > 0)
             {
                 LabelLayout.PlaceLabelPair(mainLine, lattice.GetBeams(), braces, null, null, null, null, null, null, null);
