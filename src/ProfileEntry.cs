@@ -295,7 +295,8 @@ internal sealed class ProfileEntry
     /// Cuts the triangles with the plane at z and chains the cut segments into closed outlines.
     /// A vertex exactly on the plane counts as above it, so every crossing is an edge crossing.
     /// Each segment is turned so that the triangle's outside lies to its right: outer outlines
-    /// come out counter-clockwise (positive area), holes clockwise.
+    /// come out counter-clockwise (positive area), holes clockwise. The outlines of an active
+    /// track (support meshes, tky) are flagged as support outlines.
     /// </summary>
     private List<Contour> CutAt(Vector3[] vertices, Triangle2[] triangles, float z, int layerIndex, float thickness, float threshold)
     {
@@ -383,7 +384,7 @@ internal sealed class ProfileEntry
             {
                 continue;
             }
-            Contour contour = new Contour(outline, z, 0, false, layerIndex, false, tif, profileId, thickness);
+            Contour contour = new Contour(outline, z, 0, false, layerIndex, active, tif, profileId, thickness);
             double area = contour.SignedArea();
             if (threshold > 0f && System.Math.Abs(area) < threshold)
             {

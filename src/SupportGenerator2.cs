@@ -634,9 +634,9 @@ public sealed class SupportGenerator2 : BackgroundTask, IComputeJob, IDisposable
         List<Contour> hits = new List<Contour>();
         for (int layer = 1; layer < layers.Length; layer++)
         {
-            foreach (Contour outer in layers[layer].Where(c => c.IsOuter()))
+            foreach (Contour outer in layers[layer].Where(c => c.IsOuter() && !c.IsSupport))
             {
-                foreach (Contour hole in layers[layer].Where(c => c.IsHole))
+                foreach (Contour hole in layers[layer].Where(c => c.IsSupport))
                 {
                     if (!hole.IsNear(outer))
                         continue;
