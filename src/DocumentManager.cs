@@ -18,10 +18,12 @@ internal sealed partial class DocumentManager
         AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
         AppHost.Register(this, "Document");
         // The scene layer's view lies in the window's viewport panel under the AppHost layer's view,
-        // so its set-up (ModelView.OnViewReady) runs when the window shows.
+        // so its set-up (ModelView.OnViewReady) runs when the window shows. The window's start then
+        // marks it loaded, after the tool host's start readied its own view (Container.SetReady).
         IViewportHost viewHost = AppStartup.dialogFactory.CreateGraphicsContext(4);
         view = new ModelView(viewHost);
         ((System.Windows.Forms.Control)form.History()).Parent.Controls.Add((System.Windows.Forms.Control)viewHost);
+        form.AddItemAddedHandler((sender, e) => view.SetLoaded(true));
     }
 
     private bool modified;

@@ -1,0 +1,41 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The scene layer's 3D view (DocumentManager.lza) in the shown window: once set up and the window started it counts as
+/// active and draws its frames, and a resize of its GL viewport reaches the view's viewport and pick buffer at the next frame.
+/// </summary>
+[Collection(nameof(PrinterJobTests))]
+public class ModelViewJobTests
+{
+    [Fact]
+    public void TheShownWindowsViewCountsAsActiveAndDrawsAFrameOnARedraw() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        Assert.True(window.lza.gka());
+        int frames = 0;
+        var owner = System.Guid.NewGuid();
+        MessageBus.GetInstance().Subscribe<ChangedMessage2>(m => frames++, owner);
+        try
+        {
+            window.lza.RequestRedraw(false);
+        }
+        finally
+        {
+            MessageBus.GetInstance().UnsubscribeOwner(owner);
+        }
+        Assert.Equal(1, frames);
+    });
+
+    [Fact]
+    public void AResizeOfTheViewReachesItsViewportAndPickBufferAtTheNextFrame() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var viewport = PrinterJobTests.Controls(form).OfType<GlViewport>().Single();
+        viewport.Dock = System.Windows.Forms.DockStyle.None;
+        viewport.Size = new System.Drawing.Size(321, 123);
+        // The resize marked the view for a refresh; the next frame does it (ReloadWidgets) and clears the mark.
+        Assert.True(window.lza.needsRefresh);
+        window.lza.RequestRedraw(false);
+        Assert.False(window.lza.needsRefresh);
+        Assert.Equal((321, 123), (window.lza.GetPicker().width, window.lza.GetPicker().height));
+    });
+}
