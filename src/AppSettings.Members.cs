@@ -199,7 +199,7 @@ internal static partial class AppSettings
 
     // ---- Scene views ----
 
-    public static void NotifyObjectsChanged(bool a) => RefreshSceneViews(a);
+    public static void NotifyObjectsChanged(bool a) => RunWorkflowUpdate(a);
     public static void RefreshView(bool inEditor) => RefreshSceneViews(inEditor);
     public static bool vmq() => GetIsLoading();
 

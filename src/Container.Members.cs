@@ -233,12 +233,11 @@ internal sealed partial class Container
     public ItemModelCollection Selection => ReferenceGrid;
 
     /// <summary>
-    /// While the machine view covers the workspace the 3D view stops rendering; it redraws in full
-    /// when shown again.
+    /// The machine panel's editing is switched off while a mode or job runs (RefreshSceneViews(false)):
+    /// the 3D view keeps drawing and taking input (the mode works in it) and redraws in full.
     /// </summary>
     public void SetMachineViewActive(bool active)
     {
-        SetViewReady(!active);
         if (!active)
         {
             QueueRedraw(true);

@@ -23,9 +23,8 @@ public class PickBufferJobTests
         var noted = new PreviewDrawJobTests.NotedGl(gl);
         try
         {
-            // The objects' change hides the machine view (RefreshSceneViews(false)); the full redraw a change asks for
-            // (ChangedMessage: Redraw(true)) marks the pick buffer dirty and paints the frame at once (GlView.Start).
-            AppSettings.NotifyObjectsChanged(false);
+            // The full redraw a change asks for (ChangedMessage: Redraw(true)) marks the pick buffer dirty and paints the frame
+            // at once (GlView.Start).
             AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
             view.Redraw(true);
         }

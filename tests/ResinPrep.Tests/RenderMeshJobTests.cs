@@ -35,8 +35,8 @@ public class RenderMeshJobTests
         return noted.Calls.Where(c => (string)c[0] == "DrawArrays").Select(c => ((DrawMode)c[1], (int)c[3])).ToList();
     }
 
-    // A 10 mm cube on the plate in the shown window's view, made ready to draw (the objects' change hides the machine view; a
-    // frame needs a print profile selected); the body runs with it, then the view is put back.
+    // A 10 mm cube on the plate in the shown window's view, made ready to draw (a frame needs a print profile selected); the
+    // body runs with it, then the view is put back.
     private static void WithCube(Action<Container, RenderContext> body) => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { -5f, -5f, 0f }, new[] { 5f, 5f, 10f });
@@ -44,7 +44,6 @@ public class RenderMeshJobTests
         AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
         try
         {
-            AppSettings.NotifyObjectsChanged(false);
             body(view, cube);
         }
         finally
