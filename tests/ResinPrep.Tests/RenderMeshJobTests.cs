@@ -45,6 +45,11 @@ public class RenderMeshJobTests
         try
         {
             AppSettings.NotifyObjectsChanged(false);
+            // 250 ms after its start the view's hover wait runs out and marks the pick buffer for redrawing (from the timer's thread):
+            // that is let happen and a frame drawn, so the frames below draw the pick pass only when the test or the mouse asks for it.
+            System.Threading.SpinWait.SpinUntil(() => !view.IsBusyInteracting(), 2000);
+            System.Threading.Thread.Sleep(50);
+            Frame(view);
             body(view, cube);
         }
         finally
