@@ -516,6 +516,8 @@ public class SceneJobTests
         // The start registers the deselect-all command as the scene layer's service "log".
         object log = AppHost.FindService("log");
         AppHost.Register(new DeselectAllCommand(), "log");
+        // Focus turns the camera on the part (PerspectiveViewCommand.LookAt: perspective, zoom 1): it is put back afterwards.
+        var camera = (SceneState.viewMode, SceneState.zoom, SceneState.zoomTarget, SceneState.cameraPosition, SceneState.cameraUp, SceneState.cameraTarget);
         try
         {
             new DeselectAllCommand().RaiseChanged();
@@ -529,7 +531,11 @@ public class SceneJobTests
             new FocusCommand().RaiseChanged();
             Assert.Equal(new[] { true, true }, new[] { a.Visible, b.Visible });
         }
-        finally { AppHost.Register(log, "log"); }
+        finally
+        {
+            AppHost.Register(log, "log");
+            (SceneState.viewMode, SceneState.zoom, SceneState.zoomTarget, SceneState.cameraPosition, SceneState.cameraUp, SceneState.cameraTarget) = camera;
+        }
     });
 
     [Fact]
