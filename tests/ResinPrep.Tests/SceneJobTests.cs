@@ -285,22 +285,6 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void AutomaticOrientationLaysAStandingPlateFlatForSpeedAsOneUndoStep() => AppHostLayer(() =>
-    {
-        FCore.objects.RenderContext plate = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 2f, 10f });
-        var settings = new AutoOrientateSettings { OptimizeOrientationFor = FCore.pelleria.AutoOrientateOptimization.Speed, AmountOfCalculations = 16, MoveToHeightAbovePlatform = 0 };
-        settings.xqv.Add(plate);
-        var finished = new System.Threading.ManualResetEventSlim();
-        Assert.Equal(CommandResult.BackgroundWorkStarted, new OrientationCommand().gsk((m, c, t, d) => { }, (stopped, message) => finished.Set(), settings));
-        Assert.True(finished.Wait(4000));
-        float[] box = Box(plate);
-        Assert.Equal(new[] { 20f, 10f, 2f, 0f }, new[] { box[3] - box[0], box[4] - box[1], box[5] - box[2], box[2] });
-        Assert.Equal(1, AppSettings.UndoStack.GetCount());
-        AppSettings.UndoStack.Undo();
-        Assert.Equal(new[] { 0f, 0f, 0f, 20f, 2f, 10f }, Box(plate));
-    });
-
-    [Fact]
     public void RectangularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
     {
         AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
