@@ -4,10 +4,12 @@ using System.Linq;
 using FCore.objects;
 
 /// <summary>
-/// Background job of the hole page: builds one LayerGrid (box, corners, closedness, and in Mode
-/// the best-fit transform from the selected piece onto it) for each connected piece of the
-/// part's first mesh that the mode picks around the clicked piece. The finished callback gets
-/// the list of grids, or the cancelled flag when the job was stopped.
+/// Background job of the hole page: builds one LayerGrid (box, corners, and in Mode the best-fit
+/// transform from the selected piece onto it) for each connected piece of the part's first mesh
+/// that the orientation optimizer's rules take: never the selected piece; the clicked piece,
+/// forced (IsClosed); without one, each piece whose weight is within distance percent of the
+/// selected piece's. The mode is the optimizer's angle set. The finished callback gets the list
+/// of grids, or the cancelled flag when the job was stopped.
 /// </summary>
 internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDisposable
 {
@@ -45,6 +47,11 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
             return;
         }
         Triangle2[] triangles = mesh.GetTriangles();
+        // The best fit of the orientation optimizer: each face's normal, weighted by its area,
+        // fills the grids that are compared; a piece's weight is the sum of its faces'.
+        Vector33[] normals = triangles.Select(t => t.Normal).ToArray();
+        float[] weights = triangles.Select((t, i) => t.amlm(vertices, normals[i])).ToArray();
+        float[] pieceWeights = new float[holeCount];
 
         // One grid per piece, grown over the piece's faces.
         LayerGrid[] grids = new LayerGrid[holeCount];
@@ -60,6 +67,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
                 faces[id] = new List<int>();
             }
             faces[id].Add(i);
+            pieceWeights[id] += weights[i];
             for (int k = 0; k < 3; k++)
             {
                 Vector33 v = vertices[triangles[i].VertexIndices[k]];
@@ -79,17 +87,19 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         {
             if (grids[id] == null)
                 continue;
-            bool take = mode == HoleDetectionMode.All
-                || id == target
-                || (mode == HoleDetectionMode.Nearby && AreNear(grids[id], grids[target], distance));
+            bool take = id != selectedHoleId && (holeId != -1 ? id == holeId
+                : Math.Abs((pieceWeights[id] - pieceWeights[selectedHoleId]) / pieceWeights[selectedHoleId]) * 100f < distance);
             if (take)
                 picked.Add(id);
         }
 
-        // The best fit of the orientation optimizer: each face's normal, weighted by its area,
-        // fills the grids that are compared.
-        Vector33[] normals = triangles.Select(t => t.Normal).ToArray();
-        float[] weights = triangles.Select((t, i) => t.amlm(vertices, normals[i])).ToArray();
+        // The optimizer's angle sets: Quick the first eight, Standard every 10 degrees, any other
+        // every 5 degrees, the first eight always first.
+        List<float> angles = new List<float> { 0f, 90f, 180f, 270f, 45f, 135f, 225f, 315f };
+        if ((AngleSet)mode != AngleSet.Quick)
+            angles.AddRange(Enumerable.Range(0, 36).Select(i => i * 10f).Except(angles).ToList());
+        if ((AngleSet)mode != AngleSet.Quick && (AngleSet)mode != AngleSet.Standard)
+            angles.AddRange(Enumerable.Range(0, 72).Select(i => i * 5f).Except(angles).ToList());
         LayerGrid source = grids[selectedHoleId];
         source.Accumulate(10, triangleHoleIds, normals, weights, 5f);
 
@@ -104,8 +114,8 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
             }
             LayerGrid grid = grids[id];
             Finish(grid, faces[id], triangles);
-            if (grid != source)
-                Fit(source, grid, triangleHoleIds, normals, weights);
+            grid.IsClosed = holeId != -1;
+            Fit(source, grid, triangleHoleIds, normals, weights, angles);
             result.Add(grid);
             done++;
             __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText2032496387(), done, picked.Count, string.Empty);
@@ -115,15 +125,15 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
     }
 
     /// <summary>
-    /// Turns the faces about Z in 5 degree steps and keeps the angle whose grid differs least
+    /// Turns the faces about Z by each angle of the set and keeps the angle whose grid differs least
     /// from the selected piece's (the first on ties). Mode moves the selected piece onto this one:
     /// its box centre to the origin, back by that angle, onto this piece's box centre.
     /// </summary>
-    private static void Fit(LayerGrid source, LayerGrid grid, int[] ids, Vector33[] normals, float[] weights)
+    private static void Fit(LayerGrid source, LayerGrid grid, int[] ids, Vector33[] normals, float[] weights, List<float> angles)
     {
         Vector33[] turned = new Vector33[normals.Length];
         float best = float.MaxValue, bestAngle = 0f;
-        for (float angle = 0f; angle < 360f; angle += 5f)
+        foreach (float angle in angles)
         {
             Matrix42 rotation = Matrix42.aban(angle * MathUtil.abdd);
             for (int k = 0; k < normals.Length; k++)
@@ -143,17 +153,9 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         grid.Mode = Matrix42.abao((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.aban(-bestAngle * MathUtil.abdd) * Matrix42.abao((grid.MinCorner + grid.MaxCorner) * 0.5f);
     }
 
-    /// <summary>Boxes that overlap once the first is grown by the distance on every side.</summary>
-    private static bool AreNear(LayerGrid a, LayerGrid b, float distance)
-    {
-        return a.MinCorner.X - distance <= b.MaxCorner.X && a.MaxCorner.X + distance >= b.MinCorner.X
-            && a.MinCorner.Y - distance <= b.MaxCorner.Y && a.MaxCorner.Y + distance >= b.MinCorner.Y
-            && a.MinCorner.Z - distance <= b.MaxCorner.Z && a.MaxCorner.Z + distance >= b.MinCorner.Z;
-    }
-
     /// <summary>
     /// Sets the box corners (0-3 the bottom face, 4-7 the top face, in the same order), the
-    /// contour box, the face count and whether the faces close up (every edge used twice).
+    /// contour box and the face count; IsSolid marks the grid taken into the result.
     /// </summary>
     private static void Finish(LayerGrid grid, List<int> faces, Triangle2[] triangles)
     {
@@ -170,19 +172,5 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         grid.Contour = new BoundingBox2(min, max);
         grid.SampleCount = faces.Count;
         grid.IsSolid = faces.Count > 0;
-
-        Dictionary<long, int> edgeUse = new Dictionary<long, int>();
-        foreach (int face in faces)
-        {
-            for (int k = 0; k < 3; k++)
-            {
-                int a = triangles[face].VertexIndices[k];
-                int b = triangles[face].VertexIndices[(k + 1) % 3];
-                long key = a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
-                edgeUse.TryGetValue(key, out int used);
-                edgeUse[key] = used + 1;
-            }
-        }
-        grid.IsClosed = edgeUse.Count > 0 && edgeUse.Values.All(n => n == 2);
     }
 }

@@ -1,9 +1,10 @@
 /// <summary>
-/// Which holes the hole detection looks for; the dialog's combo gives the value (0-2).
+/// The hole page's combo (0-2): the orientation optimizer's angle set (AngleSet) HoleDetectionJob
+/// fits each piece with.
 /// </summary>
 public enum HoleDetectionMode
 {
-    Selected,
-    Nearby,
-    All,
+    Standard,
+    Quick,
+    EveryFiveDegrees,
 }

@@ -1,8 +1,8 @@
 internal sealed partial class LayerGrid
 {
     /// <summary>
-    /// True when the faces the grid was built from form a closed surface: every edge of them is
-    /// shared by exactly two of them (set by HoleDetectionJob).
+    /// True when the piece was forced by the user (the clicked piece; set by HoleDetectionJob), as
+    /// the orientation optimizer's "forced by the user".
     /// </summary>
     public bool IsClosed;
 }

@@ -561,7 +561,7 @@ internal sealed class SupportEditor : ProgressPageBase
 
             AppStartup.GetApplicationTimer().AddEntity(SceneEntity.HoleDetection);
             MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
-            SetStatus(LocalizedStrings.LocalizedText2032484956());
+            EndProcessing(LocalizedStrings.LocalizedText2032484956());
             SceneState.ApplyViewSettings(false);
             RefreshView();
         }));
