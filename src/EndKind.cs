@@ -40,7 +40,6 @@ public enum EndKind
     Column,
     ConnectTip,
     ContactTip,
-    DIAMETER_GRADIENT_BOTTOM,
     Main,
     Pillar,
     Root,
@@ -48,6 +47,9 @@ public enum EndKind
     Trunk,
     Vertical,
     dje_zDTMJM0VC,
-    dje_zFCBO3PIS,
-    dje_zVU9YGOQ9
+    dje_zVU9YGOQ9,
+    // Second names of the column kind LabelLayout braces: the pole footing's column and the tree's
+    // foot beam.
+    DIAMETER_GRADIENT_BOTTOM = Main,
+    dje_zFCBO3PIS = Main,
 }

@@ -3,11 +3,13 @@ public enum EdgeLayer
 {
     Default = 0,
     Outer,
-    Bridges,
     Lattice,
     Supports,
-    dje_zFQ876IE2,
-    synchrotron,
+    // Second names of the part's support lattice (the one the support tools build into): the pole
+    // footing's and the tree's bracing look it up, the object tree lists it under supports.
+    Bridges = Default,
+    dje_zFQ876IE2 = Default,
+    synchrotron = Default,
 }
 
 /// <summary>
