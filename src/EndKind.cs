@@ -40,16 +40,16 @@ public enum EndKind
     Column,
     ConnectTip,
     ContactTip,
-    Main,
+    // The pole footing's column (DIAMETER_GRADIENT_BOTTOM) and the tree's foot beam (dje_zFCBO3PIS)
+    // are second names of Main, the columns LabelLayout braces; the other members keep their values.
+    DIAMETER_GRADIENT_BOTTOM = Main,
+    Main = ContactTip + 2,
     Pillar,
     Root,
     TipBridge,
     Trunk,
     Vertical,
     dje_zDTMJM0VC,
-    dje_zVU9YGOQ9,
-    // Second names of the column kind LabelLayout braces: the pole footing's column and the tree's
-    // foot beam.
-    DIAMETER_GRADIENT_BOTTOM = Main,
     dje_zFCBO3PIS = Main,
+    dje_zVU9YGOQ9 = dje_zDTMJM0VC + 2
 }

@@ -3,11 +3,12 @@ public enum EdgeLayer
 {
     Default = 0,
     Outer,
-    Lattice,
-    Supports,
-    // Second names of the part's support lattice (the one the support tools build into): the pole
-    // footing's and the tree's bracing look it up, the object tree lists it under supports.
+    // Bridges (the pole footing's bracing), dje_zFQ876IE2 (the tree's bracing) and synchrotron (the
+    // object tree's supports node) are second names of Default, the part's support lattice the
+    // support tools build into; the other members keep their stored values.
     Bridges = Default,
+    Lattice = Outer + 2,
+    Supports,
     dje_zFQ876IE2 = Default,
     synchrotron = Default,
 }
