@@ -40,14 +40,16 @@ public enum EndKind
     Column,
     ConnectTip,
     ContactTip,
-    DIAMETER_GRADIENT_BOTTOM,
-    Main,
+    // The pole footing's column (DIAMETER_GRADIENT_BOTTOM) and the tree's foot beam (dje_zFCBO3PIS)
+    // are second names of Main, the columns LabelLayout braces; the other members keep their values.
+    DIAMETER_GRADIENT_BOTTOM = Main,
+    Main = ContactTip + 2,
     Pillar,
     Root,
     TipBridge,
     Trunk,
     Vertical,
     dje_zDTMJM0VC,
-    dje_zFCBO3PIS,
-    dje_zVU9YGOQ9
+    dje_zFCBO3PIS = Main,
+    dje_zVU9YGOQ9 = dje_zDTMJM0VC + 2
 }
