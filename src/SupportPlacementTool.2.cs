@@ -136,6 +136,25 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
         PlaceSupport();
     }
 
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        m_SSAC_sepFirst.SetPalette(new float[] { 100f });
+        m_SSAC_sepFirst.SetOptions(new object[] { m_PlaceSupportArrayType });
+        m_SSAC_lblType.AddChild(m_SSAC_sepFirst);
+        m_SSAC_sepSecond.SetPalette(new float[] { 100f });
+        m_SSAC_sepSecond.SetOptions(new object[] { m_PlaceSupportArrayDirection });
+        m_SSAC_lblDirection.AddChild(m_SSAC_sepSecond);
+        m_SSAC_sepThird.SetPalette(new float[] { 100f });
+        m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_txtFirstPos });
+        m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_udsSupportToCriticalEdge });
+        m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_udsZOffset });
+        m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_ckbIsAdaptiveEdges });
+        m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_ndsTreeCountPerTree });
+        m_SSAC_lblOptions.AddChild(m_SSAC_sepThird);
+        BindingManager.AddChildren(new IPropertyBag[] { m_SSAC_lblType, m_SSAC_lblDirection, m_SSAC_lblOptions, amox });
+    }
+
     protected override void OnLoaded()
     {
         m_PlaceSupportArrayType.AddChangedHandler(OnTypeChanged);
