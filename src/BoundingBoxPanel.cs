@@ -30,6 +30,21 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			RefreshView();
 		}
 
+		protected override void BuildLayout()
+		{
+			BuildFullLayout();
+			PlacementSettings defaults = new PlacementSettings();
+			titleLabel = AppStartup.Controls.CreateGroup(GetCaption(), null);
+			frameSettings = AppStartup.Controls.CreateRuleSet(null);
+			sideSelector = AppStartup.Controls.CreateEnumSelector<BoundingBoxSideLocation>(nameof(sideSelector), string.Empty);
+			pixelMultipleBox = AppStartup.Controls.CreateIntSlider(nameof(pixelMultipleBox), defaults.AlignToMultipleOfPixels, 1, 1000, 1, "pixels");
+			frameSettings.SetValues(new float[] { 100f });
+			frameSettings.ApplyValues(new object[] { sideSelector });
+			frameSettings.ApplyValues(new object[] { pixelMultipleBox });
+			titleLabel.__nb02293a91ce4f031a1c8050a(frameSettings);
+			Owner.AddItems(new IPersistable[] { titleLabel, tableLayout });
+		}
+
 		protected override void OnInitializeLayout()
 		{
 			sideSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnSideChanged));
