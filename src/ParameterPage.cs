@@ -34,6 +34,30 @@ internal sealed class ParameterPage : PersistentControl
         MessageBus.GetInstance().Publish(new OptionFlags());
     }
 
+    protected override void BuildLayout()
+    {
+        BuildFullLayout();
+        FCore.pelleria.PrintProfile defaults = new FCore.pelleria.PrintProfile();
+        headerLabel = AppStartup.Controls.CreateGroup(GetCaption(), null);
+        headerFrame = AppStartup.Controls.CreateRuleSet(null);
+        triangleSelector = AppStartup.Controls.CreateTypedItem<Triangle6>(nameof(triangleSelector), string.Empty);
+        // The correction and the bottom margin in the ranges of the other layer's z-bleed panel (MeasurementPanel).
+        firstValueInput = AppStartup.Controls.CreateSlider(nameof(firstValueInput), defaults.ZBleedCorrection, 0f, 5f, 0.01f, "mm");
+        offsetCheckBox = AppStartup.Controls.CreateCheckBox(nameof(offsetCheckBox), nameof(offsetCheckBox), defaults.ZBleedIgnoreBottom);
+        offsetInput = AppStartup.Controls.CreateSlider(nameof(offsetInput), defaults.ZBleedBottomVerticesMargin, -5f, 100f, 0.001f, "mm");
+        spacingInput = AppStartup.Controls.CreateSlider(nameof(spacingInput), defaults.ZBleedMaxZNormal, -1f, 1f, 0.01f);
+        extraValueInput = AppStartup.Controls.CreateSlider(nameof(extraValueInput), defaults.ZBleedMinSurface, 0f, 100f, 0.1f, "mm2");
+        headerFrame.SetValues(new float[] { 100f });
+        headerFrame.ApplyValues(new object[] { triangleSelector });
+        headerFrame.ApplyValues(new object[] { firstValueInput });
+        headerFrame.ApplyValues(new object[] { offsetCheckBox });
+        headerFrame.ApplyValues(new object[] { offsetInput });
+        headerFrame.ApplyValues(new object[] { spacingInput });
+        headerFrame.ApplyValues(new object[] { extraValueInput });
+        headerLabel.__nb02293a91ce4f031a1c8050a(headerFrame);
+        Owner.AddItems(new IPersistable[] { headerLabel, tableLayout });
+    }
+
     protected override void OnInitializeLayout()
     {
         offsetCheckBox.__n6f7762d4d2704dc60456b4df(OnValueChanged);

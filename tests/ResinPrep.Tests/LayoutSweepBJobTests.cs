@@ -19,4 +19,22 @@ public class LayoutSweepBJobTests
         Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 10f }, SceneJobTests.Box(cube));
         window.maj();
     });
+    [Fact]
+    public void TheZBleedPanelsSaveButtonLiftsTheDownwardFacesOfTheSelectedCubeByTheCorrectionAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        int steps = SceneState.undoHistory.GetCount();
+        AppHost.FindCommand(nameof(ZBleedCorrectionTool)).RaiseChanged();
+        var panel = Assert.IsType<ParameterPage>(window.maf());
+        Control[] inputs = PrinterJobTests.Controls((Control)panel.Owner).ToArray();
+        // A correction of 0.5 mm; the rest as the print profile's z-bleed defaults. Then the action row's last button: save.
+        PrinterJobTests.Controls(inputs.Single(c => c.Name == "firstValueInput")).OfType<NumericUpDown>().Single().Value = 0.5m;
+        PrinterJobTests.Click(inputs.OfType<ImageButton>().Last());
+        // The underside is lifted by the correction and the part moved back down onto its old lowest point: the top drops by it.
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 14.5f }, SceneJobTests.Box(cube));
+        Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+        SceneState.undoHistory.Undo();
+        Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
+        window.maj();
+    });
 }
