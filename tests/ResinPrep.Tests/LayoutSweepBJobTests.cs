@@ -37,4 +37,20 @@ public class LayoutSweepBJobTests
         Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
         window.maj();
     });
+    [Fact]
+    public void TheExtrudeOpenHolesPanelsSaveButtonWallsTheOpenBottomOfTheSelectedCubeDownToThePlate() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A cube from z 5 to 15 without its two bottom facets: one open loop of four edges at z 5.
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        MeshModel mesh = cube.GetMeshes()[0];
+        mesh.SetTriangles(mesh.Triangles.Skip(2).ToArray());
+        AppHost.FindCommand(nameof(ExtrudeOpenHolesCommand)).RaiseChanged();
+        var panel = Assert.IsType<LineEditorPanel>(window.maf());
+        // The action row's last button: save.
+        PrinterJobTests.Click(PrinterJobTests.Controls((Control)panel.Owner).OfType<ImageButton>().Last());
+        // Eight wall facets and two cap facets join the cube's ten: the part reaches the plate.
+        Assert.Equal(10 + 8 + 2, Assert.Single(cube.GetMeshes()).Triangles.Length);
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
+        window.maj();
+    });
 }
