@@ -19,6 +19,7 @@ public class LayoutSweepBJobTests
         Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 10f }, SceneJobTests.Box(cube));
         window.maj();
     });
+
     [Fact]
     public void TheZBleedPanelsSaveButtonLiftsTheDownwardFacesOfTheSelectedCubeByTheCorrectionAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -37,6 +38,7 @@ public class LayoutSweepBJobTests
         Assert.Equal(new[] { 0f, 0f, 5f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
         window.maj();
     });
+
     [Fact]
     public void TheExtrudeOpenHolesPanelsSaveButtonWallsTheOpenBottomOfTheSelectedCubeDownToThePlate() => WindowJobTests.WithShownWindow((window, form) =>
     {
