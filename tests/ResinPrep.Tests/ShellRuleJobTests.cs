@@ -3,11 +3,15 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The shell copy's choice of shells (HoleDetectionJob after the orientation optimizer's rules), run through SupportEditor.</summary>
+/// <summary>The shell copy of supports (CopySupports toolbar button, SupportEditor) and its choice of shells (HoleDetectionJob after the orientation optimizer's rules).</summary>
 [Collection(nameof(PrinterJobTests))]
 public class ShellRuleJobTests
 {
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
+
+    [Fact]
+    public void CopySupportsCopiesTheFirstShellsSupportsUnderTheSecondShellAsOneUndoStep() =>
+        AssertCopies(2, (click, save) => click(1), 20f);
 
     [Fact]
     public void SaveCopiesTheFirstShellsSupportsUnderEveryOtherLikeShellAndNeverOntoTheFirst() =>
@@ -24,7 +28,7 @@ public class ShellRuleJobTests
     /// <summary>
     /// One part of shells 10 mm cubes 10 mm apart, two supports under the first: the page picks
     /// the first shell and the supports, then <paramref name="pick"/> clicks shells (by index) or
-    /// Save; Apply must copy the supports once by each of <paramref name="offsets"/> in X.
+    /// Save; Apply must copy the supports once by each of <paramref name="offsets"/> in X, as one undo step.
     /// </summary>
     private static void AssertCopies(int shells, Action<Action<int>, Action> pick, params float[] offsets) => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -79,6 +83,8 @@ public class ShellRuleJobTests
 
             Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
             Assert.Equal(offsets.SelectMany(d => before.Select(p => (p.X + d, p.Y, p.Z))).OrderBy(p => p), lattice.GetNodes().Skip(before.Length).Select(n => ((float)Math.Round(n.Position.X, 3), (float)Math.Round(n.Position.Y, 3), (float)Math.Round(n.Position.Z, 3))).OrderBy(p => p));
+            new UndoCommand().Run(new string[0]);
+            Assert.Equal(before.Length, lattice.GetNodes().Count);
         }
         finally { window.maj(); AppSettings.SetTool(new PlaceholderMode(), false); SceneState.SetMachine(machine); }
     });
