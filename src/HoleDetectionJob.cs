@@ -93,13 +93,8 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
                 picked.Add(id);
         }
 
-        // The optimizer's angle sets: Quick the first eight, Standard every 10 degrees, any other
-        // every 5 degrees, the first eight always first.
-        List<float> angles = new List<float> { 0f, 90f, 180f, 270f, 45f, 135f, 225f, 315f };
-        if ((AngleSet)mode != AngleSet.Quick)
-            angles.AddRange(Enumerable.Range(0, 36).Select(i => i * 10f).Except(angles).ToList());
-        if ((AngleSet)mode != AngleSet.Quick && (AngleSet)mode != AngleSet.Standard)
-            angles.AddRange(Enumerable.Range(0, 72).Select(i => i * 5f).Except(angles).ToList());
+        // The optimizer's angle set.
+        List<float> angles = OrientationOptimizer.GetAngles((AngleSet)mode);
         LayerGrid source = grids[selectedHoleId];
         source.Accumulate(10, triangleHoleIds, normals, weights, 5f);
 

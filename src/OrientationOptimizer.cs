@@ -154,7 +154,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         var results = new ConcurrentBag<ItemRecord>();
         results.Add(baseObject);
 
-        var angles = GetAngles();
+        var angles = GetAngles(optimizationMethod);
 
         var rotationX = Matrix4.None2;
         var rotationY = Matrix4.None2;
@@ -248,7 +248,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
     /// Quick tries 8 angles, Standard 40, any other setting adds every 5 degrees for 72; the first
     /// eight are always tried first.
     /// </summary>
-    private List<float> GetAngles()
+    internal static List<float> GetAngles(AngleSet optimizationMethod)
     {
         if (optimizationMethod == AngleSet.Quick)
             return new List<float>
