@@ -21,7 +21,7 @@ public class RenderMeshJobTests
             .Invoke(view.GetType().GetField("awForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view), new object[] { new System.Windows.Forms.MouseEventArgs(button, 1, x, y, 0) });
 
     // One frame of the view (its surface's paint, as PointRenderJobTests draws it): the glDrawArrays calls as (mode, count).
-    private static List<(DrawMode, int)> Frame(Container view)
+    internal static List<(DrawMode, int)> Frame(Container view)
     {
         GlApi gl = AppStartup.GetThemeManager();
         var noted = new PreviewDrawJobTests.NotedGl(gl);

@@ -11,17 +11,12 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class SelectionCheckJobTests
 {
-    /// <summary>A frame of the view: what its GL surface runs when it paints (Container.OnRender among its handlers).</summary>
+    /// <summary>A frame of the view (RenderMeshJobTests.Frame), with the window's print profile selected, as the scene layer has it.</summary>
     private static void Frame(Container view)
     {
         FCore.pelleria.PrintProfile profile = AppSettings.GetPrintProfile();
-        // The view draws a frame only with a print profile selected (the window's, as the scene layer has it).
         AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
-        try
-        {
-            object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-            ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
-        }
+        try { RenderMeshJobTests.Frame(view); }
         finally { AppSettings.SetPrintProfile(profile); }
     }
 

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using FCore.objects;
 using Xunit;
@@ -15,9 +13,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class ViewReadyJobTests
 {
-    private static List<(DrawMode, int)> Frame(Container view) =>
-        (List<(DrawMode, int)>)typeof(RenderMeshJobTests).GetMethod("Frame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { view });
-
     [Fact]
     public void AfterAModeFromTheToolbarEndsOnEscapeTheViewStillDrawsThePart() => SceneJobTests.InShownWindow(view =>
     {
@@ -32,7 +27,7 @@ public class ViewReadyJobTests
             CommandRunJobTests.Press(Keys.Escape);
             Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
             // The cube's 12 faces.
-            Assert.Contains(Frame(view), d => d == (DrawMode.Triangles, 36));
+            Assert.Contains(RenderMeshJobTests.Frame(view), d => d == (DrawMode.Triangles, 36));
         }
         finally
         {
