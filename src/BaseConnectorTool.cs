@@ -20,7 +20,7 @@ using System.Linq;
 
 /// <summary>
 /// Declares the base-connector command's id, label, tooltip, icon type and Supports category. Code
-/// and Title both come from ResourceStrings2, and it overrides no action here.
+/// and Title both come from ResourceStrings2; its click joins the selected parts (OnChanged).
 /// </summary>
 [ImageAttribute(SettingsPage.Supports, "The base connector can be added to multiple parts on your build table. It can only be added when you are not inside supporting view mode. Select multiple parts and click the connector button to add this item. It will help you to easily peel all your parts from your build table. ", 0)]
 internal sealed class BaseConnectorTool : CommandBase3
@@ -42,5 +42,26 @@ internal sealed class BaseConnectorTool : CommandBase3
 	public override string Description()
 	{
 		return ResourceStrings2.BaseConnectorTitle();
+	}
+
+	/// <summary>
+	/// Joins the selected parts with one base connector (bars between their centres on the
+	/// plate) built from the support profile's settings and held by the first part, as one undo
+	/// step. Fewer than two selected parts leave nothing to join.
+	/// </summary>
+	protected override void OnChanged(System.EventArgs e)
+	{
+		base.OnChanged(e);
+		System.Collections.Generic.List<RenderContext> parts = AppSettings.GetSelectedModels();
+		if (parts.Count < 2)
+			return;
+		var connector = new SupportConnector { Id = System.Guid.NewGuid(), Name = Description() };
+		connector.SetChildren(new System.Collections.Generic.List<Mesh>());
+		connector.SetModel(parts[0]);
+		connector.SetSettings(AppSettings.GetSupportProfile().SupportBaseConnectorSetting);
+		connector.SetConnectedIds(parts.Select(part => part.Id).ToList());
+		connector.BuildSupportGeometry();
+		connector.ResetStyles();
+		AppSettings.UndoStack.Execute(new ModelCommand(parts[0], connector), false);
 	}
 }

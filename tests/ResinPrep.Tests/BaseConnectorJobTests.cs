@@ -3,8 +3,8 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-// Nothing in the program makes a base connector (BaseConnectorTool and BaseConnectorCommand act on no click); one reaches a
-// part only from a saved project. What the program does with it is rebuild its bars when its settings are edited.
+// A base connector joins the selected parts (BaseConnectorTool's click, the toolbar's item) or is read into a part from a
+// project; its bars are rebuilt when its settings are edited.
 [Collection(nameof(PrinterJobTests))]
 public class BaseConnectorJobTests
 {
@@ -33,6 +33,37 @@ public class BaseConnectorJobTests
         // Undone: the settings it had (Width 5, Height 1, Offset 0.5), the bar rebuilt with them.
         Assert.Same(before, connector.GetSettings());
         Assert.Equal(new[] { 1.5f, 0f, 8.5f, 1f }, Box(Assert.Single(connector.GetChildren())).Skip(1).Where((v, i) => i != 2));
+    });
+
+    [Fact]
+    public void BaseConnectorItemJoinsTheSelectedPartsWithOneBarAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        RenderContext b = SceneJobTests.Import(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        a.SetMarked(true);
+        b.SetMarked(true);
+        ToolbarClickJobTests1.Click<BaseConnectorTool>();
+
+        var connector = Assert.IsType<SupportConnector>(Assert.Single(a.GetChildren()));
+        Assert.Equal(new[] { a.Id, b.Id }, connector.GetConnectedIds());
+        Assert.Same(AppSettings.GetSupportProfile().SupportBaseConnectorSetting, connector.GetSettings());
+        // The profile's connector (Width 6, Height 3, Offset 1.5): one bar from (5, 5) to (25, 5), grown by twice the Offset
+        // (its pointed ends 1.088 times that), Height tall on the plate.
+        Assert.Equal(new[] { -1.26f, -1f, 0f, 31.26f, 11f, 3f }, Box(Assert.Single(connector.GetChildren())));
+        Assert.Equal(1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Empty(a.GetChildren().Concat(b.GetChildren()));
+    });
+
+    [Fact]
+    public void BaseConnectorItemWithOneSelectedPartAddsNothing() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        SceneJobTests.Import(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        a.SetMarked(true);
+        ToolbarClickJobTests1.Click<BaseConnectorTool>();
+        Assert.Empty(a.GetChildren());
+        Assert.Equal(0, AppSettings.UndoStack.GetCount());
     });
 
     private static float[] Box(Mesh mesh) => new[] { mesh.spe().Min, mesh.spe().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();

@@ -36,7 +36,7 @@ public class ToolbarClickJobTests1
     }
 
     /// <summary>Clicks the first item of the window's toolbars and menu that holds command T.</summary>
-    private static void Click<T>()
+    internal static void Click<T>()
     {
         IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => (i is ToolStripDropDownItem d ? All(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()).Prepend(i));
         ToolStripItem item = PrinterJobTests.Controls((Form)(object)AppStartup.GetMainWindow().GetForm()).OfType<ToolStrip>().SelectMany(s => All(s.Items))
