@@ -75,6 +75,15 @@ internal static partial class AppHost
         { "supportToolCommand", "TransformSelectionCommand" },
         { "pluginCommand", "SupportCommand" },
         { "toolCommand", "ShadedViewCommand" },
+        // The 3D view's select-mode bar (ModelView.AddDefaultWidgets): the select-mode commands in DialogMode's order,
+        // which SelectionTool.ApplyMode ticks as its mode buttons (ClickSelectButton .. LassoSelectButton).
+        { "defaultToolCommand1", "StartupPage" },
+        { "defaultToolCommand2", "SelectionTool2" },
+        { "defaultToolCommand3", "SelectionCommand" },
+        { "defaultToolCommand4", "SupportModeTool" },
+        { "defaultToolCommand5", "ImportToolDescriptor" },
+        { "defaultToolCommand6", "StartupTaskPage" },
+        { "defaultToolCommand7", "ModeSwitchTool" },
     };
     private static readonly List<CommandGroup> commandGroups = new List<CommandGroup>();
     /// <summary>

@@ -6,13 +6,14 @@
 internal static partial class AppHost
 {
     public static dynamic AdditionalPanel => GetService(nameof(AdditionalPanel));
-    public static dynamic AngleSelectButton => GetService(nameof(AngleSelectButton));
+    // The mode buttons SelectionTool.ApplyMode ticks are the select-mode commands of the view's select-mode bar (their tick is SetReadOnly).
+    public static dynamic AngleSelectButton => defaultToolCommand6;
     public static dynamic AreaDialog => GetService(nameof(AreaDialog));
-    public static dynamic BrushSelectButton => GetService(nameof(BrushSelectButton));
-    public static dynamic ClickSelectButton => GetService(nameof(ClickSelectButton));
+    public static dynamic BrushSelectButton => defaultToolCommand2;
+    public static dynamic ClickSelectButton => defaultToolCommand1;
     public static dynamic CommandEngine => GetService(nameof(CommandEngine));
     public static dynamic Configuration => GetService(nameof(Configuration));
-    public static dynamic ConnectedSelectButton => GetService(nameof(ConnectedSelectButton));
+    public static dynamic ConnectedSelectButton => defaultToolCommand5;
     public static dynamic ControlFactory => ajpg;
     public static dynamic Controls => Controls2();
     public static dynamic Current() => GetService(nameof(Current));
@@ -78,7 +79,7 @@ internal static partial class AppHost
     public static dynamic Importer => GetService(nameof(Importer));
     public static dynamic Instance() => GetService(nameof(Instance));
     public static dynamic ItemFactory => ajpg;
-    public static dynamic LassoSelectButton => GetService(nameof(LassoSelectButton));
+    public static dynamic LassoSelectButton => defaultToolCommand7;
     public static dynamic Layout => ajpf;
     public static dynamic MainView => GetService(nameof(MainView));
     public static dynamic MainWindow => GetService(nameof(MainWindow));
@@ -92,10 +93,10 @@ internal static partial class AppHost
     public static dynamic Notifications() => LoggerService();
     public static dynamic Notifier => LoggerService();
     public static dynamic PanelCommand => GetService(nameof(PanelCommand));
-    public static dynamic PlaneSelectButton => GetService(nameof(PlaneSelectButton));
+    public static dynamic PlaneSelectButton => defaultToolCommand3;
     public static dynamic ProjectManager => GetService(nameof(ProjectManager));
     public static dynamic PropertySources => Controls2();
-    public static dynamic RegionSelectButton => GetService(nameof(RegionSelectButton));
+    public static dynamic RegionSelectButton => defaultToolCommand4;
     public static dynamic Renderer => GetService(nameof(Renderer));
     public static dynamic Root => ajpf;
     public static dynamic Scene => GetService(nameof(Scene));

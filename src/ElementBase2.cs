@@ -272,6 +272,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		base.IsVisible(value);
 	}
 
+	/// <summary>SetReadOnly under the name SelectionTool.ApplyMode ticks its mode buttons by (AppHost.ClickSelectButton ..).</summary>
+	public void SetChecked(bool value) => SetReadOnly(value);
+
 	/// <summary>
 	/// The CommandBase state: SetExpanded sets it too, and the registry's licence and label filters set only it.
 	/// </summary>

@@ -1060,15 +1060,15 @@ internal sealed class SelectionTool : ScreenBase
         }), GetId());
         MessageBus.GetInstance().Subscribe<PlacedItem>(new Action<PlacedItem>(OnPlacedItem), GetId());
         MessageBus.GetInstance().Subscribe<IndexedItem>(new Action<IndexedItem>(OnIndexedItem), GetId());
-        // Hover is turned off while the tool is active and turned back on in Exit.
-        AppStartup.GetMainWindow().Viewport.DisableHover();
+        // The view's select-mode bar shows while the tool is active and is removed in Exit.
+        AppStartup.GetMainWindow().lza.AddDefaultWidgets();
         ApplyMode(GetMode());
     }
 
     public override void Exit(bool cancel)
     {
         base.Exit(cancel);
-        AppStartup.GetMainWindow().Viewport.EnableHover();
+        AppStartup.GetMainWindow().lza.RemoveDefaultWidgets();
         AppStartup.GetMainWindow().SetCursorImage(null);
         AppStartup.GetMainWindow().Viewport.SetCursorShape(CursorShape.Custom);
         // The tracker is dropped on exit and is only created again when Brush mode is applied.
