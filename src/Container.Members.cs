@@ -214,6 +214,21 @@ internal sealed partial class Container
         }
     }
 
+    private bool hoverDisabled;
+
+    /// <summary>While a tool paints its own selection, hover highlighting is off.</summary>
+    public void DisableHover()
+    {
+        hoverDisabled = true;
+        if (HoveredId != 0)
+        {
+            HoveredId = 0;
+            QueueRedraw(false);
+        }
+    }
+
+    public void EnableHover() => hoverDisabled = false;
+
     /// <summary>The picked surface points (ItemModel) drawn as nodes over the scene.</summary>
     public ItemModelCollection Selection => ReferenceGrid;
 

@@ -1377,7 +1377,7 @@ internal sealed partial class Container
     /// </summary>
     private void UpdateHover(int x, int y)
     {
-        if (!AppSettings.GetSettings().HighLightOnMouseOver || IsBusyInteracting() || !AppSettings.GetSettings().SelectionBufferDirectUpdated || AppSettings.ViewOptions.IsGizmoDragging)
+        if (hoverDisabled || !AppSettings.GetSettings().HighLightOnMouseOver || IsBusyInteracting() || !AppSettings.GetSettings().SelectionBufferDirectUpdated || AppSettings.ViewOptions.IsGizmoDragging)
         {
             return;
         }

@@ -1060,7 +1060,9 @@ internal sealed class SelectionTool : ScreenBase
         }), GetId());
         MessageBus.GetInstance().Subscribe<PlacedItem>(new Action<PlacedItem>(OnPlacedItem), GetId());
         MessageBus.GetInstance().Subscribe<IndexedItem>(new Action<IndexedItem>(OnIndexedItem), GetId());
-        // The view's select-mode bar shows while the tool is active and is removed in Exit.
+        // Hover is turned off while the tool is active and turned back on in Exit. The view's
+        // select-mode bar (the buttons ApplyMode ticks) shows while the tool is active.
+        AppStartup.GetMainWindow().Viewport.DisableHover();
         AppStartup.GetMainWindow().lza.AddDefaultWidgets();
         ApplyMode(GetMode());
     }
@@ -1068,6 +1070,7 @@ internal sealed class SelectionTool : ScreenBase
     public override void Exit(bool cancel)
     {
         base.Exit(cancel);
+        AppStartup.GetMainWindow().Viewport.EnableHover();
         AppStartup.GetMainWindow().lza.RemoveDefaultWidgets();
         AppStartup.GetMainWindow().SetCursorImage(null);
         AppStartup.GetMainWindow().Viewport.SetCursorShape(CursorShape.Custom);
