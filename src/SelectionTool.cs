@@ -1060,8 +1060,10 @@ internal sealed class SelectionTool : ScreenBase
         }), GetId());
         MessageBus.GetInstance().Subscribe<PlacedItem>(new Action<PlacedItem>(OnPlacedItem), GetId());
         MessageBus.GetInstance().Subscribe<IndexedItem>(new Action<IndexedItem>(OnIndexedItem), GetId());
-        // Hover is turned off while the tool is active and turned back on in Exit.
+        // Hover is turned off while the tool is active and turned back on in Exit. The view's
+        // select-mode bar (the buttons ApplyMode ticks) shows while the tool is active.
         AppStartup.GetMainWindow().Viewport.DisableHover();
+        AppStartup.GetMainWindow().lza.AddDefaultWidgets();
         ApplyMode(GetMode());
     }
 
@@ -1069,6 +1071,7 @@ internal sealed class SelectionTool : ScreenBase
     {
         base.Exit(cancel);
         AppStartup.GetMainWindow().Viewport.EnableHover();
+        AppStartup.GetMainWindow().lza.RemoveDefaultWidgets();
         AppStartup.GetMainWindow().SetCursorImage(null);
         AppStartup.GetMainWindow().Viewport.SetCursorShape(CursorShape.Custom);
         // The tracker is dropped on exit and is only created again when Brush mode is applied.
