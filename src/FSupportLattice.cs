@@ -132,8 +132,9 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
             ++idx;
         }
         
-        // Feet (Ground) are skipped. Every remaining column gets its own foot and a Base beam.
-        // That beam is stored as the point's owner, and only owners are braced below.
+        // Feet (Ground) are skipped. Every remaining column gets its own foot and a Main beam (the
+        // column kind LabelLayout braces). That beam is stored as the point's owner, and only
+        // owners are braced below.
         foreach (ItemProperties p in toolPoints)
         {
             if (p.GetVisible() && p.GetMaterial() != null && p.GetMaterial().Orientation != AxisMode.Ground)
@@ -141,7 +142,7 @@ sealed class FSupportLattice : global::AttachedLineObject, global::ISerializable
                 var supPoint = new Vector33(p.GetWidth(), p.GetHeight(), bottomZ + settings.FootHeight / 2);
                 var supCyl = new StructuralMember(ElementKind.Foot, AxisMode.Ground, ref supPoint, settings.DiameterFootBottom, settings.DiameterFootTop);
                 softOverhangCylinder.Add(supCyl);
-                p.SetOwner(new NodeLine(BeamKind.Base, p.GetMaterial(), supCyl, null, settings.DiameterBottom));
+                p.SetOwner(new NodeLine(BeamKind.Main, p.GetMaterial(), supCyl, null, settings.DiameterBottom));
                 contactBeam.Add(p.GetOwner());
             }
         }

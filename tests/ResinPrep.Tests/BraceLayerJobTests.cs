@@ -8,10 +8,10 @@ public class BraceLayerJobTests
 {
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
-    private static void Click(ObjectGroup part, float x, float y, float z) =>
+    internal static void Click(ObjectGroup part, float x, float y, float z) =>
         MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(x, y, z), Down, null, 0, default));
 
-    private static float Height(NodeLine column, float ratio) => (float)System.Math.Round(column.StartNode.Position.Z + ratio * (column.EndNode.Position.Z - column.StartNode.Position.Z), 3);
+    internal static float Height(NodeLine column, float ratio) => (float)System.Math.Round(column.StartNode.Position.Z + ratio * (column.EndNode.Position.Z - column.StartNode.Position.Z), 3);
 
     [Fact]
     public void ASecondBasicSupportIsBracedToTheColumnBesideIt() => WindowJobTests.WithShownWindow((window, form) =>
