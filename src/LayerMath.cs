@@ -38,15 +38,15 @@ internal static partial class LayerMath
         {
             foreach (RenderContext model in models.Where(m => m.Visible))
             {
-                // Boxes are built on demand before their size is read.
+                // Boxes are built on demand before their top is read.
                 if (model.GetSecondaryBox() == null)
                 {
                     model.RefreshBoxes();
                 }
-                Vector3 size = model.GetSecondaryBox().GetSize();
-                if (size.Height > maxHeight)
+                Vector3 top = model.GetSecondaryBox().GetMax();
+                if (top.Height > maxHeight)
                 {
-                    maxHeight = size.Height;
+                    maxHeight = top.Height;
                 }
             }
         }
