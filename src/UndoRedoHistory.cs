@@ -96,6 +96,11 @@ internal sealed class UndoRedoHistory {
                 undoStack.Push(batch);
             }
         }
+        // A command that became its own undo entry is also a step of the window's undo history (done
+        // already); a merged one is taken back with the entry it was folded into.
+        if (undoStack.Peek() == command) {
+            SceneState.undoHistory.Record(new UndoStackStep(this, command), false);
+        }
         // Any new command makes the redo branch unreachable, so it is cleared whether or not the
         // command was merged.
         redoStack.Clear();

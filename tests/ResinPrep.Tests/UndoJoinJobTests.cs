@@ -1,0 +1,32 @@
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+/// <summary>
+/// The window's Undo and Redo (UndoCommand, RedoCommand: the window's undo history, SceneState.undoHistory) also take back
+/// and redo the steps the AppHost layer's jobs put on their undo stack (AppSettings.UndoStack).
+/// </summary>
+[Collection(nameof(PrinterJobTests))]
+public class UndoJoinJobTests
+{
+    [Fact]
+    public void TheWindowsUndoFromTheToolbarPutsTheNestedCubesBackAndItsRedoNestsThemAgain() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
+        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
+        PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
+        var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+        Vector3[] Boxes() => new[] { a.apyz().Min, a.apyz().Max, b.apyz().Min, b.apyz().Max };
+        Vector3[] nested = { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f), new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) };
+        Assert.Equal(nested, Boxes());
+
+        ToolbarClickJobTests4.ClickToolbar<UndoCommand>();
+        Assert.Equal(new[] { Vector3.Zero2, new Vector3(10f, 10f, 10f), Vector3.Zero2, new Vector3(10f, 10f, 10f) }, Boxes());
+        Assert.Equal(0, AppSettings.UndoStack.GetUndoCount());
+        ToolbarClickJobTests4.ClickToolbar<RedoCommand>();
+        Assert.Equal(nested, Boxes());
+        Assert.Equal(1, AppSettings.UndoStack.GetUndoCount());
+    });
+}
