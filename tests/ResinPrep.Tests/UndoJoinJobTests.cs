@@ -29,4 +29,28 @@ public class UndoJoinJobTests
         Assert.Equal(nested, Boxes());
         Assert.Equal(1, AppSettings.UndoStack.GetUndoCount());
     });
+    [Fact]
+    public void TheWindowsUndoTakesBackTheAppHostStepsBeforeTheEarlierSceneStepAndAMergedOneWithItsEntry() => SceneJobTests.InShownWindow(view =>
+    {
+        var model = new ObjectGroup("part");
+        SceneState.undoHistory.Execute(new ModelRegistrar(model), false);
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        // Two gizmo moves, the second merged into the first one's step (GumballTool: the move collects, a workflow update makes the step).
+        foreach (var (x, y, merge) in new[] { (5f, 0f, false), (0f, 5f, true) })
+        {
+            AppSettings.IsSliceEnabled = true;
+            cube.Translate(x, y, 0f);
+            AppSettings.IsSliceEnabled = false;
+            AppSettings.RunWorkflowUpdate(merge);
+        }
+        Assert.Equal(new Vector3(5f, 5f, 0f), cube.apyz().Min);
+        int steps = SceneState.undoHistory.GetUndoCount();
+
+        new UndoCommand().Run(new string[0]);
+        Assert.Equal(Vector3.Zero2, cube.apyz().Min);
+        Assert.Contains(model, SceneState.stlObjects);
+        new UndoCommand().Run(new string[0]);
+        Assert.DoesNotContain(model, SceneState.stlObjects);
+        Assert.Equal(steps - 2, SceneState.undoHistory.GetUndoCount());
+    });
 }
