@@ -97,8 +97,9 @@ internal sealed class UndoRedoHistory {
             }
         }
         // A command that became its own undo entry is also a step of the window's undo history (done
-        // already); a merged one is taken back with the entry it was folded into.
-        if (undoStack.Peek() == command) {
+        // already); a merged one is taken back with the entry it was folded into. A mode's own stack
+        // (PushUndoStack) stays the mode's: ending the mode drops it.
+        if (undoStack.Peek() == command && AppSettings.SavedUndoStack == null) {
             SceneState.undoHistory.Record(new UndoStackStep(this, command), false);
         }
         // Any new command makes the redo branch unreachable, so it is cleared whether or not the
