@@ -57,6 +57,9 @@ internal static partial class AppHost
         { "lno", "SaveCommand" },
         // The selection of the parts an import added (ImportOperation: nee = ClearSupports, the twin of the registry's adli.ytw).
         { "lok", "ClearSupportsCommand" },
+        // The support dimensions command (its panel ChartRenderer2 edits the selected supports), which a left click on a support runs
+        // when no tool is open (PickCommand), as the registry's edit support command shows its box on a support selected with no tool.
+        { "loi", "ToolPanelElement" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
         // The pick command, to which the 3D view (ModelView) hands its clicks and box picks.
