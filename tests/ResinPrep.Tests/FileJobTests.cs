@@ -356,7 +356,9 @@ public class FileJobTests
         // The lowest slab starts half a layer below the first contour (3.025, the middle of the cube's first 0.05 mm layer).
         Assert.Equal(new[] { 1f, 2f, 2.975f, 11f, 22f }, new[] { b.GetMin().X, b.GetMin().Y, b.GetMin().Z, b.GetMax().X, b.GetMax().Y });
         var contours = Assert.IsType<CurvesDisplay>(Assert.Single(import.Objects[1].GetMeshes()));
-        Assert.Equal(contours.GetLayers().Keys.Last(), b.GetMax().Z);
+        // The top slab ends at the last contour (32.975: the cube reaches z 33, lifted off the plate).
+        Assert.Equal(32.975, contours.GetLayers().Keys.Last(), 3);
+        Assert.Equal(contours.GetLayers().Keys.Last(), b.GetMax().Z, 3);
         Assert.StartsWith(import.Objects[1].atpq, import.Objects[0].atpq);
     }
 
