@@ -141,6 +141,9 @@ internal sealed class ProfileRegistry
         RaiseChanged();
     }
 
+    /// <summary>A new step folded into an entry of the AppHost layer's stack: nothing is left to redo.</summary>
+    public void ClearRedo() => redoStack.Clear();
+
     public int GetCount() => undoStack.Count;
 
     public int GetUndoCount() => undoStack.Count;
@@ -251,5 +254,12 @@ internal sealed class ProfileRegistry
         RaiseChanged();
     }
 
-    private void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
+    private void RaiseChanged()
+    {
+        Changed?.Invoke(this, EventArgs.Empty);
+        // The enable states of the window's Undo and Redo (mdu) follow this history, once the start
+        // has made them (CommandRegistry.RegisterCommands).
+        if (CommandRegistry.RedoCommand != null)
+            AppSettings.UndoStack.UpdateStateFlags();
+    }
 }

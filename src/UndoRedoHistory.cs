@@ -97,10 +97,13 @@ internal sealed class UndoRedoHistory {
             }
         }
         // A command that became its own undo entry is also a step of the window's undo history (done
-        // already); a merged one is taken back with the entry it was folded into. A mode's own stack
-        // (PushUndoStack) stays the mode's: ending the mode drops it.
+        // already); a merged one is taken back with the entry it was folded into, and as a new step it
+        // clears the window's redo branch too. A mode's own stack (PushUndoStack) stays the mode's:
+        // ending the mode drops it.
         if (undoStack.Peek() == command && AppSettings.SavedUndoStack == null) {
             SceneState.undoHistory.Record(new UndoStackStep(this, command), false);
+        } else if (AppSettings.SavedUndoStack == null) {
+            SceneState.undoHistory.ClearRedo();
         }
         // Any new command makes the redo branch unreachable, so it is cleared whether or not the
         // command was merged.
@@ -196,9 +199,13 @@ internal sealed class UndoRedoHistory {
         EventBus.GetInstance().Publish(dimensionsEvent);
     }
 
+    /// <summary>
+    /// The window's Undo and Redo follow the one user history, the window's (its steps include this
+    /// stack's entries); that history calls this again when its step is done.
+    /// </summary>
     public void UpdateStateFlags() {
-        CommandRegistry.RedoCommand.SetEnabled(0 < AppSettings.History.GetRedoCount());
-        CommandRegistry.UndoCommand.SetEnabled(0 < AppSettings.History.GetUndoCount());
+        CommandRegistry.RedoCommand.SetEnabled(0 < SceneState.undoHistory.GetRedoCount());
+        CommandRegistry.UndoCommand.SetEnabled(0 < SceneState.undoHistory.GetUndoCount());
     }
 
     public int GetUndoCount() {
