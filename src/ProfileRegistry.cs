@@ -251,15 +251,12 @@ internal sealed class ProfileRegistry
         changesSinceClean++;
         LastChangeTicks = Clock.GetTicks();
         MessageBus.GetInstance().Publish(new RefreshArgs());
+        // The window's Undo and Redo take their enable states from this history after each step, once
+        // the start has made them (CommandRegistry.RegisterCommands).
+        if (CommandRegistry.RedoCommand != null)
+            AppSettings.UndoStack.UpdateStateFlags();
         RaiseChanged();
     }
 
-    private void RaiseChanged()
-    {
-        Changed?.Invoke(this, EventArgs.Empty);
-        // The enable states of the window's Undo and Redo (mdu) follow this history, once the start
-        // has made them (CommandRegistry.RegisterCommands).
-        if (CommandRegistry.RedoCommand != null)
-            AppSettings.UndoStack.UpdateStateFlags();
-    }
+    private void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
 }
