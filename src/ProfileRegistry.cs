@@ -141,6 +141,9 @@ internal sealed class ProfileRegistry
         RaiseChanged();
     }
 
+    /// <summary>A new step folded into an entry of the AppHost layer's stack: nothing is left to redo.</summary>
+    public void ClearRedo() => redoStack.Clear();
+
     public int GetCount() => undoStack.Count;
 
     public int GetUndoCount() => undoStack.Count;
@@ -248,6 +251,10 @@ internal sealed class ProfileRegistry
         changesSinceClean++;
         LastChangeTicks = Clock.GetTicks();
         MessageBus.GetInstance().Publish(new RefreshArgs());
+        // The window's Undo and Redo take their enable states from this history after each step, once
+        // the start has made them (CommandRegistry.RegisterCommands).
+        if (CommandRegistry.RedoCommand != null)
+            AppSettings.UndoStack.UpdateStateFlags();
         RaiseChanged();
     }
 
