@@ -5,6 +5,17 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class PlaneCutJobTests
 {
+    // The nest parts panel from its toolbar button, its Apply clicked; the run is over when the panel's button is back to Apply (its
+    // finish step).
+    internal static void NestParts()
+    {
+        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
+        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
+        PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
+        var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+    }
+
     [Fact]
     public void ThePlaneCutPanelCutsTheCubeAtZIntoTwoPartsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -29,12 +40,7 @@ public class PlaneCutJobTests
     public void TheNestPartsPanelFromItsToolbarButtonPutsTwoOverlappingCubesApartOnThePlate() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
-        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
-        PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
-        // The run is over when the panel's button is back to Apply (its finish step).
-        var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+        NestParts();
         // The machine's plate (the panel's offset and size fields) from its centre (the first origin): the first cube on the
         // centre, the second beside it, 1 mm apart.
         Assert.Equal(new[] { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f) }, new[] { a.apyz().Min, a.apyz().Max });

@@ -13,11 +13,7 @@ public class UndoJoinJobTests
     public void TheWindowsUndoFromTheToolbarPutsTheNestedCubesBackAndItsRedoNestsThemAgain() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
-        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
-        PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
-        var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+        PlaneCutJobTests.NestParts();
         Vector3[] Boxes() => new[] { a.apyz().Min, a.apyz().Max, b.apyz().Min, b.apyz().Max };
         Vector3[] nested = { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f), new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) };
         Assert.Equal(nested, Boxes());
@@ -36,14 +32,9 @@ public class UndoJoinJobTests
         SceneState.undoHistory.Execute(new ModelRegistrar(model), false);
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         // Two gizmo moves, the second merged into the first one's step (GumballTool: the move collects, a workflow update makes the step).
-        foreach (var (x, y, merge) in new[] { (5f, 0f, false), (0f, 5f, true) })
-        {
-            AppSettings.IsSliceEnabled = true;
-            cube.Translate(x, y, 0f);
-            AppSettings.IsSliceEnabled = false;
-            AppSettings.RunWorkflowUpdate(merge);
-        }
-        Assert.Equal(new Vector3(5f, 5f, 0f), cube.apyz().Min);
+        UndoStateJobTests.Move(cube, 5f, false);
+        UndoStateJobTests.Move(cube, 5f, true);
+        Assert.Equal(new Vector3(10f, 0f, 0f), cube.apyz().Min);
         int steps = SceneState.undoHistory.GetUndoCount();
 
         new UndoCommand().Run(new string[0]);

@@ -26,7 +26,7 @@ public class UndoStateJobTests
     });
 
     // A gizmo move as GumballTool makes it: the move collects, a workflow update makes the AppHost step (merged or not).
-    private static void Move(RenderContext cube, float x, bool merge)
+    internal static void Move(RenderContext cube, float x, bool merge)
     {
         AppSettings.IsSliceEnabled = true;
         cube.Translate(x, 0f, 0f);
