@@ -60,6 +60,10 @@ internal static partial class AppHost
         // The support dimensions command (its panel ChartRenderer2 edits the selected supports), which a left click on a support runs
         // when no tool is open (PickCommand), as the registry's edit support command shows its box on a support selected with no tool.
         { "loi", "ToolPanelElement" },
+        // The selected-parts report command, which a left click on a part runs when no tool is open (PickCommand); its panel
+        // (PanelRefreshArgs) takes it as its owner element (Workspace), and the delete commands close that panel.
+        { "loh", "SelectedPartsCommand" },
+        { "Workspace", "SelectedPartsCommand" },
         // The Stl link tool, to which ExportToProgramCommand hands the program the user chose.
         { "lse", "StlLinkTool" },
         // The pick command, to which the 3D view (ModelView) hands its clicks and box picks.
