@@ -33,6 +33,12 @@ internal sealed class PanelRefreshArgs : PersistentControl {
     private void SetTemplate(string value) {
         template = value;
     }
+    // The report fills the box; its Edit and Help buttons stand side by side under it.
+    protected override void BuildLayout() {
+        frameSettings.SetValues(new float[] { 50f, 50f });
+        frameSettings.ApplyValues(new object[] { editButton, helpButton });
+        Owner.AddItems(new IPersistable[] { reportItem, frameSettings });
+    }
     protected override void OnInitializeLayout() {
         editButton.AddClickHandler(new System.EventHandler(OnEditClick));
         helpButton.AddClickHandler(new System.EventHandler(OnHelpClick));

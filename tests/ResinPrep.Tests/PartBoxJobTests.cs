@@ -1,10 +1,11 @@
 using System;
+using System.Linq;
 using FCore.objects;
 using Xunit;
 
 /// <summary>
 /// The selected-parts report the 3D view's pick opens: a left click on a part with no tool open runs the selected-parts command
-/// (AppHost.loh), whose panel (PanelRefreshArgs) reports the active parts through the machine's template; a delete closes it.
+/// (AppHost.loh), whose panel (PanelRefreshArgs) shows, with its Edit and Help buttons, the active parts through the machine's template; a delete closes it.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class PartBoxJobTests
@@ -31,6 +32,9 @@ public class PartBoxJobTests
             var panel = Assert.IsType<PanelRefreshArgs>(window.maf());
             var report = (IOptionItem)typeof(PanelRefreshArgs).GetField("reportItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
             Assert.Equal("parts {cube}" + Environment.NewLine, report.GetTitle());
+            // The box holds the report, then its Edit and Help buttons: Edit shows the template to edit.
+            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<ImageButton>().First());
+            Assert.Equal(machine.SelectedPartsTemplate, report.GetTitle());
 
             CommandRegistry.EditCommand5.RaiseChanged();
             Assert.DoesNotContain(cube, SceneState.stlObjects);
