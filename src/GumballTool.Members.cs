@@ -105,11 +105,26 @@ internal sealed partial class GumballTool
 
     public void PickGizmo(uint handleId, InverseRay ray) => BeginHandleDrag(handleId, ToRay(ray));
 
-    public void DragTo(InverseRay previous, InverseRay current) => UpdateFromDrag(ToRay(previous), ToRay(current));
+    public void DragTo(InverseRay previous, InverseRay current)
+    {
+        UpdateFromDrag(ToRay(previous), ToRay(current));
+        // A group dragged directly moves in XY by the rays' hits on the plane through the grab point, as a TargetNode does
+        // in UpdateFromDrag; the move stays pending on its meshes (and lattices, through pow) until EndDrag records it.
+        if (dragGroup != null)
+        {
+            Vector3 move = GeometryMath.IntersectLines(ToRay(current), new(0f, 0f, 1f), GetPivot()) - GeometryMath.IntersectLines(ToRay(previous), new(0f, 0f, 1f), GetPivot());
+            SceneState.pow = true;
+            dragGroup.Translate(move.X, move.Y, 0f);
+            SceneState.pow = false;
+        }
+    }
 
     public void EndDrag(InverseRay ray)
     {
         EndDrag(ToRay(ray));
+        // The direct drag's pending move becomes one step of the scene's undo history.
+        if (dragGroup != null)
+            SceneState.ApplyMoveGroup(false);
         dragGroup = null;
     }
 
