@@ -1,13 +1,14 @@
 namespace FCore.pelleria
 {
     /// <summary>
-    /// The job file format a machine is sliced for. Png (0) is the default: 8-bit PNG layer images.
+    /// The job file format a machine is sliced for. Png (0) is the default: 8-bit PNG layer images, which
+    /// the machines and the format list name Png8.
     /// </summary>
     public enum SliceFormat
     {
         Png = 0,
-        Png8,
-        Png24,
+        Png8 = Png,
+        Png24 = 2,
         Png32,
         Png24_MonoScreenXDir,
         Bmp1,

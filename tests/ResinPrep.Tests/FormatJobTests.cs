@@ -204,7 +204,7 @@ public class FormatJobTests : IDisposable
     [Fact]
     public void PngFolderJobWritesOneGreyOrRgbaImagePerLayer()
     {
-        foreach (var (format, colorType) in new[] { (SliceFormat.Png, 0), (SliceFormat.Png32, 6) })
+        foreach (var (format, colorType) in new[] { (SliceFormat.Png8, 0), (SliceFormat.Png32, 6) })
         {
             PrintJob job = Write(format);
             Assert.Equal(20, job.Slices.Select(l => l.Filename).Distinct().Count());
