@@ -295,6 +295,9 @@ internal static partial class AppHost
         new ExportFileName("OBJ", ".obj"),
         new ExportFileName("3MF", ".3mf"),
         new ExportFileName("PLY", ".ply"),
+        new ExportFileName("SLC", ".slc"),
+        new ExportFileName("CLI", ".cli"),
+        new ExportFileName("SVG", ".svg"),
     };
 
     // ---- element slots ------------------------------------------------------------------------

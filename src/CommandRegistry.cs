@@ -265,6 +265,8 @@ internal static partial class CommandRegistry
 
         FileCommand1 = new FileCommand1();
         FileCommand2 = new FileCommand2();
+        // The advanced import (ImportCommand) opens its files through the service "Importer" (ShowImport).
+        AppHost.Register(FileCommand2, "Importer");
         FileCommand3 = new FileCommand3();
         FileCommand4 = new FileCommand4();
         FileCommand5 = new FileCommand5();

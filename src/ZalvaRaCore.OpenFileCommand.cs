@@ -10,6 +10,9 @@ internal sealed class OpenFileCommand : CommandBase
 
   public void OpenImportFile(bool a, bool d) => OpenFiles(a, d);
 
+  // AppHost.Importer's name (the advanced import); its one caller gives no callback.
+  public void ShowImport(bool a, bool d, Action<ModelImporter> c) => OpenFiles(a, d);
+
   public OpenFileCommand()
     : base(ResourceStrings.GetString(1582518621))
   {

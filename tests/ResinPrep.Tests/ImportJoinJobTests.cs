@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+/// <summary>The File toolbar's advanced import and the open of the contour formats the open dialog's list names.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class ImportJoinJobTests
+{
+    [Fact]
+    public void AdvancedImportFromTheRegistryOpensTheOpenCommandsFileDialog() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The advanced import (FileCommand4) is off the File toolbar for this white label: the registry's command runs.
+        Exception dialog = Record.Exception(() => CommandRegistry.FileCommand4.RaiseChanged());
+        // It reaches the open command's import (AppHost.Importer); the open dialog builds its filter from hidden strings,
+        // which the stand-in gives as plain numbers, and Mono's dialog refuses such a filter.
+        Assert.IsType<ArgumentException>(dialog);
+        Assert.Contains(nameof(OpenFileCommand.OpenFiles), dialog.StackTrace);
+    });
+
+    /// <summary>An SLC file of a stepped block (1 mm layers at z 0.5, 1.5 and 2.5): outlines of 10 x 20, 8 x 18 and 6 x 16 mm.</summary>
+    private static string WriteSlc()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "open_" + Path.GetRandomFileName() + ".slc");
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(System.Text.Encoding.ASCII.GetBytes("-SLCVER 2.0\r\n"));
+            w.Write((byte)26);
+            w.Write(new byte[256]);
+            w.Write((byte)1);
+            foreach (float v in new[] { 0f, 1f, 0f, 0f }) w.Write(v);
+            for (int layer = 0; layer < 3; layer++)
+            {
+                w.Write(layer + 0.5f);
+                w.Write(1u);
+                w.Write(5u);
+                w.Write(0u);
+                float a = layer, x = 10f - layer, y = 20f - layer;
+                foreach (float v in new[] { a, a, x, a, x, y, a, y, a, a }) w.Write(v);
+            }
+            w.Write(3f);
+            w.Write(uint.MaxValue);
+        }
+        return path;
+    }
+
+    [Fact]
+    public void AnSlcFileDroppedOnTheWindowLoadsItsContours() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string slc = WriteSlc();
+        // The white label's texts the start applies (the project file's extension is one).
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        var (models, recent) = (AppSettings.vfo.Count, AppSettings.vln().RecentFiles?.ToList());
+        try
+        {
+            // The file dropped on the main window; the SLC import settings dialog is confirmed with OK.
+            var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { slc }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+            PrinterJobTests.Modal(() => typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop }), (tick, buttons, f) =>
+            {
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                return false;
+            });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models; }, 20000));
+            // The contours are kept as curves (ImportSLC on): one part of the three layers' outlines.
+            var curves = Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(Assert.Single(AppSettings.vfo.Skip(models))).GetMeshes()));
+            Assert.Equal(new[] { 0.5f, 1.5f, 2.5f }, curves.GetLayers().Keys);
+            Vector2[] outline = curves.GetLayers()[1.5f].Single();
+            Assert.Equal(new[] { 1f, 9f, 1f, 19f }, new[] { outline.Min(p => p.X), outline.Max(p => p.X), outline.Min(p => p.Y), outline.Max(p => p.Y) });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppSettings.vln().RecentFiles = recent;
+            File.Delete(slc);
+        }
+    });
+}
