@@ -22,7 +22,7 @@ internal sealed class LicenseActivationCommand : NamedPage
     protected override void OnChanged(EventArgs a)
     {
         base.OnChanged(a);
-        // Removal starts as soon as the page is shown. This class asks for no confirmation.
+        // Removal starts as soon as the page is shown, after the confirmation in Activate.
         Activate(new Args());
     }
     public CommandResult Activate(Args a)
@@ -34,7 +34,7 @@ internal sealed class LicenseActivationCommand : NamedPage
             // returns Cancelled and leaves the registry untouched.
             if (AppHost.GetPlatform().Equals(ResourceStrings.GetString(1582373883)))
             {
-                string errorMessage = AppHost.GetRegistry().DeleteLicense();
+                string errorMessage = AppStartup.GetAppController().RemoveLicense();
                 if (string.IsNullOrEmpty(errorMessage))
                 {
                     AppHost.WriteLine(ResourceStrings2.GetDeactivationSuccess());
@@ -58,21 +58,21 @@ internal sealed class LicenseActivationCommand : NamedPage
         }
         else
         {
-            // Without an active license nothing is deleted, and the method still returns Success.
-            if (AppHost.GetLicensing().IsActivated(ResourceStrings2.GetMainKey(), ResourceStrings2.GetCurrentCategory()))
+            // A declined confirmation deletes nothing, and the method still returns Success.
+            if (AppStartup.GetErrorLogger().Confirm(ResourceStrings2.GetMainKey(), ResourceStrings2.GetCurrentCategory()))
             {
-                string errorMessage = AppHost.GetRegistry().DeleteLicense();
+                string errorMessage = AppStartup.GetAppController().RemoveLicense();
                 if (string.IsNullOrEmpty(errorMessage))
                 {
-                    AppHost.GetLicensing().Deactivate(ResourceStrings2.GetDeactivationSuccess());
+                    AppStartup.GetErrorLogger().ShowInfo(ResourceStrings2.GetDeactivationSuccess());
                     AppSettings.isInitialized = true;
                     AppHost.CloseProgram();
                 }
                 else
                 {
-                    // In window mode a failed deletion is reported through Error, and the return
+                    // In window mode a failed deletion is shown as an error, and the return
                     // value stays Success.
-                    AppHost.GetLicensing().Error(errorMessage);
+                    AppStartup.GetErrorLogger().ShowError(errorMessage);
                 }
             }
         }
