@@ -86,6 +86,10 @@ public partial class MainForm : Form, IItemCollection
 
     // IItemCollection names for members of this form.
     public void ReorderItem(int from, int to) => ShowGraphToolbarMenu(from, to);
+    // The right-click menus SelectionController opens on the window (AppHost.Current()), as the scene layer's pick opens them through the main window (maw, max, may).
+    public void ShowObjectContextMenu(int x, int y) => SwapItems(x, y);
+    public void ShowChildContextMenu(int x, int y) => MoveItem(x, y);
+    public void ShowDataContextMenu(int x, int y) => ShowGraphToolbarMenu(x, y);
     public void CloseKind(ItemKind2 kind) => HidePanel(kind);
     public void Code(string value) => SetCode(value);
     public void SetCursor(CursorKind kind) => ApplyStyle(kind);
