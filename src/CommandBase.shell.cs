@@ -125,8 +125,8 @@ public abstract partial class CommandBase
 
     public string? MaximumRequiredVersion() => _maximumRequiredVersion;
 
-    /// <summary>Protected commands are read-only for the user (not removable from toolbars).</summary>
-    public void SetProtected(bool value) => IsReadOnly(value);
+    /// <summary>The command runs from the console's command line (GetIsLoaded, as its ElementBase2 twin's SetPreview).</summary>
+    public void SetProtected(bool value) => SetIsLoaded(value);
 
     /// <summary>Opens a command's panel as the active tool, keeping one of the same type that is already open.</summary>
     protected void ShowView(IPreviewProvider view, ISceneNode node) => AppHost.GetToolHost().ActivateTool(view, node, false);

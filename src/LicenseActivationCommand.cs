@@ -30,9 +30,9 @@ internal sealed class LicenseActivationCommand : NamedPage
         if (AppHost.IsConsoleMode)
         {
             AppHost.WriteLine(ResourceStrings.GetString(1582373682));
-            // In console mode the license is removed only on this one platform. Any other platform
-            // returns Cancelled and leaves the registry untouched.
-            if (AppHost.GetPlatform().Equals(ResourceStrings.GetString(1582373883)))
+            // In console mode only an exact match of the typed line proceeds. Anything else
+            // returns Cancelled and leaves the licence untouched.
+            if (AppStartup.ReadConsole().Equals(ResourceStrings.GetString(1582373883)))
             {
                 string errorMessage = AppStartup.GetAppController().RemoveLicense();
                 if (string.IsNullOrEmpty(errorMessage))

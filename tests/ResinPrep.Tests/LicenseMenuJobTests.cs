@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -45,6 +46,33 @@ public class LicenseMenuJobTests
             "error: " + ResourceStrings2.ErrorTitle() + ": " + EncodedStringTable.LookupString(-2032576644),
         }, user.GetEntries());
         Assert.False(AppStartup.GetAppController().HasLicense());
+        Assert.False(AppHost.IsClosing);
+    });
+
+    [Fact]
+    public void InTheConsoleTheLicenceRemovalGoesOnOnlyForTheTypedConfirmation() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The console's command line (CommandLineQueue, the registry's runner) runs the command by its id; the answer is read from standard input.
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        Console.SetOut(new StringWriter());
+        int before = AppHost.ConsoleLines.Count;
+        try
+        {
+            Console.SetIn(new StringReader("no\n"));
+            CommandLineQueue.ParseLine(CommandRegistry.HelpCommand4.Name());
+            Console.SetIn(new StringReader(ResourceStrings.GetString(1582373883) + "\n"));
+            CommandLineQueue.ParseLine(CommandRegistry.HelpCommand4.Name());
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+        }
+        string ran = ResourceStrings.GetString(1582528069) + CommandRegistry.HelpCommand4.Name() + ResourceStrings.GetString(1582527902), prompt = ResourceStrings.GetString(1582373682), result = ResourceStrings.GetString(1582528115);
+        // Confirmed: the controller's no-licence answer (LicenseManager.ReturnLicense) is written and the command ends in Error.
+        Assert.Equal(new[] { ran, prompt, result + CommandResult.Cancelled, ran, prompt, EncodedStringTable.LookupString(-2032576644), result + CommandResult.Error },
+            AppHost.ConsoleLines.Skip(before));
         Assert.False(AppHost.IsClosing);
     });
 
