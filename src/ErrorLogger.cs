@@ -76,6 +76,10 @@ internal abstract partial class ErrorLogger : ILogger
 
     public void LogInfo(string text) => ShowInfo(text);
 
+    public void Warn(string text) => ShowWarning(text);
+
+    public void AddMessage(string text) => ShowMessage(text);
+
     /// <summary>Shows an error about an exception, with the object (file, folder) it concerned.</summary>
     public void ExceptionMessage(Exception exception, string text, string subject)
     {
@@ -104,6 +108,8 @@ internal abstract partial class ErrorLogger : ILogger
     public void __n91dda341045a0987de75cd8d(string text) => ShowInfo(text);
 
     public void __n91dda341045a0987de75cd8d(string text, string caption) => ShowInfo(text, caption);
+
+    public void __nb5fc47af6a99f9a83b0de95c(string text) => ShowInfo(text);
 
     /// <summary>Exception report.</summary>
     public void __nbde63206b1692cb4837402e5(Exception exception, string caption, string text) => LogException(exception, caption, text);
@@ -135,10 +141,15 @@ internal abstract partial class ErrorLogger : ILogger
 
     public bool? __n0729a75fcfb3635f602547a1(string text, string caption) => AskYesNoCancel(text, caption);
 
+    public bool? __n8d05bf96465b23e77b15ecd4(string text, string caption) => AskYesNoCancel(text, caption);
+
     public bool __ndf528dd69746a75470679093(string text, string caption) => AskYesNo(text, caption);
 
     /// <summary>The confirm the AppHost layer asks before it clears supports (as its scene twins ask with Confirm).</summary>
     public bool __nf5859e0acd80433d6a308163(string text, string caption) => Confirm(text, caption);
+
+    /// <summary>The yes/no question with a kind (ILogger.TryLog's form), as the file workflow asks it.</summary>
+    public bool __nf5859e0acd80433d6a308163(string text, string caption, ItemKind kind) => AskYesNo(text, caption);
 
     // ---- ILogger ------------------------------------------------------------------------------
 

@@ -12,6 +12,8 @@ internal abstract partial class ErrorLogger
             ShowMessage(text);
     }
 
+    public void ShowResult(string text, bool isError) => ShowMessage(text, isError);
+
     /// <summary>Shows a message whose kind (error, warning, information) the buttons value gives.</summary>
     public void ShowMessage(string text, string caption, MessageButtons kind)
     {
@@ -37,6 +39,8 @@ internal abstract partial class ErrorLogger
     public bool Confirm(string text, string caption, MessageButtons buttons) => Question(text, caption, ToBoxButtons(buttons)) == true;
 
     public bool AskYesNo(string text, string caption, MessageButtons buttons) => Question(text, caption, ToBoxButtons(buttons)) == true;
+
+    public bool Confirm(string text, string caption, ItemKind kind) => AskYesNo(text, caption);
 
     private static MessageBoxButtons ToBoxButtons(MessageButtons buttons)
     {
