@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+// Jobs that tell the user something or ask through the error logger's AppHost slots (ajqe(), Notifier, ...), under the names
+// they call it by; in console mode the logger reads its answers from standard input.
+[Collection(nameof(PrinterJobTests))]
+public class LoggerCallJobTests
+{
+    public LoggerCallJobTests() => new FileJobTests();
+
+    // Runs the job with the given answer typed on the console; the logger's entries from the job are returned.
+    private static string[] Answered(string answer, Action job)
+    {
+        var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
+        var logger = new bct();
+        AppStartup.consoleMode = true;
+        Console.SetIn(new StringReader(answer));
+        AppStartup.SetErrorLogger(logger);
+        try { job(); return logger.GetEntries().ToArray(); }
+        finally { AppStartup.consoleMode = console; Console.SetIn(input); AppStartup.SetErrorLogger(previous); }
+    }
+
+    [Fact]
+    public void OpenWithUnsavedWorkAnsweredYesAsksTheSaveToRefreshAfterwardsInsteadOfOpening() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var (undo, refresh) = (AppSettings.UndoStack, ConfigLoader.secondarySaveFlag);
+        AppSettings.UndoStack = new UndoRedoHistory();
+        var step = new SupportBatch(); // something to lose
+        step.Add(new SupportBatch());
+        AppSettings.UndoStack.Push(step, false);
+        try
+        {
+            string[] logged = Answered("y", () => CommandRegistry.FileCommand2.RaiseChanged());
+            // Yes: the save runs (with nothing in the scene it only warns) and is told to refresh once written.
+            Assert.Equal("question: " + ResourceStrings2.moo() + ": " + ResourceStrings2.mot() + " -> True", logged[0]);
+            Assert.Equal("warning: " + LocalizedStrings.LocalizedText234(), logged.Last());
+            Assert.True(ConfigLoader.secondarySaveFlag);
+        }
+        finally { (AppSettings.UndoStack, ConfigLoader.secondarySaveFlag) = (undo, refresh); }
+    });
+
+    [Fact]
+    public void StlLinkWithNothingToExportSaysSoAndDropsItsHandOff() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string program = Path.GetTempFileName(), before = AppSettings.GetMachineSetup().StlLinkPath;
+        var models = AppSettings.vfo.ToList();
+        AppSettings.vfo.Clear();
+        AppSettings.GetMachineSetup().StlLinkPath = program;
+        try
+        {
+            string[] logged = Answered(string.Empty, () => CommandRegistry.StlLinkExporter.RaiseChanged());
+            Assert.Equal("info: " + ResourceStrings2.mct(), Assert.Single(logged));
+            Assert.False(CommandRegistry.StlLinkExporter.ExportPending);
+        }
+        finally { AppSettings.vfo.AddRange(models); AppSettings.GetMachineSetup().StlLinkPath = before; File.Delete(program); }
+    });
+
+    [Fact]
+    public void StlExportOfAPartWithADrainHoleAnsweredNoWritesNothing() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string path = Path.Combine(Path.GetTempPath(), "holes_" + Path.GetRandomFileName() + ".stl");
+        var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
+        box.SetChildren(new System.Collections.Generic.List<ChildItem> { new FileItem() });
+        AppSettings.vfo.Add(box);
+        CommandRegistry.adpc.ajvq = true;
+        try
+        {
+            // STL cannot keep the hole: the export asks whether to drop it; no keeps the file unwritten and the hand-off dropped.
+            string[] logged = Answered("n", () => FileWorkflow.ExportFile(path, false, false));
+            Assert.Equal("question: " + ResourceStrings2.njb() + ": " + ResourceStrings2.lly() + " -> False", Assert.Single(logged));
+            Assert.False(File.Exists(path));
+            Assert.False(CommandRegistry.adpc.ajvq);
+        }
+        finally { AppSettings.vfo.Remove(box); File.Delete(path); }
+    });
+
+    [Fact]
+    public void HollowWithTheTransparentViewBoxTickedShowsTheResultInTransparentView() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        int steps = SceneState.undoHistory.GetCount();
+        SceneState.cameraMode = CameraModeKind.Default;
+        AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
+        var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
+        // Mesh reduction (ticked as the panel opens) off, "switch to transparent view" (unticked) on; then the panel's run.
+        foreach (var box in PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.CheckBox>().ToList())
+            box.Checked = !box.Checked;
+        panel.TriggerSecondaryAction();
+        for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.GetActiveWorkspace() != null && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+            System.Windows.Forms.Application.DoEvents();
+        Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+        Assert.Equal(CameraModeKind.Transparent, SceneState.cameraMode);
+    });
+
+    [Fact]
+    public void UdpUploadSwitchedOffForTheMachineOnlySaysSo()
+    {
+        FCore.pelleria.Machine machine = AppSettings.vof();
+        bool section = machine.SectionUdpUpload;
+        machine.SectionUdpUpload = false;
+        try
+        {
+            Assert.Equal("info: " + ResourceStrings2.liz(), Assert.Single(Answered(string.Empty, () => new UdpUploadCommand().RaiseChanged())));
+        }
+        finally { machine.SectionUdpUpload = section; }
+    }
+}
