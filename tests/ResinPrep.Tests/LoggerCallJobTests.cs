@@ -107,4 +107,17 @@ public class LoggerCallJobTests
         }
         finally { machine.SectionUdpUpload = section; }
     }
+
+    [Fact]
+    public void NestPartsWithAPatternThatIsNoNumberListSaysSoAndMovesNothing() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
+        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
+        ((IToggleItem)typeof(JobSettingsPanel).GetField("textBoxPatterns", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).Heading("1,x");
+        var apply = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel());
+        string[] logged = Answered(string.Empty, () => PrinterJobTests.Click(apply));
+        Assert.Equal("info: " + ResourceStrings2.InvalidInput() + ResourceStrings.GetString(1582503551) + "1,x", Assert.Single(logged));
+        Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f) }, new[] { a.apyz().Min, b.apyz().Min });
+    });
 }
