@@ -120,4 +120,21 @@ public class LoggerCallJobTests
         Assert.Equal("info: " + ResourceStrings2.InvalidInput() + ResourceStrings.GetString(1582503551) + "1,x", Assert.Single(logged));
         Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f) }, new[] { a.apyz().Min, b.apyz().Min });
     });
+
+    [Fact]
+    public void CliImportWhoseLayerHeightAPrintProfileHasSwitchesToThatProfileAndSaysSo() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        FCore.pelleria.PrintProfile before = AppSettings.voh(), fine = new FCore.pelleria.PrintProfile { PName = "fine", LayerThickness = 37 };
+        AppSettings.vof().printprofiles.Add(fine);
+        // A CLI part sliced at 0.037 mm, which the machine's "fine" profile has and the selected one has not.
+        var part = new LayerModel2("part.cli");
+        part.aldt(new System.Collections.Generic.List<string> { "$$UNITS/1", "$$LAYERTHICKNESS/0.037" });
+        try
+        {
+            string[] logged = Answered(string.Empty, () => new CliImporter(null, null, "part.cli", false, 0.05f, false, false, 80, false).QueueImportedObject(part));
+            Assert.Same(fine, AppSettings.voh());
+            Assert.Equal("info: " + ResourceStrings2.mkh() + ResourceStrings.GetString(1582503020) + "fine", Assert.Single(logged));
+        }
+        finally { AppSettings.vof().printprofiles.Remove(fine); AppSettings.SetPrintProfile(before); }
+    });
 }
