@@ -137,4 +137,23 @@ public class LoggerCallJobTests
         }
         finally { AppSettings.vof().printprofiles.Remove(fine); AppSettings.SetPrintProfile(before); }
     });
+
+    [Fact]
+    public void ReplacingWithAFileNoPartIsNamedLikeSaysSoAndLoadsNothing() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var models = AppSettings.vfo.ToList();
+        AppSettings.vfo.Clear();
+        CommandRegistry.adki.SelectedItemIds.Clear();
+        // The replace command's open (ConfigLoader.LoadFile with replaceExisting) of an STL: with no part selected, the part of its name is replaced.
+        string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        var importer = new ModelStlImporter(null, null, path) { replaceExisting = true };
+        try
+        {
+            string[] logged = Answered(string.Empty, () => { importer.Run(true); importer.FinishImport(); });
+            string name = Assert.Single(importer.importedObjects).aseg;
+            Assert.Equal("info: " + ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + name + ResourceStrings.GetString(1582499342), Assert.Single(logged));
+            Assert.Empty(AppSettings.vfo);
+        }
+        finally { AppSettings.vfo.AddRange(models); File.Delete(path); }
+    });
 }
