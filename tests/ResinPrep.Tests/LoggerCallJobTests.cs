@@ -156,4 +156,22 @@ public class LoggerCallJobTests
         }
         finally { AppSettings.vfo.AddRange(models); File.Delete(path); }
     });
+
+    [Fact]
+    public void OpeningAFileOver500MbAnsweredNoLoadsNothing() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string path = Path.Combine(Path.GetTempPath(), "big_" + Path.GetRandomFileName() + ".stl");
+        using (var big = File.Create(path)) big.SetLength(500000001L); // sparse: no disk taken
+        int models = AppSettings.vfo.Count;
+        bool warn = AppSettings.vln().WarnForLargeFile;
+        AppSettings.vln().WarnForLargeFile = true;
+        try
+        {
+            string[] logged = Answered("n", () => FileWorkflow.OpenFile(path, false, false, false, false, null));
+            Assert.Equal("question: " + ResourceStrings2.njb() + ": " + string.Format(ResourceStrings2.lsl(), Path.GetFileName(path), "500") + " -> False", Assert.Single(logged));
+            Assert.Equal(models, AppSettings.vfo.Count);
+            Assert.Null(AppSettings.vkh());
+        }
+        finally { AppSettings.vln().WarnForLargeFile = warn; File.Delete(path); }
+    });
 }
