@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+/// <summary>An SLC file opened with the "split into separate parts" import setting on: its layers grouped into parts by their overlap with the layer below.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class SlcSplitJobTests
+{
+    /// <summary>An SLC file of ten 1 mm layers (z 0.5 to 9.5), each holding the same 10 x 10 mm square at every x offset given.</summary>
+    private static string WriteCubes(params float[] xs)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "split_" + Path.GetRandomFileName() + ".slc");
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(System.Text.Encoding.ASCII.GetBytes("-SLCVER 2.0\r\n"));
+            w.Write((byte)26);
+            w.Write(new byte[256]);
+            w.Write((byte)1);
+            foreach (float v in new[] { 0f, 1f, 0f, 0f }) w.Write(v);
+            for (int layer = 0; layer < 10; layer++)
+            {
+                w.Write(layer + 0.5f);
+                w.Write((uint)xs.Length);
+                foreach (float x in xs)
+                {
+                    w.Write(5u);
+                    w.Write(0u);
+                    foreach (float v in new[] { x, 0f, x + 10f, 0f, x + 10f, 10f, x, 10f, x, 0f }) w.Write(v);
+                }
+            }
+            w.Write(10f);
+            w.Write(uint.MaxValue);
+        }
+        return path;
+    }
+
+    /// <summary>The file dropped on the main window with the split setting on and the settings dialog confirmed; the parts it loads as.</summary>
+    private static List<CurveGroup> DropWithSplit(Form form, string slc)
+    {
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        var (models, recent, settings) = (AppSettings.vfo.Count, AppSettings.vln().RecentFiles?.ToList(), AppSettings.vln().ImportSlcSettings);
+        AppSettings.vln().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = true, SplitIntoSeperateParts = true };
+        try
+        {
+            var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { slc }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+            PrinterJobTests.Modal(() => typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop }), (tick, buttons, f) =>
+            {
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                return false;
+            });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000));
+            return AppSettings.vfo.Skip(models).Select(part => Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(part).GetMeshes()))).ToList();
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            (AppSettings.vln().RecentFiles, AppSettings.vln().ImportSlcSettings) = (recent, settings);
+            File.Delete(slc);
+        }
+    }
+
+    [Fact]
+    public void ACubesSlcOpenedWithSplitOnLoadsAsOnePartOfAllItsLayers() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // Every layer holds the same square: each stands on the one below, so the layers stack into one body.
+        CurveGroup cube = Assert.Single(DropWithSplit(form, WriteCubes(0f)));
+        Assert.Equal(Enumerable.Range(0, 10).Select(z => z + 0.5f), cube.GetLayers().Keys);
+    });
+}
