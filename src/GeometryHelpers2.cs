@@ -811,9 +811,9 @@ internal sealed class GeometryHelpers2
     }
 
     /// <summary>
-    /// A vertex of first that is also a vertex of second stops first counting as inside, and one
-    /// classified as inside, on an edge or on a vertex counts as overlap. FirstInsideSecond
-    /// therefore needs every vertex of first inside or on the boundary of second, with none shared.
+    /// A vertex of first that is also a vertex of second decides nothing, and one classified as
+    /// inside, on an edge or on a vertex counts as overlap. FirstInsideSecond therefore needs every
+    /// vertex of first inside, on the boundary of second or shared with it (identical outlines give it).
     /// An empty first.Points returns FirstInsideSecond.
     /// </summary>
     public static ShapeRelation ClassifyShapeRelation(Chunk first, Chunk second, bool option)
@@ -824,7 +824,7 @@ internal sealed class GeometryHelpers2
         {
             if (second.HasVertex(point))
             {
-                firstInside = false;
+                continue;
             }
             else
             {
@@ -852,7 +852,7 @@ internal sealed class GeometryHelpers2
         {
             if (first.HasVertex(point))
             {
-                secondInside = false;
+                continue;
             }
             else
             {

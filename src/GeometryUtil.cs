@@ -904,8 +904,9 @@ internal sealed partial class GeometryUtil
     }
 
     /// <summary>
-    /// Points that are also vertices of the other contour never count as inside. They clear the
-    /// all-inside flag without setting the any-inside flag; points on an edge count as inside.
+    /// Points that are also vertices of the other contour lie on its outline and decide nothing: they
+    /// neither clear the all-inside flag nor set the any-inside flag (identical outlines give
+    /// FirstInside); points on an edge count as inside.
     /// An empty first contour yields FirstInside. The strict flag is not read.
     /// </summary>
     public static ShapeRelation ClassifyShapeRelation(Contour first, Contour second, bool strict)
@@ -916,7 +917,7 @@ internal sealed partial class GeometryUtil
         {
             if (second.Points.Contains(point))
             {
-                firstAllInside = false;
+                continue;
             }
             else
             {
@@ -948,7 +949,7 @@ internal sealed partial class GeometryUtil
         {
             if (first.Points.Contains(point))
             {
-                secondAllInside = false;
+                continue;
             }
             else
             {

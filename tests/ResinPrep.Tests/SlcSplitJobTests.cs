@@ -70,4 +70,31 @@ public class SlcSplitJobTests
         CurveGroup cube = Assert.Single(DropWithSplit(form, WriteCubes(0f)));
         Assert.Equal(Enumerable.Range(0, 10).Select(z => z + 0.5f), cube.GetLayers().Keys);
     });
+
+    [Fact]
+    public void TwoCubesSharingAFaceOpenedWithSplitOnLoadAsTwoPartsOfAllTheirLayers() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The open of ConfigLoader (SliceFileImporter, CurvesDisplay.SplitIntoLayers), as FileJobTests opens files.
+        string slc = WriteCubes(0f, 10f);
+        var (profile, console, settings, recent) = (SceneState.GetPrintProfile(), AppStartup.consoleMode, SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles?.ToList());
+        ImportOperation import = null;
+        try
+        {
+            SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile { LayerThickness = 100 });
+            AppStartup.consoleMode = true;
+            SceneState.GetSettings().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = true, SplitIntoSeperateParts = true };
+            ConfigLoader.Load(slc, false, true, true, true, i => import = i);
+        }
+        finally
+        {
+            SceneState.SetPrintProfile(profile);
+            AppStartup.consoleMode = console;
+            (SceneState.GetSettings().ImportSlcSettings, SceneState.GetSettings().RecentFiles) = (settings, recent);
+            File.Delete(slc);
+        }
+        // Each cube's layers stack on their own square; the squares' shared corners alone join nothing, so the cubes stay apart.
+        var parts = Assert.IsAssignableFrom<ImportOperation>(import).Objects.Select(part => Assert.IsType<CurvesDisplay>(Assert.Single(part.GetMeshes()))).ToList();
+        Assert.Equal(new[] { 0f, 10f }, parts.Select(part => part.GetBounds().GetMin().X).OrderBy(x => x));
+        Assert.All(parts, part => Assert.Equal(Enumerable.Range(0, 10).Select(z => z + 0.5f), part.GetLayers().Keys));
+    });
 }
