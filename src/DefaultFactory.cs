@@ -22,6 +22,9 @@ public sealed class DefaultFactory : DialogFactory
         return new SaveFileService();
     }
 
+    /// <summary>The save dialog in its IDocumentSession form (the service locator's), under the name the update window calls through AppHost.DialogFactory.</summary>
+    public IDocumentSession CreateSaveFileDialog() => AppHost.ajpf.GetSettingsStore();
+
     /// <summary>
     /// Keeps the default colour format and depth buffer, and asks for 8 stencil bits with samples
     /// passed straight through as the multisample count.

@@ -98,7 +98,10 @@ internal sealed class DownloadWorker : ComputeTask
     public DownloadWorker(CommandCallback callback, LogCallback log, string url)
         : base(callback, log)
     {
-        this.url = url;
+        // The update window downloads in the program only what lies on the vendor's own server (the URL starts with its
+        // address, a hidden string); a set web service address (VendorWebService.BaseUrl) takes its place, as in SceneState.BuildDownloadUrl.
+        string vendor = ResourceStrings.GetString(1582503244);
+        this.url = !string.IsNullOrEmpty(VendorWebService.BaseUrl) && url.StartsWith(vendor) ? VendorWebService.BaseUrl.TrimEnd('/') + "/" + url.Substring(vendor.Length) : url;
     }
 
     public void Start(bool thread) => Run(thread);

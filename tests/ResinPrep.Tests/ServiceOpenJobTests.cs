@@ -78,7 +78,7 @@ public class ServiceOpenJobTests
     }
 
     /// <summary>Runs the click in console mode with a fresh error logger; returns what it logged.</summary>
-    private static string[] Logged(Action click)
+    internal static string[] Logged(Action click)
     {
         var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
         var logger = new bct();
