@@ -13,6 +13,12 @@ internal sealed partial class Container
     /// <summary>The view is drawn again (AppSettings.ViewState/RenderView callers).</summary>
     public void Invalidate() => QueueRedraw(false);
 
+    /// <summary>The view is drawn again after a job tree node selected its job's first layer (ParentNode, AppHost.MainView).</summary>
+    public void Refresh(EventArgs e) => QueueRedraw(false);
+
+    /// <summary>The camera reset (the view reset command's bounds) the batch processor runs when it ends (NestingJobPage, AppHost.MainView).</summary>
+    public void FitView(Vector33? eye, Vector33? look) => CommandRegistry.ViewportResetCommand.ApplyViewBounds(eye, look);
+
     public float GetScale() => GetUiScale();
 
     public List<LayoutElement> GetElements() => GetPanels();

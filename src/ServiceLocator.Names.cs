@@ -32,6 +32,9 @@ public sealed partial class ServiceLocator
 	// The name the volume preview's picture window (VolumePreviewNode) makes its window model by (AppHost.Translations).
 	public ItemEventArgs GetText(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
+	// The name the Stl link makes the window of its program pick by (StlLinkExporter.ExportMesh, AppHost.ajpf).
+	public ItemEventArgs CreateOptions(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
 	public ISceneNode GetSelectedMeshes(string path, bool select) => OpenSceneFile(path, select);
 
 	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();

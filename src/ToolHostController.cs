@@ -160,6 +160,8 @@ internal sealed class ToolHostController
     }
 
     public bool IsHostReady() { return this.items.HasChanges(); }
+    /// <summary>IsHostReady under the name the support column designer's Enter asks it by (between pdd and pdz in the declaration order).</summary>
+    public bool pdw() => IsHostReady();
     /// <summary>
     /// Before start-up has finished this is a no-op, so the modified state cannot be set while the
     /// window is still being built.
