@@ -77,7 +77,7 @@ public class DynamicCallJobTests
         SliceCurveJobTests.WithCubeJob((first, written) => SliceCurveJobTests.WithCubeJob((second, other) =>
         {
             new PrintJobNode(first).Click();
-            // The second job's first child node (its parameters) is clicked.
+            // The second job's ParentNode child is clicked.
             new PrintJobNode(second).FChildren.OfType<ParentNode>().Single().Click();
             CommandRegistry.JobCommand2.RaiseChanged();
             Assert.Same(second, Assert.Single(PrinterJobTests.Controls(form).OfType<System.Windows.Forms.PropertyGrid>().Select(g => g.SelectedObject), o => o != null));
