@@ -308,6 +308,11 @@ public sealed class GlCallRecorder : GlApi
 		OpenTK.Graphics.OpenGL.GL.Enable((OpenTK.Graphics.OpenGL.EnableCap)n);
 	}
 
+	// GlApiExtensions' Enable/Disable as members: the callers that hold the api as dynamic (AppHost.Gl(), GetGraphicsState()) bind no extension.
+	public void Enable(EnableCap n) => EnableCap(n);
+
+	public void Disable(EnableCap n) => DisableCap(n);
+
 	public void DrawArrays(DrawMode n, int i, int j)
 	{
 		OpenTK.Graphics.OpenGL.GL.DrawArrays((OpenTK.Graphics.OpenGL.PrimitiveType)n, i, j);

@@ -98,4 +98,29 @@ public class DynamicCallJobTests
         }
         finally { menu.Close(); }
     });
+
+    private static object Checks(string name, params object[] args) => typeof(PrintCheckJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+    [Fact]
+    public void AFrameAfterThePrintChecksDrawsTheCupTheyFoundInThePart() => SceneJobTests.InShownWindow(view => Checks("WithChecks", new FCore.code.PelleRia(), (System.Action)(() =>
+    {
+        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
+        var icons = new System.Collections.Generic.Dictionary<System.Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
+        foreach (System.Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
+            TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
+        var cup = (RenderContext)Checks("Import", Checks("Cup"));
+        try { typeof(CupCheckJobTests).GetMethod("RunPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new[] { cup } }); }
+        finally { TypeHelper.BitmapCache = icons; }
+        Assert.Equal(1, cup.apys.GetCupCount());
+        AppSettings.LoadedModels.Add(cup);
+        try
+        {
+            // A frame of the view with the program's GL (the surface's paint): the part's overlay draws the cup's outlines over it.
+            object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            ((System.EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, System.EventArgs.Empty);
+            var renderer = typeof(SliceAnalysisOverlay).GetField("cupRenderer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cup.apys);
+            Assert.True((bool)renderer.GetType().GetMethod("IsUploaded").Invoke(renderer, null));
+        }
+        finally { AppSettings.LoadedModels.Remove(cup); }
+    })));
 }
