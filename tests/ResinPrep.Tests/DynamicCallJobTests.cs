@@ -54,7 +54,8 @@ public class DynamicCallJobTests
                 var page = new NestingJobPage(AppStartup.dialogFactory.CreateOwner(ResourceStrings.GetString(1582490024), true));
                 page.StartNesting();
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (SceneState.GetActiveWorkspace() != null && watch.Elapsed.TotalSeconds < 120)
+                // The job's end hands its step to the window's thread: it lets go of the job, then resets the camera.
+                while ((SceneState.GetActiveWorkspace() != null || SceneState.pqc.X == 1f) && watch.Elapsed.TotalSeconds < 30)
                     System.Windows.Forms.Application.DoEvents();
                 Assert.Null(SceneState.GetActiveWorkspace());
                 part.ResetDisplay();
