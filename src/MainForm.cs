@@ -93,10 +93,6 @@ public partial class MainForm : Form, IItemCollection
     public void CloseKind(ItemKind2 kind) => HidePanel(kind);
     public void Code(string value) => SetCode(value);
     public void SetCursor(CursorKind kind) => ApplyStyle(kind);
-    // The names SelectionController opens the right-click menus by (AppHost.Current()): on a model, on a support, on a slice job.
-    public void ShowObjectContextMenu(int x, int y) => SwapItems(x, y);
-    public void ShowChildContextMenu(int x, int y) => MoveItem(x, y);
-    public void ShowDataContextMenu(int x, int y) => ShowGraphToolbarMenu(x, y);
     // The names ModeBase calls the window by: the tool host's view (shows the mode's name) and, as the scene layer's
     // ScreenBase.Exit closes the window's tool (DocumentManager.maj), the tool host's CloseActiveTool.
     internal Container Workspace => AppHost.GetToolHost().workspace;

@@ -84,22 +84,6 @@ public class DynamicCallJobTests
             Assert.Same(second, Assert.Single(PrinterJobTests.Controls(form).OfType<System.Windows.Forms.PropertyGrid>().Select(g => g.SelectedObject), o => o != null));
         })));
 
-    [Fact]
-    public void ARightClickOnAModelOpensTheModelMenu() => SceneJobTests.InShownWindow(view =>
-    {
-        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        var form = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
-        var menu = (System.Windows.Forms.ContextMenuStrip)typeof(MainForm).GetField("panelmenuStrip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
-        try
-        {
-            // The view's mouse-up hands the pick to the select command; a quick right release on the part opens its menu there.
-            CommandRegistry.SelectCommand.HandleClick(cube.qwm().First().GetIndex(), MouseButtonKind.Right, default(Ray), 40, 30, 30, System.DateTime.Now.Ticks);
-            Assert.True(menu.Visible);
-            Assert.Equal(14, menu.Items.Count);
-        }
-        finally { menu.Close(); }
-    });
-
     private static object Checks(string name, params object[] args) => typeof(PrintCheckJobTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
 
     [Fact]
