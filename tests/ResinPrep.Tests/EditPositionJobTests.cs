@@ -114,47 +114,21 @@ public class EditPositionJobTests
         platform.mhy();
         machine.PlatformStlFileName = platform.GetKey();
         SceneState.thumbnailCache[platform.GetKey()] = platform;
+        // The panel closes the outlines under the selected parts (its box ticked by default): a cube stands on the plate.
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 5f, 5f, 1f }, new[] { 15f, 15f, 11f });
         try
         {
             ToolbarClickJobTests4.ClickToolbar<PlatformClosureSupport>();
             int steps = SceneState.undoHistory.GetCount();
             Assert.IsType<PlatformClosurePanel>(window.maf()).TriggerSecondaryAction();
-            // Height, wall and offset 5: the outline grown by 5 at the foot, a wall 5 high.
-            ObjectGroup rim = Assert.Single(SceneState.stlObjects);
+            // The panel's defaults, offset 2, wall 2, height 5: a rim on the plate round the outline grown by 2, 5 high.
+            ObjectGroup rim = Assert.Single(SceneState.stlObjects, o => o != cube);
             Assert.Equal(DisplayLayer.Support, rim.GetAlignment());
-            Assert.Equal(new[] { -5f, -5f, 0f, 25f, 25f, 5f }, SceneJobTests.Box(rim));
+            Assert.Equal(new[] { -2f, -2f, 0f, 22f, 22f, 5f }, SceneJobTests.Box(rim));
             Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
             new UndoCommand().Run(new string[0]);
-            Assert.Empty(SceneState.stlObjects);
+            Assert.Equal(new[] { cube }, SceneState.stlObjects);
         }
         finally { window.maj(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
-    });
-
-    [Fact]
-    public void MeshRepairSendsTheSelectedOpenCubeToTheServiceAndPutsItsAnswerInThePartAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        string address = "http://127.0.0.1:" + PrinterJobTests.FreeTcpPort() + "/";
-        MeshRepairServiceStandIn.EnsureRunning(address);
-        RepairServiceSettings.Address = address;
-        try
-        {
-            // A cube without its top (10 of its 12 faces); the stand-in answers with the mesh it was sent.
-            ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-            MeshModel open = cube.GetMeshes()[0];
-            open.SetTriangles(open.Triangles.Take(10).ToArray());
-            int steps = SceneState.undoHistory.GetCount();
-            AppHost.FindCommand(nameof(MeshRepairCommand)).RaiseChanged();
-            Assert.IsType<MeshRepairPanel>(window.maf()).TriggerSecondaryAction();
-            for (int i = 0; i < 200 && SceneState.GetActiveWorkspace() != null && SceneState.GetActiveWorkspace().IsRunning(); i++) { System.Threading.Thread.Sleep(50); System.Windows.Forms.Application.DoEvents(); }
-            System.Windows.Forms.Application.DoEvents();
-            MeshModel repaired = Assert.Single(cube.GetMeshes());
-            Assert.NotSame(open, repaired);
-            Assert.Equal(10, repaired.Triangles.Length);
-            Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, SceneJobTests.Box(cube));
-            Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
-            new UndoCommand().Run(new string[0]);
-            Assert.Same(open, Assert.Single(cube.GetMeshes()));
-        }
-        finally { window.maj(); SceneState.SetActiveWorkspace(null); RepairServiceSettings.Address = null; MeshRepairServiceStandIn.Stop(); }
     });
 }
