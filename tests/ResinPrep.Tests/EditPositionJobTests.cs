@@ -2,7 +2,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Edit and Move toolbar jobs no other test runs: the support deletes, the move-to-height and centre buttons, the floor switch, the platform closure and the scene layer's mesh repair.</summary>
+/// <summary>Edit and Move toolbar jobs no other test runs: the support deletes, the move-to-height and centre buttons, the floor switch and the platform closure.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class EditPositionJobTests
 {
