@@ -70,6 +70,8 @@ public class UpdateDownloadJobTests
         }
         finally
         {
+            // A click that throws leaves the update window open: it is closed for the tests after this one.
+            foreach (Form left in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) left.Close();
             VendorWebService.BaseUrl = before;
             received.AddRange(server.Received);
         }
