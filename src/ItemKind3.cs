@@ -26,8 +26,9 @@ public enum ItemKind3
     Drain,
     Fixture,
     Solid,
-    Standard,
-    Imported,
+    /// <summary>The kind the height commands raise (ModelProcessor): a model part, as Model.</summary>
+    Standard = Model,
+    Imported = 23,
     FirstFloor,
     Top1,
     RootObject,

@@ -33,8 +33,8 @@ internal class ModelProcessor : CommandBase
 
         AppSettings.IsSliceEnabled = true;
         List<RenderContext> models = AppSettings.GetDisplayModels();
-        // Only model parts (the kind an imported model gets) are raised. Others keep their height.
-        foreach (RenderContext model in models.Where(m => m.GetMode() == ItemKind3.Model))
+        // Only standard-kind models are raised. Others keep their height.
+        foreach (RenderContext model in models.Where(m => m.GetMode() == ItemKind3.Standard))
         {
             model.AdjustHeight(height);
         }
