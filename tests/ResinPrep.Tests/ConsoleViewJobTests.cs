@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using FCore.pelleria;
+using Xunit;
+
+// Console commands typed as the console reads them (CommandLineQueue.ParseLine), and the print-check view toggles of the
+// shown window's toolbar.
+[Collection(nameof(PrinterJobTests))]
+public class ConsoleViewJobTests
+{
+    // The console finds an element by its name with the table's suffix (ExecuteCommand appends it to what is typed); the program's
+    // names end with it, the hidden string stand-in's don't: the element is put in the list under that name for the body, which
+    // gets the name as typed, and the list's own one is put back after.
+    private static void Typed<T>(T element, Action<string> body) where T : ElementBase2
+    {
+        ElementBase2 before = AppHost.FindCommand(typeof(T).Name);
+        string typed = element.GetName();
+        element.SetName(typed + EncodedStringTable.LookupString(-2032523339));
+        AppHost.AddElement(element);
+        try { body(typed); }
+        finally { if (before != null) AppHost.AddElement(before); }
+    }
+
+    [Fact]
+    public void ConsoleMachineCommandsListTheMachinesShowOneAndSelectItsPrintProfile()
+    {
+        var settings = SceneState.GetSettings();
+        Machine machineBefore = SceneState.GetMachine();
+        PrintProfile profileBefore = SceneState.GetPrintProfile();
+        bool console = AppStartup.consoleMode;
+        var output = Console.Out;
+        var written = new System.IO.StringWriter();
+        var plate = new Machine(MachineType.DLP, "plate");
+        plate.EnsureDefaultProfiles();
+        var fine = new PrintProfile(plate) { PName = "fine" };
+        plate.printprofiles.Add(fine);
+        var scene = new FCore.code.PelleRia();
+        scene.Machines2.Add(plate);
+        var list = new ListMachinesCommand();
+        CommandRegistry.ExtraToolbar.GetItems().Add(list);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.ExtraToolbar);
+        string sep = EncodedStringTable.LookupString(-2032513257), end = EncodedStringTable.LookupString(-2032509674);
+        try
+        {
+            SceneState.SetSettings(scene);
+            AppStartup.consoleMode = true;
+            Console.SetOut(written);
+
+            CommandLineQueue.ParseLine(list.Name());
+            Assert.Contains(plate.Id + ResourceStrings.GetString(1582503020) + "plate", AppHost.ConsoleLines);
+
+            // Its key=value arguments need the table's separator, which the stand-in's text lacks: typed bare, no machine has the
+            // empty id; the line's own run (its typed overload) selects the machine and shows it with its profiles.
+            Typed(new MachineInfoCommand(), name => CommandLineQueue.ParseLine(name));
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032634158) + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Error" + Environment.NewLine, written.ToString());
+            Assert.Equal(CommandResult.Success, new MachineInfoCommand().Execute(new MachineInfo { MachineId = plate.Id }));
+            Assert.Same(plate, SceneState.GetMachine());
+            Assert.Contains(EncodedStringTable.LookupString(-2032634233) + plate.Id + sep + "plate" + end, written.ToString());
+            Assert.Contains(EncodedStringTable.LookupString(-2032634125) + plate.supportprofiles[0].SId + sep + plate.supportprofiles[0].SName + end, written.ToString());
+
+            Typed(new PrintProfileCommand2(), name => CommandLineQueue.ParseLine(name + " id=" + fine.PId));
+            Assert.Same(fine, SceneState.GetPrintProfile());
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032634130) + fine.PId + sep + "fine" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.ExtraToolbar);
+            CommandRegistry.ExtraToolbar.GetItems().Remove(list);
+        }
+    }
+}
