@@ -73,4 +73,40 @@ public class ConsoleViewJobTests
             CommandRegistry.ExtraToolbar.GetItems().Remove(list);
         }
     }
+
+    // The print-check view toggle's toolbar button clicked in the shown window with the part's live analysis on: its run is waited for.
+    private static void Click<T>(FCore.objects.RenderContext part) where T : CommandBase => RenderMeshJobTests.WithLiveAnalysis(part, () => ToolbarClickJobTests4.ClickToolbar<T>());
+
+    [Fact]
+    public void TheIslandsToggleFromItsToolbarButtonShowsIslandsAndThePartsAnalysisFindsTheFloatingCube() => SceneJobTests.InShownWindow(view =>
+    {
+        // A cube on the plate and one floating beside it from z 5 in one part.
+        FCore.objects.RenderContext part = ViewJobTests.Import(ViewJobTests.IslandModel());
+        AppSettings.LoadedModels.Add(part);
+        AppSettings.GetSettings().ShowIslands = false;
+        Click<IslandsViewCommand>(part);
+        Assert.True(AppSettings.GetSettings().ShowIslands);
+        Assert.Equal(1, part.SliceAnalysis.GetIslandCount());
+    });
+
+    [Fact]
+    public void TheLargeCrossSectionToggleFromItsToolbarButtonShowsThemAndThePartsAnalysisFindsAPlateWideSlab() => SceneJobTests.InShownWindow(view =>
+    {
+        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
+        FCore.objects.RenderContext slab = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { machine.SizeX, machine.SizeY, 2f });
+        AppSettings.GetSettings().ShowLargeCrossSections = false;
+        Click<LargeCrossSectionCheck>(slab);
+        Assert.True(AppSettings.GetSettings().ShowLargeCrossSections);
+        Assert.Equal(1, slab.SliceAnalysis.GetLargeCrossSectionCount());
+    });
+
+    [Fact]
+    public void TheMinimaToggleFromItsToolbarButtonShowsThemAndRunsThePartsAnalysis() => SceneJobTests.InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+        AppSettings.GetSettings().ShowZMinima = false;
+        Click<MinimaViewToggle>(cube);
+        Assert.True(AppSettings.GetSettings().ShowZMinima);
+        Assert.NotNull(typeof(SliceAnalysisOverlay).GetField("zMinima", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cube.SliceAnalysis));
+    });
 }

@@ -122,7 +122,7 @@ public class RenderMeshJobTests
     // The part's live analysis (its SliceAnalysisOverlay) runs only while the critical surface preview (from DrawCriticalArea) and
     // live intersection are on, and slices at the print profile's layer thickness (the window's, as the scene layer has it); the
     // toggle runs with them, then the part's run is waited for.
-    private static void WithLiveAnalysis(RenderContext part, Action toggle)
+    internal static void WithLiveAnalysis(RenderContext part, Action toggle)
     {
         bool critical = AppSettings.GetSettings().DrawCriticalArea;
         FCore.pelleria.PrintProfile profile = AppSettings.GetPrintProfile();

@@ -12,7 +12,7 @@ using Xunit;
 public class ViewJobTests
 {
     // A cube on the plate, a cube floating beside it from z 5 (an island) and a pyramid hanging tip down to z 5 (a Z minimum).
-    private static float[][] IslandModel()
+    internal static float[][] IslandModel()
     {
         var t = new List<float[]>();
         foreach (float[][] box in new[] { new[] { new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f } }, new[] { new[] { 20f, 0f, 5f }, new[] { 30f, 10f, 15f } } })
@@ -29,7 +29,7 @@ public class ViewJobTests
     }
 
     // Writes the triangles as a binary STL, reads it with the program's STL importer and welds it as the import does in console mode.
-    private static RenderContext Import(float[][] triangles)
+    internal static RenderContext Import(float[][] triangles)
     {
         string path = Path.Combine(Path.GetTempPath(), "view-" + Path.GetRandomFileName() + ".stl");
         using (var w = new BinaryWriter(File.Create(path)))
