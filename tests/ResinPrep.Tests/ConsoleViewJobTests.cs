@@ -109,4 +109,16 @@ public class ConsoleViewJobTests
         Assert.True(AppSettings.GetSettings().ShowZMinima);
         Assert.NotNull(typeof(SliceAnalysisOverlay).GetField("zMinima", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cube.SliceAnalysis));
     });
+
+    [Fact]
+    public void TheShallowPartsToggleFromItsToolbarButtonTurnsTheirSliceLinesOnAndChecksTheScenesParts() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        FCore.objects.ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        Assert.False(SceneState.GetSettings().CalculateShallowParts);
+        Assert.False(cube.overlay?.nwz() ?? false);
+        ToolbarClickJobTests4.ClickToolbar<ShallowSliceCommand>();
+        Assert.True(SceneState.GetSettings().CalculateShallowParts);
+        Assert.True(CommandRegistry.ViewCommand30.IsReadOnly());
+        Assert.True(cube.overlay.nwz());
+    });
 }
