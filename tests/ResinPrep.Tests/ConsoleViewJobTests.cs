@@ -121,4 +121,35 @@ public class ConsoleViewJobTests
         Assert.True(CommandRegistry.ViewCommand30.IsReadOnly());
         Assert.True(cube.overlay.nwz());
     });
+
+    [Fact]
+    public void BrowseMachinesOnTheConsoleListsTheServedMachinesByTypeAndName()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-web-" + Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "machine"));
+        Guid type = Guid.NewGuid();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "machine", "GetMachineSolutions.json"), "[{\"MachineId\":\"" + Guid.NewGuid() + "\",\"TypeId\":\"" + type + "\",\"Name\":\"Stand-in printer\"}]");
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
+        server.Start();
+        var (address, console, output, loaded) = (VendorWebService.BaseUrl, AppStartup.consoleMode, Console.Out, SceneState.machineListDtos);
+        var written = new System.IO.StringWriter();
+        VendorWebService.BaseUrl = server.Address;
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        try
+        {
+            // Its name holds a space: typed in quotes.
+            Typed(new MachineListCommand2(), name => CommandLineQueue.ParseLine("\"" + name + "\""));
+            Assert.EndsWith(type + " - Stand-in printer" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+            Assert.Equal("Stand-in printer", Assert.Single(SceneState.machineListDtos).Name);
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            VendorWebService.BaseUrl = address;
+            SceneState.machineListDtos = loaded;
+            System.IO.Directory.Delete(folder, true);
+        }
+    }
 }
