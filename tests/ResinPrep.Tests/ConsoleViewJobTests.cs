@@ -152,4 +152,28 @@ public class ConsoleViewJobTests
             System.IO.Directory.Delete(folder, true);
         }
     }
+
+    [Fact]
+    public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()
+    {
+        var (controller, console, output) = (AppStartup.GetAppController(), AppStartup.consoleMode, Console.Out);
+        var written = new System.IO.StringWriter();
+        var licence = new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0);
+        AppStartup.SetAppController(licence);
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        try
+        {
+            Typed(new ExportCommand(), name => CommandLineQueue.ParseLine(name));
+            Assert.NotEmpty(licence.GetInfoText());
+            // One console line per line of the text.
+            Assert.EndsWith(licence.GetInfoText() + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            AppStartup.SetAppController(controller);
+        }
+    }
 }
