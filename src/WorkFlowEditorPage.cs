@@ -65,6 +65,23 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     private ITreeSelection commandsTree = AppStartup.notifier.CreateStatusItem();
 
     public WorkFlowEditorPage() : base(EncodedStringTable.LookupString(-2032483101), LocalizedStrings.ResourceText1462(), typeof(OffsetTrianglesPainter), (List<TreeCommandBase>)null) {
+        // The page's three groups, as the toolbar page lays out its own: the workflow list with its buttons, the shown workflow
+        // (load at startup, its steps and their buttons), and the tree of all commands with add and remove.
+        workFlowFrame.SetValues(new float[] { 40f, 20f, 20f, 20f });
+        workFlowFrame.ApplyValues(new object[] { workFlowCombo, renameWorkFlowButton, addWorkFlowButton, deleteWorkFlowButton });
+        titleLabel.SetContent(workFlowFrame);
+        stepsFrame.SetValues(new float[] { 20f, 20f, 20f, 20f, 20f });
+        stepsFrame.ApplyValues(new object[] { loadAtStartupCheckBox });
+        stepsFrame.ApplyValues(new object[] { stepsTree });
+        stepsFrame.ApplyValues(new object[] { moveUpButton, moveDownButton, addStepButton, deleteStepButton, renameStepButton });
+        workFlowNameLabel.SetContent(stepsFrame);
+        commandButtonsFrame.SetValues(new float[] { 50f, 50f });
+        commandButtonsFrame.ApplyValues(new object[] { addCommandButton, removeCommandButton });
+        commandsFrame.SetValues(new float[] { 100f });
+        commandsFrame.ApplyValues(new object[] { commandsTree });
+        commandsFrame.ApplyValues(new object[] { commandButtonsFrame });
+        commandsLabel.SetContent(commandsFrame);
+        GetResource().AddItems(new IPersistable[] { titleLabel, workFlowNameLabel, commandsLabel });
     }
 
     /// <summary>

@@ -176,4 +176,52 @@ public class ConsoleViewJobTests
             AppStartup.SetAppController(controller);
         }
     }
+
+    [Fact]
+    public void TheWorkflowsPageMovesTheSelectedStepUpAndOkSavesTheWorkflow() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-config-" + Guid.NewGuid().ToString("N")), before = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false);
+        flow.Steps.Add(new FWorkFlowStep("a"));
+        flow.Steps.Add(new FWorkFlowStep("b"));
+        SceneState.GetSettings().WorkFlows = new System.Collections.Generic.List<FCore.pelleria.workflow.FWorkFlow> { flow };
+        string shown = null;
+        // The dialog is modal: a timer does what the user does on the workflows page, then presses OK.
+        using var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            try
+            {
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
+                // The page shows copies of the workflows (their steps have new ids).
+                var steps = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
+                shown = string.Join(",", steps.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+                steps.SelectedNode = steps.Nodes[1];
+                PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == LocalizedStrings.ResourceText0592()));
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        user.Start();
+        try
+        {
+            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            Assert.Equal("a,b", shown);
+            // The page edits a copy: OK writes the copy back, with b first.
+            Assert.Equal(new[] { "b", "a" }, Assert.Single(SceneState.GetSettings().WorkFlows).Steps.Select(s => s.Name));
+            Assert.Equal(new[] { "a", "b" }, flow.Steps.Select(s => s.Name));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
+        }
+    });
 }
