@@ -224,4 +224,43 @@ public class ConsoleViewJobTests
                 System.IO.Directory.Delete(folder, true);
         }
     });
+
+    [Fact]
+    public void TheFirstRunMachinePageSelectsTheMachineAndProfileChosenOnIt()
+    {
+        var (settings, machine, profile, console) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
+        var first = new Machine(MachineType.DLP, "a");
+        var second = new Machine(MachineType.DLP, "b");
+        second.EnsureDefaultProfiles();
+        var fine = new PrintProfile(second) { PName = "zz fine" };
+        second.printprofiles.Add(fine);
+        var scene = new FCore.code.PelleRia { ChooseMachineOnStartup = true };
+        scene.Machines2.AddRange(new[] { first, second });
+        SceneState.SetSettings(scene);
+        AppStartup.consoleMode = false;
+        string[] machines = null;
+        try
+        {
+            // The start selects the first machine, then asks on the page: the user picks the second machine and its other profile.
+            Assert.Equal(1, PrinterJobTests.Modal(() => AppStartup.LoadMachineSettings(), (tick, buttons, form) =>
+            {
+                var machineList = PrinterJobTests.Controls(form).OfType<ValueItem<Machine>>().Single();
+                machines = machineList.Items.Cast<string>().ToArray();
+                machineList.FSelectedObject = second;
+                PrinterJobTests.Controls(form).OfType<ValueItem<PrintProfile>>().Single().FSelectedObject = fine;
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == System.Windows.Forms.DialogResult.OK));
+                return false;
+            }));
+            Assert.Equal(new[] { "a", "b" }, machines);
+            Assert.Same(second, SceneState.GetMachine());
+            Assert.Same(fine, SceneState.GetPrintProfile());
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+        }
+    }
 }
