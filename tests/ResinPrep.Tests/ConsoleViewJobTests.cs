@@ -263,4 +263,34 @@ public class ConsoleViewJobTests
             SceneState.SetPrintProfile(profile);
         }
     }
+
+    [Fact]
+    public void ImportJobFolderReadsThePickedFolderAndReportsFilesOfNoJobKind() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The folder dialog opens on the desktop folder (Mono reads it from XDG_DESKTOP_DIR): the picked folder is put there.
+        string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobdir-" + Guid.NewGuid().ToString("N")), desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+        System.IO.Directory.CreateDirectory(dir);
+        // Layer images are told by their extension, a hidden string: the stand-in's text is no extension, so no file is of a job kind.
+        for (int i = 0; i < 5; i++) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, i + ".png"), "x");
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir);
+        var logger = (bct)AppStartup.GetErrorLogger();
+        int jobs = SceneState.extraObjects.Count;
+        try
+        {
+            // The user presses OK in the folder dialog, then closes the progress dialog once the load has ended.
+            PrinterJobTests.Modal(() => CommandRegistry.ImportJobFolderCommand.RaiseChanged(), (tick, buttons, f) =>
+            {
+                if (tick == 1) { PrinterJobTests.Controls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick(); return false; }
+                return SceneState.GetActiveWorkspace() == null;
+            });
+            // The error the load ends with, on the error logger: the "not a job" text and the (folder's empty) extension.
+            Assert.EndsWith(": " + LocalizedStrings.ResourceText0582() + Environment.NewLine, Assert.Single(logger.GetEntries()));
+            Assert.Equal(jobs, SceneState.extraObjects.Count);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            System.IO.Directory.Delete(dir, true);
+        }
+    });
 }
