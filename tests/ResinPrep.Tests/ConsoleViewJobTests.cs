@@ -3,8 +3,8 @@ using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
-// Console commands typed as the console reads them (CommandLineQueue.ParseLine), and the print-check view toggles of the
-// shown window's toolbar.
+// Console commands typed as the console reads them (CommandLineQueue.ParseLine), the print-check view toggles of the shown
+// window's toolbar, the job folder import, the workflows settings page and the first-run machine page.
 [Collection(nameof(PrinterJobTests))]
 public class ConsoleViewJobTests
 {
