@@ -1,0 +1,296 @@
+using System;
+using System.Linq;
+using FCore.pelleria;
+using Xunit;
+
+// Console commands typed as the console reads them (CommandLineQueue.ParseLine), the print-check view toggles of the shown
+// window's toolbar, the job folder import, the workflows settings page and the first-run machine page.
+[Collection(nameof(PrinterJobTests))]
+public class ConsoleViewJobTests
+{
+    // The console finds an element by its name with the table's suffix (ExecuteCommand appends it to what is typed); the program's
+    // names end with it, the hidden string stand-in's don't: the element is put in the list under that name for the body, which
+    // gets the name as typed, and the list's own one is put back after.
+    private static void Typed<T>(T element, Action<string> body) where T : ElementBase2
+    {
+        ElementBase2 before = AppHost.FindCommand(typeof(T).Name);
+        string typed = element.GetName();
+        element.SetName(typed + EncodedStringTable.LookupString(-2032523339));
+        AppHost.AddElement(element);
+        try { body(typed); }
+        finally { if (before != null) AppHost.AddElement(before); }
+    }
+
+    [Fact]
+    public void ConsoleMachineCommandsListTheMachinesShowOneAndSelectItsPrintProfile()
+    {
+        var settings = SceneState.GetSettings();
+        Machine machineBefore = SceneState.GetMachine();
+        PrintProfile profileBefore = SceneState.GetPrintProfile();
+        bool console = AppStartup.consoleMode;
+        var output = Console.Out;
+        var written = new System.IO.StringWriter();
+        var plate = new Machine(MachineType.DLP, "plate");
+        plate.EnsureDefaultProfiles();
+        var fine = new PrintProfile(plate) { PName = "fine" };
+        plate.printprofiles.Add(fine);
+        var scene = new FCore.code.PelleRia();
+        scene.Machines2.Add(plate);
+        var list = new ListMachinesCommand();
+        CommandRegistry.ExtraToolbar.GetItems().Add(list);
+        CommandRegistry.CommandGroups.Add(CommandRegistry.ExtraToolbar);
+        string sep = EncodedStringTable.LookupString(-2032513257), end = EncodedStringTable.LookupString(-2032509674);
+        try
+        {
+            SceneState.SetSettings(scene);
+            AppStartup.consoleMode = true;
+            Console.SetOut(written);
+
+            CommandLineQueue.ParseLine(list.Name());
+            Assert.Contains(plate.Id + ResourceStrings.GetString(1582503020) + "plate", AppHost.ConsoleLines);
+
+            // Its key=value arguments need the table's separator, which the stand-in's text lacks: typed bare, no machine has the
+            // empty id; the line's own run (its typed overload) selects the machine and shows it with its profiles.
+            Typed(new MachineInfoCommand(), name => CommandLineQueue.ParseLine(name));
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032634158) + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Error" + Environment.NewLine, written.ToString());
+            Assert.Equal(CommandResult.Success, new MachineInfoCommand().Execute(new MachineInfo { MachineId = plate.Id }));
+            Assert.Same(plate, SceneState.GetMachine());
+            Assert.Contains(EncodedStringTable.LookupString(-2032634233) + plate.Id + sep + "plate" + end, written.ToString());
+            Assert.Contains(EncodedStringTable.LookupString(-2032634125) + plate.supportprofiles[0].SId + sep + plate.supportprofiles[0].SName + end, written.ToString());
+
+            Typed(new PrintProfileCommand2(), name => CommandLineQueue.ParseLine(name + " id=" + fine.PId));
+            Assert.Same(fine, SceneState.GetPrintProfile());
+            Assert.EndsWith(EncodedStringTable.LookupString(-2032634130) + fine.PId + sep + "fine" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machineBefore);
+            SceneState.SetPrintProfile(profileBefore);
+            CommandRegistry.CommandGroups.Remove(CommandRegistry.ExtraToolbar);
+            CommandRegistry.ExtraToolbar.GetItems().Remove(list);
+        }
+    }
+
+    // The print-check view toggle's toolbar button clicked in the shown window with the part's live analysis on: its run is waited for.
+    private static void Click<T>(FCore.objects.RenderContext part) where T : CommandBase => RenderMeshJobTests.WithLiveAnalysis(part, () => ToolbarClickJobTests4.ClickToolbar<T>());
+
+    [Fact]
+    public void TheIslandsToggleFromItsToolbarButtonShowsIslandsAndThePartsAnalysisFindsTheFloatingCube() => SceneJobTests.InShownWindow(view =>
+    {
+        // A cube on the plate and one floating beside it from z 5 in one part.
+        FCore.objects.RenderContext part = ViewJobTests.Import(ViewJobTests.IslandModel());
+        AppSettings.LoadedModels.Add(part);
+        AppSettings.GetSettings().ShowIslands = false;
+        Click<IslandsViewCommand>(part);
+        Assert.True(AppSettings.GetSettings().ShowIslands);
+        Assert.Equal(1, part.SliceAnalysis.GetIslandCount());
+    });
+
+    [Fact]
+    public void TheLargeCrossSectionToggleFromItsToolbarButtonShowsThemAndThePartsAnalysisFindsAPlateWideSlab() => SceneJobTests.InShownWindow(view =>
+    {
+        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
+        FCore.objects.RenderContext slab = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { machine.SizeX, machine.SizeY, 2f });
+        AppSettings.GetSettings().ShowLargeCrossSections = false;
+        Click<LargeCrossSectionCheck>(slab);
+        Assert.True(AppSettings.GetSettings().ShowLargeCrossSections);
+        Assert.Equal(1, slab.SliceAnalysis.GetLargeCrossSectionCount());
+    });
+
+    [Fact]
+    public void TheMinimaToggleFromItsToolbarButtonShowsThemAndRunsThePartsAnalysis() => SceneJobTests.InShownWindow(view =>
+    {
+        FCore.objects.RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+        AppSettings.GetSettings().ShowZMinima = false;
+        Click<MinimaViewToggle>(cube);
+        Assert.True(AppSettings.GetSettings().ShowZMinima);
+        Assert.NotNull(typeof(SliceAnalysisOverlay).GetField("zMinima", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cube.SliceAnalysis));
+    });
+
+    [Fact]
+    public void TheShallowPartsToggleFromItsToolbarButtonTurnsTheirSliceLinesOnAndChecksTheScenesParts() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        FCore.objects.ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        Assert.False(SceneState.GetSettings().CalculateShallowParts);
+        Assert.False(cube.overlay?.nwz() ?? false);
+        ToolbarClickJobTests4.ClickToolbar<ShallowSliceCommand>();
+        Assert.True(SceneState.GetSettings().CalculateShallowParts);
+        Assert.True(CommandRegistry.ViewCommand30.IsReadOnly());
+        Assert.True(cube.overlay.nwz());
+    });
+
+    [Fact]
+    public void BrowseMachinesOnTheConsoleListsTheServedMachinesByTypeAndName()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-web-" + Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "machine"));
+        Guid type = Guid.NewGuid();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "machine", "GetMachineSolutions.json"), "[{\"MachineId\":\"" + Guid.NewGuid() + "\",\"TypeId\":\"" + type + "\",\"Name\":\"Stand-in printer\"}]");
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
+        server.Start();
+        var (address, console, output, loaded) = (VendorWebService.BaseUrl, AppStartup.consoleMode, Console.Out, SceneState.machineListDtos);
+        var written = new System.IO.StringWriter();
+        VendorWebService.BaseUrl = server.Address;
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        try
+        {
+            // Its name holds a space: typed in quotes.
+            Typed(new MachineListCommand2(), name => CommandLineQueue.ParseLine("\"" + name + "\""));
+            Assert.EndsWith(type + " - Stand-in printer" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+            Assert.Equal("Stand-in printer", Assert.Single(SceneState.machineListDtos).Name);
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            VendorWebService.BaseUrl = address;
+            SceneState.machineListDtos = loaded;
+            System.IO.Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()
+    {
+        var (controller, console, output) = (AppStartup.GetAppController(), AppStartup.consoleMode, Console.Out);
+        var written = new System.IO.StringWriter();
+        var licence = new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0);
+        AppStartup.SetAppController(licence);
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        try
+        {
+            Typed(new ExportCommand(), name => CommandLineQueue.ParseLine(name));
+            Assert.NotEmpty(licence.GetInfoText());
+            // One console line per line of the text.
+            Assert.EndsWith(licence.GetInfoText() + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            AppStartup.SetAppController(controller);
+        }
+    }
+
+    [Fact]
+    public void TheWorkflowsPageMovesTheSelectedStepUpAndOkSavesTheWorkflow() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-config-" + Guid.NewGuid().ToString("N")), before = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false);
+        flow.Steps.Add(new FWorkFlowStep("a"));
+        flow.Steps.Add(new FWorkFlowStep("b"));
+        SceneState.GetSettings().WorkFlows = new System.Collections.Generic.List<FCore.pelleria.workflow.FWorkFlow> { flow };
+        string shown = null;
+        // The dialog is modal: a timer does what the user does on the workflows page, then presses OK.
+        using var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            try
+            {
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
+                // The page shows copies of the workflows (their steps have new ids).
+                var steps = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
+                shown = string.Join(",", steps.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+                steps.SelectedNode = steps.Nodes[1];
+                PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == LocalizedStrings.ResourceText0592()));
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        user.Start();
+        try
+        {
+            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            Assert.Equal("a,b", shown);
+            // The page edits a copy: OK writes the copy back, with b first.
+            Assert.Equal(new[] { "b", "a" }, Assert.Single(SceneState.GetSettings().WorkFlows).Steps.Select(s => s.Name));
+            Assert.Equal(new[] { "a", "b" }, flow.Steps.Select(s => s.Name));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
+        }
+    });
+
+    [Fact]
+    public void TheFirstRunMachinePageSelectsTheMachineAndProfileChosenOnIt()
+    {
+        var (settings, machine, profile, console) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.consoleMode);
+        var first = new Machine(MachineType.DLP, "a");
+        var second = new Machine(MachineType.DLP, "b");
+        second.EnsureDefaultProfiles();
+        var fine = new PrintProfile(second) { PName = "zz fine" };
+        second.printprofiles.Add(fine);
+        var scene = new FCore.code.PelleRia { ChooseMachineOnStartup = true };
+        scene.Machines2.AddRange(new[] { first, second });
+        SceneState.SetSettings(scene);
+        AppStartup.consoleMode = false;
+        string[] machines = null;
+        try
+        {
+            // The start selects the first machine, then asks on the page: the user picks the second machine and its other profile.
+            Assert.Equal(1, PrinterJobTests.Modal(() => AppStartup.LoadMachineSettings(), (tick, buttons, form) =>
+            {
+                var machineList = PrinterJobTests.Controls(form).OfType<ValueItem<Machine>>().Single();
+                machines = machineList.Items.Cast<string>().ToArray();
+                machineList.FSelectedObject = second;
+                PrinterJobTests.Controls(form).OfType<ValueItem<PrintProfile>>().Single().FSelectedObject = fine;
+                PrinterJobTests.Click(buttons.Single(b => b.DialogResult == System.Windows.Forms.DialogResult.OK));
+                return false;
+            }));
+            Assert.Equal(new[] { "a", "b" }, machines);
+            Assert.Same(second, SceneState.GetMachine());
+            Assert.Same(fine, SceneState.GetPrintProfile());
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+        }
+    }
+
+    [Fact]
+    public void ImportJobFolderReadsThePickedFolderAndReportsFilesOfNoJobKind() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The folder dialog opens on the desktop folder (Mono reads it from XDG_DESKTOP_DIR): the picked folder is put there.
+        string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobdir-" + Guid.NewGuid().ToString("N")), desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+        System.IO.Directory.CreateDirectory(dir);
+        // Layer images are told by their extension, a hidden string: the stand-in's text is no extension, so no file is of a job kind.
+        for (int i = 0; i < 5; i++) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, i + ".png"), "x");
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir);
+        var logger = (bct)AppStartup.GetErrorLogger();
+        int jobs = SceneState.extraObjects.Count;
+        try
+        {
+            // The user presses OK in the folder dialog, then closes the progress dialog once the load has ended.
+            PrinterJobTests.Modal(() => CommandRegistry.ImportJobFolderCommand.RaiseChanged(), (tick, buttons, f) =>
+            {
+                if (tick == 1) { PrinterJobTests.Controls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick(); return false; }
+                return SceneState.GetActiveWorkspace() == null;
+            });
+            // The error the load ends with, on the error logger: the "not a job" text and the (folder's empty) extension.
+            Assert.EndsWith(": " + LocalizedStrings.ResourceText0582() + Environment.NewLine, Assert.Single(logger.GetEntries()));
+            Assert.Equal(jobs, SceneState.extraObjects.Count);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            System.IO.Directory.Delete(dir, true);
+        }
+    });
+}
