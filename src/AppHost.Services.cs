@@ -135,7 +135,8 @@ internal static partial class AppHost
     public static dynamic ajqi() => GetService(nameof(ajqi));
     /// <summary>The key converter the start chain hands to AppStartup (KeyConverter).</summary>
     public static Navigator ajqk() => AppStartup.GetNavigator();
-    public static dynamic ajqm() => GetService(nameof(ajqm));
+    /// <summary>The platform services the start chain hands to AppStartup (CommandRouter): files of a folder, bitmaps from files.</summary>
+    public static dynamic ajqm() => AppStartup.GetCommandRouter();
     public static IDrawCommandSink ajqo() => DrawSinkService();
     public static dynamic ajqq() => GetService(nameof(ajqq));
     public static dynamic camera => GetService(nameof(camera));

@@ -67,6 +67,11 @@ public class CommandRouter
     /// <summary>The programs (files) configured in a folder; see GetFilePaths.</summary>
     public System.Collections.Generic.List<string> __n3fb3d19cf4bca011553c2ec6(string folder) => GetFilePaths(folder);
 
+    // The names the image and program picker (FileDialog, AppHost.ajqm) lists the folder and reads each file's bitmap by.
+    public System.Collections.Generic.List<string> __nd9326c7e67103a438dad33ba(string folder) => GetFilePaths(folder);
+
+    public SKBitmap __nfa6f63c422b3e71f1d732675(string path) => GetBitmapFromFile(path);
+
     /// <summary>
     /// The icon the system shows for a program file, as a bitmap. Throws when the file has none,
     /// so the caller can skip the program.
