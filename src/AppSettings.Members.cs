@@ -384,7 +384,8 @@ internal static partial class AppSettings
     // ---- Open document ----
 
     public static dynamic GetProject() => AppHost.Document;
-    public static dynamic GetActiveProject() => AppHost.Document;
+    /// <summary>The settings the Stl link saves its chosen program in (StlLinkExporter.ExportMesh), as its twin saves SceneState.GetSettings().</summary>
+    public static FCore.code.PelleRia GetActiveProject() => GetSettings();
 
     /// <summary>Recomputes the placement warnings after the scene changed (each undo/redo step).</summary>
     public static void RefreshStatus() => RefreshPrintState();

@@ -12,7 +12,7 @@ public class LoggerCallJobTests
     public LoggerCallJobTests() => new FileJobTests();
 
     // Runs the job with the given answer typed on the console; the logger's entries from the job are returned.
-    private static string[] Answered(string answer, Action job)
+    internal static string[] Answered(string answer, Action job)
     {
         var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
         var logger = new bct();
