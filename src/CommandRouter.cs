@@ -73,6 +73,33 @@ public class CommandRouter
     public SKBitmap __nfa6f63c422b3e71f1d732675(string path) => GetBitmapFromFile(path);
 
     /// <summary>
+    /// A mouse cursor showing the bitmap with its hot spot at (x, y) (the main window's cursors, MainForm.SetImage through
+    /// AppHost.ajqm): the bitmap is written as a one-image 32-bit cursor file, which the cursor class reads.
+    /// </summary>
+    public virtual System.Windows.Forms.Cursor __n9f16e6d78880b03eb1a26e8b(SKBitmap bitmap, int x, int y)
+    {
+        int w = bitmap.Width, h = bitmap.Height, mask = (w + 31) / 32 * 4 * h;
+        var stream = new MemoryStream();
+        var writer = new BinaryWriter(stream);
+        // File header, the image's entry (size, hot spot, bytes, offset), its bitmap header (twice the height: colours, then the mask).
+        foreach (short v in new short[] { 0, 2, 1 })
+            writer.Write(v);
+        writer.Write((byte)w); writer.Write((byte)h); writer.Write((short)0); writer.Write((short)x); writer.Write((short)y);
+        writer.Write(40 + w * h * 4 + mask); writer.Write(22);
+        writer.Write(40); writer.Write(w); writer.Write(h * 2); writer.Write((short)1); writer.Write((short)32); writer.Write(new byte[24]);
+        // Rows bottom up in BGRA; the AND mask stays clear, so the alpha says what shows.
+        for (int row = h - 1; row >= 0; row--)
+            for (int col = 0; col < w; col++)
+            {
+                SKColor c = bitmap.GetPixel(col, row);
+                writer.Write(new[] { c.Blue, c.Green, c.Red, c.Alpha });
+            }
+        writer.Write(new byte[mask]);
+        stream.Position = 0;
+        return new System.Windows.Forms.Cursor(stream);
+    }
+
+    /// <summary>
     /// The icon the system shows for a program file, as a bitmap. Throws when the file has none,
     /// so the caller can skip the program.
     /// </summary>
