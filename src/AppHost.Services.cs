@@ -135,7 +135,7 @@ internal static partial class AppHost
     public static dynamic ajqi() => GetService(nameof(ajqi));
     /// <summary>The key converter the start chain hands to AppStartup (KeyConverter).</summary>
     public static Navigator ajqk() => AppStartup.GetNavigator();
-    /// <summary>The platform services the start chain hands to AppStartup (CommandRouter): files of a folder, bitmaps from files.</summary>
+    /// <summary>The platform services the start chain hands to AppStartup (CommandRouter): files of a folder, bitmaps from files, cursors from bitmaps.</summary>
     public static dynamic ajqm() => AppStartup.GetCommandRouter();
     public static IDrawCommandSink ajqo() => DrawSinkService();
     public static dynamic ajqq() => GetService(nameof(ajqq));
