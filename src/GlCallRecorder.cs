@@ -313,6 +313,9 @@ public sealed class GlCallRecorder : GlApi
 
 	public void Disable(EnableCap n) => DisableCap(n);
 
+	// GlApiExtensions' VertexAttribPointer as a member, for the same callers (PointRenderer.Begin).
+	public void VertexAttribPointer(int a, int n, VertexAttribType w, bool h, int s, int j) => SetVertexAttribPointer(a, n, w, h, s, j);
+
 	public void DrawArrays(DrawMode n, int i, int j)
 	{
 		OpenTK.Graphics.OpenGL.GL.DrawArrays((OpenTK.Graphics.OpenGL.PrimitiveType)n, i, j);
