@@ -195,6 +195,12 @@ internal sealed partial class Container
     /// <summary>The shared one-point renderer (FacePlaneBatch) that PointRenderer.RenderStatic places and draws.</summary>
     public PointRenderer Points => FacePlaneBatch;
 
+    /// <summary>The same shared point under the name a linked copy draws its box-mode marker by (FLinkedCopy.Render/PrintOutline).</summary>
+    public PointRenderer BoxRenderer => FacePlaneBatch;
+
+    /// <summary>The hovered pick id under the name a linked copy compares its own with (FLinkedCopy.Render).</summary>
+    public uint HighlightId => HoveredId;
+
     /// <summary>The shared line along unit X (SectorBatch) that WireMesh.DrawLine stretches from point to point.</summary>
     public WireMesh LineMesh => SectorBatch;
 

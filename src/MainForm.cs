@@ -107,6 +107,8 @@ public partial class MainForm : Form, IItemCollection
     internal Container renderer => Workspace;
     /// <summary>The view whose shared point renderer PointRenderer.RenderStatic draws with (AppHost.GetInstance().Renderers.Points).</summary>
     internal Container Renderers => Workspace;
+    /// <summary>The view a linked copy draws its box-mode marker and reads the hovered pick id with (AppHost.Instance().Scene.BoxRenderer / HighlightId).</summary>
+    internal Container Scene => Workspace;
     /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
     internal Container Meshes => Workspace;
     /// <summary>The view and the window's check SelectionController picks by (AppHost.Current().Document, IsInspectorOpen: no tool open, as the scene layer's pick asks the main window's mak).</summary>

@@ -9,4 +9,9 @@ internal sealed partial class PointRenderer
 	public void Upload(Vector3[] points) => SetVertices(points);
 
 	public void Draw(Matrix4 transform, Vector4 color, float size) => RenderVertices(transform, color, size);
+
+	/// <summary>A linked copy's box-mode marker: the point drawn, and drawn by its pick id in the pick pass (FLinkedCopy).</summary>
+	public void DrawBox(Matrix4 transform, Vector4 color, float size) => RenderVertices(transform, color, size);
+
+	public void DrawBoxHidden(Matrix4 transform, uint id) => RenderIndices(transform, id);
 }

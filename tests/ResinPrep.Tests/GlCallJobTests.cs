@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FCore.objects;
 using TK = OpenTK.Graphics.OpenGL;
 using Xunit;
@@ -55,5 +56,42 @@ public class GlCallJobTests
             view.aagb();
             AppSettings.LoadedModels.Remove(cube);
         }
+    });
+
+    [Fact]
+    public void WithLinkedCopiesAsBoxesThePickPassDrawsTheCopysMarkerByItsId() => SceneJobTests.InShownWindow(view =>
+    {
+        // A 10 mm cube on the plate and a linked copy of it 20 along x (the step an import as linked copies pushes), copies shown as boxes.
+        RenderContext cube = SceneJobTests.Import(new[] { -5f, -5f, 0f }, new[] { 5f, 5f, 10f });
+        var copy = new FCore.fobject.FLinkedCopy(cube, new Vector3(20f, 0f, 0f));
+        bool boxes = AppSettings.Config().BoundingBoxLinkedCopies;
+        FCore.pelleria.PrintProfile profile = AppSettings.GetPrintProfile();
+        AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
+        GlApi gl = AppStartup.GetThemeManager();
+        var noted = new PreviewDrawJobTests.NotedGl(gl);
+        try
+        {
+            AppSettings.vft.isr(new LinkedCopyWrapper(copy));
+            AppSettings.Config().BoundingBoxLinkedCopies = true;
+            // A frame with the program's GL, then one noted, each with its pick pass (a change's Redraw(true)).
+            view.GetPicker().MarkDirty();
+            Paint(view);
+            view.GetPicker().MarkDirty();
+            AppStartup.SetThemeManager((GlApi)noted.GetTransparentProxy());
+            Paint(view);
+        }
+        finally
+        {
+            AppStartup.SetThemeManager(gl);
+            AppSettings.Config().BoundingBoxLinkedCopies = boxes;
+            AppSettings.SetPrintProfile(profile);
+            AppSettings.LinkedCopies.Remove(copy);
+            view.aagb();
+            AppSettings.LoadedModels.Remove(cube);
+        }
+        // The pick pass (its framebuffer bound) draws the copy as the view's shared point at its place, by the copy's pick id.
+        int pass = noted.Calls.FindLastIndex(c => (string)c[0] == "BindFramebuffer" && (int)c[2] != 0);
+        Assert.True(pass > 0);
+        Assert.Single(noted.Calls.Skip(pass), c => (string)c[0] == "DrawArrays" && (DrawMode)c[1] == DrawMode.Points && (int)c[3] == 1);
     });
 }
