@@ -274,7 +274,7 @@ public class ConsoleViewJobTests
         for (int i = 0; i < 5; i++) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, i + ".png"), "x");
         Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir);
         var logger = (bct)AppStartup.GetErrorLogger();
-        int jobs = SceneState.extraObjects.Count;
+        int jobs = SceneState.extraObjects.Count, logged = logger.GetEntries().Count();
         try
         {
             // The user presses OK in the folder dialog, then closes the progress dialog once the load has ended.
@@ -284,7 +284,7 @@ public class ConsoleViewJobTests
                 return SceneState.GetActiveWorkspace() == null;
             });
             // The error the load ends with, on the error logger: the "not a job" text and the (folder's empty) extension.
-            Assert.EndsWith(": " + LocalizedStrings.ResourceText0582() + Environment.NewLine, Assert.Single(logger.GetEntries()));
+            Assert.EndsWith(": " + LocalizedStrings.ResourceText0582() + Environment.NewLine, Assert.Single(logger.GetEntries().Skip(logged)));
             Assert.Equal(jobs, SceneState.extraObjects.Count);
         }
         finally

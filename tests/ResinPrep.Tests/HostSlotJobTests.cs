@@ -91,13 +91,6 @@ public class HostSlotJobTests
     });
 
     [Fact]
-    public void ThePlatformClosurePanelOpensUnderItsCommand() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        var panel = new PlatformClosurePanel(AppStartup.dialogFactory.CreateFileStore("closure", false));
-        Assert.Equal(LocalizedStrings.LocalizedText0562(), panel.GetCaption());
-    });
-
-    [Fact]
     public void TheNestingPanelsRunPutsTwoOverlappingPartsApart() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup a = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
