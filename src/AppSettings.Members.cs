@@ -365,7 +365,8 @@ internal static partial class AppSettings
 
     // ---- Viewport (the 3D view the host registers) ----
 
-    public static dynamic RenderView => AppHost.GetViewport();
+    /// <summary>The gumball under the name the view's picks commit the selection by (SelectionController: RenderView.Invalidate, as PickCommand's adpx).</summary>
+    public static GumballTool RenderView => ViewOptions;
     public static dynamic ViewState => AppHost.GetViewport();
     public static dynamic fGlcanvas() => AppHost.GetViewport();
     public static void InvalidateView() => AppHost.GetViewport().Invalidate();
