@@ -46,7 +46,7 @@ public sealed partial class FLinkedCopy
   public Matrix4 pCopyOfTransformationMatrix => GetTransform();
   public Matrix4 ConsumeTransform() => TakePendingTransform();
   public Boolean OwnsIndex(UInt32 index) => MatchesPenIndex(index);
-  public void Reset() => ResetAppearance();
+  public void Reset() => Render();
   public void AppendDescription(List<String> lines) => AppendInfo(lines);
   public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
 
