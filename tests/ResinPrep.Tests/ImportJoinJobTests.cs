@@ -19,8 +19,8 @@ public class ImportJoinJobTests
         Assert.Contains(nameof(OpenFileCommand.OpenFiles), dialog.StackTrace);
     });
 
-    /// <summary>An SLC file of a stepped block (1 mm layers at z 0.5, 1.5 and 2.5): outlines of 10 x 20, 8 x 18 and 6 x 16 mm.</summary>
-    private static string WriteSlc()
+    /// <summary>An SLC file of the given layers, each a height and its closed outlines (x, y pairs, the first point again at the end), up to top.</summary>
+    internal static string WriteSlc(float top, System.Collections.Generic.IEnumerable<(float Z, float[][] Outlines)> layers)
     {
         string path = Path.Combine(Path.GetTempPath(), "open_" + Path.GetRandomFileName() + ".slc");
         using (var w = new BinaryWriter(File.Create(path)))
@@ -30,20 +30,29 @@ public class ImportJoinJobTests
             w.Write(new byte[256]);
             w.Write((byte)1);
             foreach (float v in new[] { 0f, 1f, 0f, 0f }) w.Write(v);
-            for (int layer = 0; layer < 3; layer++)
+            foreach (var (z, outlines) in layers)
             {
-                w.Write(layer + 0.5f);
-                w.Write(1u);
-                w.Write(5u);
-                w.Write(0u);
-                float a = layer, x = 10f - layer, y = 20f - layer;
-                foreach (float v in new[] { a, a, x, a, x, y, a, y, a, a }) w.Write(v);
+                w.Write(z);
+                w.Write((uint)outlines.Length);
+                foreach (float[] outline in outlines)
+                {
+                    w.Write((uint)(outline.Length / 2));
+                    w.Write(0u);
+                    foreach (float v in outline) w.Write(v);
+                }
             }
-            w.Write(3f);
+            w.Write(top);
             w.Write(uint.MaxValue);
         }
         return path;
     }
+
+    /// <summary>An SLC file of a stepped block (1 mm layers at z 0.5, 1.5 and 2.5): outlines of 10 x 20, 8 x 18 and 6 x 16 mm.</summary>
+    private static string WriteSlc() => WriteSlc(3f, Enumerable.Range(0, 3).Select(layer =>
+    {
+        float a = layer, x = 10f - layer, y = 20f - layer;
+        return (layer + 0.5f, new[] { new[] { a, a, x, a, x, y, a, y, a, a } });
+    }));
 
     [Fact]
     public void AnSlcFileDroppedOnTheWindowLoadsItsContours() => WindowJobTests.WithShownWindow((window, form) =>

@@ -9,32 +9,8 @@ using Xunit;
 public class SlcSplitJobTests
 {
     /// <summary>An SLC file of ten 1 mm layers (z 0.5 to 9.5), each holding the same 10 x 10 mm square at every x offset given.</summary>
-    private static string WriteCubes(params float[] xs)
-    {
-        string path = Path.Combine(Path.GetTempPath(), "split_" + Path.GetRandomFileName() + ".slc");
-        using (var w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write(System.Text.Encoding.ASCII.GetBytes("-SLCVER 2.0\r\n"));
-            w.Write((byte)26);
-            w.Write(new byte[256]);
-            w.Write((byte)1);
-            foreach (float v in new[] { 0f, 1f, 0f, 0f }) w.Write(v);
-            for (int layer = 0; layer < 10; layer++)
-            {
-                w.Write(layer + 0.5f);
-                w.Write((uint)xs.Length);
-                foreach (float x in xs)
-                {
-                    w.Write(5u);
-                    w.Write(0u);
-                    foreach (float v in new[] { x, 0f, x + 10f, 0f, x + 10f, 10f, x, 10f, x, 0f }) w.Write(v);
-                }
-            }
-            w.Write(10f);
-            w.Write(uint.MaxValue);
-        }
-        return path;
-    }
+    private static string WriteCubes(params float[] xs) => ImportJoinJobTests.WriteSlc(10f, Enumerable.Range(0, 10)
+        .Select(layer => (layer + 0.5f, xs.Select(x => new[] { x, 0f, x + 10f, 0f, x + 10f, 10f, x, 10f, x, 0f }).ToArray())));
 
     /// <summary>The file dropped on the main window with the split setting on and the settings dialog confirmed; the parts it loads as.</summary>
     private static List<CurveGroup> DropWithSplit(Form form, string slc)
