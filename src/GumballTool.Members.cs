@@ -107,12 +107,13 @@ internal sealed partial class GumballTool
 
     public void DragTo(InverseRay previous, InverseRay current)
     {
-        UpdateFromDrag(ToRay(previous), ToRay(current));
+        Ray from = ToRay(previous), to = ToRay(current);
+        UpdateFromDrag(from, to);
         // A group dragged directly moves in XY by the rays' hits on the plane through the grab point, as a TargetNode does
         // in UpdateFromDrag; the move stays pending on its meshes (and lattices, through pow) until EndDrag records it.
         if (dragGroup != null)
         {
-            Vector3 move = GeometryMath.IntersectLines(ToRay(current), new(0f, 0f, 1f), GetPivot()) - GeometryMath.IntersectLines(ToRay(previous), new(0f, 0f, 1f), GetPivot());
+            Vector3 move = GeometryMath.IntersectLines(to, new(0f, 0f, 1f), GetPivot()) - GeometryMath.IntersectLines(from, new(0f, 0f, 1f), GetPivot());
             SceneState.pow = true;
             dragGroup.Translate(move.X, move.Y, 0f);
             SceneState.pow = false;

@@ -100,10 +100,12 @@ internal sealed class UndoRedoHistory {
         // already); a merged one is taken back with the entry it was folded into, and as a new step it
         // clears the window's redo branch too. A mode's own stack (PushUndoStack) stays the mode's:
         // ending the mode drops it.
-        if (undoStack.Peek() == command && AppSettings.SavedUndoStack == null) {
-            SceneState.undoHistory.Record(new UndoStackStep(this, command), false);
-        } else if (AppSettings.SavedUndoStack == null) {
-            SceneState.undoHistory.ClearRedo();
+        if (AppSettings.SavedUndoStack == null) {
+            if (undoStack.Peek() == command) {
+                SceneState.undoHistory.Record(new UndoStackStep(this, command), false);
+            } else {
+                SceneState.undoHistory.ClearRedo();
+            }
         }
         // Any new command makes the redo branch unreachable, so it is cleared whether or not the
         // command was merged.
