@@ -1,6 +1,3 @@
-using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using FCore.objects;
 using Xunit;
 
@@ -11,18 +8,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class LiftedPartCheckJobTests
 {
-    // The print checks from the shown window's toolbar: the page's Apply clicked, until its button is back to Apply (the finish step, after
-    // each part's overlay is filled).
-    private static void RunPage()
-    {
-        ToolbarClickJobTests4.ClickToolbar<PrintChecksTool>();
-        var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
-        Control[] inputs = Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).ToArray();
-        PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-        PropertyInfo running = typeof(SettingsPanelBase).GetProperty("ggg", BindingFlags.NonPublic | BindingFlags.Instance);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return !(bool)running.GetValue(page); }, 20000));
-    }
-
     [Fact]
     public void PrintChecksMapTheCriticalSurfacesOfAPartLiftedAboveItsOwnHeightUpToItsTop() => SceneJobTests.InShownWindow(view =>
     {
@@ -30,7 +15,7 @@ public class LiftedPartCheckJobTests
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 5f, 5f, 15f });
         try
         {
-            RunPage();
+            PlaneCutJobTests.RunPanel<PrintChecksTool, GenerationSettingsView>();
 
             Assert.True(cube.apys.HasPreviewData());
             SliceHeader map = ((SupportGenerator2)AppSettings.vkh()).RasterInfoByPart[cube.Id];

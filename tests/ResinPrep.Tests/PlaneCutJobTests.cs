@@ -5,16 +5,18 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class PlaneCutJobTests
 {
-    // The nest parts panel from its toolbar button, its Apply clicked; the run is over when the panel's button is back to Apply (its
-    // finish step).
-    internal static void NestParts()
+    // A panel from its toolbar button, its Apply clicked; the run is over when the panel's button is back to Apply (its finish step).
+    internal static TPanel RunPanel<TCommand, TPanel>() where TCommand : CommandBase where TPanel : SettingsPanelBase
     {
-        ToolbarClickJobTests4.ClickToolbar<NestPartsCommand>();
-        var panel = Assert.IsType<JobSettingsPanel>(AppHost.GetToolHost().PeekActiveTool());
+        ToolbarClickJobTests4.ClickToolbar<TCommand>();
+        var panel = Assert.IsType<TPanel>(AppHost.GetToolHost().PeekActiveTool());
         PrinterJobTests.Click(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel()));
         var running = typeof(SettingsPanelBase).GetProperty("ggg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)running.GetValue(panel); }, 20000));
+        return panel;
     }
+
+    internal static void NestParts() => RunPanel<NestPartsCommand, JobSettingsPanel>();
 
     [Fact]
     public void ThePlaneCutPanelCutsTheCubeAtZIntoTwoPartsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
