@@ -16,19 +16,19 @@ internal sealed class PasteLinkedCopiesCommand : CommandBase
         SetTooltip(ResourceStrings.GetString(1582437762));
         SetItemType(typeof(CommandMenuItem));
         SetShortcut(FKey.Escape | FKey.F3 | FKey.F15 | FKey.A | FKey.Shift);
-        IsSelected = true;
+        IsSelected(true);
         DefaultSize = 1038;
         SetCategory(ResourceStrings2.GetEditCategory());
     }
 
-    public override string Code
+    public override string Code()
     {
-        get { return ResourceStrings2.GetPasteLinkedCopiesCode(); }
+        return ResourceStrings2.GetPasteLinkedCopiesCode();
     }
 
-    public override string Description
+    public override string Description()
     {
-        get { return ResourceStrings2.GetPasteLinkedCopiesDescription(); }
+        return ResourceStrings2.GetPasteLinkedCopiesDescription();
     }
 
     /// <summary>

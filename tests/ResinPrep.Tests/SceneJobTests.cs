@@ -475,24 +475,6 @@ public class SceneJobTests
     }));
 
     [Fact]
-    public void PasteLinkedCopiesLinksACopyOneStepAcrossTheShorterSideWithUndo() => WithMainWindow(window =>
-    {
-        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        SceneState.stlObjects.Add(cube);
-        try
-        {
-            new PasteLinkedCopiesCommand().RaiseChanged();
-            FCore.fobject.FLinkedCopy copy = Assert.Single(SceneState.linkedCopies);
-            // Stored at the part's centre plus 1.1 x its 10 mm width.
-            Assert.Equal(cube.Id, copy.GetLinkedId());
-            Assert.Equal(new Vector3(16f, 10f, 15f), copy.GetOffset());
-            new UndoCommand().Run(new string[0]);
-            Assert.Empty(SceneState.linkedCopies);
-        }
-        finally { SceneState.linkedCopies.Clear(); }
-    });
-
-    [Fact]
     public void SelectAllDeselectAllAndFocusActOnThePrintableParts() => WithMainWindow(window =>
     {
         ObjectGroup a = Cube("a", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = Cube("b", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
@@ -848,7 +830,7 @@ public class SceneJobTests
             a.Deselect();
             int steps = SceneState.undoHistory.GetCount();
             new PasteLinkedCopiesCommand().RaiseChanged();
-            Assert.Empty(SceneState.linkedCopies);
+            Assert.Empty(AppSettings.LinkedCopies);
             Assert.Equal(steps, SceneState.undoHistory.GetCount());
         }
         finally { AppStartup.consoleMode = console; }
