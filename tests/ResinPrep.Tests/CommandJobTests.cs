@@ -73,7 +73,7 @@ public class CommandJobTests
     }
 
     [Fact]
-    public void UndoAndRedoCommandsTakeBackAndReapplyAddingAModel()
+    public void UndoAndRedoCommandsTakeBackAndReapplyAddingAModel() => WindowJobTests.WithMainWindow(_ =>
     {
         SceneState.undoHistory ??= new ProfileRegistry();
         var model = new ObjectGroup("part");
@@ -86,7 +86,7 @@ public class CommandJobTests
         new RedoCommand().Run(new string[0]);
         Assert.Contains(model, SceneState.stlObjects);
         SceneState.stlObjects.Remove(model);
-    }
+    });
 
     [Fact]
     public void ConsoleLineRulesForQuotesSpacesAndTheNameSuffix()
@@ -107,7 +107,7 @@ public class CommandJobTests
     }
 
     [Fact]
-    public void MergedStepsUndoTogetherAndANewStepDropsTheRedo()
+    public void MergedStepsUndoTogetherAndANewStepDropsTheRedo() => WindowJobTests.WithMainWindow(_ =>
     {
         SceneState.undoHistory ??= new ProfileRegistry();
         var first = new ObjectGroup("first");
@@ -125,7 +125,7 @@ public class CommandJobTests
         Assert.DoesNotContain(first, SceneState.stlObjects);
         Assert.Contains(third, SceneState.stlObjects);
         SceneState.stlObjects.Remove(third);
-    }
+    });
 
     [Fact]
     public void AConsoleLineRunsARegistryCommandByItsName()
