@@ -1,0 +1,104 @@
+using System.IO;
+using System.Linq;
+using FCore.code;
+using FCore.pelleria;
+using SkiaSharp;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class SliceReachJobTests : System.IDisposable
+{
+    private readonly Machine machineBefore = SceneState.GetMachine();
+    private readonly PrintProfile profileBefore = SceneState.GetPrintProfile();
+    private readonly string name = "reach-" + System.Guid.NewGuid().ToString("N");
+
+    /// <summary>Puts the scene's machine and profile back and deletes every file and folder the test's job wrote.</summary>
+    public void Dispose()
+    {
+        SceneState.SetMachine(machineBefore);
+        SceneState.SetPrintProfile(profileBefore);
+        foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), name + "*"))
+        {
+            if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
+        }
+    }
+
+    /// <summary>
+    /// A box part from min to max is sliced at layerMicrons onto machine by the console's SliceCommand (the session runs to its
+    /// end); the session's job comes back.
+    /// </summary>
+    private PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons)
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        AppStartup.consoleMode = true;
+        string stl = BinaryStlBox.Write(min, max);
+        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
+        importer.Start2(true);
+        File.Delete(stl);
+        importer.ProcessImports();
+        SceneState.stlObjects.Add(importer.Objects.Single());
+        machine.SliceJobName = "box";
+        machine.SliceFileName = EncodedStringTable.LookupString(-2032468424);
+        SceneState.SetMachine(machine);
+        SceneState.SetPrintProfile(new PrintProfile { LayerThickness = layerMicrons });
+        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
+        try
+        {
+            string path = Path.Combine(Path.GetTempPath(), name);
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new SliceCommand().Run(new[] { "folder=" + path }));
+            for (int i = 0; i < 500 && SceneState.GetActiveWorkspace().IsRunning(); i++) System.Threading.Thread.Sleep(20);
+            Assert.False(SceneState.GetActiveWorkspace().IsRunning());
+            return ((SliceSession)SceneState.GetActiveWorkspace()).GetExporter();
+        }
+        finally
+        {
+            SceneState.SetActiveWorkspace(null);
+            SceneState.stlObjects.Clear();
+        }
+    }
+
+    private static SKBitmap Picture(PrintJob job, string name) => SKBitmap.Decode(job.Path + FileSystemHelper.GetSeparator() + name);
+
+    [Fact]
+    public void ChfInkjetJobWritesTheArcsOfEachLayerAndTheirPicture()
+    {
+        // A circular inkjet machine: 10 nozzles 1 mm apart from the centre; the 4 x 4 x 2 mm box stands 4 to 8 mm right of it.
+        var machine = new Machine { Type = MachineType.Inkjet, SliceFormatId = SliceFormat.CHF, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f,
+            SwathWidth = 10f, SwathNozzleCount = 10, InkjetCircularInnerRadiusMm = 0f, InkjetCircularOutputPng = true };
+        PrintJob job = SliceBox(new[] { 4f, -2f, 0f }, new[] { 8f, 2f, 2f }, machine, 500);
+
+        Assert.IsType<InkjetPrintJob>(job);
+        Assert.Equal(4, job.Slices.Count);
+        foreach (BuildLayer layer in job.Slices)
+        {
+            Assert.True(File.Exists(job.Path + FileSystemHelper.GetSeparator() + layer.Filename));
+            // One row per nozzle, the outermost on top, 2 pi x 9.5 mm across at 1 mm; the circles of radius 4.5 to 7.5 mm
+            // cross the box around angle 0 (the middle column): 8 + 6 + 6 + 6 pixels.
+            using SKBitmap picture = Picture(job, layer.Filename.Replace(EncodedStringTable.LookupString(-2032470066), EncodedStringTable.LookupString(-2032513189)));
+            Assert.Equal(new[] { 59, 10 }, new[] { picture.Width, picture.Height });
+            var lit = Enumerable.Range(0, 10).Select(y => Enumerable.Range(0, 59).Count(x => picture.GetPixel(x, y).Red != 0)).ToArray();
+            Assert.Equal(new[] { 0, 0, 6, 6, 6, 8, 0, 0, 0, 0 }, lit);
+            Assert.Equal(255, picture.GetPixel(29, 5).Red);
+        }
+    }
+
+    [Fact]
+    public void InkjetBottomLayersGoUnderThePngJobInTheSupportColour()
+    {
+        // An inkjet machine writing PNG layers with two bottom layers (InkjetSupportGenerator, one of the session's export steps).
+        var machine = new Machine { Type = MachineType.Inkjet, SliceFormatId = SliceFormat.Png, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f,
+            InkjetAddSupport = false, InkjetSupportBottomLayers = 2, InkjetModelColor = 255, InkjetSupportColor = 127 };
+        PrintJob job = SliceBox(new[] { -2f, -2f, 0f }, new[] { 2f, 2f, 2f }, machine, 500);
+
+        Assert.IsType<SliceImageExporter>(job);
+        Assert.Equal(6, job.LayerCount);
+        Assert.Equal(new[] { 0f, 1f, 2f, 3f, 4f, 5f }, job.Slices.Select(l => (float)System.Math.Round((l.ZPositionMm - job.Slices[0].ZPositionMm) / 0.5f, 3)));
+        // The box's 4 x 4 mm section is 20 x 20 pixels: the two new layers copy the box's first in the support colour, the box's own stay in the model's.
+        var lit = job.Slices.Select(l =>
+        {
+            using SKBitmap picture = Picture(job, l.Filename);
+            return Enumerable.Range(0, 120 * 80).Select(i => (int)picture.GetPixel(i % 120, i / 120).Red).Where(v => v != 0).GroupBy(v => v).Select(g => (g.Key, g.Count())).Single();
+        });
+        Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400), (255, 400), (255, 400) }, lit);
+    }
+}
