@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using FCore.code;
 using FCore.pelleria;
+using System.Xml.Linq;
 using SkiaSharp;
 using Xunit;
 
@@ -24,10 +25,10 @@ public class SliceReachJobTests : System.IDisposable
     }
 
     /// <summary>
-    /// A box part from min to max is sliced at layerMicrons onto machine by the console's SliceCommand (the session runs to its
-    /// end); the session's job comes back.
+    /// A box part from min to max is sliced with profile (layerMicrons thick layers) onto machine by the console's SliceCommand
+    /// (the session runs to its end); the session's job comes back.
     /// </summary>
-    private PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons)
+    private PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons, PrintProfile profile = null)
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         AppStartup.consoleMode = true;
@@ -40,7 +41,9 @@ public class SliceReachJobTests : System.IDisposable
         machine.SliceJobName = "box";
         machine.SliceFileName = EncodedStringTable.LookupString(-2032468424);
         SceneState.SetMachine(machine);
-        SceneState.SetPrintProfile(new PrintProfile { LayerThickness = layerMicrons });
+        profile ??= new PrintProfile();
+        profile.LayerThickness = layerMicrons;
+        SceneState.SetPrintProfile(profile);
         SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
         try
         {
@@ -100,5 +103,22 @@ public class SliceReachJobTests : System.IDisposable
             return Enumerable.Range(0, 120 * 80).Select(i => (int)picture.GetPixel(i % 120, i / 120).Red).Where(v => v != 0).GroupBy(v => v).Select(g => (g.Key, g.Count())).Single();
         });
         Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400), (255, 400), (255, 400) }, lit);
+    }
+
+    [Fact]
+    public void CwsJobWritesItsBuildConfigAndManifestBesideTheLayers()
+    {
+        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = SliceFormat.CWS, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f };
+        PrintJob job = SliceBox(new[] { -2f, -2f, 0f }, new[] { 2f, 2f, 2f }, machine, 500, new PrintProfile { ExposureTime = 2500, ExposureTimeBottom = 30000 });
+
+        Assert.IsType<PrintDocument>(job);
+        // The build config (SliceBuildConfig.SaveToXml): the machine's resolution and the profile's layer height and exposures.
+        XDocument config = XDocument.Load(job.Path + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032624167));
+        Assert.Equal(new[] { "120", "80", "5", "500", "2500", "30000" }, new[] { "XResolution", "YResolution", "DotsPermmX", "SliceHeight", "LayerTime", "FirstLayerTime" }
+            .Select(n => config.Descendants(n).Single().Value));
+        // The manifest: one slice entry per layer and the build config's name.
+        XDocument manifest = XDocument.Load(job.Path + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032624601));
+        Assert.Equal(4, manifest.Root.Element("Slices").Elements("Slice").Count());
+        Assert.Equal(EncodedStringTable.LookupString(-2032624167), manifest.Root.Element("SliceProfile").Element("name").Value);
     }
 }

@@ -51,6 +51,8 @@ namespace FCore.slicer.creationworkshop {
         int    textExposureStep ;
         string exportPreview ;
         List<string> userParameters ;
+        public SliceBuildConfig() {
+        }
         public SliceBuildConfig(FCore.pelleria.PrintProfile a, FCore.pelleria.Machine d) {
             // Values read from the profile a and machine d; other settings are fixed defaults.
             // Example: 1920 pixels across 120 mm gives 16 dots per mm.
@@ -192,6 +194,8 @@ namespace FCore.slicer.creationworkshop {
     }
     [Serializable]
     public sealed class manifest {
+        public manifest() {
+        }
         public manifest(SliceJob a) {
             // VectorSlices is always empty here but is still written to the XML.
             this.VectorSlices  =   new List<string>();
