@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FCore.code;
@@ -62,6 +63,13 @@ public class SliceReachJobTests : System.IDisposable
 
     private static SKBitmap Picture(PrintJob job, string name) => SKBitmap.Decode(job.Path + FileSystemHelper.GetSeparator() + name);
 
+    /// <summary>The one lit grey level of each layer picture of a 120 x 80 px folder job and its pixel count.</summary>
+    private static IEnumerable<(int, int)> Lit(PrintJob job) => job.Slices.Select(l =>
+    {
+        using SKBitmap picture = Picture(job, l.Filename);
+        return Enumerable.Range(0, 120 * 80).Select(i => (int)picture.GetPixel(i % 120, i / 120).Red).Where(v => v != 0).GroupBy(v => v).Select(g => (g.Key, g.Count())).Single();
+    }).ToList();
+
     [Fact]
     public void ChfInkjetJobWritesTheArcsOfEachLayerAndTheirPicture()
     {
@@ -90,19 +98,14 @@ public class SliceReachJobTests : System.IDisposable
     {
         // An inkjet machine writing PNG layers with two bottom layers (InkjetSupportGenerator, one of the session's export steps).
         var machine = new Machine { Type = MachineType.Inkjet, SliceFormatId = SliceFormat.Png, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f,
-            InkjetAddSupport = false, InkjetSupportBottomLayers = 2, InkjetModelColor = 255, InkjetSupportColor = 127 };
+            InkjetAddSupport = false, InkjetSupportBottomLayers = 2 };
         PrintJob job = SliceBox(new[] { -2f, -2f, 0f }, new[] { 2f, 2f, 2f }, machine, 500);
 
         Assert.IsType<SliceImageExporter>(job);
         Assert.Equal(6, job.LayerCount);
         Assert.Equal(new[] { 0f, 1f, 2f, 3f, 4f, 5f }, job.Slices.Select(l => (float)System.Math.Round((l.ZPositionMm - job.Slices[0].ZPositionMm) / 0.5f, 3)));
         // The box's 4 x 4 mm section is 20 x 20 pixels: the two new layers copy the box's first in the support colour, the box's own stay in the model's.
-        var lit = job.Slices.Select(l =>
-        {
-            using SKBitmap picture = Picture(job, l.Filename);
-            return Enumerable.Range(0, 120 * 80).Select(i => (int)picture.GetPixel(i % 120, i / 120).Red).Where(v => v != 0).GroupBy(v => v).Select(g => (g.Key, g.Count())).Single();
-        });
-        Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400), (255, 400), (255, 400) }, lit);
+        Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400), (255, 400), (255, 400) }, Lit(job));
     }
 
     [Fact]
@@ -120,5 +123,17 @@ public class SliceReachJobTests : System.IDisposable
         XDocument manifest = XDocument.Load(job.Path + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032624601));
         Assert.Equal(4, manifest.Root.Element("Slices").Elements("Slice").Count());
         Assert.Equal(EncodedStringTable.LookupString(-2032624167), manifest.Root.Element("SliceProfile").Element("name").Value);
+    }
+
+    [Fact]
+    public void InkjetPixelSupportsFillTheColumnUnderAHoveringBox()
+    {
+        // The inkjet supports of the pixel stage (InkjetSupportPipeline, on by default): square pattern, 1 px holes, no walls or buckets.
+        var machine = new Machine { Type = MachineType.Inkjet, SliceFormatId = SliceFormat.Png, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f,
+            InkjetSupportBottomLayers = 0, InkjetBucketEnabled = false, InkjetSupportShape = InkjetSupportShape.Square };
+        PrintJob job = SliceBox(new[] { -2f, -2f, 1f }, new[] { 2f, 2f, 2f }, machine, 500);
+
+        // The box's 20 x 20 pixels in the model colour on its own two layers, in the support colour on the two layers under it.
+        Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400) }, Lit(job));
     }
 }
