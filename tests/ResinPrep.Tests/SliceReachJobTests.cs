@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using FCore.code;
 using FCore.pelleria;
-using System.Xml.Linq;
 using SkiaSharp;
 using Xunit;
 
