@@ -136,4 +136,17 @@ public class SliceReachJobTests : System.IDisposable
         // The box's 20 x 20 pixels in the model colour on its own two layers, in the support colour on the two layers under it.
         Assert.Equal(new[] { (127, 400), (127, 400), (255, 400), (255, 400) }, Lit(job));
     }
+
+    [Fact]
+    public void MonoScreenPngJobPacksThreeScreenPixelsIntoEachRgbPixel()
+    {
+        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = SliceFormat.Png24_MonoScreenXDir, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f };
+        PrintJob job = SliceBox(new[] { -2f, -2f, 0f }, new[] { 2f, 2f, 2f }, machine, 500);
+
+        Assert.Equal(4, job.Slices.Count);
+        // 120 screen pixels across in 40 RGB pixels: the box's 20 x 20 screen pixels are 400 lit channels.
+        using SKBitmap picture = Picture(job, job.Slices[2].Filename);
+        Assert.Equal(new[] { 40, 80 }, new[] { picture.Width, picture.Height });
+        Assert.Equal(400, Enumerable.Range(0, 40 * 80).Select(i => picture.GetPixel(i % 40, i / 40)).Sum(c => new[] { c.Red, c.Green, c.Blue }.Count(v => v != 0)));
+    }
 }
