@@ -12,6 +12,7 @@ public class SliceReachJobTests : System.IDisposable
 {
     private readonly Machine machineBefore = SceneState.GetMachine();
     private readonly PrintProfile profileBefore = SceneState.GetPrintProfile();
+    private readonly bool consoleBefore = AppStartup.consoleMode;
     private readonly string name = "reach-" + System.Guid.NewGuid().ToString("N");
 
     /// <summary>Puts the scene's machine and profile back and deletes every file and folder the test's job wrote.</summary>
@@ -19,6 +20,7 @@ public class SliceReachJobTests : System.IDisposable
     {
         SceneState.SetMachine(machineBefore);
         SceneState.SetPrintProfile(profileBefore);
+        AppStartup.consoleMode = consoleBefore;
         foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), name + "*"))
         {
             if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
