@@ -49,7 +49,8 @@ internal sealed partial class CrashReporter : PanelBase
 
     public Button2 DismissButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497549(), null);
 
-    private string reportUploadUrl = EncodedStringTable.LookupString(-2032513481);
+    // The vendor's web service: a set address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one, as in SceneState.BuildDownloadUrl.
+    private string reportUploadUrl = string.IsNullOrEmpty(VendorWebService.BaseUrl) ? EncodedStringTable.LookupString(-2032513481) : VendorWebService.BaseUrl.TrimEnd('/') + "/";
 
     [Serializable]
     private sealed class ExceptionHandlerHolder

@@ -2,8 +2,8 @@
 // downloads, published versions, product media, installer files), which cannot be had here. It
 // replaces the server side of SettingsManager (DownloadMachineList, DownloadMachine,
 // DownloadMaterialList, DownloadMaterial, DownloadItemList / FetchItemList), SceneState
-// (CheckForUpdates, the product media check, all through BuildDownloadUrl) and VersionCheckWorker
-// ("{base}/publishes"). It listens on 127.0.0.1; the program is pointed at it by the setting
+// (CheckForUpdates, the product media check, all through BuildDownloadUrl), VersionCheckWorker
+// ("{base}/publishes") and CrashReporter (the crash report's upload, kept in Files under its id). It listens on 127.0.0.1; the program is pointed at it by the setting
 // RESINPREP_WEB_URL (VendorWebService.BaseUrl), one address for all these calls.
 // It serves files from the folder it is given, found by the request path (the query the program
 // appends is ignored, except an id):
@@ -30,6 +30,16 @@ internal sealed class VendorWebServiceStandIn : LoopbackHttpStandIn
         this.folder = Path.GetFullPath(folder);
         this.encrypt = encrypt ?? (b => b);
         MapText("GET", new[] { string.Empty }, true, Serve);
+        Map("*", new[] { -2032609456, -2032513930, -2032513983 }, true, Report);
+    }
+
+    // The crash report's upload (CrashReporter.OnSendClick): its id, label and version in the URL, the encrypted report zip as
+    // the body, kept under the id.
+    private void Report(HttpListenerContext context, string[] values, byte[] body)
+    {
+        Files[values[0]] = body;
+        Note("report " + values[0] + " from " + values[1] + " " + values[2]);
+        Reply(context, 200, "text/plain", "ok");
     }
 
     private void Serve(HttpListenerContext context, string[] values, byte[] body)
