@@ -54,4 +54,40 @@ public class JobAuditJobTests
             Directory.Delete(folder, true);
         }
     }
+
+    // The part's box after a gizmo drag by the steps given (GumballTool as the view drives it: the grab, the steps, the release).
+    private static float[] Dragged(RenderContext part, params Vector3[] steps)
+    {
+        AppSettings.ViewOptions.BeginTargetDrag(part, new Vector3(5f, 5f, 10f));
+        foreach (Vector3 step in steps)
+            AppSettings.ViewOptions.ApplyTranslation(step);
+        AppSettings.ViewOptions.EndDrag(default(Ray));
+        return new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+    }
+
+    [Fact]
+    public void GridSnapFromItsToolbarButtonMovesTheDraggedPartInWholeGridSteps() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        cube.SetMarked(true);
+        ToolbarClickJobTests4.ClickToolbar<GridSnapItem>();
+        Assert.True(AppSettings.GetSettings().GridSnap);
+        // On a 1 mm grid three 0.4 mm steps move the part one whole step (at the third), not 1.2 mm.
+        AppSettings.GetSettings().GridSnapDistance = 1f;
+        Vector3 step = new Vector3(0.4f, 0f, 0f);
+        Assert.Equal(new[] { 1f, 0f, 0f, 11f, 10f, 10f }, Dragged(cube, step, step, step));
+    });
+
+    [Fact]
+    public void PixelSnapFromItsToolbarButtonPutsTheDraggedPartOnThePixelGridAtTheRelease() => SceneJobTests.InShownWindow(view =>
+    {
+        // The sample machine's pixels are 0.05 mm (96 mm over 1920 px).
+        Assert.Equal(0.05f, AppSettings.GetSelectedMachine().apjn().X, 4);
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        cube.SetMarked(true);
+        ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>();
+        Assert.True(AppSettings.GetSettings().PixelSnap);
+        // Dragged by (0.33, 0.22), the part's corner goes to the nearest pixel corner (0.35, 0.2).
+        Assert.Equal(new[] { 0.35f, 0.2f, 0f, 10.35f, 10.2f, 10f }, Dragged(cube, new Vector3(0.33f, 0.22f, 0f)));
+    });
 }
