@@ -186,6 +186,23 @@ namespace FCore.objects
 			output.Assign<SupportData>(overlay);
 		}
 
+		/// <summary>Reads what LoadModel writes, in its order (the project file's reader, GeometryBinaryReader.ReadList).</summary>
+		public new void ReadModel(IValueReader input)
+		{
+			if (!SerializationHelper.IsRelease)
+			{
+				base.ReadModel(input);
+			}
+			SerializationHelper.ReadHeader(input);
+			SetBaseHeight(input.ReadFloat());
+			SetMode((ItemKind3)input.ReadInt());
+			SetChildren(input.ReadList<ChildItem>() ?? new List<ChildItem>());
+			SetPrimaryBox(input.ReadMeshSegment());
+			SetSecondaryBox(input.ReadMeshSegment());
+			SetVertical(input.ReadBool());
+			overlay = input.ReadItem<SupportData>();
+		}
+
 		/// <summary>
 		/// Waits in 50 ms steps while tracing is set, then builds synchronously if no tracer
 		/// exists. On the UI thread this stalls it for the whole wait and build.

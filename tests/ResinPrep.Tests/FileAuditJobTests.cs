@@ -1,0 +1,43 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[Collection(nameof(PrinterJobTests))]
+public class FileAuditJobTests
+{
+    // FileJobTests' set-up: settings, machine, error logger and theme, as the start leaves them.
+    public FileAuditJobTests() => new FileJobTests();
+
+    [Fact]
+    public void ProjectSavedFromTheFileMenuOpensAgainWithItsPartInPlace() => SceneJobTests.AppHostLayer(() =>
+    {
+        // The project extension is a hidden string; the save and the open choose the project format by one of the shape an extension has.
+        string extension = ThemeConfig.GetMissingText(), path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ".rpj");
+        ThemeConfig.SetMissingText(".rpj");
+        var (deselect, tool, console) = (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode);
+        (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new DeselectAllCommand(), new RecentFilesTool(), true);
+        try
+        {
+            // Save as with the project type chosen (SaveAsTool -> FileWorkflow.ExportFile -> ProjectFileSaver).
+            AppSettings.vfo.Add(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 })));
+            FileWorkflow.ExportFile(path, false, false);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 20000));
+            AppSettings.vfo.Clear();
+            // The open's reader of the project type (FileWorkflow.OpenFile's ProjectFileDocument; its format list is a stand-in without it).
+            FileWorkflow.ActivateDocument(new ProjectFileDocument(FileWorkflow.CompleteImport, FileWorkflow.PostImportStatus, path), true);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > 0 && AppSettings.vkh() == null, 20000));
+            Mesh mesh = Assert.Single(Assert.Single(AppSettings.vfo).qwm());
+            Vector3 min = mesh.TransformPoint(mesh.spe().Min), max = mesh.TransformPoint(mesh.spe().Max);
+            Assert.Equal(new[] { 12f, 1f, 2f, 3f, 11f, 22f, 33f }, new[] { mesh.GetTriangles().Length, min.X, min.Y, min.Z, max.X, max.Y, max.Z });
+        }
+        finally
+        {
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            AppSettings.vki(null);
+            ThemeConfig.SetMissingText(extension);
+            FileWorkflow.SetCurrentFilePath(string.Empty);
+            (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (deselect, tool, console);
+            File.Delete(path);
+        }
+    });
+}
