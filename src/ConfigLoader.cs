@@ -16,7 +16,7 @@ internal static class ConfigLoader
     /// <summary>Set by SaveCommand: the workspace is reset once the save has finished.</summary>
     public static bool primarySaveFlag;
 
-    /// <summary>Set by SaveCommand: the scene is refreshed once the save has finished.</summary>
+    /// <summary>Set by SaveCommand when the open asked for a save first: the open runs once the save has finished.</summary>
     public static bool secondarySaveFlag;
 
     /// <summary>Imports waiting for the running one; the view takes no input while any wait.</summary>
@@ -422,7 +422,7 @@ internal static class ConfigLoader
     }
 
     /// <summary>
-    /// Export end: a message is shown, the job is released, and a reset or refresh asked for by
+    /// Export end: a message is shown, the job is released, and a reset or an open asked for by
     /// SaveCommand runs once, and an Stl link export starts its program.
     /// </summary>
     public static void abjj(bool success, string message)
@@ -442,7 +442,7 @@ internal static class ConfigLoader
             if (secondarySaveFlag)
             {
                 secondarySaveFlag = false;
-                SceneState.NotifyObjectsChanged();
+                CommandRegistry.adke.zrx(false, false);
             }
             // An export the Stl link asked for is handed to its program.
             if (AppHost.lse is StlLinkTool link && link.exportReady)

@@ -40,4 +40,26 @@ public class FileAuditJobTests
             File.Delete(path);
         }
     });
+
+    [Fact]
+    public void OpenWithUnsavedWorkAnsweredYesShowsItsFileDialogOnceTheSaveHasEnded() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var (undo, console) = (AppSettings.UndoStack, AppStartup.consoleMode);
+        AppSettings.UndoStack = new UndoRedoHistory();
+        var step = new SupportBatch(); // something to lose
+        step.Add(new SupportBatch());
+        AppSettings.UndoStack.Push(step, false);
+        try
+        {
+            // Yes: the save runs first (SaveCommand, told by the open's flag what follows it).
+            LoggerCallJobTests.Answered("y", () => CommandRegistry.FileCommand2.RaiseChanged());
+            // The save's end (ConfigLoader.abjj, the project writer's callback) on the window's thread: the open's file dialog comes,
+            // which refuses the filter the hidden strings' stand-in builds.
+            AppStartup.consoleMode = false;
+            var dialog = Assert.IsType<System.ArgumentException>(Record.Exception(() => ConfigLoader.abjj(true, null)));
+            Assert.Contains(nameof(OpenFileCommand.OpenFiles), dialog.StackTrace);
+            Assert.False(ConfigLoader.secondarySaveFlag);
+        }
+        finally { (AppSettings.UndoStack, AppStartup.consoleMode, ConfigLoader.secondarySaveFlag) = (undo, console, false); }
+    });
 }
