@@ -43,6 +43,7 @@ public class ExportDialogJobTests
             AppSettings.SetSelectedMachine(machine);
             AppSettings.vln().ExportSvgSettings = svg;
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppSettings.vki(null);
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
@@ -73,6 +74,7 @@ public class ExportDialogJobTests
         {
             AppSettings.vfo.Remove(box);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppSettings.vki(null);
             File.Delete(path);
         }
     }
@@ -115,6 +117,7 @@ public class ExportDialogJobTests
         {
             AppSettings.vfo.Remove(box);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppSettings.vki(null);
             File.Delete(path);
         }
     }
