@@ -367,7 +367,9 @@ internal static partial class AppSettings
 
     /// <summary>The gumball under the name the view's picks commit the selection by (SelectionController: RenderView.Invalidate, as PickCommand's adpx).</summary>
     public static GumballTool RenderView => ViewOptions;
-    public static dynamic ViewState => AppHost.GetViewport();
+    /// <summary>The gumball too where the tool host recalculates before its view's redraw (ToolHostController: ViewState.Invalidate, then workspace.Redraw),
+    /// so a selection made elsewhere (the object tree's click, a shortcut) moves its pivot.</summary>
+    public static dynamic ViewState => ViewOptions;
     public static dynamic fGlcanvas() => AppHost.GetViewport();
     public static void InvalidateView() => AppHost.GetViewport().Invalidate();
     public static void Invalidate() => InvalidateView();

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using FCore.objects;
+using Xunit;
+
+/// <summary>
+/// Slips on the paths of the window's host: a part picked in the object tree moves the gumball's pivot (the centre-on-table
+/// command reads it).
+/// </summary>
+[Collection(nameof(PrinterJobTests))]
+public class HostSlipJobTests
+{
+    [Fact]
+    public void CentreOnTableAfterAPickInTheObjectTreeCentresThePickedCube() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 40f, -30f, 5f }, new[] { 60f, -10f, 15f });
+        // The tree lists the part on the scene's change message (rebuild), as after an import.
+        EventBus.GetRegistry().Register(new ChangedMessage(true, false, false, false, false, false));
+        Form main = (Form)(object)AppStartup.GetMainWindow().GetForm();
+        TreeListPanel parts = PrinterJobTests.Controls(main).OfType<TreeListPanel>().Single(p => p.Nodes.OfType<StlTreeNode>().Any());
+        var tree = PrinterJobTests.Controls(parts).OfType<BrightIdeasSoftware.TreeListView>().Single();
+        // A click on the part's name in the tree selects it (StlTreeNode.Click), then the centre-on-table button.
+        System.Drawing.Rectangle cell = tree.Items.Cast<ListViewItem>().Single().SubItems[0].Bounds;
+        typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.Right - 4, cell.Top + cell.Height / 2, 0) });
+        Assert.True(cube.IsMarked());
+        ToolbarClickJobTests4.ClickToolbar<ToolbarCommand>();
+        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 10f },
+            new[] { cube.apyz().Min, cube.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
+    });
+}
