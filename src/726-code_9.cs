@@ -85,7 +85,7 @@ internal sealed class StlLinkExporter : CommandBase
             // The mesh gets a fresh GUID file name inside a new temporary folder, so repeated
             // exports never overwrite a file the external program may still hold open; the
             // extension is the configured link file type in lower case.
-            exportPath = tmpFile + Guid.NewGuid().ToString() + ResourceStrings.GetString(1582499358) + AppSettings.GetMachineSetup().StlLinkFileType.ToString().ToLower();
+            exportPath = tmpFile + FileUtils.GetSeparator() + Guid.NewGuid().ToString() + ResourceStrings.GetString(1582499358) + AppSettings.GetMachineSetup().StlLinkFileType.ToString().ToLower();
 
             // The target program and pending flag are stored before the export starts, because
             // LaunchStlLink later reads sourcePath and exportPath once the export has written the
