@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// Slips on the paths of the window's host: a part picked in the object tree moves the gumball's pivot (the centre-on-table
-/// command reads it); the STL link hands its program a file inside the temp folder it made for it.
+/// command reads it); the STL link hands its program a file inside the temp folder it made for it; the bottom view from its button.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class HostSlipJobTests
@@ -63,5 +63,22 @@ public class HostSlipJobTests
             Directory.Delete(dir, true);
             foreach (string made in Directory.GetDirectories(AppHost.GetTempFolder()).Except(folders)) Directory.Delete(made, true);
         }
+    });
+
+    [Fact]
+    public void BottomViewFromItsToolbarButtonPutsTheEyeBelowTheTargetAtTheSameDistance() => SceneJobTests.InShownWindow(view =>
+    {
+        var (target, eye, up) = (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint);
+        // The eye 75 mm beside its target.
+        (AppSettings.DragStartPosition, AppSettings.PointerPosition) = (new Vector3(25f, 5f, 10f), new Vector3(-50f, 5f, 10f));
+        try
+        {
+            ToolbarClickJobTests4.ClickToolbar<SwitchToBottomViewCommand>();
+            Assert.Equal(LayoutMode.Bottom, SceneState.viewMode);
+            Assert.Equal(new Vector3(25f, 5f, -65f), AppSettings.PointerPosition);
+            // Looking along Z, the view's up is Y.
+            Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
+        }
+        finally { (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint) = (target, eye, up); }
     });
 }
