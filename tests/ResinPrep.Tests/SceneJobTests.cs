@@ -429,9 +429,10 @@ public class SceneJobTests
     });
 
     [Fact]
-    public void JoinSupportsMergesAPartsSupportsIntoItsMeshAsOneUndoStep() => WithMainWindow(window =>
+    public void JoinSupportsMergesAPartsSupportsIntoItsMeshAsOneUndoStep()
     {
-        using (new SupportJobTests()) // the machine and support meshes a support click is built from
+        // The machine and support meshes a support click is built from, made before the window puts in its GL device.
+        using (new SupportJobTests()) WithMainWindow(window =>
         {
             ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
             SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
@@ -449,8 +450,8 @@ public class SceneJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Same(part, Assert.Single(cube.GetMeshes()));
             Assert.Equal(2, cube.GetChildren().Count);
-        }
-    });
+        });
+    }
 
     [Fact]
     public void JoinSupportMeshMakesTheOtherSelectedModelASupportOfThePartAsOneUndoStep() => WithMainWindow(window => AppHostLayer(() =>
