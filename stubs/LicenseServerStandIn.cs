@@ -4,11 +4,12 @@
 // LicenseStatus.LicenseNotFoundOnServer and no licence text, in the form LicenseClient.SendRequest
 // reads it (the document's binary form, encrypted as the client decrypts it). It never hands out a
 // licence, a lease or an expiry date, so every licence, trial and expiry check stays in force.
-// It listens on 127.0.0.1 (any path, POST); LicenseClient is pointed at it by the setting
-// RESINPREP_LICENSE_URL. The encryption is passed in by whoever starts it (the program's own,
-// e.g. body => Crypto.EncryptBytes(body, label)), so this file does not depend on it; without one the
-// reply goes out unencrypted, which the client also takes as a failure. Received notes each request
-// (size, the query with product and customer id).
+// It listens on 127.0.0.1 (any path, POST); LicenseClient and its scene-layer twin LicenseManager are
+// pointed at it by the setting RESINPREP_LICENSE_URL. The encryption is passed in by whoever starts it
+// (the program's own: body => Crypto.EncryptBytes(body, label) for LicenseClient,
+// body => Cipher.Encrypt(body, ColorPalette.GetDownloadFolder()) for LicenseManager), so this file
+// does not depend on it; without one the reply goes out unencrypted, which the client also takes as
+// a failure. Received notes each request (size, the query with product and customer id).
 using System;
 using System.IO;
 using System.Net;
