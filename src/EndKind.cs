@@ -40,15 +40,16 @@ public enum EndKind
     Column,
     ConnectTip,
     ContactTip,
-    // The pole footing's column (DIAMETER_GRADIENT_BOTTOM) and the tree's foot beam (dje_zFCBO3PIS)
-    // are second names of Main, the columns LabelLayout braces; the other members keep their values.
+    // The pole footing's column (DIAMETER_GRADIENT_BOTTOM), the tree's foot beam (dje_zFCBO3PIS) and
+    // the split scaffolding's trunk (Trunk) are second names of Main, the columns LabelLayout braces;
+    // the other members keep their values.
     DIAMETER_GRADIENT_BOTTOM = Main,
     Main = ContactTip + 2,
     Pillar,
     Root,
     TipBridge,
-    Trunk,
-    Vertical,
+    Trunk = Main,
+    Vertical = TipBridge + 2,
     dje_zDTMJM0VC,
     dje_zFCBO3PIS = Main,
     dje_zVU9YGOQ9 = dje_zDTMJM0VC + 2

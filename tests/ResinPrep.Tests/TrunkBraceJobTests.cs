@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+using FCore.pelleria;
+using Xunit;
+
+/// <summary>Bracing of the split scaffolding's trunks (the automatic supports' default structure), as the program joins it.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class TrunkBraceJobTests
+{
+    // A 10 mm cube from z 20 supported by the generator's three passes (as the nesting job runs them) with a copy of the scene's
+    // support profile: split scaffolding on a grid, the part left where it is.
+    private static SupportLattice SplitLattice()
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
+        SupportProfile profile = SceneState.GetSupportProfile().Duplicate(SceneState.GetMachine().Id, false, string.Empty);
+        profile.PointSampling = PointSampling.Grid;
+        profile.PlaceAboveBase = false;
+        SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, SceneState.GetPrintProfile());
+        new SupportGenerator(null, null, new List<ObjectGroup> { cube }, profile).StartImmediate(true, true, true);
+        Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
+        return Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
+    }
+
+    [Fact]
+    public void TheSplitScaffoldingsFreeStandingTrunksAreBracedToTheirNeighbours() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        SupportLattice lattice = SplitLattice();
+        // The 5 x 5 grid's contacts: the trunks of the corners and the centre reach the plate, the others join two of them
+        // (their Default braces). Each free-standing corner trunk is braced to the centre one, 5.66 mm away: one diagonal (the
+        // trunks being closer than their four sizes), centred in their shared brace range (z 5 to half a brace below z 14).
+        Assert.Equal(new[] { (1f, 1f, 5f, 5f, 6.109f, 11.766f), (9f, 1f, 5f, 5f, 6.109f, 11.766f), (9f, 9f, 5f, 5f, 6.109f, 11.766f), (1f, 9f, 5f, 5f, 6.109f, 11.766f) },
+            lattice.plates.Where(b => b.EndStyle == ConnectionKind.Diagonal).Select(b => (b.StartBeam.StartNode.Position.X, b.StartBeam.StartNode.Position.Y, b.EndBeam.StartNode.Position.X,
+                b.EndBeam.StartNode.Position.Y, BraceLayerJobTests.Height(b.StartBeam, b.RenderDisStart), BraceLayerJobTests.Height(b.EndBeam, b.EndOffset))));
+    });
+}
