@@ -14,10 +14,10 @@ public class SprueJobTests
 {
     private static readonly Vector3 Down = new Vector3(0f, 0f, -1f);
 
-    private static string At(object kind, float x, float y, float z) => kind + " " + string.Join(",", new[] { x, y, z }.Select(v => Math.Round(v, 3)));
+    internal static string At(object kind, float x, float y, float z) => kind + " " + string.Join(",", new[] { x, y, z }.Select(v => Math.Round(v, 3)));
 
     /// <summary>A sprue as its link count and its nodes (kind and position, in order).</summary>
-    private static string Sprue(int links, IEnumerable<string> nodes) => links + " links: " + string.Join("; ", nodes.OrderBy(n => n));
+    internal static string Sprue(int links, IEnumerable<string> nodes) => links + " links: " + string.Join("; ", nodes.OrderBy(n => n));
 
     /// <summary>
     /// An entry of the AppHost layer: its command opens its mode and its settings panel; clicks on the underside (z = 5) of a
@@ -49,7 +49,7 @@ public class SprueJobTests
     /// An entry of the scene layer, run as RunHostEntry's: the clicks reach its place tool as the view's pick does, the
     /// settings panel's apply resumes the tool (a tool that runs at its last pick takes none) and Escape ends it.
     /// </summary>
-    private static string RunSceneEntry<T>(ElementBase2 entry, params float[] xs) where T : AttachedLineObject
+    internal static string RunSceneEntry<T>(ElementBase2 entry, params float[] xs) where T : AttachedLineObject
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());

@@ -33,4 +33,16 @@ public class TrunkBraceJobTests
             lattice.plates.Where(b => b.EndStyle == ConnectionKind.Diagonal).Select(b => (b.StartBeam.StartNode.Position.X, b.StartBeam.StartNode.Position.Y, b.EndBeam.StartNode.Position.X,
                 b.EndBeam.StartNode.Position.Y, BraceLayerJobTests.Height(b.StartBeam, b.RenderDisStart), BraceLayerJobTests.Height(b.EndBeam, b.EndOffset))));
     });
+
+    [Fact]
+    public void TheSceneLayersMultiSprueCommandLinksItsPicksToOneJunctionBelowTheirMiddleAndAnEndBeyond() => SceneJobTests.InShownWindow(view =>
+    {
+        // The command as AppHost finds it (the scene layer's multi sprue, on the settings' SprueMultiSettings), run as the
+        // sprue toolbar's scene entries are: two picks on the cube's underside, the panel's apply, Escape.
+        string sprue = SprueJobTests.RunSceneEntry<MultiSprueSupport>(AppHost.FindCommand(nameof(MultiSettingsCommand)), 3f, 7f);
+        FSprueMultiSettings s = SceneState.GetSettings().SprueMultiSettings;
+        float z = 5f - s.DistanceJunction;
+        Assert.Equal(SprueJobTests.Sprue(3, new[] { SprueJobTests.At(EndKind.Object, 3f, 5f, 5f), SprueJobTests.At(EndKind.Object, 7f, 5f, 5f),
+            SprueJobTests.At(EndKind.Junction, 5f, 5f, z), SprueJobTests.At(EndKind.End, 5f, 5f, z - s.Length) }), sprue);
+    });
 }
