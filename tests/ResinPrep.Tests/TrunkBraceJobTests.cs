@@ -45,4 +45,25 @@ public class TrunkBraceJobTests
         Assert.Equal(SprueJobTests.Sprue(3, new[] { SprueJobTests.At(EndKind.Object, 3f, 5f, 5f), SprueJobTests.At(EndKind.Object, 7f, 5f, 5f),
             SprueJobTests.At(EndKind.Junction, 5f, 5f, z), SprueJobTests.At(EndKind.End, 5f, 5f, z - s.Length) }), sprue);
     });
+
+    [Fact]
+    public void TheSceneLayersSprueCommandAddsARodFromTheClickedPointAlongItsNormalAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
+        int steps = SceneState.undoHistory.GetCount();
+        // The command as AppHost finds it; a click on the cube's underside reaches its tool as the view's pick sends it; Escape.
+        ElementBase2 command = AppHost.FindCommand(nameof(SprueCommand));
+        command.RaiseChanged();
+        Assert.IsType<ActionMenuItem>(SceneState.activeMode);
+        MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 5f), new Vector3(0f, 0f, -1f), null, 0, default));
+        SceneState.ResetTool();
+        Assert.False(command.IsReadOnly());
+
+        // One rod from the click, the settings' length down along the underside's normal.
+        var sprue = Assert.IsType<SprueSingle>(Assert.Single(cube.GetChildren()));
+        float length = SceneState.GetSettings().SprueSingleSettings.Length;
+        Assert.Equal(SprueJobTests.Sprue(1, new[] { SprueJobTests.At(EndKind.Begin, 5f, 5f, 5f), SprueJobTests.At(EndKind.End, 5f, 5f, 5f - length) }),
+            SprueJobTests.Sprue(sprue.GetJoints().Count, sprue.GetSegments().Select(n => SprueJobTests.At(n.GetKind(), n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z))));
+        Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+    });
 }
