@@ -66,4 +66,18 @@ public class TrunkBraceJobTests
             SprueJobTests.Sprue(sprue.GetJoints().Count, sprue.GetSegments().Select(n => SprueJobTests.At(n.GetKind(), n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z))));
         Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
     });
+
+    [Fact]
+    public void TheSceneLayersSprueStarCommandJoinsItsPicksAtTheirCentre() => SceneJobTests.InShownWindow(view =>
+    {
+        string sprue = SprueJobTests.RunSceneEntry<SprueStarPart>(AppHost.FindCommand(nameof(SprueStarSettingsPlugin)), 3f, 7f);
+        Assert.Equal(SprueJobTests.Sprue(2, new[] { SprueJobTests.At(EndKind.Object, 3f, 5f, 5f), SprueJobTests.At(EndKind.Object, 7f, 5f, 5f), SprueJobTests.At(EndKind.Joint, 5f, 5f, 5f) }), sprue);
+    });
+
+    [Fact]
+    public void TheSceneLayersReservoirCommandRunsOneReservoirFromTheFirstPickToTheSecondAtTheSecondClick() => SceneJobTests.InShownWindow(view =>
+    {
+        string sprue = SprueJobTests.RunSceneEntry<SprueReservoirElement>(AppHost.FindCommand(nameof(SprueReservoirPage)), 3f, 7f);
+        Assert.Equal(SprueJobTests.Sprue(1, new[] { SprueJobTests.At(EndKind.Sprue, 3f, 5f, 5f), SprueJobTests.At(EndKind.Sprue, 7f, 5f, 5f) }), sprue);
+    });
 }
