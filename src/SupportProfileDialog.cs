@@ -27,7 +27,7 @@ internal sealed class SupportProfileDialog : PanelBase
 
     private void CreateDialog()
     {
-        aneu.SetCanClose(() => true);
+        anfg(true);
         LanguageControl.SetPriority(500);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { CustomSupport.RootPanel });
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { PreviewControl });
@@ -42,7 +42,7 @@ internal sealed class SupportProfileDialog : PanelBase
 
     public void RunEditor()
     {
-        LanguageControl.Refresh();
+        LanguageControl.Show();
     }
 
     protected override void HandleClosing(object sender, EventArgs e)

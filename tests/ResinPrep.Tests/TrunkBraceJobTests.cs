@@ -80,4 +80,30 @@ public class TrunkBraceJobTests
         string sprue = SprueJobTests.RunSceneEntry<SprueReservoirElement>(AppHost.FindCommand(nameof(SprueReservoirPage)), 3f, 7f);
         Assert.Equal(SprueJobTests.Sprue(1, new[] { SprueJobTests.At(EndKind.Sprue, 3f, 5f, 5f), SprueJobTests.At(EndKind.Sprue, 7f, 5f, 5f) }), sprue);
     });
+
+    [Fact]
+    public void TheSupportProfileEditorsEditButtonShowsThePickedSettingsAndItsOkWritesThemIntoTheProfile() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        SupportProfile profile = SceneState.GetSupportProfile().Duplicate(SceneState.GetMachine().Id, false, string.Empty);
+        bool shown = false;
+        PrinterJobTests.Modal(() =>
+        {
+            // As the machine page's support profile edit opens it; the single-support settings picked in its list, then its edit button.
+            var host = AppStartup.dialogFactory.CreateWindowHost("edit", true);
+            new SupportSettingsEditor(host, profile);
+            var list = PrinterJobTests.Controls((System.Windows.Forms.Control)host).OfType<ZalvaRa.ThumbnailListView<FAttachedObjectSettings>>().Single();
+            System.IntPtr handle = list.Handle;
+            list.Items.Cast<ThumbnailListItem>().Single(i => i.GetTagValue() == profile.SupportSingleSetting).Selected = true;
+            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)host).OfType<ImageButton>().First(b => b.Heading() == LocalizedStrings.LocalizedText176()));
+        }, (tick, buttons, dialog) =>
+        {
+            // The edit dialog shows the single-support settings' inputs: the tip diameter is changed, then OK.
+            PrinterJobTests.Controls(dialog).OfType<NumericInputControl>().Single(c => c.Name == "DiameterTop").SetWidth(0.7f);
+            PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+            return shown = true;
+        });
+        Assert.True(shown);
+        Assert.Equal(0.7f, profile.SupportSingleSetting.DiameterTop);
+        Assert.NotEqual(0.7f, SceneState.GetSupportProfile().SupportSingleSetting.DiameterTop);
+    });
 }
