@@ -82,6 +82,16 @@ public class TrunkBraceJobTests
     });
 
     [Fact]
+    public void TheSceneLayersSprueRingCommandRingsThePicksRoundTheirMiddle() => SceneJobTests.InShownWindow(view =>
+    {
+        string sprue = SprueJobTests.RunSceneEntry<SprueRingFeature>(AppHost.FindCommand(nameof(SprueRingPage)), 3f, 7f);
+        float radius = SceneState.GetSettings().SprueRingSettings.RingOuterDiameter / 2f;
+        // Each pick and its end on the ring round their middle (5, 5, 5), pushed out from it; the ring through the ends.
+        Assert.Equal(SprueJobTests.Sprue(3, new[] { SprueJobTests.At(EndKind.LINE_POINT_BASE, 3f, 5f, 5f), SprueJobTests.At(EndKind.LINE_POINT_BASE, 7f, 5f, 5f),
+            SprueJobTests.At(EndKind.LINE_POINT_RADIUS, 5f - radius, 5f, 5f), SprueJobTests.At(EndKind.LINE_POINT_RADIUS, 5f + radius, 5f, 5f) }), sprue);
+    });
+
+    [Fact]
     public void TheSupportProfileEditorsEditButtonShowsThePickedSettingsAndItsOkWritesThemIntoTheProfile() => WindowJobTests.WithShownWindow((window, form) =>
     {
         SupportProfile profile = SceneState.GetSupportProfile().Duplicate(SceneState.GetMachine().Id, false, string.Empty);
