@@ -8,17 +8,29 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class TrunkBraceJobTests
 {
-    // A 10 mm cube from z 20 supported by the generator's three passes (as the nesting job runs them) with a copy of the scene's
-    // support profile: split scaffolding on a grid, the part left where it is.
+    // A 10 mm cube from z 20 supported by the support command's console run (AppHost's SupportCommand, no arguments: the selected
+    // parts, the selected support profile: split scaffolding), sampled on a grid, the part left where it is.
     private static SupportLattice SplitLattice()
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 25f });
-        SupportProfile profile = SceneState.GetSupportProfile().Duplicate(SceneState.GetMachine().Id, false, string.Empty);
+        SupportProfile profile = SceneState.GetSupportProfile();
+        var (sampling, lift) = (profile.PointSampling, profile.PlaceAboveBase);
         profile.PointSampling = PointSampling.Grid;
         profile.PlaceAboveBase = false;
         SceneState.GetSlicer().CreateZLayers(new List<ObjectGroup> { cube }, SceneState.GetPrintProfile());
-        new SupportGenerator(null, null, new List<ObjectGroup> { cube }, profile).StartImmediate(true, true, true);
-        Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
+        try
+        {
+            Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
+            Assert.Equal(CommandResult.BackgroundWorkStarted, AppHost.FindCommand(nameof(SupportCommand)).Run(new string[0]));
+            var run = Assert.IsType<SupportGenerator>(SceneState.GetActiveWorkspace());
+            for (int i = 0; i < 500 && run.IsRunning(); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            Assert.Equal((false, false), (run.IsRunning(), run.HasFailed()));
+        }
+        finally
+        {
+            (profile.PointSampling, profile.PlaceAboveBase) = (sampling, lift);
+            SceneState.SetActiveWorkspace(null);
+        }
         return Assert.IsType<SupportLattice>(Assert.Single(cube.GetChildren()));
     }
 
