@@ -4,7 +4,11 @@ using FCore.objects;
 using FCore.pelleria;
 using Xunit;
 
-/// <summary>Bracing of the split scaffolding's trunks (the automatic supports' default structure), as the program joins it.</summary>
+/// <summary>
+/// Support jobs as the program joins them: the bracing of the split scaffolding's trunks (the automatic supports' default
+/// structure), the scene layer's sprue commands, the support profile editor's edit of one settings group and the inkjet
+/// machine's support bottom layers.
+/// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class TrunkBraceJobTests
 {
@@ -114,6 +118,7 @@ public class TrunkBraceJobTests
             var host = AppStartup.dialogFactory.CreateWindowHost("edit", true);
             new SupportSettingsEditor(host, profile);
             var list = PrinterJobTests.Controls((System.Windows.Forms.Control)host).OfType<ZalvaRa.ThumbnailListView<FAttachedObjectSettings>>().Single();
+            // The list's selection needs its window handle (made when the window shows).
             System.IntPtr handle = list.Handle;
             list.Items.Cast<ThumbnailListItem>().Single(i => i.GetTagValue() == profile.SupportSingleSetting).Selected = true;
             PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)host).OfType<ImageButton>().First(b => b.Heading() == LocalizedStrings.LocalizedText176()));
