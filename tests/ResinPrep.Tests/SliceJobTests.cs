@@ -10,7 +10,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class SliceJobTests
 {
-    internal static ObjectGroup ImportCube(float size)
+    private static ObjectGroup ImportCube(float size)
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         AppStartup.consoleMode = true;

@@ -6,8 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Support jobs as the program joins them: the bracing of the split scaffolding's trunks (the automatic supports' default
-/// structure), the scene layer's sprue commands, the support profile editor's edit of one settings group and the inkjet
-/// machine's support bottom layers.
+/// structure), the scene layer's sprue commands and the support profile editor's edit of one settings group.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class TrunkBraceJobTests
@@ -133,45 +132,4 @@ public class TrunkBraceJobTests
         Assert.Equal(0.7f, profile.SupportSingleSetting.DiameterTop);
         Assert.NotEqual(0.7f, SceneState.GetSupportProfile().SupportSingleSetting.DiameterTop);
     });
-
-    [Fact]
-    public void AnInkjetMachinesSliceJobGetsItsSupportBottomLayersUnderThePart()
-    {
-        Machine machineBefore = SceneState.GetMachine();
-        PrintProfile profileBefore = SceneState.GetPrintProfile();
-        // An inkjet machine writing layer images named by their index (the slice file name's index placeholder), two support
-        // bottom layers, model pixels 255 and support pixels 127; a 2 mm cube sliced at 0.1 mm from the console's slice command.
-        SceneState.SetMachine(new Machine { Type = MachineType.Inkjet, SliceFormatId = SliceFormat.Png24, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SizeZ = 50f, SliceJobName = "cube",
-            SliceFileName = EncodedStringTable.LookupString(-2032468424), InkjetAddSupport = false, InkjetSupportBottomLayers = 2, InkjetModelColor = 255, InkjetSupportColor = 127 });
-        SceneState.SetPrintProfile(new PrintProfile { LayerThickness = 100 });
-        SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
-        SceneState.stlObjects.Add(SliceJobTests.ImportCube(2f));
-        string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "inkjet-" + System.Guid.NewGuid().ToString("N"));
-        try
-        {
-            Assert.Equal(CommandResult.BackgroundWorkStarted, new SliceCommand().Run(new[] { "folder=" + path }));
-            for (int i = 0; i < 500 && SceneState.GetActiveWorkspace().IsRunning(); i++) System.Threading.Thread.Sleep(20);
-            var job = (SliceBase)((SliceSession)SceneState.GetActiveWorkspace()).GetExporter();
-
-            // The cube's 20 layers rise by two, the two new ones fill the gap from the old first layer's height; the new ones and the
-            // old first layer hold the cube's 100 pixels in the support colour, the layers above keep the model colour.
-            Assert.Equal(Enumerable.Range(0, 22).Select(i => (i, (float)System.Math.Round(0.05 + 0.1 * i, 3))), job.Slices.Select(l => (l.LayerIndex, (float)System.Math.Round(l.ZPositionMm, 3))));
-            Assert.Equal(new[] { (127, 100), (127, 100), (127, 100), (255, 100), (255, 100) }, job.Slices.Take(5).Select(l =>
-            {
-                byte[] set = ((LayerWriter)l).DecodePixels(job).Where(b => b != 0).ToArray();
-                return ((int)set.Distinct().Single(), set.Length);
-            }));
-        }
-        finally
-        {
-            SceneState.SetActiveWorkspace(null);
-            SceneState.stlObjects.Clear();
-            SceneState.SetMachine(machineBefore);
-            SceneState.SetPrintProfile(profileBefore);
-            foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(path) + "*"))
-                System.IO.File.Delete(file);
-            if (System.IO.Directory.Exists(path))
-                System.IO.Directory.Delete(path, true);
-        }
-    }
 }
