@@ -88,6 +88,7 @@ public class CurveJobTests : System.IDisposable
         try { importer.Run(true); }
         finally { File.Delete(slc); }
         var document = Assert.IsType<SlcDocument>(Assert.Single(importer.importedObjects));
+        document.UpdateBounds(); // as the import's end gives a part without bounds its bounds (ModelImporter.FinishImport)
         document.Select(0u);
         AppSettings.LoadedModels.Add(document);
         return document;

@@ -70,12 +70,21 @@ public class JobAuditJobTests
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         cube.SetMarked(true);
+        float distance = AppSettings.GetSettings().GridSnapDistance;
         ToolbarClickJobTests4.ClickToolbar<GridSnapItem>();
-        Assert.True(AppSettings.GetSettings().GridSnap);
-        // On a 1 mm grid three 0.4 mm steps move the part one whole step (at the third), not 1.2 mm.
-        AppSettings.GetSettings().GridSnapDistance = 1f;
-        Vector3 step = new Vector3(0.4f, 0f, 0f);
-        Assert.Equal(new[] { 1f, 0f, 0f, 11f, 10f, 10f }, Dragged(cube, step, step, step));
+        try
+        {
+            Assert.True(AppSettings.GetSettings().GridSnap);
+            // On a 1 mm grid three 0.4 mm steps move the part one whole step (at the third), not 1.2 mm.
+            AppSettings.GetSettings().GridSnapDistance = 1f;
+            Vector3 step = new Vector3(0.4f, 0f, 0f);
+            Assert.Equal(new[] { 1f, 0f, 0f, 11f, 10f, 10f }, Dragged(cube, step, step, step));
+        }
+        finally
+        {
+            ToolbarClickJobTests4.ClickToolbar<GridSnapItem>();
+            AppSettings.GetSettings().GridSnapDistance = distance;
+        }
     });
 
     [Fact]
@@ -86,8 +95,12 @@ public class JobAuditJobTests
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         cube.SetMarked(true);
         ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>();
-        Assert.True(AppSettings.GetSettings().PixelSnap);
-        // Dragged by (0.33, 0.22), the part's corner goes to the nearest pixel corner (0.35, 0.2).
-        Assert.Equal(new[] { 0.35f, 0.2f, 0f, 10.35f, 10.2f, 10f }, Dragged(cube, new Vector3(0.33f, 0.22f, 0f)));
+        try
+        {
+            Assert.True(AppSettings.GetSettings().PixelSnap);
+            // Dragged by (0.33, 0.22), the part's corner goes to the nearest pixel corner (0.35, 0.2).
+            Assert.Equal(new[] { 0.35f, 0.2f, 0f, 10.35f, 10.2f, 10f }, Dragged(cube, new Vector3(0.33f, 0.22f, 0f)));
+        }
+        finally { ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>(); }
     });
 }

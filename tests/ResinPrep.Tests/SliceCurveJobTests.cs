@@ -82,6 +82,7 @@ public class SliceCurveJobTests
         var importer = new CliImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
         importer.ParseStream(new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + ResourceStrings.GetString(1582409069)).Concat(written.ToArray().Skip(body)).ToArray()));
         var document = Assert.IsType<LayerModel2>(importer.importedObjects.Single());
+        document.UpdateBounds(); // as the import's end gives a part without bounds its bounds (ModelImporter.FinishImport)
         document.Select(0u);
         AppSettings.LoadedModels.Add(document);
         // The curve job profile (CurveJobTests), the AppHost layer and the main window, as the SLC split has them.
