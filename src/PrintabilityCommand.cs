@@ -41,6 +41,11 @@ internal sealed class PrintabilityCommand : Command
 			// Every object is invalidated so it redraws with or without the highlight.
 			o.Invalidate();
 		}
+		// The view's models rerun their analysis with or without the map (PrintabilityCommand.2.cs: AppSettings.Models).
+		foreach (RenderContext model in AppSettings.Models)
+		{
+			model.RenderShadow();
+		}
 		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, false, false, true));
 	}
 

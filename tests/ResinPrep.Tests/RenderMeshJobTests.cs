@@ -180,4 +180,17 @@ public class RenderMeshJobTests
         }
         finally { AppSettings.GetSettings().ShowCups = cups; }
     });
+
+    [Fact]
+    public void ThePrintabilityCommandRunsTheViewsPartsAnalysisWithTheMap() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        bool map = AppSettings.GetSettings().DrawPrintibility;
+        try
+        {
+            WithLiveAnalysis(cube, () => CommandRegistry.PrintabilityCommand.RaiseChanged());
+            Assert.True(AppSettings.GetSettings().DrawPrintibility);
+        }
+        finally { AppSettings.GetSettings().DrawPrintibility = map; }
+    });
 }
