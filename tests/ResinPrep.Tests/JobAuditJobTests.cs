@@ -94,6 +94,9 @@ public class JobAuditJobTests
         Assert.Equal(0.05f, AppSettings.GetSelectedMachine().apjn().X, 4);
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         cube.SetMarked(true);
+        // The snap steps by the pixel grid as last drawn (SceneOverlay.pixelGridStep, which the zoom sets): one pixel here.
+        int drawnStep = SceneOverlay.pixelGridStep;
+        SceneOverlay.pixelGridStep = 1;
         ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>();
         try
         {
@@ -101,6 +104,10 @@ public class JobAuditJobTests
             // Dragged by (0.33, 0.22), the part's corner goes to the nearest pixel corner (0.35, 0.2).
             Assert.Equal(new[] { 0.35f, 0.2f, 0f, 10.35f, 10.2f, 10f }, Dragged(cube, new Vector3(0.33f, 0.22f, 0f)));
         }
-        finally { ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>(); }
+        finally
+        {
+            ToolbarClickJobTests4.ClickToolbar<PixelSnapToggle>();
+            SceneOverlay.pixelGridStep = drawnStep;
+        }
     });
 }
