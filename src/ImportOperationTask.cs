@@ -2,7 +2,9 @@
 /// Runs an importer of the ImportOperation family (StlImporter, ThreeMfImporter, GCodeImporter,
 /// SvgFileFormat) where FileWorkflow expects a ModelImporter. The operation runs when this task
 /// runs, its end is reported through this task's callback with this task as the result (so
-/// CompleteImport can cast it back), and FinishImport puts the operation's parts into the scene.
+/// CompleteImport can cast it back). Mesh parts are handed on as this task's RenderContexts, so
+/// FinishImport puts them into AppSettings' model list as the other file readers do; other parts
+/// (curves) go into the scene.
 /// </summary>
 internal sealed class ImportOperationTask : ModelImporter
 {
@@ -20,6 +22,23 @@ internal sealed class ImportOperationTask : ModelImporter
     {
         runningFlag = false;
         failedFlag = failed;
+        if (!failed && Operation.HasMeshData)
+        {
+            // One part per group over the group's first mesh's triangles (their normals; read as the
+            // field, GetTriangles waits for the corners the group is still to take), with the
+            // operation's corner lists: OnRunFinished sets the bounds and reports the end.
+            useImportedMeshes = true;
+            meshTriangles = Operation.MeshTriangles;
+            foreach (FCore.objects.ObjectGroup group in Operation.Objects)
+            {
+                FaceMesh mesh = new FaceMesh(AppSettings.vmu(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
+                mesh.sox(group.GetMeshes()[0].Triangles);
+                importedObjects.Add(new RenderContext(group.atpq, mesh));
+            }
+            errorMessage = message;
+            OnRunFinished();
+            return;
+        }
         ResultCallback?.Invoke(failed, this, message);
     }
 
@@ -50,9 +69,14 @@ internal sealed class ImportOperationTask : ModelImporter
         Operation.Start2(true);
     }
 
-    /// <summary>Places, replaces or queues the operation's parts as one undo step.</summary>
+    /// <summary>Places, replaces or queues the mesh parts, or else the operation's parts, as one undo step.</summary>
     public override void FinishImport()
     {
+        if (useImportedMeshes)
+        {
+            base.FinishImport();
+            return;
+        }
         Operation.ProcessImports();
     }
 }

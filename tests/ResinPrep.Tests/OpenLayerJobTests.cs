@@ -31,7 +31,7 @@ public class OpenLayerJobTests
         try
         {
             // What OpenFileCommand.OpenFiles hands on for the chosen file.
-            PrinterJobTests.Modal(() => FileWorkflow.OpenFile(path, false, false, false, false, null), (tick, buttons, f) => { System.Console.WriteLine("DIAG form " + f.GetType() + " " + f.Text + " " + string.Join("|", PrinterJobTests.Controls(f).Select(c => c.GetType().Name + ":" + c.Text))); return true; });
+            FileWorkflow.OpenFile(path, false, false, false, false, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000),
                 $"vfo {AppSettings.vfo.Count - models}, scene {SceneState.stlObjects.Count - groups}");
             var box = Assert.Single(Assert.Single(AppSettings.vfo.Skip(models)).qwm()).spe();
