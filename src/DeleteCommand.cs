@@ -174,6 +174,13 @@ internal sealed class DeleteCommand : ElementBase2
             }
 
             SceneState.undoHistory.Execute(commandUndo, false);
+            // The drawn view's selected models (AppSettings) are removed as one AppSettings undo step.
+            SupportBatch models = new SupportBatch();
+            models.AddRange(AppSettings.LoadedModels.Where(m => m.IsSelected()).Select(m => new FStlRegistration(m)).ToList());
+            if (models.HasItems())
+            {
+                AppSettings.UndoStack.Push(models, false);
+            }
             MessageBus.GetInstance().SetSticky<ChangedMessage2>(new ChangedMessage2());
 
             int removed = 0;

@@ -85,6 +85,22 @@ internal sealed class PasteCommand : ElementBase2
             SceneState.undoHistory.mdn(batch, false);
         }
 
+        // The drawn view's selected models (AppSettings) are pasted the same way, as one AppSettings undo step.
+        var selected = AppSettings.LoadedModels.Where(x => x.IsSelected()).ToList();
+        if (selected.Count > 0)
+        {
+            BoundingBox box = new BoundingBox(selected, true);
+            bool wide = box.Size().X > box.Size().Y;
+            SupportBatch models = new SupportBatch();
+            foreach (RenderContext model in selected)
+            {
+                RenderContext clone = model.Clone();
+                clone.Translate(wide ? 0f : PasteCount * box.Size().X * 1.1f, wide ? PasteCount * box.Size().Y * 1.1f : 0f, 0f);
+                models.Add(new StlItemHolder(clone));
+            }
+            AppSettings.UndoStack.Push(models, false);
+        }
+
         SelectionHelper.SetModeOne();
         MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
     }
