@@ -245,6 +245,7 @@ public class EmbedJobTests
         var part = new RenderContext("cube");
         AppSettings.vfo.Add(part);
         AppSettings.GetMachineSetup().StlLinkPath = script;
+        string[] folders = Directory.GetDirectories(AppHost.GetTempFolder());
         try
         {
             CommandRegistry.StlLinkExporter.RaiseChanged();
@@ -253,7 +254,8 @@ public class EmbedJobTests
             // the export's end is called here as the writer calls it when done.
             FileWorkflow.PostExportResult(true, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
-            Assert.StartsWith(AppHost.GetTempFolder(), File.ReadAllText(got).Trim());
+            // The file is in the one folder the export made below the temp folder.
+            Assert.StartsWith(Assert.Single(Directory.GetDirectories(AppHost.GetTempFolder()).Except(folders)) + FileUtils.GetSeparator(), File.ReadAllText(got).Trim());
             Assert.EndsWith(ResourceStrings.GetString(1582499358) + "stl", File.ReadAllText(got).Trim());
             Assert.False(CommandRegistry.StlLinkExporter.ExportPending);
         }
