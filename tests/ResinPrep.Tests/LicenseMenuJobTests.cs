@@ -87,8 +87,6 @@ public class LicenseMenuJobTests
         try
         {
             RenderMeshJobTests.Frame(view);
-            // Paints still pending (a change an earlier job posted) are let through first: one would refresh the pick buffer after the id is put in.
-            Application.DoEvents();
             // The control a click in the middle of the window's view lands on.
             Control surface = ((Control)AppStartup.GetMainWindow().GetForm().History()).Parent;
             int x = surface.Width / 2, y = surface.Height / 2;
