@@ -174,9 +174,10 @@ internal sealed class DeleteCommand : ElementBase2
             }
 
             SceneState.undoHistory.Execute(commandUndo, false);
-            // The drawn view's selected models (AppSettings) are removed as one AppSettings undo step.
+            // The drawn view's selected models and linked copies (AppSettings) are removed as one AppSettings undo step.
             SupportBatch models = new SupportBatch();
             models.AddRange(AppSettings.LoadedModels.Where(m => m.IsSelected()).Select(m => new FStlRegistration(m)).ToList());
+            models.AddRange(AppSettings.LinkedCopies.Where(c => c.qwu()).Select(c => new LinkedCopyRegistration(c)).ToList());
             if (models.HasItems())
             {
                 AppSettings.UndoStack.Push(models, false);
