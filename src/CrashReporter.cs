@@ -50,7 +50,7 @@ internal sealed partial class CrashReporter : PanelBase
     public Button2 DismissButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497549(), null);
 
     // The vendor's web service: a set address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one, as in SceneState.BuildDownloadUrl.
-    private string reportUploadUrl = string.IsNullOrEmpty(VendorWebService.BaseUrl) ? EncodedStringTable.LookupString(-2032513481) : VendorWebService.BaseUrl.TrimEnd('/') + "/";
+    private string reportUploadUrl = VendorWebService.Address();
 
     [Serializable]
     private sealed class ExceptionHandlerHolder

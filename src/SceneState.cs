@@ -1961,8 +1961,7 @@ internal static partial class SceneState
             query = EncodedStringTable.LookupString(-2032513910) + query;
         }
         // A set web service address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one.
-        string baseUrl = string.IsNullOrEmpty(VendorWebService.BaseUrl) ? EncodedStringTable.LookupString(-2032513481) : VendorWebService.BaseUrl.TrimEnd('/') + "/";
-        return baseUrl + path + query;
+        return VendorWebService.Address() + path + query;
     }
 
     public static Boolean IsMachineUpdateAvailable(FCore.pelleria.Machine machine)

@@ -64,7 +64,7 @@ internal class VersionCheckWorker : ComputeTask
 
 /// <summary>
 /// Address of the vendor's web service (machine and material lists, published versions). It comes
-/// from the environment variable RESINPREP_WEB_URL; there is no built-in address.
+/// from the environment variable RESINPREP_WEB_URL; the version check has no built-in address.
 /// </summary>
 internal static class VendorWebService
 {
@@ -75,6 +75,9 @@ internal static class VendorWebService
         get => baseUrl;
         set => baseUrl = value;
     }
+
+    /// <summary>The address downloads and crash reports go to, ending in "/": the set one takes the place of the built-in one (a hidden string).</summary>
+    public static string Address() => string.IsNullOrEmpty(baseUrl) ? EncodedStringTable.LookupString(-2032513481) : baseUrl.TrimEnd('/') + "/";
 }
 
 /// <summary>The AppHost layer's name of the version check (AppSettings.WaitForVersionCheck).</summary>
