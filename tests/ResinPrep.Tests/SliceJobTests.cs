@@ -10,11 +10,14 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class SliceJobTests
 {
-    private static ObjectGroup ImportCube(float size)
+    private static ObjectGroup ImportCube(float size) => ImportBox(new[] { 0f, 0f, 0f }, new[] { size, size, size });
+
+    /// <summary>A box part from min to max, read by the STL importer in console mode as the console's open does.</summary>
+    internal static ObjectGroup ImportBox(float[] min, float[] max)
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
         AppStartup.consoleMode = true;
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { size, size, size });
+        string stl = BinaryStlBox.Write(min, max);
         var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
         importer.Start2(true);
         File.Delete(stl);

@@ -33,14 +33,7 @@ public class SliceReachJobTests : System.IDisposable
     /// </summary>
     private PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons, PrintProfile profile = null)
     {
-        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
-        AppStartup.consoleMode = true;
-        string stl = BinaryStlBox.Write(min, max);
-        var importer = new StlImporter(null, null, stl) { SkipPlacement = true };
-        importer.Start2(true);
-        File.Delete(stl);
-        importer.ProcessImports();
-        SceneState.stlObjects.Add(importer.Objects.Single());
+        SceneState.stlObjects.Add(SliceJobTests.ImportBox(min, max));
         machine.SliceJobName = "box";
         machine.SliceFileName = EncodedStringTable.LookupString(-2032468424);
         SceneState.SetMachine(machine);
