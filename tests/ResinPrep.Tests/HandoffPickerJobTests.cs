@@ -70,12 +70,8 @@ public class HandoffPickerJobTests
     [Fact]
     public void InfillWithTheTransparentViewBoxTickedShowsTheLatticeInTransparentView() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // A selected 20 mm cube hollowed to a 10 mm cavity (the inner box faces inward) for the lattice to span.
-        MeshModel mesh = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).GetMeshes()[0];
-        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).Concat(BinaryStlBox.Corners(new[] { 5f, 5f, 5f }, new[] { 15f, 15f, 15f })).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
-        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).Concat(BinaryStlBox.Faces.Select(f => new Triangle2(f[0] + 8, f[2] + 8, f[1] + 8, default(Vector3)))).ToArray());
-        mesh.RecalcTriangleNormals();
-        mesh.RecalcBounds();
+        // A selected hollowed cube for the lattice to span.
+        SupportMirrorJobTests.SelectedHollowCube();
         int steps = SceneState.undoHistory.GetCount();
         bool tip = SceneState.GetSettings().FinishInfillShowTip;
         SceneState.GetSettings().FinishInfillShowTip = false;

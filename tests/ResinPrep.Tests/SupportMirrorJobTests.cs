@@ -83,16 +83,22 @@ public class SupportMirrorJobTests
         Assert.Same(before, Assert.Single(cube.GetMeshes()));
     });
 
-    [Fact]
-    public void InfillFromItsCommandsPanelSpansTheCavityOfTheHollowedPartWithBeamsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    /// <summary>A selected 20 mm cube hollowed to a 10 mm cavity (the inner box faces inward).</summary>
+    internal static ObjectGroup SelectedHollowCube()
     {
-        // A selected 20 mm cube hollowed to a 10 mm cavity (the inner box faces inward).
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
         MeshModel mesh = cube.GetMeshes()[0];
         mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }).Concat(BinaryStlBox.Corners(new[] { 5f, 5f, 5f }, new[] { 15f, 15f, 15f })).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
         mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).Concat(BinaryStlBox.Faces.Select(f => new Triangle2(f[0] + 8, f[2] + 8, f[1] + 8, default(Vector3)))).ToArray());
         mesh.RecalcTriangleNormals();
         mesh.RecalcBounds();
+        return cube;
+    }
+
+    [Fact]
+    public void InfillFromItsCommandsPanelSpansTheCavityOfTheHollowedPartWithBeamsAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = SelectedHollowCube();
         int steps = SceneState.undoHistory.GetCount();
         bool tip = SceneState.GetSettings().FinishInfillShowTip;
         SceneState.GetSettings().FinishInfillShowTip = false;
