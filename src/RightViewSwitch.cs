@@ -17,8 +17,8 @@ internal sealed class RightViewSwitch : SupportOptionsBase
     public override string GetDescription() => LocalizedStrings.LocalizedText2072();
 
     /// <summary>
-    /// Clears the options and locks them, then records the right layout and points the camera along
-    /// +Y.
+    /// Clears the options and locks them, then records the right layout and puts the eye on
+    /// +X.
     /// </summary>
     protected override void OnChanged(EventArgs e)
     {
@@ -26,6 +26,6 @@ internal sealed class RightViewSwitch : SupportOptionsBase
         ResetOptions();
         SetReadOnly(true);
         SceneState.viewMode = LayoutMode.Right;
-        AppStartup.GetMainWindow().Canvas.SetViewDirection(Vector33.UnitY);
+        AppStartup.GetMainWindow().Canvas.SetViewDirection(Vector33.UnitX);
     }
 }
