@@ -3349,7 +3349,7 @@ public partial class Mesh : IModelProvider, ILifecycle
     /// <summary>
     /// Applies the same minimum and straight-down-face tests as FindSharpVertices and returns every
     /// passing vertex with its world and local positions, sorted by world Z ascending. isOverhang
-    /// is set when the vertex normal points up.
+    /// is set when the vertex normal points down.
     /// </summary>
     public List<PlaneSpan> GetRidgeVertices(Vector3[] arr)
     {
@@ -3385,7 +3385,7 @@ public partial class Mesh : IModelProvider, ILifecycle
                 {
                     TransformVertexTo(ref vertexNormals[i], out localVertexNormal);
                     bool isOverhang = false;
-                    if(localVertexNormal.Z > 0f)
+                    if(localVertexNormal.Z < 0f)
                         isOverhang = true;
 
                     overhangs.Add(new PlaneSpan(i, arr[i], GetVertices()[i], isOverhang));

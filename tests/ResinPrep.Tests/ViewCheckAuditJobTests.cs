@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using FCore.objects;
 using Xunit;
 
@@ -32,4 +33,20 @@ public class ViewCheckAuditJobTests
         Assert.Equal(view.ViewWidth() / 2f, centre.X, 2);
         Assert.True(view.ToScreenPoint(AppSettings.DragStartPosition + new Vector3(0f, 10f, 0f)).X > centre.X);
     });
+
+    [Fact]
+    public void PrintChecksPageGivesTheViewTheHangingTipAsItsOneZMinimum() =>
+        typeof(ViewJobTests).GetMethod("WithLoadedIslandModel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new FCore.code.PelleRia { ImportMeshReCalculateNormals = true }, (Action<RenderContext>)(part =>
+        {
+            new PrintChecksTool().Execute();
+            var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
+            typeof(GenerationSettingsView).GetMethod("OnApply", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+            // The page's run is over when its button is back to Apply (after every part's overlay is filled).
+            PropertyInfo running = typeof(SettingsPanelBase).GetProperty("ggg", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 100 && (bool)running.GetValue(page); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+
+            // The island model's pyramid hangs tip down to z 5 (its vertex normal points down); the cubes' lowest corners sit on flat bottoms.
+            var minima = (List<Vector3>)typeof(SliceAnalysisOverlay).GetField("zMinima", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(part.apys);
+            Assert.Equal(new Vector3(42f, 2f, 5f), Assert.Single(minima));
+        }) });
 }
