@@ -144,8 +144,8 @@ internal sealed class CtbFile : ExporterBase
         : base(machine, profile, path)
     {
         SetExported(false);
-        // The CXDLP extension, as CxdlpFormat gives it.
-        SetPathWithExtension(path, EncodedStringTable.LookupString(-2032528536));
+        // The extension PrintJob.OpenFile reads with this class (CXDLP's own opens as CxdlpFormat).
+        SetPathWithExtension(path, EncodedStringTable.LookupString(-2032528659));
         FileExtension = System.IO.Path.GetExtension(Path);
 
         // The type name is stored zero-terminated; its size counts the terminator.

@@ -146,8 +146,10 @@ public abstract class ExporterBase : SliceBase
                 break;
             case SliceFormat.CXDLP:
             case SliceFormat.CXDLP_V3:
-            case SliceFormat.CXDLP_V4:
                 extension = EncodedStringTable.LookupString(-2032528536);
+                break;
+            case SliceFormat.CXDLP_V4:
+                extension = EncodedStringTable.LookupString(-2032528659);
                 break;
             case SliceFormat._3wn:
                 extension = EncodedStringTable.LookupString(-2032627002);
