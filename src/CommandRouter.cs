@@ -78,7 +78,8 @@ public class CommandRouter
     /// </summary>
     public virtual System.Windows.Forms.Cursor __n9f16e6d78880b03eb1a26e8b(SKBitmap bitmap, int x, int y)
     {
-        int w = bitmap.Width, h = bitmap.Height, mask = (w + 31) / 32 * 4 * h;
+        // Whole bytes of mask bits per row (Mono's X11 cursor reads width / 8 of them): its rows are padded clear to a multiple of 8 pixels.
+        int w = (bitmap.Width + 7) / 8 * 8, h = bitmap.Height, mask = (w + 31) / 32 * 4 * h;
         var stream = new MemoryStream();
         var writer = new BinaryWriter(stream);
         // File header, the image's entry (size, hot spot, bytes, offset), its bitmap header (twice the height: colours, then the mask).
@@ -91,7 +92,7 @@ public class CommandRouter
         for (int row = h - 1; row >= 0; row--)
             for (int col = 0; col < w; col++)
             {
-                SKColor c = bitmap.GetPixel(col, row);
+                SKColor c = col < bitmap.Width ? bitmap.GetPixel(col, row) : SKColors.Transparent;
                 writer.Write(new[] { c.Blue, c.Green, c.Red, c.Alpha });
             }
         writer.Write(new byte[mask]);
