@@ -48,8 +48,8 @@ internal static partial class AppHost
 
     public static void SendMessageToConsole(string text) => Emit(text);
 
-    /// <summary>Debug trace line (only kept and traced, never shown).</summary>
-    public static void ajse(string text) => AddDebug(text);
+    /// <summary>Console line of the registry's commands (their usage, argument errors and results, as AppStartup.LogConsole is their twins').</summary>
+    public static void ajse(string text) => Emit(text);
 
     public static void AddDebug(string text)
     {

@@ -26,10 +26,8 @@ public abstract partial class CommandBase
 
     public void SetDisabled(bool disable) => IsEnabled(!disable);
 
-    /// <summary>Set for commands that need the slicer (console mode runs them after loading a job).</summary>
-    public bool IsSlicerCommand { get; private set; }
-
-    public void SetSlicerCommand(bool isSlicerCommand) => IsSlicerCommand = isSlicerCommand;
+    /// <summary>The command runs from the console's command line (GetIsLoaded), as SetProtected: the setter in SetIsLoaded's place of the constructors that use these names.</summary>
+    public void SetSlicerCommand(bool isSlicerCommand) => SetIsLoaded(isSlicerCommand);
 
     /// <summary>The fewest console arguments the command accepts.</summary>
     public int MinimumArguments { get; private set; }
