@@ -65,7 +65,8 @@ internal static partial class AppHost
     public static dynamic GetPropertyPanel() => GetService(nameof(GetPropertyPanel));
     public static dynamic GetRegistry() => GetService(nameof(GetRegistry));
     public static dynamic GetRenderer() => GetService(nameof(GetRenderer));
-    public static dynamic GetSliceFormatRegistry() => GetService(nameof(GetSliceFormatRegistry));
+    /// <summary>The slice-format note of an added machine (AddMachineCommand: Validate), as its twin MachineAddCommand asks the command router.</summary>
+    public static dynamic GetSliceFormatRegistry() => AppStartup.GetCommandRouter();
     public static dynamic GetStatusBar() => GetService(nameof(GetStatusBar));
     public static dynamic GetThread() => GetService(nameof(GetThread));
     public static dynamic GetUiManager() => LoggerService();

@@ -144,6 +144,8 @@ public class CommandRouter
 
     public string __n851edcceb99187cf03b7be61(FCore.pelleria.SliceFormat format) => GetSliceFormatWarning(format);
 
+    public string Validate(FCore.pelleria.SliceFormat format) => GetSliceFormatWarning(format);
+
     private static string ResolvePath(string name)
     {
         if (Path.IsPathRooted(name))

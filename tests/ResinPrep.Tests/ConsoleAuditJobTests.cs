@@ -26,4 +26,34 @@ public class ConsoleAuditJobTests
         Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + switchMachine.Name() + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582528047) + "MachineId=x",
             ResourceStrings.GetString(1582528115) + "InvalidArguments" }, RunFromConsole(switchMachine, " MachineId=x"));
     }
+
+    [Fact]
+    public void AMachineTheConsoleAddsWithASliceFormatTheEditionLacksIsAddedWithTheRoutersNote()
+    {
+        var fields = new[] { "selectedMachine", "printProfile", "supportProfile", "settings" }.Select(n => typeof(AppSettings).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)).ToArray();
+        object[] kept = fields.Select(f => f.GetValue(null)).ToArray();
+        var (router, formats, console) = (AppStartup.GetCommandRouter(), ColorPalette.availableSliceFormats, AppStartup.consoleMode);
+        AppStartup.SetCommandRouter(new CommandRouter());
+        ColorPalette.availableSliceFormats = new System.Collections.Generic.List<FCore.pelleria.SliceFormat> { FCore.pelleria.SliceFormat.CWS };
+        AppStartup.consoleMode = true;
+        AppSettings.SetSettings(new FCore.code.PelleRia());
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "served") { SliceFormatId = FCore.pelleria.SliceFormat.CXDLP };
+        machine.EnsureDefaultProfiles();
+        int lines = AppHost.ConsoleLines.Count;
+        try
+        {
+            // The download's end as AddMachineCommand.AddMachine hands it (its state's OnComplete with the downloaded machine).
+            System.Type state = typeof(AddMachineCommand).GetNestedType("AddMachineState", System.Reflection.BindingFlags.NonPublic);
+            state.GetMethod("OnComplete", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(System.Activator.CreateInstance(state), new object[] { false, machine, null });
+            Assert.Same(machine, Assert.Single(AppSettings.GetSettings().Machines2));
+            Assert.Same(machine, AppSettings.GetSelectedMachine());
+            Assert.Equal(new[] { new CommandRouter().GetSliceFormatWarning(FCore.pelleria.SliceFormat.CXDLP) }, AppHost.ConsoleLines.Skip(lines));
+        }
+        finally
+        {
+            for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, kept[i]);
+            (ColorPalette.availableSliceFormats, AppStartup.consoleMode) = (formats, console);
+            AppStartup.SetCommandRouter(router);
+        }
+    }
 }
