@@ -129,8 +129,8 @@ public abstract partial class CommandBase
     /// <summary>Opens a command's panel as the active tool, keeping one of the same type that is already open.</summary>
     protected void ShowView(IPreviewProvider view, ISceneNode node) => AppHost.GetToolHost().ActivateTool(view, node, false);
 
-    /// <summary>The page is shown (visible flag).</summary>
-    public void SetFlag(bool value) => IsVisible(value);
+    /// <summary>The command runs from the console's command line (GetIsLoaded), as its twin ExportCommand's SetPreview.</summary>
+    public void SetFlag(bool value) => SetIsLoaded(value);
 
     /// <summary>Display name (the label, or the code when there is none).</summary>
     public string GetDisplayName() => GetLabel() ?? Code();

@@ -56,4 +56,19 @@ public class ConsoleAuditJobTests
             AppStartup.SetCommandRouter(router);
         }
     }
+
+    [Fact]
+    public void TheDiagnosticsCommandWritesTheLicencesInfoOnTheConsoleLineByLine()
+    {
+        var controller = AppStartup.GetAppController();
+        var licence = new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0);
+        AppStartup.SetAppController(licence);
+        try
+        {
+            string[] lines = RunFromConsole(new DiagnosticsCommand(), "");
+            Assert.Equal(licence.GetInfoText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries), lines.Skip(1).Take(lines.Length - 2));
+            Assert.Equal(ResourceStrings.GetString(1582528115) + "Success", lines.Last());
+        }
+        finally { AppStartup.SetAppController(controller); }
+    }
 }
