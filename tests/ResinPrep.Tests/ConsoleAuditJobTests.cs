@@ -71,4 +71,13 @@ public class ConsoleAuditJobTests
         }
         finally { AppStartup.SetAppController(controller); }
     }
+
+    [Fact]
+    public void TheItemReportsUsageLineIsItsConsoleName()
+    {
+        var report = new ItemReportTool();
+        int lines = AppHost.ConsoleLines.Count;
+        report.Commit();
+        Assert.Equal(new[] { report.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+    }
 }
