@@ -80,4 +80,13 @@ public class ConsoleAuditJobTests
         report.Commit();
         Assert.Equal(new[] { report.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
     }
+
+    [Fact]
+    public void TheProfileInfosUsageLineIsItsConsoleNameNotItsLabel()
+    {
+        var info = new ProfileInfoCommand();
+        int lines = AppHost.ConsoleLines.Count;
+        info.Commit();
+        Assert.Equal(new[] { info.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+    }
 }
