@@ -198,10 +198,10 @@ internal static partial class AppHost
 
     public static ElementBase2 lvk(string commandId) => FindCommand(commandId);
 
-    /// <summary>Runs an element by name with no arguments (the console's "name" line).</summary>
+    /// <summary>The console line of a registry command's default usage (CommandBase.Commit): its name, as ElementBase2.Save logs its twin's.</summary>
     public static void RunCommand(string name)
     {
-        CommandLineQueue.ExecuteCommand(new[] { name });
+        Emit(name);
     }
 
     public static List<CommandGroup> CommandGroups => GetCommandGroups();

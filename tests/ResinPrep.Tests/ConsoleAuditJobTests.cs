@@ -89,4 +89,14 @@ public class ConsoleAuditJobTests
         info.Commit();
         Assert.Equal(new[] { info.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
     }
+
+    [Fact]
+    public void TheExitCommandsUsageLineIsItsNameAndDoesNotEndTheProgram()
+    {
+        // ExitCommand has no usage of its own: CommandBase's prints its name (its Execute would shut the program down).
+        var exit = new ExitCommand();
+        int lines = AppHost.ConsoleLines.Count;
+        exit.Commit();
+        Assert.Equal(new[] { exit.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+    }
 }
