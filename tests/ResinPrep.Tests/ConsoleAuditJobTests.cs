@@ -72,22 +72,28 @@ public class ConsoleAuditJobTests
         finally { AppStartup.SetAppController(controller); }
     }
 
+    // The command's usage line (Commit, as the console prints it) and the name it should show: the command's id without the registry's suffix.
+    private static string[] UsageOf(CommandBase command)
+    {
+        int lines = AppHost.ConsoleLines.Count;
+        command.Commit();
+        return AppHost.ConsoleLines.Skip(lines).ToArray();
+    }
+
+    private static string ConsoleName(CommandBase command) => command.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty);
+
     [Fact]
     public void TheItemReportsUsageLineIsItsConsoleName()
     {
         var report = new ItemReportTool();
-        int lines = AppHost.ConsoleLines.Count;
-        report.Commit();
-        Assert.Equal(new[] { report.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+        Assert.Equal(new[] { ConsoleName(report) }, UsageOf(report));
     }
 
     [Fact]
     public void TheProfileInfosUsageLineIsItsConsoleNameNotItsLabel()
     {
         var info = new ProfileInfoCommand();
-        int lines = AppHost.ConsoleLines.Count;
-        info.Commit();
-        Assert.Equal(new[] { info.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+        Assert.Equal(new[] { ConsoleName(info) }, UsageOf(info));
     }
 
     [Fact]
@@ -95,8 +101,6 @@ public class ConsoleAuditJobTests
     {
         // ExitCommand has no usage of its own: CommandBase's prints its name (its Execute would shut the program down).
         var exit = new ExitCommand();
-        int lines = AppHost.ConsoleLines.Count;
-        exit.Commit();
-        Assert.Equal(new[] { exit.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, AppHost.ConsoleLines.Skip(lines));
+        Assert.Equal(new[] { ConsoleName(exit) }, UsageOf(exit));
     }
 }
