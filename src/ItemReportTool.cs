@@ -45,7 +45,7 @@ internal sealed class ItemReportTool : CommandBase
 
 	public override void Commit()
 	{
-		// The usage line: the command's name (its console id) with the registry's suffix removed.
-		AppHost.WriteLine(Name().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+		// The help text (Description, which this command overrides) is logged with every occurrence of one resource string removed.
+		AppHost.WriteLine(Description().Replace(ResourceStrings.GetString(1582527902), string.Empty));
 	}
 }

@@ -102,7 +102,7 @@ internal sealed class ProfileInfoCommand : CommandBase
 
     public override void Commit()
     {
-        // The usage line: the command's name (its console id) with the registry's suffix removed.
-        AppHost.WriteOutput(this.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+        // The label is written with one resource string removed from it.
+        AppHost.WriteOutput(this.GetLabel().Replace(ResourceStrings.GetString(1582527902), string.Empty));
     }
 }

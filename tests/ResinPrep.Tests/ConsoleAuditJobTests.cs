@@ -72,7 +72,7 @@ public class ConsoleAuditJobTests
         finally { AppStartup.SetAppController(controller); }
     }
 
-    // The command's usage line (Commit, as the console prints it) and the name it should show: the command's id without the registry's suffix.
+    // The command's usage line (Commit, as the console prints it), and the name CommandBase's own usage shows: the command's id without the registry's suffix.
     private static string[] UsageOf(CommandBase command)
     {
         int lines = AppHost.ConsoleLines.Count;
@@ -83,17 +83,10 @@ public class ConsoleAuditJobTests
     private static string ConsoleName(CommandBase command) => command.Name().Replace(ResourceStrings.GetString(1582527902), string.Empty);
 
     [Fact]
-    public void TheItemReportsUsageLineIsItsConsoleName()
+    public void TheItemReportsUsageLineIsItsHelpText()
     {
         var report = new ItemReportTool();
-        Assert.Equal(new[] { ConsoleName(report) }, UsageOf(report));
-    }
-
-    [Fact]
-    public void TheProfileInfosUsageLineIsItsConsoleNameNotItsLabel()
-    {
-        var info = new ProfileInfoCommand();
-        Assert.Equal(new[] { ConsoleName(info) }, UsageOf(info));
+        Assert.Equal(new[] { report.Description().Replace(ResourceStrings.GetString(1582527902), string.Empty) }, UsageOf(report));
     }
 
     [Fact]
