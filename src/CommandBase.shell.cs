@@ -26,10 +26,8 @@ public abstract partial class CommandBase
 
     public void SetDisabled(bool disable) => IsEnabled(!disable);
 
-    /// <summary>Set for commands that need the slicer (console mode runs them after loading a job).</summary>
-    public bool IsSlicerCommand { get; private set; }
-
-    public void SetSlicerCommand(bool isSlicerCommand) => IsSlicerCommand = isSlicerCommand;
+    /// <summary>The command runs from the console's command line (GetIsLoaded), as SetProtected: the setter in SetIsLoaded's place of the constructors that use these names.</summary>
+    public void SetSlicerCommand(bool isSlicerCommand) => SetIsLoaded(isSlicerCommand);
 
     /// <summary>The fewest console arguments the command accepts.</summary>
     public int MinimumArguments { get; private set; }
@@ -131,8 +129,8 @@ public abstract partial class CommandBase
     /// <summary>Opens a command's panel as the active tool, keeping one of the same type that is already open.</summary>
     protected void ShowView(IPreviewProvider view, ISceneNode node) => AppHost.GetToolHost().ActivateTool(view, node, false);
 
-    /// <summary>The page is shown (visible flag).</summary>
-    public void SetFlag(bool value) => IsVisible(value);
+    /// <summary>The command runs from the console's command line (GetIsLoaded), as its twin ExportCommand's SetPreview.</summary>
+    public void SetFlag(bool value) => SetIsLoaded(value);
 
     /// <summary>Display name (the label, or the code when there is none).</summary>
     public string GetDisplayName() => GetLabel() ?? Code();

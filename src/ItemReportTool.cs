@@ -45,7 +45,7 @@ internal sealed class ItemReportTool : CommandBase
 
 	public override void Commit()
 	{
-		// The help text is logged with every occurrence of one resource string removed.
-		AppHost.WriteLine(GetCaption().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+		// The help text (Description, which this command overrides) is logged with every occurrence of one resource string removed.
+		AppHost.WriteLine(Description().Replace(ResourceStrings.GetString(1582527902), string.Empty));
 	}
 }
