@@ -49,8 +49,11 @@ internal sealed class NestingPanel2 : ProgressPageBase
     this.InitializeUI();
     MessageBus.GetInstance().Subscribe<ChangedMessage2>(new System.Action<ChangedMessage2>(this.OnChanged), this.GetInstanceId());
     MessageBus.GetInstance().Subscribe<ModelUnloadedMessage>(new System.Action<ModelUnloadedMessage>(this.OnModelUnloaded), this.GetInstanceId());
-    this.RefreshAreaList();
+    // An area added or removed (its editor publishes ChangeEvent) is listed again.
+    MessageBus.GetInstance().Subscribe<ChangeEvent>(new System.Action<ChangeEvent>(this.OnAreasChanged), this.GetInstanceId());
+    // The view's refresh saves the default area first, so the list starts with it.
     this.RefreshView();
+    this.RefreshAreaList();
   }
 
   /// <summary>
