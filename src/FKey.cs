@@ -5,7 +5,9 @@ namespace FCore.fservices.KeyService
     /// of System.Windows.Forms.Keys, because KeyConverter and KeyMapper convert by name. The values
     /// are the program's own: Escape and F1, F3, F7, F15 are single bits (1, 2, 4, 8, 16) and the
     /// letters start at A = 32, so a shortcut written as bits, like A | Escape | F7 | F15 (= Z),
-    /// names a letter.
+    /// names a letter. OemBackslash is the next bit (64): the arrow and delete chords written with it
+    /// (Escape | F1 | F3 | OemBackslash = Left, then Right, Up, Down, and F3 | F7 | OemBackslash = Delete)
+    /// name those keys.
     /// </summary>
     [System.Flags]
     public enum FKey
@@ -40,7 +42,7 @@ namespace FCore.fservices.KeyService
         Enter = 27,
         Space = 28,
         Back = 29,
-        Delete = 30,
+        NumPad0 = 30,
         Insert = 31,
         A = 32,
         B = 33,
@@ -74,19 +76,19 @@ namespace FCore.fservices.KeyService
         D3 = 61,
         D4 = 62,
         D5 = 63,
-        D6 = 64,
+        OemBackslash = 64,
         D7 = 65,
         D8 = 66,
         D9 = 67,
         Home = 68,
         End = 69,
         PageUp = 70,
-        PageDown = 71,
-        Up = 72,
-        Down = 73,
-        Left = 74,
-        Right = 75,
-        NumPad0 = 76,
+        Left = 71,
+        Right = 72,
+        Up = 73,
+        Down = 74,
+        PageDown = 75,
+        Delete = 76,
         NumPad1 = 77,
         NumPad2 = 78,
         NumPad3 = 79,
@@ -111,7 +113,7 @@ namespace FCore.fservices.KeyService
         OemOpenBrackets = 98,
         OemCloseBrackets = 99,
         OemPipe = 100,
-        OemBackslash = 101,
+        D6 = 101,
         Oemtilde = 102,
         Pause = 103,
         PrintScreen = 104,
