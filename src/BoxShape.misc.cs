@@ -1,6 +1,11 @@
 /// <summary>The corners and sides of the box.</summary>
 internal sealed partial class BoxShape
 {
+    /// <summary>The box a project file's reader makes before it reads the box in (ResourceReader.ReadComponents).</summary>
+    public BoxShape()
+    {
+    }
+
     /// <summary>
     /// Sets the eight corners of the box between lower and upper (0-3 the bottom, 4-7 the top, each
     /// counter-clockwise from the lower corner seen from above) and the twelve triangles of Faces,
