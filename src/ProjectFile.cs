@@ -17,11 +17,12 @@ internal sealed class ProjectFile : ExportTask
 
     /// <summary>
     /// Deep copies of the models (children and supports included), so the file is written from a
-    /// snapshot that edits made during a background save do not change.
+    /// snapshot that edits made during a background save do not change. Each copy keeps its model's
+    /// id (a clone gets a new one), which the saved linked copies name as their source.
     /// </summary>
     private static List<ObjectGroup> CloneObjects(List<ObjectGroup> models)
     {
-        return models.Select(m => m.CloneGroup()).ToList();
+        return models.Select(m => { ObjectGroup copy = m.CloneGroup(); copy.Id = m.Id; return copy; }).ToList();
     }
 
     /// <summary>Copies of the linked copies of this export whose source is one of the models.</summary>
