@@ -229,7 +229,7 @@ internal sealed class StlExporter : ExportTask
                 // Linked copies write the source model's meshes and supports, moved by the copy's
                 // offset. Progress shows the source name.
                 ObjectGroup source = copy.GetSourceGroup();
-                Vector33 offset = copy.GetRelativeOffset();
+                Vector33 offset = copy.GetGroupOffset();
                 if (includeModels)
                 {
                     foreach (MeshModel mesh in source.GetMeshes())
@@ -307,7 +307,7 @@ internal sealed class StlExporter : ExportTask
                 foreach (FLinkedCopy copy in linkedCopies)
                 {
                     ObjectGroup source = copy.GetSourceGroup();
-                    Vector33 offset = copy.GetRelativeOffset();
+                    Vector33 offset = copy.GetGroupOffset();
                     if (includeModels)
                     {
                         foreach (MeshModel mesh in source.GetMeshList())

@@ -49,6 +49,12 @@ public sealed partial class FLinkedCopy
   /// </summary>
   public ObjectGroup GetSourceGroup() => SceneState.stlObjects.FirstOrDefault(group => group.Id == GetLinkedId());
 
+  /// <summary>
+  /// The copy's offset from the centre of that part (GetRelativeOffset measures from the RenderContext-side part,
+  /// which an ObjectGroup-side copy has none of).
+  /// </summary>
+  public Vector33 GetGroupOffset() => new Vector33(GetOffset().X, GetOffset().Y, GetOffset().Z) - GetSourceGroup().GetSecondaryBounds().GetCenter();
+
   /// <summary>Volume of the linked part.</summary>
   public override Single GetTotalWidth() => GetLinkedLength();
 }
