@@ -97,6 +97,19 @@ public sealed partial class FLinkedCopy : EditableObject, IModelProvider
     writer.Assign(GetWeight());
   }
 
+  /// <summary>Reads what LoadModel writes, in its order (the project file's reader, GeometryBinaryReader.ReadList).</summary>
+  public override void ReadModel(IValueReader reader)
+  {
+    if (!SerializationHelper.SkipBaseProperties)
+      base.ReadModel(reader);
+
+    SerializationHelper.ReadHeader(reader);
+    SetLinkedId(reader.ReadGuid());
+    SetOffset(reader.ReadProfileValue());
+    GumballState = reader.ReadItem<GumballFlags>();
+    SetWeight(reader.ReadFloat());
+  }
+
   public FLinkedCopy CloneCopy()
   {
     return (FLinkedCopy)CloneCore();
