@@ -89,4 +89,21 @@ public class FileRoundAuditJobTests
         float[] x = Enumerable.Range(0, 24).SelectMany(f => new[] { 0, 3, 6 }.Select(i => System.BitConverter.ToSingle(b, 84 + 50 * f + 12 + 4 * i))).ToArray();
         Assert.Equal(new[] { 24f, 1f, 11f, 21f, 31f }, new[] { System.BitConverter.ToUInt32(b, 80), x.Take(36).Min(), x.Take(36).Max(), x.Skip(36).Min(), x.Skip(36).Max() });
     }
+
+    [Fact]
+    public void ProjectFromTheFileMenuKeepsItsLinkedCopyAtItsOffset() => SceneJobTests.AppHostLayer(() =>
+    {
+        // The File menu's project writer (FileWorkflow.ExportFile's ProjectFileSaver) and the open's reader (ProjectFileDocument), a linked copy 20 mm along x.
+        string path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ThemeConfig.GetMissingText());
+        RenderContext cube = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 }));
+        var copy = new FCore.fobject.FLinkedCopy(cube, new Vector3(20f, 0f, 0f));
+        AppSettings.LinkedCopies.Add(copy);
+        try { FileJobTests.WithInScene(cube, null, () => FileJobTests.RunExport(new ProjectFileSaver(null, null, path, false))); }
+        finally { AppSettings.LinkedCopies.Remove(copy); }
+        var opened = new ProjectFileDocument(null, null, path);
+        try { opened.Run(true); }
+        finally { File.Delete(path); }
+        FCore.fobject.FLinkedCopy reopened = Assert.Single(opened.linkedCopies);
+        FileJobTests.WithInScene(Assert.Single(opened.importedObjects), null, () => Assert.Equal(new Vector3(20f, 0f, 0f), reopened.GetRelativeOffset()));
+    });
 }
