@@ -61,12 +61,15 @@ public sealed partial class FLinkedCopy
 
 /// <summary>
 /// The copy in the ObjectGroup-side project stream (RenvatixFileV2.Save and arfv): the linked
+/// copy's name as its base part (left out of the symmetry check, as base parts are), then the linked
 /// part, the offset, the copy's own id and the weight, in the order Deserialize reads them.
 /// </summary>
 public sealed partial class FLinkedCopy : ISerializableSettings
 {
   public void Serialize(SettingsWriter writer)
   {
+    if (!SerializationHelper.SkipBaseProperties)
+      writer.Write(Name);
     SerializationHelper.ApplyDepth(writer, PropertyCount);
     writer.Write(GetLinkedId());
     writer.Write(new Vector33(GetOffset().X, GetOffset().Y, GetOffset().Z));
@@ -76,6 +79,8 @@ public sealed partial class FLinkedCopy : ISerializableSettings
 
   public void Deserialize(IValueReader reader)
   {
+    if (!SerializationHelper.SkipBaseProperties)
+      Name = reader.ReadString();
     SerializationHelper.LoadDepth(reader);
     SetLinkedId(reader.ReadGuid());
     Vector33 offset = reader.ReadVertex();
