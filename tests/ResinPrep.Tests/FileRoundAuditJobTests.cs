@@ -75,6 +75,24 @@ public class FileRoundAuditJobTests
     }
 
     [Fact]
+    public void ProjectLinkedCopyIsAddedToTheSceneUnderItsNameWhenOpened()
+    {
+        ImportOperation opened = SavedAndOpened(cube => SceneState.linkedCopies.Add(new FCore.fobject.FLinkedCopy(cube, new Vector3(20f, 0f, 0f))));
+        FCore.fobject.FLinkedCopy copy = Assert.Single(opened.LinkedCopies);
+        // The open's end (ConfigLoader.CompleteLoad) applies the parts, here where the file puts them, and adds the copy as one undo step.
+        var undo = SceneState.undoHistory;
+        SceneState.undoHistory = new ProfileRegistry();
+        opened.SkipPlacement = true;
+        try
+        {
+            opened.ProcessImports();
+            Assert.Contains(copy, SceneState.linkedCopies);
+            Assert.Equal(Assert.Single(opened.Objects).Name, copy.Name);
+        }
+        finally { SceneState.undoHistory = undo; SceneState.linkedCopies.Remove(copy); }
+    }
+
+    [Fact]
     public void StlExportWritesALinkedCopyAtItsOffset()
     {
         // ConfigLoader's STL writer (binary, joined): the cube's 12 facets, then the copy's 12 moved 20 mm along x.
