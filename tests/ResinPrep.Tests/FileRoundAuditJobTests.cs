@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Projects and STL written from the scene layer (ConfigLoader's writers) and read again.</summary>
+/// <summary>Projects and STL written with linked copies and supports and read again (ConfigLoader's writers; the File menu's project).</summary>
 [Collection(nameof(PrinterJobTests))]
 public class FileRoundAuditJobTests
 {
