@@ -234,6 +234,8 @@ internal sealed partial class PrinterPanel : PanelBase
 		connector.SetErrorHandler(connector.GetErrorHandler() + new EventHandler(OnStateChanged));
 		connector.SetProgressHandler(connector.GetProgressHandler() + new EventHandler(OnWarningsChanged));
 		connector.SetResultHandler(connector.GetResultHandler() + new EventHandler(OnResultReceived));
+		connector.MessageLogged = connector.MessageLogged + new Action<string>(AppendLog);
+		connector.PreviewReceived = connector.PreviewReceived + new Action<SKBitmap>(ShowPreview);
 		clearLogButton.AddClick(ClearLogClicked);
 	}
 

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using FCore.pelleria;
+using Xunit;
+
+// Printer connections (issue 10), audit: faults left in the connectors and the device connector pane, run against the stand-ins.
+[Collection(nameof(PrinterJobTests))]
+public class PrinterAuditJobTests
+{
+    [Fact]
+    public void DeviceConnectorPaneShowsTheConnectorsLogAndCameraFrames()
+    {
+        using var printer = new MiiCraftPrinterStandIn(PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.YoungOptics_Miicraft });
+        DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.YoungOptics_Miicraft);
+        var frame = new SkiaSharp.SKBitmap(4, 3);
+        string log = null;
+        SkiaSharp.SKBitmap shown = null;
+        try
+        {
+            // Tick the log box, type the printer's address and Connect; a camera frame from the connector goes to the preview.
+            PrinterJobTests.Modal(() => new PrinterPanel(AppStartup.dialogFactory.GetMainPanel(), AppStartup.dialogFactory.FindToolItem(EncodedStringTable.LookupString(-2032634534), true), connector, null).Open(), (tick, buttons, form) =>
+            {
+                var texts = PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().Cast<IOptionItem>().ToList();
+                if (tick == 2)
+                {
+                    PrinterJobTests.Controls(form).OfType<System.Windows.Forms.CheckBox>().Single(c => c.Text == ResourceStrings2.LogCaption()).Checked = true;
+                    texts.First(t => ((IPersistable)t).GetLabel() == "IP").SetTitle("127.0.0.1:" + printer.Port + "/");
+                    PrinterJobTests.Click(buttons.First(b => b.Heading() == LocalizedStrings.ConnectText()));
+                }
+                if (tick == 6)
+                    connector.PreviewReceived?.Invoke(frame);
+                log = texts.Select(t => t.GetTitle()).FirstOrDefault(t => t.Contains(EncodedStringTable.LookupString(-2032434218)));
+                shown = PrinterJobTests.Controls(form).OfType<ClickableImageBox>().Single().GetImageBitmap();
+                return tick > 6 && connector.IsConnected();
+            });
+
+            // The log shows the status request the connect made (its address, then its answer).
+            Assert.NotNull(log);
+            Assert.Contains("http://127.0.0.1:" + printer.Port + "/", log);
+            Assert.Equal((4, 3), (shown?.Width, shown?.Height));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
+
+    [Fact]
+    public async System.Threading.Tasks.Task MiiCraftListsFilesAtTheNewFirmwaresAddress()
+    {
+        // The stand-in reports firmware 5.6.0.8: newer than 5.6.0.2, so the file list comes from the newer firmware's address.
+        using var printer = new MiiCraftPrinterStandIn(PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.YoungOptics_Miicraft);
+        var logged = new List<string>();
+        client.MessageLogged = logged.Add;
+
+        Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+
+        Assert.Contains(logged, l => l.EndsWith(EncodedStringTable.LookupString(-2032433729)));
+        Assert.DoesNotContain(logged, l => l.EndsWith(EncodedStringTable.LookupString(-2032433836)));
+    }
+}
