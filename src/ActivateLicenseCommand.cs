@@ -422,6 +422,8 @@ internal sealed class SaveCommand : ElementBase2
 {
     // Names the registry's callers use (CommandRegistry.adXX).
     public void qnz(bool primary, bool secondary) => SetSaveFlags(primary, secondary);
+    // The name the new document calls it by (AppHost.Scene).
+    public void Initialize(bool primary, bool secondary) => SetSaveFlags(primary, secondary);
 
 
 	public SaveCommand() : base(EncodedStringTable.LookupString(-2032531856))

@@ -55,6 +55,9 @@ internal static partial class AppHost
         { "lof", "UndoCommand" },
         // The save the exit runs when the user wants the work saved first (ExitTool.TryPrepareExit).
         { "lno", "SaveCommand" },
+        // The save the new document runs when the user wants the work saved first (NewDocumentCommand: Initialize is SetSaveFlags,
+        // whose primary flag loads the default job once the save has ended, ConfigLoader.abjj).
+        { "Scene", "SaveCommand" },
         // The selection of the parts an import added (ImportOperation: nee = ClearSupports, the twin of the registry's adli.ytw).
         { "lok", "ClearSupportsCommand" },
         // The support dimensions command (its panel ChartRenderer2 edits the selected supports), which a left click on a support runs

@@ -100,7 +100,7 @@ internal static partial class AppHost
     public static dynamic RegionSelectButton => defaultToolCommand4;
     public static dynamic Renderer => GetService(nameof(Renderer));
     public static dynamic Root => ajpf;
-    public static dynamic Scene => GetService(nameof(Scene));
+    public static dynamic Scene => GetElementSlot(nameof(Scene));
     public static dynamic SceneRoot => ajpf;
     public static dynamic SceneTree => GetService(nameof(SceneTree));
     public static dynamic SelectManager() => GetService(nameof(SelectManager));

@@ -43,8 +43,8 @@ internal sealed class NewDocumentCommand : ElementBase2
         }
         else
         {
-            // null means cancel and returns before the view reset. true reinitialises the scene.
-            // false loads the default job.
+            // null means cancel and returns before the view reset. true saves first (AppHost.Scene, the save
+            // command), whose end loads the default job. false loads the default job.
             bool? result = AppStartup.GetErrorLogger().AskYesNoCancel(LocalizedStrings.LocalizedText2392(), LocalizedStrings.LocalizedText2342());
             if (!result.HasValue)
             {

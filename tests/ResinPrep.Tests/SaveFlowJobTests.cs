@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using FCore.objects;
+using Xunit;
+
+/// <summary>File jobs whose "save first" answer saves and then goes on (new document, exit).</summary>
+[Collection(nameof(PrinterJobTests))]
+public class SaveFlowJobTests
+{
+    /// <summary>A cube added as an undoable step under a current project file (the project extension is a hidden string: one of the shape an extension has stands in).</summary>
+    private static void WithUnsavedCube(Action<string> body)
+    {
+        string extension = ThemeConfig.GetMissingText(), path = Path.Combine(Path.GetTempPath(), "flow_" + Path.GetRandomFileName() + ".rpj");
+        ThemeConfig.SetMissingText(".rpj");
+        var (history, file) = (SceneState.undoHistory, FileWorkflow.GetCurrentFilePath());
+        try
+        {
+            SceneState.undoHistory = new ProfileRegistry();
+            ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+            SceneState.stlObjects.Remove(cube);
+            cube.atpr = true; // on the platform, as an import leaves it
+            SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
+            FileWorkflow.SetCurrentFilePath(path);
+            body(path);
+        }
+        finally
+        {
+            ThemeConfig.SetMissingText(extension);
+            (SceneState.undoHistory, ConfigLoader.primarySaveFlag) = (history, false);
+            FileWorkflow.SetCurrentFilePath(file);
+            SceneState.stlObjects.Clear();
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void NewWithUnsavedWorkAnsweredYesSavesTheProjectAndThenLoadsTheDefaultJob() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
+    {
+        // The toolbar's New asks yes/no/cancel (read from the console in the shown window's console mode): yes.
+        LoggerCallJobTests.Answered("y\n", () => ToolbarClickJobTests1.Click<NewDocumentCommand>());
+        // The save (AppHost.Scene, the save command) writes the project on its own thread; its end loads the default job.
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.stlObjects.Count == 0, 20000));
+        Assert.True(new FileInfo(path).Length > 0);
+        Assert.Equal(0, SceneState.undoHistory.GetCount());
+        Assert.Equal(string.Empty, ConfigLoader.GetCurrentFileName());
+    }));
+}
