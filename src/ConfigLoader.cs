@@ -423,7 +423,7 @@ internal static class ConfigLoader
 
     /// <summary>
     /// Export end: a message is shown, the job is released, and a reset or an open asked for by
-    /// SaveCommand runs once, and an Stl link export starts its program.
+    /// SaveCommand runs once, an exit that asked for the save runs again, and an Stl link export starts its program.
     /// </summary>
     public static void abjj(bool success, string message)
     {
@@ -443,6 +443,12 @@ internal static class ConfigLoader
             {
                 secondarySaveFlag = false;
                 CommandRegistry.adke.zrx(false, false);
+            }
+            // The exit that asked for the save first (ExitTool.ExitConfirmed) runs again: asked already, it quits (as
+            // FileWorkflow.PostExportResult runs the registry's exit again).
+            if (AppHost.FindCommand(nameof(ExitTool)) is ExitTool exit && exit.ExitConfirmed)
+            {
+                exit.Refresh(EventArgs.Empty);
             }
             // An export the Stl link asked for is handed to its program.
             if (AppHost.lse is StlLinkTool link && link.exportReady)

@@ -44,4 +44,38 @@ public class SaveFlowJobTests
         Assert.Equal(0, SceneState.undoHistory.GetCount());
         Assert.Equal(string.Empty, ConfigLoader.GetCurrentFileName());
     }));
+
+    /// <summary>
+    /// The user's yes at the console, after which the program goes on with windows: Mono asks its questions on the console
+    /// (Environment.UserInteractive is false), and a save's end with windows comes back on the window's thread (in console
+    /// mode the exit would end the test's process).
+    /// </summary>
+    private sealed class YesThenWindows : StringReader
+    {
+        public YesThenWindows() : base("y\n") { }
+        public override string ReadLine() { AppStartup.consoleMode = false; return base.ReadLine(); }
+    }
+
+    [Fact]
+    public void ExitWithUnsavedWorkAnsweredYesSavesTheProjectAndThenQuits() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
+    {
+        var (exit, input) = ((ExitTool)AppHost.FindCommand(nameof(ExitTool)), Console.In);
+        string settings = AppStartup.GetDataFolder() + Path.DirectorySeparatorChar + "_settings.dat";
+        byte[] kept = File.Exists(settings) ? File.ReadAllBytes(settings) : null;
+        Console.SetIn(new YesThenWindows());
+        try
+        {
+            exit.Refresh(EventArgs.Empty);
+            Assert.True(exit.ExitConfirmed);
+            // The save writes the project; its end runs the exit again, which (asked already) quits: the window is released.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return form.IsDisposed; }, 20000));
+            Assert.True(new FileInfo(path).Length > 0);
+        }
+        finally
+        {
+            Console.SetIn(input);
+            (exit.ExitPrompted, exit.ExitConfirmed) = (false, false);
+            if (kept != null) File.WriteAllBytes(settings, kept); else File.Delete(settings);
+        }
+    }));
 }
