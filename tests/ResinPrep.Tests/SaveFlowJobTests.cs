@@ -40,9 +40,21 @@ public class SaveFlowJobTests
         LoggerCallJobTests.Answered("y\n", () => ToolbarClickJobTests1.Click<NewDocumentCommand>());
         // The save (AppHost.Scene, the save command) writes the project on its own thread; its end loads the default job.
         Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.stlObjects.Count == 0, 20000));
-        Assert.True(new FileInfo(path).Length > 0);
+        var project = new ProjectFileLoader(null, null, path);
+        project.Start2(true);
+        Assert.Equal(12, Assert.Single(Assert.Single(project.Objects).GetMeshes()).GetTriangles().Length);
         Assert.Equal(0, SceneState.undoHistory.GetCount());
         Assert.Equal(string.Empty, ConfigLoader.GetCurrentFileName());
+    }));
+
+    [Fact]
+    public void NewWithUnsavedWorkAnsweredNoLoadsTheDefaultJobWithoutSaving() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
+    {
+        LoggerCallJobTests.Answered("n\n", () => ToolbarClickJobTests1.Click<NewDocumentCommand>());
+        // No: the default job loads at once and nothing is written.
+        Assert.Empty(SceneState.stlObjects);
+        Assert.Equal(0, SceneState.undoHistory.GetCount());
+        Assert.False(File.Exists(path));
     }));
 
     /// <summary>
