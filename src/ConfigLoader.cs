@@ -450,6 +450,11 @@ internal static class ConfigLoader
             {
                 exit.Refresh(EventArgs.Empty);
             }
+            // So does the registry's exit (the toolbar's and the window's close), as FileWorkflow.PostExportResult runs it.
+            if (CommandRegistry.adkq.rcv)
+            {
+                CommandRegistry.adkq.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+            }
             // An export the Stl link asked for is handed to its program.
             if (AppHost.lse is StlLinkTool link && link.exportReady)
             {
