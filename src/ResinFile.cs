@@ -471,7 +471,7 @@ internal sealed class ResinFile : ExporterBase
 
         SkiaSharp.SKBitmap bitmap = DrawingHelpers.ResizeBitmap(preview, width, height);
         GetPreviewBitmaps().Add(bitmap);
-        thumbnailPixels = PixelRunCodec.EncodeRgb555Rle(DrawingHelpers.GetPixelBytes(bitmap, false), false, true);
+        thumbnailPixels = PixelRunCodec.EncodeRgb555Rle(DrawingHelpers.GetPixelBytes(bitmap, false), false, false);
     }
 
     /// <summary>Layer data goes at the end of the file; its 32-byte record into the table.</summary>

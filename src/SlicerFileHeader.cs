@@ -575,7 +575,7 @@ using System.Drawing.Imaging;
                 // One little-endian 5-5-5 word per pixel, as DecodeRle16RgbaLe reads it back.
                 using (SKBitmap bitmap = BitmapHelpers.ResizeBitmap(preview, PreviewWidth, PreviewHeight))
                 {
-                    PreviewData = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(bitmap, false), false, true);
+                    PreviewData = PixelRunCodec.EncodeRgb555Rle(BitmapHelpers.GetPixelBytes(bitmap, false), false, false);
                 }
             }
         }
