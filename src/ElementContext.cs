@@ -167,8 +167,8 @@ public abstract partial class ElementContext : DataOptions
     /// <summary>Dots per inch in X and Y (25.4 mm / pixel size).</summary>
     public Vector2 GetDpi() => machine == null ? new Vector2(25.4f, 25.4f) : machine.GetDotsPerInch();
 
-    /// <summary>Build plate position (mm) of the image's first pixel: the plate is centred on 0,0.</summary>
-    public Vector2 GetOrigin() => machine == null ? new Vector2(0f, 0f) : new Vector2(-machine.SizeX / 2f, -machine.SizeY / 2f);
+    /// <summary>The print area (mm) the layer images cover, centred on 0,0 (RasterLayer renders contours into it, as the layers' GetPositionAndSize give it).</summary>
+    public Vector2 GetOrigin() => machine == null ? new Vector2(0f, 0f) : new Vector2(machine.SizeX, machine.SizeY);
 
     /// <summary>The profile's XY compensation in mm: X for normal layers, Y for bottom layers.</summary>
     public Vector2 GetCompensation() => profile == null ? new Vector2(0f, 0f) : new Vector2(profile.XYCompensation, profile.XYCompensationBottom);
@@ -222,21 +222,26 @@ public abstract partial class ElementContext : DataOptions
     public virtual void AddWorkFile(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
         => NowWriteLayers(handlers, layerSettings, writeOutput, isCancelled);
 
-    /// <summary>Runs the pixel handlers over every layer; the default writes each layer in turn.</summary>
+    /// <summary>
+    /// Renders every layer's contours into its image and encodes it in the job's format (the RAV
+    /// job's loop, one image a layer); with writeOutput set, each layer is written when done.
+    /// </summary>
     public virtual void NowWriteLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
     {
-        if (!writeOutput)
+        ChunkHeader buffer = new ChunkHeader(asly.Count, amci().acce * amci().accf);
+        ParallelRunner.ajmu((!writeOutput || adfg()) && AppSettings.GetSettings().CPUSlicingMultiThreaded, true, ResourceStrings2.mws(), isCancelled, 0, asly.Count, (index, loopState) =>
         {
-            return;
-        }
-        for (int i = 0; i < Slices.Count; i++)
-        {
-            if (isCancelled != null && isCancelled())
+            RasterLayer layer = (RasterLayer)asly[index];
+            amcp(handlers);
+            ILayerData image = layer.ProcessLayer(buffer, layer.GetItems(), this, amck(), amcd);
+            layer.SetImageData(image.__n5caed46f5e195050899b1489());
+            amcq(layer);
+            if (writeOutput)
             {
-                return;
+                RenderLayer(index);
             }
-            RenderLayer(i);
-        }
+            image.CopyFrom(buffer, index);
+        });
     }
 
     protected override void RenderLayer(int index) => WriteItemAt(index);

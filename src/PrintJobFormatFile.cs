@@ -34,6 +34,11 @@ internal abstract class PrintJobFormatFile : MemoryExporter
     /// <summary>The format's writer for this job's machine, profile, preview and layer count.</summary>
     protected abstract PrintJob CreateWriter(Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float layerHeight);
 
+    /// <summary>The layers are rendered by the format's writer at export, not here.</summary>
+    public override void NowWriteLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, Func<bool> isCancelled)
+    {
+    }
+
     public override void ExportLayers(Func<bool> cancel)
     {
         if (GetMachine() == null || cancel())

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
@@ -6,6 +7,39 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class FormatAudit2JobTests
 {
+    /// <summary>
+    /// A 10 x 8 x 2 mm box sliced at 0.1 mm by the scene layer's slice job as its slice command starts it (SliceJob2 on the selected
+    /// machine and profile), in the given format on a 100 x 80 px, 50 x 40 mm machine; the job is read back as the open reads it
+    /// (BackgroundLoadJob -> DataOptions.CreateFromFile).
+    /// </summary>
+    internal static DataOptions SliceAndOpen(SliceFormat format)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "audit2-" + System.Guid.NewGuid().ToString("N"));
+        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f, SizeZ = 50f };
+        var profile = new PrintProfile { LayerThickness = 100 };
+        PrintProfile before = AppSettings.GetPrintProfile();
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
+        AppSettings.SetPrintProfile(profile);
+        AppSettings.SetSliceEngine(profile.GetLayerCalculator());
+        TopViewExporter renderer = CommandRegistry.FileCommand10;
+        CommandRegistry.FileCommand10 ??= new TopViewExporter();
+        DataOptions written = null;
+        try
+        {
+            FileJobTests.WithInScene(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 8f, 2f })), machine, () =>
+            {
+                var job = new SliceJob2(path, null, (cancelled, result, message) => Assert.Null(message), machine, profile);
+                job.Run(true);
+                written = job.GetExporter();
+            });
+        }
+        finally { AppSettings.SetPrintProfile(before); AppSettings.SetSliceEngine(null); CommandRegistry.FileCommand10 = renderer; }
+        DataOptions read = null;
+        new BackgroundLoadJob((failed, result, message) => read ??= (DataOptions)result, (m, c, t, d) => { }, written.Path, false).Run(true);
+        File.Delete(written.Path);
+        return read;
+    }
+
     private static SkiaSharp.SKBitmap Red()
     {
         var bitmap = new SkiaSharp.SKBitmap(32, 24);
@@ -39,5 +73,37 @@ public class FormatAudit2JobTests
         read.LoadSlices(() => false);
         File.Delete(written.Path);
         Assert.Equal(new SkiaSharp.SKColor(248, 0, 0), Assert.Single(read.GetPreviewBitmaps()).GetPixel(100, 80));
+    }
+
+    [Fact]
+    public void PwsJobOfTheSceneLayersSliceHoldsTheBoxInEachLayerOnReadBack()
+    {
+        // Each layer's contours are rendered into the print area and encoded before the job is written (ElementContext's layer loop).
+        var read = Assert.IsType<SlicerFileHeader>(SliceAndOpen(SliceFormat.PWS));
+        Assert.Equal(new[] { 100, 80, 20 }, new[] { read.ResX, read.ResY, read.SliceCount });
+        Assert.Equal(0.1f, read.ZThickness, 5);
+        Assert.Equal(500f, read.XyPixelSize, 3);
+        byte[] pixels = ((RasterLayer)read.Layers[10]).ProcessBytes(read, null);
+        // 10 x 8 mm at 0.5 mm a pixel, from the plate's centre (pixel column 50) on: the print area is centred on 0,0.
+        Assert.Equal(320, pixels.Count(p => p != 0));
+        Assert.Equal(50, Enumerable.Range(0, pixels.Length).Where(i => pixels[i] != 0).Min(i => i % 100));
+    }
+
+    [Fact]
+    public void PwsJobOfTheSliceSessionOpensWithItsLayers()
+    {
+        // A 2 mm cube in 20 layers from the slice session's PWS writer (ResinFile), opened by the scene layer's open under the
+        // format's .pws name (the writer's extension is a hidden string): SlicerFileHeader reads each layer record (BitmapSlice).
+        PrintJob written = SliceJobTests.WriteJob(SliceFormat.PWS, SliceJobTests.SliceCube(2f, 100));
+        string path = written.Path + ".pws";
+        File.Move(written.Path, path);
+        string error = null;
+        DataOptions read = null;
+        new BackgroundLoadJob((failed, result, message) => { error ??= message; read ??= (DataOptions)result; }, (m, c, t, d) => { }, path, false).Run(true);
+        File.Delete(path);
+        Assert.Null(error);
+        Assert.IsType<SlicerFileHeader>(read);
+        Assert.Equal(20, read.Layers.Count);
+        Assert.Equal(100, ((RasterLayer)read.Layers[10]).ProcessBytes((SlicerFileHeader)read, null).Count(p => p != 0));
     }
 }
