@@ -49,14 +49,14 @@ internal sealed class EnumHelper
 
   /// <summary>
   /// Every branch adds exactly one entry, so the list has one entry per value, in Enum.GetValues
-  /// order.
+  /// order; a second name of a value adds none (the controls take an entry's position as its value).
   /// </summary>
   public static List<EnumEntry> GetEnumDescriptors(Type type)
   {
     var values = Enum.GetValues(type);
     var result = new List<EnumEntry>();
 
-    foreach (Enum value in values)
+    foreach (Enum value in values.Cast<Enum>().Distinct())
     {
       var name = Enum.GetName(type, value);
 
