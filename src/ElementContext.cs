@@ -234,8 +234,16 @@ public abstract partial class ElementContext : DataOptions
             RasterLayer layer = (RasterLayer)asly[index];
             amcp(handlers);
             ILayerData image = layer.ProcessLayer(buffer, layer.GetItems(), this, amck(), amcd);
-            layer.SetImageData(image.__n5caed46f5e195050899b1489());
-            amcq(layer);
+            // An image the rendering encoded (PNG, TIFF) is kept as it is; raw pixels are encoded by the layer (the PrintJob copy's loop: precomputed or EncodeBytes).
+            if (image.IsLoaded())
+            {
+                layer.SetImageData(image.__n5caed46f5e195050899b1489());
+                amcq(layer);
+            }
+            else
+            {
+                layer.LoadBytes(image.__n5caed46f5e195050899b1489(), this);
+            }
             if (writeOutput)
             {
                 RenderLayer(index);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
-/// the exposure steps applied to each layer image (amcd), the encoding of a layer's pixels
+/// the exposure steps applied to each layer image (amcd), the steps a layer's rendering left out
 /// (amcq), the mark that a layer is done (amcr), and the running totals of processing and writing
 /// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
 /// </summary>
@@ -19,8 +19,14 @@ public abstract partial class ElementContext
 
     protected ColorType amck() => GetColorType();
 
-    /// <summary>Encodes the raw pixels held in the layer's image data into the job's file format.</summary>
-    protected void amcq(RasterLayer layer) => layer.LoadBytes(layer.GetImageData(), this);
+    /// <summary>
+    /// Applies to a layer whose image the rendering already encoded the pixel steps the rendering left out (decode, steps,
+    /// encode), as the PrintJob copy's WriteSlices does; the rendering is handed every exposure step (amcp, amcd), so the
+    /// encoded image stays as rendered (the RAV loop stores it as it is).
+    /// </summary>
+    protected void amcq(RasterLayer layer)
+    {
+    }
 
     /// <summary>Marks the layer as rendered.</summary>
     protected void amcr(int index) => SetLayerIndex((uint)index);

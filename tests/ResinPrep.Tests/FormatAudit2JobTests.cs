@@ -14,6 +14,16 @@ public class FormatAudit2JobTests
     /// </summary>
     internal static DataOptions SliceAndOpen(SliceFormat format)
     {
+        DataOptions written = Slice(format);
+        DataOptions read = null;
+        new BackgroundLoadJob((failed, result, message) => read ??= (DataOptions)result, (m, c, t, d) => { }, written.Path, false).Run(true);
+        File.Delete(written.Path);
+        return read;
+    }
+
+    /// <summary>The slice of SliceAndOpen: the job as the slice job wrote it (its file or folder stays).</summary>
+    internal static DataOptions Slice(SliceFormat format)
+    {
         string path = Path.Combine(Path.GetTempPath(), "audit2-" + System.Guid.NewGuid().ToString("N"));
         var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f, SizeZ = 50f };
         var profile = new PrintProfile { LayerThickness = 100 };
@@ -34,10 +44,7 @@ public class FormatAudit2JobTests
             });
         }
         finally { AppSettings.SetPrintProfile(before); AppSettings.SetSliceEngine(null); CommandRegistry.FileCommand10 = renderer; }
-        DataOptions read = null;
-        new BackgroundLoadJob((failed, result, message) => read ??= (DataOptions)result, (m, c, t, d) => { }, written.Path, false).Run(true);
-        File.Delete(written.Path);
-        return read;
+        return written;
     }
 
     private static SkiaSharp.SKBitmap Red()

@@ -1,0 +1,53 @@
+using System.IO;
+using System.Linq;
+using FCore.pelleria;
+using Xunit;
+
+/// <summary>Faults found by a second audit of the scene layer's job writers (SliceJob2 -> DataOptions), the folder and SDK formats.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class FormatAudit3JobTests
+{
+    /// <summary>The job's output (its folder and the files named from it: the layer names are hidden strings) is removed.</summary>
+    private static void Delete(DataOptions written)
+    {
+        foreach (string entry in Directory.GetFileSystemEntries(Path.GetDirectoryName(written.Path), Path.GetFileName(written.Path) + "*"))
+        {
+            if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
+        }
+    }
+
+    [Fact]
+    public void TiffJobOfTheSceneLayersSliceKeepsEachLayerAsTheTiffItRendered()
+    {
+        // TiffCodec renders each layer straight into a TIFF (PageDescriptor); the layer loop keeps it as it is (amcq encoded it again).
+        var written = Assert.IsType<ImageInfo2>(FormatAudit2JobTests.Slice(SliceFormat.Tiff8));
+        Delete(written);
+        Assert.Equal(20, written.Layers.Count);
+        // Read with LibTiff itself (TiffCodec's reader opens under hidden mode strings).
+        using var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("layer", "r", new MemoryStream(((TiffCodec)written.Layers[10]).GetImageData()), new BitMiracle.LibTiff.Classic.TiffStream());
+        var row = new byte[100];
+        int lit = 0;
+        for (int y = 0; y < 80; y++)
+        {
+            tiff.ReadScanline(row, y);
+            lit += row.Count(p => p != 0);
+        }
+        Assert.Equal(new[] { 100, 80, 8 }, new[] { tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH)[0].ToInt(), tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt(), tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE)[0].ToInt() });
+        Assert.Equal(320, lit);
+    }
+
+    [Fact]
+    public void RavJobOfTheSceneLayersSliceKeepsEachLayerAsThePngItRendered()
+    {
+        // RavPrintJob's loop (first commit) renders each layer twice into PNGs (PngImageWriter) and keeps them after amcq.
+        var written = Assert.IsType<RavPrintJob>(FormatAudit2JobTests.Slice(SliceFormat.PulseSlicer_RAV));
+        Delete(written);
+        Assert.Equal(20, written.Layers.Count);
+        // The first image holds the box (one material: every contour), the second none; both are PNGs as rendered.
+        var layer = (PngImageFormat)written.Layers[10];
+        layer.SetImageData(layer.GetDataBytes());
+        Assert.Equal(320, layer.ProcessBytes(written, null).Count(p => p != 0));
+        layer.SetImageData(layer.GetAuxBytes());
+        Assert.Equal(0, layer.ProcessBytes(written, null).Count(p => p != 0));
+    }
+}
