@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
 /// the exposure steps applied to each layer image (amcd), the steps a layer's rendering left out
-/// (amcq), the mark that a layer is done (amcr), and the running totals of processing and writing
+/// (amcq), the memory clean-up after a layer (amcr), and the running totals of processing and writing
 /// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
 /// </summary>
 public abstract partial class ElementContext
@@ -28,8 +28,14 @@ public abstract partial class ElementContext
     {
     }
 
-    /// <summary>Marks the layer as rendered.</summary>
-    protected void amcr(int index) => SetLayerIndex((uint)index);
+    /// <summary>Compacts memory after every 10th (Aggressive) or 50th (Default) layer, as the PrintJob copy's CleanMemoryPeriodically does.</summary>
+    protected void amcr(int index)
+    {
+        if ((AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Aggressive && index % 10 == 0) || (AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Default && index % 50 == 0))
+        {
+            MemoryCompactor.CompactMemory();
+        }
+    }
 
     /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
     protected void SetAddPngFiles(bool value) => adfh(value);

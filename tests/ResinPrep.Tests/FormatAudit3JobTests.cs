@@ -50,4 +50,15 @@ public class FormatAudit3JobTests
         layer.SetImageData(layer.GetAuxBytes());
         Assert.Equal(0, layer.ProcessBytes(written, null).Count(p => p != 0));
     }
+
+    [Fact]
+    public void RavJobOfTheSceneLayersSliceLeavesTheJobUnselected()
+    {
+        // amcr, which the RAV loop calls for each layer from parallel threads, is the memory clean-up, not the job's select
+        // (SetLayerIndex: a set no thread guards, and the loaded flag the job panels show the selected job by).
+        var written = Assert.IsType<RavPrintJob>(FormatAudit2JobTests.Slice(SliceFormat.PulseSlicer_RAV));
+        Delete(written);
+        Assert.False(written.IsLoadedFlag());
+        Assert.False(written.IsLayerSet(10));
+    }
 }
