@@ -716,9 +716,9 @@ internal sealed class CtbExportJob : FileFormatBase
     }
     /// <summary>
     /// Writes the header and the preview images. The layers and the final PostProcess happen later,
-    /// in FinishWrite.
+    /// in CloseStreams.
     /// </summary>
-    public override void WriteFile()
+    public override void OpenOutput()
     {
         // Any existing file at the path is removed before the writer opens it.
         if (File.Exists(FilePathCTB))
@@ -806,7 +806,7 @@ internal sealed class CtbExportJob : FileFormatBase
     /// Reloads one layer by its index from InputStream. If no layer has that index, nothing
     /// happens.
     /// </summary>
-    protected override void RefreshLayer(int layerIndex)
+    protected override void WriteItemAt(int layerIndex)
     {
         CtbLayer ctbLayer = (CtbLayer)Slices.FirstOrDefault(x => x.Index == layerIndex);
         if (ctbLayer == null)
@@ -820,7 +820,7 @@ internal sealed class CtbExportJob : FileFormatBase
     /// Reports full progress before PostProcess, then releases the native writer. The writer must
     /// not be used after this.
     /// </summary>
-    public override void FinishWrite()
+    public override void CloseStreams()
     {
         ProgressReporter.Report(LayerCount, LayerCount, ResourceStrings2.GetSavingPrefixText() + ResourceStrings.GetString(1582504114) + ResourceStrings2.GetSavingSuffixText());
         bool flag = ctb_writer.PostProcess();

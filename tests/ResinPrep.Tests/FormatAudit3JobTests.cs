@@ -61,4 +61,13 @@ public class FormatAudit3JobTests
         Assert.False(written.IsLoadedFlag());
         Assert.False(written.IsLayerSet(10));
     }
+
+    [Fact]
+    public void CtbSdkJobOfTheSceneLayersSliceOpensItsSdkWriter()
+    {
+        // CtbExportJob writes through the CTB SDK: its open (writer, header, previews), layer and close steps take the place of
+        // FileFormatBase's file stream steps (OpenOutput, WriteItemAt, CloseStreams). Here the SDK is a stand-in that is absent.
+        var error = Assert.Throws<System.NotSupportedException>(() => FormatAudit2JobTests.Slice(SliceFormat.CTBSdk));
+        Assert.Contains("CTB SDK", error.Message);
+    }
 }
