@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
-/// the exposure steps applied to each layer image (amcd), the encoding of a layer's pixels
-/// (amcq), the mark that a layer is done (amcr), and the running totals of processing and writing
+/// the exposure steps applied to each layer image (amcd), the steps a layer's rendering left out
+/// (amcq), the memory clean-up after a layer (amcr), and the running totals of processing and writing
 /// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
 /// </summary>
 public abstract partial class ElementContext
@@ -19,11 +19,23 @@ public abstract partial class ElementContext
 
     protected ColorType amck() => GetColorType();
 
-    /// <summary>Encodes the raw pixels held in the layer's image data into the job's file format.</summary>
-    protected void amcq(RasterLayer layer) => layer.LoadBytes(layer.GetImageData(), this);
+    /// <summary>
+    /// Applies to a layer whose image the rendering already encoded the pixel steps the rendering left out (decode, steps,
+    /// encode), as the PrintJob copy's WriteSlices does; the rendering is handed every exposure step (amcp, amcd), so the
+    /// encoded image stays as rendered (the RAV loop stores it as it is).
+    /// </summary>
+    protected void amcq(RasterLayer layer)
+    {
+    }
 
-    /// <summary>Marks the layer as rendered.</summary>
-    protected void amcr(int index) => SetLayerIndex((uint)index);
+    /// <summary>Compacts memory after every 10th (Aggressive) or 50th (Default) layer, as the PrintJob copy's CleanMemoryPeriodically does.</summary>
+    protected void amcr(int index)
+    {
+        if ((AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Aggressive && index % 10 == 0) || (AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Default && index % 50 == 0))
+        {
+            MemoryCompactor.CompactMemory();
+        }
+    }
 
     /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
     protected void SetAddPngFiles(bool value) => adfh(value);
