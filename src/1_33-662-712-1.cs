@@ -105,6 +105,13 @@ public partial class ChildItem : EditableObject, IModelProvider
         SerializationHelper.ApplyDepth(FStream, PropertyCount);
         FStream.Assign<FAttachedObjectSettings>(GetSettings());
     }
+    public override void ReadModel(IValueReader FStream)
+    {
+        if (!SerializationHelper.IsLegacyFormat)
+            base.ReadModel(FStream);
+        SerializationHelper.LoadDepth(FStream);
+        SetSettings(FStream.ReadItem<FAttachedObjectSettings>());
+    }
     public RenderContext GetModel()
     {
         return this.model;

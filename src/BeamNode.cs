@@ -35,11 +35,11 @@ public sealed partial class BeamNode : IModelProvider
 
         // Every kind but cube, box and on-top-or-bottom (vertical cylinder, sphere, cylinder and the
         // support roles: tip, joint, base, contact, foot...) shares one branch: a sphere anchor gets a
-        // bbh mesh, any other anchor gets a blc built from both sizes and the length.
+        // bbh mesh, any other anchor gets a HollowCylinderShape built from both sizes and the length.
         if (segmentKind != SegmentKind.CUBE && segmentKind != SegmentKind.BOX && segmentKind != SegmentKind.ON_TOP_OR_BOTTOM)
         {
             if (anchorKind == AnchorKind.SPHERE) SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
-            else SetMesh(new blc(AppSettings.vln().NodeColor, origin, nodeSize, secondSize, length, true, true));
+            else SetMesh(new HollowCylinderShape(AppSettings.vln().NodeColor, origin, nodeSize, secondSize, length, true, true));
         }
         else if (segmentKind == SegmentKind.CUBE)
         {
@@ -54,7 +54,7 @@ public sealed partial class BeamNode : IModelProvider
             // The box spans from context.apyt() up to twice the origin's height above it; for
             // example origin height 12 over apyt 2 gives a height of 10 and a top at 22.
             float zOffset = height * 2;
-            SetMesh(new cqw(AppSettings.vln().NodeColor,
+            SetMesh(new CylinderMesh(AppSettings.vln().NodeColor,
                 new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt()),
                 secondSize, new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt() + zOffset),
                 nodeSize, false, true, 0, false));
@@ -292,13 +292,13 @@ public sealed partial class BeamNode : IModelProvider
     public void Resize(float width, float depth, float height)
     {
         if (GetKind() != SegmentKind.BOX) return;
-        if (GetMesh() is cqw box)
+        if (GetMesh() is CylinderMesh box)
         {
-            box.albp(width / 2f);
-            box.albq(depth / 2f);
+            box.SetStartLength(width / 2f);
+            box.SetEndLength(depth / 2f);
             // Height is applied as a scale relative to the current box height, anchored at
-            // box.albn().
-            box.srx(1f, 1f, height / box.albk(), box.albn());
+            // box.FirstPoint().
+            box.ScaleBy(1f, 1f, height / box.AxisLength(), box.FirstPoint());
         }
     }
 
@@ -321,7 +321,7 @@ public sealed partial class BeamNode : IModelProvider
         if (GetKind() == SegmentKind.BOX)
         {
             float scale = 1.0f;
-            if (GetMesh() is cqw box) scale = box.albl();
+            if (GetMesh() is CylinderMesh box) scale = box.FirstSegmentLength();
             // 0.707 is about 1/√2, so each diagonal spoke reaches scale along both x and y.
             float radius = scale * 0.707f;
             WireMesh.DrawPoint(new Vector3(GetPosition().dje_zTB2J43P4_ejd, GetPosition().dje_z2TBKPFUF_ejd, 0.01f), Vector3.dje_zB2SFQDCZ_ejd, scale, BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);

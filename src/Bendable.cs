@@ -99,6 +99,29 @@ internal partial class Bendable : ChildItem, IModelProvider
         writer.Assign<BeamNode>(Nodes());
         writer.Assign<Connection>(Segments());
     }
+    /// <summary>
+    /// Reads what LoadModel writes, then links through the saved indexes again: each node gets its
+    /// mesh and segments, each segment its mesh and nodes. An index of -1 links nothing.
+    /// </summary>
+    public override void ReadModel(IValueReader reader)
+    {
+        if (!SerializationHelper.akct) base.ReadModel(reader);
+        SerializationHelper.LoadDepth(reader);
+        SetShowAll(reader.ReadBool());
+        SetRestrained(reader.ReadBool());
+        SetNodes(reader.ReadList<BeamNode>() ?? new List<BeamNode>());
+        SetSegments(reader.ReadList<Connection>() ?? new List<Connection>());
+        foreach (var node in Nodes())
+        {
+            node.SetMesh(GetChildren().ElementAtOrDefault(node.GetIndex()));
+            node.SetConnections(node.GetIndices().Where(i => i >= 0).Select(i => Segments()[i]).ToList());
+        }
+        foreach (var line in Segments())
+        {
+            line.SetShape(GetChildren().ElementAtOrDefault(line.GetZOrder()));
+            line.SetPoints(line.GetIndices().Where(i => i >= 0).Select(i => Nodes()[i]).ToList());
+        }
+    }
     public Bendable CreateCopy()
     {
         return (Bendable)CloneCore();

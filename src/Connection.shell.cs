@@ -1,7 +1,7 @@
-/// <summary>The empty connection Clone fills in.</summary>
+/// <summary>The empty connection Clone fills in, and the one a project file's reader reads in (GeometryBinaryReader.ReadList).</summary>
 public sealed partial class Connection
 {
-    private Connection()
+    public Connection()
     {
     }
 }

@@ -9,7 +9,7 @@ using SkiaSharp;
 /// Vertex layout: 0 is the start centre, then RingCount + 1 rings of s vertices (s = (MeshDetail + 1) * 8)
 /// from start to end, and last the end centre.
 /// </summary>
-[CriticalFeature(FCore.io.FTypes.FCylinder)]
+[CriticalFeature(FCore.io.FTypes.FCylinderCapped)]
 internal sealed class CurveShape3 : Mesh, IModelProvider
 {
     /// <summary>Rings along the axis, start and end included, minus one.</summary>

@@ -14,6 +14,11 @@ internal sealed class CylinderMesh : Mesh, IModelProvider
 
     private static Triangle2[] templateTriangles;
 
+    /// <summary>The mesh a project file's reader makes before it reads the mesh in (GeometryBinaryReader.ReadList).</summary>
+    public CylinderMesh()
+    {
+    }
+
     /// <summary>
     /// The reserved id count (MeshDetail + 1) * 32 equals the triangle count 4 * s, for example 32
     /// ids for 8 segments at MeshDetail 0.

@@ -6,6 +6,11 @@ using SkiaSharp;
 [CriticalFeature(FTypes.FCylinderHollow)]
 internal sealed class HollowCylinderShape : FaceMesh, IModelProvider
 {
+    /// <summary>The mesh a project file's reader makes before it reads the mesh in (GeometryBinaryReader.ReadList).</summary>
+    public HollowCylinderShape()
+    {
+    }
+
     /// <summary>
     /// Reserves 20 ids per radial segment. For example, MeshDetail 0 gives 1*8*3*2 = 48 segments
     /// and 960 ids.

@@ -5,6 +5,7 @@ using SkiaSharp;
 /// Sphere mesh of a support node: a UV sphere of the given diameter around the centre. The unit
 /// sphere is built once and shared (wvw builds it ahead of parallel work).
 /// </summary>
+[CriticalFeature(FCore.io.FTypes.FSphere)]
 internal sealed class bbh : Mesh
 {
     private const int Rings = 8;
@@ -12,6 +13,11 @@ internal sealed class bbh : Mesh
     private static readonly object templateLock = new object();
     private static List<Vector3> unitVertices;
     private static List<int[]> unitFaces;
+
+    /// <summary>The mesh a project file's reader makes before it reads the mesh in (GeometryBinaryReader.ReadList).</summary>
+    public bbh()
+    {
+    }
 
     public bbh(float diameter, Vector3 center, SKColor color, bool optionA = false, bool optionB = false)
         : base(AppSettings.ReserveNextId(Rings * Segments * 2), color)
