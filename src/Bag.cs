@@ -209,7 +209,7 @@ public class Bag : ObjectCopy
     public List<MeshModel> __na9e7f80c8da749e331aa1e7c() => meshes;
 
     /// <summary>
-    /// True when any mesh still carries a transform that is not baked into its vertices.
+    /// True when any mesh's transform is sound (MeshModel.HasTransform: it holds no NaN).
     /// </summary>
     public bool HasTransform() => meshes.Any(mesh => mesh.HasTransform());
 

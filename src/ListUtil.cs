@@ -341,11 +341,13 @@ internal static partial class ListUtil
     #region Transforms
 
     /// <summary>
-    /// True when the transform is the identity.
+    /// True when the transform holds a NaN, as its twin Mesh.IsMirrored tests (GeometryExtensions.ContainsNaN):
+    /// MeshModel.HasTransform is false for a broken transform only, so a project's open
+    /// (ObjectGroup.OptimizeChildren) drops broken meshes, not the untransformed ones.
     /// </summary>
     public static bool IsIdentity(Matrix42 m)
     {
-        return m.Equals(Matrix42.Identity);
+        return GeometryExtensions.ContainsNaN(m);
     }
 
     /// <summary>
