@@ -37,4 +37,28 @@ public class SupportProjectJobTests : System.IDisposable
         // Each node is linked again to its own mesh among the support's meshes.
         Assert.Equal(single.Nodes().Select(n => single.GetChildren().IndexOf(n.GetMesh())), back.Nodes().Select(n => back.GetChildren().IndexOf(n.GetMesh())));
     });
+
+    [Fact]
+    public void SceneProjectKeepsAnUntransformedBasePadWhenOpened()
+    {
+        // The scene layer's project (ProjectFile) and open (ProjectFileLoader), which keeps a part's supports whose meshes' transforms are sound (ObjectGroup.OptimizeChildren); the pad's box is built where it stands, with no transform.
+        string stl = BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 });
+        var importer = new StlImporter(null, null, stl);
+        importer.Start2(true);
+        importer.SkipPlacement = true;
+        importer.ProcessImports();
+        File.Delete(stl);
+        ObjectGroup cube = Assert.Single(importer.Objects);
+        cube.GetChildren().Add(new SupportPad(cube, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
+        string path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ThemeConfig.GetMissingText());
+        var opened = new ProjectFileLoader(null, null, path);
+        SceneState.stlObjects.Add(cube);
+        try
+        {
+            FileJobTests.RunExport(new ProjectFile(null, null, path, false));
+            opened.Start2(true);
+        }
+        finally { SceneState.stlObjects.Remove(cube); File.Delete(path); }
+        Assert.Equal(12, Assert.Single(Assert.IsType<SupportPad>(Assert.Single(Assert.Single(opened.Objects).GetChildren())).GetMeshes()).GetTriangles().Length);
+    }
 }
