@@ -17,5 +17,4 @@ global using xz = ChoiceParameter2;
 // DebugDrawing's batches: points (ft) and coloured lines (arn), as DebugDraw has them.
 global using ft = ColorMesh;
 global using arn = ColoredLineBuffer;
-global using PngImageCodec = PngImageFormat;
 global using amb = UnixMillisDateTimeConverter;

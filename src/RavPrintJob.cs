@@ -264,7 +264,7 @@ internal sealed class RavPrintJob : ElementContext {
         // Claims a file only when its lowercase extension matches and its lowercase name lacks the
         // excluded fragment. The stream is read only on a match.
         if(FileUtils.GetLowerExtension(fileName).Equals(ResourceStrings.GetString(1582500438)) && !fileName.ToLower().Contains(ResourceStrings.GetString(1582402523))){
-            var codec = new PngImageCodec(0, 0f, 0f, fileName);
+            var codec = new PngImageFormat(0, 0f, 0f, fileName);
             codec.__n4b141bfbf220d0f8babc0578(stream, this);
 
             asly.Add(codec);
