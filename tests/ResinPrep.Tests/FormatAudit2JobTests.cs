@@ -21,11 +21,11 @@ public class FormatAudit2JobTests
         return read;
     }
 
-    /// <summary>The slice of SliceAndOpen: the job as the slice job wrote it (its file or folder stays).</summary>
-    internal static DataOptions Slice(SliceFormat format)
+    /// <summary>The slice of SliceAndOpen: the job as the slice job wrote it (its file or folder stays); pixelsX widens the machine's image.</summary>
+    internal static DataOptions Slice(SliceFormat format, int pixelsX = 100)
     {
         string path = Path.Combine(Path.GetTempPath(), "audit2-" + System.Guid.NewGuid().ToString("N"));
-        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f, SizeZ = 50f };
+        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = pixelsX, PixelsY = 80, SizeX = 50f, SizeY = 40f, SizeZ = 50f };
         var profile = new PrintProfile { LayerThickness = 100 };
         PrintProfile before = AppSettings.GetPrintProfile();
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());

@@ -8,7 +8,7 @@ using Xunit;
 public class FormatAudit3JobTests
 {
     /// <summary>The job's output (its folder and the files named from it: the layer names are hidden strings) is removed.</summary>
-    private static void Delete(DataOptions written)
+    internal static void Delete(DataOptions written)
     {
         foreach (string entry in Directory.GetFileSystemEntries(Path.GetDirectoryName(written.Path), Path.GetFileName(written.Path) + "*"))
         {
