@@ -12,7 +12,7 @@ public class PngFolderJobTests
     {
         FormatAudit3JobTests.Delete(written);
         Assert.Equal(20, written.Layers.Count);
-        var reader = new Hjg.Pngcs.PngReader(new MemoryStream(((PngImageCodec)written.Layers[10]).GetImageData()));
+        var reader = new Hjg.Pngcs.PngReader(new MemoryStream(((RasterLayer)written.Layers[10]).GetImageData()));
         var info = reader.ImgInfo;
         var rows = Enumerable.Range(0, info.Rows).Select(y => { var row = new byte[info.BytesPerRow]; reader.ReadRowByte(row, y); return row; }).ToArray();
         reader.End();
