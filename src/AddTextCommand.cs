@@ -322,7 +322,7 @@ internal sealed partial class AddTextCommand : CommandBase
                 cp = curPoint;
                 // The blended normal is kept only when the ray misses the mesh; a hit replaces it
                 // with the nearest face's normal and point.
-                cpDir = (lambda * args.Normal1 + (1f - lambda) * args.Normal2).Normalized();
+                cpDir = ((1f - lambda) * args.Normal1 + lambda * args.Normal2).Normalized();
 
                 List<Entity> hits = mesh.GetCollider().Intersect(ray, mesh.GetMeshes().First());
 
