@@ -25,10 +25,8 @@ public class ServiceAuditJobTests
             + mine.LastUpdated.AddDays(1).ToString("s") + "\",\"LastUpdateComment\":\"new pixels\"}]");
         using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
         server.Start();
-        var (before, console) = (VendorWebService.BaseUrl, AppStartup.consoleMode);
+        string before = VendorWebService.BaseUrl;
         VendorWebService.BaseUrl = server.Address;
-        // The windowed program: a console start earlier in the run leaves console mode on, where the merge question is asked on the console.
-        AppStartup.consoleMode = false;
         string[] choices = null;
         int clicks = 0;
         try
@@ -60,7 +58,7 @@ public class ServiceAuditJobTests
         }
         finally
         {
-            (VendorWebService.BaseUrl, AppStartup.consoleMode) = (before, console);
+            VendorWebService.BaseUrl = before;
             ThemeConfig.SupportedFormats.Remove(served.SliceFormatId);
             SceneState.machineListLoaded = SceneState.machineUpdateAvailable = false;
             SceneState.machineListDtos = null;
