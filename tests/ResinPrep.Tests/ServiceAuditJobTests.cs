@@ -10,7 +10,7 @@ using Xunit;
 public class ServiceAuditJobTests
 {
     [Fact]
-    public void TheMachinesPagesUpdateWithMergeChosenAddsOnlyTheOldProfilesTheDownloadLacks() => WindowJobTests.WithShownWindow((window, main) =>
+    public void TheMachinesPagesUpdateWithMergeChosenAddsOnlyTheOldProfilesTheDownloadLacks() => SceneJobTests.InShownWindow(view =>
     {
         // The start's machine has a profile of its own; the service offers a newer machine of its type without it.
         string folder = Path.Combine(Path.GetTempPath(), "resinprep-mupd-" + Guid.NewGuid().ToString("N"));
