@@ -10,7 +10,7 @@ using Xunit;
 public class ServiceAuditJobTests
 {
     [Fact]
-    public void TheMachinesPagesUpdateWithMergeChosenAddsOnlyTheOldProfilesTheDownloadLacks() => SceneJobTests.InShownWindow(view =>
+    public void TheMachinesPagesUpdateWithMergeChosenAddsOnlyTheOldProfilesTheDownloadLacks() => WindowJobTests.WithShownWindow((window, main) =>
     {
         // The start's machine has a profile of its own; the service offers a newer machine of its type without it.
         string folder = Path.Combine(Path.GetTempPath(), "resinprep-mupd-" + Guid.NewGuid().ToString("N"));
@@ -25,6 +25,8 @@ public class ServiceAuditJobTests
             + mine.LastUpdated.AddDays(1).ToString("s") + "\",\"LastUpdateComment\":\"new pixels\"}]");
         using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
         server.Start();
+        // The list is fetched afresh (an earlier job may have left one loaded, which the second click would take for this one).
+        SceneState.machineListLoaded = SceneState.machineUpdateAvailable = false;
         string before = VendorWebService.BaseUrl;
         VendorWebService.BaseUrl = server.Address;
         string[] choices = null;
