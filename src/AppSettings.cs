@@ -2028,7 +2028,8 @@ internal static partial class AppSettings
             query = ResourceStrings.GetString(1582503830) + query;
         }
 
-        return ResourceStrings.GetString(1582503244) + a + query;
+        // A set web service address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one.
+        return (string.IsNullOrEmpty(VendorWebService.BaseUrl) ? ResourceStrings.GetString(1582503244) : VendorWebService.BaseUrl.TrimEnd('/') + "/") + a + query;
     }
 
     public static bool IsMachineUpdateAvailable(FCore.pelleria.Machine a)
