@@ -17,18 +17,13 @@ public class CommandSlotJobTests
         {
             // The white label's texts the start applies (the STL header is its title).
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-            SceneState.undoHistory = new ProfileRegistry();
-            ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-            SceneState.stlObjects.Remove(cube);
-            cube.atpr = true; // on the platform, as an import leaves it
-            SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
-            FileWorkflow.SetCurrentFilePath(path);
+            SaveFlowJobTests.AddUnsavedCube(path);
             Assert.True(SceneState.undoHistory.mdk() > 0);
             // The shown window's console mode: the exit's question is read from the console, where the user answers yes.
             Console.SetIn(new StringReader("y\n"));
             var exit = new ExitTool();
             exit.Refresh();
-            // Yes: the work is saved under the current file (AppHost.lno, the save command) and the program stays open.
+            // Yes: the work is saved under the current file first (AppHost.lno, the save command).
             Assert.True(exit.ExitConfirmed);
             // The save writes on its own thread: the cube's 12 triangles.
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 20000));

@@ -231,8 +231,8 @@ public class FileJobTests
         finally { File.Delete(path); }
     }
 
-    /// <summary>Opens the binary cube as ConfigLoader does (import, then its parts applied without placement) and puts it in the scene for the action.</summary>
-    private static void WithSceneGroupCube(System.Action<ObjectGroup> action)
+    /// <summary>The binary cube (1, 2, 3)-(11, 22, 33) opened as ConfigLoader does: import, then its parts applied without placement.</summary>
+    internal static ObjectGroup OpenedGroupCube()
     {
         string stl = WriteBinaryCube();
         var importer = new StlImporter(null, null, stl);
@@ -240,7 +240,13 @@ public class FileJobTests
         importer.SkipPlacement = true;
         importer.ProcessImports();
         File.Delete(stl);
-        ObjectGroup cube = Assert.Single(importer.Objects);
+        return Assert.Single(importer.Objects);
+    }
+
+    /// <summary>Opens the binary cube as ConfigLoader does (import, then its parts applied without placement) and puts it in the scene for the action.</summary>
+    private static void WithSceneGroupCube(System.Action<ObjectGroup> action)
+    {
+        ObjectGroup cube = OpenedGroupCube();
         SceneState.stlObjects.Add(cube);
         try { action(cube); }
         finally { SceneState.stlObjects.Remove(cube); }

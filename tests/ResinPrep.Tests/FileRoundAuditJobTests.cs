@@ -13,13 +13,7 @@ public class FileRoundAuditJobTests
     /// <summary>The 10 x 20 x 30 mm cube from (1, 2, 3), opened as ConfigLoader does, in the scene for the action; scene and linked copies are put back.</summary>
     private static void WithSceneCube(System.Action<ObjectGroup> action)
     {
-        string stl = BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 });
-        var importer = new StlImporter(null, null, stl);
-        importer.Start2(true);
-        importer.SkipPlacement = true;
-        importer.ProcessImports();
-        File.Delete(stl);
-        ObjectGroup cube = Assert.Single(importer.Objects);
+        ObjectGroup cube = FileJobTests.OpenedGroupCube();
         var copies = SceneState.linkedCopies.ToList();
         SceneState.stlObjects.Add(cube);
         try { action(cube); }

@@ -7,6 +7,17 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class SaveFlowJobTests
 {
+    /// <summary>A 10 x 20 x 30 mm cube added as the one step of a new undo history, with path as the current file.</summary>
+    internal static void AddUnsavedCube(string path)
+    {
+        SceneState.undoHistory = new ProfileRegistry();
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        SceneState.stlObjects.Remove(cube);
+        cube.atpr = true; // on the platform, as an import leaves it
+        SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
+        FileWorkflow.SetCurrentFilePath(path);
+    }
+
     /// <summary>A cube added as an undoable step under a current project file (the project extension is a hidden string: one of the shape an extension has stands in).</summary>
     private static void WithUnsavedCube(Action<string> body)
     {
@@ -15,12 +26,7 @@ public class SaveFlowJobTests
         var (history, file) = (SceneState.undoHistory, FileWorkflow.GetCurrentFilePath());
         try
         {
-            SceneState.undoHistory = new ProfileRegistry();
-            ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-            SceneState.stlObjects.Remove(cube);
-            cube.atpr = true; // on the platform, as an import leaves it
-            SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
-            FileWorkflow.SetCurrentFilePath(path);
+            AddUnsavedCube(path);
             body(path);
         }
         finally

@@ -42,13 +42,7 @@ public class SupportProjectJobTests : System.IDisposable
     public void SceneProjectKeepsAnUntransformedBasePadWhenOpened()
     {
         // The scene layer's project (ProjectFile) and open (ProjectFileLoader), which keeps a part's supports whose meshes' transforms are sound (ObjectGroup.OptimizeChildren); the pad's box is built where it stands, with no transform.
-        string stl = BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 });
-        var importer = new StlImporter(null, null, stl);
-        importer.Start2(true);
-        importer.SkipPlacement = true;
-        importer.ProcessImports();
-        File.Delete(stl);
-        ObjectGroup cube = Assert.Single(importer.Objects);
+        ObjectGroup cube = FileJobTests.OpenedGroupCube();
         cube.GetChildren().Add(new SupportPad(cube, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
         string path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ThemeConfig.GetMissingText());
         var opened = new ProjectFileLoader(null, null, path);

@@ -11,15 +11,9 @@ public class TextPanelJobTests
     public void TheTextEntrysPanelLaysItsTextAlongTheOutlineOnApplyAndBetweenTwoPicksOnEnterAsOneSupportPartAndUndoStep() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        // The mesh toolbar's text entry opens its mode and panel; the panel's inputs are filled as the user fills them.
-        CommandRegistry.MeshToolbar.GetItems().OfType<AddTextCommand>().Single().RaiseChanged();
+        Control[] inputs = OpenedPanel("II");
         Assert.IsType<SupportSelectionEditor>(AppHost.GetToolHost().PeekActiveTool());
-        Control[] inputs = Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).ToArray();
-        T Input<T>(string name) => inputs.OfType<T>().Single(c => ((Control)(object)c).Name == name);
-        Input<ExtendedTextBox>("Label").Text = "II";
-        ((IFloatItem)Input<UnitInputBox>("Height")).Ratio(4f);
-        Input<EnumComboBox2>("FontFamily").SelectedItem = "DejaVu Sans";
-        Input<EnumOptionComboBox<FCore.fui.ToolsUI.ScaleSimple.TextShape>>("Placement").SelectedIndex = 0;
+        inputs.OfType<EnumOptionComboBox<FCore.fui.ToolsUI.ScaleSimple.TextShape>>().Single(c => c.Name == "Placement").SelectedIndex = 0;
         // Two picks on the top, as the view's pick hands them on (each one an undo step the panel drops once it has applied).
         void PickTheTop() { foreach (float x in new[] { 2f, 8f }) EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 10f), new Vector3(0f, 0f, 1f), null, 0, default(Ray))); }
         PickTheTop();
@@ -42,6 +36,33 @@ public class TextPanelJobTests
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
     });
+
+    [Fact]
+    public void TheTextEntrysLettersPastThePartLieAlongTheNormalBlendedFromTheFirstPick() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        OpenedPanel("MM");
+        // Two picks beside the part (the rays between them miss it): the first facing up, the second facing +X, 20 mm apart.
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(20f, 5f, 5f), new Vector3(0f, 0f, 1f), null, 0, default(Ray)));
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(40f, 5f, 5f), new Vector3(1f, 0f, 0f), null, 0, default(Ray)));
+        CommandRegistry.Current.Confirm();
+        // The second letter, a quarter of the way (its centre 4.9 mm on), takes the normal blended three parts the first pick's (up)
+        // to one the second's: tilted about 18 degrees, its 4.4 mm width and 1 mm depth stand 2.3 mm high (with the blend the other
+        // way round, nearly on its side, 4.5 mm).
+        Assert.Equal(2.3f, (float)Math.Round(Bounds(cube, b => new[] { b.Max.Z - b.Min.Z })[0], 1));
+    });
+
+    /// <summary>The mesh toolbar's text entry opens its mode and panel; the panel's inputs are filled as the user fills them (4 mm high).</summary>
+    private static Control[] OpenedPanel(string label)
+    {
+        CommandRegistry.MeshToolbar.GetItems().OfType<AddTextCommand>().Single().RaiseChanged();
+        Control[] inputs = Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+        T Input<T>(string name) => inputs.OfType<T>().Single(c => ((Control)(object)c).Name == name);
+        Input<ExtendedTextBox>("Label").Text = label;
+        ((IFloatItem)Input<UnitInputBox>("Height")).Ratio(4f);
+        Input<EnumComboBox2>("FontFamily").SelectedItem = "DejaVu Sans";
+        return inputs;
+    }
 
     /// <summary>Measures of the bounds of the text: the one mesh of the part's one support part.</summary>
     private static float[] Bounds(RenderContext part, Func<BoundingBox, float[]> measures) =>
