@@ -2029,7 +2029,7 @@ internal static partial class AppSettings
         }
 
         // A set web service address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one.
-        return (string.IsNullOrEmpty(VendorWebService.BaseUrl) ? ResourceStrings.GetString(1582503244) : VendorWebService.BaseUrl.TrimEnd('/') + "/") + a + query;
+        return VendorWebService.Address(ResourceStrings.GetString(1582503244)) + a + query;
     }
 
     public static bool IsMachineUpdateAvailable(FCore.pelleria.Machine a)

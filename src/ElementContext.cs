@@ -238,7 +238,6 @@ public abstract partial class ElementContext : DataOptions
             if (image.IsLoaded())
             {
                 layer.SetImageData(image.__n5caed46f5e195050899b1489());
-                amcq(layer);
             }
             else
             {

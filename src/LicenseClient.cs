@@ -18,6 +18,13 @@ sealed class LicenseClient : IValidator
     public LicenseInfo License;
     private LicenseStatus status;
 
+    /// <summary>The set licence server address (RESINPREP_LICENSE_URL), or else the caller's built-in one.</summary>
+    internal static string ServerAddress(string builtIn)
+    {
+        string server = Environment.GetEnvironmentVariable("RESINPREP_LICENSE_URL");
+        return string.IsNullOrEmpty(server) ? builtIn : server;
+    }
+
     public LicenseClient(int prodid, int globalid)
     {
         globalCustomerId = globalid;
@@ -26,8 +33,7 @@ sealed class LicenseClient : IValidator
 
         // A set licence server address (RESINPREP_LICENSE_URL, e.g. the refusing stand-in of
         // stubs/LicenseServerStandIn.cs) takes the place of the built-in one.
-        string server = Environment.GetEnvironmentVariable("RESINPREP_LICENSE_URL");
-        url = (string.IsNullOrEmpty(server) ? "http://licenses.vendor.example/JSONHandler.ashx" : server) + "?globalcustomerid=" + globalid.ToString() + "&prodid=" + prodid.ToString();
+        url = ServerAddress("http://licenses.vendor.example/JSONHandler.ashx") + "?globalcustomerid=" + globalid.ToString() + "&prodid=" + prodid.ToString();
 
         labelName = GetLabelName((FCore.WhiteLabel)prodid);
 

@@ -40,8 +40,7 @@ internal sealed class LicenseManager : AppController
 		whiteLabelId = whiteLabel;
 		machineFingerprint = MachineIdentity3.GetMachineFingerprint();
 		// A set licence server address (RESINPREP_LICENSE_URL, as LicenseClient takes it) takes the place of the built-in one.
-		string server = Environment.GetEnvironmentVariable("RESINPREP_LICENSE_URL");
-		serverUrl = (string.IsNullOrEmpty(server) ? EncodedStringTable.LookupString(-2032576271) : server) + product + EncodedStringTable.LookupString(-2032576730) + whiteLabel;
+		serverUrl = LicenseClient.ServerAddress(EncodedStringTable.LookupString(-2032576271)) + product + EncodedStringTable.LookupString(-2032576730) + whiteLabel;
 		whiteLabelKey = GetWhiteLabelKey((WhiteLabel)whiteLabel);
 		licenseFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + FileSystemHelper.GetSeparator() + ColorPalette.GetAppDataFolderName() + FileSystemHelper.GetSeparator();
 		FileSystemHelper.EnsureDirectory(licenseFolder);

@@ -32,12 +32,6 @@ internal sealed class SupportMeshBuilder
         Triangles.Add(new Triangle2(a, b, c, new Vector3(nx, ny, nz)));
     }
 
-    public void Quad(int a, int b, int c, int d)
-    {
-        Face(a, b, c);
-        Face(a, c, d);
-    }
-
     /// <summary>Writes the geometry into the mesh and refreshes its bounds.</summary>
     public void ApplyTo(Mesh mesh)
     {

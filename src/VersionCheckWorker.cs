@@ -77,7 +77,10 @@ internal static class VendorWebService
     }
 
     /// <summary>The address downloads and crash reports go to, ending in "/": the set one takes the place of the built-in one (a hidden string).</summary>
-    public static string Address() => string.IsNullOrEmpty(baseUrl) ? EncodedStringTable.LookupString(-2032513481) : baseUrl.TrimEnd('/') + "/";
+    public static string Address() => Address(EncodedStringTable.LookupString(-2032513481));
+
+    /// <summary>The set address, ending in "/", or else the caller's built-in one (the other command layer keeps its own).</summary>
+    public static string Address(string builtIn) => string.IsNullOrEmpty(baseUrl) ? builtIn : baseUrl.TrimEnd('/') + "/";
 }
 
 /// <summary>The AppHost layer's name of the version check (AppSettings.WaitForVersionCheck).</summary>
