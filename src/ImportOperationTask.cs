@@ -3,8 +3,9 @@
 /// SvgFileFormat) where FileWorkflow expects a ModelImporter. The operation runs when this task
 /// runs, its end is reported through this task's callback with this task as the result (so
 /// CompleteImport can cast it back). Mesh parts are handed on as this task's RenderContexts, so
-/// FinishImport puts them into AppSettings' model list as the other file readers do; other parts
-/// (curves) go into the scene.
+/// FinishImport puts them into AppSettings' model list as the other file readers do, and so are an
+/// SVG's curve parts (as SvgFileObjects); other parts (G-code, an SVG's hatch mesh) go into the
+/// scene.
 /// </summary>
 internal sealed class ImportOperationTask : ModelImporter
 {
@@ -34,6 +35,25 @@ internal sealed class ImportOperationTask : ModelImporter
                 FaceMesh mesh = new FaceMesh(AppSettings.vmu(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
                 mesh.sox(group.GetMeshes()[0].Triangles);
                 importedObjects.Add(new RenderContext(group.atpq, mesh));
+            }
+            errorMessage = message;
+            OnRunFinished();
+            return;
+        }
+        if (!failed && Operation.Objects.Count > 0 && Operation.Objects.All(group => group is SvgFileDisplay))
+        {
+            // An SVG's curves are handed on as this layer's SVG parts (SvgFileObject over a
+            // CurveGroup of the same layers, as the SLC reader builds its parts), so FinishImport
+            // puts them into AppSettings' model list too.
+            foreach (FCore.objects.ObjectGroup group in Operation.Objects)
+            {
+                CurvesDisplay curves = (CurvesDisplay)group.GetMeshes()[0];
+                CurveGroup layers = new CurveGroup(curves.GetLayerCount());
+                layers.SetLayers(curves.GetLayers());
+                layers.ComputeBounds();
+                SvgFileObject svg = new SvgFileObject(group.atpq);
+                svg.GetMeshes().Add(layers);
+                importedObjects.Add(svg);
             }
             errorMessage = message;
             OnRunFinished();
@@ -69,10 +89,10 @@ internal sealed class ImportOperationTask : ModelImporter
         Operation.Start2(true);
     }
 
-    /// <summary>Places, replaces or queues the mesh parts, or else the operation's parts, as one undo step.</summary>
+    /// <summary>Places, replaces or queues the handed-on parts, or else the operation's parts, as one undo step.</summary>
     public override void FinishImport()
     {
-        if (useImportedMeshes)
+        if (useImportedMeshes || importedObjects.Count > 0)
         {
             base.FinishImport();
             return;
