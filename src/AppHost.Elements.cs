@@ -73,6 +73,8 @@ internal static partial class AppHost
         { "pickHandler", "PickCommand" },
         // The slice command, to which the slice dialog hands its finished job (ScheduleSliceCompletion).
         { "lrz", "SliceCommand" },
+        // The device connector pane, which the slice end refreshes in tool-pane mode (its OnChanged opens PrinterPanel with the pending file).
+        { "DeviceConnectorPane", "DeviceConnectorCommand" },
         // The four support draw modes, which a mode frees before it sets itself (PluginRegistrationBase.RegisterPluginTypes),
         // in CommandRegistry's order (FirstTab..FourthTab): normal, point, point-line, intersection.
         { "primaryItem", "ViewMode" },

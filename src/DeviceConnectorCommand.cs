@@ -29,8 +29,9 @@ internal sealed class DeviceConnectorCommand : ElementBase2
     {
         base.OnChanged(e);
         
-        // A null path skips the directory-based command building in SendToDevice.
-        SendToDevice(null);
+        // The file a slice handed to the pane (DeviceConnectorPaneState), or null, which skips the
+        // directory-based command building in SendToDevice.
+        SendToDevice(DeviceConnectorPaneState.PendingFile);
     }
 
     public void SendToDevice(string path)
