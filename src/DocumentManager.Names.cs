@@ -19,9 +19,6 @@ internal sealed partial class DocumentManager
     /// <summary>The view's preview layers (gray boxes, lines and the split support preview).</summary>
     public ModelView Overlay => lza;
 
-    /// <summary>The window's 3D view (it turns the camera to a view direction).</summary>
-    public Container Canvas => host.workspace;
-
     // ---- Tool panel: "may a tool of type T be opened?" (ToolHostController.ClearToolIfNotOfType) ----
 
     public bool CanOpen<T>() => mae<T>();

@@ -33,6 +33,6 @@ internal sealed class FrontViewCommand : SupportOptionsBase
 		this.SetReadOnly(true);
 		// viewMode is set before the viewport turns to look along the negative view axis.
 		SceneState.viewMode = LayoutMode.Front;
-		AppStartup.GetMainWindow().viewport.SetViewDirection(-Vector33.ViewAxis);
+		AppStartup.GetMainWindow().View.FitToBounds(-Vector33.ViewAxis);
 	}
 }

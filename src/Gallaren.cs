@@ -36,7 +36,7 @@ internal sealed class SwitchToTopView : SupportOptionsBase
         ResetOptions();
         SetReadOnly(true);
         SceneState.viewMode = LayoutMode.DisplayCameraViewTop;
-        AppStartup.GetMainWindow().Viewport.SendCommand(Vector33.UnitZ);
+        AppStartup.GetMainWindow().View.FitToBounds(Vector33.UnitZ);
     }
 }
 

@@ -26,6 +26,6 @@ internal sealed class RightViewSwitch : SupportOptionsBase
         ResetOptions();
         SetReadOnly(true);
         SceneState.viewMode = LayoutMode.Right;
-        AppStartup.GetMainWindow().Canvas.SetViewDirection(Vector33.UnitX);
+        AppStartup.GetMainWindow().View.FitToBounds(Vector33.UnitX);
     }
 }

@@ -30,6 +30,6 @@ internal sealed class SwitchToBottomViewCommand : SupportOptionsBase
         this.SetReadOnly(true);
         SceneState.viewMode = LayoutMode.Bottom;
         // The bottom view looks along negative Z.
-        AppStartup.GetMainWindow().viewport.SetViewDirection(-Vector33.UnitZ);
+        AppStartup.GetMainWindow().View.FitToBounds(-Vector33.UnitZ);
     }
 }

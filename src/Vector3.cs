@@ -94,7 +94,7 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static readonly Vector3 Direction = UnitZ;
     /// <summary>The look target of the default camera: the origin.</summary>
     public static readonly Vector3 LookTarget = Zero;
-    /// <summary>Axis of the front/back views: SetViewDirection takes the direction from the target to
+    /// <summary>Axis of the front/back views: FitToBounds takes the direction from the target to
     /// the camera (the bottom view passes -UnitZ), so the front view passes -ViewAxis = -Y.</summary>
     public static readonly Vector3 ViewAxis = UnitY;
 

@@ -31,19 +31,26 @@ public class HostSlipJobTests
     });
 
     [Fact]
-    public void BottomViewFromItsToolbarButtonPutsTheEyeBelowTheTargetAtTheSameDistance() => SceneJobTests.InShownWindow(view =>
+    public void BottomViewFromItsToolbarButtonFitsThePlateSeenFromBelow() => SceneJobTests.InShownWindow(view =>
     {
-        var (target, eye, up) = (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint);
-        // The eye 75 mm beside its target.
-        (AppSettings.DragStartPosition, AppSettings.PointerPosition) = (new Vector3(25f, 5f, 10f), new Vector3(-50f, 5f, 10f));
+        var (target, eye, up, zoom, orthoZoom, size) = (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint, AppSettings.MinScale, AppSettings.MaxScale, SceneState.viewSize);
+        // The eye 75 mm beside its target, zoomed in three times.
+        (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.MinScale) = (new Vector3(25f, 5f, 10f), new Vector3(-50f, 5f, 10f), 3f);
         try
         {
             ToolbarClickJobTests4.ClickToolbar<SwitchToBottomViewCommand>();
+            FCore.pelleria.Machine machine = SceneState.GetMachine();
             Assert.Equal(LayoutMode.Bottom, SceneState.viewMode);
-            Assert.Equal(new Vector3(25f, 5f, -65f), AppSettings.PointerPosition);
-            // Looking along Z, the view's up is Y.
-            Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
+            // Zoom 1, the eye 3 largest machine sizes below a quarter of the machine's height over the plate's centre.
+            Assert.Equal(1f, AppSettings.MinScale);
+            Assert.Equal(new Vector3(0f, 0f, machine.SizeZ / 4f - 3f * Math.Max(machine.SizeX, Math.Max(machine.SizeY, machine.SizeZ))), AppSettings.PointerPosition);
+            // Looking up along Z, the view's up is -Y.
+            Assert.Equal(-Vector3.UnitY, AppSettings.OriginPoint);
         }
-        finally { (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint) = (target, eye, up); }
+        finally
+        {
+            (AppSettings.DragStartPosition, AppSettings.PointerPosition, AppSettings.OriginPoint) = (target, eye, up);
+            (AppSettings.MinScale, AppSettings.MaxScale, SceneState.viewSize) = (zoom, orthoZoom, size);
+        }
     });
 }

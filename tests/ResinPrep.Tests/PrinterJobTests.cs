@@ -173,7 +173,7 @@ public class PrinterJobTests
         }
     }
 
-    private static string JobFile(string name, int size)
+    internal static string JobFile(string name, int size)
     {
         string path = Path.Combine(Path.GetTempPath(), "resinprep-job-" + Guid.NewGuid().ToString("N"), name);
         Directory.CreateDirectory(Path.GetDirectoryName(path));

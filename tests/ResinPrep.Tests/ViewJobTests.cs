@@ -213,6 +213,10 @@ public class ViewJobTests
         var host = (ToolHostController)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ToolHostController));
         host.workspace = new Container(control);
         typeof(DocumentManager).GetField("host", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(window, host);
+        // The scene layer's view of the same size, which the camera presets fit to the plate (ModelView.FitToBounds).
+        var sceneControl = new GlViewport(OpenTK.Graphics.GraphicsMode.Default) { Width = 800, Height = 600 };
+        typeof(DocumentManager).GetField("view", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(window, new ModelView(sceneControl));
+        float viewSize = SceneState.viewSize;
         AppStartup.SetMainWindow(window);
         try
         {
@@ -221,6 +225,8 @@ public class ViewJobTests
         finally
         {
             control.Dispose();
+            sceneControl.Dispose();
+            SceneState.viewSize = viewSize;
             AppStartup.SetMainWindow(null);
             AppStartup.dialogFactory = dialogs;
             AppSettings.PointerPosition = eye;
@@ -236,7 +242,7 @@ public class ViewJobTests
     }
 
     [Fact]
-    public void TopViewCommandPutsTheEyeAboveTheTargetAndAPickingRayHitsThePartTop()
+    public void TopViewCommandFitsThePlateSeenFromAboveAndAPickingRayHitsThePartTop()
     {
         WithWindowView(view =>
         {
@@ -248,16 +254,21 @@ public class ViewJobTests
             view.UpdateCamera();
             Assert.Equal(400f + 75f / 150f * 800f, view.ToScreenPoint(new Vector3(25f, 5f, 15f)).X, 2);
 
+            AppSettings.MinScale = 3f;
             new SwitchToTopView().Execute();
+            view.UpdateCamera();
 
-            // The eye goes above the target at the same distance; the top view centres its 1.5 machine widths on the eye.
+            // The view fits the plate (zoom 1): the eye 3 machine sizes above a quarter of the machine's height over the plate's
+            // centre; the top view centres its 1.5 machine widths on the eye.
             Assert.Equal(LayoutMode.Top, AppSettings.ViewMode);
-            Assert.Equal(new Vector3(25f, 5f, 85f), AppSettings.PointerPosition);
+            Assert.Equal(1f, AppSettings.MinScale);
+            Assert.Equal(new Vector3(0f, 0f, 325f), AppSettings.PointerPosition);
             Assert.Equal(Vector3.UnitY, AppSettings.OriginPoint);
-            Vector2 screen = view.ToScreenPoint(new Vector3(40f, 12.5f, 15f));
+            Vector2 screen = view.ToScreenPoint(new Vector3(15f, 7.5f, 15f));
             Assert.Equal(400f + 15f / 150f * 800f, screen.X, 2);
             Assert.Equal(300f + 7.5f / 112.5f * 600f, screen.Y, 2);
-            Vector3? hit = part.GetNearestPoint(view.UpdatePickRay(new SKPointI(400, 300), null, null));
+            // The floating cube's top (x 20 to 30, z 15) under the pixel of (25, 5) (pixel rows run top-down).
+            Vector3? hit = part.GetNearestPoint(view.UpdatePickRay(new SKPointI(533, 273), null, null));
             Assert.True(hit.HasValue);
             Assert.Equal(15f, hit.Value.Z, 3);
             Assert.Null(part.GetNearestPoint(view.UpdatePickRay(new SKPointI(700, 100), null, null)));
@@ -278,11 +289,12 @@ public class ViewJobTests
             Assert.Equal(400f, view.ToScreenPoint(Vector3.Zero2).X, 2);
             Assert.Equal(300f, view.ToScreenPoint(Vector3.Zero2).Y, 2);
 
-            // The front view looks along +Y from the same distance: x goes right and z goes up on the screen.
+            // The front view looks along +Y from 3 machine sizes in front of a quarter of the machine's height, fitting the plate.
             new FrontViewCommand().Execute();
+            view.UpdateCamera();
             Assert.Equal(LayoutMode.Front, AppSettings.ViewMode);
-            Assert.Equal(-new Vector3(-300f, -180f, 100f).Length(), AppSettings.PointerPosition.Y, 3);
-            Vector2 front = view.ToScreenPoint(new Vector3(15f, 20f, 7.5f));
+            Assert.Equal(new Vector3(0f, -300f, 25f), AppSettings.PointerPosition);
+            Vector2 front = view.ToScreenPoint(new Vector3(15f, 20f, 32.5f));
             Assert.Equal(480f, front.X, 2);
             Assert.Equal(340f, front.Y, 2);
 
