@@ -171,8 +171,6 @@ internal sealed partial class Container
 
     public void LookAlong(Vector3 direction) => SetViewDirection(direction);
 
-    public void SendCommand(Vector3 direction) => SetViewDirection(direction);
-
     /// <summary>
     /// Applies the camera the view state holds (ChangedMessage.ResetView): the view commands set eye,
     /// target and view mode first and then ask for it.
