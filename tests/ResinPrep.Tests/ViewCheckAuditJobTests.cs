@@ -24,6 +24,8 @@ public class ViewCheckAuditJobTests
     public void RightViewCommandPutsTheEyeOnPlusXSoThePlateStaysInTheMiddleWithYToTheRight() => InShownView(view =>
     {
         CommandRegistry.ViewCommand11.Execute();
+        // The view applies the fitted camera at its next update (ModelView.FitToBounds sets it and publishes OptionFlags).
+        view.UpdateCamera();
 
         // The fixed side views centre on the eye's y and z: an eye off the x axis would push the plate off the screen.
         Assert.Equal(LayoutMode.Right, AppSettings.ViewMode);
