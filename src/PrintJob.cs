@@ -1607,6 +1607,11 @@ public abstract class PrintJob : IDisposable, IExtraVariableProvider
         {
             printJob = new TiffSliceWriter(path, machine, profile, preview, layerCount, layerHeight);
         }
+        else if (machine.SliceFormatId == SliceFormat.Bmp1 ||
+                 machine.SliceFormatId == SliceFormat.Bmp1_Reversed)
+        {
+            printJob = new BmpSliceWriter(path, machine, profile, preview, layerCount, layerHeight);
+        }
         else if (machine.SliceFormatId == SliceFormat.CHF)
         {
             printJob = new InkjetPrintJob(path, machine, profile, preview, layerCount, layerHeight);
