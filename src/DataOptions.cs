@@ -1365,6 +1365,10 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
         {
             printJob = new ImageInfo2(path, m, pp, bit, slices, layerHeight);
         }
+        else if (m.SliceFormatId == SliceFormat.Bmp1 || m.SliceFormatId == SliceFormat.Bmp1_Reversed)
+        {
+            printJob = new BmpPrintFile(path, m, pp, bit, slices, layerHeight);
+        }
         else if (m.SliceFormatId == SliceFormat.CHF)
         {
             printJob = new ChfPrintFile(path, m, pp, bit, slices, layerHeight);

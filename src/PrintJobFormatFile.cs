@@ -5,7 +5,7 @@ using SkiaSharp;
 
 /// <summary>
 /// A DataOptions job whose file is written by the writer of the same format in the PrintJob copy
-/// (AnycubicZipJob, WelbeTia3mfExporter, InkjetPrintJob, GcodeJob): at export the layers are
+/// (AnycubicZipJob, WelbeTia3mfExporter, InkjetPrintJob, GcodeJob, BmpSliceWriter): at export the layers are
 /// handed over as BuildLayers, the writer renders and writes them, so each format's layout exists
 /// once. An opened file that is a zip archive is read entry by entry like other zipped jobs.
 /// </summary>
@@ -73,6 +73,18 @@ internal sealed class PwszPrintFile : PrintJobFormatFile
 
     protected override PrintJob CreateWriter(Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float layerHeight)
         => new AnycubicZipJob(Path, machine, profile, preview, layerCount, layerHeight, compactNames);
+}
+
+/// <summary>Folder of 1-bit BMP layer files (Bmp1, and Bmp1_Reversed inverted).</summary>
+internal sealed class BmpPrintFile : PrintJobFormatFile
+{
+    public BmpPrintFile(string path, Machine m, PrintProfile pp, SKBitmap bit, int slices, float layerHeight)
+        : base(path, m, pp, bit, slices, layerHeight)
+    {
+    }
+
+    protected override PrintJob CreateWriter(Machine machine, PrintProfile profile, SKBitmap preview, int layerCount, float layerHeight)
+        => new BmpSliceWriter(Path, machine, profile, preview, layerCount, layerHeight);
 }
 
 /// <summary>Welbetia 3MF job (.wypx).</summary>

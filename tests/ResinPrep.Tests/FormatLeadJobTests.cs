@@ -44,4 +44,20 @@ public class FormatLeadJobTests
             Assert.Equal(100, rendered.Count(p => p != 0));
         }
     }
+
+    [Fact]
+    public void BmpJobOfTheSceneLayersSliceHandsItsLayersToTheBmpWriter()
+    {
+        // The scene layer's slice (SliceJob2 -> DataOptions.CreateForFormat -> BmpPrintFile -> BmpSliceWriter) of a 10 x 8 x 2 mm box.
+        // The layer file names take the part names from the other layer's scene (SceneState), which the program's start gives a machine.
+        if (SceneState.GetMachine() == null) SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
+        DataOptions written = FormatAudit2JobTests.Slice(SliceFormat.Bmp1);
+        // The layer files' name pattern is a hidden string (layer tokens that are placeholders here): the layers share one name.
+        int[] white = Directory.GetFiles(Path.GetDirectoryName(written.Path), Path.GetFileName(written.Path) + "*.bmp")
+            .Select(f => { using var image = SkiaSharp.SKBitmap.Decode(f); return image.Pixels.Count(p => p == SkiaSharp.SKColors.White); }).ToArray();
+        FormatAudit3JobTests.Delete(written);
+        // 20 x 16 px of box at 0.5 mm a pixel in every layer.
+        Assert.NotEmpty(white);
+        Assert.All(white, count => Assert.Equal(320, count));
+    }
 }
