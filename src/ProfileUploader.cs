@@ -260,7 +260,7 @@ internal sealed class ProfileUploader : ChartViewBase
 
         var machine = AppSettings.GetSelectedMachine();
         // These machine settings are only enforced when a prepared file path is set.
-        if (machine.SliceFileName != ResourceStrings.GetString(1582537829) || machine.SliceFormatId == SliceFormat.None || machine.SliceFormatId == SliceFormat.Png24 || machine.exportfiles.Count > 0 || !machine.Zip)
+        if (machine.SliceFileName != ResourceStrings.GetString(1582537829) || machine.SliceFormatId == SliceFormat.Png || machine.SliceFormatId == SliceFormat.Png24 || machine.exportfiles.Count > 0 || !machine.Zip)
         {
             if (!string.IsNullOrEmpty(GetFilePath()))
             {

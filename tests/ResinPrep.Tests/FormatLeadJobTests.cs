@@ -60,4 +60,44 @@ public class FormatLeadJobTests
         Assert.NotEmpty(white);
         Assert.All(white, count => Assert.Equal(320, count));
     }
+
+    [Fact]
+    public void NanoDlpUploadToolRefusesAPreparedJobOfAn8BitPngMachine()
+    {
+        // The tool's help asks for 32-bit PNGs: a prepared job file is sent only when the selected machine's settings make one
+        // (its name pattern, zipped, no export files, not an 8- or 24-bit PNG). Here all hold but the 8-bit PNG format.
+        using var printer = new NanoDlpPrinterStandIn(PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = SliceFormat.Png8, SliceFileName = ResourceStrings.GetString(1582537829), Zip = true };
+        Machine selected = AppSettings.GetSelectedMachine();
+        AppSettings.SetSelectedMachine(machine);
+        string job = Path.GetTempFileName();
+        bool sent = false;
+        try
+        {
+            string[] logged = ServiceOpenJobTests.Logged(() => PrinterJobTests.Modal(() => new NanoDlpUploadTool().Upload(job), (tick, buttons, form) =>
+            {
+                // Type the address, Reload; with the profiles listed, press the upload (OK) button.
+                if (tick == 2)
+                {
+                    ((IToggleItem)PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().First()).Heading(printer.Address);
+                    PrinterJobTests.Click(buttons.First(b => b.Heading() == ResourceStrings2.Reload()));
+                }
+                else if (!sent && PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ComboBox>().First().Items.Count > 0)
+                {
+                    sent = true;
+                    PrinterJobTests.Click(buttons.Single(b => b.DialogResult == System.Windows.Forms.DialogResult.OK));
+                }
+                return false;
+            }));
+            Assert.True(sent);
+            Assert.StartsWith("info: " + ResourceStrings2.WrongMachineSettings(), Assert.Single(logged));
+            Assert.Equal(new[] { "profiles" }, printer.Received);
+        }
+        finally
+        {
+            AppSettings.SetSelectedMachine(selected);
+            File.Delete(job);
+        }
+    }
 }
