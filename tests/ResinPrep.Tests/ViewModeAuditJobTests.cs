@@ -35,7 +35,7 @@ public class ViewModeAuditJobTests
             // same request to the preview.
             CommandRegistry.ViewPanelCommand1.Execute();
             var request = Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
-            Assert.Equal(GenerationMode.Settings, request.GetMode());
+            Assert.Equal(default(GenerationMode), request.GetMode());
             CommandRegistry.ViewPanelCommand3.Execute();
             Assert.Same(request, AppSettings.ActiveMode);
             Assert.Equal((GenerationMode.Preview, nameof(GenerationMode.Preview)), (request.GetMode(), request.GetName()));
