@@ -1347,11 +1347,11 @@ internal static partial class AppSettings
             case FCore.pelleria.FUnit.Meters:
                 return 1000f;
             case FCore.pelleria.FUnit.Centimeters:
-                return 100f;
+                return 10f;
             case FCore.pelleria.FUnit.Inches:
                 return 25.4f;
             case FCore.pelleria.FUnit.Micro_inches:
-                return 2.54e+07f;
+                return 2.54e-05f;
             case FCore.pelleria.FUnit.Feet:
                 return 304.8f;
             case FCore.pelleria.FUnit.Yards:

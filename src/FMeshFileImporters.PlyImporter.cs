@@ -213,10 +213,10 @@ internal sealed class PlyFileImporter : ImportOperation
                 {
                     float x = 0, y = 0, z = 0;
 
-                    // Columns are separated by semicolons, and RemoveEmptyEntries treats repeated
+                    // Columns are separated as the PLY writer separates them, and RemoveEmptyEntries treats repeated
                     // separators as one. float.Parse follows the current culture's decimal
                     // separator.
-                    string[] items = plyreader.ReadLine().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] items = plyreader.ReadLine().Split(new string[] { EncodedStringTable.LookupString(-2032513257) }, StringSplitOptions.RemoveEmptyEntries);
                     x = float.Parse(items[vertexComponentIndices[0]]);
                     y = float.Parse(items[vertexComponentIndices[1]]);
                     z = float.Parse(items[vertexComponentIndices[2]]);
@@ -239,10 +239,10 @@ internal sealed class PlyFileImporter : ImportOperation
             {
                 for (int i = 0; i < obj.Number; i++)
                 {
-                    string[] items = plyreader.ReadLine().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] items = plyreader.ReadLine().Split(new string[] { EncodedStringTable.LookupString(-2032513257) }, StringSplitOptions.RemoveEmptyEntries);
                     var cnt = int.Parse(items[0]);
                     // A row holds the corner count followed by the indices, so n corners give n +
-                    // 1 items and n - 2 fan triangles around the first index. Example: "4;0;1;2;3"
+                    // 1 items and n - 2 fan triangles around the first index. Example: "4 0 1 2 3"
                     // gives count 2 and the triangles (0,1,2) and (0,2,3). The count comes from
                     // the row length, not from items[0].
                     int count = items.Length - 3;

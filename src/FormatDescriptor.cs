@@ -11,9 +11,9 @@ internal sealed class FormatDescriptor
     public int index;
     public FormatDescriptor(string tag)
     {
-        // Tags are split on "/>" with empty parts removed. Fewer than 3 parts leaves totalSize 0
+        // Tags are split on the separator of the element lines (ParsedRecord) with empty parts removed. Fewer than 3 parts leaves totalSize 0
         // and all strings empty.
-        string[] tagsplit = tag.Split(new string[] { "/>" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] tagsplit = tag.Split(new string[] { EncodedStringTable.LookupString(-2032513257) }, StringSplitOptions.RemoveEmptyEntries);
         if (tagsplit.Length >= 3)
         {
             // payload and firstOperand both take the third part.

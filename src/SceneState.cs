@@ -1405,9 +1405,9 @@ internal static partial class SceneState
             case FUnit.Micrometers: return 0.001f;
             case FUnit.Nanometers: return 0.000001f;
             case FUnit.Meters: return 1000;
-            case FUnit.Centimeters: return 100;
+            case FUnit.Centimeters: return 10;
             case FUnit.Inches: return 25.4f;
-            case FUnit.Micro_inches: return 25400000;
+            case FUnit.Micro_inches: return 0.0000254f;
             case FUnit.Feet: return 304.8f;
             case FUnit.Yards: return 914.4f;
             default: return 1;

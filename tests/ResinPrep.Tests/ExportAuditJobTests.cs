@@ -102,6 +102,26 @@ public class ExportAuditJobTests
         Assert.All(Enumerable.Range(0, 36), i => Assert.InRange(System.BitConverter.ToInt32(b, faces + 13 * (i / 3) + 1 + 4 * (i % 3)), 0, 7));
     }
 
+    [Fact]
+    public void PlyHeaderPropertyLinesSplitOnTheSeparatorOfItsElementLines()
+    {
+        // PlyFileImporter's header: an element line (ParsedRecord) and its property lines (FormatDescriptor) split on the
+        // separator the PLY writer puts between its values; the binary reader picks x, y and z and a face's count type from them.
+        string sep = EncodedStringTable.LookupString(-2032513257);
+        var element = new ParsedRecord(string.Join(sep, "element", "vertex", "8"));
+        var x = new FormatDescriptor(string.Join(sep, "property", "float", "x"));
+        var face = new FormatDescriptor(string.Join(sep, "property", EncodedStringTable.LookupString(-2032618497), "uchar", "int", "vertex_indices"));
+        Assert.Equal(new[] { "vertex", "x", "float", "uchar", "int" }, new[] { element.Label, x.payload, x.kind, face.firstOperand, face.secondOperand });
+    }
+
+    [Fact]
+    public void PlyImportUnitsScaleToMillimetres()
+    {
+        // The factor PlyFileImporter (ConfigLoader's PLY open, with the PLY import unit setting) multiplies each coordinate by.
+        var units = new[] { FCore.pelleria.FUnit.Millimeters, FCore.pelleria.FUnit.Centimeters, FCore.pelleria.FUnit.Inches, FCore.pelleria.FUnit.Micro_inches };
+        Assert.Equal(new[] { 1f, 10f, 25.4f, 0.0000254f }, units.Select(SceneState.GetUnitScale));
+    }
+
     private sealed class FloatNear : System.Collections.Generic.IEqualityComparer<float>
     {
         public bool Equals(float x, float y) => System.Math.Abs(x - y) < 1e-3f;
