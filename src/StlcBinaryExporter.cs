@@ -5,8 +5,8 @@ using System.IO.Compression;
 using System.Linq;
 
 /// <summary>
-/// One zip entry holding the vertex count and the facet count, then for each model its vertices as
-/// X, Y, Z followed by three indices per triangle.
+/// One zip entry holding the vertex count and the facet count, then every model's vertices as
+/// X, Y, Z, then three indices per triangle into that list.
 /// </summary>
 [ToolbarHint(".stlc", CommandCategory.Save, "\n   A custom binary format that is the most efficient way of storing geometry in terms of storage space. Can be used when transfering files that are very large to other pc's.\n    ", 0)]
 internal sealed class StlcBinaryExporter : ExportTask
@@ -85,12 +85,18 @@ internal sealed class StlcBinaryExporter : ExportTask
                     writer.Write(point.Y);
                     writer.Write(point.Z);
                 }
+            }
+            // The reader takes every vertex first, then the triangles as indices into that one list.
+            int offset = 0;
+            foreach (MeshModel model in GetModels())
+            {
                 foreach (Triangle2 triangle in model.GetTriangles())
                 {
-                    writer.Write(triangle.Indices[0]);
-                    writer.Write(triangle.Indices[1]);
-                    writer.Write(triangle.Indices[2]);
+                    writer.Write(triangle.Indices[0] + offset);
+                    writer.Write(triangle.Indices[1] + offset);
+                    writer.Write(triangle.Indices[2] + offset);
                 }
+                offset += model.GetVertices().Length;
             }
             raw.Seek(0L, SeekOrigin.Begin);
             MemoryStream result = new MemoryStream();

@@ -43,8 +43,8 @@ internal sealed class StlcExporter : FileScanBase {
     }
 
     /// <summary>
-    /// Layout before zipping: vertex total, triangle total, then for each mesh its vertices (X, Y,
-    /// Z) followed by its triangles (three indices). Indices are written as each mesh stores them.
+    /// Layout before zipping: vertex total, triangle total, then every mesh's vertices (X, Y, Z),
+    /// then its triangles (three indices, shifted by the vertices of the meshes before it).
     /// </summary>
     public MemoryStream BuildBinaryStream() {
         int triangleCount;
@@ -64,15 +64,20 @@ internal sealed class StlcExporter : FileScanBase {
                     writer.Write(point.Y);
                     writer.Write(point.Z);
                 }
+            }
 
+            // The reader takes every vertex first, then the triangles as indices into that one list.
+            int offset = 0;
+            foreach (Mesh mesh in GetMeshes()) {
                 foreach (Triangle2 triangle in mesh.GetTriangles()) {
                     GridIndex indices = triangle.VertexIndices;
-                    writer.Write(indices[0]);
+                    writer.Write(indices[0] + offset);
                     indices = triangle.VertexIndices;
-                    writer.Write(indices[1]);
+                    writer.Write(indices[1] + offset);
                     indices = triangle.VertexIndices;
-                    writer.Write(indices[2]);
+                    writer.Write(indices[2] + offset);
                 }
+                offset += mesh.GetVertices().Length;
             }
 
             raw.Seek(0, SeekOrigin.Begin);

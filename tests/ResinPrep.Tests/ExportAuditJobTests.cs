@@ -14,11 +14,12 @@ public class ExportAuditJobTests
     /// The 10 x 20 x 30 mm cube from (1, 2, 3), opened as ConfigLoader does and on the platform, saved as the
     /// save-as command does (ConfigLoader.Save, its writer on its own thread; its end clears the running export).
     /// </summary>
-    private static string Saved(string extension)
+    private static string Saved(string extension, bool secondBox = false)
     {
         string path = Path.Combine(Path.GetTempPath(), "ex_" + Path.GetRandomFileName() + extension);
-        ObjectGroup cube = FileJobTests.OpenedGroupCube();
+        ObjectGroup cube = FileJobTests.OpenedGroupCube(), box = secondBox ? WindowJobTests.SelectedCube(new[] { 40f, 0f, 0f }, new[] { 45f, 5f, 5f }) : null;
         cube.atpr = true;
+        if (box != null) box.atpr = true;
         var running = typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         bool console = AppStartup.consoleMode;
         AppStartup.consoleMode = true;
@@ -28,7 +29,7 @@ public class ExportAuditJobTests
             ConfigLoader.Save(path, false, false);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => running.GetValue(null) == null, 20000));
         }
-        finally { SceneState.stlObjects.Remove(cube); AppStartup.consoleMode = console; }
+        finally { SceneState.stlObjects.Remove(cube); SceneState.stlObjects.Remove(box); AppStartup.consoleMode = console; }
         return path;
     }
 
@@ -59,13 +60,15 @@ public class ExportAuditJobTests
     }
 
     [Fact]
-    public void StlcSavedFromTheSceneOpensThroughTheStlcReader()
+    public void StlcSavedFromTheSceneOfTwoPartsOpensAsOneMeshOfBoth()
     {
-        // ".stlc": StlcBinaryExporter writes counts, corners and indices into one zip entry; StlcImporter reads them back.
-        ImportOperation opened = Opened(Saved(".stlc"));
+        // ".stlc": StlcBinaryExporter writes the counts, every corner, then every triangle's indices into one zip entry;
+        // StlcImporter reads them back as one mesh. The second part, a 5 mm box at x 40, keeps its own 12 triangles.
+        ImportOperation opened = Opened(Saved(".stlc", true));
         Assert.IsType<StlcImporter>(opened);
         MeshModel mesh = Assert.Single(Assert.Single(opened.Objects).GetMeshes());
-        Assert.Equal(new[] { 8f, 12f, 1f, 2f, 3f, 11f, 22f, 33f }, new float[] { mesh.GetVertices().Length, mesh.GetTriangles().Length }.Concat(Box(mesh.GetBounds())));
+        Assert.Equal(new[] { 16f, 24f, 1f, 0f, 0f, 45f, 22f, 33f }, new float[] { mesh.GetVertices().Length, mesh.GetTriangles().Length }.Concat(Box(mesh.GetBounds())));
+        Assert.Equal(12, mesh.GetTriangles().Count(t => new[] { 0, 1, 2 }.All(k => mesh.GetVertices()[t.Indices[k]].X >= 40f)));
     }
 
     [Fact]
