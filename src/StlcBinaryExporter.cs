@@ -29,7 +29,7 @@ internal sealed class StlcBinaryExporter : ExportTask
     /// </summary>
     public StlcBinaryExporter(ExportContext2 context, LogCallback log, string path, bool selectedOnly) : base(context, log, path, selectedOnly)
     {
-        SetModels(ExportTask.CollectModels(selectedOnly).SelectMany(group => group.GetMeshes()).ToList());
+        SetModels(ExportTask.CollectModels(selectedOnly).SelectMany(group => group.GetMeshes().Concat(group.GetChildren().SelectMany(child => child.GetMeshes()))).ToList());
     }
 
     private List<MeshModel> GetModels()

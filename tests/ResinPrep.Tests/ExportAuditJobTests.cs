@@ -14,12 +14,13 @@ public class ExportAuditJobTests
     /// The 10 x 20 x 30 mm cube from (1, 2, 3), opened as ConfigLoader does and on the platform, saved as the
     /// save-as command does (ConfigLoader.Save, its writer on its own thread; its end clears the running export).
     /// </summary>
-    private static string Saved(string extension, bool secondBox = false)
+    private static string Saved(string extension, bool withPad = false)
     {
         string path = Path.Combine(Path.GetTempPath(), "ex_" + Path.GetRandomFileName() + extension);
-        ObjectGroup cube = FileJobTests.OpenedGroupCube(), box = secondBox ? WindowJobTests.SelectedCube(new[] { 40f, 0f, 0f }, new[] { 45f, 5f, 5f }) : null;
+        ObjectGroup cube = FileJobTests.OpenedGroupCube();
         cube.atpr = true;
-        if (box != null) box.atpr = true;
+        // A base pad under the part (its 4 mm box mesh from z 0 to 1, under the part's centre).
+        if (withPad) cube.GetChildren().Add(new SupportPad(cube, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
         var running = typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         bool console = AppStartup.consoleMode;
         AppStartup.consoleMode = true;
@@ -29,7 +30,7 @@ public class ExportAuditJobTests
             ConfigLoader.Save(path, false, false);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => running.GetValue(null) == null, 20000));
         }
-        finally { SceneState.stlObjects.Remove(cube); SceneState.stlObjects.Remove(box); AppStartup.consoleMode = console; }
+        finally { SceneState.stlObjects.Remove(cube); AppStartup.consoleMode = console; }
         return path;
     }
 
@@ -60,15 +61,15 @@ public class ExportAuditJobTests
     }
 
     [Fact]
-    public void StlcSavedFromTheSceneOfTwoPartsOpensAsOneMeshOfBoth()
+    public void StlcSavedFromTheSceneWithItsPadOpensAsOneMeshOfBoth()
     {
-        // ".stlc": StlcBinaryExporter writes the counts, every corner, then every triangle's indices into one zip entry;
-        // StlcImporter reads them back as one mesh. The second part, a 5 mm box at x 40, keeps its own 12 triangles.
+        // ".stlc": StlcBinaryExporter writes the counts, every corner of the part and its pad, then every triangle's indices
+        // into one zip entry; StlcImporter reads them back as one mesh, the pad's 12 triangles still on its corners.
         ImportOperation opened = Opened(Saved(".stlc", true));
         Assert.IsType<StlcImporter>(opened);
         MeshModel mesh = Assert.Single(Assert.Single(opened.Objects).GetMeshes());
-        Assert.Equal(new[] { 16f, 24f, 1f, 0f, 0f, 45f, 22f, 33f }, new float[] { mesh.GetVertices().Length, mesh.GetTriangles().Length }.Concat(Box(mesh.GetBounds())));
-        Assert.Equal(12, mesh.GetTriangles().Count(t => new[] { 0, 1, 2 }.All(k => mesh.GetVertices()[t.Indices[k]].X >= 40f)));
+        Assert.Equal(new[] { 16f, 24f, 1f, 2f, 0f, 11f, 22f, 33f }, new float[] { mesh.GetVertices().Length, mesh.GetTriangles().Length }.Concat(Box(mesh.GetBounds())));
+        Assert.Equal(12, mesh.GetTriangles().Count(t => new[] { 0, 1, 2 }.All(k => mesh.GetVertices()[t.Indices[k]].Z <= 1f)));
     }
 
     [Fact]
