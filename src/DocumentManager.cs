@@ -24,6 +24,9 @@ internal sealed partial class DocumentManager
         view = new ModelView(viewHost);
         ((System.Windows.Forms.Control)form.History()).Parent.Controls.Add((System.Windows.Forms.Control)viewHost);
         form.AddItemAddedHandler((sender, e) => view.SetLoaded(true));
+        // The scene layer's commands end by publishing OptionFlags (their view changed): the window's view
+        // applies the camera they set and redraws, as the AppHost layer's ChangedMessage.ResetView does.
+        MessageBus.GetInstance().Subscribe<OptionFlags>(message => Profiler.RunOnUiThread(host.workspace.ResetView));
     }
 
     private bool modified;

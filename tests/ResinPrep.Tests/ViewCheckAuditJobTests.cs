@@ -23,9 +23,8 @@ public class ViewCheckAuditJobTests
     [Fact]
     public void RightViewCommandPutsTheEyeOnPlusXSoThePlateStaysInTheMiddleWithYToTheRight() => InShownView(view =>
     {
+        // The command sets the camera (ModelView.FitToBounds) and publishes OptionFlags, on which the window's view applies it.
         CommandRegistry.ViewCommand11.Execute();
-        // The view applies the fitted camera at its next update (ModelView.FitToBounds sets it and publishes OptionFlags).
-        view.UpdateCamera();
 
         // The fixed side views centre on the eye's y and z: an eye off the x axis would push the plate off the screen.
         Assert.Equal(LayoutMode.Right, AppSettings.ViewMode);

@@ -40,10 +40,13 @@ public class WindowJobTests
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
         AppStartup.SetNavigator(new KeyConverter());
-        // The window, its tool host and its panels subscribe to the message bus: the bus is put back as it was afterwards.
+        // The window, its tool host and its panels subscribe to the message buses: the buses are put back as they were afterwards.
         var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
             .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
         var busBefore = bus.ToDictionary(p => p.Key, p => p.Value.ToList());
+        var sceneBus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedPayload>>)typeof(MessageBus)
+            .GetField("HC_Dialogs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MessageBus.GetInstance());
+        var sceneBusBefore = sceneBus.ToDictionary(p => p.Key, p => p.Value.ToList());
         try
         {
             AppStartup.SetMainWindow(new DocumentManager(AppStartup.dialogFactory.CreateTimer()));
@@ -53,6 +56,7 @@ public class WindowJobTests
         {
             // A later test must not reach this closed window through the bus.
             foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
+            foreach (var entry in sceneBus) lock (entry.Value) { entry.Value.Clear(); if (sceneBusBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             AppStartup.GetMainWindow()?.maj();
             AppStartup.GetMainWindow()?.mbc();
             AppStartup.SetMainWindow(null);
