@@ -68,6 +68,7 @@ internal sealed partial class PrinterPanel
 
         // Items on the printer and the camera picture.
         itemList = f.CreateList<string>(20);
+        itemList.Configure(20, string.Empty, true);
         listFrame = f.CreateRuleSet(null);
         itemLabel = f.CreateGroup(ResourceStrings2.FileText(), null);
         previewImage = f.CreateImageBox(320, 240);

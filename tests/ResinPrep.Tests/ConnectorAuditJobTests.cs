@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using FCore.pelleria;
+using Xunit;
+
+// Printer connections and services (issues 10 and 11), audit: EvreVia calibrate and clock sync, upload checksums, the start's
+// update check and the unattended licence key, run against the stand-ins.
+[Collection(nameof(PrinterJobTests))]
+public class ConnectorAuditJobTests
+{
+    private static string K(int key) => EncodedStringTable.LookupString(key);
+
+    /// <summary>
+    /// The device connector pane of the machine's EvreVia printer (saved address: the stand-in), opened with the job file: the
+    /// panel's buttons are clicked in turn, each when the one before has finished (the pane unlocked). Returns the profile list
+    /// and the item list the pane shows then.
+    /// </summary>
+    private static (List<string> Profiles, List<string> Items) EvreViaPane(EvreViaPrinterStandIn printer, string job, params string[] clicks)
+    {
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { SectionDeviceConnector = true, DeviceConnectorType = FDeviceConnectorType.EvreVia, DeviceConnectorMachineAddress = "127.0.0.1:" + printer.Port + "/" });
+        DeviceConnector connector = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+        PrinterPanel panel = null;
+        List<string> profiles = null, items = null;
+        int clicked = 0;
+        try
+        {
+            PrinterJobTests.Modal(() => (panel = new PrinterPanel(AppStartup.dialogFactory.GetMainPanel(), AppStartup.dialogFactory.FindToolItem(K(-2032634534), true), connector, job)).Open(), (tick, buttons, form) =>
+            {
+                object Field(string name) => typeof(PrinterPanel).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                // The item list's icon size, which the blank icons of the pane's loop leave out.
+                if (tick == 1)
+                    IconCache.Cache[typeof(PolygonIcon)].Add(new SkiaSharp.SKBitmap(20, 20));
+                var combo = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ComboBox>().Last();
+                profiles = combo.Items.Cast<object>().Select(p => combo.GetItemText(p)).ToList();
+                items = ((System.Windows.Forms.ListView)Field("itemList")).Items.Cast<ThumbnailListItem>().Select(i => i.Caption).ToList();
+                bool idle = tick > 1 && !(bool)Field("isLocked");
+                if (idle && clicked < clicks.Length)
+                {
+                    PrinterJobTests.Click((ImageButton)Field(clicks[clicked++]));
+                    return false;
+                }
+                return idle;
+            });
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+        return (profiles, items);
+    }
+
+    [Fact]
+    public void EvreViaCalibrateReloadsThePrintersProfilesWithTheLayerHeightsInTheirNames()
+    {
+        using var printer = new EvreViaPrinterStandIn(PrinterJobTests.FreeTcpPort(), PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        // Connect (its calibrate loads the profiles), then the profile row's button asks for them again.
+        var (profiles, _) = EvreViaPane(printer, null, "connectButton", "calibrateButton");
+
+        Assert.Equal(new[] { "profiles", "profiles" }, printer.Received);
+        // Each profile once: its id, name and the layer height read from the name (50 and 25 um).
+        Assert.Equal(new[] { "1" + K(-2032500816) + "Standard 50um" + K(-2032504282) + 50f.ToString(K(-2032503058)) + K(-2032430697),
+            "2" + K(-2032500816) + "Fine 25um" + K(-2032504282) + 25f.ToString(K(-2032503058)) + K(-2032430697) }, profiles);
+    }
+
+    [Fact]
+    public void EvreViaClockSyncListsTheSentJobAsAModelOfTheSelectedProfile()
+    {
+        using var printer = new EvreViaPrinterStandIn(PrinterJobTests.FreeTcpPort(), PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        string job = PrinterJobTests.JobFile("cube.bin", 3000);
+        try
+        {
+            // Connect (nothing stored yet), Send the job (registered under the selected first profile), then the clock sync button.
+            var (_, items) = EvreViaPane(printer, job, "connectButton", "sendButton", "syncClockButton");
+
+            Assert.Equal("register cube.bin (3000 bytes) in profile 1", printer.Received.Last());
+            Assert.Equal(new[] { "cube.bin" + K(-2032434455) + 1 + K(-2032434435) + 1 + K(-2032509569) }, items);
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+}
