@@ -86,4 +86,31 @@ public class ConnectorAuditJobTests
             Directory.Delete(Path.GetDirectoryName(job), true);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task EvreViaUploadGoesUnderTheFilesMd5WhichThePrinterChecksBeforeTheRegistration()
+    {
+        using var printer = new EvreViaPrinterStandIn(PrinterJobTests.FreeTcpPort(), PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        string job = PrinterJobTests.JobFile("cube.bin", 3000);
+        try
+        {
+            DeviceConnector client = DeviceConnector.Create(FDeviceConnectorType.EvreVia);
+            Assert.True((await client.ConnectAsync("127.0.0.1:" + printer.Port + "/")).IsSuccess());
+            OperationResult<bool> sent = await client.SendFileAsync(null, job, null, "2");
+
+            // The stand-in keeps an upload only when the MD5 of the bytes it got is the one in the address, and knows it by that
+            // MD5 when asked before the registration.
+            Assert.True(sent.IsSuccess(), sent.GetError());
+            string md5;
+            using (var hash = System.Security.Cryptography.MD5.Create())
+                md5 = BitConverter.ToString(hash.ComputeHash(File.ReadAllBytes(job))).Replace(K(-2032513267), string.Empty).ToLowerInvariant();
+            Assert.Equal(new[] { "upload " + K(-2032512081) + " (3000 bytes, md5 " + md5 + ")", "device info " + md5 + " (known)", "register cube.bin (3000 bytes) in profile 2" },
+                printer.Received.Skip(1));
+        }
+        finally
+        {
+            Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
 }
