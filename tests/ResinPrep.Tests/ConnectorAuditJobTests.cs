@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using FCore.code;
 using FCore.pelleria;
 using Xunit;
 
@@ -111,6 +112,49 @@ public class ConnectorAuditJobTests
         finally
         {
             Directory.Delete(Path.GetDirectoryName(job), true);
+        }
+    }
+
+    [Fact]
+    public void TheStartsUpdateCheckFindsTheNewerVersionAndTheMachinesNewerProfileOnTheWebService()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "resinprep-web-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "machine"));
+        var machine = new FCore.pelleria.Machine(MachineType.DLP, "checked") { TypeId = Guid.NewGuid(), LastUpdated = new DateTime(2024, 1, 1) };
+        File.WriteAllText(Path.Combine(folder, "publishes.json"), "[{\"Version\":4300,\"Stable\":false},{\"Version\":4205,\"Stable\":true}]");
+        File.WriteAllText(Path.Combine(folder, "machine", "GetMachineSolutions.json"),
+            "[{\"MachineId\":\"" + Guid.NewGuid() + "\",\"TypeId\":\"" + machine.TypeId + "\",\"Name\":\"checked\",\"LastUpdate\":\"2025-06-01T00:00:00\",\"LastUpdateComment\":\"new profiles\"}]");
+        using var server = new VendorWebServiceStandIn(PrinterJobTests.FreeTcpPort(), folder);
+        server.Start();
+        string address = VendorWebService.BaseUrl;
+        PelleRia settings = SceneState.GetSettings();
+        int installed = SceneState.installedVersion;
+        VendorWebService.BaseUrl = server.Address;
+        SceneState.SetSettings(new PelleRia { CheckForUpdates = false });
+        SceneState.GetSettings().Machines2.Add(machine);
+        (SceneState.installedVersion, SceneState.newVersionAvailable, SceneState.machineUpdateAvailable, SceneState.machineListLoaded) = (4100, false, false, false);
+        try
+        {
+            // Switched off in the settings: the start asks nothing.
+            AppStartup.StartUpdateCheck();
+            Thread.Sleep(1500);
+            Assert.Empty(server.Received);
+
+            SceneState.GetSettings().CheckForUpdates = true;
+            AppStartup.StartUpdateCheck();
+            Assert.True(SpinWait.SpinUntil(() => SceneState.machineListLoaded, 10000));
+
+            // The published versions first (only the first stable one counts), then the machine list.
+            Assert.Equal((true, 4205, true), (SceneState.newVersionAvailable, SceneState.latestVersion, SceneState.machineUpdateAvailable));
+            Assert.Contains("publishes?label=" + ThemeConfig.GetWhiteLabel(), server.Received[0]);
+            Assert.StartsWith("GET /machine/GetMachineSolutions", server.Received[1]);
+        }
+        finally
+        {
+            VendorWebService.BaseUrl = address;
+            SceneState.SetSettings(settings);
+            (SceneState.installedVersion, SceneState.newVersionAvailable, SceneState.machineUpdateAvailable) = (installed, false, false);
+            Directory.Delete(folder, true);
         }
     }
 }
