@@ -157,4 +157,45 @@ public class ConnectorAuditJobTests
             Directory.Delete(folder, true);
         }
     }
+
+    // Stops the activation where it ends the program (AppStartup.Exit calls the SDK stop callback first).
+    private sealed class ExitReached : Exception
+    {
+    }
+
+    [Fact]
+    public void TheUnattendedLicenceKeyActivationShowsTheLicenceClientsRefusalAndEndsTheProgram()
+    {
+        using var server = new LicenseServerStandIn(PrinterJobTests.FreeTcpPort(), body => Crypto.EncryptBytes(body, ThemeConfig.GetWhiteLabel()));
+        server.Start();
+        ApplicationLicense license = AppHost.GetLicense();
+        Action<string> stop = ColorPalette.atms;
+        try
+        {
+            // An unattended start with a key on the command line, its licence held by the licence server (none held yet). The
+            // client is left unbuilt: its constructor reads the disk serial through a hidden shell command, which this machine
+            // lacks; its address is the stand-in's.
+            var client = (LicenseClient)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LicenseClient));
+            typeof(LicenseClient).GetField("url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(client, server.Address);
+            AppHost.SetLicense(new OnlineLicense(client));
+            (AppHost.Unattended, AppHost.LicenseKeyArgument) = (true, "MADE-UP-KEY-0000");
+            ColorPalette.atms = serial => throw new ExitReached();
+
+            // From the shown window (its controller is the start's).
+            WindowJobTests.WithShownWindow((window, form) => Assert.Throws<ExitReached>(() => new LicenseActivationForm().RaiseChanged()));
+
+            // The request needs the machine key (the same hidden command), so it fails before it is sent: the client's refusal
+            // (a connection error, no licence held) stays shown as the program ends, and nothing is granted.
+            Assert.Empty(server.Received);
+            Assert.Equal(ResourceStrings.GetString(1582373748) + LicenseStatus.ConnectionError + ResourceStrings.GetString(1582503020) + ResourceStrings.GetString(1582416534)
+                + ResourceStrings.GetString(1582373645), AppHost.GetStatus());
+            Assert.False(AppHost.GetLicense().IsValid());
+        }
+        finally
+        {
+            (AppHost.Unattended, AppHost.LicenseKeyArgument) = (false, null);
+            AppHost.SetLicense(license);
+            ColorPalette.atms = stop;
+        }
+    }
 }
