@@ -144,10 +144,10 @@ public class ConnectorAuditJobTests
             AppStartup.StartUpdateCheck();
             Assert.True(SpinWait.SpinUntil(() => SceneState.machineListLoaded, 10000));
 
-            // The published versions first (only the first stable one counts), then the machine list.
+            // The published versions first (only the first stable one counts), then the machine list (beside the media check).
             Assert.Equal((true, 4205, true), (SceneState.newVersionAvailable, SceneState.latestVersion, SceneState.machineUpdateAvailable));
             Assert.Contains("publishes?label=" + ThemeConfig.GetWhiteLabel(), server.Received[0]);
-            Assert.StartsWith("GET /machine/GetMachineSolutions", server.Received[1]);
+            Assert.Contains(server.Received, r => r.StartsWith("GET /machine/GetMachineSolutions"));
         }
         finally
         {
