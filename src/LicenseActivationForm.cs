@@ -36,7 +36,6 @@ sealed class LicenseActivationForm : NamedPage
                     // The pause keeps the status visible before the process exits.
                     System.Threading.Thread.Sleep(10000);
                     AppHost.Exit();
-                    return;
                 }
 
                 var ar = license.Activate(lic);

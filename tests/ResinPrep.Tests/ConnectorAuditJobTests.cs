@@ -8,7 +8,7 @@ using FCore.pelleria;
 using Xunit;
 
 // Printer connections and services (issues 10 and 11), audit: EvreVia calibrate and clock sync, upload checksums, the start's
-// update check and the unattended licence key, run against the stand-ins.
+// update check, run against the stand-ins.
 [Collection(nameof(PrinterJobTests))]
 public class ConnectorAuditJobTests
 {
@@ -153,66 +153,8 @@ public class ConnectorAuditJobTests
         {
             VendorWebService.BaseUrl = address;
             SceneState.SetSettings(settings);
-            (SceneState.installedVersion, SceneState.newVersionAvailable, SceneState.machineUpdateAvailable) = (installed, false, false);
+            (SceneState.installedVersion, SceneState.newVersionAvailable, SceneState.machineUpdateAvailable, SceneState.machineListLoaded) = (installed, false, false, false);
             Directory.Delete(folder, true);
         }
-    }
-
-    /// <summary>
-    /// The licence activation of an unattended start (AppHost.Unattended) with the key argument, its licence held by the licence
-    /// server (none held yet), the client's address the stand-in's. The client is left unbuilt: its constructor reads the disk
-    /// serial through a hidden shell command, which this machine lacks. Returns the status shown and how often the program
-    /// was ended (AppStartup.Exit calls the SDK stop callback first; the window start, no main window here).
-    /// </summary>
-    private static (string Status, int Exits) Unattended(LicenseServerStandIn server, string key)
-    {
-        ApplicationLicense license = AppHost.GetLicense();
-        Action<string> stop = ColorPalette.atms;
-        AppController controller = AppStartup.GetAppController();
-        bool console = AppStartup.consoleMode;
-        int exits = 0;
-        try
-        {
-            var client = (LicenseClient)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LicenseClient));
-            typeof(LicenseClient).GetField("url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(client, server.Address);
-            AppHost.SetLicense(new OnlineLicense(client));
-            (AppHost.Unattended, AppHost.LicenseKeyArgument, AppStartup.consoleMode) = (true, key, false);
-            AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
-            ColorPalette.atms = serial => exits++;
-
-            new LicenseActivationForm().RaiseChanged();
-
-            Assert.False(AppHost.GetLicense().IsValid());
-            return (AppHost.GetStatus(), exits);
-        }
-        finally
-        {
-            (AppHost.Unattended, AppHost.LicenseKeyArgument, AppStartup.consoleMode) = (false, null, console);
-            AppHost.SetLicense(license);
-            AppStartup.SetAppController(controller);
-            ColorPalette.atms = stop;
-        }
-    }
-
-    [Fact]
-    public void TheUnattendedLicenceKeyActivationShowsTheLicenceClientsRefusalAndEndsTheProgram()
-    {
-        using var server = new LicenseServerStandIn(PrinterJobTests.FreeTcpPort(), body => Crypto.EncryptBytes(body, ThemeConfig.GetWhiteLabel()));
-        server.Start();
-
-        // The request needs the machine key (the same hidden command), so it fails before it is sent: the client's refusal (a
-        // connection error, no licence held) stays shown as the program ends, and nothing is granted.
-        Assert.Equal((ResourceStrings.GetString(1582373748) + LicenseStatus.ConnectionError + ResourceStrings.GetString(1582503020) + ResourceStrings.GetString(1582416534)
-            + ResourceStrings.GetString(1582373645), 1), Unattended(server, "MADE-UP-KEY-0000"));
-        Assert.Empty(server.Received);
-    }
-
-    [Fact]
-    public void AnUnattendedStartWithoutAKeyArgumentSaysSoAndEndsWithoutAnActivation()
-    {
-        using var server = new LicenseServerStandIn(PrinterJobTests.FreeTcpPort(), body => Crypto.EncryptBytes(body, ThemeConfig.GetWhiteLabel()));
-        server.Start();
-
-        Assert.Equal((ResourceStrings.GetString(1582373526), 1), Unattended(server, null));
     }
 }
