@@ -409,12 +409,12 @@ internal static partial class AppStartup
             {
                 SettingsManager dotnetControlsHelper = new SettingsManager();
                 // If anything is fetched, the first item's bytes replace the whole current
-                // settings object. The culture is set to "en" afterwards, so it overrides any
+                // settings object. The culture is set to English (en-GB) afterwards, so it overrides any
                 // culture in the imported settings.
                 List<FileAttachment> selectlanguageoptions = dotnetControlsHelper.FetchItemList(300);
                 if (selectlanguageoptions.Count > 0)
                     SceneState.SetSettings(SettingsManager.ImportSettings(selectlanguageoptions[0].GetFileBytes()));
-                SettingsHelper.SetCulture(SceneState.GetSettings(), "en");
+                SettingsHelper.SetCulture(SceneState.GetSettings(), "en-GB");
                 SceneState.GetSettings().ShownLanguageSelectionFirstTime = true;
                 SettingsManager.SaveSettings(SceneState.GetSettings(), string.Empty);
             }
@@ -424,7 +424,7 @@ internal static partial class AppStartup
                 List<FileAttachment> selectlanguageoptions = dotnetControlsHelper.FetchItemList(300);
                 if (selectlanguageoptions.Count > 0)
                     SceneState.SetSettings(SettingsManager.ImportSettings(selectlanguageoptions[0].GetFileBytes()));
-                SettingsHelper.SetCulture(SceneState.GetSettings(), "en");
+                SettingsHelper.SetCulture(SceneState.GetSettings(), "en-GB");
                 SceneState.GetSettings().ShownLanguageSelectionFirstTime = true;
                 SettingsManager.SaveSettings(SceneState.GetSettings(), string.Empty);
             }
