@@ -54,4 +54,55 @@ public class WorkflowAuditJobTests
             ResourceStrings.GetString(1582528069) + report + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582528115) + "Success" },
             lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
     });
+
+    // The labels of one of the 3D view's bars (a ButtonBar's items or an ItemPanel's / ItemGridPanel's labels).
+    private static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
+
+    private static T Widget<T>(ModelView view, int label) where T : LayoutItem => view.GetWidgets().OfType<T>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(label));
+
+    [Fact]
+    public void AWorkflowPickedFromTheViewsMenuRunsItsStepsCommandsOnTheSelectedPartStepByStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // 0.1 mm pixels; a cube off the pixel grid.
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 1.23f, 2.64f, 0f }, new[] { 11.23f, 12.64f, 10f });
+        // A workflow of two steps as the workflows page stores them (the commands' names): snap to the pixels, then the z-bleed correction.
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } };
+        flow.Steps[0].AddCommandId(AppHost.FindCommand(nameof(AlignToPixelCommand)));
+        flow.Steps[1].AddCommandId(AppHost.FindCommand(nameof(ZBleedCorrectionTool)));
+        SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { flow };
+        ModelView view = window.lza;
+        try
+        {
+            // The view's workflow menu (built at its start from the settings' workflows): its button opens the list, the flow's entry starts it.
+            view.BuildWorkFlowMenu();
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602371), "items").Single().Activated(null, EventArgs.Empty);
+            var menu = Widget<ItemGridPanel>(view, -2032602428);
+            Assert.True(menu.IsActive);
+            TextLabel2 entry = Items<TextLabel2>(menu, "items").First(l => l.Text == "flow");
+            entry.Clicked(entry, EventArgs.Empty);
+            Assert.Same(flow, SceneState.ActiveWorkFlow);
+            Assert.False(menu.IsActive);
+            // Step a: its one command, run from the step's bar, opens its panel; the panel's save snaps the cube's corner to 1 mm.
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
+            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<BoundingBoxPanel>(window.maf()).Owner).OfType<ImageButton>().Last());
+            Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 10f }, SceneJobTests.Box(cube));
+            // Step b from the steps bar: the last step's panel closes, b's command takes the bar; its save lifts the underside by 0.5 mm.
+            TextLabel2 second = Items<TextLabel2>(Widget<ItemPanel>(view, -2032601661), "labels")[1];
+            second.Clicked(second, EventArgs.Empty);
+            Assert.Same(flow.Steps[1], SceneState.ActiveWorkFlowStep);
+            Assert.Null(window.maf());
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
+            System.Windows.Forms.Control[] inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ParameterPage>(window.maf()).Owner).ToArray();
+            PrinterJobTests.Controls(inputs.Single(c => c.Name == "firstValueInput")).OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 0.5m;
+            PrinterJobTests.Click(inputs.OfType<ImageButton>().Last());
+            Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 9.5f }, SceneJobTests.Box(cube));
+        }
+        finally
+        {
+            window.maj();
+            SceneState.SetActiveWorkFlow(null);
+            SceneState.stlObjects.Remove(cube);
+        }
+    });
 }
