@@ -105,4 +105,31 @@ public class WorkflowAuditJobTests
             SceneState.stlObjects.Remove(cube);
         }
     });
+
+    [Fact]
+    public void AWorkflowMarkedToLoadAtStartupIsStartedByTheWindowsStartAndItsStepsRunTheirCommands() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // Two steps of one draw-mode command each: filled frame, then shaded.
+        var flow = new FCore.pelleria.workflow.FWorkFlow("start", false) { LoadAtStartup = true, Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } };
+        flow.Steps[0].AddCommandId(CommandRegistry.ViewCommand18);
+        flow.Steps[1].AddCommandId(CommandRegistry.ViewCommand16);
+        SceneState.GetSettings().WorkFlows.Add(flow);
+        Container view = AppHost.GetToolHost().workspace;
+        OverlayLabel StepCommand() => Items<OverlayLabel>(view.GetPanels().OfType<SelectableItemPanel>().Single(p => p.GetLabel() == ResourceStrings.GetString(1582393495)), "tabsControl").Single();
+        try
+        {
+            // The window's start (ToolHostController.OnApplicationStart, run again with the workflow in the settings) starts it (AppSettings.StartWorkflow).
+            window.GetHost().OnApplicationStart(form, EventArgs.Empty);
+            Assert.Same(flow, AppSettings.ActiveWorkflow);
+            StepCommand().Clicked(null, EventArgs.Empty);
+            Assert.Equal(CameraModeKind.FilledFrame, SceneState.cameraMode);
+            // Step b from the steps bar, then its command.
+            TextButton second = Items<TextButton>(Assert.IsType<BarGroup>(view.GetPanels()[0]), "buttons")[1];
+            second.ValueChanged(second, EventArgs.Empty);
+            Assert.Same(flow.Steps[1], AppSettings.ActiveWorkflowStep);
+            StepCommand().Clicked(null, EventArgs.Empty);
+            Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
+        }
+        finally { AppSettings.SetActiveWorkflow(null); }
+    });
 }
