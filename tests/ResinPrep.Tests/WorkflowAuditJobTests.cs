@@ -29,7 +29,9 @@ public class WorkflowAuditJobTests
         // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
         VendorWebService.BaseUrl = "http://127.0.0.1:9/";
         var written = new System.IO.StringWriter();
-        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand13.Name();
+        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
+        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         Console.SetIn(new TypedLines(report));
         Console.SetOut(written);
         try
@@ -43,15 +45,17 @@ public class WorkflowAuditJobTests
             Console.SetIn(input);
             AppStartup.isStarted = started;
             VendorWebService.BaseUrl = address;
+            SceneState.stlObjects.Remove(cube);
         }
         // A first start (no language chosen yet) sets English.
         Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
         string[] lines = written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report runs (no parts).
+        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box.
         Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
         Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902),
             SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, ResourceStrings.GetString(1582528115) + "Success",
-            ResourceStrings.GetString(1582528069) + report + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582528115) + "Success" },
+            ResourceStrings.GetString(1582528069) + report + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
+            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", ResourceStrings.GetString(1582528115) + "Success" },
             lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
     });
 
