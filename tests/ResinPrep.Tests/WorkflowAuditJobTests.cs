@@ -26,6 +26,9 @@ public class WorkflowAuditJobTests
     public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
     {
         var (started, output, input, address) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl);
+        // The first start saves the settings: into a folder of its own.
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
         VendorWebService.BaseUrl = "http://127.0.0.1:9/";
         var written = new System.IO.StringWriter();
@@ -46,6 +49,9 @@ public class WorkflowAuditJobTests
             AppStartup.isStarted = started;
             VendorWebService.BaseUrl = address;
             SceneState.stlObjects.Remove(cube);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
         }
         // A first start (no language chosen yet) sets English.
         Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
