@@ -409,7 +409,7 @@ internal static partial class AppStartup
             {
                 SettingsManager dotnetControlsHelper = new SettingsManager();
                 // If anything is fetched, the first item's bytes replace the whole current
-                // settings object. The culture is set to English (en-GB) afterwards, so it overrides any
+                // settings object. The culture is set to "en-GB" afterwards, so it overrides any
                 // culture in the imported settings.
                 List<FileAttachment> selectlanguageoptions = dotnetControlsHelper.FetchItemList(300);
                 if (selectlanguageoptions.Count > 0)
