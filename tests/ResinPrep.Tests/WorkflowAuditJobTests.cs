@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+/// <summary>Workflows run from their menus, the console start and the console's reports (issue 13), run as their users run them.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class WorkflowAuditJobTests
+{
+    private sealed class InputEnded : Exception
+    {
+    }
+
+    // Standard input of the console: the typed lines, then the end of the session (the console has no end of its own but its exit).
+    private sealed class TypedLines : System.IO.StringReader
+    {
+        public TypedLines(params string[] lines) : base(string.Join(Environment.NewLine, lines)) { }
+
+        public override string ReadLine() => base.ReadLine() ?? throw new InputEnded();
+    }
+
+    // The console start behind the licence checks as the test host has them (no expiry: VerifyLicense and CheckServerLicense let
+    // the commands run, as they do for a licence that holds), in the shown window's state (registered commands, console mode).
+    [Fact]
+    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var (started, output, input, address) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl);
+        // The first start saves the settings: into a folder of its own.
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
+        VendorWebService.BaseUrl = "http://127.0.0.1:9/";
+        var written = new System.IO.StringWriter();
+        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
+        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        Console.SetIn(new TypedLines(report));
+        Console.SetOut(written);
+        try
+        {
+            // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
+            Assert.Throws<InputEnded>(() => AppStartup.Start3(new[] { "model.stl", list }));
+        }
+        finally
+        {
+            Console.SetOut(output);
+            Console.SetIn(input);
+            AppStartup.isStarted = started;
+            VendorWebService.BaseUrl = address;
+            SceneState.stlObjects.Remove(cube);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
+        }
+        // A first start (no language chosen yet) sets English.
+        Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
+        string[] lines = written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box.
+        Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
+        Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902),
+            SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, ResourceStrings.GetString(1582528115) + "Success",
+            ResourceStrings.GetString(1582528069) + report + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
+            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", ResourceStrings.GetString(1582528115) + "Success" },
+            lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
+    });
+
+    // The labels of one of the 3D view's bars (a ButtonBar's items or an ItemPanel's / ItemGridPanel's labels).
+    private static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
+
+    private static T Widget<T>(ModelView view, int label) where T : LayoutItem => view.GetWidgets().OfType<T>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(label));
+
+    [Fact]
+    public void AWorkflowPickedFromTheViewsMenuRunsItsStepsCommandsOnTheSelectedPartStepByStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // 0.1 mm pixels; a cube off the pixel grid.
+        SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, PixelsX = 1000, PixelsY = 600 });
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 1.23f, 2.64f, 0f }, new[] { 11.23f, 12.64f, 10f });
+        // A workflow of two steps as the workflows page stores them (the commands' names): snap to the pixels, then the z-bleed correction.
+        var flow = new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } };
+        flow.Steps[0].AddCommandId(AppHost.FindCommand(nameof(AlignToPixelCommand)));
+        flow.Steps[1].AddCommandId(AppHost.FindCommand(nameof(ZBleedCorrectionTool)));
+        SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { flow };
+        ModelView view = window.lza;
+        try
+        {
+            // The view's workflow menu (built at its start from the settings' workflows): its button opens the list, the flow's entry starts it.
+            view.BuildWorkFlowMenu();
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602371), "items").Single().Activated(null, EventArgs.Empty);
+            var menu = Widget<ItemGridPanel>(view, -2032602428);
+            Assert.True(menu.IsActive);
+            TextLabel2 entry = Items<TextLabel2>(menu, "items").First(l => l.Text == "flow");
+            entry.Clicked(entry, EventArgs.Empty);
+            Assert.Same(flow, SceneState.ActiveWorkFlow);
+            Assert.False(menu.IsActive);
+            // Step a: its one command, run from the step's bar, opens its panel; the panel's save snaps the cube's corner to 1 mm.
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
+            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<BoundingBoxPanel>(window.maf()).Owner).OfType<ImageButton>().Last());
+            Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 10f }, SceneJobTests.Box(cube));
+            // Step b from the steps bar: the last step's panel closes, b's command takes the bar; its save lifts the underside by 0.5 mm.
+            TextLabel2 second = Items<TextLabel2>(Widget<ItemPanel>(view, -2032601661), "labels")[1];
+            second.Clicked(second, EventArgs.Empty);
+            Assert.Same(flow.Steps[1], SceneState.ActiveWorkFlowStep);
+            Assert.Null(window.maf());
+            Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
+            System.Windows.Forms.Control[] inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ParameterPage>(window.maf()).Owner).ToArray();
+            PrinterJobTests.Controls(inputs.Single(c => c.Name == "firstValueInput")).OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 0.5m;
+            PrinterJobTests.Click(inputs.OfType<ImageButton>().Last());
+            Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 9.5f }, SceneJobTests.Box(cube));
+        }
+        finally
+        {
+            window.maj();
+            SceneState.SetActiveWorkFlow(null);
+            SceneState.stlObjects.Remove(cube);
+        }
+    });
+
+    [Fact]
+    public void AWorkflowMarkedToLoadAtStartupIsStartedByTheWindowsStartAndItsStepsRunTheirCommands() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // Two steps of one draw-mode command each: filled frame, then shaded.
+        var flow = new FCore.pelleria.workflow.FWorkFlow("start", false) { LoadAtStartup = true, Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } };
+        flow.Steps[0].AddCommandId(CommandRegistry.ViewCommand18);
+        flow.Steps[1].AddCommandId(CommandRegistry.ViewCommand16);
+        SceneState.GetSettings().WorkFlows.Add(flow);
+        Container view = AppHost.GetToolHost().workspace;
+        OverlayLabel StepCommand() => Items<OverlayLabel>(view.GetPanels().OfType<SelectableItemPanel>().Single(p => p.GetLabel() == ResourceStrings.GetString(1582393495)), "tabsControl").Single();
+        try
+        {
+            // The window's start (ToolHostController.OnApplicationStart, run again with the workflow in the settings) starts it (AppSettings.StartWorkflow).
+            window.GetHost().OnApplicationStart(form, EventArgs.Empty);
+            Assert.Same(flow, AppSettings.ActiveWorkflow);
+            StepCommand().Clicked(null, EventArgs.Empty);
+            Assert.Equal(CameraModeKind.FilledFrame, SceneState.cameraMode);
+            // Step b from the steps bar, then its command.
+            TextButton second = Items<TextButton>(Assert.IsType<BarGroup>(view.GetPanels()[0]), "buttons")[1];
+            second.ValueChanged(second, EventArgs.Empty);
+            Assert.Same(flow.Steps[1], AppSettings.ActiveWorkflowStep);
+            StepCommand().Clicked(null, EventArgs.Empty);
+            Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
+        }
+        finally { AppSettings.SetActiveWorkflow(null); }
+    });
+
+    [Fact]
+    public void ACommandAddedToAStepOnTheWorkflowsPageShowsInThatStepsBarOfTheViewsMenu() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-workflow-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+        SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } } };
+        ElementBase2 align = AppHost.FindCommand(nameof(AlignToPixelCommand));
+        // The dialog is modal: a timer picks step b and the command in the page's trees, presses the add button, then OK.
+        using var user = new System.Windows.Forms.Timer { Interval = 50 };
+        user.Tick += (o, e) =>
+        {
+            user.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            try
+            {
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
+                var trees = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().ToList();
+                var steps = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
+                steps.SelectedNode = steps.Nodes[1];
+                var commands = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).Any(n => ((FTreeListObjects.FTreeItem)n.Tag).FTag == align.GetName()));
+                commands.SelectedNode = commands.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => ((FTreeListObjects.FTreeItem)n.Tag).FTag == align.GetName());
+                PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == EncodedStringTable.LookupString(-2032609056)));
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        user.Start();
+        try
+        {
+            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            var flow = Assert.Single(SceneState.GetSettings().WorkFlows);
+            Assert.Equal(new[] { align.GetName() }, flow.Steps[1].CommandsIds);
+            // The view's menu: the flow, then its step b, shows the command.
+            window.lza.BuildWorkFlowMenu();
+            SceneState.SetActiveWorkFlow(flow);
+            SceneState.SetActiveWorkFlowStep(1);
+            Assert.Equal(new[] { align.GetTag() }, Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(window.lza, -2032602458), "items").Select(i => i.labelText));
+        }
+        finally
+        {
+            SceneState.SetActiveWorkFlow(null);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
+                System.IO.Directory.Delete(folder, true);
+        }
+    });
+}
