@@ -11,8 +11,10 @@ public partial class FaceMesh
     /// </summary>
     public void RemoveUnusedVertices()
     {
-        Vector3[] vertexArray = GetVertices();
-        Triangle2[] triangles = GetTriangles();
+        // The welding pass calls this while it holds the mesh busy, and Mesh's getters (and RemoveVertices through them)
+        // wait until it is not: the fields are used.
+        Vector3[] vertexArray = vertices;
+        Triangle2[] triangles = faces;
         if (vertexArray == null || triangles == null)
         {
             return;
@@ -45,7 +47,24 @@ public partial class FaceMesh
         }
         if (unusedCount > 0)
         {
-            RemoveVertices(unused, unusedCount);
+            int[] remap = new int[vertexArray.Length];
+            List<Vector3> kept = new List<Vector3>(vertexArray.Length - unusedCount);
+            for (int i = 0; i < vertexArray.Length; i++)
+            {
+                remap[i] = kept.Count;
+                if (!unused[i])
+                {
+                    kept.Add(vertexArray[i]);
+                }
+            }
+            vertices = kept.ToArray();
+            for (int i = 0; i < triangles.Length; i++)
+            {
+                for (int j = 0; j < 3; j++)
+                {
+                    triangles[i].VertexIndices[j] = remap[triangles[i].VertexIndices[j]];
+                }
+            }
         }
     }
 

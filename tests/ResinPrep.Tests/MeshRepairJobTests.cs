@@ -7,7 +7,7 @@ using Xunit;
 public class MeshRepairJobTests
 {
     /// <summary>The counts in the mesh errors panel's rows: naked edges, planar holes, non-planar holes, non-manifold edges, intersecting faces, inverted normals, degenerate faces, duplicate faces, disjoint parts.</summary>
-    private static string[] Counts(MeshErrorsPanel panel) =>
+    internal static string[] Counts(MeshErrorsPanel panel) =>
         PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<IOptionItem>().Select(i => i.GetTitle()).ToArray();
 
     [Fact]
