@@ -49,4 +49,33 @@ public class RepairAuditJobTests
         }
         finally { System.IO.File.Delete(path); }
     });
+
+    [Fact]
+    public void TheSupportDimensionsPanelsTipContactWidthIsOneUndoStepOfTheTipsBeamEnds() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine(), supports = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        SceneState.SetMachine(supports);
+        SceneState.SelectSupportProfile(supports.supportprofiles[0].SId);
+        try
+        {
+            ObjectGroup part = WindowJobTests.SelectedCube(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
+            SceneState.GetSlicer().CreateZLayers(new System.Collections.Generic.List<ObjectGroup> { part }, SceneState.GetPrintProfile());
+            new SupportGenerator(null, null, new System.Collections.Generic.List<ObjectGroup> { part }, supports.supportprofiles[0]).StartImmediate(true, true, true);
+            SupportLattice lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+            Func<float[]> tipEnds = () => lattice.GetNodes().Where(n => n.Orientation == AxisMode.Tip && n.Connections.Count == 1)
+                .Select(n => n.Connections[0].StartNode == n ? n.Connections[0].StartSize : n.Connections[0].EndSize).ToArray();
+            float[] before = tipEnds();
+            Assert.NotEmpty(before);
+            int steps = SceneState.undoHistory.GetCount();
+            AppHost.FindCommand(nameof(ToolPanelElement)).RaiseChanged();
+            var panel = Assert.IsType<ChartRenderer2>(window.maf());
+            ((IFloatSettings)((System.Windows.Forms.Control)panel.Owner).Controls.Find("TipContactWidth", true).Single()).SetWidth(0.7f);
+            // Each tip's end of its beam takes the width, as one step; its undo puts the old widths back.
+            Assert.All(tipEnds(), w => Assert.Equal(0.7f, w, 3));
+            Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+            SceneState.undoHistory.Undo();
+            Assert.Equal(before, tipEnds());
+        }
+        finally { window.maj(); SceneState.SetMachine(machine); }
+    });
 }
