@@ -78,4 +78,27 @@ public class RepairAuditJobTests
         }
         finally { window.maj(); SceneState.SetMachine(machine); }
     });
+
+    [Fact]
+    public void OpeningAnStlWithRecalculatedNormalsTurnsAStoredNormalThatPointsInOut() => SceneJobTests.InShownWindow(view =>
+    {
+        // The box file's first facet (its bottom, wound to face down) stores a normal pointing up, into the box.
+        string path = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        byte[] file = System.IO.File.ReadAllBytes(path);
+        BitConverter.GetBytes(1f).CopyTo(file, 84 + 8);
+        System.IO.File.WriteAllBytes(path, file);
+        bool recalculate = AppSettings.GetSettings().ImportMeshReCalculateNormals;
+        AppSettings.GetSettings().ImportMeshReCalculateNormals = true;
+        try
+        {
+            var importer = new ModelStlImporter(null, null, path);
+            importer.Run(true);
+            importer.skipPlacement = true;
+            importer.FinishImport();
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            // With the setting on the normal is the facet's winding's: down, as its neighbour's.
+            Assert.Equal(new[] { -1f, -1f }, mesh.GetTriangles().Take(2).Select(t => t.Normal.Z));
+        }
+        finally { AppSettings.GetSettings().ImportMeshReCalculateNormals = recalculate; System.IO.File.Delete(path); }
+    });
 }
