@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Mesh diagnosis and repair of the scene layer's window, run from their commands on cubes with faults.</summary>
+/// <summary>Mesh diagnosis from its toolbar button, the open's own weld and normals on cube files with faults, and the undo steps (UndoCommand2) of the support dimensions panel.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class RepairAuditJobTests
 {
