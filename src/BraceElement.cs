@@ -198,12 +198,12 @@ public sealed partial class BraceElement : ISerializableSettings, ElementBase, I
         var fl = this;
         if (fl.Mode == ElementKind.B2)
         {
-            return Drawing2.Cone.GetVertexCount();
+            return Drawing2.Cone.MeshVertices.Length;
         }
 
         if (fl.Mode == ElementKind.B3)
         {
-            return Drawing2.Cube.GetVertexCount();
+            return Drawing2.Cube.MeshVertices.Length;
         }
 
         return 0;

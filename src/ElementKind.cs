@@ -8,8 +8,9 @@ public enum ElementKind
     B3,
     BOTTOM_CIRCLE,
     Cone,
-    Foot,
-    Lattice,
+    // A foot is a cone standing on the plate (its bottom and top diameters); the kinds after it keep their numbers.
+    Foot = Cone,
+    Lattice = 6,
     Marked,
     Pyramid,
     Sphere

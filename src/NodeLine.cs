@@ -379,11 +379,11 @@ public sealed partial class NodeLine : ElementBase, ISerializableSettings, IPick
 
 	public int GetStrokeWidth() {
 		if (this.Kind == ElementKind.Cone) {
-			return Drawing2.ConeMesh.GetVertexCount();
+			return Drawing2.ConeMesh.MeshVertices.Length;
 		}
 
 		if (this.Kind == ElementKind.Pyramid) {
-			return Drawing2.PyramidMesh.GetVertexCount();
+			return Drawing2.PyramidMesh.MeshVertices.Length;
 		}
 
 		return 00000000;

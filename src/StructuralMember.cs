@@ -231,13 +231,13 @@ public sealed partial class StructuralMember : ElementBase, ISerializableSetting
     }
     public int GetVertexCount() {
         if (this.Kind == ElementKind.Sphere) {
-            return Drawing2.Sphere.GetVertexCount();
+            return Drawing2.Sphere.MeshVertices.Length;
         }
         if (this.Kind == ElementKind.Cone) {
-            return Drawing2.Cone.GetVertexCount();
+            return Drawing2.Cone.MeshVertices.Length;
         }
         if (this.Kind == ElementKind.Pyramid) {
-            return Drawing2.Pyramid.GetVertexCount();
+            return Drawing2.Pyramid.MeshVertices.Length;
         }
         return 0;
     }
