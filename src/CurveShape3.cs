@@ -15,11 +15,16 @@ internal sealed class CurveShape3 : Mesh, IModelProvider
     /// <summary>Rings along the axis, start and end included, minus one.</summary>
     private const int RingCount = 8;
 
-    private readonly Vector3 start;
-    private readonly Vector3 end;
+    private Vector3 start;
+    private Vector3 end;
     private float startRadius;
     private float endRadius;
     private float middleRadius;
+
+    /// <summary>The mesh a project file's reader makes before it reads the mesh in (GeometryBinaryReader.ReadList).</summary>
+    public CurveShape3()
+    {
+    }
 
     /// <summary>
     /// Diameters as the connection passes them; a middle diameter of -1 (no width given) uses the
@@ -59,6 +64,14 @@ internal sealed class CurveShape3 : Mesh, IModelProvider
             base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
+        // Ends and radii back from the read vertices (see the layout above), so a later resize rebuilds the same tube.
+        Vector3[] vertices = GetVertices();
+        int s = (vertices.Length - 2) / (RingCount + 1);
+        start = vertices[0];
+        end = vertices[vertices.Length - 1];
+        startRadius = (vertices[1] - start).Length();
+        middleRadius = (vertices[1 + RingCount / 2 * s] - (start + end) * 0.5f).Length();
+        endRadius = (vertices[1 + RingCount * s] - end).Length();
     }
 
     /// <summary>Sets the diameter at the start node and rebuilds the tube.</summary>

@@ -2,8 +2,8 @@
 /// Cross-section a support connection (Connection) is built with: a round cylinder, a prism with 3
 /// to 6 sides, an arc, or a sprue ring. The other names are the ones callers use for the same
 /// shapes: NormalNode and Flange3..6 (from the profile's geometry type), Closed (a closed ring),
-/// and the width modes of the sprue code (Auto, Manual, Fixed, Once, Taper, Straight, Default),
-/// which are all round connections.
+/// and the width modes of the sprue code (Auto, Manual, Fixed, Once, Straight, Default), which
+/// are all round connections, and Taper (the star sprue's arms, thick in the middle), an arc.
 /// </summary>
 public enum LinkMode
 {
@@ -24,7 +24,7 @@ public enum LinkMode
     Auto = Cylinder,
     Manual = Cylinder,
     Once = Cylinder,
-    Taper = Cylinder,
+    Taper = Arc,
     Fixed = Cylinder,
     Straight = Cylinder
 }
