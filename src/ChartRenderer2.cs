@@ -425,7 +425,7 @@ internal sealed partial class ChartRenderer2 : PersistentControl
         float value = m_braceHeight.GetWidth();
         foreach (BraceElement brace in EnumerateBars())
         {
-            commands.Add(new SizeUndoAction(brace) { UndoHeight = value });
+            commands.Add(new SizeUndoAction(brace) { RedoHeight = value });
         }
         ApplyCommands(commands);
     }
@@ -438,7 +438,7 @@ internal sealed partial class ChartRenderer2 : PersistentControl
         float value = m_braceWidth.GetWidth();
         foreach (BraceElement brace in EnumerateBars())
         {
-            commands.Add(new SizeUndoAction(brace) { UndoWidth = value });
+            commands.Add(new SizeUndoAction(brace) { RedoWidth = value });
         }
         ApplyCommands(commands);
     }

@@ -63,4 +63,32 @@ public class SupportLeadJobTests : System.IDisposable
         Assert.Equal(new[] { 0.5f, 2f, 1.25f }, Radii(arm));
         Assert.Equal(new Vector3(3f, 5f, 5f), arm.GetShape().GetVertices()[0]);
     });
+
+    [Fact]
+    public void TheSupportDimensionsPanelsBraceHeightResizesTheBracesInOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // Two basic supports under the selected cube, the second braced to the first (BraceLayerJobTests' job).
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
+        AppHost.FindCommand(nameof(FSupportCommand)).RaiseChanged();
+        BraceLayerJobTests.Click(cube, 3f, 5f, 20f);
+        BraceLayerJobTests.Click(cube, 7f, 5f, 20f);
+        AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
+        SupportLattice lattice = cube.FindAttachedObject(EdgeLayer.Default);
+        float before = lattice.plates[0].Scale;
+        int steps = SceneState.undoHistory.GetCount();
+        try
+        {
+            // The support dimensions command (a left click on a support runs it) and its panel's brace height, typed in.
+            AppHost.FindCommand(nameof(ToolPanelElement)).RaiseChanged();
+            var panel = Assert.IsType<ChartRenderer2>(window.maf());
+            var height = (IFloatSettings)((System.Windows.Forms.Control)panel.Owner).Controls.Find("BraceHeight", true).Single();
+            Assert.Equal(before, height.GetWidth(), 3);
+            height.SetWidth(before + 1f);
+            Assert.All(lattice.plates, brace => Assert.Equal(before + 1f, brace.Scale, 3));
+            Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
+            new UndoCommand().Run(new string[0]);
+            Assert.All(lattice.plates, brace => Assert.Equal(before, brace.Scale, 3));
+        }
+        finally { window.maj(); }
+    });
 }
