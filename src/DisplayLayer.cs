@@ -5,8 +5,9 @@ public enum DisplayLayer
 {
     None,
     Default,
-    Model,
-    Part,
+    /// <summary>The part layer under the name the base connector's selection and the object tree's part nodes test: set nowhere else, it is Default as Single is (Part keeps its number).</summary>
+    Model = Default,
+    Part = Default + 2,
     Imported,
     Support,
     Generated,

@@ -121,6 +121,19 @@ internal sealed class BaseConnectorCommand : SupportOptionsBase
 
     public override string GetDescription()
         { return LocalizedStrings.rdz(); }
+
+    /// <summary>
+    /// Lays a base connector with the support profile's settings under every selected part of the
+    /// model layer (SelectionFilter), all as one undo step.
+    /// </summary>
+    protected override void OnChanged(EventArgs e)
+    {
+        base.OnChanged(e);
+        var steps = new CompositeGroup();
+        foreach (FCore.objects.ObjectGroup part in System.Linq.Enumerable.Where(SceneState.stlObjects, SelectionFilter.Predicate ??= SelectionFilter.Instance.Accepts))
+            steps.AddChild(new ObjectTracker(part, new SupportPad(part, SceneState.GetSupportProfile().SupportBaseConnectorSetting, GetDescription())));
+        SceneState.undoHistory.Execute(steps, false);
+    }
     [System.Serializable]
     private sealed class SelectionFilter
     {

@@ -20,7 +20,7 @@ public class SceneJobTests
             AppStartup.SetDeviceMonitor(new ItemPairCollector());
     }
 
-    private static ObjectGroup Cube(string name, float[] min, float[] max, int[][] faces = null)
+    internal static ObjectGroup Cube(string name, float[] min, float[] max, int[][] faces = null)
     {
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());

@@ -54,7 +54,7 @@ public class SupportEditJobTests : System.IDisposable
         return part;
     }
 
-    private static float[] Bounds(MeshModel mesh) => new[] { mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
+    internal static float[] Bounds(MeshModel mesh) => new[] { mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
 
     [Fact]
     public void BasePlateCommandLaysAPlateUnderEachSelectedPartAsOneUndoStep()

@@ -66,9 +66,9 @@ public class WorkflowAuditJobTests
     });
 
     // The labels of one of the 3D view's bars (a ButtonBar's items or an ItemPanel's / ItemGridPanel's labels).
-    private static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
+    internal static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
 
-    private static T Widget<T>(ModelView view, int label) where T : LayoutItem => view.GetWidgets().OfType<T>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(label));
+    internal static T Widget<T>(ModelView view, int label) where T : LayoutItem => view.GetWidgets().OfType<T>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(label));
 
     [Fact]
     public void AWorkflowPickedFromTheViewsMenuRunsItsStepsCommandsOnTheSelectedPartStepByStep() => WindowJobTests.WithShownWindow((window, form) =>
