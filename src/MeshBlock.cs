@@ -5,7 +5,7 @@ internal sealed class MeshBlock : LayerWriter {
     private uint flags, revision, polygonCount, extraCount;
     private string label;
     private bool structured;
-    private byte[] header, tag, digest, trailer;
+    private byte[] header = new byte[4], tag = new byte[4], digest = new byte[8], trailer = new byte[8];
     /// <summary>
     /// One layer entry of the Anycubic zip job. z is the layer's bottom; entries named with the
     /// vector suffix hold outlines instead of an image. Lift height and speed stay in the job's
@@ -111,7 +111,7 @@ internal sealed class MeshBlock : LayerWriter {
             }
             using (var writer = new System.IO.BinaryWriter(stream)) {
                 // Field order and byte lengths must match Deserialize: header and tag take 4
-                // bytes, digest and trailer 8. A null array makes Write throw.
+                // bytes, digest and trailer 8 (zero-filled in a new layer: the code gives no text).
                 writer.Write(GetHeader());
                 writer.Write(GetTotalValue());
                 writer.Write(GetMinX());
