@@ -239,7 +239,7 @@ internal sealed class CalibrationRecord : FileFormatBase
     /// <summary>
     /// TrailerData must be set first, either by ReadTrailer or by the caller.
     /// </summary>
-    protected override void WriteTrailer(Stream str){
+    protected override void WriteFooter(Stream str){
         BinaryWriter bw = new BinaryWriter(str);
         bw.Write(TrailerData);
     }
@@ -345,7 +345,7 @@ internal sealed class CalibrationRecord : FileFormatBase
     {
         BinaryReader br = new BinaryReader(ms);
 
-        // The trailer is a fixed 11 bytes, and WriteTrailer writes them back unchanged.
+        // The trailer is a fixed 11 bytes, and WriteFooter writes them back unchanged.
         this.TrailerData = br.ReadBytes(11);
     }
 }

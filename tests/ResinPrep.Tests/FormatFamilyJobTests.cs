@@ -118,10 +118,19 @@ public class FormatFamilyJobTests : IDisposable
     }
 
     [Fact]
-    public void PrzJobOfTheSceneLayersSliceOpensByItsExtensionWithItsLayers()
+    public void PrzJobOfTheSceneLayersSliceOpensByItsExtensionWithItsLayersAndTrailer()
     {
-        var read = Assert.IsType<CalibrationRecord>(FormatAudit2JobTests.SliceAndOpen(SliceFormat.PRZ));
+        // CalibrationRecord writes its 11-byte trailer at the save's end and reads it at the open's end.
+        DataOptions written = FormatAudit2JobTests.Slice(SliceFormat.PRZ);
+        Assert.EndsWith(".prz", written.Path);
+        string error = null;
+        DataOptions read = null;
+        new BackgroundLoadJob((failed, result, message) => { error ??= message; read ??= (DataOptions)result; }, (m, c, t, d) => { }, written.Path, false).Run(true);
+        File.Delete(written.Path);
+        Assert.Null(error);
+        Assert.IsType<CalibrationRecord>(read);
         Assert.Equal(20, read.Layers.Count);
+        Assert.Equal(320, ((RasterLayer)read.Layers[10]).ProcessBytes((ElementContext)read, null).Count(p => p != 0));
     }
 
     [Fact]
