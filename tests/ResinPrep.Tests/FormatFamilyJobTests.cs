@@ -162,11 +162,18 @@ public class FormatFamilyJobTests : IDisposable
     }
 
     [Fact]
-    public void Welbetia3mfJobWritesOneSliceOfTheBoxPerLayer()
+    public void Welbetia3mfJobWritesEachLayersOutlineIntoTheFirstSliceStack()
     {
+        // The box's outlines are not marked for the second stack (Chunk.ahqm false): all go to stack 1, stack 2 stays empty.
         PrintJob job = Write(SliceFormat.Welbetia_3MF);
-        using var zip = System.IO.Compression.ZipFile.OpenRead(job.Path);
-        string[] model = new StreamReader(zip.GetEntry(EncodedStringTable.LookupString(-2032630907)).Open()).ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-        Assert.Equal(20, model.Count(l => l.StartsWith(EncodedStringTable.LookupString(-2032631384))));
+        string[] model;
+        using (var zip = System.IO.Compression.ZipFile.OpenRead(job.Path))
+            model = new StreamReader(zip.GetEntry(EncodedStringTable.LookupString(-2032630907)).Open()).ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        File.Delete(job.Path);
+        string[] Stack(int no) => model.SkipWhile(l => !l.StartsWith(EncodedStringTable.LookupString(-2032631526) + no + EncodedStringTable.LookupString(-2032631427)))
+            .TakeWhile(l => l != EncodedStringTable.LookupString(-2032631488)).ToArray();
+        Assert.Equal(20, Stack(1).Count(l => l.StartsWith(EncodedStringTable.LookupString(-2032631384))));
+        Assert.Equal(20 * 8, Stack(1).Count(l => l.StartsWith(EncodedStringTable.LookupString(-2032631400))));
+        Assert.Single(Stack(2));
     }
 }
