@@ -176,4 +176,34 @@ public class FormatFamilyJobTests : IDisposable
         Assert.Equal(20 * 8, Stack(1).Count(l => l.StartsWith(EncodedStringTable.LookupString(-2032631400))));
         Assert.Single(Stack(2));
     }
+
+    [Fact]
+    public void BatchProcessorCommandsOpenTheBatchPageAndThenAskTheirLayerForARedraw() => WindowJobTests.WithShownWindow((window, main) =>
+    {
+        // The File toolbar's command (CommandRegistry) posts ChangedMessage, its scene-layer twin (AppHost's element) OptionFlags.
+        int changed = 0, flags = 0;
+        var owner = Guid.NewGuid();
+        EventBus.rst().Subscribe<ChangedMessage>(m => changed++, owner);
+        MessageBus.GetInstance().Subscribe<OptionFlags>(m => flags++, owner);
+        var seen = new List<string>();
+        try
+        {
+            foreach (Action run in new Action[] { () => CommandRegistry.BatchProcessorView.RaiseChanged(), () => AppHost.FindCommand(nameof(BatchProcessorTool)).RaiseChanged() })
+            {
+                PrinterJobTests.Modal(run, (tick, buttons, form) =>
+                {
+                    seen.Add(form.Text + ":" + string.Join(",", buttons.Select(b => ((IImageItem)b).Heading())) + ":" + changed + flags);
+                    return true;
+                });
+                seen.Add(changed + "," + flags);
+            }
+        }
+        finally
+        {
+            EventBus.rst().Unsubscribe(owner);
+            MessageBus.GetInstance().UnsubscribeOwner(owner);
+        }
+        // Each message follows the closed page.
+        Assert.Equal(new[] { "Batch:Cancel,OK:00", "1,0", "Batch:Cancel,OK:10", "1,1" }, seen);
+    });
 }
