@@ -118,6 +118,26 @@ public class FormatFamilyJobTests : IDisposable
     }
 
     [Fact]
+    public void HiddenExtensionJobsOfTheSceneLayersSliceReadBackThroughTheirOwnReaders()
+    {
+        // The open (DataOptions.CreateFromFile) names these extensions from the hidden string table, whose stand-in texts have no
+        // dot, so it can't match the written ".<key>" names: each file is read by the class that branch creates.
+        T Open<T>(SliceFormat format, System.Func<string, T> reader) where T : ElementContext
+        {
+            DataOptions written = FormatAudit2JobTests.Slice(format);
+            T read = reader(written.Path);
+            read.ImportFiles(() => false);
+            File.Delete(written.Path);
+            Assert.Equal(20, read.Layers.Count);
+            Assert.Equal(320, ((RasterLayer)read.Layers[10]).ProcessBytes(read, null).Count(p => p != 0));
+            return read;
+        }
+        Assert.Equal(3, Open(SliceFormat.CXDLP_V3, p => new ResinPrintFile(p)).Version);
+        Assert.Equal(2, Open(SliceFormat.Photon_V2, p => new ResinPrintFile2(p)).Version);
+        Assert.Equal(1u, Open(SliceFormat.PW0_Anycubic, p => new SlicerFileHeader(p)).Version);
+    }
+
+    [Fact]
     public void PrzJobOfTheSceneLayersSliceOpensByItsExtensionWithItsLayersAndTrailer()
     {
         // CalibrationRecord writes its 11-byte trailer at the save's end and reads it at the open's end.
