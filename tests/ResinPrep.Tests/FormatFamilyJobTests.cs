@@ -8,7 +8,8 @@ using Xunit;
 /// <summary>
 /// Job formats that share a writer with another format and differ from it only in a branch: the Anycubic PW family, CXDLP
 /// version 3, Photon version 2 / cbddlp, PRZ, the vector PWSZ and the Welbetia 3MF, each written from a sliced box by the
-/// program's dispatch (PrintJob.CreateForFormat of the slice session, DataOptions.CreateForFormat of the scene layer's SliceJob2).
+/// program's dispatch (PrintJob.CreateForFormat of the slice session, DataOptions.CreateForFormat of the scene layer's SliceJob2);
+/// and the batch processor's two commands.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class FormatFamilyJobTests : IDisposable
