@@ -411,7 +411,7 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
             float layerHeightFile = SliceFileImporter.ReadLayerThickness(inputFile);
             var profile = this.profiles.FirstOrDefault(p => p.id.ToString().Equals(profileId));
             if (profile == null) return new OperationResult<bool>(LocalizedStrings.LocalizedText1172() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243());
-            // 0.01 mm tolerance: a 0.05 profile accepts a 0.055 file and rejects a 0.07 file.
+            // Both in µm (the profile's from its name, 25 to 200), compared within 0.01.
             if (Math.Abs(profile.layerheight - layerHeightFile) > 0.01f) return new OperationResult<bool>(LocalizedStrings.ResourceText165());
         }
         requestUrl = string.Empty;

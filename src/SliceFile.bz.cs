@@ -242,7 +242,7 @@ internal sealed class SliceFileImporter : ImportOperation {
     /// <summary>
     /// This uses the same header and margin parsing as ParseSliceStream. If margins exist, it
     /// returns the first margin's top times 1000. Otherwise it returns the difference between the
-    /// first two layer z values, and -1 when there are fewer than two layers.
+    /// first two layer z values, also times 1000 (µm), and -1 when there are fewer than two layers.
     /// </summary>
     public static float ReadLayerThickness(string path) {
         using (Stream stream = File.OpenRead(path)) {
@@ -307,7 +307,7 @@ internal sealed class SliceFileImporter : ImportOperation {
                         // It returns as soon as the second layer's z is read, before that layer's
                         // contours are read.
                         if (layerIndex == 2) {
-                            return previousZ - z;
+                            return (z - previousZ) * 1000f;
                         }
 
                         for (int contourIndex = 0; contourIndex < contourCount; contourIndex++) {
