@@ -8,7 +8,8 @@ using FCore.pelleria;
 /// The automatic-support job for RenderContext models (support panels, the support command, the
 /// exporters). It runs the existing SupportGenerator, which works on ObjectGroup models: each
 /// context's meshes are handed over as one group, and the support structures the generator
-/// attaches to that group are added back to the context as child items.
+/// attaches to that group are added back to the context as child items. The run (lift and supports) is one
+/// undo step of the AppHost layer's history, which the window's Undo takes back.
 /// </summary>
 internal sealed class AutoSupportJob : BackgroundJob
 {
@@ -59,7 +60,7 @@ internal sealed class AutoSupportJob : BackgroundJob
 
     protected override void Execute()
     {
-        bool failed = false;
+        bool failed = false, lifted = false;
         Dictionary<ObjectGroup, RenderContext> groups = new Dictionary<ObjectGroup, RenderContext>();
         foreach (RenderContext model in models)
         {
@@ -69,7 +70,13 @@ internal sealed class AutoSupportJob : BackgroundJob
             // group below is made where the model ends up and the generator leaves it in place.
             if (analyze && profile.PlaceAboveBase && Math.Abs(model.GetBaseHeight() + profile.PlaceAboveBaseAmount - model.GetPrimaryBox().GetMin().Z) > 0.001f)
             {
+                // The lift is an undo step of the AppHost layer's history (as ModelProcessor lifts parts); the next lifts
+                // and the supports fold into it, so the run is one step.
+                AppSettings.IsSliceEnabled = true;
                 model.AdjustHeight(profile.PlaceAboveBaseAmount);
+                AppSettings.IsSliceEnabled = false;
+                AppSettings.UndoStack.Push(AppSettings.BuildChangeSet(new List<RenderContext> { model }), lifted);
+                lifted = true;
                 model.RefreshBoxes();
             }
             groups.Add(ToGroup(model), model);
@@ -80,14 +87,20 @@ internal sealed class AutoSupportJob : BackgroundJob
             SceneState.GetSlicer().CreateZLayers(groups.Keys.ToList(), SceneState.GetPrintProfile());
             // The generator reports its end through the callback; it runs on this thread.
             generator = new SupportGenerator(GetContext(), (f, m) => failed = f, groups.Keys.ToList(), profile);
+            // The generator records its steps on the temporary groups in the scene layer's history (the window's): they go to one of their own.
+            ProfileRegistry history = SceneState.undoHistory;
+            SceneState.undoHistory = new ProfileRegistry();
             generator.StartImmediate(analyze, place, build);
+            SceneState.undoHistory = history;
             failed |= generator.HasFailed();
-            // A cancelled or failed run hands nothing back.
+            // A cancelled or failed run hands nothing back (an empty batch is no undo step).
+            SupportBatch supports = new SupportBatch();
             foreach (KeyValuePair<ObjectGroup, RenderContext> pair in groups)
             {
                 if (!failed && !hasFailed)
-                    AddSupportsTo(pair.Value, pair.Key);
+                    AddSupportsTo(pair.Value, pair.Key, supports);
             }
+            AppSettings.UndoStack.Push(supports, lifted);
         }
         isRunning = false;
         notify?.Invoke(failed || hasFailed, null);
@@ -120,8 +133,8 @@ internal sealed class AutoSupportJob : BackgroundJob
         return group;
     }
 
-    /// <summary>Each support object the generator attached to the group becomes a child item of the context.</summary>
-    private static void AddSupportsTo(RenderContext model, ObjectGroup group)
+    /// <summary>Each support object the generator attached to the group becomes a child item of the context (a step of the batch).</summary>
+    private static void AddSupportsTo(RenderContext model, ObjectGroup group, SupportBatch supports)
     {
         foreach (AttachedObjectGroup support in group.GetChildren())
         {
@@ -134,7 +147,7 @@ internal sealed class AutoSupportJob : BackgroundJob
                 mesh.SetTriangles(part.GetTriangles().ToArray());
                 item.GetChildren().Add(mesh);
             }
-            model.GetChildren().Add(item);
+            supports.Add(new ModelCommand(model, item));
         }
     }
 }

@@ -82,7 +82,7 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(new[] { x, y, z }, new[] { position.X, position.Y, position.Z }.Select(v => (float)System.Math.Round(v, 3)).ToArray());
 
     [Fact]
-    public void AutoSupportJobSupportsTheUndersideOfARaisedCubeFromThePlate()
+    public void AutoSupportJobSupportsTheUndersideOfARaisedCubeFromThePlate() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
@@ -99,10 +99,10 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(45, tips.Count);
         Assert.Equal(25, tips.Count(t => t.Item1 % 2 == 1 && t.Item2 % 2 == 1));
         Assert.All(tips.Where(t => t.Item1 % 2 == 0 || t.Item2 % 2 == 0), t => Assert.True(t.Item1 % 10 == 0 || t.Item2 % 10 == 0));
-    }
+    });
 
     [Fact]
-    public void AutoSupportJobLeavesTheModelsNoSupportZoneUnsupported()
+    public void AutoSupportJobLeavesTheModelsNoSupportZoneUnsupported() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
@@ -115,10 +115,10 @@ public class SupportJobTests : System.IDisposable
             .Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
         Assert.NotEmpty(tips);
         Assert.All(tips, t => Assert.True(t.Item2 >= t.Item1));
-    }
+    });
 
     [Fact]
-    public void PowerLatticeRunWithoutALicenceBuildsSplitScaffoldingInstead()
+    public void PowerLatticeRunWithoutALicenceBuildsSplitScaffoldingInstead() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         SupportProfile profile = machine.supportprofiles[0];
@@ -139,7 +139,7 @@ public class SupportJobTests : System.IDisposable
         Assert.False(failed);
         Assert.Equal(SupportStructureType.SplitScaffolding, profile.SupportStructureType);
         Assert.Equal(45 * 17, Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Count(v => System.Math.Abs(v.Z - 8f) < 1e-3f));
-    }
+    });
 
     [Fact]
     public void SingleSupportPlacesTipJointAndFootUnderTheClickedPoint()
@@ -323,7 +323,7 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
-    public void AutoSupportJobWithBasePlateFeetLaysAPlateUnderTheModel()
+    public void AutoSupportJobWithBasePlateFeetLaysAPlateUnderTheModel() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         SupportProfile profile = machine.supportprofiles[0];
@@ -335,7 +335,7 @@ public class SupportJobTests : System.IDisposable
         float grow = profile.SupportBasePlateSetting.Offset;
         Assert.Equal(new[] { -grow, -grow, 0f, 10f + grow, 10f + grow, profile.SupportBasePlateSetting.Height },
             new[] { plate.Min.X, plate.Min.Y, plate.Min.Z, plate.Max.X, plate.Max.Y, plate.Max.Z });
-    }
+    });
 
     /// <summary>A flat plate part 10 above the plate added to the scene, with the single-support tool's click (AddSingleSupportCommand) at the middle of its underside.</summary>
     private static ObjectGroup AddPartWithASingleSupport()
@@ -512,7 +512,7 @@ public class SupportJobTests : System.IDisposable
     });
 
     [Fact]
-    public void AutoSupportJobWithFeetConnectorLinksTheLatticesFeetOnThePlate()
+    public void AutoSupportJobWithFeetConnectorLinksTheLatticesFeetOnThePlate() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         SupportProfile profile = machine.supportprofiles[0];
@@ -525,7 +525,7 @@ public class SupportJobTests : System.IDisposable
         Assert.Equal(new[] { 0f, profile.SupportFeetConnectorSettings.Height }, new[] { connector.ComputeBounds(null).Min.Z, connector.ComputeBounds(null).Max.Z });
         // Strips between the feet run under the middle of the underside too, not only round the rim (four corners of the part's box).
         Assert.Contains(connector.GetVertices(), v => v.X > 2f && v.X < 8f && v.Y > 2f && v.Y < 8f);
-    }
+    });
 
     [Fact]
     public void TriangulatingASquareRingForTheFeetConnectorsCapsFillsTheRingAndLeavesTheHoleOpen()
