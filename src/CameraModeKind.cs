@@ -17,8 +17,8 @@ public enum CameraModeKind
     /// <summary>Filled cross-section frame.</summary>
     FilledFrame = 3,
 
-    /// <summary>Support editing: models are drawn for support placement.</summary>
-    SupportEdit = 4,
+    /// <summary>The transparent view under the name ObjectGroup/RenderContext test (supports first, parts at half opacity): set nowhere else.</summary>
+    SupportEdit = Filler,
 
     /// <summary>The sliced model preview.</summary>
     SLICED_MODEL = 5,
