@@ -7,7 +7,8 @@ public enum CursorKind
     Default,
     Off,
     On,
-    Hand,
+    /// <summary>The view's cursor over a hovered panel (the panels' hover sets it, GlView's CursorFor shows On as the hand): On.</summary>
+    Hand = On,
     HandPan,
     Pan,
     Crosshair,
@@ -24,5 +25,5 @@ public enum CursorKind
     HMI_MODE,
     SCREEN_PROTECTOR_EDIT,
     STATUS_NORMAL,
-    STATUS_HOVER
+    STATUS_HOVER = On
 }
