@@ -8,5 +8,6 @@ public enum Orientation
     Right = Clockwise,
     CounterClockwise = 2,
     Left = CounterClockwise,
-    TOPLEFT = 3,
+    /// <summary>The TIFF writers' orientation tag under this enum's name (the files name it unqualified): TIFF's top-left, 1.</summary>
+    TOPLEFT = 1,
 }

@@ -1,11 +1,13 @@
+using System.IO;
 using System.Linq;
+using BitMiracle.LibTiff.Classic;
 using FCore.objects;
 using Xunit;
 
 /// <summary>
 /// View enums whose members first-commit code reads under one name and sets under another: the transparent view (the view
 /// style the part's draw tests as AttributeIcon/SupportEdit) and the hand cursor over a hovered panel of the 3D view (set as Hand, shown
-/// for On).
+/// for On); the TIFF layers' orientation tag (Orientation.TOPLEFT, the program's own enum where the files name it, holds the TIFF value).
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class ViewEnumAuditJobTests
@@ -43,4 +45,31 @@ public class ViewEnumAuditJobTests
             .Invoke(surface, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, (int)(toggle.x + toggle.width / 2), view.aadl() - (int)(toggle.y + toggle.height / 2), 0) });
         Assert.Same(System.Windows.Forms.Cursors.Hand, surface.Cursor);
     });
+
+    [Fact]
+    public void TiffFolderJobTagsItsLayersTopLeft()
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        FCore.pelleria.PrintProfile profile = SceneState.GetPrintProfile();
+        var layers = SliceJobTests.SliceCube(2f, 100);
+        // A TIFF folder machine with the slice-file name pattern the folder jobs name their layers by.
+        var tiffMachine = new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.Tiff8, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SliceFileName = EncodedStringTable.LookupString(-2032468424) };
+        SceneState.SetMachine(tiffMachine);
+        PrintJob job = PrintJob.CreateForFormat(Path.Combine(Path.GetTempPath(), "job-" + System.Guid.NewGuid().ToString("N")), tiffMachine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        try
+        {
+            job.ApplySlices(layers);
+            job.LayerCount = job.Slices.Count;
+            job.ProcessSlices(new System.Collections.Generic.List<TimedOperation>(), new System.Collections.Generic.List<ReportCollector> { new LayerReport() }, false, () => false);
+            job.Export(() => false);
+            using var tiff = Tiff.ClientOpen("layer", "r", new MemoryStream(File.ReadAllBytes(job.Path + FileSystemHelper.GetSeparator() + job.Slices[0].Filename)), new TiffStream());
+            Assert.Equal((int)BitMiracle.LibTiff.Classic.Orientation.TOPLEFT, tiff.GetField(TiffTag.ORIENTATION)[0].ToInt());
+        }
+        finally
+        {
+            if (Directory.Exists(job.Path)) Directory.Delete(job.Path, true);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+        }
+    }
 }
