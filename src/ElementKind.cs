@@ -6,10 +6,10 @@ public enum ElementKind
     Base,
     B2,
     B3,
-    BOTTOM_CIRCLE,
-    Cone,
-    // A foot is a cone standing on the plate (its bottom and top diameters); the kinds after it keep their numbers.
+    Cone = 4,
+    // A foot is a cone standing on the plate (its bottom and top diameters), as is the pole footing's (BOTTOM_CIRCLE); the kinds after it keep their numbers.
     Foot = Cone,
+    BOTTOM_CIRCLE = Cone,
     Lattice = 6,
     Marked,
     Pyramid,
