@@ -34,8 +34,9 @@ public enum DisplayLayer
     FMesh = Default,
     FModel = SliceContours,
     FStl = MARKER + 6,
-    LoadedManifold,
-    SliceContours,
+    /// <summary>The part layer under the name the Creation Workshop manifest's model list tests: set nowhere else, it is Default as Single is (SliceContours keeps its number).</summary>
+    LoadedManifold = Default,
+    SliceContours = FStl + 2,
     Slices,
     Svg,
     flr_1,

@@ -31,7 +31,7 @@ public class SliceReachJobTests : System.IDisposable
     /// A box part from min to max is sliced with profile (layerMicrons thick layers) onto machine by the console's SliceCommand
     /// (the session runs to its end); the session's job comes back.
     /// </summary>
-    private PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons, PrintProfile profile = null)
+    internal PrintJob SliceBox(float[] min, float[] max, Machine machine, int layerMicrons, PrintProfile profile = null)
     {
         SceneState.stlObjects.Add(SliceJobTests.ImportBox(min, max));
         machine.SliceJobName = "box";
