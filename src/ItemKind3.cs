@@ -25,7 +25,8 @@ public enum ItemKind3
     Label,
     Drain,
     Fixture,
-    Solid,
+    /// <summary>A model part counted by the job panel (JobSettingsPanel.CountTargets, among the Model-kind parts): Model.</summary>
+    Solid = Model,
     /// <summary>The kind the height commands raise (ModelProcessor): a model part, as Model.</summary>
     Standard = Model,
     Imported = 23,
@@ -33,6 +34,7 @@ public enum ItemKind3
     Top1,
     RootObject,
     FSlcFileDisplay,
-    rw,
-    dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd,
+    /// <summary>An imported model part (ModelImporter: the oversize check, the boxes new parts are placed among): Model.</summary>
+    rw = Model,
+    dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd = 29,
 }
