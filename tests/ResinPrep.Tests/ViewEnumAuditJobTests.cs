@@ -51,6 +51,7 @@ public class ViewEnumAuditJobTests
     {
         FCore.pelleria.Machine machine = SceneState.GetMachine();
         FCore.pelleria.PrintProfile profile = SceneState.GetPrintProfile();
+        bool console = AppStartup.consoleMode;
         var layers = SliceJobTests.SliceCube(2f, 100);
         // A TIFF folder machine with the slice-file name pattern the folder jobs name their layers by.
         var tiffMachine = new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.Tiff8, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f, SliceFileName = EncodedStringTable.LookupString(-2032468424) };
@@ -70,6 +71,8 @@ public class ViewEnumAuditJobTests
             if (Directory.Exists(job.Path)) Directory.Delete(job.Path, true);
             SceneState.SetMachine(machine);
             SceneState.SetPrintProfile(profile);
+            // The cube is read as the console reads it (SliceJobTests.ImportBox), which leaves the console mode on.
+            AppStartup.consoleMode = console;
         }
     }
 }
