@@ -25,8 +25,9 @@ internal sealed partial class DocumentManager
         ((System.Windows.Forms.Control)form.History()).Parent.Controls.Add((System.Windows.Forms.Control)viewHost);
         form.AddItemAddedHandler((sender, e) => view.SetLoaded(true));
         // The scene layer's commands end by publishing OptionFlags (their view changed): the window's view
-        // applies the camera they set and redraws, as the AppHost layer's ChangedMessage.ResetView does.
-        MessageBus.GetInstance().Subscribe<OptionFlags>(message => Profiler.RunOnUiThread(host.workspace.ResetView));
+        // applies the camera they set and redraws, as the AppHost layer's ChangedMessage.ResetView does. A
+        // job's publish from its worker thread is not waited on (the worker may hold a part the redraw reads).
+        MessageBus.GetInstance().Subscribe<OptionFlags>(message => { if (Profiler.IsUiThread()) host.workspace.ResetView(); });
     }
 
     private bool modified;

@@ -75,7 +75,8 @@ public class JoinImportJobTests
             FileWorkflow.OpenFile(part, false, false, false, false, null);
             FileWorkflow.OpenFile(supports, false, false, false, false, null);
             // The imports run one after the other on a worker thread; the second ends with an undo step of its own.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 2; }, 20000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 2; }, 20000),
+                "import " + AppSettings.vkh() + ", undo steps " + AppSettings.UndoStack.GetCount() + ", parts " + AppSettings.LoadedModels.Count);
             RenderContext cube = Assert.Single(AppSettings.LoadedModels);
             Assert.Equal("cube_1.stl", cube.Name);
             // The support file's mesh hangs under the part, scaled by the thickness about the origin.
