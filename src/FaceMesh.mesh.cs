@@ -20,50 +20,40 @@ public partial class FaceMesh
             return;
         }
 
-        bool[] unused = new bool[vertexArray.Length];
-        for (int i = 0; i < unused.Length; i++)
-        {
-            unused[i] = true;
-        }
+        bool[] used = new bool[vertexArray.Length];
         for (int i = 0; i < triangles.Length; i++)
         {
             for (int j = 0; j < 3; j++)
             {
                 int vertex = triangles[i].VertexIndices[j];
-                if (vertex >= 0 && vertex < unused.Length)
+                if (vertex >= 0 && vertex < used.Length)
                 {
-                    unused[vertex] = false;
+                    used[vertex] = true;
                 }
             }
         }
 
-        int unusedCount = 0;
-        for (int i = 0; i < unused.Length; i++)
+        // The kept vertices in order, each old index mapped to its place among them.
+        int[] remap = new int[vertexArray.Length];
+        List<Vector3> kept = new List<Vector3>(vertexArray.Length);
+        for (int i = 0; i < vertexArray.Length; i++)
         {
-            if (unused[i])
+            remap[i] = kept.Count;
+            if (used[i])
             {
-                unusedCount++;
+                kept.Add(vertexArray[i]);
             }
         }
-        if (unusedCount > 0)
+        if (kept.Count == vertexArray.Length)
         {
-            int[] remap = new int[vertexArray.Length];
-            List<Vector3> kept = new List<Vector3>(vertexArray.Length - unusedCount);
-            for (int i = 0; i < vertexArray.Length; i++)
+            return;
+        }
+        vertices = kept.ToArray();
+        for (int i = 0; i < triangles.Length; i++)
+        {
+            for (int j = 0; j < 3; j++)
             {
-                remap[i] = kept.Count;
-                if (!unused[i])
-                {
-                    kept.Add(vertexArray[i]);
-                }
-            }
-            vertices = kept.ToArray();
-            for (int i = 0; i < triangles.Length; i++)
-            {
-                for (int j = 0; j < 3; j++)
-                {
-                    triangles[i].VertexIndices[j] = remap[triangles[i].VertexIndices[j]];
-                }
+                triangles[i].VertexIndices[j] = remap[triangles[i].VertexIndices[j]];
             }
         }
     }
