@@ -11,6 +11,7 @@ public class ViewGapJobTests
     public void ZMinimaToggleOfTheSceneLayerFlipsTheSettingLocksItsButtonAndRefreshesThePartsOverlay() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        // The scene layer's view group command (its toolbar hint), as the console and the toolbars find it.
         ElementBase2 command = AppHost.FindCommand(nameof(ZMinimaToggleCommand));
         bool shown = SceneState.GetSettings().ShowZMinima;
         SceneState.GetSettings().ShowZMinima = false;
@@ -26,6 +27,7 @@ public class ViewGapJobTests
             Assert.True(SceneState.GetSettings().ShowZMinima);
             Assert.True(command.IsReadOnly());
             Assert.Equal(typeof(PointCurveLayout), command.GetElementType());
+            // Each part's overlay made current again, then one refresh message for the view.
             Assert.False(cube.overlay.nvw);
             Assert.Equal(1, published);
         }
@@ -109,15 +111,21 @@ public class ViewGapJobTests
     [Fact]
     public void TheStartWithoutAThreeDMouseDriverLeavesTheMouseBridgeClosed() => WindowJobTests.WithShownWindow((window, form) =>
     {
+        // The start's native bridge step (AppStartup.Shutdown(nint), which the window's start runs; console mode skips it).
         bool console = AppStartup.consoleMode;
         AppStartup.consoleMode = false;
         SiAppBridge.lastResult = FCore.fcode.ui.SiApp.SiResult.Success;
         try
         {
             AppStartup.InitializeNativeApp(form.Handle);
+            // The driver's answer is kept; no view is opened, so the window's 3D mouse events and the exit's close find none.
             Assert.Equal((false, FCore.fcode.ui.SiApp.SiResult.SI_NO_DRIVER, form.Handle, IntPtr.Zero),
                 (SiAppBridge.isInitialized, SiAppBridge.lastResult, SiAppBridge.ownerWindow, SiAppBridge.viewHandle));
         }
-        finally { AppStartup.consoleMode = console; }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SiAppBridge.ownerWindow = IntPtr.Zero;
+        }
     });
 }
