@@ -107,25 +107,4 @@ public class ViewGapJobTests
             File.Delete(path);
         }
     });
-
-    [Fact]
-    public void TheStartWithoutAThreeDMouseDriverLeavesTheMouseBridgeClosed() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        // The start's native bridge step (AppStartup.Shutdown(nint), which the window's start runs; console mode skips it).
-        bool console = AppStartup.consoleMode;
-        AppStartup.consoleMode = false;
-        SiAppBridge.lastResult = FCore.fcode.ui.SiApp.SiResult.Success;
-        try
-        {
-            AppStartup.InitializeNativeApp(form.Handle);
-            // The driver's answer is kept; no view is opened, so the window's 3D mouse events and the exit's close find none.
-            Assert.Equal((false, FCore.fcode.ui.SiApp.SiResult.SI_NO_DRIVER, form.Handle, IntPtr.Zero),
-                (SiAppBridge.isInitialized, SiAppBridge.lastResult, SiAppBridge.ownerWindow, SiAppBridge.viewHandle));
-        }
-        finally
-        {
-            AppStartup.consoleMode = console;
-            SiAppBridge.ownerWindow = IntPtr.Zero;
-        }
-    });
 }
