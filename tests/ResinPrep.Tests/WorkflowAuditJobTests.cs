@@ -163,8 +163,8 @@ public class WorkflowAuditJobTests
                 var trees = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().ToList();
                 var steps = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
                 steps.SelectedNode = steps.Nodes[1];
-                var commands = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).Any(n => ((FTreeListObjects.FTreeItem)n.Tag).FTag == align.GetName()));
-                commands.SelectedNode = commands.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => ((FTreeListObjects.FTreeItem)n.Tag).FTag == align.GetName());
+                var commands = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).Any(n => Equals(((FTreeListObjects.FTreeItem)n.Tag).FTag, align.GetName())));
+                commands.SelectedNode = commands.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => Equals(((FTreeListObjects.FTreeItem)n.Tag).FTag, align.GetName()));
                 PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == EncodedStringTable.LookupString(-2032609056)));
             }
             finally
