@@ -65,7 +65,7 @@ public class FileExportJobTests
     }
 
     /// <summary>The user's part in the save dialog of Export selected: it is confirmed with the given path.</summary>
-    private sealed class ChosenPath : DialogFactory, IReportWriter
+    internal sealed class ChosenPath : DialogFactory, IReportWriter
     {
         private string path;
         public ChosenPath(string path) => this.path = path;
