@@ -5,8 +5,8 @@ using FCore.pelleria;
 using Xunit;
 
 /// <summary>
-/// File jobs the other file tests leave: the File toolbar's Save as (SaveAsCommand), the open of a PLY and of a G-code
-/// file the program wrote (ConfigLoader's PLY and G-code readers), and the Anycubic PM3 / M5SP jobs of the slice session.
+/// The File toolbar's Save as (SaveAsCommand: its save dialog, then ConfigLoader.Save by the chosen extension). The opens of a
+/// PLY or G-code file the program wrote (PlyFileImporter, PlyImporter, GCodeImporter) stop at hidden strings and are not run here.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class FileGapJobTests
@@ -40,6 +40,29 @@ public class FileGapJobTests
             SceneState.GetSettings().SaveDialogFilterIndex = filter;
             SceneState.stlObjects.Remove(cube);
             File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void SaveAsWithAnEmptySceneReportsItAndWritesNothing()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "saveas_" + Path.GetRandomFileName() + ".stl");
+        var (dialogs, logger, scene) = (AppStartup.dialogFactory, AppStartup.GetErrorLogger(), SceneState.stlObjects.ToList());
+        try
+        {
+            SceneState.stlObjects.Clear();
+            AppStartup.SetErrorLogger(new bct());
+            AppStartup.dialogFactory = new FileExportJobTests.ChosenPath(path);
+            AppHost.FindCommand("SaveAsCommand").RaiseChanged();
+            // The error, before any dialog: the chosen file is never written.
+            Assert.EndsWith(": " + LocalizedStrings.LocalizedText234(), Assert.Single(AppStartup.GetErrorLogger().GetEntries()));
+            Assert.False(File.Exists(path));
+        }
+        finally
+        {
+            AppStartup.dialogFactory = dialogs;
+            AppStartup.SetErrorLogger(logger);
+            SceneState.stlObjects.AddRange(scene);
         }
     }
 }
