@@ -14,7 +14,7 @@ public class ExportAuditJobTests
     /// The 10 x 20 x 30 mm cube from (1, 2, 3), opened as ConfigLoader does and on the platform, saved as the
     /// save-as command does (ConfigLoader.Save, its writer on its own thread; its end clears the running export).
     /// </summary>
-    internal static string Saved(string extension, bool withPad = false)
+    private static string Saved(string extension, bool withPad = false)
     {
         string path = Path.Combine(Path.GetTempPath(), "ex_" + Path.GetRandomFileName() + extension);
         ObjectGroup cube = FileJobTests.OpenedGroupCube();
@@ -35,7 +35,7 @@ public class ExportAuditJobTests
     }
 
     /// <summary>Opens path as the open command does (ConfigLoader.Load, synchronous, parts where the file puts them); the file is then deleted.</summary>
-    internal static ImportOperation Opened(string path)
+    private static ImportOperation Opened(string path)
     {
         var (profile, console) = (SceneState.GetPrintProfile(), AppStartup.consoleMode);
         ImportOperation done = null;

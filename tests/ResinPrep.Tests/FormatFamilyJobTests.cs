@@ -27,7 +27,7 @@ public class FormatFamilyJobTests : IDisposable
     /// A 2 mm cube in 20 layers of 0.1 mm written by the slice session's writer of format on a 120 x 80 px, 24 x 16 mm machine,
     /// filled as SliceJobTests.WriteJob fills it.
     /// </summary>
-    internal static PrintJob Write(SliceFormat format, AntiAliasing antiAliasing = AntiAliasing.off)
+    private static PrintJob Write(SliceFormat format, AntiAliasing antiAliasing = AntiAliasing.off)
     {
         List<BuildLayer> layers = SliceJobTests.SliceCube(2f, 100);
         var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = 120, PixelsY = 80, SizeX = 24f, SizeY = 16f };
