@@ -12,6 +12,8 @@ internal sealed partial class ChoiceItem
 
 	public string QGetDescription () => title;
 
+	public string GetDescription () => title;
+
 	public string QGetAdditionalData () => subtitle;
 
 	public string GetToolTip () => subtitle;

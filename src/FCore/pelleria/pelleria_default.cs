@@ -343,8 +343,6 @@ namespace FCore.pelleria
 		CrossSupport,
 		[PropertyInfoAttribute("SelectedSupports", null, typeof(SelectedSupportGenerator))]
 		SelectedSupport,
-		// Another name of BasicSupport.
-		SupportBasic = BasicSupport,
 	}
 
 	internal enum ArrayPlaceSupportDirection
