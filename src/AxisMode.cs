@@ -4,8 +4,10 @@
 public enum AxisMode
 {
     NONE,
-    Anchored,
-    Attached,
+    // The end a beam rests on the part by (NodeLine: a split keeps the half at it a tip beam, the contacts-only view
+    // draws stubs from it) is the tip, which the builders set; the other members keep their numbers.
+    Anchored = Tip,
+    Attached = NONE + 2,
     Base,
     Bottom,
     Column,

@@ -34,4 +34,26 @@ public class SupportGapJobTests
         }
         finally { AppSettings.ResetTool(); AppHost.Register("GetPanels", panels); }
     });
+
+    [Fact]
+    public void SupportConnectorSplittingATipBeamKeepsTheHalfAtTheTipATipBeam()
+    {
+        using var open = new SupportOpenJobTests();
+        open.InWindow(() =>
+        {
+            // The generated grid under the box's underside at z 10: each support one tip beam from its base to its tip at z 8.
+            SupportLattice lattice = open.SupportedPart(out ObjectGroup part);
+            NodeLine tipBeam = lattice.GetBeams().First(b => b.EndKind == EndKind.Tip);
+            StructuralMember foot = tipBeam.StartNode, tip = tipBeam.EndNode;
+            CommandRegistry.SupportConnectorCommand.Execute();
+            // A click on the part's underside, then one on the middle of the tip beam (the view's ScreenRequest with its id).
+            MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), null, 0, default));
+            MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, (foot.Position + tip.Position) * 0.5f, tipBeam.Id));
+
+            // The beam is split at a new joint: the half from the foot is a middle beam, the half from the tip stays a tip beam.
+            Assert.DoesNotContain(tipBeam, lattice.GetBeams());
+            Assert.Equal(EndKind.Middle, lattice.GetBeams().Single(b => b.StartNode == foot).EndKind);
+            Assert.Equal(EndKind.Tip, lattice.GetBeams().Single(b => b.StartNode == tip).EndKind);
+        });
+    }
 }

@@ -19,7 +19,7 @@ public class SupportOpenJobTests : System.IDisposable
     }
 
     /// <summary>The shown window, with a scene machine that has the default support profile.</summary>
-    private void InWindow(System.Action body) => SceneJobTests.InShownWindow(view =>
+    internal void InWindow(System.Action body) => SceneJobTests.InShownWindow(view =>
     {
         SceneState.SetMachine(machine);
         SceneState.SelectSupportProfile(machine.supportprofiles[0].SId);
@@ -35,7 +35,7 @@ public class SupportOpenJobTests : System.IDisposable
     });
 
     /// <summary>A box part (0..10, 10..15) with its generated supports (a grid of tips under its underside).</summary>
-    private SupportLattice SupportedPart(out ObjectGroup part)
+    internal SupportLattice SupportedPart(out ObjectGroup part)
     {
         part = SupportEditJobTests.Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 15f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
