@@ -25,8 +25,10 @@ public enum AxisMode
     TOP_CIRCLE,
     Tip,
     Top,
-    Vertical,
-    dje_z3CGA,
+    // The member standing on the plate whose position is at half its height (StructuralMember: kept at its height when
+    // the lattice moves, its box down to the plate) is the base, which the builders set; the others keep their numbers.
+    Vertical = Base,
+    dje_z3CGA = Top + 2,
     dje_zSZBONQAE,
     dje_zVU9YGOQ9
 }

@@ -56,4 +56,23 @@ public class SupportGapJobTests
             Assert.Equal(EndKind.Tip, lattice.GetBeams().Single(b => b.StartNode == tip).EndKind);
         });
     }
+
+    [Fact]
+    public void ASupportedPartMovedUpToTheHighTableDistanceKeepsItsSupportsFeetOnThePlate()
+    {
+        using var open = new SupportOpenJobTests();
+        open.InWindow(() =>
+        {
+            // The generated grid under the box (its underside at z 8 after the run): tips at z 8, feet 1 mm high (centred at 0.5).
+            SupportLattice lattice = open.SupportedPart(out ObjectGroup part);
+            part.Select(0u);
+            ToolbarClickJobTests4.ClickToolbar<MoveToHeightButton2>();
+
+            // The part and the tips go up 2 mm to the machine's high table distance; the feet stay as they were, on the plate.
+            Assert.Equal(SceneState.GetMachine().BuildTableDistanceHigh, SceneJobTests.Box(part)[2]);
+            Assert.All(lattice.GetNodes().Where(n => n.Orientation == AxisMode.Tip), n => Assert.Equal(10f, n.Position.Z, 3));
+            Assert.All(lattice.GetNodes().Where(n => n.Orientation == AxisMode.Base), n => Assert.Equal(0.5f, n.Position.Z, 3));
+            Assert.Equal(0f, lattice.GetBounds().GetMin().Z);
+        });
+    }
 }
