@@ -31,6 +31,6 @@ public class SupportArrayPanelJobTests
             Assert.Equal(new[] { 1f, 8.999f }, tree.Nodes().Where(n => n.GetKind() == SegmentKind.SupportTreeSp).Select(n => (float)System.Math.Round(n.Position().X, 3)).OrderBy(x => x));
             Assert.Equal(1, AppSettings.UndoStack.GetCount());
         }
-        finally { AppHost.Register("GetPanels", panels); }
+        finally { AppSettings.ResetTool(); AppHost.Register("GetPanels", panels); }
     });
 }
