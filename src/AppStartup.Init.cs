@@ -44,6 +44,8 @@ internal static partial class AppStartup
         // or the key file beside the program names. Its texts (the "auto" entry) come before the
         // link lists.
         MachineProfiles.ApplyProfile(whiteLabel);
+        // The label's text replacements, machine-file labels, badge fills and logos (after ApplyDefaults, as ThemeConfig asks).
+        ThemeConfig.BuildLabelLists();
         BuildLinkLists();
 
         SetAppController(CreateController(whiteLabel ?? ThemeConfig.GetWhiteLabel()));
