@@ -52,11 +52,18 @@ internal static class ConfigLoader
     /// up the print session of this layer and loads it (manifest, project, models) on the start's
     /// thread, before the window is up; FileWorkflow.HandleStartupArgs then does the same for
     /// ActiveWork, or keeps every argument naming an existing file in FileWorkflow.PendingFiles,
-    /// which the window start opens (FileWorkflow.OpenStartupFiles).
+    /// which the window start opens (FileWorkflow.OpenStartupFiles). An Exocad .printrequest as the
+    /// first argument (ExocadImporter's hint), a format the window start's open does not take, is
+    /// loaded here with its models.
     /// </summary>
     public static void abix(string[] args)
     {
         args = args ?? new string[0];
+        if (args.Length > 0 && Path.GetExtension(args[0]).ToLowerInvariant() == ".printrequest")
+        {
+            Load(args[0], false, true, false, false, null);
+            return;
+        }
         if (args.Length > 0 && PrintSessionLoader.ValidateArguments(args))
         {
             PrintSessionLoader.SetBaseDirectory(args[1]);
