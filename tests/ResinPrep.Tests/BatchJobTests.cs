@@ -43,7 +43,7 @@ public class BatchJobTests
                 float[][] boxes = parts.Select(p => new[] { p.GetSecondaryBounds().GetMin(), p.GetSecondaryBounds().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).ToArray()).ToArray();
                 // The biggest part sits on the centre, every part stands on its supports on the plate, 8 mm up, and no two come closer than the spacing.
                 Assert.Equal(new[] { -5f, -5f, 5f, 5f }, new[] { parts[0].GetPrimaryBounds().GetMin().X, parts[0].GetPrimaryBounds().GetMin().Y, parts[0].GetPrimaryBounds().GetMax().X, parts[0].GetPrimaryBounds().GetMax().Y });
-                Assert.All(parts, p => Assert.Equal(7.95f, p.GetPrimaryBounds().GetMin().Z, 3));
+                Assert.All(parts, p => Assert.Equal(8f, p.GetPrimaryBounds().GetMin().Z, 3));
                 Assert.All(boxes, b => Assert.Equal(0f, b[2], 3));
                 for (int i = 0; i < 4; i++)
                     for (int j = i + 1; j < 4; j++)
@@ -60,8 +60,8 @@ public class BatchJobTests
                 Assert.False(failed);
                 var read = new CxdlpFormat(job);
                 read.LoadSlices(() => false);
-                // 17.95 mm (8 mm under a 10 mm cube, 0.05 mm short) in 0.05 mm layers.
-                Assert.Equal(359u, read.LayerCount2);
+                // 18 mm (8 mm under a 10 mm cube) in 0.05 mm layers.
+                Assert.Equal(360u, read.LayerCount2);
                 Assert.Equal(0.05f, read.LayerHeight, 5);
                 int Lit(int layer) => ((PackedLayerData)read.Slices[layer]).Decode(read).Count(p => p != 0);
                 // At 15 mm only the two 10 mm cubes (0.5 mm pixels: 20 x 20, and 21 x 20 for the one off the pixel grid); at 12 mm the 6 mm ones too; at 0.5 mm the supports.
