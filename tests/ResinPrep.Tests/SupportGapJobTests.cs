@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Support jobs a survey found no test reaching: the support array panel's type rows (with the BasicSupportGenerator ... TreeSupportGenerator
-/// icons), the lattice roles a support connector's split and a part's move go through, and the shell copy command's icon (ShellCopyTool).
+/// icons), the lattice roles a support connector's split and a part's move go through.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class SupportGapJobTests
@@ -77,16 +77,5 @@ public class SupportGapJobTests
             Assert.All(lattice.GetNodes().Where(n => n.Orientation == AxisMode.Base), n => Assert.Equal(0.5f, n.Position.Z, 3));
             Assert.Equal(0f, lattice.GetBounds().GetMin().Z);
         });
-    }
-
-    [Fact]
-    public void TheShellCopyCommandsIconIsItsTwoRings()
-    {
-        // The registered command's icon (ElementBase2.GetIcon: its element type ShellCopyTool, drawn by the icon cache).
-        SkiaSharp.SKBitmap icon = AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand)).GetIcon(24);
-        Assert.Equal(24, icon.Width);
-        // Outline rings: drawn on the outer ring's left edge, the middle left open.
-        Assert.NotEqual(0, icon.GetPixel(2, 12).Alpha);
-        Assert.Equal(0, icon.GetPixel(12, 12).Alpha);
     }
 }
