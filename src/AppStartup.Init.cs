@@ -35,6 +35,9 @@ internal static partial class AppStartup
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
         InitializeCulture();
+        // The program's own version, which the settings, projects, update check and reports carry (nothing else reads it in).
+        SceneState.LoadVersion();
+        AppSettings.ReadAssemblyVersion();
 
         // A settings file that cannot be read is replaced by defaults; the message is shown when
         // the start finishes (Shutdown).
@@ -84,6 +87,8 @@ internal static partial class AppStartup
         SetCommandRouter(new CommandRouter());
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
         InitializeCulture();
+        SceneState.LoadVersion();
+        AppSettings.ReadAssemblyVersion();
         SettingsManager.TryLoadSettings();
         MachineProfiles.ApplyProfile(null);
         BuildLinkLists();
