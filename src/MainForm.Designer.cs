@@ -629,12 +629,16 @@ public partial class MainForm : Form, IItemCollection
         AppSettings.vne(e.Control);
         AppSettings.vnc(e.Alt);
         AppSettings.vng(e.Shift);
+        SceneState.SetOverlayVisible(e.Control);
+        SceneState.SetPreviewVisible(e.Shift);
     }
 
     private void HandleKeyUp(object? sender, KeyEventArgs e) {
         AppSettings.vnc(e.Alt);
         AppSettings.vne(e.Control);
         AppSettings.vng(e.Shift);
+        SceneState.SetOverlayVisible(e.Control);
+        SceneState.SetPreviewVisible(e.Shift);
     }
 
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
