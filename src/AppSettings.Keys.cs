@@ -1,21 +1,18 @@
 /// <summary>The modifier keys as the main window last saw them (set on each key down and up).</summary>
 internal static partial class AppSettings
 {
-    private static bool controlDown;
-
     private static bool altDown;
 
-    private static bool shiftDown;
-
-    public static bool IsControlDown() => controlDown;
+    // Ctrl and Shift are the first commit's shadowEnabled and axesVisible, which the view (pan, wheel), the gumball and the tree read.
+    public static bool IsControlDown() => GetShadowEnabled();
 
     public static bool IsAltDown() => altDown;
 
-    public static bool IsShiftDown() => shiftDown;
+    public static bool IsShiftDown() => GetAxesVisible();
 
-    public static void vne(bool down) => controlDown = down;
+    public static void vne(bool down) => SetShadowEnabled(down);
 
     public static void vnc(bool down) => altDown = down;
 
-    public static void vng(bool down) => shiftDown = down;
+    public static void vng(bool down) => SetAxesVisible(down);
 }

@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>
 /// The modifier keys as the shown window takes them (MainForm's KeyDown/KeyUp, which the form previews for its controls) reach
 /// the scene layer's picks and view: Shift is SceneState's preview flag, Ctrl its overlay flag (SelectionController tests
-/// AppSettings.IsShiftDown/IsControlDown at the same points of the other layer's pick).
+/// AppSettings.IsShiftDown/IsControlDown at the same points of the other layer's pick, which are its shadowEnabled and axesVisible flags).
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class KeyStateJobTests
@@ -69,6 +69,40 @@ public class KeyStateJobTests
         {
             SceneState.cameraPosition = position;
             SceneState.cameraTarget = target;
+        }
+    });
+
+    [Fact]
+    public void CtrlAndARightDragPanTheOtherLayersViewToo() => SceneJobTests.InShownWindow(view =>
+    {
+        // The AppHost layer's view (Container) reads Ctrl as AppSettings' shadowEnabled, as its gumball and tree do.
+        Control surface = (Control)typeof(Container).GetField("awForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+        Form form = surface.FindForm();
+        Vector3 position = AppSettings.PointerPosition, target = AppSettings.DragStartPosition;
+        LayoutMode mode = AppSettings.ViewMode;
+        void Mouse(string what, int x, int y) =>
+            typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(surface, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
+        try
+        {
+            // A perspective camera (no preset view, where a right drag always pans) 100 mm off the plate's centre in each axis.
+            AppSettings.ViewMode = LayoutMode.None;
+            (AppSettings.PointerPosition, AppSettings.DragStartPosition) = (new Vector3(100f, 100f, 100f), Vector3.Zero);
+            Vector3 before = AppSettings.DragStartPosition, offset = AppSettings.PointerPosition - AppSettings.DragStartPosition;
+            Key(form, "KeyDown", Keys.ControlKey | Keys.Control);
+            try
+            {
+                Mouse("MouseDown", 100, 100);
+                System.Threading.Thread.Sleep(50);
+                Mouse("MouseMove", 140, 120);
+                Mouse("MouseUp", 140, 120);
+            }
+            finally { Key(form, "KeyUp", Keys.ControlKey); }
+            Assert.True((AppSettings.DragStartPosition - before).Length() > 1f);
+            Assert.True(((AppSettings.PointerPosition - AppSettings.DragStartPosition) - offset).Length() < 0.01f);
+        }
+        finally
+        {
+            (AppSettings.PointerPosition, AppSettings.DragStartPosition, AppSettings.ViewMode) = (position, target, mode);
         }
     });
 }
