@@ -38,29 +38,35 @@ public class KeyStateJobTests
         Assert.Equal(new[] { true, true }, new[] { first, second }.Select(c => c.IsSelected()));
     });
 
+    // Ctrl held on the form over a right press, move and release on the view's surface.
+    private static void CtrlRightDrag(Form form, Control surface)
+    {
+        void Mouse(string what, int x, int y) =>
+            typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(surface, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
+        Key(form, "KeyDown", Keys.ControlKey | Keys.Control);
+        try
+        {
+            Mouse("MouseDown", 100, 100);
+            // The view takes a move at most every 40 ms.
+            System.Threading.Thread.Sleep(50);
+            Mouse("MouseMove", 140, 120);
+            Mouse("MouseUp", 140, 120);
+        }
+        finally { Key(form, "KeyUp", Keys.ControlKey); }
+    }
+
     [Fact]
     public void CtrlAndARightDragPanTheViewInsteadOfTurningIt() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ModelView view = window.lza;
         GlViewport viewport = PrinterJobTests.Controls(form).OfType<GlViewport>().Single();
         Vector3 position = SceneState.cameraPosition, target = SceneState.cameraTarget;
-        void Mouse(string what, int x, int y) =>
-            typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewport, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
         try
         {
             AppHost.FindCommand(nameof(PerspectiveViewCommand)).RaiseChanged();
             view.ApplyCamera();
             Vector3 before = SceneState.cameraTarget, offset = SceneState.cameraPosition - SceneState.cameraTarget;
-            Key(form, "KeyDown", Keys.ControlKey | Keys.Control);
-            try
-            {
-                Mouse("MouseDown", 100, 100);
-                // The view takes a move at most every 40 ms.
-                System.Threading.Thread.Sleep(50);
-                Mouse("MouseMove", 140, 120);
-                Mouse("MouseUp", 140, 120);
-            }
-            finally { Key(form, "KeyUp", Keys.ControlKey); }
+            CtrlRightDrag(form, viewport);
             // A pan moves the point the camera looks at with the camera; a turn keeps it and moves the camera round it.
             Assert.True((SceneState.cameraTarget - before).Length() > 1f);
             Assert.True(((SceneState.cameraPosition - SceneState.cameraTarget) - offset).Length() < 0.01f);
@@ -80,23 +86,13 @@ public class KeyStateJobTests
         Form form = surface.FindForm();
         Vector3 position = AppSettings.PointerPosition, target = AppSettings.DragStartPosition;
         LayoutMode mode = AppSettings.ViewMode;
-        void Mouse(string what, int x, int y) =>
-            typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(surface, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
         try
         {
             // A perspective camera (no preset view, where a right drag always pans) 100 mm off the plate's centre in each axis.
             AppSettings.ViewMode = LayoutMode.None;
             (AppSettings.PointerPosition, AppSettings.DragStartPosition) = (new Vector3(100f, 100f, 100f), Vector3.Zero);
             Vector3 before = AppSettings.DragStartPosition, offset = AppSettings.PointerPosition - AppSettings.DragStartPosition;
-            Key(form, "KeyDown", Keys.ControlKey | Keys.Control);
-            try
-            {
-                Mouse("MouseDown", 100, 100);
-                System.Threading.Thread.Sleep(50);
-                Mouse("MouseMove", 140, 120);
-                Mouse("MouseUp", 140, 120);
-            }
-            finally { Key(form, "KeyUp", Keys.ControlKey); }
+            CtrlRightDrag(form, surface);
             Assert.True((AppSettings.DragStartPosition - before).Length() > 1f);
             Assert.True(((AppSettings.PointerPosition - AppSettings.DragStartPosition) - offset).Length() < 0.01f);
         }
