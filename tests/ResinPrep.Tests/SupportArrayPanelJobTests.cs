@@ -20,7 +20,12 @@ public class SupportArrayPanelJobTests
             CommandRegistry.SupportArray.Execute();
             var panel = Assert.IsType<SupportPlacementTool>(AppHost.GetToolHost().PeekActiveTool());
             var controls = PrinterJobTests.Controls((Control)panel.node).ToList();
-            controls.OfType<EnumChoiceRadioGroup<ArrayPlaceSupportType>>().Single().Controls.OfType<RadioButton>().ElementAt((int)ArrayPlaceSupportType.TreeSupport).PerformClick();
+            var group = controls.OfType<EnumChoiceRadioGroup<ArrayPlaceSupportType>>().Single();
+            // One row a support type, each with its icon (BasicSupportGenerator, ..., TreeSupportGenerator) and its name; the tree row is chosen by its name.
+            Assert.Equal(new[] { "SupportBasic", "SupportSingle", "SupportLattice", "SupportTree", "CrossSupport", "SelectedSupports" },
+                group.Controls.OfType<RadioButton>().Select(b => b.Text));
+            Assert.Equal(6, group.Controls.OfType<PictureBox>().Count());
+            group.Controls.OfType<RadioButton>().Single(b => b.Text == "SupportTree").PerformClick();
             foreach (float x in new[] { 1f, 9f })
                 EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
             // The panel's place button (its secondary item).
