@@ -177,6 +177,32 @@ public class ConsoleViewJobTests
         }
     }
 
+    /// <summary>
+    /// The settings dialog from its command, modal: a timer opens its workflows page, does what the user does there, then
+    /// presses OK.
+    /// </summary>
+    internal static void OnWorkflowsPage(Action<System.Windows.Forms.Form> user)
+    {
+        using var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (o, e) =>
+        {
+            timer.Stop();
+            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
+            try
+            {
+                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
+                user(dialog);
+            }
+            finally
+            {
+                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
+        };
+        timer.Start();
+        CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+    }
+
     [Fact]
     public void TheWorkflowsPageMovesTheSelectedStepUpAndOkSavesTheWorkflow() => WindowJobTests.WithShownWindow((window, form) =>
     {
@@ -187,31 +213,16 @@ public class ConsoleViewJobTests
         flow.Steps.Add(new FWorkFlowStep("b"));
         SceneState.GetSettings().WorkFlows = new System.Collections.Generic.List<FCore.pelleria.workflow.FWorkFlow> { flow };
         string shown = null;
-        // The dialog is modal: a timer does what the user does on the workflows page, then presses OK.
-        using var user = new System.Windows.Forms.Timer { Interval = 50 };
-        user.Tick += (o, e) =>
+        try
         {
-            user.Stop();
-            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
-            try
+            OnWorkflowsPage(dialog =>
             {
-                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
-                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
                 // The page shows copies of the workflows (their steps have new ids).
                 var steps = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
                 shown = string.Join(",", steps.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
                 steps.SelectedNode = steps.Nodes[1];
                 PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == LocalizedStrings.ResourceText0592()));
-            }
-            finally
-            {
-                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
-            }
-        };
-        user.Start();
-        try
-        {
-            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            });
             Assert.Equal("a,b", shown);
             // The page edits a copy: OK writes the copy back, with b first.
             Assert.Equal(new[] { "b", "a" }, Assert.Single(SceneState.GetSettings().WorkFlows).Steps.Select(s => s.Name));

@@ -123,9 +123,22 @@ public class ExportDialogJobTests
     }
 
     [Fact]
-    public void AdvancedImportPlacesTheCubeTheUserConfirms()
+    public void AdvancedImportPlacesTheCubeTheUserConfirms() =>
+        AdvancedImport(BinaryStlBox.Write(new[] { -30f, -30f, 5f }, new[] { -20f, -10f, 8f }), (ticks, part) =>
+        {
+            Assert.InRange(ticks, 1, 10);
+            // The 10 x 20 x 3 mm cube came in once, set down on the platform in its middle.
+            var box = part.GetSecondaryBox();
+            Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
+        });
+
+    /// <summary>
+    /// The advanced import (ImportCommand: OpenImportFile(true, true)) opens the STL for the placement form; the user presses its
+    /// OK (Next: PlacementForm.Apply starts the ImportWorker), and the form closes itself when the worker is done. check gets the
+    /// ticks the form was open and the one part that came in, in the AppHost layer; the file is deleted afterwards.
+    /// </summary>
+    internal static void AdvancedImport(string stl, Action<int, FCore.objects.RenderContext> check)
     {
-        string stl = BinaryStlBox.Write(new[] { -30f, -30f, 5f }, new[] { -20f, -10f, 8f });
         var (console, scene, recent) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), SceneState.GetSettings().RecentFiles);
         var (deselect, thin, tool) = (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
         // What the open reads, as CommandRegistry.RegisterCommands makes it; the import runs on this thread and its end at once
@@ -134,18 +147,14 @@ public class ExportDialogJobTests
         AppStartup.consoleMode = true;
         try
         {
-            // The advanced import (ImportCommand: OpenImportFile(true, true)) opens the picked file for the placement form; the user
-            // presses its OK (Next: PlacementForm.Apply starts the ImportWorker), and the form closes itself when the worker is done.
             SceneJobTests.AppHostLayer(() =>
             {
-                Assert.InRange(PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
+                int ticks = PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
                 {
                     if (tick == 1) PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                     return false;
-                }), 1, 10);
-                // The 10 x 20 x 3 mm cube came in once, set down on the platform in its middle.
-                var box = Assert.Single(AppSettings.vfo.Except(scene)).GetSecondaryBox();
-                Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
+                });
+                check(ticks, Assert.Single(AppSettings.vfo.Except(scene)));
             });
         }
         finally

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using FCore.objects;
 using Xunit;
 
@@ -56,38 +55,17 @@ public class FileStartJobTests
         bytes[80] = 10;
         File.WriteAllBytes(stl, bytes);
         File.Delete(full);
-        var (console, scene, recent) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), SceneState.GetSettings().RecentFiles);
-        var (deselect, thin, tool) = (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
-        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
-        AppStartup.consoleMode = true;
-        try
+        // The placement form's OK with its "repair meshes with errors" on (its default): the check marks the cube for repair,
+        // whose local tool stops at the hidden key (MeshRepairJob's encryptionKey), and the cube is placed as it came in.
+        ExportDialogJobTests.AdvancedImport(stl, (ticks, part) =>
         {
-            // The placement form's OK with its "repair meshes with errors" on (its default): the check marks the cube for repair,
-            // whose local tool stops at the hidden key (MeshRepairJob's encryptionKey), and the cube is placed as it came in.
-            SceneJobTests.AppHostLayer(() =>
-            {
-                PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
-                {
-                    if (tick == 1) PrinterJobTests.Click(buttons.Single(x => x.DialogResult == DialogResult.OK));
-                    return false;
-                });
-                var part = Assert.Single(AppSettings.vfo.Except(scene));
-                FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(part.qwm()));
-                Assert.Equal(10, mesh.GetTriangles().Length);
-                Assert.True(mesh.HasReport());
-                Assert.Equal(4, mesh.CreaseEdges.Count);
-                var box = part.GetSecondaryBox();
-                Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
-            });
-        }
-        finally
-        {
-            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
-            (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (deselect, thin, tool);
-            AppSettings.vfo.Clear();
-            AppSettings.vfo.AddRange(scene);
-            File.Delete(stl);
-        }
+            FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(part.qwm()));
+            Assert.Equal(10, mesh.GetTriangles().Length);
+            Assert.True(mesh.HasReport());
+            Assert.Equal(4, mesh.CreaseEdges.Count);
+            var box = part.GetSecondaryBox();
+            Assert.Equal(new[] { -5f, -10f, 0f, 5f, 10f, 3f }, new[] { box.GetMin().X, box.GetMin().Y, box.GetMin().Z, box.GetMax().X, box.GetMax().Y, box.GetMax().Z });
+        });
     }
 
     [Fact]

@@ -150,32 +150,18 @@ public class WorkflowAuditJobTests
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { new FCore.pelleria.FWorkFlowStep("a"), new FCore.pelleria.FWorkFlowStep("b") } } };
         ElementBase2 align = AppHost.FindCommand(nameof(AlignToPixelCommand));
-        // The dialog is modal: a timer picks step b and the command in the page's trees, presses the add button, then OK.
-        using var user = new System.Windows.Forms.Timer { Interval = 50 };
-        user.Tick += (o, e) =>
+        try
         {
-            user.Stop();
-            var dialog = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Single();
-            try
+            // On the workflows page: step b and the command picked in the page's trees, then the add button.
+            ConsoleViewJobTests.OnWorkflowsPage(dialog =>
             {
-                var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
-                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
                 var trees = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().ToList();
                 var steps = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
                 steps.SelectedNode = steps.Nodes[1];
                 var commands = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).Any(n => Equals(((FTreeListObjects.FTreeItem)n.Tag).FTag, align.GetName())));
                 commands.SelectedNode = commands.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => Equals(((FTreeListObjects.FTreeItem)n.Tag).FTag, align.GetName()));
                 PrinterJobTests.Click(PrinterJobTests.Controls(dialog).OfType<ImageButton>().Single(b => b.Text == EncodedStringTable.LookupString(-2032609056)));
-            }
-            finally
-            {
-                dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
-            }
-        };
-        user.Start();
-        try
-        {
-            CommandRegistry.ConfigurationPanelCommand.RaiseChanged();
+            });
             var flow = Assert.Single(SceneState.GetSettings().WorkFlows);
             Assert.Equal(new[] { align.GetName() }, flow.Steps[1].CommandsIds);
             // The view's menu: the flow, then its step b, shows the command.
