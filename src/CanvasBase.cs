@@ -568,9 +568,9 @@ internal partial class CanvasBase
 			try
 			{
 				outlinePaint.Style = SKPaintStyle.Stroke;
-				// A resource-defined substring is removed before parsing. SKColor.Parse fails if
+				// A resource-defined substring is removed before parsing. ParseColor gives light grey if
 				// what remains is not a colour.
-				outlinePaint.Color = SKColor.Parse(outlineColor.Replace(ResourceStrings.GetString(1582508800), string.Empty));
+				outlinePaint.Color = BitmapHelpers.ParseColor(outlineColor.Replace(ResourceStrings.GetString(1582508800), string.Empty));
 				outlinePaint.IsAntialias = Antialias;
 				outlinePaint.StrokeWidth = OutlineWidth;
 				// Exactly 1 means use OutlineWidth. Any other value is a raw pixel width, not

@@ -12,6 +12,6 @@ internal sealed class DegenerateRow : IconDrawer
 
     protected override void OnPaintContent()
     {
-        DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.8f), new SKPoint(0.9f, 0.8f), new SKPoint(0.5f, 0.7f) }, GetAccentColor(), true, null, 1f);
+        DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.8f), new SKPoint(0.9f, 0.8f), new SKPoint(0.5f, 0.7f) }, GetAccentColor(), true, EncodedStringTable.LookupString(-2032477356), 1f);
     }
 }

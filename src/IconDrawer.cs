@@ -44,7 +44,7 @@ class IconDrawer {
     /// <summary>
     /// Makes the drawer of the given type at the given size: through its (int size) constructor
     /// when it has one, otherwise through its parameterless constructor followed by Render, with
-    /// no label. Gives null for a type that is not an IconDrawer.
+    /// an empty label. Gives null for a type that is not an IconDrawer.
     /// </summary>
     public static IconDrawer Create(Type type, int size) {
         if (type == null || !typeof(IconDrawer).IsAssignableFrom(type) || type.IsAbstract) {
@@ -54,7 +54,7 @@ class IconDrawer {
             return (IconDrawer)Activator.CreateInstance(type, size);
         }
         IconDrawer drawer = (IconDrawer)Activator.CreateInstance(type, true);
-        drawer.Render(size, null);
+        drawer.Render(size, string.Empty);
         return drawer;
     }
 
@@ -502,7 +502,7 @@ class IconDrawer {
 
         outline.Style = SKPaintStyle.Stroke;
 
-        outline.Color = SKColor.Parse(outlineColor.Replace(EncodedStringTable.LookupString(-2032505848), string.Empty));
+        outline.Color = DrawingHelpers.ParseColor(outlineColor.Replace(EncodedStringTable.LookupString(-2032505848), string.Empty));
 
         outline.IsAntialias = this.antialias;
 

@@ -12,7 +12,7 @@ internal sealed class SetOrientFaceZeroIcon : IconDrawer
 
     protected override void OnPaintContent()
     {
-        DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.9f), new SKPoint(0.9f, 0.9f), new SKPoint(0.5f, 0.4f) }, GetAccentColor(), true, null, 1f);
+        DrawPolygon(new SKPoint[] { new SKPoint(0.1f, 0.9f), new SKPoint(0.9f, 0.9f), new SKPoint(0.5f, 0.4f) }, GetAccentColor(), true, EncodedStringTable.LookupString(-2032477356), 1f);
         DrawArrow(GetContrastColor(), GetAccentColor(), new SKPoint(0.5f, 0.1f), new SKPoint(0.5f, 0.6f), 1f, 2f);
     }
 }

@@ -26,10 +26,8 @@ public class WindowJobTests
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();
         ErrorLogger logger = AppStartup.GetErrorLogger();
         Navigator keys = AppStartup.GetNavigator();
-        var icons = IconCache.Cache;
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
-            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
+        // The theme's defaults (its font draws the icons' labels), as MachineProfiles.ApplyProfile sets them behind the check.
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile());
         SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
         SceneState.SetSettings(new FCore.code.PelleRia());
@@ -70,7 +68,6 @@ public class WindowJobTests
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetNavigator(keys);
-            IconCache.Cache = icons;
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
@@ -92,6 +89,30 @@ public class WindowJobTests
         SceneState.stlObjects.Add(group);
         return group;
     }
+
+    [Fact]
+    public void EveryIconOfBothFamiliesIsDrawnAtTheSizesTheProgramAsksFor() => WithMainWindow(window =>
+    {
+        var icons = IconCache.Cache;
+        var bitmaps = TypeHelper.BitmapCache;
+        IconCache.Cache = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>();
+        TypeHelper.BitmapCache = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>();
+        try
+        {
+            // TypeHelper draws a CanvasBase type itself and hands an IconDrawer type to IconCache; the sizes: 16, the default and the settings' icon size, the font's.
+            var failed = from t in typeof(IconDrawer).Assembly.GetTypes().Where(t => !t.IsAbstract && (typeof(IconDrawer).IsAssignableFrom(t) || typeof(CanvasBase).IsAssignableFrom(t)))
+                         from n in new[] { 16, 24, IconCache.GetIconSize(), TypeHelper.GetIconSize(), (int)ThemeConfig.FontSize }.Distinct()
+                         let e = Record.Exception(() => Assert.Equal(n, TypeHelper.GetIcon(t, n).Width))
+                         where e != null
+                         select t.Name + " " + n + ": " + e.GetBaseException().GetType().Name + " " + e.GetBaseException().Message;
+            Assert.Empty(failed.ToList());
+        }
+        finally
+        {
+            IconCache.Cache = icons;
+            TypeHelper.BitmapCache = bitmaps;
+        }
+    });
 
     [Fact]
     public void TheMainWindowBehindTheKeyCheckHoldsItsThreeDView() => WithMainWindow(window =>
@@ -179,14 +200,11 @@ public class WindowJobTests
     });
 
     // The window shown as Program.RunApplication shows it, with the registered commands and the sample machine (console mode keeps
-    // the start's dialogs away, the GL recorder stands in for the driver, blank icons for the drawn ones); all is put back after.
+    // the start's dialogs away, the GL recorder stands in for the driver); all is put back after.
     internal static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
-        var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new[] { TypeHelper.GetIconSize(), (int)ThemeConfig.FontSize }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList();
         bool console = AppStartup.consoleMode;
         FCore.pelleria.Machine machineBefore = SceneState.GetMachine();
         GlApi gl = AppStartup.GetThemeManager();
@@ -222,7 +240,6 @@ public class WindowJobTests
             AppSettings.SetSelectedMachine(null);
             AppStartup.SetThemeManager(gl);
             AppHost.Register(log, "log");
-            TypeHelper.BitmapCache = bitmaps;
             AppStartup.SetAppController(controller);
             restoreGroups();
         }
