@@ -466,7 +466,7 @@ public static class ToolTipHelper
     /// </summary>
     public static void ConfigureStripToolTip( System.Windows.Forms.ToolStrip strip )
     {
-        ConfigureToolTip( (System.Windows.Forms.ToolTip)strip.GetType().GetProperty( EncodedStringTable.LookupString( -2032593152 ), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( strip ) );
+        ConfigureToolTip( (System.Windows.Forms.ToolTip)strip.GetType().GetProperty( EncodedStringTable.LookupString( -2032593152 ), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic )?.GetValue( strip ) );
     }
 
     /// <summary>

@@ -216,7 +216,6 @@ public class WindowJobTests
         CameraModeKind style = SceneState.cameraMode;
         AppStartup.consoleMode = true;
         AppStartup.SetThemeManager(new GlCallRecorder());
-        SceneState.GetSettings().ToolBarOnLeft = true;
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
         // The window's machine is the one the start loads (a test may have left another selected).
         AppSettings.SetSelectedMachine(null);
@@ -246,7 +245,7 @@ public class WindowJobTests
     });
 
     [Fact]
-    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithShownWindow((window, form) =>
+    public void TheShownWindowListsTheSampleMachineInItsPanel() => WithShownWindow((window, form) =>
     {
         // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
         Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
@@ -259,10 +258,6 @@ public class WindowJobTests
         var printList = PrinterJobTests.Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
         Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
         Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
-        // The left toolbars hold the registered commands' buttons, tagged with their ids.
-        var buttons = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
-            .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
-        Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
         // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
         var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
         Assert.Equal(groups, AppHost.CommandGroups);
@@ -281,6 +276,35 @@ public class WindowJobTests
         // The registered deselect-all command runs through the scene layer's service for it.
         CommandRegistry.adle.RaiseChanged();
         Assert.False(cube.IsSelected());
+    });
+
+    [Fact]
+    public void TheShownWindowsTopToolbarsCarryTheCommandsButtonsWithTheirIconsAndPointingAtOneShowsItsTooltip() => WithShownWindow((window, form) =>
+    {
+        // The default setting: the toolbars are strips on top, of the registered commands' buttons drawn with their icons.
+        Assert.False(SceneState.GetSettings().ToolBarOnLeft);
+        var strips = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel.Controls.OfType<System.Windows.Forms.ToolStrip>().ToList();
+        var buttons = strips.SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripButton>()).ToList();
+        Assert.NotEmpty(strips);
+        Assert.All(strips, t => Assert.NotEmpty(t.Items));
+        // Each button is tagged with its command's id.
+        Assert.All(buttons, b => Assert.True(CommandRegistry.FindCommandById(b.Tag as string) != null && b.Image != null));
+        // Pointing at a button: its strip shows the button's tooltip after the delay.
+        Exception error = null;
+        System.Threading.ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+        System.Windows.Forms.Application.ThreadException += onError;
+        try
+        {
+            System.Windows.Forms.ToolStripButton button = buttons.First(b => !string.IsNullOrEmpty(b.ToolTipText));
+            typeof(System.Windows.Forms.Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(button.Owner, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, button.Bounds.X + 1, button.Bounds.Y + 1, 0) });
+            for (var until = DateTime.Now.AddSeconds(2); DateTime.Now < until; System.Threading.Thread.Sleep(10)) System.Windows.Forms.Application.DoEvents();
+        }
+        finally
+        {
+            System.Windows.Forms.Application.ThreadException -= onError;
+        }
+        Assert.Null(error);
     });
 
     [Fact]
