@@ -32,9 +32,6 @@ public class ConnectorAuditJobTests
             PrinterJobTests.Modal(() => (panel = new PrinterPanel(AppStartup.dialogFactory.GetMainPanel(), AppStartup.dialogFactory.FindToolItem(K(-2032634534), true), connector, job)).Open(), (tick, buttons, form) =>
             {
                 object Field(string name) => typeof(PrinterPanel).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
-                // The item list's icon size, which the blank icons of the pane's loop leave out.
-                if (tick == 1)
-                    IconCache.Cache[typeof(PolygonIcon)].Add(new SkiaSharp.SKBitmap(20, 20));
                 var combo = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ComboBox>().Last();
                 profiles = combo.Items.Cast<object>().Select(p => combo.GetItemText(p)).ToList();
                 items = ((System.Windows.Forms.ListView)Field("itemList")).Items.Cast<ThumbnailListItem>().Select(i => i.Caption).ToList();

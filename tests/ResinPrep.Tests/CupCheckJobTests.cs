@@ -32,27 +32,19 @@ public class CupCheckJobTests
     [Fact]
     public void PrintChecksPageFindsTheUpsideDownCupsHollowAsOneCupAndNoneInASolidCube() => WindowJobTests.WithMainWindow(window => Checks("WithChecks", new PelleRia(), (Action)(() =>
     {
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new Dictionary<Type, List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
-        try
-        {
-            // The cup: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes (the default 100 mm² minimum).
-            var parts = new[] { (RenderContext)Checks("Import", Checks("Cup")), (RenderContext)Checks("Import", Checks("Box", new[] { 30f, 0f, 0f }, new[] { 40f, 10f, 10f }, false, false)) };
-            RunPage(parts);
-            SliceAnalysisOverlay cup = parts[0].apys;
-            Assert.Equal(1, cup.GetCupCount());
-            // Drawn as the hollow's outline in each 0.05 mm layer up to its roof.
-            var outlines = (List<List<Vector3>>)typeof(SliceAnalysisOverlay).GetField("cups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cup);
-            List<Vector3> points = outlines.SelectMany(p => p).ToList();
-            Assert.Equal(160, outlines.Count);
-            Assert.Equal(new[] { 2f, 18f, 2f, 18f }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) });
-            Assert.Equal(7.975f, points.Max(p => p.Z), 3);
+        // The cup: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes (the default 100 mm² minimum).
+        var parts = new[] { (RenderContext)Checks("Import", Checks("Cup")), (RenderContext)Checks("Import", Checks("Box", new[] { 30f, 0f, 0f }, new[] { 40f, 10f, 10f }, false, false)) };
+        RunPage(parts);
+        SliceAnalysisOverlay cup = parts[0].apys;
+        Assert.Equal(1, cup.GetCupCount());
+        // Drawn as the hollow's outline in each 0.05 mm layer up to its roof.
+        var outlines = (List<List<Vector3>>)typeof(SliceAnalysisOverlay).GetField("cups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cup);
+        List<Vector3> points = outlines.SelectMany(p => p).ToList();
+        Assert.Equal(160, outlines.Count);
+        Assert.Equal(new[] { 2f, 18f, 2f, 18f }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) });
+        Assert.Equal(7.975f, points.Max(p => p.Z), 3);
 
-            Assert.Equal(0, parts[1].apys.GetCupCount());
-        }
-        finally { TypeHelper.BitmapCache = icons; }
+        Assert.Equal(0, parts[1].apys.GetCupCount());
     })));
 
     [Fact]

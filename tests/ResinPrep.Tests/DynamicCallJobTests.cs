@@ -89,13 +89,8 @@ public class DynamicCallJobTests
     [Fact]
     public void AFrameAfterThePrintChecksDrawsTheCupTheyFoundInThePart() => SceneJobTests.InShownWindow(view => Checks("WithChecks", new FCore.code.PelleRia(), (System.Action)(() =>
     {
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new System.Collections.Generic.Dictionary<System.Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (System.Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new System.Collections.Generic.List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         var cup = (RenderContext)Checks("Import", Checks("Cup"));
-        try { typeof(CupCheckJobTests).GetMethod("RunPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new[] { cup } }); }
-        finally { TypeHelper.BitmapCache = icons; }
+        typeof(CupCheckJobTests).GetMethod("RunPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new[] { cup } });
         Assert.Equal(1, cup.apys.GetCupCount());
         AppSettings.LoadedModels.Add(cup);
         try

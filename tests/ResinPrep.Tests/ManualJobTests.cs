@@ -23,10 +23,9 @@ public class ManualJobTests
         Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
         var logo = ThemeConfig.GetLogoBitmap();
         ThemeConfig.SetLogoBitmap(new SkiaSharp.SKBitmap(8, 8));
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = IconCache.Cache;
-        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t)).ToDictionary(t => t, t => new[] { 16 }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
-        // The controller and logger the start sets after the key check (the controller names the tags' brand).
+        // The theme's defaults (its font draws the icons' labels) and the controller and logger the start sets after the key check
+        // (the controller names the tags' brand).
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         var controller = AppStartup.GetAppController();
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
         if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
@@ -42,7 +41,6 @@ public class ManualJobTests
         {
             Environment.SetEnvironmentVariable("PATH", path);
             ThemeConfig.SetLogoBitmap(logo);
-            IconCache.Cache = icons;
             AppStartup.SetAppController(controller);
             Directory.Delete(bin, true);
             File.Delete(page);

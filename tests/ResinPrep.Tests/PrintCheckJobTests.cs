@@ -124,10 +124,6 @@ public class PrintCheckJobTests
         RenderContext part = Import(Box(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).Concat(Box(new[] { 20f, 0f, 5f }, new[] { 20.4f, 10f, 10f }))
             .Concat(Box(new[] { 30f, 0f, 5f }, new[] { 33f, 3f, 10f })));
         AppSettings.LoadedModels.Add(part);
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new Dictionary<Type, List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         try
         {
             new PrintChecksTool().Execute();
@@ -141,7 +137,6 @@ public class PrintCheckJobTests
         }
         finally
         {
-            TypeHelper.BitmapCache = icons;
             AppSettings.LoadedModels.Remove(part);
             AppSettings.vki(null);
         }

@@ -456,10 +456,6 @@ public class PrinterJobTests
         DialogFactory dialogs = AppStartup.dialogFactory;
         ControlFactory controls = AppStartup.notifier;
         int owner = AppStartup.ownerThreadId;
-        var icons = IconCache.Cache;
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
-            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
         AppStartup.dialogFactory = new DefaultFactory();
         AppStartup.notifier = new ElementFactory();
         AppStartup.ownerThreadId = Environment.CurrentManagedThreadId;
@@ -493,7 +489,6 @@ public class PrinterJobTests
             AppStartup.dialogFactory = dialogs;
             AppStartup.notifier = controls;
             AppStartup.ownerThreadId = owner;
-            IconCache.Cache = icons;
         }
     }
 

@@ -571,9 +571,6 @@ public class ConfigurationPagesTests
         var stdout = System.Console.Out;
         var defaults = new FCore.code.PelleRia();
         defaults.ApplyWhiteLabelDefaults();
-        // The view reloads its icons at the default settings' size: blank ones stand in for them (their colours come from the hidden strings).
-        foreach (var icons in TypeHelper.BitmapCache.Values)
-            icons.Add(new SkiaSharp.SKBitmap(defaults.IconSize, defaults.IconSize));
         // The language page the reset shows, cancelled: it saves nothing, so the reset saves the defaults (its OK saves the current settings).
         var user = new System.Windows.Forms.Timer { Interval = 50 };
         user.Tick += (o, e) =>

@@ -577,32 +577,24 @@ public class SupportJobTests : System.IDisposable
     [Fact]
     public void LiveSupportCommandTurnsTheInternalToolsJoinPreviewOnAndOff() => WithMainWindow(() =>
     {
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new Dictionary<System.Type, List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (System.Type type in new[] { typeof(CircleSketch), typeof(CrossSymbol) })
-            TypeHelper.BitmapCache[type] = new List<SkiaSharp.SKBitmap> { new SkiaSharp.SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
-        try
-        {
-            ObjectGroup part = TiltedPlate(0);
-            Pick(part, new Vector3(3f, 5f, 10f), new Vector3(0f, 0f, 1f));
-            Pick(part, new Vector3(7f, 5f, 10f), new Vector3(0f, 0f, 1f));
-            var lines = (ColoredLineBuffer)typeof(ModelView).GetField("nodeLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppStartup.GetMainWindow().lza);
-            var hover = new ItemSlot(part, new Vector3(5f, 5f, 20f), Down, 0, null);
-            SceneState.GetSettings().LiveSupportHelp = false;
-            var command = new LiveSupportCommand();
+        ObjectGroup part = TiltedPlate(0);
+        Pick(part, new Vector3(3f, 5f, 10f), new Vector3(0f, 0f, 1f));
+        Pick(part, new Vector3(7f, 5f, 10f), new Vector3(0f, 0f, 1f));
+        var lines = (ColoredLineBuffer)typeof(ModelView).GetField("nodeLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppStartup.GetMainWindow().lza);
+        var hover = new ItemSlot(part, new Vector3(5f, 5f, 20f), Down, 0, null);
+        SceneState.GetSettings().LiveSupportHelp = false;
+        var command = new LiveSupportCommand();
 
-            command.RaiseChanged();
-            Assert.True(SceneState.GetSettings().LiveSupportHelp);
-            InternalSupportTool.qbw(hover);
-            // From the hub the three points meet at: to the two picks and to the hovered point above them.
-            Assert.Equal(3, lines.GetPickId());
-            lines.Reset();
-            command.RaiseChanged();
-            Assert.False(SceneState.GetSettings().LiveSupportHelp);
-            InternalSupportTool.qbw(hover);
-            Assert.Equal(0, lines.GetPickId());
-        }
-        finally { TypeHelper.BitmapCache = icons; }
+        command.RaiseChanged();
+        Assert.True(SceneState.GetSettings().LiveSupportHelp);
+        InternalSupportTool.qbw(hover);
+        // From the hub the three points meet at: to the two picks and to the hovered point above them.
+        Assert.Equal(3, lines.GetPickId());
+        lines.Reset();
+        command.RaiseChanged();
+        Assert.False(SceneState.GetSettings().LiveSupportHelp);
+        InternalSupportTool.qbw(hover);
+        Assert.Equal(0, lines.GetPickId());
     });
 
 

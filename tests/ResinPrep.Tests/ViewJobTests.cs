@@ -172,10 +172,6 @@ public class ViewJobTests
         AppSettings.SetSettings(settings);
         SceneState.SetSettings(settings);
         AppStartup.SetAppController(new NoLicence());
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        var icons = new Dictionary<Type, List<SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new List<SKBitmap> { new SKBitmap(TypeHelper.GetIconSize(), TypeHelper.GetIconSize()) };
         try
         {
             CommandRegistry.RegisterCommands();
@@ -186,7 +182,6 @@ public class ViewJobTests
         }
         finally
         {
-            TypeHelper.BitmapCache = icons;
             AppSettings.SetSettings(null);
             SceneState.SetSettings(sceneBefore);
             AppStartup.SetAppController(controller);
