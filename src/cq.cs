@@ -433,7 +433,7 @@ public static class ToolTipHelper
             }
         }
         // The tooltip window handle is read from a non-public property through reflection.
-        handle = (IntPtr)toolTip.GetType().GetProperty( EncodedStringTable.LookupString( -2032592649 ), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( toolTip );
+        handle = (IntPtr)( toolTip.GetType().GetProperty( EncodedStringTable.LookupString( -2032592649 ), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic )?.GetValue( toolTip ) ?? IntPtr.Zero );
         if( ContentPanel.UseDarkTheme )
         {
             DebugDraw.LogMessage( EncodedStringTable.LookupString( -2032592700 ) + handle.ToString() + EncodedStringTable.LookupString( -2032513257 ) + x.ToString() + EncodedStringTable.LookupString( -2032513257 ) + y.ToString() + EncodedStringTable.LookupString( -2032593120 ) + width.ToString() + EncodedStringTable.LookupString( -2032643107 ) + height.ToString() );
