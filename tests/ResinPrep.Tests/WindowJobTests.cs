@@ -26,10 +26,8 @@ public class WindowJobTests
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();
         ErrorLogger logger = AppStartup.GetErrorLogger();
         Navigator keys = AppStartup.GetNavigator();
-        var icons = IconCache.Cache;
-        // Icons are drawn with outline colours from the hidden string stand-in, which SKColor.Parse refuses: blank icons stand in for them.
-        IconCache.Cache = typeof(IconDrawer).Assembly.GetTypes().Where(t => typeof(IconDrawer).IsAssignableFrom(t))
-            .ToDictionary(t => t, t => new[] { 16, 24, IconCache.GetIconSize() }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList());
+        // The theme's defaults (its font draws the icons' labels), as MachineProfiles.ApplyProfile sets them behind the check.
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile());
         SceneState.SetSlicer(SceneState.GetPrintProfile().CreateLayerModel());
         SceneState.SetSettings(new FCore.code.PelleRia());
@@ -70,7 +68,6 @@ public class WindowJobTests
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetNavigator(keys);
-            IconCache.Cache = icons;
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
@@ -92,6 +89,30 @@ public class WindowJobTests
         SceneState.stlObjects.Add(group);
         return group;
     }
+
+    [Fact]
+    public void EveryIconOfBothFamiliesIsDrawnAtTheSizesTheProgramAsksFor() => WithMainWindow(window =>
+    {
+        var icons = IconCache.Cache;
+        var bitmaps = TypeHelper.BitmapCache;
+        IconCache.Cache = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>();
+        TypeHelper.BitmapCache = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>();
+        try
+        {
+            // TypeHelper draws a CanvasBase type itself and hands an IconDrawer type to IconCache; the sizes: 16, the default and the settings' icon size, the font's.
+            var failed = from t in typeof(IconDrawer).Assembly.GetTypes().Where(t => !t.IsAbstract && (typeof(IconDrawer).IsAssignableFrom(t) || typeof(CanvasBase).IsAssignableFrom(t)))
+                         from n in new[] { 16, 24, IconCache.GetIconSize(), TypeHelper.GetIconSize(), (int)ThemeConfig.FontSize }.Distinct()
+                         let e = Record.Exception(() => Assert.Equal(n, TypeHelper.GetIcon(t, n).Width))
+                         where e != null
+                         select t.Name + " " + n + ": " + e.GetBaseException().GetType().Name + " " + e.GetBaseException().Message;
+            Assert.Empty(failed.ToList());
+        }
+        finally
+        {
+            IconCache.Cache = icons;
+            TypeHelper.BitmapCache = bitmaps;
+        }
+    });
 
     [Fact]
     public void TheMainWindowBehindTheKeyCheckHoldsItsThreeDView() => WithMainWindow(window =>
@@ -179,14 +200,11 @@ public class WindowJobTests
     });
 
     // The window shown as Program.RunApplication shows it, with the registered commands and the sample machine (console mode keeps
-    // the start's dialogs away, the GL recorder stands in for the driver, blank icons for the drawn ones); all is put back after.
+    // the start's dialogs away, the GL recorder stands in for the driver); all is put back after.
     internal static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
-        var bitmaps = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<SkiaSharp.SKBitmap>>(TypeHelper.BitmapCache);
-        foreach (Type type in typeof(CanvasBase).Assembly.GetTypes().Where(t => typeof(CanvasBase).IsAssignableFrom(t)))
-            TypeHelper.BitmapCache[type] = new[] { TypeHelper.GetIconSize(), (int)ThemeConfig.FontSize }.Select(n => new SkiaSharp.SKBitmap(n, n)).ToList();
         bool console = AppStartup.consoleMode;
         FCore.pelleria.Machine machineBefore = SceneState.GetMachine();
         GlApi gl = AppStartup.GetThemeManager();
@@ -198,7 +216,6 @@ public class WindowJobTests
         CameraModeKind style = SceneState.cameraMode;
         AppStartup.consoleMode = true;
         AppStartup.SetThemeManager(new GlCallRecorder());
-        SceneState.GetSettings().ToolBarOnLeft = true;
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
         // The window's machine is the one the start loads (a test may have left another selected).
         AppSettings.SetSelectedMachine(null);
@@ -222,14 +239,13 @@ public class WindowJobTests
             AppSettings.SetSelectedMachine(null);
             AppStartup.SetThemeManager(gl);
             AppHost.Register(log, "log");
-            TypeHelper.BitmapCache = bitmaps;
             AppStartup.SetAppController(controller);
             restoreGroups();
         }
     });
 
     [Fact]
-    public void TheShownWindowBuildsItsToolbarsAndListsTheSampleMachineInItsPanel() => WithShownWindow((window, form) =>
+    public void TheShownWindowListsTheSampleMachineInItsPanel() => WithShownWindow((window, form) =>
     {
         // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
         Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
@@ -242,10 +258,6 @@ public class WindowJobTests
         var printList = PrinterJobTests.Controls(form).OfType<ObjectComboBox<FCore.pelleria.PrintProfile>>().First();
         Assert.Equal(machine.printprofiles.OrderBy(p => p.PName), printList.Items.Cast<FCore.pelleria.PrintProfile>().OrderBy(p => p.PName));
         Assert.Same(SceneState.GetPrintProfile(), printList.SelectedItem);
-        // The left toolbars hold the registered commands' buttons, tagged with their ids.
-        var buttons = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownButton>())
-            .SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
-        Assert.Contains(buttons, b => CommandRegistry.FindCommandById(b.Tag as string) != null);
         // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
         var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
         Assert.Equal(groups, AppHost.CommandGroups);
@@ -264,6 +276,35 @@ public class WindowJobTests
         // The registered deselect-all command runs through the scene layer's service for it.
         CommandRegistry.adle.RaiseChanged();
         Assert.False(cube.IsSelected());
+    });
+
+    [Fact]
+    public void TheShownWindowsTopToolbarsCarryTheCommandsButtonsWithTheirIconsAndPointingAtOneShowsItsTooltip() => WithShownWindow((window, form) =>
+    {
+        // The default setting: the toolbars are strips on top, of the registered commands' buttons drawn with their icons.
+        Assert.False(SceneState.GetSettings().ToolBarOnLeft);
+        var strips = PrinterJobTests.Controls(form).OfType<System.Windows.Forms.ToolStripContainer>().Single().TopToolStripPanel.Controls.OfType<System.Windows.Forms.ToolStrip>().ToList();
+        var buttons = strips.SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripButton>()).ToList();
+        Assert.NotEmpty(strips);
+        Assert.All(strips, t => Assert.NotEmpty(t.Items));
+        // Each button is tagged with its command's id.
+        Assert.All(buttons, b => Assert.True(CommandRegistry.FindCommandById(b.Tag as string) != null && b.Image != null));
+        // Pointing at a button: its strip shows the button's tooltip after the delay.
+        Exception error = null;
+        System.Threading.ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+        System.Windows.Forms.Application.ThreadException += onError;
+        try
+        {
+            System.Windows.Forms.ToolStripButton button = buttons.First(b => !string.IsNullOrEmpty(b.ToolTipText));
+            typeof(System.Windows.Forms.Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(button.Owner, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, button.Bounds.X + 1, button.Bounds.Y + 1, 0) });
+            for (var until = DateTime.Now.AddSeconds(2); DateTime.Now < until; System.Threading.Thread.Sleep(10)) System.Windows.Forms.Application.DoEvents();
+        }
+        finally
+        {
+            System.Windows.Forms.Application.ThreadException -= onError;
+        }
+        Assert.Null(error);
     });
 
     [Fact]
