@@ -200,16 +200,32 @@ public class SliceJobTests
     }
 
     [Fact]
-    public void SliceDialogOkSlicesTheSceneIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
-        WindowJobTests.WithShownWindow((window, main) =>
+    public void SliceDialogOkSlicesTheOpenedCubeWithItsToolbarSupportsIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
+        SceneJobTests.InShownWindow(view =>
     {
         Machine machine = SceneState.GetMachine();
         machine.SliceFormatId = SliceFormat.CXDLP; machine.PixelsX = 120; machine.PixelsY = 80; machine.SizeX = 24f; machine.SizeY = 16f;
-        // The dialog wants one of the name tokens in the machine's slice file name (the stand-in's text for it).
+        // The dialog wants one of the name tokens in the machine's slice file name (the stand-in's text for it), as the user types it.
         machine.SliceFileName = EncodedStringTable.LookupString(-2032622643);
         SceneState.GetPrintProfile().LayerThickness = 100;
         SceneState.GetSettings().DefaultSliceFolder = Path.GetTempPath();
-        SceneState.stlObjects.Add(ImportCube(2f));
+        // The cube given as start argument, opened as the window's start opens it; the support command's Generate supports it.
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
+        var recent = AppSettings.vln().RecentFiles?.ToList();
+        // The white label's texts the start applies (the project file's extension is one).
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        ConfigLoader.abix(new[] { stl });
+        FileWorkflow.OpenStartupFiles();
+        FileWorkflow.PendingFiles.Clear();
+        for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        File.Delete(stl);
+        AppSettings.vln().RecentFiles = recent;
+        RenderContext cube = Assert.Single(AppSettings.vfo);
+        cube.SetMarked(true);
+        CommandRegistry.SupportCommand2.RaiseChanged();
+        PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
+        for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
+        Assert.NotEmpty(cube.GetChildren());
         AppStartup.consoleMode = false;
         CommandRouter router = AppStartup.GetCommandRouter();
         AppStartup.SetCommandRouter(new CommandRouter());
@@ -218,7 +234,7 @@ public class SliceJobTests
         ProgressIndicator progress = null;
         try
         {
-            int ticks = PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
+            int ticks = PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
             {
                 if (tick != 2) return false;
                 progress = PrinterJobTests.Controls(form).OfType<ProgressIndicator>().Single();
@@ -239,6 +255,7 @@ public class SliceJobTests
             Assert.Equal(0, progress.Value);
             var read = new CxdlpFormat(session.GetExporter().Path);
             read.LoadSlices(() => false);
+            System.Console.WriteLine("LAYERS " + read.Slices.Count + " lift " + AppSettings.GetSupportProfile().PlaceAboveBaseAmount + " lit " + string.Join(",", read.Slices.Select(l => ((PackedLayerData)l).Decode(read).Count(p => p != 0))));
             Assert.Equal(20, read.Slices.Count);
             Assert.Equal(100, ((PackedLayerData)read.Slices[10]).Decode(read).Count(p => p != 0));
         }
