@@ -106,13 +106,13 @@ internal sealed class AutoSupportJob : BackgroundJob
         notify?.Invoke(failed || hasFailed, null);
     }
 
-    /// <summary>The context's meshes as one group, placed where the context is, on the same floor.</summary>
-    private static ObjectGroup ToGroup(RenderContext model)
+    /// <summary>The context's meshes as one group, placed where the context is, on the same floor; withSupports adds its child items' meshes (the slice's part).</summary>
+    internal static ObjectGroup ToGroup(RenderContext model, bool withSupports = false)
     {
         ObjectGroup group = new ObjectGroup(model.Name);
         // The group's floor is the model's base height.
         group.SetAngle(model.GetBaseHeight());
-        foreach (Mesh mesh in model.GetMeshes())
+        foreach (Mesh mesh in withSupports ? model.GetMeshes().Concat(model.GetChildren().SelectMany(child => child.GetMeshes())) : model.GetMeshes())
         {
             List<Triangle6> faces = new List<Triangle6>();
             for (int i = 0; i < mesh.GetTriangles().Length; i++)

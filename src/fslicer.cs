@@ -40,6 +40,12 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
 
     private List<string> logLines = new List<string>();
 
+    // The window's parts (AppSettings' models with the supports its tools gave them) as groups made once per run.
+    private Dictionary<RenderContext, ObjectGroup> windowParts;
+
+    /// <summary>The scene's sliceable parts and the window's (AppSettings.GetObjects, its twin list).</summary>
+    private List<ObjectGroup> GetSliceableParts(bool all) => SceneState.GetSliceableParts(all).Concat(AppSettings.GetObjects(all).Where(windowParts.ContainsKey).Select(model => windowParts[model])).ToList();
+
     public SliceSession(string sliceFile, LogCallback log, MessageCallback callback, Machine machine, PrintProfile printProfile) : base(callback, log)
     {
 
@@ -92,8 +98,9 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         FileHelpers.RecreateDataDirectory();
         totalWatch.Start();
 
+        windowParts = AppSettings.GetObjects(true).ToDictionary(model => model, model => AutoSupportJob.ToGroup(model, true));
         preSliceOps = CreatePreSliceOps();
-        foreach (ObjectGroup fStl in SceneState.GetSliceableParts(false))
+        foreach (ObjectGroup fStl in GetSliceableParts(false))
         {
             foreach (TimedStep preprocessor in preSliceOps)
             {
@@ -103,16 +110,16 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
 
         ProgressReporter.SetProgress(1, 100, LocalizedStrings.SlicingStartedText());
 
-        SceneState.GetSlicer().CreateZLayers(SceneState.GetSliceableParts(true), SceneState.GetPrintProfile());
+        SceneState.GetSlicer().CreateZLayers(GetSliceableParts(true), SceneState.GetPrintProfile());
 
         sliceOps = CreateSliceOps();
         inkjetLayerOps = CreateInkjetLayerOps();
         // Inkjet support ops collect their objects before the slicer is built, because the slicer
         // receives them.
-        foreach (SupportCommandBase p in inkjetLayerOps) p.CollectObjects(SceneState.GetSliceableParts(false));
+        foreach (SupportCommandBase p in inkjetLayerOps) p.CollectObjects(GetSliceableParts(false));
 
         // layerThickness is scaled by 0.001 for the slicer, so 50 becomes 0.05.
-        layerSlicer = CreateLayerSlicer(SceneState.GetSliceableParts(false), SceneState.GetSliceableLinkedCopies(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
+        layerSlicer = CreateLayerSlicer(GetSliceableParts(false), SceneState.GetSliceableLinkedCopies(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
 
         layers = layerSlicer.Layers;
         // No layers counts as failure. Export is skipped, but the pre-slice reverts and the log
@@ -154,7 +161,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
             renderOps = CreateRenderOps();
             foreach (TimedOperation elem in renderOps)
             {
-                elem.CollectObjects(SceneState.GetSliceableParts(false));
+                elem.CollectObjects(GetSliceableParts(false));
             }
             completionHandlers = CreateCompletionHandlers();
             // The cancel check is passed in, so HasFailed can stop rendering midway.
@@ -187,7 +194,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         // slice log later lists the pre-slice steps in this reversed order. The reverts also run
         // after a failed or cancelled slice.
         preSliceOps.Reverse();
-        foreach (ObjectGroup fStl in SceneState.GetSliceableParts(false))
+        foreach (ObjectGroup fStl in GetSliceableParts(false))
         {
             foreach (TimedStep preprocessor2 in preSliceOps)
             {
@@ -245,7 +252,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         }
         // LayerCount follows the exporter's Slices, not layers.Count.
         GetExporter().LayerCount = GetExporter().Slices.Count;
-        GetExporter().Parts.AddRange(SceneState.GetSliceableParts(true));
+        GetExporter().Parts.AddRange(GetSliceableParts(true));
         GetExporter().LinkedCopies.AddRange(SceneState.GetSliceableLinkedCopies());
     }
 
@@ -509,7 +516,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
 
         // Triangle counts are summed in a long over the parts and their attached children.
         long fullSize = 0;
-        foreach (ObjectGroup fs in SceneState.GetSliceableParts(true))
+        foreach (ObjectGroup fs in GetSliceableParts(true))
         {
             log.Add(EncodedStringTable.LookupString(-2032503148) + fs.Name + EncodedStringTable.LookupString(-2032503871) + fs.GetTriangleCount().ToString() + EncodedStringTable.LookupString(-2032504274));
             fullSize += fs.GetTriangleCount();

@@ -255,13 +255,17 @@ public class SliceJobTests
             Assert.Equal(0, progress.Value);
             var read = new CxdlpFormat(session.GetExporter().Path);
             read.LoadSlices(() => false);
-            System.Console.WriteLine("LAYERS " + read.Slices.Count + " lift " + AppSettings.GetSupportProfile().PlaceAboveBaseAmount + " lit " + string.Join(",", read.Slices.Select(l => ((PackedLayerData)l).Decode(read).Count(p => p != 0))));
-            Assert.Equal(20, read.Slices.Count);
-            Assert.Equal(100, ((PackedLayerData)read.Slices[10]).Decode(read).Count(p => p != 0));
+            // The cube stands on its supports at the support profile's lift: its 40 layers hold its 4 x 4 mm (20 x 20 px)
+            // footprint, the layers under it the supports.
+            var lit = read.Slices.Select(l => ((PackedLayerData)l).Decode(read).Count(p => p != 0)).ToList();
+            Assert.Equal((int)Math.Round((AppSettings.GetSupportProfile().PlaceAboveBaseAmount + 4f) / 0.1f), lit.Count);
+            Assert.All(lit.Skip(lit.Count - 40), n => Assert.Equal(400, n));
+            Assert.All(lit.Take(lit.Count - 40), n => Assert.InRange(n, 1, 399));
         }
         finally
         {
             AppStartup.SetCommandRouter(router);
+            FileWorkflow.SetCurrentFilePath(string.Empty);
             if (session?.GetExporter() != null) File.Delete(session.GetExporter().Path);
         }
     });
