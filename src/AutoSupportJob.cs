@@ -110,6 +110,8 @@ internal sealed class AutoSupportJob : BackgroundJob
     internal static ObjectGroup ToGroup(RenderContext model, bool withSupports = false)
     {
         ObjectGroup group = new ObjectGroup(model.Name);
+        // The slice's part is the model to the slicer: its id (which its linked copies name) and its material.
+        if (withSupports) { group.Id = model.Id; group.PrintProfileId = model.PrintProfileId; }
         // The group's floor is the model's base height.
         group.SetAngle(model.GetBaseHeight());
         foreach (Mesh mesh in withSupports ? model.GetMeshes().Concat(model.GetChildren().SelectMany(child => child.GetMeshes())) : model.GetMeshes())

@@ -119,7 +119,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         foreach (SupportCommandBase p in inkjetLayerOps) p.CollectObjects(GetSliceableParts(false));
 
         // layerThickness is scaled by 0.001 for the slicer, so 50 becomes 0.05.
-        layerSlicer = CreateLayerSlicer(GetSliceableParts(false), SceneState.GetSliceableLinkedCopies(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
+        layerSlicer = CreateLayerSlicer(GetSliceableParts(false), SceneState.GetSliceableLinkedCopies().Concat(AppSettings.GetLinkedCopies()).ToList(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
 
         layers = layerSlicer.Layers;
         // No layers counts as failure. Export is skipped, but the pre-slice reverts and the log
@@ -253,7 +253,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         // LayerCount follows the exporter's Slices, not layers.Count.
         GetExporter().LayerCount = GetExporter().Slices.Count;
         GetExporter().Parts.AddRange(GetSliceableParts(true));
-        GetExporter().LinkedCopies.AddRange(SceneState.GetSliceableLinkedCopies());
+        GetExporter().LinkedCopies.AddRange(SceneState.GetSliceableLinkedCopies().Concat(AppSettings.GetLinkedCopies()));
     }
 
     protected List<CorrectionBase> CreateSliceOps()
