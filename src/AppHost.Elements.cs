@@ -182,7 +182,11 @@ internal static partial class AppHost
     {
         if (string.IsNullOrEmpty(name))
             return null;
-        return GetAllElements().FirstOrDefault(e => string.Equals(e.GetName(), name, StringComparison.OrdinalIgnoreCase));
+        // The suffix is added on both sides when missing, as CommandRegistry.FindCommandById does: names work with or without it.
+        string suffix = EncodedStringTable.LookupString(-2032523339);
+        if (!name.EndsWith(suffix))
+            name += suffix;
+        return GetAllElements().FirstOrDefault(e => e.GetName() != null && string.Equals(e.GetName().EndsWith(suffix) ? e.GetName() : e.GetName() + suffix, name, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>Finds an element by id (a GUID string), by type name or by name.</summary>

@@ -8,19 +8,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class ConsoleViewJobTests
 {
-    // The console finds an element by its name with the table's suffix (ExecuteCommand appends it to what is typed); the program's
-    // names end with it, the hidden string stand-in's don't: the element is put in the list under that name for the body, which
-    // gets the name as typed, and the list's own one is put back after.
-    private static void Typed<T>(T element, Action<string> body) where T : ElementBase2
-    {
-        ElementBase2 before = AppHost.FindCommand(typeof(T).Name);
-        string typed = element.GetName();
-        element.SetName(typed + EncodedStringTable.LookupString(-2032523339));
-        AppHost.AddElement(element);
-        try { body(typed); }
-        finally { if (before != null) AppHost.AddElement(before); }
-    }
-
     [Fact]
     public void ConsoleMachineCommandsListTheMachinesShowOneAndSelectItsPrintProfile()
     {
@@ -51,14 +38,14 @@ public class ConsoleViewJobTests
 
             // Its key=value arguments need the table's separator, which the stand-in's text lacks: typed bare, no machine has the
             // empty id; the line's own run (its typed overload) selects the machine and shows it with its profiles.
-            Typed(new MachineInfoCommand(), name => CommandLineQueue.ParseLine(name));
+            CommandLineQueue.ParseLine(new MachineInfoCommand().GetName());
             Assert.EndsWith(EncodedStringTable.LookupString(-2032634158) + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Error" + Environment.NewLine, written.ToString());
             Assert.Equal(CommandResult.Success, new MachineInfoCommand().Execute(new MachineInfo { MachineId = plate.Id }));
             Assert.Same(plate, SceneState.GetMachine());
             Assert.Contains(EncodedStringTable.LookupString(-2032634233) + plate.Id + sep + "plate" + end, written.ToString());
             Assert.Contains(EncodedStringTable.LookupString(-2032634125) + plate.supportprofiles[0].SId + sep + plate.supportprofiles[0].SName + end, written.ToString());
 
-            Typed(new PrintProfileCommand2(), name => CommandLineQueue.ParseLine(name + " id=" + fine.PId));
+            CommandLineQueue.ParseLine(new PrintProfileCommand2().GetName() + " id=" + fine.PId);
             Assert.Same(fine, SceneState.GetPrintProfile());
             Assert.EndsWith(EncodedStringTable.LookupString(-2032634130) + fine.PId + sep + "fine" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
         }
@@ -139,7 +126,7 @@ public class ConsoleViewJobTests
         try
         {
             // Its name holds a space: typed in quotes.
-            Typed(new MachineListCommand2(), name => CommandLineQueue.ParseLine("\"" + name + "\""));
+            CommandLineQueue.ParseLine("\"" + new MachineListCommand2().GetName() + "\"");
             Assert.EndsWith(type + " - Stand-in printer" + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());
             Assert.Equal("Stand-in printer", Assert.Single(SceneState.machineListDtos).Name);
         }
@@ -150,6 +137,36 @@ public class ConsoleViewJobTests
             VendorWebService.BaseUrl = address;
             SceneState.machineListDtos = loaded;
             System.IO.Directory.Delete(folder, true);
+        }
+    }
+
+    // The console's elements are named with the table's suffix in one place and without it in another: typed either way, the
+    // machine list element lists the start's machine.
+    [Fact]
+    public void AConsoleElementTypedByItsNameWithOrWithoutTheSuffixRuns()
+    {
+        var (settings, machine, profile, console, output) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.consoleMode, Console.Out);
+        var written = new System.IO.StringWriter();
+        SceneState.SetSettings(new FCore.code.PelleRia());
+        AppStartup.consoleMode = true;
+        Console.SetOut(written);
+        try
+        {
+            AppStartup.LoadMachineSettings();
+            string name = new MachineListCommand().GetName(), suffix = EncodedStringTable.LookupString(-2032523339);
+            CommandLineQueue.ParseLine(name);
+            CommandLineQueue.ParseLine(name + suffix);
+            string[] run = { EncodedStringTable.LookupString(-2032523326) + name + suffix, SceneState.GetMachine().Id + EncodedStringTable.LookupString(-2032513257) + "Sample Machine",
+                EncodedStringTable.LookupString(-2032523736) + "Success" };
+            Assert.Equal(run.Concat(run), written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+        }
+        finally
+        {
+            Console.SetOut(output);
+            AppStartup.consoleMode = console;
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
         }
     }
 
@@ -164,7 +181,7 @@ public class ConsoleViewJobTests
         Console.SetOut(written);
         try
         {
-            Typed(new ExportCommand(), name => CommandLineQueue.ParseLine(name));
+            CommandLineQueue.ParseLine(new ExportCommand().GetName());
             Assert.NotEmpty(licence.GetInfoText());
             // One console line per line of the text.
             Assert.EndsWith(licence.GetInfoText() + Environment.NewLine + EncodedStringTable.LookupString(-2032523736) + "Success" + Environment.NewLine, written.ToString());

@@ -26,7 +26,8 @@ public class MiscJobTests
         Assert.Contains(string.Format(EncodedStringTable.LookupString(-2032641191), typeof(SplashScreen).Assembly.GetName().Version), shown);
     }
 
-    // A console line (CommandLineQueue.ParseLine) runs the command by its name from the registry's Extra group, in console mode; returns what it printed.
+    // A console line (CommandLineQueue.ParseLine) runs the command by its name from the registry's Extra group, in console mode (an
+    // element of that name runs as the element: ExecuteCommand finds elements first); returns what it printed.
     private static string[] RunFromConsole(CommandBase command, string arguments = "")
     {
         bool console = AppStartup.consoleMode;
@@ -60,7 +61,7 @@ public class MiscJobTests
             string[] lines = RunFromConsole(new ReportCommand());
             Assert.Equal(cube.Id + separator + "cube" + separator + 1000f.ToString(format) + EncodedStringTable.LookupString(-2032648342) + 0.0.ToString(format, System.Globalization.CultureInfo.InvariantCulture)
                 + EncodedStringTable.LookupString(-2032648327) + 10.0.ToString(format, System.Globalization.CultureInfo.InvariantCulture), lines[1]);
-            Assert.Equal(ResourceStrings.GetString(1582528115) + "Success", lines.Last());
+            Assert.Equal(EncodedStringTable.LookupString(-2032523736) + "Success", lines.Last());
         }
         finally { SceneState.stlObjects.Remove(cube); }
     }
@@ -193,8 +194,8 @@ public class MiscJobTests
         try
         {
             var log = new SelectionLogCommand();
-            Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + log.Name() + ResourceStrings.GetString(1582527902),
-                string.Format(EncodedStringTable.LookupString(-2032523632), Guid.Empty), ResourceStrings.GetString(1582528115) + "InvalidArguments" }, RunFromConsole(log));
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032523326) + log.Name() + EncodedStringTable.LookupString(-2032523339),
+                string.Format(EncodedStringTable.LookupString(-2032523632), Guid.Empty), EncodedStringTable.LookupString(-2032523736) + "InvalidArguments" }, RunFromConsole(log));
             Assert.Equal(2, RunFromConsole(new ReportCommand()).Length);
         }
         finally { SceneState.stlObjects.AddRange(parts); }

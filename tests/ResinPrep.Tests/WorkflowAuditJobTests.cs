@@ -56,12 +56,13 @@ public class WorkflowAuditJobTests
         // A first start (no language chosen yet) sets English.
         Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
         string[] lines = written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box.
+        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box: an
+        // element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
         Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
         Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902),
             SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, ResourceStrings.GetString(1582528115) + "Success",
-            ResourceStrings.GetString(1582528069) + report + ResourceStrings.GetString(1582527902), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
-            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", ResourceStrings.GetString(1582528115) + "Success" },
+            EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
+            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" },
             lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
     });
 
