@@ -119,4 +119,14 @@ internal static partial class AppStartup
     private sealed class UnlicensedController : AppController
     {
     }
+
+    /// <summary>The console's open document: the modified flag the undo steps set, as the window's DocumentManager holds it.</summary>
+    internal sealed class ConsoleDocument
+    {
+        private bool modified;
+
+        public bool IsModified() => modified;
+
+        public void SetModified(bool value) => modified = value;
+    }
 }

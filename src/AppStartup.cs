@@ -307,6 +307,8 @@ internal static partial class AppStartup
         SceneState.RefreshSlicing();
         // isStarted is set before the queued arguments run, so the commands see a started app.
         isStarted = true;
+        // The open document the undo steps mark modified (AppSettings.GetProject()): the window's is its DocumentManager.
+        AppHost.Register(new ConsoleDocument(), "Document");
         AppHost.lsm.__n66fa2e696b8594ff56cdf5af();
         ColorPalette.atmr?.Invoke(GetAppController().__nd841bfa17c221ee00323afb9());
         // Arguments are queued only when some were passed. RunLoop runs either way.

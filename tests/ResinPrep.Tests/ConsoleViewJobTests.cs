@@ -170,6 +170,36 @@ public class ConsoleViewJobTests
         }
     }
 
+    // A 10 mm cube's STL in a folder of its own named with the table's key=value separator, which the open's Path argument must hold.
+    private static string ConsoleCube()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-open-" + Guid.NewGuid().ToString("N"), ResourceStrings.GetString(1582528055));
+        System.IO.Directory.CreateDirectory(folder);
+        string stl = System.IO.Path.Combine(folder, "cube.stl");
+        System.IO.File.Move(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), stl);
+        return stl;
+    }
+
+    // The registry's open command typed on the console: the part is in the document's part list once the open has ended.
+    [Fact]
+    public void AModelOpenedOnTheConsoleIsInThePartList() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string stl = ConsoleCube();
+        var before = AppSettings.LoadedModels.ToList();
+        try
+        {
+            string[] lines = WorkflowAuditJobTests.ConsoleStart(new string[0], new OpenFileCommand().Name() + " Path=" + stl);
+            // The console waited for the open to end (CommandRunner), then read the next line.
+            Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
+            Assert.Equal("cube.stl", Assert.Single(AppSettings.LoadedModels.Except(before)).Name);
+        }
+        finally
+        {
+            AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
+            System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(stl)), true);
+        }
+    });
+
     [Fact]
     public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()
     {

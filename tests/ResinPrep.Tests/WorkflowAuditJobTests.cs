@@ -21,26 +21,25 @@ public class WorkflowAuditJobTests
     }
 
     // The console start behind the licence checks as the test host has them (no expiry: VerifyLicense and CheckServerLicense let
-    // the commands run, as they do for a licence that holds), in the shown window's state (registered commands, console mode).
-    [Fact]
-    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
+    // the commands run, as they do for a licence that holds), in the shown window's state (registered commands, console mode) with
+    // no window as the open document and the label's defaults (ApplyProfile's, after the key check): Start3 with the console's
+    // arguments, then the typed lines; what it printed.
+    internal static string[] ConsoleStart(string[] arguments, params string[] typed)
     {
-        var (started, output, input, address) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl);
+        var (started, output, input, address, document) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"));
         // The first start saves the settings: into a folder of its own.
         string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
         VendorWebService.BaseUrl = "http://127.0.0.1:9/";
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        AppHost.Register("Document", (object)null);
         var written = new System.IO.StringWriter();
-        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
-        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
-        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        Console.SetIn(new TypedLines(report));
+        Console.SetIn(new TypedLines(typed));
         Console.SetOut(written);
         try
         {
-            // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
-            Assert.Throws<InputEnded>(() => AppStartup.Start3(new[] { "model.stl", list }));
+            Assert.Throws<InputEnded>(() => AppStartup.Start3(arguments));
         }
         finally
         {
@@ -48,14 +47,24 @@ public class WorkflowAuditJobTests
             Console.SetIn(input);
             AppStartup.isStarted = started;
             VendorWebService.BaseUrl = address;
-            SceneState.stlObjects.Remove(cube);
+            AppHost.Register("Document", document);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
             foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
                 System.IO.Directory.Delete(folder, true);
         }
+        return written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+    }
+
+    [Fact]
+    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
+        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
+        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
+        string[] lines = ConsoleStart(new[] { "model.stl", list }, report);
         // A first start (no language chosen yet) sets English.
         Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
-        string[] lines = written.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box: an
         // element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
         Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
