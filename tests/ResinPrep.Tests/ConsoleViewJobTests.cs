@@ -200,6 +200,28 @@ public class ConsoleViewJobTests
         }
     });
 
+    // The console start's arguments open the cube, then slice it: the slice's argument is the job's path (here in the cube's folder),
+    // the job's G-code holds one layer block per layer of the cube.
+    [Fact]
+    public void ACubeOpenedByTheConsoleStartsArgumentsIsSlicedIntoAJobInTheFolder() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        string stl = ConsoleCube(), folder = System.IO.Path.GetDirectoryName(stl);
+        var before = AppSettings.LoadedModels.ToList();
+        try
+        {
+            WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") });
+            // Issue 30: the open fills AppSettings.vfo, the slice reads SceneState.stlObjects; until they are one list no job is written.
+            string gcode = Assert.Single(System.IO.Directory.GetFiles(folder, "job*" + ResourceStrings.GetString(1582482361), System.IO.SearchOption.AllDirectories));
+            Assert.Equal((int)Math.Round(10f / (SceneState.GetPrintProfile().LayerThickness * 0.001f)),
+                System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
+        }
+        finally
+        {
+            AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
+            System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(folder), true);
+        }
+    });
+
     [Fact]
     public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()
     {
