@@ -91,6 +91,7 @@ internal static partial class AppStartup
         AppSettings.ReadAssemblyVersion();
         SettingsManager.TryLoadSettings();
         MachineProfiles.ApplyProfile(null);
+        ThemeConfig.BuildLabelLists();
         BuildLinkLists();
         SetAppController(CreateController(ThemeConfig.GetWhiteLabel()));
         CommandRegistry.RegisterCommands();
