@@ -9,7 +9,7 @@ internal sealed class bct : ErrorLogger
 {
     protected override void Present(string text, string caption, MessageBoxIcon icon)
     {
-        if (AppStartup.consoleMode || !Environment.UserInteractive)
+        if (AppStartup.consoleMode)
         {
             Console.WriteLine(string.IsNullOrEmpty(caption) ? text : caption + ": " + text);
             return;
@@ -19,7 +19,7 @@ internal sealed class bct : ErrorLogger
 
     protected override bool? Ask(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
     {
-        if (AppStartup.consoleMode || !Environment.UserInteractive)
+        if (AppStartup.consoleMode)
         {
             Console.WriteLine((string.IsNullOrEmpty(caption) ? string.Empty : caption + ": ") + text + (buttons == MessageBoxButtons.YesNoCancel ? " [y/n/c]" : " [y/n]"));
             string answer = AppStartup.ReadConsole()?.Trim().ToLowerInvariant();

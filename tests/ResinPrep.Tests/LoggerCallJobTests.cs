@@ -23,6 +23,43 @@ public class LoggerCallJobTests
         finally { AppStartup.consoleMode = console; Console.SetIn(input); AppStartup.SetErrorLogger(previous); }
     }
 
+    // Runs the job, pressing the given button on each message box it shows (the box is modal: a timer presses it); the boxes' captions are returned.
+    internal static string[] AnsweredInBox(System.Windows.Forms.DialogResult answer, Action job)
+    {
+        var captions = new System.Collections.Generic.List<string>();
+        using var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (o, e) =>
+        {
+            foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox) && f.DialogResult == System.Windows.Forms.DialogResult.None).ToList())
+            {
+                captions.Add(box.Text);
+                box.DialogResult = answer;
+            }
+        };
+        timer.Start();
+        job();
+        return captions.ToArray();
+    }
+
+    [Fact]
+    public void AJobFileToSliceOverIsAskedAboutInAMessageBoxNotOnStandardInput()
+    {
+        var job = PrintJob.CreateForFormat(Path.GetTempFileName(), new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.PhotonS }, new FCore.pelleria.PrintProfile(), null, 0, 0f);
+        File.WriteAllText(job.Path, "job");
+        var (input, previous, typed, console) = (Console.In, AppStartup.GetErrorLogger(), new StringReader("n\n"), AppStartup.consoleMode);
+        Console.SetIn(typed);
+        AppStartup.consoleMode = false; // with windows
+        AppStartup.SetErrorLogger(new bct());
+        try
+        {
+            // The slice's output check (PrintSetupPanel.StartSlicing) over an existing job file, with windows: yes in the box replaces it, the typed no stays unread.
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText2032484406() }, AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () => Assert.True(job.TryCreateDirectory())));
+            Assert.False(File.Exists(job.Path));
+            Assert.Equal("n", typed.ReadLine());
+        }
+        finally { AppStartup.consoleMode = console; Console.SetIn(input); AppStartup.SetErrorLogger(previous); File.Delete(job.Path); }
+    }
+
     [Fact]
     public void OpenWithUnsavedWorkAnsweredYesAsksTheSaveToRefreshAfterwardsInsteadOfOpening() => WindowJobTests.WithShownWindow((window, form) =>
     {

@@ -48,7 +48,8 @@ public class PrinterJobTests
         string exe = new Uri(typeof(MachineProfiles).Assembly.CodeBase).LocalPath;
         Assert.DoesNotContain(Enum.GetValues(typeof(FCore.WhiteLabel)).Cast<FCore.WhiteLabel>(),
             w => File.Exists(Path.Combine(Path.GetDirectoryName(exe), w + EncodedStringTable.LookupString(-2032506479))));
-        var start = new ProcessStartInfo("mono", "\"" + exe + "\"")
+        // The console start: it says so on its output (the window's start shows it in a message box).
+        var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + AppStartup.ConsoleArgument)
         {
             UseShellExecute = false,
             RedirectStandardOutput = true,

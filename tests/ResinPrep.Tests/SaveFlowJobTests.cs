@@ -64,9 +64,8 @@ public class SaveFlowJobTests
     }));
 
     /// <summary>
-    /// The user's yes at the console, after which the program goes on with windows: Mono asks its questions on the console
-    /// (Environment.UserInteractive is false), and a save's end with windows comes back on the window's thread (in console
-    /// mode the exit would end the test's process).
+    /// The user's yes at the console (the shown window's console mode), after which the program goes on with windows: a save's
+    /// end with windows comes back on the window's thread (in console mode the exit would end the test's process).
     /// </summary>
     private sealed class YesThenWindows : StringReader
     {

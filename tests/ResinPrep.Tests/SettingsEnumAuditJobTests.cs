@@ -34,8 +34,12 @@ public class SettingsEnumAuditJobTests
         try
         {
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-            FileWorkflow.OpenFile(stl, false, false, false, false, null);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
+            // The import's end tells of it in a message box: OK.
+            Assert.Single(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
+            {
+                FileWorkflow.OpenFile(stl, false, false, false, false, null);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
+            }));
             // ModelImporter.ShouldScaleImport: the cube is fitted into the machine's volume less 1 mm on every side (FitToView).
             Vector3 volume = AppSettings.vof().apkh();
             float side = Math.Min(volume.X, Math.Min(volume.Y, volume.Height)) - 2f;

@@ -218,7 +218,9 @@ public class SliceJobTests
         ProgressIndicator progress = null;
         try
         {
-            int ticks = PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
+            int ticks = 0;
+            // The slice's start and its end are told in message boxes: OK.
+            LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ticks = PrinterJobTests.Modal(() => new SliceCommand().RaiseChanged(), (tick, buttons, form) =>
             {
                 if (tick != 2) return false;
                 progress = PrinterJobTests.Controls(form).OfType<ProgressIndicator>().Single();
@@ -228,7 +230,7 @@ public class SliceJobTests
                 LogCallback show = session.GetContext();
                 session.SetContext((text, current, total, detail) => { show(text, current, total, detail); bar.Add(progress.Value); });
                 return false;
-            });
+            }));
 
             // The dialog closed itself after the slice; its bar ran up to 100 and was put back to 0.
             Assert.InRange(ticks, 2, 50);
