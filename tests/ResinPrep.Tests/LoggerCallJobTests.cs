@@ -33,7 +33,8 @@ public class LoggerCallJobTests
             foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox) && f.DialogResult == System.Windows.Forms.DialogResult.None).ToList())
             {
                 captions.Add(box.Text);
-                box.DialogResult = answer;
+                // On the box's own thread (the print checks' end shows it on the generator's thread when no window is shown).
+                box.BeginInvoke((Action)(() => box.DialogResult = answer));
             }
         };
         timer.Start();
