@@ -173,7 +173,8 @@ internal abstract partial class ErrorLogger : ILogger
 
     void ILogger.Trace(string message) => Record("trace", string.Empty, message);
 
-    void ILogger.Notify(string message) => ShowInfo(message);
+    /// <summary>A job's end notifies its first item to select (an import's end: none): only a message is shown.</summary>
+    void ILogger.Notify(string message) { if (!string.IsNullOrEmpty(message)) ShowInfo(message); }
 
     void ILogger.LogException(Exception exception, string message, string caption) => LogException(exception, message, caption);
 

@@ -43,6 +43,27 @@ public class LoggerCallJobTests
     }
 
     [Fact]
+    public void ACubeOpenedByTheWindowsStartArgumentIsListedWithNoMessageBox() => SceneJobTests.InShownWindow(view =>
+    {
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
+        var (console, previous, recent) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), AppSettings.vln().RecentFiles?.ToList());
+        AppStartup.consoleMode = false; // with windows
+        AppStartup.SetErrorLogger(new bct());
+        try
+        {
+            // The import's end notifies no item to select: that is no message for the user.
+            Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            {
+                ConfigLoader.abix(new[] { stl });
+                FileWorkflow.OpenStartupFiles();
+                for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            }));
+            Assert.Single(AppSettings.vfo);
+        }
+        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); FileWorkflow.PendingFiles.Clear(); File.Delete(stl); }
+    });
+
+    [Fact]
     public void AJobFileToSliceOverIsAskedAboutInAMessageBoxNotOnStandardInput()
     {
         var job = PrintJob.CreateForFormat(Path.GetTempFileName(), new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.PhotonS }, new FCore.pelleria.PrintProfile(), null, 0, 0f);
