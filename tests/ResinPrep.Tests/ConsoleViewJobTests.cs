@@ -210,7 +210,7 @@ public class ConsoleViewJobTests
         try
         {
             WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") });
-            // Issue 30: the open fills AppSettings.vfo, the slice reads SceneState.stlObjects; until they are one list no job is written.
+            // The open fills the window's part list (AppSettings), which the slice session slices beside the scene's parts.
             string gcode = Assert.Single(System.IO.Directory.GetFiles(folder, "job*" + ResourceStrings.GetString(1582482361), System.IO.SearchOption.AllDirectories));
             Assert.Equal((int)Math.Round(10f / (SceneState.GetPrintProfile().LayerThickness * 0.001f)),
                 System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
