@@ -34,8 +34,8 @@ public class SettingsEnumAuditJobTests
         try
         {
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-            // The import's end tells of it in a message box: OK.
-            Assert.Single(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
+            // The import asks nothing (the scale is automatic) and tells of its end in no message box.
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
             {
                 FileWorkflow.OpenFile(stl, false, false, false, false, null);
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
