@@ -60,7 +60,7 @@ public class LoggerCallJobTests
             }));
             Assert.Single(AppSettings.vfo);
         }
-        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); FileWorkflow.PendingFiles.Clear(); File.Delete(stl); }
+        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); FileWorkflow.PendingFiles.Clear(); File.Delete(stl); }
     });
 
     [Fact]
