@@ -46,6 +46,9 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
     /// <summary>The scene's sliceable parts and the window's (AppSettings.GetObjects, its twin list).</summary>
     private List<ObjectGroup> GetSliceableParts(bool all) => SceneState.GetSliceableParts(all).Concat(AppSettings.GetObjects(all).Where(windowParts.ContainsKey).Select(model => windowParts[model])).ToList();
 
+    /// <summary>The scene's sliceable linked copies and the window's (AppSettings.GetLinkedCopies).</summary>
+    private List<FLinkedCopy> GetSliceableLinkedCopies() => SceneState.GetSliceableLinkedCopies().Concat(AppSettings.GetLinkedCopies()).ToList();
+
     public SliceSession(string sliceFile, LogCallback log, MessageCallback callback, Machine machine, PrintProfile printProfile) : base(callback, log)
     {
 
@@ -119,7 +122,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         foreach (SupportCommandBase p in inkjetLayerOps) p.CollectObjects(GetSliceableParts(false));
 
         // layerThickness is scaled by 0.001 for the slicer, so 50 becomes 0.05.
-        layerSlicer = CreateLayerSlicer(GetSliceableParts(false), SceneState.GetSliceableLinkedCopies().Concat(AppSettings.GetLinkedCopies()).ToList(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
+        layerSlicer = CreateLayerSlicer(GetSliceableParts(false), GetSliceableLinkedCopies(), sliceOps, inkjetLayerOps, () => { return HasFailed(); }, layerThickness * 0.001f, sliceWatch);
 
         layers = layerSlicer.Layers;
         // No layers counts as failure. Export is skipped, but the pre-slice reverts and the log
@@ -253,7 +256,7 @@ internal sealed class SliceSession : ContextBase, IProgressReporter, IDisposable
         // LayerCount follows the exporter's Slices, not layers.Count.
         GetExporter().LayerCount = GetExporter().Slices.Count;
         GetExporter().Parts.AddRange(GetSliceableParts(true));
-        GetExporter().LinkedCopies.AddRange(SceneState.GetSliceableLinkedCopies().Concat(AppSettings.GetLinkedCopies()));
+        GetExporter().LinkedCopies.AddRange(GetSliceableLinkedCopies());
     }
 
     protected List<CorrectionBase> CreateSliceOps()
