@@ -247,10 +247,10 @@ public class ConsoleViewJobTests
     }
 
     /// <summary>
-    /// The settings dialog from its command, modal: a timer opens its workflows page, does what the user does there, then
-    /// presses OK.
+    /// The settings dialog from its command, modal: a timer opens the page of the given key, does what the user does there,
+    /// then presses OK.
     /// </summary>
-    internal static void OnWorkflowsPage(Action<System.Windows.Forms.Form> user)
+    internal static void OnSettingsPage(int pageKey, Action<System.Windows.Forms.Form> user)
     {
         using var timer = new System.Windows.Forms.Timer { Interval = 50 };
         timer.Tick += (o, e) =>
@@ -260,7 +260,7 @@ public class ConsoleViewJobTests
             try
             {
                 var tree = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().First();
-                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(-2032483101), true).Single();
+                tree.SelectedNode = tree.Nodes.Find(EncodedStringTable.LookupString(pageKey), true).Single();
                 user(dialog);
             }
             finally
@@ -284,7 +284,7 @@ public class ConsoleViewJobTests
         string shown = null;
         try
         {
-            OnWorkflowsPage(dialog =>
+            OnSettingsPage(-2032483101, dialog =>
             {
                 // The page shows copies of the workflows (their steps have new ids).
                 var steps = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));

@@ -52,15 +52,10 @@ public class LoggerCallJobTests
         try
         {
             // The import's end notifies no item to select: that is no message for the user.
-            Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
-            {
-                ConfigLoader.abix(new[] { stl });
-                FileWorkflow.OpenStartupFiles();
-                for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
-            }));
+            Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => SliceJobTests.OpenAtStart(stl)));
             Assert.Single(AppSettings.vfo);
         }
-        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); FileWorkflow.PendingFiles.Clear(); File.Delete(stl); }
+        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); File.Delete(stl); }
     });
 
     [Fact]

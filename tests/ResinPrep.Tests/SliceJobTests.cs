@@ -199,6 +199,15 @@ public class SliceJobTests
         }
     }
 
+    // The file given as start argument, opened as the window's start opens it; waits until the window lists the part.
+    internal static void OpenAtStart(string stl)
+    {
+        ConfigLoader.abix(new[] { stl });
+        FileWorkflow.OpenStartupFiles();
+        FileWorkflow.PendingFiles.Clear();
+        for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+    }
+
     [Fact]
     public void SliceDialogOkSlicesTheOpenedCubeWithItsToolbarSupportsIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
         SceneJobTests.InShownWindow(view =>
@@ -214,10 +223,7 @@ public class SliceJobTests
         var recent = AppSettings.vln().RecentFiles?.ToList();
         // The white label's texts the start applies (the project file's extension is one).
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        ConfigLoader.abix(new[] { stl });
-        FileWorkflow.OpenStartupFiles();
-        FileWorkflow.PendingFiles.Clear();
-        for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        OpenAtStart(stl);
         File.Delete(stl);
         AppSettings.vln().RecentFiles = recent;
         RenderContext cube = Assert.Single(AppSettings.vfo);

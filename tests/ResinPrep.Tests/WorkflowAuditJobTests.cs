@@ -163,7 +163,7 @@ public class WorkflowAuditJobTests
         try
         {
             // On the workflows page: step b and the command picked in the page's trees, then the add button.
-            ConsoleViewJobTests.OnWorkflowsPage(dialog =>
+            ConsoleViewJobTests.OnSettingsPage(-2032483101, dialog =>
             {
                 var trees = PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().ToList();
                 var steps = trees.Single(t => t.Nodes.Cast<System.Windows.Forms.TreeNode>().Any(n => n.Text == "b"));
