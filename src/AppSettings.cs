@@ -1735,13 +1735,13 @@ internal static partial class AppSettings
 
     public static void RefreshViews()
     {
-        // Before the toolbar is ready, the layer count and notifications are skipped.
+        // Before the toolbar is ready, the layer count and notifications are skipped (the console's, which has no window, never is).
         if (AppHost.GetMainWindow().Toolbar == null)
         {
             return;
         }
 
-        if (AppHost.GetMainWindow().Toolbar.IsReady() == false)
+        if (AppHost.GetMainWindow().Toolbar.IsReady() != true)
         {
             return;
         }

@@ -180,47 +180,56 @@ public class ConsoleViewJobTests
         return stl;
     }
 
-    // The registry's open command typed on the console: the part is in the document's part list once the open has ended.
-    [Fact]
-    public void AModelOpenedOnTheConsoleIsInThePartList() => WindowJobTests.WithShownWindow((window, form) =>
+    // The console start opens the cube with the registry's open command, then runs the typed lines; check sees the opened part
+    // (the one the open added to the window's part list) in the console's state. What the console printed.
+    private static string[] OpenedOnTheConsole(Action<FCore.objects.RenderContext> check, params string[] typed)
     {
         string stl = ConsoleCube();
         var before = AppSettings.LoadedModels.ToList();
         try
         {
-            string[] lines = WorkflowAuditJobTests.ConsoleStart(new string[0], new OpenFileCommand().Name() + " Path=" + stl);
-            // The console waited for the open to end (CommandRunner), then read the next line.
-            Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
-            Assert.Equal("cube.stl", Assert.Single(AppSettings.LoadedModels.Except(before)).Name);
+            return WorkflowAuditJobTests.ConsoleStart(new string[0], new[] { new OpenFileCommand().Name() + " Path=" + stl }.Concat(typed).ToArray(),
+                () => check(Assert.Single(AppSettings.LoadedModels.Except(before))));
         }
         finally
         {
             AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
             System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(stl)), true);
         }
-    });
+    }
+
+    // The registry's open command typed on the console: the part is in the document's part list once the open has ended.
+    [Fact]
+    public void AModelOpenedOnTheConsoleIsInThePartList()
+    {
+        string[] lines = OpenedOnTheConsole(part => Assert.Equal("cube.stl", part.Name));
+        // The console waited for the open to end (CommandRunner), then read the next line.
+        Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
+    }
 
     // The console start's arguments open the cube, then slice it: the slice's argument is the job's path (here in the cube's folder),
     // the job's G-code holds one layer block per layer of the cube.
     [Fact]
-    public void ACubeOpenedByTheConsoleStartsArgumentsIsSlicedIntoAJobInTheFolder() => WindowJobTests.WithShownWindow((window, form) =>
+    public void ACubeOpenedByTheConsoleStartsArgumentsIsSlicedIntoAJobInTheFolder()
     {
         string stl = ConsoleCube(), folder = System.IO.Path.GetDirectoryName(stl);
         var before = AppSettings.LoadedModels.ToList();
         try
         {
-            WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") });
+            float layer = 0;
+            // The job's layers are those of the start's print profile.
+            WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") },
+                new string[0], () => layer = SceneState.GetPrintProfile().LayerThickness * 0.001f);
             // The open fills the window's part list (AppSettings), which the slice session slices beside the scene's parts.
             string gcode = Assert.Single(System.IO.Directory.GetFiles(folder, "job*" + ResourceStrings.GetString(1582482361), System.IO.SearchOption.AllDirectories));
-            Assert.Equal((int)Math.Round(10f / (SceneState.GetPrintProfile().LayerThickness * 0.001f)),
-                System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
+            Assert.Equal((int)Math.Round(10f / layer), System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
         }
         finally
         {
             AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
             System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(folder), true);
         }
-    });
+    }
 
     [Fact]
     public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()

@@ -6,6 +6,10 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowJobTests
 {
+    // The names DocumentManager registers the window, its tool host and its view under.
+    internal static readonly string[] WindowServices = { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow",
+        "GetPanelHost", "Windows", "GetPanels", "GetActiveRenderer", "TrayWorker3ds", "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" };
+
     // Program.RunApplication after the licence key check (MachineProfiles.ApplyProfile in acly): its factories, the window
     // from the dialog factory, registered as the main window; the test's body runs with it, then all is put back.
     internal static void WithMainWindow(Action<DocumentManager> body)
@@ -18,9 +22,7 @@ public class WindowJobTests
         // The start makes its GL device before the window (Program.RunApplication): the recorder stands in for it until the window is closed.
         GlApi gl = AppStartup.GetThemeManager();
         AppStartup.SetThemeManager(gl ?? new GlCallRecorder());
-        // The names DocumentManager registers the window, its tool host and its view under.
-        var services = new[] { "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView", "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "TrayWorker3ds",
-            "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace" }.ToDictionary(n => n, AppHost.FindService);
+        var services = WindowServices.ToDictionary(n => n, AppHost.FindService);
         ToolHostController toolHost = AppHost.GetToolHost();
         ILayerSource slicer = SceneState.GetSlicer();
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();

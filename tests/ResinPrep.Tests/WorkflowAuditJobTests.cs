@@ -21,25 +21,42 @@ public class WorkflowAuditJobTests
     }
 
     // The console start behind the licence checks as the test host has them (no expiry: VerifyLicense and CheckServerLicense let
-    // the commands run, as they do for a licence that holds), in the shown window's state (registered commands, console mode) with
-    // no window as the open document and the label's defaults (ApplyProfile's, after the key check): Start3 with the console's
-    // arguments, then the typed lines; what it printed.
-    internal static string[] ConsoleStart(string[] arguments, params string[] typed)
+    // the commands run, as they do for a licence that holds), as RunConsole runs it after the key check with the label's defaults
+    // (ApplyProfile's): console mode, its error logger, its settings, the registry's commands, and nothing of a window a test before
+    // left (no main window with AppHost, no GL, splitter or mesh primitives); then Start3 with the console's arguments and the typed
+    // lines; what it printed. All is put back after ended, which sees the console's state (its machine, settings).
+    internal static string[] ConsoleStart(string[] arguments, string[] typed, Action ended = null)
     {
-        var (started, output, input, address, document) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"));
+        var (started, output, input, address, document, console, logger, splitter) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"), AppStartup.consoleMode, AppStartup.GetErrorLogger(), AppStartup.GetDeviceMonitor());
+        var (window, toolHost, services, restoreGroups) = (AppStartup.GetMainWindow(), AppHost.GetToolHost(), WindowJobTests.WindowServices.ToDictionary(n => n, AppHost.FindService), ViewJobTests.SaveCommandGroups());
+        var (settings, machine, profile, controller) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.GetAppController());
+        var (gl, primitives) = (AppStartup.GetThemeManager(), typeof(Drawing2).GetFields().Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null)));
         // The first start saves the settings: into a folder of its own.
         string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
         VendorWebService.BaseUrl = "http://127.0.0.1:9/";
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        AppStartup.SetMainWindow(null);
+        AppHost.SetToolHost(null);
+        foreach (string name in services.Keys) AppHost.Register(name, (object)null);
         AppHost.Register("Document", (object)null);
+        AppStartup.consoleMode = true;
+        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetDeviceMonitor(null);
+        AppStartup.SetThemeManager(null);
+        foreach (var primitive in primitives) primitive.Key.SetValue(null, null);
+        SettingsManager.TryLoadSettings();
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        CommandRegistry.RegisterCommands();
+        CommandRegistry.ApplyLicenseFilters();
         var written = new System.IO.StringWriter();
         Console.SetIn(new TypedLines(typed));
         Console.SetOut(written);
         try
         {
             Assert.Throws<InputEnded>(() => AppStartup.Start3(arguments));
+            ended?.Invoke();
         }
         finally
         {
@@ -48,6 +65,19 @@ public class WorkflowAuditJobTests
             AppStartup.isStarted = started;
             VendorWebService.BaseUrl = address;
             AppHost.Register("Document", document);
+            AppStartup.SetMainWindow(window);
+            AppHost.SetToolHost(toolHost);
+            foreach (var service in services) AppHost.Register(service.Key, service.Value);
+            AppStartup.consoleMode = console;
+            AppStartup.SetErrorLogger(logger);
+            AppStartup.SetDeviceMonitor(splitter);
+            AppStartup.SetThemeManager(gl);
+            foreach (var primitive in primitives) primitive.Key.SetValue(null, primitive.Value);
+            AppStartup.SetAppController(controller);
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            restoreGroups();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
             foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
                 System.IO.Directory.Delete(folder, true);
@@ -59,17 +89,18 @@ public class WorkflowAuditJobTests
     public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
     {
         // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
-        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
+        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name(), machine = null;
         WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var culture = default(FCore.pelleria.FCulture);
         // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
-        string[] lines = ConsoleStart(new[] { "model.stl", list }, report);
+        string[] lines = ConsoleStart(new[] { "model.stl", list }, new[] { report },
+            () => (machine, culture) = (SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, SceneState.GetSettings().fculture));
         // A first start (no language chosen yet) sets English.
-        Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
+        Assert.Equal(FCore.pelleria.FCulture.en_GB, culture);
         // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box: an
         // element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
         Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
-        Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902),
-            SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, ResourceStrings.GetString(1582528115) + "Success",
+        Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902), machine, ResourceStrings.GetString(1582528115) + "Success",
             EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
             ResourceStrings.GetString(1582530055) + "(10, 10, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" },
             lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
