@@ -68,6 +68,13 @@ internal class PartSearchFilter : AttributeDescriber
             return true;
         }
 
+        // With nothing selected in the scene, the window's parts (AppSettings, which the console's open fills) are taken as
+        // the slice takes them (SliceSession): each as the AppHost layer's group of it, under its id.
+        if (SceneState.CountSelectedObjects() == 0 && AppSettings.CountActiveModels() > 0)
+        {
+            this.selectedParts = AppSettings.GetActiveModels().Select(model => AutoSupportJob.ToGroup(model, true)).ToList();
+            return true;
+        }
         // This fails when nothing is selected, even if active objects exist.
         if (SceneState.CountSelectedObjects() == 0)
         {

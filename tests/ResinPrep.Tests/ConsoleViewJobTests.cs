@@ -171,7 +171,7 @@ public class ConsoleViewJobTests
     }
 
     // A 10 mm cube's STL in a folder of its own named with the table's key=value separator, which the open's Path argument must hold.
-    private static string ConsoleCube()
+    internal static string ConsoleCube()
     {
         string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-open-" + Guid.NewGuid().ToString("N"), ResourceStrings.GetString(1582528055));
         System.IO.Directory.CreateDirectory(folder);

@@ -86,25 +86,33 @@ public class WorkflowAuditJobTests
     }
 
     [Fact]
-    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
+    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes()
     {
-        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
-        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name(), machine = null;
-        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        var culture = default(FCore.pelleria.FCulture);
-        // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
-        string[] lines = ConsoleStart(new[] { "model.stl", list }, new[] { report },
-            () => (machine, culture) = (SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, SceneState.GetSettings().fculture));
-        // A first start (no language chosen yet) sets English.
-        Assert.Equal(FCore.pelleria.FCulture.en_GB, culture);
-        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box: an
-        // element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
-        Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
-        Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902), machine, ResourceStrings.GetString(1582528115) + "Success",
-            EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
-            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" },
-            lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
-    });
+        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) typed after the
+        // typed open of a 10 mm cube writes the opened part's box: its parts are the window's (AppSettings), as the slice takes them.
+        string list = new ListMachinesCommand().Name(), report = new SelectionLogCommand().Name(), stl = ConsoleViewJobTests.ConsoleCube(), machine = null;
+        var (before, culture) = (AppSettings.LoadedModels.ToList(), default(FCore.pelleria.FCulture));
+        try
+        {
+            // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
+            string[] lines = ConsoleStart(new[] { "model.stl", list }, new[] { new OpenFileCommand().Name() + " Path=" + stl, report },
+                () => (machine, culture) = (SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, SceneState.GetSettings().fculture));
+            // A first start (no language chosen yet) sets English.
+            Assert.Equal(FCore.pelleria.FCulture.en_GB, culture);
+            // The start's machine (LoadMachineSettings) is listed by the argument's command; after the open the typed report gives the
+            // cube's box: an element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
+            Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
+            Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902), machine, ResourceStrings.GetString(1582528115) + "Success" },
+                lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))).Take(3));
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(-5, -5, 0)",
+                ResourceStrings.GetString(1582530055) + "(5, 5, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" }, lines.Skip(lines.Length - 4));
+        }
+        finally
+        {
+            AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
+            System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(stl)), true);
+        }
+    }
 
     // The labels of one of the 3D view's bars (a ButtonBar's items or an ItemPanel's / ItemGridPanel's labels).
     internal static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
