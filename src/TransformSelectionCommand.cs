@@ -55,6 +55,8 @@ sealed internal class TransformSelectionCommand : ElementBase2
             relativeTranslate(settings);
         }
         alignToPixelGrid(settings);
+        // The window's parts the settings chose (StlObjects: the console's open fills AppSettings) move through the window's transform.
+        CommandRegistry.PositionCommand12.ApplyTransform(settings);
 
         return CommandResult.Success;
     }

@@ -207,6 +207,18 @@ public class ConsoleViewJobTests
         Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
     }
 
+    // The console's elements typed after its open act on the opened part: their parts are the window's (PartSearchFilter takes them
+    // as the slice does, under their ids). The part's box, min then max.
+    private static float[] Box(FCore.objects.RenderContext part) => new[] { part.GetPrimaryBox().GetMin(), part.GetPrimaryBox().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).ToArray();
+
+    // A key=value argument's value must hold the table's separator: with the stand-in text the number 1582528055e-9 (1.58 mm).
+    private static readonly string Shift = ResourceStrings.GetString(1582528055) + "e-9";
+
+    [Fact]
+    public void TheTransformElementTypedAfterTheConsolesOpenMovesTheOpenedPart() => OpenedOnTheConsole(part =>
+        Assert.Equal(-5f + float.Parse(Shift, System.Globalization.CultureInfo.InvariantCulture), part.GetPrimaryBox().GetMin().X, 3),
+        new TransformSelectionCommand().GetName() + " Tx=" + Shift);
+
     // The console start's arguments open the cube, then slice it: the slice's argument is the job's path (here in the cube's folder),
     // the job's G-code holds one layer block per layer of the cube.
     [Fact]
