@@ -215,6 +215,15 @@ public class ConsoleViewJobTests
     private static readonly string Shift = ResourceStrings.GetString(1582528055) + "e-9";
 
     [Fact]
+    public void TheOrientationElementTypedAfterTheConsolesOpenTurnsAndLiftsTheOpenedPart() => OpenedOnTheConsole(part =>
+    {
+        // The optimizer turned the cube off its faces (its box is wider than the cube on some axis) and lifted it by the settings' height.
+        float[] box = Box(part);
+        Assert.True(Enumerable.Range(0, 3).Max(axis => box[axis + 3] - box[axis]) > 10.1f, string.Join(" ", box));
+        Assert.Equal(new AutoOrientationSettings().MoveToHeightAbovePlatform, box[2], 3);
+    }, new OrientationTool().GetName());
+
+    [Fact]
     public void TheTransformElementTypedAfterTheConsolesOpenMovesTheOpenedPart() => OpenedOnTheConsole(part =>
         Assert.Equal(-5f + float.Parse(Shift, System.Globalization.CultureInfo.InvariantCulture), part.GetPrimaryBox().GetMin().X, 3),
         new TransformSelectionCommand().GetName() + " Tx=" + Shift);
