@@ -228,6 +228,13 @@ public class ConsoleViewJobTests
         Assert.Equal(-5f + float.Parse(Shift, System.Globalization.CultureInfo.InvariantCulture), part.GetPrimaryBox().GetMin().X, 3),
         new TransformSelectionCommand().GetName() + " Tx=" + Shift);
 
+    [Fact]
+    public void TheNestingElementTypedAfterTheConsolesOpenPutsTheOpenedPartOnItsNestPlace() => OpenedOnTheConsole(part =>
+        // The registry's transform (the window's console command) moved the part off the plate's centre; the nesting puts it on the
+        // place next to the centre on its 0.5 mm cells, on the floor.
+        Assert.Equal(new[] { -5.5f, -5.5f, 0f, 4.5f, 4.5f, 10f }, Box(part)),
+        new TransformCommand().Name() + " Tx=" + Shift, new NestingCommand().GetName());
+
     // The console start's arguments open the cube, then slice it: the slice's argument is the job's path (here in the cube's folder),
     // the job's G-code holds one layer block per layer of the cube.
     [Fact]
