@@ -309,8 +309,10 @@ internal static partial class AppStartup
         isStarted = true;
         // The open document the undo steps mark modified (AppSettings.GetProject()): the window's is its DocumentManager.
         AppHost.Register(new ConsoleDocument(), "Document");
-        // The console's jobs take the parts' boxes (ObjectGroup.ResetDisplay) from the splitter the window's start hands to acly.
+        // The console's jobs take the parts' boxes (ObjectGroup.ResetDisplay) from the splitter the window's start hands to acly, and
+        // the supports' meshes from the mesh primitives the window's view makes (Drawing2, SupportLattice).
         SetDeviceMonitor(new ItemPairCollector());
+        Drawing2.Initialize();
         AppHost.lsm.__n66fa2e696b8594ff56cdf5af();
         ColorPalette.atmr?.Invoke(GetAppController().__nd841bfa17c221ee00323afb9());
         // Arguments are queued only when some were passed. RunLoop runs either way.

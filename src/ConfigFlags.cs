@@ -118,6 +118,9 @@ internal abstract class ConfigFlags
     public void UploadBuffers()
     {
         GlApi gl = AppStartup.GetThemeManager();
+        // With no GL (the console) the vertices stay for the first draw to upload.
+        if (gl == null)
+            return;
         int stride = Marshal.SizeOf(typeof(Vector33));
         if (VertexArray == -1)
         {

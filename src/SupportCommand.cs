@@ -58,6 +58,16 @@ internal sealed class SupportCommand : ElementBase2
 			}
 			SceneState.SelectSupportProfile(options.SupportProfileId);
 		}
+		// The window's parts (the console's open fills AppSettings; the parts are their groups, under their ids) get theirs
+		// through the AppHost layer's job, which runs this generator on them and hands them its supports.
+		var models = AppSettings.LoadedModels.Where(m => options.selectedParts.Any(p => p.Id == m.Id)).ToList();
+		if (models.Count > 0)
+		{
+			AutoSupportJob job = new AutoSupportJob(log, null, models, SceneState.GetSupportProfile(), false);
+			SceneState.SetActiveWorkspace(job);
+			job.Start(true, true, true);
+			return CommandResult.BackgroundWorkStarted;
+		}
 		// Built after the profile switch so it gets the newly selected profile.
 		SupportGenerator generator = new SupportGenerator(log, context, options.selectedParts, SceneState.GetSupportProfile());
 		SceneState.SetActiveWorkspace(generator);

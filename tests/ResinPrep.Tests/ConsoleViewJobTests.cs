@@ -215,6 +215,14 @@ public class ConsoleViewJobTests
     private static readonly string Shift = ResourceStrings.GetString(1582528055) + "e-9";
 
     [Fact]
+    public void TheSupportElementTypedAfterTheConsolesOpenSupportsTheOpenedPart() => OpenedOnTheConsole(part =>
+    {
+        // The support profile's lift above the plate, and the supports as the part's child items (the AppHost layer's AutoSupportJob).
+        Assert.Equal(SceneState.GetSupportProfile().PlaceAboveBaseAmount, part.GetPrimaryBox().GetMin().Z, 3);
+        Assert.NotEmpty(part.GetChildren());
+    }, new SupportCommand().GetName());
+
+    [Fact]
     public void TheOrientationElementTypedAfterTheConsolesOpenTurnsAndLiftsTheOpenedPart() => OpenedOnTheConsole(part =>
     {
         // The optimizer turned the cube off its faces (its box is wider than the cube on some axis) and lifted it by the settings' height.
