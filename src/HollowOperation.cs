@@ -50,6 +50,15 @@ internal sealed partial class HollowOperation : ElementBase2
 		{
 			return CommandResult.Cancelled;
 		}
+		// The window's parts (the console's open fills AppSettings; the parts are their groups, under their ids) are hollowed
+		// by the AppHost layer's shell build, as the window's hollowing panel runs it; its result is that layer's undo step.
+		var models = AppSettings.LoadedModels.Where(m => v.selectedParts.Any(p => p.Id == m.Id)).ToList();
+		if (models.Count > 0)
+		{
+			new MeshBuildTask(c, (cancelled, result, message) => { if (!cancelled) AppSettings.UndoStack.isr((SupportBatch)result); },
+				new HollowingSettings { StlObjects = models, Resolution = v.Resolution, WallThickness = v.WallThickness, ReduceMesh = v.ReduceMesh, ReduceBy = v.ReduceBy }).Run(true);
+			return CommandResult.Success;
+		}
 
 		// The job must be made the active workspace first, because it is started through
 		// GetActiveWorkspace.

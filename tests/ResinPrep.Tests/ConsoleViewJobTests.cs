@@ -232,6 +232,14 @@ public class ConsoleViewJobTests
     }, new OrientationTool().GetName());
 
     [Fact]
+    public void TheHollowingElementTypedAfterTheConsolesOpenGivesTheOpenedPartAnInnerShell() => OpenedOnTheConsole(part =>
+    {
+        // The shell build's mesh (the 12 outer facets and the inner shell) in place of the cube's; the box stays.
+        Assert.True(part.GetMeshes().Sum(m => m.GetTriangles().Length) > 12);
+        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(part));
+    }, new HollowOperation().GetName());
+
+    [Fact]
     public void TheTransformElementTypedAfterTheConsolesOpenMovesTheOpenedPart() => OpenedOnTheConsole(part =>
         Assert.Equal(-5f + float.Parse(Shift, System.Globalization.CultureInfo.InvariantCulture), part.GetPrimaryBox().GetMin().X, 3),
         new TransformSelectionCommand().GetName() + " Tx=" + Shift);
