@@ -187,7 +187,7 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
 
     public void WriteLog(string message)
     {
-        // The message is always logged as an error first. Errors follow one entry each; info and
+        // The message (the job's error text, none when it went well) is logged as an error first. Errors follow one entry each; info and
         // warnings are joined into a single entry apiece.
         AppStartup.GetErrorLogger().LogError(message);
         if (errorMessages.Count > 0)

@@ -70,7 +70,8 @@ internal abstract partial class ErrorLogger : ILogger
     /// <summary>Shows a long text (tables of values); copyable when selectable is set.</summary>
     public void ShowText(string text, bool selectable) => Show("text", text, string.Empty, MessageBoxIcon.None);
 
-    public void LogError(string text) => ShowError(text);
+    /// <summary>A job's end logs its error text (a slice's, a support generation's: empty when it went well): only an error is shown.</summary>
+    public void LogError(string text) { if (!string.IsNullOrEmpty(text)) ShowError(text); }
 
     public void LogWarning(string text) => ShowWarning(text);
 

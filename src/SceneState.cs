@@ -626,7 +626,8 @@ internal static partial class SceneState
 
         List<LayerPreview> items = new List<LayerPreview>();
 
-        foreach (ObjectGroup f in GetSliceableParts(true))
+        // The window's parts (AppSettings.GetObjects) beside the scene's, as the slice session takes them.
+        foreach (ObjectGroup f in GetSliceableParts(true).Concat(AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true))))
         {
             var icon = DrawingHelpers.CreateShapeIcon(f.xgx().First().GetColor(), 15, 15, false);
             items.Add(new LayerPreview(f.atpq, f.__n34a5ee6d5d5298c7a2f55658(), f.GetInkjetHeight(), icon));

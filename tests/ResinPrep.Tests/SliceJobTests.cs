@@ -208,17 +208,16 @@ public class SliceJobTests
         for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
     }
 
-    [Fact]
-    public void SliceDialogOkSlicesTheOpenedCubeWithItsToolbarSupportsIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
-        SceneJobTests.InShownWindow(view =>
+    // The sample machine (120 x 80 px on 24 x 16 mm) at 0.1 mm layers and the slice folder, as the user sets them; a
+    // cube given as start argument, opened as the window's start opens it.
+    private static RenderContext OpenCubeToSlice()
     {
         Machine machine = SceneState.GetMachine();
-        machine.SliceFormatId = SliceFormat.CXDLP; machine.PixelsX = 120; machine.PixelsY = 80; machine.SizeX = 24f; machine.SizeY = 16f;
+        machine.PixelsX = 120; machine.PixelsY = 80; machine.SizeX = 24f; machine.SizeY = 16f;
         // The dialog wants one of the name tokens in the machine's slice file name (the stand-in's text for it), as the user types it.
         machine.SliceFileName = EncodedStringTable.LookupString(-2032622643);
         SceneState.GetPrintProfile().LayerThickness = 100;
         SceneState.GetSettings().DefaultSliceFolder = Path.GetTempPath();
-        // The cube given as start argument, opened as the window's start opens it; the support command's Generate supports it.
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
         var recent = AppSettings.vln().RecentFiles?.ToList();
         // The white label's texts the start applies (the project file's extension is one).
@@ -226,36 +225,51 @@ public class SliceJobTests
         OpenAtStart(stl);
         File.Delete(stl);
         AppSettings.vln().RecentFiles = recent;
-        RenderContext cube = Assert.Single(AppSettings.vfo);
+        return Assert.Single(AppSettings.vfo);
+    }
+
+    [Fact]
+    public void SliceDialogOkSlicesTheOpenedCubeWithItsToolbarSupportsIntoTheMachinesJobFileWithTheProgressBarRunningToTheEnd() =>
+        SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext cube = OpenCubeToSlice();
+        SceneState.GetMachine().SliceFormatId = SliceFormat.CXDLP;
         cube.SetMarked(true);
+        // The support command's Generate supports it; a generation that went well tells nothing in a message box.
         CommandRegistry.SupportCommand2.RaiseChanged();
-        PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
-        for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+        {
+            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
+            for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
+        }));
         Assert.NotEmpty(cube.GetChildren());
-        AppStartup.consoleMode = false;
         CommandRouter router = AppStartup.GetCommandRouter();
         AppStartup.SetCommandRouter(new CommandRouter());
         var bar = new List<int>();
         SliceSession session = null;
         ProgressIndicator progress = null;
+        List<string> overview = null;
         try
         {
             int ticks = 0;
-            // The slice's start and its end are told in message boxes: OK.
-            LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ticks = PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
+            // A slice that went well tells nothing more than the start's notice that the label offers no CXDLP.
+            Assert.Equal(new[] { LocalizedStrings.ResourceText1312() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ticks = PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
             {
                 if (tick != 2) return false;
                 progress = PrinterJobTests.Controls(form).OfType<ProgressIndicator>().Single();
+                overview = PrinterJobTests.Controls(form).OfType<ZalvaRa.ThumbnailListView<LayerPreview>>().Single().Items.Cast<ThumbnailListItem>().Select(i => i.Caption).ToList();
                 PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
                 // The session's progress goes to the dialog (on the window's thread): the bar is read after each step.
                 session = (SliceSession)SceneState.GetActiveWorkspace();
                 LogCallback show = session.GetContext();
                 session.SetContext((text, current, total, detail) => { show(text, current, total, detail); bar.Add(progress.Value); });
                 return false;
-            }));
+            })));
 
             // The dialog closed itself after the slice; its bar ran up to 100 and was put back to 0.
             Assert.InRange(ticks, 2, 50);
+            // Its overview listed the opened cube, then the totals.
+            Assert.Equal(new[] { cube.Name, LocalizedStrings.ResourceText0342() }, overview);
             Assert.False(session.HasFailed());
             Assert.Null(SceneState.GetActiveWorkspace());
             Assert.Contains(bar, v => v > 0 && v < 100);
@@ -275,6 +289,41 @@ public class SliceJobTests
             AppStartup.SetCommandRouter(router);
             FileWorkflow.SetCurrentFilePath(string.Empty);
             if (session?.GetExporter() != null) File.Delete(session.GetExporter().Path);
+        }
+    });
+
+    [Fact]
+    public void ASliceWhoseJobArchiveCannotBeWrittenTellsTheUserWhyInAnErrorBox() => SceneJobTests.InShownWindow(view =>
+    {
+        OpenCubeToSlice();
+        // The machine's job zipped, as the user ticks it; a folder stands where the archive goes.
+        SceneState.GetMachine().Zip = true;
+        string job = null;
+        CommandRouter router = AppStartup.GetCommandRouter();
+        AppStartup.SetCommandRouter(new CommandRouter());
+        try
+        {
+            string[] boxes = LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
+            {
+                if (tick == 2)
+                {
+                    var panel = (PrintSetupPanel)((System.EventHandler)typeof(DirectoryStore).GetField("completed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Target;
+                    job = panel.BuildOutputFileName();
+                    Directory.CreateDirectory(PrintJob.CreateForFormat(job, SceneState.GetMachine(), SceneState.GetPrintProfile(), null, 0, 0f).GetZipFilePath());
+                    PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+                }
+                // A failed slice keeps the dialog open: it is closed once the slice has ended.
+                return tick > 2 && SceneState.GetActiveWorkspace() == null;
+            }));
+            // The slice's end tells why in an error box: the job could not be written.
+            Assert.Equal(new[] { ResourceStrings2.ErrorTitle() }, boxes);
+            Assert.StartsWith("error: " + ResourceStrings2.ErrorTitle() + ": " + LocalizedStrings.LocalizedText2032499183(), AppStartup.GetErrorLogger().GetEntries().Last());
+        }
+        finally
+        {
+            AppStartup.SetCommandRouter(router);
+            FileWorkflow.SetCurrentFilePath(string.Empty);
+            foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(job) + "*")) if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
         }
     });
 }

@@ -70,17 +70,15 @@ public class SupportPanelJobTests
             // The run button: the generator runs in the background (held at its wait for the part's transform until it is
             // taken) and ends through the panel's finish step, which clears the run.
             part.SetIsTransforming(true);
-            AppStartup.consoleMode = false; // As in the window: progress goes to the view, not the console.
             SupportGenerator run = null;
-            // The run's log is shown in a message box at its end: OK.
-            Assert.Single(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            // A run that went well tells nothing in a message box at its end.
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 PrinterJobTests.Click((ImageButton)typeof(SupportController).GetField("runButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
                 run = Assert.IsType<SupportGenerator>(SceneState.GetActiveWorkspace());
                 part.SetIsTransforming(false);
                 for (int i = 0; i < 100 && run.IsRunning(); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
             }));
-            AppStartup.consoleMode = true;
             Assert.Null(SceneState.GetActiveWorkspace());
             Assert.False(run.IsRunning() || run.HasFailed());
             // The generator's steps reached the panel's progress bar (ProgressReporter -> the active workspace's callback, OnProgress).
