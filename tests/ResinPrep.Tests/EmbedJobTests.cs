@@ -161,7 +161,7 @@ public class EmbedJobTests
                 // The host's control panel holds the vendor's editor control, whose container no part of this build makes:
                 // the SDK helper reports that, and the panel is left out.
                 Assert.Contains(AppStartup.GetErrorLogger().GetEntries(), e => e.StartsWith("exception: CreateAxtraUiHost: "));
-            });
+            }, "CreateAxtraUiHost");
         }
         finally
         {
@@ -248,10 +248,10 @@ public class EmbedJobTests
         string[] folders = Directory.GetDirectories(AppHost.GetTempFolder());
         try
         {
-            CommandRegistry.StlLinkExporter.RaiseChanged();
+            // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file (the export
+            // says so in a box without caption): the export's end is called here as the writer calls it when done.
+            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => CommandRegistry.StlLinkExporter.RaiseChanged()));
             Assert.True(CommandRegistry.StlLinkExporter.ExportPending);
-            // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
-            // the export's end is called here as the writer calls it when done.
             FileWorkflow.PostExportResult(true, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
             // The file is in the one folder the export made below the temp folder.

@@ -39,7 +39,7 @@ public class ErpSdkJobTests
                 Assert.Contains(entries, e => e.StartsWith("exception: VXCByyT0VLSPD75mZHTy6w==: System.ArgumentNullException"));
                 Assert.Contains(entries, e => e.StartsWith("exception: Lmv6dUQc1mxWjLEDrInjJg==: ") && e.Contains("Axtra3D Bridge SDK is not initialized."));
                 Assert.DoesNotContain(SceneState.GetSettings().Machines2, m => m.Name == "Stand-in printer");
-            });
+            }, "VXCByyT0VLSPD75mZHTy6w==", "Lmv6dUQc1mxWjLEDrInjJg==");
             var log = new KeptLog();
             AppStartup.SetErrorLogger(log);
             // The exit (with the licence controller of the test host, as the window had it) asks the SDK helper to stop it,

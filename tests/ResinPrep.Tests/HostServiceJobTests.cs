@@ -68,7 +68,10 @@ public class HostServiceJobTests
         int parts = SceneState.stlObjects.Count;
         try
         {
-            PrinterJobTests.Click((ImageButton)typeof(LightMaskPanel).GetField("addGridButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
+            // The grid's note is shown in a box without caption.
+            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+                PrinterJobTests.Click((ImageButton)typeof(LightMaskPanel).GetField("addGridButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel))));
+            Assert.Equal("info: " + LocalizedStrings.LocalizedText063(), AppStartup.GetErrorLogger().GetEntries().Last());
             // Two marks per grid point, one bar per row and one per column (12 facets a box), merged into one mesh of one part.
             var grid = Assert.Single(SceneState.stlObjects.Skip(parts));
             var mesh = Assert.IsType<MeshModel>(Assert.Single(grid.Children()));
@@ -87,18 +90,14 @@ public class HostServiceJobTests
             ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
         new CrossSupport2().olp();
         Assert.Single(cube.GetChildren());
-        var input = Console.In;
-        Console.SetIn(new System.IO.StringReader("y\n"));
-        try
-        {
-            new SupportCommand2().RaiseChanged();
-            var panel = Assert.IsType<SupportSettingsPanel>(AppHost.ajpy().PeekActiveTool());
-            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("extractButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
-            Assert.Empty(cube.GetChildren());
-            Assert.Equal(2, AppSettings.UndoStack.GetCount());
-            AppSettings.UndoStack.Undo();
-            Assert.NotEmpty(cube.GetChildren());
-        }
-        finally { Console.SetIn(input); }
+        new SupportCommand2().RaiseChanged();
+        var panel = Assert.IsType<SupportSettingsPanel>(AppHost.ajpy().PeekActiveTool());
+        // The extract question, answered yes.
+        Assert.Equal(new[] { ResourceStrings2.ExtractQuestion() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () =>
+            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("extractButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel))));
+        Assert.Empty(cube.GetChildren());
+        Assert.Equal(2, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.NotEmpty(cube.GetChildren());
     });
 }

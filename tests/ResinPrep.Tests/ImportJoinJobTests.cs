@@ -70,7 +70,9 @@ public class ImportJoinJobTests
                 PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                 return false;
             });
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models; }, 20000));
+            // The file's layer height is not the profile's: the import asks whether to take it, no.
+            Assert.Equal(new[] { ResourceStrings2.LayerThicknessTitle() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, () =>
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models; }, 20000))));
             // The contours are kept as curves (ImportSLC on): one part of the three layers' outlines.
             var curves = Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(Assert.Single(AppSettings.vfo.Skip(models))).GetMeshes()));
             Assert.Equal(new[] { 0.5f, 1.5f, 2.5f }, curves.GetLayers().Keys);

@@ -72,11 +72,13 @@ public class JoinImportJobTests
             Assert.IsType<ArgumentException>(dialog);
             // The white label's texts the start applies (the project file's extension is one).
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+            bool ended = false;
             FileWorkflow.OpenFile(part, false, false, false, false, null);
-            FileWorkflow.OpenFile(supports, false, false, false, false, null);
-            // The imports run one after the other on a worker thread; the second ends with an undo step of its own.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 2; }, 20000),
-                "import " + AppSettings.vkh() + ", undo steps " + AppSettings.UndoStack.GetCount() + ", parts " + AppSettings.LoadedModels.Count);
+            FileWorkflow.OpenFile(supports, false, false, false, false, importer => ended = true);
+            // The second import waits in the queue until the first ends, then runs; its end (on the window's thread) calls the open's callback.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ended; }, 60000));
+            // Each import ended with an undo step of its own.
+            Assert.Equal(2, AppSettings.UndoStack.GetCount());
             RenderContext cube = Assert.Single(AppSettings.LoadedModels);
             Assert.Equal("cube_1.stl", cube.Name);
             // The support file's mesh hangs under the part, scaled by the thickness about the origin.
@@ -112,9 +114,11 @@ public class JoinImportJobTests
         var watch = new Timer { Interval = 50 };
         watch.Tick += (o, e) => Application.OpenForms.OfType<MeshJoinDialog>().ToList().ForEach(d => { dialog = true; d.DialogResult = DialogResult.Cancel; });
         watch.Start();
-        try { ToolbarClickJobTests4.ClickToolbar<JoinMeshCommand>(); }
+        // Its message is shown in a box without caption.
+        try { Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<JoinMeshCommand>())); }
         finally { watch.Dispose(); }
         Assert.False(dialog);
+        Assert.Equal("info: " + LocalizedStrings.LocalizedText0652() + EncodedStringTable.LookupString(-2032524384), AppStartup.GetErrorLogger().GetEntries().Last());
         Assert.Equal(shown + 1, AppStartup.GetErrorLogger().GetEntries().Count);
         Assert.Equal(2, AppSettings.LoadedModels.Count);
         Assert.Empty(part.GetChildren());
@@ -134,7 +138,8 @@ public class JoinImportJobTests
             RenderContext other = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
             var importer = new ModelStlImporter(null, null, supports, "-sup", 0.5f);
             importer.Run(true);
-            importer.FinishImport();
+            // That is told in a box without caption.
+            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, importer.FinishImport));
             Assert.True(importer.IsFilterMatch);
             Assert.Equal(new[] { other }, AppSettings.LoadedModels);
             Assert.Empty(other.GetChildren());

@@ -52,7 +52,9 @@ public class LicenseMenuJobTests
     [Fact]
     public void InTheConsoleTheLicenceRemovalGoesOnOnlyForTheTypedConfirmation() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // The console's command line (CommandLineQueue, the registry's runner) runs the command by its id; the answer is read from standard input.
+        // The console's command line (CommandLineQueue, the registry's runner) runs the command by its id; the answer is read from standard input
+        // (WithShownWindow puts the mode back).
+        AppStartup.consoleMode = true;
         TextReader input = Console.In;
         TextWriter output = Console.Out;
         Console.SetOut(new StringWriter());

@@ -32,6 +32,8 @@ public class LicenseServerJobTests
             WindowJobTests.WithShownWindow((window, form) =>
             {
                 ColorPalette.atms = serial => throw new ExitReached();
+                // On the console (WithShownWindow puts the mode back).
+                AppStartup.consoleMode = true;
                 Console.SetIn(new StringReader(typed));
                 Console.SetOut(written);
                 Assert.Throws<ExitReached>(() => AppHost.FindCommand(nameof(LicenseNotice)).RaiseChanged());

@@ -16,17 +16,17 @@ public class MachinePageJobTests
     /// <paramref name="button"/> (if any; from the dialog's loop, so a window it opens gets the ticks: <paramref name="then"/> until it
     /// answers true); then <paramref name="check"/> sees the dialog. <paramref name="answer"/> answers the page's questions.
     /// </summary>
-    private static void ClickOnMachinesPage(Func<List<Machine>, IEnumerable<Machine>> pick, string button, Action<Form> check, string answer = "",
-        Func<List<ImageButton>, Form, bool> then = null) => WindowJobTests.WithShownWindow((window, main) =>
+    // The message boxes the page shows are answered with the given button; their captions are returned.
+    private static string[] ClickOnMachinesPage(Func<List<Machine>, IEnumerable<Machine>> pick, string button, Action<Form> check, DialogResult answer = DialogResult.OK,
+        Func<List<ImageButton>, Form, bool> then = null)
     {
-        Machine second = SceneState.GetMachine().CloneMachine();
-        second.Name = "Second";
-        SceneState.GetSettings().Machines2.Add(second);
-        TextReader input = Console.In;
-        Console.SetIn(new StringReader(answer));
-        try
+        string[] boxes = null;
+        WindowJobTests.WithShownWindow((window, main) =>
         {
-            PrinterJobTests.Modal(() => new ConfigurationPanelCommand().OpenPanel(EncodedStringTable.LookupString(-2032513212), null), (tick, buttons, form) =>
+            Machine second = SceneState.GetMachine().CloneMachine();
+            second.Name = "Second";
+            SceneState.GetSettings().Machines2.Add(second);
+            boxes = LoggerCallJobTests.AnsweredInBox(answer, () => PrinterJobTests.Modal(() => new ConfigurationPanelCommand().OpenPanel(EncodedStringTable.LookupString(-2032513212), null), (tick, buttons, form) =>
             {
                 if (tick < 2) return false;
                 if (!PrinterJobTests.Controls(form).OfType<FolderTreeView>().Any()) return then(buttons, form);
@@ -40,10 +40,10 @@ public class MachinePageJobTests
                 foreach (ListViewItem item in list.Items) item.Selected = chosen.Contains(item.Tag);
                 if (button != null) form.BeginInvoke(new Action(() => PrinterJobTests.Click(buttons.Single(b => b.Heading() == button))));
                 return false;
-            });
-        }
-        finally { Console.SetIn(input); }
-    });
+            }));
+        });
+        return boxes;
+    }
 
     private static string[] ListMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<TileListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 
@@ -69,12 +69,13 @@ public class MachinePageJobTests
     {
         string[] names = null, list = null;
         string active = null;
-        ClickOnMachinesPage(m => m.Where(x => x.Name != "Second"), ResourceStrings2.Delete(), dialog =>
+        // The delete is asked first: yes.
+        Assert.Equal(new[] { LocalizedStrings.LocalizedText0602() }, ClickOnMachinesPage(m => m.Where(x => x.Name != "Second"), ResourceStrings2.Delete(), dialog =>
         {
             names = SceneState.GetSettings().Machines2.Select(m => m.Name).ToArray();
             active = SceneState.GetMachine().Name;
             list = ListMachines(dialog);
-        }, "y");
+        }, DialogResult.Yes));
         Assert.Equal(new[] { "Second" }, names);
         Assert.Equal("Second", active);
         Assert.Equal(names, list);
@@ -84,7 +85,8 @@ public class MachinePageJobTests
     public void DeleteOfEveryMachineIsRefused()
     {
         int count = 0;
-        ClickOnMachinesPage(m => m, ResourceStrings2.Delete(), dialog => count = SceneState.GetSettings().Machines2.Count, "y");
+        // The refusal is told in an information box.
+        Assert.Equal(new[] { LocalizedStrings.LocalizedText2032498833() }, ClickOnMachinesPage(m => m, ResourceStrings2.Delete(), dialog => count = SceneState.GetSettings().Machines2.Count, DialogResult.Yes));
         Assert.Equal(2, count);
     }
 
@@ -117,11 +119,12 @@ public class MachinePageJobTests
         string offered = null;
         try
         {
-            ClickOnMachinesPage(m => m.Take(0), ResourceStrings2.New(), dialog =>
+            // The failed download is told in an error box.
+            Assert.Equal(new[] { ResourceStrings2.ErrorTitle() }, ClickOnMachinesPage(m => m.Take(0), ResourceStrings2.New(), dialog =>
             {
                 names = SceneState.GetSettings().Machines2.Select(m => m.Name).OrderBy(n => n).ToArray();
                 list = ListMachines(dialog);
-            }, "", (buttons, window) =>
+            }, DialogResult.OK, (buttons, window) =>
             {
                 var offers = PrinterJobTests.Controls(window).OfType<TileListView>().Single();
                 var types = PrinterJobTests.Controls(window).OfType<ChoiceComboBox>().Single();
@@ -139,7 +142,7 @@ public class MachinePageJobTests
                     PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
                 }
                 return SceneState.GetSettings().Machines2.Count == 3;
-            });
+            }));
         }
         finally { VendorWebService.BaseUrl = before; }
         Assert.Equal(3, names.Length);

@@ -20,8 +20,8 @@ public class MeshRepairJobTests
         var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
         Assert.All(Counts(panel), c => Assert.Equal("0", c));
         panel.TriggerSecondaryAction();
-        // The run ends on its own thread: the panel writes the counts last, the disjoint parts row at the very end.
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => Counts(panel).Last() != "0", 20000));
+        // The run ends on its own thread, the panel's end on the window's: the panel writes the counts last, the disjoint parts row at the very end.
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return Counts(panel).Last() != "0"; }, 20000));
         // Four naked edges round one planar hole, in one piece.
         Assert.Equal(new[] { "4", "1", "0", "0", "0", "0", "0", "0", "1" }, Counts(panel));
     });

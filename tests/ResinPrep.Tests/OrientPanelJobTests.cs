@@ -18,10 +18,10 @@ public class OrientPanelJobTests
         controls.OfType<EnumChoiceRadioGroup<FCore.pelleria.AutoOrientateOptimization>>().Single().SetValue(FCore.pelleria.AutoOrientateOptimization.Speed);
         // 16 calculations: the job tries 4 angles per axis (the square root), every 90 degrees.
         controls.OfType<SliderSpinnerControl>().Single().SetFirstIndex(16);
-        // The panel's run button (its secondary item); the run ends with the panel's finish step, which clears its busy flag.
+        // The panel's run button (its secondary item); the run ends with the panel's finish step (on the window's thread), which clears its busy flag.
         panel.Release();
         var busy = typeof(SettingsPanelBase).GetField("flagB", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => !(bool)busy.GetValue(panel), 10000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return !(bool)busy.GetValue(panel); }, 10000));
         // Lying on its 20 x 10 side, lifted by the panel's default 5 mm above the platform.
         float[] box = Box(plate);
         Assert.Equal(new[] { 20f, 10f, 2f, 5f }, new[] { box[3] - box[0], box[4] - box[1], box[5] - box[2], box[2] });

@@ -39,8 +39,8 @@ public class PanelSweepJobTests
     {
         Assert.Empty(AppSettings.LoadedModels);
         int shown = AppStartup.GetErrorLogger().GetEntries().Count;
-        ClickMenu<SaveAsTool>(form);
-        // The message only: no save dialog opens.
+        // The message only, in a box without caption: no save dialog opens.
+        Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ClickMenu<SaveAsTool>(form)));
         Assert.Equal("info: " + ResourceStrings2.NoModelMessage(), AppStartup.GetErrorLogger().GetEntries().Skip(shown).Single());
         Assert.Single(Application.OpenForms.Cast<Form>());
     });

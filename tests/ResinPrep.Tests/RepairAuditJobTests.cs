@@ -19,7 +19,7 @@ public class RepairAuditJobTests
         ToolbarClickJobTests4.ClickToolbar<MeshDiagnosisCommand>();
         var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
         panel.TriggerSecondaryAction();
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => MeshRepairJobTests.Counts(panel).Last() != "0", 20000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return MeshRepairJobTests.Counts(panel).Last() != "0"; }, 20000));
         // The three open edges of the flat face round one planar hole, the turned face, the face of no area, two pieces.
         Assert.Equal(new[] { "3", "1", "0", "0", "0", "1", "1", "0", "2" }, MeshRepairJobTests.Counts(panel));
     });

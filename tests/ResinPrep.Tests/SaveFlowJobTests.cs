@@ -63,26 +63,16 @@ public class SaveFlowJobTests
         Assert.False(File.Exists(path));
     }));
 
-    /// <summary>
-    /// The user's yes at the console (the shown window's console mode), after which the program goes on with windows: a save's
-    /// end with windows comes back on the window's thread (in console mode the exit would end the test's process).
-    /// </summary>
-    private sealed class YesThenWindows : StringReader
-    {
-        public YesThenWindows() : base("y\n") { }
-        public override string ReadLine() { AppStartup.consoleMode = false; return base.ReadLine(); }
-    }
-
     [Fact]
     public void ExitWithUnsavedWorkAnsweredYesSavesTheProjectAndThenQuits() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
     {
-        var (exit, input) = ((ExitTool)AppHost.FindCommand(nameof(ExitTool)), Console.In);
+        var exit = (ExitTool)AppHost.FindCommand(nameof(ExitTool));
         string settings = AppStartup.GetDataFolder() + Path.DirectorySeparatorChar + "_settings.dat";
         byte[] kept = File.Exists(settings) ? File.ReadAllBytes(settings) : null;
-        Console.SetIn(new YesThenWindows());
         try
         {
-            exit.Refresh(EventArgs.Empty);
+            // The question whether to save first, answered yes.
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText2212() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () => exit.Refresh(EventArgs.Empty)));
             Assert.True(exit.ExitConfirmed);
             // The save writes the project; its end runs the exit again, which (asked already) quits: the window is released.
             Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return form.IsDisposed; }, 20000));
@@ -90,7 +80,6 @@ public class SaveFlowJobTests
         }
         finally
         {
-            Console.SetIn(input);
             (exit.ExitPrompted, exit.ExitConfirmed) = (false, false);
             if (kept != null) File.WriteAllBytes(settings, kept); else File.Delete(settings);
         }

@@ -26,7 +26,9 @@ public class SlcSplitJobTests
                 PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                 return false;
             });
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000));
+            // The file's layer height is not the profile's: the import asks whether to take it, no.
+            Assert.Equal(new[] { ResourceStrings2.LayerThicknessTitle() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, () =>
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000))));
             return AppSettings.vfo.Skip(models).Select(part => Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(part).GetMeshes()))).ToList();
         }
         finally

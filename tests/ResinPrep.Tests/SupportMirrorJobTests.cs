@@ -131,18 +131,15 @@ public class SupportMirrorJobTests
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(InfillFeature)).RaiseChanged();
-        System.IO.TextWriter console = Console.Out;
-        var log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        try
+        string[] boxes = LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
         {
             Assert.IsType<InfillPage>(window.maf()).TriggerSecondaryAction();
             for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.GetActiveWorkspace() != null && DateTime.Now < until; System.Threading.Thread.Sleep(20))
                 System.Windows.Forms.Application.DoEvents();
-        }
-        finally { Console.SetOut(console); }
-        // The job ends with its no-cavity message, which the page logs; it ends the run (the workspace is let go) and records no step.
-        Assert.Contains(LocalizedStrings.LocalizedText219(), log.ToString());
+        });
+        // The job ends with its no-cavity message, which the page shows in an error box; it ends the run (the workspace is let go) and records no step.
+        Assert.Equal(new[] { ResourceStrings2.ErrorTitle() }, boxes);
+        Assert.Equal("error: " + ResourceStrings2.ErrorTitle() + ": " + LocalizedStrings.LocalizedText219(), AppStartup.GetErrorLogger().GetEntries().Last());
         Assert.Null(SceneState.GetActiveWorkspace());
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
         Assert.Empty(cube.GetChildren());

@@ -135,19 +135,15 @@ public class SupportOpenJobTests : System.IDisposable
         var panel = Assert.IsType<MeasurementPanel>(AppHost.GetToolHost().PeekActiveTool());
         System.Windows.Forms.Control[] inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
         ((IFloatItem)inputs.OfType<UnitInputBox>().First()).Ratio(0.5f);
-        System.IO.TextReader input = System.Console.In;
-        try
+        // Declined: the supports stay and the part is not changed; accepted: they come off (one step), then the change. The question is the
+        // clear-supports one.
+        foreach (var answer in new[] { System.Windows.Forms.DialogResult.No, System.Windows.Forms.DialogResult.Yes })
         {
-            // Declined: the supports stay and the part is not changed; accepted: they come off (one step), then the change.
-            foreach (string answer in new[] { "n", "y" })
-            {
-                System.Console.SetIn(new System.IO.StringReader(answer + "\n"));
-                PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-                Assert.Equal(answer == "n" ? 1 : 0, cube.GetChildren().Count);
-                Assert.Equal(answer == "n" ? 15f : 14.5f, (float)System.Math.Round(cube.apyz().Max.Z, 3));
-            }
-            Assert.Equal(3, AppSettings.UndoStack.GetCount());
+            Assert.Equal(new[] { ResourceStrings2.kut() + ResourceStrings.GetString(1582503830) },
+                LoggerCallJobTests.AnsweredInBox(answer, () => PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()))));
+            Assert.Equal(answer == System.Windows.Forms.DialogResult.No ? 1 : 0, cube.GetChildren().Count);
+            Assert.Equal(answer == System.Windows.Forms.DialogResult.No ? 15f : 14.5f, (float)System.Math.Round(cube.apyz().Max.Z, 3));
         }
-        finally { System.Console.SetIn(input); }
+        Assert.Equal(3, AppSettings.UndoStack.GetCount());
     });
 }

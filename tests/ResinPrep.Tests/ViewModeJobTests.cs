@@ -30,7 +30,8 @@ public class ViewModeJobTests
     [Fact]
     public void DiagnosticsRunFromTheConsoleWritesTheLicenceInfoLineByLine() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // WithShownWindow starts in console mode; the report is the licence controller's info text.
+        // On the console (WithShownWindow puts the mode back); the report is the licence controller's info text.
+        AppStartup.consoleMode = true;
         string info = AppStartup.GetAppController().GetInfoText();
         Assert.False(string.IsNullOrEmpty(info));
         int before = AppHost.ConsoleLines.Count;
@@ -41,7 +42,6 @@ public class ViewModeJobTests
     [Fact]
     public void DiagnosticsFromTheHelpToolbarShowsTheReportInItsWindow() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        AppStartup.consoleMode = false;
         Assert.Contains(CommandRegistry.DiagnosticsCommand, CommandRegistry.HelpToolbar.GetItems());
         CommandRegistry.DiagnosticsCommand.Execute();
         ReportWindow report = Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<ReportWindow>());

@@ -199,9 +199,10 @@ public class WindowJobTests
         }
     });
 
-    // The window shown as Program.RunApplication shows it, with the registered commands and the sample machine (console mode keeps
-    // the start's dialogs away, the GL recorder stands in for the driver); all is put back after.
-    internal static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body) => WithMainWindow(window =>
+    // The window shown as Program.RunApplication shows it, in window mode, with the registered commands and the sample machine (the
+    // GL recorder stands in for the driver); all is put back after.
+    // startBoxes: the captions of the message boxes the window's start shows (answered OK), none by default.
+    internal static void WithShownWindow(Action<DocumentManager, System.Windows.Forms.Form> body, params string[] startBoxes) => WithMainWindow(window =>
     {
         AppController controller = AppStartup.GetAppController();
         Action restoreGroups = ViewJobTests.SaveCommandGroups();
@@ -214,7 +215,7 @@ public class WindowJobTests
         System.Threading.ThreadExceptionEventHandler onError = (s, e) => loadError = e.Exception;
         System.Windows.Forms.Application.ThreadException += onError;
         CameraModeKind style = SceneState.cameraMode;
-        AppStartup.consoleMode = true;
+        AppStartup.consoleMode = false;
         AppStartup.SetThemeManager(new GlCallRecorder());
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
         // The window's machine is the one the start loads (a test may have left another selected).
@@ -222,11 +223,21 @@ public class WindowJobTests
         try
         {
             CommandRegistry.RegisterCommands();
-            AppStartup.LoadMachineSettings();
+            // The start's first run, on settings with no machine: the welcome list of machines, closed with none picked; the question
+            // whether to exit without one, no (the sample machine is added); the page that asks for the machine and profile, closed.
+            var dialogs = new System.Collections.Generic.List<string>();
+            string[] boxes = LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.No, () => PrinterJobTests.Modal(AppStartup.LoadMachineSettings, (tick, buttons, dialog) =>
+            {
+                if (dialog.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox)) return false;
+                dialogs.Add(dialog.Text);
+                return true;
+            }));
+            Assert.Equal(new[] { LocalizedStrings.MachineListTitle(), LocalizedStrings.rhp() }, dialogs);
+            Assert.Equal(new[] { LocalizedStrings.NoMachineExitCaption() }, boxes);
             var form = (System.Windows.Forms.Form)(object)window.GetForm();
             // A draw style the start-up command replaces.
             SceneState.cameraMode = CameraModeKind.Filler;
-            form.Show();
+            Assert.Equal(startBoxes, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, form.Show));
             Assert.Null(loadError);
             body(window, form);
         }

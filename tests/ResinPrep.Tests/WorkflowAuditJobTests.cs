@@ -26,7 +26,9 @@ public class WorkflowAuditJobTests
     // arguments, then the typed lines; what it printed.
     internal static string[] ConsoleStart(string[] arguments, params string[] typed)
     {
-        var (started, output, input, address, document) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"));
+        var (started, output, input, address, document, console) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"), AppStartup.consoleMode);
+        // The console start runs in console mode (RunConsole).
+        AppStartup.consoleMode = true;
         // The first start saves the settings: into a folder of its own.
         string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
@@ -45,7 +47,7 @@ public class WorkflowAuditJobTests
         {
             Console.SetOut(output);
             Console.SetIn(input);
-            AppStartup.isStarted = started;
+            (AppStartup.isStarted, AppStartup.consoleMode) = (started, console);
             VendorWebService.BaseUrl = address;
             AppHost.Register("Document", document);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
