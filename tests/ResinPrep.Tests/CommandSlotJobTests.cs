@@ -19,14 +19,13 @@ public class CommandSlotJobTests
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
             SaveFlowJobTests.AddUnsavedCube(path);
             Assert.True(SceneState.undoHistory.mdk() > 0);
-            // The shown window's console mode: the exit's question is read from the console, where the user answers yes.
-            Console.SetIn(new StringReader("y\n"));
+            // The exit's question whether to save first, answered yes.
             var exit = new ExitTool();
-            exit.Refresh();
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText2212() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () => exit.Refresh()));
             // Yes: the work is saved under the current file first (AppHost.lno, the save command).
             Assert.True(exit.ExitConfirmed);
             // The save writes on its own thread: the cube's 12 triangles.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50, 20000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return File.Exists(path) && new FileInfo(path).Length == 84 + 12 * 50; }, 20000));
         }
         finally
         {

@@ -358,12 +358,12 @@ public class ConsoleViewJobTests
         try
         {
             // The user presses OK in the folder dialog, then closes the progress dialog once the load has ended.
-            PrinterJobTests.Modal(() => CommandRegistry.ImportJobFolderCommand.RaiseChanged(), (tick, buttons, f) =>
+            // The error the load ends with, in an error box and on the error logger: the "not a job" text and the (folder's empty) extension.
+            Assert.Equal(new[] { ResourceStrings2.ErrorTitle() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => CommandRegistry.ImportJobFolderCommand.RaiseChanged(), (tick, buttons, f) =>
             {
                 if (tick == 1) { PrinterJobTests.Controls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick(); return false; }
                 return SceneState.GetActiveWorkspace() == null;
-            });
-            // The error the load ends with, on the error logger: the "not a job" text and the (folder's empty) extension.
+            })));
             Assert.EndsWith(": " + LocalizedStrings.ResourceText0582() + Environment.NewLine, Assert.Single(logger.GetEntries().Skip(logged)));
             Assert.Equal(jobs, SceneState.extraObjects.Count);
         }
