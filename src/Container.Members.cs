@@ -67,6 +67,13 @@ internal sealed partial class Container
     /// <summary>The view's picks and previews under the names the support array panel uses (AppHost.Viewport().Preview).</summary>
     public Container Preview => this;
 
+    // The array copy panel's preview of the copies (ChartSimulationPage: AppHost.GetView().Preview): meshes, or boxes when many.
+    public void Clear(bool includeExtraOverlay) => ClearAnnotations(includeExtraOverlay);
+
+    public void AddMesh(Mesh mesh, Matrix4? transform, SKColor? color, float width) => AddAnnotation(mesh, transform, color, width);
+
+    public void AddBox(BoundingBox box) => AddHighlight(box);
+
     public ItemModelCollection PickedPoints => ReferenceGrid;
 
     /// <summary>The picked points a view click looks up first (SelectionController: AppHost.Current().Document.ItemModels.FindById).</summary>

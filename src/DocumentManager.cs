@@ -13,9 +13,9 @@ internal sealed partial class DocumentManager
         this.form = form;
         host = new ToolHostController(form);
         AppHost.SetToolHost(host);
-        AppHost.Register(form, "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetView", "GetActiveView");
-        AppHost.Register(host, "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "Windows", "GetPanels", "GetActiveRenderer", "TrayWorker3ds");
-        AppHost.Register(host.workspace, "Viewport", "GetViewport", "viewport", "MainView", "GetWorkspace");
+        AppHost.Register(form, "GetMainForm", "MainWindow", "Current", "GetInstance", "Instance", "GetActiveView");
+        AppHost.Register(host, "ajpy", "GetController", "GetMainWindow", "GetPanelHost", "GetDialogHost", "Windows", "GetPanels", "GetActiveRenderer", "TrayWorker3ds");
+        AppHost.Register(host.workspace, "Viewport", "GetViewport", "GetView", "viewport", "MainView", "GetWorkspace");
         AppHost.Register(this, "Document");
         // The scene layer's view lies in the window's viewport panel under the AppHost layer's view,
         // so its set-up (ModelView.OnViewReady) runs when the window shows. The window's start then

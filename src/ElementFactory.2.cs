@@ -296,6 +296,13 @@ public sealed class ToolkitElementFactory : ToolkitFactory
 
     public IColorItem CreateLabel(string caption) => CreateThemedLabel(caption);
 
+    // The names the array copy panel (ChartSimulationPage) creates its inputs by (AppHost.Factory).
+    public IFloatItem CreateNumeric(string caption, float value, float minimum, float maximum, float step, string unit) => CreateUnitInput(caption, value, minimum, maximum, step, unit);
+
+    public IntegerInput CreateChoice(string caption, EventHandler changedHandler, List<string> items, List<SKBitmap> images) => CreateGallery(caption, changedHandler, items, images);
+
+    public IImageToggle CreateToggle(string caption, string text, bool isChecked) => CreateTextItem(caption, text, isChecked);
+
     public IHeadedItem CreateCodeBox(string[] lines)
     {
         string[] array = lines;

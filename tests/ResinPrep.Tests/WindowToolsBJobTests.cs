@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using FCore.objects;
+using Xunit;
+
+/// <summary>The position toolbar's scale, array copy and high table distance buttons on the part the window opened.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class WindowToolsBJobTests
+{
+    /// <summary>In the shown window, the cube given as start argument, opened as the window's start opens it and selected.</summary>
+    private static void OnOpenedCube(Action<RenderContext> job) => SceneJobTests.InShownWindow(view =>
+    {
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        var recent = AppSettings.vln().RecentFiles?.ToList();
+        try
+        {
+            SliceJobTests.OpenAtStart(stl);
+            RenderContext cube = Assert.Single(AppSettings.vfo);
+            cube.SetMarked(true);
+            job(cube);
+        }
+        finally { AppSettings.vln().RecentFiles = recent; AppSettings.SetEditMode(false); File.Delete(stl); }
+    });
+
+    private static float[] Box(RenderContext part) =>
+        new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+
+    /// <summary>The open panel's input or button held in the named field.</summary>
+    private static T Field<T>(string name) where T : class
+    {
+        object panel = AppHost.GetToolHost().PeekActiveTool();
+        return (T)panel.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+    }
+
+    private static void Apply() => PrinterJobTests.Click(Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+
+    [Fact]
+    public void ArrayCopyAddsTheCopiesSetToThePartListSpacedAsSet() => OnOpenedCube(cube =>
+    {
+        float[] before = Box(cube);
+        ToolbarClickJobTests4.ClickToolbar<ArrayCopyCommand>();
+        Assert.IsType<ChartSimulationPage>(AppHost.GetToolHost().PeekActiveTool());
+        // Four in all, spaced 5 mm on X and 4 mm on Y: a 2 x 2 grid of the 10 x 20 mm cube and its three copies (the spacings
+        // first: an edit of the grid sets the count to the grid's cells).
+        Field<IFloatItem>("spacingX").Ratio(5f);
+        Field<IFloatItem>("spacingY").Ratio(4f);
+        Field<IFloatItem>("countInput").Ratio(4f);
+        Apply();
+        Assert.Equal(4, AppSettings.vfo.Count);
+        Assert.Equal(before, Box(cube));
+        foreach (var (copy, x, y) in new[] { (1, 15f, 0f), (2, 0f, 24f), (3, 15f, 24f) })
+            Assert.Equal(new[] { before[0] + x, before[1] + y, before[2], before[3] + x, before[4] + y, before[5] }, Box(AppSettings.vfo[copy]));
+        AppSettings.UndoStack.Undo();
+        Assert.Same(cube, Assert.Single(AppSettings.vfo));
+    });
+}
