@@ -68,7 +68,7 @@ global using ViewCommand30 = ShallowSliceCommand;            // [set] print-chec
 
 // Position group.
 global using PositionCommand1 = ScaleHeightButton;           // [cat] move to height 0; toolbar order 1,3,2 = height 0, low, high
-global using PositionCommand2 = MoveToHeightButton2;         // [cat] move to the machine's high table distance (the name MoveToHeightCommand is held by two classes, height 0 and high)
+global using PositionCommand2 = MoveToHeightCommand;         // [cat] move to the machine's high table distance (the AppHost layer's; ZalvaRa.MoveToHeightCommand is the scene layer's height 0, MoveToHeightButton2 its high)
 global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)

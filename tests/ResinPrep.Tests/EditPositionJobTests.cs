@@ -53,7 +53,8 @@ public class EditPositionJobTests
     [Fact]
     public void TheMoveToHeightButtonsPutTheSelectionOnThePlateAndAtTheMachinesLowAndHighTableDistances() => SceneJobTests.InShownWindow(view =>
     {
-        // Height 0 is the AppHost layer's button (its models), low and high the scene layer's (its selected parts).
+        // Height 0 and high are the AppHost layer's buttons (its models; high in WindowToolsBJobTests), low the scene layer's
+        // (its selected parts); the scene layer's high command is run by itself.
         RenderContext model = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         model.SetMarked(true);
         ToolbarClickJobTests4.ClickToolbar<ScaleHeightButton>();
@@ -62,7 +63,7 @@ public class EditPositionJobTests
         FCore.pelleria.Machine machine = SceneState.GetMachine();
         ToolbarClickJobTests4.ClickToolbar<MoveToHeightButton>();
         Assert.Equal(new[] { 0f, 0f, machine.BuildTableDistanceLow, 10f, 10f, machine.BuildTableDistanceLow + 10f }, SceneJobTests.Box(cube));
-        ToolbarClickJobTests4.ClickToolbar<MoveToHeightButton2>();
+        new MoveToHeightButton2().RaiseChanged();
         Assert.Equal(new[] { 0f, 0f, machine.BuildTableDistanceHigh, 10f, 10f, machine.BuildTableDistanceHigh + 10f }, SceneJobTests.Box(cube));
     });
 

@@ -40,7 +40,8 @@ public class SupportGapJobTests
             // The generated grid under the box (its underside at z 8 after the run): tips at z 8, feet 1 mm high (centred at 0.5).
             SupportLattice lattice = open.SupportedPart(out ObjectGroup part);
             part.Select(0u);
-            ToolbarClickJobTests4.ClickToolbar<MoveToHeightButton2>();
+            // The scene layer's high table distance command (the toolbar's is the AppHost layer's, on its parts: WindowToolsBJobTests).
+            new MoveToHeightButton2().RaiseChanged();
 
             // The part and the tips go up 2 mm to the machine's high table distance; the feet stay as they were, on the plate.
             Assert.Equal(SceneState.GetMachine().BuildTableDistanceHigh, SceneJobTests.Box(part)[2]);

@@ -55,4 +55,15 @@ public class WindowToolsBJobTests
         AppSettings.UndoStack.Undo();
         Assert.Same(cube, Assert.Single(AppSettings.vfo));
     });
+
+    [Fact]
+    public void MoveToTheHighTableDistanceRaisesTheCubeToTheMachinesHeight() => OnOpenedCube(cube =>
+    {
+        float[] before = Box(cube);
+        float high = AppSettings.GetSelectedMachine().BuildTableDistanceHigh;
+        ToolbarClickJobTests4.ClickToolbar<MoveToHeightCommand>();
+        Assert.Equal(new[] { before[0], before[1], high, before[3], before[4], high + 30f }, Box(cube));
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(before, Box(cube));
+    });
 }
