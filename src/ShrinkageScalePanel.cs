@@ -199,8 +199,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                     sizeSection.__n512dab30db33982eaf3c6407(true);
                     modelSection.__n512dab30db33982eaf3c6407(true);
                     RenderContext model = AppSettings.GetDisplayModels().First();
-                    Vector3 origin = model.GetChildren().First()
-                        .GetOrigin();
+                    Vector3 origin = model.GetMeshes().First().GetActiveTransform(false).ExtractScale();
                     uniformScaleItem.Ratio(origin.dje_zTB2J43P4_ejd);
                     sizeXItem.Ratio(model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd);
                     sizeYItem.Ratio(model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd);
@@ -215,7 +214,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                     List<float> zScales = new List<float>();
                     foreach (RenderContext item in models)
                     {
-                        Vector3 itemOrigin = item.GetChildren().First().GetOrigin();
+                        Vector3 itemOrigin = item.GetMeshes().First().GetActiveTransform(false).ExtractScale();
                         // Rounding to 4 places keeps float noise from counting as a different
                         // scale. For example, 1.00004 and 1.0 are treated as one value.
                         float num = (float)Math.Round(itemOrigin.dje_zTB2J43P4_ejd, 4);
@@ -368,11 +367,11 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
             float x = scaleX;
             float y = scaleY;
             float z = scaleZ;
-            // The first child's GetOrigin components are read as the current scale. Target 3 over
+            // The first mesh's transform scale is read as the current scale. Target 3 over
             // current 2 gives 1.5. Without perAxis, the X factor is used on all three axes.
             if (relative)
             {
-                Vector3 origin = model.GetChildren().FirstOrDefault().GetOrigin();
+                Vector3 origin = model.GetMeshes().First().GetActiveTransform(false).ExtractScale();
                 x = scaleX / origin.dje_zTB2J43P4_ejd;
                 y = x;
                 z = y;

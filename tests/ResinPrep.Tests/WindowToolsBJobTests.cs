@@ -66,4 +66,17 @@ public class WindowToolsBJobTests
         AppSettings.UndoStack.Undo();
         Assert.Equal(before, Box(cube));
     });
+
+    [Fact]
+    public void ScaleSizesTheCubeByTheFactorSet() => OnOpenedCube(cube =>
+    {
+        float[] before = Box(cube);
+        ToolbarClickJobTests4.ClickToolbar<ScaleCommand>();
+        Assert.IsType<ShrinkageScalePanel>(AppHost.GetToolHost().PeekActiveTool());
+        // The factor applies as it is set: twice the size about the centre, the bottom kept where it was.
+        Field<IFloatItem>("uniformScaleItem").Ratio(2f);
+        Assert.Equal(new[] { 2 * before[0], 2 * before[1], before[2], 2 * before[3], 2 * before[4], 2 * before[5] }, Box(cube));
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(before, Box(cube));
+    });
 }
