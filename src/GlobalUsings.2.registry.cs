@@ -68,16 +68,16 @@ global using ViewCommand30 = ShallowSliceCommand;            // [set] print-chec
 
 // Position group.
 global using PositionCommand1 = ScaleHeightButton;           // [cat] move to height 0; toolbar order 1,3,2 = height 0, low, high
-global using PositionCommand2 = MoveToHeightButton2;         // [cat] move to the machine's high table distance (the name MoveToHeightCommand is held by two classes, height 0 and high)
+global using PositionCommand2 = MoveToHeightCommand;         // [cat] move to the machine's high table distance (the AppHost layer's; ZalvaRa.MoveToHeightCommand is the scene layer's height 0, MoveToHeightButton2 its high)
 global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)
 global using PositionCommand6 = OrientToFaceTool;            // [cat] next to Orient-to-face-and-zero
 global using PositionCommand7 = PixelAlignCommand;           // [set]
 global using PositionCommand8 = AlignFacesCommand;           // [set] next to Align face (slice)
-global using PositionCommand9 = ArrayCopyTool;               // [set]
+global using PositionCommand9 = ArrayCopyCommand;            // [set]
 global using PositionCommand10 = OrientationCommand;         // [id] adni.gsk(...AutoOrientateSettings)
-global using PositionCommand11 = ScaleTool;                  // [id] adnk owns ShrinkageScalePanel
+global using PositionCommand11 = ScaleCommand;               // [id] adnk owns ShrinkageScalePanel (ScaleTool, the scene layer's, opens ShrinkageCalibrationPage)
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
 global using PositionCommand13 = MirrorCommand;              // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z)
 global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
