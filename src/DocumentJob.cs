@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Undoable step that gives a model new meshes (repair, hole fill, join, text, import):
 /// Start puts the new meshes in place of the model's meshes, Stop puts the old ones back and
-/// Pause (redo) does Start again.
+/// Pause (redo) does Start again. Each refreshes the model's boxes to its meshes.
 /// </summary>
 internal sealed class DocumentJob : BindingBase, IControlHandle
 {
@@ -32,6 +32,7 @@ internal sealed class DocumentJob : BindingBase, IControlHandle
         oldMeshes = new List<Mesh>(meshes);
         meshes.Clear();
         meshes.AddRange(newMeshes);
+        model.RefreshBoxes();
     }
 
     public void Stop()
@@ -43,6 +44,7 @@ internal sealed class DocumentJob : BindingBase, IControlHandle
         List<Mesh> meshes = model.qwm();
         meshes.Clear();
         meshes.AddRange(oldMeshes);
+        model.RefreshBoxes();
     }
 
     public void Pause() => Start();

@@ -45,6 +45,16 @@ internal sealed class DrawingPanel : SettingsPanelBase
         __n78dd573e308160cefd5fb3a9();
     }
 
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        displaySettings.SetPalette(new float[] { 100f });
+        displaySettings.SetOptions(new object[] { names });
+        displaySettings.SetOptions(new object[] { imageToggle });
+        messenger.AddChild(displaySettings);
+        amou.AddChildren(new IPropertyBag[] { messenger, amox });
+    }
+
     protected override void OnLoaded()
     {
     }

@@ -1,9 +1,9 @@
 using System;
 
 [ImageAttribute(SettingsPage.Mesh, "\r\nWith this command you can extrude any open holes to a choosen plane. You have the option to close the open end.\r\nThis command assumes sensible geometry with naked edges forming a consistent loop.\r\n", 0)]
-internal sealed class ExtrudeHolesCommand : CommandBase
+internal sealed class ExtrudeHolesCommand2 : CommandBase
 {
-    public ExtrudeHolesCommand() : base(ResourceStrings.GetString(1582520418))
+    public ExtrudeHolesCommand2() : base(ResourceStrings.GetString(1582520418))
     {
         this.SetLabel(ResourceStrings.GetString(1582532016));
         this.SetTooltip(ResourceStrings.GetString(1582552981));

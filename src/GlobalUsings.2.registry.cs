@@ -115,7 +115,7 @@ global using MeshCommand10 = JoinMeshCommand;                // [set]
 global using MeshCommand11 = JoinDisjointMeshCommand;        // [set]
 global using MeshCommand12 = ReduceMeshTool;                 // [set]
 global using MeshCommand13 = ShrinkWrapTool;                 // [set]
-global using MeshCommand14 = ExtrudeHolesCommand;            // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand)
+global using MeshCommand14 = ExtrudeHolesCommand2;           // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand2)
 global using MeshCommand16 = SmoothMeshCommand;              // [id] adqt owns the smoothing StatusPanel
 
 // Sprue group: the eight sprue tools (single, long, bar, ring, star, reservoir, multi, multi 2).

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+/// <summary>The window's hollowing, smoothing and extrude-holes buttons act on a part opened as the start argument (AppSettings' part list).</summary>
+[Collection(nameof(PrinterJobTests))]
+public class WindowToolsCJobTests
+{
+    private static float[] Box(RenderContext part) => new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
+
+    private static int Triangles(RenderContext part) => part.qwm().Sum(m => m.GetTriangles().Length);
+
+    // The STL opened in the shown window as its start argument opens it; the part the window lists.
+    private static RenderContext OpenedAtStart(string stl)
+    {
+        var recent = AppSettings.vln().RecentFiles?.ToList();
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        SliceJobTests.OpenAtStart(stl);
+        File.Delete(stl);
+        AppSettings.vln().RecentFiles = recent;
+        AppSettings.SetEditMode(false);
+        return Assert.Single(AppSettings.vfo);
+    }
+
+    // The box from min to max as BinaryStlBox writes it, without the facets given (50 bytes each after the 84-byte head).
+    private static string OpenBox(float[] min, float[] max, params int[] skipped)
+    {
+        string path = BinaryStlBox.Write(min, max);
+        byte[] stl = File.ReadAllBytes(path);
+        var facets = Enumerable.Range(0, BinaryStlBox.Faces.Length).Where(i => !skipped.Contains(i)).SelectMany(i => stl.Skip(84 + 50 * i).Take(50));
+        File.WriteAllBytes(path, stl.Take(80).Concat(BitConverter.GetBytes((uint)(BinaryStlBox.Faces.Length - skipped.Length))).Concat(facets).ToArray());
+        return path;
+    }
+
+    private static System.Windows.Forms.Control[] PanelControls() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+
+    // In the shown window, with the platform services the start puts in place (they make the brush's cursor); the tool ended after.
+    private static void InWindow(Action body) => SceneJobTests.InShownWindow(view =>
+    {
+        CommandRouter router = AppStartup.GetCommandRouter();
+        AppStartup.SetCommandRouter(new CommandRouter());
+        try { body(); }
+        finally { AppSettings.ResetTool(); AppHost.GetToolHost().CloseActiveTool(); AppStartup.SetCommandRouter(router); }
+    });
+
+    // Clicks the open panel's apply button and waits for its undo step.
+    private static void Apply()
+    {
+        int steps = AppSettings.UndoStack.GetCount();
+        PrinterJobTests.Click(PanelControls().OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == steps + 1; }, 60000));
+    }
+
+    [Fact]
+    public void ExtrudeHolesFromItsToolbarButtonExtrudesTheOpenBottomOfTheOpenedBoxDownToThePlateAndClosesIt() => InWindow(() =>
+    {
+        // A 10 mm box without its two bottom facets (one open hole), lifted 5 mm off the plate by the move tool.
+        RenderContext box = OpenedAtStart(OpenBox(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, 0, 1));
+        CommandRegistry.adnl.RaiseChanged();
+        var move = PrinterJobTests.Controls((System.Windows.Forms.Control)((SettingsPanelBase)AppHost.GetToolHost().PeekActiveTool()).node).ToList();
+        move.OfType<UnitInputBox>().Single(f => f.Label() == "moveStepZ").Ratio(5f);
+        PrinterJobTests.Click(move.OfType<ImageButton>().Where(b => ((IImageItem)b).Heading() == ResourceStrings.GetString(1582384916)).First());
+        ToolbarClickJobTests4.ClickToolbar<ExtrudeHolesCommand2>();
+        Assert.IsType<DrawingPanel>(AppHost.GetToolHost().PeekActiveTool());
+        Apply();
+        // The hole's rim is walled down to the plate (4 sides of 2 facets) and closed there (2 facets).
+        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 15f }, Box(box));
+        Assert.Equal(20, Triangles(box));
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(new[] { -5f, -5f, 5f, 5f, 5f, 15f }, Box(box));
+        Assert.Equal(10, Triangles(box));
+    });
+}
