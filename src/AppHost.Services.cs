@@ -107,7 +107,8 @@ internal static partial class AppHost
     public static dynamic Serializer => GetService(nameof(Serializer));
     public static dynamic Services => Dialogs2();
     public static dynamic Settings => GetService(nameof(Settings));
-    public static dynamic Shell => GetService(nameof(Shell));
+    /// <summary>The service locator, whose scene nodes the smoothing command's panel lies on (as SceneRoot).</summary>
+    public static dynamic Shell => ajpf;
     public static dynamic SliceFormats() => GetService(nameof(SliceFormats));
     public static dynamic StatusBar() => GetService(nameof(StatusBar));
     public static dynamic Strings => GetService(nameof(Strings));

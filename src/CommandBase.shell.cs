@@ -141,6 +141,9 @@ public abstract partial class CommandBase
 
     protected void SetBusy(bool value) => __n79c4d23fc99238796477da36(value);
 
+    /// <summary>MeshSmoothCommand's name for the first of those states (__n3cd63ec957c7d2b9ffecc001).</summary>
+    protected void CanModify(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
     /// <summary>Shows the command's panel on its node (AddEntry), under RemoveFacesCommand's name.</summary>
     protected void UndoRedo(IPreviewProvider panel, ISceneNode node) => AddEntry(panel, node);
 }

@@ -116,7 +116,7 @@ global using MeshCommand11 = JoinDisjointMeshCommand;        // [set]
 global using MeshCommand12 = ReduceMeshTool;                 // [set]
 global using MeshCommand13 = ShrinkWrapTool;                 // [set]
 global using MeshCommand14 = ExtrudeHolesCommand2;           // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand2)
-global using MeshCommand16 = SmoothMeshCommand;              // [id] adqt owns the smoothing StatusPanel
+global using MeshCommand16 = MeshSmoothCommand;              // [id] adqt owns the smoothing panel (SmoothingPanel, made by MeshSmoothCommand)
 
 // Sprue group: the eight sprue tools (single, long, bar, ring, star, reservoir, multi, multi 2).
 global using SprueCommand1 = ProfileSettingsPage;            // [set] SprueSingleSettings

@@ -2,13 +2,13 @@ using OpenTK.Mathematics;
 using System.Linq;
 using System;
 
-internal sealed class StatusPanel : SettingsPanelBase
+internal sealed class SmoothingPanel : SettingsPanelBase
 {
 	private INamedItem panelItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mxg(), null);
 
 	private IDisplaySettings row = AppHost.ajpg.CreateSelectableItem(null);
 
-	public StatusPanel(ISceneNode parent)
+	public SmoothingPanel(ISceneNode parent)
 		: base(parent, CommandRegistry.adqt)
 	{
 		LoadSettings();

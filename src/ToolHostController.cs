@@ -628,6 +628,8 @@ internal sealed class ToolHostController
         return false;
     }
     public bool peh<T>() => ClearToolIfNotOfType<T>();
+    /// <summary>SetHostBitmap under the name the brush tool (SupportTool) and the smoothing panel set the view's cursor image by.</summary>
+    public void pex(SKBitmap bitmap) => SetHostBitmap(bitmap);
     public IPreviewProvider PeekActiveTool() { return this.GetActiveTool(); }
 
     /// <summary>

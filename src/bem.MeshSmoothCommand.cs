@@ -33,11 +33,11 @@ sealed class MeshSmoothCommand : CommandBase
         {
             CanModify(true);
             IsVisible(true);
-            // The status panel entry is added only if the host already has a StatusPanel command.
-            if (AppHost.Instance().HasCommand<StatusPanel>())
+            // The smoothing panel is added only when the panel host can show it.
+            if (AppHost.Instance().HasCommand<SmoothingPanel>())
             {
                 ISceneNode locfile = AppHost.Shell.FindNode(ResourceStrings.GetString(1582445198), false);
-                StatusPanel command = new StatusPanel(locfile);
+                SmoothingPanel command = new SmoothingPanel(locfile);
                 AddEntry(command, locfile);
             }
         }

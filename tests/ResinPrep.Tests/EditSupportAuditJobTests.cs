@@ -7,7 +7,7 @@ using Xunit;
 public class EditSupportAuditJobTests
 {
     [Fact]
-    public void SmoothMeshFromItsToolbarButtonShowsTheBrushAndSmoothsTheFacesItPasses() => WindowJobTests.WithShownWindow((window, form) =>
+    public void SmoothMeshFromItsCommandShowsTheBrushAndSmoothsTheFacesItPasses() => WindowJobTests.WithShownWindow((window, form) =>
     {
         // The platform services the start puts in place (AppStartup.RunConsole): they make the brush's cursor.
         CommandRouter router = AppStartup.GetCommandRouter();
@@ -16,7 +16,7 @@ public class EditSupportAuditJobTests
         {
             ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
             MeshModel mesh = cube.GetMeshes()[0];
-            ToolbarClickJobTests4.ClickToolbar<SmoothMeshCommand>();
+            AppHost.FindCommand(nameof(SmoothMeshCommand)).RaiseChanged();
             Assert.IsType<SelectionPage>(window.maf());
             // The brush passing the top (faces 2 and 3), as the tool publishes it.
             MessageBus.GetInstance().Publish(new ItemListHolder(new List<Triangle6> { mesh.CreateFace(2, cube.Id), mesh.CreateFace(3, cube.Id) }));
