@@ -20,7 +20,7 @@ global using bbd = GridSampleDrawing;   // PixelGridTool (twin AlignFacesCommand
 global using cee = CrossPreview;        // ExitTool (twin ExitCommand)
 global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)
 global using UpdatePanel = DiagramIcon;    // AppSettings update notices: the icon of the update command (MagicsHelpCommand, which opens UpdateForm)
-global using ShapeDefaults = SphereIconDrawing; // ScanSettingsPage (the hollowing panel): the icon of its command, HollowOperation
+global using ShapeDefaults = SphereIconDrawing; // ScanSettingsPage (the hollowing panel): the icon of its command, HollowingCommand (the scene layer's HollowOperation draws the same)
 // The registry's scene module: its one user (PrismMesh.Draw, Gallaren.cs) draws with transform, colour,
 // pick id and vertex count, the inputs its twin CubeGeometry.DrawBatch sends through PrintParametersPage.Refresh.
 global using SceneView = PrintParametersPage;

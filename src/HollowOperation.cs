@@ -7,11 +7,6 @@ using System;
 	)]
 internal sealed partial class HollowOperation : ElementBase2
 {
-    // The name the registry's callers use (CommandRegistry.adqj): their callback reports failure,
-    // this command's reports success.
-    public CommandResult gfu(LogCallback log, CommandCallback done, HollowSettings settings) =>
-        ExecuteAsync(log, (success, data, message) => done?.Invoke(!success, data, message), settings);
-
 	public HollowOperation() : base(EncodedStringTable.LookupString(-2032533465))
 	{
 		SetCategory(EncodedStringTable.LookupString(-2032487884));

@@ -117,7 +117,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 			m.Resolution = jgk.GetWidth();
 			m.selectedParts = SceneState.GetSelectionForEdit().ToList();
 			BeginProcessing();
-			if (CommandRegistry.MeshCommand7.ExecuteAsync(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
+			if (((HollowOperation)AppHost.FindCommand(nameof(HollowOperation))).ExecuteAsync(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
 			{
 				SetStatus(null);
 			}

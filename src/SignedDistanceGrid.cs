@@ -37,13 +37,15 @@ internal sealed class SignedDistanceGrid {
 		paddingCells = 1;
 		PaddingDistance = padding;
 		CanCreateNewTriangles = allowNewTriangles;
+		// The grid's bounds and crossings are taken in the mesh's world frame (its transform applied): the
+		// distances are too, as the twin VoxelSdfGrid takes transformed vertices and normals.
 		if (customVertices != null) {
 			vertices = customVertices;
 		}
 		else {
-			vertices = source.GetVertices ();
+			vertices = source.GetWorldVertices ();
 		}
-		faceNormals = source.GetFaceNormals ();
+		faceNormals = Enumerable.Range (0, source.GetFaces ().Length).Select (source.GetFaceNormal).ToArray ();
 	}
 	public void ReleaseGrids() {
 		Distances = null;
