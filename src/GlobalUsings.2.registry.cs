@@ -108,15 +108,15 @@ global using MeshCommand3 = JoinSupportsCommand;             // [cat] beside Joi
 global using MeshCommand4 = HoleTool;                        // [cat] hollowing family hidden for FENVATO
 global using MeshCommand5 = InfillTool;                      // [cat] hollowing family hidden for FENVATO
 global using MeshCommand6 = ZBleedCompensationCommand;       // [set]
-global using MeshCommand7 = HollowOperation;                 // [id] adqj.gfu(..., OnHollowingFinished)
+global using MeshCommand7 = HollowingCommand;                // [id] adqj.gfu(..., OnHollowingFinished) of the hollowing panel ScanSettingsPage
 global using MeshCommand8 = PlanarHoleFillCommand;           // [set]
 global using MeshCommand9 = PlaneCutCommand;                 // [set]
 global using MeshCommand10 = JoinMeshCommand;                // [set]
 global using MeshCommand11 = JoinDisjointMeshCommand;        // [set]
 global using MeshCommand12 = ReduceMeshTool;                 // [set]
 global using MeshCommand13 = ShrinkWrapTool;                 // [set]
-global using MeshCommand14 = ExtrudeHolesCommand;            // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand)
-global using MeshCommand16 = SmoothMeshCommand;              // [id] adqt owns the smoothing StatusPanel
+global using MeshCommand14 = ExtrudeHolesCommand2;           // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand2)
+global using MeshCommand16 = MeshSmoothCommand;              // [id] adqt owns the smoothing panel (SmoothingPanel, made by MeshSmoothCommand)
 
 // Sprue group: the eight sprue tools (single, long, bar, ring, star, reservoir, multi, multi 2).
 global using SprueCommand1 = ProfileSettingsPage;            // [set] SprueSingleSettings
