@@ -79,7 +79,7 @@ global using PositionCommand9 = ArrayCopyCommand;            // [set]
 global using PositionCommand10 = OrientationCommand;         // [id] adni.gsk(...AutoOrientateSettings)
 global using PositionCommand11 = ScaleCommand;               // [id] adnk owns ShrinkageScalePanel (ScaleTool, the scene layer's, opens ShrinkageCalibrationPage)
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
-global using PositionCommand13 = MirrorCommand;              // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z)
+global using PositionCommand13 = MirrorTool2;                // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z), which MirrorTool2 opens (MirrorCommand is the scene layer's)
 global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
 global using PositionCommand15 = OrientToPlaneCommand;       // [set]
 

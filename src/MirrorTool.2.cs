@@ -1,14 +1,14 @@
 using System;
 
 [ImageAttribute(SettingsPage.Move, "Mirroring allows you to create a mirror of the part in a chosen axis. This can be handy if you are printing mechanical parts that need a mirrored duplicate. You only have to support your part once in this case, saving you work.")]
-internal sealed class MirrorTool : CommandBase
+internal sealed class MirrorTool2 : CommandBase
 {
-	public MirrorTool()
+	public MirrorTool2()
 		: base(ResourceStrings.GetString(1582521731))
 	{
 		SetLabel(ResourceStrings.GetString(1582531286));
 		SetTooltip(ResourceStrings.GetString(1582531286));
-		SetItemType(typeof(cez));
+		SetItemType(typeof(ShapeDrawing));
 		SetCategory(ResourceStrings2.nfn());
 	}
 

@@ -1,0 +1,41 @@
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+/// <summary>The window's mirror toolbar button on the part opened as the start argument.</summary>
+[Collection(nameof(PrinterJobTests))]
+public class WindowToolsAJobTests
+{
+    private static float[] Box(RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
+
+    /// <summary>The box as the window's start opens it: on the plate's centre.</summary>
+    private static readonly float[] Upright = { -5f, -10f, 0f, 5f, 10f, 30f };
+
+    /// <summary>A 10 x 20 x 30 box given as the start argument, opened as the window's start opens it, and selected.</summary>
+    private static RenderContext OpenedBox()
+    {
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        var recent = AppSettings.vln().RecentFiles?.ToList();
+        try { SliceJobTests.OpenAtStart(stl); }
+        finally { File.Delete(stl); AppSettings.vln().RecentFiles = recent; AppSettings.SetEditMode(false); }
+        RenderContext box = Assert.Single(AppSettings.vfo);
+        box.SetMarked(true);
+        Assert.Equal(Upright, Box(box));
+        return box;
+    }
+
+    [Fact]
+    public void MirrorFromItsToolbarButtonFlipsTheOpenedPartOnXInPlace() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext box = OpenedBox();
+        Vector3 corner = box.GetMeshes()[0].GetTransformedVertex(0);
+        // The panel's apply with its default axis, X.
+        PlaneCutJobTests.RunPanel<MirrorTool2, RenderSettingsPanel>();
+        Assert.Equal(Upright, Box(box));
+        Assert.Equal(-corner.X, box.GetMeshes()[0].GetTransformedVertex(0).X, 3);
+        Assert.Equal(corner.Z, box.GetMeshes()[0].GetTransformedVertex(0).Z, 3);
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(corner.X, box.GetMeshes()[0].GetTransformedVertex(0).X, 3);
+    });
+}
