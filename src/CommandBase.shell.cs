@@ -87,6 +87,8 @@ public abstract partial class CommandBase
 
     public void ShortCutKey(KeyService.FKey key) => Shortcut(key);
 
+    public void SetShortCutKeys(KeyService.FKey key) => Shortcut(key);
+
     public void SetAllowKeyPreventDefault(bool value) => IsSelected(value);
 
     public void SetShowShortcut(bool value) => IsSelected(value);
@@ -138,6 +140,9 @@ public abstract partial class CommandBase
     /// <summary>RemoveFacesCommand's names for the two states the other mode commands set after opening their mode
     /// (__n3cd63ec957c7d2b9ffecc001, __n79c4d23fc99238796477da36).</summary>
     protected void SetModelChanging(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
+    /// <summary>The state the mode commands set after opening their mode (__n3cd63ec957c7d2b9ffecc001), under OrientToFaceTool2's name.</summary>
+    protected void ActivateDuringDraw(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
 
     protected void SetBusy(bool value) => __n79c4d23fc99238796477da36(value);
 

@@ -5,9 +5,9 @@ using FCore.objects;
 
 
 [ImageAttribute(SettingsPage.Move, "The orient to face button allows you to orient your object to a specific mesh face. Select the face to orient your object.  ", 0)]
-internal sealed class OrientToFaceTool : CommandBase
+internal sealed class OrientToFaceTool2 : CommandBase
 {
-    public OrientToFaceTool() : base(ResourceStrings.GetString(1582521815))
+    public OrientToFaceTool2() : base(ResourceStrings.GetString(1582521815))
     {
         SetLabel(ResourceStrings.GetString(1582434569));
         SetTooltip(ResourceStrings.GetString(1582434569));
@@ -22,7 +22,7 @@ internal sealed class OrientToFaceTool : CommandBase
         return ResourceStrings2.OrientToFaceName();
     }
 
-    public override String GetHelpTitle()
+    public override String Description()
     {
         return ResourceStrings2.OrientToFaceName();
     }

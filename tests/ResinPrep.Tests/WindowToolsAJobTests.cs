@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The window's mirror toolbar button on the part opened as the start argument.</summary>
+/// <summary>The window's mirror and orient to face toolbar buttons on the part opened as the start argument.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsAJobTests
 {
@@ -25,6 +25,10 @@ public class WindowToolsAJobTests
         return box;
     }
 
+    /// <summary>A click on the box's +X side (x = 5, facet 8) as the view's pick publishes it.</summary>
+    private static void PickXSide(RenderContext box, float y, float z) =>
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, box, new Vector3(5f, y, z), new Vector3(1f, 0f, 0f), null, 8, default(Ray)));
+
     [Fact]
     public void MirrorFromItsToolbarButtonFlipsTheOpenedPartOnXInPlace() => SceneJobTests.InShownWindow(view =>
     {
@@ -37,5 +41,19 @@ public class WindowToolsAJobTests
         Assert.Equal(corner.Z, box.GetMeshes()[0].GetTransformedVertex(0).Z, 3);
         AppSettings.UndoStack.Undo();
         Assert.Equal(corner.X, box.GetMeshes()[0].GetTransformedVertex(0).X, 3);
+    });
+
+    [Fact]
+    public void OrientToFaceFromItsToolbarButtonLaysThePickedSideOfTheOpenedPartOnThePlate() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext box = OpenedBox();
+        ToolbarClickJobTests4.ClickToolbar<OrientToFaceTool2>();
+        Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
+        PickXSide(box, 0f, 5f);
+        // The 10 mm side is down, at z = 0: the box is 10 high.
+        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, Box(box));
+        AppSettings.UndoStack.Undo();
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(Upright, Box(box));
     });
 }

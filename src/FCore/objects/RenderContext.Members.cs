@@ -231,6 +231,8 @@ namespace FCore.objects
         /// <summary>Turns the model so the source direction points along the target, about a centre.</summary>
         public void OrientFaceTo(Vector3 source, Vector3 target, Vector3 center) => ApplyTransform(source, target, center);
 
+        public void RotateToDirection(Vector3 source, Vector3 target, Vector3 center) => ApplyTransform(source, target, center);
+
         /// <summary>The pick id belongs to one of the model's meshes (HighlightCollection, PickTypes).</summary>
         public bool __n3b66cbc05b995a6a1ce1eb6f(uint id) => ContainsMask(id);
 
