@@ -81,7 +81,7 @@ global using PositionCommand11 = ScaleCommand;               // [id] adnk owns S
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
 global using PositionCommand13 = MirrorTool2;                // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z), which MirrorTool2 opens (MirrorCommand is the scene layer's)
 global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
-global using PositionCommand15 = OrientToPlaneCommand;       // [set]
+global using PositionCommand15 = OrientToPlaneCommand2;      // [set] (OrientToPlaneCommand is the scene layer's)
 
 // Support group (SupportTool2 is a class of its own).
 global using SupportTool1 = TreeSupportTool;                 // [set]

@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.objects;
 
 [ImageAttribute(SettingsPage.Move, "The orient to plane command allows you to select 3 or more points on a part to align it to the plane closest to those points", 0)]
-internal sealed class OrientToPlaneCommand : CommandBase
+internal sealed class OrientToPlaneCommand2 : CommandBase
 {
 	private sealed class NormalAccumulator
 	{
@@ -29,7 +29,7 @@ internal sealed class OrientToPlaneCommand : CommandBase
 		}
 	}
 
-	public OrientToPlaneCommand()
+	public OrientToPlaneCommand2()
 		: base(ResourceStrings.GetString(1582521971))
 	{
 		SetLabel(ResourceStrings.GetString(1582434754));
@@ -79,7 +79,7 @@ internal sealed class OrientToPlaneCommand : CommandBase
 			}
 			// The first pick's owner is the model that moves. Any mode other than 0 resets the
 			// tool instead.
-			RenderContext model = AppHost.ajpy().pdd.aabw.alvs.First().Owner;
+			RenderContext model = ((List<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).First().Owner;
 			if (model.GetMode() != 0)
 			{
 				AppSettings.ResetTool();
@@ -103,7 +103,7 @@ internal sealed class OrientToPlaneCommand : CommandBase
 			{
 				NormalAccumulator accumulator = new NormalAccumulator();
 				accumulator.sum = Vector3.Zero2;
-				AppHost.ajpy().pdd.aabw.alvs.ForEach(accumulator.AccumulateNormal);
+				((List<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).ForEach(accumulator.AccumulateNormal);
 				AxiralleToor projector = plane.Value;
 				Vector3 direction = projector.GetDirection();
 				Vector3 sum = accumulator.sum;

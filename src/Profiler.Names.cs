@@ -120,6 +120,8 @@ internal static partial class Profiler
 
     public static bool IsEditable(RenderContext model) => ClearSupports(model);
 
+    public static bool pxx(RenderContext model) => ClearSupports(model);
+
     /// <summary>True when exactly the one model the tool needs is selected (or, with apply, can be).</summary>
     public static bool CanStart(bool apply) => RegenerateSelectedBase(apply);
 

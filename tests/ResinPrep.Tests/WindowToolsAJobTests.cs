@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The window's mirror and orient to face toolbar buttons on the part opened as the start argument.</summary>
+/// <summary>The window's mirror and orient toolbar buttons on the part opened as the start argument.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsAJobTests
 {
@@ -52,6 +52,23 @@ public class WindowToolsAJobTests
         PickXSide(box, 0f, 5f);
         // The 10 mm side is down, at z = 0: the box is 10 high.
         Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, Box(box));
+        AppSettings.UndoStack.Undo();
+        AppSettings.UndoStack.Undo();
+        Assert.Equal(Upright, Box(box));
+    });
+
+    [Fact]
+    public void OrientToPlaneFromItsToolbarButtonLaysThePlaneOfThreePicksOfTheOpenedPartOnThePlate() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext box = OpenedBox();
+        ToolbarClickJobTests4.ClickToolbar<OrientToPlaneCommand2>();
+        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
+        PickXSide(box, -8f, 2f);
+        PickXSide(box, 8f, 2f);
+        PickXSide(box, -8f, 28f);
+        CommandRegistry.Current.Confirm();
+        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, Box(box));
+        // The turn and the lift are two undo steps.
         AppSettings.UndoStack.Undo();
         AppSettings.UndoStack.Undo();
         Assert.Equal(Upright, Box(box));
