@@ -72,16 +72,16 @@ global using PositionCommand2 = MoveToHeightCommand;         // [cat] move to th
 global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)
-global using PositionCommand6 = OrientToFaceTool;            // [cat] next to Orient-to-face-and-zero
+global using PositionCommand6 = OrientToFaceTool2;           // [cat] next to Orient-to-face-and-zero (OrientToFaceTool in azp.cs is the scene layer's)
 global using PositionCommand7 = PixelAlignCommand;           // [set]
 global using PositionCommand8 = AlignFacesCommand;           // [set] next to Align face (slice)
 global using PositionCommand9 = ArrayCopyCommand;            // [set]
 global using PositionCommand10 = OrientationCommand;         // [id] adni.gsk(...AutoOrientateSettings)
 global using PositionCommand11 = ScaleCommand;               // [id] adnk owns ShrinkageScalePanel (ScaleTool, the scene layer's, opens ShrinkageCalibrationPage)
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
-global using PositionCommand13 = MirrorCommand;              // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z)
+global using PositionCommand13 = MirrorTool2;                // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z), which MirrorTool2 opens (MirrorCommand is the scene layer's)
 global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
-global using PositionCommand15 = OrientToPlaneCommand;       // [set]
+global using PositionCommand15 = OrientToPlaneCommand2;      // [set] (OrientToPlaneCommand is the scene layer's)
 
 // Support group (SupportTool2 is a class of its own).
 global using SupportTool1 = TreeSupportTool;                 // [set]
