@@ -149,6 +149,9 @@ public abstract partial class CommandBase
     /// <summary>MeshSmoothCommand's name for the first of those states (__n3cd63ec957c7d2b9ffecc001).</summary>
     protected void CanModify(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
 
+    /// <summary>PlaneCutCommand2's name for the same state.</summary>
+    protected void SetActive(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
     /// <summary>Shows the command's panel on its node (AddEntry), under RemoveFacesCommand's name.</summary>
     protected void UndoRedo(IPreviewProvider panel, ISceneNode node) => AddEntry(panel, node);
 }

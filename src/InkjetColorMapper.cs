@@ -208,4 +208,5 @@ struct AxiralleToor
     public List<Vector2> ufz(List<Vector3> points) { return ComputeParameterPairs(points); }
     public Vector3 uga(Vector2 p) { return Interpolate(p); }
     public float ugb(Ray ray) { return IntersectLine(ray); }
+    public float IntersectEdge(Vector3 p1, Vector3 p2) { return IntersectSegment(p1, p2); }
 }

@@ -314,6 +314,9 @@ public partial class Mesh
     #endregion
 
     public Triangle sqw(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+    // TriangleSlicer2's names for a face's triangle and the mesh colour.
+    public Triangle GetTriangle(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+    public SKColor GetContext() => GetColor();
 
     /// <summary>Replaces the object transform (and its inverse); nothing stays pending.</summary>
     public void SetTransform(Matrix4 transform)

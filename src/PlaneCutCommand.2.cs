@@ -6,9 +6,9 @@ The plane cut command allows you to cut a mesh over a plane of choice. Click a p
 You can use the buttons to preset the clipping plane in a certain direction. Additionally you can use the manipulator shown in the cutting plane to drag and move the plane.
  Additionally you can can choose to close the planar holes that are created.
 ")]
-internal class PlaneCutCommand : CommandBase
+internal class PlaneCutCommand2 : CommandBase
 {
-    public PlaneCutCommand() : base(ResourceStrings.GetString(1582522352))
+    public PlaneCutCommand2() : base(ResourceStrings.GetString(1582522352))
     {
         SetLabel(ResourceStrings.GetString(1582533869));
         SetTooltip(ResourceStrings.GetString(1582438372));

@@ -148,60 +148,60 @@ internal sealed class AmfModelImporter : ModelImporter
 
 internal struct EdgeCut
 {
-    public Coordinate3D Start;
+    public Coordinate3D FirstPoint;
 
-    public Coordinate3D End;
+    public Coordinate3D SecondPoint;
 
-    public int FirstIndex;
+    public int TriangleIndex;
 
-    public int SecondIndex;
+    public int FirstNeighbor;
 
-    public int ThirdIndex;
+    public int SecondNeighbor;
 
-    public int FourthIndex;
+    public int FirstEdge;
 
-    public int FifthIndex;
+    public int SecondEdge;
 
     /// <summary>
-    /// The fourth and fifth indices start at -1, which marks them as unset.
+    /// The two edges start at -1, which marks them as unset.
     /// </summary>
     public EdgeCut(Coordinate3D start, Coordinate3D end, int first, int second, int third)
     {
-        Start = start;
-        End = end;
-        FirstIndex = first;
-        SecondIndex = second;
-        ThirdIndex = third;
-        FourthIndex = -1;
-        FifthIndex = -1;
+        FirstPoint = start;
+        SecondPoint = end;
+        TriangleIndex = first;
+        FirstNeighbor = second;
+        SecondNeighbor = third;
+        FirstEdge = -1;
+        SecondEdge = -1;
     }
 
     public EdgeCut(Coordinate3D start, Coordinate3D end)
     {
-        Start = start;
-        End = end;
-        FirstIndex = -1;
-        SecondIndex = -1;
-        ThirdIndex = -1;
-        FourthIndex = -1;
-        FifthIndex = -1;
+        FirstPoint = start;
+        SecondPoint = end;
+        TriangleIndex = -1;
+        FirstNeighbor = -1;
+        SecondNeighbor = -1;
+        FirstEdge = -1;
+        SecondEdge = -1;
     }
 
     /// <summary>
-    /// Start and End swap, and so do the index pairs Second/Third and Fourth/Fifth. FirstIndex
-    /// stays put, so calling this twice restores the original.
+    /// FirstPoint and SecondPoint swap, and so do the neighbours and the edges. TriangleIndex stays
+    /// put, so calling this twice restores the original.
     /// </summary>
-    public void SwapEnds()
+    public void Swap()
     {
-        Coordinate3D temp = Start;
-        Start = End;
-        End = temp;
-        int tempIndex = SecondIndex;
-        SecondIndex = ThirdIndex;
-        ThirdIndex = tempIndex;
-        int tempFourth = FourthIndex;
-        FourthIndex = FifthIndex;
-        FifthIndex = tempFourth;
+        Coordinate3D temp = FirstPoint;
+        FirstPoint = SecondPoint;
+        SecondPoint = temp;
+        int tempIndex = FirstNeighbor;
+        FirstNeighbor = SecondNeighbor;
+        SecondNeighbor = tempIndex;
+        int tempFourth = FirstEdge;
+        FirstEdge = SecondEdge;
+        SecondEdge = tempFourth;
     }
 }
 

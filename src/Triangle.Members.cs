@@ -34,6 +34,9 @@ public sealed partial class Triangle
     public Vector3 GetA() => GetVertexA2();
     public Vector3 GetB() => GetVertexB2();
     public Vector3 GetC() => GetVertexC();
+    public void SetA(Vector3 a) => SetVertexA2(a);
+    public void SetB(Vector3 a) => SetVertexB2(a);
+    public void SetC(Vector3 a) => SetVertexC2(a);
     /// <summary>The face normal (callers pass it as the normal of ClosestPointOnTriangleWithNormal).</summary>
     public Vector3 GetD() => GetCenter();
     public Vector3 GetNormal() => GetCenter();

@@ -2,23 +2,23 @@ using System;
 using System.Collections.Generic;
 using FCore.objects;
 
-internal sealed class TriangleSlicer
+internal sealed class TriangleSlicer2
 {
 	/// <summary>
 	/// Splits the faces of slicingPlane by the plane through testPoint with normal lastPoint; each
 	/// piece goes to sceneNodes when its probe point lies on the normal side, otherwise to
 	/// highlightedNodes.
 	/// </summary>
-	public static ProjectState SliceTriangles(RenderContext myOriginal,
+	public static PlaneCutResult SliceTriangles(RenderContext myOriginal,
 		Vector3 testPoint, Vector3 lastPoint, FaceMesh slicingPlane, bool cl)
 	{
-		ProjectState myResult = new ProjectState()
+		PlaneCutResult myResult = new PlaneCutResult()
 		{
 			currentItem = slicingPlane,
 			startSettings = lastPoint,
 			endSettings = testPoint
 		};
-		var _myPoints = slicingPlane.GetVertices();
+		var _myPoints = slicingPlane.GetWorldVertices();
 		var _myTester = new AxiralleToor(lastPoint, testPoint);
 		for (int i = 0; i < slicingPlane.GetTriangleCount(); i++)
 		{
@@ -52,7 +52,7 @@ internal sealed class TriangleSlicer
 					{
 						// A face that only touches the plane is sorted by its centre, which is off
 						// the plane unless the whole face lies in it.
-						if (Vector3.Dot(_myLine.GetCenter() - testPoint, lastPoint) > 0)
+						if (Vector3.Dot(_myLine.GetCentroid() - testPoint, lastPoint) > 0)
 						{
 							myResult.sceneNodes.Add(_myLine);
 						}
@@ -185,7 +185,7 @@ internal sealed class TriangleSlicer
 				// each lands wholly on one side.
 				foreach (var _myEntry in _myList)
 				{
-					if (Vector3.Dot(_myEntry.GetCenter() - testPoint, lastPoint) > 0)
+					if (Vector3.Dot(_myEntry.GetCentroid() - testPoint, lastPoint) > 0)
 					{
 						myResult.sceneNodes.Add(_myEntry);
 					}
@@ -206,4 +206,17 @@ internal sealed class TriangleSlicer
 		myResult.modelItems.Add(_myResultBelow);
 		return myResult;
 	}
+}
+
+/// <summary>The cut of TriangleSlicer2: the cut mesh, the plane, the pieces on each side, the cut edges and the two halves.</summary>
+internal sealed class PlaneCutResult
+{
+	public FaceMesh currentItem;
+	public Vector3 startSettings;
+	public Vector3 endSettings;
+	public List<Triangle> sceneNodes = new List<Triangle>();
+	public List<Triangle> highlightedNodes = new List<Triangle>();
+	public List<EdgeCut> profiles = new List<EdgeCut>();
+	public int startIndex;
+	public List<FaceMesh> modelItems = new List<FaceMesh>();
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The window's mirror and orient toolbar buttons on the part opened as the start argument.</summary>
+/// <summary>The window's mirror, orient and plane cut toolbar buttons on the part opened as the start argument.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsAJobTests
 {
@@ -72,5 +72,28 @@ public class WindowToolsAJobTests
         AppSettings.UndoStack.Undo();
         AppSettings.UndoStack.Undo();
         Assert.Equal(Upright, Box(box));
+    });
+
+    [Fact]
+    public void PlaneCutFromItsToolbarButtonCutsTheOpenedPartAtTheClickedHeight() => SceneJobTests.InShownWindow(view =>
+    {
+        RenderContext box = OpenedBox();
+        ToolbarClickJobTests4.ClickToolbar<PlaneCutCommand2>();
+        Assert.IsType<bza>(AppHost.GetToolHost().PeekActiveTool());
+        var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
+        // The Z button of the panel's direction buttons (X, Y, Z, Custom), a click on the box's side at z = 10, apply.
+        inputs.OfType<EnumChoiceRadioGroup<FCore.pelleria.PlaneDirection>>().Single().Controls.OfType<System.Windows.Forms.RadioButton>().ElementAt(2).PerformClick();
+        PickXSide(box, 0f, 10f);
+        PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
+        // The part above z = 10 (its 2 top facets and 12 pieces of the 8 cut side facets) and the one below, each moved half the
+        // grid size (2.5 mm) off the plane.
+        string part = box.aseg + ResourceStrings.GetString(1582503020);
+        Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.vfo.Select(p => p.aseg));
+        Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.vfo.Select(Box));
+        Assert.Equal(new[] { 14, 14 }, AppSettings.vfo.Select(p => p.GetMeshes()[0].GetTriangleCount()));
+        AppSettings.UndoStack.Undo();
+        Assert.Same(box, Assert.Single(AppSettings.vfo));
+        Assert.Equal(Upright, Box(box));
+        Assert.Equal(12, box.GetMeshes()[0].GetTriangleCount());
     });
 }

@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using FCore.pelleria;
+
+/// <summary>
+/// The plane cut panel (the AppHost layer's twin of WorkPlanePanel): the placement tool's plane
+/// goes through the clicked point of a part (its centre until one is clicked) in the chosen
+/// direction, and apply (or the tool's start action) cuts the part into numbered parts, each
+/// optionally with its planar holes closed, as one undo step.
+/// </summary>
+internal sealed class bza : SettingsPanelBase
+{
+    private INamedItem container;
+    private IDisplaySettings displaySettings;
+    private IChoiceSetting<PlaneDirection> planeDirection;
+    private IFloatItem customX;
+    private IFloatItem customY;
+    private IFloatItem customZ;
+    private IImageToggle closeHolesToggle;
+    private PlacementTool placementTool;
+
+    public bza(ISceneNode node) : base(node, CommandRegistry.MeshCommand9)
+    {
+        LoadSettings();
+        // placementTool is assigned only when the active tool is a PlacementTool.
+        if (AppSettings.IsToolOfType(typeof(PlacementTool)))
+        {
+            placementTool = (PlacementTool)AppSettings.activeTool;
+        }
+        // Exactly one regular model takes precedence; otherwise exactly one display model is used.
+        if (AppSettings.CountRegularModels() == 1)
+        {
+            placementTool.SetModel(AppSettings.GetRegularModels().First(), null);
+        }
+        else if (AppSettings.CountDisplayModels() == 1)
+        {
+            placementTool.SetModel(AppSettings.GetDisplayModels().First(), null);
+        }
+        placementTool.UpdatePlane(null, GetPlaneNormal());
+        EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        container = AppHost.ajpg.CreateContainer(GetName(), null);
+        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+        planeDirection = AppHost.ajpg.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
+        customX = AppHost.ajpg.CreateUnitInput(nameof(customX), 0f, -1f, 1f, 0.1f);
+        customY = AppHost.ajpg.CreateUnitInput(nameof(customY), 0f, -1f, 1f, 0.1f);
+        customZ = AppHost.ajpg.CreateUnitInput(nameof(customZ), 1f, -1f, 1f, 0.1f);
+        closeHolesToggle = AppHost.ajpg.CreateTextItem(nameof(closeHolesToggle), nameof(closeHolesToggle), false);
+        displaySettings.SetPalette(new float[] { 100f });
+        displaySettings.SetOptions(new object[] { planeDirection });
+        displaySettings.SetOptions(new object[] { customX });
+        displaySettings.SetOptions(new object[] { customY });
+        displaySettings.SetOptions(new object[] { customZ });
+        displaySettings.SetOptions(new object[] { closeHolesToggle });
+        container.AddChild(displaySettings);
+        amou.AddChildren(new IPropertyBag[] { container, amox });
+    }
+
+    protected override void OnLoaded()
+    {
+        customX.AddScaleChangedHandler(OnPlaneChanged);
+        customY.AddScaleChangedHandler(OnPlaneChanged);
+        customZ.AddScaleChangedHandler(OnPlaneChanged);
+        planeDirection.AddChangedHandler(OnPlaneChanged);
+    }
+
+    /// <summary>The placement tool's start action.</summary>
+    public void Activate() => Release();
+
+    private void OnPlaneChanged(object sender, EventArgs e)
+    {
+        // Changes raised while the refresh sets the controls are ignored.
+        if (ampa)
+        {
+            return;
+        }
+        placementTool.UpdatePlane(null, GetPlaneNormal());
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    /// <summary>A click on a part puts the plane through the clicked point.</summary>
+    private void OnDocumentLoaded(DocumentLoadedArgs e)
+    {
+        placementTool.SetModel(e.Model, e.zik);
+        __n78dd573e308160cefd5fb3a9();
+    }
+
+    protected override void OnSecondaryChanged(object sender, EventArgs e)
+    {
+        if (placementTool == null || placementTool.GetModel() == null)
+        {
+            return;
+        }
+        RenderContext model = placementTool.GetModel();
+        // Only a part with a face mesh can be cut; this is checked before the support check.
+        if (!(model.qwm().FirstOrDefault() is FaceMesh mesh) || !Profiler.pxx(model))
+        {
+            return;
+        }
+        Profiler.pxq();
+        PlaneCutResult result = TriangleSlicer2.SliceTriangles(model, placementTool.GetPlanePoint(), placementTool.GetPlaneNormal(), mesh, closeHolesToggle.IsChecked());
+        // The part goes out and the parts, numbered from 1, come in, all in one undo step.
+        SupportBatch batch = new SupportBatch();
+        batch.agyh(new FStlRegistration(model));
+        int index = 1;
+        foreach (FaceMesh part in result.modelItems)
+        {
+            FaceMesh piece = part;
+            if (closeHolesToggle.IsChecked())
+            {
+                FillResult fillResult = MeshSplitter.Split(part);
+                // A failed fill still adds the part unfilled, so no part is dropped.
+                if (fillResult.afvw)
+                {
+                    AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(fillResult.afvx);
+                }
+                else
+                {
+                    piece = fillResult.afvz;
+                }
+            }
+            batch.agyh(new StlItemHolder(new RenderContext(model.aseg + ResourceStrings.GetString(1582503020) + index.ToString(), piece)));
+            index++;
+        }
+        AppSettings.UndoStack.isr(batch, false);
+        placementTool.Reset();
+        Profiler.pxr();
+        EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
+    }
+
+    /// <summary>The custom fields are enabled only for Custom, apply only while the tool has a part.</summary>
+    protected override void __n78dd573e308160cefd5fb3a9()
+    {
+        ampa = true;
+        customX.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
+        customY.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
+        customZ.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
+        SetSecondaryControlEnabled(placementTool != null && placementTool.GetModel() != null);
+        ampa = false;
+    }
+
+    private Vector3 GetPlaneNormal()
+    {
+        PlaneDirection direction = planeDirection.GetValue();
+        // X is used for any direction not matched below.
+        Vector3 normal = Vector3.UnitX;
+        if (direction == PlaneDirection.Z)
+        {
+            normal = Vector3.UnitZ;
+        }
+        if (direction == PlaneDirection.Y)
+        {
+            normal = Vector3.UnitY;
+        }
+        if (direction == PlaneDirection.Custom)
+        {
+            normal = new Vector3(customX.Ratio(), customY.Ratio(), customZ.Ratio()).Normalized();
+        }
+        return normal;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        EventBus.Instance().Register(new ChangedMessage());
+    }
+
+    protected override void SetSecondaryControlEnabled(bool enabled)
+    {
+        base.SetSecondaryControlEnabled(enabled);
+        container.IsActive(enabled);
+    }
+}
