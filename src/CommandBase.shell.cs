@@ -87,6 +87,8 @@ public abstract partial class CommandBase
 
     public void ShortCutKey(KeyService.FKey key) => Shortcut(key);
 
+    public void SetShortCutKeys(KeyService.FKey key) => Shortcut(key);
+
     public void SetAllowKeyPreventDefault(bool value) => IsSelected(value);
 
     public void SetShowShortcut(bool value) => IsSelected(value);
@@ -139,7 +141,16 @@ public abstract partial class CommandBase
     /// (__n3cd63ec957c7d2b9ffecc001, __n79c4d23fc99238796477da36).</summary>
     protected void SetModelChanging(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
 
+    /// <summary>The state the mode commands set after opening their mode (__n3cd63ec957c7d2b9ffecc001), under OrientToFaceTool2's name.</summary>
+    protected void ActivateDuringDraw(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
     protected void SetBusy(bool value) => __n79c4d23fc99238796477da36(value);
+
+    /// <summary>MeshSmoothCommand's name for the first of those states (__n3cd63ec957c7d2b9ffecc001).</summary>
+    protected void CanModify(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+
+    /// <summary>PlaneCutCommand2's name for the same state.</summary>
+    protected void SetActive(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
 
     /// <summary>Shows the command's panel on its node (AddEntry), under RemoveFacesCommand's name.</summary>
     protected void UndoRedo(IPreviewProvider panel, ISceneNode node) => AddEntry(panel, node);

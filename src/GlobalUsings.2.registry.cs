@@ -68,20 +68,20 @@ global using ViewCommand30 = ShallowSliceCommand;            // [set] print-chec
 
 // Position group.
 global using PositionCommand1 = ScaleHeightButton;           // [cat] move to height 0; toolbar order 1,3,2 = height 0, low, high
-global using PositionCommand2 = MoveToHeightButton2;         // [cat] move to the machine's high table distance (the name MoveToHeightCommand is held by two classes, height 0 and high)
+global using PositionCommand2 = MoveToHeightCommand;         // [cat] move to the machine's high table distance (the AppHost layer's; ZalvaRa.MoveToHeightCommand is the scene layer's height 0, MoveToHeightButton2 its high)
 global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)
-global using PositionCommand6 = OrientToFaceTool;            // [cat] next to Orient-to-face-and-zero
+global using PositionCommand6 = OrientToFaceTool2;           // [cat] next to Orient-to-face-and-zero (OrientToFaceTool in azp.cs is the scene layer's)
 global using PositionCommand7 = PixelAlignCommand;           // [set]
 global using PositionCommand8 = AlignFacesCommand;           // [set] next to Align face (slice)
-global using PositionCommand9 = ArrayCopyTool;               // [set]
+global using PositionCommand9 = ArrayCopyCommand;            // [set]
 global using PositionCommand10 = OrientationCommand;         // [id] adni.gsk(...AutoOrientateSettings)
-global using PositionCommand11 = ScaleTool;                  // [id] adnk owns ShrinkageScalePanel
+global using PositionCommand11 = ScaleCommand;               // [id] adnk owns ShrinkageScalePanel (ScaleTool, the scene layer's, opens ShrinkageCalibrationPage)
 global using PositionCommand12 = TransformCommand;           // [id] adnl.kbs(TransformSettings) (AxisJogPanel)
-global using PositionCommand13 = MirrorCommand;              // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z)
+global using PositionCommand13 = MirrorTool2;                // [id] adnm owns RenderSettingsPanel (mirror X/Y/Z), which MirrorTool2 opens (MirrorCommand is the scene layer's)
 global using PositionCommand14 = ToolbarCommand;             // [cat] centre on the table, z=0, beside nesting
-global using PositionCommand15 = OrientToPlaneCommand;       // [set]
+global using PositionCommand15 = OrientToPlaneCommand2;      // [set] (OrientToPlaneCommand is the scene layer's)
 
 // Support group (SupportTool2 is a class of its own).
 global using SupportTool1 = TreeSupportTool;                 // [set]
@@ -108,15 +108,15 @@ global using MeshCommand3 = JoinSupportsCommand;             // [cat] beside Joi
 global using MeshCommand4 = HoleTool;                        // [cat] hollowing family hidden for FENVATO
 global using MeshCommand5 = InfillTool;                      // [cat] hollowing family hidden for FENVATO
 global using MeshCommand6 = ZBleedCompensationCommand;       // [set]
-global using MeshCommand7 = HollowOperation;                 // [id] adqj.gfu(..., OnHollowingFinished)
+global using MeshCommand7 = HollowingCommand;                // [id] adqj.gfu(..., OnHollowingFinished) of the hollowing panel ScanSettingsPage
 global using MeshCommand8 = PlanarHoleFillCommand;           // [set]
-global using MeshCommand9 = PlaneCutCommand;                 // [set]
+global using MeshCommand9 = PlaneCutCommand2;                // [id] MeshCommand9 owns the plane cut panel bza (made by PlaneCutCommand2)
 global using MeshCommand10 = JoinMeshCommand;                // [set]
 global using MeshCommand11 = JoinDisjointMeshCommand;        // [set]
 global using MeshCommand12 = ReduceMeshTool;                 // [set]
 global using MeshCommand13 = ShrinkWrapTool;                 // [set]
-global using MeshCommand14 = ExtrudeHolesCommand;            // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand)
-global using MeshCommand16 = SmoothMeshCommand;              // [id] adqt owns the smoothing StatusPanel
+global using MeshCommand14 = ExtrudeHolesCommand2;           // [id] adqq owns DrawingPanel (made by ExtrudeHolesCommand2)
+global using MeshCommand16 = MeshSmoothCommand;              // [id] adqt owns the smoothing panel (SmoothingPanel, made by MeshSmoothCommand)
 
 // Sprue group: the eight sprue tools (single, long, bar, ring, star, reservoir, multi, multi 2).
 global using SprueCommand1 = ProfileSettingsPage;            // [set] SprueSingleSettings

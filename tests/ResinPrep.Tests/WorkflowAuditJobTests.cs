@@ -62,13 +62,12 @@ public class WorkflowAuditJobTests
         {
             Console.SetOut(output);
             Console.SetIn(input);
-            AppStartup.isStarted = started;
+            (AppStartup.isStarted, AppStartup.consoleMode) = (started, console);
             VendorWebService.BaseUrl = address;
             AppHost.Register("Document", document);
             AppStartup.SetMainWindow(window);
             AppHost.SetToolHost(toolHost);
             foreach (var service in services) AppHost.Register(service.Key, service.Value);
-            AppStartup.consoleMode = console;
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetThemeManager(gl);
