@@ -171,7 +171,7 @@ public class ConsoleViewJobTests
     }
 
     // A 10 mm cube's STL in a folder of its own named with the table's key=value separator, which the open's Path argument must hold.
-    private static string ConsoleCube()
+    internal static string ConsoleCube()
     {
         string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-open-" + Guid.NewGuid().ToString("N"), ResourceStrings.GetString(1582528055));
         System.IO.Directory.CreateDirectory(folder);
@@ -180,47 +180,100 @@ public class ConsoleViewJobTests
         return stl;
     }
 
-    // The registry's open command typed on the console: the part is in the document's part list once the open has ended.
-    [Fact]
-    public void AModelOpenedOnTheConsoleIsInThePartList() => WindowJobTests.WithShownWindow((window, form) =>
+    // The console start opens the cube with the registry's open command, then runs the typed lines; check sees the opened part
+    // (the one the open added to the window's part list) in the console's state. What the console printed.
+    private static string[] OpenedOnTheConsole(Action<FCore.objects.RenderContext> check, params string[] typed)
     {
         string stl = ConsoleCube();
         var before = AppSettings.LoadedModels.ToList();
         try
         {
-            string[] lines = WorkflowAuditJobTests.ConsoleStart(new string[0], new OpenFileCommand().Name() + " Path=" + stl);
-            // The console waited for the open to end (CommandRunner), then read the next line.
-            Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
-            Assert.Equal("cube.stl", Assert.Single(AppSettings.LoadedModels.Except(before)).Name);
+            return WorkflowAuditJobTests.ConsoleStart(new string[0], new[] { new OpenFileCommand().Name() + " Path=" + stl }.Concat(typed).ToArray(),
+                () => check(Assert.Single(AppSettings.LoadedModels.Except(before))));
         }
         finally
         {
             AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
             System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(stl)), true);
         }
-    });
+    }
+
+    // The registry's open command typed on the console: the part is in the document's part list once the open has ended.
+    [Fact]
+    public void AModelOpenedOnTheConsoleIsInThePartList()
+    {
+        string[] lines = OpenedOnTheConsole(part => Assert.Equal("cube.stl", part.Name));
+        // The console waited for the open to end (CommandRunner), then read the next line.
+        Assert.Equal(ResourceStrings.GetString(1582528024), lines.Last());
+    }
+
+    // The console's elements typed after its open act on the opened part: their parts are the window's (PartSearchFilter takes them
+    // as the slice does, under their ids). The part's box, min then max.
+    private static float[] Box(FCore.objects.RenderContext part) => new[] { part.GetPrimaryBox().GetMin(), part.GetPrimaryBox().GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).ToArray();
+
+    // A key=value argument's value must hold the table's separator: with the stand-in text the number 1582528055e-9 (1.58 mm).
+    private static readonly string Shift = ResourceStrings.GetString(1582528055) + "e-9";
+
+    [Fact]
+    public void TheSupportElementTypedAfterTheConsolesOpenSupportsTheOpenedPart() => OpenedOnTheConsole(part =>
+    {
+        // The support profile's lift above the plate, and the supports as the part's child items (the AppHost layer's AutoSupportJob).
+        Assert.Equal(SceneState.GetSupportProfile().PlaceAboveBaseAmount, part.GetPrimaryBox().GetMin().Z, 3);
+        Assert.NotEmpty(part.GetChildren());
+    }, new SupportCommand().GetName());
+
+    [Fact]
+    public void TheOrientationElementTypedAfterTheConsolesOpenTurnsAndLiftsTheOpenedPart() => OpenedOnTheConsole(part =>
+    {
+        // The optimizer turned the cube off its faces (its box is wider than the cube on some axis) and lifted it by the settings' height.
+        float[] box = Box(part);
+        Assert.True(Enumerable.Range(0, 3).Max(axis => box[axis + 3] - box[axis]) > 10.1f, string.Join(" ", box));
+        Assert.Equal(new AutoOrientationSettings().MoveToHeightAbovePlatform, box[2], 3);
+    }, new OrientationTool().GetName());
+
+    [Fact]
+    public void TheHollowingElementTypedAfterTheConsolesOpenGivesTheOpenedPartAnInnerShell() => OpenedOnTheConsole(part =>
+    {
+        // The shell build's mesh (the 12 outer facets and the inner shell) in place of the cube's; the box stays.
+        Assert.True(part.GetMeshes().Sum(m => m.GetTriangles().Length) > 12);
+        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f }, Box(part));
+    }, new HollowOperation().GetName());
+
+    [Fact]
+    public void TheTransformElementTypedAfterTheConsolesOpenMovesTheOpenedPart() => OpenedOnTheConsole(part =>
+        Assert.Equal(-5f + float.Parse(Shift, System.Globalization.CultureInfo.InvariantCulture), part.GetPrimaryBox().GetMin().X, 3),
+        new TransformSelectionCommand().GetName() + " Tx=" + Shift);
+
+    [Fact]
+    public void TheNestingElementTypedAfterTheConsolesOpenPutsTheOpenedPartOnItsNestPlace() => OpenedOnTheConsole(part =>
+        // The registry's transform (the window's console command) moved the part off the plate's centre; the nesting puts it on the
+        // place next to the centre on its 0.5 mm cells, on the floor.
+        Assert.Equal(new[] { -5.5f, -5.5f, 0f, 4.5f, 4.5f, 10f }, Box(part)),
+        new TransformCommand().Name() + " Tx=" + Shift, new NestingCommand().GetName());
 
     // The console start's arguments open the cube, then slice it: the slice's argument is the job's path (here in the cube's folder),
     // the job's G-code holds one layer block per layer of the cube.
     [Fact]
-    public void ACubeOpenedByTheConsoleStartsArgumentsIsSlicedIntoAJobInTheFolder() => WindowJobTests.WithShownWindow((window, form) =>
+    public void ACubeOpenedByTheConsoleStartsArgumentsIsSlicedIntoAJobInTheFolder()
     {
         string stl = ConsoleCube(), folder = System.IO.Path.GetDirectoryName(stl);
         var before = AppSettings.LoadedModels.ToList();
         try
         {
-            WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") });
+            float layer = 0;
+            // The job's layers are those of the start's print profile.
+            WorkflowAuditJobTests.ConsoleStart(new[] { new OpenFileCommand().Name(), "Path=" + stl, new SliceCommand().GetName(), "folder=" + System.IO.Path.Combine(folder, "job") },
+                new string[0], () => layer = SceneState.GetPrintProfile().LayerThickness * 0.001f);
             // The open fills the window's part list (AppSettings), which the slice session slices beside the scene's parts.
             string gcode = Assert.Single(System.IO.Directory.GetFiles(folder, "job*" + ResourceStrings.GetString(1582482361), System.IO.SearchOption.AllDirectories));
-            Assert.Equal((int)Math.Round(10f / (SceneState.GetPrintProfile().LayerThickness * 0.001f)),
-                System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
+            Assert.Equal((int)Math.Round(10f / layer), System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(gcode), ResourceStrings.GetString(1582484636)).Count);
         }
         finally
         {
             AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
             System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(folder), true);
         }
-    });
+    }
 
     [Fact]
     public void TheReportCommandOnTheConsoleWritesTheLicencesInfoLineByLine()

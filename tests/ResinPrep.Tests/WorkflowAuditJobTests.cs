@@ -21,27 +21,42 @@ public class WorkflowAuditJobTests
     }
 
     // The console start behind the licence checks as the test host has them (no expiry: VerifyLicense and CheckServerLicense let
-    // the commands run, as they do for a licence that holds), in the shown window's state (registered commands, console mode) with
-    // no window as the open document and the label's defaults (ApplyProfile's, after the key check): Start3 with the console's
-    // arguments, then the typed lines; what it printed.
-    internal static string[] ConsoleStart(string[] arguments, params string[] typed)
+    // the commands run, as they do for a licence that holds), as RunConsole runs it after the key check with the label's defaults
+    // (ApplyProfile's): console mode, its error logger, its settings, the registry's commands, and nothing of a window a test before
+    // left (no main window with AppHost, no GL, splitter or mesh primitives); then Start3 with the console's arguments and the typed
+    // lines; what it printed. All is put back after ended, which sees the console's state (its machine, settings).
+    internal static string[] ConsoleStart(string[] arguments, string[] typed, Action ended = null)
     {
-        var (started, output, input, address, document, console) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"), AppStartup.consoleMode);
-        // The console start runs in console mode (RunConsole).
-        AppStartup.consoleMode = true;
+        var (started, output, input, address, document, console, logger, splitter) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"), AppStartup.consoleMode, AppStartup.GetErrorLogger(), AppStartup.GetDeviceMonitor());
+        var (window, toolHost, services, restoreGroups) = (AppStartup.GetMainWindow(), AppHost.GetToolHost(), WindowJobTests.WindowServices.ToDictionary(n => n, AppHost.FindService), ViewJobTests.SaveCommandGroups());
+        var (settings, machine, profile, controller) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.GetAppController());
+        var (gl, primitives) = (AppStartup.GetThemeManager(), typeof(Drawing2).GetFields().Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null)));
         // The first start saves the settings: into a folder of its own.
         string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         // The first start's language presets (ShowLanguageSelection) are asked of the web service: nothing answers here.
         VendorWebService.BaseUrl = "http://127.0.0.1:9/";
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        AppStartup.SetMainWindow(null);
+        AppHost.SetToolHost(null);
+        foreach (string name in services.Keys) AppHost.Register(name, (object)null);
         AppHost.Register("Document", (object)null);
+        AppStartup.consoleMode = true;
+        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetDeviceMonitor(null);
+        AppStartup.SetThemeManager(null);
+        foreach (var primitive in primitives) primitive.Key.SetValue(null, null);
+        SettingsManager.TryLoadSettings();
+        AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
+        CommandRegistry.RegisterCommands();
+        CommandRegistry.ApplyLicenseFilters();
         var written = new System.IO.StringWriter();
         Console.SetIn(new TypedLines(typed));
         Console.SetOut(written);
         try
         {
             Assert.Throws<InputEnded>(() => AppStartup.Start3(arguments));
+            ended?.Invoke();
         }
         finally
         {
@@ -50,6 +65,18 @@ public class WorkflowAuditJobTests
             (AppStartup.isStarted, AppStartup.consoleMode) = (started, console);
             VendorWebService.BaseUrl = address;
             AppHost.Register("Document", document);
+            AppStartup.SetMainWindow(window);
+            AppHost.SetToolHost(toolHost);
+            foreach (var service in services) AppHost.Register(service.Key, service.Value);
+            AppStartup.SetErrorLogger(logger);
+            AppStartup.SetDeviceMonitor(splitter);
+            AppStartup.SetThemeManager(gl);
+            foreach (var primitive in primitives) primitive.Key.SetValue(null, primitive.Value);
+            AppStartup.SetAppController(controller);
+            SceneState.SetSettings(settings);
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(profile);
+            restoreGroups();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
             foreach (string folder in System.IO.Directory.GetDirectories(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(home) + "*"))
                 System.IO.Directory.Delete(folder, true);
@@ -58,24 +85,33 @@ public class WorkflowAuditJobTests
     }
 
     [Fact]
-    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes() => WindowJobTests.WithShownWindow((window, form) =>
+    public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes()
     {
-        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) on a selected 10 mm cube.
-        string list = CommandRegistry.ExtraCommand1.Name(), report = CommandRegistry.ExtraCommand14.Name();
-        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
-        string[] lines = ConsoleStart(new[] { "model.stl", list }, report);
-        // A first start (no language chosen yet) sets English.
-        Assert.Equal(FCore.pelleria.FCulture.en_GB, SceneState.GetSettings().fculture);
-        // The start's machine (LoadMachineSettings) is listed by the argument's command, then the typed report gives the cube's box: an
-        // element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
-        Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
-        Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902),
-            SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, ResourceStrings.GetString(1582528115) + "Success",
-            EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(0, 0, 0)",
-            ResourceStrings.GetString(1582530055) + "(10, 10, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" },
-            lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))));
-    });
+        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) typed after the
+        // typed open of a 10 mm cube writes the opened part's box: its parts are the window's (AppSettings), as the slice takes them.
+        string list = new ListMachinesCommand().Name(), report = new SelectionLogCommand().Name(), stl = ConsoleViewJobTests.ConsoleCube(), machine = null;
+        var (before, culture) = (AppSettings.LoadedModels.ToList(), default(FCore.pelleria.FCulture));
+        try
+        {
+            // The program's console arguments after "--console" (RunConsole): a file name no command takes, the machine list.
+            string[] lines = ConsoleStart(new[] { "model.stl", list }, new[] { new OpenFileCommand().Name() + " Path=" + stl, report },
+                () => (machine, culture) = (SceneState.GetMachine().Id + ResourceStrings.GetString(1582503020) + SceneState.GetMachine().Name, SceneState.GetSettings().fculture));
+            // A first start (no language chosen yet) sets English.
+            Assert.Equal(FCore.pelleria.FCulture.en_GB, culture);
+            // The start's machine (LoadMachineSettings) is listed by the argument's command; after the open the typed report gives the
+            // cube's box: an element too, it runs as one (ExecuteCommand finds an element before it hands a name to the registry's runner).
+            Assert.Equal(EncodedStringTable.LookupString(-2032523072) + "model.stl", lines[0]);
+            Assert.Equal(new[] { ResourceStrings.GetString(1582528069) + list + ResourceStrings.GetString(1582527902), machine, ResourceStrings.GetString(1582528115) + "Success" },
+                lines.SkipWhile(l => !l.StartsWith(ResourceStrings.GetString(1582528069))).Take(3));
+            Assert.Equal(new[] { EncodedStringTable.LookupString(-2032523326) + report + EncodedStringTable.LookupString(-2032523339), ResourceStrings.GetString(1582530066) + "(-5, -5, 0)",
+                ResourceStrings.GetString(1582530055) + "(5, 5, 10)", EncodedStringTable.LookupString(-2032523736) + "Success" }, lines.Skip(lines.Length - 4));
+        }
+        finally
+        {
+            AppSettings.LoadedModels.RemoveAll(part => !before.Contains(part));
+            System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(stl)), true);
+        }
+    }
 
     // The labels of one of the 3D view's bars (a ButtonBar's items or an ItemPanel's / ItemGridPanel's labels).
     internal static List<T> Items<T>(object widget, string field) => (List<T>)widget.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(widget);
