@@ -34,7 +34,7 @@ public class SettingsRecoveryTests
     public void ACorruptSettingsFileIsSetAsideAndReplacedByDefaults()
     {
         string home = Path.Combine(Path.GetTempPath(), "resinprep-data-" + System.Guid.NewGuid().ToString("N"));
-        string before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        string before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME"), message = SettingsManager.LoadErrorMessage;
         System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         try
         {
@@ -50,6 +50,8 @@ public class SettingsRecoveryTests
         }
         finally
         {
+            // The start would show the load's error (AppStartup.Shutdown) in every later window.
+            SettingsManager.LoadErrorMessage = message;
             System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
             if (Directory.Exists(home)) Directory.Delete(home, true);
         }
@@ -538,15 +540,10 @@ public class ConfigurationPagesTests
         {
             Assert.False(SceneState.GetSettings().GridSnap);
             Assert.False(SceneState.GetSettings().SliceTrackBarDouble);
-            var stdout = System.Console.Out;
-            var output = new StringWriter();
-            System.Console.SetOut(output);
-            try { CommandRegistry.ConfigurationPanelCommand.RaiseChanged(); }
-            finally { System.Console.SetOut(stdout); }
-            Assert.True(SceneState.GetSettings().GridSnap);
             // The track bar setting is marked conditional (HasCondition): its change brings the settings-applied message, once.
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText1902() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => CommandRegistry.ConfigurationPanelCommand.RaiseChanged()));
+            Assert.True(SceneState.GetSettings().GridSnap);
             Assert.True(SceneState.GetSettings().SliceTrackBarDouble);
-            Assert.Single(output.ToString().Split('\n'), l => l.Contains(LocalizedStrings.SettingsAppliedText()));
             // A check box, a slider, a combo box, a two-way switch and a spinner: each kind of row the PelleRia attributes ask for.
             foreach (var (page, properties) in new[] { (-2032486225, new[] { "DarkTheme", "IconSize", "UIStyle", "ToolPanelsOnLeft", "CheckForUpdates" }),
                 (-2032633261, new[] { "GridSnap", "GridSnapDistance", "Mouse3DCameraMode", "Mouse3DSpeed", "ContextMenuEnabled" }),
@@ -567,16 +564,16 @@ public class ConfigurationPagesTests
     {
         string home = Path.Combine(Path.GetTempPath(), "resinprep-reset-" + System.Guid.NewGuid().ToString("N")), before = System.Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
-        var stdin = System.Console.In;
-        var stdout = System.Console.Out;
         var defaults = new FCore.code.PelleRia();
         defaults.ApplyWhiteLabelDefaults();
         // The language page the reset shows, cancelled: it saves nothing, so the reset saves the defaults (its OK saves the current settings).
         var user = new System.Windows.Forms.Timer { Interval = 50 };
         user.Tick += (o, e) =>
         {
+            // After the two questions.
+            var page = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().LastOrDefault();
+            if (page == null) return;
             user.Stop();
-            var page = System.Windows.Forms.Application.OpenForms.OfType<DirectoryStore>().Last();
             page.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         };
         var old = SceneState.GetSettings();
@@ -585,10 +582,8 @@ public class ConfigurationPagesTests
         try
         {
             // Reset: yes; keep the machines: yes.
-            System.Console.SetIn(new StringReader("y\ny\n"));
-            System.Console.SetOut(new StringWriter());
             user.Start();
-            CommandRegistry.ResetConfigurationCommand.RaiseChanged();
+            Assert.Equal(new[] { LocalizedStrings.ResetConfigurationCaption(), LocalizedStrings.ResourceText263() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () => CommandRegistry.ResetConfigurationCommand.RaiseChanged()));
 
             var reset = SceneState.GetSettings();
             Assert.NotSame(old, reset);
@@ -601,8 +596,6 @@ public class ConfigurationPagesTests
         finally
         {
             user.Dispose();
-            System.Console.SetIn(stdin);
-            System.Console.SetOut(stdout);
             SceneState.SetSettings(old);
             System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
             foreach (string folder in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(home) + "*"))

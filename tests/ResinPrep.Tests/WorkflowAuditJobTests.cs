@@ -30,7 +30,7 @@ public class WorkflowAuditJobTests
         var (started, output, input, address, document, console, logger, splitter) = (AppStartup.isStarted, Console.Out, Console.In, VendorWebService.BaseUrl, AppHost.FindService("Document"), AppStartup.consoleMode, AppStartup.GetErrorLogger(), AppStartup.GetDeviceMonitor());
         var (window, toolHost, services, restoreGroups) = (AppStartup.GetMainWindow(), AppHost.GetToolHost(), WindowJobTests.WindowServices.ToDictionary(n => n, AppHost.FindService), ViewJobTests.SaveCommandGroups());
         var (settings, machine, profile, controller) = (SceneState.GetSettings(), SceneState.GetMachine(), SceneState.GetPrintProfile(), AppStartup.GetAppController());
-        var (gl, primitives) = (AppStartup.GetThemeManager(), typeof(Drawing2).GetFields().Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null)));
+        var (gl, primitives, workspace) = (AppStartup.GetThemeManager(), typeof(Drawing2).GetFields().Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null)), SceneState.GetActiveWorkspace());
         // The first start saves the settings: into a folder of its own.
         string home = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resinprep-console-" + Guid.NewGuid().ToString("N")), data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
@@ -73,6 +73,8 @@ public class WorkflowAuditJobTests
             AppStartup.SetThemeManager(gl);
             foreach (var primitive in primitives) primitive.Key.SetValue(null, primitive.Value);
             AppStartup.SetAppController(controller);
+            // The console's last job stays the active one when it has ended (the window's progress page is what clears it).
+            SceneState.SetActiveWorkspace(workspace);
             SceneState.SetSettings(settings);
             SceneState.SetMachine(machine);
             SceneState.SetPrintProfile(profile);
