@@ -235,7 +235,10 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         UpdateView();
     }
 
-    private Vector3 GetPlaneNormal()
+    private Vector3 GetPlaneNormal() => GetPlaneNormal(planeDirectionSetting, normalXItem, normalYItem, normalZItem);
+
+    /// <summary>The normal of the chosen direction; the plane cut panel (bza) takes its plane's the same way.</summary>
+    internal static Vector3 GetPlaneNormal(IChoiceSetting<PlaneDirection> planeDirectionSetting, IFloatItem normalXItem, IFloatItem normalYItem, IFloatItem normalZItem)
     {
         PlaneDirection direction = planeDirectionSetting.GetValue();
         Vector3 normal = Vector3.UnitX;

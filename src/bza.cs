@@ -144,25 +144,7 @@ internal sealed class bza : SettingsPanelBase
         ampa = false;
     }
 
-    private Vector3 GetPlaneNormal()
-    {
-        PlaneDirection direction = planeDirection.GetValue();
-        // X is used for any direction not matched below.
-        Vector3 normal = Vector3.UnitX;
-        if (direction == PlaneDirection.Z)
-        {
-            normal = Vector3.UnitZ;
-        }
-        if (direction == PlaneDirection.Y)
-        {
-            normal = Vector3.UnitY;
-        }
-        if (direction == PlaneDirection.Custom)
-        {
-            normal = new Vector3(customX.Ratio(), customY.Ratio(), customZ.Ratio()).Normalized();
-        }
-        return normal;
-    }
+    private Vector3 GetPlaneNormal() => PlaneSelectionPanel.GetPlaneNormal(planeDirection, customX, customY, customZ);
 
     public override void Dispose()
     {
