@@ -246,9 +246,12 @@ internal sealed class IrregularNestingLayout : BackgroundJob
         part.ResetDisplay();
         // A window's part (the console's open fills AppSettings; the part is its group, under its id) is turned and moved the same.
         RenderContext model = AppSettings.LoadedModels.FirstOrDefault(m => m.Id == part.Id);
-        if (model != null && angle != 0f)
-            model.RotateAround(0f, 0f, angle, new Vector3(center.X, center.Y, center.Z));
-        model?.OffsetBy((float)(targetX - lowX), (float)(targetY - lowY), (float)(part.GetAngle() - lowZ));
-        model?.RefreshBoxes();
+        if (model != null)
+        {
+            if (angle != 0f)
+                model.RotateAround(0f, 0f, angle, new Vector3(center.X, center.Y, center.Z));
+            model.OffsetBy((float)(targetX - lowX), (float)(targetY - lowY), (float)(part.GetAngle() - lowZ));
+            model.RefreshBoxes();
+        }
     }
 }
