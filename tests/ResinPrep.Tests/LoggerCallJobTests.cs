@@ -46,7 +46,7 @@ public class LoggerCallJobTests
     public void ACubeOpenedByTheWindowsStartArgumentIsListedWithNoMessageBox() => SceneJobTests.InShownWindow(view =>
     {
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
-        var (console, previous, recent) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), AppSettings.vln().RecentFiles?.ToList());
+        var (console, previous) = (AppStartup.consoleMode, AppStartup.GetErrorLogger());
         AppStartup.consoleMode = false; // with windows
         AppStartup.SetErrorLogger(new bct());
         try
@@ -55,7 +55,7 @@ public class LoggerCallJobTests
             Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => SliceJobTests.OpenAtStart(stl)));
             Assert.Single(AppSettings.vfo);
         }
-        finally { (AppStartup.consoleMode, AppSettings.vln().RecentFiles) = (console, recent); AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); File.Delete(stl); }
+        finally { AppStartup.consoleMode = console; AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); File.Delete(stl); }
     });
 
     [Fact]

@@ -261,7 +261,7 @@ public class SceneJobTests
         return importer.importedObjects[0];
     }
 
-    private static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+    internal static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
 
     /// <summary>Runs a job of the AppHost layer with what the start gives that layer (document, slice engine, undo/redo commands), then puts it back.</summary>
     internal static void AppHostLayer(Action job)

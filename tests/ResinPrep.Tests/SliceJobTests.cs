@@ -199,13 +199,19 @@ public class SliceJobTests
         }
     }
 
-    // The file given as start argument, opened as the window's start opens it; waits until the window lists the part.
+    // The file given as start argument, opened as the window's start opens it; waits until the window lists the part. The recent
+    // files the open adds it to are put back.
     internal static void OpenAtStart(string stl)
     {
-        ConfigLoader.abix(new[] { stl });
-        FileWorkflow.OpenStartupFiles();
-        FileWorkflow.PendingFiles.Clear();
-        for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        var recent = AppSettings.vln().RecentFiles?.ToList();
+        try
+        {
+            ConfigLoader.abix(new[] { stl });
+            FileWorkflow.OpenStartupFiles();
+            FileWorkflow.PendingFiles.Clear();
+            for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        }
+        finally { AppSettings.vln().RecentFiles = recent; }
     }
 
     // The sample machine (120 x 80 px on 24 x 16 mm) at 0.1 mm layers and the slice folder, as the user sets them; a
@@ -219,12 +225,10 @@ public class SliceJobTests
         SceneState.GetPrintProfile().LayerThickness = 100;
         SceneState.GetSettings().DefaultSliceFolder = Path.GetTempPath();
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
-        var recent = AppSettings.vln().RecentFiles?.ToList();
         // The white label's texts the start applies (the project file's extension is one).
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         OpenAtStart(stl);
         File.Delete(stl);
-        AppSettings.vln().RecentFiles = recent;
         return Assert.Single(AppSettings.vfo);
     }
 

@@ -7,8 +7,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsAJobTests
 {
-    private static float[] Box(RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
-
     /// <summary>The box as the window's start opens it: on the plate's centre.</summary>
     private static readonly float[] Upright = { -5f, -10f, 0f, 5f, 10f, 30f };
 
@@ -16,12 +14,11 @@ public class WindowToolsAJobTests
     private static RenderContext OpenedBox()
     {
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        var recent = AppSettings.vln().RecentFiles?.ToList();
         try { SliceJobTests.OpenAtStart(stl); }
-        finally { File.Delete(stl); AppSettings.vln().RecentFiles = recent; AppSettings.SetEditMode(false); }
+        finally { File.Delete(stl); AppSettings.SetEditMode(false); }
         RenderContext box = Assert.Single(AppSettings.vfo);
         box.SetMarked(true);
-        Assert.Equal(Upright, Box(box));
+        Assert.Equal(Upright, SceneJobTests.Box(box));
         return box;
     }
 
@@ -36,7 +33,7 @@ public class WindowToolsAJobTests
         Vector3 corner = box.GetMeshes()[0].GetTransformedVertex(0);
         // The panel's apply with its default axis, X.
         PlaneCutJobTests.RunPanel<MirrorTool2, RenderSettingsPanel>();
-        Assert.Equal(Upright, Box(box));
+        Assert.Equal(Upright, SceneJobTests.Box(box));
         Assert.Equal(-corner.X, box.GetMeshes()[0].GetTransformedVertex(0).X, 3);
         Assert.Equal(corner.Z, box.GetMeshes()[0].GetTransformedVertex(0).Z, 3);
         AppSettings.UndoStack.Undo();
@@ -51,10 +48,10 @@ public class WindowToolsAJobTests
         Assert.IsType<CallbackItem>(AppSettings.ActiveMode);
         PickXSide(box, 0f, 5f);
         // The 10 mm side is down, at z = 0: the box is 10 high.
-        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, Box(box));
+        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, SceneJobTests.Box(box));
         AppSettings.UndoStack.Undo();
         AppSettings.UndoStack.Undo();
-        Assert.Equal(Upright, Box(box));
+        Assert.Equal(Upright, SceneJobTests.Box(box));
     });
 
     [Fact]
@@ -67,11 +64,11 @@ public class WindowToolsAJobTests
         PickXSide(box, 8f, 2f);
         PickXSide(box, -8f, 28f);
         CommandRegistry.Current.Confirm();
-        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, Box(box));
+        Assert.Equal(new[] { -15f, -10f, 0f, 15f, 10f, 10f }, SceneJobTests.Box(box));
         // The turn and the lift are two undo steps.
         AppSettings.UndoStack.Undo();
         AppSettings.UndoStack.Undo();
-        Assert.Equal(Upright, Box(box));
+        Assert.Equal(Upright, SceneJobTests.Box(box));
     });
 
     [Fact]
@@ -89,11 +86,11 @@ public class WindowToolsAJobTests
         // grid size (2.5 mm) off the plane.
         string part = box.aseg + ResourceStrings.GetString(1582503020);
         Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.vfo.Select(p => p.aseg));
-        Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.vfo.Select(Box));
+        Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.vfo.Select(SceneJobTests.Box));
         Assert.Equal(new[] { 14, 14 }, AppSettings.vfo.Select(p => p.GetMeshes()[0].GetTriangleCount()));
         AppSettings.UndoStack.Undo();
         Assert.Same(box, Assert.Single(AppSettings.vfo));
-        Assert.Equal(Upright, Box(box));
+        Assert.Equal(Upright, SceneJobTests.Box(box));
         Assert.Equal(12, box.GetMeshes()[0].GetTriangleCount());
     });
 }

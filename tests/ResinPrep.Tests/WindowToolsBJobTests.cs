@@ -13,7 +13,6 @@ public class WindowToolsBJobTests
     private static void OnOpenedCube(Action<RenderContext> job) => SceneJobTests.InShownWindow(view =>
     {
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        var recent = AppSettings.vln().RecentFiles?.ToList();
         try
         {
             SliceJobTests.OpenAtStart(stl);
@@ -21,11 +20,8 @@ public class WindowToolsBJobTests
             cube.SetMarked(true);
             job(cube);
         }
-        finally { AppSettings.vln().RecentFiles = recent; AppSettings.SetEditMode(false); File.Delete(stl); }
+        finally { AppSettings.SetEditMode(false); File.Delete(stl); }
     });
-
-    private static float[] Box(RenderContext part) =>
-        new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
 
     /// <summary>The open panel's input or button held in the named field.</summary>
     private static T Field<T>(string name) where T : class
@@ -39,7 +35,7 @@ public class WindowToolsBJobTests
     [Fact]
     public void ArrayCopyAddsTheCopiesSetToThePartListSpacedAsSet() => OnOpenedCube(cube =>
     {
-        float[] before = Box(cube);
+        float[] before = SceneJobTests.Box(cube);
         ToolbarClickJobTests4.ClickToolbar<ArrayCopyCommand>();
         Assert.IsType<ChartSimulationPage>(AppHost.GetToolHost().PeekActiveTool());
         // Four in all, spaced 5 mm on X and 4 mm on Y: a 2 x 2 grid of the 10 x 20 mm cube and its three copies (the spacings
@@ -49,9 +45,9 @@ public class WindowToolsBJobTests
         Field<IFloatItem>("countInput").Ratio(4f);
         Apply();
         Assert.Equal(4, AppSettings.vfo.Count);
-        Assert.Equal(before, Box(cube));
+        Assert.Equal(before, SceneJobTests.Box(cube));
         foreach (var (copy, x, y) in new[] { (1, 15f, 0f), (2, 0f, 24f), (3, 15f, 24f) })
-            Assert.Equal(new[] { before[0] + x, before[1] + y, before[2], before[3] + x, before[4] + y, before[5] }, Box(AppSettings.vfo[copy]));
+            Assert.Equal(new[] { before[0] + x, before[1] + y, before[2], before[3] + x, before[4] + y, before[5] }, SceneJobTests.Box(AppSettings.vfo[copy]));
         AppSettings.UndoStack.Undo();
         Assert.Same(cube, Assert.Single(AppSettings.vfo));
     });
@@ -59,24 +55,24 @@ public class WindowToolsBJobTests
     [Fact]
     public void MoveToTheHighTableDistanceRaisesTheCubeToTheMachinesHeight() => OnOpenedCube(cube =>
     {
-        float[] before = Box(cube);
+        float[] before = SceneJobTests.Box(cube);
         float high = AppSettings.GetSelectedMachine().BuildTableDistanceHigh;
         ToolbarClickJobTests4.ClickToolbar<MoveToHeightCommand>();
-        Assert.Equal(new[] { before[0], before[1], high, before[3], before[4], high + 30f }, Box(cube));
+        Assert.Equal(new[] { before[0], before[1], high, before[3], before[4], high + 30f }, SceneJobTests.Box(cube));
         AppSettings.UndoStack.Undo();
-        Assert.Equal(before, Box(cube));
+        Assert.Equal(before, SceneJobTests.Box(cube));
     });
 
     [Fact]
     public void ScaleSizesTheCubeByTheFactorSet() => OnOpenedCube(cube =>
     {
-        float[] before = Box(cube);
+        float[] before = SceneJobTests.Box(cube);
         ToolbarClickJobTests4.ClickToolbar<ScaleCommand>();
         Assert.IsType<ShrinkageScalePanel>(AppHost.GetToolHost().PeekActiveTool());
         // The factor applies as it is set: twice the size about the centre, the bottom kept where it was.
         Field<IFloatItem>("uniformScaleItem").Ratio(2f);
-        Assert.Equal(new[] { 2 * before[0], 2 * before[1], before[2], 2 * before[3], 2 * before[4], 2 * before[5] }, Box(cube));
+        Assert.Equal(new[] { 2 * before[0], 2 * before[1], before[2], 2 * before[3], 2 * before[4], 2 * before[5] }, SceneJobTests.Box(cube));
         AppSettings.UndoStack.Undo();
-        Assert.Equal(before, Box(cube));
+        Assert.Equal(before, SceneJobTests.Box(cube));
     });
 }

@@ -15,11 +15,9 @@ public class WindowToolsCJobTests
     // The STL opened in the shown window as its start argument opens it; the part the window lists.
     private static RenderContext OpenedAtStart(string stl)
     {
-        var recent = AppSettings.vln().RecentFiles?.ToList();
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SliceJobTests.OpenAtStart(stl);
         File.Delete(stl);
-        AppSettings.vln().RecentFiles = recent;
         AppSettings.SetEditMode(false);
         return Assert.Single(AppSettings.vfo);
     }
