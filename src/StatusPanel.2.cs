@@ -45,10 +45,12 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		{
 			return;
 		}
-		// This assumes the model has at least one mesh; First throws when there are none.
-		Mesh mesh = model.qwm().First();
+		// This assumes the model has at least one mesh; First throws when there are none. The
+		// smoothed copy takes the mesh's place as an undo step.
+		Mesh mesh = model.qwm().First().Duplicate();
 		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.algp()).ToList());
 		mesh.Finish();
+		AppSettings.UndoStack.isr(new DocumentJob(model, mesh), false);
 	}
 
 	protected override void OnSecondaryChanged(object sender, EventArgs e)

@@ -237,7 +237,9 @@ public class SliceJobTests
         SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = OpenCubeToSlice();
-        SceneState.GetMachine().SliceFormatId = SliceFormat.CXDLP;
+        // The default Png machine; its layer files named by their index, as the user types the token.
+        Assert.Equal(SliceFormat.Png, SceneState.GetMachine().SliceFormatId);
+        SceneState.GetMachine().SliceFileName += EncodedStringTable.LookupString(-2032468424);
         cube.SetMarked(true);
         // The support command's Generate supports it; a generation that went well tells nothing in a message box.
         CommandRegistry.SupportCommand2.RaiseChanged();
@@ -256,8 +258,8 @@ public class SliceJobTests
         try
         {
             int ticks = 0;
-            // A slice that went well tells nothing more than the start's notice that the label offers no CXDLP.
-            Assert.Equal(new[] { LocalizedStrings.ResourceText1312() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ticks = PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
+            // A slice that went well tells nothing in a message box.
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ticks = PrinterJobTests.Modal(() => CommandRegistry.ExportCommand1.RaiseChanged(), (tick, buttons, form) =>
             {
                 if (tick != 2) return false;
                 progress = PrinterJobTests.Controls(form).OfType<ProgressIndicator>().Single();
@@ -279,11 +281,11 @@ public class SliceJobTests
             Assert.Contains(bar, v => v > 0 && v < 100);
             Assert.Equal(100, bar.Last());
             Assert.Equal(0, progress.Value);
-            var read = new CxdlpFormat(session.GetExporter().Path);
-            read.LoadSlices(() => false);
+            // Each layer's image is written under the job's path, as SliceImageExporter.WriteSlice names it.
+            var files = session.GetExporter().Slices.Cast<PngCodec>().Select(c => session.GetExporter().Path + FileSystemHelper.GetSeparator() + c.Filename).ToList();
             // The cube stands on its supports at the support profile's lift: its 40 layers hold its 4 x 4 mm (20 x 20 px)
             // footprint, the layers under it the supports.
-            var lit = read.Slices.Select(l => ((PackedLayerData)l).Decode(read).Count(p => p != 0)).ToList();
+            var lit = files.Select(f => { using (var image = SkiaSharp.SKBitmap.Decode(f)) { File.Delete(f); return image.Pixels.Count(p => p.Red != 0); } }).ToList();
             Assert.Equal((int)Math.Round((AppSettings.GetSupportProfile().PlaceAboveBaseAmount + 4f) / 0.1f), lit.Count);
             Assert.All(lit.Skip(lit.Count - 40), n => Assert.Equal(400, n));
             Assert.All(lit.Take(lit.Count - 40), n => Assert.InRange(n, 1, 399));
@@ -292,7 +294,7 @@ public class SliceJobTests
         {
             AppStartup.SetCommandRouter(router);
             FileWorkflow.SetCurrentFilePath(string.Empty);
-            if (session?.GetExporter() != null) File.Delete(session.GetExporter().Path);
+            if (session?.GetExporter() != null) Directory.Delete(session.GetExporter().Path);
         }
     });
 

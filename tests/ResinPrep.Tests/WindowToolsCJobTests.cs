@@ -86,6 +86,9 @@ public class WindowToolsCJobTests
         // Corner 7 and the bottom still span the cube: its size and facets stay.
         Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, Box(cube));
         Assert.Equal(12, Triangles(cube));
+        AppSettings.UndoStack.Undo();
+        Vector3 corner = cube.qwm().First().GetWorldVertices()[4];
+        Assert.Equal(new[] { -10f, -10f, 20f }, new[] { corner.X, corner.Y, corner.Z }.Select(v => (float)Math.Round(v, 2)));
     });
 
     [Fact]
