@@ -21,13 +21,13 @@ public class CupCheckJobTests
         {
             new PrintChecksTool().Execute();
             var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
-            // The page's run is over when its button is back to Apply (the finish step, after every part's overlay is filled and a message box told of it: OK).
+            // The page's run is over when its button is back to Apply (the finish step, after every part's overlay is filled); a run that went well shows no message box.
             PropertyInfo running = typeof(SettingsPanelBase).GetProperty("ggg", BindingFlags.NonPublic | BindingFlags.Instance);
-            LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 typeof(GenerationSettingsView).GetMethod("OnApply", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
                 for (int i = 0; i < 100 && (bool)running.GetValue(page); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-            });
+            }));
         }
         finally { AppSettings.LoadedModels.Clear(); AppSettings.vki(null); }
     }

@@ -250,7 +250,7 @@ public class EmbedJobTests
         {
             // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file (the export
             // says so in a box without caption): the export's end is called here as the writer calls it when done.
-            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => CommandRegistry.StlLinkExporter.RaiseChanged()));
+            Assert.Equal(new[] { ResourceStrings2.ngi() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => CommandRegistry.StlLinkExporter.RaiseChanged()));
             Assert.True(CommandRegistry.StlLinkExporter.ExportPending);
             FileWorkflow.PostExportResult(true, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));

@@ -69,7 +69,7 @@ public class HostServiceJobTests
         try
         {
             // The grid's note is shown in a box without caption.
-            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText063() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
                 PrinterJobTests.Click((ImageButton)typeof(LightMaskPanel).GetField("addGridButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel))));
             Assert.Equal("info: " + LocalizedStrings.LocalizedText063(), AppStartup.GetErrorLogger().GetEntries().Last());
             // Two marks per grid point, one bar per row and one per column (12 facets a box), merged into one mesh of one part.

@@ -115,7 +115,7 @@ public class JoinImportJobTests
         watch.Tick += (o, e) => Application.OpenForms.OfType<MeshJoinDialog>().ToList().ForEach(d => { dialog = true; d.DialogResult = DialogResult.Cancel; });
         watch.Start();
         // Its message is shown in a box without caption.
-        try { Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<JoinMeshCommand>())); }
+        try { Assert.Equal(new[] { LocalizedStrings.LocalizedText0652() + EncodedStringTable.LookupString(-2032524384) }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<JoinMeshCommand>())); }
         finally { watch.Dispose(); }
         Assert.False(dialog);
         Assert.Equal("info: " + LocalizedStrings.LocalizedText0652() + EncodedStringTable.LookupString(-2032524384), AppStartup.GetErrorLogger().GetEntries().Last());
@@ -139,7 +139,7 @@ public class JoinImportJobTests
             var importer = new ModelStlImporter(null, null, supports, "-sup", 0.5f);
             importer.Run(true);
             // That is told in a box without caption.
-            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, importer.FinishImport));
+            Assert.StartsWith("could not find a parent mesh", Assert.Single(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, importer.FinishImport)));
             Assert.True(importer.IsFilterMatch);
             Assert.Equal(new[] { other }, AppSettings.LoadedModels);
             Assert.Empty(other.GetChildren());

@@ -23,7 +23,8 @@ public class LoggerCallJobTests
         finally { AppStartup.consoleMode = console; Console.SetIn(input); AppStartup.SetErrorLogger(previous); }
     }
 
-    // Runs the job, pressing the given button on each message box it shows (the box is modal: a timer presses it); the boxes' captions are returned.
+    // Runs the job, pressing the given button on each message box it shows (the box is modal: a timer presses it); the boxes' captions are
+    // returned, the text of a box that has none.
     internal static string[] AnsweredInBox(System.Windows.Forms.DialogResult answer, Action job)
     {
         var captions = new System.Collections.Generic.List<string>();
@@ -32,7 +33,7 @@ public class LoggerCallJobTests
         {
             foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox) && f.DialogResult == System.Windows.Forms.DialogResult.None).ToList())
             {
-                captions.Add(box.Text);
+                captions.Add(box.Text.Length > 0 ? box.Text : (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
                 // On the box's own thread (the print checks' end shows it on the generator's thread when no window is shown).
                 box.BeginInvoke((Action)(() => box.DialogResult = answer));
             }

@@ -40,7 +40,7 @@ public class PanelSweepJobTests
         Assert.Empty(AppSettings.LoadedModels);
         int shown = AppStartup.GetErrorLogger().GetEntries().Count;
         // The message only, in a box without caption: no save dialog opens.
-        Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ClickMenu<SaveAsTool>(form)));
+        Assert.Equal(new[] { ResourceStrings2.NoModelMessage() }, LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ClickMenu<SaveAsTool>(form)));
         Assert.Equal("info: " + ResourceStrings2.NoModelMessage(), AppStartup.GetErrorLogger().GetEntries().Skip(shown).Single());
         Assert.Single(Application.OpenForms.Cast<Form>());
     });

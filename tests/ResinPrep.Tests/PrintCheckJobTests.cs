@@ -129,12 +129,12 @@ public class PrintCheckJobTests
             new PrintChecksTool().Execute();
             // The page's minimum sizes are loaded from the settings; its Apply stores them and runs the checks on the loaded parts.
             var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
-            // The end also tells of the run in a message box: OK.
-            LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            // A run that went well shows no message box at its end.
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 typeof(GenerationSettingsView).GetMethod("OnApply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
                 for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-            });
+            }));
 
             Assert.Equal(5f, AppSettings.vln().IslandMinimumSize);
             Assert.Equal(1, part.apys.GetIslandCount());

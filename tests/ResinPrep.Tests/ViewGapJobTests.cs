@@ -88,7 +88,7 @@ public class ViewGapJobTests
         try
         {
             // The written file is told in a box without caption.
-            Assert.Equal(new[] { string.Empty }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<TopViewExporter>()));
+            Assert.Equal(new[] { LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + path }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<TopViewExporter>()));
             // RenderFullView on the CPU rasterizer (no shader): 1920 px across the plate, the origin in the middle, seen from above.
             FCore.pelleria.Machine machine = SceneState.GetMachine();
             using var picture = SkiaSharp.SKBitmap.Decode(path);

@@ -121,12 +121,12 @@ public class ViewJobTests
             new PrintChecksTool().Execute();
             // The page's Apply button runs the checks; their end (on the window's thread) gives each part its analysis overlay.
             var page = Assert.IsType<GenerationSettingsView>(AppHost.GetToolHost().PeekActiveTool());
-            // The end also tells of the run in a message box: OK.
-            LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+            // A run that went well shows no message box at its end.
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 typeof(GenerationSettingsView).GetMethod("OnApply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
                 for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-            });
+            }));
 
             Assert.Equal(1, part.apys.GetIslandCount());
         });
