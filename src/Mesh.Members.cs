@@ -146,26 +146,8 @@ public partial class Mesh
 
     public void DetectBoundaryLoops() => BoundaryLoops = FindBoundaryLoops();
 
-    /// <summary>
-    /// Smooths the corners of the given triangles (the smoothing panel's brush), as the twin MeshModel.SmoothFaces: each
-    /// corner moves to the mean of its neighbours, all computed before any is written; the faces around them get new normals.
-    /// </summary>
-    public void sst(List<int> faces)
-    {
-        List<int> corners = new List<int>();
-        foreach (int face in faces)
-            for (int i = 0; i < 3; i++)
-                if (!corners.Contains(GetTriangles()[face].VertexIndices[i])) corners.Add(GetTriangles()[face].VertexIndices[i]);
-        Vector3[] smoothed = new Vector3[corners.Count];
-        for (int i = 0; i < corners.Count; i++)
-        {
-            foreach (int n in GetVertexNeighbors()[corners[i]])
-                smoothed[i] += GetVertices()[n] / GetVertexNeighbors()[corners[i]].Count;
-        }
-        for (int i = 0; i < corners.Count; i++)
-            GetVertices()[corners[i]] = smoothed[i];
-        RecomputeNormals(corners);
-    }
+    /// <summary>The smoothing panel's brush: smooths the corners of the given triangles (CollectNeighborVertices).</summary>
+    public void sst(List<int> faces) => CollectNeighborVertices(faces);
 
     /// <summary>
     /// Finishes a mesh after its vertices and triangles are filled in: rebuilds the vertex/face

@@ -8,8 +8,6 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsCJobTests
 {
-    private static float[] Box(RenderContext part) => new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
-
     private static int Triangles(RenderContext part) => part.qwm().Sum(m => m.GetTriangles().Length);
 
     // The STL opened in the shown window as its start argument opens it; the part the window lists.
@@ -66,7 +64,7 @@ public class WindowToolsCJobTests
         var shell = hollow.GetWorldVertices().Where(p => Math.Abs(p.X) < 9.99f && Math.Abs(p.Y) < 9.99f && p.Z > 0.01f && p.Z < 19.99f).ToList();
         Assert.Equal(hollow.GetVertices().Length - 8, shell.Count);
         Assert.Equal(new[] { -8f, -8f, 2f, 8f, 8f, 18f }, new[] { shell.Min(p => p.X), shell.Min(p => p.Y), shell.Min(p => p.Z), shell.Max(p => p.X), shell.Max(p => p.Y), shell.Max(p => p.Z) }.Select(v => (float)Math.Round(v, 2)));
-        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, Box(cube));
+        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(cube));
         AppSettings.UndoStack.Undo();
         Assert.Equal(12, Triangles(cube));
     });
@@ -84,7 +82,7 @@ public class WindowToolsCJobTests
         Vector3[] corners = cube.qwm().First().GetWorldVertices();
         Assert.Equal(new[] { -2f, 2f, 12f, 0f, -5f, 10f, 2f, -2f, 12f }, corners.Skip(4).Take(3).SelectMany(c => new[] { c.X, c.Y, c.Z }).Select(v => (float)Math.Round(v, 2)));
         // Corner 7 and the bottom still span the cube: its size and facets stay.
-        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, Box(cube));
+        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(cube));
         Assert.Equal(12, Triangles(cube));
         AppSettings.UndoStack.Undo();
         Vector3 corner = cube.qwm().First().GetWorldVertices()[4];
@@ -104,10 +102,10 @@ public class WindowToolsCJobTests
         Assert.IsType<DrawingPanel>(AppHost.GetToolHost().PeekActiveTool());
         Apply();
         // The hole's rim is walled down to the plate (4 sides of 2 facets) and closed there (2 facets).
-        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 15f }, Box(box));
+        Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 15f }, SceneJobTests.Box(box));
         Assert.Equal(20, Triangles(box));
         AppSettings.UndoStack.Undo();
-        Assert.Equal(new[] { -5f, -5f, 5f, 5f, 5f, 15f }, Box(box));
+        Assert.Equal(new[] { -5f, -5f, 5f, 5f, 5f, 15f }, SceneJobTests.Box(box));
         Assert.Equal(10, Triangles(box));
     });
 }
