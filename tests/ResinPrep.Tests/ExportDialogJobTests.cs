@@ -139,31 +139,19 @@ public class ExportDialogJobTests
     /// </summary>
     internal static void AdvancedImport(string stl, Action<int, FCore.objects.RenderContext> check)
     {
-        var (console, scene, recent) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), SceneState.GetSettings().RecentFiles);
-        var (deselect, thin, tool) = (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
-        // What the open reads, as CommandRegistry.RegisterCommands makes it; the import runs on this thread and its end at once
-        // (console mode: no main window to post it to).
-        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
-        AppStartup.consoleMode = true;
         try
         {
-            SceneJobTests.AppHostLayer(() =>
+            // In the shown window, in window mode: the worker's progress and end come to the form on the window's thread.
+            SceneJobTests.InShownWindow(view =>
             {
                 int ticks = PrinterJobTests.Modal(() => FileWorkflow.OpenFile(stl, false, true, true, true, null), (tick, buttons, form) =>
                 {
                     if (tick == 1) PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                     return false;
                 });
-                check(ticks, Assert.Single(AppSettings.vfo.Except(scene)));
+                check(ticks, Assert.Single(AppSettings.vfo));
             });
         }
-        finally
-        {
-            (AppStartup.consoleMode, SceneState.GetSettings().RecentFiles) = (console, recent);
-            (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (deselect, thin, tool);
-            AppSettings.vfo.Clear();
-            AppSettings.vfo.AddRange(scene);
-            File.Delete(stl);
-        }
+        finally { File.Delete(stl); }
     }
 }
