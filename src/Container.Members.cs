@@ -10,7 +10,7 @@ internal sealed partial class Container
 
     public void Redraw(bool resetSelection) => QueueRedraw(resetSelection);
 
-    /// <summary>The view is drawn again on its next paint (AppSettings.InvalidateView callers, the mesh program's unbind).</summary>
+    /// <summary>The view is drawn again on its next paint (AppSettings.InvalidateView callers).</summary>
     public void Invalidate() => ((System.Windows.Forms.Control)awForm).Invalidate();
 
     /// <summary>The view is drawn again after a job tree node selected its job's first layer (ParentNode, AppHost.MainView).</summary>

@@ -2,7 +2,7 @@
 
 /// <summary>
 /// Pushes the per-draw view, colour, selection and printability values into this node's shader
-/// bindings, and repaints the view on refresh.
+/// bindings, and sets the view's cull-face state again after its unbind.
 /// </summary>
 internal sealed partial class RenderedPathNode : ViewportBinder
 {
@@ -120,9 +120,9 @@ internal sealed partial class RenderedPathNode : ViewportBinder
 
     public override void RefreshView()
     {
-        // The renderer is invalidated after the base refresh so the new state is drawn on the next
-        // paint.
+        // After the base unbind the view's cull-face state is set again (as the scene twin's
+        // LayerSettingsView ends with its view's ApplyCulling); no paint is asked from inside one.
         base.RefreshView();
-        AppHost.GetInstance().Renderer.Invalidate();
+        AppHost.GetInstance().Renderer.ApplyDepthTest();
     }
 }

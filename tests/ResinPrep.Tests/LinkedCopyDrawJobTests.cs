@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The shown window's view draws the linked copies in its frame (Container's draw: AppSettings.ResetModelStates, each part's
 /// Render, then each copy's draw step), as the scene layer's twin SceneState.NotifyObjectsChanged renders its copies. The copy's
-/// draw ends with the mesh program's unbind, which asks the view for its next paint (not a paint inside this one).
+/// draw ends with the mesh program's unbind, which sets the view's cull-face state again (it asks for no paint).
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class LinkedCopyDrawJobTests
