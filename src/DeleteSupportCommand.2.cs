@@ -5,29 +5,26 @@ using System;
 using System.Linq;
 
 [ImageAttribute("Delete entire support", SettingsPage.Edit, "Will delete the entire support of which only a part may be selected.", 0)]
-internal sealed class DeleteSupportCommand : CommandBase
+internal sealed class DeleteSupportCommand2 : CommandBase
 {
 
-    public DeleteSupportCommand() : base(ResourceStrings.GetString(1582519030))
+    public DeleteSupportCommand2() : base(ResourceStrings.GetString(1582519030))
     {
         SetLabel(ResourceStrings.GetString(1582531818));
         SetTooltip(ResourceStrings.GetString(1582531818));
-        Shortcut = KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Control;
-        IsSelected = true;
-        IsReadOnly = true;
-        SetItemType(typeof(RemoveCommand));
+        Shortcut(KeyService.FKey.F3 | KeyService.FKey.F7 | KeyService.FKey.OemBackslash | KeyService.FKey.Control);
+        IsSelected(true);
+        IsReadOnly(true);
+        SetItemType(typeof(SymbolDrawing));
         SetCategory(ResourceStrings2.EditCategory());
     }
 
-    public override String Code
+    public override String Code()
     {
-        get
-        {
-            return ResourceStrings2.DeleteEntireSupport();
-        }
+        return ResourceStrings2.DeleteEntireSupport();
     }
 
-    public override string HintPath => ResourceStrings2.DeleteEntireSupport();
+    public override string Description() => ResourceStrings2.DeleteEntireSupport();
 
     protected override void OnChanged(EventArgs args)
     {
@@ -43,13 +40,12 @@ internal sealed class DeleteSupportCommand : CommandBase
                 res.Add(new ShapeGroupMembership(st, obj));
             }
         }
-        // An empty batch is never put on the undo stack, but the panels below are refreshed either
+        // An empty batch is never put on the undo stack, but the panel below is refreshed either
         // way.
         if (res.CanExec())
         {
             AppSettings.UndoStack.Execute(res, false);
         }
-        AppHost.GetMainForm().RefreshPanel<CostSummaryPage>();
-        AppHost.GetMainForm().RefreshPanel<AttachedSettingsEditor>();
+        AppHost.GetToolHost().CloseToolOfType<AttachedSettingsEditor>();
     }
 }

@@ -6,9 +6,9 @@ using FCore.objects;
 /// displayed model.
 /// </summary>
 [ImageAttribute(SettingsPage.Supports, "This command will delete supports on selected parts.", 0)]
-sealed class DeleteSupportsCommand : CommandBase3
+sealed class DeleteSupportsCommand2 : CommandBase3
 {
-    public DeleteSupportsCommand() : base(ResourceStrings.GetString(1582378484))
+    public DeleteSupportsCommand2() : base(ResourceStrings.GetString(1582378484))
     {
         SetLabel(ResourceStrings.GetString(1582548584));
         SetTooltip(ResourceStrings.GetString(1582548584));
@@ -31,7 +31,7 @@ sealed class DeleteSupportsCommand : CommandBase3
         // With no displayed models the command returns before asking for confirmation.
         if (AppSettings.CountDisplayModels() == 0)
         {
-            Profiler.pxt();
+            Profiler.WarnNoModels();
             return;
         }
 

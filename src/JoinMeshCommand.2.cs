@@ -7,9 +7,9 @@ using SkiaSharp;
 [ImageAttribute(SettingsPage.Mesh, "\nThe join disjoint mesh command joins multiple parts in 1 single part. You can use this for example " +
         "after first splitting your part; editing and then joining it together again. Please note that this can't be run " +
         "on parts with supports or other attached objects.\n", 0)]
-sealed class JoinMeshCommand : CommandBase
+sealed class JoinDisjointMeshCommand2 : CommandBase
 {
-    public JoinMeshCommand() : base(ResourceStrings.GetString(1582521876))
+    public JoinDisjointMeshCommand2() : base(ResourceStrings.GetString(1582521876))
     {
         SetLabel(ResourceStrings.GetString(1582530576));
         SetTooltip(ResourceStrings.GetString(1582530576));
@@ -22,7 +22,7 @@ sealed class JoinMeshCommand : CommandBase
         return ResourceStrings2.JoinDisjointMesh();
     }
 
-    public override string RepeatName()
+    public override string Description()
     {
         return ResourceStrings2.JoinDisjointMesh();
     }

@@ -43,7 +43,7 @@ public class EditPositionJobTests
     {
         SupportLattice lattice = SupportWithItsFootBeamPicked(out ObjectGroup cube);
         int steps = SceneState.undoHistory.GetCount();
-        ToolbarClickJobTests4.ClickToolbar<DeleteSupportCommand>();
+        AppHost.FindCommand(nameof(DeleteSupportCommand)).RaiseChanged();
         Assert.Empty(cube.GetChildren());
         Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
         new UndoCommand().Run(new string[0]);

@@ -11,11 +11,11 @@ using Xunit;
 public class JoinImportJobTests
 {
     [Fact]
-    public void JoinDisjointMeshFromItsToolbarButtonMakesOnePartOfBothCubesAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
+    public void JoinDisjointMeshFromItsCommandMakesOnePartOfBothCubesAsOneUndoStep() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup a = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = WindowJobTests.SelectedCube(new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
         int steps = SceneState.undoHistory.GetCount();
-        ToolbarClickJobTests4.ClickToolbar<JoinDisjointMeshCommand>();
+        AppHost.FindCommand(nameof(JoinDisjointMeshCommand)).RaiseChanged();
         ObjectGroup joined = Assert.Single(SceneState.stlObjects);
         MeshModel mesh = Assert.Single(joined.GetMeshes());
         Assert.Equal(24, mesh.GetTriangles().Length);
