@@ -319,12 +319,8 @@ internal static partial class CommandRegistry
         EditCommand6 = new EditCommand6();
         EditCommand7 = new EditCommand7();
         EditCommand8 = new EditCommand8();
-        // The scene layer reaches the deselect-all command as the service "log" (SceneState.SetTool, PickCommand, its own OnChanged).
-        AppHost.Register(EditCommand8, "log");
         SupportEditTool = new SupportEditTool();
         EditCommand9 = new EditCommand9();
-        // The focus the object tree's focus icon runs on its part (AppHost.loj.yoo = ToggleFocus; the icon's menu text is the command's tag).
-        AppHost.Register(EditCommand9, "loj");
         EditCommand10 = new EditCommand10();
         EditToolbar.GetItems().AddRange(new List<CommandBase>
         {
@@ -589,6 +585,10 @@ internal static partial class CommandRegistry
         // AppHost's element list and slots give the commands the groups run (the first of each type, as FindCommandById does).
         foreach (ElementBase2 element in CollectAllCommands().OfType<ElementBase2>().GroupBy(e => e.GetType()).Select(g => g.First()).ToList())
             AppHost.AddElement(element);
+        // The scene layer reaches its deselect-all command (the one of its Edit group) as the service "log" (SceneState.SetTool, PickCommand, its own OnChanged).
+        AppHost.Register(AppHost.FindCommand(nameof(DeselectAllCommand)), "log");
+        // The focus the object tree's focus icon runs on its part (AppHost.loj.yoo = ToggleFocus; the icon's menu text is the command's tag).
+        AppHost.Register(AppHost.FindCommand(nameof(FocusCommand)), "loj");
         // AuxiliaryCommand is created but put in no group, so FindCommandById never returns it.
         AuxiliaryCommand = new AuxiliaryCommand();
         // Must run after every group is added to CommandGroups, since both the default toolbars

@@ -7,9 +7,12 @@ using FCore.objects;
 
 
 [ImageAttribute("Deselect all", SettingsPage.Edit, "Deselect all selected objects.", 0)]
-sealed class DeselectAllCommand : CommandBase
+sealed class DeselectAllCommand2 : CommandBase
 {
-    public DeselectAllCommand() : base(ResourceStrings.GetString(1582518960))
+    // The name the registry's callers use (CommandRegistry.adle).
+    public void rdp(bool notify) => ClearSelection(notify);
+
+    public DeselectAllCommand2() : base(ResourceStrings.GetString(1582518960))
     {
         SetLabel(ResourceStrings.GetString(1582548983));
         SetTooltip(ResourceStrings.GetString(1582548983));
@@ -92,7 +95,7 @@ sealed class DeselectAllCommand : CommandBase
 
             // View options are reset before the change is published. The vertex-only branch above
             // publishes no ChangedEventArgs.
-            AppSettings.ViewOptions.Reset();
+            AppSettings.ViewOptions.Clear();
             EventBus.Instance().Publish<ChangedEventArgs>(new ChangedEventArgs());
         }
 

@@ -3,9 +3,7 @@ using System;
 [ToolbarHint("Deselect all", CommandCategory.Edit, "Deselect all selected objects.", 0)]
 internal sealed class DeselectAllCommand : ElementBase2
 {
-    // Names the registry's callers use (CommandRegistry.adXX) and the scene layer's (AppHost.log.wxd).
-    public void rdp(bool notify) => DeselectAll(notify);
-
+    // The name the scene layer's callers use (AppHost.log.wxd).
     public void wxd(bool notify) => DeselectAll(notify);
 
     public DeselectAllCommand() : base(EncodedStringTable.LookupString(-2032531993))

@@ -4,12 +4,12 @@ using FCore.fobject;
 using FCore.objects;
 
 [ImageAttribute("Focus", SettingsPage.Edit, "Focus on 1 item. If the current item is already in focus removes the focus by making other objects visible again.", 0)]
-sealed class FocusCommand : CommandBase
+sealed class FocusCommand2 : CommandBase
 {
-    public FocusCommand() : base(ResourceStrings.GetString(1582519165)) { 
+    public FocusCommand2() : base(ResourceStrings.GetString(1582519165)) { 
         SetLabel(ResourceStrings.GetString(1582554201));
         SetTooltip(ResourceStrings.GetString(1582554201));
-        SetItemType(typeof(btb));
+        SetItemType(typeof(FocusPicker));
         SetCategory(ResourceStrings2.mpq());
         IsLocked(true); 
     }
@@ -58,7 +58,7 @@ sealed class FocusCommand : CommandBase
 
         // Set in every branch, including the one that restores the others.
         item.aseh = true;
-        CommandRegistry.adls.jkn(item.GetPrimaryBox().abja() + 3 * item.GetPrimaryBox().abjb(), item.GetPrimaryBox().abja());
+        AppHost.camera.LookAt(item.GetPrimaryBox().abja() + 3 * item.GetPrimaryBox().abjb(), item.GetPrimaryBox().abja());
         // Events are raised only after all aseh changes, so listeners see the final state.
         EventBus.Instance().Register<ChangedEventArgs>(new ChangedEventArgs());
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));

@@ -29,8 +29,8 @@ global using EditCommand4 = PasteLinkedCopiesCommand;        // [set]
 global using EditCommand5 = DeleteCommand;                   // [set]
 global using EditCommand6 = DeleteSupportCommand;            // [set]
 global using EditCommand7 = SelectAllCommand;                // [set] next to Deselect all
-global using EditCommand8 = DeselectAllCommand;              // [id] adle run before a new selection (DrawingPanel, FocusCommand, FileWorkflow)
-global using EditCommand9 = FocusCommand;                    // [set]
+global using EditCommand8 = DeselectAllCommand2;             // [id] adle run before a new selection (DrawingPanel, FocusCommand2, FileWorkflow) on the window's parts (DeselectAllCommand is the scene layer's)
+global using EditCommand9 = FocusCommand2;                   // [set] focus on the window's parts (FocusCommand is the scene layer's)
 global using EditCommand10 = DeleteDirectPartCommand;        // [set] support part delete, next to Edit support
 
 // View group: 1-7 are made but kept off the toolbar (the bottom view panel); 8-14 the cameras that

@@ -52,8 +52,8 @@ internal sealed class SelectAllCommand : ElementBase2
         }
         else
         {
-            // Otherwise it selects printable objects on the default layer and all printable linked
-            // copies, then sets a sticky change message.
+            // Otherwise it selects printable objects on the default layer, all printable linked
+            // copies and the window's shown parts, then sets a sticky change message.
             foreach (var stl in SceneState.stlObjects.Where(x => x.Printable).Where(x => x.GetAlignment() == DisplayLayer.Default))
             {
                 stl.OnSelected(0U);
@@ -62,6 +62,11 @@ internal sealed class SelectAllCommand : ElementBase2
             foreach (var keyObjLinked in SceneState.linkedCopies.Where(x => x.Printable))
             {
                 keyObjLinked.OnSelected(0U);
+            }
+
+            foreach (var model in AppSettings.GetActiveModels())
+            {
+                model.Select(0U);
             }
 
             MessageBus.GetInstance().SetSticky<ChangedMessage2>(new ChangedMessage2());

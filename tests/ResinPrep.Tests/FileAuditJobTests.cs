@@ -15,7 +15,7 @@ public class FileAuditJobTests
         string extension = ThemeConfig.GetMissingText(), path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ".rpj");
         ThemeConfig.SetMissingText(".rpj");
         var (deselect, tool, console) = (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode);
-        (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new DeselectAllCommand(), new RecentFilesTool(), true);
+        (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new DeselectAllCommand2(), new RecentFilesTool(), true);
         try
         {
             // Save as with the project type chosen (SaveAsTool -> FileWorkflow.ExportFile -> ProjectFileSaver).

@@ -436,7 +436,7 @@ public class FileJobTests
             Open(second);
             Open(first);
             // The File toolbar's recent-files and open commands and what they read, as CommandRegistry.RegisterCommands makes them.
-            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new OpenFileCommand(), new DeselectAllCommand2(), new ImportThinSupportsCommand(), new RecentFilesTool());
             Assert.Equal(new[] { first, second }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
             var picked = new FileOpenedEventArgs();
             picked.SetValue(second);
@@ -509,7 +509,7 @@ public class FileJobTests
         try
         {
             // What the open reads, as CommandRegistry.RegisterCommands makes it; the window's tool host takes the drops.
-            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new OpenFileCommand(), new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool(), true);
+            (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (new OpenFileCommand(), new DeselectAllCommand2(), new ImportThinSupportsCommand(), new RecentFilesTool(), true);
             new ToolHostController(form);
             var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
             typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });

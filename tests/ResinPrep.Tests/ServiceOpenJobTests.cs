@@ -29,7 +29,7 @@ public class ServiceOpenJobTests
             + "\",\"PlatformName\":\"Plate 9\",\"Files\":[{\"Path\":\"" + stl + "\"}]}' > \"$f\"\nexit " + exitCode + "\n");
         Process.Start("chmod", "+x \"" + helper + "\"").WaitForExit();
         var (console, scene, deselect, thin, tool) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
-        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand(), new ImportThinSupportsCommand(), new RecentFilesTool());
+        (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand2(), new ImportThinSupportsCommand(), new RecentFilesTool());
         AppStartup.consoleMode = true;
         settings.Machines2.Add(machine);
         // Choosing the machine also chooses its profiles and the build-table margin: they are put back afterwards.

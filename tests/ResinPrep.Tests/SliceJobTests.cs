@@ -199,17 +199,17 @@ public class SliceJobTests
         }
     }
 
-    // The file given as start argument, opened as the window's start opens it; waits until the window lists the part. The recent
-    // files the open adds it to are put back.
-    internal static void OpenAtStart(string stl)
+    // The files given as start arguments, opened as the window's start opens them; waits until the window lists the parts. The recent
+    // files the open adds them to are put back.
+    internal static void OpenAtStart(params string[] stls)
     {
         var recent = AppSettings.vln().RecentFiles?.ToList();
         try
         {
-            ConfigLoader.abix(new[] { stl });
+            ConfigLoader.abix(stls);
             FileWorkflow.OpenStartupFiles();
             FileWorkflow.PendingFiles.Clear();
-            for (int i = 0; i < 300 && (AppSettings.vfo.Count == 0 || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            for (int i = 0; i < 300 && (AppSettings.vfo.Count < stls.Length || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         }
         finally { AppSettings.vln().RecentFiles = recent; }
     }

@@ -286,8 +286,8 @@ public class WindowJobTests
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.All(groups.SelectMany(g => g.izx()), e => Assert.True(e.IsEnabled()));
         ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        // The registered deselect-all command runs through the scene layer's service for it.
-        CommandRegistry.adle.RaiseChanged();
+        // The scene layer's deselect-all command, its service for it.
+        ((ElementBase2)AppHost.log).RaiseChanged();
         Assert.False(cube.IsSelected());
     });
 
