@@ -504,8 +504,8 @@ internal static partial class CommandRegistry
         SplitSliceCurvesCommand = new SplitSliceCurvesCommand();
         JoinSliceCurvesCommand = new JoinSliceCurvesCommand();
         SliceCurveCommand1 = new SliceCurveCommand1();
-        // The slice-curves-to-mesh job its panel (FilterPanel) starts (AppHost.lrw.lbr = Execute).
-        AppHost.Register(SliceCurveCommand1, "lrw");
+        // The scene layer's slice-curves-to-mesh job its panel (FilterPanel) starts (AppHost.lrw.lbr = Execute).
+        AppHost.Register(AppHost.FindCommand(nameof(SliceCurvesToMeshCommand)), "lrw");
         SliceCurveCommand2 = new SliceCurveCommand2();
         SliceCurveCommand3 = new SliceCurveCommand3();
         SliceCurvesToolbar.GetItems().AddRange(new List<CommandBase>

@@ -104,7 +104,7 @@ global using DebugCommand1 = OpenDialogCommand;              // [set] support re
 // Mesh group.
 global using MeshCommand1 = MeshDiagnosisCommand;            // [cat] kept visible for FENVATO
 global using MeshCommand2 = MeshRepairTool;                  // [cat] kept visible for FENVATO
-global using MeshCommand3 = JoinSupportsCommand;             // [cat] beside Join support mesh
+global using MeshCommand3 = JoinSupportsCommand2;            // [cat] beside Join support mesh (JoinSupportsCommand in FormCommand.cs is the scene layer's)
 global using MeshCommand4 = HoleTool;                        // [cat] hollowing family hidden for FENVATO
 global using MeshCommand5 = InfillTool;                      // [cat] hollowing family hidden for FENVATO
 global using MeshCommand6 = ZBleedCompensationCommand;       // [set]
@@ -129,7 +129,7 @@ global using SprueCommand7 = SprueSettingsCommand;           // [set] SprueMulti
 global using SprueCommand8 = MachineSelectionPage;           // [set] SprueMulti2Settings (MultiSettingsCommand is the scene layer's multi, SprueMultiSettings)
 
 // Slice-curve group.
-global using SliceCurveCommand1 = SliceCurvesToMeshCommand;  // [id] adou.ajfs(... KeepSliceCurves, ReduceMesh)
+global using SliceCurveCommand1 = SliceCurvesToMeshCommand2; // [id] adou.StartConversion(... KeepSliceCurves, ReduceMesh) of the panel SliceSettingsPanel it opens (SliceCurvesToMeshCommand is the scene layer's)
 global using SliceCurveCommand2 = CompactSliceCurvesCommand; // [set]
 global using SliceCurveCommand3 = JoinSliceCurvesCommand2;   // [set]
 

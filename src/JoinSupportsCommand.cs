@@ -6,9 +6,9 @@ using System.Linq;
 using System.Text;
 
 [ImageAttribute(SettingsPage.Mesh, "With this command you can join existing supports connected to a part with the main mesh of the part. You can use this if you want to add extra supports to other supports that don't directly allow that.", 0)]
-internal sealed class JoinSupportsCommand : CommandBase
+internal sealed class JoinSupportsCommand2 : CommandBase
 {
-    public JoinSupportsCommand():base(ResourceStrings.GetString(1582522075))
+    public JoinSupportsCommand2():base(ResourceStrings.GetString(1582522075))
     {
         SetLabel(ResourceStrings.GetString(1582526739));
         SetTooltip(ResourceStrings.GetString(1582526779));
@@ -21,7 +21,7 @@ internal sealed class JoinSupportsCommand : CommandBase
     {
         return ResourceStrings2.lrs();
     }
-    public override string GetDescription()
+    public override string Description()
     {
         return ResourceStrings2.lrt();
     }
@@ -50,9 +50,8 @@ internal sealed class JoinSupportsCommand : CommandBase
             {
                 int cnt = 0;
                 List<Mesh> allItems = new List<Mesh>();
-                // Every child goes into the merge, marked or not, followed by the children of the
-                // marked ones.
-                allItems.AddRange(entity.GetChildren());
+                // The part's meshes go into the merge, followed by the meshes of the marked children.
+                allItems.AddRange(entity.qwm());
                 foreach (ChildItem item2 in entity.GetChildren().Where(_ => _.IsMarked()))
                 {
                     foreach (var fd in item2.GetChildren())
@@ -65,9 +64,8 @@ internal sealed class JoinSupportsCommand : CommandBase
                 // part is skipped.
                 if (cnt > 0)
                 {
-                    // First() cannot fail here because a marked child exists. The merged mesh
-                    // takes the first child's color.
-                    FaceMesh fm = FaceMesh.MergeMeshesWithFaces(allItems, entity.GetChildren().First().GetColor());
+                    // The merged mesh takes the color of the part's first mesh.
+                    FaceMesh fm = FaceMesh.MergeMeshesWithFaces(allItems, entity.qwm().First().GetColor());
                     fm.AssignNeighbors(30, 30, false);
                     DocumentJob cp = new DocumentJob(entity, fm);
                     fct.agyh(cp);

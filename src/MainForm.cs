@@ -126,9 +126,10 @@ public partial class MainForm : Form, IItemCollection
     public void SetToolPanelVisible(bool visible) => OpenKind(ItemKind2.Tool, visible);
     public void FinishTool() => AppStartup.GetMainWindow().lzw();
     public void RedrawView() => AppSettings.RedrawView();
-    // The tool host's ClearToolIfNotOfType under the names the nesting and smoothing commands ask the window by.
+    // The tool host's ClearToolIfNotOfType under the names the nesting, smoothing and slice-curves-to-mesh commands ask the window by.
     public bool NeedsView<T>() => AppHost.GetToolHost().ClearToolIfNotOfType<T>();
     public bool HasCommand<T>() => AppHost.GetToolHost().ClearToolIfNotOfType<T>();
+    public bool TryGetPanel<T>() => AppHost.GetToolHost().ClearToolIfNotOfType<T>();
     // The support edit command's steps: back to the placeholder mode (AppSettings.ResetTool), then its editor as the active tool.
     public void ActivateDefaultState() => AppSettings.ResetTool();
     public void AddStaticPage(IPreviewProvider page, ISceneNode node, bool replace) => AppHost.GetToolHost().ActivateTool(page, node, replace);

@@ -259,7 +259,7 @@ internal sealed class SliceSettingsPanel : IPresenter
             __n3e2b1432df9f91725a12a5ac();
             // Anything other than BackgroundWorkStarted means no job runs, so the panel is reset
             // here and OnJobFinished will not follow.
-            if (CommandRegistry.adou.ajfs(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.adou.StartConversion(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
             {
                 __ndd03df2bf453e731755a5c0e(null);
                 return;
@@ -283,9 +283,9 @@ internal sealed class SliceSettingsPanel : IPresenter
 
     private List<RenderContext> GetSelectedModels()
     {
-        // Only selected items of kind Model, Assembly or Part count; any other kind is left out
-        // even when selected.
-        return AppSettings.vfo.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Model || s.apyv() == ItemKind3.Assembly || s.apyv() == ItemKind3.Part).ToList();
+        // Only selected SLC, CLI or SVG documents (the slice curves, as the split, join and compact
+        // commands take them) count; any other kind is left out even when selected.
+        return AppSettings.vfo.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Slc || s.apyv() == ItemKind3.Cli || s.apyv() == ItemKind3.Svg).ToList();
     }
 
     protected override void __n78dd573e308160cefd5fb3a9()

@@ -47,6 +47,11 @@ internal sealed class ShallowSliceCommand : Command
         {
             item.CalculateShallowParts();
         }
+        // The window's parts run their analysis again too, as the other analysis toggles have them do.
+        foreach (RenderContext model in AppSettings.LoadedModels)
+        {
+            model.RenderShadow();
+        }
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, false, false, true));
     }
 

@@ -6,11 +6,11 @@ using System.Linq;
 
 [ImageAttribute(
     SettingsPage.SliceCurves, "\r\n        With this command you can convert an object consisting of slice curves to a mesh. You will loose some accuracy compared to the original mesh. \r\n\r\n", 0)]
-internal sealed class SliceCurvesToMeshCommand : CommandBase
+internal sealed class SliceCurvesToMeshCommand2 : CommandBase
 {
     private RemoveFacesSettings _opt;
 
-    public SliceCurvesToMeshCommand() : base(ResourceStrings.GetString(1582520455))
+    public SliceCurvesToMeshCommand2() : base(ResourceStrings.GetString(1582520455))
     {
         SetLabel(ResourceStrings.GetString(1582446353));
         SetTooltip(ResourceStrings.GetString(1582446393));
@@ -20,20 +20,14 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         SetIsLoaded(false);
     }
 
-    public override string Code
+    public override string Code()
     {
-        get
-        {
-            return ResourceStrings2.SliceCurvesToMesh() + GetHeaderText();
-        }
+        return ResourceStrings2.SliceCurvesToMesh() + GetHeaderText();
     }
 
-    public override string HintPath
+    public override string Description()
     {
-        get
-        {
-            return ResourceStrings2.SliceCurvesToMeshHint() + GetFormattedHeaderText();
-        }
+        return ResourceStrings2.SliceCurvesToMeshHint() + GetFormattedHeaderText();
     }
 
     protected override void OnChanged(EventArgs args)
@@ -41,7 +35,7 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         base.OnChanged(args);
         if (AppHost.GetMainForm().TryGetPanel<SliceSettingsPanel>())
         {
-            ISceneNode node = AppHost.ProjectManager.CreateNode(ResourceStrings.GetString(1582375914), false);
+            ISceneNode node = AppHost.SceneRoot.CreateNode(ResourceStrings.GetString(1582375914), false);
             SliceSettingsPanel panel = new SliceSettingsPanel(node);
             AddEntry(panel, node);
         }
@@ -57,10 +51,10 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         return CommandResult.BackgroundWorkStarted;
     }
 
-    public override CommandResult ExecuteWithArgs(params String[] arr)
+    public override CommandResult Execute(params String[] arr)
     {
         RemoveFacesSettings opt = new RemoveFacesSettings();
-        if (!opt.PopulateFromArguments(arr))
+        if (!opt.Parse(arr))
         {
             return CommandResult.InvalidArguments;
         }
@@ -81,12 +75,12 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         SupportBatch fullActionCommand = new SupportBatch();
         ActionRunner runner = (ActionRunner)AppSettings.GetActiveView();
         // With nothing selected, the callback gets true and a message, and no batch is executed.
-        if (_opt.SelectedModels.Count == 0)
+        if (_opt.StlObjects.Count == 0)
         {
-            runner.CustomCallback?.Invoke(true, null, ResourceStrings2.NoObjectsSelected());
+            runner.ResultCallback?.Invoke(true, null, ResourceStrings2.NoObjectsSelected());
             return;
         }
-        foreach (RenderContext fStl in _opt.SelectedModels)
+        foreach (RenderContext fStl in _opt.StlObjects)
         {
             // Cancellation is checked once per model, so a model already being built is finished
             // first.
@@ -129,6 +123,6 @@ internal sealed class SliceCurvesToMeshCommand : CommandBase
         {
             AppSettings.UndoStack.Execute(fullActionCommand, false);
         }
-        runner.CustomCallback?.Invoke(false, null, null);
+        runner.ResultCallback?.Invoke(false, null, null);
     }
 }

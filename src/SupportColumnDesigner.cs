@@ -2529,7 +2529,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			child.__n5fed9fd59f0762e0596840d2(0U);
 		}
-		CommandRegistry.adqe.JoinConnectedSupports();
+		CommandRegistry.adqe.JoinSupportsToMesh();
 		__n78dd573e308160cefd5fb3a9();
 	}
 
