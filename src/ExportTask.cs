@@ -131,8 +131,11 @@ internal abstract class ExportTask : FileScanBase
 
     // ---- models of an export ----
 
-    /// <summary>The selected models when selectedOnly, else every visible model.</summary>
-    public static List<ObjectGroup> GetModels(bool selectedOnly) => selectedOnly ? SceneState.GetActiveObjects() : SceneState.GetSelectedObjects();
+    /// <summary>
+    /// The selected models when selectedOnly (the scene's, then the window's selected parts, each as AutoSupportJob.ToGroup's
+    /// group of it, as the slice takes them), else every visible model.
+    /// </summary>
+    public static List<ObjectGroup> GetModels(bool selectedOnly) => selectedOnly ? SceneState.GetActiveObjects().Concat(FilterObjects(true).Select(model => AutoSupportJob.ToGroup(model, true))).ToList() : SceneState.GetSelectedObjects();
 
     /// <summary>The selected linked copies when selectedOnly, else every visible one.</summary>
     public static List<FLinkedCopy> GetLinkedCopies(bool selectedOnly) => selectedOnly ? SceneState.GetActiveLinkedCopies() : SceneState.GetSelectedLinkedCopies();

@@ -59,10 +59,10 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	// Zone 4: Methods
 	/// <summary>
-	/// The scene part (ObjectGroup) with the model's Id, which the top-view renderer draws; null
-	/// when the scene holds no such part, and the renderer then draws the whole scene.
+	/// The scene part (ObjectGroup) with the model's Id, which the top-view renderer draws; when the
+	/// scene holds no such part (the window's model), AutoSupportJob.ToGroup's group of the model.
 	/// </summary>
-	static ObjectGroup GroupOf(RenderContext model) => SceneState.stlObjects.FirstOrDefault(group => group.Id == model.Id);
+	static ObjectGroup GroupOf(RenderContext model) => SceneState.stlObjects.FirstOrDefault(group => group.Id == model.Id) ?? AutoSupportJob.ToGroup(model, true);
 
 	/// <summary>
 	/// Lays out the controls the fields create, top to bottom: the input folder with its browse

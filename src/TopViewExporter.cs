@@ -41,6 +41,9 @@ internal sealed class TopViewExporter : ElementBase2
         SetHelpText(LocalizedStrings.LocalizedText2032478615());
     }
 
+    /// <summary>The window's parts on the plate as the slice takes them (SliceSession), each as AutoSupportJob.ToGroup's group of it.</summary>
+    private static List<ObjectGroup> WindowParts() => AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true)).ToList();
+
     public override string GetTag() => LocalizedStrings.LocalizedText2032500149();
     public override string GetDescription() => LocalizedStrings.LocalizedText2032500052();
 
@@ -95,7 +98,7 @@ internal sealed class TopViewExporter : ElementBase2
             // One counter runs over parts and then linked copies, so labels are numbered
             // continuously from 0 with no repeats.
             int partCounter = 0;
-            foreach (ObjectGroup v in SceneState.GetSliceableParts(true))
+            foreach (ObjectGroup v in SceneState.GetSliceableParts(true).Concat(WindowParts()))
             {
                 ds.SetDrawObject(v, true, true);
 
@@ -131,7 +134,8 @@ internal sealed class TopViewExporter : ElementBase2
     /// </summary>
     public SKBitmap RenderViewport(int width, int height, LayoutMode type, bool isTransparent, SKColor specColor, bool drawWatermark, bool fitBuildVolume)
     {
-        var bd = new BoundingBox2(SceneState.stlObjects, true);
+        List<ObjectGroup> windowParts = WindowParts();
+        var bd = new BoundingBox2(SceneState.stlObjects.Concat(windowParts).ToList(), true);
         var copyBounds = new BoundingBox2(SceneState.linkedCopies, true);
         bd.Include(copyBounds);
 
@@ -189,7 +193,7 @@ internal sealed class TopViewExporter : ElementBase2
             ds.SetCameraData(position, position2, type, sizeX * 1.05f);
             ds.SetBackgroundColor(specColor, isTransparent, null);
 
-            foreach (ObjectGroup v in SceneState.GetSliceableParts(true))
+            foreach (ObjectGroup v in SceneState.GetSliceableParts(true).Concat(windowParts))
             {
                 ds.SetDrawObject(v, true, true);
             }
@@ -214,7 +218,8 @@ internal sealed class TopViewExporter : ElementBase2
     /// </summary>
     public SKBitmap RenderObjects( int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj )
     {
-        var bd = new BoundingBox2( SceneState.stlObjects, true );
+        List<ObjectGroup> objects = SceneState.stlObjects.Concat( WindowParts() ).ToList();
+        var bd = new BoundingBox2( objects, true );
         var copyBounds = new BoundingBox2( SceneState.linkedCopies, true );
         bd.Include( copyBounds );
 
@@ -229,7 +234,6 @@ internal sealed class TopViewExporter : ElementBase2
             ds.FitToBounds( bd );
             ds.SetBackgroundColor( specColor, isTransparent, null );
 
-            List<ObjectGroup> objects = SceneState.stlObjects.ToList();
             if (stlObj != null)
             {
                 objects = new List<ObjectGroup> { stlObj };

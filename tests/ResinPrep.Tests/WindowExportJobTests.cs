@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using FCore.objects;
+using Xunit;
+
+/// <summary>The window's export selected and top view buttons act on a part opened as the start argument (AppSettings' part list).</summary>
+[Collection(nameof(PrinterJobTests))]
+public class WindowExportJobTests
+{
+    // A 20 mm cube opened in the shown window as its start argument, selected as a click selects it; the path the test's file
+    // dialog answers with (SliceCurveJobTests.Chosen), deleted after.
+    private static void WithSelectedCube(string extension, Action<RenderContext, string> body) => SceneJobTests.InShownWindow(view =>
+    {
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        SliceJobTests.OpenAtStart(stl);
+        File.Delete(stl);
+        AppSettings.SetEditMode(false);
+        RenderContext cube = Assert.Single(AppSettings.vfo);
+        cube.Select(0u);
+        string path = Path.Combine(Path.GetTempPath(), "window-export-" + Guid.NewGuid().ToString("N") + extension);
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        AppStartup.dialogFactory = new SliceCurveJobTests.Chosen(path, dialogs);
+        try { body(cube, path); }
+        finally { AppStartup.dialogFactory = dialogs; File.Delete(path); }
+    });
+
+    [Fact]
+    public void ExportSelectedFromItsToolbarButtonWritesTheSelectedOpenedCube() => WithSelectedCube(".stl", (cube, path) =>
+    {
+        // The selected part is counted, so the button goes on to its file question (no error box) and writes the chosen STL; its
+        // end comes to the window's thread.
+        object Exporting() => typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
+        {
+            ToolbarClickJobTests4.ClickToolbar<ExportSelectedCommand>();
+            System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return Exporting() == null; }, 20000);
+        }));
+        byte[] bytes = File.ReadAllBytes(path);
+        Assert.Equal(84 + 12 * 50, bytes.Length);
+        Assert.Equal(12u, BitConverter.ToUInt32(bytes, 80));
+        // The cube as the window holds it, centred on the plate.
+        float[] v = Enumerable.Range(0, 12).SelectMany(f => Enumerable.Range(0, 9).Select(i => BitConverter.ToSingle(bytes, 84 + 50 * f + 12 + 4 * i))).ToArray();
+        Assert.Equal(new[] { -10f, 0f, 10f, 20f }, new[] { v.Where((x, i) => i % 3 < 2).Min(), v.Where((x, i) => i % 3 == 2).Min(), v.Where((x, i) => i % 3 < 2).Max(), v.Where((x, i) => i % 3 == 2).Max() });
+        Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(cube));
+    });
+
+    [Fact]
+    public void TopViewFromItsToolbarButtonDrawsTheOpenedCubeOnThePlatesPicture() => WithSelectedCube(".png", (cube, path) =>
+    {
+        // The written file is told in a box without caption.
+        Assert.Equal(new[] { LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + path }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<TopViewExporter>()));
+        // 1920 px across the plate, the origin in the middle, seen from above: the cube's 20 mm square, -10..10 on both axes.
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        using var picture = SkiaSharp.SKBitmap.Decode(path);
+        float mm = 1920f / machine.SizeX;
+        int Px(float x) => (int)(960 + x * mm);
+        int Py(float y) => (int)(picture.Height / 2 - y * mm);
+        int lit = Enumerable.Range(0, picture.Width).Sum(x => Enumerable.Range(0, picture.Height).Count(y => picture.GetPixel(x, y) != SkiaSharp.SKColors.White));
+        // Lit pixels: the cube's 20 mm square (400 px a side on a 96 mm plate) and nothing else.
+        Assert.InRange(lit, 400 * 400, 402 * 402);
+        Assert.True(picture.GetPixel(Px(-9f), Py(-9f)).Red < 200);
+        Assert.True(picture.GetPixel(Px(9f), Py(9f)).Red < 200);
+        Assert.Equal(SkiaSharp.SKColors.White, picture.GetPixel(Px(-11f), Py(0f)));
+        Assert.Equal(SkiaSharp.SKColors.White, picture.GetPixel(Px(0f), Py(11f)));
+    });
+}
