@@ -141,10 +141,10 @@ global using ExportCommand4 = ExternalProgramRunner;         // [cat] hand-off, 
 global using ExportCommand7 = DeviceConnectorCommand;        // [id] adpg run by MachinePrintPanel's SDCP button
 
 // Job group.
-global using JobCommand1 = ImportSliceJob;                   // [cat] import slice job, first
+global using JobCommand1 = ImportJob2;                       // [cat] import slice job, first; the window layer's (bem.ImportJob.cs), which opens into the window's job list AppSettings.SupportObjects, the part list's and the view's jobs (ImportSliceJob, its scene-layer twin, opens into SceneState.extraObjects, which the window neither lists nor draws)
 global using JobCommand2 = JobPropertiesCommand;             // [set]
 global using JobCommand3 = ShowSliceProperties;              // [id] adqy owns ItemListView (made by ShowSliceProperties)
-global using JobCommand4 = ExportJobTool;                    // [cat] export a sliced job; the scene layer's, which reads the job list JobCommand1 opens into (JobExportCommand, its CommandBase-layer twin, reads AppSettings.SupportObjects, which nothing fills)
+global using JobCommand4 = JobExportCommand;                 // [cat] export a sliced job; the window layer's, which writes the job selected in the job list JobCommand1 opens into (ExportJobTool, its scene-layer twin, reads SceneState.extraObjects, whose jobs the window cannot select)
 
 // Help group.
 global using HelpCommand1 = OpenLinkCommand;                 // [id] adpi.vxe(address) from SliceExportPage; label-gated web link

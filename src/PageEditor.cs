@@ -10,6 +10,9 @@ internal sealed class PageEditor : ChartViewBase
     /// </summary>
     private IComputeJob job;
     public object Value;
+
+    /// <summary>The job's result under the name the job import (ImportJob2) reads.</summary>
+    public object Result => Value;
     private IDisplaySettings displaySettings = AppHost.Factory.CreateDisplaySettings(null);
     private IColorItem colorItem = AppHost.Factory.CreateColorItem(string.Empty);
     private IIntSettings intSettings = AppHost.Factory.CreateIntSettings();

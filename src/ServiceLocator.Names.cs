@@ -39,6 +39,11 @@ public sealed partial class ServiceLocator
 
 	public ProfileFileDialog __n9fb38ac9727929f0677769e7() => GetRenderer();
 
+	// The names the window layer's job import (ImportJob2, AppHost.Shell) makes its open dialog and its progress window by.
+	public ProfileFileDialog CreateProfileDialog() => GetRenderer();
+
+	public ItemEventArgs GetLocalFileName(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
+
 	public IColorMapper __n1a3cf21b33dc3af9a0f58bff() => GetColorMapper();
 
 	public Compositor __n96b7f4fee0d805829dea732a() => GetCompositor();

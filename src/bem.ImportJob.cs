@@ -3,9 +3,9 @@ using System;
 using System.Collections.Generic;
 
 [ImageAttribute("Import slice job", SettingsPage.Job, "Import a slice job file into the software to view.\r\nSupported formats are all available formats for export.", 0)]
-sealed class ImportJob : CommandBase
+sealed class ImportJob2 : CommandBase
 {
-    public ImportJob()
+    public ImportJob2()
        : base(ResourceStrings.GetString(1582373454))
     {
         SetLabel(ResourceStrings.GetString(1582555430));

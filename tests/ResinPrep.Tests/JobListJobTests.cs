@@ -58,7 +58,7 @@ public class JobListJobTests
     });
 
     [Fact]
-    public void JobExportOfTheJobToolbarWritesTheSelectedJobAgainUnderTheChosenName() => WithJob(true, (job, written, form) =>
+    public void ExportJobToolWritesTheSelectedJobOfTheScenesListAgainUnderTheChosenName() => WithJob(true, (job, written, form) =>
     {
         // The white label's defaults the start applies (its export file types), as FormatJobTests has them.
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
@@ -68,7 +68,8 @@ public class JobListJobTests
             PrinterJobTests.Modal(() =>
             {
                 AppStartup.dialogFactory = new SliceCurveJobTests.Chosen(copy, AppStartup.dialogFactory);
-                CommandRegistry.JobCommand4.RaiseChanged();
+                // The scene layer's export element (the Job group's slot holds the window layer's JobExportCommand).
+                AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged();
             }, (tick, buttons, dialog) => SceneState.GetActiveWorkspace() == null);
             Assert.Equal(copy, job.Path);
             Assert.Equal(File.ReadAllBytes(written), File.ReadAllBytes(copy));

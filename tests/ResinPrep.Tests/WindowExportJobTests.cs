@@ -65,4 +65,76 @@ public class WindowExportJobTests
         Assert.Equal(SkiaSharp.SKColors.White, picture.GetPixel(Px(-11f), Py(0f)));
         Assert.Equal(SkiaSharp.SKColors.White, picture.GetPixel(Px(0f), Py(11f)));
     });
+
+    // The Job group is in the window's menu (it has no toolbar): its item of command T is clicked with its menu open, as the user does.
+    private static void ClickMenu<T>() where T : CommandBase
+    {
+        System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
+        var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
+        var item = PrinterJobTests.Controls(main).OfType<System.Windows.Forms.ToolStrip>().SelectMany(s => All(s.Items)).OfType<System.Windows.Forms.ToolStripMenuItem>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T);
+        var menu = (System.Windows.Forms.ToolStripDropDownItem)item.OwnerItem;
+        menu.ShowDropDown();
+        try { item.PerformClick(); }
+        finally { menu.HideDropDown(); }
+    }
+
+    [Fact]
+    public void JobImportFromTheWindowsJobMenuAsksForTheJobFileWithTheWindowLayersOpenDialog() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // The white label's defaults the start applies (the job file types the dialog offers).
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        // It reaches the window layer's open dialog (ModelFileDialog); its filter is built from hidden strings, which the stand-in
+        // gives as plain numbers, and Mono's dialog refuses such a filter.
+        Exception dialog = Record.Exception(() => ClickMenu<ImportJob2>());
+        Assert.IsType<ArgumentException>(dialog);
+        Assert.Contains(nameof(ImportJob2) + "." + "OnChanged", dialog.StackTrace);
+        Assert.Empty(AppSettings.SupportObjects);
+    });
+
+    [Fact]
+    public void JobExportFromTheWindowsJobMenuAsksWhereToWriteTheJobSelectedInTheWindowsJobList() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        // A 20-layer, 100 x 80 px PWS job of a 20 mm cube, read back and put in the window's job list as the job import (ImportJob2)
+        // does after its dialog (as WindowJobTests.JobAndSlicePropertiesShowTheSelectedReadBackJob reads it).
+        var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m") { SliceFormatId = FCore.pelleria.SliceFormat.PWS, PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f };
+        var (before, console) = (SceneState.GetMachine(), AppStartup.consoleMode);
+        SceneState.SetMachine(machine);
+        string path = Path.Combine(Path.GetTempPath(), "window-job-" + Guid.NewGuid().ToString("N"));
+        var layers = SliceJobTests.SliceCube(20f, 1000);
+        AppStartup.consoleMode = console;
+        PrintJob written = PrintJob.CreateForFormat(path, machine, SceneState.GetPrintProfile(), null, layers.Count, 0f);
+        written.ApplySlices(layers);
+        written.LayerCount = written.Slices.Count;
+        written.ProcessSlices(new System.Collections.Generic.List<TimedOperation>(), new System.Collections.Generic.List<ReportCollector> { new LayerReport() }, false, () => false);
+        written.Export(() => false);
+        SceneState.SetMachine(before);
+        File.Move(written.Path, path += ".pws");
+        DataOptions job = null;
+        new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);
+        AppSettings.SupportObjects.Add(job);
+        try
+        {
+            AppSettings.RefreshPrintState();
+            EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
+            // The window's part list lists it; its node's click selects it.
+            Assert.Equal(job.LayerId(), Assert.IsType<LayerTreeNode>(Assert.Single(PrinterJobTests.Controls(form).OfType<TreeListPanel>().Single().Nodes)).FObjectId);
+            job.__n5fed9fd59f0762e0596840d2(0u);
+            // No error box: the export asks where to write the job (Mono's save dialog, closed here).
+            var dialogs = new System.Collections.Generic.List<string>();
+            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => ClickMenu<JobExportCommand>(), (tick, buttons, dialog) =>
+            {
+                if (dialog.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox)) return false;
+                dialogs.Add(dialog.GetType().DeclaringType?.Name + " " + dialog.Text);
+                return true;
+            })));
+            Assert.Equal(new[] { nameof(System.Windows.Forms.CommonDialog) + " Save As" }, dialogs);
+            Assert.Equal(path, job.Path);
+        }
+        finally
+        {
+            AppSettings.SupportObjects.Remove(job);
+            EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
+            File.Delete(path);
+        }
+    });
 }
