@@ -456,8 +456,8 @@ internal static partial class CommandRegistry
         SupportTool2 = new SupportTool2();
         SupportTool3 = new SupportTool3();
         SupportTool4 = new SupportTool4();
-        // The scene layer's support connector builds from two picks on the part alone with this tool's step (AppHost.lqw.qby).
-        AppHost.Register(SupportTool4, "lqw");
+        // The scene layer's support connector builds from two picks on the part alone with the scene layer's internal support step (AppHost.lqw.qby).
+        AppHost.Register(new InternalSupportTool(), "lqw");
         SupportTool5 = new SupportTool5();
         SupportTool6 = new SupportTool6();
         GenerateSupportCommand = new GenerateSupportCommand();

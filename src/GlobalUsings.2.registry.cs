@@ -86,10 +86,10 @@ global using PositionCommand15 = OrientToPlaneCommand2;      // [set] (OrientToP
 // Support group (SupportTool2 is a class of its own).
 global using SupportTool1 = TreeSupportTool;                 // [set]
 global using SupportTool3 = SupportLatticeTool;              // [set]
-global using SupportTool4 = InternalSupportTool;             // [set]
+global using SupportTool4 = InternalSupportTool2;            // [set] (InternalSupportTool is the scene layer's)
 global using SupportTool5 = InternalTreeSupport;             // [set]
 global using SupportTool6 = InternalPropSupport;             // [set]
-global using SupportTool7 = BasePlateSupport;                // [set]
+global using SupportTool7 = BasePlateSupport2;               // [set] (BasePlateSupport is the scene layer's)
 global using SupportTool8 = SupportArrayCommand;             // [set]
 global using SupportTool9 = SupportRegionCommand;            // [cat] beside No-support zone
 global using SupportTool10 = AttachmentTool;                 // [set] support helper kept off the toolbar

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 [ImageAttribute(SettingsPage.Supports, "The internal support can be used to support internal cavities. Select multiple points and press enter to generate the geometry.", 0)]
-internal sealed partial class InternalSupportTool : CommandBase3
+internal sealed partial class InternalSupportTool2 : CommandBase3
 {
-    public InternalSupportTool() : base(ResourceStrings.GetString(1582378560))
+    public InternalSupportTool2() : base(ResourceStrings.GetString(1582378560))
     {
         SetLabel(ResourceStrings.GetString(1582540441));
         SetTooltip(ResourceStrings.GetString(1582540441));
@@ -32,14 +32,32 @@ internal sealed partial class InternalSupportTool : CommandBase3
         base.OnChanged(e);
         BatchSpawner spawner = new BatchSpawner(ResourceStrings2.kll(), akdv, DisableSupportMode, true);
         spawner.SetSelectionHandler(HandleSelection);
-        if (AppSettings.SetTool(spawner))
+        if (AppSettings.SetTool(spawner, false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             IsVisible(true);
-            ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688));
-            AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportInternalSetting);
-            AppHost.ajpy().peg(editor, node);
+            ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+            AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportInternalSetting, false);
+            AppHost.ajpy().peg(editor, node, true);
         }
+    }
+
+    /// <summary>
+    /// Confirming the picks builds one internal support on the first picked model: the highest
+    /// pick is its tip, the others its feet (at least two points), as one undoable command.
+    /// </summary>
+    public void akdv()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count < 2)
+        {
+            return;
+        }
+        // The tip first, then the feet in descending height, as SplitSupportPoints orders them for the live help.
+        List<ItemModel> points = picks.OrderByDescending(p => p.StartKind.Z).ToList();
+        SupportGenerator3 support = new SupportGenerator3(picks[0].Owner, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalSettings>() ?? AppSettings.GetSupportProfile().SupportInternalSetting);
+        support.GenerateSupportBeams(points[0].StartKind, points[0].EndKind, points.Skip(1).Select(p => p.StartKind).ToList(), points.Skip(1).Select(p => p.EndKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(picks[0].Owner, support), false);
     }
 
     /// <summary>
@@ -57,17 +75,17 @@ internal sealed partial class InternalSupportTool : CommandBase3
         }
         // The candidate point goes first, ahead of the start points already chosen.
         List<Vector3> points = new List<Vector3>() { placement.position };
-        points.AddRange(AppHost.ajpy().pdd.aabw.alvs.Select(item => item.StartKind).ToList());
+        points.AddRange(((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Select(item => item.StartKind).ToList());
         Tuple<Vector3, Vector3, List<Vector3>> split = SupportGenerator3.SplitSupportPoints(points);
         float radius = 1.0f;
         // Item2 is joined to each Item3 entry and to Item1 with NodeLineColor, and gets a marker
         // of radius 1.
         for (int i = 0; i < split.Item3.Count; i++)
         {
-            AppHost.ajpy().pdd.aafu(split.Item2, split.Item3[i], AppSettings.GetSettings().NodeLineColor);
+            AppHost.ajpy().pdd.aafu(split.Item2, split.Item3[i], AppSettings.GetSettings().NodeLineColor, 2f);
         }
         AppHost.ajpy().pdd.aafv(split.Item2, radius);
-        AppHost.ajpy().pdd.aafu(split.Item2, split.Item1, AppSettings.GetSettings().NodeLineColor);
+        AppHost.ajpy().pdd.aafu(split.Item2, split.Item1, AppSettings.GetSettings().NodeLineColor, 2f);
     }
 
     /// <summary>

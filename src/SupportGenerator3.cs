@@ -6,6 +6,14 @@ using FCore.io;
 
 [CriticalFeature(FTypes.FSupportSingleInternal)]
 internal sealed class SupportGenerator3 : Bendable, IModelProvider {
+    public SupportGenerator3() {
+    }
+
+    /// <summary>An internal support of the model; it keeps its own copy of the settings. GenerateSupportBeams gives it its beams.</summary>
+    public SupportGenerator3(RenderContext model, FSupportInternalSettings settings)
+        : base(model, settings.Clone(), ResourceStrings2.kll(), true) {
+    }
+
     public short PropertyCount {
         get {
             return 0;
