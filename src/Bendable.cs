@@ -268,20 +268,11 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
     }
     /// <summary>
-    /// Applies one matrix to every mesh and every node value.
+    /// Applies one matrix to every mesh (ChildItem's) and every node value.
     /// </summary>
-    public void ApplyLocalForce(Matrix4 blockModel)
+    public override void ApplyLocalForce(Matrix4 blockModel)
     {
-        foreach (Mesh supportGeometry in GetChildren())
-        {
-            supportGeometry.ApplyMatrix(blockModel);
-            // A mirroring matrix reverses triangle orientation, so the winding is flipped back to
-            // keep faces pointing outward.
-            if (GeometryExtensions.IsMirrored(blockModel))
-            {
-                supportGeometry.FlipWinding();
-            }
-        }
+        base.ApplyLocalForce(blockModel);
         foreach (BeamNode point in Nodes())
         {
             point.pwl(Vector3.Rotate(point.pwk(), blockModel));

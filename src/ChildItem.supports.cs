@@ -9,6 +9,21 @@ public partial class ChildItem
     /// <summary>Stores the item's settings (SetSettings).</summary>
     public void gwg(FAttachedObjectSettings settings) => SetSettings(settings);
 
+    /// <summary>Applies one matrix to every mesh of the item (a mirrored copy of a support).</summary>
+    public virtual void ApplyLocalForce(Matrix4 blockModel)
+    {
+        foreach (Mesh supportGeometry in GetChildren())
+        {
+            supportGeometry.ApplyMatrix(blockModel);
+            // A mirroring matrix reverses triangle orientation, so the winding is flipped back to
+            // keep faces pointing outward.
+            if (GeometryExtensions.IsMirrored(blockModel))
+            {
+                supportGeometry.FlipWinding();
+            }
+        }
+    }
+
     /// <summary>Drops all meshes of the item (ClearChildren) before they are rebuilt.</summary>
     public void __na41c499414ba9c9aee938531() => ClearChildren();
 }

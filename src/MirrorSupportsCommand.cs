@@ -23,6 +23,22 @@ internal sealed class MirrorSupportsCommand : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
+        // With no part in the scene the window's parts' supports are mirrored: the window's plane
+        // tool and its mirror panel (PlaneSelectionPanel), Enter running the panel's apply.
+        if (SceneState.stlObjects.Count == 0)
+        {
+            PlacementTool tool = new PlacementTool(LocalizedStrings.LocalizedText136(), new Action(ClearBusy));
+            if (AppSettings.SetTool(tool, false) && AppHost.ajpy().peh<PlaneSelectionPanel>())
+            {
+                SetHidden(true);
+                SetReadOnly(true);
+                ISceneNode node = AppHost.ajpf.CreateNode(EncodedStringTable.LookupString(-2032650881), false);
+                PlaneSelectionPanel panel = new PlaneSelectionPanel(node);
+                tool.SetStartAction(panel.Release);
+                AddEntry(panel, node);
+            }
+            return;
+        }
         awn Dlg = new awn(LocalizedStrings.LocalizedText136(), new Action(ClearBusy));
         Dlg.SetIsPaused(true);
         Dlg.SetIsBusy(true);

@@ -5,8 +5,8 @@ using FCore.pelleria;
 using SkiaSharp;
 
 /// <summary>
-/// Mirrors the selected supports across the scene's mirror plane. UpdatePreview draws the mirrored
-/// result and OnSecondaryChanged applies it.
+/// Mirrors the selected supports across the placement tool's plane (through the part's centre in the
+/// chosen direction). UpdatePreview draws the mirrored result and OnSecondaryChanged applies it.
 /// </summary>
 internal sealed class PlaneSelectionPanel : SettingsPanelBase
 {
@@ -23,14 +23,14 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
     private IImageToggle toolToggle;
     private IImageToggle snapToModelToggle;
     private PlacementTool placementTool;
-    public List<Bendable> selectedItems = new List<Bendable>();
+    public List<ChildItem> selectedItems = new List<ChildItem>();
     /// <summary>
     /// Maps a mirrored contact position to its closest model point. Entries depend on the plane,
     /// the model and the snap toggle, so every change to one of those clears the cache.
     /// </summary>
     private Dictionary<Vector3, Vector3> snapCache = new Dictionary<Vector3, Vector3>();
 
-    public PlaneSelectionPanel(ISceneNode node) : base(node, (CommandBase)CommandRegistry.MirrorCommand)
+    public PlaneSelectionPanel(ISceneNode node) : base(node, CommandRegistry.SupportTool13)
     {
         LoadSettings();
         EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
@@ -55,7 +55,28 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         {
             placementTool.SetModel(AppSettings.GetDisplayModels().First(), null);
         }
+        // The plane takes the direction the panel shows.
+        placementTool.UpdatePlane(null, GetPlaneNormal());
         UpdateView();
+    }
+
+    protected override void BuildControls()
+    {
+        BuildFullLayout();
+        titleItem = AppHost.ajpg.CreateContainer(GetName(), null);
+        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+        planeDirectionSetting = AppHost.ajpg.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirectionSetting), null);
+        normalXItem = AppHost.ajpg.CreateUnitInput(nameof(normalXItem), 0f, -1f, 1f, 0.1f);
+        normalYItem = AppHost.ajpg.CreateUnitInput(nameof(normalYItem), 0f, -1f, 1f, 0.1f);
+        normalZItem = AppHost.ajpg.CreateUnitInput(nameof(normalZItem), 1f, -1f, 1f, 0.1f);
+        selectionCountItem = AppHost.ajpg.CreateKeyValue(nameof(selectionCountItem));
+        toolToggle = AppHost.ajpg.CreateTextItem(nameof(toolToggle), nameof(toolToggle), true);
+        snapToModelToggle = AppHost.ajpg.CreateTextItem(nameof(snapToModelToggle), nameof(snapToModelToggle), true);
+        displaySettings.SetPalette(new float[] { 100f });
+        foreach (object item in new object[] { planeDirectionSetting, normalXItem, normalYItem, normalZItem, selectionCountItem, toolToggle, snapToModelToggle })
+            displaySettings.SetOptions(new object[] { item });
+        titleItem.AddChild(displaySettings);
+        amou.AddChildren(new IPropertyBag[] { titleItem, amox });
     }
 
     protected override void OnLoaded()
@@ -109,9 +130,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
 
     protected override void OnSecondaryChanged(object sender, EventArgs e)
     {
-        PlaneGeometryShape plane = AppHost.Current().Scene.MirrorPlane;
-        // Applying also needs a plane style, while the preview only checks that a plane exists.
-        if (plane == null || plane.Style == null)
+        if (placementTool == null || placementTool.GetModel() == null)
         {
             return;
         }
@@ -121,16 +140,16 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         }
         // This is built the same way as the preview's reflection, so the copies land where the
         // ghosts were drawn.
-        Matrix4 mirror = MatrixFactory.ReflectAcrossPlane(plane.TransformPoint(plane.StartPoint), plane.TransformVertex(plane.PlaneNormal));
+        Matrix4 mirror = MatrixFactory.ReflectAcrossPlane(placementTool.GetPlanePoint(), placementTool.GetPlaneNormal());
         Profiler.Start();
         SupportBatch batch = new SupportBatch();
-        foreach (Bendable item in selectedItems)
+        foreach (ChildItem item in selectedItems)
         {
             // The original item is left as is. The mirrored copy goes in through a command, so the
-            // change passes through the undo stack.
-            Bendable copy = item.CreateCopy();
+            // change passes through the undo stack. Only a beam support has contacts to snap.
+            ChildItem copy = item.CreateCopy();
             copy.ApplyLocalForce(mirror);
-            foreach (BeamNode node in copy.Nodes())
+            foreach (BeamNode node in (copy as Bendable)?.Nodes() ?? new List<BeamNode>())
             {
                 if (snapToModelToggle.IsChecked())
                 {
@@ -176,7 +195,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         // The scene selection is cleared first. Then the panel's own list is highlighted again so
         // the two agree.
         CommandRegistry.DeselectAll.Execute(EventArgs.Empty);
-        foreach (Bendable item in selectedItems)
+        foreach (ChildItem item in selectedItems)
         {
             item.Select(0u);
         }
@@ -185,7 +204,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
 
     private void OnPointPicked(PointPickedEvent e)
     {
-        if (!(e.owner is Bendable item))
+        if (!(e.owner is ChildItem item))
         {
             AppHost.Notifications().ShowMessage(ResourceStrings2.NotASupportMessage());
             return;
@@ -201,7 +220,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
             selectedItems.Add(item);
         }
         // Everything still in the list is selected again so the highlights match the list.
-        foreach (Bendable selected in selectedItems)
+        foreach (ChildItem selected in selectedItems)
         {
             selected.Select(0u);
         }
@@ -213,7 +232,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         foreach (ChildItem child in e.Items)
         {
             // Non-support items are skipped silently, unlike a single pick, which shows a message.
-            if (!(child is Bendable item))
+            if (!(child is ChildItem item))
             {
                 continue;
             }
@@ -227,7 +246,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
             {
                 selectedItems.Add(item);
             }
-            foreach (Bendable selected in selectedItems)
+            foreach (ChildItem selected in selectedItems)
             {
                 selected.Select(0u);
             }
@@ -262,7 +281,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
 
     private void ClearSelection()
     {
-        foreach (Bendable item in selectedItems)
+        foreach (ChildItem item in selectedItems)
         {
             item.Deselect(0u);
         }
@@ -296,23 +315,23 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         normalZItem.SetEnabled(planeDirectionSetting.GetValue() == PlaneDirection.Custom);
         // The overlay is rebuilt from scratch on every update.
         AppHost.Current().Scene.ClearOverlay(false);
-        if (AppHost.Current().Scene.MirrorPlane != null && selectedItems.Count > 0)
+        if (placementTool?.GetModel() != null && selectedItems.Count > 0)
         {
-            PlaneGeometryShape plane = AppHost.Current().Scene.MirrorPlane;
             ChecksStatusBinder.SetEnabled(true);
             StatusText.SetText(string.Empty);
-            Matrix4 mirror = MatrixFactory.ReflectAcrossPlane(plane.TransformPoint(plane.StartPoint), plane.TransformVertex(plane.PlaneNormal));
-            foreach (Bendable item in selectedItems)
+            Matrix4 mirror = MatrixFactory.ReflectAcrossPlane(placementTool.GetPlanePoint(), placementTool.GetPlaneNormal());
+            // The ghosts of beam supports (their connections and nodes).
+            foreach (Bendable item in selectedItems.OfType<Bendable>())
             {
                 foreach (Connection connection in item.Segments().Where(c => c.GetActive()))
                 {
                     // Ghosts are drawn at half opacity through the mirror matrix, and the items
                     // themselves are not moved.
-                    AppHost.Current().Scene.DrawShape(connection.GetShape(), mirror, null, 0.5f);
+                    AppHost.Current().Scene.DrawMesh(connection.GetShape(), mirror, null, 0.5f);
                 }
                 foreach (BeamNode node in item.Nodes().Where(n => n.IsEnabled()))
                 {
-                    AppHost.Current().Scene.DrawShape(node.GetShape(), mirror, null, 0.5f);
+                    AppHost.Current().Scene.DrawMesh(node.GetShape(), mirror, null, 0.5f);
                     if (snapToModelToggle.IsChecked())
                     {
                         if (node.GetKind() == SegmentKind.TopContact || node.GetKind() == SegmentKind.BottomContact)
@@ -340,7 +359,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         {
             ChecksStatusBinder.SetEnabled(false);
             // A missing plane takes precedence over an empty selection in the status text.
-            if (AppHost.Current().Scene.MirrorPlane == null)
+            if (placementTool?.GetModel() == null)
             {
                 StatusText.SetText(ResourceStrings2.NoPlaneSelectedMessage());
             }

@@ -564,6 +564,23 @@ internal sealed class SupportRegionCommand : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
+        // With no part in the scene the window's parts get regions: the window's face marking mode,
+        // starting from the selected parts' current regions.
+        if (SceneState.stlObjects.Count == 0)
+        {
+            GenerationRequest request = new GenerationRequest(GenerationMode.multiple, DisableRegions, ApplySupportRegions);
+            request.ovm(false);
+            request.rfn(false);
+            if (AppSettings.SetTool(request, false))
+            {
+                SetHidden(true);
+                SetReadOnly(true);
+                foreach (RenderContext model in AppSettings.vkp().Where(m => m.apyk?.GetPlan() != null && m.apyk.GetPlan().IsSupport()))
+                    AppHost.ajpy().pdd.aabv.amqy(model.apyk.GetPlan().GetFaceIndices().Select(i => model.qwm().First().sqw(i, model.Id)).ToList(), false);
+                AppHost.ajpy().pem();
+            }
+            return;
+        }
         SelectionTool tool = new SelectionTool(DialogMode.OkCancel, new Action(DisableRegions), new Action(ApplySupportRegions));
         tool.SetKeepSelection(false);
         tool.SetIsRunning(false);
@@ -624,6 +641,20 @@ internal sealed class SupportRegionCommand : ElementBase2
         if (changes.HasChildren())
         {
             SceneState.undoHistory.Push(changes, false);
+        }
+        // The window's visible parts (when the scene holds none) each get the window's marks on their faces as their region,
+        // as one undo step of the window's history.
+        SupportBatch regions = new SupportBatch();
+        foreach (RenderContext model in AppSettings.vfo.Where(m => SceneState.stlObjects.Count == 0 && m.apyv() == (ItemKind3)FObjectType.mesh && m.aseh))
+        {
+            model.apyk ??= new SupportData();
+            model.apyk.GetPlan()?.Dispose();
+            List<int> faceIds = ((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).Where(f => f.GetUniqueId() == model.Id).Select(f => f.algp()).ToList();
+            regions.agyh(new SupportPlanChange(model, new SupportPlan(true, EncodedStringTable.LookupString(-2032650850), faceIds, model)));
+        }
+        if (regions.agyg())
+        {
+            AppSettings.vft.isr(regions, false);
         }
         SelectionHelper.SetModeOne();
         // The tool is reset whether or not anything was pushed.
