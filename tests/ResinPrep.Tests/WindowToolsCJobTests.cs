@@ -50,20 +50,23 @@ public class WindowToolsCJobTests
     }
 
     [Fact]
-    public void HollowingFromItsToolbarButtonGivesTheOpenedCubeAnInnerShellAtTheWallThicknessSet() => InWindow(() =>
+    public void HollowingFromItsToolbarButtonWithThePanelsDefaultsGivesTheOpenedCubeAnInnerShellAtItsWallThickness() => InWindow(() =>
     {
         RenderContext cube = OpenedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }));
+        // As a click on it in the part list selects it.
+        cube.Select(0u);
         ToolbarClickJobTests4.ClickToolbar<HollowingCommand>();
         Assert.IsType<ScanSettingsPage>(AppHost.GetToolHost().PeekActiveTool());
-        // A 2 mm wall; the mesh reduction unticked (it is slow and moves the shell's corners).
-        PanelControls().OfType<UnitInputBox>().Single(f => f.Label() == ResourceStrings.GetString(1582389605)).Ratio(2f);
-        PanelControls().OfType<HoverCheckBox>().Single(c => c.Name == ResourceStrings.GetString(1582389556)).Checked = false;
-        Apply();
-        // The cube, opened centred on the plate, keeps its 8 corners; every other vertex is the shell's, 2 mm inside each face.
+        // Every setting as the panel opens: a 1 mm wall, the mesh reduction ticked (by 20 %).
+        Assert.Equal(1f, PanelControls().OfType<UnitInputBox>().Single(f => f.Label() == ResourceStrings.GetString(1582389605)).Ratio());
+        Assert.True(PanelControls().OfType<HoverCheckBox>().Single(c => c.Name == ResourceStrings.GetString(1582389556)).Checked);
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, Apply));
+        // The cube, opened centred on the plate, keeps its 8 corners; every other vertex is the shell's (24296 facets less 20 %), 1 mm inside each face.
         Mesh hollow = Assert.Single(cube.qwm());
+        Assert.Equal(12 + 19436, Triangles(cube));
         var shell = hollow.GetWorldVertices().Where(p => Math.Abs(p.X) < 9.99f && Math.Abs(p.Y) < 9.99f && p.Z > 0.01f && p.Z < 19.99f).ToList();
         Assert.Equal(hollow.GetVertices().Length - 8, shell.Count);
-        Assert.Equal(new[] { -8f, -8f, 2f, 8f, 8f, 18f }, new[] { shell.Min(p => p.X), shell.Min(p => p.Y), shell.Min(p => p.Z), shell.Max(p => p.X), shell.Max(p => p.Y), shell.Max(p => p.Z) }.Select(v => (float)Math.Round(v, 2)));
+        Assert.Equal(new[] { -9f, -9f, 1f, 9f, 9f, 19f }, new[] { shell.Min(p => p.X), shell.Min(p => p.Y), shell.Min(p => p.Z), shell.Max(p => p.X), shell.Max(p => p.Y), shell.Max(p => p.Z) }.Select(v => (float)Math.Round(v, 2)));
         Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(cube));
         AppSettings.UndoStack.Undo();
         Assert.Equal(12, Triangles(cube));
