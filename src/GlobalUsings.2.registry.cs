@@ -5,14 +5,14 @@
 // left for the group, with the order inside the group chosen from the list position (see the report).
 
 // File group (File category; F14/F15 are the white-label inserts).
-global using FileCommand1 = NewDocumentCommand;              // [cat] "Start with a new blank document", first in the list
+global using FileCommand1 = NewDocumentCommand2;             // [cat] "Start with a new blank document", first in the list
 global using FileCommand2 = OpenFileCommand;                 // [id] adke.zrx(false,false) = OpenFiles after a save asked by Open
 global using FileCommand3 = ImportFileCommand;               // [id] adkf run by ImportThinSupportsCommand to open the support files
 global using FileCommand4 = ImportCommand;                   // [cat] advanced import (error check, repair) next to Import; licence-gated
 global using FileCommand5 = ReplaceFileCommand;              // [id] adki.agxo = SelectedItemIds (ModelImporter.ReplaceExistingObject)
 global using FileCommand6 = ExportSelectedCommand;           // [set] "Export selected"
 global using FileCommand7 = ExportToProgramCommand;          // [set] "Export to Program as .stl"
-global using FileCommand8 = SaveCommand;                     // [id] adkn.qnz(false,true) save asked by Open; disabled in job-folder mode
+global using FileCommand8 = SaveCommand2;                    // [id] adkn.qnz(false,true) save asked by Open; disabled in job-folder mode
 global using FileCommand9 = SaveAsTool;                      // [id] adko disabled with Save in job-folder mode
 global using FileCommand10 = TopViewExporter;                // [id] adkp.agrn/agrl = RenderObjects/RenderFullView (ReportExporter)
 global using FileCommand11 = ExitCommand;                    // [id] adkq.rcu/rcv/rcw = SaveStarted/SaveConfirmed/SaveAndExit (FormClosing)

@@ -13,9 +13,9 @@ using FCore.ui.viewBase;
 using SkiaSharp;
 
 [ImageAttribute("New", SettingsPage.File, "Start with a new blank document.", 0)]
-internal sealed class NewDocumentCommand : CommandBase
+internal sealed class NewDocumentCommand2 : CommandBase
 {
-	public NewDocumentCommand()
+	public NewDocumentCommand2()
 		: base(ResourceStrings.GetString(1582518450))
 	{
 		SetLabel(ResourceStrings.GetString(1582432516));
@@ -30,7 +30,7 @@ internal sealed class NewDocumentCommand : CommandBase
 		return ResourceStrings2.NewDocument();
 	}
 
-	public override string Title()
+	public override string Description()
 	{
 		return ResourceStrings2.NewDocument();
 	}
@@ -45,7 +45,7 @@ internal sealed class NewDocumentCommand : CommandBase
 		}
 		else
 		{
-			bool? flag = AppHost.GetInstance().AskYesNoCancel(ResourceStrings2.UnsavedChangesTitle(), ResourceStrings2.UnsavedChangesQuestion());
+			bool? flag = AppHost.ajqe().AskYesNoCancel(ResourceStrings2.UnsavedChangesTitle(), ResourceStrings2.UnsavedChangesQuestion());
 			// Cancel leaves the workspace untouched and skips the view fit.
 			if (!flag.HasValue)
 			{
@@ -53,7 +53,7 @@ internal sealed class NewDocumentCommand : CommandBase
 			}
 			if (flag.Value)
 			{
-				// Yes only saves; the workspace is not reset in this branch.
+				// Yes saves first; the save's end resets the workspace (FileWorkflow.ResetRequested).
 				CommandRegistry.SaveCommand.Execute(true, false);
 			}
 			else if (!flag.Value && flag.HasValue)
@@ -62,6 +62,6 @@ internal sealed class NewDocumentCommand : CommandBase
 			}
 		}
 		// Runs after either a reset or a save.
-		CommandRegistry.FitViewCommand.Apply(null, null);
+		CommandRegistry.ViewportResetCommand.ApplyViewBounds(null, null);
 	}
 }

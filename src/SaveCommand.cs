@@ -1,22 +1,26 @@
 using System;
 
 [ImageAttribute("Save", SettingsPage.File, "Save your work as the current file. Gives the ability to enter a filename if the current work hasn't been saved yet.", 0)]
-internal sealed class SaveCommand : CommandBase {
-	public SaveCommand() : base(ResourceStrings.GetString(1582518563)) {
+internal sealed class SaveCommand2 : CommandBase {
+	public SaveCommand2() : base(ResourceStrings.GetString(1582518563)) {
 		SetName(ResourceStrings.GetString(1582534364));
 		SetIcon(ResourceStrings.GetString(1582534364));
-		SetHandlerType(typeof(PrintHandler));
+		SetItemType(typeof(PrintHandler));
 		SetShortcut(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
 		SetDescription(ResourceStrings2.SaveTitle());
 	}
 
-	public override string Title() {
+	public override string Code() {
 		return ResourceStrings2.SaveTitle();
 	}
 
 	public override string Caption() {
 		return ResourceStrings2.SaveTitle();
 	}
+
+	// Names the registry's callers use: the open's save first (CommandRegistry.adkn.qnz), the new document's (CommandRegistry.SaveCommand.Execute).
+	public void qnz(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
+	public void Execute(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
 
 	/// <summary>
 	/// Sets both workflow flags before saving. They are static on FileWorkflow, so they remain in
@@ -31,8 +35,8 @@ internal sealed class SaveCommand : CommandBase {
 	/// <summary>
 	/// With no models, a warning is shown and nothing is written.
 	/// </summary>
-	protected override void OnExecute(System.EventArgs e) {
-		base.OnExecute(e);
+	protected override void OnChanged(System.EventArgs e) {
+		base.OnChanged(e);
 		if (AppSettings.Models.Count == 0)
 		{
 			AppHost.Messages().ShowWarning(ResourceStrings2.NothingToSaveMessage());
@@ -40,18 +44,18 @@ internal sealed class SaveCommand : CommandBase {
 		}
 		// For this white label with an active work, saving is handed to the publish command
 		// instead of writing a file.
-		if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.DordaNor && ActiveWork.GetCurrent() != null)
+		if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.DordaNor && !string.IsNullOrEmpty(ActiveWork.GetBasePath()))
 		{
-			CommandRegistry.PublishCommand.Execute(new System.EventArgs());
+			CommandRegistry.FileCommand14.Execute(new System.EventArgs());
 			return;
 		}
 		// With no current path, the user is asked for one. The chosen filter index is remembered
 		// only when the dialog yields a result.
 		if (string.IsNullOrEmpty(FileWorkflow.GetCurrentFilePath()))
 		{
-			using (IDocumentSession session = AppHost.Dialogs.CreateSaveDialog())
+			using (IDocumentSession session = AppHost.Dialogs.CreateSaveFileDialog())
 			{
-				session.SetTitle(ResourceStrings2.SaveTitle());
+				session.Code(ResourceStrings2.SaveTitle());
 				session.SaveRecords(AppHost.FileFilters(), false);
 				session.Revision(AppSettings.GetSettings().SaveDialogFilterIndex);
 				if (session.IsOpen())

@@ -51,15 +51,15 @@ public class FileAuditJobTests
         AppSettings.UndoStack.Push(step, false);
         try
         {
-            // Yes: the save runs first (SaveCommand, told by the open's flag what follows it).
+            // Yes: the save runs first (the window's SaveCommand2, told by the open's flag what follows it).
             LoggerCallJobTests.Answered("y", () => CommandRegistry.FileCommand2.RaiseChanged());
-            // The save's end (ConfigLoader.abjj, the project writer's callback) on the window's thread: the open's file dialog comes,
-            // which refuses the filter the hidden strings' stand-in builds.
+            // The save's end (FileWorkflow.PostExportResult, the project writer's callback) on the window's thread: the open's file dialog
+            // comes, which refuses the filter the hidden strings' stand-in builds.
             AppStartup.consoleMode = false;
-            var dialog = Assert.IsType<System.ArgumentException>(Record.Exception(() => ConfigLoader.abjj(true, null)));
+            var dialog = Assert.IsType<System.ArgumentException>(Record.Exception(() => FileWorkflow.PostExportResult(true, null)));
             Assert.Contains(nameof(OpenFileCommand.OpenFiles), dialog.StackTrace);
-            Assert.False(ConfigLoader.secondarySaveFlag);
+            Assert.False(FileWorkflow.RefreshRequested);
         }
-        finally { (AppSettings.UndoStack, AppStartup.consoleMode, ConfigLoader.secondarySaveFlag) = (undo, console, false); }
+        finally { (AppSettings.UndoStack, AppStartup.consoleMode, FileWorkflow.RefreshRequested) = (undo, console, false); }
     });
 }

@@ -652,7 +652,7 @@ public class FileJobTests
         {
             AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
             // The save commands the start-up registers (CommandRegistry.RegisterCommands) before it reads the arguments.
-            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (new SaveCommand(), new SaveAsTool(), true);
+            (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (new SaveCommand2(), new SaveAsTool(), true);
             ConfigLoader.abix(new[] { R(1582408583), dir, R(1582408627), dir + "out" });
             Assert.Equal(dir, ActiveWork.GetBasePath());
             Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());

@@ -81,7 +81,7 @@ public class LoggerCallJobTests
     [Fact]
     public void OpenWithUnsavedWorkAnsweredYesAsksTheSaveToRefreshAfterwardsInsteadOfOpening() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        var (undo, refresh) = (AppSettings.UndoStack, ConfigLoader.secondarySaveFlag);
+        var (undo, refresh) = (AppSettings.UndoStack, FileWorkflow.RefreshRequested);
         AppSettings.UndoStack = new UndoRedoHistory();
         var step = new SupportBatch(); // something to lose
         step.Add(new SupportBatch());
@@ -89,12 +89,12 @@ public class LoggerCallJobTests
         try
         {
             string[] logged = Answered("y", () => CommandRegistry.FileCommand2.RaiseChanged());
-            // Yes: the save runs (with nothing in the scene it only warns) and is told to refresh once written.
+            // Yes: the window's save runs (with nothing in the window it only warns) and is told to refresh once written.
             Assert.Equal("question: " + ResourceStrings2.moo() + ": " + ResourceStrings2.mot() + " -> True", logged[0]);
-            Assert.Equal("warning: " + LocalizedStrings.LocalizedText234(), logged.Last());
-            Assert.True(ConfigLoader.secondarySaveFlag);
+            Assert.Equal("warning: " + ResourceStrings2.NothingToSaveMessage(), logged.Last());
+            Assert.True(FileWorkflow.RefreshRequested);
         }
-        finally { (AppSettings.UndoStack, ConfigLoader.secondarySaveFlag) = (undo, refresh); }
+        finally { (AppSettings.UndoStack, FileWorkflow.RefreshRequested) = (undo, refresh); }
     });
 
     [Fact]

@@ -42,8 +42,8 @@ public class SaveFlowJobTests
     [Fact]
     public void NewWithUnsavedWorkAnsweredYesSavesTheProjectAndThenLoadsTheDefaultJob() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
     {
-        // The toolbar's New asks yes/no/cancel (read from the console in the shown window's console mode): yes.
-        LoggerCallJobTests.Answered("y\n", () => ToolbarClickJobTests1.Click<NewDocumentCommand>());
+        // The scene layer's New (AppHost's element; the toolbar's is the window's, WindowFileJobTests) asks yes/no/cancel (read from the console): yes.
+        LoggerCallJobTests.Answered("y\n", () => AppHost.FindCommand(nameof(NewDocumentCommand)).RaiseChanged());
         // The save (AppHost.Scene, the save command) writes the project on its own thread; its end loads the default job.
         Assert.True(System.Threading.SpinWait.SpinUntil(() => SceneState.stlObjects.Count == 0, 20000));
         var project = new ProjectFileLoader(null, null, path);
@@ -56,7 +56,7 @@ public class SaveFlowJobTests
     [Fact]
     public void NewWithUnsavedWorkAnsweredNoLoadsTheDefaultJobWithoutSaving() => WindowJobTests.WithShownWindow((window, form) => WithUnsavedCube(path =>
     {
-        LoggerCallJobTests.Answered("n\n", () => ToolbarClickJobTests1.Click<NewDocumentCommand>());
+        LoggerCallJobTests.Answered("n\n", () => AppHost.FindCommand(nameof(NewDocumentCommand)).RaiseChanged());
         // No: the default job loads at once and nothing is written.
         Assert.Empty(SceneState.stlObjects);
         Assert.Equal(0, SceneState.undoHistory.GetCount());
