@@ -40,7 +40,7 @@ internal sealed class ReplaceFileCommand : ElementBase2
 
         // With nothing active, this logs a message and returns before the dialog, leaving
         // SelectedItemIds as they were.
-        if (SceneState.CountActiveObjects() == 0)
+        if (SceneState.CountActiveObjects() == 0 && AppSettings.CountRegularModels() == 0)
         {
             AppStartup.GetErrorLogger().SetMessage(LocalizedStrings.LocalizedText0672());
             return;
@@ -50,6 +50,9 @@ internal sealed class ReplaceFileCommand : ElementBase2
         SelectedItemIds.Clear();
         foreach (ObjectGroup s in SceneState.GetActiveObjects())
             SelectedItemIds.Add(s.Id);
+        // The window's selected parts (AppSettings), which the window's import replaces (ModelImporter.ReplaceExistingObject).
+        foreach (RenderContext m in AppSettings.GetRegularModels())
+            SelectedItemIds.Add(m.Id);
 
         using (DialogBase dialog = AppStartup.dialogFactory.Create())
         {
@@ -58,7 +61,12 @@ internal sealed class ReplaceFileCommand : ElementBase2
                 // Each chosen file is loaded in turn, and nothing is loaded when Show returns
                 // false.
                 foreach (string s in dialog.GetSelectedFiles())
-                    ConfigLoader.LoadFile(s, true, false, false, false, null);
+                {
+                    if (AppSettings.CountRegularModels() > 0)
+                        FileWorkflow.OpenFile(s, true, false, false, false, null);
+                    else
+                        ConfigLoader.LoadFile(s, true, false, false, false, null);
+                }
             }
         }
     }

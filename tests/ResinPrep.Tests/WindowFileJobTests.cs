@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The window's File buttons New and Save on a 20 mm cube opened as the start argument (AppSettings' part list).</summary>
+/// <summary>The window's File buttons New, Save and Replace on a 20 mm cube opened as the start argument (AppSettings' part list).</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WindowFileJobTests
 {
@@ -83,5 +83,24 @@ public class WindowFileJobTests
             File.Delete(named);
             File.Delete(chosen);
         }
+    });
+
+    [Fact]
+    public void ReplaceFromItsToolbarButtonPutsTheChosenFilesMeshIntoTheSelectedPart() => OnOpenedCube(cube =>
+    {
+        string box = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
+        DialogFactory dialogs = AppStartup.dialogFactory;
+        AppStartup.dialogFactory = new SliceCurveJobTests.Chosen(box, dialogs);
+        try
+        {
+            // The open dialog chooses the box; the replacing part's other name is asked about: yes, the part takes it.
+            Assert.Equal(new[] { ResourceStrings2.mgi() }, LoggerCallJobTests.AnsweredInBox(DialogResult.Yes, () => { ToolbarClickJobTests4.ClickToolbar<ReplaceFileCommand>(); UntilTheJobHasEnded(); }));
+            Assert.Same(cube, Assert.Single(AppSettings.vfo));
+            Assert.Equal(Path.GetFileName(box), cube.aseg);
+            Assert.Equal(new[] { -10f, -10f, 0f, 0f, 10f, 30f }, SceneJobTests.Box(cube));
+            AppSettings.UndoStack.Undo();
+            Assert.Equal(Centred, SceneJobTests.Box(cube));
+        }
+        finally { AppStartup.dialogFactory = dialogs; File.Delete(box); }
     });
 }
