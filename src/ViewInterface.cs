@@ -433,13 +433,8 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
         // restores all of them.
         SceneState.undoHistory.Execute(batch, false);
         // The window's parts (AppSettings') hold a support as a child item of meshes, with no nodes or beams to pick: a
-        // marked one goes as a whole, as a lattice selected as a whole does above, one step of the window's history.
-        SupportBatch items = new SupportBatch();
-        foreach (RenderContext model in AppSettings.LoadedModels)
-            foreach (ChildItem child in model.GetChildren().Where(x => x.IsMarked()).ToList())
-                items.Add(new ShapeGroupMembership(model, child));
-        if (items.CanExec())
-            AppSettings.UndoStack.Execute(items, false);
+        // marked one goes as a whole, as the window's delete support (EditCommand6) takes it, one step of the window's history.
+        CommandRegistry.EditCommand6.RaiseChanged();
         MessageBus.GetInstance().SetSticky<ChangedMessage2>(new ChangedMessage2());
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, true, false, true, false, true));
         AppStartup.GetMainWindow().RefreshPanel<PanelRefreshArgs>();

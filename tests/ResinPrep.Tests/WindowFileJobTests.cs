@@ -41,7 +41,10 @@ public class WindowFileJobTests
     {
         // The open is one undo step: something to lose, so New asks whether to save first.
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
-        Assert.Equal(new[] { ResourceStrings2.UnsavedChangesQuestion() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, ToolbarClickJobTests4.ClickToolbar<NewDocumentCommand2>));
+        // New ends with the isometric view reset: the camera is put back after.
+        var camera = (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
+        try { Assert.Equal(new[] { ResourceStrings2.UnsavedChangesQuestion() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, ToolbarClickJobTests4.ClickToolbar<NewDocumentCommand2>)); }
+        finally { (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera; }
         Assert.Empty(AppSettings.vfo);
         Assert.Equal(0, AppSettings.UndoStack.GetCount());
         Assert.Equal(string.Empty, FileWorkflow.GetCurrentFilePath());
