@@ -112,6 +112,8 @@ public class WindowExportJobTests
         DataOptions job = null;
         new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);
         AppSettings.SupportObjects.Add(job);
+        // The job list's refresh and view message reset the view to the isometric one: the camera is put back after.
+        var camera = (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
         try
         {
             AppSettings.RefreshPrintState();
@@ -134,6 +136,7 @@ public class WindowExportJobTests
         {
             AppSettings.SupportObjects.Remove(job);
             EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
+            (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera;
             File.Delete(path);
         }
     });
