@@ -453,7 +453,7 @@ internal static partial class CommandRegistry
         SupportTool3 = new SupportTool3();
         SupportTool4 = new SupportTool4();
         // The scene layer's support connector builds from two picks on the part alone with the scene layer's internal support step (AppHost.lqw.qby).
-        AppHost.Register(new InternalSupportTool(), "lqw");
+        AppHost.Register(AppHost.FindCommand(nameof(InternalSupportTool)), "lqw");
         SupportTool5 = new SupportTool5();
         SupportTool6 = new SupportTool6();
         GenerateSupportCommand = new GenerateSupportCommand();

@@ -534,6 +534,9 @@ internal static partial class SceneState
 
     public static List<FLinkedCopy> GetSelectedLinkedCopies() => linkedCopies.Where(a => a.atpr).ToList<FLinkedCopy>();
 
+    /// <summary>The window's parts on the plate (AppSettings.GetObjects), each as AutoSupportJob.ToGroup's group of it, as the slice session takes them.</summary>
+    public static List<ObjectGroup> GetWindowParts() => AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true)).ToList();
+
     /// <summary>
     ///  retrieves the selected parts that lie on the build table, optionally including auxiliary parts
     /// </summary>
@@ -627,7 +630,7 @@ internal static partial class SceneState
         List<LayerPreview> items = new List<LayerPreview>();
 
         // The window's parts (AppSettings.GetObjects) beside the scene's, as the slice session takes them.
-        foreach (ObjectGroup f in GetSliceableParts(true).Concat(AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true))))
+        foreach (ObjectGroup f in GetSliceableParts(true).Concat(GetWindowParts()))
         {
             var icon = DrawingHelpers.CreateShapeIcon(f.xgx().First().GetColor(), 15, 15, false);
             items.Add(new LayerPreview(f.atpq, f.__n34a5ee6d5d5298c7a2f55658(), f.GetInkjetHeight(), icon));

@@ -41,9 +41,6 @@ internal sealed class TopViewExporter : ElementBase2
         SetHelpText(LocalizedStrings.LocalizedText2032478615());
     }
 
-    /// <summary>The window's parts on the plate as the slice takes them (SliceSession), each as AutoSupportJob.ToGroup's group of it.</summary>
-    private static List<ObjectGroup> WindowParts() => AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true)).ToList();
-
     public override string GetTag() => LocalizedStrings.LocalizedText2032500149();
     public override string GetDescription() => LocalizedStrings.LocalizedText2032500052();
 
@@ -98,7 +95,7 @@ internal sealed class TopViewExporter : ElementBase2
             // One counter runs over parts and then linked copies, so labels are numbered
             // continuously from 0 with no repeats.
             int partCounter = 0;
-            foreach (ObjectGroup v in SceneState.GetSliceableParts(true).Concat(WindowParts()))
+            foreach (ObjectGroup v in SceneState.GetSliceableParts(true).Concat(SceneState.GetWindowParts()))
             {
                 ds.SetDrawObject(v, true, true);
 
@@ -134,7 +131,7 @@ internal sealed class TopViewExporter : ElementBase2
     /// </summary>
     public SKBitmap RenderViewport(int width, int height, LayoutMode type, bool isTransparent, SKColor specColor, bool drawWatermark, bool fitBuildVolume)
     {
-        List<ObjectGroup> windowParts = WindowParts();
+        List<ObjectGroup> windowParts = SceneState.GetWindowParts();
         var bd = new BoundingBox2(SceneState.stlObjects.Concat(windowParts).ToList(), true);
         var copyBounds = new BoundingBox2(SceneState.linkedCopies, true);
         bd.Include(copyBounds);
@@ -218,7 +215,7 @@ internal sealed class TopViewExporter : ElementBase2
     /// </summary>
     public SKBitmap RenderObjects( int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj )
     {
-        List<ObjectGroup> objects = SceneState.stlObjects.Concat( WindowParts() ).ToList();
+        List<ObjectGroup> objects = SceneState.stlObjects.Concat( SceneState.GetWindowParts() ).ToList();
         var bd = new BoundingBox2( objects, true );
         var copyBounds = new BoundingBox2( SceneState.linkedCopies, true );
         bd.Include( copyBounds );
