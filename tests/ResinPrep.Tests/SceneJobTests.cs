@@ -850,6 +850,14 @@ public class SceneJobTests
         finally { AppSettings.SetSelectedMachine(selected); }
     }
 
+    /// <summary>Runs the job and puts back the camera that a view reset or a focus sets (SceneState's view mode, camera and view fields).</summary>
+    internal static void KeepingTheCamera(Action job)
+    {
+        var camera = (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
+        try { job(); }
+        finally { (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera; }
+    }
+
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
         AppSettings.vft.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));

@@ -214,6 +214,17 @@ public class SliceJobTests
         finally { AppSettings.vln().RecentFiles = recent; }
     }
 
+    // The files given as start arguments, opened as the window's start opens them (and deleted), each part selected as a click on it
+    // in the part list selects it; the parts the window lists.
+    internal static RenderContext[] SelectedAtStart(params string[] files)
+    {
+        try { OpenAtStart(files); }
+        finally { foreach (string file in files) File.Delete(file); AppSettings.SetEditMode(false); }
+        Assert.Equal(files.Length, AppSettings.vfo.Count);
+        AppSettings.vfo.ForEach(part => part.Select(0u));
+        return AppSettings.vfo.ToArray();
+    }
+
     // The sample machine (120 x 80 px on 24 x 16 mm) at 0.1 mm layers and the slice folder, as the user sets them; a
     // cube given as start argument, opened as the window's start opens it.
     private static RenderContext OpenCubeToSlice()

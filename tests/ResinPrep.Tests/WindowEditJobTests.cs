@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using FCore.objects;
 using Xunit;
@@ -7,15 +6,8 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowEditJobTests
 {
-    /// <summary>20 mm cubes given as the start arguments, opened as the window's start opens them; the parts the window lists.</summary>
-    private static RenderContext[] OpenedCubes(int count)
-    {
-        string[] stls = Enumerable.Range(0, count).Select(i => BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).ToArray();
-        try { SliceJobTests.OpenAtStart(stls); }
-        finally { foreach (string stl in stls) File.Delete(stl); AppSettings.SetEditMode(false); }
-        Assert.Equal(count, AppSettings.vfo.Count);
-        return AppSettings.vfo.ToArray();
-    }
+    /// <summary>20 mm cubes given as the start arguments, opened as the window's start opens them and selected; the parts the window lists.</summary>
+    private static RenderContext[] OpenedCubes(int count) => SliceJobTests.SelectedAtStart(Enumerable.Range(0, count).Select(i => BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).ToArray());
 
     // The click on the window's toolbar button, with no message box, and the window's message loop run after it.
     private static void Click<T>() where T : CommandBase
@@ -38,8 +30,6 @@ public class WindowEditJobTests
     public void DeselectAllFromItsToolbarButtonDeselectsTheSelectedPart() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = OpenedCubes(1).Single();
-        // As a click on it in the part list selects it.
-        cube.Select(0u);
         Click<DeselectAllCommand2>();
         Assert.False(cube.IsMarked());
         Assert.Empty(AppSettings.GetRegularModels());
@@ -51,15 +41,13 @@ public class WindowEditJobTests
         RenderContext[] cubes = OpenedCubes(2);
         cubes[0].Deselect(0u);
         cubes[1].Select(0u);
-        var camera = (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp);
-        try
+        SceneJobTests.KeepingTheCamera(() =>
         {
             Click<FocusCommand2>();
             Assert.Equal(new[] { false, true }, cubes.Select(c => c.Visible));
             Assert.Equal(new[] { cubes[1] }, AppSettings.GetActiveModels());
             // The camera looks at the focused part's centre.
             Assert.Equal(cubes[1].GetPrimaryBox().abja(), SceneState.cameraTarget);
-        }
-        finally { (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp) = camera; }
+        });
     });
 }

@@ -12,13 +12,7 @@ public class WindowExportJobTests
     // dialog answers with (SliceCurveJobTests.Chosen), deleted after.
     private static void WithSelectedCube(string extension, Action<RenderContext, string> body) => SceneJobTests.InShownWindow(view =>
     {
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
-        SliceJobTests.OpenAtStart(stl);
-        File.Delete(stl);
-        AppSettings.SetEditMode(false);
-        RenderContext cube = Assert.Single(AppSettings.vfo);
-        cube.Select(0u);
+        RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
         string path = Path.Combine(Path.GetTempPath(), "window-export-" + Guid.NewGuid().ToString("N") + extension);
         DialogFactory dialogs = AppStartup.dialogFactory;
         AppStartup.dialogFactory = new SliceCurveJobTests.Chosen(path, dialogs);
@@ -81,8 +75,6 @@ public class WindowExportJobTests
     [Fact]
     public void JobImportFromTheWindowsJobMenuAsksForTheJobFileWithTheWindowLayersOpenDialog() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // The white label's defaults the start applies (the job file types the dialog offers).
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         // It reaches the window layer's open dialog (ModelFileDialog); its filter is built from hidden strings, which the stand-in
         // gives as plain numbers, and Mono's dialog refuses such a filter.
         Exception dialog = Record.Exception(() => ClickMenu<ImportJob2>());
@@ -113,31 +105,32 @@ public class WindowExportJobTests
         new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);
         AppSettings.SupportObjects.Add(job);
         // The job list's refresh and view message reset the view to the isometric one: the camera is put back after.
-        var camera = (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
-        try
+        SceneJobTests.KeepingTheCamera(() =>
         {
-            AppSettings.RefreshPrintState();
-            EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
-            // The window's part list lists it; its node's click selects it.
-            Assert.Equal(job.LayerId(), Assert.IsType<LayerTreeNode>(Assert.Single(PrinterJobTests.Controls(form).OfType<TreeListPanel>().Single().Nodes)).FObjectId);
-            job.__n5fed9fd59f0762e0596840d2(0u);
-            // No error box: the export asks where to write the job (Mono's save dialog, closed here).
-            var dialogs = new System.Collections.Generic.List<string>();
-            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => ClickMenu<JobExportCommand>(), (tick, buttons, dialog) =>
+            try
             {
-                if (dialog.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox)) return false;
-                dialogs.Add(dialog.GetType().DeclaringType?.Name + " " + dialog.Text);
-                return true;
-            })));
-            Assert.Equal(new[] { nameof(System.Windows.Forms.CommonDialog) + " Save As" }, dialogs);
-            Assert.Equal(path, job.Path);
-        }
-        finally
-        {
-            AppSettings.SupportObjects.Remove(job);
-            EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
-            (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera;
-            File.Delete(path);
-        }
+                AppSettings.RefreshPrintState();
+                EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
+                // The window's part list lists it; its node's click selects it.
+                Assert.Equal(job.LayerId(), Assert.IsType<LayerTreeNode>(Assert.Single(PrinterJobTests.Controls(form).OfType<TreeListPanel>().Single().Nodes)).FObjectId);
+                job.__n5fed9fd59f0762e0596840d2(0u);
+                // No error box: the export asks where to write the job (Mono's save dialog, closed here).
+                var dialogs = new System.Collections.Generic.List<string>();
+                Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => ClickMenu<JobExportCommand>(), (tick, buttons, dialog) =>
+                {
+                    if (dialog.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox)) return false;
+                    dialogs.Add(dialog.GetType().DeclaringType?.Name + " " + dialog.Text);
+                    return true;
+                })));
+                Assert.Equal(new[] { nameof(System.Windows.Forms.CommonDialog) + " Save As" }, dialogs);
+                Assert.Equal(path, job.Path);
+            }
+            finally
+            {
+                AppSettings.SupportObjects.Remove(job);
+                EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
+                File.Delete(path);
+            }
+        });
     });
 }

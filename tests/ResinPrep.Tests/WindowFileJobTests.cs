@@ -19,17 +19,13 @@ public class WindowFileJobTests
     private static void OnOpenedCube(Action<RenderContext> job) => SceneJobTests.InShownWindow(view =>
     {
         var (file, recent) = (FileWorkflow.GetCurrentFilePath(), AppSettings.vln().RecentFiles?.ToList());
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
         try
         {
-            SliceJobTests.OpenAtStart(stl);
-            AppSettings.SetEditMode(false);
-            RenderContext cube = Assert.Single(AppSettings.vfo);
-            cube.Select(0u);
+            RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
             Assert.Equal(Centred, SceneJobTests.Box(cube));
             job(cube);
         }
-        finally { File.Delete(stl); FileWorkflow.SetCurrentFilePath(file); AppSettings.vln().RecentFiles = recent; }
+        finally { FileWorkflow.SetCurrentFilePath(file); AppSettings.vln().RecentFiles = recent; }
     });
 
     // The window's messages run until its document job (an open, a save) has ended.
@@ -42,9 +38,7 @@ public class WindowFileJobTests
         // The open is one undo step: something to lose, so New asks whether to save first.
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         // New ends with the isometric view reset: the camera is put back after.
-        var camera = (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
-        try { Assert.Equal(new[] { ResourceStrings2.UnsavedChangesQuestion() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, ToolbarClickJobTests4.ClickToolbar<NewDocumentCommand2>)); }
-        finally { (SceneState.viewMode, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera; }
+        SceneJobTests.KeepingTheCamera(() => Assert.Equal(new[] { ResourceStrings2.UnsavedChangesQuestion() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, ToolbarClickJobTests4.ClickToolbar<NewDocumentCommand2>)));
         Assert.Empty(AppSettings.vfo);
         Assert.Equal(0, AppSettings.UndoStack.GetCount());
         Assert.Equal(string.Empty, FileWorkflow.GetCurrentFilePath());

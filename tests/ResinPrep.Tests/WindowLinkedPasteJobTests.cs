@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using FCore.objects;
 using Xunit;
@@ -13,13 +12,8 @@ public class WindowLinkedPasteJobTests
     [Fact]
     public void PasteLinkedCopiesFromTheToolbarAddsACopyBesideTheOpenedCubeAndTheWindowGoesOnTicking() => SceneJobTests.InShownWindow(view =>
     {
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        try { SliceJobTests.OpenAtStart(stl); }
-        finally { File.Delete(stl); AppSettings.SetEditMode(false); }
-        RenderContext cube = Assert.Single(AppSettings.vfo);
-        // As a click on it in the part list selects it (StlTreeNode.ToggleSelection).
-        cube.Select(0u);
+        // Selected as a click on it in the part list selects it (StlTreeNode.ToggleSelection).
+        RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f })).Single();
         var timer = new System.Windows.Forms.Timer { Interval = 50 };
         bool ticked = false, stuck = false;
         timer.Tick += (o, e) => ticked = true;

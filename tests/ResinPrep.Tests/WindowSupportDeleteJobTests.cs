@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FCore.objects;
@@ -12,24 +11,12 @@ public class WindowSupportDeleteJobTests
     /// <summary>In the shown window, 20 mm cubes given as start arguments, opened as the window's start opens them and selected (EditableObject.Select).</summary>
     private static void OnOpenedCubes(int count, Action<RenderContext[]> job) => SceneJobTests.InShownWindow(view =>
     {
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        try
-        {
-            for (int i = 0; i < count; i++)
-            {
-                string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
-                SliceJobTests.OpenAtStart(stl);
-                File.Delete(stl);
-            }
-            Assert.Equal(count, AppSettings.vfo.Count);
-            AppSettings.vfo.ForEach(cube => cube.Select(0u));
-            job(AppSettings.vfo.ToArray());
-        }
-        finally { AppSettings.SetEditMode(false); AppHost.GetToolHost().CloseActiveTool(); }
+        try { job(SliceJobTests.SelectedAtStart(Enumerable.Range(0, count).Select(i => BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).ToArray())); }
+        finally { AppHost.GetToolHost().CloseActiveTool(); }
     });
 
-    /// <summary>The support panel's Generate selected on the selected cube; a run that went well shows no message box.</summary>
-    private static void GenerateSupports(RenderContext cube)
+    /// <summary>The support panel's Generate selected on the selected 20 mm cube (lifted to the profile's 8 mm, its supports one child item); a run that went well shows no message box.</summary>
+    internal static void GenerateSupports(RenderContext cube)
     {
         CommandRegistry.SupportCommand2.RaiseChanged();
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
@@ -37,6 +24,7 @@ public class WindowSupportDeleteJobTests
             PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
             for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(30); }
         }));
+        Assert.Null(AppSettings.GetActiveView());
         Assert.Equal(new[] { -10f, -10f, 8f, 10f, 10f, 28f }, SceneJobTests.Box(cube));
         Assert.Single(cube.GetChildren());
     }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using FCore.objects;
 using Xunit;
@@ -17,23 +16,11 @@ public class WindowSupportToolsJobTests
     // panel's Generate (lifted to the profile's 8 mm, its supports one child item); the tool and its panel ended after.
     private static void WithSupportedCube(Action<RenderContext> body) => SceneJobTests.InShownWindow(view =>
     {
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
-        try { SliceJobTests.OpenAtStart(stl); }
-        finally { File.Delete(stl); AppSettings.SetEditMode(false); }
-        RenderContext cube = Assert.Single(AppSettings.vfo);
-        cube.Select(0u);
-        CommandRegistry.SupportCommand2.RaiseChanged();
+        RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
         try
         {
-            Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
-            {
-                PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
-                for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(30); }
-            }));
+            WindowSupportDeleteJobTests.GenerateSupports(cube);
             AppHost.GetToolHost().CloseActiveTool();
-            Assert.Equal(new[] { -10f, -10f, 8f, 10f, 10f, 28f }, SceneJobTests.Box(cube));
-            Assert.Single(cube.GetChildren());
             body(cube);
         }
         finally { AppSettings.ResetTool(); AppHost.GetToolHost().CloseActiveTool(); }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,35 +11,15 @@ public class WindowViewSlotJobTests
     private static int Facets(RenderContext part) => part.qwm().Sum(m => m.GetTriangles().Length);
 
     /// <summary>The file given as the start argument, opened as the window's start opens it, and selected.</summary>
-    private static RenderContext OpenedAtStart(string file)
-    {
-        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        try { SliceJobTests.OpenAtStart(file); }
-        finally { File.Delete(file); AppSettings.SetEditMode(false); }
-        RenderContext part = Assert.Single(AppSettings.vfo);
-        part.Select(0u);
-        return part;
-    }
-
-    // Waits for the job the window runs in the background, pumping the window's messages.
-    private static void AwaitJob()
-    {
-        for (int i = 0; i < 600 && AppSettings.GetActiveView() != null; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(30); }
-        Assert.Null(AppSettings.GetActiveView());
-    }
+    private static RenderContext OpenedAtStart(string file) => SliceJobTests.SelectedAtStart(file).Single();
 
     [Fact]
     public void JoinSupportsFromItsToolbarButtonJoinsTheOpenedCubesSelectedSupportsIntoItsMeshAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = OpenedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }));
         var colour = cube.qwm()[0].GetColor();
-        // Supports from the support panel's Generate (the cube stands on them 8 mm above the plate); a generation that went well shows no box.
-        CommandRegistry.SupportCommand2.RaiseChanged();
-        Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
-        {
-            PrinterJobTests.Click((ImageButton)typeof(SupportSettingsPanel).GetField("generateButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppHost.ajpy().PeekActiveTool()));
-            AwaitJob();
-        }));
+        // Supports from the support panel's Generate (the cube stands on them 8 mm above the plate).
+        WindowSupportDeleteJobTests.GenerateSupports(cube);
         AppHost.GetToolHost().CloseActiveTool();
         // A second part, a post beside the cube, joined to it as support mesh (its dialog offers the cube, the first selected, as the part).
         RenderContext post = SceneJobTests.Import(new[] { 12f, -1f, 0f }, new[] { 14f, 1f, 8f });
