@@ -95,9 +95,10 @@ internal sealed class MeshCheckPanel : IPresenter {
 
   /// <summary>
   /// The completion handler is wrapped in Profiler.pxo, and the text result d is passed on, while
-  /// the bool is not used here.
+  /// the bool is not used here. The run is cleared before the finish step, whose refresh counts
+  /// only while no run is set.
   /// </summary>
-  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().PublishCommands(d); base.__n0a1daff4b4c6cd93407b250c(null); }); }
+  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().PublishCommands(d); AppSettings.vki(null); base.__n0a1daff4b4c6cd93407b250c(null); }); }
 
   private void OnChanged(ChangedEventArgs a) { __n78dd573e308160cefd5fb3a9(); }
 

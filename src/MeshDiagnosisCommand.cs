@@ -27,6 +27,17 @@ internal sealed class MeshDiagnosisCommand : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
+        // With no part in the scene the window's parts are diagnosed: the window's diagnosis panel
+        // (MeshCheckPanel) opens in the window, as the window's mesh repair opens its panel.
+        if (SceneState.stlObjects.Count == 0)
+        {
+            if (AppHost.GetActiveRenderer().HasMesh<MeshCheckPanel>())
+            {
+                ISceneNode node = AppHost.MeshTrain.GetSelectedMeshes(EncodedStringTable.LookupString(-2032479743), false);
+                AddEntry(new MeshCheckPanel(node), node);
+            }
+            return;
+        }
         // A panel is created only when the main window can dock one. Each such click builds a new
         // tool item and a new panel. Otherwise the click does nothing beyond the base handler.
         if (AppStartup.GetMainWindow().CanDock<MeshErrorsPanel>())

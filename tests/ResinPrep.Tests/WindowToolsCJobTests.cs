@@ -21,7 +21,7 @@ public class WindowToolsCJobTests
     }
 
     // The box from min to max as BinaryStlBox writes it, without the facets given (50 bytes each after the 84-byte head).
-    private static string OpenBox(float[] min, float[] max, params int[] skipped)
+    internal static string OpenBox(float[] min, float[] max, params int[] skipped)
     {
         string path = BinaryStlBox.Write(min, max);
         byte[] stl = File.ReadAllBytes(path);
