@@ -24,6 +24,17 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
+        // With no part in the scene the window's parts are closed: the window layer's panel, PlatformChartView, in the window,
+        // on the window's platform (AppSettings.vfr, which the window's view loads); the panel tells when there is none.
+        if (SceneState.stlObjects.Count == 0)
+        {
+            if (AppHost.GetPanelHost().CanOpen<PlatformChartView>())
+            {
+                ISceneNode node = AppHost.SceneRoot.CreateNode(EncodedStringTable.LookupString(-2032480727), false);
+                AddEntry(new PlatformChartView(node), node);
+            }
+            return;
+        }
         // Placement needs a platform file name that is present in thumbnailCache; otherwise an
         // error is logged and nothing is placed.
         string platformStlFileName = SceneState.GetMachine().PlatformStlFileName;
