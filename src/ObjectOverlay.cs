@@ -44,16 +44,17 @@ public sealed class ObjectOverlay : System.IDisposable
     /// <summary>
     /// Attaches the overlay to the part and makes its results current. With collision detection
     /// on, the faces of the part's first mesh that cut the first mesh of another part of the
-    /// scene are found (the parts' octrees, at their placed positions); off, none are.
+    /// scene (or of the given parts) are found (the parts' octrees, at their placed positions);
+    /// off, none are.
     /// </summary>
-    public void Update(ObjectGroup group)
+    public void Update(ObjectGroup group, IEnumerable<ObjectGroup> parts = null)
     {
         owner = group;
         collidingFaces = new HashSet<int>();
         if (SceneState.GetSettings().CollisionDetection && owner.GetMeshes().Count > 0)
         {
             MeshModel mesh = owner.GetMeshes().First();
-            foreach (ObjectGroup other in SceneState.stlObjects)
+            foreach (ObjectGroup other in parts ?? SceneState.stlObjects)
             {
                 if (other == owner || other.GetMeshes().Count == 0)
                     continue;

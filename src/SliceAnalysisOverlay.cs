@@ -32,6 +32,7 @@ public sealed partial class SliceAnalysisOverlay : IDisposable
     private SupportGenerator2 generator;
     private RenderContext renderContext;
     private bool restartPending;
+    private ObjectOverlay collisions = new ObjectOverlay(null); //faces cutting another part
 
     public SliceAnalysisOverlay(RenderContext context)
     {
@@ -257,6 +258,8 @@ public sealed partial class SliceAnalysisOverlay : IDisposable
             return;
         }
 
+        // The faces that cut another part, drawn in red as the scene layer's parts draw theirs.
+        collisions.DrawLabels(collisions.GetOwner());
         if (!ShouldRender())
         {
             return;
@@ -381,6 +384,10 @@ public sealed partial class SliceAnalysisOverlay : IDisposable
             return;
         }
 
+        // With collision detection on, the faces of the part that cut another of the window's
+        // parts, found by the scene layer's overlay on the parts as groups (faces in order);
+        // off, none, and no copy of the part is made or kept.
+        collisions.Update(AppSettings.Current().CollisionDetection ? AutoSupportJob.ToGroup(context) : null, AppSettings.LoadedModels.Where(other => other != context).Select(other => AutoSupportJob.ToGroup(other)));
         if (!ShouldRender())
         {
             return;

@@ -37,6 +37,11 @@ internal sealed class ToggleCollisionDetection : Command
         {
             group.UpdateCollisions();
         }
+        // The window's parts run their analysis again too, which finds their colliding faces.
+        foreach (FCore.objects.RenderContext model in AppSettings.LoadedModels)
+        {
+            model.RenderShadow();
+        }
 
         MessageBus.GetInstance().Publish(new OptionFlags(true, false, false, false, false, true));
     }

@@ -8,8 +8,8 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class CollisionJobTests
 {
-    private static HashSet<int> Marked(ObjectGroup part) =>
-        (HashSet<int>)typeof(ObjectOverlay).GetField("collidingFaces", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(part.overlay);
+    internal static HashSet<int> Marked(ObjectOverlay overlay) =>
+        (HashSet<int>)typeof(ObjectOverlay).GetField("collidingFaces", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay);
 
     [Fact]
     public void TheViewToolbarToggleMarksTheFacesWhereTwoCubesOverlapAndNoneOfAPartApart() => WindowJobTests.WithShownWindow((window, form) =>
@@ -21,18 +21,18 @@ public class CollisionJobTests
         // The first cube's faces that cut the second lie on its far sides, the second's on its near sides.
         Assert.All(new[] { (first, new Vector3(10f, 10f, 10f)), (second, new Vector3(6f, 3f, 2f)) }, p =>
         {
-            Assert.NotEmpty(Marked(p.Item1));
-            Assert.All(Marked(p.Item1), face =>
+            Assert.NotEmpty(Marked(p.Item1.overlay));
+            Assert.All(Marked(p.Item1.overlay), face =>
             {
                 MeshModel mesh = p.Item1.GetMeshes()[0];
                 var corners = Enumerable.Range(0, 3).Select(i => mesh.GetTransformedVertex(mesh.GetTriangles()[face].Indices[i])).ToList();
                 Assert.True(corners.All(c => c.X == p.Item2.X) || corners.All(c => c.Y == p.Item2.Y) || corners.All(c => c.Z == p.Item2.Z));
             });
         });
-        Assert.Empty(Marked(apart));
+        Assert.Empty(Marked(apart.overlay));
         // Off: the parts' overlays are made current with nothing marked.
         CommandRegistry.ViewCommand26.Execute();
-        Assert.All(new[] { first, second, apart }, part => Assert.Empty(Marked(part)));
+        Assert.All(new[] { first, second, apart }, part => Assert.Empty(Marked(part.overlay)));
     });
 
     [Fact]
@@ -42,10 +42,10 @@ public class CollisionJobTests
         ObjectGroup moved = WindowJobTests.SelectedCube(new[] { 30f, 0f, 0f }, new[] { 40f, 10f, 10f });
         SceneState.GetSettings().CollisionDetection = true;
         still.UpdateCollisions();
-        Assert.Empty(Marked(still));
+        Assert.Empty(Marked(still.overlay));
         // Moved by its transform (the vertices keep their place) onto the still cube: x 30..40 becomes 5..15.
         moved.SetAllShapesPosition(Matrix4.CreateTranslation(-25f, 0.5f, 0.5f));
         still.UpdateCollisions();
-        Assert.NotEmpty(Marked(still));
+        Assert.NotEmpty(Marked(still.overlay));
     });
 }
