@@ -59,6 +59,32 @@ internal sealed partial class SprueSettingsPage
         sprue.BuildSprue(picks[0].Position, picks[1].Position, segments);
         ManualSupportTools.Add(sprue);
     }
+
+    /// <summary>
+    /// The window's long sprue: from the first pick on the window's part to the second, split as ApplyTool splits it, its
+    /// ends at the object diameter and its inner nodes at the middle one, as one undo step.
+    /// </summary>
+    public void ApplyWindowTool()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count < 2)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        FSprueLongSettings settings = (FSprueLongSettings)AppSettings.GetSettings().SprueLongSettings.CreateInstance();
+        Vector3 step = picks[1].StartKind - picks[0].StartKind;
+        int segments = Math.Max(1, (int)Math.Ceiling(step.Length() / Math.Max(2f * settings.DiameterMiddle, 0.1f)));
+        Bendable sprue = new Bendable(model, settings, LocalizedStrings.LocalizedText1643(), true);
+        BeamNode previous = new BeamNode(model, SegmentKind.Object, picks[0].StartKind, settings.DiameterObject, 0f, AnchorKind.None, 1f);
+        for (int i = 1; i <= segments; i++)
+        {
+            BeamNode node = new BeamNode(model, i == segments ? SegmentKind.Object : SegmentKind.Middle, picks[0].StartKind + step * ((float)i / segments), i == segments ? settings.DiameterObject : settings.DiameterMiddle, 0f, AnchorKind.None, 1f);
+            sprue.AddSegment(new Connection(LinkKind.Sprue, previous, node, -1f, LinkMode.Once));
+            previous = node;
+        }
+        AppSettings.vft.isr(new ModelCommand(model, sprue), false);
+    }
 }
 
 internal sealed partial class SprueStarSettingsPlugin

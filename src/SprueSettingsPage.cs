@@ -19,6 +19,17 @@ internal sealed partial class SprueSettingsPage : ElementBase2 {
 
 	protected override void OnChanged(EventArgs a) {
 		base.OnChanged(a);
+		// With no part in the scene the long sprue goes on the window's part: the window's pick mode and
+		// its settings panel, as the window's reservoir sprue (ReservoirSettingsPage) opens them.
+		if (SceneState.stlObjects.Count == 0) {
+			if (AppSettings.SetTool(new BatchSpawner(LocalizedStrings.LocalizedText1643(), ApplyWindowTool, ReleaseLock, false, 2, false), false)) {
+				SetHidden(true);
+				SetReadOnly(true);
+				ISceneNode node = AppHost.ajpf.CreateNode(EncodedStringTable.LookupString(-2032498201), true);
+				AppHost.ajpy().peg(new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueLongSettings, false), node, true);
+			}
+			return;
+		}
 		// Hiding, locking and opening the editor happen only when the scene accepts the new tool;
 		// otherwise the page stays unchanged.
 		if (SceneState.SetTool(new RepeatPlaceTool(LocalizedStrings.LocalizedText1643(), ApplyTool, ReleaseLock, false, 2, false), false)) {
