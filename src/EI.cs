@@ -158,6 +158,16 @@ internal sealed class JobExportCommand : CommandBase
 [CriticalFeatureAttribute(FCore.io.FTypes.FSprueBar)]
 internal sealed class SprueBar : Bendable, IModelProvider
 {
+  public SprueBar()
+  {
+  }
+
+  /// <summary>A sprue bar of the model; it keeps its own copy of the settings. BuildSegments gives it its beams.</summary>
+  public SprueBar(RenderContext model, FSprueBarSettings settings)
+    : base(model, settings.Clone(), ResourceStrings2.mya(), true)
+  {
+  }
+
   public void LoadModel(IValueSetter a)
   {
     // Mirrors the IValueReader overload. Both skip the base part on the same flag and always do

@@ -121,7 +121,7 @@ global using MeshCommand16 = MeshSmoothCommand;              // [id] adqt owns t
 // Sprue group: the eight sprue tools (single, long, bar, ring, star, reservoir, multi, multi 2).
 global using SprueCommand1 = ProfileSettingsPage;            // [set] SprueSingleSettings
 global using SprueCommand2 = SprueSettingsPage;              // [set] SprueLongSettings
-global using SprueCommand3 = SprueBarCommand;                // [set] SprueBarSettings
+global using SprueCommand3 = SprueBarCommand2;               // [set] SprueBarSettings (SprueBarCommand is the scene layer's)
 global using SprueCommand4 = SprueRingTool;                  // [set] SprueRingSettings
 global using SprueCommand5 = SprueSupport;                   // [set] SprueStarInternalSettings
 global using SprueCommand6 = ReservoirSettingsPage;          // [set] SprueReservoirInternalSettings

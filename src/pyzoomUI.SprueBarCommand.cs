@@ -5,12 +5,12 @@ using FCore.objects;
 
 /// A command that starts the sprue bar tool and opens its settings.
 /// </summary>
-internal sealed partial class SprueBarCommand : CommandBase
+internal sealed partial class SprueBarCommand2 : CommandBase
 {
     /// <summary>
-    /// Creates an instance of SprueBarCommand.
+    /// Creates an instance of SprueBarCommand2.
     /// </summary>
-    public SprueBarCommand() : base(ResourceStrings.GetString(1582375864))
+    public SprueBarCommand2() : base(ResourceStrings.GetString(1582375864))
     {
         SetLabel(ResourceStrings.GetString(1582533222));
         SetTooltip(ResourceStrings.GetString(1582533222));
@@ -63,6 +63,23 @@ internal sealed partial class SprueBarCommand : CommandBase
             AppHost.ajpy().peg(command, newstate, true);
         }
     }
+    /// <summary>
+    /// Confirming the picks builds one sprue bar along the points picked on the first picked
+    /// model (their surface normals give its ends' direction), as one undoable command.
+    /// </summary>
+    public void uxd()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueBar bar = new SprueBar(model, AppSettings.GetSettings().SprueBarSettings);
+        bar.BuildSegments(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, bar), false);
+    }
+
     /// <summary>
     /// The callback that fold out the SprueBarSettings
     /// </summary>

@@ -102,7 +102,8 @@ public class SprueJobTests
     [Fact]
     public void SprueBarEntryJoinsItsPicksAlongABarBelowThemWithAnEndPastTheFirst() => SceneJobTests.InShownWindow(view =>
     {
-        var sprue = RunSceneEntry<SprueBarBuilder>(CommandRegistry.SprueCommand3, 2f, 8f);
+        // The scene layer's sprue bar as AppHost finds it (the window's slot SprueCommand3 is SprueBarCommand2: WindowSprueBarJobTests).
+        var sprue = RunSceneEntry<SprueBarBuilder>(AppHost.FindCommand(nameof(SprueBarCommand)), 2f, 8f);
         FSprueBarSettings s = SceneState.GetSettings().SprueBarSettings;
         float z = 5f - s.DistanceJunction;
         Assert.Equal(Sprue(4, new[] { At(EndKind.Object, 2f, 5f, 5f), At(EndKind.Object, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z), At(EndKind.End, 2f - s.Length, 5f, z) }), sprue);

@@ -10,7 +10,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowSupportToolsJobTests
 {
-    private static float[] Box(ChildItem item) => new[] { item.ComputeBounds(null).Min, item.ComputeBounds(null).Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
+    internal static float[] Box(ChildItem item) => new[] { item.ComputeBounds(null).Min, item.ComputeBounds(null).Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
 
     // In the shown window: the cube opened as the start opens it, selected as a click selects it, and supported by the support
     // panel's Generate (lifted to the profile's 8 mm, its supports one child item); the tool and its panel ended after.
