@@ -126,7 +126,7 @@ global using SprueCommand4 = SprueRingTool;                  // [set] SprueRingS
 global using SprueCommand5 = SprueSupport;                   // [set] SprueStarInternalSettings
 global using SprueCommand6 = ReservoirSettingsPage;          // [set] SprueReservoirInternalSettings
 global using SprueCommand7 = SprueSettingsCommand;           // [set] SprueMultiSettings
-global using SprueCommand8 = MachineSelectionPage;           // [set] SprueMulti2Settings (MultiSettingsCommand is the scene layer's multi, SprueMultiSettings)
+global using SprueCommand8 = MultiSettingsCommand2;          // [set] SprueMulti2Settings (MachineSelectionPage is the scene layer's multi sprue 2)
 
 // Slice-curve group.
 global using SliceCurveCommand1 = SliceCurvesToMeshCommand2; // [id] adou.StartConversion(... KeepSliceCurves, ReduceMesh) of the panel SliceSettingsPanel it opens (SliceCurvesToMeshCommand is the scene layer's)

@@ -1,8 +1,8 @@
 using System;
 
-sealed partial class MultiSettingsCommand : CommandBase
+sealed partial class MultiSettingsCommand2 : CommandBase
 {
-    public MultiSettingsCommand() : base(ResourceStrings.GetString(1582378063))
+    public MultiSettingsCommand2() : base(ResourceStrings.GetString(1582378063))
     {
         SetLabel(ResourceStrings.GetString(1582533174));
         SetTooltip(ResourceStrings.GetString(1582533174));
@@ -14,13 +14,13 @@ sealed partial class MultiSettingsCommand : CommandBase
     {
         return ResourceStrings2.MultiSettingsCode();
     }
-    public override string ExtendedDescription()
+    public override string Description()
     {
         // Gives the same text as Code.
         return ResourceStrings2.MultiSettingsCode();
     }
     /// <summary>
-    /// Checks and shows the command, then opens the settings editor, only if the tool switch to
+    /// Enables and shows the command, then opens the settings editor, only if the tool switch to
     /// BatchSpawner is accepted.
     /// </summary>
     protected override void OnChanged(EventArgs V0)
@@ -28,15 +28,31 @@ sealed partial class MultiSettingsCommand : CommandBase
         base.OnChanged(V0);
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.MultiSettingsTitle(), DefaultAction, OnCancel, true, 0, false), false))
         {
-            IsChecked(true);
+            IsEnabled(true);
             IsVisible(true);
-            ISceneNode vbum = AppHost.Scene.FindNode(ResourceStrings.GetString(1582550688), true);
+            ISceneNode vbum = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor vbin = new(vbum, true, AppSettings.GetSettings().SprueMulti2Settings, false);
-            AppHost.Instance().OpenEditor(vbin, vbum, true);
+            AppHost.GetPanelHost().Open(vbin, vbum, true);
         }
     }
     /// <summary>
-    /// Hides the command but leaves it checked.
+    /// Confirming the picks builds one multi sprue 2 on the points picked on the first picked model
+    /// (their surface normals give its direction), as one undoable command.
+    /// </summary>
+    public void DefaultAction()
+    {
+        List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
+        if (picks.Count == 0)
+        {
+            return;
+        }
+        RenderContext model = picks[0].Owner;
+        SprueMultiTwoPart sprue = new SprueMultiTwoPart(model, AppSettings.GetSettings().SprueMulti2Settings);
+        sprue.BuildSprueGeometry(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
+        AppSettings.vft.isr(new ModelCommand(model, sprue), false);
+    }
+    /// <summary>
+    /// Hides the command but leaves it enabled.
     /// </summary>
     public void OnCancel()
     {

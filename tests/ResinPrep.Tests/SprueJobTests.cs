@@ -143,7 +143,8 @@ public class SprueJobTests
     [Fact]
     public void MultiSprue2EntryBranchesEachPickToItsJunctionAndJoinsThemPastTheirCentreWithATaperedEnd() => SceneJobTests.InShownWindow(view =>
     {
-        var sprue = RunSceneEntry<SprueMultiTwoModel>(CommandRegistry.SprueCommand8, 2f, 8f);
+        // The scene layer's multi sprue 2, an AppHost element (the sprue group's slot holds the window's: WindowMultiSprueJobTests).
+        var sprue = RunSceneEntry<SprueMultiTwoModel>(AppHost.FindCommand(nameof(MachineSelectionPage)), 2f, 8f);
         FSprueMulti2Settings s = SceneState.GetSettings().SprueMulti2Settings;
         float z = 5f - s.DistanceJunction, top = z - s.DistanceJunction2;
         Assert.Equal(Sprue(5, new[] { At(EndKind.Doppel, 2f, 5f, 5f), At(EndKind.Doppel, 8f, 5f, 5f), At(EndKind.Junction, 2f, 5f, z), At(EndKind.Junction, 8f, 5f, z),

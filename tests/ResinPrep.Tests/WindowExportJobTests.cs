@@ -61,7 +61,7 @@ public class WindowExportJobTests
     });
 
     // The Job group is in the window's menu (it has no toolbar): its item of command T is clicked with its menu open, as the user does.
-    private static void ClickMenu<T>() where T : CommandBase
+    internal static void ClickMenu<T>() where T : CommandBase
     {
         System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
         var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
