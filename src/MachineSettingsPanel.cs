@@ -702,8 +702,9 @@ if (System.IO.File.Exists(machine.GetPlatformStlPath()) && !AppStartup.GetErrorL
 return;
 }
 System.IO.File.Copy(fileName, machine.GetPlatformStlPath(), true);
-// The cached thumbnail for this name is dropped so the new file is rendered again.
+// The cached thumbnail for this name is dropped, in the scene's cache and the window's, so the new file is rendered again.
 SceneState.RemoveThumbnail(platformFileInput.GetTitle());
+AppSettings.RemovePreviewModel(platformFileInput.GetTitle());
 platformFileVisibleCheck.SetValue(true);
 }
 catch (System.Exception ex)
