@@ -28,8 +28,9 @@ internal sealed class ExportToProgramCommand : ElementBase2
 	}
 
 	/// <summary>
-	/// Only ObjectEventArgs carry a payload, whose string form is passed on; other event args only
-	/// reach the base handler.
+	/// An ObjectEventArgs payload (the scene layer's pick) is passed on to its Stl link; a program
+	/// picked in the window's menu (FileOpenedEventArgs, the sub-item's description) goes to the
+	/// window's Stl link, which exports the window's parts. Other event args only reach the base handler.
 	/// </summary>
 	protected override void OnChanged(EventArgs e)
 	{
@@ -38,6 +39,24 @@ internal sealed class ExportToProgramCommand : ElementBase2
 		{
 			AppHost.lse.nej(objectEventArgs.GetPayload().ToString());
 		}
+		else if (e is FileOpenedEventArgs picked)
+		{
+			CommandRegistry.adpc.ExportMesh(picked.GetValue().ToString());
+		}
+	}
+
+	/// <summary>
+	/// The window's menu lists the configured programs (GetActions) as its sub-items: the file name
+	/// as title, the full path as the description a click hands on.
+	/// </summary>
+	public override List<PreviewItem> Children()
+	{
+		List<PreviewItem> items = new List<PreviewItem>();
+		foreach (bqm action in GetActions())
+		{
+			items.Add(new PreviewItem { Thumbnail = action.acfg, Title = action.acfh, Description = action.acfi });
+		}
+		return items;
 	}
 
 	/// <summary>

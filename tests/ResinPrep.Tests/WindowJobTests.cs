@@ -28,6 +28,7 @@ public class WindowJobTests
         IStlSplitter splitter = AppStartup.GetDeviceMonitor();
         ErrorLogger logger = AppStartup.GetErrorLogger();
         Navigator keys = AppStartup.GetNavigator();
+        CommandRouter router = AppStartup.GetCommandRouter();
         // The theme's defaults (its font draws the icons' labels), as MachineProfiles.ApplyProfile sets them behind the check.
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SceneState.SetPrintProfile(new FCore.pelleria.PrintProfile());
@@ -40,6 +41,8 @@ public class WindowJobTests
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
         AppStartup.SetNavigator(new KeyConverter());
+        // The platform services the start hands on (Program.RunApplication -> AppStartup.acly): the File menu lists the programs to export to through them.
+        AppStartup.SetCommandRouter(new CommandRouter());
         // The window, its tool host and its panels subscribe to the message buses: the buses are put back as they were afterwards.
         var bus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedValue>>)typeof(EventBus)
             .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
@@ -70,6 +73,7 @@ public class WindowJobTests
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetNavigator(keys);
+            AppStartup.SetCommandRouter(router);
             SceneState.SetSlicer(slicer);
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
