@@ -60,13 +60,19 @@ public class WindowExportJobTests
         Assert.Equal(SkiaSharp.SKColors.White, picture.GetPixel(Px(0f), Py(11f)));
     });
 
+    // The window's menu item of command T.
+    internal static System.Windows.Forms.ToolStripMenuItem MenuItem<T>() where T : CommandBase
+    {
+        System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
+        var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
+        return PrinterJobTests.Controls(main).OfType<System.Windows.Forms.ToolStrip>().SelectMany(s => All(s.Items)).OfType<System.Windows.Forms.ToolStripMenuItem>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T);
+    }
+
     // The Job group (as the sprue group) is in the window's menu (it has no toolbar): its item of command T is clicked with its menu
     // open, as the user does.
     internal static void ClickMenu<T>() where T : CommandBase
     {
-        System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripItem> All(System.Windows.Forms.ToolStripItemCollection items) => items.Cast<System.Windows.Forms.ToolStripItem>().SelectMany(i => i is System.Windows.Forms.ToolStripDropDownItem d ? All(d.DropDownItems).Prepend(i) : new[] { i });
-        var main = (System.Windows.Forms.Form)(object)AppStartup.GetMainWindow().GetForm();
-        var item = PrinterJobTests.Controls(main).OfType<System.Windows.Forms.ToolStrip>().SelectMany(s => All(s.Items)).OfType<System.Windows.Forms.ToolStripMenuItem>().First(b => b.Tag is string id && CommandRegistry.FindCommandById(id) is T);
+        var item = MenuItem<T>();
         var menu = (System.Windows.Forms.ToolStripDropDownItem)item.OwnerItem;
         menu.ShowDropDown();
         try { item.PerformClick(); }
