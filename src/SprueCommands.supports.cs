@@ -53,12 +53,14 @@ internal sealed partial class SprueSettingsPage
             return;
         }
         FSprueLongSettings settings = SceneState.GetSettings().SprueLongSettings;
-        float length = (picks[1].Position - picks[0].Position).Length();
-        int segments = Math.Max(1, (int)Math.Ceiling(length / Math.Max(2f * settings.DiameterMiddle, 0.1f)));
+        int segments = SegmentCount((picks[1].Position - picks[0].Position).Length(), settings);
         SprueLongAttachment sprue = ManualSupportTools.Prepare(new SprueLongAttachment(), picks[0].Target, settings, LocalizedStrings.LocalizedText1643());
         sprue.BuildSprue(picks[0].Position, picks[1].Position, segments);
         ManualSupportTools.Add(sprue);
     }
+
+    /// <summary>The segments of a long sprue of the given length: each about two middle diameters long, at least one.</summary>
+    private static int SegmentCount(float length, FSprueLongSettings settings) => Math.Max(1, (int)Math.Ceiling(length / Math.Max(2f * settings.DiameterMiddle, 0.1f)));
 
     /// <summary>
     /// The window's long sprue: from the first pick on the window's part to the second, split as ApplyTool splits it, its
@@ -74,7 +76,7 @@ internal sealed partial class SprueSettingsPage
         RenderContext model = picks[0].Owner;
         FSprueLongSettings settings = (FSprueLongSettings)AppSettings.GetSettings().SprueLongSettings.CreateInstance();
         Vector3 step = picks[1].StartKind - picks[0].StartKind;
-        int segments = Math.Max(1, (int)Math.Ceiling(step.Length() / Math.Max(2f * settings.DiameterMiddle, 0.1f)));
+        int segments = SegmentCount(step.Length(), settings);
         Bendable sprue = new Bendable(model, settings, LocalizedStrings.LocalizedText1643(), true);
         BeamNode previous = new BeamNode(model, SegmentKind.Object, picks[0].StartKind, settings.DiameterObject, 0f, AnchorKind.None, 1f);
         for (int i = 1; i <= segments; i++)
