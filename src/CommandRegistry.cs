@@ -119,7 +119,7 @@ internal static partial class CommandRegistry
     public static NoSupportZoneCommand NoSupportZoneCommand;
     public static SupportTool15 SupportTool15;
     public static SplitSliceCurvesCommand SplitSliceCurvesCommand;
-    public static JoinSliceCurvesCommand JoinSliceCurvesCommand;
+    public static JoinSliceCurvesCommand3 JoinSliceCurvesCommand;
     public static SliceCurveCommand1 SliceCurveCommand1;
     public static SliceCurveCommand2 SliceCurveCommand2;
     public static SliceCurveCommand3 SliceCurveCommand3;
@@ -498,7 +498,7 @@ internal static partial class CommandRegistry
         CommandGroups.Add(SprueToolbar);
 
         SplitSliceCurvesCommand = new SplitSliceCurvesCommand();
-        JoinSliceCurvesCommand = new JoinSliceCurvesCommand();
+        JoinSliceCurvesCommand = new JoinSliceCurvesCommand3();
         SliceCurveCommand1 = new SliceCurveCommand1();
         // The scene layer's slice-curves-to-mesh job its panel (FilterPanel) starts (AppHost.lrw.lbr = Execute).
         AppHost.Register(AppHost.FindCommand(nameof(SliceCurvesToMeshCommand)), "lrw");

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 [Image(SettingsPage.SliceCurves, "\r\n        This command allows you to join slice curves to one part. If you have sliced parts like SLC,CLI,SVG this can be used to manipulate the sliced curves. \r\n", 0)]
-internal sealed class JoinSliceCurvesCommand : CommandBase {
-    public JoinSliceCurvesCommand() : base(ResourceStrings.GetString(1582520517)) {
+internal sealed class JoinSliceCurvesCommand3 : CommandBase {
+    public JoinSliceCurvesCommand3() : base(ResourceStrings.GetString(1582520517)) {
         phg(ResourceStrings.GetString(1582557625));
         phi(ResourceStrings.GetString(1582557789));
         pge = 1186;
@@ -13,15 +13,15 @@ internal sealed class JoinSliceCurvesCommand : CommandBase {
         phm(typeof(ArrowSketch));
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetDisplayName() {
-        return ResourceStrings2.lrq() + phk();
+    public override string Code() {
+        return ResourceStrings2.lrq() + GetHeaderText();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public override string __n2f613f4dfeabb1b45565e8fc() {
-        return ResourceStrings2.lrr() + phl();
+        return ResourceStrings2.lrr() + GetFormattedHeaderText();
     }
-    protected override void OnExecute(EventArgs e) {
-        base.OnExecute(e);
+    protected override void OnChanged(EventArgs e) {
+        base.OnChanged(e);
         // Only selected SLC, CLI and SVG parts are joined, and at least two are needed.
         List<RenderContext> parts = AppSettings.vfo.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
         if (parts.Count == 0) {
