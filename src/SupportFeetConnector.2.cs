@@ -3,19 +3,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class SupportFeetConnector : ChildItem, IModelProvider
+// The window's project save and open write and read it by this id (among the IModelProvider classes; the scene copy
+// keeps it among the settings classes).
+[CriticalFeature(FCore.io.FTypes.FSupportFeetConnector)]
+internal sealed class SupportFeetConnector2 : ChildItem, IModelProvider
 {
     public short PropertyCount => 0;
     public void LoadModel(IValueSetter writer) { if (!SerializationHelper.Branded) base.LoadModel(writer); SerializationHelper.ApplyDepth(writer, PropertyCount); }
     public void ReadModel(IValueReader reader) { if (!SerializationHelper.Branded) base.ReadModel(reader); SerializationHelper.CaptureDepth(reader); }
 
-    public SupportFeetConnector Clone7()
+    public SupportFeetConnector2 Clone7()
     {
-        return (SupportFeetConnector)CloneCore();
+        return (SupportFeetConnector2)CloneCore();
     }
     protected override EditableObject CloneCore()
     {
-        SupportFeetConnector returned = (SupportFeetConnector)base.CloneCore();
+        SupportFeetConnector2 returned = (SupportFeetConnector2)base.CloneCore();
         // The clone gets the settings returned by CloneSettings instead of the source's settings
         // object.
         returned.SetSettings(GetSettings().CloneSettings());

@@ -43,11 +43,31 @@ internal sealed class SupportFeetConnectorCommand : SupportOptionsBase
 
     /// <summary>
     /// Joins the support feet of every part being edited with a connector built from the support
-    /// profile's settings (the support generator's feet connector step), all as one undo step.
+    /// profile's settings (the support generator's feet connector step), all as one undo step; with
+    /// no part in the scene, the window's parts.
     /// </summary>
     protected override void OnChanged(System.EventArgs e)
     {
         base.OnChanged(e);
+        // With no part in the scene the window's parts get the window layer's connector (SupportFeetConnector2), one
+        // undo step, as the window's base plate (BasePlateSupport2) lays its plates.
+        if (SceneState.stlObjects.Count == 0)
+        {
+            SupportBatch batch = new SupportBatch();
+            FCore.objects.FSupportFeetConnectorSettings settings = AppSettings.GetSupportProfile().SupportFeetConnectorSettings;
+            foreach (FCore.objects.RenderContext part in AppSettings.vla())
+            {
+                var connector = new SupportFeetConnector2 { Id = System.Guid.NewGuid(), Name = settings.GetTitle() };
+                connector.SetChildren(new System.Collections.Generic.List<Mesh>());
+                connector.SetModel(part);
+                connector.SetSettings(settings);
+                connector.AddConnectorMesh();
+                connector.ResetStyles();
+                batch.Add(new ModelCommand(part, connector));
+            }
+            AppSettings.UndoStack.Execute(batch, false);
+            return;
+        }
         var steps = new CompositeGroup();
         foreach (FCore.objects.ObjectGroup part in SceneState.GetSelectionForEdit())
             steps.AddChild(new ObjectTracker(part, new SupportFeetConnector(part, SceneState.GetSupportProfile().SupportFeetConnectorSettings)));

@@ -14,7 +14,7 @@ public class WindowSupportToolsJobTests
 
     // In the shown window: the cube opened as the start opens it, selected as a click selects it, and supported by the support
     // panel's Generate (lifted to the profile's 8 mm, its supports one child item); the tool and its panel ended after.
-    private static void WithSupportedCube(Action<RenderContext> body) => SceneJobTests.InShownWindow(view =>
+    internal static void WithSupportedCube(Action<RenderContext> body) => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
         try
