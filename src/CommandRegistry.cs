@@ -103,7 +103,7 @@ internal static partial class CommandRegistry
     public static GenerateSupportCommand GenerateSupportCommand;
     public static SupportTool7 SupportTool7;
     public static SupportTool8 SupportTool8;
-    public static SupportConnectorCommand SupportConnectorCommand;
+    public static SupportConnectorCommand2 SupportConnectorCommand;
     public static SupportTool9 SupportTool9;
     public static DebugCommand1 DebugCommand1;
     public static SupportTool10 SupportTool10;
@@ -459,7 +459,7 @@ internal static partial class CommandRegistry
         GenerateSupportCommand = new GenerateSupportCommand();
         SupportTool7 = new SupportTool7();
         SupportTool8 = new SupportTool8();
-        SupportConnectorCommand = new SupportConnectorCommand();
+        SupportConnectorCommand = new SupportConnectorCommand2();
         SupportTool9 = new SupportTool9();
         SupportTool10 = new SupportTool10();
         SupportTool11 = new SupportTool11();

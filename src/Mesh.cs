@@ -1576,7 +1576,8 @@ public partial class Mesh : IModelProvider, ILifecycle
         for(int i = 0; i < GetTriangles().Length; i++)
         {
             Vector3[] corners = GetTriangleCorners(i);
-            Vector3 normal = TransformVertex(GetTriangles()[i].Normal);
+            // The plane's normal from the world corners: the stored normal through TransformVertex is off on a scaled mesh (a support's beam).
+            Vector3 normal = Vector3.Cross(corners[1] - corners[0], corners[2] - corners[0]).Normalized();
             Vector3 candidate = GetTriangles()[i].ClosestPoint(corners[0], corners[1], corners[2], point, normal);
             float distance = (candidate - point).Length();
             if(distance < bestDistance)

@@ -19,7 +19,7 @@ public class SupportGapJobTests
             SupportLattice lattice = open.SupportedPart(out ObjectGroup part);
             NodeLine tipBeam = lattice.GetBeams().First(b => b.EndKind == EndKind.Tip);
             StructuralMember foot = tipBeam.StartNode, tip = tipBeam.EndNode;
-            CommandRegistry.SupportConnectorCommand.Execute();
+            AppHost.FindCommand(nameof(SupportConnectorCommand)).Execute();
             // A click on the part's underside, then one on the middle of the tip beam (the view's ScreenRequest with its id).
             MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), null, 0, default));
             MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, (foot.Position + tip.Position) * 0.5f, tipBeam.Id));

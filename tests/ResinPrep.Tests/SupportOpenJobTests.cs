@@ -51,7 +51,8 @@ public class SupportOpenJobTests : System.IDisposable
         StructuralMember[] tips = lattice.GetNodes().Where(n => n.Orientation == AxisMode.Tip).Take(2).ToArray();
         int beams = lattice.GetBeams().Count, steps = SceneState.undoHistory.GetCount();
 
-        CommandRegistry.SupportConnectorCommand.Execute();
+        // The scene layer's support connector as AppHost finds it (the window's slot is SupportConnectorCommand2: WindowSupportConnectorJobTests).
+        AppHost.FindCommand(nameof(SupportConnectorCommand)).Execute();
         Assert.IsType<RepeatPlaceTool>(SceneState.activeMode);
         Assert.Equal(DisplayMode2.IntersectMode, SceneState.displayMode);
         // Two clicks on the lattice's nodes reach the tool as the view's pick does (ScreenRequest with the node's id).
@@ -71,7 +72,7 @@ public class SupportOpenJobTests : System.IDisposable
     public void SupportConnectorWithTwoPicksOnThePartAloneBuildsAnInternalSupportBetweenThem() => InWindow(() =>
     {
         ObjectGroup part = SupportEditJobTests.Part(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
-        CommandRegistry.SupportConnectorCommand.Execute();
+        AppHost.FindCommand(nameof(SupportConnectorCommand)).Execute();
         foreach (var (z, nz) in new[] { (10f, -1f), (20f, 1f) })
             MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, z), new Vector3(0f, 0f, nz), null, 0, default));
 
@@ -91,7 +92,7 @@ public class SupportOpenJobTests : System.IDisposable
         SupportLattice lattice = SupportedPart(out ObjectGroup part);
         StructuralMember node = lattice.GetNodes().First(n => n.Orientation == AxisMode.Tip);
         int nodes = lattice.GetNodes().Count;
-        CommandRegistry.SupportConnectorCommand.Execute();
+        AppHost.FindCommand(nameof(SupportConnectorCommand)).Execute();
         MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(10f, 5f, 12f), new Vector3(1f, 0f, 0f), null, 0, default));
         MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, node.Position, node.Id));
 
@@ -111,7 +112,7 @@ public class SupportOpenJobTests : System.IDisposable
         StructuralMember node = lattice.GetNodes().First(n => n.Orientation == AxisMode.Tip && n != post.StartNode && n != post.EndNode);
         Vector3 middle = (post.StartNode.Position + post.EndNode.Position) / 2f;
         int nodes = lattice.GetNodes().Count, beams = lattice.GetBeams().Count;
-        CommandRegistry.SupportConnectorCommand.Execute();
+        AppHost.FindCommand(nameof(SupportConnectorCommand)).Execute();
         MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, node.Position, node.Id));
         MessageBus.GetInstance().Publish(new ScreenRequest(part, lattice, 0, middle, post.Id));
 
