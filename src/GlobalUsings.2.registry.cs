@@ -69,7 +69,7 @@ global using ViewCommand30 = ShallowSliceCommand;            // [set] print-chec
 // Position group.
 global using PositionCommand1 = ScaleHeightButton;           // [cat] move to height 0; toolbar order 1,3,2 = height 0, low, high
 global using PositionCommand2 = MoveToHeightCommand;         // [cat] move to the machine's high table distance (the AppHost layer's; ZalvaRa.MoveToHeightCommand is the scene layer's height 0, MoveToHeightButton2 its high)
-global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin)
+global using PositionCommand3 = MoveToHeightButton;          // [cat] move to the machine's low table distance (no other-layer twin: the window's parts with no selected part in the scene)
 global using PositionCommand4 = FloorSwitchTool;             // [cat] floors; hidden with 5 for Ixvetix
 global using PositionCommand5 = GenerateFloorCommand;        // [id] adnb owns BranchTreePanel (floor height/count/angle)
 global using PositionCommand6 = OrientToFaceTool2;           // [cat] next to Orient-to-face-and-zero (OrientToFaceTool in azp.cs is the scene layer's)

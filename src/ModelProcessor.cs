@@ -22,7 +22,7 @@ internal class ModelProcessor : CommandBase
         base.OnChanged(e);
     }
 
-    protected void ProcessModels(float height)
+    internal static void ProcessModels(float height)
     {
         // With no display models a warning is shown and nothing is changed.
         if (AppSettings.CountDisplayModels() == 0)
