@@ -8,47 +8,40 @@ using Xunit;
 public class WindowSupportConnectorJobTests
 {
     [Fact]
-    public void SupportConnectorFromItsToolbarButtonJoinsAPickOnThePartToThePickedSupportColumnByATipBeamAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
+    public void SupportConnectorFromItsToolbarButtonJoinsAPickOnThePartToThePickedSupportColumnByATipBeamAsOneUndoStep() => WindowSupportToolsJobTests.WithSupportedCube(cube =>
     {
-        RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
-        try
-        {
-            // Lifted onto its generated supports (underside at z 8), and a basic support placed by its tool on a pick at (5, 5)
-            // of the underside: a column from its tip down to its foot on the plate.
-            WindowSupportDeleteJobTests.GenerateSupports(cube);
-            AppHost.GetToolHost().CloseActiveTool();
-            Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<BasicSupport>));
-            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 8f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
-            AppSettings.ResetTool();
-            AppHost.GetToolHost().CloseActiveTool();
-            var support = Assert.IsType<SupportBasicObject>(cube.GetChildren()[1]);
-            Connection column = Assert.Single(support.Segments());
-            Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
-            int steps = AppSettings.UndoStack.GetCount();
+        // Lifted onto its generated supports (underside at z 8), and a basic support placed by its tool on a pick at (5, 5)
+        // of the underside: a column from its tip down to its foot on the plate.
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<BasicSupport>));
+        EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 8f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
+        AppSettings.ResetTool();
+        AppHost.GetToolHost().CloseActiveTool();
+        var support = Assert.IsType<SupportBasicObject>(cube.GetChildren()[1]);
+        Connection column = Assert.Single(support.Segments());
+        Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
+        int steps = AppSettings.UndoStack.GetCount();
 
-            Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<SupportConnectorCommand2>));
-            Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
-            Assert.Null(AppHost.GetToolHost().PeekActiveTool());
-            // A pick on the column's side (the middle of its edge facing +x, from (5.4, 5, 8.079) down to (7.75, 5, 0.751)),
-            // then one on the underside, as the view sends them: the second runs the connection.
-            Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
-            {
-                EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(6.575f, 5f, 4.415f), new Vector3(1f, 0f, 0f), null, 0, default(Ray)));
-                EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(-4.3f, 3.7f, 8f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
-            }));
-            // The column split at a joint on its axis beside the pick, the part's pick a tip joined to the joint by a tip beam.
-            Assert.Equal(new[] { "Object 5 5 8.08", "Foot 5 5 0.75", "Tip -4.3 3.7 8", "Joint 5 5 4.415" },
-                support.Nodes().Select(n => n.GetKind() + " " + string.Join(" ", new[] { n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z }.Select(v => (float)System.Math.Round(v, 3)))));
-            Assert.DoesNotContain(column, support.Segments());
-            Assert.Equal(new[] { "Branch Joint Object", "Branch Joint Foot", "Tip Tip Joint" }, support.Segments().Select(s => s.GetOwner() + " " + s.GetPoints().First().GetKind() + " " + s.GetPoints().Last().GetKind()));
-            Assert.Equal(new[] { -4.55f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
-            Assert.Equal(7, support.GetMeshes().Count);
-            Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
-            AppSettings.UndoStack.Undo();
-            Assert.Same(column, Assert.Single(support.Segments()));
-            Assert.Equal(2, support.Nodes().Count);
-            Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
-        }
-        finally { AppSettings.ResetTool(); AppHost.GetToolHost().CloseActiveTool(); }
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<SupportConnectorCommand2>));
+        Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
+        Assert.Null(AppHost.GetToolHost().PeekActiveTool());
+        // A pick on the column's side (the middle of its edge facing +x, from (5.4, 5, 8.079) down to (7.75, 5, 0.751)),
+        // then one on the underside, as the view sends them: the second runs the connection.
+        Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
+        {
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(6.575f, 5f, 4.415f), new Vector3(1f, 0f, 0f), null, 0, default(Ray)));
+            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(-4.3f, 3.7f, 8f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
+        }));
+        // The column split at a joint on its axis beside the pick, the part's pick a tip joined to the joint by a tip beam.
+        Assert.Equal(new[] { "Object 5 5 8.08", "Foot 5 5 0.75", "Tip -4.3 3.7 8", "Joint 5 5 4.415" },
+            support.Nodes().Select(n => n.GetKind() + " " + string.Join(" ", new[] { n.GetPosition().X, n.GetPosition().Y, n.GetPosition().Z }.Select(v => (float)System.Math.Round(v, 3)))));
+        Assert.DoesNotContain(column, support.Segments());
+        Assert.Equal(new[] { "Branch Joint Object", "Branch Joint Foot", "Tip Tip Joint" }, support.Segments().Select(s => s.GetOwner() + " " + s.GetPoints().First().GetKind() + " " + s.GetPoints().Last().GetKind()));
+        Assert.Equal(new[] { -4.55f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
+        Assert.Equal(7, support.GetMeshes().Count);
+        Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
+        AppSettings.UndoStack.Undo();
+        Assert.Same(column, Assert.Single(support.Segments()));
+        Assert.Equal(2, support.Nodes().Count);
+        Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
     });
 }
