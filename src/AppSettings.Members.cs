@@ -393,7 +393,7 @@ internal static partial class AppSettings
     /// <summary>Recomputes the placement warnings after the scene changed (each undo/redo step).</summary>
     public static void RefreshStatus() => RefreshPrintState();
 
-    // ---- Edit mode (the screen-protector editor sets it; picks publish points while it is on) ----
+    // ---- Edit mode (the screen-protector editor sets it) ----
 
     private static bool designMode;
 
@@ -402,7 +402,8 @@ internal static partial class AppSettings
         designMode = a;
     }
 
-    public static bool IsDesignMode() => designMode;
+    // The view's clicks pick (publish points) instead of selecting while a tool is active, as the scene twin's click tests its non-default tool.
+    public static bool IsDesignMode() => HasCustomTool();
 
     // ---- Interaction modes the tool host clears ----
 

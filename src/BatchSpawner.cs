@@ -25,17 +25,34 @@ internal sealed class BatchSpawner : ModeBase
     public void SetLooping(bool value) => looping = value;
 
     /// <summary>
-    /// A click on a part picks the point through the undo stack (the twin's click step: picks on another part are dropped
-    /// first); with a count, the pick that reaches it runs the start action and clears the picks.
+    /// Looping, a click on a support is a pick too (the twin's support pick), with the support's mesh.
     /// </summary>
+    public override void Subscribe()
+    {
+        base.Subscribe();
+        if (IsLooping())
+        {
+            EventBus.Instance().Subscribe<PointPickedEvent>(e => Pick(new ItemModel(e.store, e.position, Vector3.Zero2, null, e.options, 0.5f)), GetId());
+        }
+    }
+
     public override void OnExecute(DocumentLoadedArgs args)
     {
+        Pick(new ItemModel(args.Model, args.PrimarySettings, args.SecondarySettings, null, null, 0.5f));
+    }
+
+    /// <summary>
+    /// A pick goes through the undo stack (the twin's click step: picks on another part are dropped first); with a count,
+    /// the pick that reaches it runs the start action and clears the picks.
+    /// </summary>
+    private void Pick(ItemModel pick)
+    {
         List<ItemModel> picks = PickedSupportPoints.Get();
-        if (picks.Count > 0 && picks[0].Owner != args.Model)
+        if (picks.Count > 0 && picks[0].Owner != pick.Owner)
         {
             AppHost.ajpy().pdd.ClearPickedPoints();
         }
-        AppSettings.UndoStack.Execute(new ParameterBinding(new ItemModel(args.Model, args.PrimarySettings, args.SecondarySettings, null, null, 0.5f)), false);
+        AppSettings.UndoStack.Execute(new ParameterBinding(pick), false);
         if (RepeatCount > 0 && PickedSupportPoints.Get().Count == RepeatCount)
         {
             GetStartAction()?.Invoke();

@@ -3,14 +3,20 @@ using System;
 /// <summary>The commands and click notices the viewport selection uses.</summary>
 internal static partial class CommandRegistry
 {
-    /// <summary>The support edit box, switched off by a plain pick and on again by a click on empty space.</summary>
-    public static SupportEditTool EditModeCommand => SupportEditTool;
+    /// <summary>The deselect all that a plain pick runs before it selects, and a click on empty space runs, as the scene layer's pick runs its own.</summary>
+    public static readonly DeselectSwitch EditModeCommand = new DeselectSwitch();
 
     /// <summary>Raised when a model is left-clicked while the inspector is open.</summary>
     public static readonly ClickNotice ObjectClicked = new ClickNotice();
 
     /// <summary>Raised when a support (child) is left-clicked while the inspector is open.</summary>
     public static readonly ClickNotice ChildClicked = new ClickNotice();
+}
+
+/// <summary>SetEnabled's value is the deselect all's undoable flag (false before a pick, true on empty space).</summary>
+internal sealed class DeselectSwitch
+{
+    public void SetEnabled(bool undoable) => CommandRegistry.DeselectAll.ClearSelection(undoable);
 }
 
 /// <summary>A notice other panels subscribe to; Raise calls every handler.</summary>

@@ -81,7 +81,7 @@ public partial class Mesh
 
     public Vector3 srf(Vector3 world) => InverseTransformVertex(world);
     public Vector3 ToLocal(Vector3 world) => InverseTransformVertex(world);
-    public Vector3 ToWorld(Vector3 local) => TransformVertex(local);
+    public Vector3 ToWorld(Vector3 local) => TransformPoint(local);
     public Vector3 ToWorld(int vertex) => GetTransformedVertex(vertex);
     public Vector3 srb(int vertex) => GetTransformedVertex(vertex);
 

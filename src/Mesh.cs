@@ -1136,15 +1136,15 @@ public partial class Mesh : IModelProvider, ILifecycle
 
         for(int i = 0; i < GetTriangles().Length; i++)
         {
-            AxiralleToor triangle = new AxiralleToor(GetTransformedNormal(i), TransformPoint(GetVertices()[GetTriangles()[i].VertexIndices[0]]));
+            Vector3[] trianglePointsPlane = GetTriangleCorners(i);
+            // The plane's normal from the world corners, as FindClosestPoint takes it (the transformed stored normal is off on a scaled mesh).
+            AxiralleToor triangle = new AxiralleToor(Vector3.Cross(trianglePointsPlane[1] - trianglePointsPlane[0], trianglePointsPlane[2] - trianglePointsPlane[0]).Normalized(), TransformPoint(GetVertices()[GetTriangles()[i].VertexIndices[0]]));
 
             float parameter = triangle.IntersectLine(ray);
 
             if(!(parameter < 0f))
             {
                 Vector3 hitPointPlane = ray.StepFrom(parameter);
-
-                Vector3[] trianglePointsPlane = GetTriangleCorners(i);
 
                 if(GeometryIntersection.IsPointInTriangle(hitPointPlane, trianglePointsPlane[0], trianglePointsPlane[1], trianglePointsPlane[2]))
                 {

@@ -24,15 +24,4 @@ internal static class PickedSupportPoints
         FCore.objects.RenderContext model = picks[0].Owner;
         return picks.Where(item => ReferenceEquals(item.Owner, model)).ToList();
     }
-
-    /// <summary>
-    /// The support mesh a pick lies on: the mesh of the model's support items nearest the point, when it is nearer
-    /// than the model's own surface; null for a pick on the model (the view hands both as a pick on the model).
-    /// </summary>
-    public static Mesh SupportMesh(ItemModel pick)
-    {
-        float Distance(Mesh mesh) => (mesh.FindClosestPoint(pick.StartKind) - pick.StartKind).Length();
-        Mesh nearest = pick.Owner.GetChildren().SelectMany(item => item.GetMeshes()).OrderBy(Distance).FirstOrDefault();
-        return nearest != null && Distance(nearest) < pick.Owner.GetMeshes().Min(Distance) ? nearest : null;
-    }
 }

@@ -37,8 +37,8 @@ internal sealed class SupportConnectorCommand2 : CommandBase3
         base.OnChanged(e);
         // Cleared so earlier picked points do not mix with the new ones.
         AppHost.ajpy().pdd.ClearPickedPoints();
-        // Asks for exactly two points (the second runs the connection); the command is shown only when picking started.
-        if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.SupportConnectorName(), ConnectSupports, ResetState, true, 2, false), false))
+        // Asks for exactly two points on the part or its supports (the second runs the connection); the command is shown only when picking started.
+        if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.SupportConnectorName(), ConnectSupports, ResetState, false, 2, true), false))
         {
             IsEnabled(true);
             IsVisible(true);
@@ -63,9 +63,9 @@ internal sealed class SupportConnectorCommand2 : CommandBase3
         Profiler.Begin();
         RenderContext model = picks.First().Owner;
         Vector3 firstPoint = picks.First().Position;
-        Mesh first = PickedSupportPoints.SupportMesh(picks.First());
+        Mesh first = picks.First().Style;
         Vector3 lastPoint = picks.Last().Position;
-        Mesh last = PickedSupportPoints.SupportMesh(picks.Last());
+        Mesh last = picks.Last().Style;
         if (first == null && last == null)
         {
             Profiler.WarnEmpty();

@@ -84,8 +84,6 @@ public class ImportJoinJobTests
             System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
             AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            // A slice document's import switches the window to its edit mode; the removed document leaves it.
-            AppSettings.SetEditMode(false);
             AppSettings.vln().RecentFiles = recent;
             File.Delete(slc);
         }

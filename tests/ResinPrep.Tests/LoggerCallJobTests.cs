@@ -56,7 +56,7 @@ public class LoggerCallJobTests
             Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => SliceJobTests.OpenAtStart(stl)));
             Assert.Single(AppSettings.vfo);
         }
-        finally { AppStartup.consoleMode = console; AppStartup.SetErrorLogger(previous); AppSettings.SetEditMode(false); File.Delete(stl); }
+        finally { AppStartup.consoleMode = console; AppStartup.SetErrorLogger(previous); File.Delete(stl); }
     });
 
     [Fact]

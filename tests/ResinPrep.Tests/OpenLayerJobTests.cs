@@ -42,8 +42,6 @@ public class OpenLayerJobTests
             System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
             AppSettings.vki(null);
             AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
-            // The import's end switches the window to its edit mode (QueueAlternateMode); the removed part leaves it.
-            AppSettings.SetEditMode(false);
             while (SceneState.stlObjects.Count > groups) SceneState.stlObjects.RemoveAt(SceneState.stlObjects.Count - 1);
             AppSettings.vln().RecentFiles = recent;
             File.Delete(path);

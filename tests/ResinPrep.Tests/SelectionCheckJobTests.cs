@@ -24,17 +24,20 @@ public class SelectionCheckJobTests
     public void AClickOnASupportShowsItsSettingsInTheOpenSupportEditorAfterTheNextFrame() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
-        var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting);
-        AppSettings.vft.isr(new ModelCommand(cube, support));
-        ((FSupportSingleSettings)support.gwf()).TopBeamLength = 4.5f;
-        ToolbarClickJobTests4.ClickToolbar<BasicSupport>();
+        var supports = new[] { 2f, 8f }.Select(x => new SupportSingleObject(cube, new Vector3(x, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone())).ToArray();
+        foreach (var support in supports) AppSettings.vft.isr(new ModelCommand(cube, support));
+        ((FSupportSingleSettings)supports[1].gwf()).TopBeamLength = 4.5f;
+        // With no tool active, a click on the first support, the Edit toolbar's support editor opened on it, then a click on
+        // the second: it alone is selected.
+        Action<SupportSingleObject> click = support => CommandRegistry.SelectCommand.HandleClick(support.GetChildren().First().GetBaseIndexValue(), MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
+        click(supports[0]);
+        ToolbarClickJobTests4.ClickToolbar<SupportEditTool>();
         try
         {
             var editor = Assert.IsType<ZalvaRa.AttachedSettingsEditor>(AppHost.GetToolHost().PeekActiveTool());
-            Assert.Null(editor.GetSettings<FSupportSingleSettings>());
-            uint id = support.GetChildren().First().GetBaseIndexValue();
-            CommandRegistry.SelectCommand.HandleClick(id, MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
-            Assert.True(support.IsMarked());
+            Assert.NotEqual(4.5f, editor.GetSettings<FSupportSingleSettings>().TopBeamLength);
+            click(supports[1]);
+            Assert.Equal(new[] { false, true }, supports.Select(support => support.IsMarked()));
             // The editor reads the selection when the view's next frame hands on the queued change, after the pick selected.
             Frame(view);
             Assert.Equal(4.5f, editor.GetSettings<FSupportSingleSettings>()?.TopBeamLength);

@@ -49,8 +49,6 @@ public class SettingsEnumAuditJobTests
         finally
         {
             (AppStartup.consoleMode, settings.ScaleOnImport, settings.AutoScaleOnImport, settings.RecentFiles) = (console, scale, auto, recent);
-            // The edit mode the window's import ends in (a later test's click would miss).
-            AppSettings.SetEditMode(false);
             System.IO.File.Delete(stl);
         }
     });

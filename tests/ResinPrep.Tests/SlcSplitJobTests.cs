@@ -36,8 +36,6 @@ public class SlcSplitJobTests
             System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
             AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            // A slice document's import switches the window to its edit mode; the removed document leaves it.
-            AppSettings.SetEditMode(false);
             (AppSettings.vln().RecentFiles, AppSettings.vln().ImportSlcSettings) = (recent, settings);
             File.Delete(slc);
         }

@@ -89,13 +89,11 @@ public class SliceCurveJobTests
         using (new CurveJobTests())
         WindowJobTests.WithMainWindow(window => SceneJobTests.AppHostLayer(() =>
         {
-            // The command's end turns the tool host's edit mode on (QueueAlternateMode), which later clicks would take: put back afterwards.
-            bool editMode = AppSettings.IsDesignMode();
             try
             {
                 new SplitSliceCurvesCommand().RaiseChanged();
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                while ((AppSettings.GetActiveRunner() != null || !AppSettings.IsDesignMode()) && watch.ElapsedMilliseconds < 4000)
+                while ((AppSettings.GetActiveRunner() != null || !AppSettings.LoadedModels.OfType<LayerModel2>().Any(p => p != document)) && watch.ElapsedMilliseconds < 4000)
                     System.Threading.Thread.Sleep(10);
                 var part = Assert.IsType<LayerModel2>(Assert.Single(AppSettings.LoadedModels.OfType<LayerModel2>()));
                 Assert.NotSame(document, part);
@@ -104,7 +102,6 @@ public class SliceCurveJobTests
             finally
             {
                 AppSettings.LoadedModels.RemoveAll(p => p is LayerModel2);
-                AppSettings.SetEditMode(editMode);
             }
         }));
     }

@@ -219,7 +219,7 @@ public class SliceJobTests
     internal static RenderContext[] SelectedAtStart(params string[] files)
     {
         try { OpenAtStart(files); }
-        finally { foreach (string file in files) File.Delete(file); AppSettings.SetEditMode(false); }
+        finally { foreach (string file in files) File.Delete(file); }
         Assert.Equal(files.Length, AppSettings.vfo.Count);
         AppSettings.vfo.ForEach(part => part.Select(0u));
         return AppSettings.vfo.ToArray();

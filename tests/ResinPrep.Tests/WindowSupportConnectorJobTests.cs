@@ -24,12 +24,15 @@ public class WindowSupportConnectorJobTests
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<SupportConnectorCommand2>));
         Assert.IsType<BatchSpawner>(AppSettings.ActiveMode);
         Assert.Null(AppHost.GetToolHost().PeekActiveTool());
-        // A pick on the column's side (the middle of its edge facing +x, from (5.4, 5, 8.079) down to (7.75, 5, 0.751)),
-        // then one on the underside, as the view sends them: the second runs the connection.
+        // A click on the column's side (the middle of its edge facing +x, from (5.4, 5, 8.079) down to (7.75, 5, 0.751)),
+        // then one on the underside, as the view hands them (the pick buffer's id, a ray through the point): the second
+        // runs the connection.
+        Mesh beam = column.GetMesh();
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
         {
-            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(6.575f, 5f, 4.415f), new Vector3(1f, 0f, 0f), null, 0, default(Ray)));
-            EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(-4.3f, 3.7f, 8f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
+            Click(beam.GetBaseIndexValue(), new Ray(new Vector3(20f, 5f, 4.415f), new Vector3(-1f, 0f, 0f)));
+            Assert.Single(PickedSupportPoints.Get());
+            Click(cube.qwm().First().GetBaseIndexValue() + 1, new Ray(new Vector3(-4.3f, 3.7f, -10f), new Vector3(0f, 0f, 1f)));
         }));
         // The column split at a joint on its axis beside the pick, the part's pick a tip joined to the joint by a tip beam.
         Assert.Equal(new[] { "Object 5 5 8.08", "Foot 5 5 0.75", "Tip -4.3 3.7 8", "Joint 5 5 4.415" },
@@ -44,4 +47,6 @@ public class WindowSupportConnectorJobTests
         Assert.Equal(2, support.Nodes().Count);
         Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
     });
+
+    private static void Click(uint id, Ray ray) => CommandRegistry.SelectCommand.HandleClick(id, MouseButtonKind.Left, ray, 0, 0, 0, System.DateTime.Now.Ticks);
 }

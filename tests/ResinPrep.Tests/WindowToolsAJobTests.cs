@@ -15,7 +15,7 @@ public class WindowToolsAJobTests
     {
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         try { SliceJobTests.OpenAtStart(stl); }
-        finally { File.Delete(stl); AppSettings.SetEditMode(false); }
+        finally { File.Delete(stl); }
         RenderContext box = Assert.Single(AppSettings.vfo);
         box.SetMarked(true);
         Assert.Equal(Upright, SceneJobTests.Box(box));

@@ -20,7 +20,7 @@ public class WindowToolsBJobTests
             cube.SetMarked(true);
             job(cube);
         }
-        finally { AppSettings.SetEditMode(false); File.Delete(stl); }
+        finally { File.Delete(stl); }
     });
 
     /// <summary>The open panel's input or button held in the named field.</summary>

@@ -16,7 +16,6 @@ public class WindowToolsCJobTests
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SliceJobTests.OpenAtStart(stl);
         File.Delete(stl);
-        AppSettings.SetEditMode(false);
         return Assert.Single(AppSettings.vfo);
     }
 
