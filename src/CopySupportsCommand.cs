@@ -44,11 +44,11 @@ sealed class CopySupportsCommand : CommandBase
 			IsWaitingForInput = true;
 			// If the selection presenter cannot start, the command stays checked and busy until
 			// ResetBusyState runs.
-			// The shell-copy editor is SupportEditor (the support shell copy command's panel).
-			if (AppStartup.GetMainWindow().CanOpen<SupportEditor>())
+			if (AppHost.GetToolHost().ClearToolIfNotOfType<SelectionPresenter>())
 			{
-				IToolItem toolItem = AppStartup.dialogFactory.CreateToolItem(ResourceStrings.GetString(1582535688), false);
-				AppStartup.GetMainWindow().ShowEditor(new SupportEditor(toolItem), toolItem, true);
+				ISceneNode node = AppHost.SceneRoot.FindNode(ResourceStrings.GetString(1582535688), false);
+				var presenter = new SelectionPresenter(node);
+				AddEntry(presenter, node);
 			}
 		}
 	}

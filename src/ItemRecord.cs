@@ -53,35 +53,28 @@ public sealed class ItemRecord
     }
 
     /// <summary>
-    /// Fills the weight grid: each triangle of this object adds its weight to the cell holding
-    /// its point, taken relative to the centre of the object's bounds. Points outside the grid go
-    /// to the nearest border cell.
+    /// Fills the weight grid, as LayerGrid.Accumulate fills its own: each face of this object adds
+    /// its weight to the cell of its point, a unit normal whose components in [-1, 1] are mapped to
+    /// cells (the upper end clamped); the grid is cleared first, points holding NaN are skipped.
     /// </summary>
-    public void acqh(int resolution, int[] objectIds, Vector3[] points, float[] weights, float cellSize)
+    public void acqh(int resolution, int[] objectIds, Vector3[] points, float[] weights, float halfSize)
     {
-        acqd = new float[resolution, resolution, resolution];
-        float cx = (acpy.X + acpz.X) / 2f;
-        float cy = (acpy.Y + acpz.Y) / 2f;
-        float cz = (acpy.Z + acpz.Z) / 2f;
-        float half = resolution / 2f;
-        for (int i = 0; i < objectIds.Length && i < points.Length; i++)
+        if (acqd == null)
+            acqd = new float[resolution, resolution, resolution];
+        else
+            Array.Clear(acqd, 0, acqd.Length);
+        for (int i = 0; i < objectIds.Length; i++)
         {
             if (objectIds[i] != Index)
                 continue;
-            int x = Cell(points[i].X - cx, cellSize, half, resolution);
-            int y = Cell(points[i].Y - cy, cellSize, half, resolution);
-            int z = Cell(points[i].Z - cz, cellSize, half, resolution);
+            Vector3 p = points[i];
+            if (float.IsNaN(p.X) || float.IsNaN(p.Y) || float.IsNaN(p.Z))
+                continue;
+            // With resolution 10 and halfSize 5, 0.3 gives cell 6 and 1 gives 10, clamped to 9.
+            int x = Math.Min((int)((p.X + 1f) * halfSize), resolution - 1);
+            int y = Math.Min((int)((p.Y + 1f) * halfSize), resolution - 1);
+            int z = Math.Min((int)((p.Z + 1f) * halfSize), resolution - 1);
             acqd[x, y, z] += weights[i];
         }
-    }
-
-    private static int Cell(float offset, float cellSize, float half, int resolution)
-    {
-        int cell = (int)Math.Floor(offset / cellSize + half);
-        if (cell < 0)
-            return 0;
-        if (cell >= resolution)
-            return resolution - 1;
-        return cell;
     }
 }

@@ -17,16 +17,20 @@ internal static class BinaryStlBox
     };
 
     /// <summary>Writes the box from min to max to a new temp file and returns its path.</summary>
-    public static string Write(float[] min, float[] max)
+    public static string Write(float[] min, float[] max) => Write(new[] { min, max });
+
+    /// <summary>Writes the boxes (each a min and a max in turn) to one new temp file and returns its path.</summary>
+    public static string Write(params float[][] minMax)
     {
-        float[][] v = Corners(min, max);
         string path = Path.Combine(Path.GetTempPath(), "box-" + Path.GetRandomFileName() + ".stl");
         using (var w = new BinaryWriter(File.Create(path)))
         {
             w.Write(new byte[80]);
-            w.Write((uint)Faces.Length);
+            w.Write((uint)(Faces.Length * minMax.Length / 2));
+            for (int k = 0; k < minMax.Length; k += 2)
             foreach (int[] f in Faces)
             {
+                float[][] v = Corners(minMax[k], minMax[k + 1]);
                 float[] a = v[f[0]], b = v[f[1]], c = v[f[2]];
                 float ux = b[0] - a[0], uy = b[1] - a[1], uz = b[2] - a[2];
                 float vx = c[0] - a[0], vy = c[1] - a[1], vz = c[2] - a[2];

@@ -145,10 +145,10 @@ public class FileOpenJobTests
 
     private static System.Windows.Forms.Control[] PanelControls() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
 
-    /// <summary>Clicks the open panel's apply button; its run ends on the window's thread and leaves one undo step.</summary>
-    private static void ApplyPanel()
+    /// <summary>Clicks the open panel's apply button; its run ends on the window's thread and leaves <paramref name="steps"/> undo steps.</summary>
+    internal static void ApplyPanel(int steps = 1)
     {
         PrinterJobTests.Click(PanelControls().OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == 1; }, 20000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.UndoStack.GetCount() == steps; }, 20000));
     }
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The shell copy of supports (CopySupports toolbar button, SupportEditor) and its choice of shells (HoleDetectionJob after the orientation optimizer's rules).</summary>
+/// <summary>The scene layer's shell copy of supports (its SupportShellCopyCommand, SupportEditor) and its choice of shells (HoleDetectionJob after the orientation optimizer's rules).</summary>
 [Collection(nameof(PrinterJobTests))]
 public class ShellRuleJobTests
 {
@@ -50,7 +50,7 @@ public class ShellRuleJobTests
             Vector3[] before = lattice.GetNodes().Select(n => n.Position).ToArray();
             int steps = SceneState.undoHistory.GetCount();
 
-            ToolbarClickJobTests4.ClickToolbar<CopySupportsCommand>();
+            AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand)).RaiseChanged();
             var editor = Assert.IsType<SupportEditor>(window.maf());
             var buttons = PrinterJobTests.Controls((System.Windows.Forms.Control)editor.Owner).OfType<ImageButton>().ToList();
             ImageButton apply = buttons.Single(b => b.Text == LocalizedStrings.ApplyText()), save = buttons.Last(b => b.Parent.Controls.OfType<ProgressIndicator>().Any());

@@ -19,14 +19,6 @@ public class SupportMirrorJobTests
     });
 
     [Fact]
-    public void CopySupportsFromItsToolbarButtonOpensTheShellCopyEditor() => WindowJobTests.WithShownWindow((window, form) =>
-    {
-        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        ToolbarClickJobTests4.ClickToolbar<CopySupportsCommand>();
-        Assert.IsType<SupportEditor>(window.maf());
-    });
-
-    [Fact]
     public void MirrorSupportsStartsItsPlaneToolAndEditorAndAViewCommandEndsThem() => WindowJobTests.WithShownWindow((window, form) =>
     {
         WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });

@@ -16,7 +16,10 @@ public class WindowSupportDeleteJobTests
     });
 
     /// <summary>The support panel's Generate selected on the selected 20 mm cube (lifted to the profile's 8 mm, its supports one child item); a run that went well shows no message box.</summary>
-    internal static void GenerateSupports(RenderContext cube)
+    internal static void GenerateSupports(RenderContext cube) => GenerateSupports(cube, new[] { -10f, -10f, 8f, 10f, 10f, 28f });
+
+    /// <summary>The same on a selected part whose box it leaves at <paramref name="box"/>.</summary>
+    internal static void GenerateSupports(RenderContext cube, float[] box)
     {
         CommandRegistry.SupportCommand2.RaiseChanged();
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
@@ -25,7 +28,7 @@ public class WindowSupportDeleteJobTests
             for (int i = 0; i < 300 && AppSettings.GetActiveView() != null; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(30); }
         }));
         Assert.Null(AppSettings.GetActiveView());
-        Assert.Equal(new[] { -10f, -10f, 8f, 10f, 10f, 28f }, SceneJobTests.Box(cube));
+        Assert.Equal(box, SceneJobTests.Box(cube));
         Assert.Single(cube.GetChildren());
     }
 

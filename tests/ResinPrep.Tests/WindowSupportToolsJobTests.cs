@@ -14,12 +14,16 @@ public class WindowSupportToolsJobTests
 
     // In the shown window: the cube opened as the start opens it, selected as a click selects it, and supported by the support
     // panel's Generate (lifted to the profile's 8 mm, its supports one child item); the tool and its panel ended after.
-    internal static void WithSupportedCube(Action<RenderContext> body) => SceneJobTests.InShownWindow(view =>
+    internal static void WithSupportedCube(Action<RenderContext> body) =>
+        WithSupportedPart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }), new[] { -10f, -10f, 8f, 10f, 10f, 28f }, body);
+
+    // The same with the part in the STL file given, its box after the Generate given.
+    internal static void WithSupportedPart(string stl, float[] box, Action<RenderContext> body) => SceneJobTests.InShownWindow(view =>
     {
-        RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
+        RenderContext cube = SliceJobTests.SelectedAtStart(stl).Single();
         try
         {
-            WindowSupportDeleteJobTests.GenerateSupports(cube);
+            WindowSupportDeleteJobTests.GenerateSupports(cube, box);
             AppHost.GetToolHost().CloseActiveTool();
             body(cube);
         }
