@@ -1138,7 +1138,7 @@ public partial class Mesh : IModelProvider, ILifecycle
         {
             Vector3[] trianglePointsPlane = GetTriangleCorners(i);
             // The plane's normal from the world corners, as FindClosestPoint takes it (the transformed stored normal is off on a scaled mesh).
-            AxiralleToor triangle = new AxiralleToor(Vector3.Cross(trianglePointsPlane[1] - trianglePointsPlane[0], trianglePointsPlane[2] - trianglePointsPlane[0]).Normalized(), TransformPoint(GetVertices()[GetTriangles()[i].VertexIndices[0]]));
+            AxiralleToor triangle = new AxiralleToor(Vector3.Cross(trianglePointsPlane[1] - trianglePointsPlane[0], trianglePointsPlane[2] - trianglePointsPlane[0]).Normalized(), trianglePointsPlane[0]);
 
             float parameter = triangle.IntersectLine(ray);
 

@@ -29,7 +29,7 @@ public class SelectionCheckJobTests
         ((FSupportSingleSettings)supports[1].gwf()).TopBeamLength = 4.5f;
         // With no tool active, a click on the first support, the Edit toolbar's support editor opened on it, then a click on
         // the second: it alone is selected.
-        Action<SupportSingleObject> click = support => CommandRegistry.SelectCommand.HandleClick(support.GetChildren().First().GetBaseIndexValue(), MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
+        Action<SupportSingleObject> click = support => WindowSupportConnectorJobTests.Click(support.GetChildren().First().GetBaseIndexValue(), default(Ray));
         click(supports[0]);
         ToolbarClickJobTests4.ClickToolbar<SupportEditTool>();
         try

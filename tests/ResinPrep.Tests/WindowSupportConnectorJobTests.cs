@@ -48,5 +48,6 @@ public class WindowSupportConnectorJobTests
         Assert.Equal(new[] { 2.25f, 2.25f, -0.15f, 7.75f, 7.75f, 8.58f }, WindowSupportToolsJobTests.Box(support));
     });
 
-    private static void Click(uint id, Ray ray) => CommandRegistry.SelectCommand.HandleClick(id, MouseButtonKind.Left, ray, 0, 0, 0, System.DateTime.Now.Ticks);
+    // A left click in the view as Container's mouse-up hands it: the pick buffer's id and the pick ray.
+    internal static void Click(uint id, Ray ray) => CommandRegistry.SelectCommand.HandleClick(id, MouseButtonKind.Left, ray, 0, 0, 0, System.DateTime.Now.Ticks);
 }
