@@ -98,9 +98,17 @@ public class ServiceOpenJobTests
         // Type the address, Reload; with the profiles listed, pick the second and press the upload (OK) button.
         var model = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }));
         AppSettings.vfo.Add(model);
+        // The upload's end, as the job logs it once the upload has returned to the window's thread.
+        string sent = "warning: " + ResourceStrings2.ExportDone() + ": " + ResourceStrings2.ExportSent();
         string[] logged = Logged(() =>
         {
-            PrinterJobTests.Modal(() => new NanoDlpUploadTool().Upload(null), (tick, buttons, form) =>
+            PrinterJobTests.Modal(() =>
+            {
+                new NanoDlpUploadTool().Upload(null);
+                // The OK close starts the upload; its end is posted to the window's thread, whose posts Modal's timer runs: the
+                // messages run until it has logged the end.
+                System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ((bct)AppStartup.GetErrorLogger()).GetEntries().Contains(sent); }, 10000);
+            }, (tick, buttons, form) =>
             {
                 var profiles = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
                 if (tick == 2)
@@ -116,16 +124,16 @@ public class ServiceOpenJobTests
                 }
                 return false;
             });
-            // The OK close starts the upload; it reports on the error window when it has ended.
-            System.Threading.SpinWait.SpinUntil(() => ((bct)AppStartup.GetErrorLogger()).GetEntries().Any() || printer.Received.Count > 1, 10000);
             AppSettings.vfo.Remove(model);
         });
 
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
         // The STL of the scene is made; the request's text encoding is named by a hidden string (a stand-in limit), so the send
-        // ends in the program's error message and nothing is posted.
+        // ends in the program's error message and nothing is posted; then the job ends with its export warning.
         Assert.Equal(new[] { "profiles" }, printer.Received);
-        Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", Assert.Single(logged));
+        Assert.Collection(logged,
+            error => Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", error),
+            warning => Assert.Equal(sent, warning));
     }
 
     [Fact]
