@@ -208,11 +208,14 @@ public class ServiceOpenJobTests
         ErrorLogger logger = AppStartup.GetErrorLogger();
         var entries = new bct();
         AppStartup.SetErrorLogger(entries);
+        bool console = AppStartup.consoleMode;
+        AppStartup.consoleMode = false; // with windows
         string[] shown = null;
         try
         {
             // The panel the start makes (acly); an exception of the window thread shows it, and the user saves the report.
-            PrinterJobTests.Modal(() =>
+            // The save tells where the zip went in a box (no caption: its text) and on the error logger.
+            string[] boxes = LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => PrinterJobTests.Modal(() =>
             {
                 AppStartup.SetProfileStore(new CrashReporter(AppStartup.dialogFactory.CreateDirectoryStore(string.Empty, true)));
                 CrashReporter.OnThreadException(null, new System.Threading.ThreadExceptionEventArgs(new InvalidOperationException("disk full")));
@@ -222,17 +225,19 @@ public class ServiceOpenJobTests
                 AppStartup.dialogFactory = new SaveInto(folder);
                 PrinterJobTests.Click(buttons.Single(b => b.Heading() == LocalizedStrings.LocalizedText2332()));
                 return true;
-            });
+            }));
 
             Assert.Contains("disk full", shown);
             string zip = Assert.Single(Directory.GetFiles(folder));
             using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
             using (var reader = new StreamReader(Assert.Single(archive.Entries, e => e.FullName == EncodedStringTable.LookupString(-2032609389)).Open()))
                 Assert.Contains("disk full", reader.ReadToEnd());
+            Assert.EndsWith(zip, Assert.Single(boxes));
             Assert.EndsWith(zip, Assert.Single(entries.GetEntries()));
         }
         finally
         {
+            AppStartup.consoleMode = console;
             AppStartup.SetProfileStore(store);
             AppStartup.SetErrorLogger(logger);
             Directory.Delete(folder, true);
