@@ -207,6 +207,7 @@ public class ViewJobTests
         AppStartup.dialogFactory = new DefaultFactory();
         SceneState.SetSettings(new PelleRia { ImportMeshReCalculateNormals = true });
         SceneState.SetMachine(new Machine { SizeX = 100f, SizeY = 60f, SizeZ = 100f });
+        FinalizerGate.Enter();
         var control = new GlView(OpenTK.Graphics.GraphicsMode.Default) { Width = 800, Height = 600 };
         var window = (DocumentManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(DocumentManager));
         var host = (ToolHostController)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ToolHostController));
@@ -237,6 +238,7 @@ public class ViewJobTests
             AppSettings.MaxScale = maxScale;
             SceneState.SetMachine(machine);
             SceneState.SetSettings(sceneBefore);
+            FinalizerGate.Exit();
         }
     }
 

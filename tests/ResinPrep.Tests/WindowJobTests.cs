@@ -50,6 +50,7 @@ public class WindowJobTests
         var sceneBus = (System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.List<IdentifiedPayload>>)typeof(MessageBus)
             .GetField("HC_Dialogs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MessageBus.GetInstance());
         var sceneBusBefore = sceneBus.ToDictionary(p => p.Key, p => p.Value.ToList());
+        FinalizerGate.Enter();
         try
         {
             AppStartup.SetMainWindow(new DocumentManager(AppStartup.dialogFactory.CreateTimer()));
@@ -78,6 +79,7 @@ public class WindowJobTests
             SceneState.SetPrintProfile(profile);
             SceneState.SetSettings(settings);
             AppStartup.SetThemeManager(gl);
+            FinalizerGate.Exit();
         }
     }
 
@@ -226,6 +228,8 @@ public class WindowJobTests
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
         // The window's machine is the one the start loads (a test may have left another selected).
         AppSettings.SetSelectedMachine(null);
+        // Held again once the licence's machine fingerprint (a shell command) has ended.
+        FinalizerGate.Enter();
         try
         {
             CommandRegistry.RegisterCommands();
@@ -258,6 +262,7 @@ public class WindowJobTests
             AppHost.Register(log, "log");
             AppStartup.SetAppController(controller);
             restoreGroups();
+            FinalizerGate.Exit();
         }
     });
 

@@ -1,0 +1,65 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+/// <summary>
+/// Holds Mono's finalizer thread while a test's window lives (issue 53). Debian's cairo 1.16 adds an Xlib surface to its
+/// screen's list, and takes it off again, outside its display lock; Mono's WinForms makes such a surface in every paint and
+/// leaves undisposed the Graphics that every Form's constructor measures on (XplatUIX11.GetAutoScaleSize), so the finalizer
+/// thread deleting those while the window paints corrupts the native heap. What becomes garbage meanwhile is finalized once
+/// the window is disposed.
+/// </summary>
+internal sealed class FinalizerGate
+{
+    private static readonly ManualResetEventSlim Entered = new ManualResetEventSlim(), Released = new ManualResetEventSlim(true), Left = new ManualResetEventSlim(true);
+    private static int depth;
+
+    ~FinalizerGate()
+    {
+        Left.Reset();
+        Entered.Set();
+        // Mono's finalizer thread also reports the end of child processes, so a child that ended lets it go on; so does a
+        // minute (a GC.WaitForPendingFinalizers on the test's thread, the renderer's memory guard, waits for this finalizer).
+        DateTime deadline = DateTime.UtcNow.AddMinutes(1);
+        while (!Released.Wait(10) && !ChildEnded() && DateTime.UtcNow < deadline)
+        {
+        }
+        Entered.Reset();
+        Left.Set();
+    }
+
+    /// <summary>Returns once the finalizer thread has run the finalizers that were due and waits in the gate's own; a nested
+    /// call holds it again when a child process let it go.</summary>
+    internal static void Enter()
+    {
+        depth++;
+        if (Entered.IsSet || Type.GetType("Mono.Runtime") == null) return;
+        Left.Wait();
+        Released.Reset();
+        Drop();
+        // The gate is new, so a nursery collection finds it; a full one only if it survived that.
+        for (int i = 0; i < 500 && !Entered.Wait(10); i++) GC.Collect(i < 2 ? 0 : GC.MaxGeneration);
+    }
+
+    /// <summary>Lets the finalizer thread go on once the outermost window is disposed.</summary>
+    internal static void Exit()
+    {
+        if (--depth > 0) return;
+        Released.Set();
+        Left.Wait();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static void Drop() => new FinalizerGate();
+
+    [DllImport("libc")]
+    private static extern int waitid(int idtype, int id, byte[] info, int options);
+
+    /// <summary>A child process ended and is not reaped yet (P_ALL; WEXITED | WNOHANG | WNOWAIT, so Mono still reaps it).</summary>
+    private static bool ChildEnded()
+    {
+        var info = new byte[128];
+        return waitid(0, 0, info, 4 | 1 | 0x01000000) == 0 && BitConverter.ToInt32(info, 16) != 0;
+    }
+}
