@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -13,17 +14,20 @@ using System.Threading;
 internal sealed class FinalizerGate
 {
     private static readonly ManualResetEventSlim Entered = new ManualResetEventSlim(), Released = new ManualResetEventSlim(true), Left = new ManualResetEventSlim(true);
-    private static int depth;
+    private static int depth, owner;
 
     ~FinalizerGate()
     {
         Left.Reset();
         Entered.Set();
-        // Mono's finalizer thread also reports the end of child processes, so a child that ended lets it go on; so does a
-        // minute (a GC.WaitForPendingFinalizers on the test's thread, the renderer's memory guard, waits for this finalizer).
+        // Mono's finalizer thread also reports the end of child processes, so a child that ended lets it go on; so does the
+        // test's thread waiting (in a futex) for a fifth of a second, as it does in GC.WaitForPendingFinalizers (the renderer's
+        // memory guard) or for a task: it paints nothing meanwhile, and it may be waiting for this finalizer.
         DateTime deadline = DateTime.UtcNow.AddMinutes(1);
-        while (!Released.Wait(10) && !ChildEnded() && DateTime.UtcNow < deadline)
+        int waited = 0;
+        while (!Released.Wait(10) && !ChildEnded() && waited < 200 && DateTime.UtcNow < deadline)
         {
+            waited = File.ReadAllText("/proc/self/task/" + owner + "/syscall").StartsWith("202 ") ? waited + 10 : 0;
         }
         Entered.Reset();
         Left.Set();
@@ -36,6 +40,7 @@ internal sealed class FinalizerGate
         depth++;
         if (Entered.IsSet || Type.GetType("Mono.Runtime") == null) return;
         Left.Wait();
+        owner = gettid();
         Released.Reset();
         Drop();
         // The gate is new, so a nursery collection finds it; a full one only if it survived that.
@@ -52,6 +57,9 @@ internal sealed class FinalizerGate
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private static void Drop() => new FinalizerGate();
+
+    [DllImport("libc")]
+    private static extern int gettid();
 
     [DllImport("libc")]
     private static extern int waitid(int idtype, int id, byte[] info, int options);
