@@ -34,7 +34,7 @@ internal sealed class FinalizerGate
     }
 
     /// <summary>Returns once the finalizer thread has run the finalizers that were due and waits in the gate's own; a nested
-    /// call holds it again when a child process let it go.</summary>
+    /// call holds it again when a child process or a wait of the test's thread let it go.</summary>
     internal static void Enter()
     {
         depth++;
