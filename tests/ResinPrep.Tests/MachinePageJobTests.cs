@@ -28,7 +28,8 @@ public class MachinePageJobTests
             SceneState.GetSettings().Machines2.Add(second);
             boxes = LoggerCallJobTests.AnsweredInBox(answer, () => PrinterJobTests.Modal(() => new ConfigurationPanelCommand().OpenPanel(EncodedStringTable.LookupString(-2032513212), null), (tick, buttons, form) =>
             {
-                if (tick < 2) return false;
+                // The page's message boxes are AnsweredInBox's (a tick that threw here would stop the timer for good).
+                if (tick < 2 || form.GetType().DeclaringType == typeof(MessageBox)) return false;
                 if (!PrinterJobTests.Controls(form).OfType<FolderTreeView>().Any()) return then(buttons, form);
                 if (tick > 2)
                 {
