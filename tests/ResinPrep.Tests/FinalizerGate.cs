@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -42,9 +41,16 @@ internal sealed class FinalizerGate
         Left.Wait();
         owner = gettid();
         Released.Reset();
-        Drop();
-        // The gate is new, so a nursery collection finds it; a full one only if it survived that.
-        for (int i = 0; i < 500 && !Entered.Wait(10); i++) GC.Collect(i < 2 ? 0 : GC.MaxGeneration);
+        // A nursery collection first ends Mono's degraded mode (objects made in the old generation), so that the gate is made
+        // new and the next nursery collection finds it; it is made on a thread of its own, which no stale reference on this
+        // thread's stack keeps. Only collections until it is queued: the finalizers due before it run first.
+        GC.Collect(0);
+        WeakReference gate = null;
+        var maker = new Thread(() => gate = new WeakReference(new FinalizerGate()));
+        maker.Start();
+        maker.Join();
+        for (int i = 0; gate.IsAlive; i++) GC.Collect(i < 2 ? 0 : GC.MaxGeneration);
+        Entered.Wait(60000);
     }
 
     /// <summary>Lets the finalizer thread go on once the outermost window is disposed.</summary>
@@ -54,9 +60,6 @@ internal sealed class FinalizerGate
         Released.Set();
         Left.Wait();
     }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private static void Drop() => new FinalizerGate();
 
     [DllImport("libc")]
     private static extern int gettid();
