@@ -23,10 +23,11 @@ internal sealed class FinalizerGate
         // test's thread waiting (in a futex) for a fifth of a second, as it does in GC.WaitForPendingFinalizers (the renderer's
         // memory guard) or for a task: it paints nothing meanwhile, and it may be waiting for this finalizer.
         DateTime deadline = DateTime.UtcNow.AddMinutes(1);
+        string syscall = "/proc/self/task/" + owner + "/syscall";
         int waited = 0;
         while (!Released.Wait(10) && !ChildEnded() && waited < 200 && DateTime.UtcNow < deadline)
         {
-            waited = File.ReadAllText("/proc/self/task/" + owner + "/syscall").StartsWith("202 ") ? waited + 10 : 0;
+            waited = File.ReadAllText(syscall).StartsWith("202 ") ? waited + 10 : 0;
         }
         Entered.Reset();
         Left.Set();
@@ -49,7 +50,7 @@ internal sealed class FinalizerGate
         var maker = new Thread(() => gate = new WeakReference(new FinalizerGate()));
         maker.Start();
         maker.Join();
-        for (int i = 0; gate.IsAlive; i++) GC.Collect(i < 2 ? 0 : GC.MaxGeneration);
+        for (int i = 0; i < 500 && gate.IsAlive; i++) GC.Collect(i < 2 ? 0 : GC.MaxGeneration);
         Entered.Wait(60000);
     }
 
