@@ -403,6 +403,9 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     /// its own creases, vertices, triangles, bounds and GPU state.
     /// </summary>
     protected virtual MeshModel CloneCore() {
+        // GetVertices waits until an update has ended, so the copy does not take over the updating
+        // flag, which nothing would clear on it.
+        GetVertices();
         MeshModel copy = (MeshModel)MemberwiseClone();
         copy.SetUniqueId(Guid.NewGuid());
         copy.SetSourceId(GetSourceId());

@@ -14,6 +14,8 @@ internal sealed class FinalizerGate
 {
     private static readonly ManualResetEventSlim Entered = new ManualResetEventSlim(), Released = new ManualResetEventSlim(true), Left = new ManualResetEventSlim(true);
     private static int depth, owner;
+    // futex's system call number, which /proc's syscall file starts with: 202 on x86-64, 98 on arm64.
+    private static readonly string Futex = RuntimeInformation.ProcessArchitecture == Architecture.Arm64 ? "98 " : "202 ";
 
     ~FinalizerGate()
     {
@@ -27,7 +29,7 @@ internal sealed class FinalizerGate
         int waited = 0;
         while (!Released.Wait(10) && !ChildEnded() && waited < 200 && DateTime.UtcNow < deadline)
         {
-            waited = File.ReadAllText(syscall).StartsWith("202 ") ? waited + 10 : 0;
+            waited = File.ReadAllText(syscall).StartsWith(Futex) ? waited + 10 : 0;
         }
         Entered.Reset();
         Left.Set();

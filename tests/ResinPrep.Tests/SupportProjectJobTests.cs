@@ -55,4 +55,19 @@ public class SupportProjectJobTests : System.IDisposable
         finally { SceneState.stlObjects.Remove(cube); File.Delete(path); }
         Assert.Equal(12, Assert.Single(Assert.IsType<SupportPad>(Assert.Single(Assert.Single(opened.Objects).GetChildren())).GetMeshes()).GetTriangles().Length);
     }
+
+    [Fact]
+    public void SceneProjectSavedWhileTheImportStillAppliesItsPointsWaitsForThem()
+    {
+        // ApplyPointsAsync's background step keeps the mesh updating until it ends; the save's copy of the mesh (MeshModel.CloneCore) is taken after that.
+        ObjectGroup cube = FileJobTests.OpenedGroupCube();
+        MeshModel mesh = cube.GetMeshes().First();
+        mesh.GetVertices();
+        mesh.SetUpdating(true);
+        new System.Threading.Thread(() => { System.Threading.Thread.Sleep(300); mesh.SetUpdating(false); }).Start();
+        string path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ThemeConfig.GetMissingText());
+        SceneState.stlObjects.Add(cube);
+        try { Assert.True(System.Threading.Tasks.Task.Run(() => FileJobTests.RunExport(new ProjectFile(null, null, path, false))).Wait(20000)); }
+        finally { SceneState.stlObjects.Remove(cube); File.Delete(path); }
+    }
 }
