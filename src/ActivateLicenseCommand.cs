@@ -267,14 +267,14 @@ internal sealed class XYCompensationTool : CorrectionBase
 				}
 				List<List<IntPoint>> offsetPaths = GeometryHelpers2.OffsetPaths(paths, sign * offset, true);
 				// With one result path, the chunk is updated in place. A hole comes back reversed
-				// and flagged as not a hole.
+				// and keeps its hole flag.
 				if (offsetPaths.Count == 1)
 				{
 					item.Points = GeometryHelpers2.ToDoublePoints(offsetPaths[0]);
 					if (item.IsHole())
 					{
 						item.Reverse();
-						item.SetHole(false);
+						item.SetHole(true);
 					}
 					item.UpdateBounds();
 					item.UpdateArea();
