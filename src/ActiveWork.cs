@@ -349,7 +349,7 @@ internal sealed class ActiveWork : ModelImporter
     /// </summary>
     public RenderContext ReadStlModel(string path, string name)
     {
-        using (Stream stream = new FileStream(path, FileMode.Open))
+        using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
         {
             // With zero vertices these stay at float.MaxValue and float.MinValue, so the bounds
             // are inverted.
