@@ -202,8 +202,8 @@ internal sealed class AdaptiveLayerSlicer : LayerSlicerBase, IProfileManager {
             // scaled by critical dose over machine energy and by the over-cure factor.
             double exposure = 1000d * System.Math.Exp(thickness / penetrationDepth) * (dose / energy) * overCure;
             // Very large results are capped before the cast to int.
-            if (exposure > 7.922816251426434e+28) {
-                exposure = 7.922816251426434e+27;
+            if (exposure > int.MaxValue) {
+                exposure = int.MaxValue;
             }
 
             return (int) exposure;
