@@ -202,6 +202,11 @@ internal sealed partial class AddTextCommand : CommandBase
             FontLetters.Reverse();
         }
 
+        if (FontLetters.Count == 0)
+        {
+            return new FaceMesh(AppSettings.GetColors().NodeLineColor, new List<Triangle>());
+        }
+
         // The text is scaled so that the glyphs' combined extent in Y equals args.Height. For
         // example, a height of 5 over an extent of 2 gives a ratio of 2.5. Mirror negates only the
         // first axis.
