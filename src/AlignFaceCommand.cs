@@ -123,7 +123,7 @@ internal sealed class AlignFaceCommand : CommandBase
         // the last top. A downward face is moved so its lowest point reaches height zero.
         if (!found)
         {
-            if (normal.Height > 0)
+            if (normal.Height > 0 && Heights.Count > 0)
                 lastPosition = Heights.Last().sxt() + Heights.Last().sxl - selectionPoint2.Height;
             else if (Heights.Count > 0)
                 lastPosition = -selectionPoint2.Height;
