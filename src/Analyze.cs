@@ -259,6 +259,8 @@ internal sealed class GcodeTemplate
         text = text.Replace("z_up_bot_lift_d", ((float)fP.ZLiftSpeedRetractBottom).ToString("0.0000"));
         text = text.Replace("z_down_lift_d", ((float)fP.ZLiftSpeedRetractFastBottom).ToString("0.0000"));
         text = text.Replace("z_base_lift_d", ((float)fP.ZLiftSpeedRetractBottom).ToString("0.0000"));
+        text = text.Replace("z_base_lift_h", fP.ExposureOffTimeBetweenLayers.ToString("0"));
+        text = text.Replace("z_base_lift_s", ((float)fP.ZLiftDistanceBottom).ToString("0.0000"));
         text = text.Replace("z_base_lift", ((float)fP.ZLiftSpeedFastBottom).ToString("0.0000"));
         text = text.Replace("z_bot_lift_d", ((float)fP.ZLiftSpeedBottom).ToString("0.0000"));
         text = text.Replace("z_down_bot_lift_h", ((float)fP.ZLiftSpeedRetractFast).ToString("0.0000"));
@@ -268,7 +270,6 @@ internal sealed class GcodeTemplate
         text = text.Replace("z_up_bot_lift_s", ((float)fP.ZLiftDistanceRetractFastBottom).ToString("0.0000"));
         text = text.Replace("z_down_bot_lift_s", ((float)fP.ZLiftDistanceRetractSlowBottom).ToString("0.0000"));
         text = text.Replace("z_up_lift_s", ((float)fP.ZLiftDistanceFastBottom).ToString("0.0000"));
-        text = text.Replace("z_base_lift_s", ((float)fP.ZLiftDistanceBottom).ToString("0.0000"));
         text = text.Replace("z_bot_lift_s", ((float)fP.ZLiftDistanceRetractFast).ToString("0.0000"));
         text = text.Replace("z_down_lift_s", ((float)fP.ZLiftDistanceRetractSlow).ToString("0.0000"));
         text = text.Replace("z_bot_lift_h", ((float)fP.ZLiftDistanceFast).ToString("0.0000"));
@@ -282,6 +283,10 @@ internal sealed class GcodeTemplate
         text = text.Replace("i_height", fP.TransitionLayers.ToString("0"));
         text = text.Replace("t_resin", fP.ExposureTimeBottom.ToString("0"));
         text = text.Replace("z_lift_h", e_on_delay_b.ToString("0"));
+        // num2 is the layer number counted from one. "0000" pads to four digits, so index 7 gives
+        // "0007" and num2 gives "0008".
+        int num2 = l_height_i + 1;
+        text = text.Replace("n_layers_inserted", num2.ToString()).Replace("n_layers_pad", num2.ToString("0000"));
         text = text.Replace("n_layers_bot", fP.ExposureNrOfBottomLayers.ToString("0"));
         text = text.Replace("n_layers", e_on_delay.ToString("0"));
         text = text.Replace("l_height_mm", l_height_i.ToString());
@@ -312,38 +317,33 @@ internal sealed class GcodeTemplate
         text = text.Replace("e_on_delay_bot", ((float)fP.ExposureOffTimeBetweenLayersBottom / 1000f).ToString("0.00"));
         text = text.Replace("z_bot_lift_d", fP.ExposureOffTimeBetweenLayersBottom.ToString("0"));
         text = text.Replace("e_off_delay", ((float)fP.ExposureOffTimeBetweenLayers / 1000f).ToString("0.00"));
-        text = text.Replace("z_base_lift_h", fP.ExposureOffTimeBetweenLayers.ToString("0"));
         text = text.Replace("m_layer_height", fM.Name);
-        // num2 is the layer number counted from one. "0000" pads to four digits, so index 7 gives
-        // "0007" and num2 gives "0008".
-        int num2 = l_height_i + 1;
-        text = text.Replace("n_layers_bot", l_height_i.ToString()).Replace("n_layers", l_height_i.ToString("0000")).Replace("n_layers_inserted", num2.ToString())
-            .Replace("n_layers_pad", num2.ToString("0000"));
+        text = text.Replace("n_layers_bot", l_height_i.ToString()).Replace("n_layers", l_height_i.ToString("0000"));
         // With an empty key the placeholder would be just "p_", so unset custom settings are
         // skipped.
         if (!string.IsNullOrEmpty(fP.CustomSetting1Key))
         {
-            text = text.Replace("p_" + fP.CustomSetting1Key, fP.CustomSetting1.ToString("0.0047"));
+            text = text.Replace("p_" + fP.CustomSetting1Key, fP.CustomSetting1.ToString("0.0000"));
         }
 
         if (!string.IsNullOrEmpty(fP.CustomSetting2Key))
         {
-            text = text.Replace("p_" + fP.CustomSetting2Key, fP.CustomSetting2.ToString("0.0047"));
+            text = text.Replace("p_" + fP.CustomSetting2Key, fP.CustomSetting2.ToString("0.0000"));
         }
 
         if (!string.IsNullOrEmpty(fP.CustomSetting3Key))
         {
-            text = text.Replace("p_" + fP.CustomSetting3Key, fP.CustomSetting3.ToString("0.0047"));
+            text = text.Replace("p_" + fP.CustomSetting3Key, fP.CustomSetting3.ToString("0.0000"));
         }
 
         if (!string.IsNullOrEmpty(fP.CustomSetting4Key))
         {
-            text = text.Replace("p_" + fP.CustomSetting4Key, fP.CustomSetting4.ToString("0.0047"));
+            text = text.Replace("p_" + fP.CustomSetting4Key, fP.CustomSetting4.ToString("0.0000"));
         }
 
         if (!string.IsNullOrEmpty(fP.CustomSetting5Key))
         {
-            text = text.Replace("p_" + fP.CustomSetting5Key, fP.CustomSetting5.ToString("0.0047"));
+            text = text.Replace("p_" + fP.CustomSetting5Key, fP.CustomSetting5.ToString("0.0000"));
         }
 
         return text;
@@ -374,7 +374,7 @@ internal sealed class GcodeTemplate
 
         if (text2.Contains("//repeat="))
         {
-            if (text2.Substring(0, 6).Equals("//repeat="))
+            if (text2.Substring(0, 9).Equals("//repeat="))
             {
                 int.TryParse(text2.Replace("//repeat=", string.Empty), out var result);
                 return result;
