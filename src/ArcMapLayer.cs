@@ -62,8 +62,11 @@ internal sealed class ArcMapLayer : BuildLayer {
                         // exclusive, so an angle of π maps to width and is never written.
                         int from = (int)((arc.X + 3.141592653589793) / 6.283185307179586 * width);
                         int to = (int)((arc.Y + 3.141592653589793) / 6.283185307179586 * width);
+                        if (arc.X > arc.Y) {
+                            to += width;
+                        }
                         for (int x = from; x < to; x++) {
-                            row[x] = 255;
+                            row[x % width] = 255;
                         }
                     }
                     png.WriteRowByte(row, rowIndex);
