@@ -119,8 +119,13 @@ public partial struct ArrowSegment
 
     public void Translate(Vector33 offset)
     {
-        // Only Start and End move; HeadLeft, HeadRight and HeadNormal keep their values.
+        // Start, End and the head corners move; HeadNormal is a direction and keeps its value.
         Start += offset;
         End += offset;
+        if (HasArrow)
+        {
+            HeadLeft += offset;
+            HeadRight += offset;
+        }
     }
 }
