@@ -182,6 +182,7 @@ internal sealed class ArrowToggle : LayoutItem
 		if (HitTest(x, y) && HitTest(Row, Column))
 		{
 			_expanded = !_expanded;
+			IsDirty = true;
 			_OnBlowerClick?.Invoke(this, new EventArgs());
 			reDraw = true;
 		}
