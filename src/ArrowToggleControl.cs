@@ -190,6 +190,7 @@ internal sealed class ArrowToggleControl : LayoutElement
         if (this.HitTest(pointX, pointY) && this.HitTest(this.rowIndex, this.columnIndex))
         {
             this.isToggled = !this.isToggled;
+            this.isDirty = true;
 
             clickHandler?.Invoke(this, new EventArgs());
 
