@@ -283,20 +283,23 @@ internal sealed class NestingPlanner {
             return best;
         } else {
             // This branch applies only while no part is placed on any container. The centre is
-            // returned unless some path whose zkt check held reports the centre as Inside.
+            // returned only when a path whose zkt check held reports the centre as Inside and no
+            // other path reports it as Inside.
             if (PlacedParts.Count == 0) {
                 LongPoint center = container.GetCenter();
                 CellState state = default;
-                bool centerFree = true;
+                bool centerFree = false;
                 foreach (LongPoint[] path in paths) {
                     bool isOriented = Geometry.zkt(path);
                     if (!isOriented) {
                         Geometry.zkq(path);
                     }
                     Geometry.zli(ref state, path, ref center);
-                    if (state == CellState.Inside && isOriented) {
-                        centerFree = false;
-                        break;
+                    if (state == CellState.Inside) {
+                        centerFree = isOriented;
+                        if (!isOriented) {
+                            break;
+                        }
                     }
                 }
                 if (centerFree) {
