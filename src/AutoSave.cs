@@ -174,7 +174,6 @@ static class AutoSave
         // The timer callback runs on a thread-pool thread.
         if (IsSaving)
         {
-            autoSaveTimer.Dispose();
             return;
         }
 
