@@ -12,7 +12,7 @@ using SkiaSharp;
 sealed class MeshSplitter
 {
     /// <summary>
-    /// Loops whose rotated heights differ by less than this count as one plane and are triangulated
+    /// Loops with matching normals whose rotated heights differ by less than this count as one plane and are triangulated
     /// together, so a loop nested inside another can be filled as one region.
     /// </summary>
     public static float Tolerance = 0.001f;
@@ -29,9 +29,10 @@ sealed class MeshSplitter
             result.SetError(ResourceStrings2.NoOpenEdges());
             return result;
         }
-        var loopsByHeight = new Dictionary<float, List<List<Vector3>>>();
-        var rotations = new Dictionary<float, Matrix4>();
-        var groupsByHeight = new Dictionary<float, List<List<IndexPair>>>();
+        var loopsByHeight = new Dictionary<int, List<List<Vector3>>>();
+        var rotations = new Dictionary<int, Matrix4>();
+        var groupsByHeight = new Dictionary<int, List<List<IndexPair>>>();
+        var heights = new Dictionary<int, float>();
         foreach (var group in mesh.ChainGroups)
         {
             List<Vector3> points = new List<Vector3>();
@@ -44,7 +45,7 @@ sealed class MeshSplitter
             if (plane.HasValue)
             {
                 // Turns the plane normal onto +Z so the loop can be flattened by dropping Z. The
-                // rotation is kept per height and inverted after triangulation.
+                // rotation is kept per bucket and inverted after triangulation.
                 var rotation = MatrixFactory.AlignVectorsRotation(plane.Value.GetDirection(), Vector3.UnitZ, Vector3.Zero2);
                 var rotated = new List<Vector3>();
                 foreach (var point in points)
@@ -54,34 +55,37 @@ sealed class MeshSplitter
                 // The bucket height is read from the first rotated point only.
                 float height = rotated.First().Height;
                 bool found = false;
-                // Snaps the height to an existing key within Tolerance, so near-equal floats share
-                // one bucket. Example: 2.0004 joins key 2.0 when Tolerance is 0.001.
+                int bucket = loopsByHeight.Count;
+                // Snaps the height to an existing bucket of the same plane normal within Tolerance, so
+                // near-equal floats share one bucket. Example: 2.0004 joins 2.0 when Tolerance is 0.001.
                 foreach (var key in loopsByHeight.Keys)
                 {
-                    if (Math.Abs(key - height) < Tolerance)
+                    if (Math.Abs(heights[key] - height) < Tolerance && GeometryExtensions.IsApproximatelyEqual(Vector3.Rotate(plane.Value.GetDirection(), rotations[key]), Vector3.UnitZ))
                     {
                         found = true;
-                        height = key;
+                        height = heights[key];
+                        bucket = key;
                     }
                 }
                 if (!found)
                 {
-                    loopsByHeight.Add(height, new List<List<Vector3>>());
+                    loopsByHeight.Add(bucket, new List<List<Vector3>>());
+                    heights.Add(bucket, height);
                     // Only the first loop's rotation is stored for a bucket, and every later loop
                     // at that height is rotated back with it.
-                    rotations.Add(height, rotation);
-                    groupsByHeight.Add(height, new List<List<IndexPair>>());
+                    rotations.Add(bucket, rotation);
+                    groupsByHeight.Add(bucket, new List<List<IndexPair>>());
                 }
-                loopsByHeight[height].Add(rotated);
-                groupsByHeight[height].Add(group);
+                loopsByHeight[bucket].Add(rotated);
+                groupsByHeight[bucket].Add(group);
             }
         }
         foreach (var entry in loopsByHeight)
         {
             var loops = entry.Value;
-            float height = entry.Key;
-            Matrix4 rotation = rotations[height];
-            var groups = groupsByHeight[height];
+            float height = heights[entry.Key];
+            Matrix4 rotation = rotations[entry.Key];
+            var groups = groupsByHeight[entry.Key];
             var flat = new List<List<Vector2>>();
             foreach (var loop in loops)
             {
