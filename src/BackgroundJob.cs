@@ -129,6 +129,7 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
         }
         catch (Exception ex)
         {
+            isRunning = false;
             // A registered exception type reports its mapped text plus the exception message and
             // marks the job failed; OnCompleted is skipped.
             if (GetExceptionMessages().ContainsKey(ex.GetType()))
