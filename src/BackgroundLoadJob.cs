@@ -45,9 +45,10 @@ internal sealed class BackgroundLoadJob : ComputeTask
 		{
 			failedFlag = true;
 			configuration.Invoke(true, null, ResourceStrings2.ldk() + Environment.NewLine + ex.Message);
+			return;
 		}
-		// This completion call also follows a reported failure or exception. Only a null options
-		// result returns before it.
+		// This completion call also follows a reported failure. Only a null options result or an
+		// exception returns before it.
 		configuration.Invoke(false, options, null);
 	}
 }
