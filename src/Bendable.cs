@@ -307,10 +307,10 @@ internal partial class Bendable : ChildItem, IModelProvider
             foreach (Mesh supportGeometry in GetChildren().Where(o => o.IsHighlighted()))
             {
                 supportGeometry.ScaleBy(deltaX, deltaY, deltaZ, rotationPoint);
-                // pendingScale is multiplied by deltaX once per highlighted mesh. For example, one
-                // mesh scaled by 1.2 and then by 1.5 leaves 1.8.
-                pendingScale *= deltaX;
             }
+            // pendingScale is multiplied by deltaX once per call. For example, one
+            // mesh scaled by 1.2 and then by 1.5 leaves 1.8.
+            pendingScale *= deltaX;
         }
     }
     /// <summary>
@@ -815,7 +815,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
     }
     /// <summary>
-    /// The node is added only if missing, but its mesh is added on every call.
+    /// The node is added only if missing, and its mesh is added only if not already a child.
     /// </summary>
     public void adtv(BeamNode node) => AddNode(node);
 
@@ -825,7 +825,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         {
             Nodes().Add(node);
         }
-        if (node.pww() != null)
+        if (node.pww() != null && !GetChildren().Contains(node.pww()))
         {
             GetChildren().Add(node.pww());
         }
@@ -1105,8 +1105,8 @@ internal partial class Bendable : ChildItem, IModelProvider
             Tuple<Vector3, float> pointdia = ProjectOntoSegment(line, point);
             BeamNode anode = new BeamNode(GetModel(), SegmentKind.Joint, pointdia.Item1, pointdia.Item2);
             sgu.ajmk().Add(anode);
-            float distanceStart = line.GetEndpointWidth(Nodes().First());
-            float distanceEnd = line.GetEndpointWidth(Nodes().Last());
+            float distanceStart = line.GetEndpointWidth(line.GetPoints().First());
+            float distanceEnd = line.GetEndpointWidth(line.GetPoints().Last());
             Connection lstart = new Connection(LinkKind.Branch, anode, line.GetPoints().First(), distanceStart);
             Connection lend = new Connection(LinkKind.Branch, anode, line.GetPoints().Last(), distanceEnd);
             sgu.ajmi().Add(line);
