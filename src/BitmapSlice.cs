@@ -157,6 +157,7 @@ internal sealed class BitmapSlice : RasterLayer
         header = new byte[8];
 
         SetImageData(PixelRunCodec.EncodeThresholdRuns(pixels, minValue));
+        GetAuxiliaryBuffers().Clear();
         if (fileHeader.AntiAliasingLevel > 1)
         {
             int step = 256 / fileHeader.AntiAliasingLevel;

@@ -132,6 +132,7 @@ internal sealed class LayeredImageData : LayerWriter
         Header = new byte[8];
 
         afzk(PixelRunCodec.EncodeThresholdRuns(a, (byte)baseLevel));
+        afzl().Clear();
 
         if (z.AntiAliasingLevel > 1)
         {
