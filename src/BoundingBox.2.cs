@@ -155,8 +155,8 @@ public sealed partial class BoundingBox : IEquatable<BoundingBox>
 			}
 			else
 			{
-				SetMin(Vector3.Min(t.GetBoundingBox(true).GetMin(), GetMin()));
-				SetMax(Vector3.Max(t.GetBoundingBox(true).GetMax(), GetMax()));
+				SetMin(Vector3.Min(t.GetBoundingBox(false).GetMin(), GetMin()));
+				SetMax(Vector3.Max(t.GetBoundingBox(false).GetMax(), GetMax()));
 			}
 		}
 	}
