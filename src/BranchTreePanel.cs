@@ -205,8 +205,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		// The branch drop is the height lost over one cell at the given angle, using the larger
 		// cell side. With 30 degrees and a 37.87 cell, it is about 21.9.
 		float drop = (float)System.Math.Max(Math.Tan(angle * (Math.PI / 180.0)) * (double)cellX, Math.Tan(angle * (Math.PI / 180.0)) * (double)cellY);
-		float x = (0f - AppSettings.vof().SizeX) / 2f + AppSettings.vof().DeadzoneXmin + margin + thickness / 2f;
-		float y = (0f - AppSettings.vof().SizeY) / 2f + AppSettings.vof().DeadzoneYmin + margin + thickness / 2f;
+		float x = (0f - AppSettings.vof().SizeX) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneXmin : 0f) + margin + thickness / 2f;
+		float y = (0f - AppSettings.vof().SizeY) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneYmin : 0f) + margin + thickness / 2f;
 		// The inclusive bounds give count + 1 grid lines per axis. Pillars stand only where i and
 		// j have the same parity, in a checkerboard.
 		for (int i = 0; i <= countX; i++)
@@ -252,7 +252,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 				y += cellY;
 			}
 			// y is reset to the first row for each column. Only x advances across the columns.
-			y = (0f - AppSettings.vof().SizeY) / 2f + AppSettings.vof().DeadzoneYmin + margin + thickness / 2f;
+			y = (0f - AppSettings.vof().SizeY) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneYmin : 0f) + margin + thickness / 2f;
 			x += cellX;
 		}
 		FaceMesh mesh = FaceMesh.MergeMeshes(list, AppSettings.vln().NodeLineColor);
