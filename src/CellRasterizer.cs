@@ -61,6 +61,7 @@ internal sealed class CellRasterizer
             var midY = y1 + y2 >> 1;
             this.RasterizeSegment(x1, y1, midX, midY);
             this.RasterizeSegment(midX, midY, x2, y2);
+            return;
         }
         var dy = y2 - y1;
         // The shift gives the cell index and the mask gives the sub-cell fraction. With a shift of
