@@ -167,7 +167,7 @@ internal sealed class ChannelRecord {
         if (other.GetLevel() != GetLevel()) {
             return false;
         }
-        if (!other.GetCode().Equals(GetCode())) {
+        if (!string.Equals(other.GetCode(), GetCode())) {
             return false;
         }
         if (!string.Equals(other.GetLabel(), GetLabel())) {
@@ -192,7 +192,7 @@ internal sealed class ChannelRecord {
         if (!BinaryIoExtensions.SameDateTimeToSecond(other.GetTimestamp(), GetTimestamp())) {
             return false;
         }
-        if (!other.GetHash().Equals(GetHash())) {
+        if (!string.Equals(other.GetHash(), GetHash())) {
             return false;
         }
         if (other.GetKind() != GetKind()) {
