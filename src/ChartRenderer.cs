@@ -173,12 +173,12 @@ internal sealed class ChartRenderer {
                     int next = i + 1;
                     // For example, with minX 0, maxX 256, plotWidth 260 and margin 20, the value
                     // 128 maps to 20 + 260 * 128 / 256 = 150.
-                    float x1 = GetMargin() + plotWidth * GetXValues()[i] / (GetMaxX() - GetMinX()), x2 = GetMargin() + plotWidth * GetXValues()[next] / (GetMaxX() - GetMinX());
+                    float x1 = GetMargin() + plotWidth * (GetXValues()[i] - GetMinX()) / (GetMaxX() - GetMinX()), x2 = GetMargin() + plotWidth * (GetXValues()[next] - GetMinX()) / (GetMaxX() - GetMinX());
                     // Skia's y axis grows downward, so values are subtracted from the bottom axis.
                     // For example, height 200, margin 20, plotHeight 160, minY 0, maxY 256 and a
                     // value of 128 give 180 - 80 = 100.
-                    float y1 = height - GetMargin() - plotHeight * GetYValues()[i] / (GetMaxY() - GetMinY());
-                    float y2 = height - GetMargin() - plotHeight * GetYValues()[next] / (GetMaxY() - GetMinY());
+                    float y1 = height - GetMargin() - plotHeight * (GetYValues()[i] - GetMinY()) / (GetMaxY() - GetMinY());
+                    float y2 = height - GetMargin() - plotHeight * (GetYValues()[next] - GetMinY()) / (GetMaxY() - GetMinY());
                     canvas.DrawLine(new SKPoint(x1, y1), new SKPoint(x2, y2), paint);
                 }
             }
