@@ -126,15 +126,20 @@ internal sealed class ChartSimulationPage : SettingsPanelBase
             step++;
         }
 
+        IsUpdating = true;
         countX.Ratio(columns);
         countY.Ratio(rows);
         // Automatic layout is always a single layer.
         countZ.Ratio(1f);
+        IsUpdating = false;
         RefreshState();
     }
 
     private void OnGridChanged(object sender, EventArgs e)
     {
+        if (IsUpdating)
+            return;
+
         IsUpdating = true;
         // Each axis is truncated to an integer before multiplying, so the total matches the loop
         // bounds used when placing copies.
