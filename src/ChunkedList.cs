@@ -177,15 +177,15 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
     /// </summary>
     public void RemoveLast()
     {
-        if (st_index > 0)
-            st_index--;
-        // Stepping back to the previous chunk as full keeps st_index at 0 only in chunk 0. Moving
+        // An empty current chunk is left first by stepping back to the previous chunk as full. Moving
         // from (lt, 0) to (lt - 1, chunk_size) leaves the count unchanged.
         if (st_index == 0 && lt_chunk > 0)
         {
             lt_chunk--;
             st_index = chunk_size;
         }
+        if (st_index > 0)
+            st_index--;
     }
 
     public void Put(TSource item, int index)
@@ -258,7 +258,7 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
             Resize(et.GetCapacity());
 
             // add the TSource elements
-            for (int i = 0, limit = et.data.Count; i < limit; i++)
+            for (int i = 0, limit = Math.Min(et.data.Count, data.Count); i < limit; i++)
             {
                 Array.Copy(et.data[i], data[i], et.data[i].Length);
             }
@@ -272,13 +272,13 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
     /// </summary>
     /// <returns>The last inserted item in this collection</returns>
     public TSource PeekLast()
-        => data[lt_chunk][st_index - 1];
+        => this[GetCount() - 1];
     /// <summary>
     /// Replaces the last item in this instance
     /// </summary>
     /// <param name="item">An object that will replace the end of this collection</param>
     public void SetLast(TSource item)
-        => data[lt_chunk][st_index - 1] = item;
+        => this[GetCount() - 1] = item;
     /// <summary>
     /// Gives the first item inserted in this instance
     /// </summary>
@@ -344,9 +344,9 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
         byte[] ba = new byte[GetCount() * sizeof_one];
         cn = 0;
 
-        int length = this.data.Count;
-        // Every chunk except the last in data is copied whole. Only st_index elements of the last
-        // chunk are copied.
+        int length = this.lt_chunk + 1;
+        // Every chunk before lt_chunk is copied whole. Only st_index elements of chunk lt_chunk
+        // are copied.
         for(int i = 0; i < length - 1; i++)
         {
             System.Buffer.BlockCopy(this.data[i], 0, ba, cn, chunk_size * sizeof_one);
@@ -387,6 +387,10 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
             TSource[] t = new TSource[this.chunk_size];
             Array.Copy(array, cn, t, 0, this.st_index);
             this.data.Add(t);
+        }
+        else if (chunk == 0)
+        {
+            this.data.Add(new TSource[this.chunk_size]);
         }
         else
         {
@@ -459,19 +463,19 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
     public static unsafe void CopyToPointer(ChunkedList<double> list, double* destination)
     {
         IntPtr ptr = new IntPtr(destination);
-        int count = list.data.Count;
+        int count = list.lt_chunk + 1;
         for (int i = 0; i < count - 1; i++)
         {
             Marshal.Copy(list.data[i], 0, ptr, list.chunk_size);
             ptr = new IntPtr(ptr.ToInt64() + list.chunk_size * 8);
         }
-        // Only the used part of the last chunk in data is copied.
+        // Only the used part of the current chunk is copied.
         Marshal.Copy(list.data[count - 1], 0, ptr, list.st_index);
     }
     public static unsafe void CopyToPointer(ChunkedList<float> list, float* destination)
     {
         IntPtr ptr = new IntPtr(destination);
-        int count = list.data.Count;
+        int count = list.lt_chunk + 1;
         for (int i = 0; i < count - 1; i++)
         {
             Marshal.Copy(list.data[i], 0, ptr, list.chunk_size);
@@ -483,7 +487,7 @@ internal sealed class ChunkedList<TSource> : IEnumerable<TSource>, IEnumerable
     public static unsafe void CopyToPointer(ChunkedList<int> list, int* destination)
     {
         IntPtr ptr = new IntPtr(destination);
-        int count = list.data.Count;
+        int count = list.lt_chunk + 1;
         for (int i = 0; i < count - 1; i++)
         {
             Marshal.Copy(list.data[i], 0, ptr, list.chunk_size);
