@@ -108,7 +108,10 @@ internal sealed class CliFileImporter : ImportOperation
             else if (item.Contains("$$DIMENSION/"))
             {
                 if (!float.TryParse(item.Replace("$$DIMENSION/", string.Empty), out dimension))
+                {
+                    dimension = 1.0f;
                     Warnings.Add("DIMENSION to 1! FAILED to retrieve from " + item);
+                }
             }
             else if (item.Contains("$$HATCH/"))
             {

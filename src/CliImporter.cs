@@ -110,7 +110,7 @@ internal sealed class CliImporter : ModelImporter
 
             // In ASCII mode, 17 characters after the header are skipped before lines are read.
             // Header lines set the unit factor and the voxel width; a value that fails to parse is
-            // logged, and TryParse leaves it at 0.
+            // logged. The unit factor then falls back to 1, and TryParse leaves the width at 0.
             _asciiLayers = GetLayerModel().alds().Contains(ResourceStrings.GetString(1582408799));
 
             foreach (String k in GetLayerModel().alds())
@@ -124,6 +124,7 @@ internal sealed class CliImporter : ModelImporter
                 {
                     if (!float.TryParse(k.Replace(ResourceStrings.GetString(1582408770), string.Empty), out conversion_factor))
                     {
+                        conversion_factor = 1f;
                         nun.Add(ResourceStrings.GetString(1582408989) + k);
                     }
                     continue;
