@@ -54,15 +54,22 @@ internal sealed class CommandLineQueue
             bannerShown = true;
             AppStartup.LogConsole(EncodedStringTable.LookupString(-2032523457));
         }
-        if (pending.Count > 0)
+        while (true)
         {
-            ExecuteCommand(pending.Dequeue());
+            if (pending.Count > 0)
+            {
+                ExecuteCommand(pending.Dequeue());
+            }
+            else
+            {
+                string line = Console.ReadLine();
+                if (line == null)
+                {
+                    return;
+                }
+                ParseLine(line);
+            }
         }
-        else
-        {
-            ParseLine(Console.ReadLine());
-        }
-        RunLoop();
     }
 
     public static void ParseLine(string line)
