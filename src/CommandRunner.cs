@@ -29,21 +29,27 @@ internal sealed class CommandRunner {
         }
     }
     /// <summary>
-    /// Runs queued commands before reading from the console. The banner shows only once. Because
-    /// the method calls itself after every command, it keeps going until the process ends.
+    /// Runs queued commands before reading from the console. The banner shows only once. The
+    /// method loops after every command until the console input ends.
     /// </summary>
     public static void ProcessCommands() {
-        if (!_bannerShown) {
-            _bannerShown = true;
-            AppHost.WriteConsole(ResourceStrings.GetString(1582527840));
+        while (true) {
+            if (!_bannerShown) {
+                _bannerShown = true;
+                AppHost.WriteConsole(ResourceStrings.GetString(1582527840));
+            }
+            if (_pending.Count > 0) {
+                RunCommand(_pending.Dequeue());
+            } else {
+                // A null from ReadLine at end of input gets the same message as an empty line, and
+                // ends the loop.
+                string line = System.Console.ReadLine();
+                ParseAndRun(line);
+                if (line == null) {
+                    return;
+                }
+            }
         }
-        if (_pending.Count > 0) {
-            RunCommand(_pending.Dequeue());
-        } else {
-            // A null from ReadLine at end of input gets the same message as an empty line.
-            ParseAndRun(System.Console.ReadLine());
-        }
-        ProcessCommands();
     }
     public static void ParseAndRun(string line) {
         if (string.IsNullOrEmpty(line)) {
