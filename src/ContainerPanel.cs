@@ -95,14 +95,14 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
 
     public bool GetAutoScroll()
     {
-        return this.AutoScroll = true;
+        return this.AutoScroll;
     }
 
     public void SetAutoScroll(bool value)
     {
-        this.AutoScroll = true;
-        this.VerticalScroll.Enabled = true;
-        this.VScroll = true;
+        this.AutoScroll = value;
+        this.VerticalScroll.Enabled = value;
+        this.VScroll = value;
     }
 
     public void AddClickHandler(EventHandler eventHandler)
