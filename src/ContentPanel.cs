@@ -208,7 +208,7 @@ internal sealed class ContentPanel
         totalHeight -= this.GetSpacing();
         // Shrinks only when the widest item is more than 10 narrower than the current width, and
         // never grows it. For example, width 350 and a widest item of 200 give 220.
-        if (maxWidth < (float)(this.GetWidth() - 10))
+        if (this.Items.Count > 0 && maxWidth < (float)(this.GetWidth() - 10))
         {
             this.SetWidth((int)(maxWidth + 2f * this.GetMargin()));
         }
