@@ -119,12 +119,13 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 this.GetLayerVolumes()[i] = ComputeWeight(mesh, i);
             }
             // A negative signed volume marks a hollow layer. If none exists, this stops the whole
-            // run, including later objects, and the Invoke after the loop still runs as well.
+            // run, including later objects, and returns without reaching the Invoke after the loop.
             if (Enumerable.Count(this.GetLayerVolumes(), (float a) => a < 0f) == 0)
             {
                 this.amfo = true;
+                this.isRunning = false;
                 this.Context.Invoke(this.amfo, this.result, LocalizedStrings.LocalizedText219());
-                break;
+                return;
             }
             for (int k = 0; k < grid.StartPoints.Count; k++)
             {
