@@ -958,7 +958,7 @@ internal sealed class ContourLayer {
             points.Add(links[pointIndex].Start);
         }
         System.Single normalZ;
-        System.Single width = segments[levelIndex].Width;
+        System.Single width = segments[OffsetFromMinIndex(levelIndex)].Width;
         emitTimer.Start();
         chunk = new Chunk(points, level, 0, IsFlaggedValue(), OffsetFromMinIndex(levelIndex), IsSimplifiedValue(), Id, GetParentId(), width);
         // The chunk keeps the smallest and largest normal Z over links that have a normal, through
