@@ -101,6 +101,7 @@ internal sealed partial class CrashReporter : PanelBase
         internal void ShowFailure()
         {
             AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(string.Concat(this.ErrorMessage, EncodedStringTable.LookupString(-2032609417)));
+            this.Owner.SetButtonsEnabled(true);
             this.Owner.ClearAndClose();
         }
     }
@@ -238,8 +239,8 @@ internal sealed partial class CrashReporter : PanelBase
                         webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(this.OnUploadProgressChanged);
                         webClient.UploadDataCompleted += new UploadDataCompletedEventHandler(this.OnUploadCompleted);
                         // Buttons are disabled before the upload starts, so Save, Send and Dismiss
-                        // cannot run while bytes are in flight. They are re-enabled only in
-                        // OnUploadSucceeded. A failed upload closes the panel instead.
+                        // cannot run while bytes are in flight. They are re-enabled in
+                        // OnUploadSucceeded, and in ShowFailure before a failed upload closes the panel.
                         this.SetButtonsEnabled(false);
                         webClient.UploadDataAsync(address, EncodedStringTable.LookupString(-2032501825), data);
                     }
