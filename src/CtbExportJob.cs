@@ -726,9 +726,15 @@ internal sealed class CtbExportJob : FileFormatBase
             File.Delete(FilePathCTB);
         }
         ctb_writer = new FCtbWriter();
-        // The result of Open is only logged. The steps below run whether it succeeded or not.
+        // The result of Open is logged, and if it failed, the steps below do not run.
         bool IsTrue = ctb_writer.Open(FilePathCTB);
         DebugDrawing.LogDebugMessage(@"Open FilePathCTB: " + FilePathCTB + @" flag = " + IsTrue.ToString());
+        if (!IsTrue)
+        {
+            ctb_writer.Dispose();
+            ctb_writer = null;
+            throw new IOException(@"Cannot open file for writing: " + FilePathCTB);
+        }
         // Every header field must be set before PreTreatment hands the header to the SDK. The
         // using block disposes of the native header right after that call.
         using (CtbSdkInterop.FCtbFileHead ctbFileHead = new CtbSdkInterop.FCtbFileHead())
@@ -865,6 +871,12 @@ internal sealed class CtbExportJob : FileFormatBase
         ctb_reader = new FCtbReader();
         bool IsTrue = ctb_reader.Open(FilePathCTB);
         Console.WriteLine(@"Open FilePathCTB: " + FilePathCTB + @" flag = " + IsTrue.ToString());
+        if (!IsTrue)
+        {
+            ctb_reader.Dispose();
+            ctb_reader = null;
+            throw new IOException(@"Cannot open file for reading: " + FilePathCTB);
+        }
         using (CtbSdkInterop.FCtbFileHead ctbFileHead = new CtbSdkInterop.FCtbFileHead())
         {
             // PreTreatment fills the header. The fields are only read after this call and inside
