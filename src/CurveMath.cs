@@ -83,19 +83,19 @@ internal sealed class CurveMath
         // test, where the normal's direction would be unreliable.
         if (o1.Length() < 0.000001f)
         {
-            ArrowSegment line23 = new ArrowSegment(v0, v1, SkiaSharp.SKColors.Red);
+            ArrowSegment line23 = new ArrowSegment(triangle[0], triangle[1], SkiaSharp.SKColors.Red);
             if (line23.ProjectsOntoSegment(point)) return true;
             return false;
         }
         else if (o2.Length() < 0.000001f)
         {
-            ArrowSegment line13 = new ArrowSegment(v1, v2, SkiaSharp.SKColors.Red);
+            ArrowSegment line13 = new ArrowSegment(triangle[1], triangle[2], SkiaSharp.SKColors.Red);
             if (line13.ProjectsOntoSegment(point)) return true;
             return false;
         }
         else if (o3.Length() < 0.000001f)
         {
-            ArrowSegment line12 = new ArrowSegment(v0, v2, SkiaSharp.SKColors.Red);
+            ArrowSegment line12 = new ArrowSegment(triangle[0], triangle[2], SkiaSharp.SKColors.Red);
             if (line12.ProjectsOntoSegment(point)) return true;
             return false;
         }
@@ -155,7 +155,7 @@ internal sealed class CurveMath
         var d1 = (plane_pt - cp1).LengthSquared();
         var d2 = (plane_pt - cp2).LengthSquared();
 
-        if (d0 < d1 && d0 < d2) return cp0;
+        if (d0 <= d1 && d0 <= d2) return cp0;
         if (d1 < d0 && d1 < d2) return cp1;
         return cp2;
     }
@@ -192,7 +192,7 @@ internal sealed class CurveMath
         var d1 = (plane_pt - cp1).LengthSquared();
         var d2 = (plane_pt - cp2).LengthSquared();
 
-        if (d0 < d1 && d0 < d2) return cp0;
+        if (d0 <= d1 && d0 <= d2) return cp0;
         if (d1 < d0 && d1 < d2) return cp1;
         return cp2;
     }
@@ -571,9 +571,9 @@ internal sealed class CurveMath
         axis = axis.Normalized();
 
         // The frame comes from a cross product with a reference direction. A reference equal to
-        // the axis would give a zero vector, so UnitX replaces UnitY when the axis is UnitY.
+        // the axis would give a zero vector, so UnitX replaces UnitY when the axis lies along Y.
         Vector33 reference = Vector33.UnitY;
-        if (axis == Vector33.UnitY)
+        if (axis.X == 0 && axis.Z == 0)
         {
             reference = Vector33.UnitX;
         }
@@ -614,7 +614,7 @@ internal sealed class CurveMath
         {
             // Dropping Z projects the edge along the axis, so the distance is measured from the
             // edge's projection to the axis at the local origin.
-            return GeometryHelpers2.DistanceToSegment(start.ToVector22(), end.ToVector22(), Vector22.Zero) <= radiusSquared;
+            return GeometryHelpers2.DistanceToSegment(start.ToVector22(), end.ToVector22(), Vector22.Zero) <= radius;
         }
 
         bool IsClippedNearAxis(ArrowSegment segment, float? min, float? max)
@@ -635,6 +635,7 @@ internal sealed class CurveMath
             if (IsNearAxis(low, mid)) return true;
             if (IsNearAxis(mid, high)) return true;
             if (IsNearAxis(low, high)) return true;
+            if (TriangleContainsPoint(new Vector33(low.X, low.Y, 0), new Vector33(mid.X, mid.Y, 0), new Vector33(high.X, high.Y, 0), Vector33.Zero)) return true;
             return false;
         }
 
@@ -730,13 +731,13 @@ internal sealed class CurveMath
         if (min.HasValue && min.Value > segment.Start.Z)
         {
             float delta = min.Value - segment.Start.Z;
-            segment.Start = segment.Start + direction * delta;
+            segment.Start = segment.Start + direction * (delta / direction.Z);
         }
 
         if (max.HasValue && max.Value < segment.End.Z)
         {
             float delta = segment.End.Z - max.Value;
-            segment.End = segment.End - direction * delta;
+            segment.End = segment.End - direction * (delta / direction.Z);
         }
 
         return segment;
@@ -780,6 +781,8 @@ internal sealed class CurveMath
             box.EndCorner,
             box.StartCorner + new Vector33(0, aabbD.Y, aabbD.Z)
         };
+
+        var worldVertices = (Vector33[])aabbVertices.Clone();
 
         // xzNorm and yzNorm are unit vectors perpendicular to axis and to each other, giving the
         // local frame.
@@ -838,9 +841,9 @@ internal sealed class CurveMath
         // Check each triangle against the volume
         for (int i = 0; i < 12; i++)
         {
-            var a3 = aabbVertices[triangleIndices[i, 0]];
-            var c3 = aabbVertices[triangleIndices[i, 1]];
-            var v3 = aabbVertices[triangleIndices[i, 2]];
+            var a3 = worldVertices[triangleIndices[i, 0]];
+            var c3 = worldVertices[triangleIndices[i, 1]];
+            var v3 = worldVertices[triangleIndices[i, 2]];
             if (CurveMath.CapsuleIntersectsTriangle(center, axis, radius, height, a3, c3, v3))
             {
                 return true;  // Found an intersection
