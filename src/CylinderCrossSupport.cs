@@ -249,8 +249,9 @@ internal sealed class CylinderCrossSupport : Mesh, IModelProvider
             this.volumeDirty = false;
 
             float size = 0.5f * this.GetSideLengthY() + 0.5f * this.GetSideLengthX();
-            // 0.4 matches the 2·0.2 thickness factor used in BuildGeometry.
-            float thickness = 0.4f * size;
+            // The thickness is the 0.4·lengthX BuildGeometry gave, measured between vertices 0 and 3
+            // because ScaleX and ScaleY change the edge lengths but not the thickness.
+            float thickness = (TransformPoint(GetVertices()[3]) - TransformPoint(GetVertices()[0])).Length();
 
             this.SetVolume(size * thickness * this.GetSegmentCount() * this.GetBaseWidth());
         }
