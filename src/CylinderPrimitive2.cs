@@ -340,10 +340,9 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         int segments = ( SceneState.GetSettings().MeshDetail + 1 ) * 8;
         int firstTriangle = triangleIndex;
         int firstVertex = vertexIndex;
-        // The cache is built once, at the detail level current on first use. Later changes to
-        // MeshDetail do not rebuild it, while the loop below splits rings using the current
-        // segments.
-        if (!UnitMeshBuilt)
+        // The cache is rebuilt whenever its vertex count no longer matches the current segments,
+        // which the loop below uses to split rings.
+        if (!UnitMeshBuilt || UnitVertices.Length != segments*2+2)
         {
             BuildUnitMesh(segments);
         }
@@ -396,7 +395,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 
     public static int UnitTriangleCount()
     {
-        if (!CylinderPrimitive2.UnitMeshBuilt)
+        if (!CylinderPrimitive2.UnitMeshBuilt || CylinderPrimitive2.UnitVertices.Length != ( SceneState.GetSettings().MeshDetail + 1 ) * 8 * 2 + 2)
         {
             CylinderPrimitive2.BuildUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
         }
@@ -410,7 +409,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 
     public static int UnitVertexCount()
     {
-        if (!CylinderPrimitive2.UnitMeshBuilt)
+        if (!CylinderPrimitive2.UnitMeshBuilt || CylinderPrimitive2.UnitVertices.Length != ( SceneState.GetSettings().MeshDetail + 1 ) * 8 * 2 + 2)
         {
             CylinderPrimitive2.BuildUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
         }
