@@ -36,15 +36,17 @@ internal sealed class DataLoadTask : ContextBase
             if (HasFailed())
             {
                 Context.Invoke(true, null, null);
+                return;
             }
         }
         catch (Exception ex)
         {
             hasFailed = true;
             Context.Invoke(true, null, LocalizedStrings.LocalizedText2032499160() + Environment.NewLine + ex.Message);
+            return;
         }
-        // This is also reached after the cancel path and the catch, so the callback can receive a
-        // failure call followed by this one.
+        // This is reached only when loading completed without a cancel or an exception, so the
+        // callback receives a single call.
         Context.Invoke(false, printJob, null);
     }
 }
