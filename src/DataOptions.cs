@@ -711,7 +711,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             {
                 if (!string.IsNullOrEmpty(pp2.PVValue))
                 {
-                    exportTo = GeometryExtensions.ToStringOrEmpty(pp2.PVValue);
+                    exportTo = GeometryExtensions.ToStringOrEmpty(pp2.PVValue).Replace(".", string.Empty).ToLower();
                 }
             }
 
@@ -792,6 +792,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
                 count++;
                 continue;
             }
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
             using (var fs = new FileStream(target, FileMode.Create))
             {
                 // Rewinds before copying because the stream may sit at its end after AddFile.
