@@ -229,6 +229,7 @@ internal sealed class DebugLabel
         // A move leaves Size unchanged. The planes are rebuilt so they pass through the shifted
         // Min and Max.
         this.UpdatePlanes();
+        this.UpdateCorners();
     }
     
     public void UpdateCorners()
