@@ -111,7 +111,7 @@ internal sealed class DiagnosticsPage : EditorPage
             // not parsed.
             if (plusIdx > 0)
             {
-                ver = ver.Substring(plusIdx + 6);
+                ver = ver.Substring(plusIdx + "+build.".Length);
                 DateTime dtb;
 
                 if (DateTime.TryParseExact(ver, "yyyyMMddHHmmssff", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtb))
