@@ -364,7 +364,7 @@ internal static class DrawingHelpers
         float s = max == 0 ? 0f : 1f - (float)min / (float)max;
         float v = max / 255f;
         // The hue turns half way round and wraps, so 270 becomes 90.
-        return SKColor.FromHsv((h + 180) % 360f, s, v);
+        return SKColor.FromHsv((h + 180) % 360f, s * 100f, v * 100f);
     }
 
     /// <summary>
