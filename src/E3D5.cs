@@ -58,6 +58,7 @@ public sealed class BoundingBox3 {
 		Center += offset;
 		Min += offset;
 		Max += offset;
+		BuildMidpoints();
 	}
 	/// <summary>
 	/// Returns the offset applied, not the new center.
