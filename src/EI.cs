@@ -228,7 +228,7 @@ internal sealed class SprueBar : Bendable, IModelProvider
         this.AddSegment(new Connection(LinkKind.Junction, junctionNodes[index2], junctionNodes[index2 + 1], -1f, LinkMode.Auto));
     }
     Vector3 point1 = Y + (Y - p2).arui() * settings.Length;
-    BeamNode endNode = new BeamNode(this.GetModel(), SegmentKind.Middle, point1, settings.DiameterJunction, 0.0f, AnchorKind.None, 1f);
+    BeamNode endNode = new BeamNode(this.GetModel(), SegmentKind.Middle, point1, settings.DiameterEnd, 0.0f, AnchorKind.None, 1f);
     // Only the middle link gets an explicit diameter and Manual mode. The others pass -1 with
     // Auto.
     this.AddSegment(new Connection(LinkKind.Middle, junctionNodes[0], endNode, settings.DiameterMiddle, LinkMode.Manual));

@@ -128,7 +128,7 @@ internal sealed class SprueBarBuilder : AttachedLineObject, ISerializableSetting
        // The end node sits past the first junction, away from the last, at distance Length.
        // Junctions at (0,0,0) and (10,0,0) with Length 5 give (-5,0,0).
        Vector33 middle = distJunctionData + (distJunctionData - distJunctionData2).Normalized() * settings.Length;
-       SupportNode speedFactorPoint = new SupportNode(GetOwner(), EndKind.End, middle, settings.DiameterJunction, 0f, Anchor.None, 1f);
+       SupportNode speedFactorPoint = new SupportNode(GetOwner(), EndKind.End, middle, settings.DiameterEnd, 0f, Anchor.None, 1f);
        NodeLine2 speedFactorConnection = new NodeLine2(LinkKind.Middle, junctions[0], speedFactorPoint, settings.DiameterMiddle, ConnectionFlags.NonYielding);
 
        AddJoint(speedFactorConnection);
