@@ -473,7 +473,7 @@ public partial class EditableObject : IModelProvider, IItemProvider
         foreach (Mesh child in GetChildren())
         {
             List<Triangle> list2 = child.CollectFaces(layer, SKColors.Gray, Id, height, flag, pairs);
-            list = list2;
+            list.AddRange(list2);
 
             foreach (Triangle item in list)
             {
