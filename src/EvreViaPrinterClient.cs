@@ -448,7 +448,7 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
 
             // The progress task gets the same stream and isRunning by reference; isRunning is
             // cleared once the POST returns or throws.
-            using (var fileStream = new FileStream(inputFile, FileMode.Open))
+            using (var fileStream = new FileStream(inputFile, FileMode.Open, FileAccess.Read))
             using (var content = new StreamContent(fileStream))
             {
                 this.MessageLogged?.Invoke(requestUrl);

@@ -469,7 +469,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         try
         {
-            using (var stream = new FileStream(filePath, FileMode.Open))
+            using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 using (var content =
                     new MultipartFormDataContent(EncodedStringTable.LookupString(-2032483884) + DateTime.Now.Ticks))

@@ -83,7 +83,7 @@ internal sealed class NanoDlpConnector : DeviceConnector {
 		string url = string.Concat(new string[] { baseUrl, EncodedStringTable.LookupString(-2032431376), fileName, EncodedStringTable.LookupString(-2032431393), label, EncodedStringTable.LookupString(-2032431831) });
 		uploading = true;
 		try {
-			using (FileStream stream = new FileStream(filePath, FileMode.Open)) {
+			using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read)) {
 				// Tick count in the boundary makes it differ on each upload.
 				using (MultipartFormDataContent content = new MultipartFormDataContent(string.Concat(EncodedStringTable.LookupString(-2032483884), DateTime.Now.Ticks.ToString()))) {
 					content.Add(new StreamContent(stream), EncodedStringTable.LookupString(-2032431769), fileName);

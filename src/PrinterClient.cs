@@ -912,7 +912,7 @@ internal sealed partial class PrinterClient : DeviceConnector
         // the file is split into chunks based on the chunk size before streaming them
         try
         {
-            using var fileStream = new FileStream(filePath, FileMode.Open);
+            using var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             var buffer = new byte[chuck_size];
             long offset = 0;
             long file_size = fileStream.Length;
