@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -14,6 +15,7 @@ using FCore.objects;
 internal sealed class ExocadImporter : StlImporter
 {
     ExocadFiles files = null;
+    List<int> loadedIndices = new List<int>();
 
     /// <summary>
     /// Constructor
@@ -60,8 +62,11 @@ internal sealed class ExocadImporter : StlImporter
         }
         //for loading each .stl file from the .printrequest file
 
+        loadedIndices.Clear();
+        int entryIndex = -1;
         foreach (var exocadFile in files.Files)
         {
+            entryIndex++;
             DisplayMessage(System.IO.Path.GetFileName(exocadFile.Path));
             // A missing STL is reported and skipped, so the remaining entries still load.
             if (!File.Exists(exocadFile.Path))
@@ -92,18 +97,19 @@ internal sealed class ExocadImporter : StlImporter
                         }
                     }
                 }
+                loadedIndices.Add(entryIndex);
             }
 
         }
     }
 
     /// <summary>
-    /// The object's position in a_Stl is used as its index into files.Files, so both lists must be
-    /// in the same order.
+    /// The object's position in a_Stl selects the entry of files.Files it was loaded from, so both
+    /// lists must be in the same order.
     /// </summary>
     public override void QueueImportedObject(RenderContext inStl)
     {
-        int fileIndex = a_Stl.IndexOf(inStl);
+        int fileIndex = loadedIndices[a_Stl.IndexOf(inStl)];
         var matrixString = files.Files[fileIndex].TransformationMatrix.GetTransformationMatrix();
         // The request's matrix is applied inverted, and only to the first mesh of the context.
         matrixString.Inverse();
