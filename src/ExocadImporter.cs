@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Text;
@@ -15,6 +16,7 @@ using FCore.fio.Exocad;
 internal sealed class ExocadImporter : StlImporter
 {
 	private ExocadFiles exocadFiles;
+	private List<ExocadFile> loadedFiles = new List<ExocadFile>();
 
 	public ExocadImporter(MessageCallback rel, LogCallback pa3, String st) : base(rel, pa3, st)
 	{
@@ -56,6 +58,7 @@ internal sealed class ExocadImporter : StlImporter
 			return;
 		}
 
+		loadedFiles.Clear();
 		foreach (ExocadFile file in exocadFiles.Files)
 		{
 			// The name is set before the existence check, so it matches this entry even when the
@@ -67,6 +70,7 @@ internal sealed class ExocadImporter : StlImporter
 				AddInfo(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + file.Path);
 				continue;
 			}
+			loadedFiles.Add(file);
 
 			using (Stream ms = File.OpenRead(file.Path))
 			{
@@ -89,13 +93,13 @@ internal sealed class ExocadImporter : StlImporter
 	}
 
 	/// <summary>
-	/// The model must be in Objects, because its index there selects the matching entry in
-	/// exocadFiles.Files.
+	/// The model must be in Objects, because its index there selects the matching entry among
+	/// the loaded entries.
 	/// </summary>
 	public override void QueueAddObject(ObjectGroup model)
 	{
 		int index = Objects.IndexOf(model);
-		Matrix42 matrix = exocadFiles.Files[index].TransformationMatrix.GetTransformationMatrix();
+		Matrix42 matrix = loadedFiles[index].TransformationMatrix.GetTransformationMatrix();
 
 		matrix.xae();
 
@@ -103,7 +107,7 @@ internal sealed class ExocadImporter : StlImporter
 
 		ActionQueue.zxa(new ModelRegistrar(model));
 
-		string material = exocadFiles.Files[index].Material;
+		string material = loadedFiles[index].Material;
 
 		// An empty or missing material keeps the current print profile.
 		if (!String.IsNullOrEmpty(material))
