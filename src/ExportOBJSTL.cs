@@ -44,6 +44,18 @@ internal sealed class StlExporter : ExportTask
         settings = value;
     }
 
+    private static string GetUniqueFileName(string fileName, HashSet<string> usedFileNames)
+    {
+        string baseName = fileName.Substring(0, fileName.Length - ".stl".Length);
+        int number = 1;
+        while (!usedFileNames.Add(fileName))
+        {
+            fileName = baseName + "_" + number + ".stl";
+            number++;
+        }
+        return fileName;
+    }
+
     protected override void ExportFile()
     {
         if (string.IsNullOrEmpty(GetPath()))
@@ -63,11 +75,13 @@ internal sealed class StlExporter : ExportTask
             {
                 Directory.CreateDirectory(GetPath());
             }
+            HashSet<string> usedFileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (ObjectGroup model in Models)
             {
                 // Every ".stl" is removed from the name, then one is added at the end. "part.stl"
                 // stays "part.stl" instead of becoming "part.stl.stl".
                 string fileName = FileSystemHelper.ToSafeFileName(model.Name).Replace(".stl", string.Empty) + ".stl";
+                fileName = GetUniqueFileName(fileName, usedFileNames);
                 // An empty suffix would give the support file the same name as the model file. The
                 // default is stored back into the shared settings object, so it stays set for
                 // later exports.
@@ -113,6 +127,7 @@ internal sealed class StlExporter : ExportTask
             foreach (FLinkedCopy copy in LinkedCopies)
             {
                 string fileName = FileSystemHelper.ToSafeFileName(copy.Name).Replace(".stl", string.Empty) + ".stl";
+                fileName = GetUniqueFileName(fileName, usedFileNames);
                 if (GetSettings().SeperateSupportFiles && string.IsNullOrEmpty(GetSettings().SeperateSupportFilesSuffix))
                 {
                     GetSettings().SeperateSupportFilesSuffix = "_supports";

@@ -48,9 +48,14 @@ internal sealed class StlExporter2 : FileScanBase
             }
             var parts = objects.Select(stl => (stl.Name, new List<RenderContext> { stl }, new List<FLinkedCopy>()))
                 .Concat(copies.Select(copy => (copy.Name, new List<RenderContext>(), new List<FLinkedCopy> { copy })));
+            HashSet<string> usedFileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var (name, stl, copy) in parts)
             {
                 string fileName = FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + ".stl";
+                for (int number = 1; !usedFileNames.Add(fileName); number++)
+                {
+                    fileName = FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + "_" + number + ".stl";
+                }
                 this.WriteFile(this.GetSourcePath() + FileSystemHelper.GetSeparator() + fileName, stl, copy, true, !supportFiles);
                 if (supportFiles)
                 {
