@@ -521,7 +521,7 @@ namespace FCore.objects
         /// </summary>
         public async void RebuildTriangulationAsync()
         {
-            if (GetTriangulation() == null && GetMeshes().Count > 0)
+            if (triangulation == null && GetMeshes().Count > 0)
             {
                 SetIsBusy(true);
                 await Task.Run(BuildTriangulation);
@@ -546,6 +546,7 @@ namespace FCore.objects
                 mesh.Refine(60, 35, false);
                 SetIsTransforming(false);
                 mesh.SetUpdating(false);
+                SetTriangulation(null);
                 EnsureTriangulation();
                 SetIsBusy(false);
             });
@@ -1673,7 +1674,7 @@ namespace FCore.objects
                 indices.Add(i);
             }
             SetTriangulation(new Octree(volume, indices));
-            GetTriangulation().Split(mesh, 0, null);
+            triangulation.Split(mesh, 0, null);
             // Clearing the flag releases callers waiting in GetTriangulation.
             SetIsBusy(false);
         }
