@@ -592,7 +592,7 @@ namespace FCore.objects
 		/// </summary>
 		public async void RebuildTracerDefaultAsync()
 		{
-			if (GetTracer() != null || GetMeshes().Count <= 0)
+			if (tracer != null || GetMeshes().Count <= 0)
 			{
 				return;
 			}
@@ -607,7 +607,7 @@ namespace FCore.objects
 					faceIndices.Add(faceIndex);
 				}
 				SetTracer(new OctreeNode(bounds, faceIndices));
-				GetTracer().Split(mesh, 0, null);
+				tracer.Split(mesh, 0, null);
 				SetTracing(false);
 			});
 		}
