@@ -295,11 +295,11 @@ namespace FCore.pelleria
 
         public SKBitmap RenderImage(int a, bool d)
         {
-            SKBitmap bm = null;
+            SKBitmap bm = null, cached = null;
             if (SImage != null)
                 bm = SKBitmap.Decode(SImage);
             else
-                bm = TypeHelper.LoadBitmap(typeof(PlaceholderImage), a);
+                bm = cached = TypeHelper.LoadBitmap(typeof(PlaceholderImage), a);
             // This covers a failed decode or a missing placeholder, so the caller always gets a
             // bitmap, blank if nothing loaded.
             if (bm == null) bm = new SKBitmap(a, a, false);
@@ -340,7 +340,7 @@ namespace FCore.pelleria
                     b.DrawBitmap(m, rm);
                 }
             }
-            bm.Dispose();
+            if (bm != cached) bm.Dispose();
             return c;
         }
 

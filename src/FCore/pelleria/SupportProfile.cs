@@ -642,6 +642,7 @@ namespace FCore.pelleria
 		public SKBitmap RenderPreview(int size, bool sizeBadge)
 		{
 			SKBitmap bitmap = null;
+			SKBitmap cachedIcon = null;
 
 			if (this.SImage != null)
 			{
@@ -649,7 +650,7 @@ namespace FCore.pelleria
 			}
 			else
 			{
-				bitmap = IconCache.GetIcon(typeof(StrokeSamplePattern), size);
+				bitmap = cachedIcon = IconCache.GetIcon(typeof(StrokeSamplePattern), size);
 			}
 
 			// SKBitmap.Decode returns null for data it cannot read. An empty bitmap of the
@@ -736,9 +737,12 @@ namespace FCore.pelleria
 				}
 			}
 
-			// The source is disposed once it is drawn into output. Only output goes back to the
-			// caller.
-			bitmap.Dispose();
+			// The source is disposed once it is drawn into output, unless it is the shared cached
+			// icon. Only output goes back to the caller.
+			if (bitmap != cachedIcon)
+			{
+				bitmap.Dispose();
+			}
 
 			return output;
 		}
@@ -1068,9 +1072,8 @@ namespace FCore.pelleria
 			SupportLargeLatticeSettings.FootHeight = footHeight;
 			SupportLargeLatticeSettings.DiameterFootTop = footDiameter;
 			SupportLargeLatticeSettings.DiameterFootBottom = stickFootRadius;
-			// Uses the profile's TipDiameter, not minDiameter, so with the default 0.5 this is
-			// 0.35 whichever preset is applied.
-			SupportLargeLatticeSettings.TipBeamDiameter = TipDiameter * separatorTipBeamDiameter;
+			// Uses minDiameter like the other tip sizes, so a tip of 0.8 gives 0.56.
+			SupportLargeLatticeSettings.TipBeamDiameter = minDiameter * separatorTipBeamDiameter;
 			SupportLargeLatticeSettings.TipContactDepth = separatorTipPos * minDiameter;
 		}
 
