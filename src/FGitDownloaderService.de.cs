@@ -110,7 +110,7 @@ internal sealed class ProgressStreamContent : HttpContent
             int step = (int)Math.Max(1L, totalLength / 100L);
             int reports = 0;
             owner.progress?.Invoke(LocalizedStrings.LocalizedText1793(), 0, 100, string.Empty);
-            using (Stream source = owner.content)
+            Stream source = owner.content;
             {
                 while (true)
                 {
