@@ -45,8 +45,8 @@ internal sealed class SprueStarPart : AttachedLineObject, ISerializableSettings
 
     protected override ObjectCopy CopyState()
     {
-        SprueReservoirElement copy = (SprueReservoirElement)(object)base.CopyState();
-        copy.SetSettings(GetSettings().CreateInstance());
+        ObjectCopy copy = base.CopyState();
+        ((SprueStarPart)(object)copy).SetSettings(GetSettings().CreateInstance());
         return copy;
     }
 
