@@ -44,7 +44,7 @@ internal sealed class AttachedObjectCommand : CreationTimestamp, ICommandTarget
 	}
 
 	/// <summary>
-	/// Expects the group to have an owner, since its name is read without a check.
+	/// Uses an empty owner name when the group has no owner.
 	/// </summary>
 	public string GetDescription()
 	{
@@ -52,7 +52,7 @@ internal sealed class AttachedObjectCommand : CreationTimestamp, ICommandTarget
 		parts[0] = EncodedStringTable.LookupString(-2032522700);
 		parts[1] = target.Name;
 		parts[2] = EncodedStringTable.LookupString(-2032509593);
-		parts[3] = target.GetOwner().Name;
+		parts[3] = target.GetOwner() != null ? target.GetOwner().Name : string.Empty;
 		parts[4] = EncodedStringTable.LookupString(-2032509569);
 		return string.Concat(parts);
 	}
