@@ -119,7 +119,7 @@ internal sealed class DataChunk : RasterLayer
             bw.Write(DataLength);
             bw.Write((uint)ExposedArea);
 
-            for (int i = 0; i < Coefficients.Length; i++) bw.Write(0f);
+            for (int i = 0; i < Coefficients.Length; i++) bw.Write(Coefficients[i]);
         }
 
         s.Position = DataOffset;
