@@ -689,8 +689,12 @@ public partial class FaceMesh : Mesh, IModelProvider
                     else
                         if (trr.HasReverseEdge(tb.Start, tb.End))
                     {
-                        foreach (var bb in list)
+                        for (int q = 0; q < list.Count; q++)
+                        {
+                            var bb = list[q];
                             bb.Swap();
+                            list[q] = bb;
+                        }
                         break;
                     }
 
@@ -837,8 +841,12 @@ public partial class FaceMesh : Mesh, IModelProvider
                     else
                         if (trr.HasReverseEdge(tb.Start, tb.End))
                     {
-                        foreach (var bb in list)
+                        for (int q = 0; q < list.Count; q++)
+                        {
+                            var bb = list[q];
                             bb.Swap();
+                            list[q] = bb;
+                        }
                         break;
                     }
 
