@@ -117,13 +117,13 @@ internal sealed class FileUploader : ComputeTask, IComputeJob, IDisposable, IUpl
 
     public async Task UploadAsync()
     {
-        Uri uri = new Uri(Url);
         // The progress content polls IsCanceled, which reads failedFlag, so the flag is cleared
         // before the stream is read.
         failedFlag = false;
         try
         {
-            using (FileStream fileStream = new FileStream(FilePath, FileMode.Open))
+            Uri uri = new Uri(Url);
+            using (FileStream fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
             {
                 HttpClient httpClient = new HttpClient();
                 // While this field is set, IsRunning reports true and Abort can cancel the

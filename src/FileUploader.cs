@@ -151,15 +151,13 @@ internal sealed class FileUploader : ContextBase, IProgressReporter, System.IDis
     /// <returns>de taak van de upload</returns>
     public async Task UploadAsync()
     {
-        // This runs before the try block, so an invalid url throws to the caller instead of being
-        // reported through Context.
-        var uri = new Uri(GetUrl());
         // Clears the flag so that a cancel from an earlier upload does not stop this one.
         CancelRequested = false;
 
         try
         {
-            using (var fileStream = new FileStream(GetFilePath(), FileMode.Open))
+            var uri = new Uri(GetUrl());
+            using (var fileStream = new FileStream(GetFilePath(), FileMode.Open, FileAccess.Read))
             {
                 using (httpClient = new HttpClient())
                 {
