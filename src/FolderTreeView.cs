@@ -235,11 +235,12 @@ public sealed class FolderTreeView : TreeView, ITreeSelection, IPersistable
         TreeNodex.Name = n.FKey;
         if (n.FIcon != null)
         {
-            // Each call registers the icon under a new GUID key, so no two nodes share an icon
-            // entry.
-            string t = Guid.NewGuid().ToString();
-            if (!imageList.Images.ContainsKey(t))
-                imageList.Images.Add(t, GraphicsExtensions.ToDrawingBitmap(n.FIcon));
+            // Each call registers the icon under the item's FKey, replacing any earlier image
+            // under that key.
+            string t = n.FKey;
+            if (imageList.Images.ContainsKey(t))
+                imageList.Images.RemoveByKey(t);
+            imageList.Images.Add(t, GraphicsExtensions.ToDrawingBitmap(n.FIcon));
             TreeNodex.ImageKey = t;
             TreeNodex.SelectedImageKey = t;
         }
