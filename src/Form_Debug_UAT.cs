@@ -215,7 +215,7 @@ sealed class CurveMath2
         float a2 = h * MathUtil.AngleBetween(m2 - m, end - m) * MathUtil.RadToDeg;
         float a = a1 + a2;
 
-        float deg = 6.2831855f * h / n1;
+        float deg = 6.2831855f * h / n1 * MathUtil.RadToDeg;
         // The output always starts with m1 and ends with end, even when the angle total a is zero
         // or negative.
         re.Add(m1);
