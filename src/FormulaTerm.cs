@@ -20,7 +20,7 @@ internal sealed class FormulaTerm : ParameterizedFunction
 		{
 			return true;
 		}
-		if (formula.StartsWith("pi") && formula.EndsWith("pi") && ConditionExpression.IsValid(formula.Substring(1, formula.Length - 2), argumentNames, errors))
+		if (formula.Length >= 4 && formula.StartsWith("pi") && formula.EndsWith("pi") && ConditionExpression.IsValid(formula.Substring(2, formula.Length - 4), argumentNames, errors))
 		{
 			return true;
 		}
@@ -112,10 +112,10 @@ internal sealed class FormulaTerm : ParameterizedFunction
 			this.SetKind(FormulaTerm.TermKind.Number);
 			return;
 		}
-		if (formula.StartsWith("pi") && formula.EndsWith("pi"))
+		if (formula.Length >= 4 && formula.StartsWith("pi") && formula.EndsWith("pi"))
 		{
 			this.SetKind(FormulaTerm.TermKind.Condition);
-			this.SetUnaryChild(new ConditionExpression(formula.Substring(1, formula.Length - 2), argumentNames, this));
+			this.SetUnaryChild(new ConditionExpression(formula.Substring(2, formula.Length - 4), argumentNames, this));
 			return;
 		}
 		// Binary is tested before the leading minus, so text that parses as a binary expression
