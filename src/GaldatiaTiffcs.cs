@@ -66,12 +66,19 @@ internal sealed partial class TiffCodec : RasterLayer
 		byte[] scanline = new byte[Math.Max(width, scanlineSize)];
 		for (int i = 0; i < height; i++)
 		{
-			// Only rows with more than one bit per sample are copied into pixels; for one-bit
-			// images the buffer is returned without those rows.
+			// Rows with more than one bit per sample are copied into pixels; for one-bit
+			// images each packed bit is expanded to one byte.
+			tiff.ReadScanline(scanline, i);
 			if (bitsPerSample != 1)
 			{
-				tiff.ReadScanline(scanline, i);
 				Array.Copy(scanline, 0, pixels, width * i, width);
+			}
+			else
+			{
+				for (int j = 0; j < width; j++)
+				{
+					pixels[width * i + j] = (byte)((scanline[j / 8] & (128 >> j % 8)) != 0 ? 255 : 0);
+				}
 			}
 		}
 		return pixels;
