@@ -644,6 +644,7 @@ internal sealed class LayerData : LayerWriter
         if (info.IsAntiAliased())
         {
             int step = 256 / info.AntiAliasLevel;
+            GetLevelImages().Clear();
             for (int level = 1; level < info.AntiAliasLevel; level++)
             {
                 // Level images are encoded against rising thresholds, while the main image uses 1.
