@@ -47,12 +47,15 @@ internal class GeometryHelpers
         {
             if (angle == 0.0f)
                 result = -Vector33.UnitZ;
-            // A near-zero horizontal part is given X = 0.5, so the Z formula has a length to
-            // divide.
-            if (result.X < 0.01f && result.Y < 0.01f)
-                result.X = 0.5f;
-            // A horizontal length of 0.5 at 45 degrees gives Z = -0.5.
-            result.Z = -result.Xy().Length() / MathUtil.TanDegrees(angle);
+            else
+            {
+                // A near-zero horizontal part is given X = 0.5, so the Z formula has a length to
+                // divide.
+                if (System.Math.Abs(result.X) < 0.01f && System.Math.Abs(result.Y) < 0.01f)
+                    result.X = 0.5f;
+                // A horizontal length of 0.5 at 45 degrees gives Z = -0.5.
+                result.Z = -result.Xy().Length() / MathUtil.TanDegrees(angle);
+            }
         }
         else
         {
