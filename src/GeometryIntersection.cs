@@ -139,9 +139,9 @@ internal sealed class GeometryIntersection
         AB = ca.LengthSquared();
         c = closest - closest_on_CA;
         float CA = c.LengthSquared();
-        // Ties fall through to the CA edge point.
-        if (l < AB)
-            if (l < CA)
+        // Ties with the AB edge return the AB edge point.
+        if (l <= AB)
+            if (l <= CA)
                 return closest_on_AB;
         if (AB < l && AB < CA)
             return closest_on_BC;
@@ -176,8 +176,8 @@ internal sealed class GeometryIntersection
         AB = ca.LengthSquared();
         d = closest - closest_on_CA;
         float CA = d.LengthSquared();
-        if (l < AB)
-            if (l < CA)
+        if (l <= AB)
+            if (l <= CA)
                 return closest_on_AB;
         if (AB < l && AB < CA)
             return closest_on_BC;
@@ -451,8 +451,8 @@ internal sealed class GeometryIntersection
         axis = axis.Normalized();
         Vector3 reference = Vector3.UnitZ;
         // Crossing the axis with a parallel reference gives a zero vector that cannot be
-        // normalized. X is used when the axis is exactly +Z. Other axes close to Z still use Z.
-        if (axis == Vector3.UnitZ)
+        // normalized. X is used when the axis is exactly +Z or -Z. Other axes close to Z still use Z.
+        if (axis == Vector3.UnitZ || axis == Vector3.Zero2 - Vector3.UnitZ)
         {
             reference = Vector3.UnitX;
         }
@@ -550,6 +550,32 @@ internal sealed class GeometryIntersection
         return new Vector3(Vector3.Dot(right, offset), Vector3.Dot(forward, offset), Vector3.Dot(axis, offset));
     }
 
+    private static bool SegmentCrossesBox(Vector3 start, Vector3 end, Vector3 min, Vector3 max)
+    {
+        float enter = 0f;
+        float exit = 1f;
+        float[] s = { start.X, start.Y, start.Height };
+        float[] d = { end.X - start.X, end.Y - start.Y, end.Height - start.Height };
+        float[] lo = { min.X, min.Y, min.Height };
+        float[] hi = { max.X, max.Y, max.Height };
+        for (int i = 0; i < 3; i++)
+        {
+            if (d[i] == 0f)
+            {
+                if (s[i] < lo[i] || s[i] > hi[i])
+                {
+                    return false;
+                }
+                continue;
+            }
+            float t0 = (lo[i] - s[i]) / d[i];
+            float t1 = (hi[i] - s[i]) / d[i];
+            enter = Math.Max(enter, Math.Min(t0, t1));
+            exit = Math.Min(exit, Math.Max(t0, t1));
+        }
+        return enter <= exit;
+    }
+
     private static bool IsWithinRadius(ArrowLine line, float radiusSquared)
     {
         return IsWithinRadius(line.Start, line.End, radiusSquared);
@@ -574,19 +600,19 @@ internal sealed class GeometryIntersection
         if (min.HasValue && min.Value > line.Start.Height)
         {
             float delta = min.Value - line.Start.Height;
-            line.Start = line.Start + direction * delta;
+            line.Start = line.Start + direction * (delta / direction.Height);
         }
         if (max.HasValue && max.Value < line.End.Height)
         {
             float delta = line.End.Height - max.Value;
-            line.End = line.End - direction * delta;
+            line.End = line.End - direction * (delta / direction.Height);
         }
         return line;
     }
 
     /// <summary>
     /// Accepts at once if the center or either end cap center lies inside the box. Otherwise it
-    /// rejects by height range, then tests the box's surface triangles.
+    /// rejects by height range, then tests the axis against the box and the box's surface triangles.
     /// </summary>
     public static bool SegmentIntersectsBounds(Vector3 center, Vector3 axis, float radius, float height, BoundingBox2 box)
     {
@@ -654,6 +680,10 @@ internal sealed class GeometryIntersection
             { 2, 7, 6 }, { 2, 3, 7 }, { 3, 7, 4 }, { 3, 4, 0 },
             { 4, 5, 6 }, { 4, 6, 7 }, { 0, 3, 2 }, { 0, 2, 1 }
         };
+        if (SegmentCrossesBox(bottom, top, box.GetMin(), box.GetMax()))
+        {
+            return true;
+        }
         for (int i = 0; i < 12; i++)
         {
             if (TriangleIntersectsCylinder(center, axis, radius, height, corners[faces[i, 0]], corners[faces[i, 1]], corners[faces[i, 2]]))
