@@ -73,7 +73,8 @@ public static class GraphicsExtensions
         skbitmap.Encode(ms, SKEncodedImageFormat.Png, 100);
         // Rewinds so Image.FromStream decodes from the first byte; PNG keeps the pixels lossless.
         ms.Position = 0;
-        return (System.Drawing.Bitmap)Image.FromStream(ms);
+        using var image = Image.FromStream(ms);
+        return new System.Drawing.Bitmap(image);
     }
     public static SkiaSharp.SKColor ToSkColor(this System.Drawing.Color src)
     {
