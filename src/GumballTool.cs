@@ -506,18 +506,18 @@ internal sealed partial class GumballTool : IDisposable {
         } else if (ScreenRingActive) {
             start = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
             end = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
-            // The scale factor is the ratio of the distances of the two hits from the origin, and
-            // not from the pivot, on the plane through the pivot. It is then pushed a further 2%
+            // The scale factor is the ratio of the distances of the two hits from the pivot,
+            // on the plane through the pivot. It is then pushed a further 2%
             // in the direction it already leans, so 1.01 becomes 1.0302. When the hits are the
             // same distance, the factor is 0.98 and the model shrinks.
-            factor = end.arue() / start.arue();
+            factor = (end - GetPivot()).arue() / (start - GetPivot()).arue();
             if (factor > 1f) {
                 factor *= 1.02f;
             } else {
                 factor *= 0.98f;
             }
             // This guards against a zero or negative factor, which the ratio can produce when a
-            // hit lands at the origin.
+            // hit lands at the pivot.
             if (factor > 1E-05) {
                 ApplyScale(factor);
             }
@@ -624,11 +624,16 @@ internal sealed partial class GumballTool : IDisposable {
         List<BoundingBox> list = [];
         IEnumerable<FLinkedCopy> links = AppSettings.vkq();
         foreach (FLinkedCopy fLinkedCopy in links) {
-            list.Add(fLinkedCopy.aont(true));
+            BoundingBox linkBox = fLinkedCopy.aont(true);
+            if (linkBox != null) {
+                list.Add(linkBox);
+            }
         }
         IEnumerable<RenderContext> nodes = AppSettings.vkp();
         foreach (RenderContext node in nodes) {
-            list.Add(node.apzb());
+            if (node.apzb() != null) {
+                list.Add(node.apzb());
+            }
         }
         if (list.Count == 0) {
             return;
