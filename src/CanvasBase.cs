@@ -515,11 +515,11 @@ internal partial class CanvasBase
 			paint.Color = color;
 			paint.StrokeWidth = strokeUnit * width;
 			paint.IsAntialias = Antialias;
-			// Steps are 0.33 with 0.27 squares, leaving 0.06 gaps. Float accumulation gives 0,
-			// 0.33, 0.66 and about 0.99 before the loop ends.
-			for (float x = 0f; x < 1f; x += 0.33f)
+			// Steps are 0.33 with 0.27 squares, leaving 0.06 gaps. The 0.9 bound stops after 0, 0.33
+			// and 0.66, since float accumulation gives about 0.99 for a fourth step.
+			for (float x = 0f; x < 0.9f; x += 0.33f)
 			{
-				for (float y = 0f; y < 1f; y += 0.33f)
+				for (float y = 0f; y < 0.9f; y += 0.33f)
 				{
 					Canvas.DrawRect(x * canvasSize, y * canvasSize, 0.27f * canvasSize, 0.27f * canvasSize, paint);
 				}

@@ -455,9 +455,13 @@ class IconDrawer {
 
         paint.IsAntialias = this.antialias;
 
-        for (float x = 0f; x < 1f; x += 0.33f) {
+        for (int col = 0; col < 3; col++) {
 
-            for (float y = 0f; y < 1f; y += 0.33f) {
+            float x = col * 0.33f;
+
+            for (int row = 0; row < 3; row++) {
+
+                float y = row * 0.33f;
 
                 // Each cell is 0.27 of the icon on a 0.33 step, leaving a 0.06 gap between cells.
                 this.Canvas.DrawRect(x * (float)this.size, y * (float)this.size, 0.27f * (float)this.size, 0.27f * (float)this.size, paint);
