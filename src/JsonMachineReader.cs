@@ -56,8 +56,8 @@ internal sealed class JsonMachineReader : MachineLocator
         machine.DeadzoneYmin = ((float)printerinfo.buildareaoffsetbottom.currentvalue);
         machine.DeadzoneXmin = ((float)printerinfo.buildareaoffsetleft.currentvalue);
         machine.DeadzoneXmax = ((float)printerinfo.buildareaoffsetright.currentvalue);
-        // Ymax is read from the right offset, so top and right dead zones always end up equal.
-        machine.DeadzoneYmax = ((float)printerinfo.buildareaoffsetright.currentvalue);
+        // Ymax is read from the top offset.
+        machine.DeadzoneYmax = ((float)printerinfo.buildareaoffsettop.currentvalue);
         // ConvertGCode also sets GCodeExportForDlp to true, the same value set just above.
         machine.GCodeLayer = ConvertGCode(machine, apfinfo.material.First().slice.First().gcode.layergcode.currentvalue);
         machine.GCodeEnd = ConvertGCode(machine, apfinfo.material.First().slice.First().gcode.endgcode.currentvalue);
