@@ -227,10 +227,13 @@ internal static class LabelLayout
                 Vector33 from = new Vector33(first.StartNode.acgb.aszf(), lowHeight);
                 Vector33 to = new Vector33(second.StartNode.acgb.aszf(), highHeight);
                 // Radius is half the brace gap, e.g. width 0.6 gives 0.5.
-                LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null);
+                skipRising = LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null);
             }
-            braces.Add(new BraceElement(first, first.GetPositionRatio(lowHeight), second, second.GetPositionRatio(highHeight), braceSize, braceWidth, ConnectionKind.Diagonal));
-            count++;
+            if (!skipRising)
+            {
+                braces.Add(new BraceElement(first, first.GetPositionRatio(lowHeight), second, second.GetPositionRatio(highHeight), braceSize, braceWidth, ConnectionKind.Diagonal));
+                count++;
+            }
         }
         if (!skipFalling)
         {
