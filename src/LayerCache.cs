@@ -92,6 +92,7 @@ sealed class LayerCache
         if (useDiskCache)
         {
             DebugTrace.Write(ResourceStrings.GetString(1582506439) + CacheId.ToString());
+            Directory.CreateDirectory(string.Concat(AppHost.GetTempFolder(), ResourceStrings.GetString(1582506439), CacheId.ToString()));
         }
     }
 
