@@ -53,9 +53,12 @@ internal sealed class LayerProfile : GridCellList, IProfileManager
             if (chunks.Length == 3)//Correct
             {
                 //Parse the chunks
-                if (int.TryParse(chunks[0], out num) && float.TryParse(chunks[1].Replace(',', '.'), out expPP)
-                    && float.TryParse(chunks[2].Replace(',', '.'), out expTimePP))
+                if (int.TryParse(chunks[0], out int lineNum) && float.TryParse(chunks[1].Replace(',', '.'), out float lineThk)
+                    && float.TryParse(chunks[2].Replace(',', '.'), out float lineExp))
                 {
+                    num = lineNum;
+                    expPP = lineThk;
+                    expTimePP = lineExp;
                     for (int j = 0; j < num; j++)
                     {
                         var lt = expPP * 0.001f;
