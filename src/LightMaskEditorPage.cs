@@ -518,8 +518,8 @@ internal sealed partial class LightMaskEditorPage : ChartViewBase
         EventArgs e
     )
     {
-        machine.LightMaskPointsX = pointsXItem.Level();
-        machine.LightMaskPointsY = pointsYItem.Level();
+        pointsXItem.Level(machine.LightMaskPointsX);
+        pointsYItem.Level(machine.LightMaskPointsY);
         machine.LightMaskValuesBytes = GetByteValuesText();
         machine.LightMaskValuesMm = GetMmValuesText();
         LightMaskImage maskImage = new LightMaskImage(machine.PixelsX, machine.PixelsY, pointsXItem.Level(), pointsYItem.Level(), machine.SizeX, machine.SizeY, GetByteValuesText());
