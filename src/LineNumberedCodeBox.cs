@@ -232,9 +232,8 @@ public sealed class LineNumberedCodeBox : UserControl, IHeadedItem, IPropertyBag
         bool inCode = false;
         int codeLength = 0;
         int codeStart = 0;
-        // The length runs from the caret to the end of the line, counted from the scan start
-        // rather than from the caret.
-        int resetLength = lineStart + text.Length - selectionStart;
+        // The length runs from the scan start to the end of the line.
+        int resetLength = text.Length - startIndex;
         codeTextBox.Select(lineStart + startIndex, resetLength);
         codeTextBox.SelectionColor = _textColor;
         for (int i = startIndex; i < text.Length; i++)
@@ -306,10 +305,10 @@ public sealed class LineNumberedCodeBox : UserControl, IHeadedItem, IPropertyBag
                 bool endsWithOperator = current == '(' || current == ')' || current == '+' || current == '-' || current == '*' || current == '/' || current == '?' || current == ':' || current == ' ' || current == '<' || current == '>' || current == '=';
                 inVariable = false;
                 codeTextBox.Select(lineStart + variableStart, variableLength);
-                // The lookup indexes the bucket array with the character after '$' without a range
-                // check, so it relies on that character giving a value from 0 to 25; with '%' the
-                // divisor ' ' is 32, the same mapping as in the constructor.
-                if (variableLength > 1 & endsWithOperator && _keywordsByLetter[text[variableStart + 1] % ' ' - 1].Contains(text.Substring(variableStart, variableLength)))
+                // The lookup indexes the bucket array with the character after '$' only when that
+                // character gives a value from 0 to 25; with '%' the divisor ' ' is 32, the same
+                // mapping as in the constructor.
+                if (variableLength > 1 & endsWithOperator && (uint)(text[variableStart + 1] % ' ' - 1) <= 25u && _keywordsByLetter[text[variableStart + 1] % ' ' - 1].Contains(text.Substring(variableStart, variableLength)))
                 {
                     codeTextBox.SelectionColor = _keywordColor;
                 }
@@ -333,7 +332,7 @@ public sealed class LineNumberedCodeBox : UserControl, IHeadedItem, IPropertyBag
             codeTextBox.Select(lineStart + variableStart, variableLength);
             // A variable that runs to the end of the line is checked here without needing an
             // operator after it, unlike the check inside the loop.
-            if (_keywordsByLetter[text[variableStart + 1] % ' ' - 1].Contains(text.Substring(variableStart, variableLength)))
+            if ((uint)(text[variableStart + 1] % ' ' - 1) <= 25u && _keywordsByLetter[text[variableStart + 1] % ' ' - 1].Contains(text.Substring(variableStart, variableLength)))
             {
                 codeTextBox.SelectionColor = _keywordColor;
             }
