@@ -53,7 +53,7 @@ internal sealed class LzEncoder : IDeviceSession {
         this._bufferLength++;
     }
     public void AddRun(int c, int d, int value) {
-        if (((c == (this._lastCode + 1)) && (this._entries[this._entryIndex].Count < 0)) && (value == this._entries[this._entryIndex].Offset)) {
+        if (((c == (this._lastCode + 1)) && (this._entries[this._entryIndex].Count < 0)) && ((byte)value == this._buffer[this._entries[this._entryIndex].Offset])) {
             this._entries[this._entryIndex].Count -= d;
         } else {
             this._buffer[this._bufferLength] = (byte)value;
