@@ -96,9 +96,11 @@ internal sealed class MachineExportPage : PanelBase
 
     void Btn_previewbuilditemsdealer_click(object sender, EventArgs e)
     {
-        // First throws InvalidOperationException when the machine has no print profiles, so the
-        // preview opens only if one exists.
-        currentMachine.printprofiles.First();
+        // The preview opens only if the machine has at least one print profile.
+        if (!currentMachine.printprofiles.Any())
+        {
+            return;
+        }
 
         // The builder is given the Machine, PrintProfile and PrintJob types, and its GetPdict
         // result fills an 800 by 600 panel.
