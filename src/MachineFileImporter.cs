@@ -250,7 +250,7 @@ class MachineFileImporter : MachineLocator
             if (value.Equals(ResourceStrings.GetString(1582488755)))
             {
                 machine.FlipX = false;
-                machine.FlipY = false;
+                machine.FlipY = true;
             }
         }
     }
