@@ -45,7 +45,7 @@ internal sealed class MachineJsonImporter : MachineFileImporter
         machine.DeadzoneYmin = (float)printerinfo.buildareaoffsetbottom.currentvalue;
         machine.DeadzoneXmin = (float)printerinfo.buildareaoffsetleft.currentvalue;
         machine.DeadzoneXmax = (float)printerinfo.buildareaoffsetright.currentvalue;
-        machine.DeadzoneYmax = (float)printerinfo.buildareaoffsetright.currentvalue;
+        machine.DeadzoneYmax = (float)printerinfo.buildareaoffsettop.currentvalue;
         // G-code is taken from the first slice entry of the first material only.
         machine.GCodeLayer = ConvertGCode(machine, document.material.First().slice.First().gcode.layergcode.currentvalue);
         machine.GCodeEnd = ConvertGCode(machine, document.material.First().slice.First().gcode.endgcode.currentvalue);
