@@ -36,8 +36,8 @@ internal sealed class MachineListCommand : CommandBase
         projectActions.BeginDownloadText(1, (message, current, total, detail) => AppHost.Log(message),
             (error, result, message) =>
             {
-                // Settings are updated on the main thread; the flag below is cleared after that
-                // work is scheduled.
+                // Settings are updated on the main thread; the flag is cleared once that work
+                // has run.
                 Profiler.RunOnMainThread(() =>
                 {
                     if (error)
@@ -55,8 +55,9 @@ internal sealed class MachineListCommand : CommandBase
                         AppSettings.MachineUpdates = machines;
                         AppSettings.machineListReady = true;
                     }
+
+                    waiting = false;
                 });
-                waiting = false;
             }, false);
         while (waiting)
         {
