@@ -235,11 +235,11 @@ internal sealed partial class MachineDownloadPage : ChartViewBase
 
     void GetFirmwareForMachine(FMachineListDto machine)
     {
-        // Built-in entries are created locally without a download. The chain then continues on the
-        // background task, and only the navigation is invoked through Profiler.
+        // Built-in entries are created locally without a download. The chain then continues
+        // through Profiler, like the other callbacks.
         if (machine.IsDefault)
         {
-            Task.Run(() =>
+            Profiler.Invoke(() =>
             {
                 Machine m = new Machine(machine.Type, machine.Name);
                 AppSettings.GetSettings().Machines2.Add(m);
