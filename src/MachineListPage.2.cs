@@ -332,6 +332,8 @@ internal sealed partial class MachineDownloadPage : ChartViewBase
                     AppHost.Dialogs.ShowMessage(ResourceStrings2.ImportWarningText() + Environment.NewLine + Environment.NewLine + Environment.NewLine
                         + message.Replace(ResourceStrings.GetString(1582503938), string.Empty));
                 }
+
+                machines.RemoveAll(m => m.IsDefault);
             }
             else
             {

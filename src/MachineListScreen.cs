@@ -233,11 +233,11 @@ internal sealed partial class MachineListScreen : PanelBase
     
     private void AddMachine(FMachineListDto machine)
     {
-        // Built-in profiles need no download. The machine is created on a worker thread, and the
-        // next queued entry starts from that thread. Only the final redraw goes to the UI thread.
+        // Built-in profiles need no download. The machine is created on the UI thread, and the
+        // next queued entry starts from there. The final redraw also goes to the UI thread.
         if (machine.IsDefault)
         {
-            Task.Run(() =>
+            SelectionHelper.InvokeOnUiThread(() =>
             {
                 Machine created = new Machine(machine.Type, machine.Name);
                 SceneState.GetSettings().Machines2.Add(created);
@@ -267,6 +267,8 @@ internal sealed partial class MachineListScreen : PanelBase
             });
         }), new MessageCallback((failed, result, error) =>
         {
+            SelectionHelper.InvokeOnUiThread(() =>
+            {
             // Re-enabled before the result is checked, so the controls come back after a failure
             // as well.
             SetControlsEnabled(true);
@@ -305,6 +307,7 @@ internal sealed partial class MachineListScreen : PanelBase
             }
 
             Host.Redraw();
+            });
         }));
     }
 
@@ -374,6 +377,8 @@ internal sealed partial class MachineListScreen : PanelBase
                 {
                     AppStartup.GetErrorLogger().ShowError(string.Concat(LocalizedStrings.DownloadFailedText(), Environment.NewLine, Environment.NewLine, Environment.NewLine, error.Replace(EncodedStringTable.LookupString(-2032500960), string.Empty)));
                 }
+
+                machines.RemoveAll(m => m.IsDefault);
             }
             else
             {
