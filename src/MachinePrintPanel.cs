@@ -153,9 +153,11 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     }
     // The material colour and the pending print profile only apply to machines with more than one
     // material. The sdcp button only applies to one connector type.
-    materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
-    pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
-    sdcpButton.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
+    if(AppSettings.GetSelectedMachine() != null) {
+      materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+      pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+      sdcpButton.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
+    }
     isRefreshing = false;
   }
 
