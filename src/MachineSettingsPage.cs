@@ -147,10 +147,13 @@ internal sealed class MachineSettingsPage : PersistentControl
             }
         }
         // Second-material controls are shown only for machines with more than one material.
-        mButton_ChangeLink.SetVisible(SceneState.GetMachine().MaterialCount > 1);
-        mPrintProfileSelectCombobox2.SetVisible(SceneState.GetMachine().MaterialCount > 1);
-        // Display calibration is offered only for these two connector types.
-        mButton_DisplayCalibration.SetVisible(SceneState.GetMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP || SceneState.GetMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.EvreVia);
+        if (SceneState.GetMachine() != null)
+        {
+            mButton_ChangeLink.SetVisible(SceneState.GetMachine().MaterialCount > 1);
+            mPrintProfileSelectCombobox2.SetVisible(SceneState.GetMachine().MaterialCount > 1);
+            // Display calibration is offered only for these two connector types.
+            mButton_DisplayCalibration.SetVisible(SceneState.GetMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP || SceneState.GetMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.EvreVia);
+        }
         bStopReflash = false;
     }
 
