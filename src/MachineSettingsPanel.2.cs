@@ -777,9 +777,14 @@ sealed internal partial class MachineSettingsPanel : EditorPage
                 AppHost.GetLogger().Notify(ResourceStrings2.UnsupportedImageFormat());
                 return;
             }
-            // SKBitmap.Decode returns null for a file it cannot read, and the Width access would
-            // then throw.
+            // SKBitmap.Decode returns null for a file it cannot read, so such a file is rejected
+            // here.
             SKBitmap image = SKBitmap.Decode(openFileDialog.GetPath());
+            if (image == null)
+            {
+                AppHost.GetLogger().Notify(ResourceStrings2.FileReadError());
+                return;
+            }
             // Any other size is resampled to exactly 150 x 150, so a 300 x 200 source ends up
             // square.
             if (image.Width != 150 || image.Height != 150)

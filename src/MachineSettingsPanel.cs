@@ -1353,6 +1353,11 @@ AppStartup.GetErrorLogger().LogError(LocalizedStrings.LocalizedText2032500723())
 return;
 }
 image = SkiaSharp.SKBitmap.Decode(dialog.GetFileName());
+if (image == null)
+{
+AppStartup.GetErrorLogger().LogError(LocalizedStrings.LocalizedText2032499160());
+return;
+}
 // Images are stored at 150 by 150; any other size is resized before encoding.
 if ((image.Width != 150) || (image.Height != 150))
 {
