@@ -466,7 +466,7 @@ if (!string.IsNullOrEmpty(machine.LightMaskCustomPath) && System.IO.File.Exists(
 // outlives it.
 using (SkiaSharp.SKBitmap lightMask = SkiaSharp.SKBitmap.Decode(machine.LightMaskCustomPath))
 {
-SkiaSharp.SKBitmap lightMaskCopy = lightMask.Copy();
+SkiaSharp.SKBitmap lightMaskCopy = lightMask?.Copy();
 lightMaskPreviewBrush.SetImage(lightMaskCopy);
 }
 }

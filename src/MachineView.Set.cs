@@ -38,7 +38,7 @@ sealed internal partial class MachineSettingsPanel
             using (SKBitmap lightMask = SKBitmap.Decode(Machine.LightMaskCustomPath))
             {
                 // Copy is taken because lightMask is disposed when the using block ends.
-                GuiLightMaskCustomPreview.Image(lightMask.Copy());
+                GuiLightMaskCustomPreview.Image(lightMask?.Copy());
             }
         }
         GuiInkjetCircularSection.IsLocked(GuiLightMaskInkjetType.GetSelectedValue() == InkjetType.Circular);
