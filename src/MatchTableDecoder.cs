@@ -73,7 +73,7 @@ internal sealed class MatchTableDecoder : IMeshBuffer
 	{
 		// Y below zero marks a repeated run of one value stored once at index Z; it merges only
 		// with an adjacent repeat of the same value.
-		if (position == lastPosition + 1 && runs[runIndex].Y < 0 && value == runs[runIndex].Z)
+		if (position == lastPosition + 1 && runs[runIndex].Y < 0 && (byte)value == values[runs[runIndex].Z])
 		{
 			runs[runIndex].Y -= count;
 		}
