@@ -884,7 +884,7 @@ public partial class Mesh : IModelProvider, ILifecycle
                 }
                 else
                 {
-                    locarr = GetVertices();
+                    locarr = Vertices;
                 }
             }
             else
@@ -1056,7 +1056,7 @@ public partial class Mesh : IModelProvider, ILifecycle
                     return GetPublishedVertices()[i * 3 + j];
                 }
                 else
-                    return GetVertices()[GetTriangles()[i].VertexIndices[j]];
+                    return Vertices[Triangles[i].VertexIndices[j]];
             }
             else
                 return GetVertices()[GetTriangles()[i].VertexIndices[j]];
@@ -2668,19 +2668,17 @@ public partial class Mesh : IModelProvider, ILifecycle
         List<int> result = new List<int>();
         List<Vector3> added = new List<Vector3>();
         Vector3[] merged;
-        for(int i = 0; i < GetVertices().Length; i++)
+        foreach(Vector3 point in points)
         {
-            foreach(Vector3 point in points)
+            int found = Array.IndexOf(GetVertices(), point);
+            if(found >= 0)
             {
-                if(point.Equals(GetVertices()[i]))
-                {
-                    result.Add(i);
-                }
-                else
-                {
-                    result.Add(GetVertices().Length + added.Count);
-                    added.Add(point);
-                }
+                result.Add(found);
+            }
+            else
+            {
+                result.Add(GetVertices().Length + added.Count);
+                added.Add(point);
             }
         }
         if(added.Count > 0)
@@ -2688,6 +2686,7 @@ public partial class Mesh : IModelProvider, ILifecycle
             merged = new Vector3[added.Count + GetVertices().Length];
             GetVertices().CopyTo(merged, 0);
             added.ToArray().CopyTo(merged, GetVertices().Length);
+            SetVertices(merged);
         }
         return result;
     }
@@ -3548,7 +3547,8 @@ public partial class Mesh : IModelProvider, ILifecycle
                     component.Offset += normals[face];
                     for(int k = 0; k < 3; k++)
                     {
-                        component.MaxPoint = positions[GetTriangles()[i].VertexIndices[k]];
+                        Vector3 corner = positions[GetTriangles()[face].VertexIndices[k]];
+                        component.MaxPoint = (face == component.GetIndices()[0] && k == 0) ? corner : Vector3.ComponentMax(component.MaxPoint, corner);
                     }
                 }
                 component.Offset.Normalize();

@@ -627,7 +627,7 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
             if (IsUpdating() && GetUpdateVertices() != null) {
                 source = GetUpdateVertices();
             } else {
-                source = GetVertices();
+                source = Vertices;
             }
         }
         foreach (Vector33 v in source) {
@@ -790,7 +790,7 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
             if (IsUpdating() && GetUpdateVertices() != null) {
                 return GetUpdateVertices()[triangle * 3 + corner];
             }
-            return GetVertices()[GetTriangles()[triangle].Indices[corner]];
+            return Vertices[Triangles[triangle].Indices[corner]];
         }
     }
 
