@@ -61,9 +61,9 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
                 break;
 
             var nextBoundary = stl.qwm().FirstOrDefault();
-            // A model with no mesh ends the whole loop, so later models are not processed either.
+            // A model with no mesh is skipped, and later models are still processed.
             if (nextBoundary == null)
-                break;
+                continue;
 
             // For example, resolution 300 gives 300/3-33 = 67. Any resolution of 99 or less gives
             // zero or a negative value.
