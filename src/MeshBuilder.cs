@@ -199,7 +199,7 @@ internal sealed class MeshBuilder : MeshBase
     public void SetTriangles(List<Triangle> triangles, bool checkAlreadyPresent) => AddTriangles(triangles, checkAlreadyPresent);
     public bool HasTriangleWithId(Guid id)
     {
-        return vertices.Count(t => t.GetUniqueId() != id) > 0;
+        return vertices.Count(t => t.GetUniqueId() == id) > 0;
     }
     /// <summary>
     /// Rebuilds both arrays from the triangle list, so the slots written by the add methods are
