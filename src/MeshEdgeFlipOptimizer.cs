@@ -63,6 +63,8 @@ sealed partial class MeshEdgeFlipOptimizer : ComputeTask, IComputeJob, IDisposab
         // Integer division truncates, e.g. 1000 faces at 25 percent gives a target of 250
         // deletions.
         TargetCount = countFaces ? work.GetTriangles().Length * (int)percentage / 100 : work.GetVertices().Length * (int)percentage / 100;
+        DeletedVertices = 0;
+        DeletedFaces = 0;
         RemovedVertex = new bool[work.GetVertices().Length];
         RemovedTriangle = new bool[work.GetTriangles().Length];
         // One slot per triangle corner: edge index is 3 * face + slot, so both halves of a shared
