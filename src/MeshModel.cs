@@ -1202,6 +1202,7 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
             if (ListUtil.ApproxEqual(y, z, 0.001f)) {
                 SetSignedVolume(GetSignedVolume() * x * x * x);
                 SetVolume(GetVolume() * x * x);
+                HeightMomentDirty = true;
                 return;
             }
         }
@@ -2075,20 +2076,25 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
     public List<int> AddVertices(List<Vector33> points) {
         List<int> indices = new List<int>();
         List<Vector33> added = new List<Vector33>();
-        for (int i = 0; i < GetVertices().Length; i++) {
-            foreach (Vector33 point in points) {
-                if (point.Equals(GetVertices()[i])) {
-                    indices.Add(i);
-                } else {
-                    indices.Add(GetVertices().Length + added.Count);
-                    added.Add(point);
+        foreach (Vector33 point in points) {
+            int found = -1;
+            for (int i = 0; i < GetVertices().Length; i++) {
+                if (found == -1 && point.Equals(GetVertices()[i])) {
+                    found = i;
                 }
+            }
+            if (found != -1) {
+                indices.Add(found);
+            } else {
+                indices.Add(GetVertices().Length + added.Count);
+                added.Add(point);
             }
         }
         if (added.Count > 0) {
             Vector33[] merged = new Vector33[added.Count + GetVertices().Length];
             GetVertices().CopyTo(merged, 0);
             added.ToArray().CopyTo(merged, GetVertices().Length);
+            SetVertices(merged);
         }
         return indices;
     }
@@ -2692,11 +2698,12 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
                         }
                     }
                 }
+                component.Max = vertices[GetTriangles()[i].Indices[0]];
                 foreach (int face in component.GetIndices()) {
                     component.Scale += GetTriangles()[face].GetArea(vertices, normals[face]);
                     component.Position += normals[face];
                     for (int j = 0; j < 3; j++) {
-                        component.Max = vertices[GetTriangles()[i].Indices[j]];
+                        component.Max = Vector33.ComponentMax(component.Max, vertices[GetTriangles()[face].Indices[j]]);
                     }
                 }
                 component.Position.Normalize();
