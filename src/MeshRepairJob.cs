@@ -461,8 +461,12 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
                 }
 
                 // Natural ordering keeps "10" after "9", so the last file is the newest status. An
-                // empty directory makes Last() throw, which is caught below.
+                // empty directory is polled again.
                 List<string> files = Directory.GetFiles(outputDirectory).OrderBy(name => name, new NaturalStringComparer<string>(true)).ToList();
+                if (files.Count == 0)
+                {
+                    continue;
+                }
                 string fileName = Path.GetFileName(files.Last());
                 if (!readFiles.Contains(fileName))
                 {

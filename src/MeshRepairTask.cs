@@ -369,9 +369,12 @@ internal sealed class MeshRepairTask : ContextBase, IProgressReporter, IDisposab
 					return false;
 				}
 				// Files are ordered with VersionComparer so that the newest status file sorts
-				// last. If the folder is empty, Last() throws and the outer catch turns that into
-				// a failure.
+				// last. If the folder is still empty, the next poll tries again.
 				List<string> files = Directory.GetFiles(outputFolder).OrderBy(z => z, new VersionComparer<string>(true)).ToList();
+				if (files.Count == 0)
+				{
+					continue;
+				}
 				string fileName = Path.GetFileName(files.Last());
 				if (!readFiles.Contains(fileName))
 				{
