@@ -3246,8 +3246,8 @@ public sealed class Machine : IExtraVariableProvider, IThumbnailProvider
 
 	/// <summary>
 	/// Gives the machine a fresh Id and writes it into support profiles, print profiles, export
-	/// files and custom values. customvalues may be null and is then skipped; the other three lists
-	/// must exist.
+	/// files, nest areas and custom values. customvalues and nestareas may be null and are then
+	/// skipped; the other three lists must exist.
 	/// </summary>
 	public void AssignOwnerIds()
 	{
@@ -3263,6 +3263,13 @@ public sealed class Machine : IExtraVariableProvider, IThumbnailProvider
 		foreach (MachineExportFile exportfile in exportfiles)
 		{
 			exportfile.FMachineId = Id;
+		}
+		if (nestareas != null)
+		{
+			for (int i = 0; i < nestareas.Count; i++)
+			{
+				nestareas[i] = nestareas[i].CloneForMachine(Id);
+			}
 		}
 		if (customvalues == null)
 		{
