@@ -170,8 +170,8 @@ internal sealed class ModelExporter : ExportTask
                 model.modifications = new List<ChangeLogEntry>();
             }
 
-            // Entries are picked by whether their operation text contains the model name.
-            model.modifications.AddRange(changes.Where(c => c.operation.Contains(model.name)));
+            // Entries are picked by whether their model field matches the model name.
+            model.modifications.AddRange(changes.Where(c => c.model == model.name));
         }
 
         try
