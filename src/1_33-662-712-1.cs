@@ -328,9 +328,9 @@ class ModelProcessingTask : ComputeTask, IComputeJob, System.IDisposable
                 break;
             var obj = p;
             var first = obj.GetMeshes().FirstOrDefault();
-            // A model with no children ends the whole run, and later models are not sliced.
+            // A model with no children is skipped, and later models are still sliced.
             if (first == null)
-                break;
+                continue;
             // A thickness of zero or less, or at least a tenth of the largest box dimension, is
             // recomputed. Once set, it carries over to later models. With the default 100 slices
             // the count passed is 100 / 3 - 33 = 0.

@@ -70,7 +70,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             model = item;
             MeshModel firstMesh = model.xgx().FirstOrDefault();
             if (firstMesh == null) {
-                break;
+                continue;
             }
             mesh = firstMesh;
             // The integer division happens before the subtraction. For example, a resolution of
