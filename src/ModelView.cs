@@ -1162,7 +1162,7 @@ internal sealed partial class ModelView {
                 // the box was dragged left or down.
                 if (!selectionBoxSize.IsEmpty && button == MouseButtonKind.Left) {
                     pickedIds = GetPicker().GetRegionValues(mouseDownPoint.X, mouseDownPoint.Y, selectionBoxSize.Width, selectionBoxSize.Height);
-                    UpdateRay(new SkiaSharp.SKPointI(mouseDownPoint.X + selectionBoxSize.Width / 2, mouseDownPoint.Y + selectionBoxSize.Height / 2), default(System.Nullable<Matrix42>), default(System.Nullable<Matrix42>));
+                    UpdateRay(new SkiaSharp.SKPointI(mouseDownPoint.X + selectionBoxSize.Width / 2, ViewHeight() - (mouseDownPoint.Y + selectionBoxSize.Height / 2)), default(System.Nullable<Matrix42>), default(System.Nullable<Matrix42>));
                     AppHost.pickHandler.HandlePick(pickedIds, currentRay);
                     selectionBoxSize = SkiaSharp.SKSizeI.Empty;
                     MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(false, true, false, true, false, true));
