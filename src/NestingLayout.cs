@@ -49,9 +49,9 @@ internal sealed class NestingLayout
 				rList.Add( new BoundingBox3( t.GetSecondaryBounds().vnl().aszf(), t.GetSecondaryBounds().vnj().aszf(), t.Id ) );
 			}
 
-			linkedCopies ??= SceneState.linkedCopies.Where( o => o.atpr && (float)Math.Round( o.GetScale() ) == volume ).ToList();
+			var groupCopies = ( linkedCopies ?? SceneState.linkedCopies ).Where( o => o.atpr && (float)Math.Round( o.GetScale() ) == volume ).ToList();
 
-			foreach ( var clone in linkedCopies )
+			foreach ( var clone in groupCopies )
 			{
 				rList.Add( new BoundingBox3( clone.CreateLabel( true ).vnl().aszf(), clone.CreateLabel( true ).vnj().aszf(), clone.Id ) );
 			}
