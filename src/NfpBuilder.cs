@@ -144,7 +144,7 @@ internal sealed class NfpBuilder
         Profiler2.StartPhase(ProfileSection.NfpStep);
         ComputeMove();
         Profiler2.EndPhase(ProfileSection.NfpStep);
-        if ((IterationCount == maxIterations && !IsDone) || !IsDone)
+        if ((IterationCount == maxIterations && !IsDone) || (!IsDone && !RequiresSliding))
         {
             BuildTriangulatedSum();
             IsDone = true;
