@@ -164,7 +164,7 @@ public sealed partial class NodeLine : ElementBase, ISerializableSettings, IPick
 
 		if (this.Kind == ElementKind.Cone) {
 			// Returns 0 for kinds other than Cone and Pyramid.
-			return MathUtil.Pi * 0.33333334f * (delta = this.StartNode.Position - this.EndNode.Position).Length() * (this.StartSize * this.StartSize + this.StartSize * this.EndSize + this.EndSize * this.EndSize);
+			return MathUtil.Pi * 0.33333334f * 0.25f * (delta = this.StartNode.Position - this.EndNode.Position).Length() * (this.StartSize * this.StartSize + this.StartSize * this.EndSize + this.EndSize * this.EndSize);
 		}
 
 		if (this.Kind == ElementKind.Pyramid) {

@@ -242,9 +242,9 @@ public sealed partial class StructuralMember : ElementBase, ISerializableSetting
         return 0;
     }
     public float GetVolume() {
-        // Frustum volume uses height 2Z. For example, Z = 5 with both radii 1 gives π/3 · 10 · 3 ≈
-        // 31.4.
-        if (this.Kind == ElementKind.Cone) { return MathUtil.Pi * 0.33333334f * this.Position.Z * 2f * (this.BaseRadius * this.BaseRadius + this.BaseRadius * this.TopRadius + this.TopRadius * this.TopRadius); }
+        // Frustum volume uses height 2Z; the sizes are diameters. For example, Z = 5 with both
+        // sizes 2 gives π/12 · 10 · 12 ≈ 31.4.
+        if (this.Kind == ElementKind.Cone) { return MathUtil.Pi * 0.33333334f * 0.25f * this.Position.Z * 2f * (this.BaseRadius * this.BaseRadius + this.BaseRadius * this.TopRadius + this.TopRadius * this.TopRadius); }
         // r = 2 gives π/6 · 8 ≈ 4.19.
         if (this.Kind == ElementKind.Sphere) { return MathUtil.Pi * 0.16666667f * this.BaseRadius * this.BaseRadius * this.BaseRadius; }
         if (this.Kind == ElementKind.Pyramid) {
