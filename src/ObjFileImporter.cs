@@ -67,8 +67,8 @@ internal sealed class ObjFileImporter : ImportOperation
             try
             {
                 line = line.Trim(splitvalue);
-                line = line.Replace("   ", string.Empty).Replace("  ", " ").Trim();
-                values = line.Split(splitvalue);
+                line = line.Replace("   ", " ").Replace("  ", " ").Trim();
+                values = line.Split(splitvalue, StringSplitOptions.RemoveEmptyEntries);
 
                 // Only "v" and "f" records are used; every other keyword is ignored.
                 switch (values[0])
@@ -98,13 +98,13 @@ internal sealed class ObjFileImporter : ImportOperation
                             int v2 = int.Parse(values[1 + (i + 1)].Split('/')[0]) - 1;
                             int v3 = int.Parse(values[1 + (i + 2)].Split('/')[0]) - 1;
 
+                            //bereken normaal waarde
+                            Vector33 normaal = Vector33.asyu(vertices[v2] - vertices[v1], vertices[v3] - vertices[v1]).asyi();
+
                             //vul de lijsten met de driehoeken
                             tris.Add(vertices[v1]);
                             tris.Add(vertices[v2]);
                             tris.Add(vertices[v3]);
-
-                            //bereken normaal waarde
-                            Vector33 normaal = Vector33.asyu(vertices[v2] - vertices[v1], vertices[v3] - vertices[v1]).asyi();
                             // One normal per triangle, so norms[k] belongs to tris entries
                             // 3k..3k+2.
                             norms.Add(normaal);

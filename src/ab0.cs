@@ -99,12 +99,12 @@ internal sealed class ObjImporter : ModelImporter
 						{
 							i2 = int.Parse(parts[1 + i + 1].Split('/')[0]) - 1;
 							q = int.Parse(parts[1 + i + 2].Split('/')[0]) - 1;
-							tmpList.Add(vertices[i1]);
-							tmpList.Add(vertices[i2]);
-							tmpList.Add(vertices[q]);
 							// The cross product follows the face's winding order, so reversing the
 							// vertex order flips the normal.
 							Vector3 normal = Vector3.Cross(vertices[i2] - vertices[i1], vertices[q] - vertices[i1]).Normalized();
+							tmpList.Add(vertices[i1]);
+							tmpList.Add(vertices[i2]);
+							tmpList.Add(vertices[q]);
 							normals.Add(normal);
 						}
 					}
