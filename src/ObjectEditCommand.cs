@@ -69,7 +69,7 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
         // Undo path: restores the items captured at construction, followed by the same refresh
         // steps.
         GetDocument().xgy(GetPreviousItems());
-        foreach (MeshModel item in GetCurrentItems()) {
+        foreach (MeshModel item in GetPreviousItems()) {
             item.RecalcBounds();
         }
 
