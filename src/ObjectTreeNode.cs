@@ -219,6 +219,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     base.FSelected = mm.xhf();
     FCreatingIndices = mm.GetIsTransforming();
     FPrintProfileId = mm.PrintProfileId;
+    FHasErrors = false;
 
     // Existing mesh nodes are matched by unique id and renamed rather than recreated, so repeated
     // loads do not add duplicates.

@@ -132,6 +132,7 @@ internal sealed class PrintObjectNode : FTreeNode
         this.FSelected = objekt.IsMarked();
         FCreatingIndices = objekt.IsInverted();
         FPrintProfileId = objekt.PrintProfileId;
+        FHasErrors = false;
 
         foreach (var item in ((EditableObject)objekt).GetChildren())
         {
@@ -144,8 +145,7 @@ internal sealed class PrintObjectNode : FTreeNode
             {
                 components.Add(new ParentTreeNode(item, objekt.Id));
             }
-            // This only ever sets the flag. Nothing in Populate clears it, so a true from an
-            // earlier call stays.
+            // The flag was cleared above, so only this call's errors set it.
             if (item.CreaseEdges != null)
             {
                 if (item.CreaseEdges.Count > 0 || item.SeamEdges.Count > 0 || item.SelectedFaces.Count > 0)
