@@ -472,8 +472,8 @@ using System.Threading.Tasks;
                 return null;
             }
 
-            // Only nodes with a positive entry distance are searched.
-            if (bounds.RayEntryDistance(ray) <= 0)
+            // Only nodes with a non-negative entry distance are searched.
+            if (bounds.RayEntryDistance(ray) < 0)
             {
                 return null;
             }
