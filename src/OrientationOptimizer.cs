@@ -156,11 +156,6 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
         var angles = GetAngles(optimizationMethod);
 
-        var rotationX = Matrix4.None2;
-        var rotationY = Matrix4.None2;
-        var rotationZ = Matrix4.None2;
-        var combinedRotation = Matrix4.None2;
-
         var processedCount = 0;
 
         // Each index runs on its own worker; only the reference and unselected objects are
@@ -219,21 +214,20 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
                 }
             }
 
-            // These locals are shared by all workers; each assigns them before reading them here,
-            // but another thread may overwrite them in between.
-            rotationX = Matrix4.abao(-baseObject.acpx.Center());
-            rotationY = Matrix4.aban(-candidate.acpw * MathUtil.abdd);
-            rotationZ = Matrix4.abao(candidate.acpx.Center());
+            // These matrices are local to this worker, so no other thread can overwrite them.
+            var workerRotationX = Matrix4.abao(-baseObject.acpx.Center());
+            var workerRotationY = Matrix4.aban(-candidate.acpw * MathUtil.abdd);
+            var workerRotationZ = Matrix4.abao(candidate.acpx.Center());
             // Moves the reference center to the origin, applies the inverse of the best angle,
             // then moves it to the candidate's center.
-            combinedRotation = rotationX * rotationY * rotationZ;
+            var workerCombined = workerRotationX * workerRotationY * workerRotationZ;
 
             for (var j = 0; j < 8; j++)
             {
-                candidate.acqe[j] = Vector3.Rotate(baseObject.acpx.GetCorners()[j], combinedRotation);
+                candidate.acqe[j] = Vector3.Rotate(baseObject.acpx.GetCorners()[j], workerCombined);
             }
 
-            candidate.acpu = combinedRotation;
+            candidate.acpu = workerCombined;
             candidate.acqb = true;
             results.Add(candidate);
         });
