@@ -152,7 +152,7 @@ internal sealed class OverlayTextView : LayoutItem
                 var testboundry = new SKRect(offsetToLeftBorder, verticaloffset, offsetToLeftBorder + areasize.Width, verticaloffset + areasize.Height);
                 DrawingHelpers.DrawWrappedText(canvas, textFont, _text,
                     new SKRect(offsetToLeftBorder, verticaloffset,
-                        areasize.Width - offsetToLeftBorder, areasize.Height - offsetToLeftBorder),
+                        offsetToLeftBorder + areasize.Width, verticaloffset + areasize.Height),
                     FillColor, SKTextAlign.Right);
             }
 
