@@ -86,7 +86,8 @@ internal sealed class PathGeometry {
 		System.Collections.Generic.List<Vector2> result = new System.Collections.Generic.List<Vector2>();
 		Vector2 last = points[0];
 		result.Add(last);
-		for (int i = 1; i < points.Count - 1; i++)
+		int i;
+		for (i = 1; i < points.Count - 1; i++)
 		{
 			Vector2 incoming = points[i] - last;
 			Vector2 outgoing = points[i + 1] - points[i];
@@ -105,6 +106,10 @@ internal sealed class PathGeometry {
 				last = points[i];
 				result.Add(points[i]);
 			}
+		}
+		if (i == points.Count - 1)
+		{
+			result.Add(points[i]);
 		}
 		return result;
 	}
