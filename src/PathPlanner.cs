@@ -282,7 +282,7 @@ internal sealed class PathPlanner
 				if (!IsRayAllowed(new InverseRay(anchor, floor - anchor), group))
 				{
 					handler.state = PathStatus.no_support_to_structure;
-					result = false;
+					return false;
 				}
 			}
 			else
@@ -290,7 +290,7 @@ internal sealed class PathPlanner
 				handler.state = PathStatus.cant_move_up_support_bottom_the_closest_split;
 			}
 		}
-		// Any false result ends as force_support_to_model, replacing whichever state was set
+		// Any other false result ends as force_support_to_model, replacing whichever state was set
 		// above.
 		if (!result)
 		{
