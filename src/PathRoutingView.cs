@@ -449,8 +449,8 @@ internal sealed class PathRoutingView : SettingsPanelBase
                 }
             }
 
-            // The preview passes the live mesh, not a copy, to BuildFillTriangles.
-            List<Triangle> triangles = BuildFillTriangles(mesh, false);
+            // The preview passes a copy of the live mesh to BuildFillTriangles.
+            List<Triangle> triangles = BuildFillTriangles((FaceMesh)mesh.Duplicate(), false);
 
             AppHost.GetInstance().Viewport.OverlayMesh.SetTriangles(triangles, false);
 
