@@ -59,18 +59,26 @@ internal sealed class PathSolver
                 // does not break, so the last close key wins.
                 foreach (float key in loopsByHeight.Keys)
                 {
-                    if (Math.Abs(key - height) < Epsilon)
+                    if (Math.Abs(loopsByHeight[key][0][0].Z - height) < Epsilon && points.All(p => Math.Abs(Vector33.Transform(p, rotationsByHeight[key]).Z - loopsByHeight[key][0][0].Z) < Epsilon))
                     {
                         found = true;
                         height = key;
                     }
                 }
 
+                if (found)
+                {
+                    rotated = points.Select(p => Vector33.Transform(p, rotationsByHeight[height])).ToList();
+                }
+
                 if (!found)
                 {
+                    // A loop in another plane at the same height gets a key of its own; a group's
+                    // height is that of its first loop.
+                    while (loopsByHeight.ContainsKey(height)) height += Epsilon * (1f + Math.Abs(height));
                     loopsByHeight.Add(height, new List<List<Vector33>>());
-                    // The first loop's rotation serves the whole group, including later loops that
-                    // only matched by height.
+                    // The first loop's rotation serves the whole group; later loops join only when
+                    // they lie in its plane.
                     rotationsByHeight.Add(height, rotation);
                     edgesByHeight.Add(height, new List<List<IndexPair>>());
                 }
@@ -106,7 +114,7 @@ internal sealed class PathSolver
             {
                 // A group whose triangulation throws is skipped, and the other groups are still
                 // filled.
-                triangles = MeshBuilder2.BuildTriangles(polygons, height, true, 50000f);
+                triangles = MeshBuilder2.BuildTriangles(polygons, loops[0][0].Z, true, 50000f);
             }
             catch (Exception)
             {
@@ -122,12 +130,12 @@ internal sealed class PathSolver
                     triangle.VertexC = Vector33.Transform(triangle.VertexC, rotation.Inverted());
                 }
 
-                // Every group is checked against the first edge of the mesh's first boundary loop.
+                // Every group is checked against the first edge of its own first boundary loop.
                 // Faces that share an edge in a consistently oriented mesh run it in opposite
                 // directions. So a fill triangle running start to end in its own A→B→C order makes
                 // the whole group flip.
-                Vector33 edgeStart = vertices[mesh.BoundaryLoops.First().First().First];
-                Vector33 edgeEnd = vertices[mesh.BoundaryLoops.First().First().Second];
+                Vector33 edgeStart = vertices[edgeLoops.First().First().First];
+                Vector33 edgeEnd = vertices[edgeLoops.First().First().Second];
                 bool reversed = false;
                 foreach (Triangle6 triangle in triangles)
                 {
