@@ -259,9 +259,13 @@ internal sealed class PickCommand : ElementBase2
                     {
                         AppHost.log.wxd(false);
                     }
-                    // picked is replaced by this second call's result, and the type checks below
-                    // use that value. A null result reaches neither branch.
-                    picked = SelectById(id.TargetId, true);
+                    // After the deselect or outside preview, picked is replaced by this second call's
+                    // result, and the type checks below use that value. A null result reaches
+                    // neither branch.
+                    if (picked is ObjectGroup || !SceneState.IsPreviewVisible())
+                    {
+                        picked = SelectById(id.TargetId, true);
+                    }
                 }
                 SceneState.objectSelection.adpx();
                 // These ObjectGroup subtypes get neither the context menu nor a SliceInfo.
