@@ -319,6 +319,19 @@ public class FormatJobTests : IDisposable
     }
 
     [Fact]
+    public void SlaGcodeJobWritesAProfilesCustomSettingWithFourDecimals()
+    {
+        // The machine's start template names the profile's custom setting KEY (1.5) as p_KEY.
+        PrintJob job = Write(SliceFormat.GCode_SLA, m => { m.GCodeStart = "; start p_KEY"; m.GCodeLayer = "; at CURRENTLAYERNUMBER"; m.GCodeEnd = "; end";
+            (SceneState.GetPrintProfile().CustomSetting1Key, SceneState.GetPrintProfile().CustomSetting1) = ("KEY", 1.5f); });
+        try
+        {
+            Assert.Equal("; start " + 1.5f.ToString("0.0000"), File.ReadAllLines(Written(job, SceneState.GetMachine().GcodeFilename)).First());
+        }
+        finally { SceneState.GetPrintProfile().CustomSetting1Key = null; }
+    }
+
+    [Fact]
     public void SvgJobWritesOneClosedPathPerLayerFile()
     {
         PrintJob job = Write(SliceFormat.Svg);

@@ -210,6 +210,19 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void XyCompensationShrinksAHoleThatStaysAHole()
+    {
+        // A 10 mm hole (clockwise) in a 20 mm square: the hole shrinks by the compensation and keeps its hole flag.
+        var outer = new System.Collections.Generic.List<Point2D> { new Point2D(0, 0), new Point2D(20, 0), new Point2D(20, 20), new Point2D(0, 20) };
+        var hole = new System.Collections.Generic.List<Point2D> { new Point2D(5, 5), new Point2D(5, 15), new Point2D(15, 15), new Point2D(15, 5) };
+        var layer = new ArcMapLayer(5, 1f, 0.05f);
+        layer.SetItems(new System.Collections.Generic.List<Chunk> { new Chunk(outer, 1, 0, false, 5, false, Guid.Empty, Guid.Empty, 0f), new Chunk(hole, 1, 0, false, 5, false, Guid.Empty, Guid.Empty, 0f) });
+        new XYCompensationTool(0.5).ProcessLayer(layer);
+        Assert.Equal(new[] { false, true }, layer.GetItems().Select(c => c.IsHole()));
+        Assert.Equal(new[] { 5.5, 14.5 }, new[] { layer.GetItems()[1].Points.Min(p => p.X), layer.GetItems()[1].Points.Max(p => p.X) }.Select(v => Math.Round(v, 3)));
+    }
+
+    [Fact]
     public void OnlineRepairReportsAFailureWhenTheServiceCannotBeReached()
     {
         RepairServiceSettings.Address = "http://127.0.0.1:" + PrinterJobTests.FreeTcpPort() + "/";
@@ -775,6 +788,20 @@ public class SceneJobTests
         Assert.InRange(text.spe().Max.X, 5f, 7f);
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
+    });
+
+    [Fact]
+    public void AddTextPreviewsNoLettersWhileTheLabelIsEmpty() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext cube = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 10f, 10f });
+        try
+        {
+            // The text panel's preview while the user has cleared the text box.
+            var options = new TextShapeOptions { Label = "", Height = 4, Depth = 1, FontFamily = "DejaVu Sans", Point2Primary = new Vector3(4f, 5f, 10f), Point2Secondary = new Vector3(16f, 5f, 10f), Normal1 = new Vector3(0f, 0f, 1f), Normal2 = new Vector3(0f, 0f, 1f) };
+            options.StlObjects.Add(cube);
+            Assert.Empty(new AddTextCommand().BuildPreview(options).GetTriangles());
+        }
+        finally { AppSettings.LoadedModels.Remove(cube); }
     });
 
     [Fact]
