@@ -702,6 +702,30 @@ public class SceneJobTests
         Assert.Same(mesh, Assert.Single(grid.GetMeshes()));
     });
 
+    [Fact]
+    public void ReduceMeshHalvesEachOfTwoFlatGridsInOneRun() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext first = FlatGrid(out FaceMesh a), second = FlatGrid(out FaceMesh b);
+        object result = null;
+        new MeshEdgeFlipOptimizer((m, c, t, d) => { }, (cancelled, data, message) => result = data, new System.Collections.Generic.List<FCore.objects.RenderContext> { first, second }, 50, true).Run(true);
+        AppSettings.UndoStack.Push((SupportBatch)result, false);
+        Assert.Equal(16, Assert.Single(first.GetMeshes()).GetTriangles().Length);
+        Assert.Equal(16, Assert.Single(second.GetMeshes()).GetTriangles().Length);
+    });
+
+    [Fact]
+    public void ShellBuildSkipsAPartWithNoMeshAndStillHollowsTheNextPart() => AppHostLayer(() =>
+    {
+        FCore.objects.RenderContext empty = new FCore.objects.RenderContext("empty"), cube = Import(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        Mesh before = Assert.Single(cube.GetMeshes());
+        object result = null;
+        var settings = new HollowingSettings { Resolution = 100, WallThickness = 2f, ReduceMesh = false };
+        settings.StlObjects = new System.Collections.Generic.List<FCore.objects.RenderContext> { empty, cube };
+        new MeshBuildTask((m, c, t, d) => { }, (cancelled, data, message) => result = data, settings).Run(true);
+        AppSettings.UndoStack.Push((SupportBatch)result, false);
+        Assert.NotSame(before, Assert.Single(cube.GetMeshes()));
+    });
+
     /// <summary>A flat 10 x 10 grid of 4 x 4 cells: 25 corners, 32 triangles, the 9 inner corners free to go.</summary>
     internal static FCore.objects.RenderContext FlatGrid(out FaceMesh mesh)
     {
