@@ -596,27 +596,47 @@ public class FileJobTests
     [Fact]
     public void ExocadPrintRequestOpensEachListedStlTurnedByItsMatrix()
     {
-        string a = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), b = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), request = Temp(".printrequest");
+        string a = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 }), b = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        try
+        {
+            // The second model is turned a quarter about Z.
+            Assert.Equal(new[] { "4 5 6", "5 4 6" }, OpenedPrintRequestSizes(a, b));
+        }
+        finally { File.Delete(a); File.Delete(b); }
+    }
+
+    [Fact]
+    public void ExocadPrintRequestWithAMissingFirstStlTurnsTheNextByItsOwnMatrix()
+    {
+        string b = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
+        try
+        {
+            // The first entry names no file (reported and skipped); the second is turned a quarter about Z.
+            Assert.Equal(new[] { "5 4 6" }, OpenedPrintRequestSizes(b + ".missing", b));
+        }
+        finally { File.Delete(b); }
+    }
+
+    /// <summary>Opens a print request that lists <paramref name="first"/> as it is and
+    /// <paramref name="second"/> turned a quarter about Z, and gives the sizes of the parts it adds.</summary>
+    private static List<string> OpenedPrintRequestSizes(string first, string second)
+    {
+        string request = Temp(".printrequest");
         string Matrix(params int[] m) => "<TransformationMatrix>" + string.Concat(m.Select((v, i) => $"<_{i / 4}{i % 4}>{v}</_{i / 4}{i % 4}>")) + "</TransformationMatrix>";
-        // The second model is turned a quarter about Z.
-        File.WriteAllText(request, $"<PrintRequest><Files><File><Path>{a}</Path>{Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File>"
-            + $"<File><Path>{b}</Path>{Matrix(0, -1, 0, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File></Files></PrintRequest>");
+        File.WriteAllText(request, $"<PrintRequest><Files><File><Path>{first}</Path>{Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File>"
+            + $"<File><Path>{second}</Path>{Matrix(0, -1, 0, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1)}</File></Files></PrintRequest>");
         var (scene, console) = (SceneState.stlObjects.ToList(), AppStartup.consoleMode);
         SceneState.undoHistory ??= new ProfileRegistry();
         try
         {
             AppStartup.consoleMode = true;
             ConfigLoader.Load(request, false, true, true, false, null);
-            var added = SceneState.stlObjects.Except(scene).ToList();
-            Assert.Equal(2, added.Count);
-            float[] Size(ObjectGroup part)
+            return SceneState.stlObjects.Except(scene).Select(part =>
             {
                 MeshModel mesh = Assert.Single(part.GetMeshes());
                 Vector3 p = mesh.TransformPoint(mesh.GetBounds().GetMin()), q = mesh.TransformPoint(mesh.GetBounds().GetMax());
-                return new[] { System.Math.Abs(q.X - p.X), System.Math.Abs(q.Y - p.Y), System.Math.Abs(q.Z - p.Z) }.Select(v => (float)System.Math.Round(v, 3)).ToArray();
-            }
-            Assert.Equal(new[] { 4f, 5f, 6f }, Size(added[0]));
-            Assert.Equal(new[] { 5f, 4f, 6f }, Size(added[1]));
+                return string.Join(" ", new[] { q.X - p.X, q.Y - p.Y, q.Z - p.Z }.Select(v => System.Math.Round(System.Math.Abs(v), 3)));
+            }).ToList();
         }
         finally
         {
@@ -624,7 +644,7 @@ public class FileJobTests
             SceneState.stlObjects.Clear();
             SceneState.stlObjects.AddRange(scene);
             SceneState.GetSettings().RecentFiles?.Remove(request);
-            foreach (string f in new[] { a, b, request }) File.Delete(f);
+            File.Delete(request);
         }
     }
 

@@ -378,6 +378,25 @@ public class SupportJobTests : System.IDisposable
     }
 
     [Fact]
+    public void SingleSupportWithACustomAngleOfZeroHangsItsJointStraightDown()
+    {
+        // The profile's "use custom angle" ticked with its default angle 0 (vertical): the joint lies under the tip.
+        FSupportSingleSettings settings = machine.supportprofiles[0].SupportSingleSetting;
+        settings.UseCustomAngle = true;
+        settings.CustomAngle = 0f;
+        ObjectGroup part = AddPartWithASingleSupport();
+        try
+        {
+            var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
+            AssertAt(5f, 5f, 10f - settings.TopBeamLength, lattice.GetNodes()[1].Position);
+        }
+        finally
+        {
+            SceneState.stlObjects.Remove(part);
+        }
+    }
+
+    [Fact]
     public void DeleteSupportsCommandTakesTheSelectedPartsSupportsOffAfterTheConfirmAndUndoPutsThemBack()
     {
         ObjectGroup part = AddPartWithASingleSupport();

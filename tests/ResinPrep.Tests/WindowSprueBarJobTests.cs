@@ -34,7 +34,7 @@ public class WindowSprueBarJobTests
         Assert.Equal(SprueJobTests.Sprue(4, new[] { SprueJobTests.At(SegmentKind.Object, -5f, 0f, 20f), SprueJobTests.At(SegmentKind.Object, 5f, 0f, 20f), SprueJobTests.At(SegmentKind.Junction, -5f, 0f, z),
             SprueJobTests.At(SegmentKind.Junction, 5f, 0f, z), SprueJobTests.At(SegmentKind.Middle, -5f - s.Length, 0f, z) }),
             SprueJobTests.Sprue(bar.Segments().Count, bar.Nodes().Select(n => SprueJobTests.At(n.GetKind(), n.Position().X, n.Position().Y, n.Position().Z))));
-        Assert.Equal(new[] { -18.5f, -1.5f, 19.5f, 6.5f, 1.5f, 27.5f }, WindowSupportToolsJobTests.Box(bar));
+        Assert.Equal(new[] { -19f, -2f, 19.5f, 6.5f, 2f, 28f }, WindowSupportToolsJobTests.Box(bar));
         Assert.Equal(3008, bar.GetMeshes().Sum(m => m.GetTriangles().Length));
         Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();

@@ -53,6 +53,19 @@ public class WindowToolsBJobTests
     });
 
     [Fact]
+    public void ArrayCopyOfACountOfFiveAddsFourCopiesThoughItsAutomaticGridHasSixCells() => OnOpenedCube(cube =>
+    {
+        ToolbarClickJobTests4.ClickToolbar<ArrayCopyCommand>();
+        // Five in all: the count lays out a 3 x 2 grid whose sixth cell stays empty, and writing that grid keeps the count.
+        Field<IFloatItem>("countInput").Ratio(5f);
+        Assert.Equal(new[] { 5f, 3f, 2f }, new[] { "countInput", "countX", "countY" }.Select(f => Field<IFloatItem>(f).Ratio()));
+        Apply();
+        Assert.Equal(5, AppSettings.vfo.Count);
+        AppSettings.UndoStack.Undo();
+        Assert.Same(cube, Assert.Single(AppSettings.vfo));
+    });
+
+    [Fact]
     public void MoveToTheHighTableDistanceRaisesTheCubeToTheMachinesHeight() => OnOpenedCube(cube =>
     {
         float[] before = SceneJobTests.Box(cube);
