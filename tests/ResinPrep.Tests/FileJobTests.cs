@@ -105,6 +105,15 @@ public class FileJobTests
     }
 
     [Fact]
+    public void ObjFileImporterReadsCubeWithNumbersSetApartByThreeSpaces()
+    {
+        string path = Temp(".obj");
+        File.WriteAllLines(path, CubeCorners.Select(c => $"v {F(c[0])}   {F(c[1])}   {F(c[2])}")
+            .Concat(BinaryStlBox.Faces.Select(f => $"f {f[0] + 1}   {f[1] + 1}   {f[2] + 1}")));
+        AssertImportsCube(new ObjFileImporter(null, null, path), path);
+    }
+
+    [Fact]
     public void AmfImporterReadsCube()
     {
         string xml = "<amf unit=\"millimeter\"><object id=\"0\"><mesh><vertices>"

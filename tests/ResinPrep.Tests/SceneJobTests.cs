@@ -168,6 +168,21 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void HollowingPassesOverAPartWithoutAMeshAndHollowsTheNextOne()
+    {
+        ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
+        var settings = new HollowSettings { WallThickness = 2, ReduceMesh = false };
+        settings.selectedParts.Add(new ObjectGroup("empty"));
+        settings.selectedParts.Add(cube);
+        object edits = null;
+        new HollowOperation().ExecuteAsync((m, c, t, d) => { }, (stopped, data, message) => edits = data, settings);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => edits != null, 4000));
+        SceneState.SetActiveWorkspace(null);
+        SceneState.undoHistory.AddToHistory((CompositeGroup)edits, false);
+        Assert.True(Assert.Single(cube.GetMeshes()).Triangles.Length > 24);
+    }
+
+    [Fact]
     public void DrainHoleClickAddsAHoleAlongTheSurfaceNormalWithUndo() => WithMainWindow(window =>
     {
         // The click step takes the settings of the tool's editor through the window (none open here: the profile's).
