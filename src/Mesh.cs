@@ -3541,14 +3541,14 @@ public partial class Mesh : IModelProvider, ILifecycle
                         }
                     }
                 }
+                component.MaxPoint = positions[GetTriangles()[i].VertexIndices[0]];
                 foreach(int face in component.GetIndices())
                 {
                     component.Padding += GetTriangles()[face].ComputeSolidAngle(positions, normals[face]);
                     component.Offset += normals[face];
                     for(int k = 0; k < 3; k++)
                     {
-                        Vector3 corner = positions[GetTriangles()[face].VertexIndices[k]];
-                        component.MaxPoint = (face == component.GetIndices()[0] && k == 0) ? corner : Vector3.ComponentMax(component.MaxPoint, corner);
+                        component.MaxPoint = Vector3.ComponentMax(component.MaxPoint, positions[GetTriangles()[face].VertexIndices[k]]);
                     }
                 }
                 component.Offset.Normalize();

@@ -2077,13 +2077,8 @@ public partial class MeshModel : ISerializableSettings, IStepper, IPickable {
         List<int> indices = new List<int>();
         List<Vector33> added = new List<Vector33>();
         foreach (Vector33 point in points) {
-            int found = -1;
-            for (int i = 0; i < GetVertices().Length; i++) {
-                if (found == -1 && point.Equals(GetVertices()[i])) {
-                    found = i;
-                }
-            }
-            if (found != -1) {
+            int found = Array.IndexOf(GetVertices(), point);
+            if (found >= 0) {
                 indices.Add(found);
             } else {
                 indices.Add(GetVertices().Length + added.Count);

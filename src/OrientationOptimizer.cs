@@ -215,19 +215,19 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
             }
 
             // These matrices are local to this worker, so no other thread can overwrite them.
-            var workerRotationX = Matrix4.abao(-baseObject.acpx.Center());
-            var workerRotationY = Matrix4.aban(-candidate.acpw * MathUtil.abdd);
-            var workerRotationZ = Matrix4.abao(candidate.acpx.Center());
+            var rotationX = Matrix4.abao(-baseObject.acpx.Center());
+            var rotationY = Matrix4.aban(-candidate.acpw * MathUtil.abdd);
+            var rotationZ = Matrix4.abao(candidate.acpx.Center());
             // Moves the reference center to the origin, applies the inverse of the best angle,
             // then moves it to the candidate's center.
-            var workerCombined = workerRotationX * workerRotationY * workerRotationZ;
+            var combinedRotation = rotationX * rotationY * rotationZ;
 
             for (var j = 0; j < 8; j++)
             {
-                candidate.acqe[j] = Vector3.Rotate(baseObject.acpx.GetCorners()[j], workerCombined);
+                candidate.acqe[j] = Vector3.Rotate(baseObject.acpx.GetCorners()[j], combinedRotation);
             }
 
-            candidate.acpu = workerCombined;
+            candidate.acpu = combinedRotation;
             candidate.acqb = true;
             results.Add(candidate);
         });
