@@ -44,7 +44,7 @@ internal sealed class StlExporter : ExportTask
         settings = value;
     }
 
-    private static string GetUniqueFileName(string fileName, HashSet<string> usedFileNames)
+    internal static string GetUniqueFileName(string fileName, HashSet<string> usedFileNames)
     {
         string baseName = fileName.Substring(0, fileName.Length - ".stl".Length);
         int number = 1;

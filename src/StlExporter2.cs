@@ -51,11 +51,7 @@ internal sealed class StlExporter2 : FileScanBase
             HashSet<string> usedFileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var (name, stl, copy) in parts)
             {
-                string fileName = FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + ".stl";
-                for (int number = 1; !usedFileNames.Add(fileName); number++)
-                {
-                    fileName = FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + "_" + number + ".stl";
-                }
+                string fileName = StlExporter.GetUniqueFileName(FileSystemHelper.ToSafeFileName(name).Replace(".stl", string.Empty) + ".stl", usedFileNames);
                 this.WriteFile(this.GetSourcePath() + FileSystemHelper.GetSeparator() + fileName, stl, copy, true, !supportFiles);
                 if (supportFiles)
                 {
