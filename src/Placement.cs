@@ -67,6 +67,7 @@ public sealed partial class Placement
         Center += offset;
         Min += offset;
         Max += offset;
+        UpdateEdgeMidpoints();
     }
 
     /// <summary>
