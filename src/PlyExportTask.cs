@@ -169,26 +169,26 @@ internal sealed class PlyExportTask : ExportTask
 		using BinaryWriter bw = new(a, Encoding.ASCII);
 
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032512142)));
-		// Every header line ends with byte 13 alone.
-		bw.Write((byte)13);
+		// Every header line ends with byte 10, '\n'.
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618639)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618327)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618339) + d.ToString()));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618261)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618254)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618279)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618720) + o.ToString()));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618740)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 		bw.Write(Encoding.ASCII.GetBytes(EncodedStringTable.LookupString(-2032618656)));
-		bw.Write((byte)13);
+		bw.Write((byte)10);
 
 		GetVertexOffsets().Add(0);
 

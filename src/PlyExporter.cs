@@ -200,32 +200,32 @@ internal sealed class PlyExporter : FileScanBase
     }
 
     /// <summary>
-    /// The header text ends each line with byte 13, not '\n'. The body uses BinaryWriter, which
+    /// The header text ends each line with byte 10, '\n'. The body uses BinaryWriter, which
     /// writes little-endian, matching the declared format.
     /// </summary>
     private void BinaryWrite(Stream fs, int pointcount, int trianglecount)
     {
         using BinaryWriter bw = new BinaryWriter(fs, Encoding.ASCII);
         bw.Write(Encoding.ASCII.GetBytes("ply"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("format binary_little_endian 1.0"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes(ResourceStrings.GetString(1582411288)));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("element vertex " + pointcount.ToString()));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("property float32 x"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("property float32 y"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("property float32 z"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("element face " + trianglecount.ToString()));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("property list uint8 int32 vertex_indices"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         bw.Write(Encoding.ASCII.GetBytes("end_header"));
-        bw.Write((byte)13);
+        bw.Write((byte)10);
         this.GetVertexOffsets().Add(0);
         foreach (RenderContext stl in AppSettings.Models.Where(this.IsExported))
         {

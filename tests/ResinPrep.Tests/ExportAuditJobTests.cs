@@ -86,13 +86,13 @@ public class ExportAuditJobTests
     [Fact]
     public void PlySavedFromTheSceneWritesTheCubesCornersAndTrianglesBinary()
     {
-        // ".ply": PlyExportTask with the saved (binary) setting. Its header lines are hidden strings, each ended by byte 13;
+        // ".ply": PlyExportTask with the saved (binary) setting. Its header lines are hidden strings, each ended by byte 10;
         // the element lines carry the counts. PlyFileImporter finds its header lines by hidden strings it cuts to 7 and 8
         // characters, so nothing reads this file back here.
         string path = Saved(".ply");
         byte[] b = File.ReadAllBytes(path);
         File.Delete(path);
-        string[] header = System.Text.Encoding.ASCII.GetString(b).Split('\r').Take(10).ToArray();
+        string[] header = System.Text.Encoding.ASCII.GetString(b).Split('\n').Take(10).ToArray();
         Assert.Equal(new[] { EncodedStringTable.LookupString(-2032618339) + "8", EncodedStringTable.LookupString(-2032618720) + "12" }, new[] { header[3], header[7] });
         int body = header.Sum(l => l.Length + 1);
         var machine = SceneState.GetMachine();
