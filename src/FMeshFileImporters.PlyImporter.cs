@@ -362,11 +362,11 @@ internal sealed class PlyFileImporter : ImportOperation
                         {
                             if (propertie.kind == @"float")
                             {
-                                X = binReader.ReadSingle();
+                                X = GetHasUnsupportedFormat() ? binReader.ReadSingleBigEndian() : binReader.ReadSingle();
                             }
                             else if (propertie.kind == @"double")
                             {
-                                X = (float)binReader.ReadDouble();
+                                X = (float)(GetHasUnsupportedFormat() ? binReader.ReadDoubleBigEndian() : binReader.ReadDouble());
                             }
                             else
                             {
@@ -378,11 +378,11 @@ internal sealed class PlyFileImporter : ImportOperation
                         {
                             if (propertie.kind == @"float")
                             {
-                                Y = binReader.ReadSingle();
+                                Y = GetHasUnsupportedFormat() ? binReader.ReadSingleBigEndian() : binReader.ReadSingle();
                             }
                             else if (propertie.kind == @"double")
                             {
-                                Y = (float)binReader.ReadDouble();
+                                Y = (float)(GetHasUnsupportedFormat() ? binReader.ReadDoubleBigEndian() : binReader.ReadDouble());
                             }
                             else
                             {
@@ -394,11 +394,11 @@ internal sealed class PlyFileImporter : ImportOperation
                         {
                             if (propertie.kind == @"float")
                             {
-                                Z = binReader.ReadSingle();
+                                Z = GetHasUnsupportedFormat() ? binReader.ReadSingleBigEndian() : binReader.ReadSingle();
                             }
                             else if (propertie.kind == @"double")
                             {
-                                Z = (float)binReader.ReadDouble();
+                                Z = (float)(GetHasUnsupportedFormat() ? binReader.ReadDoubleBigEndian() : binReader.ReadDouble());
                             }
                             else
                             {
@@ -447,7 +447,7 @@ internal sealed class PlyFileImporter : ImportOperation
                             // types.
                             for (int k = 0; k < charCount; k++)
                             {
-                                int id = binReader.ReadInt32();
+                                int id = GetHasUnsupportedFormat() ? binReader.ReadInt32BigEndian() : binReader.ReadInt32();
                                 listId.Add(id);
                             }
 

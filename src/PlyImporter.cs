@@ -1,3 +1,4 @@
+using System.Buffers.Binary;
 using System.Globalization;
 using System.Text;
 using FCore.objects;
@@ -175,23 +176,23 @@ internal sealed class PlyImporter : ModelImporter
                     {
                         if (plyProperty.Name.Equals(ResourceStrings.GetString(1582484053)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                x = reader.ReadSingle();
+                                x = ReadSingleOrdered(reader);
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                x = (float)reader.ReadDouble();
+                                x = (float)ReadDoubleOrdered(reader);
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else if (plyProperty.Name.Equals(ResourceStrings.GetString(1582373883)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                y = reader.ReadSingle();
+                                y = ReadSingleOrdered(reader);
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                y = (float)reader.ReadDouble();
+                                y = (float)ReadDoubleOrdered(reader);
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else if (plyProperty.Name.Equals(ResourceStrings.GetString(1582392815)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                zee = reader.ReadSingle();
+                                zee = ReadSingleOrdered(reader);
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                zee = (float)reader.ReadDouble();
+                                zee = (float)ReadDoubleOrdered(reader);
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else
@@ -227,7 +228,7 @@ internal sealed class PlyImporter : ModelImporter
                             var tabFaceTemp = new List<int>();
                             for (k = 0; k < nb; k++)
                             {
-                                var sont = reader.ReadInt32();
+                                var sont = IsBigEndian() ? BinaryPrimitives.ReadInt32BigEndian(reader.ReadBytes(4)) : reader.ReadInt32();
                                 tabFaceTemp.Add(sont);
                             }
 
@@ -283,6 +284,16 @@ internal sealed class PlyImporter : ModelImporter
         meshTriangles.Add(floatArrayN.ToArray());
         GetModel().SetFirstId(AppSettings.ReserveNextId(GetModel().GetTriangles().Length));
         importedObjects.Add(new RenderContext(GetFileName(), GetModel()));
+    }
+
+    private float ReadSingleOrdered(BinaryReader reader)
+    {
+        return IsBigEndian() ? BinaryPrimitives.ReadSingleBigEndian(reader.ReadBytes(4)) : reader.ReadSingle();
+    }
+
+    private double ReadDoubleOrdered(BinaryReader reader)
+    {
+        return IsBigEndian() ? BinaryPrimitives.ReadDoubleBigEndian(reader.ReadBytes(8)) : reader.ReadDouble();
     }
 
     private void ParsePlyTextMesh(Stream stream)
