@@ -220,6 +220,19 @@ internal sealed partial class PngImageWriter : ILayerData
             int k = 0;
             byte val = 0;
 
+            if (displayAlpha)
+            {
+                // Here the row buffer holds three bytes per pixel; alpha is always set to 255.
+                for (int i = 0; i + 2 < _blurContent.Length; i += 3)
+                {
+                    _originalScanline[k] = _blurContent[i];
+                    _originalScanline[k + 1] = _blurContent[i + 1];
+                    _originalScanline[k + 2] = _blurContent[i + 2];
+                    _originalScanline[k + 3] = 255;
+                    k += 4;
+                }
+            }
+            else
             // The grey level is repeated into R, G and B, and alpha is always set to 255.
             for (int i = 0; i < _blurContent.Length; i++)
             {
