@@ -24,13 +24,9 @@ internal struct Point3Key : IEquatable<Point3Key> {
     }
 
     public override int GetHashCode() {
-        int hash = 391;
-
-        hash = (hash + X.GetHashCode()) * 23;
-        hash = (hash + Y.GetHashCode()) * 23;
-        hash = (hash + Z.GetHashCode()) * 23;
-
-        return hash;
+        // Equals matches points within EPSILON of each other, so no per-coordinate hash can stay
+        // consistent with it; every key shares one hash code and Equals decides.
+        return 391;
     }
 
     /// <summary>

@@ -34,16 +34,9 @@ internal struct Vector32 : System.IEquatable<Vector32>
     /// </summary>  
     public override int GetHashCode()
     {
-        unchecked
-        {
-            // The hash is mixed with multiply-by-23 steps. unchecked lets int overflow wrap
-            // instead of throwing.
-            int hash = 391;
-            hash = (hash + X.GetHashCode()) * 23;
-            hash = (hash + Y.GetHashCode()) * 23;
-            hash = (hash + Z.GetHashCode()) * 23;
-            return hash;
-        }
+        // Equals matches points within Epsilon of each other, so no per-coordinate hash can stay
+        // consistent with it; every key shares one hash code and Equals decides.
+        return 391;
     }
 
     /// <summary>
