@@ -573,7 +573,7 @@ internal sealed class PointFillElement : ModelItem, ISerializableSettings
                 int last = (int)(radius * maxAngle / arc) + 1;
                 for (int k = first; k <= last; k++)
                 {
-                    IntPair key = new IntPair(ring, k);
+                    IntPair key = new IntPair(ring, segments > 0 ? k % segments : k);
                     if (visited.Contains(key))
                     {
                         continue;
