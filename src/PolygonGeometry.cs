@@ -25,7 +25,7 @@ static class PolygonGeometry {
 
 	static public bool IsPointOnSegment(ref LongVector start, ref LongVector end, ref LongVector point, ref double tolerance) {
 		long cross = Cross(ref start, ref end, ref point);
-		if(cross == 0) {
+		if(cross == 0 && start.X == end.X && start.Y == end.Y) {
 			return false;
 		}
 		// |cross| / length is the perpendicular distance from the line. (0,0)-(4,0) with point
@@ -284,6 +284,9 @@ static class PolygonGeometry {
 				state.IsOverlapping = true;
 			}
 			if(IsBetweenStrict(ref secondStart, ref secondEnd, ref firstStart)) {
+				state.IsOverlapping = true;
+			}
+			if(IsBetweenStrict(ref secondStart, ref secondEnd, ref firstEnd)) {
 				state.IsOverlapping = true;
 			}
 			if((firstStart.Equals(secondEnd) && firstEnd.Equals(secondStart)) || (firstStart.Equals(secondStart) && firstEnd.Equals(secondEnd))) {
