@@ -72,6 +72,7 @@ sealed class PolygonRegion
         UpperEdges = other.UpperEdges.ToArray();
         BasePoints = other.BasePoints.ToArray();
         Area = other.Area;
+        BoundsArea = other.BoundsArea;
         MinCorner = other.MinCorner;
         MaxCorner = other.MaxCorner;
         TopPoint = other.TopPoint;
