@@ -465,11 +465,11 @@ internal sealed class PolygonTriangulator
                                 candidate = index;
                             }
                         }
-                        else if (inside && orientation == Orientation.CounterClockwise)
+                        else if (inside && orientation == Orientation.Clockwise)
                         {
                             candidate = index;
                         }
-                        else if (!inside && orientation == Orientation.Clockwise)
+                        else if (!inside && orientation == Orientation.CounterClockwise)
                         {
                             candidate = index;
                         }
