@@ -95,7 +95,8 @@ internal sealed class PolylineMath
 
 		var ii = ufo[0]; 
 		snapshot.Add(ii);
-		for (var i = 1; i < ufo.Count - 1; ++i)
+		int i;
+		for (i = 1; i < ufo.Count - 1; ++i)
 		{
 			var cs0 = ufo[i] - ii;
 			var cs1 = ufo[i + 1] - ufo[i];
@@ -116,6 +117,8 @@ internal sealed class PolylineMath
 				snapshot.Add(ufo[i]);
 			}
 		}
+
+		if (i == ufo.Count - 1) snapshot.Add(ufo[ufo.Count - 1]);
 
 		return snapshot;
 	}
@@ -287,6 +290,7 @@ internal sealed class PolylineMath
 				}
 
 				results.Add(snapshot);
+				lastSnapshot = snapshot;
 			}
 			progress += localProgress;
 		}
@@ -406,7 +410,7 @@ internal sealed class PolylineMath
 
 				// b starts at the grid line at or below commonX.X. Lines sit at dist + k *
 				// axisToStep, and bt is k, the bucket in input.
-				var b = commonX.X - ((commonX.X - dist) % axisToStep);
+				var b = dist + Floor((commonX.X - dist) / axisToStep) * axisToStep;
 
 				var bt = (int) Floor((commonX.X - dist) / axisToStep);
 				
