@@ -188,7 +188,11 @@ internal sealed class PreviewComponent : SettingsPanelBase
     saveProfileButton.SetEnabled(AppSettings.CanEditSupportProfile());
   }
 
-  private void OnReset(ResetArgs args) => CancelGeneration();
+  private void OnReset(ResetArgs args)
+  {
+    if (AppSettings.GetActiveView() != null)
+      CancelGeneration();
+  }
 
   private void OnDensityChanged(object sender, EventArgs e)
   {
@@ -196,8 +200,8 @@ internal sealed class PreviewComponent : SettingsPanelBase
       return;
     // Spacing is derived from density here, the inverse of the spacing handler.
     isUpdating = true;
-    isUpdating = false;
     UpdateDerivedSpacing();
+    isUpdating = false;
   }
 
   private void OnGenerateClicked(object sender, EventArgs e)
