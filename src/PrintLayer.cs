@@ -434,6 +434,11 @@ internal sealed class PrintLayer : LayerWriter
                 }
             }
         }
+        if (file.EncryptionKey > 0)
+        {
+            // The stored bytes are scrambled again so the layer keeps its stored form.
+            CryptData(file.EncryptionKey, (uint)atfd, afzj());
+        }
         return image;
     }
     /// <summary>
