@@ -37,7 +37,7 @@ class PrintProfileWriter
             f = AppSettings.GetPrintProfile().XYCompensation;
             writer.WriteLine("xypixelsize=" + f.ToString(CultureInfo.InvariantCulture.NumberFormat));
 
-            writer.WriteLine("model_count=" + AppSettings.currentVersion);
+            writer.WriteLine("model_count=" + AppSettings.LoadedModels.Count(item => item.GetMode() == ItemKind3.Model || item.GetMode() == ItemKind3.Part));
 
             string content = string.Empty;
             // Only items in Model or Part mode are listed.
