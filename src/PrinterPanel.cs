@@ -659,6 +659,7 @@ internal sealed partial class PrinterPanel : PanelBase
 	{
 		if (enabled)
 		{
+			LanguageControl.SetEnabled(true);
 			UpdateControls();
 			isLocked = false;
 			return;
@@ -668,7 +669,7 @@ internal sealed partial class PrinterPanel : PanelBase
 		InstallControl.SetActive(enabled);
 		connectButton.SetActive(enabled);
 		refreshDevicesButton.SetActive(enabled);
-		temperatureButton.SetActive(enabled);
+		calibrateButton.SetActive(enabled);
 		filePathText.SetActive(enabled);
 		addressText.SetActive(enabled);
 		jobNameText.SetActive(enabled);
