@@ -295,7 +295,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
         }
     }
 
@@ -328,7 +328,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
         }
     }
 
