@@ -168,6 +168,7 @@ internal sealed partial class ProfilePrintController : PanelBase
             progressBar.SetValue(0);
             if (failed)
             {
+                isLoadingMachines = false;
                 // An error is shown only if a message came back. A failed load with no message
                 // just clears the progress.
                 if (!string.IsNullOrEmpty(message))
@@ -291,6 +292,8 @@ internal sealed partial class ProfilePrintController : PanelBase
         global::System.IO.Directory.CreateDirectory(screenshotFolder);
         // The input file list is taken once, before the background run starts.
         global::System.Collections.Generic.List<string> files = global::System.IO.Directory.GetFiles(inputFolderOption.GetTitle()).ToList();
+        isRunning = true;
+        cancelRequested = false;
         // The batch runs off the UI thread. Every UI change below goes through InvokeOnUiThread,
         // and the run waits on flags by sleeping.
         global::System.Threading.Tasks.Task.Run(delegate
@@ -322,6 +325,10 @@ internal sealed partial class ProfilePrintController : PanelBase
                 global::System.Array labels = global::System.Enum.GetValues(typeof(global::FCore.WhiteLabel));
                 foreach (global::FCore.WhiteLabel label in labels)
                 {
+                    if (!machinesByLabel.ContainsKey(label))
+                    {
+                        continue;
+                    }
                     // The label's profile is applied again before its machines are processed. The
                     // first pass left the last label active.
                     MachineProfiles.ApplyProfile(label);
@@ -350,7 +357,7 @@ internal sealed partial class ProfilePrintController : PanelBase
                     ProcessFile(file, false);
                 }
             }
-        });
+        }).ContinueWith(delegate { isRunning = false; });
         // Always returns false. The run proceeds in the background task regardless of this result.
         return false;
     }
@@ -404,7 +411,7 @@ internal sealed partial class ProfilePrintController : PanelBase
             {
                 skipProcessing = true;
             }
-            part = null;
+            part = SceneState.stlObjects.LastOrDefault();
             // In preview mode the sample file is imported only while processedCount is 0. Later
             // machines and profiles reuse the scene objects.
             if (!isPreview || (isPreview && processedCount == 0))
