@@ -136,7 +136,7 @@ internal abstract partial class ProgressPageBase : PersistentControl
             int iValue = iProgress;
             // Scales to percent with integer division. For example, 30 of 60 gives 50 and 1 of 3
             // gives 33. The clamp keeps the value in 0..100.
-            if (iTotal != 100)
+            if (iTotal != 100 && iTotal != 0)
             {
                 iValue = iProgress * 100 / iTotal;
             }
