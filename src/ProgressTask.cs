@@ -22,12 +22,14 @@ sealed class ProgressTask : BackgroundJob
             if (HasFailed())
             {
                 completionCallback.Invoke(true, null);
+                return;
             }
         }
         catch (Exception ex)
         {
             hasFailed = true;
             completionCallback.Invoke(true, LocalizedStrings.LocalizedText2032499183() + Environment.NewLine + ex.Message);
+            return;
         }
         completionCallback.Invoke(false, null);
     }
