@@ -67,7 +67,7 @@ internal sealed class ProjectFile : ExportTask
             {
                 int vSuggestedBuffersToMake = (int)Math.Ceiling(vLongVersion / 100.0);
                 bRenvatixFileWriter.SetTotalBytes(vLongVersion);
-                var vSuggestedBufferSize = vSuggestedBuffersToMake > 4096 ? 4096 : vSuggestedBuffersToMake;
+                var vSuggestedBufferSize = vSuggestedBuffersToMake > 4096 ? 4096 : Math.Max(1, vSuggestedBuffersToMake);
                 using (var vBufferedStream = new BufferedStream(bRenvatixFileWriter, vSuggestedBufferSize))
                 {
                     using (var vBinaryWriterHelper = new BinarySerializer(vBufferedStream))
