@@ -38,7 +38,7 @@ internal sealed class ProjectFileDocument : ModelImporter
 		byte[] buffer;
 		uint sizeToRead = 0, read_checksum = 0;
 		FCore.io.RenvatixFileV2 ffp3D = new FCore.io.RenvatixFileV2();
-		using (FileStream fp_input = new FileStream(GetFilePath(), FileMode.Open))
+		using (FileStream fp_input = new FileStream(GetFilePath(), FileMode.Open, FileAccess.Read))
 		{
 			using (BinaryReader binaryReader = new BinaryReader(fp_input))
 			{
@@ -85,7 +85,7 @@ internal sealed class ProjectFileDocument : ModelImporter
 		// to the parser along with the stream.
 		try
 		{
-			using (FileStream fileStream = System.IO.File.Open(GetFilePath(), System.IO.FileMode.Open))
+			using (FileStream fileStream = System.IO.File.Open(GetFilePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read))
 			{
 				using (ProgressStream progressStream = new ProgressStream(fileStream, false))
 				{

@@ -75,7 +75,7 @@ namespace FCore.io
         /// </summary>
         public static bool CanReadHeader(string path)
         {
-            using(var fs = new FileStream(path, FileMode.Open)) 
+            using(var fs = new FileStream(path, FileMode.Open, FileAccess.Read)) 
             using (var reader = new ResourceReader(fs))
             {
                 try
