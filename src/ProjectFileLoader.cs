@@ -43,7 +43,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 		uint num3 = 0u;
 		// First pass: the last 4 bytes hold the value passed on as date, and the CRC32 covers
 		// every byte before them.
-		using (FileStream input = new FileStream(GetFilePath(), FileMode.Open))
+		using (FileStream input = new FileStream(GetFilePath(), FileMode.Open, FileAccess.Read))
 		{
 			using BinaryReader binaryReader = new BinaryReader(input);
 			num = input.Length - 4;
@@ -80,7 +80,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 		// value from the first pass.
 		try
 		{
-			using Stream stream = File.Open(GetFilePath(), FileMode.Open);
+			using Stream stream = File.Open(GetFilePath(), FileMode.Open, FileAccess.Read);
 			using ProgressTrackingStream baseStream = new ProgressTrackingStream(stream, false);
 			// The buffer is about 1% of the file, capped at 4096; a 200,000 byte file gives 2000,
 			// a 1,000,000 byte file gives 4096.
