@@ -77,7 +77,7 @@ public struct Quaternion : IEquatable<Quaternion>
     return quaternion;
   }
 
-  public void Conjugate() => this.SetW(-this.GetW());
+  public void Conjugate() => this.SetVectorPart(-this.GetVectorPart());
 
   public Quaternion ConjugatedCopy()
   {
@@ -126,9 +126,9 @@ public struct Quaternion : IEquatable<Quaternion>
 
   public static Quaternion Scale(Quaternion quaternion, double scale) => new Quaternion(quaternion.GetX() * scale, quaternion.GetY() * scale, quaternion.GetZ() * scale, quaternion.GetW() * scale);
 
-  public static Quaternion Negate(Quaternion quaternion) => new Quaternion(-quaternion.GetVectorPart(), quaternion.GetW());
+  public static Quaternion Negate(Quaternion quaternion) => new Quaternion(-quaternion.GetVectorPart(), -quaternion.GetW());
 
-  public static void NegateInto(ref Quaternion quaternion, out Quaternion result) => result = new Quaternion(-quaternion.GetVectorPart(), quaternion.GetW());
+  public static void NegateInto(ref Quaternion quaternion, out Quaternion result) => result = new Quaternion(-quaternion.GetVectorPart(), -quaternion.GetW());
 
   public static Quaternion Inverse(Quaternion quaternion)
   {
