@@ -146,7 +146,7 @@ public struct Quaternion : System.IEquatable<Quaternion> {
     }
 
     public void Conjugate() {
-        this.SetW(-this.GetW());
+        this.SetVectorPart(-this.GetVectorPart());
     }
 
     public Quaternion Conjugated() {
