@@ -119,7 +119,7 @@ internal sealed class RangeSlider : LayoutItem {
 	private int GetBottomMargin()
 	{
 		int margin = 0;
-		if (!SceneState.GetSlicer().__n9de77debb2277890bcbbfeea())
+		if (SceneState.GetSlicer() != null && !SceneState.GetSlicer().__n9de77debb2277890bcbbfeea())
 		{
 			// This adds a 16 px hit area below the slider for the status icon. The icon is drawn
 			// there under the same condition.
