@@ -175,9 +175,9 @@ internal sealed class Rasterizer : IDisposable
         Vector3 tmp;
         // Model is put in front of view * projection so the mesh transform is applied first.
         modelViewProjection = model * view * projection;
-        // The light is moved into model space with the same matrix so dot products against
+        // The light is moved into model space with the inverse matrix so dot products against
         // untransformed face normals stay correct.
-        tmp = Vector3.TransformVector(lightDirection, model);
+        tmp = Vector3.TransformVector(lightDirection, model.Inverted());
         currentLightDirection = tmp.Normalized();
     }
 
@@ -831,7 +831,7 @@ internal sealed class Rasterizer : IDisposable
     {
         var bmp = new SKBitmap();
         var ptr = GCHandle.Alloc(ImageData, GCHandleType.Pinned);
-        var info = new SKImageInfo(Width, Height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul);
+        var info = new SKImageInfo(Width, Height, SKColorType.Bgra8888, SKAlphaType.Unpremul);
         bmp.InstallPixels(info, ptr.AddrOfPinnedObject(), info.RowBytes, delegate { ptr.Free(); }, null);
         return bmp;
     }
@@ -856,7 +856,7 @@ internal sealed class Rasterizer : IDisposable
     }
 
     /// <summary>
-    /// Swaps only the three color bytes of each pixel; alpha stays in its original row.
+    /// Swaps all four bytes of each pixel, so alpha moves with its color.
     /// </summary>
     public void FlipVertical()
     {
@@ -869,7 +869,7 @@ internal sealed class Rasterizer : IDisposable
             for (int x = 0; x < Width; x++)
             {
                 int ix = x * 4;
-                for (ii = 0; ii < 3; ii++)
+                for (ii = 0; ii < 4; ii++)
                 {
                     byte t = ImageData[index1 + ix + ii];
                     ImageData[index1 + ix + ii] = ImageData[index2 + ix + ii];
