@@ -176,6 +176,7 @@ internal sealed class RegionStatistics
         writer.Write(source.GetCount());
         writer.Write(source.GetOffset());
         stats.SetBuckets(new uint[8]);
+        Array.Copy(source.GetBuckets(), stats.GetBuckets(), Math.Min(stats.GetBuckets().Length, source.GetBuckets().Length));
         for (int i = 0; i < stats.GetBuckets().Length; i++)
         {
             writer.Write(stats.GetBuckets()[i]);
