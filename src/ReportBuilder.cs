@@ -78,8 +78,8 @@ internal sealed partial class ReportBuilder {
 						foreach (object entry in list) {
 							providers.Add((IExtraVariableProvider)entry);
 						}
-						// Dictionary.Add throws if a list with this name is already registered.
-						listItems.Add(name, providers);
+						// A list registered again under the same name replaces the earlier entries.
+						listItems[name] = providers;
 					}
 				}
 				// Child expressions come from the first element, or from the element type alone
