@@ -185,11 +185,11 @@ internal sealed partial class ReportExporter : ChartViewBase
 				{
 					machineListBox.__n49bd77805b73deabe7c1d383(machineListBox.Heading() + item.Name + Environment.NewLine);
 				}
-				// Dictionary.Add throws if this white label already has a list. OnStart clears the
+				// A later load for the same white label replaces its list. OnStart clears the
 				// dictionary before it reloads every label.
-				machinesByLabel.Add(ThemeConfig.GetWhiteLabel(), list);
-				waitingForMachineList = false;
+				machinesByLabel[ThemeConfig.GetWhiteLabel()] = list;
 			}
+			waitingForMachineList = false;
 		});
 	}
 
@@ -302,8 +302,8 @@ internal sealed partial class ReportExporter : ChartViewBase
 					AppendLog(ResourceStrings.GetString(1582413930) + whiteLabel);
 					waitingForMachineList = true;
 					LoadMachineList();
-					// Polls every 100 ms. Only the success branch of OnMachineListLoaded clears
-					// this flag, so each white label's list must load before the next one starts.
+					// Polls every 100 ms. OnMachineListLoaded clears this flag on success and
+					// failure, so each white label's load finishes before the next one starts.
 					while (waitingForMachineList)
 					{
 						Thread.Sleep(100);
@@ -316,9 +316,12 @@ internal sealed partial class ReportExporter : ChartViewBase
 				foreach (WhiteLabel customer in array2)
 				{
 					ThemeConfig.SetWhiteLabel(customer);
-					// The indexer throws KeyNotFoundException for any white label whose list did
-					// not load in the first pass.
-					foreach (FMachineListDto item in machinesByLabel[customer])
+					// A white label whose list did not load in the first pass is skipped.
+					if (!machinesByLabel.TryGetValue(customer, out var machines))
+					{
+						continue;
+					}
+					foreach (FMachineListDto item in machines)
 					{
 						// Cancellation is checked only between machines. The machine in progress
 						// runs to the end of all its profiles.
@@ -406,7 +409,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				skipPreparation =  true;
 			}
-			RenderContext model = null;
+			RenderContext model = AppSettings.LoadedModels.LastOrDefault();
 			// In per-machine mode the model is opened and awaited only while processedMachineCount
 			// is 0.
 			if (!perMachine || (perMachine && processedMachineCount == 0))
