@@ -588,6 +588,7 @@ ResourceReader : IValueReader, System.IDisposable
         int bufferPosition = 0;
 
         var buffer = br.ReadBytes(bufferLength);
+        bufferLength = buffer.Length;
         byte[] TextureMagic = {0x01, 0x00, 0x00, 0x00, 0x41, 0x00, 0x00, 0x00};
 
         br.BaseStream.Position = br.BaseStream.Position - bufferLength;
@@ -930,7 +931,10 @@ class PointClusterer
 
             for (i = 0; i < k; i++)
             {
-                feeds[i] /= counts[i];
+                if (counts[i] > 0)
+                    feeds[i] /= counts[i];
+                else
+                    feeds[i] = centroids[i];
             }
 
             // Keep going until not past threshold at all
