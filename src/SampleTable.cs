@@ -14,9 +14,9 @@ internal sealed class SampleTable {
     public SampleTable( double value, double start, double end, double step, int count ) {
         baseValue = value;
         sampleTimes = new List<double>();
-        // The bound end + step keeps end itself; e.g. start 0, end 1, step 0.5 gives 0, 0.5, 1. A
+        // The bound end + step / 2 keeps end itself; e.g. start 0, end 1, step 0.5 gives 0, 0.5, 1. A
         // step of zero or less never ends.
-        for ( double i = start; i < end + step; i += step ) {
+        for ( double i = start; i < end + step / 2; i += step ) {
             sampleTimes.Add( i );
         }
 
