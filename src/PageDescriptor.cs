@@ -178,10 +178,9 @@ internal sealed class PageDescriptor : ILayerData
 					// Pixel i uses bit 7 - i % 8 of byte i / 8. For example, pixel 10 uses mask
 					// 0x20 in byte 1.
 					System.Byte r_bit_mask = (System.Byte)((byte)128 >> i % 8);
-					// The inverted line starts as all ones, and only pixels above 127 are cleared.
-					// Overlap value 127 keeps the background bit here, but the non-inverted path
-					// sets it.
-					if (r_last_byte > 127)
+					// The inverted line starts as all ones, and pixels of 127 and above are cleared,
+					// so overlap value 127 is lit here as in the non-inverted path.
+					if (r_last_byte >= 127)
 					{
 						packedLine[i / 8] = (System.Byte)((System.Byte)(packedLine[i / 8] & ~r_bit_mask) & 0xFF);
 					}

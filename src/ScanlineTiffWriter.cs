@@ -185,7 +185,7 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
                     // Bits go most significant first, matching FILLORDER. Pixel 10 lands in byte 1
                     // with mask 0x20.
                     byte b2 = (byte)(128 >> i % 8);
-                    if (b > 127)
+                    if (b >= 127)
                     {
                         scanlineBuffer[i / 8] &= (byte)(~b2);
                     }
