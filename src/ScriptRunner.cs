@@ -45,6 +45,7 @@ internal sealed class ScriptRunner
         AppStartup.GetThemeManager().CompileShader(handle);
         AppStartup.GetThemeManager().GetShader(handle, ConfigKey.CompileStatus, out var value);
         Status = value;
+        Output = string.Empty;
         // The info log is read only on failure, so Output stays empty after a successful compile;
         // Describe relies on that.
         if (Status != 1)
