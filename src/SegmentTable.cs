@@ -172,6 +172,7 @@ class BitmapElement : ContentItem
         // The bitmap is rescaled to the panel's content width on every draw.
         SKBitmap scaled = DrawingHelpers.ScaleToWidth(bitmap, (int)panel.GetContentWidth());
         canvas.DrawBitmap(scaled, rect);
+        if (scaled != bitmap) { scaled.Dispose(); }
     }
     public override SKSize Measure(ContentPanel panel)
     {
