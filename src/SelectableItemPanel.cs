@@ -367,7 +367,7 @@ internal sealed class SelectableItemPanel : LayoutElement
                             ResetExpanded();
                         }
                     }
-                    else
+                    else if (row == 0 && pressedRow == 0)
                     {
                         tabsControl[column].Clicked?.Invoke(this, EventArgs.Empty);
                     }
