@@ -104,7 +104,7 @@ internal sealed class SelectedMeshElement : DrawableElement, IModelProvider
         // replaced below.
         var am = (SelectedMeshElement)this.MemberwiseClone();
 
-        am.SetLayerIndex(AppSettings.ReserveNextId(1));
+        am.SetLayerIndex(AppSettings.ReserveNextId(GetIndices().Count));
         am.Style = a;
 
         am.SetIndices(GetIndices().ToList());
