@@ -187,7 +187,10 @@ internal sealed class SelectionController : CommandBase
                         {
                             CommandRegistry.EditModeCommand.SetEnabled(false);
                         }
-                        picked = SelectById(id, true);
+                        if (picked is RenderContext || !AppSettings.IsShiftDown())
+                        {
+                            picked = SelectById(id, true);
+                        }
                     }
 
                     AppSettings.RenderView.Invalidate();
