@@ -55,8 +55,7 @@ internal sealed class SettingCommand : CommandBase
         try
         {
             // Types are matched by short name and only bool, float, double, int and string are
-            // written. A property of any other type is left as it was, yet still reaches the
-            // success log and returns Success.
+            // written. A property of any other type is left as it was and returns Error.
             if (property.PropertyType.Name.Equals("Boolean"))
             {
                 if (bool.TryParse(msetting.Value, out bool b) == true)
@@ -110,6 +109,11 @@ internal sealed class SettingCommand : CommandBase
             else if (property.PropertyType.Name.Equals("String"))
             {
                 property.SetValue(obj, msetting.Value);
+            }
+            else
+            {
+                AppHost.Log("unsupported setting type " + (property.PropertyType.FullName));
+                return CommandResult.Error;
             }
         }
         catch (Exception ex)
