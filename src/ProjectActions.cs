@@ -130,11 +130,22 @@ internal sealed class ProjectActions
     {
         //加载本地Tools配置
         var file = LocalSettingFile();
-        // The imported bytes overwrite the local settings file before they are parsed. If loading
-        // throws, the imported content is still on disk.
-        File.WriteAllBytes(file, bytes);
+        // The imported bytes are parsed from a separate file first, and the local settings file is
+        // replaced only after loading succeeds.
+        var importFile = file + ".import";
+        File.WriteAllBytes(importFile, bytes);
 
-        var pelleRia = LoadSettings(file);
+        PelleRia pelleRia;
+        try
+        {
+            pelleRia = LoadSettings(importFile);
+        }
+        catch (Exception)
+        {
+            File.Delete(importFile);
+            throw;
+        }
+        File.Move(importFile, file, true);
         if (pelleRia.ToolBars == null || pelleRia.ToolBars.Count == 0)
         {
             CommandRegistry.EnsureToolbars(pelleRia);
@@ -307,10 +318,10 @@ internal sealed class ProjectActions
         }
 
         DirectoryInfo dir = new DirectoryInfo(folderback);
-        // Pruning counts every file in the folder, including ones whose names did not parse as
-        // backups. It removes the oldest by creation time until the count equals the maximum.
-        // Example: 12 files with a maximum of 10 deletes the 2 oldest.
-        FileInfo[] files = dir.GetFiles().OrderBy(f => f.CreationTime).ToArray();
+        // Pruning counts only settings backup files in the folder. It removes the oldest by
+        // creation time until the count equals the maximum.
+        // Example: 12 backups with a maximum of 10 deletes the 2 oldest.
+        FileInfo[] files = dir.GetFiles(dateSettingBack + "*" + ResourceStrings.GetString(1582505912)).OrderBy(f => f.CreationTime).ToArray();
         if (files.Length > settings.SettingsBackupMaxFilesToKeep)
         {
             var moreCount = files.Length - settings.SettingsBackupMaxFilesToKeep;

@@ -135,10 +135,21 @@ internal sealed class SettingsManager
 
     public static FCore.code.PelleRia ImportSettings(byte[] data)
     {
-        // The live settings file is overwritten before parsing, so if LoadSettings throws, the
-        // imported bytes remain on disk as the current settings.
-        File.WriteAllBytes(GetSettingsPath(), data);
-        FCore.code.PelleRia PelleRia = LoadSettings(GetSettingsPath());
+        // The imported bytes are parsed from a separate file first, and the live settings file is
+        // replaced only after LoadSettings succeeds.
+        string importPath = GetSettingsPath() + ".import";
+        File.WriteAllBytes(importPath, data);
+        FCore.code.PelleRia PelleRia;
+        try
+        {
+            PelleRia = LoadSettings(importPath);
+        }
+        catch(Exception)
+        {
+            File.Delete(importPath);
+            throw;
+        }
+        File.Move(importPath, GetSettingsPath(), true);
         if(PelleRia.ToolBars==null || PelleRia.ToolBars.Count==0)
         {
             AppHost.CreateDefaultToolBars(PelleRia);
@@ -273,7 +284,7 @@ internal sealed class SettingsManager
         for(int i = 0; i < array.Length; i++)
         {
             // Only names that reduce to yyyy-MM-dd count toward the period check. Other files are
-            // skipped here but are still pruned below.
+            // skipped here.
             string text5 = Path.GetFileName(array[i]).Replace(".dat", string.Empty).Replace("settings_backup_", string.Empty);
             DateTime result = DateTime.UnixEpoch;
             if(DateTime.TryParseExact(text5, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
@@ -309,9 +320,9 @@ internal sealed class SettingsManager
         }
 
         DirectoryInfo backupFolder = new DirectoryInfo(text2);
-        // Pruning counts every file in the folder, not only dated backups, and removes the oldest
+        // Pruning counts only settings backup files in the folder and removes the oldest
         // by creation time. With 12 files and a limit of 10, the 2 oldest are deleted.
-        FileInfo[] array2 = backupFolder.GetFiles().OrderBy(file => file.CreationTime).ToArray();
+        FileInfo[] array2 = backupFolder.GetFiles("settings_backup_*.dat").OrderBy(file => file.CreationTime).ToArray();
         if(array2.Length > settings.SettingsBackupMaxFilesToKeep)
         {
             int num = array2.Length - settings.SettingsBackupMaxFilesToKeep;
