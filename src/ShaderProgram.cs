@@ -72,10 +72,9 @@ partial class ShaderProgram
     }
     protected string PrependVersionHeader(string source)
     {
-        // The version line is written after "//", so it ends up inside a comment line in the final
-        // source.
+        // The version line is written first, so it is the first line of the final source.
         string header =
-        "//" + GetVersionHeader() + Environment.NewLine +
+        GetVersionHeader() + Environment.NewLine +
         "// (c) Example Studio" + Environment.NewLine +
         "// OpenGL version: 3.3" + Environment.NewLine;
         string body = source;
