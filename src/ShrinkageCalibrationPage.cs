@@ -265,10 +265,11 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        ObjectGroup obj = SceneState.GetSelectionForEdit().First();
+        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
         // Requested size over current size: 50 requested at 40 gives 1.25. When the link box is
         // checked, the other axes get the same factor; otherwise they stay at 1.
-        float scaleFactorZ = sizeZInput.GetWidth() / obj.GetPrimaryBounds().vnp().dje_zQ2HGKRSG_ejd;
+        float currentZ = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_zQ2HGKRSG_ejd : lels.First().GetPrimaryBounds().vnp().dje_zQ2HGKRSG_ejd;
+        float scaleFactorZ = sizeZInput.GetWidth() / currentZ;
         float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
         float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -280,8 +281,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        ObjectGroup obj = SceneState.GetSelectionForEdit().First();
-        float scaleFactorY = sizeYInput.GetWidth() / obj.GetPrimaryBounds().vnp().dje_zSSQQKY5C_ejd;
+        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
+        float currentY = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_zSSQQKY5C_ejd : lels.First().GetPrimaryBounds().vnp().dje_zSSQQKY5C_ejd;
+        float scaleFactorY = sizeYInput.GetWidth() / currentY;
         float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
         float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -293,8 +295,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        ObjectGroup obj = SceneState.GetSelectionForEdit().First();
-        float scaleFactorX = sizeXInput.GetWidth() / obj.GetPrimaryBounds().vnp().dje_z4YYDLJFR_ejd;
+        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
+        float currentX = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_z4YYDLJFR_ejd : lels.First().GetPrimaryBounds().vnp().dje_z4YYDLJFR_ejd;
+        float scaleFactorX = sizeXInput.GetWidth() / currentX;
         float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
         float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
