@@ -128,7 +128,7 @@ internal sealed class SlaGCodeExporter : FileScanBase
             {
                 SlaGCodeExporter.HasEAxis = true;
                 if (int.TryParse(input.Replace(ResourceStrings.GetString(1582408062), string.Empty).Replace(ResourceStrings.GetString(1582491146), string.Empty).Replace(ResourceStrings.GetString(1582474326), string.Empty), out result1))
-                    SlaGCodeExporter.FeedCommand = ResourceStrings.GetString(1582408006) + MathUtil.Clamp(result1, 0, 6).ToString();
+                    SlaGCodeExporter.ECommand = ResourceStrings.GetString(1582408006) + MathUtil.Clamp(result1, 0, 6).ToString();
             }
             if (input[0] == 'Z')
             {

@@ -165,7 +165,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                 HasExtrusion = true;
 
                 if (int.TryParse(text.Replace("E", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    FeedWord = "F" + MathUtil.pak(i, 0, 6);
+                    MoveWord = "F" + MathUtil.pak(i, 0, 6);
             }
             if (text[0].Equals('Z'))
             {
