@@ -171,17 +171,17 @@ internal sealed class SlaGCodeExporter : ExportTask
             {
                 HasZMove = true;
 
-                if (int.TryParse(text.Replace("#Z", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
+                if (int.TryParse(text.Replace("Z", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
                     ZWord = "F" + MathUtil.pak(i, 0, 6);
             }
             if (text[0].Equals('X'))
             {
-                if (int.TryParse(text.Replace("#X", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
+                if (int.TryParse(text.Replace("X", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
                     XWord = "F" + MathUtil.pak(i, 0, 6);
             }
             if (text[0].Equals('Y'))
             {
-                if (int.TryParse(text.Replace("#Y", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
+                if (int.TryParse(text.Replace("Y", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
                     YWord = "F" + MathUtil.pak(i, 0, 6);
             }
         }
