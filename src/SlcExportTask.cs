@@ -246,7 +246,7 @@ internal sealed class SlcExportTask : ExportTask
 				writer.Write(sl.ZPositionMm);
 			}
 
-			writer.Write((uint)sl.GetItems().Count);
+			writer.Write((uint)sl.GetItems().Count(ch => ch.Points != null && ch.Points.Count > 0));
 			foreach (Chunk chain in sl.GetItems())
 			{
 				if (chain.Points != null)
