@@ -279,9 +279,9 @@ internal sealed class SlcExporter : FileScanBase
                 binaryWriter.Write(line.Z);
             }
 
-            // The count includes contours with null or empty points, but no records are written
-            // for those, so the count can be larger than the records that follow.
-            uint countpixels = (uint)line.GetContours().Count;
+            // The count leaves out contours with null or empty points, since no records are
+            // written for those.
+            uint countpixels = (uint)line.GetContours().Count(c => c.Points != null && c.Points.Count != 0);
             binaryWriter.Write(countpixels);
             foreach (Contour pl in line.GetContours())
             {
