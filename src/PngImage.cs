@@ -177,14 +177,14 @@ sealed class PngImage : SliceBase
             multiThreaded = false;
         }
 
+        FilterLayers(operations);
+
         // One pool sized for slice count × pixels per image.
         var lpl = new ItemPool(Slices.Count, GetImageSize().First * GetImageSize().Second);
 
         ParallelRunner.TimedLoopWithStop(multiThreaded, true, LocalizedStrings.LocalizedText1223(), cancellationToken, 0, Slices.Count, (layerID, state) =>
         {
             var lr = (PngLayerImage)Slices[layerID];
-
-            FilterLayers(operations);
 
             // Outside Dual, pass one renders every item and pass two renders nothing.
             var path1 = lr.GetItems();

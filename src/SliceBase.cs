@@ -172,13 +172,13 @@ public abstract class SliceBase : PrintJob
             useparallel = false;
         }
 
+        FilterLayers(post);
+
         // The pool is sized for one buffer per slice, each holding width × height entries.
         ItemPool pool = new ItemPool(Slices.Count, GetImageSize().First * GetImageSize().Second);
         ParallelRunner.TimedLoopWithStop(useparallel, true, LocalizedStrings.LocalizedText1223(), returnifcrashed, 0, Slices.Count, delegate (int c, ParallelLoopState state)
         {
             LayerWriter currentpatch = (LayerWriter)Slices[c];
-
-            FilterLayers(post);
 
             Stopwatch sw = new Stopwatch();
             sw.Start();
@@ -371,7 +371,7 @@ public abstract class SliceBase : PrintJob
                     }
                 }
 
-                if (SceneState.lowerSliceIndex != GetTextTile().Index || GetTextTile().Color != Color || GetTextTile().Mirrored != IsFinished())
+                if (GetTextTile() != null && (SceneState.lowerSliceIndex != GetTextTile().Index || GetTextTile().Color != Color || GetTextTile().Mirrored != IsFinished()))
                 {
                     if (PrepareTileBytes(SceneState.lowerSliceIndex, IsFinished()))
                     {
@@ -384,7 +384,7 @@ public abstract class SliceBase : PrintJob
                         }
                     }
                 }
-                GetTextTile().DrawFrame(SceneState.sliceLowerBound, FlipX, FlipY, GetResolution().X, GetResolution().Y, IsFinished());
+                GetTextTile()?.DrawFrame(SceneState.sliceLowerBound, FlipX, FlipY, GetResolution().X, GetResolution().Y, IsFinished());
 
 
                 if (Profile != null)
