@@ -67,7 +67,10 @@ internal sealed class SliceClipper : CorrectionBase
                 clipper.Execute(ClipType.ctIntersection, solution,
                     ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
                 if(solution.Count <= 0)
+                {
+                    intersectingAffines.Add(affBeam);
                     continue;
+                }
                 for(int j = 0; j < solution.Count; j++)
                 {
                     // Each piece copies the original's properties. Inversion is restored through
