@@ -127,7 +127,7 @@ internal sealed class OsfFormat : ExporterBase
         ZLiftDistanceBottom = profile.ZLiftDistanceBottom;
         ZLiftDistanceBottomTotal = profile.ZLiftDistanceFastBottom + profile.ZLiftDistanceBottom;
         ZLiftDistance = profile.ZLiftDistance;
-        ZLiftDistanceTotal = profile.ZLiftDistanceFast;
+        ZLiftDistanceTotal = profile.ZLiftDistance + profile.ZLiftDistanceFast;
         ZLiftRetractDistanceBottom = profile.ZLiftDistanceRetractSlowBottom;
         ZLiftRetractDistanceBottomTotal = profile.ZLiftDistanceRetractSlowBottom + profile.ZLiftDistanceRetractFastBottom;
         ZLiftRetractDistance = profile.ZLiftDistanceRetractSlow;

@@ -747,7 +747,7 @@ internal sealed class SliceFile : FileFormatBase
 		// 5 gives 7.
 		ZLiftDistanceBottomTotal = profile.ZLiftDistanceFastBottom + profile.ZLiftDistanceBottom;
 		ZLiftDistance = profile.ZLiftDistance;
-		ZLiftDistanceTotal = profile.ZLiftDistanceFast;
+		ZLiftDistanceTotal = profile.ZLiftDistance + profile.ZLiftDistanceFast;
 		ZLiftRetractDistanceBottom = profile.ZLiftDistanceRetractSlowBottom;
 		// Each retract total is the slow part plus the fast part, as with the bottom lift total.
 		ZLiftRetractDistanceBottomTotal = profile.ZLiftDistanceRetractSlowBottom + profile.ZLiftDistanceRetractFastBottom;
