@@ -292,6 +292,7 @@ internal sealed class SliceSettingsPanel2 : ChartViewBase
 		}
 		else if (num < (float)AppSettings.GetSelectedMachine().RequiredMaterialMl && AppSettings.GetSelectedMachine().RequiredMaterialMl > 0)
 		{
+			materialorpp_text.SetVisible(true);
 			materialorpp_text.SetCategory(ItemKind.Warning);
 			materialorpp_text.SetPropertyValue(ResourceStrings2.NotEnoughMaterialText() + ResourceStrings.GetString(1582503739) + AppSettings.GetSelectedMachine().RequiredMaterialMl + ResourceStrings.GetString(1582415767));
 		}
