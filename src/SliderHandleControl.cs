@@ -216,10 +216,18 @@ internal sealed class SliderHandleControl : LayoutElement
     public override bool TryResize(int mouseX, int mouseY)
     {
         // The press always ends here, even if the pointer is released outside the handle.
+        bool wasPressed = isPressed;
         isPressed = false;
+        if (wasPressed)
+        {
+            RaiseUp(new DualValueEventArgs(mouseX, mouseY));
+        }
         if (HitTest(mouseX, mouseY))
         {
-            HitTest(rowIndex, columnIndex);
+            if (wasPressed && HitTest(rowIndex, columnIndex))
+            {
+                clickHandler?.Invoke(this, EventArgs.Empty);
+            }
         }
         return false;
     }
