@@ -43,15 +43,15 @@ internal sealed class SprueStarObject : Bendable, IModelProvider
     /// Clones this object.
     /// </summary>
     /// <returns>Returns a clone of this object.</returns>
-    public SprueReservoir CloneSprue()
+    public SprueStarObject CloneSprue()
     {
-        SprueReservoir settings = (SprueReservoir)this.CloneCore();
+        SprueStarObject settings = (SprueStarObject)this.CloneCore();
         return settings;
     }
 
     protected override EditableObject CloneCore()
     {
-        SprueReservoir sprue = (SprueReservoir)base.CloneCore();
+        SprueStarObject sprue = (SprueStarObject)base.CloneCore();
         sprue.SetSettings(GetSettings().CloneSupportSettings());
         return sprue;
     }
