@@ -107,7 +107,7 @@ internal sealed class StoredRecord
 
         StoredRecord a = (StoredRecord)obj;
 
-        if (BinaryIoExtensions.SameDateTimeToSecond(a.GetTimestamp(), GetTimestamp())) return false;
+        if (!BinaryIoExtensions.SameDateTimeToSecond(a.GetTimestamp(), GetTimestamp())) return false;
         if (a.GetKind() != GetKind()) return false;
         if (a.GetCount() != GetCount()) return false;
         if (string.Equals(a.GetLabel(), GetLabel()) == false) return false;
