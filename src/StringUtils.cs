@@ -247,12 +247,12 @@ internal static class StringUtils
         string depth2 = string.Empty;
         if (text2.EndsWith(".jpeg"))
         {
-            text2 = text2.RemoveLastChars(4);
+            text2 = text2.RemoveLastChars(5);
             depth2 = ".jpeg";
         }
         if (text2.EndsWith(".json"))
         {
-            text2 = text2.RemoveLastChars(4);
+            text2 = text2.RemoveLastChars(5);
             depth2 = ".json";
         }
 
