@@ -42,6 +42,7 @@ internal sealed class StyleGroup : TreeCommandBase {
     }
 
     public override void OnActivate() {
+        controls.Clear();
         foreach (SettingKey key in GetKeys()) {
             // Each control is built from the bindings and the current settings. It must implement
             // IPersistable, or the cast throws.
