@@ -106,8 +106,9 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 if (GetComponentVolumes().Count(v => v < 0f) == 0)
                 {
                     nuk = true;
+                    nul = false;
                     ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
-                    break;
+                    return;
                 }
 
                 for (int i = 0; i < grid.StartPoints.Count; i++)
@@ -128,8 +129,9 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 if (block.qwm().Count == 0)
                 {
                     nuk = true;
+                    nul = false;
                     ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
-                    break;
+                    return;
                 }
 
                 if (nuk)
