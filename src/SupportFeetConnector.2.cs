@@ -164,7 +164,7 @@ internal sealed class SupportFeetConnector2 : ChildItem, IModelProvider
         {
             try
             {
-                if (settings.Type == FeetConnectorType.Minimal)
+                if (settings.Type == FeetConnectorType.Minimal || settings.Type == FeetConnectorType.Smoother)
                     lines = ClusterEdgeBuilder.BuildClusterEdges(points);
                 else if (settings.Type == FeetConnectorType.Spider)
                 {

@@ -180,7 +180,7 @@ internal sealed class SupportFeetConnector : AttachedObjectGroup, ISerializableS
 			{
 				spans = PointLinker.LinkPoints(points);
 			}
-			else if (settings.Type == FeetConnectorType.Minimal)
+			else if (settings.Type == FeetConnectorType.Minimal || settings.Type == FeetConnectorType.Smoother || settings.Type == FeetConnectorType.Sphere)
 			{
 				spans = PointLinker.LinkPoints(points);
 			}
