@@ -78,7 +78,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
         int gridstep = 0;
         // GridSizeX and GridSizeY must be positive or these loops never end. Example: box x 0..10
         // with both sizes 5 gives columns at -5, 0, 5 and 10.
-        for (float x = start.x - settings.GridSizeY;
+        for (float x = start.x - settings.GridSizeX;
             x < end.x + settings.GridSizeX;
             x = x + settings.GridSizeX)
         {
