@@ -316,7 +316,7 @@ sealed internal class SupportLatticeSplit : AttachedLineObject, ISerializableSet
             // normalising.
             float upperAngle = MathUtil.NormalizeAngle(segment.Weight + 180f + 30f);
             float lowerAngle = MathUtil.NormalizeAngle(segment.Weight + 180f - 30f);
-            List<SlopeSegment> opposite = segments.Where(x => x.Weight <= upperAngle && x.Weight >= lowerAngle).OrderBy(x => x.Length).ToList();
+            List<SlopeSegment> opposite = segments.Where(x => { float weight = MathUtil.NormalizeAngle(x.Weight); return lowerAngle <= upperAngle ? (weight <= upperAngle && weight >= lowerAngle) : (weight <= upperAngle || weight >= lowerAngle); }).OrderBy(x => x.Length).ToList();
             if (opposite.Count > 0)
             {
                 foreach (SlopeSegment other in opposite)

@@ -858,7 +858,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         {
             float maxAngle = MathUtil.NormalizeAngle180( band.agel + 180f + 30f );
             float minAngle = MathUtil.NormalizeAngle180( band.agel + 180f - 30f );
-            List<ValueBand> opposite = bands.Where( b => b.agel <= maxAngle && b.agel >= minAngle )
+            List<ValueBand> opposite = bands.Where( b => minAngle <= maxAngle ? ( b.agel <= maxAngle && b.agel >= minAngle ) : ( b.agel <= maxAngle || b.agel >= minAngle ) )
                 .OrderBy( b => b.agek ).ToList(  );
             if( opposite.Count > 0 )
             {
