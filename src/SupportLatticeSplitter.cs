@@ -608,6 +608,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         }
 
         #region update joint thickness
+        HashSet<BeamNode> rescaledJoints = new HashSet<BeamNode>(  );
         foreach( Connection link in adtf(  ).Where( l => l.aiia(  ) == LinkKind.Contact ) )
         {
             // The non-contact end of each contact link is the top joint that was built with
@@ -615,6 +616,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // it by 1.5.
             foreach( BeamNode node in link.aiii(  ).Where( n => n.pwi(  ) != SegmentKind.Contact ) )
             {
+                if( !rescaledJoints.Add( node ) )
+                {
+                    continue;
+                }
                 node.pxc( settings.TopJointThicknessMultiplier / previousSettings.TopJointThicknessMultiplier, true, false );
             }
         }
