@@ -84,7 +84,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
     public override DrawableElement CloneWithStyle(RenderContext _parentStl)
     {
         SupportPlan fpmca = (SupportPlan)MemberwiseClone();
-        fpmca.SetLayerIndex(AppSettings.ReserveNextId(1));
+        fpmca.SetLayerIndex(AppSettings.ReserveNextId(GetFaceIndices().Count));
         fpmca.Style = _parentStl;
         // The clone gets its own copy of the face list and a new render buffer, so edits do not
         // reach the original's list or GPU buffer.
