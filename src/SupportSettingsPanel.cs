@@ -384,8 +384,8 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
             return;
         }
         isUpdating = true;
-        isUpdating = false;
         UpdateTipSizeValues();
+        isUpdating = false;
     }
 
     private void OnGenerateClicked(object sender, EventArgs e)
@@ -537,8 +537,8 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
 
     private void StopGeneration()
     {
-        // GetActiveView is dereferenced without a null check here.
-        if (AppSettings.GetActiveView().IsRunning())
+        // GetActiveView may be null when no job is active.
+        if (AppSettings.GetActiveView()?.IsRunning() == true)
         {
             AppSettings.GetActiveView().Abort();
         }
