@@ -20,6 +20,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
     public void SetFaceIndices(List<int> _f)
     {
         facets = _f;
+        selectedSet = null;
     }
 
     private bool supportSurface;

@@ -28,7 +28,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
 
     public List<int> GetElementIds() { return elementIds; }
 
-    public void SetElementIds(List<int> selectedTriangles) { elementIds = selectedTriangles; }
+    public void SetElementIds(List<int> selectedTriangles) { elementIds = selectedTriangles; elementIdSet = null; }
 
     public bool GetIsFlipped() { return isFlipped; }
 
