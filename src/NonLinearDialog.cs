@@ -177,6 +177,7 @@ internal sealed class NonLinearDialog : ChartViewBase
     public List<Type> Types;
     internal void OnExport(object sender, EventArgs e)
     {
+      SupportWindow.wasOpened = false;
       SupportWindow window = new SupportWindow(AppHost.Dialogs.LoadIcon(ResourceStrings.GetString(1582482421), true), string.Concat(ResourceStrings2.OpenText(), ResourceStrings.GetString(1582503020), ResourceStrings2.FileText()), Owner.pathEditor.GetText(), Types);
       window.Refresh();
       if (SupportWindow.wasOpened)

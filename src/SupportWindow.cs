@@ -225,6 +225,7 @@ internal sealed class SupportWindow : ChartViewBase
 	public static void Show(IValueEditor editor, string title, List<Type> types)
 	{
 		currentEditor = editor;
+		wasOpened = false;
 		SupportWindow window = new SupportWindow(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582482421), true), title, currentEditor.__na4bc0b89e390326e9c2e38dc(), types);
 		window.Refresh();
 		if (wasOpened)
