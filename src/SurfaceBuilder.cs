@@ -512,7 +512,7 @@ internal sealed class SurfaceBuilder
 							this.GetShiftY()[x][y] = -0.001f;
 						}
 					}
-					else if (layerIndex == this.GetCurves().GetLayers().Count - 1)
+					if (layerIndex == this.GetCurves().GetLayers().Count - 1 && layerIndex > 0)
 					{
 						if (newest == -this.GetMaxDistance() && middle == -this.GetMaxDistance())
 						{
@@ -523,7 +523,7 @@ internal sealed class SurfaceBuilder
 							this.GetDistances()[x][y] = 0.001f;
 						}
 					}
-					else
+					else if (layerIndex >= 2)
 					{
 						if (oldest == -this.GetMaxDistance() && middle == this.GetMaxDistance() && newest == this.GetMaxDistance())
 						{
