@@ -202,7 +202,7 @@ sealed class SurfaceSampler : DrawableElement, IModelProvider
                     scv.UpdateNormal(SDK);
                     V.Add(scv);
                 }
-                GAP += (C * SampleSpacing()) - LINE_LEN;
+                GAP -= LINE_LEN;
             }
         }
         // SampleSpacing is also used as the grid step for the surface samples.
@@ -223,9 +223,9 @@ sealed class SurfaceSampler : DrawableElement, IModelProvider
 
         if (Source_ZF.Sampling() == FCore.pelleria.PointSampling.Random)
         {
-            // Builds a running sum of area divided by SampleDensity. Areas 1 and 3 with density 4
+            // Builds a running sum of area divided by the total area. Areas 1 and 3
             // give 0.25 and 1.0, so a draw of 0.3 picks the second triangle.
-            float ALLSURFACECOUNT = Source_ZF.SampleDensity();
+            float ALLSURFACECOUNT = TRIANGLES.Sum(t => SDK.GetTriangleArea(t));
             var CP_VAL = new float[TRIANGLES.Count];
             for (int i = 0; i < TRIANGLES.Count; i++)
             {
