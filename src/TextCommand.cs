@@ -281,7 +281,7 @@ sealed class TextCommand : ElementBase2
                 // The ray is aimed from a line one unit above the surface, interpolated between
                 // the two offset ends, down to the straight-line point. Its origin is pulled 10
                 // units further back so surface lying above the line can still be hit.
-                var topPoint = startTop + ratio * (endTop - startTop).Length() * lineDirection;
+                var topPoint = startTop + ratio * (endTop - startTop);
                 var rayDirection = (linePoint - topPoint).Normalized();
                 var rayOrigin = topPoint - 10f * rayDirection;
                 var ray = new InverseRay(rayOrigin, rayDirection);
