@@ -556,7 +556,7 @@ internal sealed class TextOutline
 			}
 
 			#region 線分上に配置したら、次の線分に移動
-			while (position + step < segmentLength)
+			while (step > 0f && position + step < segmentLength)
 			{
 				position += step;
 
