@@ -23,9 +23,11 @@ sealed class ThrottledRedraw : PanelBase
 
     protected override void OnViewShown(object sender, EventArgs e)
     {
+        redrawPending = true;
     }
 
     protected override void OnViewHidden(object sender, EventArgs e)
     {
+        redrawPending = false;
     }
 }
