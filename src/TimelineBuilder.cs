@@ -399,12 +399,12 @@ internal sealed class TimelineBuilder
         float start = this.sourceSamples[0].sxs();
         float end = System.Linq.Enumerable.Last(this.sourceSamples).sxt();
         System.Collections.Generic.List<BatchItem> samples = this.sourceSamples;
-        // The index spans the first sample's start to the last sample's end plus the longest
-        // sample length, at 1000 slots per unit. For example start 0, end 2.5 and longest 0.2 give
+        // The index spans zero (or the first sample's start, if lower) to the last sample's end plus
+        // the longest sample length, at 1000 slots per unit. For example start 0, end 2.5 and longest 0.2 give
         // 2700 slots plus one.
         System.Func<BatchItem, float> selector = CachedDelegates.MaxValueSelector ?? (CachedDelegates.MaxValueSelector = new System.Func<BatchItem, float>((BatchItem sample) => { return sample.sxl; }));
         float maxLength = System.Linq.Enumerable.Max(samples, selector);
-        float size = (end - start + maxLength) * 1000f;
+        float size = (end - System.Math.Min(start, 0f) + maxLength) * 1000f;
         // The extra slot keeps the truncated position of the last sample inside the array.
         sampleIndex = new Point3i[(int)size + 1];
 
