@@ -304,7 +304,11 @@ internal sealed class ToggleSwitch : LayoutItem
 
         if(this.HitTest(x, y))
         {
-            this.HitTest(this.Row, this.Column);
+            if(this.HitTest(this.Row, this.Column))
+            {
+                this.clickHandler?.Invoke(this, new CellEventArgs(x, y));
+                this.OnPressed(new CellEventArgs(x, y));
+            }
         }
 
         return false;
