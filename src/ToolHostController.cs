@@ -128,9 +128,12 @@ internal sealed class ToolHostController
     }
     private void OnDimensionsChanged(DimensionsEvent message)
     {
-        AppSettings.ViewState.Invalidate();
-        this.workspace.Redraw(true);
-        this.GetObjectTreePanel()?.RequestRebuild();
+        Profiler.RunOnUiThread(() =>
+        {
+            AppSettings.ViewState.Invalidate();
+            this.workspace.Redraw(true);
+            this.GetObjectTreePanel()?.RequestRebuild();
+        });
     }
     /// <summary>
     /// Opens the layer range to its widest span, 0 to int.MaxValue, before resetting the viewport,
