@@ -144,7 +144,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			using SKPaint paint = new SKPaint(font);
 			paint.TextAlign = SKTextAlign.Left;
 			paint.IsAntialias = true;
-			BitmapHelpers.DrawWrappedText(sKCanvas, font, text, new SKRect(num, num, fontSize.Width - (float)num, fontSize.Height - (float)num), ThemeConfig.GetContrastTextColor());
+			BitmapHelpers.DrawWrappedText(sKCanvas, font, text, new SKRect(num, num, fontSize.Width + (float)num, fontSize.Height + (float)num), ThemeConfig.GetContrastTextColor());
 		}
 		tooltipTexture = new GlTexture(skBitmap, ResourceStrings.GetString(1582417084));
 		font.Size /= GetScale();
