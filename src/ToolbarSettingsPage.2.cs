@@ -186,7 +186,7 @@ internal sealed class ToolbarSettingsPage : EditorPage
     {
         // Returns whether anything relevant changed, but the settings list is always rebuilt from
         // copies so later edits on this page do not touch the stored toolbars.
-        bool sett = false;
+        bool sett = toolbars.Count != AppSettings.GetInstance().ToolBars.Count;
         foreach (FToolbar w in toolbars)
         {
             // Toolbars are matched by NameKey, so a rename shows up as a missing original and is
