@@ -221,7 +221,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             // Toolbars are matched to the settings by NameKey. A name missing from the settings
             // counts as a change. Otherwise only CommandsIds and FShortCuts are compared, in
             // order.
-            bool fReturn = false;
+            bool fReturn = toolbars.Count != SceneState.GetSettings().ToolBars.Count;
             foreach (var userBar in toolbars)
             {
                 var fTBar = SceneState.GetSettings().ToolBars.FirstOrDefault(toolbar =>
