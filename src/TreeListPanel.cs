@@ -55,10 +55,10 @@ public sealed partial class TreeListPanel : UserControl, ITreeNodeContainer, IPr
 
         Nodes = new ObservableCollection<FTreeNode>();
 
+        InitializeComponent();
+
         // A fresh GUID keeps each panel's Name unique; Label exposes it.
         Name = guid.ToString();
-
-        InitializeComponent();
 
         SetupEvents();
         SetupLook();
@@ -104,6 +104,7 @@ public sealed partial class TreeListPanel : UserControl, ITreeNodeContainer, IPr
 
         TreeView.Height = height;
         mSmallImageSize = smallImageSize;
+        TreeView.SmallImageList = new ImageList(components) { ImageSize = new Size(mSmallImageSize, mSmallImageSize) };
 
         // Owner drawing is needed for the custom row colours and dotted tree lines.
         TreeView.OwnerDraw = true;
@@ -147,7 +148,7 @@ public sealed partial class TreeListPanel : UserControl, ITreeNodeContainer, IPr
             return;
 
         // Icons without tooltip text show no tooltip at all.
-        if (string.IsNullOrEmpty(tNode.FTreeIcons[e.ColumnIndex - 1].FToolTip))
+        if (string.IsNullOrEmpty(tNode.FTreeIcons[e.ColumnIndex - 1]?.FToolTip))
             return;
 
         e.Text = tNode.FTreeIcons[e.ColumnIndex - 1].FToolTip;
