@@ -359,9 +359,8 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         ArrowLine lineCA = new ArrowLine(c, a, SkiaSharp.SKColors.Purple, (string)null, 1f, false, false);
         Vector3 closestAB = lineAB.ClosestPoint(projected), closestBC = lineBC.ClosestPoint(projected), closestCA = lineCA.ClosestPoint(projected);
         float distanceAB = (projected - closestAB).arug(), distanceBC = (projected - closestBC).arug(), distanceCA = (projected - closestCA).arug();
-        // On ties the later edge wins. If AB and BC are equally close and CA is farther, CA is
-        // still returned because neither strict test passes.
-        if (distanceAB < distanceBC) {
+        // A tie between AB and BC keeps AB; other ties go to the later edge.
+        if (distanceAB <= distanceBC) {
             if (distanceAB < distanceCA)
                 return closestAB;
         }
@@ -471,9 +470,9 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
             if (hit.IsHit) {
                 result.Max = hit.Position;
                 result.IsVisible = true;
-                // This exact float comparison treats a hit at the start of the opposite edge as
-                // passing to that edge's neighbour.
-                if (hit.Score == 0f)
+                // A hit anywhere on the opposite edge, its ends included, passes to that edge's
+                // neighbour.
+                if (hit.Score >= 0f && hit.Score <= 1f)
                     result.Indices = new int[1] { NeighborIndices[slot] };
             }
         }
