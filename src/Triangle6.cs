@@ -193,6 +193,7 @@ public sealed class Triangle6 {
 			VertexA = VertexB;
 			VertexB = swap;
 		}
+		ComputeNormal();
 	}
 
 	public void Rotate(float angle) {
@@ -218,6 +219,7 @@ public sealed class Triangle6 {
 		bool flag = IsFlipped;
 		IsFlipped = IsSwapped;
 		IsSwapped = flag;
+		ComputeNormal();
 	}
 
 	public Vector33 GetClosestVertex(Vector33 point) {
@@ -244,6 +246,7 @@ public sealed class Triangle6 {
 		VertexA = Vector33.Transform(VertexA, matrix);
 		VertexB = Vector33.Transform(VertexB, matrix);
 		VertexC = Vector33.Transform(VertexC, matrix);
+		ComputeNormal();
 	}
 
 	public bool IsBoundary() {
