@@ -84,7 +84,7 @@ internal sealed partial class TriangleBatch : ProcessTaskBase {
 	public void Draw(float scaleX, float scaleY, float offsetX, float offsetY, float offsetZ) {
 		if (TryRefresh())
 		{
-			Matrix42 transform = Matrix42.CreateScale(scaleX, scaleY, 1f) * Matrix42.CreateTranslation(offsetX, offsetY, 0f);
+			Matrix42 transform = Matrix42.CreateScale(scaleX, scaleY, 1f) * Matrix42.CreateTranslation(offsetX, offsetY, offsetZ);
 			Draw(transform);
 		}
 	}
