@@ -100,7 +100,7 @@ internal sealed class TriangleFactory
         for (var i = 1; i < contours.Count; i++)
         {
             var hole = projection.TraceSamples(contours[i]);
-            if (GeometryHelpers2.IsCounterClockwise(outline)) hole.Reverse();
+            if (GeometryHelpers2.IsCounterClockwise(hole)) hole.Reverse();
             holes.Add(Geometry.zmc(hole.ToArray(), scale, false, 0));
         }
 
