@@ -938,16 +938,20 @@ public sealed class VoxelSdfGrid
 
     public void Translate(ref Vector33 offset)
     {
-        // Only Origin moves; stored values and crossing counts stay as they are.
+        // Origin and originMax move; stored values and crossing counts stay as they are.
         this.Origin += offset;
+        this.originMax += offset;
     }
 
     public void Translate(float x, float y, float z)
     {
-        // Only Origin moves; stored values and crossing counts stay as they are.
+        // Origin and originMax move; stored values and crossing counts stay as they are.
         this.Origin.dje_z4YYDLJFR_ejd += x;
         this.Origin.dje_zSSQQKY5C_ejd += y;
         this.Origin.dje_zQ2HGKRSG_ejd += z;
+        this.originMax.dje_z4YYDLJFR_ejd += x;
+        this.originMax.dje_zSSQQKY5C_ejd += y;
+        this.originMax.dje_zQ2HGKRSG_ejd += z;
     }
     #endregion Methods
 
