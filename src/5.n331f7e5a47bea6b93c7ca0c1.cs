@@ -199,10 +199,19 @@ internal sealed class WebSocketClient
 		}
 		catch (System.Exception ex)
 		{
-			// Any failure, including a dropped connection, ends the loop here, and onClosed is not
-			// raised.
+			// Any failure, including a dropped connection, ends the loop here and raises onClosed
+			// unless a close already did.
 			onError?.Invoke(ex.Message);
 			DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032418910) + ex.Message);
+			lock (closeLock)
+			{
+				if (isClosed)
+				{
+					return;
+				}
+				isClosed = true;
+			}
+			onClosed?.Invoke();
 		}
 	}
 

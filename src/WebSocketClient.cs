@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -113,7 +114,7 @@ internal sealed class WebSocketClient
 		connected?.Invoke();
 		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582474883) + uri);
 		// The receive loop is started without awaiting, so ConnectAsync returns once connected;
-		// loop errors are only logged.
+		// loop errors are logged and raise the closed callback.
 		_ = ReceiveLoopAsync();
 	}
 
@@ -131,9 +132,10 @@ internal sealed class WebSocketClient
 
 	private async Task ReceiveLoopAsync()
 	{
-		// Each receive reads at most 1024 bytes and is decoded alone, so a longer message or a
-		// UTF-8 sequence split across reads arrives as separate fragments.
+		// Each receive reads at most 1024 bytes; reads are collected until the end of the
+		// message and then decoded as one text.
 		byte[] by = new byte[1024];
+		MemoryStream ms = new MemoryStream();
 		try
 		{
 			while (socket.State == WebSocketState.Open)
@@ -141,9 +143,14 @@ internal sealed class WebSocketClient
 				WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(by), CancellationToken.None);
 				if (result.MessageType == WebSocketMessageType.Text)
 				{
-					string @string = Encoding.UTF8.GetString(by, 0, result.Count);
-					messageReceived?.Invoke(@string);
-					DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582469247) + @string);
+					ms.Write(by, 0, result.Count);
+					if (result.EndOfMessage)
+					{
+						string @string = Encoding.UTF8.GetString(ms.ToArray());
+						ms.SetLength(0);
+						messageReceived?.Invoke(@string);
+						DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582469247) + @string);
+					}
 				}
 				else if (result.MessageType == WebSocketMessageType.Close)
 				{
@@ -157,8 +164,9 @@ internal sealed class WebSocketClient
 		}
 		catch (Exception ex)
 		{
-			// Any receive failure ends the loop without raising the closed callback.
+			// Any receive failure ends the loop and raises the closed callback.
 			DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582475080) + ex.Message);
+			closed?.Invoke();
 		}
 	}
 
