@@ -357,7 +357,6 @@ namespace ZalvaRa
         protected override void OnLoaded()
         {
             reloadOption.AddClickedHandler(new EventHandler(OnProfileReload));
-            amov.AddClickedHandler(new EventHandler(OnMainControlChanged));
             base.OnLoaded();
         }
         private void OnValueChanged(object? sender, EventArgs e)
