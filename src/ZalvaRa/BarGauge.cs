@@ -212,6 +212,11 @@ namespace ZalvaRa
 
         public override bool OnMouseUp(int x, int y)
         {
+            if (IsActive && this.HitTest(x, y) && this.HitTest(Row, Column) && clickHandler != null)
+            {
+                clickHandler(this, EventArgs.Empty);
+                return true;
+            }
             return false;
         }
 
