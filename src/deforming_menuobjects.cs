@@ -226,10 +226,9 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 		//Take the shape with the largest area
 		var myShape = selectedRefNoEqual.OrderByDescending(s => s.ink()).First();
 
-		// An empty difference leaves the subject list as it was.
+		// An empty difference leaves the subject list empty.
+		selectedRefNoEqual.Clear();
 		if (toSolution.Count > 0) {
-
-			selectedRefNoEqual.Clear();
 
 			for (int j = 0; j < toSolution.Count; j++) {
 
@@ -352,7 +351,7 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 			ResourceStrings.GetString(1582525035),
 			this.item.Name,
 			ResourceStrings.GetString(1582499350),
-			this.item.GetModel().Name,
+			this.item.GetModel()?.Name,
 			ResourceStrings.GetString(1582499342)
 		});
 	}
