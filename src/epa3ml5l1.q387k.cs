@@ -19,8 +19,8 @@ internal sealed class ExpressionNode2 : ParameterizedFunction {
     private ExpressionNode2 leftOperand;
 
     public ExpressionNode2(string expression, string[] variables, NamedFunction parent) : base(expression, variables, parent) {
-        // Every "(-" sequence is removed before scanning.
-        expression = expression.Replace("(-", string.Empty);
+        // Every "(-" sequence becomes "(0-" before scanning, so the sign is kept as a subtraction.
+        expression = expression.Replace("(-", "(0-");
         int num = -1;
         int num2 = 0;
         // Scans right to left, and num2 counts ')' minus '(' seen so far, so zero means outside
@@ -62,7 +62,7 @@ internal sealed class ExpressionNode2 : ParameterizedFunction {
     /// Must split exactly as the constructor does, so that whatever passes here also builds.
     /// </summary>
     public static bool CheckSyntax(string expression, string[] variables, List<string> errors) {
-        expression = expression.Replace("(-", string.Empty);
+        expression = expression.Replace("(-", "(0-");
         int num = -1;
         int num2 = 0;
         for (int i = expression.Length - 1; i > 0; i--) {
