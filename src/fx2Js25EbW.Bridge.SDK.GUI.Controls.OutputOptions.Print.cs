@@ -196,6 +196,7 @@ internal sealed class ItemGridPanel : LayoutItem
           {
                ((IDisposable)backgroundBitmap)?.Dispose();
           }
+          overlayImage?.End();
           SkiaSharp.SKBitmap overlayBitmap = DrawingHelpers.CreateBlankBitmap(Host.ViewWidth(), Host.ViewHeight());
           try
           {
