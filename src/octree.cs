@@ -238,17 +238,19 @@ public sealed class Octree
                 }
             }
         }
-        // Every child of one node is paired with every child of the other, so up to 64 calls per
-        // level.
+        // Each child of this node is paired with the whole other node, and this node's own items
+        // are paired with each child of the other node, so every triangle pair is tested once.
         for (int i = 0; i < 8; i = unchecked(i + 1))
         {
             if (node.Children[i] == null) continue;
-            for (int j = 0; j < 8; j = unchecked(j + 1))
+            CollectIntersections(model, node.Children[i], otherModel, otherNode, axes, hits);
+        }
+        Octree itemsOnly = new Octree(node.Bounds, node.items);
+        for (int j = 0; j < 8; j = unchecked(j + 1))
+        {
+            if (otherNode.Children[j] != null)
             {
-                if (otherNode.Children[j] != null)
-                {
-                    CollectIntersections(model, node.Children[i], otherModel, otherNode.Children[j], axes, hits);
-                }
+                CollectIntersections(model, itemsOnly, otherModel, otherNode.Children[j], axes, hits);
             }
         }
     }
@@ -375,9 +377,9 @@ public sealed class Octree
         Visitor transformed = new Visitor();
         if (shape is BoundingVolume box)
         {
-            box.StartCorner = model.TransformNormalRef(ref box.StartCorner);
-            box.EndCorner = model.TransformNormalRef(ref box.EndCorner);
-            transformed = box;
+            Vector33 boxStart = model.TransformNormalRef(ref box.StartCorner);
+            Vector33 boxEnd = model.TransformNormalRef(ref box.EndCorner);
+            transformed = new BoundingVolume(boxStart, boxEnd);
             DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032603661));
         }
         else if (shape is SphereBounds sphere)
