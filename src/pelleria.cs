@@ -176,6 +176,10 @@ internal sealed class SetParameterCommand : ElementBase2 {
             else if (pi.PropertyType.Name.Equals("String")) {
                 pi.SetValue(obj, com.Value, null);
             }
+            else {
+                AppStartup.LogConsole("Type Convertor error!( "+com.Value +" -> "+pi.PropertyType.FullName );
+                return CommandResult.Error;
+            }
         }
         catch (Exception ex) {
             AppStartup.LogConsole(ex.Message);
