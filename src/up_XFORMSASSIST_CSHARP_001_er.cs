@@ -142,7 +142,10 @@ internal static class DebugDrawing
 
 	public static void AddLines(List<ArrowLine> lines)
 	{
-		lines.AddRange(lines);
+		foreach (ArrowLine line in lines)
+		{
+			AddLine(line);
+		}
 	}
 
 	public static void AddPolygon(List<Vector3> polyv0, SKColor color, bool closed)
