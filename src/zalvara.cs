@@ -218,8 +218,8 @@ internal sealed class PlatformClosurePanel : PersistentControl {
     }
     /// <summary>
     /// Builds one rim per platform outline and merges all triangles into a single mesh. It returns
-    /// null when no outline yields triangles, and also as soon as any outline's top outer ring
-    /// collapses, which drops triangles already gathered for earlier outlines.
+    /// null when no outline yields triangles; an outline whose top outer ring collapses is
+    /// skipped.
     /// </summary>
     private MeshModel BuildRimMesh(ObjectThumbnail thumbnail) {
         DebugDraw.FlushAll();
@@ -256,10 +256,10 @@ internal sealed class PlatformClosurePanel : PersistentControl {
             bottomInner.Reverse(0, bottomInner.Count);
             List<FloatPoint> topInner = GeometryHelpers2.OffsetPolygon(outer, -(wallInput.GetWidth() + offsetInput.GetWidth()));
             List<FloatPoint> topOuter = GeometryHelpers2.OffsetPolygon(outer, -wallInput.GetWidth());
-            // If inset by the wall the outline vanishes, there is no top face to build, so the
-            // whole build gives up.
+            // If inset by the wall the outline vanishes, there is no top face to build, so this
+            // outline is skipped.
             if (topOuter.Count == 0) {
-                return null;
+                continue;
             }
             topInner.Reverse(0, topInner.Count);
             List<List<FloatPoint>> bottomRings = new List<List<FloatPoint>>();
