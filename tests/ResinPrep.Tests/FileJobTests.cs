@@ -225,6 +225,21 @@ public class FileJobTests
     }
 
     [Fact]
+    public void PlyExporterWritesTheSceneCubeAsBinaryPlyWithLineFeedHeaderLines()
+    {
+        string path = Temp(".ply");
+        WithSceneCube(() => RunExport(new PlyExporter(null, null, path, new FCore.pelleria.FExportPlySettings { Binary = true }, false)));
+        byte[] b = File.ReadAllBytes(path);
+        File.Delete(path);
+        // PLY readers take the header lines up to end_header by '\n'; the body follows right after.
+        string[] header = System.Text.Encoding.ASCII.GetString(b).Split('\n').TakeWhile(l => l != "end_header").ToArray();
+        Assert.Equal(new[] { "ply", "format binary_little_endian 1.0" }, header.Take(2));
+        Assert.Equal(new[] { "element vertex 8", "element face 12" }, header.Where(l => l.StartsWith("element")));
+        int body = header.Sum(l => l.Length + 1) + "end_header".Length + 1;
+        Assert.Equal(body + 8 * 12 + 12 * 13, b.Length);
+    }
+
+    [Fact]
     public void StlcExporterWritesTheSceneCubeAndCompressedStlImporterReadsItBack()
     {
         string path = Temp(".stlc");
