@@ -21,12 +21,13 @@ public class FormatAudit2JobTests
         return read;
     }
 
-    /// <summary>The slice of SliceAndOpen: the job as the slice job wrote it (its file or folder stays); pixelsX widens the machine's image.</summary>
-    internal static DataOptions Slice(SliceFormat format, int pixelsX = 100)
+    /// <summary>The slice of SliceAndOpen: the job as the slice job wrote it (its file or folder stays); pixelsX widens the machine's image, setUp fills the profile.</summary>
+    internal static DataOptions Slice(SliceFormat format, int pixelsX = 100, System.Action<PrintProfile> setUp = null)
     {
         string path = Path.Combine(Path.GetTempPath(), "audit2-" + System.Guid.NewGuid().ToString("N"));
         var machine = new Machine(MachineType.DLP, "m") { SliceFormatId = format, PixelsX = pixelsX, PixelsY = 80, SizeX = 50f, SizeY = 40f, SizeZ = 50f };
         var profile = new PrintProfile { LayerThickness = 100 };
+        setUp?.Invoke(profile);
         PrintProfile before = AppSettings.GetPrintProfile();
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
         AppSettings.SetPrintProfile(profile);
@@ -45,6 +46,19 @@ public class FormatAudit2JobTests
         }
         finally { AppSettings.SetPrintProfile(before); AppSettings.SetSliceEngine(null); CommandRegistry.FileCommand10 = renderer; }
         return written;
+    }
+
+    /// <summary>The written job opened by the scene layer's open (BackgroundLoadJob) under the given name's extension, without an error.</summary>
+    private static DataOptions OpenedAs(string written, string extension)
+    {
+        string path = written + extension;
+        File.Move(written, path);
+        string error = null;
+        DataOptions read = null;
+        new BackgroundLoadJob((failed, result, message) => { error ??= message; read ??= (DataOptions)result; }, (m, c, t, d) => { }, path, false).Run(true);
+        File.Delete(path);
+        Assert.Null(error);
+        return read;
     }
 
     private static SkiaSharp.SKBitmap Red()
@@ -102,15 +116,20 @@ public class FormatAudit2JobTests
         // A 2 mm cube in 20 layers from the slice session's PWS writer (ResinFile), opened by the scene layer's open under the
         // format's .pws name (the writer's extension is a hidden string): SlicerFileHeader reads each layer record (BitmapSlice).
         PrintJob written = SliceJobTests.WriteJob(SliceFormat.PWS, SliceJobTests.SliceCube(2f, 100));
-        string path = written.Path + ".pws";
-        File.Move(written.Path, path);
-        string error = null;
-        DataOptions read = null;
-        new BackgroundLoadJob((failed, result, message) => { error ??= message; read ??= (DataOptions)result; }, (m, c, t, d) => { }, path, false).Run(true);
-        File.Delete(path);
-        Assert.Null(error);
+        DataOptions read = OpenedAs(written.Path, ".pws");
         Assert.IsType<SlicerFileHeader>(read);
         Assert.Equal(20, read.Layers.Count);
         Assert.Equal(100, ((RasterLayer)read.Layers[10]).ProcessBytes((SlicerFileHeader)read, null).Count(p => p != 0));
+    }
+
+    [Fact]
+    public void OsfJobOfTheSceneLayerStoresTheWholeNormalLiftAsItsLiftTotal()
+    {
+        // The scene layer's OSF writer (SliceJob2 -> SliceFile): the lift total is the slow plus the fast distance, as its bottom
+        // and retract totals are; opened under the format's .osf name (the writer's extension is a hidden string) as the open
+        // reads it (DataOptions.CreateFromFile -> SliceFile).
+        DataOptions written = Slice(SliceFormat.OSF, setUp: p => (p.ZLiftDistance, p.ZLiftDistanceFast, p.ZLiftDistanceBottom, p.ZLiftDistanceFastBottom) = (3f, 4f, 2f, 5f));
+        var osf = Assert.IsType<SliceFile>(OpenedAs(written.Path, ".osf"));
+        Assert.Equal(new[] { 7f, 7f }, new[] { osf.ZLiftDistanceBottomTotal, osf.ZLiftDistanceTotal });
     }
 }

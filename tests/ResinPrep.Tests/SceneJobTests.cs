@@ -438,6 +438,24 @@ public class SceneJobTests
     });
 
     [Fact]
+    public void ScaleToolScalesTwoSelectedCubesByTheSizeOfTheirCombinedBounds() => WithMainWindow(window =>
+    {
+        ObjectGroup left = Cube("left", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        ObjectGroup right = Cube("right", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
+        SceneState.stlObjects.AddRange(new[] { left, right });
+        try
+        {
+            var (input, click) = ScalePage(window);
+            // The size inputs show the pair's bounds (30 wide): 60 doubles each cube (axes linked) about its centre on the floor.
+            Assert.Equal(30f, input("ScaleSizeX").GetWidth());
+            input("ScaleSizeX").SetWidth(60f);
+            Assert.Equal(new[] { -5f, -5f, 0f, 15f, 15f, 20f }, Box(left));
+            Assert.Equal(new[] { 15f, -5f, 0f, 35f, 15f, 20f }, Box(right));
+        }
+        finally { SceneState.stlObjects.Clear(); }
+    });
+
+    [Fact]
     public void ScaleToolFitsTheCubeIntoItsShareOfTheBuildVolumeOnTheOrigin() => WithMainWindow(window =>
     {
         FCore.pelleria.Machine machine = SceneState.GetMachine();
