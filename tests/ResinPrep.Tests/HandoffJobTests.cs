@@ -156,11 +156,9 @@ public class HandoffJobTests
         }
     }
 
-    [Fact]
-    public void CliImportReadsBackEveryLayerTheBinaryCliWriterWrote()
+    /// <summary>The layers as the binary CLI writer writes them, with its header end swapped for the marker the importer looks for.</summary>
+    private static System.Func<string, MemoryStream> BinaryCli(List<BuildLayer> layers)
     {
-        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
-        List<BuildLayer> layers = SliceJobTests.SliceCube(20f, 1000);
         var written = new MemoryStream();
         Machine machine = SceneState.GetMachine();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
@@ -168,7 +166,14 @@ public class HandoffJobTests
         // The stand-in string table gives the writer's header end as its key number; each importer looks for its own.
         string end = EncodedStringTable.LookupString(-2032616131), text = Encoding.ASCII.GetString(written.ToArray());
         int body = text.IndexOf(end) + end.Length;
-        MemoryStream File(string marker) => new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + marker).Concat(written.ToArray().Skip(body)).ToArray());
+        return marker => new MemoryStream(Encoding.ASCII.GetBytes(text.Substring(0, body - end.Length) + marker).Concat(written.ToArray().Skip(body)).ToArray());
+    }
+
+    [Fact]
+    public void CliImportReadsBackEveryLayerTheBinaryCliWriterWrote()
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        System.Func<string, MemoryStream> File = BinaryCli(SliceJobTests.SliceCube(20f, 1000));
         var importer = new CliFileImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
         importer.ParseCliData(File("$$ENDHEADER"));
         var curves = (CurvesDisplay)importer.Objects.Single().GetLayers().Single();
@@ -179,5 +184,23 @@ public class HandoffJobTests
         Assert.Equal(Enumerable.Range(0, 20).Select(i => 100f + i * 200f), curves.GetLayers().Keys);
         Assert.Equal(curves.GetLayers().Keys, otherCurves.GetLayers().Keys);
         Assert.All(curves.GetLayers().Values.Select(v => v.Count).Concat(otherCurves.GetLayers().Values.Select(v => v.Count)), n => Assert.Equal(1, n));
+    }
+
+    [Fact]
+    public void CliImportAsAMeshClosesAPartOfTwoLayers()
+    {
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
+        // A 2 mm cube at 1 mm: two layers, written by the binary CLI writer and read by the import that builds a mesh (auto-arrange on).
+        List<BuildLayer> layers = SliceJobTests.SliceCube(2f, 1000);
+        Assert.Equal(2, layers.Count);
+        // As the open does with "import as mesh" (FileWorkflow: autoArrange = !ImportSLC); the grid cell 20 is 0.1 mm in the file's units (200 a mm, see above).
+        var importer = new CliImporter(null, null, "cube.cli", true, 20f, false, false, 80, false);
+        importer.ParseStream(BinaryCli(layers)(ResourceStrings.GetString(1582409069)));
+        var mesh = (Mesh)importer.importedObjects.Single().qwm().Single();
+        Assert.NotEmpty(mesh.GetTriangles());
+        // A closed surface: every edge is shared by exactly two triangles.
+        var edges = mesh.GetTriangles().SelectMany(t => new[] { (t.VertexIndices[0], t.VertexIndices[1]), (t.VertexIndices[1], t.VertexIndices[2]), (t.VertexIndices[2], t.VertexIndices[0]) })
+            .GroupBy(e => (System.Math.Min(e.Item1, e.Item2), System.Math.Max(e.Item1, e.Item2)));
+        Assert.All(edges, e => Assert.Equal(2, e.Count()));
     }
 }
