@@ -36,6 +36,35 @@ public class CollisionJobTests
     });
 
     [Fact]
+    public void ACubeIsMarkedWhereItCutsAPartWhoseFacesSitInTheChildrenOfItsOctree() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        // One part of three boxes, 36 faces: more than an octree leaf keeps, so each box goes down into its own octant
+        // and the root keeps none, while the cube's 12 faces stay in its root. The first box pokes into the cube's corner.
+        var corners = new List<Vector3>();
+        var faces = new List<Triangle2>();
+        foreach (var (min, max) in new[] { (new[] { 8f, 8f, 8f }, new[] { 12f, 12f, 12f }), (new[] { 40f, 40f, 40f }, new[] { 44f, 44f, 44f }), (new[] { 40f, 8f, 8f }, new[] { 44f, 12f, 12f }) })
+        {
+            int first = corners.Count;
+            corners.AddRange(BinaryStlBox.Corners(min, max).Select(c => new Vector3(c[0], c[1], c[2])));
+            faces.AddRange(BinaryStlBox.Faces.Select(f => new Triangle2(first + f[0], first + f[1], first + f[2], default(Vector3))));
+        }
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(corners.ToArray());
+        mesh.SetTriangles(faces.ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.RecalcBounds();
+        var boxes = new ObjectGroup("boxes");
+        boxes.GetMeshes().Add(mesh);
+        boxes.ResetDisplay();
+        boxes.Select(0u);
+        SceneState.stlObjects.Add(boxes);
+        SceneState.GetSettings().CollisionDetection = true;
+        cube.UpdateCollisions();
+        Assert.NotEmpty(Marked(cube.overlay));
+    });
+
+    [Fact]
     public void APartIsMarkedWhereItWasMovedToNotWhereItsMeshWasBuilt() => WindowJobTests.WithShownWindow((window, form) =>
     {
         ObjectGroup still = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });

@@ -132,4 +132,35 @@ public class EditPositionJobTests
         }
         finally { window.maj(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
     });
+
+    [Fact]
+    public void PlatformClosureStillBuildsTheRimWhereOneSmallPlatformOutlineVanishesUnderTheWall() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        FCore.pelleria.Machine machine = SceneState.GetMachine();
+        string file = machine.PlatformStlFileName;
+        // A platform of two meshes, so two outlines: the 20 x 20 plate and a 1 x 1 peg beside it.
+        ObjectGroup plate = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 1f });
+        ObjectGroup peg = WindowJobTests.SelectedCube(new[] { 30f, 10f, 0f }, new[] { 31f, 11f, 1f });
+        SceneState.stlObjects.Remove(plate);
+        SceneState.stlObjects.Remove(peg);
+        var platform = new ObjectThumbnail("closure-plate-and-peg.stl");
+        platform.xgx().Add(plate.GetMeshes()[0]);
+        platform.xgx().Add(peg.GetMeshes()[0]);
+        platform.mhy();
+        machine.PlatformStlFileName = platform.GetKey();
+        SceneState.thumbnailCache[platform.GetKey()] = platform;
+        // The selected part stands over both outlines.
+        ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 5f, 5f, 1f }, new[] { 32f, 15f, 11f });
+        try
+        {
+            ToolbarClickJobTests4.ClickToolbar<PlatformClosureSupport>();
+            var panel = Assert.IsType<PlatformClosurePanel>(window.maf());
+            // Wall 5 over offset 2: the peg's outline, grown by 2 and then inset by 5, vanishes; the plate's keeps its rim.
+            ((IFloatSettings)typeof(PlatformClosurePanel).GetField("wallInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).SetWidth(5f);
+            panel.TriggerSecondaryAction();
+            ObjectGroup rim = Assert.Single(SceneState.stlObjects, o => o != cube);
+            Assert.Equal(new[] { -2f, -2f, 0f, 22f, 22f, 5f }, SceneJobTests.Box(rim));
+        }
+        finally { window.maj(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
+    });
 }
