@@ -743,29 +743,6 @@ internal sealed class CurveMath
         return segment;
     }
 
-    private static bool SegmentCrossesBox(Vector33 start, Vector33 end, Vector33 min, Vector33 max)
-    {
-        float enter = 0f;
-        float exit = 1f;
-        float[] s = { start.X, start.Y, start.Z };
-        float[] d = { end.X - start.X, end.Y - start.Y, end.Z - start.Z };
-        float[] lo = { min.X, min.Y, min.Z };
-        float[] hi = { max.X, max.Y, max.Z };
-        for (int i = 0; i < 3; i++)
-        {
-            if (d[i] == 0f)
-            {
-                if (s[i] < lo[i] || s[i] > hi[i]) return false;
-                continue;
-            }
-            float t0 = (lo[i] - s[i]) / d[i];
-            float t1 = (hi[i] - s[i]) / d[i];
-            enter = Math.Max(enter, Math.Min(t0, t1));
-            exit = Math.Min(exit, Math.Max(t0, t1));
-        }
-        return enter <= exit;
-    }
-
     /// <summary>
     /// Determines if a capsule-like volume intersects a bounding box.
     /// </summary>
@@ -861,7 +838,7 @@ internal sealed class CurveMath
             // Face 6
             { 0, 3, 2 }, { 0, 2, 1 }
         };
-        if (SegmentCrossesBox(capInnerTop, capInnerBottom, box.StartCorner, box.EndCorner)) return true;
+        if (GeometryIntersection.SegmentCrossesBox(capInnerTop, capInnerBottom, box.StartCorner, box.EndCorner)) return true;
 
         // Check each triangle against the volume
         for (int i = 0; i < 12; i++)

@@ -550,7 +550,7 @@ internal sealed class GeometryIntersection
         return new Vector3(Vector3.Dot(right, offset), Vector3.Dot(forward, offset), Vector3.Dot(axis, offset));
     }
 
-    private static bool SegmentCrossesBox(Vector3 start, Vector3 end, Vector3 min, Vector3 max)
+    internal static bool SegmentCrossesBox(Vector3 start, Vector3 end, Vector3 min, Vector3 max)
     {
         float enter = 0f;
         float exit = 1f;
