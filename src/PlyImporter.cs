@@ -1,4 +1,3 @@
-using System.Buffers.Binary;
 using System.Globalization;
 using System.Text;
 using FCore.objects;
@@ -176,23 +175,23 @@ internal sealed class PlyImporter : ModelImporter
                     {
                         if (plyProperty.Name.Equals(ResourceStrings.GetString(1582484053)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                x = ReadSingleOrdered(reader);
+                                x = IsBigEndian() ? reader.ReadSingleBigEndian() : reader.ReadSingle();
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                x = (float)ReadDoubleOrdered(reader);
+                                x = (float)(IsBigEndian() ? reader.ReadDoubleBigEndian() : reader.ReadDouble());
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else if (plyProperty.Name.Equals(ResourceStrings.GetString(1582373883)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                y = ReadSingleOrdered(reader);
+                                y = IsBigEndian() ? reader.ReadSingleBigEndian() : reader.ReadSingle();
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                y = (float)ReadDoubleOrdered(reader);
+                                y = (float)(IsBigEndian() ? reader.ReadDoubleBigEndian() : reader.ReadDouble());
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else if (plyProperty.Name.Equals(ResourceStrings.GetString(1582392815)))
                             if (plyProperty.Type.Equals(ResourceStrings.GetString(1582471131)))
-                                zee = ReadSingleOrdered(reader);
+                                zee = IsBigEndian() ? reader.ReadSingleBigEndian() : reader.ReadSingle();
                             else if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411558)))
-                                zee = (float)ReadDoubleOrdered(reader);
+                                zee = (float)(IsBigEndian() ? reader.ReadDoubleBigEndian() : reader.ReadDouble());
                             else
                                 reader.ReadBytes(plyProperty.ByteCount);
                         else
@@ -228,7 +227,7 @@ internal sealed class PlyImporter : ModelImporter
                             var tabFaceTemp = new List<int>();
                             for (k = 0; k < nb; k++)
                             {
-                                var sont = IsBigEndian() ? BinaryPrimitives.ReadInt32BigEndian(reader.ReadBytes(4)) : reader.ReadInt32();
+                                var sont = IsBigEndian() ? reader.ReadInt32BigEndian() : reader.ReadInt32();
                                 tabFaceTemp.Add(sont);
                             }
 
@@ -284,16 +283,6 @@ internal sealed class PlyImporter : ModelImporter
         meshTriangles.Add(floatArrayN.ToArray());
         GetModel().SetFirstId(AppSettings.ReserveNextId(GetModel().GetTriangles().Length));
         importedObjects.Add(new RenderContext(GetFileName(), GetModel()));
-    }
-
-    private float ReadSingleOrdered(BinaryReader reader)
-    {
-        return IsBigEndian() ? BinaryPrimitives.ReadSingleBigEndian(reader.ReadBytes(4)) : reader.ReadSingle();
-    }
-
-    private double ReadDoubleOrdered(BinaryReader reader)
-    {
-        return IsBigEndian() ? BinaryPrimitives.ReadDoubleBigEndian(reader.ReadBytes(8)) : reader.ReadDouble();
     }
 
     private void ParsePlyTextMesh(Stream stream)
