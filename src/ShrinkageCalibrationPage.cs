@@ -259,17 +259,24 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         MessageBus.GetInstance().Publish(new OptionFlags(true, false, false, true, false, true));
     }
 
+    /// <summary>
+    /// The size the inputs show: the selected group's bounds, or the combined bounds of several.
+    /// </summary>
+    private static Vector33 ShownSize()
+    {
+        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
+        return (SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false) : lels.First().GetPrimaryBounds()).vnp();
+    }
+
     private void SizeZ_Changed(object sender, EventArgs e)
     {
         if (isCollapsed)
         {
             return;
         }
-        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
         // Requested size over current size: 50 requested at 40 gives 1.25. When the link box is
         // checked, the other axes get the same factor; otherwise they stay at 1.
-        float currentZ = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_zQ2HGKRSG_ejd : lels.First().GetPrimaryBounds().vnp().dje_zQ2HGKRSG_ejd;
-        float scaleFactorZ = sizeZInput.GetWidth() / currentZ;
+        float scaleFactorZ = sizeZInput.GetWidth() / ShownSize().dje_zQ2HGKRSG_ejd;
         float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
         float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -281,9 +288,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
-        float currentY = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_zSSQQKY5C_ejd : lels.First().GetPrimaryBounds().vnp().dje_zSSQQKY5C_ejd;
-        float scaleFactorY = sizeYInput.GetWidth() / currentY;
+        float scaleFactorY = sizeYInput.GetWidth() / ShownSize().dje_zSSQQKY5C_ejd;
         float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
         float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -295,9 +300,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
-        float currentX = SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false).vnp().dje_z4YYDLJFR_ejd : lels.First().GetPrimaryBounds().vnp().dje_z4YYDLJFR_ejd;
-        float scaleFactorX = sizeXInput.GetWidth() / currentX;
+        float scaleFactorX = sizeXInput.GetWidth() / ShownSize().dje_z4YYDLJFR_ejd;
         float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
         float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
