@@ -340,12 +340,8 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         int segments = ( SceneState.GetSettings().MeshDetail + 1 ) * 8;
         int firstTriangle = triangleIndex;
         int firstVertex = vertexIndex;
-        // The cache is rebuilt whenever its vertex count no longer matches the current segments,
-        // which the loop below uses to split rings.
-        if (!UnitMeshBuilt || UnitVertices.Length != segments*2+2)
-        {
-            BuildUnitMesh(segments);
-        }
+        // The loop below splits rings using the current segments, so the cache must match them.
+        EnsureUnitMesh(segments);
         float length;
         Vector33 axis = end - start;
         length = axis.asyg();
@@ -395,10 +391,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 
     public static int UnitTriangleCount()
     {
-        if (!CylinderPrimitive2.UnitMeshBuilt || CylinderPrimitive2.UnitVertices.Length != ( SceneState.GetSettings().MeshDetail + 1 ) * 8 * 2 + 2)
-        {
-            CylinderPrimitive2.BuildUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
-        }
+        EnsureUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
 
         if (CylinderPrimitive2.UnitTriangles != null)
         {
@@ -409,16 +402,24 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 
     public static int UnitVertexCount()
     {
-        if (!CylinderPrimitive2.UnitMeshBuilt || CylinderPrimitive2.UnitVertices.Length != ( SceneState.GetSettings().MeshDetail + 1 ) * 8 * 2 + 2)
-        {
-            CylinderPrimitive2.BuildUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
-        }
+        EnsureUnitMesh( ( SceneState.GetSettings().MeshDetail + 1 ) * 8);
 
         if (CylinderPrimitive2.UnitVertices != null)
         {
             return CylinderPrimitive2.UnitVertices.Length;
         }
         return 0;
+    }
+
+    /// <summary>
+    /// Rebuilds the cache whenever its vertex count no longer matches the given segments.
+    /// </summary>
+    private static void EnsureUnitMesh(int segments)
+    {
+        if (!UnitMeshBuilt || UnitVertices.Length != segments*2+2)
+        {
+            BuildUnitMesh(segments);
+        }
     }
 
     public static void BuildUnitMesh(int segments)
