@@ -19,7 +19,7 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
     /// </summary>
     protected override void __ne04cd95bd36a9583f1adfd33()
     {
-        this.GetContext()(xw.kzm(), 0, 10, string.Empty);
+        this.GetContext()(ResourceStrings2.kzm(), 0, 10, string.Empty);
         int num = 0;
         SupportBatch packResult = new SupportBatch();
         Vector3 size;

@@ -26,7 +26,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
     {
         SetCategory(EncodedStringTable.LookupString(-2032633054));
         SetDescription(EncodedStringTable.LookupString(-2032633037));
-        SetElementType(typeof(cxb));
+        SetElementType(typeof(ImageIcon));
         SetHelpText(LocalizedStrings.LocalizedText291());
     }
 

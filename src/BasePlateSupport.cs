@@ -36,7 +36,7 @@ internal sealed class BasePlateSupport : SupportOptionsBase
         base.OnChanged(e);
         var steps = new CompositeGroup();
         foreach (FCore.objects.ObjectGroup part in SceneState.GetSelectionForEdit())
-            steps.AddChild(new ObjectTracker(part, new ccb(LocalizedStrings.rea(), part, SceneState.GetSupportProfile().SupportBasePlateSetting)));
+            steps.AddChild(new ObjectTracker(part, new SupportRaft(LocalizedStrings.rea(), part, SceneState.GetSupportProfile().SupportBasePlateSetting)));
         SceneState.undoHistory.Execute(steps, false);
     }
 }

@@ -523,7 +523,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public override void __n3834b1840bbaf66500118dee()
     {
-        if (AppSettings.Selection == bqz.Default)
+        if (AppSettings.Selection == SelectionMode.Default)
         {
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
@@ -534,14 +534,14 @@ internal partial class Bendable : ChildItem, IModelProvider
                 p.pxg();
             }
         }
-        else if (AppSettings.Selection == bqz.Load)
+        else if (AppSettings.Selection == SelectionMode.Load)
         {
             foreach (var p in Nodes().Where(a => (a.pwi() == SegmentKind.Tip || a.pwi() == SegmentKind.Sphere) && a.pwo()))
             {
                 p.pxg();
             }
         }
-        else if (AppSettings.Selection == bqz.Stress)
+        else if (AppSettings.Selection == SelectionMode.Stress)
         {
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
@@ -583,7 +583,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public override void ReleaseResources()
     {
-        if (AppSettings.Selection == bqz.Default)
+        if (AppSettings.Selection == SelectionMode.Default)
         {
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
@@ -594,14 +594,14 @@ internal partial class Bendable : ChildItem, IModelProvider
                 p.pxf();
             }
         }
-        else if (AppSettings.Selection == bqz.Load)
+        else if (AppSettings.Selection == SelectionMode.Load)
         {
             foreach (var p in Nodes().Where(a => (a.pwi() == SegmentKind.Tip || a.pwi() == SegmentKind.Sphere) && a.pwo()))
             {
                 p.pxf();
             }
         }
-        else if (AppSettings.Selection == bqz.Stress)
+        else if (AppSettings.Selection == SelectionMode.Stress)
         {
             foreach (var line in Segments().Where(a => a.GetActive()))
             {

@@ -7,11 +7,11 @@ using System.Reflection;
 /// </summary>
 internal sealed class DiagnosticsPanel : TreeCommandBase
 {
-	private IFrameSettings settingsFrame = AppStartup.notifier.CreateRuleSet(default(ard));
-	private Button2 copyInfoButton = AppStartup.notifier.CreateButton((das)null, LocalizedStrings.rjv());
+	private IFrameSettings settingsFrame = AppStartup.notifier.CreateRuleSet(default(List<IPersistable>));
+	private Button2 copyInfoButton = AppStartup.notifier.CreateButton((EventHandler)null, LocalizedStrings.rjv());
 	private IOptionItem infoText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654460), string.Empty);
 	private CheckBoxInput logGlErrorsCheckBox = AppStartup.notifier.CreateTextItem(EncodedStringTable.LookupString(-2032654437), LocalizedStrings.LocalizedText292(), false, string.Empty);
-	private Button2 copyExtensionsButton = AppStartup.notifier.CreateButton((das)null, LocalizedStrings.rjv());
+	private Button2 copyExtensionsButton = AppStartup.notifier.CreateButton((EventHandler)null, LocalizedStrings.rjv());
 	private IOptionItem extensionsText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654364), string.Empty);
 	private IOptionItem modulesText = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032654348), string.Empty);
 	public DiagnosticsPanel()

@@ -26,10 +26,10 @@ internal sealed class PixelAlignCommand :
     base.OnChanged(a);
     if (!AppSettings.GetSettings().ShowPixelGrid)
       CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
-    if (!AppHost.ajpy().peh<bwx>())
+    if (!AppHost.ajpy().peh<PixelAlignPage>())
       return;
     ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582529145), false);
-    this.AddEntry(new bwx(node), node);
+    this.AddEntry(new PixelAlignPage(node), node);
   }
 
   public CommandResult AlignObjects(cuu options)

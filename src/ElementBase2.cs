@@ -561,9 +561,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	/// <summary>
 	/// A new empty list on every call.
 	/// </summary>
-	public virtual System.Collections.Generic.List<bqm> GetActions()
+	public virtual System.Collections.Generic.List<MenuAction> GetActions()
 	{
-		return new System.Collections.Generic.List<bqm>();
+		return new System.Collections.Generic.List<MenuAction>();
 	}
 
 	public void Refresh()

@@ -14,7 +14,7 @@ public sealed class ElementEvents
     public Action<SKBitmap> aagj;
 
     /// <summary>The element's actions changed.</summary>
-    public Action<List<bqm>> ActionsChanged;
+    public Action<List<MenuAction>> ActionsChanged;
 
     public Action<bool> SelectableChanged;
 

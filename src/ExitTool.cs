@@ -13,7 +13,7 @@ internal sealed class ExitTool : ElementBase2
         __n09ccaa8d69285215973080cb(KeyService.FKey.Escape | KeyService.FKey.F3 | KeyService.FKey.Alt);
         SetPreview(true);
         SetSortOrder(0);
-        SetElementType(typeof(cee));
+        SetElementType(typeof(CrossPreview));
         SetHelpText(LocalizedStrings.LocalizedText2032478698());
     }
     

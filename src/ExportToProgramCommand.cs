@@ -52,7 +52,7 @@ internal sealed class ExportToProgramCommand : ElementBase2
 	public override List<PreviewItem> Children()
 	{
 		List<PreviewItem> items = new List<PreviewItem>();
-		foreach (bqm action in GetActions())
+		foreach (MenuAction action in GetActions())
 		{
 			items.Add(new PreviewItem { Thumbnail = action.acfg, Title = action.acfh, Description = action.acfi });
 		}
@@ -62,9 +62,9 @@ internal sealed class ExportToProgramCommand : ElementBase2
 	/// <summary>
 	/// One action per configured program, holding its icon, full path and file name.
 	/// </summary>
-	public override List<bqm> GetActions()
+	public override List<MenuAction> GetActions()
 	{
-		List<bqm> list = new List<bqm>();
+		List<MenuAction> list = new List<MenuAction>();
 		List<string> programs = AppStartup.GetCommandRouter().__n3fb3d19cf4bca011553c2ec6(EncodedStringTable.LookupString(-2032511765));
 		foreach (string program in programs)
 		{
@@ -74,7 +74,7 @@ internal sealed class ExportToProgramCommand : ElementBase2
 			{
 				SKBitmap icon = AppStartup.GetCommandRouter().__n25dded10b3679c895f63242d(program);
 				string fileName = Path.GetFileName(program);
-				bqm action = new bqm();
+				MenuAction action = new MenuAction();
 				action.acfg = icon;
 				action.acfi = program;
 				action.acfh = fileName;

@@ -20,29 +20,29 @@ using SkiaSharp;
 
         public bool PrimaryChanged;
 
-        private yn exposureItem = cma.ajpg.CreateContainer(xw.mzg(), null);
+        private INamedItem exposureItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mzg(), null);
 
-        private yn offTimeItem = cma.ajpg.CreateContainer(xw.mzj(), null);
+        private INamedItem offTimeItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mzj(), null);
 
-        private tb exposureGroup = cma.ajpg.CreateSelectableItem(null);
+        private IDisplaySettings exposureGroup = AppHost.ajpg.CreateSelectableItem(null);
 
-        private tb offTimeGroup = cma.ajpg.CreateSelectableItem(null);
+        private IDisplaySettings offTimeGroup = AppHost.ajpg.CreateSelectableItem(null);
 
-        private bio headerItem = cma.ajpg.CreateThemedLabel(xw.mzk());
+        private IColorItem headerItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mzk());
 
-        private ceh selectedImage = cma.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417012), string.Empty);
+        private IToggleItem selectedImage = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417012), string.Empty);
 
         public FileDialog(ItemEventArgs uwXmlClass0)
-            : base(uwXmlClass0, xw.mpq(), true, true, false)
+            : base(uwXmlClass0, ResourceStrings2.mpq(), true, true, false)
         {
-            imagePaths = Enumerable.ToList(cma.ajqm().__nd9326c7e67103a438dad33ba(ResourceStrings.GetString(1582501786)));
+            imagePaths = Enumerable.ToList(AppHost.ajqm().__nd9326c7e67103a438dad33ba(ResourceStrings.GetString(1582501786)));
             imageNames = new List<string>();
             thumbnails = new List<SKBitmap>();
 
             foreach (string current in imagePaths)
             {
                 imageNames.Add(Path.GetFileName(current));
-                SKBitmap sKBitmap = cma.ajqm().__nfa6f63c422b3e71f1d732675(current);
+                SKBitmap sKBitmap = AppHost.ajqm().__nfa6f63c422b3e71f1d732675(current);
                 if (sKBitmap != null)
                 {
                     SKBitmap item = BitmapHelpers.ResizeBitmap(sKBitmap, 16, 16);
@@ -68,7 +68,7 @@ using SkiaSharp;
             BuildChart(true);
             exposureGroup.SetPalette(new float[] { 100f });
             offTimeGroup.SetPalette(new float[] { 100f });
-            imageSelector = cma.ajpg.CreateGallery(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
+            imageSelector = AppHost.ajpg.CreateGallery(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
             exposureGroup.SetOptions(new object[] { imageSelector });
             selectedImage.Order(350);
             offTimeGroup.SetOptions(new object[] { selectedImage });

@@ -206,7 +206,7 @@ internal static class FileWorkflow
 			// A false result from the settings dialog ends the open without a message. The chosen
 			// settings are then read back from AppHost.ajqa().abbx() and cast to this format's
 			// settings type.
-			if (!bnu.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.vln().ImportSlcSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.vln().ImportSlcSettings))
 			{
 				return;
 			}
@@ -217,7 +217,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("cli"))
 		{
-			if (!bnu.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.vln().ImportCliSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.vln().ImportCliSettings))
 			{
 				return;
 			}
@@ -226,7 +226,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("svg"))
 		{
-			if (!bnu.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.vln().ImportSvgSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.vln().ImportSvgSettings))
 			{
 				return;
 			}
@@ -235,7 +235,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("ply"))
 		{
-			if (!bnu.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.vln().ImportPlySettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.vln().ImportPlySettings))
 			{
 				return;
 			}
@@ -407,11 +407,11 @@ internal static class FileWorkflow
 				// When settings are skipped or the dialog is cancelled, STL export still runs with
 				// default settings. Cancelling the PLY, SLC or SVG dialogs leaves the exporter
 				// null, so no export happens.
-				if (!skipSettings && bnu.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.vln().ExportStlSettings))
+				if (!skipSettings && SettingsEditor.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.vln().ExportStlSettings))
 				{
 					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
 				}
-				exporter = new bxh(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
+				exporter = new StlExporter2(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
 			}
 			else if (extension.Equals(".wrl"))
 			{
@@ -423,7 +423,7 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".ply"))
 			{
-				if (bnu.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.vln().ExportPlySettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.vln().ExportPlySettings))
 				{
 					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ajqa().abbx(), selectionOnly);
 				}
@@ -438,14 +438,14 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".slc"))
 			{
-				if (bnu.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.vln().ExportSlcSettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.vln().ExportSlcSettings))
 				{
 					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ajqa().abbx(), selectionOnly);
 				}
 			}
 			else if (extension.Equals(".svg"))
 			{
-				if (bnu.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.vln().ExportSvgSettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.vln().ExportSvgSettings))
 				{
 					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ajqa().abbx(), selectionOnly);
 				}

@@ -32,7 +32,7 @@ internal sealed class GcodeExporter : ExportTaskBase
         {
             // Each copy takes the current list count as its index, so indices continue in order
             // after any layers already loaded.
-            awz copy = new awz(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
+            MemorySizeEstimator copy = new MemorySizeEstimator(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
             copy.AssignItems(layer.GetItems());
             atew.Add(copy);
         }

@@ -37,8 +37,5 @@ global using InfoLog = ConfigKey;
 // Other names of existing classes (same constructor and members): the curve pick kind, a numeric JSON setting,
 // the G-code part, the helper-tip selection command.
 global using RenderOption = PrimitiveKind;
-global using cgl = GaugeConfig;
-global using qy = GcodeFileDisplay;
-global using bug = ItemSelection;
 global using OverlayModel = MeshModel;
 global using ChildRecord = ShapeGroupMembership;

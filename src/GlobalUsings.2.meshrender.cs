@@ -2,4 +2,3 @@
 global using RepairActionView = PathRoutingView;
 // The icons of the right-view and point-line view commands (ViewIcons.meshrender.cs).
 global using RightView2 = RightViewIcon;
-global using cyy = PointLineIcon;

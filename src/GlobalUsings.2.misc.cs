@@ -1,14 +1,9 @@
 // Names the misc files use for types that exist under another name.
 global using LayerGCodeParameter = StringParameter;
 global using EndGCodeParameter = StringParameter;
-global using oh = UdpDiscoveryClient;
-global using crw = ServicesPanel;
 global using NamedItem = ExtendedTextBox;
 global using Counter = TreeListPanel;
 global using DefaultItem = Style;
-global using wq = GenericItem;
-global using cxb = ImageIcon;
 global using ExportSelectedModel = GenericItem;
 global using Container2 = Group;
 global using ColorBand = SeparatorLine;
-global using bwx = PixelAlignPage;

@@ -2,4 +2,3 @@
 global using MeshErrorType = MeshDefect;
 global using SingleItemCommand = ItemSelectionHandler;
 global using HoleExtrusionPanel = LineEditorPanel;
-global using cqy = ILineElement;

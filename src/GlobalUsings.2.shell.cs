@@ -1,13 +1,5 @@
 // Old (obfuscated) names of shell types that callers still use.
-global using cma = AppHost;
-global using yn = INamedItem;
-global using tb = IDisplaySettings;
-global using ceh = IToggleItem;
-global using bio = IColorItem;
 global using bco = OnlineLicense;
-global using ard = System.Collections.Generic.List<IPersistable>;
-global using das = System.EventHandler;
-global using cze = SceneEntity;
 global using PrinterSettings = PrintSettings;
 global using NanoDLPProfile = FCore.fprinterconnect.nanodlp.FNanoDLPProfile;
 global using dje_z29K7H6XDBVLUVZZ_ejd = FCore.fcode.ui.SiApp.SiResult;
@@ -15,9 +7,6 @@ global using dje_zY38C5WLTF9CUEWZ_ejd = FCore.fcode.ui.SiApp.SiOpenWinParams;
 global using dje_zQ6FCGTV674CQYQQ_ejd = FCore.fcode.ui.SiApp.SiHintType;
 global using CommandBar = ZalvaRa.ButtonBar;
 // Icon types of the ElementBase2 commands, joined to the icon their CommandBase twin draws.
-global using awy = CircleSample;        // PlaneCutCommand (twin PlaneCutCommand.2.cs)
-global using bbd = GridSampleDrawing;   // PixelGridTool (twin AlignFacesCommand: same help text and order 1118)
-global using cee = CrossPreview;        // ExitTool (twin ExitCommand)
 global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)
 global using UpdatePanel = DiagramIcon;    // AppSettings update notices: the icon of the update command (MagicsHelpCommand, which opens UpdateForm)
 global using ShapeDefaults = SphereIconDrawing; // ScanSettingsPage (the hollowing panel): the icon of its command, HollowingCommand (the scene layer's HollowOperation draws the same)

@@ -1,8 +1,7 @@
 // Names of the slicing and file parts that are one type with another (same members, used the same way).
 // ExportContext2 is the completion callback of background jobs: (success, message), as NotifyHandler.
 global using ExportContext2 = NotifyHandler;
-// The layer planners' base: AdaptiveLayerSlicer, LayerPlanner (kz) and SliceBuilder (LayerBuilderBase) share it.
-global using kz = LayerSlicerBase;
+// The layer planners' base: AdaptiveLayerSlicer, LayerPlanner and SliceBuilder (LayerBuilderBase) share it.
 global using LayerBuilderBase = LayerSlicerBase;
 // AMF export: a material is Material (id and Color2), a metadata element is AmfMetadata.
 global using AmfMaterial = Material;
@@ -31,19 +30,6 @@ global using NormalLayerDropSpeed2 = ParameterDefinition;
 global using TransitionLayerType = TextParameter;
 // Parameter types of the resin profile under the names the other copy of ResinProfile uses.
 global using ResinKind = ValueDescriptor2;
-global using rr = CostAmount;
-global using bcp = ChoiceParameter;
-global using aqu = ParameterSetting2;
-global using cbb = TextSettings2;
-global using bot = TransparencyFlag;
-// FileWorkflow's open/export dispatch: the class that reads or writes each format.
-global using bdc = ProjectFileDocument;
-global using abp = ObjImporter;
-global using czo = CompressedStlImporter;
-global using cjx = SliceFileImporter;
-global using adi = StlcBinaryExporter;
-global using bhv = ObjExporter;
-global using bxh = StlExporter2;
 // The AMF importer reads the document root AMFRoot.
 global using dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd = AMFRoot;
 // 3MF / AMF XML elements that exist under other names.
@@ -54,7 +40,6 @@ global using ObjectXmlObject = ModelObject;
 global using ThreeMFObject = ModelObject;
 
 global using VolumeMetadata = AmfMetadata;
-global using awz = MemorySizeEstimator;
 global using FStl = FCore.objects.RenderContext;
 // The printer's JSON parameter document (printerinfo, material, support) is ProjectFileRecord (ProjectFile.2.cs).
 global using ProfileDocument = ProjectFileRecord;

@@ -7,7 +7,6 @@ global using SupportPrepareModifier = LayerOffsetProcessor;
 global using PixelSupportAddon = InkjetSupportPipeline;
 // End style of a lattice brace (BraceElement.EndStyle is a ConnectionKind).
 global using BraceEndStyle = ConnectionKind;
-global using ccb = SupportRaft;
 // The base connector among a model's children (next to the base plate) is SupportConnector.
 global using ConnectorItem = SupportConnector;
 // The end kind of a lattice beam (NodeLine.EndKind) is the same enum as a support node's end

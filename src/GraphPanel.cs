@@ -301,7 +301,7 @@ internal sealed class GraphPanel : PersistentControl
     }
 
     private void ClearPreviewMessages() {
-        AppStartup.GetApplicationTimer().AddEntity(cze.Preview);
+        AppStartup.GetApplicationTimer().AddEntity(SceneEntity.Preview);
     }
 
     protected override void __nde7341ae0c3713d7dcde9b00(bool active)
@@ -554,7 +554,7 @@ internal sealed class GraphPanel : PersistentControl
                 AppStartup.GetApplicationTimer().AddNamedEntity(
                     LocalizedStrings.ResourceText008(),
                     MessageButtons.Warning,
-                    cze.Preview);
+                    SceneEntity.Preview);
 
                 break;
             }

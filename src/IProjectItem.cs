@@ -32,7 +32,7 @@ public interface IProjectItem
     void SetVisible(bool value);
     bool IsExpanded();
     void SetExpanded(bool value);
-    List<bqm> GetActions();
+    List<MenuAction> GetActions();
     void Refresh();
     void Refresh(EventArgs args);
     bool IsDirty();

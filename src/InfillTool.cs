@@ -12,28 +12,28 @@ using System;
             SetTooltip(ResourceStrings.GetString(1582555748));
             IsReadOnly(true);
             SetItemType(typeof(CircleArcDrawing));
-            SetCategory(xw.lmd());
+            SetCategory(ResourceStrings2.lmd());
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public override string Code()
         {
-            return xw.loh();
+            return ResourceStrings2.loh();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public override string __n2f613f4dfeabb1b45565e8fc()
         {
-            return xw.loi();
+            return ResourceStrings2.loi();
         }
 
 
         protected override void OnChanged(EventArgs e)
         {
             base.OnChanged(e);
-            if (cma.ajpy().peh<FinishInfillPage>())
+            if (AppHost.ajpy().peh<FinishInfillPage>())
             {
-                ISceneNode node = cma.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532394), false);
+                ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532394), false);
                 FinishInfillPage page = new FinishInfillPage(node);
                 AddEntry(page, node);
             }

@@ -67,13 +67,13 @@ internal sealed class LanguageSelectionPage : ChartViewBase
 
     private void ApplyTexts()
     {
-        this.languageSection.__n49bd77805b73deabe7c1d383(xw.lpy());
-        this.profileSection.__n49bd77805b73deabe7c1d383(xw.ljx());
-        this.styleSection.__n49bd77805b73deabe7c1d383(xw.ltt());
-        this.profileLabel.__n49bd77805b73deabe7c1d383(xw.mry());
-        this.Model.__n4c16ffcab53be51c17b256c4(xw.msb());
+        this.languageSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.lpy());
+        this.profileSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ljx());
+        this.styleSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ltt());
+        this.profileLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.mry());
+        this.Model.__n4c16ffcab53be51c17b256c4(ResourceStrings2.msb());
         this.styleChoice.SetEnumType(typeof(UIStyle));
-        this.primarySeries.__n49bd77805b73deabe7c1d383(xw.mel());
+        this.primarySeries.__n49bd77805b73deabe7c1d383(ResourceStrings2.mel());
         this.UpdateStyleDescription();
     }
 
@@ -124,7 +124,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     {
         if (this.profileChoice.GetValue2() == 0)
         {
-            AppHost.ajqe().__n91dda341045a0987de75cd8d(xw.mry() + ResourceStrings.GetString(1582503709) + xw.mij() + ResourceStrings.GetString(1582503700));
+            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mry() + ResourceStrings.GetString(1582503709) + ResourceStrings2.mij() + ResourceStrings.GetString(1582503700));
             return false;
         }
         return true;
@@ -139,10 +139,10 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     {
         if (this.styleChoice.GetValue() == UIStyle.Advanced)
         {
-            this.styleDescription.__n49bd77805b73deabe7c1d383(xw.kqh());
+            this.styleDescription.__n49bd77805b73deabe7c1d383(ResourceStrings2.kqh());
             return;
         }
-        this.styleDescription.__n49bd77805b73deabe7c1d383(xw.kmo());
+        this.styleDescription.__n49bd77805b73deabe7c1d383(ResourceStrings2.kmo());
     }
 
     private void OnLanguageChanged(object sender, EventArgs e)
@@ -225,8 +225,8 @@ internal sealed class LanguageSelectionPage : ChartViewBase
                 this.Languages = (List<EmbeddedFile>)payload;
                 List<string> list = new List<string>
                 {
-                    xw.mij(),
-                    xw.mxl()
+                    ResourceStrings2.mij(),
+                    ResourceStrings2.mxl()
                 };
                 if (this.Languages.Count > 0)
                 {
@@ -234,7 +234,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
                     // tells OnPrimaryChanged to use offset 1 instead of 2.
                     if (ThemeConfig.GetFontLoaded())
                     {
-                        list.Remove(xw.mxl());
+                        list.Remove(ResourceStrings2.mxl());
                         this.defaultOptionRemoved = true;
                     }
                     foreach (EmbeddedFile language in this.Languages)

@@ -234,7 +234,7 @@ public abstract partial class Layer : IDisposable, IItemProvider
         {
             return this.Filename;
         }
-        string result = xw.mvp() + ResourceStrings.GetString(1582503020) + this.LayerIndex.ToString();
+        string result = ResourceStrings2.mvp() + ResourceStrings.GetString(1582503020) + this.LayerIndex.ToString();
         
         return result;
     }

@@ -5,7 +5,7 @@ using FCore.objects;
 using FCore.pelleria;
 using SkiaSharp;
 
-internal sealed partial class LayerPlanner : kz, IProfileManager
+internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
 {
     /// <summary>
     /// Plans layers from LayerThicknessFormula: each layer's thickness is the formula evaluated at

@@ -55,7 +55,7 @@ internal sealed class PickCommand : ElementBase2
         HelperTip tip = AppStartup.GetMainWindow().lza.ghn.allb(id.TargetId);
         if (tip != null)
         {
-            SceneState.undoHistory.mdn(new bug(tip), false);
+            SceneState.undoHistory.mdn(new ItemSelection(tip), false);
         }
         else if (SceneState.HasNonDefaultTool())
         {
@@ -269,7 +269,7 @@ internal sealed class PickCommand : ElementBase2
                 }
                 SceneState.objectSelection.adpx();
                 // These ObjectGroup subtypes get neither the context menu nor a SliceInfo.
-                if (picked is ObjectGroup && !(picked is SliceObject) && !(picked is qy) && !(picked is SvgFileDisplay) && !(picked is GcodeFileDisplay))
+                if (picked is ObjectGroup && !(picked is SliceObject) && !(picked is GcodeFileDisplay) && !(picked is SvgFileDisplay) && !(picked is GcodeFileDisplay))
                 {
                     if (SceneState.GetSettings().ContextMenuEnabled && button == MouseButtonKind.ButtonRight && DateTime.Now.Ticks - pressTicks < SceneState.GetSettings().ContextMenuRightClickSpeedMs * 10000)
                     {

@@ -14,7 +14,7 @@ internal sealed class PixelGridTool : ElementBase2
         SetCategory(EncodedStringTable.LookupString(-2032444857));
         SetDescription(EncodedStringTable.LookupString(-2032444764));
         Priority = 1118;
-        SetElementType(typeof(bbd));
+        SetElementType(typeof(GridSampleDrawing));
         SetHelpText(LocalizedStrings.LocalizedText297());
     }
 

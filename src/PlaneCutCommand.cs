@@ -5,7 +5,7 @@ internal sealed class PlaneCutCommand : ElementBase2
     {
         SetCategory(EncodedStringTable.LookupString(-2032480294));
         SetDescription(EncodedStringTable.LookupString(-2032436175));
-        SetElementType(typeof(awy));
+        SetElementType(typeof(CircleSample));
         SetHelpText(LocalizedStrings.LocalizedText2032523580());
     }
 

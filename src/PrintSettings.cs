@@ -14,27 +14,27 @@ internal sealed class PrintSettings
 
     public string net_send_slice_suffixs { get; set; }
 
-    public cbg netsending { get; set; }
+    public FlagSettings netsending { get; set; }
 
     public TextParameter machinetype { get; set; }
 
-    public vs machinename { get; set; }
+    public TextParameter machinename { get; set; }
 
     public EnumPointConfig projecttype { get; set; }
 
-    public cls resolutionx { get; set; }
+    public IntegerSettings resolutionx { get; set; }
 
     public IntegerSettings resolutiony { get; set; }
 
-    public cgl machinewidth { get; set; }
+    public GaugeConfig machinewidth { get; set; }
 
-    public zu machinedepth { get; set; }
+    public GaugeConfig machinedepth { get; set; }
 
     public GaugeConfig machineheight { get; set; }
 
     public SettingItem blockxysizeRatio { get; set; }
 
-    public aci resolutionLock { get; set; }
+    public FlagSettings resolutionLock { get; set; }
 
     public ItemSettings sizeLock { get; set; }
 
@@ -42,7 +42,7 @@ internal sealed class PrintSettings
     /// This flag and the eight values below it describe display correction. They give an x and y
     /// for each of the four corners: left-top, right-top, left-bottom and right-bottom.
     /// </summary>
-    public cgy bdisplaycorrectenable { get; set; }
+    public FlagSettings bdisplaycorrectenable { get; set; }
 
     public NumericSettingItem displaycorrectlefttopx { get; set; }
 
@@ -70,15 +70,15 @@ internal sealed class PrintSettings
 
     public DoubleSettingItem buildareaoffsetright { get; set; }
 
-    public boy buildareaoffsettop { get; set; }
+    public DoubleSettingItem buildareaoffsettop { get; set; }
 
     public NumericSetting buildareaoffsetbottom { get; set; }
 
-    public zy printtype { get; set; }
+    public ChoiceParameter2 printtype { get; set; }
 
     public ChoiceParameter2 mirrortype { get; set; }
 
-    public xz sliceformat { get; set; }
+    public ChoiceParameter2 sliceformat { get; set; }
 
     public ParameterSetting zliftheightinsupportmode { get; set; }
 

@@ -44,8 +44,8 @@ internal sealed class UdpUploadCommand : CommandBase
             return;
         }
 
-        using oh frm = new oh(AppSettings.vof().UdpServerPort, AppSettings.vof().UdpClientPort);
-        new crw(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
+        using UdpDiscoveryClient frm = new UdpDiscoveryClient(AppSettings.vof().UdpServerPort, AppSettings.vof().UdpClientPort);
+        new ServicesPanel(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
     }
 }
 
@@ -57,7 +57,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         phg(ResourceStrings.GetString(1582531749));
         phi(ResourceStrings.GetString(1582531749));
         __n58e0553f635037be4d8081c3(true);
-        phm(typeof(wq));
+        phm(typeof(GenericItem));
         phj(ResourceStrings2.lps());
     }
 

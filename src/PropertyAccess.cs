@@ -9,7 +9,7 @@ internal static partial class PropertyAccess
     {
         JsonSerializerOptions options = new JsonSerializerOptions
         {
-            Converters = { new amb() },
+            Converters = { new UnixMillisDateTimeConverter() },
             IncludeFields = true,
             WriteIndented = indented
         };

@@ -1706,40 +1706,40 @@ internal static partial class SceneState
             if (AppStartup.GetApplicationTimer() == null)
                 return;
 
-            AppStartup.GetApplicationTimer().AddEntity(cze.BelowPlatform);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.BelowPlatform);
             if (belowPlateCount > 0 && GetSettings().WarningPartBelowBuidPlatform)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.ResourceText242() + EncodedStringTable.LookupString(-2032513250) + belowPlateNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BelowPlatform);
+                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.ResourceText242() + EncodedStringTable.LookupString(-2032513250) + belowPlateNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, SceneEntity.BelowPlatform);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.OutsidePlatform);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.OutsidePlatform);
             if (outsideXyCount > 0 && GetSettings().WarningPartOutsideXYPlatform)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText147() + EncodedStringTable.LookupString(-2032513250) + outsideXyNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OutsidePlatform);
+                AppStartup.GetApplicationTimer().AddNamedEntity(LocalizedStrings.LocalizedText147() + EncodedStringTable.LookupString(-2032513250) + outsideXyNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, SceneEntity.OutsidePlatform);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.SupportIssues);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.SupportIssues);
             if (supportVolumeTotal > 0)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(supportVolumeTotal.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495309() + EncodedStringTable.LookupString(-2032513250) + supportNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.SupportIssues);
+                AppStartup.GetApplicationTimer().AddNamedEntity(supportVolumeTotal.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495309() + EncodedStringTable.LookupString(-2032513250) + supportNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, SceneEntity.SupportIssues);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.ExtraIssues);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.ExtraIssues);
             if (extraCount > 0)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(extraCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText238() + EncodedStringTable.LookupString(-2032513250) + extraNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.ExtraIssues);
+                AppStartup.GetApplicationTimer().AddNamedEntity(extraCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText238() + EncodedStringTable.LookupString(-2032513250) + extraNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, SceneEntity.ExtraIssues);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.FloatingParts);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.FloatingParts);
             if (floatingCount > 0)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(floatingCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText005() + EncodedStringTable.LookupString(-2032513250) + floatingNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.FloatingParts);
+                AppStartup.GetApplicationTimer().AddNamedEntity(floatingCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText005() + EncodedStringTable.LookupString(-2032513250) + floatingNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, SceneEntity.FloatingParts);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.BrokenModels);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.BrokenModels);
             if (brokenModelCount > 0)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(brokenModelCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0232() + EncodedStringTable.LookupString(-2032513250) + brokenModelNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, cze.BrokenModels);
+                AppStartup.GetApplicationTimer().AddNamedEntity(brokenModelCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0232() + EncodedStringTable.LookupString(-2032513250) + brokenModelNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Error, SceneEntity.BrokenModels);
             }
-            AppStartup.GetApplicationTimer().AddEntity(cze.OverlayWarnings);
+            AppStartup.GetApplicationTimer().AddEntity(SceneEntity.OverlayWarnings);
             if (warnCount > 0)
             {
-                AppStartup.GetApplicationTimer().AddNamedEntity(warnCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0222() + EncodedStringTable.LookupString(-2032513250) + warnNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, cze.OverlayWarnings);
+                AppStartup.GetApplicationTimer().AddNamedEntity(warnCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0222() + EncodedStringTable.LookupString(-2032513250) + warnNames + EncodedStringTable.LookupString(-2032509569), MessageButtons.Warning, SceneEntity.OverlayWarnings);
             }
         });
     }

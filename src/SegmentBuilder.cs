@@ -22,7 +22,7 @@ internal sealed class SegmentBuilder
 
     private float edgeColorValue;
 
-    private List<mc> segments;
+    private List<LayerSlice> segments;
 
     private int edgeColorIndex;
 
@@ -108,12 +108,12 @@ internal sealed class SegmentBuilder
         this.edgeColorValue = value;
     }
 
-    public List<mc> GetSegments()
+    public List<LayerSlice> GetSegments()
     {
         return this.segments;
     }
 
-    public void SetSegments(List<mc> value)
+    public void SetSegments(List<LayerSlice> value)
     {
         this.segments = value;
     }
@@ -182,7 +182,7 @@ internal sealed class SegmentBuilder
         }
 
         // Replaces any earlier list, so building again discards the segments built before.
-        this.SetSegments(new List<mc>());
+        this.SetSegments(new List<LayerSlice>());
 
         // Ordered by iln. WriteReport's groups keep the order in which each hal() key first
         // appears here.
@@ -196,7 +196,7 @@ internal sealed class SegmentBuilder
             }
 
             lowerPrimitiveMethods = brickLinkElement.ilh;
-            mc newLDrawObject = new mc(lowerPrimitiveMethods, brickLinkElement.ilu ? this.GetColorsE() : this.GetColorsA(), this.GetEdgeColorValue(), (float)this.GetPixelSize(), this.GetEdgeColorIndex(), brickLinkElement.iln, brickLinkElement.ilu);
+            LayerSlice newLDrawObject = new LayerSlice(lowerPrimitiveMethods, brickLinkElement.ilu ? this.GetColorsE() : this.GetColorsA(), this.GetEdgeColorValue(), (float)this.GetPixelSize(), this.GetEdgeColorIndex(), brickLinkElement.iln, brickLinkElement.ilu);
 
             foreach (List<Point2D> lowerPrimitiveMethodsVertLine in lowerPrimitiveMethodsVert)
             {
@@ -234,7 +234,7 @@ internal sealed class SegmentBuilder
 
     public void FinishSegments()
     {
-        foreach (mc newObject in this.GetSegments())
+        foreach (LayerSlice newObject in this.GetSegments())
         {
             newObject.hap();
         }
@@ -242,7 +242,7 @@ internal sealed class SegmentBuilder
 
     public void ApplyAdjustments(SegmentBuilder previousNode, SegmentBuilder nextNode)
     {
-        foreach (mc newObject in this.GetSegments())
+        foreach (LayerSlice newObject in this.GetSegments())
         {
             newObject.har(previousNode, nextNode);
         }
@@ -253,7 +253,7 @@ internal sealed class SegmentBuilder
     /// </summary>
     public void MergeTrailingRuns()
     {
-        foreach (mc currentObject in this.GetSegments())
+        foreach (LayerSlice currentObject in this.GetSegments())
         {
             if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
             {
@@ -264,7 +264,7 @@ internal sealed class SegmentBuilder
 
     public void MergeTrailingRunsCopy()
     {
-        foreach (mc currentObject in this.GetSegments())
+        foreach (LayerSlice currentObject in this.GetSegments())
         {
             if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
             {
@@ -275,7 +275,7 @@ internal sealed class SegmentBuilder
 
     public void ProcessSegments()
     {
-        foreach (mc newObject in this.GetSegments())
+        foreach (LayerSlice newObject in this.GetSegments())
         {
             newObject.has();
         }
@@ -287,8 +287,8 @@ internal sealed class SegmentBuilder
     /// </summary>
     public void SeelnoDor(int part1LDUFactor)
     {
-        mc newObject = default;
-        foreach (mc oObject in this.GetSegments())
+        LayerSlice newObject = default;
+        foreach (LayerSlice oObject in this.GetSegments())
         {
             newObject = oObject;
             if (this.GetEdgeColorIndex() + 1 != part1LDUFactor)
@@ -322,12 +322,12 @@ internal sealed class SegmentBuilder
     {
         // GroupBy reads the filtered list once, when the loop starts, so marking parts with
         // hai(true) inside the loop does not change the groups.
-        foreach (IGrouping<Guid, mc> partGroup in this.GetSegments().Where(m => !m.hah()).GroupBy(m => m.hal()))
+        foreach (IGrouping<Guid, LayerSlice> partGroup in this.GetSegments().Where(m => !m.hah()).GroupBy(m => m.hal()))
         {
             this.WritePartHeader(writer, partGroup.Key);
 
 
-            foreach (mc part in partGroup)
+            foreach (LayerSlice part in partGroup)
             {
                 if (part.han())
                     writer.WriteLine(ResourceStrings.GetString(1582408177));
@@ -343,7 +343,7 @@ internal sealed class SegmentBuilder
         // only if hai(true) makes hah() return true.
         while (this.GetSegments().Count(m => !m.hah()) > 0)
         {
-            mc firstPart = null;
+            LayerSlice firstPart = null;
 
             firstPart = this.GetSegments().Where(m => !m.hah()).OrderBy(m => m.hal()).ToList().ElementAtOrDefault(0);
 
@@ -357,7 +357,7 @@ internal sealed class SegmentBuilder
 
     public void ResetSegments()
     {
-        foreach (mc newObject in this.GetSegments())
+        foreach (LayerSlice newObject in this.GetSegments())
         {
             newObject.hbi();
         }

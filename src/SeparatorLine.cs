@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using SkiaSharp;
 
-public sealed partial class SeparatorLine : Control, cqy, IPersistable
+public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 {
 	private Color lineColor;
 

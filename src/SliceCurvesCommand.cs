@@ -104,9 +104,9 @@ internal sealed class SliceCurvesCommand : ElementBase2
                         svgCopy.xgx().Add(layer);
                         group.AddChild(new ModelRegistrar(svgCopy));
                     }
-                    else if (part is qy)
+                    else if (part is GcodeFileDisplay)
                     {
-                        qy copy = new qy(part.atpq.Replace(EncodedStringTable.LookupString(-2032650155), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032650155));
+                        GcodeFileDisplay copy = new GcodeFileDisplay(part.atpq.Replace(EncodedStringTable.LookupString(-2032650155), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032650155));
                         copy.xgx().Add(layer);
                         group.AddChild(new ModelRegistrar(copy));
                     }

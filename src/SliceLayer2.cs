@@ -54,12 +54,12 @@ using SkiaSharp;
         {
             _ = (LayerFileFormat)(object)context;
             BinaryReader binaryReader = new BinaryReader(stream0);
-            this.field1 = og.hyb(binaryReader);
-            this.field2 = og.hyb(binaryReader);
-            this.field3 = og.hyb(binaryReader);
-            this.resolutionX = og.hyb(binaryReader);
-            this.resolutionY = og.hyb(binaryReader);
-            int num = (int)(og.hyb(binaryReader) / 8u) - 4;
+            this.field1 = BinaryHelper.hyb(binaryReader);
+            this.field2 = BinaryHelper.hyb(binaryReader);
+            this.field3 = BinaryHelper.hyb(binaryReader);
+            this.resolutionX = BinaryHelper.hyb(binaryReader);
+            this.resolutionY = BinaryHelper.hyb(binaryReader);
+            int num = (int)(BinaryHelper.hyb(binaryReader) / 8u) - 4;
             this.layerTag = binaryReader.ReadInt32();
             this.SetImageData(binaryReader.ReadBytes(num));
             this.dataSize = (uint)((this.GetImageData().Length + 4) * 8);
@@ -69,12 +69,12 @@ using SkiaSharp;
         {
             _ = (LayerFileFormat)(object)context;
             BinaryWriter binaryWriter = new BinaryWriter(stream0);
-            og.hxs(binaryWriter, this.field1);
-            og.hxs(binaryWriter, this.field2);
-            og.hxs(binaryWriter, this.field3);
-            og.hxs(binaryWriter, this.resolutionX);
-            og.hxs(binaryWriter, this.resolutionY);
-            og.hxs(binaryWriter, this.dataSize);
+            BinaryHelper.hxs(binaryWriter, this.field1);
+            BinaryHelper.hxs(binaryWriter, this.field2);
+            BinaryHelper.hxs(binaryWriter, this.field3);
+            BinaryHelper.hxs(binaryWriter, this.resolutionX);
+            BinaryHelper.hxs(binaryWriter, this.resolutionY);
+            BinaryHelper.hxs(binaryWriter, this.dataSize);
             binaryWriter.Write(this.layerTag);
             binaryWriter.Write(this.GetImageData());
         }

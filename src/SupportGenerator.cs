@@ -880,7 +880,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     private void AddSupportFeet() {
         // Base plate and feet connector exclude each other. Other foot types add nothing.
         if (GetProfile().SupportFootType == FCore.pelleria.SupportFootType.BasePlate) {
-            ccb basePlate = new ccb(LocalizedStrings.rea(), GetCurrentObject(), GetProfile().SupportBasePlateSetting);
+            SupportRaft basePlate = new SupportRaft(LocalizedStrings.rea(), GetCurrentObject(), GetProfile().SupportBasePlateSetting);
             SceneState.undoHistory.mdn(new ObjectTracker(GetCurrentObject(), basePlate), true);
             return;
         }

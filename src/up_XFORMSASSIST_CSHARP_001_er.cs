@@ -108,11 +108,11 @@ internal sealed class ParameterEntry
 }
 internal static class DebugDrawing
 {
-	public static arn ShapeBatch = new arn(10000, ResourceStrings.GetString(1582501986));
+	public static ColoredLineBuffer ShapeBatch = new ColoredLineBuffer(10000, ResourceStrings.GetString(1582501986));
 
 	public static MeshBuilder LineBatch = new MeshBuilder(10000, 0.01f, ResourceStrings.GetString(1582501900));
 
-	public static ft PointBatch = new ft(1000000, ResourceStrings.GetString(1582501946));
+	public static ColorMesh PointBatch = new ColorMesh(1000000, ResourceStrings.GetString(1582501946));
 
 	private static Dictionary<Vector3, GlTexture> cachedBitmaps = new Dictionary<Vector3, GlTexture>();
 
