@@ -48,13 +48,13 @@ internal sealed class AmfExporter : FileScanBase {
     private AmfDocument BuildDocument() {
         var document = new AmfDocument();
         document.Metadata = new
-            List<dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd>();
-        document.Metadata.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
+            List<AmfMetadata>();
+        document.Metadata.Add(new AmfMetadata {
                 Type = ResourceStrings.GetString(1582406549),
                 Text = GetFileName()
             }
         );
-        document.Metadata.Add(new dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd {
+        document.Metadata.Add(new AmfMetadata {
                 Type = ResourceStrings.GetString(1582406542),
                 Text = GetFileName()
             }

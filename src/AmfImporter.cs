@@ -29,7 +29,7 @@ internal sealed class AmfImporter : ImportOperation
 
     public void LoadModel()
     {
-        dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd root = null;
+        AMFRoot root = null;
         using (ZipArchive archive = ZipFile.OpenRead(GetFilePath()))
         {
             // Any further entries in the archive are ignored.
@@ -38,8 +38,8 @@ internal sealed class AmfImporter : ImportOperation
             {
                 using (Stream readStream = firstFile.Open())
                 {
-                    XmlSerializer xmlFormat = new(typeof(dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd));
-                    root = (dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd)xmlFormat.Deserialize(readStream);
+                    XmlSerializer xmlFormat = new(typeof(AMFRoot));
+                    root = (AMFRoot)xmlFormat.Deserialize(readStream);
                 }
             }
         }

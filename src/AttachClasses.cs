@@ -233,8 +233,8 @@ internal sealed class NestingPlanner {
         foreach (PolygonRegion pending in PendingParts) {
             // Only parts that have a hole below the threshold are rebuilt.
             if (pending.SmallestHoleArea < smallestArea) {
-                System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]> keptHoles = new System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>();
-                foreach (dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] hole in pending.Holes) {
+                System.Collections.Generic.List<Vector2[]> keptHoles = new System.Collections.Generic.List<Vector2[]>();
+                foreach (Vector2[] hole in pending.Holes) {
                     if (System.Math.Abs(GeometryHelpers2.SignedArea(hole)) > smallestArea) {
                         keptHoles.Add(hole);
                     }

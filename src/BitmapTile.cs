@@ -25,10 +25,10 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     private bool enabled = true;
     public int Index = -1;
     public bool Mirrored = true;
-    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd bottomLeft;
-    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd bottomRight;
-    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd topRight;
-    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd topLeft;
+    private Vector2 bottomLeft;
+    private Vector2 bottomRight;
+    private Vector2 topRight;
+    private Vector2 topLeft;
     private bool highlighted;
     private uint pickMask;
     private uint pickFlags;
@@ -137,10 +137,10 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         tile.Unbind();
         // Corners are centred on the origin and ignore the flip signs. For example, 80 by 60 gives
         // corners at ±40, ±30.
-        tile.bottomLeft = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((-1f * sizeX) / 2f, (-1f * sizeY) / 2f);
-        tile.bottomRight = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX / 2f, (-1f * sizeY) / 2f);
-        tile.topRight = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX / 2f, sizeY / 2f);
-        tile.topLeft = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((-1f * sizeX) / 2f, sizeY / 2f);
+        tile.bottomLeft = new Vector2((-1f * sizeX) / 2f, (-1f * sizeY) / 2f);
+        tile.bottomRight = new Vector2(sizeX / 2f, (-1f * sizeY) / 2f);
+        tile.topRight = new Vector2(sizeX / 2f, sizeY / 2f);
+        tile.topLeft = new Vector2((-1f * sizeX) / 2f, sizeY / 2f);
         if (!SceneState.isBusyFlag)
         {
             if (SceneState.viewMode == LayoutMode.peo || SceneState.viewMode == LayoutMode.peq)
@@ -170,7 +170,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
                 }
             }
             if (tile.highlighted)
-                ShapeRenderer.DrawRectangle(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(sizeX, sizeY), Vector33.dje_z45KHDVGK_ejd, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 5f);
+                ShapeRenderer.DrawRectangle(new Vector2(sizeX, sizeY), Vector33.dje_z45KHDVGK_ejd, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 5f);
         }
     }
 

@@ -114,17 +114,17 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			// a line from corner to snapped corner are drawn.
 			if (delta.asyg() > 0.0001f)
 			{
-				DrawOutline(bounds, ColorPalette.uww(), 1f, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.uww(), 1f, Vector2.dje_z45KHDVGK_ejd);
 				DrawOutline(bounds, ColorPalette.uxc(), 1f, delta.aszf());
 				AppStartup.GetMainWindow().lza.glt(new Vector33(point.aszf(), 0.01f), new Vector33((point + delta).aszf(), 0.01f), ColorPalette.uxc(), 2f);
 			}
 			else
 			{
-				DrawOutline(bounds, ColorPalette.uxc(), 1f, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.uxc(), 1f, Vector2.dje_z45KHDVGK_ejd);
 			}
 		}
 
-		private void DrawOutline(BoundingBox2 bounds, SKColor color, float width, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd offset)
+		private void DrawOutline(BoundingBox2 bounds, SKColor color, float width, Vector2 offset)
 		{
 			for (int i = 0; i < 4; i++)
 			{

@@ -15,7 +15,7 @@ internal sealed class CanvasCommands : ViewportBinder
     /// <summary>
     /// Passes the matrix to the base binding, the data to store and the enabled flag to tracker.
     /// </summary>
-    public void Configure(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd data, bool enabled)
+    public void Configure(Matrix4 matrix, Vector4 data, bool enabled)
     {
         Bind(ref matrix);
         store.anbb(ref data);

@@ -5,198 +5,198 @@ using System.Linq;
 
 internal static partial class CommandRegistry
 {
-    public static FileCommand1 FileCommand1;
-    public static FileCommand2 FileCommand2;
-    public static FileCommand3 FileCommand3;
-    public static FileCommand4 FileCommand4;
+    public static NewDocumentCommand2 FileCommand1;
+    public static OpenFileCommand FileCommand2;
+    public static ImportFileCommand FileCommand3;
+    public static ImportCommand FileCommand4;
     public static RecentFilesTool RecentFilesTool;
-    public static FileCommand5 FileCommand5;
+    public static ReplaceFileCommand FileCommand5;
     public static ImportThinSupportsCommand ImportThinSupportsCommand;
     public static BatchProcessorView BatchProcessorView;
-    public static FileCommand6 FileCommand6;
-    public static FileCommand7 FileCommand7;
-    public static FileCommand8 FileCommand8;
-    public static FileCommand9 FileCommand9;
-    public static FileCommand10 FileCommand10;
-    public static FileCommand11 FileCommand11;
+    public static ExportSelectedCommand FileCommand6;
+    public static ExportToProgramCommand FileCommand7;
+    public static SaveCommand2 FileCommand8;
+    public static SaveAsTool FileCommand9;
+    public static TopViewExporter FileCommand10;
+    public static ExitCommand FileCommand11;
     public static ConfigurationPanelCommand ConfigurationPanelCommand;
-    public static FileCommand12 FileCommand12;
-    public static FileCommand13 FileCommand13;
+    public static ExportConfigurationCommand FileCommand12;
+    public static ImportConfigurationCommand FileCommand13;
     public static ResetConfigurationCommand ResetConfigurationCommand;
-    public static EditCommand1 EditCommand1;
+    public static UndoCommand EditCommand1;
     public static RedoCommand RedoCommand;
-    public static EditCommand2 EditCommand2;
-    public static EditCommand3 EditCommand3;
-    public static EditCommand4 EditCommand4;
-    public static EditCommand5 EditCommand5;
-    public static EditCommand6 EditCommand6;
-    public static EditCommand7 EditCommand7;
-    public static EditCommand8 EditCommand8;
-    public static EditCommand9 EditCommand9;
+    public static CopyToClipboardCommand EditCommand2;
+    public static PasteCommand EditCommand3;
+    public static PasteLinkedCopiesCommand EditCommand4;
+    public static DeleteCommand EditCommand5;
+    public static DeleteSupportCommand2 EditCommand6;
+    public static SelectAllCommand EditCommand7;
+    public static DeselectAllCommand2 EditCommand8;
+    public static FocusCommand2 EditCommand9;
     public static SupportEditTool SupportEditTool;
-    public static EditCommand10 EditCommand10;
+    public static DeleteDirectPartCommand EditCommand10;
     public static PanelView PanelView;
     public static SelectionController SelectionController;
-    public static ViewCommand1 ViewCommand1;
-    public static ViewCommand2 ViewCommand2;
-    public static ViewCommand3 ViewCommand3;
-    public static ViewCommand4 ViewCommand4;
-    public static ViewCommand5 ViewCommand5;
-    public static ViewCommand6 ViewCommand6;
-    public static ViewCommand7 ViewCommand7;
-    public static ViewCommand8 ViewCommand8;
-    public static ViewCommand9 ViewCommand9;
-    public static ViewCommand10 ViewCommand10;
-    public static ViewCommand11 ViewCommand11;
-    public static ViewCommand12 ViewCommand12;
-    public static ViewCommand13 ViewCommand13;
-    public static ViewCommand14 ViewCommand14;
-    public static ViewCommand16 ViewCommand16;
-    public static ViewCommand17 ViewCommand17;
-    public static ViewCommand18 ViewCommand18;
+    public static ToggleViewCommand ViewCommand1;
+    public static ToolCommand ViewCommand2;
+    public static ViewModeCommand ViewCommand3;
+    public static ToolSelectCommand ViewCommand4;
+    public static DocumentCommand ViewCommand5;
+    public static PlaneListCommand ViewCommand6;
+    public static DefaultView ViewCommand7;
+    public static SwitchToTopView ViewCommand8;
+    public static SwitchToBottomViewCommand ViewCommand9;
+    public static ViewLeftCommand ViewCommand10;
+    public static RightViewSwitch ViewCommand11;
+    public static FrontViewCommand ViewCommand12;
+    public static IsometricViewCommand ViewCommand13;
+    public static PerspectiveViewCommand ViewCommand14;
+    public static ShadedViewCommand ViewCommand16;
+    public static WireframeView ViewCommand17;
+    public static FilledFrameTool ViewCommand18;
     public static TransparentViewMode TransparentViewMode;
-    public static ViewCommand19 ViewCommand19;
-    public static ViewCommand20 ViewCommand20;
-    public static ViewCommand21 ViewCommand21;
-    public static ViewCommand22 ViewCommand22;
-    public static ViewCommand15 ViewCommand15;
-    public static ViewCommand24 ViewCommand24;
-    public static ViewCommand23 ViewCommand23;
-    public static ViewCommand25 ViewCommand25;
-    public static ViewCommand26 ViewCommand26;
-    public static ViewCommand27 ViewCommand27;
+    public static NormalViewMode ViewCommand19;
+    public static PointViewModeCommand ViewCommand20;
+    public static SupportViewCommand ViewCommand21;
+    public static IntersectionViewCommand ViewCommand22;
+    public static CrossSectionToggleTool ViewCommand15;
+    public static GridSnapItem ViewCommand24;
+    public static PixelSnapToggle ViewCommand23;
+    public static LiveSupportCommand ViewCommand25;
+    public static ToggleCollisionDetection ViewCommand26;
+    public static CriticalSurfacePreview ViewCommand27;
     public static MinimaViewToggle MinimaViewToggle;
     public static ShowCupsToggle ShowCupsToggle;
     public static IslandsViewCommand IslandsViewCommand;
-    public static ViewCommand28 ViewCommand28;
+    public static LargeCrossSectionCheck ViewCommand28;
     public static ExactSupportCollisionToggle ExactSupportCollisionToggle;
-    public static ViewCommand29 ViewCommand29;
+    public static LiveIntersectionCommand ViewCommand29;
     public static PixelGridCommand PixelGridCommand;
-    public static ViewCommand30 ViewCommand30;
+    public static ShallowSliceCommand ViewCommand30;
     public static PrintabilityCommand PrintabilityCommand;
-    public static PositionCommand1 PositionCommand1;
-    public static PositionCommand2 PositionCommand2;
-    public static PositionCommand3 PositionCommand3;
-    public static PositionCommand4 PositionCommand4;
-    public static PositionCommand5 PositionCommand5;
-    public static PositionCommand6 PositionCommand6;
+    public static ScaleHeightButton PositionCommand1;
+    public static MoveToHeightCommand PositionCommand2;
+    public static MoveToHeightButton PositionCommand3;
+    public static FloorSwitchTool PositionCommand4;
+    public static GenerateFloorCommand PositionCommand5;
+    public static OrientToFaceTool2 PositionCommand6;
     public static OrientFaceCommand OrientFaceCommand;
-    public static PositionCommand7 PositionCommand7;
-    public static PositionCommand8 PositionCommand8;
+    public static PixelAlignCommand PositionCommand7;
+    public static AlignFacesCommand PositionCommand8;
     public static AlignFaceCommand AlignFaceCommand;
-    public static PositionCommand9 PositionCommand9;
-    public static PositionCommand10 PositionCommand10;
+    public static ArrayCopyCommand PositionCommand9;
+    public static OrientationCommand PositionCommand10;
     public static NestPartsCommand NestPartsCommand;
-    public static PositionCommand11 PositionCommand11;
-    public static PositionCommand12 PositionCommand12;
-    public static PositionCommand13 PositionCommand13;
-    public static PositionCommand14 PositionCommand14;
-    public static PositionCommand15 PositionCommand15;
+    public static ScaleCommand PositionCommand11;
+    public static TransformCommand PositionCommand12;
+    public static MirrorTool2 PositionCommand13;
+    public static ToolbarCommand PositionCommand14;
+    public static OrientToPlaneCommand2 PositionCommand15;
     public static SupportCommand2 SupportCommand2;
-    public static SupportTool1 SupportTool1;
+    public static TreeSupportTool SupportTool1;
     public static BasicSupport BasicSupport;
     public static SupportTool2 SupportTool2;
-    public static SupportTool3 SupportTool3;
-    public static SupportTool4 SupportTool4;
-    public static SupportTool5 SupportTool5;
-    public static SupportTool6 SupportTool6;
+    public static SupportLatticeTool SupportTool3;
+    public static InternalSupportTool2 SupportTool4;
+    public static InternalTreeSupport SupportTool5;
+    public static InternalPropSupport SupportTool6;
     public static GenerateSupportCommand GenerateSupportCommand;
-    public static SupportTool7 SupportTool7;
-    public static SupportTool8 SupportTool8;
+    public static BasePlateSupport2 SupportTool7;
+    public static SupportArrayCommand SupportTool8;
     public static SupportConnectorCommand2 SupportConnectorCommand;
-    public static SupportTool9 SupportTool9;
-    public static DebugCommand1 DebugCommand1;
-    public static SupportTool10 SupportTool10;
-    public static SupportTool11 SupportTool11;
-    public static SupportTool16 SupportTool16;
+    public static SupportRegionCommand SupportTool9;
+    public static OpenDialogCommand DebugCommand1;
+    public static AttachmentTool SupportTool10;
+    public static SectionLayerTool SupportTool11;
+    public static PlatformClosureSupport SupportTool16;
     public static SupportFeetConnectorCommand SupportFeetConnectorCommand;
-    public static SupportTool12 SupportTool12;
-    public static SupportTool13 SupportTool13;
+    public static DeleteSupportsCommand2 SupportTool12;
+    public static MirrorSupportsCommand SupportTool13;
     public static CopySupportsCommand CopySupportsCommand;
-    public static SupportTool14 SupportTool14;
+    public static CrossSupport2 SupportTool14;
     public static ToolRegistration ToolRegistration;
     public static PowerLatticeCommand PowerLatticeCommand;
     public static NoSupportZoneCommand NoSupportZoneCommand;
-    public static SupportTool15 SupportTool15;
+    public static BaseConnectorTool SupportTool15;
     public static SplitSliceCurvesCommand SplitSliceCurvesCommand;
     public static JoinSliceCurvesCommand3 JoinSliceCurvesCommand;
-    public static SliceCurveCommand1 SliceCurveCommand1;
-    public static SliceCurveCommand2 SliceCurveCommand2;
-    public static SliceCurveCommand3 SliceCurveCommand3;
-    public static ExportCommand1 ExportCommand1;
-    public static ExportCommand4 ExportCommand4;
-    public static ExportCommand2 ExportCommand2;
+    public static SliceCurvesToMeshCommand2 SliceCurveCommand1;
+    public static CompactSliceCurvesCommand SliceCurveCommand2;
+    public static JoinSliceCurvesCommand2 SliceCurveCommand3;
+    public static SliceCommand ExportCommand1;
+    public static ExternalProgramRunner ExportCommand4;
+    public static NanoDlpUploadTool ExportCommand2;
     public static UdpUploadCommand UdpUploadCommand;
-    public static ExportCommand3 ExportCommand3;
+    public static HttpUploadTool ExportCommand3;
     public static StlLinkExporter StlLinkExporter;
     public static PrintChecksTool PrintChecksTool;
     public static ExportCommand5 ExportCommand5;
     public static ExportCommand6 ExportCommand6;
-    public static ExportCommand7 ExportCommand7;
+    public static DeviceConnectorCommand ExportCommand7;
     public static HelpGenerator HelpGenerator;
-    public static HelpCommand1 HelpCommand1;
+    public static OpenLinkCommand HelpCommand1;
     public static LicenseActivationForm LicenseActivationForm;
-    public static HelpCommand3 HelpCommand3;
+    public static OpenPanelCommand HelpCommand3;
     public static DiagnosticsCommand DiagnosticsCommand;
     public static MagicsHelpCommand MagicsHelpCommand;
-    public static HelpCommand4 HelpCommand4;
-    public static HelpCommand2 HelpCommand2;
-    public static SprueCommand1 SprueCommand1;
-    public static SprueCommand2 SprueCommand2;
-    public static SprueCommand3 SprueCommand3;
-    public static SprueCommand4 SprueCommand4;
-    public static SprueCommand5 SprueCommand5;
-    public static SprueCommand6 SprueCommand6;
-    public static SprueCommand7 SprueCommand7;
-    public static SprueCommand8 SprueCommand8;
+    public static LicenseActivationCommand HelpCommand4;
+    public static VersionCommand HelpCommand2;
+    public static ProfileSettingsPage SprueCommand1;
+    public static SprueSettingsPage SprueCommand2;
+    public static SprueBarCommand2 SprueCommand3;
+    public static SprueRingTool SprueCommand4;
+    public static SprueSupport SprueCommand5;
+    public static ReservoirSettingsPage SprueCommand6;
+    public static SprueSettingsCommand SprueCommand7;
+    public static MultiSettingsCommand2 SprueCommand8;
     public static AuxiliaryCommand AuxiliaryCommand;
-    public static MeshCommand1 MeshCommand1;
-    public static MeshCommand2 MeshCommand2;
+    public static MeshDiagnosisCommand MeshCommand1;
+    public static MeshRepairTool MeshCommand2;
     public static JoinSupportMeshCommand JoinSupportMeshCommand;
-    public static MeshCommand3 MeshCommand3;
+    public static JoinSupportsCommand2 MeshCommand3;
     public static DrainageHoleTool DrainageHoleTool;
-    public static MeshCommand4 MeshCommand4;
-    public static MeshCommand5 MeshCommand5;
-    public static MeshCommand6 MeshCommand6;
-    public static MeshCommand7 MeshCommand7;
-    public static MeshCommand8 MeshCommand8;
-    public static MeshCommand9 MeshCommand9;
-    public static MeshCommand10 MeshCommand10;
-    public static MeshCommand11 MeshCommand11;
-    public static MeshCommand12 MeshCommand12;
-    public static MeshCommand13 MeshCommand13;
-    public static MeshCommand14 MeshCommand14;
+    public static HoleTool MeshCommand4;
+    public static InfillTool MeshCommand5;
+    public static ZBleedCompensationCommand MeshCommand6;
+    public static HollowingCommand MeshCommand7;
+    public static PlanarHoleFillCommand MeshCommand8;
+    public static PlaneCutCommand2 MeshCommand9;
+    public static JoinMeshCommand MeshCommand10;
+    public static JoinDisjointMeshCommand2 MeshCommand11;
+    public static ReduceMeshTool MeshCommand12;
+    public static ShrinkWrapTool MeshCommand13;
+    public static ExtrudeHolesCommand2 MeshCommand14;
     public static RemoveFacesCommand RemoveFacesCommand;
     public static MeshCommand15 MeshCommand15;
-    public static MeshCommand16 MeshCommand16;
+    public static MeshSmoothCommand MeshCommand16;
     public static AddTextCommand AddTextCommand;
-    public static JobCommand1 JobCommand1;
+    public static ImportJob2 JobCommand1;
     public static ImportJobFolderCommand ImportJobFolderCommand;
-    public static JobCommand2 JobCommand2;
-    public static JobCommand3 JobCommand3;
+    public static JobPropertiesCommand JobCommand2;
+    public static ShowSliceProperties JobCommand3;
     public static DiagnoseJobCommand DiagnoseJobCommand;
-    public static JobCommand4 JobCommand4;
-    public static ExtraCommand1 ExtraCommand1;
-    public static ExtraCommand3 ExtraCommand3;
-    public static ExtraCommand4 ExtraCommand4;
-    public static ExtraCommand5 ExtraCommand5;
-    public static ExtraCommand6 ExtraCommand6;
-    public static ExtraCommand2 ExtraCommand2;
-    public static ExtraCommand7 ExtraCommand7;
-    public static ExtraCommand8 ExtraCommand8;
-    public static ExtraCommand9 ExtraCommand9;
-    public static ExtraCommand10 ExtraCommand10;
+    public static JobExportCommand JobCommand4;
+    public static ListMachinesCommand ExtraCommand1;
+    public static MachineInfoCommand ExtraCommand3;
+    public static SwitchMachineCommand ExtraCommand4;
+    public static RemoveMachineCommand ExtraCommand5;
+    public static MachineSaveCommand ExtraCommand6;
+    public static MachineListCommand ExtraCommand2;
+    public static ListProfilesCommand ExtraCommand7;
+    public static PrintProfileCommand2 ExtraCommand8;
+    public static SupportProfileCommand2 ExtraCommand9;
+    public static ProfileInfoCommand ExtraCommand10;
     public static ReportCommand ReportCommand;
-    public static ExtraCommand11 ExtraCommand11;
-    public static ExtraCommand13 ExtraCommand13;
-    public static ExtraCommand12 ExtraCommand12;
+    public static SupportInfoCommand ExtraCommand11;
+    public static ItemReportTool ExtraCommand13;
+    public static SettingCommand ExtraCommand12;
     public static AddMachineCommand AddMachineCommand;
-    public static ExtraCommand14 ExtraCommand14;
-    public static ExtraCommand15 ExtraCommand15;
-    public static ExtraCommand16 ExtraCommand16;
-    public static ExtraCommand17 ExtraCommand17;
-    public static FileCommand14 FileCommand14;
-    public static FileCommand15 FileCommand15;
+    public static SelectionLogCommand ExtraCommand14;
+    public static ExportCommand ExtraCommand15;
+    public static HelpCommand ExtraCommand16;
+    public static SendPlayerInfoCommand ExtraCommand17;
+    public static LaunchCommand FileCommand14;
+    public static AxtraErpLauncher FileCommand15;
 
     public static ToolbarSettings FileToolbar = new ToolbarSettings(ResourceStrings.GetString(1582528346), true, true, false);
     public static ToolbarSettings EditToolbar = new ToolbarSettings(ResourceStrings.GetString(1582528335), true, true, true);
@@ -236,25 +236,25 @@ internal static partial class CommandRegistry
     /// </summary>
     public static void RegisterCommands()
     {
-        ExtraCommand1 = new ExtraCommand1();
-        ExtraCommand2 = new ExtraCommand2();
-        ExtraCommand3 = new ExtraCommand3();
-        ExtraCommand4 = new ExtraCommand4();
-        ExtraCommand5 = new ExtraCommand5();
-        ExtraCommand6 = new ExtraCommand6();
-        ExtraCommand7 = new ExtraCommand7();
-        ExtraCommand8 = new ExtraCommand8();
-        ExtraCommand9 = new ExtraCommand9();
-        ExtraCommand10 = new ExtraCommand10();
+        ExtraCommand1 = new ListMachinesCommand();
+        ExtraCommand2 = new MachineListCommand();
+        ExtraCommand3 = new MachineInfoCommand();
+        ExtraCommand4 = new SwitchMachineCommand();
+        ExtraCommand5 = new RemoveMachineCommand();
+        ExtraCommand6 = new MachineSaveCommand();
+        ExtraCommand7 = new ListProfilesCommand();
+        ExtraCommand8 = new PrintProfileCommand2();
+        ExtraCommand9 = new SupportProfileCommand2();
+        ExtraCommand10 = new ProfileInfoCommand();
         ReportCommand = new ReportCommand();
-        ExtraCommand11 = new ExtraCommand11();
-        ExtraCommand12 = new ExtraCommand12();
-        ExtraCommand13 = new ExtraCommand13();
+        ExtraCommand11 = new SupportInfoCommand();
+        ExtraCommand12 = new SettingCommand();
+        ExtraCommand13 = new ItemReportTool();
         AddMachineCommand = new AddMachineCommand();
-        ExtraCommand14 = new ExtraCommand14();
-        ExtraCommand15 = new ExtraCommand15();
-        ExtraCommand16 = new ExtraCommand16();
-        ExtraCommand17 = new ExtraCommand17();
+        ExtraCommand14 = new SelectionLogCommand();
+        ExtraCommand15 = new ExportCommand();
+        ExtraCommand16 = new HelpCommand();
+        ExtraCommand17 = new SendPlayerInfoCommand();
         ExtraToolbar.GetItems().AddRange(new List<CommandBase>
         {
             ExtraCommand1, ExtraCommand2, ExtraCommand3, ExtraCommand4, ExtraCommand5, ExtraCommand6, ExtraCommand7,
@@ -263,34 +263,34 @@ internal static partial class CommandRegistry
         });
         CommandGroups.Add(ExtraToolbar);
 
-        FileCommand1 = new FileCommand1();
-        FileCommand2 = new FileCommand2();
+        FileCommand1 = new NewDocumentCommand2();
+        FileCommand2 = new OpenFileCommand();
         // The advanced import (ImportCommand) opens its files through the service "Importer" (ShowImport).
         AppHost.Register(FileCommand2, "Importer");
-        FileCommand3 = new FileCommand3();
-        FileCommand4 = new FileCommand4();
-        FileCommand5 = new FileCommand5();
+        FileCommand3 = new ImportFileCommand();
+        FileCommand4 = new ImportCommand();
+        FileCommand5 = new ReplaceFileCommand();
         // The scene layer's importers read the ids of the parts to replace from the service "lnj" (ImportOperation.ReplaceWithExisting).
         AppHost.Register(FileCommand5, "lnj");
         RecentFilesTool = new RecentFilesTool();
         ImportThinSupportsCommand = new ImportThinSupportsCommand();
         BatchProcessorView = new BatchProcessorView();
-        FileCommand6 = new FileCommand6();
-        FileCommand7 = new FileCommand7();
-        FileCommand8 = new FileCommand8();
-        FileCommand9 = new FileCommand9();
-        FileCommand10 = new FileCommand10();
+        FileCommand6 = new ExportSelectedCommand();
+        FileCommand7 = new ExportToProgramCommand();
+        FileCommand8 = new SaveCommand2();
+        FileCommand9 = new SaveAsTool();
+        FileCommand10 = new TopViewExporter();
         // The top-view renderer whose pictures the print job's preview/view files, the model export's thumbnails and the slice session's job preview are.
         AppHost.Register(FileCommand10, "Renderer", "ImageUtils");
-        FileCommand11 = new FileCommand11();
+        FileCommand11 = new ExitCommand();
         ConfigurationPanelCommand = new ConfigurationPanelCommand();
         // The configuration panel the scene layer's print setup, machine pages and update notice open at a tab (ShowConfigurationPanel, ndp).
         AppHost.Register(ConfigurationPanelCommand, "lns", "PanelCommand");
-        FileCommand12 = new FileCommand12();
-        FileCommand13 = new FileCommand13();
+        FileCommand12 = new ExportConfigurationCommand();
+        FileCommand13 = new ImportConfigurationCommand();
         ResetConfigurationCommand = new ResetConfigurationCommand();
-        FileCommand14 = new FileCommand14();
-        FileCommand15 = new FileCommand15();
+        FileCommand14 = new LaunchCommand();
+        FileCommand15 = new AxtraErpLauncher();
         FileToolbar.GetItems().AddRange(new List<CommandBase>
         {
             FileCommand1, FileCommand2, FileCommand3, FileCommand4, RecentFilesTool, FileCommand5, ImportThinSupportsCommand,
@@ -310,18 +310,18 @@ internal static partial class CommandRegistry
         }
         CommandGroups.Add(FileToolbar);
 
-        EditCommand1 = new EditCommand1();
+        EditCommand1 = new UndoCommand();
         RedoCommand = new RedoCommand();
-        EditCommand2 = new EditCommand2();
-        EditCommand3 = new EditCommand3();
-        EditCommand4 = new EditCommand4();
-        EditCommand5 = new EditCommand5();
-        EditCommand6 = new EditCommand6();
-        EditCommand7 = new EditCommand7();
-        EditCommand8 = new EditCommand8();
+        EditCommand2 = new CopyToClipboardCommand();
+        EditCommand3 = new PasteCommand();
+        EditCommand4 = new PasteLinkedCopiesCommand();
+        EditCommand5 = new DeleteCommand();
+        EditCommand6 = new DeleteSupportCommand2();
+        EditCommand7 = new SelectAllCommand();
+        EditCommand8 = new DeselectAllCommand2();
         SupportEditTool = new SupportEditTool();
-        EditCommand9 = new EditCommand9();
-        EditCommand10 = new EditCommand10();
+        EditCommand9 = new FocusCommand2();
+        EditCommand10 = new DeleteDirectPartCommand();
         EditToolbar.GetItems().AddRange(new List<CommandBase>
         {
             EditCommand1, RedoCommand, EditCommand2, EditCommand3, EditCommand4, EditCommand5, EditCommand6,
@@ -331,48 +331,48 @@ internal static partial class CommandRegistry
 
         PanelView = new PanelView();
         SelectionController = new SelectionController();
-        ViewCommand1 = new ViewCommand1();
-        ViewCommand2 = new ViewCommand2();
-        ViewCommand3 = new ViewCommand3();
-        ViewCommand4 = new ViewCommand4();
-        ViewCommand5 = new ViewCommand5();
-        ViewCommand6 = new ViewCommand6();
-        ViewCommand7 = new ViewCommand7();
-        ViewCommand8 = new ViewCommand8();
-        ViewCommand9 = new ViewCommand9();
-        ViewCommand10 = new ViewCommand10();
-        ViewCommand11 = new ViewCommand11();
-        ViewCommand12 = new ViewCommand12();
-        ViewCommand13 = new ViewCommand13();
-        ViewCommand14 = new ViewCommand14();
+        ViewCommand1 = new ToggleViewCommand();
+        ViewCommand2 = new ToolCommand();
+        ViewCommand3 = new ViewModeCommand();
+        ViewCommand4 = new ToolSelectCommand();
+        ViewCommand5 = new DocumentCommand();
+        ViewCommand6 = new PlaneListCommand();
+        ViewCommand7 = new DefaultView();
+        ViewCommand8 = new SwitchToTopView();
+        ViewCommand9 = new SwitchToBottomViewCommand();
+        ViewCommand10 = new ViewLeftCommand();
+        ViewCommand11 = new RightViewSwitch();
+        ViewCommand12 = new FrontViewCommand();
+        ViewCommand13 = new IsometricViewCommand();
+        ViewCommand14 = new PerspectiveViewCommand();
         // The perspective camera the focus command and the zoom dialog aim (LookAt = SetPerspectiveView: position, target).
         AppHost.Register(ViewCommand14, "camera", "ViewCamera");
-        ViewCommand15 = new ViewCommand15();
-        ViewCommand16 = new ViewCommand16();
-        ViewCommand17 = new ViewCommand17();
-        ViewCommand18 = new ViewCommand18();
+        ViewCommand15 = new CrossSectionToggleTool();
+        ViewCommand16 = new ShadedViewCommand();
+        ViewCommand17 = new WireframeView();
+        ViewCommand18 = new FilledFrameTool();
         TransparentViewMode = new TransparentViewMode();
-        ViewCommand19 = new ViewCommand19();
-        ViewCommand20 = new ViewCommand20();
-        ViewCommand21 = new ViewCommand21();
-        ViewCommand22 = new ViewCommand22();
-        ViewCommand23 = new ViewCommand23();
-        ViewCommand24 = new ViewCommand24();
-        ViewCommand25 = new ViewCommand25();
-        ViewCommand26 = new ViewCommand26();
-        ViewCommand27 = new ViewCommand27();
+        ViewCommand19 = new NormalViewMode();
+        ViewCommand20 = new PointViewModeCommand();
+        ViewCommand21 = new SupportViewCommand();
+        ViewCommand22 = new IntersectionViewCommand();
+        ViewCommand23 = new PixelSnapToggle();
+        ViewCommand24 = new GridSnapItem();
+        ViewCommand25 = new LiveSupportCommand();
+        ViewCommand26 = new ToggleCollisionDetection();
+        ViewCommand27 = new CriticalSurfacePreview();
         MinimaViewToggle = new MinimaViewToggle();
         ShowCupsToggle = new ShowCupsToggle();
         IslandsViewCommand = new IslandsViewCommand();
-        ViewCommand28 = new ViewCommand28();
+        ViewCommand28 = new LargeCrossSectionCheck();
         ExactSupportCollisionToggle = new ExactSupportCollisionToggle();
-        ViewCommand29 = new ViewCommand29();
+        ViewCommand29 = new LiveIntersectionCommand();
         PixelGridCommand = new PixelGridCommand();
         // The pixel grid the scene layer's pixel alignment shows while it runs (AppHost.lpu), and the
         // critical surface preview state its part drawing reads as shading (AppHost.lpo.qmf).
         AppHost.SetElementSlot("lpu", PixelGridCommand);
         AppHost.Register(ViewCommand27, "lpo");
-        ViewCommand30 = new ViewCommand30();
+        ViewCommand30 = new ShallowSliceCommand();
         PrintabilityCommand = new PrintabilityCommand();
         ViewToolbar.GetItems().AddRange(new List<CommandBase>
         {
@@ -391,25 +391,25 @@ internal static partial class CommandRegistry
         }
         CommandGroups.Add(ViewToolbar);
 
-        PositionCommand1 = new PositionCommand1();
-        PositionCommand2 = new PositionCommand2();
-        PositionCommand3 = new PositionCommand3();
-        PositionCommand4 = new PositionCommand4();
-        PositionCommand5 = new PositionCommand5();
-        SupportTool16 = new SupportTool16();
-        PositionCommand6 = new PositionCommand6();
+        PositionCommand1 = new ScaleHeightButton();
+        PositionCommand2 = new MoveToHeightCommand();
+        PositionCommand3 = new MoveToHeightButton();
+        PositionCommand4 = new FloorSwitchTool();
+        PositionCommand5 = new GenerateFloorCommand();
+        SupportTool16 = new PlatformClosureSupport();
+        PositionCommand6 = new OrientToFaceTool2();
         OrientFaceCommand = new OrientFaceCommand();
-        PositionCommand7 = new PositionCommand7();
-        PositionCommand8 = new PositionCommand8();
+        PositionCommand7 = new PixelAlignCommand();
+        PositionCommand8 = new AlignFacesCommand();
         AlignFaceCommand = new AlignFaceCommand();
-        PositionCommand9 = new PositionCommand9();
-        PositionCommand10 = new PositionCommand10();
+        PositionCommand9 = new ArrayCopyCommand();
+        PositionCommand10 = new OrientationCommand();
         NestPartsCommand = new NestPartsCommand();
-        PositionCommand11 = new PositionCommand11();
-        PositionCommand12 = new PositionCommand12();
-        PositionCommand13 = new PositionCommand13();
-        PositionCommand14 = new PositionCommand14();
-        PositionCommand15 = new PositionCommand15();
+        PositionCommand11 = new ScaleCommand();
+        PositionCommand12 = new TransformCommand();
+        PositionCommand13 = new MirrorTool2();
+        PositionCommand14 = new ToolbarCommand();
+        PositionCommand15 = new OrientToPlaneCommand2();
         PositionToolbar.GetItems().AddRange(new List<CommandBase>
         {
             PositionCommand1, PositionCommand3, PositionCommand2, PositionCommand4, PositionCommand5, PositionCommand6,
@@ -418,25 +418,25 @@ internal static partial class CommandRegistry
         });
         CommandGroups.Add(PositionToolbar);
 
-        MeshCommand1 = new MeshCommand1();
-        MeshCommand2 = new MeshCommand2();
+        MeshCommand1 = new MeshDiagnosisCommand();
+        MeshCommand2 = new MeshRepairTool();
         JoinSupportMeshCommand = new JoinSupportMeshCommand();
-        MeshCommand3 = new MeshCommand3();
+        MeshCommand3 = new JoinSupportsCommand2();
         DrainageHoleTool = new DrainageHoleTool();
-        MeshCommand4 = new MeshCommand4();
-        MeshCommand5 = new MeshCommand5();
-        MeshCommand6 = new MeshCommand6();
-        MeshCommand7 = new MeshCommand7();
-        MeshCommand8 = new MeshCommand8();
-        MeshCommand9 = new MeshCommand9();
-        MeshCommand10 = new MeshCommand10();
-        MeshCommand11 = new MeshCommand11();
-        MeshCommand12 = new MeshCommand12();
-        MeshCommand13 = new MeshCommand13();
-        MeshCommand14 = new MeshCommand14();
+        MeshCommand4 = new HoleTool();
+        MeshCommand5 = new InfillTool();
+        MeshCommand6 = new ZBleedCompensationCommand();
+        MeshCommand7 = new HollowingCommand();
+        MeshCommand8 = new PlanarHoleFillCommand();
+        MeshCommand9 = new PlaneCutCommand2();
+        MeshCommand10 = new JoinMeshCommand();
+        MeshCommand11 = new JoinDisjointMeshCommand2();
+        MeshCommand12 = new ReduceMeshTool();
+        MeshCommand13 = new ShrinkWrapTool();
+        MeshCommand14 = new ExtrudeHolesCommand2();
         RemoveFacesCommand = new RemoveFacesCommand();
         MeshCommand15 = new MeshCommand15();
-        MeshCommand16 = new MeshCommand16();
+        MeshCommand16 = new MeshSmoothCommand();
         AddTextCommand = new AddTextCommand();
         MeshToolbar.GetItems().AddRange(new List<CommandBase>
         {
@@ -447,33 +447,33 @@ internal static partial class CommandRegistry
         CommandGroups.Add(MeshToolbar);
 
         SupportCommand2 = new SupportCommand2();
-        SupportTool1 = new SupportTool1();
+        SupportTool1 = new TreeSupportTool();
         BasicSupport = new BasicSupport();
         SupportTool2 = new SupportTool2();
-        SupportTool3 = new SupportTool3();
-        SupportTool4 = new SupportTool4();
+        SupportTool3 = new SupportLatticeTool();
+        SupportTool4 = new InternalSupportTool2();
         // The scene layer's support connector builds from two picks on the part alone with the scene layer's internal support step (AppHost.lqw.qby).
         AppHost.Register(AppHost.FindCommand(nameof(InternalSupportTool)), "lqw");
-        SupportTool5 = new SupportTool5();
-        SupportTool6 = new SupportTool6();
+        SupportTool5 = new InternalTreeSupport();
+        SupportTool6 = new InternalPropSupport();
         GenerateSupportCommand = new GenerateSupportCommand();
-        SupportTool7 = new SupportTool7();
-        SupportTool8 = new SupportTool8();
+        SupportTool7 = new BasePlateSupport2();
+        SupportTool8 = new SupportArrayCommand();
         SupportConnectorCommand = new SupportConnectorCommand2();
-        SupportTool9 = new SupportTool9();
-        SupportTool10 = new SupportTool10();
-        SupportTool11 = new SupportTool11();
+        SupportTool9 = new SupportRegionCommand();
+        SupportTool10 = new AttachmentTool();
+        SupportTool11 = new SectionLayerTool();
         SupportFeetConnectorCommand = new SupportFeetConnectorCommand();
-        SupportTool12 = new SupportTool12();
-        SupportTool13 = new SupportTool13();
+        SupportTool12 = new DeleteSupportsCommand2();
+        SupportTool13 = new MirrorSupportsCommand();
         CopySupportsCommand = new CopySupportsCommand();
-        SupportTool14 = new SupportTool14();
+        SupportTool14 = new CrossSupport2();
         ToolRegistration = new ToolRegistration();
         PowerLatticeCommand = new PowerLatticeCommand();
         // Whether the support profile editor lists the large lattice settings (AppHost.features.IsExpanded, as its twin reads adon).
         AppHost.Register(PowerLatticeCommand, "features");
         NoSupportZoneCommand = new NoSupportZoneCommand();
-        SupportTool15 = new SupportTool15();
+        SupportTool15 = new BaseConnectorTool();
         SupportToolbar.GetItems().AddRange(new List<CommandBase>
         {
             SupportCommand2, SupportTool12, CopySupportsCommand, SupportTool13, SupportTool1, BasicSupport, SupportTool14,
@@ -483,14 +483,14 @@ internal static partial class CommandRegistry
         });
         CommandGroups.Add(SupportToolbar);
 
-        SprueCommand1 = new SprueCommand1();
-        SprueCommand2 = new SprueCommand2();
-        SprueCommand3 = new SprueCommand3();
-        SprueCommand4 = new SprueCommand4();
-        SprueCommand5 = new SprueCommand5();
-        SprueCommand6 = new SprueCommand6();
-        SprueCommand7 = new SprueCommand7();
-        SprueCommand8 = new SprueCommand8();
+        SprueCommand1 = new ProfileSettingsPage();
+        SprueCommand2 = new SprueSettingsPage();
+        SprueCommand3 = new SprueBarCommand2();
+        SprueCommand4 = new SprueRingTool();
+        SprueCommand5 = new SprueSupport();
+        SprueCommand6 = new ReservoirSettingsPage();
+        SprueCommand7 = new SprueSettingsCommand();
+        SprueCommand8 = new MultiSettingsCommand2();
         SprueToolbar.GetItems().AddRange(new List<CommandBase>
         {
             SprueCommand1, SprueCommand2, SprueCommand3, SprueCommand4, SprueCommand5, SprueCommand8, SprueCommand7, SprueCommand6
@@ -499,27 +499,27 @@ internal static partial class CommandRegistry
 
         SplitSliceCurvesCommand = new SplitSliceCurvesCommand();
         JoinSliceCurvesCommand = new JoinSliceCurvesCommand3();
-        SliceCurveCommand1 = new SliceCurveCommand1();
+        SliceCurveCommand1 = new SliceCurvesToMeshCommand2();
         // The scene layer's slice-curves-to-mesh job its panel (FilterPanel) starts (AppHost.lrw.lbr = Execute).
         AppHost.Register(AppHost.FindCommand(nameof(SliceCurvesToMeshCommand)), "lrw");
-        SliceCurveCommand2 = new SliceCurveCommand2();
-        SliceCurveCommand3 = new SliceCurveCommand3();
+        SliceCurveCommand2 = new CompactSliceCurvesCommand();
+        SliceCurveCommand3 = new JoinSliceCurvesCommand2();
         SliceCurvesToolbar.GetItems().AddRange(new List<CommandBase>
         {
             SplitSliceCurvesCommand, JoinSliceCurvesCommand, SliceCurveCommand1, SliceCurveCommand2, SliceCurveCommand3
         });
         CommandGroups.Add(SliceCurvesToolbar);
 
-        ExportCommand1 = new ExportCommand1();
-        ExportCommand2 = new ExportCommand2();
+        ExportCommand1 = new SliceCommand();
+        ExportCommand2 = new NanoDlpUploadTool();
         UdpUploadCommand = new UdpUploadCommand();
-        ExportCommand3 = new ExportCommand3();
-        ExportCommand4 = new ExportCommand4();
+        ExportCommand3 = new HttpUploadTool();
+        ExportCommand4 = new ExternalProgramRunner();
         StlLinkExporter = new StlLinkExporter();
         PrintChecksTool = new PrintChecksTool();
         ExportCommand5 = new ExportCommand5();
         ExportCommand6 = new ExportCommand6();
-        ExportCommand7 = new ExportCommand7();
+        ExportCommand7 = new DeviceConnectorCommand();
         ExportToolbar.GetItems().AddRange(new List<CommandBase>
         {
             PrintChecksTool, ExportCommand1, ExportCommand2, ExportCommand3, ExportCommand6, ExportCommand7, ExportCommand4, StlLinkExporter
@@ -532,12 +532,12 @@ internal static partial class CommandRegistry
         }
         CommandGroups.Add(ExportToolbar);
 
-        JobCommand1 = new JobCommand1();
+        JobCommand1 = new ImportJob2();
         ImportJobFolderCommand = new ImportJobFolderCommand();
-        JobCommand2 = new JobCommand2();
-        JobCommand3 = new JobCommand3();
+        JobCommand2 = new JobPropertiesCommand();
+        JobCommand3 = new ShowSliceProperties();
         DiagnoseJobCommand = new DiagnoseJobCommand();
-        JobCommand4 = new JobCommand4();
+        JobCommand4 = new JobExportCommand();
         JobToolbar.GetItems().AddRange(new List<CommandBase>
         {
             JobCommand1, ImportJobFolderCommand, JobCommand2, JobCommand3, DiagnoseJobCommand, JobCommand4
@@ -545,12 +545,12 @@ internal static partial class CommandRegistry
         CommandGroups.Add(JobToolbar);
 
         HelpGenerator = new HelpGenerator();
-        HelpCommand1 = new HelpCommand1();
-        HelpCommand2 = new HelpCommand2();
+        HelpCommand1 = new OpenLinkCommand();
+        HelpCommand2 = new VersionCommand();
         DiagnosticsCommand = new DiagnosticsCommand();
-        HelpCommand3 = new HelpCommand3();
+        HelpCommand3 = new OpenPanelCommand();
         LicenseActivationForm = new LicenseActivationForm();
-        HelpCommand4 = new HelpCommand4();
+        HelpCommand4 = new LicenseActivationCommand();
         MagicsHelpCommand = new MagicsHelpCommand();
         // The update the scene layer's new-version notice opens (AppHost.lsp.Refresh = Execute), as AppSettings' notice runs UpdateCommand.
         AppHost.Register(MagicsHelpCommand, "lsp");
@@ -560,7 +560,7 @@ internal static partial class CommandRegistry
         });
         CommandGroups.Add(HelpToolbar);
 
-        DebugCommand1 = new DebugCommand1();
+        DebugCommand1 = new OpenDialogCommand();
         DebugToolbar.GetItems().Add(new DebugCommand2());
         DebugToolbar.GetItems().Add(DebugCommand1);
         DebugToolbar.GetItems().Add(new DigitLabelScene());
@@ -879,100 +879,100 @@ internal static partial class CommandRegistry
     // The obfuscated field names (adXX) callers still use. They were given in field order, so each
     // points at the field of that order; where the original order had fields this file does not
     // declare, the use decides (what the caller does with it).
-    public static FileCommand2 adke => FileCommand2;               // OpenFiles after a requested refresh
-    public static FileCommand3 adkf => FileCommand3;               // import run by the thin-support import
+    public static OpenFileCommand adke => FileCommand2;               // OpenFiles after a requested refresh
+    public static ImportFileCommand adkf => FileCommand3;               // import run by the thin-support import
     public static RecentFilesTool adkh => RecentFilesTool;         // recent list refresh
-    public static FileCommand5 adki => FileCommand5;               // replace: ids of the parts to replace
+    public static ReplaceFileCommand adki => FileCommand5;               // replace: ids of the parts to replace
     public static ImportThinSupportsCommand adkj => ImportThinSupportsCommand; // thin-support import settings
-    public static FileCommand8 adkn => FileCommand8;               // save
-    public static FileCommand9 adko => FileCommand9;               // save as
-    public static FileCommand10 adkp => FileCommand10;             // top-view renders
-    public static FileCommand11 adkq => FileCommand11;             // exit
+    public static SaveCommand2 adkn => FileCommand8;               // save
+    public static SaveAsTool adko => FileCommand9;               // save as
+    public static TopViewExporter adkp => FileCommand10;             // top-view renders
+    public static ExitCommand adkq => FileCommand11;             // exit
     public static ConfigurationPanelCommand adkr => ConfigurationPanelCommand;
-    public static EditCommand1 adkw => EditCommand1;               // undo
-    public static EditCommand5 adlb => EditCommand5;
-    public static EditCommand8 adle => EditCommand8;               // deselect all
+    public static UndoCommand adkw => EditCommand1;               // undo
+    public static DeleteCommand adlb => EditCommand5;
+    public static DeselectAllCommand2 adle => EditCommand8;               // deselect all
     public static PanelView adli => PanelView;                     // ResetItems(models) = select these
-    public static ViewCommand8 adls => ViewCommand8;               // the seven camera views CommandBase3 unchecks
-    public static ViewCommand9 adlt => ViewCommand9;
-    public static ViewCommand10 adlu => ViewCommand10;
-    public static ViewCommand11 adlv => ViewCommand11;
-    public static ViewCommand12 adlw => ViewCommand12;
-    public static ViewCommand13 adlx => ViewCommand13;
-    public static ViewCommand14 adly => ViewCommand14;
+    public static SwitchToTopView adls => ViewCommand8;               // the seven camera views CommandBase3 unchecks
+    public static SwitchToBottomViewCommand adlt => ViewCommand9;
+    public static ViewLeftCommand adlu => ViewCommand10;
+    public static RightViewSwitch adlv => ViewCommand11;
+    public static FrontViewCommand adlw => ViewCommand12;
+    public static IsometricViewCommand adlx => ViewCommand13;
+    public static PerspectiveViewCommand adly => ViewCommand14;
     public static TransparentViewMode admc => TransparentViewMode; // run after a hollowing to look inside
-    public static ViewCommand27 admm => ViewCommand27;             // critical surface preview state
+    public static CriticalSurfacePreview admm => ViewCommand27;             // critical surface preview state
     public static PixelGridCommand admt => PixelGridCommand;       // pixel grid shown while aligning
-    public static PositionCommand5 adnb => PositionCommand5;       // floors panel owner
-    public static PositionCommand10 adni => PositionCommand10;     // automatic orientation
+    public static GenerateFloorCommand adnb => PositionCommand5;       // floors panel owner
+    public static OrientationCommand adni => PositionCommand10;     // automatic orientation
     public static NestPartsCommand adnj => NestPartsCommand;       // nesting of a model list
-    public static PositionCommand11 adnk => PositionCommand11;     // scale panel owner
-    public static PositionCommand12 adnl => PositionCommand12;     // transform panel owner
-    public static PositionCommand13 adnm => PositionCommand13;     // mirror panel owner
-    public static SupportTool16 adog => SupportTool16;             // platform closure panel owner
+    public static ScaleCommand adnk => PositionCommand11;     // scale panel owner
+    public static TransformCommand adnl => PositionCommand12;     // transform panel owner
+    public static MirrorTool2 adnm => PositionCommand13;     // mirror panel owner
+    public static PlatformClosureSupport adog => SupportTool16;             // platform closure panel owner
     public static ToolRegistration adom => ToolRegistration;       // support column designer owner
     public static PowerLatticeCommand adon => PowerLatticeCommand; // licence state of the power lattice
-    public static SliceCurveCommand1 adou => SliceCurveCommand1;   // slice curves to mesh
-    public static ExportCommand1 adox => ExportCommand1;           // slice after the job-folder hand-off
+    public static SliceCurvesToMeshCommand2 adou => SliceCurveCommand1;   // slice curves to mesh
+    public static SliceCommand adox => ExportCommand1;           // slice after the job-folder hand-off
     public static StlLinkExporter adpc => StlLinkExporter;         // export hand-off flag
-    public static ExportCommand7 adpg => ExportCommand7;           // device connector
-    public static HelpCommand1 adpi => HelpCommand1;               // web link
-    public static MeshCommand3 adqe => MeshCommand3;
-    public static MeshCommand7 adqj => MeshCommand7;               // hollowing
-    public static MeshCommand14 adqq => MeshCommand14;             // extrude holes panel owner
-    public static MeshCommand16 adqt => MeshCommand16;             // smoothing panel owner
-    public static JobCommand3 adqy => JobCommand3;                 // slice properties panel owner
+    public static DeviceConnectorCommand adpg => ExportCommand7;           // device connector
+    public static OpenLinkCommand adpi => HelpCommand1;               // web link
+    public static JoinSupportsCommand2 adqe => MeshCommand3;
+    public static HollowingCommand adqj => MeshCommand7;               // hollowing
+    public static ExtrudeHolesCommand2 adqq => MeshCommand14;             // extrude holes panel owner
+    public static MeshSmoothCommand adqt => MeshCommand16;             // smoothing panel owner
+    public static ShowSliceProperties adqy => JobCommand3;                 // slice properties panel owner
     public static DiagnoseJobCommand adqz => DiagnoseJobCommand;
 
     // Readable names of the same commands.
-    public static FileCommand8 SaveCommand => FileCommand8;
-    public static EditCommand1 UndoCommand => EditCommand1;
-    public static EditCommand8 DeselectAll => EditCommand8;
-    public static EditCommand8 ClearSelectionCommand => EditCommand8;
+    public static SaveCommand2 SaveCommand => FileCommand8;
+    public static UndoCommand UndoCommand => EditCommand1;
+    public static DeselectAllCommand2 DeselectAll => EditCommand8;
+    public static DeselectAllCommand2 ClearSelectionCommand => EditCommand8;
     public static SelectionController SelectCommand => SelectionController;
     public static PanelView Selection => PanelView;
     public static ConfigurationPanelCommand ConfigurationPanel => ConfigurationPanelCommand;
-    public static FileCommand2 Window => FileCommand2;
-    public static PositionCommand13 MirrorCommand => PositionCommand13;
-    public static PositionCommand9 ArrayCommand => PositionCommand9;
-    public static SupportTool8 SupportArray => SupportTool8;
+    public static OpenFileCommand Window => FileCommand2;
+    public static MirrorTool2 MirrorCommand => PositionCommand13;
+    public static ArrayCopyCommand ArrayCommand => PositionCommand9;
+    public static SupportArrayCommand SupportArray => SupportTool8;
     public static AddTextCommand AddText => AddTextCommand;
     public static AddTextCommand TextTool => AddTextCommand;
-    public static ViewCommand27 ShaderState => ViewCommand27;
-    public static FileCommand10 Renderer => FileCommand10;
+    public static CriticalSurfacePreview ShaderState => ViewCommand27;
+    public static TopViewExporter Renderer => FileCommand10;
     public static MagicsHelpCommand UpdateCommand => MagicsHelpCommand;
     public static RecentFilesTool RecentFiles => RecentFilesTool;
     // Owners of the panels the commands open.
-    public static MeshCommand6 MeasureAxes => MeshCommand6;                // Z-bleed measurement panel
-    public static JobCommand2 SelectedItemSettings => JobCommand2;         // job properties panel
+    public static ZBleedCompensationCommand MeasureAxes => MeshCommand6;                // Z-bleed measurement panel
+    public static JobPropertiesCommand SelectedItemSettings => JobCommand2;         // job properties panel
     // The camera commands the view buttons and the SpaceMouse keys run.
-    public static ViewCommand8 TopViewCommand => ViewCommand8;
-    public static ViewCommand9 BottomViewCommand => ViewCommand9;
-    public static ViewCommand10 LeftViewCommand => ViewCommand10;
-    public static ViewCommand12 FrontViewCommand => ViewCommand12;
+    public static SwitchToTopView TopViewCommand => ViewCommand8;
+    public static SwitchToBottomViewCommand BottomViewCommand => ViewCommand9;
+    public static ViewLeftCommand LeftViewCommand => ViewCommand10;
+    public static FrontViewCommand FrontViewCommand => ViewCommand12;
     // The four support draw modes CommandBase4 unchecks before checking its own.
-    public static ViewCommand19 FirstTab => ViewCommand19;
-    public static ViewCommand20 SecondTab => ViewCommand20;
-    public static ViewCommand21 ThirdTab => ViewCommand21;
-    public static ViewCommand22 FourthTab => ViewCommand22;
+    public static NormalViewMode FirstTab => ViewCommand19;
+    public static PointViewModeCommand SecondTab => ViewCommand20;
+    public static SupportViewCommand ThirdTab => ViewCommand21;
+    public static IntersectionViewCommand FourthTab => ViewCommand22;
     // The commands made but kept off the toolbars, shown in the view panel (Container.AddViewPanel).
-    public static ViewCommand1 ViewPanelCommand1 => ViewCommand1;
-    public static ViewCommand2 ViewPanelCommand2 => ViewCommand2;
-    public static ViewCommand3 ViewPanelCommand3 => ViewCommand3;
-    public static ViewCommand4 ViewPanelCommand4 => ViewCommand4;
-    public static ViewCommand5 ViewPanelCommand5 => ViewCommand5;
-    public static ViewCommand6 ViewPanelCommand6 => ViewCommand6;
-    public static ViewCommand7 ViewPanelCommand7 => ViewCommand7;
+    public static ToggleViewCommand ViewPanelCommand1 => ViewCommand1;
+    public static ToolCommand ViewPanelCommand2 => ViewCommand2;
+    public static ViewModeCommand ViewPanelCommand3 => ViewCommand3;
+    public static ToolSelectCommand ViewPanelCommand4 => ViewCommand4;
+    public static DocumentCommand ViewPanelCommand5 => ViewCommand5;
+    public static PlaneListCommand ViewPanelCommand6 => ViewCommand6;
+    public static DefaultView ViewPanelCommand7 => ViewCommand7;
     // Group icons of the view panel.
-    public static ViewCommand16 ViewModeGroupCommand => ViewCommand16;
+    public static ShadedViewCommand ViewModeGroupCommand => ViewCommand16;
     public static SupportCommand2 SupportGroupCommand => SupportCommand2;
-    public static PositionCommand12 TransformGroupCommand => PositionCommand12;
+    public static TransformCommand TransformGroupCommand => PositionCommand12;
     // Uploads and hand-offs run after slicing.
-    public static ExportCommand2 NanoDlpWriter => ExportCommand2;
-    public static ExportCommand7 DeviceConnector => ExportCommand7;
-    public static ExportCommand3 HttpUpload => ExportCommand3;
+    public static NanoDlpUploadTool NanoDlpWriter => ExportCommand2;
+    public static DeviceConnectorCommand DeviceConnector => ExportCommand7;
+    public static HttpUploadTool HttpUpload => ExportCommand3;
     public static UdpUploadCommand UdpUpload => UdpUploadCommand;
-    public static ExportCommand4 StartExternalProgram => ExportCommand4;
+    public static ExternalProgramRunner StartExternalProgram => ExportCommand4;
 
     // The groups under the names the enable/disable passes and the shortcut handlers use.
     public static ToolbarSettings FileCommands => FileToolbar;
@@ -995,7 +995,7 @@ internal static partial class CommandRegistry
 
     // Commands the main window runs or lists by role (ToolHostController).
     /// <summary>Run after a job folder import opened the layer range: back to the default camera.</summary>
-    public static ViewCommand13 ViewportResetCommand => ViewCommand13;
+    public static IsometricViewCommand ViewportResetCommand => ViewCommand13;
     /// <summary>Commands searched for a pressed shortcut: every registered command, once.</summary>
     public static ToolbarSettings ShortcutCommands
     {
@@ -1007,29 +1007,29 @@ internal static partial class CommandRegistry
         }
     }
     /// <summary>Run once the workspace started: the default mesh and support draw modes.</summary>
-    public static ViewCommand16 StartupCommand1 => ViewCommand16;
-    public static ViewCommand19 StartupCommand2 => ViewCommand19;
+    public static ShadedViewCommand StartupCommand1 => ViewCommand16;
+    public static NormalViewMode StartupCommand2 => ViewCommand19;
     // The right-click menu on a model (MainForm.SelectItems, shown by SwapItems).
-    public static EditCommand2 SelectedCommand1 => EditCommand2;          // copy
-    public static EditCommand3 SelectedCommand2 => EditCommand3;          // paste
-    public static EditCommand4 SelectedCommand3 => EditCommand4;          // paste linked copies
-    public static EditCommand7 SelectedCommand4 => EditCommand7;          // select all
-    public static EditCommand8 SelectedCommand5 => EditCommand8;          // deselect all
-    public static EditCommand9 SelectedCommand6 => EditCommand9;          // focus
-    public static FileCommand5 SelectedCommand7 => FileCommand5;          // replace
-    public static FileCommand6 SelectedCommand8 => FileCommand6;          // export selected
-    public static PositionCommand6 SelectedCommand9 => PositionCommand6;  // orient to face
-    public static PositionCommand9 SelectedCommand10 => PositionCommand9; // array
-    public static PositionCommand11 SelectedCommand11 => PositionCommand11; // scale
-    public static PositionCommand12 SelectedCommand12 => PositionCommand12; // transform
-    public static PositionCommand13 SelectedCommand13 => PositionCommand13; // mirror
+    public static CopyToClipboardCommand SelectedCommand1 => EditCommand2;          // copy
+    public static PasteCommand SelectedCommand2 => EditCommand3;          // paste
+    public static PasteLinkedCopiesCommand SelectedCommand3 => EditCommand4;          // paste linked copies
+    public static SelectAllCommand SelectedCommand4 => EditCommand7;          // select all
+    public static DeselectAllCommand2 SelectedCommand5 => EditCommand8;          // deselect all
+    public static FocusCommand2 SelectedCommand6 => EditCommand9;          // focus
+    public static ReplaceFileCommand SelectedCommand7 => FileCommand5;          // replace
+    public static ExportSelectedCommand SelectedCommand8 => FileCommand6;          // export selected
+    public static OrientToFaceTool2 SelectedCommand9 => PositionCommand6;  // orient to face
+    public static ArrayCopyCommand SelectedCommand10 => PositionCommand9; // array
+    public static ScaleCommand SelectedCommand11 => PositionCommand11; // scale
+    public static TransformCommand SelectedCommand12 => PositionCommand12; // transform
+    public static MirrorTool2 SelectedCommand13 => PositionCommand13; // mirror
     /// <summary>In both the model menu and the support menu: delete.</summary>
-    public static EditCommand5 CommonCommand => EditCommand5;
+    public static DeleteCommand CommonCommand => EditCommand5;
     // The right-click menu on a support structure (MainForm.DeselectItems, shown by MoveItem).
     public static SupportEditTool DeselectedCommand1 => SupportEditTool;
-    public static EditCommand6 DeselectedCommand2 => EditCommand6;
+    public static DeleteSupportCommand2 DeselectedCommand2 => EditCommand6;
     // The right-click menu on a slice job (MainForm.ToggleItems, shown by ReorderItem).
-    public static JobCommand2 ToggledCommand1 => JobCommand2;
-    public static JobCommand3 ToggledCommand2 => JobCommand3;
-    public static JobCommand4 ToggledCommand3 => JobCommand4;
+    public static JobPropertiesCommand ToggledCommand1 => JobCommand2;
+    public static ShowSliceProperties ToggledCommand2 => JobCommand3;
+    public static JobExportCommand ToggledCommand3 => JobCommand4;
 }

@@ -823,7 +823,7 @@ internal sealed class ContourLayer {
                 }
             }
             orderTimer.Start();
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd normal;
+            Vector2 normal;
             if (chain.Count > 2) {
                 winding = 0;
                 foreach (RouteLink item in chain) {

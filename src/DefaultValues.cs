@@ -267,7 +267,7 @@ internal sealed class DefaultValues : IValueReader
     private FallbackValues Other => other ??= new FallbackValues();
     public byte ReadByte() => Other.ReadByte();
     public byte[] ReadByteArray() => Other.ReadByteArray();
-    public dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue() => Other.ReadConfigValue();
+    public Vector4 ReadConfigValue() => Other.ReadConfigValue();
     public Matrix4 ReadDisplayModel() => Other.ReadDisplayModel();
     public double[] ReadDoubleArray() => Other.ReadDoubleArray();
     public BoundsRect[] ReadFaceArray() => Other.ReadFaceArray();

@@ -36,14 +36,14 @@ internal static class DrawingHelpers
     /// <summary>
     /// The two fields map to X and Y in this order, and ToVector2 is the inverse.
     /// </summary>
-    public static SKPoint ToSkPoint(this dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd point)
+    public static SKPoint ToSkPoint(this Vector2 point)
     {
         return new SKPoint(point.dje_z4YYDLJFR_ejd, point.dje_zSSQQKY5C_ejd);
     }
 
-    public static dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd ToVector2(this SKPoint point)
+    public static Vector2 ToVector2(this SKPoint point)
     {
-        return new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(point.X, point.Y);
+        return new Vector2(point.X, point.Y);
     }
 
     /// <summary>
@@ -708,7 +708,7 @@ internal static class DrawingHelpers
             {
                 var offsetType = SceneState.GetSettings().CurveOffsetType;
                 SceneState.GetSettings().CurveOffsetType = pelleria.CurveOffsetType.Rounded;
-                var offsetPoints = GeometryHelpers2.OffsetPolygon(points.Select(msg => new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(msg.X, msg.Y)).ToList(), inset);
+                var offsetPoints = GeometryHelpers2.OffsetPolygon(points.Select(msg => new Vector2(msg.X, msg.Y)).ToList(), inset);
                 SceneState.GetSettings().CurveOffsetType = offsetType;
                 points = offsetPoints.Select(p => new SKPoint(p.dje_z4YYDLJFR_ejd, p.dje_zSSQQKY5C_ejd)).ToArray();
             }
@@ -1165,11 +1165,11 @@ internal static class DrawingHelpers
         float radian = -(float)Math.Atan2(t.X - o.X, t.Y - o.Y);
 
         Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, radian);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd startLeft = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(-startWidth / 2, 0), rotation);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd startRight = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(startWidth / 2, 0), rotation);
+        Vector2 startLeft = Vector2.asot(new Vector2(-startWidth / 2, 0), rotation);
+        Vector2 startRight = Vector2.asot(new Vector2(startWidth / 2, 0), rotation);
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd endRight = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(endWidth / 2, 0), rotation);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd endLeft = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(-endWidth / 2, 0), rotation);
+        Vector2 endRight = Vector2.asot(new Vector2(endWidth / 2, 0), rotation);
+        Vector2 endLeft = Vector2.asot(new Vector2(-endWidth / 2, 0), rotation);
 
         // coordinates of the four points (to the int)
         SKPoint i1 = new SKPoint((float)(int)(o.X + startLeft.dje_z4YYDLJFR_ejd), (float)(int)(o.Y + startLeft.dje_zSSQQKY5C_ejd));
@@ -1282,13 +1282,13 @@ internal static class DrawingHelpers
             canvas.DrawLine(first, vertex, paint);
             canvas.DrawLine(second, vertex, paint);
 
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd center = ToVector2(vertex);
+            Vector2 center = ToVector2(vertex);
 
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd toFirst = ToVector2(first) - center;
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd toSecond = ToVector2(second) - center;
+            Vector2 toFirst = ToVector2(first) - center;
+            Vector2 toSecond = ToVector2(second) - center;
 
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd firstTick = center + toFirst.asoe() * width * 5f;
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd secondTick = center + toSecond.asoe() * width * 5f;
+            Vector2 firstTick = center + toFirst.asoe() * width * 5f;
+            Vector2 secondTick = center + toSecond.asoe() * width * 5f;
 
             canvas.DrawLine(ToSkPoint(secondTick), ToSkPoint(firstTick), paint);
         }
@@ -1328,21 +1328,21 @@ internal static class DrawingHelpers
     /// </summary>
     public static void DrawArrowLine(this SKCanvas canvas, SKPoint from, SKPoint to, SKColor color, float width)
     {
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd start = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(from.X, from.Y);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd end = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(to.X, to.Y);
+        Vector2 start = new Vector2(from.X, from.Y);
+        Vector2 end = new Vector2(to.X, to.Y);
 
         // draw the lines
         int size = 4 + (int)width * 2;
         int midsize = (size - 2) / 2;
         var back = start - end;
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd headBase = end + back.asoe() * (float)size;
+        Vector2 headBase = end + back.asoe() * (float)size;
 
         var direction = end - start;
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd side = direction.asoe() * (float)midsize;
+        Vector2 side = direction.asoe() * (float)midsize;
         // Swapping the two components and negating one turns side by plus or minus 90 degrees,
         // giving the two back corners of the head.
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd headLeft = headBase + new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(-side.dje_zSSQQKY5C_ejd, side.dje_z4YYDLJFR_ejd);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd headRight = headBase + new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(side.dje_zSSQQKY5C_ejd, -side.dje_z4YYDLJFR_ejd);
+        Vector2 headLeft = headBase + new Vector2(-side.dje_zSSQQKY5C_ejd, side.dje_z4YYDLJFR_ejd);
+        Vector2 headRight = headBase + new Vector2(side.dje_zSSQQKY5C_ejd, -side.dje_z4YYDLJFR_ejd);
 
         using (SKPaint paint1 = new SKPaint())
         {
@@ -1638,7 +1638,7 @@ internal static class DrawingHelpers
     /// <summary>
     /// Draws a mirrored profile stretched and rotated along the axis between two points
     /// </summary>
-    public static void DrawAlongAxis(SKCanvas canvas, SKPoint o, SKPoint target, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> profile)
+    public static void DrawAlongAxis(SKCanvas canvas, SKPoint o, SKPoint target, List<Vector2> profile)
     {
         // The profile is given in axis space. Its first field is scaled by difflength along the
         // axis, and its second field is used as-is, as the offset to one side.
@@ -1648,10 +1648,10 @@ internal static class DrawingHelpers
         Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, angle);
 
         //fix origin
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd origin = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(o.X, o.Y);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd end = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(target.X, target.Y);
+        Vector2 origin = new Vector2(o.X, o.Y);
+        Vector2 end = new Vector2(target.X, target.Y);
 
-        List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> outline = new List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>();
+        List<Vector2> outline = new List<Vector2>();
         foreach (var point in profile)
         {
             outline.Add(point);
@@ -1661,21 +1661,21 @@ internal static class DrawingHelpers
         // and back along the other as a single closed polygon.
         foreach (var point in Enumerable.Reverse(profile))
         {
-            outline.Add(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(point.dje_z4YYDLJFR_ejd, -point.dje_zSSQQKY5C_ejd));
+            outline.Add(new Vector2(point.dje_z4YYDLJFR_ejd, -point.dje_zSSQQKY5C_ejd));
         }
 
         //multiply vectors
         float difflength = (end - origin).asoa() / 1.0f;
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(outline[i].dje_z4YYDLJFR_ejd * difflength, outline[i].dje_zSSQQKY5C_ejd);
+            outline[i] = new Vector2(outline[i].dje_z4YYDLJFR_ejd * difflength, outline[i].dje_zSSQQKY5C_ejd);
 
         //rotate vectors
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(outline[i], rotation);
+            outline[i] = Vector2.asot(outline[i], rotation);
 
         //move
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(outline[i].dje_z4YYDLJFR_ejd + origin.dje_z4YYDLJFR_ejd, outline[i].dje_zSSQQKY5C_ejd + origin.dje_zSSQQKY5C_ejd);
+            outline[i] = new Vector2(outline[i].dje_z4YYDLJFR_ejd + origin.dje_z4YYDLJFR_ejd, outline[i].dje_zSSQQKY5C_ejd + origin.dje_zSSQQKY5C_ejd);
 
         //convert to SK
         SKPoint[] points = new SKPoint[outline.Count];

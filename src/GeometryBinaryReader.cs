@@ -72,14 +72,14 @@ internal sealed class GeometryBinaryReader : IValueReader, IDisposable
 	public string ReadName() => Other.ReadName();
 	public BoundingBox2 ReadPair() => Other.ReadPair();
 	public SkiaSharp.SKColor ReadSKColor() => Other.ReadSKColor();
-	public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd ReadSegment() => Other.ReadSegment();
-	public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] ReadSegments() => Other.ReadSegments();
+	public Vector2 ReadSegment() => Other.ReadSegment();
+	public Vector2[] ReadSegments() => Other.ReadSegments();
 	public short ReadShortValue() => Other.ReadShortValue();
 	public Dictionary<float, List<List<Span2>>> ReadSpanMap() => Other.ReadSpanMap();
 	public FSupportGeometryType ReadSupportType() => Other.ReadSupportType();
 	public string ReadText() => ReadLegacyString();
 	public Vector4 ReadTransform() => Other.ReadTransform();
-	public SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> ReadTriangleMap() => Other.ReadTriangleMap();
+	public SortedDictionary<float, List<Vector2[]>> ReadTriangleMap() => Other.ReadTriangleMap();
 	public Vector33 ReadVertex() => Other.ReadVertex();
 	public Vector33[] ReadVertices() => Other.ReadVertices();
 }

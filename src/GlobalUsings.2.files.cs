@@ -7,7 +7,5 @@ global using VmfGeometry = ModelObject;
 global using OverlayAnalysis = ObjectOverlay;
 // The machine importer's fallback loader (any extension besides the two known ones) reads the program's own XML machine file.
 global using DefaultFileLoader = MachineSettingsReader;
-// The item of a 3MF <build> element (file1.cs Build.Items) is BuildItem (objectid, transform).
-global using dje_z3FGXAXP6G6TSVAAE3CCR7XN5HRMEH3SMMQ_ejd = BuildItem;
 // The import-file command's icon is the import icon its sibling ImportCommand shows.
 global using ImportDialog = PolygonPreviewOverlay;

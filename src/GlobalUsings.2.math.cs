@@ -3,8 +3,6 @@ global using Vector33 = Vector3;
 global using Matrix42 = Matrix4;
 global using Vector22 = Vector2;
 global using Vector2F = Vector2;
-global using dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd = Vector2;
-global using dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd = Vector4;
 global using Vector2D = Vector2;
 global using Plane = Vector4;
 // Small 2D float pairs used as points, sizes, directions and curve profile points.

@@ -2,9 +2,6 @@
 global using bco = OnlineLicense;
 global using PrinterSettings = PrintSettings;
 global using NanoDLPProfile = FCore.fprinterconnect.nanodlp.FNanoDLPProfile;
-global using dje_z29K7H6XDBVLUVZZ_ejd = FCore.fcode.ui.SiApp.SiResult;
-global using dje_zY38C5WLTF9CUEWZ_ejd = FCore.fcode.ui.SiApp.SiOpenWinParams;
-global using dje_zQ6FCGTV674CQYQQ_ejd = FCore.fcode.ui.SiApp.SiHintType;
 global using CommandBar = ZalvaRa.ButtonBar;
 // Icon types of the ElementBase2 commands, joined to the icon their CommandBase twin draws.
 global using DefaultTool = PixelGridOffIcon;   // PixelGridCommand: the pixel-grid-off icon (its twin PixelGridCommand.2.cs names it so)

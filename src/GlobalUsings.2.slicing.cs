@@ -5,7 +5,6 @@ global using ExportContext2 = NotifyHandler;
 global using LayerBuilderBase = LayerSlicerBase;
 // AMF export: a material is Material (id and Color2), a metadata element is AmfMetadata.
 global using AmfMaterial = Material;
-global using dje_zRW6JENY55WS937LN32HFF7P96FRXUCY2CMFGSZ4L_ejd = AmfMetadata;
 // Raster jobs built on ElementContext under other base names (ExportJob, ExportJob2, SvgExportLayer).
 global using ExportBase = ElementContext;
 global using LayerExporterBase = ElementContext;
@@ -30,8 +29,6 @@ global using NormalLayerDropSpeed2 = ParameterDefinition;
 global using TransitionLayerType = TextParameter;
 // Parameter types of the resin profile under the names the other copy of ResinProfile uses.
 global using ResinKind = ValueDescriptor2;
-// The AMF importer reads the document root AMFRoot.
-global using dje_zQN22U2GHKNSSPE8PVL2RR3X2ZK9MA5ZVZ2_ejd = AMFRoot;
 // 3MF / AMF XML elements that exist under other names.
 global using MetadataXmlObject = MetadataEntry;
 global using ThreeMFMetadata = MetadataEntry;

@@ -14,7 +14,7 @@ internal sealed class GridState
 
 	private int depth;
 
-	private List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> items;
+	private List<Vector2> items;
 
 	private LongPoint[] cells;
 
@@ -58,12 +58,12 @@ internal sealed class GridState
 		depth = value;
 	}
 
-	public List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> GetItems()
+	public List<Vector2> GetItems()
 	{
 		return items;
 	}
 
-	public void SetItems(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> value)
+	public void SetItems(List<Vector2> value)
 	{
 		items = value;
 	}

@@ -18,7 +18,7 @@ public interface IValueReader
     /// SortedDictionary keeps its float keys in ascending order, unlike the Dictionary that
     /// ReadSpanMap returns.
     /// </summary>
-    SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> ReadTriangleMap();
+    SortedDictionary<float, List<Vector2[]>> ReadTriangleMap();
     FSupportGeometryType ReadSupportType();
     int[] ReadIntArray();
     byte[] ReadBytes();
@@ -32,7 +32,7 @@ public interface IValueReader
     Triangle2[] ReadBodies();
     IndexPair2[] ReadFaces();
     Vector33[] ReadVertices();
-    dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] ReadSegments();
+    Vector2[] ReadSegments();
     /// <summary>
     /// ReadFlag and ReadBool, like ReadInt16 and ReadShortValue, share a return type but are
     /// distinct members. The implementation decides which one matches a stored value.
@@ -45,7 +45,7 @@ public interface IValueReader
     double ReadDouble();
     uint ReadUInt();
     long ReadLong();
-    dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd ReadSegment();
+    Vector2 ReadSegment();
     Vector33 ReadVertex();
     Vector4 ReadTransform();
     Matrix2x2 ReadEntry();
@@ -79,7 +79,7 @@ public interface IValueReader
     /// <summary>
     /// This return type is used as named. IValueSetter has an Assign overload taking the same type.
     /// </summary>
-    dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue();
+    Vector4 ReadConfigValue();
     Matrix2x2 ReadProfileSet();
     Matrix3x3 ReadSupportGroup();
     Matrix4 ReadDisplayModel();

@@ -39,7 +39,7 @@ public interface IValueSetter
 	void Assign( long value );
 	void Assign( Vector2 value );
 	void Assign( Vector3 value );
-	void Assign( dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd value );
+	void Assign( Vector4 value );
 	void Assign( Matrix2x2 value );
 	void Assign( Matrix3x3 value );
 	void Assign( Matrix4 value );

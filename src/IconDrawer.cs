@@ -341,13 +341,13 @@ class IconDrawer {
 
         Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, angleInRadians);
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd startLeft = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((0f - startWidth) / 2f, 0f), rotation);
+        Vector2 startLeft = Vector2.asot(new Vector2((0f - startWidth) / 2f, 0f), rotation);
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd startRight = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(startWidth / 2f, 0f), rotation);
+        Vector2 startRight = Vector2.asot(new Vector2(startWidth / 2f, 0f), rotation);
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd endRight = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(endWidth / 2f, 0f), rotation);
+        Vector2 endRight = Vector2.asot(new Vector2(endWidth / 2f, 0f), rotation);
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd endLeft = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asot(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd((0f - endWidth) / 2f, 0f), rotation);
+        Vector2 endLeft = Vector2.asot(new Vector2((0f - endWidth) / 2f, 0f), rotation);
 
         SKPoint point = new SKPoint {
 

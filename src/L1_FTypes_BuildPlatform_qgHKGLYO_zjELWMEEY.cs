@@ -203,7 +203,7 @@ internal sealed class Renderer : ViewportBinder
 		amhh(programName);
 	}
 
-	public void ApplyFullState(Matrix4 A_0, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd A_1, float A_2)
+	public void ApplyFullState(Matrix4 A_0, Vector4 A_1, float A_2)
 	{
 		AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
 		AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);

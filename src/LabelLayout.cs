@@ -84,9 +84,9 @@ internal static class LabelLayout
         float spacing;
         int count;
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd position = line.StartNode.acgb.aszf();
+        Vector2 position = line.StartNode.acgb.aszf();
 
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd otherPosition;
+        Vector2 otherPosition;
 
         foreach (NodeLine other in lines)
         {

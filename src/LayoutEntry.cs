@@ -22,7 +22,7 @@ internal sealed class LayoutEntry
     /// <summary>
     /// Stays null until SetItems is called.
     /// </summary>
-    private List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> _items;
+    private List<Vector2> _items;
     private string _label;
 
     public Guid GetId()
@@ -95,12 +95,12 @@ internal sealed class LayoutEntry
         this._rotation = value;
     }
 
-    public List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> GetItems()
+    public List<Vector2> GetItems()
     {
         return this._items;
     }
 
-    public void SetItems(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> value)
+    public void SetItems(List<Vector2> value)
     {
         this._items = value;
     }

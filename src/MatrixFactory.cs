@@ -112,10 +112,10 @@ internal sealed partial class MatrixFactory
 
         // The normal must have unit length, since it is not normalized here. For normal (0,0,1)
         // and distance 5 the rows are (1,0,0,0), (0,1,0,0), (0,0,-1,0) and (0,0,10,1).
-        reflection.aayd(new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(1f - 2f * x * x, -2f * y * x, -2f * z * x, 0f));
-        reflection.aayf(new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(-2f * y * x, 1f - 2f * y * y, -2f * z * y, 0f));
-        reflection.aayh(new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(-2f * z * x, -2f * y * z, 1f - 2f * z * z, 0f));
-        reflection.aayj(new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(2f * x * distance, 2f * y * distance, 2f * z * distance, 1f));
+        reflection.aayd(new Vector4(1f - 2f * x * x, -2f * y * x, -2f * z * x, 0f));
+        reflection.aayf(new Vector4(-2f * y * x, 1f - 2f * y * y, -2f * z * y, 0f));
+        reflection.aayh(new Vector4(-2f * z * x, -2f * y * z, 1f - 2f * z * z, 0f));
+        reflection.aayj(new Vector4(2f * x * distance, 2f * y * distance, 2f * z * distance, 1f));
 
         reflection.aazw();
 

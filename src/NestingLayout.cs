@@ -41,7 +41,7 @@ internal sealed class NestingLayout
 		{
 			// Each group starts with an empty plate, so parts are only kept apart from parts of
 			// their own group.
-			var vBlock = new BoundingBox3( new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( minX, minY ), new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd( maxX, maxY ) );
+			var vBlock = new BoundingBox3( new Vector2( minX, minY ), new Vector2( maxX, maxY ) );
 			var rList  = new List<BoundingBox3>();
 
 			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )

@@ -158,7 +158,7 @@ internal sealed class OutlineBatch : MeshBase
         AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
-    public void Draw(Matrix4 mxp, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd modelDataOffset, float sizeMultiplier)
+    public void Draw(Matrix4 mxp, Vector4 modelDataOffset, float sizeMultiplier)
     {
         if (!this.UpdateIfNeeded())
         {

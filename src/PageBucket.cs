@@ -8,9 +8,9 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
 {
     private ObjectGroup store;
     private float key;
-    private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] items;
+    private Vector2[] items;
 
-    public PageBucket(ObjectGroup store, float key, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] items)
+    public PageBucket(ObjectGroup store, float key, Vector2[] items)
     {
         SetStore(store);
         SetKey(key);
@@ -39,12 +39,12 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
         key = f;
     }
 
-    public dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] GetItems()
+    public Vector2[] GetItems()
     {
         return items;
     }
 
-    public void SetItems(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] v)
+    public void SetItems(Vector2[] v)
     {
         items = v;
     }

@@ -120,14 +120,14 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 		}
 	}
 
-	public void SetPolygons(SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> layers, int capacity)
+	public void SetPolygons(SortedDictionary<float, List<Vector2[]>> layers, int capacity)
 	{
 		// capacity * 2 only sizes the list at the start. Unlike the contour overloads, empty input
 		// still replaces the vertices with an empty array.
 		List<Vector33> points = new List<Vector33>(capacity * 2);
-		foreach (KeyValuePair<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> layer in layers)
+		foreach (KeyValuePair<float, List<Vector2[]>> layer in layers)
 		{
-			foreach (dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] polygon in layer.Value)
+			foreach (Vector2[] polygon in layer.Value)
 			{
 				for (int i = 0; i < polygon.Length; i++)
 				{

@@ -158,7 +158,7 @@ internal sealed class PixelGridTool : ElementBase2
 
     public static Vector33 SnapToGrid(Vector33 point, int? step)
     {
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd pixelSize = SceneState.GetMachine().aqpq();
+        Vector2 pixelSize = SceneState.GetMachine().aqpq();
         int num = SceneOverlay.pixelGridStep;
         if (step.HasValue)
         {
@@ -167,8 +167,8 @@ internal sealed class PixelGridTool : ElementBase2
         }
         float stepX = (float)num * pixelSize.dje_z4YYDLJFR_ejd;
         float stepY = (float)num * pixelSize.dje_zSSQQKY5C_ejd;
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd center = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(SceneState.GetMachine().SizeX / 2f, SceneState.GetMachine().SizeY / 2f);
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd shifted = point.aszf() + center;
+        Vector2 center = new Vector2(SceneState.GetMachine().SizeX / 2f, SceneState.GetMachine().SizeY / 2f);
+        Vector2 shifted = point.aszf() + center;
         // Grid lines are counted from the machine corner, not the centre. Example with step 0.1
         // and SizeX 100: centre 50, x 1.234 gives 51.234, then 512.34 steps, rounds to 512, then
         // 51.2 − 50 = 1.2. Exact halves round away from zero. A zero step or pixel size gives a

@@ -59,12 +59,12 @@ internal sealed class PlaneDrawer : MeshBase
 
         // Passes opaque black with the flag off. DrawWithColor passes the caller's color with the
         // flag on.
-        Graphics2.aftd().qck(transform, new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(0f, 0f, 0f, 1f), false);
+        Graphics2.aftd().qck(transform, new Vector4(0f, 0f, 0f, 1f), false);
         this.PopTransform();
         Graphics2.aftd().__na870f6c2d00bd201e232da5a();
     }
 
-    public void DrawWithColor(Matrix4 transform, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    public void DrawWithColor(Matrix4 transform, Vector4 color)
     {
         if (!this.UpdateIfNeeded())
             return;
@@ -84,7 +84,7 @@ internal sealed class PlaneDrawer : MeshBase
         this.DrawWithTransform(transform);
     }
 
-    public void DrawAtWithColor(float scaleX, float scaleY, float x, float y, float z, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    public void DrawAtWithColor(float scaleX, float scaleY, float x, float y, float z, Vector4 color)
     {
         if (!this.UpdateIfNeeded())
             return;
@@ -100,12 +100,12 @@ internal sealed class PlaneDrawer : MeshBase
     public static void DrawSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal)
     {
         var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
-        Graphics2.aftd().qck(transform, new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(1f, 1f, 1f, 1f), false);
+        Graphics2.aftd().qck(transform, new Vector4(1f, 1f, 1f, 1f), false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         Graphics2.aftd().__na870f6c2d00bd201e232da5a();
     }
 
-    public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color)
+    public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color)
     {
         var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
         Graphics2.aftd().qck(transform, color, true);
@@ -181,14 +181,14 @@ internal sealed class PlaneDrawer : MeshBase
     public static void acyw(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer) => DrawSpriteLayer(position, scaleX, scaleY, normal, layer);
 
     /// <summary>Coloured draw of the shared sprite quad.</summary>
-    public static void acyv(Vector3 position, float scaleX, float scaleY, Vector3 normal, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
+    public static void acyv(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
 
     public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 
     /// <summary>The on-view panels' quads (LayoutElement.DrawRect), textured or coloured.</summary>
     public void DrawQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 
-    public void DrawQuad(float scaleX, float scaleY, float x, float y, float z, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd color) => DrawAtWithColor(scaleX, scaleY, x, y, z, color);
+    public void DrawQuad(float scaleX, float scaleY, float x, float y, float z, Vector4 color) => DrawAtWithColor(scaleX, scaleY, x, y, z, color);
 
     /// <summary>The view's quad (AppHost.ajpy().pdd.aabx) drawn under a transform or at a place, as its callers name it.</summary>
     public void acyu(Matrix4 transform) => DrawWithTransform(transform);

@@ -121,7 +121,7 @@ internal sealed class PngLayerImage : LayerWriter {
         }
     }
 
-    public override Tuple<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd, IntPair> GetImageSize(SliceBase slice) {
+    public override Tuple<Vector2, IntPair> GetImageSize(SliceBase slice) {
         // The cast throws if the slice isn't a SliceImageExporter; the result is discarded.
         _ = (SliceImageExporter)slice;
         using (MemoryStream stream = new MemoryStream(afzj())) {
@@ -129,7 +129,7 @@ internal sealed class PngLayerImage : LayerWriter {
             IntPair size = new IntPair(info.Cols, info.Rows);
             // Columns and rows come from the PNG header. The first tuple item comes from the
             // machine's X and Y size, not from the image.
-            return new Tuple<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd, IntPair>(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(SceneState.GetMachine().SizeX, SceneState.GetMachine().SizeY), size);
+            return new Tuple<Vector2, IntPair>(new Vector2(SceneState.GetMachine().SizeX, SceneState.GetMachine().SizeY), size);
         }
     }
 }

@@ -106,11 +106,11 @@ internal sealed class PreviewPage : ElementBase2
 			}
 			float averageHeight = glyphs.Average(glyph => glyph.wmo().dje_zSSQQKY5C_ejd);
 			float left = index * width / 16f + width / 32f;
-			List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> path = new List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>();
+			List<Vector2> path = new List<Vector2>();
 			// Each label's path runs from y = 12, three quarters of the depth, to the far edge at
 			// 16.
-			path.Add(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(left + averageHeight / 2f, 3f * depth / 4f));
-			path.Add(new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(left + averageHeight / 2f, depth));
+			path.Add(new Vector2(left + averageHeight / 2f, 3f * depth / 4f));
+			path.Add(new Vector2(left + averageHeight / 2f, depth));
 			foreach (Glyph placed in Glyph.wnd(path, glyphs))
 			{
 				triangles.AddRange(placed.wmi());
@@ -201,7 +201,7 @@ internal sealed class PreviewPage : ElementBase2
 	/// Returns one zig-zag row per rowStep from min to max in x. Even points sit halfAmplitude left
 	/// of x and odd points sit to the right. Empty when min x is not below max x.
 	/// </summary>
-	public List<List<Vector33>> BuildGridRows(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd min, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd max, float spacing, float amplitude, float rowStep)
+	public List<List<Vector33>> BuildGridRows(Vector2 min, Vector2 max, float spacing, float amplitude, float rowStep)
 	{
 		List<List<Vector33>> rows = new List<List<Vector33>>();
 		for (float x = min.dje_z4YYDLJFR_ejd; x < max.dje_z4YYDLJFR_ejd; x += rowStep)

@@ -199,17 +199,17 @@ internal sealed class RangeSlider : LayoutItem {
 		}
 	}
 
-	private dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd GetThumbPosition(int index)
+	private Vector2 GetThumbPosition(int index)
 	{
 		// The int.MaxValue and int.MinValue sentinels mean "no upper" and "no lower". They park
 		// the thumb in the end zones at the bottom and top of the slider, outside the index track.
 		if (index == int.MaxValue)
 		{
-			return new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(X, Y + Height - Width);
+			return new Vector2(X, Y + Height - Width);
 		}
 		if (index == int.MinValue)
 		{
-			return new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(X, Y);
+			return new Vector2(X, Y);
 		}
 		float x = X;
 		// Index 0 sits one thumb width below the top and the last index sits one track length
@@ -217,13 +217,13 @@ internal sealed class RangeSlider : LayoutItem {
 		// 552/999 ≈ 0.553 px, so index 999 lands at Y + 568. This needs an item count of at least
 		// 2.
 		float y = Y + Width + GetTrackLength() * (float)index / (float)(GetItemCount() - 1);
-		dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd position = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd(x, y);
+		Vector2 position = new Vector2(x, y);
 		return position;
 	}
 
 	private bool IsOverThumb(int x, int y, bool upper)
 	{
-		dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd position = GetThumbPosition(upper ? GetUpperIndex() : GetLowerIndex());
+		Vector2 position = GetThumbPosition(upper ? GetUpperIndex() : GetLowerIndex());
 		return (float)x <= position.dje_z4YYDLJFR_ejd + Width && (float)x >= position.dje_z4YYDLJFR_ejd && (float)y <= position.dje_zSSQQKY5C_ejd + Width && (float)y >= position.dje_zSSQQKY5C_ejd;
 	}
 
@@ -717,7 +717,7 @@ internal sealed class RangeSlider : LayoutItem {
 		DrawLine(X, Y + Height - Width, X + Width, Y + Height - Width, Spacing, SKColors.Gray, 1f);
 
 		// Display lower and upper thumbs with their labels:
-		dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd lowerPosition = GetThumbPosition(GetLowerIndex());
+		Vector2 lowerPosition = GetThumbPosition(GetLowerIndex());
 		// Thumbs and labels are drawn at Spacing + 0.9, in front of the track and its end lines.
 		DrawTexture(lowerPosition.dje_z4YYDLJFR_ejd, lowerPosition.dje_zSSQQKY5C_ejd, Width, Width, Spacing + 0.9f, FillColor, lowerThumbImage, false);
 		if (lowerHeld || IsSelectionActive())
@@ -732,7 +732,7 @@ internal sealed class RangeSlider : LayoutItem {
 		}
 		if (IsRangeMode() || upperHeld)
 		{
-			dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd upperPosition = GetThumbPosition(GetUpperIndex());
+			Vector2 upperPosition = GetThumbPosition(GetUpperIndex());
 			DrawTexture(upperPosition.dje_z4YYDLJFR_ejd, upperPosition.dje_zSSQQKY5C_ejd, Width, thumbSize, Spacing + 0.9f, FillColor, upperThumbImage, false);
 			if (upperHeld || IsSelectionActive())
 			{

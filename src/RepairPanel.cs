@@ -14,7 +14,7 @@ internal sealed class RepairPanel : ViewportBinder
     /// The matrix and camera value are always bound. The secondary binding receives
     /// AppSettings.OutsideBuildTableMargin by reference only when applySecondary is true.
     /// </summary>
-    public void ApplyView(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd cameraValue, bool applySecondary)
+    public void ApplyView(Matrix4 matrix, Vector4 cameraValue, bool applySecondary)
     {
         AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(1f);
         Bind(ref matrix);

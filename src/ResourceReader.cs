@@ -707,7 +707,7 @@ ResourceReader : IValueReader, System.IDisposable
     private GeometryBinaryReader Other => other ??= new GeometryBinaryReader(br.BaseStream);
     public byte ReadByte() => Other.ReadByte();
     public byte[] ReadByteArray() => Other.ReadByteArray();
-    public dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd ReadConfigValue() => Other.ReadConfigValue();
+    public Vector4 ReadConfigValue() => Other.ReadConfigValue();
     public Matrix4 ReadDisplayModel() => Other.ReadDisplayModel();
     public double[] ReadDoubleArray() => Other.ReadDoubleArray();
     public BoundsRect[] ReadFaceArray() => Other.ReadFaceArray();

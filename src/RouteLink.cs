@@ -43,7 +43,7 @@ internal struct RouteLink
 
     public bool IsBlocked(Vector33[] enabledStartPositions)
     {
-        dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd epsilon = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd;
+        Vector2 epsilon = Vector2.dje_z45KHDVGK_ejd;
         // Slot -1 means no start position: such a link is never blocked, and the array is not
         // indexed.
         if (this.Slot == -1)

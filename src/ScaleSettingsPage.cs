@@ -15,7 +15,7 @@ internal sealed class ScaleSettingsPage : ViewportBinder
     /// <summary>
     /// The zoom is sent to the host before the matrix, scale and offset are bound.
     /// </summary>
-    public void ApplyScaleSettings(Matrix4 matrix, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd offset, float zoom, float scale)
+    public void ApplyScaleSettings(Matrix4 matrix, Vector4 offset, float zoom, float scale)
     {
         AppHost.ajqo().__nb3e434c3cd92312e0dc9b4bd(zoom);
         Bind(ref matrix);

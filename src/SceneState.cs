@@ -488,7 +488,7 @@ internal static partial class SceneState
                                             // value.
                                             platform.ApplyScale(0, 0, -bounds.vnj().dje_zQ2HGKRSG_ejd - 0.0001f);
                                         }
-                                        if (platform.GetBounds().vno().aszf() != dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.dje_z45KHDVGK_ejd)
+                                        if (platform.GetBounds().vno().aszf() != Vector2.dje_z45KHDVGK_ejd)
                                         {
                                             platform.ApplyScale(-bounds.vno().dje_z4YYDLJFR_ejd, -bounds.vno().dje_zSSQQKY5C_ejd, 0f);
                                         }

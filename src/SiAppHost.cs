@@ -3,7 +3,7 @@ using static FCore.fcode.ui.SiApp;
 
 internal static class SiAppHost
 {
-    public static dje_z29K7H6XDBVLUVZZ_ejd InitResult;
+    public static FCore.fcode.ui.SiApp.SiResult InitResult;
 
     public static IntPtr WindowHandle = IntPtr.Zero;
 
@@ -25,7 +25,7 @@ internal static class SiAppHost
             return false;
         }
         Trace(ResourceStrings.GetString(1582500684), InitResult.ToString());
-        dje_zY38C5WLTF9CUEWZ_ejd options = new dje_zY38C5WLTF9CUEWZ_ejd();
+        FCore.fcode.ui.SiApp.SiOpenWinParams options = new FCore.fcode.ui.SiApp.SiOpenWinParams();
         FCore.fcode.ui.SiApp.SiOpenWinInitEx(options, WindowHandle);
         if (options.dje_zQ2MGZBBR_ejd == IntPtr.Zero)
         {
@@ -35,9 +35,9 @@ internal static class SiAppHost
         Trace(ResourceStrings.GetString(1582500710), options.dje_zQ2MGZBBR_ejd.ToString() + ResourceStrings.GetString(1582500620));
         // Hints have to be added before SiOpenEx, because they travel in the options object passed
         // to it.
-        FCore.fcode.ui.SiApp.SiOpenWinAddHintBoolEnum(options, dje_zQ6FCGTV674CQYQQ_ejd.dje_zW690KNOKX0JA48_ejd, 1);
-        FCore.fcode.ui.SiApp.SiOpenWinAddHintStringEnum(options, dje_zQ6FCGTV674CQYQQ_ejd.dje_zS9FKH1NAJBAUS4_ejd, ResourceStrings.GetString(1582500666));
-        FCore.fcode.ui.SiApp.SiOpenWinAddHintStringEnum(options, dje_zQ6FCGTV674CQYQQ_ejd.dje_z111XN6VVL_ejd, ResourceStrings.GetString(1582500649));
+        FCore.fcode.ui.SiApp.SiOpenWinAddHintBoolEnum(options, FCore.fcode.ui.SiApp.SiHintType.dje_zW690KNOKX0JA48_ejd, 1);
+        FCore.fcode.ui.SiApp.SiOpenWinAddHintStringEnum(options, FCore.fcode.ui.SiApp.SiHintType.dje_zS9FKH1NAJBAUS4_ejd, ResourceStrings.GetString(1582500666));
+        FCore.fcode.ui.SiApp.SiOpenWinAddHintStringEnum(options, FCore.fcode.ui.SiApp.SiHintType.dje_z111XN6VVL_ejd, ResourceStrings.GetString(1582500649));
         ViewHandle = FCore.fcode.ui.SiApp.SiOpenEx(ThemeConfig.GetWhiteLabel().ToString(), -1, IntPtr.Zero, 1, options);
         if (ViewHandle == IntPtr.Zero)
         {
@@ -54,7 +54,7 @@ internal static class SiAppHost
         // calls.
         if (ViewHandle != IntPtr.Zero)
         {
-            dje_z29K7H6XDBVLUVZZ_ejd closeResult = FCore.fcode.ui.SiApp.SiClose(ViewHandle);
+            FCore.fcode.ui.SiApp.SiResult closeResult = FCore.fcode.ui.SiApp.SiClose(ViewHandle);
             Trace(ResourceStrings.GetString(1582500753), closeResult.ToString());
             int terminateResult = FCore.fcode.ui.SiApp.SiTerminate();
             Trace(ResourceStrings.GetString(1582500743), terminateResult.ToString());

@@ -128,7 +128,7 @@ internal sealed class SliceFileImporter : ImportOperation {
 
             bool endReached = false;
             int layerIndex = 0;
-            SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> layers = new SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>>();
+            SortedDictionary<float, List<Vector2[]>> layers = new SortedDictionary<float, List<Vector2[]>>();
             int pointTotal = 0;
             while (!endReached) {
                 float z = reader.ReadSingle() * scale;
@@ -145,7 +145,7 @@ internal sealed class SliceFileImporter : ImportOperation {
 
                 ProgressReporter.adkf(layerIndex, totalLayers, LocalizedStrings.LocalizedText1412());
 
-                List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]> contours = new List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>();
+                List<Vector2[]> contours = new List<Vector2[]>();
                 for (int contourIndex = 0; contourIndex < contourCount; contourIndex++) {
                     uint pointCount = reader.ReadUInt32();
                     // This second 32-bit value per contour is skipped.
@@ -154,7 +154,7 @@ internal sealed class SliceFileImporter : ImportOperation {
                     // Each array holds pointCount - 1 points, because the last point of every
                     // contour is read after the loop and dropped. For example, pointCount 5 reads
                     // five points (40 bytes) and stores four.
-                    dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] points = new dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[(int)pointCount - 1];
+                    Vector2[] points = new Vector2[(int)pointCount - 1];
                     for (int pointIndex = 0; pointIndex < pointCount - 1; pointIndex++) {
                         float x = reader.ReadSingle() * scale;
                         float y = reader.ReadSingle() * scale;

@@ -13,7 +13,7 @@ internal sealed class StateBag
     private int counter;
     private int retryCount;
     private List<GridState> layerItems;
-    private List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> offsetItems;
+    private List<Vector2> offsetItems;
     private LongPoint[] slots;
 
     public byte GetFlagByte()
@@ -76,12 +76,12 @@ internal sealed class StateBag
         layerItems = value;
     }
 
-    public List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> GetOffsetItems()
+    public List<Vector2> GetOffsetItems()
     {
         return offsetItems;
     }
 
-    public void SetOffsetItems(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> value)
+    public void SetOffsetItems(List<Vector2> value)
     {
         offsetItems = value;
     }

@@ -2349,10 +2349,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		return list;
 	}
 
-	private List<dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd> DrawBraceLines(List<Vector3> anchors, BezierCurve curve, float angle)
+	private List<Vector4> DrawBraceLines(List<Vector3> anchors, BezierCurve curve, float angle)
 	{
 		anchors = anchors.OrderByDescending(p => p.Height).ToList();
-		List<dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd> list = new List<dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd>();
+		List<Vector4> list = new List<Vector4>();
 		for (int i = 0; i < anchors.Count; i++)
 		{
 			list.Add(this.FindCurveAnchor(curve, anchors[i], angle));
@@ -2369,7 +2369,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// steeper than the given angle above the horizontal and the anchor lies higher. If no point
 	/// qualifies, it returns the type's default member.
 	/// </summary>
-	private dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd FindCurveAnchor(BezierCurve curve, Vector3 point, float angle)
+	private Vector4 FindCurveAnchor(BezierCurve curve, Vector3 point, float angle)
 	{
 		for (float t = 0f; t < 1f; t += 0.01f)
 		{
@@ -2377,10 +2377,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Vector3 offset = point - curvePoint;
 			if (Math.Acos((double)(offset.arvi().aqzs() / offset.arue())) * MathUtil.abde > angle && offset.Height > 0f)
 			{
-				return new dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd(curvePoint, t);
+				return new Vector4(curvePoint, t);
 			}
 		}
-		return dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd.dje_zVB7MNFX5_ejd;
+		return Vector4.dje_zVB7MNFX5_ejd;
 	}
 
 	/// <summary>
@@ -2404,8 +2404,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				Vector3 upper = ends[i * 2];
 				Vector3 lower = ends[i * 2 + 1];
-				dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd upperAnchor = FindCurveAnchor(curve, upper, angle);
-				dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd lowerAnchor = FindCurveAnchor(curve, lower, angle);
+				Vector4 upperAnchor = FindCurveAnchor(curve, upper, angle);
+				Vector4 lowerAnchor = FindCurveAnchor(curve, lower, angle);
 				float upperT = upperAnchor.dje_z9EZFXXFL_ejd;
 				float lowerT = lowerAnchor.dje_z9EZFXXFL_ejd;
 				Vector3 upperBase = upperAnchor.argb();

@@ -535,19 +535,19 @@ internal struct LightRay
         return along - SquaredLength();
     }
 
-    public System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> TraceSamples(System.Collections.Generic.List<Vector33> points)
+    public System.Collections.Generic.List<Vector2> TraceSamples(System.Collections.Generic.List<Vector33> points)
     {
         // Stores the axes on this ray as a side effect, so PointAt afterwards uses the same axes
         // these samples were measured against. This happens even for an empty list.
         System.Tuple<Vector33, Vector33> axes = FindExtremes();
         SetNormal(axes.Item1);
         SetTangent(axes.Item2);
-        System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> result = new System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>();
+        System.Collections.Generic.List<Vector2> result = new System.Collections.Generic.List<Vector2>();
         Vector33 projected;
         foreach (Vector33 point in points)
         {
             projected = ProjectPoint(point);
-            dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd sample;
+            Vector2 sample;
             sample = default;
             sample.dje_z4YYDLJFR_ejd = Vector33.asyt(projected - Origin(), axes.Item1);
             sample.dje_zSSQQKY5C_ejd = Vector33.asyt(projected - Origin(), axes.Item2);
@@ -557,7 +557,7 @@ internal struct LightRay
         return result;
     }
 
-    public Vector33 PointAt(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd sample)
+    public Vector33 PointAt(Vector2 sample)
     {
         // Before TraceSamples runs, Normal and Tangent still hold the constructor's
         // dje_z45KHDVGK_ejd values.

@@ -214,7 +214,7 @@ internal sealed class TriangleFactory
     #endregion
     #region line
 
-    public static List<Vector33> LiftToZ(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> points, float height)
+    public static List<Vector33> LiftToZ(List<Vector2> points, float height)
     {
         var result = new List<Vector33>();
         foreach (var point in points)
@@ -225,7 +225,7 @@ internal sealed class TriangleFactory
         return result;
     }
 
-    public static List<Vector33> LiftToY(List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> points, float height)
+    public static List<Vector33> LiftToY(List<Vector2> points, float height)
     {
         var result = new List<Vector33>();
         foreach (var point in points)

@@ -17,7 +17,7 @@ internal sealed class ValueLogger : SettingsWriter {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483355));
     }
-    public void LogValue(SortedDictionary<float, List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[]>> value) {
+    public void LogValue(SortedDictionary<float, List<Vector2[]>> value) {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483392));
     }
@@ -85,7 +85,7 @@ internal sealed class ValueLogger : SettingsWriter {
     /// A single value, an array of it (see the array overload) and the SortedDictionary holding its
     /// arrays each record a different marker.
     /// </summary>
-    public void LogValue(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd value) {
+    public void LogValue(Vector2 value) {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483628));
     }
@@ -136,7 +136,7 @@ internal sealed class ValueLogger : SettingsWriter {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483931));
     }
-    public void LogValue(dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd[] value) {
+    public void LogValue(Vector2[] value) {
         SerializationHelper.IncrementDepth();
         SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483911));
     }

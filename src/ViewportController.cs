@@ -12,7 +12,7 @@ internal sealed class ViewportController : ViewportBinder
         amhh(agent);
     }
 
-    public void ApplySettings(Matrix4 agent, dje_zDK2NMMRA8SAUC7ABLUTV5F5PHKJA_ejd position, float height)
+    public void ApplySettings(Matrix4 agent, Vector4 position, float height)
     {
         // Heights below 5.01 shut the scale cache down before binding. A height of exactly 5.01
         // keeps it running.

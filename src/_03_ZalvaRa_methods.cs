@@ -117,7 +117,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
     /// </summary>
     public override bool TrySetFromString(object obj, System.Reflection.PropertyInfo propInfo, string strVal)
     {
-        System.Collections.Generic.List<System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>> value = new System.Collections.Generic.List<System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>>();
+        System.Collections.Generic.List<System.Collections.Generic.List<Vector2>> value = new System.Collections.Generic.List<System.Collections.Generic.List<Vector2>>();
         string[] segments = strVal.Split(PropertyEditorBase.ngb, System.StringSplitOptions.RemoveEmptyEntries);
         // An empty string, or one made only of separators, yields no groups and fails.
         if (segments.Length == 0)
@@ -134,11 +134,11 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
                 AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525097), atjt, strVal, DescribeFormat()));
                 return false;
             }
-            System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd> time2 = new System.Collections.Generic.List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>();
+            System.Collections.Generic.List<Vector2> time2 = new System.Collections.Generic.List<Vector2>();
             foreach (string str in positionStrs)
             {
-                dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd position;
-                bool success = dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd.asow(str, out position);
+                Vector2 position;
+                bool success = Vector2.asow(str, out position);
                 if (success)
                 {
                     time2.Add(position);

@@ -171,7 +171,7 @@ internal sealed partial class InkjetPrintJob : ExportTaskBase
         return false;
     }
 
-    public override void SetLayerResolution(uint layer, dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd resolution)
+    public override void SetLayerResolution(uint layer, Vector2 resolution)
     {
     }
 

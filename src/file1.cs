@@ -27,5 +27,5 @@ public sealed class AmfTriangle
 public sealed class Build
 {
 	[System.Xml.Serialization.XmlElement(ElementName="item", Namespace="http://schemas.microsoft.com/3dmanufacturing/core/2015/02")]
-	public List<dje_z3FGXAXP6G6TSVAAE3CCR7XN5HRMEH3SMMQ_ejd> Items { get; set; }
+	public List<BuildItem> Items { get; set; }
 }

@@ -66,7 +66,7 @@ internal sealed class NestingSettings : PartSearchFilter
     /// The nest areas.
     /// </summary>
     [NestedListFieldHandler("NestAreas", null)]
-    public List<List<dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd>> NestAreas { get; set; } = [];
+    public List<List<Vector2>> NestAreas { get; set; } = [];
 
     /// <summary>
     /// Whether parts may be placed inside other parts.
