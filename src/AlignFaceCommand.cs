@@ -30,7 +30,7 @@ internal sealed class AlignFaceCommand : CommandBase
         base.__n2aedca268e4cb7350a3a5d84(a);
         var areaSelectionDialog = new abo(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
         areaSelectionDialog.rff(new Action<bxj>(DrawPreview));
-        if (AppSettings.vmh(areaSelectionDialog, false))
+        if (AppSettings.SetTool(areaSelectionDialog, false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             __n79c4d23fc99238796477da36(true);
@@ -42,9 +42,9 @@ internal sealed class AlignFaceCommand : CommandBase
         Vector3 normal = preview.aexo;
         Vector3 offset = ComputeAlignOffset(triangle, normal);
         float lineWidth = 2f;
-        AppHost.ajpy().pdd.aafu(triangle.alfx(), triangle.alfx() + offset, AppSettings.vln().NodeColor, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.alfz(), triangle.alfz() + offset, AppSettings.vln().NodeColor, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.algb(), triangle.algb() + offset, AppSettings.vln().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.alfx(), triangle.alfx() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.alfz(), triangle.alfz() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.algb(), triangle.algb() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
         AppHost.ajpy().pdd.aafu(triangle.alfx() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
         AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
         AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfx() + offset, SKColors.Gray, lineWidth);
@@ -66,10 +66,10 @@ internal sealed class AlignFaceCommand : CommandBase
         if (zOffsetPosition.Height == 0)
             return;
         // The flag is set only around the move and cleared right after it.
-        AppSettings.vfz = true;
+        AppSettings.InTransformBatch = true;
         stl.__nd231c1e674d7a8d4d6a97607(zOffsetPosition);
-        AppSettings.vfz = false;
-        AppSettings.vlv(false);
+        AppSettings.InTransformBatch = false;
+        AppSettings.RunWorkflowUpdate(false);
     }
     /// <summary>
     /// Returns a Z-only offset that lifts an upward face to the next slice top above it, or drops a
@@ -96,15 +96,15 @@ internal sealed class AlignFaceCommand : CommandBase
         }
         float lastPosition = 0;
         bool found = false;
-        var Heights = AppSettings.vnv().__n3d4390fdf88c27b834984009();
+        var Heights = AppSettings.GetSliceEngine().__n3d4390fdf88c27b834984009();
         if (normal.Height > 0)
             for (int i = 0; i < Heights.Count; i++)
             {
                 // The comparison is strict, so a face already on a boundary moves up a whole slice
                 // instead of staying put.
-                if (Heights[i].sxt() > selectionPoint2.Height)
+                if (Heights[i].GetTopZ() > selectionPoint2.Height)
                 {
-                    lastPosition = Heights[i].sxt() - selectionPoint2.Height;
+                    lastPosition = Heights[i].GetTopZ() - selectionPoint2.Height;
                     found = true;
                     break;
                 }
@@ -112,9 +112,9 @@ internal sealed class AlignFaceCommand : CommandBase
         else
             for (int i = Heights.Count - 1; i >= 0; i--)
             {
-                if (Heights[i].sxs() < selectionPoint2.Height)
+                if (Heights[i].GetBottomZ() < selectionPoint2.Height)
                 {
-                    lastPosition = Heights[i].sxs() - selectionPoint2.Height;
+                    lastPosition = Heights[i].GetBottomZ() - selectionPoint2.Height;
                     found = true;
                     break;
                 }
@@ -124,7 +124,7 @@ internal sealed class AlignFaceCommand : CommandBase
         if (!found)
         {
             if (normal.Height > 0 && Heights.Count > 0)
-                lastPosition = Heights.Last().sxt() + Heights.Last().sxl - selectionPoint2.Height;
+                lastPosition = Heights.Last().GetTopZ() + Heights.Last().Thickness - selectionPoint2.Height;
             else if (Heights.Count > 0)
                 lastPosition = -selectionPoint2.Height;
         }

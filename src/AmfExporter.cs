@@ -42,7 +42,7 @@ internal sealed class AmfExporter : FileScanBase {
         }
 
         StopOperation();
-        nur?.Invoke(false, null);
+        CompletionCallback?.Invoke(false, null);
     }
 
     private AmfDocument BuildDocument() {

@@ -10,9 +10,9 @@ internal static partial class AppSettings
 
     public static bool IsShiftDown() => GetAxesVisible();
 
-    public static void vne(bool down) => SetShadowEnabled(down);
+    public static void SetControlDown(bool down) => SetShadowEnabled(down);
 
-    public static void vnc(bool down) => altDown = down;
+    public static void SetAltDown(bool down) => altDown = down;
 
-    public static void vng(bool down) => SetAxesVisible(down);
+    public static void SetShiftDown(bool down) => SetAxesVisible(down);
 }

@@ -30,10 +30,6 @@ internal static partial class AppSettings
     public static FCore.code.PelleRia Settings() => GetSettings();
     public static FCore.code.PelleRia GetGlobal() => GetSettings();
     public static FCore.code.PelleRia GetExportSettings() => GetSettings();
-
-    // ---- Machine, print profile, support profile ----
-
-    public static FCore.pelleria.Machine vof() => GetSelectedMachine();
     public static FCore.pelleria.Machine Instance() => GetSelectedMachine();
     public static FCore.pelleria.Machine Machine() => GetSelectedMachine();
     public static FCore.pelleria.Machine GetMachineSetup() => GetSelectedMachine();
@@ -43,35 +39,23 @@ internal static partial class AppSettings
     public static FCore.pelleria.Machine GetCurrentSettings() => GetSelectedMachine();
     public static void SetCurrentMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
     public static void SelectMachine(FCore.pelleria.Machine a) => SelectMachineById(a.Id);
-
-    public static FCore.pelleria.PrintProfile voh() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetResin() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile Slicing() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetSliceSettings() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetProfile() => GetPrintProfile();
     public static FCore.pelleria.PrintProfile GetActiveProfile() => GetPrintProfile();
-    public static void voo(Guid a) => SelectPrintProfileById(a);
-
-    public static FCore.pelleria.SupportProfile vol() => GetSupportProfile();
     public static FCore.code.PelleRia Support() => GetSettings();
     public static FCore.pelleria.SupportProfile Analysis() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile GetSupportSettings() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile Icons() => GetSupportProfile();
     public static FCore.pelleria.SupportProfile GetMainForm() => GetSupportProfile();
     public static void SelectSupportProfile(Guid a) => SelectSupportProfileById(a);
-    public static void von(Guid a) => SelectSupportProfileById(a);
-    public static bool vlm() => CanEditSupportProfile();
-    public static void vll(object a, EventArgs d) => OnApplySupportProfile(a, d);
 
     public static int CurrentVersion
     {
         get => currentVersion;
         set => currentVersion = value;
     }
-
-    // ---- Models, copies, support objects, previews ----
-
-    public static List<FCore.objects.RenderContext> vfo => LoadedModels;
     public static List<FCore.objects.RenderContext> Objects => LoadedModels;
     public static List<FCore.objects.RenderContext> Models => LoadedModels;
     public static List<FCore.objects.RenderContext> Stls => LoadedModels;
@@ -82,41 +66,24 @@ internal static partial class AppSettings
     public static List<FCore.objects.RenderContext> AllObjects => LoadedModels;
     public static List<FCore.objects.RenderContext> AllParts => LoadedModels;
     public static List<FCore.objects.RenderContext> DataItems => LoadedModels;
-    public static List<FCore.fobject.FLinkedCopy> vfp => LinkedCopies;
     public static List<FCore.fobject.FLinkedCopy> Copies => LinkedCopies;
-    public static List<DataOptions> vfq => SupportObjects;
-    public static ConcurrentDictionary<string, Layer2> vfr => PreviewCache;
     public static ConcurrentDictionary<string, Layer2> PlatformLayers => PreviewCache;
-
-    public static void vkl(EditableObject a) => MakeNamesUnique(a);
-
-    /// <summary>Selected models (marked, of the model kind).</summary>
-    public static List<FCore.objects.RenderContext> vkp() => GetRegularModels();
     public static List<FCore.objects.RenderContext> GetSelectedModels() => GetRegularModels();
     public static List<FCore.objects.RenderContext> SelectedObjects() => GetRegularModels();
-    public static List<FCore.fobject.FLinkedCopy> vkq() => GetEnabledCopies();
     public static List<FCore.fobject.FLinkedCopy> GetSelectedCopies() => GetEnabledCopies();
-    public static List<FCore.objects.RenderContext> vkr() => GetActiveModels();
     public static List<FCore.objects.RenderContext> GetModels() => GetActiveModels();
-    public static List<FCore.fobject.FLinkedCopy> vks() => GetActiveCopies();
     public static List<FCore.fobject.FLinkedCopy> GetCopies() => GetActiveCopies();
-    public static List<FCore.objects.RenderContext> vkt(bool a) => GetSlicedModels(a);
     public static List<FCore.objects.RenderContext> GetObjects(bool a) => GetSlicedModels(a);
     public static List<FCore.fobject.FLinkedCopy> GetLinkedCopies() => GetSlicedCopies();
-    public static int vkw() => CountRegularModels();
     public static int GetSelectedModelCount() => CountRegularModels();
     public static int GetSelectedCount() => CountRegularModels();
     public static int SelectedCount() => CountRegularModels();
-    public static int vkx() => CountEnabledCopies();
     public static int GetSelectedCopyCount() => CountEnabledCopies();
     public static int GetModelCount() => CountActiveModels();
-    public static int vkz() => CountDisplayModels();
-    public static List<FCore.objects.RenderContext> vla() => GetDisplayModels();
-    public static float vle() => GetOverhangAngle();
 
     // ---- Undo history ----
 
-    public static UndoRedoHistory vft
+    public static UndoRedoHistory UndoHistory
     {
         get => UndoStack;
         set => UndoStack = value;
@@ -126,11 +93,6 @@ internal static partial class AppSettings
     public static UndoRedoHistory Scene => UndoStack;
     public static UndoRedoHistory Processor => UndoStack;
     public static UndoRedoHistory CommandRunner => UndoStack;
-
-    // ---- Active job (the background computation the panels start, poll and cancel) ----
-
-    public static IComputeJob vkh() => GetActiveView();
-    public static void vki(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetActiveRunner() => GetActiveView();
     public static void SetActiveRunner(IComputeJob a) => SetActiveView(a);
     public static IComputeJob GetWorker() => GetActiveView();
@@ -152,33 +114,12 @@ internal static partial class AppSettings
     /// </summary>
     public static T GetAttachedSettings<T>() where T : FCore.objects.FAttachedObjectSettings
         => (AppHost.GetToolHost().PeekActiveTool() as AttachedSettingsEditor)?.GetSettings<T>();
-
-    // ---- Nesting area (offset and spacing of the arrangement preview) ----
-
-    public static Rect vkj() => GetCameraState();
-    public static void vkk(Rect a) => SetCameraState(a);
     public static Rect GetPreviewRect() => GetCameraState();
     public static void SetPreviewRect(Rect a) => SetCameraState(a);
-
-    // ---- Workflow ----
-
-    public static void vlv(bool a) => RunWorkflowUpdate(a);
     public static void SetDrawFaceMod(bool a) => RunWorkflowUpdate(a);
     public static void StartWorkflow(FCore.pelleria.workflow.FWorkFlow a) => SetActiveWorkflow(a);
-
-    // ---- Transforms ----
-
-    public static Matrix4 vlx() => GetBaseTransform();
-    public static void vly(Matrix4 a) => SetBaseTransform(a);
-    public static ref Matrix4 vmb() => ref GetCombinedTransformRef();
-
-    // ---- Active tool ----
-
-    public static bool vme(ModeBase a) => IsSameTool(a);
-    public static bool vmf() => HasCustomTool();
+    public static ref Matrix4 GetCombinedTransform() => ref GetCombinedTransformRef();
     public static bool HasActiveMode() => HasCustomTool();
-    public static void vmg() => ResetTool();
-    public static bool vmh(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool StartTool(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool OpenForm(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool ShowToolDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
@@ -186,7 +127,7 @@ internal static partial class AppSettings
     public static bool TryLockModel(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool SetMode(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
     public static bool IsToolActive(Type a) => IsToolOfType(a);
-    public static ModeBase vgo
+    public static ModeBase CurrentTool
     {
         get => activeTool;
         set => activeTool = value;
@@ -201,11 +142,6 @@ internal static partial class AppSettings
 
     public static void NotifyObjectsChanged(bool a) => RunWorkflowUpdate(a);
     public static void RefreshView(bool inEditor) => RefreshSceneViews(inEditor);
-    public static bool vmq() => GetIsLoading();
-
-    // ---- Ids (each drawn mesh reserves ids for picking) and colours ----
-
-    public static uint vmu(int a) => ReserveNextId(a);
     public static uint ToUnsigned(int a) => ReserveNextId(a);
     public static uint NextUniqueId(int a) => ReserveNextId(a);
     public static uint AllocateTriangles(int a) => ReserveNextId(a);
@@ -213,17 +149,11 @@ internal static partial class AppSettings
     public static uint GetMeshCapacity(int a) => ReserveNextId(a);
     public static uint GetDefaultLayerIndex(int a) => ReserveNextId(a);
     public static uint SelectionIdLimit() => GetNextId();
-    public static void vmw() => ResetIdCounter();
-    public static SKColor vmz() => NextModelColor();
     public static SKColor GetMeshOptions() => NextModelColor();
-
-    // ---- Modifier keys (the main window sets them from each key event) ----
-
-    public static bool vnf() => GetShadowEnabled();
 
     // ---- Pointer, drag and view ----
 
-    public static Vector3 vhd
+    public static Vector3 EyePosition
     {
         get => PointerPosition;
         set => PointerPosition = value;
@@ -232,25 +162,25 @@ internal static partial class AppSettings
     public static Vector3 InView3DDVP => PointerPosition;
     public static Vector3 CameraPosition => PointerPosition;
 
-    public static Vector3 vhf
+    public static Vector3 TargetPosition
     {
         get => DragStartPosition;
         set => DragStartPosition = value;
     }
 
-    public static Vector3 vhg
+    public static Vector3 EyeOffset
     {
         get => DragOffset;
         set => DragOffset = value;
     }
 
-    public static Vector3 vhh
+    public static Vector3 EyeOffsetAbs
     {
         get => DragDistance;
         set => DragDistance = value;
     }
 
-    public static float vhi
+    public static float UnitsPerPixel
     {
         get => ModelScale;
         set => ModelScale = value;
@@ -260,7 +190,7 @@ internal static partial class AppSettings
     public static float View3DActiveLayer => ModelScale;
     public static float Zoom => ModelScale;
 
-    public static ShadingMode vgl
+    public static ShadingMode CurrentViewMode
     {
         get => ViewMode;
         set => ViewMode = value;
@@ -278,7 +208,7 @@ internal static partial class AppSettings
         set => RenderStyle = value;
     }
 
-    public static SelectionMode vgp
+    public static SelectionMode CurrentSelectionMode
     {
         get => Selection;
         set => Selection = value;
@@ -286,13 +216,11 @@ internal static partial class AppSettings
 
     public static SelectionMode SelectionMode => Selection;
 
-    public static bool vgq
+    public static bool OverlayShown
     {
         get => IsOverlayShown;
         set => IsOverlayShown = value;
     }
-
-    public static GumballTool vfw => ViewOptions;
     public static GumballTool Gizmo => ViewOptions;
     public static GumballTool View => ViewOptions;
 
@@ -301,7 +229,7 @@ internal static partial class AppSettings
 
     // ---- Flags set around a change (moves, rotations) ----
 
-    public static bool vfz
+    public static bool InTransformBatch
     {
         get => IsSliceEnabled;
         set => IsSliceEnabled = value;
@@ -321,13 +249,13 @@ internal static partial class AppSettings
 
     public static bool IsSuspended() => IsSliceEnabled;
 
-    public static bool vga
+    public static bool SupportEnabled
     {
         get => IsSupportEnabled;
         set => IsSupportEnabled = value;
     }
 
-    public static bool vgc
+    public static bool IsPickingPass
     {
         get => IsDrainEnabled;
         set => IsDrainEnabled = value;
@@ -335,33 +263,17 @@ internal static partial class AppSettings
 
     // ---- Mesh-check overlays (Mesh draws a defect class while its flag is set) ----
 
-    public static bool vhk { get => IsMeasuring; set => IsMeasuring = value; }
-    public static bool vhl { get => IsSnapping; set => IsSnapping = value; }
-    public static bool vhm { get => IsMoving; set => IsMoving = value; }
-    public static bool vhn { get => IsRotating; set => IsRotating = value; }
-    public static bool vho { get => IsScaling; set => IsScaling = value; }
-    public static bool vhp { get => IsSelecting; set => IsSelecting = value; }
-    public static bool vhq { get => IsDirty; set => IsDirty = value; }
-    public static bool vhr { get => IsAutoArranging; set => IsAutoArranging = value; }
-    public static bool vhs { get => IsPreviewing; set => IsPreviewing = value; }
-
-    // ---- Units, languages, totals ----
-
-    public static Tuple<float, float, float, float> vnl() => ComputeModelTotals();
-    public static float vnm() => GetTotalVolume();
-    public static float vnq() => GetTotalWeight();
-    public static float vns() => GetTotalCost();
-
-    // ---- Slice engine and print state ----
-
-    public static IProfileManager vnv() => GetSliceEngine();
+    public static bool ShowNakedEdges { get => IsMeasuring; set => IsMeasuring = value; }
+    public static bool ShowPlanarHoles { get => IsSnapping; set => IsSnapping = value; }
+    public static bool ShowNonManifoldEdges { get => IsMoving; set => IsMoving = value; }
+    public static bool ShowIntersectingFaces { get => IsRotating; set => IsRotating = value; }
+    public static bool ShowInvertedNormals { get => IsScaling; set => IsScaling = value; }
+    public static bool ShowDegenerateFaces { get => IsSelecting; set => IsSelecting = value; }
+    public static bool ShowDuplicateFaces { get => IsDirty; set => IsDirty = value; }
+    public static bool ShowDisjointParts { get => IsAutoArranging; set => IsAutoArranging = value; }
+    public static bool ShowNonPlanarHoles { get => IsPreviewing; set => IsPreviewing = value; }
     public static IProfileManager GetPlatform() => GetSliceEngine();
     public static IProfileManager CurrentSlicer() => GetSliceEngine();
-    public static void vod() => RefreshPrintState();
-
-    // ---- Slice range ----
-
-    public static Plane vpb(int a) => GetSlicePlane(a);
 
     // ---- Viewport (the 3D view the host registers) ----
 
@@ -473,12 +385,6 @@ internal static partial class AppSettings
     public static FCore.pelleria.Machine GetMachine() => GetSelectedMachine();
     public static List<DataOptions> FListLayer => SupportObjects;
     public static bool ShowDialog(ModeBase a, bool zoomExtends) => SetTool(a, zoomExtends);
-
-    /// <summary>The lock the optimiser threads share.</summary>
-    public static object vix => syncRoot;
-
-    /// <summary>The published versions the update form lists.</summary>
-    public static List<FCore.fcode.versioncheck.PublishesDto> vjk => PublishedVersions;
 
     /// <summary>The shading style meshes are drawn with.</summary>
     public static ViewStyle DefaultShader => RenderStyle;

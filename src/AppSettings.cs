@@ -762,7 +762,7 @@ internal static partial class AppSettings
 
     public static FCore.code.PelleRia GetUserSettings() => GetSettings();
 
-    public static FCore.code.PelleRia vln() => GetSettings();
+    public static FCore.code.PelleRia GetAppSettings() => GetSettings();
 
     public static void SetSettings(FCore.code.PelleRia a)
     {

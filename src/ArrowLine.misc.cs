@@ -3,9 +3,9 @@ using SkiaSharp;
 /// <summary>The line's colour and end point under the names the line batches use.</summary>
 public partial struct ArrowLine
 {
-    public SKColor aims => ColorD;
+    public SKColor LineColor => ColorD;
 
     public SKColor Color => ColorD;
 
-    public Vector3 aimr => End;
+    public Vector3 EndPoint => End;
 }

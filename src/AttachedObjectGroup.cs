@@ -90,11 +90,6 @@ public class AttachedObjectGroup : Bag, ISerializableSettings
         GetMeshes().Clear();
     }
 
-    /// <summary>
-    /// Builds the shape when it has no meshes yet.
-    /// </summary>
-    public void akep() => InitializeShape();
-
     private bool applyLinkedCopyChanges = true;
 
     public void SetApplyLinkedCopyChanges(bool value) => applyLinkedCopyChanges = value;

@@ -31,7 +31,7 @@ internal sealed class BasePlateSupport2 : CommandBase3
     {
         base.OnChanged(e);
         SupportBatch steps = new SupportBatch();
-        foreach (FCore.objects.RenderContext part in AppSettings.vla())
+        foreach (FCore.objects.RenderContext part in AppSettings.GetDisplayModels())
             steps.Add(new ModelCommand(part, new SupportBasePlate(ResourceStrings2.kpt(), part, null, AppSettings.GetSupportProfile().SupportBasePlateSetting)));
         AppSettings.UndoStack.Execute(steps, false);
     }

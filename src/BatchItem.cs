@@ -27,20 +27,14 @@ public class BatchItem
     /// <summary>Largest thickness the surfaces in the layer allow.</summary>
     public float AllowedThickness { get; set; }
 
-    /// <summary>Z of the middle of the layer.</summary>
-    public float sxm => Height;
-
-    /// <summary>Layer thickness.</summary>
-    public float sxl => Thickness;
-
     /// <summary>Z of the bottom of the layer.</summary>
-    public float sxs() => Height - Thickness / 2f;
+    public float GetBottomZ() => Height - Thickness / 2f;
 
     /// <summary>Z of the top of the layer.</summary>
-    public float sxt() => Height + Thickness / 2f;
+    public float GetTopZ() => Height + Thickness / 2f;
 
     /// <summary>A copy.</summary>
-    public BatchItem sxu()
+    public BatchItem Clone()
     {
         BatchItem copy = new BatchItem(Thickness, Height, Index);
         copy.MaxNormalZ = MaxNormalZ;
@@ -54,8 +48,8 @@ public class BatchItem
     /// </summary>
     public void Merge(BatchItem next)
     {
-        float bottom = sxs();
-        float top = System.Math.Max(sxt(), next.sxt());
+        float bottom = GetBottomZ();
+        float top = System.Math.Max(GetTopZ(), next.GetTopZ());
         Thickness = top - bottom;
         Height = bottom + Thickness / 2f;
         MaxNormalZ = System.Math.Max(MaxNormalZ, next.MaxNormalZ);

@@ -38,12 +38,12 @@ public sealed partial class BeamNode : IModelProvider
         // bbh mesh, any other anchor gets a HollowCylinderShape built from both sizes and the length.
         if (segmentKind != SegmentKind.CUBE && segmentKind != SegmentKind.BOX && segmentKind != SegmentKind.ON_TOP_OR_BOTTOM)
         {
-            if (anchorKind == AnchorKind.SPHERE) SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
-            else SetMesh(new HollowCylinderShape(AppSettings.vln().NodeColor, origin, nodeSize, secondSize, length, true, true));
+            if (anchorKind == AnchorKind.SPHERE) SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
+            else SetMesh(new HollowCylinderShape(AppSettings.GetAppSettings().NodeColor, origin, nodeSize, secondSize, length, true, true));
         }
         else if (segmentKind == SegmentKind.CUBE)
         {
-            SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
+            SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
         }
         else if (segmentKind == SegmentKind.BOX)
         {
@@ -54,14 +54,14 @@ public sealed partial class BeamNode : IModelProvider
             // The box spans from context.apyt() up to twice the origin's height above it; for
             // example origin height 12 over apyt 2 gives a height of 10 and a top at 22.
             float zOffset = height * 2;
-            SetMesh(new CylinderMesh(AppSettings.vln().NodeColor,
+            SetMesh(new CylinderMesh(AppSettings.GetAppSettings().NodeColor,
                 new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt()),
                 secondSize, new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt() + zOffset),
                 nodeSize, false, true, 0, false));
         }
         else if (segmentKind == SegmentKind.ON_TOP_OR_BOTTOM)
         {
-            SetMesh(new bbh(nodeSize, origin, AppSettings.vln().NodeColor, true, true));
+            SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
         }
 
         GetMesh().snd.ApplyTool(segmentKind);
@@ -307,15 +307,15 @@ public sealed partial class BeamNode : IModelProvider
         var offset = Vector3.Zero2;
         // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.vhh, the same as
         // in Draw, so picking and drawing line up.
-        if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.vhh * 0.1f;
+        if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.EyeOffsetAbs * 0.1f;
         PointRenderer.RenderStaticIndices(GetPosition() + offset, GetMesh().sqj());
     }
 
     public void Draw()
     {
         var offset = Vector3.Zero2;
-        if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.vhh * 0.1f;
-        var color = GetMesh().spm() ? AppSettings.vln().SelectionColor : AppSettings.vln().NodeColor;
+        if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.EyeOffsetAbs * 0.1f;
+        var color = GetMesh().spm() ? AppSettings.GetAppSettings().SelectionColor : AppSettings.GetAppSettings().NodeColor;
         PointRenderer.RenderStatic(GetPosition() + offset, BitmapHelpers.ToNormalizedColor(color), 15f);
 
         if (GetKind() == SegmentKind.BOX)
@@ -324,11 +324,11 @@ public sealed partial class BeamNode : IModelProvider
             if (GetMesh() is CylinderMesh box) scale = box.FirstSegmentLength();
             // 0.707 is about 1/√2, so each diagonal spoke reaches scale along both x and y.
             float radius = scale * 0.707f;
-            WireMesh.DrawPoint(new Vector3(GetPosition().dje_zTB2J43P4_ejd, GetPosition().dje_z2TBKPFUF_ejd, 0.01f), Vector3.dje_zB2SFQDCZ_ejd, scale, BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.vln().NodeColor), 2);
+            WireMesh.DrawPoint(new Vector3(GetPosition().dje_zTB2J43P4_ejd, GetPosition().dje_z2TBKPFUF_ejd, 0.01f), Vector3.dje_zB2SFQDCZ_ejd, scale, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
         }
     }
 }

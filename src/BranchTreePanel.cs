@@ -39,11 +39,11 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		// from the current build volume. Example: volume height 200 and X size 120 give height 100
 		// and countX 120/100 = 1, plus 2, so 3.
 		LoadSettings();
-		BoundingBox bounds = AppSettings.vof().apkq();
+		BoundingBox bounds = AppSettings.GetSelectedMachine().apkq();
 		heightInput.Ratio(bounds.Size().Height / 2f);
 		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
 		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
-		angleInput.Ratio(AppSettings.vle() + 5f);
+		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
 		EventBus.rst().__n2066bdb2a995c9822da51d28<amt>(OnPrinterChanged, GetInstanceId());
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -96,8 +96,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	/// </summary>
 	private void OnPrinterChanged(amt message)
 	{
-		heightInput.Ratio(AppSettings.vof().SizeZ / 2f);
-		angleInput.Ratio(AppSettings.vle() + 5f);
+		heightInput.Ratio(AppSettings.GetSelectedMachine().SizeZ / 2f);
+		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -108,7 +108,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	/// </summary>
 	protected override void OnSecondaryChanged(object sender, System.EventArgs e)
 	{
-		Profiler.pxq();
+		Profiler.Begin();
 		string text = ResourceStrings.GetString(1582388922);
 		float height = heightInput.Ratio();
 		RenderContext stl = new RenderContext(text + height.ToString(ResourceStrings.GetString(1582506547)) + ResourceStrings.GetString(1582504287));
@@ -122,15 +122,15 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		stl.apzy();
 		SupportBatch batch = new SupportBatch();
 		batch.agyh(new StlItemHolder(stl));
-		if (AppSettings.vfo.Where((RenderContext other) => other.apyv() == ItemKind3.Positive).Count() > 0 && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
+		if (AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive).Count() > 0 && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
 		{
-			foreach (RenderContext existing in AppSettings.vfo.Where((RenderContext other) => other.apyv() == ItemKind3.Positive))
+			foreach (RenderContext existing in AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive))
 			{
 				batch.agyh(new FStlRegistration(existing));
 			}
 		}
-		AppSettings.vft.isr(batch);
-		Profiler.pxr();
+		AppSettings.UndoHistory.isr(batch);
+		Profiler.End();
 	}
 
 	private void OnChanged(ChangedEventArgs args)
@@ -184,13 +184,13 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		float angle = angleInput.Ratio();
 		// The margin is 1% of SizeX and is used on both axes. Dead zones shrink the usable area
 		// only when SectionDeadZone is set.
-		float margin = AppSettings.vof().SizeX / 100f;
-		float width = AppSettings.vof().SizeX - AppSettings.vof().DeadzoneXmin - AppSettings.vof().DeadzoneXmax;
-		float depth = AppSettings.vof().SizeY - AppSettings.vof().DeadzoneYmin - AppSettings.vof().DeadzoneYmax;
-		if (!AppSettings.vof().SectionDeadZone)
+		float margin = AppSettings.GetSelectedMachine().SizeX / 100f;
+		float width = AppSettings.GetSelectedMachine().SizeX - AppSettings.GetSelectedMachine().DeadzoneXmin - AppSettings.GetSelectedMachine().DeadzoneXmax;
+		float depth = AppSettings.GetSelectedMachine().SizeY - AppSettings.GetSelectedMachine().DeadzoneYmin - AppSettings.GetSelectedMachine().DeadzoneYmax;
+		if (!AppSettings.GetSelectedMachine().SectionDeadZone)
 		{
-			float sizeX = AppSettings.vof().SizeX;
-			float sizeY = AppSettings.vof().SizeY;
+			float sizeX = AppSettings.GetSelectedMachine().SizeX;
+			float sizeY = AppSettings.GetSelectedMachine().SizeY;
 			width = sizeX;
 			depth = sizeY;
 		}
@@ -205,8 +205,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		// The branch drop is the height lost over one cell at the given angle, using the larger
 		// cell side. With 30 degrees and a 37.87 cell, it is about 21.9.
 		float drop = (float)System.Math.Max(Math.Tan(angle * (Math.PI / 180.0)) * (double)cellX, Math.Tan(angle * (Math.PI / 180.0)) * (double)cellY);
-		float x = (0f - AppSettings.vof().SizeX) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneXmin : 0f) + margin + thickness / 2f;
-		float y = (0f - AppSettings.vof().SizeY) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneYmin : 0f) + margin + thickness / 2f;
+		float x = (0f - AppSettings.GetSelectedMachine().SizeX) / 2f + (AppSettings.GetSelectedMachine().SectionDeadZone ? AppSettings.GetSelectedMachine().DeadzoneXmin : 0f) + margin + thickness / 2f;
+		float y = (0f - AppSettings.GetSelectedMachine().SizeY) / 2f + (AppSettings.GetSelectedMachine().SectionDeadZone ? AppSettings.GetSelectedMachine().DeadzoneYmin : 0f) + margin + thickness / 2f;
 		// The inclusive bounds give count + 1 grid lines per axis. Pillars stand only where i and
 		// j have the same parity, in a checkerboard.
 		for (int i = 0; i <= countX; i++)
@@ -217,29 +217,29 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 				bool evenY = (j & 1) == 0;
 				if ((evenX && evenY) || (!evenX && !evenY))
 				{
-					WireBox pillar = new WireBox(AppSettings.vln().NodeLineColor, new Vector3(x, y, 0f), new Vector3(x, y, height), thickness, thickness);
+					WireBox pillar = new WireBox(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, 0f), new Vector3(x, y, height), thickness, thickness);
 					list.Add(pillar);
 					// Each pillar branches only towards neighbours inside the grid. Every branch
 					// goes from drop below the top out to the neighbour at full height, plus half
 					// a thickness.
 					if (i < countX)
 					{
-						pr branchRight = new pr(AppSettings.vln().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x + cellX + thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
+						pr branchRight = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x + cellX + thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchRight);
 					}
 					if (i > 0)
 					{
-						pr branchLeft = new pr(AppSettings.vln().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x - cellX - thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
+						pr branchLeft = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x - cellX - thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchLeft);
 					}
 					if (j < countY)
 					{
-						pr branchUp = new pr(AppSettings.vln().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y + cellY + thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
+						pr branchUp = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y + cellY + thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchUp);
 					}
 					if (j > 0)
 					{
-						pr branchDown = new pr(AppSettings.vln().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y - cellY - thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
+						pr branchDown = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y - cellY - thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchDown);
 					}
 				}
@@ -252,11 +252,11 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 				y += cellY;
 			}
 			// y is reset to the first row for each column. Only x advances across the columns.
-			y = (0f - AppSettings.vof().SizeY) / 2f + (AppSettings.vof().SectionDeadZone ? AppSettings.vof().DeadzoneYmin : 0f) + margin + thickness / 2f;
+			y = (0f - AppSettings.GetSelectedMachine().SizeY) / 2f + (AppSettings.GetSelectedMachine().SectionDeadZone ? AppSettings.GetSelectedMachine().DeadzoneYmin : 0f) + margin + thickness / 2f;
 			x += cellX;
 		}
-		FaceMesh mesh = FaceMesh.MergeMeshes(list, AppSettings.vln().NodeLineColor);
-		BoundingBox bounds = AppSettings.vof().apkq();
+		FaceMesh mesh = FaceMesh.MergeMeshes(list, AppSettings.GetAppSettings().NodeLineColor);
+		BoundingBox bounds = AppSettings.GetSelectedMachine().apkq();
 		// The small inflation keeps vertices on the volume boundary from failing the test through
 		// float rounding.
 		bounds.Inflate(0.001f);
@@ -281,13 +281,13 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		float offset = cellX / 12f;
 		// Thickness halves at every level but never goes below the minimum size.
 		thickness = System.Math.Max(minThickness, thickness);
-		pr first = new pr(AppSettings.vln().NodeLineColor, new Vector3(x + cellX / 2f, y, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f + offset, height), new Vector3(x + cellX / 2f, y, height), thickness);
+		pr first = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f + offset, height), new Vector3(x + cellX / 2f, y, height), thickness);
 		list.Add(first);
-		pr second = new pr(AppSettings.vln().NodeLineColor, new Vector3(x + cellX / 2f, y + cellY, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f - offset, height), new Vector3(x + cellX / 2f, y + cellY, height), thickness);
+		pr second = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y + cellY, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f - offset, height), new Vector3(x + cellX / 2f, y + cellY, height), thickness);
 		list.Add(second);
-		pr third = new pr(AppSettings.vln().NodeLineColor, new Vector3(x, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f + offset, y + cellY / 2f, height), new Vector3(x, y + cellY / 2f, height), thickness);
+		pr third = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f + offset, y + cellY / 2f, height), new Vector3(x, y + cellY / 2f, height), thickness);
 		list.Add(third);
-		pr fourth = new pr(AppSettings.vln().NodeLineColor, new Vector3(x + cellX, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f - offset, y + cellY / 2f, height), new Vector3(x + cellX, y + cellY / 2f, height), thickness);
+		pr fourth = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f - offset, y + cellY / 2f, height), new Vector3(x + cellX, y + cellY / 2f, height), thickness);
 		list.Add(fourth);
 		float halfX = cellX / 2f;
 		float halfY = cellY / 2f;

@@ -52,14 +52,8 @@ internal static class Cipher
 
     public static string DecryptToString(byte[] data, object key) => Encoding.UTF8.GetString(Decrypt(data, key));
 
-    /// <summary>Decrypts a web-service answer to its (JSON) text.</summary>
-    public static string ota(byte[] data, object key) => DecryptToString(data, key);
-
-    /// <summary>Encrypts a report archive before it is sent.</summary>
-    public static byte[] otd(byte[] data, object key) => Encrypt(data, key);
-
     /// <summary>Puts the header bytes back at the start of a container whose header was masked.</summary>
-    public static byte[] otg(byte[] data, byte[] header)
+    public static byte[] RestoreHeader(byte[] data, byte[] header)
     {
         var result = (byte[])data.Clone();
         Buffer.BlockCopy(header, 0, result, 0, Math.Min(header.Length, result.Length));

@@ -106,14 +106,14 @@ internal sealed class CliImporter : ModelImporter
                     headerEnd = true;
             }
 
-            GetLayerModel().aldt(header.Split('\n').ToList());
+            GetLayerModel().SetHeaderLines(header.Split('\n').ToList());
 
             // In ASCII mode, 17 characters after the header are skipped before lines are read.
             // Header lines set the unit factor and the voxel width; a value that fails to parse is
             // logged. The unit factor then falls back to 1, and TryParse leaves the width at 0.
-            _asciiLayers = GetLayerModel().alds().Contains(ResourceStrings.GetString(1582408799));
+            _asciiLayers = GetLayerModel().GetHeaderLines().Contains(ResourceStrings.GetString(1582408799));
 
-            foreach (String k in GetLayerModel().alds())
+            foreach (String k in GetLayerModel().GetHeaderLines())
             {
                 if (k.Equals(ResourceStrings.GetString(1582408799)))
                 {
@@ -125,7 +125,7 @@ internal sealed class CliImporter : ModelImporter
                     if (!float.TryParse(k.Replace(ResourceStrings.GetString(1582408770), string.Empty), out conversion_factor))
                     {
                         conversion_factor = 1f;
-                        nun.Add(ResourceStrings.GetString(1582408989) + k);
+                        Warnings.Add(ResourceStrings.GetString(1582408989) + k);
                     }
                     continue;
                 }
@@ -133,7 +133,7 @@ internal sealed class CliImporter : ModelImporter
                 {
                     if (!int.TryParse(k.Replace(ResourceStrings.GetString(1582408860), string.Empty), out voxel_width))
                     {
-                        nun.Add(ResourceStrings.GetString(1582409015) + k);
+                        Warnings.Add(ResourceStrings.GetString(1582409015) + k);
                     }
                     continue;
                 }
@@ -187,7 +187,7 @@ internal sealed class CliImporter : ModelImporter
                         float pre = z;
                         if (!float.TryParse(s.Replace(ResourceStrings.GetString(1582408868), string.Empty), out var resul))
                         {
-                            nun.Add(ResourceStrings.GetString(1582409160) + s);
+                            Warnings.Add(ResourceStrings.GetString(1582409160) + s);
                         }
                         // When the Z value fails to parse, resul is 0, so the layer lands at Z 0.
                         z = resul * conversion_factor;
@@ -219,7 +219,7 @@ internal sealed class CliImporter : ModelImporter
                             int size = Int32.Parse(strs[2]);
                             if (num != size)
                             {
-                                nun.Add(ResourceStrings.GetString(1582409104) + s);
+                                Warnings.Add(ResourceStrings.GetString(1582409104) + s);
                             }
 
                             Vector2[] array2;
@@ -432,24 +432,24 @@ internal sealed class CliImporter : ModelImporter
         {
             var cli = (LayerModel2)stl;
 
-            if (cli.aldu() != AppSettings.voh().LayerThickness)
+            if (cli.GetLayerThicknessMicrons() != AppSettings.GetPrintProfile().LayerThickness)
             {
-                var item = AppSettings.vof().printprofiles.FirstOrDefault(s => GeometryExtensions.IsWithinTolerance(s.LayerThickness, (float)cli.aldu(), 0.01f));
+                var item = AppSettings.GetSelectedMachine().printprofiles.FirstOrDefault(s => GeometryExtensions.IsWithinTolerance(s.LayerThickness, (float)cli.GetLayerThicknessMicrons(), 0.01f));
                 if (item != null)
                 {
-                    AppSettings.voo(item.PId);
+                    AppSettings.SelectPrintProfileById(item.PId);
                     AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mkh() + ResourceStrings.GetString(1582503020) + item.PName);
                 }
                 else
                 {
-                    var msg = string.Format(ResourceStrings2.ngn(), cli.aldu(), AppSettings.voh().LayerThickness);
+                    var msg = string.Format(ResourceStrings2.ngn(), cli.GetLayerThicknessMicrons(), AppSettings.GetPrintProfile().LayerThickness);
                     bool confirm = AppHost.ajqe().__nf5859e0acd80433d6a308163(msg, ResourceStrings2.njb());
 
                     if (confirm)
                     {
-                        AppSettings.voh().LayerThickness = (float)cli.aldu();
+                        AppSettings.GetPrintProfile().LayerThickness = (float)cli.GetLayerThicknessMicrons();
 
-                        ProjectActions.SaveSettings(AppSettings.vln(), string.Empty);
+                        ProjectActions.SaveSettings(AppSettings.GetAppSettings(), string.Empty);
                     }
                 }
             }
@@ -464,7 +464,7 @@ internal sealed class CliImporter : ModelImporter
 
     private bool IsStopRequested()
     {
-        return nuk;
+        return Failed;
     }
 
 }

@@ -11,7 +11,7 @@ using System.Linq;
 internal sealed class CommandCallbacks : ModeBase
 {
     /// <summary>The curves picked so far, in pick order.</summary>
-    public List<SupportMesh> yjq = new List<SupportMesh>();
+    public List<SupportMesh> PickedCurves = new List<SupportMesh>();
 
     public CommandCallbacks(Action stopAction, Action startAction)
         : base(ResourceStrings.GetString(1582438645), true, true, true)
@@ -48,7 +48,7 @@ internal sealed class CommandCallbacks : ModeBase
             return;
         }
         Vector2[] facets = curves.FindSegment(id, out float height);
-        if (facets == null || facets.Length == 0 || yjq.Any(m => m.Facets == facets))
+        if (facets == null || facets.Length == 0 || PickedCurves.Any(m => m.Facets == facets))
         {
             return;
         }
@@ -62,14 +62,14 @@ internal sealed class CommandCallbacks : ModeBase
             Parameters = new WireMesh(ResourceStrings.GetString(1582438645)),
         };
         picked.Parameters.BuildFromPolygon(picked, curves.ssa(false), DrawingHelpers.ToNormalizedRgb(AppSettings.GetSettings().SelectionColor));
-        AppSettings.vft.isr(new ItemEntry(picked, yjq), false);
+        AppSettings.UndoHistory.isr(new ItemEntry(picked, PickedCurves), false);
         AppSettings.RefreshSceneViews(true);
     }
 
     /// <summary>Outlines the picked curves.</summary>
     public override void Draw()
     {
-        foreach (SupportMesh picked in yjq)
+        foreach (SupportMesh picked in PickedCurves)
         {
             picked.Parameters?.Draw();
         }

@@ -449,7 +449,7 @@ internal static class ConfigLoader
             if (secondarySaveFlag)
             {
                 secondarySaveFlag = false;
-                CommandRegistry.adke.zrx(false, false);
+                CommandRegistry.adke.OpenFiles(false, false);
             }
             // The exit that asked for the save first (ExitTool.ExitConfirmed) runs again: asked already, it quits (as
             // FileWorkflow.PostExportResult runs the registry's exit again).

@@ -683,11 +683,11 @@ internal sealed partial class Container
         }
         // The window's machine's platform (AppSettings.vfr, which the platform closure panel and the nesting read) is loaded
         // once while it is shown, as the overlay loads the scene's; PendingPreviews holds its name until the load has put it there.
-        string platform = AppSettings.vof().PlatformStlFileName;
-        if (!string.IsNullOrEmpty(platform) && AppSettings.vof().PlatformDraw && !AppSettings.vfr.ContainsKey(platform) && !AppSettings.PendingPreviews.Contains(platform))
+        string platform = AppSettings.GetSelectedMachine().PlatformStlFileName;
+        if (!string.IsNullOrEmpty(platform) && AppSettings.GetSelectedMachine().PlatformDraw && !AppSettings.PreviewCache.ContainsKey(platform) && !AppSettings.PendingPreviews.Contains(platform))
         {
             AppSettings.PendingPreviews.Add(platform);
-            AppSettings.LoadPlatformStl(AppSettings.vof());
+            AppSettings.LoadPlatformStl(AppSettings.GetSelectedMachine());
         }
         ViewRefresher.DrawScene();
         if (AppSettings.isSliceActive)

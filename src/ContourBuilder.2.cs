@@ -142,7 +142,7 @@ internal sealed class ContourBuilder
         AxiralleToor projector = plane.Value;
 
         List<Vector2> vertices;
-        vertices = projector.ufz(contoursList[0]);
+        vertices = projector.ToPlaneCoordinates(contoursList[0]);
 
         // Flips the outer ring so it has the winding afzn checks for before conversion.
         if (!GeometryUtil.afzn(vertices))
@@ -155,7 +155,7 @@ internal sealed class ContourBuilder
         List<LongVector[]> holes = new List<LongVector[]>();
         for (int contourIndex = 1; contourIndex < contoursList.Count; contourIndex++)
         {
-            List<Vector2> holeVertices = projector.ufz(contoursList[contourIndex]);
+            List<Vector2> holeVertices = projector.ToPlaneCoordinates(contoursList[contourIndex]);
             // Hole reversal depends on the outer ring's orientation after its own correction, not
             // on each hole's orientation.
             if (GeometryUtil.afzn(vertices))
@@ -166,14 +166,14 @@ internal sealed class ContourBuilder
         }
 
         TriangulationResult fixedResults = PolygonTriangulator.Triangulate(ring, holes);
-        foreach (VoxelIndex triangle in fixedResults.akfw)
+        foreach (VoxelIndex triangle in fixedResults.VectorTriangles)
         {
             // Unprojected points lose precision through scaling and rounding, so each corner snaps
             // to the closest original contour vertex; this keeps output vertices identical to the
             // input ones.
-            Vector3 p1 = FindNearestContourPoint(projector.uga(PolygonGeometry.ToFloatPoint(fixedResults.akfv[triangle.X], scale)), contoursList);
-            Vector3 p2 = FindNearestContourPoint(projector.uga(PolygonGeometry.ToFloatPoint(fixedResults.akfv[triangle.Y], scale)), contoursList);
-            Vector3 p3 = FindNearestContourPoint(projector.uga(PolygonGeometry.ToFloatPoint(fixedResults.akfv[triangle.Z], scale)), contoursList);
+            Vector3 p1 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.X], scale)), contoursList);
+            Vector3 p2 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.Y], scale)), contoursList);
+            Vector3 p3 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.Z], scale)), contoursList);
             Triangle face = new Triangle(p1, p2, p3);
 
             // Faces pointing more than 90 degrees away from the requested normal are re-wound so

@@ -279,7 +279,7 @@ internal sealed class ContourLayer {
                 if (nextSegmentIndex > -1) {
                     segmentIndex = nextSegmentIndex;
                 }
-                segmentLevel = segments[segmentIndex].adwd;
+                segmentLevel = segments[segmentIndex].SliceLevel;
                 // Vertices within snapTolerance of a level are pushed a further snapTolerance
                 // away, on the side they already lie. A vertex exactly on the level goes below it.
                 // The crossing tests use strict < and >, so a vertex left on a level would lose
@@ -356,7 +356,7 @@ internal sealed class ContourLayer {
                 // The first level must lie strictly above the triangle's lowest corner. Otherwise
                 // the next level above this slot (ahpt) is used, and with none the triangle is
                 // skipped.
-                if (segmentIndex != -1 && segments[segmentIndex].adwd > lowest) {
+                if (segmentIndex != -1 && segments[segmentIndex].SliceLevel > lowest) {
                     firstSegment = segmentIndex;
                 }
                 else {
@@ -369,7 +369,7 @@ internal sealed class ContourLayer {
                 segmentIndex = levelTable[highSlot].ahps;
                 // Likewise, the last level must lie strictly below the highest corner, falling
                 // back to the level below (ahpu).
-                if (segmentIndex != -1 && segments[segmentIndex].adwd < highest) {
+                if (segmentIndex != -1 && segments[segmentIndex].SliceLevel < highest) {
                     lastSegment = segmentIndex;
                 }
                 else {
@@ -397,8 +397,8 @@ internal sealed class ContourLayer {
         // Contour lists are stored relative to minIndex: levels 4 to 9 give six lists, and list 0
         // slices segment 4. OffsetFromMinIndex maps a list back to its segment.
         SetContourCount(GetMaxIndex() - GetMinIndex() + 1);
-        SetMinLevel(segments[GetMinIndex()].adwd);
-        SetMaxLevel(segments[GetMaxIndex()].adwd);
+        SetMinLevel(segments[GetMinIndex()].SliceLevel);
+        SetMaxLevel(segments[GetMaxIndex()].SliceLevel);
         for (levelIndex = 0; levelIndex < GetContourCount(); levelIndex++) {
             GetLevelTriangles()[levelIndex]?.TrimExcess();
         }
@@ -1048,7 +1048,7 @@ internal sealed class ContourLayer {
             level = GetMinLevel() + index * GetLevelStep();
         }
         else {
-            level = segments[GetMinIndex() + index].adwd;
+            level = segments[GetMinIndex() + index].SliceLevel;
         }
         SliceLevel(level, index);
         // Simplification runs after the level's outlines are complete, with simplifyTolerance in

@@ -223,7 +223,7 @@ internal sealed partial class CrashReporter : PanelBase
                 {
                     this.WriteReportArchive(memoryStream, exceptions);
                     memoryStream.Position = 0L;
-                    byte[] data = Cipher.otd(memoryStream.ToArray(), ColorPalette.GetDownloadFolder());
+                    byte[] data = Cipher.Encrypt(memoryStream.ToArray(), ColorPalette.GetDownloadFolder());
                     using (WebClient webClient = new WebClient())
                     {
                         Uri address = new Uri(string.Concat(new string[]

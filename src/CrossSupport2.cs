@@ -48,7 +48,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 		RenderContext model = picks[0].Owner;
 		FSupportCrossSettings settings = AppSettings.GetAttachedSettings<FSupportCrossSettings>() ?? (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
 		SupportCrossBuilder cross = new SupportCrossBuilder(model, picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList(), true, settings);
-		AppSettings.vft.isr(new ModelCommand(model, cross), false);
+		AppSettings.UndoHistory.isr(new ModelCommand(model, cross), false);
 	}
 
 	public void Cancel()

@@ -376,14 +376,14 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         {
             // Indices are offset by this call's first slot so that copies appended one after
             // another into shared arrays do not collide.
-            triangles[triangleIndex].zgx.afvt = CylinderPrimitive2.UnitTriangles[j].zgx.afvt + firstVertex;
-            triangles[triangleIndex].zgx.afvu = CylinderPrimitive2.UnitTriangles[j].zgx.afvu + firstVertex;
-            triangles[triangleIndex].zgx.afvv = CylinderPrimitive2.UnitTriangles[j].zgx.afvv + firstVertex;
+            triangles[triangleIndex].zgx.I = CylinderPrimitive2.UnitTriangles[j].zgx.I + firstVertex;
+            triangles[triangleIndex].zgx.J = CylinderPrimitive2.UnitTriangles[j].zgx.J + firstVertex;
+            triangles[triangleIndex].zgx.K = CylinderPrimitive2.UnitTriangles[j].zgx.K + firstVertex;
             // zgy entries are shifted by firstTriangle in the same way that zgx entries are
             // shifted by firstVertex.
-            triangles[triangleIndex].zgy.afvt = CylinderPrimitive2.UnitTriangles[j].zgy.afvt + firstTriangle;
-            triangles[triangleIndex].zgy.afvu = CylinderPrimitive2.UnitTriangles[j].zgy.afvu + firstTriangle;
-            triangles[triangleIndex].zgy.afvv = CylinderPrimitive2.UnitTriangles[j].zgy.afvv + firstTriangle;
+            triangles[triangleIndex].zgy.I = CylinderPrimitive2.UnitTriangles[j].zgy.I + firstTriangle;
+            triangles[triangleIndex].zgy.J = CylinderPrimitive2.UnitTriangles[j].zgy.J + firstTriangle;
+            triangles[triangleIndex].zgy.K = CylinderPrimitive2.UnitTriangles[j].zgy.K + firstTriangle;
             triangles[triangleIndex].zgw = triangles[triangleIndex].zhg(vertices);
             triangleIndex++;
         }
@@ -459,21 +459,21 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             next = (s + 1) % segments;
             nextTop = segments + (s + 1) % segments;
             top = segments + s;
-            unitTriangles[s * 4].zgx.afvt = s;
-            unitTriangles[s * 4].zgx.afvu = next;
-            unitTriangles[s * 4].zgx.afvv = nextTop;
+            unitTriangles[s * 4].zgx.I = s;
+            unitTriangles[s * 4].zgx.J = next;
+            unitTriangles[s * 4].zgx.K = nextTop;
 
-            unitTriangles[s * 4 + 1].zgx.afvt = s;
-            unitTriangles[s * 4 + 1].zgx.afvu = nextTop;
-            unitTriangles[s * 4 + 1].zgx.afvv = top;
+            unitTriangles[s * 4 + 1].zgx.I = s;
+            unitTriangles[s * 4 + 1].zgx.J = nextTop;
+            unitTriangles[s * 4 + 1].zgx.K = top;
 
-            unitTriangles[s * 4 + 2].zgx.afvt = s;
-            unitTriangles[s * 4 + 2].zgx.afvu = bottomCenter;
-            unitTriangles[s * 4 + 2].zgx.afvv = next;
+            unitTriangles[s * 4 + 2].zgx.I = s;
+            unitTriangles[s * 4 + 2].zgx.J = bottomCenter;
+            unitTriangles[s * 4 + 2].zgx.K = next;
 
-            unitTriangles[s * 4 + 3].zgx.afvt = top;
-            unitTriangles[s * 4 + 3].zgx.afvu = nextTop;
-            unitTriangles[s * 4 + 3].zgx.afvv = topCenter;
+            unitTriangles[s * 4 + 3].zgx.I = top;
+            unitTriangles[s * 4 + 3].zgx.J = nextTop;
+            unitTriangles[s * 4 + 3].zgx.K = topCenter;
         }
         
 

@@ -7,7 +7,7 @@ internal static partial class DebugDraw
     /// The OpenGL extensions of the current context, one name per entry; empty when no context is
     /// current or the driver gives none.
     /// </summary>
-    public static string[] akke
+    public static string[] GlExtensions
     {
         get
         {

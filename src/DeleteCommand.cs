@@ -177,7 +177,7 @@ internal sealed class DeleteCommand : ElementBase2
             // The drawn view's selected models and linked copies (AppSettings) are removed as one AppSettings undo step.
             SupportBatch models = new SupportBatch();
             models.AddRange(AppSettings.LoadedModels.Where(m => m.IsSelected()).Select(m => new FStlRegistration(m)).ToList());
-            models.AddRange(AppSettings.LinkedCopies.Where(c => c.qwu()).Select(c => new LinkedCopyRegistration(c)).ToList());
+            models.AddRange(AppSettings.LinkedCopies.Where(c => c.IsMarked()).Select(c => new LinkedCopyRegistration(c)).ToList());
             if (models.HasItems())
             {
                 AppSettings.UndoStack.Push(models, false);

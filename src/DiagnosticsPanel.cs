@@ -99,7 +99,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 		// With no build stamp this line shows the default DateTime value.
 		info2.SetTitle(text2 + obj2 + dateTime.ToString() + Environment.NewLine);
 		string text3 = string.Empty;
-		string[] glslExtensions = DebugDraw.akke;
+		string[] glslExtensions = DebugDraw.GlExtensions;
 		foreach (string str in glslExtensions)
 		{
 			// One extension per line, each followed by a newline. An empty list gives empty text.

@@ -29,7 +29,7 @@ internal sealed class DigitLabelScene : CommandBase
         base.OnChanged(a);
         var mesh = BuildScene();
         var fstl = new RenderContext(ResourceStrings.GetString(1582490238), mesh);
-        AppSettings.vft.isr(new StlItemHolder(fstl), false);
+        AppSettings.UndoHistory.isr(new StlItemHolder(fstl), false);
     }
 
     public FaceMesh BuildScene()
@@ -40,7 +40,7 @@ internal sealed class DigitLabelScene : CommandBase
         var h = 16f;
         // Thickness is divided by 1000, so a value of 50 gives a 0.05 step; the right half of the
         // top sits this much lower than the left.
-        float supportHeight = AppSettings.voh().LayerThickness / 1000f;
+        float supportHeight = AppSettings.GetPrintProfile().LayerThickness / 1000f;
         // Indices 0-3 are the bottom corners and 4-7 the top; 8-14 split the top at x = size/2 and
         // y = h/2 so the lowered right edge can meet the full-height left part.
         Vector3[] dw = [

@@ -79,10 +79,10 @@ internal sealed class DrawingPanel : SettingsPanelBase
     /// </summary>
     protected override void OnSecondaryChanged(object sender, EventArgs e)
     {
-        Profiler.pxq();
+        Profiler.Begin();
         if (stl == null)
         {
-            Profiler.pxr();
+            Profiler.End();
             return;
         }
 
@@ -92,7 +92,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         FaceMesh lineSet = BuildStitchMesh(ctbPath, true);
         if (lineSet == null)
         {
-            Profiler.pxr();
+            Profiler.End();
             return;
         }
 
@@ -100,7 +100,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         FaceMesh result = FaceMesh.MergeMeshes(new List<Mesh>() { ctbPath, lineSet }, ctbPath.GetColor());
         DocumentJob overlay = new DocumentJob(stl, result);
         AppSettings.UndoStack.isr(overlay, false);
-        Profiler.pxr();
+        Profiler.End();
 
         // Clearing the id set means the next load of the same model rebuilds its edge loops.
         stlIDs.Clear();
@@ -117,7 +117,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
 
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        Profiler.pxo(delegate
+        Profiler.RunOnUiThread(delegate
         {
             ampa = true;
             ampa = false;
@@ -136,7 +136,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         stl = value;
         names.__n49bd77805b73deabe7c1d383(value.aseg);
 
-        Profiler.pxq();
+        Profiler.Begin();
         FaceMesh ctbFile = (FaceMesh)value.qwm().First();
         // Add returns false for an id already seen, so edge loops are built once per model until
         // the set is cleared.
@@ -145,7 +145,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
             ctbFile.BuildEdgeLoopsByVertex();
         }
 
-        Profiler.pxr();
+        Profiler.End();
 
         // The preview leaves out hatch lines.
         FaceMesh lineSet = BuildStitchMesh(ctbFile, false);

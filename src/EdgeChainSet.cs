@@ -276,9 +276,9 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                 else
                 {
                     int steps = 0;
-                    Vector33 cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.afvt);
-                    Vector33 cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.afvu);
-                    Vector33 cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.afvv);
+                    Vector33 cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.I);
+                    Vector33 cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.J);
+                    Vector33 cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.K);
                     Vector33 from = position;
                     SearchState state = default;
                     float walked = 0.0f;
@@ -337,9 +337,9 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                             break;
                         }
 
-                        cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.afvt);
-                        cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.afvu);
-                        cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.afvv);
+                        cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.I);
+                        cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.J);
+                        cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.K);
                     }
                 }
             }

@@ -220,9 +220,9 @@ internal sealed class EdgeTreeData : IModelProvider
 				else
 				{
 					int steps = 0;
-					Vector3 corner0 = mesh.srb(mesh.sow()[face].amkv.rcn);
-					Vector3 corner1 = mesh.srb(mesh.sow()[face].amkv.rco);
-					Vector3 corner2 = mesh.srb(mesh.sow()[face].amkv.rcp);
+					Vector3 corner0 = mesh.srb(mesh.sow()[face].amkv.Index0);
+					Vector3 corner1 = mesh.srb(mesh.sow()[face].amkv.Index1);
+					Vector3 corner2 = mesh.srb(mesh.sow()[face].amkv.Index2);
 					Vector3 start = position;
 					Tile tile = default(Tile);
 					float walked = 0f;
@@ -273,9 +273,9 @@ internal sealed class EdgeTreeData : IModelProvider
 						{
 							break;
 						}
-						corner0 = mesh.srb(mesh.sow()[current].amkv.rcn);
-						corner1 = mesh.srb(mesh.sow()[current].amkv.rco);
-						corner2 = mesh.srb(mesh.sow()[current].amkv.rcp);
+						corner0 = mesh.srb(mesh.sow()[current].amkv.Index0);
+						corner1 = mesh.srb(mesh.sow()[current].amkv.Index1);
+						corner2 = mesh.srb(mesh.sow()[current].amkv.Index2);
 					}
 				}
 			}

@@ -40,14 +40,6 @@ public abstract partial class ElementContext : DataOptions
 
     public PrintProfile GetPrintProfile() => profile;
 
-    // ---- short names used by the subclasses ----
-
-    /// <summary>The layers of the job.</summary>
-    protected List<Layer> asly => Slices;
-
-    /// <summary>The job's output folder or file.</summary>
-    protected string aslz => Path;
-
     protected string FilePath => Path;
 
     /// <summary>The file the CTB SDK opens (the job's path).</summary>
@@ -73,7 +65,7 @@ public abstract partial class ElementContext : DataOptions
     protected int ShapeNumber { get; set; }
 
     /// <summary>Number of layers.</summary>
-    protected int asmc
+    protected int JobLayerCount
     {
         get => SliceCount;
         set => SliceCount = value;
@@ -82,30 +74,30 @@ public abstract partial class ElementContext : DataOptions
     protected int _layerCount => SliceCount;
 
     /// <summary>Marks the job as written by this program (layers may be written in parallel).</summary>
-    protected void adfh(bool a) => exported = a;
+    protected void SetExported(bool a) => exported = a;
 
-    protected void UpdateSkin(bool value) => adfh(value);
+    protected void UpdateSkin(bool value) => SetExported(value);
 
-    protected void SetStampEnabled(bool value) => adfh(value);
+    protected void SetStampEnabled(bool value) => SetExported(value);
 
-    protected void SetSupportType(bool value) => adfh(value);
+    protected void SetSupportType(bool value) => SetExported(value);
 
     /// <summary>True when the job is written by this program: layers may then be written in parallel.</summary>
-    protected bool adfg() => exported;
+    protected bool IsExported() => exported;
 
     /// <summary>Sets the pixel layout of the layer images.</summary>
-    protected void amcl(ColorType type) => colorType = type;
+    protected void SetColorType(ColorType type) => colorType = type;
 
     public ColorType GetColorType() => colorType;
 
     /// <summary>The machine's layer file name pattern (tokens are replaced per layer).</summary>
-    protected string adeq() => machine?.SliceFileName ?? string.Empty;
+    protected string GetLayerFileNamePattern() => machine?.SliceFileName ?? string.Empty;
 
-    protected string GetBaseName() => adeq();
+    protected string GetBaseName() => GetLayerFileNamePattern();
 
-    protected string GetNameTemplate() => adeq();
+    protected string GetNameTemplate() => GetLayerFileNamePattern();
 
-    protected string GetOptimizer() => adeq();
+    protected string GetOptimizer() => GetLayerFileNamePattern();
 
     private System.DateTime exportStarted = System.DateTime.MinValue;
 
@@ -155,14 +147,14 @@ public abstract partial class ElementContext : DataOptions
     // ---- raster geometry ----
 
     /// <summary>Layer image size in pixels: the one an opened file states, else the machine's.</summary>
-    public IntPair amci() => FileResolutionX > 0 && FileResolutionY > 0 ? new IntPair(FileResolutionX, FileResolutionY) : machine == null ? new IntPair(0, 0) : machine.GetPixelDimensions();
+    public IntPair GetImageSize() => FileResolutionX > 0 && FileResolutionY > 0 ? new IntPair(FileResolutionX, FileResolutionY) : machine == null ? new IntPair(0, 0) : machine.GetPixelDimensions();
 
-    public IntPair GetResolution() => amci();
+    public IntPair GetResolution() => GetImageSize();
 
     /// <summary>Pixel size in mm (X, Y).</summary>
-    public Vector2 amco() => machine == null ? new Vector2(1f, 1f) : machine.GetPixelPitch();
+    public Vector2 GetPixelPitch() => machine == null ? new Vector2(1f, 1f) : machine.GetPixelPitch();
 
-    public Vector2 GetPixelSize() => amco();
+    public Vector2 GetPixelSize() => GetPixelPitch();
 
     /// <summary>Dots per inch in X and Y (25.4 mm / pixel size).</summary>
     public Vector2 GetDpi() => machine == null ? new Vector2(25.4f, 25.4f) : machine.GetDotsPerInch();
@@ -228,12 +220,12 @@ public abstract partial class ElementContext : DataOptions
     /// </summary>
     public virtual void NowWriteLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
     {
-        ChunkHeader buffer = new ChunkHeader(asly.Count, amci().acce * amci().accf);
-        ParallelRunner.ajmu((!writeOutput || adfg()) && AppSettings.GetSettings().CPUSlicingMultiThreaded, true, ResourceStrings2.mws(), isCancelled, 0, asly.Count, (index, loopState) =>
+        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().acce * GetImageSize().accf);
+        ParallelRunner.ajmu((!writeOutput || IsExported()) && AppSettings.GetSettings().CPUSlicingMultiThreaded, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) =>
         {
-            RasterLayer layer = (RasterLayer)asly[index];
-            amcp(handlers);
-            ILayerData image = layer.ProcessLayer(buffer, layer.GetItems(), this, amck(), amcd);
+            RasterLayer layer = (RasterLayer)Slices[index];
+            TakeExposureSteps(handlers);
+            ILayerData image = layer.ProcessLayer(buffer, layer.GetItems(), this, GetColorType(), exposureSteps);
             // An image the rendering encoded (PNG, TIFF) is kept as it is; raw pixels are encoded by the layer (the PrintJob copy's loop: precomputed or EncodeBytes).
             if (image.IsLoaded())
             {
@@ -372,7 +364,7 @@ public abstract partial class ElementContext : DataOptions
 
     public override SliceMetrics GetSliceMetrics()
     {
-        IntPair resolution = amci();
+        IntPair resolution = GetImageSize();
         SliceMetrics metrics = new SliceMetrics();
         metrics.WidthPixels = resolution.First;
         metrics.HeightPixels = resolution.Second;

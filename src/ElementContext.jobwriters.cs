@@ -3,5 +3,5 @@ using System.Collections.Generic;
 public abstract partial class ElementContext
 {
     /// <summary>The slice job's pixel steps become the exposure steps of every rendered layer (amcd).</summary>
-    protected override void SetExposureSteps(List<ExposureInfo> steps) => amcd = steps ?? new List<ExposureInfo>();
+    protected override void SetExposureSteps(List<ExposureInfo> steps) => exposureSteps = steps ?? new List<ExposureInfo>();
 }

@@ -9,27 +9,25 @@ using System.Collections.Generic;
 public abstract partial class ElementContext
 {
     /// <summary>Exposure steps applied to every rendered layer image.</summary>
-    protected List<ExposureInfo> amcd = new List<ExposureInfo>();
+    protected List<ExposureInfo> exposureSteps = new List<ExposureInfo>();
 
     /// <summary>Milliseconds spent rendering layers (summed over threads).</summary>
-    protected long ambz;
+    protected long renderMilliseconds;
 
     /// <summary>Milliseconds spent writing layers (summed over threads).</summary>
-    protected long amcb;
-
-    protected ColorType amck() => GetColorType();
+    protected long writeMilliseconds;
 
     /// <summary>
     /// Applies to a layer whose image the rendering already encoded the pixel steps the rendering left out (decode, steps,
     /// encode), as the PrintJob copy's WriteSlices does; the rendering is handed every exposure step (amcp, amcd), so the
     /// encoded image stays as rendered (the RAV loop stores it as it is).
     /// </summary>
-    protected void amcq(RasterLayer layer)
+    protected void ApplyRemainingSteps(RasterLayer layer)
     {
     }
 
     /// <summary>Compacts memory after every 10th (Aggressive) or 50th (Default) layer, as the PrintJob copy's CleanMemoryPeriodically does.</summary>
-    protected void amcr(int index)
+    protected void CleanMemoryPeriodically(int index)
     {
         if ((AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Aggressive && index % 10 == 0) || (AppSettings.GetSettings().SliceMemoryCleanUp == FCore.pelleria.SliceMemoryCleanUp.Default && index % 50 == 0))
         {
@@ -38,7 +36,7 @@ public abstract partial class ElementContext
     }
 
     /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
-    protected void SetAddPngFiles(bool value) => adfh(value);
+    protected void SetAddPngFiles(bool value) => SetExported(value);
 
     /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
     protected void AddTitleAndZipFile(string path, string extension) => SetPath(path, extension);
@@ -53,19 +51,19 @@ public abstract partial class ElementContext
     protected void UpdateMachineSize(float widthMm, float depthMm, int resolutionX, int resolutionY, int layerCount) => SetupPrintVolume(widthMm, depthMm, resolutionX, resolutionY, layerCount);
 
     /// <summary>Sets the job's file path: the name plus the format's extension.</summary>
-    protected void adft(string path, string extension) => SetPath(path, extension);
+    protected void SetFilePath(string path, string extension) => SetPath(path, extension);
 
     /// <summary>Takes the pixel resolution stated by an opened file.</summary>
-    protected void amcj(IntPair resolution)
+    protected void SetFileResolution(IntPair resolution)
     {
         FileResolutionX = resolution.First;
         FileResolutionY = resolution.Second;
     }
 
     /// <summary>Takes the print area (mm) stated by an opened file.</summary>
-    protected void adff(Vector2 size) => SetSize(size);
+    protected void SetPrintArea(Vector2 size) => SetSize(size);
 
-    protected void SetDrawPrintImageConfig(bool value) => adfh(value);
+    protected void SetDrawPrintImageConfig(bool value) => SetExported(value);
 
     protected void InitializeFileInfo(string path, string extension) => SetPath(path, extension);
 }

@@ -7,7 +7,7 @@ public abstract partial class ElementContext
     /// Takes the pass's pixel steps: the exposure steps among the handlers become the steps applied
     /// to every rendered layer image (amcd). With none among them, the steps already set stay.
     /// </summary>
-    protected void amcp(List<HandlerBase> handlers)
+    protected void TakeExposureSteps(List<HandlerBase> handlers)
     {
         if (handlers == null)
         {
@@ -16,7 +16,7 @@ public abstract partial class ElementContext
         List<ExposureInfo> steps = handlers.Cast<object>().OfType<ExposureInfo>().Where(step => step.IsVisible).ToList();
         if (steps.Count > 0)
         {
-            amcd = steps;
+            exposureSteps = steps;
         }
     }
 }

@@ -8,31 +8,15 @@ using System.Diagnostics.CodeAnalysis;
 /// </summary>
 public partial struct Entity
 {
-    [UnscopedRef] public ref Vector3 tgy => ref VertexA;
+    [UnscopedRef] public ref Vector3 BoxMax => ref VertexA;
 
-    [UnscopedRef] public ref Vector3 tgz => ref VertexB;
+    [UnscopedRef] public ref Vector3 BoxMin => ref VertexB;
 
-    public int tha { readonly get => Index; set => Index = value; }
+    public int TriangleIndex { readonly get => Index; set => Index = value; }
 
     public int FaceIndex { readonly get => Index; set => Index = value; }
 
-    public Mesh thb { readonly get => Mesh; set => Mesh = value; }
-
-    public readonly float thf() => GetDistance();
-
-    public void thg(float a) => SetDistance(a);
-
-    public readonly Vector3 thh() => GetNormal();
-
-    public void thi(Vector3 a) => SetNormal(a);
-
-    public readonly Vector3 thj() => GetCenter();
-
-    public void thk(Vector3 a) => SetCenter(a);
-
-    public float thm(Ray a) => IntersectRay(a);
-
-    public bool thn() => IsDegenerate();
+    public Mesh HitMesh { readonly get => Mesh; set => Mesh = value; }
 
     public readonly Vector3 GetPoint() => GetCenter();
 

@@ -111,12 +111,12 @@ public abstract partial class BackgroundTask : IComputeJob, IDisposable
     protected bool runningFlag;
 
     /// <summary>The failed (cancelled) and running flags under the names the tasks use.</summary>
-    protected bool nuk { get => failedFlag; set => failedFlag = value; }
+    protected bool Failed { get => failedFlag; set => failedFlag = value; }
 
-    protected bool nul { get => runningFlag; set => runningFlag = value; }
+    protected bool IsJobRunning { get => runningFlag; set => runningFlag = value; }
 
     /// <summary>The completion callback under the name the exporters use.</summary>
-    protected NotifyHandler nur => callback;
+    protected NotifyHandler CompletionCallback => callback;
 
     /// <summary>Writes a message of the task to the program's log.</summary>
     protected void Log(string message) => AppStartup.GetErrorLogger().LogInfo(message);
@@ -148,7 +148,7 @@ public abstract partial class BackgroundTask : IComputeJob, IDisposable
     protected List<string> fallbackCommands = new List<string>();
 
     /// <summary>The warnings list (published as one warning by PublishCommands), under the name the importers use.</summary>
-    protected List<string> nun => postCommands;
+    protected List<string> Warnings => postCommands;
 
     private Dictionary<Type, string> errorMessagesByType = new Dictionary<Type, string>();
 

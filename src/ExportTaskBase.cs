@@ -24,36 +24,25 @@ public abstract class ExportTaskBase : PrintJob
     {
     }
 
-    // ---- the names the job classes use for the job's values ----
-
-    /// <summary>The job's layers.</summary>
-    protected List<BuildLayer> atew => Slices;
-
     protected List<BuildLayer> _allLayers => Slices;
 
     protected List<BuildLayer> Layers => Slices;
-
-    /// <summary>The job's folder or file.</summary>
-    protected string atex => Path;
 
     protected string OutputPath => Path;
 
     protected string _joinedFileName => Path;
 
     /// <summary>Number of layers.</summary>
-    protected int atfa
+    protected int JobLayerCount
     {
         get => LayerCount;
         set => LayerCount = value;
     }
 
     /// <summary>Marks the job as written by this program.</summary>
-    protected void eso(bool value) => SetExported(value);
+    protected void MarkExported(bool value) => SetExported(value);
 
     protected void EnumerateWhilePrinting(bool value) => SetExported(value);
-
-    /// <summary>The machine's layer file name pattern.</summary>
-    protected string erx() => GetSliceFileName();
 
     protected string HeightString() => GetSliceFileName();
 

@@ -6,29 +6,29 @@
 /// </summary>
 internal sealed class ValueSpec
 {
-    private string expt;
-    private int expi;
-    private int expd;
-    private int expa;
-    private int expl;
+    private string dataType;
+    private int valueCurrent;
+    private int valueDefault;
+    private int valueMax;
+    private int valueMin;
     private int expmaxa;
     private int expmina;
     private int expss;
     private string expto;
-    private string exps;
-    private string expu;
-    private bool spva;
-    private bool spve;
+    private string displayName;
+    private string unit;
+    private bool isVisible;
+    private bool isEnabled;
 
     public string DataType
     {
         get
         {
-            return expt;
+            return dataType;
         }
         set
         {
-            expt = value;
+            dataType = value;
         }
     }
 
@@ -36,11 +36,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return expi;
+            return valueCurrent;
         }
         set
         {
-            expi = value;
+            valueCurrent = value;
         }
     }
 
@@ -48,11 +48,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return expd;
+            return valueDefault;
         }
         set
         {
-            expd = value;
+            valueDefault = value;
         }
     }
 
@@ -60,11 +60,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return expa;
+            return valueMax;
         }
         set
         {
-            expa = value;
+            valueMax = value;
         }
     }
 
@@ -72,11 +72,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return expl;
+            return valueMin;
         }
         set
         {
-            expl = value;
+            valueMin = value;
         }
     }
 
@@ -132,11 +132,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return exps;
+            return displayName;
         }
         set
         {
-            exps = value;
+            displayName = value;
         }
     }
 
@@ -144,11 +144,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return expu;
+            return unit;
         }
         set
         {
-            expu = value;
+            unit = value;
         }
     }
 
@@ -156,11 +156,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return spva;
+            return isVisible;
         }
         set
         {
-            spva = value;
+            isVisible = value;
         }
     }
 
@@ -168,11 +168,11 @@ internal sealed class ValueSpec
     {
         get
         {
-            return spve;
+            return isEnabled;
         }
         set
         {
-            spve = value;
+            isEnabled = value;
         }
     }
 }

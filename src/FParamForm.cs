@@ -247,7 +247,7 @@ sealed class SummaryPanel : IPresenter
     {
         if (ggg == false)
         {
-            if (Profiler.pxy(AppSettings.GetDisplayModels().ToList()) == false) return;
+            if (Profiler.ClearBases(AppSettings.GetDisplayModels().ToList()) == false) return;
             // Mode index 0 reduces by triangles, any other index by vertices; the summary below
             // uses the same split.
             AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.__n3bf5c5d0d1d5f91f995b4f37().Equals(0)));
@@ -261,7 +261,7 @@ sealed class SummaryPanel : IPresenter
         }
     }
 
-    void OnCommandCompleted(bool cancelled, object result, string message) => Profiler.pxo(() =>
+    void OnCommandCompleted(bool cancelled, object result, string message) => Profiler.RunOnUiThread(() =>
     {
         AppSettings.GetActiveView().PublishCommands(message);
         // The result is pushed to the undo stack only when the run was not cancelled and no

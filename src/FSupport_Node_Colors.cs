@@ -269,7 +269,7 @@ sealed partial class ReservoirSettingsPage : CommandBase
         FCore.objects.RenderContext model = picks[0].Owner;
         SprueReservoir reservoir = new SprueReservoir(model, AppSettings.GetSettings().SprueReservoirInternalSettings);
         reservoir.BuildGeometry(picks[0].StartKind, picks[1].StartKind);
-        AppSettings.vft.isr(new ModelCommand(model, reservoir), false);
+        AppSettings.UndoHistory.isr(new ModelCommand(model, reservoir), false);
     }
 
     public void ResetReservoirState()

@@ -92,7 +92,7 @@ internal abstract class FileScanBase : BackgroundTask
 
     public static List<RenderContext> FilterObjects(bool flag)
     {
-        return AppSettings.vfo
+        return AppSettings.LoadedModels
             .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .ToList();
@@ -103,8 +103,8 @@ internal abstract class FileScanBase : BackgroundTask
     /// </summary>
     public static List<FLinkedCopy> FilterLinkedCopies(bool flag)
     {
-        return AppSettings.vfp
-            .Where(copy => copy.qwu() || copy.qwu() == flag)
+        return AppSettings.LinkedCopies
+            .Where(copy => copy.IsMarked() || copy.IsMarked() == flag)
             .ToList();
     }
 
@@ -113,7 +113,7 @@ internal abstract class FileScanBase : BackgroundTask
     /// </summary>
     public static int CountObjects(bool flag)
     {
-        return AppSettings.vfo
+        return AppSettings.LoadedModels
             .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .Count();
@@ -121,7 +121,7 @@ internal abstract class FileScanBase : BackgroundTask
 
     public static bool HasStreamEntries(bool flag)
     {
-        List<RenderContext> objects = AppSettings.vfo
+        List<RenderContext> objects = AppSettings.LoadedModels
             .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
             .Where(stl => stl.qwu() || stl.qwu() == flag)
             .ToList();
@@ -190,7 +190,7 @@ internal abstract class FileScanBase : BackgroundTask
             {
                 // The render context behind each copy is measured again, so a shared source counts
                 // once per copy.
-                RenderContext stl = copy.aono();
+                RenderContext stl = copy.GetLinkedObject();
                 if (includeObjects)
                 {
                     size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());

@@ -86,25 +86,25 @@ internal static class FileWorkflow
 	/// </summary>
 	public static void ResetWorkspace()
 	{
-		foreach (FCore.objects.RenderContext context in AppSettings.vfo)
+		foreach (FCore.objects.RenderContext context in AppSettings.LoadedModels)
 		{
 			context.ReleaseAll();
 		}
-		foreach (DataOptions options in AppSettings.vfq)
+		foreach (DataOptions options in AppSettings.SupportObjects)
 		{
 			options.Dispose();
 		}
-		AppSettings.vft = new UndoRedoHistory();
-		AppSettings.vfo.Clear();
-		AppSettings.vfq.Clear();
-		AppSettings.vfp.Clear();
+		AppSettings.UndoHistory = new UndoRedoHistory();
+		AppSettings.LoadedModels.Clear();
+		AppSettings.SupportObjects.Clear();
+		AppSettings.LinkedCopies.Clear();
 		AppHost.ajpy()?.CloseActiveTool();
-		AppSettings.vmw();
+		AppSettings.ResetIdCounter();
 		FileWorkflow.ClearCurrentFile();
-		AppSettings.vft.InitStacks();
-		AppSettings.vft.ResetTransactionDepth();
-		AppSettings.vnl();
-		AppSettings.vod();
+		AppSettings.UndoHistory.InitStacks();
+		AppSettings.UndoHistory.ResetTransactionDepth();
+		AppSettings.ComputeModelTotals();
+		AppSettings.RefreshPrintState();
 		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
 	}
 
@@ -128,7 +128,7 @@ internal static class FileWorkflow
 		}
 		// Runs only when no document is active; an open made while one is active is queued further
 		// down instead of started.
-		if (AppSettings.vkh() == null)
+		if (AppSettings.GetActiveView() == null)
 		{
 			CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d();
 		}
@@ -151,7 +151,7 @@ internal static class FileWorkflow
 		// Files over 500,000,000 bytes ask for confirmation when the warning setting is on. The
 		// size is shown in decimal megabytes, truncated; for example 1,234,567,890 bytes shows as
 		// 1234.
-		if (fileInfo.Length > 500000000 && AppSettings.vln().WarnForLargeFile)
+		if (fileInfo.Length > 500000000 && AppSettings.GetAppSettings().WarnForLargeFile)
 		{
 			long sizeMb = (long)((float)fileInfo.Length / 1000000f);
 			if (!AppHost.ajqe().__nf5859e0acd80433d6a308163(string.Format(ResourceStrings2.lsl(), fileInfo.Name, sizeMb.ToString()), ResourceStrings2.njb(), ItemKind.Question))
@@ -206,7 +206,7 @@ internal static class FileWorkflow
 			// A false result from the settings dialog ends the open without a message. The chosen
 			// settings are then read back from AppHost.ajqa().abbx() and cast to this format's
 			// settings type.
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.vln().ImportSlcSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.GetAppSettings().ImportSlcSettings))
 			{
 				return;
 			}
@@ -217,7 +217,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("cli"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.vln().ImportCliSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.GetAppSettings().ImportCliSettings))
 			{
 				return;
 			}
@@ -226,7 +226,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("svg"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.vln().ImportSvgSettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.GetAppSettings().ImportSvgSettings))
 			{
 				return;
 			}
@@ -235,7 +235,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("ply"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.vln().ImportPlySettings))
+			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.GetAppSettings().ImportPlySettings))
 			{
 				return;
 			}
@@ -259,7 +259,7 @@ internal static class FileWorkflow
 		// The file goes into the recent list before it is queued or run, even if the import later
 		// fails.
 		FileWorkflow.AddToRecentFiles(path);
-		if (AppSettings.vkh() != null)
+		if (AppSettings.GetActiveView() != null)
 		{
 			FileWorkflow.QueuedDocuments.Enqueue(importer);
 		}
@@ -276,23 +276,23 @@ internal static class FileWorkflow
 	/// </summary>
 	private static void AddToRecentFiles(string path)
 	{
-		if (AppSettings.vln().RecentFiles == null)
+		if (AppSettings.GetAppSettings().RecentFiles == null)
 		{
-			AppSettings.vln().RecentFiles = new List<string>();
+			AppSettings.GetAppSettings().RecentFiles = new List<string>();
 		}
-		AppSettings.vln().RecentFiles.Remove(path);
-		AppSettings.vln().RecentFiles.Insert(0, path);
+		AppSettings.GetAppSettings().RecentFiles.Remove(path);
+		AppSettings.GetAppSettings().RecentFiles.Insert(0, path);
 		int num = 10;
-		if (AppSettings.vln().RecentFiles.Count > num)
+		if (AppSettings.GetAppSettings().RecentFiles.Count > num)
 		{
-			AppSettings.vln().RecentFiles.RemoveRange(num, AppSettings.vln().RecentFiles.Count - num);
+			AppSettings.GetAppSettings().RecentFiles.RemoveRange(num, AppSettings.GetAppSettings().RecentFiles.Count - num);
 		}
 		CommandRegistry.adkh.orj();
 	}
 
 	public static void ActivateDocument(ModelImporter importer, bool runFlag)
 	{
-		AppSettings.vki(importer);
+		AppSettings.SetActiveView(importer);
 		AppHost.ajpy()?.QueueDefaultMode();
 		importer.Run(runFlag);
 	}
@@ -303,7 +303,7 @@ internal static class FileWorkflow
 	/// </summary>
 	public static void PostImportStatus(string text, int progress, int total, string detail)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			AppHost.ajpy()?.workspace.aahp(progress, total, text);
 		});
@@ -317,7 +317,7 @@ internal static class FileWorkflow
 	/// </summary>
 	public static void CompleteImport(bool aborted, object importerObject, string error)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			ModelImporter importer = (ModelImporter)importerObject;
 			if (!string.IsNullOrEmpty(error) || aborted)
@@ -333,7 +333,7 @@ internal static class FileWorkflow
 					FileWorkflow.PlacementDocuments.Add(importer);
 				}
 			}
-			AppSettings.vki(null);
+			AppSettings.SetActiveView(null);
 			// Uses importerObject without a null check, so a null importer throws here.
 			if (FileWorkflow.OpenCallbacks.ContainsKey(importer.GetFilePath()))
 			{
@@ -368,7 +368,7 @@ internal static class FileWorkflow
 	{
 		AppHost.ajqi().__n4fa049f9f31bda3ab33d3c14();
 		AppSettings.vkd();
-		if (AppSettings.vkh() != null)
+		if (AppSettings.GetActiveView() != null)
 		{
 			AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.niy());
 		}
@@ -407,7 +407,7 @@ internal static class FileWorkflow
 				// When settings are skipped or the dialog is cancelled, STL export still runs with
 				// default settings. Cancelling the PLY, SLC or SVG dialogs leaves the exporter
 				// null, so no export happens.
-				if (!skipSettings && SettingsEditor.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.vln().ExportStlSettings))
+				if (!skipSettings && SettingsEditor.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.GetAppSettings().ExportStlSettings))
 				{
 					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
 				}
@@ -423,7 +423,7 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".ply"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.vln().ExportPlySettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.GetAppSettings().ExportPlySettings))
 				{
 					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ajqa().abbx(), selectionOnly);
 				}
@@ -438,14 +438,14 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".slc"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.vln().ExportSlcSettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.GetAppSettings().ExportSlcSettings))
 				{
 					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ajqa().abbx(), selectionOnly);
 				}
 			}
 			else if (extension.Equals(".svg"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.vln().ExportSvgSettings))
+				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.GetAppSettings().ExportSvgSettings))
 				{
 					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ajqa().abbx(), selectionOnly);
 				}
@@ -464,7 +464,7 @@ internal static class FileWorkflow
 
 	public static void RunExport(BackgroundTask exporter)
 	{
-		AppSettings.vki(exporter);
+		AppSettings.SetActiveView(exporter);
 		AppHost.ajpy().QueueDefaultMode();
 		// Only IOException is caught and shown; other exceptions from Run are not handled here.
 		try
@@ -479,7 +479,7 @@ internal static class FileWorkflow
 
 	public static void PostExportStatus(string text, int progress, int total, string detail)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			AppHost.ajpy().workspace.aahp(progress, total, text);
 		});
@@ -491,10 +491,10 @@ internal static class FileWorkflow
 	/// </summary>
 	public static void PostExportResult(bool success, string message)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
-			AppSettings.vkh()?.PublishCommands(message);
-			AppSettings.vki(null);
+			AppSettings.GetActiveView()?.PublishCommands(message);
+			AppSettings.SetActiveView(null);
 			AppHost.ajpy().QueueAlternateMode();
 			if (FileWorkflow.ResetRequested)
 			{
@@ -504,7 +504,7 @@ internal static class FileWorkflow
 			if (FileWorkflow.RefreshRequested)
 			{
 				FileWorkflow.RefreshRequested = false;
-				CommandRegistry.adke.zrx(false, false);
+				CommandRegistry.adke.OpenFiles(false, false);
 			}
 			if (CommandRegistry.adkq.rcv)
 			{

@@ -42,18 +42,18 @@ sealed class FocusCommand2 : CommandBase
             if (AppSettings.CountActiveModels() > 1)
             {
                 foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
-                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = false;
+                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = false;
             }
             else
             {
                 foreach (RenderContext other in AppSettings.LoadedModels.Where(model => model != item)) other.aseh = true;
-                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = true;
+                foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = true;
             }
         }
         else
         {
             foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
-            foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.aseh = false;
+            foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = false;
         }
 
         // Set in every branch, including the one that restores the others.

@@ -11,19 +11,19 @@ internal sealed class GcodeExporter : ExportTaskBase
 {
     public GcodeExporter(string path, Machine machine, PrintProfile profile, SKBitmap thumbnail, int layerCount, float scale) : base(machine, path)
     {
-        eso(true);
+        MarkExported(true);
         // Only machine, path and layerCount are used by this constructor.
-        atfa = layerCount;
+        JobLayerCount = layerCount;
     }
 
     public GcodeExporter(string path) : base(path)
     {
-        eso(false);
+        MarkExported(false);
     }
 
     public override string GetContent()
     {
-        return atex;
+        return Path;
     }
 
     public override void LoadItems(List<BuildLayer> layers)
@@ -32,24 +32,24 @@ internal sealed class GcodeExporter : ExportTaskBase
         {
             // Each copy takes the current list count as its index, so indices continue in order
             // after any layers already loaded.
-            MemorySizeEstimator copy = new MemorySizeEstimator(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
+            MemorySizeEstimator copy = new MemorySizeEstimator(Slices.Count, layer.ZPositionMm, layer.ThicknessMm, null);
             copy.AssignItems(layer.GetItems());
-            atew.Add(copy);
+            Slices.Add(copy);
         }
     }
 
     public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
     {
         // With no layers the export returns before either setup or teardown call runs.
-        if (atew.Count == 0)
+        if (Slices.Count == 0)
         {
             return;
         }
 
         __nf57e1109b3dcde20f59f4f17();
         // The file name is expanded from the first layer's pattern only.
-        string filePath = atex + FileSystemHelper.GetSeparator() + atew[0].ExpandFilenamePattern(erx(), this) + EncodedStringTable.LookupString(-2032650155);
-        new ModelExporter2(null, null, filePath, atew).StartTimer(true);
+        string filePath = Path + FileSystemHelper.GetSeparator() + Slices[0].ExpandFilenamePattern(GetSliceFileName(), this) + EncodedStringTable.LookupString(-2032650155);
+        new ModelExporter2(null, null, filePath, Slices).StartTimer(true);
         __n994380f3e7ac33432bdb7d85();
     }
 

@@ -14,8 +14,8 @@ internal sealed class GcodeJob : ExportTaskBase
 		public GcodeJob(string name, Machine machine, PrintProfile profile, SKBitmap thumbnail, int layerCount, float scale)
 			: base(machine, name)
 		{
-			eso(true);
-			atfa = layerCount;
+			MarkExported(true);
+			JobLayerCount = layerCount;
 			// Only this constructor sets the G-code path; a job made from a name alone keeps it
 			// null.
 			SetGcodePath(machine.GcodeFilename);
@@ -24,7 +24,7 @@ internal sealed class GcodeJob : ExportTaskBase
 		public GcodeJob(string name)
 			: base(name)
 		{
-			eso(false);
+			MarkExported(false);
 		}
 
 		public string GetGcodePath()
@@ -39,7 +39,7 @@ internal sealed class GcodeJob : ExportTaskBase
 
 		public override string GetBaseName()
 		{
-			return atex;
+			return Path;
 		}
 
 		public override void BuildSegments(List<BuildLayer> layers)
@@ -48,22 +48,22 @@ internal sealed class GcodeJob : ExportTaskBase
 			{
 				// The index is the count before Add, so segments are numbered 0, 1, 2 in layer
 				// order.
-				CacheSizeCalculator segment = new CacheSizeCalculator(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
+				CacheSizeCalculator segment = new CacheSizeCalculator(Slices.Count, layer.ZPositionMm, layer.ThicknessMm, null);
 				segment.AssignItems(layer.GetItems());
-				atew.Add(segment);
+				Slices.Add(segment);
 			}
 		}
 
 		public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
 		{
 			// With no segments, nothing is exported.
-			if (atew.Count == 0)
+			if (Slices.Count == 0)
 				return;
 			__nf57e1109b3dcde20f59f4f17();
 			// Path is base name, separator, then the machine's G-code filename; with "/" as
 			// separator, job and out.gcode give job/out.gcode.
-			string text = atex + FileSystemHelper.GetSeparator() + GetGcodePath();
-			new SlaGCodeExporter(null, null, text, atew).StartTimer(true);
+			string text = Path + FileSystemHelper.GetSeparator() + GetGcodePath();
+			new SlaGCodeExporter(null, null, text, Slices).StartTimer(true);
 			__n994380f3e7ac33432bdb7d85();
 		}
 

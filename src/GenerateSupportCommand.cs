@@ -27,7 +27,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
     protected override void __n2aedca268e4cb7350a3a5d84(EventArgs a)
     {
         base.__n2aedca268e4cb7350a3a5d84(a);
-        if (AppSettings.vmh(new GenerationRequest(GenerationMode.Selecting, new Action(CancelSupport), new Action(GenerateSupport)), false))
+        if (AppSettings.SetTool(new GenerationRequest(GenerationMode.Selecting, new Action(CancelSupport), new Action(GenerateSupport)), false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             __n79c4d23fc99238796477da36(true);
@@ -48,10 +48,10 @@ internal sealed class GenerateSupportCommand : CommandBase3
             return;
         // The target model is found from the first selected triangle only; all selected triangles
         // are assumed to lie on that one model.
-        RenderContext stl = AppSettings.vfo.Where(p => p.Id.Equals(((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).First().algj())).FirstOrDefault();
+        RenderContext stl = AppSettings.LoadedModels.Where(p => p.Id.Equals(((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).First().algj())).FirstOrDefault();
         if (stl == null)
             return;
-        Profiler.pxq();
+        Profiler.Begin();
         var points = new List<Vector2>();
         // Bounds start at the opposite extremes so the first vertex always replaces them.
         var max = new Vector3(float.MinValue);
@@ -82,10 +82,10 @@ internal sealed class GenerateSupportCommand : CommandBase3
         }
         // The volume uses the highest vertex of the selection as its height.
         var volume = new SupportVolumeFeature(stl, outline, max.Height, settings);
-        AppSettings.vft.isr(new ModelCommand(stl, volume), false);
+        AppSettings.UndoHistory.isr(new ModelCommand(stl, volume), false);
         // The selection is cleared only after the command is queued, so the triangles above are
         // read before they disappear.
         AppHost.ajpy().pdd.aagb();
-        Profiler.pxr();
+        Profiler.End();
     }
 }

@@ -40,11 +40,11 @@ internal sealed class GenerationSettingsView : IPresenter
         checksTable.ConfigureLight(4, false, 30);
         checksTable.ConfigureLight(4, true, 24);
 
-        supportsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(MarkerPainter), null), null, null);
-        islandsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(bys), null), null, null);
-        partsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(SketchLayer), null), null, null);
-        cupsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(SamplePreviewPainter), null), null, null);
-        crossSectionsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(CurveShape), null), null, null);
+        supportsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(MarkerPainter), null), null, null);
+        islandsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(bys), null), null, null);
+        partsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SketchLayer), null), null, null);
+        cupsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SamplePreviewPainter), null), null, null);
+        crossSectionsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(CurveShape), null), null, null);
 
         // Each count label gets a fresh Guid as its key so the five labels never share one.
         supportsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
@@ -59,11 +59,11 @@ internal sealed class GenerationSettingsView : IPresenter
         crossSectionsLabel.IsEnabled(true);
 
         // Every status icon starts with the same image and is replaced once generation finishes.
-        supportsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
-        islandsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
-        partsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
-        cupsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
-        crossSectionsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(EditorTool), null), null, null);
+        supportsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        islandsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        partsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        cupsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        crossSectionsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
 
         checksTable.SetOptions(new object[] { supportsIcon, ResourceStrings2.lqg(), supportsLabel, supportsStatus });
 
@@ -77,8 +77,8 @@ internal sealed class GenerationSettingsView : IPresenter
     }
     protected override void LoadMinimumSizes()
     {
-        cupMinimumSize.Ratio(AppSettings.vln().CupMinimumSize);
-        islandMinimumSize.Ratio(AppSettings.vln().IslandMinimumSize);
+        cupMinimumSize.Ratio(AppSettings.GetAppSettings().CupMinimumSize);
+        islandMinimumSize.Ratio(AppSettings.GetAppSettings().IslandMinimumSize);
         return;
     }
     protected override void OnApply(object sender, EventArgs e)
@@ -88,15 +88,15 @@ internal sealed class GenerationSettingsView : IPresenter
         {
             // The cup size is truncated to a whole number before it is stored, so 12.7 is saved as
             // 12; the island size keeps its fraction.
-            AppSettings.vln().CupMinimumSize = ((int)cupMinimumSize.Ratio());
-            AppSettings.vln().IslandMinimumSize = islandMinimumSize.Ratio();
+            AppSettings.GetAppSettings().CupMinimumSize = ((int)cupMinimumSize.Ratio());
+            AppSettings.GetAppSettings().IslandMinimumSize = islandMinimumSize.Ratio();
             // The settings are written first so the new generator is built from the current
             // minimum sizes.
-            AppSettings.vki(new SupportGenerator2(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnGenerationFinished), AppSettings.vla(), true, true, true, true, true, true, true));
+            AppSettings.SetActiveView(new SupportGenerator2(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnGenerationFinished), AppSettings.GetDisplayModels(), true, true, true, true, true, true, true));
             __n3e2b1432df9f91725a12a5ac();
             // The generator is registered before Run so the completion callback can read it back
             // through vkh().
-            AppSettings.vkh().Run(false);
+            AppSettings.GetActiveView().Run(false);
         }
         else
         {
@@ -108,17 +108,17 @@ internal sealed class GenerationSettingsView : IPresenter
     {
         // The whole update runs inside Profiler.pxo, so the counts and labels are refreshed in one
         // pass.
-        Profiler.pxo(() =>
+        Profiler.RunOnUiThread(() =>
         {
             // The cast assumes the active generator is the SupportGenerator2 registered in
             // OnApply.
-            SupportGenerator2 generator = (SupportGenerator2)AppSettings.vkh();
-            AppSettings.vkh().PublishCommands(message);
+            SupportGenerator2 generator = (SupportGenerator2)AppSettings.GetActiveView();
+            AppSettings.GetActiveView().PublishCommands(message);
             AppHost.ajqg().__n8128e213fd971d60dca9029d(ValidationResult.Ready);
             // Counters named "Parts" count parts with at least one hit, and "Total" counts every
             // hit; for example, parts with 2 and 3 islands give islandParts 2 and islandTotal 5.
             int supportedParts = 0; int islandParts = 0; int islandTotal = 0; int cupParts = 0; int cupTotal = 0; int includedParts = 0; int crossSectionParts = 0; int crossSectionTotal = 0;
-            foreach (RenderContext part in AppSettings.vla())
+            foreach (RenderContext part in AppSettings.GetDisplayModels())
             {
                 // Any previous overlay is disposed before it is replaced, so repeated runs do not
                 // keep old overlays alive.
@@ -149,11 +149,11 @@ internal sealed class GenerationSettingsView : IPresenter
             }
             // Each status shows one icon when its count is above zero and the other when it is
             // zero.
-            cupsStatus.Image(cupParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
-            islandsStatus.Image(islandParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
-            supportsStatus.Image(supportedParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
-            partsStatus.Image(includedParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
-            crossSectionsStatus.Image(crossSectionParts > 0 ? TypeHelper.agsw(typeof(ToggleSwitch), null) : TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+            cupsStatus.Image(cupParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            islandsStatus.Image(islandParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            supportsStatus.Image(supportedParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            partsStatus.Image(includedParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            crossSectionsStatus.Image(crossSectionParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
             partsLabel.__n49bd77805b73deabe7c1d383(includedParts.ToString() + StringUtils.SelectSuffix(includedParts));
             // Cups, islands and cross-sections show hit totals, while parts and supports show part
             // counts with a suffix chosen by the number.
@@ -172,16 +172,16 @@ internal sealed class GenerationSettingsView : IPresenter
     {
         // Changes are ignored while a generator is registered, so the panel does not switch state
         // during a run.
-        if (AppSettings.vkh() != null) { return; }
+        if (AppSettings.GetActiveView() != null) { return; }
         __n78dd573e308160cefd5fb3a9();
     }
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        if (AppSettings.vkh() != null) { return; }
+        if (AppSettings.GetActiveView() != null) { return; }
         // ampa stays set only while the visibility is being changed and is cleared right after.
         ampa = true;
         // The panel is shown only when vkz() is above zero.
-        SetVisibleState(AppSettings.vkz() > 0);
+        SetVisibleState(AppSettings.CountDisplayModels() > 0);
         ampa = false;
         return;
     }

@@ -9,9 +9,9 @@ public partial struct GridIndex
     public int B { get => Y; set => Y = value; }
     public int C { get => Z; set => Z = value; }
 
-    public int rcn { get => X; set => X = value; }
-    public int rco { get => Y; set => Y = value; }
-    public int rcp { get => Z; set => Z = value; }
+    public int Index0 { get => X; set => X = value; }
+    public int Index1 { get => Y; set => Y = value; }
+    public int Index2 { get => Z; set => Z = value; }
 
     public int First { get => X; set => X = value; }
     public int Second { get => Y; set => Y = value; }
@@ -24,9 +24,9 @@ public partial struct GridIndex
     public static implicit operator GridIndex(IntTriple value) => new GridIndex(value.X, value.Y, value.Z);
     public static implicit operator IntTriple(GridIndex value) => new IntTriple(value.X, value.Y, value.Z);
 
-    public int afvt { get => X; set => X = value; }
-    public int afvu { get => Y; set => Y = value; }
-    public int afvv { get => Z; set => Z = value; }
+    public int I { get => X; set => X = value; }
+    public int J { get => Y; set => Y = value; }
+    public int K { get => Z; set => Z = value; }
 
     public int PickComponent(int first, int second) => ChooseComponent(first, second);
     public int GetOther(int first, int second) => ChooseComponent(first, second);

@@ -22,7 +22,7 @@ internal sealed partial class GumballTool
     public bool ador => TranslateMode;
 
     /// <summary>The angle of one keyboard rotation (the tool host's rotate chords): the gumball's rotation snap step.</summary>
-    public float GetMoveStep() => AppSettings.vln().GridSnapAngle;
+    public float GetMoveStep() => AppSettings.GetAppSettings().GridSnapAngle;
 
     /// <summary>A model is dragged directly rather than through a handle.</summary>
     public bool adoq => TargetNode != null;

@@ -90,35 +90,35 @@ internal sealed partial class GumballTool : IDisposable {
         
         // The offset is zeroed on each axis before the check, so when snapping is on, an axis that
         // has not yet built up a whole step does not move at all.
-        if (AppSettings.vln().GridSnap || AppSettings.vnf()) {
+        if (AppSettings.GetAppSettings().GridSnap || AppSettings.GetShadowEnabled()) {
             snapRemainder += offset;
             offset.dje_zTB2J43P4_ejd = 0f;
             // Snapping keeps the unused part of the drag in snapRemainder and passes on only whole
             // grid steps. With a distance of 1 and moves of 0.4, 0.4 and 0.4, the first two steps
             // move nothing and the third moves 1, leaving 0.2 behind. Math.Floor makes a small
             // negative move snap a whole step down at once, so -0.1 becomes -1 with 0.9 left over.
-            int num3 = (int)Math.Floor(snapRemainder.dje_zTB2J43P4_ejd / AppSettings.vln().GridSnapDistance);
+            int num3 = (int)Math.Floor(snapRemainder.dje_zTB2J43P4_ejd / AppSettings.GetAppSettings().GridSnapDistance);
             if (num3 != 0) {
-                snapRemainder.dje_zTB2J43P4_ejd -= num3 * AppSettings.vln().GridSnapDistance;
-                offset.dje_zTB2J43P4_ejd = num3 * AppSettings.vln().GridSnapDistance;
+                snapRemainder.dje_zTB2J43P4_ejd -= num3 * AppSettings.GetAppSettings().GridSnapDistance;
+                offset.dje_zTB2J43P4_ejd = num3 * AppSettings.GetAppSettings().GridSnapDistance;
             }
             offset.dje_z2TBKPFUF_ejd = 0f;
-            int num4 = (int)Math.Floor(snapRemainder.dje_z2TBKPFUF_ejd / AppSettings.vln().GridSnapDistance);
+            int num4 = (int)Math.Floor(snapRemainder.dje_z2TBKPFUF_ejd / AppSettings.GetAppSettings().GridSnapDistance);
             if (num4 != 0) {
-                snapRemainder.dje_z2TBKPFUF_ejd -= num4 * AppSettings.vln().GridSnapDistance;
-                offset.dje_z2TBKPFUF_ejd = num4 * AppSettings.vln().GridSnapDistance;
+                snapRemainder.dje_z2TBKPFUF_ejd -= num4 * AppSettings.GetAppSettings().GridSnapDistance;
+                offset.dje_z2TBKPFUF_ejd = num4 * AppSettings.GetAppSettings().GridSnapDistance;
             }
             offset.Height = 0f;
-            int num5 = (int)Math.Floor(snapRemainder.Height / AppSettings.vln().GridSnapDistance);
+            int num5 = (int)Math.Floor(snapRemainder.Height / AppSettings.GetAppSettings().GridSnapDistance);
             if (num5 != 0) {
-                snapRemainder.Height -= num5 * AppSettings.vln().GridSnapDistance;
-                offset.Height = num5 * AppSettings.vln().GridSnapDistance;
+                snapRemainder.Height -= num5 * AppSettings.GetAppSettings().GridSnapDistance;
+                offset.Height = num5 * AppSettings.GetAppSettings().GridSnapDistance;
             }
         }
         // In this mode the move is only published on the event bus and no object is touched here.
         // Rotation is still updated further down, so the handle and the value labels follow the
         // drag either way.
-        if (AppSettings.vmf()) {
+        if (AppSettings.HasCustomTool()) {
             VectorHolder value = new(offset);
             EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
         } else {
@@ -126,7 +126,7 @@ internal sealed partial class GumballTool : IDisposable {
             // box and the platform's box when the drag began. Rotation.abae() gives the movement
             // so far, so the sum is compared with those limits and not with world positions. Only
             // the top of the third axis is limited and nothing holds it from below.
-            if (AppSettings.vln().LimitDragToBuildPlatform && dragLimitsActive) {
+            if (AppSettings.GetAppSettings().LimitDragToBuildPlatform && dragLimitsActive) {
                 current = Rotation.abae();
                 if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd > dragMax.dje_zTB2J43P4_ejd) {
                     offset.dje_zTB2J43P4_ejd = dragMax.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
@@ -150,7 +150,7 @@ internal sealed partial class GumballTool : IDisposable {
             if (TargetNode != null) {
                 TargetNode.__nd231c1e674d7a8d4d6a97607(offset);
             } else {
-                foreach (RenderContext node in AppSettings.vfo) {
+                foreach (RenderContext node in AppSettings.LoadedModels) {
                     if (node.qwu()) {
                         node.__nd231c1e674d7a8d4d6a97607(offset);
                     } else {
@@ -160,8 +160,8 @@ internal sealed partial class GumballTool : IDisposable {
                         }
                     }
                 }
-                IEnumerable<FLinkedCopy> selectedLinks = from it01 in AppSettings.vfp
-                                                          where it01.qwu()
+                IEnumerable<FLinkedCopy> selectedLinks = from it01 in AppSettings.LinkedCopies
+                                                          where it01.IsMarked()
                                                           select it01;
                 foreach (FLinkedCopy link in selectedLinks) {
                     link.__nd231c1e674d7a8d4d6a97607(offset);
@@ -178,9 +178,9 @@ internal sealed partial class GumballTool : IDisposable {
     /// snapping but with GridSnapAngle, and it keeps its own remainder for each axis.
     /// </summary>
     public void ApplyRotation(EulerRotation a) {
-        if (AppSettings.vln().GridSnap || AppSettings.vnf()) {
+        if (AppSettings.GetAppSettings().GridSnap || AppSettings.GetShadowEnabled()) {
             angleSnapRemainder += a;
-            float num = AppSettings.vln().GridSnapAngle;
+            float num = AppSettings.GetAppSettings().GridSnapAngle;
             a.ugw = 0f;
             int num3 = (int)Math.Floor(angleSnapRemainder.ugw / num);
             if (num3 != 0) {
@@ -203,10 +203,10 @@ internal sealed partial class GumballTool : IDisposable {
         // If snapping left nothing to apply, the step is skipped entirely, so neither the models
         // nor totalRotation change.
         if (!a.uha()) {
-            if (AppSettings.vmf()) {
+            if (AppSettings.HasCustomTool()) {
                 EventBus.rst().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.ugw, a.ugx, a.ugy, GetPivot()));
             } else {
-                foreach (RenderContext obj in AppSettings.vfo) {
+                foreach (RenderContext obj in AppSettings.LoadedModels) {
                     if (obj.qwu()) {
                         obj.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
                     } else {
@@ -250,7 +250,7 @@ internal sealed partial class GumballTool : IDisposable {
     /// Linked copies and TargetNode play no part here.
     /// </summary>
     public void ApplyScale(float factor) {
-    	foreach (RenderContext node in AppSettings.vfo) {
+    	foreach (RenderContext node in AppSettings.LoadedModels) {
             if (node.qwu()) {
                 node.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, node.__nafba07bd32e277b56eec890f());
     		    continue;
@@ -275,7 +275,7 @@ internal sealed partial class GumballTool : IDisposable {
         list.Clear();
         HandleVisibility.SetAll(true);
         Rotation = Matrix4.None2;
-        foreach (RenderContext obj in AppSettings.vfo) {
+        foreach (RenderContext obj in AppSettings.LoadedModels) {
             if (obj.qwu()) {
                 list.Add(obj);
                 SetPivot(GetPivot() + obj.apyz().Center());
@@ -300,20 +300,20 @@ internal sealed partial class GumballTool : IDisposable {
                 }
             }
         }
-        IEnumerable<FLinkedCopy> selectedLinks = AppSettings.vfp.Where(it1 => it1.qwu());
+        IEnumerable<FLinkedCopy> selectedLinks = AppSettings.LinkedCopies.Where(it1 => it1.IsMarked());
         BoundingBox box;
         foreach (FLinkedCopy fLinkedCopy in selectedLinks) {
-            box = fLinkedCopy.aont(true);
+            box = fLinkedCopy.GetBoundingShape(true);
             if (box != null) {
                 list2.Add(box);
             }
             list.Add(fLinkedCopy);
             SetPivot(GetPivot() + fLinkedCopy.__nafba07bd32e277b56eec890f());
-            HandleVisibility.IntersectWith(fLinkedCopy.aona);
+            HandleVisibility.IntersectWith(fLinkedCopy.GumballHandles);
         }
         // In this mode the raw sum of points is returned without dividing by the count, and
         // placedCount is left as it was.
-        if (AppSettings.vmf()) {
+        if (AppSettings.HasCustomTool()) {
             EventBus.rst().__nc98f44f092d2321d17a2adb1(new ManipulationEnded());
             return GetPivot();
         }
@@ -347,34 +347,34 @@ internal sealed partial class GumballTool : IDisposable {
         }
         if (handleId == xArrowId) {
             XArrowActive = true;
-            dragColor = AppSettings.vln().XGumballColor;
+            dragColor = AppSettings.GetAppSettings().XGumballColor;
         }
         if (handleId == yArrowId) {
             YArrowActive = true;
-            dragColor = AppSettings.vln().YGumballColor;
+            dragColor = AppSettings.GetAppSettings().YGumballColor;
         }
         if (handleId == zArrowId) {
             ZArrowActive = true;
-            dragColor = AppSettings.vln().ZGumballColor;
+            dragColor = AppSettings.GetAppSettings().ZGumballColor;
         }
         if (handleId == xRingId) {
             XRingActive = true;
-            dragColor = AppSettings.vln().XGumballColor;
+            dragColor = AppSettings.GetAppSettings().XGumballColor;
             // For a ring, the first point hit on the ring's plane is stored as a unit direction
             // from the pivot. DrawGumball uses it to draw the line from the pivot while the ring
             // is turned.
             ringDirection = (GeometryMath.IntersectLines(ray, new(1f, 0f, 0f), GetPivot()) - GetPivot()).arui();
-            dragColor = AppSettings.vln().XGumballColor;
+            dragColor = AppSettings.GetAppSettings().XGumballColor;
         }
         if (handleId == yRingId) {
             YRingActive = true;
             ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 1f, 0f), GetPivot()) - GetPivot()).arui();
-            dragColor = AppSettings.vln().YGumballColor;
+            dragColor = AppSettings.GetAppSettings().YGumballColor;
         }
         if (handleId == zRingId) {
             ZRingActive = true;
             ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 0f, 1f), GetPivot()) - GetPivot()).arui();
-            dragColor = AppSettings.vln().ZGumballColor;
+            dragColor = AppSettings.GetAppSettings().ZGumballColor;
         }
         if (handleId == screenRingId) {
             ScreenRingActive = true;
@@ -428,16 +428,16 @@ internal sealed partial class GumballTool : IDisposable {
                 // the view vector vhh with that arrow's axis set to zero, so the plane contains
                 // the axis and faces the camera as much as it can. Only the axis component of the
                 // difference is kept.
-                start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.vhh.dje_z2TBKPFUF_ejd, -AppSettings.vhh.Height), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(0f, -AppSettings.vhh.dje_z2TBKPFUF_ejd, -AppSettings.vhh.Height), GetPivot());
+                start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(0f, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, -AppSettings.EyeOffsetAbs.Height), GetPivot());
                 move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
             } else if (YArrowActive) {
-                start = GeometryMath.IntersectLines(previous, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, 0f, -AppSettings.vhh.Height), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, 0f, -AppSettings.vhh.Height), GetPivot());
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
                 move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
             } else if (ZArrowActive) {
-                start = GeometryMath.IntersectLines(previous, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, -AppSettings.vhh.dje_z2TBKPFUF_ejd, 0f), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(-AppSettings.vhh.dje_zTB2J43P4_ejd, -AppSettings.vhh.dje_z2TBKPFUF_ejd, 0f), GetPivot());
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, 0f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, 0f), GetPivot());
                 move.Height = (end - start).Height;
             } else if (YZPlaneActive || TargetNode != null) {
                 start = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
@@ -457,10 +457,10 @@ internal sealed partial class GumballTool : IDisposable {
             } else if (ViewPlaneActive) {
                 // The view plane moves freely along the plane through the pivot that faces along
                 // vhh. It uses the distance along each ray to that plane.
-                AxiralleToor projector = new(AppSettings.vhh, GetPivot());
-                startDistance = projector.ugb(previous);
+                AxiralleToor projector = new(AppSettings.EyeOffsetAbs, GetPivot());
+                startDistance = projector.IntersectRayLine(previous);
                 start = previous.abbk(startDistance);
-                endDistance = projector.ugb(current);
+                endDistance = projector.IntersectRayLine(current);
                 move = current.abbk(endDistance);
                 move -= start;
             }
@@ -549,9 +549,9 @@ internal sealed partial class GumballTool : IDisposable {
         // Rotation is copied before the loops so the pixel-snap check can see whether anything
         // moved at all.
         Matrix4 total = Rotation;
-        if (!AppSettings.vmf()) {
-            AppSettings.vlv(false);
-            foreach (RenderContext obj in AppSettings.vfo) {
+        if (!AppSettings.HasCustomTool()) {
+            AppSettings.RunWorkflowUpdate(false);
+            foreach (RenderContext obj in AppSettings.LoadedModels) {
                 if (obj.qwu()) {
                     obj.__n8d72accd4a86098a7b465d93(Rotation, false);
                 } else {
@@ -564,24 +564,24 @@ internal sealed partial class GumballTool : IDisposable {
             // Pixel snapping runs only when the drag really transformed something. vfz is set only
             // for the duration of those agl.qof calls, and vlv(true) is restored only on this
             // path.
-            if (AppSettings.vln().PixelSnap && !total.Equals(Matrix4.None2)) {
-                AppSettings.vfz = true;
+            if (AppSettings.GetAppSettings().PixelSnap && !total.Equals(Matrix4.None2)) {
+                AppSettings.InTransformBatch = true;
                 if (TargetNode != null) {
                     AlignFacesCommand.AlignObject(TargetNode, false);
                 } else {
-                    IEnumerable<RenderContext> selectedNodes = AppSettings.vfo.Where(it1 => it1.qwu());
+                    IEnumerable<RenderContext> selectedNodes = AppSettings.LoadedModels.Where(it1 => it1.qwu());
                     foreach (RenderContext node in selectedNodes) {
                         AlignFacesCommand.AlignObject(node, false);
                     }
-                    IEnumerable<FLinkedCopy> selectedLinks = AppSettings.vfp.Where(it1 => it1.qwu());
+                    IEnumerable<FLinkedCopy> selectedLinks = AppSettings.LinkedCopies.Where(it1 => it1.IsMarked());
                     foreach (FLinkedCopy link in selectedLinks) {
                         AlignFacesCommand.AlignLinkedCopy(link, false);
                     }
                 }
-                AppSettings.vfz = false;
-                AppSettings.vlv(true);
+                AppSettings.InTransformBatch = false;
+                AppSettings.RunWorkflowUpdate(true);
             }
-            AppSettings.vod();
+            AppSettings.RefreshPrintState();
         }
         EditStartEvent value = new();
         EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
@@ -595,7 +595,7 @@ internal sealed partial class GumballTool : IDisposable {
         snapObjects.Clear();
     }
     public void ResetDragState() {
-        if (!AppSettings.vmf()) {
+        if (!AppSettings.HasCustomTool()) {
             placedCount = 0;
             HandleVisibility.SetAll(false);
         }
@@ -617,19 +617,19 @@ internal sealed partial class GumballTool : IDisposable {
         
         // With the option off, or with both vkw() and vkx() at zero, the limits stay off and the
         // drag is not clamped.
-        if (!AppSettings.vln().LimitDragToBuildPlatform || AppSettings.vkw() == 0 && AppSettings.vkx() == 0) {
+        if (!AppSettings.GetAppSettings().LimitDragToBuildPlatform || AppSettings.CountRegularModels() == 0 && AppSettings.CountEnabledCopies() == 0) {
             return;
         }
-        BoundingBox platform = AppSettings.vof().apkr();
+        BoundingBox platform = AppSettings.GetSelectedMachine().apkr();
         List<BoundingBox> list = [];
-        IEnumerable<FLinkedCopy> links = AppSettings.vkq();
+        IEnumerable<FLinkedCopy> links = AppSettings.GetEnabledCopies();
         foreach (FLinkedCopy fLinkedCopy in links) {
-            BoundingBox linkBox = fLinkedCopy.aont(true);
+            BoundingBox linkBox = fLinkedCopy.GetBoundingShape(true);
             if (linkBox != null) {
                 list.Add(linkBox);
             }
         }
-        IEnumerable<RenderContext> nodes = AppSettings.vkp();
+        IEnumerable<RenderContext> nodes = AppSettings.GetRegularModels();
         foreach (RenderContext node in nodes) {
             if (node.apzb() != null) {
                 list.Add(node.apzb());
@@ -648,7 +648,7 @@ internal sealed partial class GumballTool : IDisposable {
     }
 
     private void DrawArrow(SKColor color, uint handleId, Vector3 tip) {
-        if (AppSettings.vgc) {
+        if (AppSettings.IsPickingPass) {
             WireMesh.DrawLineIndexed(GetPivot(), tip, handleId);
             // The arrow head is 0.41666666 times HandleLength, which is 5/12, for example about
             // 16.7 when HandleLength is 40. Indexed drawing writes handleId in place of a colour
@@ -717,13 +717,13 @@ internal sealed partial class GumballTool : IDisposable {
             return;
         }
         AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
-        bool fullView = AppSettings.vgl == ShadingMode.Perspective || AppSettings.vgl == ShadingMode.Isometric;
-        if (AppSettings.vgl == ShadingMode.Perspective) {
-            HandleLength = (GetPivot() - AppSettings.vhd).arue() / 20f;
-        } else if (AppSettings.vgl == ShadingMode.Isometric) {
-            HandleLength = (AppSettings.vhf - AppSettings.vhd).arue() / 36f;
+        bool fullView = AppSettings.CurrentViewMode == ShadingMode.Perspective || AppSettings.CurrentViewMode == ShadingMode.Isometric;
+        if (AppSettings.CurrentViewMode == ShadingMode.Perspective) {
+            HandleLength = (GetPivot() - AppSettings.EyePosition).arue() / 20f;
+        } else if (AppSettings.CurrentViewMode == ShadingMode.Isometric) {
+            HandleLength = (AppSettings.TargetPosition - AppSettings.EyePosition).arue() / 36f;
         } else {
-            HandleLength = AppSettings.vhi * 75f;
+            HandleLength = AppSettings.UnitsPerPixel * 75f;
         }
         float num = 0.41666666f * HandleLength;
         float num2 = HandleLength + num;
@@ -736,28 +736,28 @@ internal sealed partial class GumballTool : IDisposable {
         if (XArrowActive || YArrowActive || ZArrowActive || YZPlaneActive || XZPlaneActive || XYPlaneActive) {
             WireMesh.DrawLine(GetPivot(), Vector3.Rotate(GetPivot(), Rotation), BitmapHelpers.ToNormalizedColor(dragColor), 1f);
         }
-        AppSettings.vly(Rotation * AppSettings.vlx());
+        AppSettings.SetBaseTransform(Rotation * AppSettings.GetBaseTransform());
         if ((ZRingActive || YRingActive || XRingActive) && !reduceGmb) {
             WireMesh.DrawLine(GetPivot(), GetPivot() + ringDirection * num2, BitmapHelpers.ToNormalizedColor(dragColor), 3f);
         }
         if (HandleVisibility.SnapAngle) {
-            if (fullView || AppSettings.vgl == ShadingMode.Top) {
-                DrawRing(Vector3.dje_zB2SFQDCZ_ejd, AppSettings.vln().ZGumballColor, zRingId, reduceGmb, ZRingActive, -num2);
+            if (fullView || AppSettings.CurrentViewMode == ShadingMode.Top) {
+                DrawRing(Vector3.dje_zB2SFQDCZ_ejd, AppSettings.GetAppSettings().ZGumballColor, zRingId, reduceGmb, ZRingActive, -num2);
             }
         }
         if (HandleVisibility.Snap) {
-            if (fullView || AppSettings.vgl == ShadingMode.Right || AppSettings.vgl == ShadingMode.Left) {
-                DrawRing(-Vector3.dje_zP7B3ZUCS_ejd, AppSettings.vln().XGumballColor, xRingId, reduceGmb, XRingActive, -num2);
+            if (fullView || AppSettings.CurrentViewMode == ShadingMode.Right || AppSettings.CurrentViewMode == ShadingMode.Left) {
+                DrawRing(-Vector3.dje_zP7B3ZUCS_ejd, AppSettings.GetAppSettings().XGumballColor, xRingId, reduceGmb, XRingActive, -num2);
             }
         }
         if (HandleVisibility.SnapGrid) {
-            if (fullView || AppSettings.vgl == ShadingMode.Front) {
-                DrawRing(-Vector3.dje_zRVQQR6E7_ejd, AppSettings.vln().YGumballColor, yRingId, reduceGmb, YRingActive, -num2);
+            if (fullView || AppSettings.CurrentViewMode == ShadingMode.Front) {
+                DrawRing(-Vector3.dje_zRVQQR6E7_ejd, AppSettings.GetAppSettings().YGumballColor, yRingId, reduceGmb, YRingActive, -num2);
             }
         }
         // A plane handle is drawn only when the view direction's component along its normal is
         // above 0.4, so planes seen almost edge-on are hidden and cannot be picked.
-        Vector3 viewDirection = Vector3.aruj(AppSettings.vhd - GetPivot());
+        Vector3 viewDirection = Vector3.aruj(AppSettings.EyePosition - GetPivot());
         if (HandleVisibility.IsTranslateEnabled() && Math.Abs(viewDirection.Height) > planeThreshold) {
             Vector3 xyCorner = GetPivot() + new Vector3(HandleLength, HandleLength, 0f);
             if (reduceGmb) {
@@ -767,7 +767,7 @@ internal sealed partial class GumballTool : IDisposable {
                 PlaneDrawer.acyw(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
             } else {
                 if (!xyPlaneMesh.akvb()) {
-                    xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().XGumballColor, AppSettings.vln().YGumballColor));
+                    xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
                 xyPlaneMesh.DrawSegment(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, LineWidth);
             }
@@ -778,7 +778,7 @@ internal sealed partial class GumballTool : IDisposable {
                 PlaneDrawer.acyw(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
             } else {
                 if (!xzPlaneMesh.akvb()) {
-                    xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().XGumballColor, AppSettings.vln().ZGumballColor));
+                    xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().ZGumballColor));
                 }
                 xzPlaneMesh.DrawSegment(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, LineWidth);
             }
@@ -789,36 +789,36 @@ internal sealed partial class GumballTool : IDisposable {
                 PlaneDrawer.acyw(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
             } else {
                 if (!yzPlaneMesh.akvb()) {
-                    yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.vln().ZGumballColor, AppSettings.vln().YGumballColor));
+                    yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().ZGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
                 yzPlaneMesh.DrawSegment(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, LineWidth);
             }
         }
-        if (HandleVisibility.Visible && AppSettings.vgl != ShadingMode.Right && AppSettings.vgl != ShadingMode.Left) {
-            DrawArrow(AppSettings.vln().XGumballColor, xArrowId, GetPivot() + new Vector3(HandleLength, 0f, 0f));
+        if (HandleVisibility.Visible && AppSettings.CurrentViewMode != ShadingMode.Right && AppSettings.CurrentViewMode != ShadingMode.Left) {
+            DrawArrow(AppSettings.GetAppSettings().XGumballColor, xArrowId, GetPivot() + new Vector3(HandleLength, 0f, 0f));
         }
-        if (HandleVisibility.Active && AppSettings.vgl != ShadingMode.Front) {
-            DrawArrow(AppSettings.vln().YGumballColor, yArrowId, GetPivot() + new Vector3(0f, HandleLength, 0f));
+        if (HandleVisibility.Active && AppSettings.CurrentViewMode != ShadingMode.Front) {
+            DrawArrow(AppSettings.GetAppSettings().YGumballColor, yArrowId, GetPivot() + new Vector3(0f, HandleLength, 0f));
         }
-        if (HandleVisibility.Locked && AppSettings.vgl != ShadingMode.Top && AppSettings.vgl != ShadingMode.Bottom) {
-            DrawArrow(AppSettings.vln().ZGumballColor, zArrowId, GetPivot() + new Vector3(0f, 0f, HandleLength));
+        if (HandleVisibility.Locked && AppSettings.CurrentViewMode != ShadingMode.Top && AppSettings.CurrentViewMode != ShadingMode.Bottom) {
+            DrawArrow(AppSettings.GetAppSettings().ZGumballColor, zArrowId, GetPivot() + new Vector3(0f, 0f, HandleLength));
         }
-        if (HandleVisibility.Hidden && AppSettings.vgp == default) {
+        if (HandleVisibility.Hidden && AppSettings.CurrentSelectionMode == default) {
             DrawArrow(SKColors.Purple, screenRingId, GetPivot() + new Vector3(0.707f * HandleLength, 0f, 0.707f * HandleLength));
         }
         if (HandleVisibility.Reversed && fullView) {
             if (reduceGmb) {
-                PlaneDrawer.acyw(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.vhh, viewPlaneId);
+                PlaneDrawer.acyw(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, viewPlaneId);
             } else {
                 AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
-                PlaneDrawer.acyv(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.vhh, BitmapHelpers.ToNormalizedColor(AppSettings.vln().PlaneGumballColor));
+                PlaneDrawer.acyv(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().PlaneGumballColor));
                 AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
             }
         }
         // From here on, drawing uses the inverse of Rotation, so the labels sit around the pivot
         // where the drag began.
-        AppSettings.vly(Rotation.aazz() * AppSettings.vlx());
-        if (AppSettings.vln().GumballDisplayValues && !reduceGmb) {
+        AppSettings.SetBaseTransform(Rotation.aazz() * AppSettings.GetBaseTransform());
+        if (AppSettings.GetAppSettings().GumballDisplayValues && !reduceGmb) {
             Vector3 bx4 = Rotation.abae();
             if (XRingActive) {
                 DrawLabel(totalRotation.ugw.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));

@@ -89,8 +89,8 @@ internal sealed class ParameterBinding : BindingBase, IControlHandle
 public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBag
 {       
     private string key;
-    private int posx=0;
-    private int posy=0;
+    private int indexValue=0;
+    private int rankValue=0;
     private List<SkiaSharp.SKBitmap> bitmaps = new List<SkiaSharp.SKBitmap>();
     private List<string> names = new List<string>();
     private int psize = 16;
@@ -270,11 +270,11 @@ public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBa
     }
     public new int Index()
     {
-        return this.posx;
+        return this.indexValue;
     }
     public new void Index(int _posx)
     {
-        this.posx = _posx;
+        this.indexValue = _posx;
     }
     public new object Data()
     {
@@ -286,10 +286,10 @@ public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBa
     }
     public new int Rank()
     {
-        return this.posy;
+        return this.rankValue;
     }
     public new void Rank(int _posy)
     {
-        this.posy = _posy;
+        this.rankValue = _posy;
     }
 }

@@ -232,7 +232,7 @@ internal abstract class ImportOperation : ContextBase {
 
     // Linked copies get fresh ids and are queued after the objects they refer to.
     foreach (var lc in LinkedCopies) {
-      lc.atpr = true;
+      lc.IsVisible = true;
       lc.AssignNewId();
       ActionQueue.AddChild(new LinkedCopyEntry(lc));
     }
@@ -298,8 +298,8 @@ internal abstract class ImportOperation : ContextBase {
 
             var r = dialog.GetSelectedType();
 
-            if (r == DialogResult.fhq || r == DialogResult.fhs || r == DialogResult.fht) {
-              if (r == DialogResult.fht) {
+            if (r == DialogResult.KeepPart || r == DialogResult.CancelScale || r == DialogResult.KeepAll) {
+              if (r == DialogResult.KeepAll) {
                 // This choice suppresses the prompt for the rest of the import.
                 ScalePromptDeclined = true;
               }
@@ -307,8 +307,8 @@ internal abstract class ImportOperation : ContextBase {
               return false;
             }
             
-            if (r == DialogResult.fhr || r == DialogResult.fhp) {
-              if (r == DialogResult.fhr) {
+            if (r == DialogResult.ScaleAll || r == DialogResult.ScalePart) {
+              if (r == DialogResult.ScaleAll) {
                 // This choice scales every remaining oversize part without asking.
                 ScalePromptAccepted = true;
               }

@@ -32,7 +32,7 @@ internal sealed class ImportOperationTask : ModelImporter
             meshTriangles = Operation.MeshTriangles;
             foreach (FCore.objects.ObjectGroup group in Operation.Objects)
             {
-                FaceMesh mesh = new FaceMesh(AppSettings.vmu(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
+                FaceMesh mesh = new FaceMesh(AppSettings.ReserveNextId(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
                 mesh.sox(group.GetMeshes()[0].Triangles);
                 importedObjects.Add(new RenderContext(group.atpq, mesh));
             }

@@ -198,15 +198,15 @@ struct AxiralleToor
     }
 
     // The other names callers use for these members.
-    public readonly Vector3 ufk() { return GetDirection(); }
-    public void ufl(Vector3 value) { SetDirection(value); }
-    public Tuple<Vector3, Vector3> uge() { return GetEndpoints(); }
-    public Vector3 ufx(Vector3 p) { return ProjectPoint(p); }
-    public float ufw(Vector3 p) { return DistanceFromLevel(p); }
+    public readonly Vector3 GetNormal() { return GetDirection(); }
+    public void SetNormal(Vector3 value) { SetDirection(value); }
+    public Tuple<Vector3, Vector3> GetPlaneAxes() { return GetEndpoints(); }
+    public Vector3 ProjectToPlane(Vector3 p) { return ProjectPoint(p); }
+    public float DistanceToPlane(Vector3 p) { return DistanceFromLevel(p); }
     public float Evaluate(Vector3 p) { return DistanceFromLevel(p); }
     public float SignedDistance(Vector3 p) { return DistanceFromLevel(p); }
-    public List<Vector2> ufz(List<Vector3> points) { return ComputeParameterPairs(points); }
-    public Vector3 uga(Vector2 p) { return Interpolate(p); }
-    public float ugb(Ray ray) { return IntersectLine(ray); }
+    public List<Vector2> ToPlaneCoordinates(List<Vector3> points) { return ComputeParameterPairs(points); }
+    public Vector3 FromPlaneCoordinates(Vector2 p) { return Interpolate(p); }
+    public float IntersectRayLine(Ray ray) { return IntersectLine(ray); }
     public float IntersectEdge(Vector3 p1, Vector3 p2) { return IntersectSegment(p1, p2); }
 }

@@ -33,7 +33,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 
 		// Each OnChanged builds a new spawner; ResetSupportFlags is handed in to undo the
 		// IsVisible(true) below, and DrawLiveHelpLine becomes its selection handler.
-		var def = new BatchSpawner(ResourceStrings2.nay(), gox, ResetSupportFlags, false, 2, false);
+		var def = new BatchSpawner(ResourceStrings2.nay(), BuildPropFromPicks, ResetSupportFlags, false, 2, false);
 		def.SetSelectionHandler(DrawLiveHelpLine);
 
 		// Visibility and the settings editor change only when SetTool accepts the spawner;
@@ -52,13 +52,13 @@ internal sealed partial class InternalPropSupport : CommandBase {
 	/// Confirming the two picks builds one internal prop between them (both on the first picked
 	/// model), as one undoable command.
 	/// </summary>
-	public void gox() {
+	public void BuildPropFromPicks() {
 		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
 		if (picks.Count < 2) return;
 		RenderContext model = picks[0].Owner;
 		InternalSupport prop = new InternalSupport(model, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalPropSettings>() ?? AppSettings.GetSupportProfile().SupportInternalPropSettings);
 		prop.AddSupportBeam(picks[0].StartKind, picks[1].StartKind);
-		AppSettings.vft.isr(new ModelCommand(model, prop), false);
+		AppSettings.UndoHistory.isr(new ModelCommand(model, prop), false);
 	}
 
 	public void DrawLiveHelpLine(StlPlacement g) {

@@ -57,7 +57,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
         List<ItemModel> points = picks.OrderByDescending(p => p.StartKind.Z).ToList();
         SupportGenerator3 support = new SupportGenerator3(picks[0].Owner, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalSettings>() ?? AppSettings.GetSupportProfile().SupportInternalSetting);
         support.GenerateSupportBeams(points[0].StartKind, points[0].EndKind, points.Skip(1).Select(p => p.StartKind).ToList(), points.Skip(1).Select(p => p.EndKind).ToList());
-        AppSettings.vft.isr(new ModelCommand(picks[0].Owner, support), false);
+        AppSettings.UndoHistory.isr(new ModelCommand(picks[0].Owner, support), false);
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
     protected override void OnChanged(EventArgs e) {
         base.OnChanged(e);
         // Only selected SLC, CLI and SVG parts are joined, and at least two are needed.
-        List<RenderContext> parts = AppSettings.vfo.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
+        List<RenderContext> parts = AppSettings.LoadedModels.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
         if (parts.Count == 0) {
             AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
             return;
@@ -32,7 +32,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
             AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mrl());
             return;
         }
-        Profiler.pxq();
+        Profiler.Begin();
         int pointCount = 0;
         SupportBatch batch = new SupportBatch();
         SortedDictionary<float, List<Vector2[]>> layers = new SortedDictionary<float, List<Vector2[]>>();
@@ -86,8 +86,8 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         batch.agyh(new StlItemHolder(document));
         // The batch of registrations and the new document is submitted only when agyg() is true.
         if (batch.agyg()) {
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
         }
-        Profiler.pxr();
+        Profiler.End();
     }
 }

@@ -38,7 +38,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
     public void JoinSupportMesh() {
         // Joining needs at least two selected objects; with fewer a message is shown and no dialog
         // opens.
-        if (AppSettings.vkw() < 2) {
+        if (AppSettings.CountRegularModels() < 2) {
             AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(
                 ResourceStrings2.mij() +
                 ResourceStrings.GetString(
@@ -54,7 +54,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
                             ResourceStrings.GetString(1582526879),
                             true
                             ),
-                    AppSettings.vkp()
+                    AppSettings.GetRegularModels()
                 )
                 .__na237b08343d77cf55d1a1ba0();
         }

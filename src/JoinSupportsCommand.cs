@@ -37,7 +37,7 @@ internal sealed class JoinSupportsCommand2 : CommandBase
     public void JoinSupportsToMesh()
     {
         RenderContext entity;
-        Profiler.pxq();
+        Profiler.Begin();
         SupportBatch fct = new SupportBatch();
 
         var stls = AppSettings.LoadedModels.Where(_ => _.GetMode() == default(ItemKind3));
@@ -84,6 +84,6 @@ internal sealed class JoinSupportsCommand2 : CommandBase
         // The batch reaches the undo stack only when agyg() returns true.
         if (fct.agyg())
             AppSettings.UndoStack.isr(fct, false);
-        Profiler.pxr();
+        Profiler.End();
     }
 }

@@ -106,7 +106,7 @@ internal sealed class JsonMachineReader : MachineLocator
     {
         // Layer height is scaled by 1000, so 0.05 becomes 50.
         config.LayerThickness = 1000f * ((float)slice.print.layerheight.currentvalue);
-        config.AntiAliasing = PrintProfile.apsg(slice.advanced.antialiaslevel.currentvalue);
+        config.AntiAliasing = PrintProfile.ParseAntiAliasing(slice.advanced.antialiaslevel.currentvalue);
         if (slice.advanced.bbottominnerouttercircleoffsetenable.currentvalue)
         {
             // The bottom and normal XY compensation values are only copied together, under one

@@ -17,15 +17,15 @@ internal sealed class LayerModel2 : RenderContext
     }
 
     /// <summary>The CLI header lines.</summary>
-    public List<string> alds() => headerLines;
+    public List<string> GetHeaderLines() => headerLines;
 
-    public void aldt(List<string> lines) => headerLines = lines ?? new List<string>();
+    public void SetHeaderLines(List<string> lines) => headerLines = lines ?? new List<string>();
 
     /// <summary>
     /// Layer thickness in µm from a "$$LAYERTHICKNESS/t" header line, in the file's units
     /// ("$$UNITS/u", mm per unit, default 1); 0 when the header gives none.
     /// </summary>
-    public double aldu()
+    public double GetLayerThicknessMicrons()
     {
         double units = ReadValue("$$UNITS/", 1.0);
         double thickness = ReadValue("$$LAYERTHICKNESS/", 0.0);

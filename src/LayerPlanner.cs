@@ -19,11 +19,11 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
         int index;
         float currentPosiion;
         float maxZ = LayerMath.ffs(sliceStls);
-        index_incrementValue = printProfile.apsh();
+        index_incrementValue = printProfile.GetLayerThicknessMm();
         float minZ = LayerMath.fft(sliceStls);
         if (string.IsNullOrEmpty(printProfile.LayerThicknessFormula))
         {
-            gtl(printProfile, maxZ, index_incrementValue);
+            BuildUniformLayers(printProfile, maxZ, index_incrementValue);
             return;
         }
 
@@ -33,17 +33,17 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
         // Caps the loop so a formula that returns zero or a negative thickness cannot spin
         // forever.
         int MAX_INDEX = 100000;
-        gtj().Clear();
+        GetLayerList().Clear();
         expressionEvaluator = new TemplateRenderer(new Type[] { typeof(Machine), typeof(PrintProfile), typeof(LayerCounter), typeof(ProfileContext) });
-        expressionEvaluator.AddItemProvider(AppSettings.vof());
-        expressionEvaluator.AddItemProvider(AppSettings.voh());
+        expressionEvaluator.AddItemProvider(AppSettings.GetSelectedMachine());
+        expressionEvaluator.AddItemProvider(AppSettings.GetPrintProfile());
         expressionEvaluator.AddItemProvider(new LayerCounter(index, 0));
-        expressionEvaluator.AddItemProvider(new ProfileContext(AppSettings.vnv().GetCount(), minZ, maxZ));
+        expressionEvaluator.AddItemProvider(new ProfileContext(AppSettings.GetSliceEngine().GetCount(), minZ, maxZ));
         // CompileFormula returns an empty string on success; any other text is treated as an
         // error.
         if (!expressionEvaluator.CompileFormula(layerThicknessFormula).Equals(string.Empty))
         {
-            gtl(printProfile, maxZ, index_incrementValue);
+            BuildUniformLayers(printProfile, maxZ, index_incrementValue);
             return;
         }
         while (currentPosiion < maxZ && index < MAX_INDEX)
@@ -55,7 +55,7 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
             // The layer is stored at its mid-height; e.g. start 0.1 and thickness 0.05 gives
             // 0.125.
             BatchItem sliceLayer = new BatchItem(index_incrementValue, currentPosiion + 0.5f * index_incrementValue, index);
-            gtj().Add(sliceLayer);
+            GetLayerList().Add(sliceLayer);
             currentPosiion += index_incrementValue;
             index++;
         }
@@ -70,21 +70,21 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
     /// </summary>
     public int GetLayerLimit(int index, PrintProfile profile, Machine device)
     {
-        if (string.IsNullOrEmpty(profile.ExposureTimeFormula) || gtj().Count <= index)
+        if (string.IsNullOrEmpty(profile.ExposureTimeFormula) || GetLayerList().Count <= index)
         {
             return profile.ExposureTime;
         }
         string exposureTimeGeneratingFormula = profile.ExposureTimeFormula;
 
-        BatchItem sliceLayer = gtj()[index];
-        float maxZ = LayerMath.ffs(AppSettings.vkt(true));
-        float minZ = LayerMath.fft(AppSettings.vkt(true));
+        BatchItem sliceLayer = GetLayerList()[index];
+        float maxZ = LayerMath.ffs(AppSettings.GetSlicedModels(true));
+        float minZ = LayerMath.fft(AppSettings.GetSlicedModels(true));
 
         TemplateRenderer expressionEvaluator = new TemplateRenderer(new Type[] { typeof(Machine), typeof(PrintProfile), typeof(LayerCounter), typeof(ProfileContext) });
-        expressionEvaluator.AddItemProvider(AppSettings.vof());
-        expressionEvaluator.AddItemProvider(AppSettings.voh());
-        expressionEvaluator.AddItemProvider(new LayerCounter(index, sliceLayer.sxs()));
-        expressionEvaluator.AddItemProvider(new ProfileContext(AppSettings.vnv().GetCount(), minZ, maxZ));
+        expressionEvaluator.AddItemProvider(AppSettings.GetSelectedMachine());
+        expressionEvaluator.AddItemProvider(AppSettings.GetPrintProfile());
+        expressionEvaluator.AddItemProvider(new LayerCounter(index, sliceLayer.GetBottomZ()));
+        expressionEvaluator.AddItemProvider(new ProfileContext(AppSettings.GetSliceEngine().GetCount(), minZ, maxZ));
         float calculatedExposureTime = 0.0f;
         if (expressionEvaluator.EvaluateFormula(exposureTimeGeneratingFormula, out calculatedExposureTime).Equals(string.Empty))
         {
@@ -113,8 +113,8 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
                 // Bands are at least 1 px high even when many layers make the share below a pixel.
                 float idle_boxWidth = System.Math.Max(1f, idle_boxHeigth);
 
-                float max = gtj().Max(aa => aa.sxl);
-                float min = gtj().Min(aa => aa.sxl);
+                float max = GetLayerList().Max(aa => aa.Thickness);
+                float min = GetLayerList().Min(aa => aa.Thickness);
 
                 using (SKPaint rectColor = new SKPaint())
                 {
@@ -122,7 +122,7 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
                     {
                         // The gradient is clamped to 0.01..0.99; when all thicknesses are equal
                         // the division is by zero, so it is forced to 1 below.
-                        float colorGradient = System.Math.Max(0.01f, System.Math.Min(0.99f, ((max - gtj()[index].sxl) / (max - min))));
+                        float colorGradient = System.Math.Max(0.01f, System.Math.Min(0.99f, ((max - GetLayerList()[index].Thickness) / (max - min))));
                         if (max - min == 0)
                         {
                             colorGradient = 1.0f;

@@ -36,7 +36,7 @@ public abstract class LayerSlicerBase
     /// <summary>The planned layers (the live list).</summary>
     public List<BatchItem> GetLayers() => layers;
     public void SetLayers(List<BatchItem> value) => layers = value ?? new List<BatchItem>();
-    protected List<BatchItem> gtj() => layers;
+    protected List<BatchItem> GetLayerList() => layers;
 
     public int GetCount() => layers.Count;
 
@@ -54,11 +54,11 @@ public abstract class LayerSlicerBase
     /// <summary>Uniform layers of the profile's layer height up to the top of the models.</summary>
     public virtual void BuildLayers(List<RenderContext> models, PrintProfile profile)
     {
-        gtl(profile, LayerMath.GetMaxHeight(models), profile != null ? profile.LayerThickness / 1000f : 0f);
+        BuildUniformLayers(profile, LayerMath.GetMaxHeight(models), profile != null ? profile.LayerThickness / 1000f : 0f);
     }
 
     /// <summary>Uniform layers of the given thickness (mm) from 0 up to maxZ; the last may pass it.</summary>
-    protected void gtl(PrintProfile profile, float maxZ, float thickness)
+    protected void BuildUniformLayers(PrintProfile profile, float maxZ, float thickness)
     {
         layers.Clear();
         if (profile == null || thickness <= 0f)

@@ -15,6 +15,6 @@ internal sealed class LayerUpdate : ProgramFeature
         }
 
         GlApi gl = AppStartup.GetThemeManager();
-        gl.__nde923f70ba894af38c561e7e(abgu, transpose, matrix.ija(), matrix.ijc(), matrix.ije(), matrix.ijg(), matrix.iji(), matrix.ijk(), matrix.ijm(), matrix.ijo(), matrix.ijq());
+        gl.__nde923f70ba894af38c561e7e(abgu, transpose, matrix.M11(), matrix.M12(), matrix.M13(), matrix.M21(), matrix.M22(), matrix.M23(), matrix.M31(), matrix.M32(), matrix.M33());
     }
 }

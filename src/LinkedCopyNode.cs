@@ -6,10 +6,10 @@ using FTreeListObjects;
 internal sealed class LinkedCopyNode : FTreeNode {
 	private bool visible;
 	private DisplayLayer partType;
-	public LinkedCopyNode(FLinkedCopy copy) : base(copy.atpq, copy.Id) {
-		this.FVisible = copy.atpr;
+	public LinkedCopyNode(FLinkedCopy copy) : base(copy.CopyName, copy.Id) {
+		this.FVisible = copy.IsVisible;
 		this.FPartType = DisplayLayer.Link;
-		this.FSelected = copy.xhf();
+		this.FSelected = copy.IsMarked();
 		this.FIcon1 = new FTreeIcon(() =>
 		{
 			// The icon is chosen on each call, so it follows FVisible without rebuilding the node.
@@ -28,9 +28,9 @@ internal sealed class LinkedCopyNode : FTreeNode {
 	}
 
 	public void UpdateFrom(FLinkedCopy copy) {
-		Update(copy.atpq);
-		FVisible = copy.atpr;
-		FSelected = copy.xhf();
+		Update(copy.CopyName);
+		FVisible = copy.IsVisible;
+		FSelected = copy.IsMarked();
 	}
 	public override void Click() {
 		ToggleSelection();
@@ -47,7 +47,7 @@ internal sealed class LinkedCopyNode : FTreeNode {
 		if (!SceneState.IsOverlayVisible() && !SceneState.IsPreviewVisible()) { AppHost.log.wxd(false); }
 		FLinkedCopy copy = SceneState.linkedCopies.FirstOrDefault(IsSameObject);
 		if (copy != null) {
-			if (copy.xhf()) {
+			if (copy.IsMarked()) {
 				copy.__n7b1392a53dcb3e67b00c92d1(0U);
 				FSelected = false;
 			} else {
@@ -62,11 +62,11 @@ internal sealed class LinkedCopyNode : FTreeNode {
 		FLinkedCopy copy = SceneState.linkedCopies.FirstOrDefault(HasSameId);
 		if (copy != null) {
 			// A visible, selected copy is deselected before it is hidden.
-			if (copy.atpr && copy.xhf()) {
+			if (copy.IsVisible && copy.IsMarked()) {
 				copy.__n7b1392a53dcb3e67b00c92d1(0U);
 			}
 
-			copy.atpr = !copy.atpr;
+			copy.IsVisible = !copy.IsVisible;
 			// Node and copy flip together, and only when the copy is found; the refreshes and the
 			// message run either way.
 			FVisible = !FVisible;

@@ -20,7 +20,7 @@ internal sealed class LinkedCopyRegistration : BindingBase, IControlHandle
         Unregister ();
     }
     public string GetStatusText () {
-        return ResourceStrings.GetString (1582524986) + GetLinkedCopy ().aseg;
+        return ResourceStrings.GetString (1582524986) + GetLinkedCopy ().DisplayName;
     }
 
     public void Start() => Unregister();

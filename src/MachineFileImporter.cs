@@ -326,7 +326,7 @@ class MachineFileImporter : MachineLocator
 
             if (key.Equals(ResourceStrings.GetString(1582489229)) && int.TryParse(value, out intValue))
             {
-                profile.AntiAliasing = PrintProfile.apsg(intValue);
+                profile.AntiAliasing = PrintProfile.ParseAntiAliasing(intValue);
             }
 
             // The two compensation values are only applied when their enable flag is 1; otherwise

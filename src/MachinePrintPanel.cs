@@ -56,7 +56,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     supportProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.SupportProfile>(null, string.Empty, nameof(FCore.pelleria.SupportProfile.SName));
     pendingPrintProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
     materialColor = AppHost.ajpg.CreateThemedLabel(string.Empty);
-    SkiaSharp.SKBitmap editIcon = TypeHelper.agsw(typeof(EditorTool), null);
+    SkiaSharp.SKBitmap editIcon = TypeHelper.GetIcon(typeof(EditorTool), null);
     machinePanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
     sdcpButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
     printPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);

@@ -33,7 +33,7 @@ public partial class MainForm : Form, IItemCollection
         InitializeComponent();
         InitStandardCursors();
         SuspendLayout();
-        if (AppSettings.vln().ToolPanelsOnLeft)
+        if (AppSettings.GetAppSettings().ToolPanelsOnLeft)
         {
             toolPanelsHost = panelToolbeltSplitContainer.Panel1;
             viewportPanel = panelToolbeltSplitContainer.Panel2;
@@ -80,7 +80,7 @@ public partial class MainForm : Form, IItemCollection
         toolPanelsScroller.AutoSize = false;
         toolPanelsScroller.Controls.Add(toolPanelsLayout);
         toolPanelsHost.Controls.Add(toolPanelsScroller);
-        glView = (GlView)AppHost.ajpf.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.vln()));
+        glView = (GlView)AppHost.ajpf.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.GetAppSettings()));
         viewportPanel.Controls.Add(glView);
         glView.BringToFront();
         ResumeLayout();
@@ -255,7 +255,7 @@ public partial class MainForm : Form, IItemCollection
         foreach (var item in items) {
             var bitmap = item.GetPreviewImage(null);
             if (item.IsLocked() && bitmap != null) {
-                dropDown.DropDownItems.Add(CreateToolButton(item, TypeHelper.agsy()));
+                dropDown.DropDownItems.Add(CreateToolButton(item, TypeHelper.GetIconSize()));
             }
 
             if (item.IsDirty()) {
@@ -276,13 +276,13 @@ public partial class MainForm : Form, IItemCollection
     public void MoveItems(List<IProfileItem> items, string category, string title) {
         var topPanel = toolStripContainer.TopToolStripPanel;
         var strip = new ToolStrip();
-        MouseHandlers.qcq(strip);
-        strip.ImageScalingSize = new Size(TypeHelper.agsy(), TypeHelper.agsy());
+        MouseHandlers.ConfigureStripToolTip(strip);
+        strip.ImageScalingSize = new Size(TypeHelper.GetIconSize(), TypeHelper.GetIconSize());
         strip.GripStyle = ToolStripGripStyle.Hidden;
         foreach (var item in items) {
             var bitmap = item.GetPreviewImage(null);
             if (item.IsLocked() && bitmap != null) {
-                strip.Items.Add(CreateToolButton(item, TypeHelper.agsy()));
+                strip.Items.Add(CreateToolButton(item, TypeHelper.GetIconSize()));
             }
         }
 
@@ -405,7 +405,7 @@ public partial class MainForm : Form, IItemCollection
     }
 
     public void Clear() {
-        if (!AppSettings.vln().ToolPanelsOnLeft) {
+        if (!AppSettings.GetAppSettings().ToolPanelsOnLeft) {
             panelToolbeltSplitContainer.Panel2Collapsed = !panelToolbeltSplitContainer.Panel2Collapsed;
         }
         else {
@@ -469,17 +469,17 @@ public partial class MainForm : Form, IItemCollection
             cursor = fallCursor;
         }
 
-        Profiler.pxo(() => Cursor = cursor);
+        Profiler.RunOnUiThread(() => Cursor = cursor);
     }
 
     private void InitStandardCursors() {
         offCursor = Cursors.Default;
         onCursor = Cursors.Hand;
         try {
-            handPanCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(CornerMarkIcon), 24), 0, 0);
-            slideXCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(bmj), 24), 0, 0);
-            fallCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(ana), 24), 0, 0);
-            moveCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.agsw(typeof(rz), 24), 0, 0);
+            handPanCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(CornerMarkIcon), 24), 0, 0);
+            slideXCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(bmj), 24), 0, 0);
+            fallCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(ana), 24), 0, 0);
+            moveCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(rz), 24), 0, 0);
         } catch (Exception) {
             handPanCursor = Cursors.SizeAll;
             moveCursor = Cursors.NoMove2D;
@@ -537,7 +537,7 @@ public partial class MainForm : Form, IItemCollection
 
     public void CreateItem(ItemKind2 kind, ISceneNode content, Type iconType, string title, bool isOpen = true, bool visible = true, bool option = false) {
         SuspendLayout();
-        var panel = new ToolPanel(title, TypeHelper.agsw(iconType, null), true);
+        var panel = new ToolPanel(title, TypeHelper.GetIcon(iconType, null), true);
         panel.aeyd(isOpen);
         panel.Visible = visible;
         panel.Tag = kind;
@@ -554,7 +554,7 @@ public partial class MainForm : Form, IItemCollection
     }
 
     public void SelectItem(IProfileItem item) {
-        var button = CreateToolButton(item, TypeHelper.agsy());
+        var button = CreateToolButton(item, TypeHelper.GetIconSize());
         FindPanel(ItemKind2.Toolbelt)!.aeye(button, ToolStripItemAlignment.Left);
     }
 
@@ -610,7 +610,7 @@ public partial class MainForm : Form, IItemCollection
     }
 
     private void OnFormShown(object? sender, EventArgs e) {
-        MouseHandlers.qcm(toolTip);
+        MouseHandlers.ConfigureToolTip(toolTip);
         shownHandlers!.Invoke(this, EventArgs.Empty);
     }
 
@@ -626,17 +626,17 @@ public partial class MainForm : Form, IItemCollection
     }
 
     private void HandleKeyDown(object? sender, KeyEventArgs e) {
-        AppSettings.vne(e.Control);
-        AppSettings.vnc(e.Alt);
-        AppSettings.vng(e.Shift);
+        AppSettings.SetControlDown(e.Control);
+        AppSettings.SetAltDown(e.Alt);
+        AppSettings.SetShiftDown(e.Shift);
         SceneState.SetOverlayVisible(e.Control);
         SceneState.SetPreviewVisible(e.Shift);
     }
 
     private void HandleKeyUp(object? sender, KeyEventArgs e) {
-        AppSettings.vnc(e.Alt);
-        AppSettings.vne(e.Control);
-        AppSettings.vng(e.Shift);
+        AppSettings.SetAltDown(e.Alt);
+        AppSettings.SetControlDown(e.Control);
+        AppSettings.SetShiftDown(e.Shift);
         SceneState.SetOverlayVisible(e.Control);
         SceneState.SetPreviewVisible(e.Shift);
     }

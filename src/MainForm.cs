@@ -46,7 +46,7 @@ public partial class MainForm : Form, IItemCollection
     }
     public void RemoveAt(int distance)
     {
-        if (AppSettings.vln().ToolPanelsOnLeft)
+        if (AppSettings.GetAppSettings().ToolPanelsOnLeft)
         {
             panelToolbeltSplitContainer.SplitterDistance = distance;
         }
@@ -60,7 +60,7 @@ public partial class MainForm : Form, IItemCollection
     }
     public int GetCount()
     {
-        if (AppSettings.vln().ToolPanelsOnLeft)
+        if (AppSettings.GetAppSettings().ToolPanelsOnLeft)
         {
             return panelToolbeltSplitContainer.SplitterDistance;
         }

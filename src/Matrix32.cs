@@ -41,20 +41,20 @@ public struct Matrix32 : IEquatable<Matrix32>
     public static readonly Matrix32 Zero = new Matrix32(Vector3.Zero, Vector3.Zero, Vector3.Zero);
 
     // rows under their obfuscated names (the axes of an oriented box)
-    public Vector3 iit { get { return Row0; } set { Row0 = value; } }
-    public Vector3 iiu { get { return Row1; } set { Row1 = value; } }
-    public Vector3 iiv { get { return Row2; } set { Row2 = value; } }
+    public Vector3 AxisX { get { return Row0; } set { Row0 = value; } }
+    public Vector3 AxisY { get { return Row1; } set { Row1 = value; } }
+    public Vector3 AxisZ { get { return Row2; } set { Row2 = value; } }
 
     // element getters in row order M11 .. M33
-    public float ija() { return Row0.X; }
-    public float ijc() { return Row0.Y; }
-    public float ije() { return Row0.Z; }
-    public float ijg() { return Row1.X; }
-    public float iji() { return Row1.Y; }
-    public float ijk() { return Row1.Z; }
-    public float ijm() { return Row2.X; }
-    public float ijo() { return Row2.Y; }
-    public float ijq() { return Row2.Z; }
+    public float M11() { return Row0.X; }
+    public float M12() { return Row0.Y; }
+    public float M13() { return Row0.Z; }
+    public float M21() { return Row1.X; }
+    public float M22() { return Row1.Y; }
+    public float M23() { return Row1.Z; }
+    public float M31() { return Row2.X; }
+    public float M32() { return Row2.Y; }
+    public float M33() { return Row2.Z; }
 
     public float this[int row, int column]
     {

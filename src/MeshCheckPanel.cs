@@ -48,15 +48,15 @@ internal sealed class MeshCheckPanel : IPresenter {
     // Each toggle cell carries its MeshDefect value as a tag, and OnDefectToggleClicked reads that
     // tag back to pick which flag to flip. The rows, the item fields and the enum values must stay
     // in step.
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(PathShapePainter), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(NormalRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(DegenerateRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(DisjointRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.agsw(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PathShapePainter), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NormalRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DegenerateRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DisjointRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
     checksGroup.AddChild(checksTable);
     BindingManager.AddChildren(new IPropertyBag[] { checksGroup, amox });
   }
@@ -68,19 +68,19 @@ internal sealed class MeshCheckPanel : IPresenter {
     // Each defect kind has its own highlight flag in AppSettings, so several kinds can be
     // highlighted at once. A kind that matches no branch leaves shown false and resets the icon to
     // the target glyph.
-    if (f == MeshDefect.NakedEdge) { AppSettings.vhk = !AppSettings.vhk; shown = AppSettings.vhk; }
-    else if (f == MeshDefect.PlanarHole) { AppSettings.vhl = !AppSettings.vhl; shown = AppSettings.vhl; }
-    else if (f == MeshDefect.NonPlanarHole) { AppSettings.vhs = !AppSettings.vhs; shown = AppSettings.vhs; }
-    else if (f == MeshDefect.NonManifoldEdge) { AppSettings.vhm = !AppSettings.vhm; shown = AppSettings.vhm; }
-    else if (f == MeshDefect.IntersectingFace) { AppSettings.vhn = !AppSettings.vhn; shown = AppSettings.vhn; }
-    else if (f == MeshDefect.InvertedNormal) { AppSettings.vho = !AppSettings.vho; shown = AppSettings.vho; }
-    else if (f == MeshDefect.DegenerateFace) { AppSettings.vhp = !AppSettings.vhp; shown = AppSettings.vhp; }
-    else if (f == MeshDefect.DuplicateFace) { AppSettings.vhq = !AppSettings.vhq; shown = AppSettings.vhq; }
-    else if (f == MeshDefect.DisjointParts) { AppSettings.vhr = !AppSettings.vhr; shown = AppSettings.vhr; }
+    if (f == MeshDefect.NakedEdge) { AppSettings.ShowNakedEdges = !AppSettings.ShowNakedEdges; shown = AppSettings.ShowNakedEdges; }
+    else if (f == MeshDefect.PlanarHole) { AppSettings.ShowPlanarHoles = !AppSettings.ShowPlanarHoles; shown = AppSettings.ShowPlanarHoles; }
+    else if (f == MeshDefect.NonPlanarHole) { AppSettings.ShowNonPlanarHoles = !AppSettings.ShowNonPlanarHoles; shown = AppSettings.ShowNonPlanarHoles; }
+    else if (f == MeshDefect.NonManifoldEdge) { AppSettings.ShowNonManifoldEdges = !AppSettings.ShowNonManifoldEdges; shown = AppSettings.ShowNonManifoldEdges; }
+    else if (f == MeshDefect.IntersectingFace) { AppSettings.ShowIntersectingFaces = !AppSettings.ShowIntersectingFaces; shown = AppSettings.ShowIntersectingFaces; }
+    else if (f == MeshDefect.InvertedNormal) { AppSettings.ShowInvertedNormals = !AppSettings.ShowInvertedNormals; shown = AppSettings.ShowInvertedNormals; }
+    else if (f == MeshDefect.DegenerateFace) { AppSettings.ShowDegenerateFaces = !AppSettings.ShowDegenerateFaces; shown = AppSettings.ShowDegenerateFaces; }
+    else if (f == MeshDefect.DuplicateFace) { AppSettings.ShowDuplicateFaces = !AppSettings.ShowDuplicateFaces; shown = AppSettings.ShowDuplicateFaces; }
+    else if (f == MeshDefect.DisjointParts) { AppSettings.ShowDisjointParts = !AppSettings.ShowDisjointParts; shown = AppSettings.ShowDisjointParts; }
     // The icon follows the new flag value: the arc gauge means the kind is highlighted, and the
     // target glyph means it is not.
-    if (shown) q.Image(TypeHelper.agsw(typeof(ArcGaugeDrawing), null));
-    else q.Image(TypeHelper.agsw(typeof(TargetGlyph), null));
+    if (shown) q.Image(TypeHelper.GetIcon(typeof(ArcGaugeDrawing), null));
+    else q.Image(TypeHelper.GetIcon(typeof(TargetGlyph), null));
     // A ChangedMessage is published after every toggle so the view redraws with the new highlight
     // set. This panel also subscribes to the same event and recounts.
     EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
@@ -89,7 +89,7 @@ internal sealed class MeshCheckPanel : IPresenter {
   protected override void OnRunClicked(object a, EventArgs d) {
     // The same button starts or stops a run, depending on ggg. A new run receives the current mesh
     // set from AppSettings.vla(), a log callback and OnCheckFinished.
-    if (!ggg) { AppSettings.vki(new CheckRequest(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnCheckFinished), AppSettings.vla())); __n3e2b1432df9f91725a12a5ac(); AppSettings.vkh().__n861583f76c70c1dd123a4842(false); }
+    if (!ggg) { AppSettings.SetActiveView(new CheckRequest(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnCheckFinished), AppSettings.GetDisplayModels())); __n3e2b1432df9f91725a12a5ac(); AppSettings.GetActiveView().__n861583f76c70c1dd123a4842(false); }
     else __n5bcbc444fea8b56fb0f0887a();
   }
 
@@ -98,7 +98,7 @@ internal sealed class MeshCheckPanel : IPresenter {
   /// the bool is not used here. The run is cleared before the finish step, whose refresh counts
   /// only while no run is set.
   /// </summary>
-  private void OnCheckFinished(bool a, string d) { Profiler.pxo(() => { AppSettings.vkh().PublishCommands(d); AppSettings.vki(null); base.__n0a1daff4b4c6cd93407b250c(null); }); }
+  private void OnCheckFinished(bool a, string d) { Profiler.RunOnUiThread(() => { AppSettings.GetActiveView().PublishCommands(d); AppSettings.SetActiveView(null); base.__n0a1daff4b4c6cd93407b250c(null); }); }
 
   private void OnChanged(ChangedEventArgs a) { __n78dd573e308160cefd5fb3a9(); }
 
@@ -106,16 +106,16 @@ internal sealed class MeshCheckPanel : IPresenter {
     // Counts are only refreshed when AppSettings.vkh() returns null; while it returns an object
     // the previous counts stay on screen, and the run's completion path is what brings the panel
     // back here.
-    if (AppSettings.vkh() != null) return;
+    if (AppSettings.GetActiveView() != null) return;
     // ampa stays true for the whole refresh, so code that watches the items can tell a
     // programmatic update from a user edit. It is reset at the end, and an exception thrown in
     // between would leave it set.
     ampa = true;
-    ChecksStatusBinder.IsActive(AppSettings.vkz() > 0);
+    ChecksStatusBinder.IsActive(AppSettings.CountDisplayModels() > 0);
     if (BindingManager.Enabled) {
       // All meshes returned by AppSettings.vla() are flattened into one sequence, so each count
       // shown is a total across every loaded mesh, not a figure for one mesh.
-      var p = AppSettings.vla().SelectMany(a => a.qwm()).ToList();
+      var p = AppSettings.GetDisplayModels().SelectMany(a => a.qwm()).ToList();
       int nakedEdges = 0, planarHoles = 0, nonPlanarHoles = 0, nonManifoldEdges = 0, intersectingFaces = 0, invertedNormals = 0, degenerateFaces = 0, duplicateFaces = 0, disjointParts = 0;
       // Each defect list may be null for a mesh, and a null list adds nothing. For disjoint parts
       // the value itself is added, not a list count. Two meshes with 3 and 0 naked edges and one
@@ -138,7 +138,7 @@ internal sealed class MeshCheckPanel : IPresenter {
   /// Every highlight flag is cleared when the panel closes, so no defect highlighting stays in the
   /// view after the panel is gone.
   /// </summary>
-  public override void Dispose() { base.Dispose(); AppSettings.vhk = false; AppSettings.vhl = false; AppSettings.vhm = false; AppSettings.vhn = false; AppSettings.vho = false; AppSettings.vhp = false; AppSettings.vhq = false; AppSettings.vhr = false; AppSettings.vhs = false; }
+  public override void Dispose() { base.Dispose(); AppSettings.ShowNakedEdges = false; AppSettings.ShowPlanarHoles = false; AppSettings.ShowNonManifoldEdges = false; AppSettings.ShowIntersectingFaces = false; AppSettings.ShowInvertedNormals = false; AppSettings.ShowDegenerateFaces = false; AppSettings.ShowDuplicateFaces = false; AppSettings.ShowDisjointParts = false; AppSettings.ShowNonPlanarHoles = false; }
 
   /// <summary>
   /// The checks group is activated or deactivated together with the panel's enabled state.

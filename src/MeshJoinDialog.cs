@@ -80,7 +80,7 @@ internal sealed class MeshJoinDialog : Form
         }
         if (batch.agyg())
         {
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
         }
     }
 }

@@ -28,14 +28,6 @@ public sealed class MeshSimplifier
     public List<ObjectGroup> GetObjects() => objects;
 
     /// <summary>
-    /// Same as Simplify.
-    /// </summary>
-    public MeshModel wfs(MeshModel mesh, float reducePercent, bool keepBorders, Func<bool> cancelled)
-    {
-        return Simplify(mesh, reducePercent, keepBorders, cancelled);
-    }
-
-    /// <summary>
     /// Removes about <paramref name="reducePercent"/> percent of the triangles (50 halves the
     /// count) and returns the mesh, changed in place. A cancel stops early and keeps what was
     /// done so far.

@@ -208,7 +208,7 @@ internal abstract class ModelImporter : ComputeTask
                 // A part with an empty triangle list gets a message and is not placed or queued.
                 if (meshTriangles[importedObjects.IndexOf(item)].Length == 0)
                 {
-                    nun.Add(item.aseg + ResourceStrings.GetString(1582409136));
+                    Warnings.Add(item.aseg + ResourceStrings.GetString(1582409136));
                     continue;
                 }
                 if (AppHost.ajow)
@@ -258,12 +258,12 @@ internal abstract class ModelImporter : ComputeTask
                     if (autoArrangeParts && importedObjects.Count == 1 && !scaled)
                     {
                         List<Placement> placements = new List<Placement>();
-                        foreach (RenderContext item3 in AppSettings.vfo.Where((RenderContext a) => a.aseh && a.apyv() == ItemKind3.rw))
+                        foreach (RenderContext item3 in AppSettings.LoadedModels.Where((RenderContext a) => a.aseh && a.apyv() == ItemKind3.rw))
                         {
                             placements.Add(new Placement(item3.apzb().GetMin().arvi(), item3.apzb().GetMax()
                                 .arvi()));
                         }
-                        PlaceImportedPart(item, AppSettings.vln().ImportPlacement, placements);
+                        PlaceImportedPart(item, AppSettings.GetAppSettings().ImportPlacement, placements);
                     }
                 }
                 // Parts listed in skippedObjects are still queued, just not scaled or placed.
@@ -272,14 +272,14 @@ internal abstract class ModelImporter : ComputeTask
         }
         foreach (FLinkedCopy item4 in linkedCopies)
         {
-            item4.aseh = true;
-            item4.aonm();
+            item4.IsShown = true;
+            item4.ResetIdentity();
             commandQueue.agyh(new LinkedCopyWrapper(item4));
         }
         if (commandQueue.agyg())
         {
-            AppSettings.vft.isr(commandQueue, false);
-            if (AppSettings.vln().SelectImportedObject && !replaceExisting && !AppHost.ajow)
+            AppSettings.UndoHistory.isr(commandQueue, false);
+            if (AppSettings.GetAppSettings().SelectImportedObject && !replaceExisting && !AppHost.ajow)
             {
                 CommandRegistry.adli.ytw(importedObjects);
             }
@@ -297,19 +297,19 @@ internal abstract class ModelImporter : ComputeTask
 
     public static System.Collections.Generic.IEqualityComparer<Vector3> CreateVertexComparer()
     {
-        if (AppSettings.vln() == null)
+        if (AppSettings.GetAppSettings() == null)
         {
             return null;
         }
-        if (AppSettings.vln().VertexIndexingTolerance <= 0f)
+        if (AppSettings.GetAppSettings().VertexIndexingTolerance <= 0f)
         {
             return null;
         }
-        if (AppSettings.vln().VertexIndexingTolerance > 0.1f)
+        if (AppSettings.GetAppSettings().VertexIndexingTolerance > 0.1f)
         {
             return null;
         }
-        return new VertexComparer(AppSettings.vln().VertexIndexingTolerance);
+        return new VertexComparer(AppSettings.GetAppSettings().VertexIndexingTolerance);
     }
 
     /// <summary>
@@ -318,13 +318,13 @@ internal abstract class ModelImporter : ComputeTask
     /// </summary>
     public bool ShouldScaleImport(RenderContext a)
     {
-        if (!AppSettings.vln().ScaleOnImport || AppHost.ajow)
+        if (!AppSettings.GetAppSettings().ScaleOnImport || AppHost.ajow)
         {
             return false;
         }
         if (scaleOnImport && !skipScaleDecided)
         {
-            Vector3 buildVolume = AppSettings.vof().apkh();
+            Vector3 buildVolume = AppSettings.GetSelectedMachine().apkh();
             // Requires a first mesh with a bounding box already set. The box is compared per axis
             // against the build volume.
             Vector3 size = a.qwm().First()
@@ -334,7 +334,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 if (size.dje_zTB2J43P4_ejd > buildVolume.dje_zTB2J43P4_ejd || size.dje_z2TBKPFUF_ejd > buildVolume.dje_z2TBKPFUF_ejd || size.Height > buildVolume.Height)
                 {
-                    if (AppSettings.vln().AutoScaleOnImport || autoScaleDecided)
+                    if (AppSettings.GetAppSettings().AutoScaleOnImport || autoScaleDecided)
                     {
                         a.__n645155cbbbef783e24280429(1f, true, 1, false);
                         return true;
@@ -399,7 +399,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         else if (a is FLinkedCopy fLinkedCopy)
         {
-            box = fLinkedCopy.aont(true)
+            box = fLinkedCopy.GetBoundingShape(true)
                 .Clone();
         }
         // If a is neither a RenderContext nor an FLinkedCopy, box stays null and this call throws.
@@ -415,7 +415,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         else
         {
-            Placement bedArea = AppSettings.vof().apjt();
+            Placement bedArea = AppSettings.GetSelectedMachine().apjt();
             NestOrigin origin = NestOrigin.Center;
             if (d == ImportPartPlacement.AutoArrangeBottomLeft)
             {
@@ -471,7 +471,7 @@ internal abstract class ModelImporter : ComputeTask
     {
         List<Guid> targetIds = CommandRegistry.adki.agxo;
         RenderContext fStl = null;
-        fStl = ((targetIds.Count != 1) ? AppSettings.vfo.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.vfo.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
+        fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
         if (fStl != null)
         {
             if (!a.aseg.Equals(fStl.aseg) && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))

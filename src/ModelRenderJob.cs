@@ -108,7 +108,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
                 MeshSimplifier simplifier = new MeshSimplifier(null, null, new List<ObjectGroup>(), this.reduceBy, true);
                 // The cancel predicate is passed into the simplifier so it can stop while the
                 // reduction is running. The check right after this block then breaks the loop.
-                hollow = simplifier.wfs(hollow, this.reduceBy, true, () => base.amfo);
+                hollow = simplifier.Simplify(hollow, this.reduceBy, true, () => base.amfo);
             }
             if (base.amfo) {
                 break;

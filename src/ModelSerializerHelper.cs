@@ -282,7 +282,7 @@ internal sealed class ModelSerializerHelper
             {
                 if (ExportMode && child.GetMeshes().Count == 0)
                 {
-                    child.akep();
+                    child.InitializeShape();
                 }
                 bool isNegative = child.IsSpecialKind();
                 bool isSupport = child.IsSupport();

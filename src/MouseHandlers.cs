@@ -31,13 +31,13 @@ internal static class MouseHandlers
         ToolTipHelper.ConfigureToolTip(toolTip);
     }
 
-    public static void qcm(ToolTip toolTip)
+    public static void ConfigureToolTip(ToolTip toolTip)
     {
         ToolTipHelper.ConfigureToolTip(toolTip);
     }
 
     /// <summary>Sets up the tooltip of a tool strip with the program's look and delays.</summary>
-    public static void qcq(ToolStrip strip)
+    public static void ConfigureStripToolTip(ToolStrip strip)
     {
         ToolTipHelper.ConfigureStripToolTip(strip);
     }

@@ -49,7 +49,7 @@ internal sealed class NestingLayout
 				rList.Add( new BoundingBox3( t.GetSecondaryBounds().vnl().aszf(), t.GetSecondaryBounds().vnj().aszf(), t.Id ) );
 			}
 
-			var groupCopies = ( linkedCopies ?? SceneState.linkedCopies ).Where( o => o.atpr && (float)Math.Round( o.GetScale() ) == volume ).ToList();
+			var groupCopies = ( linkedCopies ?? SceneState.linkedCopies ).Where( o => o.IsVisible && (float)Math.Round( o.GetScale() ) == volume ).ToList();
 
 			foreach ( var clone in groupCopies )
 			{

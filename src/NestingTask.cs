@@ -96,12 +96,12 @@ internal sealed class NestingTask : BackgroundTask
 
     private void AddPlatformOutline()
     {
-        string platformStlFileName = AppSettings.vof().PlatformStlFileName;
+        string platformStlFileName = AppSettings.GetSelectedMachine().PlatformStlFileName;
 
-        if (string.IsNullOrEmpty(platformStlFileName) || !AppSettings.vfr.ContainsKey(platformStlFileName))
+        if (string.IsNullOrEmpty(platformStlFileName) || !AppSettings.PreviewCache.ContainsKey(platformStlFileName))
 
             return;
-        Layer2 platform = AppSettings.vfr[platformStlFileName];
+        Layer2 platform = AppSettings.PreviewCache[platformStlFileName];
 
         if (platform == null)
 
@@ -135,7 +135,7 @@ internal sealed class NestingTask : BackgroundTask
         TimelineBuilder builder = new TimelineBuilder(new List<BatchItem>
         {
             new BatchItem(1f, 0.5f, 0)
-        }, AppSettings.vln().CPUSlicingMultiThreaded)
+        }, AppSettings.GetAppSettings().CPUSlicingMultiThreaded)
         {
             CancelCheck = (() => false),
 
@@ -231,14 +231,14 @@ internal sealed class NestingTask : BackgroundTask
     private void AddLinkedCopy(FLinkedCopy copy, bool fixedPlacement)
 
     {
-        RenderContext stl = AppSettings.vfo.FirstOrDefault((RenderContext y) => y.Id.Equals(copy.aonf()));
+        RenderContext stl = AppSettings.LoadedModels.FirstOrDefault((RenderContext y) => y.Id.Equals(copy.GetLinkedId()));
 
         if (stl == null)
 
             return;
         // A copy reuses the outline of its source part when that part is already pending in this
         // engine. Otherwise the outline is built fresh from the source model.
-        PathShape source = this.engine.nmh.Where((PathShape y) => y.ipg == copy.aonf()).FirstOrDefault<PathShape>();
+        PathShape source = this.engine.nmh.Where((PathShape y) => y.ipg == copy.GetLinkedId()).FirstOrDefault<PathShape>();
 
         if (source == null)
 
@@ -248,7 +248,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         // The source outline sits at the source's location. The offset from the source centre to
         // the copy position moves that outline and its holes onto the copy.
-        Vector2 offset = copy.aonh().arvi() - stl.apzb().Center().arvi();
+        Vector2 offset = copy.GetOffset().arvi() - stl.apzb().Center().arvi();
 
         Vector2[] outline = source.ipi.ToArray<Vector2>();
 
@@ -266,7 +266,7 @@ internal sealed class NestingTask : BackgroundTask
                 movedHole[j] += offset;
             holes.Add(movedHole);
         }
-        PathShape shape = new PathShape(outline.ToList<Vector2>(), copy.aseg, 0f, SKColors.Green, holes)
+        PathShape shape = new PathShape(outline.ToList<Vector2>(), copy.DisplayName, 0f, SKColors.Green, holes)
         {
             ipg = copy.Id,
 
@@ -293,7 +293,7 @@ internal sealed class NestingTask : BackgroundTask
     {
         // vfz stays set while the moves are applied and is cleared before the single vlv refresh,
         // so the moves are applied as a batch.
-        AppSettings.vfz = true;
+        AppSettings.InTransformBatch = true;
 
         foreach (PathShape placed in this.engine.nmj)
         {
@@ -303,7 +303,7 @@ internal sealed class NestingTask : BackgroundTask
 
             if (placed.iph)
             {
-                FLinkedCopy linkedCopy = AppSettings.vfp.Where((FLinkedCopy y) => y.Id == placed.ipg).FirstOrDefault<FLinkedCopy>();
+                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == placed.ipg).FirstOrDefault<FLinkedCopy>();
 
                 if (linkedCopy == null)
                     continue;
@@ -312,7 +312,7 @@ internal sealed class NestingTask : BackgroundTask
             }
             else
             {
-                RenderContext stl = AppSettings.vfo.Where((RenderContext y) => y.Id == placed.ipg).FirstOrDefault<RenderContext>();
+                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == placed.ipg).FirstOrDefault<RenderContext>();
 
                 if (stl == null)
                     continue;
@@ -330,26 +330,26 @@ internal sealed class NestingTask : BackgroundTask
         // Unplaced parts are lined up in a row that starts at the plate's left edge (-SizeX/2) and
         // top edge (+SizeY/2). Each part is shifted by its bounding minimum so its corner lands on
         // the cursor.
-        Vector3 offset = new Vector3(-AppSettings.vof().SizeX / 2f, AppSettings.vof().SizeY / 2f, 0f);
+        Vector3 offset = new Vector3(-AppSettings.GetSelectedMachine().SizeX / 2f, AppSettings.GetSelectedMachine().SizeY / 2f, 0f);
 
         foreach (PathShape unplaced in this.engine.nmk)
         {
             if (unplaced.iph)
             {
-                FLinkedCopy linkedCopy = AppSettings.vfp.Where((FLinkedCopy y) => y.Id == unplaced.ipg).FirstOrDefault<FLinkedCopy>();
+                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == unplaced.ipg).FirstOrDefault<FLinkedCopy>();
 
                 if (linkedCopy != null)
                 {
-                    linkedCopy.__nd231c1e674d7a8d4d6a97607(offset - linkedCopy.aont(true).GetMin());
+                    linkedCopy.__nd231c1e674d7a8d4d6a97607(offset - linkedCopy.GetBoundingShape(true).GetMin());
 
                     // The cursor moves by the part width plus twice the spacing. For example, a
                     // 20-wide part with spacing 1 moves it 22.
-                    offset += new Vector3(linkedCopy.aont(true).Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                    offset += new Vector3(linkedCopy.GetBoundingShape(true).Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
                 }
             }
             else
             {
-                RenderContext stl = AppSettings.vfo.Where((RenderContext y) => y.Id == unplaced.ipg).FirstOrDefault<RenderContext>();
+                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == unplaced.ipg).FirstOrDefault<RenderContext>();
 
                 if (stl != null)
                 {
@@ -359,9 +359,9 @@ internal sealed class NestingTask : BackgroundTask
                 }
             }
         }
-        AppSettings.vfz = false;
+        AppSettings.InTransformBatch = false;
 
-        AppSettings.vlv(false);
+        AppSettings.RunWorkflowUpdate(false);
     }
 
     /// <summary>
@@ -379,19 +379,19 @@ internal sealed class NestingTask : BackgroundTask
 
             this.AddBoundary();
 
-            BoundingBox bounds = new BoundingBox(new Vector3(this.minX, this.minY, 0f), new Vector3(this.maxX, this.maxY, AppSettings.vof().SizeZ));
+            BoundingBox bounds = new BoundingBox(new Vector3(this.minX, this.minY, 0f), new Vector3(this.maxX, this.maxY, AppSettings.GetSelectedMachine().SizeZ));
 
             foreach (RenderContext stl in this.parts.Where((RenderContext y) => y.apyt() == level))
 
             {
                 this.AddPart(stl, false);
             }
-            foreach (FLinkedCopy linkedCopy in this.linkedCopies.Where((FLinkedCopy y) => y.aonj() == level))
+            foreach (FLinkedCopy linkedCopy in this.linkedCopies.Where((FLinkedCopy y) => y.GetWeight() == level))
 
             {
                 this.AddLinkedCopy(linkedCopy, false);
             }
-            foreach (RenderContext other in AppSettings.vkr())
+            foreach (RenderContext other in AppSettings.GetActiveModels())
 
             {
                 // Only parts on this level that lie outside the selection and overlap the plate
@@ -402,10 +402,10 @@ internal sealed class NestingTask : BackgroundTask
                     this.AddPart(other, true);
                 }
             }
-            foreach (FLinkedCopy otherCopy in AppSettings.vks())
+            foreach (FLinkedCopy otherCopy in AppSettings.GetActiveCopies())
 
             {
-                if (otherCopy.aonj() == level && !this.linkedCopies.Contains(otherCopy) && otherCopy.aont(true).Intersects(bounds))
+                if (otherCopy.GetWeight() == level && !this.linkedCopies.Contains(otherCopy) && otherCopy.GetBoundingShape(true).Intersects(bounds))
 
                 {
                     this.AddLinkedCopy(otherCopy, true);
@@ -416,7 +416,7 @@ internal sealed class NestingTask : BackgroundTask
             if (this.includePlatform && level < 0.01f)
 
                 this.AddPlatformOutline();
-            foreach (RenderContext fixture in AppSettings.vfo.Where((RenderContext y) => y.aseh && y.apyv() == ItemKind3.Fixture && y.apyt() == level))
+            foreach (RenderContext fixture in AppSettings.LoadedModels.Where((RenderContext y) => y.aseh && y.apyv() == ItemKind3.Fixture && y.apyt() == level))
 
             {
                 this.AddSlicedObstacles(fixture, level);

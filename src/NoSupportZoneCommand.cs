@@ -40,12 +40,12 @@ internal sealed class NoSupportZoneCommand : CommandBase
         request.ovm(false);
         request.rfn(false);
 
-        if (AppSettings.vmh(request, false))
+        if (AppSettings.SetTool(request, false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             __n79c4d23fc99238796477da36(true);
 
-            foreach (RenderContext model in AppSettings.vkr())
+            foreach (RenderContext model in AppSettings.GetActiveModels())
             {
                 // Only models that already have a non-empty mask are reloaded, so reopening the
                 // command shows the triangles marked last time.
@@ -79,11 +79,11 @@ internal sealed class NoSupportZoneCommand : CommandBase
 
     public void GenerateNoSupportZones()
     {
-        Profiler.pxq();
+        Profiler.Begin();
         SupportBatch batch = new SupportBatch();
         // Only mesh models whose aseh flag is set get a plan, and each one gets its own plan even
         // when it has no marks, which clears any earlier zone.
-        foreach (RenderContext current in AppSettings.vfo.Where(a => a.apyv() == (ItemKind3)FObjectType.mesh && a.aseh))
+        foreach (RenderContext current in AppSettings.LoadedModels.Where(a => a.apyv() == (ItemKind3)FObjectType.mesh && a.aseh))
         {
             var model = current;
             // Marks are shared across all models, so they are filtered by model id before their
@@ -115,11 +115,11 @@ internal sealed class NoSupportZoneCommand : CommandBase
         // leaves no empty undo step.
         if (batch.agyg())
         {
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
         }
 
-        Profiler.pxr();
+        Profiler.End();
 
-        AppSettings.vmg();
+        AppSettings.ResetTool();
     }
 }

@@ -23,9 +23,9 @@ internal sealed class ObjExporter : FileScanBase
 			this.WriteObject(stFile);
 		}
 		this.StopOperation();
-		if (nur != null)
+		if (CompletionCallback != null)
 		{
-			nur(false, null);
+			CompletionCallback(false, null);
 		}
 	}
 	public void WriteObject(System.IO.Stream stFile)

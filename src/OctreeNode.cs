@@ -84,18 +84,18 @@ public sealed partial class OctreeNode {
         var list4 = new List<int>();
         foreach (int item in list) {
             Entity entity = list2[item];
-            if (entity.thn()) {
+            if (entity.IsDegenerate()) {
                 continue;
             }
 
             bool flag = false;
             // Elements whose two points are equal are never pushed down and stay at this node.
-            if (entity.tgz != entity.tgy) {
+            if (entity.BoxMin != entity.BoxMax) {
                 for (int j = 0; j < 8; j++) {
                     // Containment is strict, so an element touching a split plane fails every
                     // octant and stays in this node; the first octant holding both points takes
                     // it.
-                    if (boundings[j].Contains(ref entity.tgz) && boundings[j].Contains(ref entity.tgy)) {
+                    if (boundings[j].Contains(ref entity.BoxMin) && boundings[j].Contains(ref entity.BoxMax)) {
                         array3[j].Add(item);
                         flag = true;
                         break;
@@ -232,16 +232,16 @@ public sealed partial class OctreeNode {
         List<Entity> list = new List<Entity>();
         foreach (int index in items) {
             var entity = arcArr.sro(index);
-            float num = entity.thm(bb);
+            float num = entity.IntersectRay(bb);
             if (!(num > 0f)) {
                 continue;
             }
 
             // Stores the distance, hit point and derived value on the shared entity, so later
             // casts overwrite them.
-            entity.thg(num);
-            entity.thi(bb.abbk(num));
-            entity.thk(entity.thb.srb(entity.thh()));
+            entity.SetDistance(num);
+            entity.SetNormal(bb.abbk(num));
+            entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
             list.Add(entity);
         }
 
@@ -257,7 +257,7 @@ public sealed partial class OctreeNode {
         }
 
         // Drops hits with a stored distance of 100000 or more after all child results are merged.
-        list = list.Where(x => x.thf() < 100000).ToList();
+        list = list.Where(x => x.GetDistance() < 100000).ToList();
         return list;
     }
 
@@ -314,16 +314,16 @@ public sealed partial class OctreeNode {
 
         foreach (int index in items) {
             Entity entity = arcArr.sro(index);
-            float num = entity.thm(bb);
+            float num = entity.IntersectRay(bb);
             if (!(num > 0f)) {
                 continue;
             }
 
             // The 100000 cutoff is applied here, at insertion, instead of filtering afterwards.
             if (num < 100000f) {
-                entity.thg(num);
-                entity.thi(bb.abbk(num));
-                entity.thk(entity.thb.srb(entity.thh()));
+                entity.SetDistance(num);
+                entity.SetNormal(bb.abbk(num));
+                entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
                 list.Add(entity);
             }
         }

@@ -85,7 +85,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 				AppSettings.ResetTool();
 				return;
 			}
-			if (!Profiler.pxx(model))
+			if (!Profiler.ClearSupports(model))
 			{
 				return;
 			}
@@ -115,7 +115,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 					projector = plane.Value;
 					direction = projector.GetDirection() * -1f;
 				}
-				Profiler.pxq();
+				Profiler.Begin();
 				// Each model change is wrapped in IsSliceEnabled true/false and followed by a
 				// workflow update; keep that order.
 				AppSettings.IsSliceEnabled = true;
@@ -128,7 +128,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 				AppSettings.RunWorkflowUpdate(false);
 			}
 			// Runs even when no plane was fitted, but not after an early return.
-			Profiler.pxr();
+			Profiler.End();
 		}
 	}
 }

@@ -47,7 +47,7 @@ internal sealed class OrientationCommand : CommandBase
 	/// </summary>
 	public CommandResult ExecuteOrientation(LogCallback log, NotifyHandler notify, AutoOrientateSettings settings)
 	{
-		if (!Profiler.pxx(settings.xqv))
+		if (!Profiler.ClearSupports(settings.xqv))
 		{
 			return CommandResult.Cancelled;
 		}

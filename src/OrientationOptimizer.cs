@@ -234,8 +234,8 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
         // Reports results even when cancelled mid-loop, so the list can hold only part of the
         // candidates.
-        nul = false;
-        ProgressNotifier.Invoke(nuk, results.ToList(), null);
+        IsJobRunning = false;
+        ProgressNotifier.Invoke(Failed, results.ToList(), null);
     }
 
     /// <summary>

@@ -179,7 +179,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     }
                     // Candidates are added from parallel workers, so the shared list is guarded.
                     // Its order is therefore not the order of the rotations.
-                    lock (AppSettings.vix)
+                    lock (AppSettings.syncRoot)
                     {
                         results.Add(candidate);
                     }
@@ -234,7 +234,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     best = results.OrderBy((LayerBounds a) => a.minZ).First();
                 }
 
-                AppSettings.vfz = true;
+                AppSettings.InTransformBatch = true;
                 Vector3 midPoint = obj.apyz().abja();
                 Matrix4 currentInverse = mesh.ssa(false).aazz();
                 // The current rotation is removed and then reapplied together with the chosen
@@ -276,8 +276,8 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 // Lifting by -minBounds.Height puts the lowest point exactly at
                 // MoveToHeightAbovePlatform above the platform.
                 mesh.srw(offset.dje_zTB2J43P4_ejd + shiftX, offset.dje_z2TBKPFUF_ejd + shiftY, -best.minBounds.Height + spacingBetweenObjects);
-                AppSettings.vfz = false;
-                AppSettings.vlv(false);
+                AppSettings.InTransformBatch = false;
+                AppSettings.RunWorkflowUpdate(false);
             }
         }
         runningFlag = false;

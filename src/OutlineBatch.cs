@@ -38,11 +38,11 @@ internal sealed class OutlineBatch : MeshBase
     {
         // EnsureCapacity takes a segment count, not a vertex count.
         this.EnsureCapacity(1);
-        this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.aims);
+        this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.LineColor);
         this.positions[this.Capacity] = e.Start;
         this.Capacity++;
-        this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.aims);
-        this.positions[this.Capacity] = e.aimr;
+        this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.LineColor);
+        this.positions[this.Capacity] = e.EndPoint;
         this.Capacity++;
         this.Finish();
     }
@@ -64,11 +64,11 @@ internal sealed class OutlineBatch : MeshBase
         this.EnsureCapacity(edges.Count);
         foreach (ArrowLine e in edges)
         {
-            this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.aims);
+            this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.LineColor);
             this.positions[this.Capacity] = e.Start;
             this.Capacity++;
-            this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.aims);
-            this.positions[this.Capacity] = e.aimr;
+            this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(e.LineColor);
+            this.positions[this.Capacity] = e.EndPoint;
             this.Capacity++;
         }
         this.Finish();

@@ -105,7 +105,7 @@ using System.Linq;
             state.owner = this;
             state.flag = a;
             state.sender = d;
-            SelectionHelper.InvokeOnUiThread(new Action(state.jfs));
+            SelectionHelper.InvokeOnUiThread(new Action(state.FinishOnUi));
         }
 
         protected override void RefreshView()
@@ -133,6 +133,6 @@ using System.Linq;
             /// Runs on the UI thread when the job has finished: the job is released and its message
             /// shown as the status.
             /// </summary>
-            public void jfs() => owner.EndProcessing(title);
+            public void FinishOnUi() => owner.EndProcessing(title);
         }
     }

@@ -40,7 +40,7 @@ internal sealed class PasteCommand : ElementBase2
 
         // The bounds cover the selected models and the labels of the selected linked copies.
         BoundingBox2 bounds = new(SceneState.stlObjects.Where(x => x.xhf()).ToList(), true);
-        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.xhf()))
+        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.IsMarked()))
         {
             bounds.voi(copy.CreateLabel(true));
         }
@@ -66,7 +66,7 @@ internal sealed class PasteCommand : ElementBase2
             batch.AddChild(new ModelRegistrar(clone));
         }
 
-        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.xhf()))
+        foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.IsMarked()))
         {
             FLinkedCopy duplicate = copy.Duplicate();
             // A linked copy is pasted only when its source model is in stlObjects. SingleOrDefault

@@ -248,8 +248,8 @@ internal sealed class PathShape
             inner = inner.Where(hole => !Crosses(outer, hole)).ToList();
         }
         TriangulationResult triangulation = PolygonTriangulator.Triangulate(outer, inner);
-        LongVector[] points = triangulation.akfv ?? outer;
-        Triangles = triangulation.akfw ?? new List<VoxelIndex>();
+        LongVector[] points = triangulation.OutlineVectors ?? outer;
+        Triangles = triangulation.VectorTriangles ?? new List<VoxelIndex>();
         ipu = new LongVector[points.Length];
         BasePoints = new LongVector[points.Length];
         SegmentMax = new LongVector[points.Length];

@@ -31,14 +31,14 @@ internal sealed class PlanarHoleFillCommand : CommandBase
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        if (!Profiler.pxs(true))
+        if (!Profiler.CanStart(true))
         { return; }
         List<RenderContext> modelComponents = AppSettings.GetDisplayModels();
-        if (!Profiler.pxy(modelComponents)) { return; }
+        if (!Profiler.ClearBases(modelComponents)) { return; }
 
         // Past this point there are no early returns, so pxr follows pxq unless an exception is
         // thrown.
-        Profiler.pxq();
+        Profiler.Begin();
 
         SupportBatch planarHoleFiller = new SupportBatch();
 
@@ -67,7 +67,7 @@ internal sealed class PlanarHoleFillCommand : CommandBase
         if (planarHoleFiller.agyg())
         { AppSettings.UndoStack.isr(planarHoleFiller, false); }
 
-        Profiler.pxr();
+        Profiler.End();
     }
 
 }

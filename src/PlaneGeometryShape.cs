@@ -11,10 +11,10 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 	public float Scale;
 	public RenderContext Style;
 	private MeshBuilder outline = new MeshBuilder(16, 0f, ResourceStrings.GetString(1582530468));
-	public PlaneGeometryShape ()  : base(AppSettings.vmu(1), SKColors.Orange) {
+	public PlaneGeometryShape ()  : base(AppSettings.ReserveNextId(1), SKColors.Orange) {
 
 	}
-	public PlaneGeometryShape (RenderContext stl, Vector3 c, Vector3 n, float r)  : base(AppSettings.vmu(1), SKColors.Orange) {
+	public PlaneGeometryShape (RenderContext stl, Vector3 c, Vector3 n, float r)  : base(AppSettings.ReserveNextId(1), SKColors.Orange) {
         Style = stl;
 		SetVertices(new Vector3[0]);
 		SetTriangles(new Triangle2[0]);

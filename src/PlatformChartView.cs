@@ -97,7 +97,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	/// </summary>
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		Profiler.pxo( DrawPreview );
+		Profiler.RunOnUiThread( DrawPreview );
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 				var isMatched = false;
 				var placement = GeometryUtil.afzr( points, 0f );
 
-				foreach( var context in AppSettings.vkr() )
+				foreach( var context in AppSettings.GetActiveModels() )
 				{
 					var other = context.apzb().abjy();
 
@@ -207,7 +207,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		// An empty list yields null so callers can show a status message instead of an empty mesh.
 		if( contours.Count > 0 )
 		{
-			return new FaceMesh( AppSettings.vln().NodeColor, contours );
+			return new FaceMesh( AppSettings.GetAppSettings().NodeColor, contours );
 		}
 
 		return null;
@@ -226,17 +226,17 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	protected override void OnSecondaryChanged( object sender, EventArgs e )
 	{
 		// Applying rebuilds the mesh from current settings instead of reusing the preview.
-		var previewId = AppSettings.vof().PlatformStlFileName;
+		var previewId = AppSettings.GetSelectedMachine().PlatformStlFileName;
 
-		if( string.IsNullOrEmpty( previewId ) || !AppSettings.vfr.ContainsKey( previewId ) )
+		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
 			amoy.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
 			return;
 		}
 
-		Profiler.pxq();
+		Profiler.Begin();
 
-		var stlFile = AppSettings.vfr[previewId];
+		var stlFile = AppSettings.PreviewCache[previewId];
 
 		var stl = new RenderContext( ResourceStrings2.mia() );
 		var go = BuildPreviewMesh( stlFile );
@@ -244,7 +244,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		// The profiler section must be closed on this early return as well.
 		if( go == null )
 		{
-			Profiler.pxr();
+			Profiler.End();
 			return;
 		}
 
@@ -260,13 +260,13 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		var groupStlCommand = new SupportBatch();
 		groupStlCommand.agyh( new StlItemHolder( stl ) );
 
-		foreach( var oldStl in AppSettings.vfo.Where( @in => @in.apyv() == ItemKind3.Layer5 ) )
+		foreach( var oldStl in AppSettings.LoadedModels.Where( @in => @in.apyv() == ItemKind3.Layer5 ) )
 		{
 			groupStlCommand.agyh( new FStlRegistration( oldStl ) );
 		}
 
-		AppSettings.vft.isr( groupStlCommand, false );
-		Profiler.pxr();
+		AppSettings.UndoHistory.isr( groupStlCommand, false );
+		Profiler.End();
 	}
 
 	private void DrawPreview()
@@ -277,15 +277,15 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		// Clears the previous preview before drawing, the same call Dispose makes on close.
 		AppHost.ajpy().pdd.aagf( true );
 
-		var previewId = AppSettings.vof().PlatformStlFileName;
+		var previewId = AppSettings.GetSelectedMachine().PlatformStlFileName;
 
-		if( string.IsNullOrEmpty( previewId ) || !AppSettings.vfr.ContainsKey( previewId ) )
+		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
 			amoy.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
 			return;
 		}
 
-		var stlFile = AppSettings.vfr[previewId];
+		var stlFile = AppSettings.PreviewCache[previewId];
 
 		if( stlFile != null )
 		{

@@ -21,7 +21,7 @@ internal sealed class PngImageCodec : RasterLayer
     {
         // The cast throws if the job is not a SliceDocument.
         SliceDocument document = (SliceDocument)a;
-        return new PngImageWriter(a.amci(), a.amco(), document.GetBitDepth(), document.IsMirrorX());
+        return new PngImageWriter(a.GetImageSize(), a.GetPixelPitch(), document.GetBitDepth(), document.IsMirrorX());
     }
 
     public override void __n4b141bfbf220d0f8babc0578(Stream a, ElementContext d)
@@ -47,9 +47,9 @@ internal sealed class PngImageCodec : RasterLayer
             Hjg.Pngcs.PngReader pngReader = new Hjg.Pngcs.PngReader(memoryStream);
             int cols = pngReader.ImgInfo.Cols;
             int rows = pngReader.ImgInfo.Rows;
-            int width = document.amci().acce;
+            int width = document.GetImageSize().acce;
             if (d == null)
-                d = new byte[width * document.amci().Second];
+                d = new byte[width * document.GetImageSize().Second];
             int step = document.GetBitDepth() / 8;
             byte[] row = new byte[step * cols];
             for (int i = 0; i < rows; i++)

@@ -148,17 +148,17 @@ internal sealed class PolygonTriangulator
 
         results.Add(new VoxelIndex(firstRemaining, secondRemaining, thirdRemaining));
 
-        return new TriangulationResult() { akfv = polygon, akfw = results };
+        return new TriangulationResult() { OutlineVectors = polygon, VectorTriangles = results };
     }
 
     public static List<TriangleNode> TriangulateToTriangles(LongVector[] polygon, List<LongVector[]> holes)
     {
         TriangulationResult result = Triangulate(polygon, holes);
-        var results = new List<TriangleNode>(result.akfw.Count);
+        var results = new List<TriangleNode>(result.VectorTriangles.Count);
 
-        foreach (VoxelIndex indexedTriangle in result.akfw)
+        foreach (VoxelIndex indexedTriangle in result.VectorTriangles)
         {
-            TriangleNode newTriangle = new TriangleNode(result.akfv[indexedTriangle.X], result.akfv[indexedTriangle.Y], result.akfv[indexedTriangle.Z]);
+            TriangleNode newTriangle = new TriangleNode(result.OutlineVectors[indexedTriangle.X], result.OutlineVectors[indexedTriangle.Y], result.OutlineVectors[indexedTriangle.Z]);
             results.Add(newTriangle);
         }
 

@@ -11,9 +11,9 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PrintProfileNode : FTreeListObjects.FTreeNode
 {
-    private Guid kpp;
-    private SKColor kpq;
-    private Guid kpr;
+    private Guid parentObjectId;
+    private SKColor color;
+    private Guid printProfileId;
 
     public PrintProfileNode(AttachedObjectGroup object1)
         : base(object1.Name, object1.Id)
@@ -45,9 +45,9 @@ internal sealed class PrintProfileNode : FTreeListObjects.FTreeNode
         base.FTreeIcons.Add(base.FIcon4);
     }
 
-    public Guid FParentObjectId { get => kpp; set => kpp = value; }
-    public SKColor FColor { get => kpq; set { kpq = value; OnPropertyChanged(EncodedStringTable.LookupString(-2032610757)); } }
-    public Guid FPrintProfileId { get => kpr; set { kpr = value; OnPropertyChanged(EncodedStringTable.LookupString(-2032610808)); } }
+    public Guid FParentObjectId { get => parentObjectId; set => parentObjectId = value; }
+    public SKColor FColor { get => color; set { color = value; OnPropertyChanged(EncodedStringTable.LookupString(-2032610757)); } }
+    public Guid FPrintProfileId { get => printProfileId; set { printProfileId = value; OnPropertyChanged(EncodedStringTable.LookupString(-2032610808)); } }
 
     public string GetPrintProfileLabel()
     {

@@ -147,7 +147,7 @@ internal sealed class ProfileEntry
         int last = -1;
         for (int i = 0; i < samples.Count; i++)
         {
-            float z = samples[i].sxm;
+            float z = samples[i].Height;
             bool inside = z >= bottom && z <= top;
             // Trim start/end keeps the layers below the mesh's first or above its last layer.
             if (inside || (tja && z < bottom) || (tjb && z > top))
@@ -178,7 +178,7 @@ internal sealed class ProfileEntry
                 return;
             }
             BatchItem sample = samples[first + layer];
-            levels[layer] = CutAt(vertices, triangles, sample.sxm, first + layer, sample.sxl, threshold);
+            levels[layer] = CutAt(vertices, triangles, sample.Height, first + layer, sample.Thickness, threshold);
             int progress = System.Threading.Interlocked.Increment(ref done);
             if (reportProgress)
             {

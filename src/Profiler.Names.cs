@@ -6,8 +6,6 @@ using FCore.objects;
 /// <summary>Profiler members under the names their callers use.</summary>
 internal static partial class Profiler
 {
-    /// <summary>Runs the action on the UI thread (see RunOnUiThread).</summary>
-    public static void pxo(Action action) => RunOnUiThread(action);
 
     public static void RunOnUi(Action action) => RunOnUiThread(action);
 
@@ -100,16 +98,6 @@ internal static partial class Profiler
 
     public static void Stop() => End();
 
-    public static void pxq() => Begin();
-
-    public static void pxr() => End();
-
-    /// <summary>Asks before the models' supports (and bases) are removed; false when declined.</summary>
-    public static bool pxx(List<RenderContext> models) => ClearSupports(models);
-
-    /// <summary>Asks before the models' bases alone are removed (the member after pxx's ClearSupports); false when declined.</summary>
-    public static bool pxy(List<RenderContext> models) => ClearBases(models);
-
     public static bool ConfirmSelection(List<RenderContext> models) => ClearSupports(models);
 
     public static bool ValidateSelection(List<RenderContext> models) => ClearSupports(models);
@@ -119,8 +107,6 @@ internal static partial class Profiler
     public static bool IsAelementItemIsNotInBuilding(RenderContext model) => ClearSupports(model);
 
     public static bool IsEditable(RenderContext model) => ClearSupports(model);
-
-    public static bool pxx(RenderContext model) => ClearSupports(model);
 
     /// <summary>True when exactly the one model the tool needs is selected (or, with apply, can be).</summary>
     public static bool CanStart(bool apply) => RegenerateSelectedBase(apply);

@@ -48,18 +48,18 @@ internal static partial class Profiler
 
     public static bool RegenerateSelectedBase(bool apply)
     {
-        var models = AppSettings.vfo;
+        var models = AppSettings.LoadedModels;
         // Returns true at once if a selected model already matches; only otherwise does it try the
         // single unselected candidate.
         if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 0)
         {
             return true;
         }
-        var candidates = AppSettings.vfo;
+        var candidates = AppSettings.LoadedModels;
         // Single & evaluates both sides; the action needs exactly one candidate and apply set.
         if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() == 1 & apply)
         {
-            var targets = AppSettings.vfo;
+            var targets = AppSettings.LoadedModels;
             targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh).First()
                 .__n5fed9fd59f0762e0596840d2(0u);
             EventBus.rst()
@@ -77,9 +77,9 @@ internal static partial class Profiler
 
     public static int GetToolTipShowTime()
     {
-        if (AppSettings.vln() != null)
+        if (AppSettings.GetAppSettings() != null)
         {
-            int showTimeMs = AppSettings.vln().ToolTipShowTimeMs;
+            int showTimeMs = AppSettings.GetAppSettings().ToolTipShowTimeMs;
             // Values outside 1–30 s fall back to the 5 s default.
             if (showTimeMs >= 1000 && showTimeMs <= 30000)
             {
@@ -92,9 +92,9 @@ internal static partial class Profiler
 
     public static int GetToolTipDelay()
     {
-        if (AppSettings.vln() != null)
+        if (AppSettings.GetAppSettings() != null)
         {
-            int delayMs = AppSettings.vln().ToolTipDelayMs;
+            int delayMs = AppSettings.GetAppSettings().ToolTipDelayMs;
             // Values outside 50–1000 ms fall back to 250 ms.
             if (delayMs >= 50 && delayMs <= 1000)
             {
@@ -107,16 +107,16 @@ internal static partial class Profiler
 
     public static bool RegenerateSelectedBases(bool apply)
     {
-        var models = AppSettings.vfo;
+        var models = AppSettings.LoadedModels;
         // Unlike RegenerateSelectedBase, this needs more than one matching model.
         if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 1)
         {
             return true;
         }
-        var candidates = AppSettings.vfo;
+        var candidates = AppSettings.LoadedModels;
         if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() > 1 & apply)
         {
-            var targets = AppSettings.vfo;
+            var targets = AppSettings.LoadedModels;
             foreach (RenderContext model in targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh))
             {
                 model.__n5fed9fd59f0762e0596840d2(0u);
@@ -165,7 +165,7 @@ internal static partial class Profiler
                     batch.agyf.Add(new kx(model));
                 }
             }
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
             return true;
         }
 
@@ -198,7 +198,7 @@ internal static partial class Profiler
                     batch.agyf.Add(new kx(model));
                 }
             }
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
             return true;
         }
 

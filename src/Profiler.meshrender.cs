@@ -5,7 +5,6 @@
 /// </summary>
 internal static partial class Profiler
 {
-    public static bool pxs(bool apply) => CanStart(apply);
 
     public static void BeginOperation() => Begin();
 

@@ -38,13 +38,13 @@ internal sealed class UdpUploadCommand : CommandBase
     {
         // When the UDP upload section is switched off in settings, only a message is shown and no
         // upload dialog is built.
-        if (!AppSettings.vof().SectionUdpUpload)
+        if (!AppSettings.GetSelectedMachine().SectionUdpUpload)
         {
             AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.liz());
             return;
         }
 
-        using UdpDiscoveryClient frm = new UdpDiscoveryClient(AppSettings.vof().UdpServerPort, AppSettings.vof().UdpClientPort);
+        using UdpDiscoveryClient frm = new UdpDiscoveryClient(AppSettings.GetSelectedMachine().UdpServerPort, AppSettings.GetSelectedMachine().UdpClientPort);
         new ServicesPanel(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(ResourceStrings.GetString(1582377029), true), frm, jobFile).__na237b08343d77cf55d1a1ba0();
     }
 }
@@ -111,11 +111,11 @@ internal sealed class IslandsViewCommand : CommandBase2
         base.OnChanged(e);
         // The setting is flipped before the icon refresh and redraw, since both read the new
         // value.
-        AppSettings.vln().ShowIslands = !AppSettings.vln().ShowIslands;
+        AppSettings.GetAppSettings().ShowIslands = !AppSettings.GetAppSettings().ShowIslands;
         Reset();
         // Every render context is refreshed so the island display changes in all views, not just
         // the active one.
-        foreach (RenderContext stls in AppSettings.vfo)
+        foreach (RenderContext stls in AppSettings.LoadedModels)
         {
             stls.__n6ed9013eb2ddc989508b87a1();
         }
@@ -128,19 +128,19 @@ internal sealed class IslandsViewCommand : CommandBase2
         SKBitmap img;
         // The icon and the type set below both follow ShowIslands, so they always match the
         // current state.
-        if (!AppSettings.vln().ShowIslands)
+        if (!AppSettings.GetAppSettings().ShowIslands)
         {
-            img = TypeHelper.agsw(typeof(ahy), null);
+            img = TypeHelper.GetIcon(typeof(ahy), null);
         }
         else
         {
-            img = TypeHelper.agsw(typeof(bys), null);
+            img = TypeHelper.GetIcon(typeof(bys), null);
         }
 
         __nd3d37e4de933904bf7866428(img);
-        Type t = !AppSettings.vln().ShowIslands ? typeof(ahy) : typeof(bys);
+        Type t = !AppSettings.GetAppSettings().ShowIslands ? typeof(ahy) : typeof(bys);
         phm(t);
-        __n79c4d23fc99238796477da36(AppSettings.vln().ShowIslands);
+        __n79c4d23fc99238796477da36(AppSettings.GetAppSettings().ShowIslands);
     }
 }
 
@@ -274,9 +274,9 @@ internal sealed class SliceSettingsPanel : IPresenter
     private void OnJobFinished(bool success, object result, string message)
     {
         // The result message is handed on and the base reset runs inside the same delegate.
-        Profiler.pxo(() =>
+        Profiler.RunOnUiThread(() =>
         {
-            AppSettings.vkh().__n0894a74fbec41119833b1a6f(message);
+            AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
             base.__n0a1daff4b4c6cd93407b250c(null);
         });
     }
@@ -285,13 +285,13 @@ internal sealed class SliceSettingsPanel : IPresenter
     {
         // Only selected SLC, CLI or SVG documents (the slice curves, as the split, join and compact
         // commands take them) count; any other kind is left out even when selected.
-        return AppSettings.vfo.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Slc || s.apyv() == ItemKind3.Cli || s.apyv() == ItemKind3.Svg).ToList();
+        return AppSettings.LoadedModels.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Slc || s.apyv() == ItemKind3.Cli || s.apyv() == ItemKind3.Svg).ToList();
     }
 
     protected override void __n78dd573e308160cefd5fb3a9()
     {
         // The refresh is skipped entirely whenever vkh() returns a non-null value.
-        if (AppSettings.vkh() != null)
+        if (AppSettings.GetActiveView() != null)
         {
             return;
         }

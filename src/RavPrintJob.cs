@@ -27,8 +27,8 @@ internal sealed class RavPrintJob : ElementContext {
     /// Otherwise Mode keeps its default value.
     /// </summary>
     public RavPrintJob(string path, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile printProfile, SKBitmap preview, int layerCount, float scale) : base(machine, printProfile, path) {
-        adfh(true);
-        asmc = layerCount;
+        SetExported(true);
+        JobLayerCount = layerCount;
 
         SetPrimaryProfileId(AppSettings.GetPrintProfile().PId);
         if (AppSettings.PendingPrintProfile != null) {
@@ -40,8 +40,8 @@ internal sealed class RavPrintJob : ElementContext {
                     Mode = LayerMode.Dual;
             }
         }
-        primaryFolder = aslz + FileUtils.GetDirectorySeparator() + primaryFolderName;
-        secondaryFolder = aslz + FileUtils.GetDirectorySeparator() + secondaryFolderName;
+        primaryFolder = Path + FileUtils.GetDirectorySeparator() + primaryFolderName;
+        secondaryFolder = Path + FileUtils.GetDirectorySeparator() + secondaryFolderName;
 
         // Dual slicing splits contours by profile id, so every model and part needs a profile id
         // before slicing.
@@ -50,7 +50,7 @@ internal sealed class RavPrintJob : ElementContext {
     }
 
     public RavPrintJob(string path) : base(path) {
-        adfh(true);
+        SetExported(true);
     }
 
     public int GetMaxEntries() {
@@ -110,7 +110,7 @@ internal sealed class RavPrintJob : ElementContext {
     }
 
     public override string GetRootPath() {
-        return aslz;
+        return Path;
     }
 
     /// <summary>
@@ -120,8 +120,8 @@ internal sealed class RavPrintJob : ElementContext {
     public override void CreateDirectories() {
         base.CreateDirectories();
 
-        var primaryPath = aslz + FileUtils.GetDirectorySeparator() + primaryFolderName;
-        var secondaryPath = aslz + FileUtils.GetDirectorySeparator() + secondaryFolderName;
+        var primaryPath = Path + FileUtils.GetDirectorySeparator() + primaryFolderName;
+        var secondaryPath = Path + FileUtils.GetDirectorySeparator() + secondaryFolderName;
 
         System.IO.Directory.CreateDirectory(primaryPath);
         System.IO.Directory.CreateDirectory(secondaryPath);
@@ -133,19 +133,19 @@ internal sealed class RavPrintJob : ElementContext {
         // Writing output turns multithreading off when adfg() is false, and the settings flag can
         // turn it off as well.
         if (writeOutput)
-            if (!adfg())
+            if (!IsExported())
                 useMultiThread = false;
         
         if (!AppSettings.GetSettings().CPUSlicingMultiThreaded)
             useMultiThread = false;
 
         // One buffer is shared by all iterations, each passing its own layer index.
-        ChunkHeader buffer = new ChunkHeader(asly.Count, amci().acce * amci().accf);
+        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().acce * GetImageSize().accf);
         
-        ParallelRunner.ajmu(useMultiThread, true, ResourceStrings2.mws(), isCancelled, 0, asly.Count, (index, loopState) => {
-            PngImageFormat layer = (PngImageFormat)asly[index];
+        ParallelRunner.ajmu(useMultiThread, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) => {
+            PngImageFormat layer = (PngImageFormat)Slices[index];
 
-            amcp(handlers);
+            TakeExposureSteps(handlers);
             var sw = new Stopwatch();
 
             List<Contour> models = layer.GetItems();
@@ -163,24 +163,24 @@ internal sealed class RavPrintJob : ElementContext {
 
 
             sw.Start();
-            var leftSide = layer.ProcessLayer(buffer, models, this, amck(), amcd); 
+            var leftSide = layer.ProcessLayer(buffer, models, this, GetColorType(), exposureSteps); 
             sw.Stop();
             // Interlocked is needed because iterations can run in parallel and add to the same
             // totals.
-            System.Threading.Interlocked.Add(ref ambz, sw.ElapsedMilliseconds);
+            System.Threading.Interlocked.Add(ref renderMilliseconds, sw.ElapsedMilliseconds);
             // ImageData is one slot reused for both images. The first result is kept in DataBytes
             // and the second in AuxBytes. The slot is then cleared so WriteLayer refills it from
             // those stores.
             layer.SetImageData(leftSide.__n5caed46f5e195050899b1489());
-            amcq(layer);
+            ApplyRemainingSteps(layer);
             layer.SetDataBytes(layer.GetImageData());
 
             sw.Restart();
-            var rightSID = layer.ProcessLayer(buffer, rightSide, this, amck(), amcd);
+            var rightSID = layer.ProcessLayer(buffer, rightSide, this, GetColorType(), exposureSteps);
             sw.Stop();
-            System.Threading.Interlocked.Add(ref ambz, sw.ElapsedMilliseconds);
+            System.Threading.Interlocked.Add(ref renderMilliseconds, sw.ElapsedMilliseconds);
             layer.SetImageData(rightSID.__n5caed46f5e195050899b1489());
-            amcq(layer);
+            ApplyRemainingSteps(layer);
             layer.SetAuxBytes(layer.GetImageData());
             layer.SetImageData(null);
 
@@ -189,10 +189,10 @@ internal sealed class RavPrintJob : ElementContext {
                 WriteLayer(index);
                 layer.Dispose();
                 sw.Stop();
-                System.Threading.Interlocked.Add(ref amcb, sw.ElapsedMilliseconds);
+                System.Threading.Interlocked.Add(ref writeMilliseconds, sw.ElapsedMilliseconds);
             }
             rightSID.CopyFrom(buffer, index);
-            amcr(index);
+            CleanMemoryPeriodically(index);
         });
     }
 
@@ -202,9 +202,9 @@ internal sealed class RavPrintJob : ElementContext {
     /// </summary>
     public override void __n25344fafd2d523a18ca5bd28(List<Layer> sourceLayers) {
         foreach (Layer sourceLayer in sourceLayers) {
-            PngImageFormat layer = new PngImageFormat(asly.Count, sourceLayer.PositionZMm, sourceLayer.ThicknessMm, null);
+            PngImageFormat layer = new PngImageFormat(Slices.Count, sourceLayer.PositionZMm, sourceLayer.ThicknessMm, null);
             layer.AssignItems(sourceLayer.GetItems());
-            asly.Add(layer);
+            Slices.Add(layer);
         }
     }
 
@@ -213,7 +213,7 @@ internal sealed class RavPrintJob : ElementContext {
     /// nothing. The filename is built from the token template once and then kept on the layer.
     /// </summary>
     protected override void WriteLayer(int index) {
-        var found = asly.Where(n => n.LayerIndex == index).FirstOrDefault();
+        var found = Slices.Where(n => n.LayerIndex == index).FirstOrDefault();
         
         if (found == null)
             return;
@@ -221,7 +221,7 @@ internal sealed class RavPrintJob : ElementContext {
         var layer = (PngImageFormat)found;
 
         if(layer.Filename == null)
-            layer.Filename = layer.ReplaceTokens(adeq(), this);
+            layer.Filename = layer.ReplaceTokens(GetLayerFileNamePattern(), this);
 
         var primaryFile = primaryFolder + FileUtils.GetDirectorySeparator() + layer.Filename;
         var secondaryFile = secondaryFolder + FileUtils.GetDirectorySeparator() + layer.Filename;
@@ -267,7 +267,7 @@ internal sealed class RavPrintJob : ElementContext {
             var codec = new PngImageFormat(0, 0f, 0f, fileName);
             codec.__n4b141bfbf220d0f8babc0578(stream, this);
 
-            asly.Add(codec);
+            Slices.Add(codec);
             return true;
         }
 

@@ -62,10 +62,10 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 	/// </summary>
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		if (AppSettings.vkh() == null)
+		if (AppSettings.GetActiveView() == null)
 		{
 			ampa = true;
-			SetSecondaryControlEnabled(AppSettings.vkz() > 0);
+			SetSecondaryControlEnabled(AppSettings.CountDisplayModels() > 0);
 			ampa = false;
 		}
 	}
@@ -87,16 +87,16 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 		// check fails, nothing is changed.
 		if (mirrorZ)
 		{
-			if (!Profiler.pxx(AppSettings.vla()))
+			if (!Profiler.ClearSupports(AppSettings.GetDisplayModels()))
 			{
 				return;
 			}
 		}
-		else if (!Profiler.pxy(AppSettings.vla()))
+		else if (!Profiler.ClearBases(AppSettings.GetDisplayModels()))
 		{
 			return;
 		}
-		Profiler.pxq();
+		Profiler.Begin();
 		// A factor of -1 on an axis mirrors it; 1 leaves it unchanged.
 		float scaleX = (mirrorX ? (-1f) : 1f);
 		float scaleY = (mirrorY ? (-1f) : 1f);
@@ -104,7 +104,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 		if (asCopy)
 		{
 			SupportBatch batch = new SupportBatch();
-			foreach (RenderContext model in AppSettings.vla())
+			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
 				// For copies, each mirrored axis gets an offset from the model's extent on that
 				// axis so the copy sits beside the original.
@@ -135,15 +135,15 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				copy.apyk = null;
 				batch.agyh(new StlItemHolder(copy));
 			}
-			AppSettings.vft.isr(batch, false);
+			AppSettings.UndoHistory.isr(batch, false);
 		}
 		else
 		{
 			// These flags stay set for the whole in-place pass and are cleared after every model
 			// is transformed.
-			AppSettings.vfz = true;
-			AppSettings.vga = true;
-			foreach (RenderContext model in AppSettings.vla())
+			AppSettings.InTransformBatch = true;
+			AppSettings.SupportEnabled = true;
+			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
 				Matrix4 matrix = MatrixFactory.jrx(scaleX, scaleY, scaleZ, model.apyz().abja());
 				// The model's height is rotated through the mirror matrix to find how far to shift
@@ -169,15 +169,15 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				}
 				model.apyk = null;
 			}
-			AppSettings.vfz = false;
-			AppSettings.vlv(false);
-			AppSettings.vga = false;
+			AppSettings.InTransformBatch = false;
+			AppSettings.RunWorkflowUpdate(false);
+			AppSettings.SupportEnabled = false;
 			// Refreshes each model only after the flags are cleared.
-			foreach (RenderContext model in AppSettings.vla())
+			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
 				model.aqab(true);
 			}
 		}
-		Profiler.pxr();
+		Profiler.End();
 	}
 }

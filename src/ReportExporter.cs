@@ -159,7 +159,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void OnMachineListLoaded(bool failed, object result, string message)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
 			progressBar.Spacing(0);
@@ -195,7 +195,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void OnMachineListProgress(string message, int current, int total, string detail)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			categoryAxis.__n49bd77805b73deabe7c1d383(message);
 			progressBar.Spacing(MathUtil.ToPercent(current, total));
@@ -204,12 +204,12 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void QueueResetProgress()
 	{
-		Profiler.pxo(ResetProgress);
+		Profiler.RunOnUiThread(ResetProgress);
 	}
 
 	void OnStepCompleted(bool success, string message)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			QueueResetProgress();
 		});
@@ -217,7 +217,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void OnJobProgress(string message, int current, int total, string detail)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			progressBar.Spacing(MathUtil.ToPercent(current, total));
 			categoryAxis.__n49bd77805b73deabe7c1d383(message + ResourceStrings.GetString(1582499350) + current.ToString() + ResourceStrings.GetString(1582503838) + total.ToString() + ResourceStrings.GetString(1582499342));
@@ -226,7 +226,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void UpdateOverallProgress(int current, int total)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			overallProgressBar.Width(total);
 			overallProgressBar.Spacing(current);
@@ -236,7 +236,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void AppendLog(string line)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			logBox.__n49bd77805b73deabe7c1d383(logBox.Heading() + line + Environment.NewLine);
 		});
@@ -244,7 +244,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void ReplaceLastLogLine(string line)
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			// The search skips the final newline and finds the one before the last line. For
 			// example, "a\r\nb\r\n" becomes "a\r\nb" and gives index 1, so Remove leaves "a",
@@ -259,13 +259,13 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void ClearLog()
 	{
-		Profiler.pxo(ClearLogNow);
+		Profiler.RunOnUiThread(ClearLogNow);
 	}
 
 	bool OpenModel(string path)
 	{
 		FileWorkflow.OpenFile(path, false,  true,  false,  false, null);
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			AppendLog(ResourceStrings.GetString(1582413950) + Path.GetFileName(path));
 		});
@@ -478,7 +478,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 					model.__n876dfb36c4e770fb887ae07e(0u);
 				}
 			}
-			Profiler.pxo(delegate
+			Profiler.RunOnUiThread(delegate
 			{
 				// Two 1024x768 previews are made on the same background, one with supports and one
 				// without.
@@ -492,7 +492,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			AppendLog(ResourceStrings.GetString(1582414800));
 			SliceJob2 sliceJob = new SliceJob2(sliceDirectory, OnJobProgress, (bool success, object result, string message) =>
 			{
-				Profiler.pxo(delegate
+				Profiler.RunOnUiThread(delegate
 				{
 					QueueResetProgress();
 				});
@@ -522,7 +522,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				new ProjectFileSaver(null, null, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414745), false).__n861583f76c70c1dd123a4842(true);
 			}
-			Profiler.pxo(delegate
+			Profiler.RunOnUiThread(delegate
 			{
 				AppSettings.SetActiveView(null);
 				// Outside per-machine mode the model is released after every file. In per-machine
@@ -563,7 +563,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		// is selected through Profiler.pxo before each run.
 		foreach (PrintProfile profile in AppSettings.GetSelectedMachine().printprofiles)
 		{
-			Profiler.pxo(delegate
+			Profiler.RunOnUiThread(delegate
 			{
 				AppSettings.SelectPrintProfileById(profile.PId);
 			});
@@ -572,7 +572,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 		void OnMachineProgress(string message, int current, int total, string detail)
 		{
-			Profiler.pxo(delegate
+			Profiler.RunOnUiThread(delegate
 			{
 				progressBar.Spacing(MathUtil.ToPercent(current, total));
 				categoryAxis.__n49bd77805b73deabe7c1d383(message);
@@ -581,7 +581,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 		void OnMachineLoaded(bool failed, object result, string message)
 		{
-			Profiler.pxo(delegate
+			Profiler.RunOnUiThread(delegate
 			{
 				progressBar.Spacing(0);
 				categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);

@@ -65,10 +65,10 @@ internal sealed class ReportPanel : IPresenter
 		}
 		// Uses the list from vla, falling back to vkr when it is empty; with both empty nothing
 		// starts.
-		List<RenderContext> list3 = AppSettings.vla();
+		List<RenderContext> list3 = AppSettings.GetDisplayModels();
 		if (list3.Count == 0)
 		{
-			list3 = AppSettings.vkr();
+			list3 = AppSettings.GetActiveModels();
 		}
 		if (list3.Count == 0)
 		{
@@ -95,9 +95,9 @@ internal sealed class ReportPanel : IPresenter
 		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393320) + ggg);
 		// The finish callback may arrive off the UI thread, so the message and completion are
 		// marshalled through Profiler.pxo.
-		Profiler.pxo(() =>
+		Profiler.RunOnUiThread(() =>
 		{
-			AppSettings.vkh().PublishCommands(message);
+			AppSettings.GetActiveView().PublishCommands(message);
 			base.__n0a1daff4b4c6cd93407b250c(null);
 		});
 	}
@@ -122,33 +122,33 @@ internal sealed class ReportPanel : IPresenter
 
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		if (AppSettings.vkh() != null)
+		if (AppSettings.GetActiveView() != null)
 		{
 			return;
 		}
 		ampa = true;
-		__n21cfb6e929753bc7bf75d074(AppSettings.vkz() > 0);
+		__n21cfb6e929753bc7bf75d074(AppSettings.CountDisplayModels() > 0);
 		ampa = false;
 	}
 
 	private void OnResetClicked(object c, EventArgs args)
 	{
-		if (!Profiler.pxx(AppSettings.vla()))
+		if (!Profiler.ClearSupports(AppSettings.GetDisplayModels()))
 		{
 			return;
 		}
 		// vfz is set around each rotation change and cleared before vlv, once for aqak and once
 		// for aqaj(0).
-		foreach (RenderContext item in AppSettings.vla())
+		foreach (RenderContext item in AppSettings.GetDisplayModels())
 		{
-			AppSettings.vfz = true;
+			AppSettings.InTransformBatch = true;
 			item.aqak();
-			AppSettings.vfz = false;
-			AppSettings.vlv(false);
-			AppSettings.vfz = true;
+			AppSettings.InTransformBatch = false;
+			AppSettings.RunWorkflowUpdate(false);
+			AppSettings.InTransformBatch = true;
 			item.aqaj(0f);
-			AppSettings.vfz = false;
-			AppSettings.vlv(false);
+			AppSettings.InTransformBatch = false;
+			AppSettings.RunWorkflowUpdate(false);
 		}
 	}
 

@@ -597,11 +597,11 @@ internal sealed class ImageInfo2 : ElementContext
 	public ImageInfo2(string name, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SkiaSharp.SKBitmap bitmap, int layerCount, float layerHeight)
 		: base(machine, profile, name)
 	{
-		adfh(a: true);
-		asmc = layerCount;
+		SetExported(a: true);
+		JobLayerCount = layerCount;
 		// Reversed is set only for the two reversed TIFF formats.
 		SetReversed(machine.SliceFormatId == FCore.pelleria.SliceFormat.Tiff1_Reversed || machine.SliceFormatId == FCore.pelleria.SliceFormat.Tiff8_Reversed);
-		amcl(ColorType.Grayscale);
+		SetColorType(ColorType.Grayscale);
 		// Only the two Tiff8 formats get 8 bits per pixel. Every other format gets 1.
 		if (machine.SliceFormatId == FCore.pelleria.SliceFormat.Tiff8 || machine.SliceFormatId == FCore.pelleria.SliceFormat.Tiff8_Reversed)
 		{
@@ -619,7 +619,7 @@ internal sealed class ImageInfo2 : ElementContext
 	public ImageInfo2(string name)
 		: base(name)
 	{
-		adfh(a: true);
+		SetExported(a: true);
 	}
 
 	public bool IsReversed()
@@ -644,7 +644,7 @@ internal sealed class ImageInfo2 : ElementContext
 
 	public override string GetOutputFolder()
 	{
-		return aslz;
+		return Path;
 	}
 
 	public override void __n25344fafd2d523a18ca5bd28(List<Layer> layers)
@@ -653,16 +653,16 @@ internal sealed class ImageInfo2 : ElementContext
 		{
 			// Each new codec is numbered from the current count, so numbering carries on after the
 			// entries already held. With 3 held, the next layers get 3, 4 and 5.
-			TiffCodec codec = new TiffCodec(asly.Count, layer.PositionZMm, layer.ThicknessMm, null);
+			TiffCodec codec = new TiffCodec(Slices.Count, layer.PositionZMm, layer.ThicknessMm, null);
 			codec.AssignItems(layer.GetItems());
-			asly.Add(codec);
+			Slices.Add(codec);
 		}
 	}
 
 	protected override void ExportLayer(int layerIndex)
 	{
 		// A layer index with no matching entry exports nothing and raises no error.
-		Layer layer = asly.Where(item => item.LayerIndex == layerIndex).FirstOrDefault();
+		Layer layer = Slices.Where(item => item.LayerIndex == layerIndex).FirstOrDefault();
 		if (layer == null)
 		{
 			return;
@@ -672,9 +672,9 @@ internal sealed class ImageInfo2 : ElementContext
 		// The file name is built from the tokens only once and then kept for later exports.
 		if (codec.Filename == null)
 		{
-			codec.Filename = codec.ReplaceTokens(adeq(), this);
+			codec.Filename = codec.ReplaceTokens(GetLayerFileNamePattern(), this);
 		}
-		using FileStream fileStream = new FileStream(aslz + FileUtils.GetDirectorySeparator() + codec.Filename, FileMode.Create);
+		using FileStream fileStream = new FileStream(Path + FileUtils.GetDirectorySeparator() + codec.Filename, FileMode.Create);
 		// The stream above is opened with FileMode.Create, so a file with the same name is
 		// replaced.
 		codec.Deserialize(fileStream, this);
@@ -691,7 +691,7 @@ internal sealed class ImageInfo2 : ElementContext
 			// is set here.
 			TiffCodec codec = new TiffCodec(0, 0f, 0f, fileName);
 			codec.__n4b141bfbf220d0f8babc0578(stream, this);
-			asly.Add(codec);
+			Slices.Add(codec);
 			return true;
 		}
 		// An unmatched extension leaves asly unchanged.

@@ -338,7 +338,7 @@ internal static partial class SceneState
         // copy's own name is included too if that copy already sits in stlObjects or linkedCopies.
         List<string> names = new List<string>();
         names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
-        names.AddRange(linkedCopies.Select(ui => ui.atpq.ToLower()));
+        names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
         targetmachine.atpq = StringUtil.ugv(names, targetmachine.atpq, false, true);
     }
 
@@ -528,11 +528,11 @@ internal static partial class SceneState
     /// </summary>
     public static List<ObjectGroup> GetActiveObjects() => stlObjects.Where(a => a.xhf()).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
-    public static List<FLinkedCopy> GetActiveLinkedCopies() => linkedCopies.Where(a => a.xhf()).ToList<FLinkedCopy>();
+    public static List<FLinkedCopy> GetActiveLinkedCopies() => linkedCopies.Where(a => a.IsMarked()).ToList<FLinkedCopy>();
 
     public static List<ObjectGroup> GetSelectedObjects() => stlObjects.Where(a => a.atpr).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
-    public static List<FLinkedCopy> GetSelectedLinkedCopies() => linkedCopies.Where(a => a.atpr).ToList<FLinkedCopy>();
+    public static List<FLinkedCopy> GetSelectedLinkedCopies() => linkedCopies.Where(a => a.IsVisible).ToList<FLinkedCopy>();
 
     /// <summary>The window's parts on the plate (AppSettings.GetObjects), each as AutoSupportJob.ToGroup's group of it, as the slice session takes them.</summary>
     public static List<ObjectGroup> GetWindowParts() => AppSettings.GetObjects(true).Select(model => AutoSupportJob.ToGroup(model, true)).ToList();
@@ -595,7 +595,7 @@ internal static partial class SceneState
         List<FLinkedCopy> result = new List<FLinkedCopy>();
 
         BoundingBox2 buildBounds = GetMachine().GetBuildBounds();
-        foreach (FLinkedCopy copy in linkedCopies.Where(a => a.atpr).OrderBy(g => g.atpq))
+        foreach (FLinkedCopy copy in linkedCopies.Where(a => a.IsVisible).OrderBy(g => g.CopyName))
         {
             // Copies whose ResolveSourceModel returns false are skipped before their bounds are
             // built.
@@ -641,7 +641,7 @@ internal static partial class SceneState
             // A copy whose source part is no longer in stlObjects gets no row.
             var source = stlObjects.FirstOrDefault(a => a.Id.Equals(c.GetSourceId()));
             if (source != null)
-                items.Add(new LayerPreview(c.atpq, c.GetSourceHeight(), source.GetInkjetHeight(), IconCache.GetIcon(typeof(ArcSymbolDrawing), null)));
+                items.Add(new LayerPreview(c.CopyName, c.GetSourceHeight(), source.GetInkjetHeight(), IconCache.GetIcon(typeof(ArcSymbolDrawing), null)));
         }
         // The totals row is always added last, even when no part qualifies.
         items.Add(new LayerPreview(LocalizedStrings.ResourceText0342(), previewBuilder.Volume, previewBuilder.VolumeSupport, null));
@@ -1583,7 +1583,7 @@ internal static partial class SceneState
 
         // Same limits as for parts, and copies with null label bounds are skipped. Linked copies
         // feed only the outside and below-plate warnings.
-        foreach (FLinkedCopy copy in linkedCopies.Where(a => a.atpr))
+        foreach (FLinkedCopy copy in linkedCopies.Where(a => a.IsVisible))
         {
             BoundingBox2 bounds = copy.CreateLabel(true);
             if (bounds != null)
@@ -1598,12 +1598,12 @@ internal static partial class SceneState
                     max.dje_zQ2HGKRSG_ejd > sizeZ)
                 {
                     outsideXyCount++;
-                    outsideXyNames = outsideXyNames + copy.atpq + EncodedStringTable.LookupString(-2032509674);
+                    outsideXyNames = outsideXyNames + copy.CopyName + EncodedStringTable.LookupString(-2032509674);
                 }
                 if (min.dje_zQ2HGKRSG_ejd < -0.0001f)
                 {
                     belowPlateCount++;
-                    belowPlateNames = belowPlateNames + copy.atpq + EncodedStringTable.LookupString(-2032509674);
+                    belowPlateNames = belowPlateNames + copy.CopyName + EncodedStringTable.LookupString(-2032509674);
                 }
             }
         }
@@ -1896,7 +1896,7 @@ internal static partial class SceneState
             {
                 // A part counts once, plus one for each of its linked copies with atpr set.
                 // Example: 3 copies, of which 2 have atpr, gives 3.
-                int count = 1 + linkedCopies.Count(c => c.GetSourceId().Equals(part.Id) && c.atpr);
+                int count = 1 + linkedCopies.Count(c => c.GetSourceId().Equals(part.Id) && c.IsVisible);
                 previewBuilder.AddStlPart(part, count);
             }
         }
@@ -2151,7 +2151,7 @@ internal static partial class SceneState
                 }
                 try
                 {
-                    var info = JsonSerializer.Deserialize<ProductMediaInfo>(Cipher.ota(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
+                    var info = JsonSerializer.Deserialize<ProductMediaInfo>(Cipher.DecryptToString(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
                     // A newer media date on the server triggers the full media download. Any error
                     // in the transfer or in decoding is dropped quietly.
                     if (IsMediaOutdated(info.LastUpdatedUtc))
@@ -2186,7 +2186,7 @@ internal static partial class SceneState
                 }
                 try
                 {
-                    productMedias = JsonSerializer.Deserialize<List<ProductMediaDto>>(Cipher.ota(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
+                    productMedias = JsonSerializer.Deserialize<List<ProductMediaDto>>(Cipher.DecryptToString(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
                     if (productMedias != null)
                     {
                         // The stamp is written before storage is cleared and the items are saved.

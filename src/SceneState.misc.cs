@@ -11,7 +11,7 @@ internal static partial class SceneState
     {
         List<string> names = new List<string>();
         names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
-        names.AddRange(linkedCopies.Select(ui => ui.atpq.ToLower()));
-        copy.atpq = StringUtil.ugv(names, copy.atpq, false, true);
+        names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
+        copy.CopyName = StringUtil.ugv(names, copy.CopyName, false, true);
     }
 }

@@ -208,7 +208,7 @@ internal sealed class ScriptTemplate
     public string ExpandPlaceholders(int layer, int layerCount, PrintProfile profile, Machine machine, int extraIndex, int extraValue)
     {
         var text = string.Copy(GetSource());
-        var bottomLayers = profile.apsf(machine.Type);
+        var bottomLayers = profile.GetBottomLayerCount(machine.Type);
         // Lift time in milliseconds: distance divided by speed per second (speed / 60) gives
         // seconds, times 1000. For example, distance 5 at speed 60 gives 5000. A zero speed makes
         // the division infinite before the int cast.
@@ -224,8 +224,8 @@ internal sealed class ScriptTemplate
         // travel.
         liftTime += (int)(1000f * profile.ZLiftDistance / (profile.ZLiftSpeedRetract / 60.0));
 
-        var layerHeight = AppSettings.vnv().__naa24f878171088a83398ca10(layer).sxl;
-        var layerExposure = AppSettings.vnv().__n59f42b2e5382c278e636252a(layer, profile, machine);
+        var layerHeight = AppSettings.GetSliceEngine().__naa24f878171088a83398ca10(layer).Thickness;
+        var layerExposure = AppSettings.GetSliceEngine().__n59f42b2e5382c278e636252a(layer, profile, machine);
 
         // This stays at -1 in all cases; it is passed to formulas and to its placeholder as that
         // value.
@@ -313,16 +313,16 @@ internal sealed class ScriptTemplate
         text = text.Replace(ResourceStrings.GetString(1582400325), extraValue.ToString());
         // The file name comes from the first setting entry that matches both conditions; if none
         // matches, the fixed fallback string is used.
-        var material = AppSettings.vfo.Where(model => (int)model.apyv() is 0 && model.aseh).FirstOrDefault();
+        var material = AppSettings.LoadedModels.Where(model => (int)model.apyv() is 0 && model.aseh).FirstOrDefault();
         string filename = material is null ? ResourceStrings.GetString(1582403289) : material.aseg;
         text = text.Replace(ResourceStrings.GetString(1582403272), filename);
         text = text.Replace(ResourceStrings.GetString(1582403319), extraIndex.ToString());
         // These values are divided by 1000 to turn milliseconds into seconds for placeholders that
         // expect seconds, while the raw millisecond values go to other placeholders.
-        text = text.Replace(ResourceStrings.GetString(1582403230), (AppSettings.vnm() / 1000f).ToString(ResourceStrings.GetString(1582503692)));
+        text = text.Replace(ResourceStrings.GetString(1582403230), (AppSettings.GetTotalVolume() / 1000f).ToString(ResourceStrings.GetString(1582503692)));
         text = text.Replace(ResourceStrings.GetString(1582403214), profile.PName);
-        text = text.Replace(ResourceStrings.GetString(1582403259), (AppSettings.vnq()).ToString(ResourceStrings.GetString(1582530249)));
-        text = text.Replace(ResourceStrings.GetString(1582403241), (AppSettings.vns()).ToString(ResourceStrings.GetString(1582530249)));
+        text = text.Replace(ResourceStrings.GetString(1582403259), (AppSettings.GetTotalWeight()).ToString(ResourceStrings.GetString(1582530249)));
+        text = text.Replace(ResourceStrings.GetString(1582403241), (AppSettings.GetTotalCost()).ToString(ResourceStrings.GetString(1582530249)));
         text = text.Replace(ResourceStrings.GetString(1582403420), (machine.PixelsX).ToString());
         text = text.Replace(ResourceStrings.GetString(1582403405), (machine.PixelsY).ToString());
         text = text.Replace(ResourceStrings.GetString(1582403394), (machine.SizeX).ToString(ResourceStrings.GetString(1582503692)));

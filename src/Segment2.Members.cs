@@ -5,14 +5,14 @@
 public sealed partial class Segment2
 {
     /// <summary>Slicing level: the middle of the band.</summary>
-    public float adwd
+    public float SliceLevel
     {
         get => Center;
         set => Center = value;
     }
 
     /// <summary>Layer thickness.</summary>
-    public float adwc
+    public float LayerThickness
     {
         get => Width;
         set => Width = value;

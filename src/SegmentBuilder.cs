@@ -313,7 +313,7 @@ internal sealed class SegmentBuilder
             partNo = model.aseg;
         var copy = AppSettings.LinkedCopies.FirstOrDefault(w => w.Id.Equals(BLId));
         if (copy != null)
-            partNo = copy.aseg;
+            partNo = copy.DisplayName;
         writer.WriteLine(ResourceStrings.GetString(1582408189) + BLId.ToString() + ResourceStrings.GetString(1582503020) + partNo);
     }
 

@@ -156,7 +156,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
         }
     }
 
-    private void OnShellsMatched(bool cancelled, object result, string message) => Profiler.pxo(() =>
+    private void OnShellsMatched(bool cancelled, object result, string message) => Profiler.RunOnUiThread(() =>
     {
         AppSettings.GetActiveView().PublishCommands(message);
         if (cancelled || !string.IsNullOrEmpty(message))
@@ -171,7 +171,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
         AppSettings.GetActiveView().Run(false);
     });
 
-    private void OnSupportsCopied(bool cancelled, object result, string message) => Profiler.pxo(() =>
+    private void OnSupportsCopied(bool cancelled, object result, string message) => Profiler.RunOnUiThread(() =>
     {
         AppSettings.GetActiveView().PublishCommands(message);
         // The copies go on the undo stack as one step, only when the run was not cancelled and no message came back.

@@ -16,7 +16,7 @@ internal abstract partial class SettingsPanelBase
     /// <summary>Stops the running job; its finish callback then ends the run.</summary>
     protected void __n5bcbc444fea8b56fb0f0887a()
     {
-        AppSettings.vkh()?.Abort();
+        AppSettings.GetActiveView()?.Abort();
     }
 
     /// <summary>The job has finished: the main button starts a run again and the panel is refreshed.</summary>

@@ -108,7 +108,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
 
         SetType(panelType);
         SetBitmap(
-            TypeHelper.agsw(
+            TypeHelper.GetIcon(
                 panelType,
                 i
                 )
@@ -169,7 +169,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
 
         CreateMainControl();
 
-        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
 
         valueLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
         // Column weights 30/40/30 match the three options in order: main, label, secondary.
@@ -202,7 +202,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         mainItem = AppHost.ajpg.CreateImageButton(
             OnMainControlChanged,
             ResourceStrings2.ktx(),
-            TypeHelper.agsw(typeof(ToggleSwitch), null)
+            TypeHelper.GetIcon(typeof(ToggleSwitch), null)
             );
 
         mainItem.Tag(ResourceStrings2.kty());
@@ -215,7 +215,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
 
     //creates the secondary control
     protected void CreateSecondaryControl() {
-        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
     }
 
     //loads the ui - serialization
@@ -223,7 +223,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         // Controls must exist before the saved captions are applied to them; the hooks then run in
         // this order.
         BuildControls();
-        ApplyUiSettings(AppSettings.vln().UISerialization);
+        ApplyUiSettings(AppSettings.GetAppSettings().UISerialization);
         OnControlsCreated();
         OnLoaded();
         OnSettingsApplied();
@@ -351,11 +351,11 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     //uiserialization data is stored
     public virtual void Dispose() {
         // Creates the list when needed so the save below always has a target.
-        if (AppSettings.vln().UISerialization == null) {
-            AppSettings.vln().UISerialization = new List<PelleRiaKeyValue>();
+        if (AppSettings.GetAppSettings().UISerialization == null) {
+            AppSettings.GetAppSettings().UISerialization = new List<PelleRiaKeyValue>();
         }
 
-        SaveUiSettings(AppSettings.vln().UISerialization);
+        SaveUiSettings(AppSettings.GetAppSettings().UISerialization);
 
         // Event registrations for this instance are cleared only when its count is positive.
         if (EventBus.rst().__n68a069ab3ae56d5cf87caaa6(GetInstanceId()) > 0) {

@@ -54,7 +54,7 @@ public sealed class ShapeGroup
 		{
 			return false;
 		}
-		if (System.Linq.Enumerable.Max(Shapes, (Contour a) => a.Area()) < AppSettings.vln().IslandMinimumSize)
+		if (System.Linq.Enumerable.Max(Shapes, (Contour a) => a.Area()) < AppSettings.GetAppSettings().IslandMinimumSize)
 		{
 			return false;
 		}

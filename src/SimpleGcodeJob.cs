@@ -13,41 +13,41 @@ internal sealed class SimpleGcodeJob : ExportTaskBase
 		public SimpleGcodeJob(string name, Machine machine, PrintProfile profile, SKBitmap thumbnail, int layerCount, float scale)
 			: base(machine, name)
 		{
-			eso(true);
+			MarkExported(true);
 			// No output path is stored; the file name is worked out at export time.
-			atfa = layerCount;
+			JobLayerCount = layerCount;
 		}
 
 		public SimpleGcodeJob(string name)
 			: base(name)
 		{
-			eso(false);
+			MarkExported(false);
 		}
 
 		public override string GetBaseName()
 		{
-			return atex;
+			return Path;
 		}
 
 		public override void BuildSegments(List<BuildLayer> layers)
 		{
 			foreach (BuildLayer layer in layers)
 			{
-				SizedCacheList segment = new SizedCacheList(atew.Count, layer.ZPositionMm, layer.ThicknessMm, null);
+				SizedCacheList segment = new SizedCacheList(Slices.Count, layer.ZPositionMm, layer.ThicknessMm, null);
 				segment.AssignItems(layer.GetItems());
-				atew.Add(segment);
+				Slices.Add(segment);
 			}
 		}
 
 		public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
 		{
-			if (atew.Count == 0)
+			if (Slices.Count == 0)
 				return;
 			__nf57e1109b3dcde20f59f4f17();
 			// The first segment expands the name pattern for the whole job, so all segments share
 			// one output name, with a fixed suffix appended.
-			string text = atex + FileSystemHelper.GetSeparator() + atew[0].ExpandFilenamePattern(erx(), this) + EncodedStringTable.LookupString(-2032505003);
-			new SlcExportTask((ExportContext2)null, (LogCallback)null, text, atew).StartTimer(true);
+			string text = Path + FileSystemHelper.GetSeparator() + Slices[0].ExpandFilenamePattern(GetSliceFileName(), this) + EncodedStringTable.LookupString(-2032505003);
+			new SlcExportTask((ExportContext2)null, (LogCallback)null, text, Slices).StartTimer(true);
 			__n994380f3e7ac33432bdb7d85();
 		}
 

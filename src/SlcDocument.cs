@@ -16,7 +16,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     {
         SetObjectNames(new());
         SetObjectItems(new());
-        SetVertical(AppSettings.vln().DisplayObjectNames);
+        SetVertical(AppSettings.GetAppSettings().DisplayObjectNames);
         apyw(ItemKind3.Slc);
     }
 

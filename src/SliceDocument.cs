@@ -16,7 +16,7 @@ internal class SliceDocument : ElementContext
 
     private bool mirrorX;
 
-    public override string GetFolderPath() => aslz;
+    public override string GetFolderPath() => Path;
 
     public override void __n25344fafd2d523a18ca5bd28(List<Layer> slices)
     {
@@ -26,9 +26,9 @@ internal class SliceDocument : ElementContext
         {
             // The current count becomes the layer index, so indexes follow append order; the
             // filename stays null until the first save.
-            PngImageCodec codec = new PngImageCodec(document.asly.Count, slice.PositionZMm, slice.ThicknessMm, null);
+            PngImageCodec codec = new PngImageCodec(document.Slices.Count, slice.PositionZMm, slice.ThicknessMm, null);
             codec.AssignItems(slice.GetItems());
-            document.asly.Add(codec);
+            document.Slices.Add(codec);
         }
     }
 
@@ -38,7 +38,7 @@ internal class SliceDocument : ElementContext
 
         // Only the first codec with a matching LayerIndex is saved; with no match nothing is
         // written.
-        PngImageCodec codec = (PngImageCodec)document.asly.Where(slice => slice.LayerIndex == sliceNumber).FirstOrDefault();
+        PngImageCodec codec = (PngImageCodec)document.Slices.Where(slice => slice.LayerIndex == sliceNumber).FirstOrDefault();
 
         if (codec == null)
         {
@@ -48,11 +48,11 @@ internal class SliceDocument : ElementContext
         if (codec.Filename == null)
         {
             // The name is built once and stored, so later saves of this layer reuse it.
-            codec.Filename = codec.ReplaceTokens(adeq(), document);
+            codec.Filename = codec.ReplaceTokens(GetLayerFileNamePattern(), document);
         }
 
         // FileMode.Create overwrites any existing file with this name.
-        using (FileStream output = new FileStream(document.aslz + FileUtils.GetDirectorySeparator() + codec.Filename, FileMode.Create))
+        using (FileStream output = new FileStream(document.Path + FileUtils.GetDirectorySeparator() + codec.Filename, FileMode.Create))
         {
             codec.Deserialize(output, document);
         }
@@ -67,7 +67,7 @@ internal class SliceDocument : ElementContext
         {
             PngImageCodec codec = new PngImageCodec(0, 0.0f, 0.0f, itemName);
             codec.__n4b141bfbf220d0f8babc0578(stream, this);
-            asly.Add(codec);
+            Slices.Add(codec);
             return true;
         }
         return false;
@@ -75,14 +75,14 @@ internal class SliceDocument : ElementContext
 
     public SliceDocument(string zipPath) : base(zipPath)
     {
-        adfh(true);
+        SetExported(true);
     }
 
     public SliceDocument(string zipPath, Machine machineSettings, PrintProfile printProfile, SKBitmap bitmap, int layerNumber, float zHeightMm)
             : base(machineSettings, printProfile, zipPath)
     {
-        adfh(true);
-        asmc = layerNumber;
+        SetExported(true);
+        JobLayerCount = layerNumber;
         // Mirroring is reset first, so only the mirrored format turns it on; unknown formats fall
         // back to 32 bits.
         SetMirrorX(false);

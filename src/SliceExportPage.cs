@@ -236,9 +236,9 @@ internal sealed partial class SliceExportPage : ChartViewBase
                             var pp = mch.printprofiles.First();
                             // When mch is the machine returned by AppSettings.vof, the profile
                             // from AppSettings.voh replaces the first listed one.
-                            if (AppSettings.vof() == mch)
+                            if (AppSettings.GetSelectedMachine() == mch)
                             {
-                                pp = AppSettings.voh();
+                                pp = AppSettings.GetPrintProfile();
                             }
                             writer.ExportGCode(dd.Path(), sjj, mch, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, mch));
                               

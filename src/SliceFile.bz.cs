@@ -220,7 +220,7 @@ internal sealed class SliceFileImporter : ImportOperation {
                     // simplifier.
                     if (reduceMesh) {
                         MeshSimplifier simplifier = new MeshSimplifier(null, null, new List<ObjectGroup>(), reducePercentage, true);
-                        mesh = simplifier.wfs(mesh, reducePercentage, true, IsCancelled);
+                        mesh = simplifier.Simplify(mesh, reducePercentage, true, IsCancelled);
                     }
 
                     ObjectGroup meshObject = new ObjectGroup(string.Concat(slice.atpq, EncodedStringTable.LookupString(-2032650175)));

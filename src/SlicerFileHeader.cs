@@ -520,9 +520,9 @@ using System.Drawing.Imaging;
         {
             foreach (Layer layer in layers)
             {
-                BitmapSlice slice = new BitmapSlice(asly.Count, layer.PositionZMm, layer.ThicknessMm, layer.ExposureTimeSeconds, ZUpHeight, ZDownSpeed);
+                BitmapSlice slice = new BitmapSlice(Slices.Count, layer.PositionZMm, layer.ThicknessMm, layer.ExposureTimeSeconds, ZUpHeight, ZDownSpeed);
                 slice.AssignItems(layer.GetItems());
-                asly.Add((Layer)slice);
+                Slices.Add((Layer)slice);
             }
         }
 
@@ -734,6 +734,6 @@ using System.Drawing.Imaging;
         {
             BitmapSlice slice = new BitmapSlice(loLayer, 0.5f * ZThickness + loLayer * ZThickness, ZThickness, 0f, 0f, 0f);
             slice.__n4b141bfbf220d0f8babc0578(loStream, this);
-            asly.Add((Layer)slice);
+            Slices.Add((Layer)slice);
         }
     }

@@ -40,7 +40,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		{
 			return;
 		}
-		RenderContext model = AppSettings.vfo.FirstOrDefault((RenderContext candidate) => candidate.Id.Equals(message.Crps[0].algj()));
+		RenderContext model = AppSettings.LoadedModels.FirstOrDefault((RenderContext candidate) => candidate.Id.Equals(message.Crps[0].algj()));
 		if (model == null)
 		{
 			return;
@@ -59,7 +59,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		Profiler.pxo(delegate
+		Profiler.RunOnUiThread(delegate
 		{
 			ampa = true;
 			ampa = false;

@@ -129,7 +129,7 @@ internal sealed class StlExporter2 : FileScanBase
     private IEnumerable<(Vector3, Vector3[])> Facets(List<RenderContext> objects, List<FLinkedCopy> linkedCopies, bool includeModels, bool includeSupports)
     {
         var sources = (objects ?? new List<RenderContext>()).Select(stl => (stl, Vector3.Zero))
-            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(copy => (copy.aono(), copy.aonq())));
+            .Concat((linkedCopies ?? new List<FLinkedCopy>()).Select(copy => (copy.GetLinkedObject(), copy.GetRelativeOffset())));
         Vector3 origin = new Vector3(-AppSettings.GetPrinterSettings().OriginX, -AppSettings.GetPrinterSettings().OriginY, 0f);
         foreach (var (stl, offset) in sources)
         {

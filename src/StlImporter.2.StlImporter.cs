@@ -27,7 +27,7 @@ class ModelStlImporter : ModelImporter
         useImportedMeshes = true;
         // The setting that asks for normals to be recalculated is stored in the cancelled flag.
         // The readers check this flag to decide whether to ignore the normals held in the file.
-        cancelled = AppSettings.vln().ImportMeshReCalculateNormals;
+        cancelled = AppSettings.GetAppSettings().ImportMeshReCalculateNormals;
     }
     public ModelStlImporter(CommandCallback mf, LogCallback sb, string fn, string attachedFlag, float scl) : this(mf, sb, fn)
     {
@@ -118,7 +118,7 @@ class ModelStlImporter : ModelImporter
         int num = (int)Math.Max(0L, Math.Min(Math.Min((long)total_lines_count_reported, total_lines_count_calc), int.MaxValue / 3));
 
         #region CPU Vs FLOAT
-        FaceMesh cData = new FaceMesh(AppSettings.vmu(num), AppSettings.vmz()); //prepare the file
+        FaceMesh cData = new FaceMesh(AppSettings.ReserveNextId(num), AppSettings.NextModelColor()); //prepare the file
 
         int q1, q2, q3;
         Vector3[] tris = new Vector3[3*num];           //vertex data, 3 per triangle
@@ -278,7 +278,7 @@ class ModelStlImporter : ModelImporter
 
         // jump back to start of file, reread file line by line
         a_reader.BaseStream.Position = 0;
-        FaceMesh cData = new FaceMesh(AppSettings.vmu(TriCount), AppSettings.vmz());
+        FaceMesh cData = new FaceMesh(AppSettings.ReserveNextId(TriCount), AppSettings.NextModelColor());
         tempNorms = new Vector3[3 * TriCount]; //3 vertices/triangle/file
         cData.sox(new Triangle2[TriCount]); //preallocate the memory
 
@@ -355,7 +355,7 @@ class ModelStlImporter : ModelImporter
         }
         // jump back to start of file, reread file line by line
         stl_file.BaseStream.Position = 0;
-        FaceMesh cData = new FaceMesh(AppSettings.vmu(i), AppSettings.vmz()); //final mesh
+        FaceMesh cData = new FaceMesh(AppSettings.ReserveNextId(i), AppSettings.NextModelColor()); //final mesh
         Vector3[] tris = new Vector3[3 * i]; //3 vertices/triangle/file
         cData.sox(new Triangle2[i]); //preallocate the memory
 
@@ -467,7 +467,7 @@ class ModelStlImporter : ModelImporter
         // vertices with zero normals.
         if (i != fc_num)
         {
-            nun.Add("the stl file mesh data did not capture the entire file, however it seems you can still edit the file, try saving it and re-loading it");
+            Warnings.Add("the stl file mesh data did not capture the entire file, however it seems you can still edit the file, try saving it and re-loading it");
         }
 
         // add the arrays to the temp storage
@@ -503,9 +503,9 @@ class ModelStlImporter : ModelImporter
                 meshData.ScaleBy(this.FilterScale, this.FilterScale, this.FilterScale, Vector3.Zero2);
 
                 meshData.sqp();
-                meshData.sqc(AppSettings.vln().NodeLineColor);
+                meshData.sqc(AppSettings.GetAppSettings().NodeLineColor);
 
-                RenderContext parentmf = AppSettings.vfo.Where(m => m.aseg
+                RenderContext parentmf = AppSettings.LoadedModels.Where(m => m.aseg
                 .ToLower().Equals(this.attachedID.ToLower())).FirstOrDefault();
 
                 if (parentmf != null)

@@ -26,23 +26,23 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     /// Adds the held item to vfo and records it as committed, deleted and finished in vft.
     /// </summary>
     public void __n6699959ffabbf6f7c2845efa() {
-        AppSettings.vkl(
+        AppSettings.MakeNamesUnique(
             GetStl()
             );
 
-        AppSettings.vfo.Add(
+        AppSettings.LoadedModels.Add(
             GetStl()
             );
 
-        AppSettings.vft
+        AppSettings.UndoHistory
             .AddCommitted(
                 GetStl()
                 );
-        AppSettings.vft
+        AppSettings.UndoHistory
             .AddDeleted(
                 GetStl()
                 );
-        AppSettings.vft
+        AppSettings.UndoHistory
             .AddFinished(
                 GetStl()
                 );
@@ -52,22 +52,22 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     /// Removes the item from vfo but still records the same three vft entries as registration does.
     /// </summary>
     public void Stop() {
-        AppSettings.vfo.Remove(
+        AppSettings.LoadedModels.Remove(
             GetStl()
             );
 
         AppSettings
-            .vft
+            .UndoHistory
             .AddCommitted(
                 GetStl()
                 );
         AppSettings
-            .vft
+            .UndoHistory
             .AddDeleted(
                 GetStl()
                 );
         AppSettings
-            .vft
+            .UndoHistory
             .AddFinished(
                 GetStl()
                 );

@@ -38,7 +38,7 @@ internal sealed class StlcExporter : FileScanBase {
         }
 
         StopOperation();
-        NotifyHandler handler = nur;
+        NotifyHandler handler = CompletionCallback;
         if (handler != null) { handler(false, null); }
     }
 

@@ -154,7 +154,7 @@ sealed class StlcImporter : ImportOperation
 
         byte[] ascii = Encoding.ASCII.GetBytes("PK");
 
-        using (MemoryStream ms2 = new MemoryStream(Cipher.otg(b, ascii)))
+        using (MemoryStream ms2 = new MemoryStream(Cipher.RestoreHeader(b, ascii)))
         {
             return ReadZippedModel(ms2);
         }

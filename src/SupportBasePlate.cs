@@ -107,8 +107,8 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             // This is a rectangle centred at the origin, inset by twice Offset on each side. For
             // example, SizeX 120 with Offset 1 gives x from -58 to 58.
-            float sizeX = AppSettings.vof().SizeX / 2f - 2f * setting.Offset;
-            float sizeY = AppSettings.vof().SizeY / 2f - 2f * setting.Offset;
+            float sizeX = AppSettings.GetSelectedMachine().SizeX / 2f - 2f * setting.Offset;
+            float sizeY = AppSettings.GetSelectedMachine().SizeY / 2f - 2f * setting.Offset;
             ret.Add(new Vector2(0f - sizeX, 0f - sizeY));
             ret.Add(new Vector2(sizeX, 0f - sizeY));
             ret.Add(new Vector2(sizeX, sizeY));
@@ -506,7 +506,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             list.AddRange(footTopLines);
         }
         // The mesh is rebuilt from the collected triangles and added once generation has finished.
-        FaceMesh faceMesh = new FaceMesh(AppSettings.vln().NodeColor, list);
+        FaceMesh faceMesh = new FaceMesh(AppSettings.GetAppSettings().NodeColor, list);
         __na41c499414ba9c9aee938531();
 
         qwm().Add(faceMesh);
@@ -571,19 +571,19 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     public override void __n3834b1840bbaf66500118dee()
     {
-        if (AppSettings.vgq)
+        if (AppSettings.OverlayShown)
         {
             return;
         }
         // With a negative value here, the first mesh gets 0.3 instead of 1. When vgc is also set,
         // the base update is skipped.
-        if (AppSettings.vhg.dje_zTFK5YCCZ_ejd < 0f)
+        if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
         {
             if (this.qwm().Count > 0)
             {
                 this.qwm().First().sot(0.3f);
             }
-            if (AppSettings.vgc)
+            if (AppSettings.IsPickingPass)
             {
                 return;
             }
@@ -598,12 +598,12 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     public override void ReleaseResources()
     {
-        if (AppSettings.vgq)
+        if (AppSettings.OverlayShown)
         {
             return;
         }
         // The same negative value skips the secondary update entirely.
-        if (AppSettings.vhg.dje_zTFK5YCCZ_ejd < 0f)
+        if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
         {
             return;
         }

@@ -69,7 +69,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     {
         foreach (RenderContext selectedObject in models)
         {
-            if (nuk)
+            if (Failed)
             {
                 break;
             }
@@ -105,15 +105,15 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 // Gaps are only filled inside components whose volume is negative.
                 if (GetComponentVolumes().Count(v => v < 0f) == 0)
                 {
-                    nuk = true;
-                    nul = false;
-                    ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
+                    Failed = true;
+                    IsJobRunning = false;
+                    ProgressNotifier.Invoke(Failed, batch, ResourceStrings2.mcc());
                     return;
                 }
 
                 for (int i = 0; i < grid.StartPoints.Count; i++)
                 {
-                    if (nuk)
+                    if (Failed)
                     {
                         break;
                     }
@@ -128,13 +128,13 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 // not processed.
                 if (block.qwm().Count == 0)
                 {
-                    nuk = true;
-                    nul = false;
-                    ProgressNotifier.Invoke(nuk, batch, ResourceStrings2.mcc());
+                    Failed = true;
+                    IsJobRunning = false;
+                    ProgressNotifier.Invoke(Failed, batch, ResourceStrings2.mcc());
                     return;
                 }
 
-                if (nuk)
+                if (Failed)
                 {
                     break;
                 }
@@ -144,7 +144,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 if (mergeLines)
                 {
                     ProgressReporter.amav(95, 100, ResourceStrings2.lrm());
-                    FaceMesh merged = FaceMesh.MergeMeshes(block.qwm(), new SKColor?(AppSettings.vln().NodeLineColor));
+                    FaceMesh merged = FaceMesh.MergeMeshes(block.qwm(), new SKColor?(AppSettings.GetAppSettings().NodeLineColor));
                     EmptyPropertyList mergedList = new EmptyPropertyList(selectedObject, new FAttachedObjectSettings());
                     mergedList.qwm().Add(merged);
                     batch.agyh(new ModelCommand(selectedObject, mergedList));
@@ -154,15 +154,15 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                     batch.agyh(new ModelCommand(selectedObject, block));
                 }
 
-                if (nuk)
+                if (Failed)
                 {
                     break;
                 }
             }
         }
 
-        nul = false;
-        ProgressNotifier.Invoke(nuk, batch, null);
+        IsJobRunning = false;
+        ProgressNotifier.Invoke(Failed, batch, null);
     }
 
     /// <summary>
@@ -177,7 +177,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
 
         // Hits are sorted by thf() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
         // along the ray.
-        hits = hits.OrderBy(b => b.thf()).ToList();
+        hits = hits.OrderBy(b => b.GetDistance()).ToList();
 
         List<Entity> newRs = new List<Entity>();
         foreach (var left in hits)
@@ -187,7 +187,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
             {
                 // Hits closer than 0.0001 are treated as one hit, for example where a ray strikes
                 // a shared edge and two faces report it. This keeps the count even.
-                if (Math.Abs(right.thf() - left.thf()) < 0.0001)
+                if (Math.Abs(right.GetDistance() - left.GetDistance()) < 0.0001)
                 {
                     skip = true;
                 }
@@ -208,20 +208,20 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
             for (int i = 1; i < hits.Count - 2; i += 2)
             {
                 int l = i + 1;
-                int fl = GetComponentIds()[hits[i].tha];
-                int fr = GetComponentIds()[hits[l].tha];
+                int fl = GetComponentIds()[hits[i].TriangleIndex];
+                int fr = GetComponentIds()[hits[l].TriangleIndex];
                 if (fl == fr)
                 {
                     if (GetComponentVolumes()[fl] < 0f)
                     {
-                        float dirResultL = Vector3.aruu(hits[0].thb.sqs(hits[i].tha), dir);
-                        float dirResultR = Vector3.aruu(hits[0].thb.sqs(hits[l].tha), dir);
+                        float dirResultL = Vector3.aruu(hits[0].HitMesh.sqs(hits[i].TriangleIndex), dir);
+                        float dirResultR = Vector3.aruu(hits[0].HitMesh.sqs(hits[l].TriangleIndex), dir);
                         // The sign test on the face normals against the ray direction needs hit i
                         // to face along the ray and hit i+1 to face against it.
                         if (dirResultL > 0f && dirResultR < 0f)
                         {
-                            Vector3 left = hits[i].thj();
-                            Vector3 right = hits[l].thj();
+                            Vector3 left = hits[i].GetCenter();
+                            Vector3 right = hits[l].GetCenter();
                             BeamNode leftPoint = new BeamNode(model, SegmentKind.Line, left, nodeSize, 0f, AnchorKind.None, 1f);
                             BeamNode rightPoint = new BeamNode(model, SegmentKind.Line, right, nodeSize, 0f, AnchorKind.None, 1f);
                             Connection line = new Connection(LinkKind.Line, leftPoint, rightPoint, -1f, LinkMode.Default);

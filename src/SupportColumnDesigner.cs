@@ -293,9 +293,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		base.OnLoaded();
 		featureSelector.__na89a02f3dcaaf4bffe019556((sender, e) =>
 		{
-			if (AppSettings.vmf())
+			if (AppSettings.HasCustomTool())
 			{
-				AppSettings.vmg();
+				AppSettings.ResetTool();
 				return;
 			}
 			__n78dd573e308160cefd5fb3a9();
@@ -451,12 +451,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		if (AppSettings.vkh() != null)
+		if (AppSettings.GetActiveView() != null)
 		{
 			return;
 		}
 		DebugDrawing.FlushAll();
-		AppHost.ajpy().pdd.aagf(!AppSettings.vme((ModeBase)placementTool));
+		AppHost.ajpy().pdd.aagf(!AppSettings.IsSameTool((ModeBase)placementTool));
 		columnTriangles.Clear();
 		float lineWidth = 1f;
 		SKColor previewColor = SKColors.LightGray;
@@ -482,7 +482,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			unifyMeshButton.IsActive(true);
 		}
-		if (AppSettings.vme(sketchTool))
+		if (AppSettings.IsSameTool(sketchTool))
 		{
 			sketchButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksf());
 			List<OutlineNode> outline = BuildProfileOutline();
@@ -502,7 +502,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		if (markerParts.Count == 1)
 		{
 			placementButton.IsActive(true);
-			if (AppSettings.vme((ModeBase)placementTool))
+			if (AppSettings.IsSameTool((ModeBase)placementTool))
 			{
 				placementButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksf());
 				applyPlacementButton.IsActive(true);
@@ -513,7 +513,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				{
 					plane = new PlaneGeometryShape(model, planeNormal, planeOrigin, planeSize);
 					AppHost.ajpy().pdd.aacj = plane;
-					AppSettings.vfw.unj();
+					AppSettings.ViewOptions.unj();
 				}
 				Matrix4 placement = MatrixFactory.jrw(plane.srb(plane.StartPoint), plane.sqs(plane.PlaneNormal));
 				AppHost.ajpy().pdd.aafr(markerParts[0].qwm().First(), placement, previewColor, lineWidth);
@@ -525,7 +525,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		tipBottomOffsetInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
 		tipTopOffsetInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
 		tipWidthInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
-		if (AppSettings.vme(editTool) && model != null)
+		if (AppSettings.IsSameTool(editTool) && model != null)
 		{
 			List<ItemModel> bracePoints = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs)
 				.Where(m => m.omc() != null && m.omc().Contains(ResourceStrings.GetString(1582388905)))
@@ -687,18 +687,18 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			SetModel(e.zij);
 		}
-		if (AppSettings.vme(sketchTool))
+		if (AppSettings.IsSameTool(sketchTool))
 		{
-			AppSettings.vft.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
 		}
-		else if (AppSettings.vme((ModeBase)placementTool))
+		else if (AppSettings.IsSameTool((ModeBase)placementTool))
 		{
 			placementTool.ijk(model, e.zik);
 			placementTool.ijl(null, DetectPlaneNormal());
 		}
-		else if (AppSettings.vme(editTool))
+		else if (AppSettings.IsSameTool(editTool))
 		{
-			AppSettings.vft.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
 		}
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -710,7 +710,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void OnPointPicked(PointPickedEvent e)
 	{
-		if (!AppSettings.vme(editTool))
+		if (!AppSettings.IsSameTool(editTool))
 		{
 			return;
 		}
@@ -742,7 +742,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				batch.agyh(new ContextPublisher(last));
 			}
 		}
-		AppSettings.vft.isr(batch, false);
+		AppSettings.UndoHistory.isr(batch, false);
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -778,16 +778,16 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void OnPlacementClicked(object sender, EventArgs e)
 	{
-		if (AppSettings.vme((ModeBase)placementTool))
+		if (AppSettings.IsSameTool((ModeBase)placementTool))
 		{
-			AppSettings.vmg();
+			AppSettings.ResetTool();
 			AppHost.ajpy().pdd.aagf(true);
 			__n78dd573e308160cefd5fb3a9();
 			return;
 		}
 		placementTool.ijk(model, null);
 		placementTool.ijl(null, DetectPlaneNormal());
-		AppSettings.vmh(placementTool, false);
+		AppSettings.SetTool(placementTool, false);
 	}
 
 	/// <summary>
@@ -825,7 +825,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return;
 		}
-		if (!AppSettings.vme((ModeBase)placementTool))
+		if (!AppSettings.IsSameTool((ModeBase)placementTool))
 		{
 			return;
 		}
@@ -843,18 +843,18 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		part.qwm().First().srz(transform);
 		part.qwm().First().sre();
 		ModelCommand command = new ModelCommand(this.model, part);
-		AppSettings.vft.isr(command, false);
-		AppSettings.vmg();
+		AppSettings.UndoHistory.isr(command, false);
+		AppSettings.ResetTool();
 	}
 
 	private void OnSketchClicked(object sender, EventArgs e)
 	{
-		if (AppSettings.vme(sketchTool))
+		if (AppSettings.IsSameTool(sketchTool))
 		{
-			AppSettings.vmg();
+			AppSettings.ResetTool();
 			return;
 		}
-		AppSettings.vmh(sketchTool, false);
+		AppSettings.SetTool(sketchTool, false);
 	}
 
 	public void OnToolReady()
@@ -874,12 +874,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (this.profileMesh != null)
 		{
-			this.profileMesh.sqc(AppSettings.vln().NodeLineColor);
+			this.profileMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
 			SupportPart part = new SupportPart(this.model, (Mesh)this.profileMesh, ResourceStrings.GetString(1582389421));
 			ModelCommand command = new ModelCommand(this.model, part);
-			AppSettings.vft.isr(command, false);
+			AppSettings.UndoHistory.isr(command, false);
 		}
-		AppSettings.vmg();
+		AppSettings.ResetTool();
 	}
 
 	public void ApplyStoredParams()
@@ -895,7 +895,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void OnEditStart(EditStartEvent e)
 	{
-		if (AppSettings.vme(editTool))
+		if (AppSettings.IsSameTool(editTool))
 		{
 			UpdateCurveOffsets();
 			__n78dd573e308160cefd5fb3a9();
@@ -904,7 +904,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void OnEditState(EditStateEvent e)
 	{
-		if (AppSettings.vme(editTool))
+		if (AppSettings.IsSameTool(editTool))
 		{
 			UpdateCurveOffsets();
 		}
@@ -1012,17 +1012,17 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				{
 					refined.Add(new OutlineNode
 					{
-						aktu = hit.thj(),
-						aktv = hit.thb.sqs(hit.tha)
+						aktu = hit.GetCenter(),
+						aktv = hit.HitMesh.sqs(hit.TriangleIndex)
 					});
 				}
-				AppHost.ajpy().pdd.aaft(start, hits[0].thj(), SKColors.Red, 3f);
+				AppHost.ajpy().pdd.aaft(start, hits[0].GetCenter(), SKColors.Red, 3f);
 				for (int k = 0; k < hits.Count - 1; k++)
 				{
 					int nextHit = (k + 1) % hits.Count;
-					AppHost.ajpy().pdd.aaft(hits[k].thj(), hits[nextHit].thj(), SKColors.Red, 3f);
+					AppHost.ajpy().pdd.aaft(hits[k].GetCenter(), hits[nextHit].GetCenter(), SKColors.Red, 3f);
 				}
-				AppHost.ajpy().pdd.aaft(hits[hits.Count - 1].thj(), end, SKColors.Red, 3f);
+				AppHost.ajpy().pdd.aaft(hits[hits.Count - 1].GetCenter(), end, SKColors.Red, 3f);
 			}
 			else
 			{
@@ -1058,10 +1058,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			// components count through the dot products.
 			center += 1f / nodes.Count * node.aktu;
 		}
-		Tuple<Vector3, Vector3> axes = plane.Value.uge();
+		Tuple<Vector3, Vector3> axes = plane.Value.GetPlaneAxes();
 		foreach (OutlineNode node in nodes)
 		{
-			node.aktw = plane.Value.ufx(node.aktu);
+			node.aktw = plane.Value.ProjectToPlane(node.aktu);
 			Vector2 projected = default(Vector2);
 			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.aktw - center, axes.Item1);
 			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.aktw - center, axes.Item2);
@@ -1133,10 +1133,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		// The sign of each lip centroid against the fitted plane decides which side each cap goes
 		// to, so both caps bulge away from the rim whatever the plane normal's direction is.
-		int sideA = Math.Sign(plane.Value.ufw(lipACenter));
-		int sideB = Math.Sign(plane.Value.ufw(lipBCenter));
-		Vector3 capA = center + (float)sideA * plane.Value.ufk() * 0.5f * capOffset;
-		Vector3 capB = center + (float)sideB * plane.Value.ufk() * 0.5f * capOffset;
+		int sideA = Math.Sign(plane.Value.DistanceToPlane(lipACenter));
+		int sideB = Math.Sign(plane.Value.DistanceToPlane(lipBCenter));
+		Vector3 capA = center + (float)sideA * plane.Value.GetNormal() * 0.5f * capOffset;
+		Vector3 capB = center + (float)sideB * plane.Value.GetNormal() * 0.5f * capOffset;
 		for (int i = 0; i < lipA.Count; i++)
 		{
 			int next = (i + 1) % lipA.Count;
@@ -1144,7 +1144,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			// The B fan uses the reversed order so its faces point the other way from the A fan.
 			triangles.Add(new Triangle(lipB[next], lipB[i], capB));
 		}
-		return new FaceMesh(AppSettings.vln().NodeLineColor, triangles);
+		return new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, triangles);
 	}
 
 	/// <summary>
@@ -1168,7 +1168,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			return null;
 		}
 		// The nearest hit by thf is used when the ray crosses the mesh more than once.
-		Entity nearest = hits.OrderBy(h => h.thf()).FirstOrDefault();
+		Entity nearest = hits.OrderBy(h => h.GetDistance()).FirstOrDefault();
 		surfaceHitCache.Add(origin, nearest);
 		return nearest;
 	}
@@ -1216,9 +1216,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			canvas.Clear();
 			SKPoint[] wall = new SKPoint[] { wallTopLeft, wallTopRight, wallBottomRight, wallBottomLeft };
-			BitmapHelpers.DrawPolygon(canvas, wall, AppSettings.vln().ObjectDefaultColor, true, true);
+			BitmapHelpers.DrawPolygon(canvas, wall, AppSettings.GetAppSettings().ObjectDefaultColor, true, true);
 			SKPoint[] profile = new SKPoint[] { bottomLeft, bottomMiddle, lipBottomStart, lipBottomEnd, lipTopEnd, lipTopStart, topMiddle, topLeft };
-			BitmapHelpers.DrawPolygon(canvas, profile, AppSettings.vln().NodeLineColor, true, true);
+			BitmapHelpers.DrawPolygon(canvas, profile, AppSettings.GetAppSettings().NodeLineColor, true, true);
 			BitmapHelpers.DrawLabeledConnector(GetDimensionColor(rimInnerOffsetInput.IsReady()), canvas, new SKPoint(right - gapX, gapY), new SKPoint(right, gapY), null);
 			BitmapHelpers.DrawLabeledConnector(GetDimensionColor(rimWidthInput.IsReady()), canvas, new SKPoint(right + gapX, lipTop), new SKPoint(right + gapX, lipBottom), null);
 			BitmapHelpers.DrawLabeledConnector(GetDimensionColor(rimOuterOffsetInput.IsReady()), canvas, new SKPoint(lipStart, lipTop - gapY), new SKPoint(right, lipTop - gapY), null);
@@ -1235,7 +1235,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (highlighted)
 		{
-			return AppSettings.vln().SelectionColor;
+			return AppSettings.GetAppSettings().SelectionColor;
 		}
 		return SKColors.Black;
 	}
@@ -1294,10 +1294,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		ApplyHeight(target, height, ref transform);
 		// The flag is set only around aqal and cleared right after, so the model transform is
 		// applied in that mode alone.
-		AppSettings.vfz = true;
+		AppSettings.InTransformBatch = true;
 		target.aqal(transform);
-		AppSettings.vfz = false;
-		AppSettings.vlv(false);
+		AppSettings.InTransformBatch = false;
+		AppSettings.RunWorkflowUpdate(false);
 	}
 
 	/// <summary>
@@ -1552,14 +1552,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			canvas.Clear(SKColors.White);
 			SKPoint[] plate = new SKPoint[] { plateTopLeft, plateTopRight, plateBottomRight, plateBottomLeft };
-			BitmapHelpers.DrawPolygon(canvas, plate, AppSettings.vln().ObjectDefaultColor, true, true);
+			BitmapHelpers.DrawPolygon(canvas, plate, AppSettings.GetAppSettings().ObjectDefaultColor, true, true);
 			if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 			{
 				SKPoint[] tip = new SKPoint[] { tipTopLeft, tipTopRight, tipBottomRight, tipBottomLeft };
-				BitmapHelpers.DrawPolygon(canvas, tip, AppSettings.vln().NodeLineColor, true, true);
+				BitmapHelpers.DrawPolygon(canvas, tip, AppSettings.GetAppSettings().NodeLineColor, true, true);
 			}
 			SKPoint[] column = new SKPoint[] { columnTopLeft, columnTopRight, columnBottomRight, columnBottomLeft };
-			BitmapHelpers.DrawPolygon(canvas, column, AppSettings.vln().NodeLineColor, true, true);
+			BitmapHelpers.DrawPolygon(canvas, column, AppSettings.GetAppSettings().NodeLineColor, true, true);
 			if (IsHollowShape())
 			{
 				float inset = w / 24f;
@@ -1600,9 +1600,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
 			return;
 		}
-		if (AppSettings.vme(editTool))
+		if (AppSettings.IsSameTool(editTool))
 		{
-			AppSettings.vmg();
+			AppSettings.ResetTool();
 			return;
 		}
 		this.endShift = Vector2.Zero2;
@@ -1610,7 +1610,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		this.secondOffset = Vector3.Zero2;
 		this.thirdOffset = Vector3.Zero2;
 		this.endOffset = Vector3.Zero2;
-		AppSettings.vmh(editTool, false);
+		AppSettings.SetTool(editTool, false);
 	}
 
 	private void OnApplyColumnClicked(object sender, EventArgs e)
@@ -1630,12 +1630,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (columnMesh != null)
 		{
-			columnMesh.sqc(AppSettings.vln().NodeLineColor);
-			SupportPart part = new SupportPart(model, (Mesh)new FaceMesh(AppSettings.vln().NodeLineColor, columnTriangles), ResourceStrings.GetString(1582389414));
+			columnMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
+			SupportPart part = new SupportPart(model, (Mesh)new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, columnTriangles), ResourceStrings.GetString(1582389414));
 			ModelCommand command = new ModelCommand(model, part);
-			AppSettings.vft.isr(command, false);
+			AppSettings.UndoHistory.isr(command, false);
 		}
-		AppSettings.vmg();
+		AppSettings.ResetTool();
 	}
 
 	/// <summary>
@@ -1676,7 +1676,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return list;
 		}
-		Vector3 normal = plane.Value.ufk().arui();
+		Vector3 normal = plane.Value.GetNormal().arui();
 		// The normal is turned to point downward, so the offset and the square always go toward
 		// the plate side.
 		if (normal.Height > 0f)
@@ -1744,7 +1744,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// The foot lies one fifth of the way from the center to where the normal ray meets the
 		// ground plane. Parts higher than 50 drop to below the model center instead, so tall
 		// columns stand under the body.
-		float distance = ground.ugb(ray);
+		float distance = ground.IntersectRayLine(ray);
 		Vector3 landing = ray.abbk(distance / 5f);
 		Vector3 foot = new Vector3(landing.arvi(), 0f);
 		if (center.Height > 50f)
@@ -1773,19 +1773,19 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 					if (upperCenter == Vector3.Zero2)
 					{
 						upperCenter = partCenter;
-						upperNormal = partPlane.Value.ufk();
+						upperNormal = partPlane.Value.GetNormal();
 					}
 					else if (upperCenter.Height < partCenter.Height)
 					{
 						lowerCenter = upperCenter;
 						lowerNormal = upperNormal;
 						upperCenter = partCenter;
-						upperNormal = partPlane.Value.ufk();
+						upperNormal = partPlane.Value.GetNormal();
 					}
 					else
 					{
 						lowerCenter = partCenter;
-						lowerNormal = partPlane.Value.ufk();
+						lowerNormal = partPlane.Value.GetNormal();
 					}
 					if (upperNormal.Height > 0f)
 					{
@@ -1911,14 +1911,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// The fitted normal is flipped to agree with the mean of the point normals, so the
 		// in-plane axes, and with them the ring winding, do not depend on how the plane fit came
 		// out.
-		if (MathUtil.AngleBetween(normal, plane.ufk()) > 90f)
+		if (MathUtil.AngleBetween(normal, plane.GetNormal()) > 90f)
 		{
-			plane.ufl(-1f * plane.ufk());
+			plane.SetNormal(-1f * plane.GetNormal());
 		}
-		Tuple<Vector3, Vector3> axes = plane.uge();
+		Tuple<Vector3, Vector3> axes = plane.GetPlaneAxes();
 		foreach (OutlineNode node in nodes)
 		{
-			node.aktw = plane.ufx(node.aktu);
+			node.aktw = plane.ProjectToPlane(node.aktu);
 			Vector2 projected = default(Vector2);
 			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.aktw - center, axes.Item1);
 			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.aktw - center, axes.Item2);
@@ -2026,7 +2026,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			upper
 		}, normal));
-		FaceMesh result = new FaceMesh(AppSettings.vln().NodeLineColor, triangles);
+		FaceMesh result = new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, triangles);
 		this.columnTriangles.AddRange(triangles);
 		return result;
 	}
@@ -2234,7 +2234,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				this.columnBelowPlate = true;
 			}
 		}
-		FaceMesh result = new FaceMesh(AppSettings.vln().NodeLineColor, triangles);
+		FaceMesh result = new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, triangles);
 		// The triangles also go into columnTriangles, which ApplyColumn turns into the part. The
 		// tip, column and brace meshes all add to it, and the refresh pass clears it first, so
 		// only the current preview is applied.
@@ -2438,7 +2438,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				list.Add(new Triangle(previous + halfDepth, lower - halfWidth, previous - halfDepth));
 			}
 		}
-		FaceMesh result = new FaceMesh(AppSettings.vln().NodeLineColor, list);
+		FaceMesh result = new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, list);
 		this.columnTriangles.AddRange(list);
 		return result;
 	}
@@ -2509,7 +2509,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		fsupportBasePlateSetting.Offset = this.basePlateOffsetInput.Ratio();
 		SupportBasePlate plate = new SupportBasePlate(ResourceStrings2.kpt(), this.model, list, fsupportBasePlateSetting);
 		ModelCommand command = new ModelCommand(this.model, plate);
-		AppSettings.vft.isr(command, false);
+		AppSettings.UndoHistory.isr(command, false);
 	}
 
 	private void UnifyMesh()

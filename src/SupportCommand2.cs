@@ -24,7 +24,7 @@ internal sealed class SupportCommand2 : CommandBase
 	{
 		if (arguments.asdv != Guid.Empty)
 		{
-			SupportProfile supportProfile = AppSettings.vof().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.asdv));
+			SupportProfile supportProfile = AppSettings.GetSelectedMachine().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.asdv));
 			if (supportProfile == null)
 			{
 				AppHost.ajse(ResourceStrings.GetString(1582378265));
@@ -32,10 +32,10 @@ internal sealed class SupportCommand2 : CommandBase
 			}
 			// The chosen profile is selected globally before the job is built, because the job
 			// reads the current settings.
-			AppSettings.von(arguments.asdv);
+			AppSettings.SelectSupportProfileById(arguments.asdv);
 		}
-		AutoSupportJob job = new AutoSupportJob(log, notify, arguments.xqv, AppSettings.vol(), false);
-		AppSettings.vki(job);
+		AutoSupportJob job = new AutoSupportJob(log, notify, arguments.xqv, AppSettings.GetSupportProfile(), false);
+		AppSettings.SetActiveView(job);
 		// The command returns right after starting the job, so the result only reports that
 		// background work has begun.
 		job.fvj(true, true, true);

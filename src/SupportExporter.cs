@@ -27,7 +27,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 						   where a.IsIncluded
 						   select a.ModelId).ToList<Guid>();
 		List<FLinkedCopy> linkedCopies = null;
-		float criticalBuildAngle = AppSettings.vle();
+		float criticalBuildAngle = AppSettings.GetOverhangAngle();
 		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.IsIncluded && a.OrientationMode != AutoOrientateOptimization.None
 								 select a)
@@ -52,7 +52,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			List<RenderContext> list2 = new List<RenderContext>();
 			list2.Add(job.Model);
 			settings.StlObjects = list2;
-			OrientationOptimizer2 optimizer = new OrientationOptimizer2(this.GetContext(), null, AppSettings.vof(), settings);
+			OrientationOptimizer2 optimizer = new OrientationOptimizer2(this.GetContext(), null, AppSettings.GetSelectedMachine(), settings);
 			((IComputeJob)optimizer).Run(true);
 			((IDisposable)optimizer).Dispose();
 			// A change message after each model lets listeners refresh while the job is still
@@ -74,7 +74,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 					this.callback(true, null);
 					return;
 				}
-				FCore.pelleria.SupportProfile supportProfile = AppSettings.vof().supportprofiles.FirstOrDefault((FCore.pelleria.SupportProfile a) => a.SName.Equals(job.ProfileName));
+				FCore.pelleria.SupportProfile supportProfile = AppSettings.GetSelectedMachine().supportprofiles.FirstOrDefault((FCore.pelleria.SupportProfile a) => a.SName.Equals(job.ProfileName));
 				if (supportProfile != null)
 				{
 					AutoSupportJob supportJob = new AutoSupportJob(this.GetContext(), null, new List<RenderContext>
@@ -145,24 +145,24 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 		// Copies are added to the scene in one batch call, and only when at least one was queued.
 		if (batch.agyg())
 		{
-			AppSettings.vft.isr(batch, false);
+			AppSettings.UndoHistory.isr(batch, false);
 		}
 		if (this.exportFiles)
 		{
-			float sizeX = AppSettings.vof().SizeX;
-			float sizeY = AppSettings.vof().SizeY;
+			float sizeX = AppSettings.GetSelectedMachine().SizeX;
+			float sizeY = AppSettings.GetSelectedMachine().SizeY;
 			// The export area is the platform centred on the origin, shrunk by the dead-zone
 			// margins when enabled; with SizeX = 200 and DeadzoneXmin = DeadzoneXmax = 10, X runs
 			// from -90 for a width of 180.
-			if (AppSettings.vof().SectionDeadZone)
+			if (AppSettings.GetSelectedMachine().SectionDeadZone)
 			{
-				Rect area = new Rect(-sizeX / 2f + AppSettings.vof().DeadzoneXmin, -sizeY / 2f + AppSettings.vof().DeadzoneYmin, sizeX - AppSettings.vof().DeadzoneXmin - AppSettings.vof().DeadzoneXmax, sizeY - AppSettings.vof().DeadzoneYmin - AppSettings.vof().DeadzoneYmax);
-				AppSettings.vkk(area);
+				Rect area = new Rect(-sizeX / 2f + AppSettings.GetSelectedMachine().DeadzoneXmin, -sizeY / 2f + AppSettings.GetSelectedMachine().DeadzoneYmin, sizeX - AppSettings.GetSelectedMachine().DeadzoneXmin - AppSettings.GetSelectedMachine().DeadzoneXmax, sizeY - AppSettings.GetSelectedMachine().DeadzoneYmin - AppSettings.GetSelectedMachine().DeadzoneYmax);
+				AppSettings.SetCameraState(area);
 			}
 			else
 			{
 				Rect area = new Rect(-sizeX / 2f, -sizeY / 2f, sizeX, sizeY);
-				AppSettings.vkk(area);
+				AppSettings.SetCameraState(area);
 			}
 			ExportOptions exportOptions = new ExportOptions();
 			exportOptions.asst = false;
@@ -172,10 +172,10 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			exportOptions.assx = false;
 			// The nesting bounds are min/max edges built from the area set just above, as origin
 			// plus extent on each axis.
-			exportOptions.astb = AppSettings.vkj().X;
-			exportOptions.astd = AppSettings.vkj().X + AppSettings.vkj().Width;
-			exportOptions.astc = AppSettings.vkj().Y;
-			exportOptions.aste = AppSettings.vkj().Y + AppSettings.vkj().Height;
+			exportOptions.astb = AppSettings.GetCameraState().X;
+			exportOptions.astd = AppSettings.GetCameraState().X + AppSettings.GetCameraState().Width;
+			exportOptions.astc = AppSettings.GetCameraState().Y;
+			exportOptions.aste = AppSettings.GetCameraState().Y + AppSettings.GetCameraState().Height;
 			exportOptions.assz = this.exportOption;
 			// Linked copies have no model Id, so they are passed to the export separately from the
 			// model list.
@@ -186,7 +186,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			foreach (Guid guid in list)
 			{
 				// Ids whose model is no longer in the scene are skipped.
-				RenderContext stl = AppSettings.vfo.FirstOrDefault((RenderContext a) => a.Id.Equals(guid));
+				RenderContext stl = AppSettings.LoadedModels.FirstOrDefault((RenderContext a) => a.Id.Equals(guid));
 				if (stl != null)
 				{
 					exportOptions.xqv.Add(stl);
@@ -195,7 +195,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			CommandRegistry.adnj.jyn(this.GetContext(), (NotifyHandler)null, exportOptions, true);
 			// The temporary export area is cleared after the export. The completion callback is
 			// invoked only on this export path.
-			AppSettings.vkk(null);
+			AppSettings.SetCameraState(null);
 			NotifyHandler handler = this.callback;
 			handler?.Invoke(false, null);
 		}
@@ -244,7 +244,7 @@ internal sealed class MagicsHelpCommand : CommandBase
 	protected override void OnChanged(EventArgs args)
 	{
 		base.OnChanged(args);
-		new UpdateForm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.vjk).__na237b08343d77cf55d1a1ba0();
+		new UpdateForm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.PublishedVersions).__na237b08343d77cf55d1a1ba0();
 	}
 }
 
@@ -282,7 +282,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		base.OnChanged(args);
 		// The import fields are set only when the settings dialog succeeds. ImportRequested is set
 		// before the follow-up command runs, so that command sees the thickness and suffix.
-		if (SettingsEditor.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.vln().ImportSupportSettings))
+		if (SettingsEditor.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.GetAppSettings().ImportSupportSettings))
 		{
 			FImportSupportSettings fimportSupportSettings = (FImportSupportSettings)AppHost.ajqa().abbx();
 			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;

@@ -55,7 +55,7 @@ internal sealed class SupportFeetConnectorCommand : SupportOptionsBase
         {
             SupportBatch batch = new SupportBatch();
             FCore.objects.FSupportFeetConnectorSettings settings = AppSettings.GetSupportProfile().SupportFeetConnectorSettings;
-            foreach (FCore.objects.RenderContext part in AppSettings.vla())
+            foreach (FCore.objects.RenderContext part in AppSettings.GetDisplayModels())
             {
                 var connector = new SupportFeetConnector2 { Id = System.Guid.NewGuid(), Name = settings.GetTitle() };
                 connector.SetChildren(new System.Collections.Generic.List<Mesh>());

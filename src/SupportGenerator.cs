@@ -298,7 +298,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             Vector33 boundsMin = obj.GetPrimaryBounds().vnl();
             obj.GetPrimaryBounds().vnj();
             Vector33 extent = obj.GetPrimaryBounds().vnp();
-            SetFloorHeight(GetCurrentObject().GetAngle() + SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(0).adwd);
+            SetFloorHeight(GetCurrentObject().GetAngle() + SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(0).SliceLevel);
             SetTriangleNormals(GetMesh().GetTransformedNormals());
             SetVertices(GetMesh().GetTransformedVertices());
             SetTileGrid(new TileGrid(GetProfile().StructureSegments, GetProfile().StructureSegmentsX, GetProfile().StructureSegmentsY, ref boundsMin, ref extent));

@@ -1138,7 +1138,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         foreach( Connection link in adtf(  ) )
         {
-            if( link.aiik(  ).soq(  ) != AppSettings.vln(  ).IntersectingSupportColor )
+            if( link.aiik(  ).soq(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
             {
                 continue;
             }
@@ -1239,7 +1239,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // A link whose segment no longer clashes is recoloured as normal and needs no nudge.
             if( grid.ClipSegment( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
             {
-                current.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+                current.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
                 continue;
             }
 
@@ -1335,7 +1335,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         continue;
                     }
 
-                    current.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+                    current.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
                     moved = true;
 
                     // After a successful move, the foot under the first node is moved below it in
@@ -1377,10 +1377,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             if( grid.ClipSegment( 
                 link.aiii(  ).First(  ).pwk(  ), link.aiii(  ).Last(  ).pwk(  ), linkRadius, null ) )
             {
-                link.aiik(  ).sqc( AppSettings.vln(  ).IntersectingSupportColor );
+                link.aiik(  ).sqc( AppSettings.GetAppSettings(  ).IntersectingSupportColor );
                 continue;
             }
-            link.aiik(  ).sqc( AppSettings.vln(  ).NodeLineColor );
+            link.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
         }
     }
 

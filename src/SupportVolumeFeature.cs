@@ -126,7 +126,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         triangles.AddRange(middleWall);
         triangles.AddRange(lowerStep);
         triangles.AddRange(bottomWall);
-        FaceMesh faceMesh = new FaceMesh(AppSettings.vln().NodeLineColor, triangles);
+        FaceMesh faceMesh = new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, triangles);
 
         qwm().Add(faceMesh);
     }

@@ -10,9 +10,9 @@ internal enum SurfaceTypeChoice
     FFootprintMinInput,
     FFootprintMaxInput,
     FFSurfaceIncludesOnlyFreeHHC,
-    fhp,
-    fhq,
-    fhr,
-    fhs,
-    fht
+    ScalePart,
+    KeepPart,
+    ScaleAll,
+    CancelScale,
+    KeepAll
 }

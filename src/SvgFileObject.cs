@@ -12,7 +12,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
 {
     public SvgFileObject(String filename) : base(filename)
     {
-        SetVertical(AppSettings.vln().DisplayObjectNames);
+        SetVertical(AppSettings.GetAppSettings().DisplayObjectNames);
         apyw(ItemKind3.Svg);
 
     }

@@ -95,9 +95,9 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         GetPrimaryNode().aseg = ResourceStrings2.lxt();
         // isk, isl and ism run after every change so the store is refreshed after both Apply and
         // Stop.
-        AppSettings.vft.isk(GetStore());
-        AppSettings.vft.isl(GetStore());
-        AppSettings.vft.ism(GetStore());
+        AppSettings.UndoHistory.isk(GetStore());
+        AppSettings.UndoHistory.isl(GetStore());
+        AppSettings.UndoHistory.ism(GetStore());
     }
 
     public void Stop()
@@ -109,9 +109,9 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         GetStore().apyx().Add(GetSecondaryNode());
         // Restores the primary name saved in the constructor, undoing the rename made in Apply.
         GetPrimaryNode().aseg = GetPrimaryName();
-        AppSettings.vft.isk(GetStore());
-        AppSettings.vft.isl(GetStore());
-        AppSettings.vft.ism(GetStore());
+        AppSettings.UndoHistory.isk(GetStore());
+        AppSettings.UndoHistory.isl(GetStore());
+        AppSettings.UndoHistory.ism(GetStore());
     }
 
     /// <summary>

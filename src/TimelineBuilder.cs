@@ -98,7 +98,7 @@ internal sealed class TimelineBuilder
 
         foreach (BatchItem sample in samples)
         {
-            sourceSamples.Add(sample.sxu());
+            sourceSamples.Add(sample.Clone());
         }
     }
 
@@ -236,7 +236,7 @@ internal sealed class TimelineBuilder
         // the build before IsRunning is set.
         if (sourceSamples == null)
         {
-            this.CopySourceSamples(AppSettings.vnv().__n3d4390fdf88c27b834984009());
+            this.CopySourceSamples(AppSettings.GetSliceEngine().__n3d4390fdf88c27b834984009());
         }
 
         if (sourceSamples == null || sourceSamples.Count == 0)
@@ -396,13 +396,13 @@ internal sealed class TimelineBuilder
 
     private void BuildSampleIndex()
     {
-        float start = this.sourceSamples[0].sxs();
-        float end = System.Linq.Enumerable.Last(this.sourceSamples).sxt();
+        float start = this.sourceSamples[0].GetBottomZ();
+        float end = System.Linq.Enumerable.Last(this.sourceSamples).GetTopZ();
         System.Collections.Generic.List<BatchItem> samples = this.sourceSamples;
         // The index spans zero (or the first sample's start, if lower) to the last sample's end plus
         // the longest sample length, at 1000 slots per unit. For example start 0, end 2.5 and longest 0.2 give
         // 2700 slots plus one.
-        System.Func<BatchItem, float> selector = CachedDelegates.MaxValueSelector ?? (CachedDelegates.MaxValueSelector = new System.Func<BatchItem, float>((BatchItem sample) => { return sample.sxl; }));
+        System.Func<BatchItem, float> selector = CachedDelegates.MaxValueSelector ?? (CachedDelegates.MaxValueSelector = new System.Func<BatchItem, float>((BatchItem sample) => { return sample.Thickness; }));
         float maxLength = System.Linq.Enumerable.Max(samples, selector);
         float size = (end - System.Math.Min(start, 0f) + maxLength) * 1000f;
         // The extra slot keeps the truncated position of the last sample inside the array.
@@ -419,7 +419,7 @@ internal sealed class TimelineBuilder
         {
             // A sample position is truncated to its slot, so two samples within one thousandth of
             // a unit share a slot and the later one wins.
-            int position = (int)(sourceSamples[sampleNumber].sxm * 1000f);
+            int position = (int)(sourceSamples[sampleNumber].Height * 1000f);
             sampleIndex[position].X = sampleNumber;
         }
 
@@ -488,7 +488,7 @@ internal sealed class TimelineBuilder
                 // to entries while the Where query runs over it would break the enumeration.
                 foreach (ProfileEntry entry in System.Linq.Enumerable.Where<ProfileEntry>(source, predicate))
                 {
-                    Point2D offset = GeometryExtensions.ToVector2d(matcher.LinkedCopy.aonq().arvi());
+                    Point2D offset = GeometryExtensions.ToVector2d(matcher.LinkedCopy.GetRelativeOffset().arvi());
 
                     // A copy with a zero offset would lie exactly on its source, so no entry is
                     // made for it.
@@ -571,7 +571,7 @@ internal sealed class TimelineBuilder
             int contourCount = 0;
             // Thickness defaults to the setting value; with two or more heights it is taken from
             // the gap between the first two, which assumes even spacing.
-            float thickness = AppSettings.voh().apsh();
+            float thickness = AppSettings.GetPrintProfile().GetLayerThicknessMm();
 
             if (heights.Count > 1)
             {
@@ -715,7 +715,7 @@ internal sealed class TimelineBuilder
             // sourceSamples.Count would fail at Channels[target].
             if (index <= this.sourceSamples.Count - 1)
             {
-                Layer channel = new ChannelData(index, this.sourceSamples[index].sxm, this.sourceSamples[index].sxl);
+                Layer channel = new ChannelData(index, this.sourceSamples[index].Height, this.sourceSamples[index].Thickness);
                 channel.qvi(new System.Collections.Generic.List<Contour>());
                 Channels.Add(channel);
             }
@@ -818,7 +818,7 @@ internal sealed class TimelineBuilder
 
         internal bool MatchesLinkedCopy(ProfileEntry entry)
         {
-            return entry.tif == this.LinkedCopy.aonf();
+            return entry.tif == this.LinkedCopy.GetLinkedId();
         }
     }
 

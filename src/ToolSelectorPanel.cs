@@ -102,12 +102,12 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			Finish();
 		};
 		// The update runs through Profiler.pxo rather than directly on the event thread.
-		Profiler.pxo(a2);
+		Profiler.RunOnUiThread(a2);
 	}
 
 	private void OnStatusChanged(cot args)
 	{
-		Profiler.pxo(UpdateStatusLabels);
+		Profiler.RunOnUiThread(UpdateStatusLabels);
 	}
 
 	public void SetLabels(List<string> a)
@@ -253,7 +253,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 						sKCanvas.DrawRect(num - GetSpacing(), 0f, GetFontSize() + 2f * GetSpacing(), 2f * GetSpacing() + GetFontSize(), sKPaint3);
 					}
 				}
-				SKBitmap sks = TypeHelper.agsw(toolTypes[i], GetFontSize());
+				SKBitmap sks = TypeHelper.GetIcon(toolTypes[i], GetFontSize());
 				sKCanvas.DrawBitmap(sks, new SKPoint(num, GetSpacing()));
 				num += GetFontSize() + 2f * GetSpacing();
 			}
@@ -393,16 +393,16 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		}
 		List<string> list = labels;
 		int index = 0;
-		int assemblyRequestID = AppSettings.vnv().GetCount();
+		int assemblyRequestID = AppSettings.GetSliceEngine().GetCount();
 		list[index] = assemblyRequestID.ToString();
 		List<string> list2 = tooltips;
 		int index2 = 0;
-		int assemblyRequestID2 = AppSettings.vnv().GetCount();
+		int assemblyRequestID2 = AppSettings.GetSliceEngine().GetCount();
 		list2[index2] = assemblyRequestID2.ToString() + "\n" + ResourceStrings2.ltq();
 		// Slot 0 holds the id value and slot 2 holds text derived from it. Slot 1 is owned by
 		// OnParameterChanged.
-		labels[2] = AppSettings.voh().FormatPrintTimeShort(AppSettings.vof(), AppSettings.vnv().GetCount());
-		tooltips[2] = AppSettings.voh().FormatPrintTime(AppSettings.vof(), AppSettings.vnv().GetCount());
+		labels[2] = AppSettings.GetPrintProfile().FormatPrintTimeShort(AppSettings.GetSelectedMachine(), AppSettings.GetSliceEngine().GetCount());
+		tooltips[2] = AppSettings.GetPrintProfile().FormatPrintTime(AppSettings.GetSelectedMachine(), AppSettings.GetSliceEngine().GetCount());
 		Finish();
 	}
 }

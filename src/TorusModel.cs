@@ -140,12 +140,12 @@ using SkiaSharp;
                 int triangleStart = triangleCount;
                 for (int i = 0; i < amjq.Length; i++)
                 {
-                    triangles[triangleCount].zgx.afvt = amjq[i].zgx.afvt + vertexCount;
-                    triangles[triangleCount].zgx.afvu = amjq[i].zgx.afvu + vertexCount;
-                    triangles[triangleCount].zgx.afvv = amjq[i].zgx.afvv + vertexCount;
-                    triangles[triangleCount].zgy.afvt = amjq[i].zgy.afvt + triangleStart;
-                    triangles[triangleCount].zgy.afvu = amjq[i].zgy.afvu + triangleStart;
-                    triangles[triangleCount].zgy.afvv = amjq[i].zgy.afvv + triangleStart;
+                    triangles[triangleCount].zgx.I = amjq[i].zgx.I + vertexCount;
+                    triangles[triangleCount].zgx.J = amjq[i].zgx.J + vertexCount;
+                    triangles[triangleCount].zgx.K = amjq[i].zgx.K + vertexCount;
+                    triangles[triangleCount].zgy.I = amjq[i].zgy.I + triangleStart;
+                    triangles[triangleCount].zgy.J = amjq[i].zgy.J + triangleStart;
+                    triangles[triangleCount].zgy.K = amjq[i].zgy.K + triangleStart;
                     triangles[triangleCount].zgw.dje_z4YYDLJFR_ejd = amjq[i].zgw.dje_z4YYDLJFR_ejd;
                     triangles[triangleCount].zgw.dje_zSSQQKY5C_ejd = amjq[i].zgw.dje_zSSQQKY5C_ejd;
                     triangles[triangleCount].zgw.dje_zQ2HGKRSG_ejd = amjq[i].zgw.dje_zQ2HGKRSG_ejd;

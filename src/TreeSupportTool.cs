@@ -92,7 +92,7 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		RenderContext model = picks[0].Owner;
 		SupportTreeBuilder tree = new SupportTreeBuilder(ResourceStrings2.TreeSupportName(), model, AppSettings.GetAttachedSettings<FCore.objects.FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting,
 			picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-		AppSettings.vft.isr(new ModelCommand(model, tree), false);
+		AppSettings.UndoHistory.isr(new ModelCommand(model, tree), false);
 	}
 
 	public void Deselect()

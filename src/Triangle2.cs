@@ -349,7 +349,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         AxiralleToor projector = new AxiralleToor(normal, a);
         // The projection onto the triangle's plane comes first, because ContainsPoint only gives
         // meaningful results for coplanar points.
-        Vector3 projected = projector.ufx(point);
+        Vector3 projected = projector.ProjectToPlane(point);
         // Jeżeli punkt znajduje się wewnątrz trójkąta to przerwij operację
         if (ContainsPoint(a, b, c, projected))
             return projected;
@@ -397,7 +397,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
     /// </summary>
     public void LogDump(int index, Vector3 a, Vector3 b, Vector3 c, Vector3? point) {
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530104) + index);
-        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530094) + VertexIndices.rcn + ResourceStrings.GetString(1582499431) + VertexIndices.rco + ResourceStrings.GetString(1582499431) + VertexIndices.rcp);
+        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530094) + VertexIndices.Index0 + ResourceStrings.GetString(1582499431) + VertexIndices.Index1 + ResourceStrings.GetString(1582499431) + VertexIndices.Index2);
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530266) + GeometryExtensions.FormatVector3d(a, ResourceStrings.GetString(1582530249)));
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530266) + GeometryExtensions.FormatVector3d(b, ResourceStrings.GetString(1582530249)));
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530266) + GeometryExtensions.FormatVector3d(c, ResourceStrings.GetString(1582530249)));
@@ -406,13 +406,13 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
             // enough here.
             float distanceA = (point.Value - a).arue(), distanceB = (point.Value - b).arue(), distanceC = (point.Value - c).arue();
             if (distanceA < distanceB && distanceA < distanceC)
-                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530240) + VertexIndices.rcn.ToString());
+                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530240) + VertexIndices.Index0.ToString());
             else if (distanceB < distanceC)
-                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530200) + VertexIndices.rco.ToString());
+                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530200) + VertexIndices.Index1.ToString());
             else
-                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530224) + VertexIndices.rcp.ToString());
+                DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530224) + VertexIndices.Index2.ToString());
         }
-        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530379) + NeighborIndices.rcn + ResourceStrings.GetString(1582499431) + NeighborIndices.rco + ResourceStrings.GetString(1582499431) + NeighborIndices.rcp);
+        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530379) + NeighborIndices.Index0 + ResourceStrings.GetString(1582499431) + NeighborIndices.Index1 + ResourceStrings.GetString(1582499431) + NeighborIndices.Index2);
     }
     /// <summary>
     /// Ta procedura określa, przez którą krawędź trójkąta przechodzi podana linia

@@ -1,11 +1,6 @@
 /// <summary>The names callers use for the quad batch's draw calls.</summary>
 internal sealed partial class TriangleBatch
 {
-    /// <summary>Draws the quad with a transform, colour and draw mode.</summary>
-    public void jci(Matrix42 transform, Vector4 color, MeshDrawMode mode) => Draw(transform, color, mode);
-
-    /// <summary>Draws the quad into the pick buffer with the given id.</summary>
-    public void jcj(Matrix42 transform, uint pickId) => DrawIndexed(transform, pickId);
 
     /// <summary>A quad of the given size centred at (x, y) at depth z.</summary>
     public void DrawQuad(float width, float height, float x, float y, float z) => Draw(width, height, x, y, z);

@@ -107,13 +107,13 @@ internal sealed class TriangleFactory
         // zmd below uses the same scale that zmc used here.
         var result = TriangulationBuilder.nmn(outer, holes);
 
-        for (var i = 0; i < result.anfx.Length; i++)
+        for (var i = 0; i < result.TriangleArray.Length; i++)
         {
             // Each triangulated corner is snapped to the nearest original contour vertex, so
             // output vertices always come from the input.
-            var first = FindNearestVertex(projection.PointAt(Geometry.zmd(result.anfw[result.anfx[i].Red], scale)), contours);
-            var second = FindNearestVertex(projection.PointAt(Geometry.zmd(result.anfw[result.anfx[i].Green], scale)), contours);
-            var third = FindNearestVertex(projection.PointAt(Geometry.zmd(result.anfw[result.anfx[i].Blue], scale)), contours);
+            var first = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Red], scale)), contours);
+            var second = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Green], scale)), contours);
+            var third = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Blue], scale)), contours);
             var triangle = new Triangle6(first, second, third);
 
             // When ozy exceeds 90, second and third are swapped to reverse the winding.

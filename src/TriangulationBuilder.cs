@@ -24,15 +24,15 @@ internal static class TriangulationBuilder
 
         TriangulationResult result = PolygonTriangulator.Triangulate(ToVectors(outer), vectorHoles);
 
-        LongVector[] merged = result.akfv ?? new LongVector[0];
+        LongVector[] merged = result.OutlineVectors ?? new LongVector[0];
         result.Points = new LongPoint[merged.Length];
         for (int i = 0; i < merged.Length; i++)
         {
             result.Points[i] = new LongPoint(merged[i].X, merged[i].Y) { Index = merged[i].Occupant };
         }
 
-        result.Triangles = new List<RgbTriple>(result.akfw.Count);
-        foreach (VoxelIndex triangle in result.akfw)
+        result.Triangles = new List<RgbTriple>(result.VectorTriangles.Count);
+        foreach (VoxelIndex triangle in result.VectorTriangles)
         {
             result.Triangles.Add(new RgbTriple(triangle.X, triangle.Y, triangle.Z));
         }

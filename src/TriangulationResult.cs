@@ -9,9 +9,9 @@ using System.Collections.Generic;
 internal sealed class TriangulationResult
 {
     /// <summary>Outline points (holes bridged in), LongVector form.</summary>
-    public LongVector[] akfv;
+    public LongVector[] OutlineVectors;
     /// <summary>Triangles as indices into <see cref="akfv"/>.</summary>
-    public List<VoxelIndex> akfw = new List<VoxelIndex>();
+    public List<VoxelIndex> VectorTriangles = new List<VoxelIndex>();
     /// <summary>Outline points, LongPoint form.</summary>
     public LongPoint[] Points;
     /// <summary>Triangles as indices into <see cref="Points"/>.</summary>
@@ -19,11 +19,8 @@ internal sealed class TriangulationResult
 
     private RgbTriple[] triangleArray;
 
-    /// <summary>The outline points (<see cref="Points"/>) under the name TriangleFactory reads.</summary>
-    public LongPoint[] anfw => Points;
-
     /// <summary>The triangles (<see cref="Triangles"/>) as an array, rebuilt when the list changed size.</summary>
-    public RgbTriple[] anfx
+    public RgbTriple[] TriangleArray
     {
         get
         {

@@ -4,7 +4,6 @@ using SkiaSharp;
 /// <summary>TypeHelper's icon lookup under the names its callers use (all draw the icon type).</summary>
 internal sealed partial class TypeHelper
 {
-    public static SKBitmap agsw(Type type, int? size) => GetIcon(type, size);
 
     public static SKBitmap LoadIcon(Type type, int? size) => GetIcon(type, size);
 
@@ -14,7 +13,4 @@ internal sealed partial class TypeHelper
 
     /// <summary>The icon at the icon size of the settings.</summary>
     public static SKBitmap Default(Type type) => GetIcon(type, null);
-
-    /// <summary>The icon size of the settings (8..40), or the default size.</summary>
-    public static int agsy() => GetIconSize();
 }

@@ -28,11 +28,11 @@ internal class ViewportBinder : ShaderProgram
         this.BindProgram();
         // The AppSettings matrix goes to SecondaryBinding and the caller's matrix to
         // PrimaryBinding.
-        SecondaryBinding.WriteSettings(ref AppSettings.vmb(), false);
+        SecondaryBinding.WriteSettings(ref AppSettings.GetCombinedTransform(), false);
         PrimaryBinding.WriteSettings(ref _in, false);
         // Copied into locals because anbb takes its argument by ref.
-        var sub1 = AppSettings.vpb(0);
-        var sub2 = AppSettings.vpb(1);
+        var sub1 = AppSettings.GetSlicePlane(0);
+        var sub2 = AppSettings.GetSlicePlane(1);
         PrimarySlot.anbb(ref sub1);
         SecondarySlot.anbb(ref sub2);
     }

@@ -55,7 +55,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         if (!this.ggg) {
             // If this check on the current models fails, no job is created and nothing else
             // happens.
-            if (!Profiler.pxy(AppSettings.GetDisplayModels().ToList())) {
+            if (!Profiler.ClearBases(AppSettings.GetDisplayModels().ToList())) {
                 return;
             }
             // The job gets its own list of the models plus the scale and offset ratios as they are
@@ -68,7 +68,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         __n5bcbc444fea8b56fb0f0887a();
     }
     private void OnProcessingFinished(bool silent, object target, string message) {
-        Profiler.pxo(() => {
+        Profiler.RunOnUiThread(() => {
             AppSettings.GetActiveView().PublishCommands(message);
             // An undo entry is recorded only for a non-silent finish with an empty message. In
             // that case target must be a SupportBatch, or the cast throws.

@@ -39,7 +39,7 @@ internal sealed class XtraFaceChange : SettingsPanelBase
         // Marks are shared by all models; they are grouped by the id of the model they belong to.
         foreach (IGrouping<Guid, Triangle> faces in marks.GetTriangles().GroupBy(t => t.GetId()))
         {
-            RenderContext model = AppSettings.vfo.FirstOrDefault(m => m.Id.Equals(faces.Key));
+            RenderContext model = AppSettings.LoadedModels.FirstOrDefault(m => m.Id.Equals(faces.Key));
             Mesh original = model?.GetMeshes().FirstOrDefault();
             if (original == null)
             {
@@ -54,7 +54,7 @@ internal sealed class XtraFaceChange : SettingsPanelBase
         marks.Reset();
         if (batch.HasItems())
         {
-            AppSettings.vft.isr(batch, false);
+            AppSettings.UndoHistory.isr(batch, false);
         }
     }
 }

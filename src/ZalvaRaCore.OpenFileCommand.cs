@@ -5,8 +5,6 @@ using System.IO;
 [ImageAttribute("Open", SettingsPage.File, "Open a file of any of the aviable types. This clears the build platform with any current work.", 0)]
 internal sealed class OpenFileCommand : CommandBase
 {
-    // Names the registry's callers use (CommandRegistry.adXX).
-  public void zrx(bool a, bool d) => OpenFiles(a, d);
 
   public void OpenImportFile(bool a, bool d) => OpenFiles(a, d);
 

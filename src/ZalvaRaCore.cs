@@ -39,7 +39,7 @@ internal sealed partial class PngImageFormat : RasterLayer
   protected override ILayerData CreateOutput(ElementContext a, ChunkHeader d)
   {
     RavPrintJob writer = (RavPrintJob) a;
-    return new PngImageWriter(a.amci(), a.amco(), writer.GetMaxEntries(), false);
+    return new PngImageWriter(a.GetImageSize(), a.GetPixelPitch(), writer.GetMaxEntries(), false);
   }
 
   /// <summary>
@@ -74,7 +74,7 @@ internal sealed partial class PngImageFormat : RasterLayer
       // A caller-supplied buffer is reused and must hold at least amci().acce × amci().Second
       // bytes.
       if (d == null)
-        d = new byte[writer.amci().acce * writer.amci().Second];
+        d = new byte[writer.GetImageSize().acce * writer.GetImageSize().Second];
       byte[] numArray = new byte[writer.GetMaxEntries() / 8 * cols];
       for (int row = 0; row < rows; ++row)
       {
@@ -94,8 +94,8 @@ internal sealed partial class PngImageFormat : RasterLayer
   public override void __n3c4c415c721bcf92795abbe7(byte[] a, ElementContext d)
   {
     RavPrintJob writer = (RavPrintJob) d;
-    int width = writer.amci().acce;
-    int height = writer.amci().Second;
+    int width = writer.GetImageSize().acce;
+    int height = writer.GetImageSize().Second;
     using (MemoryStream memoryStream = new MemoryStream())
     {
       Hjg.Pngcs.PngWriter pngWriter = new Hjg.Pngcs.PngWriter(memoryStream, new Hjg.Pngcs.ImageInfo(width, height, 8, false, true, false));
@@ -161,7 +161,7 @@ internal sealed class JoinSliceCurvesCommand2 : CommandBase
     // Resets the tool before the meshes are read from the callbacks.
     AppSettings.ResetTool();
     SupportBatch batch = new SupportBatch();
-    foreach (SupportMesh mesh in this.callbacks.yjq)
+    foreach (SupportMesh mesh in this.callbacks.PickedCurves)
     {
       SliceLayer element = new SliceLayer(mesh.Model, mesh.Scale, mesh.Facets);
       batch.agyh(element);

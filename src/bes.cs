@@ -58,7 +58,7 @@ internal sealed class ModelExporter2 : ExportTask
             }
             foreach (FLinkedCopy copy in yim)
             {
-                ExportModelFile(copy.Id, copy.atpq);
+                ExportModelFile(copy.Id, copy.CopyName);
             }
         }
         else

@@ -98,11 +98,11 @@ internal sealed class bza : SettingsPanelBase
         }
         RenderContext model = placementTool.GetModel();
         // Only a part with a face mesh can be cut; this is checked before the support check.
-        if (!(model.qwm().FirstOrDefault() is FaceMesh mesh) || !Profiler.pxx(model))
+        if (!(model.qwm().FirstOrDefault() is FaceMesh mesh) || !Profiler.ClearSupports(model))
         {
             return;
         }
-        Profiler.pxq();
+        Profiler.Begin();
         PlaneCutResult result = TriangleSlicer2.SliceTriangles(model, placementTool.GetPlanePoint(), placementTool.GetPlaneNormal(), mesh, closeHolesToggle.IsChecked());
         // The part goes out and the parts, numbered from 1, come in, all in one undo step.
         SupportBatch batch = new SupportBatch();
@@ -129,7 +129,7 @@ internal sealed class bza : SettingsPanelBase
         }
         AppSettings.UndoStack.isr(batch, false);
         placementTool.Reset();
-        Profiler.pxr();
+        Profiler.End();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }
 

@@ -575,7 +575,7 @@ internal sealed class SupportRegionCommand : ElementBase2
             {
                 SetHidden(true);
                 SetReadOnly(true);
-                foreach (RenderContext model in AppSettings.vkp().Where(m => m.apyk?.GetPlan() != null && m.apyk.GetPlan().IsSupport()))
+                foreach (RenderContext model in AppSettings.GetRegularModels().Where(m => m.apyk?.GetPlan() != null && m.apyk.GetPlan().IsSupport()))
                     AppHost.ajpy().pdd.aabv.amqy(model.apyk.GetPlan().GetFaceIndices().Select(i => model.qwm().First().sqw(i, model.Id)).ToList(), false);
                 AppHost.ajpy().pem();
             }
@@ -645,7 +645,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         // The window's visible parts (when the scene holds none) each get the window's marks on their faces as their region,
         // as one undo step of the window's history.
         SupportBatch regions = new SupportBatch();
-        foreach (RenderContext model in AppSettings.vfo.Where(m => SceneState.stlObjects.Count == 0 && m.apyv() == (ItemKind3)FObjectType.mesh && m.aseh))
+        foreach (RenderContext model in AppSettings.LoadedModels.Where(m => SceneState.stlObjects.Count == 0 && m.apyv() == (ItemKind3)FObjectType.mesh && m.aseh))
         {
             model.apyk ??= new SupportData();
             model.apyk.GetPlan()?.Dispose();
@@ -654,7 +654,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         }
         if (regions.agyg())
         {
-            AppSettings.vft.isr(regions, false);
+            AppSettings.UndoHistory.isr(regions, false);
         }
         SelectionHelper.SetModeOne();
         // The tool is reset whether or not anything was pushed.

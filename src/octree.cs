@@ -164,12 +164,12 @@ public sealed class Octree
         Matrix32          matrixA  = model.GetModelMatrix();
         Matrix32          matrixB = otherModel.GetModelMatrix();
         Vector33[] axes = new Vector33[15];
-        axes[0] = matrixA.iit;
-        axes[1] = matrixA.iiu;
-        axes[2] = matrixA.iiv;
-        axes[3] = matrixB.iit;
-        axes[4] = matrixB.iiu;
-        axes[5] = matrixB.iiv;
+        axes[0] = matrixA.AxisX;
+        axes[1] = matrixA.AxisY;
+        axes[2] = matrixA.AxisZ;
+        axes[3] = matrixB.AxisX;
+        axes[4] = matrixB.AxisY;
+        axes[5] = matrixB.AxisZ;
         Vector33.asyu(ref axes[0], ref axes[3], out axes[6]);
         Vector33.asyu(ref axes[0], ref axes[4], out axes[7]);
         Vector33.asyu(ref axes[0], ref axes[5], out axes[8]);

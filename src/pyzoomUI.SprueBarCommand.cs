@@ -77,7 +77,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
         RenderContext model = picks[0].Owner;
         SprueBar bar = new SprueBar(model, AppSettings.GetSettings().SprueBarSettings);
         bar.BuildSegments(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-        AppSettings.vft.isr(new ModelCommand(model, bar), false);
+        AppSettings.UndoHistory.isr(new ModelCommand(model, bar), false);
     }
 
     /// <summary>

@@ -400,7 +400,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
             return;
         }
 
-        Profiler.pxq();
+        Profiler.Begin();
 
         var compactAction = new SupportBatch();
 
@@ -422,7 +422,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
         // by this run.
         if (compactAction.agyg())
             AppSettings.UndoStack.isr(compactAction, false);
-        Profiler.pxr();
+        Profiler.End();
     }
 }
 /// <summary>

@@ -304,14 +304,14 @@ internal sealed class LayerFileFormat : FileFormatBase
 	public LayerFileFormat(string fileName)
 		: base(fileName)
 	{
-		adfh(false);
+		SetExported(false);
 	}
 
 	public LayerFileFormat(string fileName, FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, SkiaSharp.SKBitmap thumbnail, int sliceCount, float factor)
 		: base(machine, profile, fileName)
 	{
-		adfh(false);
-		adft(fileName, ResourceStrings.GetString(1582403699));
+		SetExported(false);
+		SetFilePath(fileName, ResourceStrings.GetString(1582403699));
 		XyResolution = machine.apjn().dje_zTB2J43P4_ejd;
 		// Profile values are divided by 1000 before storing. An exposure of 8000 becomes 8.0 in
 		// the file.
@@ -323,7 +323,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 		ZLiftDistance = profile.ZLiftDistance;
 		ZLiftSpeed = profile.ZLiftSpeed;
 		ZLiftRetractSpeed = profile.ZLiftSpeedRetract;
-		Volume = AppSettings.vnm() / 1000f;
+		Volume = AppSettings.GetTotalVolume() / 1000f;
 		// The thumbnail is scaled to the fixed preview size that is written to the header, so the
 		// encoded bytes match the width and height a reader uses.
 		SkiaSharp.SKBitmap sKBitmap = BitmapHelpers.ResizeBitmap(thumbnail, (int)previewWidth, (int)previewHeight);
@@ -344,9 +344,9 @@ internal sealed class LayerFileFormat : FileFormatBase
 		{
 			// The index comes from asly.Count before the Add, which gives 0, 1, 2 for an empty
 			// list.
-			SliceLayer2 cyn2 = new SliceLayer2(asly.Count, item.asdy, item.asdz);
+			SliceLayer2 cyn2 = new SliceLayer2(Slices.Count, item.asdy, item.asdz);
 			cyn2.qvj(item.qvh());
-			asly.Add(cyn2);
+			Slices.Add(cyn2);
 		}
 	}
 
@@ -434,10 +434,10 @@ internal sealed class LayerFileFormat : FileFormatBase
 		// pixels times XyResolution, so 1440 pixels at 0.05 gives 72.
 		if (d == 0)
 		{
-			amcj(new IntPair((int)obj.resolutionX, (int)obj.resolutionY));
-			adff(new Vector2((float)obj.resolutionX * (float)XyResolution, (float)obj.resolutionY * (float)XyResolution));
+			SetFileResolution(new IntPair((int)obj.resolutionX, (int)obj.resolutionY));
+			SetPrintArea(new Vector2((float)obj.resolutionX * (float)XyResolution, (float)obj.resolutionY * (float)XyResolution));
 		}
-		asly.Add(obj);
+		Slices.Add(obj);
 	}
 }
 internal sealed class FrameSupportLayer : CanvasBase

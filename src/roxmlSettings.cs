@@ -573,7 +573,7 @@ internal sealed class ScanSettingsPage : IPresenter
         // When ggg is set, the click goes to the other handler instead of starting hollowing.
         if (!ggg)
         {
-            if (!Profiler.pxy(AppSettings.GetDisplayModels().ToList()))
+            if (!Profiler.ClearBases(AppSettings.GetDisplayModels().ToList()))
                 return;
 
             HollowingSettings settings = new HollowingSettings();
@@ -603,7 +603,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
     private void OnHollowingFinished(bool cancelled, object result, string message)
     {
-        Profiler.pxo(() =>
+        Profiler.RunOnUiThread(() =>
         {
             // The message is shown in every case, including on cancel.
             AppSettings.GetActiveView().PublishCommands(message);

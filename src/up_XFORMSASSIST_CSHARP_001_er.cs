@@ -304,7 +304,7 @@ internal static class DebugDrawing
 	public static void DrawDebugOverlay()
 	{
 		// The whole overlay, labels included, is skipped when this setting check returns true.
-		if (AppSettings.vmq())
+		if (AppSettings.GetIsLoading())
 		{
 			return;
 		}
@@ -325,28 +325,28 @@ internal static class DebugDrawing
 		// Label size grows with camera distance in the two perspective modes so text keeps roughly
 		// the same screen size; a camera 140 units from the origin gives 2 in the first mode and
 		// about 1.08 in the second.
-		if (AppSettings.vgl == ShadingMode.Perspective)
+		if (AppSettings.CurrentViewMode == ShadingMode.Perspective)
 		{
-			Vector3 vector = Vector3.Zero2 - AppSettings.vhd;
+			Vector3 vector = Vector3.Zero2 - AppSettings.EyePosition;
 			num = vector.arue() / 70f;
 		}
-		else if (AppSettings.vgl == ShadingMode.PerspectiveFar)
+		else if (AppSettings.CurrentViewMode == ShadingMode.PerspectiveFar)
 		{
-			Vector3 vector = Vector3.Zero2 - AppSettings.vhd;
+			Vector3 vector = Vector3.Zero2 - AppSettings.EyePosition;
 			num = vector.arue() / 130f;
 		}
 		else
 		{
-			num = AppSettings.vhi * 25f;
+			num = AppSettings.UnitsPerPixel * 25f;
 		}
 		// Width follows the texture's aspect ratio so the label is not stretched; a texture 200
 		// wide and 50 high with num 2 gives sx 8. A height of zero makes this infinite.
 		float sx = num * image.GetWidth() / image.GetHeight();
 		float z = 0f;
-		float angle = MathUtil.AngleBetweenRadians(-Vector2.dje_zRVQQR6E7_ejd, AppSettings.vhd.arvi());
+		float angle = MathUtil.AngleBetweenRadians(-Vector2.dje_zRVQQR6E7_ejd, AppSettings.EyePosition.arvi());
 		// The angle between two vectors has no sign, so it is negated on one side to turn the
 		// label toward the camera from either side.
-		if (AppSettings.vhd.dje_zTB2J43P4_ejd < 0f)
+		if (AppSettings.EyePosition.dje_zTB2J43P4_ejd < 0f)
 		{
 			angle *= -1f;
 		}

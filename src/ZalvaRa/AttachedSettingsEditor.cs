@@ -71,7 +71,7 @@ namespace ZalvaRa
             // it; the flag is static and shared by all instances.
             isSaving = true;
 
-            AppSettings.vll(sender, e);
+            AppSettings.OnApplySupportProfile(sender, e);
 
             isSaving = false;
         }
@@ -103,7 +103,7 @@ namespace ZalvaRa
             profileOption.Tag(ResourceStrings2.mos());
             secondOption.Tag(ResourceStrings2.moq());
 
-            bool useProfile = AppSettings.vlm();
+            bool useProfile = AppSettings.CanEditSupportProfile();
 
             profileOption.IsActive(useProfile);
             secondOption.IsActive(true);
@@ -111,8 +111,8 @@ namespace ZalvaRa
             reloadOption.Tag(ResourceStrings2.mms());
 
             amox = AppHost.ajpg.CreateSelectableItem(null);
-            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.agsw(typeof(PreviewPolylinePainter), null));
-            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.agsw(typeof(ToggleSwitch), null));
+            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.GetIcon(typeof(ToggleSwitch), null));
             amoy = AppHost.ajpg.CreateThemedLabel("");
 
             amox.SetPalette([31, 13, 13, 13, 30]);
@@ -184,9 +184,9 @@ namespace ZalvaRa
 
                     // The global precision override only applies to fields that already show
                     // decimals, so whole-number floats keep zero decimals.
-                    if (AppSettings.vln().NumericInputDecimalsOverride && range.Decimals > 0)
+                    if (AppSettings.GetAppSettings().NumericInputDecimalsOverride && range.Decimals > 0)
                     {
-                        input.Precision(AppSettings.vln().NumericInputDecimals);
+                        input.Precision(AppSettings.GetAppSettings().NumericInputDecimals);
                     }
 
                     if (editMode)
@@ -370,7 +370,7 @@ namespace ZalvaRa
 
             // Writes to the profile only when the option to save on change is on and the profile
             // setting is active.
-            if (AppSettings.vln().SupportingSaveManualSettingsToProfileOnChange && AppSettings.vlm())
+            if (AppSettings.GetAppSettings().SupportingSaveManualSettingsToProfileOnChange && AppSettings.CanEditSupportProfile())
             {
                 SaveToProfile();
             }
@@ -390,7 +390,7 @@ namespace ZalvaRa
         {
             List<EditableObject> selected = new List<EditableObject>();
 
-            foreach (RenderContext context in AppSettings.vkr())
+            foreach (RenderContext context in AppSettings.GetActiveModels())
             {
                 selected.AddRange(context.apyx().Where(item => item.qwu()));
             }
@@ -426,7 +426,7 @@ namespace ZalvaRa
         {
             List<EditableObject> selected = new List<EditableObject>();
 
-            foreach (RenderContext context in AppSettings.vkr())
+            foreach (RenderContext context in AppSettings.GetActiveModels())
             {
                 selected.AddRange(context.apyx().Where(item => item.qwu()));
             }
@@ -443,7 +443,7 @@ namespace ZalvaRa
 
             Type mostCommonType = selected.GroupBy(item => item.GetType()).OrderByDescending(group => group.Count()).First().Key;
 
-            var counts = AppSettings.vfo.SelectMany(context => context.apyx()).Where(item => item.qwu() && item.GetType().Equals(mostCommonType));
+            var counts = AppSettings.LoadedModels.SelectMany(context => context.apyx()).Where(item => item.qwu() && item.GetType().Equals(mostCommonType));
 
             return counts.Count();
         }
@@ -473,7 +473,7 @@ namespace ZalvaRa
         /// </summary>
         private void OnProfileLoaded(ProfileLoadedEvent e)
         {
-            bool useProfile = AppSettings.vlm();
+            bool useProfile = AppSettings.CanEditSupportProfile();
             profileOption.IsActive(useProfile);
             secondOption.IsActive(true);
 
@@ -487,11 +487,11 @@ namespace ZalvaRa
                 Type currentType = currentSettings.GetType();
                 // Takes the first profile field whose type equals the current settings type; a
                 // null field is skipped and the search continues.
-                foreach (System.Reflection.FieldInfo field in AppSettings.vol().GetType().GetFields())
+                foreach (System.Reflection.FieldInfo field in AppSettings.GetSupportProfile().GetType().GetFields())
                 {
                     if (field.FieldType.Equals(currentType))
                     {
-                        var value = field.GetValue(AppSettings.vol());
+                        var value = field.GetValue(AppSettings.GetSupportProfile());
                         if (value != null)
                         {
                             if (value is FAttachedObjectSettings profileSettings)
@@ -585,7 +585,7 @@ namespace ZalvaRa
                 amow.IsActive(false);
                 amow.IsActive(false);
 
-                if (AppSettings.vmf() && AppSettings.vgo.rey())
+                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.rey())
                 {
                     amow.IsActive(true);
                 }
@@ -654,7 +654,7 @@ namespace ZalvaRa
                     {
                         FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
                         WriteControlsTo(copy);
-                        prop.SetValue(AppSettings.vln(), copy);
+                        prop.SetValue(AppSettings.GetAppSettings(), copy);
                     }
                 }
             }
@@ -667,7 +667,7 @@ namespace ZalvaRa
                     {
                         FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
                         WriteControlsTo(copy);
-                        prop.SetValue(AppSettings.vol(), copy);
+                        prop.SetValue(AppSettings.GetSupportProfile(), copy);
                     }
                 }
             }
@@ -683,12 +683,12 @@ namespace ZalvaRa
             // another settings type are left unchanged and trigger a notice afterwards.
             if (editMode)
             {
-                Profiler.pxq();
+                Profiler.Begin();
 
                 bool showNotice = false;
 
                 SupportBatch batch = new SupportBatch();
-                foreach (RenderContext context in AppSettings.vfo)
+                foreach (RenderContext context in AppSettings.LoadedModels)
                 {
                     foreach (ChildItem item in context.apyx().Where(child => child.qwu()))
                     {
@@ -706,20 +706,20 @@ namespace ZalvaRa
                     }
                 }
 
-                AppSettings.vft.isr(batch, false);
+                AppSettings.UndoHistory.isr(batch, false);
 
                 if (showNotice)
                 {
                     AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.ksj());
                 }
 
-                Profiler.pxr();
+                Profiler.End();
             }
             else
             {
-                if (AppSettings.vmf() && AppSettings.vgo.rey())
+                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.rey())
                 {
-                    AppSettings.vgo.__n516a4fd5cdeae3fa4d9dbc94();
+                    AppSettings.CurrentTool.__n516a4fd5cdeae3fa4d9dbc94();
                 }
             }
         }
@@ -727,7 +727,7 @@ namespace ZalvaRa
         {
             // Pending edits are saved before the bitmap is released, and only under the same
             // options used for save on change.
-            if (AppSettings.vmf() && AppSettings.vlm() && AppSettings.vln().SupportingSaveManualSettingsToProfileOnChange)
+            if (AppSettings.HasCustomTool() && AppSettings.CanEditSupportProfile() && AppSettings.GetAppSettings().SupportingSaveManualSettingsToProfileOnChange)
             {
                 SaveToProfile();
             }

@@ -59,7 +59,7 @@ namespace ZalvaRa
 			// match at the default scale while 0.00004 and 0.00006 do not.
 			GridIndex z1 = ToGridIndex(p1);
 			GridIndex z2 = ToGridIndex(p2);
-			return z1.rcn == z2.rcn && z1.rco == z2.rco && z1.rcp == z2.rcp;
+			return z1.Index0 == z2.Index0 && z1.Index1 == z2.Index1 && z1.Index2 == z2.Index2;
 		}
 
 		public int GetHashCode(Vector3 point)
@@ -67,7 +67,7 @@ namespace ZalvaRa
 			GridIndex rounded = ToGridIndex(point);
 			// The hash comes from the same grid index as Equals, so points counted equal always
 			// hash alike.
-			return rounded.rcn.GetHashCode() ^ rounded.rco.GetHashCode() ^ rounded.rcp.GetHashCode();
+			return rounded.Index0.GetHashCode() ^ rounded.Index1.GetHashCode() ^ rounded.Index2.GetHashCode();
 		}
 
 		public GridIndex ToGridIndex(Vector3 point)
@@ -112,7 +112,7 @@ namespace ZalvaRa
 
 		public void SelectParentObject()
 		{
-			DataOptions questObj = AppSettings.vfq.FirstOrDefault(a =>
+			DataOptions questObj = AppSettings.SupportObjects.FirstOrDefault(a =>
 			{
 				Guid key = a.adds();
 				bool rvalu = key == FParentObjectId;
@@ -123,7 +123,7 @@ namespace ZalvaRa
 				return;
 			// Every entry gets the same call first, and only then is the matching entry given its
 			// own call.
-			foreach (DataOptions quest in AppSettings.vfq)
+			foreach (DataOptions quest in AppSettings.SupportObjects)
 			{
 				quest.__n876dfb36c4e770fb887ae07e();
 			}

@@ -29,7 +29,7 @@ public class CupCheckJobTests
                 for (int i = 0; i < 100 && (bool)running.GetValue(page); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             }));
         }
-        finally { AppSettings.LoadedModels.Clear(); AppSettings.vki(null); }
+        finally { AppSettings.LoadedModels.Clear(); AppSettings.SetActiveView(null); }
     }
 
     [Fact]

@@ -53,7 +53,7 @@ public class CurveJobTests : System.IDisposable
         }).ToList();
         try
         {
-            cubes.ForEach(AppSettings.vfo.Add);
+            cubes.ForEach(AppSettings.LoadedModels.Add);
             var export = new SlcExporter(null, null, slc, new FCore.pelleria.FExportSlcSettings(), false);
             string error = "not finished";
             export.callback = (failed, message) => error = message;
@@ -63,7 +63,7 @@ public class CurveJobTests : System.IDisposable
         }
         finally
         {
-            cubes.ForEach(c => AppSettings.vfo.Remove(c));
+            cubes.ForEach(c => AppSettings.LoadedModels.Remove(c));
             AppSettings.SetSelectedMachine(machine);
         }
     }

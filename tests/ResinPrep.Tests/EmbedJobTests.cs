@@ -243,7 +243,7 @@ public class EmbedJobTests
         System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
         string link = AppSettings.GetMachineSetup().StlLinkPath;
         var part = new RenderContext("cube");
-        AppSettings.vfo.Add(part);
+        AppSettings.LoadedModels.Add(part);
         AppSettings.GetMachineSetup().StlLinkPath = script;
         string[] folders = Directory.GetDirectories(AppHost.GetTempFolder());
         try
@@ -262,7 +262,7 @@ public class EmbedJobTests
         finally
         {
             AppSettings.GetMachineSetup().StlLinkPath = link;
-            AppSettings.vfo.Remove(part);
+            AppSettings.LoadedModels.Remove(part);
             Directory.Delete(dir, true);
         }
     });

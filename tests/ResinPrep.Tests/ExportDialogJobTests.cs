@@ -14,10 +14,10 @@ public class ExportDialogJobTests
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".svg");
         var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
-        var (machine, svg) = (AppSettings.GetSelectedMachine(), AppSettings.vln().ExportSvgSettings);
+        var (machine, svg) = (AppSettings.GetSelectedMachine(), AppSettings.GetAppSettings().ExportSvgSettings);
         AppSettings.SetSelectedMachine(new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f });
-        AppSettings.vln().ExportSvgSettings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f };
-        AppSettings.vfo.Add(box);
+        AppSettings.GetAppSettings().ExportSvgSettings = new FCore.pelleria.FExportSvgSettings { LayerThickness = 1f };
+        AppSettings.LoadedModels.Add(box);
         try
         {
             // The File menu's export with its save dialog answered: the settings dialog shows the SVG settings; the user ticks
@@ -35,15 +35,15 @@ public class ExportDialogJobTests
             Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { text = File.ReadAllText(path); } catch (IOException) { } return text.Contains("</svg>"); }, 4000));
             Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(text, "M").Count);
             Assert.Single(Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*"));
-            Assert.False(AppSettings.vln().ExportSvgSettings.JoinAllSVGLayersInOneFile);
+            Assert.False(AppSettings.GetAppSettings().ExportSvgSettings.JoinAllSVGLayersInOneFile);
         }
         finally
         {
-            AppSettings.vfo.Remove(box);
+            AppSettings.LoadedModels.Remove(box);
             AppSettings.SetSelectedMachine(machine);
-            AppSettings.vln().ExportSvgSettings = svg;
+            AppSettings.GetAppSettings().ExportSvgSettings = svg;
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            AppSettings.vki(null);
+            AppSettings.SetActiveView(null);
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }
@@ -53,7 +53,7 @@ public class ExportDialogJobTests
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".stl");
         var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
-        AppSettings.vfo.Add(box);
+        AppSettings.LoadedModels.Add(box);
         try
         {
             // The STL settings dialog (binary by default) is confirmed with OK.
@@ -72,9 +72,9 @@ public class ExportDialogJobTests
         }
         finally
         {
-            AppSettings.vfo.Remove(box);
+            AppSettings.LoadedModels.Remove(box);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            AppSettings.vki(null);
+            AppSettings.SetActiveView(null);
             File.Delete(path);
         }
     }
@@ -84,7 +84,7 @@ public class ExportDialogJobTests
     {
         string path = Path.Combine(Path.GetTempPath(), "dlg_" + Path.GetRandomFileName() + ".slc");
         var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
-        AppSettings.vfo.Add(box);
+        AppSettings.LoadedModels.Add(box);
         try
         {
             // The SLC settings dialog lists its fields (each but the suffix box, named by its title, under its property's name) with the saved 0.05 mm layer thickness; the user types 1 and presses OK.
@@ -111,13 +111,13 @@ public class ExportDialogJobTests
             }
             Assert.Equal(new[] { 0.5f, 1.5f, 2.5f }, layers);
             Assert.Equal(3f, System.BitConverter.ToSingle(bytes, bytes.Length - 8));
-            Assert.Equal(0.05f, AppSettings.vln().ExportSlcSettings.LayerThickness);
+            Assert.Equal(0.05f, AppSettings.GetAppSettings().ExportSlcSettings.LayerThickness);
         }
         finally
         {
-            AppSettings.vfo.Remove(box);
+            AppSettings.LoadedModels.Remove(box);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            AppSettings.vki(null);
+            AppSettings.SetActiveView(null);
             File.Delete(path);
         }
     }
@@ -149,7 +149,7 @@ public class ExportDialogJobTests
                     if (tick == 1) PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                     return false;
                 });
-                check(ticks, Assert.Single(AppSettings.vfo));
+                check(ticks, Assert.Single(AppSettings.LoadedModels));
             });
         }
         finally { File.Delete(stl); }

@@ -19,21 +19,21 @@ public class FileAuditJobTests
         try
         {
             // Save as with the project type chosen (SaveAsTool -> FileWorkflow.ExportFile -> ProjectFileSaver).
-            AppSettings.vfo.Add(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 })));
+            AppSettings.LoadedModels.Add(FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 1f, 2, 3 }, new[] { 11f, 22, 33 })));
             FileWorkflow.ExportFile(path, false, false);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 20000));
-            AppSettings.vfo.Clear();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 20000));
+            AppSettings.LoadedModels.Clear();
             // The open's reader of the project type (FileWorkflow.OpenFile's ProjectFileDocument; its format list is a stand-in without it).
             FileWorkflow.ActivateDocument(new ProjectFileDocument(FileWorkflow.CompleteImport, FileWorkflow.PostImportStatus, path), true);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > 0 && AppSettings.vkh() == null, 20000));
-            Mesh mesh = Assert.Single(Assert.Single(AppSettings.vfo).qwm());
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > 0 && AppSettings.GetActiveView() == null, 20000));
+            Mesh mesh = Assert.Single(Assert.Single(AppSettings.LoadedModels).qwm());
             Vector3 min = mesh.TransformPoint(mesh.spe().Min), max = mesh.TransformPoint(mesh.spe().Max);
             Assert.Equal(new[] { 12f, 1f, 2f, 3f, 11f, 22f, 33f }, new[] { mesh.GetTriangles().Length, min.X, min.Y, min.Z, max.X, max.Y, max.Z });
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vki(null);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.SetActiveView(null);
             ThemeConfig.SetMissingText(extension);
             FileWorkflow.SetCurrentFilePath(string.Empty);
             (CommandRegistry.EditCommand8, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (deselect, tool, console);

@@ -144,8 +144,8 @@ public class FileExportJobTests
             WithSceneBox(new[] { 10f, 20f, 3f }, () =>
             {
                 // The box sliced at 1 mm as the slice session does (TimelineBuilder), handed to the CLI job of its format.
-                var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.vfo), 1f), true);
-                foreach (var part in AppSettings.vfo) builder.AddEntriesFromProvider(part);
+                var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.LoadedModels), 1f), true);
+                foreach (var part in AppSettings.LoadedModels) builder.AddEntriesFromProvider(part);
                 builder.BuildTimeline(0f);
                 var machine = new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.CLI };
                 DataOptions job = DataOptions.CreateForFormat(dir, machine, new FCore.pelleria.PrintProfile(), null, builder.Channels.Count, 1f);

@@ -154,9 +154,9 @@ public class FileJobTests
     {
         var machine = AppSettings.GetSelectedMachine();
         AppSettings.SetSelectedMachine(use ?? machine ?? SceneState.GetMachine());
-        AppSettings.vfo.Add(model);
+        AppSettings.LoadedModels.Add(model);
         try { action(); }
-        finally { AppSettings.vfo.Remove(model); AppSettings.SetSelectedMachine(machine); }
+        finally { AppSettings.LoadedModels.Remove(model); AppSettings.SetSelectedMachine(machine); }
     }
 
     internal static void RunExport(BackgroundTask task)
@@ -453,7 +453,7 @@ public class FileJobTests
         string first = WriteBinaryCube(), second = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
         var (recent, open, deselect, thin, tool) = (SceneState.GetSettings().RecentFiles?.ToList(), CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
         bool console = AppStartup.consoleMode;
-        int models = AppSettings.vfo.Count;
+        int models = AppSettings.LoadedModels.Count;
         try
         {
             Open(first);
@@ -468,16 +468,16 @@ public class FileJobTests
             CommandRegistry.RecentFilesTool.RaiseChanged(picked);
             // The open (FileWorkflow.OpenFile) puts the picked file first before its import starts.
             Assert.Equal(new[] { second, first }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 20000));
-            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > models, 20000));
+            var size = Assert.Single(AppSettings.LoadedModels.Last().qwm()).spe();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vki(null);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.SetActiveView(null);
             AppStartup.consoleMode = console;
-            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
             (SceneState.GetSettings().RecentFiles, CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (recent, open, deselect, thin, tool);
             File.Delete(first);
             File.Delete(second);
@@ -524,7 +524,7 @@ public class FileJobTests
     {
         string dropped = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
         var (open, deselect, thin, tool, console) = (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode);
-        var (recent, models) = (SceneState.GetSettings().RecentFiles?.ToList(), AppSettings.vfo.Count);
+        var (recent, models) = (SceneState.GetSettings().RecentFiles?.ToList(), AppSettings.LoadedModels.Count);
         // The tool host subscribes to the message bus: the bus is put back as it was afterwards.
         var bus = (System.Collections.Concurrent.ConcurrentDictionary<System.Type, List<IdentifiedValue>>)typeof(EventBus)
             .GetField("subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(EventBus.Instance());
@@ -537,17 +537,17 @@ public class FileJobTests
             new ToolHostController(form);
             var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
             typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > models, 20000));
-            var size = Assert.Single(AppSettings.vfo.Last().qwm()).spe();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > models, 20000));
+            var size = Assert.Single(AppSettings.LoadedModels.Last().qwm()).spe();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vki(null);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.SetActiveView(null);
             foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             form.Dispose();
-            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
             (CommandRegistry.FileCommand2, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool, AppStartup.consoleMode) = (open, deselect, thin, tool, console);
             SceneState.GetSettings().RecentFiles = recent;
             File.Delete(dropped);
@@ -691,7 +691,7 @@ public class FileJobTests
             foreach (int[] f in BinaryStlBox.Faces) foreach (int i in f) w.Write(i);
         }
         var (machine, save, saveAs, console) = (AppSettings.GetSelectedMachine(), CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode);
-        int before = AppSettings.vfo.Count;
+        int before = AppSettings.LoadedModels.Count;
         try
         {
             AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
@@ -701,18 +701,18 @@ public class FileJobTests
             Assert.Equal(dir, ActiveWork.GetBasePath());
             Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());
             FileWorkflow.OpenStartupFiles();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > before, 20000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > before, 20000));
             var m = AppSettings.GetSelectedMachine();
             Assert.Equal(new[] { 100f, 80f, 50f, 2000f, 2000f }, new[] { m.SizeX, m.SizeY, m.SizeZ, m.PixelsX, m.PixelsY });
-            var part = AppSettings.vfo.Last();
+            var part = AppSettings.LoadedModels.Last();
             Assert.Equal(new[] { "part", "prof" }, new[] { part.Name, ActiveWork.GetProfileName() });
             Assert.Equal(12, Assert.Single(part.qwm()).GetTriangles().Length);
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vki(null);
-            AppSettings.vfo.RemoveRange(before, AppSettings.vfo.Count - before);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.SetActiveView(null);
+            AppSettings.LoadedModels.RemoveRange(before, AppSettings.LoadedModels.Count - before);
             (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (save, saveAs, console);
             AppSettings.SetSelectedMachine(machine);
             ActiveWork.SetBasePath(null);

@@ -14,8 +14,8 @@ public class FileOpenJobTests
         string dir = Path.Combine(Path.GetTempPath(), "cli_" + Path.GetRandomFileName()), path = dir + ".cli";
         FileJobTests.WithInScene(FileJobTests.OpenedStl(stl), new FCore.pelleria.Machine { PixelsX = 100, PixelsY = 80, SizeX = 50f, SizeY = 40f }, () =>
         {
-            var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.vfo), 1f), true);
-            foreach (var part in AppSettings.vfo) builder.AddEntriesFromProvider(part);
+            var builder = new TimelineBuilder(LayerMath.RoundXYThickness(LayerMath.PartBoundsMm(AppSettings.LoadedModels), 1f), true);
+            foreach (var part in AppSettings.LoadedModels) builder.AddEntriesFromProvider(part);
             builder.BuildTimeline(0f);
             DataOptions job = DataOptions.CreateForFormat(dir, new FCore.pelleria.Machine { SliceFormatId = FCore.pelleria.SliceFormat.CLI }, new FCore.pelleria.PrintProfile(), null, builder.Channels.Count, 1f);
             job.SetLayers(builder.Channels);
@@ -125,7 +125,7 @@ public class FileOpenJobTests
         var parts = new[] { 3f, 5f }.Select(h => FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 10f, h }))).ToList();
         parts[0].Name = "a";
         parts[1].Name = "b";
-        AppSettings.vfo.AddRange(parts);
+        AppSettings.LoadedModels.AddRange(parts);
         try
         {
             FileJobTests.RunExport(new StlExporter2(null, null, path, new FCore.pelleria.FExportStlSettings { SeperateFiles = true, SeperateSupportFiles = true, SeperateSupportFilesSuffix = "_s" }, false));
@@ -138,7 +138,7 @@ public class FileOpenJobTests
         }
         finally
         {
-            foreach (var part in parts) AppSettings.vfo.Remove(part);
+            foreach (var part in parts) AppSettings.LoadedModels.Remove(part);
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
     }

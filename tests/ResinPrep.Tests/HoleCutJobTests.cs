@@ -19,7 +19,7 @@ public class HoleCutJobTests
         string part = System.IO.Path.Combine(folder, "cube_1.stl"), supports = System.IO.Path.Combine(folder, "cube-sup_1.stl");
         System.IO.File.Move(BinaryStlBox.Write(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f }), part);
         System.IO.File.Move(BinaryStlBox.Write(new[] { 4f, 4f, 0f }, new[] { 6f, 6f, 5f }), supports);
-        var recent = AppSettings.vln().RecentFiles?.ToList();
+        var recent = AppSettings.GetAppSettings().RecentFiles?.ToList();
         try
         {
             var command = Assert.IsType<ImportMagicsSupportsCommand>(AppHost.CommandGroups.SelectMany(g => g.GetElements()).Single(e => e is ImportMagicsSupportsCommand));
@@ -37,7 +37,7 @@ public class HoleCutJobTests
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
             FileWorkflow.OpenFile(part, false, false, false, false, null);
             FileWorkflow.OpenFile(supports, false, false, false, false, null);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 2; }, 20000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null && AppSettings.UndoStack.GetCount() == 2; }, 20000));
             RenderContext cube = Assert.Single(AppSettings.LoadedModels);
             // The support file's mesh hangs under the part, scaled by the confirmed thickness about the origin.
             BoundingBox post = Assert.Single(Assert.Single(cube.GetChildren().OfType<ChildItem>()).GetChildren()).ComputeBounds(null);
@@ -46,7 +46,7 @@ public class HoleCutJobTests
         finally
         {
             CommandRegistry.adkj.afjg = false;
-            AppSettings.vln().RecentFiles = recent;
+            AppSettings.GetAppSettings().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
         }
     });

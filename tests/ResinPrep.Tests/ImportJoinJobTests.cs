@@ -60,7 +60,7 @@ public class ImportJoinJobTests
         string slc = WriteSlc();
         // The white label's texts the start applies (the project file's extension is one).
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        var (models, recent) = (AppSettings.vfo.Count, AppSettings.vln().RecentFiles?.ToList());
+        var (models, recent) = (AppSettings.LoadedModels.Count, AppSettings.GetAppSettings().RecentFiles?.ToList());
         try
         {
             // The file dropped on the main window; the SLC import settings dialog is confirmed with OK.
@@ -72,19 +72,19 @@ public class ImportJoinJobTests
             });
             // The file's layer height is not the profile's: the import asks whether to take it, no.
             Assert.Equal(new[] { ResourceStrings2.LayerThicknessTitle() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, () =>
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models; }, 20000))));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.LoadedModels.Count > models; }, 20000))));
             // The contours are kept as curves (ImportSLC on): one part of the three layers' outlines.
-            var curves = Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(Assert.Single(AppSettings.vfo.Skip(models))).GetMeshes()));
+            var curves = Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(Assert.Single(AppSettings.LoadedModels.Skip(models))).GetMeshes()));
             Assert.Equal(new[] { 0.5f, 1.5f, 2.5f }, curves.GetLayers().Keys);
             Vector2[] outline = curves.GetLayers()[1.5f].Single();
             Assert.Equal(new[] { 1f, 9f, 1f, 19f }, new[] { outline.Min(p => p.X), outline.Max(p => p.X), outline.Min(p => p.Y), outline.Max(p => p.Y) });
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            AppSettings.vln().RecentFiles = recent;
+            AppSettings.GetAppSettings().RecentFiles = recent;
             File.Delete(slc);
         }
     });

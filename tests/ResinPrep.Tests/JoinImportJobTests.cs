@@ -54,7 +54,7 @@ public class JoinImportJobTests
         string part = System.IO.Path.Combine(folder, "cube_1.stl"), supports = System.IO.Path.Combine(folder, "cube-sup_1.stl");
         System.IO.File.Move(BinaryStlBox.Write(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f }), part);
         System.IO.File.Move(BinaryStlBox.Write(new[] { 4f, 4f, 0f }, new[] { 6f, 6f, 5f }), supports);
-        var recent = AppSettings.vln().RecentFiles?.ToList();
+        var recent = AppSettings.GetAppSettings().RecentFiles?.ToList();
         try
         {
             // The settings dialog: the user types the suffix and a thickness and presses OK.
@@ -98,7 +98,7 @@ public class JoinImportJobTests
         {
             AppSettings.IsSliceEnabled = false;
             CommandRegistry.adkj.afjg = false;
-            AppSettings.vln().RecentFiles = recent;
+            AppSettings.GetAppSettings().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
         }
     });

@@ -10,8 +10,8 @@ public class KeyChordJobTests
     [Fact]
     public void ShiftAndLeftTurnsTheSelectedPartByTheSnapAngle() => SceneJobTests.InShownWindow(view =>
     {
-        float angle = AppSettings.vln().GridSnapAngle;
-        AppSettings.vln().GridSnapAngle = 90f;
+        float angle = AppSettings.GetAppSettings().GridSnapAngle;
+        AppSettings.GetAppSettings().GridSnapAngle = 90f;
         RenderContext part = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 10f });
         part.SetMarked(true);
         try
@@ -21,7 +21,7 @@ public class KeyChordJobTests
         }
         finally
         {
-            AppSettings.vln().GridSnapAngle = angle;
+            AppSettings.GetAppSettings().GridSnapAngle = angle;
             part.SetMarked(false);
         }
     });

@@ -18,9 +18,9 @@ public class LiftedPartCheckJobTests
             PlaneCutJobTests.RunPanel<PrintChecksTool, GenerationSettingsView>();
 
             Assert.True(cube.apys.HasPreviewData());
-            SliceHeader map = ((SupportGenerator2)AppSettings.vkh()).RasterInfoByPart[cube.Id];
+            SliceHeader map = ((SupportGenerator2)AppSettings.GetActiveView()).RasterInfoByPart[cube.Id];
             Assert.Equal(5f, map.Reserved * map.Min.Height, 1);
         }
-        finally { AppSettings.vki(null); }
+        finally { AppSettings.SetActiveView(null); }
     });
 }

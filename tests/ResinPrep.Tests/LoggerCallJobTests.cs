@@ -54,7 +54,7 @@ public class LoggerCallJobTests
         {
             // The import's end notifies no item to select: that is no message for the user.
             Assert.Empty(AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => SliceJobTests.OpenAtStart(stl)));
-            Assert.Single(AppSettings.vfo);
+            Assert.Single(AppSettings.LoadedModels);
         }
         finally { AppStartup.consoleMode = console; AppStartup.SetErrorLogger(previous); File.Delete(stl); }
     });
@@ -101,8 +101,8 @@ public class LoggerCallJobTests
     public void StlLinkWithNothingToExportSaysSoAndDropsItsHandOff() => WindowJobTests.WithShownWindow((window, form) =>
     {
         string program = Path.GetTempFileName(), before = AppSettings.GetMachineSetup().StlLinkPath;
-        var models = AppSettings.vfo.ToList();
-        AppSettings.vfo.Clear();
+        var models = AppSettings.LoadedModels.ToList();
+        AppSettings.LoadedModels.Clear();
         AppSettings.GetMachineSetup().StlLinkPath = program;
         try
         {
@@ -110,7 +110,7 @@ public class LoggerCallJobTests
             Assert.Equal("info: " + ResourceStrings2.mct(), Assert.Single(logged));
             Assert.False(CommandRegistry.StlLinkExporter.ExportPending);
         }
-        finally { AppSettings.vfo.AddRange(models); AppSettings.GetMachineSetup().StlLinkPath = before; File.Delete(program); }
+        finally { AppSettings.LoadedModels.AddRange(models); AppSettings.GetMachineSetup().StlLinkPath = before; File.Delete(program); }
     });
 
     [Fact]
@@ -119,7 +119,7 @@ public class LoggerCallJobTests
         string path = Path.Combine(Path.GetTempPath(), "holes_" + Path.GetRandomFileName() + ".stl");
         var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         box.SetChildren(new System.Collections.Generic.List<ChildItem> { new FileItem() });
-        AppSettings.vfo.Add(box);
+        AppSettings.LoadedModels.Add(box);
         CommandRegistry.adpc.ajvq = true;
         try
         {
@@ -129,7 +129,7 @@ public class LoggerCallJobTests
             Assert.False(File.Exists(path));
             Assert.False(CommandRegistry.adpc.ajvq);
         }
-        finally { AppSettings.vfo.Remove(box); File.Delete(path); }
+        finally { AppSettings.LoadedModels.Remove(box); File.Delete(path); }
     });
 
     [Fact]
@@ -153,7 +153,7 @@ public class LoggerCallJobTests
     [Fact]
     public void UdpUploadSwitchedOffForTheMachineOnlySaysSo()
     {
-        FCore.pelleria.Machine machine = AppSettings.vof();
+        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
         bool section = machine.SectionUdpUpload;
         machine.SectionUdpUpload = false;
         try
@@ -179,25 +179,25 @@ public class LoggerCallJobTests
     [Fact]
     public void CliImportWhoseLayerHeightAPrintProfileHasSwitchesToThatProfileAndSaysSo() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        FCore.pelleria.PrintProfile before = AppSettings.voh(), fine = new FCore.pelleria.PrintProfile { PName = "fine", LayerThickness = 37 };
-        AppSettings.vof().printprofiles.Add(fine);
+        FCore.pelleria.PrintProfile before = AppSettings.GetPrintProfile(), fine = new FCore.pelleria.PrintProfile { PName = "fine", LayerThickness = 37 };
+        AppSettings.GetSelectedMachine().printprofiles.Add(fine);
         // A CLI part sliced at 0.037 mm, which the machine's "fine" profile has and the selected one has not.
         var part = new LayerModel2("part.cli");
-        part.aldt(new System.Collections.Generic.List<string> { "$$UNITS/1", "$$LAYERTHICKNESS/0.037" });
+        part.SetHeaderLines(new System.Collections.Generic.List<string> { "$$UNITS/1", "$$LAYERTHICKNESS/0.037" });
         try
         {
             string[] logged = Answered(string.Empty, () => new CliImporter(null, null, "part.cli", false, 0.05f, false, false, 80, false).QueueImportedObject(part));
-            Assert.Same(fine, AppSettings.voh());
+            Assert.Same(fine, AppSettings.GetPrintProfile());
             Assert.Equal("info: " + ResourceStrings2.mkh() + ResourceStrings.GetString(1582503020) + "fine", Assert.Single(logged));
         }
-        finally { AppSettings.vof().printprofiles.Remove(fine); AppSettings.SetPrintProfile(before); }
+        finally { AppSettings.GetSelectedMachine().printprofiles.Remove(fine); AppSettings.SetPrintProfile(before); }
     });
 
     [Fact]
     public void ReplacingWithAFileNoPartIsNamedLikeSaysSoAndLoadsNothing() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        var models = AppSettings.vfo.ToList();
-        AppSettings.vfo.Clear();
+        var models = AppSettings.LoadedModels.ToList();
+        AppSettings.LoadedModels.Clear();
         CommandRegistry.adki.SelectedItemIds.Clear();
         // The replace command's open (ConfigLoader.LoadFile with replaceExisting) of an STL: with no part selected, the part of its name is replaced.
         string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
@@ -207,9 +207,9 @@ public class LoggerCallJobTests
             string[] logged = Answered(string.Empty, () => { importer.Run(true); importer.FinishImport(); });
             string name = Assert.Single(importer.importedObjects).aseg;
             Assert.Equal("info: " + ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + name + ResourceStrings.GetString(1582499342), Assert.Single(logged));
-            Assert.Empty(AppSettings.vfo);
+            Assert.Empty(AppSettings.LoadedModels);
         }
-        finally { AppSettings.vfo.AddRange(models); File.Delete(path); }
+        finally { AppSettings.LoadedModels.AddRange(models); File.Delete(path); }
     });
 
     [Fact]
@@ -217,16 +217,16 @@ public class LoggerCallJobTests
     {
         string path = Path.Combine(Path.GetTempPath(), "big_" + Path.GetRandomFileName() + ".stl");
         using (var big = File.Create(path)) big.SetLength(500000001L); // sparse: no disk taken
-        int models = AppSettings.vfo.Count;
-        bool warn = AppSettings.vln().WarnForLargeFile;
-        AppSettings.vln().WarnForLargeFile = true;
+        int models = AppSettings.LoadedModels.Count;
+        bool warn = AppSettings.GetAppSettings().WarnForLargeFile;
+        AppSettings.GetAppSettings().WarnForLargeFile = true;
         try
         {
             string[] logged = Answered("n", () => FileWorkflow.OpenFile(path, false, false, false, false, null));
             Assert.Equal("question: " + ResourceStrings2.njb() + ": " + string.Format(ResourceStrings2.lsl(), Path.GetFileName(path), "500") + " -> False", Assert.Single(logged));
-            Assert.Equal(models, AppSettings.vfo.Count);
-            Assert.Null(AppSettings.vkh());
+            Assert.Equal(models, AppSettings.LoadedModels.Count);
+            Assert.Null(AppSettings.GetActiveView());
         }
-        finally { AppSettings.vln().WarnForLargeFile = warn; File.Delete(path); }
+        finally { AppSettings.GetAppSettings().WarnForLargeFile = warn; File.Delete(path); }
     });
 }

@@ -27,23 +27,23 @@ public class OpenLayerJobTests
         string path = WriteThreeMfCube();
         // The white label's texts the start applies (the project file's extension is one).
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        var (models, groups, recent) = (AppSettings.vfo.Count, SceneState.stlObjects.Count, AppSettings.vln().RecentFiles?.ToList());
+        var (models, groups, recent) = (AppSettings.LoadedModels.Count, SceneState.stlObjects.Count, AppSettings.GetAppSettings().RecentFiles?.ToList());
         try
         {
             // What OpenFileCommand.OpenFiles hands on for the chosen file.
             FileWorkflow.OpenFile(path, false, false, false, false, null);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000),
-                $"vfo {AppSettings.vfo.Count - models}, scene {SceneState.stlObjects.Count - groups}");
-            var box = Assert.Single(Assert.Single(AppSettings.vfo.Skip(models)).qwm()).spe();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.LoadedModels.Count > models && AppSettings.GetActiveView() == null; }, 20000),
+                $"vfo {AppSettings.LoadedModels.Count - models}, scene {SceneState.stlObjects.Count - groups}");
+            var box = Assert.Single(Assert.Single(AppSettings.LoadedModels.Skip(models)).qwm()).spe();
             Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { box.Min.X, box.Min.Y, box.Min.Z, box.Max.X, box.Max.Y, box.Max.Z });
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vki(null);
-            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.SetActiveView(null);
+            AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
             while (SceneState.stlObjects.Count > groups) SceneState.stlObjects.RemoveAt(SceneState.stlObjects.Count - 1);
-            AppSettings.vln().RecentFiles = recent;
+            AppSettings.GetAppSettings().RecentFiles = recent;
             File.Delete(path);
         }
     });

@@ -15,7 +15,7 @@ public class OpenLeadJobTests
         File.WriteAllText(path, "<svg xmlns=\"http://www.w3.org/2000/svg\"><g><polygon points=\"0,0 10,0 10,10\"/></g></svg>");
         // The white label's texts the start applies (the project file's extension is one).
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        var (recent, scene) = (AppSettings.vln().RecentFiles?.ToList(), SceneState.stlObjects.ToList());
+        var (recent, scene) = (AppSettings.GetAppSettings().RecentFiles?.ToList(), SceneState.stlObjects.ToList());
         try
         {
             // The import settings dialog (curves kept as curves, its default) is confirmed as shown.
@@ -24,7 +24,7 @@ public class OpenLeadJobTests
                 PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                 return false;
             });
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
             // The curves are this layer's SVG part over the file's layers (the file's group names are hidden strings, so none is read
             // here), named after the file, and nothing went into the scene layer's list.
             SvgFileObject svg = Assert.IsType<SvgFileObject>(Assert.Single(AppSettings.LoadedModels));
@@ -35,9 +35,9 @@ public class OpenLeadJobTests
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            AppSettings.vln().RecentFiles = recent;
+            AppSettings.GetAppSettings().RecentFiles = recent;
             SceneState.stlObjects.Clear();
             SceneState.stlObjects.AddRange(scene);
             File.Delete(path);

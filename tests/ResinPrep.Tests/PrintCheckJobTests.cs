@@ -136,13 +136,13 @@ public class PrintCheckJobTests
                 for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             }));
 
-            Assert.Equal(5f, AppSettings.vln().IslandMinimumSize);
+            Assert.Equal(5f, AppSettings.GetAppSettings().IslandMinimumSize);
             Assert.Equal(1, part.apys.GetIslandCount());
         }
         finally
         {
             AppSettings.LoadedModels.Remove(part);
-            AppSettings.vki(null);
+            AppSettings.SetActiveView(null);
         }
     }));
 }

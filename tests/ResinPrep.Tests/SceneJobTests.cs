@@ -944,7 +944,7 @@ public class SceneJobTests
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
-        AppSettings.vft.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
+        AppSettings.UndoHistory.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
 
     [Fact]
     public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
@@ -987,11 +987,11 @@ public class SceneJobTests
             Assert.Single(previews);
             AppHost.GetToolHost().PeekActiveTool().Release();
             // Pillars from the platform to half the 80 mm height, inside a margin of 1% of the 100 mm width.
-            FCore.objects.RenderContext floor = Assert.Single(AppSettings.vfo);
+            FCore.objects.RenderContext floor = Assert.Single(AppSettings.LoadedModels);
             Assert.Equal(ItemKind3.Positive, floor.apyv());
             Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
             AppSettings.UndoStack.Undo();
-            Assert.Empty(AppSettings.vfo);
+            Assert.Empty(AppSettings.LoadedModels);
         }
         finally { AppHost.GetToolHost().CloseActiveTool(); AppSettings.SetSelectedMachine(null); }
         Assert.Empty(previews);

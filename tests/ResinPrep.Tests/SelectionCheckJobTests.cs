@@ -25,7 +25,7 @@ public class SelectionCheckJobTests
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
         var supports = new[] { 2f, 8f }.Select(x => new SupportSingleObject(cube, new Vector3(x, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone())).ToArray();
-        foreach (var support in supports) AppSettings.vft.isr(new ModelCommand(cube, support));
+        foreach (var support in supports) AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
         ((FSupportSingleSettings)supports[1].gwf()).TopBeamLength = 4.5f;
         // With no tool active, a click on the first support, the Edit toolbar's support editor opened on it, then a click on
         // the second: it alone is selected.
@@ -50,11 +50,11 @@ public class SelectionCheckJobTests
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
         var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone());
-        AppSettings.vft.isr(new ModelCommand(cube, support));
+        AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
         // Shift held (AppSettings.vng, as the window's key handler sets it); the press time lies past the context menu's window.
-        AppSettings.vng(true);
+        AppSettings.SetShiftDown(true);
         try { CommandRegistry.SelectCommand.HandleClick(support.GetChildren().First().GetBaseIndexValue(), MouseButtonKind.Right, default(Ray), 0, 0, 0, 0L); }
-        finally { AppSettings.vng(false); }
+        finally { AppSettings.SetShiftDown(false); }
         Assert.True(support.IsMarked());
     });
 }

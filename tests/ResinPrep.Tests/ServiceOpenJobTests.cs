@@ -28,7 +28,7 @@ public class ServiceOpenJobTests
         File.WriteAllText(helper, "#!/bin/sh\necho \"$1\" > \"$0.arg\"\nf=\"${1#" + ResourceStrings.GetString(1582489868) + "}\"\nprintf '{\"MachineProfileId\":\"" + machine.Id
             + "\",\"PlatformName\":\"Plate 9\",\"Files\":[{\"Path\":\"" + stl + "\"}]}' > \"$f\"\nexit " + exitCode + "\n");
         Process.Start("chmod", "+x \"" + helper + "\"").WaitForExit();
-        var (console, scene, deselect, thin, tool) = (AppStartup.consoleMode, AppSettings.vfo.ToList(), CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
+        var (console, scene, deselect, thin, tool) = (AppStartup.consoleMode, AppSettings.LoadedModels.ToList(), CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool);
         (CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (new DeselectAllCommand2(), new ImportThinSupportsCommand(), new RecentFilesTool());
         AppStartup.consoleMode = true;
         settings.Machines2.Add(machine);
@@ -51,13 +51,13 @@ public class ServiceOpenJobTests
                     // A helper that fails is not read back.
                     Assert.NotSame(machine, AppSettings.GetSelectedMachine());
                     Assert.Null(AxtraErpLauncher.PlatformName);
-                    Assert.Empty(AppSettings.vfo);
+                    Assert.Empty(AppSettings.LoadedModels);
                     return;
                 }
                 Assert.Same(machine, AppSettings.GetSelectedMachine());
                 Assert.Equal("Plate 9", AxtraErpLauncher.PlatformName);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.vfo.Count > 0, 20000));
-                var box = Assert.Single(AppSettings.vfo).GetSecondaryBox();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > 0, 20000));
+                var box = Assert.Single(AppSettings.LoadedModels).GetSecondaryBox();
                 Assert.Equal(new[] { 10f, 20f, 5f }, new[] { box.GetMax().X - box.GetMin().X, box.GetMax().Y - box.GetMin().Y, box.GetMax().Z - box.GetMin().Z });
             });
         }
@@ -67,8 +67,8 @@ public class ServiceOpenJobTests
             foreach (var (field, value) in chosen) field.SetValue(null, value);
             AppSettings.SetSelectedMachine(null);
             (AppStartup.consoleMode, CommandRegistry.EditCommand8, CommandRegistry.ImportThinSupportsCommand, CommandRegistry.RecentFilesTool) = (console, deselect, thin, tool);
-            AppSettings.vfo.Clear();
-            AppSettings.vfo.AddRange(scene);
+            AppSettings.LoadedModels.Clear();
+            AppSettings.LoadedModels.AddRange(scene);
             File.Delete(AxtraErpLauncher.ErpFilePath);
             AxtraErpLauncher.ErpFilePath = AxtraErpLauncher.PlatformName = null;
             File.Delete(helper);
@@ -97,7 +97,7 @@ public class ServiceOpenJobTests
         string[] listed = null;
         // Type the address, Reload; with the profiles listed, pick the second and press the upload (OK) button.
         var model = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }));
-        AppSettings.vfo.Add(model);
+        AppSettings.LoadedModels.Add(model);
         // The upload's end, as the job logs it once the upload has returned to the window's thread.
         string sent = "warning: " + ResourceStrings2.ExportDone() + ": " + ResourceStrings2.ExportSent();
         string[] logged = Logged(() =>
@@ -124,7 +124,7 @@ public class ServiceOpenJobTests
                 }
                 return false;
             });
-            AppSettings.vfo.Remove(model);
+            AppSettings.LoadedModels.Remove(model);
         });
 
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);

@@ -27,7 +27,7 @@ public class SettingsEnumAuditJobTests
     public void OpeningAPartLargerThanTheBuildVolumeScalesItToFitWhenAutoScaleIsOn() => SceneJobTests.InShownWindow(view =>
     {
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 1000f, 1000f, 1000f });
-        var settings = AppSettings.vln();
+        var settings = AppSettings.GetAppSettings();
         var (console, scale, auto, recent) = (AppStartup.consoleMode, settings.ScaleOnImport, settings.AutoScaleOnImport, settings.RecentFiles?.ToList());
         // The window's import (not the console's, which never scales) with the options "ask for scale on import" and "scale automatically".
         (AppStartup.consoleMode, settings.ScaleOnImport, settings.AutoScaleOnImport) = (false, true, true);
@@ -38,10 +38,10 @@ public class SettingsEnumAuditJobTests
             Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
             {
                 FileWorkflow.OpenFile(stl, false, false, false, false, null);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
             }));
             // ModelImporter.ShouldScaleImport: the cube is fitted into the machine's volume less 1 mm on every side (FitToView).
-            Vector3 volume = AppSettings.vof().apkh();
+            Vector3 volume = AppSettings.GetSelectedMachine().apkh();
             float side = Math.Min(volume.X, Math.Min(volume.Y, volume.Height)) - 2f;
             Vector3 size = Assert.Single(AppSettings.LoadedModels).GetSecondaryBox().Size();
             Assert.Equal(new[] { side, side, side }, new[] { size.X, size.Y, size.Height }.Select(v => (float)Math.Round(v, 2)));

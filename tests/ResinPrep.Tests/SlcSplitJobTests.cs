@@ -16,8 +16,8 @@ public class SlcSplitJobTests
     private static List<CurveGroup> DropWithSplit(Form form, string slc)
     {
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
-        var (models, recent, settings) = (AppSettings.vfo.Count, AppSettings.vln().RecentFiles?.ToList(), AppSettings.vln().ImportSlcSettings);
-        AppSettings.vln().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = true, SplitIntoSeperateParts = true };
+        var (models, recent, settings) = (AppSettings.LoadedModels.Count, AppSettings.GetAppSettings().RecentFiles?.ToList(), AppSettings.GetAppSettings().ImportSlcSettings);
+        AppSettings.GetAppSettings().ImportSlcSettings = new FCore.pelleria.FImportSlcSettings { ImportSLC = true, SplitIntoSeperateParts = true };
         try
         {
             var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { slc }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
@@ -28,15 +28,15 @@ public class SlcSplitJobTests
             });
             // The file's layer height is not the profile's: the import asks whether to take it, no.
             Assert.Equal(new[] { ResourceStrings2.LayerThicknessTitle() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, () =>
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vfo.Count > models && AppSettings.vkh() == null; }, 20000))));
-            return AppSettings.vfo.Skip(models).Select(part => Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(part).GetMeshes()))).ToList();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.LoadedModels.Count > models && AppSettings.GetActiveView() == null; }, 20000))));
+            return AppSettings.LoadedModels.Skip(models).Select(part => Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(part).GetMeshes()))).ToList();
         }
         finally
         {
-            System.Threading.SpinWait.SpinUntil(() => AppSettings.vkh() == null, 2000);
-            AppSettings.vfo.RemoveRange(models, AppSettings.vfo.Count - models);
+            System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
+            AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
             AppHost.Register(nameof(AppHost.ajqa), (object)null);
-            (AppSettings.vln().RecentFiles, AppSettings.vln().ImportSlcSettings) = (recent, settings);
+            (AppSettings.GetAppSettings().RecentFiles, AppSettings.GetAppSettings().ImportSlcSettings) = (recent, settings);
             File.Delete(slc);
         }
     }

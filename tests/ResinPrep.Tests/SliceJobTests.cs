@@ -203,15 +203,15 @@ public class SliceJobTests
     // files the open adds them to are put back.
     internal static void OpenAtStart(params string[] stls)
     {
-        var recent = AppSettings.vln().RecentFiles?.ToList();
+        var recent = AppSettings.GetAppSettings().RecentFiles?.ToList();
         try
         {
             ConfigLoader.abix(stls);
             FileWorkflow.OpenStartupFiles();
             FileWorkflow.PendingFiles.Clear();
-            for (int i = 0; i < 300 && (AppSettings.vfo.Count < stls.Length || AppSettings.vkh() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            for (int i = 0; i < 300 && (AppSettings.LoadedModels.Count < stls.Length || AppSettings.GetActiveView() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         }
-        finally { AppSettings.vln().RecentFiles = recent; }
+        finally { AppSettings.GetAppSettings().RecentFiles = recent; }
     }
 
     // The files given as start arguments, opened as the window's start opens them (and deleted), each part selected as a click on it
@@ -220,9 +220,9 @@ public class SliceJobTests
     {
         try { OpenAtStart(files); }
         finally { foreach (string file in files) File.Delete(file); }
-        Assert.Equal(files.Length, AppSettings.vfo.Count);
-        AppSettings.vfo.ForEach(part => part.Select(0u));
-        return AppSettings.vfo.ToArray();
+        Assert.Equal(files.Length, AppSettings.LoadedModels.Count);
+        AppSettings.LoadedModels.ForEach(part => part.Select(0u));
+        return AppSettings.LoadedModels.ToArray();
     }
 
     // The sample machine (120 x 80 px on 24 x 16 mm) at 0.1 mm layers and the slice folder, as the user sets them; a
@@ -240,7 +240,7 @@ public class SliceJobTests
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         OpenAtStart(stl);
         File.Delete(stl);
-        return Assert.Single(AppSettings.vfo);
+        return Assert.Single(AppSettings.LoadedModels);
     }
 
     [Fact]

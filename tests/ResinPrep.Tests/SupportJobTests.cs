@@ -227,7 +227,7 @@ public class SupportJobTests : System.IDisposable
         var part = new ModelStlImporter(null, null, model);
         part.Run(true);
         RenderContext parent = part.importedObjects.Single();
-        AppSettings.vfo.Add(parent);
+        AppSettings.LoadedModels.Add(parent);
         try
         {
             // The open step of the thin-support import (FileWorkflow.OpenFile with the command's suffix and thickness);
@@ -246,7 +246,7 @@ public class SupportJobTests : System.IDisposable
         }
         finally
         {
-            AppSettings.vfo.Remove(parent);
+            AppSettings.LoadedModels.Remove(parent);
             Directory.Delete(folder, true);
         }
     }

@@ -59,7 +59,7 @@ public class ToolbarClickJobTests3
         string[] shown = null;
         var command = new ImportThinSupportsCommand();
         Assert.Equal(1, PrinterJobTests.Modal(() => command.RaiseChanged(), (tick, buttons, form) => { shown = Texts(form); return true; }));
-        Assert.Contains(AppSettings.vln().ImportSupportSettings.SupportFilesSuffix, shown);
+        Assert.Contains(AppSettings.GetAppSettings().ImportSupportSettings.SupportFilesSuffix, shown);
         Assert.False(command.ImportRequested);
     });
 

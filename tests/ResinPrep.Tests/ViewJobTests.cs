@@ -106,7 +106,7 @@ public class ViewJobTests
         finally
         {
             AppSettings.LoadedModels.Remove(part);
-            AppSettings.vki(null);
+            AppSettings.SetActiveView(null);
             AppSettings.SetSettings(null);
             AppSettings.SetPrintProfile(profile);
             AppSettings.SetSelectedMachine(null);

@@ -49,7 +49,7 @@ public class WindowExportProgramJobTests
                 Assert.False(CommandRegistry.StlLinkExporter.ExportPending);
                 // The pick is not stored as the Stl link's program; the cube is left as it was.
                 Assert.Equal(link, AppSettings.GetMachineSetup().StlLinkPath);
-                Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(Assert.Single(AppSettings.vfo)));
+                Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(Assert.Single(AppSettings.LoadedModels)));
             });
         }
         finally

@@ -18,19 +18,19 @@ public class WindowFileJobTests
     // the cube, and the recent files are put back after.
     private static void OnOpenedCube(Action<RenderContext> job) => SceneJobTests.InShownWindow(view =>
     {
-        var (file, recent) = (FileWorkflow.GetCurrentFilePath(), AppSettings.vln().RecentFiles?.ToList());
+        var (file, recent) = (FileWorkflow.GetCurrentFilePath(), AppSettings.GetAppSettings().RecentFiles?.ToList());
         try
         {
             RenderContext cube = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f })).Single();
             Assert.Equal(Centred, SceneJobTests.Box(cube));
             job(cube);
         }
-        finally { FileWorkflow.SetCurrentFilePath(file); AppSettings.vln().RecentFiles = recent; }
+        finally { FileWorkflow.SetCurrentFilePath(file); AppSettings.GetAppSettings().RecentFiles = recent; }
     });
 
     // The window's messages run until its document job (an open, a save) has ended.
     private static void UntilTheJobHasEnded() =>
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null; }, 20000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null; }, 20000));
 
     [Fact]
     public void NewFromItsToolbarButtonAnsweredNoEmptiesThePartList() => OnOpenedCube(cube =>
@@ -39,7 +39,7 @@ public class WindowFileJobTests
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         // New ends with the isometric view reset: the camera is put back after.
         SceneJobTests.KeepingTheCamera(() => Assert.Equal(new[] { ResourceStrings2.UnsavedChangesQuestion() }, LoggerCallJobTests.AnsweredInBox(DialogResult.No, ToolbarClickJobTests4.ClickToolbar<NewDocumentCommand2>)));
-        Assert.Empty(AppSettings.vfo);
+        Assert.Empty(AppSettings.LoadedModels);
         Assert.Equal(0, AppSettings.UndoStack.GetCount());
         Assert.Equal(string.Empty, FileWorkflow.GetCurrentFilePath());
     });
@@ -60,17 +60,17 @@ public class WindowFileJobTests
             AppStartup.dialogFactory = new UpdateDownloadJobTests.SaveTo(chosen);
             Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => { ToolbarClickJobTests4.ClickToolbar<SaveCommand2>(); UntilTheJobHasEnded(); }));
             Assert.Equal(chosen, FileWorkflow.GetCurrentFilePath());
-            Assert.Same(cube, Assert.Single(AppSettings.vfo));
+            Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
             // Each project opens again (the open's reader of the project type) with the cube, its 12 facets in place.
             foreach (string project in new[] { named, chosen })
             {
                 FileWorkflow.ActivateDocument(new ProjectFileDocument(FileWorkflow.CompleteImport, FileWorkflow.PostImportStatus, project), true);
                 UntilTheJobHasEnded();
-                RenderContext opened = AppSettings.vfo.Last();
+                RenderContext opened = AppSettings.LoadedModels.Last();
                 Assert.NotSame(cube, opened);
                 Assert.Equal(12, Assert.Single(opened.qwm()).GetTriangles().Length);
                 Assert.Equal(Centred, SceneJobTests.Box(opened));
-                AppSettings.vfo.Remove(opened);
+                AppSettings.LoadedModels.Remove(opened);
             }
         }
         finally
@@ -92,7 +92,7 @@ public class WindowFileJobTests
         {
             // The open dialog chooses the box; the replacing part's other name is asked about: yes, the part takes it.
             Assert.Equal(new[] { ResourceStrings2.mgi() }, LoggerCallJobTests.AnsweredInBox(DialogResult.Yes, () => { ToolbarClickJobTests4.ClickToolbar<ReplaceFileCommand>(); UntilTheJobHasEnded(); }));
-            Assert.Same(cube, Assert.Single(AppSettings.vfo));
+            Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
             Assert.Equal(Path.GetFileName(box), cube.aseg);
             Assert.Equal(new[] { -10f, -10f, 0f, 0f, 10f, 30f }, SceneJobTests.Box(cube));
             AppSettings.UndoStack.Undo();

@@ -41,7 +41,7 @@ public class WindowJoinSliceCurvesJobTests
             ToolbarClickJobTests4.ClickToolbar<JoinSliceCurvesCommand3>();
             Application.DoEvents();
         }));
-        Assert.Equal(parts, AppSettings.vfo);
+        Assert.Equal(parts, AppSettings.LoadedModels);
         // Both selected: one part of both parts' curves (the 10 shared layers hold a loop of each), no box, one undo step.
         small.Select(0u);
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () =>
@@ -49,12 +49,12 @@ public class WindowJoinSliceCurvesJobTests
             ToolbarClickJobTests4.ClickToolbar<JoinSliceCurvesCommand3>();
             Application.DoEvents();
         }));
-        RenderContext joined = Assert.Single(AppSettings.vfo);
+        RenderContext joined = Assert.Single(AppSettings.LoadedModels);
         Assert.IsType<SlcDocument>(joined);
         Assert.Equal((20, 30), Curves(joined));
         Assert.Equal(new[] { 0f, 0f, 0f, 40f, 20f, 19.525f }, SceneJobTests.Box(joined));
         Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
-        Assert.Equal(parts.OrderBy(p => p.Id), AppSettings.vfo.OrderBy(p => p.Id));
+        Assert.Equal(parts.OrderBy(p => p.Id), AppSettings.LoadedModels.OrderBy(p => p.Id));
     });
 }

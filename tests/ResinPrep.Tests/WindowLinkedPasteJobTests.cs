@@ -34,7 +34,7 @@ public class WindowLinkedPasteJobTests
             FCore.fobject.FLinkedCopy copy = Assert.Single(AppSettings.LinkedCopies);
             Assert.Equal(cube.Id, copy.GetLinkedId());
             Assert.Equal(new Vector3(11f, 0f, 5f), copy.GetOffset());
-            Assert.Same(cube, Assert.Single(AppSettings.vfo));
+            Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
         }
         finally
         {

@@ -26,7 +26,7 @@ public class WindowMeshCheckJobTests
             {
                 PrinterJobTests.Click(controls.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
                 // The run ends on its own thread, the panel's end on the window's: the disjoint parts row is written last.
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.vkh() == null && Counts().Last() != "0"; }, 20000));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null && Counts().Last() != "0"; }, 20000));
             });
             Assert.Empty(boxes);
             // Four naked edges round one planar hole, in one piece.

@@ -16,12 +16,12 @@ public class WindowPlatformClosureJobTests
         // file name on the machine, the platform shown. The window's view loads it (AppSettings.LoadPlatformStl) from the machine's
         // platform path, whose separator and file types are hidden strings here: the platform is put as the load caches it, its
         // outline a 40 x 40 plate under the cube.
-        FCore.pelleria.Machine machine = AppSettings.vof();
+        FCore.pelleria.Machine machine = AppSettings.GetSelectedMachine();
         var (file, draw) = (machine.PlatformStlFileName, machine.PlatformDraw);
         (machine.PlatformStlFileName, machine.PlatformDraw) = ("closure-plate.stl", true);
         var plate = new Layer2(machine.PlatformStlFileName);
         plate.SetPlainGroups(new List<List<Point2D>> { new List<Point2D> { new Point2D(-20, -20), new Point2D(20, -20), new Point2D(20, 20), new Point2D(-20, 20) } });
-        AppSettings.vfr[machine.PlatformStlFileName] = plate;
+        AppSettings.PreviewCache[machine.PlatformStlFileName] = plate;
         try
         {
             Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, ToolbarClickJobTests4.ClickToolbar<PlatformClosureSupport>));
@@ -29,18 +29,18 @@ public class WindowPlatformClosureJobTests
             int steps = AppSettings.UndoStack.GetCount();
             PrinterJobTests.Click(Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
             // The panel's defaults, offset 2, wall 2, height 5: a rim on the plate round its outline grown by 2, 5 high.
-            RenderContext rim = Assert.Single(AppSettings.vfo, p => p != cube);
+            RenderContext rim = Assert.Single(AppSettings.LoadedModels, p => p != cube);
             Assert.Equal(ItemKind3.Layer5, rim.apyv());
             Assert.Equal(new[] { -22f, -22f, 0f, 22f, 22f, 5f }, SceneJobTests.Box(rim));
             Assert.Equal(40, Assert.Single(rim.GetMeshes()).GetTriangles().Length);
             Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
             AppSettings.UndoStack.Undo();
-            Assert.Equal(new[] { cube }, AppSettings.vfo);
+            Assert.Equal(new[] { cube }, AppSettings.LoadedModels);
         }
         finally
         {
             AppHost.GetToolHost().CloseActiveTool();
-            AppSettings.vfr.TryRemove(machine.PlatformStlFileName, out _);
+            AppSettings.PreviewCache.TryRemove(machine.PlatformStlFileName, out _);
             (machine.PlatformStlFileName, machine.PlatformDraw) = (file, draw);
         }
     });

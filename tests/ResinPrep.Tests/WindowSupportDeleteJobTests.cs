@@ -39,12 +39,12 @@ public class WindowSupportDeleteJobTests
         float[][] boxes = cubes.Select(SceneJobTests.Box).ToArray();
         float[] both = Enumerable.Range(0, 6).Select(i => i < 3 ? Math.Min(boxes[0][i], boxes[1][i]) : Math.Max(boxes[0][i], boxes[1][i])).ToArray();
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(DialogResult.OK, () => ToolbarClickJobTests4.ClickToolbar<JoinDisjointMeshCommand2>()));
-        RenderContext joined = Assert.Single(AppSettings.vfo);
+        RenderContext joined = Assert.Single(AppSettings.LoadedModels);
         Assert.Equal(24, Assert.Single(joined.GetMeshes()).GetTriangles().Length);
         Assert.Equal(both, SceneJobTests.Box(joined));
         // One undo step; its steps are undone last to first: the second cube comes back first.
         AppSettings.UndoStack.Undo();
-        Assert.Equal(cubes.Reverse(), AppSettings.vfo);
+        Assert.Equal(cubes.Reverse(), AppSettings.LoadedModels);
     });
 
     [Fact]

@@ -16,7 +16,7 @@ public class WindowToolsAJobTests
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         try { SliceJobTests.OpenAtStart(stl); }
         finally { File.Delete(stl); }
-        RenderContext box = Assert.Single(AppSettings.vfo);
+        RenderContext box = Assert.Single(AppSettings.LoadedModels);
         box.SetMarked(true);
         Assert.Equal(Upright, SceneJobTests.Box(box));
         return box;
@@ -85,11 +85,11 @@ public class WindowToolsAJobTests
         // The part above z = 10 (its 2 top facets and 12 pieces of the 8 cut side facets) and the one below, each moved half the
         // grid size (2.5 mm) off the plane.
         string part = box.aseg + ResourceStrings.GetString(1582503020);
-        Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.vfo.Select(p => p.aseg));
-        Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.vfo.Select(SceneJobTests.Box));
-        Assert.Equal(new[] { 14, 14 }, AppSettings.vfo.Select(p => p.GetMeshes()[0].GetTriangleCount()));
+        Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.LoadedModels.Select(p => p.aseg));
+        Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.LoadedModels.Select(SceneJobTests.Box));
+        Assert.Equal(new[] { 14, 14 }, AppSettings.LoadedModels.Select(p => p.GetMeshes()[0].GetTriangleCount()));
         AppSettings.UndoStack.Undo();
-        Assert.Same(box, Assert.Single(AppSettings.vfo));
+        Assert.Same(box, Assert.Single(AppSettings.LoadedModels));
         Assert.Equal(Upright, SceneJobTests.Box(box));
         Assert.Equal(12, box.GetMeshes()[0].GetTriangleCount());
     });

@@ -16,7 +16,7 @@ public class WindowToolsBJobTests
         try
         {
             SliceJobTests.OpenAtStart(stl);
-            RenderContext cube = Assert.Single(AppSettings.vfo);
+            RenderContext cube = Assert.Single(AppSettings.LoadedModels);
             cube.SetMarked(true);
             job(cube);
         }
@@ -44,12 +44,12 @@ public class WindowToolsBJobTests
         Field<IFloatItem>("spacingY").Ratio(4f);
         Field<IFloatItem>("countInput").Ratio(4f);
         Apply();
-        Assert.Equal(4, AppSettings.vfo.Count);
+        Assert.Equal(4, AppSettings.LoadedModels.Count);
         Assert.Equal(before, SceneJobTests.Box(cube));
         foreach (var (copy, x, y) in new[] { (1, 15f, 0f), (2, 0f, 24f), (3, 15f, 24f) })
-            Assert.Equal(new[] { before[0] + x, before[1] + y, before[2], before[3] + x, before[4] + y, before[5] }, SceneJobTests.Box(AppSettings.vfo[copy]));
+            Assert.Equal(new[] { before[0] + x, before[1] + y, before[2], before[3] + x, before[4] + y, before[5] }, SceneJobTests.Box(AppSettings.LoadedModels[copy]));
         AppSettings.UndoStack.Undo();
-        Assert.Same(cube, Assert.Single(AppSettings.vfo));
+        Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
     });
 
     [Fact]
@@ -60,9 +60,9 @@ public class WindowToolsBJobTests
         Field<IFloatItem>("countInput").Ratio(5f);
         Assert.Equal(new[] { 5f, 3f, 2f }, new[] { "countInput", "countX", "countY" }.Select(f => Field<IFloatItem>(f).Ratio()));
         Apply();
-        Assert.Equal(5, AppSettings.vfo.Count);
+        Assert.Equal(5, AppSettings.LoadedModels.Count);
         AppSettings.UndoStack.Undo();
-        Assert.Same(cube, Assert.Single(AppSettings.vfo));
+        Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
     });
 
     [Fact]

@@ -16,7 +16,7 @@ public class WindowToolsCJobTests
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         SliceJobTests.OpenAtStart(stl);
         File.Delete(stl);
-        return Assert.Single(AppSettings.vfo);
+        return Assert.Single(AppSettings.LoadedModels);
     }
 
     // The box from min to max as BinaryStlBox writes it, without the facets given (50 bytes each after the 84-byte head).

@@ -30,7 +30,7 @@ public class WindowViewSlotJobTests
             ok.Start();
             ToolbarClickJobTests4.ClickToolbar<JoinSupportMeshCommand>();
         }
-        Assert.Same(cube, Assert.Single(AppSettings.vfo));
+        Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
         Assert.Equal(2, cube.GetChildren().Count);
         int supports = cube.GetChildren().Sum(c => c.GetChildren().Sum(m => m.GetTriangles().Length));
         Assert.Equal(new[] { -10f, -10f, 8f, 10f, 10f, 28f }, SceneJobTests.Box(cube));
@@ -82,12 +82,12 @@ public class WindowViewSlotJobTests
         Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
         AppHost.GetToolHost().CloseActiveTool();
         // The curves give way to a mesh part where they stood.
-        RenderContext part = Assert.Single(AppSettings.vfo);
+        RenderContext part = Assert.Single(AppSettings.LoadedModels);
         Assert.IsNotType<SlcDocument>(part);
         Assert.Equal(4648, Facets(part));
         Assert.Equal(new[] { 0f, 0f, 0.448f, 20f, 20f, 19.5f }, SceneJobTests.Box(part));
         AppSettings.UndoStack.Undo();
-        Assert.Same(curves, Assert.Single(AppSettings.vfo));
+        Assert.Same(curves, Assert.Single(AppSettings.LoadedModels));
     });
 
     [Fact]

@@ -11,29 +11,17 @@ namespace FCore.fobject;
 /// </summary>
 public sealed partial class FLinkedCopy
 {
-  public string atpq { get => Name; set => Name = value; }
-  public string aseg { get => Name; set => Name = value; }
+  public string CopyName { get => Name; set => Name = value; }
+  public string DisplayName { get => Name; set => Name = value; }
   public string ObjectName => Name;
 
   /// <summary>Shown and printed.</summary>
-  public bool atpr { get => Visible; set => Visible = value; }
-  public bool aseh { get => Visible; set => Visible = value; }
+  public bool IsVisible { get => Visible; set => Visible = value; }
+  public bool IsShown { get => Visible; set => Visible = value; }
   public bool IsEnable => Visible;
   public bool Printable => Visible;
 
-  /// <summary>Selected (marked).</summary>
-  public bool xhf() => IsMarked();
-  public bool qwu() => IsMarked();
-
-  public GumballFlags aona { get => GumballState; set => GumballState = value; }
-  public Guid aonf() => GetLinkedId();
-  public Vector3 aonh() => GetOffset();
-  /// <summary>Base height the copy stands on (compared with RenderContext.apyt).</summary>
-  public Single aonj() => GetWeight();
-  public void aonm() => ResetIdentity();
-  public RenderContext aono() => GetLinkedObject();
-  public Vector3 aonq() => GetRelativeOffset();
-  public BoundingBox aont(Boolean secondary) => GetBoundingShape(secondary);
+  public GumballFlags GumballHandles { get => GumballState; set => GumballState = value; }
   public BoundingBox GetBounds(Boolean secondary) => GetBoundingShape(secondary);
 
   public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);

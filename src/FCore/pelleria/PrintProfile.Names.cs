@@ -47,22 +47,6 @@ namespace FCore.pelleria
             return EstimatePrintSeconds(m, layers);
         }
 
-        /// <summary>Layer height in millimetres.</summary>
-        public float apsh()
-        {
-            return GetLayerThicknessMm();
-        }
-
-        public int apsf(MachineType t)
-        {
-            return GetBottomLayerCount(t);
-        }
-
-        public static AntiAliasing apsg(int a)
-        {
-            return ParseAntiAliasing(a);
-        }
-
         public PrintProfile CloneFor(Machine m_source, Machine m_target, bool clonedAsUserProfile, string nameappend)
         {
             return CloneForMachine(m_source, m_target, clonedAsUserProfile, nameappend);
