@@ -50,7 +50,7 @@ internal sealed class StlLinkExporter : CommandBase
             {
                 // With no program configured the user must pick one; cancelling the dialog or
                 // choosing nothing aborts without touching the settings.
-                FileDialog file = new FileDialog(AppHost.ajpf.CreateOptions(ResourceStrings.GetString(1582378134), true));
+                FileDialog file = new FileDialog(AppHost.Locator.CreateOptions(ResourceStrings.GetString(1582378134), true));
                 file.ShowDialog();
 
                 if (!file.OK || string.IsNullOrEmpty(file.GetSelectedFile()))

@@ -58,7 +58,7 @@ internal sealed partial class AddTextCommand : CommandBase
 
             if (AppHost.GetToolHost().ClearToolIfNotOfType<SupportSelectionEditor>())
             {
-                ISceneNode node = AppHost.ajpf.CreateNode(ResourceStrings.GetString(1582489674), false);
+                ISceneNode node = AppHost.Locator.CreateNode(ResourceStrings.GetString(1582489674), false);
                 SupportSelectionEditor panel = new SupportSelectionEditor(node);
 
                 helper.SetFinishHandler(panel.Release);

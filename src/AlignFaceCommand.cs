@@ -29,7 +29,7 @@ internal sealed class AlignFaceCommand : CommandBase
     {
         base.__n2aedca268e4cb7350a3a5d84(a);
         var areaSelectionDialog = new abo(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
-        areaSelectionDialog.rff(new Action<bxj>(DrawPreview));
+        areaSelectionDialog.SetHoverHandler(new Action<bxj>(DrawPreview));
         if (AppSettings.SetTool(areaSelectionDialog, false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);

@@ -219,19 +219,19 @@ sealed internal partial class ExposureDialog : ChartViewBase
     public float ResultDose;
     public float ResultOffset;
     FCore.pelleria.PrintProfile myObject;
-    INamedItem energyHeader = AppHost.ajpg.CreateContainer(ResourceStrings2.lvi(), null);
-    IDisplaySettings energyGroup = AppHost.ajpg.CreateSelectableItem(null);
-    IFloatItem exposureTimeInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582538527), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
-    IFloatItem layerThicknessInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552507), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
+    INamedItem energyHeader = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.lvi(), null);
+    IDisplaySettings energyGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
+    IFloatItem exposureTimeInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582538527), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
+    IFloatItem layerThicknessInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552507), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
 
-    INamedItem doseHeader = AppHost.ajpg.CreateContainer(ResourceStrings2.mmy(), null);
-    IDisplaySettings doseGroup = AppHost.ajpg.CreateSelectableItem(null);
-    IFloatItem criticalDoseInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552563), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377375));
-    IFloatItem penetrationDepthInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552671), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
-    IFloatItem extraCuringInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582434997), 0f, -1000f, 1000f, 1f, ResourceStrings.GetString(1582507575));
-    IDisplaySettings resultGroup = AppHost.ajpg.CreateSelectableItem(null);
-    IFloatItem layerExposureInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552468), 100f, -200000f, 2e+06f, 1f, ResourceStrings.GetString(1582377362));
-    IFloatItem radiantExposureInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552769), 0f, -200000f, 200000f, 1f, ResourceStrings.GetString(1582507890));
+    INamedItem doseHeader = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mmy(), null);
+    IDisplaySettings doseGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
+    IFloatItem criticalDoseInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552563), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377375));
+    IFloatItem penetrationDepthInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552671), 100f, 1f, 2e+06f, 1f, ResourceStrings.GetString(1582377444));
+    IFloatItem extraCuringInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582434997), 0f, -1000f, 1000f, 1f, ResourceStrings.GetString(1582507575));
+    IDisplaySettings resultGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
+    IFloatItem layerExposureInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552468), 100f, -200000f, 2e+06f, 1f, ResourceStrings.GetString(1582377362));
+    IFloatItem radiantExposureInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552769), 0f, -200000f, 200000f, 1f, ResourceStrings.GetString(1582507890));
 
 
     public ExposureDialog(ItemEventArgs a, FCore.pelleria.PrintProfile d, float value) : base(a, ResourceStrings2.kru(), true, true, false)
@@ -378,9 +378,9 @@ sealed internal class ToolbarCustomizer : ChartViewBase
 {
     FCore.code.PelleRia settings;
     List<IProfileItem> commands;
-    IDisplaySettings layoutGroup = AppHost.ajpg.CreateSelectableItem(null);
-    IColorItem header = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mbr());
-    IImageItem toggleAllButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.mpu(), null);
+    IDisplaySettings layoutGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
+    IColorItem header = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mbr());
+    IImageItem toggleAllButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.mpu(), null);
     List<IImageToggle> toggles = new List<IImageToggle>();
 
     public ToolbarCustomizer(ItemEventArgs a, List<IProfileItem> d, FCore.code.PelleRia ViewS) : base(a, ResourceStrings2.mbq(), true, true, false)
@@ -410,7 +410,7 @@ sealed internal class ToolbarCustomizer : ChartViewBase
         SKBitmap u;
         foreach (IProfileItem a in commands)
         {
-            m = AppHost.ajpg.CreateTextItem(a.__n8489a3e36a4dced3fe05c84d(), a.Code(), false);
+            m = AppHost.ControlToolkit.CreateTextItem(a.__n8489a3e36a4dced3fe05c84d(), a.Code(), false);
             m.Data(a.__n8489a3e36a4dced3fe05c84d());
             u = a.GetPreviewImage(null);
             if (u != null)

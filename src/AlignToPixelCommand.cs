@@ -51,7 +51,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 		SceneState.pow = true;
 		foreach (ObjectGroup part in settings.selectedParts)
 		{
-			Vector33 offset = PixelGridTool.SnapDelta(part.GetPrimaryBounds().vob(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
+			Vector33 offset = PixelGridTool.SnapDelta(part.GetPrimaryBounds().GetAnchor(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
 			PixelGridTool.ApplyOffset(part, offset, false);
 		}
 		foreach (FLinkedCopy linkedCopy in settings.linkedCopies)

@@ -469,7 +469,7 @@ internal sealed class IntSettingItem : Expression
     /// </summary>
     public override string Format(string format, CultureInfo culture)
     {
-        if (StringUtil.ugr<int>(GetValue(), format))
+        if (StringUtil.SupportsFormat<int>(GetValue(), format))
         {
             return GetValue().ToString(format, culture.NumberFormat);
         }
@@ -521,7 +521,7 @@ internal sealed class MachineViewModel : PersistentControl
 {
     private IEventSource m_u_board;
 
-    public MachineViewModel(IToolItem p) : base(p, (ElementBase2)AppHost.lub)
+    public MachineViewModel(IToolItem p) : base(p, (ElementBase2)AppHost.MachineViewElement)
     {
         InitializeUI();
         MessageBus.GetInstance().Subscribe<ChangedMessage2>(delegate

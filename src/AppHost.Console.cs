@@ -49,7 +49,7 @@ internal static partial class AppHost
     public static void SendMessageToConsole(string text) => Emit(text);
 
     /// <summary>Console line of the registry's commands (their usage, argument errors and results, as AppStartup.LogConsole is their twins').</summary>
-    public static void ajse(string text) => Emit(text);
+    public static void WriteCommandOutput(string text) => Emit(text);
 
     public static void AddDebug(string text)
     {
@@ -126,7 +126,7 @@ internal static partial class AppHost
     public static string GetSettingsFolder() => AppStartup.GetDataFolder();
 
     /// <summary>Data folder with trailing separator (used to build file paths below it).</summary>
-    public static string ajry() => AppStartup.GetDataFolder();
+    public static string GetDataDirectory() => AppStartup.GetDataFolder();
 
     public static string GetApplicationDirectory() => ExeFolder();
 
@@ -135,7 +135,7 @@ internal static partial class AppHost
     public static string GetInstallFolder() => ExeFolder();
 
     /// <summary>Folder of the helper tools shipped beside the program.</summary>
-    public static string ajsa() => ExeFolder();
+    public static string GetToolsFolder() => ExeFolder();
 
     public static string GetTempFolder() => Ensure(Path.Combine(AppStartup.GetDataFolder(), "Temp")) + Path.DirectorySeparatorChar;
 

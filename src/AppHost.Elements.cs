@@ -205,8 +205,6 @@ internal static partial class AppHost
             ?? FindElement(commandId);
     }
 
-    public static ElementBase2 lvk(string commandId) => FindCommand(commandId);
-
     /// <summary>The console line of a registry command's default usage (CommandBase.Commit): its name, as ElementBase2.Save logs its twin's.</summary>
     public static void RunCommand(string name)
     {
@@ -215,7 +213,7 @@ internal static partial class AppHost
 
     public static List<CommandGroup> CommandGroups => GetCommandGroups();
 
-    public static List<CommandGroup> lvb => GetCommandGroups();
+    public static List<CommandGroup> AllCommandGroups => GetCommandGroups();
 
     /// <summary>The command groups: the scene layer's groups are made on first use from the elements.</summary>
     private static List<CommandGroup> GetCommandGroups()
@@ -284,12 +282,12 @@ internal static partial class AppHost
     public static List<ExportFileName> GetFileFilters() => FileFilters();
 
     /// <summary>Filters of the model open dialog.</summary>
-    public static List<ExportFileName> ajra() => ModelFilters();
+    public static List<ExportFileName> ModelFileFilters() => ModelFilters();
 
     public static List<ExportFileName> GetModelFileFilters() => ModelFilters();
 
     /// <summary>Filters of the support-profile export dialog.</summary>
-    public static List<ExportFileName> ajrc() => new List<ExportFileName>(ThemeConfig.ExtraLabels);
+    public static List<ExportFileName> SupportProfileFilters() => new List<ExportFileName>(ThemeConfig.ExtraLabels);
 
     public static List<ExportFileName> GetImageFileFilters() => new List<ExportFileName>
     {
@@ -366,12 +364,12 @@ internal static partial class AppHost
     public static ElementBase2 lqm => GetElementSlot(nameof(lqm));
     public static ElementBase2 lqo => GetElementSlot(nameof(lqo));
     public static ElementBase2 lqp => GetElementSlot(nameof(lqp));
-    public static ElementBase2 lrk => GetElementSlot(nameof(lrk));
+    public static ElementBase2 SupportPlacementElement => GetElementSlot(nameof(SupportPlacementElement));
     public static ElementBase2 ltp => GetElementSlot(nameof(ltp));
     public static ElementBase2 ltq => GetElementSlot(nameof(ltq));
-    public static ElementBase2 ltt => GetElementSlot(nameof(ltt));
+    public static ElementBase2 GroupedItemsElement => GetElementSlot(nameof(GroupedItemsElement));
     public static ElementBase2 ltv => GetElementSlot(nameof(ltv));
-    public static ElementBase2 lub => GetElementSlot(nameof(lub));
+    public static ElementBase2 MachineViewElement => GetElementSlot(nameof(MachineViewElement));
     public static ElementBase2 primaryItem => GetElementSlot(nameof(primaryItem));
     public static ElementBase2 quaternaryItem => GetElementSlot(nameof(quaternaryItem));
     public static ElementBase2 secondaryItem => GetElementSlot(nameof(secondaryItem));

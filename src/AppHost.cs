@@ -19,10 +19,10 @@ internal static partial class AppHost
     private static nint windowHandle;
 
     /// <summary>Id of the thread that owns the windows (the thread that ran Initialize).</summary>
-    public static int ajpx = Thread.CurrentThread.ManagedThreadId;
+    public static int UiThreadId = Thread.CurrentThread.ManagedThreadId;
 
     /// <summary>The element that last raised a change while notifying (set by ElementBase2.OnChanged).</summary>
-    public static ElementBase2 lvc;
+    public static ElementBase2 LastChangedElement;
 
     /// <summary>Licence key given on the command line (unattended activation), or null.</summary>
     public static string LicenseKeyArgument;
@@ -47,10 +47,10 @@ internal static partial class AppHost
     public static bool IsConsoleMode => AppStartup.consoleMode;
 
     /// <summary>True in console mode: progress and waits go to the console instead of the view.</summary>
-    public static bool ajow => AppStartup.consoleMode;
+    public static bool RunsInConsole => AppStartup.consoleMode;
 
     /// <summary>True when the program runs with its windows (not in console mode).</summary>
-    public static bool ajox => !AppStartup.consoleMode;
+    public static bool HasWindows => !AppStartup.consoleMode;
 
     public static string OsName => Environment.OSVersion.Platform.ToString();
 
@@ -133,10 +133,10 @@ internal static partial class AppHost
 
     public static string GetLicenseKeyArgument() => LicenseKeyArgument;
 
-    public static bool IsUiThread() => Thread.CurrentThread.ManagedThreadId == ajpx;
+    public static bool IsUiThread() => Thread.CurrentThread.ManagedThreadId == UiThreadId;
 
     /// <summary>True once the main window exists and the program is not closing (GL work may run).</summary>
-    public static bool ajrk() => initialized && !closing;
+    public static bool IsGlReady() => initialized && !closing;
 
     // ---- start and end ------------------------------------------------------------------------
 
@@ -144,7 +144,7 @@ internal static partial class AppHost
     public static void Initialize(nint handle)
     {
         windowHandle = handle;
-        ajpx = Thread.CurrentThread.ManagedThreadId;
+        UiThreadId = Thread.CurrentThread.ManagedThreadId;
         initialized = true;
         // The window exists now: finish the start (settings error, settings applied, native bridge).
         AppStartup.Shutdown(handle);
@@ -154,7 +154,7 @@ internal static partial class AppHost
     {
         if (!initialized)
         {
-            ajpx = Thread.CurrentThread.ManagedThreadId;
+            UiThreadId = Thread.CurrentThread.ManagedThreadId;
             initialized = true;
         }
     }
@@ -178,7 +178,7 @@ internal static partial class AppHost
     }
 
     /// <summary>Applies loaded settings to the registered commands (visibility and licence rules).</summary>
-    public static void lvi(FCore.code.PelleRia settings)
+    public static void ApplyCommandVisibility(FCore.code.PelleRia settings)
     {
         CommandRegistry.ApplyVisibilityRules();
     }
@@ -243,7 +243,7 @@ internal static partial class AppHost
     }
 
     /// <summary>Ends the active pick: clears the hover state and redraws.</summary>
-    public static void lvj()
+    public static void EndPick()
     {
         MessageBus.GetInstance().Publish(new RefreshRequest());
     }

@@ -20,7 +20,7 @@ internal static partial class AppStartup
     public static void acly(DialogFactory factory, ControlFactory controls, CommandRouter router, Navigator keys, ErrorLogger logger, GlApi gl, IStlSplitter splitter, FCore.WhiteLabel? whiteLabel)
     {
         ownerThreadId = Thread.CurrentThread.ManagedThreadId;
-        AppHost.ajpx = ownerThreadId;
+        AppHost.UiThreadId = ownerThreadId;
         dialogFactory = factory;
         notifier = controls;
         SetNavigator(keys);
@@ -82,7 +82,7 @@ internal static partial class AppStartup
         consoleMode = true;
         ApplyPlatform(false);
         ownerThreadId = Thread.CurrentThread.ManagedThreadId;
-        AppHost.ajpx = ownerThreadId;
+        AppHost.UiThreadId = ownerThreadId;
         SetErrorLogger(new bct());
         SetCommandRouter(new CommandRouter());
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;

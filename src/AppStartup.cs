@@ -294,7 +294,7 @@ internal static partial class AppStartup
         if (!string.IsNullOrEmpty(SettingsManager.LoadErrorMessage))
             GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(SettingsManager.LoadErrorMessage);
         AppHost.lsm.__n66fa2e696b8594ff56cdf5af();
-        AppHost.lvi(SceneState.GetSettings());
+        AppHost.ApplyCommandVisibility(SceneState.GetSettings());
         ColorPalette.atmr?.Invoke(GetAppController().__nd841bfa17c221ee00323afb9());
         InitializeNativeApp(a);
         isStarted = true;

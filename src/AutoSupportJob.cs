@@ -38,10 +38,10 @@ internal sealed class AutoSupportJob : BackgroundJob
     public void Start(bool analyze, bool place, bool build) => Run(analyze, place, build, false);
 
     /// <summary>Runs the passes in the background (the console command returns while it runs).</summary>
-    public void fvj(bool analyze, bool place, bool build) => Run(analyze, place, build, false);
+    public void StartInBackground(bool analyze, bool place, bool build) => Run(analyze, place, build, false);
 
     /// <summary>Runs the passes on the calling thread and returns when they are done.</summary>
-    public void fvk(bool analyze, bool place, bool build) => Run(analyze, place, build, true);
+    public void RunSynchronously(bool analyze, bool place, bool build) => Run(analyze, place, build, true);
 
     private void Run(bool analyze, bool place, bool build, bool synchronous)
     {

@@ -176,7 +176,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             return;
         }
 
-        OperationResult<AxtraErpJsonFile> result = adub();
+        OperationResult<AxtraErpJsonFile> result = LoadJobFile();
         if (result.yvi())
         {
             result.yvj();
@@ -250,10 +250,10 @@ internal sealed partial class AxtraErpBridge : ElementBase2
                         string atjh = fileLabels[a.GetFilePath()];
                         AppHost.ltw.jkf(new WorkspaceJob
                         {
-                            atjs = true,
-                            atjh = atjh,
-                            atjm = FCore.fui.ToolsUI.ScaleSimple.TextShape.Engrave,
-                            msm = new List<ObjectGroup> { objectGroup }
+                            AutoPlace = true,
+                            LabelText = atjh,
+                            Shape = FCore.fui.ToolsUI.ScaleSimple.TextShape.Engrave,
+                            TargetObjects = new List<ObjectGroup> { objectGroup }
                         });
                     }
                 }
@@ -272,7 +272,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             return;
         }
 
-        OperationResult<AxtraErpJsonFile> result = adub();
+        OperationResult<AxtraErpJsonFile> result = LoadJobFile();
         if (result.yvi())
         {
             result.yvj();

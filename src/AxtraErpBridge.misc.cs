@@ -4,5 +4,5 @@ using FCore.fcode.whitelabel_settings.axtra;
 internal sealed partial class AxtraErpBridge
 {
     /// <summary>Reads the job file at SettingsFilePath; a failed read carries the error.</summary>
-    private static OperationResult<AxtraErpJsonFile> adub() => PropertyAccess.Load<AxtraErpJsonFile>(SettingsFilePath);
+    private static OperationResult<AxtraErpJsonFile> LoadJobFile() => PropertyAccess.Load<AxtraErpJsonFile>(SettingsFilePath);
 }

@@ -57,7 +57,7 @@ internal sealed partial class BasicSupport : CommandBase
             return;
         }
         SupportBasicObject support = new SupportBasicObject(e.Model, e.PrimarySettings, true, AppSettings.GetAttachedSettings<FCore.objects.FSupportBasicSettings>() ?? AppSettings.GetSupportProfile().SupportBasicSettings);
-        AppSettings.UndoHistory.isr(new ModelCommand(e.Model, support), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(e.Model, support), false);
     }
 
     public void DrawSupportPath(SupportHit cadBase)

@@ -242,16 +242,16 @@ public sealed partial class BeamNode : IModelProvider
         // only the connection identified by sourceId is skipped.
         if (onlyUnselected)
         {
-            foreach (var connection in GetConnections().Where(c => !c.aiik().spm()))
+            foreach (var connection in GetConnections().Where(c => !c.GetShape().spm()))
             {
-                connection.aiis(this, offset);
+                connection.ExtendEndpoint(this, offset);
             }
         }
         else
         {
-            foreach (var connection in GetConnections().Where(c => c.aihw() != sourceId))
+            foreach (var connection in GetConnections().Where(c => c.GetId() != sourceId))
             {
-                connection.aiis(this, offset);
+                connection.ExtendEndpoint(this, offset);
             }
         }
 
@@ -275,7 +275,7 @@ public sealed partial class BeamNode : IModelProvider
         {
             foreach (Connection connection in GetConnections())
             {
-                connection.aiiv(this, GetSize(), false, updateConnections);
+                connection.SetEndpointWidth(this, GetSize(), false, updateConnections);
             }
         }
     }

@@ -1070,7 +1070,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         BeamNode endnode = CreateNodeAt(sgu, endpoint, endelement);
         Connection item = new Connection(LinkKind.Beam, startnode, endnode);
         sgu.ajmg().Add(item);
-        AppSettings.UndoStack.isr(sgu, false);
+        AppSettings.UndoStack.AddStep(sgu, false);
         return true;
     }
     internal void AddBeamSegment(Vector3 startpoint, Vector3 endpoint, Mesh startelement)
@@ -1080,7 +1080,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         BeamNode endnode = CreateNodeAt(sgu, endpoint, startelement);
         Connection item = new Connection(LinkKind.Tip, startnode, endnode, AppSettings.GetSupportProfile().TipBeamDiameter);
         sgu.ajmg().Add(item);
-        AppSettings.UndoStack.isr(sgu, false);
+        AppSettings.UndoStack.AddStep(sgu, false);
     }
     /// <summary>
     /// There are three cases. A point on the model's first child gets a new Tip node. A mesh owned

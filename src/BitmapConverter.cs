@@ -22,7 +22,7 @@ public static class BitmapConverter
         return ToBitmap(bitmap);
     }
 
-    public static System.Drawing.Image? eon(SKBitmap? bitmap)
+    public static System.Drawing.Image? ToDrawingImage(SKBitmap? bitmap)
     {
         return ToBitmap(bitmap);
     }
@@ -33,17 +33,12 @@ public static class BitmapConverter
         return image == null ? null : image.ImageToSkBitmap(flipY);
     }
 
-    public static SKBitmap? eol(System.Drawing.Image? image, bool flipY)
-    {
-        return ToSKBitmap(image, flipY);
-    }
-
     public static SKColor ToSKColor(System.Drawing.Color color)
     {
         return color.ToSkColor();
     }
 
-    public static SKColor eoo(System.Drawing.Color color)
+    public static SKColor ToSkiaColor(System.Drawing.Color color)
     {
         return color.ToSkColor();
     }
@@ -58,13 +53,13 @@ public static class BitmapConverter
         return color.ToDrawingColor();
     }
 
-    public static System.Drawing.Color eop(SKColor color)
+    public static System.Drawing.Color ToGdiColor(SKColor color)
     {
         return color.ToDrawingColor();
     }
 
     /// <summary>Fills a rounded rectangle with the given corner radius, anti-aliased.</summary>
-    public static void eos(System.Drawing.Graphics graphics, System.Drawing.Brush brush, float x, float y, float width, float height, float radius)
+    public static void FillRoundRect(System.Drawing.Graphics graphics, System.Drawing.Brush brush, float x, float y, float width, float height, float radius)
     {
         graphics.FillRoundedRectangle(brush, x, y, width, height, radius);
     }

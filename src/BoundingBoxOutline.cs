@@ -26,14 +26,14 @@ internal sealed class BoundingBoxOutline
     public void DrawBounds()
     {
         BoundingBox2 box = new BoundingBox2(position, position + size);
-        DebugDraw.AddSegment(box.vnr(), box.vnr() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.vns(), box.vns() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.vnt(), box.vnt() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.vnu(), box.vnu() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.vnr(), box.vns());
-        DebugDraw.AddSegment(box.vnt(), box.vns());
-        DebugDraw.AddSegment(box.vnt(), box.vnu());
-        DebugDraw.AddSegment(box.vnu(), box.vnr());
+        DebugDraw.AddSegment(box.GetBottomCorner1(), box.GetBottomCorner1() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
+        DebugDraw.AddSegment(box.GetBottomCorner2(), box.GetBottomCorner2() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
+        DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner3() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
+        DebugDraw.AddSegment(box.GetBottomCorner4(), box.GetBottomCorner4() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
+        DebugDraw.AddSegment(box.GetBottomCorner1(), box.GetBottomCorner2());
+        DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner2());
+        DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner4());
+        DebugDraw.AddSegment(box.GetBottomCorner4(), box.GetBottomCorner1());
 
         DrawingHelpers.RandomLightColor();
     }

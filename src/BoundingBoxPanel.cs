@@ -107,7 +107,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 
 		private void DrawBounds(BoundingBox2 bounds)
 		{
-			Vector33 point = bounds.vob(sideSelector.__n2601c83e5b166b76d3e9ae24());
+			Vector33 point = bounds.GetAnchor(sideSelector.__n2601c83e5b166b76d3e9ae24());
 			Vector33 delta = PixelGridTool.SnapDelta(point, pixelMultipleBox.__ndc79fa97a52efe56bfe026c7());
 			// A delta of 0.0001 or less counts as aligned, so float rounding does not show an
 			// aligned box as off-grid. When off-grid, the current outline, the shifted outline and
@@ -130,7 +130,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			{
 				// Wraps 3 back to 0 so the fourth edge closes the box: edges 0-1, 1-2, 2-3, 3-0.
 				int num = (i + 1) % 4;
-				AppStartup.GetMainWindow().lza.glt(new Vector33(bounds.voa()[i].aszf() + offset, 0.01f), new Vector33(bounds.voa()[num].aszf() + offset, 0.01f), color, width);
+				AppStartup.GetMainWindow().lza.glt(new Vector33(bounds.GetBottomCorners()[i].aszf() + offset, 0.01f), new Vector33(bounds.GetBottomCorners()[num].aszf() + offset, 0.01f), color, width);
 			}
 		}
 

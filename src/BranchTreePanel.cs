@@ -51,20 +51,20 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	protected override void BuildControls()
 	{
 		BuildFullLayout();
-		group = AppHost.ajpg.CreateContainer(ResourceStrings2.klv());
-		table = AppHost.ajpg.CreateSelectableItem();
-		heightLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.llh());
-		heightInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582380790), 50f, 10f, 200f, 1f, ResourceStrings.GetString(1582504287));
-		thicknessLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kud());
-		thicknessInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388983), 4f, 1f, 200f, 1f, ResourceStrings.GetString(1582504287));
-		countXLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lja());
-		countXInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388966), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
-		countYLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.ljb());
-		countYInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388890), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
-		minSizeLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lyw());
-		minSizeInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388878), 0.5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
-		angleLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lie());
-		angleInput = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582552024), 30f, 0.1f, 180f, 1f, ResourceStrings.GetString(1582508935));
+		group = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.klv());
+		table = AppHost.ControlToolkit.CreateSelectableItem();
+		heightLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.llh());
+		heightInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582380790), 50f, 10f, 200f, 1f, ResourceStrings.GetString(1582504287));
+		thicknessLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.kud());
+		thicknessInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582388983), 4f, 1f, 200f, 1f, ResourceStrings.GetString(1582504287));
+		countXLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lja());
+		countXInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582388966), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
+		countYLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.ljb());
+		countYInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582388890), 2f, 1f, 100f, 1f, ResourceStrings.GetString(1582502986));
+		minSizeLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lyw());
+		minSizeInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582388878), 0.5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+		angleLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lie());
+		angleInput = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582552024), 30f, 0.1f, 180f, 1f, ResourceStrings.GetString(1582508935));
 		table.SetPalette(70f, 30f);
 		table.SetOptions(heightLabel, heightInput);
 		table.SetOptions(thicknessLabel, thicknessInput);
@@ -122,14 +122,14 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		stl.apzy();
 		SupportBatch batch = new SupportBatch();
 		batch.agyh(new StlItemHolder(stl));
-		if (AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive).Count() > 0 && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
+		if (AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive).Count() > 0 && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
 		{
 			foreach (RenderContext existing in AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive))
 			{
 				batch.agyh(new FStlRegistration(existing));
 			}
 		}
-		AppSettings.UndoHistory.isr(batch);
+		AppSettings.UndoHistory.AddStep(batch);
 		Profiler.End();
 	}
 

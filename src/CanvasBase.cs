@@ -70,7 +70,7 @@ internal partial class CanvasBase
 	/// </summary>
 	private bool IsDarkTheme()
 	{
-		return ThemeConfig.agit;
+		return ThemeConfig.IsDarkTheme;
 	}
 	protected SKColor ForegroundColor()
 	{

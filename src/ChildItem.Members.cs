@@ -10,23 +10,15 @@ public partial class ChildItem
 {
     /// <summary>The meshes this item draws and exports (its live child list).</summary>
     public List<Mesh> GetMeshes() => GetChildren();
-    public List<Mesh> qwm() => GetChildren();
     public List<Mesh> __na64aab93d5907b41fe034df2() => GetChildren();
     public List<Mesh> GetSupportMeshes() => GetChildren();
 
-    public FAttachedObjectSettings gwf() => GetSettings();
-
-    /// <summary>The model this item belongs to.</summary>
-    public RenderContext gwh() => GetModel();
-
     /// <summary>The item's name.</summary>
-    public string aseg
+    public string ItemName
     {
         get => Name;
         set => Name = value;
     }
-
-    public bool qwu() => IsMarked();
     public bool IsSelected() => IsMarked();
     public Vector3 GetOrigin() => GetOffset();
     public void DisposeResources() => DisposeUnusedChildren();

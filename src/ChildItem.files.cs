@@ -19,7 +19,7 @@ public partial class ChildItem
     public bool HasContent() => this is FileItem;
 
     /// <summary>Shown and printed (Visible).</summary>
-    public bool aseh
+    public bool IsShown
     {
         get => Visible;
         set => Visible = value;

@@ -7,7 +7,7 @@ public partial class ChildItem
     public ChildItem CreateCopy() => Copy();
 
     /// <summary>Stores the item's settings (SetSettings).</summary>
-    public void gwg(FAttachedObjectSettings settings) => SetSettings(settings);
+    public void StoreSettings(FAttachedObjectSettings settings) => SetSettings(settings);
 
     /// <summary>Applies one matrix to every mesh of the item (a mirrored copy of a support).</summary>
     public virtual void ApplyLocalForce(Matrix4 blockModel)

@@ -67,8 +67,8 @@ internal sealed class ChoiceItemFactory
   /// </summary>
   public static INamedItem BuildSettingsPanel(List<ListItemBase> settings, SettingSection section, PelleRia pelleRia)
   {
-    INamedItem group = AppHost.ajpg.CreateContainer(LocalizedText.Localize(section.ToString()), null);
-    IDisplaySettings table = AppHost.ajpg.CreateSelectableItem(null);
+    INamedItem group = AppHost.ControlToolkit.CreateContainer(LocalizedText.Localize(section.ToString()), null);
+    IDisplaySettings table = AppHost.ControlToolkit.CreateSelectableItem(null);
     // Three columns: label, control, and trailing text such as a unit or tooltip.
     table.SetPalette(new float[] { 60f, 20f, 20f });
     foreach (ListItemBase item in settings.Where(p => p.Section.Equals(section)))
@@ -89,7 +89,7 @@ internal sealed class ChoiceItemFactory
     string settingsDescription = LocalizedText.Localize(item.Description);
     int gap = 25;
     string itemTitle = LocalizedText.Localize(item.Title);
-    IColorItem guiLabel = AppHost.ajpg.CreateThemedLabel(itemTitle);
+    IColorItem guiLabel = AppHost.ControlToolkit.CreateThemedLabel(itemTitle);
     if (item.IsReadOnly)
     {
       guiLabel.Rank(gap);
@@ -99,7 +99,7 @@ internal sealed class ChoiceItemFactory
       ListItem listSetting = (ListItem)item;
       // The stored value is unboxed to int, so the property must hold a boxed int or an int-based
       // enum, or the cast throws.
-      IPropertyBag2 listField = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582387154) + item.PropertyName, (int)listSetting.ReadValue(pelleRia), listSetting.Column, listSetting.Row, listSetting.Group, string.Empty, false);
+      IPropertyBag2 listField = AppHost.ControlToolkit.CreatePercentRange(ResourceStrings.GetString(1582387154) + item.PropertyName, (int)listSetting.ReadValue(pelleRia), listSetting.Column, listSetting.Row, listSetting.Group, string.Empty, false);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         listField.Tag(settingsDescription);
@@ -110,7 +110,7 @@ internal sealed class ChoiceItemFactory
     else if (item is CheckOptionAttribute)
     {
       CheckOptionAttribute checkSetting = (CheckOptionAttribute)item;
-      IImageToggle checkBox = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582387187) + checkSetting.PropertyName, itemTitle, (bool)checkSetting.ReadValue(pelleRia));
+      IImageToggle checkBox = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582387187) + checkSetting.PropertyName, itemTitle, (bool)checkSetting.ReadValue(pelleRia));
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         checkBox.Tag(settingsDescription);
@@ -122,7 +122,7 @@ internal sealed class ChoiceItemFactory
     else if (item is TitledItem)
     {
       TitledItem settingsColor = (TitledItem)item;
-      IColorProperty colorPicker = AppHost.ajpg.CreateColorSwatch(ResourceStrings.GetString(1582387171) + settingsColor.PropertyName, (SKColor)settingsColor.ReadValue(pelleRia), false);
+      IColorProperty colorPicker = AppHost.ControlToolkit.CreateColorSwatch(ResourceStrings.GetString(1582387171) + settingsColor.PropertyName, (SKColor)settingsColor.ReadValue(pelleRia), false);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         colorPicker.Tag(settingsDescription);
@@ -133,7 +133,7 @@ internal sealed class ChoiceItemFactory
     else if (item is EnumAttribute)
     {
       EnumAttribute enumSetting = (EnumAttribute)item;
-      IIntSetting enumField = AppHost.ajpg.CreateMenu(ResourceStrings.GetString(1582387085) + item.PropertyName, null, enumSetting.EnumType);
+      IIntSetting enumField = AppHost.ControlToolkit.CreateMenu(ResourceStrings.GetString(1582387085) + item.PropertyName, null, enumSetting.EnumType);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         enumField.Tag(settingsDescription);
@@ -148,9 +148,9 @@ internal sealed class ChoiceItemFactory
     else if (item is NamedSetting)
     {
       NamedSetting fileSetting = (NamedSetting)item;
-      IToggleItem fileField = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582387079) + fileSetting.PropertyName, (string)fileSetting.ReadValue(pelleRia));
+      IToggleItem fileField = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582387079) + fileSetting.PropertyName, (string)fileSetting.ReadValue(pelleRia));
       fileSetting.Condition = new Func<object>(() => fileField.Heading());
-      IImageItem browseButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.BrowseText(), null);
+      IImageItem browseButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.BrowseText(), null);
       browseButton.AddClickedHandler(delegate
       {
         Compositor fileDialog = AppHost.Dialogs.CreateFileDialog();
@@ -172,7 +172,7 @@ internal sealed class ChoiceItemFactory
       RangeAttribute settingsSlider = (RangeAttribute)item;
       // Minimum is passed as both the start value and the lower bound. The real value is set
       // afterwards through Ratio.
-      IFloatItem preferenceSlider = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582387123) + settingsSlider.PropertyName, (float)settingsSlider.Minimum, (float)settingsSlider.Minimum, (float)settingsSlider.Maximum, (float)settingsSlider.Step, string.Empty);
+      IFloatItem preferenceSlider = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582387123) + settingsSlider.PropertyName, (float)settingsSlider.Minimum, (float)settingsSlider.Minimum, (float)settingsSlider.Maximum, (float)settingsSlider.Step, string.Empty);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         preferenceSlider.Tag(settingsDescription);
@@ -208,7 +208,7 @@ internal sealed class ChoiceItemFactory
       ChoiceAttribute2 choiceSetting = (ChoiceAttribute2)item;
       // Index 0 shows Key and stands for true. Index 1 shows DisplayName and stands for false.
       List<string> choices = new List<string>() { LocalizedText.Localize(choiceSetting.Key), LocalizedText.Localize(choiceSetting.DisplayName) };
-      IntegerInput choiceField = AppHost.ajpg.CreateGallery(choiceSetting.PropertyName + ResourceStrings.GetString(1582387109), null, choices, null);
+      IntegerInput choiceField = AppHost.ControlToolkit.CreateGallery(choiceSetting.PropertyName + ResourceStrings.GetString(1582387109), null, choices, null);
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         choiceField.Tag = settingsDescription;
@@ -228,7 +228,7 @@ internal sealed class ChoiceItemFactory
     else if (item is TextAttribute)
     {
       TextAttribute textSetting = (TextAttribute)item;
-      IToggleItem textField = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582385247) + item.Title, (string)textSetting.ReadValue(pelleRia));
+      IToggleItem textField = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582385247) + item.Title, (string)textSetting.ReadValue(pelleRia));
       if (!string.IsNullOrEmpty(settingsDescription))
       {
         textField.Tag(settingsDescription);

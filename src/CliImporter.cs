@@ -438,12 +438,12 @@ internal sealed class CliImporter : ModelImporter
                 if (item != null)
                 {
                     AppSettings.SelectPrintProfileById(item.PId);
-                    AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mkh() + ResourceStrings.GetString(1582503020) + item.PName);
+                    AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mkh() + ResourceStrings.GetString(1582503020) + item.PName);
                 }
                 else
                 {
                     var msg = string.Format(ResourceStrings2.ngn(), cli.GetLayerThicknessMicrons(), AppSettings.GetPrintProfile().LayerThickness);
-                    bool confirm = AppHost.ajqe().__nf5859e0acd80433d6a308163(msg, ResourceStrings2.njb());
+                    bool confirm = AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(msg, ResourceStrings2.njb());
 
                     if (confirm)
                     {

@@ -101,7 +101,7 @@ public sealed class ColorSwatch : UserControl, IColorProperty, ICaptionedItem, I
     /// </summary>
     private void OnPictureClick(object sender, EventArgs e)
     {
-        SKColor picked = AppHost.ajpf.__n1a3cf21b33dc3af9a0f58bff().__na237b08343d77cf55d1a1ba0(this.GetColor());
+        SKColor picked = AppHost.Locator.__n1a3cf21b33dc3af9a0f58bff().__na237b08343d77cf55d1a1ba0(this.GetColor());
         if (picked != SKColor.Empty)
         {
             SetColor(picked);
@@ -137,7 +137,7 @@ public sealed class ColorSwatch : UserControl, IColorProperty, ICaptionedItem, I
 
         // Update the button image
         this.pictureBox.Image =
-         (Image)BitmapConverter.eon(
+         (Image)BitmapConverter.ToDrawingImage(
             BitmapHelpers.CreateShapeIcon(
          value,
          this.pictureBox.Width,

@@ -7,7 +7,7 @@ public abstract partial class CommandBase
 public abstract partial class CommandBase
 {
     /// <summary>The shown-on-toolbar flag (the field after the priority, pge), as a debug command sets it.</summary>
-    protected bool pgf
+    protected bool ShowOnToolbar
     {
         get => _isExpanded;
         set => _isExpanded = value;

@@ -105,9 +105,6 @@ public abstract partial class CommandBase
 
     public void __nb705886059e41814b3c05015(bool value) => SetIsCollapsed(value);
 
-    /// <summary>Locked commands go on the selectable toolbars (setter after phm in the ph* order).</summary>
-    protected void phq(bool value) => IsLocked(value);
-
     /// <summary>Toggle commands: checked is the selected state.</summary>
     public void SetToggleChecked(bool value) => IsSelected(value);
 

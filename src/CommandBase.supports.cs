@@ -5,8 +5,6 @@
 /// </summary>
 public abstract partial class CommandBase
 {
-    /// <summary>Remembers the command as the last used tool when it runs (SetIsDirty).</summary>
-    protected void phc(bool value) => SetIsDirty(value);
 
     /// <summary>Shows the command in its menu (IsLocked).</summary>
     protected void __n58e0553f635037be4d8081c3(bool value) => IsLocked(value);

@@ -14,9 +14,9 @@ public abstract partial class CommandBase
     /// </summary>
     public void SetImage(string imageName)
     {
-        if (string.IsNullOrEmpty(imageName) || AppHost.ajqq() == null)
+        if (string.IsNullOrEmpty(imageName) || AppHost.GetImageLoader() == null)
             return;
-        SKBitmap image = AppHost.ajqq().__nef9587a93d9f7657812c6eae(imageName, ThemeConfig.agit);
+        SKBitmap image = AppHost.GetImageLoader().__nef9587a93d9f7657812c6eae(imageName, ThemeConfig.IsDarkTheme);
         if (image != null)
             SetPreviewImage(image);
     }

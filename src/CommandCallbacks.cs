@@ -62,7 +62,7 @@ internal sealed class CommandCallbacks : ModeBase
             Parameters = new WireMesh(ResourceStrings.GetString(1582438645)),
         };
         picked.Parameters.BuildFromPolygon(picked, curves.ssa(false), DrawingHelpers.ToNormalizedRgb(AppSettings.GetSettings().SelectionColor));
-        AppSettings.UndoHistory.isr(new ItemEntry(picked, PickedCurves), false);
+        AppSettings.UndoHistory.AddStep(new ItemEntry(picked, PickedCurves), false);
         AppSettings.RefreshSceneViews(true);
     }
 

@@ -3,5 +3,5 @@ internal static class CompositeGroupExtensions
 {
     public static void Enqueue(this CompositeGroup group, ICommandTarget step) => group.AddChild(step);
 
-    public static void zxa(this CompositeGroup group, ICommandTarget step) => group.AddChild(step);
+    public static void AddStep(this CompositeGroup group, ICommandTarget step) => group.AddChild(step);
 }

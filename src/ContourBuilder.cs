@@ -86,8 +86,8 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 continue;
             }
 
-            Vector33 size = current.GetPrimaryBounds().vnp();
-            Vector33 center = current.GetPrimaryBounds().vno();
+            Vector33 size = current.GetPrimaryBounds().GetSize();
+            Vector33 center = current.GetPrimaryBounds().GetCenter();
 
             SupportLattice lattice = new SupportLattice(current, new FAttachedObjectSettings(), EdgeLayer.Outer, LocalizedStrings.ResourceText168());
 

@@ -191,8 +191,8 @@ internal sealed class ContourLayer {
         ContourLayer clone = (ContourLayer)MemberwiseClone();
         clone.SetMinBounds(GetMinBounds() + new Point3D2(offset));
         clone.SetMaxBounds(GetMaxBounds() + new Point3D2(offset));
-        clone.SetExtent(GetExtent().voc());
-        clone.GetExtent().vod(new Vector33((System.Single)offset.dje_z4YYDLJFR_ejd, (System.Single)offset.dje_zSSQQKY5C_ejd, 0f));
+        clone.SetExtent(GetExtent().Copy());
+        clone.GetExtent().Translate(new Vector33((System.Single)offset.dje_z4YYDLJFR_ejd, (System.Single)offset.dje_zSSQQKY5C_ejd, 0f));
         clone.SetContourLevels(new List<Chunk>[GetContourLevels().Length]);
         for (System.Int32 levelIndex = 0; levelIndex < GetContourLevels().Length; levelIndex++) {
             clone.GetContourLevels()[levelIndex] = new List<Chunk>(GetContourLevels()[levelIndex].Count);

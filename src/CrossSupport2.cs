@@ -28,7 +28,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 		{
 			__n3cd63ec957c7d2b9ffecc001(true);
 			IsVisible(true);
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
 			var editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportCrossSettings, false);
 			AppHost.ajpy().peg(editor, node, true);
 		}
@@ -48,7 +48,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 		RenderContext model = picks[0].Owner;
 		FSupportCrossSettings settings = AppSettings.GetAttachedSettings<FSupportCrossSettings>() ?? (FSupportCrossSettings)AppSettings.GetSupportProfile().SupportCrossSettings.Clone();
 		SupportCrossBuilder cross = new SupportCrossBuilder(model, picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList(), true, settings);
-		AppSettings.UndoHistory.isr(new ModelCommand(model, cross), false);
+		AppSettings.UndoHistory.AddStep(new ModelCommand(model, cross), false);
 	}
 
 	public void Cancel()

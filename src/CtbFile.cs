@@ -28,14 +28,14 @@ internal sealed class CtbFile : ExporterBase
     /// bytes before reading Version.
     /// </summary>
     private uint headerSize = 9;
-    private byte[] headerValue = StringUtil.ugm(EncodedStringTable.LookupString(-2032628392), 9, 0);
+    private byte[] headerValue = StringUtil.ToAsciiField(EncodedStringTable.LookupString(-2032628392), 9, 0);
 
     private ushort version = 4;
     /// <summary>
     /// This must equal PrinterModel.Length for the same reason as HeaderSize.
     /// </summary>
     private uint printerModelSize = 7;
-    private byte[] printerModel = StringUtil.ugm(EncodedStringTable.LookupString(-2032628305), 7, 0);
+    private byte[] printerModel = StringUtil.ToAsciiField(EncodedStringTable.LookupString(-2032628305), 7, 0);
 
     private ushort _resolutionX;
     private ushort _resolutionY;

@@ -9,7 +9,7 @@ internal sealed class DebugLine
     public Vector33 To;
 
     /// <summary>Line width in pixels.</summary>
-    public float ajaq = 1f;
+    public float Width = 1f;
 
     public DebugLine(Vector33 from, Vector33 to)
     {

@@ -23,7 +23,7 @@ public sealed class DefaultFactory : DialogFactory
     }
 
     /// <summary>The save dialog in its IDocumentSession form (the service locator's), under the name the update window calls through AppHost.DialogFactory.</summary>
-    public IDocumentSession CreateSaveFileDialog() => AppHost.ajpf.GetSettingsStore();
+    public IDocumentSession CreateSaveFileDialog() => AppHost.Locator.GetSettingsStore();
 
     /// <summary>
     /// Keeps the default colour format and depth buffer, and asks for 8 stencil bits with samples

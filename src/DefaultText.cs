@@ -192,7 +192,7 @@ public sealed class DefaultText : TreeView, ITreeItemCollection, IPropertyBag
             string key = guid.ToString();
             if (!images.Images.ContainsKey(key))
             {
-                images.Images.Add(key, BitmapConverter.eon(item.FIcon));
+                images.Images.Add(key, BitmapConverter.ToDrawingImage(item.FIcon));
             }
 
             treeNode.ImageKey = key;
@@ -238,7 +238,7 @@ public sealed class DefaultText : TreeView, ITreeItemCollection, IPropertyBag
             {
                 images.Images.RemoveByKey(item.FKey);
             }
-            images.Images.Add(item.FKey, BitmapConverter.eon(item.FIcon));
+            images.Images.Add(item.FKey, BitmapConverter.ToDrawingImage(item.FIcon));
             treeNode.ImageKey = item.FKey;
             treeNode.SelectedImageKey = item.FKey;
         }
@@ -268,7 +268,7 @@ public sealed class DefaultText : TreeView, ITreeItemCollection, IPropertyBag
                         {
                             images.Images.RemoveByKey(child.FKey);
                         }
-                        images.Images.Add(child.FKey, BitmapConverter.eon(child.FIcon));
+                        images.Images.Add(child.FKey, BitmapConverter.ToDrawingImage(child.FIcon));
                         node.ImageKey = child.FKey;
                         node.SelectedImageKey = child.FKey;
                     }

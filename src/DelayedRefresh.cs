@@ -29,7 +29,7 @@ internal sealed class DelayedRefresh : ChartViewBase
 	{
 		if (isActive)
 		{
-			if (delayMilliseconds > 0 && !AppHost.ajox)
+			if (delayMilliseconds > 0 && !AppHost.HasWindows)
 			{
 				Thread.Sleep(delayMilliseconds);
 			}

@@ -35,7 +35,7 @@ sealed class DeleteSupportsCommand2 : CommandBase3
             return;
         }
 
-        if (AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.ncp(), ResourceStrings2.koi()))
+        if (AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.ncp(), ResourceStrings2.koi()))
         {
             // All parts go into one batch, so a single isr call records the whole deletion.
             var workList = new SupportBatch();
@@ -47,7 +47,7 @@ sealed class DeleteSupportsCommand2 : CommandBase3
             }
 
             if (workList.agyg())
-                AppSettings.UndoStack.isr(workList, false);
+                AppSettings.UndoStack.AddStep(workList, false);
         }
     }
 }

@@ -471,7 +471,7 @@ internal abstract class DeviceConnector
     protected string PrependHeader(string contentNoMaxExposureTime)
     {
         // When this check holds, the result is empty, not a header on its own.
-        if (StringUtil.ugt(contentNoMaxExposureTime))
+        if (StringUtil.IsWebUrl(contentNoMaxExposureTime))
             return string.Empty;
         // The header is followed by one blank line, then the content.
         return LocalizedStrings.ResourceText224() + System.Environment.NewLine + System.Environment.NewLine + contentNoMaxExposureTime;

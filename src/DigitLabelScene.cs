@@ -11,7 +11,7 @@ internal sealed class DigitLabelScene : CommandBase
         phg(ResourceStrings.GetString(1582490197));
         phi(ResourceStrings.GetString(1582490197));
         __n58e0553f635037be4d8081c3(true);
-        pgf = true;
+        ShowOnToolbar = true;
     }
     [System.Runtime.CompilerServices.SpecialName]
     public override string Code()
@@ -29,7 +29,7 @@ internal sealed class DigitLabelScene : CommandBase
         base.OnChanged(a);
         var mesh = BuildScene();
         var fstl = new RenderContext(ResourceStrings.GetString(1582490238), mesh);
-        AppSettings.UndoHistory.isr(new StlItemHolder(fstl), false);
+        AppSettings.UndoHistory.AddStep(new StlItemHolder(fstl), false);
     }
 
     public FaceMesh BuildScene()

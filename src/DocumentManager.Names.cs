@@ -64,6 +64,6 @@ internal sealed partial class DocumentManager
 
     // ---- The HTTP upload's dialog and item (the locator's file dialog and item args, AppHost.ajpf) ----
 
-    public ProfileFileDialog GetProfileDialog() => AppHost.ajpf.GetRenderer();
-    public ItemEventArgs CreateItemArgs(string path, bool flag) => AppHost.ajpf.OpenMaterial(path, flag);
+    public ProfileFileDialog GetProfileDialog() => AppHost.Locator.GetRenderer();
+    public ItemEventArgs CreateItemArgs(string path, bool flag) => AppHost.Locator.OpenMaterial(path, flag);
 }

@@ -3,17 +3,17 @@ using ast = SkiaSharp;
 
 internal sealed class DotMatrixView : ChartViewBase {
  private FCore.pelleria.Machine machine; 
- private IDisplaySettings rootSettings = AppHost.ajpg.CreateSelectableItem(null);
- private IImageStyle previewImage = AppHost.ajpg.CreatePictureBox(250, 250, null, null, null);
- private INamedItem settingsGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.kri(), null);
- private IDisplaySettings settings = AppHost.ajpg.CreateSelectableItem(null);
- private IFloatItem heightItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377815), 5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IImageToggle dotsToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.klf(), true);
- private IFloatItem dotDiameterItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377851), 8f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IFloatItem columnCountItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377832), 8f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
- private IFloatItem rowCountItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377753), 5f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
- private IFloatItem columnSpacingItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377742), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
- private IFloatItem rowSpacingItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582377790), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IDisplaySettings rootSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+ private IImageStyle previewImage = AppHost.ControlToolkit.CreatePictureBox(250, 250, null, null, null);
+ private INamedItem settingsGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kri(), null);
+ private IDisplaySettings settings = AppHost.ControlToolkit.CreateSelectableItem(null);
+ private IFloatItem heightItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377815), 5f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IImageToggle dotsToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.klf(), true);
+ private IFloatItem dotDiameterItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377851), 8f, 0.1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IFloatItem columnCountItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377832), 8f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
+ private IFloatItem rowCountItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377753), 5f, 1f, 1000f, 1f, ResourceStrings.GetString(1582502986));
+ private IFloatItem columnSpacingItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377742), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
+ private IFloatItem rowSpacingItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582377790), 10f, 1f, 1000f, 1f, ResourceStrings.GetString(1582504287));
  public DotMatrixView(ItemEventArgs args, FCore.pelleria.Machine machine)
   : base(args, ResourceStrings2.kwc(), true, true, false) {
   this.machine = machine;
@@ -160,7 +160,7 @@ internal sealed class DotMatrixView : ChartViewBase {
   string model = machine.GenerateBuildPlatformStl(dotsEnabled, height, columns, rows, diameter, columnSpacing, rowSpacing);
   // An empty or null model is not passed on.
   if (!string.IsNullOrEmpty(model)) {
-   AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(model);
+   AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(model);
   }
  }
 }

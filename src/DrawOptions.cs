@@ -5,20 +5,20 @@
 public struct DrawOptions
 {
     /// <summary>Printability low colour (RGB, 0..1).</summary>
-    public Vector33 aeeg;
+    public Vector33 LowColor;
 
     /// <summary>Printability high colour (RGB, 0..1).</summary>
-    public Vector33 aeeh;
+    public Vector33 HighColor;
 
     /// <summary>Profile parameters 1 to 7.</summary>
-    public float aedy;
-    public float aedz;
-    public float aeea;
-    public float aeeb;
-    public float aeec;
-    public float aeed;
-    public float aeee;
+    public float ProfileParam1;
+    public float ProfileParam2;
+    public float ProfileParam3;
+    public float ProfileParam4;
+    public float ProfileParam5;
+    public float ProfileParam6;
+    public float ProfileParam7;
 
     /// <summary>Profile colour (RGB, 0..1).</summary>
-    public Vector33 aeef;
+    public Vector33 ProfileColor;
 }

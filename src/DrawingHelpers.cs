@@ -1165,11 +1165,11 @@ internal static class DrawingHelpers
         float radian = -(float)Math.Atan2(t.X - o.X, t.Y - o.Y);
 
         Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, radian);
-        Vector2 startLeft = Vector2.asot(new Vector2(-startWidth / 2, 0), rotation);
-        Vector2 startRight = Vector2.asot(new Vector2(startWidth / 2, 0), rotation);
+        Vector2 startLeft = Vector2.Transform(new Vector2(-startWidth / 2, 0), rotation);
+        Vector2 startRight = Vector2.Transform(new Vector2(startWidth / 2, 0), rotation);
 
-        Vector2 endRight = Vector2.asot(new Vector2(endWidth / 2, 0), rotation);
-        Vector2 endLeft = Vector2.asot(new Vector2(-endWidth / 2, 0), rotation);
+        Vector2 endRight = Vector2.Transform(new Vector2(endWidth / 2, 0), rotation);
+        Vector2 endLeft = Vector2.Transform(new Vector2(-endWidth / 2, 0), rotation);
 
         // coordinates of the four points (to the int)
         SKPoint i1 = new SKPoint((float)(int)(o.X + startLeft.dje_z4YYDLJFR_ejd), (float)(int)(o.Y + startLeft.dje_zSSQQKY5C_ejd));
@@ -1671,7 +1671,7 @@ internal static class DrawingHelpers
 
         //rotate vectors
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = Vector2.asot(outline[i], rotation);
+            outline[i] = Vector2.Transform(outline[i], rotation);
 
         //move
         for (int i = 0; i < outline.Count; i++)

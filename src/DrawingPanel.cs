@@ -10,13 +10,13 @@ internal sealed class DrawingPanel : SettingsPanelBase
 {
     private RenderContext stl;
 
-    private INamedItem messenger = AppHost.ajpg.CreateContainer(ResourceStrings2.lgj(), null);
+    private INamedItem messenger = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.lgj(), null);
 
-    private IDisplaySettings displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+    private IDisplaySettings displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
 
-    private IImageToggle imageToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.lhl(), true);
+    private IImageToggle imageToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582377799), ResourceStrings2.lhl(), true);
 
-    private IToggleItem names = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582388938), string.Empty);
+    private IToggleItem names = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582388938), string.Empty);
 
     private HashSet<Guid> stlIDs = new HashSet<Guid>();
 
@@ -99,7 +99,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         // The merged mesh keeps the original mesh's color.
         FaceMesh result = FaceMesh.MergeMeshes(new List<Mesh>() { ctbPath, lineSet }, ctbPath.GetColor());
         DocumentJob overlay = new DocumentJob(stl, result);
-        AppSettings.UndoStack.isr(overlay, false);
+        AppSettings.UndoStack.AddStep(overlay, false);
         Profiler.End();
 
         // Clearing the id set means the next load of the same model rebuilds its edge loops.
@@ -215,7 +215,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
             }
             catch (System.Exception)
             {
-                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldh());
+                AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldh());
             }
         }
 

@@ -28,7 +28,7 @@ internal sealed class PixelAlignCommand :
       CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
     if (!AppHost.ajpy().peh<PixelAlignPage>())
       return;
-    ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582529145), false);
+    ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582529145), false);
     this.AddEntry(new PixelAlignPage(node), node);
   }
 
@@ -90,7 +90,7 @@ internal sealed class JobExportCommand : CommandBase
     DataOptions selected = AppSettings.SupportObjects.FirstOrDefault<DataOptions>(options => options.IsLoadedFlag());
     if (selected == null)
     {
-      AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mcd(), ResourceStrings2.mqs());
+      AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mcd(), ResourceStrings2.mqs());
     }
     else
     {
@@ -98,7 +98,7 @@ internal sealed class JobExportCommand : CommandBase
       {
         if (ThemeConfig.DefaultLabels.Count == 0)
           return;
-        IDocumentSession session = AppHost.ajpf.__n1eaf165c4ac090f711ff2060();
+        IDocumentSession session = AppHost.Locator.__n1eaf165c4ac090f711ff2060();
         try
         {
           // Only export names whose base name equals the format extension, with that resource
@@ -117,7 +117,7 @@ internal sealed class JobExportCommand : CommandBase
       }
       else if (selected.Zipped)
       {
-        IDocumentSession session = AppHost.ajpf.__n1eaf165c4ac090f711ff2060();
+        IDocumentSession session = AppHost.Locator.__n1eaf165c4ac090f711ff2060();
         try
         {
           session.SaveRecords(ThemeConfig.DefaultLabels.Where<ExportFileName>(name => name.GetBaseName() == selected.ZipExtension).ToList<ExportFileName>(), false);
@@ -132,7 +132,7 @@ internal sealed class JobExportCommand : CommandBase
       }
       else
       {
-        Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
+        Compositor dialog = AppHost.Locator.__n96b7f4fee0d805829dea732a();
         try
         {
           if (!dialog.__na237b08343d77cf55d1a1ba0())
@@ -147,7 +147,7 @@ internal sealed class JobExportCommand : CommandBase
       }
       if (!selected.CreateOutputFolder())
         return;
-      PageEditor editor = new PageEditor(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582374323), true), ResourceStrings2.lep());
+      PageEditor editor = new PageEditor(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582374323), true), ResourceStrings2.lep());
       IComputeJob job = new VerifyConnectionTask(new NotifyHandler(editor.ScheduleClear), new LogCallback(editor.QueueTextWrite), selected);
       editor.Attach(job);
       editor.Dispose();

@@ -216,7 +216,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		changed?.Invoke(this, e);
 		if (IsNotifying())
 		{
-			AppHost.lvc = this;
+			AppHost.LastChangedElement = this;
 		}
 		// Then the CommandBase handlers (toolbar entries) run.
 		base.OnChanged(e);

@@ -5,11 +5,11 @@ internal sealed class EulaDialog : ChartViewBase
 {
 	private bool viewOnly;
 
-	private IToggleItem eulaText = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417003), string.Empty);
+	private IToggleItem eulaText = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582417003), string.Empty);
 
-	private IColorItem header = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mid());
+	private IColorItem header = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mid());
 
-	private IDisplaySettings layoutTable = AppHost.ajpg.CreateSelectableItem(null);
+	private IDisplaySettings layoutTable = AppHost.ControlToolkit.CreateSelectableItem(null);
 
 	public EulaDialog(ItemEventArgs args, bool readOnly)
 		: base(args, ResourceStrings2.lcw(), true, true, false)

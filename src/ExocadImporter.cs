@@ -105,7 +105,7 @@ internal sealed class ExocadImporter : StlImporter
 
 		model.xgx().First().MultiplyTransform(matrix);
 
-		ActionQueue.zxa(new ModelRegistrar(model));
+		ActionQueue.AddStep(new ModelRegistrar(model));
 
 		string material = loadedFiles[index].Material;
 

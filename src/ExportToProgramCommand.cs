@@ -54,7 +54,7 @@ internal sealed class ExportToProgramCommand : ElementBase2
 		List<PreviewItem> items = new List<PreviewItem>();
 		foreach (MenuAction action in GetActions())
 		{
-			items.Add(new PreviewItem { Thumbnail = action.acfg, Title = action.acfh, Description = action.acfi });
+			items.Add(new PreviewItem { Thumbnail = action.IconImage, Title = action.Caption, Description = action.ItemValue });
 		}
 		return items;
 	}
@@ -75,9 +75,9 @@ internal sealed class ExportToProgramCommand : ElementBase2
 				SKBitmap icon = AppStartup.GetCommandRouter().__n25dded10b3679c895f63242d(program);
 				string fileName = Path.GetFileName(program);
 				MenuAction action = new MenuAction();
-				action.acfg = icon;
-				action.acfi = program;
-				action.acfh = fileName;
+				action.IconImage = icon;
+				action.ItemValue = program;
+				action.Caption = fileName;
 				list.Add(action);
 			}
 			catch (Exception ex)

@@ -30,7 +30,7 @@ internal sealed class ExtrudeHolesCommand2 : CommandBase
         if (AppHost.ajpy().peh<DrawingPanel>())
         {
             // Reuses the label's resource string as the name for the new boundaries.
-            var fNewBoundaries = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532016), false);
+            var fNewBoundaries = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532016), false);
             var usModel = new DrawingPanel(fNewBoundaries);
 
             this.AddEntry(usModel, fNewBoundaries);

@@ -163,10 +163,10 @@ internal sealed class ThreeMfImporter : ImportOperation
             if (tvar.Length == 12)
             {
                 Matrix42 aa = new Matrix42();
-                aa.wyb.asgj(new Vector33(tvar[0], tvar[1], tvar[2]));
-                aa.wyc.asgj(new Vector33(tvar[3], tvar[4], tvar[5]));
-                aa.wyd.asgj(new Vector33(tvar[6], tvar[7], tvar[8]));
-                aa.wye.asgj(new Vector33(tvar[9], tvar[10], tvar[11]));
+                aa.wyb.SetXyz(new Vector33(tvar[0], tvar[1], tvar[2]));
+                aa.wyc.SetXyz(new Vector33(tvar[3], tvar[4], tvar[5]));
+                aa.wyd.SetXyz(new Vector33(tvar[6], tvar[7], tvar[8]));
+                aa.wye.SetXyz(new Vector33(tvar[9], tvar[10], tvar[11]));
                 aa.wye.dje_zSZWYV6P3_ejd = 1f;
                 tmpobject.hol(aa);
             }

@@ -222,13 +222,13 @@ sealed class SummaryPanel : IPresenter
     protected override void Build()
     {
         ggh(true);
-        group = AppHost.ajpg.CreateContainer(ResourceStrings2.mlp(), null);
-        layout = AppHost.ajpg.CreateSelectableItem(null);
-        titleLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mlq());
-        modeInput = AppHost.ajpg.CreateGallery(ResourceStrings.GetString(1582393252), OnInputChanged, new List<string> { ResourceStrings2.nfl(), ResourceStrings2.nfm() }, null);
-        summaryLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
+        group = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mlp(), null);
+        layout = AppHost.ControlToolkit.CreateSelectableItem(null);
+        titleLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mlq());
+        modeInput = AppHost.ControlToolkit.CreateGallery(ResourceStrings.GetString(1582393252), OnInputChanged, new List<string> { ResourceStrings2.nfl(), ResourceStrings2.nfm() }, null);
+        summaryLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mmz());
         // Percentage input: default 35, range 0 to 100, step 1.
-        percentInput = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582391380), 35, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
+        percentInput = AppHost.ControlToolkit.CreatePercentRange(ResourceStrings.GetString(1582391380), 35, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
         layout.SetPalette(new [] { 100f });
         layout.SetOptions(new object[] { titleLabel });
         layout.SetOptions(new object[] { modeInput });
@@ -266,7 +266,7 @@ sealed class SummaryPanel : IPresenter
         AppSettings.GetActiveView().PublishCommands(message);
         // The result is pushed to the undo stack only when the run was not cancelled and no
         // message came back.
-        if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.isr((SupportBatch)result, false);
+        if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.AddStep((SupportBatch)result, false);
         base.__n0a1daff4b4c6cd93407b250c(null);
     });
 
@@ -403,11 +403,11 @@ sealed class AttachedObjectTab : EditorPage
 {
     ISceneNode container;
     AttachedSettingsEditor editor;
-    IDisplaySettings layout = AppHost.ajpg.CreateSelectableItem(null);
+    IDisplaySettings layout = AppHost.ControlToolkit.CreateSelectableItem(null);
     FCore.objects.FAttachedObjectSettings settings;
     public AttachedObjectTab(FCore.objects.FAttachedObjectSettings source) : base(source.__n2b34c7bb2afcd23c2b9cb502(), source.__n2b34c7bb2afcd23c2b9cb502(), source.__n9264d4d38eef93fc159aeef9(), null)
     {
-        container = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582380599), false);
+        container = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582380599), false);
         editor = new AttachedSettingsEditor(container, true, source, true);
         settings = source;
     }

@@ -165,7 +165,7 @@ sealed class ModelItemNode : FTreeNode
         // IsActive only if the two agreed beforehand. Refresh brings them back into step.
         FVisible = !FVisible;
 
-        AppSettings.ViewOptions.unj();
+        AppSettings.ViewOptions.CommitSelection();
         AppSettings.RefreshPrintState();
 
         EventBus.Instance().Register(new ChangedMessage());
@@ -178,7 +178,7 @@ sealed class ModelItemNode : FTreeNode
         options_.SetVisibleFlag(!options_.IsVisibleFlag());
         FTransparent = !FTransparent;
 
-        AppSettings.ViewOptions.unj();
+        AppSettings.ViewOptions.CommitSelection();
         AppSettings.RefreshPrintState();
 
         EventBus.Instance().Register(new ChangedMessage());
@@ -191,7 +191,7 @@ sealed class ModelItemNode : FTreeNode
         DataOptions options_ = AppSettings.SupportObjects.Where(h => h.GetJobId() == FObjectId).FirstOrDefault();
 
 
-        using (IColorMapper newDialog_ = AppHost.ajpf.__n1a3cf21b33dc3af9a0f58bff())
+        using (IColorMapper newDialog_ = AppHost.Locator.__n1a3cf21b33dc3af9a0f58bff())
         {
             SKColor returnedColor_ = newDialog_.MapColor(FColor);
             selectedColor_ = returnedColor_;
@@ -247,7 +247,7 @@ sealed partial class ReservoirSettingsPage : CommandBase
             __n3cd63ec957c7d2b9ffecc001(true);
             IsVisible(true);
 
-            ISceneNode sceneNode_ = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+            ISceneNode sceneNode_ = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
             // The editor is handed the live SprueReservoirInternalSettings object from the app
             // settings.
             AttachedSettingsEditor editor_ = new AttachedSettingsEditor(sceneNode_, true, AppSettings.GetSettings().SprueReservoirInternalSettings, false);
@@ -269,7 +269,7 @@ sealed partial class ReservoirSettingsPage : CommandBase
         FCore.objects.RenderContext model = picks[0].Owner;
         SprueReservoir reservoir = new SprueReservoir(model, AppSettings.GetSettings().SprueReservoirInternalSettings);
         reservoir.BuildGeometry(picks[0].StartKind, picks[1].StartKind);
-        AppSettings.UndoHistory.isr(new ModelCommand(model, reservoir), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, reservoir), false);
     }
 
     public void ResetReservoirState()

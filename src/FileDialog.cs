@@ -20,29 +20,29 @@ using SkiaSharp;
 
         public bool PrimaryChanged;
 
-        private INamedItem exposureItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mzg(), null);
+        private INamedItem exposureItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mzg(), null);
 
-        private INamedItem offTimeItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mzj(), null);
+        private INamedItem offTimeItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mzj(), null);
 
-        private IDisplaySettings exposureGroup = AppHost.ajpg.CreateSelectableItem(null);
+        private IDisplaySettings exposureGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
 
-        private IDisplaySettings offTimeGroup = AppHost.ajpg.CreateSelectableItem(null);
+        private IDisplaySettings offTimeGroup = AppHost.ControlToolkit.CreateSelectableItem(null);
 
-        private IColorItem headerItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mzk());
+        private IColorItem headerItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mzk());
 
-        private IToggleItem selectedImage = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582417012), string.Empty);
+        private IToggleItem selectedImage = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582417012), string.Empty);
 
         public FileDialog(ItemEventArgs uwXmlClass0)
             : base(uwXmlClass0, ResourceStrings2.mpq(), true, true, false)
         {
-            imagePaths = Enumerable.ToList(AppHost.ajqm().__nd9326c7e67103a438dad33ba(ResourceStrings.GetString(1582501786)));
+            imagePaths = Enumerable.ToList(AppHost.GetPlatformServices().__nd9326c7e67103a438dad33ba(ResourceStrings.GetString(1582501786)));
             imageNames = new List<string>();
             thumbnails = new List<SKBitmap>();
 
             foreach (string current in imagePaths)
             {
                 imageNames.Add(Path.GetFileName(current));
-                SKBitmap sKBitmap = AppHost.ajqm().__nfa6f63c422b3e71f1d732675(current);
+                SKBitmap sKBitmap = AppHost.GetPlatformServices().__nfa6f63c422b3e71f1d732675(current);
                 if (sKBitmap != null)
                 {
                     SKBitmap item = BitmapHelpers.ResizeBitmap(sKBitmap, 16, 16);
@@ -68,7 +68,7 @@ using SkiaSharp;
             BuildChart(true);
             exposureGroup.SetPalette(new float[] { 100f });
             offTimeGroup.SetPalette(new float[] { 100f });
-            imageSelector = AppHost.ajpg.CreateGallery(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
+            imageSelector = AppHost.ControlToolkit.CreateGallery(ResourceStrings.GetString(1582392581), null, imageNames, thumbnails);
             exposureGroup.SetOptions(new object[] { imageSelector });
             selectedImage.Order(350);
             offTimeGroup.SetOptions(new object[] { selectedImage });

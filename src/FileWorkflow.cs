@@ -123,7 +123,7 @@ internal static class FileWorkflow
 		}
 		if (!File.Exists(path))
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhe() + Environment.NewLine + path);
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhe() + Environment.NewLine + path);
 			return;
 		}
 		// Runs only when no document is active; an open made while one is active is queued further
@@ -136,16 +136,16 @@ internal static class FileWorkflow
 		// The extension is lower-cased and its dots removed, so "Model.PLY" gives "ply" for both
 		// the supported-format check and the dispatch below.
 		string id = fileInfo.Extension.ToLower().Replace(".", string.Empty);
-		List<ExportFileName> list = AppHost.ajra();
+		List<ExportFileName> list = AppHost.ModelFileFilters();
 		Func<ExportFileName, string> selector = item => item.GetBaseName();
 		if (!list.Select(selector).Contains(id))
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ngi() + "." + Environment.NewLine + id);
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ngi() + "." + Environment.NewLine + id);
 			return;
 		}
 		if (fileInfo.Length == 0L)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhb() + "  " + fileInfo.Name);
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhb() + "  " + fileInfo.Name);
 			return;
 		}
 		// Files over 500,000,000 bytes ask for confirmation when the warning setting is on. The
@@ -154,7 +154,7 @@ internal static class FileWorkflow
 		if (fileInfo.Length > 500000000 && AppSettings.GetAppSettings().WarnForLargeFile)
 		{
 			long sizeMb = (long)((float)fileInfo.Length / 1000000f);
-			if (!AppHost.ajqe().__nf5859e0acd80433d6a308163(string.Format(ResourceStrings2.lsl(), fileInfo.Name, sizeMb.ToString()), ResourceStrings2.njb(), ItemKind.Question))
+			if (!AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(string.Format(ResourceStrings2.lsl(), fileInfo.Name, sizeMb.ToString()), ResourceStrings2.njb(), ItemKind.Question))
 			{
 				return;
 			}
@@ -210,7 +210,7 @@ internal static class FileWorkflow
 			{
 				return;
 			}
-			FCore.pelleria.FImportSlcSettings slcSettings = (FCore.pelleria.FImportSlcSettings)AppHost.ajqa().abbx();
+			FCore.pelleria.FImportSlcSettings slcSettings = (FCore.pelleria.FImportSlcSettings)AppHost.ActiveSettingsEditor().abbx();
 			// The importer takes the negated ImportSLC flag, so the flag and the constructor
 			// argument have opposite meanings.
 			importer = new SlcModelImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !slcSettings.ImportSLC, slcSettings.XYResolution, slcSettings.KeepSLCFile, slcSettings.ReduceMesh, (int)slcSettings.ReduceMeshPct, slcSettings.UseMultiThreading, slcSettings.SplitIntoSeperateParts);
@@ -221,7 +221,7 @@ internal static class FileWorkflow
 			{
 				return;
 			}
-			FCore.pelleria.FImportCliSettings cliSettings = (FCore.pelleria.FImportCliSettings)AppHost.ajqa().abbx();
+			FCore.pelleria.FImportCliSettings cliSettings = (FCore.pelleria.FImportCliSettings)AppHost.ActiveSettingsEditor().abbx();
 			importer = new CliImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, !cliSettings.ImportSLC, cliSettings.XYResolution, cliSettings.KeepSLCFile, cliSettings.ReduceMesh, (int)cliSettings.ReduceMeshPct, cliSettings.UseMultiThreading);
 		}
 		else if (id.Equals("svg"))
@@ -230,7 +230,7 @@ internal static class FileWorkflow
 			{
 				return;
 			}
-			FCore.pelleria.FImportSvgSettings svgSettings = (FCore.pelleria.FImportSvgSettings)AppHost.ajqa().abbx();
+			FCore.pelleria.FImportSvgSettings svgSettings = (FCore.pelleria.FImportSvgSettings)AppHost.ActiveSettingsEditor().abbx();
 			importer = new ImportOperationTask(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), new SvgFileFormat(null, null, path, !svgSettings.ImportSvg, svgSettings.XYResolution, svgSettings.KeepSvgFile, svgSettings.ReduceMesh, (int)svgSettings.ReduceMeshPct));
 		}
 		else if (id.Equals("ply"))
@@ -239,7 +239,7 @@ internal static class FileWorkflow
 			{
 				return;
 			}
-			FCore.pelleria.FUnit unit = ((FCore.pelleria.FImportPlySettings)AppHost.ajqa().abbx()).ImportUnit;
+			FCore.pelleria.FUnit unit = ((FCore.pelleria.FImportPlySettings)AppHost.ActiveSettingsEditor().abbx()).ImportUnit;
 			importer = new PlyImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, unit);
 		}
 		// When this flag is set, any importer chosen above is replaced by the STL importer built
@@ -287,7 +287,7 @@ internal static class FileWorkflow
 		{
 			AppSettings.GetAppSettings().RecentFiles.RemoveRange(num, AppSettings.GetAppSettings().RecentFiles.Count - num);
 		}
-		CommandRegistry.adkh.orj();
+		CommandRegistry.adkh.UpdateRecentFiles();
 	}
 
 	public static void ActivateDocument(ModelImporter importer, bool runFlag)
@@ -322,7 +322,7 @@ internal static class FileWorkflow
 			ModelImporter importer = (ModelImporter)importerObject;
 			if (!string.IsNullOrEmpty(error) || aborted)
 			{
-				AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(error);
+				AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(error);
 			}
 			else
 			{
@@ -352,7 +352,7 @@ internal static class FileWorkflow
 				// for the next batch.
 				if (string.IsNullOrEmpty(error) && importer != null && importer.skipPlacement)
 				{
-					new PlacementForm(FileWorkflow.PlacementDocuments, AppHost.ajpf.__n457240f10ed0bc2d6b24bf02("batch_result", true)).__na237b08343d77cf55d1a1ba0();
+					new PlacementForm(FileWorkflow.PlacementDocuments, AppHost.Locator.__n457240f10ed0bc2d6b24bf02("batch_result", true)).__na237b08343d77cf55d1a1ba0();
 					FileWorkflow.PlacementDocuments.Clear();
 				}
 			}
@@ -370,15 +370,15 @@ internal static class FileWorkflow
 		AppSettings.vkd();
 		if (AppSettings.GetActiveView() != null)
 		{
-			AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.niy());
+			AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.niy());
 		}
 		else if (string.IsNullOrEmpty(path))
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhf() + ".");
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lhf() + ".");
 		}
 		else if (FileScanBase.CountObjects(selectionOnly) == 0)
 		{
-			AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mct());
+			AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mct());
 			CommandRegistry.adpc.ajvq = false;
 		}
 		else
@@ -386,7 +386,7 @@ internal static class FileWorkflow
 			string extension = Path.GetExtension(path).ToLower();
 			// These formats cannot hold stream entries, so the user must confirm that those
 			// entries will be dropped.
-			if (new string[5] { ".stl", ".obj", ".ply", ".scan", ".rcp" }.Contains(extension) && FileScanBase.HasStreamEntries(selectionOnly) && !AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.lly(), ResourceStrings2.njb(), ItemKind.Question))
+			if (new string[5] { ".stl", ".obj", ".ply", ".scan", ".rcp" }.Contains(extension) && FileScanBase.HasStreamEntries(selectionOnly) && !AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.lly(), ResourceStrings2.njb(), ItemKind.Question))
 			{
 				CommandRegistry.adpc.ajvq = false;
 				return;
@@ -409,7 +409,7 @@ internal static class FileWorkflow
 				// null, so no export happens.
 				if (!skipSettings && SettingsEditor.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.GetAppSettings().ExportStlSettings))
 				{
-					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ajqa().abbx();
+					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ActiveSettingsEditor().abbx();
 				}
 				exporter = new StlExporter2(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, stlSettings, selectionOnly, null, null);
 			}
@@ -425,7 +425,7 @@ internal static class FileWorkflow
 			{
 				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.GetAppSettings().ExportPlySettings))
 				{
-					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ajqa().abbx(), selectionOnly);
+					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}
 			}
 			else if (extension.Equals(".scan"))
@@ -440,19 +440,19 @@ internal static class FileWorkflow
 			{
 				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.GetAppSettings().ExportSlcSettings))
 				{
-					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ajqa().abbx(), selectionOnly);
+					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}
 			}
 			else if (extension.Equals(".svg"))
 			{
 				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.GetAppSettings().ExportSvgSettings))
 				{
-					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ajqa().abbx(), selectionOnly);
+					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}
 			}
 			else
 			{
-				AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.ngi());
+				AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.ngi());
 				return;
 			}
 			if (exporter != null)
@@ -473,7 +473,7 @@ internal static class FileWorkflow
 		}
 		catch (IOException ex)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldn() + "  " + ex.Message);
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldn() + "  " + ex.Message);
 		}
 	}
 

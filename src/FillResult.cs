@@ -19,11 +19,8 @@ public sealed class FillResult
     public string GetError() => error;
 
     /// <summary>True when filling failed.</summary>
-    public bool afvw => error != null;
+    public bool Failed => error != null;
 
     /// <summary>Why filling failed.</summary>
-    public string afvx => error;
-
-    /// <summary>The closed mesh.</summary>
-    public FaceMesh afvz => Result;
+    public string ErrorMessage => error;
 }

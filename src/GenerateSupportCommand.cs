@@ -13,7 +13,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
         phg(ResourceStrings.GetString(1582539086));
         phi(ResourceStrings.GetString(1582539086));
         phm(typeof(atz));
-        phc(true);
+        SetIsDirty(true);
         phj(ResourceStrings2.klz());
     }
     public override string __na0691aff49f81f8ef09e4692()
@@ -82,7 +82,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
         }
         // The volume uses the highest vertex of the selection as its height.
         var volume = new SupportVolumeFeature(stl, outline, max.Height, settings);
-        AppSettings.UndoHistory.isr(new ModelCommand(stl, volume), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(stl, volume), false);
         // The selection is cleared only after the command is queued, so the triangles above are
         // read before they disappear.
         AppHost.ajpy().pdd.aagb();

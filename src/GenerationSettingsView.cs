@@ -22,15 +22,15 @@ internal sealed class GenerationSettingsView : IPresenter
     protected override void BuildControls()
     {
         ggh(true);
-        sizesGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.kuk(), null);
-        checksGroup = AppHost.ajpg.CreateContainer(string.Empty, null);
-        sizesTable = AppHost.ajpg.CreateSelectableItem(null);
-        checksTable = AppHost.ajpg.CreateSelectableItem(null);
+        sizesGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kuk(), null);
+        checksGroup = AppHost.ControlToolkit.CreateContainer(string.Empty, null);
+        sizesTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        checksTable = AppHost.ControlToolkit.CreateSelectableItem(null);
         // Two columns split 70/30 between the label and the input.
         sizesTable.SetPalette([70, 30]);
         // Island and cup sizes both accept 0 to 100000 with a step of 10 and one decimal place.
-        islandMinimumSize = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582388844), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
-        cupMinimumSize = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582393270), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
+        islandMinimumSize = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582388844), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
+        cupMinimumSize = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582393270), 1, 0F, 100000F, 10F, ResourceStrings.GetString(1582380666));
         sizesTable.SetOptions(new object[] { ResourceStrings2.lqu(), islandMinimumSize });
         sizesTable.SetOptions(new object[] { ResourceStrings2.kwy(), cupMinimumSize });
         // Four columns in the order icon, caption, count label, status icon; every row added below
@@ -40,18 +40,18 @@ internal sealed class GenerationSettingsView : IPresenter
         checksTable.ConfigureLight(4, false, 30);
         checksTable.ConfigureLight(4, true, 24);
 
-        supportsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(MarkerPainter), null), null, null);
-        islandsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(bys), null), null, null);
-        partsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SketchLayer), null), null, null);
-        cupsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SamplePreviewPainter), null), null, null);
-        crossSectionsIcon = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(CurveShape), null), null, null);
+        supportsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(MarkerPainter), null), null, null);
+        islandsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(bys), null), null, null);
+        partsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SketchLayer), null), null, null);
+        cupsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SamplePreviewPainter), null), null, null);
+        crossSectionsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(CurveShape), null), null, null);
 
         // Each count label gets a fresh Guid as its key so the five labels never share one.
-        supportsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
-        islandsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
-        partsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
-        cupsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
-        crossSectionsLabel = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+        supportsLabel = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+        islandsLabel = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+        partsLabel = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+        cupsLabel = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+        crossSectionsLabel = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
         supportsLabel.IsEnabled(true);
         islandsLabel.IsEnabled(true);
         partsLabel.IsEnabled(true);
@@ -59,11 +59,11 @@ internal sealed class GenerationSettingsView : IPresenter
         crossSectionsLabel.IsEnabled(true);
 
         // Every status icon starts with the same image and is replaced once generation finishes.
-        supportsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
-        islandsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
-        partsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
-        cupsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
-        crossSectionsStatus = AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        supportsStatus = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        islandsStatus = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        partsStatus = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        cupsStatus = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
+        crossSectionsStatus = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(EditorTool), null), null, null);
 
         checksTable.SetOptions(new object[] { supportsIcon, ResourceStrings2.lqg(), supportsLabel, supportsStatus });
 

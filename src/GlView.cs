@@ -192,7 +192,7 @@ public sealed class GlView : GLControl, IPrinterControl
         // switching contexts and only if AppHost.ajrk() returns true.
         if (Context.IsCurrent)
             return;
-        if (!AppHost.ajrk())
+        if (!AppHost.IsGlReady())
             return;
         MakeCurrent();
     }

@@ -37,13 +37,13 @@ internal sealed class GraphPanel : PersistentControl
 
         BoundingBox2 bounds = SceneState.GetMachine().aqqt();
 
-        heightInput.SetWidth(bounds.vnp().dje_zQ2HGKRSG_ejd / 2);
+        heightInput.SetWidth(bounds.GetSize().dje_zQ2HGKRSG_ejd / 2);
 
         columnsInput.SetWidth(
-            (int)(bounds.vnp().dje_z4YYDLJFR_ejd / heightInput.GetWidth()) + 2);
+            (int)(bounds.GetSize().dje_z4YYDLJFR_ejd / heightInput.GetWidth()) + 2);
 
         rowsInput.SetWidth(
-            (int)(bounds.vnp().dje_zSSQQKY5C_ejd / heightInput.GetWidth()) + 2);
+            (int)(bounds.GetSize().dje_zSSQQKY5C_ejd / heightInput.GetWidth()) + 2);
 
         // The angle is in degrees (BuildMesh converts with pi / 180) and starts 5 above the
         // critical angle.
@@ -219,7 +219,7 @@ internal sealed class GraphPanel : PersistentControl
 
         stl.xgx().Add(mesh);
 
-        stl.xha(mesh.GetBounds().vnp());
+        stl.xha(mesh.GetBounds().GetSize());
 
         stl.__n34a5ee6d5d5298c7a2f55658();
         stl.__n9edf4b0a99f43276558aa7ab();
@@ -544,12 +544,12 @@ internal sealed class GraphPanel : PersistentControl
 
         BoundingBox2 bounds = SceneState.GetMachine().aqqt();
 
-        bounds.vof(0.001F);
+        bounds.Grow(0.001F);
 
         // Stops at the first vertex outside the bounds, so only one warning is posted per build.
         foreach (Vector33 vertex in mesh.GetVertices())
         {
-            if (!bounds.vol(vertex))
+            if (!bounds.ContainsPoint(vertex))
             {
                 AppStartup.GetApplicationTimer().AddNamedEntity(
                     LocalizedStrings.ResourceText008(),

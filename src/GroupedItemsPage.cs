@@ -14,7 +14,7 @@ internal sealed class GroupedItemsPage : PersistentControl
     private CheckBoxInput arrangeItemsCheckBox = AppStartup.Controls.CreateTextItem("sArrangeItems", LocalizedStrings.ResourceText262(), true, "");
     private IOptionItem autoOrienterItem = AppStartup.Controls.CreateNamedItem("sAutoOrienter", "");
 
-    public GroupedItemsPage(IToolItem host) : base(host, AppHost.ltt)
+    public GroupedItemsPage(IToolItem host) : base(host, AppHost.GroupedItemsElement)
     {
         InitializeUI();
         MessageBus.GetInstance().Subscribe<ChangedMessage>(ShowItemCount, GetInstanceId());

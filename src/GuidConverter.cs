@@ -15,7 +15,7 @@ internal sealed class GuidConverter : PropertyConverter
 		System.Guid result = System.Guid.Empty;
 		if (!System.Guid.TryParse(text, out result))
 		{
-			AppHost.ajse(string.Format(ResourceStrings.GetString(1582527313), asds, text));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582527313), asds, text));
 			return false;
 		}
 		// The value is stored boxed because SetValue takes an object.

@@ -19,13 +19,11 @@ internal sealed partial class GumballTool
     /// <summary>The drag moves the selection: an arrow, a plane, or a model dragged directly.</summary>
     public bool TranslateMode => IsEngaged && (XArrowActive || YArrowActive || ZArrowActive || XYPlaneActive || XZPlaneActive || YZPlaneActive || ViewPlaneActive || TargetNode != null);
 
-    public bool ador => TranslateMode;
-
     /// <summary>The angle of one keyboard rotation (the tool host's rotate chords): the gumball's rotation snap step.</summary>
     public float GetMoveStep() => AppSettings.GetAppSettings().GridSnapAngle;
 
     /// <summary>A model is dragged directly rather than through a handle.</summary>
-    public bool adoq => TargetNode != null;
+    public bool IsDraggingModel => TargetNode != null;
 
     // Horizontal moves: along X, in the XY plane, along Y.
     public bool TranslateXMode => XArrowActive;
@@ -41,9 +39,9 @@ internal sealed partial class GumballTool
 
     public Matrix4 DragMatrix => Rotation;
 
-    public Matrix4 umw => Rotation;
+    public Matrix4 DragTransform => Rotation;
 
-    public Matrix4 adpk => Rotation;
+    public Matrix4 PendingTransform => Rotation;
 
     /// <summary>The drag has produced a transform to preview as a box.</summary>
     public bool HasTransformBox() => !Rotation.Equals(Matrix4.None2);
@@ -61,9 +59,9 @@ internal sealed partial class GumballTool
 
     public int GetCount() => GetPlacedCount();
 
-    public void unq(int count) => SetPlacedCount(count);
+    public void SetHandleCount(int count) => SetPlacedCount(count);
 
-    public void adqe(int count) => SetPlacedCount(count);
+    public void SetCount(int count) => SetPlacedCount(count);
 
     public void DrawHandles(bool reduce) => DrawGumball(reduce);
 
@@ -71,25 +69,18 @@ internal sealed partial class GumballTool
 
     public void ClearPicks(bool notify) => ResetDragState();
 
-    /// <summary>Recomputes the pivot and handles from the current selection.</summary>
-    public Vector3 unj() => CommitSelection();
-
     public Vector3 Invalidate() => CommitSelection();
-
-    public Vector3 adpx() => CommitSelection();
 
     public Vector3 GetTableCenter() => GetPivot();
 
-    public Vector3 adpo() => GetPivot();
+    public void SetTableCenter(Vector3 pivot) => SetPivot(pivot);
 
-    public void unb(Vector3 pivot) => SetPivot(pivot);
-
-    public void adpp(Vector3 pivot) => SetPivot(pivot);
+    public void SetPivotPoint(Vector3 pivot) => SetPivot(pivot);
 
     /// <summary>The handle flags; a ref so callers can set its fields in place.</summary>
-    public ref GumballFlags ulr => ref HandleVisibility;
+    public ref GumballFlags HandleFlags => ref HandleVisibility;
 
-    public ref GumballFlags adof => ref HandleVisibility;
+    public ref GumballFlags VisibleHandles => ref HandleVisibility;
 
     public void StartGizmoDrag(uint handleId, Ray ray) => BeginHandleDrag(handleId, ray);
 

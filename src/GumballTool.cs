@@ -154,7 +154,7 @@ internal sealed partial class GumballTool : IDisposable {
                     if (node.qwu()) {
                         node.__nd231c1e674d7a8d4d6a97607(offset);
                     } else {
-                        IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.qwu());
+                        IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
                             child.__nd231c1e674d7a8d4d6a97607(offset);
                         }
@@ -210,7 +210,7 @@ internal sealed partial class GumballTool : IDisposable {
                     if (obj.qwu()) {
                         obj.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
                     } else {
-                        IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.qwu());
+                        IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
                             child.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
                         }
@@ -255,7 +255,7 @@ internal sealed partial class GumballTool : IDisposable {
                 node.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, node.__nafba07bd32e277b56eec890f());
     		    continue;
             }
-            IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.qwu());
+            IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.IsMarked());
             foreach (ChildItem child in selectedChildren) {
                 child.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, GetPivot());
             }
@@ -290,10 +290,10 @@ internal sealed partial class GumballTool : IDisposable {
             // selected node is counted twice in list and in the pivot sum.
             IEnumerable<ChildItem> children = obj.apyx();
             foreach (ChildItem child in children) {
-                if (child.qwu()) {
+                if (child.IsMarked()) {
                     list.Add(child);
                     SetPivot(GetPivot() + child.__nafba07bd32e277b56eec890f());
-                    IEnumerable<Mesh> meshes = child.qwm().Where(it1 => it1.spm());
+                    IEnumerable<Mesh> meshes = child.GetChildren().Where(it1 => it1.spm());
                     foreach (Mesh mesh in meshes) {
                         HandleVisibility.IntersectWith(mesh.snd);
                     }
@@ -555,7 +555,7 @@ internal sealed partial class GumballTool : IDisposable {
                 if (obj.qwu()) {
                     obj.__n8d72accd4a86098a7b465d93(Rotation, false);
                 } else {
-                    IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.qwu());
+                    IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.IsMarked());
                     if (selectedChildren.Count() > 0) {
                         obj.__n8d72accd4a86098a7b465d93(Rotation, true);
                     }
@@ -716,7 +716,7 @@ internal sealed partial class GumballTool : IDisposable {
         if (TargetNode != null) {
             return;
         }
-        AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
+        AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
         bool fullView = AppSettings.CurrentViewMode == ShadingMode.Perspective || AppSettings.CurrentViewMode == ShadingMode.Isometric;
         if (AppSettings.CurrentViewMode == ShadingMode.Perspective) {
             HandleLength = (GetPivot() - AppSettings.EyePosition).arue() / 20f;
@@ -810,9 +810,9 @@ internal sealed partial class GumballTool : IDisposable {
             if (reduceGmb) {
                 PlaneDrawer.acyw(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, viewPlaneId);
             } else {
-                AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
+                AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
                 PlaneDrawer.acyv(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().PlaneGumballColor));
-                AppHost.ajqo().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+                AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
             }
         }
         // From here on, drawing uses the inverse of Rotation, so the labels sit around the pivot
@@ -850,7 +850,7 @@ internal sealed partial class GumballTool : IDisposable {
         }
         // Depth testing, switched off when drawing began, is turned back on here for the rest of
         // the scene.
-        AppHost.ajqo().__n603f14d353b3ad2797a795d3(BufferBinding.DepthTest);
+        AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.DepthTest);
     }
 
     internal bool IsAnyHandleActive() => ZArrowActive || XArrowActive || YArrowActive || YZPlaneActive || XYPlaneActive || XZPlaneActive;

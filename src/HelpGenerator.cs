@@ -75,7 +75,7 @@ internal sealed class HelpGenerator : CommandBase
         }
         catch (Exception exception)
         {
-            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582495073) + exception.Message);
+            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582495073) + exception.Message);
             return;
         }
 
@@ -108,7 +108,7 @@ internal sealed class HelpGenerator : CommandBase
         }
         else
         {
-            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lln() + ResourceStrings.GetString(1582503020) + GetHelpFilePath());
+            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lln() + ResourceStrings.GetString(1582503020) + GetHelpFilePath());
         }
     }
 
@@ -130,7 +130,7 @@ internal sealed class HelpGenerator : CommandBase
 
     private string GetHelpFilePath()
     {
-        return AppHost.ajry() + ResourceStrings.GetString(1582495190);
+        return AppHost.GetDataDirectory() + ResourceStrings.GetString(1582495190);
     }
 
     /// <summary>

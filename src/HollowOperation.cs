@@ -50,7 +50,7 @@ internal sealed partial class HollowOperation : ElementBase2
 		var models = AppSettings.LoadedModels.Where(m => v.selectedParts.Any(p => p.Id == m.Id)).ToList();
 		if (models.Count > 0)
 		{
-			new MeshBuildTask(c, (cancelled, result, message) => { if (!cancelled) AppSettings.UndoStack.isr((SupportBatch)result); },
+			new MeshBuildTask(c, (cancelled, result, message) => { if (!cancelled) AppSettings.UndoStack.AddStep((SupportBatch)result); },
 				new HollowingSettings { StlObjects = models, Resolution = v.Resolution, WallThickness = v.WallThickness, ReduceMesh = v.ReduceMesh, ReduceBy = v.ReduceBy }).Run(true);
 			return CommandResult.Success;
 		}

@@ -51,7 +51,7 @@ public sealed class HoverCheckBox : CheckBox, IImageToggle, ICaptionedItem, IPro
 	{
 		TextImageRelation = TextImageRelation.ImageBeforeText;
 		ImageAlign = ContentAlignment.MiddleLeft;
-		Image = BitmapConverter.eon(image);
+		Image = BitmapConverter.ToDrawingImage(image);
 	}
 
 	public bool IsChecked

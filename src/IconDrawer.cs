@@ -341,13 +341,13 @@ class IconDrawer {
 
         Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, angleInRadians);
 
-        Vector2 startLeft = Vector2.asot(new Vector2((0f - startWidth) / 2f, 0f), rotation);
+        Vector2 startLeft = Vector2.Transform(new Vector2((0f - startWidth) / 2f, 0f), rotation);
 
-        Vector2 startRight = Vector2.asot(new Vector2(startWidth / 2f, 0f), rotation);
+        Vector2 startRight = Vector2.Transform(new Vector2(startWidth / 2f, 0f), rotation);
 
-        Vector2 endRight = Vector2.asot(new Vector2(endWidth / 2f, 0f), rotation);
+        Vector2 endRight = Vector2.Transform(new Vector2(endWidth / 2f, 0f), rotation);
 
-        Vector2 endLeft = Vector2.asot(new Vector2((0f - endWidth) / 2f, 0f), rotation);
+        Vector2 endLeft = Vector2.Transform(new Vector2((0f - endWidth) / 2f, 0f), rotation);
 
         SKPoint point = new SKPoint {
 

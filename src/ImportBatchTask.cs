@@ -40,8 +40,8 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         // the scene.
         foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.atpr && x.GetAlignment() == DisplayLayer.Default))
         {
-            var lower = item.GetSecondaryBounds().vnl().aszf();
-            var upper = item.GetSecondaryBounds().vnj().aszf();
+            var lower = item.GetSecondaryBounds().GetMin().aszf();
+            var upper = item.GetSecondaryBounds().GetMax().aszf();
             list.Add(new BoundingBox3(lower, upper));
         }
         foreach (ObjectInspector entry in items)
@@ -56,11 +56,11 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
             // factor of 0.5 halves every distance from that point.
             if (entry.GetOpacity() != 1f)
             {
-                Vector33 origin = entry.Mesh.GetBounds().vno();
+                Vector33 origin = entry.Mesh.GetBounds().GetCenter();
                 float scale = entry.GetOpacity();
                 Enumerable.First(entry.Source.xgx()).ApplyScaleAroundOrigin(scale, scale, scale, origin);
-                entry.Source.GetPrimaryBounds().voe(scale, scale, scale, origin);
-                entry.Source.GetSecondaryBounds().voe(scale, scale, scale, origin);
+                entry.Source.GetPrimaryBounds().ScaleAbout(scale, scale, scale, origin);
+                entry.Source.GetSecondaryBounds().ScaleAbout(scale, scale, scale, origin);
             }
             if (!string.IsNullOrEmpty(entry.GetName()))
             {
@@ -108,8 +108,8 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         list.Clear();
         foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.atpr && x.GetAlignment() == DisplayLayer.Default))
         {
-            var lower = item.GetSecondaryBounds().vnl().aszf();
-            var upper = item.GetSecondaryBounds().vnj().aszf();
+            var lower = item.GetSecondaryBounds().GetMin().aszf();
+            var upper = item.GetSecondaryBounds().GetMax().aszf();
             list.Add(new BoundingBox3(lower, upper));
         }
         foreach (ObjectInspector entry in items)

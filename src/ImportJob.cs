@@ -53,34 +53,34 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			}
 			// Scaling is done about the bounds centre. A factor of exactly 1 skips it, and the
 			// mesh and both boxes are scaled together.
-			if (part.ahlk() != 1f)
+			if (part.GetScale() != 1f)
 			{
-				Vector3 center = part.ahkp.GetBounds().abja();
-				float num = part.ahlk();
-				part.ahko.qwm().First().ScaleBy(num, num, num, center);
-				part.ahko.GetPrimaryBox().abjq(num, num, num, center);
-				part.ahko.GetSecondaryBox().abjq(num, num, num, center);
+				Vector3 center = part.SourceMesh.GetBounds().abja();
+				float num = part.GetScale();
+				part.Model.qwm().First().ScaleBy(num, num, num, center);
+				part.Model.GetPrimaryBox().abjq(num, num, num, center);
+				part.Model.GetSecondaryBox().abjq(num, num, num, center);
 			}
-			if (!string.IsNullOrEmpty(part.ahkw()))
+			if (!string.IsNullOrEmpty(part.GetName()))
 			{
-				part.ahko.aseg = part.ahkw();
+				part.Model.aseg = part.GetName();
 			}
 			// Only parts whose flag is explicitly false are queued for repair. A null flag skips
 			// them.
-			if (part.ahky().HasValue && !part.ahky().Value)
+			if (part.IsMeshGood().HasValue && !part.IsMeshGood().Value)
 			{
-				list.Add(part.ahko);
+				list.Add(part.Model);
 			}
-			Placement item = ModelImporter.PlaceImportedPart(part.ahko, placement, list2);
+			Placement item = ModelImporter.PlaceImportedPart(part.Model, placement, list2);
 			// Each new placement is appended so the parts after it receive it.
 			list2.Add(item);
-			part.ahkq.QueueImportedObject(part.ahko);
-			if (part.ahkq.commandQueue.agyg())
+			part.Importer.QueueImportedObject(part.Model);
+			if (part.Importer.commandQueue.agyg())
 			{
-				batch.agyi(part.ahkq.commandQueue.agyf);
+				batch.agyi(part.Importer.commandQueue.agyf);
 			}
 			done++;
-			this.GetContext()?.Invoke(ResourceStrings2.luz() + ResourceStrings.GetString(1582503020) + part.ahkw(), done, parts.Count, string.Empty);
+			this.GetContext()?.Invoke(ResourceStrings2.luz() + ResourceStrings.GetString(1582503020) + part.GetName(), done, parts.Count, string.Empty);
 		}
 		// Repair runs once, after all parts are placed, and its changes join the same undo batch.
 		if (repairMeshes && list.Count > 0)
@@ -99,7 +99,7 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		}
 		if (batch.agyg())
 		{
-			AppSettings.UndoStack.isr(batch, false);
+			AppSettings.UndoStack.AddStep(batch, false);
 		}
 		SupportBatch copyBatch = new SupportBatch();
 		// The placement list is rebuilt from the loaded models after the first batch is recorded.
@@ -118,22 +118,22 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			}
 			// The count includes the original, so a count of 3 adds 2 copies, and 1 or less adds
 			// none.
-			if (part2.ahku() <= 1)
+			if (part2.GetCopies() <= 1)
 			{
 				continue;
 			}
-			for (int i = 0; i < part2.ahku() - 1; i++)
+			for (int i = 0; i < part2.GetCopies() - 1; i++)
 			{
 				if (linkedCopies)
 				{
-					FLinkedCopy fLinkedCopy = new FLinkedCopy(part2.ahko, Vector3.Zero2);
+					FLinkedCopy fLinkedCopy = new FLinkedCopy(part2.Model, Vector3.Zero2);
 					Placement item3 = ModelImporter.PlaceImportedPart(fLinkedCopy, placement, list2);
 					list2.Add(item3);
 					copyBatch.agyh(new LinkedCopyWrapper(fLinkedCopy));
 				}
 				else
 				{
-					RenderContext copy = part2.ahko.Clone();
+					RenderContext copy = part2.Model.Clone();
 					Placement item4 = ModelImporter.PlaceImportedPart(copy, placement, list2);
 					list2.Add(item4);
 					copyBatch.agyh(new StlItemHolder(copy));
@@ -142,7 +142,7 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		}
 		if (copyBatch.agyg())
 		{
-			AppSettings.UndoStack.isr(copyBatch, false);
+			AppSettings.UndoStack.AddStep(copyBatch, false);
 		}
 		callback?.Invoke(false, null);
 	}

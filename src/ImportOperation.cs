@@ -220,7 +220,7 @@ internal abstract class ImportOperation : ContextBase {
           if (AutoArrangeEnabled) {
             // Only a single-part import is auto-placed, and only when it was not rescaled.
             if (Objects.Count == 1 && !performedScale) {
-              var other = SceneState.stlObjects.Where(i => i.atpr && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().vnl().aszf(), i.GetSecondaryBounds().vnj().aszf())).ToList();
+              var other = SceneState.stlObjects.Where(i => i.atpr && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().GetMin().aszf(), i.GetSecondaryBounds().GetMax().aszf())).ToList();
               PlaceObject(s, SceneState.GetSettings().ImportPlacement, other);
             }
           }
@@ -285,7 +285,7 @@ internal abstract class ImportOperation : ContextBase {
 
     if (CanPromptScale && !ScalePromptDeclined) {
       var mex = SceneState.GetMachine().aqqk();
-      var max = obj.xgx().First().GetBounds().vnp();
+      var max = obj.xgx().First().GetBounds().GetSize();
 
       if (obj.GetAlignment() == DisplayLayer.flr_1) {
         if (max.dje_z4YYDLJFR_ejd > mex.dje_z4YYDLJFR_ejd || max.dje_zSSQQKY5C_ejd > mex.dje_zSSQQKY5C_ejd || max.dje_zQ2HGKRSG_ejd > mex.dje_zQ2HGKRSG_ejd) {
@@ -348,23 +348,23 @@ internal abstract class ImportOperation : ContextBase {
 
       b2 = fs.GetSecondaryBounds();
       if (b2 == null) {
-        b2 = fs.xgx().First().GetBounds().voc();
-        b2.voh(fs.xgx().First().GetRenderTransform(false));
+        b2 = fs.xgx().First().GetBounds().Copy();
+        b2.TransformBy(fs.xgx().First().GetRenderTransform(false));
       }
     } else {
       FLinkedCopy lc = obj as FLinkedCopy;
 
       if (lc != null) {
-        b2 = ((BoundingBox2)lc.CreateLabel(true)).voc();
+        b2 = ((BoundingBox2)lc.CreateLabel(true)).Copy();
       }
     }
 
-    var a2 = b2.vnl().aszf();
-    var bounds = new BoundingBox3(a2, b2.vnj().aszf());
+    var a2 = b2.GetMin().aszf();
+    var bounds = new BoundingBox3(a2, b2.GetMax().aszf());
 
     // The offset moves the XY centre to the origin and the bottom to z = 0. For example, x 10..30,
     // y 0..20, z 5..15 gives (-20, -10, -5).
-    var offset = new Vector33(-bounds.Center.dje_z4YYDLJFR_ejd, -bounds.Center.dje_zSSQQKY5C_ejd, -b2.vnl().dje_zQ2HGKRSG_ejd);
+    var offset = new Vector33(-bounds.Center.dje_z4YYDLJFR_ejd, -bounds.Center.dje_zSSQQKY5C_ejd, -b2.GetMin().dje_zQ2HGKRSG_ejd);
 
     var nestOrigin = NestOrigin.Center;
 

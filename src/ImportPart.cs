@@ -7,9 +7,9 @@ internal sealed class ImportPart
 {
     public ImportPart(RenderContext model, Mesh mesh, ModelImporter importer, int copies, string name, bool? meshIsGood, float scale)
     {
-        ahko = model;
-        ahkp = mesh;
-        ahkq = importer;
+        Model = model;
+        SourceMesh = mesh;
+        Importer = importer;
         this.copies = copies;
         this.name = name;
         this.meshIsGood = meshIsGood;
@@ -22,23 +22,23 @@ internal sealed class ImportPart
     private readonly float scale;
 
     /// <summary>The imported model.</summary>
-    public RenderContext ahko;
+    public RenderContext Model;
 
     /// <summary>Its mesh.</summary>
-    public Mesh ahkp;
+    public Mesh SourceMesh;
 
     /// <summary>The importer that read it (it queues the model into the scene).</summary>
-    public ModelImporter ahkq;
+    public ModelImporter Importer;
 
     /// <summary>Number of copies including the model itself.</summary>
-    public int ahku() => copies;
+    public int GetCopies() => copies;
 
     /// <summary>New name of the model (empty: keep the file's name).</summary>
-    public string ahkw() => name;
+    public string GetName() => name;
 
     /// <summary>True when the mesh is good, false when it must be repaired, null when not checked.</summary>
-    public bool? ahky() => meshIsGood;
+    public bool? IsMeshGood() => meshIsGood;
 
     /// <summary>Uniform scale factor (1: none).</summary>
-    public float ahlk() => scale;
+    public float GetScale() => scale;
 }

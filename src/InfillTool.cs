@@ -33,7 +33,7 @@ using System;
             base.OnChanged(e);
             if (AppHost.ajpy().peh<FinishInfillPage>())
             {
-                ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532394), false);
+                ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582532394), false);
                 FinishInfillPage page = new FinishInfillPage(node);
                 AddEntry(page, node);
             }

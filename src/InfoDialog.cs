@@ -3,11 +3,11 @@ using SkiaSharp;
 
 internal sealed class InfoDialog : ChartViewBase
 {
-	private IImageStyle iconStyle = AppHost.ajpg.CreatePictureBox(16, 16, null, null, null);
+	private IImageStyle iconStyle = AppHost.ControlToolkit.CreatePictureBox(16, 16, null, null, null);
 
-	private IImageToggle optionToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582481672), ResourceStrings2.lay(), false);
+	private IImageToggle optionToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582481672), ResourceStrings2.lay(), false);
 
-	private IDisplaySettings layoutTable = AppHost.ajpg.CreateSelectableItem(null);
+	private IDisplaySettings layoutTable = AppHost.ControlToolkit.CreateSelectableItem(null);
 
 	public InfoDialog(ItemEventArgs args, string title, string message, SKBitmap image = null)
 		: base(args, title, true, true, false)

@@ -42,7 +42,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 			__n3cd63ec957c7d2b9ffecc001(true);
 			IsVisible(true);
 
-			var skin = AppHost.ajpf.__n015a69a70f1aebcacad00a7a("sp_support_internal_prop", true);
+			var skin = AppHost.Locator.__n015a69a70f1aebcacad00a7a("sp_support_internal_prop", true);
 			var para = new AttachedSettingsEditor(skin, true, AppSettings.GetSupportProfile().SupportInternalPropSettings, false);
 			AppHost.ajpy().peg(para, skin, true);
 		}
@@ -58,7 +58,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 		RenderContext model = picks[0].Owner;
 		InternalSupport prop = new InternalSupport(model, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalPropSettings>() ?? AppSettings.GetSupportProfile().SupportInternalPropSettings);
 		prop.AddSupportBeam(picks[0].StartKind, picks[1].StartKind);
-		AppSettings.UndoHistory.isr(new ModelCommand(model, prop), false);
+		AppSettings.UndoHistory.AddStep(new ModelCommand(model, prop), false);
 	}
 
 	public void DrawLiveHelpLine(StlPlacement g) {

@@ -36,7 +36,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             IsVisible(true);
-            ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+            ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportInternalSetting, false);
             AppHost.ajpy().peg(editor, node, true);
         }
@@ -57,7 +57,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
         List<ItemModel> points = picks.OrderByDescending(p => p.StartKind.Z).ToList();
         SupportGenerator3 support = new SupportGenerator3(picks[0].Owner, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalSettings>() ?? AppSettings.GetSupportProfile().SupportInternalSetting);
         support.GenerateSupportBeams(points[0].StartKind, points[0].EndKind, points.Skip(1).Select(p => p.StartKind).ToList(), points.Skip(1).Select(p => p.EndKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(picks[0].Owner, support), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(picks[0].Owner, support), false);
     }
 
     /// <summary>

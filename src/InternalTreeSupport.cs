@@ -65,7 +65,7 @@ internal sealed partial class InternalTreeSupport : CommandBase3
         List<ItemModel> tips = picks.Where(p => !ReferenceEquals(p, basePoint)).ToList();
         SupportInternalTree tree = new SupportInternalTree(model, AppSettings.GetAttachedSettings<FCore.objects.FSupportInternalTreeSettings>() ?? AppSettings.GetSupportProfile().SupportInternalTreeSetting);
         tree.BuildTipBeams(basePoint.StartKind, basePoint.EndKind, tips.Select(p => p.StartKind).ToList(), tips.Select(p => p.EndKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, tree), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, tree), false);
     }
 
     public void DrawSupportLines(StlPlacement mp)

@@ -20,7 +20,7 @@ internal sealed class ItemListView : SettingsPanelBase
     {
         // Created here so it exists before the layout is built and before it is added to amou
         // together with amox.
-        eventSource = AppHost.ajpg.CreateBlankItem();
+        eventSource = AppHost.ControlToolkit.CreateBlankItem();
         BuildSimpleLayout();
         amou.AddChildren(new IPropertyBag[2]
         {

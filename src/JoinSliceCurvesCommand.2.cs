@@ -25,11 +25,11 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         // Only selected SLC, CLI and SVG parts are joined, and at least two are needed.
         List<RenderContext> parts = AppSettings.LoadedModels.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
         if (parts.Count == 0) {
-            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
+            AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
             return;
         }
         if (parts.Count == 1) {
-            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mrl());
+            AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mrl());
             return;
         }
         Profiler.Begin();
@@ -86,7 +86,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         batch.agyh(new StlItemHolder(document));
         // The batch of registrations and the new document is submitted only when agyg() is true.
         if (batch.agyg()) {
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
         }
         Profiler.End();
     }

@@ -39,7 +39,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
         // Joining needs at least two selected objects; with fewer a message is shown and no dialog
         // opens.
         if (AppSettings.CountRegularModels() < 2) {
-            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(
+            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(
                 ResourceStrings2.mij() +
                 ResourceStrings.GetString(
                     1582526955
@@ -49,7 +49,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
             // The dialog gets the host window result and the current selection from vkp.
             new MeshJoinDialog(
                     AppHost
-                        .ajpf
+                        .Locator
                         .__n457240f10ed0bc2d6b24bf02(
                             ResourceStrings.GetString(1582526879),
                             true

@@ -83,7 +83,7 @@ internal sealed class JoinSupportsCommand2 : CommandBase
    
         // The batch reaches the undo stack only when agyg() returns true.
         if (fct.agyg())
-            AppSettings.UndoStack.isr(fct, false);
+            AppSettings.UndoStack.AddStep(fct, false);
         Profiler.End();
     }
 }

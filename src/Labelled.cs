@@ -55,7 +55,7 @@ sealed class Labelled<T0>
 		}
 		if (!string.IsNullOrEmpty(GetLabel()))
 		{
-			ILogger logger = AppHost.ajqe();
+			ILogger logger = AppHost.GetErrorLogger();
 			logger.Notify(GetLabel());
 		}
 		return true;

@@ -2,8 +2,8 @@ using System;
 
 internal sealed class LabelledTextBox : ChartViewBase {
     private string label;
-    private IToggleItem labelItem = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582511775), string.Empty);
-    private IDisplaySettings displaySettings = AppHost.ajpg.CreateSelectableItem(null);
+    private IToggleItem labelItem = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582511775), string.Empty);
+    private IDisplaySettings displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
     public LabelledTextBox(ItemEventArgs args, string name, string caption) : base(args, name, true, true, false) {
         BuildLayout(caption);
     }

@@ -46,18 +46,18 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     public LanguageSelectionPage(ItemEventArgs model)
         : base(model, string.Empty, true, true, false)
     {
-        this.languageSection = AppHost.ajpg.CreateContainer(string.Empty);
-        this.cultureList = AppHost.ajpg.CreateTypedButton<CultureInfo>(new EventHandler(this.OnLanguageChanged), string.Empty, nameof(CultureInfo.NativeName));
-        this.languageOptions = AppHost.ajpg.CreateSelectableItem();
-        this.profileSection = AppHost.ajpg.CreateContainer(string.Empty);
-        this.profileChoice = AppHost.ajpg.CreateMenu(string.Empty, null, new List<string>());
-        this.statusItem = AppHost.ajpg.CreateThemedLabel();
-        this.profileOptions = AppHost.ajpg.CreateSelectableItem();
-        this.profileLabel = AppHost.ajpg.CreateThemedLabel();
-        this.styleSection = AppHost.ajpg.CreateContainer(string.Empty);
-        this.styleOptions = AppHost.ajpg.CreateSelectableItem();
-        this.styleChoice = AppHost.ajpg.CreateEnumRadioGroup<UIStyle>(string.Empty, new EventHandler(this.OnStyleChanged));
-        this.styleDescription = AppHost.ajpg.CreateThemedLabel();
+        this.languageSection = AppHost.ControlToolkit.CreateContainer(string.Empty);
+        this.cultureList = AppHost.ControlToolkit.CreateTypedButton<CultureInfo>(new EventHandler(this.OnLanguageChanged), string.Empty, nameof(CultureInfo.NativeName));
+        this.languageOptions = AppHost.ControlToolkit.CreateSelectableItem();
+        this.profileSection = AppHost.ControlToolkit.CreateContainer(string.Empty);
+        this.profileChoice = AppHost.ControlToolkit.CreateMenu(string.Empty, null, new List<string>());
+        this.statusItem = AppHost.ControlToolkit.CreateThemedLabel();
+        this.profileOptions = AppHost.ControlToolkit.CreateSelectableItem();
+        this.profileLabel = AppHost.ControlToolkit.CreateThemedLabel();
+        this.styleSection = AppHost.ControlToolkit.CreateContainer(string.Empty);
+        this.styleOptions = AppHost.ControlToolkit.CreateSelectableItem();
+        this.styleChoice = AppHost.ControlToolkit.CreateEnumRadioGroup<UIStyle>(string.Empty, new EventHandler(this.OnStyleChanged));
+        this.styleDescription = AppHost.ControlToolkit.CreateThemedLabel();
         this.cultureList.FObjects = AppSettings.Languages;
         this.BuildLayout();
         this.ApplyTexts();
@@ -124,7 +124,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     {
         if (this.profileChoice.GetValue2() == 0)
         {
-            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mry() + ResourceStrings.GetString(1582503709) + ResourceStrings2.mij() + ResourceStrings.GetString(1582503700));
+            AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mry() + ResourceStrings.GetString(1582503709) + ResourceStrings2.mij() + ResourceStrings.GetString(1582503700));
             return false;
         }
         return true;
@@ -215,7 +215,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
             }
             if (!string.IsNullOrEmpty(message))
             {
-                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(message);
+                AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(message);
                 return;
             }
             if (payload != null)

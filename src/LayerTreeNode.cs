@@ -84,7 +84,7 @@ internal sealed partial class LayerTreeNode : FTreeListObjects.FTreeNode
         {
             FVisible = !FVisible;
             job.BeginSlice(ZeroBasedLayerNr);
-            SceneState.objectSelection.adpx();
+            SceneState.objectSelection.CommitSelection();
             SceneState.RefreshSlicing();
             MessageBus.GetInstance().Publish(new OptionFlags());
         }

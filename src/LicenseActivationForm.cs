@@ -60,11 +60,11 @@ sealed class LicenseActivationForm : NamedPage
                 // reporter, others a reminder.
                 if (AppHost.GetLicense() is OnlineLicense)
                 {
-                    new DiagnosticsReporter(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582491035), true), (OnlineLicense)AppHost.GetLicense()).Refresh();
+                    new DiagnosticsReporter(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582491035), true), (OnlineLicense)AppHost.GetLicense()).Refresh();
                 }
                 else
                 {
-                    new LicenseReminder(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582491035), true), (ApplicationLicense)AppHost.GetLicense()).Refresh();
+                    new LicenseReminder(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582491035), true), (ApplicationLicense)AppHost.GetLicense()).Refresh();
                 }
             }
             // Filters and refresh run whether or not the license is valid.

@@ -71,7 +71,7 @@ internal sealed class LinkedCopyNode : FTreeNode {
 			// message run either way.
 			FVisible = !FVisible;
 		}
-		SceneState.objectSelection.adpx();
+		SceneState.objectSelection.CommitSelection();
 		SceneState.RefreshPreview();
 		SceneState.RefreshSlicing();
 		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, false, false, true, false, true));

@@ -51,20 +51,20 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
   /// support lists with their editor buttons, and the material colour with the pending list.
   /// </summary>
   protected override void BuildControls() {
-    machineList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.Machine>(null, string.Empty, nameof(FCore.pelleria.Machine.Name));
-    printProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
-    supportProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.SupportProfile>(null, string.Empty, nameof(FCore.pelleria.SupportProfile.SName));
-    pendingPrintProfileList = AppHost.ajpg.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
-    materialColor = AppHost.ajpg.CreateThemedLabel(string.Empty);
+    machineList = AppHost.ControlToolkit.CreateTypedButton<FCore.pelleria.Machine>(null, string.Empty, nameof(FCore.pelleria.Machine.Name));
+    printProfileList = AppHost.ControlToolkit.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
+    supportProfileList = AppHost.ControlToolkit.CreateTypedButton<FCore.pelleria.SupportProfile>(null, string.Empty, nameof(FCore.pelleria.SupportProfile.SName));
+    pendingPrintProfileList = AppHost.ControlToolkit.CreateTypedButton<FCore.pelleria.PrintProfile>(null, string.Empty, nameof(FCore.pelleria.PrintProfile.PName));
+    materialColor = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
     SkiaSharp.SKBitmap editIcon = TypeHelper.GetIcon(typeof(EditorTool), null);
-    machinePanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
-    sdcpButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
-    printPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
-    supportPanelButton = AppHost.ajpg.CreateImageButton(null, string.Empty, editIcon);
-    machineDisplay = AppHost.ajpg.CreateSelectableItem(null);
-    printDisplay = AppHost.ajpg.CreateSelectableItem(null);
-    supportDisplay = AppHost.ajpg.CreateSelectableItem(null);
-    pendingDisplay = AppHost.ajpg.CreateSelectableItem(null);
+    machinePanelButton = AppHost.ControlToolkit.CreateImageButton(null, string.Empty, editIcon);
+    sdcpButton = AppHost.ControlToolkit.CreateImageButton(null, string.Empty, editIcon);
+    printPanelButton = AppHost.ControlToolkit.CreateImageButton(null, string.Empty, editIcon);
+    supportPanelButton = AppHost.ControlToolkit.CreateImageButton(null, string.Empty, editIcon);
+    machineDisplay = AppHost.ControlToolkit.CreateSelectableItem(null);
+    printDisplay = AppHost.ControlToolkit.CreateSelectableItem(null);
+    supportDisplay = AppHost.ControlToolkit.CreateSelectableItem(null);
+    pendingDisplay = AppHost.ControlToolkit.CreateSelectableItem(null);
     machineDisplay.SetPalette(new float[] { 70, 15, 15 });
     machineDisplay.SetOptions(new object[] { machineList, sdcpButton, machinePanelButton });
     printDisplay.SetPalette(new float[] { 85, 15 });

@@ -59,9 +59,9 @@ internal sealed partial class MachineProfileForm : ChartViewBase
     /// </summary>
     private void InitializeControls()
     {
-        _machineList = AppHost.ajpg.CreateTypedButton<Machine>(null, string.Empty, nameof(Machine.Name));
-        _profileList = AppHost.ajpg.CreateTypedButton<PrintProfile>(null, string.Empty, nameof(PrintProfile.PName));
-        _machineImage = AppHost.ajpg.CreatePictureBox(150, 150);
+        _machineList = AppHost.ControlToolkit.CreateTypedButton<Machine>(null, string.Empty, nameof(Machine.Name));
+        _profileList = AppHost.ControlToolkit.CreateTypedButton<PrintProfile>(null, string.Empty, nameof(PrintProfile.PName));
+        _machineImage = AppHost.ControlToolkit.CreatePictureBox(150, 150);
         BuildChart(true);
         _machinePreview.IsHighlighted(true);
         _profileInfo.IsHighlighted(true);

@@ -27,11 +27,11 @@ internal sealed class MachineSelectionPanel : ChartViewBase
     public MachineSelectionPanel(ItemEventArgs model, Machine current)
         : base(model, string.Empty, true, true, false)
     {
-        rootSettings = AppHost.ajpg.CreateSelectableItem(null);
-        listSettings = AppHost.ajpg.CreateSelectableItem(null);
-        previewImage = AppHost.ajpg.CreatePictureBox(PreviewSize, PreviewSize);
-        highlightItem = AppHost.ajpg.CreateThemedLabel(string.Empty);
-        machineList = AppHost.ajpg.CreateTypedButton<Machine>(new EventHandler(OnMachineChanged), string.Empty, nameof(Machine.Name));
+        rootSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        listSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        previewImage = AppHost.ControlToolkit.CreatePictureBox(PreviewSize, PreviewSize);
+        highlightItem = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
+        machineList = AppHost.ControlToolkit.CreateTypedButton<Machine>(new EventHandler(OnMachineChanged), string.Empty, nameof(Machine.Name));
         List<Machine> others = new List<Machine>();
         foreach (Machine machine in AppSettings.GetSettings().Machines2)
         {

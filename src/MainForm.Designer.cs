@@ -80,7 +80,7 @@ public partial class MainForm : Form, IItemCollection
         toolPanelsScroller.AutoSize = false;
         toolPanelsScroller.Controls.Add(toolPanelsLayout);
         toolPanelsHost.Controls.Add(toolPanelsScroller);
-        glView = (GlView)AppHost.ajpf.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.GetAppSettings()));
+        glView = (GlView)AppHost.Locator.__n6aa9ff5cef853b07f9fab4ff(SettingsHelper.GetAntiAliasingSamples(AppSettings.GetAppSettings()));
         viewportPanel.Controls.Add(glView);
         glView.BringToFront();
         ResumeLayout();
@@ -260,7 +260,7 @@ public partial class MainForm : Form, IItemCollection
 
             if (item.IsDirty()) {
                 if (bitmap != null) {
-                    dropDown.Image = BitmapConverter.eon(bitmap)!;
+                    dropDown.Image = BitmapConverter.ToDrawingImage(bitmap)!;
                 }
 
                 dropDown.ToolTipText = toolTip;
@@ -295,7 +295,7 @@ public partial class MainForm : Form, IItemCollection
         var button = new ToolStripButton();
         var bitmap = item.GetPreviewImage(null);
         if (bitmap != null) {
-            button.Image = BitmapConverter.eon(bitmap)!;
+            button.Image = BitmapConverter.ToDrawingImage(bitmap)!;
             button.DisplayStyle = ToolStripItemDisplayStyle.Image;
             button.ImageScaling = ToolStripItemImageScaling.SizeToFit;
         }
@@ -317,7 +317,7 @@ public partial class MainForm : Form, IItemCollection
             OnSelectionChanged = b => button.Checked = b,
             OnEnabledChanged = b => button.Visible = b,
             OnVisibilityChanged = b => button.Enabled = b,
-            OnImageReady = b => button.Image = BitmapConverter.eon(b)!
+            OnImageReady = b => button.Image = BitmapConverter.ToDrawingImage(b)!
         };
 
         item.Entries().Add(callbacks);
@@ -328,7 +328,7 @@ public partial class MainForm : Form, IItemCollection
         var menuItem = new ToolStripMenuItem(item.Code());
         var bitmap = item.GetPreviewImage(null);
         if (bitmap != null) {
-            menuItem.Image = BitmapConverter.eon(bitmap)!;
+            menuItem.Image = BitmapConverter.ToDrawingImage(bitmap)!;
         }
 
         if (item.__n2f613f4dfeabb1b45565e8fc() != null && !item.Code().Equals(item.__n2f613f4dfeabb1b45565e8fc())) {
@@ -352,7 +352,7 @@ public partial class MainForm : Form, IItemCollection
             }
             else {
                 try {
-                    menuItem.ShortcutKeys = (Keys)AppHost.ajqk().__nb42fee68961ba92f8057d013(item.Shortcut());
+                    menuItem.ShortcutKeys = (Keys)AppHost.GetKeyConverter().__nb42fee68961ba92f8057d013(item.Shortcut());
                 }
                 catch (Exception e) {
                     DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582430626) + e.Message);
@@ -365,7 +365,7 @@ public partial class MainForm : Form, IItemCollection
         var children = item.Children();
         if (children.Count > 0) {
             foreach (var child in children) {
-                var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.eon(child.Thumbnail));
+                var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.ToDrawingImage(child.Thumbnail));
 
                 subItem.Click += (sender, e) => {
                     var args = new FileOpenedEventArgs();
@@ -382,11 +382,11 @@ public partial class MainForm : Form, IItemCollection
             OnSelectionChanged = b => menuItem.Checked = b,
             OnEnabledChanged = b => menuItem.Visible = b,
             OnVisibilityChanged = b => menuItem.Enabled = b,
-            OnImageReady = b => menuItem.Image = BitmapConverter.eon(b)!,
+            OnImageReady = b => menuItem.Image = BitmapConverter.ToDrawingImage(b)!,
             OnItemsReady = entries => {
                 menuItem.DropDownItems.Clear();
                 foreach (var child in entries) {
-                    var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.eon(child.Thumbnail));
+                    var subItem = new ToolStripMenuItem(child.Title, BitmapConverter.ToDrawingImage(child.Thumbnail));
                     subItem.Click += (sender, e) => {
                         var args = new FileOpenedEventArgs();
                         args.SetValue(child.Description);
@@ -430,7 +430,7 @@ public partial class MainForm : Form, IItemCollection
             int centerX = bitmap.Width / 2;
             int centerY = bitmap.Height / 2;
 
-            offCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(bitmap, centerX, centerY);
+            offCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(bitmap, centerX, centerY);
             onCursor = offCursor;
         }
         else {
@@ -476,10 +476,10 @@ public partial class MainForm : Form, IItemCollection
         offCursor = Cursors.Default;
         onCursor = Cursors.Hand;
         try {
-            handPanCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(CornerMarkIcon), 24), 0, 0);
-            slideXCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(bmj), 24), 0, 0);
-            fallCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(ana), 24), 0, 0);
-            moveCursor = (Cursor)AppHost.ajqm().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(rz), 24), 0, 0);
+            handPanCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(CornerMarkIcon), 24), 0, 0);
+            slideXCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(bmj), 24), 0, 0);
+            fallCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(ana), 24), 0, 0);
+            moveCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(rz), 24), 0, 0);
         } catch (Exception) {
             handPanCursor = Cursors.SizeAll;
             moveCursor = Cursors.NoMove2D;
@@ -647,7 +647,7 @@ public partial class MainForm : Form, IItemCollection
         var ctrl = (modifiers & Keys.Control) == Keys.Control;
         var alt = (modifiers & Keys.Alt) == Keys.Alt;
         var shift = (modifiers & Keys.Shift) == Keys.Shift;
-        var key = AppHost.ajqk().__n78201a7ac46a78aeeb5a154c((int)keyCode, ctrl, alt, shift, false);
+        var key = AppHost.GetKeyConverter().__n78201a7ac46a78aeeb5a154c((int)keyCode, ctrl, alt, shift, false);
         keyHandlers!.Invoke(key, EventArgs.Empty);
         var handled = base.ProcessCmdKey(ref msg, keyData);
         return handled;

@@ -13,19 +13,19 @@ public sealed class MenuAction
 
     public SKBitmap Icon { get; set; }
 
-    public SKBitmap acfg
+    public SKBitmap IconImage
     {
         get => Icon;
         set => Icon = value;
     }
 
-    public string acfh
+    public string Caption
     {
         get => Text;
         set => Text = value;
     }
 
-    public string acfi
+    public string ItemValue
     {
         get => Value;
         set => Value = value;

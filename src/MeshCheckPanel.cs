@@ -16,27 +16,27 @@ internal sealed class MeshCheckPanel : IPresenter {
 
   protected override void BuildCheckItems() {
     ggh(true);
-    checksGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.kzp(), null);
-    checksTable = AppHost.ajpg.CreateSelectableItem(null);
+    checksGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kzp(), null);
+    checksTable = AppHost.ControlToolkit.CreateSelectableItem(null);
     // Each count item gets a fresh GUID as its name so that no two items collide. Its text starts
     // empty until the first refresh fills in the counts.
-    nakedEdgesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    nakedEdgesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nakedEdgesItem.Tag(ResourceStrings2.mas());
-    planarHolesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    planarHolesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     planarHolesItem.Tag(ResourceStrings2.mhv());
-    nonPlanarHolesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    nonPlanarHolesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nonPlanarHolesItem.Tag(ResourceStrings2.mcl());
-    nonManifoldEdgesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    nonManifoldEdgesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     nonManifoldEdgesItem.Tag(ResourceStrings2.mcj());
-    intersectingFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    intersectingFacesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     intersectingFacesItem.Tag(ResourceStrings2.lqf());
-    invertedNormalsItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    invertedNormalsItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     invertedNormalsItem.Tag(ResourceStrings2.lqm());
-    degenerateFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    degenerateFacesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     degenerateFacesItem.Tag(ResourceStrings2.kyj());
-    duplicateFacesItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    duplicateFacesItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     duplicateFacesItem.Tag(ResourceStrings2.lcb());
-    disjointPartsItem = AppHost.ajpg.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
+    disjointPartsItem = AppHost.ControlToolkit.CreateKeyValue(Guid.NewGuid().ToString(), string.Empty);
     disjointPartsItem.Tag(ResourceStrings2.lan());
 
     // Four column setups are configured to match the four cells of each row below: the kind icon,
@@ -48,15 +48,15 @@ internal sealed class MeshCheckPanel : IPresenter {
     // Each toggle cell carries its MeshDefect value as a tag, and OnDefectToggleClicked reads that
     // tag back to pick which flag to flip. The rows, the item fields and the enum values must stay
     // in step.
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PathShapePainter), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mhu()), planarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NonManifoldRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PolylineDrawing), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NormalRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DegenerateRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TwoTrianglesSample), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
-    checksTable.SetOptions(new object[] { AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DisjointRow), null), null, null), AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ajpg.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PathShapePainter), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mar()), nakedEdgesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NakedEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mhu()), planarHolesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.PlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(HoleRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mck()), nonPlanarHolesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonPlanarHole) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NonManifoldRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mci()), nonManifoldEdgesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.NonManifoldEdge) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(PolylineDrawing), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lqe()), intersectingFacesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.IntersectingFace) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(NormalRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lql()), invertedNormalsItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.InvertedNormal) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DegenerateRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.kyi()), degenerateFacesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DegenerateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TwoTrianglesSample), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
+    checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DisjointRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
     checksGroup.AddChild(checksTable);
     BindingManager.AddChildren(new IPropertyBag[] { checksGroup, amox });
   }

@@ -80,7 +80,7 @@ internal sealed class MeshJoinDialog : Form
         }
         if (batch.agyg())
         {
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
         }
     }
 }

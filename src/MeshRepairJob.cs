@@ -44,7 +44,7 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
         // online false selects the local tool for the whole job.
         useLocalTool = !online;
         encryptionKey = System.Text.Encoding.ASCII.GetBytes(ResourceStrings.GetString(1582504759));
-        toolPath = AppHost.ajsa() + FileUtils.GetDirectorySeparator() + RepairToolName;
+        toolPath = AppHost.GetToolsFolder() + FileUtils.GetDirectorySeparator() + RepairToolName;
     }
 
     public static string RepairToolName = ResourceStrings.GetString(1582504908);
@@ -332,8 +332,8 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
                 // runs never share files. The result path is later derived by replacing the input
                 // suffix string in inputFile.
                 Guid fileId = Guid.NewGuid();
-                inputFile = AppHost.ajry() + ResourceStrings.GetString(1582507391) + fileId.ToString() + ResourceStrings.GetString(1582503111);
-                outputDirectory = AppHost.ajry() + ResourceStrings.GetString(1582507391) + fileId.ToString() + FileUtils.GetDirectorySeparator();
+                inputFile = AppHost.GetDataDirectory() + ResourceStrings.GetString(1582507391) + fileId.ToString() + ResourceStrings.GetString(1582503111);
+                outputDirectory = AppHost.GetDataDirectory() + ResourceStrings.GetString(1582507391) + fileId.ToString() + FileUtils.GetDirectorySeparator();
                 byte[] data = Crypto.AesEncrypt(stream.ToArray(), encryptionKey);
                 File.WriteAllBytes(inputFile, data);
                 // uploadDone is set once the input has been handed over, so the flag means the

@@ -52,6 +52,4 @@ internal sealed class MessageDialog : Form
 
     // The names the importer uses.
     public void __na237b08343d77cf55d1a1ba0() => ShowModal();
-
-    public ConflictChoice gfn() => GetChoice();
 }

@@ -32,7 +32,7 @@ internal sealed class MirrorSupportsCommand : ElementBase2
             {
                 SetHidden(true);
                 SetReadOnly(true);
-                ISceneNode node = AppHost.ajpf.CreateNode(EncodedStringTable.LookupString(-2032650881), false);
+                ISceneNode node = AppHost.Locator.CreateNode(EncodedStringTable.LookupString(-2032650881), false);
                 PlaneSelectionPanel panel = new PlaneSelectionPanel(node);
                 tool.SetStartAction(panel.Release);
                 AddEntry(panel, node);

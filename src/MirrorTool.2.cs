@@ -35,7 +35,7 @@ internal sealed class MirrorTool2 : CommandBase
 		{
 			// The node uses the same text as the label and tooltip, and goes to both the panel and
 			// AddEntry.
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531286), false);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531286), false);
 			RenderSettingsPanel panel = new RenderSettingsPanel(node);
 			AddEntry(panel, node);
 		}

@@ -123,11 +123,11 @@ internal sealed class MirrorTool : PersistentControl
             foreach (ObjectGroup source in SceneState.GetSelectionForEdit())
             {
                 // Offsets are only read for flipped axes; unflipped axes get 0.
-                float offsetX = scaleX == -1f ? source.GetSecondaryBounds().vnp().dje_z4YYDLJFR_ejd : 0f;
-                float offsetY = scaleY == -1f ? source.GetSecondaryBounds().vnp().dje_zSSQQKY5C_ejd : 0f;
-                float offsetZ = scaleZ == -1f ? source.GetSecondaryBounds().vnp().dje_zQ2HGKRSG_ejd : 0f;
+                float offsetX = scaleX == -1f ? source.GetSecondaryBounds().GetSize().dje_z4YYDLJFR_ejd : 0f;
+                float offsetY = scaleY == -1f ? source.GetSecondaryBounds().GetSize().dje_zSSQQKY5C_ejd : 0f;
+                float offsetZ = scaleZ == -1f ? source.GetSecondaryBounds().GetSize().dje_zQ2HGKRSG_ejd : 0f;
                 ObjectGroup copy = source.CloneGroup();
-                copy.Layout(scaleX, scaleY, scaleZ, source.GetPrimaryBounds().vno());
+                copy.Layout(scaleX, scaleY, scaleZ, source.GetPrimaryBounds().GetCenter());
                 // The offset move is applied only when Z is not flipped.
                 if (scaleZ > 0f)
                 {
@@ -142,7 +142,7 @@ internal sealed class MirrorTool : PersistentControl
                 }
 
                 copy.ResetTriangulation(true);
-                copy.arge = null;
+                copy.PartSupports = null;
                 group.AddChild(new ModelRegistrar(copy));
             }
 
@@ -156,18 +156,18 @@ internal sealed class MirrorTool : PersistentControl
             SceneState.pox = true;
             foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
             {
-                Matrix42 mirror = Matrix42.xaw(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().vno());
+                Matrix42 mirror = Matrix42.xaw(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 // The base point (0, 0, z of vnl) is pushed through the mirror matrix, and its new
                 // z is used to shift the models back.
-                Vector33 mirroredBase = Vector33.aszb(new Vector33(0f, 0f, item.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd), mirror);
+                Vector33 mirroredBase = Vector33.aszb(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd), mirror);
                 float zCorrection = 0f;
                 if (scaleZ < 0f)
                 {
                     // Only for a Z flip: the z span between vnj and vnl, e.g. 12 and 2 give 10.
-                    zCorrection = item.GetSecondaryBounds().vnj().dje_zQ2HGKRSG_ejd - item.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd;
+                    zCorrection = item.GetSecondaryBounds().GetMax().dje_zQ2HGKRSG_ejd - item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd;
                 }
 
-                item.Layout(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().vno());
+                item.Layout(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 foreach (MeshModel model in item.xgx())
                 {
                     model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.dje_zQ2HGKRSG_ejd + zCorrection));
@@ -182,7 +182,7 @@ internal sealed class MirrorTool : PersistentControl
                     }
                 }
 
-                item.arge = null;
+                item.PartSupports = null;
             }
 
             SceneState.pow = false;

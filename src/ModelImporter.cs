@@ -201,7 +201,7 @@ internal abstract class ModelImporter : ComputeTask
             item.aseh = true;
             foreach (ChildItem child in item.apyx())
             {
-                child.aseh = true;
+                child.IsShown = true;
             }
             if (useImportedMeshes && meshTriangles != null)
             {
@@ -211,7 +211,7 @@ internal abstract class ModelImporter : ComputeTask
                     Warnings.Add(item.aseg + ResourceStrings.GetString(1582409136));
                     continue;
                 }
-                if (AppHost.ajow)
+                if (AppHost.RunsInConsole)
                 {
                     item.aqaa(meshTriangles[importedObjects.IndexOf(item)]);
                 }
@@ -278,8 +278,8 @@ internal abstract class ModelImporter : ComputeTask
         }
         if (commandQueue.agyg())
         {
-            AppSettings.UndoHistory.isr(commandQueue, false);
-            if (AppSettings.GetAppSettings().SelectImportedObject && !replaceExisting && !AppHost.ajow)
+            AppSettings.UndoHistory.AddStep(commandQueue, false);
+            if (AppSettings.GetAppSettings().SelectImportedObject && !replaceExisting && !AppHost.RunsInConsole)
             {
                 CommandRegistry.adli.ytw(importedObjects);
             }
@@ -318,7 +318,7 @@ internal abstract class ModelImporter : ComputeTask
     /// </summary>
     public bool ShouldScaleImport(RenderContext a)
     {
-        if (!AppSettings.GetAppSettings().ScaleOnImport || AppHost.ajow)
+        if (!AppSettings.GetAppSettings().ScaleOnImport || AppHost.RunsInConsole)
         {
             return false;
         }
@@ -341,7 +341,7 @@ internal abstract class ModelImporter : ComputeTask
                     }
                     MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
                     dialog.__na237b08343d77cf55d1a1ba0();
-                    ConflictChoice choice = dialog.gfn();
+                    ConflictChoice choice = dialog.GetChoice();
                     // A choice other than aazn, aazp or aazq leaves the part unscaled, and the
                     // same question comes up again for the next part.
                     if (choice == ConflictChoice.aazn)
@@ -474,7 +474,7 @@ internal abstract class ModelImporter : ComputeTask
         fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
         if (fStl != null)
         {
-            if (!a.aseg.Equals(fStl.aseg) && AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))
+            if (!a.aseg.Equals(fStl.aseg) && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))
             {
                 fStl.aseg = a.aseg;
             }
@@ -496,7 +496,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         else
         {
-            AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
+            AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
         }
     }
 }

@@ -75,7 +75,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             mesh = firstMesh;
             // The integer division happens before the subtraction. For example, a resolution of
             // 300 gives 300 / 3 - 33 = 67.
-            float num = MarchingCubesMesher.ComputeCellSize(model.GetPrimaryBounds().vnp(), this.resolution / 3 - 33);
+            float num = MarchingCubesMesher.ComputeCellSize(model.GetPrimaryBounds().GetSize(), this.resolution / 3 - 33);
             if (base.amfo) {
                 break;
             }

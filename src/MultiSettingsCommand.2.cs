@@ -49,7 +49,7 @@ sealed partial class MultiSettingsCommand2 : CommandBase
         RenderContext model = picks[0].Owner;
         SprueMultiTwoPart sprue = new SprueMultiTwoPart(model, AppSettings.GetSettings().SprueMulti2Settings);
         sprue.BuildSprueGeometry(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, sprue), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, sprue), false);
     }
     /// <summary>
     /// Hides the command but leaves it enabled.

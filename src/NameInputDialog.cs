@@ -50,9 +50,5 @@ internal sealed class NameInputDialog : Form
 
     public new void Refresh() => ShowModal();
 
-    public bool jcm() => IsConfirmed();
-
-    public string jck() => GetValue();
-
     public string GetPath() => GetValue();
 }

@@ -38,7 +38,7 @@ internal sealed class NanoDlpUploadTool : CommandBase
 	public void Upload(string address)
 	{
 		// The result of raising this event becomes the uploader's context.
-		ItemEventArgs context = AppHost.ajpf.OpenMaterial(ResourceStrings.GetString(1582376665), true);
+		ItemEventArgs context = AppHost.Locator.OpenMaterial(ResourceStrings.GetString(1582376665), true);
 		// Passed through unchanged; calls from OnChanged give the uploader null.
 		string parentControl = address;
 		new ProfileUploader(context, parentControl).ResetSession();

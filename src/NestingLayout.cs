@@ -46,7 +46,7 @@ internal sealed class NestingLayout
 
 			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
 			{
-				rList.Add( new BoundingBox3( t.GetSecondaryBounds().vnl().aszf(), t.GetSecondaryBounds().vnj().aszf(), t.Id ) );
+				rList.Add( new BoundingBox3( t.GetSecondaryBounds().GetMin().aszf(), t.GetSecondaryBounds().GetMax().aszf(), t.Id ) );
 			}
 
 			var groupCopies = ( linkedCopies ?? SceneState.linkedCopies ).Where( o => o.IsVisible && (float)Math.Round( o.GetScale() ) == volume ).ToList();
@@ -82,7 +82,7 @@ internal sealed class NestingLayout
 				{
 					var fStl = SceneState.stlObjects.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
 					// The Z shift brings the z of vnl() to zero.
-					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd );
+					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd );
 					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
 					fStl.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}

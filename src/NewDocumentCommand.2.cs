@@ -45,7 +45,7 @@ internal sealed class NewDocumentCommand2 : CommandBase
 		}
 		else
 		{
-			bool? flag = AppHost.ajqe().AskYesNoCancel(ResourceStrings2.UnsavedChangesTitle(), ResourceStrings2.UnsavedChangesQuestion());
+			bool? flag = AppHost.GetErrorLogger().AskYesNoCancel(ResourceStrings2.UnsavedChangesTitle(), ResourceStrings2.UnsavedChangesQuestion());
 			// Cancel leaves the workspace untouched and skips the view fit.
 			if (!flag.HasValue)
 			{

@@ -16,7 +16,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         phi(ResourceStrings.GetString(1582562500));
         phm(typeof(ModelType));
         __nb705886059e41814b3c05015(false);
-        phq(false);
+        IsLocked(false);
         pge = 1185;
     }
 
@@ -115,7 +115,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         // leaves no empty undo step.
         if (batch.agyg())
         {
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
         }
 
         Profiler.End();

@@ -37,7 +37,7 @@ internal sealed class NonLinearDialog : ChartViewBase
     currentMachine = machine;
     profileStore = new ProfileStore(profile, machine);
     lookupTable = new LookupTable();
-    ToolkitFactory f = AppHost.ajpg;
+    ToolkitFactory f = AppHost.ControlToolkit;
     rootTable = f.CreateSelectableItem(null);
     pathGroup = f.CreateContainer(ResourceStrings2.FileText());
     pathTable = f.CreateSelectableItem(null);

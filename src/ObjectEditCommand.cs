@@ -53,7 +53,7 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
     /// then refreshes the preview and slicing.
     /// </summary>
     public void ApplyCurrent() {
-        GetDocument().xgy(GetCurrentItems());
+        GetDocument().ReplaceMeshes(GetCurrentItems());
         foreach (MeshModel item in GetCurrentItems()) {
             item.RecalcBounds();
         }
@@ -68,7 +68,7 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
     public void ApplyPrevious() {
         // Undo path: restores the items captured at construction, followed by the same refresh
         // steps.
-        GetDocument().xgy(GetPreviousItems());
+        GetDocument().ReplaceMeshes(GetPreviousItems());
         foreach (MeshModel item in GetPreviousItems()) {
             item.RecalcBounds();
         }

@@ -115,7 +115,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
           if (selector.SelectedProfile != null)
           {
             group.PrintProfileId = selector.SelectedProfile.PId;
-            group.xhc(selector.SelectedProfile.PUniqueKey);
+            group.AssignPrintProfileKey(selector.SelectedProfile.PUniqueKey);
             FPrintProfileId = selector.SelectedProfile.PId;
           }
 
@@ -505,7 +505,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     }
 
     // The refresh steps and the bus message run even when no group with this id is found.
-    SceneState.objectSelection.adpx();
+    SceneState.objectSelection.CommitSelection();
     SceneState.RefreshPreview();
     SceneState.RefreshSlicing();
     MessageBus.GetInstance().Publish(new OptionFlags(true, false, false, true, false, true));

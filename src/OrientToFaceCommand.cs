@@ -79,7 +79,7 @@ using FCore.objects;
                 // pow is true only around each model change and is reset before ApplyMoveGroup,
                 // which runs after each of the two steps.
                 SceneState.pow = true;
-                model.__nbd44493068ca4b57b6e38ff6(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().vno());
+                model.__nbd44493068ca4b57b6e38ff6(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().GetCenter());
                 SceneState.pow = false;
                 SceneState.ApplyMoveGroup(false);
                 SceneState.pow = true;

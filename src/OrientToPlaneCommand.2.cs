@@ -74,7 +74,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 		{
 			if (AppHost.ajpy().pdd.aabw.alvt() < 3)
 			{
-				AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mrd());
+				AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mrd());
 				return;
 			}
 			// The first pick's owner is the model that moves. Any mode other than 0 resets the

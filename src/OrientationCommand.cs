@@ -35,7 +35,7 @@ internal sealed class OrientationCommand : CommandBase
 		// The panel and its node are created only when peh<ReportPanel>() returns true.
 		if (AppHost.ajpy().peh<ReportPanel>())
 		{
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582376590), false);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582376590), false);
 			ReportPanel panel = new ReportPanel(node);
 			AddEntry(panel, node);
 		}
@@ -47,7 +47,7 @@ internal sealed class OrientationCommand : CommandBase
 	/// </summary>
 	public CommandResult ExecuteOrientation(LogCallback log, NotifyHandler notify, AutoOrientateSettings settings)
 	{
-		if (!Profiler.ClearSupports(settings.xqv))
+		if (!Profiler.ClearSupports(settings.TargetModels))
 		{
 			return CommandResult.Cancelled;
 		}
@@ -76,6 +76,6 @@ internal sealed class OrientationCommand : CommandBase
 	public override void Commit()
 	{
 		AutoOrientateSettings settings = new AutoOrientateSettings();
-		AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.kgs());
+		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.kgs());
 	}
 }

@@ -29,7 +29,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         discSampleHalf = settings.AmountOfCalculations;
         spacingBetweenObjects = settings.MoveToHeightAbovePlatform;
         overhangAngle = settings.CriticalBuildAngle;
-        objects = settings.xqv;
+        objects = settings.TargetModels;
         printVolume = machineSettings.apkh();
     }
 

@@ -49,7 +49,7 @@ internal sealed class OrientationWorkspace : BackgroundJob
             };
             // A window's part (the console's open fills AppSettings; the part is its group, under its id) is the optimizer's own
             // model: the optimizer turns it itself, as the window's orientation command runs it.
-            orientate.xqv.Add(AppSettings.LoadedModels.FirstOrDefault(m => m.Id == part.Id) ?? standIn);
+            orientate.TargetModels.Add(AppSettings.LoadedModels.FirstOrDefault(m => m.Id == part.Id) ?? standIn);
             new OrientationOptimizer2(GetContext(), null, machine, orientate).Run(true);
             // The part's pose times this move is the pose the optimizer gave the mesh.
             moves.Add(new KeyValuePair<ObjectGroup, Matrix42>(part, pose.Inverted() * mesh.GetCombinedTransform()));
@@ -57,7 +57,7 @@ internal sealed class OrientationWorkspace : BackgroundJob
         SceneState.pow = true;
         foreach (KeyValuePair<ObjectGroup, Matrix42> move in moves)
         {
-            move.Key.arig(move.Value);
+            move.Key.TransformAllShapes(move.Value);
         }
         SceneState.pow = false;
         SceneState.ApplyMoveGroup(false);

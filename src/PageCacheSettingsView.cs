@@ -7,33 +7,33 @@ using System.Linq;
 /// </summary>
 internal sealed class PageCacheSettingsView : ProgressPageBase
 {
-	private LabelControl jge;
+	private LabelControl hollowPanel;
 
-	private IFrameSettings jgf;
+	private IFrameSettings hollowGrid;
 
-	private INamedColorItem jgg;
+	private INamedColorItem descriptionLabel;
 
-	private INamedColorItem jgh;
+	private INamedColorItem wallThicknessLabel;
 
-	private IFloatSettings jgi;
+	private IFloatSettings wallThicknessInput;
 
-	private INamedColorItem jgj;
+	private INamedColorItem resolutionLabel;
 
-	private ComboControl jgk;
+	private ComboControl resolutionInput;
 
-	private INamedColorItem jgl;
+	private INamedColorItem cellSizeLabel;
 
-	private CheckBoxInput jgm;
+	private CheckBoxInput afterFinishCheckBox;
 
-	private LabelControl jgn;
+	private LabelControl reducePanel;
 
-	private IFrameSettings jgo;
+	private IFrameSettings reduceGrid;
 
-	private CheckBoxInput jgp;
+	private CheckBoxInput reduceMeshCheckBox;
 
-	private INamedColorItem jgq;
+	private INamedColorItem reduceByLabel;
 
-	private ComboControl jgr;
+	private ComboControl reduceByInput;
 
 	private INamedColorItem jgs;
 
@@ -56,38 +56,38 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 	protected override void BuildLayout()
 	{
 		InitializeControls(true);
-		jge = AppStartup.Controls.FAddDialogPanel(LocalizedStrings.ResourceText113(), null);
-		jgf = AppStartup.Controls.FAddThinListView(null);
-		jgg = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.ResourceText107());
-		jgh = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.ResourceText1302());
-		jgi = AppStartup.Controls.FAddFloatBox(EncodedStringTable.LookupString(-2032614209), 1f, 0.05f, 50f, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
-		jgj = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText1892());
-		jgk = AppStartup.Controls.FAddComboBox(EncodedStringTable.LookupString(-2032614222), 100, 100, 400, 1, EncodedStringTable.LookupString(-2032502504), false, string.Empty);
-		jgk.FSetMaxMin(0);
-		jgl = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText280());
-		jgm = AppStartup.Controls.FAddCheckBox(EncodedStringTable.LookupString(-2032614271), LocalizedStrings.LocalizedText2983(), false, string.Empty);
+		hollowPanel = AppStartup.Controls.FAddDialogPanel(LocalizedStrings.ResourceText113(), null);
+		hollowGrid = AppStartup.Controls.FAddThinListView(null);
+		descriptionLabel = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.ResourceText107());
+		wallThicknessLabel = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.ResourceText1302());
+		wallThicknessInput = AppStartup.Controls.FAddFloatBox(EncodedStringTable.LookupString(-2032614209), 1f, 0.05f, 50f, 0.1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+		resolutionLabel = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText1892());
+		resolutionInput = AppStartup.Controls.FAddComboBox(EncodedStringTable.LookupString(-2032614222), 100, 100, 400, 1, EncodedStringTable.LookupString(-2032502504), false, string.Empty);
+		resolutionInput.FSetMaxMin(0);
+		cellSizeLabel = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText280());
+		afterFinishCheckBox = AppStartup.Controls.FAddCheckBox(EncodedStringTable.LookupString(-2032614271), LocalizedStrings.LocalizedText2983(), false, string.Empty);
 		jgs = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.ResourceText1312());
 		jgs.SetParent(MessageButtons.Warning);
 		// Two columns at 40 and 60; each ApplyValues call adds one row, in call order.
-		jgf.SetValues(new float[2] { 40f, 60f });
-		jgf.ApplyValues(new object[1] { jgg });
-		jgf.ApplyValues(new object[2] { jgh, jgi });
-		jgf.ApplyValues(new object[2] { jgj, jgk });
-		jgf.ApplyValues(new object[1] { jgl });
-		jgf.ApplyValues(new object[1] { jgs });
-		jgf.ApplyValues(new object[1] { jgm });
-		jge.FAddControl(jgf);
-		jgn = AppStartup.Controls.FAddDialogPanel(LocalizedStrings.LocalizedText1532(), null);
-		jgo = AppStartup.Controls.FAddThinListView(null);
-		jgp = AppStartup.Controls.FAddCheckBox(EncodedStringTable.LookupString(-2032614168), LocalizedStrings.LocalizedText1522(), true, string.Empty);
-		jgr = AppStartup.Controls.FAddComboBox(EncodedStringTable.LookupString(-2032614147), 20, 0, 100, 1, EncodedStringTable.LookupString(-2032502504), false, string.Empty);
-		jgq = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText1502());
-		jgo.SetValues(new float[2] { 40f, 60f });
-		jgo.ApplyValues(new object[1] { jgp });
-		jgo.ApplyValues(new object[1] { jgq });
-		jgo.ApplyValues(new object[1] { jgr });
-		jgn.FAddControl(jgo);
-		Owner.AddItems(new IPersistable[3] { jge, jgn, tableLayout });
+		hollowGrid.SetValues(new float[2] { 40f, 60f });
+		hollowGrid.ApplyValues(new object[1] { descriptionLabel });
+		hollowGrid.ApplyValues(new object[2] { wallThicknessLabel, wallThicknessInput });
+		hollowGrid.ApplyValues(new object[2] { resolutionLabel, resolutionInput });
+		hollowGrid.ApplyValues(new object[1] { cellSizeLabel });
+		hollowGrid.ApplyValues(new object[1] { jgs });
+		hollowGrid.ApplyValues(new object[1] { afterFinishCheckBox });
+		hollowPanel.FAddControl(hollowGrid);
+		reducePanel = AppStartup.Controls.FAddDialogPanel(LocalizedStrings.LocalizedText1532(), null);
+		reduceGrid = AppStartup.Controls.FAddThinListView(null);
+		reduceMeshCheckBox = AppStartup.Controls.FAddCheckBox(EncodedStringTable.LookupString(-2032614168), LocalizedStrings.LocalizedText1522(), true, string.Empty);
+		reduceByInput = AppStartup.Controls.FAddComboBox(EncodedStringTable.LookupString(-2032614147), 20, 0, 100, 1, EncodedStringTable.LookupString(-2032502504), false, string.Empty);
+		reduceByLabel = AppStartup.Controls.FAddFTListViewWithLabels(LocalizedStrings.LocalizedText1502());
+		reduceGrid.SetValues(new float[2] { 40f, 60f });
+		reduceGrid.ApplyValues(new object[1] { reduceMeshCheckBox });
+		reduceGrid.ApplyValues(new object[1] { reduceByLabel });
+		reduceGrid.ApplyValues(new object[1] { reduceByInput });
+		reducePanel.FAddControl(reduceGrid);
+		Owner.AddItems(new IPersistable[3] { hollowPanel, reducePanel, tableLayout });
 	}
 
 	/// <summary>
@@ -95,10 +95,10 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 	/// </summary>
 	protected override void OnInitializeLayout()
 	{
-		jgk.AddChanged(ColumnValueChange);
-		jgp.AddCheckedChanged(ColumnValueChange);
-		jgr.AddChanged(ColumnValueChange);
-		jgi.AddChanged(ColumnValueChange);
+		resolutionInput.AddChanged(ColumnValueChange);
+		reduceMeshCheckBox.AddCheckedChanged(ColumnValueChange);
+		reduceByInput.AddChanged(ColumnValueChange);
+		wallThicknessInput.AddChanged(ColumnValueChange);
 	}
 
 	protected override void OnSaveRequested(object sender, EventArgs e)
@@ -111,10 +111,10 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 				return;
 			}
 			HollowSettings m = new HollowSettings();
-			m.ReduceBy = jgr.GetWidth();
-			m.ReduceMesh = jgp.GetWidth();
-			m.WallThickness = jgi.GetWidth();
-			m.Resolution = jgk.GetWidth();
+			m.ReduceBy = reduceByInput.GetWidth();
+			m.ReduceMesh = reduceMeshCheckBox.GetWidth();
+			m.WallThickness = wallThicknessInput.GetWidth();
+			m.Resolution = resolutionInput.GetWidth();
 			m.selectedParts = SceneState.GetSelectionForEdit().ToList();
 			BeginProcessing();
 			if (((HollowOperation)AppHost.FindCommand(nameof(HollowOperation))).ExecuteAsync(new LogCallback(ReportProgress), new MessageCallback(OnWorkCompleted), m) != CommandResult.BackgroundWorkStarted)
@@ -141,7 +141,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 			{
 				CompositeGroup item = (CompositeGroup)payload;
 				SceneState.undoHistory.AddToHistory(item, false);
-				if (this.jgm.GetWidth())
+				if (this.afterFinishCheckBox.GetWidth())
 				{
 					CommandRegistry.admc.__n8eedb0eec2ff9e9ac325f17d();
 				}
@@ -173,7 +173,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 		isCollapsed = true;
 		SetControlsEnabled(SceneState.CountSelectionSize() > 0);
 		// The reduction amount is active only while mesh reduction is checked.
-		jgr.SetActive(jgp.GetWidth());
+		reduceByInput.SetActive(reduceMeshCheckBox.GetWidth());
 		// Hidden first; shown again only if some selected model warns.
 		jgs.SetVisible(false);
 		if (SceneState.CountSelectionSize() > 0)
@@ -183,7 +183,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 			foreach (ObjectGroup model in SceneState.GetSelectionForEdit())
 			{
 				// A resolution of 300 gives 300 / 3 - 33 = 67 here.
-				float num2 = MarchingCubesMesher.ComputeCellSize(model.GetPrimaryBounds().GetSize(), jgk.GetWidth() / 3 - 33);
+				float num2 = MarchingCubesMesher.ComputeCellSize(model.GetPrimaryBounds().GetSize(), resolutionInput.GetWidth() / 3 - 33);
 				Vector33 dimension = model.GetPrimaryBounds().GetSize();
 				float num3 = Math.Min(dimension.Z, Math.Min(dimension.X, dimension.Y));
 				num = Math.Max(num2, num);
@@ -194,17 +194,17 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 					jgs.SetVisible(true);
 					jgs.SetTitle(LocalizedStrings.LocalizedText0103());
 				}
-				else if (jgi.GetWidth() > num3 / 3f)
+				else if (wallThicknessInput.GetWidth() > num3 / 3f)
 				{
 					jgs.SetTitle(LocalizedStrings.ResourceText111());
 					jgs.SetVisible(true);
 				}
 			}
-			jgl.SetTitle(LocalizedStrings.LocalizedText280() + EncodedStringTable.LookupString(-2032513257) + num.ToString(EncodedStringTable.LookupString(-2032455047)) + EncodedStringTable.LookupString(-2032614195));
+			cellSizeLabel.SetTitle(LocalizedStrings.LocalizedText280() + EncodedStringTable.LookupString(-2032513257) + num.ToString(EncodedStringTable.LookupString(-2032455047)) + EncodedStringTable.LookupString(-2032614195));
 		}
 		else
 		{
-			jgl.SetTitle(string.Empty);
+			cellSizeLabel.SetTitle(string.Empty);
 		}
 		isCollapsed = false;
 	}
@@ -220,7 +220,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 	protected override void SetControlsEnabled(bool enabled)
 	{
 		base.SetControlsEnabled(enabled);
-		jge.SetActive(enabled);
-		jgn.SetActive(enabled);
+		hollowPanel.SetActive(enabled);
+		reducePanel.SetActive(enabled);
 	}
 }

@@ -35,13 +35,13 @@ internal partial class PartBase:SettingsBase {
     if(PartId != System.Guid.Empty) {
       var model = AppSettings.LoadedModels.FirstOrDefault(MatchesPartId);
       if(model == null) {
-        AppHost.ajse(string.Format(ResourceStrings.GetString(1582528152),PartId));
+        AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582528152),PartId));
         return(false);
       } else {
         StlObjects.Add(model);
       }
     } else if(AppSettings.CountActiveModels() == 0) {
-      AppHost.ajse(string.Format(ResourceStrings.GetString(1582528187),PartId));
+      AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582528187),PartId));
       return(false);
     } else {
       if(AppSettings.CountRegularModels() > 0) {

@@ -13,7 +13,7 @@ internal sealed class PartOnlyAttribute : PropertyConverter
 		// Values such as "1" or "yes" are rejected.
 		if (!bool.TryParse(text, out result))
 		{
-			AppHost.ajse(string.Format(ResourceStrings.GetString(1582526862), Key, text));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582526862), Key, text));
 			// On failure the property is left unchanged.
 			return false;
 		}

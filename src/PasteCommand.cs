@@ -42,20 +42,20 @@ internal sealed class PasteCommand : ElementBase2
         BoundingBox2 bounds = new(SceneState.stlObjects.Where(x => x.xhf()).ToList(), true);
         foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.IsMarked()))
         {
-            bounds.voi(copy.CreateLabel(true));
+            bounds.Merge(copy.CreateLabel(true));
         }
 
         float offsetY = 0f;
         float offsetX = 0f;
         // The shift is made across the smaller of the two vnp components, at 1.1 times that
         // component. For 50 by 20 this gives offsetY 22, and the second paste moves 44.
-        if (bounds.vnp().dje_z4YYDLJFR_ejd > bounds.vnp().dje_zSSQQKY5C_ejd)
+        if (bounds.GetSize().dje_z4YYDLJFR_ejd > bounds.GetSize().dje_zSSQQKY5C_ejd)
         {
-            offsetY = bounds.vnp().dje_zSSQQKY5C_ejd * 1.1f;
+            offsetY = bounds.GetSize().dje_zSSQQKY5C_ejd * 1.1f;
         }
         else
         {
-            offsetX = bounds.vnp().dje_z4YYDLJFR_ejd * 1.1f;
+            offsetX = bounds.GetSize().dje_z4YYDLJFR_ejd * 1.1f;
         }
 
         foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.xhf()))

@@ -205,7 +205,7 @@ internal sealed class PathPlanner
 		{
 			if (hit.dje_zQ2HGKRSG_ejd < end.dje_zQ2HGKRSG_ejd && hit.dje_zQ2HGKRSG_ejd > landing.dje_zQ2HGKRSG_ejd)
 			{
-				landing = hit.asgi();
+				landing = hit.Xyz();
 			}
 		}
 		delta = landing - end;
@@ -239,7 +239,7 @@ internal sealed class PathPlanner
 			List<Vector4> hits = new List<Vector4>();
 			if (grid.IntersectSegment(ref below, ref floor, 0f, hits) && hits.Count > 0)
 			{
-				handler.primary = hits[0].asgi();
+				handler.primary = hits[0].Xyz();
 			}
 			return true;
 		}
@@ -261,12 +261,12 @@ internal sealed class PathPlanner
 		if (hits.Count > 0)
 		{
 			hits = (from h in hits
-				orderby (h.asgi() - anchor).asyh()
+				orderby (h.Xyz() - anchor).asyh()
 				select h).ToList();
 			bool blocked = false;
 			float clearance = 1.2f * innerRadius / 2f;
 			Vector33 segmentStart = anchor + new Vector33(0f, 0f, -innerRadius);
-			Vector33 segmentEnd = hits[0].asgi() + new Vector33(0f, 0f, innerRadius);
+			Vector33 segmentEnd = hits[0].Xyz() + new Vector33(0f, 0f, innerRadius);
 			// The test segment is trimmed by innerRadius at each end, so it only makes sense when
 			// the gap exceeds about two innerRadius; with innerRadius 1 and a gap of 3 it spans z
 			// from anchor-1 down to hit+1.
@@ -276,7 +276,7 @@ internal sealed class PathPlanner
 			}
 			if (!blocked && profile.InternalSupports)
 			{
-				handler.primary = hits[0].asgi();
+				handler.primary = hits[0].Xyz();
 				handler.state = PathStatus.good_downward_support;
 				result = true;
 				if (!IsRayAllowed(new InverseRay(anchor, floor - anchor), group))
@@ -368,9 +368,9 @@ internal sealed class PathPlanner
 				continue;
 			}
 			hits = (from h in hits
-				orderby (h.asgi() - origin).asyh()
+				orderby (h.Xyz() - origin).asyh()
 				select h).ToList();
-			Vector33 hit = hits[0].asgi();
+			Vector33 hit = hits[0].Xyz();
 			// A hit more than 1.2 times as far as its candidate is rejected.
 			if ((hit - origin).asyg() / (candidate - origin).asyg() > 1.2f)
 			{
@@ -419,7 +419,7 @@ internal sealed class PathPlanner
 
 	private static bool IsRayAllowed(InverseRay ray, ObjectGroup group)
 	{
-		SupportSurface surface = group.arge.afvm();
+		SupportSurface surface = group.PartSupports.afvm();
 		// With no selection surface or no elements, every ray is allowed.
 		if (surface == null || !surface.HasElements())
 		{
@@ -505,7 +505,7 @@ internal sealed class EnumSetting : PropertyEditorBase
 		{
 			text = text + value.ToString() + EncodedStringTable.LookupString(-2032524678);
 		}
-		text = StringUtil.ugg(text, 1) + EncodedStringTable.LookupString(-2032504274);
+		text = StringUtil.TrimEndChars(text, 1) + EncodedStringTable.LookupString(-2032504274);
 		return text;
 	}
 }

@@ -12,5 +12,5 @@ internal sealed class PathSetting : SettingsBase
     /// The default path is the result of AppHost.ajry() joined directly to a resource string, with
     /// no separator added between them.
     /// </summary>
-    private string pathToFolder = AppHost.ajry() + ResourceStrings.GetString(1582505820);
+    private string pathToFolder = AppHost.GetDataDirectory() + ResourceStrings.GetString(1582505820);
 }

@@ -4,7 +4,7 @@ internal sealed class PathSetting3 : SettingsBase
     /// The default joins the AppHost.ajry() result with a resource string. The setter stores any
     /// value as given.
     /// </summary>
-    private string FilePath = string.Concat(AppHost.ajry(), ResourceStrings.GetString(1582505820));
+    private string FilePath = string.Concat(AppHost.GetDataDirectory(), ResourceStrings.GetString(1582505820));
     public PathSetting3()
     {
     }

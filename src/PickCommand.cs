@@ -136,13 +136,13 @@ internal sealed class PickCommand : ElementBase2
                 ObjectGroup flagged = SceneState.stlObjects.FirstOrDefault(id.IsSelectedSolid);
                 // A flagged solid without arge has nothing to match against, so the click ends
                 // here without OptionFlags.
-                if (flagged == null || flagged.arge == null)
+                if (flagged == null || flagged.PartSupports == null)
                 {
                     return;
                 }
                 if (SceneState.IsToolOfType(typeof(SelectionTask)))
                 {
-                    Node node = flagged.arge.afvc().Where(id.MatchesEdge).FirstOrDefault();
+                    Node node = flagged.PartSupports.afvc().Where(id.MatchesEdge).FirstOrDefault();
                     if (node != null)
                     {
                         SceneState.undoHistory.mdn(new TreeItemAdapter(flagged, node), false);
@@ -151,7 +151,7 @@ internal sealed class PickCommand : ElementBase2
                 else if (SceneState.IsToolOfType(typeof(ObjectMarkPage)))
                 {
                     int count = 0;
-                    foreach (ModelItem item in flagged.arge.afvi())
+                    foreach (ModelItem item in flagged.PartSupports.afvi())
                     {
                         if (item.ContainsFlag(id.TargetId))
                         {
@@ -199,7 +199,7 @@ internal sealed class PickCommand : ElementBase2
                         other.anpq(false);
                     });
                     picked.anpq(true);
-                    SceneState.objectSelection.adpx();
+                    SceneState.objectSelection.CommitSelection();
                 }
             }
             else if (AppStartup.GetMainWindow().lza.ghm.jpk() > 0)
@@ -240,7 +240,7 @@ internal sealed class PickCommand : ElementBase2
                     // stops without OptionFlags.
                     if (button == MouseButtonKind.ButtonRight && SceneState.GetSettings().RightClickLastCommand)
                     {
-                        AppHost.lvj();
+                        AppHost.EndPick();
                         return;
                     }
                     if (button == MouseButtonKind.ButtonLeft && !SceneState.IsOverlayVisible() && !SceneState.IsPreviewVisible())
@@ -267,7 +267,7 @@ internal sealed class PickCommand : ElementBase2
                         picked = SelectById(id.TargetId, true);
                     }
                 }
-                SceneState.objectSelection.adpx();
+                SceneState.objectSelection.CommitSelection();
                 // These ObjectGroup subtypes get neither the context menu nor a SliceInfo.
                 if (picked is ObjectGroup && !(picked is SliceObject) && !(picked is GcodeFileDisplay) && !(picked is SvgFileDisplay) && !(picked is GcodeFileDisplay))
                 {
@@ -360,7 +360,7 @@ internal sealed class PickCommand : ElementBase2
                 SelectById(pickId, false);
             }
         }
-        SceneState.objectSelection.adpx();
+        SceneState.objectSelection.CommitSelection();
     }
 
     /// <summary>
@@ -404,7 +404,7 @@ internal sealed class PickCommand : ElementBase2
             if (SceneState.IsPreviewVisible() && copy.IsSelected(pickId))
             {
                 copy.Deselect(0u);
-                SceneState.objectSelection.adpx();
+                SceneState.objectSelection.CommitSelection();
                 continue;
             }
             // In overlay or preview, objects of other types are deselected before this one is
@@ -426,7 +426,7 @@ internal sealed class PickCommand : ElementBase2
                 if (SceneState.IsPreviewVisible() && group.HasSelectedId(pickId))
                 {
                     group.Deselect(0u);
-                    SceneState.objectSelection.adpx();
+                    SceneState.objectSelection.CommitSelection();
                 }
                 else
                 {
@@ -452,7 +452,7 @@ internal sealed class PickCommand : ElementBase2
                         // Children are deselected by the picked id, whereas copies and solids use
                         // 0.
                         child.Deselect(pickId);
-                        SceneState.objectSelection.adpx();
+                        SceneState.objectSelection.CommitSelection();
                         continue;
                     }
                     if (SceneState.IsOverlayVisible() || SceneState.IsPreviewVisible())

@@ -27,13 +27,13 @@ internal sealed class PixelAlignPage : IPresenter
     {
         EnableActionButton(false);
         cuu defaults = new cuu();
-        group = AppHost.ajpg.CreateContainer(ResourceStrings.GetString(1582529145), null);
-        table = AppHost.ajpg.CreateSelectableItem(null);
-        pointLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings.GetString(1582542805));
-        pointMenu = AppHost.ajpg.CreateMenu(string.Empty, null, typeof(BoundingBoxSideLocation));
+        group = AppHost.ControlToolkit.CreateContainer(ResourceStrings.GetString(1582529145), null);
+        table = AppHost.ControlToolkit.CreateSelectableItem(null);
+        pointLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings.GetString(1582542805));
+        pointMenu = AppHost.ControlToolkit.CreateMenu(string.Empty, null, typeof(BoundingBoxSideLocation));
         pointMenu.SetValue((int)defaults.asuo);
-        multipleLabel = AppHost.ajpg.CreateThemedLabel("px");
-        multipleInput = AppHost.ajpg.CreateNumericUpDown(string.Empty, defaults.asup, 1, 1000, 1, "px");
+        multipleLabel = AppHost.ControlToolkit.CreateThemedLabel("px");
+        multipleInput = AppHost.ControlToolkit.CreateNumericUpDown(string.Empty, defaults.asup, 1, 1000, 1, "px");
         table.SetPalette(new float[] { 50f, 50f });
         table.SetOptions(new object[] { pointLabel, pointMenu });
         table.SetOptions(new object[] { multipleLabel, multipleInput });

@@ -101,10 +101,10 @@ internal sealed class PixelGridTool : ElementBase2
     /// </summary>
     public static Vector33 ComputeSnapOffset(BoundingBox2 bounds)
     {
-        Vector33 offset1 = SnapToGrid(bounds.vnr(), null) - bounds.vnr();
-        Vector33 offset2 = SnapToGrid(bounds.vns(), null) - bounds.vns();
-        Vector33 offset3 = SnapToGrid(bounds.vnt(), null) - bounds.vnt();
-        Vector33 offset4 = SnapToGrid(bounds.vnu(), null) - bounds.vnu();
+        Vector33 offset1 = SnapToGrid(bounds.GetBottomCorner1(), null) - bounds.GetBottomCorner1();
+        Vector33 offset2 = SnapToGrid(bounds.GetBottomCorner2(), null) - bounds.GetBottomCorner2();
+        Vector33 offset3 = SnapToGrid(bounds.GetBottomCorner3(), null) - bounds.GetBottomCorner3();
+        Vector33 offset4 = SnapToGrid(bounds.GetBottomCorner4(), null) - bounds.GetBottomCorner4();
         Vector33 best = offset1;
         if (offset2.asyg() < best.asyg())
         {

@@ -50,7 +50,7 @@ internal sealed class PlacementForm : ChartViewBase
         missingImage = IconCache.GetIcon(typeof(AlertIcon), 16);
         validImage = IconCache.GetIcon(typeof(TickMarkPainter), 16);
 
-        ToolkitFactory f = AppHost.ajpg;
+        ToolkitFactory f = AppHost.ControlToolkit;
         BuildChart(true);
         Model.SetHeight(500);
         rowToggles = new List<IImageToggle>();

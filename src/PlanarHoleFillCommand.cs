@@ -51,21 +51,21 @@ internal sealed class PlanarHoleFillCommand : CommandBase
             {
                 FillResult fillResult = MeshSplitter.Split((FaceMesh)mesh);
 
-                if (fillResult.afvw)
+                if (fillResult.Failed)
                 {
                     // A flagged result is reported with the component's aseg and gets no job, so
                     // that mesh stays unchanged.
-                    AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(fillResult.afvx + ResourceStrings.GetString(1582503029) + component.aseg + ResourceStrings.GetString(1582499342));
+                    AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(fillResult.ErrorMessage + ResourceStrings.GetString(1582503029) + component.aseg + ResourceStrings.GetString(1582499342));
                     continue;
                 }
 
-                planarHoleFiller.agyh(new DocumentJob(component, (Mesh)fillResult.afvz));
+                planarHoleFiller.agyh(new DocumentJob(component, (Mesh)fillResult.Result));
             }
         }
 
         // All jobs reach isr together in one call, and only when agyg() is true.
         if (planarHoleFiller.agyg())
-        { AppSettings.UndoStack.isr(planarHoleFiller, false); }
+        { AppSettings.UndoStack.AddStep(planarHoleFiller, false); }
 
         Profiler.End();
     }

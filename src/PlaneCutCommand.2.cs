@@ -36,7 +36,7 @@ internal class PlaneCutCommand2 : CommandBase
             IsVisible(true);
             if (AppHost.ajpy().peh<bza>())
             {
-                ISceneNode t = AppHost.ajpf.CreateNode(ResourceStrings.GetString(1582533869), false);
+                ISceneNode t = AppHost.Locator.CreateNode(ResourceStrings.GetString(1582533869), false);
 
                 var cutter = new bza(t);
                 // The cutter activates when the placement tool starts, not here.

@@ -19,21 +19,21 @@ internal sealed class PlaneDrawer : MeshBase
     /// </summary>
     public override void Begin()
     {
-        AppHost.ajqo().QueryCount(1, out this.vao);
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.vao);
-        this.vbo1 = AppHost.ajqo().GetErrorCode();
-        this.vbo2 = AppHost.ajqo().GetErrorCode();
-        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
-        AppHost.ajqo().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
-        AppHost.ajqo().DrawElements(0);
-        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.ajqo().__n65cc0feec872bfe8be3436e0<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
-        AppHost.ajqo().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
-        AppHost.ajqo().DrawElements(1);
+        AppHost.GetGlDrawSink().QueryCount(1, out this.vao);
+        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        this.vbo1 = AppHost.GetGlDrawSink().GetErrorCode();
+        this.vbo2 = AppHost.GetGlDrawSink().GetErrorCode();
+        AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
+        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().DrawElements(0);
+        AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
+        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().DrawElements(1);
         // Unbinds the array object and buffer so later buffer calls cannot change this setup.
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(0);
-        AppHost.ajqo().DrawBuffer(BufferTarget.ArrayBuffer, 0);
+        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
     protected override void Refresh()
@@ -45,11 +45,11 @@ internal sealed class PlaneDrawer : MeshBase
         if (!this.UpdateIfNeeded())
             return;
 
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
         // Capacity is the vertex count set by SetBuffers. For BuildQuads output it is a multiple
         // of 6.
-        AppHost.ajqo().DrawArrays(DrawCall.Triangles, 0, this.Capacity);
-        AppHost.ajqo().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().DrawArrays(DrawCall.Triangles, 0, this.Capacity);
+        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
     }
 
     public void DrawWithTransform(Matrix4 transform)
@@ -118,7 +118,7 @@ internal sealed class PlaneDrawer : MeshBase
         var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
         // The depth-test binding is changed for the layered draw. ApplyDepthTest runs afterwards
         // to restore it.
-        AppHost.ajqo().BindBuffer(BufferBinding.DepthTest);
+        AppHost.GetGlDrawSink().BindBuffer(BufferBinding.DepthTest);
         ServiceRegistry.GetCollision().ApplyState(transform, RenderLayer.Picking, layer, false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         ServiceRegistry.GetCollision().OnLoad();

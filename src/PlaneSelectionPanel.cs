@@ -63,15 +63,15 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildFullLayout();
-        titleItem = AppHost.ajpg.CreateContainer(GetName(), null);
-        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-        planeDirectionSetting = AppHost.ajpg.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirectionSetting), null);
-        normalXItem = AppHost.ajpg.CreateUnitInput(nameof(normalXItem), 0f, -1f, 1f, 0.1f);
-        normalYItem = AppHost.ajpg.CreateUnitInput(nameof(normalYItem), 0f, -1f, 1f, 0.1f);
-        normalZItem = AppHost.ajpg.CreateUnitInput(nameof(normalZItem), 1f, -1f, 1f, 0.1f);
-        selectionCountItem = AppHost.ajpg.CreateKeyValue(nameof(selectionCountItem));
-        toolToggle = AppHost.ajpg.CreateTextItem(nameof(toolToggle), nameof(toolToggle), true);
-        snapToModelToggle = AppHost.ajpg.CreateTextItem(nameof(snapToModelToggle), nameof(snapToModelToggle), true);
+        titleItem = AppHost.ControlToolkit.CreateContainer(GetName(), null);
+        displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        planeDirectionSetting = AppHost.ControlToolkit.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirectionSetting), null);
+        normalXItem = AppHost.ControlToolkit.CreateUnitInput(nameof(normalXItem), 0f, -1f, 1f, 0.1f);
+        normalYItem = AppHost.ControlToolkit.CreateUnitInput(nameof(normalYItem), 0f, -1f, 1f, 0.1f);
+        normalZItem = AppHost.ControlToolkit.CreateUnitInput(nameof(normalZItem), 1f, -1f, 1f, 0.1f);
+        selectionCountItem = AppHost.ControlToolkit.CreateKeyValue(nameof(selectionCountItem));
+        toolToggle = AppHost.ControlToolkit.CreateTextItem(nameof(toolToggle), nameof(toolToggle), true);
+        snapToModelToggle = AppHost.ControlToolkit.CreateTextItem(nameof(snapToModelToggle), nameof(snapToModelToggle), true);
         displaySettings.SetPalette(new float[] { 100f });
         foreach (object item in new object[] { planeDirectionSetting, normalXItem, normalYItem, normalZItem, selectionCountItem, toolToggle, snapToModelToggle })
             displaySettings.SetOptions(new object[] { item });

@@ -35,12 +35,12 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	protected override void BuildControls()
 	{
 		BuildFullLayout();
-		group = AppHost.ajpg.CreateContainer( ResourceStrings2.mia(), null );
-		grid = AppHost.ajpg.CreateSelectableItem( null );
-		heightInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582380790 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		offsetInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582377815 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		wallInput = AppHost.ajpg.CreateUnitInput( ResourceStrings.GetString( 1582393232 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
-		filterToggle = AppHost.ajpg.CreateTextItem( ResourceStrings.GetString( 1582393223 ), ResourceStrings2.meq(), false );
+		group = AppHost.ControlToolkit.CreateContainer( ResourceStrings2.mia(), null );
+		grid = AppHost.ControlToolkit.CreateSelectableItem( null );
+		heightInput = AppHost.ControlToolkit.CreateUnitInput( ResourceStrings.GetString( 1582380790 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		offsetInput = AppHost.ControlToolkit.CreateUnitInput( ResourceStrings.GetString( 1582377815 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		wallInput = AppHost.ControlToolkit.CreateUnitInput( ResourceStrings.GetString( 1582393232 ), 5, 1, 50, 1, ResourceStrings.GetString( 1582504287 ) );
+		filterToggle = AppHost.ControlToolkit.CreateTextItem( ResourceStrings.GetString( 1582393223 ), ResourceStrings2.meq(), false );
 
 		grid.SetPalette( new float[] { 60, 40 } );
 		grid.SetOptions( new object[] { ResourceStrings2.mib() } );
@@ -265,7 +265,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			groupStlCommand.agyh( new FStlRegistration( oldStl ) );
 		}
 
-		AppSettings.UndoHistory.isr( groupStlCommand, false );
+		AppSettings.UndoHistory.AddStep( groupStlCommand, false );
 		Profiler.End();
 	}
 

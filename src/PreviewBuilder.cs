@@ -167,13 +167,13 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
     public float ScalePercentageZ { get { return ScaleZ * 100; } }
 
     [ItemName("SizeXMm3")]
-    public float SizeX { get { return Bounds.vnp().dje_z4YYDLJFR_ejd; } }
+    public float SizeX { get { return Bounds.GetSize().dje_z4YYDLJFR_ejd; } }
 
     [ItemName("SizeYMm3")]
-    public float SizeY { get { return Bounds.vnp().dje_zSSQQKY5C_ejd; } }
+    public float SizeY { get { return Bounds.GetSize().dje_zSSQQKY5C_ejd; } }
 
     [ItemName("SizeZMm3")]
-    public float SizeZ { get { return Bounds.vnp().dje_zQ2HGKRSG_ejd; } }
+    public float SizeZ { get { return Bounds.GetSize().dje_zQ2HGKRSG_ejd; } }
 
     [ItemName("SliceCount")]
     public int SliceCount { get { return sliceCount; } set { sliceCount = value; } }
@@ -200,7 +200,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
     public void AddStlPart(ObjectGroup group, int count)
     {
         // Bounds grows to cover every part added; SizeX, SizeY and SizeZ are read from it.
-        Bounds.voi(group.GetSecondaryBounds());
+        Bounds.Merge(group.GetSecondaryBounds());
         // Names build up across calls, each followed by the same fixed suffix.
         this.PartName = this.PartName + group.atpq + EncodedStringTable.LookupString(-2032509674);
         this.PartCount += 1;
@@ -362,7 +362,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         this.Price = 0;
         this.PricePrintProfile1 = 0;
         this.PricePrintProfile2 = 0;
-        this.Bounds.vnn();
+        this.Bounds.CollapseToOrigin();
         this.OriginalSizeX = 0;
         this.OriginalSizeY = 0;
         this.OriginalSizeZ = 0;

@@ -10,7 +10,7 @@ internal sealed class PreviewPolylinePainter : CanvasBase
     {
         // This branch draws a six-point outline and returns, so the four-point LawnGreen variant
         // below is never also drawn.
-        if (AppHost.ajox)
+        if (AppHost.HasWindows)
         {
             this.akfe(new SKPoint[]
             {

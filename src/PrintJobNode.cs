@@ -160,7 +160,7 @@ internal sealed class PrintJobNode : FTreeListObjects.FTreeNode
 
 		// Selection and slicing are refreshed before publishing so that listeners see the new
 		// state.
-		SceneState.objectSelection.adpx();
+		SceneState.objectSelection.CommitSelection();
 		SceneState.RefreshSlicing();
 
 		MessageBus.GetInstance().Publish(new OptionFlags());
@@ -172,7 +172,7 @@ internal sealed class PrintJobNode : FTreeListObjects.FTreeNode
 		a.SetFinished(!a.IsFinished());
 		FTransparent = !FTransparent;
 
-		SceneState.objectSelection.adpx();
+		SceneState.objectSelection.CommitSelection();
 		SceneState.RefreshSlicing();
 
 		MessageBus.GetInstance().Publish(new OptionFlags());

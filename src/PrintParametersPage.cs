@@ -31,9 +31,9 @@ internal sealed class PrintParametersPage : ToolBase
         this.AdjacentColor.SubmitVertex(ref adjacentColor);
         Vector33 moveDelta = SceneState.GetMoveDelta();
         this.MoveOffset.ApplyOffset(ref moveDelta);
-        this.AdorEnabled.SetBool(SceneState.objectSelection.ador);
+        this.AdorEnabled.SetBool(SceneState.objectSelection.TranslateMode);
         // On when either ador or ConfigFlags.amji is set, so it can differ from AdorEnabled.
-        this.AdorOrFlagEnabled.SetBool(SceneState.objectSelection.ador || ConfigFlags.amji);
+        this.AdorOrFlagEnabled.SetBool(SceneState.objectSelection.TranslateMode || ConfigFlags.amji);
         // The hover id is passed through only while SceneState.isBusyFlag is set. Otherwise 0 is
         // sent.
         if (!SceneState.isBusyFlag)

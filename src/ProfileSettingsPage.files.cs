@@ -27,6 +27,6 @@ internal sealed partial class ProfileSettingsPage
         BeamNode begin = new BeamNode(e.Model, SegmentKind.Straight, e.PrimarySettings, settings.DiameterBegin, 0f, AnchorKind.None, 1f);
         BeamNode finish = new BeamNode(e.Model, SegmentKind.Straight, end, settings.DiameterEnd, 0f, AnchorKind.None, 1f);
         sprue.AddSegment(new Connection(LinkKind.Middle, begin, finish, settings.DiameterMiddle, LinkMode.Once));
-        AppSettings.UndoHistory.isr(new ModelCommand(e.Model, sprue), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(e.Model, sprue), false);
     }
 }

@@ -47,22 +47,22 @@ internal sealed class ProfileUploader : ChartViewBase
         SetFilePath(address);
         nanoProfiles = new List<NanoDLPProfile>();
         BuildChart(true);
-        ipselect = AppHost.ajpg.CreateKeyValue("IP", string.Empty);
+        ipselect = AppHost.ControlToolkit.CreateKeyValue("IP", string.Empty);
         ipselect.AddChangedHandler(SetIP_Port);
-        bt_load = AppHost.ajpg.CreateImageButton(Bt_load_Click, ResourceStrings2.Reload());
-        lbl_title = AppHost.ajpg.CreateContainer("NanoDLP", new List<IPropertyBag> { ipselect, bt_load });
-        cb_Nanodlp_profiles = AppHost.ajpg.CreateTypedButton<NanoDLPProfile>(Cb_profiles_SelectedIndexChanged, string.Empty, nameof(NanoDLPProfile.Title));
-        lbl_nanoconfigruration = AppHost.ajpg.CreateThemedLabel(string.Empty);
-        lbl_log = AppHost.ajpg.CreateContainer(ResourceStrings2.PrintProfiles(), new List<IPropertyBag> { cb_Nanodlp_profiles, lbl_nanoconfigruration });
-        export_type = AppHost.ajpg.CreateGallery(ResourceStrings2.ExportName(), SetIP_Port, new List<string> { "STL", "SLC", ResourceStrings2.FileText() });
-        plate_name = AppHost.ajpg.CreateKeyValue(ResourceStrings2.PlatesTitle(), Path.GetFileNameWithoutExtension(address ?? string.Empty));
-        cb_upload_file = AppHost.ajpg.CreateKeyValue(ResourceStrings2.FileText(), address ?? string.Empty);
-        cb_Layer_Range = AppHost.ajpg.CreateTextItem(ResourceStrings2.Selected(), string.Empty, false);
-        PB = AppHost.ajpg.CreateProgressIndicator();
+        bt_load = AppHost.ControlToolkit.CreateImageButton(Bt_load_Click, ResourceStrings2.Reload());
+        lbl_title = AppHost.ControlToolkit.CreateContainer("NanoDLP", new List<IPropertyBag> { ipselect, bt_load });
+        cb_Nanodlp_profiles = AppHost.ControlToolkit.CreateTypedButton<NanoDLPProfile>(Cb_profiles_SelectedIndexChanged, string.Empty, nameof(NanoDLPProfile.Title));
+        lbl_nanoconfigruration = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
+        lbl_log = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.PrintProfiles(), new List<IPropertyBag> { cb_Nanodlp_profiles, lbl_nanoconfigruration });
+        export_type = AppHost.ControlToolkit.CreateGallery(ResourceStrings2.ExportName(), SetIP_Port, new List<string> { "STL", "SLC", ResourceStrings2.FileText() });
+        plate_name = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings2.PlatesTitle(), Path.GetFileNameWithoutExtension(address ?? string.Empty));
+        cb_upload_file = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings2.FileText(), address ?? string.Empty);
+        cb_Layer_Range = AppHost.ControlToolkit.CreateTextItem(ResourceStrings2.Selected(), string.Empty, false);
+        PB = AppHost.ControlToolkit.CreateProgressIndicator();
         // One full-width column, one row each: SetOptions reads a column width for every cell.
-        view_settings = AppHost.ajpg.CreateSelectableItem(null);
+        view_settings = AppHost.ControlToolkit.CreateSelectableItem(null);
         view_settings.SetPalette(new float[] { 100f });
-        view_settings_extra = AppHost.ajpg.CreateSelectableItem(null);
+        view_settings_extra = AppHost.ControlToolkit.CreateSelectableItem(null);
         view_settings_extra.SetPalette(new float[] { 100f });
         foreach (object row in new object[] { lbl_title, lbl_log })
             view_settings.SetOptions(new object[] { row });

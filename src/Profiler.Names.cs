@@ -33,12 +33,12 @@ internal static partial class Profiler
     public static bool IsOnMainThread() => IsUiThread();
 
     /// <summary>True when there is a window to update: not in console mode and on the UI thread.</summary>
-    public static bool IsActive() => !AppHost.ajow && IsUiThread();
+    public static bool IsActive() => !AppHost.RunsInConsole && IsUiThread();
 
     /// <summary>Hands the action to the host to run later on the UI thread (inline in console mode).</summary>
     public static void Schedule(Action action)
     {
-        if (AppHost.ajow)
+        if (AppHost.RunsInConsole)
         {
             action();
             return;

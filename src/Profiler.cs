@@ -14,7 +14,7 @@ internal static partial class Profiler
     /// </summary>
     public static void RunOnUiThread(Action action)
     {
-        if (AppHost.ajow)
+        if (AppHost.RunsInConsole)
         {
             action();
             return;
@@ -31,7 +31,7 @@ internal static partial class Profiler
 
     public static bool IsUiThread()
     {
-        return Thread.CurrentThread.ManagedThreadId.Equals(AppHost.ajpx);
+        return Thread.CurrentThread.ManagedThreadId.Equals(AppHost.UiThreadId);
     }
 
     public static void ViewFromFront()
@@ -66,13 +66,13 @@ internal static partial class Profiler
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
         }
-        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+        AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
         return false;
     }
 
     public static void ShowSelectionHint()
     {
-        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+        AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
     }
 
     public static int GetToolTipShowTime()
@@ -127,7 +127,7 @@ internal static partial class Profiler
             return true;
         }
 
-        AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
+        AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
         return false;
     }
 
@@ -154,7 +154,7 @@ internal static partial class Profiler
 
         // Only after confirmation is everything gathered into one batch, including base removal
         // for models that have a base.
-        if (AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.nce(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
+        if (AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.nce(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
         {
             var batch = new SupportBatch();
             foreach (RenderContext model in models)
@@ -165,7 +165,7 @@ internal static partial class Profiler
                     batch.agyf.Add(new kx(model));
                 }
             }
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
             return true;
         }
 
@@ -188,7 +188,7 @@ internal static partial class Profiler
             return true;
         }
 
-        if (AppHost.ajqe().__nf5859e0acd80433d6a308163(ResourceStrings2.mme(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
+        if (AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.mme(), ResourceStrings2.kut() + ResourceStrings.GetString(1582503830)))
         {
             var batch = new SupportBatch();
             foreach (RenderContext model in models)
@@ -198,7 +198,7 @@ internal static partial class Profiler
                     batch.agyf.Add(new kx(model));
                 }
             }
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
             return true;
         }
 

@@ -40,7 +40,7 @@ internal sealed class UdpUploadCommand : CommandBase
         // upload dialog is built.
         if (!AppSettings.GetSelectedMachine().SectionUdpUpload)
         {
-            AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.liz());
+            AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.liz());
             return;
         }
 
@@ -77,7 +77,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         // The diagnose page is only opened when peh reports true for JobDiagnosisPage.
         if (AppHost.ajpy().peh<JobDiagnosisPage>())
         {
-            ISceneNode s = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531749), false);
+            ISceneNode s = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531749), false);
             JobDiagnosisPage page = new JobDiagnosisPage(s);
             pht(page, s);
         }
@@ -202,15 +202,15 @@ internal sealed class SliceSettingsPanel : IPresenter
     protected override void BuildControls()
     {
         ggh(true);
-        section = AppHost.ajpg.CreateContainer(ResourceStrings2.mvu(), null);
-        settingsGrid = AppHost.ajpg.CreateSelectableItem(null);
-        colorOption = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mvv());
+        section = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mvu(), null);
+        settingsGrid = AppHost.ControlToolkit.CreateSelectableItem(null);
+        colorOption = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mvv());
         // The default of 0.1 falls between the bounds of 0.05 and 1.
-        xyResolution = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582391611), 0.1f, 0.05f, 1f, 0.01f, ResourceStrings.GetString(1582504287));
-        reduceMesh = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582391588), ResourceStrings2.mlp(), true);
+        xyResolution = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582391611), 0.1f, 0.05f, 1f, 0.01f, ResourceStrings.GetString(1582504287));
+        reduceMesh = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582391588), ResourceStrings2.mlp(), true);
         // Reduction defaults to 70 with a range of 0 to 95 in steps of 1.
-        reducePercent = AppHost.ajpg.CreateNumericUpDown(ResourceStrings.GetString(1582391767), 70, 0, 95, 1, ResourceStrings.GetString(1582507575));
-        keepSliceCurves = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582391751), ResourceStrings2.lsa(), false);
+        reducePercent = AppHost.ControlToolkit.CreateNumericUpDown(ResourceStrings.GetString(1582391767), 70, 0, 95, 1, ResourceStrings.GetString(1582507575));
+        keepSliceCurves = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582391751), ResourceStrings2.lsa(), false);
         // Column widths of 40 and 60 add up to 100.
         settingsGrid.SetPalette(new float[]{40f, 60f});
         settingsGrid.SetOptions(new object[]{colorOption});
@@ -254,7 +254,7 @@ internal sealed class SliceSettingsPanel : IPresenter
             c.XyResolution = xyResolution.Ratio();
             c.KeepSliceCurves = keepSliceCurves.IsChecked();
             c.ReduceMesh = reduceMesh.IsChecked();
-            c.xqv = GetSelectedModels();
+            c.TargetModels = GetSelectedModels();
             // Called after the settings are captured and before the job starts.
             __n3e2b1432df9f91725a12a5ac();
             // Anything other than BackgroundWorkStarted means no job runs, so the panel is reset

@@ -88,7 +88,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 			int bufferSize = ((num7 > 4096) ? 4096 : num7);
 			using BufferedStream bs = new BufferedStream(baseStream, bufferSize);
 			using ResourceReader br = new ResourceReader(bs);
-			renvatixFile.arfv(br, num3, date);
+			renvatixFile.ReadProject(br, num3, date);
 		}
 		catch (FirmwareException firmwareException)
 		{

@@ -16,7 +16,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 		string[] parts = text.Split(PropertyConverter.PairSeparator, System.StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
 		{
-			AppHost.ajse(string.Format(ResourceStrings.GetString(1582529730), asds, text, GetFormatHint()));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529730), asds, text, GetFormatHint()));
 			return false;
 		}
 		List<Vector2> list = new List<Vector2>();
@@ -30,7 +30,7 @@ internal sealed class PropertyListConverter : PropertyConverter
 			}
 			// The first part that fails to parse rejects the whole value, and the property keeps
 			// its old value.
-			AppHost.ajse(string.Format(ResourceStrings.GetString(1582529869) + input + ResourceStrings.GetString(1582529598), asds, text, GetFormatHint()));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529869) + input + ResourceStrings.GetString(1582529598), asds, text, GetFormatHint()));
 			return false;
 		}
 		property.SetValue(target, list);

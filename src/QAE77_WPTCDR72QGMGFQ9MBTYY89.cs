@@ -36,7 +36,7 @@ internal sealed class OpenPanelCommand : CommandBase {
       base.OnChanged(
       e
       );
-      new EulaDialog(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582374179), true), true).Refresh();
+      new EulaDialog(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582374179), true), true).Refresh();
     }
     #endregion
 }

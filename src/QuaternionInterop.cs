@@ -24,9 +24,6 @@ public partial struct Vector2
         Vector3 r = Vector3.Transform(new Vector3(v.X, v.Y, 0f), q);
         return new Vector2(r.X, r.Y);
     }
-
-    public static Vector2 arao(Vector2 v, Quaternion q) { return Transform(v, q); }
-    public static Vector2 asot(Vector2 v, Quaternion q) { return Transform(v, q); }
 }
 
 public partial struct Matrix4
@@ -38,8 +35,6 @@ public partial struct Matrix4
         RotationMatrix r = GetRotation(rowNormalise);
         return new Quaternion(r.X, r.Y, r.Z, r.W);
     }
-
-    public Quaternion xak(bool rowNormalise) { return ExtractRotation(rowNormalise); }
 
     public static Matrix4 CreateFromQuaternion(Quaternion q)
     {

@@ -31,7 +31,7 @@ public sealed class IntegerRadioGroup : UserControl, IntegerInput, ICaptionedIte
             iml.ImageSize = new Size(16,16);
             foreach (var item in icons)
             {
-                iml.Images.Add(BitmapConverter.eon(item));
+                iml.Images.Add(BitmapConverter.ToDrawingImage(item));
             }
         }
 

@@ -6,7 +6,7 @@ using System;
 internal sealed partial class RecentFilesTool : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public void orj() => RefreshRecentFiles();
+    public void UpdateRecentFiles() => RefreshRecentFiles();
 
     public RecentFilesTool() : base(ResourceStrings.GetString(1582376900))
     {

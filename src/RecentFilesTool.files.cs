@@ -31,9 +31,9 @@ internal sealed partial class RecentFilesTool
     private void SetImage(string name)
     {
         imageName = name;
-        if (AppHost.ajqq() == null)
+        if (AppHost.GetImageLoader() == null)
             return;
-        SkiaSharp.SKBitmap image = AppHost.ajqq().__nef9587a93d9f7657812c6eae(name, ThemeConfig.agit);
+        SkiaSharp.SKBitmap image = AppHost.GetImageLoader().__nef9587a93d9f7657812c6eae(name, ThemeConfig.IsDarkTheme);
         if (image != null)
             SetPreviewImage(image);
     }

@@ -50,7 +50,7 @@ internal sealed class RemoveFacesCommand : CommandBase
             {
                 // The model is looked up under the same resource string used as the command
                 // description.
-                ISceneNode faceModel = AppHost.ajpf.OpenSceneFile(ResourceStrings.GetString(1582536540), false);
+                ISceneNode faceModel = AppHost.Locator.OpenSceneFile(ResourceStrings.GetString(1582536540), false);
                 XtraFaceChange faceChange = new XtraFaceChange(faceModel);
                 // The completion action is replaced with the undo/redo handler, so EndBusy only
                 // runs if the model check fails.

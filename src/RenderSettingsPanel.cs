@@ -30,12 +30,12 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 	{
 		BuildFullLayout();
 		// Each toggle is created by the host; only mirror on X starts checked.
-		container = AppHost.ajpg.CreateContainer(ResourceStrings2.lyy(), null);
-		displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-		mirrorXToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582484053), ResourceStrings2.lyz(), true);
-		mirrorYToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582373883), ResourceStrings2.lza(), false);
-		mirrorZToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582392815), ResourceStrings2.lzb(), false);
-		copyToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582392807), ResourceStrings2.kvf(), false);
+		container = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.lyy(), null);
+		displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		mirrorXToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582484053), ResourceStrings2.lyz(), true);
+		mirrorYToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582373883), ResourceStrings2.lza(), false);
+		mirrorZToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582392815), ResourceStrings2.lzb(), false);
+		copyToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582392807), ResourceStrings2.kvf(), false);
 		displaySettings.SetPalette(new float[1] { 100f });
 		displaySettings.SetOptions(new object[] { mirrorXToggle });
 		displaySettings.SetOptions(new object[] { mirrorYToggle });
@@ -135,7 +135,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				copy.apyk = null;
 				batch.agyh(new StlItemHolder(copy));
 			}
-			AppSettings.UndoHistory.isr(batch, false);
+			AppSettings.UndoHistory.AddStep(batch, false);
 		}
 		else
 		{
@@ -162,7 +162,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				}
 				foreach (ChildItem child in model.apyx())
 				{
-					foreach (Mesh childMesh in child.qwm())
+					foreach (Mesh childMesh in child.GetChildren())
 					{
 						childMesh.srw(new Vector3(0f, 0f, 0f - rotated.Height + shift));
 					}

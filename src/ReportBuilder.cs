@@ -205,7 +205,7 @@ internal sealed partial class ReportBuilder {
 								// through StringUtil.ugg; with three items and body "a,", "b,",
 								// "c" that is "b," in the third pass.
 								if (number == items.Count - 1 && lineIndex == lastComma && lastComma > -1) {
-									ProcessLine(StringUtil.ugg(body[lineIndex], 1));
+									ProcessLine(StringUtil.TrimEndChars(body[lineIndex], 1));
 								} else {
 									ProcessLine(body[lineIndex]);
 								}

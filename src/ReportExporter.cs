@@ -24,22 +24,22 @@ internal sealed partial class ReportExporter : ChartViewBase
 	int totalMachineCount;
 	int processedMachineCount;
 	Dictionary<WhiteLabel, List<FMachineListDto>> machinesByLabel = new();
-	INamedItem titleItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mgn(), null);
-	IDisplaySettings displayItem1 = AppHost.ajpg.CreateSelectableItem(null);
-	IToggleItem inputFolderBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413871), string.Empty);
-	IToggleItem outputFolderBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582414041), string.Empty);
-	IImageItem browseInputButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.mpt(), null);
-	IImageItem browseOutputButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.mpt(), null);
-	IDisplaySettings displayItem2 = AppHost.ajpg.CreateSelectableItem(null);
-	IDisplaySettings displayItem3 = AppHost.ajpg.CreateSelectableItem(null);
-	IImageToggle allMachinesToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582414026), ResourceStrings.GetString(1582414069), false);
-	IToggleItem fileTypesBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413976), string.Empty);
-	IToggleItem machineListBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582413963), string.Empty);
-	IToggleItem logBox = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582414007), string.Empty);
-	IImageItem loadMachinesButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings.GetString(1582413995), null);
-	IIntSettings progressBar = AppHost.ajpg.CreateProgressIndicator();
-	IIntSettings overallProgressBar = AppHost.ajpg.CreateProgressIndicator();
-	IImageToggle orientAndSupportToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582447333), ResourceStrings.GetString(1582414163), false);
+	INamedItem titleItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mgn(), null);
+	IDisplaySettings displayItem1 = AppHost.ControlToolkit.CreateSelectableItem(null);
+	IToggleItem inputFolderBox = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582413871), string.Empty);
+	IToggleItem outputFolderBox = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582414041), string.Empty);
+	IImageItem browseInputButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.mpt(), null);
+	IImageItem browseOutputButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.mpt(), null);
+	IDisplaySettings displayItem2 = AppHost.ControlToolkit.CreateSelectableItem(null);
+	IDisplaySettings displayItem3 = AppHost.ControlToolkit.CreateSelectableItem(null);
+	IImageToggle allMachinesToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582414026), ResourceStrings.GetString(1582414069), false);
+	IToggleItem fileTypesBox = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582413976), string.Empty);
+	IToggleItem machineListBox = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582413963), string.Empty);
+	IToggleItem logBox = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582414007), string.Empty);
+	IImageItem loadMachinesButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings.GetString(1582413995), null);
+	IIntSettings progressBar = AppHost.ControlToolkit.CreateProgressIndicator();
+	IIntSettings overallProgressBar = AppHost.ControlToolkit.CreateProgressIndicator();
+	IImageToggle orientAndSupportToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582447333), ResourceStrings.GetString(1582414163), false);
 
 	// Zone 3: Constructors and finalizers
 	public ReportExporter(Compositor compositor, ItemEventArgs args)
@@ -91,7 +91,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void OnBrowseInputClicked(object? sender, EventArgs e)
 	{
-		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
+		using Compositor dialog = AppHost.Locator.__n96b7f4fee0d805829dea732a();
 		if (dialog.__na237b08343d77cf55d1a1ba0())
 		{
 			inputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
@@ -101,7 +101,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 
 	void OnBrowseOutputClicked(object? sender, EventArgs e)
 	{
-		using Compositor dialog = AppHost.ajpf.__n96b7f4fee0d805829dea732a();
+		using Compositor dialog = AppHost.Locator.__n96b7f4fee0d805829dea732a();
 		if (dialog.__na237b08343d77cf55d1a1ba0())
 		{
 			outputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
@@ -113,7 +113,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		// A missing input folder shows a message and leaves the previous summary unchanged.
 		if (!Directory.Exists(inputFolderBox.Heading()))
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582414312));
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582414312));
 			return;
 		}
 
@@ -167,7 +167,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				if (!string.IsNullOrEmpty(message))
 				{
-					AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.kvo() + Environment.NewLine + Environment.NewLine + Environment.NewLine + message.Replace(ResourceStrings.GetString(1582503938), string.Empty));
+					AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.kvo() + Environment.NewLine + Environment.NewLine + Environment.NewLine + message.Replace(ResourceStrings.GetString(1582503938), string.Empty));
 				}
 			}
 			else
@@ -440,7 +440,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				settings.CriticalBuildAngle = 30f;
 				settings.MoveToHeightAbovePlatform = 0f;
 				settings.OptimizeOrientationFor = AutoOrientateOptimization.Surface;
-				settings.xqv.Add(model);
+				settings.TargetModels.Add(model);
 				AppSettings.SetActiveView(new OrientationOptimizer2(OnJobProgress, OnStepCompleted, AppSettings.GetSelectedMachine(), settings));
 				AppSettings.GetActiveView().Run( true);
 				AppendLog(ResourceStrings.GetString(1582414679));
@@ -451,7 +451,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				};
 				AppSettings.SetActiveView(new AutoSupportJob(OnJobProgress, OnStepCompleted, models, AppSettings.GetSupportProfile(),  false));
 				AutoSupportJob job = (AutoSupportJob)AppSettings.GetActiveView();
-				job.fvk( true,  true,  true);
+				job.RunSynchronously( true,  true,  true);
 				AppendLog(ResourceStrings.GetString(1582414617));
 				AppendLog(ResourceStrings.GetString(1582414593));
 				model.RefreshBoxes();

@@ -31,13 +31,13 @@ internal sealed class ReportPanel : IPresenter
 	protected override void BuildControls()
 	{
 		ggh(true);
-		autoOrientateItem = AppHost.ajpg.CreateContainer(ResourceStrings2.kpf(), null);
-		displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-		optimizationSetting = AppHost.ajpg.CreateEnumRadioGroup<AutoOrientateOptimization>(nameof(AutoOrientateSettings.OptimizeOrientationFor), OnSettingChanged);
-		calculationsSetting = AppHost.ajpg.CreatePercentRange(nameof(AutoOrientateSettings.AmountOfCalculations), 64, 16, 324, 1, "-", false);
-		heightAbovePlatformSetting = AppHost.ajpg.CreateUnitInput(nameof(AutoOrientateSettings.MoveToHeightAbovePlatform), 5f, 0f, 100f, 1f, "mm");
-		criticalAngleSetting = AppHost.ajpg.CreateUnitInput(nameof(AutoOrientateSettings.CriticalBuildAngle), 30f, 10f, 90f, 1f, "°");
-		resetOrientationButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ResetValuesText());
+		autoOrientateItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kpf(), null);
+		displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		optimizationSetting = AppHost.ControlToolkit.CreateEnumRadioGroup<AutoOrientateOptimization>(nameof(AutoOrientateSettings.OptimizeOrientationFor), OnSettingChanged);
+		calculationsSetting = AppHost.ControlToolkit.CreatePercentRange(nameof(AutoOrientateSettings.AmountOfCalculations), 64, 16, 324, 1, "-", false);
+		heightAbovePlatformSetting = AppHost.ControlToolkit.CreateUnitInput(nameof(AutoOrientateSettings.MoveToHeightAbovePlatform), 5f, 0f, 100f, 1f, "mm");
+		criticalAngleSetting = AppHost.ControlToolkit.CreateUnitInput(nameof(AutoOrientateSettings.CriticalBuildAngle), 30f, 10f, 90f, 1f, "°");
+		resetOrientationButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ResetValuesText());
 		displaySettings.SetPalette(new float[] { 100f });
 		displaySettings.SetOptions(new object[] { optimizationSetting });
 		displaySettings.SetOptions(new object[] { calculationsSetting });

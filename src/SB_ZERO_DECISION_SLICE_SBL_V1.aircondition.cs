@@ -943,7 +943,7 @@ internal sealed class ScaleCache
 		{
 			return;
 		}
-		if (AppHost.ajow)
+		if (AppHost.RunsInConsole)
 		{
 			return;
 		}

@@ -36,7 +36,7 @@ internal sealed class SaveAsTool : CommandBase
             return;
         }
         // The dialog is disposed when the block exits, whatever IsOpen returns.
-        using (IDocumentSession sfd = AppHost.ajpf.GetSettingsStore())
+        using (IDocumentSession sfd = AppHost.Locator.GetSettingsStore())
         {
             sfd.Code(ResourceStrings2.SaveAsName());
             sfd.SaveRecords(AppHost.GetFileFilters(), false);

@@ -41,18 +41,18 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 		public void RemoveFromParentList()
 		{
 			// Both list operations do nothing when arge is null.
-			if (GetSceneObject().arge != null)
+			if (GetSceneObject().PartSupports != null)
 			{
-				List<ModelItem> list = GetSceneObject().arge.afvi();
+				List<ModelItem> list = GetSceneObject().PartSupports.afvi();
 				list.Remove(GetSceneNode());
 			}
 		}
 
 		public void AddToParentList()
 		{
-			if (GetSceneObject().arge != null)
+			if (GetSceneObject().PartSupports != null)
 			{
-				List<ModelItem> list = GetSceneObject().arge.afvi();
+				List<ModelItem> list = GetSceneObject().PartSupports.afvi();
 				// List.Add does not check for an existing entry, so calling this twice lists the
 				// node twice.
 				list.Add(GetSceneNode());

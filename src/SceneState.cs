@@ -339,7 +339,7 @@ internal static partial class SceneState
         List<string> names = new List<string>();
         names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
         names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
-        targetmachine.atpq = StringUtil.ugv(names, targetmachine.atpq, false, true);
+        targetmachine.atpq = StringUtil.GetUniqueName(names, targetmachine.atpq, false, true);
     }
 
     public static void EnsureUniqueMachineName(FCore.pelleria.Machine targetmachine)
@@ -348,7 +348,7 @@ internal static partial class SceneState
         // The machine itself is left out by Id, so its own current name is not in the list passed
         // to StringUtil.ugv.
         names.AddRange(GetSettings().Machines2.Where(a => a.Id != targetmachine.Id).Select(a => a.Name));
-        targetmachine.Name = StringUtil.ugv(names, targetmachine.Name, true, false);
+        targetmachine.Name = StringUtil.GetUniqueName(names, targetmachine.Name, true, false);
     }
 
     public static void RemoveThumbnail(string key)
@@ -481,23 +481,23 @@ internal static partial class SceneState
                                         // step and the rotation test below therefore use the
                                         // values from before the Z step.
                                         var bounds = platform.GetBounds();
-                                        if (bounds.vnj().dje_zQ2HGKRSG_ejd != 0)
+                                        if (bounds.GetMax().dje_zQ2HGKRSG_ejd != 0)
                                         {
                                             // Skipped when that coordinate is already zero.
                                             // Otherwise an extra -0.0001 is added to the negated
                                             // value.
-                                            platform.ApplyScale(0, 0, -bounds.vnj().dje_zQ2HGKRSG_ejd - 0.0001f);
+                                            platform.ApplyScale(0, 0, -bounds.GetMax().dje_zQ2HGKRSG_ejd - 0.0001f);
                                         }
-                                        if (platform.GetBounds().vno().aszf() != Vector2.dje_z45KHDVGK_ejd)
+                                        if (platform.GetBounds().GetCenter().aszf() != Vector2.dje_z45KHDVGK_ejd)
                                         {
-                                            platform.ApplyScale(-bounds.vno().dje_z4YYDLJFR_ejd, -bounds.vno().dje_zSSQQKY5C_ejd, 0f);
+                                            platform.ApplyScale(-bounds.GetCenter().dje_z4YYDLJFR_ejd, -bounds.GetCenter().dje_zSSQQKY5C_ejd, 0f);
                                         }
                                         // Turns the platform by 90 when its longer side, as read
                                         // from vnp, runs along a different axis from the machine's
                                         // longer side. A square machine (SizeX equal to SizeY)
                                         // never turns it.
-                                        if (machine.SizeX > machine.SizeY && bounds.vnp().dje_zSSQQKY5C_ejd > bounds.vnp().dje_z4YYDLJFR_ejd ||
-                                            machine.SizeX < machine.SizeY && bounds.vnp().dje_zSSQQKY5C_ejd < bounds.vnp().dje_z4YYDLJFR_ejd)
+                                        if (machine.SizeX > machine.SizeY && bounds.GetSize().dje_zSSQQKY5C_ejd > bounds.GetSize().dje_z4YYDLJFR_ejd ||
+                                            machine.SizeX < machine.SizeY && bounds.GetSize().dje_zSSQQKY5C_ejd < bounds.GetSize().dje_z4YYDLJFR_ejd)
                                         {
                                             platform.ApplyTransform(0f, 0f, 90, Vector33.dje_z45KHDVGK_ejd, false);
                                         }
@@ -569,12 +569,12 @@ internal static partial class SceneState
             // Parts for which buildBounds.voj is false are left out entirely. A part that reaches
             // past the build bounds in X or Y is kept only when SliceClipping is not Disable. A
             // part fully inside is always kept, and Z is not tested here.
-            if (buildBounds.voj(part.GetPrimaryBounds()))
+            if (buildBounds.ContainsBox(part.GetPrimaryBounds()))
             {
-                if (bounds.vnl().dje_z4YYDLJFR_ejd < buildBounds.vnl().dje_z4YYDLJFR_ejd ||
-                    bounds.vnj().dje_z4YYDLJFR_ejd > buildBounds.vnj().dje_z4YYDLJFR_ejd ||
-                    bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
-                    bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
+                if (bounds.GetMin().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
+                    bounds.GetMax().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
+                    bounds.GetMin().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
+                    bounds.GetMax().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
                 {
                     if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         result.Add(part);
@@ -603,12 +603,12 @@ internal static partial class SceneState
             {
                 var bounds = copy.CreateLabel(true);
 
-                if (buildBounds.voj(bounds))
+                if (buildBounds.ContainsBox(bounds))
                 {
-                    if (bounds.vnl().dje_z4YYDLJFR_ejd < buildBounds.vnl().dje_z4YYDLJFR_ejd ||
-                        bounds.vnj().dje_z4YYDLJFR_ejd > buildBounds.vnj().dje_z4YYDLJFR_ejd ||
-                        bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.vnl().dje_zSSQQKY5C_ejd ||
-                        bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.vnj().dje_zSSQQKY5C_ejd)
+                    if (bounds.vnl().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
+                        bounds.vnj().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
+                        bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
+                        bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
                     {
                         if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                             result.Add(copy);
@@ -1464,8 +1464,8 @@ internal static partial class SceneState
         Vector33 max = new Vector33(float.MinValue);
         foreach (ObjectGroup part in GetSelectedObjects())
         {
-            max = Vector33.asyo(part.GetSecondaryBounds().vnj(), max);
-            min = Vector33.asyn(part.GetSecondaryBounds().vnl(), min);
+            max = Vector33.asyo(part.GetSecondaryBounds().GetMax(), max);
+            min = Vector33.asyn(part.GetSecondaryBounds().GetMin(), min);
         }
         if (!min.Equals(initialMin) && !max.Equals(initialMax))
             return new BoundingBox2(min, max);
@@ -1514,8 +1514,8 @@ internal static partial class SceneState
             if (part.GetSecondaryBounds() == null)
                 part.ResetDisplay();
 
-            Vector33 min = part.GetSecondaryBounds().vnl();
-            Vector33 max = part.GetSecondaryBounds().vnj();
+            Vector33 min = part.GetSecondaryBounds().GetMin();
+            Vector33 max = part.GetSecondaryBounds().GetMax();
             if (max.dje_zQ2HGKRSG_ejd > maxObjectHeight)
                 maxObjectHeight = max.dje_zQ2HGKRSG_ejd;
 
@@ -1558,7 +1558,7 @@ internal static partial class SceneState
             }
             // Only Single-layer parts count as floating. Any minimum Z above zero qualifies, with
             // no tolerance.
-            if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().vnl().dje_zQ2HGKRSG_ejd > 0f)
+            if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd > 0f)
             {
                 floatingCount++;
                 floatingNames = floatingNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
@@ -1588,8 +1588,8 @@ internal static partial class SceneState
             BoundingBox2 bounds = copy.CreateLabel(true);
             if (bounds != null)
             {
-                Vector33 min = bounds.vnl();
-                Vector33 max = bounds.vnj();
+                Vector33 min = bounds.GetMin();
+                Vector33 max = bounds.GetMax();
                 if (max.dje_zQ2HGKRSG_ejd > maxObjectHeight)
                     maxObjectHeight = max.dje_zQ2HGKRSG_ejd;
 
@@ -1639,13 +1639,13 @@ internal static partial class SceneState
 
     private static void TrimWarnings()
     {
-        belowPlateNames = StringUtil.ugi(StringUtil.ugg(belowPlateNames, 2), 60);
-        outsideXyNames = StringUtil.ugi(StringUtil.ugg(outsideXyNames, 2), 60);
-        extraNames = StringUtil.ugi(StringUtil.ugg(extraNames, 2), 60);
-        supportNames = StringUtil.ugi(StringUtil.ugg(supportNames, 2), 60);
-        floatingNames = StringUtil.ugi(StringUtil.ugg(floatingNames, 2), 60);
-        warnNames = StringUtil.ugi(StringUtil.ugg(warnNames, 2), 60);
-        brokenModelNames = StringUtil.ugi(StringUtil.ugg(brokenModelNames, 2), 60);
+        belowPlateNames = StringUtil.Shorten(StringUtil.TrimEndChars(belowPlateNames, 2), 60);
+        outsideXyNames = StringUtil.Shorten(StringUtil.TrimEndChars(outsideXyNames, 2), 60);
+        extraNames = StringUtil.Shorten(StringUtil.TrimEndChars(extraNames, 2), 60);
+        supportNames = StringUtil.Shorten(StringUtil.TrimEndChars(supportNames, 2), 60);
+        floatingNames = StringUtil.Shorten(StringUtil.TrimEndChars(floatingNames, 2), 60);
+        warnNames = StringUtil.Shorten(StringUtil.TrimEndChars(warnNames, 2), 60);
+        brokenModelNames = StringUtil.Shorten(StringUtil.TrimEndChars(brokenModelNames, 2), 60);
     }
 
     public static void RefreshSlicing()
@@ -1946,7 +1946,7 @@ internal static partial class SceneState
         query = query + EncodedStringTable.LookupString(-2032513886) + AppStartup.consoleMode.ToString();
 
         if (path.StartsWith(EncodedStringTable.LookupString(-2032513870)))
-            path = StringUtil.ugh(path, 1);
+            path = StringUtil.TrimStartChars(path, 1);
 
         // Chooses which separator, if any, goes before the query, based on the markers the path
         // already contains and ends with.

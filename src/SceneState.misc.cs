@@ -12,6 +12,6 @@ internal static partial class SceneState
         List<string> names = new List<string>();
         names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
         names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
-        copy.CopyName = StringUtil.ugv(names, copy.CopyName, false, true);
+        copy.CopyName = StringUtil.GetUniqueName(names, copy.CopyName, false, true);
     }
 }

@@ -153,12 +153,12 @@ public sealed class SelectableItem : TableLayoutPanel, IDisplaySettings, IContai
 
     public SKColor GetBackgroundColor()
     {
-        return BitmapConverter.eoo(this.BackColor);
+        return BitmapConverter.ToSkiaColor(this.BackColor);
     }
 
     public void SetBackgroundColor(SKColor value)
     {
-        this.BackColor = BitmapConverter.eop(value);
+        this.BackColor = BitmapConverter.ToGdiColor(value);
     }
 
     public void SetIndex(int value)

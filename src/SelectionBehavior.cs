@@ -29,12 +29,12 @@ internal sealed class SelectionBehavior : ScreenBase
         cyv node = AppStartup.GetMainWindow().lza.ghb.Where(filter).FirstOrDefault<cyv>();
         if (node != null)
         {
-            SceneState.objectSelection.adpp(node.anpg);
-            SceneState.objectSelection.adof.qir(true);
-            SceneState.objectSelection.adof.qiw(false);
-            SceneState.objectSelection.adof.qil = false;
-            SceneState.objectSelection.adof.qim = false;
-            SceneState.objectSelection.adqe(1);
+            SceneState.objectSelection.SetPivotPoint(node.anpg);
+            SceneState.objectSelection.VisibleHandles.qir(true);
+            SceneState.objectSelection.VisibleHandles.qiw(false);
+            SceneState.objectSelection.VisibleHandles.qil = false;
+            SceneState.objectSelection.VisibleHandles.qim = false;
+            SceneState.objectSelection.SetCount(1);
         }
     }
 
@@ -49,8 +49,8 @@ internal sealed class SelectionBehavior : ScreenBase
         cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
         if (node != null)
         {
-            SceneState.objectSelection.adpp(node.anpg);
-            SceneState.undoHistory.mdn(new EventBinding(node, SceneState.objectSelection.adpk.xai()), false);
+            SceneState.objectSelection.SetPivotPoint(node.anpg);
+            SceneState.undoHistory.mdn(new EventBinding(node, SceneState.objectSelection.PendingTransform.xai()), false);
         }
     }
 
@@ -81,8 +81,8 @@ internal sealed class SelectionBehavior : ScreenBase
         // Resets adqe to 0 and qir to false, the reverse of what SelectMatchingItem sets.
         MessageBus.GetInstance().Subscribe<bch>(delegate (bch message)
         {
-            SceneState.objectSelection.adqe(0);
-            SceneState.objectSelection.adof.qir(false);
+            SceneState.objectSelection.SetCount(0);
+            SceneState.objectSelection.VisibleHandles.qir(false);
         }, this.GetId());
     }
 

@@ -10,18 +10,18 @@ public sealed class SelectionEvent : ObjectBase, IModelItem
     public readonly InverseRay Ray;
 
     /// <summary>The picked part.</summary>
-    public readonly ObjectGroup aewx;
+    public readonly ObjectGroup Group;
 
     /// <summary>The picked id (segment or triangle).</summary>
-    public readonly uint aewz;
+    public readonly uint TargetId;
 
     public SelectionEvent(int x, int y, int flags, ObjectGroup group, uint targetId, InverseRay ray)
     {
         X = x;
         Y = y;
         Flags = flags;
-        aewx = group;
-        aewz = targetId;
+        Group = group;
+        TargetId = targetId;
         Ray = ray;
     }
 }

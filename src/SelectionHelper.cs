@@ -184,7 +184,7 @@ internal sealed class SelectionHelper
 
         foreach (FCore.objects.ObjectGroup stl in items)
         {
-            if (stl.arge != null) count++;
+            if (stl.PartSupports != null) count++;
         }
 
         if (count == 0) return true;
@@ -198,7 +198,7 @@ internal sealed class SelectionHelper
 
             foreach (FCore.objects.ObjectGroup stl in items)
             {
-                if (stl.arge != null) group.Children.Add(new StateBinding(stl));
+                if (stl.PartSupports != null) group.Children.Add(new StateBinding(stl));
 
             }
 

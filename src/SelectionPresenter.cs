@@ -38,13 +38,13 @@ internal sealed class SelectionPresenter : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildFullLayout();
-        titleItem = AppHost.ajpg.CreateContainer(GetName(), null);
-        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-        selectionInfo = AppHost.ajpg.CreateKeyValue(EncodedStringTable.LookupString(-2032600365), LocalizedStrings.NoHoleSelectedText());
-        distanceSlider = AppHost.ajpg.CreateUnitInput(EncodedStringTable.LookupString(-2032600819), 1f, 0f, 100f, 1f, EncodedStringTable.LookupString(-2032502504));
-        modeCombo = AppHost.ajpg.CreatePercentRange(EncodedStringTable.LookupString(-2032600802), 1, 0, 2, 1, EncodedStringTable.LookupString(-2032513267), false);
-        supportInfo = AppHost.ajpg.CreateKeyValue(EncodedStringTable.LookupString(-2032600723), LocalizedStrings.LocalizedText0662());
-        splitOption = AppHost.ajpg.CreateTextItem(EncodedStringTable.LookupString(-2032615145), LocalizedStrings.SplitOptionText(), true);
+        titleItem = AppHost.ControlToolkit.CreateContainer(GetName(), null);
+        displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        selectionInfo = AppHost.ControlToolkit.CreateKeyValue(EncodedStringTable.LookupString(-2032600365), LocalizedStrings.NoHoleSelectedText());
+        distanceSlider = AppHost.ControlToolkit.CreateUnitInput(EncodedStringTable.LookupString(-2032600819), 1f, 0f, 100f, 1f, EncodedStringTable.LookupString(-2032502504));
+        modeCombo = AppHost.ControlToolkit.CreatePercentRange(EncodedStringTable.LookupString(-2032600802), 1, 0, 2, 1, EncodedStringTable.LookupString(-2032513267), false);
+        supportInfo = AppHost.ControlToolkit.CreateKeyValue(EncodedStringTable.LookupString(-2032600723), LocalizedStrings.LocalizedText0662());
+        splitOption = AppHost.ControlToolkit.CreateTextItem(EncodedStringTable.LookupString(-2032615145), LocalizedStrings.SplitOptionText(), true);
         displaySettings.SetPalette(new float[] { 100f });
         foreach (object item in new object[] { selectionInfo, modeCombo, distanceSlider, supportInfo, splitOption })
             displaySettings.SetOptions(new object[] { item });
@@ -175,7 +175,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
     {
         AppSettings.GetActiveView().PublishCommands(message);
         // The copies go on the undo stack as one step, only when the run was not cancelled and no message came back.
-        if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.isr((SupportBatch)result, false);
+        if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.AddStep((SupportBatch)result, false);
         // The job is let go and the picks cleared whatever the outcome, so clicks are taken again.
         AppSettings.SetActiveView(null);
         ClearSelection();

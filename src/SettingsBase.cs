@@ -26,7 +26,7 @@ internal partial class SettingsBase
 				string text = array[j];
 				if (!text.Contains(ResourceStrings.GetString(1582528055)))
 				{
-					AppHost.ajse(ResourceStrings.GetString(1582528047) + text);
+					AppHost.WriteCommandOutput(ResourceStrings.GetString(1582528047) + text);
 					return false;
 				}
 				// Empty parts are dropped, so "key=" yields one part and "a=b=c" yields three, and
@@ -34,7 +34,7 @@ internal partial class SettingsBase
 				string[] array2 = text.Split('=', StringSplitOptions.RemoveEmptyEntries);
 				if (array2.Length != 2)
 				{
-					AppHost.ajse(ResourceStrings.GetString(1582528207) + text);
+					AppHost.WriteCommandOutput(ResourceStrings.GetString(1582528207) + text);
 					return false;
 				}
 				// Keys match case-insensitively. An entry whose key matches no converter is

@@ -102,7 +102,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         // The icon size is 24 when ajox is set and 16 otherwise.
         int i = 24;
 
-        if (!(AppHost.ajox)) {
+        if (!(AppHost.HasWindows)) {
             i = 16;
         }
 
@@ -165,13 +165,13 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     }
 
     protected void BuildFullLayout() {
-        grid = AppHost.ajpg.CreateSelectableItem(null);
+        grid = AppHost.ControlToolkit.CreateSelectableItem(null);
 
         CreateMainControl();
 
-        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ControlToolkit.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
 
-        valueLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
+        valueLabel = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
         // Column weights 30/40/30 match the three options in order: main, label, secondary.
         grid.SetPalette(new float[] { 30, 40, 30 });
         grid.SetOptions(
@@ -183,7 +183,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     }
 
     protected void BuildSimpleLayout() {
-        grid = AppHost.ajpg.CreateSelectableItem(null);
+        grid = AppHost.ControlToolkit.CreateSelectableItem(null);
         CreateMainControl();
 
         // The second column holds a resource string as text beside the main control.
@@ -199,7 +199,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     }
 
     protected void CreateMainControl() {
-        mainItem = AppHost.ajpg.CreateImageButton(
+        mainItem = AppHost.ControlToolkit.CreateImageButton(
             OnMainControlChanged,
             ResourceStrings2.ktx(),
             TypeHelper.GetIcon(typeof(ToggleSwitch), null)
@@ -209,13 +209,13 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     }
 
     protected void CreateValueLabel() {
-        valueLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
+        valueLabel = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
     }
 
 
     //creates the secondary control
     protected void CreateSecondaryControl() {
-        secondaryItem = AppHost.ajpg.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+        secondaryItem = AppHost.ControlToolkit.CreateImageButton(OnSecondaryChanged, ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
     }
 
     //loads the ui - serialization

@@ -22,19 +22,19 @@ internal sealed class ShapeToolBase : ScreenBase {
     private void OnSelection(SelectionEvent selection) {
         // Handles only a selection of exactly one item that is a curve display. Anything else is
         // ignored.
-        if (selection.aewx.xgx().Count != 1) {
+        if (selection.Group.xgx().Count != 1) {
             return;
         }
 
-        if (!(selection.aewx.xgx().First() is CurvesDisplay)) {
+        if (!(selection.Group.xgx().First() is CurvesDisplay)) {
             return;
         }
 
-        CurvesDisplay curves = (CurvesDisplay)selection.aewx.xgx().First();
+        CurvesDisplay curves = (CurvesDisplay)selection.Group.xgx().First();
         float position = 0f;
         // position receives where along the segment the click fell. It is stored on the new
         // polyline.
-        var path = curves.FindSegmentAt(selection.aewz, out position);
+        var path = curves.FindSegmentAt(selection.TargetId, out position);
         if (path == null) {
             return;
         }
@@ -50,7 +50,7 @@ internal sealed class ShapeToolBase : ScreenBase {
         Polyline polyline = new Polyline();
         polyline.akjc = position;
         polyline.akjd = path;
-        polyline.akjb = selection.aewx;
+        polyline.akjb = selection.Group;
         polyline.akje = new ShapeRenderer(EncodedStringTable.LookupString(-2032505119));
         // The renderer gets the curve's render transform and the selection colour at creation
         // time.

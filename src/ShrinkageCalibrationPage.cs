@@ -193,9 +193,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             // The X component of the first element's GetTranslation is shown as the uniform
             // factor.
             scaleFactorInput.SetWidth(scale.dje_z4YYDLJFR_ejd);
-            sizeXInput.SetWidth(obj.GetPrimaryBounds().vnp().dje_z4YYDLJFR_ejd);
-            sizeYInput.SetWidth(obj.GetPrimaryBounds().vnp().dje_zSSQQKY5C_ejd);
-            sizeZInput.SetWidth(obj.GetPrimaryBounds().vnp().dje_zQ2HGKRSG_ejd);
+            sizeXInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_z4YYDLJFR_ejd);
+            sizeYInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_zSSQQKY5C_ejd);
+            sizeZInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_zQ2HGKRSG_ejd);
         }
         else
         {
@@ -229,9 +229,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             // For several groups the sizes come from their combined bounds, and the scale section
             // stays inactive.
             BoundingBox2 bounds = new BoundingBox2(lels, false);
-            sizeXInput.SetWidth(bounds.vnp().dje_z4YYDLJFR_ejd);
-            sizeYInput.SetWidth(bounds.vnp().dje_zSSQQKY5C_ejd);
-            sizeZInput.SetWidth(bounds.vnp().dje_zQ2HGKRSG_ejd);
+            sizeXInput.SetWidth(bounds.GetSize().dje_z4YYDLJFR_ejd);
+            sizeYInput.SetWidth(bounds.GetSize().dje_zSSQQKY5C_ejd);
+            sizeZInput.SetWidth(bounds.GetSize().dje_zQ2HGKRSG_ejd);
             sizeSectionLabel.SetActive(true);
             scaleSectionLabel.SetActive(false);
         }
@@ -265,7 +265,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
     private static Vector33 ShownSize()
     {
         List<ObjectGroup> lels = SceneState.GetSelectionForEdit();
-        return (SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false) : lels.First().GetPrimaryBounds()).vnp();
+        return (SceneState.CountSelectionSize() > 1 ? new BoundingBox2(lels, false) : lels.First().GetPrimaryBounds()).GetSize();
     }
 
     private void SizeZ_Changed(object sender, EventArgs e)
@@ -366,8 +366,8 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
                     scaleDeltaZ = scaleZ / currentScale.dje_zQ2HGKRSG_ejd;
                 }
             }
-            activeObject.GetSecondaryBounds().vnl();
-            Vector33 pivot = activeObject.GetPrimaryBounds().vno();
+            activeObject.GetSecondaryBounds().GetMin();
+            Vector33 pivot = activeObject.GetPrimaryBounds().GetCenter();
             pivot.dje_zQ2HGKRSG_ejd = activeObject.GetAngle();
             Matrix42.xaw(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
             activeObject.__n5075b1cc32c6b865ae3d539f(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);

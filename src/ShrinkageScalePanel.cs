@@ -48,47 +48,47 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildFullLayout();
-        sizeSection = AppHost.ajpg.CreateContainer("Size", null);
-        sizeSettings = AppHost.ajpg.CreateSelectableItem(null);
-        sizeXItem = AppHost.ajpg.CreateUnitInput("ScaleSizeX", 1f, 0.01f, 10000f, 0.1f, "mm");
-        sizeYItem = AppHost.ajpg.CreateUnitInput("ScaleSizeY", 1f, 0.01f, 10000f, 0.1f, "mm");
-        sizeZItem = AppHost.ajpg.CreateUnitInput("ScaleSizeZ", 1f, 0.01f, 10000f, 0.1f, "mm");
-        proportionalToggle = AppHost.ajpg.CreateTextItem("ScaleLinkAxes", "XYZ", true);
+        sizeSection = AppHost.ControlToolkit.CreateContainer("Size", null);
+        sizeSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        sizeXItem = AppHost.ControlToolkit.CreateUnitInput("ScaleSizeX", 1f, 0.01f, 10000f, 0.1f, "mm");
+        sizeYItem = AppHost.ControlToolkit.CreateUnitInput("ScaleSizeY", 1f, 0.01f, 10000f, 0.1f, "mm");
+        sizeZItem = AppHost.ControlToolkit.CreateUnitInput("ScaleSizeZ", 1f, 0.01f, 10000f, 0.1f, "mm");
+        proportionalToggle = AppHost.ControlToolkit.CreateTextItem("ScaleLinkAxes", "XYZ", true);
         sizeSettings.SetPalette(new float[] { 100f });
         sizeSettings.SetOptions(new object[] { sizeXItem });
         sizeSettings.SetOptions(new object[] { sizeYItem });
         sizeSettings.SetOptions(new object[] { sizeZItem });
         sizeSettings.SetOptions(new object[] { proportionalToggle });
         sizeSection.AddChild(sizeSettings);
-        scaleSection = AppHost.ajpg.CreateContainer(ResourceStrings2.GetScaleCaption(), null);
-        scaleSettings = AppHost.ajpg.CreateSelectableItem(null);
-        uniformScaleItem = AppHost.ajpg.CreateUnitInput("ScaleFactor", 1f, 0.001f, 1000f, 0.1f);
-        scaleFactorLabel = AppHost.ajpg.CreateThemedLabel();
-        resetButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ResetValuesText());
+        scaleSection = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.GetScaleCaption(), null);
+        scaleSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        uniformScaleItem = AppHost.ControlToolkit.CreateUnitInput("ScaleFactor", 1f, 0.001f, 1000f, 0.1f);
+        scaleFactorLabel = AppHost.ControlToolkit.CreateThemedLabel();
+        resetButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ResetValuesText());
         scaleSettings.SetPalette(new float[] { 40f, 30f, 30f });
         scaleSettings.SetOptions(new object[] { uniformScaleItem, scaleFactorLabel, resetButton });
         scaleSection.AddChild(scaleSettings);
-        shrinkageSection = AppHost.ajpg.CreateContainer("Shrinkage", null);
-        shrinkageSettings = AppHost.ajpg.CreateSelectableItem(null);
-        shrinkageXItem = AppHost.ajpg.CreateUnitInput("ShrinkageX", 1f, 0.5f, 2f, 0.0001f, string.Empty);
-        shrinkageYItem = AppHost.ajpg.CreateUnitInput("ShrinkageY", 1f, 0.5f, 2f, 0.0001f, string.Empty);
-        shrinkageZItem = AppHost.ajpg.CreateUnitInput("ShrinkageZ", 1f, 0.5f, 2f, 0.0001f, string.Empty);
-        shrinkageXLabel = AppHost.ajpg.CreateThemedLabel();
-        shrinkageYLabel = AppHost.ajpg.CreateThemedLabel();
-        shrinkageZLabel = AppHost.ajpg.CreateThemedLabel();
-        loadProfileShrinkageButton = AppHost.ajpg.CreateImageButton(null, "Load");
-        applyShrinkageButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+        shrinkageSection = AppHost.ControlToolkit.CreateContainer("Shrinkage", null);
+        shrinkageSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        shrinkageXItem = AppHost.ControlToolkit.CreateUnitInput("ShrinkageX", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageYItem = AppHost.ControlToolkit.CreateUnitInput("ShrinkageY", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageZItem = AppHost.ControlToolkit.CreateUnitInput("ShrinkageZ", 1f, 0.5f, 2f, 0.0001f, string.Empty);
+        shrinkageXLabel = AppHost.ControlToolkit.CreateThemedLabel();
+        shrinkageYLabel = AppHost.ControlToolkit.CreateThemedLabel();
+        shrinkageZLabel = AppHost.ControlToolkit.CreateThemedLabel();
+        loadProfileShrinkageButton = AppHost.ControlToolkit.CreateImageButton(null, "Load");
+        applyShrinkageButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ApplyText());
         shrinkageSettings.SetPalette(new float[] { 60f, 40f });
         shrinkageSettings.SetOptions(new object[] { shrinkageXItem, shrinkageXLabel });
         shrinkageSettings.SetOptions(new object[] { shrinkageYItem, shrinkageYLabel });
         shrinkageSettings.SetOptions(new object[] { shrinkageZItem, shrinkageZLabel });
         shrinkageSettings.SetOptions(new object[] { loadProfileShrinkageButton, applyShrinkageButton });
         shrinkageSection.AddChild(shrinkageSettings);
-        modelSection = AppHost.ajpg.CreateContainer("Fit", null);
-        fitSettings = AppHost.ajpg.CreateSelectableItem(null);
-        fitSizeItem = AppHost.ajpg.CreateUnitInput("FitMargin", 1f, 0f, 1000f, 0.1f, "mm");
-        fitCountItem = AppHost.ajpg.CreateUnitInput("FitCopies", 1f, 1f, 100f, 1f);
-        fitButton = AppHost.ajpg.CreateImageButton(null, "Fit");
+        modelSection = AppHost.ControlToolkit.CreateContainer("Fit", null);
+        fitSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        fitSizeItem = AppHost.ControlToolkit.CreateUnitInput("FitMargin", 1f, 0f, 1000f, 0.1f, "mm");
+        fitCountItem = AppHost.ControlToolkit.CreateUnitInput("FitCopies", 1f, 1f, 100f, 1f);
+        fitButton = AppHost.ControlToolkit.CreateImageButton(null, "Fit");
         fitSettings.SetPalette(new float[] { 40f, 30f, 30f });
         fitSettings.SetOptions(new object[] { fitSizeItem, fitCountItem, fitButton });
         modelSection.AddChild(fitSettings);
@@ -121,7 +121,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         shrinkageZItem.Ratio(AppSettings.GetPrintProfile().ShrinkageScaleZ);
         if (AppSettings.GetPrintProfile().ShrinkageScaleCorrection)
         {
-            AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mtt());
+            AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mtt());
         }
     }
 

@@ -29,7 +29,7 @@ internal static class SiAppHost
         FCore.fcode.ui.SiApp.SiOpenWinInitEx(options, WindowHandle);
         if (options.dje_zQ2MGZBBR_ejd == IntPtr.Zero)
         {
-            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mac() + ResourceStrings.GetString(1582500729));
+            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mac() + ResourceStrings.GetString(1582500729));
             return false;
         }
         Trace(ResourceStrings.GetString(1582500710), options.dje_zQ2MGZBBR_ejd.ToString() + ResourceStrings.GetString(1582500620));
@@ -41,7 +41,7 @@ internal static class SiAppHost
         ViewHandle = FCore.fcode.ui.SiApp.SiOpenEx(ThemeConfig.GetWhiteLabel().ToString(), -1, IntPtr.Zero, 1, options);
         if (ViewHandle == IntPtr.Zero)
         {
-            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mac() + ResourceStrings.GetString(1582500829));
+            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mac() + ResourceStrings.GetString(1582500829));
             return false;
         }
         Trace(ResourceStrings.GetString(1582500852), ViewHandle.ToString() + ResourceStrings.GetString(1582500843));

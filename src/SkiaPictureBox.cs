@@ -53,15 +53,15 @@ public sealed class SkiaPictureBox : System.Windows.Forms.PictureBox, IImageStyl
 
   public SkiaSharp.SKColor Tint
   {
-    get { return BitmapConverter.eoo(((System.Windows.Forms.Control) this).BackColor); }
-    set { ((System.Windows.Forms.Control) this).BackColor = BitmapConverter.eop(value); }
+    get { return BitmapConverter.ToSkiaColor(((System.Windows.Forms.Control) this).BackColor); }
+    set { ((System.Windows.Forms.Control) this).BackColor = BitmapConverter.ToGdiColor(value); }
   }
 
   public new SkiaSharp.SKBitmap Image
   {
     // Returns null when no image is set. Assigning null clears the image.
-    get { return ((System.Windows.Forms.PictureBox) this).Image is System.Drawing.Image image ? BitmapConverter.eol(image, false) : (SkiaSharp.SKBitmap) null; }
-    set { ((System.Windows.Forms.PictureBox) this).Image = value != null ? (System.Drawing.Image) BitmapConverter.eon(value) : (System.Drawing.Image) null; }
+    get { return ((System.Windows.Forms.PictureBox) this).Image is System.Drawing.Image image ? BitmapConverter.ToSKBitmap(image, false) : (SkiaSharp.SKBitmap) null; }
+    set { ((System.Windows.Forms.PictureBox) this).Image = value != null ? (System.Drawing.Image) BitmapConverter.ToDrawingImage(value) : (System.Drawing.Image) null; }
   }
 
   public bool IsPinned

@@ -45,9 +45,9 @@ internal sealed partial class SliceExportPage : ChartViewBase
         List<string> natalist = ScriptTemplate.knownNames.ToList();
         natalist.AddRange(availableavars);
         
-        gcodestart = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
-        gcodelayer = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
-        gcodeend = AppHost.ajpg.CreateCodeBox(natalist.ToArray());
+        gcodestart = AppHost.ControlToolkit.CreateCodeBox(natalist.ToArray());
+        gcodelayer = AppHost.ControlToolkit.CreateCodeBox(natalist.ToArray());
+        gcodeend = AppHost.ControlToolkit.CreateCodeBox(natalist.ToArray());
         
         // Palettes give column shares: 80/20 here, 30/70 for label and field rows below.
         boxmaintabstretch.SetPalette(new float[] { 80, 20 });
@@ -183,13 +183,13 @@ internal sealed partial class SliceExportPage : ChartViewBase
         NameInputDialog fj = new NameInputDialog(ResourceStrings2.lmn(), ResourceStrings.GetString(1582377608));
         fj.__na237b08343d77cf55d1a1ba0();
         // Nothing happens when the dialog is not confirmed.
-        if (fj.jcm())
+        if (fj.IsConfirmed())
         {
-            string ss = fj.jck();
+            string ss = fj.GetValue();
             
             if (string.IsNullOrEmpty(ss)) 
             {
-                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldj());
+                AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldj());
                 return;
             }
             
@@ -200,7 +200,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
             if (int.TryParse(ss, out pocet))
             {
                 // open dlg - filetype + file
-                IDocumentSession dd = AppHost.ajpf.__n1eaf165c4ac090f711ff2060();
+                IDocumentSession dd = AppHost.Locator.__n1eaf165c4ac090f711ff2060();
                 dd.Rename(ResourceStrings.GetString(1582500190), ResourceStrings.GetString(1582377602));
                 dd.Path(GetFileName());
                 
@@ -242,7 +242,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
                             }
                             writer.ExportGCode(dd.Path(), sjj, mch, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, mch));
                               
-                            AppHost.ajqe().__n91dda341045a0987de75cd8d
+                            AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d
                             (
                                 ResourceStrings2.mom() + ResourceStrings.GetString(1582503739) + dd.Path() + Environment.NewLine + Environment.NewLine + 
                                 ResourceStrings2.lfh() + ResourceStrings.GetString(1582503739) + Environment.NewLine +
@@ -255,19 +255,19 @@ internal sealed partial class SliceExportPage : ChartViewBase
                         }
                         catch(Exception)
                         {
-                            AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ljv());    
+                            AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ljv());    
                         }
                     }
                     else
                     {
-                        AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lju());  
+                        AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.lju());  
                         return;
                     }
                 }
             }
             else
             {
-                AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldj());    
+                AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.ldj());    
             }
         }
     }

@@ -20,15 +20,15 @@ internal sealed partial class SliceExportPage
         boxgcodepreviewtabstretch = AppHost.Factory.CreateDisplaySettings(null);
         boxsavecancelstretch = AppHost.Factory.CreateDisplaySettings(null);
         reflect2 = AppHost.Factory.CreateDisplaySettings(null);
-        mainpanel = AppHost.ajpg.CreateContainer(string.Empty, null);
-        gcodefilename = AppHost.ajpg.CreateKeyValue(string.Empty, machine.GcodeFilename ?? string.Empty);
-        gcodeeolattrib = AppHost.ajpg.CreateEnumComboBox<FCore.fjobV2.machineexportfiles.gcode_zaxis.GCodeEndOfLineChar>(string.Empty);
+        mainpanel = AppHost.ControlToolkit.CreateContainer(string.Empty, null);
+        gcodefilename = AppHost.ControlToolkit.CreateKeyValue(string.Empty, machine.GcodeFilename ?? string.Empty);
+        gcodeeolattrib = AppHost.ControlToolkit.CreateEnumComboBox<FCore.fjobV2.machineexportfiles.gcode_zaxis.GCodeEndOfLineChar>(string.Empty);
         gcodeeolattrib.SetValue(machine.GCodeLineEnding);
-        gcodelineformat = AppHost.ajpg.CreateKeyValue(string.Empty, machine.GCodeLineFormat ?? string.Empty);
-        exportstartingT = AppHost.ajpg.CreateKeyValue(string.Empty, string.Empty);
+        gcodelineformat = AppHost.ControlToolkit.CreateKeyValue(string.Empty, machine.GCodeLineFormat ?? string.Empty);
+        exportstartingT = AppHost.ControlToolkit.CreateKeyValue(string.Empty, string.Empty);
 
-        button_previewgcode = AppHost.ajpg.CreateImageButton(previewchanged, "Preview", null);
-        button_save = AppHost.ajpg.CreateImageButton(save, "Save", null);
+        button_previewgcode = AppHost.ControlToolkit.CreateImageButton(previewchanged, "Preview", null);
+        button_save = AppHost.ControlToolkit.CreateImageButton(save, "Save", null);
         button_cancel = AppHost.Factory.CreateImageItem(null, ResourceStrings2.GetRightIcon(), null);
         button_cancel.Deactivate(Model);
 

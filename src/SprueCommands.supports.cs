@@ -85,7 +85,7 @@ internal sealed partial class SprueSettingsPage
             sprue.AddSegment(new Connection(LinkKind.Sprue, previous, node, -1f, LinkMode.Once));
             previous = node;
         }
-        AppSettings.UndoHistory.isr(new ModelCommand(model, sprue), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, sprue), false);
     }
 }
 

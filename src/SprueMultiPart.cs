@@ -30,7 +30,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     }
     protected override EditableObject CloneCore() {
         SprueMultiPart copy = (SprueMultiPart)base.CloneCore();
-        copy.gwg(gwf().CreateCopy());
+        copy.StoreSettings(GetSettings().CreateCopy());
         return copy;
     }
     /// <summary>
@@ -40,7 +40,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     /// </summary>
     public void BuildSprueGeometry(List<Vector3> objectPoints, List<Vector3> directions) {
         ResetCollections();
-        FSprueMultiSettings settings = (FSprueMultiSettings)gwf();
+        FSprueMultiSettings settings = (FSprueMultiSettings)GetSettings();
         float avgX = objectPoints.Average(p => p.dje_zTB2J43P4_ejd);
         float avgY = objectPoints.Average(p => p.dje_z2TBKPFUF_ejd);
         float avgZ = objectPoints.Average(p => p.dje_zTFK5YCCZ_ejd);
@@ -57,15 +57,15 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
         // junction at z 7 and an end at z 2.
         Vector3 junctionPoint = center + direction * settings.DistanceJunction;
         Vector3 endPoint = junctionPoint + direction * settings.Length;
-        BeamNode junction = new BeamNode(gwh(), SegmentKind.Junction, junctionPoint, settings.DiameterJunction, 0, AnchorKind.None, 1);
+        BeamNode junction = new BeamNode(GetModel(), SegmentKind.Junction, junctionPoint, settings.DiameterJunction, 0, AnchorKind.None, 1);
         for (int i = 0; i < objectPoints.Count; i++) {
-            BeamNode objectNode = new BeamNode(gwh(), SegmentKind.JustSprue, objectPoints[i], settings.DiameterObject, 0, AnchorKind.None, 1);
+            BeamNode objectNode = new BeamNode(GetModel(), SegmentKind.JustSprue, objectPoints[i], settings.DiameterObject, 0, AnchorKind.None, 1);
             // Every object point gets its own arm, and all arms meet at the single shared junction
             // node.
             Connection arm = new Connection(LinkKind.Arms, objectNode, junction, -1, LinkMode.Auto);
             adtt(arm);
         }
-        BeamNode endNode = new BeamNode(gwh(), SegmentKind.End, endPoint, settings.DiameterEnd, 0, AnchorKind.None, 1);
+        BeamNode endNode = new BeamNode(GetModel(), SegmentKind.End, endPoint, settings.DiameterEnd, 0, AnchorKind.None, 1);
         // The middle link takes its own DiameterMiddle in fixed mode, while the arms pass -1 in
         // auto mode.
         Connection middle = new Connection(LinkKind.CrossConnections, junction, endNode, settings.DiameterMiddle, LinkMode.Fixed);
@@ -73,14 +73,14 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     }
     public override void OnSettingsChanged(FAttachedObjectSettings settings) {
         FSprueMultiSettings sprueSettings = (FSprueMultiSettings)settings;
-        gwg(sprueSettings);
+        StoreSettings(sprueSettings);
         foreach (BeamNode node in adtd().Where(n => n.pwi() == SegmentKind.JustSprue)) {
             node.pxd(sprueSettings.DiameterObject, true);
         }
         // FirstOrDefault followed by a member call throws when no junction, cross connection or
         // end node exists, so these calls need geometry built by BuildSprueGeometry first.
         adtd().Where(n => n.pwi() == SegmentKind.Junction).FirstOrDefault().pxd(sprueSettings.DiameterJunction, false);
-        Connection cross = adtf().Where(c => c.aiia() == LinkKind.CrossConnections).FirstOrDefault();
+        Connection cross = adtf().Where(c => c.GetOwner() == LinkKind.CrossConnections).FirstOrDefault();
         cross.ApplyWidth(true, sprueSettings.DiameterMiddle);
         cross.ApplyWidth(false, sprueSettings.DiameterMiddle);
         adtd().Where(n => n.pwi() == SegmentKind.End).FirstOrDefault().pxd(sprueSettings.DiameterEnd, false);

@@ -42,7 +42,7 @@ sealed partial class SprueRingTool : CommandBase {
         RenderContext model = picks[0].Owner;
         SprueRing ring = new SprueRing(model, AppSettings.GetSettings().SprueRingSettings);
         ring.BuildRingGeometry(picks.Select(p => p.StartKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, ring), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, ring), false);
     }
 
     /// <summary>

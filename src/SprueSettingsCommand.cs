@@ -48,7 +48,7 @@ sealed partial class SprueSettingsCommand : CommandBase
         RenderContext model = picks[0].Owner;
         SprueMultiPart sprue = new SprueMultiPart(model, AppSettings.GetSettings().SprueMultiSettings);
         sprue.BuildSprueGeometry(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, sprue), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, sprue), false);
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ internal sealed partial class SprueSettingsPage : ElementBase2 {
 			if (AppSettings.SetTool(new BatchSpawner(LocalizedStrings.LocalizedText1643(), ApplyWindowTool, ReleaseLock, false, 2, false), false)) {
 				SetHidden(true);
 				SetReadOnly(true);
-				ISceneNode node = AppHost.ajpf.CreateNode(EncodedStringTable.LookupString(-2032498201), true);
+				ISceneNode node = AppHost.Locator.CreateNode(EncodedStringTable.LookupString(-2032498201), true);
 				AppHost.ajpy().peg(new AttachedSettingsEditor(node, true, AppSettings.GetSettings().SprueLongSettings, false), node, true);
 			}
 			return;

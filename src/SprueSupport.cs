@@ -51,7 +51,7 @@ internal sealed partial class SprueSupport : CommandBase
         RenderContext model = picks[0].Owner;
         SprueStarObject star = new SprueStarObject(model, AppSettings.GetSettings().SprueStarInternalSettings);
         star.AddSprueSegments(picks.Select(p => p.StartKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, star), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, star), false);
     }
 
     public void HideSupports()

@@ -13,7 +13,7 @@ internal sealed class StateBinding : CreationTimestamp, ICommandTarget
 	public StateBinding(ObjectGroup stl)
 	{
 		SetState(stl);
-		SetArgument(stl.arge);
+		SetArgument(stl.PartSupports);
 	}
 	public ObjectGroup GetState()
 	{
@@ -34,12 +34,12 @@ internal sealed class StateBinding : CreationTimestamp, ICommandTarget
 
 	public void ClearArgument()
 	{
-		this.GetState().arge = null;
+		this.GetState().PartSupports = null;
 	}
 
 	public void ApplyArgument()
 	{
-		this.GetState().arge = this.GetArgument();
+		this.GetState().PartSupports = this.GetArgument();
 	}
 
 	public void Reset()

@@ -4,9 +4,9 @@ using System;
 
 internal sealed class SmoothingPanel : SettingsPanelBase
 {
-	private INamedItem panelItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mxg(), null);
+	private INamedItem panelItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mxg(), null);
 
-	private IDisplaySettings row = AppHost.ajpg.CreateSelectableItem(null);
+	private IDisplaySettings row = AppHost.ControlToolkit.CreateSelectableItem(null);
 
 	public SmoothingPanel(ISceneNode parent)
 		: base(parent, CommandRegistry.adqt)
@@ -50,7 +50,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		Mesh mesh = model.qwm().First().Duplicate();
 		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.algp()).ToList());
 		mesh.Finish();
-		AppSettings.UndoStack.isr(new DocumentJob(model, mesh), false);
+		AppSettings.UndoStack.AddStep(new DocumentJob(model, mesh), false);
 	}
 
 	protected override void OnSecondaryChanged(object sender, EventArgs e)

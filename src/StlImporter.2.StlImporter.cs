@@ -512,7 +512,7 @@ class ModelStlImporter : ModelImporter
                 {
 
                     ChildItem parentCData = new ChildItem(parentmf, new FAttachedObjectSettings(), mf.aseg);
-                    parentCData.qwm().Add(meshData);
+                    parentCData.GetChildren().Add(meshData);
 
                     // Queues the attachment command and returns, so the default unattached path
                     // below is skipped.
@@ -525,12 +525,12 @@ class ModelStlImporter : ModelImporter
         }
 
         //DEFAULT
-        if (AppHost.ajow)
+        if (AppHost.RunsInConsole)
         {
             while (mf.apzj() || mf.apzh())
             {
                 Thread.Sleep(50);
-                AppHost.ajse("importAtt   for vBuffers - FCore");
+                AppHost.WriteCommandOutput("importAtt   for vBuffers - FCore");
             }
         }
 

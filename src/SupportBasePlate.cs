@@ -65,14 +65,14 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     protected override EditableObject CloneCore()
     {
         SupportBasePlate fSupportBaseplate = (SupportBasePlate)base.CloneCore();
-        fSupportBaseplate.gwg(gwf().__nc3075fe77575959dc1704d4d());
+        fSupportBaseplate.StoreSettings(GetSettings().__nc3075fe77575959dc1704d4d());
         return fSupportBaseplate;
     }
 
     public override void ResetStyles()
     {
         // Every mesh is reset to all flags off, then set visible, active and snapping to angle.
-        foreach (Mesh mesh in this.qwm())
+        foreach (Mesh mesh in this.GetChildren())
         {
             mesh.snd.SetAll(false);
             mesh.snd.Visible = true;
@@ -89,7 +89,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             // The contour result also sets contour mode from hasFrenToExclude. If no contour is
             // returned, the outline stays empty.
-            List<List<Vector2>> contour = gwh().aqap(true, false, out var hasFrenToExclude, out posExtra, 256);
+            List<List<Vector2>> contour = GetModel().aqap(true, false, out var hasFrenToExclude, out posExtra, 256);
             if (contour.Count > 0)
             {
                 ret = contour[0];
@@ -169,19 +169,19 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     private BoundingBox SimulateOutterWallsOnTheirOwnPlate()
     {
-        BoundingBox boundingBoxOfSelected = this.gwh().apzb();
+        BoundingBox boundingBoxOfSelected = this.GetModel().apzb();
         // The existing base plate is taken out while the bounds are recomputed, so its footprint
         // does not enlarge the box. It is added back afterwards.
-        if (this.gwh().apyx().Any((ChildItem g) => g is SupportBasePlate))
+        if (this.GetModel().apyx().Any((ChildItem g) => g is SupportBasePlate))
         {
             // don't let the other baseplate join the bounding box by temporarily removing it
-            var baseplate = (SupportBasePlate)this.gwh().apyx().FirstOrDefault((ChildItem g) => g is SupportBasePlate);
-            this.gwh().apyx().Remove(baseplate);
+            var baseplate = (SupportBasePlate)this.GetModel().apyx().FirstOrDefault((ChildItem g) => g is SupportBasePlate);
+            this.GetModel().apyx().Remove(baseplate);
 
-            this.gwh().__nc0778b57ed31562f0fe03bac();
-            boundingBoxOfSelected = this.gwh().apzb();
+            this.GetModel().__nc0778b57ed31562f0fe03bac();
+            boundingBoxOfSelected = this.GetModel().apzb();
 
-            this.gwh().apyx().Add(baseplate);
+            this.GetModel().apyx().Add(baseplate);
         }
 
         return boundingBoxOfSelected;
@@ -241,15 +241,15 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     public void GenerateGeometry(List<Vector2> pts)
     {
         List<Triangle> list = new List<Triangle>();
-        FSupportBasePlateSetting fSupportBasePlateSetting = (FSupportBasePlateSetting)gwf();
+        FSupportBasePlateSetting fSupportBasePlateSetting = (FSupportBasePlateSetting)GetSettings();
         BoundingBox boundingBoxOfSelected = SimulateOutterWallsOnTheirOwnPlate();
         Vector3 min = boundingBoxOfSelected.GetMin();
         Vector3 max = boundingBoxOfSelected.GetMax();
         // These are three Z levels: the bottom, mid-height and top of the plate. For example, with
         // Height 2 they are base, base+1 and base+2.
-        float num = gwh().apyt();
-        float num2 = gwh().apyt() + fSupportBasePlateSetting.Height / 2f;
-        float num3 = gwh().apyt() + fSupportBasePlateSetting.Height;
+        float num = GetModel().apyt();
+        float num2 = GetModel().apyt() + fSupportBasePlateSetting.Height / 2f;
+        float num3 = GetModel().apyt() + fSupportBasePlateSetting.Height;
         float drainageHoleLength = fSupportBasePlateSetting.DrainageHoleLength;
         pts = pts ?? ComputeBasePoints(fSupportBasePlateSetting, boundingBoxOfSelected);
         // All rings derive from list2, the outline offset by twice Offset. Relative to list2,
@@ -509,7 +509,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         FaceMesh faceMesh = new FaceMesh(AppSettings.GetAppSettings().NodeColor, list);
         __na41c499414ba9c9aee938531();
 
-        qwm().Add(faceMesh);
+        GetChildren().Add(faceMesh);
     }
 
     private void DrawTextOnBasePlate(List<Triangle> linesForModel, List<Vector2> textAnchor, float height)
@@ -519,7 +519,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             List<TextOutline> list = new List<TextOutline>();
             // Spaces become '-' so that each character yields its own glyph.
-            string text = gwh().aseg.Replace(ResourceStrings.GetString(1582503163), string.Empty).Replace(' ', '-');
+            string text = GetModel().aseg.Replace(ResourceStrings.GetString(1582503163), string.Empty).Replace(' ', '-');
             for (int i = 0; i < text.Length; i++)
             {
                 TextOutline letter = new TextOutline(text[i].ToString(), useableLetters, height * 0.4f);
@@ -561,7 +561,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     public override void OnSettingsChanged(FAttachedObjectSettings object_setttings)
     {
         // Settings must be stored first, because GenerateGeometry reads them through gwf.
-        gwg((FSupportBasePlateSetting)object_setttings);
+        StoreSettings((FSupportBasePlateSetting)object_setttings);
         GenerateGeometry(null);
 
         // Segment flags are reset after regeneration because the mesh list was replaced.
@@ -579,18 +579,18 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // the base update is skipped.
         if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
         {
-            if (this.qwm().Count > 0)
+            if (this.GetChildren().Count > 0)
             {
-                this.qwm().First().sot(0.3f);
+                this.GetChildren().First().sot(0.3f);
             }
             if (AppSettings.IsPickingPass)
             {
                 return;
             }
         }
-        else if (this.qwm().Count > 0)
+        else if (this.GetChildren().Count > 0)
         {
-            this.qwm().First().sot(1f);
+            this.GetChildren().First().sot(1f);
         }
 
         base.__n3834b1840bbaf66500118dee();
@@ -617,7 +617,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // other rotations are ignored.
         if (deg != 0f && x_dir == 0f && z_dir == 0f)
         {
-            foreach (Mesh mesh in this.qwm())
+            foreach (Mesh mesh in this.GetChildren())
             {
                 mesh.srv(x_dir, z_dir, deg, center, false);
             }
@@ -629,7 +629,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // The mesh moves only in the plane. zValue is never used and 0 is passed for Z.
         if (mouseX != 0f || mouseY != 0f)
         {
-            foreach (Mesh mesh in this.qwm())
+            foreach (Mesh mesh in this.GetChildren())
             {
                 mesh.srw(mouseX, mouseY, 0f);
             }

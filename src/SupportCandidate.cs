@@ -126,7 +126,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
 
                 // If no ray produced a line, the job stops here, and any models after this one are
                 // not processed.
-                if (block.qwm().Count == 0)
+                if (block.GetChildren().Count == 0)
                 {
                     Failed = true;
                     IsJobRunning = false;
@@ -144,9 +144,9 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 if (mergeLines)
                 {
                     ProgressReporter.amav(95, 100, ResourceStrings2.lrm());
-                    FaceMesh merged = FaceMesh.MergeMeshes(block.qwm(), new SKColor?(AppSettings.GetAppSettings().NodeLineColor));
+                    FaceMesh merged = FaceMesh.MergeMeshes(block.GetChildren(), new SKColor?(AppSettings.GetAppSettings().NodeLineColor));
                     EmptyPropertyList mergedList = new EmptyPropertyList(selectedObject, new FAttachedObjectSettings());
-                    mergedList.qwm().Add(merged);
+                    mergedList.GetChildren().Add(merged);
                     batch.agyh(new ModelCommand(selectedObject, mergedList));
                 }
                 else

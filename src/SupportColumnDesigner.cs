@@ -137,19 +137,19 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	protected override void BuildControls()
 	{
 		BuildFullLayout();
-		modelNameItem = AppHost.ajpg.CreateKeyValue(nameof(modelNameItem), string.Empty);
-		profileSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		profileHeader = AppHost.ajpg.CreateContainer(nameof(profileHeader), null);
-		profilePanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		rimInnerOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(rimInnerOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		rimWidthInput = AppHost.ajpg.CreateUnitInput(nameof(rimWidthInput), 1f, 0f, 5f, 0.1f, "mm");
-		rimOuterOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(rimOuterOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		lipDepthInput = AppHost.ajpg.CreateUnitInput(nameof(lipDepthInput), 1f, 0f, 5f, 0.1f, "mm");
-		lipWidthInput = AppHost.ajpg.CreateUnitInput(nameof(lipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
-		capOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(capOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		showProfileToggle = AppHost.ajpg.CreateTextItem(nameof(showProfileToggle), string.Empty, true);
-		sketchButton = AppHost.ajpg.CreateImageButton(null, nameof(sketchButton));
-		applyProfileButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		modelNameItem = AppHost.ControlToolkit.CreateKeyValue(nameof(modelNameItem), string.Empty);
+		profileSectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		profileHeader = AppHost.ControlToolkit.CreateContainer(nameof(profileHeader), null);
+		profilePanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		rimInnerOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(rimInnerOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		rimWidthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(rimWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		rimOuterOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(rimOuterOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		lipDepthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(lipDepthInput), 1f, 0f, 5f, 0.1f, "mm");
+		lipWidthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(lipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		capOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(capOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		showProfileToggle = AppHost.ControlToolkit.CreateTextItem(nameof(showProfileToggle), string.Empty, true);
+		sketchButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(sketchButton));
+		applyProfileButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ApplyText());
 		profilePanelSettings.SetPalette(new float[] { 50f, 50f });
 		profilePanelSettings.SetOptions(new object[] { rimInnerOffsetInput });
 		profilePanelSettings.SetOptions(new object[] { rimWidthInput });
@@ -160,35 +160,35 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		profilePanelSettings.SetOptions(new object[] { showProfileToggle });
 		profilePanelSettings.SetOptions(new object[] { sketchButton, applyProfileButton });
 		profileHeader.AddChild(profilePanelSettings);
-		profilePreviewTitle = AppHost.ajpg.CreateContainer(nameof(profilePreviewTitle), null);
-		profilePreviewSettings = AppHost.ajpg.CreateSelectableItem(null);
-		profilePreviewImage = AppHost.ajpg.CreatePictureBox();
+		profilePreviewTitle = AppHost.ControlToolkit.CreateContainer(nameof(profilePreviewTitle), null);
+		profilePreviewSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		profilePreviewImage = AppHost.ControlToolkit.CreatePictureBox();
 		profilePreviewSettings.SetPalette(new float[] { 100f });
 		profilePreviewSettings.SetOptions(new object[] { profilePreviewImage });
 		profilePreviewTitle.AddChild(profilePreviewSettings);
 		profileSectionSettings.SetPalette(new float[] { 100f });
 		profileSectionSettings.SetOptions(new object[] { profileHeader });
 		profileSectionSettings.SetOptions(new object[] { profilePreviewTitle });
-		placementSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		placementHeader = AppHost.ajpg.CreateContainer(nameof(placementHeader), null);
-		placementPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		placementButton = AppHost.ajpg.CreateImageButton(null, nameof(placementButton));
-		applyPlacementButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		placementSectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		placementHeader = AppHost.ControlToolkit.CreateContainer(nameof(placementHeader), null);
+		placementPanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		placementButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(placementButton));
+		applyPlacementButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ApplyText());
 		placementPanelSettings.SetPalette(new float[] { 50f, 50f });
 		placementPanelSettings.SetOptions(new object[] { placementButton, applyPlacementButton });
 		placementHeader.AddChild(placementPanelSettings);
 		placementSectionSettings.SetPalette(new float[] { 100f });
 		placementSectionSettings.SetOptions(new object[] { placementHeader });
-		orientationSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		orientationHeader = AppHost.ajpg.CreateContainer(nameof(orientationHeader), null);
-		orientationPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		tiltInput = AppHost.ajpg.CreateUnitInput(nameof(tiltInput), 0f, -360f, 360f, 0.1f, "deg");
-		turnInput = AppHost.ajpg.CreateUnitInput(nameof(turnInput), 0f, -360f, 360f, 0.1f, "deg");
-		heightInput = AppHost.ajpg.CreateUnitInput(nameof(heightInput), 5f, 0f, 100f, 1f, "mm");
-		pitchAxisChoice = AppHost.ajpg.CreateGallery(nameof(pitchAxisChoice), null, new List<string> { ResourceStrings.GetString(1582384996), ResourceStrings.GetString(1582384924) });
-		flipSideChoice = AppHost.ajpg.CreateGallery(nameof(flipSideChoice), null, new List<string> { bool.TrueString, bool.FalseString });
-		orientButton = AppHost.ajpg.CreateImageButton(null, nameof(orientButton));
-		undoOrientButton = AppHost.ajpg.CreateImageButton(null, nameof(undoOrientButton));
+		orientationSectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		orientationHeader = AppHost.ControlToolkit.CreateContainer(nameof(orientationHeader), null);
+		orientationPanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		tiltInput = AppHost.ControlToolkit.CreateUnitInput(nameof(tiltInput), 0f, -360f, 360f, 0.1f, "deg");
+		turnInput = AppHost.ControlToolkit.CreateUnitInput(nameof(turnInput), 0f, -360f, 360f, 0.1f, "deg");
+		heightInput = AppHost.ControlToolkit.CreateUnitInput(nameof(heightInput), 5f, 0f, 100f, 1f, "mm");
+		pitchAxisChoice = AppHost.ControlToolkit.CreateGallery(nameof(pitchAxisChoice), null, new List<string> { ResourceStrings.GetString(1582384996), ResourceStrings.GetString(1582384924) });
+		flipSideChoice = AppHost.ControlToolkit.CreateGallery(nameof(flipSideChoice), null, new List<string> { bool.TrueString, bool.FalseString });
+		orientButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(orientButton));
+		undoOrientButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(undoOrientButton));
 		orientationPanelSettings.SetPalette(new float[] { 50f, 50f });
 		orientationPanelSettings.SetOptions(new object[] { tiltInput });
 		orientationPanelSettings.SetOptions(new object[] { turnInput });
@@ -199,28 +199,28 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		orientationHeader.AddChild(orientationPanelSettings);
 		orientationSectionSettings.SetPalette(new float[] { 100f });
 		orientationSectionSettings.SetOptions(new object[] { orientationHeader });
-		columnSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		columnHeader = AppHost.ajpg.CreateContainer(nameof(columnHeader), null);
-		columnPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		columnStartOption = AppHost.ajpg.CreateEnumComboBox<EyewearColumnStart>(nameof(columnStartOption));
-		tipBottomOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(tipBottomOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		tipWidthInput = AppHost.ajpg.CreateUnitInput(nameof(tipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
-		tipTopOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(tipTopOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		columnSizeInput = AppHost.ajpg.CreateUnitInput(nameof(columnSizeInput), 1f, 0f, 5f, 0.1f, "mm");
-		columnShapeOption = AppHost.ajpg.CreateEnumComboBox<EyewearColumnShape>(nameof(columnShapeOption));
-		columnThicknessInput = AppHost.ajpg.CreateUnitInput(nameof(columnThicknessInput), 1f, 0f, 5f, 0.1f, "mm");
-		columnScaleInput = AppHost.ajpg.CreateUnitInput(nameof(columnScaleInput), 1f, 0f, 5f, 0.1f, "x");
-		closeHollowEndsToggle = AppHost.ajpg.CreateTextItem(nameof(closeHollowEndsToggle), string.Empty, false);
-		bridgeToggle = AppHost.ajpg.CreateTextItem(nameof(bridgeToggle), string.Empty, false);
-		bridgeWidthInput = AppHost.ajpg.CreateUnitInput(nameof(bridgeWidthInput), 1f, 0f, 5f, 0.1f, "mm");
-		braceAngleInput = AppHost.ajpg.CreateUnitInput(nameof(braceAngleInput), 45f, 0f, 90f, 1f, "deg");
-		braceWidthInput = AppHost.ajpg.CreateUnitInput(nameof(braceWidthInput), 1f, 0f, 5f, 0.1f, "mm");
-		braceDepthInput = AppHost.ajpg.CreateUnitInput(nameof(braceDepthInput), 1f, 0f, 5f, 0.1f, "mm");
-		braceOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(braceOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
-		autoBracePointsToggle = AppHost.ajpg.CreateTextItem(nameof(autoBracePointsToggle), string.Empty, false);
-		showColumnToggle = AppHost.ajpg.CreateTextItem(nameof(showColumnToggle), string.Empty, true);
-		columnEditButton = AppHost.ajpg.CreateImageButton(null, nameof(columnEditButton));
-		applyColumnButton = AppHost.ajpg.CreateImageButton(null, ResourceStrings2.ApplyText());
+		columnSectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		columnHeader = AppHost.ControlToolkit.CreateContainer(nameof(columnHeader), null);
+		columnPanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		columnStartOption = AppHost.ControlToolkit.CreateEnumComboBox<EyewearColumnStart>(nameof(columnStartOption));
+		tipBottomOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(tipBottomOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		tipWidthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(tipWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		tipTopOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(tipTopOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnSizeInput = AppHost.ControlToolkit.CreateUnitInput(nameof(columnSizeInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnShapeOption = AppHost.ControlToolkit.CreateEnumComboBox<EyewearColumnShape>(nameof(columnShapeOption));
+		columnThicknessInput = AppHost.ControlToolkit.CreateUnitInput(nameof(columnThicknessInput), 1f, 0f, 5f, 0.1f, "mm");
+		columnScaleInput = AppHost.ControlToolkit.CreateUnitInput(nameof(columnScaleInput), 1f, 0f, 5f, 0.1f, "x");
+		closeHollowEndsToggle = AppHost.ControlToolkit.CreateTextItem(nameof(closeHollowEndsToggle), string.Empty, false);
+		bridgeToggle = AppHost.ControlToolkit.CreateTextItem(nameof(bridgeToggle), string.Empty, false);
+		bridgeWidthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(bridgeWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceAngleInput = AppHost.ControlToolkit.CreateUnitInput(nameof(braceAngleInput), 45f, 0f, 90f, 1f, "deg");
+		braceWidthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(braceWidthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceDepthInput = AppHost.ControlToolkit.CreateUnitInput(nameof(braceDepthInput), 1f, 0f, 5f, 0.1f, "mm");
+		braceOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(braceOffsetInput), 1f, 0f, 5f, 0.1f, "mm");
+		autoBracePointsToggle = AppHost.ControlToolkit.CreateTextItem(nameof(autoBracePointsToggle), string.Empty, false);
+		showColumnToggle = AppHost.ControlToolkit.CreateTextItem(nameof(showColumnToggle), string.Empty, true);
+		columnEditButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(columnEditButton));
+		applyColumnButton = AppHost.ControlToolkit.CreateImageButton(null, ResourceStrings2.ApplyText());
 		columnPanelSettings.SetPalette(new float[] { 50f, 50f });
 		columnPanelSettings.SetOptions(new object[] { columnStartOption });
 		columnPanelSettings.SetOptions(new object[] { tipBottomOffsetInput });
@@ -241,23 +241,23 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		columnPanelSettings.SetOptions(new object[] { showColumnToggle });
 		columnPanelSettings.SetOptions(new object[] { columnEditButton, applyColumnButton });
 		columnHeader.AddChild(columnPanelSettings);
-		columnPreviewSettings = AppHost.ajpg.CreateSelectableItem(null);
-		columnPreviewImage = AppHost.ajpg.CreatePictureBox();
+		columnPreviewSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		columnPreviewImage = AppHost.ControlToolkit.CreatePictureBox();
 		columnPreviewSettings.SetPalette(new float[] { 100f });
 		columnPreviewSettings.SetOptions(new object[] { columnPreviewImage });
 		columnSectionSettings.SetPalette(new float[] { 100f });
 		columnSectionSettings.SetOptions(new object[] { columnHeader });
 		columnSectionSettings.SetOptions(new object[] { columnPreviewSettings });
-		basePlateSectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		basePlateHeader = AppHost.ajpg.CreateContainer(nameof(basePlateHeader), null);
-		basePlatePanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		basePlateHeightInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.Height), 2f, 0.1f, 10f, 0.1f, "mm");
-		basePlateOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.Offset), 1f, 0f, 20f, 0.1f, "mm");
-		basePlateOutlineOffsetInput = AppHost.ajpg.CreateUnitInput(nameof(FSupportBasePlateSetting.ExtraOffset), 0f, 0f, 20f, 0.1f, "mm");
-		drainageHolesToggle = AppHost.ajpg.CreateTextItem(nameof(drainageHolesToggle), nameof(FSupportBasePlateSetting.AddDrainageHoles), false);
-		plateTextToggle = AppHost.ajpg.CreateTextItem(nameof(plateTextToggle), nameof(FSupportBasePlateSetting.AddText), true);
-		hollowPlateToggle = AppHost.ajpg.CreateTextItem(nameof(hollowPlateToggle), nameof(FSupportBasePlateSetting.Hollow), true);
-		basePlateButton = AppHost.ajpg.CreateImageButton(null, nameof(basePlateButton));
+		basePlateSectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		basePlateHeader = AppHost.ControlToolkit.CreateContainer(nameof(basePlateHeader), null);
+		basePlatePanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		basePlateHeightInput = AppHost.ControlToolkit.CreateUnitInput(nameof(FSupportBasePlateSetting.Height), 2f, 0.1f, 10f, 0.1f, "mm");
+		basePlateOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(FSupportBasePlateSetting.Offset), 1f, 0f, 20f, 0.1f, "mm");
+		basePlateOutlineOffsetInput = AppHost.ControlToolkit.CreateUnitInput(nameof(FSupportBasePlateSetting.ExtraOffset), 0f, 0f, 20f, 0.1f, "mm");
+		drainageHolesToggle = AppHost.ControlToolkit.CreateTextItem(nameof(drainageHolesToggle), nameof(FSupportBasePlateSetting.AddDrainageHoles), false);
+		plateTextToggle = AppHost.ControlToolkit.CreateTextItem(nameof(plateTextToggle), nameof(FSupportBasePlateSetting.AddText), true);
+		hollowPlateToggle = AppHost.ControlToolkit.CreateTextItem(nameof(hollowPlateToggle), nameof(FSupportBasePlateSetting.Hollow), true);
+		basePlateButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(basePlateButton));
 		basePlatePanelSettings.SetPalette(new float[] { 100f });
 		basePlatePanelSettings.SetOptions(new object[] { basePlateHeightInput });
 		basePlatePanelSettings.SetOptions(new object[] { basePlateOffsetInput });
@@ -269,16 +269,16 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		basePlateHeader.AddChild(basePlatePanelSettings);
 		basePlateSectionSettings.SetPalette(new float[] { 100f });
 		basePlateSectionSettings.SetOptions(new object[] { basePlateHeader });
-		unifySectionSettings = AppHost.ajpg.CreateSelectableItem(null);
-		unifyHeader = AppHost.ajpg.CreateContainer(nameof(unifyHeader), null);
-		unifyPanelSettings = AppHost.ajpg.CreateSelectableItem(null);
-		unifyMeshButton = AppHost.ajpg.CreateImageButton(null, nameof(unifyMeshButton));
+		unifySectionSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		unifyHeader = AppHost.ControlToolkit.CreateContainer(nameof(unifyHeader), null);
+		unifyPanelSettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+		unifyMeshButton = AppHost.ControlToolkit.CreateImageButton(null, nameof(unifyMeshButton));
 		unifyPanelSettings.SetPalette(new float[] { 100f });
 		unifyPanelSettings.SetOptions(new object[] { unifyMeshButton });
 		unifyHeader.AddChild(unifyPanelSettings);
 		unifySectionSettings.SetPalette(new float[] { 100f });
 		unifySectionSettings.SetOptions(new object[] { unifyHeader });
-		featureSelector = AppHost.ajpg.CreateDefaultStyle();
+		featureSelector = AppHost.ControlToolkit.CreateDefaultStyle();
 		featureSelector.InsertChild(profileSectionSettings, PlateFeature.Profile.ToString(), true);
 		featureSelector.InsertChild(placementSectionSettings, PlateFeature.Placement.ToString(), false);
 		featureSelector.InsertChild(orientationSectionSettings, PlateFeature.Orientation.ToString(), false);
@@ -513,10 +513,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				{
 					plane = new PlaneGeometryShape(model, planeNormal, planeOrigin, planeSize);
 					AppHost.ajpy().pdd.aacj = plane;
-					AppSettings.ViewOptions.unj();
+					AppSettings.ViewOptions.CommitSelection();
 				}
 				Matrix4 placement = MatrixFactory.jrw(plane.srb(plane.StartPoint), plane.sqs(plane.PlaneNormal));
-				AppHost.ajpy().pdd.aafr(markerParts[0].qwm().First(), placement, previewColor, lineWidth);
+				AppHost.ajpy().pdd.aafr(markerParts[0].GetChildren().First(), placement, previewColor, lineWidth);
 			}
 		}
 		columnEditButton.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582389490));
@@ -689,7 +689,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (AppSettings.IsSameTool(sketchTool))
 		{
-			AppSettings.UndoHistory.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
 		}
 		else if (AppSettings.IsSameTool((ModeBase)placementTool))
 		{
@@ -698,7 +698,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		else if (AppSettings.IsSameTool(editTool))
 		{
-			AppSettings.UndoHistory.isr(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
 		}
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -742,7 +742,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				batch.agyh(new ContextPublisher(last));
 			}
 		}
-		AppSettings.UndoHistory.isr(batch, false);
+		AppSettings.UndoHistory.AddStep(batch, false);
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -763,7 +763,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				continue;
 			}
-			if (child.aseg.ToLower().Contains(ResourceStrings.GetString(1582389432)))
+			if (child.ItemName.ToLower().Contains(ResourceStrings.GetString(1582389432)))
 			{
 				parts.Add(part);
 			}
@@ -840,10 +840,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		SupportPart part = (SupportPart)list[0].Clone();
 		Matrix4 transform = MatrixFactory.jrw(this.planeOrigin, this.planeNormal);
-		part.qwm().First().srz(transform);
-		part.qwm().First().sre();
+		part.GetChildren().First().srz(transform);
+		part.GetChildren().First().sre();
 		ModelCommand command = new ModelCommand(this.model, part);
-		AppSettings.UndoHistory.isr(command, false);
+		AppSettings.UndoHistory.AddStep(command, false);
 		AppSettings.ResetTool();
 	}
 
@@ -877,7 +877,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			this.profileMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
 			SupportPart part = new SupportPart(this.model, (Mesh)this.profileMesh, ResourceStrings.GetString(1582389421));
 			ModelCommand command = new ModelCommand(this.model, part);
-			AppSettings.UndoHistory.isr(command, false);
+			AppSettings.UndoHistory.AddStep(command, false);
 		}
 		AppSettings.ResetTool();
 	}
@@ -1178,7 +1178,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// The sketch width follows the panel less 20 and is fixed at 400 when ajox is set. Widths
 		// outside 1 to 1999 skip drawing.
 		int width = profilePreviewSettings.Order() - 20;
-		if (AppHost.ajox)
+		if (AppHost.HasWindows)
 		{
 			width = 400;
 		}
@@ -1253,7 +1253,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (model == null)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
 			return;
 		}
 		ApplyOrientation(model, tiltInput.Ratio(), turnInput.Ratio(), heightInput.Ratio(), flipSideChoice.__n3bf5c5d0d1d5f91f995b4f37() == 0, pitchAxisChoice.__n3bf5c5d0d1d5f91f995b4f37() == 0);
@@ -1513,7 +1513,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// Same limits as the profile sketch, with a fixed width of 140 and a height that follows
 		// the panel.
 		int height = columnPreviewSettings.Priority() - 40;
-		if (AppHost.ajox)
+		if (AppHost.HasWindows)
 		{
 			height = 400;
 		}
@@ -1597,7 +1597,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (this.model == null)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
 			return;
 		}
 		if (AppSettings.IsSameTool(editTool))
@@ -1633,7 +1633,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			columnMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
 			SupportPart part = new SupportPart(model, (Mesh)new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, columnTriangles), ResourceStrings.GetString(1582389414));
 			ModelCommand command = new ModelCommand(model, part);
-			AppSettings.UndoHistory.isr(command, false);
+			AppSettings.UndoHistory.AddStep(command, false);
 		}
 		AppSettings.ResetTool();
 	}
@@ -1665,12 +1665,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			return list;
 		}
 		SupportPart upper = parts[0];
-		if (parts[0].qwm()[0].srg().Height < parts[1].qwm()[0].srg().Height)
+		if (parts[0].GetChildren()[0].srg().Height < parts[1].GetChildren()[0].srg().Height)
 		{
 			upper = parts[1];
 		}
-		Vector3[] vertices = upper.qwm().First().GetWorldVertices();
-		BoundingBox bounds = upper.qwm().First().sqq(null);
+		Vector3[] vertices = upper.GetChildren().First().GetWorldVertices();
+		BoundingBox bounds = upper.GetChildren().First().sqq(null);
 		AxiralleToor? plane = GeometryIntersection.FitPlane(vertices.ToList());
 		if (!plane.HasValue)
 		{
@@ -1766,8 +1766,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Vector3 lowerNormal = Vector3.Zero2;
 			foreach (SupportPart part in parts)
 			{
-				Vector3 partCenter = part.qwm().First().ssn();
-				AxiralleToor? partPlane = GeometryIntersection.FitPlane(part.qwm().First().GetWorldVertices().ToList());
+				Vector3 partCenter = part.GetChildren().First().ssn();
+				AxiralleToor? partPlane = GeometryIntersection.FitPlane(part.GetChildren().First().GetWorldVertices().ToList());
 				if (partPlane.HasValue)
 				{
 					if (upperCenter == Vector3.Zero2)
@@ -2322,7 +2322,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		List<ItemModel> list = new List<ItemModel>();
 		foreach (SupportPart part in GetMarkerParts())
 		{
-			Mesh mesh = part.qwm().First();
+			Mesh mesh = part.GetChildren().First();
 			BoundingBox bounds = mesh.sqq(null);
 			Vector3 center = bounds.Center();
 			Vector3 upper = new Vector3(center.arvi(), bounds.GetMax().Height - 5f);
@@ -2457,11 +2457,11 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		List<Vector2> footprint = new List<Vector2>();
 		foreach (ChildItem child in model.apyx())
 		{
-			if (!(child is SupportPart) || !child.aseg.Contains(ResourceStrings.GetString(1582389414)))
+			if (!(child is SupportPart) || !child.ItemName.Contains(ResourceStrings.GetString(1582389414)))
 			{
 				continue;
 			}
-			Vector3[] vertices = child.qwm().First().GetWorldVertices();
+			Vector3[] vertices = child.GetChildren().First().GetWorldVertices();
 			for (int i = 0; i < vertices.Length; i++)
 			{
 				Vector3 vertex = vertices[i];
@@ -2491,13 +2491,13 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (this.model == null)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
 			return;
 		}
 		List<Vector2> list = this.GetBasePlateOutline(this.basePlateOutlineOffsetInput.Ratio());
 		if (list.Count < 3)
 		{
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582389581));
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings.GetString(1582389581));
 			return;
 		}
 		FSupportBasePlateSetting fsupportBasePlateSetting = new FSupportBasePlateSetting();
@@ -2509,7 +2509,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		fsupportBasePlateSetting.Offset = this.basePlateOffsetInput.Ratio();
 		SupportBasePlate plate = new SupportBasePlate(ResourceStrings2.kpt(), this.model, list, fsupportBasePlateSetting);
 		ModelCommand command = new ModelCommand(this.model, plate);
-		AppSettings.UndoHistory.isr(command, false);
+		AppSettings.UndoHistory.AddStep(command, false);
 	}
 
 	private void UnifyMesh()

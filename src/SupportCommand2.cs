@@ -13,7 +13,7 @@ internal sealed class SupportCommand2 : CommandBase
 		phm(typeof(GizmoScene));
 		__nb705886059e41814b3c05015(true);
 		phj(ResourceStrings2.ljz());
-		phq(true);
+		IsLocked(true);
 	}
 
 	/// <summary>
@@ -27,7 +27,7 @@ internal sealed class SupportCommand2 : CommandBase
 			SupportProfile supportProfile = AppSettings.GetSelectedMachine().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.asdv));
 			if (supportProfile == null)
 			{
-				AppHost.ajse(ResourceStrings.GetString(1582378265));
+				AppHost.WriteCommandOutput(ResourceStrings.GetString(1582378265));
 				return CommandResult.Error;
 			}
 			// The chosen profile is selected globally before the job is built, because the job
@@ -38,7 +38,7 @@ internal sealed class SupportCommand2 : CommandBase
 		AppSettings.SetActiveView(job);
 		// The command returns right after starting the job, so the result only reports that
 		// background work has begun.
-		job.fvj(true, true, true);
+		job.StartInBackground(true, true, true);
 		return CommandResult.BackgroundWorkStarted;
 	}
 
@@ -58,7 +58,7 @@ internal sealed class SupportCommand2 : CommandBase
 		base.OnChanged(e);
 		if (AppHost.ajpy().peh<SupportSettingsPanel>())
 		{
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
 			SupportSettingsPanel panel = new SupportSettingsPanel(node);
 			pht(panel, node);
 		}
@@ -77,6 +77,6 @@ internal sealed class SupportCommand2 : CommandBase
 	public override void Commit()
 	{
 		abs arguments = new abs();
-		AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());
+		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());
 	}
 }

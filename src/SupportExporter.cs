@@ -81,7 +81,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 					{
 						job.Model
 					}, supportProfile, false);
-					supportJob.fvk(true, true, true);
+					supportJob.RunSynchronously(true, true, true);
 					supportJob.Dispose();
 					EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
 				}
@@ -145,7 +145,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 		// Copies are added to the scene in one batch call, and only when at least one was queued.
 		if (batch.agyg())
 		{
-			AppSettings.UndoHistory.isr(batch, false);
+			AppSettings.UndoHistory.AddStep(batch, false);
 		}
 		if (this.exportFiles)
 		{
@@ -244,7 +244,7 @@ internal sealed class MagicsHelpCommand : CommandBase
 	protected override void OnChanged(EventArgs args)
 	{
 		base.OnChanged(args);
-		new UpdateForm(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.PublishedVersions).__na237b08343d77cf55d1a1ba0();
+		new UpdateForm(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582490161), true), AppSettings.CurrentVersion, true, AppSettings.PublishedVersions).__na237b08343d77cf55d1a1ba0();
 	}
 }
 
@@ -284,7 +284,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		// before the follow-up command runs, so that command sees the thickness and suffix.
 		if (SettingsEditor.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.GetAppSettings().ImportSupportSettings))
 		{
-			FImportSupportSettings fimportSupportSettings = (FImportSupportSettings)AppHost.ajqa().abbx();
+			FImportSupportSettings fimportSupportSettings = (FImportSupportSettings)AppHost.ActiveSettingsEditor().abbx();
 			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;
 			this.SupportSuffix = fimportSupportSettings.SupportFilesSuffix;
 			this.ImportRequested = true;

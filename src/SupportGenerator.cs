@@ -257,10 +257,10 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             obj.overlay?.nxk();
             SetCurrentObject(obj);
             // The SupportObjectSet is created on the first run only and is reused on later runs.
-            if (GetCurrentObject().arge != null) {
-                GetCurrentObject().arge.Dispose();
+            if (GetCurrentObject().PartSupports != null) {
+                GetCurrentObject().PartSupports.Dispose();
             } else {
-                GetCurrentObject().arge = new SupportObjectSet();
+                GetCurrentObject().PartSupports = new SupportObjectSet();
             }
             // First throws when xgx() is empty. Only the first mesh is analysed.
             SetMesh(obj.xgx().First());
@@ -279,7 +279,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 // The object is rearranged only when placement above base is on and the offset
                 // differs by more than 0.001. objectMoved is later handed to the undo history
                 // together with the result group.
-                float offset = GetCurrentObject().GetAngle() + GetProfile().PlaceAboveBaseAmount - GetCurrentObject().GetPrimaryBounds().vnl().dje_zQ2HGKRSG_ejd;
+                float offset = GetCurrentObject().GetAngle() + GetProfile().PlaceAboveBaseAmount - GetCurrentObject().GetPrimaryBounds().GetMin().dje_zQ2HGKRSG_ejd;
                 if (GetProfile().PlaceAboveBase && Math.Abs(offset) > 0.001f) {
                     SceneState.pow = true;
                     obj.ArrangeItems(GetProfile().PlaceAboveBaseAmount);
@@ -295,9 +295,9 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             }
             // Bounds are read after any move above, so the tile grid and the SDF match the current
             // placement.
-            Vector33 boundsMin = obj.GetPrimaryBounds().vnl();
-            obj.GetPrimaryBounds().vnj();
-            Vector33 extent = obj.GetPrimaryBounds().vnp();
+            Vector33 boundsMin = obj.GetPrimaryBounds().GetMin();
+            obj.GetPrimaryBounds().GetMax();
+            Vector33 extent = obj.GetPrimaryBounds().GetSize();
             SetFloorHeight(GetCurrentObject().GetAngle() + SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(0).SliceLevel);
             SetTriangleNormals(GetMesh().GetTransformedNormals());
             SetVertices(GetMesh().GetTransformedVertices());
@@ -518,7 +518,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         ReportStep(LocalizedStrings.LocalizedText2032485025());
         SetContactFlags(new bool[GetVertices().Length]);
         List<VertexRecord> contacts = GetMesh().FindSupportContacts(GetVertices(), GetTriangleNormals(), GetContactFlags(), false);
-        GetCurrentObject().arge.SetIndexesOne(contacts.Select(c => c.Index).ToList());
+        GetCurrentObject().PartSupports.SetIndexesOne(contacts.Select(c => c.Index).ToList());
         EndStep();
         if (CriticalSurfaceEnabled()) {
             ReportStep(LocalizedStrings.LocalizedText2032484999());
@@ -548,7 +548,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // candidate. With creases on, DetectMinimaCreases fills IndexesTwo with the contacts not
         // absorbed into a chain. ToList copies, so later changes to one list leave the other as it
         // is.
-        GetCurrentObject().arge.SetIndexesTwo(GetCurrentObject().arge.GetIndexesOne().ToList());
+        GetCurrentObject().PartSupports.SetIndexesTwo(GetCurrentObject().PartSupports.GetIndexesOne().ToList());
     }
 
     /// <summary>
@@ -556,10 +556,10 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     /// </summary>
     public void ClearGenerated() {
         // The counters reset here feed the numbering in operation labels.
-        GetCurrentObject().arge.GetIndexesTwo().Clear();
-        GetCurrentObject().arge.GetIndexesOne().Clear();
-        GetCurrentObject().arge.GetOperations().Clear();
-        GetCurrentObject().arge.GetObjects().Clear();
+        GetCurrentObject().PartSupports.GetIndexesTwo().Clear();
+        GetCurrentObject().PartSupports.GetIndexesOne().Clear();
+        GetCurrentObject().PartSupports.GetOperations().Clear();
+        GetCurrentObject().PartSupports.GetObjects().Clear();
         flatSupportCount = 0;
         poleSupportCount = 0;
     }
@@ -595,7 +595,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 }
             }
         }
-        GetCurrentObject().arge.GetOperations().AddRange(items);
+        GetCurrentObject().PartSupports.GetOperations().AddRange(items);
     }
 
     private void DetectNonCriticalSurfaces() {
@@ -627,7 +627,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 }
             }
         }
-        GetCurrentObject().arge.GetOperations().AddRange(items);
+        GetCurrentObject().PartSupports.GetOperations().AddRange(items);
     }
 
     /// <summary>
@@ -640,7 +640,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     private void DetectMinimaCreases(List<IndexPair2>[] creases, bool[] visited) {
         float density = GetCreaseDensity();
         float minLength = GetMinCreaseLength();
-        foreach (int index in GetCurrentObject().arge.GetIndexesOne()) {
+        foreach (int index in GetCurrentObject().PartSupports.GetIndexesOne()) {
             if (amfo) {
                 return;
             }
@@ -649,7 +649,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (length > minLength) {
                 EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                 flatSupportCount++;
-                GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
+                GetCurrentObject().PartSupports.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Minima, length, density, GetCurrentObject()));
                 foreach (List<HalfEdge> chain in chains) {
                     foreach (HalfEdge edge in chain) {
                         visited[edge.StartIndex] = true;
@@ -657,7 +657,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                     }
                 }
             } else {
-                GetCurrentObject().arge.GetIndexesTwo().Add(index);
+                GetCurrentObject().PartSupports.GetIndexesTwo().Add(index);
             }
             visited[index] = true;
         }
@@ -687,7 +687,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         }
                         EdgeChainSet chainSet = new EdgeChainSet(GetCurrentObject(), chains);
                         flatSupportCount++;
-                        GetCurrentObject().arge.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
+                        GetCurrentObject().PartSupports.GetOperations().Add(new CreaseChainItem(LocalizedStrings.rkg() + EncodedStringTable.LookupString(-2032513257) + flatSupportCount.ToString(), chainSet, PathMode.Edge, length, density, GetCurrentObject()));
                         foreach (List<HalfEdge> chain in chains) {
                             foreach (HalfEdge edge in chain) {
                                 visited[edge.StartIndex] = true;
@@ -713,7 +713,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         connectionBodies = new ConcurrentBag<PartPair>();
         // Nodes are transformed and initialised again, so a build-only run starts from the current
         // mesh placement.
-        foreach (Node node in GetCurrentObject().arge.GetObjects().Where(n => n.IsValid)) {
+        foreach (Node node in GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid)) {
             node.ApplyTransform(GetMesh());
             node.Initialize(GetTopDiameter(), GetBottomDiameter(), GetProfile());
         }
@@ -727,20 +727,20 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             batch = new ExportBatch(lattice, null, null, null, false);
         }
         if (GetProfile().SupportStructureType == FCore.pelleria.SupportStructureType.LargeLattice) {
-            BuildLargeLattice(GetCurrentObject().arge.GetObjects().Where(n => n.IsValid).ToList(), batch);
+            BuildLargeLattice(GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid).ToList(), batch);
         } else {
             float middleDiameter = GetMiddleDiameter();
             float topDiameter = GetTopDiameter();
             float bottomDiameter = GetBottomDiameter();
-            foreach (Node node in GetCurrentObject().arge.GetObjects().Where(n => n.IsValid)) {
+            foreach (Node node in GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid)) {
                 PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).Apply(node, GetCurrentObject(), connectionBodies);
             }
             foreach (SheetRegion region in GetTileGrid().cells) {
                 if (amfo) {
                     return;
                 }
-                List<Node> unlockedNodes = GetCurrentObject().arge.GetObjects().Where(n => n.IsValid && !n.IsHidden).ToList();
-                List<Node> validNodes = GetCurrentObject().arge.GetObjects().Where(n => n.IsValid).ToList();
+                List<Node> unlockedNodes = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !n.IsHidden).ToList();
+                List<Node> validNodes = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid).ToList();
                 if (GetProfile().StructureSegments) {
                     unlockedNodes = unlockedNodes.Where(n => region.ContainsPoint(ref n.ResolvedPosition)).ToList();
                 }
@@ -837,7 +837,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 directions.Add(member.TransformedReference);
             }
             surfaceBased = false;
-            ModelItem source = GetCurrentObject().arge.GetOperations().Where(item => item.GetItemId().Equals(group.Key)).FirstOrDefault();
+            ModelItem source = GetCurrentObject().PartSupports.GetOperations().Where(item => item.GetItemId().Equals(group.Key)).FirstOrDefault();
             // A surface group becomes one cross object holding all of its points.
             if (source is PointFillElement || source is SampledSurface) {
                 surfaceBased = true;
@@ -899,8 +899,8 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     private void LinkNeighbors(List<Node> nodes) {
         float cellSize = 6f * GetMiddleDiameter();
         float maxDistanceSquared = cellSize * cellSize;
-        Vector33 extent = GetCurrentObject().GetPrimaryBounds().vnp();
-        Vector33 origin = GetCurrentObject().GetPrimaryBounds().vnl();
+        Vector33 extent = GetCurrentObject().GetPrimaryBounds().GetSize();
+        Vector33 origin = GetCurrentObject().GetPrimaryBounds().GetMin();
         // Max(1, …) keeps at least one cell when an extent is zero.
         int columns = Math.Max(1, (int)Math.Ceiling((double)(extent.dje_z4YYDLJFR_ejd / cellSize)));
         int rows = Math.Max(1, (int)Math.Ceiling((double)(extent.dje_zSSQQKY5C_ejd / cellSize)));
@@ -946,7 +946,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     /// </summary>
     public void PlaceSupportPoints() {
         // Nodes are rebuilt from scratch on every placement run.
-        GetCurrentObject().arge.GetObjects().Clear();
+        GetCurrentObject().PartSupports.GetObjects().Clear();
         ReportStep(LocalizedStrings.LocalizedText2172());
         PlaceCreasePoints();
         EndStep();
@@ -969,39 +969,39 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // One buffer, starting at negative infinity for every vertex, is shared by all crease
         // items in the loop.
         float[] heights = CreateHeightBuffer();
-        foreach (ModelItem item in GetCurrentObject().arge.GetOperations()) {
+        foreach (ModelItem item in GetCurrentObject().PartSupports.GetOperations()) {
             if (amfo) {
                 return;
             }
             if (item is CreaseChainItem) {
                 if (item.GetVisible()) {
-                    int before = GetCurrentObject().arge.GetObjects().Count;
-                    item.DrawGeometry(GetMesh(), GetCurrentObject().arge.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), heights, GetContactFlags());
-                    int added = GetCurrentObject().arge.GetObjects().Count - before;
+                    int before = GetCurrentObject().PartSupports.GetObjects().Count;
+                    item.DrawGeometry(GetMesh(), GetCurrentObject().PartSupports.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), heights, GetContactFlags());
+                    int added = GetCurrentObject().PartSupports.GetObjects().Count - before;
                     item.SetLabel(item.GetLabel() + EncodedStringTable.LookupString(-2032513250) + added.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0812() + EncodedStringTable.LookupString(-2032509569));
                 } else {
                     // Hidden crease items remove the nodes they own instead of adding any.
-                    item.RemoveOwnedItems(GetCurrentObject().arge.GetObjects());
+                    item.RemoveOwnedItems(GetCurrentObject().PartSupports.GetObjects());
                 }
             }
         }
     }
 
     private void PlaceSurfacePoints() {
-        foreach (ModelItem item in GetCurrentObject().arge.GetOperations()) {
+        foreach (ModelItem item in GetCurrentObject().PartSupports.GetOperations()) {
             if (amfo) {
                 return;
             }
             if (item is PointFillElement) {
                 if (item.GetVisible()) {
-                    int before = GetCurrentObject().arge.GetObjects().Count;
+                    int before = GetCurrentObject().PartSupports.GetObjects().Count;
                     // Surface items receive no height buffer or contact flags.
-                    item.DrawGeometry(GetMesh(), GetCurrentObject().arge.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), null, null);
-                    int added = GetCurrentObject().arge.GetObjects().Count - before;
+                    item.DrawGeometry(GetMesh(), GetCurrentObject().PartSupports.GetObjects(), GetFloorHeight(), CreaseOffsetEnabled(), GetCreaseOffsetAmount(), CreaseEnabled(), GetTopDiameter(), GetVertices(), GetTriangleNormals(), null, null);
+                    int added = GetCurrentObject().PartSupports.GetObjects().Count - before;
                     item.SetLabel(item.GetLabel() + EncodedStringTable.LookupString(-2032513250) + added.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText0812() + EncodedStringTable.LookupString(-2032509569));
                     continue;
                 }
-                item.RemoveOwnedItems(GetCurrentObject().arge.GetObjects());
+                item.RemoveOwnedItems(GetCurrentObject().PartSupports.GetObjects());
             }
         }
     }
@@ -1013,20 +1013,20 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         List<int>[] vertexFaces = GetMesh().GetVertexFaces();
         List<int> faces;
         Node node;
-        foreach (int index in GetCurrentObject().arge.GetIndexesTwo()) {
+        foreach (int index in GetCurrentObject().PartSupports.GetIndexesTwo()) {
             if (amfo) {
                 return;
             }
             faces = vertexFaces[index].ToList();
             // Minimum points carry Guid.Empty as Id. Their index is their position in the object
             // list when they are inserted.
-            node = new Node(GetCurrentObject(), GetMesh().GetVertices()[index], GetMesh().GetVertexNormal(index), EdgeKind.Point, Guid.Empty, GetCurrentObject().arge.GetObjects().Count, faces);
-            GetCurrentObject().arge.GetObjects().Add(node);
+            node = new Node(GetCurrentObject(), GetMesh().GetVertices()[index], GetMesh().GetVertexNormal(index), EdgeKind.Point, Guid.Empty, GetCurrentObject().PartSupports.GetObjects().Count, faces);
+            GetCurrentObject().PartSupports.GetObjects().Add(node);
         }
     }
 
     private void InitializeNodes() {
-        foreach (Node node in GetCurrentObject().arge.GetObjects()) {
+        foreach (Node node in GetCurrentObject().PartSupports.GetObjects()) {
             node.ApplyTransform(GetMesh());
             node.Initialize(GetTopDiameter(), GetBottomDiameter(), GetProfile());
             node.ValidateBounds(SceneState.GetMachine());
@@ -1062,12 +1062,12 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     }
 
     private void MarkMaskedNodes() {
-        SupportSurface mask = GetCurrentObject().arge.GetSupportSettings();
+        SupportSurface mask = GetCurrentObject().PartSupports.GetSupportSettings();
         // With no mask, or an empty one, all nodes stay unmarked.
         if (mask == null || !mask.HasElements()) {
             return;
         }
-        List<Node> candidates = GetCurrentObject().arge.GetObjects().Where(n => n.IsValid).ToList();
+        List<Node> candidates = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid).ToList();
         // Any element the mask rejects marks the node. Each parallel index touches only its own
         // node.
         ParallelRunner.TimedParallelFor(true, 0, candidates.Count, (index, state) => {
@@ -1081,7 +1081,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     }
 
     private void FlagNodesBelowSurface() {
-        List<Node> candidates = GetCurrentObject().arge.GetObjects().Where(n => n.IsValid).ToList();
+        List<Node> candidates = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid).ToList();
         ParallelRunner.TimedParallelFor(false, 0, candidates.Count, (index, state) => {
             if (IsBelowSurface(candidates[index])) {
                 candidates[index].SetColorCode(ColorIndex.Invalid);
@@ -1108,7 +1108,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         float contactDistance = radiusSquared;
         // Floor nodes are left out. The rest are ordered by ascending dje_zQ2HGKRSG_ejd of
         // Position, and each cell keeps that order.
-        List<Node> sorted = GetCurrentObject().arge.GetObjects().Where(n => n.IsValid && !(n.NodeType == EdgeKind.Floor)).OrderBy(n => n.Position.dje_zQ2HGKRSG_ejd).ToList();
+        List<Node> sorted = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !(n.NodeType == EdgeKind.Floor)).OrderBy(n => n.Position.dje_zQ2HGKRSG_ejd).ToList();
         BoundingBoxOutline[] cells = BuildCells(sorted);
         // Every node sits in exactly one cell, and ResolveContactsInCell only compares and marks
         // nodes of its own cell, so the parallel tasks touch disjoint nodes. Pairs split across a
@@ -1176,8 +1176,8 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         if (nodes.Count < 1000) {
             targetCells = 1;
         }
-        Vector33 extent = GetCurrentObject().GetPrimaryBounds().vnp();
-        Vector33 origin = GetCurrentObject().GetPrimaryBounds().vnl();
+        Vector33 extent = GetCurrentObject().GetPrimaryBounds().GetSize();
+        Vector33 origin = GetCurrentObject().GetPrimaryBounds().GetMin();
         float cellSize = (float)Math.Sqrt((double)(extent.dje_z4YYDLJFR_ejd * extent.dje_zSSQQKY5C_ejd / targetCells));
         int columns = (int)Math.Ceiling((double)(extent.dje_z4YYDLJFR_ejd / cellSize));
         int rows = (int)Math.Ceiling((double)(extent.dje_zSSQQKY5C_ejd / cellSize));

@@ -781,7 +781,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         int aIndex = 0;
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation != AxisMode.Base))
         {
-            aNodePoints[aIndex].asgj(aNode.Position);
+            aNodePoints[aIndex].SetXyz(aNode.Position);
             aNodePoints[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.GetEffectiveRadius(), aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aIndex++;
         }
@@ -794,10 +794,10 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         aIndex = 0;
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation == AxisMode.Base))
         {
-            aBaseBottoms[aIndex].asfl(aNode.Position.aszf());
+            aBaseBottoms[aIndex].SetXy(aNode.Position.aszf());
             aBaseBottoms[aIndex].dje_zQ2HGKRSG_ejd = 0f;
             aBaseBottoms[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.acge, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
-            aBaseTops[aIndex].asfl(aNode.Position.aszf());
+            aBaseTops[aIndex].SetXy(aNode.Position.aszf());
             aBaseTops[aIndex].dje_zQ2HGKRSG_ejd = aNode.Position.dje_zQ2HGKRSG_ejd * 2f;
             aBaseTops[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.TopRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aIndex++;
@@ -808,9 +808,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         for (int i = 0; i < GetBeams().Count; i++)
         {
             NodeLine aBeam = GetBeams()[i];
-            aBeamStarts[i].asgj(aBeam.StartNode.Position);
+            aBeamStarts[i].SetXyz(aBeam.StartNode.Position);
             aBeamStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(aBeam.StartSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
-            aBeamEnds[i].asgj(aBeam.EndNode.Position);
+            aBeamEnds[i].SetXyz(aBeam.EndNode.Position);
             aBeamEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(aBeam.EndSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
         }
 
@@ -818,9 +818,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         Vector4[] aPlateEnds = new Vector4[plates.Count];
         for (int i = 0; i < plates.Count; i++)
         {
-            aPlateStarts[i].asgj(plates[i].ComputeStartPoint());
+            aPlateStarts[i].SetXyz(plates[i].ComputeStartPoint());
             aPlateStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].admi, plates[i].admo, plates[i].admp, false);
-            aPlateEnds[i].asgj(plates[i].ComputeEndPoint());
+            aPlateEnds[i].SetXyz(plates[i].ComputeEndPoint());
             aPlateEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].Scale, plates[i].admo, plates[i].admp, false);
         }
 
@@ -964,7 +964,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         // resultScale is applied as a preview transform only under these selection conditions.
         // Otherwise the lattice is drawn with the starting matrix.
         Matrix42 aTransform = Matrix42.wxz;
-        if (SceneState.objectSelection.ador)
+        if (SceneState.objectSelection.TranslateMode)
         {
             if (!xhd() && GetOwner().xhf())
             {
@@ -983,7 +983,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         }
         if (GetSelectedNodes().Count > 0 || GetSelectedBeams().Count > 0 || GetSelectedPlates().Count > 0)
         {
-            if (SceneState.objectSelection.ador)
+            if (SceneState.objectSelection.TranslateMode)
             {
                 foreach (StructuralMember aNode in GetActiveNodes())
                 {
@@ -1331,14 +1331,14 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void MoveBy(Vector33 offset)
     {
-        if (SceneState.objectSelection.ador || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= Matrix42.xav(offset);
             if (xhd())
             {
                 foreach (StructuralMember aNode in GetActiveNodes())
                 {
-                    if (SceneState.objectSelection.adoq || aNode.Orientation != AxisMode.Tip)
+                    if (SceneState.objectSelection.IsDraggingModel || aNode.Orientation != AxisMode.Tip)
                     {
                         aNode.Translate(ref offset);
                     }
@@ -1370,7 +1370,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void ScaleBy(float x, float y, float z, Vector33 center)
     {
-        if (SceneState.objectSelection.ador || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= Matrix42.xap(x, y, z, center);
         }
@@ -1378,7 +1378,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
 
     public override void ScaleBy(Vector33 a, Vector33 b, Vector33 c)
     {
-        if (SceneState.objectSelection.ador || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= Matrix42.xap(a, b, c);
         }
@@ -1391,7 +1391,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     public override Vector33 Layout(float x, float y, float z, Vector33 center)
     {
         Matrix42 aRotation = Matrix42.xaw(x, y, z, center);
-        if (SceneState.objectSelection.ador || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= aRotation;
             if (xhd())

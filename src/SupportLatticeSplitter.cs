@@ -60,7 +60,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
 
         clone = (SupportLatticeSplitter)( base.CloneCore(  ) );
-        clone.gwg( gwf(  ).__nc3075fe77575959dc1704d4d(  ) );
+        clone.StoreSettings( GetSettings(  ).__nc3075fe77575959dc1704d4d(  ) );
 
         return clone;
     }
@@ -119,7 +119,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         {
             // Starts step 2 by calling adts, then rebuilds joints from the collected point sets.
             ResetCollections(  );
-            FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+            FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
             foreach( IIdentifiedItem pillar in pillars )
             {
                 pillar.zxo(  );
@@ -274,7 +274,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             // The contact point is pulled back from the surface point by
                             // TipContactDepth along zvv, then linked to the top joint.
                             Vector3 contactPoint = t.zvu - ( t.zvv * settings.TipContactDepth );
-                            BeamNode contactNode = new BeamNode( gwh(  ), SegmentKind.Contact, contactPoint,
+                            BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, contactPoint,
                                 settings.DiameterTop, 0, AnchorKind.None, 1
                             );
                             adtv( contactNode );
@@ -291,7 +291,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             foreach( IIdentifiedItem merged in t.zws )
                             {
                                 Vector3 mergedContactPoint = merged.zvu - ( merged.zvv * settings.TipContactDepth );
-                                BeamNode mergedContactNode = new BeamNode( gwh(  ), SegmentKind.Contact, mergedContactPoint,
+                                BeamNode mergedContactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, mergedContactPoint,
                                     settings.DiameterTop, 0, AnchorKind.None, 1
                                 );
                                 adtv( mergedContactNode );
@@ -329,8 +329,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             continue;
                         }
 
-                        BeamNode upperNode = joint.pwu(  )[0].aiiy( joint );
-                        BeamNode lowerNode = joint.pwu(  )[1].aiiy( joint );
+                        BeamNode upperNode = joint.pwu(  )[0].GetOppositePoint( joint );
+                        BeamNode lowerNode = joint.pwu(  )[1].GetOppositePoint( joint );
                         Vector2 upperPosition = upperNode.pwk(  ).arvi(  );
                         if( ( upperPosition - lowerNode.pwk(  ).arvi(  ) ).aqzs(  ) >= 0.001f )
                         {
@@ -376,7 +376,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     /// </summary>
     private List<IIdentifiedItem> MergeNearbyPillars( List<IIdentifiedItem> pillars )
     {
-        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
         // For example, diameter 0.5 and multiplier 2 give a merge distance of 1.5 and a squared
         // limit of 2.25.
         float mergeDistance = settings.Diameter * settings.TopJointThicknessMultiplier * 1.5f;
@@ -471,16 +471,16 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 diameter = diameter * ( heightDifference / diameter );
             }
-            if( bottomPoint.Height - gwh(  ).apyt(  ) < 0.001f )
+            if( bottomPoint.Height - GetModel(  ).apyt(  ) < 0.001f )
             {
-                BeamNode contactNode = new BeamNode( gwh(  ), SegmentKind.Contact, topPoint,
+                BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, topPoint,
                     diameter, 0, AnchorKind.None, 1
                 );
 
                 // The foot is lifted by a quarter of the gap, capped at half the foot height, so
                 // it never rises above the top point.
-                bottomPoint.Height = gwh(  ).apyt(  ) + Math.Min( 0.25f * heightDifference, settings.FootHeight / 2f );
-                BeamNode footNode = new BeamNode( gwh(  ), SegmentKind.Foot, bottomPoint,
+                bottomPoint.Height = GetModel(  ).apyt(  ) + Math.Min( 0.25f * heightDifference, settings.FootHeight / 2f );
+                BeamNode footNode = new BeamNode( GetModel(  ), SegmentKind.Foot, bottomPoint,
                     diameter * 1.8f, diameter * 1.8f, AnchorKind.None, diameter * 1.6f
                 );
                 Connection footLink = new Connection( LinkKind.Pair, footNode, contactNode, -1, Bendable.adud( settings.Type ) );
@@ -490,10 +490,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
             else
             {
-                BeamNode topNode = new BeamNode( gwh(  ), SegmentKind.Contact, topPoint,
+                BeamNode topNode = new BeamNode( GetModel(  ), SegmentKind.Contact, topPoint,
                     diameter, 0, AnchorKind.None, 1
                 );
-                BeamNode bottomNode = new BeamNode( gwh(  ), SegmentKind.Contact, bottomPoint,
+                BeamNode bottomNode = new BeamNode( GetModel(  ), SegmentKind.Contact, bottomPoint,
                     diameter, 0, AnchorKind.None, 1
                 );
                 Connection pairLink = new Connection( LinkKind.Pair, topNode, bottomNode, -1, Bendable.adud( settings.Type ) );
@@ -546,11 +546,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         // With no current settings, previous equals new and the thickness ratio is 1, leaving
         // joints unchanged.
         FSupportLatticeSplitSettings previousSettings = (FSupportLatticeSplitSettings)newSettings;
-        if( gwf(  ) != null )
+        if( GetSettings(  ) != null )
         {
-            previousSettings = (FSupportLatticeSplitSettings)gwf(  );
+            previousSettings = (FSupportLatticeSplitSettings)GetSettings(  );
         }
-        gwg( settings );
+        StoreSettings( settings );
 
         foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Contact ) )
         {
@@ -560,13 +560,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 continue;
             }
-            if( link.aiia(  ) == LinkKind.Pair )
+            if( link.GetOwner(  ) == LinkKind.Pair )
             {
-                link.aiiw( link.aiit( node ), settings.DiameterTop );
+                link.ApplyWidth( link.IsTwoPointLine( node ), settings.DiameterTop );
             }
             else
             {
-                link.aiiw( link.aiit( node ), settings.TipBeamDiameter );
+                link.ApplyWidth( link.IsTwoPointLine( node ), settings.TipBeamDiameter );
             }
         }
 
@@ -576,13 +576,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             Connection link = node.pwu(  ).FirstOrDefault(  );
             if( link != null )
             {
-                if( link.aiia(  ) == LinkKind.Pair )
+                if( link.GetOwner(  ) == LinkKind.Pair )
                 {
-                    link.aiiw( link.aiit( node ), settings.DiameterTop );
+                    link.ApplyWidth( link.IsTwoPointLine( node ), settings.DiameterTop );
                 }
                 else
                 {
-                    link.aiiw( link.aiit( node ), settings.TipBeamDiameter );
+                    link.ApplyWidth( link.IsTwoPointLine( node ), settings.TipBeamDiameter );
                 }
             }
         }
@@ -609,12 +609,12 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         #region update joint thickness
         HashSet<BeamNode> rescaledJoints = new HashSet<BeamNode>(  );
-        foreach( Connection link in adtf(  ).Where( l => l.aiia(  ) == LinkKind.Contact ) )
+        foreach( Connection link in adtf(  ).Where( l => l.GetOwner(  ) == LinkKind.Contact ) )
         {
             // The non-contact end of each contact link is the top joint that was built with
             // TopJointThicknessMultiplier. For example, changing the multiplier from 2 to 3 scales
             // it by 1.5.
-            foreach( BeamNode node in link.aiii(  ).Where( n => n.pwi(  ) != SegmentKind.Contact ) )
+            foreach( BeamNode node in link.GetPoints(  ).Where( n => n.pwi(  ) != SegmentKind.Contact ) )
             {
                 if( !rescaledJoints.Add( node ) )
                 {
@@ -679,7 +679,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     /// </summary>
     public void AssignBeamSegments( List<IIdentifiedItem> pillars, int depth, SignedDistanceGrid grid )
     {
-        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
         foreach( IIdentifiedItem pillar in pillars )
         {
             pillar.zvx = false;
@@ -794,7 +794,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
     public void FindNeighbourBraces( List<IIdentifiedItem> candidates, IIdentifiedItem pillar )
     {
-        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
         // Neighbours within six pillar diameters qualify. The band point sits below this pillar's
         // split point by the horizontal distance, giving a 45 degree arm. It must lie between the
         // neighbour's bottom plus diameter and its top plus Density.
@@ -906,7 +906,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     public void PlaceTipBraces( List<IIdentifiedItem> pillars )
     {
         List<BraceCandidate> candidates;
-        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)gwf(  );
+        FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
 
         float maximumDistance = 10 * settings.Diameter;
         foreach( IIdentifiedItem pillar in pillars )
@@ -1138,11 +1138,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         foreach( Connection link in adtf(  ) )
         {
-            if( link.aiik(  ).soq(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
+            if( link.GetShape(  ).soq(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
             {
                 continue;
             }
-            if( link.aija(  ).pwi(  ) != SegmentKind.Contact )
+            if( link.GetHigherEndpoint(  ).pwi(  ) != SegmentKind.Contact )
             {
                 pending.Add( link );
             }
@@ -1226,20 +1226,20 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             SupportLatticeSplitter.PlacementPair pair = new SupportLatticeSplitter.PlacementPair();
             // Highest links are handled first; the list is re-sorted every pass because moving a
             // node can change heights seen by later links.
-            pending = pending.OrderByDescending( c => c.aija(  ).pwk(  ).Height ).ToList(  );
+            pending = pending.OrderByDescending( c => c.GetHigherEndpoint(  ).pwk(  ).Height ).ToList(  );
 
             Connection current = pending.First(  );
             pending.RemoveAt( 0 );
 
-            pair.FirstBeam = current.aiiz(  );
-            pair.SecondBeam = current.aija(  );
+            pair.FirstBeam = current.GetLowerEndpoint(  );
+            pair.SecondBeam = current.GetHigherEndpoint(  );
             // Radius is half the larger of the two node diameters, e.g. diameters 0.8 and 1.2 give
             // a radius of 0.6.
             radius = Math.Max( pair.FirstBeam.pwm(  ), pair.SecondBeam.pwm(  ) ) / 2;
             // A link whose segment no longer clashes is recoloured as normal and needs no nudge.
             if( grid.ClipSegment( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
             {
-                current.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+                current.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
                 continue;
             }
 
@@ -1335,25 +1335,25 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         continue;
                     }
 
-                    current.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+                    current.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
                     moved = true;
 
                     // After a successful move, the foot under the first node is moved below it in
                     // x and y only, keeping the foot height. If there is no trunk link or no foot
                     // on it, the search stops there.
-                    if ( pair.FirstBeam.pwu(  ).Count( l => l.aiia(  ) == LinkKind.Trunk )
+                    if ( pair.FirstBeam.pwu(  ).Count( l => l.GetOwner(  ) == LinkKind.Trunk )
                          <= 0 )
                     {
                         break;
                     }
-                    Connection trunk = pair.FirstBeam.pwu(  ).FirstOrDefault( l => l.aiia(  ) == LinkKind.Trunk 
+                    Connection trunk = pair.FirstBeam.pwu(  ).FirstOrDefault( l => l.GetOwner(  ) == LinkKind.Trunk 
                     );
-                    if( trunk.aiii(  ).Count( n => n.pwi(  ) == SegmentKind.Foot ) <=
+                    if( trunk.GetPoints(  ).Count( n => n.pwi(  ) == SegmentKind.Foot ) <=
                         0 )
                     {
                         break;
                     }
-                    BeamNode foot = trunk.aiii(  ).FirstOrDefault( n => n.pwi(  ) == SegmentKind.Foot 
+                    BeamNode foot = trunk.GetPoints(  ).FirstOrDefault( n => n.pwi(  ) == SegmentKind.Foot 
                     );
                     Vector3 footOffset = pair.FirstBeam.pwk(  ) - foot.pwk(  );
                     // Zeroing the height keeps the foot on the build plate.
@@ -1373,14 +1373,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         foreach( Connection link in resolved )
         {
             // Same half-of-larger-diameter radius as in the main loop.
-            float linkRadius = ( Math.Max( link.aiii(  ).First(  ).pwm(  ), link.aiii(  ).Last(  ).pwm(  ) ) / 2 );
+            float linkRadius = ( Math.Max( link.GetPoints(  ).First(  ).pwm(  ), link.GetPoints(  ).Last(  ).pwm(  ) ) / 2 );
             if( grid.ClipSegment( 
-                link.aiii(  ).First(  ).pwk(  ), link.aiii(  ).Last(  ).pwk(  ), linkRadius, null ) )
+                link.GetPoints(  ).First(  ).pwk(  ), link.GetPoints(  ).Last(  ).pwk(  ), linkRadius, null ) )
             {
-                link.aiik(  ).sqc( AppSettings.GetAppSettings(  ).IntersectingSupportColor );
+                link.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).IntersectingSupportColor );
                 continue;
             }
-            link.aiik(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+            link.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
         }
     }
 
@@ -1433,17 +1433,17 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             List<Vector3> points = MathUtil.RemoveNearDuplicates( pillar.zwf.OrderByDescending( point => point.Height )
                 .ToList(  ), Settings.Diameter );
 
-            float baseDiameter = Owner.InterpolateDiameter( pillar, Owner.gwh(  ).apyt(  ), Settings );
+            float baseDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).apyt(  ), Settings );
             // For example, a base diameter of 1 and a foot height of 2 give a snap height of plate
             // plus 1.
-            float snapHeight = Owner.gwh(  ).apyt(  ) + Math.Max( 1.1f * baseDiameter * 0.5f, Settings.FootHeight * .5f );
+            float snapHeight = Owner.GetModel(  ).apyt(  ) + Math.Max( 1.1f * baseDiameter * 0.5f, Settings.FootHeight * .5f );
 
             for( int pointIndex = 0; pointIndex < points.Count; pointIndex++ )
             {
                 if( points[pointIndex].Height <= snapHeight )
                 {
                     points[pointIndex] = new Vector3( points[pointIndex].dje_zTB2J43P4_ejd, points[pointIndex].dje_z2TBKPFUF_ejd,
-                        Owner.gwh(  ).apyt(  ) + ( 0.5f * Settings.FootHeight ) );
+                        Owner.GetModel(  ).apyt(  ) + ( 0.5f * Settings.FootHeight ) );
                 }
             }
 
@@ -1452,18 +1452,18 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 if( point.Height <= snapHeight )
                 {
-                    float topDiameter = Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.gwh(  ).apyt(  ), Settings );
-                    float bottomDiameter = Owner.InterpolateDiameter( pillar, Owner.gwh(  ).apyt(  ), Settings ) * 1.4f;
+                    float topDiameter = Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings );
+                    float bottomDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).apyt(  ), Settings ) * 1.4f;
 
                     if( Settings.UseAbsoluteFootDiameters )
                     {
                         topDiameter = Settings.DiameterFootTop;
                         bottomDiameter = Settings.DiameterFootBottom;
                     }
-                    BeamNode foot = new BeamNode( Owner.gwh(  ), SegmentKind.Foot, point, topDiameter, bottomDiameter,
+                    BeamNode foot = new BeamNode( Owner.GetModel(  ), SegmentKind.Foot, point, topDiameter, bottomDiameter,
                         AnchorKind.None, topDiameter
                     );
-                    foot.pwn( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.gwh(  ).apyt(  ), Settings ) );
+                    foot.pwn( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings ) );
 
                     pillar.zwu.Add( foot );
                     pillar.zww = foot;
@@ -1477,7 +1477,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     {
                         thickness = Settings.TopJointThicknessMultiplier;
                     }
-                    BeamNode joint = new BeamNode( Owner.gwh(  ), SegmentKind.Joint, point, thickness * Owner.InterpolateDiameter( pillar, point.Height, Settings ), 0f,
+                    BeamNode joint = new BeamNode( Owner.GetModel(  ), SegmentKind.Joint, point, thickness * Owner.InterpolateDiameter( pillar, point.Height, Settings ), 0f,
                         AnchorKind.None, 1f
                     );
                     pillar.zwu.Add( joint );
@@ -1496,7 +1496,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 foreach( Vector3 tipPoint in pillar.zwg )
                 {
-                    BeamNode tip = new BeamNode( Owner.gwh(  ), SegmentKind.Tip, tipPoint,
+                    BeamNode tip = new BeamNode( Owner.GetModel(  ), SegmentKind.Tip, tipPoint,
                         Settings.DiameterTop, 0, AnchorKind.None, 1
                     );
                     pillar.zwv.Add( tip );

@@ -65,7 +65,7 @@ internal sealed partial class SupportLatticeTool : CommandBase
         RenderContext model = picks[0].Owner;
         SupportLatticeBuilder lattice = new SupportLatticeBuilder(ResourceStrings2.LatticeSupportName(), picks.Select(p => p.StartKind).ToList(),
             picks.Select(p => p.EndKind).ToList(), model, AppSettings.GetAttachedSettings<FCore.objects.FSupportLatticeSettings>() ?? AppSettings.GetSupportProfile().SupportLatticeSetting);
-        AppSettings.UndoHistory.isr(new ModelCommand(model, lattice), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, lattice), false);
     }
 
     /// <summary>

@@ -29,9 +29,9 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
     /// </summary>
     private int _previewCount;
 
-    private IChoiceSetting<ArrayPlaceSupportType> m_PlaceSupportArrayType = AppHost.ajpg.CreateEnumRadioGroup<ArrayPlaceSupportType>(string.Empty, null);
+    private IChoiceSetting<ArrayPlaceSupportType> m_PlaceSupportArrayType = AppHost.ControlToolkit.CreateEnumRadioGroup<ArrayPlaceSupportType>(string.Empty, null);
 
-    private IChoiceSetting<ArrayPlaceSupportDirection> m_PlaceSupportArrayDirection = AppHost.ajpg.CreateEnumRadioGroup<ArrayPlaceSupportDirection>(string.Empty, null);
+    private IChoiceSetting<ArrayPlaceSupportDirection> m_PlaceSupportArrayDirection = AppHost.ControlToolkit.CreateEnumRadioGroup<ArrayPlaceSupportDirection>(string.Empty, null);
 
     public List<Bendable> SelectedBodies = new();
 

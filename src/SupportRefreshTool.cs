@@ -64,7 +64,7 @@ internal sealed class SupportRefreshTool : ModeBase
 	{
 		if (commit)
 		{
-			AppSettings.UndoStack.ist();
+			AppSettings.UndoStack.RevertAll();
 		}
 		base.Deactivate(commit);
 		// The stop action runs after base deactivation, and only when one is set.

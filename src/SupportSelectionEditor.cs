@@ -60,7 +60,7 @@ internal sealed class SupportSelectionEditor : SettingsPanelBase
 	/// </summary>
 	protected override void BuildControls()
 	{
-		ToolkitFactory f = AppHost.ajpg;
+		ToolkitFactory f = AppHost.ControlToolkit;
 		nameItem = f.CreateContainer(GetName(), null);
 		displaySettings = f.CreateSelectableItem(null);
 		textItem = f.CreateKeyValue(nameof(TextShapeOptions.Label), string.Empty);

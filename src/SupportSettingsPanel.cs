@@ -97,7 +97,7 @@ internal sealed class SupportSettingsPanel : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildFullLayout();
-        ToolkitFactory f = AppHost.ajpg;
+        ToolkitFactory f = AppHost.ControlToolkit;
         profileHeader = f.CreateContainer(LocalizedStrings.LocalizedText2213(), null);
         createProfileButton = f.CreateImageButton((s, e) => { SaveControlsToProfile(AppSettings.GetSupportProfile()); ProjectActions.SaveSettings(AppSettings.GetSettings(), string.Empty); }, LocalizedStrings.LocalizedText284(), null);
         profileSelectButton = f.CreateImageButton(OnSettingsUpdated, "+", null);

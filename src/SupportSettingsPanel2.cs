@@ -21,7 +21,7 @@ internal sealed class SupportSettingsPanel2 : ChartViewBase {
     /// </summary>
     public SupportSettingsPanel2(ItemEventArgs model, SupportProfile profile) : base(model, LocalizedStrings.LocalizedText2213()) {
         selectedParameters = profile;
-        ToolkitFactory f = AppHost.ajpg;
+        ToolkitFactory f = AppHost.ControlToolkit;
         BuildChart(true);
         _nameItem = f.CreateContainer(LocalizedStrings.LocalizedText2213(), null);
         _displaySettings = f.CreateSelectableItem(null);

@@ -73,7 +73,7 @@ sealed partial class SupportTool2 : CommandBase
             return;
         }
         SupportSingleObject support = new SupportSingleObject(e.Model, e.PrimarySettings, e.SecondarySettings, true, AppSettings.GetAttachedSettings<FCore.objects.FSupportSingleSettings>() ?? AppSettings.GetSupportProfile().SupportSingleSetting);
-        AppSettings.UndoHistory.isr(new ModelCommand(e.Model, support), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(e.Model, support), false);
     }
 
     public void CancelSupportHelp()

@@ -76,7 +76,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
 
     public override void ResetStyles()
     {
-        foreach (Mesh mesh in qwm())
+        foreach (Mesh mesh in GetChildren())
         {
             mesh.snd.SetAll(false);
             mesh.snd.Visible = true;
@@ -94,7 +94,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         // Called before adding the new mesh, so repeated builds do not stack old geometry.
         __na41c499414ba9c9aee938531();
 
-        float basePosition = gwh().apyt();
+        float basePosition = GetModel().apyt();
         // Inset factors for the two inner rings; the smaller factor gives the deeper ring of the
         // middle band.
         const float BaseThickness = 0.95f;
@@ -128,12 +128,12 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         triangles.AddRange(bottomWall);
         FaceMesh faceMesh = new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, triangles);
 
-        qwm().Add(faceMesh);
+        GetChildren().Add(faceMesh);
     }
 
     public override void Translate(float x, float y, float z)
     {
-        foreach (Mesh mesh in qwm())
+        foreach (Mesh mesh in GetChildren())
         {
             mesh.srw(x, y, z);
         }
@@ -144,7 +144,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         // Only a nonzero z value is applied; x and y alone are ignored here.
         if (z != 0)
         {
-            foreach (Mesh mesh in qwm())
+            foreach (Mesh mesh in GetChildren())
             {
                 mesh.srv(x, y, z, origin, false);
             }

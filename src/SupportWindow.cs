@@ -14,13 +14,13 @@ internal sealed class SupportWindow : ChartViewBase
 {
 	private TemplateRenderer renderer;
 
-	private IDisplaySettings layoutRow = AppHost.ajpg.CreateSelectableItem(null);
+	private IDisplaySettings layoutRow = AppHost.ControlToolkit.CreateSelectableItem(null);
 
-	private IToggleItem formulaItem = AppHost.ajpg.CreateKeyValue(ResourceStrings.GetString(1582481983), string.Empty);
+	private IToggleItem formulaItem = AppHost.ControlToolkit.CreateKeyValue(ResourceStrings.GetString(1582481983), string.Empty);
 
-	private ITreeItemCollection variableTree = AppHost.ajpg.CreateDefaultText();
+	private ITreeItemCollection variableTree = AppHost.ControlToolkit.CreateDefaultText();
 
-	private IDisplaySettings tokenColumn = AppHost.ajpg.CreateSelectableItem(null);
+	private IDisplaySettings tokenColumn = AppHost.ControlToolkit.CreateSelectableItem(null);
 
 	private List<string> tokenGroup1 = new List<string>
 	{
@@ -88,7 +88,7 @@ internal sealed class SupportWindow : ChartViewBase
 			{
 				return true;
 			}
-			AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(error);
+			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(error);
 			return false;
 		});
 		formulaItem.__n49bd77805b73deabe7c1d383(initialFormula);
@@ -145,7 +145,7 @@ internal sealed class SupportWindow : ChartViewBase
 	/// </summary>
 	private IDisplaySettings BuildTokenButtons(List<string> tokens)
 	{
-		IDisplaySettings panel = AppHost.ajpg.CreateSelectableItem(null);
+		IDisplaySettings panel = AppHost.ControlToolkit.CreateSelectableItem(null);
 		int perRow = 1;
 		if (tokens.Count >= 5)
 		{
@@ -164,7 +164,7 @@ internal sealed class SupportWindow : ChartViewBase
 		List<IPropertyBag> list = new List<IPropertyBag>();
 		foreach (string token in tokens)
 		{
-			IPropertyBag button = AppHost.ajpg.CreateImageButton(delegate
+			IPropertyBag button = AppHost.ControlToolkit.CreateImageButton(delegate
 			{
 				formulaItem.SetSubtitle(token);
 			}, token, null);
@@ -179,7 +179,7 @@ internal sealed class SupportWindow : ChartViewBase
 		// flush, so the final call adds an empty row.
 		if (list.Count < perRow)
 		{
-			list.Add((IPropertyBag)AppHost.ajpg.CreateThemedLabel(ResourceStrings.GetString(1582503020)));
+			list.Add((IPropertyBag)AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings.GetString(1582503020)));
 		}
 		panel.SetOptions(list.ToArray());
 		list.Clear();
@@ -226,7 +226,7 @@ internal sealed class SupportWindow : ChartViewBase
 	{
 		currentEditor = editor;
 		wasOpened = false;
-		SupportWindow window = new SupportWindow(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582482421), true), title, currentEditor.__na4bc0b89e390326e9c2e38dc(), types);
+		SupportWindow window = new SupportWindow(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582482421), true), title, currentEditor.__na4bc0b89e390326e9c2e38dc(), types);
 		window.Refresh();
 		if (wasOpened)
 		{

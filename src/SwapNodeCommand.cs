@@ -25,15 +25,15 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         {
             SetPrimaryNode(first);
             SetSecondaryNode(second);
-            SetSecondaryName(second.aseg);
-            SetPrimaryName(first.aseg);
+            SetSecondaryName(second.ItemName);
+            SetPrimaryName(first.ItemName);
         }
         else
         {
             SetPrimaryNode(second);
             SetSecondaryNode(first);
-            SetSecondaryName(first.aseg);
-            SetPrimaryName(second.aseg);
+            SetSecondaryName(first.ItemName);
+            SetPrimaryName(second.ItemName);
         }
     }
 
@@ -92,12 +92,12 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         }
         // The secondary node leaves the store's apyx collection. Stop adds it back.
         GetStore().apyx().Remove(GetSecondaryNode());
-        GetPrimaryNode().aseg = ResourceStrings2.lxt();
+        GetPrimaryNode().ItemName = ResourceStrings2.lxt();
         // isk, isl and ism run after every change so the store is refreshed after both Apply and
         // Stop.
-        AppSettings.UndoHistory.isk(GetStore());
-        AppSettings.UndoHistory.isl(GetStore());
-        AppSettings.UndoHistory.ism(GetStore());
+        AppSettings.UndoHistory.QueueGeometryUpdate(GetStore());
+        AppSettings.UndoHistory.QueueBoundsUpdate(GetStore());
+        AppSettings.UndoHistory.QueueCollisionUpdate(GetStore());
     }
 
     public void Stop()
@@ -108,10 +108,10 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         }
         GetStore().apyx().Add(GetSecondaryNode());
         // Restores the primary name saved in the constructor, undoing the rename made in Apply.
-        GetPrimaryNode().aseg = GetPrimaryName();
-        AppSettings.UndoHistory.isk(GetStore());
-        AppSettings.UndoHistory.isl(GetStore());
-        AppSettings.UndoHistory.ism(GetStore());
+        GetPrimaryNode().ItemName = GetPrimaryName();
+        AppSettings.UndoHistory.QueueGeometryUpdate(GetStore());
+        AppSettings.UndoHistory.QueueBoundsUpdate(GetStore());
+        AppSettings.UndoHistory.QueueCollisionUpdate(GetStore());
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
 
     public string GetDescription()
     {
-        return ResourceStrings.GetString(1582525091) + GetSecondaryNode().aseg + ResourceStrings.GetString(1582525248) + GetPrimaryNode().aseg + ResourceStrings.GetString(1582525303) + GetStore().aseg;
+        return ResourceStrings.GetString(1582525091) + GetSecondaryNode().ItemName + ResourceStrings.GetString(1582525248) + GetPrimaryNode().ItemName + ResourceStrings.GetString(1582525303) + GetStore().aseg;
     }
 
     public void Start() => Apply();

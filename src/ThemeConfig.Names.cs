@@ -5,7 +5,7 @@ static partial class ThemeConfig
     public static bool DarkMode => UseDarkMode;
 
     /// <summary>Whether the dark theme is in use (same as <see cref="UseDarkMode"/>).</summary>
-    public static bool agit => UseDarkMode;
+    public static bool IsDarkTheme => UseDarkMode;
 
     /// <summary>Whether the orientation cube is drawn after (on top of) the scene.</summary>
     public static bool DrawOrientationOnTop => ColorPalette.platformOnTop;

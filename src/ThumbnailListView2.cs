@@ -155,7 +155,7 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		}
 		// The copy detaches the stored badges from the caller's array. badges[k] is drawn in
 		// column k+2.
-		ListEntry value = new ListEntry(data, BitmapConverter.eon(thumbnail), caption, badges.ToArray());
+		ListEntry value = new ListEntry(data, BitmapConverter.ToDrawingImage(thumbnail), caption, badges.ToArray());
 		base.Items.Add(value);
 	}
 
@@ -294,8 +294,8 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		int padding = 2;
 		int top = 5;
 		int left = 3;
-		SolidBrush fillBrush = new SolidBrush(BitmapConverter.eop(fillColor));
-		SolidBrush textBrush = new SolidBrush(BitmapConverter.eop(textColor));
+		SolidBrush fillBrush = new SolidBrush(BitmapConverter.ToGdiColor(fillColor));
+		SolidBrush textBrush = new SolidBrush(BitmapConverter.ToGdiColor(textColor));
 		using Font font = new Font(new FontFamily(ResourceStrings.GetString(1582505178)), 7f);
 		string[] separator = new string[1] { Environment.NewLine };
 		// Each non-blank line becomes its own box, stacked downward with a 3-pixel gap. Each box
@@ -309,7 +309,7 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 				sizeF.Width += 2 * padding;
 				RectangleF rect = new RectangleF(e.Bounds.X + left, e.Bounds.Y + top, sizeF.Width, sizeF.Height);
 				top += (int)sizeF.Height + 3;
-				BitmapConverter.eos(e.Graphics, fillBrush, rect.X, rect.Y, rect.Width, rect.Height, 2f);
+				BitmapConverter.FillRoundRect(e.Graphics, fillBrush, rect.X, rect.Y, rect.Width, rect.Height, 2f);
 				e.Graphics.DrawString(line, font, textBrush, rect.X + (float)padding, rect.Y + (float)padding);
 			}
 		}

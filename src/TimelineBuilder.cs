@@ -197,7 +197,7 @@ internal sealed class TimelineBuilder
 
         foreach (ChildItem child in provider.ValueEntries())
         {
-            entries.Add(new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), child.PrintProfileId, System.Linq.Enumerable.First<Mesh>(child.qwm()), true));
+            entries.Add(new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), child.PrintProfileId, System.Linq.Enumerable.First<Mesh>(child.GetChildren()), true));
         }
     }
 

@@ -7,7 +7,7 @@ internal sealed class ToolRegistration : CommandBase
         phm(typeof(PolygonTestPattern));
         __nb705886059e41814b3c05015(true);
         phj(ResourceStrings2.ljz());
-        phq(false);
+        IsLocked(false);
         pge = 1159;
     }
 
@@ -28,7 +28,7 @@ internal sealed class ToolRegistration : CommandBase
 		// SupportColumnDesigner passes. Otherwise loading adds nothing beyond the base.
 		if (AppHost.ajpy().peh<SupportColumnDesigner>())
 		{
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758), true);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758), true);
 			SupportColumnDesigner designer = new SupportColumnDesigner(node);
 			pht(designer, node);
 		}

@@ -164,7 +164,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             var fRootChildren = new ObservableCollection<FTreeListObjects.FTreeItem>();
             var fBitmap = default(SKBitmap);
             
-            foreach (var commandGroup in AppHost.lvb)
+            foreach (var commandGroup in AppHost.AllCommandGroups)
             {
                 // A group is skipped only when both jad() and jab() are false.
                 if (!commandGroup.jad())
@@ -273,7 +273,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             toolbarCommandsList.Reset();
             foreach (string commandsId in fTBar.CommandsIds)
             {
-                ElementBase2 fCommand = AppHost.lvk(commandsId);
+                ElementBase2 fCommand = AppHost.FindCommand(commandsId);
                 if (fCommand != null)
                 {
                     fCommands.Add(fCommand);
@@ -476,7 +476,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             if (!toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Contains(fKey))
             {
                 toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Add(fKey);
-                ElementBase2 fCommand = AppHost.lvk(fKey);
+                ElementBase2 fCommand = AppHost.FindCommand(fKey);
 
                 // The default shortcut is appended together with the id, keeping FShortCuts
                 // parallel to CommandsIds.
@@ -521,7 +521,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                         }
 
                         fToolbar.FShortCuts[i] = FKey.Unknown.ToKeyString();
-                        var fCmd = AppHost.lvk(fToolbar.CommandsIds[i]);
+                        var fCmd = AppHost.FindCommand(fToolbar.CommandsIds[i]);
                         // The message is shown only for commands that lvk resolves. The cleared
                         // slot stays reset either way.
                         if (fCmd != null)

@@ -42,7 +42,7 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		{
 			IsEnabled(true);
 			IsVisible(true);
-			ISceneNode node = AppHost.ajpf.GetObject_Layer_FilePath_Of_ModelObject_With_EnsureFile(ResourceStrings.GetString(1582550688), true);
+			ISceneNode node = AppHost.Locator.GetObject_Layer_FilePath_Of_ModelObject_With_EnsureFile(ResourceStrings.GetString(1582550688), true);
 			AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportTreeSetting, false);
 			AppHost.TrayWorker3ds().StartTagAction(editor, node, true);
 		}
@@ -92,7 +92,7 @@ internal sealed partial class TreeSupportTool : CommandBase3
 		RenderContext model = picks[0].Owner;
 		SupportTreeBuilder tree = new SupportTreeBuilder(ResourceStrings2.TreeSupportName(), model, AppSettings.GetAttachedSettings<FCore.objects.FSupportTreeSettings>() ?? AppSettings.GetSupportProfile().SupportTreeSetting,
 			picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-		AppSettings.UndoHistory.isr(new ModelCommand(model, tree), false);
+		AppSettings.UndoHistory.AddStep(new ModelCommand(model, tree), false);
 	}
 
 	public void Deselect()

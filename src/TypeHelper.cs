@@ -63,12 +63,12 @@ internal sealed partial class TypeHelper
 
 	private static SKBitmap LoadThemedIcon(string name, int size)
 	{
-		if (AppHost.ajqq() == null)
+		if (AppHost.GetImageLoader() == null)
 		{
 			return null;
 		}
-		bool useSVG = ThemeConfig.agit;
-		SKBitmap sKBitmap = AppHost.ajqq().__nef9587a93d9f7657812c6eae(name, useSVG);
+		bool useSVG = ThemeConfig.IsDarkTheme;
+		SKBitmap sKBitmap = AppHost.GetImageLoader().__nef9587a93d9f7657812c6eae(name, useSVG);
 		if (sKBitmap == null)
 		{
 			return null;
@@ -103,7 +103,7 @@ internal sealed partial class TypeHelper
 
 	public static int GetDefaultIconSize()
 	{
-		if (AppHost.ajox)
+		if (AppHost.HasWindows)
 		{
 			return 24;
 		}

@@ -270,7 +270,7 @@ internal sealed class UndoRedoHistory {
     // InitStacks, isr Push, ist UndoAll).
 
     /// <summary>Runs the command and records it as an undo step (see Push).</summary>
-    public void isr(IControlHandle command, bool merge = false) => Push(command, merge);
+    public void AddStep(IControlHandle command, bool merge = false) => Push(command, merge);
 
     public void Execute(IControlHandle command, bool merge) => Push(command, merge);
 
@@ -286,11 +286,11 @@ internal sealed class UndoRedoHistory {
     /// The three per-item refresh queues, called in this order after an item changes (geometry,
     /// then bounds, then collisions); they are processed in the same order when the step ends.
     /// </summary>
-    public void isk(RenderContext item) => AddCommitted(item);
+    public void QueueGeometryUpdate(RenderContext item) => AddCommitted(item);
 
-    public void isl(RenderContext item) => AddDeleted(item);
+    public void QueueBoundsUpdate(RenderContext item) => AddDeleted(item);
 
-    public void ism(RenderContext item) => AddFinished(item);
+    public void QueueCollisionUpdate(RenderContext item) => AddFinished(item);
 
     public void UpdateGeometry(RenderContext item) => AddCommitted(item);
 
@@ -304,7 +304,7 @@ internal sealed class UndoRedoHistory {
     public int GetCount() => GetUndoCount();
 
     /// <summary>Undoes every step of this history (a mode's own history when it is left).</summary>
-    public void ist() => UndoAll();
+    public void RevertAll() => UndoAll();
 
     public void Revert() => UndoAll();
 }

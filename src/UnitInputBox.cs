@@ -79,7 +79,7 @@ public sealed class UnitInputBox : UserControl, IFloatItem, ICaptionedItem, IPro
     }
     public void SetTint(SKColor a) {
         // The tint is lightened by a factor of 0.8 before it becomes the back color.
-        numericInput.BackColor = BitmapConverter.eop(BitmapHelpers.LightenColor(a, 0.8f));
+        numericInput.BackColor = BitmapConverter.ToGdiColor(BitmapHelpers.LightenColor(a, 0.8f));
     }
     /// <summary>
     /// Anchors change before Width so that the resize lays out the children with the new anchors.

@@ -17,21 +17,21 @@ internal sealed partial class UpdateForm
         allPublishes = new List<FCore.fcode.versioncheck.PublishesDto>();
         shownPublishes = new List<FCore.fcode.versioncheck.PublishesDto>();
 
-        header = AppHost.ajpg.CreateContainer(ResourceStrings2.UpdateAvailableLabel(), null);
-        leftPanel = AppHost.ajpg.CreateSelectableItem(null);
-        rightPanel = AppHost.ajpg.CreateSelectableItem(null);
-        style = AppHost.ajpg.CreatePictureBox(16, 16, null, null, null);
-        publishList = AppHost.ajpg.CreateTypedButton<FCore.fcode.versioncheck.PublishesDto>(new EventHandler(OnPublishSelected), ResourceStrings2.VersionLabel(), null);
-        stableOnlyToggle = AppHost.ajpg.CreateTextItem(string.Empty, ResourceStrings.GetString(1582434910), true);
+        header = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.UpdateAvailableLabel(), null);
+        leftPanel = AppHost.ControlToolkit.CreateSelectableItem(null);
+        rightPanel = AppHost.ControlToolkit.CreateSelectableItem(null);
+        style = AppHost.ControlToolkit.CreatePictureBox(16, 16, null, null, null);
+        publishList = AppHost.ControlToolkit.CreateTypedButton<FCore.fcode.versioncheck.PublishesDto>(new EventHandler(OnPublishSelected), ResourceStrings2.VersionLabel(), null);
+        stableOnlyToggle = AppHost.ControlToolkit.CreateTextItem(string.Empty, ResourceStrings.GetString(1582434910), true);
         stableOnlyToggle.AddLoadedHandler(new EventHandler(OnStableOnlyChanged));
-        checkButton = AppHost.ajpg.CreateImageButton(new EventHandler(OnCheckClick), ResourceStrings2.UpdateAvailableLabel(), null);
-        notesBox = AppHost.ajpg.CreateKeyValue(string.Empty, string.Empty);
+        checkButton = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnCheckClick), ResourceStrings2.UpdateAvailableLabel(), null);
+        notesBox = AppHost.ControlToolkit.CreateKeyValue(string.Empty, string.Empty);
         notesBox.IsOn(true);
         notesBox.IsPinned(true);
-        progressBar = AppHost.ajpg.CreateProgressIndicator();
-        statusLabel = AppHost.ajpg.CreateThemedLabel(string.Empty);
-        downloadButton = AppHost.ajpg.CreateImageButton(new EventHandler(OnDownloadClick), ResourceStrings2.DownloadLabel(), null);
-        cancelButton = AppHost.ajpg.CreateImageButton(new EventHandler(OnClosed), ResourceStrings2.Cancelled(), null);
+        progressBar = AppHost.ControlToolkit.CreateProgressIndicator();
+        statusLabel = AppHost.ControlToolkit.CreateThemedLabel(string.Empty);
+        downloadButton = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnDownloadClick), ResourceStrings2.DownloadLabel(), null);
+        cancelButton = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnClosed), ResourceStrings2.Cancelled(), null);
 
         BuildChart(true);
         leftPanel.SetPalette(new float[] { 100f });

@@ -15,7 +15,7 @@
 		{
 			if (this.wut >= 0)
 			{
-				AppHost.ajqo().SetUniformMatrix4(this.wut, transpose, matrix.aayk(), matrix.aaym(), matrix.aayo(), matrix.aayq(), matrix.aays(), matrix.aayu(), matrix.aayw(), matrix.aayy(), matrix.aaza(), matrix.aazc(), matrix.aaze(), matrix.aazg(), matrix.aazi(), matrix.aazk(), matrix.aazm(), matrix.aazo());
+				AppHost.GetGlDrawSink().SetUniformMatrix4(this.wut, transpose, matrix.aayk(), matrix.aaym(), matrix.aayo(), matrix.aayq(), matrix.aays(), matrix.aayu(), matrix.aayw(), matrix.aayy(), matrix.aaza(), matrix.aazc(), matrix.aaze(), matrix.aazg(), matrix.aazi(), matrix.aazk(), matrix.aazm(), matrix.aazo());
 			}
 		}
 	}

@@ -103,7 +103,6 @@ public struct Vector4 : IEquatable<Vector4>
     public Vector3 Xyz() { return new Vector3(X, Y, Z); }
     public Vector3 GetXyz() { return Xyz(); }
     public Vector3 ToVector3() { return Xyz(); }
-    public Vector3 asgi() { return Xyz(); }
     public Vector3 argb() { return Xyz(); }
 
     /// <summary>Sets the first three components, keeping W.</summary>
@@ -114,10 +113,8 @@ public struct Vector4 : IEquatable<Vector4>
         Z = xyz.Z;
     }
 
-    public void asgj(Vector3 xyz) { SetXyz(xyz); }
-
     /// <summary>Sets the first two components, keeping Z and W.</summary>
-    public void asfl(Vector2 xy)
+    public void SetXy(Vector2 xy)
     {
         X = xy.X;
         Y = xy.Y;

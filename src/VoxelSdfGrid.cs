@@ -121,8 +121,8 @@ public sealed class VoxelSdfGrid
         // VoxelSize 0.1, that gives (int)2.5 + 1 = 3 voxels and a marginLength of 0.3.
         if (this.Margin != 0) this.marginVoxels = (int)(Math.Abs(this.Margin) / this.VoxelSize) + 1;
         this.marginLength = this.VoxelSize * this.marginVoxels;
-        this.Origin = bounds.vnl() - new Vector33(this.marginLength);
-        var max = bounds.vnj() + new Vector33(this.marginLength);
+        this.Origin = bounds.GetMin() - new Vector33(this.marginLength);
+        var max = bounds.GetMax() + new Vector33(this.marginLength);
         // The count includes both ends plus one spare sample. A span of 10.0 with VoxelSize 0.5
         // gives 20 + 2 = 22 samples per axis.
         this.CountX = (int)((max.dje_z4YYDLJFR_ejd - this.Origin.dje_z4YYDLJFR_ejd) / this.VoxelSize) + 2;
@@ -715,7 +715,7 @@ public sealed class VoxelSdfGrid
     /// <summary>Test voxel</summary>
     private void DrawVoxel(Vector33 from, Vector33 to, SKColor color, float width, int x, int y, int z)
     {
-        new DebugLine(from, to) { ajaq = width };
+        new DebugLine(from, to) { Width = width };
         for (int i = x; i <= x + 1; i++)
         {
             for (int j = y; j <= y + 1; j++)
@@ -891,7 +891,7 @@ public sealed class VoxelSdfGrid
         // of the first span and is consumed.
         if (sorted[0].dje_zSZWYV6P3_ejd < 0)
         {
-            segmentStart = sorted[0].asgi();
+            segmentStart = sorted[0].Xyz();
             sorted.RemoveAt(0); // remove the outside-running intersection
         }
         bool isOpen = true; // next take has first is true
@@ -909,12 +909,12 @@ public sealed class VoxelSdfGrid
                 // dropped.
                 if (!skipFirstOnEmpty || segments.Count != 0)
                 {
-                    segments.Add(new Span2(segmentStart, sorted[i].asgi())); // front take
+                    segments.Add(new Span2(segmentStart, sorted[i].Xyz())); // front take
                 }
             }
             else
             {
-                segmentStart = sorted[i].asgi();
+                segmentStart = sorted[i].Xyz();
                 isOpen = true;
             }
         }

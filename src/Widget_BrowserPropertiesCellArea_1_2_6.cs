@@ -23,16 +23,16 @@ internal sealed class MemoryMonitorPanel : IPresenter {
     }
     protected override void __n9b295d7ee629a6a7f3852e4b() {
         ggh(true);
-        rootItem = AppHost.ajpg.CreateContainer(ResourceStrings2.mtu(), null);
-        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-        headerItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mtv());
-        infoItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
-        resolutionItem = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582391650), 100, 100, 300, 1, ResourceStrings.GetString(1582507575), false);
-        scaleItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582391575), 0.1f, 0.01f, 5f, 0.01f, ResourceStrings.GetString(1582504287));
-        offsetLabelItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.med());
-        offsetItem = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582393232), 0f, -5f, 5f, 0.1f, ResourceStrings.GetString(1582504287));
-        volumeItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mtw());
-        noteItem = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.njb());
+        rootItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mtu(), null);
+        displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        headerItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mtv());
+        infoItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mmz());
+        resolutionItem = AppHost.ControlToolkit.CreatePercentRange(ResourceStrings.GetString(1582391650), 100, 100, 300, 1, ResourceStrings.GetString(1582507575), false);
+        scaleItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582391575), 0.1f, 0.01f, 5f, 0.01f, ResourceStrings.GetString(1582504287));
+        offsetLabelItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.med());
+        offsetItem = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582393232), 0f, -5f, 5f, 0.1f, ResourceStrings.GetString(1582504287));
+        volumeItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mtw());
+        noteItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.njb());
         noteItem.SetCategory(ItemKind.Hint);
         displaySettings.SetPalette(new float[2] { 60f, 40f });
         displaySettings.SetOptions(new object[1] { headerItem });
@@ -74,7 +74,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             // that case target must be a SupportBatch, or the cast throws.
             if (!silent && string.IsNullOrEmpty(message)) {
                 var batch = (SupportBatch)target;
-                AppSettings.UndoStack.isr(batch, false);
+                AppSettings.UndoStack.AddStep(batch, false);
             }
             base.__n0a1daff4b4c6cd93407b250c(null);
         });
@@ -293,25 +293,25 @@ internal sealed class EditTool : ModeBase {
         // Only the first enabled item is considered. If that item is not a MarkerItem, nothing
         // happens, even when a later enabled item is one.
         if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).Where(item => item.GetIsEnabled()).FirstOrDefault() is MarkerItem marker) {
-            AppSettings.ViewOptions.unb(marker.kind);
-            AppSettings.ViewOptions.ulr.fol(true);
-            AppSettings.ViewOptions.ulr.foq(false);
-            AppSettings.ViewOptions.ulr.fof = false;
-            AppSettings.ViewOptions.ulr.fog = false;
-            AppSettings.ViewOptions.unq(1);
+            AppSettings.ViewOptions.SetTableCenter(marker.kind);
+            AppSettings.ViewOptions.HandleFlags.fol(true);
+            AppSettings.ViewOptions.HandleFlags.foq(false);
+            AppSettings.ViewOptions.HandleFlags.fof = false;
+            AppSettings.ViewOptions.HandleFlags.fog = false;
+            AppSettings.ViewOptions.SetHandleCount(1);
         }
     }
     private void OnSupportCandidate(SupportCandidate candidate) {
     }
     private void OnEditStart(EditStartEvent args) {
         if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
-            AppSettings.ViewOptions.unb(marker.kind);
-            AppSettings.UndoStack.isr(new ChangeListener(marker, AppSettings.ViewOptions.umw.abae()), false);
+            AppSettings.ViewOptions.SetTableCenter(marker.kind);
+            AppSettings.UndoStack.AddStep(new ChangeListener(marker, AppSettings.ViewOptions.DragTransform.abae()), false);
         }
     }
     public void HideView(GumballReset args) {
-        AppSettings.ViewOptions.unq(0);
-        AppSettings.ViewOptions.ulr.fol(false);
+        AppSettings.ViewOptions.SetHandleCount(0);
+        AppSettings.ViewOptions.HandleFlags.fol(false);
     }
     public override void Subscribe() {
         base.Subscribe();

@@ -165,7 +165,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     private void FillCommandsTree() {
         ObservableCollection<FTreeItem> items = new ObservableCollection<FTreeItem>();
 
-        foreach (CommandGroup group in AppHost.lvb) {
+        foreach (CommandGroup group in AppHost.AllCommandGroups) {
             if (!group.jad() && !group.jab()) {
                 continue;
             }
@@ -217,7 +217,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             stepItem.FKey = step.Id.ToString();
             stepItem.FTag = EncodedStringTable.LookupString(-2032609482);
             foreach (string commandsId in step.CommandsIds) {
-                ElementBase2 command = AppHost.lvk(commandsId);
+                ElementBase2 command = AppHost.FindCommand(commandsId);
                 // Commands whose IsExpanded() is false are left out of the tree but stay in
                 // step.CommandsIds.
                 if (command.IsExpanded()) {
@@ -555,7 +555,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     /// both key and tag. It applies no IsExpanded() filter.
     /// </summary>
     private FTreeItem CreateCommandItem(string a) {
-        ElementBase2 command = AppHost.lvk(a);
+        ElementBase2 command = AppHost.FindCommand(a);
         FTreeItem item = new FTreeItem();
         item.FName = command.GetTag();
         item.FKey = command.GetName();

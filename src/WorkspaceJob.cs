@@ -31,17 +31,17 @@ internal sealed partial class WorkspaceJob
     public Vector3 EndNormal;
 
     /// <summary>Place the text automatically (on the model's label spot) instead of between the points.</summary>
-    public bool atjs;
+    public bool AutoPlace;
 
     /// <summary>The text (NodeText).</summary>
-    public string atjh
+    public string LabelText
     {
         get => NodeText;
         set => NodeText = value;
     }
 
     /// <summary>The models to write on (SelectedObjects).</summary>
-    public List<ObjectGroup> msm
+    public List<ObjectGroup> TargetObjects
     {
         get => SelectedObjects;
         set => SelectedObjects = value;

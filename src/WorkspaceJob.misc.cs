@@ -5,7 +5,7 @@ internal sealed partial class WorkspaceJob
     /// Engraved text is cut into the model itself (OnCurrentObject); embossed text is added as an
     /// attached object (AsAttachedObject).
     /// </summary>
-    public FCore.fui.ToolsUI.ScaleSimple.TextShape atjm
+    public FCore.fui.ToolsUI.ScaleSimple.TextShape Shape
     {
         get => DestinationType == eDestinationType.OnCurrentObject
             ? FCore.fui.ToolsUI.ScaleSimple.TextShape.Engrave

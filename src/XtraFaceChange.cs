@@ -54,7 +54,7 @@ internal sealed class XtraFaceChange : SettingsPanelBase
         marks.Reset();
         if (batch.HasItems())
         {
-            AppSettings.UndoHistory.isr(batch, false);
+            AppSettings.UndoHistory.AddStep(batch, false);
         }
     }
 }

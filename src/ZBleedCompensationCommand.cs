@@ -33,7 +33,7 @@ internal sealed class ZBleedCompensationCommand : CommandBase
 		base.OnChanged(e);
 		if (AppHost.ajpy().peh<MeasurementPanel>())
 		{
-			ISceneNode node = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582453025), syncInvoke: false);
+			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582453025), syncInvoke: false);
 			MeasurementPanel panel = new MeasurementPanel(node);
 			AddEntry(panel, node);
 		}

@@ -36,7 +36,7 @@ internal sealed class OpenFileCommand : CommandBase
       this.OpenFiles(false, false);
       return;
     }
-    bool? nullable = AppHost.ajqe().__n8d05bf96465b23e77b15ecd4(ResourceStrings2.mot(), ResourceStrings2.moo());
+    bool? nullable = AppHost.GetErrorLogger().__n8d05bf96465b23e77b15ecd4(ResourceStrings2.mot(), ResourceStrings2.moo());
     bool? flag = nullable;
     // A null answer means the dialog was dismissed, and nothing happens.
     if (!flag.HasValue)
@@ -56,9 +56,9 @@ internal sealed class OpenFileCommand : CommandBase
 
   public void OpenFiles(bool a, bool d)
   {
-    using (ProfileFileDialog dialog = AppHost.ajpf.__n9fb38ac9727929f0677769e7())
+    using (ProfileFileDialog dialog = AppHost.Locator.__n9fb38ac9727929f0677769e7())
     {
-      if (!dialog.__na237b08343d77cf55d1a1ba0(AppHost.ajra(), true, true, a ? ResourceStrings2.lno() : ResourceStrings2.mes(), AppSettings.GetSettings().OpenDialogFilterIndex))
+      if (!dialog.__na237b08343d77cf55d1a1ba0(AppHost.ModelFileFilters(), true, true, a ? ResourceStrings2.lno() : ResourceStrings2.mes(), AppSettings.GetSettings().OpenDialogFilterIndex))
         return;
       // Saves the chosen filter index so the next dialog starts on it.
       AppSettings.GetSettings().OpenDialogFilterIndex = dialog.__nd699319c777848b4bac13c2d();
@@ -101,7 +101,7 @@ internal sealed class OpenFileCommand : CommandBase
     // has been started.
     if (string.IsNullOrEmpty(a.Path) || a.Path.Length == 0)
     {
-      AppHost.ajse(ResourceStrings.GetString(1582374381));
+      AppHost.WriteCommandOutput(ResourceStrings.GetString(1582374381));
       return CommandResult.Error;
     }
     FileWorkflow.OpenFile(a.Path, false, false, false, false, null);
@@ -118,6 +118,6 @@ internal sealed class OpenFileCommand : CommandBase
   public override void Commit()
   {
     PathSettings settings = new PathSettings();
-    AppHost.ajse(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
+    AppHost.WriteCommandOutput(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
   }
 }

@@ -169,7 +169,7 @@ internal sealed class JoinSliceCurvesCommand2 : CommandBase
     // The undo stack receives the batch only when agyg() returns true.
     if (!batch.agyg())
       return;
-    AppSettings.UndoStack.isr(batch, false);
+    AppSettings.UndoStack.AddStep(batch, false);
   }
 
   public void Deactivate() => this.IsVisible(false);

@@ -77,12 +77,12 @@ internal sealed class LayerSettingsView : ToolBase
         }
         ClipPlane.SubmitVertex(ref clipPlane);
 
-        Vector33 objectColor = c1.asgi();
+        Vector33 objectColor = c1.Xyz();
         // Highlight brightens the base colour by 1.2 before asyn, so 0.5 becomes 0.6. Selection is
         // applied afterwards and replaces either result.
         if (isHighlighted)
         {
-            objectColor = Vector33.asyn(c1.asgi() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
+            objectColor = Vector33.asyn(c1.Xyz() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
         }
         if (isSelected)
         {
@@ -134,18 +134,18 @@ internal sealed class LayerSettingsView : ToolBase
             DrawPrintability.SetInt(SceneState.GetSettings().DrawPrintibility ? 1 : 0);
             Vector33 printability = DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().PrintabilityColor);
             PrintabilityColor.ApplyOffset(ref printability);
-            Vector33 lowColor = gv.Value.aeeg;
+            Vector33 lowColor = gv.Value.LowColor;
             PrintabilityLowColor.ApplyOffset(ref lowColor);
-            Vector33 highColor = gv.Value.aeeh;
+            Vector33 highColor = gv.Value.HighColor;
             PrintabilityHighColor.ApplyOffset(ref highColor);
-            ProfileParam1.ajai(gv.Value.aedy);
-            ProfileParam2.ajai(gv.Value.aedz);
-            ProfileParam3.ajai(gv.Value.aeea);
-            ProfileParam4.ajai(gv.Value.aeeb);
-            ProfileParam5.ajai(gv.Value.aeec);
-            ProfileParam6.ajai(gv.Value.aeed);
-            ProfileParam7.ajai(gv.Value.aeee);
-            Vector33 profileColor = gv.Value.aeef;
+            ProfileParam1.ajai(gv.Value.ProfileParam1);
+            ProfileParam2.ajai(gv.Value.ProfileParam2);
+            ProfileParam3.ajai(gv.Value.ProfileParam3);
+            ProfileParam4.ajai(gv.Value.ProfileParam4);
+            ProfileParam5.ajai(gv.Value.ProfileParam5);
+            ProfileParam6.ajai(gv.Value.ProfileParam6);
+            ProfileParam7.ajai(gv.Value.ProfileParam7);
+            Vector33 profileColor = gv.Value.ProfileColor;
             ProfileColor.ApplyOffset(ref profileColor);
         }
     }

@@ -29,7 +29,7 @@ internal sealed class abo : ModeBase
         StayOpen = stayOpen;
     }
 
-    public void rff(Action<bxj> handler) => hover = handler;
+    public void SetHoverHandler(Action<bxj> handler) => hover = handler;
 
     public bool IsOpen() => open;
 

@@ -130,7 +130,7 @@ internal sealed class ModelExporter2 : ExportTask
         lines.Add(EncodedStringTable.LookupString(-2032615845));
         lines.Add(EncodedStringTable.LookupString(-2032615769));
         lines.Add(EncodedStringTable.LookupString(-2032615793) + DateTime.Now.ToString(EncodedStringTable.LookupString(-2032615779)));
-        lines.Add(EncodedStringTable.LookupString(-2032615790) + string.Format(EncodedStringTable.LookupString(-2032615683), bounds.vnl().dje_z4YYDLJFR_ejd, bounds.vnl().dje_zSSQQKY5C_ejd, bounds.vnl().dje_zQ2HGKRSG_ejd, bounds.vnj().dje_z4YYDLJFR_ejd, bounds.vnj().dje_zSSQQKY5C_ejd, bounds.vnj().dje_zQ2HGKRSG_ejd));
+        lines.Add(EncodedStringTable.LookupString(-2032615790) + string.Format(EncodedStringTable.LookupString(-2032615683), bounds.GetMin().dje_z4YYDLJFR_ejd, bounds.GetMin().dje_zSSQQKY5C_ejd, bounds.GetMin().dje_zQ2HGKRSG_ejd, bounds.GetMax().dje_z4YYDLJFR_ejd, bounds.GetMax().dje_zSSQQKY5C_ejd, bounds.GetMax().dje_zQ2HGKRSG_ejd));
         // Counts every layer in the list, including leading empty layers that the writers skip.
         lines.Add(EncodedStringTable.LookupString(-2032616147) + layerList.Count.ToString());
         if (isText)

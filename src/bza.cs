@@ -44,13 +44,13 @@ internal sealed class bza : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildFullLayout();
-        container = AppHost.ajpg.CreateContainer(GetName(), null);
-        displaySettings = AppHost.ajpg.CreateSelectableItem(null);
-        planeDirection = AppHost.ajpg.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
-        customX = AppHost.ajpg.CreateUnitInput(nameof(customX), 0f, -1f, 1f, 0.1f);
-        customY = AppHost.ajpg.CreateUnitInput(nameof(customY), 0f, -1f, 1f, 0.1f);
-        customZ = AppHost.ajpg.CreateUnitInput(nameof(customZ), 1f, -1f, 1f, 0.1f);
-        closeHolesToggle = AppHost.ajpg.CreateTextItem(nameof(closeHolesToggle), nameof(closeHolesToggle), false);
+        container = AppHost.ControlToolkit.CreateContainer(GetName(), null);
+        displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
+        planeDirection = AppHost.ControlToolkit.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
+        customX = AppHost.ControlToolkit.CreateUnitInput(nameof(customX), 0f, -1f, 1f, 0.1f);
+        customY = AppHost.ControlToolkit.CreateUnitInput(nameof(customY), 0f, -1f, 1f, 0.1f);
+        customZ = AppHost.ControlToolkit.CreateUnitInput(nameof(customZ), 1f, -1f, 1f, 0.1f);
+        closeHolesToggle = AppHost.ControlToolkit.CreateTextItem(nameof(closeHolesToggle), nameof(closeHolesToggle), false);
         displaySettings.SetPalette(new float[] { 100f });
         displaySettings.SetOptions(new object[] { planeDirection });
         displaySettings.SetOptions(new object[] { customX });
@@ -115,19 +115,19 @@ internal sealed class bza : SettingsPanelBase
             {
                 FillResult fillResult = MeshSplitter.Split(part);
                 // A failed fill still adds the part unfilled, so no part is dropped.
-                if (fillResult.afvw)
+                if (fillResult.Failed)
                 {
-                    AppHost.ajqe().__n05bf27b6f58461e8ff7dc360(fillResult.afvx);
+                    AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(fillResult.ErrorMessage);
                 }
                 else
                 {
-                    piece = fillResult.afvz;
+                    piece = fillResult.Result;
                 }
             }
             batch.agyh(new StlItemHolder(new RenderContext(model.aseg + ResourceStrings.GetString(1582503020) + index.ToString(), piece)));
             index++;
         }
-        AppSettings.UndoStack.isr(batch, false);
+        AppSettings.UndoStack.AddStep(batch, false);
         placementTool.Reset();
         Profiler.End();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));

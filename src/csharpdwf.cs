@@ -654,7 +654,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         }
         if (regions.agyg())
         {
-            AppSettings.UndoHistory.isr(regions, false);
+            AppSettings.UndoHistory.AddStep(regions, false);
         }
         SelectionHelper.SetModeOne();
         // The tool is reset whether or not anything was pushed.

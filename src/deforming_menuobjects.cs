@@ -323,9 +323,9 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 	public void __n6699959ffabbf6f7c2845efa() {
 		this.item.OnSettingsChanged(this.settings);
 		if (this.item.GetModel() != null) {
-			AppSettings.UndoStack.isk(this.item.GetModel());
-			AppSettings.UndoStack.isl(this.item.GetModel());
-			AppSettings.UndoStack.ism(this.item.GetModel());
+			AppSettings.UndoStack.QueueGeometryUpdate(this.item.GetModel());
+			AppSettings.UndoStack.QueueBoundsUpdate(this.item.GetModel());
+			AppSettings.UndoStack.QueueCollisionUpdate(this.item.GetModel());
 		}
 	}
 
@@ -333,9 +333,9 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 		// This mirrors the other apply method but pushes stopSettings.
 		this.item.OnSettingsChanged(this.stopSettings);
 		if (this.item.GetModel() != null) {
-			AppSettings.UndoStack.isk(this.item.GetModel());
-			AppSettings.UndoStack.isl(this.item.GetModel());
-			AppSettings.UndoStack.ism(this.item.GetModel());
+			AppSettings.UndoStack.QueueGeometryUpdate(this.item.GetModel());
+			AppSettings.UndoStack.QueueBoundsUpdate(this.item.GetModel());
+			AppSettings.UndoStack.QueueCollisionUpdate(this.item.GetModel());
 		}
 	}
 

@@ -57,7 +57,7 @@ internal sealed partial class SettingsEditor : ChartViewBase
     /// </summary>
     private static bool accepted;
 
-    private IImageToggle saveAsDefaultToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582486355), ResourceStrings2.SaveAsDefaultIcon(), false);
+    private IImageToggle saveAsDefaultToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582486355), ResourceStrings2.SaveAsDefaultIcon(), false);
 
     public SettingsEditor(ItemEventArgs args, SettingOwner settingOwner, SettingSection settingSection, FCore.pelleria.FSubSettings settings)
         : base(args, ResourceStrings2.SettingsEditorTitle(), true, false, false)
@@ -113,7 +113,7 @@ internal sealed partial class SettingsEditor : ChartViewBase
     public static bool ShowEditor(SettingOwner settingOwner, SettingSection settingSection, FCore.pelleria.FSubSettings settings)
     {
         SettingsEditor editor = new SettingsEditor(AppHost.Nodes.CreateEventArgs(ResourceStrings.GetString(1582486339), true), settingOwner, settingSection, settings);
-        AppHost.Register(nameof(AppHost.ajqa), editor);
+        AppHost.Register(nameof(AppHost.ActiveSettingsEditor), editor);
         editor.Refresh();
         bool result = SettingsEditor.accepted;
         return result;

@@ -55,7 +55,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
             __n3cd63ec957c7d2b9ffecc001(true);
             IsVisible(true);
 
-            var newstate = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
+            var newstate = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
             // The editor receives the object returned by GetSettings().SprueBarSettings, not a new
             // settings instance.
             var command = new AttachedSettingsEditor(newstate, true, AppSettings.GetSettings().SprueBarSettings, false);
@@ -77,7 +77,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
         RenderContext model = picks[0].Owner;
         SprueBar bar = new SprueBar(model, AppSettings.GetSettings().SprueBarSettings);
         bar.BuildSegments(picks.Select(p => p.StartKind).ToList(), picks.Select(p => p.EndKind).ToList());
-        AppSettings.UndoHistory.isr(new ModelCommand(model, bar), false);
+        AppSettings.UndoHistory.AddStep(new ModelCommand(model, bar), false);
     }
 
     /// <summary>

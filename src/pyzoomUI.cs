@@ -396,7 +396,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
         // The early return comes before Profiler.pxq(), so pxq and pxr stay paired on every path.
         if (models.Count == 0)
         {
-            AppHost.ajqe().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
+            AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
             return;
         }
 
@@ -421,7 +421,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
         // Every compaction goes into one batch, so a single undo entry covers all models changed
         // by this run.
         if (compactAction.agyg())
-            AppSettings.UndoStack.isr(compactAction, false);
+            AppSettings.UndoStack.AddStep(compactAction, false);
         Profiler.End();
     }
 }
@@ -474,7 +474,7 @@ internal sealed class GenerateFloorCommand : CommandBase
         // The floor panel is built and added only when peh<BranchTreePanel>() returns true.
         if (AppHost.ajpy().peh<BranchTreePanel>())
         {
-            var newstate = AppHost.ajpf.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582489686), false);
+            var newstate = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582489686), false);
             var command = new BranchTreePanel(newstate);
 
             AddEntry(command, newstate);

@@ -98,53 +98,53 @@ internal sealed class AxisJogPanel : SettingsPanelBase
     {
         BuildFullLayout();
         string x = ResourceStrings.GetString(1582384996), y = ResourceStrings.GetString(1582384924), z = ResourceStrings.GetString(1582384916), minus = ResourceStrings.GetString(1582502986);
-        moveGroup = AppHost.ajpg.CreateContainer(nameof(moveGroup), null);
-        moveTable = AppHost.ajpg.CreateSelectableItem(null);
-        moveButton1 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, x + minus);
-        moveButton2 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, x);
-        moveButton3 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, y + minus);
-        moveButton4 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, y);
-        moveButton5 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, z + minus);
-        moveButton6 = AppHost.ajpg.CreateImageButton(OnMoveButtonClick, z);
-        moveStepX = AppHost.ajpg.CreateUnitInput(nameof(moveStepX), 0f, -10000f, 10000f, 0.1f, "mm");
-        moveStepY = AppHost.ajpg.CreateUnitInput(nameof(moveStepY), 0f, -10000f, 10000f, 0.1f, "mm");
-        moveStepZ = AppHost.ajpg.CreateUnitInput(nameof(moveStepZ), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveGroup = AppHost.ControlToolkit.CreateContainer(nameof(moveGroup), null);
+        moveTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        moveButton1 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, x + minus);
+        moveButton2 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, x);
+        moveButton3 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, y + minus);
+        moveButton4 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, y);
+        moveButton5 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, z + minus);
+        moveButton6 = AppHost.ControlToolkit.CreateImageButton(OnMoveButtonClick, z);
+        moveStepX = AppHost.ControlToolkit.CreateUnitInput(nameof(moveStepX), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveStepY = AppHost.ControlToolkit.CreateUnitInput(nameof(moveStepY), 0f, -10000f, 10000f, 0.1f, "mm");
+        moveStepZ = AppHost.ControlToolkit.CreateUnitInput(nameof(moveStepZ), 0f, -10000f, 10000f, 0.1f, "mm");
         moveTable.SetPalette(new float[] { 30f, 40f, 30f });
         moveTable.SetOptions(new object[] { moveButton1, moveStepX, moveButton2 });
         moveTable.SetOptions(new object[] { moveButton3, moveStepY, moveButton4 });
         moveTable.SetOptions(new object[] { moveButton5, moveStepZ, moveButton6 });
         moveGroup.AddChild(moveTable);
-        positionGroup = AppHost.ajpg.CreateContainer(nameof(positionGroup), null);
-        positionTable = AppHost.ajpg.CreateSelectableItem(null);
-        positionX = AppHost.ajpg.CreateUnitInput(nameof(positionX), 0f, -10000f, 10000f, 0.1f, "mm");
-        positionY = AppHost.ajpg.CreateUnitInput(nameof(positionY), 0f, -10000f, 10000f, 0.1f, "mm");
-        positionZ = AppHost.ajpg.CreateUnitInput(nameof(positionZ), 0f, -10000f, 10000f, 0.1f, "mm");
-        positionOrigin = AppHost.ajpg.CreateEnumComboBox<FCore.pelleria.BoundingBoxSideLocation>(nameof(positionOrigin));
+        positionGroup = AppHost.ControlToolkit.CreateContainer(nameof(positionGroup), null);
+        positionTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        positionX = AppHost.ControlToolkit.CreateUnitInput(nameof(positionX), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionY = AppHost.ControlToolkit.CreateUnitInput(nameof(positionY), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionZ = AppHost.ControlToolkit.CreateUnitInput(nameof(positionZ), 0f, -10000f, 10000f, 0.1f, "mm");
+        positionOrigin = AppHost.ControlToolkit.CreateEnumComboBox<FCore.pelleria.BoundingBoxSideLocation>(nameof(positionOrigin));
         positionTable.SetPalette(new float[] { 100f });
         positionTable.SetOptions(new object[] { positionX });
         positionTable.SetOptions(new object[] { positionY });
         positionTable.SetOptions(new object[] { positionZ });
         positionTable.SetOptions(new object[] { positionOrigin });
         positionGroup.AddChild(positionTable);
-        rotateGroup = AppHost.ajpg.CreateContainer(nameof(rotateGroup), null);
-        rotateTable = AppHost.ajpg.CreateSelectableItem(null);
-        rotateButton1 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, x + minus);
-        rotateButton2 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, x);
-        rotateButton3 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, y + minus);
-        rotateButton4 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, y);
-        rotateButton5 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, z + minus);
-        rotateButton6 = AppHost.ajpg.CreateImageButton(OnRotateButtonClick, z);
-        rotateAngleX = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleX), 0f, -360f, 360f, 0.1f, "deg");
-        rotateAngleY = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleY), 0f, -360f, 360f, 0.1f, "deg");
-        rotateAngleZ = AppHost.ajpg.CreateUnitInput(nameof(rotateAngleZ), 0f, -360f, 360f, 0.1f, "deg");
-        rotateAroundCenterToggle = AppHost.ajpg.CreateTextItem(nameof(rotateAroundCenterToggle), nameof(TransformSettings.RotateAroundCommonCenter), false);
+        rotateGroup = AppHost.ControlToolkit.CreateContainer(nameof(rotateGroup), null);
+        rotateTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        rotateButton1 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, x + minus);
+        rotateButton2 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, x);
+        rotateButton3 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, y + minus);
+        rotateButton4 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, y);
+        rotateButton5 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, z + minus);
+        rotateButton6 = AppHost.ControlToolkit.CreateImageButton(OnRotateButtonClick, z);
+        rotateAngleX = AppHost.ControlToolkit.CreateUnitInput(nameof(rotateAngleX), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAngleY = AppHost.ControlToolkit.CreateUnitInput(nameof(rotateAngleY), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAngleZ = AppHost.ControlToolkit.CreateUnitInput(nameof(rotateAngleZ), 0f, -360f, 360f, 0.1f, "deg");
+        rotateAroundCenterToggle = AppHost.ControlToolkit.CreateTextItem(nameof(rotateAroundCenterToggle), nameof(TransformSettings.RotateAroundCommonCenter), false);
         rotateTable.SetPalette(new float[] { 30f, 40f, 30f });
         rotateTable.SetOptions(new object[] { rotateButton1, rotateAngleX, rotateButton2 });
         rotateTable.SetOptions(new object[] { rotateButton3, rotateAngleY, rotateButton4 });
         rotateTable.SetOptions(new object[] { rotateButton5, rotateAngleZ, rotateButton6 });
         rotateTable.SetOptions(new object[] { rotateAroundCenterToggle });
         rotateGroup.AddChild(rotateTable);
-        alignToPixelGridToggle = AppHost.ajpg.CreateTextItem(nameof(alignToPixelGridToggle), nameof(TransformSettings.AutomaticAlignToPixelGrid), false);
+        alignToPixelGridToggle = AppHost.ControlToolkit.CreateTextItem(nameof(alignToPixelGridToggle), nameof(TransformSettings.AutomaticAlignToPixelGrid), false);
         amou.AddChildren(new IPropertyBag[] { moveGroup, positionGroup, rotateGroup, alignToPixelGridToggle, amox });
     }
 
@@ -377,7 +377,7 @@ internal static partial class ProgressReporter
     /// </summary>
     private static bool CanReport()
     {
-        if (AppHost.ajpx == Thread.CurrentThread.ManagedThreadId)
+        if (AppHost.UiThreadId == Thread.CurrentThread.ManagedThreadId)
             return false;
 
         // The scene layer's jobs (the slice dialog's SliceSession) are its active workspace.
@@ -421,7 +421,7 @@ internal static partial class ProgressReporter
         string text = string.Format(messageFormat, new object[] { message, percent, current, total });
 
         // With AppHost.ajow set, progress goes to the console instead of the view.
-        if (AppHost.ajow)
+        if (AppHost.RunsInConsole)
         {
             Console.WriteLine(text);
             return;
@@ -523,17 +523,17 @@ internal sealed class ScanSettingsPage : IPresenter
     {
         ggh(true);
 
-        hollowGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.lmh(), null);
-        hollowTable = AppHost.ajpg.CreateSelectableItem(null);
-        hollowInfoLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.lmb());
-        wallThicknessLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.nja());
-        wallThickness = AppHost.ajpg.CreateUnitInput(ResourceStrings.GetString(1582389605), 1f, 0.05f, 50f, 0.1f, ResourceStrings.GetString(1582504287));
-        resolutionLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mmz());
-        resolution = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582389534), 100, 100, 400, 1, ResourceStrings.GetString(1582507575), false);
+        hollowGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.lmh(), null);
+        hollowTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        hollowInfoLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lmb());
+        wallThicknessLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.nja());
+        wallThickness = AppHost.ControlToolkit.CreateUnitInput(ResourceStrings.GetString(1582389605), 1f, 0.05f, 50f, 0.1f, ResourceStrings.GetString(1582504287));
+        resolutionLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mmz());
+        resolution = AppHost.ControlToolkit.CreatePercentRange(ResourceStrings.GetString(1582389534), 100, 100, 400, 1, ResourceStrings.GetString(1582507575), false);
         resolution.SetPriority(0);
-        cellSizeLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.meh());
-        runAfterToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582389519), ResourceStrings2.ndb(), false);
-        warningLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.njb());
+        cellSizeLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.meh());
+        runAfterToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582389519), ResourceStrings2.ndb(), false);
+        warningLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.njb());
         warningLabel.SetCategory(ItemKind.Warning);
 
         hollowTable.SetPalette(new float[] { 40f, 60f });
@@ -545,11 +545,11 @@ internal sealed class ScanSettingsPage : IPresenter
         hollowTable.SetOptions(new object[] { runAfterToggle });
         hollowGroup.AddChild(hollowTable);
 
-        reduceGroup = AppHost.ajpg.CreateContainer(ResourceStrings2.mlp(), null);
-        reduceTable = AppHost.ajpg.CreateSelectableItem(null);
-        reduceMeshToggle = AppHost.ajpg.CreateTextItem(ResourceStrings.GetString(1582389556), ResourceStrings2.mlo(), true);
-        reduceBy = AppHost.ajpg.CreatePercentRange(ResourceStrings.GetString(1582389547), 20, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
-        reduceLabel = AppHost.ajpg.CreateThemedLabel(ResourceStrings2.mlm());
+        reduceGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mlp(), null);
+        reduceTable = AppHost.ControlToolkit.CreateSelectableItem(null);
+        reduceMeshToggle = AppHost.ControlToolkit.CreateTextItem(ResourceStrings.GetString(1582389556), ResourceStrings2.mlo(), true);
+        reduceBy = AppHost.ControlToolkit.CreatePercentRange(ResourceStrings.GetString(1582389547), 20, 0, 100, 1, ResourceStrings.GetString(1582507575), false);
+        reduceLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mlm());
 
         reduceTable.SetPalette(new float[] { 40f, 60f });
         reduceTable.SetOptions(new object[] { reduceMeshToggle });
@@ -613,7 +613,7 @@ internal sealed class ScanSettingsPage : IPresenter
             if (!cancelled && string.IsNullOrEmpty(message))
             {
                 SupportBatch batch = (SupportBatch)result;
-                AppSettings.UndoStack.isr(batch, false);
+                AppSettings.UndoStack.AddStep(batch, false);
 
                 // The follow-up command runs only after a successful hollowing.
                 if (runAfterToggle.IsChecked())

@@ -29,7 +29,7 @@ internal sealed class HelpCommand : CommandBase {
     public override CommandResult Execute(params string[] parameters) {
         try {
             if (AppSettings.GetSettings() == null) {
-                AppHost.ajse(ResourceStrings.GetString(1582374985));
+                AppHost.WriteCommandOutput(ResourceStrings.GetString(1582374985));
                 return CommandResult.InvalidArguments;
             }
             // The last used machine and print profile are recorded only when both are selected.
@@ -40,16 +40,16 @@ internal sealed class HelpCommand : CommandBase {
             }
             // An empty path is passed, and the path returned is the one reported to the user.
             string savedPath = ProjectActions.SaveSettings(AppSettings.GetSettings(), string.Empty);
-            AppHost.ajse(ResourceStrings.GetString(1582375016) + savedPath);
+            AppHost.WriteCommandOutput(ResourceStrings.GetString(1582375016) + savedPath);
         }
         catch (Exception e) {
-            AppHost.ajse(ResourceStrings2.ldn() + ResourceStrings.GetString(1582503739) + ResourceStrings2.ljx() + Environment.NewLine + e.Message);
+            AppHost.WriteCommandOutput(ResourceStrings2.ldn() + ResourceStrings.GetString(1582503739) + ResourceStrings2.ljx() + Environment.NewLine + e.Message);
             return CommandResult.Error;
         }
         return CommandResult.Success;
     }
     public override void Commit() {
-        AppHost.ajse(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+        AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty));
     }
 }
 
@@ -72,7 +72,7 @@ internal sealed class VersionCommand : CommandBase {
     protected override void OnChanged(EventArgs e) {
         base.OnChanged(e);
         // The info screen opens only after the base handler has run.
-        new InfoScreen(AppHost.ajpf.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582505306), true)).__na237b08343d77cf55d1a1ba0();
+        new InfoScreen(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582505306), true)).__na237b08343d77cf55d1a1ba0();
     }
 }
 

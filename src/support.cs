@@ -96,7 +96,7 @@ internal sealed class SupportOrientationCommand : ElementBase2
         // first object gives the negative turn, otherwise the positive one.
         if (SceneState.CountSelectedObjects() == 2)
         {
-            if (SceneState.stlObjects[0].argr().vno().dje_z4YYDLJFR_ejd > 0f)
+            if (SceneState.stlObjects[0].GetPrimaryBounds().GetCenter().dje_z4YYDLJFR_ejd > 0f)
             {
                 transform = negativeTurn;
             }
@@ -110,7 +110,7 @@ internal sealed class SupportOrientationCommand : ElementBase2
         SceneState.pow = true;
         for (int i = 0; i < operation.Objects.Count; i++)
         {
-            operation.Objects[i].arig(transform);
+            operation.Objects[i].TransformAllShapes(transform);
         }
         SceneState.pow = false;
         SceneState.ApplyMoveGroup(false);

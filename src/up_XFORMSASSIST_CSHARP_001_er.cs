@@ -394,7 +394,7 @@ internal static class DebugDrawing
 	public static void LogCurrentState(string s)
 	{
 		// Only a non-NoError GL state is logged, with the caller's tag passed as the stack text.
-		GlError error = AppHost.ajqo().__n0234f1e50c8ad7cadf0545e7();
+		GlError error = AppHost.GetGlDrawSink().__n0234f1e50c8ad7cadf0545e7();
 		if (error != GlError.NoError)
 		{
 			LogMessage(error.ToString(), s);
@@ -436,7 +436,7 @@ internal static class DebugDrawing
 	{
 		// Ticks in the file name keep successive dumps apart; a failed write is swallowed so
 		// reporting an exception never throws a new one.
-		string path = AppHost.ajry() + FileUtils.nvr() + ResourceStrings.GetString(1582502374) + DateTime.Now.Ticks + ResourceStrings.GetString(1582502289);
+		string path = AppHost.GetDataDirectory() + FileUtils.nvr() + ResourceStrings.GetString(1582502374) + DateTime.Now.Ticks + ResourceStrings.GetString(1582502289);
 		try
 		{
 			File.WriteAllText(path, e.ToString());

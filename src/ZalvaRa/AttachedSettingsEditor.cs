@@ -53,10 +53,10 @@ namespace ZalvaRa
         {
             this.editMode = editMode;
             this.lockDisplayOptions = lockDisplayOptions;
-            contentNode = AppHost.ajpg.CreateStandardItem();
-            profileOption = AppHost.ajpg.CreateImageButton((sender, e) => SaveToProfile());
-            secondOption = AppHost.ajpg.CreateImageButton(new EventHandler(OnSaveSettings));
-            reloadOption = AppHost.ajpg.CreateImageButton(null);
+            contentNode = AppHost.ControlToolkit.CreateStandardItem();
+            profileOption = AppHost.ControlToolkit.CreateImageButton((sender, e) => SaveToProfile());
+            secondOption = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnSaveSettings));
+            reloadOption = AppHost.ControlToolkit.CreateImageButton(null);
             SetPendingSettings(settings);
             LoadSettings();
             EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, ampb());
@@ -93,7 +93,7 @@ namespace ZalvaRa
 
         protected override void BuildControls()
         {
-            previewImage = AppHost.ajpg.CreatePictureBox(150, 400);
+            previewImage = AppHost.ControlToolkit.CreatePictureBox(150, 400);
             floatInputs = new Dictionary<string, IFloatItem>();
             boolInputs = new Dictionary<string, IImageToggle>();
             enumInputs = new Dictionary<string, IIntSetting>();
@@ -110,10 +110,10 @@ namespace ZalvaRa
 
             reloadOption.Tag(ResourceStrings2.mms());
 
-            amox = AppHost.ajpg.CreateSelectableItem(null);
-            amow = AppHost.ajpg.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
-            amov = AppHost.ajpg.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.GetIcon(typeof(ToggleSwitch), null));
-            amoy = AppHost.ajpg.CreateThemedLabel("");
+            amox = AppHost.ControlToolkit.CreateSelectableItem(null);
+            amow = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            amov = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.GetIcon(typeof(ToggleSwitch), null));
+            amoy = AppHost.ControlToolkit.CreateThemedLabel("");
 
             amox.SetPalette([31, 13, 13, 13, 30]);
             amox.SetOptions(new object[] { amov, profileOption, secondOption, reloadOption, amow });
@@ -151,13 +151,13 @@ namespace ZalvaRa
                 enumInput.Refresh();
             }
 
-            previewImage = AppHost.ajpg.CreatePictureBox(150, 400);
+            previewImage = AppHost.ControlToolkit.CreatePictureBox(150, 400);
             floatInputs.Clear();
             boolInputs.Clear();
             enumInputs.Clear();
             intInputs.Clear();
 
-            IDisplaySettings inputsTable = AppHost.ajpg.CreateSelectableItem(null);
+            IDisplaySettings inputsTable = AppHost.ControlToolkit.CreateSelectableItem(null);
             inputsTable.SetPalette([60, 40]);
 
             // FieldInfos is shared with WriteControlsTo and ReadControlsFrom, which look each
@@ -175,7 +175,7 @@ namespace ZalvaRa
 
                 if (field.FieldType == typeof(float))
                 {
-                    IFloatItem input = AppHost.ajpg.CreateUnitInput(field.Name, range.Min, range.Min, range.Max, range.Delta, range.Unit);
+                    IFloatItem input = AppHost.ControlToolkit.CreateUnitInput(field.Name, range.Min, range.Min, range.Max, range.Delta, range.Unit);
                     input.Precision(range.Decimals);
                     input.AddFocusHandler(new EventHandler(OnPreviewInputChanged));
                     input.AddBlurHandler(new EventHandler(OnPreviewInputChanged));
@@ -206,7 +206,7 @@ namespace ZalvaRa
 
                 if (field.FieldType == typeof(int))
                 {
-                    IScalableItem input = AppHost.ajpg.CreateNumericUpDown(field.Name, (int)range.Min, (int)range.Min, (int)range.Max, (int)range.Delta, range.Unit);
+                    IScalableItem input = AppHost.ControlToolkit.CreateNumericUpDown(field.Name, (int)range.Min, (int)range.Min, (int)range.Max, (int)range.Delta, range.Unit);
                     if (editMode)
                     {
                         input.IsActive(range.Editable);
@@ -223,7 +223,7 @@ namespace ZalvaRa
 
                 else if (field.FieldType == typeof(bool))
                 {
-                    IImageToggle toggle = AppHost.ajpg.CreateTextItem(field.Name, "", false);
+                    IImageToggle toggle = AppHost.ControlToolkit.CreateTextItem(field.Name, "", false);
                     toggle.AddFocusHandler(new EventHandler(OnPreviewInputChanged));
                     toggle.AddBlurHandler(new EventHandler(OnPreviewInputChanged));
 
@@ -235,7 +235,7 @@ namespace ZalvaRa
                     toggle.Data(range.Category);
                     toggle.Tag(range.Name);
                     toggle.IsLocked(range.ControlVisible);
-                    AppHost.ajpg.CreateThemedLabel(range.Name).IsLocked(range.ControlVisible);
+                    AppHost.ControlToolkit.CreateThemedLabel(range.Name).IsLocked(range.ControlVisible);
 
                     if (range.ControlVisible)
                     {
@@ -246,7 +246,7 @@ namespace ZalvaRa
                 }
                 else if (field.FieldType.BaseType == typeof(Enum))
                 {
-                    IIntSetting list = AppHost.ajpg.CreateMenu(field.Name, (EventHandler)null, field.FieldType);
+                    IIntSetting list = AppHost.ControlToolkit.CreateMenu(field.Name, (EventHandler)null, field.FieldType);
                     list.AddEnabledHandler(new EventHandler(OnPreviewInputChanged));
                     list.AddSelectedHandler(new EventHandler(OnPreviewInputChanged));
                     list.Data(range.Category);
@@ -270,11 +270,11 @@ namespace ZalvaRa
             // stay in one table with header rows.
             if (visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()).Count() > 1 && visibleControls.Count > 10)
             {
-                IDocumentNode scrollPanels = AppHost.ajpg.CreateDefaultStyle();
+                IDocumentNode scrollPanels = AppHost.ControlToolkit.CreateDefaultStyle();
                 int panelIndex = 0;
                 foreach (var group in visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()))
                 {
-                    IDisplaySettings groupTable = AppHost.ajpg.CreateSelectableItem(null);
+                    IDisplaySettings groupTable = AppHost.ControlToolkit.CreateSelectableItem(null);
                     groupTable.SetPalette([60, 40]);
 
                     string caption = GeometryExtensions.ToStringOrEmpty(group.Key);
@@ -305,7 +305,7 @@ namespace ZalvaRa
 
                     if (!String.IsNullOrEmpty(caption))
                     {
-                        IColorItem header = AppHost.ajpg.CreateThemedLabel(caption);
+                        IColorItem header = AppHost.ControlToolkit.CreateThemedLabel(caption);
                         header.IsHighlighted(true);
                         inputsTable.SetOptions(new object[] { header });
                     }
@@ -344,7 +344,7 @@ namespace ZalvaRa
             // Adds an empty two-column row after the inputs.
             inputsTable.SetOptions(new object[] { "", "" });
 
-            IDisplaySettings layout = AppHost.ajpg.CreateSelectableItem(null);
+            IDisplaySettings layout = AppHost.ControlToolkit.CreateSelectableItem(null);
             layout.ConfigureLight(2, false, 100);
             layout.ConfigureLight(2, true, 150);
             layout.SetOptions(new object[] { inputsTable, previewImage });
@@ -392,7 +392,7 @@ namespace ZalvaRa
 
             foreach (RenderContext context in AppSettings.GetActiveModels())
             {
-                selected.AddRange(context.apyx().Where(item => item.qwu()));
+                selected.AddRange(context.apyx().Where(item => item.IsMarked()));
             }
 
             if (selected.Count == 0)
@@ -416,7 +416,7 @@ namespace ZalvaRa
                 return null;
             }
 
-            return firstItem.gwf();
+            return firstItem.GetSettings();
         }
         /// <summary>
         /// Uses the same type choice as FindAttachedSettings, but counts matching selected items
@@ -428,7 +428,7 @@ namespace ZalvaRa
 
             foreach (RenderContext context in AppSettings.GetActiveModels())
             {
-                selected.AddRange(context.apyx().Where(item => item.qwu()));
+                selected.AddRange(context.apyx().Where(item => item.IsMarked()));
             }
 
             if (selected.Count == 0)
@@ -443,7 +443,7 @@ namespace ZalvaRa
 
             Type mostCommonType = selected.GroupBy(item => item.GetType()).OrderByDescending(group => group.Count()).First().Key;
 
-            var counts = AppSettings.LoadedModels.SelectMany(context => context.apyx()).Where(item => item.qwu() && item.GetType().Equals(mostCommonType));
+            var counts = AppSettings.LoadedModels.SelectMany(context => context.apyx()).Where(item => item.IsMarked() && item.GetType().Equals(mostCommonType));
 
             return counts.Count();
         }
@@ -690,13 +690,13 @@ namespace ZalvaRa
                 SupportBatch batch = new SupportBatch();
                 foreach (RenderContext context in AppSettings.LoadedModels)
                 {
-                    foreach (ChildItem item in context.apyx().Where(child => child.qwu()))
+                    foreach (ChildItem item in context.apyx().Where(child => child.IsMarked()))
                     {
-                        if (settingsType == item.gwf().GetType())
+                        if (settingsType == item.GetSettings().GetType())
                         {
                             FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
                             WriteControlsTo(copy);
-                            SettingsTarget target = new SettingsTarget(item, copy, item.gwf(), false);
+                            SettingsTarget target = new SettingsTarget(item, copy, item.GetSettings(), false);
                             batch.agyh(target);
                         }
                         else
@@ -706,11 +706,11 @@ namespace ZalvaRa
                     }
                 }
 
-                AppSettings.UndoHistory.isr(batch, false);
+                AppSettings.UndoHistory.AddStep(batch, false);
 
                 if (showNotice)
                 {
-                    AppHost.ajqe().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.ksj());
+                    AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.ksj());
                 }
 
                 Profiler.End();

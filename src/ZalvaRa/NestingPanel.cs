@@ -274,7 +274,7 @@ internal sealed class NestingPanel : PersistentControl
         if ((int)copyCount.GetWidth() < 2) return;
         // One box covers the whole selection, and each axis step adds that axis's spacing to a
         // value from it. With 20 and 3, copies land 23 apart.
-        var bounds = new BoundingBox2(SceneState.GetSelectionForEdit()).vnp();
+        var bounds = new BoundingBox2(SceneState.GetSelectionForEdit()).GetSize();
         var sizeX = bounds.dje_z4YYDLJFR_ejd + spacingX.GetWidth();
         var sizeY = bounds.dje_zSSQQKY5C_ejd + spacingY.GetWidth();
         var sizeZ = bounds.dje_zQ2HGKRSG_ejd + spacingZ.GetWidth();
@@ -306,8 +306,8 @@ internal sealed class NestingPanel : PersistentControl
                         var face = stl.xgx().First();
                         if (total > 10)
                         {
-                            var clone = new BoundingBox2(stl.GetSecondaryBounds().vnl(), stl.GetSecondaryBounds().vnj());
-                            clone.vod(vec);
+                            var clone = new BoundingBox2(stl.GetSecondaryBounds().GetMin(), stl.GetSecondaryBounds().GetMax());
+                            clone.Translate(vec);
                             AppStartup.GetMainWindow().lza.gls(clone);
                         }
                         else
@@ -346,7 +346,7 @@ internal sealed class NestingPanel : PersistentControl
         // Both early returns come before this call, so no path leaves this mode set without the
         // SetModeOne call at the end.
         SelectionHelper.SetModeThree();
-        var bb = new BoundingBox2(SceneState.GetSelectionForEdit()).vnp();
+        var bb = new BoundingBox2(SceneState.GetSelectionForEdit()).GetSize();
         float stepX, stepY, stepZ;
         var sizeX = bb.dje_z4YYDLJFR_ejd + spacingX.GetWidth();
         var sizeY = bb.dje_zSSQQKY5C_ejd + spacingY.GetWidth();

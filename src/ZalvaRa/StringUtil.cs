@@ -12,7 +12,7 @@ namespace ZalvaRa
         public static string Letters = EncodedStringTable.LookupString(-2032505733);
 
         /// <summary>The text's ASCII bytes in a field of length bytes, the rest filled with fill (longer text is cut).</summary>
-        public static byte[] ugm(string text, int length, byte fill) { byte[] field = new byte[length]; for (int i = 0; i < length; i++) field[i] = i < text.Length ? (byte)text[i] : fill; return field; }
+        public static byte[] ToAsciiField(string text, int length, byte fill) { byte[] field = new byte[length]; for (int i = 0; i < length; i++) field[i] = i < text.Length ? (byte)text[i] : fill; return field; }
 
         /// <summary>
         /// A single line comes back as is, with no indent, prefix or newline. Otherwise every line,

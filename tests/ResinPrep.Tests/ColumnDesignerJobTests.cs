@@ -26,10 +26,10 @@ public class ColumnDesignerJobTests
         PrinterJobTests.Click(buttons.Single(b => ((IImageItem)b).Heading() == ResourceStrings.GetString(1582389490)));
         PrinterJobTests.Click(buttons.Single(b => ((IImageItem)b).Heading() == ResourceStrings2.ApplyText()));
         var column = Assert.IsType<SupportPart>(Assert.Single(cube.apyx()));
-        Assert.Equal(ResourceStrings.GetString(1582389414), column.aseg);
+        Assert.Equal(ResourceStrings.GetString(1582389414), column.ItemName);
         // At the page's defaults (tip top offset 1, size 1, thickness 1, scale 1, cylinder): from 0.99 below 90 % of the
         // height (9) straight down to the plate, round the cube's centre.
-        Vector3[] points = column.qwm().First().GetWorldVertices();
+        Vector3[] points = column.GetChildren().First().GetWorldVertices();
         float Round(float v) => (float)System.Math.Round(v, 3);
         Assert.Equal(new[] { 0f, 8.01f, 5f, 5f }, new[] { Round(points.Min(p => p.Z)), Round(points.Max(p => p.Z)), Round((points.Min(p => p.X) + points.Max(p => p.X)) / 2f), Round((points.Min(p => p.Y) + points.Max(p => p.Y)) / 2f) });
         Assert.Equal(1, AppSettings.UndoStack.GetCount());

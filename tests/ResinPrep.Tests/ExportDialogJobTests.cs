@@ -42,7 +42,7 @@ public class ExportDialogJobTests
             AppSettings.LoadedModels.Remove(box);
             AppSettings.SetSelectedMachine(machine);
             AppSettings.GetAppSettings().ExportSvgSettings = svg;
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             AppSettings.SetActiveView(null);
             foreach (string f in Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*")) if (Directory.Exists(f)) Directory.Delete(f, true); else File.Delete(f);
         }
@@ -73,7 +73,7 @@ public class ExportDialogJobTests
         finally
         {
             AppSettings.LoadedModels.Remove(box);
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             AppSettings.SetActiveView(null);
             File.Delete(path);
         }
@@ -116,7 +116,7 @@ public class ExportDialogJobTests
         finally
         {
             AppSettings.LoadedModels.Remove(box);
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             AppSettings.SetActiveView(null);
             File.Delete(path);
         }

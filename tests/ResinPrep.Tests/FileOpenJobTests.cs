@@ -111,7 +111,7 @@ public class FileOpenJobTests
         }
         finally { AppSettings.GetSettings().FinishInfillShowTip = tip; }
         // The rays' lines (1 mm thick, 8 mm apart) joined in one mesh that spans the cavity only.
-        Mesh lines = Assert.Single(Assert.Single(box.GetChildren()).qwm());
+        Mesh lines = Assert.Single(Assert.Single(box.GetChildren()).GetChildren());
         Assert.Equal(new[] { 4.5f, 15.5f }, new[] { lines.spe().Min.X, lines.spe().Max.Z }.Select(v => (float)System.Math.Round(v, 3)));
         AppSettings.UndoStack.Undo();
         Assert.Empty(box.GetChildren());

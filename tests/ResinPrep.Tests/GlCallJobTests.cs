@@ -30,7 +30,7 @@ public class GlCallJobTests
         try
         {
             var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting);
-            AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
+            AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
             support.SetMarked(true);
             AppSettings.Selection = SelectionMode.Default;
             ToolbarClickJobTests4.ClickToolbar<BasicSupport>();
@@ -71,7 +71,7 @@ public class GlCallJobTests
         var noted = new PreviewDrawJobTests.NotedGl(gl);
         try
         {
-            AppSettings.UndoHistory.isr(new LinkedCopyWrapper(copy));
+            AppSettings.UndoHistory.AddStep(new LinkedCopyWrapper(copy));
             AppSettings.Config().BoundingBoxLinkedCopies = true;
             // A frame with the program's GL, then one noted, each with its pick pass (a change's Redraw(true)).
             view.GetPicker().MarkDirty();

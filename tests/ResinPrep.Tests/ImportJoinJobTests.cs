@@ -83,7 +83,7 @@ public class ImportJoinJobTests
         {
             System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
             AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             AppSettings.GetAppSettings().RecentFiles = recent;
             File.Delete(slc);
         }

@@ -21,7 +21,7 @@ public class LinkedCopyDrawJobTests
         AppSettings.SetPrintProfile(SceneState.GetPrintProfile());
         try
         {
-            AppSettings.UndoHistory.isr(new LinkedCopyWrapper(copy));
+            AppSettings.UndoHistory.AddStep(new LinkedCopyWrapper(copy));
             AppSettings.Config().BoundingBoxLinkedCopies = false;
             // The view's hover wait runs out 250 ms after its start and marks the pick pass: let it, so the frame below has none.
             System.Threading.SpinWait.SpinUntil(() => !view.IsBusyInteracting(), 2000);

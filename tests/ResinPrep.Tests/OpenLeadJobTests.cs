@@ -36,7 +36,7 @@ public class OpenLeadJobTests
         finally
         {
             System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             AppSettings.GetAppSettings().RecentFiles = recent;
             SceneState.stlObjects.Clear();
             SceneState.stlObjects.AddRange(scene);

@@ -30,7 +30,7 @@ public class PanelFollowJobTests
         EventBus.Instance().Publish(new DocumentLoadedArgs(0, 0, 0, cube, new Vector3(5f, 5f, 5f), new Vector3(0f, 0f, -1f), null, 0, default(Ray)));
         AppHost.GetToolHost().CloseActiveContext();
         var support = Assert.IsType<SupportSingleObject>(Assert.Single(cube.GetChildren()));
-        ((FSupportSingleSettings)support.gwf()).TopBeamLength = 4.5f;
+        ((FSupportSingleSettings)support.GetSettings()).TopBeamLength = 4.5f;
         InBasicSupportEditor(editor =>
         {
             support.SetMarked(true);

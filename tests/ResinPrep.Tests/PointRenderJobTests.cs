@@ -30,7 +30,7 @@ public class PointRenderJobTests
         try
         {
             var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting);
-            AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
+            AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
             support.SetMarked(supportSelected);
             AppSettings.Selection = mode;
             ToolbarClickJobTests4.ClickToolbar<BasicSupport>();

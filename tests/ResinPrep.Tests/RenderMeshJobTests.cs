@@ -151,7 +151,7 @@ public class RenderMeshJobTests
     {
         // A 10 mm cube from z 10 with one support from the middle of its top face, which runs down through the cube to the plate.
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
-        AppSettings.UndoHistory.isr(new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 20f), Vector3.UnitZ, true, AppSettings.GetSupportProfile().SupportSingleSetting)));
+        AppSettings.UndoHistory.AddStep(new ModelCommand(cube, new SupportSingleObject(cube, new Vector3(5f, 5f, 20f), Vector3.UnitZ, true, AppSettings.GetSupportProfile().SupportSingleSetting)));
         bool exact = AppSettings.GetSettings().CalculateExactPartSupportCollision;
         try
         {

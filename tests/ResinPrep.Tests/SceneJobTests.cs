@@ -944,7 +944,7 @@ public class SceneJobTests
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
-        AppSettings.UndoHistory.isr(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
+        AppSettings.UndoHistory.AddStep(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
 
     [Fact]
     public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
@@ -954,7 +954,7 @@ public class SceneJobTests
         PickFaces(other, 2);
         Assert.Equal(4, view.aabv.amqv());
         // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action): each part loses its own marked faces.
-        new XtraFaceChange(AppHost.ajpf.OpenSceneFile("faces", false)).ProcessUndoRedo();
+        new XtraFaceChange(AppHost.Locator.OpenSceneFile("faces", false)).ProcessUndoRedo();
         Assert.Equal(new[] { 9, 11 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
         Assert.Equal(0, view.aabv.amqv());
         AppSettings.UndoStack.Undo();
@@ -969,7 +969,7 @@ public class SceneJobTests
         new GenerateSupportCommand().GenerateSupport();
         var volume = Assert.IsType<SupportVolumeFeature>(Assert.Single(cube.GetChildren()));
         // Under the hull of the two bottom faces (z = 5) from the platform up to their highest point; the marks are cleared.
-        BoundingBox box = volume.qwm().First().GetBounds();
+        BoundingBox box = volume.GetChildren().First().GetBounds();
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 5f }, new[] { box.GetMin(), box.GetMax() }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
         Assert.Equal(0, view.aabv.amqv());
         AppSettings.UndoStack.Undo();

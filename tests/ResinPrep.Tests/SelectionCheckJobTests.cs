@@ -25,8 +25,8 @@ public class SelectionCheckJobTests
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
         var supports = new[] { 2f, 8f }.Select(x => new SupportSingleObject(cube, new Vector3(x, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone())).ToArray();
-        foreach (var support in supports) AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
-        ((FSupportSingleSettings)supports[1].gwf()).TopBeamLength = 4.5f;
+        foreach (var support in supports) AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
+        ((FSupportSingleSettings)supports[1].GetSettings()).TopBeamLength = 4.5f;
         // With no tool active, a click on the first support, the Edit toolbar's support editor opened on it, then a click on
         // the second: it alone is selected.
         Action<SupportSingleObject> click = support => WindowSupportConnectorJobTests.Click(support.GetChildren().First().GetBaseIndexValue(), default(Ray));
@@ -50,7 +50,7 @@ public class SelectionCheckJobTests
     {
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
         var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone());
-        AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
+        AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
         // Shift held (AppSettings.vng, as the window's key handler sets it); the press time lies past the context menu's window.
         AppSettings.SetShiftDown(true);
         try { CommandRegistry.SelectCommand.HandleClick(support.GetChildren().First().GetBaseIndexValue(), MouseButtonKind.Right, default(Ray), 0, 0, 0, 0L); }

@@ -35,7 +35,7 @@ public class SlcSplitJobTests
         {
             System.Threading.SpinWait.SpinUntil(() => AppSettings.GetActiveView() == null, 2000);
             AppSettings.LoadedModels.RemoveRange(models, AppSettings.LoadedModels.Count - models);
-            AppHost.Register(nameof(AppHost.ajqa), (object)null);
+            AppHost.Register(nameof(AppHost.ActiveSettingsEditor), (object)null);
             (AppSettings.GetAppSettings().RecentFiles, AppSettings.GetAppSettings().ImportSlcSettings) = (recent, settings);
             File.Delete(slc);
         }

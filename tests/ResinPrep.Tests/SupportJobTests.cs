@@ -87,7 +87,7 @@ public class SupportJobTests : System.IDisposable
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
         bool? failed = null;
-        new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+        new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, machine.supportprofiles[0], false).RunSynchronously(true, true, true);
 
         Assert.False(failed);
         Assert.Equal(8f, cube.GetPrimaryBox().GetMin().Z, 3);
@@ -109,7 +109,7 @@ public class SupportJobTests : System.IDisposable
         // The no-support zone command's step (NoSupportZoneCommand.GenerateNoSupportZones) for face 0: the underside's half below y = x (its points on the diagonal are sampled from face 1).
         cube.apyk = new SupportData();
         new SupportPlanChange(cube, new SupportPlan(false, "zone", new List<int> { 0 }, cube)).Start();
-        new AutoSupportJob(null, null, new List<RenderContext> { cube }, machine.supportprofiles[0], false).fvk(true, true, true);
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, machine.supportprofiles[0], false).RunSynchronously(true, true, true);
 
         var tips = Assert.Single(Assert.Single(cube.GetChildren()).GetChildren()).GetVertices().Where(v => System.Math.Abs(v.Z - 8f) < 1e-3f)
             .Select(v => ((int)System.Math.Round(v.X), (int)System.Math.Round(v.Y))).Distinct().ToList();
@@ -129,7 +129,7 @@ public class SupportJobTests : System.IDisposable
         try
         {
             Assert.False(PowerLatticeCommand.HasLicense());
-            new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, profile, true).fvk(true, true, true);
+            new AutoSupportJob(null, (f, m) => failed = f, new List<RenderContext> { cube }, profile, true).RunSynchronously(true, true, true);
         }
         finally
         {
@@ -285,7 +285,7 @@ public class SupportJobTests : System.IDisposable
     public void UndersidesTiltedLessThanTheCriticalAngleAreCriticalUpToTheNonCriticalAngleNonCriticalAndSteeperOnesGetNoSurfaceSupport()
     {
         // Profile angles 30 and 60 from the horizontal: an underside tilted 20 is critical, 50 non-critical, 80 needs no surface support.
-        bool[][] surfaces = new[] { 20.0, 50, 80 }.Select(angle => Analyse(TiltedPlate(angle)).arge.GetOperations().OfType<PointFillElement>().Select(p => p.IsActive()).ToArray()).ToArray();
+        bool[][] surfaces = new[] { 20.0, 50, 80 }.Select(angle => Analyse(TiltedPlate(angle)).PartSupports.GetOperations().OfType<PointFillElement>().Select(p => p.IsActive()).ToArray()).ToArray();
 
         Assert.Equal(new[] { new[] { true }, new[] { false }, new bool[0] }, surfaces);
     }
@@ -293,7 +293,7 @@ public class SupportJobTests : System.IDisposable
     [Fact]
     public void ContactsCloserThanATipDiameterKeepOnlyOne()
     {
-        List<Node> nodes = Analyse(TiltedPlate(0)).arge.GetObjects();
+        List<Node> nodes = Analyse(TiltedPlate(0)).PartSupports.GetObjects();
         float tip = machine.supportprofiles[0].SupportLatticeSplitSetting.DiameterTop;
 
         List<Node> kept = nodes.Where(n => n.IsValid).ToList();
@@ -314,7 +314,7 @@ public class SupportJobTests : System.IDisposable
             ObjectGroup part = TiltedPlate(0);
             part.SupportParams = new SupportObjectSet();
             SceneState.undoHistory.mdn(new SettingsBinding(part, new SupportSurface(supportRegion, "region", new List<int> { 0 }, part)), false);
-            List<Node> nodes = Analyse(part).arge.GetObjects();
+            List<Node> nodes = Analyse(part).PartSupports.GetObjects();
 
             Assert.Contains(nodes, n => n.ColorCode == ColorIndex.Masked);
             Assert.Contains(nodes, n => n.IsValid);
@@ -328,7 +328,7 @@ public class SupportJobTests : System.IDisposable
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         SupportProfile profile = machine.supportprofiles[0];
         profile.SupportFootType = SupportFootType.BasePlate;
-        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).RunSynchronously(true, true, true);
 
         Assert.Equal(2, cube.GetChildren().Count);
         BoundingBox plate = Assert.Single(cube.GetChildren()[1].GetChildren()).ComputeBounds(null);
@@ -504,7 +504,7 @@ public class SupportJobTests : System.IDisposable
             var surface = Assert.IsType<SupportSurface>(part.SupportParams.GetSupportSettings());
             Assert.Equal(new[] { 0 }, surface.GetElementIds());
             Assert.Equal(supportRegion, surface.GetIsFlipped());
-            List<Node> nodes = Analyse(part).arge.GetObjects();
+            List<Node> nodes = Analyse(part).PartSupports.GetObjects();
             Assert.Contains(nodes, n => n.IsValid);
             Assert.All(nodes.Where(n => n.IsValid), n => Assert.True(supportRegion ? n.ElementIds.All(id => id == 0) : !n.ElementIds.Contains(0)));
             SceneState.stlObjects.Remove(part);
@@ -537,7 +537,7 @@ public class SupportJobTests : System.IDisposable
         SupportProfile profile = machine.supportprofiles[0];
         profile.PointSampling = PointSampling.Grid;
         profile.SupportFootType = SupportFootType.FeetConnector;
-        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).fvk(true, true, true);
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, profile, false).RunSynchronously(true, true, true);
 
         Assert.Equal(2, cube.GetChildren().Count);
         Mesh connector = Assert.Single(cube.GetChildren()[1].GetChildren());

@@ -17,7 +17,7 @@ public class SupportLeadJobTests : System.IDisposable
     public void AutoSupportOfACubeAwayFromTheOriginGivesMeshesWithNoVertexAtTheOrigin() => SceneJobTests.AppHostLayer(() =>
     {
         RenderContext cube = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 20f, 20f, 5f }, new[] { 30f, 30f, 15f }));
-        new AutoSupportJob(null, null, new List<RenderContext> { cube }, AppSettings.GetSupportProfile(), false).fvk(true, true, true);
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, AppSettings.GetSupportProfile(), false).RunSynchronously(true, true, true);
         // The support lattice's mesh holds its nodes', columns' and braces' copies of the shared primitives: each copy is counted
         // as the vertices it fills, so every vertex stands under the cube (none left over at (0, 0, 0)), and the feet (cones from
         // the plate) are among them.

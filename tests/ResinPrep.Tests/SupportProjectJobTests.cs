@@ -18,7 +18,7 @@ public class SupportProjectJobTests : System.IDisposable
     {
         RenderContext cube = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f }));
         // The support command's job, then the single-support tool's command under the middle of the (lifted) underside: its nodes' meshes are tubes.
-        new AutoSupportJob(null, null, new List<RenderContext> { cube }, AppSettings.GetSupportProfile(), false).fvk(true, true, true);
+        new AutoSupportJob(null, null, new List<RenderContext> { cube }, AppSettings.GetSupportProfile(), false).RunSynchronously(true, true, true);
         var single = new SupportSingleObject(cube, new Vector3(5f, 5f, cube.GetPrimaryBox().GetMin().Z), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting);
         new ModelCommand(cube, single).Execute();
         string path = Path.Combine(Path.GetTempPath(), "prj_" + Path.GetRandomFileName() + ThemeConfig.GetMissingText());

@@ -51,7 +51,7 @@ public class ViewGapJobTests
         try
         {
             var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, AppSettings.GetSupportProfile().SupportSingleSetting);
-            AppSettings.UndoHistory.isr(new ModelCommand(cube, support));
+            AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
             // From the point view (the group's second entry) back to the normal one; the support tool open, as supports are drawn only then.
             CommandRegistry.SecondTab.Execute();
             ToolbarClickJobTests4.ClickToolbar<NormalViewMode>();

@@ -17,7 +17,7 @@ public class WindowJobTests
         var settings = SceneState.GetSettings();
         DialogFactory dialogs = AppStartup.dialogFactory;
         ControlFactory controls = AppStartup.notifier;
-        int owner = AppStartup.ownerThreadId, uiThread = AppHost.ajpx;
+        int owner = AppStartup.ownerThreadId, uiThread = AppHost.UiThreadId;
         var profile = SceneState.GetPrintProfile();
         // The start makes its GL device before the window (Program.RunApplication): the recorder stands in for it until the window is closed.
         GlApi gl = AppStartup.GetThemeManager();
@@ -37,7 +37,7 @@ public class WindowJobTests
         SceneState.undoHistory ??= new ProfileRegistry();
         AppStartup.dialogFactory = new DefaultFactory();
         AppStartup.notifier = new ElementFactory();
-        AppStartup.ownerThreadId = AppHost.ajpx = Environment.CurrentManagedThreadId;
+        AppStartup.ownerThreadId = AppHost.UiThreadId = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
         AppStartup.SetErrorLogger(new bct());
         AppStartup.SetNavigator(new KeyConverter());
@@ -70,7 +70,7 @@ public class WindowJobTests
             AppStartup.dialogFactory = dialogs;
             AppStartup.notifier = controls;
             AppStartup.ownerThreadId = owner;
-            AppHost.ajpx = uiThread;
+            AppHost.UiThreadId = uiThread;
             AppStartup.SetDeviceMonitor(splitter);
             AppStartup.SetErrorLogger(logger);
             AppStartup.SetNavigator(keys);

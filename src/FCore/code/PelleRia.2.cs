@@ -46,7 +46,7 @@ namespace FCore.code
         /// </summary>
         public PelleRia()
         {
-            DarkTheme = ThemeConfig.GetShowLegend() && AppHost.ajox;
+            DarkTheme = ThemeConfig.GetShowLegend() && AppHost.HasWindows;
             Mouse3DSpeed = 3;
             Mouse3DCameraMode = false;
             Mouse3DLockHorizon = false;

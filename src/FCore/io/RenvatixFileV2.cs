@@ -113,7 +113,7 @@ namespace FCore.io
         /// checksum is the CRC-32 of the file body and storedChecksum the 4 bytes the writer put
         /// after it; when they differ the file is damaged and nothing is read.
         /// </summary>
-        internal void arfv(ResourceReader reader, uint checksum, uint storedChecksum)
+        internal void ReadProject(ResourceReader reader, uint checksum, uint storedChecksum)
         {
             if (checksum != storedChecksum)
             {

@@ -34,7 +34,7 @@ namespace FCore.objects
 
         public SupportObjectSet Owner { get => supports; set => supports = value; }
 
-        public SupportObjectSet arge { get => supports; set => supports = value; }
+        public SupportObjectSet PartSupports { get => supports; set => supports = value; }
 
         /// <summary>
         /// Cleared on existing parts before a new part is pushed onto the undo history.
@@ -49,18 +49,16 @@ namespace FCore.objects
         /// <summary>
         /// Replaces the part's meshes with the given ones.
         /// </summary>
-        public void xgy(List<MeshModel> items)
+        public void ReplaceMeshes(List<MeshModel> items)
         {
             SetMeshes(new List<MeshModel>(items));
             ResetTriangulation(true);
         }
 
-        public BoundingBox2 argr() => GetPrimaryBounds();
-
         /// <summary>
         /// Applies a transform to every mesh of the part and its attached objects.
         /// </summary>
-        public void arig(Matrix42 transform) => SetAllShapesPosition(transform);
+        public void TransformAllShapes(Matrix42 transform) => SetAllShapesPosition(transform);
 
         public void __ne4d5d38f65caf47504e8a241(float margin, bool moveToOrigin, int copies, bool useSecondary)
             => ScaleToFit(margin, moveToOrigin, copies, useSecondary);

@@ -8,6 +8,6 @@ namespace FCore.objects
         /// </summary>
         public string PrintProfileKey { get; set; }
 
-        public void xhc(string key) => PrintProfileKey = key;
+        public void AssignPrintProfileKey(string key) => PrintProfileKey = key;
     }
 }
