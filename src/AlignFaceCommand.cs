@@ -42,12 +42,12 @@ internal sealed class AlignFaceCommand : CommandBase
         Vector3 normal = preview.aexo;
         Vector3 offset = ComputeAlignOffset(triangle, normal);
         float lineWidth = 2f;
-        AppHost.ajpy().pdd.aafu(triangle.alfx(), triangle.alfx() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.alfz(), triangle.alfz() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.algb(), triangle.algb() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.alfx() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfz() + offset, SKColors.Gray, lineWidth);
-        AppHost.ajpy().pdd.aafu(triangle.algb() + offset, triangle.alfx() + offset, SKColors.Gray, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexA2(), triangle.GetVertexA2() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexB2(), triangle.GetVertexB2() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexC(), triangle.GetVertexC() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexA2() + offset, triangle.GetVertexB2() + offset, SKColors.Gray, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexC() + offset, triangle.GetVertexB2() + offset, SKColors.Gray, lineWidth);
+        AppHost.ajpy().pdd.aafu(triangle.GetVertexC() + offset, triangle.GetVertexA2() + offset, SKColors.Gray, lineWidth);
     }
     public void CancelAlign()
     {
@@ -79,20 +79,20 @@ internal sealed class AlignFaceCommand : CommandBase
     /// </summary>
     public static Vector3 ComputeAlignOffset(Triangle triangle, Vector3 normal)
     {
-        Vector3 selectionPoint2 = triangle.alfx();
+        Vector3 selectionPoint2 = triangle.GetVertexA2();
         if (normal.Height > 0)
         {
-            if (triangle.alfz().Height > selectionPoint2.Height)
-                selectionPoint2 = triangle.alfz();
-            if (triangle.algb().Height > selectionPoint2.Height)
-                selectionPoint2 = triangle.algb();
+            if (triangle.GetVertexB2().Height > selectionPoint2.Height)
+                selectionPoint2 = triangle.GetVertexB2();
+            if (triangle.GetVertexC().Height > selectionPoint2.Height)
+                selectionPoint2 = triangle.GetVertexC();
         }
         else
         {
-            if (triangle.alfz().Height < selectionPoint2.Height)
-                selectionPoint2 = triangle.alfz();
-            if (triangle.algb().Height < selectionPoint2.Height)
-                selectionPoint2 = triangle.algb();
+            if (triangle.GetVertexB2().Height < selectionPoint2.Height)
+                selectionPoint2 = triangle.GetVertexB2();
+            if (triangle.GetVertexC().Height < selectionPoint2.Height)
+                selectionPoint2 = triangle.GetVertexC();
         }
         float lastPosition = 0;
         bool found = false;

@@ -76,7 +76,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
             return;
         }
         AppStartup.GetMainWindow()?.lza?.gmi();
-        Vector33 offset = AlignToSliceCommand.ComputeOffset(group.xgx().First<MeshModel>().CreateFace(slice.Id, group.Id), direction);
+        Vector33 offset = AlignToSliceCommand.ComputeOffset(group.GetAllMeshes().First<MeshModel>().CreateFace(slice.Id, group.Id), direction);
         if (offset.dje_zQ2HGKRSG_ejd == 0f)
         {
             return;

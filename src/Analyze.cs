@@ -298,7 +298,7 @@ internal sealed class GcodeTemplate
         ObjectGroup fStl = stlObjects.Where((ObjectGroup x) => x.GetAlignment() == DisplayLayer.Single && x.atpr).FirstOrDefault();
         if (fStl != null)
         {
-            value = fStl.atpq;
+            value = fStl.Label;
         }
 
         text = text.Replace("m_types", value);

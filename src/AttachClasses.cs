@@ -200,7 +200,7 @@ internal sealed class NestingPlanner {
         position = PickBestPoint(free, container);
         // An anoe still at either extreme means PickBestPoint kept the start sentinel, which
         // happens when no free point was found, for example when free is empty.
-        if (position.anoe == long.MaxValue || position.anoe == long.MinValue) {
+        if (position.RefX == long.MaxValue || position.RefX == long.MinValue) {
             return false;
         }
         return true;
@@ -251,30 +251,30 @@ internal sealed class NestingPlanner {
                 foreach (LongPoint point in path) {
                     // The lowest anoe wins, and ties go to the lowest anof.
                     if (strategy == PackStrategy.BottomLeft) {
-                        if (point.anoe < best.anoe) {
+                        if (point.RefX < best.RefX) {
                             best = point;
-                        } else if (point.anoe == best.anoe && point.anof < best.anof) {
+                        } else if (point.RefX == best.RefX && point.RefY < best.RefY) {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.TopLeft) {
                         // The highest anoe wins, and ties go to the highest anof.
-                        if (point.anoe > best.anoe) {
+                        if (point.RefX > best.RefX) {
                             best = point;
-                        } else if (point.anoe == best.anoe && point.anof > best.anof) {
+                        } else if (point.RefX == best.RefX && point.RefY > best.RefY) {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.TopRight) {
                         // The highest anof wins, and ties go to the lowest anoe.
-                        if (point.anof > best.anof) {
+                        if (point.RefY > best.RefY) {
                             best = point;
-                        } else if (point.anof == best.anof && point.anoe < best.anoe) {
+                        } else if (point.RefY == best.RefY && point.RefX < best.RefX) {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.BottomRight) {
                         // The lowest anof wins, and ties go to the highest anoe.
-                        if (point.anof < best.anof) {
+                        if (point.RefY < best.RefY) {
                             best = point;
-                        } else if (point.anof == best.anof && point.anoe > best.anoe) {
+                        } else if (point.RefY == best.RefY && point.RefX > best.RefX) {
                             best = point;
                         }
                     }
@@ -315,7 +315,7 @@ internal sealed class NestingPlanner {
                 for (int i = 0; i < path.Length; i++) {
                     // The first point seen replaces the start sentinel, which has no meaningful
                     // distance.
-                    if (best.anoe == long.MaxValue) {
+                    if (best.RefX == long.MaxValue) {
                         best = path[i];
                     } else {
                         offset = best - container.GetCenter();
@@ -340,25 +340,25 @@ internal sealed class NestingPlanner {
             if (strategy == PackStrategy.BottomLeft) {
                 LongPoint current = candidates[i].projectedY;
                 LongPoint reference = best.projectedY;
-                if (current.anoe < reference.anoe || current.anoe == reference.anoe && current.anof < reference.anof) {
+                if (current.RefX < reference.RefX || current.RefX == reference.RefX && current.RefY < reference.RefY) {
                     best = candidates[i];
                 }
             } else if (strategy == PackStrategy.TopLeft) {
                 LongPoint current = candidates[i].projectedX;
                 LongPoint reference = best.projectedX;
-                if (current.anoe > reference.anoe || current.anoe == reference.anoe && current.anof > reference.anof) {
+                if (current.RefX > reference.RefX || current.RefX == reference.RefX && current.RefY > reference.RefY) {
                     best = candidates[i];
                 }
             } else if (strategy == PackStrategy.TopRight) {
                 LongPoint current = candidates[i].projectedX;
                 LongPoint reference = best.projectedX;
-                if (current.anof > reference.anof || current.anof == reference.anof && current.anoe < reference.anoe) {
+                if (current.RefY > reference.RefY || current.RefY == reference.RefY && current.RefX < reference.RefX) {
                     best = candidates[i];
                 }
             } else if (strategy == PackStrategy.BottomRight) {
                 LongPoint current = candidates[i].projectedY;
                 LongPoint reference = best.projectedY;
-                if (current.anof < reference.anof || current.anof == reference.anof && current.anoe > reference.anoe) {
+                if (current.RefY < reference.RefY || current.RefY == reference.RefY && current.RefX > reference.RefX) {
                     best = candidates[i];
                 }
             } else if (strategy == PackStrategy.Logical) {

@@ -201,7 +201,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
         }
 
         PlatformName = axtraErpJsonFile.PlatformName;
-        ConfigLoader.abja();
+        ConfigLoader.LoadDefaultJob();
         // Fresh maps per job, so labels and placements from an earlier job never reach these
         // imports. TryAdd keeps the first entry when a path is listed twice.
         fileLabels = new Dictionary<string, string>();
@@ -226,7 +226,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             }
 
             fileTransforms.TryAdd(file.Path, file.BuildMatrix());
-            ConfigLoader.abjb(file.Path, false, importDelayed: false, setFrozen: true, automaticPlacement: false, delegate (ImportOperation a)
+            ConfigLoader.ImportFile(file.Path, false, importDelayed: false, setFrozen: true, automaticPlacement: false, delegate (ImportOperation a)
             {
                 // Placement and label are applied only when the import yields exactly one object
                 // group.
@@ -290,7 +290,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             {
                 // Matches by file name only, ignoring folder and case. Two entries with the same
                 // name in different folders are both marked.
-                if (!string.IsNullOrEmpty(file.Path) && Path.GetFileName(file.Path).ToLower().Equals(item.atpq.ToLower()))
+                if (!string.IsNullOrEmpty(file.Path) && Path.GetFileName(file.Path).ToLower().Equals(item.Label.ToLower()))
                 {
                     file.Done = true;
                 }

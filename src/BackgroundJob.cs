@@ -10,7 +10,7 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
 {
     protected bool hasFailed;
     /// <summary>The failed (or cancelled) flag under the name the jobs poll.</summary>
-    protected bool amfo { get => hasFailed; set => hasFailed = value; }
+    protected bool StopRequested { get => hasFailed; set => hasFailed = value; }
     protected bool isRunning;
     public bool runSynchronously;
     protected string errorMessage;

@@ -40,7 +40,7 @@ public class Bag : ObjectCopy
 
     public string Name { get => objectName; set => objectName = value; }
 
-    public override string atpq { get => objectName; set => objectName = value; }
+    public override string Label { get => objectName; set => objectName = value; }
 
     public string name { get => objectName; set => objectName = value; }
 
@@ -190,7 +190,7 @@ public class Bag : ObjectCopy
 
     public void SetMeshes(List<MeshModel> value) => meshes = value ?? new List<MeshModel>();
 
-    public override List<MeshModel> xgx() => meshes;
+    public override List<MeshModel> GetAllMeshes() => meshes;
 
     public List<MeshModel> GetMeshModels() => meshes;
 

@@ -41,6 +41,6 @@ internal sealed class BatchWorker : ContextBase, IProgressReporter, IDisposable
 			__nebbec013976c680a33b3696c()(LocalizedStrings.LocalizedText2333() + EncodedStringTable.LookupString(-2032513257) + num2 + EncodedStringTable.LookupString(-2032513870) + num, num2, num, string.Empty);
 		}
 		isRunning = false;
-		Context(amfo, batch, null);
+		Context(StopRequested, batch, null);
 	}
 }

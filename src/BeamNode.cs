@@ -267,7 +267,7 @@ public sealed partial class BeamNode : IModelProvider
         if (factor == 1) return;
         if (GetMesh() is bbh sphere)
         {
-            if (scaleMesh) sphere.srx(factor, factor, factor, GetPosition());
+            if (scaleMesh) sphere.ScaleAbout(factor, factor, factor, GetPosition());
             SetSize(GetSize() * factor);
         }
 

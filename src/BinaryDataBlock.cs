@@ -44,7 +44,7 @@ internal sealed class BinaryDataBlock:RasterLayer {
     // Image bytes go at the current stream position. The header goes in table slot aiop + asdw *
     // 36. Afterwards the stream is left at the end of the image data.
     DataOffset = (int)stream.Position;
-    stream.Position = file.aiop + asdw * 36;
+    stream.Position = file.aiop + SliceIndex * 36;
     var writer = new System.IO.BinaryWriter(stream);
     writer.Write(BaseHeight);
     writer.Write(TopOffset);
@@ -70,10 +70,10 @@ internal sealed class BinaryDataBlock:RasterLayer {
   public override void __n3c4c415c721bcf92795abbe7(byte[] data,ElementContext context) {
     var file = (LayerImageFile)context;
     // For example, layer 3 with a LayerHeight of 0.05 gives 0.15.
-    BaseHeight = asdw * file.LayerHeight;
+    BaseHeight = SliceIndex * file.LayerHeight;
     // Layers below BottomExposureLayers use bottom timings. TopOffset holds the exposure time and
     // Height holds the light-off delay.
-    if(asdw<file.BottomExposureLayers) {
+    if(SliceIndex<file.BottomExposureLayers) {
       TopOffset = file.ExposureTimeBottom;
       Height = file.BottomLightOffDelay;
     } else {

@@ -155,12 +155,12 @@ public sealed partial class BoundingBox2 : VisitorBase {
     public float RayEntryDistance(Ray ray) {
         // A zero direction component divides to ±infinity, which the min and max then handle as a
         // slab parallel to that axis.
-        float num = (GetMin().dje_zTB2J43P4_ejd - ray.abbh.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
-        float num2 = (GetMax().dje_zTB2J43P4_ejd - ray.abbh.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
-        float num3 = (GetMin().dje_z2TBKPFUF_ejd - ray.abbh.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
-        float num4 = (GetMax().dje_z2TBKPFUF_ejd - ray.abbh.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
-        float num5 = (GetMin().Height - ray.abbh.Height) / ray.abbi.Height;
-        float num6 = (GetMax().Height - ray.abbh.Height) / ray.abbi.Height;
+        float num = (GetMin().dje_zTB2J43P4_ejd - ray.Start.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
+        float num2 = (GetMax().dje_zTB2J43P4_ejd - ray.Start.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
+        float num3 = (GetMin().dje_z2TBKPFUF_ejd - ray.Start.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float num4 = (GetMax().dje_z2TBKPFUF_ejd - ray.Start.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float num5 = (GetMin().Height - ray.Start.Height) / ray.abbi.Height;
+        float num6 = (GetMax().Height - ray.Start.Height) / ray.abbi.Height;
         float num7 = Math.Max(Math.Max(Math.Min(num, num2), Math.Min(num3, num4)), Math.Min(num5, num6));
         float num8 = Math.Min(Math.Min(Math.Max(num, num2), Math.Max(num3, num4)), Math.Max(num5, num6));
         // The whole box lies behind the origin.

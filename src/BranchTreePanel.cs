@@ -73,7 +73,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		table.SetOptions(minSizeLabel, minSizeInput);
 		table.SetOptions(angleLabel, angleInput);
 		group.AddChild(table);
-		BindingManager.AddChildren(group, amox);
+		BindingManager.AddChildren(group, ControlRow);
 	}
 
 	protected override void OnLoaded()
@@ -144,12 +144,12 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	/// </summary>
 	protected override void __n78dd573e308160cefd5fb3a9()
 	{
-		ampa = true;
+		IsFillingControls = true;
 		ClearValidation();
 		AppHost.ajpy().pdd.aagf(value: true);
 		FaceMesh mesh = BuildMesh(false);
 		AppHost.ajpy().pdd.aafr(mesh);
-		ampa = false;
+		IsFillingControls = false;
 		EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
 	}
 

@@ -203,7 +203,7 @@ public abstract partial class BuildLayer : IDisposable, IExtraVariableProvider
 		List<ObjectGroup> list = SceneState.GetSliceableParts(true);
 		if (list.Count > 0)
 		{
-			pattern = pattern.Replace(EncodedStringTable.LookupString(-2032468727), list.First().atpq.Replace(EncodedStringTable.LookupString(-2032513124), string.Empty).Replace(EncodedStringTable.LookupString(-2032513257), string.Empty));
+			pattern = pattern.Replace(EncodedStringTable.LookupString(-2032468727), list.First().Label.Replace(EncodedStringTable.LookupString(-2032513124), string.Empty).Replace(EncodedStringTable.LookupString(-2032513257), string.Empty));
 		}
 		return pattern;
 	}

@@ -48,8 +48,8 @@ class CalibrationPage : RasterLayer
     public CalibrationPage(int layerindex, float lw, float lh, int exposure_ms, FCore.pelleria.PrintProfile pp) : base(layerindex, lw, lh, null)
     {
         SetLayerIndex(0);
-        SetPositionZ(asea);
-        SetExposureTime(asea);
+        SetPositionZ(TopMm);
+        SetExposureTime(TopMm);
         SetLayerTime(exposure_ms / 1000f);
         SetRestTimeBeforeLift(pp.RestTimeBeforeLift / 1000f);
         SetRestTimeAfterLift(pp.RestTimeAfterLift / 1000f);

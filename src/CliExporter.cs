@@ -50,7 +50,7 @@ internal sealed class CliExporter : ExportTask
         foreach (Layer layer in layers)
         {
             writer.WriteLine("$$LAYER/" + Format(layer.PositionZMm + layer.ThicknessMm / 2f));
-            foreach (Contour contour in layer.qvh() ?? new List<Contour>())
+            foreach (Contour contour in layer.GetContourList() ?? new List<Contour>())
             {
                 if (contour.Points.Count == 0)
                 {

@@ -25,7 +25,7 @@ internal sealed class CommandPanel : ToolBase
 
 	public void Submit(Vector33 start, float startWeight, Vector33 end, float endWeight, Vector4 point, UInt32 curCStlIndex)
 	{
-		Matrix42 matrix = Matrix42.wxz;
+		Matrix42 matrix = Matrix42.IdentityTransform;
 		affj(ref matrix);
 		origin.SubmitVertex(ref point);
 		// The offset comes from the scene's current move delta, not from the arguments.

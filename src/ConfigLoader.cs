@@ -56,7 +56,7 @@ internal static class ConfigLoader
     /// first argument (ExocadImporter's hint), a format the window start's open does not take, is
     /// loaded here with its models.
     /// </summary>
-    public static void abix(string[] args)
+    public static void ProcessStartupArgs(string[] args)
     {
         args = args ?? new string[0];
         if (args.Length > 0 && Path.GetExtension(args[0]).ToLowerInvariant() == ".printrequest")
@@ -103,12 +103,6 @@ internal static class ConfigLoader
         FileWorkflow.SetCurrentFilePath(string.Empty);
         SceneState.isDirty = false;
         MessageBus.GetInstance().Publish(new OptionFlags(true, true, false, true, false, true));
-    }
-
-    /// <summary>Same as LoadDefaultJob (used before a batch of imports replaces the scene).</summary>
-    public static void abja()
-    {
-        LoadDefaultJob();
     }
 
     // ---- open / import -----------------------------------------------------------------------
@@ -177,7 +171,7 @@ internal static class ConfigLoader
     }
 
     /// <summary>Same as Load, under the parameter names its callers give.</summary>
-    public static void abjb(string path, bool replaceExisting, bool importDelayed, bool setFrozen, bool automaticPlacement, Action<ImportOperation> callback)
+    public static void ImportFile(string path, bool replaceExisting, bool importDelayed, bool setFrozen, bool automaticPlacement, Action<ImportOperation> callback)
     {
         Load(path, replaceExisting, importDelayed, setFrozen, automaticPlacement, callback);
     }
@@ -352,7 +346,7 @@ internal static class ConfigLoader
             AppStartup.GetErrorLogger().ShowWarning(Path.GetExtension(path) + Environment.NewLine + path);
             return;
         }
-        abjh(export);
+        RunExport(export);
     }
 
     /// <summary>Same as Save (SaveCommand: the project under the current or a chosen name).</summary>
@@ -367,20 +361,14 @@ internal static class ConfigLoader
         Save(path, skipSettings, selectionOnly);
     }
 
-    /// <summary>Same as Save (ExportSelectedCommand).</summary>
-    public static void abjg(string path, bool skipSettings, bool selectionOnly)
-    {
-        Save(path, skipSettings, selectionOnly);
-    }
-
     /// <summary>
     /// Picks the writer by extension (the extensions each exporter names in its ToolbarHint). A
     /// project save makes path the current document.
     /// </summary>
     private static BackgroundTask CreateExport(string path, string extension, bool skipSettings, bool selectionOnly)
     {
-        ExportContext2 done = new ExportContext2(abjj);
-        LogCallback progress = new LogCallback(abji);
+        ExportContext2 done = new ExportContext2(CompleteExport);
+        LogCallback progress = new LogCallback(PostLoadStatus);
         var settings = SceneState.GetSettings();
         string projectExtension = ThemeConfig.GetMissingText();
         if (!string.IsNullOrEmpty(projectExtension) && extension == projectExtension.ToLowerInvariant())
@@ -408,7 +396,7 @@ internal static class ConfigLoader
     }
 
     /// <summary>Runs an export job; a file that cannot be written is reported.</summary>
-    public static void abjh(BackgroundTask export)
+    public static void RunExport(BackgroundTask export)
     {
         activeExport = export;
         try
@@ -422,17 +410,11 @@ internal static class ConfigLoader
         }
     }
 
-    /// <summary>Export progress goes to the progress reporter on the UI thread.</summary>
-    public static void abji(string text, int progress, int total, string detail)
-    {
-        PostLoadStatus(text, progress, total, detail);
-    }
-
     /// <summary>
     /// Export end: a message is shown, the job is released, and a reset or an open asked for by
     /// SaveCommand runs once, an exit that asked for the save runs again, and an Stl link export starts its program.
     /// </summary>
-    public static void abjj(bool success, string message)
+    public static void CompleteExport(bool success, string message)
     {
         SelectionHelper.InvokeOnUiThread(delegate
         {

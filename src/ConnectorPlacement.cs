@@ -17,7 +17,7 @@ internal sealed class ConnectorPlacement : ToolBase
     /// </summary>
     public void PlaceSegment(Vector33 start, Vector33 end, float startWeight, float endWeight, Vector4 direction, uint id)
     {
-        Matrix42 matrix = Matrix42.wxz;
+        Matrix42 matrix = Matrix42.IdentityTransform;
         affj(ref matrix);
         Direction.SubmitVertex(ref direction);
         Vector33 moveDelta = SceneState.GetMoveDelta();

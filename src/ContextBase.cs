@@ -24,10 +24,7 @@ public abstract class ContextBase : BackgroundJob
     protected bool cancelRequested { get => hasFailed; set => hasFailed = value; }
 
     /// <summary>The error message of the job.</summary>
-    protected string amfs { get => errorMessage; set => errorMessage = value; }
-
-    /// <summary>Warnings collected while the job runs (shown with WriteLog).</summary>
-    protected List<string> amfr => warningMessages;
+    protected string ErrorMessage { get => errorMessage; set => errorMessage = value; }
 
     /// <summary>The progress callback (message, current, total, detail).</summary>
     public LogCallback GetLogCallback() => GetContext();

@@ -31,29 +31,29 @@ internal sealed class ContourBuilder
             }
 
             Triangle first = new Triangle();
-            first.alfy(new Vector3(
+            first.SetVertexA2(new Vector3(
                 outerTops[bottom].dje_zTB2J43P4_ejd,
                 outerTops[bottom].dje_z2TBKPFUF_ejd,
                 outerTops[bottom].dje_zTFK5YCCZ_ejd));
-            first.alga(new Vector3(
+            first.SetVertexB2(new Vector3(
                 outerTops[top].dje_zTB2J43P4_ejd,
                 outerTops[top].dje_z2TBKPFUF_ejd,
                 outerTops[top].dje_zTFK5YCCZ_ejd));
-            first.algc(new Vector3(
+            first.SetVertexC2(new Vector3(
                 innerTops[top].dje_zTB2J43P4_ejd,
                 innerTops[top].dje_z2TBKPFUF_ejd,
                 innerTops[top].dje_zTFK5YCCZ_ejd));
             bottomTriangle = first;
             Triangle second = new Triangle();
-            second.alfy(new Vector3(
+            second.SetVertexA2(new Vector3(
                 outerTops[bottom].dje_zTB2J43P4_ejd,
                 outerTops[bottom].dje_z2TBKPFUF_ejd,
                 outerTops[bottom].dje_zTFK5YCCZ_ejd));
-            second.alga(new Vector3(
+            second.SetVertexB2(new Vector3(
                 innerTops[top].dje_zTB2J43P4_ejd,
                 innerTops[top].dje_z2TBKPFUF_ejd,
                 innerTops[top].dje_zTFK5YCCZ_ejd));
-            second.algc(new Vector3(
+            second.SetVertexC2(new Vector3(
                 innerTops[bottom].dje_zTB2J43P4_ejd,
                 innerTops[bottom].dje_z2TBKPFUF_ejd,
                 innerTops[bottom].dje_zTFK5YCCZ_ejd));
@@ -63,13 +63,13 @@ internal sealed class ContourBuilder
             // normal for the opposite side of the surface.
             if (direction)
             {
-                Vector3 temp = bottomTriangle.alfz();
-                bottomTriangle.alga(bottomTriangle.algb());
-                bottomTriangle.algc(temp);
+                Vector3 temp = bottomTriangle.GetVertexB2();
+                bottomTriangle.SetVertexB2(bottomTriangle.GetVertexC());
+                bottomTriangle.SetVertexC2(temp);
 
-                temp = topTriangle.alfz();
-                topTriangle.alga(topTriangle.algb());
-                topTriangle.algc(temp);
+                temp = topTriangle.GetVertexB2();
+                topTriangle.SetVertexB2(topTriangle.GetVertexC());
+                topTriangle.SetVertexC2(temp);
             }
 
             triangleList.Add(bottomTriangle);
@@ -91,16 +91,16 @@ internal sealed class ContourBuilder
         for (prevIndex = 0; prevIndex < topsVertices.Count - 1; prevIndex++)
         {
             Triangle fanTriangle = new Triangle();
-            fanTriangle.alfy(depth);
-            fanTriangle.alga(topsVertices[prevIndex]);
-            fanTriangle.algc(topsVertices[prevIndex + 1]);
+            fanTriangle.SetVertexA2(depth);
+            fanTriangle.SetVertexB2(topsVertices[prevIndex]);
+            fanTriangle.SetVertexC2(topsVertices[prevIndex + 1]);
             Triangle triangle = fanTriangle;
 
             // Reverses winding by swapping the two ring vertices; the apex stays first.
             if (direction)
             {
-                triangle.alga(topsVertices[prevIndex + 1]);
-                triangle.algc(topsVertices[prevIndex]);
+                triangle.SetVertexB2(topsVertices[prevIndex + 1]);
+                triangle.SetVertexC2(topsVertices[prevIndex]);
             }
 
             triangleList.Add(triangle);
@@ -108,15 +108,15 @@ internal sealed class ContourBuilder
 
         // The closing triangle joins the last ring point back to the first so the cap is closed.
         Triangle closingTriangle = new Triangle();
-        closingTriangle.alfy(depth);
-        closingTriangle.alga(topsVertices.Last());
-        closingTriangle.algc(topsVertices[0]);
+        closingTriangle.SetVertexA2(depth);
+        closingTriangle.SetVertexB2(topsVertices.Last());
+        closingTriangle.SetVertexC2(topsVertices[0]);
         Triangle lastTriangle = closingTriangle;
 
         if (direction)
         {
-            lastTriangle.alga(topsVertices[0]);
-            lastTriangle.algc(topsVertices.Last());
+            lastTriangle.SetVertexB2(topsVertices[0]);
+            lastTriangle.SetVertexC2(topsVertices.Last());
         }
 
         triangleList.Add(lastTriangle);
@@ -145,7 +145,7 @@ internal sealed class ContourBuilder
         vertices = projector.ToPlaneCoordinates(contoursList[0]);
 
         // Flips the outer ring so it has the winding afzn checks for before conversion.
-        if (!GeometryUtil.afzn(vertices))
+        if (!GeometryUtil.IsCounterClockwise(vertices))
         {
             vertices.Reverse();
         }
@@ -158,7 +158,7 @@ internal sealed class ContourBuilder
             List<Vector2> holeVertices = projector.ToPlaneCoordinates(contoursList[contourIndex]);
             // Hole reversal depends on the outer ring's orientation after its own correction, not
             // on each hole's orientation.
-            if (GeometryUtil.afzn(vertices))
+            if (GeometryUtil.IsCounterClockwise(vertices))
             {
                 holeVertices.Reverse();
             }
@@ -178,7 +178,7 @@ internal sealed class ContourBuilder
 
             // Faces pointing more than 90 degrees away from the requested normal are re-wound so
             // all faces share that side.
-            if (MathUtil.AngleBetween(face.algd(), normal) > 90)
+            if (MathUtil.AngleBetween(face.GetCenter(), normal) > 90)
             {
                 triangleList.Add(new Triangle(p1, p3, p2));
             }
@@ -268,7 +268,7 @@ internal sealed class ContourBuilder
     /// </summary>
     public static List<Vector3> RotateRing(int upres, Vector3 startPoint, Vector3 offset)
     {
-        Matrix4 rotation = Matrix4.abaj(offset, (float)(2 * Math.PI / upres));
+        Matrix4 rotation = Matrix4.CreateFromAxisAngle(offset, (float)(2 * Math.PI / upres));
         int pointCounter;
         List<Vector3> list = new List<Vector3>();
 

@@ -75,12 +75,12 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
         // the current object's layers.
         foreach (ObjectGroup current in this.objects)
         {
-            if (this.amfo)
+            if (this.StopRequested)
             {
                 break;
             }
 
-            MeshModel mesh = current.xgx().FirstOrDefault();
+            MeshModel mesh = current.GetAllMeshes().FirstOrDefault();
             if (mesh == null)
             {
                 continue;
@@ -107,10 +107,10 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
             // Turning 45° and then 35.264° (atan(1/√2)) tilts the grid about the center into the
             // isometric orientation. The order matters because rotations don't commute.
-            grid.ApplyTransform(Matrix42.xap(45f, 0f, 0f, center));
-            grid.ApplyTransform(Matrix42.xap(0f, 35.264f, 0f, center));
+            grid.ApplyTransform(Matrix42.CreateRotation(45f, 0f, 0f, center));
+            grid.ApplyTransform(Matrix42.CreateRotation(0f, 35.264f, 0f, center));
             ProgressReporter.adkf(5, 100, LocalizedStrings.LocalizedText2032496387());
-            Tuple<int[], int> layerData = current.xgx().First().ylu(null);
+            Tuple<int[], int> layerData = current.GetAllMeshes().First().ylu(null);
             this.SetLayerIndices(layerData.Item1);
             this.SetLayerCount(layerData.Item2);
             this.SetLayerVolumes(new float[this.GetLayerCount()]);
@@ -122,15 +122,15 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
             // run, including later objects, and returns without reaching the Invoke after the loop.
             if (Enumerable.Count(this.GetLayerVolumes(), (float a) => a < 0f) == 0)
             {
-                this.amfo = true;
+                this.StopRequested = true;
                 this.isRunning = false;
-                this.Context.Invoke(this.amfo, this.result, LocalizedStrings.LocalizedText219());
+                this.Context.Invoke(this.StopRequested, this.result, LocalizedStrings.LocalizedText219());
                 return;
             }
             for (int k = 0; k < grid.StartPoints.Count; k++)
             {
 
-                if (this.amfo)
+                if (this.StopRequested)
                 {
                     break;
                 }
@@ -138,7 +138,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 // Segments fill 5 to 80 percent of the progress bar: k = 50 of 200 gives 18.
                 ProgressReporter.adkf(RandomUtils.Clamp((int)((float)k / (float)grid.StartPoints.Count * 75f), 100, 0), 100, LocalizedStrings.ResourceText055());
             }
-            if (this.amfo)
+            if (this.StopRequested)
             {
                 break;
             }
@@ -146,12 +146,12 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
             result.AddChild(batch);
 
 
-            if (amfo) break;
+            if (StopRequested) break;
 
         }
         // isRunning is cleared before the final Invoke.
         this.isRunning = false;
-        Context.Invoke(amfo, result, null);
+        Context.Invoke(StopRequested, result, null);
     }
 
         public void DrawSegment(ObjectGroup stl, Vector33 layerStart, Vector33 layerEnd, ExportBatch batch)
@@ -160,7 +160,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
             InverseRay ray = new InverseRay(layerStart, vector);
 
-            List<MeshTriangle> list = stl.GetTriangulation().CastRay(ray, stl.xgx().First<MeshModel>());
+            List<MeshTriangle> list = stl.GetTriangulation().CastRay(ray, stl.GetAllMeshes().First<MeshModel>());
 
 
             // Hits are sorted along the ray by GetTolerance. Any hit within 0.0001 of one already

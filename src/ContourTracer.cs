@@ -293,10 +293,10 @@ internal sealed class ContourTracer
             {
                 int next = (i + 1) % loop.Count;
                 int prev = (i + loop.Count - 1) % loop.Count;
-                long inX = loop[i].anoe - loop[prev].anoe;
-                long inY = loop[i].anof - loop[prev].anof;
-                long outX = loop[next].anoe - loop[i].anoe;
-                long outY = loop[next].anof - loop[i].anof;
+                long inX = loop[i].RefX - loop[prev].RefX;
+                long inY = loop[i].RefY - loop[prev].RefY;
+                long outX = loop[next].RefX - loop[i].RefX;
+                long outY = loop[next].RefY - loop[i].RefY;
                 if (inX == outX && inY == outY)
                 {
                     collinear[i] = true;
@@ -312,14 +312,14 @@ internal sealed class ContourTracer
                 {
                     if (flipY)
                     {
-                        points[count].anoe = loop[i].anoe;
+                        points[count].RefX = loop[i].RefX;
                         // With height 100 and scale 2, y 10 becomes 190.
-                        points[count].anof = height * scale - loop[i].anof;
+                        points[count].RefY = height * scale - loop[i].RefY;
                     }
                     else
                     {
-                        points[count].anoe = loop[i].anoe;
-                        points[count].anof = loop[i].anof;
+                        points[count].RefX = loop[i].RefX;
+                        points[count].RefY = loop[i].RefY;
                     }
 
                     count += 1;

@@ -5,9 +5,9 @@ using SkiaSharp;
 internal sealed class CriticalSurfacePreview : Command
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public int sbg() => GetState();
+    public int GetPreviewState() => GetState();
 
-    public void sbh(int state) => SetState(state);
+    public void SetPreviewState(int state) => SetState(state);
 
     public int GetMode() => GetState();
 

@@ -46,9 +46,9 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         // the unit frame.
         this.BuildMesh(inset / length, startRadius, endRadius);
         SupportGenerator.sharedStopwatch.Stop();
-        Matrix42 scale = Matrix42.xaw(1f,1f,length,Vector33.dje_z45KHDVGK_ejd);
-        Matrix42 rotation = Matrix42.xap(Vector33.dje_zUD6HX7RF_ejd,target-origin,Vector33.dje_z45KHDVGK_ejd);
-        Matrix42 translation = Matrix42.xav(origin.dje_z4YYDLJFR_ejd,origin.dje_zSSQQKY5C_ejd,origin.dje_zQ2HGKRSG_ejd);
+        Matrix42 scale = Matrix42.CreateScale(1f,1f,length,Vector33.dje_z45KHDVGK_ejd);
+        Matrix42 rotation = Matrix42.CreateRotation(Vector33.dje_zUD6HX7RF_ejd,target-origin,Vector33.dje_z45KHDVGK_ejd);
+        Matrix42 translation = Matrix42.CreateTranslation(origin.dje_z4YYDLJFR_ejd,origin.dje_zSSQQKY5C_ejd,origin.dje_zQ2HGKRSG_ejd);
         // The scale is applied while the mesh still lies along its own unit axis, then the
         // rotation, then the move to origin. The bottom center sits at the local origin, so it
         // lands on start.
@@ -206,7 +206,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         Vector33 axis = Vector33.dje_zUD6HX7RF_ejd;
         bottomCenter = new Vector33(0.0f,0.0f,0.0f);
         topCenter = new Vector33(0.0f, 0.0f, 1.0f);
-        Matrix42 rotation = Matrix42.xan(axis, (float)(2.0*Math.PI/segments));
+        Matrix42 rotation = Matrix42.CreateFromAxisAngle(axis, (float)(2.0*Math.PI/segments));
         direction = Vector33.dje_z43CFA4MS_ejd;
         for (v = 0; v < vertexCount; v++)
         {
@@ -347,7 +347,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         length = axis.asyg();
         axis.asyj();
         Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
-        Matrix42 transform = Matrix42.xam(ref up,ref axis,false)* Matrix42.xav(start.dje_z4YYDLJFR_ejd,start.dje_zSSQQKY5C_ejd,start.dje_zQ2HGKRSG_ejd);
+        Matrix42 transform = Matrix42.RotationBetween(ref up,ref axis,false)* Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd,start.dje_zSSQQKY5C_ejd,start.dje_zQ2HGKRSG_ejd);
         for (i = 0; i < CylinderPrimitive2.UnitVertices.Length; i++)
         {
             if (i < segments)
@@ -573,7 +573,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         length = axis.asyg();
         axis.asyj();
         Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
-        Matrix42 transform = Matrix42.xam(ref up, ref axis, false) * Matrix42.xav(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd);
+        Matrix42 transform = Matrix42.RotationBetween(ref up, ref axis, false) * Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd);
         for (i = 0; i < CylinderPrimitive2.SegmentVertices.Length; i++)
         {
             z = CylinderPrimitive2.SegmentVertices[i].dje_zQ2HGKRSG_ejd;

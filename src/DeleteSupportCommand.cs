@@ -38,7 +38,7 @@ using System.Linq;
             // Nothing is pushed when no child matched, so a click with nothing to delete adds no
             // undo entry. The panels below are refreshed either way.
             if (a1.HasChildren())
-                SceneState.undoHistory.mdn(a1, false);
+                SceneState.undoHistory.RunStep(a1, false);
             AppStartup.GetMainWindow().mai<PanelRefreshArgs>();
             AppStartup.GetMainWindow().mai<AttachedObjectEditor>();
         }

@@ -141,7 +141,7 @@ internal sealed class DigitLabelScene : CommandBase
         {
             // Everything built so far is raised by the same pad, leaving room below for the ribs
             // added next.
-            item.algz(new(0, 0, BOTTOM_PADDING));
+            item.Translate(new(0, 0, BOTTOM_PADDING));
         }
 
         // The ribs span the block footprint from corner 0 to corner 2: columns 0.8 apart along X,

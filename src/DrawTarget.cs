@@ -85,7 +85,7 @@ internal sealed partial class DrawTarget
             code2 &= 10;
             if ((code1 | code2) == 0)
             {
-                path.ynf(x1, y1, x2, y2);
+                path.AddEdge(x1, y1, x2, y2);
                 return;
             }
             if (code1 == code2)
@@ -117,7 +117,7 @@ internal sealed partial class DrawTarget
                 clippedX2 = x1 + this.Interpolate((double)(this.Bounds.qcx - y1), (double)(x2 - x1), (double)(y2 - y1));
                 clippedY2 = this.Bounds.qcx;
             }
-            path.ynf(clippedX1, clippedY1, clippedX2, clippedY2);
+            path.AddEdge(clippedX1, clippedY1, clippedX2, clippedY2);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ internal sealed partial class DrawTarget
             {
                 // With clipping off, the segment goes to the path unchanged and lastCode is left
                 // as it was.
-                path.ynf(lastX, lastY, x, y);
+                path.AddEdge(lastX, lastY, x, y);
             }
             lastX = x;
             lastY = y;

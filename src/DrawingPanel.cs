@@ -52,7 +52,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         displaySettings.SetOptions(new object[] { names });
         displaySettings.SetOptions(new object[] { imageToggle });
         messenger.AddChild(displaySettings);
-        amou.AddChildren(new IPropertyBag[] { messenger, amox });
+        RootNode.AddChildren(new IPropertyBag[] { messenger, ControlRow });
     }
 
     protected override void OnLoaded()
@@ -119,8 +119,8 @@ internal sealed class DrawingPanel : SettingsPanelBase
     {
         Profiler.RunOnUiThread(delegate
         {
-            ampa = true;
-            ampa = false;
+            IsFillingControls = true;
+            IsFillingControls = false;
             EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
         });
     }

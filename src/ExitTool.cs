@@ -47,7 +47,7 @@ internal sealed class ExitTool : ElementBase2
         
         // && binds tighter than ||, so this means pending undo steps, or the white-label check
         // together with loaded models.
-        if (SceneState.undoHistory.mdk() > 0 || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.DordaNor && PrintSessionLoader.GetHasLoadedModels())
+        if (SceneState.undoHistory.GetChangesSinceSave() > 0 || ColorPalette.GetDownloadFolder() == FCore.WhiteLabel.DordaNor && PrintSessionLoader.GetHasLoadedModels())
         {
             // The prompt appears only once. A later call with ExitPrompted already set skips it
             // and goes straight to saving settings and shutting down.

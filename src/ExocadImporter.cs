@@ -101,9 +101,9 @@ internal sealed class ExocadImporter : StlImporter
 		int index = Objects.IndexOf(model);
 		Matrix42 matrix = loadedFiles[index].TransformationMatrix.GetTransformationMatrix();
 
-		matrix.xae();
+		matrix.Transpose();
 
-		model.xgx().First().MultiplyTransform(matrix);
+		model.GetAllMeshes().First().MultiplyTransform(matrix);
 
 		ActionQueue.AddStep(new ModelRegistrar(model));
 

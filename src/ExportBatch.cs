@@ -67,8 +67,8 @@ public sealed class ExportBatch : CreationTimestamp, ICommandTarget
         }
 
         // Both directions end with the same two calls on the lattice owner.
-        SceneState.undoHistory.mdi(this.Lattice.GetOwner());
-        SceneState.undoHistory.mdj(this.Lattice.GetOwner());
+        SceneState.undoHistory.AddChangedObject(this.Lattice.GetOwner());
+        SceneState.undoHistory.UpdateChangedObject(this.Lattice.GetOwner());
     }
 
     public void ExportInReverse()
@@ -82,8 +82,8 @@ public sealed class ExportBatch : CreationTimestamp, ICommandTarget
             this.RemoveAll();
         }
 
-        SceneState.undoHistory.mdi(this.Lattice.GetOwner());
-        SceneState.undoHistory.mdj(this.Lattice.GetOwner());
+        SceneState.undoHistory.AddChangedObject(this.Lattice.GetOwner());
+        SceneState.undoHistory.UpdateChangedObject(this.Lattice.GetOwner());
     }
 
     public void ExportDefault()
@@ -131,7 +131,7 @@ public sealed class ExportBatch : CreationTimestamp, ICommandTarget
 
     public string Describe()
     {
-        return EncodedStringTable.LookupString(-2032522499) + this.Lattice.GetOwner().atpq;
+        return EncodedStringTable.LookupString(-2032522499) + this.Lattice.GetOwner().Label;
     }
 
     // ICommandTarget: do, undo (run in reverse order by groups), redo, description.

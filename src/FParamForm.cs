@@ -214,14 +214,14 @@ sealed class SummaryPanel : IPresenter
 
     public SummaryPanel(ISceneNode parent) : base(parent, ResourceStrings2.mlp(), typeof(StaticCircleSketch))
     {
-        ampi();
-        EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, ampb());
+        LoadSettings();
+        EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetSubscriberId());
         __n78dd573e308160cefd5fb3a9();
     }
 
     protected override void Build()
     {
-        ggh(true);
+        LayOutControlRow(true);
         group = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mlp(), null);
         layout = AppHost.ControlToolkit.CreateSelectableItem(null);
         titleLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mlq());
@@ -235,7 +235,7 @@ sealed class SummaryPanel : IPresenter
         layout.SetOptions(new object[] { percentInput });
         layout.SetOptions(new object[] { summaryLabel });
         group.AddChild(layout);
-        amou.AddChildren(new IPropertyBag[] { group, amox });
+        RootNode.AddChildren(new IPropertyBag[] { group, ControlRow });
     }
 
     protected override void Bind()
@@ -274,7 +274,7 @@ sealed class SummaryPanel : IPresenter
     {
         // ampa is set while the summary refreshes, so changes raised by that refresh do not start
         // another one.
-        if (!ampa) __n78dd573e308160cefd5fb3a9();
+        if (!IsFillingControls) __n78dd573e308160cefd5fb3a9();
     }
 
     void OnModelsChanged(ChangedEventArgs args) => __n78dd573e308160cefd5fb3a9();
@@ -283,7 +283,7 @@ sealed class SummaryPanel : IPresenter
     {
         // The summary is left as it is while an active view exists.
         if (AppSettings.GetActiveView() != null) return;
-        ampa = true;
+        IsFillingControls = true;
         SetEnabled(AppSettings.CountDisplayModels() > 0);
 
         if (AppSettings.CountDisplayModels() > 0)
@@ -309,7 +309,7 @@ sealed class SummaryPanel : IPresenter
         {
             summaryLabel.__n49bd77805b73deabe7c1d383(string.Empty);
         }
-        ampa = false;
+        IsFillingControls = false;
     }
 
     public override void Dispose()

@@ -206,7 +206,7 @@ internal static class FileWorkflow
 			// A false result from the settings dialog ends the open without a message. The chosen
 			// settings are then read back from AppHost.ajqa().abbx() and cast to this format's
 			// settings type.
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Slc, AppSettings.GetAppSettings().ImportSlcSettings))
+			if (!SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.Slc, AppSettings.GetAppSettings().ImportSlcSettings))
 			{
 				return;
 			}
@@ -217,7 +217,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("cli"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Cli, AppSettings.GetAppSettings().ImportCliSettings))
+			if (!SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.Cli, AppSettings.GetAppSettings().ImportCliSettings))
 			{
 				return;
 			}
@@ -226,7 +226,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("svg"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Svg, AppSettings.GetAppSettings().ImportSvgSettings))
+			if (!SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.Svg, AppSettings.GetAppSettings().ImportSvgSettings))
 			{
 				return;
 			}
@@ -235,7 +235,7 @@ internal static class FileWorkflow
 		}
 		else if (id.Equals("ply"))
 		{
-			if (!SettingsEditor.abbw(SettingOwner.Import, SettingSection.Ply, AppSettings.GetAppSettings().ImportPlySettings))
+			if (!SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.Ply, AppSettings.GetAppSettings().ImportPlySettings))
 			{
 				return;
 			}
@@ -407,7 +407,7 @@ internal static class FileWorkflow
 				// When settings are skipped or the dialog is cancelled, STL export still runs with
 				// default settings. Cancelling the PLY, SLC or SVG dialogs leaves the exporter
 				// null, so no export happens.
-				if (!skipSettings && SettingsEditor.abbw(SettingOwner.Export, SettingSection.Stl, AppSettings.GetAppSettings().ExportStlSettings))
+				if (!skipSettings && SettingsEditor.ShowEditor(SettingOwner.Export, SettingSection.Stl, AppSettings.GetAppSettings().ExportStlSettings))
 				{
 					stlSettings = (FCore.pelleria.FExportStlSettings)AppHost.ActiveSettingsEditor().abbx();
 				}
@@ -423,7 +423,7 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".ply"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Ply, AppSettings.GetAppSettings().ExportPlySettings))
+				if (SettingsEditor.ShowEditor(SettingOwner.Export, SettingSection.Ply, AppSettings.GetAppSettings().ExportPlySettings))
 				{
 					exporter = new PlyExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportPlySettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}
@@ -438,14 +438,14 @@ internal static class FileWorkflow
 			}
 			else if (extension.Equals(".slc"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Slc, AppSettings.GetAppSettings().ExportSlcSettings))
+				if (SettingsEditor.ShowEditor(SettingOwner.Export, SettingSection.Slc, AppSettings.GetAppSettings().ExportSlcSettings))
 				{
 					exporter = new SlcExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSlcSettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}
 			}
 			else if (extension.Equals(".svg"))
 			{
-				if (SettingsEditor.abbw(SettingOwner.Export, SettingSection.Svg, AppSettings.GetAppSettings().ExportSvgSettings))
+				if (SettingsEditor.ShowEditor(SettingOwner.Export, SettingSection.Svg, AppSettings.GetAppSettings().ExportSvgSettings))
 				{
 					exporter = new SvgExporter(new NotifyHandler(FileWorkflow.PostExportResult), new LogCallback(FileWorkflow.PostExportStatus), path, (FCore.pelleria.FExportSvgSettings)AppHost.ActiveSettingsEditor().abbx(), selectionOnly);
 				}

@@ -26,7 +26,7 @@ internal sealed class FilledFrameTool : ToolBase2
     {
         base.OnInvoked(args);
         
-        evh();
+        PrepareView();
         
         // The camera mode is set before the publish below, so any listener that reads
         // SceneState.cameraMode already sees FilledFrame.

@@ -33,7 +33,7 @@ internal sealed class FilteredProcessor : ActionHandlerBase
 
     public override void HandleAction(Layer layer)
     {
-        List<Contour> contours = layer?.qvh();
+        List<Contour> contours = layer?.GetContourList();
         if (contours == null || contours.Count == 0 || distance == 0.0)
         {
             return;

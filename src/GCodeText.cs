@@ -16,5 +16,5 @@ internal static class GCodeText
     public static byte[] TransformBytes(byte[] data) => XmlAndTextHelper.StripUtf8Preamble(data);
 
     /// <summary>Turns every \n of a G-code template into the platform's line break.</summary>
-    public static string agxr(string text) => text == null ? null : XmlAndTextHelper.NormalizeNewLines(text);
+    public static string NormalizeNewLines(string text) => text == null ? null : XmlAndTextHelper.NormalizeNewLines(text);
 }

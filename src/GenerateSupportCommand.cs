@@ -48,7 +48,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
             return;
         // The target model is found from the first selected triangle only; all selected triangles
         // are assumed to lie on that one model.
-        RenderContext stl = AppSettings.LoadedModels.Where(p => p.Id.Equals(((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).First().algj())).FirstOrDefault();
+        RenderContext stl = AppSettings.LoadedModels.Where(p => p.Id.Equals(((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).First().GetUniqueId())).FirstOrDefault();
         if (stl == null)
             return;
         Profiler.Begin();
@@ -58,15 +58,15 @@ internal sealed class GenerateSupportCommand : CommandBase3
         var min = new Vector3(float.MaxValue);
         foreach (Triangle triangle in AppHost.ajpy().pdd.aabv.amqw())
         {
-            points.Add(triangle.alfx().arvi());
-            points.Add(triangle.alfz().arvi());
-            points.Add(triangle.algb().arvi());
-            max = Vector3.aruq(triangle.alfx(), max);
-            max = Vector3.aruq(triangle.alfz(), max);
-            max = Vector3.aruq(triangle.algb(), max);
-            min = Vector3.arup(triangle.alfx(), min);
-            min = Vector3.arup(triangle.alfz(), min);
-            min = Vector3.arup(triangle.algb(), min);
+            points.Add(triangle.GetVertexA2().arvi());
+            points.Add(triangle.GetVertexB2().arvi());
+            points.Add(triangle.GetVertexC().arvi());
+            max = Vector3.aruq(triangle.GetVertexA2(), max);
+            max = Vector3.aruq(triangle.GetVertexB2(), max);
+            max = Vector3.aruq(triangle.GetVertexC(), max);
+            min = Vector3.arup(triangle.GetVertexA2(), min);
+            min = Vector3.arup(triangle.GetVertexB2(), min);
+            min = Vector3.arup(triangle.GetVertexC(), min);
         }
         var outline = new List<Vector2>();
         try

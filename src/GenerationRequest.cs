@@ -35,12 +35,6 @@ internal sealed class GenerationRequest : ModeBase
         SetName(value.ToString());
     }
 
-    /// <summary>Same as SetMode.</summary>
-    public void ovr(GenerationMode value)
-    {
-        SetMode(value);
-    }
-
     /// <summary>Replaces the action run when the editing ends.</summary>
     public void SetCompletionAction(Action action)
     {
@@ -48,13 +42,13 @@ internal sealed class GenerationRequest : ModeBase
     }
 
     /// <summary>Whether the request blocks other tools while active.</summary>
-    public void ovm(bool modal)
+    public void SetBlocking(bool modal)
     {
         SetModal(modal);
     }
 
     /// <summary>Whether the project is saved automatically when the request ends.</summary>
-    public void rfn(bool autoSave)
+    public void UseAutoSave(bool autoSave)
     {
         SetAutoSave(autoSave);
     }

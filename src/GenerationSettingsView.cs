@@ -11,17 +11,17 @@ internal sealed class GenerationSettingsView : IPresenter
     private INamedItem checksGroup; private IDisplaySettings sizesTable; private IDisplaySettings checksTable; private IFloatItem islandMinimumSize; private IFloatItem cupMinimumSize; private IImageStyle supportsIcon; private IImageStyle islandsIcon; private IImageStyle partsIcon; private IImageStyle cupsIcon; private IImageStyle crossSectionsIcon; private IToggleItem supportsLabel; private IToggleItem islandsLabel; private IToggleItem partsLabel; private IToggleItem cupsLabel; private IToggleItem crossSectionsLabel; private IImageStyle supportsStatus; private IImageStyle islandsStatus; private IImageStyle partsStatus; private IImageStyle cupsStatus; private IImageStyle crossSectionsStatus;
     public GenerationSettingsView(ISceneNode node) : base(node, ResourceStrings2.mjv(), typeof(PrintChecksType))
     {
-        ampi();
+        LoadSettings();
         // Subscribes to settings changes so visibility can follow the part count while no
         // generator is active.
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), ampb());
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetSubscriberId());
         // Sets the initial visible state before any change event arrives.
         __n78dd573e308160cefd5fb3a9();
         return;
     }
     protected override void BuildControls()
     {
-        ggh(true);
+        LayOutControlRow(true);
         sizesGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kuk(), null);
         checksGroup = AppHost.ControlToolkit.CreateContainer(string.Empty, null);
         sizesTable = AppHost.ControlToolkit.CreateSelectableItem(null);
@@ -72,7 +72,7 @@ internal sealed class GenerationSettingsView : IPresenter
         checksTable.SetOptions(new object[] { cupsIcon, ResourceStrings2.kxa(), cupsLabel, cupsStatus });
         checksTable.SetOptions(new object[] { crossSectionsIcon, ResourceStrings2.lsh(), crossSectionsLabel, crossSectionsStatus });
         // The groups are added in this order, so sizes appear above checks.
-        sizesGroup.AddChild(sizesTable); checksGroup.AddChild(checksTable); BindingManager.AddChildren(new IPropertyBag[] { sizesGroup, checksGroup, amox });
+        sizesGroup.AddChild(sizesTable); checksGroup.AddChild(checksTable); BindingManager.AddChildren(new IPropertyBag[] { sizesGroup, checksGroup, ControlRow });
         return;
     }
     protected override void LoadMinimumSizes()
@@ -179,10 +179,10 @@ internal sealed class GenerationSettingsView : IPresenter
     {
         if (AppSettings.GetActiveView() != null) { return; }
         // ampa stays set only while the visibility is being changed and is cleared right after.
-        ampa = true;
+        IsFillingControls = true;
         // The panel is shown only when vkz() is above zero.
         SetVisibleState(AppSettings.CountDisplayModels() > 0);
-        ampa = false;
+        IsFillingControls = false;
         return;
     }
     protected override void SetVisibleState(bool visible)

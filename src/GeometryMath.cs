@@ -80,7 +80,7 @@ internal sealed class GeometryMath {
     public static Vector3 IntersectLines(Ray ray, Vector3 normal, Vector3 point)
     {
         // Solves dot(origin + f*dir, n) = dot(point, n) for f.
-        var num = Vector3.aruu(ray.abbh, normal);
+        var num = Vector3.aruu(ray.Start, normal);
         var denom = Vector3.aruu(ray.abbi, normal);
 
         var dot1 = -1f * Vector3.aruu(normal, point);
@@ -95,7 +95,7 @@ internal sealed class GeometryMath {
 
         var factor = -(num + dot1) / denom;
 
-        return ray.abbh + factor * ray.abbi;
+        return ray.Start + factor * ray.abbi;
     }
 
     // returns the point on the segment a-b that is closest to point c

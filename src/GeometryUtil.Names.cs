@@ -5,22 +5,15 @@ using ClipperLib;
 internal sealed partial class GeometryUtil
 {
     /// <summary>The closed outline grown outward by the distance (inward when negative).</summary>
-    public static List<Vector2> agaa(List<Vector2> points, double distance) => OffsetPolygon(points, (float)distance);
-
-    /// <summary>Each corner moved the distance along its bisector (the ring keeps its vertex count; afyr..afyx follow the declaration order).</summary>
-    public static List<Vector2> afyv(List<Vector2> points, float distance) => ComputeMiterOffsets(points, distance);
+    public static List<Vector2> OffsetOutline(List<Vector2> points, double distance) => OffsetPolygon(points, (float)distance);
 
     /// <summary>The ring scaled by the factor about its centroid (SupportVolumeFeature stitches its 0.95 and 0.9 rings to the contour point by point).</summary>
-    public static List<Vector2> afyw(List<Vector2> points, float distance) => ScaleAroundCentroid(points, distance);
+    public static List<Vector2> ScaleAboutCentroid(List<Vector2> points, float distance) => ScaleAroundCentroid(points, distance);
 
     /// <summary>The open path offset by the distance on both sides.</summary>
-    public static List<Vector2> agab(List<Vector2> points, float distance, bool clean) => OffsetOpenPath(points, distance, clean);
-
-    public static bool afzn(List<Vector2> points) => IsCounterClockwise(points);
+    public static List<Vector2> OffsetPath(List<Vector2> points, float distance, bool clean) => OffsetOpenPath(points, distance, clean);
 
     public static bool IsClockwisePolyForSliceSvg(List<Point2D> points) => !IsCounterClockwise(points);
-
-    public static PointHit afyx(Vector2 origin, Vector2 direction, Vector3 segmentStart, Vector3 segmentEnd) => IntersectRaySegment(origin, direction, segmentStart, segmentEnd);
 
     /// <summary>How the first contour lies relative to the second.</summary>
     public static ContourRelation Relate(Contour first, Contour second, bool strict)
@@ -41,25 +34,18 @@ internal sealed partial class GeometryUtil
     }
 
     /// <summary>A circle of the given number of segments around the center.</summary>
-    public static List<Vector2> afzo(Vector2 center, float radius, int segments, bool splitLines) => GenerateCircle(center, radius, segments, splitLines);
+    public static List<Vector2> MakeCircle(Vector2 center, float radius, int segments, bool splitLines) => GenerateCircle(center, radius, segments, splitLines);
 
     public static List<Vector2> OffsetPoints(List<Vector2> points, Vector2 offset) => TranslatePoints(points, offset);
-
-    /// <summary>'i' inside, 'o' outside, 'b' on the boundary.</summary>
-    public static char afzk(List<Vector2> polygon, Vector2 point) => ClassifyPoint(polygon, point);
 
     public static char ClipAndSkip(List<Point2D> polygon, Point2D point) => ClassifyPoint(polygon, point);
 
     public static PointLocation LocatePoint(List<Point2D> polygon, Point2D point) => WindingTest(polygon, point);
 
     /// <summary>The table's value at x, interpolated linearly between its points.</summary>
-    public static double afzs(List<Point2D> table, double x) => InterpolateValue(table, x);
+    public static double Interpolate(List<Point2D> table, double x) => InterpolateValue(table, x);
 
     public static float PointSegmentDistanceSquared(Vector2 start, Vector2 end, Vector2 point) => DistanceSquaredToSegment(start, end, point);
-
-    public static Vector2 afyr(List<Vector2> points) => Centroid(points);
-
-    public static Placement afzr(List<Vector2> points, float margin) => GetBounds(points, margin);
 
     public static List<List<IntPoint>> ToPaths(List<List<Vector2>> polygons) => ToClipperPaths(polygons);
 

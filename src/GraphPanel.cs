@@ -215,9 +215,9 @@ internal sealed class GraphPanel : PersistentControl
         // Passing true adds the recursive cell braces that the preview leaves out.
         MeshModel mesh = BuildMesh(true);
 
-        stl.xgx().Clear();
+        stl.GetAllMeshes().Clear();
 
-        stl.xgx().Add(mesh);
+        stl.GetAllMeshes().Add(mesh);
 
         stl.xha(mesh.GetBounds().GetSize());
 
@@ -253,7 +253,7 @@ internal sealed class GraphPanel : PersistentControl
             }
         }
 
-        SceneState.undoHistory.mdn(group, false);
+        SceneState.undoHistory.RunStep(group, false);
 
         SelectionHelper.SetModeOne();
     }

@@ -73,7 +73,7 @@ internal sealed class GroupedItemsPage : PersistentControl
             }
             CompositeGroup compositeGroup = new CompositeGroup();
             // Only the first mesh is edited. First throws if xgx returns none.
-            MeshModel meshN = fsf.xgx().First();
+            MeshModel meshN = fsf.GetAllMeshes().First();
             var list = grouping.Select((Triangle6 p) => p.GetLayer()).ToList();
             // Triangles are removed from a copy, so fsf's mesh is not changed here. The change
             // reaches it only through the commands below.
@@ -93,7 +93,7 @@ internal sealed class GroupedItemsPage : PersistentControl
                     {
                         return p.GetTriangles().Length;
                     }).First<MeshModel>();
-                    ObjectGroup fStl = new ObjectGroup(fsf.atpq + "_arranged");
+                    ObjectGroup fStl = new ObjectGroup(fsf.Label + "_arranged");
                     fStl.GetMeshes().Add(mesh2);
                     compositeGroup.AddChild(new ModelRegistrar(fStl));
                 }
@@ -103,7 +103,7 @@ internal sealed class GroupedItemsPage : PersistentControl
                     {
                         // Suffixes start at 1, giving name_1, name_2 and so on.
                         num2++;
-                        ObjectGroup fStl2 = new ObjectGroup(fsf.atpq + "_" + num2);
+                        ObjectGroup fStl2 = new ObjectGroup(fsf.Label + "_" + num2);
                         fStl2.GetMeshes().Add(item);
                         compositeGroup.AddChild(new ModelRegistrar(fStl2));
                     }
@@ -116,7 +116,7 @@ internal sealed class GroupedItemsPage : PersistentControl
                 compositeGroup.AddChild(new ObjectEditCommand(fsf, mesh));
             }
             // The whole composite is one history entry for this object.
-            SceneState.undoHistory.mdn(compositeGroup, false);
+            SceneState.undoHistory.RunStep(compositeGroup, false);
         }
         AppStartup.GetMainWindow().lza.gmf();
         autoOrienterItem.SetTitle("");

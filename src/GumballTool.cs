@@ -127,7 +127,7 @@ internal sealed partial class GumballTool : IDisposable {
             // so far, so the sum is compared with those limits and not with world positions. Only
             // the top of the third axis is limited and nothing holds it from below.
             if (AppSettings.GetAppSettings().LimitDragToBuildPlatform && dragLimitsActive) {
-                current = Rotation.abae();
+                current = Rotation.ExtractTranslation();
                 if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd > dragMax.dje_zTB2J43P4_ejd) {
                     offset.dje_zTB2J43P4_ejd = dragMax.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
                 }
@@ -170,7 +170,7 @@ internal sealed partial class GumballTool : IDisposable {
         }
         // Rotation keeps collecting every applied step for the whole drag. EndDrag hands this
         // total to the models, and the labels read their numbers from it.
-        Rotation *= Matrix4.abao(offset);
+        Rotation *= Matrix4.CreateTranslation(offset);
     }
     
     /// <summary>
@@ -459,9 +459,9 @@ internal sealed partial class GumballTool : IDisposable {
                 // vhh. It uses the distance along each ray to that plane.
                 AxiralleToor projector = new(AppSettings.EyeOffsetAbs, GetPivot());
                 startDistance = projector.IntersectRayLine(previous);
-                start = previous.abbk(startDistance);
+                start = previous.StepFrom(startDistance);
                 endDistance = projector.IntersectRayLine(current);
-                move = current.abbk(endDistance);
+                move = current.StepFrom(endDistance);
                 move -= start;
             }
             ApplyTranslation(move);
@@ -764,7 +764,7 @@ internal sealed partial class GumballTool : IDisposable {
                 // In picking mode the plane at the corner on the first two axes is given
                 // yzPlaneId, and the one on the last two axes is given xyPlaneId. Anyone moving
                 // these IDs has to keep them in step with the plane tests in UpdateFromDrag.
-                PlaneDrawer.acyw(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
+                PlaneDrawer.DrawPickSprite(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
             } else {
                 if (!xyPlaneMesh.akvb()) {
                     xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().YGumballColor));
@@ -775,7 +775,7 @@ internal sealed partial class GumballTool : IDisposable {
         if (HandleVisibility.IsRotateEnabled() && Math.Abs(viewDirection.dje_z2TBKPFUF_ejd) > planeThreshold) {
             Vector3 xzCorner = GetPivot() + new Vector3(HandleLength, 0f, HandleLength);
             if (reduceGmb) {
-                PlaneDrawer.acyw(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
+                PlaneDrawer.DrawPickSprite(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
             } else {
                 if (!xzPlaneMesh.akvb()) {
                     xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().ZGumballColor));
@@ -786,7 +786,7 @@ internal sealed partial class GumballTool : IDisposable {
         if (HandleVisibility.IsScaleEnabled() && Math.Abs(viewDirection.dje_zTB2J43P4_ejd) > planeThreshold) {
             Vector3 yzCorner = GetPivot() + new Vector3(0f, HandleLength, HandleLength);
             if (reduceGmb) {
-                PlaneDrawer.acyw(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
+                PlaneDrawer.DrawPickSprite(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
             } else {
                 if (!yzPlaneMesh.akvb()) {
                     yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().ZGumballColor, AppSettings.GetAppSettings().YGumballColor));
@@ -808,18 +808,18 @@ internal sealed partial class GumballTool : IDisposable {
         }
         if (HandleVisibility.Reversed && fullView) {
             if (reduceGmb) {
-                PlaneDrawer.acyw(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, viewPlaneId);
+                PlaneDrawer.DrawPickSprite(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, viewPlaneId);
             } else {
                 AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
-                PlaneDrawer.acyv(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().PlaneGumballColor));
+                PlaneDrawer.DrawColoredSprite(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().PlaneGumballColor));
                 AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
             }
         }
         // From here on, drawing uses the inverse of Rotation, so the labels sit around the pivot
         // where the drag began.
-        AppSettings.SetBaseTransform(Rotation.aazz() * AppSettings.GetBaseTransform());
+        AppSettings.SetBaseTransform(Rotation.GetInverse() * AppSettings.GetBaseTransform());
         if (AppSettings.GetAppSettings().GumballDisplayValues && !reduceGmb) {
-            Vector3 bx4 = Rotation.abae();
+            Vector3 bx4 = Rotation.ExtractTranslation();
             if (XRingActive) {
                 DrawLabel(totalRotation.ugw.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
             }

@@ -33,18 +33,18 @@ internal sealed partial class HatchBuilder
             // so a triangle with several open sides keeps all of them.
             if (ele.ChildA == null)
             {
-                hoe.alfr = true;
-                hoe.alfs = true;
+                hoe.SnappedA = true;
+                hoe.SnappedB = true;
             }
             if (ele.ChildB == null)
             {
-                hoe.alfs = true;
-                hoe.alft = true;
+                hoe.SnappedB = true;
+                hoe.SnappedC = true;
             }
             if (ele.ChildC == null)
             {
-                hoe.alft = true;
-                hoe.alfr = true;
+                hoe.SnappedC = true;
+                hoe.SnappedA = true;
             }
             // Swapping B and C reverses the winding. alfs and alft are swapped with them so each
             // flag stays with its vertex.
@@ -53,9 +53,9 @@ internal sealed partial class HatchBuilder
                 var tempXYZ = hoe.GetVertexB2();
                 hoe.SetVertexB2(hoe.GetVertexC());
                 hoe.SetVertexC2(tempXYZ);
-                var tempBool = hoe.alfs;
-                hoe.alfs = hoe.alft;
-                hoe.alft = tempBool;
+                var tempBool = hoe.SnappedB;
+                hoe.SnappedB = hoe.SnappedC;
+                hoe.SnappedC = tempBool;
             }
             Hoes.Add(hoe);
         }
@@ -121,27 +121,27 @@ internal sealed partial class HatchBuilder
             }
             if (ele.ChildA == null)
             {
-                hoe.alfr = true;
-                hoe.alfs = true;
+                hoe.SnappedA = true;
+                hoe.SnappedB = true;
             }
             if (ele.ChildB == null)
             {
-                hoe.alfs = true;
-                hoe.alft = true;
+                hoe.SnappedB = true;
+                hoe.SnappedC = true;
             }
             if (ele.ChildC == null)
             {
-                hoe.alft = true;
-                hoe.alfr = true;
+                hoe.SnappedC = true;
+                hoe.SnappedA = true;
             }
             if(flip)
             {
                 var tempXYZ = hoe.GetVertexB2();
                 hoe.SetVertexB2(hoe.GetVertexC());
                 hoe.SetVertexC2(tempXYZ);
-                var tempBool = hoe.alfs;
-                hoe.alfs = hoe.alft;
-                hoe.alft = tempBool;
+                var tempBool = hoe.SnappedB;
+                hoe.SnappedB = hoe.SnappedC;
+                hoe.SnappedC = tempBool;
             }
             retlist.Add(hoe);
         }

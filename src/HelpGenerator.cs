@@ -164,8 +164,8 @@ internal sealed class HelpGenerator : CommandBase
         AddFileEntries(nodes.Last());
 
         // Add other file sections as child nodes
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582495151), SettingsPage.Open, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582495319), SettingsPage.Save, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495151), SettingsPage.Open, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495319), SettingsPage.Save, 1, attributes));
 
         // Populate the edit tree
         nodes.Add(new HelpNode(ResourceStrings.GetString(1582495359), SettingsPage.Edit, 0, attributes));
@@ -180,12 +180,12 @@ internal sealed class HelpGenerator : CommandBase
         nodes.Add(new HelpNode(ResourceStrings.GetString(1582495247), SettingsPage.Supports, 0, attributes));
 
         // Add other support sections as child nodes
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582495288), SettingsPage.SupportGenerationBasic, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582495451), SettingsPage.SupportGenerationAdvanced, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582495479), SettingsPage.SupportEditing, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495288), SettingsPage.SupportGenerationBasic, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495451), SettingsPage.SupportGenerationAdvanced, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495479), SettingsPage.SupportEditing, 1, attributes));
 
         // Support entries go under the editing child node, not under the supports root.
-        var supportEditingNode = nodes.Last().swb().Last();
+        var supportEditingNode = nodes.Last().GetChildren().Last();
         AddSupportEntries(supportEditingNode);
 
         // Populate the mesh tree
@@ -205,38 +205,38 @@ internal sealed class HelpGenerator : CommandBase
         AddConfigurationEntries(nodes.Last());
 
         // Add other configuration sections as child nodes
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582554936), SettingsPage.General, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582490146), SettingsPage.Viewport, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582449439), SettingsPage.ToolBelt, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582541854), SettingsPage.Appearance, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582454219), SettingsPage.PrintChecks, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582445102), SettingsPage.Slicing, 1, attributes));
-        nodes.Last().swb().Add(new HelpNode(ResourceStrings.GetString(1582553537), SettingsPage.Graphics, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582554936), SettingsPage.General, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582490146), SettingsPage.Viewport, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582449439), SettingsPage.ToolBelt, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582541854), SettingsPage.Appearance, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582454219), SettingsPage.PrintChecks, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582445102), SettingsPage.Slicing, 1, attributes));
+        nodes.Last().GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582553537), SettingsPage.Graphics, 1, attributes));
         var machinesNode = new HelpNode(ResourceStrings.GetString(1582502915), SettingsPage.Machines, 1, attributes);
-        nodes.Last().swb().Add(machinesNode);
-        machinesNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495395), SettingsPage.MachineBuildPlatform, 2, attributes));
-        machinesNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495566), SettingsPage.MachineSupportProfiles, 2, attributes));
+        nodes.Last().GetChildren().Add(machinesNode);
+        machinesNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495395), SettingsPage.MachineBuildPlatform, 2, attributes));
+        machinesNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495566), SettingsPage.MachineSupportProfiles, 2, attributes));
         var machinePrintProfileNode = new HelpNode(ResourceStrings.GetString(1582495607), SettingsPage.MachinePrintProfiles, 2, attributes);
-        machinesNode.swb().Add(machinePrintProfileNode);
+        machinesNode.GetChildren().Add(machinePrintProfileNode);
         // The print profile entries are filled before the child nodes are added.
         AddPrintProfileEntries(machinePrintProfileNode);
-        machinePrintProfileNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495586), SettingsPage.MachinePrintProfilesAdaptiveLayerHeight, 3, attributes));
-        machinePrintProfileNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495549), SettingsPage.MachinePrintProfilesDLP, 3, attributes));
-        machinePrintProfileNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495534), SettingsPage.MachinePrintProfilesSLA, 3, attributes));
-        machinePrintProfileNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495707), SettingsPage.MachinePrintProfilePreProcessing, 3, attributes));
-        machinePrintProfileNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495741), SettingsPage.MachinePrintProfilesPostProcessing, 3, attributes));
-        machinesNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495713), SettingsPage.MachineCalibration, 2, attributes));
-        machinesNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495627), SettingsPage.MachineSliceSetup, 2, attributes));
-        machinesNode.swb().Add(new HelpNode(ResourceStrings.GetString(1582495669), SettingsPage.MachineWorkflow, 2, attributes));
+        machinePrintProfileNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495586), SettingsPage.MachinePrintProfilesAdaptiveLayerHeight, 3, attributes));
+        machinePrintProfileNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495549), SettingsPage.MachinePrintProfilesDLP, 3, attributes));
+        machinePrintProfileNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495534), SettingsPage.MachinePrintProfilesSLA, 3, attributes));
+        machinePrintProfileNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495707), SettingsPage.MachinePrintProfilePreProcessing, 3, attributes));
+        machinePrintProfileNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495741), SettingsPage.MachinePrintProfilesPostProcessing, 3, attributes));
+        machinesNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495713), SettingsPage.MachineCalibration, 2, attributes));
+        machinesNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495627), SettingsPage.MachineSliceSetup, 2, attributes));
+        machinesNode.GetChildren().Add(new HelpNode(ResourceStrings.GetString(1582495669), SettingsPage.MachineWorkflow, 2, attributes));
 
         // Expand the layout root node
-        nodes[0].swa(true);
+        nodes[0].SetExpanded(true);
 
         // Convert the navigation tree to a string
         foreach (var t in nodes)
         {
-            t.swd(indexBuilder);
-            t.swe(bodyBuilder);
+            t.WriteIndex(indexBuilder);
+            t.WriteBody(bodyBuilder);
         }
 
         // Replace the index string
@@ -374,30 +374,30 @@ internal sealed class HelpGenerator : CommandBase
 
     private void AddLayoutEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582493913), ResourceStrings.GetString(1582493947)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582494215), ResourceStrings.GetString(1582494261)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582449347), ResourceStrings.GetString(1582494494)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582496770), ResourceStrings.GetString(1582496814)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582497356), ResourceStrings.GetString(1582497406)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582495986), ResourceStrings.GetString(1582495970)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582496049), ResourceStrings.GetString(1582496223)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582496463), ResourceStrings.GetString(1582496509)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582367936), ResourceStrings.GetString(1582367984)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582368287), ResourceStrings.GetString(1582368263)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582493913), ResourceStrings.GetString(1582493947)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582494215), ResourceStrings.GetString(1582494261)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582449347), ResourceStrings.GetString(1582494494)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582496770), ResourceStrings.GetString(1582496814)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582497356), ResourceStrings.GetString(1582497406)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582495986), ResourceStrings.GetString(1582495970)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582496049), ResourceStrings.GetString(1582496223)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582496463), ResourceStrings.GetString(1582496509)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582367936), ResourceStrings.GetString(1582367984)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582368287), ResourceStrings.GetString(1582368263)));
     }
 
     private void AddNavigationEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582368406), ResourceStrings.GetString(1582368394)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582368651), ResourceStrings.GetString(1582368684)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582366911), ResourceStrings.GetString(1582366883)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582367257), ResourceStrings.GetString(1582367232)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582367612), ResourceStrings.GetString(1582367597)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582368406), ResourceStrings.GetString(1582368394)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582368651), ResourceStrings.GetString(1582368684)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582366911), ResourceStrings.GetString(1582366883)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582367257), ResourceStrings.GetString(1582367232)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582367612), ResourceStrings.GetString(1582367597)));
     }
 
     private void AddShortcutEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582554936), ResourceStrings.GetString(1582370013)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582554936), ResourceStrings.GetString(1582370013)));
         foreach (var toolbarSettings in CommandRegistry.CommandGroups)
         {
             AddToolbarEntries(uiElementCollection, toolbarSettings.GetItems(), toolbarSettings.GetToolbarName());
@@ -425,33 +425,33 @@ internal sealed class HelpGenerator : CommandBase
         descriptions += ResourceStrings.GetString(1582370267);
 
         if (oneHadUiName)
-            uiElementCollection.svx().Add(new HelpEntry(name, descriptions));
+            uiElementCollection.GetEntries().Add(new HelpEntry(name, descriptions));
     }
 
     private void AddFileEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582370254), ResourceStrings.GetString(1582370273)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582370543), ResourceStrings.GetString(1582370449)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582369018), ResourceStrings.GetString(1582368896)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582370254), ResourceStrings.GetString(1582370273)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582370543), ResourceStrings.GetString(1582370449)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582369018), ResourceStrings.GetString(1582368896)));
     }
 
     private void AddSupportEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582369347), ResourceStrings.GetString(1582369381)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582369666), ResourceStrings.GetString(1582369706)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582372009), ResourceStrings.GetString(1582372180)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582372457), ResourceStrings.GetString(1582372362)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582369347), ResourceStrings.GetString(1582369381)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582369666), ResourceStrings.GetString(1582369706)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582372009), ResourceStrings.GetString(1582372180)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582372457), ResourceStrings.GetString(1582372362)));
     }
 
     private void AddConfigurationEntries(HelpNode uiElementCollection)
     {
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582545960), ResourceStrings.GetString(1582372684)));
-        uiElementCollection.svx().Add(new HelpEntry(ResourceStrings.GetString(1582372741), ResourceStrings.GetString(1582370901)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582545960), ResourceStrings.GetString(1582372684)));
+        uiElementCollection.GetEntries().Add(new HelpEntry(ResourceStrings.GetString(1582372741), ResourceStrings.GetString(1582370901)));
     }
 
     private void AddPrintProfileEntries(HelpNode uiElementCollection)
     {
         // Inserted at the front so the general entry comes before any others.
-        uiElementCollection.svx().Insert(0, new HelpEntry(ResourceStrings.GetString(1582554936), ResourceStrings.GetString(1582371302)));
+        uiElementCollection.GetEntries().Insert(0, new HelpEntry(ResourceStrings.GetString(1582554936), ResourceStrings.GetString(1582371302)));
     }
 }

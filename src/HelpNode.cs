@@ -26,21 +26,21 @@ internal sealed class HelpNode
         this.attributes = attributes ?? new List<ZalvaRa.ToolbarHintAttribute>();
     }
 
-    public List<HelpEntry> svx() => entries;
+    public List<HelpEntry> GetEntries() => entries;
 
-    public List<HelpNode> swb() => children;
+    public List<HelpNode> GetChildren() => children;
 
     /// <summary>
     /// Shows the section open in the navigation.
     /// </summary>
-    public void swa(bool value) => expanded = value;
+    public void SetExpanded(bool value) => expanded = value;
 
     private string Anchor => page.ToString();
 
     /// <summary>
     /// Writes this section and its children as nested list items of the navigation.
     /// </summary>
-    public void swd(StringBuilder index)
+    public void WriteIndex(StringBuilder index)
     {
         index.Append("<li class=\"level").Append(level).Append(expanded ? " expanded" : string.Empty).Append("\">");
         index.Append("<a href=\"#").Append(Anchor).Append("\">").Append(WebUtility.HtmlEncode(title)).Append("</a>");
@@ -48,7 +48,7 @@ internal sealed class HelpNode
         {
             index.Append("<ul>");
             foreach (HelpNode child in children)
-                child.swd(index);
+                child.WriteIndex(index);
             index.Append("</ul>");
         }
         index.Append("</li>\n");
@@ -58,7 +58,7 @@ internal sealed class HelpNode
     /// Writes the heading, the entries and one paragraph per command of this page, then the
     /// children.
     /// </summary>
-    public void swe(StringBuilder body)
+    public void WriteBody(StringBuilder body)
     {
         int heading = System.Math.Min(level + 1, 6);
         body.Append("<section id=\"").Append(Anchor).Append("\">");
@@ -77,6 +77,6 @@ internal sealed class HelpNode
         }
         body.Append("</section>\n");
         foreach (HelpNode child in children)
-            child.swe(body);
+            child.WriteBody(body);
     }
 }

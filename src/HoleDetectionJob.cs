@@ -116,7 +116,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
             __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText2032496387(), done, picked.Count, string.Empty);
         }
         isRunning = false;
-        Context(amfo, result, null);
+        Context(StopRequested, result, null);
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         float best = float.MaxValue, bestAngle = 0f;
         foreach (float angle in angles)
         {
-            Matrix42 rotation = Matrix42.aban(angle * MathUtil.abdd);
+            Matrix42 rotation = Matrix42.CreateRotationZ(angle * MathUtil.abdd);
             for (int k = 0; k < normals.Length; k++)
                 turned[k] = Vector33.Rotate(normals[k], rotation);
             grid.Accumulate(10, ids, turned, weights, 5f);
@@ -145,7 +145,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
                 bestAngle = angle;
             }
         }
-        grid.Mode = Matrix42.abao((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.aban(-bestAngle * MathUtil.abdd) * Matrix42.abao((grid.MinCorner + grid.MaxCorner) * 0.5f);
+        grid.Mode = Matrix42.CreateTranslation((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.CreateRotationZ(-bestAngle * MathUtil.abdd) * Matrix42.CreateTranslation((grid.MinCorner + grid.MaxCorner) * 0.5f);
     }
 
     /// <summary>

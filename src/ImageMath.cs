@@ -7,7 +7,7 @@ internal static class ImageMath
     /// A (2r x 2r) kernel, indexed [x, y], holding <paramref name="value"/> in the pixels whose
     /// centres lie within <paramref name="radius"/> of the kernel centre and 0 elsewhere.
     /// </summary>
-    public static byte[,] anef(int radius, byte value)
+    public static byte[,] CreateRoundKernel(int radius, byte value)
     {
         int size = Math.Max(0, 2 * radius);
         byte[,] kernel = new byte[size, size];
@@ -32,7 +32,7 @@ internal static class ImageMath
     /// (<paramref name="left"/>, <paramref name="top"/>), keeping the larger value per pixel. Parts
     /// outside the image or the kernel are skipped.
     /// </summary>
-    public static void aneg(byte[,] kernel, byte[] mask, int imageWidth, int imageHeight, int left, int top, int width, int height)
+    public static void StampKernel(byte[,] kernel, byte[] mask, int imageWidth, int imageHeight, int left, int top, int width, int height)
     {
         if (kernel == null || mask == null)
         {

@@ -47,7 +47,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         foreach (ObjectInspector entry in items)
         {
             // When amfo is set, the job stops and reports true. Items already queued stay queued.
-            if (amfo)
+            if (StopRequested)
             {
                 completionCallback(true, null);
                 return;
@@ -58,13 +58,13 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
             {
                 Vector33 origin = entry.Mesh.GetBounds().GetCenter();
                 float scale = entry.GetOpacity();
-                Enumerable.First(entry.Source.xgx()).ApplyScaleAroundOrigin(scale, scale, scale, origin);
+                Enumerable.First(entry.Source.GetAllMeshes()).ApplyScaleAroundOrigin(scale, scale, scale, origin);
                 entry.Source.GetPrimaryBounds().ScaleAbout(scale, scale, scale, origin);
                 entry.Source.GetSecondaryBounds().ScaleAbout(scale, scale, scale, origin);
             }
             if (!string.IsNullOrEmpty(entry.GetName()))
             {
-                entry.Source.atpq = entry.GetName();
+                entry.Source.Label = entry.GetName();
             }
             // Only an explicit false is repaired; a null value is skipped.
             if (entry.GetIsLocked().HasValue && !entry.GetIsLocked().Value)
@@ -94,14 +94,14 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
             }
         }
         // A stop here records no undo entry.
-        if (amfo)
+        if (StopRequested)
         {
             completionCallback(true, null);
             return;
         }
         if (changes.HasChildren())
         {
-            SceneState.undoHistory.mdn(changes, false);
+            SceneState.undoHistory.RunStep(changes, false);
         }
         CompositeGroup copies = new CompositeGroup();
         // Rebuilt after the originals were added, so copies avoid them as well.
@@ -114,7 +114,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         }
         foreach (ObjectInspector entry in items)
         {
-            if (amfo)
+            if (StopRequested)
             {
                 completionCallback(true, null);
                 return;
@@ -144,7 +144,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         }
         if (copies.HasChildren())
         {
-            SceneState.undoHistory.mdn(copies, false);
+            SceneState.undoHistory.RunStep(copies, false);
         }
         // false reports a normal finish.
         completionCallback?.Invoke(false, null);

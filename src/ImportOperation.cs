@@ -93,8 +93,8 @@ internal abstract class ImportOperation : ContextBase {
         for (var index = 0; index < MeshTriangles.Count; index++) {
           // MeshTriangles is indexed in parallel with Objects, so it must not hold more entries
           // than Objects.
-          if (Objects[index].xgx().Count != 0) {
-            var mesh = Objects[index].xgx().First();
+          if (Objects[index].GetAllMeshes().Count != 0) {
+            var mesh = Objects[index].GetAllMeshes().First();
             mesh.SignedVolumeDirty = false;
             mesh.VolumeDirty = false;
             Vector33 max = new Vector33(float.MaxValue);
@@ -158,7 +158,7 @@ internal abstract class ImportOperation : ContextBase {
       }
     }
 
-    Context?.Invoke(false, this, amfs);
+    Context?.Invoke(false, this, ErrorMessage);
   }
 
   public void ProcessImports() {
@@ -176,7 +176,7 @@ internal abstract class ImportOperation : ContextBase {
       if (HasMeshData && MeshTriangles != null) {
         if (MeshTriangles[index].Length == 0) {
           // An empty mesh is only reported; it is neither placed nor queued.
-          amfr.Add(s.atpq + " is empty.");
+          warningMessages.Add(s.Label + " is empty.");
           continue; 
         }
         
@@ -197,7 +197,7 @@ internal abstract class ImportOperation : ContextBase {
         s.ResetDisplay();
       }
       
-      foreach (var pda in s.xgx()) {
+      foreach (var pda in s.GetAllMeshes()) {
         meshdata = pda;
         
         if (meshdata.GetBounds() != null) {
@@ -239,7 +239,7 @@ internal abstract class ImportOperation : ContextBase {
 
     if (ActionQueue.HasChildren()) {
       // All queued actions go in as one composite, so a single undo reverts the whole import.
-      SceneState.undoHistory.mdn(ActionQueue, false);
+      SceneState.undoHistory.RunStep(ActionQueue, false);
 
       if (SceneState.GetSettings().SelectImportedObject && !ReplaceExisting && !AppStartup.consoleMode) {
         AppHost.lok.nee(Objects);
@@ -285,7 +285,7 @@ internal abstract class ImportOperation : ContextBase {
 
     if (CanPromptScale && !ScalePromptDeclined) {
       var mex = SceneState.GetMachine().aqqk();
-      var max = obj.xgx().First().GetBounds().GetSize();
+      var max = obj.GetAllMeshes().First().GetBounds().GetSize();
 
       if (obj.GetAlignment() == DisplayLayer.flr_1) {
         if (max.dje_z4YYDLJFR_ejd > mex.dje_z4YYDLJFR_ejd || max.dje_zSSQQKY5C_ejd > mex.dje_zSSQQKY5C_ejd || max.dje_zQ2HGKRSG_ejd > mex.dje_zQ2HGKRSG_ejd) {
@@ -293,7 +293,7 @@ internal abstract class ImportOperation : ContextBase {
             obj.__ne4d5d38f65caf47504e8a241(1.0f, true, 1, false);
             return true;
           } else {
-            var dialog = new SurfaceTypeDialog(LocalizedStrings.LocalizedText147(), LocalizedStrings.LocalizedText2462() + " `" + obj.atpq + "` ");
+            var dialog = new SurfaceTypeDialog(LocalizedStrings.LocalizedText147(), LocalizedStrings.LocalizedText2462() + " `" + obj.Label + "` ");
             dialog.__n4c206a22275a16e424d0fcb1();
 
             var r = dialog.GetSelectedType();
@@ -334,22 +334,22 @@ internal abstract class ImportOperation : ContextBase {
     BoundingBox2 b2 = null;
 
     if (fs != null) {
-      if (fs.xgx() == null) {
+      if (fs.GetAllMeshes() == null) {
         return null;
       }
 
-      if (fs.xgx().Count < 1) {
+      if (fs.GetAllMeshes().Count < 1) {
         return null;
       }
 
-      if (fs.xgx().First().GetBounds() == null) {
+      if (fs.GetAllMeshes().First().GetBounds() == null) {
         return null;
       }
 
       b2 = fs.GetSecondaryBounds();
       if (b2 == null) {
-        b2 = fs.xgx().First().GetBounds().Copy();
-        b2.TransformBy(fs.xgx().First().GetRenderTransform(false));
+        b2 = fs.GetAllMeshes().First().GetBounds().Copy();
+        b2.TransformBy(fs.GetAllMeshes().First().GetRenderTransform(false));
       }
     } else {
       FLinkedCopy lc = obj as FLinkedCopy;
@@ -412,11 +412,11 @@ internal abstract class ImportOperation : ContextBase {
       var fsx = obj as ObjectGroup;
 
       if (fsx != null) {
-        foreach (var vh in fsx.xgx()) {
+        foreach (var vh in fsx.GetAllMeshes()) {
           vh.ApplyScaleVector(center);
         }
 
-        fsx.ApplyMatrix(Matrix42.xav(center));
+        fsx.ApplyMatrix(Matrix42.CreateTranslation(center));
       } else {
         var fl = obj as FLinkedCopy;
 
@@ -442,13 +442,13 @@ internal abstract class ImportOperation : ContextBase {
     if (guids.Count == 1) {
       replacer = SceneState.stlObjects.FirstOrDefault(i => i.Id == guids[0]);
     } else {
-      replacer = SceneState.stlObjects.FirstOrDefault(i => i.atpq.Equals(obj.atpq));
+      replacer = SceneState.stlObjects.FirstOrDefault(i => i.Label.Equals(obj.Label));
     }
 
     if (replacer != null) {
-      if (!obj.atpq.Equals(replacer.atpq) && AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.LocalizedText0092() + " `" + obj.atpq + "` ", LocalizedStrings.LocalizedText0082()))
+      if (!obj.Label.Equals(replacer.Label) && AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.LocalizedText0092() + " `" + obj.Label + "` ", LocalizedStrings.LocalizedText0082()))
       {
-        replacer.atpq = obj.atpq;
+        replacer.Label = obj.Label;
       }
 
       // The loop polls every 100 ms until the new object stops transforming, because its mesh
@@ -461,15 +461,15 @@ internal abstract class ImportOperation : ContextBase {
 
 
       // The existing placement carries over only when both sides have exactly one mesh.
-      if (replacer.xgx().Count == 1 && obj.xgx().Count == 1) {
-        obj.xgx()[0].MultiplyTransform(replacer.xgx()[0].GetRenderTransform(false));
+      if (replacer.GetAllMeshes().Count == 1 && obj.GetAllMeshes().Count == 1) {
+        obj.GetAllMeshes()[0].MultiplyTransform(replacer.GetAllMeshes()[0].GetRenderTransform(false));
       }
 
-      var c = new ObjectEditCommand(replacer, obj.xgx());
+      var c = new ObjectEditCommand(replacer, obj.GetAllMeshes());
 
       ActionQueue.AddChild(c);
     } else {
-      AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0102() + " `" + obj.atpq + "` ");
+      AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0102() + " `" + obj.Label + "` ");
     }
   }
 

@@ -34,7 +34,7 @@ internal sealed class ImportOperationTask : ModelImporter
             {
                 FaceMesh mesh = new FaceMesh(AppSettings.ReserveNextId(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
                 mesh.sox(group.GetMeshes()[0].Triangles);
-                importedObjects.Add(new RenderContext(group.atpq, mesh));
+                importedObjects.Add(new RenderContext(group.Label, mesh));
             }
             errorMessage = message;
             OnRunFinished();
@@ -51,7 +51,7 @@ internal sealed class ImportOperationTask : ModelImporter
                 CurveGroup layers = new CurveGroup(curves.GetLayerCount());
                 layers.SetLayers(curves.GetLayers());
                 layers.ComputeBounds();
-                SvgFileObject svg = new SvgFileObject(group.atpq);
+                SvgFileObject svg = new SvgFileObject(group.Label);
                 svg.GetMeshes().Add(layers);
                 importedObjects.Add(svg);
             }

@@ -76,7 +76,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
             wallThicknessPx = (int)(machine.InkjetSupportWallThickness / pixelDimX);
             if (wallThicknessPx > 0) {
                 kernelSize = wallThicknessPx * 2;
-                byte[,] aarr = ImageMath.anef(wallThicknessPx, supportColor);
+                byte[,] aarr = ImageMath.CreateRoundKernel(wallThicknessPx, supportColor);
                 supportKernel = new byte[kernelSize * kernelSize];
                 for (i = 0; i < kernelSize; i++) {
                     for (j = 0; j < kernelSize; j++) {

@@ -22,10 +22,10 @@ internal sealed class ItemListView : SettingsPanelBase
         // together with amox.
         eventSource = AppHost.ControlToolkit.CreateBlankItem();
         BuildSimpleLayout();
-        amou.AddChildren(new IPropertyBag[2]
+        RootNode.AddChildren(new IPropertyBag[2]
         {
             eventSource,
-            amox
+            ControlRow
         });
     }
 
@@ -39,7 +39,7 @@ internal sealed class ItemListView : SettingsPanelBase
         // ampa is raised only while the attach runs. If no support object is loaded, the first
         // ready job of the scene's job list (the one ImportSliceJob opens into) is shown; with
         // neither, nothing is attached.
-        ampa = true;
+        IsFillingControls = true;
         List<DataOptions> options = AppSettings.SupportObjects;
         DataOptions option = options.FirstOrDefault(item => item.IsLoadedFlag());
         if (option != null)
@@ -51,7 +51,7 @@ internal sealed class ItemListView : SettingsPanelBase
             eventSource.Attach(job.GetJobDescriptor());
         }
 
-        ampa = false;
+        IsFillingControls = false;
     }
 
     public override void Dispose()

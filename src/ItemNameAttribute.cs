@@ -22,7 +22,7 @@ internal sealed class ItemNameAttribute : Attribute
     /// <summary>
     /// The name the value is listed under; null or empty means the property name.
     /// </summary>
-    public string audc
+    public string Name
     {
         get
         {

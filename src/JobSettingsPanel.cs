@@ -52,7 +52,7 @@ internal sealed class JobSettingsPanel : IPresenter
 
     protected override void BuildLayout()
     {
-        ggh(true);
+        LayOutControlRow(true);
         sectionGeneral = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.JobSettingsTitle(), null);
         separatorGeneral = AppHost.ControlToolkit.CreateSelectableItem(null);
         textBoxScale = AppHost.ControlToolkit.CreateUnitInput(nameof(textBoxScale), 1f, 0.01f, 100f, 0.1f);
@@ -93,7 +93,7 @@ internal sealed class JobSettingsPanel : IPresenter
         separatorPatterns.SetPalette(new float[] { 100f });
         separatorPatterns.SetOptions(new object[] { textBoxPatterns });
         sectionPatterns.AddChild(separatorPatterns);
-        BindingManager.AddChildren(new IPropertyBag[] { sectionGeneral, sectionSpacing, sectionPatterns, amox });
+        BindingManager.AddChildren(new IPropertyBag[] { sectionGeneral, sectionSpacing, sectionPatterns, ControlRow });
     }
 
     /// <summary>

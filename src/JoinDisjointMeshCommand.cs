@@ -51,13 +51,13 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
             List<MeshModel> extracomps = new List<MeshModel>();
             string name = (from x in SceneState.stlObjects
             where x.xhf()
-            select x).First<ObjectGroup>().atpq;
+            select x).First<ObjectGroup>().Label;
             // The merged mesh takes the colour of the last Mesh visited, or black when there is
             // none.
             SKColor color = SKColors.Black;
             foreach(ObjectGroup fstl in lastselected)
             {
-                foreach(MeshModel model in fstl.xgx())
+                foreach(MeshModel model in fstl.GetAllMeshes())
                 {
                     MeshModel mesh = model;
                     if(mesh != null)
@@ -76,7 +76,7 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
             basecomp.ylp(30, 30, false);
             ObjectGroup fstl2 = new ObjectGroup(name, basecomp);
             scplog.AddChild(new ModelRegistrar(fstl2));
-            SceneState.undoHistory.mdn(scplog, false);
+            SceneState.undoHistory.RunStep(scplog, false);
             SelectionHelper.SetModeOne();
         }
     }

@@ -78,15 +78,15 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		}
 		// Global render settings are saved, overridden for the sliced-model pass on the first
 		// mesh, then restored after that call.
-		int num = CommandRegistry.admm.sbg();
-		CommandRegistry.admm.sbh(0);
+		int num = CommandRegistry.admm.GetPreviewState();
+		CommandRegistry.admm.SetPreviewState(0);
 		float outsideMargin = AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd;
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
 		ViewStyle renderStyle = AppSettings.RenderStyle;
 		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
 		qwm().First().Render(default(SliceHeader?), null);
 		AppSettings.RenderStyle = renderStyle;
-		CommandRegistry.admm.sbh(num);
+		CommandRegistry.admm.SetPreviewState(num);
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;
 	}
 
@@ -112,7 +112,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		builder.DefaultLayer = 1;
 		builder.AddEntriesFromProvider(this);
 		builder.BuildTimeline(AppSettings.GetPrintProfile().CurveReductionEpsilon);
-		List<Contour> list = builder.Channels[0].qvh();
+		List<Contour> list = builder.Channels[0].GetContourList();
 		mesh.Translate(0f, 0f, bounds.GetMin().Height);
 		// Both lists are replaced on every rebuild. With no mesh, the method returns earlier and
 		// the previous groups stay.

@@ -42,8 +42,8 @@ internal sealed class LaunchCommand : ElementBase2
 		{
 			AppHost.lrz.Refresh(System.EventArgs.Empty);
 		}
-		ExportContext2 exportContext = new ExportContext2(ConfigLoader.abjj);
-		LogCallback logCallback = new LogCallback(ConfigLoader.abji);
-		ConfigLoader.abjh(new ModelExporter(exportContext, logCallback));
+		ExportContext2 exportContext = new ExportContext2(ConfigLoader.CompleteExport);
+		LogCallback logCallback = new LogCallback(ConfigLoader.PostLoadStatus);
+		ConfigLoader.RunExport(new ModelExporter(exportContext, logCallback));
 	}
 }

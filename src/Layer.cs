@@ -264,9 +264,9 @@ public abstract partial class Layer : IDisposable, IItemProvider
     // ---- the same values under the names other files use ----
 
     /// <summary>The layer's contours.</summary>
-    public List<Contour> qvh() => GetItems();
+    public List<Contour> GetContourList() => GetItems();
 
-    public void qvi(List<Contour> value) => SetItems(value);
+    public void SetContourList(List<Contour> value) => SetItems(value);
 
     public List<Contour> GetContours() => GetItems();
 
@@ -287,14 +287,14 @@ public abstract partial class Layer : IDisposable, IItemProvider
     }
 
     /// <summary>Z of the middle of the layer.</summary>
-    public float asdy
+    public float CenterZ
     {
         get => PositionZMm;
         set => PositionZMm = value;
     }
 
     /// <summary>Layer thickness (negative while unset).</summary>
-    public float asdz
+    public float LayerThickness
     {
         get => ThicknessMm;
         set => ThicknessMm = value;
@@ -302,7 +302,7 @@ public abstract partial class Layer : IDisposable, IItemProvider
 
     public int Index => LayerIndex;
 
-    public int asdw => LayerIndex;
+    public int SliceIndex => LayerIndex;
 
     public float ZTop => TopMm;
 

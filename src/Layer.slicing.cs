@@ -10,8 +10,5 @@ public abstract partial class Layer
 
     public void SupplyLayer25DData(List<Contour> contours) => AssignItems(contours);
 
-    public void qvj(List<Contour> contours) => AssignItems(contours);
-
-    /// <summary>Z of the top of the layer (after asdw index, asdy centre and asdz thickness).</summary>
-    public float asea => TopMm;
+    public void AssignContours(List<Contour> contours) => AssignItems(contours);
 }

@@ -10,7 +10,7 @@ internal sealed partial class LayerGrid
 {
     public int LayerIndex;
 
-    public Matrix42 Mode = Matrix42.wxz;
+    public Matrix42 Mode = Matrix42.IdentityTransform;
 
     public float SliceHeight;
 

@@ -21,7 +21,7 @@ internal sealed class LineStyleApplier {
         this.target = target;
         if (lineStyle.HasValue) {
             this.lineStyle = lineStyle.Value;
-            this.alternateLineStyle = lineStyle.Value.aazz();
+            this.alternateLineStyle = lineStyle.Value.GetInverse();
             this.hasLineStyle = true;
         }
         else {
@@ -65,7 +65,7 @@ internal sealed class LineStyleApplier {
                 AppHost.GetGlDrawSink().__n00cfdc58e671025b8b830191(FrontFaceDirection.Ccw);
             }
             // Applies aazz() of the style, the same value that is kept in alternateLineStyle.
-            this.target.ApplyMatrix(this.lineStyle.aazz());
+            this.target.ApplyMatrix(this.lineStyle.GetInverse());
         }
         // Scale goes back to 1, not to any earlier value. The highlight returns last, after the
         // saved color.

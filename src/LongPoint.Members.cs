@@ -6,6 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 /// </summary>
 internal partial struct LongPoint
 {
-    [UnscopedRef] public ref long anoe => ref X;
-    [UnscopedRef] public ref long anof => ref Y;
+    [UnscopedRef] public ref long RefX => ref X;
+    [UnscopedRef] public ref long RefY => ref Y;
 }

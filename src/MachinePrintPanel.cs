@@ -73,7 +73,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     supportDisplay.SetOptions(new object[] { supportProfileList, supportPanelButton });
     pendingDisplay.SetPalette(new float[] { 15, 85 });
     pendingDisplay.SetOptions(new object[] { materialColor, pendingPrintProfileList });
-    amou.AddChildren(new IPropertyBag[] { machineDisplay, printDisplay, supportDisplay, pendingDisplay });
+    RootNode.AddChildren(new IPropertyBag[] { machineDisplay, printDisplay, supportDisplay, pendingDisplay });
   }
 
 
@@ -267,8 +267,8 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
 
 
   protected override void __n78dd573e308160cefd5fb3a9() {
-    ampa = true;
-    ampa = false;
+    IsFillingControls = true;
+    IsFillingControls = false;
   }
 
 

@@ -40,7 +40,7 @@ internal static class ManualSupportTools
         {
             changes.AddChild(batch);
         }
-        SceneState.undoHistory.mdn(changes, false);
+        SceneState.undoHistory.RunStep(changes, false);
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ internal static class ManualSupportTools
     /// <summary>Adds the object to its part through the undo history.</summary>
     public static void Add(AttachedObjectGroup item)
     {
-        SceneState.undoHistory.mdn(new ObjectTracker(item.GetOwner(), item), false);
+        SceneState.undoHistory.RunStep(new ObjectTracker(item.GetOwner(), item), false);
     }
 
     public static void DrawLine(Vector33 from, Vector33 to)

@@ -56,9 +56,9 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public static readonly Matrix4 Zero = new Matrix4(Vector4.Zero, Vector4.Zero, Vector4.Zero, Vector4.Zero);
     public static readonly Matrix4 None2 = Identity;
     public static readonly Matrix4 Empty = Identity;
-    public static readonly Matrix4 aaxw = Identity;
-    public static readonly Matrix4 wxz = Identity;
-    public static readonly Matrix4 wya = Zero;
+    public static readonly Matrix4 IdentityMatrix = Identity;
+    public static readonly Matrix4 IdentityTransform = Identity;
+    public static readonly Matrix4 ZeroMatrix = Zero;
 
     // ---- elements ----
     public float M11() { return Row0.X; }
@@ -82,44 +82,44 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public float GetM33() { return M33(); }
 
     // obfuscated element getters, in row order M11 .. M44
-    public float aayk() { return Row0.X; }
-    public float aaym() { return Row0.Y; }
-    public float aayo() { return Row0.Z; }
-    public float aayq() { return Row0.W; }
-    public float aays() { return Row1.X; }
-    public float aayu() { return Row1.Y; }
-    public float aayw() { return Row1.Z; }
-    public float aayy() { return Row1.W; }
-    public float aaza() { return Row2.X; }
-    public float aazc() { return Row2.Y; }
-    public float aaze() { return Row2.Z; }
-    public float aazg() { return Row2.W; }
-    public float aazi() { return Row3.X; }
-    public float aazk() { return Row3.Y; }
-    public float aazm() { return Row3.Z; }
-    public float aazo() { return Row3.W; }
-    public float wyo() { return Row0.X; }
-    public float wyq() { return Row0.Y; }
-    public float wys() { return Row0.Z; }
-    public float wyu() { return Row0.W; }
-    public float wyw() { return Row1.X; }
-    public float wyy() { return Row1.Y; }
-    public float wza() { return Row1.Z; }
-    public float wzc() { return Row1.W; }
-    public float wze() { return Row2.X; }
-    public float wzg() { return Row2.Y; }
-    public float wzi() { return Row2.Z; }
-    public float wzk() { return Row2.W; }
-    public float wzm() { return Row3.X; }
-    public float wzo() { return Row3.Y; }
-    public float wzq() { return Row3.Z; }
-    public float wzs() { return Row3.W; }
+    public float Element11() { return Row0.X; }
+    public float Element12() { return Row0.Y; }
+    public float Element13() { return Row0.Z; }
+    public float Element14() { return Row0.W; }
+    public float Element21() { return Row1.X; }
+    public float Element22() { return Row1.Y; }
+    public float Element23() { return Row1.Z; }
+    public float Element24() { return Row1.W; }
+    public float Element31() { return Row2.X; }
+    public float Element32() { return Row2.Y; }
+    public float Element33() { return Row2.Z; }
+    public float Element34() { return Row2.W; }
+    public float Element41() { return Row3.X; }
+    public float Element42() { return Row3.Y; }
+    public float Element43() { return Row3.Z; }
+    public float Element44() { return Row3.W; }
+    public float Row0X() { return Row0.X; }
+    public float Row0Y() { return Row0.Y; }
+    public float Row0Z() { return Row0.Z; }
+    public float Row0W() { return Row0.W; }
+    public float Row1X() { return Row1.X; }
+    public float Row1Y() { return Row1.Y; }
+    public float Row1Z() { return Row1.Z; }
+    public float Row1W() { return Row1.W; }
+    public float Row2X() { return Row2.X; }
+    public float Row2Y() { return Row2.Y; }
+    public float Row2Z() { return Row2.Z; }
+    public float Row2W() { return Row2.W; }
+    public float Row3X() { return Row3.X; }
+    public float Row3Y() { return Row3.Y; }
+    public float Row3Z() { return Row3.Z; }
+    public float Row3W() { return Row3.W; }
 
     // obfuscated row setters
-    public void aayd(Vector4 row) { Row0 = row; }
-    public void aayf(Vector4 row) { Row1 = row; }
-    public void aayh(Vector4 row) { Row2 = row; }
-    public void aayj(Vector4 row) { Row3 = row; }
+    public void SetRow0(Vector4 row) { Row0 = row; }
+    public void SetRow1(Vector4 row) { Row1 = row; }
+    public void SetRow2(Vector4 row) { Row2 = row; }
+    public void SetRow3(Vector4 row) { Row3 = row; }
 
     /// <summary>Element by row and column (0-based).</summary>
     public float this[int row, int column]
@@ -242,16 +242,14 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     }
 
     public static void Invert(ref Matrix4 mat, out Matrix4 result) { result = Invert(mat); }
-    public static Matrix4 aazv(Matrix4 mat) { return Invert(mat); }
 
     public Matrix4 Inverted() { return Invert(this); }
     public Matrix4 Inverse() { return Invert(this); }
-    public Matrix4 aazz() { return Invert(this); }
-    public Matrix4 xad() { return Invert(this); }
+    public Matrix4 GetInverse() { return Invert(this); }
+    public Matrix4 InvertedCopy() { return Invert(this); }
 
     /// <summary>Inverts this matrix in place.</summary>
     public void Invert() { this = Invert(this); }
-    public void aazw() { Invert(); }
 
     public static Matrix4 Transpose(Matrix4 m)
     {
@@ -260,7 +258,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
 
     /// <summary>Transposes this matrix in place (rows become columns).</summary>
     public void Transpose() { this = Transpose(this); }
-    public void xae() { Transpose(); }
     public Matrix4 Transposed() { return Transpose(this); }
 
     public Vector4 Column0() { return new Vector4(Row0.X, Row1.X, Row2.X, Row3.X); }
@@ -271,8 +268,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     // ---- parts of an affine transform ----
     public Vector3 ExtractTranslation() { return Row3.Xyz(); }
     public Vector3 GetTranslation() { return ExtractTranslation(); }
-    public Vector3 abae() { return ExtractTranslation(); }
-    public Vector3 xai() { return ExtractTranslation(); }
 
     public Vector3 ExtractScale() { return new Vector3(Row0.Xyz().Length(), Row1.Xyz().Length(), Row2.Xyz().Length()); }
     public Vector3 GetScale() { return ExtractScale(); }
@@ -405,10 +400,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public static void CreateTranslation(ref Vector3 v, out Matrix4 result) { result = CreateTranslation(v.X, v.Y, v.Z); }
     public static Matrix4 Translation(Vector3 v) { return CreateTranslation(v); }
     public static Matrix4 Translation(float x, float y, float z) { return CreateTranslation(x, y, z); }
-    public static Matrix4 abao(float x, float y, float z) { return CreateTranslation(x, y, z); }
-    public static Matrix4 abao(Vector3 v) { return CreateTranslation(v); }
-    public static Matrix4 xav(float x, float y, float z) { return CreateTranslation(x, y, z); }
-    public static Matrix4 xav(Vector3 v) { return CreateTranslation(v); }
 
     // ---- scale ----
     public static Matrix4 CreateScale(float x, float y, float z)
@@ -431,12 +422,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
 
     public static Matrix4 Scale(float scale) { return CreateScale(scale); }
     public static Matrix4 Scale(float x, float y, float z) { return CreateScale(x, y, z); }
-    public static Matrix4 abap(float x, float y, float z) { return CreateScale(x, y, z); }
-    public static Matrix4 abap(float scale) { return CreateScale(scale); }
-    public static Matrix4 abap(Vector3 scale) { return CreateScale(scale); }
-    public static Matrix4 xaw(float x, float y, float z) { return CreateScale(x, y, z); }
-    public static Matrix4 xaw(float x, float y, float z, Vector3 center) { return CreateScale(x, y, z, center); }
-    public static Matrix4 xbd(float x, float y, float z) { return CreateScale(x, y, z); }
 
     // ---- rotation ----
 
@@ -475,10 +460,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
         return m;
     }
 
-    public static Matrix4 abal(float angle) { return CreateRotationX(angle); }
-    public static Matrix4 abam(float angle) { return CreateRotationY(angle); }
-    public static Matrix4 aban(float angle) { return CreateRotationZ(angle); }
-
     /// <summary>Rotation by <paramref name="angle"/> radians about <paramref name="axis"/> (right-handed).</summary>
     public static Matrix4 CreateFromAxisAngle(Vector3 axis, float angle)
     {
@@ -496,8 +477,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
 
     public static void CreateFromAxisAngle(Vector3 axis, float angle, out Matrix4 result) { result = CreateFromAxisAngle(axis, angle); }
     public static Matrix4 CreateRotation(Vector3 axis, float angle) { return CreateFromAxisAngle(axis, angle); }
-    public static Matrix4 abaj(Vector3 axis, float angle) { return CreateFromAxisAngle(axis, angle); }
-    public static Matrix4 xan(Vector3 axis, float angle) { return CreateFromAxisAngle(axis, angle); }
 
     /// <summary>Rotation by <paramref name="angle"/> radians about the line through <paramref name="center"/> along <paramref name="axis"/>.</summary>
     public static Matrix4 Rotation(Vector3 axis, float angle, Vector3 center)
@@ -512,8 +491,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
         Matrix4 rotation = CreateRotationX(degreesX * toRadians) * CreateRotationY(degreesY * toRadians) * CreateRotationZ(degreesZ * toRadians);
         return CreateTranslation(-center) * rotation * CreateTranslation(center);
     }
-
-    public static Matrix4 xap(float degreesX, float degreesY, float degreesZ, Vector3 center) { return CreateRotation(degreesX, degreesY, degreesZ, center); }
 
     /// <summary>The smallest rotation that turns direction <paramref name="from"/> onto direction
     /// <paramref name="to"/>. When the two are opposite the turn is half a revolution about
@@ -546,7 +523,6 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     }
 
     public static Matrix4 CreateAlignment(Vector3 from, Vector3 to, Vector3 fallbackAxis) { return CreateRotation(from, to, fallbackAxis); }
-    public static Matrix4 xap(Vector3 from, Vector3 to, Vector3 fallbackAxis) { return CreateRotation(from, to, fallbackAxis); }
 
     /// <summary>The rotation turning <paramref name="from"/> onto <paramref name="to"/>; with
     /// <paramref name="normalised"/> false the inputs are normalised first.</summary>
@@ -556,7 +532,7 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     }
 
     public static Matrix4 CreateRotation(Vector3 from, Vector3 to, bool normalised) { return CreateRotation(from, to, Vector3.Zero); }
-    public static Matrix4 xam(ref Vector3 from, ref Vector3 to, bool normalised) { return CreateRotation(from, to, Vector3.Zero); }
+    public static Matrix4 RotationBetween(ref Vector3 from, ref Vector3 to, bool normalised) { return CreateRotation(from, to, Vector3.Zero); }
     public static Matrix4 CreateRotationBetween(ref Vector3 from, ref Vector3 to) { return CreateRotation(from, to, Vector3.Zero); }
     public static Matrix4 CreateRotationBetween(Vector3 from, Vector3 to) { return CreateRotation(from, to, Vector3.Zero); }
 

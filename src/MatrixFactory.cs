@@ -40,24 +40,24 @@ internal sealed partial class MatrixFactory
     /// </summary>
     public static Matrix4 RotateAroundAxis(float x, float y, float z, Vector3 center)
     {
-        Matrix4 toOrigin = Matrix4.abao(center);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
 
         Matrix4 rotation = default(Matrix4);
         if (x != 0f)
-            rotation = Matrix4.abal(x * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationX(x * MathUtil.abdd);
         else if (y != 0f)
-            rotation = Matrix4.abam(y * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationY(y * MathUtil.abdd);
         else if (z != 0f)
-            rotation = Matrix4.aban(z * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationZ(z * MathUtil.abdd);
 
         // The rotation sits between the translations by -center and +center, so it turns about
         // center rather than the origin.
-        return Matrix4.abao(-1f * center) * rotation * toOrigin;
+        return Matrix4.CreateTranslation(-1f * center) * rotation * toOrigin;
     }
 
     public static Matrix4 AlignVectorsRotation(Vector3 source, Vector3 target, Vector3 center)
     {
-        Matrix4 toOrigin = Matrix4.abao(center);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
 
         source.aruj();
         target.aruj();
@@ -85,49 +85,49 @@ internal sealed partial class MatrixFactory
             return Matrix4.None2;
         }
 
-        Matrix4 rotation = Matrix4.abaj(axis, angle);
+        Matrix4 rotation = Matrix4.CreateFromAxisAngle(axis, angle);
 
-        return Matrix4.abao(-1f * center) * rotation * toOrigin;
+        return Matrix4.CreateTranslation(-1f * center) * rotation * toOrigin;
     }
 
     public static Matrix4 AxisAngleRotation(Vector3 axis, float angle, Vector3 center)
     {
-        Matrix4 toOrigin = Matrix4.abao(center);
-        Matrix4 rotation = Matrix4.abaj(axis, angle);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
+        Matrix4 rotation = Matrix4.CreateFromAxisAngle(axis, angle);
 
-        return Matrix4.abao(-1f * center) * rotation * toOrigin;
+        return Matrix4.CreateTranslation(-1f * center) * rotation * toOrigin;
     }
 
     public static Matrix4 FromTranslation(float x, float y, float z)
     {
-        return Matrix4.abao(x, y, z);
+        return Matrix4.CreateTranslation(x, y, z);
     }
 
     public static Matrix4 ReflectAcrossPlane(Vector3 point, Vector3 normal)
     {
-        Matrix4 reflection = Matrix4.aaxw;
+        Matrix4 reflection = Matrix4.IdentityMatrix;
 
         float distance = Vector3.aruu(point, normal);
         float x = normal.dje_zTB2J43P4_ejd, y = normal.dje_z2TBKPFUF_ejd, z = normal.dje_zTFK5YCCZ_ejd;
 
         // The normal must have unit length, since it is not normalized here. For normal (0,0,1)
         // and distance 5 the rows are (1,0,0,0), (0,1,0,0), (0,0,-1,0) and (0,0,10,1).
-        reflection.aayd(new Vector4(1f - 2f * x * x, -2f * y * x, -2f * z * x, 0f));
-        reflection.aayf(new Vector4(-2f * y * x, 1f - 2f * y * y, -2f * z * y, 0f));
-        reflection.aayh(new Vector4(-2f * z * x, -2f * y * z, 1f - 2f * z * z, 0f));
-        reflection.aayj(new Vector4(2f * x * distance, 2f * y * distance, 2f * z * distance, 1f));
+        reflection.SetRow0(new Vector4(1f - 2f * x * x, -2f * y * x, -2f * z * x, 0f));
+        reflection.SetRow1(new Vector4(-2f * y * x, 1f - 2f * y * y, -2f * z * y, 0f));
+        reflection.SetRow2(new Vector4(-2f * z * x, -2f * y * z, 1f - 2f * z * z, 0f));
+        reflection.SetRow3(new Vector4(2f * x * distance, 2f * y * distance, 2f * z * distance, 1f));
 
-        reflection.aazw();
+        reflection.Invert();
 
         return reflection;
     }
 
     public static Matrix4 CenterTransform(float x, float y, float z, Vector3 center)
     {
-        Matrix4 toOrigin = Matrix4.abao(1f * center);
-        Matrix4 scale = Matrix4.abap(x, y, z);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(1f * center);
+        Matrix4 scale = Matrix4.CreateScale(x, y, z);
 
-        return Matrix4.abao(-1f * center) * scale * toOrigin;
+        return Matrix4.CreateTranslation(-1f * center) * scale * toOrigin;
     }
 
     public static Matrix4 PivotTransform(float factor, Vector3 direction, Vector3 center)
@@ -169,12 +169,12 @@ internal sealed partial class MatrixFactory
             result.SetId(Guid.NewGuid());
         else result.SetId((Guid)matTransId);
 
-        Matrix4 toOrigin = Matrix4.abao(1f * center);
-        Matrix4 scale = Matrix4.abap(x, y, z);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(1f * center);
+        Matrix4 scale = Matrix4.CreateScale(x, y, z);
 
         result.SetKind(TransformKind.Scale);
 
-        Matrix4 back = Matrix4.abao(-1f * center);
+        Matrix4 back = Matrix4.CreateTranslation(-1f * center);
         result.SetMatrix(back * scale * toOrigin);
 
         return result;
@@ -188,7 +188,7 @@ internal sealed partial class MatrixFactory
             result.SetId(Guid.NewGuid());
         else result.SetId((Guid)matTransId);
 
-        result.SetMatrix(Matrix4.abao(x, y, z));
+        result.SetMatrix(Matrix4.CreateTranslation(x, y, z));
         result.SetKind(TransformKind.Translation);
 
         return result;
@@ -204,9 +204,9 @@ internal sealed partial class MatrixFactory
 
         result.SetKind(TransformKind.Rotation);
 
-        Matrix4 toOrigin = Matrix4.abao(center);
-        Matrix4 rotation = Matrix4.abaj(axis, angle);
-        Matrix4 back = Matrix4.abao(-1f * center);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
+        Matrix4 rotation = Matrix4.CreateFromAxisAngle(axis, angle);
+        Matrix4 back = Matrix4.CreateTranslation(-1f * center);
 
         result.SetMatrix(back * rotation * toOrigin);
 
@@ -223,7 +223,7 @@ internal sealed partial class MatrixFactory
 
         result.SetKind(TransformKind.Rotation);
 
-        Matrix4 toOrigin = Matrix4.abao(center);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
         Matrix4 rotation;
 
         // Vectors whose unit forms differ by less than 1e-5 count as equal and give None2.
@@ -246,10 +246,10 @@ internal sealed partial class MatrixFactory
             if (float.IsNaN(angle))
                 rotation = Matrix4.None2;
             else
-                rotation = Matrix4.abaj(axis, angle);
+                rotation = Matrix4.CreateFromAxisAngle(axis, angle);
         }
 
-        Matrix4 back = Matrix4.abao(-1f * center);
+        Matrix4 back = Matrix4.CreateTranslation(-1f * center);
         result.SetMatrix(back * rotation * toOrigin);
 
         return result;
@@ -265,19 +265,19 @@ internal sealed partial class MatrixFactory
 
         result.SetKind(TransformKind.Rotation);
 
-        Matrix4 toOrigin = Matrix4.abao(center);
+        Matrix4 toOrigin = Matrix4.CreateTranslation(center);
 
         Matrix4 rotation = default(Matrix4);
         // As in RotateAroundAxis only the first nonzero angle applies, converted from degrees, so
         // 90 becomes 1.5707964.
         if (x != 0f)
-            rotation = Matrix4.abal(x * 3.1415927f / 180f);
+            rotation = Matrix4.CreateRotationX(x * 3.1415927f / 180f);
         else if (y != 0f)
-            rotation = Matrix4.abam(y * 3.1415927f / 180f);
+            rotation = Matrix4.CreateRotationY(y * 3.1415927f / 180f);
         else if (z != 0f)
-            rotation = Matrix4.aban(z * 3.1415927f / 180f);
+            rotation = Matrix4.CreateRotationZ(z * 3.1415927f / 180f);
 
-        Matrix4 back = Matrix4.abao(-1f * center);
+        Matrix4 back = Matrix4.CreateTranslation(-1f * center);
         result.SetMatrix(back * rotation * toOrigin);
 
         return result;

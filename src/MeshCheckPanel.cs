@@ -7,15 +7,15 @@ internal sealed class MeshCheckPanel : IPresenter {
   private IToggleItem nakedEdgesItem, planarHolesItem, nonPlanarHolesItem, nonManifoldEdgesItem, intersectingFacesItem, invertedNormalsItem, degenerateFacesItem, duplicateFacesItem, disjointPartsItem;
 
   public MeshCheckPanel(ISceneNode a) : base(a, ResourceStrings2.kzp(), typeof(MeshCheckSettings)) {
-    ampi();
+    LoadSettings();
     // The panel subscribes to change events so the counts are redone whenever meshes or highlights
     // change. It then refreshes once so the counts show straight away.
-    EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, ampb());
+    EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
     __n78dd573e308160cefd5fb3a9();
   }
 
   protected override void BuildCheckItems() {
-    ggh(true);
+    LayOutControlRow(true);
     checksGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kzp(), null);
     checksTable = AppHost.ControlToolkit.CreateSelectableItem(null);
     // Each count item gets a fresh GUID as its name so that no two items collide. Its text starts
@@ -58,7 +58,7 @@ internal sealed class MeshCheckPanel : IPresenter {
     checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TwoTrianglesSample), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lca()), duplicateFacesItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DuplicateFace) });
     checksTable.SetOptions(new object[] { AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(DisjointRow), null), null, null), AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.lam()), disjointPartsItem, AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(TargetGlyph), null), new EventHandler(OnDefectToggleClicked), MeshDefect.DisjointParts) });
     checksGroup.AddChild(checksTable);
-    BindingManager.AddChildren(new IPropertyBag[] { checksGroup, amox });
+    BindingManager.AddChildren(new IPropertyBag[] { checksGroup, ControlRow });
   }
 
   private void OnDefectToggleClicked(object a, EventArgs d) {
@@ -110,7 +110,7 @@ internal sealed class MeshCheckPanel : IPresenter {
     // ampa stays true for the whole refresh, so code that watches the items can tell a
     // programmatic update from a user edit. It is reset at the end, and an exception thrown in
     // between would leave it set.
-    ampa = true;
+    IsFillingControls = true;
     ChecksStatusBinder.IsActive(AppSettings.CountDisplayModels() > 0);
     if (BindingManager.Enabled) {
       // All meshes returned by AppSettings.vla() are flattened into one sequence, so each count
@@ -131,7 +131,7 @@ internal sealed class MeshCheckPanel : IPresenter {
       duplicateFacesItem.__n49bd77805b73deabe7c1d383(duplicateFaces.ToString());
       disjointPartsItem.__n49bd77805b73deabe7c1d383(disjointParts.ToString());
     }
-    ampa = false;
+    IsFillingControls = false;
   }
 
   /// <summary>

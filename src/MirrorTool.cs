@@ -147,7 +147,7 @@ internal sealed class MirrorTool : PersistentControl
             }
 
             // All copies share one CompositeGroup, so a single undo removes every copy.
-            SceneState.undoHistory.mdn(group, false);
+            SceneState.undoHistory.RunStep(group, false);
         }
         else
         {
@@ -156,7 +156,7 @@ internal sealed class MirrorTool : PersistentControl
             SceneState.pox = true;
             foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
             {
-                Matrix42 mirror = Matrix42.xaw(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
+                Matrix42 mirror = Matrix42.CreateScale(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 // The base point (0, 0, z of vnl) is pushed through the mirror matrix, and its new
                 // z is used to shift the models back.
                 Vector33 mirroredBase = Vector33.aszb(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd), mirror);
@@ -168,7 +168,7 @@ internal sealed class MirrorTool : PersistentControl
                 }
 
                 item.Layout(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
-                foreach (MeshModel model in item.xgx())
+                foreach (MeshModel model in item.GetAllMeshes())
                 {
                     model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.dje_zQ2HGKRSG_ejd + zCorrection));
                 }
@@ -176,7 +176,7 @@ internal sealed class MirrorTool : PersistentControl
                 // Attached children get the same z shift so they stay aligned with their parent.
                 foreach (AttachedObjectGroup child in item.GetChildren())
                 {
-                    foreach (MeshModel model in child.xgx())
+                    foreach (MeshModel model in child.GetAllMeshes())
                     {
                         model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.dje_zQ2HGKRSG_ejd + zCorrection));
                     }

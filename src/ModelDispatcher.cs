@@ -4,7 +4,7 @@
 /// </summary>
 public static class ModelDispatcher
 {
-    public static void zxa(ICommandTarget command)
+    public static void Dispatch(ICommandTarget command)
     {
         SelectionHelper.InvokeOnUiThread(() => SceneState.undoHistory.Execute(command, false));
     }

@@ -449,7 +449,7 @@ internal abstract class ModelImporter : ComputeTask
                 {
                     item.srw(offset);
                 }
-                fStl.__n767b579aae92bf2c4ac1688f(Matrix4.abao(offset));
+                fStl.__n767b579aae92bf2c4ac1688f(Matrix4.CreateTranslation(offset));
             }
             else if (a is FLinkedCopy fLinkedCopy2)
             {

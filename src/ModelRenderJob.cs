@@ -64,11 +64,11 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
         foreach (var item in this.models) {
             // The job checks base.amfo between every stage, so a cancel stops the job at the next
             // stage boundary. Edits already queued for earlier models stay in editCommand.
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             model = item;
-            MeshModel firstMesh = model.xgx().FirstOrDefault();
+            MeshModel firstMesh = model.GetAllMeshes().FirstOrDefault();
             if (firstMesh == null) {
                 continue;
             }
@@ -76,7 +76,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             // The integer division happens before the subtraction. For example, a resolution of
             // 300 gives 300 / 3 - 33 = 67.
             float num = MarchingCubesMesher.ComputeCellSize(model.GetPrimaryBounds().GetSize(), this.resolution / 3 - 33);
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             cellSize = num;
@@ -87,13 +87,13 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             // negated value, and the two must stay equal.
             this.sdfGrid = new VoxelSdfGrid(mesh, cellSize, true, -this.wallThickness, false, true, null, null);
             this.sdfGrid.Generate();
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             ProgressReporter.adkf(40, 100, LocalizedStrings.LocalizedText105(), model);
             this.mesher = new MarchingCubesMesher(this.sdfGrid, -this.wallThickness, true);
             this.mesher.Build();
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             ProgressReporter.adkf(60, 100, LocalizedStrings.ResourceText166(), model);
@@ -101,16 +101,16 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             // baked geometry.
             hollow = this.mesher.BuildMesh();
             hollow.BakeTransform();
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             if (this.reduceMesh) {
                 MeshSimplifier simplifier = new MeshSimplifier(null, null, new List<ObjectGroup>(), this.reduceBy, true);
                 // The cancel predicate is passed into the simplifier so it can stop while the
                 // reduction is running. The check right after this block then breaks the loop.
-                hollow = simplifier.Simplify(hollow, this.reduceBy, true, () => base.amfo);
+                hollow = simplifier.Simplify(hollow, this.reduceBy, true, () => base.StopRequested);
             }
-            if (base.amfo) {
+            if (base.StopRequested) {
                 break;
             }
             // The list order puts the inner shell first and the original mesh second. The merged
@@ -133,7 +133,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
         // stop.
         base.isRunning = false;
         if (this.Context != null) {
-            this.Context(base.amfo, this.editCommand, null);
+            this.Context(base.StopRequested, this.editCommand, null);
         }
     }
 }

@@ -174,8 +174,8 @@ internal sealed class NestingJobPage : PanelBase
         foreach (ObjectGroup group in SceneState.stlObjects.Where(g => g.GetAlignment() == DisplayLayer.Single))
         {
             nestItems.Add(new NestItemSettings { Group = group, Distance = distanceAllBox.GetWidth(), Optimization = optimizationAllSelector.GetSelected(), IsSelected = true });
-            itemChecks.Add(AppStartup.Controls.CreateCheckBox(group.atpq, string.Empty, true, string.Empty));
-            itemNames.Add(AppStartup.Controls.CreateLabel(group.atpq));
+            itemChecks.Add(AppStartup.Controls.CreateCheckBox(group.Label, string.Empty, true, string.Empty));
+            itemNames.Add(AppStartup.Controls.CreateLabel(group.Label));
             itemDistances.Add(AppStartup.Controls.CreateIntSlider("Spacing", distanceAllBox.GetWidth(), 0, 100, 1, "mm", string.Empty));
             EnumSelector<FCore.pelleria.AutoOrientateOptimization> optimization = AppStartup.Controls.CreateEnumSelector<FCore.pelleria.AutoOrientateOptimization>("OptimizeOrientationFor", string.Empty);
             optimization.SetSelected(optimizationAllSelector.GetSelected());

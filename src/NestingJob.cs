@@ -50,11 +50,11 @@ internal sealed class NestingJob : BackgroundJob
             if (HasFailed())
                 break;
             step++;
-            GetContext()?.Invoke(item.Group.atpq, step, selected.Count, item.ProfileName ?? string.Empty);
+            GetContext()?.Invoke(item.Group.Label, step, selected.Count, item.ProfileName ?? string.Empty);
             SupportProfile profile = SceneState.GetMachine().supportprofiles.FirstOrDefault(p => p.SName == item.ProfileName);
             if (profile == null)
             {
-                AddWarning(item.Group.atpq + ": no support profile " + item.ProfileName);
+                AddWarning(item.Group.Label + ": no support profile " + item.ProfileName);
                 continue;
             }
             new SupportGenerator(GetContext(), null, new List<ObjectGroup> { item.Group }, profile).StartImmediate(true, true, true);

@@ -114,7 +114,7 @@ internal sealed class NestingTask : BackgroundTask
 
             // Platform contours are reversed to the orientation that afzn accepts before they are
             // handed to the engine.
-            if (!GeometryUtil.afzn(outline))
+            if (!GeometryUtil.IsCounterClockwise(outline))
 
                 outline.Reverse();
             PathShape shape = new PathShape(PathGeometry.SimplifyPath(outline, 0.1f), ResourceStrings.GetString(1582400741) + num.ToString(), 0f, SKColors.Red, null);
@@ -148,7 +148,7 @@ internal sealed class NestingTask : BackgroundTask
         builder.AddEntriesFromProvider(stl);
 
         builder.BuildTimeline(0f);
-        List<Contour> contours = builder.Channels[0].qvh();
+        List<Contour> contours = builder.Channels[0].GetContourList();
 
         int num = 0;
 
@@ -184,7 +184,7 @@ internal sealed class NestingTask : BackgroundTask
         {
             this.engine.nna(shape);
 
-            shape.iqz(this.rotationSteps, new LongVector(0L, 1L), this.rotationAngles);
+            shape.BuildCandidateAngles(this.rotationSteps, new LongVector(0L, 1L), this.rotationAngles);
         }
     }
 
@@ -201,7 +201,7 @@ internal sealed class NestingTask : BackgroundTask
 
         foreach (List<Vector2> contour in contours)
         {
-            if (!GeometryUtil.afzn(contour))
+            if (!GeometryUtil.IsCounterClockwise(contour))
 
                 holes.Add(PathGeometry.SimplifyPath(contour, 0.1f).ToArray<Vector2>());
             else
@@ -223,7 +223,7 @@ internal sealed class NestingTask : BackgroundTask
             return null;
         return new PathShape(outline, stl.aseg, 0f, SKColors.Blue, holes)
         {
-            ipg = stl.Id
+            Id = stl.Id
 
         };
     }
@@ -238,7 +238,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         // A copy reuses the outline of its source part when that part is already pending in this
         // engine. Otherwise the outline is built fresh from the source model.
-        PathShape source = this.engine.nmh.Where((PathShape y) => y.ipg == copy.GetLinkedId()).FirstOrDefault<PathShape>();
+        PathShape source = this.engine.nmh.Where((PathShape y) => y.Id == copy.GetLinkedId()).FirstOrDefault<PathShape>();
 
         if (source == null)
 
@@ -250,14 +250,14 @@ internal sealed class NestingTask : BackgroundTask
         // the copy position moves that outline and its holes onto the copy.
         Vector2 offset = copy.GetOffset().arvi() - stl.apzb().Center().arvi();
 
-        Vector2[] outline = source.ipi.ToArray<Vector2>();
+        Vector2[] outline = source.Outline.ToArray<Vector2>();
 
         for (int i = 0; i < outline.Length; i++)
 
             outline[i] += offset;
         List<Vector2[]> holes = new List<Vector2[]>();
 
-        foreach (Vector2[] hole in source.ipj)
+        foreach (Vector2[] hole in source.Holes)
         {
             Vector2[] movedHole = hole.ToArray<Vector2>();
 
@@ -268,9 +268,9 @@ internal sealed class NestingTask : BackgroundTask
         }
         PathShape shape = new PathShape(outline.ToList<Vector2>(), copy.DisplayName, 0f, SKColors.Green, holes)
         {
-            ipg = copy.Id,
+            Id = copy.Id,
 
-            iph = true
+            IsLinkedCopy = true
         };
         if (fixedPlacement)
 
@@ -282,11 +282,11 @@ internal sealed class NestingTask : BackgroundTask
 
         // The copy takes the source's ipy and ipz, and iqy is then called on the source, linking
         // the two shapes in the engine.
-        shape.ipy = source.ipy;
+        shape.GroupId = source.GroupId;
 
-        shape.ipz = source.ipz;
+        shape.Priority = source.Priority;
 
-        source.iqy();
+        source.IncrementCopyCount();
     }
 
     private void ApplyPlacements()
@@ -299,11 +299,11 @@ internal sealed class NestingTask : BackgroundTask
         {
             // The engine works in integer units scaled by this.scale. With scale 1000, an engine X
             // of 12500 becomes 12.5 on the plate.
-            Vector3 position = new Vector3((float)placed.ipt.aimg / this.scale, (float)placed.ipt.Y / this.scale, 0f);
+            Vector3 position = new Vector3((float)placed.PlacementOffset.aimg / this.scale, (float)placed.PlacementOffset.Y / this.scale, 0f);
 
-            if (placed.iph)
+            if (placed.IsLinkedCopy)
             {
-                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == placed.ipg).FirstOrDefault<FLinkedCopy>();
+                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == placed.Id).FirstOrDefault<FLinkedCopy>();
 
                 if (linkedCopy == null)
                     continue;
@@ -312,17 +312,17 @@ internal sealed class NestingTask : BackgroundTask
             }
             else
             {
-                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == placed.ipg).FirstOrDefault<RenderContext>();
+                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == placed.Id).FirstOrDefault<RenderContext>();
 
                 if (stl == null)
                     continue;
 
                 // Only a nonzero rotation from the engine is applied, and it is applied before the
                 // move so the new position is not disturbed by the rotation.
-                if (placed.ips != 0.0)
+                if (placed.Rotation != 0.0)
 
                 {
-                    stl.ApplyTransform(0f, 0f, (float)placed.ips, Vector3.Zero2);
+                    stl.ApplyTransform(0f, 0f, (float)placed.Rotation, Vector3.Zero2);
                 }
                 stl.__nd231c1e674d7a8d4d6a97607(position);
             }
@@ -334,9 +334,9 @@ internal sealed class NestingTask : BackgroundTask
 
         foreach (PathShape unplaced in this.engine.nmk)
         {
-            if (unplaced.iph)
+            if (unplaced.IsLinkedCopy)
             {
-                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == unplaced.ipg).FirstOrDefault<FLinkedCopy>();
+                FLinkedCopy linkedCopy = AppSettings.LinkedCopies.Where((FLinkedCopy y) => y.Id == unplaced.Id).FirstOrDefault<FLinkedCopy>();
 
                 if (linkedCopy != null)
                 {
@@ -349,7 +349,7 @@ internal sealed class NestingTask : BackgroundTask
             }
             else
             {
-                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == unplaced.ipg).FirstOrDefault<RenderContext>();
+                RenderContext stl = AppSettings.LoadedModels.Where((RenderContext y) => y.Id == unplaced.Id).FirstOrDefault<RenderContext>();
 
                 if (stl != null)
                 {

@@ -103,7 +103,7 @@ internal sealed class NoSupportRegionCommand : ElementBase2
         // An empty batch is not pushed, so no empty undo entry appears.
         if (fBatch.HasChildren())
         {
-            SceneState.undoHistory.mdn(fBatch, false);
+            SceneState.undoHistory.RunStep(fBatch, false);
         }
         SelectionHelper.SetModeOne();
         SceneState.ResetTool();

@@ -37,8 +37,8 @@ internal sealed class NoSupportZoneCommand : CommandBase
         // The two callbacks are handed over here: EndSupportGeneration runs when the editing ends,
         // and GenerateNoSupportZones turns the current marks into support plans.
         GenerationRequest request = new GenerationRequest(GenerationMode.multiple, EndSupportGeneration, GenerateNoSupportZones);
-        request.ovm(false);
-        request.rfn(false);
+        request.SetBlocking(false);
+        request.UseAutoSave(false);
 
         if (AppSettings.SetTool(request, false))
         {
@@ -98,7 +98,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
                 model.apyk = new SupportData();
             }
 
-            List<int> masks = notes.Select(n => n.algp())
+            List<int> masks = notes.Select(n => n.GetIndex())
                                    .ToList();
             // The old mask is disposed before the new plan replaces it.
             if (model.apyk.GetPlan() != null)

@@ -9,12 +9,12 @@ public abstract class ObjectCopy
     /// <summary>
     /// Name of the object.
     /// </summary>
-    public abstract string atpq { get; set; }
+    public abstract string Label { get; set; }
 
     /// <summary>
     /// Meshes of the object.
     /// </summary>
-    public abstract List<MeshModel> xgx();
+    public abstract List<MeshModel> GetAllMeshes();
 
     public abstract void Translate(float x, float y, float z);
 

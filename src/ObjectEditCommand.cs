@@ -15,13 +15,13 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
         SetCurrentItems(items);
         // Previous items are captured here, so the command must be created before the group is
         // changed.
-        SetPreviousItems(group.xgx());
+        SetPreviousItems(group.GetAllMeshes());
     }
 
     public ObjectEditCommand(ObjectGroup group, MeshModel item) {
         SetDocument(group);
         SetCurrentItems(new List<MeshModel> { item });
-        SetPreviousItems(group.xgx());
+        SetPreviousItems(group.GetAllMeshes());
     }
 
     public ObjectGroup GetDocument() {
@@ -59,8 +59,8 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
         }
 
         GetDocument().ResetTriangulation(false);
-        SceneState.undoHistory.mdi(GetDocument());
-        SceneState.undoHistory.mdj(GetDocument());
+        SceneState.undoHistory.AddChangedObject(GetDocument());
+        SceneState.undoHistory.UpdateChangedObject(GetDocument());
         SceneState.RefreshPreview();
         SceneState.RefreshSlicing();
     }
@@ -74,8 +74,8 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
         }
 
         GetDocument().ResetTriangulation(false);
-        SceneState.undoHistory.mdi(GetDocument());
-        SceneState.undoHistory.mdj(GetDocument());
+        SceneState.undoHistory.AddChangedObject(GetDocument());
+        SceneState.undoHistory.UpdateChangedObject(GetDocument());
         SceneState.RefreshPreview();
         SceneState.RefreshSlicing();
     }
@@ -88,7 +88,7 @@ internal sealed class ObjectEditCommand : CreationTimestamp, ICommandTarget {
     }
 
     public string GetDescription() {
-        return EncodedStringTable.LookupString(-2032522860) + GetDocument().atpq;
+        return EncodedStringTable.LookupString(-2032522860) + GetDocument().Label;
     }
 
     // ICommandTarget: do, undo (run in reverse order by groups), redo, description.

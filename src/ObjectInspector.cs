@@ -26,13 +26,13 @@ using FCore.objects;
             {
                 SetId(source.Id);
                 Host = host;
-                SetName(source.atpq);
+                SetName(source.Label);
                 SetIsLocked(null);
                 SetOpacity(1f);
                 SetCopies(1);
                 // Only a first child that is a mesh fills bounds, layer, scale and priority.
                 // Otherwise they keep their zero defaults and Mesh stays null.
-                if (source.xgx().Count > 0 && source.xgx()[0] is MeshModel mesh)
+                if (source.GetAllMeshes().Count > 0 && source.GetAllMeshes()[0] is MeshModel mesh)
                 {
                     SetBounds(mesh.GetBounds());
                     // Layer holds the triangle id count and scale holds the signed volume,

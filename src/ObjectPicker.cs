@@ -44,7 +44,7 @@ internal sealed class ObjectPicker : CreationTimestamp, ICommandTarget
         {
             // The part's stored boxes follow its meshes (the scale page reads its new size from them).
             part.ResetDisplay();
-            SceneState.undoHistory.mdi(part);
+            SceneState.undoHistory.AddChangedObject(part);
         }
     }
 

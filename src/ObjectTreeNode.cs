@@ -29,7 +29,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
   /// The category nodes must be added before LoadChildren runs, because LoadChildren files meshes
   /// and attached parts under them.
   /// </summary>
-  public ObjectTreeNode(ObjectGroup mm) : base(mm.atpq, mm.Id)
+  public ObjectTreeNode(ObjectGroup mm) : base(mm.Label, mm.Id)
   {
     Add(meshesNode);
     Add(objectsNode);
@@ -212,9 +212,9 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     FPartType = mm.GetAlignment();
     FColor = SKColors.Black;
     // The swatch colour comes from the first mesh. A group with no meshes stays black.
-    if (mm.xgx().Count > 0)
+    if (mm.GetAllMeshes().Count > 0)
     {
-      FColor = mm.xgx().First().GetColor();
+      FColor = mm.GetAllMeshes().First().GetColor();
     }
     base.FSelected = mm.xhf();
     FCreatingIndices = mm.GetIsTransforming();
@@ -223,7 +223,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
 
     // Existing mesh nodes are matched by unique id and renamed rather than recreated, so repeated
     // loads do not add duplicates.
-    foreach (var item in mm.xgx())
+    foreach (var item in mm.GetAllMeshes())
     {
       var existing = meshesNode.FChildren.FirstOrDefault(a => a.FObjectId == item.GetUniqueId());
       if (existing != null)
@@ -312,7 +312,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
           }
           else if (fObject is ObjectTreeNode2 mv)
           {
-            var matches = mm.xgx().Count(a => a.GetUniqueId() == mv.FObjectId);
+            var matches = mm.GetAllMeshes().Count(a => a.GetUniqueId() == mv.FObjectId);
             if (matches == 0)
             {
               item.FChildren.Remove(mv);
@@ -323,7 +323,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     }
 
     // Runs last, after all child nodes have been brought up to date.
-    base.Update(mm.atpq);
+    base.Update(mm.Label);
   }
 
   public override void Click()
@@ -525,7 +525,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
         // group gets the same colour.
         if (kc != SKColor.Empty)
         {
-          foreach (var item in group.xgx())
+          foreach (var item in group.GetAllMeshes())
           {
             item.SetVisibleColor(kc);
           }

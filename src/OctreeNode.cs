@@ -240,7 +240,7 @@ public sealed partial class OctreeNode {
             // Stores the distance, hit point and derived value on the shared entity, so later
             // casts overwrite them.
             entity.SetDistance(num);
-            entity.SetNormal(bb.abbk(num));
+            entity.SetNormal(bb.StepFrom(num));
             entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
             list.Add(entity);
         }
@@ -267,8 +267,8 @@ public sealed partial class OctreeNode {
     public List<Entity> CastRay(
             Ray bb,
             Mesh arcArr) {
-        var from = arcArr.srf(bb.abbh);
-        var to = arcArr.srf(bb.abbh + bb.abbi);
+        var from = arcArr.srf(bb.Start);
+        var to = arcArr.srf(bb.Start + bb.abbi);
         var dir = to - from;
 
         // The direction is rebuilt from two moved points, so srf may turn or scale it before arui
@@ -287,8 +287,8 @@ public sealed partial class OctreeNode {
     /// returns.
     /// </summary>
     public List<Entity> CastRayInto(Ray bb, Mesh arcArr) {
-        var from = arcArr.srf(bb.abbh);
-        var to = arcArr.srf(bb.abbh + bb.abbi);
+        var from = arcArr.srf(bb.Start);
+        var to = arcArr.srf(bb.Start + bb.abbi);
         var dir = to - from;
 
         var bb2 = new Ray(from, dir.arui());
@@ -322,7 +322,7 @@ public sealed partial class OctreeNode {
             // The 100000 cutoff is applied here, at insertion, instead of filtering afterwards.
             if (num < 100000f) {
                 entity.SetDistance(num);
-                entity.SetNormal(bb.abbk(num));
+                entity.SetNormal(bb.StepFrom(num));
                 entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
                 list.Add(entity);
             }

@@ -85,7 +85,7 @@ using FCore.objects;
                 SceneState.pow = true;
                 // Read after the first step is applied, so the value comes from the turned model.
                 // First throws if the model has no mesh child.
-                float height = ((IEnumerable<MeshModel>)model.xgx()).First().CreateFace(info.Id, model.Id).GetCentroid().dje_zQ2HGKRSG_ejd;
+                float height = ((IEnumerable<MeshModel>)model.GetAllMeshes()).First().CreateFace(info.Id, model.Id).GetCentroid().dje_zQ2HGKRSG_ejd;
                 model.__n742004b1ab05819f059bdf2f(0f, 0f, -height);
                 SceneState.pow = false;
                 SceneState.ApplyMoveGroup(false);

@@ -184,7 +184,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
             foreach (var angle in angles)
             {
-                var rotation = Matrix4.aban(angle * MathUtil.abdd);
+                var rotation = Matrix4.CreateRotationZ(angle * MathUtil.abdd);
 
                 for (var k = 0; k < sourceVertices.Length; k++)
                     tempBuffer[k] = Vector3.Rotate(sourceVertices[k], rotation);
@@ -215,9 +215,9 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
             }
 
             // These matrices are local to this worker, so no other thread can overwrite them.
-            var rotationX = Matrix4.abao(-baseObject.acpx.Center());
-            var rotationY = Matrix4.aban(-candidate.acpw * MathUtil.abdd);
-            var rotationZ = Matrix4.abao(candidate.acpx.Center());
+            var rotationX = Matrix4.CreateTranslation(-baseObject.acpx.Center());
+            var rotationY = Matrix4.CreateRotationZ(-candidate.acpw * MathUtil.abdd);
+            var rotationZ = Matrix4.CreateTranslation(candidate.acpx.Center());
             // Moves the reference center to the origin, applies the inverse of the best angle,
             // then moves it to the candidate's center.
             var combinedRotation = rotationX * rotationY * rotationZ;

@@ -86,7 +86,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int candidateCount = rotations.Count;
                 // Every candidate rotation is applied on top of the mesh's current rotation, so
                 // its bounds are measured in the orientation the mesh would end up in.
-                Matrix4 baseRotation = Matrix4.abap(mesh.ssa(false).abaf());
+                Matrix4 baseRotation = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
                 ParallelRunner.ajmu(true, 0, candidateCount, delegate (int i, ParallelLoopState state)
                 {
                     // A cleared runningFlag stops scheduling further candidates. Results already
@@ -97,10 +97,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         return;
                     }
                     Vector2 angles = rotations[i];
-                    Matrix4 rotationX = Matrix4.abam(angles.dje_zTB2J43P4_ejd * MathUtil.abdd);
-                    Matrix4 rotationY = Matrix4.abal(angles.dje_z2TBKPFUF_ejd * MathUtil.abdd);
+                    Matrix4 rotationX = Matrix4.CreateRotationY(angles.dje_zTB2J43P4_ejd * MathUtil.abdd);
+                    Matrix4 rotationY = Matrix4.CreateRotationX(angles.dje_z2TBKPFUF_ejd * MathUtil.abdd);
                     Matrix4 rotation = rotationX * rotationY;
-                    Matrix4 inverse = Matrix4.aazv(rotation);
+                    Matrix4 inverse = Matrix4.Invert(rotation);
                     LayerBounds candidate = new LayerBounds();
                     candidate.mesh = rotation;
                     candidate.minX = angles.dje_zTB2J43P4_ejd;
@@ -236,10 +236,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
 
                 AppSettings.InTransformBatch = true;
                 Vector3 midPoint = obj.apyz().abja();
-                Matrix4 currentInverse = mesh.ssa(false).aazz();
+                Matrix4 currentInverse = mesh.ssa(false).GetInverse();
                 // The current rotation is removed and then reapplied together with the chosen
                 // rotation, so the result matches the rotation the candidate was scored with.
-                Matrix4 transform = currentInverse * Matrix4.abap(mesh.ssa(false).abaf()) * best.mesh;
+                Matrix4 transform = currentInverse * Matrix4.CreateScale(mesh.ssa(false).ExtractScale()) * best.mesh;
                 // The rotated bounding box is centred on the object's current midpoint in X and Y
                 // before it is clamped to the platform.
                 Vector3 boundsCenter = (best.maxBounds + best.minBounds) / 2f;
@@ -291,7 +291,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     /// </summary>
     public LayerBounds FindLargestFlatRegion(Mesh mesh, RenderContext fstl)
     {
-        Matrix4 matrix = Matrix4.abap(mesh.ssa(false).abaf());
+        Matrix4 matrix = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
         int num = mesh.__n0365f160b514bef6077548a6();
         bool[] array = new bool[num];
         int num2 = 0;
@@ -361,16 +361,16 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             {
                 largest = new FaceCluster
                 {
-                    yru = num5,
-                    yrw = vertex,
-                    yrv = num6
+                    LargestFaceIndex = num5,
+                    Normal = vertex,
+                    TotalArea = num6
                 };
             }
-            else if (num6 > largest.yrv)
+            else if (num6 > largest.TotalArea)
             {
-                largest.yru = num5;
-                largest.yrv = num6;
-                largest.yrw = vertex;
+                largest.LargestFaceIndex = num5;
+                largest.TotalArea = num6;
+                largest.Normal = vertex;
             }
             if (failedFlag)
             {
@@ -379,7 +379,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         var result = new LayerBounds();
         result.isSupported = true;
-        result.mesh = MatrixFactory.jru(largest.yrw, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        result.mesh = MatrixFactory.jru(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
         for (int l = 0; l < mesh.sou().Length; l++)
         {
             var vertex3 = Vector3.Rotate(mesh.sou()[l], matrix * result.mesh);
@@ -396,7 +396,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     /// </summary>
     public LayerBounds FindDominantNormalOrientation(Mesh mesh, RenderContext fstl)
     {
-        Matrix4 matrix = Matrix4.abap(mesh.ssa(false).abaf());
+        Matrix4 matrix = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
         int numberoftriangle = mesh.__n0365f160b514bef6077548a6();
         int resultcache = numberoftriangle / 100;
         int num2 = 0;
@@ -472,38 +472,38 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             var vertex4 = mesh.sow()[item].amku;
             foreach (var item2 in accumulatearray)
             {
-                var vertex5 = item2.yrw - vertex4;
+                var vertex5 = item2.Normal - vertex4;
                 // A face that matches several groups within 0.0001 is added to each of them.
                 if (Math.Abs(vertex5.dje_zTB2J43P4_ejd) < 0.0001f && Math.Abs(vertex5.dje_z2TBKPFUF_ejd) < 0.0001f && Math.Abs(vertex5.Height) < 0.0001f)
                 {
-                    item2.yrv += areaSurfacebytriangle[item];
-                    item2.yrx++;
+                    item2.TotalArea += areaSurfacebytriangle[item];
+                    item2.FaceCount++;
                     flag = true;
                     // yru tracks the largest single face in the group.
-                    if (areaSurfacebytriangle[item] > areaSurfacebytriangle[item2.yru])
+                    if (areaSurfacebytriangle[item] > areaSurfacebytriangle[item2.LargestFaceIndex])
                     {
-                        item2.yru = item;
+                        item2.LargestFaceIndex = item;
                     }
                 }
             }
             if (!flag)
             {
                 var cluster = new FaceCluster();
-                cluster.yrv = areaSurfacebytriangle[item];
-                cluster.yrw = vertex4;
-                cluster.yru = item;
-                cluster.yrx = 1;
+                cluster.TotalArea = areaSurfacebytriangle[item];
+                cluster.Normal = vertex4;
+                cluster.LargestFaceIndex = item;
+                cluster.FaceCount = 1;
                 accumulatearray.Add(cluster);
             }
         }
-        accumulatearray = accumulatearray.OrderByDescending((FaceCluster a) => a.yrx).ToList();
+        accumulatearray = accumulatearray.OrderByDescending((FaceCluster a) => a.FaceCount).ToList();
 
         var returnstatement = new LayerBounds();
         // A point bucket always holds at least one face when any face has a valid normal. With no
         // such faces, largest is null.
-        var largest = accumulatearray.OrderByDescending((FaceCluster a) => a.yrv).FirstOrDefault();
+        var largest = accumulatearray.OrderByDescending((FaceCluster a) => a.TotalArea).FirstOrDefault();
         returnstatement.isSupported = true;
-        returnstatement.mesh = MatrixFactory.jru(largest.yrw, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        returnstatement.mesh = MatrixFactory.jru(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
 
         for (int l = 0; l < mesh.sou().Length; l++)
         {

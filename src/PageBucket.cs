@@ -55,7 +55,7 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
     public void RemoveItemFromBucket()
     {
         // Throws if xgx is empty or its first element is not a CurvesDisplay.
-        var firstLayerGroup = ((CurvesDisplay)GetStore().xgx().First());
+        var firstLayerGroup = ((CurvesDisplay)GetStore().GetAllMeshes().First());
 
         foreach (var heightGroup in firstLayerGroup.GetLayers())
         {
@@ -73,7 +73,7 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
     public void AddItemToBucket()
     {
 
-        var firstLayerGroup = ((CurvesDisplay)GetStore().xgx().First());
+        var firstLayerGroup = ((CurvesDisplay)GetStore().GetAllMeshes().First());
         var heightGroups = firstLayerGroup.GetLayers();
 
         var targetHeight = GetKey();
@@ -92,7 +92,7 @@ internal sealed class PageBucket : CreationTimestamp, ICommandTarget
 
     public string GetLabel()
     {
-        return "[Bed] PrintObject_Slice_PrintRegion_Fill_Path: " + this.GetStore().atpq;
+        return "[Bed] PrintObject_Slice_PrintRegion_Fill_Path: " + this.GetStore().Label;
     }
     #endregion
 

@@ -194,7 +194,7 @@ internal sealed class ParameterPage : PersistentControl
                 }
                 group.AddChild(new PlacementCommand(item2, firstValueInput.GetWidth(), offsetCheckBox.__ndc79fa97a52efe56bfe026c7(), offsetInput.GetWidth(), spacingInput.GetWidth(), extraValueInput.GetWidth(), list));
             }
-            SceneState.undoHistory.mdn(group, false);
+            SceneState.undoHistory.RunStep(group, false);
             SelectionHelper.SetModeOne();
             AppStartup.GetMainWindow().lza.gly();
             triangleSelector.__n6a23ac8ab4ce91d9497b4937();

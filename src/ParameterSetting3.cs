@@ -6,35 +6,35 @@ using System.Windows.Forms;
 /// </summary>
 internal sealed class ParameterSetting3
 {
-	private string jhh;
+	private string parameterType;
 
-	private int jhi;
+	private int currentValue;
 
-	private int jhj;
+	private int defaultValue;
 
-	private int jhk;
+	private int maxValue;
 
-	private int jhl;
+	private int minValue;
 
-	private int jhm;
+	private int maxAlarmValue;
 
-	private int jhn;
+	private int minAlarmValue;
 
-	private int jho;
+	private int stepValue;
 
-	private string jhp;
+	private string tooltipText;
 
-	private string jhq;
+	private string displayName;
 
-	private string jhr;
+	private string unit;
 
 	/// <summary>
 	/// Both flags start false and the strings null, so a fresh instance is hidden and disabled
 	/// until set.
 	/// </summary>
-	private bool jhs;
+	private bool isVisible;
 
-	private bool jht;
+	private bool isEnabled;
 
 	/// <summary>
 	/// 文本框类型
@@ -43,11 +43,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhh;
+			return parameterType;
 		}
 		set
 		{
-			jhh = value;
+			parameterType = value;
 		}
 	}
 
@@ -58,11 +58,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhi;
+			return currentValue;
 		}
 		set
 		{
-			jhi = value;
+			currentValue = value;
 		}
 	}
 
@@ -73,11 +73,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhj;
+			return defaultValue;
 		}
 		set
 		{
-			jhj = value;
+			defaultValue = value;
 		}
 	}
 
@@ -88,11 +88,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhk;
+			return maxValue;
 		}
 		set
 		{
-			jhk = value;
+			maxValue = value;
 		}
 	}
 
@@ -103,11 +103,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhl;
+			return minValue;
 		}
 		set
 		{
-			jhl = value;
+			minValue = value;
 		}
 	}
 
@@ -118,11 +118,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhm;
+			return maxAlarmValue;
 		}
 		set
 		{
-			jhm = value;
+			maxAlarmValue = value;
 		}
 	}
 
@@ -133,11 +133,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhn;
+			return minAlarmValue;
 		}
 		set
 		{
-			jhn = value;
+			minAlarmValue = value;
 		}
 	}
 
@@ -148,11 +148,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jho;
+			return stepValue;
 		}
 		set
 		{
-			jho = value;
+			stepValue = value;
 		}
 	}
 
@@ -163,11 +163,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhp;
+			return tooltipText;
 		}
 		set
 		{
-			jhp = value;
+			tooltipText = value;
 		}
 	}
 
@@ -178,11 +178,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhq;
+			return displayName;
 		}
 		set
 		{
-			jhq = value;
+			displayName = value;
 		}
 	}
 
@@ -193,11 +193,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhr;
+			return unit;
 		}
 		set
 		{
-			jhr = value;
+			unit = value;
 		}
 	}
 
@@ -208,11 +208,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jhs;
+			return isVisible;
 		}
 		set
 		{
-			jhs = value;
+			isVisible = value;
 		}
 	}
 
@@ -223,11 +223,11 @@ internal sealed class ParameterSetting3
 	{
 		get
 		{
-			return jht;
+			return isEnabled;
 		}
 		set
 		{
-			jht = value;
+			isEnabled = value;
 		}
 	}
 }

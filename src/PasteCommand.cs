@@ -82,7 +82,7 @@ internal sealed class PasteCommand : ElementBase2
         // An empty batch is not pushed onto the undo history.
         if (batch.HasChildren())
         {
-            SceneState.undoHistory.mdn(batch, false);
+            SceneState.undoHistory.RunStep(batch, false);
         }
 
         // The drawn view's selected models (AppSettings) are pasted the same way, as one AppSettings undo step.

@@ -18,7 +18,7 @@ internal sealed class PathBuffer
     }
 
     /// <summary>Adds the edge from (x1, y1) to (x2, y2), in subpixel units.</summary>
-    public void ynf(int x1, int y1, int x2, int y2)
+    public void AddEdge(int x1, int y1, int x2, int y2)
     {
         rasterizer.RasterizeSegment(x1, y1, x2, y2);
     }

@@ -425,7 +425,7 @@ internal sealed class PathPlanner
 		{
 			return true;
 		}
-		MeshModel mesh = group.xgx().FirstOrDefault();
+		MeshModel mesh = group.GetAllMeshes().FirstOrDefault();
 		if (mesh == null)
 		{
 			return false;

@@ -161,7 +161,7 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	public static void DrawLine(Vector33 from, Vector33 to, Vector4 color)
 	{
 		Vector33 delta = to - from;
-		Matrix42 transform = Matrix42.xaw(delta.asyg(), 1f, 1f) * Matrix42.xap(Vector33.dje_z43CFA4MS_ejd, delta.asyi(), Vector33.dje_z45KHDVGK_ejd) * Matrix42.xav(from);
+		Matrix42 transform = Matrix42.CreateScale(delta.asyg(), 1f, 1f) * Matrix42.CreateRotation(Vector33.dje_z43CFA4MS_ejd, delta.asyi(), Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(from);
 		ServiceRegistry.GetCamera().ApplyMove(transform, color, false);
 		AppStartup.GetMainWindow().lza.ghp.Draw();
 		ServiceRegistry.GetCamera().Reset();

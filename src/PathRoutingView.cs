@@ -59,7 +59,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
         smoothSettings.SetOptions(ResourceStrings2.IterationsLabel(), smoothPassesItem);
         edgeGroup.AddChild(edgeSettings);
         smoothGroup.AddChild(smoothSettings);
-        BindingManager.AddChildren(new IPropertyBag[] { edgeGroup, smoothGroup, amox });
+        BindingManager.AddChildren(new IPropertyBag[] { edgeGroup, smoothGroup, ControlRow });
     }
 
     protected override void OnLoaded()

@@ -17,37 +17,37 @@ internal sealed class PathShape
     private const int MaxOutlineNodes = 20;
 
     /// <summary>Id of the model (or linked copy) this shape stands for.</summary>
-    public Guid ipg;
+    public Guid Id;
     /// <summary>True when the shape stands for a linked copy rather than a model.</summary>
-    public bool iph;
+    public bool IsLinkedCopy;
     /// <summary>Outline in millimetres.</summary>
-    public Vector2[] ipi;
+    public Vector2[] Outline;
     /// <summary>Holes in millimetres.</summary>
-    public List<Vector2[]> ipj = new List<Vector2[]>();
+    public List<Vector2[]> Holes = new List<Vector2[]>();
     public bool HasHoles;
     /// <summary>Label shown in warnings.</summary>
-    public string ipl;
+    public string Label;
     /// <summary>Grid units per millimetre.</summary>
     public long Resolution;
     public SKColor Color;
     /// <summary>What the shape is in the nesting (part, sheet, outer, rectangle).</summary>
-    public PolygonKind ipo = PolygonKind.Part;
+    public PolygonKind ShapeKind = PolygonKind.Part;
     /// <summary>Gap kept around the part, in millimetres (half the spacing between parts).</summary>
     public double Thickness;
     /// <summary>Chosen rotation in degrees (counter-clockwise).</summary>
-    public double ips;
+    public double Rotation;
     /// <summary>Placement offset applied to the rotated points, in grid units.</summary>
-    public LongVector ipt = new LongVector(0L, 0L);
+    public LongVector PlacementOffset = new LongVector(0L, 0L);
     /// <summary>Current points (rotated and moved), in grid units.</summary>
-    public LongVector[] ipu = new LongVector[0];
+    public LongVector[] CurrentPoints = new LongVector[0];
     /// <summary>Group key shared by a part and its linked copies.</summary>
-    public Guid ipy;
+    public Guid GroupId;
     /// <summary>Sort priority: larger goes first (the grid area after rebuild unless set).</summary>
-    public double ipz;
+    public double Priority;
     /// <summary>Area of the smallest hole in square millimetres (float.MaxValue when none).</summary>
-    public float iqa = float.MaxValue;
+    public float SmallestHoleArea = float.MaxValue;
     /// <summary>Candidate rotations in degrees.</summary>
-    public List<double> iql = new List<double>();
+    public List<double> CandidateAngles = new List<double>();
     /// <summary>Number of linked copies made from this shape.</summary>
     public int CopyCount;
 
@@ -85,25 +85,25 @@ internal sealed class PathShape
 
     public PathShape(PathShape other)
     {
-        ipg = other.ipg;
-        iph = other.iph;
-        ipi = other.ipi;
-        ipj = other.ipj;
+        Id = other.Id;
+        IsLinkedCopy = other.IsLinkedCopy;
+        Outline = other.Outline;
+        Holes = other.Holes;
         HasHoles = other.HasHoles;
-        ipl = other.ipl;
+        Label = other.Label;
         Resolution = other.Resolution;
         Color = other.Color;
-        ipo = other.ipo;
+        ShapeKind = other.ShapeKind;
         Thickness = other.Thickness;
-        ips = other.ips;
-        ipt = other.ipt;
-        ipy = other.ipy;
-        ipz = other.ipz;
-        iqa = other.iqa;
-        iql = other.iql;
+        Rotation = other.Rotation;
+        PlacementOffset = other.PlacementOffset;
+        GroupId = other.GroupId;
+        Priority = other.Priority;
+        SmallestHoleArea = other.SmallestHoleArea;
+        CandidateAngles = other.CandidateAngles;
         gapMM = other.gapMM;
         isBuilt = other.isBuilt;
-        ipu = other.ipu.ToArray();
+        CurrentPoints = other.CurrentPoints.ToArray();
         SegmentMax = other.SegmentMax.ToArray();
         SegmentMin = other.SegmentMin.ToArray();
         BasePoints = other.BasePoints.ToArray();
@@ -129,40 +129,39 @@ internal sealed class PathShape
     /// <param name="holes">Holes in millimetres (may be null).</param>
     public PathShape(List<Vector2> nodes, string label, float gap, SKColor color, List<Vector2[]> holes = null)
     {
-        ipg = Guid.NewGuid();
-        ipy = ipg;
-        ipl = label;
+        Id = Guid.NewGuid();
+        GroupId = Id;
+        Label = label;
         Color = color;
         gapMM = gap;
-        ipi = nodes.ToArray();
-        ipj = new List<Vector2[]>();
+        Outline = nodes.ToArray();
+        Holes = new List<Vector2[]>();
         if (holes != null)
         {
             foreach (Vector2[] hole in holes)
             {
-                ipj.Add(hole.ToArray());
+                Holes.Add(hole.ToArray());
             }
         }
     }
 
-    public PolygonKind Kind { get { return ipo; } set { ipo = value; } }
-    public LongVector[] Points { get { return ipu; } set { ipu = value; } }
+    public PolygonKind Kind { get { return ShapeKind; } set { ShapeKind = value; } }
+    public LongVector[] Points { get { return CurrentPoints; } set { CurrentPoints = value; } }
 
     // ---- size and position ----
 
     /// <summary>Centre of the bounding box (integer midpoint, truncated toward zero).</summary>
-    public LongVector iqo() { return new LongVector((MinBound.X + MaxBound.X) / 2L, (MinBound.Y + MaxBound.Y) / 2L); }
+    public LongVector GetCenter() { return new LongVector((MinBound.X + MaxBound.X) / 2L, (MinBound.Y + MaxBound.Y) / 2L); }
 
     /// <summary>Size of the bounding box.</summary>
     public LongVector GetSize() { return new LongVector(MaxBound.X - MinBound.X, MaxBound.Y - MinBound.Y); }
-    public LongVector iqp() { return GetSize(); }
 
     /// <summary>Whether the points form a convex polygon (computed once, cached; a hull is convex).</summary>
     public bool IsConvex()
     {
         if (!isConvexKnown)
         {
-            isConvex = PolygonGeometry.IsConvex(ipu);
+            isConvex = PolygonGeometry.IsConvex(CurrentPoints);
             isConvexKnown = true;
         }
         return isConvex;
@@ -170,11 +169,11 @@ internal sealed class PathShape
 
     /// <summary>Outline first, then the holes, each rotated by <see cref="ips"/> degrees and moved by
     /// <see cref="ipt"/> on the grid, in millimetres.</summary>
-    public List<Vector2[]> iqt()
+    public List<Vector2[]> GetPlacedPolygons()
     {
         List<Vector2[]> result = new List<Vector2[]>();
-        result.Add(ToPlaced(ipi));
-        foreach (Vector2[] hole in ipj)
+        result.Add(ToPlaced(Outline));
+        foreach (Vector2[] hole in Holes)
         {
             result.Add(ToPlaced(hole));
         }
@@ -184,8 +183,8 @@ internal sealed class PathShape
     private Vector2[] ToPlaced(Vector2[] polygon)
     {
         LongVector[] points = PolygonGeometry.ToIntegerPoints(polygon, Resolution, false, 0);
-        PolygonGeometry.Rotate(points, ips);
-        PolygonGeometry.Translate(points, ref ipt);
+        PolygonGeometry.Rotate(points, Rotation);
+        PolygonGeometry.Translate(points, ref PlacementOffset);
         return PolygonGeometry.ToFloatPoints(points, Resolution);
     }
 
@@ -199,23 +198,23 @@ internal sealed class PathShape
     /// triangulated. <paramref name="allowReverse"/> is kept for the callers; the winding is fixed
     /// by the triangulation.
     /// </summary>
-    public void iqw(long resolution, double thickness, bool includeHoles, bool allowReverse)
+    public void Rebuild(long resolution, double thickness, bool includeHoles, bool allowReverse)
     {
         Resolution = resolution;
         Thickness = thickness;
-        int maxCount = ipi.Length;
-        LongVector[] outer = PolygonGeometry.ToIntegerPoints(ipi, resolution, false, 0);
+        int maxCount = Outline.Length;
+        LongVector[] outer = PolygonGeometry.ToIntegerPoints(Outline, resolution, false, 0);
         List<LongVector[]> inner = new List<LongVector[]>();
-        if (ipj.Count > 0 && includeHoles)
+        if (Holes.Count > 0 && includeHoles)
         {
             HasHoles = true;
-            foreach (Vector2[] hole in ipj)
+            foreach (Vector2[] hole in Holes)
             {
                 inner.Add(PolygonGeometry.ToIntegerPoints(hole, resolution, false, 0));
                 float holeArea = Math.Abs(SignedArea(hole));
-                if (holeArea < iqa)
+                if (holeArea < SmallestHoleArea)
                 {
-                    iqa = holeArea;
+                    SmallestHoleArea = holeArea;
                 }
                 maxCount = Math.Max(hole.Length, maxCount);
             }
@@ -250,22 +249,22 @@ internal sealed class PathShape
         TriangulationResult triangulation = PolygonTriangulator.Triangulate(outer, inner);
         LongVector[] points = triangulation.OutlineVectors ?? outer;
         Triangles = triangulation.VectorTriangles ?? new List<VoxelIndex>();
-        ipu = new LongVector[points.Length];
+        CurrentPoints = new LongVector[points.Length];
         BasePoints = new LongVector[points.Length];
         SegmentMax = new LongVector[points.Length];
         SegmentMin = new LongVector[points.Length];
         for (int i = 0; i < points.Length; i++)
         {
-            ipu[i] = new LongVector(points[i].X, points[i].Y);
-            BasePoints[i] = ipu[i];
+            CurrentPoints[i] = new LongVector(points[i].X, points[i].Y);
+            BasePoints[i] = CurrentPoints[i];
         }
         isConvexKnown = false;
         UpdateBounds();
-        Area = PolygonGeometry.SignedArea(ipu);
+        Area = PolygonGeometry.SignedArea(CurrentPoints);
         BoundsArea = GetSize().X * GetSize().Y;
-        if (ipz == 0.0)
+        if (Priority == 0.0)
         {
-            ipz = Math.Abs((double)Area);
+            Priority = Math.Abs((double)Area);
         }
         isBuilt = true;
     }
@@ -319,7 +318,7 @@ internal sealed class PathShape
     /// longest hull edges are added (at most <paramref name="count"/>), then the rest is spread evenly
     /// up to 300 degrees.
     /// </summary>
-    public void iqz(int count, LongVector direction, List<float> values)
+    public void BuildCandidateAngles(int count, LongVector direction, List<float> values)
     {
         if (!isBuilt)
         {
@@ -327,10 +326,10 @@ internal sealed class PathShape
         }
         if (values != null && values.Count > 0)
         {
-            iql.Clear();
+            CandidateAngles.Clear();
             foreach (float value in values)
             {
-                iql.Add(value);
+                CandidateAngles.Add(value);
             }
             return;
         }
@@ -339,15 +338,15 @@ internal sealed class PathShape
             return;
         }
         AddEdgeLevels(count, direction);
-        int missing = count - iql.Count;
+        int missing = count - CandidateAngles.Count;
         if (missing > 0)
         {
             double step = 300 / missing;
             for (double t = step; t <= 300.0; t += step)
             {
-                if (!iql.Contains(t))
+                if (!CandidateAngles.Contains(t))
                 {
-                    iql.Add(t);
+                    CandidateAngles.Add(t);
                 }
             }
         }
@@ -355,7 +354,7 @@ internal sealed class PathShape
 
     private void AddEdgeLevels(int count, LongVector direction)
     {
-        LongVector[] hull = PolygonGeometry.ComputeConvexHull(ipu);
+        LongVector[] hull = PolygonGeometry.ComputeConvexHull(CurrentPoints);
         double directionAngle = Math.Atan2(direction.Y, direction.X);
         if (directionAngle < 0.0)
         {
@@ -365,10 +364,10 @@ internal sealed class PathShape
         for (int i = 0; i < hull.Length; i++)
         {
             int ni = (i + 1) % hull.Length;
-            for (int j = 0; j < ipu.Length; j++)
+            for (int j = 0; j < CurrentPoints.Length; j++)
             {
-                int nj = (j + 1) % ipu.Length;
-                if (Same(ipu[j], hull[i]) && Same(ipu[nj], hull[ni]))
+                int nj = (j + 1) % CurrentPoints.Length;
+                if (Same(CurrentPoints[j], hull[i]) && Same(CurrentPoints[nj], hull[ni]))
                 {
                     LongVector edge = hull[ni] - hull[i];
                     double edgeAngle = Math.Atan2(edge.Y, edge.X);
@@ -392,7 +391,7 @@ internal sealed class PathShape
         int added = 0;
         foreach (KeyValuePair<long, long> edge in edges.OrderByDescending(e => e.Key))
         {
-            iql.Add(edge.Value);
+            CandidateAngles.Add(edge.Value);
             added++;
             if (added == count)
             {
@@ -406,28 +405,28 @@ internal sealed class PathShape
     // ---- edits ----
 
     /// <summary>Turns the current points by <paramref name="angle"/> degrees about the origin.</summary>
-    public void iri(double angle)
+    public void RotatePoints(double angle)
     {
-        PolygonGeometry.Rotate(ipu, angle);
+        PolygonGeometry.Rotate(CurrentPoints, angle);
         UpdateBounds();
     }
 
     /// <summary>Puts the points back as rebuilt (no rotation, no move, no inserted points).</summary>
-    public void irj()
+    public void RestoreBasePoints()
     {
         if (!isBuilt)
         {
             return;
         }
         insertedPoints = null;
-        ipu = BasePoints.ToArray();
-        SegmentMax = new LongVector[ipu.Length];
-        SegmentMin = new LongVector[ipu.Length];
+        CurrentPoints = BasePoints.ToArray();
+        SegmentMax = new LongVector[CurrentPoints.Length];
+        SegmentMin = new LongVector[CurrentPoints.Length];
         UpdateBounds();
     }
 
     /// <summary>Back to the rebuilt points (drops inserted points and any move).</summary>
-    public void Reset() { irj(); }
+    public void Reset() { RestoreBasePoints(); }
 
     /// <summary>Removes the points inserted during an NFP orbit.</summary>
     public void Finish()
@@ -436,14 +435,14 @@ internal sealed class PathShape
         {
             return;
         }
-        List<LongVector> points = ipu.ToList();
+        List<LongVector> points = CurrentPoints.ToList();
         for (int i = insertedPoints.Count - 1; i >= 0; i--)
         {
             points.RemoveAt(insertedPoints[i]);
         }
-        ipu = points.ToArray();
-        SegmentMax = new LongVector[ipu.Length];
-        SegmentMin = new LongVector[ipu.Length];
+        CurrentPoints = points.ToArray();
+        SegmentMax = new LongVector[CurrentPoints.Length];
+        SegmentMin = new LongVector[CurrentPoints.Length];
         insertedPoints = null;
         UpdateBounds();
     }
@@ -451,29 +450,29 @@ internal sealed class PathShape
     /// <summary>Inserts <paramref name="point"/> right after point <paramref name="index"/>.</summary>
     public void InsertPoint(ref LongVector point, int index)
     {
-        if (index < 0 || index > ipu.Length - 1)
+        if (index < 0 || index > CurrentPoints.Length - 1)
         {
             throw new ArgumentOutOfRangeException(nameof(index));
         }
         if (insertedPoints == null)
         {
-            insertedPoints = new List<int>(ipu.Length * 2);
+            insertedPoints = new List<int>(CurrentPoints.Length * 2);
         }
         insertedPoints.Add(index + 1);
-        List<LongVector> points = ipu.ToList();
+        List<LongVector> points = CurrentPoints.ToList();
         points.Insert(index + 1, point);
-        ipu = points.ToArray();
-        SegmentMax = new LongVector[ipu.Length];
-        SegmentMin = new LongVector[ipu.Length];
+        CurrentPoints = points.ToArray();
+        SegmentMax = new LongVector[CurrentPoints.Length];
+        SegmentMin = new LongVector[CurrentPoints.Length];
         UpdateBounds();
     }
 
     /// <summary>Moves the points and every derived point by <paramref name="offset"/>.</summary>
     public void Translate(ref LongVector offset)
     {
-        for (int i = 0; i < ipu.Length; i++)
+        for (int i = 0; i < CurrentPoints.Length; i++)
         {
-            LongVector.Add(ref ipu[i], ref offset);
+            LongVector.Add(ref CurrentPoints[i], ref offset);
             LongVector.Add(ref SegmentMax[i], ref offset);
             LongVector.Add(ref SegmentMin[i], ref offset);
         }
@@ -487,18 +486,18 @@ internal sealed class PathShape
         RightControl = MaxBound;
     }
 
-    public void irh(ref LongVector offset) { Translate(ref offset); }
+    public void Move(ref LongVector offset) { Translate(ref offset); }
 
     /// <summary>Reverses the point order (outline nodes too).</summary>
-    public void irc()
+    public void ReversePoints()
     {
-        PolygonGeometry.Reverse(ipu);
-        ipi = ipi.Reverse().ToArray();
+        PolygonGeometry.Reverse(CurrentPoints);
+        Outline = Outline.Reverse().ToArray();
         UpdateBounds();
     }
 
     /// <summary>Counts one more linked copy made from this shape.</summary>
-    public void iqy() { CopyCount++; }
+    public void IncrementCopyCount() { CopyCount++; }
 
     /// <summary>Recomputes the bounding box, the extreme points and the per-edge boxes.</summary>
     private void UpdateBounds()
@@ -509,14 +508,14 @@ internal sealed class PathShape
         OrbitPoint = new LongVector(long.MinValue, long.MinValue);
         Anchor = new LongVector(long.MaxValue, long.MaxValue);
         RightPoint = new LongVector(long.MinValue, long.MaxValue);
-        if (SegmentMax.Length != ipu.Length)
+        if (SegmentMax.Length != CurrentPoints.Length)
         {
-            SegmentMax = new LongVector[ipu.Length];
-            SegmentMin = new LongVector[ipu.Length];
+            SegmentMax = new LongVector[CurrentPoints.Length];
+            SegmentMin = new LongVector[CurrentPoints.Length];
         }
-        for (int i = 0; i < ipu.Length; i++)
+        for (int i = 0; i < CurrentPoints.Length; i++)
         {
-            LongVector p = ipu[i];
+            LongVector p = CurrentPoints[i];
             MinBound.X = Math.Min(MinBound.X, p.X);
             MinBound.Y = Math.Min(MinBound.Y, p.Y);
             MaxBound.X = Math.Max(MaxBound.X, p.X);
@@ -537,7 +536,7 @@ internal sealed class PathShape
             {
                 RightPoint = p;
             }
-            LongVector q = ipu[(i + 1) % ipu.Length];
+            LongVector q = CurrentPoints[(i + 1) % CurrentPoints.Length];
             SegmentMax[i] = new LongVector(Math.Max(p.X, q.X), Math.Max(p.Y, q.Y));
             SegmentMin[i] = new LongVector(Math.Min(p.X, q.X), Math.Min(p.Y, q.Y));
         }

@@ -55,7 +55,7 @@ internal sealed class PickCommand : ElementBase2
         HelperTip tip = AppStartup.GetMainWindow().lza.ghn.allb(id.TargetId);
         if (tip != null)
         {
-            SceneState.undoHistory.mdn(new ItemSelection(tip), false);
+            SceneState.undoHistory.RunStep(new ItemSelection(tip), false);
         }
         else if (SceneState.HasNonDefaultTool())
         {
@@ -145,7 +145,7 @@ internal sealed class PickCommand : ElementBase2
                     Node node = flagged.PartSupports.afvc().Where(id.MatchesEdge).FirstOrDefault();
                     if (node != null)
                     {
-                        SceneState.undoHistory.mdn(new TreeItemAdapter(flagged, node), false);
+                        SceneState.undoHistory.RunStep(new TreeItemAdapter(flagged, node), false);
                     }
                 }
                 else if (SceneState.IsToolOfType(typeof(ObjectMarkPage)))

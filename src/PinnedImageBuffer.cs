@@ -25,7 +25,7 @@ internal sealed class PinnedImageBuffer : RasterLayer
     public override void Deserialize(Stream stream, ElementContext context)
     {
         DeviceSession deviceSession = (DeviceSession)context;
-        int layerIndex = this.asdw;
+        int layerIndex = this.SliceIndex;
         // A negative layer index is rejected before anything is pinned.
         if (layerIndex < 0)
         {
@@ -41,8 +41,8 @@ internal sealed class PinnedImageBuffer : RasterLayer
         {
             PinnedImageBuffer.CallbackHolder.Callback = new SuperfineSlicer.ProgressCallback(PinnedImageBuffer.OnProgress);
         }
-        int result = deviceSession.GetEngine().GenerateLayers(this.asdw, layerIndex, address, this.pixelData.Length, null);
-        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582406167) + this.asdw.ToString() + ResourceStrings.GetString(1582503551) + result.ToString());
+        int result = deviceSession.GetEngine().GenerateLayers(this.SliceIndex, layerIndex, address, this.pixelData.Length, null);
+        DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582406167) + this.SliceIndex.ToString() + ResourceStrings.GetString(1582503551) + result.ToString());
     }
 
     private static void OnProgress(float progress)

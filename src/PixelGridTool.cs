@@ -188,7 +188,7 @@ internal sealed class PixelGridTool : ElementBase2
     {
         // Uses only the first entry of xgx(), and First() throws if it is empty. Three vertices
         // are expected. On equal distance the lower index is kept.
-        Vector33[] array = group.xgx().First().GetTriangleVertices(triangleIndex);
+        Vector33[] array = group.GetAllMeshes().First().GetTriangleVertices(triangleIndex);
         Vector33 nearest = array[0];
         if ((array[1] - target).asyg() < (nearest - target).asyg())
         {

@@ -96,8 +96,8 @@ internal sealed class PlacementCommand : CreationTimestamp, ICommandTarget
 		// Execute and Undo share this follow-up: reset the triangulation, make both undo-history
 		// calls, then refresh preview and slicing. Keep the two in step.
 		GetModel().ResetTriangulation(false);
-		SceneState.undoHistory.mdi(GetModel());
-		SceneState.undoHistory.mdj(GetModel());
+		SceneState.undoHistory.AddChangedObject(GetModel());
+		SceneState.undoHistory.UpdateChangedObject(GetModel());
 		SceneState.RefreshPreview();
 		SceneState.RefreshSlicing();
 	}
@@ -106,8 +106,8 @@ internal sealed class PlacementCommand : CreationTimestamp, ICommandTarget
 	{
 		GetModel().ApplyLayout(layout);
 		GetModel().ResetTriangulation(false);
-		SceneState.undoHistory.mdi(GetModel());
-		SceneState.undoHistory.mdj(GetModel());
+		SceneState.undoHistory.AddChangedObject(GetModel());
+		SceneState.undoHistory.UpdateChangedObject(GetModel());
 		SceneState.RefreshPreview();
 		SceneState.RefreshSlicing();
 	}
@@ -120,7 +120,7 @@ internal sealed class PlacementCommand : CreationTimestamp, ICommandTarget
 	{
 		String prefix = "Origin: ";
 		float value = GetWeight();
-		return prefix + value.ToString() + " x " + GetModel().atpq;
+		return prefix + value.ToString() + " x " + GetModel().Label;
 	}
 
     // ICommandTarget: do, undo (run in reverse order by groups), redo, description.

@@ -80,7 +80,7 @@ internal sealed class PlaneDrawer : MeshBase
             return;
 
         // The Z factor stays 1 because the quads are flat.
-        var transform = Matrix4.abap(scaleX, scaleY, 1f) * Matrix4.abao(x, y, z);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * Matrix4.CreateTranslation(x, y, z);
         this.DrawWithTransform(transform);
     }
 
@@ -89,7 +89,7 @@ internal sealed class PlaneDrawer : MeshBase
         if (!this.UpdateIfNeeded())
             return;
 
-        var transform = Matrix4.abap(scaleX, scaleY, 1f) * Matrix4.abao(x, y, z);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * Matrix4.CreateTranslation(x, y, z);
         this.DrawWithColor(transform, color);
     }
 
@@ -99,7 +99,7 @@ internal sealed class PlaneDrawer : MeshBase
     /// </summary>
     public static void DrawSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal)
     {
-        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.aftd().qck(transform, new Vector4(1f, 1f, 1f, 1f), false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         Graphics2.aftd().__na870f6c2d00bd201e232da5a();
@@ -107,7 +107,7 @@ internal sealed class PlaneDrawer : MeshBase
 
     public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color)
     {
-        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.aftd().qck(transform, color, true);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         Graphics2.aftd().__na870f6c2d00bd201e232da5a();
@@ -115,7 +115,7 @@ internal sealed class PlaneDrawer : MeshBase
 
     public static void DrawSpriteLayer(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer)
     {
-        var transform = Matrix4.abap(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.abao(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         // The depth-test binding is changed for the layered draw. ApplyDepthTest runs afterwards
         // to restore it.
         AppHost.GetGlDrawSink().BindBuffer(BufferBinding.DepthTest);
@@ -178,10 +178,10 @@ internal sealed class PlaneDrawer : MeshBase
     public void Draw(Matrix4 transform) => DrawWithTransform(transform);
 
     /// <summary>Picking draw of the shared sprite quad (GumballTool's plane handles).</summary>
-    public static void acyw(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer) => DrawSpriteLayer(position, scaleX, scaleY, normal, layer);
+    public static void DrawPickSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer) => DrawSpriteLayer(position, scaleX, scaleY, normal, layer);
 
     /// <summary>Coloured draw of the shared sprite quad.</summary>
-    public static void acyv(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
+    public static void DrawColoredSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color) => DrawSpriteWithColor(position, scaleX, scaleY, normal, color);
 
     public void DrawTexturedQuad(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);
 

@@ -51,7 +51,7 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		var segments = 16;
 		// Each step rotates about the normal by 2π/16, which is 22.5 degrees. After 16 steps the
 		// direction comes back to its start, so the disc closes.
-		Matrix4 m = Matrix4.abaj(normal, ((float)(2d * Math.PI / (double)segments)));
+		Matrix4 m = Matrix4.CreateFromAxisAngle(normal, ((float)(2d * Math.PI / (double)segments)));
 		Points = new List<Vector3>();
 		outline.Reset();
 		Vector3 yVec = this.EndPoint;

@@ -76,7 +76,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
         foreach (object item in new object[] { planeDirectionSetting, normalXItem, normalYItem, normalZItem, selectionCountItem, toolToggle, snapToModelToggle })
             displaySettings.SetOptions(new object[] { item });
         titleItem.AddChild(displaySettings);
-        amou.AddChildren(new IPropertyBag[] { titleItem, amox });
+        RootNode.AddChildren(new IPropertyBag[] { titleItem, ControlRow });
     }
 
     protected override void OnLoaded()

@@ -51,7 +51,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		group.AddChild( grid );
 
-		amou.AddChildren( new IPropertyBag[] { group, amox } );
+		RootNode.AddChildren( new IPropertyBag[] { group, ControlRow } );
 	}
 
 	/// <summary>
@@ -119,7 +119,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			if( filterToggle.IsChecked() )
 			{
 				var isMatched = false;
-				var placement = GeometryUtil.afzr( points, 0f );
+				var placement = GeometryUtil.GetBounds( points, 0f );
 
 				foreach( var context in AppSettings.GetActiveModels() )
 				{
@@ -140,15 +140,15 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 			// t1 is the outline grown by the offset; every other ring is measured inward from this
 			// simplified path.
-			var t1 = GeometryUtil.agaa( points, offsetInput.Ratio() );
+			var t1 = GeometryUtil.OffsetOutline( points, offsetInput.Ratio() );
 			t1 = PathGeometry.SimplifyPath( t1, 0.1f );
-			var t2 = GeometryUtil.agaa( t1, -0.5f );
-			var t3 = GeometryUtil.agaa( t1, -( float )offsetInput.Ratio() );
+			var t2 = GeometryUtil.OffsetOutline( t1, -0.5f );
+			var t3 = GeometryUtil.OffsetOutline( t1, -( float )offsetInput.Ratio() );
 			// The inner rings t3 and t4 are reversed so that, paired with outer rings, they act as
 			// holes for the hatch builder.
 			t3.Reverse( 0, t3.Count );
-			var t4 = GeometryUtil.agaa( t1, -( float )( wallInput.Ratio() + offsetInput.Ratio() ) );
-			var t5 = GeometryUtil.agaa( t1, -( float )wallInput.Ratio() );
+			var t4 = GeometryUtil.OffsetOutline( t1, -( float )( wallInput.Ratio() + offsetInput.Ratio() ) );
+			var t5 = GeometryUtil.OffsetOutline( t1, -( float )wallInput.Ratio() );
 
 			// A zero-count t5 means the wall inset ate the whole outline; the whole preview then
 			// fails, not just this outline.
@@ -230,7 +230,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
-			amoy.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
+			ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
 			return;
 		}
 
@@ -273,7 +273,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	{
 		// Held true while the preview is redrawn; an early return for a missing layer leaves it
 		// set.
-		ampa = true;
+		IsFillingControls = true;
 		// Clears the previous preview before drawing, the same call Dispose makes on close.
 		AppHost.ajpy().pdd.aagf( true );
 
@@ -281,7 +281,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
-			amoy.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
+			ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
 			return;
 		}
 
@@ -294,15 +294,15 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			if( go != null )
 			{
 				AppHost.ajpy().pdd.aafr( go, null, null, 0.5f );
-				amoy.__n49bd77805b73deabe7c1d383( string.Empty );
+				ValueLabel.__n49bd77805b73deabe7c1d383( string.Empty );
 			}
 			else
 			{
-				amoy.__n49bd77805b73deabe7c1d383( ResourceStrings2.mcs() );
+				ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mcs() );
 			}
 		}
 
-		ampa = false;
+		IsFillingControls = false;
 
 		EventBus.rst().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
 	}

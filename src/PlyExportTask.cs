@@ -96,7 +96,7 @@ internal sealed class PlyExportTask : ExportTask
 
 		foreach (ObjectGroup hdl in SceneState.stlObjects.Where(IncludeInAsciiVertices))
 		{
-			foreach (MeshModel fio in hdl.xgx())
+			foreach (MeshModel fio in hdl.GetAllMeshes())
 			{
 				WriteVertices(sw, fio);
 			}
@@ -116,7 +116,7 @@ internal sealed class PlyExportTask : ExportTask
 		
 		foreach (ObjectGroup hdl in SceneState.stlObjects.Where(IncludeInAsciiFaces))
 		{
-			foreach (MeshModel @add in hdl.xgx())
+			foreach (MeshModel @add in hdl.GetAllMeshes())
 			{
 				WriteFaces(sw, @add, GetVertexOffsets()[@where]);
 				@where++;
@@ -194,7 +194,7 @@ internal sealed class PlyExportTask : ExportTask
 
 		foreach (ObjectGroup hdl in SceneState.stlObjects.Where(IncludeInBinaryVertices))
 		{
-			foreach (MeshModel fio in hdl.xgx())
+			foreach (MeshModel fio in hdl.GetAllMeshes())
 			{
 				WriteVertices(bw, fio);
 			}
@@ -212,7 +212,7 @@ internal sealed class PlyExportTask : ExportTask
 
 		foreach (ObjectGroup hdl in SceneState.stlObjects.Where(IncludeInBinaryFaces))
 		{
-			foreach (MeshModel @add in hdl.xgx())
+			foreach (MeshModel @add in hdl.GetAllMeshes())
 			{
 				WriteFaces(bw, @add, GetVertexOffsets()[@where]);
 				@where++;

@@ -202,7 +202,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         // Bounds grows to cover every part added; SizeX, SizeY and SizeZ are read from it.
         Bounds.Merge(group.GetSecondaryBounds());
         // Names build up across calls, each followed by the same fixed suffix.
-        this.PartName = this.PartName + group.atpq + EncodedStringTable.LookupString(-2032509674);
+        this.PartName = this.PartName + group.Label + EncodedStringTable.LookupString(-2032509674);
         this.PartCount += 1;
 
         float newVolumeMM3 = group.__n34a5ee6d5d5298c7a2f55658();
@@ -215,14 +215,14 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         this.OriginalSizeX = group.xgz().dje_z4YYDLJFR_ejd;
         this.OriginalSizeY = group.xgz().dje_zSSQQKY5C_ejd;
         this.OriginalSizeZ = group.xgz().dje_zQ2HGKRSG_ejd;
-        Vector33 scale = group.xgx().First<MeshModel>().GetTranslation();
+        Vector33 scale = group.GetAllMeshes().First<MeshModel>().GetTranslation();
         this.ScaleX = scale.dje_z4YYDLJFR_ejd;
         this.ScaleY = scale.dje_zSSQQKY5C_ejd;
         this.ScaleZ = scale.dje_zQ2HGKRSG_ejd;
         // Face and vertex counts come from the first mesh only and are not multiplied by count,
         // unlike the volumes.
-        this.FaceCount += group.xgx().First<MeshModel>().GetTriangleIdCount();
-        this.VertexCount += group.xgx().First<MeshModel>().GetVertexCount();
+        this.FaceCount += group.GetAllMeshes().First<MeshModel>().GetTriangleIdCount();
+        this.VertexCount += group.GetAllMeshes().First<MeshModel>().GetVertexCount();
 
         this.AddVolume(addedVolumeMM3, group.PrintProfileId, false, count);
 
@@ -231,7 +231,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         // below.
         if (SceneState.GetMachine().Type == MachineType.Inkjet)
         {
-            float addedVolumeMM3Support = group.xgx().First<MeshModel>().ComputeHeightMoment();
+            float addedVolumeMM3Support = group.GetAllMeshes().First<MeshModel>().ComputeHeightMoment();
             Guid lGuid = Guid.Empty;
             if (SceneState.SecondaryPrintProfile != null)
                 lGuid = SceneState.SecondaryPrintProfile.PId;

@@ -30,7 +30,7 @@ internal sealed class PreviewPage : ElementBase2
 		base.OnChanged(e);
 		Mesh mesh = BuildPreviewModel();
 		ObjectGroup group = new ObjectGroup(EncodedStringTable.LookupString(-2032633329), mesh);
-		SceneState.undoHistory.mdn(new ModelRegistrar(group), false);
+		SceneState.undoHistory.RunStep(new ModelRegistrar(group), false);
 	}
 
 	/// <summary>

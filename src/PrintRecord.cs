@@ -381,16 +381,16 @@ sealed class PrintRecord
 	/// </summary>
 	public void AddItem(ProfileDataRecord data)
 	{
-		if (GetItems().Length <= data.asdw)
+		if (GetItems().Length <= data.SliceIndex)
 		{
 			return;
 		}
-		GetItems()[data.asdw] = new RegionStatistics(data);
+		GetItems()[data.SliceIndex] = new RegionStatistics(data);
 		SetMinY(0f);
-		SetMaxZ(Math.Max(GetMaxZ(), data.asea));
-		SetMinX(Math.Min(GetMinX(), GetItems()[data.asdw].GetMinX()));
-		SetMaxX(Math.Min(GetMaxX(), GetItems()[data.asdw].GetMinY()));
-		SetMaxY(Math.Max(GetMaxY(), GetItems()[data.asdw].GetMaxX()));
-		SetMinZ(Math.Max(GetMinZ(), GetItems()[data.asdw].GetMaxY()));
+		SetMaxZ(Math.Max(GetMaxZ(), data.TopMm));
+		SetMinX(Math.Min(GetMinX(), GetItems()[data.SliceIndex].GetMinX()));
+		SetMaxX(Math.Min(GetMaxX(), GetItems()[data.SliceIndex].GetMinY()));
+		SetMaxY(Math.Max(GetMaxY(), GetItems()[data.SliceIndex].GetMaxX()));
+		SetMinZ(Math.Max(GetMinZ(), GetItems()[data.SliceIndex].GetMaxY()));
 	}
 }

@@ -26,22 +26,22 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
         {
             // Only the first model of a group is processed. An empty group gives null and is
             // skipped, and a model that is not a Mesh is passed over.
-            MeshModel model = group.xgx().FirstOrDefault();
+            MeshModel model = group.GetAllMeshes().FirstOrDefault();
             if (model == null)
                 continue;
 
             if (model is MeshModel mesh)
             {
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.atpq);
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.atpq);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.Label);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.Label);
                 mesh.ylp(0, 0, false);
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476577), 20, 100, group.atpq);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476577), 20, 100, group.Label);
                 mesh.ylz();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476507), 30, 100, group.atpq);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476507), 30, 100, group.Label);
                 mesh.ymb();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476532), 40, 100, group.atpq);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476532), 40, 100, group.Label);
                 mesh.ymc();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 80, 100, group.atpq);
+                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 80, 100, group.Label);
                 // Only Item2 is kept, as ActiveIndex. The int array is dropped.
                 Tuple<int[], int> result = mesh.ylu(null);
                 mesh.ActiveIndex = result.Item2;
@@ -52,7 +52,7 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
         // exception in any step skips both.
         __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476523), 100, 100, string.Empty);
         isRunning = false;
-        completionCallback.Invoke(amfo, null);
+        completionCallback.Invoke(StopRequested, null);
     }
     #endregion
     #endregion

@@ -77,7 +77,7 @@ internal sealed class ProfileRegistry
         OnStepDone();
     }
 
-    public void mdn(ICommandTarget step, bool merge = false) => Execute(step, merge);
+    public void RunStep(ICommandTarget step, bool merge = false) => Execute(step, merge);
 
     public void Push(ICommandTarget step, bool merge) => Execute(step, merge);
 
@@ -103,8 +103,6 @@ internal sealed class ProfileRegistry
         redoStack.Push(step);
         OnStepDone();
     }
-
-    public void mdo() => Undo();
 
     /// <summary>Redoes the last undone step and moves it back to the undo stack.</summary>
     public void Redo()
@@ -151,7 +149,7 @@ internal sealed class ProfileRegistry
     public int GetRedoCount() => redoStack.Count;
 
     /// <summary>Number of changes (steps run, undone or redone) since the last save.</summary>
-    public int mdk() => changesSinceClean;
+    public int GetChangesSinceSave() => changesSinceClean;
 
     /// <summary>The project was saved: nothing is pending any more.</summary>
     public void MarkClean()
@@ -161,7 +159,7 @@ internal sealed class ProfileRegistry
     }
 
     /// <summary>Tells listeners the undo/redo state again (enable states of the undo and redo commands).</summary>
-    public void mdu() => RaiseChanged();
+    public void RefreshUndoState() => RaiseChanged();
 
     /// <summary>Descriptions of the undo steps, newest first.</summary>
     public List<string> GetDescriptions()
@@ -216,32 +214,32 @@ internal sealed class ProfileRegistry
     // Notifications sent by the steps for the objects they change
 
     /// <summary>Records that a step changed this object group.</summary>
-    public void mdi(ObjectGroup target)
+    public void AddChangedObject(ObjectGroup target)
     {
         if (target != null && !changedObjects.Contains(target))
             changedObjects.Add(target);
     }
 
     /// <summary>Refreshes the derived data (overlay) of a changed object group.</summary>
-    public void mdj(ObjectGroup target)
+    public void UpdateChangedObject(ObjectGroup target)
     {
         if (target == null)
             return;
-        mdi(target);
+        AddChangedObject(target);
         target.UpdateOverlay();
     }
 
-    public void MarkChanged(ObjectGroup target) => mdi(target);
+    public void MarkChanged(ObjectGroup target) => AddChangedObject(target);
 
-    public void MarkModified(ObjectGroup target) => mdi(target);
+    public void MarkModified(ObjectGroup target) => AddChangedObject(target);
 
-    public void Track(ObjectGroup target) => mdi(target);
+    public void Track(ObjectGroup target) => AddChangedObject(target);
 
-    public void NotifyChanging(ObjectGroup target) => mdi(target);
+    public void NotifyChanging(ObjectGroup target) => AddChangedObject(target);
 
-    public void Refresh(ObjectGroup target) => mdj(target);
+    public void Refresh(ObjectGroup target) => UpdateChangedObject(target);
 
-    public void NotifyChanged(ObjectGroup target) => mdj(target);
+    public void NotifyChanged(ObjectGroup target) => UpdateChangedObject(target);
 
     /// <summary>Object groups changed by the steps run so far.</summary>
     public List<ObjectGroup> GetChangedObjects() => new List<ObjectGroup>(changedObjects);

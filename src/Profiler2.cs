@@ -70,29 +70,29 @@ internal sealed partial class Profiler2 {
 	public static void EndPhase(ProfileSection a) { }
 
 	public void QueueInitial(PathShape a) {
-		a.ipo = PolygonKind.Part;
-		a.iqw(scale, halfGap, UseRelaxation, allowReverse);
+		a.ShapeKind = PolygonKind.Part;
+		a.Rebuild(scale, halfGap, UseRelaxation, allowReverse);
 		StartPhase(ProfileSection.Offset);
 		EndPhase(ProfileSection.Offset);
 		// An empty angle list still gets one try at 0.0.
-		if (a.iql.Count == 0) {
-			a.iql.Add(0.0);
+		if (a.CandidateAngles.Count == 0) {
+			a.CandidateAngles.Add(0.0);
 		}
 		Pending.Add(a);
 	}
 
 	public void AddFinished(PathShape a) {
-		a.ipo = PolygonKind.Part;
-		a.iqw(scale, halfGap, UseRelaxation, allowReverse);
+		a.ShapeKind = PolygonKind.Part;
+		a.Rebuild(scale, halfGap, UseRelaxation, allowReverse);
 		Finished.Add(a);
 	}
 
 	public void SetActive(PathShape a) {
-		a.ipo = PolygonKind.Sheet;
-		a.iqw(scale, 0.0, false, false);
+		a.ShapeKind = PolygonKind.Sheet;
+		a.Rebuild(scale, 0.0, false, false);
 		// irc is called only when the sheet's ipu winds counter-clockwise.
-		if (PolygonGeometry.IsCounterClockwise(a.ipu)) {
-			a.irc();
+		if (PolygonGeometry.IsCounterClockwise(a.CurrentPoints)) {
+			a.ReversePoints();
 		}
 		ActiveTrack = a;
 	}
@@ -109,12 +109,12 @@ internal sealed partial class Profiler2 {
 		// Sorted once, by ipz descending then iph ascending. Parts queued later are appended
 		// unsorted.
 		if (!sorted) {
-			Pending = Pending.OrderByDescending((PathShape a) => a.ipz).ThenBy((PathShape a) => a.iph).ToList();
+			Pending = Pending.OrderByDescending((PathShape a) => a.Priority).ThenBy((PathShape a) => a.IsLinkedCopy).ToList();
 			sorted = true;
 		}
 		PathShape current = Pending[0];
-		if (current.iql.Count == 0) {
-			current.iql.Add(0.0);
+		if (current.CandidateAngles.Count == 0) {
+			current.CandidateAngles.Add(0.0);
 		}
 		List<HandlePair> results = new List<HandlePair>();
 		// Result order follows thread timing, and PickBest keeps the first of equal candidates, so
@@ -122,9 +122,9 @@ internal sealed partial class Profiler2 {
 		if (UseParallel) {
 			// Each angle rotates its own copy, so threads never share a shape; results is locked
 			// because List is not thread-safe.
-			Parallel.ForEach(current.iql, (double angle) => {
+			Parallel.ForEach(current.CandidateAngles, (double angle) => {
 				PathShape candidate = new PathShape(current);
-				candidate.iri(angle);
+				candidate.RotatePoints(angle);
 				LongVector position;
 				if (TryPlace(candidate, out position)) {
 					lock (SyncRoot)
@@ -136,22 +136,22 @@ internal sealed partial class Profiler2 {
 		} else {
 			// Every pair here holds the same current object, so only the chosen angle and position
 			// are used below.
-			foreach (double t in current.iql) {
-				current.iri(t);
+			foreach (double t in current.CandidateAngles) {
+				current.RotatePoints(t);
 				if (TryPlace(current, out var position)) {
 					results.Add(new HandlePair(current, position, t));
 				}
-				current.irj();
+				current.RestoreBasePoints();
 			}
 		}
 		HandlePair best = PickBest(results);
 		if (best != null) {
-			current.iri(best.weight);
-			current.ips = best.weight;
+			current.RotatePoints(best.weight);
+			current.Rotation = best.weight;
 			// ipt moves ipu[0] onto best.origin, e.g. origin (100,50) and ipu[0] (20,10) give
 			// (80,40).
-			current.ipt = best.origin - current.ipu[0];
-			current.irh(ref current.ipt);
+			current.PlacementOffset = best.origin - current.CurrentPoints[0];
+			current.Move(ref current.PlacementOffset);
 			Finished.Add(current);
 		} else {
 			Failed.Add(current);
@@ -180,7 +180,7 @@ internal sealed partial class Profiler2 {
 			if (!outer.IsDone) {
 				lock (SyncRoot)
 				{
-					Warnings.Add(ResourceStrings.GetString(1582506182) + t.ipl + ResourceStrings.GetString(1582503020) + a.ipl);
+					Warnings.Add(ResourceStrings.GetString(1582506182) + t.Label + ResourceStrings.GetString(1582503020) + a.Label);
 				}
 			} else {
 				list.AddRange(outer.Loops);
@@ -215,29 +215,29 @@ internal sealed partial class Profiler2 {
 	private void FilterSmallHoles() {
 		float minArea = float.MaxValue;
 		foreach (PathShape item in Pending) {
-			float area = GeometryUtil.SignedArea(item.ipi);
+			float area = GeometryUtil.SignedArea(item.Outline);
 			if (area < minArea) {
 				minArea = area;
 			}
 		}
 		foreach (PathShape item in Finished) {
-			float area = GeometryUtil.SignedArea(item.ipi);
+			float area = GeometryUtil.SignedArea(item.Outline);
 			if (area < minArea) {
 				minArea = area;
 			}
 		}
 		foreach (PathShape item in Pending) {
-			if (!(item.iqa < minArea)) {
+			if (!(item.SmallestHoleArea < minArea)) {
 				continue;
 			}
 			List<Vector2[]> list = new List<Vector2[]>();
-			foreach (Vector2[] array in item.ipj) {
+			foreach (Vector2[] array in item.Holes) {
 				if (Math.Abs(GeometryUtil.SignedArea(array)) > minArea) {
 					list.Add(array);
 				}
 			}
-			item.ipj = list;
-			item.iqw(scale, halfGap, UseRelaxation, allowReverse);
+			item.Holes = list;
+			item.Rebuild(scale, halfGap, UseRelaxation, allowReverse);
 		}
 	}
 
@@ -284,7 +284,7 @@ internal sealed partial class Profiler2 {
 			// With nothing placed, iqo is used unless a counter-clockwise free polygon reports it
 			// Outside.
 			if (Finished.Count == 0) {
-				LongVector center = ActiveTrack.iqo();
+				LongVector center = ActiveTrack.GetCenter();
 				PointLocation location = PointLocation.Unknown;
 				bool useCenter = true;
 				foreach (LongVector[] array2 in a) {
@@ -300,7 +300,7 @@ internal sealed partial class Profiler2 {
 					}
 				}
 				if (useCenter) {
-					d = ActiveTrack.iqo();
+					d = ActiveTrack.GetCenter();
 					return d;
 				}
 			}
@@ -311,9 +311,9 @@ internal sealed partial class Profiler2 {
 						d = array3[i];
 						continue;
 					}
-					LongVector offset = d - ActiveTrack.iqo();
+					LongVector offset = d - ActiveTrack.GetCenter();
 					long bestDistance = offset.LengthSquared();
-					offset = array3[i] - ActiveTrack.iqo();
+					offset = array3[i] - ActiveTrack.GetCenter();
 					if (offset.LengthSquared() < bestDistance) {
 						d = array3[i];
 					}
@@ -361,9 +361,9 @@ internal sealed partial class Profiler2 {
 				}
 			}
 			else if (nestOrigin == NestOrigin2.Center) {
-				LongVector offset = best.origin - ActiveTrack.iqo();
+				LongVector offset = best.origin - ActiveTrack.GetCenter();
 				long bestDistance = offset.LengthSquared();
-				offset = a[i].origin - ActiveTrack.iqo();
+				offset = a[i].origin - ActiveTrack.GetCenter();
 				if (offset.LengthSquared() < bestDistance) {
 					best = a[i];
 				}
@@ -395,8 +395,8 @@ internal sealed partial class Profiler2 {
 	/// gives 25.
 	/// </summary>
 	public float ComputeCoverage() {
-		float num = (float)ActiveTrack.iqp().aimg / (float)scale;
-		float num2 = (float)ActiveTrack.iqp().Y / (float)scale;
+		float num = (float)ActiveTrack.GetSize().aimg / (float)scale;
+		float num2 = (float)ActiveTrack.GetSize().Y / (float)scale;
 		// Returns 0 before any division when nothing is placed.
 		if (Finished.Count == 0) {
 			return 0f;
@@ -405,7 +405,7 @@ internal sealed partial class Profiler2 {
 		Vector2 max = new Vector2(float.MinValue, float.MinValue);
 		float num3 = 0f;
 		foreach (PathShape shape in Finished) {
-			foreach (Vector2[] item in shape.iqt()) {
+			foreach (Vector2[] item in shape.GetPlacedPolygons()) {
 				num3 += GeometryUtil.SignedArea(item);
 				foreach (Vector2 point in item) {
 					min.dje_zTB2J43P4_ejd = Math.Min(point.dje_zTB2J43P4_ejd, min.dje_zTB2J43P4_ejd);

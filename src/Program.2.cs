@@ -191,17 +191,17 @@ internal sealed class SliceSettingsPanel : IPresenter
 
     public SliceSettingsPanel(ISceneNode node) : base(node, ResourceStrings2.mvu(), typeof(GuideOverlay))
     {
-        ampi();
+        LoadSettings();
         // Both subscriptions refresh the enabled state when the scene or a binding changes.
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), ampb());
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), ampb());
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), GetSubscriberId());
+        EventBus.rst().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), GetSubscriberId());
         // Sets the initial enabled state from the current selection.
         __n78dd573e308160cefd5fb3a9();
     }
 
     protected override void BuildControls()
     {
-        ggh(true);
+        LayOutControlRow(true);
         section = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mvu(), null);
         settingsGrid = AppHost.ControlToolkit.CreateSelectableItem(null);
         colorOption = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mvv());
@@ -219,7 +219,7 @@ internal sealed class SliceSettingsPanel : IPresenter
         settingsGrid.SetOptions(new object[]{ResourceStrings2.mlm(), reducePercent});
         settingsGrid.SetOptions(new object[]{keepSliceCurves});
         section.AddChild(settingsGrid);
-        amou.AddChildren(new IPropertyBag[]{section, amox});
+        RootNode.AddChildren(new IPropertyBag[]{section, ControlRow});
     }
 
     protected override void InitializeContent()
@@ -236,7 +236,7 @@ internal sealed class SliceSettingsPanel : IPresenter
     {
         // ampa is set while the enabled state is being updated, so binding events raised by that
         // update return here instead of starting another refresh.
-        if (ampa)
+        if (IsFillingControls)
         {
             return;
         }
@@ -298,12 +298,12 @@ internal sealed class SliceSettingsPanel : IPresenter
 
         // Guard against re-entry; SetEnabledState can raise binding changes that would call back
         // into OnBindingChanged.
-        ampa = true;
+        IsFillingControls = true;
         int count = GetSelectedModels().Count;
         // An empty selection disables the panel, so a reduction job cannot be started with no
         // models.
         SetEnabledState(count > 0);
-        ampa = false;
+        IsFillingControls = false;
     }
 
     public override void Dispose()

@@ -39,7 +39,7 @@ public static class Program
 
         AppStartup.ApplyPlatform(false);
         AppStartup.acly(factory, controlFactory, new CommandRouter(), new KeyConverter(), logger, glApi, splitter, default(FCore.WhiteLabel?));
-        ConfigLoader.abix(args);
+        ConfigLoader.ProcessStartupArgs(args);
 
         MainForm mainForm = AppStartup.dialogFactory.CreateTimer();
         AppStartup.SetMainWindow(new DocumentManager(mainForm));

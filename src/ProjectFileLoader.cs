@@ -31,7 +31,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 			LoadProjectFile();
 			return;
 		}
-		amfs = EncodedStringTable.LookupString(-2032616691) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032616938) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032616820) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032617206);
+		ErrorMessage = EncodedStringTable.LookupString(-2032616691) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032616938) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032616820) + Environment.NewLine + Environment.NewLine + EncodedStringTable.LookupString(-2032617206);
 	}
 
 	private void LoadProjectFile()
@@ -92,7 +92,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 		}
 		catch (FirmwareException firmwareException)
 		{
-			amfs = firmwareException.Message;
+			ErrorMessage = firmwareException.Message;
 			return;
 		}
 		foreach (ObjectGroup item in renvatixFile.GetStlObjects())

@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 public partial struct Ray
 {
     [UnscopedRef] public ref Vector3 Origin => ref origin;
-    [UnscopedRef] public ref Vector3 abbh => ref origin;
+    [UnscopedRef] public ref Vector3 Start => ref origin;
     /// <summary>Unit direction.</summary>
     [UnscopedRef] public ref Vector3 Direction => ref direction;
     [UnscopedRef] public ref Vector3 abbi => ref direction;
@@ -16,7 +16,6 @@ public partial struct Ray
 
     public Vector3 PointAt(float distance) => StepFrom(distance);
     public Vector3 GetPoint(float distance) => StepFrom(distance);
-    public Vector3 abbk(float distance) => StepFrom(distance);
 
     /// <summary>The point of the ray (never behind its origin) nearest to <paramref name="point"/>.</summary>
     public Vector3 ClosestPoint(Vector3 point)

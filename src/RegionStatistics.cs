@@ -31,22 +31,22 @@ internal sealed class RegionStatistics
 
     public RegionStatistics(ProfileDataRecord record)
     {
-        this.SetScale(record.asdy);
+        this.SetScale(record.CenterZ);
         this.SetOffset(0f);
         // Min and Max throw InvalidOperationException on an empty sequence, so an empty record
         // leaves count, total and all four bounds at zero.
-        if (record.qvh().Count == 0)
+        if (record.GetContourList().Count == 0)
         {
             return;
         }
-        this.SetCount((uint)record.qvh().Count);
+        this.SetCount((uint)record.GetContourList().Count);
         // The sum is computed before narrowing to float, so large totals lose precision only once.
-        this.SetTotal((float)System.Linq.Enumerable.Sum(record.qvh(), (Contour contour) => contour.ink()));
+        this.SetTotal((float)System.Linq.Enumerable.Sum(record.GetContourList(), (Contour contour) => contour.ink()));
         // Minimums come from each contour's ilj and maximums from its ili; the two are not mixed.
-        this.SetMinX((float)System.Linq.Enumerable.Min(record.qvh(), (Contour contour) => contour.ilj.dje_zTB2J43P4_ejd));
-        this.SetMinY((float)System.Linq.Enumerable.Min(record.qvh(), (Contour contour) => contour.ilj.dje_z2TBKPFUF_ejd));
-        this.SetMaxX((float)System.Linq.Enumerable.Max(record.qvh(), (Contour contour) => contour.ili.dje_zTB2J43P4_ejd));
-        this.SetMaxY((float)System.Linq.Enumerable.Max(record.qvh(), (Contour contour) => contour.ili.dje_z2TBKPFUF_ejd));
+        this.SetMinX((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.ilj.dje_zTB2J43P4_ejd));
+        this.SetMinY((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.ilj.dje_z2TBKPFUF_ejd));
+        this.SetMaxX((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.ili.dje_zTB2J43P4_ejd));
+        this.SetMaxY((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.ili.dje_z2TBKPFUF_ejd));
     }
 
     public float GetScale()

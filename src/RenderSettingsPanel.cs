@@ -42,7 +42,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 		displaySettings.SetOptions(new object[] { mirrorZToggle });
 		displaySettings.SetOptions(new object[] { copyToggle });
 		container.AddChild(displaySettings);
-		amou.AddChildren(new IPropertyBag[] { container, amox });
+		RootNode.AddChildren(new IPropertyBag[] { container, ControlRow });
 	}
 
 	protected override void OnSecondaryChanged(object sender, EventArgs e)
@@ -64,9 +64,9 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 	{
 		if (AppSettings.GetActiveView() == null)
 		{
-			ampa = true;
+			IsFillingControls = true;
 			SetSecondaryControlEnabled(AppSettings.CountDisplayModels() > 0);
-			ampa = false;
+			IsFillingControls = false;
 		}
 	}
 

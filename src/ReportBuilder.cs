@@ -46,8 +46,8 @@ internal sealed partial class ReportBuilder {
 			ItemNameAttribute info = property.GetCustomAttribute(typeof(ItemNameAttribute)) as ItemNameAttribute;
 			if (info == null) continue;
 			string name = property.Name;
-			if (!string.IsNullOrEmpty(info.audc)) {
-				name = info.audc;
+			if (!string.IsNullOrEmpty(info.Name)) {
+				name = info.Name;
 			}
 			Expression item = null;
 			if (property.PropertyType.Name.Equals(EncodedStringTable.LookupString(-2032631915))) {

@@ -42,7 +42,7 @@ internal sealed class ReportCommand : ElementBase2
             string[] parts = new string[9];
             parts[0] = group.Id.ToString();
             parts[1] = EncodedStringTable.LookupString(-2032500816);
-            parts[2] = group.atpq;
+            parts[2] = group.Label;
             parts[3] = EncodedStringTable.LookupString(-2032500816);
             string size = group.__n34a5ee6d5d5298c7a2f55658().ToString(EncodedStringTable.LookupString(-2032524594));
             parts[4] = size;

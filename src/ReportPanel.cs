@@ -19,8 +19,8 @@ internal sealed class ReportPanel : IPresenter
 	public ReportPanel(ISceneNode form)
 		: base(form, ResourceStrings2.kpf(), typeof(SamplePreview))
 	{
-		ampi();
-		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, ampb());
+		LoadSettings();
+		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -30,7 +30,7 @@ internal sealed class ReportPanel : IPresenter
 	/// </summary>
 	protected override void BuildControls()
 	{
-		ggh(true);
+		LayOutControlRow(true);
 		autoOrientateItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.kpf(), null);
 		displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
 		optimizationSetting = AppHost.ControlToolkit.CreateEnumRadioGroup<AutoOrientateOptimization>(nameof(AutoOrientateSettings.OptimizeOrientationFor), OnSettingChanged);
@@ -45,7 +45,7 @@ internal sealed class ReportPanel : IPresenter
 		displaySettings.SetOptions(new object[] { criticalAngleSetting });
 		displaySettings.SetOptions(new object[] { resetOrientationButton });
 		autoOrientateItem.AddChild(displaySettings);
-		BindingManager.AddChildren(new IPropertyBag[] { autoOrientateItem, amox });
+		BindingManager.AddChildren(new IPropertyBag[] { autoOrientateItem, ControlRow });
 	}
 
 	protected override void __n4dd8aa05b8004472b2074318()
@@ -108,7 +108,7 @@ internal sealed class ReportPanel : IPresenter
 	/// </summary>
 	private void OnSettingChanged(object a, EventArgs d)
 	{
-		if (ampa)
+		if (IsFillingControls)
 		{
 			return;
 		}
@@ -126,9 +126,9 @@ internal sealed class ReportPanel : IPresenter
 		{
 			return;
 		}
-		ampa = true;
+		IsFillingControls = true;
 		__n21cfb6e929753bc7bf75d074(AppSettings.CountDisplayModels() > 0);
-		ampa = false;
+		IsFillingControls = false;
 	}
 
 	private void OnResetClicked(object c, EventArgs args)

@@ -24,8 +24,8 @@ internal sealed class ScaledState : CreationTimestamp, ICommandTarget
 		this.GetTarget().SetAngle(this.GetOldScale());
 		// Same order as ApplyFirstValue: both undo-history calls on the target, then the preview
 		// refresh, then the slicing refresh.
-		SceneState.undoHistory.mdi(this.GetTarget());
-		SceneState.undoHistory.mdj(this.GetTarget());
+		SceneState.undoHistory.AddChangedObject(this.GetTarget());
+		SceneState.undoHistory.UpdateChangedObject(this.GetTarget());
 		SceneState.RefreshPreview();
 		SceneState.RefreshSlicing();
 	}
@@ -33,8 +33,8 @@ internal sealed class ScaledState : CreationTimestamp, ICommandTarget
 	public void ApplyFirstValue()
 	{
 		this.GetTarget().SetAngle(this.GetScale());
-		SceneState.undoHistory.mdi(this.GetTarget());
-		SceneState.undoHistory.mdj(this.GetTarget());
+		SceneState.undoHistory.AddChangedObject(this.GetTarget());
+		SceneState.undoHistory.UpdateChangedObject(this.GetTarget());
 		SceneState.RefreshPreview();
 		SceneState.RefreshSlicing();
 	}
@@ -47,7 +47,7 @@ internal sealed class ScaledState : CreationTimestamp, ICommandTarget
 	public string Describe()
 	{
 		float oldScale = this.GetOldScale();
-		return "Change Scale " + this.GetTarget().atpq + " to " + oldScale.ToString();
+		return "Change Scale " + this.GetTarget().Label + " to " + oldScale.ToString();
 	}
 	public ObjectGroup GetTarget()
 	{

@@ -68,7 +68,7 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 
 		public string GetDisplayName()
 		{
-			return EncodedStringTable.LookupString(-2032522585) + GetSceneObject().atpq;
+			return EncodedStringTable.LookupString(-2032522585) + GetSceneObject().Label;
 		}
 	
     // ICommandTarget: do, undo (run in reverse order by groups), redo, description.

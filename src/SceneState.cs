@@ -92,11 +92,11 @@ internal static partial class SceneState
     /// combinedTransform always equals currentOffset * currentScale after either setter runs.
     /// Writes have to go through SetCurrentOffset and SetCurrentScale or the product goes stale.
     /// </summary>
-    private static Matrix42 currentOffset = Matrix42.wxz;
-    private static Matrix42 currentScale = Matrix42.wxz;
-    private static Matrix42 combinedTransform = Matrix42.wxz;
-    private static Matrix42 savedOffset = Matrix42.wxz;
-    private static Matrix42 savedScale = Matrix42.wxz;
+    private static Matrix42 currentOffset = Matrix42.IdentityTransform;
+    private static Matrix42 currentScale = Matrix42.IdentityTransform;
+    private static Matrix42 combinedTransform = Matrix42.IdentityTransform;
+    private static Matrix42 savedOffset = Matrix42.IdentityTransform;
+    private static Matrix42 savedScale = Matrix42.IdentityTransform;
 
     public static ref LayoutMode viewMode => ref AppSettings.ViewMode;
     public static ref CameraModeKind cameraMode => ref AppSettings.RenderStyle;
@@ -337,9 +337,9 @@ internal static partial class SceneState
         // Names are lowered before they go into the list, so the comparison ignores case. The
         // copy's own name is included too if that copy already sits in stlObjects or linkedCopies.
         List<string> names = new List<string>();
-        names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
+        names.AddRange(stlObjects.Select(io => io.Label.ToLower()));
         names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
-        targetmachine.atpq = StringUtil.GetUniqueName(names, targetmachine.atpq, false, true);
+        targetmachine.Label = StringUtil.GetUniqueName(names, targetmachine.Label, false, true);
     }
 
     public static void EnsureUniqueMachineName(FCore.pelleria.Machine targetmachine)
@@ -409,7 +409,7 @@ internal static partial class SceneState
 
                                 ObjectThumbnail texture = new ObjectThumbnail(uniquekey);
 
-                                BitmapTexture background = new BitmapTexture(image, Matrix42.xbd(machine.SizeX, machine.SizeY, 1));
+                                BitmapTexture background = new BitmapTexture(image, Matrix42.CreateScale(machine.SizeX, machine.SizeY, 1));
                                 texture.xgx().Add(background);
 
                                 // Published only after the cache holds the thumbnail, so receivers
@@ -455,7 +455,7 @@ internal static partial class SceneState
                                     ObjectThumbnail texture = new ObjectThumbnail(uniquekey); // buffers for platform and background
                                     // Only the first mesh of the first imported object is used as
                                     // the platform.
-                                    MeshModel platform = part.Objects.First().xgx().First();
+                                    MeshModel platform = part.Objects.First().GetAllMeshes().First();
 
                                     platform.SetUpdating(false);
                                     platform.HideCreases = true;
@@ -560,7 +560,7 @@ internal static partial class SceneState
         }
 
         // Sorted by atpq, so the result follows the name rather than the insertion order.
-        foreach (var part in stlObjects.Where(a => a.atpr).Where(f => layers.Contains(f.GetAlignment())).OrderBy(b => b.atpq))
+        foreach (var part in stlObjects.Where(a => a.atpr).Where(f => layers.Contains(f.GetAlignment())).OrderBy(b => b.Label))
         {
             // The X/Y range test uses the secondary bounds, while voj below is given the primary
             // bounds.
@@ -632,8 +632,8 @@ internal static partial class SceneState
         // The window's parts (AppSettings.GetObjects) beside the scene's, as the slice session takes them.
         foreach (ObjectGroup f in GetSliceableParts(true).Concat(GetWindowParts()))
         {
-            var icon = DrawingHelpers.CreateShapeIcon(f.xgx().First().GetColor(), 15, 15, false);
-            items.Add(new LayerPreview(f.atpq, f.__n34a5ee6d5d5298c7a2f55658(), f.GetInkjetHeight(), icon));
+            var icon = DrawingHelpers.CreateShapeIcon(f.GetAllMeshes().First().GetColor(), 15, 15, false);
+            items.Add(new LayerPreview(f.Label, f.__n34a5ee6d5d5298c7a2f55658(), f.GetInkjetHeight(), icon));
         }
 
         foreach (FLinkedCopy c in GetSliceableLinkedCopies())
@@ -913,7 +913,7 @@ internal static partial class SceneState
     {
         CompositeGroup commands = BuildUndoCommands(null);
 
-        undoHistory.mdn(commands, onlyactive);
+        undoHistory.RunStep(commands, onlyactive);
     }
 
     public static CompositeGroup BuildUndoCommands(List<ObjectGroup> inputoptional)
@@ -935,27 +935,27 @@ internal static partial class SceneState
             Boolean identity = false;
             Boolean translationOnly = false;
 
-            foreach (MeshModel mesh in part.xgx())
+            foreach (MeshModel mesh in part.GetAllMeshes())
             {
                 transform = mesh.TakePendingTransform();
                 // Matrix42.wya skips this mesh and Matrix42.wxz produces no command. Only other
                 // values become an ObjectPicker.
-                if (transform == Matrix42.wya)
+                if (transform == Matrix42.ZeroMatrix)
                     continue;
-                else if (transform != Matrix42.wxz)
+                else if (transform != Matrix42.IdentityTransform)
                 {
                     // First pattern: when the nine accessors match the 0/1 values tested here,
                     // both flags are set. The flags belong to the part and are shared by all its
                     // meshes once set.
-                    if (transform.wyq() == 0 &&
-                        transform.wyw() == 0 &&
-                        transform.wze() == 0 &&
-                        transform.wys() == 0 &&
-                        transform.wza() == 0 &&
-                        transform.wzg() == 0 &&
-                        transform.wyo() == 1 &&
-                        transform.wyy() == 1 &&
-                        transform.wzi() == 1)
+                    if (transform.Row0Y() == 0 &&
+                        transform.Row1X() == 0 &&
+                        transform.Row2X() == 0 &&
+                        transform.Row0Z() == 0 &&
+                        transform.Row1Z() == 0 &&
+                        transform.Row2Y() == 0 &&
+                        transform.Row0X() == 1 &&
+                        transform.Row1Y() == 1 &&
+                        transform.Row2Z() == 1)
                     {
                         identity = true;
                         translationOnly = true;
@@ -963,15 +963,15 @@ internal static partial class SceneState
 
                     // Second pattern: this sets only translationOnly and never clears a flag the
                     // first pattern set.
-                    if (transform.wyo() != 0 &&
-                        transform.wyw() != 0 &&
-                        transform.wyq() != 0 &&
-                        transform.wyy() != 0 &&
-                        transform.wys() == 0 &&
-                        transform.wza() == 0 &&
-                        transform.wzi() == 1 &&
-                        transform.wze() == 0 &&
-                        transform.wzg() == 0)
+                    if (transform.Row0X() != 0 &&
+                        transform.Row1X() != 0 &&
+                        transform.Row0Y() != 0 &&
+                        transform.Row1Y() != 0 &&
+                        transform.Row0Z() == 0 &&
+                        transform.Row1Z() == 0 &&
+                        transform.Row2Z() == 1 &&
+                        transform.Row2X() == 0 &&
+                        transform.Row2Y() == 0)
                     {
                         translationOnly = true;
                     }
@@ -987,7 +987,7 @@ internal static partial class SceneState
                     // resultScale is passed by ref into the command and reset to Matrix42.wxz at
                     // the end of this block. Without the reset, the same change would become a
                     // second command on the next call.
-                    if (lattice.resultScale != Matrix42.wxz)
+                    if (lattice.resultScale != Matrix42.IdentityTransform)
                     {
                         if (lattice.xhd())
                         {
@@ -1045,17 +1045,17 @@ internal static partial class SceneState
                         {
                             result.AddChild(new TransformApplier(ref lattice.resultScale, lattice, part, null, false));
                         }
-                        lattice.resultScale = Matrix42.wxz;
+                        lattice.resultScale = Matrix42.IdentityTransform;
                     }
                 }
                 else
                 {
-                    foreach (MeshModel mesh in child.xgx())
+                    foreach (MeshModel mesh in child.GetAllMeshes())
                     {
                         transform = mesh.TakePendingTransform();
-                        if (transform == Matrix42.wya)
+                        if (transform == Matrix42.ZeroMatrix)
                             continue;
-                        else if (transform != Matrix42.wxz)
+                        else if (transform != Matrix42.IdentityTransform)
                         {
                             // Attached meshes keep the fast-path flags only while their transform
                             // equals the last one seen on a mesh. A different transform clears
@@ -1075,9 +1075,9 @@ internal static partial class SceneState
         foreach (FLinkedCopy copy in linkedCopies)
         {
             transform = copy.ConsumeTransform();
-            if (transform == Matrix42.wya)
+            if (transform == Matrix42.ZeroMatrix)
                 continue;
-            else if (transform != Matrix42.wxz)
+            else if (transform != Matrix42.IdentityTransform)
             {
                 LinkedCopyCommand command = new LinkedCopyCommand(transform, copy);
                 result.AddChild(command);
@@ -1119,8 +1119,8 @@ internal static partial class SceneState
         // the first saved pair, and both live values are set to Matrix42.wxz while saved.
         savedOffset = GetCurrentOffset();
         savedScale = GetCurrentScale();
-        SetCurrentOffset(Matrix42.wxz);
-        SetCurrentScale(Matrix42.wxz);
+        SetCurrentOffset(Matrix42.IdentityTransform);
+        SetCurrentScale(Matrix42.IdentityTransform);
     }
 
     public static void RestoreTransform()
@@ -1191,7 +1191,7 @@ internal static partial class SceneState
         {
             element.SetHidden(onlyactive);
         }
-        undoHistory.mdu();
+        undoHistory.RefreshUndoState();
 
         AppHost.lof.SetHidden(true);
         AppHost.log.SetHidden(true);
@@ -1249,7 +1249,7 @@ internal static partial class SceneState
             if (!part.atpr)
                 continue;
 
-            foreach (MeshModel mesh in part.xgx())
+            foreach (MeshModel mesh in part.GetAllMeshes())
             {
                 mesh.Render(default(DrawOptions?), null);
             }
@@ -1525,13 +1525,13 @@ internal static partial class SceneState
                 max.dje_zQ2HGKRSG_ejd > sizeZ)
             {
                 outsideXyCount++;
-                outsideXyNames = outsideXyNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
+                outsideXyNames = outsideXyNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
             // A part may sit up to 0.0001 below zero before it counts as below the plate.
             if (min.dje_zQ2HGKRSG_ejd < -0.0001f)
             {
                 belowPlateCount++;
-                belowPlateNames = belowPlateNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
+                belowPlateNames = belowPlateNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
             if (part.GetAlignment() == DisplayLayer.Single && part.overlay != null && part.overlay.nwz() && !part.overlay.nvw)
             {
@@ -1541,19 +1541,19 @@ internal static partial class SceneState
                 if (supportCount > 0)
                 {
                     supportVolumeTotal += supportCount;
-                    supportNames = supportNames + part.atpq + EncodedStringTable.LookupString(-2032513939) + supportCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495304() + EncodedStringTable.LookupString(-2032509674);
+                    supportNames = supportNames + part.Label + EncodedStringTable.LookupString(-2032513939) + supportCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495304() + EncodedStringTable.LookupString(-2032509674);
                 }
                 int extra = part.overlay.nxc();
                 if (extra > 0)
                 {
                     extraCount += extra;
-                    extraNames = extraNames + part.atpq + EncodedStringTable.LookupString(-2032513939) + extra.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText237() + EncodedStringTable.LookupString(-2032509674);
+                    extraNames = extraNames + part.Label + EncodedStringTable.LookupString(-2032513939) + extra.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText237() + EncodedStringTable.LookupString(-2032509674);
                 }
                 int warnings = part.overlay.nxb();
                 if (warnings > 0)
                 {
                     warnCount++;
-                    warnNames = warnNames + part.atpq + EncodedStringTable.LookupString(-2032513939) + warnings.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText274() + EncodedStringTable.LookupString(-2032509674);
+                    warnNames = warnNames + part.Label + EncodedStringTable.LookupString(-2032513939) + warnings.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText274() + EncodedStringTable.LookupString(-2032509674);
                 }
             }
             // Only Single-layer parts count as floating. Any minimum Z above zero qualifies, with
@@ -1561,12 +1561,12 @@ internal static partial class SceneState
             if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd > 0f)
             {
                 floatingCount++;
-                floatingNames = floatingNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
+                floatingNames = floatingNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
-            if (part.GetAlignment() == DisplayLayer.Single && GetSettings().WarnForBrokenModelsOnPlatform && part.xgx().Count > 0 && part.xgx()[0].HasMarks())
+            if (part.GetAlignment() == DisplayLayer.Single && GetSettings().WarnForBrokenModelsOnPlatform && part.GetAllMeshes().Count > 0 && part.GetAllMeshes()[0].HasMarks())
             {
                 brokenModelCount++;
-                brokenModelNames = brokenModelNames + part.atpq + EncodedStringTable.LookupString(-2032509674);
+                brokenModelNames = brokenModelNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
         }
     }
@@ -1832,7 +1832,7 @@ internal static partial class SceneState
         {
             foreach (ObjectGroup part in stlObjects)
             {
-                part.xgx().First().SetVisibleColor(GetPrintProfile().GetBackgroundColor());
+                part.GetAllMeshes().First().SetVisibleColor(GetPrintProfile().GetBackgroundColor());
             }
         }
         MessageBus.GetInstance().Publish(new aww());

@@ -10,7 +10,7 @@ internal static partial class SceneState
     public static void SortObjectNames(FCore.fobject.FLinkedCopy copy)
     {
         List<string> names = new List<string>();
-        names.AddRange(stlObjects.Select(io => io.atpq.ToLower()));
+        names.AddRange(stlObjects.Select(io => io.Label.ToLower()));
         names.AddRange(linkedCopies.Select(ui => ui.CopyName.ToLower()));
         copy.CopyName = StringUtil.GetUniqueName(names, copy.CopyName, false, true);
     }

@@ -50,7 +50,7 @@ internal sealed class SelectionBehavior : ScreenBase
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.anpg);
-            SceneState.undoHistory.mdn(new EventBinding(node, SceneState.objectSelection.PendingTransform.xai()), false);
+            SceneState.undoHistory.RunStep(new EventBinding(node, SceneState.objectSelection.PendingTransform.ExtractTranslation()), false);
         }
     }
 

@@ -202,7 +202,7 @@ internal sealed class SelectionHelper
 
             }
 
-            SceneState.undoHistory.mdn(group, false);
+            SceneState.undoHistory.RunStep(group, false);
 
             return true;
         }

@@ -54,7 +54,7 @@ internal sealed class SelectionPage : PersistentControl
 			return;
 		}
 		// First throws if the group holds no mesh model.
-		MeshModel model = group.xgx().First<MeshModel>();
+		MeshModel model = group.GetAllMeshes().First<MeshModel>();
 		model.SmoothFaces(holder.Parts.Select((Triangle6 part) => part.GetLayer()).ToList());
 		// Process runs after smoothing so the model reflects the changed faces.
 		model.Process();

@@ -49,7 +49,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
         foreach (object item in new object[] { selectionInfo, modeCombo, distanceSlider, supportInfo, splitOption })
             displaySettings.SetOptions(new object[] { item });
         titleItem.AddChild(displaySettings);
-        amou.AddChildren(new IPropertyBag[] { titleItem, amox });
+        RootNode.AddChildren(new IPropertyBag[] { titleItem, ControlRow });
     }
 
     private void OnShellPicked(DocumentLoadedArgs e)

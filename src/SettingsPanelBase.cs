@@ -19,22 +19,22 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     protected bool flagB;
 
     /// <summary>Set while the panel fills its controls, so their change handlers do nothing.</summary>
-    protected bool ampa { get => flagA; set => flagA = value; }
+    protected bool IsFillingControls { get => flagA; set => flagA = value; }
     protected bool isUpdating { get => flagA; set => flagA = value; }
     protected bool IsUpdating { get => flagA; set => flagA = value; }
     /// <summary>Set while the panel's job runs; Apply then stops it instead of starting another.</summary>
     protected bool ggg { get => flagB; set => flagB = value; }
     /// <summary>The id the panel subscribes to the event bus under.</summary>
-    protected Guid ampb() => GetInstanceId();
+    protected Guid GetSubscriberId() => GetInstanceId();
     /// <summary>The main (apply) and secondary buttons under the names some panels use.</summary>
     protected IImageItem primaryButton { get => mainItem; set => mainItem = value; }
-    protected IImageItem amow { get => secondaryItem; set => secondaryItem = value; }
-    protected IColorItem amoy { get => valueLabel; set => valueLabel = value; }
+    protected IImageItem SecondaryButton { get => secondaryItem; set => secondaryItem = value; }
+    protected IColorItem ValueLabel { get => valueLabel; set => valueLabel = value; }
     /// <summary>The panel's root node (the container its groups are added to).</summary>
-    protected ISceneNode amou => node;
+    protected ISceneNode RootNode => node;
     protected ISceneNode BindingManager => node;
     /// <summary>The panel's row of main control, label and secondary control.</summary>
-    protected IDisplaySettings amox { get => grid; set => grid = value; }
+    protected IDisplaySettings ControlRow { get => grid; set => grid = value; }
 
     // Panels that build their controls in OnLoaded leave this empty.
     protected virtual void BuildControls() {

@@ -7,7 +7,7 @@ internal abstract partial class SettingsPanelBase
     /// <summary>True while the panel's job runs.</summary>
     protected bool Starting => ggg;
 
-    protected System.Guid GetLevel() => ampb();
+    protected System.Guid GetLevel() => GetSubscriberId();
 
     protected void BeginWork() => __n3e2b1432df9f91725a12a5ac();
 
@@ -18,5 +18,5 @@ internal abstract partial class SettingsPanelBase
     protected void ExceptionMessageErr(object result) => __n0a1daff4b4c6cd93407b250c(result);
 
     /// <summary>Builds the controls and applies the saved UI settings.</summary>
-    protected void InitializeComponent() => ampi();
+    protected void InitializeComponent() => LoadSettings();
 }

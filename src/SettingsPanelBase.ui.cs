@@ -4,7 +4,7 @@ using System;
 internal abstract partial class SettingsPanelBase
 {
     /// <summary>The main (apply) button.</summary>
-    protected IImageItem amov { get => mainItem; set => mainItem = value; }
+    protected IImageItem ApplyButton { get => mainItem; set => mainItem = value; }
 
     /// <summary>Sets the panel's title.</summary>
     protected void __n4c16ffcab53be51c17b256c4(string title) => SetName(title);
@@ -25,7 +25,7 @@ internal abstract partial class SettingsPanelBase
 
     /// <summary>Lays out the control row as ggh does: set, the value label and the secondary button join
     /// the main button (the diagnosis page runs its job from the secondary one); else the caption.</summary>
-    protected void SetCompact(bool compact) => ggh(compact);
+    protected void SetCompact(bool compact) => LayOutControlRow(compact);
 
     /// <summary>The job is about to run: the main button turns into Cancel.</summary>
     protected void ShowProgress() => __n3e2b1432df9f91725a12a5ac();
@@ -42,7 +42,7 @@ internal abstract partial class SettingsPanelBase
     protected Guid GetSubscriptionId() => GetInstanceId();
 
     /// <summary>Lays out the control row, with the value label and secondary button when set.</summary>
-    protected void EnableActionButton(bool withSecondary) => ggh(withSecondary);
+    protected void EnableActionButton(bool withSecondary) => LayOutControlRow(withSecondary);
 
     protected ISceneNode ParentNode => node;
 

@@ -22,15 +22,15 @@ internal sealed class ShapeToolBase : ScreenBase {
     private void OnSelection(SelectionEvent selection) {
         // Handles only a selection of exactly one item that is a curve display. Anything else is
         // ignored.
-        if (selection.Group.xgx().Count != 1) {
+        if (selection.Group.GetAllMeshes().Count != 1) {
             return;
         }
 
-        if (!(selection.Group.xgx().First() is CurvesDisplay)) {
+        if (!(selection.Group.GetAllMeshes().First() is CurvesDisplay)) {
             return;
         }
 
-        CurvesDisplay curves = (CurvesDisplay)selection.Group.xgx().First();
+        CurvesDisplay curves = (CurvesDisplay)selection.Group.GetAllMeshes().First();
         float position = 0f;
         // position receives where along the segment the click fell. It is stored on the new
         // polyline.
@@ -43,7 +43,7 @@ internal sealed class ShapeToolBase : ScreenBase {
         // same path is never added twice.
         if (shapes.Where(shape => shape.akjd == path).Count() > 0) {
             Polyline existing = shapes.First(shape => shape.akjd == path);
-            SceneState.undoHistory.mdn(new UndoableListItem(existing, shapes), false);
+            SceneState.undoHistory.RunStep(new UndoableListItem(existing, shapes), false);
             return;
         }
 
@@ -56,7 +56,7 @@ internal sealed class ShapeToolBase : ScreenBase {
         // time.
         polyline.akje.SetPolylineData(polyline, curves.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().SelectionColor));
         // Adding goes through undo history as well, so each toggle can be undone on its own.
-        SceneState.undoHistory.mdn(new ShapeCommand(polyline, shapes), false);
+        SceneState.undoHistory.RunStep(new ShapeCommand(polyline, shapes), false);
     }
 
     private void OnCodepointFilter(CodepointFilter filter) {
@@ -86,7 +86,7 @@ internal sealed class ShapeToolBase : ScreenBase {
             }
 
             // Each mesh is drawn between these two history calls, using the selection colour.
-            ServiceRegistry.GetHistory().ApplyTexturedStyle(Matrix42.wxz, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 4f);
+            ServiceRegistry.GetHistory().ApplyTexturedStyle(Matrix42.IdentityTransform, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 4f);
             renderer.DrawMesh();
             ServiceRegistry.GetHistory().Reset();
         }

@@ -189,7 +189,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             scaleSectionLabel.SetActive(true);
             operationSectionLabel.SetActive(true);
             ObjectGroup obj = SceneState.GetSelectionForEdit().First();
-            Vector33 scale = obj.xgx().First().GetTranslation();
+            Vector33 scale = obj.GetAllMeshes().First().GetTranslation();
             // The X component of the first element's GetTranslation is shown as the uniform
             // factor.
             scaleFactorInput.SetWidth(scale.dje_z4YYDLJFR_ejd);
@@ -206,7 +206,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
 
             foreach (ObjectGroup obj in lels)
             {
-                Vector33 scale = obj.xgx().First().GetTranslation();
+                Vector33 scale = obj.GetAllMeshes().First().GetTranslation();
                 // Rounding to 4 decimals makes 1.00001 and 1.0 count as the same value.
                 float scaleFactorX = (float)Math.Round(scale.dje_z4YYDLJFR_ejd, 4);
                 float scaleFactorY = (float)Math.Round(scale.dje_zSSQQKY5C_ejd, 4);
@@ -356,7 +356,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             float scaleDeltaZ = scaleZ;
             if (relative)
             {
-                Vector33 currentScale = activeObject.xgx().FirstOrDefault().GetTranslation();
+                Vector33 currentScale = activeObject.GetAllMeshes().FirstOrDefault().GetTranslation();
                 scaleDeltaX = scaleX / currentScale.dje_z4YYDLJFR_ejd;
                 scaleDeltaY = scaleDeltaX;
                 scaleDeltaZ = scaleDeltaY;
@@ -369,7 +369,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             activeObject.GetSecondaryBounds().GetMin();
             Vector33 pivot = activeObject.GetPrimaryBounds().GetCenter();
             pivot.dje_zQ2HGKRSG_ejd = activeObject.GetAngle();
-            Matrix42.xaw(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
+            Matrix42.CreateScale(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
             activeObject.__n5075b1cc32c6b865ae3d539f(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
         }
         SceneState.pow = false;

@@ -92,7 +92,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         fitSettings.SetPalette(new float[] { 40f, 30f, 30f });
         fitSettings.SetOptions(new object[] { fitSizeItem, fitCountItem, fitButton });
         modelSection.AddChild(fitSettings);
-        amou.AddChildren(new IPropertyBag[] { sizeSection, scaleSection, shrinkageSection, modelSection, amox });
+        RootNode.AddChildren(new IPropertyBag[] { sizeSection, scaleSection, shrinkageSection, modelSection, ControlRow });
     }
 
     protected override void OnLoaded()
@@ -130,7 +130,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// </summary>
     private void OnShrinkageChanged(object sender, EventArgs e)
     {
-        if (!ampa)
+        if (!IsFillingControls)
         {
             UpdateShrinkageLabels();
         }
@@ -178,7 +178,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// </summary>
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        ampa = true;
+        IsFillingControls = true;
         modelSection.__n512dab30db33982eaf3c6407(false);
         switch (AppSettings.CountDisplayModels())
         {
@@ -247,7 +247,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                 }
         }
         scaleFactorLabel.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582502364) + uniformScaleItem.Ratio().ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
-        ampa = false;
+        IsFillingControls = false;
     }
 
     /// <summary>
@@ -281,7 +281,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// </summary>
     private void OnSizeZChanged(object sender, EventArgs e)
     {
-        if (ampa)
+        if (IsFillingControls)
         {
             return;
         }
@@ -294,7 +294,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
 
     private void OnSizeYChanged(object sender, EventArgs e)
     {
-        if (!ampa)
+        if (!IsFillingControls)
         {
             RenderContext model = AppSettings.GetDisplayModels().First();
             float num = sizeYItem.Ratio() / model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd;
@@ -306,7 +306,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
 
     private void OnSizeXChanged(object sender, EventArgs e)
     {
-        if (!ampa)
+        if (!IsFillingControls)
         {
             RenderContext model = AppSettings.GetDisplayModels().First();
             float num = sizeXItem.Ratio() / model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd;
@@ -322,7 +322,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// </summary>
     private void OnUniformScaleChanged(object sender, EventArgs e)
     {
-        if (!ampa)
+        if (!IsFillingControls)
         {
             float num = uniformScaleItem.Ratio();
             ApplyScale(num, num, num, relative: true);
@@ -357,7 +357,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// </summary>
     private void ApplyScale(float scaleX, float scaleY, float scaleZ, bool relative = false, bool perAxis = false)
     {
-        if (ampa)
+        if (IsFillingControls)
         {
             return;
         }

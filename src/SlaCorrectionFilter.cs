@@ -31,7 +31,7 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 	public override void HandleAction(Layer layer)
 	{
 		// Contours are fetched even when the filter is disabled.
-		List<Contour> list = layer.qvh();
+		List<Contour> list = layer.GetContourList();
 		if (!enabled)
 		{
 			return;
@@ -43,8 +43,8 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 			{
 				// X offsets are looked up by the point's x coordinate and Y offsets by its y
 				// coordinate. Each axis is corrected independently.
-				double dx = GeometryUtil.afzs(correctionX, item.ilh[i].dje_zTB2J43P4_ejd);
-				double num = GeometryUtil.afzs(correctionY, item.ilh[i].dje_z2TBKPFUF_ejd);
+				double dx = GeometryUtil.Interpolate(correctionX, item.ilh[i].dje_zTB2J43P4_ejd);
+				double num = GeometryUtil.Interpolate(correctionY, item.ilh[i].dje_z2TBKPFUF_ejd);
 				item.ilh[i] += new Point2D(dx, num);
 			}
 		}

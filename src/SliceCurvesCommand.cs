@@ -80,9 +80,9 @@ internal sealed class SliceCurvesCommand : ElementBase2
         {
             // Only parts holding exactly one CurvesDisplay are split. All other parts are skipped
             // without notice.
-            if (part.xgx().Count == 1 && part.xgx().First() is CurvesDisplay)
+            if (part.GetAllMeshes().Count == 1 && part.GetAllMeshes().First() is CurvesDisplay)
             {
-                List<CurvesDisplay> layers = CurvesDisplay.SplitIntoLayers((CurvesDisplay)part.xgx().First(), new Func<bool>(SceneState.GetActiveWorkspace().HasFailed));
+                List<CurvesDisplay> layers = CurvesDisplay.SplitIntoLayers((CurvesDisplay)part.GetAllMeshes().First(), new Func<bool>(SceneState.GetActiveWorkspace().HasFailed));
                 int index = 0;
                 foreach (CurvesDisplay layer in layers)
                 {
@@ -92,22 +92,22 @@ internal sealed class SliceCurvesCommand : ElementBase2
                         // The first looked-up string is stripped from the part name, then appended
                         // again after a separator and the layer index. For index 2 this gives
                         // name, separator, "2", string.
-                        SliceObject sliceCopy = new SliceObject(part.atpq.Replace(EncodedStringTable.LookupString(-2032505003), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032505003));
-                        sliceCopy.xgx().Add(layer);
+                        SliceObject sliceCopy = new SliceObject(part.Label.Replace(EncodedStringTable.LookupString(-2032505003), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032505003));
+                        sliceCopy.GetAllMeshes().Add(layer);
                         sliceCopy.SetDisplayNames(slice.GetDisplayNames().ToList());
                         sliceCopy.SetOffset(slice.GetOffset());
                         group.AddChild(new ModelRegistrar(sliceCopy));
                     }
                     else if (part is SvgFileDisplay)
                     {
-                        SvgFileDisplay svgCopy = new SvgFileDisplay(part.atpq.Replace(EncodedStringTable.LookupString(-2032504920), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032504920));
-                        svgCopy.xgx().Add(layer);
+                        SvgFileDisplay svgCopy = new SvgFileDisplay(part.Label.Replace(EncodedStringTable.LookupString(-2032504920), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032504920));
+                        svgCopy.GetAllMeshes().Add(layer);
                         group.AddChild(new ModelRegistrar(svgCopy));
                     }
                     else if (part is GcodeFileDisplay)
                     {
-                        GcodeFileDisplay copy = new GcodeFileDisplay(part.atpq.Replace(EncodedStringTable.LookupString(-2032650155), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032650155));
-                        copy.xgx().Add(layer);
+                        GcodeFileDisplay copy = new GcodeFileDisplay(part.Label.Replace(EncodedStringTable.LookupString(-2032650155), string.Empty) + EncodedStringTable.LookupString(-2032505036) + index.ToString() + EncodedStringTable.LookupString(-2032650155));
+                        copy.GetAllMeshes().Add(layer);
                         group.AddChild(new ModelRegistrar(copy));
                     }
                     // The index advances for every layer, including one whose part matches none of
@@ -123,7 +123,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         // group is dropped and the job still reports success.
         if (group.HasChildren() && !SceneState.GetActiveWorkspace().HasFailed())
         {
-            SceneState.undoHistory.mdn(group, false);
+            SceneState.undoHistory.RunStep(group, false);
         }
         job.qwi?.Invoke(false, null, null);
     }

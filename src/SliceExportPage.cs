@@ -8,7 +8,7 @@ using System.Linq;
 /// </summary>
 internal sealed partial class SliceExportPage : ChartViewBase
 { 
-    private FCore.pelleria.Machine mch;
+    private FCore.pelleria.Machine currentMachine;
 
     private List<string> availableavars;
     private IHeadedItem gcodestart;
@@ -102,12 +102,12 @@ internal sealed partial class SliceExportPage : ChartViewBase
     private void update_mch()
     {
         // Each template text goes through GCodeText.agxr before it is stored on the machine.
-        mch.GCodeStart = GCodeText.agxr(gcodestart.Heading()); // GCode start
-        mch.GCodeLayer = GCodeText.agxr(gcodelayer.Heading()); //GCode layer split sym
-        mch.GCodeEnd = GCodeText.agxr(gcodeend.Heading()); // GCode end
-        mch.GcodeFilename = GetFileName();
-        mch.GCodeLineEnding = gcodeeolattrib.GetValue(); // gcode line ending
-        mch.GCodeLineFormat = gcodelineformat.Heading(); // gcode line format
+        currentMachine.GCodeStart = GCodeText.NormalizeNewLines(gcodestart.Heading()); // GCode start
+        currentMachine.GCodeLayer = GCodeText.NormalizeNewLines(gcodelayer.Heading()); //GCode layer split sym
+        currentMachine.GCodeEnd = GCodeText.NormalizeNewLines(gcodeend.Heading()); // GCode end
+        currentMachine.GcodeFilename = GetFileName();
+        currentMachine.GCodeLineEnding = gcodeeolattrib.GetValue(); // gcode line ending
+        currentMachine.GCodeLineFormat = gcodelineformat.Heading(); // gcode line format
     }
     
     private void previewchanged(object rs438, EventArgs rs439)
@@ -227,26 +227,26 @@ internal sealed partial class SliceExportPage : ChartViewBase
                         
                     // The writer has to accept all three templates before anything is written; on
                     // refusal the user gets a message and no file.
-                    if (writer.SplitSections(mch.GCodeStart, mch.GCodeLayer, mch.GCodeEnd))
+                    if (writer.SplitSections(currentMachine.GCodeStart, currentMachine.GCodeLayer, currentMachine.GCodeEnd))
                     {
                         try
                         {
                             // First throws when the machine has no print profiles; the catch below
                             // turns that into the error message.
-                            var pp = mch.printprofiles.First();
+                            var pp = currentMachine.printprofiles.First();
                             // When mch is the machine returned by AppSettings.vof, the profile
                             // from AppSettings.voh replaces the first listed one.
-                            if (AppSettings.GetSelectedMachine() == mch)
+                            if (AppSettings.GetSelectedMachine() == currentMachine)
                             {
                                 pp = AppSettings.GetPrintProfile();
                             }
-                            writer.ExportGCode(dd.Path(), sjj, mch, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, mch));
+                            writer.ExportGCode(dd.Path(), sjj, currentMachine, pp, new FCore.slicer.creationworkshop.SliceBuildConfig(pp, currentMachine));
                               
                             AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d
                             (
                                 ResourceStrings2.mom() + ResourceStrings.GetString(1582503739) + dd.Path() + Environment.NewLine + Environment.NewLine + 
                                 ResourceStrings2.lfh() + ResourceStrings.GetString(1582503739) + Environment.NewLine +
-                                ResourceStrings.GetString(1582508283) + mch.Name + Environment.NewLine +
+                                ResourceStrings.GetString(1582508283) + currentMachine.Name + Environment.NewLine +
                                 ResourceStrings.GetString(1582508283) + pp.PName + Environment.NewLine +
                                 ResourceStrings.GetString(1582508283) + pocet.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.ltq()
                             );

@@ -11,7 +11,7 @@ internal sealed partial class SliceExportPage
     public SliceExportPage(ItemEventArgs args, FCore.pelleria.Machine machine)
         : base(args, ResourceStrings2.ljg(), true, true, false)
     {
-        mch = machine;
+        currentMachine = machine;
         availableavars = machine.customvalues == null
             ? new List<string>()
             : machine.customvalues.Where(value => !string.IsNullOrEmpty(value.VVariableName)).Select(value => value.VVariableName).ToList();

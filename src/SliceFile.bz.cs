@@ -180,7 +180,7 @@ internal sealed class SliceFileImporter : ImportOperation {
             CurvesDisplay curves = new CurvesDisplay(pointTotal);
             curves.SetLayers(layers);
             curves.ComputeBounds();
-            sliceObject.xgx().Add(curves);
+            sliceObject.GetAllMeshes().Add(curves);
             slices.Add(sliceObject);
             // The timing covers only the optional split step.
             Stopwatch stopwatch = new Stopwatch();
@@ -199,7 +199,7 @@ internal sealed class SliceFileImporter : ImportOperation {
                         EncodedStringTable.LookupString(-2032505003)));
                     partObject.SetDisplayNames(sliceObject.GetDisplayNames().ToList());
                     partObject.SetOffset(sliceObject.GetOffset());
-                    partObject.xgx().Add(part);
+                    partObject.GetAllMeshes().Add(part);
                     slices.Add(partObject);
                     partNumber++;
                 }
@@ -211,8 +211,8 @@ internal sealed class SliceFileImporter : ImportOperation {
             if (convertToMesh) {
                 foreach (SliceObject slice in slices) {
                     // This assumes the first item of each slice is the CurvesDisplay added above.
-                    CurvesDisplay sliceCurves = (CurvesDisplay) slice.xgx().First();
-                    MeshConverter converter = new MeshConverter(slice.atpq, sliceCurves, true, resolution, simplify);
+                    CurvesDisplay sliceCurves = (CurvesDisplay) slice.GetAllMeshes().First();
+                    MeshConverter converter = new MeshConverter(slice.Label, sliceCurves, true, resolution, simplify);
                     converter.ajrp();
                     MeshModel mesh = converter.ajrt();
 
@@ -223,8 +223,8 @@ internal sealed class SliceFileImporter : ImportOperation {
                         mesh = simplifier.Simplify(mesh, reducePercentage, true, IsCancelled);
                     }
 
-                    ObjectGroup meshObject = new ObjectGroup(string.Concat(slice.atpq, EncodedStringTable.LookupString(-2032650175)));
-                    meshObject.xgx().Add(mesh);
+                    ObjectGroup meshObject = new ObjectGroup(string.Concat(slice.Label, EncodedStringTable.LookupString(-2032650175)));
+                    meshObject.GetAllMeshes().Add(mesh);
                     Objects.Add(meshObject);
 
                     // The return below stops the slices from being added a second time. In mesh
@@ -355,11 +355,11 @@ internal sealed class SliceFileImporter : ImportOperation {
         }
 
         // The object is queued whether or not the prompt was shown or accepted.
-        ModelDispatcher.zxa(new ModelRegistrar(obj));
+        ModelDispatcher.Dispatch(new ModelRegistrar(obj));
     }
 
     private bool IsCancelled() {
-        return amfo;
+        return StopRequested;
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ internal sealed class StateBinding : CreationTimestamp, ICommandTarget
 
 	public string Describe()
 	{
-		return "Add Attachment " + this.GetState().atpq;
+		return "Add Attachment " + this.GetState().Label;
 	}
 
     // ICommandTarget: do, undo (run in reverse order by groups), redo, description.

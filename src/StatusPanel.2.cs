@@ -14,7 +14,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		LoadSettings();
 		EventBus.rst().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
 		__n78dd573e308160cefd5fb3a9();
-		amow.IsLocked(false);
+		SecondaryButton.IsLocked(false);
 	}
 
 	protected override void BuildControls()
@@ -23,7 +23,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		row.SetPalette(50f, 50f);
 		row.SetOptions(ResourceStrings2.mxh());
 		panelItem.AddChild(row);
-		amou.AddChildren(panelItem, amox);
+		RootNode.AddChildren(panelItem, ControlRow);
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		{
 			return;
 		}
-		RenderContext model = AppSettings.LoadedModels.FirstOrDefault((RenderContext candidate) => candidate.Id.Equals(message.Crps[0].algj()));
+		RenderContext model = AppSettings.LoadedModels.FirstOrDefault((RenderContext candidate) => candidate.Id.Equals(message.Crps[0].GetUniqueId()));
 		if (model == null)
 		{
 			return;
@@ -48,7 +48,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		// This assumes the model has at least one mesh; First throws when there are none. The
 		// smoothed copy takes the mesh's place as an undo step.
 		Mesh mesh = model.qwm().First().Duplicate();
-		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.algp()).ToList());
+		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.GetIndex()).ToList());
 		mesh.Finish();
 		AppSettings.UndoStack.AddStep(new DocumentJob(model, mesh), false);
 	}
@@ -61,8 +61,8 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 	{
 		Profiler.RunOnUiThread(delegate
 		{
-			ampa = true;
-			ampa = false;
+			IsFillingControls = true;
+			IsFillingControls = false;
 		});
 	}
 

@@ -381,7 +381,7 @@ internal class StlImporter : ImportOperation
         // error.
         if (totalFacetCount != facetIterator)
         {
-            amfr.Add(EncodedStringTable.LookupString(-2032619496));
+            warningMessages.Add(EncodedStringTable.LookupString(-2032619496));
         }
 
         MeshTriangles.Add(vertices);

@@ -120,7 +120,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             // side.
             float num9 = Math.Max(buildPlateOffsets.GetMax().dje_zTB2J43P4_ejd - buildPlateOffsets.Center().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMax().dje_z2TBKPFUF_ejd - buildPlateOffsets.Center().dje_z2TBKPFUF_ejd);
             Vector3 center = buildPlateOffsets.Center();
-            ret = GeometryUtil.afzo(center.arvi(), num9, 32, splitLines: true);
+            ret = GeometryUtil.MakeCircle(center.arvi(), num9, 32, splitLines: true);
         }
         else if (setting.Type == BasePlateType.OutsideCircle)
         {
@@ -129,7 +129,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             Vector3 halfSize = buildPlateOffsets.GetMax() - buildPlateOffsets.Center();
             float radius = halfSize.arvi().aqzs();
             Vector3 center = buildPlateOffsets.Center();
-            ret = GeometryUtil.afzo(center.arvi(), radius, 32, splitLines: true);
+            ret = GeometryUtil.MakeCircle(center.arvi(), radius, 32, splitLines: true);
         }
         if (setting.ExtraOffset != 0f)
         {
@@ -137,7 +137,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             {
                 // An extra offset is kept only when it yields more than three points. If the
                 // offset fails or collapses the outline, the unmodified outline is used.
-                List<Vector2> list = GeometryUtil.agaa(ret, setting.ExtraOffset);
+                List<Vector2> list = GeometryUtil.OffsetOutline(ret, setting.ExtraOffset);
                 if (list.Count > 3)
                 {
                     ret = list;
@@ -159,7 +159,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         ret = PathGeometry.SimplifyPath(ret, tolerance);
         // When afzn returns false, the point order is reversed, so every outline leaves here with
         // one consistent winding.
-        if (!GeometryUtil.afzn(ret))
+        if (!GeometryUtil.IsCounterClockwise(ret))
         {
             ret.Reverse();
         }
@@ -191,7 +191,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     {
         // Candidate centres must lie in the inner ring shrunk by 0.6 of the hole diameter. If
         // fewer than three points remain, no holes are produced.
-        List<Vector2> pts2 = GeometryUtil.agaa(inner, -holeDiameter * 0.6f);
+        List<Vector2> pts2 = GeometryUtil.OffsetOutline(inner, -holeDiameter * 0.6f);
 
         List<List<Vector2>> squaresInExcludingHoles = new List<List<Vector2>>();
         List<List<Vector2>> squares = new List<List<Vector2>>();
@@ -211,9 +211,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             for (float num4 = min.dje_z2TBKPFUF_ejd; num4 < max.dje_z2TBKPFUF_ejd; num4 += num2)
             {
-                if (GeometryUtil.afzk(pts2, new Vector2(num3, num4)) != 'o')
+                if (GeometryUtil.ClassifyPoint(pts2, new Vector2(num3, num4)) != 'o')
                 {
-                    squares.Add(GeometryUtil.afzo(new Vector2(num3, num4), holeDiameter / 2f, 12, splitLines: false));
+                    squares.Add(GeometryUtil.MakeCircle(new Vector2(num3, num4), holeDiameter / 2f, 12, splitLines: false));
                 }
             }
         }
@@ -224,7 +224,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             {
                 // A hole is kept only if every vertex tests 'i' against the inner ring. Holes
                 // touching the boundary are discarded.
-                if (GeometryUtil.afzk(inner, p2) != 'i')
+                if (GeometryUtil.ClassifyPoint(inner, p2) != 'i')
                 {
                     flag = false;
                 }
@@ -255,15 +255,15 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // All rings derive from list2, the outline offset by twice Offset. Relative to list2,
         // list3 is moved by -Offset, pts2 by almost -2*Offset, and list4 by -Offset/2. The 0.01
         // keeps pts2 from coinciding with pts.
-        List<Vector2> list2 = GeometryUtil.agaa(pts, 2f * fSupportBasePlateSetting.Offset);
-        List<Vector2> list3 = GeometryUtil.agaa(list2, -fSupportBasePlateSetting.Offset);
-        List<Vector2> pts2 = GeometryUtil.agaa(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
-        List<Vector2> list4 = GeometryUtil.agaa(list2, -fSupportBasePlateSetting.Offset * 0.5f);
+        List<Vector2> list2 = GeometryUtil.OffsetOutline(pts, 2f * fSupportBasePlateSetting.Offset);
+        List<Vector2> list3 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset);
+        List<Vector2> pts2 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
+        List<Vector2> list4 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset * 0.5f);
         // The return values of these calls are ignored.
-        GeometryUtil.afzn(pts);
-        GeometryUtil.afzn(list2);
-        GeometryUtil.afzn(list3);
-        GeometryUtil.afzn(pts2);
+        GeometryUtil.IsCounterClockwise(pts);
+        GeometryUtil.IsCounterClockwise(list2);
+        GeometryUtil.IsCounterClockwise(list3);
+        GeometryUtil.IsCounterClockwise(pts2);
         List<List<Vector2>> list5 = new List<List<Vector2>>();
         if (fSupportBasePlateSetting.AddHoles)
         {
@@ -330,9 +330,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                             // All seven slot corners are found before anything is removed. Any
                             // exception during this lookup skips only this segment and leaves its
                             // existing triangles untouched.
-                            bottomPoint = footTopLines.FirstOrDefault((Triangle tri) => tri.alhg(slotStart, tolerance) && tri.alhg(slotEnd, tolerance)).alhh(slotStart, slotEnd, tolerance);
-                            Triangle firstMatch = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.alhg(slotStart, tolerance) && tri.alhg(slotEnd, tolerance));
-                            Vector3 hit = firstMatch.alhh(slotStart, slotEnd, tolerance);
+                            bottomPoint = footTopLines.FirstOrDefault((Triangle tri) => tri.IsNear(slotStart, tolerance) && tri.IsNear(slotEnd, tolerance)).FindFarVertex(slotStart, slotEnd, tolerance);
+                            Triangle firstMatch = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.IsNear(slotStart, tolerance) && tri.IsNear(slotEnd, tolerance));
+                            Vector3 hit = firstMatch.FindFarVertex(slotStart, slotEnd, tolerance);
                             // The hit lies near one end of the current edge. Whichever end is
                             // closer decides whether it becomes the first or second corner, so the
                             // corners stay ordered the same way as slotStart and slotEnd.
@@ -342,42 +342,42 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                                 // The alfu check keeps the first triangle from being matched
                                 // again, so the second corner comes from the neighbouring triangle
                                 // on the same edge.
-                                Triangle other = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.alhg(innerFirst, tolerance) && tri.alhg(slotEnd, tolerance) && tri.alfu != firstMatch.alfu);
-                                innerSecond = other.alhh(slotEnd, innerFirst, tolerance);
+                                Triangle other = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.IsNear(innerFirst, tolerance) && tri.IsNear(slotEnd, tolerance) && tri.InstanceId != firstMatch.InstanceId);
+                                innerSecond = other.FindFarVertex(slotEnd, innerFirst, tolerance);
                             }
                             else
                             {
                                 innerSecond = hit;
-                                Triangle other = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.alhg(innerSecond, tolerance) && tri.alhg(slotStart, tolerance) && tri.alfu != firstMatch.alfu);
-                                innerFirst = other.alhh(slotStart, innerSecond, tolerance);
+                                Triangle other = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.IsNear(innerSecond, tolerance) && tri.IsNear(slotStart, tolerance) && tri.InstanceId != firstMatch.InstanceId);
+                                innerFirst = other.FindFarVertex(slotStart, innerSecond, tolerance);
                             }
-                            Triangle secondMatch = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.alhg(innerSecond, tolerance) && tri.alhg(innerFirst, tolerance));
-                            hit = secondMatch.alhh(innerSecond, innerFirst, tolerance);
+                            Triangle secondMatch = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.IsNear(innerSecond, tolerance) && tri.IsNear(innerFirst, tolerance));
+                            hit = secondMatch.FindFarVertex(innerSecond, innerFirst, tolerance);
                             if ((hit - innerSecond).arue() < (hit - innerFirst).arue())
                             {
                                 wallFirst = hit;
-                                Triangle other = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.alhg(wallFirst, tolerance) && tri.alhg(innerFirst, tolerance) && tri.alfu != secondMatch.alfu);
-                                wallSecond = other.alhh(wallFirst, innerFirst, tolerance);
+                                Triangle other = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(innerFirst, tolerance) && tri.InstanceId != secondMatch.InstanceId);
+                                wallSecond = other.FindFarVertex(wallFirst, innerFirst, tolerance);
                             }
                             else
                             {
                                 wallSecond = hit;
-                                Triangle other = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.alhg(wallSecond, tolerance) && tri.alhg(innerSecond, tolerance) && tri.alfu != secondMatch.alfu);
-                                wallFirst = other.alhh(wallSecond, innerSecond, tolerance);
+                                Triangle other = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.IsNear(wallSecond, tolerance) && tri.IsNear(innerSecond, tolerance) && tri.InstanceId != secondMatch.InstanceId);
+                                wallFirst = other.FindFarVertex(wallSecond, innerSecond, tolerance);
                             }
-                            Triangle thirdMatch = headBottomLines.FirstOrDefault((Triangle tri) => tri.alhg(wallFirst, tolerance) && tri.alhg(wallSecond, tolerance));
-                            hit = thirdMatch.alhh(wallFirst, wallSecond, tolerance);
+                            Triangle thirdMatch = headBottomLines.FirstOrDefault((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(wallSecond, tolerance));
+                            hit = thirdMatch.FindFarVertex(wallFirst, wallSecond, tolerance);
                             if ((hit - wallFirst).arue() < (hit - wallSecond).arue())
                             {
                                 outerFirst = hit;
-                                Triangle other = headBottomLines.FirstOrDefault((Triangle tri) => tri.alhg(outerFirst, tolerance) && tri.alhg(wallSecond, tolerance) && tri.alfu != thirdMatch.alfu);
-                                outerSecond = other.alhh(outerFirst, wallSecond, tolerance);
+                                Triangle other = headBottomLines.FirstOrDefault((Triangle tri) => tri.IsNear(outerFirst, tolerance) && tri.IsNear(wallSecond, tolerance) && tri.InstanceId != thirdMatch.InstanceId);
+                                outerSecond = other.FindFarVertex(outerFirst, wallSecond, tolerance);
                             }
                             else
                             {
                                 outerSecond = hit;
-                                Triangle other = headBottomLines.FirstOrDefault((Triangle tri) => tri.alhg(outerSecond, tolerance) && tri.alhg(wallFirst, tolerance) && tri.alfu != thirdMatch.alfu);
-                                outerFirst = other.alhh(outerSecond, wallFirst, tolerance);
+                                Triangle other = headBottomLines.FirstOrDefault((Triangle tri) => tri.IsNear(outerSecond, tolerance) && tri.IsNear(wallFirst, tolerance) && tri.InstanceId != thirdMatch.InstanceId);
+                                outerFirst = other.FindFarVertex(outerSecond, wallFirst, tolerance);
                             }
                         }
                         catch (Exception)
@@ -387,11 +387,11 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         // Removal happens only after all corners are known. The original triangles
                         // along this edge are then dropped so the slot triangles below can replace
                         // them without overlap.
-                        footTopLines.RemoveAll((Triangle tri) => tri.alhg(slotStart, tolerance) && tri.alhg(slotEnd, tolerance));
-                        footWithHolesTopLines.RemoveAll((Triangle tri) => tri.alhg(slotStart, tolerance) && tri.alhg(slotEnd, tolerance));
-                        footWithHolesTopLines.RemoveAll((Triangle tri) => tri.alhg(innerSecond, tolerance) && tri.alhg(innerFirst, tolerance));
-                        headBottomLines.RemoveAll((Triangle tri) => tri.alhg(wallFirst, tolerance) && tri.alhg(wallSecond, tolerance));
-                        headBottomLines.RemoveAll((Triangle tri) => tri.alhg(outerSecond, tolerance) && tri.alhg(outerFirst, tolerance));
+                        footTopLines.RemoveAll((Triangle tri) => tri.IsNear(slotStart, tolerance) && tri.IsNear(slotEnd, tolerance));
+                        footWithHolesTopLines.RemoveAll((Triangle tri) => tri.IsNear(slotStart, tolerance) && tri.IsNear(slotEnd, tolerance));
+                        footWithHolesTopLines.RemoveAll((Triangle tri) => tri.IsNear(innerSecond, tolerance) && tri.IsNear(innerFirst, tolerance));
+                        headBottomLines.RemoveAll((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(wallSecond, tolerance));
+                        headBottomLines.RemoveAll((Triangle tri) => tri.IsNear(outerSecond, tolerance) && tri.IsNear(outerFirst, tolerance));
                         Vector3 vector = slotEnd - slotStart;
                         Vector3 vector2 = vector.arui();
                         Vector3 position = (slotEnd + slotStart) / 2f;
@@ -428,7 +428,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         Vector3 position4 = (vector29 + vector28) / 2f;
                         Vector3 outerHoleStart = position4 - vector30 * 0.5f * drainageHoleLength;
                         Vector3 outerHoleEnd = position4 + vector30 * 0.5f * drainageHoleLength;
-                        GeometryUtil.afzn(pts2);
+                        GeometryUtil.IsCounterClockwise(pts2);
                         // These three triangles fan from bottomPoint and fill the top face around
                         // the opening. Vertex order sets the face winding, so swapping entries
                         // flips the normals.
@@ -494,9 +494,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             pts.Add(new Vector2(max.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
             pts.Add(new Vector2(max.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
             pts.Add(new Vector2(min.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
-            list2 = GeometryUtil.agaa(pts, 2f * fSupportBasePlateSetting.Offset);
-            list3 = GeometryUtil.agaa(list2, -fSupportBasePlateSetting.Offset);
-            pts2 = GeometryUtil.agaa(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
+            list2 = GeometryUtil.OffsetOutline(pts, 2f * fSupportBasePlateSetting.Offset);
+            list3 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset);
+            pts2 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
             headBottomInnerLines = HatchBuilder.alnr(new List<List<Vector2>> { list3 }, num, root: true);
             footTopLines = HatchBuilder.alnr(new List<List<Vector2>> { list2 }, num3, root: false);
             headBottomLines = HatchBuilder.alns(list2, list3, num3, num, connectOuterPoints: true);

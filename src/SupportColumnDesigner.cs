@@ -285,7 +285,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		featureSelector.InsertChild(columnSectionSettings, PlateFeature.Tips.ToString(), false);
 		featureSelector.InsertChild(basePlateSectionSettings, PlateFeature.BasePlate.ToString(), false);
 		featureSelector.InsertChild(unifySectionSettings, PlateFeature.UnifyMesh.ToString(), false);
-		amou.AddChildren(new IPropertyBag[] { modelNameItem, featureSelector, amox });
+		RootNode.AddChildren(new IPropertyBag[] { modelNameItem, featureSelector, ControlRow });
 	}
 
 	protected override void OnLoaded()
@@ -460,7 +460,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		columnTriangles.Clear();
 		float lineWidth = 1f;
 		SKColor previewColor = SKColors.LightGray;
-		ampa = true;
+		IsFillingControls = true;
 		applyProfileButton.IsActive(false);
 		sketchButton.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582387203));
 		placementButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.mrr());
@@ -651,7 +651,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				}
 			}
 		}
-		ampa = false;
+		IsFillingControls = false;
 		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
 	}
 
@@ -1745,7 +1745,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// ground plane. Parts higher than 50 drop to below the model center instead, so tall
 		// columns stand under the body.
 		float distance = ground.IntersectRayLine(ray);
-		Vector3 landing = ray.abbk(distance / 5f);
+		Vector3 landing = ray.StepFrom(distance / 5f);
 		Vector3 foot = new Vector3(landing.arvi(), 0f);
 		if (center.Height > 50f)
 		{
@@ -1928,20 +1928,20 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		List<List<Vector2>> outlines = new List<List<Vector2>>();
 		if (shape == EyewearColumnShape.TipShape)
 		{
-			List<Vector2> tip = GeometryUtil.agab(nodes.Select(n => n.aktx).ToList(), width / 2f, true);
+			List<Vector2> tip = GeometryUtil.OffsetPath(nodes.Select(n => n.aktx).ToList(), width / 2f, true);
 			outlines.Add(tip);
 		}
 		else if (shape == EyewearColumnShape.Convex || shape == EyewearColumnShape.ConvexHollow)
 		{
 			List<Vector2> hull = PointSetUtil.ConvexHull(nodes.Select(n => n.aktx).ToList());
-			List<Vector2> outer = GeometryUtil.afyv(hull, width / 2f);
+			List<Vector2> outer = GeometryUtil.ComputeMiterOffsets(hull, width / 2f);
 			outlines.Add(outer);
 			if (shape == EyewearColumnShape.ConvexHollow)
 			{
-				List<Vector2> inner = GeometryUtil.afyv(hull, -width / 2f);
+				List<Vector2> inner = GeometryUtil.ComputeMiterOffsets(hull, -width / 2f);
 				// The inner ring is reversed if it tests true on afzn, so the inner ring is not
 				// wound the same way as the outer ring, which is kept true on afzn below.
-				if (GeometryUtil.afzn(inner))
+				if (GeometryUtil.IsCounterClockwise(inner))
 				{
 					inner.Reverse();
 				}
@@ -1950,7 +1950,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		else if (shape == EyewearColumnShape.Cylinder || shape == EyewearColumnShape.CylinderHollow)
 		{
-			Vector2 circleCenter = GeometryUtil.afyr(nodes.Select(n => n.aktx).ToList());
+			Vector2 circleCenter = GeometryUtil.Centroid(nodes.Select(n => n.aktx).ToList());
 			float radius = float.MinValue;
 			foreach (Vector2 point in nodes.Select(n => n.aktx))
 			{
@@ -1961,13 +1961,13 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				}
 			}
 			// The circle has only 10 segments, so the column meshes stay small.
-			List<Vector2> circle = GeometryUtil.afzo(circleCenter, radius, 10, true);
-			List<Vector2> outer = GeometryUtil.afyv(circle, width / 2f);
+			List<Vector2> circle = GeometryUtil.MakeCircle(circleCenter, radius, 10, true);
+			List<Vector2> outer = GeometryUtil.ComputeMiterOffsets(circle, width / 2f);
 			outlines.Add(outer);
 			if (shape == EyewearColumnShape.CylinderHollow)
 			{
-				List<Vector2> inner = GeometryUtil.afyv(circle, -width / 2f);
-				if (GeometryUtil.afzn(inner))
+				List<Vector2> inner = GeometryUtil.ComputeMiterOffsets(circle, -width / 2f);
+				if (GeometryUtil.IsCounterClockwise(inner))
 				{
 					inner.Reverse();
 				}
@@ -1976,7 +1976,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		// The outer ring is kept wound the same way every time, because the stitching and the
 		// bridge-edge indexing depend on it.
-		if (!GeometryUtil.afzn(outlines[0]))
+		if (!GeometryUtil.IsCounterClockwise(outlines[0]))
 		{
 			outlines[0].Reverse();
 		}
@@ -2147,13 +2147,13 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 					band.RemoveAt(edge * 2);
 					if (ringIndex == 0)
 					{
-						outerEdgeA = removed.algb();
-						outerEdgeB = removed.alfx();
+						outerEdgeA = removed.GetVertexC();
+						outerEdgeB = removed.GetVertexA2();
 					}
 					else
 					{
-						innerEdgeA = removed.algb();
-						innerEdgeB = removed.alfx();
+						innerEdgeA = removed.GetVertexC();
+						innerEdgeB = removed.GetVertexA2();
 					}
 				}
 				triangles.AddRange(band);
@@ -2229,7 +2229,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		this.columnBelowPlate = false;
 		foreach (Triangle triangle in triangles)
 		{
-			if (triangle.alfz().Height < -0.01f || triangle.algb().Height < -0.01f || triangle.alfx().Height < -0.01f)
+			if (triangle.GetVertexB2().Height < -0.01f || triangle.GetVertexC().Height < -0.01f || triangle.GetVertexA2().Height < -0.01f)
 			{
 				this.columnBelowPlate = true;
 			}
@@ -2475,7 +2475,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return new List<Vector2>();
 		}
-		return GeometryUtil.afyv(PointSetUtil.ConvexHull(footprint), offset);
+		return GeometryUtil.ComputeMiterOffsets(PointSetUtil.ConvexHull(footprint), offset);
 	}
 
 	private void won(object a, EventArgs d)

@@ -22,9 +22,9 @@ internal sealed class SupportCommand2 : CommandBase
 	/// </summary>
 	public CommandResult ExecuteWithProfile(LogCallback log, NotifyHandler notify, abs arguments)
 	{
-		if (arguments.asdv != Guid.Empty)
+		if (arguments.SupportProfileId != Guid.Empty)
 		{
-			SupportProfile supportProfile = AppSettings.GetSelectedMachine().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.asdv));
+			SupportProfile supportProfile = AppSettings.GetSelectedMachine().supportprofiles.FirstOrDefault((SupportProfile profile) => profile.SId.Equals(arguments.SupportProfileId));
 			if (supportProfile == null)
 			{
 				AppHost.WriteCommandOutput(ResourceStrings.GetString(1582378265));
@@ -32,7 +32,7 @@ internal sealed class SupportCommand2 : CommandBase
 			}
 			// The chosen profile is selected globally before the job is built, because the job
 			// reads the current settings.
-			AppSettings.SelectSupportProfileById(arguments.asdv);
+			AppSettings.SelectSupportProfileById(arguments.SupportProfileId);
 		}
 		AutoSupportJob job = new AutoSupportJob(log, notify, arguments.xqv, AppSettings.GetSupportProfile(), false);
 		AppSettings.SetActiveView(job);
@@ -77,6 +77,6 @@ internal sealed class SupportCommand2 : CommandBase
 	public override void Commit()
 	{
 		abs arguments = new abs();
-		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.kgs());
+		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.DescribeAttributes());
 	}
 }

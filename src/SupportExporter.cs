@@ -282,7 +282,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		base.OnChanged(args);
 		// The import fields are set only when the settings dialog succeeds. ImportRequested is set
 		// before the follow-up command runs, so that command sees the thickness and suffix.
-		if (SettingsEditor.abbw(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.GetAppSettings().ImportSupportSettings))
+		if (SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.MaterialiseMagicsThinSupports, AppSettings.GetAppSettings().ImportSupportSettings))
 		{
 			FImportSupportSettings fimportSupportSettings = (FImportSupportSettings)AppHost.ActiveSettingsEditor().abbx();
 			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;

@@ -251,7 +251,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // Objects reached after amfo is set are skipped, but the clean-up after the loop still
         // runs for all of them.
         foreach (FCore.objects.ObjectGroup obj in GetObjects()) {
-            if (amfo) {
+            if (StopRequested) {
                 continue;
             }
             obj.overlay?.nxk();
@@ -263,13 +263,13 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 GetCurrentObject().PartSupports = new SupportObjectSet();
             }
             // First throws when xgx() is empty. Only the first mesh is analysed.
-            SetMesh(obj.xgx().First());
+            SetMesh(obj.GetAllMeshes().First());
             // Polls every 50 ms until the transform finishes. Setting amfo ends the wait, but the
             // rest of the body still runs, with each stage skipped.
             while (obj.GetIsTransforming()) {
                 DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032621505));
                 Thread.Sleep(50);
-                if (amfo) {
+                if (StopRequested) {
                     break;
                 }
             }
@@ -308,19 +308,19 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             SetSdfBuilding(true);
             Task.Run(() => BuildSdfGrid(extent));
             EndStep();
-            if (GetRunAnalysis() && !amfo) {
+            if (GetRunAnalysis() && !StopRequested) {
                 ClearGenerated();
                 AnalyzeSurfaces();
             }
-            if (GetPlacePoints() && !amfo) {
+            if (GetPlacePoints() && !StopRequested) {
                 PlaceSupportPoints();
             }
-            if (GetBuildStructures() && !amfo) {
+            if (GetBuildStructures() && !StopRequested) {
                 BuildSupports();
             }
             // After amfo, this waits with no timeout for both flags to clear before discarding the
             // object's generated data.
-            if (amfo) {
+            if (StopRequested) {
                 while (GetBusy()) {
                     DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032621547));
                     Thread.Sleep(100);
@@ -337,7 +337,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             SetVertices(null);
             progressStep = 0;
         }
-        if (amfo) {
+        if (StopRequested) {
             foreach (FCore.objects.ObjectGroup obj in GetObjects()) {
                 obj.ResetDisplay();
             }
@@ -347,7 +347,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             obj.__na06a0fd69218b8fe6f7eb98f();
         }
         // The callback receives amfo. isRunning is cleared only after the callback returns.
-        completionCallback?.Invoke(amfo, null);
+        completionCallback?.Invoke(StopRequested, null);
         isRunning = false;
         GetTimingLog().Stop2();
     }
@@ -574,7 +574,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         bool sampleBorder = CriticalSampleBorder();
         float minArea = GetMinCriticalArea();
         for (int i = 0; i < GetMesh().GetTriangles().Length; i++) {
-            if (amfo) {
+            if (StopRequested) {
                 break;
             }
             if (!visited[i]) {
@@ -610,7 +610,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         bool sampleBorder = NonCriticalSampleBorder();
         float minArea = GetMinNonCriticalArea();
         for (int i = 0; i < GetMesh().GetTriangles().Length; i++) {
-            if (amfo) {
+            if (StopRequested) {
                 break;
             }
             if (!visited[i]) {
@@ -641,7 +641,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         float density = GetCreaseDensity();
         float minLength = GetMinCreaseLength();
         foreach (int index in GetCurrentObject().PartSupports.GetIndexesOne()) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             List<List<HalfEdge>> chains = GetMesh().TraceCreaseChains(creases, visited, index, true, GetProfile().CriticalAngle, criticalOverhangCos, GetVertices(), GetTriangleNormals());
@@ -736,7 +736,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 PathPlanner.PlanSupportPath(ref node.Position, ref node.TransformedReference, GetCurrentObject(), GetSdfGrid(), GetProfile(), bottomDiameter, middleDiameter, topDiameter).Apply(node, GetCurrentObject(), connectionBodies);
             }
             foreach (SheetRegion region in GetTileGrid().cells) {
-                if (amfo) {
+                if (StopRequested) {
                     return;
                 }
                 List<Node> unlockedNodes = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !n.IsHidden).ToList();
@@ -763,7 +763,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             GetResultGroup().AddChild(new ObjectTracker(GetCurrentObject(), lattice));
             GetResultGroup().AddChild(batch);
         }
-        SceneState.undoHistory.mdn(GetResultGroup(), objectMoved);
+        SceneState.undoHistory.RunStep(GetResultGroup(), objectMoved);
         // Feet are recorded as separate undo entries, after the supports.
         AddSupportFeet();
         EndStep();
@@ -794,7 +794,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         internalSettings = GetProfile().SupportInternalSetting;
         internalSettings.Brace = false;
         foreach (Node node in nodes) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             // Clean nodes get one pole. Dirty nodes with reactions get a tip layout: the node's
@@ -881,12 +881,12 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // Base plate and feet connector exclude each other. Other foot types add nothing.
         if (GetProfile().SupportFootType == FCore.pelleria.SupportFootType.BasePlate) {
             SupportRaft basePlate = new SupportRaft(LocalizedStrings.rea(), GetCurrentObject(), GetProfile().SupportBasePlateSetting);
-            SceneState.undoHistory.mdn(new ObjectTracker(GetCurrentObject(), basePlate), true);
+            SceneState.undoHistory.RunStep(new ObjectTracker(GetCurrentObject(), basePlate), true);
             return;
         }
         if (GetProfile().SupportFootType == FCore.pelleria.SupportFootType.FeetConnector) {
             SupportFeetConnector connector = new SupportFeetConnector(GetCurrentObject(), GetProfile().SupportFeetConnectorSettings);
-            SceneState.undoHistory.mdn(new ObjectTracker(GetCurrentObject(), connector), true);
+            SceneState.undoHistory.RunStep(new ObjectTracker(GetCurrentObject(), connector), true);
         }
     }
 
@@ -970,7 +970,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // items in the loop.
         float[] heights = CreateHeightBuffer();
         foreach (ModelItem item in GetCurrentObject().PartSupports.GetOperations()) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             if (item is CreaseChainItem) {
@@ -989,7 +989,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     private void PlaceSurfacePoints() {
         foreach (ModelItem item in GetCurrentObject().PartSupports.GetOperations()) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             if (item is PointFillElement) {
@@ -1014,7 +1014,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         List<int> faces;
         Node node;
         foreach (int index in GetCurrentObject().PartSupports.GetIndexesTwo()) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             faces = vertexFaces[index].ToList();
@@ -1053,7 +1053,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             ReportStep(EncodedStringTable.LookupString(-2032621700));
             while (GetSdfBuilding()) {
                 Thread.Sleep(100);
-                if (amfo) {
+                if (StopRequested) {
                     break;
                 }
             }
@@ -1119,7 +1119,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     private void ResolveContactsInCell(BoundingBoxOutline cell, float radius, float radiusSquared, float contactDistance) {
         float distance;
         foreach (Node anchor in cell.segments) {
-            if (amfo) {
+            if (StopRequested) {
                 return;
             }
             if (!anchor.IsValid) {

@@ -56,7 +56,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// Accumulates move, scale and rotate steps made in selection mode. The draw pass uses it as
     /// the pending transform.
     /// </summary>
-    public Matrix42 resultScale = Matrix42.wxz;
+    public Matrix42 resultScale = Matrix42.IdentityTransform;
 
     #endregion
 
@@ -347,7 +347,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             foreach (StructuralMember aNode in clonedNodes.Where(aNode => aNode.Orientation == AxisMode.Tip))
             {
-                Vector33 aOffset = GetOwner().xgx().First().FindClosestPoint(aNode.Position) - aNode.Position;
+                Vector33 aOffset = GetOwner().GetAllMeshes().First().FindClosestPoint(aNode.Position) - aNode.Position;
                 if (aOffset.asyg() > 0.0001f)
                 {
                     aNode.Translate(ref aOffset);
@@ -430,7 +430,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override bool HasObjectWithId(uint id)
     {
-        foreach (MeshModel aMesh in xgx())
+        foreach (MeshModel aMesh in GetAllMeshes())
         {
             if (aMesh.HasPick(id))
             {
@@ -464,9 +464,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     private int FindGroupIndex(uint id)
     {
         int aIndex = -1;
-        for (int i = 0; i < xgx().Count; i++)
+        for (int i = 0; i < GetAllMeshes().Count; i++)
         {
-            if (xgx()[i].HasPick(id))
+            if (GetAllMeshes()[i].HasPick(id))
             {
                 aIndex = i;
                 break;
@@ -490,7 +490,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             return null;
         }
-        uint aStart = xgx()[aGroup].GetPickMask();
+        uint aStart = GetAllMeshes()[aGroup].GetPickMask();
         if (aGroup == 0)
         {
             foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation != AxisMode.Base))
@@ -570,7 +570,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         xhg(true);
         if (id == 0u)
         {
-            xgx().ForEach(aMesh => aMesh.Select());
+            GetAllMeshes().ForEach(aMesh => aMesh.Select());
             xhe(false);
             return;
         }
@@ -595,7 +595,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         if (id == 0u)
         {
             xhg(false);
-            foreach (MeshModel aMesh in xgx())
+            foreach (MeshModel aMesh in GetAllMeshes())
             {
                 aMesh.Deselect();
             }
@@ -828,12 +828,12 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         InstancedGeometry aBaseGeometry;
         InstancedGeometry aBeamGeometry;
         InstancedGeometry aPlateGeometry;
-        if (xgx().Count > 0)
+        if (GetAllMeshes().Count > 0)
         {
-            aNodeGeometry = (InstancedGeometry)xgx()[0];
-            aBaseGeometry = (InstancedGeometry)xgx()[1];
-            aBeamGeometry = (InstancedGeometry)xgx()[2];
-            aPlateGeometry = (InstancedGeometry)xgx()[3];
+            aNodeGeometry = (InstancedGeometry)GetAllMeshes()[0];
+            aBaseGeometry = (InstancedGeometry)GetAllMeshes()[1];
+            aBeamGeometry = (InstancedGeometry)GetAllMeshes()[2];
+            aPlateGeometry = (InstancedGeometry)GetAllMeshes()[3];
         }
         else
         {
@@ -841,10 +841,10 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             aBaseGeometry = new InstancedGeometry(SceneState.GetSettings().NodeLineColor);
             aBeamGeometry = new InstancedGeometry(SceneState.GetSettings().NodeLineColor);
             aPlateGeometry = new InstancedGeometry(SceneState.GetSettings().NodeLineColor);
-            xgx().Add(aNodeGeometry);
-            xgx().Add(aBaseGeometry);
-            xgx().Add(aBeamGeometry);
-            xgx().Add(aPlateGeometry);
+            GetAllMeshes().Add(aNodeGeometry);
+            GetAllMeshes().Add(aBaseGeometry);
+            GetAllMeshes().Add(aBeamGeometry);
+            GetAllMeshes().Add(aPlateGeometry);
         }
 
         // If any beam is Marked, every beam is set to Marked, and beams and bases switch to the
@@ -963,7 +963,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         }
         // resultScale is applied as a preview transform only under these selection conditions.
         // Otherwise the lattice is drawn with the starting matrix.
-        Matrix42 aTransform = Matrix42.wxz;
+        Matrix42 aTransform = Matrix42.IdentityTransform;
         if (SceneState.objectSelection.TranslateMode)
         {
             if (!xhd() && GetOwner().xhf())
@@ -971,7 +971,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 aTransform = resultScale;
             }
         }
-        foreach (MeshModel aMesh in xgx())
+        foreach (MeshModel aMesh in GetAllMeshes())
         {
             aMesh.PendingTransform = aTransform;
             aMesh.Render(default(DrawOptions?), null);
@@ -1043,7 +1043,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             return;
         }
-        foreach (MeshModel aMesh in xgx())
+        foreach (MeshModel aMesh in GetAllMeshes())
         {
             aMesh.ClearPick();
         }
@@ -1314,7 +1314,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         }
         if (aGroup.HasChildren())
         {
-            SceneState.undoHistory.mdn(aGroup, false);
+            SceneState.undoHistory.RunStep(aGroup, false);
         }
     }
 
@@ -1333,7 +1333,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     {
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
-            resultScale *= Matrix42.xav(offset);
+            resultScale *= Matrix42.CreateTranslation(offset);
             if (xhd())
             {
                 foreach (StructuralMember aNode in GetActiveNodes())
@@ -1372,7 +1372,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     {
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
-            resultScale *= Matrix42.xap(x, y, z, center);
+            resultScale *= Matrix42.CreateRotation(x, y, z, center);
         }
     }
 
@@ -1380,7 +1380,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     {
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
-            resultScale *= Matrix42.xap(a, b, c);
+            resultScale *= Matrix42.CreateRotation(a, b, c);
         }
     }
 
@@ -1390,7 +1390,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override Vector33 Layout(float x, float y, float z, Vector33 center)
     {
-        Matrix42 aRotation = Matrix42.xaw(x, y, z, center);
+        Matrix42 aRotation = Matrix42.CreateScale(x, y, z, center);
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= aRotation;
@@ -1585,7 +1585,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
 
     public void LogCounts()
     {
-        DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032455801) + atpq + EncodedStringTable.LookupString(-2032513257) + Id.ToString() + EncodedStringTable.LookupString(-2032455682));
+        DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032455801) + Label + EncodedStringTable.LookupString(-2032513257) + Id.ToString() + EncodedStringTable.LookupString(-2032455682));
         DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032455693) + GetNodes().Count.ToString()
             + EncodedStringTable.LookupString(-2032455743) + GetSelectedNodes().Count.ToString()
             + EncodedStringTable.LookupString(-2032455725) + GetActiveNodes().Count.ToString());

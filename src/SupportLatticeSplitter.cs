@@ -203,20 +203,20 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     {
                         // Only braces not yet marked handled are processed, and each is marked
                         // handled on every path so it is never revisited.
-                        foreach( BraceLink brace in t.zwk.Where( b => !b.xmu(  ) ) )
+                        foreach( BraceLink brace in t.zwk.Where( b => !b.IsActive(  ) ) )
                         {
-                            Vector3 startPoint = MathUtil.FindNearestByZ( brace.xmm(  ).zwf.ToList(  ), brace.xmq(  ) );
-                            BeamNode startJoint = FindClosestNode( brace.xmm(  ).zwu, startPoint );
+                            Vector3 startPoint = MathUtil.FindNearestByZ( brace.SourcePort(  ).zwf.ToList(  ), brace.SourceLink(  ) );
+                            BeamNode startJoint = FindClosestNode( brace.SourcePort(  ).zwu, startPoint );
 
-                            Vector3 endPoint = MathUtil.FindNearestByZ( brace.xmo(  ).zwf.ToList(  ), brace.xms(  ) );
-                            BeamNode endJoint = FindClosestNode( brace.xmo(  ).zwu, endPoint );
+                            Vector3 endPoint = MathUtil.FindNearestByZ( brace.TargetPort(  ).zwf.ToList(  ), brace.TargetLink(  ) );
+                            BeamNode endJoint = FindClosestNode( brace.TargetPort(  ).zwu, endPoint );
                             // Braces whose joints sit lower than twice the larger joint diameter
                             // are dropped. For example, joints of 0.8 and 1.0 need both joints at
                             // height 2.0 or more.
                             float minimumHeight = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) ) * 2;
                             if( startJoint.pwk(  ).Height < minimumHeight || endJoint.pwk(  ).Height < minimumHeight )
                             {
-                                brace.xmv( true );
+                                brace.SetActive( true );
                             }
                             else
                             {
@@ -224,7 +224,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                 PointPair backwardPair = new PointPair( endPoint, startPoint );
                                 if( usedPairs.Add( forwardPair ) == false || usedPairs.Add( backwardPair ) == false )
                                 {
-                                    brace.xmv( true );
+                                    brace.SetActive( true );
                                 }
                                 else
                                 {
@@ -239,7 +239,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                             adtu( braceLink );
                                         }
                                     }
-                                    brace.xmv( true );
+                                    brace.SetActive( true );
                                 }
                             }
                         }
@@ -418,7 +418,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         {
             Stopwatch layoutTimer = new Stopwatch();
             layoutTimer.Start();
-            bbh.wvw(  );
+            bbh.EnsureUnitSphere(  );
             // Each LayoutNode call touches only its own pillar, so nodes are registered with the
             // owner afterwards, on this thread.
             ParallelRunner.ajmu( true, 0, context.Nodes.Count, context.LayoutNode );
@@ -720,8 +720,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 // the model are discarded.
                 while ( searching && attempts < 10 )
                 {
-                    Vector3 fromPoint = new Vector3 ( edge.From.agem.dje_zTB2J43P4_ejd, edge.From.agem.dje_z2TBKPFUF_ejd, edge.From.agem.Height - edge.Thickness );
-                    Vector3 toPoint = new Vector3 ( edge.To.agem.dje_zTB2J43P4_ejd, edge.To.agem.dje_z2TBKPFUF_ejd, edge.To.agem.Height - edge.Thickness );
+                    Vector3 fromPoint = new Vector3 ( edge.From.SupportPoint.dje_zTB2J43P4_ejd, edge.From.SupportPoint.dje_z2TBKPFUF_ejd, edge.From.SupportPoint.Height - edge.Thickness );
+                    Vector3 toPoint = new Vector3 ( edge.To.SupportPoint.dje_zTB2J43P4_ejd, edge.To.SupportPoint.dje_z2TBKPFUF_ejd, edge.To.SupportPoint.Height - edge.Thickness );
                     Vector3 splitPoint = new Vector3 ( t.zwn.dje_zTB2J43P4_ejd, t.zwn.dje_z2TBKPFUF_ejd, t.zwn.Height - edge.Thickness );
                     collides = false;
                     collisionTimer.Start(  );
@@ -756,34 +756,34 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 {
                     t.zwj = true;
                 }
-                else if ( !edge.From.agej.zvy && !edge.To.agej.zvy )
+                else if ( !edge.From.Pillar.zvy && !edge.To.Pillar.zvy )
                 {
                     // Split point and both end points drop by the beam thickness, and each
                     // partner's split height is clamped so it never sits above its new end point.
                     t.zwn.Height -= edge.Thickness;
-                    edge.From.agem.Height -= edge.Thickness;
-                    edge.To.agem.Height -= edge.Thickness;
-                    if ( edge.From.agej.zwn.Height > edge.From.agem.Height )
+                    edge.From.SupportPoint.Height -= edge.Thickness;
+                    edge.To.SupportPoint.Height -= edge.Thickness;
+                    if ( edge.From.Pillar.zwn.Height > edge.From.SupportPoint.Height )
                     {
-                        edge.From.agej.zwn.Height = edge.From.agem.Height;
+                        edge.From.Pillar.zwn.Height = edge.From.SupportPoint.Height;
                     }
 
-                    if ( edge.To.agej.zwn.Height > edge.To.agem.Height )
+                    if ( edge.To.Pillar.zwn.Height > edge.To.SupportPoint.Height )
                     {
-                        edge.To.agej.zwn.Height = edge.To.agem.Height;
+                        edge.To.Pillar.zwn.Height = edge.To.SupportPoint.Height;
                     }
 
-                    t.zwp = edge.From.agem;
-                    t.zwq = edge.To.agem;
-                    t.zwb = edge.From.agej;
-                    t.zwc = edge.To.agej;
+                    t.zwp = edge.From.SupportPoint;
+                    t.zwq = edge.To.SupportPoint;
+                    t.zwb = edge.From.Pillar;
+                    t.zwc = edge.To.Pillar;
                     t.zvy = true;
                     t.zwa = depth;
-                    edge.From.agej.zvz = true;
-                    edge.To.agej.zvz = true;
+                    edge.From.Pillar.zvz = true;
+                    edge.To.Pillar.zvz = true;
                     t.zwf.Add(t.zwn);
-                    edge.From.agej.zwf.Add(edge.From.agem);
-                    edge.To.agej.zwf.Add(edge.To.agem);
+                    edge.From.Pillar.zwf.Add(edge.From.SupportPoint);
+                    edge.To.Pillar.zwf.Add(edge.To.SupportPoint);
                 }
             }
         }
@@ -861,24 +861,24 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         List<CurveEdge> edges = new List<CurveEdge>(  );
         foreach( ValueBand band in bands )
         {
-            float maxAngle = MathUtil.NormalizeAngle180( band.agel + 180f + 30f );
-            float minAngle = MathUtil.NormalizeAngle180( band.agel + 180f - 30f );
-            List<ValueBand> opposite = bands.Where( b => minAngle <= maxAngle ? ( b.agel <= maxAngle && b.agel >= minAngle ) : ( b.agel <= maxAngle || b.agel >= minAngle ) )
-                .OrderBy( b => b.agek ).ToList(  );
+            float maxAngle = MathUtil.NormalizeAngle180( band.Angle + 180f + 30f );
+            float minAngle = MathUtil.NormalizeAngle180( band.Angle + 180f - 30f );
+            List<ValueBand> opposite = bands.Where( b => minAngle <= maxAngle ? ( b.Angle <= maxAngle && b.Angle >= minAngle ) : ( b.Angle <= maxAngle || b.Angle >= minAngle ) )
+                .OrderBy( b => b.Distance ).ToList(  );
             if( opposite.Count > 0 )
             {
                 foreach( ValueBand other in opposite )
                 {
-                    float thickness = Math.Max( other.ageo, band.ageo );
-                    if( other.agem.Height - thickness <= other.agej.zwo.Height )
+                    float thickness = Math.Max( other.Thickness, band.Thickness );
+                    if( other.SupportPoint.Height - thickness <= other.Pillar.zwo.Height )
                     {
                         continue;
                     }
-                    if( band.agem.Height - thickness <= band.agej.zwo.Height )
+                    if( band.SupportPoint.Height - thickness <= band.Pillar.zwo.Height )
                     {
                         continue;
                     }
-                    edges.Add( new CurveEdge( band, other, band.agek + other.agek, thickness ) );
+                    edges.Add( new CurveEdge( band, other, band.Distance + other.Distance, thickness ) );
                 }
             }
         }
@@ -1035,27 +1035,27 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             bool blocked = false;
                             foreach( BraceLink existing in context.CurrentNode.zwk )
                             {
-                                if ( Math.Abs( existing.xmq(  ).Height - startPoint.Height ) < clearance && 
-                                     Math.Abs( existing.xms(  ).Height - endPoint.Height ) < clearance )
+                                if ( Math.Abs( existing.SourceLink(  ).Height - startPoint.Height ) < clearance && 
+                                     Math.Abs( existing.TargetLink(  ).Height - endPoint.Height ) < clearance )
                                 {
                                     blocked = true;
                                 }
-                                if( Math.Abs( existing.xmq(  ).Height - endPoint.Height ) < clearance && 
-                                    Math.Abs( existing.xms(  ).Height - startPoint.Height ) < clearance )
+                                if( Math.Abs( existing.SourceLink(  ).Height - endPoint.Height ) < clearance && 
+                                    Math.Abs( existing.TargetLink(  ).Height - startPoint.Height ) < clearance )
                                 {
                                     blocked = true;
                                 }
                             }
                             foreach( BraceLink existing in selected.ajta.zwk )
                             {
-                                if( Math.Abs( existing.xmq(  ).Height - endPoint.Height ) < clearance && 
-                                    Math.Abs( existing.xms(  ).Height - startPoint.Height ) < clearance )
+                                if( Math.Abs( existing.SourceLink(  ).Height - endPoint.Height ) < clearance && 
+                                    Math.Abs( existing.TargetLink(  ).Height - startPoint.Height ) < clearance )
                                 {
                                     blocked = true;
                                 }
 
-                                if( Math.Abs( existing.xmq(  ).Height - startPoint.Height ) < clearance && 
-                                    Math.Abs( existing.xms(  ).Height - endPoint.Height ) < clearance )
+                                if( Math.Abs( existing.SourceLink(  ).Height - startPoint.Height ) < clearance && 
+                                    Math.Abs( existing.TargetLink(  ).Height - endPoint.Height ) < clearance )
                                 {
                                     blocked = true;
                                 }
@@ -1409,7 +1409,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         }
         internal bool TouchesCurrentNode( BraceLink brace )
         {
-            if( brace.xmm(  ) == CurrentNode || brace.xmo(  ) == CurrentNode )
+            if( brace.SourcePort(  ) == CurrentNode || brace.TargetPort(  ) == CurrentNode )
             {
                 return true;
             }

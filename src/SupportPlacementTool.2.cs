@@ -152,7 +152,7 @@ internal sealed class SupportPlacementTool : SettingsPanelBase
         m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_ckbIsAdaptiveEdges });
         m_SSAC_sepThird.SetOptions(new object[] { m_SSAC_ndsTreeCountPerTree });
         m_SSAC_lblOptions.AddChild(m_SSAC_sepThird);
-        BindingManager.AddChildren(new IPropertyBag[] { m_SSAC_lblType, m_SSAC_lblDirection, m_SSAC_lblOptions, amox });
+        BindingManager.AddChildren(new IPropertyBag[] { m_SSAC_lblType, m_SSAC_lblDirection, m_SSAC_lblOptions, ControlRow });
     }
 
     protected override void OnLoaded()

@@ -105,8 +105,8 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         List<Triangle> bottomCap = HatchBuilder.alnr(contours, basePosition, true);
         List<Triangle> topCap = HatchBuilder.alnr(contours, basePosition + GetLayerThickness(), false);
 
-        List<Vector2> bottomcontours = GeometryUtil.afyw(contour, BaseThickness);
-        List<Vector2> bottomcontourstop = GeometryUtil.afyw(contour, BaseTopThickness);
+        List<Vector2> bottomcontours = GeometryUtil.ScaleAboutCentroid(contour, BaseThickness);
+        List<Vector2> bottomcontourstop = GeometryUtil.ScaleAboutCentroid(contour, BaseTopThickness);
 
         // The walls step inward and back out over the thickness: full contour at 0, ring 0.95 at
         // 10%, ring 0.9 from 25% to 75%, ring 0.95 at 90%, full contour at the top. With thickness

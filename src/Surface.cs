@@ -144,7 +144,7 @@ internal sealed class EdgeFadeEffect : ByteWriterBase
             fadeRadius = (int)(fadeDistance / pixelSize);
             if (fadeRadius > 0)
             {
-                kernel = ImageMath.anef(fadeRadius, 255);
+                kernel = ImageMath.CreateRoundKernel(fadeRadius, 255);
             }
         }
 
@@ -235,26 +235,26 @@ internal sealed class EdgeFadeEffect : ByteWriterBase
                     {
                         left = x - size;
                         top = y - size;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset + 1] != 255)
                     {
                         // The window starts one pixel later when the open side is right or below.
                         left = x - size + 1;
                         top = y - size + 1;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset - imageWidth] != 255)
                     {
                         left = x - size;
                         top = y - size;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset + imageWidth] != 255)
                     {
                         left = x - size + 1;
                         top = y - size + 1;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                 }
             }
@@ -328,25 +328,25 @@ internal sealed class EdgeFadeEffect : ByteWriterBase
                     {
                         left = x - size;
                         top = y - size;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset + 1] == 0)
                     {
                         left = x - size + 1;
                         top = y - size + 1;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset - imageWidth] == 0)
                     {
                         left = x - size;
                         top = y - size;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                     else if (pixels[offset + imageWidth] == 0)
                     {
                         left = x - size + 1;
                         top = y - size + 1;
-                        ImageMath.aneg(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
+                        ImageMath.StampKernel(kernel, mask, imageWidth, imageHeight, left, top, 2 * size, 2 * size);
                     }
                 }
             }

@@ -87,7 +87,7 @@ internal sealed class SvgLayerExporter : ExportTaskBase
     private static Layer ToContourLayer(BuildLayer layer)
     {
         ChannelData result = new ChannelData(layer.LayerIndex, layer.ZPositionMm, layer.ThicknessMm, layer.Filename);
-        result.qvi((layer.GetItems() ?? new List<Chunk>()).Select(chunk => new Contour(chunk.Points, chunk.Height, chunk.Kind, chunk.IsHole(), chunk.LayerIndex, chunk.IsSupport, chunk.ObjectId, chunk.GroupId, chunk.Exposure)).ToList());
+        result.SetContourList((layer.GetItems() ?? new List<Chunk>()).Select(chunk => new Contour(chunk.Points, chunk.Height, chunk.Kind, chunk.IsHole(), chunk.LayerIndex, chunk.IsSupport, chunk.ObjectId, chunk.GroupId, chunk.Exposure)).ToList());
         return result;
     }
 

@@ -61,15 +61,15 @@ internal sealed class SwatchButtonSet
         // tiles run from 0.35 to 0.5, so the tiles fill the unit square.
         float num = (1f - tileScale) / 2f;
         float num2 = num / 2f + 0.5f * tileScale;
-        SharedTiles.Add(Matrix42.xaw(tileScale, tileScale, 1f));
-        SharedTiles.Add(Matrix42.xaw(num, tileScale, 1f) * Matrix42.xav(0f - num2, 0f, 0f));
-        SharedTiles.Add(Matrix42.xaw(tileScale, num, 1f) * Matrix42.xav(0f, num2, 0f));
-        SharedTiles.Add(Matrix42.xaw(num, tileScale, 1f) * Matrix42.xav(num2, 0f, 0f));
-        SharedTiles.Add(Matrix42.xaw(tileScale, num, 1f) * Matrix42.xav(0f, 0f - num2, 0f));
-        SharedTiles.Add(Matrix42.xaw(num, num, 1f) * Matrix42.xav(0f - num2, num2, 0f));
-        SharedTiles.Add(Matrix42.xaw(num, num, 1f) * Matrix42.xav(num2, num2, 0f));
-        SharedTiles.Add(Matrix42.xaw(num, num, 1f) * Matrix42.xav(num2, 0f - num2, 0f));
-        SharedTiles.Add(Matrix42.xaw(num, num, 1f) * Matrix42.xav(0f - num2, 0f - num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(tileScale, tileScale, 1f));
+        SharedTiles.Add(Matrix42.CreateScale(num, tileScale, 1f) * Matrix42.CreateTranslation(0f - num2, 0f, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(tileScale, num, 1f) * Matrix42.CreateTranslation(0f, num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(num, tileScale, 1f) * Matrix42.CreateTranslation(num2, 0f, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(tileScale, num, 1f) * Matrix42.CreateTranslation(0f, 0f - num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(num, num, 1f) * Matrix42.CreateTranslation(0f - num2, num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(num, num, 1f) * Matrix42.CreateTranslation(num2, num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(num, num, 1f) * Matrix42.CreateTranslation(num2, 0f - num2, 0f));
+        SharedTiles.Add(Matrix42.CreateScale(num, num, 1f) * Matrix42.CreateTranslation(0f - num2, 0f - num2, 0f));
     }
 
     /// <summary>

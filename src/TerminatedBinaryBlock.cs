@@ -88,7 +88,7 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
         int height = sliceFile.GetImageSize().accf;
         // The encoder is given the layer index. The flags are then cleared and the checksum is set
         // to the exposed area of the new image.
-        this.SetImageData(PixelRunCodec.EncodeOddFlagRuns(data, width, height, this.asdw));
+        this.SetImageData(PixelRunCodec.EncodeOddFlagRuns(data, width, height, this.SliceIndex));
         this.Flags = 0;
         this.Checksum = (uint)this.ExposedArea;
     }

@@ -115,17 +115,17 @@ internal sealed class TimelineBuilder
 
         for (int index = 0; index < channels.Count; index++)
         {
-            ChannelData channel = new ChannelData(index, channels[index].asdy, channels[index].asdz);
-            channel.qvi(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channels[index].qvh(), filter.Predicate ?? (filter.Predicate = new System.Func<Contour, bool>(filter.MatchesTargetId)))));
+            ChannelData channel = new ChannelData(index, channels[index].CenterZ, channels[index].LayerThickness);
+            channel.SetContourList(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channels[index].GetContourList(), filter.Predicate ?? (filter.Predicate = new System.Func<Contour, bool>(filter.MatchesTargetId)))));
 
             if (flaggedOnly)
             {
-                channel.qvi(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channel.qvh(), TimelineBuilder.CachedDelegates.IsFlaggedDelegate ?? (TimelineBuilder.CachedDelegates.IsFlaggedDelegate = new System.Func<Contour, bool>(TimelineBuilder.CachedDelegates.Instance.IsFlagged)))));
+                channel.SetContourList(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channel.GetContourList(), TimelineBuilder.CachedDelegates.IsFlaggedDelegate ?? (TimelineBuilder.CachedDelegates.IsFlaggedDelegate = new System.Func<Contour, bool>(TimelineBuilder.CachedDelegates.Instance.IsFlagged)))));
             }
 
             if (importantOnly)
             {
-                channel.qvi(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channel.qvh(), TimelineBuilder.CachedDelegates.IsImportantDelegate ?? (TimelineBuilder.CachedDelegates.IsImportantDelegate = new System.Func<Contour, bool>(TimelineBuilder.CachedDelegates.Instance.IsImportant)))));
+                channel.SetContourList(System.Linq.Enumerable.ToList<Contour>(System.Linq.Enumerable.Where<Contour>(channel.GetContourList(), TimelineBuilder.CachedDelegates.IsImportantDelegate ?? (TimelineBuilder.CachedDelegates.IsImportantDelegate = new System.Func<Contour, bool>(TimelineBuilder.CachedDelegates.Instance.IsImportant)))));
             }
 
             result.Add(channel);
@@ -371,7 +371,7 @@ internal sealed class TimelineBuilder
                                 channelIndex = this.Channels.Count - step - 1;
                             }
 
-                            runner.Transform.Process(this.Channels[channelIndex].qvh(), channelIndex, this.Channels);
+                            runner.Transform.Process(this.Channels[channelIndex].GetContourList(), channelIndex, this.Channels);
 
                             if (this.ParallelEnabled)
                             {
@@ -548,7 +548,7 @@ internal sealed class TimelineBuilder
                 for (int channelIndex = 0; this.Channels.Count < heights.Count; channelIndex++)
                 {
                     ChannelData channel = new ChannelData(channelIndex, -1f, -1f);
-                    channel.qvi(new System.Collections.Generic.List<Contour>());
+                    channel.SetContourList(new System.Collections.Generic.List<Contour>());
                     this.Channels.Add(channel);
                 }
             }
@@ -582,10 +582,10 @@ internal sealed class TimelineBuilder
             {
                 // A negative thickness marks a layer that was never set, so the first file with
                 // that layer sets its height and thickness and later files keep them.
-                if (this.Channels[layerIndex].asdz < 0f)
+                if (this.Channels[layerIndex].LayerThickness < 0f)
                 {
-                    this.Channels[layerIndex].asdy = height;
-                    this.Channels[layerIndex].asdz = thickness;
+                    this.Channels[layerIndex].CenterZ = height;
+                    this.Channels[layerIndex].LayerThickness = thickness;
                 }
 
                 foreach (Vector2[] outline in curves.zgm()[height])
@@ -716,7 +716,7 @@ internal sealed class TimelineBuilder
             if (index <= this.sourceSamples.Count - 1)
             {
                 Layer channel = new ChannelData(index, this.sourceSamples[index].Height, this.sourceSamples[index].Thickness);
-                channel.qvi(new System.Collections.Generic.List<Contour>());
+                channel.SetContourList(new System.Collections.Generic.List<Contour>());
                 Channels.Add(channel);
             }
         }
@@ -734,7 +734,7 @@ internal sealed class TimelineBuilder
                 {
                     foreach (Contour contour in entry.tkt()[layer])
                     {
-                        Channels[target].qvh().Add(contour);
+                        Channels[target].GetContourList().Add(contour);
                     }
 
                     entry.tkt()[layer].Clear();
@@ -756,12 +756,12 @@ internal sealed class TimelineBuilder
 
         foreach (Layer channel in Channels)
         {
-            if (channel.qvh() == null)
+            if (channel.GetContourList() == null)
             {
-                channel.qvi(new System.Collections.Generic.List<Contour>());
+                channel.SetContourList(new System.Collections.Generic.List<Contour>());
             }
 
-            foreach (Contour contour in channel.qvh())
+            foreach (Contour contour in channel.GetContourList())
             {
                 if (contour.ilh == null || contour.ilh.Count == 0)
                 {
@@ -771,13 +771,13 @@ internal sealed class TimelineBuilder
 
             foreach (Contour emptyContour in empty)
             {
-                channel.qvh().Remove(emptyContour);
+                channel.GetContourList().Remove(emptyContour);
             }
 
             empty.Clear();
             // Sorting by the contour's Guid key gives each layer a fixed order regardless of which
             // thread added a contour first.
-            channel.qvi(System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(channel.qvh(), CachedDelegates.GuidKeyDelegate ?? (CachedDelegates.GuidKeyDelegate = new System.Func<Contour, System.Guid>(CachedDelegates.Instance.GetGuidKey)))));
+            channel.SetContourList(System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(channel.GetContourList(), CachedDelegates.GuidKeyDelegate ?? (CachedDelegates.GuidKeyDelegate = new System.Func<Contour, System.Guid>(CachedDelegates.Instance.GetGuidKey)))));
         }
     }
 
@@ -792,7 +792,7 @@ internal sealed class TimelineBuilder
 
         for (int index = 0; index < Channels.Count; index++)
         {
-            result[index] = Channels[index].qvh();
+            result[index] = Channels[index].GetContourList();
         }
 
         return result;
@@ -806,7 +806,7 @@ internal sealed class TimelineBuilder
 
         internal void ApplyTransformAt(int index, System.Threading.Tasks.ParallelLoopState loopState)
         {
-            this.Transform.Process(this.Owner.Builder.Channels[index].qvh(), index, this.Owner.Builder.Channels);
+            this.Transform.Process(this.Owner.Builder.Channels[index].GetContourList(), index, this.Owner.Builder.Channels);
         }
     }
 

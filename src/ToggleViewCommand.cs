@@ -29,7 +29,7 @@ internal sealed class ToggleViewCommand : CommandBase
 		// An already active GenerationRequest is reset to the default mode rather than replaced.
 		if (AppSettings.IsToolOfType(typeof(GenerationRequest)))
 		{
-			((GenerationRequest)(object)AppSettings.activeTool).ovr(default(GenerationMode));
+			((GenerationRequest)(object)AppSettings.activeTool).SetMode(default(GenerationMode));
 		}
 		else if (AppSettings.SetTool(new GenerationRequest(default(GenerationMode), null, null), false))
 		{

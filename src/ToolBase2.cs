@@ -18,8 +18,6 @@ internal abstract class ToolBase2 : ElementBase2
 
     protected void Croak() => PrepareView();
 
-    protected void evh() => PrepareView();
-
     protected void SetShortcutKey(FCore.fservices.KeyService.FKey key) => SetKey(key);
 
     protected void SetShortcut(FCore.fservices.KeyService.FKey key) => SetKey(key);

@@ -7,27 +7,13 @@ using System;
 public sealed partial class Triangle
 {
     // Snap flags per corner (AutoSplit, HatchBuilder).
-    public bool alfr { get => flagA; set => flagA = value; }
-    public bool alfs { get => flagB; set => flagB = value; }
-    public bool alft { get => flagC; set => flagC = value; }
+    public bool SnappedA { get => flagA; set => flagA = value; }
+    public bool SnappedB { get => flagB; set => flagB = value; }
+    public bool SnappedC { get => flagC; set => flagC = value; }
     public bool SnapA { get => flagA; set => flagA = value; }
     public bool SnapB { get => flagB; set => flagB = value; }
     public bool SnapC { get => flagC; set => flagC = value; }
-    public Guid alfu { get => instanceId; set => instanceId = value; }
-
-
-    public Vector3 alfx() => GetVertexA2();
-    public void alfy(Vector3 a) => SetVertexA2(a);
-    public Vector3 alfz() => GetVertexB2();
-    public void alga(Vector3 a) => SetVertexB2(a);
-    public Vector3 algb() => GetVertexC();
-    public void algc(Vector3 a) => SetVertexC2(a);
-    public Vector3 algd() => GetCenter();
-    public Guid algj() => GetUniqueId();
-    public int algp() => GetIndex();
-    public void algz(Vector3 a) => Translate(a);
-    public bool alhg(Vector3 a, float d) => IsNear(a, d);
-    public Vector3 alhh(Vector3 a, Vector3 d, float o) => FindFarVertex(a, d, o);
+    public Guid InstanceId { get => instanceId; set => instanceId = value; }
 
     public Vector3 GetVertexA() => GetVertexA2();
     public Vector3 GetVertexB() => GetVertexB2();

@@ -422,15 +422,15 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // Only the segment parameter is checked, between 0 and 1 inclusive; the ray direction is
         // not. A crossing behind the origin still counts, and a line through a shared vertex
         // reports the earlier edge.
-        hitAB = GeometryUtil.afyx(origin, direction, a, b);
+        hitAB = GeometryUtil.IntersectRaySegment(origin, direction, a, b);
         if (hitAB.Score <= 1f && hitAB.Score >= 0f)
             return 0;
         PointHit hitBC;
-        hitBC = GeometryUtil.afyx(origin, direction, b, c);
+        hitBC = GeometryUtil.IntersectRaySegment(origin, direction, b, c);
         if (hitBC.Score <= 1f && hitBC.Score >= 0f)
             return 1;
         PointHit hitCA;
-        hitCA = GeometryUtil.afyx(origin, direction, c, a);
+        hitCA = GeometryUtil.IntersectRaySegment(origin, direction, c, a);
         if (hitCA.Score <= 1f && hitCA.Score >= 0f)
             return 2;
         return -1;
@@ -466,7 +466,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
                 edgeEnd = b;
                 slot = 0;
             }
-            PointHit hit = GeometryUtil.afyx(start.arvi(), direction, edgeStart, edgeEnd);
+            PointHit hit = GeometryUtil.IntersectRaySegment(start.arvi(), direction, edgeStart, edgeEnd);
             if (hit.IsHit) {
                 result.Max = hit.Position;
                 result.IsVisible = true;
@@ -478,9 +478,9 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         }
         else {
             // Oblicz przecięcie promienia z każdą krawędzią trójkąta
-            PointHit hitAB = GeometryUtil.afyx(start.arvi(), direction, a, b);
-            PointHit hitBC = GeometryUtil.afyx(start.arvi(), direction, b, c);
-            PointHit hitCA = GeometryUtil.afyx(start.arvi(), direction, c, a);
+            PointHit hitAB = GeometryUtil.IntersectRaySegment(start.arvi(), direction, a, b);
+            PointHit hitBC = GeometryUtil.IntersectRaySegment(start.arvi(), direction, b, c);
+            PointHit hitCA = GeometryUtil.IntersectRaySegment(start.arvi(), direction, c, a);
 
             // Sprawdź, czy promień przecina jedną z krawędzi
             if (hitAB.IsHit && hitAB.Score <= 1f && hitAB.Score >= 0f && hitAB.Weight > 0f && skipEdge != 0) {

@@ -162,7 +162,7 @@ internal sealed class TriangleFactory
       Vector33 end, List<Vector33> profile, List<Vector33> unused)
     {
         var triangles = new List<Triangle6>();
-        var rotation = Matrix42.xan((end - start), (float)(2 * System.Math.PI / segments));
+        var rotation = Matrix42.CreateFromAxisAngle((end - start), (float)(2 * System.Math.PI / segments));
         if (profile != null)
         {
             for (var i = 0; i < profile.Count - 1; i++)
@@ -201,7 +201,7 @@ internal sealed class TriangleFactory
     public static List<Vector33> RotateCopies(int segments,
       Vector33 point, Vector33 axis)
     {
-        var rotation = Matrix42.xan(axis, (float)(2 * System.Math.PI / segments));
+        var rotation = Matrix42.CreateFromAxisAngle(axis, (float)(2 * System.Math.PI / segments));
         var copies = new List<Vector33>();
         for (var i = 0; i < segments; i++)
         {

@@ -259,8 +259,8 @@ internal sealed class TriangleSlicer
         Mesh colliderBottoms = new(result.owner.hlj(), result.greenItems);
         // The two halves are moved in opposite directions along planeNormal by half of GridSizeMm
         // each; for GridSizeMm 10 that is planeNormal * 5 and planeNormal * -5.
-        colliderTops.hol(Matrix42.xav(planeNormal * SceneState.GetSettings().GridSizeMm / 2f));
-        colliderBottoms.hol(Matrix42.xav(planeNormal * SceneState.GetSettings().GridSizeMm / -2f));
+        colliderTops.hol(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / 2f));
+        colliderBottoms.hol(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / -2f));
         // The upper mesh is added before the lower one.
         result.sources.Add(colliderTops);
         result.sources.Add(colliderBottoms);

@@ -34,7 +34,7 @@ internal sealed class UndoCommand : ElementBase2
 	protected override void OnChanged(EventArgs e)
 	{
 		base.OnChanged(e);
-		SceneState.undoHistory.mdo();
+		SceneState.undoHistory.Undo();
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ internal sealed class UndoCommand : ElementBase2
 	/// </summary>
 	public override CommandResult Run(params string[] args)
 	{
-		SceneState.undoHistory.mdo();
+		SceneState.undoHistory.Undo();
 		return CommandResult.Success;
 	}
 }

@@ -45,14 +45,14 @@ public sealed class ValueBand
     }
 
     // The other names SupportLatticeSplitter uses for these fields.
-    public IIdentifiedItem agej => Position;
+    public IIdentifiedItem Pillar => Position;
 
-    public float agek => Length;
+    public float Distance => Length;
 
-    public float agel => A;
+    public float Angle => A;
 
     /// <summary>The support point, by reference so callers can lower its height in place.</summary>
-    public ref Vector3 agem => ref Support;
+    public ref Vector3 SupportPoint => ref Support;
 
-    public float ageo => LongestPart;
+    public float Thickness => LongestPart;
 }

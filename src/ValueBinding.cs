@@ -15,7 +15,7 @@
 		{
 			if (this.wut >= 0)
 			{
-				AppHost.GetGlDrawSink().SetUniformMatrix4(this.wut, transpose, matrix.aayk(), matrix.aaym(), matrix.aayo(), matrix.aayq(), matrix.aays(), matrix.aayu(), matrix.aayw(), matrix.aayy(), matrix.aaza(), matrix.aazc(), matrix.aaze(), matrix.aazg(), matrix.aazi(), matrix.aazk(), matrix.aazm(), matrix.aazo());
+				AppHost.GetGlDrawSink().SetUniformMatrix4(this.wut, transpose, matrix.Element11(), matrix.Element12(), matrix.Element13(), matrix.Element14(), matrix.Element21(), matrix.Element22(), matrix.Element23(), matrix.Element24(), matrix.Element31(), matrix.Element32(), matrix.Element33(), matrix.Element34(), matrix.Element41(), matrix.Element42(), matrix.Element43(), matrix.Element44());
 			}
 		}
 	}

@@ -15,14 +15,14 @@ internal sealed class MemoryMonitorPanel : IPresenter {
     private IColorItem noteItem;
     private float volumeWarningLimit = 4f;
     public MemoryMonitorPanel(ISceneNode node) : base(node, ResourceStrings2.mtu(), typeof(BlossomIconPainter)) {
-        ampi();
+        LoadSettings();
         // Subscribes before the first refresh, so a model change arriving from now on also
         // triggers a refresh.
-        EventBus.Instance().Subscribe<ChangedEventArgs>(new System.Action<ChangedEventArgs>(OnModelsChanged), ampb());
+        EventBus.Instance().Subscribe<ChangedEventArgs>(new System.Action<ChangedEventArgs>(OnModelsChanged), GetSubscriberId());
         __n78dd573e308160cefd5fb3a9();
     }
     protected override void __n9b295d7ee629a6a7f3852e4b() {
-        ggh(true);
+        LayOutControlRow(true);
         rootItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mtu(), null);
         displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
         headerItem = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings2.mtv());
@@ -45,7 +45,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         displaySettings.SetOptions(new object[1] { volumeItem });
         displaySettings.SetOptions(new object[1] { noteItem });
         rootItem.AddChild(displaySettings);
-        BindingManager.AddChildren(new IPropertyBag[2] { rootItem, amox });
+        BindingManager.AddChildren(new IPropertyBag[2] { rootItem, ControlRow });
     }
     protected override void __n4dd8aa05b8004472b2074318() {
         resolutionItem.AddChangedHandler(OnResolutionChanged);
@@ -80,13 +80,13 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         });
     }
     private void OnResolutionChanged(object sender, System.EventArgs e) {
-        if (ampa) {
+        if (IsFillingControls) {
             return;
         }
         __n78dd573e308160cefd5fb3a9();
     }
     private void OnScaleChanged(object sender, System.EventArgs e) {
-        if (ampa) {
+        if (IsFillingControls) {
             return;
         }
         __n78dd573e308160cefd5fb3a9();
@@ -102,7 +102,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         if (AppSettings.GetActiveView() != null) {
             return;
         }
-        ampa = true;
+        IsFillingControls = true;
         _ = System.Diagnostics.Process.GetCurrentProcess().PrivateMemorySize64;
         ApplyVisibility((AppSettings.CountDisplayModels() > 0));
         noteItem.IsLocked(false);
@@ -137,7 +137,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             // With no models, only the prefix string is shown and the category is left as it was.
             volumeItem.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582503020));
         }
-        ampa = false;
+        IsFillingControls = false;
     }
     public override void Dispose() {
         base.Dispose();
@@ -306,7 +306,7 @@ internal sealed class EditTool : ModeBase {
     private void OnEditStart(EditStartEvent args) {
         if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).FirstOrDefault(item => item.GetIsEnabled()) is MarkerItem marker) {
             AppSettings.ViewOptions.SetTableCenter(marker.kind);
-            AppSettings.UndoStack.AddStep(new ChangeListener(marker, AppSettings.ViewOptions.DragTransform.abae()), false);
+            AppSettings.UndoStack.AddStep(new ChangeListener(marker, AppSettings.ViewOptions.DragTransform.ExtractTranslation()), false);
         }
     }
     public void HideView(GumballReset args) {

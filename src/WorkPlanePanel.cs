@@ -101,7 +101,7 @@ internal sealed class WorkPlanePanel : PersistentControl
         ObjectGroup group = planeTool.GetModel();
         // Only a group with a mesh can be cut; this is checked before TrySelectItem, so other
         // groups leave the selection alone. The slicer works on a Mesh made from it.
-        if (group.xgx().FirstOrDefault() == null)
+        if (group.GetAllMeshes().FirstOrDefault() == null)
         {
             return;
         }
@@ -111,7 +111,7 @@ internal sealed class WorkPlanePanel : PersistentControl
             return;
         }
 
-        Mesh mesh = new Mesh(group.xgx().First());
+        Mesh mesh = new Mesh(group.GetAllMeshes().First());
         // Every path past this point reaches SetModeOne below, on success and on failure.
         SelectionHelper.SetModeThree();
         PageOverlay result = TriangleSlicer.SliceTriangles(group, planeTool.GetPlanePoint(), planeTool.GetPlaneNormal(), mesh,
@@ -137,18 +137,18 @@ internal sealed class WorkPlanePanel : PersistentControl
                     if (report.Failed)
                     {
                         AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(report.Message);
-                        ObjectGroup rawPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
+                        ObjectGroup rawPart = new ObjectGroup(group.Label + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
                         commands.AddChild(new ModelRegistrar(rawPart));
                     }
                     else
                     {
-                        ObjectGroup repairedPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), report.Secondary);
+                        ObjectGroup repairedPart = new ObjectGroup(group.Label + EncodedStringTable.LookupString(-2032513257) + index.ToString(), report.Secondary);
                         commands.AddChild(new ModelRegistrar(repairedPart));
                     }
                 }
                 else
                 {
-                    ObjectGroup plainPart = new ObjectGroup(group.atpq + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
+                    ObjectGroup plainPart = new ObjectGroup(group.Label + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
                     commands.AddChild(new ModelRegistrar(plainPart));
                 }
 
@@ -157,7 +157,7 @@ internal sealed class WorkPlanePanel : PersistentControl
 
             if (commands.HasChildren())
             {
-                SceneState.undoHistory.mdn(commands, false);
+                SceneState.undoHistory.RunStep(commands, false);
             }
 
             // vzo is called only after a successful cut.

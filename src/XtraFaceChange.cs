@@ -18,7 +18,7 @@ internal sealed class XtraFaceChange : SettingsPanelBase
     protected override void BuildControls()
     {
         BuildSimpleLayout();
-        BindingManager.AddChildren(new IPropertyBag[] { amox });
+        BindingManager.AddChildren(new IPropertyBag[] { ControlRow });
     }
 
     protected override void OnSecondaryChanged(object sender, EventArgs e)

@@ -9,7 +9,7 @@ internal sealed class abs : PartBase
     private Guid supportProfileId = Guid.Empty;
 
     [GuidConverter("SupportProfileId", null)]
-    public Guid asdv
+    public Guid SupportProfileId
     {
         get { return supportProfileId; }
         set { supportProfileId = value; }
@@ -25,11 +25,5 @@ internal sealed class abs : PartBase
     public bool __ndaa998afc9fc027477681189(params string[] args)
     {
         return ValidateAttributes(args);
-    }
-
-    /// <summary>Usage text listing the arguments.</summary>
-    public string kgs()
-    {
-        return DescribeAttributes();
     }
 }

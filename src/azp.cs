@@ -445,7 +445,7 @@ internal sealed class ProfileExporter
             // so the line ends with a semicolon and an empty scene writes "[modelList:" alone.
             foreach (FCore.objects.ObjectGroup item in SceneState.stlObjects.Where(x => x.GetAlignment() == DisplayLayer.Common || x.GetAlignment() == DisplayLayer.FStl).ToList())
             {
-                ccServer += item.atpq + ";";
+                ccServer += item.Label + ";";
             }
 
             t.WriteLine("[modelList:" + ccServer);
@@ -491,7 +491,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
                 AppStartup.GetMainWindow().lza.gmg();
             }
         }
-        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(t.Style, t.Start, t.End, null, null, AppStartup.GetMainWindow().mag())), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Start, t.End, null, null, AppStartup.GetMainWindow().mag())), false);
         // A RepeatCount of zero or less never finishes automatically; otherwise the enter action
         // runs and gmg is called once the collected count equals RepeatCount.
         if (RepeatCount > 0)
@@ -518,7 +518,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         {
             return;
         }
-        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.dje_zCC5FJT5C_ejd, null, line.requestId, 0.5f)), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.dje_zCC5FJT5C_ejd, null, line.requestId, 0.5f)), false);
         if (RepeatCount > 0)
         {
             if (AppStartup.GetMainWindow().lza.ghn.alla() == RepeatCount)
@@ -564,7 +564,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
                         AppStartup.GetMainWindow().lza.gmg();
                     }
                 }
-                SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.dje_zCC5FJT5C_ejd, null, null, 0.5f)), false);
+                SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.dje_zCC5FJT5C_ejd, null, null, 0.5f)), false);
                 if (RepeatCount > 0)
                 {
                     if (AppStartup.GetMainWindow().lza.ghn.alla() == RepeatCount)

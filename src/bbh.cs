@@ -22,7 +22,7 @@ internal sealed class bbh : Mesh
     public bbh(float diameter, Vector3 center, SKColor color, bool optionA = false, bool optionB = false)
         : base(AppSettings.ReserveNextId(Rings * Segments * 2), color)
     {
-        wvw();
+        EnsureUnitSphere();
         float radius = System.Math.Max(diameter, 0.001f) / 2f;
         SupportMeshBuilder builder = new SupportMeshBuilder();
         foreach (Vector3 v in unitVertices)
@@ -37,7 +37,7 @@ internal sealed class bbh : Mesh
     }
 
     /// <summary>Builds the shared unit sphere if it is not built yet.</summary>
-    public static void wvw()
+    public static void EnsureUnitSphere()
     {
         lock (templateLock)
         {
@@ -83,7 +83,7 @@ internal sealed class bbh : Mesh
     }
 
     /// <summary>Scales the sphere by sx, sy, sz about the pivot.</summary>
-    public void srx(float sx, float sy, float sz, Vector3 pivot)
+    public void ScaleAbout(float sx, float sy, float sz, Vector3 pivot)
     {
         SupportMeshBuilder.Scale(this, sx, sy, sz, pivot);
     }

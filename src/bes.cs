@@ -54,7 +54,7 @@ internal sealed class ModelExporter2 : ExportTask
             }
             foreach (ObjectGroup item in yil)
             {
-                ExportModelFile(item.Id, item.atpq);
+                ExportModelFile(item.Id, item.Label);
             }
             foreach (FLinkedCopy copy in yim)
             {
@@ -532,7 +532,7 @@ internal sealed class ShapeNestingPair
         LongPoint secondSize = secondShape.GetSize();
         // The second shape must fit in both dimensions. Equal sizes pass and give a quad with zero
         // width or height.
-        if (firstSize.anoe < secondSize.anoe || firstSize.anof < secondSize.anof)
+        if (firstSize.RefX < secondSize.RefX || firstSize.RefY < secondSize.RefY)
         {
             binResult = BinResultKind.BinDimensionsToSmall;
             return false;
@@ -540,8 +540,8 @@ internal sealed class ShapeNestingPair
 
         // The quad spans the slack. A first size of 100 by 60 and a second of 30 by 20 give width
         // 70 and height 40.
-        long height = firstSize.anof - secondSize.anof;
-        long width = firstSize.anoe - secondSize.anoe;
+        long height = firstSize.RefY - secondSize.RefY;
+        long width = firstSize.RefX - secondSize.RefX;
         // Offset of the second shape's first point from its MinCorner. Adding it to the first
         // shape's MinCorner puts the quad where that point would sit.
         LongPoint start = secondShape.Points[0] - secondShape.MinCorner;
@@ -747,7 +747,7 @@ internal sealed class ExportSelectedCommand : ElementBase2
                     string outputDirectory = folderDialog.GetName();
                     bool readFile = false;
                     bool inputFiles = true;
-                    ConfigLoader.abjg(outputDirectory, readFile, inputFiles);
+                    ConfigLoader.Save(outputDirectory, readFile, inputFiles);
                 }
             }
         }

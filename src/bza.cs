@@ -58,7 +58,7 @@ internal sealed class bza : SettingsPanelBase
         displaySettings.SetOptions(new object[] { customZ });
         displaySettings.SetOptions(new object[] { closeHolesToggle });
         container.AddChild(displaySettings);
-        amou.AddChildren(new IPropertyBag[] { container, amox });
+        RootNode.AddChildren(new IPropertyBag[] { container, ControlRow });
     }
 
     protected override void OnLoaded()
@@ -75,7 +75,7 @@ internal sealed class bza : SettingsPanelBase
     private void OnPlaneChanged(object sender, EventArgs e)
     {
         // Changes raised while the refresh sets the controls are ignored.
-        if (ampa)
+        if (IsFillingControls)
         {
             return;
         }
@@ -136,12 +136,12 @@ internal sealed class bza : SettingsPanelBase
     /// <summary>The custom fields are enabled only for Custom, apply only while the tool has a part.</summary>
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        ampa = true;
+        IsFillingControls = true;
         customX.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
         customY.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
         customZ.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);
         SetSecondaryControlEnabled(placementTool != null && placementTool.GetModel() != null);
-        ampa = false;
+        IsFillingControls = false;
     }
 
     private Vector3 GetPlaneNormal() => PlaneSelectionPanel.GetPlaneNormal(planeDirection, customX, customY, customZ);

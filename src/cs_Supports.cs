@@ -45,7 +45,7 @@ internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISeria
     /// </summary>
     public override void __naeab91eb693ca33b8f8adcd0()
     {
-        foreach (MeshModel model in xgx())
+        foreach (MeshModel model in GetAllMeshes())
         {
             model.DisplayOptions.SetAll(false);
             model.DisplayOptions.PrimaryAll = true;
@@ -62,7 +62,7 @@ internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISeria
     /// </summary>
     public override void MoveBy(float x, float y, float z)
     {
-        foreach (MeshModel model in xgx())
+        foreach (MeshModel model in GetAllMeshes())
         {
             model.ApplyScale(x, y, z);
         }
@@ -70,7 +70,7 @@ internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISeria
 
     public override void ScaleBy(float x, float y, float z, Vector33 center)
     {
-        foreach (MeshModel model in xgx())
+        foreach (MeshModel model in GetAllMeshes())
         {
             model.ApplyTransform(x, y, z, center, false);
         }

@@ -569,8 +569,8 @@ internal sealed class SupportRegionCommand : ElementBase2
         if (SceneState.stlObjects.Count == 0)
         {
             GenerationRequest request = new GenerationRequest(GenerationMode.multiple, DisableRegions, ApplySupportRegions);
-            request.ovm(false);
-            request.rfn(false);
+            request.SetBlocking(false);
+            request.UseAutoSave(false);
             if (AppSettings.SetTool(request, false))
             {
                 SetHidden(true);
@@ -649,7 +649,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         {
             model.apyk ??= new SupportData();
             model.apyk.GetPlan()?.Dispose();
-            List<int> faceIds = ((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).Where(f => f.GetUniqueId() == model.Id).Select(f => f.algp()).ToList();
+            List<int> faceIds = ((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).Where(f => f.GetUniqueId() == model.Id).Select(f => f.GetIndex()).ToList();
             regions.agyh(new SupportPlanChange(model, new SupportPlan(true, EncodedStringTable.LookupString(-2032650850), faceIds, model)));
         }
         if (regions.agyg())

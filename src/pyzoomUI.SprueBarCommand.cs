@@ -50,7 +50,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
         // SetTool returning false means the tool was not taken. In that case nothing is shown and
         // no settings editor is opened. When it is taken, the tool holds uxd and OnCancel as its
         // callbacks.
-        if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kkx(), new Action(uxd), new Action(OnCancel), true, 0, false), false))
+        if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kkx(), new Action(BuildSprueBar), new Action(OnCancel), true, 0, false), false))
         {
             __n3cd63ec957c7d2b9ffecc001(true);
             IsVisible(true);
@@ -67,7 +67,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
     /// Confirming the picks builds one sprue bar along the points picked on the first picked
     /// model (their surface normals give its ends' direction), as one undoable command.
     /// </summary>
-    public void uxd()
+    public void BuildSprueBar()
     {
         List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
         if (picks.Count == 0)

@@ -344,8 +344,8 @@ internal sealed class LayerFileFormat : FileFormatBase
 		{
 			// The index comes from asly.Count before the Add, which gives 0, 1, 2 for an empty
 			// list.
-			SliceLayer2 cyn2 = new SliceLayer2(Slices.Count, item.asdy, item.asdz);
-			cyn2.qvj(item.qvh());
+			SliceLayer2 cyn2 = new SliceLayer2(Slices.Count, item.CenterZ, item.LayerThickness);
+			cyn2.AssignContours(item.GetContourList());
 			Slices.Add(cyn2);
 		}
 	}

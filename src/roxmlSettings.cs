@@ -145,7 +145,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         rotateTable.SetOptions(new object[] { rotateAroundCenterToggle });
         rotateGroup.AddChild(rotateTable);
         alignToPixelGridToggle = AppHost.ControlToolkit.CreateTextItem(nameof(alignToPixelGridToggle), nameof(TransformSettings.AutomaticAlignToPixelGrid), false);
-        amou.AddChildren(new IPropertyBag[] { moveGroup, positionGroup, rotateGroup, alignToPixelGridToggle, amox });
+        RootNode.AddChildren(new IPropertyBag[] { moveGroup, positionGroup, rotateGroup, alignToPixelGridToggle, ControlRow });
     }
 
     protected override void OnLoaded()
@@ -171,7 +171,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
     /// </summary>
     protected override void __n78dd573e308160cefd5fb3a9()
     {
-        ampa = true;
+        IsFillingControls = true;
         int count = AppSettings.CountDisplayModels();
         // This must come before the next line. SetSecondaryControlEnabled activates positionGroup
         // whenever any model exists, and the next line narrows that to exactly one model.
@@ -208,7 +208,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
             positionZ.Ratio(0f);
         }
 
-        ampa = false;
+        IsFillingControls = false;
     }
 
     /// <summary>
@@ -260,7 +260,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
     private void OnPositionChanged(object sender, EventArgs e)
     {
         // Skip writes made by the refresh itself, so showing a model's position does not move it.
-        if (ampa)
+        if (IsFillingControls)
             return;
 
         MoveAbsolute(positionX.Ratio(), positionY.Ratio(), positionZ.Ratio());
@@ -268,7 +268,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
 
     private void OnOriginChanged(object sender, EventArgs e)
     {
-        if (ampa)
+        if (IsFillingControls)
             return;
 
         MoveAbsolute(positionX.Ratio(), positionY.Ratio(), positionZ.Ratio());
@@ -521,7 +521,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
     protected override void BuildControls()
     {
-        ggh(true);
+        LayOutControlRow(true);
 
         hollowGroup = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.lmh(), null);
         hollowTable = AppHost.ControlToolkit.CreateSelectableItem(null);
@@ -557,7 +557,7 @@ internal sealed class ScanSettingsPage : IPresenter
         reduceTable.SetOptions(new object[] { reduceBy });
         reduceGroup.AddChild(reduceTable);
 
-        BindingManager.AddChildren(new IPropertyBag[] { hollowGroup, reduceGroup, amox });
+        BindingManager.AddChildren(new IPropertyBag[] { hollowGroup, reduceGroup, ControlRow });
     }
 
     protected override void SubscribeEvents()
@@ -628,7 +628,7 @@ internal sealed class ScanSettingsPage : IPresenter
     private void OnSettingChanged(object sender, EventArgs e)
     {
         // Changes made by the refresh itself are ignored, so the refresh does not re-enter.
-        if (ampa)
+        if (IsFillingControls)
             return;
 
         __n78dd573e308160cefd5fb3a9();
@@ -645,7 +645,7 @@ internal sealed class ScanSettingsPage : IPresenter
         if (AppSettings.GetActiveView() != null)
             return;
 
-        ampa = true;
+        IsFillingControls = true;
         SetControlsEnabled(AppSettings.CountDisplayModels() > 0);
         reduceBy.IsActive(reduceMeshToggle.IsChecked());
         // The warning is cleared first, and any model below may set it again. With several models,
@@ -688,7 +688,7 @@ internal sealed class ScanSettingsPage : IPresenter
             cellSizeLabel.__n49bd77805b73deabe7c1d383(string.Empty);
         }
 
-        ampa = false;
+        IsFillingControls = false;
     }
 
     public override void Dispose()

@@ -671,7 +671,7 @@ internal sealed class PrintSessionLoader : ImportOperation
         {
             // Comparing atpq alone means two different meshes with equal atpq count as the same
             // file.
-            return group.atpq == this.MatchedStl.atpq;
+            return group.Label == this.MatchedStl.Label;
         }
     }
 }

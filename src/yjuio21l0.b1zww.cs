@@ -25,7 +25,7 @@ internal sealed class TransformApplier : CreationTimestamp, ICommandTarget {
     /// </summary>
     public TransformApplier(ref Matrix42 matrix, SupportLattice lattice, ObjectGroup objectGroup, List<StructuralMember> members = null, bool skipOnce = false) {
         this.primaryMatrix = matrix;
-        this.secondaryMatrix = matrix.xad();
+        this.secondaryMatrix = matrix.InvertedCopy();
         this.objectGroup = objectGroup;
         if (members != null) {
             this.members = members.ToList<StructuralMember>();
@@ -58,12 +58,12 @@ internal sealed class TransformApplier : CreationTimestamp, ICommandTarget {
         }
         // Scaling happens only for whole-lattice transforms where wyo, wyy and wzi are all
         // positive and none equals 1. Only wyo is used as the factor.
-        if (this.members == null && !this.skipOnce && matrix.wyo() > 0f && matrix.wyy() > 0f && matrix.wzi() > 0f && matrix.wyo() != 1f && matrix.wyy() != 1f && matrix.wzi() != 1f) {
-            this.lattice.ScaleDimensions(matrix.wyo());
+        if (this.members == null && !this.skipOnce && matrix.Row0X() > 0f && matrix.Row1Y() > 0f && matrix.Row2Z() > 0f && matrix.Row0X() != 1f && matrix.Row1Y() != 1f && matrix.Row2Z() != 1f) {
+            this.lattice.ScaleDimensions(matrix.Row0X());
         }
         this.lattice.MarkDirty();
         this.skipOnce = false;
-        SceneState.undoHistory.mdi(objectGroup);
+        SceneState.undoHistory.AddChangedObject(objectGroup);
     }
 
     public string GetKey() {

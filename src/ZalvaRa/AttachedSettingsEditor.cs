@@ -59,9 +59,9 @@ namespace ZalvaRa
             reloadOption = AppHost.ControlToolkit.CreateImageButton(null);
             SetPendingSettings(settings);
             LoadSettings();
-            EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, ampb());
-            EventBus.rst().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, ampb());
-            EventBus.rst().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, ampb());
+            EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, GetSubscriberId());
+            EventBus.rst().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetSubscriberId());
+            EventBus.rst().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, GetSubscriberId());
             __n78dd573e308160cefd5fb3a9();
         }
 
@@ -110,18 +110,18 @@ namespace ZalvaRa
 
             reloadOption.Tag(ResourceStrings2.mms());
 
-            amox = AppHost.ControlToolkit.CreateSelectableItem(null);
-            amow = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
-            amov = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.GetIcon(typeof(ToggleSwitch), null));
-            amoy = AppHost.ControlToolkit.CreateThemedLabel("");
+            ControlRow = AppHost.ControlToolkit.CreateSelectableItem(null);
+            SecondaryButton = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnSecondaryChanged), ResourceStrings2.mel(), TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
+            ApplyButton = AppHost.ControlToolkit.CreateImageButton(new EventHandler(OnMainControlChanged), ResourceStrings2.ktx(), TypeHelper.GetIcon(typeof(ToggleSwitch), null));
+            ValueLabel = AppHost.ControlToolkit.CreateThemedLabel("");
 
-            amox.SetPalette([31, 13, 13, 13, 30]);
-            amox.SetOptions(new object[] { amov, profileOption, secondOption, reloadOption, amow });
-            amou.__n371d2796c128d75f338f04c1(new IPropertyBag[] { contentNode, amox });
+            ControlRow.SetPalette([31, 13, 13, 13, 30]);
+            ControlRow.SetOptions(new object[] { ApplyButton, profileOption, secondOption, reloadOption, SecondaryButton });
+            RootNode.__n371d2796c128d75f338f04c1(new IPropertyBag[] { contentNode, ControlRow });
 
             if (lockDisplayOptions)
             {
-                amox.IsLocked(false);
+                ControlRow.IsLocked(false);
             }
         }
         private void RebuildControls(FAttachedObjectSettings settings)
@@ -574,20 +574,20 @@ namespace ZalvaRa
 
                 int affected = CountAttachedSettings();
 
-                amow.IsActive(true);
-                amow.IsActive(affected > 0);
-                amow.__n49bd77805b73deabe7c1d383(ResourceStrings2.koe() + ", Color affected =" + affected.ToString() + " vertex colors");
+                SecondaryButton.IsActive(true);
+                SecondaryButton.IsActive(affected > 0);
+                SecondaryButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.koe() + ", Color affected =" + affected.ToString() + " vertex colors");
             }
             else
             {
                 __n4c16ffcab53be51c17b256c4(ResourceStrings2.kkw() + titleSuffix);
 
-                amow.IsActive(false);
-                amow.IsActive(false);
+                SecondaryButton.IsActive(false);
+                SecondaryButton.IsActive(false);
 
                 if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.rey())
                 {
-                    amow.IsActive(true);
+                    SecondaryButton.IsActive(true);
                 }
             }
 

@@ -34,7 +34,7 @@ internal sealed class FlipScaler : ActionHandlerBase
     {
         // Contours are fetched before the enabled check, so this call runs even when no mirroring
         // happens.
-        var contours = sourceUnit.qvh();
+        var contours = sourceUnit.GetContourList();
         //只有初始化2个系数都为1时，镜像没打开
         if (!flipEnabled)
         {

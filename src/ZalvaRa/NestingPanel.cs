@@ -303,7 +303,7 @@ internal sealed class NestingPanel : PersistentControl
                     {
                         var vec = new Vector33(stepX * k, stepY * j, stepZ * i);
                         // First throws if the object yields an empty sequence.
-                        var face = stl.xgx().First();
+                        var face = stl.GetAllMeshes().First();
                         if (total > 10)
                         {
                             var clone = new BoundingBox2(stl.GetSecondaryBounds().GetMin(), stl.GetSecondaryBounds().GetMax());
@@ -312,7 +312,7 @@ internal sealed class NestingPanel : PersistentControl
                         }
                         else
                         {
-                            AppStartup.GetMainWindow().lza.glr(face, Matrix42.xav(vec));
+                            AppStartup.GetMainWindow().lza.glr(face, Matrix42.CreateTranslation(vec));
                         }
                     }
                 }
@@ -386,7 +386,7 @@ internal sealed class NestingPanel : PersistentControl
             created++;
         }
 
-        SceneState.undoHistory.mdn(duplicates);
+        SceneState.undoHistory.RunStep(duplicates);
         SelectionHelper.SetModeOne();
         AppHost.log.Refresh(new EventArgs());
         RefreshView();

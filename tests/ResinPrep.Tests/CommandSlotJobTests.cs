@@ -18,7 +18,7 @@ public class CommandSlotJobTests
             // The white label's texts the start applies (the STL header is its title).
             if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
             SaveFlowJobTests.AddUnsavedCube(path);
-            Assert.True(SceneState.undoHistory.mdk() > 0);
+            Assert.True(SceneState.undoHistory.GetChangesSinceSave() > 0);
             // The exit's question whether to save first, answered yes.
             var exit = new ExitTool();
             Assert.Equal(new[] { LocalizedStrings.LocalizedText2212() }, LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.Yes, () => exit.Refresh()));

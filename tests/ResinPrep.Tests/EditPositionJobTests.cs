@@ -16,7 +16,7 @@ public class EditPositionJobTests
         cube.Deselect(0u);
         SupportLattice lattice = cube.FindAttachedObject(EdgeLayer.Default);
         lattice.RebuildRenderGeometry();
-        MeshModel beams = lattice.xgx()[2];
+        MeshModel beams = lattice.GetAllMeshes()[2];
         RenderTarget.WriteState(beams);
         NodeLine foot = lattice.GetBeams().OrderBy(b => System.Math.Min(b.StartNode.Position.Z, b.EndNode.Position.Z)).First();
         lattice.Select(beams.GetPickMask() + (uint)lattice.GetBeams().TakeWhile(b => b != foot).Sum(b => b.GetHandleSize()));

@@ -53,7 +53,7 @@ public class EmbedJobTests
         try
         {
             // The host's call: a fixed word, the job folder, a fixed word, the output folder (their words are hidden strings).
-            ConfigLoader.abix(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
+            ConfigLoader.ProcessStartupArgs(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
             body(dir);
         }
         finally
@@ -100,7 +100,7 @@ public class EmbedJobTests
         SceneState.stlObjects.Add(extra);
         new ProjectFile(null, null, PrintSessionLoader.EnsureOutputDirectory(), false).Start2(true);
         SceneState.stlObjects.Clear();
-        ConfigLoader.abix(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
+        ConfigLoader.ProcessStartupArgs(new[] { L(-2032617930), dir, L(-2032617982), Path.Combine(dir, "out") });
         Assert.Equal(new[] { "cube", "extra" }, SceneState.stlObjects.Select(o => o.Name));
     });
 

@@ -389,7 +389,7 @@ public class FileJobTests
         // The top slab ends at the last contour (32.975: the cube reaches z 33, lifted off the plate).
         Assert.Equal(32.975, contours.GetLayers().Keys.Last(), 3);
         Assert.Equal(contours.GetLayers().Keys.Last(), b.GetMax().Z, 3);
-        Assert.StartsWith(import.Objects[1].atpq, import.Objects[0].atpq);
+        Assert.StartsWith(import.Objects[1].Label, import.Objects[0].Label);
     }
 
     /// <summary>The user's part in the file dialogs: every dialog is confirmed with the given files.</summary>
@@ -610,7 +610,7 @@ public class FileJobTests
         try
         {
             FileWorkflow.PendingFiles.Clear();
-            ConfigLoader.abix(new[] { path, path + ".missing" });
+            ConfigLoader.ProcessStartupArgs(new[] { path, path + ".missing" });
             Assert.Equal(new[] { path }, FileWorkflow.PendingFiles);
         }
         finally { FileWorkflow.PendingFiles.Clear(); FileWorkflow.PendingFiles.AddRange(pending); File.Delete(path); }
@@ -697,7 +697,7 @@ public class FileJobTests
             AppSettings.SetSelectedMachine(new FCore.pelleria.Machine());
             // The save commands the start-up registers (CommandRegistry.RegisterCommands) before it reads the arguments.
             (CommandRegistry.FileCommand8, CommandRegistry.FileCommand9, AppStartup.consoleMode) = (new SaveCommand2(), new SaveAsTool(), true);
-            ConfigLoader.abix(new[] { R(1582408583), dir, R(1582408627), dir + "out" });
+            ConfigLoader.ProcessStartupArgs(new[] { R(1582408583), dir, R(1582408627), dir + "out" });
             Assert.Equal(dir, ActiveWork.GetBasePath());
             Assert.False(CommandRegistry.FileCommand8.IsEnabled() || CommandRegistry.FileCommand9.IsEnabled());
             FileWorkflow.OpenStartupFiles();

@@ -24,7 +24,7 @@ public class FileStartJobTests
             AppStartup.consoleMode = true;
             FileWorkflow.PendingFiles.Clear();
             // As Program.Main hands the command line on, before the window is made.
-            ConfigLoader.abix(new[] { request });
+            ConfigLoader.ProcessStartupArgs(new[] { request });
             // Nothing is left for the window start (FileWorkflow.OpenFile takes no .printrequest); the models are in the scene.
             Assert.Empty(FileWorkflow.PendingFiles);
             var sizes = SceneState.stlObjects.Except(scene).Select(part =>

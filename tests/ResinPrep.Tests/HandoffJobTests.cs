@@ -99,7 +99,7 @@ public class HandoffJobTests
             Assert.True(Directory.Exists(folder));
             // The export file's extension comes from the hidden strings, so under their stand-in no writer takes the file:
             // the export's end is called here as the writer calls it when done.
-            ConfigLoader.abjj(true, null);
+            ConfigLoader.CompleteExport(true, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(got), 20000));
             string exported = File.ReadAllText(got).Trim();
             Assert.StartsWith(folder, exported);

@@ -44,7 +44,7 @@ public class LatticeBraceJobTests
         // The pick of the fourth column (5.4, 5.4) as the pick command hands it to the lattice (SupportLattice.Select), with the ids
         // of its pick pass (the beams' render group).
         lattice.RebuildRenderGeometry();
-        MeshModel beams = lattice.xgx()[2];
+        MeshModel beams = lattice.GetAllMeshes()[2];
         RenderTarget.WriteState(beams);
         NodeLine column = lattice.GetBeams().First(b => b.EndKind == EndKind.Main && b.StartNode.Position.X > 5f && b.StartNode.Position.Y > 5f);
         uint id = beams.GetPickMask() + (uint)lattice.GetBeams().TakeWhile(b => b != column).Sum(b => b.GetHandleSize());

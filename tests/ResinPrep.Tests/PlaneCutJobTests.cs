@@ -31,7 +31,7 @@ public class PlaneCutJobTests
         PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.RadioButton>().ElementAt(2).PerformClick();
         panel.TriggerSecondaryAction();
         string part = "cube" + EncodedStringTable.LookupString(-2032513257);
-        Assert.Equal(new[] { part + "1", part + "2" }, SceneState.stlObjects.Select(o => o.atpq).OrderBy(n => n));
+        Assert.Equal(new[] { part + "1", part + "2" }, SceneState.stlObjects.Select(o => o.Label).OrderBy(n => n));
         Assert.Equal(new[] { 0f, 5f, 5f, 10f }, SceneState.stlObjects.SelectMany(o => { float[] box = SceneJobTests.Box(o); return new[] { box[2], box[5] }; }).OrderBy(z => z));
         Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());
         SceneState.undoHistory.Undo();

@@ -67,7 +67,7 @@ public class ShellRuleJobTests
             };
             click(0);
             lattice.RebuildRenderGeometry();
-            MeshModel beams = lattice.xgx()[2];
+            MeshModel beams = lattice.GetAllMeshes()[2];
             RenderTarget.WriteState(beams);
             uint id = beams.GetPickMask();
             foreach (NodeLine beam in lattice.GetBeams())

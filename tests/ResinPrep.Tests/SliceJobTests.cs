@@ -206,7 +206,7 @@ public class SliceJobTests
         var recent = AppSettings.GetAppSettings().RecentFiles?.ToList();
         try
         {
-            ConfigLoader.abix(stls);
+            ConfigLoader.ProcessStartupArgs(stls);
             FileWorkflow.OpenStartupFiles();
             FileWorkflow.PendingFiles.Clear();
             for (int i = 0; i < 300 && (AppSettings.LoadedModels.Count < stls.Length || AppSettings.GetActiveView() != null); i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }

@@ -28,7 +28,7 @@ public class SlotJoinJobTests
             tip.Size = 0.35f;
             lattice.RebuildRenderGeometry();
             // The tip's ids in the view's pick pass: the node group's ids, node after node (bases apart).
-            MeshModel nodes = lattice.xgx()[0];
+            MeshModel nodes = lattice.GetAllMeshes()[0];
             RenderTarget.WriteState(nodes);
             uint id = nodes.GetPickMask() + (uint)lattice.GetNodes().Where(n => n.Orientation != AxisMode.Base).TakeWhile(n => n != tip).Sum(n => n.GetIndexCount());
             SceneState.ResetTool();

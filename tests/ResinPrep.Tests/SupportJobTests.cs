@@ -313,7 +313,7 @@ public class SupportJobTests : System.IDisposable
             // The region commands' apply step: the marked faces (here face 0, half the underside) become the part's support surface.
             ObjectGroup part = TiltedPlate(0);
             part.SupportParams = new SupportObjectSet();
-            SceneState.undoHistory.mdn(new SettingsBinding(part, new SupportSurface(supportRegion, "region", new List<int> { 0 }, part)), false);
+            SceneState.undoHistory.RunStep(new SettingsBinding(part, new SupportSurface(supportRegion, "region", new List<int> { 0 }, part)), false);
             List<Node> nodes = Analyse(part).PartSupports.GetObjects();
 
             Assert.Contains(nodes, n => n.ColorCode == ColorIndex.Masked);
@@ -446,7 +446,7 @@ public class SupportJobTests : System.IDisposable
     /// the undo history); setting the tool itself needs the shown window's panels, so the tests pick and confirm (Enter) by hand.
     /// </summary>
     private static void Pick(ObjectGroup part, Vector3 at, Vector3 normal) =>
-        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, at, normal)), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(part, at, normal)), false);
 
     [Fact]
     public void InternalPropsToolJoinsItsTwoPicksWithOneBeamAsOneUndoStep() => WithMainWindow(() =>
@@ -519,7 +519,7 @@ public class SupportJobTests : System.IDisposable
         StructuralMember joint = lattice.GetNodes()[1];
         Pick(part, new Vector3(2f, 5f, 10f), Down);
         // A pick on a support carries the picked member's id (the tool's ScreenRequest step).
-        SceneState.undoHistory.mdn(new ItemSelection(new HelperTip(part, joint.Position, default(Vector3), null, joint.Id)), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(part, joint.Position, default(Vector3), null, joint.Id)), false);
         new SupportConnectorCommand().ConnectSelected();
 
         Assert.Equal(4, lattice.GetNodes().Count);

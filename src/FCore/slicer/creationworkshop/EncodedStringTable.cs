@@ -208,7 +208,7 @@ namespace FCore.slicer.creationworkshop {
             // Models come from the current scene, not from the job a; only groups whose alignment
             // is LoadedManifold are listed.
             foreach (ObjectGroup d in ((IEnumerable<ObjectGroup>)SceneState.stlObjects).Where(c => c.GetAlignment()==DisplayLayer.LoadedManifold)) {
-                model @do =       new model { name=d.atpq, tag=tag }; this.Models.Add(@do);
+                model @do =       new model { name=d.Label, tag=tag }; this.Models.Add(@do);
             }
             // Uses the same lookup key as the file name in SliceBuildConfig.SaveToXml, so the
             // manifest points at the settings file; both must stay in step.
