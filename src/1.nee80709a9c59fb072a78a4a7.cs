@@ -15,7 +15,7 @@ internal sealed class LayerThicknessCache : LayerSourceBase, ILayerSource
 	public void LoadLayers(System.Collections.Generic.List<ObjectGroup> objects, FCore.pelleria.PrintProfile profile)
 	{
 		float height;
-		float totalHeight = ModelMath.aecz(objects);
+		float totalHeight = ModelMath.GetMaxHeight(objects);
 
 		if (!string.IsNullOrEmpty(lastThicknessData))
 		{

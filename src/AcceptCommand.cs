@@ -27,7 +27,7 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
         num = 0;
         foreach (ItemRecord itemRecord in this.records)
         {
-            Matrix4 zpl = itemRecord.acpu;
+            Matrix4 zpl = itemRecord.MatchTransform;
             foreach (Bendable sk in this.items)
             {
                 // Failure is checked before each pair. The callback then gets a null result and
@@ -47,7 +47,7 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
                 {
                     foreach (Connection jp in System.Linq.Enumerable.Where<Connection>(copy.Segments(), connection => connection.GetOwner() == LinkKind.Bridge))
                     {
-                        foreach (BeamNode lp in System.Linq.Enumerable.Where<BeamNode>(jp.GetPoints(), lp => lp.pwi() == SegmentKind.Start || lp.pwi() == SegmentKind.End))
+                        foreach (BeamNode lp in System.Linq.Enumerable.Where<BeamNode>(jp.GetPoints(), lp => lp.GetKind() == SegmentKind.Start || lp.GetKind() == SegmentKind.End))
                         {
                             BeamNode pts = lp;
                             BeamNode ptsto = jp.GetOppositePoint(pts);
@@ -56,13 +56,13 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
                                 // The ray starts at the bridge midpoint and points toward this
                                 // end. On a hit the end moves onto the model surface; otherwise it
                                 // stays put.
-                                size = pts.pwk() - ptsto.pwk();
-                                Vector3 mid = ptsto.pwk() + 0.5f * size;
+                                size = pts.GetPosition() - ptsto.GetPosition();
+                                Vector3 mid = ptsto.GetPosition() + 0.5f * size;
                                 Vector3? hit = this.model.GetNearestPoint(new Ray(mid, size));
                                 if (hit.HasValue)
                                 {
-                                    Vector3 tdis = hit.Value - pts.pwk();
-                                    pts.pxb(tdis, System.Guid.Empty, false);
+                                    Vector3 tdis = hit.Value - pts.GetPosition();
+                                    pts.Move(tdis, System.Guid.Empty, false);
                                 }
                             }
                         }

@@ -38,8 +38,8 @@ internal sealed class AlignFaceCommand : CommandBase
     }
     public void DrawPreview(bxj preview)
     {
-        Triangle triangle = preview.aexq;
-        Vector3 normal = preview.aexo;
+        Triangle triangle = preview.Face;
+        Vector3 normal = preview.Normal;
         Vector3 offset = ComputeAlignOffset(triangle, normal);
         float lineWidth = 2f;
         AppHost.ajpy().pdd.aafu(triangle.GetVertexA2(), triangle.GetVertexA2() + offset, AppSettings.GetAppSettings().NodeColor, lineWidth);
@@ -61,7 +61,7 @@ internal sealed class AlignFaceCommand : CommandBase
         if (stl.apyv() != default(ItemKind3))
             return;
         AppHost.ajpy()?.pdd?.aage();
-        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().sqw(selector.zim, stl.Id), normal);
+        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().CreateFaceTriangle(selector.zim, stl.Id), normal);
         // A zero offset means the face already sits on a slice boundary, so no move is made.
         if (zOffsetPosition.Height == 0)
             return;

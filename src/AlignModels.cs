@@ -353,8 +353,8 @@ sealed internal class AntiAliasingPanel : ViewportBinder
     public AntiAliasingPanel() : base(ResourceStrings.GetString(1582468893))
     {
         string title = ResourceStrings.GetString(1582468871);
-        amhf(ResourceStrings.GetString(1582467115), new string[] { ResourceStrings.GetString(1582458588) });
-        amhh(title);
+        SetVertexShader(ResourceStrings.GetString(1582467115), new string[] { ResourceStrings.GetString(1582458588) });
+        SetFragmentShader(title);
     }
     public void SetLineWidth(Matrix4 matrix, float width)
     {

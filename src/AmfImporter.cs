@@ -94,13 +94,13 @@ internal sealed class AmfImporter : ImportOperation
                 var norm = root.Materials.Where(x => x.Id == materialid).FirstOrDefault();
                 // Channels go from 0..1 to bytes, and the cast truncates, so 0.5 gives 127.
                 if (norm != null)
-                    me.hmt(new SKColor((byte)(norm.Color.Red * 255f), (byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f)));
+                    me.SetMeshColor(new SKColor((byte)(norm.Color.Red * 255f), (byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f)));
                 // The array is sized to the triangle count so that index i lines up with
                 // meshatt[i].
-                me.hlq(new Triangle2[meshatt.Count]);
-                for (int i = 0; i < me.hlp().Length; i++)
+                me.SetTriangleArray(new Triangle2[meshatt.Count]);
+                for (int i = 0; i < me.GetTriangles().Length; i++)
                 {
-                    me.hlp()[i].zgw = meshatt[i];
+                    me.GetTriangles()[i].zgw = meshatt[i];
                 }
                 // Vertex positions are stored in MeshTriangles rather than on the mesh, which is
                 // why HasMeshData stays true here.
@@ -124,7 +124,7 @@ internal sealed class AmfImporter : ImportOperation
                 {
                     // Gray is kept when the volume's material id has no match.
                     Mesh me = new(SKColors.Gray);
-                    me.hlq(new Triangle2[v.Triangles.Count]);
+                    me.SetTriangleArray(new Triangle2[v.Triangles.Count]);
 
                     List<Vector33> meshvert = new();
                     int currentvert = 0;
@@ -136,18 +136,18 @@ internal sealed class AmfImporter : ImportOperation
                         Vector33 p1 = new(c1.X, c1.Y, c1.Z);
                         Vector33 p2 = new(c2.X, c2.Y, c2.Z);
                         Vector33 p3 = new(c3.X, c3.Y, c3.Z);
-                        me.hlp()[currentvert].zgw = Vector33.asyu(p2 - p1, p3 - p1).asyi();
+                        me.GetTriangles()[currentvert].zgw = Vector33.asyu(p2 - p1, p3 - p1).asyi();
                         meshvert.Add(p1);
                         meshvert.Add(p2);
                         meshvert.Add(p3);
                         currentvert++;
                     }
 
-                    me.yln(meshvert.ToArray(), 30, 30, true, null);
-                    me.ylp(60, 35, true);
+                    me.BuildFromTriangleSoup(meshvert.ToArray(), 30, 30, true, null);
+                    me.FinishBuild(60, 35, true);
                     var norm = root.Materials.Where(x => x.Id == v.Materialid).FirstOrDefault();
                     if (norm != null)
-                        me.hmt(new SKColor((byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f), (byte)(norm.Color.Red * 255f)));
+                        me.SetMeshColor(new SKColor((byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f), (byte)(norm.Color.Red * 255f)));
                     obj0.Add(me);
 
                 }

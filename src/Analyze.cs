@@ -295,7 +295,7 @@ internal sealed class GcodeTemplate
         text = text.Replace("e_bot", i_height_u.ToString());
         string value = "None";
         // value stays "None" when no matching object exists.
-        ObjectGroup fStl = stlObjects.Where((ObjectGroup x) => x.GetAlignment() == DisplayLayer.Single && x.atpr).FirstOrDefault();
+        ObjectGroup fStl = stlObjects.Where((ObjectGroup x) => x.GetAlignment() == DisplayLayer.Single && x.IsShown).FirstOrDefault();
         if (fStl != null)
         {
             value = fStl.Label;

@@ -74,7 +74,7 @@ public class Bag : ObjectCopy
 
     // ----- visibility (all names read the same flag) -----
 
-    public bool atpr { get => visible; set => visible = value; }
+    public bool IsShown { get => visible; set => visible = value; }
 
     public bool Visible { get => visible; set => visible = value; }
 
@@ -102,16 +102,16 @@ public class Bag : ObjectCopy
 
     public bool IsSelected() => selected;
 
-    public bool xhf() => selected;
+    public bool GetSelected() => selected;
 
-    public void xhg(bool value) => selected = value;
+    public void SetSelected(bool value) => selected = value;
 
     /// <summary>
     /// True when only some elements (not the whole object) are selected.
     /// </summary>
-    public bool xhd() => partlySelected;
+    public bool IsPartlySelected() => partlySelected;
 
-    public void xhe(bool value) => partlySelected = value;
+    public void SetPartlySelected(bool value) => partlySelected = value;
 
     /// <summary>
     /// Id 0 selects the whole object with all its meshes; another id selects the mesh owning it.
@@ -216,14 +216,9 @@ public class Bag : ObjectCopy
     public int GetTriangleCount() => meshes.Sum(mesh => mesh.Triangles == null ? 0 : mesh.Triangles.Length);
 
     /// <summary>
-    /// Number of faces of all meshes.
-    /// </summary>
-    public int xhi() => GetTriangleCount();
-
-    /// <summary>
     /// Number of vertices of all meshes.
     /// </summary>
-    public int xhj() => meshes.Sum(mesh => mesh.GetVertices() == null ? 0 : mesh.GetVertexCount());
+    public int GetTotalVertexCount() => meshes.Sum(mesh => mesh.GetVertices() == null ? 0 : mesh.GetVertexCount());
 
     public virtual long GetSizeInBytes()
     {
@@ -267,9 +262,9 @@ public class Bag : ObjectCopy
     /// <summary>
     /// Size the object had when it was loaded, before any scaling.
     /// </summary>
-    public void xha(Vector33 size) => originalSize = size;
+    public void SetOriginalSize(Vector33 size) => originalSize = size;
 
-    public Vector33 xgz() => originalSize;
+    public Vector33 GetLoadedSize() => originalSize;
 
     public Vector33 GetOriginalSize() => originalSize;
 

@@ -64,7 +64,7 @@ public sealed partial class BeamNode : IModelProvider
             SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
         }
 
-        GetMesh().snd.ApplyTool(segmentKind);
+        GetMesh().GumballStyle.ApplyTool(segmentKind);
     }
 
     public Guid GetId()
@@ -237,12 +237,12 @@ public sealed partial class BeamNode : IModelProvider
     {
         // A zero offset returns before the modified flag is set.
         if (offset.arue() == 0) return;
-        GetMesh().srw(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.dje_zTFK5YCCZ_ejd);
+        GetMesh().Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.dje_zTFK5YCCZ_ejd);
         // With onlyUnselected, connections whose aiik() mesh is selected are skipped; otherwise
         // only the connection identified by sourceId is skipped.
         if (onlyUnselected)
         {
-            foreach (var connection in GetConnections().Where(c => !c.GetShape().spm()))
+            foreach (var connection in GetConnections().Where(c => !c.GetShape().IsHighlighted()))
             {
                 connection.ExtendEndpoint(this, offset);
             }
@@ -308,14 +308,14 @@ public sealed partial class BeamNode : IModelProvider
         // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.vhh, the same as
         // in Draw, so picking and drawing line up.
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.EyeOffsetAbs * 0.1f;
-        PointRenderer.RenderStaticIndices(GetPosition() + offset, GetMesh().sqj());
+        PointRenderer.RenderStaticIndices(GetPosition() + offset, GetMesh().GetBaseIndexValue());
     }
 
     public void Draw()
     {
         var offset = Vector3.Zero2;
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.EyeOffsetAbs * 0.1f;
-        var color = GetMesh().spm() ? AppSettings.GetAppSettings().SelectionColor : AppSettings.GetAppSettings().NodeColor;
+        var color = GetMesh().IsHighlighted() ? AppSettings.GetAppSettings().SelectionColor : AppSettings.GetAppSettings().NodeColor;
         PointRenderer.RenderStatic(GetPosition() + offset, BitmapHelpers.ToNormalizedColor(color), 15f);
 
         if (GetKind() == SegmentKind.BOX)

@@ -72,11 +72,11 @@ internal partial class Bendable : ChildItem, IModelProvider
         {
             foreach (var node in Nodes())
             {
-                node.pwr(GetChildren().IndexOf(node.pww()));
-                node.pwt(new List<int>());
-                foreach (var line in node.pwu())
+                node.SetIndex(GetChildren().IndexOf(node.GetMesh()));
+                node.SetIndices(new List<int>());
+                foreach (var line in node.GetConnections())
                 {
-                    node.pws().Add(Segments().IndexOf(line));
+                    node.GetIndices().Add(Segments().IndexOf(line));
                 }
             }
         }
@@ -137,12 +137,12 @@ internal partial class Bendable : ChildItem, IModelProvider
         Bendable copy = (Bendable)base.CloneCore();
         copy.SetShowAll(GetShowAll());
         copy.SetRestrained(GetRestrained());
-        copy.SetNodes(Nodes().Select(a => a.pxa()).ToList());
+        copy.SetNodes(Nodes().Select(a => a.Clone()).ToList());
         copy.SetSegments(Segments().Select(a => a.Clone()).ToList());
 
         foreach (BeamNode node in copy.Nodes())
         {
-            node.pwx(copy.GetChildren().Where(a => a.GetSourceId().Equals(node.pww().GetSourceId())).FirstOrDefault());
+            node.SetMesh(copy.GetChildren().Where(a => a.GetSourceId().Equals(node.GetMesh().GetSourceId())).FirstOrDefault());
         }
         foreach (Connection line in copy.Segments())
         {
@@ -151,7 +151,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             foreach (BeamNode point in line.GetPoints())
             {
                 // If two source nodes share a pwg() value, every endpoint maps to the first copy.
-                BeamNode copiedPoint = copy.Nodes().Where(a => a.pwg() == point.pwg()).FirstOrDefault();
+                BeamNode copiedPoint = copy.Nodes().Where(a => a.GetGroupId() == point.GetGroupId()).FirstOrDefault();
                 points.Add(copiedPoint);
             }
             line.SetPoints(points);
@@ -160,12 +160,12 @@ internal partial class Bendable : ChildItem, IModelProvider
         // nodes with source nodes and never match.
         foreach (BeamNode node in copy.Nodes())
         {
-            node.pwv(new List<Connection>());
+            node.SetConnections(new List<Connection>());
             foreach (Connection line in copy.Segments())
             {
                 if (line.GetPoints().Contains(node))
                 {
-                    node.pwu().Add(line);
+                    node.GetConnections().Add(line);
                 }
             }
         }
@@ -185,9 +185,9 @@ internal partial class Bendable : ChildItem, IModelProvider
             {
                 if (GetShowAll())
                 {
-                    foreach (var point in Nodes().Where(a => a.pwi() == SegmentKind.Tip || a.pwi() == SegmentKind.Sphere))
+                    foreach (var point in Nodes().Where(a => a.GetKind() == SegmentKind.Tip || a.GetKind() == SegmentKind.Sphere))
                     {
-                        point.pxb(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, false);
+                        point.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, false);
                     }
                     return;
                 }
@@ -198,20 +198,20 @@ internal partial class Bendable : ChildItem, IModelProvider
             }
             foreach (BeamNode point in Nodes())
             {
-                point.pwl(point.pwk() + new Vector3(deltaX, deltaY, deltaZ));
+                point.SetPosition(point.GetPosition() + new Vector3(deltaX, deltaY, deltaZ));
             }
         }
         else
         {
             // Nodes with a highlighted mesh, plus the endpoints of highlighted segments. The
             // Contains check stops a node shared by two segments from moving twice.
-            var points = Nodes().Where(o => o.pww().IsHighlighted()).ToList();
+            var points = Nodes().Where(o => o.GetMesh().IsHighlighted()).ToList();
             var interestingObjects = Segments().Where(a => a.GetShape().IsHighlighted()).ToList();
             foreach (Connection line in interestingObjects)
             {
                 foreach (BeamNode linePoint in line.GetPoints())
                 {
-                    if (!linePoint.pww().IsHighlighted() && !points.Contains(linePoint))
+                    if (!linePoint.GetMesh().IsHighlighted() && !points.Contains(linePoint))
                     {
                         points.Add(linePoint);
                     }
@@ -221,43 +221,43 @@ internal partial class Bendable : ChildItem, IModelProvider
             {
                 // This is read before pxb is called, so the column match below compares against
                 // the value from before the move.
-                Vector3 oldPosition = point.pwk();
-                if (point.pwi() == SegmentKind.Node)
+                Vector3 oldPosition = point.GetPosition();
+                if (point.GetKind() == SegmentKind.Node)
                 {
                     // Node-kind nodes ignore any move with a vertical component.
                     if (deltaZ == 0)
                     {
-                        point.pxb(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
+                        point.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
                         // Carries along the other nodes whose dje_zTB2J43P4_ejd and
                         // dje_z2TBKPFUF_ejd are exactly equal to the old ones, so a stacked column
                         // stays together. Height is not compared. Tip nodes and highlighted nodes
                         // are left out, because they are handled on their own.
-                        foreach (var node in Nodes().Where(o => o.pwe() != point.pwe() && o.pwk().dje_zTB2J43P4_ejd == oldPosition.dje_zTB2J43P4_ejd && o.pwk().dje_z2TBKPFUF_ejd == oldPosition.dje_z2TBKPFUF_ejd && !o.pww().IsHighlighted() && o.pwi() != SegmentKind.Tip).ToList())
+                        foreach (var node in Nodes().Where(o => o.GetId() != point.GetId() && o.GetPosition().dje_zTB2J43P4_ejd == oldPosition.dje_zTB2J43P4_ejd && o.GetPosition().dje_z2TBKPFUF_ejd == oldPosition.dje_z2TBKPFUF_ejd && !o.GetMesh().IsHighlighted() && o.GetKind() != SegmentKind.Tip).ToList())
                         {
-                            node.pxb(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
+                            node.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
                         }
                     }
                 }
-                else if (point.pwi() == SegmentKind.Tip || point.pwi() == SegmentKind.Sphere)
+                else if (point.GetKind() == SegmentKind.Tip || point.GetKind() == SegmentKind.Sphere)
                 {
-                    point.pxb(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
+                    point.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
                     Vector3? newPoint = null;
                     // The ray starts 10 × pwm() back along abbi from the moved node, so a tip
                     // sitting just inside the surface is still found. For example, pwm() = 0.5
                     // starts it 5 units back.
-                    Ray ray = new Ray(point.pwk() - point.pwm() * 10f * AppHost.ajpy().pdd.aadc.abbi, AppHost.ajpy().pdd.aadc.abbi);
+                    Ray ray = new Ray(point.GetPosition() - point.pwm() * 10f * AppHost.ajpy().pdd.aadc.abbi, AppHost.ajpy().pdd.aadc.abbi);
                     newPoint = GetModel().GetNearestPoint(ray);
                     if (!newPoint.HasValue)
                     {
                         // If the ray misses, the node snaps to the closest point on the model's
                         // first child. That child must exist, or First() throws.
-                        newPoint = GetModel().GetChildren().First().FindClosestPoint(point.pwk());
+                        newPoint = GetModel().GetChildren().First().FindClosestPoint(point.GetPosition());
                     }
-                    point.pxb(newPoint.Value - point.pwk(), Guid.Empty, false);
+                    point.Move(newPoint.Value - point.GetPosition(), Guid.Empty, false);
                 }
                 else
                 {
-                    point.pxb(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
+                    point.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
                 }
             }
             // Segment meshes move after their endpoints have been updated.
@@ -275,7 +275,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         base.ApplyLocalForce(blockModel);
         foreach (BeamNode point in Nodes())
         {
-            point.pwl(Vector3.Rotate(point.pwk(), blockModel));
+            point.SetPosition(Vector3.Rotate(point.GetPosition(), blockModel));
         }
     }
     public override void Move(float deltaX, float deltaY, float deltaZ)
@@ -286,7 +286,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         foreach (BeamNode node in Nodes())
         {
-            node.pwl(node.pwk() + new Vector3(deltaX, deltaY, deltaZ));
+            node.SetPosition(node.GetPosition() + new Vector3(deltaX, deltaY, deltaZ));
         }
     }
     /// <summary>
@@ -331,7 +331,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             {
                 // pwk() + (R·pwk() − pwk()) equals R·pwk(). It is written as an offset to match
                 // the pxb calls below.
-                point.pwl(point.pwk() + (Vector3.Rotate(point.pwk(), modelVector) - point.pwk()));
+                point.SetPosition(point.GetPosition() + (Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition()));
             }
         }
         else if (deltaX != 0 || deltaY != 0)
@@ -344,14 +344,14 @@ internal partial class Bendable : ChildItem, IModelProvider
                 }
                 foreach (BeamNode point in Nodes())
                 {
-                    point.pwl(point.pwk() + (Vector3.Rotate(point.pwk(), modelVector) - point.pwk()));
+                    point.SetPosition(point.GetPosition() + (Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition()));
                 }
             }
             else
             {
-                foreach (var point in Nodes().Where(o => o.pwi() == SegmentKind.Tip || o.pwi() == SegmentKind.Sphere))
+                foreach (var point in Nodes().Where(o => o.GetKind() == SegmentKind.Tip || o.GetKind() == SegmentKind.Sphere))
                 {
-                    point.pxb(Vector3.Rotate(point.pwk(), modelVector) - point.pwk(), Guid.Empty, false);
+                    point.Move(Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition(), Guid.Empty, false);
                 }
             }
         }
@@ -371,14 +371,14 @@ internal partial class Bendable : ChildItem, IModelProvider
             }
             foreach (BeamNode point in Nodes())
             {
-                point.pwl(point.pwk() + (Vector3.Rotate(point.pwk(), modelVector) - point.pwk()));
+                point.SetPosition(point.GetPosition() + (Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition()));
             }
         }
         else
         {
-            foreach (var point in Nodes().Where(o => o.pwi() == SegmentKind.Tip || o.pwi() == SegmentKind.Sphere))
+            foreach (var point in Nodes().Where(o => o.GetKind() == SegmentKind.Tip || o.GetKind() == SegmentKind.Sphere))
             {
-                point.pxb(Vector3.Rotate(point.pwk(), modelVector) - point.pwk(), Guid.Empty, false);
+                point.Move(Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition(), Guid.Empty, false);
             }
         }
     }
@@ -392,9 +392,9 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         if (pendingScale != 1)
         {
-            foreach (var point in Nodes().Where(o => o.pww().IsHighlighted()))
+            foreach (var point in Nodes().Where(o => o.GetMesh().IsHighlighted()))
             {
-                point.pxc(pendingScale, false, false);
+                point.Scale(pendingScale, false, false);
             }
             pendingScale = 1;
         }
@@ -407,7 +407,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         foreach (var point in Nodes())
         {
-            point.pwz(false);
+            point.SetModified(false);
         }
         base.Prepare();
     }
@@ -468,7 +468,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         // Only Beam segments whose higher endpoint is not a Tip are tested. considerMesh true
         // narrows this further to dirty segments.
-        List<Connection> candidates = Segments().Where(o => o.GetOwner() == LinkKind.Beam && o.GetHigherEndpoint().pwi() != SegmentKind.Tip).ToList();
+        List<Connection> candidates = Segments().Where(o => o.GetOwner() == LinkKind.Beam && o.GetHigherEndpoint().GetKind() != SegmentKind.Tip).ToList();
         if (considerMesh)
         {
             candidates = candidates.Where(o => o.GetDirty()).ToList();
@@ -478,7 +478,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             // The clip radius is half the larger endpoint pwm(). For example, 0.8 and 1.2 give
             // 0.6.
             float diameter = Math.Max(item.GetPoints().First().pwm(), item.GetPoints().Last().pwm());
-            if (intersector.ClipSegment(item.GetPoints().First().pwk(), item.GetPoints().Last().pwk(), diameter / 2, null))
+            if (intersector.ClipSegment(item.GetPoints().First().GetPosition(), item.GetPoints().Last().GetPosition(), diameter / 2, null))
             {
                 item.GetShape().SetColorSafe(AppSettings.GetSettings().IntersectingSupportColor);
             }
@@ -509,7 +509,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         foreach (BeamNode point in Nodes())
         {
-            point.pwz(false);
+            point.SetModified(false);
         }
         foreach (Connection line in Segments())
         {
@@ -529,16 +529,16 @@ internal partial class Bendable : ChildItem, IModelProvider
             {
                 line.DrawOutline();
             }
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                p.pxg();
+                p.Draw();
             }
         }
         else if (AppSettings.Selection == SelectionMode.Load)
         {
-            foreach (var p in Nodes().Where(a => (a.pwi() == SegmentKind.Tip || a.pwi() == SegmentKind.Sphere) && a.pwo()))
+            foreach (var p in Nodes().Where(a => (a.GetKind() == SegmentKind.Tip || a.GetKind() == SegmentKind.Sphere) && a.IsEnabled()))
             {
-                p.pxg();
+                p.Draw();
             }
         }
         else if (AppSettings.Selection == SelectionMode.Stress)
@@ -554,23 +554,23 @@ internal partial class Bendable : ChildItem, IModelProvider
                     line.DrawOutline();
                 }
             }
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                if (p.pwu().Where(a => a.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor)).Count() > 0)
+                if (p.GetConnections().Where(a => a.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor)).Count() > 0)
                 {
-                    p.pww().Render(default(SliceHeader?), null);
+                    p.GetMesh().Render(default(SliceHeader?), null);
                 }
                 else
                 {
-                    p.pxg();
+                    p.Draw();
                 }
             }
         }
         else
         {
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                p.pww().Render(default(SliceHeader?), null);
+                p.GetMesh().Render(default(SliceHeader?), null);
             }
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
@@ -589,16 +589,16 @@ internal partial class Bendable : ChildItem, IModelProvider
             {
                 line.DrawMeasure();
             }
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                p.pxf();
+                p.DrawPickPoint();
             }
         }
         else if (AppSettings.Selection == SelectionMode.Load)
         {
-            foreach (var p in Nodes().Where(a => (a.pwi() == SegmentKind.Tip || a.pwi() == SegmentKind.Sphere) && a.pwo()))
+            foreach (var p in Nodes().Where(a => (a.GetKind() == SegmentKind.Tip || a.GetKind() == SegmentKind.Sphere) && a.IsEnabled()))
             {
-                p.pxf();
+                p.DrawPickPoint();
             }
         }
         else if (AppSettings.Selection == SelectionMode.Stress)
@@ -614,23 +614,23 @@ internal partial class Bendable : ChildItem, IModelProvider
                     line.DrawMeasure();
                 }
             }
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                if (p.pwu().Where(a => a.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor)).Count() > 0)
+                if (p.GetConnections().Where(a => a.GetShape().GetColor().Equals(AppSettings.GetSettings().IntersectingSupportColor)).Count() > 0)
                 {
-                    p.pww().RenderPicks();
+                    p.GetMesh().RenderPicks();
                 }
                 else
                 {
-                    p.pxf();
+                    p.DrawPickPoint();
                 }
             }
         }
         else
         {
-            foreach (var p in Nodes().Where(a => a.pwo()))
+            foreach (var p in Nodes().Where(a => a.IsEnabled()))
             {
-                p.pww().RenderPicks();
+                p.GetMesh().RenderPicks();
             }
             foreach (var line in Segments().Where(a => a.GetActive()))
             {
@@ -645,15 +645,15 @@ internal partial class Bendable : ChildItem, IModelProvider
     public override List<Mesh> CopyChildren()
     {
         List<Mesh> connectedGeometries = new List<Mesh>();
-        foreach (var node in Nodes().Where(a => a.pwo()))
+        foreach (var node in Nodes().Where(a => a.IsEnabled()))
         {
-            if (node.pww() != null)
+            if (node.GetMesh() != null)
             {
-                if (node.pww().GetTriangles() != null)
+                if (node.GetMesh().GetTriangles() != null)
                 {
-                    if (GetChildren().Contains(node.pww()))
+                    if (GetChildren().Contains(node.GetMesh()))
                     {
-                        connectedGeometries.Add(node.pww());
+                        connectedGeometries.Add(node.GetMesh());
                     }
                 }
             }
@@ -682,13 +682,13 @@ internal partial class Bendable : ChildItem, IModelProvider
         List<BeamNode> candidates = Nodes();
         if (type != null)
         {
-            candidates = Nodes().Where(o => o.pwi() == type.Value).ToList();
+            candidates = Nodes().Where(o => o.GetKind() == type.Value).ToList();
         }
         BeamNode closest = null;
         float minimalDistance = float.MaxValue;
         foreach (BeamNode node in candidates)
         {
-            Vector3 delta = node.pwk() - point;
+            Vector3 delta = node.GetPosition() - point;
             float distance = delta.arue();
             if (distance < minimalDistance)
             {
@@ -705,14 +705,14 @@ internal partial class Bendable : ChildItem, IModelProvider
     public List<BeamNode> FindNodesAbove(BeamNode node)
     {
         List<BeamNode> upperNodes = new List<BeamNode>();
-        foreach (var anode in Nodes().Where(o => o.pwe() != node.pwe()))
+        foreach (var anode in Nodes().Where(o => o.GetId() != node.GetId()))
         {
-            if (Math.Abs(anode.pwk().dje_zTB2J43P4_ejd - node.pwk().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.pwk().dje_z2TBKPFUF_ejd - node.pwk().dje_z2TBKPFUF_ejd) < 0.01f && anode.pwk().Height < node.pwk().Height)
+            if (Math.Abs(anode.GetPosition().dje_zTB2J43P4_ejd - node.GetPosition().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.GetPosition().dje_z2TBKPFUF_ejd - node.GetPosition().dje_z2TBKPFUF_ejd) < 0.01f && anode.GetPosition().Height < node.GetPosition().Height)
             {
                 upperNodes.Add(anode);
             }
         }
-        upperNodes = upperNodes.OrderByDescending(o => o.pwk().Height).ToList();
+        upperNodes = upperNodes.OrderByDescending(o => o.GetPosition().Height).ToList();
         return upperNodes;
     }
     /// <summary>
@@ -721,14 +721,14 @@ internal partial class Bendable : ChildItem, IModelProvider
     public List<BeamNode> FindNodesBelow(BeamNode node)
     {
         List<BeamNode> lowerNodes = new List<BeamNode>();
-        foreach (var anode in Nodes().Where(o => o.pwe() != node.pwe()))
+        foreach (var anode in Nodes().Where(o => o.GetId() != node.GetId()))
         {
-            if (Math.Abs(anode.pwk().dje_zTB2J43P4_ejd - node.pwk().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.pwk().dje_z2TBKPFUF_ejd - node.pwk().dje_z2TBKPFUF_ejd) < 0.01f && anode.pwk().Height > node.pwk().Height)
+            if (Math.Abs(anode.GetPosition().dje_zTB2J43P4_ejd - node.GetPosition().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.GetPosition().dje_z2TBKPFUF_ejd - node.GetPosition().dje_z2TBKPFUF_ejd) < 0.01f && anode.GetPosition().Height > node.GetPosition().Height)
             {
                 lowerNodes.Add(anode);
             }
         }
-        lowerNodes = lowerNodes.OrderBy(o => o.pwk().Height).ToList();
+        lowerNodes = lowerNodes.OrderBy(o => o.GetPosition().Height).ToList();
         return lowerNodes;
     }
     /// <summary>
@@ -737,7 +737,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     public List<BeamNode> FindNeighbourNodes(BeamNode node)
     {
         List<BeamNode> connectedNode = new List<BeamNode>();
-        foreach (var line in node.pwu())
+        foreach (var line in node.GetConnections())
         {
             foreach (var anode in line.GetPoints())
             {
@@ -775,14 +775,14 @@ internal partial class Bendable : ChildItem, IModelProvider
             if (!Nodes().Contains(nd))
             {
                 Nodes().Add(nd);
-                if (nd.pww() != null)
+                if (nd.GetMesh() != null)
                 {
-                    GetChildren().Add(nd.pww());
+                    GetChildren().Add(nd.GetMesh());
                 }
             }
-            if (!nd.pwu().Contains(line))
+            if (!nd.GetConnections().Contains(line))
             {
-                nd.pwu().Add(line);
+                nd.GetConnections().Add(line);
             }
         }
     }
@@ -801,7 +801,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         foreach (BeamNode node in line.GetPoints())
         {
-            node.pwu().Add(line);
+            node.GetConnections().Add(line);
         }
     }
     public void adtu(Connection line) => AddSegmentRaw(line);
@@ -809,9 +809,9 @@ internal partial class Bendable : ChildItem, IModelProvider
     public void AddNode(BeamNode node)
     {
         Nodes().Add(node);
-        if (node.pww() != null)
+        if (node.GetMesh() != null)
         {
-            GetChildren().Add(node.pww());
+            GetChildren().Add(node.GetMesh());
         }
     }
     /// <summary>
@@ -825,9 +825,9 @@ internal partial class Bendable : ChildItem, IModelProvider
         {
             Nodes().Add(node);
         }
-        if (node.pww() != null && !GetChildren().Contains(node.pww()))
+        if (node.GetMesh() != null && !GetChildren().Contains(node.GetMesh()))
         {
-            GetChildren().Add(node.pww());
+            GetChildren().Add(node.GetMesh());
         }
     }
     /// <summary>
@@ -845,19 +845,19 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         foreach (BeamNode nd in line.GetPoints())
         {
-            if (nd.pwu() == null) continue;
-            if (!nd.pwu().Contains(line))
+            if (nd.GetConnections() == null) continue;
+            if (!nd.GetConnections().Contains(line))
             {
-                nd.pwu().Add(line);
+                nd.GetConnections().Add(line);
             }
         }
     }
     public void RemoveNode(BeamNode node)
     {
         bool result = Nodes().Remove(node);
-        if (node.pww() != null)
+        if (node.GetMesh() != null)
         {
-            GetChildren().Remove(node.pww());
+            GetChildren().Remove(node.GetMesh());
         }
     }
     public void RemoveSegmentLinks(Connection line)
@@ -873,10 +873,10 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         foreach (BeamNode nd in line.GetPoints())
         {
-            if (nd.pwu() == null) continue;
-            if (nd.pwu().Contains(line))
+            if (nd.GetConnections() == null) continue;
+            if (nd.GetConnections().Contains(line))
             {
-                nd.pwu().Remove(line);
+                nd.GetConnections().Remove(line);
             }
         }
     }
@@ -901,9 +901,9 @@ internal partial class Bendable : ChildItem, IModelProvider
             else
             {
                 Nodes().Remove(nd);
-                if (nd.pww() != null)
+                if (nd.GetMesh() != null)
                 {
-                    GetChildren().Remove(nd.pww());
+                    GetChildren().Remove(nd.GetMesh());
                 }
             }
         }
@@ -920,19 +920,19 @@ internal partial class Bendable : ChildItem, IModelProvider
             foreach (var eline in line.GetPoints())
             {
                 // An endpoint is deselected only once none of its segments is active.
-                if (eline.pwu().Where(o => o.GetActive()).Count() == 0)
+                if (eline.GetConnections().Where(o => o.GetActive()).Count() == 0)
                 {
-                    eline.pwp(false);
+                    eline.SetEnabled(false);
                 }
             }
         }
         else
         {
-            BeamNode node = Nodes().Where(o => o.pww().ContainsIndex(id)).FirstOrDefault();
+            BeamNode node = Nodes().Where(o => o.GetMesh().ContainsIndex(id)).FirstOrDefault();
             if (node != null)
             {
-                node.pwp(false);
-                foreach (var eline in node.pwu())
+                node.SetEnabled(false);
+                foreach (var eline in node.GetConnections())
                 {
                     eline.SetActive(false);
 
@@ -948,16 +948,16 @@ internal partial class Bendable : ChildItem, IModelProvider
             line.SetActive(true);
             foreach (var eline in line.GetPoints())
             {
-                eline.pwp(true);
+                eline.SetEnabled(true);
             }
         }
         else
         {
-            BeamNode node = Nodes().Where(o => o.pww().ContainsIndex(id)).FirstOrDefault();
+            BeamNode node = Nodes().Where(o => o.GetMesh().ContainsIndex(id)).FirstOrDefault();
             if (node != null)
             {
-                node.pwp(true);
-                foreach (var eline in node.pwu())
+                node.SetEnabled(true);
+                foreach (var eline in node.GetConnections())
                 {
                     eline.SetActive(true);
                 }
@@ -1010,16 +1010,16 @@ internal partial class Bendable : ChildItem, IModelProvider
             ids.Add(line.GetShape().GetBaseIndexValue());
             foreach (var enode in line.GetPoints())
             {
-                ids.Add(enode.pww().GetBaseIndexValue());
+                ids.Add(enode.GetMesh().GetBaseIndexValue());
             }
         }
         else
         {
-            BeamNode node = Nodes().Where(a => a.pww().ContainsIndex(id)).FirstOrDefault();
+            BeamNode node = Nodes().Where(a => a.GetMesh().ContainsIndex(id)).FirstOrDefault();
             if (node != null)
             {
-                ids.Add(node.pww().GetBaseIndexValue());
-                foreach (var eline in node.pwu())
+                ids.Add(node.GetMesh().GetBaseIndexValue());
+                foreach (var eline in node.GetConnections())
                 {
                     ids.Add(eline.GetShape().GetBaseIndexValue());
                 }
@@ -1034,9 +1034,9 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         foreach (BeamNode node in Nodes())
         {
-            if (node.pwo())
+            if (node.IsEnabled())
             {
-                if (!ids.Contains(node.pww().GetBaseIndexValue()))
+                if (!ids.Contains(node.GetMesh().GetBaseIndexValue()))
                 {
                     return false;
                 }
@@ -1095,9 +1095,9 @@ internal partial class Bendable : ChildItem, IModelProvider
             sgu.ajmk().Add(anode);
             return anode;
         }
-        else if (Nodes().Count(o => o.pww().GetId().Equals(element.GetId())) == 1)
+        else if (Nodes().Count(o => o.GetMesh().GetId().Equals(element.GetId())) == 1)
         {
-            return Nodes().FirstOrDefault(o => o.pww().GetId().Equals(element.GetId()));
+            return Nodes().FirstOrDefault(o => o.GetMesh().GetId().Equals(element.GetId()));
         }
         else
         {
@@ -1121,8 +1121,8 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public Tuple<Vector3, float> ProjectOntoSegment(Connection line, Vector3 point)
     {
-        Vector3 startPoint = line.GetPoints().First().pwk();
-        Vector3 endPoint = line.GetPoints().Last().pwk();
+        Vector3 startPoint = line.GetPoints().First().GetPosition();
+        Vector3 endPoint = line.GetPoints().Last().GetPosition();
         float startDiameter = line.GetPoints().First().pwm();
         float endDiameter = line.GetPoints().Last().pwm();
         // Cylinder shapes take their ends and diameters from the mesh; each diameter is twice the
@@ -1153,7 +1153,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     public float GetNodeDiameter(BeamNode point)
     {
         float diameter = point.pwm();
-        if (point.pwi() == SegmentKind.Tip || point.pwi() == SegmentKind.Sphere)
+        if (point.GetKind() == SegmentKind.Tip || point.GetKind() == SegmentKind.Sphere)
         {
             diameter = AppSettings.GetSupportProfile().TipBeamDiameter;
         }
@@ -1162,9 +1162,9 @@ internal partial class Bendable : ChildItem, IModelProvider
     public override float GetTotalWidth()
     {
         float stressValue = 0;
-        foreach (var point in Nodes().Where(o => o.pwo()))
+        foreach (var point in Nodes().Where(o => o.IsEnabled()))
         {
-            stressValue += point.pww().__n3d0ace173ceb39903f1bedf1();
+            stressValue += point.GetMesh().__n3d0ace173ceb39903f1bedf1();
         }
         foreach (var line in Segments().Where(o => o.GetActive()))
         {
@@ -1190,16 +1190,16 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         foreach (BeamNode node in Nodes())
         {
-            node.pwl(node.pww().TransformPoint(node.pww().GetBounds().abja()));
+            node.SetPosition(node.GetMesh().TransformPoint(node.GetMesh().GetBounds().abja()));
         }
     }
     public override void ResetStyles()
     {
         foreach (BeamNode apoint in Nodes())
         {
-            Mesh apl = apoint.pww();
+            Mesh apl = apoint.GetMesh();
             if (apl == null) continue;
-            apl.Style.ApplyTool(apoint.pwi());
+            apl.Style.ApplyTool(apoint.GetKind());
         }
         foreach (var line in Segments())
         {
@@ -1215,38 +1215,38 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public void ApplyOffsets(float tipDiameter, float tipLineWidth, float nodeValue1, float nodeValue2, float nodeValue3, float nodeLineWidth, float clampDiameter, float coneDiameter, float sphereDiameter, float sphereLineWidth)
     {
-        foreach (var item in Nodes().Where(n => n.pwi() == SegmentKind.Tip))
+        foreach (var item in Nodes().Where(n => n.GetKind() == SegmentKind.Tip))
         {
             BeamNode node = item;
-            node.pxd(tipDiameter, false);
-            foreach (var line in node.pwu())
+            node.ChangeDiameter(tipDiameter, false);
+            foreach (var line in node.GetConnections())
             {
                 line.ApplyWidth(line.IsTwoPointLine(node), tipLineWidth);
             }
         }
         if (clampDiameter > -1)
         {
-            var clampList = Nodes().Where(n => n.pwi() == SegmentKind.Clamp);
+            var clampList = Nodes().Where(n => n.GetKind() == SegmentKind.Clamp);
             foreach (var item in clampList)
             {
-                item.pxd(clampDiameter, false);
+                item.ChangeDiameter(clampDiameter, false);
             }
         }
         if (coneDiameter > -1)
         {
-            var coneList = Nodes().Where(n => n.pwi() == SegmentKind.Cone);
+            var coneList = Nodes().Where(n => n.GetKind() == SegmentKind.Cone);
             foreach (var item in coneList)
             {
-                item.pxd(coneDiameter, false);
+                item.ChangeDiameter(coneDiameter, false);
             }
         }
-        foreach (var item in Nodes().Where(n => n.pwi() == SegmentKind.Node))
+        foreach (var item in Nodes().Where(n => n.GetKind() == SegmentKind.Node))
         {
             if (nodeValue1 > -1)
             {
-                item.pxe(nodeValue1, nodeValue2, nodeValue3);
+                item.Resize(nodeValue1, nodeValue2, nodeValue3);
             }
-            foreach (var line in item.pwu())
+            foreach (var line in item.GetConnections())
             {
                 if (nodeLineWidth > -1)
                 {
@@ -1256,11 +1256,11 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         if (sphereDiameter > -1)
         {
-            var sphereList = Nodes().Where(n => n.pwi() == SegmentKind.Sphere);
+            var sphereList = Nodes().Where(n => n.GetKind() == SegmentKind.Sphere);
             foreach (var item in sphereList)
             {
-                item.pxd(sphereDiameter, false);
-                foreach (var line in item.pwu())
+                item.ChangeDiameter(sphereDiameter, false);
+                foreach (var line in item.GetConnections())
                 {
                     if (sphereLineWidth > -1)
                     {

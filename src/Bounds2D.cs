@@ -18,16 +18,16 @@ public sealed class Bounds2D
         this.bottom = bottom;
     }
 
-    public int qcu { get { return left; } set { left = value; } }
-    public int qcv { get { return top; } set { top = value; } }
-    public int qcw { get { return right; } set { right = value; } }
-    public int qcx { get { return bottom; } set { bottom = value; } }
+    public int Left { get { return left; } set { left = value; } }
+    public int Top { get { return top; } set { top = value; } }
+    public int Right { get { return right; } set { right = value; } }
+    public int Bottom { get { return bottom; } set { bottom = value; } }
 
     public int Width { get { return right - left; } }
     public int Height { get { return bottom - top; } }
 
     /// <summary>Orders the edges so that left &lt;= right and top &lt;= bottom.</summary>
-    public void qcy()
+    public void Normalize()
     {
         if (left > right)
         {

@@ -115,7 +115,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		FaceMesh mesh = BuildMesh(true);
 		stl.qwm().Clear();
 		stl.qwm().Add(mesh);
-		stl.qwp(mesh.spe().Size());
+		stl.qwp(mesh.GetBounds().Size());
 		stl.RefreshBoxes();
 		stl.Initialize();
 		stl.apyw(ItemKind3.Positive);
@@ -260,7 +260,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		// The small inflation keeps vertices on the volume boundary from failing the test through
 		// float rounding.
 		bounds.Inflate(0.001f);
-		foreach (Vector3 vertex in mesh.sou())
+		foreach (Vector3 vertex in mesh.GetVertices())
 		{
 			if (!bounds.OverlapsVector(vertex))
 			{

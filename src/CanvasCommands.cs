@@ -8,8 +8,8 @@ internal sealed class CanvasCommands : ViewportBinder
         : base("SliceImages")
     {
         string path = "/";
-        amhf("ShowAxtra3DInfo", new string[2] { "X", "Y" });
-        amhh(path);
+        SetVertexShader("ShowAxtra3DInfo", new string[2] { "X", "Y" });
+        SetFragmentShader(path);
     }
 
     /// <summary>

@@ -74,7 +74,7 @@ internal sealed partial class ChartRenderer2 : PersistentControl
     /// </summary>
     private bool UsesActiveParts(SupportLattice lattice)
     {
-        if (!lattice.xhd())
+        if (!lattice.IsPartlySelected())
         {
             return false;
         }

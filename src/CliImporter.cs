@@ -363,7 +363,7 @@ internal sealed class CliImporter : ModelImporter
             // All layers become one curve group, whose bounding box comes from every point read.
             wsm = new CurveGroup(pointCount);
             wsm.SetLayers(lpsd);
-            wsm.spf(new BoundingBox(z_min, z_max));
+            wsm.StoreBounds(new BoundingBox(z_min, z_max));
             GetLayerModel().qwm().Add(wsm);
 
 

@@ -61,7 +61,7 @@ internal sealed class CommandCallbacks : ModeBase
             Flags = id,
             Parameters = new WireMesh(ResourceStrings.GetString(1582438645)),
         };
-        picked.Parameters.BuildFromPolygon(picked, curves.ssa(false), DrawingHelpers.ToNormalizedRgb(AppSettings.GetSettings().SelectionColor));
+        picked.Parameters.BuildFromPolygon(picked, curves.GetActiveTransform(false), DrawingHelpers.ToNormalizedRgb(AppSettings.GetSettings().SelectionColor));
         AppSettings.UndoHistory.AddStep(new ItemEntry(picked, PickedCurves), false);
         AppSettings.RefreshSceneViews(true);
     }

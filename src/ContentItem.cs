@@ -6,10 +6,10 @@ using SkiaSharp;
 /// </summary>
 internal abstract class ContentItem
 {
-    public SKSize ufj = SKSize.Empty;
+    public SKSize MeasuredSize = SKSize.Empty;
 
     /// <summary>The measured size (ufj) under the name the icon label uses.</summary>
-    protected ref SKSize cachedSize => ref ufj;
+    protected ref SKSize cachedSize => ref MeasuredSize;
 
     public abstract void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds);
 

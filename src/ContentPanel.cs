@@ -187,7 +187,7 @@ internal sealed class ContentPanel
         foreach (ContentItem item in this.Items)
         {
             SkiaSharp.SKSize emptySize = SkiaSharp.SKSize.Empty;
-            item.ufj = emptySize;
+            item.MeasuredSize = emptySize;
         }
     }
 

@@ -110,7 +110,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
             grid.ApplyTransform(Matrix42.CreateRotation(45f, 0f, 0f, center));
             grid.ApplyTransform(Matrix42.CreateRotation(0f, 35.264f, 0f, center));
             ProgressReporter.adkf(5, 100, LocalizedStrings.LocalizedText2032496387());
-            Tuple<int[], int> layerData = current.GetAllMeshes().First().ylu(null);
+            Tuple<int[], int> layerData = current.GetAllMeshes().First().FindHoleIds(null);
             this.SetLayerIndices(layerData.Item1);
             this.SetLayerCount(layerData.Item2);
             this.SetLayerVolumes(new float[this.GetLayerCount()]);

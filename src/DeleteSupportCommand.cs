@@ -32,7 +32,7 @@ using System.Linq;
             CompositeGroup a1 = new CompositeGroup();
             foreach (FCore.objects.ObjectGroup fstl in SceneState.stlObjects)
             {
-                foreach (AttachedObjectGroup ro in fstl.GetChildren().Where<AttachedObjectGroup>(child => child.xhf()).ToList<AttachedObjectGroup>())
+                foreach (AttachedObjectGroup ro in fstl.GetChildren().Where<AttachedObjectGroup>(child => child.GetSelected()).ToList<AttachedObjectGroup>())
                     a1.AddChild(new ItemRegistration(fstl, ro));
             }
             // Nothing is pushed when no child matched, so a click with nothing to delete adds no

@@ -62,7 +62,7 @@ internal sealed partial class DrawTarget
 	public void SetBounds (int x1, int y1, int x2, int y2)
 	{
 		Bounds = new Bounds2D (x1, y1, x2, y2);
-		Bounds.qcy ();
+		Bounds.Normalize ();
 		clipping = true;
 	}
 
@@ -99,23 +99,23 @@ internal sealed partial class DrawTarget
             // clipped at y 50 gives x 20.
             if ((code1 & 8) != 0)
             {
-                clippedX1 = x1 + this.Interpolate((double)(this.Bounds.qcv - y1), (double)(x2 - x1), (double)(y2 - y1));
-                clippedY1 = this.Bounds.qcv;
+                clippedX1 = x1 + this.Interpolate((double)(this.Bounds.Top - y1), (double)(x2 - x1), (double)(y2 - y1));
+                clippedY1 = this.Bounds.Top;
             }
             if ((code1 & 2) != 0)
             {
-                clippedX1 = x1 + this.Interpolate((double)(this.Bounds.qcx - y1), (double)(x2 - x1), (double)(y2 - y1));
-                clippedY1 = this.Bounds.qcx;
+                clippedX1 = x1 + this.Interpolate((double)(this.Bounds.Bottom - y1), (double)(x2 - x1), (double)(y2 - y1));
+                clippedY1 = this.Bounds.Bottom;
             }
             if ((code2 & 8) != 0)
             {
-                clippedX2 = x1 + this.Interpolate((double)(this.Bounds.qcv - y1), (double)(x2 - x1), (double)(y2 - y1));
-                clippedY2 = this.Bounds.qcv;
+                clippedX2 = x1 + this.Interpolate((double)(this.Bounds.Top - y1), (double)(x2 - x1), (double)(y2 - y1));
+                clippedY2 = this.Bounds.Top;
             }
             if ((code2 & 2) != 0)
             {
-                clippedX2 = x1 + this.Interpolate((double)(this.Bounds.qcx - y1), (double)(x2 - x1), (double)(y2 - y1));
-                clippedY2 = this.Bounds.qcx;
+                clippedX2 = x1 + this.Interpolate((double)(this.Bounds.Bottom - y1), (double)(x2 - x1), (double)(y2 - y1));
+                clippedY2 = this.Bounds.Bottom;
             }
             path.AddEdge(clippedX1, clippedY1, clippedX2, clippedY2);
         }
@@ -160,31 +160,31 @@ internal sealed partial class DrawTarget
                     // end (100,50), qcw 80 gives crossY 40.
                     case 1:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcw - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Right - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
-                            this.DrawClippedSegment(path, startX, startY, this.Bounds.qcw, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, crossY, this.Bounds.qcw, y, crossCode, newCode);
+                            this.DrawClippedSegment(path, startX, startY, this.Bounds.Right, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Right, crossY, this.Bounds.Right, y, crossCode, newCode);
                             break;
                         }
                     case 2:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcw - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Right - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, startY, this.Bounds.qcw, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, crossY, x, y, crossCode, newCode);
+                            this.DrawClippedSegment(path, this.Bounds.Right, startY, this.Bounds.Right, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Right, crossY, x, y, crossCode, newCode);
                             break;
                         }
                     // Both points are beyond qcw. The run is projected onto that edge instead of
                     // dropped, so the edge still gets a vertical span from startY to y.
                     case 3:
-                        this.DrawClippedSegment(path, this.Bounds.qcw, startY, this.Bounds.qcw, y, oldCode, newCode);
+                        this.DrawClippedSegment(path, this.Bounds.Right, startY, this.Bounds.Right, y, oldCode, newCode);
                         break;
                     case 4:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcu - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Left - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
-                            this.DrawClippedSegment(path, startX, startY, this.Bounds.qcu, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, crossY, this.Bounds.qcu, y, crossCode, newCode);
+                            this.DrawClippedSegment(path, startX, startY, this.Bounds.Left, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Left, crossY, this.Bounds.Left, y, crossCode, newCode);
                             break;
                         }
                     // The segment crosses both horizontal edges. It is split into three pieces at
@@ -192,36 +192,36 @@ internal sealed partial class DrawTarget
                     // box.
                     case 6:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcw - startX), (double)(y - startY), (double)(x - startX));
-                            int crossY2 = startY + this.Interpolate((double)(this.Bounds.qcu - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Right - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY2 = startY + this.Interpolate((double)(this.Bounds.Left - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
                             int crossCode2 = LineClipper.ComputeEdgeCode(crossY2, this.Bounds);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, startY, this.Bounds.qcw, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, crossY, this.Bounds.qcu, crossY2, crossCode, crossCode2);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, crossY2, this.Bounds.qcu, y, crossCode2, newCode);
+                            this.DrawClippedSegment(path, this.Bounds.Right, startY, this.Bounds.Right, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Right, crossY, this.Bounds.Left, crossY2, crossCode, crossCode2);
+                            this.DrawClippedSegment(path, this.Bounds.Left, crossY2, this.Bounds.Left, y, crossCode2, newCode);
                             break;
                         }
                     case 8:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcu - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Left - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, startY, this.Bounds.qcu, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, crossY, x, y, crossCode, newCode);
+                            this.DrawClippedSegment(path, this.Bounds.Left, startY, this.Bounds.Left, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Left, crossY, x, y, crossCode, newCode);
                             break;
                         }
                     case 9:
                         {
-                            int crossY = startY + this.Interpolate((double)(this.Bounds.qcu - startX), (double)(y - startY), (double)(x - startX));
-                            int crossY2 = startY + this.Interpolate((double)(this.Bounds.qcw - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY = startY + this.Interpolate((double)(this.Bounds.Left - startX), (double)(y - startY), (double)(x - startX));
+                            int crossY2 = startY + this.Interpolate((double)(this.Bounds.Right - startX), (double)(y - startY), (double)(x - startX));
                             int crossCode = LineClipper.ComputeEdgeCode(crossY, this.Bounds);
                             int crossCode2 = LineClipper.ComputeEdgeCode(crossY2, this.Bounds);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, startY, this.Bounds.qcu, crossY, oldCode, crossCode);
-                            this.DrawClippedSegment(path, this.Bounds.qcu, crossY, this.Bounds.qcw, crossY2, crossCode, crossCode2);
-                            this.DrawClippedSegment(path, this.Bounds.qcw, crossY2, this.Bounds.qcw, y, crossCode2, newCode);
+                            this.DrawClippedSegment(path, this.Bounds.Left, startY, this.Bounds.Left, crossY, oldCode, crossCode);
+                            this.DrawClippedSegment(path, this.Bounds.Left, crossY, this.Bounds.Right, crossY2, crossCode, crossCode2);
+                            this.DrawClippedSegment(path, this.Bounds.Right, crossY2, this.Bounds.Right, y, crossCode2, newCode);
                             break;
                         }
                     case 12:
-                        this.DrawClippedSegment(path, this.Bounds.qcu, startY, this.Bounds.qcu, y, oldCode, newCode);
+                        this.DrawClippedSegment(path, this.Bounds.Left, startY, this.Bounds.Left, y, oldCode, newCode);
                         break;
                     // These codes need both horizontal bits set on one point; they draw nothing.
                     case 5:

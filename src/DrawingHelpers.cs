@@ -291,8 +291,8 @@ internal static class DrawingHelpers
     /// </summary>
     public static SKColor ScoreToColor(float value)
     {
-        float green = MathUtil.pak(255f - value * 255f, 0f, 255f);
-        return new SKColor((byte)MathUtil.pak(value * 255f, 0f, 255f), (byte)green, (byte)0, 255);
+        float green = MathUtil.ClampValue(255f - value * 255f, 0f, 255f);
+        return new SKColor((byte)MathUtil.ClampValue(value * 255f, 0f, 255f), (byte)green, (byte)0, 255);
     }
 
     /// <summary>
@@ -380,10 +380,10 @@ internal static class DrawingHelpers
 
     public static Vector4 ToNormalizedRgba(this SKColor color)
     {
-        float r = MathUtil.pak(color.Red / 255f, 0f, 1f);
-        float g = MathUtil.pak(color.Green / 255f, 0f, 1f);
-        float b = MathUtil.pak(color.Blue / 255f, 0f, 1f);
-        float a = MathUtil.pak(color.Alpha / 255f, 0f, 1f);
+        float r = MathUtil.ClampValue(color.Red / 255f, 0f, 1f);
+        float g = MathUtil.ClampValue(color.Green / 255f, 0f, 1f);
+        float b = MathUtil.ClampValue(color.Blue / 255f, 0f, 1f);
+        float a = MathUtil.ClampValue(color.Alpha / 255f, 0f, 1f);
 
         return new(r, g, b, a);
     }
@@ -393,18 +393,18 @@ internal static class DrawingHelpers
     /// </summary>
     public static Vector4 ToNormalizedRgba(this SKColor color, float alpha)
     {
-        float r = MathUtil.pak(color.Red / 255f, 0f, 1f);
-        float g = MathUtil.pak(color.Green / 255f, 0f, 1f);
-        float b = MathUtil.pak(color.Blue / 255f, 0f, 1f);
+        float r = MathUtil.ClampValue(color.Red / 255f, 0f, 1f);
+        float g = MathUtil.ClampValue(color.Green / 255f, 0f, 1f);
+        float b = MathUtil.ClampValue(color.Blue / 255f, 0f, 1f);
 
         return new(r, g, b, alpha);
     }
 
     public static Vector33 ToNormalizedRgb(this SKColor color)
     {
-        float r = MathUtil.pak(color.Red / 255f, 0f, 1f);
-        float g = MathUtil.pak(color.Green / 255f, 0f, 1f);
-        float b = MathUtil.pak(color.Blue / 255f, 0f, 1f);
+        float r = MathUtil.ClampValue(color.Red / 255f, 0f, 1f);
+        float g = MathUtil.ClampValue(color.Green / 255f, 0f, 1f);
+        float b = MathUtil.ClampValue(color.Blue / 255f, 0f, 1f);
 
         return new(r, g, b);
     }
@@ -1185,9 +1185,9 @@ internal static class DrawingHelpers
             fillPaint.IsAntialias = true;
 
             SKColor color = SceneState.GetSettings().NodeLineColor;
-            var gradientEndX = MathUtil.pai(i1.X, i2.X, i3.X, i4.X);
-            var gradientStartX = MathUtil.pah(i1.X, i2.X, i3.X, i4.X);
-            var gradientY = MathUtil.pah(i1.Y, i2.Y, i3.Y, i4.Y);
+            var gradientEndX = MathUtil.Max4(i1.X, i2.X, i3.X, i4.X);
+            var gradientStartX = MathUtil.Min4(i1.X, i2.X, i3.X, i4.X);
+            var gradientY = MathUtil.Min4(i1.Y, i2.Y, i3.Y, i4.Y);
             fillPaint.Shader = SKShader.CreateLinearGradient(
                 new SKPoint(gradientStartX, gradientY), new SKPoint(gradientEndX, gradientY),
                 new SKColor[] { color, OffsetChannels(color, 50) },

@@ -37,17 +37,17 @@ internal sealed class PixelAlignCommand :
     // The flag stays set for every move in both loops. It is cleared before the single workflow
     // update at the end.
     AppSettings.IsSliceEnabled = true;
-    foreach (RenderContext model in options.xqv)
+    foreach (RenderContext model in options.StlObjects)
     {
       // Each model snaps by its own delta, taken from its own primary box, so the parts do not
       // move as one group.
-      Vector3 offset = AlignFacesCommand.GetSnapDelta(model.GetPrimaryBox().abjn(options.asuo), new int?(options.asup));
+      Vector3 offset = AlignFacesCommand.GetSnapDelta(model.GetPrimaryBox().abjn(options.BoundingBoxPoint), new int?(options.PixelMultiple));
       AlignFacesCommand.MoveByOffset(model, offset, false);
     }
     // Linked copies snap after the models and use their bounding shape.
-    foreach (FLinkedCopy copy in options.xqw)
+    foreach (FLinkedCopy copy in options.LinkedCopies)
     {
-      Vector3 offset = AlignFacesCommand.GetSnapDelta(copy.GetBoundingShape(false).abjn(options.asuo), new int?(options.asup));
+      Vector3 offset = AlignFacesCommand.GetSnapDelta(copy.GetBoundingShape(false).abjn(options.BoundingBoxPoint), new int?(options.PixelMultiple));
       AlignFacesCommand.MoveByOffset(copy, offset, false);
     }
     AppSettings.IsSliceEnabled = false;
@@ -238,13 +238,13 @@ internal sealed class SprueBar : Bendable, IModelProvider
   {
     FSprueBarSettings settings = (FSprueBarSettings) a;
     this.SetSettings(settings);
-    foreach (BeamNode node in this.Nodes().Where<BeamNode>(n => n.pwi() == SegmentKind.Object))
-      node.pxd(settings.DiameterObject, true);
-    foreach (BeamNode node in this.Nodes().Where<BeamNode>(n => n.pwi() == SegmentKind.Junction))
-      node.pxd(settings.DiameterJunction, false);
+    foreach (BeamNode node in this.Nodes().Where<BeamNode>(n => n.GetKind() == SegmentKind.Object))
+      node.ChangeDiameter(settings.DiameterObject, true);
+    foreach (BeamNode node in this.Nodes().Where<BeamNode>(n => n.GetKind() == SegmentKind.Junction))
+      node.ChangeDiameter(settings.DiameterJunction, false);
     // BuildSegments must have run first, because a Middle link and a Middle node have to exist
     // here.
     this.Segments().Where<Connection>(s => s.GetOwner() == LinkKind.Middle).FirstOrDefault<Connection>().UpdateArc(settings.DiameterMiddle);
-    this.Nodes().Where<BeamNode>(n => n.pwi() == SegmentKind.Middle).FirstOrDefault<BeamNode>().pxd(settings.DiameterEnd, false);
+    this.Nodes().Where<BeamNode>(n => n.GetKind() == SegmentKind.Middle).FirstOrDefault<BeamNode>().ChangeDiameter(settings.DiameterEnd, false);
   }
 }

@@ -237,7 +237,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
         Vector33 rightNormal = mesh.GetFaceNormal(edge.RightNeighbor);
         Vector33 delta = edge.EndPoint - edge.StartPoint;
         Vector33 edgeDirection = delta.asyi();
-        if (MathUtil.ozy(leftNormal, rightNormal) > 80.0f)
+        if (MathUtil.AngleBetween(leftNormal, rightNormal) > 80.0f)
         {
             if (Math.Abs(edgeDirection.dje_zQ2HGKRSG_ejd) > 0.1f || leftNormal.dje_zQ2HGKRSG_ejd > 0.1f || rightNormal.dje_zQ2HGKRSG_ejd > 0.1f)
             {
@@ -332,7 +332,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                         Vector33 previousNormal = mesh.GetFaceNormal(previousFace);
                         // The walk stops at a face whose normal differs from the previous one by
                         // an ozy above 30.
-                        if (MathUtil.ozy(currentNormal, previousNormal) > 30.0f)
+                        if (MathUtil.AngleBetween(currentNormal, previousNormal) > 30.0f)
                         {
                             break;
                         }

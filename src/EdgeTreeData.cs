@@ -114,7 +114,7 @@ internal sealed class EdgeTreeData : IModelProvider
 				{
 					distance += spacing;
 					Vector3 position = edge.ghl + distance * direction;
-					Vector3 localPosition = mesh.srf(position);
+					Vector3 localPosition = mesh.ToLocalPoint(position);
 					IIdentifiedItem item = new IIdentifiedItem(owner, localPosition, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
 					try
 					{
@@ -156,7 +156,7 @@ internal sealed class EdgeTreeData : IModelProvider
 		}
 		else
 		{
-			Vector3 position = mesh.sou()[edge.ghh];
+			Vector3 position = mesh.GetVertices()[edge.ghh];
 			IIdentifiedItem item = new IIdentifiedItem(owner, position, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
 			item.zvp = 0;
 			items.Add(item);
@@ -178,8 +178,8 @@ internal sealed class EdgeTreeData : IModelProvider
 		{
 			return item;
 		}
-		Vector3 firstNormal = mesh.sqs(edge.ghj);
-		Vector3 secondNormal = mesh.sqs(edge.ghk);
+		Vector3 firstNormal = mesh.GetWorldFaceNormal(edge.ghj);
+		Vector3 secondNormal = mesh.GetWorldFaceNormal(edge.ghk);
 		Vector3 delta = edge.ghm - edge.ghl;
 		Vector3 edgeDirection = delta.arui();
 		// Items move only on sharp edges, with more than 80° between faces, that are not flat
@@ -197,8 +197,8 @@ internal sealed class EdgeTreeData : IModelProvider
 					face = edge.ghk;
 				}
 				Vector3 side = Vector3.aruw(edgeDirection, lowerNormal);
-				int vertex = mesh.sow()[face].amll(edge.ghh, edge.ghi);
-				delta = mesh.srb(vertex) - position;
+				int vertex = mesh.GetTriangles()[face].amll(edge.ghh, edge.ghi);
+				delta = mesh.GetWorldVertex(vertex) - position;
 				// The side direction is flipped to point toward the face's third vertex, that is,
 				// into the face.
 				if (Vector3.aruu(delta.arui(), side) < 0f)
@@ -214,26 +214,26 @@ internal sealed class EdgeTreeData : IModelProvider
 					delta = target - position;
 					if (delta.arvi().aqzs() > minSpread / 2f)
 					{
-						item = new IIdentifiedItem(owner, mesh.srf(target), mesh.sow()[face].amku, item.zvk, item.zvm, item.zvo, new List<int> { face });
+						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].amku, item.zvk, item.zvm, item.zvo, new List<int> { face });
 					}
 				}
 				else
 				{
 					int steps = 0;
-					Vector3 corner0 = mesh.srb(mesh.sow()[face].amkv.Index0);
-					Vector3 corner1 = mesh.srb(mesh.sow()[face].amkv.Index1);
-					Vector3 corner2 = mesh.srb(mesh.sow()[face].amkv.Index2);
+					Vector3 corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index0);
+					Vector3 corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index1);
+					Vector3 corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index2);
 					Vector3 start = position;
 					Tile tile = default(Tile);
 					float walked = 0f;
 					float spread = 0f;
-					int entryEdge = mesh.sow()[face].amli(edge.ghh, edge.ghi);
+					int entryEdge = mesh.GetTriangles()[face].amli(edge.ghh, edge.ghi);
 					int current = face;
 					// Otherwise it walks across neighbouring faces, up to 20 steps, and stops at a
 					// fold above 30°, a branch, or a missing neighbour.
 					while (steps < 20)
 					{
-						tile = mesh.sow()[current].amlv(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.spt());
+						tile = mesh.GetTriangles()[current].amlv(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.GetVertexFaces());
 						if (!tile.IsVisible)
 						{
 							break;
@@ -258,7 +258,7 @@ internal sealed class EdgeTreeData : IModelProvider
 							{
 								break;
 							}
-							item = new IIdentifiedItem(owner, mesh.srf(point), mesh.sow()[current].amku, item.zvk, item.zvm, item.zvo, new List<int> { current });
+							item = new IIdentifiedItem(owner, mesh.ToLocalPoint(point), mesh.GetTriangles()[current].amku, item.zvk, item.zvm, item.zvo, new List<int> { current });
 							break;
 						}
 						if (tile.Indices.Length != 1 || tile.Indices[0] < 0)
@@ -268,14 +268,14 @@ internal sealed class EdgeTreeData : IModelProvider
 						start = tile.Max;
 						int previous = current;
 						current = tile.Indices[0];
-						entryEdge = mesh.sow()[current].amli(previous);
-						if (MathUtil.AngleBetween(mesh.sqs(current), mesh.sqs(previous)) > 30f)
+						entryEdge = mesh.GetTriangles()[current].amli(previous);
+						if (MathUtil.AngleBetween(mesh.GetWorldFaceNormal(current), mesh.GetWorldFaceNormal(previous)) > 30f)
 						{
 							break;
 						}
-						corner0 = mesh.srb(mesh.sow()[current].amkv.Index0);
-						corner1 = mesh.srb(mesh.sow()[current].amkv.Index1);
-						corner2 = mesh.srb(mesh.sow()[current].amkv.Index2);
+						corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index0);
+						corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index1);
+						corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index2);
 					}
 				}
 			}

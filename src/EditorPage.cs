@@ -56,7 +56,7 @@ internal abstract class EditorPage
     public List<EditorPage> GetChildren() => children;
 
     /// <summary>The child pages (the name the configuration command uses).</summary>
-    public List<EditorPage> eqi() => children;
+    public List<EditorPage> GetChildPages() => children;
 
     public void SetChildren(List<EditorPage> value) => children = value ?? new List<EditorPage>();
 

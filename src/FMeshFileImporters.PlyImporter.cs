@@ -291,10 +291,10 @@ internal sealed class PlyFileImporter : ImportOperation
 
         // One triangle slot per collected normal. Slot i pairs with vertices 3i to 3i+2 of the
         // array added to MeshTriangles.
-        GetCurrentMesh().hlq(new Triangle2[normalsList.Count]);
-        for (int i = 0; i < GetCurrentMesh().hlp().Length; i++)
+        GetCurrentMesh().SetTriangleArray(new Triangle2[normalsList.Count]);
+        for (int i = 0; i < GetCurrentMesh().GetTriangles().Length; i++)
         {
-            GetCurrentMesh().hlp()[i].zgw = normalsList[i];
+            GetCurrentMesh().GetTriangles()[i].zgw = normalsList[i];
         }
 
         // Every import path appends one array here and one object to Objects, keeping the two
@@ -500,10 +500,10 @@ internal sealed class PlyFileImporter : ImportOperation
             }
         }
 
-        GetCurrentMesh().hlq(new Triangle2[tvlistnormals.Count]);
-        for (int i = 0; i < GetCurrentMesh().hlp().Length; i++)
+        GetCurrentMesh().SetTriangleArray(new Triangle2[tvlistnormals.Count]);
+        for (int i = 0; i < GetCurrentMesh().GetTriangles().Length; i++)
         {
-            GetCurrentMesh().hlp()[i].zgw = tvlistnormals[i];
+            GetCurrentMesh().GetTriangles()[i].zgw = tvlistnormals[i];
         }
 
         MeshTriangles.Add(tvlistOrdered.ToArray());

@@ -146,10 +146,10 @@ internal sealed class ThreeMfImporter : ImportOperation
         string trans)
     {
         Mesh tmpobject = new Mesh(newc);
-        tmpobject.hlq(new Triangle2[mpthenormals.Count]);
-        for (int ii = 0; ii < tmpobject.hlp().Length; ii++)
+        tmpobject.SetTriangleArray(new Triangle2[mpthenormals.Count]);
+        for (int ii = 0; ii < tmpobject.GetTriangles().Length; ii++)
         {
-            tmpobject.hlp()[ii].zgw = mpthenormals[ii];
+            tmpobject.GetTriangles()[ii].zgw = mpthenormals[ii];
         }
 
         // ToArray gives each placed copy its own vertex array.
@@ -168,7 +168,7 @@ internal sealed class ThreeMfImporter : ImportOperation
                 aa.wyd.SetXyz(new Vector33(tvar[6], tvar[7], tvar[8]));
                 aa.wye.SetXyz(new Vector33(tvar[9], tvar[10], tvar[11]));
                 aa.wye.dje_zSZWYV6P3_ejd = 1f;
-                tmpobject.hol(aa);
+                tmpobject.ApplyMatrix(aa);
             }
             else
             {

@@ -4,7 +4,7 @@
 public partial class FaceMesh
 {
     public void SetFaces(Triangle2[] triangles) => SetTriangles(triangles);
-    public void sox(Triangle2[] triangles) => SetTriangles(triangles);
+    public void AssignTriangles(Triangle2[] triangles) => SetTriangles(triangles);
     public Vector3 GetVertex(int index) => GetVertices()[index];
 
     /// <summary>First pick id of the triangles (the base index).</summary>

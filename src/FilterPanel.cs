@@ -131,7 +131,7 @@ internal sealed class FilterPanel : ProgressPageBase
     {
         // Only objects passing xhf() that are on a slice-file layer (SLC, SVG, CLI) count; the result
         // is a snapshot list.
-        return SceneState.stlObjects.Where((ObjectGroup s) => s.xhf()).Where((ObjectGroup s) => s.GetAlignment() == DisplayLayer.SliceContours || s.GetAlignment() == DisplayLayer.Svg || s.GetAlignment() == DisplayLayer.Slices).ToList();
+        return SceneState.stlObjects.Where((ObjectGroup s) => s.GetSelected()).Where((ObjectGroup s) => s.GetAlignment() == DisplayLayer.SliceContours || s.GetAlignment() == DisplayLayer.Svg || s.GetAlignment() == DisplayLayer.Slices).ToList();
     }
 
     protected override void RefreshView()

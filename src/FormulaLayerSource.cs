@@ -18,7 +18,7 @@ internal sealed class FormulaLayerSource : LayerSourceBase, ILayerSource
             base.LoadLayers(objects, profile);
             return;
         }
-        float maxZ = ModelMath.aecz(objects);
+        float maxZ = ModelMath.GetMaxHeight(objects);
         Machine machine = SceneState.GetMachine();
         TemplateRenderer evaluator = new TemplateRenderer(new Type[] { typeof(Machine), typeof(PrintProfile), typeof(LayerCounter), typeof(ProfileContext) });
         // The machine and the profile give the formula their values when they can.

@@ -29,14 +29,14 @@ internal sealed class GooFormat : ExporterBase
     public ushort MachineType;
     public ushort Unknown3;
     private byte[] smallPreviewData = new byte[SmallPreviewSize * SmallPreviewSize * 2];
-    private byte[] separator1 = alzv();
+    private byte[] separator1 = LineEnd();
     private byte[] largePreviewData = new byte[LargePreviewSize * LargePreviewSize * 2];
-    private byte[] separator2 = alzv();
+    private byte[] separator2 = LineEnd();
     /// <summary>Number of layers (the last value given to the job size on reading).</summary>
     public int LayerTotal;
     /// <summary>Pixels across (alya) and down (alyb).</summary>
-    public ushort alya;
-    public ushort alyb;
+    public ushort ResolutionX;
+    public ushort ResolutionY;
     public byte TiltFlag;
     public byte IsotonicTime;
     /// <summary>Build area in mm.</summary>
@@ -70,7 +70,7 @@ internal sealed class GooFormat : ExporterBase
     private FileStream output;
 
     /// <summary>The two-byte line end (CR LF) that frames the previews and each layer's data.</summary>
-    public static byte[] alzv()
+    public static byte[] LineEnd()
     {
         return new byte[] { 0x0D, 0x0A };
     }
@@ -90,8 +90,8 @@ internal sealed class GooFormat : ExporterBase
         SetText(machineName, machine.Name);
         SizeX = machine.SizeX;
         SizeY = machine.SizeY;
-        alya = (ushort)machine.PixelsX;
-        alyb = (ushort)machine.PixelsY;
+        ResolutionX = (ushort)machine.PixelsX;
+        ResolutionY = (ushort)machine.PixelsY;
         LayerHeight = profile.LayerThickness / 1000f;
         LayerTotal = layerCount;
         LayerCount = layerCount;
@@ -171,8 +171,8 @@ internal sealed class GooFormat : ExporterBase
         writer.Write(largePreviewData);
         writer.Write(separator2);
         BinaryHelper.WriteInt32LE(writer, LayerTotal);
-        BinaryHelper.WriteUInt16LE(writer, alya);
-        BinaryHelper.WriteUInt16LE(writer, alyb);
+        BinaryHelper.WriteUInt16LE(writer, ResolutionX);
+        BinaryHelper.WriteUInt16LE(writer, ResolutionY);
         writer.Write(TiltFlag);
         writer.Write(IsotonicTime);
         BinaryHelper.WriteFloatLE(writer, SizeX);
@@ -256,8 +256,8 @@ internal sealed class GooFormat : ExporterBase
         GetPreviewBitmaps().Add(DrawingHelpers.CreateBitmapFromPixels(PixelRunCodec.DecodeRle16RgbaBe(LargePreviewSize, LargePreviewSize, largePreviewData), LargePreviewSize, LargePreviewSize, SKColorType.Bgra8888));
 
         LayerTotal = BinaryHelper.ReadInt32LE(reader);
-        alya = BinaryHelper.ReadUInt16LE(reader);
-        alyb = BinaryHelper.ReadUInt16LE(reader);
+        ResolutionX = BinaryHelper.ReadUInt16LE(reader);
+        ResolutionY = BinaryHelper.ReadUInt16LE(reader);
         TiltFlag = reader.ReadByte();
         IsotonicTime = reader.ReadByte();
         SizeX = BinaryHelper.ReadFloatLE(reader);
@@ -302,7 +302,7 @@ internal sealed class GooFormat : ExporterBase
             throw new InvalidDataException();
         }
 
-        InitializeSize(SizeX, SizeY, alya, alyb, LayerTotal);
+        InitializeSize(SizeX, SizeY, ResolutionX, ResolutionY, LayerTotal);
         LayerCount = LayerTotal;
     }
 

@@ -219,7 +219,7 @@ internal sealed class GraphPanel : PersistentControl
 
         stl.GetAllMeshes().Add(mesh);
 
-        stl.xha(mesh.GetBounds().GetSize());
+        stl.SetOriginalSize(mesh.GetBounds().GetSize());
 
         stl.__n34a5ee6d5d5298c7a2f55658();
         stl.__n9edf4b0a99f43276558aa7ab();

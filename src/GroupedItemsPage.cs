@@ -79,7 +79,7 @@ internal sealed class GroupedItemsPage : PersistentControl
             // reaches it only through the commands below.
             MeshModel mesh = meshN.Clone();
             mesh.RemoveTriangles(list);
-            mesh.ylp(0, 100, false);
+            mesh.FinishBuild(0, 100, false);
 
             if (keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7())
             {

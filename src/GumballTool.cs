@@ -240,7 +240,7 @@ internal sealed partial class GumballTool : IDisposable {
             if (a.ugy < -350f) {
                 totalRotation += new EulerRotation(0f, 0f, 360f);
             }
-            Rotation *= MatrixFactory.jru(a.ugw, a.ugx, a.ugy, GetPivot());
+            Rotation *= MatrixFactory.RotateAroundAxis(a.ugw, a.ugx, a.ugy, GetPivot());
         }
     }
     
@@ -283,7 +283,7 @@ internal sealed partial class GumballTool : IDisposable {
                     list2.Add(obj.apzb());
                 }
                 if (obj.qwm().Count > 0) {
-                    HandleVisibility.IntersectWith(obj.qwm().First().snd);
+                    HandleVisibility.IntersectWith(obj.qwm().First().GumballStyle);
                 }
             }
             // Children are visited even when their parent is selected, so a selected child of a
@@ -293,9 +293,9 @@ internal sealed partial class GumballTool : IDisposable {
                 if (child.IsMarked()) {
                     list.Add(child);
                     SetPivot(GetPivot() + child.__nafba07bd32e277b56eec890f());
-                    IEnumerable<Mesh> meshes = child.GetChildren().Where(it1 => it1.spm());
+                    IEnumerable<Mesh> meshes = child.GetChildren().Where(it1 => it1.IsHighlighted());
                     foreach (Mesh mesh in meshes) {
-                        HandleVisibility.IntersectWith(mesh.snd);
+                        HandleVisibility.IntersectWith(mesh.GumballStyle);
                     }
                 }
             }

@@ -5,13 +5,6 @@
 /// </summary>
 public abstract partial class HandlerBase
 {
-    public string xlu() => GetName();
-
-    public void xlv(string value) => SetName(value);
-
-    public bool xly() => IsEnabled();
-
-    public void xlz(bool value) => SetEnabled(value);
 
     /// <summary>Marks whether the step may run on several layers in parallel.</summary>
     public void EnableToolStatisticsPanel(bool value) => SetEnabled(value);

@@ -26,9 +26,9 @@ internal sealed partial class HatchBuilder
         foreach (var ele in Eles)
         {
             var hoe = new Triangle();
-            hoe.SetVertexA2(new Vector3(psList[ele.PointA.aimi], slabThickness));
-            hoe.SetVertexB2(new Vector3(psList[ele.PointB.aimi], slabThickness));
-            hoe.SetVertexC2(new Vector3(psList[ele.PointC.aimi], slabThickness));
+            hoe.SetVertexA2(new Vector3(psList[ele.PointA.PointIndex], slabThickness));
+            hoe.SetVertexB2(new Vector3(psList[ele.PointB.PointIndex], slabThickness));
+            hoe.SetVertexC2(new Vector3(psList[ele.PointC.PointIndex], slabThickness));
             // A missing child sets the flag pair for that side. Flags are only set, never cleared,
             // so a triangle with several open sides keeps all of them.
             if (ele.ChildA == null)
@@ -95,29 +95,29 @@ internal sealed partial class HatchBuilder
             // Indices below firstslices.Count refer to the first outline at slabThickness. Higher
             // ones are offset into the second outline. With 8 first points, index 10 is
             // seconslices[2].
-            if (ele.PointA.aimi <= firstslices.Count - 1)
+            if (ele.PointA.PointIndex <= firstslices.Count - 1)
             {
-                hoe.SetVertexA2(new Vector3(firstslices[ele.PointA.aimi], slabThickness));
+                hoe.SetVertexA2(new Vector3(firstslices[ele.PointA.PointIndex], slabThickness));
             }
             else
             {
-                hoe.SetVertexA2(new Vector3(seconslices[ele.PointA.aimi - firstslices.Count], secondthickness));
+                hoe.SetVertexA2(new Vector3(seconslices[ele.PointA.PointIndex - firstslices.Count], secondthickness));
             }
-            if (ele.PointB.aimi <= firstslices.Count - 1)
+            if (ele.PointB.PointIndex <= firstslices.Count - 1)
             {
-                hoe.SetVertexB2(new Vector3(firstslices[ele.PointB.aimi], slabThickness));
-            }
-            else
-            {
-                hoe.SetVertexB2(new Vector3(seconslices[ele.PointB.aimi - firstslices.Count], secondthickness));
-            }
-            if (ele.PointC.aimi <= firstslices.Count - 1)
-            {
-                hoe.SetVertexC2(new Vector3(firstslices[ele.PointC.aimi], slabThickness));
+                hoe.SetVertexB2(new Vector3(firstslices[ele.PointB.PointIndex], slabThickness));
             }
             else
             {
-                hoe.SetVertexC2(new Vector3(seconslices[ele.PointC.aimi - firstslices.Count], secondthickness));
+                hoe.SetVertexB2(new Vector3(seconslices[ele.PointB.PointIndex - firstslices.Count], secondthickness));
+            }
+            if (ele.PointC.PointIndex <= firstslices.Count - 1)
+            {
+                hoe.SetVertexC2(new Vector3(firstslices[ele.PointC.PointIndex], slabThickness));
+            }
+            else
+            {
+                hoe.SetVertexC2(new Vector3(seconslices[ele.PointC.PointIndex - firstslices.Count], secondthickness));
             }
             if (ele.ChildA == null)
             {

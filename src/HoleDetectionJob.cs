@@ -130,7 +130,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         float best = float.MaxValue, bestAngle = 0f;
         foreach (float angle in angles)
         {
-            Matrix42 rotation = Matrix42.CreateRotationZ(angle * MathUtil.abdd);
+            Matrix42 rotation = Matrix42.CreateRotationZ(angle * MathUtil.Deg2Rad);
             for (int k = 0; k < normals.Length; k++)
                 turned[k] = Vector33.Rotate(normals[k], rotation);
             grid.Accumulate(10, ids, turned, weights, 5f);
@@ -145,7 +145,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
                 bestAngle = angle;
             }
         }
-        grid.Mode = Matrix42.CreateTranslation((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.CreateRotationZ(-bestAngle * MathUtil.abdd) * Matrix42.CreateTranslation((grid.MinCorner + grid.MaxCorner) * 0.5f);
+        grid.Mode = Matrix42.CreateTranslation((source.MinCorner + source.MaxCorner) * -0.5f) * Matrix42.CreateRotationZ(-bestAngle * MathUtil.Deg2Rad) * Matrix42.CreateTranslation((grid.MinCorner + grid.MaxCorner) * 0.5f);
     }
 
     /// <summary>

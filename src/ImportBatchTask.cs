@@ -38,7 +38,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         List<BoundingBox3> list = new List<BoundingBox3>();
         // Bounds of the filtered parts on the default layer, so placement avoids parts already in
         // the scene.
-        foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.atpr && x.GetAlignment() == DisplayLayer.Default))
+        foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.IsShown && x.GetAlignment() == DisplayLayer.Default))
         {
             var lower = item.GetSecondaryBounds().GetMin().aszf();
             var upper = item.GetSecondaryBounds().GetMax().aszf();
@@ -106,7 +106,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         CompositeGroup copies = new CompositeGroup();
         // Rebuilt after the originals were added, so copies avoid them as well.
         list.Clear();
-        foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.atpr && x.GetAlignment() == DisplayLayer.Default))
+        foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.IsShown && x.GetAlignment() == DisplayLayer.Default))
         {
             var lower = item.GetSecondaryBounds().GetMin().aszf();
             var upper = item.GetSecondaryBounds().GetMax().aszf();

@@ -147,7 +147,7 @@ internal abstract class ImportOperation : ContextBase {
             mesh.SetSignedVolume(volume);
             mesh.SetVolume(area / 2);
 
-            Objects[index].xha(min - max);
+            Objects[index].SetOriginalSize(min - max);
             mesh.SetBounds(new BoundingBox2(max, min));
             Objects[index].SetPrimaryBounds(new BoundingBox2(max, min));
             Objects[index].SetSecondaryBounds(new BoundingBox2(max, min));
@@ -167,10 +167,10 @@ internal abstract class ImportOperation : ContextBase {
     for (var index = 0; index < Objects.Count; index++) {
       var s = Objects[index];
       // Scene placement filters on the atpr flag set here.
-      s.atpr = true;
+      s.IsShown = true;
 
       foreach (var ffm in s.GetChildren()) {
-        ffm.atpr = true;
+        ffm.IsShown = true;
       }
 
       if (HasMeshData && MeshTriangles != null) {
@@ -220,7 +220,7 @@ internal abstract class ImportOperation : ContextBase {
           if (AutoArrangeEnabled) {
             // Only a single-part import is auto-placed, and only when it was not rescaled.
             if (Objects.Count == 1 && !performedScale) {
-              var other = SceneState.stlObjects.Where(i => i.atpr && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().GetMin().aszf(), i.GetSecondaryBounds().GetMax().aszf())).ToList();
+              var other = SceneState.stlObjects.Where(i => i.IsShown && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().GetMin().aszf(), i.GetSecondaryBounds().GetMax().aszf())).ToList();
               PlaceObject(s, SceneState.GetSettings().ImportPlacement, other);
             }
           }

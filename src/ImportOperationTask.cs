@@ -33,7 +33,7 @@ internal sealed class ImportOperationTask : ModelImporter
             foreach (FCore.objects.ObjectGroup group in Operation.Objects)
             {
                 FaceMesh mesh = new FaceMesh(AppSettings.ReserveNextId(group.GetMeshes()[0].Triangles.Length), group.GetMeshes()[0].GetColor());
-                mesh.sox(group.GetMeshes()[0].Triangles);
+                mesh.AssignTriangles(group.GetMeshes()[0].Triangles);
                 importedObjects.Add(new RenderContext(group.Label, mesh));
             }
             errorMessage = message;

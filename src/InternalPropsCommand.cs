@@ -28,8 +28,8 @@ internal sealed partial class InternalPropsCommand : ElementBase2
     protected override void OnChanged(System.EventArgs e)
     {
         base.OnChanged(e);
-        RepeatPlaceTool tool = new RepeatPlaceTool(LocalizedStrings.LocalizedText2383(), new System.Action(vhl), new System.Action(ResetFlag), false, 2, false);
-        tool.SetMessageAction(new System.Action<ItemSlot>(vhk));
+        RepeatPlaceTool tool = new RepeatPlaceTool(LocalizedStrings.LocalizedText2383(), new System.Action(BuildInternalProp), new System.Action(ResetFlag), false, 2, false);
+        tool.SetMessageAction(new System.Action<ItemSlot>(DrawLiveHelpLine));
         if (SceneState.SetTool(tool, false))
         {
             SetHidden(true);
@@ -54,7 +54,7 @@ internal sealed partial class InternalPropsCommand : ElementBase2
     /// Live help while placing (as its twin InternalPropSupport.DrawLiveHelpLine): with live support
     /// help on and exactly one point picked, a line runs from the point under the mouse to that point.
     /// </summary>
-    public void vhk(ItemSlot slot)
+    public void DrawLiveHelpLine(ItemSlot slot)
     {
         if (!SceneState.GetSettings().LiveSupportHelp)
         {

@@ -8,7 +8,7 @@ internal sealed partial class InternalPropsCommand
     /// lattice as one undo step, with the prop settings in the tool's editor (SceneState.GetAttachedSettings;
     /// the profile's when it holds none).
     /// </summary>
-    public void vhl()
+    public void BuildInternalProp()
     {
         List<HelperTip> picks = ManualSupportTools.Picks();
         if (picks == null || picks.Count < 2 || picks[0].Target == null)

@@ -34,7 +34,7 @@ internal sealed class IrregularNestingLayout : BackgroundJob
 
     protected override void Execute()
     {
-        List<ObjectGroup> toPlace = parts.Where(part => part.GetAlignment() == DisplayLayer.Single && part.atpr && part.GetMeshes().Count > 0).ToList();
+        List<ObjectGroup> toPlace = parts.Where(part => part.GetAlignment() == DisplayLayer.Single && part.IsShown && part.GetMeshes().Count > 0).ToList();
         float cell = Math.Max(0.5f, Math.Max(maxX - minX, maxY - minY) / 400f);
         int width = Math.Max(1, (int)Math.Ceiling((maxX - minX) / cell));
         int height = Math.Max(1, (int)Math.Ceiling((maxY - minY) / cell));

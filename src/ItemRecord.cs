@@ -11,41 +11,41 @@ public sealed class ItemRecord
     public readonly int Index;
 
     /// <summary>Summed triangle weight.</summary>
-    public float acps;
+    public float Weight;
 
     /// <summary>Number of triangles.</summary>
-    public int acpt;
+    public int TriangleCount;
 
     /// <summary>Transform that puts the reference object onto this one.</summary>
-    public Matrix4 acpu;
+    public Matrix4 MatchTransform;
 
     /// <summary>Smallest grid distance found (starts at float.MaxValue).</summary>
-    public float acpv = float.MaxValue;
+    public float BestDistance = float.MaxValue;
 
     /// <summary>Angle (degrees) of the smallest distance.</summary>
-    public float acpw;
+    public float BestAngle;
 
     /// <summary>Bounds of the object (set for selected objects).</summary>
-    public BoundingBox acpx;
+    public BoundingBox Bounds;
 
     /// <summary>Running minimum and maximum corner of the bounds.</summary>
-    public Vector3 acpy = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-    public Vector3 acpz = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+    public Vector3 BoundsMin = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+    public Vector3 BoundsMax = new Vector3(float.MinValue, float.MinValue, float.MinValue);
 
     /// <summary>Selected for comparison.</summary>
-    public bool acqa;
+    public bool IsSelected;
 
     /// <summary>Taken into the result.</summary>
-    public bool acqb;
+    public bool IsAccepted;
 
     /// <summary>Forced by the user.</summary>
-    public bool acqc;
+    public bool IsForced;
 
     /// <summary>Weight per grid cell (resolution cubed).</summary>
-    public float[,,] acqd;
+    public float[,,] WeightGrid;
 
     /// <summary>Corners of the reference box moved onto this object.</summary>
-    public Vector3[] acqe = new Vector3[8];
+    public Vector3[] MatchedCorners = new Vector3[8];
 
     public ItemRecord(int index)
     {
@@ -57,12 +57,12 @@ public sealed class ItemRecord
     /// its weight to the cell of its point, a unit normal whose components in [-1, 1] are mapped to
     /// cells (the upper end clamped); the grid is cleared first, points holding NaN are skipped.
     /// </summary>
-    public void acqh(int resolution, int[] objectIds, Vector3[] points, float[] weights, float halfSize)
+    public void FillWeightGrid(int resolution, int[] objectIds, Vector3[] points, float[] weights, float halfSize)
     {
-        if (acqd == null)
-            acqd = new float[resolution, resolution, resolution];
+        if (WeightGrid == null)
+            WeightGrid = new float[resolution, resolution, resolution];
         else
-            Array.Clear(acqd, 0, acqd.Length);
+            Array.Clear(WeightGrid, 0, WeightGrid.Length);
         for (int i = 0; i < objectIds.Length; i++)
         {
             if (objectIds[i] != Index)
@@ -74,7 +74,7 @@ public sealed class ItemRecord
             int x = Math.Min((int)((p.X + 1f) * halfSize), resolution - 1);
             int y = Math.Min((int)((p.Y + 1f) * halfSize), resolution - 1);
             int z = Math.Min((int)((p.Z + 1f) * halfSize), resolution - 1);
-            acqd[x, y, z] += weights[i];
+            WeightGrid[x, y, z] += weights[i];
         }
     }
 }

@@ -50,7 +50,7 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
             CompositeGroup scplog = new CompositeGroup();
             List<MeshModel> extracomps = new List<MeshModel>();
             string name = (from x in SceneState.stlObjects
-            where x.xhf()
+            where x.GetSelected()
             select x).First<ObjectGroup>().Label;
             // The merged mesh takes the colour of the last Mesh visited, or black when there is
             // none.
@@ -73,7 +73,7 @@ internal sealed class JoinDisjointMeshCommand : ElementBase2
             }
 
             MeshModel basecomp = MeshModel.Merge(extracomps, color);
-            basecomp.ylp(30, 30, false);
+            basecomp.FinishBuild(30, 30, false);
             ObjectGroup fstl2 = new ObjectGroup(name, basecomp);
             scplog.AddChild(new ModelRegistrar(fstl2));
             SceneState.undoHistory.RunStep(scplog, false);

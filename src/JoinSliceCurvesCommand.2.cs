@@ -51,7 +51,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
                     // Each point is lifted to 3D with the layer height as z and rotated by the
                     // part's matrix, and only the new x and y are kept. The layer stays keyed by
                     // its original height.
-                    var matrix = curves.ssa(false);
+                    var matrix = curves.GetActiveTransform(false);
                     foreach (Vector2[] loop in layer.Value) {
                         Vector2[] transformed = new Vector2[loop.Length];
                         for (int i = 0; i < loop.Length; i++) {

@@ -194,13 +194,13 @@ internal sealed class Renderer : ViewportBinder
 		: base(ResourceStrings.GetString(1582459113))
 	{
 		string programName = ResourceStrings.GetString(1582459016);
-		amhf(ResourceStrings.GetString(1582459496), new string[]
+		SetVertexShader(ResourceStrings.GetString(1582459496), new string[]
 		{
 				ResourceStrings.GetString(1582458588),
 				ResourceStrings.GetString(1582460930),
 				ResourceStrings.GetString(1582460361)
 		});
-		amhh(programName);
+		SetFragmentShader(programName);
 	}
 
 	public void ApplyFullState(Matrix4 A_0, Vector4 A_1, float A_2)

@@ -261,7 +261,7 @@ internal static class LabelLayout
     {
         float angle = Math.Max(45.0f, criticalAngle);
 
-        return (float)(Math.Sqrt(distanceSquared) * Math.Tan(MathUtil.ozj * angle));
+        return (float)(Math.Sqrt(distanceSquared) * Math.Tan(MathUtil.DegToRadFactor * angle));
     }
 
     private static void ComputeOverlap(float firstLow, float firstHigh, float secondLow, float secondHigh, out float overlapLow, out float overlapHigh, out float overlap)

@@ -114,7 +114,7 @@ internal sealed partial class LayerGrid
                 num = _energy[i];
                 num2 = i;
             }
-            else if (MathUtil.ozp(num, _energy[i], 1e-05f))
+            else if (MathUtil.WithinTolerance(num, _energy[i], 1e-05f))
             {
                 list.Add(num);
                 num = -1f;

@@ -22,7 +22,7 @@ internal class LayerSource : LayerSourceBase, ILayerSource
         }
         float minThickness = profile.AdaptiveLayerThicknessMin / 1000f;
         float maxThickness = profile.AdaptiveLayerThicknessMax / 1000f;
-        float height = ModelMath.aecz(objects);
+        float height = ModelMath.GetMaxHeight(objects);
         Machine machine = SceneState.GetMachine();
         float pixelWidth = machine == null ? 0.05f : machine.GetPixelPitch().X;
         if (height <= 0f || maxThickness <= 0f)

@@ -27,7 +27,7 @@ internal abstract class LayerSourceBase : SliceCollection, ILayerSource
 
     public virtual void LoadLayers(List<ObjectGroup> objects, PrintProfile profile)
     {
-        RebuildSlices(profile, ModelMath.aecz(objects), profile == null ? 0f : profile.LayerThickness / 1000f);
+        RebuildSlices(profile, ModelMath.GetMaxHeight(objects), profile == null ? 0f : profile.LayerThickness / 1000f);
     }
 
     public void CreateZLayers(List<ObjectGroup> parts, PrintProfile profile)

@@ -9,12 +9,12 @@ internal sealed class LayerUpdate : ProgramFeature
     public void SendLayerUpdate(ref Matrix32 matrix, bool transpose)
     {
         // A negative abgu skips the upload; otherwise nine matrix components are sent in order.
-        if (abgu < 0)
+        if (UniformLocation < 0)
         {
             return;
         }
 
         GlApi gl = AppStartup.GetThemeManager();
-        gl.__nde923f70ba894af38c561e7e(abgu, transpose, matrix.M11(), matrix.M12(), matrix.M13(), matrix.M21(), matrix.M22(), matrix.M23(), matrix.M31(), matrix.M32(), matrix.M33());
+        gl.__nde923f70ba894af38c561e7e(UniformLocation, transpose, matrix.M11(), matrix.M12(), matrix.M13(), matrix.M21(), matrix.M22(), matrix.M23(), matrix.M31(), matrix.M32(), matrix.M33());
     }
 }

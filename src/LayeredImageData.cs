@@ -57,7 +57,7 @@ internal sealed class LayeredImageData : LayerWriter
         DataOffset = (int)a.Position;
         // Each layer header is a 32-byte slot after a 20-byte lead at alic, so layer 3 writes at
         // alic + 20 + 96. The image data goes where the stream stood on entry.
-        a.Position = z.alic + 12 + 4 + 4 + atfd * 32;
+        a.Position = z.LayerSectionOffset + 12 + 4 + 4 + atfd * 32;
         var r = new BinaryWriter(a);
 
         r.Write(DataOffset);

@@ -6,6 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 /// </summary>
 internal partial struct LongVector
 {
-    [UnscopedRef] public ref long aimg => ref X;
-    [UnscopedRef] public ref int aimi => ref Occupant;
+    [UnscopedRef] public ref long XRef => ref X;
+    [UnscopedRef] public ref int PointIndex => ref Occupant;
 }

@@ -491,12 +491,12 @@ public partial class MainForm : Form, IItemCollection
     public void OpenKind(ItemKind2 kind, bool show, bool hideOthers = false) {
         SuspendLayout();
         foreach (var panel in toolPanels) {
-            panel.aeyj();
+            panel.SuspendLayout();
         }
 
         if (hideOthers) {
             foreach (var panel in toolPanels) {
-                panel.aeyn(false);
+                panel.SetOpen(false);
             }
         }
 
@@ -506,11 +506,11 @@ public partial class MainForm : Form, IItemCollection
                 target.Visible = true; //ensure visibility
             }
 
-            target.aeyn(show);
+            target.SetOpen(show);
         }
 
         foreach (var panel in toolPanels) {
-            panel.aeyk();
+            panel.EndLayoutBatch();
         }
 
         ResumeLayout();
@@ -518,12 +518,12 @@ public partial class MainForm : Form, IItemCollection
 
     public void RenameItem(ItemKind2 kind, string title) {
         var panel = FindPanel(kind);
-        panel?.aeym(title);
+        panel?.SetTitle(title);
     }
 
     public void SetIcon(ItemKind2 kind, SKBitmap icon) {
         var panel = FindPanel(kind);
-        panel?.aeyf(icon);
+        panel?.SetIcon(icon);
     }
 
     public void ConfigureItem(ItemKind2 kind, ISceneNode content) {
@@ -531,21 +531,21 @@ public partial class MainForm : Form, IItemCollection
         if (panel != null) {
             var handle = (FileHandleImpl)content;
             handle.Dock = DockStyle.Fill;
-            panel.aeyg(handle);
+            panel.SetContent(handle);
         }
     }
 
     public void CreateItem(ItemKind2 kind, ISceneNode content, Type iconType, string title, bool isOpen = true, bool visible = true, bool option = false) {
         SuspendLayout();
         var panel = new ToolPanel(title, TypeHelper.GetIcon(iconType, null), true);
-        panel.aeyd(isOpen);
+        panel.SetInitiallyOpen(isOpen);
         panel.Visible = visible;
         panel.Tag = kind;
-        panel.aeya(OnPanelStateChanged);
+        panel.AddStateChangedHandler(OnPanelStateChanged);
         if (content != null) {
             var handle = (FileHandleImpl)content;
             handle.Dock = DockStyle.Fill;
-            panel.aeyg(handle);
+            panel.SetContent(handle);
         }
 
         toolPanels.Add(panel);
@@ -555,7 +555,7 @@ public partial class MainForm : Form, IItemCollection
 
     public void SelectItem(IProfileItem item) {
         var button = CreateToolButton(item, TypeHelper.GetIconSize());
-        FindPanel(ItemKind2.Toolbelt)!.aeye(button, ToolStripItemAlignment.Left);
+        FindPanel(ItemKind2.Toolbelt)!.AddToolButton(button, ToolStripItemAlignment.Left);
     }
 
     private ToolPanel? FindPanel(ItemKind2 kind) {
@@ -578,14 +578,14 @@ public partial class MainForm : Form, IItemCollection
             return false;
         }
 
-        return panel.aexr;
+        return panel.IsRemovable;
     }
 
     public void HidePanel(ItemKind2 kind) {
         var panel = FindPanel(kind);
         if (panel != null) {
             panel.Visible = false;
-            panel.aeyh();
+            panel.CloseOnHide();
         }
     }
 

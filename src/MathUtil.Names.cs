@@ -6,33 +6,21 @@ using System;
 /// </summary>
 internal static partial class MathUtil
 {
-    public static int pak(int value, int min, int max) => Clamp(value, min, max);
+    public static int ClampValue(int value, int min, int max) => Clamp(value, min, max);
 
-    public static float pak(float value, float min, float max) => Clamp(value, min, max);
-
-    public static float pah(float a, float b, float c) => Min3(a, b, c);
-
-    public static double pah(double a, double b, double c) => Min3(a, b, c);
-
-    public static float pai(float a, float b, float c) => Max3(a, b, c);
-
-    public static double pai(double a, double b, double c) => Max3(a, b, c);
-
-    public static float pah(float a, float b, float c, float d) => Min4(a, b, c, d);
-
-    public static float pai(float a, float b, float c, float d) => Max4(a, b, c, d);
+    public static float ClampValue(float value, float min, float max) => Clamp(value, min, max);
 
     /// <summary>Degrees to radians (multiply an angle in degrees).</summary>
     public static float DegToRad => DegreesToRadians;
 
-    public static float ozj => DegreesToRadians;
+    public static float DegToRadFactor => DegreesToRadians;
 
-    public static float abdd => DegreesToRadians;
+    public static float Deg2Rad => DegreesToRadians;
 
     /// <summary>Radians to degrees (multiply an angle in radians).</summary>
     public static float RadToDeg => RadiansToDegrees;
 
-    public static float abde => RadiansToDegrees;
+    public static float Rad2Deg => RadiansToDegrees;
 }
 
 /// <summary>More MathUtil names its callers use (angles in degrees unless the name says otherwise).</summary>
@@ -53,7 +41,7 @@ internal static partial class MathUtil
 
     public static int Percent(int current, int total) => ToPercent(current, total);
 
-    public static int pal(int current, int total) => ToPercent(current, total);
+    public static int ToPercentage(int current, int total) => ToPercent(current, total);
 
     public static int GetPercentage(long current, long total) => ToPercent(current, total);
 
@@ -64,9 +52,6 @@ internal static partial class MathUtil
     public static bool IsBetweenZeroAndOne(double value) => IsUnitInterval(value);
 
     public static bool AreClose(Point2D a, Point2D b) => ApproximatelyEqual(a, b);
-
-    /// <summary>The angle between the two directions in degrees.</summary>
-    public static float ozy(Vector3 a, Vector3 b) => AngleBetween(a, b);
 
     /// <summary>Arc cosine in radians, the argument clamped to [-1, 1].</summary>
     public static float Acos(float value) => ArcCosineClamped(value);
@@ -89,13 +74,11 @@ internal static partial class MathUtil
     public static float TanDegrees(float degrees) => (float)Math.Tan(degrees * DegreesToRadians);
 
     /// <summary>True when a and b differ by less than the tolerance.</summary>
-    public static bool ozp(float a, float b, float tolerance) => Math.Abs(a - b) < tolerance;
+    public static bool WithinTolerance(float a, float b, float tolerance) => Math.Abs(a - b) < tolerance;
 
-    public static float ozu(float degrees) => TanDegrees(degrees);
+    public static float CosDeg(float degrees) => CosDegrees(degrees);
 
-    public static float ozv(float degrees) => CosDegrees(degrees);
-
-    public static float ozw(float degrees) => (float)Math.Sin(degrees * DegreesToRadians);
+    public static float SinDegrees(float degrees) => (float)Math.Sin(degrees * DegreesToRadians);
 
     public const float Pi = (float)Math.PI;
 }

@@ -3,11 +3,6 @@ using System;
 /// <summary>MatrixFactory under the names its callers use, each forwarding to the builder that does the same.</summary>
 internal sealed partial class MatrixFactory
 {
-    /// <summary>Turns by the first nonzero of the x, y, z angles (degrees) about center.</summary>
-    public static Matrix4 jru(float x, float y, float z, Vector3 center) => RotateAroundAxis(x, y, z, center);
-
-    /// <summary>The rotation about center that turns source onto target.</summary>
-    public static Matrix4 jru(Vector3 source, Vector3 target, Vector3 center) => AlignVectorsRotation(source, target, center);
 
     public static Matrix4 RotationFromTo(Vector3 source, Vector3 target, Vector3 center) => AlignVectorsRotation(source, target, center);
 
@@ -15,12 +10,8 @@ internal sealed partial class MatrixFactory
 
     public static Matrix4 CreateScale(float x, float y, float z, Vector3 center) => CenterTransform(x, y, z, center);
 
-    public static Matrix4 jrx(float x, float y, float z, Vector3 center) => CenterTransform(x, y, z, center);
-
-    public static Matrix4 jrv(float x, float y, float z) => FromTranslation(x, y, z);
-
     /// <summary>The mirror across the plane through origin with the (unit) normal; the caller flips the mirrored part's winding (sre).</summary>
-    public static Matrix4 jrw(Vector3 origin, Vector3 normal) => ReflectAcrossPlane(origin, normal);
+    public static Matrix4 MirrorMatrix(Vector3 origin, Vector3 normal) => ReflectAcrossPlane(origin, normal);
 
     public static MatrixFactory RotateBetween(Vector3 source, Vector3 target, Vector3 center, Guid? matTransId) => CreateFromVectors(source, target, center, matTransId);
 

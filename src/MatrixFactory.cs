@@ -44,11 +44,11 @@ internal sealed partial class MatrixFactory
 
         Matrix4 rotation = default(Matrix4);
         if (x != 0f)
-            rotation = Matrix4.CreateRotationX(x * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationX(x * MathUtil.Deg2Rad);
         else if (y != 0f)
-            rotation = Matrix4.CreateRotationY(y * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationY(y * MathUtil.Deg2Rad);
         else if (z != 0f)
-            rotation = Matrix4.CreateRotationZ(z * MathUtil.abdd);
+            rotation = Matrix4.CreateRotationZ(z * MathUtil.Deg2Rad);
 
         // The rotation sits between the translations by -center and +center, so it turns about
         // center rather than the origin.

@@ -7,34 +7,34 @@ using System.Collections.Generic;
 public partial class Mesh
 {
     /// <summary>Edges shared by more than two faces.</summary>
-    public HashSet<IndexPair> sob { get => SeamEdges; set => SeamEdges = value; }
+    public HashSet<IndexPair> NonManifoldEdges { get => SeamEdges; set => SeamEdges = value; }
 
     /// <summary>Naked (boundary) edges, used by one face only.</summary>
-    public HashSet<IndexPair> soc { get => CreaseEdges; set => CreaseEdges = value; }
+    public HashSet<IndexPair> NakedEdges { get => CreaseEdges; set => CreaseEdges = value; }
 
     /// <summary>Holes whose boundary lies in a plane.</summary>
-    public List<List<IndexPair>> sod { get => ChainGroups; set => ChainGroups = value; }
+    public List<List<IndexPair>> PlanarHoles { get => ChainGroups; set => ChainGroups = value; }
 
     /// <summary>Holes whose boundary is not planar.</summary>
-    public List<List<IndexPair>> soe { get => GapChains; set => GapChains = value; }
+    public List<List<IndexPair>> NonPlanarHoles { get => GapChains; set => GapChains = value; }
 
     /// <summary>Pairs of faces that intersect.</summary>
-    public List<PairIndex> sof { get => PairedFaces; set => PairedFaces = value; }
+    public List<PairIndex> IntersectingFaces { get => PairedFaces; set => PairedFaces = value; }
 
     /// <summary>The lines where intersecting faces cross.</summary>
-    public List<ArrowLine> sog { get => MarkedLines; set => MarkedLines = value; }
+    public List<ArrowLine> IntersectionLines { get => MarkedLines; set => MarkedLines = value; }
 
     /// <summary>Faces that duplicate another face.</summary>
-    public List<int> soh { get => SelectedFaces; set => SelectedFaces = value; }
+    public List<int> DuplicateFaces { get => SelectedFaces; set => SelectedFaces = value; }
 
     /// <summary>Degenerate faces (their vertex indices).</summary>
-    public List<int[]> soi { get => FaceTriples; set => FaceTriples = value; }
+    public List<int[]> DegenerateFaces { get => FaceTriples; set => FaceTriples = value; }
 
     /// <summary>Faces whose normal is inverted.</summary>
-    public HashSet<int> soj { get => FlaggedFaces; set => FlaggedFaces = value; }
+    public HashSet<int> InvertedNormals { get => FlaggedFaces; set => FlaggedFaces = value; }
 
     /// <summary>The number of disjoint parts, once counted.</summary>
-    public int? sok { get => ActiveIndex; set => ActiveIndex = value; }
+    public int? DisjointPartCount { get => ActiveIndex; set => ActiveIndex = value; }
 }
 
 public partial class FaceMesh

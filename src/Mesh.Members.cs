@@ -11,19 +11,11 @@ public partial class Mesh
     #region geometry arrays
 
     public Triangle2[] GetFaces() => GetTriangles();
-    public Triangle2[] sow() => GetTriangles();
-    public Triangle2[] hlp() => GetTriangles();
-    public Triangle2[] smw => GetTriangles();
+    public Triangle2[] TriangleArray => GetTriangles();
     public Triangle2[] samples => GetTriangles();
-    public void hlq(Triangle2[] triangles) => SetTriangles(triangles);
-
-    public Vector3[] sou() => GetVertices();
-    public Vector3[] hln() => GetVertices();
+    public void SetTriangleArray(Triangle2[] triangles) => SetTriangles(triangles);
     public Vector3[] GetVertexArray() => GetVertices();
-    public void hlo(Vector3[] vertices) => SetVertices(vertices);
-
-    /// <summary>World positions of all vertices.</summary>
-    public Vector3[] hnr() => GetWorldVertices();
+    public void SetVertexArray(Vector3[] vertices) => SetVertices(vertices);
 
     /// <summary>The stored (local) normal of every triangle, one per triangle.</summary>
     public Vector3[] GetNormals()
@@ -38,7 +30,7 @@ public partial class Mesh
     public Vector3[] GetFaceNormals() => GetNormals();
 
     /// <summary>Corner positions of vertices at <c>3*i .. 3*i+2</c>, shown while the mesh is busy.</summary>
-    public void spl(Vector3[] cornerPositions) => PublishVertices(cornerPositions);
+    public void PublishCornerPositions(Vector3[] cornerPositions) => PublishVertices(cornerPositions);
 
     #endregion
 
@@ -51,78 +43,61 @@ public partial class Mesh
     public bool MatchesIndex(uint id) => ContainsIndex(id);
     public int GetFaceIndex(uint id) => GetVertexIndex(id);
     public uint GetIndex() => GetBaseIndexValue();
-    public void hms() => ReserveIndices();
     public long GetPersistenceSize() => GetByteSize();
 
     #endregion
 
     #region per-triangle queries
 
-    public Vector3 sqx(int triangle, int corner) => GetFaceVertex(triangle, corner);
+    public Vector3 GetCornerPosition(int triangle, int corner) => GetFaceVertex(triangle, corner);
     public Vector3[] src(int triangle) => GetTriangleCorners(triangle);
-    public Vector3 sqs(int triangle) => GetTransformedNormal(triangle);
+    public Vector3 GetWorldFaceNormal(int triangle) => GetTransformedNormal(triangle);
     /// <summary>The local face normal, in the frame of sqx's local corners (Sphere tests both together).</summary>
-    public Vector3 sqn(int triangle) => GetTriangleNormal(triangle);
+    public Vector3 GetLocalFaceNormal(int triangle) => GetTriangleNormal(triangle);
     public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
     public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
-    public float sqy(int triangle) => GetTriangleArea(triangle);
-    public float sqz(int triangle) => GetTriangleMeasure(triangle);
-    public Entity sro(int triangle) => GetTriangleBox(triangle);
-    public Entity[] srm() => BuildBoundingBoxes();
-    public List<int>[] spt() => GetVertexFaces();
+    public float GetFaceArea(int triangle) => GetTriangleArea(triangle);
+    public float GetLocalFaceArea(int triangle) => GetTriangleMeasure(triangle);
+    public Entity GetFaceBox(int triangle) => GetTriangleBox(triangle);
     public List<int>[] GetVertexTriangles() => GetVertexFaces();
 
     #endregion
 
     #region transforms
 
-    public ref GumballFlags snd => ref Style;
+    public ref GumballFlags GumballStyle => ref Style;
     public ref GumballFlags Gumball => ref Style;
 
-    public Vector3 srf(Vector3 world) => InverseTransformVertex(world);
+    public Vector3 ToLocalPoint(Vector3 world) => InverseTransformVertex(world);
     public Vector3 ToLocal(Vector3 world) => InverseTransformVertex(world);
     public Vector3 ToWorld(Vector3 local) => TransformPoint(local);
     public Vector3 ToWorld(int vertex) => GetTransformedVertex(vertex);
-    public Vector3 srb(int vertex) => GetTransformedVertex(vertex);
-
-    public Matrix4 ssa(bool inverse) => GetActiveTransform(inverse);
+    public Vector3 GetWorldVertex(int vertex) => GetTransformedVertex(vertex);
     public Matrix4 CurrentWorld(bool inverse) => GetActiveTransform(inverse);
     public Matrix4 GetTransform(bool inverse) => GetActiveTransform(inverse);
     public bool IsTransformed() => BaseTransform != Matrix4.None2 || pendingTransform != Matrix4.None2;
 
-    public void srw(Vector3 offset) => Translate(offset);
-    public void srw(float x, float y, float z) => Translate(x, y, z);
-    public void srz(Matrix4 matrix) => ApplyMatrix(matrix);
-    public void hol(Matrix4 matrix) => ApplyMatrix(matrix);
-    public void srv(float x, float y, float z, Vector3 center, bool p) => ApplyTransform(x, y, z, center, p);
+    public void TranslateBy(Vector3 offset) => Translate(offset);
     public void Scale(float x, float y, float z, Vector3 pivot) => ScaleBy(x, y, z, pivot);
 
     #endregion
 
     #region bounds, area, volume
-
-    public BoundingBox spe() => GetBounds();
-    public void spf(BoundingBox box) => SetBounds(box);
-    public BoundingBox sqq(Matrix4? transform) => ComputeBounds(transform);
-    public void sqp() => RecalculateBounds();
+    public void StoreBounds(BoundingBox box) => SetBounds(box);
+    public BoundingBox ComputeBoundingBox(Matrix4? transform) => ComputeBounds(transform);
     public void RecalcBounds() => RecalculateBounds();
     public void UpdateBounds() => RecalculateBounds();
-    /// <summary>The world centre of mass (srg is the bounds centre); the orientation steps test its quadrant.</summary>
-    public Vector3 ssn() => GetTransformedCenter();
-    public Vector3? srd(Ray ray) => PickPoint(ray);
 
-    public void spd(float volume) => SetVolume(volume);
-    public void spb(float area) => SetArea(area);
-    public ref bool snr => ref volumeDirty;
-    public ref bool sns => ref areaDirty;
+    public void SetCachedVolume(float volume) => SetVolume(volume);
+    public void SetCachedArea(float area) => SetArea(area);
+    public ref bool VolumeDirty => ref volumeDirty;
+    public ref bool AreaDirty => ref areaDirty;
     public float GetSurfaceArea() => ComputeSurfaceArea();
     public float ComputeArea() => ComputeSurfaceArea();
 
     #endregion
 
     #region normals, topology, state
-
-    public void hnc() => RecomputeNormals();
     public void RecalculateNormals() => RecomputeNormals();
     public void UpdateNormals() => RecomputeNormals();
     public void RecalcTriangleNormals() => RecomputeNormals();
@@ -133,21 +108,14 @@ public partial class Mesh
     public void RefreshBuffers() => Finish();
     public Mesh Clone() => Duplicate();
     public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
-
-    /// <summary>The mesh's pick id (its first reserved id), which the pick pass draws as the point colour.</summary>
-    public uint sqj() => GetBaseIndexValue();
     /// <summary>Sets the colour, lifting a near-black one (SetColorSafe, the member between spt and sqj).</summary>
-    public void sqc(SKColor value) => SetColorSafe(value);
-    public void hmt(SKColor value) => SetColor(value);
-    public bool spm() => IsHighlighted();
+    public void SetSafeColor(SKColor value) => SetColorSafe(value);
+    public void SetMeshColor(SKColor value) => SetColor(value);
 
     /// <summary>Open boundary loops found by the last <see cref="DetectBoundaryLoops"/>.</summary>
     public List<List<IndexPair>> BoundaryLoops = new List<List<IndexPair>>();
 
     public void DetectBoundaryLoops() => BoundaryLoops = FindBoundaryLoops();
-
-    /// <summary>The smoothing panel's brush: smooths the corners of the given triangles (CollectNeighborVertices).</summary>
-    public void sst(List<int> faces) => CollectNeighborVertices(faces);
 
     /// <summary>
     /// Finishes a mesh after its vertices and triangles are filled in: rebuilds the vertex/face
@@ -155,7 +123,7 @@ public partial class Mesh
     /// volume are recomputed on next request. The progress range is accepted for the callers'
     /// progress reporting.
     /// </summary>
-    public void ylp(int progressStart, int progressRange, bool report)
+    public void FinishBuild(int progressStart, int progressRange, bool report)
     {
         BuildAdjacency();
         LinkTriangles();
@@ -170,7 +138,7 @@ public partial class Mesh
     /// already stored for the same triangle count are kept, otherwise they are computed from the
     /// winding.
     /// </summary>
-    public void yln(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
+    public void BuildFromTriangleSoup(Vector3[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector3> comparer)
     {
         int triangleCount = corners.Length / 3;
         Dictionary<Vector3, int> lookup = comparer != null ? new Dictionary<Vector3, int>(comparer) : new Dictionary<Vector3, int>();
@@ -291,11 +259,9 @@ public partial class Mesh
         SetColor(GetColor().WithAlpha((byte)System.Math.Round(clamped * 255f)));
     }
 
-    public void sot(float opacity) => SetOpacity(opacity);
-
     #endregion
 
-    public Triangle sqw(int triangle, System.Guid owner) => CreateFace(triangle, owner);
+    public Triangle CreateFaceTriangle(int triangle, System.Guid owner) => CreateFace(triangle, owner);
     // TriangleSlicer2's names for a face's triangle and the mesh colour.
     public Triangle GetTriangle(int triangle, System.Guid owner) => CreateFace(triangle, owner);
     public SKColor GetContext() => GetColor();
@@ -311,13 +277,13 @@ public partial class Mesh
 
 
     /// <summary>Stored bounds taken from a min/max box.</summary>
-    public void hly(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));
+    public void SetBoundsFromBox(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));
 
     /// <summary>World position of a local point.</summary>
-    public Vector3 srb(Vector3 local) => TransformPoint(local);
+    public Vector3 ToWorldPoint(Vector3 local) => TransformPoint(local);
 
     /// <summary>A local direction (such as a normal) turned into world space and normalised; the translation is left out.</summary>
-    public Vector3 sqs(Vector3 localDirection)
+    public Vector3 TransformDirection(Vector3 localDirection)
     {
         Vector3 turned = TransformVertex(localDirection) - TransformVertex(new Vector3(0f, 0f, 0f));
         float length = turned.Length();
@@ -340,15 +306,6 @@ public partial class Mesh
     /// <summary>Gives the mesh a new pick base index (RenderContext passes AppSettings.GenerateHash).</summary>
     public void SetHash(uint index) => AssignBaseIndex(index);
 
-    // Obfuscated names placed by declaration order (sou = GetVertices, sow = GetTriangles,
-    // spt = GetVertexFaces, srf = InverseTransformVertex are the anchors around them).
-    public SKColor soq() => GetColor();
-    public void sps() => EnsureNeighbors();
-    public Vector3[] sqv() => GetTransformedVertices();
-    /// <summary>Bakes the transform and flips the winding (after a mirror, SupportColumnDesigner).</summary>
-    public void sre() => FlipWinding();
-    public Vector3 srg() => GetBoundsCenter();
-
     // Names RenderContext uses on its meshes.
     /// <summary>Takes a fresh range of pick ids for the triangles.</summary>
     public void UpdateHashAndIndexes() => ReserveIndices();
@@ -360,7 +317,7 @@ public partial class Mesh
     /// <summary>Any crease, seam, face-triple or selected-face overlay to list in the report.</summary>
     public bool HasReport() => HasOverlays();
     /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
-    public List<int> ste(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
+    public List<int> FindLowestVertices(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
     /// <summary>The enclosed volume, recomputed when stale (Bendable sums it as its total, like GetTotalWidth).</summary>
     public float __n3d0ace173ceb39903f1bedf1() => ComputeVolume();
 }

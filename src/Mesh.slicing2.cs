@@ -17,7 +17,4 @@ public partial class Mesh
         LinkTriangles();
         RecalculateBounds();
     }
-
-    /// <summary>The mesh colour.</summary>
-    public SKColor hlj() => GetColor();
 }

@@ -120,7 +120,7 @@ internal sealed class MeshCheckPanel : IPresenter {
       // Each defect list may be null for a mesh, and a null list adds nothing. For disjoint parts
       // the value itself is added, not a list count. Two meshes with 3 and 0 naked edges and one
       // null list show "3".
-      foreach (var q in p) { if (q.soc != null) nakedEdges += q.soc.Count; if (q.sod != null) planarHoles += q.sod.Count; if (q.soe != null) nonPlanarHoles += q.soe.Count; if (q.sob != null) nonManifoldEdges += q.sob.Count; if (q.sof != null) intersectingFaces += q.sof.Count; if (q.soj != null) invertedNormals += q.soj.Count; if (q.soi != null) degenerateFaces += q.soi.Count; if (q.soh != null) duplicateFaces += q.soh.Count; if (q.sok != null) disjointParts += q.sok.Value; }
+      foreach (var q in p) { if (q.NakedEdges != null) nakedEdges += q.NakedEdges.Count; if (q.PlanarHoles != null) planarHoles += q.PlanarHoles.Count; if (q.NonPlanarHoles != null) nonPlanarHoles += q.NonPlanarHoles.Count; if (q.NonManifoldEdges != null) nonManifoldEdges += q.NonManifoldEdges.Count; if (q.IntersectingFaces != null) intersectingFaces += q.IntersectingFaces.Count; if (q.InvertedNormals != null) invertedNormals += q.InvertedNormals.Count; if (q.DegenerateFaces != null) degenerateFaces += q.DegenerateFaces.Count; if (q.DuplicateFaces != null) duplicateFaces += q.DuplicateFaces.Count; if (q.DisjointPartCount != null) disjointParts += q.DisjointPartCount.Value; }
       nakedEdgesItem.__n49bd77805b73deabe7c1d383(nakedEdges.ToString());
       planarHolesItem.__n49bd77805b73deabe7c1d383(planarHoles.ToString());
       nonPlanarHolesItem.__n49bd77805b73deabe7c1d383(nonPlanarHoles.ToString());

@@ -5,8 +5,8 @@ public partial class MeshModel
 {
     /// <summary>Welds three corners per triangle into shared vertices (see yln).</summary>
     public void UpdateVertices(Vector33[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector33> comparer)
-        => yln(corners, progressStart, progressRange, report, comparer);
+        => BuildFromTriangleSoup(corners, progressStart, progressRange, report, comparer);
 
     /// <summary>Rebuilds adjacency, neighbour links and bounds (see ylp).</summary>
-    public void Refine(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+    public void Refine(int progressStart, int progressRange, bool report) => FinishBuild(progressStart, progressRange, report);
 }

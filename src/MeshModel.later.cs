@@ -13,7 +13,7 @@ public partial class MeshModel
     /// than two faces to FoldEdges (non-manifold); the open edges are then chained into
     /// ClosedContours and ContourLoops.
     /// </summary>
-    public void ylz()
+    public void CheckEdges()
     {
         Dictionary<long, int> use = new Dictionary<long, int>();
         Dictionary<long, IndexPair> first = new Dictionary<long, IndexPair>();
@@ -54,7 +54,7 @@ public partial class MeshModel
     /// wound against their neighbours to FlaggedFaces. Winding is followed across shared edges from
     /// one face of each piece; of the two windings met in a piece the rarer one is flagged.
     /// </summary>
-    public void ymb()
+    public void CheckFaces()
     {
         Triangle2[] triangles = GetTriangles();
         Vector33[] vertices = GetVertices();
@@ -160,7 +160,7 @@ public partial class MeshModel
     /// of one passes through the other) go to FacePairs. Faces are sorted into a grid of cells about
     /// the size of an average face, so only faces in the same cells are compared.
     /// </summary>
-    public void ymc()
+    public void CheckIntersections()
     {
         Triangle2[] triangles = GetTriangles();
         Vector33[] vertices = GetVertices();
@@ -214,9 +214,6 @@ public partial class MeshModel
             }
         }
     }
-
-    /// <summary>The connected pieces of the mesh (see FindHoleIds): each face's piece id and the piece count.</summary>
-    public Tuple<int[], int> ylu(Func<bool> cancel) => FindHoleIds(cancel);
 
     private static bool Overlap(Vector33 minA, Vector33 maxA, Vector33 minB, Vector33 maxB)
     {

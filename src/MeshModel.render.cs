@@ -12,7 +12,7 @@ public partial class MeshModel
     /// stored for the same triangle count are kept, otherwise they are computed from the winding.
     /// The progress range is accepted for the callers' progress reporting.
     /// </summary>
-    public void yln(Vector33[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector33> comparer)
+    public void BuildFromTriangleSoup(Vector33[] corners, int progressStart, int progressRange, bool report, IEqualityComparer<Vector33> comparer)
     {
         int triangleCount = corners.Length / 3;
         Dictionary<Vector33, int> lookup = comparer != null ? new Dictionary<Vector33, int>(comparer) : new Dictionary<Vector33, int>();
@@ -49,7 +49,7 @@ public partial class MeshModel
     /// Finishes a mesh after its vertices and triangles are filled in: rebuilds the vertex/face
     /// adjacency, links every triangle to its edge neighbours and recomputes the bounds.
     /// </summary>
-    public void ylp(int progressStart, int progressRange, bool report)
+    public void FinishBuild(int progressStart, int progressRange, bool report)
     {
         BuildAdjacency();
         RelinkTriangles();
@@ -78,7 +78,7 @@ public partial class MeshModel
         result.SetVertices(vertices.ToArray());
         result.SetTriangles(triangles.ToArray());
         result.RecalcTriangleNormals();
-        result.ylp(0, 0, false);
+        result.FinishBuild(0, 0, false);
         return result;
     }
 }

@@ -171,7 +171,7 @@ public partial class MeshModel
     }
 
     /// <summary>Rebuilds adjacency, triangle links and bounds after a merge (Mesh.Simplify's twin).</summary>
-    public void Simplify(int progressStart, int progressRange, bool report) => ylp(progressStart, progressRange, report);
+    public void Simplify(int progressStart, int progressRange, bool report) => FinishBuild(progressStart, progressRange, report);
 
     /// <summary>
     /// The connected pieces of the mesh (faces that share a vertex, as FindHoleIds labels them)

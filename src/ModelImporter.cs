@@ -127,11 +127,11 @@ internal abstract class ModelImporter : ComputeTask
                         Vector3 min = new Vector3(float.MaxValue);
                         Vector3 max = new Vector3(float.MinValue);
                         Mesh mesh = importedObjects[i].qwm().First();
-                        mesh.snr = false;
-                        mesh.sns = false;
+                        mesh.VolumeDirty = false;
+                        mesh.AreaDirty = false;
                         Stopwatch stopwatch = new Stopwatch();
                         stopwatch.Start();
-                        Triangle2[] triangles = mesh.smw;
+                        Triangle2[] triangles = mesh.TriangleArray;
                         // Trailing vertices that don't fill a whole triangle are dropped. For
                         // example, 10 vertices give 3 triangles.
                         int triangleCount = meshTriangles[i].Length / 3;
@@ -173,13 +173,13 @@ internal abstract class ModelImporter : ComputeTask
                         // Volume is signed. For an inward-facing mesh it comes out negative, and
                         // an open mesh gives an origin-dependent value.
                         volumeSum /= 6f;
-                        mesh.spd(volumeSum);
-                        mesh.spb(areaSum / 2f);
+                        mesh.SetCachedVolume(volumeSum);
+                        mesh.SetCachedArea(areaSum / 2f);
                         importedObjects[i].qwp(max - min);
-                        mesh.spf(new BoundingBox(min, max));
+                        mesh.StoreBounds(new BoundingBox(min, max));
                         importedObjects[i].apza(new BoundingBox(min, max));
                         importedObjects[i].apzc(new BoundingBox(min, max));
-                        mesh.spl(meshTriangles[i]);
+                        mesh.PublishCornerPositions(meshTriangles[i]);
                         stopwatch.Stop();
                     }
                 }
@@ -234,9 +234,9 @@ internal abstract class ModelImporter : ComputeTask
             }
             foreach (Mesh item2 in item.qwm())
             {
-                if (item2.spe() == null)
+                if (item2.GetBounds() == null)
                 {
-                    item2.sqp();
+                    item2.RecalculateBounds();
                 }
             }
             // In replace mode the part goes to ReplaceExistingObject instead of placement and
@@ -328,7 +328,7 @@ internal abstract class ModelImporter : ComputeTask
             // Requires a first mesh with a bounding box already set. The box is compared per axis
             // against the build volume.
             Vector3 size = a.qwm().First()
-                .spe()
+                .GetBounds()
                 .Size();
             if (a.apyv() == ItemKind3.rw)
             {
@@ -383,7 +383,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 return null;
             }
-            if (r.qwm().First().spe() == null)
+            if (r.qwm().First().GetBounds() == null)
             {
                 return null;
             }
@@ -391,10 +391,10 @@ internal abstract class ModelImporter : ComputeTask
             // Without a stored box, the first mesh's box is transformed by its current matrix.
             if (box == null)
             {
-                box = r.qwm().First().spe()
+                box = r.qwm().First().GetBounds()
                     .Clone();
                 box.TransformCorners(r.qwm().First()
-                    .ssa(false));
+                    .GetActiveTransform(false));
             }
         }
         else if (a is FLinkedCopy fLinkedCopy)
@@ -408,7 +408,7 @@ internal abstract class ModelImporter : ComputeTask
         corner = box.GetMax();
         Placement c = new Placement(minCorner, corner.arvi());
         // Moves the XY minimum of the footprint to the origin and the lowest point to z = 0.
-        Vector3 centerOffset = new Vector3(-c.jyw.dje_zTB2J43P4_ejd, -c.jyw.dje_z2TBKPFUF_ejd, -box.GetMin().Height);
+        Vector3 centerOffset = new Vector3(-c.CenterPoint.dje_zTB2J43P4_ejd, -c.CenterPoint.dje_z2TBKPFUF_ejd, -box.GetMin().Height);
         if (d == ImportPartPlacement.Center || d == ImportPartPlacement.None)
         {
             offset = ((d == ImportPartPlacement.Center) ? centerOffset : Vector3.Zero2);
@@ -447,7 +447,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 foreach (Mesh item in fStl.qwm())
                 {
-                    item.srw(offset);
+                    item.TranslateBy(offset);
                 }
                 fStl.__n767b579aae92bf2c4ac1688f(Matrix4.CreateTranslation(offset));
             }
@@ -489,7 +489,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 // The new mesh takes on the old mesh's transform only when each part has exactly
                 // one mesh.
-                a.qwm()[0].srz(fStl.qwm()[0].ssa(false));
+                a.qwm()[0].ApplyMatrix(fStl.qwm()[0].GetActiveTransform(false));
             }
             DocumentJob t = new DocumentJob(fStl, a.qwm());
             commandQueue.agyh(t);

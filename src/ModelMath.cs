@@ -19,8 +19,6 @@ internal static class ModelMath
         return height;
     }
 
-    public static float aecz(List<ObjectGroup> parts) { return GetMaxHeight(parts); }
-
     /// <summary>Sum of the parts' mesh volumes (children included).</summary>
     public static float GetTotalVolume(List<ObjectGroup> parts)
     {

@@ -122,7 +122,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             }, mesh.GetColor());
             // Each model is added to the shared composite, so a single undo step covers every
             // model this job processed.
-            combined.ylp(60, 100, true);
+            combined.FinishBuild(60, 100, true);
             var command = new ObjectEditCommand(model, new List<MeshModel> { combined });
             this.editCommand.AddChild(command);
         }

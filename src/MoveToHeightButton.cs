@@ -41,7 +41,7 @@ internal sealed class MoveToHeightButton : ScaledItemHost
        // The height is read from the current machine on every click, so a machine change applies
        // without rebuilding the button. Base handling runs first. With no selected part in the scene the window's parts are
        // moved, by the window's step to the window machine's distance, as its high button moves them.
-       if (!SceneState.stlObjects.Exists(part => part.xhf()))
+       if (!SceneState.stlObjects.Exists(part => part.GetSelected()))
        {
            ModelProcessor.ProcessModels(AppSettings.GetSelectedMachine().BuildTableDistanceLow);
            return;

@@ -18,7 +18,7 @@ internal sealed class NestPlacer
         this.Neighbors = neighbors;
         this.Host = host;
         // Host starts from the zero position so offsets from earlier placements do not carry over.
-        this.Host.jzd(Vector2.Zero2);
+        this.Host.MoveCenterTo(Vector2.Zero2);
         this.Target = target;
         this.Spacing = spacing;
         this.Origin = origin;
@@ -27,23 +27,23 @@ internal sealed class NestPlacer
         // zero.
         if (origin == pelleria.NestOrigin.Center)
         {
-            this.Anchor = target.jyw;
+            this.Anchor = target.CenterPoint;
         }
         else if (origin == pelleria.NestOrigin.LeftBottom)
         {
-            this.Anchor = target.jyt[0];
+            this.Anchor = target.CornerPoints[0];
         }
         else if (origin == pelleria.NestOrigin.BottomRight)
         {
-            this.Anchor = target.jyt[1];
+            this.Anchor = target.CornerPoints[1];
         }
         else if (origin == pelleria.NestOrigin.RightTop)
         {
-            this.Anchor = target.jyt[2];
+            this.Anchor = target.CornerPoints[2];
         }
         else if (origin == pelleria.NestOrigin.TopLeft)
         {
-            this.Anchor = target.jyt[3];
+            this.Anchor = target.CornerPoints[3];
         }
     }
 
@@ -54,23 +54,23 @@ internal sealed class NestPlacer
         {
             // Uses the same origin-to-index mapping as the constructor, so both must be kept in
             // step.
-            translation = Host.jzd(Anchor);
+            translation = Host.MoveCenterTo(Anchor);
         }
         else if (this.Origin == pelleria.NestOrigin.LeftBottom)
         {
-            translation = Host.jze(Anchor, 0);
+            translation = Host.GetAnchor(Anchor, 0);
         }
         else if (this.Origin == pelleria.NestOrigin.BottomRight)
         {
-            translation = Host.jze(Anchor, 1);
+            translation = Host.GetAnchor(Anchor, 1);
         }
         else if (this.Origin == pelleria.NestOrigin.RightTop)
         {
-            translation = Host.jze(Anchor, 2);
+            translation = Host.GetAnchor(Anchor, 2);
         }
         else if (this.Origin == pelleria.NestOrigin.TopLeft)
         {
-            translation = Host.jze(Anchor, 3);
+            translation = Host.GetAnchor(Anchor, 3);
         }
         return translation;
     }
@@ -82,39 +82,39 @@ internal sealed class NestPlacer
     public Vector2 Place()
     {
         // Spacing is applied before any test, so every overlap check below includes it.
-        this.Host.jzh(this.Spacing);
+        this.Host.Inflate(this.Spacing);
         Vector2 translation = this.ComputeOrigin();
         // With no neighbors, or none touching the start spot at a 1E-3 tolerance, the start spot
         // is used as is.
         if (this.Neighbors.Count == 0) { return translation; }
-        if (this.Neighbors.Where((Placement other) => other.jzf(Host, 1E-3F)).Count() == 0) { return translation; }
+        if (this.Neighbors.Where((Placement other) => other.OverlapsWithMargin(Host, 1E-3F)).Count() == 0) { return translation; }
         float bestDistance = float.MaxValue; Vector2 bestCenter = new Vector2(float.MaxValue); var found = false;
         float fallbackDistance = float.MaxValue; Vector2 fallbackCenter = new Vector2(float.MaxValue); var fallbackFound = false;
         foreach (Placement neighbor in this.Neighbors)
         {
             var points = new List<Vector2>();
-            points.AddRange(neighbor.jyt);
-            points.AddRange(neighbor.jyu);
+            points.AddRange(neighbor.CornerPoints);
+            points.AddRange(neighbor.MidPoints);
             foreach (Vector2 p in points)
             {
                 // Tries each Host corner at every jyt and jyu point of every neighbor; the number
                 // of trials grows with neighbors times points times corners.
-                for (int corner = 0; corner < this.Host.jyt.Count; corner++) { this.Host.jze(p, corner);
-                    if (this.Neighbors.Where((Placement other) => other.jzf(Host, 1E-3F)).Count() == 0)
+                for (int corner = 0; corner < this.Host.CornerPoints.Count; corner++) { this.Host.GetAnchor(p, corner);
+                    if (this.Neighbors.Where((Placement other) => other.OverlapsWithMargin(Host, 1E-3F)).Count() == 0)
                     {
                         // Spots that pass jzg win over those that fail; the failing ones are kept
                         // only as a fallback.
-                        if (this.Host.jzg(this.Target))
+                        if (this.Host.Contains(this.Target))
                         {
-                            var offset = this.Anchor - this.Host.jyw;
+                            var offset = this.Anchor - this.Host.CenterPoint;
                             var distance = offset.aqzs();
-                            if (distance < bestDistance) { bestDistance = distance; found = true; bestCenter = this.Host.jyw; }
+                            if (distance < bestDistance) { bestDistance = distance; found = true; bestCenter = this.Host.CenterPoint; }
                         }
                         else
                         {
-                            var offset = this.Anchor - this.Host.jyw;
+                            var offset = this.Anchor - this.Host.CenterPoint;
                             var distance = offset.aqzs();
-                            if (distance < fallbackDistance) { fallbackDistance = distance; fallbackFound = true; fallbackCenter = this.Host.jyw; }
+                            if (distance < fallbackDistance) { fallbackDistance = distance; fallbackFound = true; fallbackCenter = this.Host.CenterPoint; }
                         }
                     }
                 }
@@ -131,8 +131,8 @@ internal sealed class NestPlacer
             translation = new Vector2(fallbackCenter.dje_zTB2J43P4_ejd, fallbackCenter.dje_z2TBKPFUF_ejd);
         }
         // Host is reset and then moved once, so it ends at the returned translation.
-        this.Host.jzd(Vector2.Zero2);
-        this.Host.jzc(translation);
+        this.Host.MoveCenterTo(Vector2.Zero2);
+        this.Host.Translate(translation);
         return translation;
     }
 }

@@ -30,7 +30,7 @@ internal sealed class NestingLayout
 
 	protected override void Execute()
 	{
-		var fFilter    = parts.Where( t => t.GetAlignment() == DisplayLayer.Single && t.atpr );
+		var fFilter    = parts.Where( t => t.GetAlignment() == DisplayLayer.Single && t.IsShown );
 		// Angles are rounded to three decimals, so 44.9996 and 45.0004 both fall into the 45
 		// group.
 		var volumeList = fFilter.Select( a => (float)Math.Round( a.GetAngle(), 3 ) );
@@ -44,7 +44,7 @@ internal sealed class NestingLayout
 			var vBlock = new BoundingBox3( new Vector2( minX, minY ), new Vector2( maxX, maxY ) );
 			var rList  = new List<BoundingBox3>();
 
-			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.atpr && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
+			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.IsShown && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
 			{
 				rList.Add( new BoundingBox3( t.GetSecondaryBounds().GetMin().aszf(), t.GetSecondaryBounds().GetMax().aszf(), t.Id ) );
 			}

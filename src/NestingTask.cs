@@ -91,7 +91,7 @@ internal sealed class NestingTask : BackgroundTask
 
         PathShape shape = boundary;
 
-        this.engine.nnc(shape);
+        this.engine.SetActive(shape);
     }
 
     private void AddPlatformOutline()
@@ -119,7 +119,7 @@ internal sealed class NestingTask : BackgroundTask
                 outline.Reverse();
             PathShape shape = new PathShape(PathGeometry.SimplifyPath(outline, 0.1f), ResourceStrings.GetString(1582400741) + num.ToString(), 0f, SKColors.Red, null);
 
-            this.engine.nnb(shape);
+            this.engine.AddFinished(shape);
             num++;
         }
     }
@@ -160,7 +160,7 @@ internal sealed class NestingTask : BackgroundTask
                 continue;
             PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.ilh.Select((Point2D z) => new Vector2((float)z.dje_zTB2J43P4_ejd, (float)z.dje_z2TBKPFUF_ejd)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
 
-            this.engine.nnb(shape);
+            this.engine.AddFinished(shape);
             num++;
         }
     }
@@ -177,12 +177,12 @@ internal sealed class NestingTask : BackgroundTask
         // the explicit angles when the option is enabled (null otherwise).
         if (fixedPlacement)
 
-            this.engine.nnb(shape);
+            this.engine.AddFinished(shape);
 
         else
 
         {
-            this.engine.nna(shape);
+            this.engine.QueueInitial(shape);
 
             shape.BuildCandidateAngles(this.rotationSteps, new LongVector(0L, 1L), this.rotationAngles);
         }
@@ -238,7 +238,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         // A copy reuses the outline of its source part when that part is already pending in this
         // engine. Otherwise the outline is built fresh from the source model.
-        PathShape source = this.engine.nmh.Where((PathShape y) => y.Id == copy.GetLinkedId()).FirstOrDefault<PathShape>();
+        PathShape source = this.engine.Pending.Where((PathShape y) => y.Id == copy.GetLinkedId()).FirstOrDefault<PathShape>();
 
         if (source == null)
 
@@ -274,11 +274,11 @@ internal sealed class NestingTask : BackgroundTask
         };
         if (fixedPlacement)
 
-            this.engine.nnb(shape);
+            this.engine.AddFinished(shape);
 
         else
 
-            this.engine.nna(shape);
+            this.engine.QueueInitial(shape);
 
         // The copy takes the source's ipy and ipz, and iqy is then called on the source, linking
         // the two shapes in the engine.
@@ -295,11 +295,11 @@ internal sealed class NestingTask : BackgroundTask
         // so the moves are applied as a batch.
         AppSettings.InTransformBatch = true;
 
-        foreach (PathShape placed in this.engine.nmj)
+        foreach (PathShape placed in this.engine.Finished)
         {
             // The engine works in integer units scaled by this.scale. With scale 1000, an engine X
             // of 12500 becomes 12.5 on the plate.
-            Vector3 position = new Vector3((float)placed.PlacementOffset.aimg / this.scale, (float)placed.PlacementOffset.Y / this.scale, 0f);
+            Vector3 position = new Vector3((float)placed.PlacementOffset.XRef / this.scale, (float)placed.PlacementOffset.Y / this.scale, 0f);
 
             if (placed.IsLinkedCopy)
             {
@@ -332,7 +332,7 @@ internal sealed class NestingTask : BackgroundTask
         // the cursor.
         Vector3 offset = new Vector3(-AppSettings.GetSelectedMachine().SizeX / 2f, AppSettings.GetSelectedMachine().SizeY / 2f, 0f);
 
-        foreach (PathShape unplaced in this.engine.nmk)
+        foreach (PathShape unplaced in this.engine.Failed)
         {
             if (unplaced.IsLinkedCopy)
             {
@@ -423,17 +423,17 @@ internal sealed class NestingTask : BackgroundTask
             }
             int num = 0;
 
-            int count = this.engine.nmh.Count;
+            int count = this.engine.Pending.Count;
 
             // Each nnd call is expected to take at least one shape out of nmh. Progress is counted
             // per call against the starting count, so it reports calls made, not shapes placed.
-            while (this.engine.nmh.Count > 0)
+            while (this.engine.Pending.Count > 0)
 
             {
                 if (!this.runningFlag)
 
                     break;
-                this.engine.nnd();
+                this.engine.ProcessNext();
 
                 num++;
 

@@ -78,7 +78,7 @@ internal sealed class NoSupportRegionCommand : ElementBase2
         CompositeGroup fBatch = new CompositeGroup();
         // Only STL groups with atpr set are rewritten. A group with no marked faces still gets a
         // new surface, with an empty id list.
-        foreach (ObjectGroup item2 in SceneState.stlObjects.Where((ObjectGroup FParam) => FParam.GetAlignment() == DisplayLayer.Single && FParam.atpr))
+        foreach (ObjectGroup item2 in SceneState.stlObjects.Where((ObjectGroup FParam) => FParam.GetAlignment() == DisplayLayer.Single && FParam.IsShown))
         {
             List<Triangle6> source = AppStartup.GetMainWindow().MainObject.ghm.jpl().Where(delegate(Triangle6 a)
             {

@@ -58,7 +58,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
                     {
                         var triangle = model.qwm()
                             .First()
-                            .sqw(i, model.Id);
+                            .CreateFaceTriangle(i, model.Id);
                         mmask.Add(triangle);
                     }
 

@@ -127,11 +127,11 @@ internal sealed class ObjFileImporter : ImportOperation
             }
         }
         // One Triangle2 per normal, so the triangle count equals norms.Count.
-        stl.hlq(new Triangle2[norms.Count]);
-        for (int index = 0; index < stl.hlp().Length; index++)
+        stl.SetTriangleArray(new Triangle2[norms.Count]);
+        for (int index = 0; index < stl.GetTriangles().Length; index++)
         {
             //geef argumenten aan stl mee
-            stl.hlp()[index].zgw = norms[index];
+            stl.GetTriangles()[index].zgw = norms[index];
         }
         // Flat list with three consecutive vertices per triangle, in the same order as norms.
         MeshTriangles.Add(tris.ToArray());

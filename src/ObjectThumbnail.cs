@@ -19,9 +19,9 @@ public sealed class ObjectThumbnail
 
     public string GetKey() => key;
 
-    public List<MeshModel> xgx() => meshes;
+    public List<MeshModel> GetMeshes() => meshes;
 
-    public void xgy(List<MeshModel> value) => meshes = value ?? new List<MeshModel>();
+    public void SetMeshes(List<MeshModel> value) => meshes = value ?? new List<MeshModel>();
 
     public List<List<DoublePoint>> GetOutlines() => outlines;
 
@@ -29,7 +29,7 @@ public sealed class ObjectThumbnail
     /// Finishes the thumbnail after its meshes were placed: bounds are recomputed and the outline
     /// is taken again.
     /// </summary>
-    public void mhy()
+    public void FinishPlacement()
     {
         foreach (MeshModel mesh in meshes)
             mesh.RecalcBounds();

@@ -208,7 +208,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
 
   public void LoadChildren(ObjectGroup mm)
   {
-    FVisible = mm.atpr;
+    FVisible = mm.IsShown;
     FPartType = mm.GetAlignment();
     FColor = SKColors.Black;
     // The swatch colour comes from the first mesh. A group with no meshes stays black.
@@ -216,7 +216,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     {
       FColor = mm.GetAllMeshes().First().GetColor();
     }
-    base.FSelected = mm.xhf();
+    base.FSelected = mm.GetSelected();
     FCreatingIndices = mm.GetIsTransforming();
     FPrintProfileId = mm.PrintProfileId;
     FHasErrors = false;
@@ -467,7 +467,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     var mm = SceneState.stlObjects.FirstOrDefault(a => a.Id == FObjectId);
     if (mm != null)
     {
-      if (mm.xhf())
+      if (mm.GetSelected())
       {
         mm.__n7b1392a53dcb3e67b00c92d1(0u);
         base.FSelected = false;
@@ -494,11 +494,11 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     if (mm != null)
     {
       // A selected group is deselected before it is hidden, so nothing hidden stays selected.
-      if (mm.atpr && mm.xhf())
+      if (mm.IsShown && mm.GetSelected())
       {
         mm.__n7b1392a53dcb3e67b00c92d1(0u);
       }
-      mm.atpr = !mm.atpr;
+      mm.IsShown = !mm.IsShown;
       // FVisible is flipped rather than copied from atpr, so the two stay in step only if they
       // matched beforehand.
       FVisible = !FVisible;

@@ -78,7 +78,7 @@ public sealed partial class OctreeNode {
         // The entity array is fetched once at the top and handed down, so deeper levels never
         // fetch it again.
         if (list2 == null) {
-            list2 = arcArr.srm();
+            list2 = arcArr.BuildBoundingBoxes();
         }
 
         var list4 = new List<int>();
@@ -148,7 +148,7 @@ public sealed partial class OctreeNode {
 
         List<Entity> list = new List<Entity>();
         foreach (int index in items) {
-            Entity entity = arcArr.sro(index);
+            Entity entity = arcArr.GetFaceBox(index);
             // IntersectsTriangle returns true when a separating axis is found, meaning no overlap,
             // so those elements are skipped.
             if (bb.IntersectsTriangle(entity)) {
@@ -188,25 +188,25 @@ public sealed partial class OctreeNode {
         if (bb is BoundingBox2 box) {
             // The box passed in is changed in place, so the caller's object ends up holding the
             // moved corners.
-            box.SetMin(arcArr.srf(box.GetMin()));
-            box.SetMax(arcArr.srf(box.GetMax()));
+            box.SetMin(arcArr.ToLocalPoint(box.GetMin()));
+            box.SetMax(arcArr.ToLocalPoint(box.GetMax()));
             bb2 = box;
 
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
         } else if (bb is Sphere sphere) {
-            var ab = arcArr.srf(sphere.GetCenter());
+            var ab = arcArr.ToLocalPoint(sphere.GetCenter());
             // The radius is moved as the offset between the moved origin and the moved point
             // (r,0,0), so a scale in srf carries over to it.
-            var ss = arcArr.srf(Vector3.Zero2);
-            var ep = arcArr.srf(new Vector3(sphere.GetRadius(), 0f, 0f));
+            var ss = arcArr.ToLocalPoint(Vector3.Zero2);
+            var ep = arcArr.ToLocalPoint(new Vector3(sphere.GetRadius(), 0f, 0f));
             float width = (ss - ep).arue();
             bb2 = new Sphere(ab, width);
         } else if (bb is Frustum frustum) {
             bb2 = frustum;
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
         } else if (bb is SegmentShape highLine) {
-            var pos = arcArr.srf(highLine.GetStart());
-            var forw = arcArr.srf(highLine.GetEnd());
+            var pos = arcArr.ToLocalPoint(highLine.GetStart());
+            var forw = arcArr.ToLocalPoint(highLine.GetEnd());
             bb2 = new SegmentShape(
                 pos,
                 forw);
@@ -231,7 +231,7 @@ public sealed partial class OctreeNode {
 
         List<Entity> list = new List<Entity>();
         foreach (int index in items) {
-            var entity = arcArr.sro(index);
+            var entity = arcArr.GetFaceBox(index);
             float num = entity.IntersectRay(bb);
             if (!(num > 0f)) {
                 continue;
@@ -241,7 +241,7 @@ public sealed partial class OctreeNode {
             // casts overwrite them.
             entity.SetDistance(num);
             entity.SetNormal(bb.StepFrom(num));
-            entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
+            entity.SetCenter(entity.HitMesh.ToWorldPoint(entity.GetNormal()));
             list.Add(entity);
         }
 
@@ -267,8 +267,8 @@ public sealed partial class OctreeNode {
     public List<Entity> CastRay(
             Ray bb,
             Mesh arcArr) {
-        var from = arcArr.srf(bb.Start);
-        var to = arcArr.srf(bb.Start + bb.abbi);
+        var from = arcArr.ToLocalPoint(bb.Start);
+        var to = arcArr.ToLocalPoint(bb.Start + bb.abbi);
         var dir = to - from;
 
         // The direction is rebuilt from two moved points, so srf may turn or scale it before arui
@@ -287,8 +287,8 @@ public sealed partial class OctreeNode {
     /// returns.
     /// </summary>
     public List<Entity> CastRayInto(Ray bb, Mesh arcArr) {
-        var from = arcArr.srf(bb.Start);
-        var to = arcArr.srf(bb.Start + bb.abbi);
+        var from = arcArr.ToLocalPoint(bb.Start);
+        var to = arcArr.ToLocalPoint(bb.Start + bb.abbi);
         var dir = to - from;
 
         var bb2 = new Ray(from, dir.arui());
@@ -313,7 +313,7 @@ public sealed partial class OctreeNode {
         }
 
         foreach (int index in items) {
-            Entity entity = arcArr.sro(index);
+            Entity entity = arcArr.GetFaceBox(index);
             float num = entity.IntersectRay(bb);
             if (!(num > 0f)) {
                 continue;
@@ -323,7 +323,7 @@ public sealed partial class OctreeNode {
             if (num < 100000f) {
                 entity.SetDistance(num);
                 entity.SetNormal(bb.StepFrom(num));
-                entity.SetCenter(entity.HitMesh.srb(entity.GetNormal()));
+                entity.SetCenter(entity.HitMesh.ToWorldPoint(entity.GetNormal()));
                 list.Add(entity);
             }
         }

@@ -8,7 +8,7 @@ internal sealed class OffsetApplier : ProgramFeature
 
     public void ApplyOffset(ref Vector33 offset)
     {
-        int location = abgu;
+        int location = UniformLocation;
         // A negative location means there is no uniform to write, so nothing is sent.
         if (location < 0)
             return;

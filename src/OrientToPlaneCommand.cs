@@ -71,7 +71,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
                 Vector33 normal = plane.Value.Direction();
                 // When ozy of the sum and the direction exceeds 90, the normal is flipped so it
                 // points to the same side as the picks.
-                if (MathUtil.ozy(sum, plane.Value.Direction()) > 90f)
+                if (MathUtil.AngleBetween(sum, plane.Value.Direction()) > 90f)
                 {
                     normal = plane.Value.Direction() * -1f;
                 }

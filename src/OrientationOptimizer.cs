@@ -39,13 +39,13 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
     {
         GetContext().Invoke(ResourceStrings2.kzm(), 0, 10, string.Empty);
         var sourcePart = model.qwm().First();
-        var sourceVertices = sourcePart.sqv();
+        var sourceVertices = sourcePart.GetTransformedVertices();
         var vertices = modelVertices;
 
         var objectWeights = new float[sourcePart.__n0365f160b514bef6077548a6()];
         for (var i = 0; i < sourcePart.__n0365f160b514bef6077548a6(); i++)
         {
-            objectWeights[i] = sourcePart.sow()[i].amlm(vertices, sourceVertices[i]);
+            objectWeights[i] = sourcePart.GetTriangles()[i].amlm(vertices, sourceVertices[i]);
         }
 
         if (IsFailed())
@@ -66,8 +66,8 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         for (var i = 0; i < objectIds.Length; i++)
         {
             var tid = objectIds[i];
-            objects[tid].acpt++;
-            objects[tid].acps += objectWeights[i];
+            objects[tid].TriangleCount++;
+            objects[tid].Weight += objectWeights[i];
         }
 
         var selectedCount = 0;
@@ -77,38 +77,38 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         {
             if (i == originalIndex)
             {
-                objects[i].acqb = false;
-                objects[i].acqa = true;
+                objects[i].IsAccepted = false;
+                objects[i].IsSelected = true;
                 selectedCount++;
             }
             else if (forcedIndex != -1)
             {
                 if (i == forcedIndex)
                 {
-                    objects[i].acqa = true;
-                    objects[i].acqb = true;
-                    objects[i].acqc = true;
+                    objects[i].IsSelected = true;
+                    objects[i].IsAccepted = true;
+                    objects[i].IsForced = true;
                     selectedCount++;
                 }
             }
             else
             {
-                objects[i].acqb = false;
+                objects[i].IsAccepted = false;
 
-                var currentWeight = objects[i].acps;
-                var originalWeight = objects[originalIndex].acps;
+                var currentWeight = objects[i].Weight;
+                var originalWeight = objects[originalIndex].Weight;
                 // Relative weight difference in percent, e.g. weights 105 and 100 give 5, kept
                 // when deltaVolume is above 5; a zero reference weight makes the ratio infinite or
                 // NaN and rejects every other object.
                 if (MathUtil.Absolute((currentWeight - originalWeight) / originalWeight) * 100f < deltaVolume)
                 {
-                    objects[i].acqa = true;
-                    objects[i].acqb = true;
+                    objects[i].IsSelected = true;
+                    objects[i].IsAccepted = true;
                     selectedCount++;
                 }
                 else
                 {
-                    objects[i].acqa = false;
+                    objects[i].IsSelected = false;
                 }
             }
         }
@@ -118,20 +118,20 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         for (var i = 0; i < objectIds.Length; i++)
         {
             var tid = objectIds[i];
-            if (objects[tid].acqa)
+            if (objects[tid].IsSelected)
                 for (var j = 0; j < 3; j++)
                 {
-                    var v = vertices[sourcePart.sow()[i].amkv[j]];
+                    var v = vertices[sourcePart.GetTriangles()[i].amkv[j]];
 
-                    objects[tid].acpy = Vector3.arup(objects[tid].acpy, v);
-                    objects[tid].acpz = Vector3.aruq(objects[tid].acpz, v);
+                    objects[tid].BoundsMin = Vector3.arup(objects[tid].BoundsMin, v);
+                    objects[tid].BoundsMax = Vector3.aruq(objects[tid].BoundsMax, v);
                 }
         }
 
         for (var i = 0; i < objects.Length; i++)
         {
-            if (objects[i].acqa)
-                objects[i].acpx = new BoundingBox(objects[i].acpy, objects[i].acpz);
+            if (objects[i].IsSelected)
+                objects[i].Bounds = new BoundingBox(objects[i].BoundsMin, objects[i].BoundsMax);
         }
 
         if (IsFailed())
@@ -149,7 +149,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
         // The reference grid is built once from the unrotated vertices and then only read by the
         // parallel workers.
-        baseObject.acqh(resolution, objectIds, sourceVertices, objectWeights, cellSize);
+        baseObject.FillWeightGrid(resolution, objectIds, sourceVertices, objectWeights, cellSize);
 
         var results = new ConcurrentBag<ItemRecord>();
         results.Add(baseObject);
@@ -168,7 +168,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
                 return;
             }
 
-            if (!objects[i].acqa || i == originalIndex)
+            if (!objects[i].IsSelected || i == originalIndex)
                 return;
 
             // The counter is shared across workers, so it must be raised atomically; progress text
@@ -184,12 +184,12 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
             foreach (var angle in angles)
             {
-                var rotation = Matrix4.CreateRotationZ(angle * MathUtil.abdd);
+                var rotation = Matrix4.CreateRotationZ(angle * MathUtil.Deg2Rad);
 
                 for (var k = 0; k < sourceVertices.Length; k++)
                     tempBuffer[k] = Vector3.Rotate(sourceVertices[k], rotation);
 
-                candidate.acqh(resolution, objectIds, tempBuffer, objectWeights, cellSize);
+                candidate.FillWeightGrid(resolution, objectIds, tempBuffer, objectWeights, cellSize);
 
                 float distance = 0.0f;
                 // Sum of absolute per-cell differences between the two grids; lower means a closer
@@ -200,35 +200,35 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
                     {
                         for (var b = 0; b < resolution; ++b)
                         {
-                            distance += Math.Abs(candidate.acqd[r, g, b] - baseObject.acqd[r, g, b]);
+                            distance += Math.Abs(candidate.WeightGrid[r, g, b] - baseObject.WeightGrid[r, g, b]);
                         }
                     }
                 }
 
                 // Strict comparison keeps the earliest angle on ties, so list order decides
                 // between equally good angles.
-                if (distance < candidate.acpv)
+                if (distance < candidate.BestDistance)
                 {
-                    candidate.acpv = distance;
-                    candidate.acpw = angle;
+                    candidate.BestDistance = distance;
+                    candidate.BestAngle = angle;
                 }
             }
 
             // These matrices are local to this worker, so no other thread can overwrite them.
-            var rotationX = Matrix4.CreateTranslation(-baseObject.acpx.Center());
-            var rotationY = Matrix4.CreateRotationZ(-candidate.acpw * MathUtil.abdd);
-            var rotationZ = Matrix4.CreateTranslation(candidate.acpx.Center());
+            var rotationX = Matrix4.CreateTranslation(-baseObject.Bounds.Center());
+            var rotationY = Matrix4.CreateRotationZ(-candidate.BestAngle * MathUtil.Deg2Rad);
+            var rotationZ = Matrix4.CreateTranslation(candidate.Bounds.Center());
             // Moves the reference center to the origin, applies the inverse of the best angle,
             // then moves it to the candidate's center.
             var combinedRotation = rotationX * rotationY * rotationZ;
 
             for (var j = 0; j < 8; j++)
             {
-                candidate.acqe[j] = Vector3.Rotate(baseObject.acpx.GetCorners()[j], combinedRotation);
+                candidate.MatchedCorners[j] = Vector3.Rotate(baseObject.Bounds.GetCorners()[j], combinedRotation);
             }
 
-            candidate.acpu = combinedRotation;
-            candidate.acqb = true;
+            candidate.MatchTransform = combinedRotation;
+            candidate.IsAccepted = true;
             results.Add(candidate);
         });
 

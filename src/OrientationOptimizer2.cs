@@ -42,13 +42,13 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         foreach (var obj in objects)
         {
             Mesh mesh = obj.qwm().First();
-            mesh.sps();
-            float[] areas = new float[mesh.sow().Length];
+            mesh.EnsureNeighbors();
+            float[] areas = new float[mesh.GetTriangles().Length];
             if (rotateOptimization == AutoOrientateOptimization.Surface)
             {
-                for (int t = 0; t < mesh.sow().Length; t++)
+                for (int t = 0; t < mesh.GetTriangles().Length; t++)
                 {
-                    areas[t] = mesh.sqz(t);
+                    areas[t] = mesh.GetLocalFaceArea(t);
                 }
             }
             List<LayerBounds> results = new List<LayerBounds>();
@@ -86,7 +86,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int candidateCount = rotations.Count;
                 // Every candidate rotation is applied on top of the mesh's current rotation, so
                 // its bounds are measured in the orientation the mesh would end up in.
-                Matrix4 baseRotation = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
+                Matrix4 baseRotation = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
                 ParallelRunner.ajmu(true, 0, candidateCount, delegate (int i, ParallelLoopState state)
                 {
                     // A cleared runningFlag stops scheduling further candidates. Results already
@@ -97,18 +97,18 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         return;
                     }
                     Vector2 angles = rotations[i];
-                    Matrix4 rotationX = Matrix4.CreateRotationY(angles.dje_zTB2J43P4_ejd * MathUtil.abdd);
-                    Matrix4 rotationY = Matrix4.CreateRotationX(angles.dje_z2TBKPFUF_ejd * MathUtil.abdd);
+                    Matrix4 rotationX = Matrix4.CreateRotationY(angles.dje_zTB2J43P4_ejd * MathUtil.Deg2Rad);
+                    Matrix4 rotationY = Matrix4.CreateRotationX(angles.dje_z2TBKPFUF_ejd * MathUtil.Deg2Rad);
                     Matrix4 rotation = rotationX * rotationY;
                     Matrix4 inverse = Matrix4.Invert(rotation);
                     LayerBounds candidate = new LayerBounds();
                     candidate.mesh = rotation;
                     candidate.minX = angles.dje_zTB2J43P4_ejd;
                     candidate.minY = angles.dje_z2TBKPFUF_ejd;
-                    Vector3[] transformed = new Vector3[mesh.sou().Length];
-                    for (int p = 0; p < mesh.sou().Length; p++)
+                    Vector3[] transformed = new Vector3[mesh.GetVertices().Length];
+                    for (int p = 0; p < mesh.GetVertices().Length; p++)
                     {
-                        transformed[p] = Vector3.Rotate(mesh.sou()[p], baseRotation * rotation);
+                        transformed[p] = Vector3.Rotate(mesh.GetVertices()[p], baseRotation * rotation);
                         candidate.minBounds = Vector3.arup(transformed[p], candidate.minBounds);
                         candidate.maxBounds = Vector3.aruq(transformed[p], candidate.maxBounds);
                     }
@@ -129,9 +129,9 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     if (rotateOptimization == AutoOrientateOptimization.Surface)
                     {
                         Vector3 faceNormal = Vector3.Zero2;
-                        for (int f = 0; f < mesh.sow().Length; f++)
+                        for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.sow()[f].amku, ref inverse, out faceNormal);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out faceNormal);
                             // The angle is measured between the rotated normal and straight down.
                             // A face pointing straight down has Height -1, giving acos(1) = 0
                             // degrees, so it always counts when overhangAngle is at least 0.
@@ -148,7 +148,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3[] normals = new Vector3[mesh.__n0365f160b514bef6077548a6()];
                         for (int f = 0; f < normals.Length; f++)
                         {
-                            Vector3.arvc(ref mesh.sow()[f].amku, ref inverse, out normals[f]);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out normals[f]);
                         }
                         FindSupportIslands(mesh, transformed, normals, candidate);
                     }
@@ -158,22 +158,22 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3 corner1 = Vector3.Zero2;
                         Vector3 corner2 = Vector3.Zero2;
                         Vector3 corner3 = Vector3.Zero2;
-                        for (int f = 0; f < mesh.sow().Length; f++)
+                        for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.sow()[f].amku, ref inverse, out faceNormal);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out faceNormal);
                             // The negated test also takes faces whose normal Height is NaN. Only
                             // faces that face downward or are degenerate add volume.
                             if (!(faceNormal.Height >= 0f))
                             {
-                                corner1 = transformed[mesh.sow()[f].amkv[0]];
-                                corner2 = transformed[mesh.sow()[f].amkv[1]];
-                                corner3 = transformed[mesh.sow()[f].amkv[2]];
+                                corner1 = transformed[mesh.GetTriangles()[f].amkv[0]];
+                                corner2 = transformed[mesh.GetTriangles()[f].amkv[1]];
+                                corner3 = transformed[mesh.GetTriangles()[f].amkv[2]];
                                 // The centroid height above the lowest point of the rotated mesh
                                 // is multiplied by the face area to give a column volume. For
                                 // example, corners at heights 4, 5 and 6 with a minimum of 2 give
                                 // 5 - 2 = 3, times an area of 10, which is 30.
                                 float faceHeight = 0.3333333f * (corner1.Height + corner2.Height + corner3.Height) - candidate.minBounds.Height;
-                                candidate.supportRadius += faceHeight * mesh.sow()[f].amln(ref corner1, ref corner2, ref corner3);
+                                candidate.supportRadius += faceHeight * mesh.GetTriangles()[f].amln(ref corner1, ref corner2, ref corner3);
                             }
                         }
                     }
@@ -236,10 +236,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
 
                 AppSettings.InTransformBatch = true;
                 Vector3 midPoint = obj.apyz().abja();
-                Matrix4 currentInverse = mesh.ssa(false).GetInverse();
+                Matrix4 currentInverse = mesh.GetActiveTransform(false).GetInverse();
                 // The current rotation is removed and then reapplied together with the chosen
                 // rotation, so the result matches the rotation the candidate was scored with.
-                Matrix4 transform = currentInverse * Matrix4.CreateScale(mesh.ssa(false).ExtractScale()) * best.mesh;
+                Matrix4 transform = currentInverse * Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale()) * best.mesh;
                 // The rotated bounding box is centred on the object's current midpoint in X and Y
                 // before it is clamped to the platform.
                 Vector3 boundsCenter = (best.maxBounds + best.minBounds) / 2f;
@@ -272,10 +272,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     shiftY = -printVolume.dje_z2TBKPFUF_ejd / 2f - posMin.dje_z2TBKPFUF_ejd;
                 }
 
-                mesh.srz(transform);
+                mesh.ApplyMatrix(transform);
                 // Lifting by -minBounds.Height puts the lowest point exactly at
                 // MoveToHeightAbovePlatform above the platform.
-                mesh.srw(offset.dje_zTB2J43P4_ejd + shiftX, offset.dje_z2TBKPFUF_ejd + shiftY, -best.minBounds.Height + spacingBetweenObjects);
+                mesh.Translate(offset.dje_zTB2J43P4_ejd + shiftX, offset.dje_z2TBKPFUF_ejd + shiftY, -best.minBounds.Height + spacingBetweenObjects);
                 AppSettings.InTransformBatch = false;
                 AppSettings.RunWorkflowUpdate(false);
             }
@@ -291,7 +291,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     /// </summary>
     public LayerBounds FindLargestFlatRegion(Mesh mesh, RenderContext fstl)
     {
-        Matrix4 matrix = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
+        Matrix4 matrix = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
         int num = mesh.__n0365f160b514bef6077548a6();
         bool[] array = new bool[num];
         int num2 = 0;
@@ -304,7 +304,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         float[] array2 = new float[num];
         for (int i = 0; i < num; i++)
         {
-            array2[i] = mesh.sow()[i].amlo(mesh.sou());
+            array2[i] = mesh.GetTriangles()[i].amlo(mesh.GetVertices());
         }
         stopwatch.Stop();
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582508183) + stopwatch.Elapsed.ToString());
@@ -328,7 +328,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             queue.Enqueue(num5);
             num2++;
             array[num5] = true;
-            var vertex = mesh.sow()[num5].amku;
+            var vertex = mesh.GetTriangles()[num5].amku;
             float num6 = array2[num5];
             // Progress counts visited faces in steps of about one percent of the face count.
             if (num4 * num3 < num2)
@@ -341,12 +341,12 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int num7 = queue.Dequeue();
                 for (int k = 0; k < 3; k++)
                 {
-                    int num8 = mesh.sow()[num7].amkw[k];
+                    int num8 = mesh.GetTriangles()[num7].amkw[k];
                     if (num8 != -1 && !array[num8])
                     {
                         // Comparison is against the seed's normal, not the neighbour's, so a
                         // gently curved surface cannot drift into one region.
-                        var vertex2 = mesh.sow()[num8].amku - vertex;
+                        var vertex2 = mesh.GetTriangles()[num8].amku - vertex;
                         if (Math.Abs(vertex2.dje_zTB2J43P4_ejd) < 0.001f && Math.Abs(vertex2.dje_z2TBKPFUF_ejd) < 0.001f && Math.Abs(vertex2.Height) < 0.001f)
                         {
                             queue.Enqueue(num8);
@@ -379,10 +379,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         var result = new LayerBounds();
         result.isSupported = true;
-        result.mesh = MatrixFactory.jru(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
-        for (int l = 0; l < mesh.sou().Length; l++)
+        result.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        for (int l = 0; l < mesh.GetVertices().Length; l++)
         {
-            var vertex3 = Vector3.Rotate(mesh.sou()[l], matrix * result.mesh);
+            var vertex3 = Vector3.Rotate(mesh.GetVertices()[l], matrix * result.mesh);
             result.minBounds = Vector3.arup(vertex3, result.minBounds);
             result.maxBounds = Vector3.aruq(vertex3, result.maxBounds);
         }
@@ -396,14 +396,14 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     /// </summary>
     public LayerBounds FindDominantNormalOrientation(Mesh mesh, RenderContext fstl)
     {
-        Matrix4 matrix = Matrix4.CreateScale(mesh.ssa(false).ExtractScale());
+        Matrix4 matrix = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
         int numberoftriangle = mesh.__n0365f160b514bef6077548a6();
         int resultcache = numberoftriangle / 100;
         int num2 = 0;
         float[] areaSurfacebytriangle = new float[numberoftriangle];
         for (int i = 0; i < numberoftriangle; i++)
         {
-            areaSurfacebytriangle[i] = mesh.sow()[i].amlo(mesh.sou());
+            areaSurfacebytriangle[i] = mesh.GetTriangles()[i].amlo(mesh.GetVertices());
         }
         int ratio = 10;
         // Each normal component in [-1, 1] is split into cells of width 0.2. jcpercent is 5, the
@@ -424,7 +424,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         for (int triangle = 0; triangle < numberoftriangle; triangle++)
         {
-            var vertex3 = mesh.sow()[triangle].amku;
+            var vertex3 = mesh.GetTriangles()[triangle].amku;
 
             // Faces with NaN normals, such as degenerate triangles, are left out of every bucket.
             if (float.IsNaN(vertex3.Height) || float.IsNaN(vertex3.dje_zTB2J43P4_ejd) || float.IsNaN(vertex3.dje_z2TBKPFUF_ejd))
@@ -469,7 +469,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         foreach (int item in point)
         {
             bool flag = false;
-            var vertex4 = mesh.sow()[item].amku;
+            var vertex4 = mesh.GetTriangles()[item].amku;
             foreach (var item2 in accumulatearray)
             {
                 var vertex5 = item2.Normal - vertex4;
@@ -503,11 +503,11 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         // such faces, largest is null.
         var largest = accumulatearray.OrderByDescending((FaceCluster a) => a.TotalArea).FirstOrDefault();
         returnstatement.isSupported = true;
-        returnstatement.mesh = MatrixFactory.jru(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        returnstatement.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
 
-        for (int l = 0; l < mesh.sou().Length; l++)
+        for (int l = 0; l < mesh.GetVertices().Length; l++)
         {
-            var vertex6 = Vector3.Rotate(mesh.sou()[l], matrix * returnstatement.mesh);
+            var vertex6 = Vector3.Rotate(mesh.GetVertices()[l], matrix * returnstatement.mesh);
             returnstatement.minBounds = Vector3.arup(vertex6, returnstatement.minBounds);
             returnstatement.maxBounds = Vector3.aruq(vertex6, returnstatement.maxBounds);
         }
@@ -520,10 +520,10 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     /// </summary>
     private void FindSupportIslands(Mesh mesh, Vector3[] transformed, Vector3[] normals, LayerBounds bounds)
     {
-        List<int> seeds = mesh.ste(transformed, normals);
+        List<int> seeds = mesh.FindLowestVertices(transformed, normals);
         List<float> islandAreas = new List<float>();
         List<int> unsupportedSeeds = new List<int>();
-        List<int>[] neighbours = mesh.spt();
+        List<int>[] neighbours = mesh.GetVertexFaces();
         byte[] faceState = new byte[mesh.__n0365f160b514bef6077548a6()];
         foreach (int seed in seeds)
         {
@@ -534,13 +534,13 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             {
                 // This uses the same overhang rule as the support-area score: the normal lies
                 // within overhangAngle of straight down.
-                bool overhang = MathUtil.ArcCosineClamped(-normals[neighbour].Height) * MathUtil.abde <= overhangAngle;
+                bool overhang = MathUtil.ArcCosineClamped(-normals[neighbour].Height) * MathUtil.Rad2Deg <= overhangAngle;
                 if (faceState[neighbour] == 0)
                 {
                     if (overhang)
                     {
                         faceState[neighbour] = 1;
-                        area += mesh.sqy(neighbour);
+                        area += mesh.GetFaceArea(neighbour);
                         queue.Enqueue(neighbour);
                     }
                     else
@@ -560,13 +560,13 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int face = queue.Dequeue();
                 for (int k = 0; k < 3; k++)
                 {
-                    int adjacent = mesh.sow()[face].amkw[k];
+                    int adjacent = mesh.GetTriangles()[face].amkw[k];
                     if (adjacent != -1 && faceState[adjacent] == 0)
                     {
-                        if (MathUtil.ArcCosineClamped(-normals[adjacent].Height) * MathUtil.abde <= overhangAngle)
+                        if (MathUtil.ArcCosineClamped(-normals[adjacent].Height) * MathUtil.Rad2Deg <= overhangAngle)
                         {
                             faceState[adjacent] = 1;
-                            area += mesh.sqy(adjacent);
+                            area += mesh.GetFaceArea(adjacent);
                             queue.Enqueue(adjacent);
                         }
                         else
@@ -604,7 +604,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         if (normals[neighbour].Height < 0f)
                         {
                             faceState[neighbour] = 1;
-                            area += mesh.sqy(neighbour);
+                            area += mesh.GetFaceArea(neighbour);
                             queue.Enqueue(neighbour);
                         }
                         else
@@ -618,13 +618,13 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     int face = queue.Dequeue();
                     for (int k = 0; k < 3; k++)
                     {
-                        int adjacent = mesh.sow()[face].amkw[k];
+                        int adjacent = mesh.GetTriangles()[face].amkw[k];
                         if (adjacent != -1 && faceState[adjacent] == 0)
                         {
                             if (normals[adjacent].Height < 0f)
                             {
                                 faceState[adjacent] = 1;
-                                area += mesh.sqy(adjacent);
+                                area += mesh.GetFaceArea(adjacent);
                                 queue.Enqueue(adjacent);
                             }
                             else

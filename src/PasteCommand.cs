@@ -39,7 +39,7 @@ internal sealed class PasteCommand : ElementBase2
         SelectionHelper.SetModeThree();
 
         // The bounds cover the selected models and the labels of the selected linked copies.
-        BoundingBox2 bounds = new(SceneState.stlObjects.Where(x => x.xhf()).ToList(), true);
+        BoundingBox2 bounds = new(SceneState.stlObjects.Where(x => x.GetSelected()).ToList(), true);
         foreach (FLinkedCopy copy in SceneState.linkedCopies.Where(x => x.IsMarked()))
         {
             bounds.Merge(copy.CreateLabel(true));
@@ -58,7 +58,7 @@ internal sealed class PasteCommand : ElementBase2
             offsetX = bounds.GetSize().dje_z4YYDLJFR_ejd * 1.1f;
         }
 
-        foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.xhf()))
+        foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.GetSelected()))
         {
             ObjectGroup clone = obj.CloneGroup();
             clone.__n7b1392a53dcb3e67b00c92d1(0u);

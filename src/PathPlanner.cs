@@ -58,7 +58,7 @@ internal sealed class PathPlanner
 		float maxAngle = 40f;
 		float angleStep = 20f;
 		float step = offset / 2f;
-		float slope = MathUtil.ozu(maxAngle);
+		float slope = MathUtil.TanDegrees(maxAngle);
 		Vector33 reference = new Vector33(normal.dje_z4YYDLJFR_ejd * 3f, normal.dje_zSSQQKY5C_ejd * -3f, normal.dje_zQ2HGKRSG_ejd * -1f);
 		// A normal with no x or y part can make the scaled reference parallel to it (normal
 		// (0,0,1) gives (0,0,-1)), so the fixed (1,1,1) is used instead.
@@ -73,7 +73,7 @@ internal sealed class PathPlanner
 		List<Vector33> directions = new List<Vector33>();
 		for (float angle = 0f; angle < 360f; angle += angleStep)
 		{
-			Vector33 sample = MathUtil.ozv(angle) * axisU + MathUtil.ozw(angle) * axisV;
+			Vector33 sample = MathUtil.CosDeg(angle) * axisU + MathUtil.SinDegrees(angle) * axisV;
 			// With a 20° step, 18 directions are sampled; any with z above 0.01 is dropped.
 			if (!(sample.dje_zQ2HGKRSG_ejd > 0.01f))
 			{

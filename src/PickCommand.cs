@@ -334,12 +334,12 @@ internal sealed class PickCommand : ElementBase2
                 // Only FMesh groups with atpr set are searched, along with their children that
                 // also have atpr set. Every id is tested against every such child.
                 foreach (ObjectGroup group in from s in SceneState.stlObjects
-                                              where s.atpr
+                                              where s.IsShown
                                               where s.GetAlignment() == DisplayLayer.FMesh
                                               select s)
                 {
                     foreach (AttachedObjectGroup child in from c in @group.GetChildren()
-                                                          where c.atpr
+                                                          where c.IsShown
                                                           select c)
                     {
                         if (child.HasObjectWithId(pickId))
@@ -371,13 +371,13 @@ internal sealed class PickCommand : ElementBase2
     {
         foreach (ObjectGroup group in SceneState.stlObjects)
         {
-            if (group.xhf() && !group.GetType().IsEquivalentTo(keepType))
+            if (group.GetSelected() && !group.GetType().IsEquivalentTo(keepType))
             {
                 group.Deselect(0u);
             }
             foreach (AttachedObjectGroup child in group.GetChildren())
             {
-                if (child.xhf() && !child.GetType().IsEquivalentTo(keepType))
+                if (child.GetSelected() && !child.GetType().IsEquivalentTo(keepType))
                 {
                     child.Deselect(0u);
                 }

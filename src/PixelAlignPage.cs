@@ -31,9 +31,9 @@ internal sealed class PixelAlignPage : IPresenter
         table = AppHost.ControlToolkit.CreateSelectableItem(null);
         pointLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings.GetString(1582542805));
         pointMenu = AppHost.ControlToolkit.CreateMenu(string.Empty, null, typeof(BoundingBoxSideLocation));
-        pointMenu.SetValue((int)defaults.asuo);
+        pointMenu.SetValue((int)defaults.BoundingBoxPoint);
         multipleLabel = AppHost.ControlToolkit.CreateThemedLabel("px");
-        multipleInput = AppHost.ControlToolkit.CreateNumericUpDown(string.Empty, defaults.asup, 1, 1000, 1, "px");
+        multipleInput = AppHost.ControlToolkit.CreateNumericUpDown(string.Empty, defaults.PixelMultiple, 1, 1000, 1, "px");
         table.SetPalette(new float[] { 50f, 50f });
         table.SetOptions(new object[] { pointLabel, pointMenu });
         table.SetOptions(new object[] { multipleLabel, multipleInput });
@@ -45,8 +45,8 @@ internal sealed class PixelAlignPage : IPresenter
     protected override void HandleAction(object sender, EventArgs e)
     {
         cuu options = new cuu();
-        options.asuo = (BoundingBoxSideLocation)pointMenu.GetValue2();
-        options.asup = Math.Max(1, multipleInput.Level());
+        options.BoundingBoxPoint = (BoundingBoxSideLocation)pointMenu.GetValue2();
+        options.PixelMultiple = Math.Max(1, multipleInput.Level());
         options.StlObjects = AppSettings.CountRegularModels() > 0
             ? AppSettings.GetRegularModels().ToList()
             : AppSettings.GetDisplayModels().ToList();

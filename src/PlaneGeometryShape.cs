@@ -18,11 +18,11 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
         Style = stl;
 		SetVertices(new Vector3[0]);
 		SetTriangles(new Triangle2[0]);
-		snd = new GumballFlags(true, true, false, false);
+		GumballStyle = new GumballFlags(true, true, false, false);
 		// Scale must be set before BuildOutline, because the disc radius is read from it while the
 		// triangles are built.
 		Scale = r;
-		sot(0.65F);
+		SetOpacity(0.65F);
 		SetHighlighted(true);
 		BuildOutline(n, c);
 	}

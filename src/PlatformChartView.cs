@@ -125,7 +125,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 				{
 					var other = context.apzb().abjy();
 
-					if( placement.jzf( other, 0.001f ) )
+					if( placement.OverlapsWithMargin( other, 0.001f ) )
 					{
 						isMatched = true;
 						break;
@@ -250,7 +250,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		stl.qwm().Clear();
 		stl.qwm().Add( go );
-		stl.qwp( go.spe().abjb() );
+		stl.qwp( go.GetBounds().abjb() );
 		stl.__n3d7b9b19500470b090de287d();
 		stl.__n5bfcaaee97c8fbb2ebe5b626();
 		stl.apyw( ItemKind3.Layer5 );

@@ -47,13 +47,13 @@ internal sealed class PlyExportTask : ExportTask
 
 		foreach (ObjectGroup ki in ExportTask.yiy(yis()))
 		{
-			vc += ki.xhj();
-			fid += ki.xhi();
+			vc += ki.GetTotalVertexCount();
+			fid += ki.GetTriangleCount();
 
 			foreach (AttachedObjectGroup pg in ki.GetChildren())
 			{
-				vc += pg.xhj();
-				fid += pg.xhi();
+				vc += pg.GetTotalVertexCount();
+				fid += pg.GetTriangleCount();
 			}
 		}
 
@@ -267,33 +267,33 @@ internal sealed class PlyExportTask : ExportTask
 	/// </summary>
 	bool IncludeInAsciiVertices(ObjectGroup a)
 	{
-		if (a.xhf())
+		if (a.GetSelected())
 			return true;
 
-		return a.xhf() == yis();
+		return a.GetSelected() == yis();
 	}
 	
 	bool IncludeInAsciiFaces(ObjectGroup a)
 	{
-        if (a.xhf())
+        if (a.GetSelected())
             return true;
 
-        return a.xhf() == yis();
+        return a.GetSelected() == yis();
     }
 	
 	bool IncludeInBinaryVertices(ObjectGroup a)
 	{
-        if (a.xhf())
+        if (a.GetSelected())
             return true;
 
-        return a.xhf() == yis();
+        return a.GetSelected() == yis();
     }
 	
 	bool IncludeInBinaryFaces(ObjectGroup a)
 	{
-        if (a.xhf())
+        if (a.GetSelected())
             return true;
 
-        return a.xhf() == yis();
+        return a.GetSelected() == yis();
     }
 }

@@ -17,7 +17,7 @@ sealed class PngImage : SliceBase
     private int layerThickness = 8;
 
     /// <summary>Bits per pixel of the layer PNGs.</summary>
-    public int jiz() => layerThickness;
+    public int GetBitsPerPixel() => layerThickness;
 
     private Guid firstMaterial = Guid.Empty;
     private Guid secondMaterial = Guid.Empty;

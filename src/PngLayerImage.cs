@@ -53,7 +53,7 @@ internal sealed class PngLayerImage : LayerWriter {
     protected override BaseEncoder CreateImageInfo(SliceBase slice, ItemPool pool) {
         PngImage image = (PngImage)slice;
         // The slice must be a PngImage. It supplies the image size, resolution and bit depth.
-        return new PngImageEncoder(slice.GetImageSize(), slice.GetPixelsPerInch(), image.jiz(), false);
+        return new PngImageEncoder(slice.GetImageSize(), slice.GetPixelsPerInch(), image.GetBitsPerPixel(), false);
     }
 
     public override void ReadFromStream(Stream stream, SliceBase slice) {
@@ -84,12 +84,12 @@ internal sealed class PngLayerImage : LayerWriter {
 
             // Row length is bit depth / 8 × columns. For example, 8 bits and 1920 columns give
             // 1920 bytes.
-            byte[] row = new byte[image.jiz() / 8 * columns];
+            byte[] row = new byte[image.GetBitsPerPixel() / 8 * columns];
             for (int y = 0; y < rows; y++) {
                 reader.ReadRowByte(row, y);
                 // Rows are copied into the output only at 8 bits per pixel. Row y starts at offset
                 // y × columns.
-                if (image.jiz() == 8) {
+                if (image.GetBitsPerPixel() == 8) {
                     Array.Copy(row, 0, pixels, y * columns, row.Length);
                 }
             }
@@ -107,7 +107,7 @@ internal sealed class PngLayerImage : LayerWriter {
             // Encoded as 8-bit grayscale without alpha or palette.
             ImageInfo info = new ImageInfo(width, height, 8, false, true, false);
             PngWriter writer = new PngWriter(stream, info);
-            byte[] row = new byte[image.jiz() / 8 * width];
+            byte[] row = new byte[image.GetBitsPerPixel() / 8 * width];
             for (int y = 0; y < height; y++) {
                 // Input is read as tightly packed rows, with row y at y × width. pixels must hold
                 // width × height bytes.

@@ -272,7 +272,7 @@ internal sealed class PolygonTriangulator
                 bestHolePoint = PolygonGeometry.FindRightBottomIndex(holes[holeIndex]);
                 holePoint = holes[holeIndex][bestHolePoint];
 
-                if (holePoint.aimg > best.aimg || (holePoint.aimg == best.aimg && holePoint.Y < best.Y))
+                if (holePoint.XRef > best.XRef || (holePoint.XRef == best.XRef && holePoint.Y < best.Y))
                 {
                     closestHole = holeIndex;
                     best = holePoint;
@@ -367,7 +367,7 @@ internal sealed class PolygonTriangulator
                 {
                     if (polygon[currentIndex].Y == target.Y)
                     {
-                        distance = polygon[currentIndex].aimg - target.aimg;
+                        distance = polygon[currentIndex].XRef - target.XRef;
                         if (distance < minDistance)
                         {
                             bestIndex = currentIndex;
@@ -377,7 +377,7 @@ internal sealed class PolygonTriangulator
                     }
                     else if (polygon[nextIndex].Y == target.Y)
                     {
-                        distance = polygon[nextIndex].aimg - target.aimg;
+                        distance = polygon[nextIndex].XRef - target.XRef;
                         if (distance < minDistance)
                         {
                             bestIndex = nextIndex;
@@ -388,11 +388,11 @@ internal sealed class PolygonTriangulator
                     else
                     {
                         edgeDy = polygon[nextIndex].Y - polygon[currentIndex].Y;
-                        edgeDx = polygon[nextIndex].aimg - polygon[currentIndex].aimg;
+                        edgeDx = polygon[nextIndex].XRef - polygon[currentIndex].XRef;
                         offsetY = target.Y - polygon[currentIndex].Y;
                         // X of the edge at the target's Y minus the target's X; e.g. edge
                         // (0,0)-(10,10), target (2,5) gives 5 - 2 = 3.
-                        distance = polygon[currentIndex].aimg + (double)(offsetY * edgeDx) / (double)edgeDy - target.aimg;
+                        distance = polygon[currentIndex].XRef + (double)(offsetY * edgeDx) / (double)edgeDy - target.XRef;
 
                         if (distance < minDistance)
                         {
@@ -411,7 +411,7 @@ internal sealed class PolygonTriangulator
             return bestIndex;
         }
 
-        LongVector hitPoint = new LongVector(target.aimg + (long)Math.Ceiling(minDistance), target.Y);
+        LongVector hitPoint = new LongVector(target.XRef + (long)Math.Ceiling(minDistance), target.Y);
         LongVector bestPoint = polygon[bestIndex];
         fallbackIndex = bestIndex;
         LongVector triangleB, triangleC;
@@ -423,7 +423,7 @@ internal sealed class PolygonTriangulator
         // The edge end furthest to the right is the candidate; the triangle from the target to the
         // hit point and that end is checked for reflex vertices that would block a straight
         // bridge.
-        if (polygon[bestNextIndex].aimg > polygon[bestIndex].aimg)
+        if (polygon[bestNextIndex].XRef > polygon[bestIndex].XRef)
         {
             LongVector otherPoint = polygon[bestNextIndex];
             fallbackIndex = bestNextIndex;
@@ -454,10 +454,10 @@ internal sealed class PolygonTriangulator
 
                         if (orientation == Orientation.Collinear)
                         {
-                            long indexDx = target.aimg - polygon[index].aimg;
+                            long indexDx = target.XRef - polygon[index].XRef;
                             long indexDy = target.Y - polygon[index].Y;
                             long indexDistance = indexDx * indexDx + indexDy * indexDy;
-                            long candidateDx = target.aimg - polygon[candidate].aimg;
+                            long candidateDx = target.XRef - polygon[candidate].XRef;
                             long candidateDy = target.Y - polygon[candidate].Y;
                             long candidateDistance = candidateDx * candidateDx + candidateDy * candidateDy;
                             if (indexDistance < candidateDistance)

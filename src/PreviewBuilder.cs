@@ -212,9 +212,9 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         this.Surface += group.__n9edf4b0a99f43276558aa7ab();
         // Original size and scale are overwritten on each call, so after several parts they
         // describe the last one added.
-        this.OriginalSizeX = group.xgz().dje_z4YYDLJFR_ejd;
-        this.OriginalSizeY = group.xgz().dje_zSSQQKY5C_ejd;
-        this.OriginalSizeZ = group.xgz().dje_zQ2HGKRSG_ejd;
+        this.OriginalSizeX = group.GetLoadedSize().dje_z4YYDLJFR_ejd;
+        this.OriginalSizeY = group.GetLoadedSize().dje_zSSQQKY5C_ejd;
+        this.OriginalSizeZ = group.GetLoadedSize().dje_zQ2HGKRSG_ejd;
         Vector33 scale = group.GetAllMeshes().First<MeshModel>().GetTranslation();
         this.ScaleX = scale.dje_z4YYDLJFR_ejd;
         this.ScaleY = scale.dje_zSSQQKY5C_ejd;

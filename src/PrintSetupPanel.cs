@@ -573,7 +573,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             // Newlines are removed so the progress text stays on one line.
             owner.progressText.SetTitle(message.Replace(System.Environment.NewLine, string.Empty));
 
-            owner.progressBar.__n0502c28f35d7b616c15d2fc7(MathUtil.pal(percent, total));
+            owner.progressBar.__n0502c28f35d7b616c15d2fc7(MathUtil.ToPercentage(percent, total));
         }
     }
 

@@ -34,16 +34,16 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
             {
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.Label);
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.Label);
-                mesh.ylp(0, 0, false);
+                mesh.FinishBuild(0, 0, false);
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476577), 20, 100, group.Label);
-                mesh.ylz();
+                mesh.CheckEdges();
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476507), 30, 100, group.Label);
-                mesh.ymb();
+                mesh.CheckFaces();
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476532), 40, 100, group.Label);
-                mesh.ymc();
+                mesh.CheckIntersections();
                 __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 80, 100, group.Label);
                 // Only Item2 is kept, as ActiveIndex. The int array is dropped.
-                Tuple<int[], int> result = mesh.ylu(null);
+                Tuple<int[], int> result = mesh.FindHoleIds(null);
                 mesh.ActiveIndex = result.Item2;
             }
         }

@@ -196,7 +196,7 @@ internal sealed partial class Profiler2 {
 		EndPhase(ProfileSection.Difference);
 		d = SelectPosition(free);
 		// An extreme aimg means no vertex was selected.
-		if (d.aimg == long.MaxValue || d.aimg == long.MinValue) {
+		if (d.XRef == long.MaxValue || d.XRef == long.MinValue) {
 			return false;
 		}
 		return true;
@@ -254,27 +254,27 @@ internal sealed partial class Profiler2 {
 				for (int i = 0; i < array.Length; i++) {
 					point = array[i];
 					if (nestOrigin == NestOrigin2.BottomLeft || nestOrigin == NestOrigin2.None) {
-						if (point.aimg < d.aimg) {
+						if (point.XRef < d.XRef) {
 							d = point;
-						} else if (point.aimg == d.aimg && point.Y < d.Y) {
+						} else if (point.XRef == d.XRef && point.Y < d.Y) {
 							d = point;
 						}
 					} else if (nestOrigin == NestOrigin2.TopRight) {
-						if (point.aimg > d.aimg) {
+						if (point.XRef > d.XRef) {
 							d = point;
-						} else if (point.aimg == d.aimg && point.Y > d.Y) {
+						} else if (point.XRef == d.XRef && point.Y > d.Y) {
 							d = point;
 						}
 					} else if (nestOrigin == NestOrigin2.TopLeft) {
 						if (point.Y > d.Y) {
 							d = point;
-						} else if (point.Y == d.Y && point.aimg < d.aimg) {
+						} else if (point.Y == d.Y && point.XRef < d.XRef) {
 							d = point;
 						}
 					} else if (nestOrigin == NestOrigin2.BottomRight) {
 						if (point.Y < d.Y) {
 							d = point;
-						} else if (point.Y == d.Y && point.aimg > d.aimg) {
+						} else if (point.Y == d.Y && point.XRef > d.XRef) {
 							d = point;
 						}
 					}
@@ -307,7 +307,7 @@ internal sealed partial class Profiler2 {
 			foreach (LongVector[] array3 in a) {
 				for (int i = 0; i < array3.Length; i++) {
 					// Afterwards the vertex nearest iqo by squared distance wins.
-					if (d.aimg == long.MaxValue) {
+					if (d.XRef == long.MaxValue) {
 						d = array3[i];
 						continue;
 					}
@@ -335,28 +335,28 @@ internal sealed partial class Profiler2 {
 			if (nestOrigin == NestOrigin2.BottomLeft) {
 				LongVector right = a[i].rightHandle;
 				LongVector bestRight = best.rightHandle;
-				if (right.aimg < bestRight.aimg || (right.aimg == bestRight.aimg && right.Y < bestRight.Y)) {
+				if (right.XRef < bestRight.XRef || (right.XRef == bestRight.XRef && right.Y < bestRight.Y)) {
 					best = a[i];
 				}
 			}
 			else if (nestOrigin == NestOrigin2.TopRight) {
 				LongVector left = a[i].leftHandle;
 				LongVector bestLeft = best.leftHandle;
-				if (left.aimg > bestLeft.aimg || (left.aimg == bestLeft.aimg && left.Y > bestLeft.Y)) {
+				if (left.XRef > bestLeft.XRef || (left.XRef == bestLeft.XRef && left.Y > bestLeft.Y)) {
 					best = a[i];
 				}
 			}
 			else if (nestOrigin == NestOrigin2.TopLeft) {
 				LongVector left2 = a[i].leftHandle;
 				LongVector bestLeft2 = best.leftHandle;
-				if (left2.Y > bestLeft2.Y || (left2.Y == bestLeft2.Y && left2.aimg < bestLeft2.aimg)) {
+				if (left2.Y > bestLeft2.Y || (left2.Y == bestLeft2.Y && left2.XRef < bestLeft2.XRef)) {
 					best = a[i];
 				}
 			}
 			else if (nestOrigin == NestOrigin2.BottomRight) {
 				LongVector right2 = a[i].rightHandle;
 				LongVector bestRight2 = best.rightHandle;
-				if (right2.Y < bestRight2.Y || (right2.Y == bestRight2.Y && right2.aimg > bestRight2.aimg)) {
+				if (right2.Y < bestRight2.Y || (right2.Y == bestRight2.Y && right2.XRef > bestRight2.XRef)) {
 					best = a[i];
 				}
 			}
@@ -395,7 +395,7 @@ internal sealed partial class Profiler2 {
 	/// gives 25.
 	/// </summary>
 	public float ComputeCoverage() {
-		float num = (float)ActiveTrack.GetSize().aimg / (float)scale;
+		float num = (float)ActiveTrack.GetSize().XRef / (float)scale;
 		float num2 = (float)ActiveTrack.GetSize().Y / (float)scale;
 		// Returns 0 before any division when nothing is placed.
 		if (Finished.Count == 0) {

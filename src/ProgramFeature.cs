@@ -15,13 +15,8 @@ internal abstract class ProgramFeature
 
     public int UniformLocation { get; protected set; }
 
-    /// <summary>The location under its older name.</summary>
-    protected int wut => UniformLocation;
-
     /// <summary>The location under the names the uniform writers use.</summary>
     protected int location => UniformLocation;
-
-    protected int abgu => UniformLocation;
 
     /// <summary>Looks the uniform up in the linked program.</summary>
     public void Initialize(int programHandle)

@@ -145,7 +145,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			AppSettings.SupportEnabled = true;
 			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
-				Matrix4 matrix = MatrixFactory.jrx(scaleX, scaleY, scaleZ, model.apyz().abja());
+				Matrix4 matrix = MatrixFactory.CenterTransform(scaleX, scaleY, scaleZ, model.apyz().abja());
 				// The model's height is rotated through the mirror matrix to find how far to shift
 				// it in Z so it rests back at the same level.
 				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.apzb().abiy().Height), matrix);
@@ -158,13 +158,13 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				foreach (Mesh mesh in model.qwm())
 				{
 					// Each child mesh gets the same Z shift as the model so they stay aligned.
-					mesh.srw(new Vector3(0f, 0f, 0f - rotated.Height + shift));
+					mesh.TranslateBy(new Vector3(0f, 0f, 0f - rotated.Height + shift));
 				}
 				foreach (ChildItem child in model.apyx())
 				{
 					foreach (Mesh childMesh in child.GetChildren())
 					{
-						childMesh.srw(new Vector3(0f, 0f, 0f - rotated.Height + shift));
+						childMesh.TranslateBy(new Vector3(0f, 0f, 0f - rotated.Height + shift));
 					}
 				}
 				model.apyk = null;

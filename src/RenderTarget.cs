@@ -16,8 +16,8 @@ internal sealed class RenderTarget : IDisposable
     private bool _dirty;
 
     private int fbo = -1;
-    private int br = -1;
-    private int rb = -1;
+    private int depthStencilBuffer = -1;
+    private int colorBuffer = -1;
 
     public RenderTarget()
     {
@@ -71,15 +71,15 @@ internal sealed class RenderTarget : IDisposable
         _logValues = new byte[width * height * 4];
         AppStartup.GetThemeManager().GenFramebuffers(1, out fbo);
         AppStartup.GetThemeManager().BindFramebuffer(FramebufferTarget.Framebuffer, fbo);
-        AppStartup.GetThemeManager().GenRenderbuffers(1, out rb);
-        AppStartup.GetThemeManager().BindRenderbuffer(RenderbufferTarget.Renderbuffer, rb);
+        AppStartup.GetThemeManager().GenRenderbuffers(1, out colorBuffer);
+        AppStartup.GetThemeManager().BindRenderbuffer(RenderbufferTarget.Renderbuffer, colorBuffer);
         AppStartup.GetThemeManager().RenderbufferStorage(RenderbufferTarget.Renderbuffer, RenderbufferFormat.Rgba8, width, height);
-        AppStartup.GetThemeManager().FramebufferRenderbuffer(FramebufferTarget.Framebuffer, FramebufferAttachment.ColorAttachment0, RenderbufferTarget.Renderbuffer, rb);
+        AppStartup.GetThemeManager().FramebufferRenderbuffer(FramebufferTarget.Framebuffer, FramebufferAttachment.ColorAttachment0, RenderbufferTarget.Renderbuffer, colorBuffer);
 
-        AppStartup.GetThemeManager().GenRenderbuffers(1, out br);
-        AppStartup.GetThemeManager().BindRenderbuffer(RenderbufferTarget.Renderbuffer, br);
+        AppStartup.GetThemeManager().GenRenderbuffers(1, out depthStencilBuffer);
+        AppStartup.GetThemeManager().BindRenderbuffer(RenderbufferTarget.Renderbuffer, depthStencilBuffer);
         AppStartup.GetThemeManager().RenderbufferStorage(RenderbufferTarget.Renderbuffer, RenderbufferFormat.Depth24Stencil8, width, height);
-        AppStartup.GetThemeManager().FramebufferRenderbuffer(FramebufferTarget.Framebuffer, FramebufferAttachment.DepthStencilAttachment, RenderbufferTarget.Renderbuffer, br);
+        AppStartup.GetThemeManager().FramebufferRenderbuffer(FramebufferTarget.Framebuffer, FramebufferAttachment.DepthStencilAttachment, RenderbufferTarget.Renderbuffer, depthStencilBuffer);
         AppStartup.GetThemeManager().BindRenderbuffer(RenderbufferTarget.Renderbuffer, 0); // unbind it
         AppStartup.GetThemeManager().BindFramebuffer(FramebufferTarget.Framebuffer, keepFrameBuffer);
         // New storage holds no IDs, so the next FlushIfDirty must render.
@@ -295,8 +295,8 @@ internal sealed class RenderTarget : IDisposable
         if (fbo != -1)
         {
             AppStartup.GetThemeManager().DeleteFramebuffer(fbo);
-            AppStartup.GetThemeManager().DeleteRenderbuffer(br);
-            AppStartup.GetThemeManager().DeleteRenderbuffer(rb);
+            AppStartup.GetThemeManager().DeleteRenderbuffer(depthStencilBuffer);
+            AppStartup.GetThemeManager().DeleteRenderbuffer(colorBuffer);
         }
     }
 }

@@ -6,8 +6,8 @@ internal sealed class RepairPanel : ViewportBinder
     public RepairPanel() : base(ResourceStrings.GetString(1582458596))
     {
         string a = ResourceStrings.GetString(1582458508);
-        amhf(ResourceStrings.GetString(1582457056), new string[] { ResourceStrings.GetString(1582458588) });
-        amhh(a);
+        SetVertexShader(ResourceStrings.GetString(1582457056), new string[] { ResourceStrings.GetString(1582458588) });
+        SetFragmentShader(a);
     }
 
     /// <summary>

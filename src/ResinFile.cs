@@ -381,7 +381,7 @@ internal sealed class ResinFile : ExporterBase
     private System.IO.Stream output;
 
     /// <summary>Start of the layer section (trailer text, its length, the count and the table).</summary>
-    public uint alic => trailerOffset;
+    public uint LayerSectionOffset => trailerOffset;
 
     public ResinFile(string path) : base(path)
     {

@@ -41,9 +41,9 @@ internal sealed class RleLayer : LayerWriter {
 
     private uint dataLength;
 
-    private byte[] headerBytes = GooFormat.alzv();
+    private byte[] headerBytes = GooFormat.LineEnd();
 
-    private byte[] trailerBytes = GooFormat.alzv();
+    private byte[] trailerBytes = GooFormat.LineEnd();
 
     public RleLayer(int layerIndex, float position, float thickness) : base(layerIndex, position, thickness, null) {
     }
@@ -86,8 +86,8 @@ internal sealed class RleLayer : LayerWriter {
             SetLayerOffTime(profile.ExposureOffTimeBetweenLayersBottom / 1000f);
         }
         SetPixelValue(255);
-        SetHeaderBytes(GooFormat.alzv());
-        SetTrailerBytes(GooFormat.alzv());
+        SetHeaderBytes(GooFormat.LineEnd());
+        SetTrailerBytes(GooFormat.LineEnd());
     }
 
     /// <summary>
@@ -402,7 +402,7 @@ internal sealed class RleLayer : LayerWriter {
         int p, index3;
         GooFormat goo = (GooFormat)format;
         // Pixels not covered by any run stay 0.
-        byte[] pixels = new byte[goo.alya * goo.alyb];
+        byte[] pixels = new byte[goo.ResolutionX * goo.ResolutionY];
         if (afzj()[0] != RleMagic()) {
             throw new System.Exception(EncodedStringTable.LookupString(-2032631661) + RleMagic().ToString());
         }

@@ -8,8 +8,8 @@ internal sealed class ScaleSettingsPage : ViewportBinder
         : base(ResourceStrings.GetString(1582460414))
     {
         string imageKey = ResourceStrings.GetString(1582460391);
-        amhf(ResourceStrings.GetString(1582460628), new string[] { ResourceStrings.GetString(1582458588) });
-        amhh(imageKey);
+        SetVertexShader(ResourceStrings.GetString(1582460628), new string[] { ResourceStrings.GetString(1582458588) });
+        SetFragmentShader(imageKey);
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ internal abstract class ScaledItemHost : ElementBase2
     /// </summary>
     protected void ApplyScale(float height)
     {
-        foreach (ObjectGroup part in SceneState.stlObjects.Where(part => part.xhf()).ToList())
+        foreach (ObjectGroup part in SceneState.stlObjects.Where(part => part.GetSelected()).ToList())
         {
             part.ArrangeItems(height);
             part.ResetDisplay();

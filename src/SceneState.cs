@@ -360,9 +360,9 @@ internal static partial class SceneState
         if (thumbnailCache.ContainsKey(key))
         {
             thumbnailCache.TryRemove(key, out var thumbnail);
-            if (thumbnail != null && thumbnail.xgx() != null && thumbnail.xgx().Count > 0)
+            if (thumbnail != null && thumbnail.GetMeshes() != null && thumbnail.GetMeshes().Count > 0)
             {
-                foreach (MeshModel mesh in thumbnail.xgx())
+                foreach (MeshModel mesh in thumbnail.GetMeshes())
                 {
                     // Every mesh of the removed thumbnail is passed to RenderQueue.Enqueue.
                     RenderQueue.Enqueue(mesh);
@@ -410,7 +410,7 @@ internal static partial class SceneState
                                 ObjectThumbnail texture = new ObjectThumbnail(uniquekey);
 
                                 BitmapTexture background = new BitmapTexture(image, Matrix42.CreateScale(machine.SizeX, machine.SizeY, 1));
-                                texture.xgx().Add(background);
+                                texture.GetMeshes().Add(background);
 
                                 // Published only after the cache holds the thumbnail, so receivers
                                 // of acp can find it there.
@@ -461,8 +461,8 @@ internal static partial class SceneState
                                     platform.HideCreases = true;
                                     if (part.MeshTriangles.Count > 0)
                                     {
-                                        platform.yln(part.MeshTriangles[0], 30, 30, false, null);
-                                        platform.ylp(60, 35, false);
+                                        platform.BuildFromTriangleSoup(part.MeshTriangles[0], 30, 30, false, null);
+                                        platform.FinishBuild(60, 35, false);
                                     }
 
                                     platform.RecalcBounds();
@@ -472,8 +472,8 @@ internal static partial class SceneState
                                         color = DrawingHelpers.ParseColor(machine.PlatformStlColor);
 
                                     platform.SetVisibleColor(color);
-                                    texture.xgy(new List<MeshModel>());
-                                    texture.xgx().Add(platform);
+                                    texture.SetMeshes(new List<MeshModel>());
+                                    texture.GetMeshes().Add(platform);
 
                                     if (machine.PlatformAutoCenter)
                                     {
@@ -503,7 +503,7 @@ internal static partial class SceneState
                                         }
                                     }
 
-                                    texture.mhy();
+                                    texture.FinishPlacement();
 
                                     thumbnailCache.TryAdd(uniquekey, texture);
                                     pendingThumbnails.Remove(uniquekey);
@@ -526,11 +526,11 @@ internal static partial class SceneState
     /// <summary>
     /// Active objects are those with xhf true and layer Single. Helper layers are excluded.
     /// </summary>
-    public static List<ObjectGroup> GetActiveObjects() => stlObjects.Where(a => a.xhf()).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
+    public static List<ObjectGroup> GetActiveObjects() => stlObjects.Where(a => a.GetSelected()).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
     public static List<FLinkedCopy> GetActiveLinkedCopies() => linkedCopies.Where(a => a.IsMarked()).ToList<FLinkedCopy>();
 
-    public static List<ObjectGroup> GetSelectedObjects() => stlObjects.Where(a => a.atpr).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
+    public static List<ObjectGroup> GetSelectedObjects() => stlObjects.Where(a => a.IsShown).Where(a => a.GetAlignment() == DisplayLayer.Single).ToList<ObjectGroup>();
 
     public static List<FLinkedCopy> GetSelectedLinkedCopies() => linkedCopies.Where(a => a.IsVisible).ToList<FLinkedCopy>();
 
@@ -560,7 +560,7 @@ internal static partial class SceneState
         }
 
         // Sorted by atpq, so the result follows the name rather than the insertion order.
-        foreach (var part in stlObjects.Where(a => a.atpr).Where(f => layers.Contains(f.GetAlignment())).OrderBy(b => b.Label))
+        foreach (var part in stlObjects.Where(a => a.IsShown).Where(f => layers.Contains(f.GetAlignment())).OrderBy(b => b.Label))
         {
             // The X/Y range test uses the secondary bounds, while voj below is given the primary
             // bounds.
@@ -712,7 +712,7 @@ internal static partial class SceneState
         }
         if (GetSupportProfile() != null)
             angle = GetSupportProfile().CriticalAngle;
-        return MathUtil.pak(angle, 0f, 90f);
+        return MathUtil.ClampValue(angle, 0f, 90f);
     }
 
     public static float GetNonCriticalAngle()
@@ -728,19 +728,19 @@ internal static partial class SceneState
             if (controller != null)
                 angle = controller.ReadBottomDiameter();
         }
-        return MathUtil.pak(angle, GetCriticalAngle(), 90f);
+        return MathUtil.ClampValue(angle, GetCriticalAngle(), 90f);
     }
 
     public static float GetCriticalOverhangCos()
     {
         float angle = GetCriticalAngle();
-        return -1f * (float)Math.Cos(MathUtil.ozj * angle);
+        return -1f * (float)Math.Cos(MathUtil.DegToRadFactor * angle);
     }
 
     public static float GetNonCriticalOverhangCos()
     {
         float angle = GetNonCriticalAngle();
-        return -1f * (float)Math.Cos(MathUtil.ozj * angle);
+        return -1f * (float)Math.Cos(MathUtil.DegToRadFactor * angle);
     }
 
     public static void ResetSettingsCache()
@@ -989,7 +989,7 @@ internal static partial class SceneState
                     // second command on the next call.
                     if (lattice.resultScale != Matrix42.IdentityTransform)
                     {
-                        if (lattice.xhd())
+                        if (lattice.IsPartlySelected())
                         {
                             // With no active nodes but some active plates, the plates are moved
                             // instead of the nodes.
@@ -1236,7 +1236,7 @@ internal static partial class SceneState
 
     public static void RefreshActiveObjects()
     {
-        foreach (ObjectGroup part in stlObjects.Where(a => a.atpr))
+        foreach (ObjectGroup part in stlObjects.Where(a => a.IsShown))
         {
             part.DrawChildren();
         }
@@ -1246,7 +1246,7 @@ internal static partial class SceneState
     {
         foreach (ObjectGroup part in stlObjects)
         {
-            if (!part.atpr)
+            if (!part.IsShown)
                 continue;
 
             foreach (MeshModel mesh in part.GetAllMeshes())
@@ -1883,7 +1883,7 @@ internal static partial class SceneState
 
         EnsureMaterialSets();
         previewBuilder.Reset();
-        foreach (ObjectGroup part in stlObjects.Where(a => a.atpr &&
+        foreach (ObjectGroup part in stlObjects.Where(a => a.IsShown &&
                                                            (a.GetAlignment() == DisplayLayer.Support ||
                                                             a.GetAlignment() == DisplayLayer.Leader ||
                                                             a.GetAlignment() == DisplayLayer.Single ||

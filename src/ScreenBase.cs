@@ -205,7 +205,7 @@ internal abstract partial class ScreenBase {
         // leave nothing to flag.
         if (SceneState.selectedObjects.Count > 0) {
             foreach (ObjectGroup obj in SceneState.selectedObjects) {
-                obj.atpr = true;
+                obj.IsShown = true;
             }
             SceneState.selectedObjects.Clear();
         }

@@ -48,17 +48,17 @@ internal sealed class SelectionHelper
     {
         if (
             SceneState.stlObjects
-                .Where(item => item.xhf() && item.GetAlignment() == DisplayLayer.Default && item.atpr)
+                .Where(item => item.GetSelected() && item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .Count() > 0
         ) {return true;}
         if (
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .Count() == 1
             && apply
         ) {
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .First()
                 .__n8fae29cc7ed3650fd0ad1d80(0);
 
@@ -125,12 +125,12 @@ internal sealed class SelectionHelper
     {
         if (
             SceneState.stlObjects
-                .Where(item => item.xhf() && item.GetAlignment() == DisplayLayer.Default && item.atpr)
+                .Where(item => item.GetSelected() && item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .Count() > 1
         ) {return true;}
         if (
             SceneState.stlObjects
-                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.atpr)
+                .Where(item => item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .Count() > 1
             && apply
         ) {
@@ -138,7 +138,7 @@ internal sealed class SelectionHelper
                 SceneState.stlObjects.Where(
                     item =>
                         item.GetAlignment() == DisplayLayer.Default &&
-                        item.atpr))
+                        item.IsShown))
             {
                 stl.__n8fae29cc7ed3650fd0ad1d80(0);
             }

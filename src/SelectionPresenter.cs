@@ -166,7 +166,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
             return;
         }
         // The shell copied from is among the results, not taken.
-        List<ItemRecord> records = ((List<ItemRecord>)result).Where(r => r.acqb).ToList();
+        List<ItemRecord> records = ((List<ItemRecord>)result).Where(r => r.IsAccepted).ToList();
         AppSettings.SetActiveView(new AcceptCommand(new LogCallback(ReportProgress), new CommandCallback(OnSupportsCopied), currentPart, selectedSupports.ToList(), records, splitOption.IsChecked()));
         AppSettings.GetActiveView().Run(false);
     });

@@ -43,10 +43,10 @@ partial class ShaderProgram
         shaders.Add(entry);
     }
     /// <summary>The vertex shader and its attribute names, under the name the programs use.</summary>
-    protected void amhf(string source, string[] attributeNames) => AddVertexShader(source, attributeNames);
+    protected void SetVertexShader(string source, string[] attributeNames) => AddVertexShader(source, attributeNames);
 
     /// <summary>The fragment shader, under the name the programs use.</summary>
-    protected void amhh(string source) => AddFragmentShader(source);
+    protected void SetFragmentShader(string source) => AddFragmentShader(source);
 
     protected void LoadShader(string source, string[] attributeNames) => AddVertexShader(source, attributeNames);
 

@@ -31,7 +31,7 @@ sealed class ShapeCommand : CreationTimestamp, ICommandTarget
     public void Remove()
     {
         items.Remove(item);
-        RenderQueue.Enqueue(item.akje);
+        RenderQueue.Enqueue(item.Renderer);
     }
 
     public string GetDisplayName() => EncodedStringTable.LookupString(-2032522447);

@@ -41,20 +41,20 @@ internal sealed class ShapeToolBase : ScreenBase {
 
         // Clicking a segment already in the list removes it through an undoable command, so the
         // same path is never added twice.
-        if (shapes.Where(shape => shape.akjd == path).Count() > 0) {
-            Polyline existing = shapes.First(shape => shape.akjd == path);
+        if (shapes.Where(shape => shape.points == path).Count() > 0) {
+            Polyline existing = shapes.First(shape => shape.points == path);
             SceneState.undoHistory.RunStep(new UndoableListItem(existing, shapes), false);
             return;
         }
 
         Polyline polyline = new Polyline();
-        polyline.akjc = position;
-        polyline.akjd = path;
-        polyline.akjb = selection.Group;
-        polyline.akje = new ShapeRenderer(EncodedStringTable.LookupString(-2032505119));
+        polyline.elevation = position;
+        polyline.points = path;
+        polyline.part = selection.Group;
+        polyline.Renderer = new ShapeRenderer(EncodedStringTable.LookupString(-2032505119));
         // The renderer gets the curve's render transform and the selection colour at creation
         // time.
-        polyline.akje.SetPolylineData(polyline, curves.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().SelectionColor));
+        polyline.Renderer.SetPolylineData(polyline, curves.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgb(SceneState.GetSettings().SelectionColor));
         // Adding goes through undo history as well, so each toggle can be undone on its own.
         SceneState.undoHistory.RunStep(new ShapeCommand(polyline, shapes), false);
     }
@@ -78,7 +78,7 @@ internal sealed class ShapeToolBase : ScreenBase {
     public override void __n0d77eebadd43114df3d5c2d6() {
         base.__n0d77eebadd43114df3d5c2d6();
         foreach (Polyline shape in shapes) {
-            ShapeRenderer renderer = shape.akje;
+            ShapeRenderer renderer = shape.Renderer;
             // While the scene is busy, renderers only clear their pick state and no mesh is drawn.
             if (SceneState.isBusyFlag) {
                 renderer.ClearPick();
@@ -96,7 +96,7 @@ internal sealed class ShapeToolBase : ScreenBase {
         base.OnExited();
         // On exit, every shape's renderer is queued, one entry per shape.
         foreach (Polyline shape in shapes) {
-            RenderQueue.Enqueue(shape.akje);
+            RenderQueue.Enqueue(shape.Renderer);
         }
     }
 }

@@ -158,31 +158,31 @@ internal sealed class SlaGCodeExporter : ExportTask
                 // Backslashes and underscores are stripped before parsing, so "F\_120" yields 120.
                 // If parsing fails, the reset default stays.
                 if (int.TryParse(text.Replace("F", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    FeedWord = "F" + MathUtil.pak(i, 0, 6);
+                    FeedWord = "F" + MathUtil.ClampValue(i, 0, 6);
             }
             if (text[0].Equals('E'))
             {
                 HasExtrusion = true;
 
                 if (int.TryParse(text.Replace("E", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    MoveWord = "F" + MathUtil.pak(i, 0, 6);
+                    MoveWord = "F" + MathUtil.ClampValue(i, 0, 6);
             }
             if (text[0].Equals('Z'))
             {
                 HasZMove = true;
 
                 if (int.TryParse(text.Replace("Z", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    ZWord = "F" + MathUtil.pak(i, 0, 6);
+                    ZWord = "F" + MathUtil.ClampValue(i, 0, 6);
             }
             if (text[0].Equals('X'))
             {
                 if (int.TryParse(text.Replace("X", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    XWord = "F" + MathUtil.pak(i, 0, 6);
+                    XWord = "F" + MathUtil.ClampValue(i, 0, 6);
             }
             if (text[0].Equals('Y'))
             {
                 if (int.TryParse(text.Replace("Y", string.Empty).Replace("\\", string.Empty).Replace("_", string.Empty), out i))
-                    YWord = "F" + MathUtil.pak(i, 0, 6);
+                    YWord = "F" + MathUtil.ClampValue(i, 0, 6);
             }
         }
     }

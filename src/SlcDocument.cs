@@ -77,9 +77,9 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// </summary>
     public override void RefreshBoxes()
     {
-        BoundingBox bounds = new(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
-        qwm().First().ssa(false);
-        bounds.TransformCorners(qwm().First().ssa(false));
+        BoundingBox bounds = new(qwm().First().GetBounds().GetMin(), qwm().First().GetBounds().GetMax());
+        qwm().First().GetActiveTransform(false);
+        bounds.TransformCorners(qwm().First().GetActiveTransform(false));
         apza(bounds);
         // The second box is given a copy so that moving one box does not move the other.
         apzc(bounds.Clone());

@@ -66,7 +66,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         CompositeGroup group = new CompositeGroup();
         WorkerJob job = (WorkerJob)SceneState.GetActiveWorkspace();
         List<ObjectGroup> parts = SceneState.stlObjects
-            .Where(part => part.xhf())
+            .Where(part => part.GetSelected())
             .Where(part => part.GetAlignment() == DisplayLayer.SliceContours || part.GetAlignment() == DisplayLayer.Svg || part.GetAlignment() == DisplayLayer.Slices)
             .ToList();
         // With no matching part, the job reports failure with a message and the undo history is

@@ -160,11 +160,11 @@ internal sealed class Sphere : VisitorBase
     {
         // Same steps as IntersectsTriangle with vertices and normal read from the mesh by face
         // index; keep both in step when changing either.
-        Vector3 normal = tri.Mesh.sqn(tri.Index);
+        Vector3 normal = tri.Mesh.GetLocalFaceNormal(tri.Index);
 
-        Vector3 d = tri.Mesh.sqx(tri.Index, 0) - this.GetCenter();
-        Vector3 o = tri.Mesh.sqx(tri.Index, 1) - this.GetCenter();
-        Vector3 t = tri.Mesh.sqx(tri.Index, 2) - this.GetCenter();
+        Vector3 d = tri.Mesh.GetCornerPosition(tri.Index, 0) - this.GetCenter();
+        Vector3 o = tri.Mesh.GetCornerPosition(tri.Index, 1) - this.GetCenter();
+        Vector3 t = tri.Mesh.GetCornerPosition(tri.Index, 2) - this.GetCenter();
 
         float radius = this.GetRadius();
         float d_i = radius * radius;

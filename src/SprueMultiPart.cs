@@ -74,15 +74,15 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     public override void OnSettingsChanged(FAttachedObjectSettings settings) {
         FSprueMultiSettings sprueSettings = (FSprueMultiSettings)settings;
         StoreSettings(sprueSettings);
-        foreach (BeamNode node in adtd().Where(n => n.pwi() == SegmentKind.JustSprue)) {
-            node.pxd(sprueSettings.DiameterObject, true);
+        foreach (BeamNode node in adtd().Where(n => n.GetKind() == SegmentKind.JustSprue)) {
+            node.ChangeDiameter(sprueSettings.DiameterObject, true);
         }
         // FirstOrDefault followed by a member call throws when no junction, cross connection or
         // end node exists, so these calls need geometry built by BuildSprueGeometry first.
-        adtd().Where(n => n.pwi() == SegmentKind.Junction).FirstOrDefault().pxd(sprueSettings.DiameterJunction, false);
+        adtd().Where(n => n.GetKind() == SegmentKind.Junction).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterJunction, false);
         Connection cross = adtf().Where(c => c.GetOwner() == LinkKind.CrossConnections).FirstOrDefault();
         cross.ApplyWidth(true, sprueSettings.DiameterMiddle);
         cross.ApplyWidth(false, sprueSettings.DiameterMiddle);
-        adtd().Where(n => n.pwi() == SegmentKind.End).FirstOrDefault().pxd(sprueSettings.DiameterEnd, false);
+        adtd().Where(n => n.GetKind() == SegmentKind.End).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterEnd, false);
     }
 }

@@ -48,7 +48,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		// This assumes the model has at least one mesh; First throws when there are none. The
 		// smoothed copy takes the mesh's place as an undo step.
 		Mesh mesh = model.qwm().First().Duplicate();
-		mesh.sst(message.Crps.Select((Triangle triangle) => triangle.GetIndex()).ToList());
+		mesh.CollectNeighborVertices(message.Crps.Select((Triangle triangle) => triangle.GetIndex()).ToList());
 		mesh.Finish();
 		AppSettings.UndoStack.AddStep(new DocumentJob(model, mesh), false);
 	}

@@ -87,14 +87,14 @@ internal sealed class AmfModelImporter : ModelImporter
                 {
                     // Each 0..1 component is scaled to a byte, so 1.0 gives 255 and 0.5 gives 127
                     // because the cast truncates.
-                    fStl.sqc(new SKColor((byte)(mat.Color.Red * 255), (byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255)));
+                    fStl.SetSafeColor(new SKColor((byte)(mat.Color.Red * 255), (byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255)));
                 }
                 // There is one Triangle2 per collected normal, so face i gets normal i and corners
                 // 3i to 3i+2 of the array added to meshTriangles.
-                fStl.sox(new Triangle2[vertices.Count]);
-                for (int i = 0; i < fStl.sow().Length; i++)
+                fStl.AssignTriangles(new Triangle2[vertices.Count]);
+                for (int i = 0; i < fStl.GetTriangles().Length; i++)
                 {
-                    fStl.sow()[i].Normal = vertices[i];
+                    fStl.GetTriangles()[i].Normal = vertices[i];
                 }
                 // meshTriangles and importedObjects grow together, so their entries at the same
                 // index belong to the same object.
@@ -115,7 +115,7 @@ internal sealed class AmfModelImporter : ModelImporter
                 {
                     // The mesh stays gray unless the volume's material id matches a material.
                     FaceMesh fStl = new FaceMesh(AppSettings.ReserveNextId(objectmesh.Triangles.Count), SKColors.Gray);
-                    fStl.sox(new Triangle2[objectmesh.Triangles.Count]);
+                    fStl.AssignTriangles(new Triangle2[objectmesh.Triangles.Count]);
                     List<Vector3> distinctDbg = new List<Vector3>();
                     int v = 0;
                     foreach (Triangle4 triangle in objectmesh.Triangles)
@@ -123,7 +123,7 @@ internal sealed class AmfModelImporter : ModelImporter
                         Vector3 p = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Z);
                         Vector3 p2 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Z);
                         Vector3 p3 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Z);
-                        fStl.sow()[v].Normal = Vector3.aruw(p2 - p, p3 - p).arui();
+                        fStl.GetTriangles()[v].Normal = Vector3.aruw(p2 - p, p3 - p).arui();
                         distinctDbg.Add(p);
                         distinctDbg.Add(p2);
                         distinctDbg.Add(p3);
@@ -136,7 +136,7 @@ internal sealed class AmfModelImporter : ModelImporter
                     var mat = deserialize.Materials.Where(a => a.Id == objectmesh.Materialid).FirstOrDefault();
                     if (mat != null)
                     {
-                        fStl.sqc(new SKColor((byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255), (byte)(mat.Color.Red * 255)));
+                        fStl.SetSafeColor(new SKColor((byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255), (byte)(mat.Color.Red * 255)));
                     }
                     meshes.Add(fStl);
                 }

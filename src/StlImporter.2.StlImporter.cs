@@ -243,7 +243,7 @@ class ModelStlImporter : ModelImporter
 
         // The normals are assigned only after the NaN filtering, so the mesh and meshTriangles
         // agree in triangle count.
-        cData.sox(normals);
+        cData.AssignTriangles(normals);
 
         // add the arrays to the temp storage
         meshTriangles.Add(tris);
@@ -280,7 +280,7 @@ class ModelStlImporter : ModelImporter
         a_reader.BaseStream.Position = 0;
         FaceMesh cData = new FaceMesh(AppSettings.ReserveNextId(TriCount), AppSettings.NextModelColor());
         tempNorms = new Vector3[3 * TriCount]; //3 vertices/triangle/file
-        cData.sox(new Triangle2[TriCount]); //preallocate the memory
+        cData.AssignTriangles(new Triangle2[TriCount]); //preallocate the memory
 
         int name_lnum = TriCount/30; //dot printing spacing
         int counter = 0;
@@ -291,9 +291,9 @@ class ModelStlImporter : ModelImporter
             string str = a_reader.ReadLine();
             string[] values = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-            cData.sow()[i].Normal.dje_zTB2J43P4_ejd = float.Parse(values[2]);                 //get vector curr float of the triangle
-            cData.sow()[i].Normal.dje_z2TBKPFUF_ejd = float.Parse(values[3]);
-            cData.sow()[i].Normal.Height = float.Parse(values[4]);
+            cData.GetTriangles()[i].Normal.dje_zTB2J43P4_ejd = float.Parse(values[2]);                 //get vector curr float of the triangle
+            cData.GetTriangles()[i].Normal.dje_z2TBKPFUF_ejd = float.Parse(values[3]);
+            cData.GetTriangles()[i].Normal.Height = float.Parse(values[4]);
             a_reader.ReadLine(); //read 'outer loop'
 
             for (int j = 0; j < 3; j++) //<< for every triangle vertex (3)
@@ -307,7 +307,7 @@ class ModelStlImporter : ModelImporter
             }
             if (cancelled)
             {
-                cData.sow()[i].Normal = Vector3.aruw(tempNorms[1+i*3] - tempNorms[i*3], tempNorms[2+i*3] - tempNorms[i*3]).arui();
+                cData.GetTriangles()[i].Normal = Vector3.aruw(tempNorms[1+i*3] - tempNorms[i*3], tempNorms[2+i*3] - tempNorms[i*3]).arui();
             }
             a_reader.ReadLine(); //read 'endloop'
             a_reader.ReadLine(); //read 'endfacet'
@@ -357,7 +357,7 @@ class ModelStlImporter : ModelImporter
         stl_file.BaseStream.Position = 0;
         FaceMesh cData = new FaceMesh(AppSettings.ReserveNextId(i), AppSettings.NextModelColor()); //final mesh
         Vector3[] tris = new Vector3[3 * i]; //3 vertices/triangle/file
-        cData.sox(new Triangle2[i]); //preallocate the memory
+        cData.AssignTriangles(new Triangle2[i]); //preallocate the memory
 
         Vector3 v1 = Vector3.Zero2;
         Vector3 v2 = Vector3.Zero2;
@@ -438,11 +438,11 @@ class ModelStlImporter : ModelImporter
                     // normal of the vertices, just as when recalculation is switched on.
                     if (cancelled || !lineLenghOkay)
                     {
-                        (cData.sow())[fc_num].Normal = Vector3.aruw(v2 - v1, v3 - v1).arui();
+                        (cData.GetTriangles())[fc_num].Normal = Vector3.aruw(v2 - v1, v3 - v1).arui();
                     }
                     else
                     {
-                        (cData.sow())[fc_num].Normal = n;
+                        (cData.GetTriangles())[fc_num].Normal = n;
                     }
 
                     keepReading = false;
@@ -502,8 +502,8 @@ class ModelStlImporter : ModelImporter
                 Mesh meshData = first.Duplicate();
                 meshData.ScaleBy(this.FilterScale, this.FilterScale, this.FilterScale, Vector3.Zero2);
 
-                meshData.sqp();
-                meshData.sqc(AppSettings.GetAppSettings().NodeLineColor);
+                meshData.RecalculateBounds();
+                meshData.SetSafeColor(AppSettings.GetAppSettings().NodeLineColor);
 
                 RenderContext parentmf = AppSettings.LoadedModels.Where(m => m.aseg
                 .ToLower().Equals(this.attachedID.ToLower())).FirstOrDefault();

@@ -117,7 +117,7 @@ sealed class StlcImporter : ImportOperation
                         GetMesh().RecalcTriangleNormals();
                         swBounds.Start();
 
-                        GetMesh().ylp(0, 100, true);
+                        GetMesh().FinishBuild(0, 100, true);
                         swBounds.Stop();
 
                         result = GetMesh();

@@ -74,10 +74,10 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // Every mesh is reset to all flags off, then set visible, active and snapping to angle.
         foreach (Mesh mesh in this.GetChildren())
         {
-            mesh.snd.SetAll(false);
-            mesh.snd.Visible = true;
-            mesh.snd.Active = true;
-            mesh.snd.SnapAngle = true;
+            mesh.GumballStyle.SetAll(false);
+            mesh.GumballStyle.Visible = true;
+            mesh.GumballStyle.Active = true;
+            mesh.GumballStyle.SnapAngle = true;
         }
     }
 
@@ -581,7 +581,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             if (this.GetChildren().Count > 0)
             {
-                this.GetChildren().First().sot(0.3f);
+                this.GetChildren().First().SetOpacity(0.3f);
             }
             if (AppSettings.IsPickingPass)
             {
@@ -590,7 +590,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
         else if (this.GetChildren().Count > 0)
         {
-            this.GetChildren().First().sot(1f);
+            this.GetChildren().First().SetOpacity(1f);
         }
 
         base.__n3834b1840bbaf66500118dee();
@@ -619,7 +619,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             foreach (Mesh mesh in this.GetChildren())
             {
-                mesh.srv(x_dir, z_dir, deg, center, false);
+                mesh.ApplyTransform(x_dir, z_dir, deg, center, false);
             }
         }
     }
@@ -631,7 +631,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             foreach (Mesh mesh in this.GetChildren())
             {
-                mesh.srw(mouseX, mouseY, 0f);
+                mesh.Translate(mouseX, mouseY, 0f);
             }
         }
     }

@@ -87,8 +87,8 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 // The two turns of 45 and 35.264 degrees tilt the ray direction off the axes
                 // toward a space diagonal (35.264 degrees is atan(1/√2)). This keeps rays from
                 // running along axis-aligned faces.
-                grid.TransformPoints(MatrixFactory.jru(45f, 0f, 0f, center));
-                grid.TransformPoints(MatrixFactory.jru(0f, 35.264f, 0f, center));
+                grid.TransformPoints(MatrixFactory.RotateAroundAxis(45f, 0f, 0f, center));
+                grid.TransformPoints(MatrixFactory.RotateAroundAxis(0f, 35.264f, 0f, center));
                 ProgressReporter.amav(5, 100, ResourceStrings2.kzm());
                 // Face labels are computed from the first mesh only, and volumes are summed per
                 // label. Later lookups index these arrays by face index and by label.
@@ -214,8 +214,8 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 {
                     if (GetComponentVolumes()[fl] < 0f)
                     {
-                        float dirResultL = Vector3.aruu(hits[0].HitMesh.sqs(hits[i].TriangleIndex), dir);
-                        float dirResultR = Vector3.aruu(hits[0].HitMesh.sqs(hits[l].TriangleIndex), dir);
+                        float dirResultL = Vector3.aruu(hits[0].HitMesh.GetWorldFaceNormal(hits[i].TriangleIndex), dir);
+                        float dirResultR = Vector3.aruu(hits[0].HitMesh.GetWorldFaceNormal(hits[l].TriangleIndex), dir);
                         // The sign test on the face normals against the ray direction needs hit i
                         // to face along the ray and hit i+1 to face against it.
                         if (dirResultL > 0f && dirResultR < 0f)
@@ -240,14 +240,14 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     public float ComputeWeight(Mesh mesh, int component)
     {
         float total = 0f, area = 0f, height = 0f;
-        for (int i = 0; i < mesh.sow().Length; i++)
+        for (int i = 0; i < mesh.GetTriangles().Length; i++)
         {
             if (GetComponentIds()[i] == component)
             {
-                Vector3 v0 = mesh.srb(mesh.sqx(i, 0));
-                Vector3 v1 = mesh.srb(mesh.sqx(i, 1));
-                Vector3 v2 = mesh.srb(mesh.sqx(i, 2));
-                Vector3 faceNormal = mesh.sqs(i);
+                Vector3 v0 = mesh.ToWorldPoint(mesh.GetCornerPosition(i, 0));
+                Vector3 v1 = mesh.ToWorldPoint(mesh.GetCornerPosition(i, 1));
+                Vector3 v2 = mesh.ToWorldPoint(mesh.GetCornerPosition(i, 2));
+                Vector3 faceNormal = mesh.GetWorldFaceNormal(i);
                 height = faceNormal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + faceNormal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + faceNormal.dje_zTFK5YCCZ_ejd * v0.dje_zTFK5YCCZ_ejd;
                 area = ArrayUtil2.TetrahedronVolume(v0, v1, v2, faceNormal);
                 if (!float.IsNaN(area) && !float.IsNaN(height))

@@ -515,7 +515,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 					AppHost.ajpy().pdd.aacj = plane;
 					AppSettings.ViewOptions.CommitSelection();
 				}
-				Matrix4 placement = MatrixFactory.jrw(plane.srb(plane.StartPoint), plane.sqs(plane.PlaneNormal));
+				Matrix4 placement = MatrixFactory.MirrorMatrix(plane.ToWorldPoint(plane.StartPoint), plane.TransformDirection(plane.PlaneNormal));
 				AppHost.ajpy().pdd.aafr(markerParts[0].GetChildren().First(), placement, previewColor, lineWidth);
 			}
 		}
@@ -839,9 +839,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			return;
 		}
 		SupportPart part = (SupportPart)list[0].Clone();
-		Matrix4 transform = MatrixFactory.jrw(this.planeOrigin, this.planeNormal);
-		part.GetChildren().First().srz(transform);
-		part.GetChildren().First().sre();
+		Matrix4 transform = MatrixFactory.MirrorMatrix(this.planeOrigin, this.planeNormal);
+		part.GetChildren().First().ApplyMatrix(transform);
+		part.GetChildren().First().FlipWinding();
 		ModelCommand command = new ModelCommand(this.model, part);
 		AppSettings.UndoHistory.AddStep(command, false);
 		AppSettings.ResetTool();
@@ -874,7 +874,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (this.profileMesh != null)
 		{
-			this.profileMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
+			this.profileMesh.SetSafeColor(AppSettings.GetAppSettings().NodeLineColor);
 			SupportPart part = new SupportPart(this.model, (Mesh)this.profileMesh, ResourceStrings.GetString(1582389421));
 			ModelCommand command = new ModelCommand(this.model, part);
 			AppSettings.UndoHistory.AddStep(command, false);
@@ -887,8 +887,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		if (AppHost.ajpy().pdd.aacj != null)
 		{
 			PlaneGeometryShape plane = AppHost.ajpy().pdd.aacj;
-			planeOrigin = plane.srb(plane.StartPoint);
-			planeNormal = plane.sqs(plane.PlaneNormal);
+			planeOrigin = plane.ToWorldPoint(plane.StartPoint);
+			planeNormal = plane.TransformDirection(plane.PlaneNormal);
 		}
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -1013,7 +1013,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 					refined.Add(new OutlineNode
 					{
 						aktu = hit.GetCenter(),
-						aktv = hit.HitMesh.sqs(hit.TriangleIndex)
+						aktv = hit.HitMesh.GetWorldFaceNormal(hit.TriangleIndex)
 					});
 				}
 				AppHost.ajpy().pdd.aaft(start, hits[0].GetCenter(), SKColors.Red, 3f);
@@ -1281,7 +1281,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void ApplyOrientation(RenderContext target, float tilt, float turn, float height, bool flip, bool alongX)
 	{
-		Vector3 meshCenter = target.qwm().First().ssn();
+		Vector3 meshCenter = target.qwm().First().GetTransformedCenter();
 		Matrix4 transform = Matrix4.None2;
 		AlignLongestAxis(target, ref transform);
 		// The mesh center is rotated again after the pitch step because AlignRotation and
@@ -1352,18 +1352,18 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			if (secondary == 'y')
 			{
-				transform = transform * MatrixFactory.jru(0f, 90f, 0f, bounds.Center());
+				transform = transform * MatrixFactory.RotateAroundAxis(0f, 90f, 0f, bounds.Center());
 				return;
 			}
-			transform = transform * MatrixFactory.jru(90f, 0f, 0f, bounds.Center());
+			transform = transform * MatrixFactory.RotateAroundAxis(90f, 0f, 0f, bounds.Center());
 			return;
 		}
 		if (longest == 'y')
 		{
-			transform = transform * MatrixFactory.jru(90f, 0f, 0f, bounds.Center());
+			transform = transform * MatrixFactory.RotateAroundAxis(90f, 0f, 0f, bounds.Center());
 			return;
 		}
-		transform = transform * MatrixFactory.jru(0f, 90f, 0f, bounds.Center());
+		transform = transform * MatrixFactory.RotateAroundAxis(0f, 90f, 0f, bounds.Center());
 	}
 
 	/// <summary>
@@ -1403,7 +1403,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (angle > 0f)
 		{
-			transform = transform * MatrixFactory.jru(0f, angle, 0f, bounds.Center());
+			transform = transform * MatrixFactory.RotateAroundAxis(0f, angle, 0f, bounds.Center());
 		}
 	}
 
@@ -1417,7 +1417,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		bounds.TransformCorners(transform);
 		if ((alongX && bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd) || (!alongX && bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().dje_zTB2J43P4_ejd))
 		{
-			transform = transform * MatrixFactory.jru(0f, 0f, 90f, bounds.Center());
+			transform = transform * MatrixFactory.RotateAroundAxis(0f, 0f, 90f, bounds.Center());
 		}
 	}
 
@@ -1442,21 +1442,21 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				if (center.dje_z2TBKPFUF_ejd - boxCenter.dje_z2TBKPFUF_ejd < 0f)
 				{
-					transform = transform * MatrixFactory.jru(-turn, 0f, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(-turn, 0f, 0f, bounds.Center());
 				}
 				else
 				{
-					transform = transform * MatrixFactory.jru(turn, 0f, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(turn, 0f, 0f, bounds.Center());
 				}
 			}
 			if (tilt != 0f)
 			{
 				if (center.dje_zTB2J43P4_ejd - boxCenter.dje_zTB2J43P4_ejd > 0f)
 				{
-					transform = transform * MatrixFactory.jru(0f, tilt, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(0f, tilt, 0f, bounds.Center());
 					return;
 				}
-				transform = transform * MatrixFactory.jru(0f, -tilt, 0f, bounds.Center());
+				transform = transform * MatrixFactory.RotateAroundAxis(0f, -tilt, 0f, bounds.Center());
 				return;
 			}
 		}
@@ -1466,21 +1466,21 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				if (center.dje_zTB2J43P4_ejd - boxCenter.dje_zTB2J43P4_ejd < 0f)
 				{
-					transform = transform * MatrixFactory.jru(0f, turn, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(0f, turn, 0f, bounds.Center());
 				}
 				else
 				{
-					transform = transform * MatrixFactory.jru(0f, -turn, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(0f, -turn, 0f, bounds.Center());
 				}
 			}
 			if (tilt != 0f)
 			{
 				if (center.dje_z2TBKPFUF_ejd - boxCenter.dje_z2TBKPFUF_ejd > 0f)
 				{
-					transform = transform * MatrixFactory.jru(-tilt, 0f, 0f, bounds.Center());
+					transform = transform * MatrixFactory.RotateAroundAxis(-tilt, 0f, 0f, bounds.Center());
 					return;
 				}
-				transform = transform * MatrixFactory.jru(tilt, 0f, 0f, bounds.Center());
+				transform = transform * MatrixFactory.RotateAroundAxis(tilt, 0f, 0f, bounds.Center());
 			}
 		}
 	}
@@ -1498,7 +1498,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return;
 		}
-		transform = transform * MatrixFactory.jrv(0f, 0f, lift);
+		transform = transform * MatrixFactory.FromTranslation(0f, 0f, lift);
 	}
 
 	private bool IsHollowShape()
@@ -1630,7 +1630,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (columnMesh != null)
 		{
-			columnMesh.sqc(AppSettings.GetAppSettings().NodeLineColor);
+			columnMesh.SetSafeColor(AppSettings.GetAppSettings().NodeLineColor);
 			SupportPart part = new SupportPart(model, (Mesh)new FaceMesh(AppSettings.GetAppSettings().NodeLineColor, columnTriangles), ResourceStrings.GetString(1582389414));
 			ModelCommand command = new ModelCommand(model, part);
 			AppSettings.UndoHistory.AddStep(command, false);
@@ -1665,12 +1665,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			return list;
 		}
 		SupportPart upper = parts[0];
-		if (parts[0].GetChildren()[0].srg().Height < parts[1].GetChildren()[0].srg().Height)
+		if (parts[0].GetChildren()[0].GetBoundsCenter().Height < parts[1].GetChildren()[0].GetBoundsCenter().Height)
 		{
 			upper = parts[1];
 		}
 		Vector3[] vertices = upper.GetChildren().First().GetWorldVertices();
-		BoundingBox bounds = upper.GetChildren().First().sqq(null);
+		BoundingBox bounds = upper.GetChildren().First().ComputeBoundingBox(null);
 		AxiralleToor? plane = GeometryIntersection.FitPlane(vertices.ToList());
 		if (!plane.HasValue)
 		{
@@ -1766,7 +1766,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Vector3 lowerNormal = Vector3.Zero2;
 			foreach (SupportPart part in parts)
 			{
-				Vector3 partCenter = part.GetChildren().First().ssn();
+				Vector3 partCenter = part.GetChildren().First().GetTransformedCenter();
 				AxiralleToor? partPlane = GeometryIntersection.FitPlane(part.GetChildren().First().GetWorldVertices().ToList());
 				if (partPlane.HasValue)
 				{
@@ -1869,7 +1869,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		for (int k = 1; k < curvePoints.Count; k++)
 		{
 			List<Vector3> ring = new List<Vector3>();
-			Matrix4 rotation = MatrixFactory.jru(tangents[0], tangents[k], curvePoints[0]);
+			Matrix4 rotation = MatrixFactory.AlignVectorsRotation(tangents[0], tangents[k], curvePoints[0]);
 			foreach (OutlineNode node in nodes)
 			{
 				Vector3 point = node.aktu;
@@ -2104,7 +2104,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				// Every ring is rotated from the start tangent to the local tangent about the ring
 				// center, then moved to the curve point, so the section stays perpendicular to the
 				// path.
-				Matrix4 rotation = MatrixFactory.jru(startTangent, tangent, ringCenter);
+				Matrix4 rotation = MatrixFactory.AlignVectorsRotation(startTangent, tangent, ringCenter);
 				nextRing = new List<Vector3>();
 				foreach (Vector3 point in ring)
 				{
@@ -2323,7 +2323,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		foreach (SupportPart part in GetMarkerParts())
 		{
 			Mesh mesh = part.GetChildren().First();
-			BoundingBox bounds = mesh.sqq(null);
+			BoundingBox bounds = mesh.ComputeBoundingBox(null);
 			Vector3 center = bounds.Center();
 			Vector3 upper = new Vector3(center.arvi(), bounds.GetMax().Height - 5f);
 			center = bounds.Center();
@@ -2338,7 +2338,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				{
 					ray = new Ray(probe + 100f * Vector3.dje_zRVQQR6E7_ejd, probe - (probe + 10f * Vector3.dje_zRVQQR6E7_ejd));
 				}
-				Vector3? hit = mesh.srd(ray);
+				Vector3? hit = mesh.PickPoint(ray);
 				if (hit.HasValue)
 				{
 					ItemModel item = new ItemModel(this.model, hit.Value, Vector3.dje_zB2SFQDCZ_ejd, ResourceStrings.GetString(1582389398) + part.Id.ToString(), null, 0.5f);
@@ -2375,7 +2375,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			Vector3 curvePoint = curve.PointAt(t);
 			Vector3 offset = point - curvePoint;
-			if (Math.Acos((double)(offset.arvi().aqzs() / offset.arue())) * MathUtil.abde > angle && offset.Height > 0f)
+			if (Math.Acos((double)(offset.arvi().aqzs() / offset.arue())) * MathUtil.Rad2Deg > angle && offset.Height > 0f)
 			{
 				return new Vector4(curvePoint, t);
 			}

@@ -5,12 +5,12 @@ internal sealed class SupportFormPanel : ViewportBinder
 	{
 		// The name is applied after the option pair is registered.
 		string name = ResourceStrings.GetString(1582467696);
-		amhf(ResourceStrings.GetString(1582467753), new string[2]
+		SetVertexShader(ResourceStrings.GetString(1582467753), new string[2]
 		{
 			ResourceStrings.GetString(1582458588),
 			ResourceStrings.GetString(1582460361)
 		});
-		amhh(name);
+		SetFragmentShader(name);
 	}
 
 	public void SubmitForm(Matrix4 matrix)

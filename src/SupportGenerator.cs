@@ -912,8 +912,8 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         }
         foreach (Node node in nodes) {
             Vector33 local = node.Position - origin;
-            int column = MathUtil.pak((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
-            int row = MathUtil.pak((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
+            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
+            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
             cells[row * columns + column].segments.Add(node);
         }
         for (int column = 0; column < columns; column++) {
@@ -1189,8 +1189,8 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         }
         foreach (Node node in nodes) {
             Vector33 local = node.Position - origin;
-            int column = MathUtil.pak((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
-            int row = MathUtil.pak((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
+            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
+            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
             cells[row * columns + column].segments.Add(node);
         }
         return cells;

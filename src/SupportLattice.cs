@@ -257,8 +257,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         final.SetSelectedNodes(new List<StructuralMember>());
         final.SetSelectedBeams(new List<NodeLine>());
         final.SetSelectedPlates(new List<BraceElement>());
-        final.xhg(false);
-        final.xhe(false);
+        final.SetSelected(false);
+        final.SetPartlySelected(false);
         // The line renderer is not shared. The copy builds its own the first time it draws in line
         // mode.
         final.mPathRenderer = null;
@@ -395,7 +395,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public void UpdateViewState(ref GumballOptions options)
     {
-        if (xhf() && !xhd())
+        if (GetSelected() && !IsPartlySelected())
         {
             options.SetAll(false);
             return;
@@ -567,18 +567,18 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void Select(uint id)
     {
-        xhg(true);
+        SetSelected(true);
         if (id == 0u)
         {
             GetAllMeshes().ForEach(aMesh => aMesh.Select());
-            xhe(false);
+            SetPartlySelected(false);
             return;
         }
         ElementBase aElement = FindElement(id);
         if (aElement != null)
         {
             aElement.__n8fae29cc7ed3650fd0ad1d80(this);
-            xhe(true);
+            SetPartlySelected(true);
             MarkDirty();
         }
     }
@@ -588,13 +588,13 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void Deselect(uint id = 0u)
     {
-        if (!xhd() && !xhf())
+        if (!IsPartlySelected() && !GetSelected())
         {
             return;
         }
         if (id == 0u)
         {
-            xhg(false);
+            SetSelected(false);
             foreach (MeshModel aMesh in GetAllMeshes())
             {
                 aMesh.Deselect();
@@ -630,7 +630,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             GetActiveNodes().Clear();
             GetActiveBeams().Clear();
             GetActivePlates().Clear();
-            xhe(false);
+            SetPartlySelected(false);
             return;
         }
         DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032455844) + id.ToString() + EncodedStringTable.LookupString(-2032455765));
@@ -666,8 +666,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             GetActiveNodes().Clear();
             GetActiveBeams().Clear();
             GetActivePlates().Clear();
-            xhe(false);
-            xhg(false);
+            SetPartlySelected(false);
+            SetSelected(false);
         }
     }
 
@@ -966,7 +966,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         Matrix42 aTransform = Matrix42.IdentityTransform;
         if (SceneState.objectSelection.TranslateMode)
         {
-            if (!xhd() && GetOwner().xhf())
+            if (!IsPartlySelected() && GetOwner().GetSelected())
             {
                 aTransform = resultScale;
             }
@@ -1334,7 +1334,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= Matrix42.CreateTranslation(offset);
-            if (xhd())
+            if (IsPartlySelected())
             {
                 foreach (StructuralMember aNode in GetActiveNodes())
                 {
@@ -1394,7 +1394,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         if (SceneState.objectSelection.TranslateMode || SceneState.pow)
         {
             resultScale *= aRotation;
-            if (xhd())
+            if (IsPartlySelected())
             {
                 foreach (StructuralMember aNode in GetActiveNodes())
                 {

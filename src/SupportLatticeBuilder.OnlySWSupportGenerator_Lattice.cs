@@ -234,7 +234,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
                     LinkKind.Beam, p, v, -1,
                     ToGeometryKind(settings.Type));
                 // The link that reaches the foot is a cone of settings.Diameter.
-                if (v.pwi() == SegmentKind.Cone)
+                if (v.GetKind() == SegmentKind.Cone)
                 {
                     sSupport0
                         = new Connection(
@@ -299,7 +299,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
                                                         var gSupport
                                                             = new Connection(LinkKind.Beam, vg, v, -1,
                                                                 ToGeometryKind(settings.Type));
-                                                        if (vg.pwi() == SegmentKind.Cone || v.pwi() == SegmentKind.Cone)
+                                                        if (vg.GetKind() == SegmentKind.Cone || v.GetKind() == SegmentKind.Cone)
                                                         {
                                                             gSupport
                                                             = new Connection(LinkKind.Cone, vg, v, settings.Diameter,

@@ -161,7 +161,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         BeamNode currentNode = t.zwu[segmentIndex];
                         BeamNode nextNode = t.zwu[segmentIndex + 1];
                         LinkKind kind = LinkKind.Brace;
-                        if( nextNode.pwi(  ) == SegmentKind.Foot )
+                        if( nextNode.GetKind(  ) == SegmentKind.Foot )
                         {
                             kind = LinkKind.Trunk;
                         }
@@ -214,7 +214,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             // are dropped. For example, joints of 0.8 and 1.0 need both joints at
                             // height 2.0 or more.
                             float minimumHeight = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) ) * 2;
-                            if( startJoint.pwk(  ).Height < minimumHeight || endJoint.pwk(  ).Height < minimumHeight )
+                            if( startJoint.GetPosition(  ).Height < minimumHeight || endJoint.GetPosition(  ).Height < minimumHeight )
                             {
                                 brace.SetActive( true );
                             }
@@ -324,21 +324,21 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     for( int nodeIndex = 0; nodeIndex < adtd(  ).Count; nodeIndex++ )
                     {
                         BeamNode joint = adtd(  )[nodeIndex];
-                        if( joint.pwi(  ) != SegmentKind.Joint || joint.pwu(  ).Count != 2 )
+                        if( joint.GetKind(  ) != SegmentKind.Joint || joint.GetConnections(  ).Count != 2 )
                         {
                             continue;
                         }
 
-                        BeamNode upperNode = joint.pwu(  )[0].GetOppositePoint( joint );
-                        BeamNode lowerNode = joint.pwu(  )[1].GetOppositePoint( joint );
-                        Vector2 upperPosition = upperNode.pwk(  ).arvi(  );
-                        if( ( upperPosition - lowerNode.pwk(  ).arvi(  ) ).aqzs(  ) >= 0.001f )
+                        BeamNode upperNode = joint.GetConnections(  )[0].GetOppositePoint( joint );
+                        BeamNode lowerNode = joint.GetConnections(  )[1].GetOppositePoint( joint );
+                        Vector2 upperPosition = upperNode.GetPosition(  ).arvi(  );
+                        if( ( upperPosition - lowerNode.GetPosition(  ).arvi(  ) ).aqzs(  ) >= 0.001f )
                         {
                             continue;
                         }
 
-                        removedLinks.Add( joint.pwu(  )[0] );
-                        removedLinks.Add( joint.pwu(  )[1] );
+                        removedLinks.Add( joint.GetConnections(  )[0] );
+                        removedLinks.Add( joint.GetConnections(  )[1] );
                         removedJoints.Add( joint );
 
                         Connection bridge = new Connection( LinkKind.Brace, upperNode, lowerNode, -1, Bendable.adud( settings.Type ) );
@@ -346,8 +346,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                         // The old links are taken off the neighbours here; the global lists are
                         // cleaned after the loop.
-                        upperNode.pwu(  ).Remove( joint.pwu(  )[0] );
-                        lowerNode.pwu(  ).Remove( joint.pwu(  )[1] );
+                        upperNode.GetConnections(  ).Remove( joint.GetConnections(  )[0] );
+                        lowerNode.GetConnections(  ).Remove( joint.GetConnections(  )[1] );
                     }
 
                     foreach( Connection removedLink in removedLinks )
@@ -524,7 +524,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         BeamNode closestNode = null;
         foreach( BeamNode node in nodes )
         {
-            Vector3 offset = node.pwk(  ) - filter.TargetPoint;
+            Vector3 offset = node.GetPosition(  ) - filter.TargetPoint;
             float distance = offset.arue(  );
             if( distance < closestDistance )
             {
@@ -552,10 +552,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         }
         StoreSettings( settings );
 
-        foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Contact ) )
+        foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Contact ) )
         {
-            node.pxd( settings.DiameterTop, false );
-            Connection link = node.pwu(  ).FirstOrDefault(  );
+            node.ChangeDiameter( settings.DiameterTop, false );
+            Connection link = node.GetConnections(  ).FirstOrDefault(  );
             if( link == null )
             {
                 continue;
@@ -570,10 +570,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             }
         }
 
-        foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Tip ) )
+        foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Tip ) )
         {
-            node.pxd( settings.DiameterTop, false );
-            Connection link = node.pwu(  ).FirstOrDefault(  );
+            node.ChangeDiameter( settings.DiameterTop, false );
+            Connection link = node.GetConnections(  ).FirstOrDefault(  );
             if( link != null )
             {
                 if( link.GetOwner(  ) == LinkKind.Pair )
@@ -590,19 +590,19 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         if( settings.UseAbsoluteFootDiameters )
         {
             #region set foot segments diameters
-            foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Foot ) )
+            foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
             {
-                node.pxe( settings.DiameterFootBottom, settings.DiameterFootTop, settings.FootHeight );
+                node.Resize( settings.DiameterFootBottom, settings.DiameterFootTop, settings.FootHeight );
             }
             #endregion
         }
         else
         {
             #region set foot segments diameters
-            foreach( BeamNode node in adtd(  ).Where( n => n.pwi(  ) == SegmentKind.Foot ) )
+            foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
             {
                 // Relative feet take 1.4 times the current diameter at the bottom.
-                node.pxe( node.pwm(  ) * 1.4f, node.pwm(  ), settings.FootHeight );
+                node.Resize( node.pwm(  ) * 1.4f, node.pwm(  ), settings.FootHeight );
             }
             #endregion
         }
@@ -614,13 +614,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // The non-contact end of each contact link is the top joint that was built with
             // TopJointThicknessMultiplier. For example, changing the multiplier from 2 to 3 scales
             // it by 1.5.
-            foreach( BeamNode node in link.GetPoints(  ).Where( n => n.pwi(  ) != SegmentKind.Contact ) )
+            foreach( BeamNode node in link.GetPoints(  ).Where( n => n.GetKind(  ) != SegmentKind.Contact ) )
             {
                 if( !rescaledJoints.Add( node ) )
                 {
                     continue;
                 }
-                node.pxc( settings.TopJointThicknessMultiplier / previousSettings.TopJointThicknessMultiplier, true, false );
+                node.Scale( settings.TopJointThicknessMultiplier / previousSettings.TopJointThicknessMultiplier, true, false );
             }
         }
         #endregion
@@ -845,7 +845,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 continue;
             }
 
-            float angle = (float)Math.Atan2( offset.dje_z2TBKPFUF_ejd, offset.dje_zTB2J43P4_ejd ) * MathUtil.abde;
+            float angle = (float)Math.Atan2( offset.dje_z2TBKPFUF_ejd, offset.dje_zTB2J43P4_ejd ) * MathUtil.Rad2Deg;
 
             pillar.zwd.Add( new ValueBand( other, (float)Math.Sqrt( distanceSquared ), bandPoint, angle, settings.Density ) );
         }
@@ -1138,11 +1138,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         foreach( Connection link in adtf(  ) )
         {
-            if( link.GetShape(  ).soq(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
+            if( link.GetShape(  ).GetColor(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
             {
                 continue;
             }
-            if( link.GetHigherEndpoint(  ).pwi(  ) != SegmentKind.Contact )
+            if( link.GetHigherEndpoint(  ).GetKind(  ) != SegmentKind.Contact )
             {
                 pending.Add( link );
             }
@@ -1226,7 +1226,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             SupportLatticeSplitter.PlacementPair pair = new SupportLatticeSplitter.PlacementPair();
             // Highest links are handled first; the list is re-sorted every pass because moving a
             // node can change heights seen by later links.
-            pending = pending.OrderByDescending( c => c.GetHigherEndpoint(  ).pwk(  ).Height ).ToList(  );
+            pending = pending.OrderByDescending( c => c.GetHigherEndpoint(  ).GetPosition(  ).Height ).ToList(  );
 
             Connection current = pending.First(  );
             pending.RemoveAt( 0 );
@@ -1237,13 +1237,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // a radius of 0.6.
             radius = Math.Max( pair.FirstBeam.pwm(  ), pair.SecondBeam.pwm(  ) ) / 2;
             // A link whose segment no longer clashes is recoloured as normal and needs no nudge.
-            if( grid.ClipSegment( pair.FirstBeam.pwk(  ), pair.SecondBeam.pwk(  ), radius, null ) == false )
+            if( grid.ClipSegment( pair.FirstBeam.GetPosition(  ), pair.SecondBeam.GetPosition(  ), radius, null ) == false )
             {
-                current.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+                current.GetShape(  ).SetSafeColor( AppSettings.GetAppSettings(  ).NodeLineColor );
                 continue;
             }
 
-            bool isTipNode = pair.FirstBeam.pwi(  ) == SegmentKind.Tip;
+            bool isTipNode = pair.FirstBeam.GetKind(  ) == SegmentKind.Tip;
             FindNodesAbove( pair.FirstBeam );
             FindNodesBelow( pair.SecondBeam );
             #region gather neighbors
@@ -1260,20 +1260,20 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 // Offsets are multiplied by the node diameter, so offset (0.5, 0, 0) on a 1.2 wide
                 // node shifts it 0.6 along x.
-                Vector3 secondCandidate = pair.SecondBeam.pwk(  ) + ( offsets[index] * pair.SecondBeam.pwm(  ) );
+                Vector3 secondCandidate = pair.SecondBeam.GetPosition(  ) + ( offsets[index] * pair.SecondBeam.pwm(  ) );
                 float secondRadius = pair.SecondBeam.pwm(  );
 
                 bool blocked = false;
                 foreach( BeamNode neighbour in secondNeighbours )
                 {
-                    float horizontalDistance = ( neighbour.pwk(  ).arvi(  ) - secondCandidate.arvi(  ) ).aqzs(  );
-                    float verticalDistance = Math.Abs( neighbour.pwk(  ).Height - secondCandidate.Height );
+                    float horizontalDistance = ( neighbour.GetPosition(  ).arvi(  ) - secondCandidate.arvi(  ) ).aqzs(  );
+                    float verticalDistance = Math.Abs( neighbour.GetPosition(  ).Height - secondCandidate.Height );
                     // A candidate is rejected when some neighbour would sit at an angle flatter
                     // than half of maximumAngle from horizontal. Neighbours exactly level or
                     // exactly overhead are not judged.
                     if( horizontalDistance > 0 && verticalDistance > 0 )
                     {
-                        float angle = (float)Math.Atan( verticalDistance / horizontalDistance ) * MathUtil.abde;
+                        float angle = (float)Math.Atan( verticalDistance / horizontalDistance ) * MathUtil.Rad2Deg;
 
                         // For example, with maximumAngle 60, any neighbour less than 30 degrees
                         // above or below the candidate blocks it.
@@ -1290,14 +1290,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     // table.
                     if( index >= offsets.Length / 2 )
                     {
-                        Vector3 firstCandidate = pair.FirstBeam.pwk(  ) + ( offsets[index] * pair.FirstBeam.pwm(  ) );
+                        Vector3 firstCandidate = pair.FirstBeam.GetPosition(  ) + ( offsets[index] * pair.FirstBeam.pwm(  ) );
                         blocked = false;
                         foreach( BeamNode firstNeighbour in firstNeighbours )
                         {
-                            float horizontal = ( firstNeighbour.pwk(  ).arvi(  ) - firstCandidate.arvi(  ) ).aqzs(  );
-                            float vertical = Math.Abs( firstNeighbour.pwk(  ).Height - firstCandidate.Height );
+                            float horizontal = ( firstNeighbour.GetPosition(  ).arvi(  ) - firstCandidate.arvi(  ) ).aqzs(  );
+                            float vertical = Math.Abs( firstNeighbour.GetPosition(  ).Height - firstCandidate.Height );
                             if( !( horizontal > 0 ) || !( vertical > 0 ) ||
-                                !( (float)Math.Atan( vertical / horizontal ) * MathUtil.abde < ( maximumAngle * .5f ) ) )
+                                !( (float)Math.Atan( vertical / horizontal ) * MathUtil.Rad2Deg < ( maximumAngle * .5f ) ) )
                             {
                                 continue;
                             }
@@ -1316,49 +1316,49 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     // The shift is applied first and then tested. If the segment still clashes,
                     // the same shift is subtracted again, so the nodes end where they began before
                     // the next offset is tried.
-                    pair.SecondBeam.pxb( secondShift, Guid.Empty, false );
+                    pair.SecondBeam.Move( secondShift, Guid.Empty, false );
                     // Tip nodes stay fixed so the contact point on the model does not move.
                     if (index >= offsets.Length / 2 
                         && isTipNode == false )
                     {
-                        pair.FirstBeam.pxb( firstShift, Guid.Empty, false );
+                        pair.FirstBeam.Move( firstShift, Guid.Empty, false );
                     }
-                    if (grid.ClipSegment( pair.FirstBeam.pwk(  ), 
-                        pair.SecondBeam.pwk(  ), radius, null ) )
+                    if (grid.ClipSegment( pair.FirstBeam.GetPosition(  ), 
+                        pair.SecondBeam.GetPosition(  ), radius, null ) )
                     {
-                        pair.SecondBeam.pxb( -secondShift, Guid.Empty, false );
+                        pair.SecondBeam.Move( -secondShift, Guid.Empty, false );
 
                         if( index >= offsets.Length / 2 && isTipNode == false )
                         {
-                            pair.FirstBeam.pxb( -firstShift, Guid.Empty, false );
+                            pair.FirstBeam.Move( -firstShift, Guid.Empty, false );
                         }
                         continue;
                     }
 
-                    current.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+                    current.GetShape(  ).SetSafeColor( AppSettings.GetAppSettings(  ).NodeLineColor );
                     moved = true;
 
                     // After a successful move, the foot under the first node is moved below it in
                     // x and y only, keeping the foot height. If there is no trunk link or no foot
                     // on it, the search stops there.
-                    if ( pair.FirstBeam.pwu(  ).Count( l => l.GetOwner(  ) == LinkKind.Trunk )
+                    if ( pair.FirstBeam.GetConnections(  ).Count( l => l.GetOwner(  ) == LinkKind.Trunk )
                          <= 0 )
                     {
                         break;
                     }
-                    Connection trunk = pair.FirstBeam.pwu(  ).FirstOrDefault( l => l.GetOwner(  ) == LinkKind.Trunk 
+                    Connection trunk = pair.FirstBeam.GetConnections(  ).FirstOrDefault( l => l.GetOwner(  ) == LinkKind.Trunk 
                     );
-                    if( trunk.GetPoints(  ).Count( n => n.pwi(  ) == SegmentKind.Foot ) <=
+                    if( trunk.GetPoints(  ).Count( n => n.GetKind(  ) == SegmentKind.Foot ) <=
                         0 )
                     {
                         break;
                     }
-                    BeamNode foot = trunk.GetPoints(  ).FirstOrDefault( n => n.pwi(  ) == SegmentKind.Foot 
+                    BeamNode foot = trunk.GetPoints(  ).FirstOrDefault( n => n.GetKind(  ) == SegmentKind.Foot 
                     );
-                    Vector3 footOffset = pair.FirstBeam.pwk(  ) - foot.pwk(  );
+                    Vector3 footOffset = pair.FirstBeam.GetPosition(  ) - foot.GetPosition(  );
                     // Zeroing the height keeps the foot on the build plate.
                     footOffset.Height = 0.0f;
-                    foot.pxb( footOffset, Guid.Empty, false );
+                    foot.Move( footOffset, Guid.Empty, false );
                     break;
                 }
             }
@@ -1375,12 +1375,12 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             // Same half-of-larger-diameter radius as in the main loop.
             float linkRadius = ( Math.Max( link.GetPoints(  ).First(  ).pwm(  ), link.GetPoints(  ).Last(  ).pwm(  ) ) / 2 );
             if( grid.ClipSegment( 
-                link.GetPoints(  ).First(  ).pwk(  ), link.GetPoints(  ).Last(  ).pwk(  ), linkRadius, null ) )
+                link.GetPoints(  ).First(  ).GetPosition(  ), link.GetPoints(  ).Last(  ).GetPosition(  ), linkRadius, null ) )
             {
-                link.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).IntersectingSupportColor );
+                link.GetShape(  ).SetSafeColor( AppSettings.GetAppSettings(  ).IntersectingSupportColor );
                 continue;
             }
-            link.GetShape(  ).sqc( AppSettings.GetAppSettings(  ).NodeLineColor );
+            link.GetShape(  ).SetSafeColor( AppSettings.GetAppSettings(  ).NodeLineColor );
         }
     }
 
@@ -1389,7 +1389,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         public Vector3 TargetPoint;
         internal bool MatchesTarget( BeamNode node )
         {
-            if( node.pwk(  ) == TargetPoint )
+            if( node.GetPosition(  ) == TargetPoint )
             {
                 return true;
             }
@@ -1463,7 +1463,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     BeamNode foot = new BeamNode( Owner.GetModel(  ), SegmentKind.Foot, point, topDiameter, bottomDiameter,
                         AnchorKind.None, topDiameter
                     );
-                    foot.pwn( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings ) );
+                    foot.SetSize( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings ) );
 
                     pillar.zwu.Add( foot );
                     pillar.zww = foot;
@@ -1511,11 +1511,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         public BeamNode SecondBeam;
         internal bool IsOtherGuid( BeamNode node )
         {
-            return node.pwe(  ) != FirstBeam.pwe(  );
+            return node.GetId(  ) != FirstBeam.GetId(  );
         }
         internal bool DiffersFromSecond( BeamNode node )
         {
-            return node.pwe(  ) != SecondBeam.pwe(  );
+            return node.GetId(  ) != SecondBeam.GetId(  );
         }
     }
 }

@@ -12,7 +12,7 @@ internal sealed class SupportRebuilder : LayerSourceBase
 
     public override void LoadLayers(List<ObjectGroup> objects, FCore.pelleria.PrintProfile profile)
     {
-        float totalHeight = ModelMath.aecz(objects);
+        float totalHeight = ModelMath.GetMaxHeight(objects);
         float layerHeight = profile == null || profile.LayerThickness <= 0f ? 0.05f : profile.LayerThickness * 0.001f;
         RebuildSlices(profile, totalHeight, layerHeight);
     }

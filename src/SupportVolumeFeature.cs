@@ -78,10 +78,10 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     {
         foreach (Mesh mesh in GetChildren())
         {
-            mesh.snd.SetAll(false);
-            mesh.snd.Visible = true;
-            mesh.snd.Active = true;
-            mesh.snd.SnapAngle = true;
+            mesh.GumballStyle.SetAll(false);
+            mesh.GumballStyle.Visible = true;
+            mesh.GumballStyle.Active = true;
+            mesh.GumballStyle.SnapAngle = true;
         }
     }
 
@@ -135,7 +135,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     {
         foreach (Mesh mesh in GetChildren())
         {
-            mesh.srw(x, y, z);
+            mesh.Translate(x, y, z);
         }
     }
 
@@ -146,7 +146,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         {
             foreach (Mesh mesh in GetChildren())
             {
-                mesh.srv(x, y, z, origin, false);
+                mesh.ApplyTransform(x, y, z, origin, false);
             }
         }
     }

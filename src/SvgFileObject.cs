@@ -63,8 +63,8 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// </summary>
     public override void RefreshBoxes()
     {
-        BoundingBox box = new BoundingBox(qwm().First().spe().GetMin(), qwm().First().spe().GetMax());
-        box.TransformCorners(qwm().First().ssa(false));
+        BoundingBox box = new BoundingBox(qwm().First().GetBounds().GetMin(), qwm().First().GetBounds().GetMax());
+        box.TransformCorners(qwm().First().GetActiveTransform(false));
         apza(box);
         // The second box is a clone so that later transforms of one box do not move the other.
         apzc(box.Clone());

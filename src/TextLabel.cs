@@ -41,12 +41,12 @@ internal sealed class ContentTextLabel : ContentItem
     /// </summary>
     public override SKSize Measure(ContentPanel panel)
     {
-        if (ufj != SKSize.Empty)
+        if (MeasuredSize != SKSize.Empty)
         {
-            return ufj;
+            return MeasuredSize;
         }
 
-        ufj = DrawingHelpers.MeasureWrappedText(ColorPalette.vaa(GetText()), GetText(), panel.GetContentWidth());
-        return ufj;
+        MeasuredSize = DrawingHelpers.MeasureWrappedText(ColorPalette.vaa(GetText()), GetText(), panel.GetContentWidth());
+        return MeasuredSize;
     }
 }

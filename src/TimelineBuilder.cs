@@ -356,9 +356,9 @@ internal sealed class TimelineBuilder
                     // Transforms that allow it run in parallel per layer; the rest run in order,
                     // going top-down when IsProcessed is set, because each call receives the whole
                     // channel list and may read neighbouring layers.
-                    if (runner.Transform.xly() && !runner.Transform.IsProcessed)
+                    if (runner.Transform.IsEnabled() && !runner.Transform.IsProcessed)
                     {
-                        ParallelRunner.ajmu(this.useParallel, this.ParallelEnabled, runner.Transform.xlu(), this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(runner.ApplyTransformAt));
+                        ParallelRunner.ajmu(this.useParallel, this.ParallelEnabled, runner.Transform.GetName(), this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(runner.ApplyTransformAt));
                     }
                     else
                     {
@@ -375,7 +375,7 @@ internal sealed class TimelineBuilder
 
                             if (this.ParallelEnabled)
                             {
-                                ProgressReporter.amav(step, this.Channels.Count, runner.Transform.xlu());
+                                ProgressReporter.amav(step, this.Channels.Count, runner.Transform.GetName());
                             }
                         }
                     }
@@ -594,7 +594,7 @@ internal sealed class TimelineBuilder
 
                     for (int pointIndex = 0; pointIndex < outline.Length; pointIndex++)
                     {
-                        points.Add(GeometryExtensions.ToVector2d(curves.srb(new Vector3(outline[pointIndex], height)).arvi()));
+                        points.Add(GeometryExtensions.ToVector2d(curves.ToWorldPoint(new Vector3(outline[pointIndex], height)).arvi()));
                     }
 
                     // Outlines with fewer than three points enclose no area and are dropped.

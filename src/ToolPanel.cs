@@ -25,7 +25,7 @@ internal sealed class ToolPanel : UserControl
 
     public ToolPanel(string title, SKBitmap icon, bool removable)
     {
-        aexr = removable;
+        IsRemovable = removable;
         Dock = DockStyle.Top;
         Height = HeaderHeight + openHeight;
 
@@ -35,8 +35,8 @@ internal sealed class ToolPanel : UserControl
         tools = new ToolStrip { Dock = DockStyle.Right, GripStyle = ToolStripGripStyle.Hidden, AutoSize = true, BackColor = Color.Transparent };
         toggle = new Button { Dock = DockStyle.Right, Width = HeaderHeight, FlatStyle = FlatStyle.Flat, Text = "-" };
         toggle.FlatAppearance.BorderSize = 0;
-        toggle.Click += (sender, e) => aeyn(!open);
-        titleLabel.DoubleClick += (sender, e) => aeyn(!open);
+        toggle.Click += (sender, e) => SetOpen(!open);
+        titleLabel.DoubleClick += (sender, e) => SetOpen(!open);
         header.Controls.Add(titleLabel);
         header.Controls.Add(tools);
         header.Controls.Add(toggle);
@@ -45,22 +45,22 @@ internal sealed class ToolPanel : UserControl
         body = new Panel { Dock = DockStyle.Fill };
         Controls.Add(body);
         Controls.Add(header);
-        aeyf(icon);
+        SetIcon(icon);
     }
 
     /// <summary>Whether the user may remove the panel.</summary>
-    public bool aexr { get; set; }
+    public bool IsRemovable { get; set; }
 
     public bool IsOpen => open;
 
     /// <summary>Adds a handler run when the panel is opened or closed.</summary>
-    public void aeya(EventHandler handler) => stateChanged += handler;
+    public void AddStateChangedHandler(EventHandler handler) => stateChanged += handler;
 
     /// <summary>Sets whether the panel starts open, without raising the state event.</summary>
-    public void aeyd(bool isOpen) => ApplyOpen(isOpen);
+    public void SetInitiallyOpen(bool isOpen) => ApplyOpen(isOpen);
 
     /// <summary>Adds a tool button to the header.</summary>
-    public void aeye(ToolStripItem button, ToolStripItemAlignment alignment)
+    public void AddToolButton(ToolStripItem button, ToolStripItemAlignment alignment)
     {
         if (button == null)
         {
@@ -70,13 +70,13 @@ internal sealed class ToolPanel : UserControl
         tools.Items.Add(button);
     }
 
-    public void aeyf(SKBitmap icon)
+    public void SetIcon(SKBitmap icon)
     {
         iconBox.Image = icon == null ? null : GraphicsExtensions.ToDrawingBitmap(icon);
     }
 
     /// <summary>Replaces the panel's content control.</summary>
-    public void aeyg(Control control)
+    public void SetContent(Control control)
     {
         body.SuspendLayout();
         body.Controls.Clear();
@@ -90,18 +90,15 @@ internal sealed class ToolPanel : UserControl
     }
 
     /// <summary>Runs when the panel is hidden: it closes.</summary>
-    public void aeyh() => ApplyOpen(false);
-
-    /// <summary>Starts a batch of layout changes.</summary>
-    public void aeyj() => SuspendLayout();
+    public void CloseOnHide() => ApplyOpen(false);
 
     /// <summary>Ends a batch of layout changes.</summary>
-    public void aeyk() => ResumeLayout(true);
+    public void EndLayoutBatch() => ResumeLayout(true);
 
-    public void aeym(string title) => titleLabel.Text = title ?? string.Empty;
+    public void SetTitle(string title) => titleLabel.Text = title ?? string.Empty;
 
     /// <summary>Opens or closes the panel and raises the state event when it changes.</summary>
-    public void aeyn(bool show)
+    public void SetOpen(bool show)
     {
         if (show == open)
         {

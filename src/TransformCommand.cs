@@ -5,7 +5,7 @@ using FCore.objects;
 sealed class TransformCommand : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public CommandResult kbs(TransformSettings settings) => ApplyTransform(settings);
+    public CommandResult RunTransform(TransformSettings settings) => ApplyTransform(settings);
 
     public TransformCommand() : base(ResourceStrings.GetString(1582521745))
     {

@@ -117,7 +117,7 @@ internal sealed class TriangleFactory
             var triangle = new Triangle6(first, second, third);
 
             // When ozy exceeds 90, second and third are swapped to reverse the winding.
-            if (MathUtil.ozy(triangle.GetNormal(), direction) > 90)
+            if (MathUtil.AngleBetween(triangle.GetNormal(), direction) > 90)
                 triangles.Add(new Triangle6(first, third, second));
             else
                 triangles.Add(triangle);

@@ -29,7 +29,7 @@ internal sealed class TriangleSlicer
 
         Mesh transformed = currentTransformations3D;
 
-        Vector33[] points = transformed.hnr();
+        Vector33[] points = transformed.GetWorldVertices();
 
         LightRay cutRay = new LightRay(planeNormal, planePoint);
 
@@ -37,12 +37,12 @@ internal sealed class TriangleSlicer
         {
             // The face's vertices are overwritten with the positions from points, looked up
             // through the zgx indices of face i.
-            var face = new Triangle6(points[transformed.hlp()[i].zgx[0]], points[transformed.hlp()[i].zgx[1]], points[transformed.hlp()[i].zgx[2]]);
-            face.VertexA = points[transformed.hlp()[i].zgx[0]];
-            face.VertexB = points[transformed.hlp()[i].zgx[1]];
-            face.VertexC = points[transformed.hlp()[i].zgx[2]];
+            var face = new Triangle6(points[transformed.GetTriangles()[i].zgx[0]], points[transformed.GetTriangles()[i].zgx[1]], points[transformed.GetTriangles()[i].zgx[2]]);
+            face.VertexA = points[transformed.GetTriangles()[i].zgx[0]];
+            face.VertexB = points[transformed.GetTriangles()[i].zgx[1]];
+            face.VertexC = points[transformed.GetTriangles()[i].zgx[2]];
 
-            var firstVertex = transformed.hlp()[i];
+            var firstVertex = transformed.GetTriangles()[i];
 
             var trianglePlaneRelative = CurveMath.ClassifySides(face, cutRay);
 
@@ -97,7 +97,7 @@ internal sealed class TriangleSlicer
                                 vertex.Index0 = i;
 
                                 vertex.Neighbor0 = 1;
-                                vertex.Index1 = transformed.hlp()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
 
                                 // -1 marks that the second end is a vertex rather than a crossed
                                 // edge.
@@ -116,7 +116,7 @@ internal sealed class TriangleSlicer
                                 var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexB));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 2;
-                                vertex.Index1 = transformed.hlp()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
 
                                 vertex.Neighbor1 = -1;
                                 result.points.Add(vertex);
@@ -134,7 +134,7 @@ internal sealed class TriangleSlicer
                                 var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexC));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 0;
-                                vertex.Index1 = transformed.hlp()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
 
                                 vertex.Neighbor1 = -1;
                                 result.points.Add(vertex);
@@ -172,14 +172,14 @@ internal sealed class TriangleSlicer
                                 if (intersection1To2.Index1 == -1)
                                 {
                                     intersection1To2.Index0 = i;
-                                    intersection1To2.Index1 = transformed.hlp()[i].zgy[j];
+                                    intersection1To2.Index1 = transformed.GetTriangles()[i].zgy[j];
                                     intersection1To2.Start = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
                                         intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
                                     intersection1To2.Neighbor0 = j;
                                 }
                                 else
                                 {
-                                    intersection1To2.Index2 = transformed.hlp()[i].zgy[j];
+                                    intersection1To2.Index2 = transformed.GetTriangles()[i].zgy[j];
                                     intersection1To2.End = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
                                         intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
                                     intersection1To2.Neighbor1 = j;
@@ -255,12 +255,12 @@ internal sealed class TriangleSlicer
         }
 
 
-        Mesh colliderTops = new(result.owner.hlj(), result.redItems);
-        Mesh colliderBottoms = new(result.owner.hlj(), result.greenItems);
+        Mesh colliderTops = new(result.owner.GetColor(), result.redItems);
+        Mesh colliderBottoms = new(result.owner.GetColor(), result.greenItems);
         // The two halves are moved in opposite directions along planeNormal by half of GridSizeMm
         // each; for GridSizeMm 10 that is planeNormal * 5 and planeNormal * -5.
-        colliderTops.hol(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / 2f));
-        colliderBottoms.hol(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / -2f));
+        colliderTops.ApplyMatrix(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / 2f));
+        colliderBottoms.ApplyMatrix(Matrix42.CreateTranslation(planeNormal * SceneState.GetSettings().GridSizeMm / -2f));
         // The upper mesh is added before the lower one.
         result.sources.Add(colliderTops);
         result.sources.Add(colliderBottoms);

@@ -38,7 +38,7 @@ sealed class UndoableListItem : CreationTimestamp, ICommandTarget
     public void Remove3()
     {
         GetItems().Remove(GetItem());
-        RenderQueue.Enqueue(GetItem().akje);
+        RenderQueue.Enqueue(GetItem().Renderer);
     }
 
     public void Restore()

@@ -13,9 +13,9 @@
 		/// <param name="transpose"></param>
 		public void WriteSettings(ref Matrix4 matrix, bool transpose)
 		{
-			if (this.wut >= 0)
+			if (this.UniformLocation >= 0)
 			{
-				AppHost.GetGlDrawSink().SetUniformMatrix4(this.wut, transpose, matrix.Element11(), matrix.Element12(), matrix.Element13(), matrix.Element14(), matrix.Element21(), matrix.Element22(), matrix.Element23(), matrix.Element24(), matrix.Element31(), matrix.Element32(), matrix.Element33(), matrix.Element34(), matrix.Element41(), matrix.Element42(), matrix.Element43(), matrix.Element44());
+				AppHost.GetGlDrawSink().SetUniformMatrix4(this.UniformLocation, transpose, matrix.Element11(), matrix.Element12(), matrix.Element13(), matrix.Element14(), matrix.Element21(), matrix.Element22(), matrix.Element23(), matrix.Element24(), matrix.Element31(), matrix.Element32(), matrix.Element33(), matrix.Element34(), matrix.Element41(), matrix.Element42(), matrix.Element43(), matrix.Element44());
 			}
 		}
 	}

@@ -385,7 +385,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
                     continue;
                 }
                 // A lattice selected as a whole, with no sub-selection, is removed as an object.
-                if (!lattice.xhd())
+                if (!lattice.IsPartlySelected())
                 {
                     batch.AddChild(new ItemRegistration(stlObject, child));
                     continue;

@@ -8,8 +8,8 @@ internal sealed class ViewportController : ViewportBinder
         : base(ResourceStrings.GetString(1582465813))
     {
         string agent = ResourceStrings.GetString(1582465795);
-        amhf(ResourceStrings.GetString(1582468579), new string[1] { ResourceStrings.GetString(1582458588) });
-        amhh(agent);
+        SetVertexShader(ResourceStrings.GetString(1582468579), new string[1] { ResourceStrings.GetString(1582458588) });
+        SetFragmentShader(agent);
     }
 
     public void ApplySettings(Matrix4 agent, Vector4 position, float height)

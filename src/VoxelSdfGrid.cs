@@ -737,9 +737,9 @@ public sealed class VoxelSdfGrid
         Vector33 cellPosition = (position - this.Origin) / this.VoxelSize;
         // Indices are limited to Count - 2 so that GetCell never returns null here and its x + 1
         // reads stay in range.
-        int x = MathUtil.pak((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, this.CountX - 2);
-        int y = MathUtil.pak((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, this.CountY - 2);
-        int z = MathUtil.pak((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, this.CountZ - 2);
+        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, this.CountX - 2);
+        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, this.CountY - 2);
+        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, this.CountZ - 2);
         Vector33 result;
         {
             float minDistance, distance;
@@ -803,12 +803,12 @@ public sealed class VoxelSdfGrid
 
         // get bounding box voxels
         startCell = (clippedStart - this.Origin) / this.VoxelSize; endCell = (clippedEnd - this.Origin) / this.VoxelSize;
-        minX = MathUtil.pak((int)Math.Floor(Math.Min(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
-        maxX = MathUtil.pak((int)Math.Ceiling(Math.Max(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
-        minY = MathUtil.pak((int)Math.Floor(Math.Min(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
-        maxY = MathUtil.pak((int)Math.Ceiling(Math.Max(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
-        minZ = MathUtil.pak((int)Math.Floor(Math.Min(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
-        maxZ = MathUtil.pak((int)Math.Ceiling(Math.Max(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
+        minX = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
+        maxX = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
+        minY = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
+        maxY = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
+        minZ = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
+        maxZ = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
         // The cell loops run from min to max exclusive, so equal bounds would test no cell. For
         // example, ends lying exactly on column 7 give 7..7, which is widened to 7..8, or to 6..7
         // at the last column.
@@ -928,9 +928,9 @@ public sealed class VoxelSdfGrid
         var cellPosition = (position - Origin) / VoxelSize;
         // Indices are limited to Count - 2, so positions outside the grid are extrapolated from
         // the border cell rather than rejected.
-        int x = MathUtil.pak((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, CountX - 2);
-        int y = MathUtil.pak((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, CountY - 2);
-        int z = MathUtil.pak((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, CountZ - 2);
+        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, CountX - 2);
+        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, CountY - 2);
+        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, CountZ - 2);
         var corner = new Vector33(x * VoxelSize, y * VoxelSize, z * VoxelSize) + Origin;
         float value = this.Interpolate(ref position, x, y, z, ref corner, 0);
         return value;
@@ -997,12 +997,12 @@ public sealed class VoxelSdfGrid
                 // The triangle's voxel range is widened by Radius on each side. A local coordinate
                 // from 3.7 to 3.7 with Radius 1 gives indices 2 to 5 before the range is limited
                 // to the grid.
-                int minX = MathUtil.pak((int)MathUtil.pah(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) - this.Radius, 0, this.Owner.CountX - 1);
-                int maxX = MathUtil.pak((int)MathUtil.pai(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) + this.Radius + 1, 0, this.Owner.CountX - 1);
-                int minY = MathUtil.pak((int)MathUtil.pah(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) - this.Radius, 0, this.Owner.CountY - 1);
-                int maxY = MathUtil.pak((int)MathUtil.pai(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) + this.Radius + 1, 0, this.Owner.CountY - 1);
-                int minZ = MathUtil.pak((int)MathUtil.pah(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) - this.Radius, 0, this.Owner.CountZ - 1);
-                int maxZ = MathUtil.pak((int)MathUtil.pai(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) + this.Radius + 1, 0, this.Owner.CountZ - 1);
+                int minX = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) - this.Radius, 0, this.Owner.CountX - 1);
+                int maxX = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) + this.Radius + 1, 0, this.Owner.CountX - 1);
+                int minY = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) - this.Radius, 0, this.Owner.CountY - 1);
+                int maxY = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) + this.Radius + 1, 0, this.Owner.CountY - 1);
+                int minZ = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) - this.Radius, 0, this.Owner.CountZ - 1);
+                int maxZ = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) + this.Radius + 1, 0, this.Owner.CountZ - 1);
                 Vector33 position = Vector33.dje_z45KHDVGK_ejd, diff = Vector33.dje_z45KHDVGK_ejd;
                 float current = float.MaxValue, planeDistance = float.MaxValue, distance = float.MaxValue;
                 for (int z = minZ; z <= maxZ; z++)
@@ -1080,10 +1080,10 @@ public sealed class VoxelSdfGrid
             // Ceiling of the minimum and floor of the maximum keep only the integer (y, z) sample
             // rows that lie within the projected triangle's extent. For y from 2.3 to 5.0, rows 3
             // to 5 are tested.
-            int minY = MathUtil.pak((int)Math.Ceiling(MathUtil.pah(y0, y1, y2)), 0, this.Owner.CountY - 1);
-            int maxY = MathUtil.pak((int)Math.Floor(MathUtil.pai(y0, y1, y2)), 0, this.Owner.CountY - 1);
-            int minZ = MathUtil.pak((int)Math.Ceiling(MathUtil.pah(z0, z1, z2)), 0, this.Owner.CountZ - 1);
-            int maxZ = MathUtil.pak((int)Math.Floor(MathUtil.pai(z0, z1, z2)), 0, this.Owner.CountZ - 1);
+            int minY = MathUtil.ClampValue((int)Math.Ceiling(MathUtil.Min3(y0, y1, y2)), 0, this.Owner.CountY - 1);
+            int maxY = MathUtil.ClampValue((int)Math.Floor(MathUtil.Max3(y0, y1, y2)), 0, this.Owner.CountY - 1);
+            int minZ = MathUtil.ClampValue((int)Math.Ceiling(MathUtil.Min3(z0, z1, z2)), 0, this.Owner.CountZ - 1);
+            int maxZ = MathUtil.ClampValue((int)Math.Floor(MathUtil.Max3(z0, z1, z2)), 0, this.Owner.CountZ - 1);
             for (int z = minZ; z <= maxZ; z++)
             {
                 for (int y = minY; y <= maxY; y++)

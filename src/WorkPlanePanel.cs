@@ -33,11 +33,11 @@ internal sealed class WorkPlanePanel : PersistentControl
         // Other counts leave the plane unplaced.
         if (SceneState.CountActiveObjects() == 1)
         {
-            planeTool.vzm(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
+            planeTool.SetPlane(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
         }
         else if (SceneState.CountSelectionSize() == 1)
         {
-            planeTool.vzm(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
+            planeTool.SetPlane(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
         }
 
         MessageBus.GetInstance().Subscribe<SliceInfo>(new Action<SliceInfo>(OnSliceInfo), GetInstanceId());
@@ -86,7 +86,7 @@ internal sealed class WorkPlanePanel : PersistentControl
             return;
         }
 
-        planeTool.vzn(default(Vector33?), GetPlaneNormal());
+        planeTool.MovePlane(default(Vector33?), GetPlaneNormal());
         RefreshView();
     }
 
@@ -161,7 +161,7 @@ internal sealed class WorkPlanePanel : PersistentControl
             }
 
             // vzo is called only after a successful cut.
-            planeTool.vzo();
+            planeTool.ResetPlane();
         }
 
         SelectionHelper.SetModeOne();

@@ -25,7 +25,7 @@ internal sealed class awn : ScreenBase
     public ObjectGroup GetModel() => model;
 
     /// <summary>Sets the model and the plane; a null point puts the plane through the model's centre.</summary>
-    public void vzm(ObjectGroup value, Vector33? point, Vector33 normal)
+    public void SetPlane(ObjectGroup value, Vector33? point, Vector33 normal)
     {
         model = value;
         hasPoint = point.HasValue;
@@ -34,7 +34,7 @@ internal sealed class awn : ScreenBase
     }
 
     /// <summary>Moves the plane: a null point keeps the current one; a zero normal keeps the old normal.</summary>
-    public void vzn(Vector33? point, Vector33 normal)
+    public void MovePlane(Vector33? point, Vector33 normal)
     {
         if (point.HasValue)
         {
@@ -45,7 +45,7 @@ internal sealed class awn : ScreenBase
     }
 
     /// <summary>Back to the model-centre point and the +Z normal (the model stays).</summary>
-    public void vzo()
+    public void ResetPlane()
     {
         hasPoint = false;
         planePoint = Vector33.Zero;

@@ -4,12 +4,12 @@
 /// </summary>
 public sealed class bxj : ObjectBase, IModelItem
 {
-    public Triangle aexq;
-    public Vector3 aexo;
+    public Triangle Face;
+    public Vector3 Normal;
 
     public bxj(Triangle triangle, Vector3 normal)
     {
-        aexq = triangle;
-        aexo = normal;
+        Face = triangle;
+        Normal = normal;
     }
 }

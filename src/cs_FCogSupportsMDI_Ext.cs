@@ -145,7 +145,7 @@ internal sealed class BaseConnectorCommand : SupportOptionsBase
         /// </summary>
         internal bool Accepts(FCore.objects.ObjectGroup s) 
         {
-            if (!s.xhf()) return false;
+            if (!s.GetSelected()) return false;
             return s.GetAlignment() == DisplayLayer.Model;
         }
     }

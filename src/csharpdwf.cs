@@ -576,7 +576,7 @@ internal sealed class SupportRegionCommand : ElementBase2
                 SetHidden(true);
                 SetReadOnly(true);
                 foreach (RenderContext model in AppSettings.GetRegularModels().Where(m => m.apyk?.GetPlan() != null && m.apyk.GetPlan().IsSupport()))
-                    AppHost.ajpy().pdd.aabv.amqy(model.apyk.GetPlan().GetFaceIndices().Select(i => model.qwm().First().sqw(i, model.Id)).ToList(), false);
+                    AppHost.ajpy().pdd.aabv.amqy(model.apyk.GetPlan().GetFaceIndices().Select(i => model.qwm().First().CreateFaceTriangle(i, model.Id)).ToList(), false);
                 AppHost.ajpy().pem();
             }
             return;

@@ -12,7 +12,7 @@ internal sealed class cuu : PartBase
 
     /// <summary>The bounding box point that is moved onto the pixel grid.</summary>
     [Choice("BoundingBoxPoint", null, typeof(BoundingBoxSideLocation), true)]
-    public BoundingBoxSideLocation asuo
+    public BoundingBoxSideLocation BoundingBoxPoint
     {
         get { return boxPoint; }
         set { boxPoint = value; }
@@ -20,22 +20,10 @@ internal sealed class cuu : PartBase
 
     /// <summary>The grid step in pixels (1 = every pixel).</summary>
     [RangedIntegerField("PixelMultiple", null, 1, 1000, 1, "px", false)]
-    public int asup
+    public int PixelMultiple
     {
         get { return pixelMultiple; }
         set { pixelMultiple = value; }
-    }
-
-    /// <summary>The parts to align (filled by the argument check).</summary>
-    public System.Collections.Generic.List<FCore.objects.RenderContext> xqv
-    {
-        get { return StlObjects; }
-    }
-
-    /// <summary>The linked copies to align.</summary>
-    public System.Collections.Generic.List<FCore.fobject.FLinkedCopy> xqw
-    {
-        get { return LinkedCopies; }
     }
 
     /// <summary>Parses and checks the arguments; false stops the command.</summary>

@@ -28,11 +28,11 @@ internal sealed class daq : PersistentControl
         // Exactly one active object takes precedence; otherwise exactly one selected item is used.
         if (SceneState.CountActiveObjects() == 1)
         {
-            planeTool.vzm(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
+            planeTool.SetPlane(SceneState.GetActiveObjects().First(), default(Vector33?), GetPlaneNormal());
         }
         else if (SceneState.CountSelectionSize() == 1)
         {
-            planeTool.vzm(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
+            planeTool.SetPlane(SceneState.GetSelectionForEdit().First(), default(Vector33?), GetPlaneNormal());
         }
 
         RefreshView();
@@ -60,7 +60,7 @@ internal sealed class daq : PersistentControl
 
     private void OnPlaneChanged(object sender, EventArgs e)
     {
-        planeTool.vzn(default(Vector33?), GetPlaneNormal());
+        planeTool.MovePlane(default(Vector33?), GetPlaneNormal());
         RefreshView();
     }
 
@@ -81,7 +81,7 @@ internal sealed class daq : PersistentControl
             return;
         }
 
-        Matrix42 mirror = MatrixFactory.jrw(planeTool.GetPlanePoint(), planeTool.GetPlaneNormal());
+        Matrix42 mirror = MatrixFactory.MirrorMatrix(planeTool.GetPlanePoint(), planeTool.GetPlaneNormal());
         ExportBatch batch = new ExportBatch(lattice);
         lattice.SplitLattice(ref mirror, true, batch.Parts, batch.Supports, batch.Bases);
         if (batch.HasContent())

@@ -67,9 +67,9 @@ internal sealed class ThickenedMeshBuilder
        MeshModel mesh = new MeshModel(model.GetColor());
        // There are three list entries per triangle.
        mesh.SetTriangles(new Triangle2[list.Count / 3]);
-       mesh.yln(list.ToArray(), 30, 30, true, null);
+       mesh.BuildFromTriangleSoup(list.ToArray(), 30, 30, true, null);
        mesh.RecalcTriangleNormals();
-       mesh.ylp(60, 35, true);
+       mesh.FinishBuild(60, 35, true);
        
        return mesh;
   }

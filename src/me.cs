@@ -20,7 +20,7 @@ internal sealed class me
         this.settings = settings;
     }
 
-    public DialogResult hca()
+    public DialogResult ShowEditor()
     {
         string title = settings == null ? string.Empty : settings.GetTitle();
         using (SupportSettingsEditorForm form = new SupportSettingsEditorForm(title, settings))

@@ -310,7 +310,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.TranslationX = x;
         settings.TranslationY = y;
         settings.TranslationZ = z;
-        CommandRegistry.adnl.kbs(settings);
+        CommandRegistry.adnl.RunTransform(settings);
     }
 
     /// <summary>
@@ -324,7 +324,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.TranslationX = x;
         settings.TranslationY = y;
         settings.TranslationZ = z;
-        CommandRegistry.adnl.kbs(settings);
+        CommandRegistry.adnl.RunTransform(settings);
     }
 
     private void Rotate(float x, float y, float z)
@@ -334,7 +334,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.RotationX = x;
         settings.RotationY = y;
         settings.RotationZ = z;
-        CommandRegistry.adnl.kbs(settings);
+        CommandRegistry.adnl.RunTransform(settings);
     }
 }
 

@@ -220,7 +220,7 @@ internal static class DebugDrawing
 
 	public static void DrawEntity(Mesh model, int toolnum, Guid toolguid)
 	{
-		Triangle vtransform = model.sqw(toolnum, toolguid);
+		Triangle vtransform = model.CreateFaceTriangle(toolnum, toolguid);
 		LineBatch.AddTriangle(vtransform);
 	}
 
@@ -352,7 +352,7 @@ internal static class DebugDrawing
 		}
 		// Order matters: scale first, then the fixed 90 degree tilt, then the facing rotation, and
 		// the move to the label centre last, so rotations happen about the label's own origin.
-		Matrix4 trans = Matrix4.CreateScale(sx, num, 1f) * Matrix4.CreateRotationX(90f * MathUtil.abdd) * Matrix4.CreateRotationX(z * MathUtil.abdd) * Matrix4.CreateRotationZ(angle) * Matrix4.CreateTranslation(centre.dje_zTB2J43P4_ejd, centre.dje_z2TBKPFUF_ejd, centre.dje_zTFK5YCCZ_ejd);
+		Matrix4 trans = Matrix4.CreateScale(sx, num, 1f) * Matrix4.CreateRotationX(90f * MathUtil.Deg2Rad) * Matrix4.CreateRotationX(z * MathUtil.Deg2Rad) * Matrix4.CreateRotationZ(angle) * Matrix4.CreateTranslation(centre.dje_zTB2J43P4_ejd, centre.dje_z2TBKPFUF_ejd, centre.dje_zTFK5YCCZ_ejd);
 		// The texture is bound only around this draw and unbound afterwards so later draws do not
 		// pick it up.
 		image.Apply(true);

@@ -618,29 +618,29 @@ internal sealed class PrintSessionLoader : ImportOperation
                 }
 
                 Mesh mesh = new Mesh(SceneState.NextObjectColor());
-                mesh.hlq(new Triangle2[triangleCount]);
-                mesh.hlo(new Vector33[vertexCount]);
-                mesh.hms();
+                mesh.SetTriangleArray(new Triangle2[triangleCount]);
+                mesh.SetVertexArray(new Vector33[vertexCount]);
+                mesh.ReserveIndices();
                 for (int vertexIndex = 0; vertexIndex < vertexCount; vertexIndex++)
                 {
                     // Doubles are narrowed to float, so coordinates lose precision beyond float
                     // range.
                     Vector33 vertex = new Vector33((float)reader.ReadDouble(), (float)reader.ReadDouble(), (float)reader.ReadDouble());
-                    mesh.hln()[vertexIndex] = vertex;
+                    mesh.GetVertices()[vertexIndex] = vertex;
                     max = Vector33.asyo(vertex, max);
                     min = Vector33.asyn(vertex, min);
                 }
 
                 for (int triangleIndex = 0; triangleIndex < triangleCount; triangleIndex++)
                 {
-                    mesh.hlp()[triangleIndex].zgx[0] = ReadVertexIndex(reader, vertexCount);
-                    mesh.hlp()[triangleIndex].zgx[1] = ReadVertexIndex(reader, vertexCount);
-                    mesh.hlp()[triangleIndex].zgx[2] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].zgx[0] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].zgx[1] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].zgx[2] = ReadVertexIndex(reader, vertexCount);
                 }
 
-                mesh.hly(new BoundingBox2(min, max));
-                mesh.hnc();
-                mesh.ylp(60, 40, true);
+                mesh.SetBoundsFromBox(new BoundingBox2(min, max));
+                mesh.RecomputeNormals();
+                mesh.FinishBuild(60, 40, true);
 
                 return new ObjectGroup(name, mesh);
             }

@@ -66,5 +66,5 @@ public class BaseConnectorJobTests
         Assert.Equal(0, AppSettings.UndoStack.GetCount());
     });
 
-    private static float[] Box(Mesh mesh) => new[] { mesh.spe().Min, mesh.spe().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
+    private static float[] Box(Mesh mesh) => new[] { mesh.GetBounds().Min, mesh.GetBounds().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 2)).ToArray();
 }

@@ -111,8 +111,8 @@ public class EditPositionJobTests
         ObjectGroup plate = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 1f });
         SceneState.stlObjects.Remove(plate);
         var platform = new ObjectThumbnail("closure-plate.stl");
-        platform.xgx().Add(plate.GetMeshes()[0]);
-        platform.mhy();
+        platform.GetMeshes().Add(plate.GetMeshes()[0]);
+        platform.FinishPlacement();
         machine.PlatformStlFileName = platform.GetKey();
         SceneState.thumbnailCache[platform.GetKey()] = platform;
         // The panel closes the outlines under the selected parts (its box ticked by default): a cube stands on the plate.
@@ -144,9 +144,9 @@ public class EditPositionJobTests
         SceneState.stlObjects.Remove(plate);
         SceneState.stlObjects.Remove(peg);
         var platform = new ObjectThumbnail("closure-plate-and-peg.stl");
-        platform.xgx().Add(plate.GetMeshes()[0]);
-        platform.xgx().Add(peg.GetMeshes()[0]);
-        platform.mhy();
+        platform.GetMeshes().Add(plate.GetMeshes()[0]);
+        platform.GetMeshes().Add(peg.GetMeshes()[0]);
+        platform.FinishPlacement();
         machine.PlatformStlFileName = platform.GetKey();
         SceneState.thumbnailCache[platform.GetKey()] = platform;
         // The selected part stands over both outlines.

@@ -18,7 +18,7 @@ public class ExportAuditJobTests
     {
         string path = Path.Combine(Path.GetTempPath(), "ex_" + Path.GetRandomFileName() + extension);
         ObjectGroup cube = FileJobTests.OpenedGroupCube();
-        cube.atpr = true;
+        cube.IsShown = true;
         // A base pad under the part (its 4 mm box mesh from z 0 to 1, under the part's centre).
         if (withPad) cube.GetChildren().Add(new SupportPad(cube, new FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad"));
         var running = typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);

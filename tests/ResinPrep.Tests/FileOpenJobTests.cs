@@ -92,7 +92,7 @@ public class FileOpenJobTests
         ApplyPanel();
         Mesh reduced = Assert.Single(grid.GetMeshes());
         Assert.Equal(16, reduced.GetTriangles().Length);
-        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
+        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.GetBounds().Min.X, reduced.GetBounds().Min.Y, reduced.GetBounds().Max.X, reduced.GetBounds().Max.Y });
     });
 
     [Fact]
@@ -112,7 +112,7 @@ public class FileOpenJobTests
         finally { AppSettings.GetSettings().FinishInfillShowTip = tip; }
         // The rays' lines (1 mm thick, 8 mm apart) joined in one mesh that spans the cavity only.
         Mesh lines = Assert.Single(Assert.Single(box.GetChildren()).GetChildren());
-        Assert.Equal(new[] { 4.5f, 15.5f }, new[] { lines.spe().Min.X, lines.spe().Max.Z }.Select(v => (float)System.Math.Round(v, 3)));
+        Assert.Equal(new[] { 4.5f, 15.5f }, new[] { lines.GetBounds().Min.X, lines.GetBounds().Max.Z }.Select(v => (float)System.Math.Round(v, 3)));
         AppSettings.UndoStack.Undo();
         Assert.Empty(box.GetChildren());
     });

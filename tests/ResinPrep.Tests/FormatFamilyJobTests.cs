@@ -160,7 +160,7 @@ public class FormatFamilyJobTests : IDisposable
         PrintJob job = Write(SliceFormat.PRZ);
         Assert.EndsWith(EncodedStringTable.LookupString(-2032528830), job.Path);
         var read = Read(new GooFormat(job.Path));
-        Assert.Equal(new[] { 20f, 120f, 80f, 0.1f }, new[] { read.LayerTotal, read.alya, read.alyb, read.LayerHeight });
+        Assert.Equal(new[] { 20f, 120f, 80f, 0.1f }, new[] { read.LayerTotal, read.ResolutionX, read.ResolutionY, read.LayerHeight });
         Assert.Equal(100, Lit(read, 10));
     }
 

@@ -195,7 +195,7 @@ public class FormatJobTests : IDisposable
         Assert.Equal(new byte[] { 100, 0, 80, 0 }, file.Skip(values + 4).Take(4).ToArray());
 
         var read = Read(new GooFormat(job.Path));
-        Assert.Equal(new[] { 20f, 100f, 80f, 50f, 40f, 1f }, new[] { read.LayerTotal, read.alya, read.alyb, read.SizeX, read.SizeY, read.LayerHeight });
+        Assert.Equal(new[] { 20f, 100f, 80f, 50f, 40f, 1f }, new[] { read.LayerTotal, read.ResolutionX, read.ResolutionY, read.SizeX, read.SizeY, read.LayerHeight });
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(new[] { 30f, 2.5f }, new[] { ((RleLayer)read.Slices[2]).GetExposureTime(), ((RleLayer)read.Slices[3]).GetExposureTime() });
         Assert.Equal(1600, Lit(read, 10));

@@ -77,7 +77,7 @@ public class HandoffJobTests
         bool console = AppStartup.consoleMode;
         Machine machine = SceneState.GetMachine();
         CommandRouter router = AppStartup.GetCommandRouter();
-        var (part, scene) = (new FCore.objects.ObjectGroup("part") { atpr = true }, SceneState.stlObjects.ToList());
+        var (part, scene) = (new FCore.objects.ObjectGroup("part") { IsShown = true }, SceneState.stlObjects.ToList());
         SceneState.stlObjects.Clear();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
         AppStartup.SetCommandRouter(new CommandRouter());

@@ -46,7 +46,7 @@ public class MeshRepairJobTests
         // The top (faces 2 and 3) and the front (faces 4 and 5) taken out: one hole bent over an edge.
         MeshModel mesh = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
         mesh.SetTriangles(mesh.Triangles.Where((t, i) => i < 2 || i > 5).ToArray());
-        mesh.ylz();
+        mesh.CheckEdges();
         Assert.Equal(6, mesh.SelectedEdges.Count);
         Assert.Empty(mesh.ContourLoops);
         Assert.Equal(6, Assert.Single(mesh.ClosedContours).Count);

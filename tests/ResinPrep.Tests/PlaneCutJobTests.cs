@@ -23,7 +23,7 @@ public class PlaneCutJobTests
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         // The finish step a loaded mesh gets (ObjectGroup.ApplyPoints): adjacency and neighbour links.
-        cube.GetMeshes()[0].ylp(0, 0, false);
+        cube.GetMeshes()[0].FinishBuild(0, 0, false);
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(PlaneCutCommand)).RaiseChanged();
         var panel = Assert.IsType<WorkPlanePanel>(window.maf());

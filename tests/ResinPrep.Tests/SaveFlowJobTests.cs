@@ -13,7 +13,7 @@ public class SaveFlowJobTests
         SceneState.undoHistory = new ProfileRegistry();
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         SceneState.stlObjects.Remove(cube);
-        cube.atpr = true; // on the platform, as an import leaves it
+        cube.IsShown = true; // on the platform, as an import leaves it
         SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
         FileWorkflow.SetCurrentFilePath(path);
     }

@@ -131,7 +131,7 @@ public class SceneJobTests
             Mesh after = Assert.Single(model.qwm());
             Assert.NotSame(before, after);
             Assert.Equal(12, after.GetTriangles().Length);
-            Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.spe().Min.X, after.spe().Min.Y, after.spe().Min.Z, after.spe().Max.X, after.spe().Max.Y, after.spe().Max.Z });
+            Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.GetBounds().Min.X, after.GetBounds().Min.Y, after.GetBounds().Min.Z, after.GetBounds().Max.X, after.GetBounds().Max.Y, after.GetBounds().Max.Z });
             job.Output.wwh().Stop();
             Assert.Same(before, Assert.Single(model.qwm()));
 
@@ -261,11 +261,11 @@ public class SceneJobTests
     public void PlaneCutSplitsACubeAtThePlane()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-        cube.GetMeshes()[0].ylp(0, 0, false);
+        cube.GetMeshes()[0].FinishBuild(0, 0, false);
         PageOverlay result = TriangleSlicer.SliceTriangles(cube, new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, 1f), new Mesh(cube.GetMeshes()[0]), false);
         Assert.False(result.isActive);
         Assert.Equal(2, result.sources.Count);
-        Assert.Equal(new[] { 0f, 4f, 4f, 10f }, result.sources.SelectMany(m => new[] { m.spe().Min.Z, m.spe().Max.Z }).OrderBy(z => z).ToArray());
+        Assert.Equal(new[] { 0f, 4f, 4f, 10f }, result.sources.SelectMany(m => new[] { m.GetBounds().Min.Z, m.GetBounds().Max.Z }).OrderBy(z => z).ToArray());
     }
 
     [Fact]
@@ -514,7 +514,7 @@ public class SceneJobTests
 
         Assert.Same(part, Assert.Single(AppSettings.LoadedModels));
         Mesh support = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(part.GetChildren())).GetChildren());
-        Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 10f }, new[] { support.spe().Min.X, support.spe().Min.Y, support.spe().Min.Z, support.spe().Max.X, support.spe().Max.Y, support.spe().Max.Z });
+        Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 10f }, new[] { support.GetBounds().Min.X, support.GetBounds().Min.Y, support.GetBounds().Min.Z, support.GetBounds().Max.X, support.GetBounds().Max.Y, support.GetBounds().Max.Z });
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Equal(new[] { part, post }, AppSettings.LoadedModels);
@@ -661,8 +661,8 @@ public class SceneJobTests
             // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
             cube.OffsetBy(0.2f, 0.3f, 0f);
             cube.RefreshBoxes();
-            var options = new cuu { asuo = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, asup = 5 };
-            options.xqv.Add(cube);
+            var options = new cuu { BoundingBoxPoint = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, PixelMultiple = 5 };
+            options.StlObjects.Add(cube);
             Assert.Equal(CommandResult.Success, new PixelAlignCommand().AlignObjects(options));
             Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));
         }
@@ -730,7 +730,7 @@ public class SceneJobTests
         AppSettings.UndoStack.Push((SupportBatch)result, false);
         Mesh reduced = Assert.Single(grid.GetMeshes());
         Assert.Equal(16, reduced.GetTriangles().Length);
-        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.spe().Min.X, reduced.spe().Min.Y, reduced.spe().Max.X, reduced.spe().Max.Y });
+        Assert.Equal(new[] { 0f, 0f, 10f, 10f }, new[] { reduced.GetBounds().Min.X, reduced.GetBounds().Min.Y, reduced.GetBounds().Max.X, reduced.GetBounds().Max.Y });
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(grid.GetMeshes()));
     });
@@ -783,8 +783,8 @@ public class SceneJobTests
         Mesh wrap = Assert.Single(cube.GetMeshes());
         Assert.NotSame(before, wrap);
         Assert.True(wrap.GetTriangles().Length > 12);
-        Assert.All(new[] { wrap.spe().Min.X, wrap.spe().Min.Y, wrap.spe().Min.Z }, v => Assert.Equal(-1f, v, 0.3f));
-        Assert.All(new[] { wrap.spe().Max.X, wrap.spe().Max.Y, wrap.spe().Max.Z }, v => Assert.Equal(11f, v, 0.3f));
+        Assert.All(new[] { wrap.GetBounds().Min.X, wrap.GetBounds().Min.Y, wrap.GetBounds().Min.Z }, v => Assert.Equal(-1f, v, 0.3f));
+        Assert.All(new[] { wrap.GetBounds().Max.X, wrap.GetBounds().Max.Y, wrap.GetBounds().Max.Z }, v => Assert.Equal(11f, v, 0.3f));
         AppSettings.UndoStack.Undo();
         Assert.Same(before, Assert.Single(cube.GetMeshes()));
     });
@@ -807,7 +807,7 @@ public class SceneJobTests
         Mesh closed = Assert.Single(cube.GetMeshes());
         Assert.Equal(12, closed.GetTriangles().Length);
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, Box(cube));
-        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, new[] { closed.spe().Min, closed.spe().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }));
+        Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 10f }, new[] { closed.GetBounds().Min, closed.GetBounds().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }));
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
         Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
@@ -838,11 +838,11 @@ public class SceneJobTests
         Mesh text = Assert.Single(Assert.IsType<SupportPart>(Assert.Single(cube.GetChildren())).GetChildren());
         Assert.NotEmpty(text.GetTriangles());
         // 1 mm deep, half sunk into the top so the letters join the part.
-        Assert.Equal(new[] { 9.5f, 10.5f }, new[] { text.spe().Min.Z, text.spe().Max.Z }.Select(v => (float)Math.Round(v, 2)));
+        Assert.Equal(new[] { 9.5f, 10.5f }, new[] { text.GetBounds().Min.Z, text.GetBounds().Max.Z }.Select(v => (float)Math.Round(v, 2)));
         // 4 mm high across the line; the first letter centred on x = 4, the second one spacing further.
-        Assert.Equal(4f, text.spe().Max.Y - text.spe().Min.Y, 2);
-        Assert.InRange(text.spe().Min.X, 3f, 4f);
-        Assert.InRange(text.spe().Max.X, 5f, 7f);
+        Assert.Equal(4f, text.GetBounds().Max.Y - text.GetBounds().Min.Y, 2);
+        Assert.InRange(text.GetBounds().Min.X, 3f, 4f);
+        Assert.InRange(text.GetBounds().Max.X, 5f, 7f);
         AppSettings.UndoStack.Undo();
         Assert.Empty(cube.GetChildren());
     });
@@ -944,7 +944,7 @@ public class SceneJobTests
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
-        AppSettings.UndoHistory.AddStep(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().sqw(i, model.Id)).ToList(), false));
+        AppSettings.UndoHistory.AddStep(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().CreateFaceTriangle(i, model.Id)).ToList(), false));
 
     [Fact]
     public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>

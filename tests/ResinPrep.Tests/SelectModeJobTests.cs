@@ -24,7 +24,7 @@ public class SelectModeJobTests
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         // Finished as an importer finishes a loaded mesh: each facet knows its edge neighbours.
-        cube.GetMeshes()[0].ylp(0, 0, false);
+        cube.GetMeshes()[0].FinishBuild(0, 0, false);
         try
         {
             AppHost.FindCommand(nameof(SelectionCommand)).RaiseChanged();

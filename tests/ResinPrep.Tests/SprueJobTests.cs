@@ -159,7 +159,7 @@ public class SprueJobTests
         var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
         mesh.SetVertices(new[] { new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0f, 1f, 0f), new Vector3(1f, 1f, 0f) });
         mesh.SetTriangles(new[] { new Triangle2(0, 1, 2, default(Vector3)), new Triangle2(2, 1, 3, default(Vector3)), new Triangle2(1, 1, 3, default(Vector3)) });
-        mesh.ylp(0, 0, false);
+        mesh.FinishBuild(0, 0, false);
 
         Triangle2[] t = mesh.GetTriangles();
         Assert.Equal(new[] { -1, 1, -1, 0, 2, -1, -1, 1, 1 }, new[] { t[0].Neighbors[0], t[0].Neighbors[1], t[0].Neighbors[2], t[1].Neighbors[0], t[1].Neighbors[1], t[1].Neighbors[2], t[2].Neighbors[0], t[2].Neighbors[1], t[2].Neighbors[2] });

@@ -16,7 +16,7 @@ public class SupportEditAuditJobTests
         ObjectGroup a = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         ObjectGroup b = WindowJobTests.SelectedCube(new[] { 20f, 0f, 0f }, new[] { 30f, 20f, 10f });
         ObjectGroup loose = WindowJobTests.SelectedCube(new[] { 40f, 0f, 0f }, new[] { 50f, 10f, 10f });
-        loose.xhg(false);
+        loose.SetSelected(false);
         // Selected, but a generated part (a floor), not a model part.
         ObjectGroup floor = WindowJobTests.SelectedCube(new[] { 60f, 0f, 0f }, new[] { 70f, 10f, 1f });
         floor.SetAlignment(DisplayLayer.Generated);

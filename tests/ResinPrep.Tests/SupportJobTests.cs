@@ -242,7 +242,7 @@ public class SupportJobTests : System.IDisposable
             Assert.Equal("part_s_1.stl", attached.Name);
             Mesh mesh = Assert.Single(attached.GetChildren());
             Assert.Equal(12, mesh.GetTriangles().Length);
-            Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 5f }, new[] { mesh.spe().Min.X, mesh.spe().Min.Y, mesh.spe().Min.Z, mesh.spe().Max.X, mesh.spe().Max.Y, mesh.spe().Max.Z });
+            Assert.Equal(new[] { 4f, 4f, 0f, 6f, 6f, 5f }, new[] { mesh.GetBounds().Min.X, mesh.GetBounds().Min.Y, mesh.GetBounds().Min.Z, mesh.GetBounds().Max.X, mesh.GetBounds().Max.Y, mesh.GetBounds().Max.Z });
         }
         finally
         {
@@ -262,7 +262,7 @@ public class SupportJobTests : System.IDisposable
         mesh.SetVertices(corners.Select(c => new Vector3(c.X, c.Y, c.Z - lowest + 10f)).ToArray());
         mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
         mesh.RecalcTriangleNormals();
-        mesh.ylp(0, 0, false);
+        mesh.FinishBuild(0, 0, false);
         var part = new ObjectGroup("plate");
         part.GetMeshes().Add(mesh);
         part.SetPrimaryBounds(new BoundingBox2(mesh.GetBounds().GetMin(), mesh.GetBounds().GetMax()));
@@ -405,7 +405,7 @@ public class SupportJobTests : System.IDisposable
         try
         {
             AttachedObjectGroup support = Assert.Single(part.GetChildren());
-            part.atpr = true;
+            part.IsShown = true;
             AppStartup.consoleMode = true;
             System.Console.SetIn(new StringReader("n\ny\n"));
             new DeleteSupportsCommand().Refresh();
@@ -455,7 +455,7 @@ public class SupportJobTests : System.IDisposable
         SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
         Pick(part, new Vector3(5f, 5f, 10f), Down);
         Pick(part, new Vector3(5f, 5f, 10.2f), new Vector3(0f, 0f, 1f));
-        new InternalPropsCommand().vhl();
+        new InternalPropsCommand().BuildInternalProp();
 
         var lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
         float depth = machine.supportprofiles[0].SupportInternalPropSettings.TipContactDepth;

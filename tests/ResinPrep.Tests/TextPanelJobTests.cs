@@ -66,5 +66,5 @@ public class TextPanelJobTests
 
     /// <summary>Measures of the bounds of the text: the one mesh of the part's one support part.</summary>
     private static float[] Bounds(RenderContext part, Func<BoundingBox, float[]> measures) =>
-        measures(Assert.Single(Assert.IsType<SupportPart>(Assert.Single(part.GetChildren())).GetChildren()).spe()).Select(v => (float)Math.Round(v, 2)).ToArray();
+        measures(Assert.Single(Assert.IsType<SupportPart>(Assert.Single(part.GetChildren())).GetChildren()).GetBounds()).Select(v => (float)Math.Round(v, 2)).ToArray();
 }

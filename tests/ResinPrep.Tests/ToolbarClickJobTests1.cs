@@ -96,6 +96,6 @@ public class ToolbarClickJobTests1
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         Mesh wrap = Assert.Single(cube.GetMeshes());
         Assert.NotSame(before, wrap);
-        Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f }, new[] { wrap.spe().Min, wrap.spe().Max }.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(v => (float)Math.Round(v, 1)));
+        Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f }, new[] { wrap.GetBounds().Min, wrap.GetBounds().Max }.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(v => (float)Math.Round(v, 1)));
     });
 }

@@ -63,7 +63,7 @@ public class ViewGapJobTests
             ((EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, EventArgs.Empty);
             // After the cube's 12 faces, Bendable's normal branch: each node's sphere, then each strut's cylinder, as triangles, and no dots.
             var triangles = noted.Calls.Where(c => (string)c[0] == "DrawArrays" && (DrawMode)c[1] == DrawMode.Triangles).Select(c => (int)c[3]).ToList();
-            var meshes = support.Nodes().Where(n => n.pwo()).Select(n => n.pww()).Concat(support.Segments().Where(s => s.GetActive()).Select(s => s.GetShape()));
+            var meshes = support.Nodes().Where(n => n.IsEnabled()).Select(n => n.GetMesh()).Concat(support.Segments().Where(s => s.GetActive()).Select(s => s.GetShape()));
             Assert.Equal(meshes.Select(m => 3 * m.GetTriangleCount()), triangles.Skip(triangles.IndexOf(36) + 1).Take(5));
             Assert.DoesNotContain(noted.Calls, c => (string)c[0] == "DrawArrays" && (DrawMode)c[1] == DrawMode.Points);
         }

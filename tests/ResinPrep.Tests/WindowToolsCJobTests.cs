@@ -80,7 +80,7 @@ public class WindowToolsCJobTests
         Assert.IsType<SmoothingPanel>(AppHost.GetToolHost().PeekActiveTool());
         // The brush over top facet 2 (corners 4, 5, 6), as the brush tool publishes the facets under it: each corner moves to
         // the mean of its neighbours (corner 4, at -10, -10, 20 on the centred cube, to the mean of 0, 3, 5, 6 and 7).
-        EventBus.Instance().Register(new CrpListWrapper(new System.Collections.Generic.List<Triangle> { cube.qwm().First().sqw(2, cube.Id) }));
+        EventBus.Instance().Register(new CrpListWrapper(new System.Collections.Generic.List<Triangle> { cube.qwm().First().CreateFaceTriangle(2, cube.Id) }));
         Vector3[] corners = cube.qwm().First().GetWorldVertices();
         Assert.Equal(new[] { -2f, 2f, 12f, 0f, -5f, 10f, 2f, -2f, 12f }, corners.Skip(4).Take(3).SelectMany(c => new[] { c.X, c.Y, c.Z }).Select(v => (float)Math.Round(v, 2)));
         // Corner 7 and the bottom still span the cube: its size and facets stay.

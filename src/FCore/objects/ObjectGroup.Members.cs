@@ -102,6 +102,6 @@ namespace FCore.objects
         /// <summary>
         /// Parts can be edited (moved, cut, supported) unless they are hidden.
         /// </summary>
-        public bool PartsEditable => atpr;
+        public bool PartsEditable => IsShown;
     }
 }
