@@ -5,9 +5,9 @@ using System.Diagnostics;
 internal sealed class StlLinkExporter : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public bool ajvq { get => ExportPending; set => ExportPending = value; }
+    public bool IsExportPending { get => ExportPending; set => ExportPending = value; }
 
-    public void ajvt() => LaunchStlLink();
+    public void StartStlLink() => LaunchStlLink();
 
     public bool ExportPending = false;
 

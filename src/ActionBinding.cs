@@ -38,7 +38,7 @@ internal sealed class ActionBinding
     }
 
     /// <summary>Sends the value (the name older shader classes use).</summary>
-    public void anbb<T>(ref T value) where T : struct
+    public void SetUniform<T>(ref T value) where T : struct
     {
         Bind(ref value);
     }

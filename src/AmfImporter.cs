@@ -100,7 +100,7 @@ internal sealed class AmfImporter : ImportOperation
                 me.SetTriangleArray(new Triangle2[meshatt.Count]);
                 for (int i = 0; i < me.GetTriangles().Length; i++)
                 {
-                    me.GetTriangles()[i].zgw = meshatt[i];
+                    me.GetTriangles()[i].FaceNormal = meshatt[i];
                 }
                 // Vertex positions are stored in MeshTriangles rather than on the mesh, which is
                 // why HasMeshData stays true here.
@@ -136,7 +136,7 @@ internal sealed class AmfImporter : ImportOperation
                         Vector33 p1 = new(c1.X, c1.Y, c1.Z);
                         Vector33 p2 = new(c2.X, c2.Y, c2.Z);
                         Vector33 p3 = new(c3.X, c3.Y, c3.Z);
-                        me.GetTriangles()[currentvert].zgw = Vector33.asyu(p2 - p1, p3 - p1).asyi();
+                        me.GetTriangles()[currentvert].FaceNormal = Vector33.asyu(p2 - p1, p3 - p1).asyi();
                         meshvert.Add(p1);
                         meshvert.Add(p2);
                         meshvert.Add(p3);

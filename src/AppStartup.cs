@@ -503,7 +503,7 @@ internal static partial class AppStartup
         // always stays first. The startup list has no "auto" entry.
         List<TemplateEntry> list1 = GetMachineLinks().OrderBy(a => a.GetSlug()).ToList();
         SetMachineLinks(list1);
-        GetMachineLinks().Insert(0, new TemplateEntry(ColorPalette.uvg(), "auto"));
+        GetMachineLinks().Insert(0, new TemplateEntry(ColorPalette.GetMissingText(), "auto"));
         GetProfileLinks().Add(new TemplateEntry("French", "fr"));
         GetProfileLinks().Add(new TemplateEntry("English", "en"));
         GetProfileLinks().Add(new TemplateEntry("German", "de"));
@@ -517,7 +517,7 @@ internal static partial class AppStartup
         GetProfileLinks().Add(new TemplateEntry("Korean", "ko"));
         List<TemplateEntry> list2 = GetProfileLinks().OrderBy(a => a.GetSlug()).ToList();
         SetProfileLinks(list2);
-        GetProfileLinks().Insert(0, new TemplateEntry(ColorPalette.uvg(), "auto"));
+        GetProfileLinks().Insert(0, new TemplateEntry(ColorPalette.GetMissingText(), "auto"));
         GetStartupLinks().Add(new TemplateEntry("English", "en"));
         GetStartupLinks().Add(new TemplateEntry("German", "de"));
         GetStartupLinks().Add(new TemplateEntry("Italian", "it"));

@@ -14,7 +14,7 @@ internal sealed class ArrowIcon2 : IconDrawer
 			new SkiaSharp.SKPoint(0.95f, 0.45f),
 			new SkiaSharp.SKPoint(0.7f, 0.8f)
 		};
-		SkiaSharp.SKColor color = ColorPalette.uzq();
+		SkiaSharp.SKColor color = ColorPalette.GetHeaderFillColor();
 		bool useColorFromIcons = false;
 		string text = EncodedStringTable.LookupString(-2032505798);
 		float penWidth = 1f;

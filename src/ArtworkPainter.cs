@@ -8,7 +8,7 @@ internal sealed class ArtworkPainter : IconDrawer
     /// </summary>
     protected override void OnPaintContent()
     {
-        SKColor color = ColorPalette.uwm();
+        SKColor color = ColorPalette.GetThemeAccentColor();
         DrawLine(0.4f, 0.4f, 0.9f, 0.9f, color, 3f);
         DrawLine(0.6f, 0.6f, 0.4f, 0.8f, color, 3f);
         DrawLine(0.8f, 0.8f, 0.65f, 0.95f, color, 3f);

@@ -190,12 +190,12 @@ internal sealed class NestingPlanner {
         }
         StopTimer(PerfStage.SubtractPlacedParts);
         StartTimer(PerfStage.ComputeMinkowskiS);
-        System.Collections.Generic.List<LongPoint[]> merged = Geometry.zmf(blocked);
+        System.Collections.Generic.List<LongPoint[]> merged = Geometry.Union(blocked);
         StopTimer(PerfStage.ComputeMinkowskiS);
         StartTimer(PerfStage.MultipleSubtraction);
         // The free region is the container's fit area minus the union of the areas blocked by
         // placed parts.
-        System.Collections.Generic.List<LongPoint[]> free = Geometry.zme(containerPair.fitPolygons, merged);
+        System.Collections.Generic.List<LongPoint[]> free = Geometry.Subtract(containerPair.fitPolygons, merged);
         StopTimer(PerfStage.MultipleSubtraction);
         position = PickBestPoint(free, container);
         // An anoe still at either extreme means PickBestPoint kept the start sentinel, which
@@ -290,11 +290,11 @@ internal sealed class NestingPlanner {
                 CellState state = default;
                 bool centerFree = false;
                 foreach (LongPoint[] path in paths) {
-                    bool isOriented = Geometry.zkt(path);
+                    bool isOriented = Geometry.IsCounterClockwise(path);
                     if (!isOriented) {
-                        Geometry.zkq(path);
+                        Geometry.ReverseInPlace(path);
                     }
-                    Geometry.zli(ref state, path, ref center);
+                    Geometry.LocatePoint(ref state, path, ref center);
                     if (state == CellState.Inside) {
                         centerFree = isOriented;
                         if (!isOriented) {

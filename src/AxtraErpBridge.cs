@@ -46,7 +46,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
     {
         // This reacts only under the Axtra3d white label. For any other label the change is
         // dropped before base handling runs.
-        if (ColorPalette.uuo() != FCore.WhiteLabel.Axtra3d)
+        if (ColorPalette.GetCurrentWhiteLabel() != FCore.WhiteLabel.Axtra3d)
         {
             return;
         }

@@ -1069,7 +1069,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         BeamNode startnode = CreateNodeAt(sgu, startpoint, startelement);
         BeamNode endnode = CreateNodeAt(sgu, endpoint, endelement);
         Connection item = new Connection(LinkKind.Beam, startnode, endnode);
-        sgu.ajmg().Add(item);
+        sgu.GetAddedConnections().Add(item);
         AppSettings.UndoStack.AddStep(sgu, false);
         return true;
     }
@@ -1079,7 +1079,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         BeamNode startnode = CreateNodeAt(sgu, startpoint, GetModel().GetMeshes().FirstOrDefault());
         BeamNode endnode = CreateNodeAt(sgu, endpoint, startelement);
         Connection item = new Connection(LinkKind.Tip, startnode, endnode, AppSettings.GetSupportProfile().TipBeamDiameter);
-        sgu.ajmg().Add(item);
+        sgu.GetAddedConnections().Add(item);
         AppSettings.UndoStack.AddStep(sgu, false);
     }
     /// <summary>
@@ -1092,7 +1092,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         if (GetModel().GetMeshes().First().GetId() == element.GetId())
         {
             BeamNode anode = new BeamNode(GetModel(), SegmentKind.Tip, point, AppSettings.GetSupportProfile().TipDiameter);
-            sgu.ajmk().Add(anode);
+            sgu.GetAddedNodes().Add(anode);
             return anode;
         }
         else if (Nodes().Count(o => o.GetMesh().GetId().Equals(element.GetId())) == 1)
@@ -1104,14 +1104,14 @@ internal partial class Bendable : ChildItem, IModelProvider
             Connection line = Segments().Where(o => o.GetShape().GetId() == element.GetId()).FirstOrDefault();
             Tuple<Vector3, float> pointdia = ProjectOntoSegment(line, point);
             BeamNode anode = new BeamNode(GetModel(), SegmentKind.Joint, pointdia.Item1, pointdia.Item2);
-            sgu.ajmk().Add(anode);
+            sgu.GetAddedNodes().Add(anode);
             float distanceStart = line.GetEndpointWidth(line.GetPoints().First());
             float distanceEnd = line.GetEndpointWidth(line.GetPoints().Last());
             Connection lstart = new Connection(LinkKind.Branch, anode, line.GetPoints().First(), distanceStart);
             Connection lend = new Connection(LinkKind.Branch, anode, line.GetPoints().Last(), distanceEnd);
-            sgu.ajmi().Add(line);
-            sgu.ajmg().Add(lstart);
-            sgu.ajmg().Add(lend);
+            sgu.GetRemovedConnections().Add(line);
+            sgu.GetAddedConnections().Add(lstart);
+            sgu.GetAddedConnections().Add(lend);
             return anode;
         }
     }

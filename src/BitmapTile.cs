@@ -181,27 +181,27 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     public JobDescriptor BuildStats(byte[] data, float width, float height)
     {
         JobDescriptor stats = new JobDescriptor();
-        stats.atsy = Index;
-        stats.atsu = adip();
-        stats.atsv = adir();
-        stats.atsw = width;
-        stats.atsx = height;
+        stats.LayerIndex = Index;
+        stats.WidthPixels = adip();
+        stats.HeightPixels = adir();
+        stats.WidthMm = width;
+        stats.HeightMm = height;
         HashSet<byte> values = new HashSet<byte>();
         foreach (byte value in data)
         {
             if (!values.Contains(value))
                 values.Add(value);
             if (value == 0)
-                ++stats.attb;
+                ++stats.DarkPixelCount;
             else
-                ++stats.atsz;
+                ++stats.LitPixelCount;
         }
         // Assumes square pixels. For example, a width of 100 over 1000 columns gives 0.1, and 500
         // non-zero bytes give an area of 0.01 × 500 = 5. With zero columns the float math yields
         // infinity or NaN rather than throwing.
-        float pixelSize = stats.atsw / (float) stats.atsu;
-        stats.atta = pixelSize * pixelSize * (float) stats.atsz;
-        stats.attc = string.Join(EncodedStringTable.LookupString(-2032505045), values.ToArray().OrderBy(id => id));
+        float pixelSize = stats.WidthMm / (float) stats.WidthPixels;
+        stats.LitArea = pixelSize * pixelSize * (float) stats.LitPixelCount;
+        stats.PixelValues = string.Join(EncodedStringTable.LookupString(-2032505045), values.ToArray().OrderBy(id => id));
         return stats;
     }
 }

@@ -41,8 +41,5 @@ internal sealed class BoolBinder
     /// <summary>Sends an enum or other whole-number value as its int value.</summary>
     public void Set(object value) => SetInt(System.Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture));
 
-    /// <summary>Sends the value (the name older shader classes use).</summary>
-    public void wwl(int value) => SetInt(value);
-
     public override string ToString() => Name;
 }

@@ -20,7 +20,7 @@ internal sealed class BoolPropertyEditor : PropertyEditorBase
         // whitespace. "1" or "yes" fail and leave the property unchanged.
         if (!bool.TryParse(value, out var parsed))
         {
-            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524411), atjt, value));
+            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524411), DisplayName, value));
             return false;
         }
 
@@ -36,6 +36,6 @@ internal sealed class BoolPropertyEditor : PropertyEditorBase
             return EncodedStringTable.LookupString(-2032524322);
         }
 
-        return atjt + EncodedStringTable.LookupString(-2032523668) + value;
+        return DisplayName + EncodedStringTable.LookupString(-2032523668) + value;
     }
 }

@@ -17,7 +17,7 @@ public sealed partial class BoundingBox2
         {
             foreach (Chunk item in layer.GetItems())
             {
-                foreach (var point in item.ahpz)
+                foreach (var point in item.PointList)
                 {
                     minX = System.Math.Min(minX, (float)point.X);
                     minY = System.Math.Min(minY, (float)point.Y);

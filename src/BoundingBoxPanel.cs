@@ -114,13 +114,13 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			// a line from corner to snapped corner are drawn.
 			if (delta.asyg() > 0.0001f)
 			{
-				DrawOutline(bounds, ColorPalette.uww(), 1f, Vector2.dje_z45KHDVGK_ejd);
-				DrawOutline(bounds, ColorPalette.uxc(), 1f, delta.aszf());
-				AppStartup.GetMainWindow().lza.glt(new Vector33(point.aszf(), 0.01f), new Vector33((point + delta).aszf(), 0.01f), ColorPalette.uxc(), 2f);
+				DrawOutline(bounds, ColorPalette.GetSliderColor(), 1f, Vector2.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, delta.aszf());
+				AppStartup.GetMainWindow().lza.glt(new Vector33(point.aszf(), 0.01f), new Vector33((point + delta).aszf(), 0.01f), ColorPalette.GetProgressColor(), 2f);
 			}
 			else
 			{
-				DrawOutline(bounds, ColorPalette.uxc(), 1f, Vector2.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, Vector2.dje_z45KHDVGK_ejd);
 			}
 		}
 

@@ -8,23 +8,17 @@ using System.Collections.Generic;
 /// </summary>
 public partial struct Bounds
 {
-	public int ghh { readonly get => FirstIndex; set => FirstIndex = value; }
+	public int StartVertex { readonly get => FirstIndex; set => FirstIndex = value; }
 
-	public int ghi { readonly get => SecondIndex; set => SecondIndex = value; }
+	public int EndVertex { readonly get => SecondIndex; set => SecondIndex = value; }
 
-	public int ghj { readonly get => ThirdIndex; set => ThirdIndex = value; }
+	public int FirstFace { readonly get => ThirdIndex; set => ThirdIndex = value; }
 
-	public int ghk { readonly get => FourthIndex; set => FourthIndex = value; }
+	public int SecondFace { readonly get => FourthIndex; set => FourthIndex = value; }
 
-	public Vector3 ghl { readonly get => FirstValue; set => FirstValue = value; }
+	public Vector3 StartPoint { readonly get => FirstValue; set => FirstValue = value; }
 
-	public Vector3 ghm { readonly get => SecondValue; set => SecondValue = value; }
+	public Vector3 EndPoint { readonly get => SecondValue; set => SecondValue = value; }
 
-	public Vector3 gho { readonly get => FourthValue; set => FourthValue = value; }
-
-	public Bounds ghp(Mesh mesh) => ResolveValues(mesh);
-
-	public float ghr() => ComputeDeltaMagnitude();
-
-	public Vector3 ghs() => ComputeDeltaNegated();
+	public Vector3 EdgeNormal { readonly get => FourthValue; set => FourthValue = value; }
 }

@@ -44,7 +44,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
 		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
-		EventBus.rst().__n2066bdb2a995c9822da51d28<amt>(OnPrinterChanged, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<amt>(OnPrinterChanged, GetInstanceId());
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -150,7 +150,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		FaceMesh mesh = BuildMesh(false);
 		AppHost.ajpy().pdd.aafr(mesh);
 		IsFillingControls = false;
-		EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		base.Dispose();
 		ClearValidation();
 		AppHost.ajpy().pdd.aagf(value: true);
-		EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
 	}
 
 	private void ClearValidation()

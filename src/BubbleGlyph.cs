@@ -4,7 +4,7 @@ internal sealed class BubbleGlyph : IconDrawer
 {
     protected override void OnPaintContent()
     {
-        SKColor color = ColorPalette.uwm();
+        SKColor color = ColorPalette.GetThemeAccentColor();
         // Every position here lies between 0 and 1. Later draws paint over earlier ones, so the
         // order sets what stays visible.
         DrawLine(0.4f, 0.4f, 0.9f, 0.9f, color, 3f);

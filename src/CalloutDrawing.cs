@@ -10,7 +10,7 @@ internal sealed class CalloutDrawing : IconDrawer
 		DrawLine(0f, 0.95f, 0.7f, 0.95f, color, 4f);
 		// Same endpoints as the wide grey stroke, drawn after it, so it shows as a thin line on
 		// top.
-		DrawLine(0.7f, 0.2f, 0.35f, 0.5f, ColorPalette.uyi(), 1f);
-		DrawDot(new SkiaSharp.SKPoint(0.7f, 0.2f), 0.4f, ColorPalette.uyi(), false);
+		DrawLine(0.7f, 0.2f, 0.35f, 0.5f, ColorPalette.GetSelectedColor(), 1f);
+		DrawDot(new SkiaSharp.SKPoint(0.7f, 0.2f), 0.4f, ColorPalette.GetSelectedColor(), false);
 	}
 }

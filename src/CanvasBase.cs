@@ -433,7 +433,7 @@ internal partial class CanvasBase
 		// The atan2 arguments are (dx, dy). The resulting rotation turns the horizontal half-width
 		// offsets so that they are perpendicular to the segment.
 		float angle = -(float)Math.Atan2(endPoint.X - startPoint.X, endPoint.Y - startPoint.Y);
-		RotationMatrix rotation = RotationMatrix.akiv(Vector3.dje_zB2SFQDCZ_ejd, angle);
+		RotationMatrix rotation = RotationMatrix.FromAxisAngle(Vector3.dje_zB2SFQDCZ_ejd, angle);
 		Vector2 startLeft = Vector2.arao(new Vector2(-startWidth / 2f, 0f), rotation);
 		Vector2 startRight = Vector2.arao(new Vector2(startWidth / 2f, 0f), rotation);
 		Vector2 endRight = Vector2.arao(new Vector2(endWidth / 2f, 0f), rotation);

@@ -18,7 +18,7 @@ internal sealed class CanvasCommands : ViewportBinder
     public void Configure(Matrix4 matrix, Vector4 data, bool enabled)
     {
         Bind(ref matrix);
-        store.anbb(ref data);
+        store.SetUniform(ref data);
         tracker.Set(enabled);
     }
 

@@ -33,7 +33,7 @@ public partial class Chunk
         ObjectId = objectId;
         GroupId = groupId;
         Exposure = exposure;
-        ahqm = flagged;
+        IsFlagged = flagged;
         UpdateBounds();
         UpdateArea();
         // A hole is wound clockwise (negative area).
@@ -42,7 +42,7 @@ public partial class Chunk
 
     /// <summary>A copy of the template's values with other points.</summary>
     public Chunk(List<DoublePoint> points, Chunk template)
-        : this(points, template.Height, template.Kind, template.ahqm, template.LayerIndex, template.IsSupport, template.ObjectId, template.GroupId, template.Exposure)
+        : this(points, template.Height, template.Kind, template.IsFlagged, template.LayerIndex, template.IsSupport, template.ObjectId, template.GroupId, template.Exposure)
     {
         UsesAlternate = template.UsesAlternate;
         IsSupportCurve = template.IsSupportCurve;
@@ -87,7 +87,7 @@ public partial class Chunk
     public bool Enabled { get => enabled; set => enabled = value; }
 
     /// <summary>Flagged outline (second material / flagged layer): WelbeTia 3MF puts it in the second stack.</summary>
-    public bool ahqm { get; set; }
+    public bool IsFlagged { get; set; }
 
     public DoublePoint Min { get; private set; }
 
@@ -95,33 +95,28 @@ public partial class Chunk
 
     // ---- the same values under other names ----
 
-    public List<DoublePoint> ahpz => pts;
+    public List<DoublePoint> PointList => pts;
     public List<DoublePoint> points => pts;
     public List<DoublePoint> Outline => pts;
     public List<DoublePoint> typeCreator => pts;
     public double ZCoordinate => Height;
     public double Source => Height;
     public double Span_Number => Height;
-    public double ahqj => Height;
     public double SeriesIndex => Height;
     public int Category => Kind;
     public int idlayer => Kind;
     public int Series => Kind;
-    public int ahqg { get => Kind; set => Kind = value; }
+    public int OutlineKind { get => Kind; set => Kind = value; }
     public int Offset => LayerIndex;
     public int origin => LayerIndex;
-    public int ahqk => LayerIndex;
     public int Thickness => LayerIndex;
     public bool Weight => IsSupport;
     public Guid LAYER_ID => ObjectId;
     public Guid Group => ObjectId;
     public Guid original_overhanging => ObjectId;
-    public Guid ahqf => ObjectId;
     public Guid LayerZ => ObjectId;
     public Guid GroupGuid => GroupId;
     public bool is_a_hole => hole;
-    public DoublePoint ahqb => Min;
-    public DoublePoint ahqa => Max;
     public DoublePoint End_ => Min;
     public DoublePoint Start_ => Max;
 
@@ -131,12 +126,12 @@ public partial class Chunk
     /// <summary>The print profile (material) the contour is sliced for, kept in the group id.</summary>
     public Guid GetMaterialId() => GroupId;
     public Guid GetPerimeterCount() => GroupId;
-    public Guid ahsm() => GroupId;
+    public Guid GetGroupGuid() => GroupId;
     public float GetExposure() => Exposure;
     public float GetOptions() => Exposure;
     public float GetExtraInfo() => Exposure;
     public float GetTag() => Exposure;
-    public float ahsk() => Exposure;
+    public float GetExposureValue() => Exposure;
     public List<DoublePoint> GetPoints() => pts;
 
     // ---- hole / winding ----
@@ -148,10 +143,10 @@ public partial class Chunk
     public void SetHole(bool value) => hole = value;
 
     /// <summary>True for an outer (counter-clockwise) outline: the CLI direction flag 1.</summary>
-    public bool ahre() => !hole;
+    public bool IsCounterClockwise() => !hole;
 
     /// <summary>The outline lies inside another one at its level: hole and outline swap.</summary>
-    public void ahta() => hole = !hole;
+    public void ToggleHole() => hole = !hole;
 
     /// <summary>Outer outlines count as inside (filled) material.</summary>
     public bool IsInside() => !hole;
@@ -219,7 +214,7 @@ public partial class Chunk
     public double GetSize() => Math.Max(Max.X - Min.X, Max.Y - Min.Y);
 
     /// <summary>Volume of the outline's layer slab in cm³ (area × layer thickness given by Exposure as mm).</summary>
-    public double ahsc() => GetArea() * Math.Abs(Exposure) / 1000.0;
+    public double GetVolume() => GetArea() * Math.Abs(Exposure) / 1000.0;
 
     public bool HasVertex(DoublePoint point) => pts.Any(p => p.X == point.X && p.Y == point.Y);
 
@@ -275,13 +270,13 @@ public partial class Chunk
     }
 
     /// <summary>A copy for another object id, moved by offset.</summary>
-    public Chunk ahsq(Guid id, DoublePoint offset)
+    public Chunk CloneWithOffset(Guid id, DoublePoint offset)
     {
         List<DoublePoint> moved = pts.Select(p => new DoublePoint(p.X + offset.X, p.Y + offset.Y)).ToList();
-        Chunk copy = new Chunk(moved, Height, Kind, ahqm, LayerIndex, IsSupport, id, GroupId, Exposure);
+        Chunk copy = new Chunk(moved, Height, Kind, IsFlagged, LayerIndex, IsSupport, id, GroupId, Exposure);
         copy.hole = hole;
         copy.UsesAlternate = UsesAlternate;
-        copy.ahqm = ahqm;
+        copy.IsFlagged = IsFlagged;
         copy.IsSupportCurve = IsSupportCurve;
         copy.IsNegative = IsNegative;
         copy.minNormalZ = minNormalZ;
@@ -293,32 +288,32 @@ public partial class Chunk
 
     // ---- normals, slots and neighbours (contour layers) ----
 
-    public float ahse() => minNormalZ;
-    public void ahsf(float value) => minNormalZ = value;
-    public float ahsg() => maxNormalZ;
-    public void ahsh(float value) => maxNormalZ = value;
+    public float GetMinNormalZ() => minNormalZ;
+    public void SetMinNormalZ(float value) => minNormalZ = value;
+    public float GetMaxNormalZ() => maxNormalZ;
+    public void SetMaxNormalZ(float value) => maxNormalZ = value;
 
     /// <summary>Per-point surface normals, aligned with the points.</summary>
-    public List<Vector33> ahsi() => normals;
-    public void ahsj(List<Vector33> value) => normals = value;
+    public List<Vector33> GetNormals() => normals;
+    public void SetNormals(List<Vector33> value) => normals = value;
 
     /// <summary>The mesh slots (triangle indices) the outline was cut from.</summary>
-    public HashSet<int> ahrj() => slots;
-    public void ahrj(HashSet<int> value) => slots = value;
+    public HashSet<int> GetSlots() => slots;
+    public void SetSlots(HashSet<int> value) => slots = value;
 
     public List<Chunk> GetBelow() => below;
     public List<Chunk> GetAbove() => above;
-    public void ahrl(List<Chunk> value) => below = value;
-    public void ahrn(List<Chunk> value) => above = value;
+    public void SetBelow(List<Chunk> value) => below = value;
+    public void SetAbove(List<Chunk> value) => above = value;
 
     /// <summary>Links the outlines of the level below whose bounds touch this one.</summary>
-    public void ahtg(List<Chunk> lowerLevel, MeshModel mesh, Point3D2[] snapped)
+    public void LinkBelow(List<Chunk> lowerLevel, MeshModel mesh, Point3D2[] snapped)
     {
         below = lowerLevel.Where(c => c.Overlaps(this)).ToList();
     }
 
     /// <summary>Links the outlines of the level above whose bounds touch this one.</summary>
-    public void ahth(List<Chunk> upperLevel, MeshModel mesh, Point3D2[] snapped)
+    public void LinkAbove(List<Chunk> upperLevel, MeshModel mesh, Point3D2[] snapped)
     {
         above = upperLevel.Where(c => c.Overlaps(this)).ToList();
     }

@@ -25,9 +25,9 @@ internal sealed partial class ColorPalette
     public static void SetWhiteLabel(WhiteLabel a) => ThemeConfig.SetWhiteLabel(a);
     /// <summary>The white label (callers compare it with WhiteLabel values and print its name).</summary>
     public static WhiteLabel GetDownloadFolder() => ThemeConfig.GetWhiteLabel();
-    public static WhiteLabel uuo() => ThemeConfig.GetWhiteLabel();
+    public static WhiteLabel GetCurrentWhiteLabel() => ThemeConfig.GetWhiteLabel();
 
-    public static string uus() => ThemeConfig.GetTitleLabel()!;
+    public static string GetTitleLabel() => ThemeConfig.GetTitleLabel()!;
     public static string getmark() => ThemeConfig.GetTitleLabel()!;
     public static string GetApplicationName() => ThemeConfig.GetTitleLabel()!;
     /// <summary>Folder under the common application data folder (the licence folder is built from it).</summary>
@@ -42,28 +42,28 @@ internal sealed partial class ColorPalette
     public static string GetProductName() => ThemeConfig.GetTitleLabel()!;
     /// <summary>Online manual address; empty when the manual is local.</summary>
     public static string GetHelpUrl() => ThemeConfig.GetEmptyText()!;
-    public static string uvg() => ThemeConfig.GetMissingText()!;
+    public static string GetMissingText() => ThemeConfig.GetMissingText()!;
     /// <summary>Extension of project files (with the dot).</summary>
     public static string GetProjectExtension() => ThemeConfig.GetMissingText()!;
-    public static string uvo() => ThemeConfig.GetNextLabel()!;
+    public static string GetNextLabel() => ThemeConfig.GetNextLabel()!;
     /// <summary>Extension of exported machine files (with the dot).</summary>
     public static string MachineFileExtension() => ThemeConfig.GetRetryText()!;
-    public static string vbq() => ThemeConfig.GetMachineLabel();
+    public static string GetMachineLabel() => ThemeConfig.GetMachineLabel();
 
     #endregion
 
     #region Flags (ThemeConfig)
 
-    public static bool usp => ThemeConfig.UseDarkMode;
+    public static bool UseDarkMode => ThemeConfig.UseDarkMode;
     public static bool isDarkTheme => ThemeConfig.UseDarkMode;
     public static bool IsDarkTheme => ThemeConfig.UseDarkMode;
     public static bool IsGetCommonFlatIcons => ThemeConfig.IsPreviewMode;
     public static bool IsGetCommonFlatIconsBlack => ThemeConfig.UseDarkMode;
-    public static bool utp => ThemeConfig.IsCjkFont;
-    public static float utq => ThemeConfig.FontSize;
-    public static FontResolver? utr => ThemeConfig.FontHandler;
-    public static bool uyg() => ThemeConfig.GetShowLegend();
-    public static bool van() => ThemeConfig.GetShowScale();
+    public static bool IsCjkFont => ThemeConfig.IsCjkFont;
+    public static float FontSize => ThemeConfig.FontSize;
+    public static FontResolver? FontHandler => ThemeConfig.FontHandler;
+    public static bool GetShowLegend() => ThemeConfig.GetShowLegend();
+    public static bool GetShowScale() => ThemeConfig.GetShowScale();
     public static bool UseEncryptedSettings() => ThemeConfig.GetShowFooter();
     public static bool UsesDefaults() => ThemeConfig.GetFontLoaded();
     /// <summary>When set, the build platform is drawn over the models rather than under them.</summary>
@@ -107,7 +107,7 @@ internal sealed partial class ColorPalette
     /// <summary>The default file-type entries followed by those the white label added (a copy).</summary>
     public static List<TemplateEntry> Templates =>
         ThemeConfig.DefaultLabels.Select(e => new TemplateEntry(e.GetBaseName(), e.GetSuffix())).Concat(configContext).ToList();
-    public static List<TemplateEntry> uth => Templates;
+    public static List<TemplateEntry> FileTypeTemplates => Templates;
     /// <summary>Open-dialog filter for machine files, from ThemeConfig.ExtraLabels.</summary>
     public static List<TemplateEntry> MachineFileFilter =>
         ThemeConfig.ExtraLabels.Select(e => new TemplateEntry(e.GetBaseName(), e.GetSuffix())).ToList();
@@ -118,7 +118,7 @@ internal sealed partial class ColorPalette
 
     #region Fonts (ThemeConfig)
 
-    public static SKFont vaa(string text) => ThemeConfig.ResolveFont(text)!;
+    public static SKFont ResolveFont(string text) => ThemeConfig.ResolveFont(text)!;
     public static SKFont GetFont(string text) => ThemeConfig.ResolveFont(text)!;
     public static SKFont GetLabelFont(string text) => ThemeConfig.ResolveFont(text)!;
     public static SKFont GetFontFor(string text) => ThemeConfig.ResolveFont(text)!;
@@ -129,9 +129,9 @@ internal sealed partial class ColorPalette
 
     #region Bitmaps (ThemeConfig)
 
-    public static SKBitmap uzm() => ThemeConfig.GetLogoBitmap()!;
+    public static SKBitmap GetLogoBitmap() => ThemeConfig.GetLogoBitmap()!;
     public static SKBitmap GetLogoImage() => ThemeConfig.GetLogoBitmap()!;
-    public static SKBitmap? uzo() => ThemeConfig.GetIconBitmap();
+    public static SKBitmap? GetIconBitmap() => ThemeConfig.GetIconBitmap();
     public static SKBitmap? SplashBitmap => ThemeConfig.BigDPILogoOriginal;
     /// <summary>Logo drawn on the build platform.</summary>
     public static SKBitmap? logoBitmap => ThemeConfig.BannerBitmap;
@@ -146,46 +146,46 @@ internal sealed partial class ColorPalette
     #region Colours (ThemeConfig)
 
     // Viewport defaults (PelleRia), in ThemeConfig order.
-    public static SKColor uvq() => ThemeConfig.GetLightTextColor();
-    public static SKColor uvs() => ThemeConfig.GetDefaultTextColor();
-    public static SKColor uvu() => ThemeConfig.GetDisabledColor();
-    public static SKColor uvw() => ThemeConfig.GetLightBackgroundColor();
-    public static SKColor uvy() => ThemeConfig.GetErrorColor();
-    public static SKColor uwa() => ThemeConfig.GetOkColor();
-    public static SKColor uwc() => ThemeConfig.GetInfoColor();
-    public static SKColor uwe() => ThemeConfig.GetAlertColor();
-    public static SKColor uwg() => ThemeConfig.GetHighlightColor();
-    public static SKColor uwi() => ThemeConfig.GetLinkColor();
-    public static SKColor uwk() => ThemeConfig.GetWarnColor();
-    public static SKColor uwm() => ThemeConfig.GetAccentColor();
-    public static SKColor uwo() => ThemeConfig.GetSelectionColor();
-    public static SKColor uwq() => ThemeConfig.GetTableHeaderColor();
-    public static SKColor uws() => ThemeConfig.GetTableBorderColor();
-    public static SKColor uwu() => ThemeConfig.GetTableTextColor();
-    public static SKColor uww() => ThemeConfig.GetSliderColor();
-    public static SKColor uxc() => ThemeConfig.GetProgressColor();
-    public static SKColor uxg() => ThemeConfig.GetToolbarColor();
-    public static SKColor uxi() => ThemeConfig.GetToolbarTextColor();
-    public static SKColor uxk() => ThemeConfig.GetToolbarHoverColor();
-    public static SKColor uxm() => ThemeConfig.GetToolbarPressedColor();
-    public static SKColor uxo() => ThemeConfig.GetToolbarBorderColor();
-    public static SKColor uxq() => ThemeConfig.GetScrollbarColor();
-    public static SKColor uxs() => ThemeConfig.GetPanelColor();
-    public static SKColor uyi() => ThemeConfig.GetSelectedColor();
-    public static SKColor uys() => ThemeConfig.GetCanvasColor();
-    public static SKColor uyu() => ThemeConfig.GetDarkGridColor();
-    public static SKColor uzk() => ThemeConfig.GetOutlineColor();
-    public static SKColor uzq() => ThemeConfig.GetHeaderFillColor();
-    public static SKColor uzs() => ThemeConfig.GetBorderFillColor();
-    public static SKColor vbx() => ThemeConfig.GetFocusColor();
-    public static SKColor vby() => ThemeConfig.GetThemedMutedColor();
-    public static SKColor vbz() => ThemeConfig.GetThemedShadeColor();
+    public static SKColor GetLightTextColor() => ThemeConfig.GetLightTextColor();
+    public static SKColor GetDefaultTextColor() => ThemeConfig.GetDefaultTextColor();
+    public static SKColor GetDisabledColor() => ThemeConfig.GetDisabledColor();
+    public static SKColor GetLightBackgroundColor() => ThemeConfig.GetLightBackgroundColor();
+    public static SKColor GetErrorColor() => ThemeConfig.GetErrorColor();
+    public static SKColor GetOkColor() => ThemeConfig.GetOkColor();
+    public static SKColor GetInfoColor() => ThemeConfig.GetInfoColor();
+    public static SKColor GetAlertColor() => ThemeConfig.GetAlertColor();
+    public static SKColor GetThemeHighlightColor() => ThemeConfig.GetHighlightColor();
+    public static SKColor GetLinkColor() => ThemeConfig.GetLinkColor();
+    public static SKColor GetWarnColor() => ThemeConfig.GetWarnColor();
+    public static SKColor GetThemeAccentColor() => ThemeConfig.GetAccentColor();
+    public static SKColor GetSelectionColor() => ThemeConfig.GetSelectionColor();
+    public static SKColor GetTableHeaderColor() => ThemeConfig.GetTableHeaderColor();
+    public static SKColor GetTableBorderColor() => ThemeConfig.GetTableBorderColor();
+    public static SKColor GetTableTextColor() => ThemeConfig.GetTableTextColor();
+    public static SKColor GetSliderColor() => ThemeConfig.GetSliderColor();
+    public static SKColor GetProgressColor() => ThemeConfig.GetProgressColor();
+    public static SKColor GetToolbarColor() => ThemeConfig.GetToolbarColor();
+    public static SKColor GetToolbarTextColor() => ThemeConfig.GetToolbarTextColor();
+    public static SKColor GetToolbarHoverColor() => ThemeConfig.GetToolbarHoverColor();
+    public static SKColor GetToolbarPressedColor() => ThemeConfig.GetToolbarPressedColor();
+    public static SKColor GetToolbarBorderColor() => ThemeConfig.GetToolbarBorderColor();
+    public static SKColor GetScrollbarColor() => ThemeConfig.GetScrollbarColor();
+    public static SKColor GetThemePanelColor() => ThemeConfig.GetPanelColor();
+    public static SKColor GetSelectedColor() => ThemeConfig.GetSelectedColor();
+    public static SKColor GetCanvasColor() => ThemeConfig.GetCanvasColor();
+    public static SKColor GetDarkGridColor() => ThemeConfig.GetDarkGridColor();
+    public static SKColor GetOutlineColor() => ThemeConfig.GetOutlineColor();
+    public static SKColor GetHeaderFillColor() => ThemeConfig.GetHeaderFillColor();
+    public static SKColor GetBorderFillColor() => ThemeConfig.GetBorderFillColor();
+    public static SKColor GetFocusColor() => ThemeConfig.GetFocusColor();
+    public static SKColor GetThemedMutedColor() => ThemeConfig.GetThemedMutedColor();
+    public static SKColor GetThemedShadeColor() => ThemeConfig.GetThemedShadeColor();
     /// <summary>
     /// Text colour for labels on the focus colour: white, or black when white is too close to it.
     /// ThemeConfig's distinctness test uses its own fixed limit, so the limit passed here is not
     /// needed.
     /// </summary>
-    public static SKColor vcc(float a) => ThemeConfig.GetContrastTextColor();
+    public static SKColor GetContrastTextColor(float a) => ThemeConfig.GetContrastTextColor();
 
     // Icon drawing: strokes use the accent fill, lines the border fill, bases the header fill.
     public static SKColor GetStrokePaint() => ThemeConfig.GetAccentFillColor();
@@ -207,8 +207,8 @@ internal sealed partial class ColorPalette
     public static SKColor GetIconColor() => ThemeConfig.GetHeaderFillColor();
     public static SKColor GetShadowColor() => ThemeConfig.GetHeaderFillColor();
     /// <summary>Label text colour on the focus colour (as vcc).</summary>
-    public static SKColor GetShadowColor(float a) => vcc(a);
-    public static SKColor GetShadeColor(float a) => vcc(a);
+    public static SKColor GetShadowColor(float a) => GetContrastTextColor(a);
+    public static SKColor GetShadeColor(float a) => GetContrastTextColor(a);
     public static SKColor SecondaryColor() => ThemeConfig.GetTableBorderColor();
     public static SKColor GetSecondaryPaint() => ThemeConfig.GetTableBorderColor();
     public static SKColor GetPrimaryPaint() => ThemeConfig.GetAccentColor();
@@ -221,7 +221,7 @@ internal sealed partial class ColorPalette
     public static SKColor GetAccent() => ThemeConfig.GetAccentColor();
     public static SKColor MutedColor() => ThemeConfig.GetAccentColor();
     /// <summary>Same as vcc (the contrast text colour).</summary>
-    public static SKColor WithOpacity(float a) => vcc(a);
+    public static SKColor WithOpacity(float a) => GetContrastTextColor(a);
     /// <summary>The accent colour as #RRGGBB, for HTML text.</summary>
     public static string GetAccentColorHex()
     {
@@ -299,12 +299,12 @@ internal sealed partial class ColorPalette
         get => SupportProfileSaved;
         set => SupportProfileSaved = value;
     }
-    public static Action<SupportProfile>? atmx
+    public static Action<SupportProfile>? SupportProfileAddedHandler
     {
         get => SupportProfileAdded;
         set => SupportProfileAdded = value;
     }
-    public static Action<SupportProfile>? atmy
+    public static Action<SupportProfile>? SupportProfileSavedHandler
     {
         get => SupportProfileSaved;
         set => SupportProfileSaved = value;

@@ -29,19 +29,19 @@ public sealed class CommandGroup
     public string GetNameKey() => nameKey;
 
     /// <summary>Name key of the group.</summary>
-    public string izv() => nameKey;
+    public string GetKey() => nameKey;
 
     public List<ElementBase2> GetElements() => elements;
 
     /// <summary>Commands of the group.</summary>
-    public List<ElementBase2> izx() => elements;
+    public List<ElementBase2> GetCommands() => elements;
 
     /// <summary>The commands as project items (for membership tests).</summary>
     public List<IProjectItem> GetItems() => new List<IProjectItem>(elements);
 
     /// <summary>May be shown on toolbars.</summary>
-    public bool jab() => onToolbars;
+    public bool IsOnToolbars() => onToolbars;
 
     /// <summary>May be used in workflows.</summary>
-    public bool jad() => inWorkflows;
+    public bool IsInWorkflows() => inWorkflows;
 }

@@ -330,7 +330,7 @@ internal static class ConfigLoader
             AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754());
             return;
         }
-        if (ExportTask.yja(selectionOnly) == 0)
+        if (ExportTask.CountExportItems(selectionOnly) == 0)
         {
             AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText234());
             // Nothing is written, so the Stl link has nothing to hand on (as FileWorkflow.ExportFile clears its flag).

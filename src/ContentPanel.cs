@@ -37,7 +37,7 @@ internal sealed class ContentPanel
     /// </summary>
     public SkiaSharp.SKColor GetBackground()
     {
-        if (ColorPalette.usp)
+        if (ColorPalette.UseDarkMode)
         {
             return SkiaSharp.SKColors.Black;
         }
@@ -46,7 +46,7 @@ internal sealed class ContentPanel
 
     public SkiaSharp.SKColor GetForeground()
     {
-        if (ColorPalette.usp)
+        if (ColorPalette.UseDarkMode)
         {
             return SkiaSharp.SKColors.White;
         }

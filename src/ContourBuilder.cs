@@ -194,12 +194,12 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                     // agpl indexes layerIndices, which was built for the first mesh, so all hits
                     // are read as belonging to that mesh, including their normals taken from
                     // list2[0].Mesh.
-                    int value = this.GetLayerIndices()[list2[i].agpl];
-                    int value2 = this.GetLayerIndices()[list2[num].agpl];
+                    int value = this.GetLayerIndices()[list2[i].HitTriangleIndex];
+                    int value2 = this.GetLayerIndices()[list2[num].HitTriangleIndex];
                     if (value == value2 && this.GetLayerVolumes()[value] < 0f)
                     {
-                        float dot = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[i].agpl), vector);
-                        float dot2 = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[num].agpl), vector);
+                        float dot = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[i].HitTriangleIndex), vector);
+                        float dot2 = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[num].HitTriangleIndex), vector);
 
                         // A brace is added only when the pair's two faces point in opposite
                         // directions relative to the ray: the first along it, the second against

@@ -173,7 +173,7 @@ internal sealed class ContourLayer {
         System.Int32 total = 0;
         foreach (List<Chunk> level in GetContourLevels()) {
             foreach (Chunk chunk in level) {
-                total = total + chunk.ahpz.Count;
+                total = total + chunk.PointList.Count;
             }
         }
         return total;
@@ -197,7 +197,7 @@ internal sealed class ContourLayer {
         for (System.Int32 levelIndex = 0; levelIndex < GetContourLevels().Length; levelIndex++) {
             clone.GetContourLevels()[levelIndex] = new List<Chunk>(GetContourLevels()[levelIndex].Count);
             foreach (Chunk chunk in GetContourLevels()[levelIndex]) {
-                Chunk copy = chunk.ahsq(id, offset);
+                Chunk copy = chunk.CloneWithOffset(id, offset);
                 clone.GetContourLevels()[levelIndex].Add(copy);
             }
         }
@@ -330,7 +330,7 @@ internal sealed class ContourLayer {
             lowest = System.Double.MaxValue;
             highest = System.Double.MinValue;
             for (corner = 0; corner < 3; corner++) {
-                height = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[corner]].dje_zQ2HGKRSG_ejd;
+                height = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[corner]].dje_zQ2HGKRSG_ejd;
                 if (height < lowest) {
                     lowest = height;
                 }
@@ -418,7 +418,7 @@ internal sealed class ContourLayer {
     public void AssignLevelIndex(System.Int32 levelIndex) {
         foreach (List<Chunk> level in GetContourLevels()) {
             foreach (Chunk chunk in level) {
-                chunk.ahqg = levelIndex;
+                chunk.OutlineKind = levelIndex;
             }
         }
     }
@@ -438,9 +438,9 @@ internal sealed class ContourLayer {
     /// edges, both stay -1 and the method returns -2.
     /// </summary>
     private System.Int32 SelectExitEdge(System.Int32 triangle, System.Double level, System.Boolean leftSide) {
-        Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[0]];
-        Point3D2 v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[1]];
-        Point3D2 v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[2]];
+        Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
+        Point3D2 v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
+        Point3D2 v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
         System.Int32 firstEdge;
         System.Int32 secondEdge;
         Point3D2 first;
@@ -457,22 +457,22 @@ internal sealed class ContourLayer {
         if (v0.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level || v1.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level) {
             first = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
             found = true;
-            firstEdge = GetMesh().GetTriangles()[triangle].zgy[0];
+            firstEdge = GetMesh().GetTriangles()[triangle].NeighborIds[0];
         }
         if (v1.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level || v2.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level) {
             crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
             if (found) {
                 second = crossing;
-                secondEdge = GetMesh().GetTriangles()[triangle].zgy[1];
+                secondEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
             }
             else {
                 first = crossing;
-                firstEdge = GetMesh().GetTriangles()[triangle].zgy[1];
+                firstEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
             }
         }
         if (v2.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level || v0.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level) {
             second = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
-            secondEdge = GetMesh().GetTriangles()[triangle].zgy[2];
+            secondEdge = GetMesh().GetTriangles()[triangle].NeighborIds[2];
         }
         direction = (second - first).asqj();
         if (leftSide) {
@@ -502,14 +502,14 @@ internal sealed class ContourLayer {
         Point3D2 crossing;
         System.Int32 entrySide;
         Triangle2 face = GetMesh().GetTriangles()[triangle];
-        v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[0]];
-        v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[1]];
-        v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[2]];
+        v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
+        v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
+        v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
         entrySide = 2;
-        if (face.zgy[0] == entryEdge) {
+        if (face.NeighborIds[0] == entryEdge) {
             entrySide = 0;
         }
-        else if (face.zgy[1] == entryEdge) {
+        else if (face.NeighborIds[1] == entryEdge) {
             entrySide = 1;
         }
         crossing = Point3D2.dje_z45KHDVGK_ejd;
@@ -517,30 +517,30 @@ internal sealed class ContourLayer {
         if (entrySide == 0) {
             if (v2.dje_zQ2HGKRSG_ejd > level) {
                 crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[1];
+                exitEdge = face.NeighborIds[1];
             }
             else {
                 crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[2];
+                exitEdge = face.NeighborIds[2];
             }
         }
         else if (entrySide == 1) {
             if (v0.dje_zQ2HGKRSG_ejd > level) {
                 crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[2];
+                exitEdge = face.NeighborIds[2];
             }
             else {
                 crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[0];
+                exitEdge = face.NeighborIds[0];
             }
         }
         else if (v1.dje_zQ2HGKRSG_ejd > level) {
             crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
-            exitEdge = face.zgy[0];
+            exitEdge = face.NeighborIds[0];
         }
         else {
             crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
-            exitEdge = face.zgy[1];
+            exitEdge = face.NeighborIds[1];
         }
         points.Add(crossing.asqj());
         return exitEdge;
@@ -556,14 +556,14 @@ internal sealed class ContourLayer {
         Point3D2 crossing;
         System.Int32 entrySide;
         Triangle2 face = GetMesh().GetTriangles()[triangle];
-        v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[0]];
-        v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[1]];
-        v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[2]];
+        v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
+        v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
+        v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
         entrySide = 2;
-        if (face.zgy[0] == entryEdge) {
+        if (face.NeighborIds[0] == entryEdge) {
             entrySide = 0;
         }
-        else if (face.zgy[1] == entryEdge) {
+        else if (face.NeighborIds[1] == entryEdge) {
             entrySide = 1;
         }
         crossing = Point3D2.dje_z45KHDVGK_ejd;
@@ -571,30 +571,30 @@ internal sealed class ContourLayer {
         if (entrySide == 0) {
             if (v2.dje_zQ2HGKRSG_ejd < level) {
                 crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[1];
+                exitEdge = face.NeighborIds[1];
             }
             else {
                 crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[2];
+                exitEdge = face.NeighborIds[2];
             }
         }
         else if (entrySide == 1) {
             if (v0.dje_zQ2HGKRSG_ejd < level) {
                 crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[2];
+                exitEdge = face.NeighborIds[2];
             }
             else {
                 crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
-                exitEdge = face.zgy[0];
+                exitEdge = face.NeighborIds[0];
             }
         }
         else if (v1.dje_zQ2HGKRSG_ejd < level) {
             crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
-            exitEdge = face.zgy[0];
+            exitEdge = face.NeighborIds[0];
         }
         else {
             crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
-            exitEdge = face.zgy[1];
+            exitEdge = face.NeighborIds[1];
         }
         points.Add(crossing.asqj());
         return exitEdge;
@@ -604,9 +604,9 @@ internal sealed class ContourLayer {
     /// end at Point3D2.dje_z45KHDVGK_ejd.
     /// </summary>
     private ArrowSegment BuildCrossingArrow(System.Int32 triangle, System.Double level) {
-        Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[0]];
-        Point3D2 v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[1]];
-        Point3D2 v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[2]];
+        Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
+        Point3D2 v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
+        Point3D2 v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
         Point3D2 start = Point3D2.dje_z45KHDVGK_ejd;
         Point3D2 end = Point3D2.dje_z45KHDVGK_ejd;
         System.Boolean found = false;
@@ -668,9 +668,9 @@ internal sealed class ContourLayer {
         links = new RouteLink[candidateCount];
         for (index = 0; index < candidateCount; index++) {
             triangle = GetLevelTriangles()[slot][index];
-            Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[0]];
-            v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[1]];
-            v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].zgx[2]];
+            Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
+            v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
+            v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
             x0 = v0.dje_z4YYDLJFR_ejd;
             y0 = v0.dje_zSSQQKY5C_ejd;
             z0 = v0.dje_zQ2HGKRSG_ejd;
@@ -687,7 +687,7 @@ internal sealed class ContourLayer {
             // touches the level only at a corner, or lies on one side, gives no link.
             if (z0 > level && z1 < level || z1 > level && z0 < level) {
                 hasStart = true;
-                startEdge = GetMesh().GetTriangles()[triangle].zgy[0];
+                startEdge = GetMesh().GetTriangles()[triangle].NeighborIds[0];
                 ratio = (level - z0) / (z1 - z0);
                 start.dje_z4YYDLJFR_ejd = x0 + (x1 - x0) * ratio;
                 start.dje_zSSQQKY5C_ejd = y0 + (y1 - y0) * ratio;
@@ -696,7 +696,7 @@ internal sealed class ContourLayer {
             if (z1 > level && z2 < level || z2 > level && z1 < level) {
                 if (hasStart) {
                     hasEnd = true;
-                    endEdge = GetMesh().GetTriangles()[triangle].zgy[1];
+                    endEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
                     ratio = (level - z1) / (z2 - z1);
                     end.dje_z4YYDLJFR_ejd = x1 + (x2 - x1) * ratio;
                     end.dje_zSSQQKY5C_ejd = y1 + (y2 - y1) * ratio;
@@ -704,7 +704,7 @@ internal sealed class ContourLayer {
                 }
                 else {
                     hasStart = true;
-                    startEdge = GetMesh().GetTriangles()[triangle].zgy[1];
+                    startEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
                     ratio = (level - z1) / (z2 - z1);
                     start.dje_z4YYDLJFR_ejd = x1 + (x2 - x1) * ratio;
                     start.dje_zSSQQKY5C_ejd = y1 + (y2 - y1) * ratio;
@@ -714,7 +714,7 @@ internal sealed class ContourLayer {
             if (!hasEnd) {
                 if (z2 > level && z0 < level || z0 > level && z2 < level) {
                     hasEnd = true;
-                    endEdge = GetMesh().GetTriangles()[triangle].zgy[2];
+                    endEdge = GetMesh().GetTriangles()[triangle].NeighborIds[2];
                     ratio = (level - z2) / (z0 - z2);
                     end.dje_z4YYDLJFR_ejd = x2 + (x0 - x2) * ratio;
                     end.dje_zSSQQKY5C_ejd = y2 + (y0 - y2) * ratio;
@@ -966,26 +966,26 @@ internal sealed class ContourLayer {
         foreach (RouteLink link in links) {
             if (link.Slot >= 0) {
                 normalZ = GetNormals()[link.Slot].dje_zQ2HGKRSG_ejd;
-                chunk.ahsf(System.Math.Min(normalZ, chunk.ahse()));
-                chunk.ahsh(System.Math.Max(normalZ, chunk.ahsg()));
+                chunk.SetMinNormalZ(System.Math.Min(normalZ, chunk.GetMinNormalZ()));
+                chunk.SetMaxNormalZ(System.Math.Max(normalZ, chunk.GetMaxNormalZ()));
             }
         }
         if (collectPoints) {
-            chunk.ahsj(new List<Vector33>(links.Count));
+            chunk.SetNormals(new List<Vector33>(links.Count));
             // The per-point vector list stays aligned with the points, using
             // Vector33.dje_z43CFA4MS_ejd for links without a normal.
             for (normalIndex = 0; normalIndex < links.Count; normalIndex++) {
                 if (links[normalIndex].Slot < 0) {
-                    chunk.ahsi().Add(Vector33.dje_z43CFA4MS_ejd);
+                    chunk.GetNormals().Add(Vector33.dje_z43CFA4MS_ejd);
                 }
                 else {
-                    chunk.ahsi().Add(GetNormals()[links[normalIndex].Slot]);
+                    chunk.GetNormals().Add(GetNormals()[links[normalIndex].Slot]);
                 }
             }
         }
         if (collectIndices) {
             // Bridging links add -2 to the slot set, and repeated slots collapse.
-            chunk.ahrj(new HashSet<System.Int32>(
+            chunk.SetSlots(new HashSet<System.Int32>(
             from link in links
             select link.Slot
             ));
@@ -1008,14 +1008,14 @@ internal sealed class ContourLayer {
             foreach (Chunk inner in GetContourLevels()[levelIndex]) {
                 if (outer != inner) {
                     System.Boolean inside = true;
-                    foreach (DoublePoint point in outer.ahpz) {
-                        if (GeometryHelpers2.ClassifyPointWinding(inner.ahpz, point) != CellState.Inside) {
+                    foreach (DoublePoint point in outer.PointList) {
+                        if (GeometryHelpers2.ClassifyPointWinding(inner.PointList, point) != CellState.Inside) {
                             inside = false;
                             break;
                         }
                     }
                     if (inside) {
-                        outer.ahta();
+                        outer.ToggleHole();
                     }
                 }
             }
@@ -1065,16 +1065,16 @@ internal sealed class ContourLayer {
                 // Linking reads the neighbouring levels' chunk lists, so every level must already
                 // be sliced. The lowest level gets an empty list below, and the highest an empty
                 // list above.
-                chunk.ahtg(GetContourLevels()[index - 1], GetMesh(), GetSnappedVertices());
+                chunk.LinkBelow(GetContourLevels()[index - 1], GetMesh(), GetSnappedVertices());
             }
             else {
-                chunk.ahrl(new List<Chunk>());
+                chunk.SetBelow(new List<Chunk>());
             }
             if (index < GetContourLevels().Length - 1) {
-                chunk.ahth(GetContourLevels()[index + 1], GetMesh(), GetSnappedVertices());
+                chunk.LinkAbove(GetContourLevels()[index + 1], GetMesh(), GetSnappedVertices());
             }
             else {
-                chunk.ahrn(new List<Chunk>());
+                chunk.SetAbove(new List<Chunk>());
             }
         }
     }
@@ -1082,10 +1082,10 @@ internal sealed class ContourLayer {
         foreach (Chunk chunk in GetContourLevels()[index]) {
             // Only downward links are built here, and the lowest level gets an empty list.
             if (index > 0) {
-                chunk.ahtg(GetContourLevels()[index - 1], GetMesh(), GetSnappedVertices());
+                chunk.LinkBelow(GetContourLevels()[index - 1], GetMesh(), GetSnappedVertices());
                 continue;
             }
-            chunk.ahrl(new List<Chunk>());
+            chunk.SetBelow(new List<Chunk>());
         }
     }
     /// <summary>

@@ -88,22 +88,22 @@ internal sealed class PathSet {
 		float minDistance = float.MaxValue;
 		foreach (PointPair otherSegment in other.Points) {
 			foreach (PointPair segment in Points) {
-				Vector3 delta = (otherSegment.ajlu - segment.ajlu);
+				Vector3 delta = (otherSegment.From - segment.From);
 				float distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
-				delta = (otherSegment.ajlu - segment.ajlv);
+				delta = (otherSegment.From - segment.To);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
-				delta = (otherSegment.ajlv - segment.ajlu);
+				delta = (otherSegment.To - segment.From);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
-				delta = (otherSegment.ajlv - segment.ajlv);
+				delta = (otherSegment.To - segment.To);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
@@ -118,34 +118,34 @@ internal sealed class PathSet {
 		Vector3 end = Vector3.Zero2;
 		foreach (PointPair otherSegment in other.Points) {
 			foreach (PointPair segment in Points) {
-				Vector3 delta = (otherSegment.ajlu - segment.ajlu);
+				Vector3 delta = (otherSegment.From - segment.From);
 				float distance = delta.arue();
 				// The comparison is strict, so on a tie the first pairing found is kept.
 				if (distance < minDistance) {
 					minDistance = distance;
-					start = otherSegment.ajlu;
-					end = segment.ajlu;
+					start = otherSegment.From;
+					end = segment.From;
 				}
-				delta = (otherSegment.ajlu - segment.ajlv);
+				delta = (otherSegment.From - segment.To);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
-					start = otherSegment.ajlu;
-					end = segment.ajlv;
+					start = otherSegment.From;
+					end = segment.To;
 				}
-				delta = (otherSegment.ajlv - segment.ajlu);
+				delta = (otherSegment.To - segment.From);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
-					start = otherSegment.ajlv;
-					end = segment.ajlu;
+					start = otherSegment.To;
+					end = segment.From;
 				}
-				delta = (otherSegment.ajlv - segment.ajlv);
+				delta = (otherSegment.To - segment.To);
 				distance = delta.arue();
 				if (distance < minDistance) {
 					minDistance = distance;
-					start = otherSegment.ajlv;
-					end = segment.ajlv;
+					start = otherSegment.To;
+					end = segment.To;
 				}
 			}
 		}

@@ -48,7 +48,7 @@ internal sealed class CornerTrianglesDrawing : IconDrawer
         scu = EncodedStringTable.LookupString(-2032505798);
         DrawPolygon(vertices4, c, fill, scu, 1f);
         // The two arrows cross along the diagonals.
-        DrawArrow(ColorPalette.uzs(), ColorPalette.uzq(), new SKPoint(0.75f, 0.25f), new SKPoint(0.25f, 0.75f), 0.3f, 0.3f);
-        DrawArrow(ColorPalette.uzs(), ColorPalette.uzq(), new SKPoint(0.25f, 0.25f), new SKPoint(0.75f, 0.75f), 0.3f, 0.3f);
+        DrawArrow(ColorPalette.GetBorderFillColor(), ColorPalette.GetHeaderFillColor(), new SKPoint(0.75f, 0.25f), new SKPoint(0.25f, 0.75f), 0.3f, 0.3f);
+        DrawArrow(ColorPalette.GetBorderFillColor(), ColorPalette.GetHeaderFillColor(), new SKPoint(0.25f, 0.25f), new SKPoint(0.75f, 0.75f), 0.3f, 0.3f);
     }
 }

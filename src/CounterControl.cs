@@ -34,11 +34,5 @@ internal sealed class CounterControl
         }
     }
 
-    /// <summary>Sends the value to the current program (the name older shader classes use).</summary>
-    public void ajai(float value)
-    {
-        SetValue(value);
-    }
-
     public override string ToString() => Name;
 }

@@ -1029,7 +1029,7 @@ internal sealed class CtbFile : ExporterBase
 
             if (o.GetItems().Count > 0) {
                 // The sum is scaled by 1000 and truncated. For example, 0.0123 becomes 12.
-                weight = (uint)(o.GetItems().Sum((Chunk c) => c.ahsc()) * 1000.0);
+                weight = (uint)(o.GetItems().Sum((Chunk c) => c.GetVolume()) * 1000.0);
             }
 
             PrintLayer layer = new PrintLayer(index, o.ZPositionMm, o.ThicknessMm, weight, o.ExposureTimeSeconds, SceneState.GetPrintProfile());

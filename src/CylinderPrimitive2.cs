@@ -268,7 +268,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                 {
                     src = 1;
                 }
-				this.GetTriangles()[tri].zgx[corner] = faces[tri, src];
+				this.GetTriangles()[tri].Vertices[corner] = faces[tri, src];
 				this.GetVertices()[faces[tri, src]].dje_z4YYDLJFR_ejd = positions[faces[tri, src], 0];
 				this.GetVertices()[faces[tri, src]].dje_zSSQQKY5C_ejd = positions[faces[tri, src], 1];
 				this.GetVertices()[faces[tri, src]].dje_zQ2HGKRSG_ejd = positions[faces[tri, src], 2];
@@ -282,7 +282,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 			// winding actually stored in the triangle.
 			normal = Vector33.asyu(edge1,edge2);
             normal.asyj();
-            this.GetTriangles()[tri].zgw = normal;
+            this.GetTriangles()[tri].FaceNormal = normal;
 		}
 
         // Vertices 0 to segments (bottom center and ring) move up by inset and the rest move down
@@ -376,15 +376,15 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         {
             // Indices are offset by this call's first slot so that copies appended one after
             // another into shared arrays do not collide.
-            triangles[triangleIndex].zgx.I = CylinderPrimitive2.UnitTriangles[j].zgx.I + firstVertex;
-            triangles[triangleIndex].zgx.J = CylinderPrimitive2.UnitTriangles[j].zgx.J + firstVertex;
-            triangles[triangleIndex].zgx.K = CylinderPrimitive2.UnitTriangles[j].zgx.K + firstVertex;
+            triangles[triangleIndex].Vertices.I = CylinderPrimitive2.UnitTriangles[j].Vertices.I + firstVertex;
+            triangles[triangleIndex].Vertices.J = CylinderPrimitive2.UnitTriangles[j].Vertices.J + firstVertex;
+            triangles[triangleIndex].Vertices.K = CylinderPrimitive2.UnitTriangles[j].Vertices.K + firstVertex;
             // zgy entries are shifted by firstTriangle in the same way that zgx entries are
             // shifted by firstVertex.
-            triangles[triangleIndex].zgy.I = CylinderPrimitive2.UnitTriangles[j].zgy.I + firstTriangle;
-            triangles[triangleIndex].zgy.J = CylinderPrimitive2.UnitTriangles[j].zgy.J + firstTriangle;
-            triangles[triangleIndex].zgy.K = CylinderPrimitive2.UnitTriangles[j].zgy.K + firstTriangle;
-            triangles[triangleIndex].zgw = triangles[triangleIndex].zhg(vertices);
+            triangles[triangleIndex].NeighborIds.I = CylinderPrimitive2.UnitTriangles[j].NeighborIds.I + firstTriangle;
+            triangles[triangleIndex].NeighborIds.J = CylinderPrimitive2.UnitTriangles[j].NeighborIds.J + firstTriangle;
+            triangles[triangleIndex].NeighborIds.K = CylinderPrimitive2.UnitTriangles[j].NeighborIds.K + firstTriangle;
+            triangles[triangleIndex].FaceNormal = triangles[triangleIndex].ComputeNormal(vertices);
             triangleIndex++;
         }
     }
@@ -459,28 +459,28 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             next = (s + 1) % segments;
             nextTop = segments + (s + 1) % segments;
             top = segments + s;
-            unitTriangles[s * 4].zgx.I = s;
-            unitTriangles[s * 4].zgx.J = next;
-            unitTriangles[s * 4].zgx.K = nextTop;
+            unitTriangles[s * 4].Vertices.I = s;
+            unitTriangles[s * 4].Vertices.J = next;
+            unitTriangles[s * 4].Vertices.K = nextTop;
 
-            unitTriangles[s * 4 + 1].zgx.I = s;
-            unitTriangles[s * 4 + 1].zgx.J = nextTop;
-            unitTriangles[s * 4 + 1].zgx.K = top;
+            unitTriangles[s * 4 + 1].Vertices.I = s;
+            unitTriangles[s * 4 + 1].Vertices.J = nextTop;
+            unitTriangles[s * 4 + 1].Vertices.K = top;
 
-            unitTriangles[s * 4 + 2].zgx.I = s;
-            unitTriangles[s * 4 + 2].zgx.J = bottomCenter;
-            unitTriangles[s * 4 + 2].zgx.K = next;
+            unitTriangles[s * 4 + 2].Vertices.I = s;
+            unitTriangles[s * 4 + 2].Vertices.J = bottomCenter;
+            unitTriangles[s * 4 + 2].Vertices.K = next;
 
-            unitTriangles[s * 4 + 3].zgx.I = top;
-            unitTriangles[s * 4 + 3].zgx.J = nextTop;
-            unitTriangles[s * 4 + 3].zgx.K = topCenter;
+            unitTriangles[s * 4 + 3].Vertices.I = top;
+            unitTriangles[s * 4 + 3].Vertices.J = nextTop;
+            unitTriangles[s * 4 + 3].Vertices.K = topCenter;
         }
         
 
 
         for (n = 0; n < unitTriangles.Length; n++)
         {
-            unitTriangles[n].zgw = unitTriangles[n].zhg(unitVertices);
+            unitTriangles[n].FaceNormal = unitTriangles[n].ComputeNormal(unitVertices);
         }
         FaceMesh.LinkNeighbors(unitTriangles);
         // Both arrays are stored before the flag is set, so a true flag always means both are
@@ -725,6 +725,6 @@ internal sealed class QuadPlateShape: IconDrawer
     {
         DrawPolygon(new SKPoint[] { new SKPoint(0f,0f),new SKPoint(0f,0.5f)
         ,new SKPoint(1f,0.5f),new SKPoint(1f,0.0f)},ColorPalette.GetStrokePaint(),false,EncodedStringTable.LookupString(-2032505798), 1.0f);
-        DrawLine(0.0f, 0.9f, 0.9f, 0.9f, ColorPalette.uwq(),2.0f);
+        DrawLine(0.0f, 0.9f, 0.9f, 0.9f, ColorPalette.GetTableHeaderColor(),2.0f);
     }
 }

@@ -192,7 +192,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
     /// <summary>The preview images, under the names the file formats use.</summary>
     public List<SKBitmap> GetPreviews() => GetPreviewBitmaps();
 
-    public List<SKBitmap> adfc() => GetPreviewBitmaps();
+    public List<SKBitmap> GetPreviewList() => GetPreviewBitmaps();
 
     public void SetPreviewBitmaps(List<SKBitmap> value)
     {

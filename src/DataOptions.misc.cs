@@ -1,8 +1,6 @@
 /// <summary>Names the job tree node (ZalvaRa/_____ALL.cs) uses on a print job.</summary>
 public abstract partial class DataOptions
 {
-    /// <summary>The job's id.</summary>
-    public Guid adds() => GetJobId();
 
     /// <summary>Clears the job's selection (as DeselectAllCommand does for every job).</summary>
     public void __n876dfb36c4e770fb887ae07e() => Prepare();

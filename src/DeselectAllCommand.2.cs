@@ -10,7 +10,7 @@ using FCore.objects;
 sealed class DeselectAllCommand2 : CommandBase
 {
     // The name the registry's callers use (CommandRegistry.adle).
-    public void rdp(bool notify) => ClearSelection(notify);
+    public void DeselectAll(bool notify) => ClearSelection(notify);
 
     public DeselectAllCommand2() : base(ResourceStrings.GetString(1582518960))
     {

@@ -34,7 +34,7 @@ internal sealed class DistinctItemList : CreationTimestamp, ICommandTarget
         }
         else
         {
-            AppStartup.GetMainWindow().lza.ghm.jpn(GetItems(), true);
+            AppStartup.GetMainWindow().lza.ghm.SetTriangles(GetItems(), true);
         }
         MessageBus.GetInstance().Publish(new ChangedMessage(GetItems(), (List<Triangle6>)null));
     }
@@ -42,7 +42,7 @@ internal sealed class DistinctItemList : CreationTimestamp, ICommandTarget
     public void Revert()
     {
         ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
-        renderer.jpr(GetItems());
+        renderer.Deselect(GetItems());
         // Revert puts the items in the other slot of the message than Apply does.
         MessageBus.GetInstance().Publish(new ChangedMessage((List<Triangle6>)null, GetItems()));
     }

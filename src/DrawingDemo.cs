@@ -8,8 +8,8 @@ internal sealed class DrawingDemo : IconDrawer {
         DrawLine(0.2f, 0.15f, 0.5f, 0.6f, SKColors.DarkRed, 2f);
         DrawLine(0.8f, 0.15f, 0.5f, 0.6f, SKColors.LightGray, 2f);
         DrawLine(0.5f, 0.6f, 0.5f, 1f, SKColors.LightGray, 2f);
-        DrawDot(new SKPoint(0.2f, 0.15f), 0.3f, ColorPalette.uzq(), false);
-        DrawDot(new SKPoint(0.8f, 0.15f), 0.3f, ColorPalette.uzq(), false);
-        DrawDot(new SKPoint(0.5f, 0.6f), 0.3f, ColorPalette.uzq(), false);
+        DrawDot(new SKPoint(0.2f, 0.15f), 0.3f, ColorPalette.GetHeaderFillColor(), false);
+        DrawDot(new SKPoint(0.8f, 0.15f), 0.3f, ColorPalette.GetHeaderFillColor(), false);
+        DrawDot(new SKPoint(0.5f, 0.6f), 0.3f, ColorPalette.GetHeaderFillColor(), false);
     }
 }

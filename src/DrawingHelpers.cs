@@ -445,7 +445,7 @@ internal static class DrawingHelpers
             foreach (var paragraph in paragraphs)
             {
                 var words = paragraph.Split(' ');
-                if (ColorPalette.utp)
+                if (ColorPalette.IsCjkFont)
                     words = FilterAndAdjustStringForCJKWidth(words, maxWidth);
                 foreach (var word in words)
                 {
@@ -488,19 +488,19 @@ internal static class DrawingHelpers
     /// </summary>
     static string[] FilterAndAdjustStringForCJKWidth(string[] input, float maxWidth)
     {
-        if (ColorPalette.utr != null)
+        if (ColorPalette.FontHandler != null)
         {
             List<string> splitWords = new List<string>();
             foreach (var inputstr in input)
             {
-                var str = ColorPalette.utr?.__n940068a9709517c969b89883(inputstr);
+                var str = ColorPalette.FontHandler?.__n940068a9709517c969b89883(inputstr);
                 splitWords.AddRange(str);
             }
             input = splitWords.ToArray();
         }
 
         // maxLength is maxWidth divided by ColorPalette.utq, truncated, and never below 1.
-        var maxLength = Math.Max(1, (int)(maxWidth / ColorPalette.utq));
+        var maxLength = Math.Max(1, (int)(maxWidth / ColorPalette.FontSize));
         List<string> result = new List<string>();
         foreach (var t in input)
         {
@@ -537,7 +537,7 @@ internal static class DrawingHelpers
             foreach (var t in paragraphs)
             {
                 var linestr = t.Split(' ');
-                if (ColorPalette.utp)
+                if (ColorPalette.IsCjkFont)
                     linestr = FilterAndAdjustStringForCJKWidth(linestr, rect.Width);
 
                 float[] wordWidths = new float[linestr.Length];
@@ -630,7 +630,7 @@ internal static class DrawingHelpers
             fitted.Dispose();
             // Every retry takes its typeface from ColorPalette.vaa(text), not from font. The
             // caller's font is only read and never disposed here.
-            fitted = new SKFont(ColorPalette.vaa(text).Typeface, size);
+            fitted = new SKFont(ColorPalette.ResolveFont(text).Typeface, size);
         }
 
         using (SKPaint paint = new SKPaint(fitted))
@@ -1063,8 +1063,8 @@ internal static class DrawingHelpers
             byte b = (byte)(i >> 16);
             for (int j = 0; j < 3; j++)
             {
-                points[i * 3 + j].X = (vertices[triangle.zgx[j]].dje_z4YYDLJFR_ejd - min.dje_z4YYDLJFR_ejd) / range.dje_z4YYDLJFR_ejd * width;
-                points[i * 3 + j].Y = (vertices[triangle.zgx[j]].dje_zSSQQKY5C_ejd - min.dje_zSSQQKY5C_ejd) / range.dje_zSSQQKY5C_ejd * height;
+                points[i * 3 + j].X = (vertices[triangle.Vertices[j]].dje_z4YYDLJFR_ejd - min.dje_z4YYDLJFR_ejd) / range.dje_z4YYDLJFR_ejd * width;
+                points[i * 3 + j].Y = (vertices[triangle.Vertices[j]].dje_zSSQQKY5C_ejd - min.dje_zSSQQKY5C_ejd) / range.dje_zSSQQKY5C_ejd * height;
                 colors[i * 3 + j] = new SKColor(r, g, b, 255);
             }
         }
@@ -1378,14 +1378,14 @@ internal static class DrawingHelpers
             // F3 uses the current culture's decimal separator, so in cultures that use a comma the
             // two numbers run together.
             string label = firstValue.ToString("F3") + "," + secondValue.ToString("F3") + "  s";
-            var textSize = MeasureTextBounds(ColorPalette.vaa(label), label);//Measure the text with bounds
+            var textSize = MeasureTextBounds(ColorPalette.ResolveFont(label), label);//Measure the text with bounds
             var labelY = (from.Y + to.Y) / 2;
             // Puts the label's centre 20 units plus half the text width to one side of from.X, so
             // the label sits beside the line and not on it.
             var labelX = (from.X + 20 + (int)textSize.Width / 2);
             if (onRight == false)
                 labelX = (from.X - 20 - (int)textSize.Width / 2);
-            DrawPaddedLabel(canvas, label, labelX, labelY, 4f, ColorPalette.vaa(label), ColorPalette.vcc(0.3f), color, 0f);
+            DrawPaddedLabel(canvas, label, labelX, labelY, 4f, ColorPalette.ResolveFont(label), ColorPalette.GetContrastTextColor(0.3f), color, 0f);
         }
     }
 
@@ -1395,7 +1395,7 @@ internal static class DrawingHelpers
     public static void DrawCenteredLabel(this SKCanvas canvas, SKPaint paint, SKPoint position, string text)
     {
         // The font comes from ColorPalette.vaa(text). The paint only supplies colour and style.
-        var font = ColorPalette.vaa(text);
+        var font = ColorPalette.ResolveFont(text);
         var bounds = MeasureTextBounds(font, text);
         float y = position.Y - bounds.MidY;
         float x = position.X - bounds.Width / 2f;
@@ -1560,7 +1560,7 @@ internal static class DrawingHelpers
     {
         using (var canvas = new SKCanvas(bmp))
         {
-            using (var logo = ResizeBitmap(ColorPalette.uzm(), 128, 128))
+            using (var logo = ResizeBitmap(ColorPalette.GetLogoBitmap(), 128, 128))
             {
                 int x = bmp.Width / 8;
                 int logoSize = logo.Width < x ? logo.Width : x;
@@ -1694,7 +1694,7 @@ internal static class DrawingHelpers
     public static SKBitmap CreateLabelBitmap(int height, string text)
     {
         SKBitmap bitmap;
-        using (SKPaint textPaint = new SKPaint(ColorPalette.vaa(text)))
+        using (SKPaint textPaint = new SKPaint(ColorPalette.ResolveFont(text)))
         {
             textPaint.TextAlign = SKTextAlign.Center;
             textPaint.TextSize = 20f;
@@ -1748,7 +1748,7 @@ internal static class DrawingHelpers
                 var textRect = new SKRect(inset, inset, size - inset, size - inset);
 
                 canvas.DrawRect(textRect, paint);
-                DrawFittedText(canvas, text.ToUpper(), ColorPalette.vaa(text.ToUpper()), SKColors.White, textRect, 4, true);
+                DrawFittedText(canvas, text.ToUpper(), ColorPalette.ResolveFont(text.ToUpper()), SKColors.White, textRect, 4, true);
             }
         }
 
@@ -1782,7 +1782,7 @@ internal static class DrawingHelpers
                 int barHeight = 50;
                 var textRect = new SKRect(margin, height / 2 - barHeight / 2, width - margin, height / 2 + barHeight / 2);
                 canvas.DrawRect(textRect, paint);
-                DrawFittedText(canvas, text, ColorPalette.vaa(text), SKColors.White, textRect, 4, true);
+                DrawFittedText(canvas, text, ColorPalette.ResolveFont(text), SKColors.White, textRect, 4, true);
             }
         }
 

@@ -250,7 +250,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                 }
 
                 Vector33 side = Vector33.asyu(edgeDirection, normal);
-                int opposite = mesh.GetTriangles()[face].zhm(edge.StartIndex, edge.EndIndex);
+                int opposite = mesh.GetTriangles()[face].GetOppositeVertex(edge.StartIndex, edge.EndIndex);
                 delta = mesh.GetTransformedVertex(opposite) - position;
                 // Flips side so it points toward the face's vertex opposite the edge, which is
                 // into the face.
@@ -269,26 +269,26 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                     delta = shifted - position;
                     if (delta.aszf().asoa() > minShift / 2.0f)
                     {
-                        node = new Node(Store, mesh.TransformNormalRef(ref shifted), mesh.GetTriangles()[face].zgw, node.NodeType, node.Id, node.Number,
+                        node = new Node(Store, mesh.TransformNormalRef(ref shifted), mesh.GetTriangles()[face].FaceNormal, node.NodeType, node.Id, node.Number,
                             new List<int>() { face });
                     }
                 }
                 else
                 {
                     int steps = 0;
-                    Vector33 cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.I);
-                    Vector33 cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.J);
-                    Vector33 cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[face].zgx.K);
+                    Vector33 cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[face].Vertices.I);
+                    Vector33 cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[face].Vertices.J);
+                    Vector33 cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[face].Vertices.K);
                     Vector33 from = position;
                     SearchState state = default;
                     float walked = 0.0f;
                     float walkedFlat = 0.0f;
-                    int entryEdge = mesh.GetTriangles()[face].zhj(edge.StartIndex, edge.EndIndex);
+                    int entryEdge = mesh.GetTriangles()[face].FindEdgeIndex(edge.StartIndex, edge.EndIndex);
                     int currentFace = face;
                     // The walk crosses at most 20 faces, so it always ends.
                     for (; steps < 20;)
                     {
-                        Tile crossing = mesh.GetTriangles()[currentFace].zhx(from, entryEdge, side.aszf(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
+                        Tile crossing = mesh.GetTriangles()[currentFace].ComputeEdgeCrossing(from, entryEdge, side.aszf(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
                         state = new SearchState { ahkf = crossing.Min, ahkg = crossing.Max, ahkj = crossing.Indices, ahkk = crossing.IsVisible };
                         if (!state.ahkk)
                         {
@@ -311,7 +311,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                             // The target is kept only if walkedFlat has reached half of offset.
                             if (walkedFlat >= 0.5 * offset)
                             {
-                                node = new Node(Store, mesh.TransformNormalRef(ref target), mesh.GetTriangles()[currentFace].zgw, node.NodeType, node.Id, node.Number,
+                                node = new Node(Store, mesh.TransformNormalRef(ref target), mesh.GetTriangles()[currentFace].FaceNormal, node.NodeType, node.Id, node.Number,
                                     new List<int>() { currentFace });
                             }
 
@@ -327,7 +327,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                         from = state.ahkg;
                         int previousFace = currentFace;
                         currentFace = state.ahkj[0];
-                        entryEdge = mesh.GetTriangles()[currentFace].zhj(previousFace);
+                        entryEdge = mesh.GetTriangles()[currentFace].FindNeighborSlot(previousFace);
                         Vector33 currentNormal = mesh.GetFaceNormal(currentFace);
                         Vector33 previousNormal = mesh.GetFaceNormal(previousFace);
                         // The walk stops at a face whose normal differs from the previous one by
@@ -337,9 +337,9 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                             break;
                         }
 
-                        cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.I);
-                        cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.J);
-                        cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].zgx.K);
+                        cornerA = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].Vertices.I);
+                        cornerB = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].Vertices.J);
+                        cornerC = mesh.GetTransformedVertex(mesh.GetTriangles()[currentFace].Vertices.K);
                     }
                 }
             }

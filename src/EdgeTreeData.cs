@@ -70,8 +70,8 @@ internal sealed class EdgeTreeData : IModelProvider
 		{
 			foreach (Bounds edge in group)
 			{
-				array[index] = vertices[edge.ghh];
-				array[index + 1] = vertices[edge.ghi];
+				array[index] = vertices[edge.StartVertex];
+				array[index + 1] = vertices[edge.EndVertex];
 				index += 2;
 			}
 		}
@@ -97,7 +97,7 @@ internal sealed class EdgeTreeData : IModelProvider
 			for (int i = 0; i < group.Count; i++)
 			{
 				// Edges are rebound to this mesh in place, so the stored groups change.
-				group[i] = group[i].ghp(mesh);
+				group[i] = group[i].ResolveValues(mesh);
 			}
 			float distance = AddStartPoint(mesh, items, group[0], groupId, kind, startDistances);
 			// The counter advances only if a start point was actually added.
@@ -108,14 +108,14 @@ internal sealed class EdgeTreeData : IModelProvider
 			for (int j = 0; j < group.Count; j++)
 			{
 				Bounds edge = group[j];
-				float length = edge.ghr();
-				Vector3 direction = edge.ghs();
+				float length = edge.ComputeDeltaMagnitude();
+				Vector3 direction = edge.ComputeDeltaNegated();
 				while (distance + spacing < length)
 				{
 					distance += spacing;
-					Vector3 position = edge.ghl + distance * direction;
+					Vector3 position = edge.StartPoint + distance * direction;
 					Vector3 localPosition = mesh.ToLocalPoint(position);
-					IIdentifiedItem item = new IIdentifiedItem(owner, localPosition, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+					IIdentifiedItem item = new IIdentifiedItem(owner, localPosition, edge.EdgeNormal, kind, groupId, items.Count, new List<int> { edge.FirstFace, edge.SecondFace });
 					try
 					{
 						if (adjust)
@@ -125,7 +125,7 @@ internal sealed class EdgeTreeData : IModelProvider
 					}
 					catch (NullReferenceException)
 					{
-						item = new IIdentifiedItem(owner, localPosition, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+						item = new IIdentifiedItem(owner, localPosition, edge.EdgeNormal, kind, groupId, items.Count, new List<int> { edge.FirstFace, edge.SecondFace });
 					}
 					item.zvp = index;
 					index++;
@@ -140,7 +140,7 @@ internal sealed class EdgeTreeData : IModelProvider
 			{
 				// Saves the leftover at the chain's end vertex so a later chain starting there
 				// continues the same spacing.
-				startDistances[group[group.Count - 1].ghi] = distance;
+				startDistances[group[group.Count - 1].EndVertex] = distance;
 			}
 		}
 	}
@@ -150,19 +150,19 @@ internal sealed class EdgeTreeData : IModelProvider
 		float result = 0f;
 		// A vertex already visited, marked by a value above negative infinity, resumes its saved
 		// distance and adds no duplicate start item.
-		if (startDistances != null && startDistances[edge.ghh] > float.NegativeInfinity)
+		if (startDistances != null && startDistances[edge.StartVertex] > float.NegativeInfinity)
 		{
-			result = startDistances[edge.ghh];
+			result = startDistances[edge.StartVertex];
 		}
 		else
 		{
-			Vector3 position = mesh.GetVertices()[edge.ghh];
-			IIdentifiedItem item = new IIdentifiedItem(owner, position, edge.gho, kind, groupId, items.Count, new List<int> { edge.ghj, edge.ghk });
+			Vector3 position = mesh.GetVertices()[edge.StartVertex];
+			IIdentifiedItem item = new IIdentifiedItem(owner, position, edge.EdgeNormal, kind, groupId, items.Count, new List<int> { edge.FirstFace, edge.SecondFace });
 			item.zvp = 0;
 			items.Add(item);
 			if (startDistances != null)
 			{
-				startDistances[edge.ghh] = 0f;
+				startDistances[edge.StartVertex] = 0f;
 			}
 		}
 		return result;
@@ -178,9 +178,9 @@ internal sealed class EdgeTreeData : IModelProvider
 		{
 			return item;
 		}
-		Vector3 firstNormal = mesh.GetWorldFaceNormal(edge.ghj);
-		Vector3 secondNormal = mesh.GetWorldFaceNormal(edge.ghk);
-		Vector3 delta = edge.ghm - edge.ghl;
+		Vector3 firstNormal = mesh.GetWorldFaceNormal(edge.FirstFace);
+		Vector3 secondNormal = mesh.GetWorldFaceNormal(edge.SecondFace);
+		Vector3 delta = edge.EndPoint - edge.StartPoint;
 		Vector3 edgeDirection = delta.arui();
 		// Items move only on sharp edges, with more than 80° between faces, that are not flat
 		// horizontal edges.
@@ -189,15 +189,15 @@ internal sealed class EdgeTreeData : IModelProvider
 			if (Math.Abs(edgeDirection.Height) > 0.1f || firstNormal.Height > 0.1f || secondNormal.Height > 0.1f)
 			{
 				Vector3 lowerNormal = firstNormal;
-				int face = edge.ghj;
+				int face = edge.FirstFace;
 				// Works on the face with the lower-facing normal.
 				if (secondNormal.Height < firstNormal.Height)
 				{
 					lowerNormal = secondNormal;
-					face = edge.ghk;
+					face = edge.SecondFace;
 				}
 				Vector3 side = Vector3.aruw(edgeDirection, lowerNormal);
-				int vertex = mesh.GetTriangles()[face].amll(edge.ghh, edge.ghi);
+				int vertex = mesh.GetTriangles()[face].GetOppositeVertex(edge.StartVertex, edge.EndVertex);
 				delta = mesh.GetWorldVertex(vertex) - position;
 				// The side direction is flipped to point toward the face's third vertex, that is,
 				// into the face.
@@ -214,26 +214,26 @@ internal sealed class EdgeTreeData : IModelProvider
 					delta = target - position;
 					if (delta.arvi().aqzs() > minSpread / 2f)
 					{
-						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].amku, item.zvk, item.zvm, item.zvo, new List<int> { face });
+						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].NormalVector, item.zvk, item.zvm, item.zvo, new List<int> { face });
 					}
 				}
 				else
 				{
 					int steps = 0;
-					Vector3 corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index0);
-					Vector3 corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index1);
-					Vector3 corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[face].amkv.Index2);
+					Vector3 corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[face].CornerIndices.Index0);
+					Vector3 corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[face].CornerIndices.Index1);
+					Vector3 corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[face].CornerIndices.Index2);
 					Vector3 start = position;
 					Tile tile = default(Tile);
 					float walked = 0f;
 					float spread = 0f;
-					int entryEdge = mesh.GetTriangles()[face].amli(edge.ghh, edge.ghi);
+					int entryEdge = mesh.GetTriangles()[face].FindEdgeIndex(edge.StartVertex, edge.EndVertex);
 					int current = face;
 					// Otherwise it walks across neighbouring faces, up to 20 steps, and stops at a
 					// fold above 30°, a branch, or a missing neighbour.
 					while (steps < 20)
 					{
-						tile = mesh.GetTriangles()[current].amlv(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.GetVertexFaces());
+						tile = mesh.GetTriangles()[current].ComputeEdgeCrossing(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.GetVertexFaces());
 						if (!tile.IsVisible)
 						{
 							break;
@@ -258,7 +258,7 @@ internal sealed class EdgeTreeData : IModelProvider
 							{
 								break;
 							}
-							item = new IIdentifiedItem(owner, mesh.ToLocalPoint(point), mesh.GetTriangles()[current].amku, item.zvk, item.zvm, item.zvo, new List<int> { current });
+							item = new IIdentifiedItem(owner, mesh.ToLocalPoint(point), mesh.GetTriangles()[current].NormalVector, item.zvk, item.zvm, item.zvo, new List<int> { current });
 							break;
 						}
 						if (tile.Indices.Length != 1 || tile.Indices[0] < 0)
@@ -268,14 +268,14 @@ internal sealed class EdgeTreeData : IModelProvider
 						start = tile.Max;
 						int previous = current;
 						current = tile.Indices[0];
-						entryEdge = mesh.GetTriangles()[current].amli(previous);
+						entryEdge = mesh.GetTriangles()[current].FindNeighborSlot(previous);
 						if (MathUtil.AngleBetween(mesh.GetWorldFaceNormal(current), mesh.GetWorldFaceNormal(previous)) > 30f)
 						{
 							break;
 						}
-						corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index0);
-						corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index1);
-						corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[current].amkv.Index2);
+						corner0 = mesh.GetWorldVertex(mesh.GetTriangles()[current].CornerIndices.Index0);
+						corner1 = mesh.GetWorldVertex(mesh.GetTriangles()[current].CornerIndices.Index1);
+						corner2 = mesh.GetWorldVertex(mesh.GetTriangles()[current].CornerIndices.Index2);
 					}
 				}
 			}

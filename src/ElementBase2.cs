@@ -405,7 +405,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 			return string.Empty;
 		}
 		// Wraps ColorPalette.vbq() between two table strings.
-		return EncodedStringTable.LookupString(-2032513250) + ColorPalette.vbq() + EncodedStringTable.LookupString(-2032509569);
+		return EncodedStringTable.LookupString(-2032513250) + ColorPalette.GetMachineLabel() + EncodedStringTable.LookupString(-2032509569);
 	}
 
 	protected string BuildBrandTagFormatted()
@@ -415,7 +415,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 			return string.Empty;
 		}
 		// Same guard. Here vbq() is substituted into a localized template.
-		return EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText2032499010().Replace(EncodedStringTable.LookupString(-2032632358), ColorPalette.vbq()) + EncodedStringTable.LookupString(-2032509569);
+		return EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText2032499010().Replace(EncodedStringTable.LookupString(-2032632358), ColorPalette.GetMachineLabel()) + EncodedStringTable.LookupString(-2032509569);
 	}
 
 	public abstract string GetTag();

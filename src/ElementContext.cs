@@ -220,8 +220,8 @@ public abstract partial class ElementContext : DataOptions
     /// </summary>
     public virtual void NowWriteLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
     {
-        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().acce * GetImageSize().accf);
-        ParallelRunner.ajmu((!writeOutput || IsExported()) && AppSettings.GetSettings().CPUSlicingMultiThreaded, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) =>
+        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().Width * GetImageSize().Height);
+        ParallelRunner.TimedLoopWithStop((!writeOutput || IsExported()) && AppSettings.GetSettings().CPUSlicingMultiThreaded, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) =>
         {
             RasterLayer layer = (RasterLayer)Slices[index];
             TakeExposureSteps(handlers);

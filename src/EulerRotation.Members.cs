@@ -7,13 +7,11 @@ using System.Collections.Generic;
 /// </summary>
 partial struct EulerRotation
 {
-    public float ugw { get => X; set => X = value; }
+    public float AngleX { get => X; set => X = value; }
 
-    public float ugx { get => Y; set => Y = value; }
+    public float AngleY { get => Y; set => Y = value; }
 
-    public float ugy { get => Z; set => Z = value; }
+    public float AngleZ { get => Z; set => Z = value; }
 
-    public static EulerRotation ugz => Zero;
-
-    public bool uha() => IsZero();
+    public static EulerRotation Identity => Zero;
 }

@@ -13,8 +13,6 @@ sealed partial class EventBus
 
     public static IComponentRegistry Registry() => Instance();
 
-    public static IComponentRegistry rst() => Instance();
-
     /// <summary>A subscription without an id (IComponentRegistry.Subscribe); Unsubscribe(Guid) cannot reach it.</summary>
     public void Subscribe<T>(Action<T> handler) where T : IModelItem => Subscribe(handler, Guid.Empty);
 }

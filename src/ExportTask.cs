@@ -34,18 +34,16 @@ internal abstract class ExportTask : FileScanBase
     protected ExportContext2 completionCallback => callback;
     protected ExportContext2 ExportFinished => callback;
     protected ExportContext2 Completed => callback;
-    protected ExportContext2 amfv => callback;
 
     // ---- path and names ----
 
     public string GetPath() => GetSourcePath();
     public void SetPath(string value) => SetSourcePath(value);
-    protected string yiu() => GetSourcePath();
     protected string GetOutputPath() => GetSourcePath();
     protected string GetFilePath() => GetSourcePath();
     protected string PathOfFile => GetSourcePath();
-    protected void yiv(string value) => SetSourcePath(value);
-    protected void yip(string value) => SetFileName(value);
+    protected void SetOutputPath(string value) => SetSourcePath(value);
+    protected void SetDocumentName(string value) => SetFileName(value);
 
     /// <summary>Name of the document inside an archive (the file name).</summary>
     protected string GetDocumentName() => GetFileName();
@@ -56,19 +54,18 @@ internal abstract class ExportTask : FileScanBase
     // ---- selection ----
 
     public bool GetSelectedOnly() => GetRecursive();
-    protected bool yis() => GetRecursive();
     protected bool GetExportContext() => GetRecursive();
 
     /// <summary>The models this export writes.</summary>
     protected List<ObjectGroup> GetSelectedObjects() => GetModels(GetRecursive());
 
-    protected List<ObjectGroup> yil
+    protected List<ObjectGroup> SliceParts
     {
         get => Parts;
         set => Parts = value;
     }
 
-    protected List<FLinkedCopy> yim
+    protected List<FLinkedCopy> LinkedCopyList
     {
         get => LinkedCopies;
         set => LinkedCopies = value;
@@ -85,7 +82,6 @@ internal abstract class ExportTask : FileScanBase
     protected void StartExport() => BeginExport();
     protected void PrepareExport() => BeginExport();
     protected void ReportStarted() => BeginExport();
-    protected void yiw() => BeginExport();
 
     /// <summary>Marks the end of the writing and logs its time.</summary>
     protected void EndExport()
@@ -94,14 +90,12 @@ internal abstract class ExportTask : FileScanBase
         OnFinishedInMs(GetElapsedMs());
     }
     protected void ReportFinished() => EndExport();
-    protected void yix() => EndExport();
 
     /// <summary>Logs how long the export took.</summary>
     protected void OnFinishedInMs(long milliseconds)
     {
         DebugDrawing.LogDebugMessage(this.GetType().Name + " " + milliseconds + " ms");
     }
-    protected void yir(long milliseconds) => OnFinishedInMs(milliseconds);
 
     /// <summary>Runs the export, on this thread when synchronous.</summary>
     public void StartTimer(bool synchronous) => Run(synchronous);
@@ -147,13 +141,12 @@ internal abstract class ExportTask : FileScanBase
     public static List<FLinkedCopy> GetTransforms(bool selectedOnly) => GetLinkedCopies(selectedOnly);
     public static List<ObjectGroup> GetOutputInfo(bool selectedOnly) => GetModels(selectedOnly);
     public static List<ObjectGroup> GetExportedObjects(bool selectedOnly) => GetModels(selectedOnly);
-    public static List<ObjectGroup> yiy(bool selectedOnly) => GetModels(selectedOnly);
 
     /// <summary>The groups of the given models that have meshes.</summary>
     public static List<ObjectGroup> GetObjectGroups(List<ObjectGroup> models) => models == null ? new List<ObjectGroup>() : models.Where(m => m != null && m.GetMeshes().Count > 0).ToList();
 
     /// <summary>Number of models (and linked copies) an export would write.</summary>
-    public static int yja(bool selectedOnly) => GetModels(selectedOnly).Count + GetLinkedCopies(selectedOnly).Count;
+    public static int CountExportItems(bool selectedOnly) => GetModels(selectedOnly).Count + GetLinkedCopies(selectedOnly).Count;
 
     /// <summary>
     /// Counts the triangles the STL writer writes for these lists and flags, and the progress

@@ -294,7 +294,7 @@ internal sealed class PlyFileImporter : ImportOperation
         GetCurrentMesh().SetTriangleArray(new Triangle2[normalsList.Count]);
         for (int i = 0; i < GetCurrentMesh().GetTriangles().Length; i++)
         {
-            GetCurrentMesh().GetTriangles()[i].zgw = normalsList[i];
+            GetCurrentMesh().GetTriangles()[i].FaceNormal = normalsList[i];
         }
 
         // Every import path appends one array here and one object to Objects, keeping the two
@@ -503,7 +503,7 @@ internal sealed class PlyFileImporter : ImportOperation
         GetCurrentMesh().SetTriangleArray(new Triangle2[tvlistnormals.Count]);
         for (int i = 0; i < GetCurrentMesh().GetTriangles().Length; i++)
         {
-            GetCurrentMesh().GetTriangles()[i].zgw = tvlistnormals[i];
+            GetCurrentMesh().GetTriangles()[i].FaceNormal = tvlistnormals[i];
         }
 
         MeshTriangles.Add(tvlistOrdered.ToArray());

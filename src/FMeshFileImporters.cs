@@ -149,7 +149,7 @@ internal sealed class ThreeMfImporter : ImportOperation
         tmpobject.SetTriangleArray(new Triangle2[mpthenormals.Count]);
         for (int ii = 0; ii < tmpobject.GetTriangles().Length; ii++)
         {
-            tmpobject.GetTriangles()[ii].zgw = mpthenormals[ii];
+            tmpobject.GetTriangles()[ii].FaceNormal = mpthenormals[ii];
         }
 
         // ToArray gives each placed copy its own vertex array.

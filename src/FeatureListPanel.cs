@@ -9,7 +9,7 @@ internal sealed class FeatureListPanel : PanelBase
 
     private List<string> values;
 
-    private List<ObjectGroup> stls;
+    private List<ObjectGroup> markers;
 
     private ComboControl2 scanres;
 
@@ -22,13 +22,13 @@ internal sealed class FeatureListPanel : PanelBase
 
         // Markers are captured once here. Markers added after the panel opens do not appear in the
         // list.
-        stls = SceneState.stlObjects.Where(a => a.GetAlignment() == DisplayLayer.MARKER).ToList();
+        markers = SceneState.stlObjects.Where(a => a.GetAlignment() == DisplayLayer.MARKER).ToList();
 
         values = new List<string>();
         // Entry 0 is a fixed first item, so combo selection n maps to stls[n - 1].
         values.Add(LocalizedStrings.ResourceText080());
 
-        foreach (var item in stls)
+        foreach (var item in markers)
         {
             values.Add(item.Name);
         }
@@ -95,7 +95,7 @@ internal sealed class FeatureListPanel : PanelBase
             return 0f;
 
         // This returns the top Z of the chosen marker's primary bounds.
-        return stls[scanres.getSelection() - 1].GetPrimaryBounds().GetMax().Z;
+        return markers[scanres.getSelection() - 1].GetPrimaryBounds().GetMax().Z;
     }
 
     protected override void onBtnApplyDefaults(object sender, EventArgs e)

@@ -105,7 +105,7 @@ internal static class FileWorkflow
 		AppSettings.UndoHistory.ResetTransactionDepth();
 		AppSettings.ComputeModelTotals();
 		AppSettings.RefreshPrintState();
-		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
 	}
 
 	/// <summary>
@@ -244,9 +244,9 @@ internal static class FileWorkflow
 		}
 		// When this flag is set, any importer chosen above is replaced by the STL importer built
 		// with the registry's parameters, whatever the extension.
-		if (CommandRegistry.adkj.afjg)
+		if (CommandRegistry.adkj.SupportsImported)
 		{
-			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh);
+			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.SupportFilesSuffix, CommandRegistry.adkj.SupportFilesThickness);
 		}
 		// An extension that passed the supported-format check but matched no branch ends here with
 		// no message.
@@ -379,7 +379,7 @@ internal static class FileWorkflow
 		else if (FileScanBase.CountObjects(selectionOnly) == 0)
 		{
 			AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mct());
-			CommandRegistry.adpc.ajvq = false;
+			CommandRegistry.adpc.IsExportPending = false;
 		}
 		else
 		{
@@ -388,7 +388,7 @@ internal static class FileWorkflow
 			// entries will be dropped.
 			if (new string[5] { ".stl", ".obj", ".ply", ".scan", ".rcp" }.Contains(extension) && FileScanBase.HasStreamEntries(selectionOnly) && !AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.lly(), ResourceStrings2.njb(), ItemKind.Question))
 			{
-				CommandRegistry.adpc.ajvq = false;
+				CommandRegistry.adpc.IsExportPending = false;
 				return;
 			}
 			BackgroundTask exporter = null;
@@ -510,10 +510,10 @@ internal static class FileWorkflow
 			{
 				CommandRegistry.adkq.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
 			}
-			if (CommandRegistry.adpc.ajvq)
+			if (CommandRegistry.adpc.IsExportPending)
 			{
-				CommandRegistry.adpc.ajvq = false;
-				CommandRegistry.adpc.ajvt();
+				CommandRegistry.adpc.IsExportPending = false;
+				CommandRegistry.adpc.StartStlLink();
 			}
 		});
 	}

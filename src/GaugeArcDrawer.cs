@@ -14,7 +14,7 @@ internal sealed class GaugeArcDrawer : IconDrawer
             new SKPoint(-0.1f, 0.5f),
             new SKPoint(0.4f, 0.5f),
             new SKPoint(0.15f, 0.15f)
-        }, ColorPalette.uzq(), false, EncodedStringTable.LookupString(-2032505798), 1f);
+        }, ColorPalette.GetHeaderFillColor(), false, EncodedStringTable.LookupString(-2032505798), 1f);
     }
     #endregion
     #endregion

@@ -14,7 +14,7 @@ internal sealed class GenerationSettingsView : IPresenter
         LoadSettings();
         // Subscribes to settings changes so visibility can follow the part count while no
         // generator is active.
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetSubscriberId());
+        EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetSubscriberId());
         // Sets the initial visible state before any change event arrives.
         __n78dd573e308160cefd5fb3a9();
         return;
@@ -164,7 +164,7 @@ internal sealed class GenerationSettingsView : IPresenter
             base.__n0a1daff4b4c6cd93407b250c(null);
             // A ChangedMessage is published after the labels are set, so listeners see the final
             // state.
-            EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+            EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
         });
         return;
     }

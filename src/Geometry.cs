@@ -87,11 +87,8 @@ internal static class Geometry
 
     /// <summary>Twice the signed area (shoelace sum), positive for counter-clockwise order.</summary>
     public static long Area(LongPoint[] points) { return PolygonGeometry.SignedArea(ToVectors(points)); }
-    public static long zks(LongPoint[] points) { return Area(points); }
     public static bool IsCounterClockwise(LongPoint[] points) { return Area(points) > 0; }
     public static bool IsClockwise(LongPoint[] points) { return Area(points) < 0; }
-    public static bool zkt(LongPoint[] points) { return IsCounterClockwise(points); }
-    public static bool zku(LongPoint[] points) { return IsClockwise(points); }
 
     /// <summary>An outer boundary after a polygon offset: counter-clockwise (holes come back clockwise).</summary>
     public static bool IsOuter(LongPoint[] points) { return IsCounterClockwise(points); }
@@ -141,7 +138,7 @@ internal static class Geometry
         PolygonGeometry.ClassifyPointInPolygon(ref location, ToVectors(polygon), ref p);
     }
 
-    public static void zli(ref PointLocation location, LongPoint[] polygon, ref LongPoint point) { PointInPolygon(ref location, polygon, ref point); }
+    public static void LocatePoint(ref PointLocation location, LongPoint[] polygon, ref LongPoint point) { PointInPolygon(ref location, polygon, ref point); }
 
     /// <summary>A point strictly inside the polygon, probed two units inward from each edge midpoint.</summary>
     public static bool TryGetInteriorPoint(LongPoint[] polygon, out LongPoint point)
@@ -189,7 +186,6 @@ internal static class Geometry
     }
 
     public static void ReversePoints(LongPoint[] points) { ReverseInPlace(points); }
-    public static void zkq(LongPoint[] points) { ReverseInPlace(points); }
 
     /// <summary>Rotates the sequence left by one: element 0 moves to the end.</summary>
     public static void RotatePoints(LongPoint[] points)
@@ -248,11 +244,11 @@ internal static class Geometry
     /// <summary>Douglas-Peucker simplification with the given tolerance (in integer units).</summary>
     public static LongPoint[] Simplify(LongPoint[] points, float tolerance) { return ToPoints(PolygonGeometry.SimplifyPolyline(ToVectors(points), tolerance)); }
 
-    public static int zlw(LongPoint[] points) { return PolygonGeometry.FindBottomLeftIndex(ToVectors(points)); }
-    public static int zlx(LongPoint[] points) { return PolygonGeometry.FindTopRightIndex(ToVectors(points)); }
+    public static int FindBottomLeftIndex(LongPoint[] points) { return PolygonGeometry.FindBottomLeftIndex(ToVectors(points)); }
+    public static int FindTopRightIndex(LongPoint[] points) { return PolygonGeometry.FindTopRightIndex(ToVectors(points)); }
 
     /// <summary>Sorts edge vectors by their angle (quadrant, then turn), in place.</summary>
-    public static void zma(List<LongPoint> vectors)
+    public static void SortByAngle(List<LongPoint> vectors)
     {
         List<LongVector> converted = new List<LongVector>(vectors.Count);
         foreach (LongPoint p in vectors)
@@ -267,7 +263,7 @@ internal static class Geometry
     }
 
     /// <summary>Running sums of the vectors (the polygon whose edges they are).</summary>
-    public static LongPoint[] zmb(List<LongPoint> vectors)
+    public static LongPoint[] CumulativeSums(List<LongPoint> vectors)
     {
         List<LongVector> converted = new List<LongVector>(vectors.Count);
         foreach (LongPoint p in vectors)
@@ -286,17 +282,14 @@ internal static class Geometry
         return ToPoints(PolygonGeometry.ToIntegerPoints(points, scale, assignIndex, indexOffset));
     }
 
-    public static LongPoint[] zmc(Vector2[] points, long scale, bool assignIndex, int indexOffset) { return ToLongPoints(points, scale, assignIndex, indexOffset); }
-
     /// <summary>Integer points divided by <paramref name="scale"/>.</summary>
     public static Vector2[] ToPoints(LongPoint[] points, long scale) { return PolygonGeometry.ToFloatPoints(ToVectors(points), scale); }
-    public static Vector2[] zmd(LongPoint[] points, long scale) { return ToPoints(points, scale); }
-    public static Vector2 zmd(LongPoint point, int scale) { return PolygonGeometry.ToFloatPoint(ToVector(point), scale); }
+    public static Vector2 ToFloat(LongPoint point, int scale) { return PolygonGeometry.ToFloatPoint(ToVector(point), scale); }
 
     // ---- polygon booleans and offsets (Clipper) ----
 
     /// <summary>The subjects minus the clips (non-zero fill).</summary>
-    public static List<LongPoint[]> zme(List<LongPoint[]> subjects, List<LongPoint[]> clips)
+    public static List<LongPoint[]> Subtract(List<LongPoint[]> subjects, List<LongPoint[]> clips)
     {
         List<LongVector[]> clipVectors = ToVectorList(clips);
         List<LongPoint[]> result = new List<LongPoint[]>();
@@ -308,7 +301,7 @@ internal static class Geometry
     }
 
     /// <summary>Union of the polygons (non-zero fill).</summary>
-    public static List<LongPoint[]> zmf(List<LongPoint[]> polygons) { return ToPointList(PolygonGeometry.UnionPolygons(ToVectorList(polygons))); }
+    public static List<LongPoint[]> Union(List<LongPoint[]> polygons) { return ToPointList(PolygonGeometry.UnionPolygons(ToVectorList(polygons))); }
 
     /// <summary>Offsets the polygons by <paramref name="distance"/> unscaled units (miter joins).</summary>
     public static List<LongPoint[]> Offset(List<LongPoint[]> polygons, double distance, long scale)

@@ -35,5 +35,5 @@ public partial struct GridPosition
 
     public bool IsBehind { readonly get => IsActive; set => IsActive = value; }
 
-    public bool albo { readonly get => IsActive; set => IsActive = value; }
+    public bool IsCrease { readonly get => IsActive; set => IsActive = value; }
 }

@@ -41,7 +41,7 @@ internal sealed class GroupedItemsPage : PersistentControl
 
     protected void ShowItemCount(ChangedMessage message)
     {
-        int num = AppStartup.GetMainWindow().lza.ghm.jpk();
+        int num = AppStartup.GetMainWindow().lza.ghm.GetTriangleCount();
 
         // With 12 from jpk, the title reads "12_" followed by the localized text.
         autoOrienterItem.SetTitle($"{num}_{LocalizedStrings.LocalizedText2762()}");
@@ -53,7 +53,7 @@ internal sealed class GroupedItemsPage : PersistentControl
 
         // Triangles are grouped by their owner's id. Each object then gets one copy, one edit and
         // one undo step, however many of its triangles are selected.
-        foreach (IGrouping<Guid, Triangle6> grouping in AppStartup.GetMainWindow().lza.ghm.jpl().GroupBy((Triangle6 p) => p.GetId()))
+        foreach (IGrouping<Guid, Triangle6> grouping in AppStartup.GetMainWindow().lza.ghm.GetTriangles().GroupBy((Triangle6 p) => p.GetId()))
         {
             if (grouping.Count() == 0)
             {

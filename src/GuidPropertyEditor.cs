@@ -15,7 +15,7 @@ internal sealed class GuidPropertyEditor : PropertyEditorBase
 		Guid result = Guid.Empty;
 		if (!Guid.TryParse(text, out result))
 		{
-			AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524601), atjt, text));
+			AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524601), DisplayName, text));
 			return false;
 		}
 		property.SetValue(target, result);
@@ -30,6 +30,6 @@ internal sealed class GuidPropertyEditor : PropertyEditorBase
 		{
 			return EncodedStringTable.LookupString(-2032524322);
 		}
-		return atjt + EncodedStringTable.LookupString(-2032523668) + value.ToString();
+		return DisplayName + EncodedStringTable.LookupString(-2032523668) + value.ToString();
 	}
 }

@@ -42,8 +42,8 @@ internal sealed partial class GumballTool : IDisposable {
     private Vector3 rotationCenter;
     private Vector3 referencePoint;
     private Vector3 snapRemainder = Vector3.Zero2;
-    private EulerRotation angleSnapRemainder = EulerRotation.ugz;
-    private EulerRotation totalRotation = EulerRotation.ugz;
+    private EulerRotation angleSnapRemainder = EulerRotation.Identity;
+    private EulerRotation totalRotation = EulerRotation.Identity;
     
     private Vector3 ringDirection = Vector3.Zero2;
     
@@ -120,7 +120,7 @@ internal sealed partial class GumballTool : IDisposable {
         // drag either way.
         if (AppSettings.HasCustomTool()) {
             VectorHolder value = new(offset);
-            EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+            EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
         } else {
             // The offset is clamped against limits taken as the room left between the selection's
             // box and the platform's box when the drag began. Rotation.abae() gives the movement
@@ -181,38 +181,38 @@ internal sealed partial class GumballTool : IDisposable {
         if (AppSettings.GetAppSettings().GridSnap || AppSettings.GetShadowEnabled()) {
             angleSnapRemainder += a;
             float num = AppSettings.GetAppSettings().GridSnapAngle;
-            a.ugw = 0f;
-            int num3 = (int)Math.Floor(angleSnapRemainder.ugw / num);
+            a.AngleX = 0f;
+            int num3 = (int)Math.Floor(angleSnapRemainder.AngleX / num);
             if (num3 != 0) {
-                angleSnapRemainder.ugw -= num3 * num;
-                a.ugw = num3 * num;
+                angleSnapRemainder.AngleX -= num3 * num;
+                a.AngleX = num3 * num;
             }
-            a.ugx = 0f;
-            int num4 = (int)Math.Floor(angleSnapRemainder.ugx / num);
+            a.AngleY = 0f;
+            int num4 = (int)Math.Floor(angleSnapRemainder.AngleY / num);
             if (num4 != 0) {
-                angleSnapRemainder.ugx -= num4 * num;
-                a.ugx = num4 * num;
+                angleSnapRemainder.AngleY -= num4 * num;
+                a.AngleY = num4 * num;
             }
-            a.ugy = 0f;
-            int num5 = (int)Math.Floor(angleSnapRemainder.ugy / num);
+            a.AngleZ = 0f;
+            int num5 = (int)Math.Floor(angleSnapRemainder.AngleZ / num);
             if (num5 != 0) {
-                angleSnapRemainder.ugy -= num5 * num;
-                a.ugy = num5 * num;
+                angleSnapRemainder.AngleZ -= num5 * num;
+                a.AngleZ = num5 * num;
             }
         }
         // If snapping left nothing to apply, the step is skipped entirely, so neither the models
         // nor totalRotation change.
-        if (!a.uha()) {
+        if (!a.IsZero()) {
             if (AppSettings.HasCustomTool()) {
-                EventBus.rst().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.ugw, a.ugx, a.ugy, GetPivot()));
+                EventBus.Instance().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.AngleX, a.AngleY, a.AngleZ, GetPivot()));
             } else {
                 foreach (RenderContext obj in AppSettings.LoadedModels) {
                     if (obj.qwu()) {
-                        obj.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
+                        obj.ApplyTransform(a.AngleX, a.AngleY, a.AngleZ, GetPivot());
                     } else {
                         IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
-                            child.ApplyTransform(a.ugw, a.ugx, a.ugy, GetPivot());
+                            child.ApplyTransform(a.AngleX, a.AngleY, a.AngleZ, GetPivot());
                         }
                     }
                 }
@@ -222,25 +222,25 @@ internal sealed partial class GumballTool : IDisposable {
             // added back to keep the shown angle continuous. For example, a step of 355 counts as
             // -5.
             totalRotation += a;
-            if (a.ugw > 350f) {
+            if (a.AngleX > 350f) {
                 totalRotation += new EulerRotation(-360f, 0f, 0f);
             }
-            if (a.ugw < -350f) {
+            if (a.AngleX < -350f) {
                 totalRotation += new EulerRotation(360f, 0f, 0f);
             }
-            if (a.ugx > 350f) {
+            if (a.AngleY > 350f) {
                 totalRotation += new EulerRotation(0f, -360f, 0f);
             }
-            if (a.ugx < -350f) {
+            if (a.AngleY < -350f) {
                 totalRotation += new EulerRotation(0f, 360f, 0f);
             }
-            if (a.ugy > 350f) {
+            if (a.AngleZ > 350f) {
                 totalRotation += new EulerRotation(0f, 0f, -360f);
             }
-            if (a.ugy < -350f) {
+            if (a.AngleZ < -350f) {
                 totalRotation += new EulerRotation(0f, 0f, 360f);
             }
-            Rotation *= MatrixFactory.RotateAroundAxis(a.ugw, a.ugx, a.ugy, GetPivot());
+            Rotation *= MatrixFactory.RotateAroundAxis(a.AngleX, a.AngleY, a.AngleZ, GetPivot());
         }
     }
     
@@ -314,7 +314,7 @@ internal sealed partial class GumballTool : IDisposable {
         // In this mode the raw sum of points is returned without dividing by the count, and
         // placedCount is left as it was.
         if (AppSettings.HasCustomTool()) {
-            EventBus.rst().__nc98f44f092d2321d17a2adb1(new ManipulationEnded());
+            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ManipulationEnded());
             return GetPivot();
         }
         // When every selected item gave a bounding box, the pivot is the centre of their combined
@@ -480,7 +480,7 @@ internal sealed partial class GumballTool : IDisposable {
                 // into degrees. 57.295776 is 180/pi, so a 0.1 rad sweep gives about 5.73 degrees.
                 // The sign differs between the rings, which matches the drawing axes that use -X
                 // and -Y.
-                rotation.ugw = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleX = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
             } else if (YRingActive) {
                 move = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
                 move -= GetPivot();
@@ -490,7 +490,7 @@ internal sealed partial class GumballTool : IDisposable {
                 move -= GetPivot();
                 move = move.arui();
                 endAngle = move.arvk();
-                rotation.ugx = 57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleY = 57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
             } else {
                 move = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
                 move -= GetPivot();
@@ -500,7 +500,7 @@ internal sealed partial class GumballTool : IDisposable {
                 move -= GetPivot();
                 move = move.arui();
                 endAngle = move.arvi();
-                rotation.ugy = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleZ = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
             }
             ApplyRotation(rotation);
         } else if (ScreenRingActive) {
@@ -523,7 +523,7 @@ internal sealed partial class GumballTool : IDisposable {
             }
         }
         EditStateEvent value = new();
-        EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+        EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
     }
 
     /// <summary>
@@ -544,8 +544,8 @@ internal sealed partial class GumballTool : IDisposable {
         XYPlaneActive = false;
         ViewPlaneActive = false;
         snapRemainder = Vector3.Zero2;
-        angleSnapRemainder = EulerRotation.ugz;
-        totalRotation = EulerRotation.ugz;
+        angleSnapRemainder = EulerRotation.Identity;
+        totalRotation = EulerRotation.Identity;
         // Rotation is copied before the loops so the pixel-snap check can see whether anything
         // moved at all.
         Matrix4 total = Rotation;
@@ -584,7 +584,7 @@ internal sealed partial class GumballTool : IDisposable {
             AppSettings.RefreshPrintState();
         }
         EditStartEvent value = new();
-        EventBus.rst().__nc98f44f092d2321d17a2adb1(value);
+        EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
         // The per-drag state is cleared only after the event is published, so anything handling
         // EditStartEvent still sees TargetNode and the limits.
         TargetNode = null;
@@ -599,7 +599,7 @@ internal sealed partial class GumballTool : IDisposable {
             placedCount = 0;
             HandleVisibility.SetAll(false);
         }
-        EventBus.rst().__nc98f44f092d2321d17a2adb1(new GumballReset());
+        EventBus.Instance().__nc98f44f092d2321d17a2adb1(new GumballReset());
     }
     public int GetPlacedCount() => placedCount;
     public void SetPlacedCount(int a) => placedCount = a;
@@ -821,13 +821,13 @@ internal sealed partial class GumballTool : IDisposable {
         if (AppSettings.GetAppSettings().GumballDisplayValues && !reduceGmb) {
             Vector3 bx4 = Rotation.ExtractTranslation();
             if (XRingActive) {
-                DrawLabel(totalRotation.ugw.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
+                DrawLabel(totalRotation.AngleX.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
             }
             if (YRingActive) {
-                DrawLabel(totalRotation.ugx.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
+                DrawLabel(totalRotation.AngleY.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(0f, 0f, HandleLength * 2f));
             }
             if (ZRingActive) {
-                DrawLabel(totalRotation.ugy.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(HandleLength * 2f, 0f, 0f));
+                DrawLabel(totalRotation.AngleZ.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(HandleLength * 2f, 0f, 0f));
             }
             if (XArrowActive) {
                 DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, 0f));

@@ -50,7 +50,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
         // The best fit of the orientation optimizer: each face's normal, weighted by its area,
         // fills the grids that are compared; a piece's weight is the sum of its faces'.
         Vector33[] normals = triangles.Select(t => t.Normal).ToArray();
-        float[] weights = triangles.Select((t, i) => t.amlm(vertices, normals[i])).ToArray();
+        float[] weights = triangles.Select((t, i) => t.ComputeSolidAngle(vertices, normals[i])).ToArray();
         float[] pieceWeights = new float[holeCount];
 
         // One grid per piece, grown over the piece's faces.

@@ -89,7 +89,7 @@ class IconDrawer {
     private bool IsDarkMode() {
 
         // Every theme colour below branches on this one flag.
-        return ColorPalette.usp;
+        return ColorPalette.UseDarkMode;
     }
 
     protected SKColor GetContrastColor() {
@@ -777,7 +777,7 @@ class IconDrawer {
             // size / 2 is integer division, so for odd sizes the centre sits half a pixel left.
             float x = (float)(this.size / 2) - width / 2f;
 
-            SKTypeface typeface = ColorPalette.vaa(text).Typeface;
+            SKTypeface typeface = ColorPalette.ResolveFont(text).Typeface;
             using SKFont font = new SKFont(typeface, 12f);
 
             font.Size = textSize;
@@ -812,7 +812,7 @@ class IconDrawer {
 
                 heightFactor = 1.1f;
             }
-            using SKFont font = new SKFont(ColorPalette.vaa(text).Typeface, 12f);
+            using SKFont font = new SKFont(ColorPalette.ResolveFont(text).Typeface, 12f);
 
             font.Size = textSize;
 

@@ -17,8 +17,8 @@ internal sealed class IconPainter : IconDrawer
             new SKPoint(1f, 0.5f),
             new SKPoint(1f, 0f)
         }, ColorPalette.GetStrokePaint(), false, EncodedStringTable.LookupString(-2032505798),  1f);
-        DrawLine(0.35f, 0.5f, 0.35f, 1f, ColorPalette.uzs(), 3f);
-        DrawLine(0f, 0.95f, 0.7f, 0.95f, ColorPalette.uzq(), 3f);
+        DrawLine(0.35f, 0.5f, 0.35f, 1f, ColorPalette.GetBorderFillColor(), 3f);
+        DrawLine(0f, 0.95f, 0.7f, 0.95f, ColorPalette.GetHeaderFillColor(), 3f);
         DrawLine(0.2f, 0.7f, 0.5f, 0.7f, SKColors.DarkRed, 2f);
         DrawLine(0.3f, 0.5f, 0.6f, 0.5f, SKColors.DarkRed, 2f);
         DrawLine(0.4f, 0.3f, 0.7f, 0.3f, SKColors.DarkRed, 2f);

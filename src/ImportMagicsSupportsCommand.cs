@@ -47,7 +47,7 @@ internal sealed class ImportMagicsSupportsCommand : ElementBase2
                 // the values from the same confirmation.
                 this.supportsImported = true;
                 // Hands the values to the thin-support import, which the file import reads, and runs it.
-                (CommandRegistry.adkj.afjg, CommandRegistry.adkj.afji, CommandRegistry.adkj.afjh) = (supportsImported, supportFilesSuffix, supportFilesThickness);
+                (CommandRegistry.adkj.SupportsImported, CommandRegistry.adkj.SupportFilesSuffix, CommandRegistry.adkj.SupportFilesThickness) = (supportsImported, supportFilesSuffix, supportFilesThickness);
                 CommandRegistry.adkf.__n8eedb0eec2ff9e9ac325f17d();
             }
         }

@@ -119,7 +119,7 @@ internal abstract class ImportOperation : ContextBase {
               v1 = MeshTriangles[index][j * 3];
               v2 = MeshTriangles[index][(j * 3) + 1];
               v3 = MeshTriangles[index][(j * 3) + 2];
-              norm = tr[j].zgw;
+              norm = tr[j].FaceNormal;
               Vector33.asyo(ref v1, ref min, out min);
               Vector33.asyn(ref v1, ref max, out max);
               Vector33.asyo(ref v2, ref min, out min);

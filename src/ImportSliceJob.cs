@@ -14,7 +14,7 @@ internal sealed class ImportSliceJob : ElementBase2
         SetHelpText(LocalizedStrings.LocalizedText291());
         // With no entries in ColorPalette.uth the element starts collapsed, and OnChanged shows no
         // dialog.
-        if (ColorPalette.uth.Count == 0)
+        if (ColorPalette.FileTypeTemplates.Count == 0)
         {
             SetExpanded(false);
         }
@@ -33,12 +33,12 @@ internal sealed class ImportSliceJob : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        if (ColorPalette.uth.Count != 0)
+        if (ColorPalette.FileTypeTemplates.Count != 0)
         {
             using DialogBase fileDialog = AppStartup.dialogFactory.CreateBuffer();
             // ColorPalette.uth is passed to the file dialog, and nothing happens unless the dialog
             // returns true.
-            if (fileDialog.__n4c206a22275a16e424d0fcb1(ColorPalette.uth, true, false, LocalizedStrings.ResourceText159(), -1))
+            if (fileDialog.__n4c206a22275a16e424d0fcb1(ColorPalette.FileTypeTemplates, true, false, LocalizedStrings.ResourceText159(), -1))
             {
                 using ProgressDialog progress = new ProgressDialog(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032662938), true), LocalizedStrings.ResourceText159());
                 IProgressReporter loadTask = new DataLoadTask(new MessageCallback(progress.ShowResult), new LogCallback(progress.UpdateStatus), fileDialog.__n553fbe29ae9b3100a7092e4a(), false);

@@ -1,7 +1,7 @@
 /// <summary>Caller names: acce is the first value (width), accf the second (height).</summary>
 public partial struct IntPair
 {
-	public int acce => First;
+	public int Width => First;
 
-	public int accf => Second;
+	public int Height => Second;
 }

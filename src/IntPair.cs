@@ -9,7 +9,7 @@ public partial struct IntPair : IEquatable<IntPair>
 
 	public int Second;
 
-	public int aarg => First;
+	public int SizeX => First;
 
 	/// <summary>
 	/// Sets both values to the same number.

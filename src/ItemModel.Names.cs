@@ -1,20 +1,16 @@
 /// <summary>Names callers use for members that exist under other names.</summary>
 internal sealed partial class ItemModel
 {
-	public string omc()
-	{
-		return GetLabel();
-	}
 
 	/// <summary>The point's position (the start vector).</summary>
-	public Vector3 olv
+	public Vector3 PointPosition
 	{
 		get { return StartKind; }
 		set { StartKind = value; }
 	}
 
 	/// <summary>The point's normal (the end vector).</summary>
-	public Vector3 olw
+	public Vector3 PointNormal
 	{
 		get { return EndKind; }
 		set { EndKind = value; }

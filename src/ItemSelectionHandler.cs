@@ -24,7 +24,7 @@ internal sealed class ItemSelectionHandler : CreationTimestamp, ICommandTarget
     public void Select()
     {
         ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
-        renderer.jpp(GetTarget());
+        renderer.Add(GetTarget());
         MessageHub hub = MessageBus.GetInstance();
         hub.Publish<ChangedMessage>(new ChangedMessage(GetTarget(), (Triangle6) null));
     }
@@ -35,7 +35,7 @@ internal sealed class ItemSelectionHandler : CreationTimestamp, ICommandTarget
     public void Deselect()
     {
         ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
-        renderer.jpr(GetTarget());
+        renderer.Deselect(GetTarget());
         MessageHub hub = MessageBus.GetInstance();
         Triangle6 none = null;
         hub.Publish<ChangedMessage>(new ChangedMessage(none, GetTarget()));

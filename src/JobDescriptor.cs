@@ -5,29 +5,29 @@
 public class JobDescriptor
 {
     /// <summary>Layer index.</summary>
-    public int atsy;
+    public int LayerIndex;
 
     /// <summary>Image width in pixels.</summary>
-    public int atsu;
+    public int WidthPixels;
 
     /// <summary>Image height in pixels.</summary>
-    public int atsv;
+    public int HeightPixels;
 
     /// <summary>Image width in mm.</summary>
-    public float atsw;
+    public float WidthMm;
 
     /// <summary>Image height in mm.</summary>
-    public float atsx;
+    public float HeightMm;
 
     /// <summary>Number of lit (non-zero) pixels.</summary>
-    public int atsz;
+    public int LitPixelCount;
 
     /// <summary>Number of dark (zero) pixels.</summary>
-    public int attb;
+    public int DarkPixelCount;
 
     /// <summary>Lit area in mm².</summary>
-    public float atta;
+    public float LitArea;
 
     /// <summary>The distinct pixel values, joined in ascending order.</summary>
-    public string attc;
+    public string PixelValues;
 }

@@ -22,7 +22,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 	}
 
 	/// <summary>The plain (not flagged) outline groups, under the name the platform panel uses.</summary>
-	public List<List<Point2D>> kgk() => GetPlainGroups();
+	public List<List<Point2D>> GetOutlineGroups() => GetPlainGroups();
 
 	public List<List<Point2D>> GetFlaggedGroups()
 	{
@@ -212,8 +212,8 @@ internal sealed class Renderer : ViewportBinder
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
 		// The mode value tells the three apply paths apart: 1 here, 0 for ApplyValue and 2 for
 		// ApplyIndexed.
-		ModeSwitch.wwl(1);
-		PointInput.anbb(ref A_1);
+		ModeSwitch.SetInt(1);
+		PointInput.SetUniform(ref A_1);
 		ScaleSlider.UpdateValue(A_2);
 	}
 
@@ -224,7 +224,7 @@ internal sealed class Renderer : ViewportBinder
 		Bind(ref A_0);
 		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
-		ModeSwitch.wwl(0);
+		ModeSwitch.SetInt(0);
 		ScaleSlider.UpdateValue(A_1);
 	}
 
@@ -236,10 +236,10 @@ internal sealed class Renderer : ViewportBinder
 		Bind(ref A_0);
 		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
-		ModeSwitch.wwl(2);
+		ModeSwitch.SetInt(2);
 		// The indexed path always uses a fixed scale of 20.
 		ScaleSlider.UpdateValue(20f);
-		CountSwitch.wwl((int)A_1);
+		CountSwitch.SetInt((int)A_1);
 	}
 
 	public override void ResetPhase()

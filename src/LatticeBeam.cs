@@ -100,7 +100,7 @@ internal sealed class LatticeBeam : Visitor
     /// </summary>
     public override bool IsTriangleClear(MeshTriangle triangle)
     {
-        Vector33[] vertices = triangle.Mesh.GetTriangleVertices(triangle.agpl);
+        Vector33[] vertices = triangle.Mesh.GetTriangleVertices(triangle.HitTriangleIndex);
         if (CurveMath.CapsuleIntersectsTriangle(GetStart(), GetDirection(), GetDiameter(), GetCellSize(), vertices[0], vertices[1], vertices[2]))
         {
             return false;

@@ -29,8 +29,8 @@ internal sealed class LayerStack
     /// Adding through the list returned by GetLayers skips this update.
     /// </summary>
     public void AddLayer(Chunk layer) {
-        MinZ = DoublePoint.atdi(MinZ, layer.ahqb);
-        MaxZ = DoublePoint.atdj(MaxZ, layer.ahqa);
+        MinZ = DoublePoint.atdi(MinZ, layer.Min);
+        MaxZ = DoublePoint.atdj(MaxZ, layer.Max);
         layers.Add(layer);
     }
 
@@ -45,7 +45,7 @@ internal sealed class LayerStack
     public int GetTotalPointCount() {
         int num = 0;
         foreach (Chunk item in layers) {
-            num += item.ahpz.Count;
+            num += item.PointList.Count;
         }
 
         return num;

@@ -12,6 +12,6 @@ internal sealed class MemorySizeEstimator : BuildLayer
 	public override long GetEstimatedSize()
 	{
 		// Each item counts 16, so chunks of 10, 20 and 30 items give 960.
-		return (System.Linq.Enumerable.Sum(GetItems(), (Chunk chunk) => chunk.ahpz.Count) * 8 * 2);
+		return (System.Linq.Enumerable.Sum(GetItems(), (Chunk chunk) => chunk.PointList.Count) * 8 * 2);
 	}
 }

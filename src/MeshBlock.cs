@@ -99,15 +99,15 @@ internal sealed class MeshBlock : LayerWriter {
             // With no chunks, the values already held are written back unchanged; Min and Max
             // would throw on an empty sequence.
             if (fqc().Count > 0) {
-                SetTotalValue((float)fqc().Sum(chunk => chunk.ahsc()));
-                SetMinX((float)fqc().Min(chunk => chunk.ahqb.dje_z4YYDLJFR_ejd));
-                SetMinY((float)fqc().Min(chunk => chunk.ahqb.dje_zSSQQKY5C_ejd));
-                SetMaxX((float)fqc().Max(chunk => chunk.ahqa.dje_z4YYDLJFR_ejd));
-                SetMaxY((float)fqc().Max(chunk => chunk.ahqa.dje_zSSQQKY5C_ejd));
+                SetTotalValue((float)fqc().Sum(chunk => chunk.GetVolume()));
+                SetMinX((float)fqc().Min(chunk => chunk.Min.dje_z4YYDLJFR_ejd));
+                SetMinY((float)fqc().Min(chunk => chunk.Min.dje_zSSQQKY5C_ejd));
+                SetMaxX((float)fqc().Max(chunk => chunk.Max.dje_z4YYDLJFR_ejd));
+                SetMaxY((float)fqc().Max(chunk => chunk.Max.dje_zSSQQKY5C_ejd));
                 SetRevision((uint)fqc().Count);
                 // This counts segments, not outlines, because Deserialize reads one 17-byte
                 // segment record per count; chunks of 4 and 3 vertices give 7.
-                SetPolygonCount((uint)fqc().Sum(chunk => chunk.ahpz.Count));
+                SetPolygonCount((uint)fqc().Sum(chunk => chunk.PointList.Count));
             }
             using (var writer = new System.IO.BinaryWriter(stream)) {
                 // Field order and byte lengths must match Deserialize: header and tag take 4
@@ -124,15 +124,15 @@ internal sealed class MeshBlock : LayerWriter {
                 writer.Write(GetPolygonCount());
                 writer.Write(GetExtraCount());
                 foreach (var chunk in fqc())
-                    for (var n = 0; n < chunk.ahpz.Count; n++) {
+                    for (var n = 0; n < chunk.PointList.Count; n++) {
                         // Wrapping the last vertex back to the first closes each outline, so a
                         // chunk of N vertices gives N segments; with 3 vertices they are 0→1, 1→2
                         // and 2→0.
-                        var next = (n + 1) % chunk.ahpz.Count;
-                        writer.Write((float)chunk.ahpz[n].dje_z4YYDLJFR_ejd);
-                        writer.Write((float)chunk.ahpz[n].dje_zSSQQKY5C_ejd);
-                        writer.Write((float)chunk.ahpz[next].dje_z4YYDLJFR_ejd);
-                        writer.Write((float)chunk.ahpz[next].dje_zSSQQKY5C_ejd);
+                        var next = (n + 1) % chunk.PointList.Count;
+                        writer.Write((float)chunk.PointList[n].dje_z4YYDLJFR_ejd);
+                        writer.Write((float)chunk.PointList[n].dje_zSSQQKY5C_ejd);
+                        writer.Write((float)chunk.PointList[next].dje_z4YYDLJFR_ejd);
+                        writer.Write((float)chunk.PointList[next].dje_zSSQQKY5C_ejd);
                         writer.Write((byte)1);
                     }
                 writer.Write(GetTrailer());

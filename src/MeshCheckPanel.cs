@@ -10,7 +10,7 @@ internal sealed class MeshCheckPanel : IPresenter {
     LoadSettings();
     // The panel subscribes to change events so the counts are redone whenever meshes or highlights
     // change. It then refreshes once so the counts show straight away.
-    EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
+    EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
     __n78dd573e308160cefd5fb3a9();
   }
 
@@ -83,7 +83,7 @@ internal sealed class MeshCheckPanel : IPresenter {
     else q.Image(TypeHelper.GetIcon(typeof(TargetGlyph), null));
     // A ChangedMessage is published after every toggle so the view redraws with the new highlight
     // set. This panel also subscribes to the same event and recounts.
-    EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+    EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
   }
 
   protected override void OnRunClicked(object a, EventArgs d) {

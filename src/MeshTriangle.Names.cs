@@ -1,7 +1,7 @@
 /// <summary>Caller names for the index of the hit triangle in its mesh.</summary>
 public partial struct MeshTriangle
 {
-    public int agpl => triangleIndex;
+    public int HitTriangleIndex => triangleIndex;
 
     public int FaceIndex => triangleIndex;
 

@@ -7,7 +7,7 @@ public partial struct MeshTriangle
     public Vector33 VertexB;
     public int triangleIndex;
     public MeshModel Mesh;
-    private float alfa;
+    private float tolerance;
     private Vector33 upNormal;
     private Vector33 downNormal;
 
@@ -25,12 +25,12 @@ public partial struct MeshTriangle
 
     public readonly float GetTolerance()
     {
-        return alfa;
+        return tolerance;
     }
 
     public void SetTolerance(float alfa)
     {
-        this.alfa = alfa;
+        this.tolerance = alfa;
     }
 
     public readonly Vector33 GetCornerB()

@@ -15,7 +15,7 @@ internal sealed class ModelFile {
     private uint hash;
     private uint entryCount;
     private string signature = EncodedStringTable.LookupString(-2032469374);
-    private string name = ColorPalette.uus();
+    private string name = ColorPalette.GetTitleLabel();
     private uint version = 3u;
     private uint revision = 1u;
     private float scale = 1f;
@@ -24,7 +24,7 @@ internal sealed class ModelFile {
     private ToolpathStatistics[] entries = System.Array.Empty<ToolpathStatistics>();
     private string trailer = EncodedStringTable.LookupString(-2032469279);
     public ModelFile(FCore.pelleria.Machine machine, FCore.pelleria.PrintProfile profile, int count) {
-        SetName(ColorPalette.uus());
+        SetName(ColorPalette.GetTitleLabel());
         SetSize((uint)count);
         // Minimums start at float.MaxValue and maximums at float.MinValue, the most negative
         // float, so the first AddEntry replaces them. With no entries the bounds stay inverted.

@@ -285,7 +285,7 @@ internal abstract class ModelImporter : ComputeTask
             }
             else
             {
-                CommandRegistry.adle.rdp(true);
+                CommandRegistry.adle.DeselectAll(true);
             }
             if (refreshViewAfterImport)
             {
@@ -469,7 +469,7 @@ internal abstract class ModelImporter : ComputeTask
     /// </summary>
     public virtual void ReplaceExistingObject(RenderContext a)
     {
-        List<Guid> targetIds = CommandRegistry.adki.agxo;
+        List<Guid> targetIds = CommandRegistry.adki.TargetIds;
         RenderContext fStl = null;
         fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
         if (fStl != null)

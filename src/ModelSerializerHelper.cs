@@ -211,7 +211,7 @@ internal sealed class ModelSerializerHelper
         return result;
     }
 
-    public static List<BuildLayer> hxb(Guid id, bool supportsOnly, bool partsOnly, List<BuildLayer> layers) => FilterLayers(id, supportsOnly, partsOnly, layers);
+    public static List<BuildLayer> FilterBuildLayers(Guid id, bool supportsOnly, bool partsOnly, List<BuildLayer> layers) => FilterLayers(id, supportsOnly, partsOnly, layers);
 
     private bool Cancelled() => IsCancelled != null && IsCancelled();
 
@@ -303,7 +303,7 @@ internal sealed class ModelSerializerHelper
     private List<ContourLayer> CutEntries(List<SliceEntry> entries, float epsilon)
     {
         ContourLayer[] cut = new ContourLayer[entries.Count];
-        bool outerParallel = useParallel && entries.Count > ParallelRunner.ajmt() * 2;
+        bool outerParallel = useParallel && entries.Count > ParallelRunner.GetDegreeOfParallelism() * 2;
         bool innerParallel = useParallel && !outerParallel;
         ParallelRunner.TimedLoopWithStop(outerParallel, outerParallel, LocalizedStrings.LocalizedText1333(), IsCancelled ?? (() => false), 0, entries.Count, (index, state) =>
         {

@@ -36,7 +36,7 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
         // Without an overlay the element is neither added nor removed, so the call does nothing.
         if (State().overlay != null)
         {
-            State().overlay.amun().Add(Item());
+            State().overlay.GetDrawableElements().Add(Item());
         }
     }
 
@@ -44,7 +44,7 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
     {
         if (State().overlay != null)
         {
-            State().overlay.amun().Remove(Item());
+            State().overlay.GetDrawableElements().Remove(Item());
         }
     }
 

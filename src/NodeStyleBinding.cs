@@ -39,7 +39,7 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
     {
         if (GetStyle().overlay != null)
         {
-            List<DrawableElement> elements = GetStyle().overlay.amun();
+            List<DrawableElement> elements = GetStyle().overlay.GetDrawableElements();
             elements.Remove(GetNode());
         }
     }
@@ -48,7 +48,7 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
     {
         if (GetStyle().overlay != null)
         {
-            List<DrawableElement> elements = GetStyle().overlay.amun();
+            List<DrawableElement> elements = GetStyle().overlay.GetDrawableElements();
             // The node is added without a presence check, so two calls add it twice, while one
             // removal takes out only the first copy.
             elements.Add(GetNode());

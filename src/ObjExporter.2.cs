@@ -92,7 +92,7 @@ internal sealed class ObjExporter : FileScanBase
 			for (int j = 0; j < 3; j++)
 			{
 				// If the earlier meshes wrote 8 vertices, local index 0 becomes 0 + 8 + 1 = 9.
-				stwObj.Write(" " + (mesh.GetTriangles()[i].amkv[j] + numVerticesAlreadyWritten + 1).ToString());
+				stwObj.Write(" " + (mesh.GetTriangles()[i].CornerIndices[j] + numVerticesAlreadyWritten + 1).ToString());
 			}
 			stwObj.WriteLine();
 		}

@@ -131,7 +131,7 @@ internal sealed class ObjFileImporter : ImportOperation
         for (int index = 0; index < stl.GetTriangles().Length; index++)
         {
             //geef argumenten aan stl mee
-            stl.GetTriangles()[index].zgw = norms[index];
+            stl.GetTriangles()[index].FaceNormal = norms[index];
         }
         // Flat list with three consecutive vertices per triangle, in the same order as norms.
         MeshTriangles.Add(tris.ToArray());

@@ -45,7 +45,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         var objectWeights = new float[sourcePart.__n0365f160b514bef6077548a6()];
         for (var i = 0; i < sourcePart.__n0365f160b514bef6077548a6(); i++)
         {
-            objectWeights[i] = sourcePart.GetTriangles()[i].amlm(vertices, sourceVertices[i]);
+            objectWeights[i] = sourcePart.GetTriangles()[i].ComputeSolidAngle(vertices, sourceVertices[i]);
         }
 
         if (IsFailed())
@@ -121,7 +121,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
             if (objects[tid].IsSelected)
                 for (var j = 0; j < 3; j++)
                 {
-                    var v = vertices[sourcePart.GetTriangles()[i].amkv[j]];
+                    var v = vertices[sourcePart.GetTriangles()[i].CornerIndices[j]];
 
                     objects[tid].BoundsMin = Vector3.arup(objects[tid].BoundsMin, v);
                     objects[tid].BoundsMax = Vector3.aruq(objects[tid].BoundsMax, v);
@@ -160,7 +160,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
 
         // Each index runs on its own worker; only the reference and unselected objects are
         // skipped, so each candidate is written by one thread only.
-        ParallelRunner.ajmu(true, 0, objectCount, (i, state) =>
+        ParallelRunner.TimedParallelFor(true, 0, objectCount, (i, state) =>
         {
             if (IsFailed())
             {

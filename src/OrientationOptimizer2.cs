@@ -87,7 +87,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 // Every candidate rotation is applied on top of the mesh's current rotation, so
                 // its bounds are measured in the orientation the mesh would end up in.
                 Matrix4 baseRotation = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
-                ParallelRunner.ajmu(true, 0, candidateCount, delegate (int i, ParallelLoopState state)
+                ParallelRunner.TimedParallelFor(true, 0, candidateCount, delegate (int i, ParallelLoopState state)
                 {
                     // A cleared runningFlag stops scheduling further candidates. Results already
                     // added stay in the list, but the selection below is skipped.
@@ -131,7 +131,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3 faceNormal = Vector3.Zero2;
                         for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out faceNormal);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
                             // The angle is measured between the rotated normal and straight down.
                             // A face pointing straight down has Height -1, giving acos(1) = 0
                             // degrees, so it always counts when overhangAngle is at least 0.
@@ -148,7 +148,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3[] normals = new Vector3[mesh.__n0365f160b514bef6077548a6()];
                         for (int f = 0; f < normals.Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out normals[f]);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out normals[f]);
                         }
                         FindSupportIslands(mesh, transformed, normals, candidate);
                     }
@@ -160,20 +160,20 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3 corner3 = Vector3.Zero2;
                         for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].amku, ref inverse, out faceNormal);
+                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
                             // The negated test also takes faces whose normal Height is NaN. Only
                             // faces that face downward or are degenerate add volume.
                             if (!(faceNormal.Height >= 0f))
                             {
-                                corner1 = transformed[mesh.GetTriangles()[f].amkv[0]];
-                                corner2 = transformed[mesh.GetTriangles()[f].amkv[1]];
-                                corner3 = transformed[mesh.GetTriangles()[f].amkv[2]];
+                                corner1 = transformed[mesh.GetTriangles()[f].CornerIndices[0]];
+                                corner2 = transformed[mesh.GetTriangles()[f].CornerIndices[1]];
+                                corner3 = transformed[mesh.GetTriangles()[f].CornerIndices[2]];
                                 // The centroid height above the lowest point of the rotated mesh
                                 // is multiplied by the face area to give a column volume. For
                                 // example, corners at heights 4, 5 and 6 with a minimum of 2 give
                                 // 5 - 2 = 3, times an area of 10, which is 30.
                                 float faceHeight = 0.3333333f * (corner1.Height + corner2.Height + corner3.Height) - candidate.minBounds.Height;
-                                candidate.supportRadius += faceHeight * mesh.GetTriangles()[f].amln(ref corner1, ref corner2, ref corner3);
+                                candidate.supportRadius += faceHeight * mesh.GetTriangles()[f].ComputeXYArea(ref corner1, ref corner2, ref corner3);
                             }
                         }
                     }
@@ -304,7 +304,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         float[] array2 = new float[num];
         for (int i = 0; i < num; i++)
         {
-            array2[i] = mesh.GetTriangles()[i].amlo(mesh.GetVertices());
+            array2[i] = mesh.GetTriangles()[i].ComputeArea(mesh.GetVertices());
         }
         stopwatch.Stop();
         DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582508183) + stopwatch.Elapsed.ToString());
@@ -328,7 +328,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             queue.Enqueue(num5);
             num2++;
             array[num5] = true;
-            var vertex = mesh.GetTriangles()[num5].amku;
+            var vertex = mesh.GetTriangles()[num5].NormalVector;
             float num6 = array2[num5];
             // Progress counts visited faces in steps of about one percent of the face count.
             if (num4 * num3 < num2)
@@ -341,12 +341,12 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int num7 = queue.Dequeue();
                 for (int k = 0; k < 3; k++)
                 {
-                    int num8 = mesh.GetTriangles()[num7].amkw[k];
+                    int num8 = mesh.GetTriangles()[num7].AdjacentTriangles[k];
                     if (num8 != -1 && !array[num8])
                     {
                         // Comparison is against the seed's normal, not the neighbour's, so a
                         // gently curved surface cannot drift into one region.
-                        var vertex2 = mesh.GetTriangles()[num8].amku - vertex;
+                        var vertex2 = mesh.GetTriangles()[num8].NormalVector - vertex;
                         if (Math.Abs(vertex2.dje_zTB2J43P4_ejd) < 0.001f && Math.Abs(vertex2.dje_z2TBKPFUF_ejd) < 0.001f && Math.Abs(vertex2.Height) < 0.001f)
                         {
                             queue.Enqueue(num8);
@@ -403,7 +403,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         float[] areaSurfacebytriangle = new float[numberoftriangle];
         for (int i = 0; i < numberoftriangle; i++)
         {
-            areaSurfacebytriangle[i] = mesh.GetTriangles()[i].amlo(mesh.GetVertices());
+            areaSurfacebytriangle[i] = mesh.GetTriangles()[i].ComputeArea(mesh.GetVertices());
         }
         int ratio = 10;
         // Each normal component in [-1, 1] is split into cells of width 0.2. jcpercent is 5, the
@@ -424,7 +424,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         for (int triangle = 0; triangle < numberoftriangle; triangle++)
         {
-            var vertex3 = mesh.GetTriangles()[triangle].amku;
+            var vertex3 = mesh.GetTriangles()[triangle].NormalVector;
 
             // Faces with NaN normals, such as degenerate triangles, are left out of every bucket.
             if (float.IsNaN(vertex3.Height) || float.IsNaN(vertex3.dje_zTB2J43P4_ejd) || float.IsNaN(vertex3.dje_z2TBKPFUF_ejd))
@@ -469,7 +469,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         foreach (int item in point)
         {
             bool flag = false;
-            var vertex4 = mesh.GetTriangles()[item].amku;
+            var vertex4 = mesh.GetTriangles()[item].NormalVector;
             foreach (var item2 in accumulatearray)
             {
                 var vertex5 = item2.Normal - vertex4;
@@ -560,7 +560,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 int face = queue.Dequeue();
                 for (int k = 0; k < 3; k++)
                 {
-                    int adjacent = mesh.GetTriangles()[face].amkw[k];
+                    int adjacent = mesh.GetTriangles()[face].AdjacentTriangles[k];
                     if (adjacent != -1 && faceState[adjacent] == 0)
                     {
                         if (MathUtil.ArcCosineClamped(-normals[adjacent].Height) * MathUtil.Rad2Deg <= overhangAngle)
@@ -618,7 +618,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     int face = queue.Dequeue();
                     for (int k = 0; k < 3; k++)
                     {
-                        int adjacent = mesh.GetTriangles()[face].amkw[k];
+                        int adjacent = mesh.GetTriangles()[face].AdjacentTriangles[k];
                         if (adjacent != -1 && faceState[adjacent] == 0)
                         {
                             if (normals[adjacent].Height < 0f)

@@ -133,7 +133,7 @@ internal sealed class OverlayTextView : LayoutItem
         using (var canvas = new SKCanvas(toreturn))
         {
             var color = FillColor;
-            var textFont = ColorPalette.vaa(_text);
+            var textFont = ColorPalette.ResolveFont(_text);
             textFont.Size *= vsaFontSize;
             using (var paint = new SKPaint(textFont)
             {

@@ -6,20 +6,6 @@ using System.Threading.Tasks;
 /// </summary>
 internal static partial class ParallelRunner
 {
-    public static int ajmt()
-    {
-        return GetDegreeOfParallelism();
-    }
-
-    public static long ajmu(bool multiThreaded, int from, int to, Action<int, ParallelLoopState> body)
-    {
-        return TimedParallelFor(multiThreaded, from, to, body);
-    }
-
-    public static long ajmu(bool multiThreaded, bool showProgress, string name, Func<bool> cancelled, int from, int to, Action<int, ParallelLoopState> body)
-    {
-        return TimedLoopWithStop(multiThreaded, showProgress, name, cancelled, from, to, body);
-    }
 
     public static long For(bool multiThreaded, int from, int to, Action<int, ParallelLoopState> body)
     {

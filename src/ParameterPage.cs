@@ -90,10 +90,10 @@ internal sealed class ParameterPage : PersistentControl
         SelectionTool tool = new SelectionTool(DialogMode.px, OnSelectionCancelled, delegate
         {
             selectionConfirmed = true;
-            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().lza.ghm.jpl().ToList());
+            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().lza.ghm.GetTriangles().ToList());
             if (triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0)
             {
-                AppStartup.GetMainWindow().lza.glx(AppStartup.GetMainWindow().lza.ghm.jpl());
+                AppStartup.GetMainWindow().lza.glx(AppStartup.GetMainWindow().lza.ghm.GetTriangles());
             }
             AppStartup.GetMainWindow().lza.gmf();
             SceneState.ResetTool();
@@ -112,7 +112,7 @@ internal sealed class ParameterPage : PersistentControl
             // pick can put the old selection back.
             previousSelection = AppStartup.GetMainWindow().lza.glz().ToList();
             AppStartup.GetMainWindow().lza.gly();
-            AppStartup.GetMainWindow().lza.ghm.jpn(previousSelection, replace: true);
+            AppStartup.GetMainWindow().lza.ghm.SetTriangles(previousSelection, replace: true);
             __nde7341ae0c3713d7dcde9b00(a: false);
         }
         RefreshView();

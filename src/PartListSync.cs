@@ -35,7 +35,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     {
         if (GetTarget().apyk != null)
         {
-            List<IIdentifiedItem> list = GetTarget().apyk.amuh();
+            List<IIdentifiedItem> list = GetTarget().apyk.GetSupportItems();
             list.Add(GetItem());
         }
     }
@@ -48,7 +48,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     {
         if (GetTarget().apyk != null)
         {
-            List<IIdentifiedItem> list = GetTarget().apyk.amuh();
+            List<IIdentifiedItem> list = GetTarget().apyk.GetSupportItems();
             list.Remove(GetItem());
         }
     }

@@ -46,17 +46,17 @@ internal sealed class PathMerger : SupportCommandBase
             var currentLayerVolumetricGeometryObjects = group.Value;
 
             // Only groups with contours in the next layer are processed.
-            if (currentLayerVolumetricGeometryObjects.Any(_a => _a.ahqk == layerNum + 1))
+            if (currentLayerVolumetricGeometryObjects.Any(_a => _a.LayerIndex == layerNum + 1))
             {
-                int overlapCount = currentLayerVolumetricGeometryObjects.Count(_a => _a.ahqk == layerNum);
+                int overlapCount = currentLayerVolumetricGeometryObjects.Count(_a => _a.LayerIndex == layerNum);
 
                 var divergentLines = new List<List<ClipperLib.IntPoint>>();
 
-                foreach (var divergenceLine in currentLayerVolumetricGeometryObjects.Where(_a => _a.ahqk == layerNum + 1))
+                foreach (var divergenceLine in currentLayerVolumetricGeometryObjects.Where(_a => _a.LayerIndex == layerNum + 1))
                 {
                     // Simplifying with tolerance 0.001 removes near-collinear points before
                     // conversion to integer points.
-                    var simplified = PolylineMath.SimplifyDouglasPeucker(divergenceLine.ahpz, epsilonClipper);
+                    var simplified = PolylineMath.SimplifyDouglasPeucker(divergenceLine.PointList, epsilonClipper);
                     divergentLines.Add(GeometryHelpers2.ToIntPoints(simplified));
                 }
 
@@ -74,9 +74,9 @@ internal sealed class PathMerger : SupportCommandBase
                     divergentLinesOut = new List<List<ClipperLib.IntPoint>>();
                     var clipper = new ClipperLib.Clipper(0);
                     clipper.AddPaths(divergentLinesOutJoined, ClipperLib.PolyType.ptSubject, true);
-                    foreach (var overlapLine in currentLayerVolumetricGeometryObjects.Where(_a => _a.ahqk == layerNum))
+                    foreach (var overlapLine in currentLayerVolumetricGeometryObjects.Where(_a => _a.LayerIndex == layerNum))
                     {
-                        var overlapPath = GeometryHelpers2.ToIntPoints(overlapLine.ahpz);
+                        var overlapPath = GeometryHelpers2.ToIntPoints(overlapLine.PointList);
                         clipper.AddPath(overlapPath, ClipperLib.PolyType.ptClip, true);
                     }
                     clipper.Execute(ClipperLib.ClipType.ctDifference, divergentLinesOut, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
@@ -84,7 +84,7 @@ internal sealed class PathMerger : SupportCommandBase
 
                 if (divergentLinesOut.Count > 0)
                 {
-                    var upperLayer = currentLayerVolumetricGeometryObjects.Where(_a => _a.ahqk == layerNum + 1).First();
+                    var upperLayer = currentLayerVolumetricGeometryObjects.Where(_a => _a.LayerIndex == layerNum + 1).First();
                     // New chunks copy fields from the first current-layer chunk. When the list is
                     // empty, nothing is added even if outlines remain.
                     if (volumetricStl.Count > 0)
@@ -94,7 +94,7 @@ internal sealed class PathMerger : SupportCommandBase
                         {
                             // The template supplies ahqj, ahqk and ahsk(); the first upper contour
                             // supplies ahqg, ahqf and ahsm().
-                            var created = new Chunk(PolylineMath.SimplifyDouglasPeucker(GeometryHelpers2.ToDoublePoints(divergentLinesOut[i]), epsilonClipper), template.ahqj, upperLayer.ahqg, false, template.ahqk, true, upperLayer.ahqf, upperLayer.ahsm(), template.ahsk());
+                            var created = new Chunk(PolylineMath.SimplifyDouglasPeucker(GeometryHelpers2.ToDoublePoints(divergentLinesOut[i]), epsilonClipper), template.Height, upperLayer.OutlineKind, false, template.LayerIndex, true, upperLayer.ObjectId, upperLayer.GetGroupGuid(), template.GetExposureValue());
                             // Appending is safe here because the loop enumerates groups built from
                             // the separate geometryObjects list.
                             volumetricStl.Add(created);

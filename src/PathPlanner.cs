@@ -437,7 +437,7 @@ internal sealed class PathPlanner
 			MeshTriangle nearest = (from tri in triangles
 				orderby tri.GetTolerance()
 				select tri).First();
-			return surface.CanSelectElement(nearest.agpl);
+			return surface.CanSelectElement(nearest.HitTriangleIndex);
 		}
 		return false;
 	}
@@ -487,7 +487,7 @@ internal sealed class EnumSetting : PropertyEditorBase
 		try { value = Enum.Parse(EnumType, text); } catch (Exception e) when (e is ArgumentException || e is OverflowException) { value = null; }
 		if (value == null)
 		{
-			AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524757), atjt, text));
+			AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032524757), DisplayName, text));
 			return false;
 		}
 		property.SetValue(target, value);
@@ -500,7 +500,7 @@ internal sealed class EnumSetting : PropertyEditorBase
 		{
 			return EncodedStringTable.LookupString(-2032524322);
 		}
-		string text = atjt + EncodedStringTable.LookupString(-2032524703);
+		string text = DisplayName + EncodedStringTable.LookupString(-2032524703);
 		foreach (object value in Enum.GetValues(EnumType))
 		{
 			text = text + value.ToString() + EncodedStringTable.LookupString(-2032524678);

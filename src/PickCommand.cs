@@ -202,9 +202,9 @@ internal sealed class PickCommand : ElementBase2
                     SceneState.objectSelection.CommitSelection();
                 }
             }
-            else if (AppStartup.GetMainWindow().lza.ghm.jpk() > 0)
+            else if (AppStartup.GetMainWindow().lza.ghm.GetTriangleCount() > 0)
             {
-                Triangle6 triangle = AppStartup.GetMainWindow().lza.ghm.jps(id.TargetId, null);
+                Triangle6 triangle = AppStartup.GetMainWindow().lza.ghm.FindById(id.TargetId, null);
                 if (triangle != null)
                 {
                     MessageBus.GetInstance().Publish(new PlacedItem(triangle, x, y, flags));

@@ -21,8 +21,8 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		LoadSettings();
 		// Both bus message types trigger a redraw, so the preview follows scene changes while the
 		// panel is open.
-		EventBus.rst().__n2066bdb2a995c9822da51d28<amt>( OnBusMessage, GetInstanceId() );
-		EventBus.rst().__n2066bdb2a995c9822da51d28<aue>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<amt>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<aue>( OnBusMessage, GetInstanceId() );
 
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -110,7 +110,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		var contours = new List<Triangle>();
 
-		foreach( var solid in stlFile.kgk() )
+		foreach( var solid in stlFile.GetOutlineGroups() )
 		{
 			var points = solid.Select( p => new Vector2( ( float )p.dje_zTB2J43P4_ejd, ( float )p.dje_z2TBKPFUF_ejd ) ).ToList();
 
@@ -220,7 +220,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	{
 		base.Dispose();
 		AppHost.ajpy().pdd.aagf( true );
-		EventBus.rst().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
 	}
 
 	protected override void OnSecondaryChanged( object sender, EventArgs e )
@@ -304,7 +304,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		IsFillingControls = false;
 
-		EventBus.rst().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
 	}
 
 	#endregion

@@ -32,12 +32,12 @@ internal sealed class PlyExportTask : ExportTask
 	protected override void Export()
 	{
 		// An empty or null output path fails before any file is created.
-		if (string.IsNullOrEmpty(yiu()))
+		if (string.IsNullOrEmpty(GetSourcePath()))
 		{
 			throw new ArgumentNullException(EncodedStringTable.LookupString(-2032615471));
 		}
 
-        yiw();
+        BeginExport();
 
 		__nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.ResourceText1562(), 1, 100, string.Empty);
 
@@ -45,7 +45,7 @@ internal sealed class PlyExportTask : ExportTask
         // face rows written later.
         int vc = 0, fid = 0;
 
-		foreach (ObjectGroup ki in ExportTask.yiy(yis()))
+		foreach (ObjectGroup ki in ExportTask.GetModels(GetRecursive()))
 		{
 			vc += ki.GetTotalVertexCount();
 			fid += ki.GetTriangleCount();
@@ -60,18 +60,18 @@ internal sealed class PlyExportTask : ExportTask
 		if (plySettings.Binary)
 		{
             // File.Create truncates any existing file at the path.
-            using var mk = File.Create(yiu());
+            using var mk = File.Create(GetSourcePath());
 			WriteBinary(mk, vc, fid);
         }
 		else
 		{
-            using var msg = File.Create(yiu());
+            using var msg = File.Create(GetSourcePath());
 			WriteAscii(msg, vc, fid);
         }
 
-		yix();
+		EndExport();
 
-		amfv(false, null);
+		callback(false, null);
     }
 
     void WriteAscii(Stream a, int d, int o)
@@ -157,7 +157,7 @@ internal sealed class PlyExportTask : ExportTask
 
 			for (int @at = 0; @at < 3; @at++)
 			{
-				a.Write(EncodedStringTable.LookupString(-2032513257) + (d.GetTriangles()[t].zgx[@at] + o));
+				a.Write(EncodedStringTable.LookupString(-2032513257) + (d.GetTriangles()[t].Vertices[@at] + o));
             }
 
 			a.WriteLine();
@@ -257,7 +257,7 @@ internal sealed class PlyExportTask : ExportTask
 			{
 				// Each index is written as a 4-byte int, shifted by this mesh's first vertex
 				// index.
-				a.Write(d.GetTriangles()[t].zgx[@at] + o);
+				a.Write(d.GetTriangles()[t].Vertices[@at] + o);
             }
 		}
     }
@@ -270,7 +270,7 @@ internal sealed class PlyExportTask : ExportTask
 		if (a.GetSelected())
 			return true;
 
-		return a.GetSelected() == yis();
+		return a.GetSelected() == GetRecursive();
 	}
 	
 	bool IncludeInAsciiFaces(ObjectGroup a)
@@ -278,7 +278,7 @@ internal sealed class PlyExportTask : ExportTask
         if (a.GetSelected())
             return true;
 
-        return a.GetSelected() == yis();
+        return a.GetSelected() == GetRecursive();
     }
 	
 	bool IncludeInBinaryVertices(ObjectGroup a)
@@ -286,7 +286,7 @@ internal sealed class PlyExportTask : ExportTask
         if (a.GetSelected())
             return true;
 
-        return a.GetSelected() == yis();
+        return a.GetSelected() == GetRecursive();
     }
 	
 	bool IncludeInBinaryFaces(ObjectGroup a)
@@ -294,6 +294,6 @@ internal sealed class PlyExportTask : ExportTask
         if (a.GetSelected())
             return true;
 
-        return a.GetSelected() == yis();
+        return a.GetSelected() == GetRecursive();
     }
 }

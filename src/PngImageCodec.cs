@@ -47,7 +47,7 @@ internal sealed class PngImageCodec : RasterLayer
             Hjg.Pngcs.PngReader pngReader = new Hjg.Pngcs.PngReader(memoryStream);
             int cols = pngReader.ImgInfo.Cols;
             int rows = pngReader.ImgInfo.Rows;
-            int width = document.GetImageSize().acce;
+            int width = document.GetImageSize().Width;
             if (d == null)
                 d = new byte[width * document.GetImageSize().Second];
             int step = document.GetBitDepth() / 8;

@@ -11,5 +11,5 @@ public enum PointLocation
     OnBorder = OnEdge,
     OnVertex = 4,
     /// <summary>The winding test's "not inside" result (outside or on the boundary).</summary>
-    og = Outside,
+    NotInside = Outside,
 }

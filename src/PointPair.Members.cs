@@ -4,13 +4,13 @@
 /// </summary>
 public partial struct PointPair
 {
-    public Vector3 ajlu
+    public Vector3 From
     {
         get => Start;
         set => Start = value;
     }
 
-    public Vector3 ajlv
+    public Vector3 To
     {
         get => End;
         set => End = value;
@@ -28,13 +28,13 @@ public partial struct PointPair
         set => End = value;
     }
 
-    public Vector3 aicl
+    public Vector3 Top
     {
         get => Start;
         set => Start = value;
     }
 
-    public Vector3 aicm
+    public Vector3 Bottom
     {
         get => End;
         set => End = value;

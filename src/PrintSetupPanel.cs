@@ -69,7 +69,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             return PrintSessionLoader.GetBaseDirectory();
         }
 
-        if (ColorPalette.van())
+        if (ColorPalette.GetShowScale())
         {
             if (FileHelpers.RecreateDataDirectory())
             {
@@ -249,7 +249,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
         fileNameInput.SetTitle(PrintJob.BuildJobName(SceneState.GetPrintProfile(), SceneState.GetMachine(), SceneState.GetSlicer().__n660f15cd887e9e37158f892d()));
 
         // In the van() case the generated job name is replaced with a random GUID.
-        if (ColorPalette.van())
+        if (ColorPalette.GetShowScale())
         {
             fileNameInput.SetTitle(Guid.NewGuid().ToString());
         }

@@ -62,7 +62,7 @@ internal static partial class Profiler
             var targets = AppSettings.LoadedModels;
             targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh).First()
                 .__n5fed9fd59f0762e0596840d2(0u);
-            EventBus.rst()
+            EventBus.Instance()
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
         }
@@ -122,7 +122,7 @@ internal static partial class Profiler
                 model.__n5fed9fd59f0762e0596840d2(0u);
             }
 
-            EventBus.rst()
+            EventBus.Instance()
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
         }

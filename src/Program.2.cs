@@ -120,7 +120,7 @@ internal sealed class IslandsViewCommand : CommandBase2
             stls.__n6ed9013eb2ddc989508b87a1();
         }
 
-        EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
+        EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
     public override void Reset()
@@ -193,8 +193,8 @@ internal sealed class SliceSettingsPanel : IPresenter
     {
         LoadSettings();
         // Both subscriptions refresh the enabled state when the scene or a binding changes.
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), GetSubscriberId());
-        EventBus.rst().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), GetSubscriberId());
+        EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), GetSubscriberId());
+        EventBus.Instance().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), GetSubscriberId());
         // Sets the initial enabled state from the current selection.
         __n78dd573e308160cefd5fb3a9();
     }

@@ -14,7 +14,7 @@ using System.Reflection;
 internal abstract partial class PropertyEditorBase : Attribute
 {
     /// <summary>Separator of the components of a vector value, as the error messages show it.</summary>
-    public static string nga = ",";
+    public static string ComponentSeparator = ",";
 
     protected PropertyEditorBase()
         : this(string.Empty, string.Empty)
@@ -35,9 +35,6 @@ internal abstract partial class PropertyEditorBase : Attribute
     public string DisplayName { get; set; }
 
     public string Description { get; set; }
-
-    /// <summary>The name shown in messages and listings (the name older attributes use).</summary>
-    public string atjt => DisplayName;
 
     /// <summary>Parses text, checks it and writes the property; false (property unchanged) when the text is rejected.</summary>
     public virtual bool TrySetValue(object target, PropertyInfo property, string text) => Validate(target, property, text);

@@ -69,7 +69,7 @@ internal sealed class RangeSlider : LayoutItem {
 		SetLowerIndex(int.MinValue);
 		SetUpperIndex(int.MaxValue);
 		
-		FillColor = ColorPalette.vbx();
+		FillColor = ColorPalette.GetFocusColor();
 		ResetLayout();
 		// Process marks every image dirty, so the first draw builds them all.
 		Process();
@@ -820,8 +820,8 @@ internal sealed class RangeSlider : LayoutItem {
 			// of 48 gives rows of 14.67 px. The text is centred by the measured bounds of one
 			// sample string.
 			float rowHeight = ((float)sKBitmap.Height - 4f) / 3f;
-			SKColor color = ColorPalette.vcc(0.3f);
-			SKFont font = ColorPalette.vaa(EncodedStringTable.LookupString(-2032651073));
+			SKColor color = ColorPalette.GetContrastTextColor(0.3f);
+			SKFont font = ColorPalette.ResolveFont(EncodedStringTable.LookupString(-2032651073));
 			font.Size *= GetScale();
 			using (SKPaint sKPaint2 = new SKPaint(font))
 			{

@@ -140,9 +140,9 @@ internal sealed class RavPrintJob : ElementContext {
             useMultiThread = false;
 
         // One buffer is shared by all iterations, each passing its own layer index.
-        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().acce * GetImageSize().accf);
+        ChunkHeader buffer = new ChunkHeader(Slices.Count, GetImageSize().Width * GetImageSize().Height);
         
-        ParallelRunner.ajmu(useMultiThread, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) => {
+        ParallelRunner.TimedLoopWithStop(useMultiThread, true, ResourceStrings2.mws(), isCancelled, 0, Slices.Count, (index, loopState) => {
             PngImageFormat layer = (PngImageFormat)Slices[index];
 
             TakeExposureSteps(handlers);

@@ -22,7 +22,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 		: base(node, CommandRegistry.adnm)
 	{
 		LoadSettings();
-		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
 		__n78dd573e308160cefd5fb3a9();
 	}
 

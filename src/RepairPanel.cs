@@ -18,10 +18,10 @@ internal sealed class RepairPanel : ViewportBinder
     {
         AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
         Bind(ref matrix);
-        MainCamera.anbb(ref cameraValue);
+        MainCamera.SetUniform(ref cameraValue);
         if (applySecondary)
         {
-            SecondaryCamera.anbb(ref AppSettings.OutsideBuildTableMargin);
+            SecondaryCamera.SetUniform(ref AppSettings.OutsideBuildTableMargin);
         }
     }
 

@@ -9,7 +9,7 @@ using FCore.objects;
 internal sealed class ReplaceFileCommand : ElementBase2
 {
     // Names the registry's callers use (CommandRegistry.adki.agxo, AppHost.lnj.agpi).
-    public List<Guid> agxo => SelectedItemIds;
+    public List<Guid> TargetIds => SelectedItemIds;
 
     public List<Guid> agpi => SelectedItemIds;
 

@@ -20,7 +20,7 @@ internal sealed class ReportPanel : IPresenter
 		: base(form, ResourceStrings2.kpf(), typeof(SamplePreview))
 	{
 		LoadSettings();
-		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
 		__n78dd573e308160cefd5fb3a9();
 	}
 

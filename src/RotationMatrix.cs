@@ -39,8 +39,6 @@ public struct RotationMatrix : IEquatable<RotationMatrix>
         return new RotationMatrix(unit.X * sin, unit.Y * sin, unit.Z * sin, (float)Math.Cos(half));
     }
 
-    public static RotationMatrix akiv(Vector3 axis, float angle) { return FromAxisAngle(axis, angle); }
-
     /// <summary>Euler angles in radians: X = roll (about X), Y = pitch (about Y), Z = yaw (about Z).</summary>
     public Vector3 ToEuler()
     {

@@ -70,17 +70,17 @@ public partial struct Bounds : IEquatable<Bounds>
 		// FourthValue is taken from the other face's amku alone.
 		if (ThirdIndex == -1 && FourthIndex != -1)
 		{
-			FourthValue = mesh.GetTriangles()[FourthIndex].amku;
+			FourthValue = mesh.GetTriangles()[FourthIndex].NormalVector;
 		}
 		else if (ThirdIndex != -1 && FourthIndex == -1)
 		{
-			FourthValue = mesh.GetTriangles()[ThirdIndex].amku;
+			FourthValue = mesh.GetTriangles()[ThirdIndex].NormalVector;
 		}
 		else
 		{
 			// With both faces present, their amku values are summed and the sum is passed through
 			// arui.
-			Vector3 sum = mesh.GetTriangles()[ThirdIndex].amku + mesh.GetTriangles()[FourthIndex].amku;
+			Vector3 sum = mesh.GetTriangles()[ThirdIndex].NormalVector + mesh.GetTriangles()[FourthIndex].NormalVector;
 			FourthValue = sum.arui();
 		}
 		// ThirdValue is derived from FourthValue, so this has to stay after the branches above.

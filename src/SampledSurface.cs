@@ -223,11 +223,11 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
             {
                 int face = this.GetIndices()[i];
 
-                sourceNormals[i] = mesh.GetTriangles()[face].zgw;
+                sourceNormals[i] = mesh.GetTriangles()[face].FaceNormal;
 
                 for (int s = 0; s < 3; s++)
                 {
-                    renderVertices[(i * 3) + s] = mesh.GetVertices()[mesh.GetTriangles()[face].zgx[s]];
+                    renderVertices[(i * 3) + s] = mesh.GetVertices()[mesh.GetTriangles()[face].Vertices[s]];
                 }
             }
 

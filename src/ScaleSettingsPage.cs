@@ -20,7 +20,7 @@ internal sealed class ScaleSettingsPage : ViewportBinder
         AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(zoom);
         Bind(ref matrix);
         ScaleUpdater.UpdateValue(scale);
-        ScaleEditor.anbb(ref offset);
+        ScaleEditor.SetUniform(ref offset);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
         tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
     }
 
-    public ScanlineTiffWriter(IntPair size, Vector2 resolution, bool inverted, int bitsPerSample) : this(size.aarg, size.Second,
+    public ScanlineTiffWriter(IntPair size, Vector2 resolution, bool inverted, int bitsPerSample) : this(size.SizeX, size.Second,
         resolution.dje_z4YYDLJFR_ejd, resolution.dje_zSSQQKY5C_ejd, bitsPerSample)
     {
         this.inverted = inverted;

@@ -782,7 +782,7 @@ internal static partial class SceneState
             // save has succeeded.
             ResetSettingsCache();
             SettingsManager.SaveSettings(GetSettings(), string.Empty);
-            ColorPalette.atmy?.Invoke(GetSupportProfile());
+            ColorPalette.SupportProfileSavedHandler?.Invoke(GetSupportProfile());
             AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText3242() + EncodedStringTable.LookupString(-2032513257) + GetSupportProfile().SName);
         }
         catch (Exception ex)
@@ -813,7 +813,7 @@ internal static partial class SceneState
             profile.SName = name;
             profile.SLocked = false;
             GetMachine().supportprofiles.Add(profile);
-            ColorPalette.atmx?.Invoke(profile);
+            ColorPalette.SupportProfileAddedHandler?.Invoke(profile);
             SelectSupportProfile(profile.SId);
             ResetSettingsCache();
             SettingsManager.SaveSettings(GetSettings(), string.Empty);
@@ -1179,7 +1179,7 @@ internal static partial class SceneState
     {
         AppStartup.GetMainWindow().mba(onlyactive);
 
-        foreach (ElementBase2 element in AppHost.lnc.izx())
+        foreach (ElementBase2 element in AppHost.lnc.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
@@ -1187,7 +1187,7 @@ internal static partial class SceneState
         // flag.
         AppHost.lnr.SetHidden(true);
 
-        foreach (ElementBase2 element in AppHost.lnw.izx())
+        foreach (ElementBase2 element in AppHost.lnw.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
@@ -1196,27 +1196,27 @@ internal static partial class SceneState
         AppHost.lof.SetHidden(true);
         AppHost.log.SetHidden(true);
 
-        foreach (ElementBase2 element in AppHost.lpy.izx())
+        foreach (ElementBase2 element in AppHost.lpy.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
-        foreach (ElementBase2 element in AppHost.lqr.izx())
+        foreach (ElementBase2 element in AppHost.lqr.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
-        foreach (ElementBase2 element in AppHost.lss.izx())
+        foreach (ElementBase2 element in AppHost.lss.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
-        foreach (ElementBase2 element in AppHost.ltc.izx())
+        foreach (ElementBase2 element in AppHost.ltc.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
-        foreach (ElementBase2 element in AppHost.ltx.izx())
+        foreach (ElementBase2 element in AppHost.ltx.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
-        foreach (ElementBase2 element in AppHost.lry.izx())
+        foreach (ElementBase2 element in AppHost.lry.GetCommands())
         {
             element.SetHidden(onlyactive);
         }
@@ -1940,7 +1940,7 @@ internal static partial class SceneState
     public static string BuildDownloadUrl(string path, int requestType)
     {
         string query = EncodedStringTable.LookupString(-2032513946) + requestType.ToString();
-        query = query + EncodedStringTable.LookupString(-2032513930) + ColorPalette.uuo().ToString();
+        query = query + EncodedStringTable.LookupString(-2032513930) + ColorPalette.GetCurrentWhiteLabel().ToString();
         query = query + EncodedStringTable.LookupString(-2032513983) + installedVersion.ToString();
         query = query + EncodedStringTable.LookupString(-2032513967) + AppStartup.currentPlatform.ToString();
         query = query + EncodedStringTable.LookupString(-2032513886) + AppStartup.consoleMode.ToString();
@@ -2130,7 +2130,7 @@ internal static partial class SceneState
                 }
             }
             waiting = false;
-        }), null, ColorPalette.uuo()).Start2(true);
+        }), null, ColorPalette.GetCurrentWhiteLabel()).Start2(true);
 
         while (waiting)
         {
@@ -2151,7 +2151,7 @@ internal static partial class SceneState
                 }
                 try
                 {
-                    var info = JsonSerializer.Deserialize<ProductMediaInfo>(Cipher.DecryptToString(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
+                    var info = JsonSerializer.Deserialize<ProductMediaInfo>(Cipher.DecryptToString(d.Result, ColorPalette.GetCurrentWhiteLabel()), JsonFile.CreateJsonOptions(false));
                     // A newer media date on the server triggers the full media download. Any error
                     // in the transfer or in decoding is dropped quietly.
                     if (IsMediaOutdated(info.LastUpdatedUtc))
@@ -2186,7 +2186,7 @@ internal static partial class SceneState
                 }
                 try
                 {
-                    productMedias = JsonSerializer.Deserialize<List<ProductMediaDto>>(Cipher.DecryptToString(d.Result, ColorPalette.uuo()), JsonFile.CreateJsonOptions(false));
+                    productMedias = JsonSerializer.Deserialize<List<ProductMediaDto>>(Cipher.DecryptToString(d.Result, ColorPalette.GetCurrentWhiteLabel()), JsonFile.CreateJsonOptions(false));
                     if (productMedias != null)
                     {
                         // The stamp is written before storage is cleared and the items are saved.

@@ -20,7 +20,7 @@ internal sealed class SceneViewTool : ToolBase
 	{
 		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(scale);
 		affj(ref matrix);
-		ZoomControl.ajai(zoom);
+		ZoomControl.SetValue(zoom);
 		SelectionTracker.SubmitVertex(ref vertex);
 	}
 

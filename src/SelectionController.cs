@@ -140,7 +140,7 @@ internal sealed class SelectionController : CommandBase
                     else if (AppSettings.IsToolActive(typeof(LockTool)))
                     {
                         var count = 0;
-                        foreach (DrawableElement arg in obj.Components.amun())
+                        foreach (DrawableElement arg in obj.Components.GetDrawableElements())
                         {
                             if (arg.MatchesLayerIndex(id))
                             {

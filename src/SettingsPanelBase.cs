@@ -358,8 +358,8 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         SaveUiSettings(AppSettings.GetAppSettings().UISerialization);
 
         // Event registrations for this instance are cleared only when its count is positive.
-        if (EventBus.rst().__n68a069ab3ae56d5cf87caaa6(GetInstanceId()) > 0) {
-            EventBus.rst()
+        if (EventBus.Instance().__n68a069ab3ae56d5cf87caaa6(GetInstanceId()) > 0) {
+            EventBus.Instance()
                 .__nd773111b5fe20f67afedc5d5(GetInstanceId());
         }
     }

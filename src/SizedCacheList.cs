@@ -10,6 +10,6 @@ internal sealed class SizedCacheList : BuildLayer {
 
     public override long GetEstimatedSize() {
         // Counts 16 bytes per ahpz entry across all chunks, so 100 entries give 1600 bytes.
-        return GetItems().Sum<Chunk>(a => a.ahpz.Count) * 8 * 2;
+        return GetItems().Sum<Chunk>(a => a.PointList.Count) * 8 * 2;
     }
 }

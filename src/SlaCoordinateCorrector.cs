@@ -34,11 +34,11 @@ internal sealed class SlaCoordinateCorrector : CorrectionBase
         var stopwatch = StartTimer();
         foreach (Chunk chunk in chunks)
         {
-            for (i = 0; i < chunk.ahpz.Count; i++)
+            for (i = 0; i < chunk.PointList.Count; i++)
             {
-                double offsetX = GeometryHelpers2.InterpolateY(correctionX, chunk.ahpz[i].dje_z4YYDLJFR_ejd);
-                double offsetY = GeometryHelpers2.InterpolateY(correctionY, chunk.ahpz[i].dje_zSSQQKY5C_ejd);
-                chunk.ahpz[i] += new DoublePoint(offsetX, offsetY);
+                double offsetX = GeometryHelpers2.InterpolateY(correctionX, chunk.PointList[i].dje_z4YYDLJFR_ejd);
+                double offsetY = GeometryHelpers2.InterpolateY(correctionY, chunk.PointList[i].dje_zSSQQKY5C_ejd);
+                chunk.PointList[i] += new DoublePoint(offsetX, offsetY);
             }
         }
         StopTimer(stopwatch);

@@ -55,8 +55,8 @@ internal sealed class SlaGCodeExporter : ExportTask
     public SlaGCodeExporter(ExportContext2 owner, LogCallback path, string what, List<BuildLayer> partstoslice)
         : base(owner, path, what, false)
     {
-        yiv(what);
-        yip(Path.GetFileName(what));
+        SetOutputPath(what);
+        SetDocumentName(Path.GetFileName(what));
         partsToSlice = partstoslice;
         SetBottomSpeed(SceneState.GetPrintProfile().SLASpeedBottom);
         SetTravelSpeed(SceneState.GetPrintProfile().SLASpeedTravel);
@@ -190,13 +190,13 @@ internal sealed class SlaGCodeExporter : ExportTask
     protected override void ExecuteExport()
     {
         // An empty name is rejected as well as null.
-        if (string.IsNullOrEmpty(yiu()))
+        if (string.IsNullOrEmpty(GetSourcePath()))
             throw new ArgumentNullException("Filename cannot be null.");
 
-        yiw();
-        WriteGCodeFile(yiu());
-        yix();
-        amfv?.Invoke(false, null);
+        BeginExport();
+        WriteGCodeFile(GetSourcePath());
+        EndExport();
+        callback?.Invoke(false, null);
     }
 
     public void WriteGCodeFile(string filename)
@@ -399,7 +399,7 @@ internal sealed class SlaGCodeExporter : ExportTask
             string msg3 = "Writing g-code file. DONE! - (Time: ";
             DebugDraw.LogMessage(msg3 + stopwatch2.ElapsedMilliseconds);
             stopwatch.Stop();
-            yir(stopwatch.ElapsedMilliseconds);
+            OnFinishedInMs(stopwatch.ElapsedMilliseconds);
         }
     }
 

@@ -94,8 +94,8 @@ using SkiaSharp;
         public override void __n3c4c415c721bcf92795abbe7(byte[] input, ElementContext context)
         {
             LayerFileFormat loLayer = (LayerFileFormat)(object)context;
-            this.resolutionY = (uint)loLayer.GetImageSize().accf;
-            this.resolutionX = (uint)loLayer.GetImageSize().acce;
+            this.resolutionY = (uint)loLayer.GetImageSize().Height;
+            this.resolutionX = (uint)loLayer.GetImageSize().Width;
             this.SetImageData(EncodeRle(input));
             this.dataSize = (uint)((this.GetImageData().Length + 4) * 8);
 

@@ -713,7 +713,7 @@ using System.Drawing.Imaging;
             }
             PreviewData = binaryReader.ReadBytes((int)previewLength);
             SKBitmap item = BitmapHelpers.CreateBitmapFromBytes(PixelRunCodec.DecodeRle16RgbaLe(PreviewWidth, PreviewHeight, PreviewData), PreviewWidth, PreviewHeight, SKColorType.Bgra8888);
-            adfc().Add(item);
+            GetPreviewList().Add(item);
             binaryReader.BaseStream.Position = LayerTableOffset;
             LayerTableTag = binaryReader.ReadChars(12);
             LayerTableSize = binaryReader.ReadUInt32();
@@ -722,7 +722,7 @@ using System.Drawing.Imaging;
             {
                 throw new InvalidDataException("Invalid layer count.");
             }
-            amcs(ResX * XyPixelSize / 1000f, ResY * XyPixelSize / 1000f, ResX, ResY, (int)LayersCount);
+            SetupPrintVolume(ResX * XyPixelSize / 1000f, ResY * XyPixelSize / 1000f, ResX, ResY, (int)LayersCount);
         }
 
         /// <summary>

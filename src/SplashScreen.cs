@@ -35,7 +35,7 @@ internal sealed class SplashScreen : PanelBase
     public SplashScreen(IPrintMachine form) : base(form, LocalizedStrings.qyh(), true, true, false)
     {
         InitControl();
-        form.SetName(string.Format(EncodedStringTable.LookupString(-2032641207), ColorPalette.uus()));
+        form.SetName(string.Format(EncodedStringTable.LookupString(-2032641207), ColorPalette.GetTitleLabel()));
     }
 
     /// <summary>
@@ -49,21 +49,21 @@ internal sealed class SplashScreen : PanelBase
         // The picture cell exists only when ColorPalette.uzo() returns a bitmap, sized to that
         // bitmap's own width and height; otherwise _area stays null and null is what goes into the
         // canvas row.
-        if (ColorPalette.uzo() != null)
+        if (ColorPalette.GetIconBitmap() != null)
         {
-            var bitmap = ColorPalette.uzo();
+            var bitmap = ColorPalette.GetIconBitmap();
             _area = AppStartup.notifier.CreateImageBox(bitmap.Width, bitmap.Height, bitmap, null, null);
         }
 
         _layout_show.SetValues(new float[] { 100f });
-        _layout_show.ApplyValues(new object[] { ColorPalette.uus() });
+        _layout_show.ApplyValues(new object[] { ColorPalette.GetTitleLabel() });
         _layout_show.ApplyValues(new object[] { EncodedStringTable.LookupString(-2032513257) });
         _layout_show.ApplyValues(new object[] { string.Format(EncodedStringTable.LookupString(-2032641191), GetAssemblyVersion()) });
         _layout_show.ApplyValues(new object[] { EncodedStringTable.LookupString(-2032513257) });
         _layout_show.ApplyValues(new object[] { GetAssemblyCopyright() + DateTime.Now.Year.ToString() });
         _layout_show.ApplyValues(new object[] { EncodedStringTable.LookupString(-2032513257) });
 
-        _tbx_info.SetTitle(ColorPalette.uvo());
+        _tbx_info.SetTitle(ColorPalette.GetNextLabel());
         _tbx_info.__n5d849526bf14308face809aa(100);
         _tbx_info.SetFlag(true);
         _tbx_info.SetOrder(200);

@@ -12,7 +12,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		: base(parent, CommandRegistry.adqt)
 	{
 		LoadSettings();
-		EventBus.rst().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
 		__n78dd573e308160cefd5fb3a9();
 		SecondaryButton.IsLocked(false);
 	}
@@ -76,7 +76,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		AppHost.ajpy().pdd.aagb();
 		AppHost.ajpy().pex(null);
 		AppHost.ajpy().pdd.aadn(CursorKind.Default);
-		EventBus.rst().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
 	}
 
 	protected override void SetSecondaryControlEnabled(bool enabled)

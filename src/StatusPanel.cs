@@ -26,7 +26,7 @@ internal sealed partial class StatusPanel : ToolBase
         SelectedIndex.SetInt((int) index);
         IsPicked.SetBool(picked);
         ItemKind.SetInt((int) layer);
-        Animation.ajai(20f);
+        Animation.SetValue(20f);
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ internal sealed partial class StatusPanel : ToolBase
         SelectedIndex.SetInt((int) target.GetPickMask());
         IsPicked.SetBool(true);
         ItemKind.SetInt((int) layer);
-        Animation.ajai(20f);
+        Animation.SetValue(20f);
     }
 
     public override void OnLoad()

@@ -104,9 +104,9 @@ sealed class StlcImporter : ImportOperation
 
                         for (int i = 0; i < fcet; i++)
                         {
-                            GetMesh().GetTriangles()[i].zgx[0] = ReadVertexIndex(reader, vdp);
-                            GetMesh().GetTriangles()[i].zgx[1] = ReadVertexIndex(reader, vdp);
-                            GetMesh().GetTriangles()[i].zgx[2] = ReadVertexIndex(reader, vdp);
+                            GetMesh().GetTriangles()[i].Vertices[0] = ReadVertexIndex(reader, vdp);
+                            GetMesh().GetTriangles()[i].Vertices[1] = ReadVertexIndex(reader, vdp);
+                            GetMesh().GetTriangles()[i].Vertices[2] = ReadVertexIndex(reader, vdp);
                         }
 
                         GetMesh().SetBounds(new BoundingBox2(min, max));

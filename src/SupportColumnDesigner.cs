@@ -107,14 +107,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		LoadSettings();
 		SetReady(true);
-		EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<PointPickedEvent>(OnPointPicked, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<ContextEvent>(OnContext, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<EditStartEvent>(OnEditStart, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<DimensionsEvent>(OnDimensions, GetInstanceId());
-		EventBus.rst().__n2066bdb2a995c9822da51d28<EditStateEvent>(OnEditState, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<PointPickedEvent>(OnPointPicked, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<ContextEvent>(OnContext, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<EditStartEvent>(OnEditStart, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<DimensionsEvent>(OnDimensions, GetInstanceId());
+		EventBus.Instance().__n2066bdb2a995c9822da51d28<EditStateEvent>(OnEditState, GetInstanceId());
 		sketchTool = new SketchTool(SketchToolId, OnToolReady);
 		sketchTool.rfl(false);
 		placementTool = new PlacementTool(PlacementToolId, OnToolReady);
@@ -528,7 +528,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		if (AppSettings.IsSameTool(editTool) && model != null)
 		{
 			List<ItemModel> bracePoints = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs)
-				.Where(m => m.omc() != null && m.omc().Contains(ResourceStrings.GetString(1582388905)))
+				.Where(m => m.GetLabel() != null && m.GetLabel().Contains(ResourceStrings.GetString(1582388905)))
 				.ToList();
 			List<ItemModel> startPoints = GetColumnStartPoints(columnStartOption.GetValue(), columnSizeInput.Ratio());
 			// With fewer than 3 start points, the drag markers are cleared and all dragged offsets
@@ -593,12 +593,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 						foreach (SupportPart part in GetMarkerParts())
 						{
 							string label = ResourceStrings.GetString(1582389398) + part.Id.ToString();
-							int existing = bracePoints.Count(m => m.omc().Equals(label));
+							int existing = bracePoints.Count(m => m.GetLabel().Equals(label));
 							if (existing == 0)
 							{
 								foreach (ItemModel candidate in candidates)
 								{
-									if (candidate.omc().Equals(label))
+									if (candidate.GetLabel().Equals(label))
 									{
 										bracePoints.Add(candidate);
 									}
@@ -607,12 +607,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 							}
 							if (existing == 1)
 							{
-								ItemModel present = bracePoints.FirstOrDefault(m => m.omc().Equals(label));
+								ItemModel present = bracePoints.FirstOrDefault(m => m.GetLabel().Equals(label));
 								ItemModel farthest = null;
 								float maxDistance = float.MinValue;
-								foreach (ItemModel candidate in candidates.Where(m => m.omc().Equals(label)))
+								foreach (ItemModel candidate in candidates.Where(m => m.GetLabel().Equals(label)))
 								{
-									float distance = (present.olv - candidate.olv).arue();
+									float distance = (present.PointPosition - candidate.PointPosition).arue();
 									if (distance > maxDistance)
 									{
 										farthest = candidate;
@@ -629,7 +629,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				}
 				if (bracePoints.Count > 0)
 				{
-					List<Vector3> anchors = bracePoints.Select(m => m.olv).ToList();
+					List<Vector3> anchors = bracePoints.Select(m => m.PointPosition).ToList();
 					DrawBraceLines(anchors, columnCurve, braceAngleInput.Ratio());
 					if (showColumnToggle.IsChecked())
 					{
@@ -652,7 +652,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			}
 		}
 		IsFillingControls = false;
-		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
 	}
 
 	private void OnRefresh(RefreshEvent e)
@@ -726,13 +726,13 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		ItemModel picked = new ItemModel(e.store, e.position, Vector3.Zero2, selectionId, null, 0.5f);
 		SupportBatch batch = new SupportBatch();
 		batch.agyh(new ParameterBinding(picked));
-		Func<ItemModel, bool> hasSelectionId = m => GeometryExtensions.ToStringOrEmpty(m.omc()).Equals(selectionId);
+		Func<ItemModel, bool> hasSelectionId = m => GeometryExtensions.ToStringOrEmpty(m.GetLabel()).Equals(selectionId);
 		if (((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Count(hasSelectionId) == 2)
 		{
 			ItemModel first = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).First();
 			ItemModel last = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).Last();
-			float firstDistance = (first.olv - picked.olv).arug();
-			float lastDistance = (last.olv - picked.olv).arug();
+			float firstDistance = (first.PointPosition - picked.PointPosition).arug();
+			float lastDistance = (last.PointPosition - picked.PointPosition).arug();
 			if (firstDistance < lastDistance)
 			{
 				batch.agyh(new ContextPublisher(first));
@@ -959,8 +959,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			nodes.Add(new OutlineNode
 			{
-				aktu = point.olv,
-				aktv = point.olw
+				aktu = point.PointPosition,
+				aktv = point.PointNormal
 			});
 		}
 		// The points are ordered by angle around their centroid in the fitted plane, so neighbors
@@ -1646,7 +1646,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (start == EyewearColumnStart.FromTip)
 		{
-			return ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(m => m.omc() == null).ToList();
+			return ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(m => m.GetLabel() == null).ToList();
 		}
 		Vector2 center = this.model.apyz().Center().arvi();
 		float z = this.model.apyz().GetMax().Height * 0.9F;
@@ -1713,8 +1713,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			OutlineNode item = new OutlineNode
 			{
-				aktu = point.olv,
-				aktv = point.olw
+				aktu = point.PointPosition,
+				aktv = point.PointNormal
 			};
 			list.Add(item);
 		}
@@ -2391,13 +2391,13 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	private FaceMesh BuildBraceMesh(List<ItemModel> points, float angle, BezierCurve curve, float width, float depth, float offset)
 	{
 		List<Triangle> list = new List<Triangle>();
-		foreach (IGrouping<string, ItemModel> grouping in points.GroupBy(p => p.omc()))
+		foreach (IGrouping<string, ItemModel> grouping in points.GroupBy(p => p.GetLabel()))
 		{
 			if (grouping.Count() != 2)
 			{
 				continue;
 			}
-			List<Vector3> ends = grouping.OrderByDescending(p => p.olv.Height).Select(p => p.olv).ToList();
+			List<Vector3> ends = grouping.OrderByDescending(p => p.PointPosition.Height).Select(p => p.PointPosition).ToList();
 			float inset = offset;
 			int segments = 10;
 			for (int i = 0; i < ends.Count / 2; i++)
@@ -2524,7 +2524,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		// Every child gets flag value 0 between rdp(false) and pop, so the change is grouped, and
 		// the previews are rebuilt afterwards.
-		CommandRegistry.adle.rdp(false);
+		CommandRegistry.adle.DeselectAll(false);
 		foreach (ChildItem child in this.model.apyx())
 		{
 			child.__n5fed9fd59f0762e0596840d2(0U);
@@ -2543,6 +2543,6 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		AppHost.ajpy().pdd.aagf(true);
 		AppHost.ajpy().pdd.aagc();
 		AppHost.ajpy().pdd.aagd();
-		EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
 	}
 }

@@ -42,7 +42,7 @@ public sealed class SupportData : IModelProvider, System.IDisposable
     }
 
     /// <summary>Same list as GetItems.</summary>
-    public List<IIdentifiedItem> amuh()
+    public List<IIdentifiedItem> GetSupportItems()
     {
         return items;
     }
@@ -60,7 +60,7 @@ public sealed class SupportData : IModelProvider, System.IDisposable
     }
 
     /// <summary>Same list as GetElements.</summary>
-    public List<DrawableElement> amun()
+    public List<DrawableElement> GetDrawableElements()
     {
         return elements;
     }

@@ -57,7 +57,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			((IDisposable)optimizer).Dispose();
 			// A change message after each model lets listeners refresh while the job is still
 			// running.
-			EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+			EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
 		}
 		// Jobs whose profile name equals the mcg resource string get no profile applied; any other
 		// name must match an existing support profile, and names with no match are skipped.
@@ -83,7 +83,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 					}, supportProfile, false);
 					supportJob.RunSynchronously(true, true, true);
 					supportJob.Dispose();
-					EventBus.rst().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
+					EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
 				}
 			}
 		}
@@ -100,7 +100,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 				batch.agyi(supports.agyf);
 			}
 		}
-		CommandRegistry.adle.rdp(false);
+		CommandRegistry.adle.DeselectAll(false);
 		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.IsIncluded
 								 select a)
@@ -252,11 +252,11 @@ internal sealed class MagicsHelpCommand : CommandBase
 internal sealed class ImportThinSupportsCommand : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public bool afjg { get => ImportRequested; set => ImportRequested = value; }
+    public bool SupportsImported { get => ImportRequested; set => ImportRequested = value; }
 
-    public float afjh { get => SupportThickness; set => SupportThickness = value; }
+    public float SupportFilesThickness { get => SupportThickness; set => SupportThickness = value; }
 
-    public string afji { get => SupportSuffix; set => SupportSuffix = value; }
+    public string SupportFilesSuffix { get => SupportSuffix; set => SupportSuffix = value; }
 
 	public ImportThinSupportsCommand() : base(ResourceStrings.GetString(1582373402))
 	{

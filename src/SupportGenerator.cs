@@ -679,7 +679,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             foreach (IndexPair2 pair in pairs) {
                 if (!visited[pair.FirstIndex] && !visited[pair.SecondIndex]) {
                     GridPosition segment = GetMesh().CreateSegment(pair.FirstIndex, pair.SecondIndex, pair.ThirdIndex, pair.FourthIndex, GetTriangleNormals(), GetVertices(), GetProfile().CriticalAngle, criticalOverhangCos);
-                    if (segment.IsSelected && segment.albo) {
+                    if (segment.IsSelected && segment.IsCrease) {
                         List<List<HalfEdge>> chains = GetMesh().TraceCreaseChains(creases, visited, segment.Column, false, GetProfile().CriticalAngle, criticalOverhangCos, GetVertices(), GetTriangleNormals());
                         float length = ConeMath.TotalLength(chains);
                         if (!(length > minLength)) {

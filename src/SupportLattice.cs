@@ -721,9 +721,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         for (int i = 0; i < aTriangles.Length; i++)
         {
             Triangle2 aTriangle = aTriangles[i];
-            Vector33 aP0 = aVertices[aTriangle.zgx.I];
-            Vector33 aP1 = aVertices[aTriangle.zgx.J];
-            Vector33 aP2 = aVertices[aTriangle.zgx.K];
+            Vector33 aP0 = aVertices[aTriangle.Vertices.I];
+            Vector33 aP1 = aVertices[aTriangle.Vertices.J];
+            Vector33 aP2 = aVertices[aTriangle.Vertices.K];
             Vector33 aEdge1 = aP1 - aP0;
             Vector33 aEdge2 = aP2 - aP0;
             Vector33 aNormal;

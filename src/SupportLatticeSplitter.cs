@@ -231,7 +231,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                     float braceDiameter = Math.Max( startJoint.pwm(  ), endJoint.pwm(  ) );
                                     // The brace is only built when its segment, widened by 20
                                     // percent of the diameter, does not clip the model grid.
-                                    if( grid.ClipSegment( new PointPair {ajlu = startPoint, ajlv = endPoint}, braceDiameter * 1.2f, null ) == false )
+                                    if( grid.ClipSegment( new PointPair {From = startPoint, To = endPoint}, braceDiameter * 1.2f, null ) == false )
                                     {
                                         if( startJoint != null && endJoint != null )
                                         {
@@ -421,7 +421,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             bbh.EnsureUnitSphere(  );
             // Each LayoutNode call touches only its own pillar, so nodes are registered with the
             // owner afterwards, on this thread.
-            ParallelRunner.ajmu( true, 0, context.Nodes.Count, context.LayoutNode );
+            ParallelRunner.TimedParallelFor( true, 0, context.Nodes.Count, context.LayoutNode );
             foreach( IIdentifiedItem pillar in context.Nodes )
             {
                 foreach( BeamNode node in pillar.zwu )
@@ -457,8 +457,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         pairTimer.Start(  );
         foreach( PointPair pair in pointPairs )
         {
-            topPoint = pair.aicl;
-            bottomPoint = pair.aicm;
+            topPoint = pair.Top;
+            bottomPoint = pair.Bottom;
             heightDifference = Math.Abs( topPoint.Height - bottomPoint.Height );
             diameter = settings.DiameterTop * 1.2f;
 
@@ -725,10 +725,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     Vector3 splitPoint = new Vector3 ( t.zwn.dje_zTB2J43P4_ejd, t.zwn.dje_z2TBKPFUF_ejd, t.zwn.Height - edge.Thickness );
                     collides = false;
                     collisionTimer.Start(  );
-                    collides = grid.ClipSegment( new PointPair { ajlu = splitPoint, ajlv = fromPoint }, settings.Diameter, null );
+                    collides = grid.ClipSegment( new PointPair { From = splitPoint, To = fromPoint }, settings.Diameter, null );
                     if ( collides == false )
                     {
-                        collides = grid.ClipSegment( new PointPair { ajlu = splitPoint, ajlv = toPoint }, settings.Diameter, null );
+                        collides = grid.ClipSegment( new PointPair { From = splitPoint, To = toPoint }, settings.Diameter, null );
                     }
                     collisionTimer.Stop(  );
 
@@ -916,8 +916,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
             foreach( PointPair range in context.CurrentNode.zxm( settings ) )
             {
-                Vector3 rangeTop = range.aicl;
-                Vector3 rangeBottom = range.aicm;
+                Vector3 rangeTop = range.Top;
+                Vector3 rangeBottom = range.Bottom;
 
                 candidates = new List<BraceCandidate>( );
 

@@ -37,7 +37,7 @@ internal sealed class SupportRefreshTool : ModeBase
 			}
 			if (model.overlay != null)
 			{
-				DrawableElement element = model.overlay.amun().Where((DrawableElement e) => e.MatchesLayerIndex(id)).FirstOrDefault();
+				DrawableElement element = model.overlay.GetDrawableElements().Where((DrawableElement e) => e.MatchesLayerIndex(id)).FirstOrDefault();
 				if (element != null)
 				{
 					element.SetIsLocked(true);

@@ -164,10 +164,10 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
             for (int i = 0; i < GetElementIds().Count; i++)
             {
                 int triIdx = GetElementIds()[i];
-                normals[i] = model.GetTriangles()[triIdx].zgw;
+                normals[i] = model.GetTriangles()[triIdx].FaceNormal;
                 for (int v = 0; v < 3; v++)
                 {
-                    vertices[i * 3 + v] = model.GetVertices()[model.GetTriangles()[triIdx].zgx[v]];
+                    vertices[i * 3 + v] = model.GetVertices()[model.GetTriangles()[triIdx].Vertices[v]];
                 }
             }
 

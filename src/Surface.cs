@@ -10,7 +10,7 @@ internal sealed class PropertyVectorConverter : PropertyEditorBase
         {
             // When parsing fails, the property is left unchanged and false is returned, so the
             // caller can keep the old value.
-            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032476352) + text + EncodedStringTable.LookupString(-2032525202), atjt, text, GetErrorMessageEnd()));
+            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032476352) + text + EncodedStringTable.LookupString(-2032525202), DisplayName, text, GetErrorMessageEnd()));
             return false;
         }
 
@@ -21,7 +21,7 @@ internal sealed class PropertyVectorConverter : PropertyEditorBase
 
     private string GetErrorMessageEnd()
     {
-        return string.Format(EncodedStringTable.LookupString(-2032476665), PropertyEditorBase.nga);
+        return string.Format(EncodedStringTable.LookupString(-2032476665), PropertyEditorBase.ComponentSeparator);
     }
 
     public override string GetDisplayText(object target, System.Reflection.PropertyInfo property)
@@ -31,7 +31,7 @@ internal sealed class PropertyVectorConverter : PropertyEditorBase
             // A null value gets a fixed display text instead of the formatted one.
             return EncodedStringTable.LookupString(-2032524322);
         }
-        return atjt + EncodedStringTable.LookupString(-2032523668) + GetErrorMessageEnd();
+        return DisplayName + EncodedStringTable.LookupString(-2032523668) + GetErrorMessageEnd();
     }
 }
 

@@ -78,7 +78,7 @@ internal sealed class SwatchButtonSet
     /// </summary>
     public void UpdateColors()
     {
-        SKColor sKColor = ColorPalette.vbx();
+        SKColor sKColor = ColorPalette.GetFocusColor();
         SKColor sKColor2 = sKColor.Brighten(-15);
         SKColor sKColor3 = sKColor.Brighten(-30);
         uint ggp = AppStartup.GetMainWindow().lza.ggp;
@@ -152,9 +152,9 @@ internal sealed class SwatchButtonSet
         using SKCanvas gfx = new SKCanvas(sKBitmap);
         using SKPaint sKPaint = new SKPaint();
         sKPaint.IsAntialias = true;
-        sKPaint.Color = ColorPalette.vcc(0.4f);
+        sKPaint.Color = ColorPalette.GetContrastTextColor(0.4f);
         sKPaint.Style = SKPaintStyle.Fill;
-        SKFont sKFont = ColorPalette.vaa(text);
+        SKFont sKFont = ColorPalette.ResolveFont(text);
         float size = sKFont.Size;
         // The size is restored afterwards so the font from ColorPalette.vaa keeps its own size.
         sKFont.Size = 20f;

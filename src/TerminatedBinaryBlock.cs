@@ -78,14 +78,14 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
     public override byte[] ProcessBytes(ElementContext context, byte[] buffer = null)
     {
         SliceFile sliceFile = (SliceFile)context;
-        return PixelRunCodec.DecodeAlternateRuns(sliceFile.GetImageSize().acce, sliceFile.GetImageSize().accf, this.GetImageData());
+        return PixelRunCodec.DecodeAlternateRuns(sliceFile.GetImageSize().Width, sliceFile.GetImageSize().Height, this.GetImageData());
     }
 
     public override void __n3c4c415c721bcf92795abbe7(byte[] data, ElementContext context)
     {
         SliceFile sliceFile = (SliceFile)context;
-        int width = sliceFile.GetImageSize().acce;
-        int height = sliceFile.GetImageSize().accf;
+        int width = sliceFile.GetImageSize().Width;
+        int height = sliceFile.GetImageSize().Height;
         // The encoder is given the layer index. The flags are then cleared and the checksum is set
         // to the exposed area of the new image.
         this.SetImageData(PixelRunCodec.EncodeOddFlagRuns(data, width, height, this.SliceIndex));

@@ -21,7 +21,7 @@ internal sealed class ContentTextLabel : ContentItem
 
     public override void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds)
     {
-        SKFont sKFont = ColorPalette.vaa(GetText());
+        SKFont sKFont = ColorPalette.ResolveFont(GetText());
         SKPaint sKPaint = new SKPaint(sKFont);
         try
         {
@@ -46,7 +46,7 @@ internal sealed class ContentTextLabel : ContentItem
             return MeasuredSize;
         }
 
-        MeasuredSize = DrawingHelpers.MeasureWrappedText(ColorPalette.vaa(GetText()), GetText(), panel.GetContentWidth());
+        MeasuredSize = DrawingHelpers.MeasureWrappedText(ColorPalette.ResolveFont(GetText()), GetText(), panel.GetContentWidth());
         return MeasuredSize;
     }
 }

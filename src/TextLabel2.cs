@@ -16,7 +16,7 @@ internal sealed class TextLabel2 : LayoutItem
         : base(parent)
     {
         SetAnchor(theme);
-        BorderColor = ColorPalette.vby();
+        BorderColor = ColorPalette.GetThemedMutedColor();
         FillColor = SKColors.White;
         Clicked = handler;
         Text = text;
@@ -85,17 +85,17 @@ internal sealed class TextLabel2 : LayoutItem
         // otherwise vby.
         if (!IsVisible)
         {
-            return ColorPalette.vby();
+            return ColorPalette.GetThemedMutedColor();
         }
-        var skcolor = ColorPalette.vby();
+        var skcolor = ColorPalette.GetThemedMutedColor();
         if (_highlighted)
         {
-            skcolor = ColorPalette.vbx();
+            skcolor = ColorPalette.GetFocusColor();
         }
 
         if (IsHovered)
         {
-            return ColorPalette.vbz();
+            return ColorPalette.GetThemedShadeColor();
         }
         return skcolor;
     }
@@ -114,7 +114,7 @@ internal sealed class TextLabel2 : LayoutItem
         skpaint.IsAntialias = true;
         DrawingHelpers.DrawPointer(canvas, new SKRect(0f, 0f, Width, Height), GetBackgroundColor(), 10f, 4f, HasBorder, HasShadow);
         skpaint.Color = GetTextColor();
-        var font = ColorPalette.vaa(Text);
+        var font = ColorPalette.ResolveFont(Text);
         // The font size is scaled only for this draw and divided back afterwards.
         font.Size *= GetScale();
         DrawingHelpers.DrawCenteredText(canvas, new SKRect(0f, 0f, Width, Height), Text, font, skpaint);

@@ -3,7 +3,5 @@ using System.Collections.Generic;
 /// <summary>The names callers use for the triangle set (jpk the count, jpl the triangles).</summary>
 public sealed partial class ThickLineRenderer
 {
-    public int jpk() => GetTriangles().Count;
-
-    public List<Triangle6> jpl() => GetTriangles();
+    public int GetTriangleCount() => GetTriangles().Count;
 }

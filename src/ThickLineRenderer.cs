@@ -54,18 +54,6 @@ public sealed partial class ThickLineRenderer
         dirty = true;
     }
 
-    /// <summary>Adds one triangle (selecting it).</summary>
-    public void jpp(Triangle6 triangle)
-    {
-        Add(triangle);
-    }
-
-    /// <summary>Adds the triangles; replace first empties the set.</summary>
-    public void jpn(List<Triangle6> items, bool replace)
-    {
-        SetTriangles(items, replace);
-    }
-
     /// <summary>Adds the triangles to the set, or replaces the set with them.</summary>
     public void SetTriangles(List<Triangle6> items, bool replace)
     {
@@ -83,10 +71,10 @@ public sealed partial class ThickLineRenderer
     /// <summary>Removes one triangle.</summary>
     public void SetTriangles(Triangle6 triangle)
     {
-        jpr(triangle);
+        Deselect(triangle);
     }
 
-    public void jpr(Triangle6 triangle)
+    public void Deselect(Triangle6 triangle)
     {
         if (triangle != null && triangles.Remove(triangle))
         {
@@ -94,7 +82,7 @@ public sealed partial class ThickLineRenderer
         }
     }
 
-    public void jpr(List<Triangle6> items)
+    public void Deselect(List<Triangle6> items)
     {
         if (items == null)
         {

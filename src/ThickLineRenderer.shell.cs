@@ -57,7 +57,7 @@ public sealed partial class ThickLineRenderer
     /// The triangle of <paramref name="source"/> (the set itself when null) whose face has this pick
     /// id: the owner's mesh that holds the id gives the face index. Null when none matches.
     /// </summary>
-    public Triangle6 jps(uint pickId, List<Triangle6> source)
+    public Triangle6 FindById(uint pickId, List<Triangle6> source)
     {
         ObjectGroup owner = SceneState.stlObjects.FirstOrDefault(o => o.ContainsId(pickId));
         MeshModel mesh = owner?.GetMeshes().FirstOrDefault(m => m.HasPick(pickId));
@@ -72,6 +72,6 @@ public sealed partial class ThickLineRenderer
     /// <summary>The triangles of <paramref name="source"/> (the set itself when null) with these pick ids.</summary>
     public List<Triangle6> FindByIds(List<uint> pickIds, List<Triangle6> source)
     {
-        return pickIds.Select(id => jps(id, source)).Where(t => t != null).ToList();
+        return pickIds.Select(id => FindById(id, source)).Where(t => t != null).ToList();
     }
 }

@@ -262,7 +262,7 @@ internal sealed class TimelineBuilder
         // When there are more entries than twice the value from ParallelRunner.ajmt, the loop runs
         // across entries and each entry slices serially without its own progress reports, so the
         // two levels of parallelism are not nested.
-        if (this.entries.Count > ParallelRunner.ajmt() * 2)
+        if (this.entries.Count > ParallelRunner.GetDegreeOfParallelism() * 2)
         {
             outerParallel = true;
             state.InnerParallel = false;
@@ -285,7 +285,7 @@ internal sealed class TimelineBuilder
             state.ReportProgress = false;
         }
 
-        ParallelRunner.ajmu(outerParallel, outerParallel, ResourceStrings2.mxd(), this.CancelCheck, 0, this.entries.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(state.ApplyEntryChanges));
+        ParallelRunner.TimedLoopWithStop(outerParallel, outerParallel, ResourceStrings2.mxd(), this.CancelCheck, 0, this.entries.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(state.ApplyEntryChanges));
         this.BuildWatch.Stop();
 
         // Linked copies and imported slice files are added after slicing, so they are not sliced
@@ -334,7 +334,7 @@ internal sealed class TimelineBuilder
         // If Processors was never set, this step is skipped while ProcessWatch still runs.
         if (!this.CancelCheck() && this.Processors != null)
         {
-            ParallelRunner.ajmu(this.useParallel, this.ParallelEnabled, title, this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(state.ApplyProcessors));
+            ParallelRunner.TimedLoopWithStop(this.useParallel, this.ParallelEnabled, title, this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(state.ApplyProcessors));
         }
 
         this.ProcessWatch.Stop();
@@ -358,7 +358,7 @@ internal sealed class TimelineBuilder
                     // channel list and may read neighbouring layers.
                     if (runner.Transform.IsEnabled() && !runner.Transform.IsProcessed)
                     {
-                        ParallelRunner.ajmu(this.useParallel, this.ParallelEnabled, runner.Transform.GetName(), this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(runner.ApplyTransformAt));
+                        ParallelRunner.TimedLoopWithStop(this.useParallel, this.ParallelEnabled, runner.Transform.GetName(), this.CancelCheck, 0, this.Channels.Count, new System.Action<int, System.Threading.Tasks.ParallelLoopState>(runner.ApplyTransformAt));
                     }
                     else
                     {

@@ -64,8 +64,8 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		SetAnchor(anchor);
 		panelTexture = new GlTexture(textureName);
 		RefreshSize();
-		EventBus.rst().Subscribe<ShaderParameter>(OnParameterChanged, default(Guid));
-		EventBus.rst().Subscribe<cot>(OnStatusChanged, default(Guid));
+		EventBus.Instance().Subscribe<ShaderParameter>(OnParameterChanged, default(Guid));
+		EventBus.Instance().Subscribe<cot>(OnStatusChanged, default(Guid));
 	}
 
 	private float GetSpacing()

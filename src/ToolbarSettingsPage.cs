@@ -167,9 +167,9 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             foreach (var commandGroup in AppHost.AllCommandGroups)
             {
                 // A group is skipped only when both jad() and jab() are false.
-                if (!commandGroup.jad())
+                if (!commandGroup.IsInWorkflows())
                 {
-                    if (!commandGroup.jab())
+                    if (!commandGroup.IsOnToolbars())
                     {
                         continue;
                     }
@@ -177,12 +177,12 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 
                 fTreeItem = new FTreeListObjects.FTreeItem
                 {
-                    FName = Localizer.Localize(commandGroup.izv()),
-                    FKey = commandGroup.izv(),
+                    FName = Localizer.Localize(commandGroup.GetKey()),
+                    FKey = commandGroup.GetKey(),
                     FTag = EncodedStringTable.LookupString(-2032609038)
                 };
                 // Only elements whose IsExpanded() is true are listed.
-                foreach (var command in commandGroup.izx().Where(element => element.IsExpanded()))
+                foreach (var command in commandGroup.GetCommands().Where(element => element.IsExpanded()))
                 {
                     var commandItem = new FTreeListObjects.FTreeItem
                     {

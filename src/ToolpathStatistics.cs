@@ -33,7 +33,7 @@ internal sealed class ToolpathStatistics
             return;
         }
         SetCount((uint)block.GetChunks().Count);
-        SetTotalLength((float)block.GetChunks().Sum(chunk => chunk.ahsc()));
+        SetTotalLength((float)block.GetChunks().Sum(chunk => chunk.GetVolume()));
         SetMinX((float)block.GetChunks().Min(chunk => chunk.Min.X));
         SetMinY((float)block.GetChunks().Min(chunk => chunk.Min.Y));
         SetMaxX((float)block.GetChunks().Max(chunk => chunk.Max.X));

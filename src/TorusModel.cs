@@ -140,15 +140,15 @@ using SkiaSharp;
                 int triangleStart = triangleCount;
                 for (int i = 0; i < amjq.Length; i++)
                 {
-                    triangles[triangleCount].zgx.I = amjq[i].zgx.I + vertexCount;
-                    triangles[triangleCount].zgx.J = amjq[i].zgx.J + vertexCount;
-                    triangles[triangleCount].zgx.K = amjq[i].zgx.K + vertexCount;
-                    triangles[triangleCount].zgy.I = amjq[i].zgy.I + triangleStart;
-                    triangles[triangleCount].zgy.J = amjq[i].zgy.J + triangleStart;
-                    triangles[triangleCount].zgy.K = amjq[i].zgy.K + triangleStart;
-                    triangles[triangleCount].zgw.dje_z4YYDLJFR_ejd = amjq[i].zgw.dje_z4YYDLJFR_ejd;
-                    triangles[triangleCount].zgw.dje_zSSQQKY5C_ejd = amjq[i].zgw.dje_zSSQQKY5C_ejd;
-                    triangles[triangleCount].zgw.dje_zQ2HGKRSG_ejd = amjq[i].zgw.dje_zQ2HGKRSG_ejd;
+                    triangles[triangleCount].Vertices.I = amjq[i].Vertices.I + vertexCount;
+                    triangles[triangleCount].Vertices.J = amjq[i].Vertices.J + vertexCount;
+                    triangles[triangleCount].Vertices.K = amjq[i].Vertices.K + vertexCount;
+                    triangles[triangleCount].NeighborIds.I = amjq[i].NeighborIds.I + triangleStart;
+                    triangles[triangleCount].NeighborIds.J = amjq[i].NeighborIds.J + triangleStart;
+                    triangles[triangleCount].NeighborIds.K = amjq[i].NeighborIds.K + triangleStart;
+                    triangles[triangleCount].FaceNormal.dje_z4YYDLJFR_ejd = amjq[i].FaceNormal.dje_z4YYDLJFR_ejd;
+                    triangles[triangleCount].FaceNormal.dje_zSSQQKY5C_ejd = amjq[i].FaceNormal.dje_zSSQQKY5C_ejd;
+                    triangles[triangleCount].FaceNormal.dje_zQ2HGKRSG_ejd = amjq[i].FaceNormal.dje_zQ2HGKRSG_ejd;
                     triangleCount++;
                 }
 

@@ -10,27 +10,26 @@ public partial struct Triangle2 {
     // Vertex indices A, B, C.
     [UnscopedRef] public ref GridIndex Indices => ref VertexIndices;
     [UnscopedRef] public ref GridIndex VertexIds => ref VertexIndices;
-    [UnscopedRef] public ref GridIndex zgx => ref VertexIndices;
-    [UnscopedRef] public ref GridIndex amkv => ref VertexIndices;
+    [UnscopedRef] public ref GridIndex Vertices => ref VertexIndices;
+    [UnscopedRef] public ref GridIndex CornerIndices => ref VertexIndices;
     [UnscopedRef] public ref GridIndex points => ref VertexIndices;
 
     // Neighbour triangle across edge 0 (A-B), 1 (B-C) and 2 (C-A).
     [UnscopedRef] public ref GridIndex Neighbors => ref NeighborIndices;
-    [UnscopedRef] public ref GridIndex zgy => ref NeighborIndices;
+    [UnscopedRef] public ref GridIndex NeighborIds => ref NeighborIndices;
     [UnscopedRef] public ref GridIndex EdgeIndices => ref NeighborIndices;
     [UnscopedRef] public ref GridIndex NormalIndices => ref NeighborIndices;
     [UnscopedRef] public ref GridIndex AdjacentIndices => ref NeighborIndices;
     [UnscopedRef] public ref GridIndex Adjacent => ref NeighborIndices;
 
     // Face normal.
-    [UnscopedRef] public ref Vector3 zgw => ref Normal;
-    [UnscopedRef] public ref Vector3 amku => ref Normal;
+    [UnscopedRef] public ref Vector3 FaceNormal => ref Normal;
+    [UnscopedRef] public ref Vector3 NormalVector => ref Normal;
     [UnscopedRef] public ref Vector3 normal => ref Normal;
     [UnscopedRef] public ref Vector3 uniforms => ref Normal;
 
     public bool IsDegenerate() => HasDuplicateVertices();
     public Vector3 GetNormal(Vector3[] points) => ComputeNormal(points);
-    public Vector3 zhg(Vector3[] points) => ComputeNormal(points);
     /// <summary>Area of the face seen along <paramref name="normal"/> (its true area for its own unit normal).</summary>
     public float GetArea(Vector3[] points, Vector3 normal) => ComputeSolidAngle(points, normal);
     public float GetArea(Vector3 a, Vector3 b, Vector3 c, Vector3 normal) => ComputeSolidAngle(a, b, c, normal);
@@ -42,10 +41,6 @@ public partial struct Triangle2 {
     public IndexPair GetEdge(int edge) => GetTraversalEdge(edge);
     public int GetEdgeIndex(int first, int second) => FindEdgeIndex(first, second);
     public int FindEdge(int first, int second) => FindEdgeIndex(first, second);
-    public int zhj(int first, int second) => FindEdgeIndex(first, second);
-    public int zhj(int neighbor) => FindNeighborSlot(neighbor);
-    public int zhm(int first, int second) => GetOppositeVertex(first, second);
-    public Tile zhx(Vector3 start, int skipEdge, Vector2 direction, Vector3 a, Vector3 b, Vector3 c, List<int>[] vertexNeighbors) => ComputeEdgeCrossing(start, skipEdge, direction, a, b, c, vertexNeighbors);
     public IEnumerable<int> GetAdjacent() => GetNeighborIndices();
 
     /// <summary>A face is hidden when it has no surface to show: two corners share an index or it has no normal.</summary>
@@ -67,14 +62,7 @@ public partial struct Triangle2 {
         }
     }
 
-    [UnscopedRef] public ref GridIndex amkw => ref NeighborIndices;
-
-    public float amlo(Vector3[] points) => ComputeArea(points);
-    public float amlm(Vector3[] points, Vector3 direction) => ComputeSolidAngle(points, direction);
-    public int amli(int first, int second) => FindEdgeIndex(first, second);
-    public int amli(int neighbor) => FindNeighborSlot(neighbor);
-    public int amll(int first, int second) => GetOppositeVertex(first, second);
-    public Tile amlv(Vector3 start, int skipEdge, Vector2 direction, Vector3 a, Vector3 b, Vector3 c, List<int>[] vertexNeighbors) => ComputeEdgeCrossing(start, skipEdge, direction, a, b, c, vertexNeighbors);
+    [UnscopedRef] public ref GridIndex AdjacentTriangles => ref NeighborIndices;
 
     // The names the binary serializer uses; it writes the same 36-byte record the resource reader
     // reads back: three vertex indices, three neighbour indices, then the normal.

@@ -2,7 +2,7 @@
 public partial struct Triangle2
 {
     /// <summary>The area of the triangle of the three points projected onto the XY plane.</summary>
-    public float amln(ref Vector3 a, ref Vector3 b, ref Vector3 c) => ComputeProjectedArea(ref a, ref b, ref c);
+    public float ComputeXYArea(ref Vector3 a, ref Vector3 b, ref Vector3 c) => ComputeProjectedArea(ref a, ref b, ref c);
 }
 
 /// <summary>The normal as the tube builder (Gallaren.cs) asks for it.</summary>

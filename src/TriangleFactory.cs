@@ -95,13 +95,13 @@ internal sealed class TriangleFactory
         var projection = fitted.Value;
         var outline = projection.TraceSamples(contours[0]);
         if (!GeometryHelpers2.IsCounterClockwise(outline)) outline.Reverse();
-        var outer = Geometry.zmc(outline.ToArray(), scale, false, 0);
+        var outer = Geometry.ToLongPoints(outline.ToArray(), scale, false, 0);
         var holes = new List<LongPoint[]>();
         for (var i = 1; i < contours.Count; i++)
         {
             var hole = projection.TraceSamples(contours[i]);
             if (GeometryHelpers2.IsCounterClockwise(hole)) hole.Reverse();
-            holes.Add(Geometry.zmc(hole.ToArray(), scale, false, 0));
+            holes.Add(Geometry.ToLongPoints(hole.ToArray(), scale, false, 0));
         }
 
         // zmd below uses the same scale that zmc used here.
@@ -111,9 +111,9 @@ internal sealed class TriangleFactory
         {
             // Each triangulated corner is snapped to the nearest original contour vertex, so
             // output vertices always come from the input.
-            var first = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Red], scale)), contours);
-            var second = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Green], scale)), contours);
-            var third = FindNearestVertex(projection.PointAt(Geometry.zmd(result.Points[result.TriangleArray[i].Blue], scale)), contours);
+            var first = FindNearestVertex(projection.PointAt(Geometry.ToFloat(result.Points[result.TriangleArray[i].Red], scale)), contours);
+            var second = FindNearestVertex(projection.PointAt(Geometry.ToFloat(result.Points[result.TriangleArray[i].Green], scale)), contours);
+            var third = FindNearestVertex(projection.PointAt(Geometry.ToFloat(result.Points[result.TriangleArray[i].Blue], scale)), contours);
             var triangle = new Triangle6(first, second, third);
 
             // When ozy exceeds 90, second and third are swapped to reverse the winding.

@@ -37,10 +37,10 @@ internal sealed class TriangleSlicer
         {
             // The face's vertices are overwritten with the positions from points, looked up
             // through the zgx indices of face i.
-            var face = new Triangle6(points[transformed.GetTriangles()[i].zgx[0]], points[transformed.GetTriangles()[i].zgx[1]], points[transformed.GetTriangles()[i].zgx[2]]);
-            face.VertexA = points[transformed.GetTriangles()[i].zgx[0]];
-            face.VertexB = points[transformed.GetTriangles()[i].zgx[1]];
-            face.VertexC = points[transformed.GetTriangles()[i].zgx[2]];
+            var face = new Triangle6(points[transformed.GetTriangles()[i].Vertices[0]], points[transformed.GetTriangles()[i].Vertices[1]], points[transformed.GetTriangles()[i].Vertices[2]]);
+            face.VertexA = points[transformed.GetTriangles()[i].Vertices[0]];
+            face.VertexB = points[transformed.GetTriangles()[i].Vertices[1]];
+            face.VertexC = points[transformed.GetTriangles()[i].Vertices[2]];
 
             var firstVertex = transformed.GetTriangles()[i];
 
@@ -97,7 +97,7 @@ internal sealed class TriangleSlicer
                                 vertex.Index0 = i;
 
                                 vertex.Neighbor0 = 1;
-                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].NeighborIds[vertex.Neighbor0];
 
                                 // -1 marks that the second end is a vertex rather than a crossed
                                 // edge.
@@ -116,7 +116,7 @@ internal sealed class TriangleSlicer
                                 var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexB));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 2;
-                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].NeighborIds[vertex.Neighbor0];
 
                                 vertex.Neighbor1 = -1;
                                 result.points.Add(vertex);
@@ -134,7 +134,7 @@ internal sealed class TriangleSlicer
                                 var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexC));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 0;
-                                vertex.Index1 = transformed.GetTriangles()[i].zgy[vertex.Neighbor0];
+                                vertex.Index1 = transformed.GetTriangles()[i].NeighborIds[vertex.Neighbor0];
 
                                 vertex.Neighbor1 = -1;
                                 result.points.Add(vertex);
@@ -161,8 +161,8 @@ internal sealed class TriangleSlicer
                                 cur = 0;
                             }
 
-                            var curPos = points[firstVertex.zgx[j]];
-                            var nextPos = points[firstVertex.zgx[cur]];
+                            var curPos = points[firstVertex.Vertices[j]];
+                            var nextPos = points[firstVertex.Vertices[cur]];
 
                             var s = cutRay.SegmentHitTime(curPos, nextPos);
                             if (s != -1f)
@@ -172,14 +172,14 @@ internal sealed class TriangleSlicer
                                 if (intersection1To2.Index1 == -1)
                                 {
                                     intersection1To2.Index0 = i;
-                                    intersection1To2.Index1 = transformed.GetTriangles()[i].zgy[j];
+                                    intersection1To2.Index1 = transformed.GetTriangles()[i].NeighborIds[j];
                                     intersection1To2.Start = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
                                         intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
                                     intersection1To2.Neighbor0 = j;
                                 }
                                 else
                                 {
-                                    intersection1To2.Index2 = transformed.GetTriangles()[i].zgy[j];
+                                    intersection1To2.Index2 = transformed.GetTriangles()[i].NeighborIds[j];
                                     intersection1To2.End = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
                                         intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
                                     intersection1To2.Neighbor1 = j;

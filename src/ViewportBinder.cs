@@ -33,8 +33,8 @@ internal class ViewportBinder : ShaderProgram
         // Copied into locals because anbb takes its argument by ref.
         var sub1 = AppSettings.GetSlicePlane(0);
         var sub2 = AppSettings.GetSlicePlane(1);
-        PrimarySlot.anbb(ref sub1);
-        SecondarySlot.anbb(ref sub2);
+        PrimarySlot.SetUniform(ref sub1);
+        SecondarySlot.SetUniform(ref sub2);
     }
 
 

@@ -21,7 +21,7 @@ internal sealed class ViewportController : ViewportBinder
             ScaleCache.Shutdown();
         }
         Bind(ref agent);
-        Pen.anbb(ref position);
+        Pen.SetUniform(ref position);
         ZoomScale.UpdateValue(height);
     }
 

@@ -986,9 +986,9 @@ public sealed class VoxelSdfGrid
                 // Chunks past the end of the triangle list stop here.
                 if (index >= this.ItemCount) return;
                 if (this.Owner.AbortRequested) return; // abort check
-                int i0 = this.Owner.mesh.GetTriangles()[index].zgx.I;
-                int i1 = this.Owner.mesh.GetTriangles()[index].zgx.J;
-                int i2 = this.Owner.mesh.GetTriangles()[index].zgx.K;
+                int i0 = this.Owner.mesh.GetTriangles()[index].Vertices.I;
+                int i1 = this.Owner.mesh.GetTriangles()[index].Vertices.J;
+                int i2 = this.Owner.mesh.GetTriangles()[index].Vertices.K;
                 Vector33 v0 = this.Vertices[i0]; Vector33 v1 = this.Vertices[i1]; Vector33 v2 = this.Vertices[i2];
                 Vector33 normal = this.Normals[index];
                 Vector33 l0 = this.localVertices[i0]; Vector33 l1 = this.localVertices[i1]; Vector33 l2 = this.localVertices[i2];

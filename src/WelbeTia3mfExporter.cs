@@ -111,7 +111,7 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
         // when no layer matches.
         float zslice = 0;
         foreach (var item in Layers) {
-            if (item.GetItems().Where(a => a.ahqm == FRSlicer.ExpectedFlag).ToList().Count > 0) {
+            if (item.GetItems().Where(a => a.IsFlagged == FRSlicer.ExpectedFlag).ToList().Count > 0) {
                 zslice = item.ZBottom;
                 break;
             }
@@ -130,14 +130,14 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
         };
         // Only items whose ahqm matches the stack's flag go into this layer. A layer with none
         // writes nothing, so a stack may hold fewer layers than Layers.
-        var filteritem = layer.GetItems().Where(a => a.ahqm == FRSlicer.ExpectedFlag).ToList();
+        var filteritem = layer.GetItems().Where(a => a.IsFlagged == FRSlicer.ExpectedFlag).ToList();
         if (filteritem.Count == 0) return;
         writer.WriteLine(EncodedStringTable.LookupString(-2032631384) + layer.ZTop.ToString(EncodedStringTable.LookupString(-2032476925)) + EncodedStringTable.LookupString(-2032631473));
         writer.WriteLine(EncodedStringTable.LookupString(-2032631375));
         double pX = 0;
         double pY = 0;
         foreach (var item in filteritem) {
-            foreach (var item1 in item.ahpz) {
+            foreach (var item1 in item.PointList) {
                 // Vertices are written relative to the machine origin, so X 105 with OriginX 100
                 // is written as 5.
                 pX = item1.X - SceneState.GetMachine().OriginX;
@@ -156,7 +156,7 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
             // indexbuffer by its point count. For polygons of 4 and 3 points the first uses 1,2,3
             // then closes on 0, and the second starts at 4, uses 5,6, then closes on 4. Indices
             // stay aligned only when every polygon has at least one point.
-            for (int i = 0; i < item.ahpz.Count - 1; i++) {
+            for (int i = 0; i < item.PointList.Count - 1; i++) {
                 writer.WriteLine(EncodedStringTable.LookupString(-2032631754) + indexbuffer.ToString() + EncodedStringTable.LookupString(-2032631783));
                 indexbuffer++;
             }

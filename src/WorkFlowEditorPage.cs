@@ -166,16 +166,16 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         ObservableCollection<FTreeItem> items = new ObservableCollection<FTreeItem>();
 
         foreach (CommandGroup group in AppHost.AllCommandGroups) {
-            if (!group.jad() && !group.jab()) {
+            if (!group.IsInWorkflows() && !group.IsOnToolbars()) {
                 continue;
             }
 
             FTreeItem groupItem = new FTreeItem();
-            groupItem.FName = Localizer.Localize(group.izv());
-            groupItem.FKey = group.izv();
+            groupItem.FName = Localizer.Localize(group.GetKey());
+            groupItem.FKey = group.GetKey();
             groupItem.FTag = EncodedStringTable.LookupString(-2032609038);
 
-            foreach (ElementBase2 element in group.izx().Where((ElementBase2 e) => e.IsExpanded())) {
+            foreach (ElementBase2 element in group.GetCommands().Where((ElementBase2 e) => e.IsExpanded())) {
                 FTreeItem commandItem = new FTreeItem();
                 commandItem.FName = element.GetTag();
                 commandItem.FKey = element.GetCategory();

@@ -70,13 +70,13 @@ internal sealed class OpenFileCommand : CommandBase
       // While afjg is set, paths without afji open first and paths with it open after. The a and d
       // flags are not passed on here. Clearing afjg afterwards limits this ordering to a single
       // open.
-      if (CommandRegistry.adkj.afjg)
+      if (CommandRegistry.adkj.SupportsImported)
       {
         List<string> stringList1 = new List<string>();
         List<string> stringList2 = new List<string>();
         foreach (string path in files)
         {
-          if (path.Contains(CommandRegistry.adkj.afji))
+          if (path.Contains(CommandRegistry.adkj.SupportFilesSuffix))
             stringList2.Add(path);
           else
             stringList1.Add(path);
@@ -85,7 +85,7 @@ internal sealed class OpenFileCommand : CommandBase
           FileWorkflow.OpenFile(path, false, false, false, false, null);
         foreach (string path in stringList2)
           FileWorkflow.OpenFile(path, false, false, false, false, null);
-        CommandRegistry.adkj.afjg = false;
+        CommandRegistry.adkj.SupportsImported = false;
       }
       else
       {

@@ -74,7 +74,7 @@ internal sealed partial class PngImageFormat : RasterLayer
       // A caller-supplied buffer is reused and must hold at least amci().acce × amci().Second
       // bytes.
       if (d == null)
-        d = new byte[writer.GetImageSize().acce * writer.GetImageSize().Second];
+        d = new byte[writer.GetImageSize().Width * writer.GetImageSize().Second];
       byte[] numArray = new byte[writer.GetMaxEntries() / 8 * cols];
       for (int row = 0; row < rows; ++row)
       {
@@ -94,7 +94,7 @@ internal sealed partial class PngImageFormat : RasterLayer
   public override void __n3c4c415c721bcf92795abbe7(byte[] a, ElementContext d)
   {
     RavPrintJob writer = (RavPrintJob) d;
-    int width = writer.GetImageSize().acce;
+    int width = writer.GetImageSize().Width;
     int height = writer.GetImageSize().Second;
     using (MemoryStream memoryStream = new MemoryStream())
     {

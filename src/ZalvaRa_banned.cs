@@ -64,8 +64,8 @@ internal sealed class LayerSettingsView : ToolBase
         MoveDelta.ApplyOffset(ref moveDelta);
         SceneOffset.ApplyOffset(ref SceneState.pqc);
         ViewMode.SetInt((int)cameraMode);
-        LowestSliceHeight.ajai(SceneState.lowestSliceHeight);
-        BedWidth.ajai(SceneState.GetMachine().SizeX);
+        LowestSliceHeight.SetValue(SceneState.lowestSliceHeight);
+        BedWidth.SetValue(SceneState.GetMachine().SizeX);
         BuildTableBounds.SubmitVertex(ref SceneState.buildTableBounds);
 
         // The default plane has normal -X and offset 1. When poy is set, the normal part is zeroed
@@ -90,9 +90,9 @@ internal sealed class LayerSettingsView : ToolBase
         }
         ObjectColor.ApplyOffset(ref objectColor);
 
-        RenderDelay.ajai(renderAfterSeconds);
-        MarginLeft.ajai(RenderQueue.NonCriticalOverhangCos);
-        MarginTop.ajai(RenderQueue.CriticalOverhangCos);
+        RenderDelay.SetValue(renderAfterSeconds);
+        MarginLeft.SetValue(RenderQueue.NonCriticalOverhangCos);
+        MarginTop.SetValue(RenderQueue.CriticalOverhangCos);
 
         int shading = AppHost.lpo.qmf();
         // Shading is forced to 0 while poz or ppa is set, whatever AppHost reports.
@@ -102,8 +102,8 @@ internal sealed class LayerSettingsView : ToolBase
         }
         ShadingMode.SetInt(shading);
         SelectSingleObject.SetBool(SceneState.poz);
-        SceneValue1.ajai(SceneState.ppb);
-        SceneValue2.ajai(SceneState.ppc);
+        SceneValue1.SetValue(SceneState.ppb);
+        SceneValue2.SetValue(SceneState.ppc);
 
         // Layer colour defaults to opaque black. The thread colour replaces it, and selection wins
         // over both, using the RGBA form of the same selection colour as the object's RGB.
@@ -138,13 +138,13 @@ internal sealed class LayerSettingsView : ToolBase
             PrintabilityLowColor.ApplyOffset(ref lowColor);
             Vector33 highColor = gv.Value.HighColor;
             PrintabilityHighColor.ApplyOffset(ref highColor);
-            ProfileParam1.ajai(gv.Value.ProfileParam1);
-            ProfileParam2.ajai(gv.Value.ProfileParam2);
-            ProfileParam3.ajai(gv.Value.ProfileParam3);
-            ProfileParam4.ajai(gv.Value.ProfileParam4);
-            ProfileParam5.ajai(gv.Value.ProfileParam5);
-            ProfileParam6.ajai(gv.Value.ProfileParam6);
-            ProfileParam7.ajai(gv.Value.ProfileParam7);
+            ProfileParam1.SetValue(gv.Value.ProfileParam1);
+            ProfileParam2.SetValue(gv.Value.ProfileParam2);
+            ProfileParam3.SetValue(gv.Value.ProfileParam3);
+            ProfileParam4.SetValue(gv.Value.ProfileParam4);
+            ProfileParam5.SetValue(gv.Value.ProfileParam5);
+            ProfileParam6.SetValue(gv.Value.ProfileParam6);
+            ProfileParam7.SetValue(gv.Value.ProfileParam7);
             Vector33 profileColor = gv.Value.ProfileColor;
             ProfileColor.ApplyOffset(ref profileColor);
         }

@@ -118,20 +118,20 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
     public override bool TrySetFromString(object obj, System.Reflection.PropertyInfo propInfo, string strVal)
     {
         System.Collections.Generic.List<System.Collections.Generic.List<Vector2>> value = new System.Collections.Generic.List<System.Collections.Generic.List<Vector2>>();
-        string[] segments = strVal.Split(PropertyEditorBase.ngb, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] segments = strVal.Split(PropertyEditorBase.ListSeparators, System.StringSplitOptions.RemoveEmptyEntries);
         // An empty string, or one made only of separators, yields no groups and fails.
         if (segments.Length == 0)
         {
-            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525230), atjt, strVal, DescribeFormat()));
+            AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525230), DisplayName, strVal, DescribeFormat()));
             return false;
         }
         foreach (string time in segments)
         {
-            string[] positionStrs = time.Split(PropertyEditorBase.nfz, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] positionStrs = time.Split(PropertyEditorBase.PointSeparators, System.StringSplitOptions.RemoveEmptyEntries);
             // A group made only of nfz separators is rejected instead of becoming an empty list.
             if (positionStrs.Length == 0)
             {
-                AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525097), atjt, strVal, DescribeFormat()));
+                AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525097), DisplayName, strVal, DescribeFormat()));
                 return false;
             }
             System.Collections.Generic.List<Vector2> time2 = new System.Collections.Generic.List<Vector2>();
@@ -145,7 +145,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
                 }
                 else
                 {
-                    string text = string.Format(EncodedStringTable.LookupString(-2032476352) + str + EncodedStringTable.LookupString(-2032525202), atjt, strVal, DescribeFormat());
+                    string text = string.Format(EncodedStringTable.LookupString(-2032476352) + str + EncodedStringTable.LookupString(-2032525202), DisplayName, strVal, DescribeFormat());
                     AppStartup.LogConsole(text);
                     return false;
                 }
@@ -157,7 +157,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
     }
     private string DescribeFormat()
     {
-        return string.Format(EncodedStringTable.LookupString(-2032476181), PropertyEditorBase.nga, PropertyEditorBase.nfz, PropertyEditorBase.ngb);
+        return string.Format(EncodedStringTable.LookupString(-2032476181), PropertyEditorBase.ComponentSeparator, PropertyEditorBase.PointSeparators, PropertyEditorBase.ListSeparators);
     }
     public override string GetDisplayText(object obj, System.Reflection.PropertyInfo propInfo)
     {
@@ -166,7 +166,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
             return EncodedStringTable.LookupString(-2032524322);
         }
         // Shows the expected format, not the stored values.
-        return atjt + EncodedStringTable.LookupString(-2032523668) + DescribeFormat();
+        return DisplayName + EncodedStringTable.LookupString(-2032523668) + DescribeFormat();
     }
 }
 internal sealed class BinaryThinning

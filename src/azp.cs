@@ -590,17 +590,17 @@ internal sealed class TestPatternLayoutBuilder : IconDrawer
 {
     protected override void OnPaintContent()
     {
-        DrawLine(0.1f, 0.1f, 0.1f, 1f, ColorPalette.uzs(), 1f);
-        DrawLine(0.9f, 0.1f, 0.9f, 1f, ColorPalette.uzs(), 1f);
-        DrawLine(0.1f, 0.5f, 0.5f, 0.1f, ColorPalette.uzs(), 1f);
-        DrawLine(0.5f, 0.1f, 0.9f, 0.5f, ColorPalette.uzs(), 1f);
-        DrawLine(0.1f, 0.5f, 0.5f, 0.9f, ColorPalette.uzs(), 1f);
-        DrawLine(0.5f, 0.9f, 0.9f, 0.5f, ColorPalette.uzs(), 1f);
-        DrawLine(0.1f, 0.1f, 0.3f, 0.3f, ColorPalette.uzs(), 1f);
-        DrawLine(0.9f, 0.1f, 0.7f, 0.3f, ColorPalette.uzs(), 1f);
-        DrawLine(0.1f, 0.9f, 0.3f, 0.7f, ColorPalette.uzs(), 1f);
-        DrawLine(0.9f, 0.9f, 0.7f, 0.7f, ColorPalette.uzs(), 1f);
-        DrawLine(0.5f, 0.9f, 0.5f, 1f, ColorPalette.uzs(), 1f);
+        DrawLine(0.1f, 0.1f, 0.1f, 1f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.9f, 0.1f, 0.9f, 1f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.1f, 0.5f, 0.5f, 0.1f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.5f, 0.1f, 0.9f, 0.5f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.1f, 0.5f, 0.5f, 0.9f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.5f, 0.9f, 0.9f, 0.5f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.1f, 0.1f, 0.3f, 0.3f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.9f, 0.1f, 0.7f, 0.3f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.1f, 0.9f, 0.3f, 0.7f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.9f, 0.9f, 0.7f, 0.7f, ColorPalette.GetBorderFillColor(), 1f);
+        DrawLine(0.5f, 0.9f, 0.5f, 1f, ColorPalette.GetBorderFillColor(), 1f);
 
         DrawRectangle(0f, 0f, 1f, 0.2f, ColorPalette.GetStrokePaint(), false, 1f);
     }

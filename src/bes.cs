@@ -25,8 +25,8 @@ internal sealed class ModelExporter2 : ExportTask
     {
         layers = layerList;
         exportSettings = SceneState.GetSettings().ExportCliSettings;
-        yil = SceneState.GetSliceableParts(false);
-        yim = SceneState.GetSliceableLinkedCopies();
+        SliceParts = SceneState.GetSliceableParts(false);
+        LinkedCopyList = SceneState.GetSliceableLinkedCopies();
     }
     #endregion Constructors
 
@@ -35,42 +35,42 @@ internal sealed class ModelExporter2 : ExportTask
     protected override void ExecuteExport()
     {
         // An empty output path stops the export before any file is touched.
-        if (string.IsNullOrEmpty(yiu()))
+        if (string.IsNullOrEmpty(GetSourcePath()))
         {
             throw new ArgumentNullException(EncodedStringTable.LookupString(-2032615471));
         }
-        yiw();
+        BeginExport();
         if (exportSettings.SeperateFiles)
         {
             // With separate files the output path becomes a folder, so a file of the same name is
             // removed before the folder is created.
-            if (File.Exists(yiu()))
+            if (File.Exists(GetSourcePath()))
             {
-                File.Delete(yiu());
+                File.Delete(GetSourcePath());
             }
-            if (!Directory.Exists(yiu()))
+            if (!Directory.Exists(GetSourcePath()))
             {
-                Directory.CreateDirectory(yiu());
+                Directory.CreateDirectory(GetSourcePath());
             }
-            foreach (ObjectGroup item in yil)
+            foreach (ObjectGroup item in SliceParts)
             {
                 ExportModelFile(item.Id, item.Label);
             }
-            foreach (FLinkedCopy copy in yim)
+            foreach (FLinkedCopy copy in LinkedCopyList)
             {
                 ExportModelFile(copy.Id, copy.CopyName);
             }
         }
         else
         {
-            using (Stream stream = File.Create(yiu()))
+            using (Stream stream = File.Create(GetSourcePath()))
             {
                 WriteModels(stream, layers);
             }
         }
 
-        yix();
-        amfv?.Invoke(false, null);
+        EndExport();
+        callback?.Invoke(false, null);
     }
 
     private void ExportModelFile(Guid id, string path)
@@ -92,21 +92,21 @@ internal sealed class ModelExporter2 : ExportTask
         string supportFileName = fileName.Replace(extension, exportSettings.SeperateSupportFilesSuffix + extension);
         if (exportSettings.SeperateSupportFiles)
         {
-            using (FileStream modelStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + fileName))
+            using (FileStream modelStream = File.Create(GetSourcePath() + FileSystemHelper.GetSeparator() + fileName))
             {
                 WriteModels(modelStream, PartContourFilter.ForPart(id, false, true, layers));
             }
 
             // The support name is passed through ToSafeFileName again because the suffix comes
             // from settings.
-            using (FileStream supportStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + FileSystemHelper.ToSafeFileName(supportFileName)))
+            using (FileStream supportStream = File.Create(GetSourcePath() + FileSystemHelper.GetSeparator() + FileSystemHelper.ToSafeFileName(supportFileName)))
             {
                 WriteModels(supportStream, PartContourFilter.ForPart(id, true, false, layers));
             }
         }
         else
         {
-            using (FileStream modelStream = File.Create(yiu() + FileSystemHelper.GetSeparator() + fileName))
+            using (FileStream modelStream = File.Create(GetSourcePath() + FileSystemHelper.GetSeparator() + fileName))
             {
                 WriteModels(modelStream, PartContourFilter.ForPart(id, false, false, layers));
             }
@@ -217,15 +217,15 @@ internal sealed class ModelExporter2 : ExportTask
             writer.WriteLine(EncodedStringTable.LookupString(-2032616171) + FormatLength(layerList[layerIndex].ZTop));
             foreach (Chunk chunk in layer.GetItems())
             {
-                if (chunk.ahpz == null)
+                if (chunk.PointList == null)
                 {
                     continue;
                 }
 
-                List<DoublePoint> points = chunk.ahpz;
+                List<DoublePoint> points = chunk.PointList;
                 if (points.Count != 0)
                 {
-                    int direction = (chunk.ahre() ? 1 : 0);
+                    int direction = (chunk.IsCounterClockwise() ? 1 : 0);
                     // The first point is repeated after the others to close the polygon, so the
                     // count is one more than the stored points. For example, 4 points give 5.
                     int pointCount = points.Count + 1;
@@ -252,7 +252,7 @@ internal sealed class ModelExporter2 : ExportTask
         writer.WriteLine(EncodedStringTable.LookupString(-2032616080));
         writer.Dispose();
         stopwatch.Stop();
-        yir(stopwatch.ElapsedMilliseconds);
+        OnFinishedInMs(stopwatch.ElapsedMilliseconds);
     }
 
     public void WriteBinary(Stream stream, List<BuildLayer> layerList)
@@ -285,15 +285,15 @@ internal sealed class ModelExporter2 : ExportTask
             writer.Write(ScaleLength(layerList[layerIndex].ZTop));
             foreach (Chunk chunk in layer.GetItems())
             {
-                if (chunk.ahpz == null)
+                if (chunk.PointList == null)
                 {
                     continue;
                 }
 
-                List<DoublePoint> points = chunk.ahpz;
+                List<DoublePoint> points = chunk.PointList;
                 if (points.Count != 0)
                 {
-                    int direction = (chunk.ahre() ? 1 : 0);
+                    int direction = (chunk.IsCounterClockwise() ? 1 : 0);
                     int pointCount = points.Count + 1;
                     writer.Write(polygonCommand);
                     // Each polygon record is a 2-byte command plus three 4-byte ints and then two
@@ -321,7 +321,7 @@ internal sealed class ModelExporter2 : ExportTask
         // layer.
         writer.Dispose();
         stopwatch.Stop();
-        yir(stopwatch.ElapsedMilliseconds);
+        OnFinishedInMs(stopwatch.ElapsedMilliseconds);
     }
     #endregion Methods
 }
@@ -359,7 +359,7 @@ internal sealed class ViewportControl : ToolBase
 
         affj(ref matrix);
         viewNavigator.SubmitVertex(ref position);
-        scaleIndicator.ajai(scale);
+        scaleIndicator.SetValue(scale);
     }
 
     public override void OnActivated()
@@ -564,7 +564,7 @@ internal sealed class ShapeNestingPair
         long largestArea = 0L;
         for (int i = 0; i < fitPolygons.Count; i++)
         {
-            long area = Geometry.zks(fitPolygons[i]);
+            long area = Geometry.Area(fitPolygons[i]);
             if (Math.Abs(area) > largestArea)
             {
                 largestArea = Math.Abs(area);
@@ -578,7 +578,7 @@ internal sealed class ShapeNestingPair
             if (largestIndex != i)
             {
                 // The kept arrays are changed in place, not copied.
-                Geometry.zkq(fitPolygons[i]);
+                Geometry.ReverseInPlace(fitPolygons[i]);
                 list.Add(fitPolygons[i]);
             }
         }
@@ -621,8 +621,8 @@ internal sealed class ShapeNestingPair
                 secondTriangle[1] = secondShape.Points[item2.Green];
                 secondTriangle[2] = secondShape.Points[item2.Blue];
                 LongPoint[] sum = ComputeMinkowskiSum(firstTriangle, secondTriangle);
-                int firstIndex = Geometry.zlw(firstTriangle);
-                int secondIndex = Geometry.zlx(secondTriangle);
+                int firstIndex = Geometry.FindBottomLeftIndex(firstTriangle);
+                int secondIndex = Geometry.FindTopRightIndex(secondTriangle);
                 LongPoint firstCorner = firstTriangle[firstIndex];
                 LongPoint secondCorner = secondTriangle[secondIndex];
                 LongPoint offset = secondShape.Points[0] + firstCorner - secondCorner;
@@ -637,7 +637,7 @@ internal sealed class ShapeNestingPair
         NestingPlanner.StopTimer(PerfStage.TriangleMinkowski);
         NestingPlanner.StartTimer(PerfStage.PolygonUnion);
         // The union replaces fitPolygons, so any entries added earlier are dropped.
-        fitPolygons = Geometry.zmf(sums);
+        fitPolygons = Geometry.Union(sums);
         NestingPlanner.StopTimer(PerfStage.PolygonUnion);
     }
 
@@ -645,15 +645,15 @@ internal sealed class ShapeNestingPair
     {
         bool firstReversed = false;
         bool secondReversed = false;
-        if (Geometry.zku(first))
+        if (Geometry.IsClockwise(first))
         {
-            Geometry.zkq(first);
+            Geometry.ReverseInPlace(first);
             firstReversed = true;
         }
 
-        if (Geometry.zkt(second))
+        if (Geometry.IsCounterClockwise(second))
         {
-            Geometry.zkq(second);
+            Geometry.ReverseInPlace(second);
             secondReversed = true;
         }
 
@@ -674,18 +674,18 @@ internal sealed class ShapeNestingPair
             edges.Add(edge);
         }
 
-        Geometry.zma(edges);
-        LongPoint[] result = Geometry.zmb(edges);
+        Geometry.SortByAngle(edges);
+        LongPoint[] result = Geometry.CumulativeSums(edges);
         // Any input changed by zkq above gets zkq again before return, because callers keep using
         // these arrays.
         if (firstReversed)
         {
-            Geometry.zkq(first);
+            Geometry.ReverseInPlace(first);
         }
 
         if (secondReversed)
         {
-            Geometry.zkq(second);
+            Geometry.ReverseInPlace(second);
         }
 
         return result;
@@ -693,13 +693,13 @@ internal sealed class ShapeNestingPair
 
     public void Draw()
     {
-        DebugDraw.AddOffsetPolygonOutline(Geometry.zmd(firstShape.Points, firstShape.Resolution).ToList(), 0.1f, SkiaSharp.SKColors.Green, 0f, 0f);
+        DebugDraw.AddOffsetPolygonOutline(Geometry.ToPoints(firstShape.Points, firstShape.Resolution).ToList(), 0.1f, SkiaSharp.SKColors.Green, 0f, 0f);
         foreach (LongPoint[] polygon in fitPolygons)
         {
-            DebugDraw.AddOffsetPolygonOutline(Geometry.zmd(polygon, firstShape.Resolution).ToList(), 0.1f, SkiaSharp.SKColors.Orange, 0f, 0f);
+            DebugDraw.AddOffsetPolygonOutline(Geometry.ToPoints(polygon, firstShape.Resolution).ToList(), 0.1f, SkiaSharp.SKColors.Orange, 0f, 0f);
         }
 
-        DebugDraw.AddPoint(new Vector33(Geometry.zmd(secondShape.Points[0], (int)secondShape.Resolution), 0.1f), false, SkiaSharp.SKColors.Black, 13f, null);
+        DebugDraw.AddPoint(new Vector33(Geometry.ToFloat(secondShape.Points[0], (int)secondShape.Resolution), 0.1f), false, SkiaSharp.SKColors.Black, 13f, null);
     }
     #endregion Methods
 }
@@ -731,7 +731,7 @@ internal sealed class ExportSelectedCommand : ElementBase2
     {
         base.OnChanged(a);
         // When yja(true) returns zero, only the error is reported and no dialog is opened.
-        if (ExportTask.yja(true) == 0)
+        if (ExportTask.CountExportItems(true) == 0)
         {
             AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText2952(), LocalizedStrings.LocalizedText2902());
         }

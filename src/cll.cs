@@ -23,13 +23,13 @@ internal sealed class cll : BindingBase, IControlHandle
     public Bendable GetOwner() => owner;
 
     /// <summary>Connections the edit adds.</summary>
-    public List<Connection> ajmg() => addedConnections;
+    public List<Connection> GetAddedConnections() => addedConnections;
 
     /// <summary>Connections the edit replaces (taken out of the structure).</summary>
-    public List<Connection> ajmi() => removedConnections;
+    public List<Connection> GetRemovedConnections() => removedConnections;
 
     /// <summary>Nodes the edit adds.</summary>
-    public List<BeamNode> ajmk() => addedNodes;
+    public List<BeamNode> GetAddedNodes() => addedNodes;
 
     /// <summary>
     /// Takes out the replaced connections (their end nodes stay), then adds the new nodes and the

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class TextParameter2 : Expression
 {
-    private string sym;
+    private string text;
     public TextParameter2(string _name, string _sym) : base(_name)
     {
         SetText(_sym);
@@ -15,11 +15,11 @@ internal sealed class TextParameter2 : Expression
     }
     public string GetText()
     {
-        return sym;
+        return text;
     }
     public void SetText(string _sym)
     {
-        sym = _sym;
+        text = _sym;
     }
 
     public override string Format(string name, System.Globalization.CultureInfo culture)

@@ -39,6 +39,6 @@ internal sealed class CircleLineIcon : IconDrawer
         DrawDot(new SKPoint(0.3f, 0.4f), 0.4f, ColorPalette.GetStrokePaint(), false);
         DrawDot(new SKPoint(0.7f, 0.4f), 0.4f, ColorPalette.GetStrokePaint(), false);
         // The two dots share y 0.4; the baseline sits near the bottom edge at y 0.95.
-        DrawLine(0f, 0.95f, 1f, 0.95f, ColorPalette.uzq(), 3f);
+        DrawLine(0f, 0.95f, 1f, 0.95f, ColorPalette.GetHeaderFillColor(), 3f);
     }
 }

@@ -41,7 +41,7 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
           }
           else
           {
-               AppStartup.GetMainWindow().lza.scaleLayer.jpr(get_Items());
+               AppStartup.GetMainWindow().lza.scaleLayer.Deselect(get_Items());
           }
           // Removed items go in the second argument. NotifyAdded puts them in the first.
           MessageBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage((List<Triangle6>)null, get_Items()));
@@ -50,7 +50,7 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
      public void NotifyAdded()
      {
           ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.scaleLayer;
-          renderer.jpn(get_Items(), true);
+          renderer.SetTriangles(get_Items(), true);
           MessageHub hub = MessageBus.GetInstance();
           hub.Publish<ChangedMessage>(new ChangedMessage(get_Items(), (List<Triangle6>)null));
      }
@@ -92,10 +92,10 @@ internal sealed class TriangleOutlineIcon : IconDrawer
 {
      protected override void OnPaintContent()
      {
-          DrawLine(0.5f, 0.2f, 0.2f, 0.7f, ColorPalette.uzq(), 4f);
-          DrawLine(0.8f, 0.7f, 0.2f, 0.7f, ColorPalette.uzq(), 4f);
-          DrawDot(new SkiaSharp.SKPoint(0.5f, 0.2f), 0.4f, ColorPalette.uzs(), false);
-          DrawDot(new SkiaSharp.SKPoint(0.2f, 0.7f), 0.4f, ColorPalette.uzs(), false);
-          DrawDot(new SkiaSharp.SKPoint(0.8f, 0.7f), 0.4f, ColorPalette.uzs(), false);
+          DrawLine(0.5f, 0.2f, 0.2f, 0.7f, ColorPalette.GetHeaderFillColor(), 4f);
+          DrawLine(0.8f, 0.7f, 0.2f, 0.7f, ColorPalette.GetHeaderFillColor(), 4f);
+          DrawDot(new SkiaSharp.SKPoint(0.5f, 0.2f), 0.4f, ColorPalette.GetBorderFillColor(), false);
+          DrawDot(new SkiaSharp.SKPoint(0.2f, 0.7f), 0.4f, ColorPalette.GetBorderFillColor(), false);
+          DrawDot(new SkiaSharp.SKPoint(0.8f, 0.7f), 0.4f, ColorPalette.GetBorderFillColor(), false);
      }
 }

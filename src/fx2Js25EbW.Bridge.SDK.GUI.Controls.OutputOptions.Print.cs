@@ -28,7 +28,7 @@ internal sealed class ItemGridPanel : LayoutItem
      {
           SetLabel(label);
           SetAnchor(theme);
-          BorderColor = ColorPalette.vby();
+          BorderColor = ColorPalette.GetThemedMutedColor();
           FillColor = SkiaSharp.SKColors.White;
           foreach (TextLabel2 item in labels)
           {

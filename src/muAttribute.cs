@@ -19,7 +19,7 @@ internal sealed class muAttribute : PropertyEditorBase
     public override bool TryParseInRange(object target, PropertyInfo property, string text)
     {
         List<float> values = new List<float>();
-        foreach (string part in (text ?? string.Empty).Split(new[] { nga }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string part in (text ?? string.Empty).Split(new[] { ComponentSeparator }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (!float.TryParse(part.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
             {
@@ -35,6 +35,6 @@ internal sealed class muAttribute : PropertyEditorBase
     public override string GetDisplayText(object target, PropertyInfo property)
     {
         IEnumerable<float> values = property.GetValue(target) as IEnumerable<float> ?? Enumerable.Empty<float>();
-        return DisplayName + "=" + string.Join(nga, values.Select(value => value.ToString(CultureInfo.InvariantCulture)));
+        return DisplayName + "=" + string.Join(ComponentSeparator, values.Select(value => value.ToString(CultureInfo.InvariantCulture)));
     }
 }

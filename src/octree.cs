@@ -213,14 +213,14 @@ public sealed class Octree
         }
         foreach (int item in node.items)
         {
-            Vector33 a0 = model.GetTransformedVertex(model.GetTriangles()[item].zgx[0]);
-            Vector33 a1 = model.GetTransformedVertex(model.GetTriangles()[item].zgx[1]);
-            Vector33 a2 = model.GetTransformedVertex(model.GetTriangles()[item].zgx[2]);
+            Vector33 a0 = model.GetTransformedVertex(model.GetTriangles()[item].Vertices[0]);
+            Vector33 a1 = model.GetTransformedVertex(model.GetTriangles()[item].Vertices[1]);
+            Vector33 a2 = model.GetTransformedVertex(model.GetTriangles()[item].Vertices[2]);
             foreach (int item2 in otherNode.items)
             {
-                Vector33 b0 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].zgx[0]);
-                Vector33 b1 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].zgx[1]);
-                Vector33 b2 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].zgx[2]);
+                Vector33 b0 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].Vertices[0]);
+                Vector33 b1 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].Vertices[1]);
+                Vector33 b2 = otherModel.GetTransformedVertex(otherModel.GetTriangles()[item2].Vertices[2]);
                 if (CurveMath.IntersectTriangleTriangle(ref a0, ref a1, ref a2, ref b0, ref b1, ref b2).Item1)
                 {
                     // Hits come in pairs, this model's triangle first and then the other model's.

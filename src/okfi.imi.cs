@@ -21,13 +21,13 @@ internal sealed class ContextPublisher : BindingBase, IControlHandle
         // Pause delegates here, so pausing publishes exactly as playing does.
         AppHost.ajpy().pdd.aabw.alvw(GetContext());
         // Stop posts the same event type, so listeners cannot tell play from stop by event alone.
-        EventBus.rst().Register<ContextEvent>(new ContextEvent(GetContext()));
+        EventBus.Instance().Register<ContextEvent>(new ContextEvent(GetContext()));
     }
 
     public void Stop()
     {
         AppHost.ajpy().pdd.aabw.alvv(GetContext());
-        EventBus.rst().Register<ContextEvent>(new ContextEvent(GetContext()));
+        EventBus.Instance().Register<ContextEvent>(new ContextEvent(GetContext()));
     }
 
     public void Pause()
@@ -38,7 +38,7 @@ internal sealed class ContextPublisher : BindingBase, IControlHandle
     public string GetTitle()
     {
         // Throws if the context or its olz member is null.
-        return ResourceStrings.GetString(1582524918) + GetContext().olz.aseg;
+        return ResourceStrings.GetString(1582524918) + GetContext().Owner.aseg;
     }
 
     public void Start() => Play();

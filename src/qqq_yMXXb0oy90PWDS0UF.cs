@@ -419,9 +419,9 @@ internal sealed class LayerFileFormat : FileFormatBase
 		// Slices are announced only after the preview, because the slice count follows the preview
 		// bytes in the stream.
 		SkiaSharp.SKBitmap item = BitmapHelpers.CreateBitmapFromBytes(PixelRunCodec.DecodeRle16RgbaLe((int)previewWidth, (int)previewHeight, previewData), (int)previewWidth, (int)previewHeight, SkiaSharp.SKColorType.Bgra8888);
-		adfc().Add(item);
+		GetPreviewList().Add(item);
 		SliceCount = BinaryHelper.hyb(binaryReader);
-		amcs(100f, 100f, 100, 100, (int)SliceCount);
+		SetupPrintVolume(100f, 100f, 100, 100, (int)SliceCount);
 	}
 
 	protected override void ReadLayer(Stream a, int d)

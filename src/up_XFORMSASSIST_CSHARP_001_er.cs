@@ -132,12 +132,12 @@ internal static class DebugDrawing
 
 	public static void AddLine(ArrowLine line)
 	{
-		ShapeBatch.trx(line);
+		ShapeBatch.AddLine(line);
 	}
 
 	public static void AddLine(Vector3 currentv0, Vector3 currentv1)
 	{
-		ShapeBatch.trx(currentv0, currentv1);
+		ShapeBatch.AddLine(currentv0, currentv1);
 	}
 
 	public static void AddLines(List<ArrowLine> lines)
@@ -210,7 +210,7 @@ internal static class DebugDrawing
 		{
 			center_color = SKColors.Black;
 		}
-		PointBatch.fgd(center, center_color.Value);
+		PointBatch.AddPoint(center, center_color.Value);
 	}
 
 	public static void DrawTriangle(Vector3 v0, Vector3 v1, Vector3 v2)
@@ -245,7 +245,7 @@ internal static class DebugDrawing
 	{
 		if (Debugger.IsAttached)
 		{
-			ShapeBatch.trw();
+			ShapeBatch.ClearLines();
 		}
 	}
 
@@ -253,7 +253,7 @@ internal static class DebugDrawing
 	{
 		if (Debugger.IsAttached)
 		{
-			PointBatch.fgc();
+			PointBatch.ClearPoints();
 		}
 	}
 
@@ -308,8 +308,8 @@ internal static class DebugDrawing
 		{
 			return;
 		}
-		ShapeBatch.tsa(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 3f);
-		PointBatch.fgf(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 13f);
+		ShapeBatch.DrawLines(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 3f);
+		PointBatch.DrawPoints(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Red), 13f);
 		LineBatch.Draw(Matrix4.None2, BitmapHelpers.ToNormalizedColor(SKColors.Green));
 		foreach (KeyValuePair<Vector3, GlTexture> item in cachedBitmaps)
 		{

@@ -333,7 +333,7 @@ internal sealed class PrintSessionLoader : ImportOperation
     {
         string path = GetBaseDirectory() + FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032617876) +
                       FileSystemHelper.GetSeparator() + EncodedStringTable.LookupString(-2032617885) +
-                      ColorPalette.uvg();
+                      ColorPalette.GetMissingText();
         if (System.IO.Directory.Exists(GetBaseDirectory() + FileSystemHelper.GetSeparator() +
                                        EncodedStringTable.LookupString(-2032617876) + FileSystemHelper.GetSeparator()) != true)
         {
@@ -633,9 +633,9 @@ internal sealed class PrintSessionLoader : ImportOperation
 
                 for (int triangleIndex = 0; triangleIndex < triangleCount; triangleIndex++)
                 {
-                    mesh.GetTriangles()[triangleIndex].zgx[0] = ReadVertexIndex(reader, vertexCount);
-                    mesh.GetTriangles()[triangleIndex].zgx[1] = ReadVertexIndex(reader, vertexCount);
-                    mesh.GetTriangles()[triangleIndex].zgx[2] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].Vertices[0] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].Vertices[1] = ReadVertexIndex(reader, vertexCount);
+                    mesh.GetTriangles()[triangleIndex].Vertices[2] = ReadVertexIndex(reader, vertexCount);
                 }
 
                 mesh.SetBoundsFromBox(new BoundingBox2(min, max));

@@ -59,9 +59,9 @@ namespace ZalvaRa
             reloadOption = AppHost.ControlToolkit.CreateImageButton(null);
             SetPendingSettings(settings);
             LoadSettings();
-            EventBus.rst().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, GetSubscriberId());
-            EventBus.rst().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetSubscriberId());
-            EventBus.rst().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, GetSubscriberId());
+            EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, GetSubscriberId());
+            EventBus.Instance().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetSubscriberId());
+            EventBus.Instance().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, GetSubscriberId());
             __n78dd573e308160cefd5fb3a9();
         }
 
@@ -81,7 +81,7 @@ namespace ZalvaRa
             suppressEvents = true;
 
             DebugDrawing.LogDebugMessage("Callback");
-            EventBus.rst().__nc98f44f092d2321d17a2adb1(new ProfileLoadedEvent());
+            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ProfileLoadedEvent());
 
             suppressEvents = false;
         }
@@ -379,7 +379,7 @@ namespace ZalvaRa
             // listeners read the new values.
             WriteControlsTo(currentSettings);
 
-            EventBus.rst().__nc98f44f092d2321d17a2adb1(new SettingsChangedEvent());
+            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new SettingsChangedEvent());
         }
         /// <summary>
         /// Returns the settings of the first selected item of the most frequent selected type, or

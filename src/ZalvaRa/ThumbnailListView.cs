@@ -296,8 +296,8 @@ public sealed class ThumbnailListView<T> : ListView, IListHolder<T>, IPersistabl
         base.OnDrawSubItem(e);
 
 
-        var fw = ColorPalette.vbx();
-        var alt = ColorPalette.vcc(0.3f);
+        var fw = ColorPalette.GetFocusColor();
+        var alt = ColorPalette.GetContrastTextColor(0.3f);
         var item = (ThumbnailListItem)e.Item;
 
         if (e.ColumnIndex == 0)

@@ -114,7 +114,7 @@ namespace ZalvaRa
 		{
 			DataOptions questObj = AppSettings.SupportObjects.FirstOrDefault(a =>
 			{
-				Guid key = a.adds();
+				Guid key = a.GetJobId();
 				bool rvalu = key == FParentObjectId;
 				return rvalu;
 			});

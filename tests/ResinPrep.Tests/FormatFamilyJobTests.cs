@@ -204,7 +204,7 @@ public class FormatFamilyJobTests : IDisposable
         // The File toolbar's command (CommandRegistry) posts ChangedMessage, its scene-layer twin (AppHost's element) OptionFlags.
         int changed = 0, flags = 0;
         var owner = Guid.NewGuid();
-        EventBus.rst().Subscribe<ChangedMessage>(m => changed++, owner);
+        EventBus.Instance().Subscribe<ChangedMessage>(m => changed++, owner);
         MessageBus.GetInstance().Subscribe<OptionFlags>(m => flags++, owner);
         var seen = new List<string>();
         try
@@ -221,7 +221,7 @@ public class FormatFamilyJobTests : IDisposable
         }
         finally
         {
-            EventBus.rst().Unsubscribe(owner);
+            EventBus.Instance().Unsubscribe(owner);
             MessageBus.GetInstance().UnsubscribeOwner(owner);
         }
         // Each message follows the closed page.

@@ -45,7 +45,7 @@ public class HoleCutJobTests
         }
         finally
         {
-            CommandRegistry.adkj.afjg = false;
+            CommandRegistry.adkj.SupportsImported = false;
             AppSettings.GetAppSettings().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
         }

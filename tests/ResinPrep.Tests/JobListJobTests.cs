@@ -52,7 +52,7 @@ public class JobListJobTests
             CommandRegistry.JobCommand3.RaiseChanged();
             var stats = Assert.IsType<JobDescriptor>(Assert.Single(Shown(form)));
             // Layer 10 of the 120 x 80 px job: the cube's 2 mm square at 0.2 mm a pixel lights 10 x 10 pixels.
-            Assert.Equal(new[] { 10, 120, 80, 100, 9500 }, new[] { stats.atsy, stats.atsu, stats.atsv, stats.atsz, stats.attb });
+            Assert.Equal(new[] { 10, 120, 80, 100, 9500 }, new[] { stats.LayerIndex, stats.WidthPixels, stats.HeightPixels, stats.LitPixelCount, stats.DarkPixelCount });
         }
         finally { (SceneState.sliceActive, SceneState.lowerSliceIndex) = (active, index); }
     });

@@ -497,7 +497,7 @@ public class SupportJobTests : System.IDisposable
             ObjectGroup part = TiltedPlate(0);
             SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
             // The face pick of the command's selection tool: face 0, half the underside, in the view's selection layer.
-            AppStartup.GetMainWindow().lza.ghm.jpn(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
+            AppStartup.GetMainWindow().lza.ghm.SetTriangles(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
             // The tool's OK; its last step, back to no tool, needs the shown window's panels (recorded, as the window test's start).
             Record.Exception(() => { if (supportRegion) new SupportRegionCommand().ApplySupportRegions(); else new NoSupportRegionCommand().ApplyRegionMarkers(); });
 

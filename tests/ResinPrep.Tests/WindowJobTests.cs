@@ -283,17 +283,17 @@ public class WindowJobTests
         // The scene layer's command groups hold the commands of their toolbar category (File the new document, Move the mirror).
         var groups = new[] { AppHost.lnc, AppHost.lnw, AppHost.lpy, AppHost.lqr, AppHost.lss, AppHost.ltc, AppHost.ltx, AppHost.lry };
         Assert.Equal(groups, AppHost.CommandGroups);
-        Assert.Contains(AppHost.lnc.izx(), e => e is NewDocumentCommand);
-        Assert.Contains(AppHost.lry.izx(), e => e is MirrorCommand);
+        Assert.Contains(AppHost.lnc.GetCommands(), e => e is NewDocumentCommand);
+        Assert.Contains(AppHost.lry.GetCommands(), e => e is MirrorCommand);
         // The support mode command starts the selection tool: the groups are off, save, undo and deselect all stay on.
         AppHost.FindCommand(nameof(SupportModeTool)).RaiseChanged();
         Assert.IsType<SelectionTool>(SceneState.activeMode);
-        Assert.All(groups.SelectMany(g => g.izx()).Except(new[] { AppHost.lnr, AppHost.lof, (ElementBase2)AppHost.log }), e => Assert.False(e.IsEnabled()));
+        Assert.All(groups.SelectMany(g => g.GetCommands()).Except(new[] { AppHost.lnr, AppHost.lof, (ElementBase2)AppHost.log }), e => Assert.False(e.IsEnabled()));
         Assert.True(AppHost.lnr.IsEnabled() && AppHost.lof.IsEnabled());
         // The start-up view command ends the tool: all are on again.
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
-        Assert.All(groups.SelectMany(g => g.izx()), e => Assert.True(e.IsEnabled()));
+        Assert.All(groups.SelectMany(g => g.GetCommands()), e => Assert.True(e.IsEnabled()));
         ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         // The scene layer's deselect-all command, its service for it.
         ((ElementBase2)AppHost.log).RaiseChanged();
