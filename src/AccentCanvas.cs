@@ -5,6 +5,6 @@ internal sealed class AccentCanvas : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		this.akfm(6, ThemeConfig.GetAccentFillColor());
+		this.DrawNumber(6, ThemeConfig.GetAccentFillColor());
 	}
 }

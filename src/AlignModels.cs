@@ -31,7 +31,7 @@ sealed internal class AlignFacesCommand : CommandBase
         // The grid is toggled on for the duration of the command only when the settings hide it.
         if (AppSettings.GetSettings().ShowPixelGrid == false)
         {
-            CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
             WasInvisible = true;
         }
         CallbackItem _tFillPolygon = new CallbackItem(ResourceStrings2.lwd(), ApplyAlignment, OnCancel, true);
@@ -46,7 +46,7 @@ sealed internal class AlignFacesCommand : CommandBase
 
     void Preview(StlPlacement e)
     {
-        Vector3 por1 = FindClosestFaceVertex(e.Mesh, e.position, e.aexp);
+        Vector3 por1 = FindClosestFaceVertex(e.Mesh, e.position, e.triangleIndex);
         Vector3 por2 = SnapToGrid(por1, null);
         // Both ends get the same fixed Z, so the preview segment is drawn flat at that height
         // regardless of the face height.
@@ -60,7 +60,7 @@ sealed internal class AlignFacesCommand : CommandBase
         if (WasInvisible)
         {
             WasInvisible = false;
-            CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
         }
     }
     /// <summary>
@@ -90,7 +90,7 @@ sealed internal class AlignFacesCommand : CommandBase
         if (WasInvisible)
         {
             WasInvisible = false;
-            CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
         }
     }
     /// <summary>
@@ -158,7 +158,7 @@ sealed internal class AlignFacesCommand : CommandBase
     {
         Vector2 center = new Vector2(AppSettings.GetSelectedMachine().SizeX / 2f, AppSettings.GetSelectedMachine().SizeY / 2f);
         Vector2 ret = a.arvi() + center;
-        Vector2 pixelsSize = AppSettings.GetSelectedMachine().apjn();
+        Vector2 pixelsSize = AppSettings.GetSelectedMachine().GetPixelPitch();
         int multiplier = ViewRefresher.jqr;
 
         if (point.HasValue)
@@ -209,7 +209,7 @@ sealed internal class AlignFacesIcon : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
         DrawDot(new SKPoint(0.5f, 0.5f), 0.9f, ThemeConfig.GetAccentFillColor(), false);
-        DrawArc(ForegroundColor(), 0.05f, 0.05f, 0.9f, 0.9f, 110, 320, akek);
+        DrawArc(ForegroundColor(), 0.05f, 0.05f, 0.9f, 0.9f, 110, 320, OutlineStrokeWidth);
         DrawLine(0.5f, 0.6f, 0.5f, 1.0f, SkiaSharp.SKColors.Transparent, 3);
     }
 }

@@ -48,7 +48,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 	{
 		// pow stays true while the offsets are applied and is cleared before ApplyMoveGroup, which
 		// runs once after both loops.
-		SceneState.pow = true;
+		SceneState.BatchUpdateActive = true;
 		foreach (ObjectGroup part in settings.selectedParts)
 		{
 			Vector33 offset = PixelGridTool.SnapDelta(part.GetPrimaryBounds().GetAnchor(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
@@ -59,7 +59,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 			Vector33 offset2 = PixelGridTool.SnapDelta(linkedCopy.CreateLabel(false).vob(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
 			PixelGridTool.ApplyOffset(linkedCopy, offset2, false);
 		}
-		SceneState.pow = false;
+		SceneState.BatchUpdateActive = false;
 		SceneState.ApplyMoveGroup(false);
 		return CommandResult.Success;
 	}

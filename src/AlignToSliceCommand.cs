@@ -82,9 +82,9 @@ internal sealed class AlignToSliceCommand : ElementBase2
             return;
         }
         // pow is true only for the duration of the move and is reset before ApplyMoveGroup.
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         group.__n742004b1ab05819f059bdf2f(offset);
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
     }
 

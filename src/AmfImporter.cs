@@ -84,7 +84,7 @@ internal sealed class AmfImporter : ImportOperation
                         if (pers * onepercent < currentvert)
                         {
                             pers++;
-                            ProgressReporter.adkf(currentvert, num, LocalizedStrings.LocalizedText1422());
+                            ProgressReporter.Log(currentvert, num, LocalizedStrings.LocalizedText1422());
                         }
                     }
                 }

@@ -6,8 +6,8 @@ internal sealed class ArcScene : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
         // Points and lengths are fractions of the canvas, so 0.5, 0.5 is its centre.
-        akfa(new SKPoint(0.5f, 0.5f), 0.8f, aken(), 2.0f);
-        akft(0.5f, 0.8f, 0.5f, 0.4f, aken(), 2.0f);
-        akft(0.5f, 0.2f, 0.5f, 0.3f, aken(), 2.0f);
+        DrawRing(new SKPoint(0.5f, 0.5f), 0.8f, ForegroundColor(), 2.0f);
+        DrawLine(0.5f, 0.8f, 0.5f, 0.4f, ForegroundColor(), 2.0f);
+        DrawLine(0.5f, 0.2f, 0.5f, 0.3f, ForegroundColor(), 2.0f);
     }
 }

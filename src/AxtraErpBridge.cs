@@ -177,13 +177,13 @@ internal sealed partial class AxtraErpBridge : ElementBase2
         }
 
         OperationResult<AxtraErpJsonFile> result = LoadJobFile();
-        if (result.yvi())
+        if (result.IsFailure())
         {
-            result.yvj();
+            result.ReportError();
             return;
         }
 
-        AxtraErpJsonFile axtraErpJsonFile = result.yvg();
+        AxtraErpJsonFile axtraErpJsonFile = result.GetResult();
         // An empty GUID means the job leaves that profile as it is.
         if (!axtraErpJsonFile.MachineProfileId.Equals(Guid.Empty))
         {
@@ -237,9 +237,9 @@ internal sealed partial class AxtraErpBridge : ElementBase2
                     {
                         // The flag is raised only around SetAllShapesPosition and lowered again
                         // before ApplyMoveGroup.
-                        SceneState.pow = true;
+                        SceneState.BatchUpdateActive = true;
                         objectGroup.SetAllShapesPosition(fileTransforms[a.GetFilePath()]);
-                        SceneState.pow = false;
+                        SceneState.BatchUpdateActive = false;
                         SceneState.ApplyMoveGroup(false);
                     }
 
@@ -273,20 +273,20 @@ internal sealed partial class AxtraErpBridge : ElementBase2
         }
 
         OperationResult<AxtraErpJsonFile> result = LoadJobFile();
-        if (result.yvi())
+        if (result.IsFailure())
         {
-            result.yvj();
+            result.ReportError();
             return;
         }
 
         foreach (ObjectGroup item in SceneState.GetSliceableParts(true))
         {
-            if (result.yvg() == null)
+            if (result.GetResult() == null)
             {
                 continue;
             }
 
-            foreach (AxtraErpStlSlcFile file in result.yvg().Files)
+            foreach (AxtraErpStlSlcFile file in result.GetResult().Files)
             {
                 // Matches by file name only, ignoring folder and case. Two entries with the same
                 // name in different folders are both marked.
@@ -297,9 +297,9 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             }
         }
 
-        if (result.yvg() != null)
+        if (result.GetResult() != null)
         {
-            SaveSettings(result.yvg());
+            SaveSettings(result.GetResult());
         }
 
         // This runs even when the save above failed.

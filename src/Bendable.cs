@@ -40,9 +40,9 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         return nodes;
     }
-    public List<BeamNode> adtd() => Nodes();
+    public List<BeamNode> GetNodes() => Nodes();
 
-    public List<Connection> adtf() => Segments();
+    public List<Connection> GetSegments() => Segments();
 
     public void SetNodes(List<BeamNode> value)
     {
@@ -786,7 +786,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             }
         }
     }
-    public void adtt(Connection line) => AddSegment(line);
+    public void AppendSegment(Connection line) => AddSegment(line);
 
     /// <summary>
     /// Nothing is checked for duplicates, so calling this twice adds the segment, its mesh and the
@@ -804,7 +804,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             node.GetConnections().Add(line);
         }
     }
-    public void adtu(Connection line) => AddSegmentRaw(line);
+    public void AppendSegmentRaw(Connection line) => AddSegmentRaw(line);
 
     public void AddNode(BeamNode node)
     {
@@ -817,7 +817,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// <summary>
     /// The node is added only if missing, and its mesh is added only if not already a child.
     /// </summary>
-    public void adtv(BeamNode node) => AddNode(node);
+    public void AppendNode(BeamNode node) => AddNode(node);
 
     public void AddNodeIfMissing(BeamNode node)
     {
@@ -971,7 +971,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
 
     /// <summary>Same as ToGeometryKind.</summary>
-    public static LinkMode adud(FSupportGeometryType type)
+    public static LinkMode GetLinkMode(FSupportGeometryType type)
     {
         return ToGeometryKind(type);
     }

@@ -5,5 +5,4 @@
 /// </summary>
 internal partial class Bendable
 {
-    public void adua(Connection line) => RemoveSegment(line);
 }

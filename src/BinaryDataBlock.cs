@@ -44,7 +44,7 @@ internal sealed class BinaryDataBlock:RasterLayer {
     // Image bytes go at the current stream position. The header goes in table slot aiop + asdw *
     // 36. Afterwards the stream is left at the end of the image data.
     DataOffset = (int)stream.Position;
-    stream.Position = file.aiop + SliceIndex * 36;
+    stream.Position = file.LayerTableOffset + SliceIndex * 36;
     var writer = new System.IO.BinaryWriter(stream);
     writer.Write(BaseHeight);
     writer.Write(TopOffset);

@@ -48,20 +48,6 @@ internal static class BinaryHelper
     public static void WriteLayerNumber(BinaryWriter writer, int value) => WriteUInt16(writer, checked((ushort)value));
     public static int ReadLayerNumber(BinaryReader reader) => ReadUInt16(reader);
 
-    // The same, under the names the Photon-S style writer and reader use.
-    public static void hxr(BinaryWriter writer, short value) => WriteInt16(writer, value);
-    public static void hxq(BinaryWriter writer, ushort value) => WriteUInt16(writer, value);
-    public static void hxv(BinaryWriter writer, int value) => WriteInt32(writer, value);
-    public static void hxs(BinaryWriter writer, uint value) => WriteUInt32(writer, value);
-    public static void hxx(BinaryWriter writer, float value) => WriteFloat(writer, value);
-    public static void hxw(BinaryWriter writer, double value) => WriteDouble(writer, value);
-    public static short hya(BinaryReader reader) => ReadInt16(reader);
-    public static ushort hxz(BinaryReader reader) => ReadUInt16(reader);
-    public static int hyc(BinaryReader reader) => ReadInt32(reader);
-    public static uint hyb(BinaryReader reader) => ReadUInt32(reader);
-    public static float hye(BinaryReader reader) => ReadFloat(reader);
-    public static double hyd(BinaryReader reader) => ReadDouble(reader);
-
     #endregion
 
     #region Little-endian

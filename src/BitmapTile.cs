@@ -43,7 +43,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         SetPixelated(true);
         Color = color;
         Mirrored = mirrored;
-        adiz(data, width, height, BufferFlags.Bgra);
+        LoadRaw(data, width, height, BufferFlags.Bgra);
     }
 
     public bool IsHighlighted()
@@ -70,7 +70,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         Color = color;
         Mirrored = mirrored;
         // Reuses the size from construction, so data must hold adip() by adir() pixels in BGRA.
-        adiz(data, adip(), adir(), BufferFlags.Bgra);
+        LoadRaw(data, GetTextureWidth(), GetTextureHeight(), BufferFlags.Bgra);
     }
 
     public uint GetPickMask()
@@ -145,9 +145,9 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         {
             if (SceneState.viewMode == LayoutMode.peo || SceneState.viewMode == LayoutMode.peq)
             {
-                float gridExtent = 1.5f * SceneState.GetMachine().SizeX * SceneState.ppd;
-                float cellWidth = sizeX / tile.adip();
-                float cellHeight = sizeY / tile.adir();
+                float gridExtent = 1.5f * SceneState.GetMachine().SizeX * SceneState.fixedViewZoom;
+                float cellWidth = sizeX / tile.GetTextureWidth();
+                float cellHeight = sizeY / tile.GetTextureHeight();
                 // The grid is drawn only when cells are not too small against 1.5 machine widths.
                 // For example, an extent of 300 with a cell width of 2 gives 150 and draws; a cell
                 // width of 0.05 gives 6000 and draws nothing. step is only ever 0 or 1.
@@ -162,9 +162,9 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
                     RenderQueue.End();
                     // The lines sit 0.001 above the image so the image at the same depth does not
                     // hide them.
-                    for (int index = 0; index < tile.adip(); index += step)
+                    for (int index = 0; index < tile.GetTextureWidth(); index += step)
                         PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.bottomLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.topLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
-                    for (int index = 0; index < tile.adir(); index += step)
+                    for (int index = 0; index < tile.GetTextureHeight(); index += step)
                         PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), new Vector33(tile.bottomRight.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
                     RenderQueue.Begin();
                 }
@@ -182,8 +182,8 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     {
         JobDescriptor stats = new JobDescriptor();
         stats.LayerIndex = Index;
-        stats.WidthPixels = adip();
-        stats.HeightPixels = adir();
+        stats.WidthPixels = GetTextureWidth();
+        stats.HeightPixels = GetTextureHeight();
         stats.WidthMm = width;
         stats.HeightMm = height;
         HashSet<byte> values = new HashSet<byte>();

@@ -7,7 +7,7 @@ internal class BlossomIconPainter : CanvasBase
         DrawDot(new SKPoint(0.5f, 0.5f), 0.8f, ThemeConfig.GetAccentFillColor(), false);
         // The ring shares the dot's centre and size and is drawn after it, so it lies over the
         // dot's edge.
-        DrawRing(new SKPoint(0.5f, 0.5f), 0.8f, ForegroundColor(), akek);
+        DrawRing(new SKPoint(0.5f, 0.5f), 0.8f, ForegroundColor(), OutlineStrokeWidth);
 
         DrawPolygon(new SKPoint[]
         {

@@ -89,7 +89,7 @@ public sealed class BoundingVolume : Visitor
     {
         FloatRange boxRange = Project(box, axis);
         FloatRange triangleRange = Project(triangle, axis);
-        return triangleRange.adrt <= boxRange.adru && boxRange.adrt <= triangleRange.adru;
+        return triangleRange.Min <= boxRange.Max && boxRange.Min <= triangleRange.Max;
     }
 
     /// <summary>
@@ -99,13 +99,13 @@ public sealed class BoundingVolume : Visitor
     private FloatRange Project(Extents triangle, Vector33 axis)
     {
         FloatRange result = default(FloatRange);
-        result.adrt = Vector33.asyt(axis, triangle.fvh[0]);
-        result.adru = result.adrt;
+        result.Min = Vector33.asyt(axis, triangle.fvh[0]);
+        result.Max = result.Min;
         for (int i = 1; i < 3; i++)
         {
             float projection = Vector33.asyt(axis, triangle.fvh[i]);
-            result.adrt = System.Math.Min(result.adrt, projection);
-            result.adru = System.Math.Max(result.adru, projection);
+            result.Min = System.Math.Min(result.Min, projection);
+            result.Max = System.Math.Max(result.Max, projection);
         }
         return result;
     }
@@ -121,13 +121,13 @@ public sealed class BoundingVolume : Visitor
             new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd)
         };
         FloatRange result = default(FloatRange);
-        result.adrt = Vector33.asyt(axis, corners[0]);
-        result.adru = result.adrt;
+        result.Min = Vector33.asyt(axis, corners[0]);
+        result.Max = result.Min;
         for (int i = 1; i < 8; i++)
         {
             float projection = Vector33.asyt(axis, corners[i]);
-            result.adrt = ((projection < result.adrt) ? projection : result.adrt);
-            result.adru = ((projection > result.adru) ? projection : result.adru);
+            result.Min = ((projection < result.Min) ? projection : result.Min);
+            result.Max = ((projection > result.Max) ? projection : result.Max);
         }
         return result;
     }

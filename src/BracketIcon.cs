@@ -14,7 +14,7 @@ sealed class BracketIcon : CanvasBase
             new SKPoint(0.6f, 0f)
         };
         DrawPolygon(outline, SKColors.White, true, ResourceStrings.GetString(1582528879), 1f);
-        DrawLine(0.6f, 0f, 0.6f, 0.3f, SKColors.Black, akek);
-        DrawLine(0.6f, 0.3f, 0.9f, 0.3f, SKColors.Black, akek);
+        DrawLine(0.6f, 0f, 0.6f, 0.3f, SKColors.Black, OutlineStrokeWidth);
+        DrawLine(0.6f, 0.3f, 0.9f, 0.3f, SKColors.Black, OutlineStrokeWidth);
     }
 }

@@ -33,13 +33,13 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	private IFloatItem angleInput;
 
 	public BranchTreePanel(ISceneNode node)
-		: base(node, CommandRegistry.adnb)
+		: base(node, CommandRegistry.GenerateFloor)
 	{
 		// Saved settings load first. The lines below then overwrite height, both counts and angle
 		// from the current build volume. Example: volume height 200 and X size 120 give height 100
 		// and countX 120/100 = 1, plus 2, so 3.
 		LoadSettings();
-		BoundingBox bounds = AppSettings.GetSelectedMachine().apkq();
+		BoundingBox bounds = AppSettings.GetSelectedMachine().GetBuildVolumeBounds();
 		heightInput.Ratio(bounds.Size().Height / 2f);
 		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
 		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
@@ -256,7 +256,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 			x += cellX;
 		}
 		FaceMesh mesh = FaceMesh.MergeMeshes(list, AppSettings.GetAppSettings().NodeLineColor);
-		BoundingBox bounds = AppSettings.GetSelectedMachine().apkq();
+		BoundingBox bounds = AppSettings.GetSelectedMachine().GetBuildVolumeBounds();
 		// The small inflation keeps vertices on the volume boundary from failing the test through
 		// float rounding.
 		bounds.Inflate(0.001f);

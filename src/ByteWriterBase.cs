@@ -24,7 +24,7 @@ public abstract class ByteWriterBase : TimedOperation
     /// </summary>
     public bool IncludeSupportStructures => isEnabled;
 
-    public bool ageb => isEnabled;
+    public bool WorksRowByRow => isEnabled;
 
     /// <summary>Applies the writer to a finished layer image (layerNumber is 1-based).</summary>
     public void Apply(byte[] image, int layerNumber) => WriteBytes(image, layerNumber);

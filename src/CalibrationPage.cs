@@ -276,25 +276,25 @@ class CalibrationPage : RasterLayer
     {
         CalibrationRecord c1 = (CalibrationRecord)c;
         BinaryReader bin = new BinaryReader(fs);
-        SetLayerIndex(BinaryHelper.hxz(bin));
-        SetPositionZ(BinaryHelper.hye(bin));
-        SetExposureTime(BinaryHelper.hye(bin));
-        SetLayerTime(BinaryHelper.hye(bin));
-        SetExposureOffTime(BinaryHelper.hye(bin));
-        SetRestTimeBeforeLift(BinaryHelper.hye(bin));
-        SetRestTimeAfterLift(BinaryHelper.hye(bin));
-        SetExposureOffBetweenLayers(BinaryHelper.hye(bin));
-        SetZLiftDistance(BinaryHelper.hye(bin));
-        SetZLiftSpeed(BinaryHelper.hye(bin));
-        SetZLiftDistanceFast(BinaryHelper.hye(bin));
-        SetZLiftSpeedFast(BinaryHelper.hye(bin));
-        SetZLiftDistanceRetractFast(BinaryHelper.hye(bin));
-        SetZLiftSpeedRetractFast(BinaryHelper.hye(bin));
-        SetZLiftDistanceRetractSlow(BinaryHelper.hye(bin));
-        SetZLiftSpeedRetract(BinaryHelper.hye(bin));
-        SetLightPwm(BinaryHelper.hxz(bin));
+        SetLayerIndex(BinaryHelper.ReadUInt16(bin));
+        SetPositionZ(BinaryHelper.ReadFloat(bin));
+        SetExposureTime(BinaryHelper.ReadFloat(bin));
+        SetLayerTime(BinaryHelper.ReadFloat(bin));
+        SetExposureOffTime(BinaryHelper.ReadFloat(bin));
+        SetRestTimeBeforeLift(BinaryHelper.ReadFloat(bin));
+        SetRestTimeAfterLift(BinaryHelper.ReadFloat(bin));
+        SetExposureOffBetweenLayers(BinaryHelper.ReadFloat(bin));
+        SetZLiftDistance(BinaryHelper.ReadFloat(bin));
+        SetZLiftSpeed(BinaryHelper.ReadFloat(bin));
+        SetZLiftDistanceFast(BinaryHelper.ReadFloat(bin));
+        SetZLiftSpeedFast(BinaryHelper.ReadFloat(bin));
+        SetZLiftDistanceRetractFast(BinaryHelper.ReadFloat(bin));
+        SetZLiftSpeedRetractFast(BinaryHelper.ReadFloat(bin));
+        SetZLiftDistanceRetractSlow(BinaryHelper.ReadFloat(bin));
+        SetZLiftSpeedRetract(BinaryHelper.ReadFloat(bin));
+        SetLightPwm(BinaryHelper.ReadUInt16(bin));
         SetHeaderData(bin.ReadBytes(2));
-        SetDataLength(BinaryHelper.hyb(bin));
+        SetDataLength(BinaryHelper.ReadUInt32(bin));
         // ReadBytes takes an int, so larger lengths are rejected. On a seekable stream, a length
         // past the remaining bytes is also rejected before any buffer is allocated. A non-seekable
         // stream gets only the int check, and ReadBytes then returns fewer bytes if the stream
@@ -315,25 +315,25 @@ class CalibrationPage : RasterLayer
     {
         CalibrationRecord c1 = (CalibrationRecord)c;
         BinaryWriter bin = new BinaryWriter(fs);
-        BinaryHelper.hxq(bin, GetLayerIndex());
-        BinaryHelper.hxx(bin, GetPositionZ());
-        BinaryHelper.hxx(bin, GetExposureTime());
-        BinaryHelper.hxx(bin, GetLayerTime());
-        BinaryHelper.hxx(bin, GetExposureOffTime());
-        BinaryHelper.hxx(bin, GetRestTimeBeforeLift());
-        BinaryHelper.hxx(bin, GetRestTimeAfterLift());
-        BinaryHelper.hxx(bin, GetExposureOffBetweenLayers());
-        BinaryHelper.hxx(bin, GetZLiftDistance());
-        BinaryHelper.hxx(bin, GetZLiftSpeed());
-        BinaryHelper.hxx(bin, GetZLiftDistanceFast());
-        BinaryHelper.hxx(bin, GetZLiftSpeedFast());
-        BinaryHelper.hxx(bin, GetZLiftDistanceRetractFast());
-        BinaryHelper.hxx(bin, GetZLiftSpeedRetractFast());
-        BinaryHelper.hxx(bin, GetZLiftDistanceRetractSlow());
-        BinaryHelper.hxx(bin, GetZLiftSpeedRetract());
-        BinaryHelper.hxq(bin, GetLightPwm());
+        BinaryHelper.WriteUInt16(bin, GetLayerIndex());
+        BinaryHelper.WriteFloat(bin, GetPositionZ());
+        BinaryHelper.WriteFloat(bin, GetExposureTime());
+        BinaryHelper.WriteFloat(bin, GetLayerTime());
+        BinaryHelper.WriteFloat(bin, GetExposureOffTime());
+        BinaryHelper.WriteFloat(bin, GetRestTimeBeforeLift());
+        BinaryHelper.WriteFloat(bin, GetRestTimeAfterLift());
+        BinaryHelper.WriteFloat(bin, GetExposureOffBetweenLayers());
+        BinaryHelper.WriteFloat(bin, GetZLiftDistance());
+        BinaryHelper.WriteFloat(bin, GetZLiftSpeed());
+        BinaryHelper.WriteFloat(bin, GetZLiftDistanceFast());
+        BinaryHelper.WriteFloat(bin, GetZLiftSpeedFast());
+        BinaryHelper.WriteFloat(bin, GetZLiftDistanceRetractFast());
+        BinaryHelper.WriteFloat(bin, GetZLiftSpeedRetractFast());
+        BinaryHelper.WriteFloat(bin, GetZLiftDistanceRetractSlow());
+        BinaryHelper.WriteFloat(bin, GetZLiftSpeedRetract());
+        BinaryHelper.WriteUInt16(bin, GetLightPwm());
         bin.Write(GetHeaderData());
-        BinaryHelper.hxs(bin, GetDataLength());
+        BinaryHelper.WriteUInt32(bin, GetDataLength());
         bin.Write(GetImageData());
         bin.Write(GetTrailerData());
     }

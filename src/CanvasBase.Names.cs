@@ -4,18 +4,7 @@ using SkiaSharp;
 internal partial class CanvasBase
 {
     /// <summary>The stroke width the painters draw their outlines with.</summary>
-    protected float akek => OutlineWidth;
-
-    /// <summary>The theme's foreground (line) colour.</summary>
-    protected SKColor aken() => ForegroundColor();
-
-    protected void akft(float x1, float y1, float x2, float y2, SKColor color, float width) => DrawLine(x1, y1, x2, y2, color, width);
-
-    protected void akfe(SKPoint[] points, SKColor color, bool outline, string outlineColor, float outlineWidth) => DrawPolygon(points, color, outline, outlineColor, outlineWidth);
-
-    protected void akez(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
-
-    protected void akfh(float x, float y, float width, float height, SKColor color, bool outline, float strokeWidth) => DrawRectangle(x, y, width, height, color, outline, strokeWidth);
+    protected float OutlineStrokeWidth => OutlineWidth;
 
     /// <summary>A filled circle (with outline set, only its edge).</summary>
     protected void DrawCircle(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
@@ -24,8 +13,6 @@ internal partial class CanvasBase
 
     /// <summary>A circle's edge drawn with the stroke width.</summary>
     protected void DrawCircle(SKPoint center, float diameter, SKColor color, float width) => DrawRing(center, diameter, color, width);
-
-    protected void akfp(SKColor color, float x, float y, float width, float height, float startAngle, float sweepAngle, float strokeWidth) => DrawArc(color, x, y, width, height, startAngle, sweepAngle, strokeWidth);
 
     protected SKColor GetLineColor() => ForegroundColor();
 
@@ -36,11 +23,6 @@ internal partial class CanvasBase
 
     /// <summary>The theme's accent colour.</summary>
     protected SKColor GetAccentColor() => BaseColor();
-
-    protected void akfu(float x1, float y1, float x2, float y2, SKColor color, float width) => DrawDashedLine(x1, y1, x2, y2, color, width);
-
-    /// <summary>The theme's inverse colour (white on light, black on dark).</summary>
-    protected SKColor akeo() => InverseColor();
 
     protected SKColor GetSecondaryColor() => SecondaryColor();
 

@@ -22,17 +22,8 @@ internal partial class CanvasBase
     /// <summary>A ring in the outline stroke width.</summary>
     protected void DrawRing(SKPoint center, float diameter, SKColor color) => DrawRing(center, diameter, color, OutlineWidth);
 
-    protected void akfa(SKPoint center, float diameter, SKColor color, float width) => DrawRing(center, diameter, color, width);
-
-    protected void akfb(SKColor bodyColor, SKColor endColor, SKPoint start, SKPoint end, float startWidth, float endWidth) => DrawConnector(bodyColor, endColor, start, end, startWidth, endWidth);
-
     /// <summary>A polygon with its outline drawn 1 wide.</summary>
-    protected void akfe(SKPoint[] points, SKColor color, bool outline, string outlineColor) => DrawPolygon(points, color, outline, outlineColor, 1f);
-
-    /// <summary>An open line through the points (the outline helper).</summary>
-    protected void akff(SKPoint[] points, SKColor color, float width) => DrawOutline(points, color, width);
-
-    protected void akfo(SKColor color, string text, float x, float y, float scale, bool bold) => DrawLabel(color, text, x, y, scale, bold);
+    protected void FillPolygon(SKPoint[] points, SKColor color, bool outline, string outlineColor) => DrawPolygon(points, color, outline, outlineColor, 1f);
 
 
     protected void DrawDisc(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);

@@ -6,7 +6,6 @@ using SkiaSharp;
 /// </summary>
 internal partial class CanvasBase
 {
-    protected string akeh => Name;
 
     protected SKColor PrimaryColor() => HighlightColor();
 

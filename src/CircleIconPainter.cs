@@ -5,11 +5,11 @@ internal sealed class CircleIconPainter : CanvasBase
 {
     protected sealed override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
+        SKColor color = ForegroundColor();
         // A ring is drawn with a lighter clock hand that points up and another that points to the
         // right.
-        akfa(new SKPoint(0.5f, 0.5f), 0.8f, color, 1.5f);
-        akft(0.5f, 0.5f, 0.5f, 0.25f, BitmapHelpers.OffsetColor(color, 70), 1.5f);
-        akft(0.5f, 0.5f, 0.7f, 0.65f, BitmapHelpers.OffsetColor(color, 70), 1.5f);
+        DrawRing(new SKPoint(0.5f, 0.5f), 0.8f, color, 1.5f);
+        DrawLine(0.5f, 0.5f, 0.5f, 0.25f, BitmapHelpers.OffsetColor(color, 70), 1.5f);
+        DrawLine(0.5f, 0.5f, 0.7f, 0.65f, BitmapHelpers.OffsetColor(color, 70), 1.5f);
     }
 }

@@ -202,7 +202,7 @@ internal sealed class CliImporter : ModelImporter
                         }
                         jui = new List<Vector2[]>();
 
-                        ProgressReporter.amav(readCount, voxel_width, ResourceStrings2.mld());
+                        ProgressReporter.Log(readCount, voxel_width, ResourceStrings2.mld());
 
 
                     }
@@ -299,7 +299,7 @@ internal sealed class CliImporter : ModelImporter
 
                         jui = new List<Vector2[]>();
 
-                        ProgressReporter.amav(readCount, voxel_width, ResourceStrings2.mld());
+                        ProgressReporter.Log(readCount, voxel_width, ResourceStrings2.mld());
 
                     }
                     else if (mh == 130)

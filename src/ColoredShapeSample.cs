@@ -8,9 +8,9 @@ internal sealed class ColoredShapeSample : CanvasBase
     {
         SKColor shapeColor = SKColors.Red;
         // Red is used so the shape stands out from the accent colour used by the other samples.
-        akfh(0.1f, 0.2f, 0.5f, 0.6f, shapeColor, false, 1f);
+        DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, shapeColor, false, 1f);
         // The triangle starts at the corner of the rectangle at 0.5, 0.5, so the two shapes touch.
-        akfe(new SKPoint[] { new SKPoint(0.5f, 0.5f), new SKPoint(0.9f, 0.8f), new SKPoint(0.9f, 0.2f), }.ToArray(),
+        DrawPolygon(new SKPoint[] { new SKPoint(0.5f, 0.5f), new SKPoint(0.9f, 0.8f), new SKPoint(0.9f, 0.2f), }.ToArray(),
             shapeColor, false, ResourceStrings.GetString(1582508818), 1f);
     }
     #endregion

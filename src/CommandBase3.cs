@@ -14,12 +14,12 @@ internal abstract class CommandBase3 : CommandBase
 	/// </summary>
 	public void DisableSwitches ()
 	{
-		CommandRegistry.adls.IsVisible (false);
-		CommandRegistry.adlw.IsVisible (false);
-		CommandRegistry.adlu.IsVisible (false);
-		CommandRegistry.adlx.IsVisible (false);
-		CommandRegistry.adly.IsVisible (false);
-		CommandRegistry.adlt.IsVisible (false);
-		CommandRegistry.adlv.IsVisible (false);
+		CommandRegistry.TopView.IsVisible (false);
+		CommandRegistry.FrontView.IsVisible (false);
+		CommandRegistry.LeftView.IsVisible (false);
+		CommandRegistry.IsometricView.IsVisible (false);
+		CommandRegistry.PerspectiveView.IsVisible (false);
+		CommandRegistry.BottomView.IsVisible (false);
+		CommandRegistry.RightView.IsVisible (false);
 	}
 }

@@ -431,7 +431,7 @@ internal static class ConfigLoader
             if (secondarySaveFlag)
             {
                 secondarySaveFlag = false;
-                CommandRegistry.adke.OpenFiles(false, false);
+                CommandRegistry.OpenCommand.OpenFiles(false, false);
             }
             // The exit that asked for the save first (ExitTool.ExitConfirmed) runs again: asked already, it quits (as
             // FileWorkflow.PostExportResult runs the registry's exit again).
@@ -440,9 +440,9 @@ internal static class ConfigLoader
                 exit.Refresh(EventArgs.Empty);
             }
             // So does the registry's exit (the toolbar's and the window's close), as FileWorkflow.PostExportResult runs it.
-            if (CommandRegistry.adkq.rcv)
+            if (CommandRegistry.Exit.rcv)
             {
-                CommandRegistry.adkq.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+                CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
             }
             // An export the Stl link asked for is handed to its program.
             if (AppHost.lse is StlLinkTool link && link.exportReady)

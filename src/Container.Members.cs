@@ -301,9 +301,7 @@ internal sealed partial class Container
     public void aagb() => RegisterRendererTypes();
     public void aagc() => RegisterSelectionTypes();
     public void aagd() => RegisterLabelTypes();
-    public void aage() => ClearOverlays();
     public void aagf(bool value) => ClearAnnotations(value);
-    public void aagh(FCore.fcode.ui.SiApp.SiGetEventData eventData) => HandleSpaceMouse(eventData);
     public Ray aagj(SKPointI point, Matrix4? extraTransform, Matrix4? baseTransform) => UpdatePickRay(point, extraTransform, baseTransform);
     public Vector2 aagl(Vector3 point) => ToScreenPoint(point);
     /// <summary>The import progress FileWorkflow hands the view (value of maximum, with the step's text): the progress bar.</summary>

@@ -109,7 +109,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
             // isometric orientation. The order matters because rotations don't commute.
             grid.ApplyTransform(Matrix42.CreateRotation(45f, 0f, 0f, center));
             grid.ApplyTransform(Matrix42.CreateRotation(0f, 35.264f, 0f, center));
-            ProgressReporter.adkf(5, 100, LocalizedStrings.LocalizedText2032496387());
+            ProgressReporter.Log(5, 100, LocalizedStrings.LocalizedText2032496387());
             Tuple<int[], int> layerData = current.GetAllMeshes().First().FindHoleIds(null);
             this.SetLayerIndices(layerData.Item1);
             this.SetLayerCount(layerData.Item2);
@@ -136,7 +136,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 }
                 this.DrawSegment(current, grid.StartPoints[k], grid.EndPoints[k], batch);
                 // Segments fill 5 to 80 percent of the progress bar: k = 50 of 200 gives 18.
-                ProgressReporter.adkf(RandomUtils.Clamp((int)((float)k / (float)grid.StartPoints.Count * 75f), 100, 0), 100, LocalizedStrings.ResourceText055());
+                ProgressReporter.Log(RandomUtils.Clamp((int)((float)k / (float)grid.StartPoints.Count * 75f), 100, 0), 100, LocalizedStrings.ResourceText055());
             }
             if (this.StopRequested)
             {

@@ -268,9 +268,9 @@ internal sealed class ContourLayer {
             segmentIndex = -1;
             nextSegmentIndex = -1;
             if (levelTable.Length > slot && slot > -1) {
-                segmentIndex = levelTable[slot].ahps;
+                segmentIndex = levelTable[slot].Level;
                 if (levelTable.Length > nextSlot) {
-                    nextSegmentIndex = levelTable[slot + 1].ahps;
+                    nextSegmentIndex = levelTable[slot + 1].Level;
                 }
             }
             // This slot and the next are both checked, so a level stored in the neighbouring
@@ -297,8 +297,8 @@ internal sealed class ContourLayer {
             // NaN heights stay in the vertex array but are left out of the bounds and recorded as
             // invalid.
             if (!System.Double.IsNaN(vertex.dje_zQ2HGKRSG_ejd)) {
-                SetMinBounds(Point3D2.aspu(GetMinBounds(), vertex));
-                SetMaxBounds(Point3D2.aspt(GetMaxBounds(), vertex));
+                SetMinBounds(Point3D2.ComponentMax(GetMinBounds(), vertex));
+                SetMaxBounds(Point3D2.ComponentMin(GetMaxBounds(), vertex));
             }
             else {
                 invalidVertices.Add(vertexIndex);
@@ -352,7 +352,7 @@ internal sealed class ContourLayer {
                 }
                 firstSegment = -1;
                 lastSegment = -1;
-                segmentIndex = levelTable[lowSlot].ahps;
+                segmentIndex = levelTable[lowSlot].Level;
                 // The first level must lie strictly above the triangle's lowest corner. Otherwise
                 // the next level above this slot (ahpt) is used, and with none the triangle is
                 // skipped.
@@ -360,20 +360,20 @@ internal sealed class ContourLayer {
                     firstSegment = segmentIndex;
                 }
                 else {
-                    System.Int32 above = levelTable[lowSlot].ahpt;
+                    System.Int32 above = levelTable[lowSlot].Above;
                     if (above == -1) {
                         continue;
                     }
                     firstSegment = above;
                 }
-                segmentIndex = levelTable[highSlot].ahps;
+                segmentIndex = levelTable[highSlot].Level;
                 // Likewise, the last level must lie strictly below the highest corner, falling
                 // back to the level below (ahpu).
                 if (segmentIndex != -1 && segments[segmentIndex].SliceLevel < highest) {
                     lastSegment = segmentIndex;
                 }
                 else {
-                    System.Int32 below = levelTable[highSlot].ahpu;
+                    System.Int32 below = levelTable[highSlot].Below;
                     if (below == -1) {
                         continue;
                     }
@@ -474,17 +474,17 @@ internal sealed class ContourLayer {
             second = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
             secondEdge = GetMesh().GetTriangles()[triangle].NeighborIds[2];
         }
-        direction = (second - first).asqj();
+        direction = (second - first).Xy();
         if (leftSide) {
             if (firstEdge == secondEdge) {
                 return -2;
             }
-            if (GeometryHelpers2.IsLeftOf(DoublePoint.dje_z45KHDVGK_ejd, normal.asqj(), direction)) {
+            if (GeometryHelpers2.IsLeftOf(DoublePoint.dje_z45KHDVGK_ejd, normal.Xy(), direction)) {
                 return firstEdge;
             }
             return secondEdge;
         }
-        if (GeometryHelpers2.IsRightOf(DoublePoint.dje_z45KHDVGK_ejd, normal.asqj(), direction)) {
+        if (GeometryHelpers2.IsRightOf(DoublePoint.dje_z45KHDVGK_ejd, normal.Xy(), direction)) {
             return firstEdge;
         }
         return secondEdge;
@@ -542,7 +542,7 @@ internal sealed class ContourLayer {
             crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
             exitEdge = face.NeighborIds[1];
         }
-        points.Add(crossing.asqj());
+        points.Add(crossing.Xy());
         return exitEdge;
     }
     /// <summary>
@@ -596,7 +596,7 @@ internal sealed class ContourLayer {
             crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
             exitEdge = face.NeighborIds[1];
         }
-        points.Add(crossing.asqj());
+        points.Add(crossing.Xy());
         return exitEdge;
     }
     /// <summary>
@@ -724,7 +724,7 @@ internal sealed class ContourLayer {
             // Only triangles with two crossings become links, and the array is trimmed afterwards
             // to drop the unused tail.
             if (hasStart & hasEnd) {
-                links[linkCount].SetValues(start.asqj(), end.asqj(), triangle, startEdge, endEdge);
+                links[linkCount].SetValues(start.Xy(), end.Xy(), triangle, startEdge, endEdge);
                 // Link direction is settled here from the face normals. JoinSegments chains
                 // neighbours only when their Turn and NextTurn agree, so direction must be set
                 // before joining.

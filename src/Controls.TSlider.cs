@@ -265,13 +265,13 @@ internal struct BoxVertices {
 internal sealed class SampleCanvas : CanvasBase {
 	protected override void __n48766b38cd5f3c43dec8519c() {
 		SkiaSharp.SKColor color = ThemeConfig.GetAccentColor();
-		akft(0.4f, 0.4f, 0.9f, 0.9f, color, 3f);
-		akft(0.6f, 0.6f, 0.4f, 0.8f, color, 3f);
-		akft(0.8f, 0.8f, 0.65f, 0.95f, color, 3f);
+		DrawLine(0.4f, 0.4f, 0.9f, 0.9f, color, 3f);
+		DrawLine(0.6f, 0.6f, 0.4f, 0.8f, color, 3f);
+		DrawLine(0.8f, 0.8f, 0.65f, 0.95f, color, 3f);
 
-		akez(new SkiaSharp.SKPoint(0.3f, 0.3f), 0.55f, color, false);
+		DrawDot(new SkiaSharp.SKPoint(0.3f, 0.3f), 0.55f, color, false);
 		// Drawn after the larger circle at the same centre, so the order matters.
-		akez(new SkiaSharp.SKPoint(0.3f, 0.3f), 0.25f, SkiaSharp.SKColors.Transparent, false);
+		DrawDot(new SkiaSharp.SKPoint(0.3f, 0.3f), 0.25f, SkiaSharp.SKColors.Transparent, false);
 	}
 
 }

@@ -106,13 +106,12 @@ public struct Coordinate3D : IEquatable<Coordinate3D>
     /// <summary>X and Y as a 2D point.</summary>
     public Point2D Xy() { return new Point2D(X, Y); }
     public Point2D ToPoint2D() { return Xy(); }
-    public Point2D asqj() { return Xy(); }
 
     public static double Dot(Coordinate3D a, Coordinate3D b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
     public static void Dot(Coordinate3D a, Coordinate3D b, out double result) { result = Dot(a, b); }
     public static void Dot(ref Coordinate3D a, ref Coordinate3D b, out double result) { result = Dot(a, b); }
-    public static void arxq(Coordinate3D a, Coordinate3D b, out double result) { result = Dot(a, b); }
-    public static void arxq(ref Coordinate3D a, ref Coordinate3D b, out double result) { result = Dot(a, b); }
+    public static void DotProduct(Coordinate3D a, Coordinate3D b, out double result) { result = Dot(a, b); }
+    public static void DotProduct(ref Coordinate3D a, ref Coordinate3D b, out double result) { result = Dot(a, b); }
 
     public static Coordinate3D Cross(Coordinate3D a, Coordinate3D b)
     {
@@ -128,9 +127,6 @@ public struct Coordinate3D : IEquatable<Coordinate3D>
     {
         return new Coordinate3D(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
     }
-
-    public static Coordinate3D aspt(Coordinate3D a, Coordinate3D b) { return ComponentMin(a, b); }
-    public static Coordinate3D aspu(Coordinate3D a, Coordinate3D b) { return ComponentMax(a, b); }
 
     /// <summary>Row vector times the rotation matrix.</summary>
     public static Coordinate3D Transform(Coordinate3D v, Rotation3 rotation)

@@ -8,13 +8,13 @@ internal sealed class CrossIcon : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = this.aken();
+        SKColor color = this.ForegroundColor();
 
-        akeo();
+        InverseColor();
 
-        akft(0.3f, 0.4f, 0.3f, 0.2f, color, 2.0f);
-        akft(0.7f, 0.4f, 0.7f, 0.2f, color, 2.0f);
-        akfh(0.2f, 0.4f, 0.6f, 0.2f, color, false, 1.0f);
-        akfh(0.4f, 0.6f, 0.2f, 0.3f, color, false, 1.0f);
+        DrawLine(0.3f, 0.4f, 0.3f, 0.2f, color, 2.0f);
+        DrawLine(0.7f, 0.4f, 0.7f, 0.2f, color, 2.0f);
+        DrawRectangle(0.2f, 0.4f, 0.6f, 0.2f, color, false, 1.0f);
+        DrawRectangle(0.4f, 0.6f, 0.2f, 0.3f, color, false, 1.0f);
     }
 }

@@ -4,25 +4,25 @@
 /// </summary>
 internal sealed class CrosshairSample : CanvasBase {
     protected override void __n48766b38cd5f3c43dec8519c() {
-        SkiaSharp.SKColor c = akeo();
-        akez(new SkiaSharp.SKPoint(
+        SkiaSharp.SKColor c = InverseColor();
+        DrawDot(new SkiaSharp.SKPoint(
                 0.5f,
                 0.5f
                 ),
             0.9f,
-            aken(),
+            ForegroundColor(),
             false
             );
         // Horizontal and vertical strokes both span 0.3 to 0.7, so the cross is centered on (0.5,
         // 0.5).
-        akft(0.3f,
+        DrawLine(0.3f,
             0.5f,
             0.7f,
             0.5f,
             c,
             2
             );
-        akft(0.5f,
+        DrawLine(0.5f,
             0.3f,
             0.5f,
             0.7f,

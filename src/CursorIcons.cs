@@ -5,12 +5,12 @@ internal sealed class bmj : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
-        akft(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
-        akft(0.1f, 0.5f, 0.3f, 0.3f, color, 2f);
-        akft(0.1f, 0.5f, 0.3f, 0.7f, color, 2f);
-        akft(0.9f, 0.5f, 0.7f, 0.3f, color, 2f);
-        akft(0.9f, 0.5f, 0.7f, 0.7f, color, 2f);
+        SKColor color = ForegroundColor();
+        DrawLine(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
+        DrawLine(0.1f, 0.5f, 0.3f, 0.3f, color, 2f);
+        DrawLine(0.1f, 0.5f, 0.3f, 0.7f, color, 2f);
+        DrawLine(0.9f, 0.5f, 0.7f, 0.3f, color, 2f);
+        DrawLine(0.9f, 0.5f, 0.7f, 0.7f, color, 2f);
     }
 }
 
@@ -19,11 +19,11 @@ internal sealed class ana : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
-        akft(0.5f, 0.1f, 0.5f, 0.75f, color, 2f);
-        akft(0.5f, 0.75f, 0.3f, 0.55f, color, 2f);
-        akft(0.5f, 0.75f, 0.7f, 0.55f, color, 2f);
-        akft(0.15f, 0.9f, 0.85f, 0.9f, color, 2f);
+        SKColor color = ForegroundColor();
+        DrawLine(0.5f, 0.1f, 0.5f, 0.75f, color, 2f);
+        DrawLine(0.5f, 0.75f, 0.3f, 0.55f, color, 2f);
+        DrawLine(0.5f, 0.75f, 0.7f, 0.55f, color, 2f);
+        DrawLine(0.15f, 0.9f, 0.85f, 0.9f, color, 2f);
     }
 }
 
@@ -32,16 +32,16 @@ internal sealed class rz : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
-        akft(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
-        akft(0.5f, 0.1f, 0.5f, 0.9f, color, 2f);
-        akft(0.1f, 0.5f, 0.25f, 0.35f, color, 2f);
-        akft(0.1f, 0.5f, 0.25f, 0.65f, color, 2f);
-        akft(0.9f, 0.5f, 0.75f, 0.35f, color, 2f);
-        akft(0.9f, 0.5f, 0.75f, 0.65f, color, 2f);
-        akft(0.5f, 0.1f, 0.35f, 0.25f, color, 2f);
-        akft(0.5f, 0.1f, 0.65f, 0.25f, color, 2f);
-        akft(0.5f, 0.9f, 0.35f, 0.75f, color, 2f);
-        akft(0.5f, 0.9f, 0.65f, 0.75f, color, 2f);
+        SKColor color = ForegroundColor();
+        DrawLine(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
+        DrawLine(0.5f, 0.1f, 0.5f, 0.9f, color, 2f);
+        DrawLine(0.1f, 0.5f, 0.25f, 0.35f, color, 2f);
+        DrawLine(0.1f, 0.5f, 0.25f, 0.65f, color, 2f);
+        DrawLine(0.9f, 0.5f, 0.75f, 0.35f, color, 2f);
+        DrawLine(0.9f, 0.5f, 0.75f, 0.65f, color, 2f);
+        DrawLine(0.5f, 0.1f, 0.35f, 0.25f, color, 2f);
+        DrawLine(0.5f, 0.1f, 0.65f, 0.25f, color, 2f);
+        DrawLine(0.5f, 0.9f, 0.35f, 0.75f, color, 2f);
+        DrawLine(0.5f, 0.9f, 0.65f, 0.75f, color, 2f);
     }
 }

@@ -7,11 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed partial class CurveGroup
 {
-	public SortedDictionary<float, List<Vector2[]>> zgm() => GetLayers();
-
-	public void zgn(SortedDictionary<float, List<Vector2[]>> value) => SetLayers(value);
-
-	public void zgt() => ComputeBounds();
 
 	/// <summary>Marks the geometry for upload on the next draw.</summary>
 	public void __nb85e59ef2e548816d70e1889() => Finish();

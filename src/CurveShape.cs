@@ -8,14 +8,14 @@ internal sealed class CurveShape : CanvasBase
 	/// </summary>
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		akfe(new SKPoint[4]
+		DrawPolygon(new SKPoint[4]
 		{
 			new SKPoint(0.5f, 0f),
 			new SKPoint(0.9f, 0.5f),
 			new SKPoint(0.5f, 1f),
 			new SKPoint(0.1f, 0.5f)
 		}, ThemeConfig.GetAccentFillColor(), false, ResourceStrings.GetString(1582508818), 1f);
-		akft(0f, 0.4f, 1f, 0.4f, SkiaSharp.SKColors.Fuchsia, 1.5f);
-		akft(0f, 0.6f, 1f, 0.6f, SkiaSharp.SKColors.Fuchsia, 1.5f);
+		DrawLine(0f, 0.4f, 1f, 0.4f, SkiaSharp.SKColors.Fuchsia, 1.5f);
+		DrawLine(0f, 0.6f, 1f, 0.6f, SkiaSharp.SKColors.Fuchsia, 1.5f);
 	}
 }

@@ -11,7 +11,7 @@ internal sealed class CurveShape2 : CanvasBase
 			new SKPoint(0.05f, 0.75f),
 			new SKPoint(0.25f, 0.95f)
 		};
-		akfe(points, aken(), false, ResourceStrings.GetString(1582508818), 1f);
+		DrawPolygon(points, ForegroundColor(), false, ResourceStrings.GetString(1582508818), 1f);
 		SKPoint[] points2 = new SKPoint[4]
 		{
 			new SKPoint(0.15f, 0.65f),
@@ -19,8 +19,8 @@ internal sealed class CurveShape2 : CanvasBase
 			new SKPoint(0.95f, 0.25f),
 			new SKPoint(0.75f, 0.05f)
 		};
-		akfe(points2, aken(), false, ResourceStrings.GetString(1582508818), 1f);
-		akez(new SKPoint(0.15f, 0.25f), 0.2f, aken(), false);
-		akez(new SKPoint(0.4f, 0.1f), 0.2f, aken(), false);
+		DrawPolygon(points2, ForegroundColor(), false, ResourceStrings.GetString(1582508818), 1f);
+		DrawDot(new SKPoint(0.15f, 0.25f), 0.2f, ForegroundColor(), false);
+		DrawDot(new SKPoint(0.4f, 0.1f), 0.2f, ForegroundColor(), false);
 	}
 }

@@ -4,7 +4,7 @@ internal sealed class CurveSketch : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        DrawDotGrid(ForegroundColor(), akek);
+        DrawDotGrid(ForegroundColor(), OutlineStrokeWidth);
         SKPoint[] src = new SKPoint[3]
         {
             new SKPoint(0.4f, 0.4f),

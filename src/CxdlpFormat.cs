@@ -24,9 +24,9 @@ internal sealed class CxdlpFormat : ExporterBase
     public uint PrinterModelSize = PrinterModelLength;
     public byte[] PrinterModel = FixedText(EncodedStringTable.LookupString(-2032628305), PrinterModelLength);
     /// <summary>Pixels across.</summary>
-    public ushort atyr;
+    public ushort ResolutionX;
     /// <summary>Pixels down.</summary>
-    public ushort atys;
+    public ushort ResolutionY;
     public float LayerHeight;
     public uint BottomLayerCount;
     public uint LayerCount2;
@@ -45,8 +45,8 @@ internal sealed class CxdlpFormat : ExporterBase
         SetPathWithExtension(path, EncodedStringTable.LookupString(-2032528536));
         FileExtension = System.IO.Path.GetExtension(Path);
         Version = machine.SliceFormatId == SliceFormat.CXDLP_V3 ? (ushort)3 : (ushort)2;
-        atyr = (ushort)machine.PixelsX;
-        atys = (ushort)machine.PixelsY;
+        ResolutionX = (ushort)machine.PixelsX;
+        ResolutionY = (ushort)machine.PixelsY;
         LayerHeight = profile.LayerThickness / 1000f;
         BottomLayerCount = (uint)profile.ExposureNrOfBottomLayers;
         LayerCount2 = (uint)layerCount;
@@ -87,8 +87,8 @@ internal sealed class CxdlpFormat : ExporterBase
         WritePrefix(writer);
         BinaryExtensions.WriteUInt32BigEndian(writer, PrinterModelSize);
         writer.Write(PrinterModel);
-        BinaryExtensions.WriteUInt16BigEndian(writer, atyr);
-        BinaryExtensions.WriteUInt16BigEndian(writer, atys);
+        BinaryExtensions.WriteUInt16BigEndian(writer, ResolutionX);
+        BinaryExtensions.WriteUInt16BigEndian(writer, ResolutionY);
         BinaryExtensions.WriteSingleBigEndian(writer, LayerHeight);
         BinaryExtensions.WriteUInt32BigEndian(writer, BottomLayerCount);
         BinaryExtensions.WriteUInt32BigEndian(writer, LayerCount2);
@@ -133,8 +133,8 @@ internal sealed class CxdlpFormat : ExporterBase
         Version = BinaryExtensions.ReadUInt16BigEndian(reader);
         PrinterModelSize = BinaryExtensions.ReadUInt32BigEndian(reader);
         PrinterModel = reader.ReadBytes(CheckedLength(stream, PrinterModelSize));
-        atyr = BinaryExtensions.ReadUInt16BigEndian(reader);
-        atys = BinaryExtensions.ReadUInt16BigEndian(reader);
+        ResolutionX = BinaryExtensions.ReadUInt16BigEndian(reader);
+        ResolutionY = BinaryExtensions.ReadUInt16BigEndian(reader);
         LayerHeight = BinaryExtensions.ReadSingleBigEndian(reader);
         BottomLayerCount = BinaryExtensions.ReadUInt32BigEndian(reader);
         LayerCount2 = BinaryExtensions.ReadUInt32BigEndian(reader);
@@ -145,7 +145,7 @@ internal sealed class CxdlpFormat : ExporterBase
 
         // The file holds no build size: it is the current machine's.
         Machine machine = SceneState.GetMachine();
-        InitializeSize(machine != null ? machine.SizeX : 0f, machine != null ? machine.SizeY : 0f, atyr, atys, (int)LayerCount2);
+        InitializeSize(machine != null ? machine.SizeX : 0f, machine != null ? machine.SizeY : 0f, ResolutionX, ResolutionY, (int)LayerCount2);
         LayerCount = (int)LayerCount2;
     }
 

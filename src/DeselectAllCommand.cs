@@ -93,7 +93,7 @@ internal sealed class DeselectAllCommand : ElementBase2
             {
                 foreach (cyv item in AppStartup.GetMainWindow().lza.ghb)
                 {
-                    item.anpq(false);
+                    item.SetActive(false);
                 }
             }
 

@@ -7,16 +7,16 @@ internal sealed class DiagnosticsIcon : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
+        SKColor color = ForegroundColor();
 
         // The sheet outline.
-        akfh(0.2f, 0.1f, 0.6f, 0.8f, color, true, 2f);
+        DrawRectangle(0.2f, 0.1f, 0.6f, 0.8f, color, true, 2f);
 
         // The pulse: flat, a sharp peak and dip, flat again.
-        akft(0.25f, 0.5f, 0.4f, 0.5f, GetAccentColor(), 2f);
-        akft(0.4f, 0.5f, 0.47f, 0.3f, GetAccentColor(), 2f);
-        akft(0.47f, 0.3f, 0.55f, 0.7f, GetAccentColor(), 2f);
-        akft(0.55f, 0.7f, 0.6f, 0.5f, GetAccentColor(), 2f);
-        akft(0.6f, 0.5f, 0.75f, 0.5f, GetAccentColor(), 2f);
+        DrawLine(0.25f, 0.5f, 0.4f, 0.5f, GetAccentColor(), 2f);
+        DrawLine(0.4f, 0.5f, 0.47f, 0.3f, GetAccentColor(), 2f);
+        DrawLine(0.47f, 0.3f, 0.55f, 0.7f, GetAccentColor(), 2f);
+        DrawLine(0.55f, 0.7f, 0.6f, 0.5f, GetAccentColor(), 2f);
+        DrawLine(0.6f, 0.5f, 0.75f, 0.5f, GetAccentColor(), 2f);
     }
 }

@@ -9,14 +9,14 @@ internal sealed class DiagramIcon : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
 
-        SKColor color = aken();
+        SKColor color = ForegroundColor();
 
-        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 75f, 105f, 2f);
-        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 255f, 105f, 2f);
+        DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 75f, 105f, 2f);
+        DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 255f, 105f, 2f);
 
         // Arrowhead on the left end, pointing up; the second triangle is its mirror on the right,
         // pointing down.
-        akfe(new SKPoint[] {
+        DrawPolygon(new SKPoint[] {
             new SKPoint(0f, 0.5f),
             new SKPoint(0.4f, 0.5f),
             new SKPoint(0.2f, 0.2f) },
@@ -24,7 +24,7 @@ internal sealed class DiagramIcon : CanvasBase
         color, false, ResourceStrings.GetString(1582508818), 1f);
 
 
-        akfe(new SKPoint[] {
+        DrawPolygon(new SKPoint[] {
             new SKPoint(0.6f, 0.5f),
             new SKPoint(1f, 0.5f),
             new SKPoint(0.8f, 0.8f)},

@@ -7,15 +7,15 @@ internal sealed class DlpMachineImage : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = aken();
+        SKColor color = ForegroundColor();
 
         // Vat with the build plate above it.
-        akfh(0.15f, 0.15f, 0.7f, 0.25f, color, true, 2f);
-        akft(0.3f, 0.08f, 0.7f, 0.08f, color, 2f);
+        DrawRectangle(0.15f, 0.15f, 0.7f, 0.25f, color, true, 2f);
+        DrawLine(0.3f, 0.08f, 0.7f, 0.08f, color, 2f);
 
         // Light engine and its beam widening up to the vat floor.
-        akfh(0.4f, 0.75f, 0.2f, 0.12f, color, false, 1f);
-        akfe(new SKPoint[]
+        DrawRectangle(0.4f, 0.75f, 0.2f, 0.12f, color, false, 1f);
+        DrawPolygon(new SKPoint[]
         {
             new SKPoint(0.45f, 0.75f),
             new SKPoint(0.55f, 0.75f),

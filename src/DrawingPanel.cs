@@ -23,7 +23,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
     /// <summary>
     /// Preview and snapping are turned on here and off again in Dispose.
     /// </summary>
-    public DrawingPanel(ISceneNode owner) : base(owner, CommandRegistry.adqq)
+    public DrawingPanel(ISceneNode owner) : base(owner, CommandRegistry.ExtrudeHoles)
     {
         LoadSettings();
         AppSettings.IsPreviewing = true;
@@ -61,8 +61,8 @@ internal sealed class DrawingPanel : SettingsPanelBase
 
     private void OnDocumentLoaded(DocumentLoadedArgs myEventArgs)
     {
-        CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
-        CommandRegistry.adli.ytw(new List<RenderContext>() { myEventArgs.Model });
+        CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+        CommandRegistry.PartSelection.ytw(new List<RenderContext>() { myEventArgs.Model });
         LoadModel(myEventArgs.Model);
         __n78dd573e308160cefd5fb3a9();
     }
@@ -106,7 +106,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         stlIDs.Clear();
         stl = null;
         names.__n49bd77805b73deabe7c1d383(string.Empty);
-        CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d();
+        CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }
 

@@ -25,7 +25,7 @@ internal sealed class PixelAlignCommand :
   {
     base.OnChanged(a);
     if (!AppSettings.GetSettings().ShowPixelGrid)
-      CommandRegistry.admt.__n8eedb0eec2ff9e9ac325f17d();
+      CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
     if (!AppHost.ajpy().peh<PixelAlignPage>())
       return;
     ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582529145), false);

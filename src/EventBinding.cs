@@ -34,13 +34,13 @@ internal sealed class EventBinding : CreationTimestamp, ICommandTarget
     public void Execute() {
         if (!IsFirstApply)
         {
-            GetTarget().anph += GetHandler();
+            GetTarget().LabelPoint += GetHandler();
         }
 		IsFirstApply = false;
     }
 
     public void Undo() {
-        GetTarget().anph -= GetHandler();
+        GetTarget().LabelPoint -= GetHandler();
     }
 
     public void Redo() {

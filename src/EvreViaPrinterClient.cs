@@ -123,17 +123,17 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
         }
         this.baseAddress = address;
         OperationResult<bool> getDevice = await this.FetchStatusAsync();
-        if(!getDevice.yvg())
+        if(!getDevice.GetResult())
         {
             return getDevice;
         }
         getDevice = await this.CalibrateAsync();
-        if (!getDevice.yvg())
+        if (!getDevice.GetResult())
         {
             return getDevice;
         }
          getDevice = await this.SyncClockAsync();
-        if (!getDevice.yvg())
+        if (!getDevice.GetResult())
         {
             return getDevice;
         }
@@ -471,10 +471,10 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
             // Registration uses the file's own name, not the upload name sent above.
             var inputFilename = System.IO.Path.GetFileName(inputFile);
             var result = await this.FetchDeviceInfoAsync(md5);
-            if (!result.yvg()) return result;
+            if (!result.GetResult()) return result;
 
             result = await this.PostUploadAsync(md5, inputFilename, profileId);
-            if (!result.yvg()) return result;
+            if (!result.GetResult()) return result;
         }
         catch (Exception ex)
         {

@@ -41,7 +41,7 @@ internal sealed class ExportToProgramCommand : ElementBase2
 		}
 		else if (e is FileOpenedEventArgs picked)
 		{
-			CommandRegistry.adpc.ExportMesh(picked.GetValue().ToString());
+			CommandRegistry.StlLink.ExportMesh(picked.GetValue().ToString());
 		}
 	}
 

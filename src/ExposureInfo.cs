@@ -31,7 +31,7 @@ public abstract partial class ExposureInfo
         set => visible = value;
     }
 
-    public bool qct => visible;
+    public bool IsApplied => visible;
 
     /// <summary>Total time spent in the step (ms).</summary>
     public long ElapsedMs => Interlocked.Read(ref elapsedMs);

@@ -230,7 +230,7 @@ internal sealed class PlyFileImporter : ImportOperation
                     if (currentObjectProgress * progressBarBoost < workCount)
                     {
                         currentObjectProgress++;
-                        ProgressReporter.adkf(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
+                        ProgressReporter.Log(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
                     }
                 }
             }
@@ -267,7 +267,7 @@ internal sealed class PlyFileImporter : ImportOperation
                     if (currentObjectProgress * progressBarBoost < workCount)
                     {
                         currentObjectProgress++;
-                        ProgressReporter.adkf(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
+                        ProgressReporter.Log(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
                     }
                 }
             }
@@ -283,7 +283,7 @@ internal sealed class PlyFileImporter : ImportOperation
                     if (currentObjectProgress * progressBarBoost < workCount)
                     {
                         currentObjectProgress++;
-                        ProgressReporter.adkf(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
+                        ProgressReporter.Log(workCount, workMaximum, LocalizedStrings.LocalizedText1392());
                     }
                 }
             }
@@ -422,7 +422,7 @@ internal sealed class PlyFileImporter : ImportOperation
                     if (tvfi * steps < count)
                     {
                         tvfi++;
-                        ProgressReporter.adkf(count, workMaximum, LocalizedStrings.LocalizedText1392());
+                        ProgressReporter.Log(count, workMaximum, LocalizedStrings.LocalizedText1392());
                     }
                 }
             }
@@ -470,7 +470,7 @@ internal sealed class PlyFileImporter : ImportOperation
                             if (tvfi * steps < count)
                             {
                                 tvfi++;
-                                ProgressReporter.adkf(count, workMaximum, LocalizedStrings.LocalizedText1392());
+                                ProgressReporter.Log(count, workMaximum, LocalizedStrings.LocalizedText1392());
                             }
                         }
                         else
@@ -494,7 +494,7 @@ internal sealed class PlyFileImporter : ImportOperation
                     if (tvfi * steps < count)
                     {
                         tvfi++;
-                        ProgressReporter.adkf(count, workMaximum, LocalizedStrings.LocalizedText1392());
+                        ProgressReporter.Log(count, workMaximum, LocalizedStrings.LocalizedText1392());
                     }
                 }
             }

@@ -97,7 +97,7 @@ internal sealed class ThreeMfImporter : ImportOperation
                     if (fi * division < tagCount)
                     {
                         fi++;
-                        ProgressReporter.adkf(tagCount, workMaximum, LocalizedStrings.LocalizedText1422());
+                        ProgressReporter.Log(tagCount, workMaximum, LocalizedStrings.LocalizedText1422());
                     }
                 }
             }

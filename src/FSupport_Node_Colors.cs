@@ -129,7 +129,7 @@ sealed class ModelItemNode : FTreeNode
 
     public void NotifyClicked()
     {
-        CommandRegistry.adle.DeselectAll(false);
+        CommandRegistry.Deselect.DeselectAll(false);
 
         // If no item has this job id, the layer index is left alone but the deselect and the
         // message still happen.

@@ -29,7 +29,7 @@ internal static class FileLauncher
 
     public static Process OpenUrl(string url, string args) => Open(url, args);
 
-    public static Process agxt(string path, string args) => Open(path, args);
+    public static Process OpenFile(string path, string args) => Open(path, args);
 
     /// <summary>Runs a program with arguments; through the shell when useShell is set.</summary>
     public static Process Run(string program, string args, bool useShell)

@@ -54,8 +54,8 @@ internal static class FileWorkflow
 			ActiveWork.SetBasePath(args[1]);
 			ActiveWork.SetResourceFolder(args[3]);
 			ActiveWork.SetIsInitialized(args.Length == 5);
-			CommandRegistry.adkn.__ne3734057dc1e124996d03783(false);
-			CommandRegistry.adko.__ne3734057dc1e124996d03783(false);
+			CommandRegistry.Save.__ne3734057dc1e124996d03783(false);
+			CommandRegistry.SaveAs.__ne3734057dc1e124996d03783(false);
 			return;
 		}
 		for (int i = 0; i < args.Length; i++)
@@ -130,7 +130,7 @@ internal static class FileWorkflow
 		// down instead of started.
 		if (AppSettings.GetActiveView() == null)
 		{
-			CommandRegistry.adle.__n8eedb0eec2ff9e9ac325f17d();
+			CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d();
 		}
 		FileInfo fileInfo = new FileInfo(path);
 		// The extension is lower-cased and its dots removed, so "Model.PLY" gives "ply" for both
@@ -244,9 +244,9 @@ internal static class FileWorkflow
 		}
 		// When this flag is set, any importer chosen above is replaced by the STL importer built
 		// with the registry's parameters, whatever the extension.
-		if (CommandRegistry.adkj.SupportsImported)
+		if (CommandRegistry.ThinSupportImport.SupportsImported)
 		{
-			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.adkj.SupportFilesSuffix, CommandRegistry.adkj.SupportFilesThickness);
+			importer = new ModelStlImporter(new CommandCallback(FileWorkflow.CompleteImport), new LogCallback(FileWorkflow.PostImportStatus), path, CommandRegistry.ThinSupportImport.SupportFilesSuffix, CommandRegistry.ThinSupportImport.SupportFilesThickness);
 		}
 		// An extension that passed the supported-format check but matched no branch ends here with
 		// no message.
@@ -287,7 +287,7 @@ internal static class FileWorkflow
 		{
 			AppSettings.GetAppSettings().RecentFiles.RemoveRange(num, AppSettings.GetAppSettings().RecentFiles.Count - num);
 		}
-		CommandRegistry.adkh.UpdateRecentFiles();
+		CommandRegistry.RecentFileList.UpdateRecentFiles();
 	}
 
 	public static void ActivateDocument(ModelImporter importer, bool runFlag)
@@ -379,7 +379,7 @@ internal static class FileWorkflow
 		else if (FileScanBase.CountObjects(selectionOnly) == 0)
 		{
 			AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mct());
-			CommandRegistry.adpc.IsExportPending = false;
+			CommandRegistry.StlLink.IsExportPending = false;
 		}
 		else
 		{
@@ -388,7 +388,7 @@ internal static class FileWorkflow
 			// entries will be dropped.
 			if (new string[5] { ".stl", ".obj", ".ply", ".scan", ".rcp" }.Contains(extension) && FileScanBase.HasStreamEntries(selectionOnly) && !AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.lly(), ResourceStrings2.njb(), ItemKind.Question))
 			{
-				CommandRegistry.adpc.IsExportPending = false;
+				CommandRegistry.StlLink.IsExportPending = false;
 				return;
 			}
 			BackgroundTask exporter = null;
@@ -504,16 +504,16 @@ internal static class FileWorkflow
 			if (FileWorkflow.RefreshRequested)
 			{
 				FileWorkflow.RefreshRequested = false;
-				CommandRegistry.adke.OpenFiles(false, false);
+				CommandRegistry.OpenCommand.OpenFiles(false, false);
 			}
-			if (CommandRegistry.adkq.rcv)
+			if (CommandRegistry.Exit.rcv)
 			{
-				CommandRegistry.adkq.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+				CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
 			}
-			if (CommandRegistry.adpc.IsExportPending)
+			if (CommandRegistry.StlLink.IsExportPending)
 			{
-				CommandRegistry.adpc.IsExportPending = false;
-				CommandRegistry.adpc.StartStlLink();
+				CommandRegistry.StlLink.IsExportPending = false;
+				CommandRegistry.StlLink.StartStlLink();
 			}
 		});
 	}

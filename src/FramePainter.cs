@@ -9,6 +9,6 @@ internal sealed class FramePainter : CanvasBase
 		DrawSector(ThemeConfig.GetAccentFillColor(), 0f, 0f, 1f, 1f, 180f, 180f, false, 1f);
 		DrawLine(0f, 0.5f, 1f, 0.5f, SKColors.Red, 1f);
 		DrawRectangle(0f, 0.5f, 1f, 0.5f, BitmapHelpers.OffsetColorBy(ThemeConfig.GetAccentFillColor(), 30), false, 1f);
-		DrawArc(this.ForegroundColor(), 0f, 0f, 1f, 1f, 180f, 180f, this.akek);
+		DrawArc(this.ForegroundColor(), 0f, 0f, 1f, 1f, 180f, 180f, this.OutlineStrokeWidth);
 	}
 }

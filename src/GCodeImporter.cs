@@ -115,7 +115,7 @@ internal sealed class GCodeImporter : ImportOperation
         float feed = 0f;
         var feedColor = SkiaSharp.SKColors.Black;
         List<ArrowSegment> segments = new List<ArrowSegment>();
-        Vector33 bedOffset = SceneState.GetMachine().aqqs();
+        Vector33 bedOffset = SceneState.GetMachine().GetOrigin();
         // Each distinct feed value gets one random dark colour the first time it appears and keeps
         // it for the rest of the file.
         Dictionary<float, SkiaSharp.SKColor> feedColors = new Dictionary<float, SkiaSharp.SKColor>();
@@ -273,7 +273,7 @@ internal sealed class GCodeImporter : ImportOperation
                 if (progressCount * progressStep < lineNumber)
                 {
                     progressCount++;
-                    ProgressReporter.adkf(lineNumber, lineCount, progressText);
+                    ProgressReporter.Log(lineNumber, lineCount, progressText);
                 }
             }
         }

@@ -156,21 +156,21 @@ internal sealed class GCodeWriter
         foreach (String headerLine in headerSplit)
         {
             GetHeaderLines().Add(new GcodeTemplate(headerLine));
-            ProgressReporter.adkf(lineCounter, totalLines, LocalizedStrings.riu());
+            ProgressReporter.Log(lineCounter, totalLines, LocalizedStrings.riu());
             lineCounter++;
         }
 
         foreach (String sliceLine in sliceSplit)
         {
             GetSliceLines().Add(new GcodeTemplate(sliceLine));
-            ProgressReporter.adkf(lineCounter, totalLines, LocalizedStrings.riu());
+            ProgressReporter.Log(lineCounter, totalLines, LocalizedStrings.riu());
             lineCounter++;
         }
 
         foreach (String footerLine in footerSplit)
         {
             GetFooterLines().Add(new GcodeTemplate(footerLine));
-            ProgressReporter.adkf(lineCounter, totalLines, LocalizedStrings.riu());
+            ProgressReporter.Log(lineCounter, totalLines, LocalizedStrings.riu());
             lineCounter++;
         }
         // Fails if any template in any of the three lists has mcc false or is not IsValid. This

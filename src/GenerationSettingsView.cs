@@ -142,7 +142,7 @@ internal sealed class GenerationSettingsView : IPresenter
                         // skipped.
                         foreach (ChildItem child in part.apyx())
                         {
-                            if ((object)child is Bendable bendable) { bendable.adtm(); }
+                            if ((object)child is Bendable bendable) { bendable.ClearIntersectionColors(); }
                         }
                     }
                 }

@@ -35,7 +35,7 @@ internal sealed class GraphPanel : PersistentControl
     {
         InitializeUI();
 
-        BoundingBox2 bounds = SceneState.GetMachine().aqqt();
+        BoundingBox2 bounds = SceneState.GetMachine().GetBuildBounds();
 
         heightInput.SetWidth(bounds.GetSize().dje_zQ2HGKRSG_ejd / 2);
 
@@ -542,7 +542,7 @@ internal sealed class GraphPanel : PersistentControl
             parts,
             SceneState.GetSettings().NodeLineColor);
 
-        BoundingBox2 bounds = SceneState.GetMachine().aqqt();
+        BoundingBox2 bounds = SceneState.GetMachine().GetBuildBounds();
 
         bounds.Grow(0.001F);
 

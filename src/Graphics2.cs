@@ -33,7 +33,7 @@ internal static partial class Graphics2
     public static Tessellator GetTessellator() => tessellator;
 
     /// <summary>The outline program (transform and size multiplier).</summary>
-    public static Tessellator afsv() => tessellator;
+    public static Tessellator GetOutlineShader() => tessellator;
 
     /// <summary>The support-form program.</summary>
     public static SupportFormPanel Current() => supportForm;
@@ -41,7 +41,7 @@ internal static partial class Graphics2
     public static AntiAliasingPanel GetAntiAliasing() => antiAliasing;
 
     /// <summary>The quad program of PlaneDrawer (transform, colour, textured).</summary>
-    public static RepairPanel aftd() => repairPanel;
+    public static RepairPanel GetQuadShader() => repairPanel;
 
     /// <summary>The model program (RenderedPathNode.ConfigureRenderState).</summary>
     public static RenderedPathNode GetMeshShader() => meshShader;
@@ -113,7 +113,7 @@ internal static class Graphics2ProgramExtensions
     public static void Apply(this ScaleSettingsPage program, Matrix4 transform, Vector4 color, float zoom, float scale)
         => program.ApplyScaleSettings(transform, color, zoom, scale);
 
-    public static void qck(this RepairPanel program, Matrix4 transform, Vector4 color, bool textured)
+    public static void ApplyQuadState(this RepairPanel program, Matrix4 transform, Vector4 color, bool textured)
         => program.ApplyView(transform, color, textured);
 
     public static void __na870f6c2d00bd201e232da5a(this RepairPanel program) => program.ResetState();

@@ -4,7 +4,7 @@ internal sealed class GrayTriangleIcon : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
         // 绘制像素边框背景
-        this.DrawDotGrid(Skia.SKColors.Gray, this.akek);
+        this.DrawDotGrid(Skia.SKColors.Gray, this.OutlineStrokeWidth);
 
         // 绘制箭头
         Skia.SKPoint[] skarrow = [new Skia.SKPoint(0.4f, 0.4f), new Skia.SKPoint(0.9f, 0.6f), new Skia.SKPoint(0.6f, 0.9f)];

@@ -10,7 +10,7 @@ internal sealed class GridPlacer : CanvasBase
         {
             for (float num2 = 0f; num2 < 0.9f; num2 += 0.33f)
             {
-                akfh(num, num2, 0.27f, 0.27f, ThemeConfig.GetHeaderFillColor(), false, 1f);
+                DrawRectangle(num, num2, 0.27f, 0.27f, ThemeConfig.GetHeaderFillColor(), false, 1f);
             }
         }
     }

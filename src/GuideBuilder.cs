@@ -10,16 +10,16 @@ internal sealed class GuideBuilder : CanvasBase
     {
         SkiaSharp.SKColor color = SkiaSharp.SKColors.Gray;
 
-        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 75.0f, 105.0f, 2.0f);
-        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 255.0f, 105.0f, 2.0f);
+        DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 75.0f, 105.0f, 2.0f);
+        DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 255.0f, 105.0f, 2.0f);
 
-        akfe(new[] {
+        DrawPolygon(new[] {
         new SkiaSharp.SKPoint(0.0f, 0.5f),
         new SkiaSharp.SKPoint(0.4f, 0.5f),
         new SkiaSharp.SKPoint(0.2f, 0.2f),
     }, color, false, ResourceStrings.GetString(1582508818), 1f);
 
-        akfe(new[] {
+        DrawPolygon(new[] {
         new SkiaSharp.SKPoint(0.6f, 0.5f),
         new SkiaSharp.SKPoint(1.0f, 0.5f),
         new SkiaSharp.SKPoint(0.8f, 0.8f),

@@ -2,5 +2,5 @@
 public partial struct GumballOptions
 {
     /// <summary>Sets the flags for a node of the given end kind (ApplySecondPreset).</summary>
-    public void qiu(EndKind kind) => ApplySecondPreset(kind);
+    public void ApplyEndPreset(EndKind kind) => ApplySecondPreset(kind);
 }

@@ -108,9 +108,9 @@ internal sealed partial class GumballTool
         if (dragGroup != null)
         {
             Vector3 move = GeometryMath.IntersectLines(to, new(0f, 0f, 1f), GetPivot()) - GeometryMath.IntersectLines(from, new(0f, 0f, 1f), GetPivot());
-            SceneState.pow = true;
+            SceneState.BatchUpdateActive = true;
             dragGroup.Translate(move.X, move.Y, 0f);
-            SceneState.pow = false;
+            SceneState.BatchUpdateActive = false;
         }
     }
 

@@ -620,7 +620,7 @@ internal sealed partial class GumballTool : IDisposable {
         if (!AppSettings.GetAppSettings().LimitDragToBuildPlatform || AppSettings.CountRegularModels() == 0 && AppSettings.CountEnabledCopies() == 0) {
             return;
         }
-        BoundingBox platform = AppSettings.GetSelectedMachine().apkr();
+        BoundingBox platform = AppSettings.GetSelectedMachine().GetBuildPlatformBounds();
         List<BoundingBox> list = [];
         IEnumerable<FLinkedCopy> links = AppSettings.GetEnabledCopies();
         foreach (FLinkedCopy fLinkedCopy in links) {

@@ -55,7 +55,7 @@ internal sealed class HelpGenerator : CommandBase
 
         // A configured external help target takes over, and the generated page is then not built.
         if (!string.IsNullOrEmpty(ThemeConfig.GetEmptyText()))
-            FileLauncher.agxt(ThemeConfig.GetEmptyText(), null);
+            FileLauncher.OpenFile(ThemeConfig.GetEmptyText(), null);
         else
             ShowHelp(null);
     }
@@ -98,12 +98,12 @@ internal sealed class HelpGenerator : CommandBase
                 }
                 catch (Win32Exception)
                 {
-                    FileLauncher.agxt(GetHelpFilePath(), null); // if no default browser is known, skip to showing the file directly
+                    FileLauncher.OpenFile(GetHelpFilePath(), null); // if no default browser is known, skip to showing the file directly
                 }
             }
             else
             {
-                FileLauncher.agxt(GetHelpFilePath(), null);
+                FileLauncher.OpenFile(GetHelpFilePath(), null);
             }
         }
         else

@@ -31,23 +31,12 @@ public partial class ImageHolder : GlTexture, System.IDisposable
         LoadBitmap(bitmap);
     }
 
-    public void adiy(SkiaSharp.SKBitmap bitmap)
-    {
-        LoadBitmap(bitmap);
-    }
-
-    /// <summary>Takes raw pixels of the given size and format; BGRA data is swapped to RGBA in place.</summary>
-    public void adiz(byte[] data, int width, int height, BufferFlags pixelFormat)
-    {
-        LoadRaw(data, width, height, pixelFormat);
-    }
-
-    public int adip()
+    public int GetTextureWidth()
     {
         return GetWidth();
     }
 
-    public int adir()
+    public int GetTextureHeight()
     {
         return GetHeight();
     }

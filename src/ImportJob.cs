@@ -87,9 +87,9 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		{
 			repairJob = new MeshRepairJob(this.GetContext(), null, list, false);
 			repairJob.Run(true);
-			if (repairJob.Output.wwh().agyg())
+			if (repairJob.Output.GetCommands().agyg())
 			{
-				batch.agyi(repairJob.Output.wwh().agyf);
+				batch.agyi(repairJob.Output.GetCommands().agyf);
 			}
 		}
 		if (failedFlag)

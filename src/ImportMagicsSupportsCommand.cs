@@ -47,8 +47,8 @@ internal sealed class ImportMagicsSupportsCommand : ElementBase2
                 // the values from the same confirmation.
                 this.supportsImported = true;
                 // Hands the values to the thin-support import, which the file import reads, and runs it.
-                (CommandRegistry.adkj.SupportsImported, CommandRegistry.adkj.SupportFilesSuffix, CommandRegistry.adkj.SupportFilesThickness) = (supportsImported, supportFilesSuffix, supportFilesThickness);
-                CommandRegistry.adkf.__n8eedb0eec2ff9e9ac325f17d();
+                (CommandRegistry.ThinSupportImport.SupportsImported, CommandRegistry.ThinSupportImport.SupportFilesSuffix, CommandRegistry.ThinSupportImport.SupportFilesThickness) = (supportsImported, supportFilesSuffix, supportFilesThickness);
+                CommandRegistry.ImportFile.__n8eedb0eec2ff9e9ac325f17d();
             }
         }
     }

@@ -86,7 +86,7 @@ internal abstract class ImportOperation : ContextBase {
   }
 
   public override void OnCompleted() {
-    ProgressReporter.adkf(100, 100, LocalizedStrings.LocalizedText025());
+    ProgressReporter.Log(100, 100, LocalizedStrings.LocalizedText025());
 
     if (MeshTriangles != null) {
       if (MeshTriangles.Count > 0 && HasMeshData) {
@@ -284,7 +284,7 @@ internal abstract class ImportOperation : ContextBase {
     }
 
     if (CanPromptScale && !ScalePromptDeclined) {
-      var mex = SceneState.GetMachine().aqqk();
+      var mex = SceneState.GetMachine().GetUsableSize();
       var max = obj.GetAllMeshes().First().GetBounds().GetSize();
 
       if (obj.GetAlignment() == DisplayLayer.flr_1) {
@@ -370,7 +370,7 @@ internal abstract class ImportOperation : ContextBase {
 
     switch (placement) {
       default:
-        var nobj = SceneState.GetMachine().aqpw();
+        var nobj = SceneState.GetMachine().GetNestingArea();
 
         if (placement == ImportPartPlacement.AutoArrangeBottomLeft) {
           nestOrigin = NestOrigin.LeftBottom;
@@ -456,7 +456,7 @@ internal abstract class ImportOperation : ContextBase {
       while (obj.GetIsTransforming() || obj.GetIsBusy()) {
         Thread.Sleep(100);
         DebugDraw.LogMessage("InitializeFStlToMidiPlayer");
-        ProgressReporter.adkf(100, 100, LocalizedStrings.ResourceText166());
+        ProgressReporter.Log(100, 100, LocalizedStrings.ResourceText166());
       }
 
 

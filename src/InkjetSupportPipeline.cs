@@ -340,7 +340,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
                     slice.__n07fcd0029c2e61bb96bab5c8(fstream, job);
                 }
                 // Called before savedCount is incremented, so the first saved layer reports 0.
-                ProgressReporter.adkf(savedCount, job.LayerCount, GetName());
+                ProgressReporter.Log(savedCount, job.LayerCount, GetName());
                 savedCount++;
                 processedLayerCount++;
                 CleanUpMemoryIfNeeded();

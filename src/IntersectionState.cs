@@ -58,18 +58,18 @@ internal struct IntersectionState
 public struct FloatRange
 {
     /// <summary>Lower end.</summary>
-    public float adrt;
+    public float Min;
     /// <summary>Upper end.</summary>
-    public float adru;
+    public float Max;
 
     public FloatRange(float min, float max)
     {
-        adrt = min;
-        adru = max;
+        Min = min;
+        Max = max;
     }
 
     /// <summary>True when the two intervals share at least one value.</summary>
-    public bool Overlaps(FloatRange other) { return adrt <= other.adru && other.adrt <= adru; }
+    public bool Overlaps(FloatRange other) { return Min <= other.Max && other.Min <= Max; }
 }
 
 /// <summary>A 3D point of ints (pixel coordinates plus depth in the software rasterizer).</summary>

@@ -46,7 +46,7 @@ internal sealed class IrregularNestingLayout : BackgroundJob
         // Largest footprint first.
         var footprints = toPlace.Select(part => (part, area: Footprint(part, 0f, cell, 0).Count)).OrderByDescending(p => p.area).ToList();
 
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         int done = 0;
         foreach (var (part, _) in footprints)
         {
@@ -87,7 +87,7 @@ internal sealed class IrregularNestingLayout : BackgroundJob
                 plate[placed.x + c.x, placed.y + c.y] = true;
             Place(part, placed.angle, placed.x, placed.y, placed.cells, cell);
         }
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         // Moves are committed once, after every part was placed.
         SceneState.ApplyMoveGroup(false);
         isRunning = false;

@@ -43,21 +43,21 @@ internal sealed class IsometricViewCommand : SupportOptionsBase
 		if (SceneState.GetMachine() != null)
 		{
 			SceneState.viewMode = LayoutMode.KonturOnly;
-			SceneState.ppd = 1f;
-			SceneState.ppe = 1f;
-			SceneState.ppf = SceneState.GetMachine().SizeX * 2f;
+			SceneState.fixedViewZoom = 1f;
+			SceneState.freeOrthoZoom = 1f;
+			SceneState.viewWidth2D = SceneState.GetMachine().SizeX * 2f;
 			// The default eye is (-3·SizeX, -3·SizeY, SizeZ); a 100×60×150 machine gives (-300,
 			// -180, 150).
-			SceneState.pqc = new Vector33(-3f * SceneState.GetMachine().SizeX, -3f * SceneState.GetMachine().SizeY, SceneState.GetMachine().SizeZ);
+			SceneState.cameraEye = new Vector33(-3f * SceneState.GetMachine().SizeX, -3f * SceneState.GetMachine().SizeY, SceneState.GetMachine().SizeZ);
 			if (eye.HasValue)
 			{
-				SceneState.pqc = eye.Value;
+				SceneState.cameraEye = eye.Value;
 			}
-			SceneState.pqd = Vector33.dje_zUD6HX7RF_ejd;
-			SceneState.pqe = Vector33.dje_z45KHDVGK_ejd;
+			SceneState.upVector = Vector33.dje_zUD6HX7RF_ejd;
+			SceneState.lookAtPoint = Vector33.dje_z45KHDVGK_ejd;
 			if (look.HasValue)
 			{
-				SceneState.pqe = look.Value;
+				SceneState.lookAtPoint = look.Value;
 			}
 			// Published only after every field above is assigned.
 			MessageBus.GetInstance().Publish(new OptionFlags(true, false, true, true, false, true));

@@ -7,7 +7,7 @@ internal sealed class ItemListView : SettingsPanelBase
     private IEventSource eventSource;
 
     public ItemListView(ISceneNode node)
-        : base(node, (CommandBase) CommandRegistry.adqy)
+        : base(node, (CommandBase) CommandRegistry.SliceProperties)
     {
         // Settings are loaded before the change subscription and the first refresh, so both see
         // them.

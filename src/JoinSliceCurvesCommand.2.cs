@@ -41,7 +41,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
             // merged nor added to the batch.
             if (part.qwm().Count == 1 && part.qwm().First() is CurveGroup) {
                 CurveGroup curves = (CurveGroup)part.qwm().First();
-                foreach (KeyValuePair<float, List<Vector2[]>> layer in curves.zgm()) {
+                foreach (KeyValuePair<float, List<Vector2[]>> layer in curves.GetLayers()) {
                     // The sum covers every input point, so it can be used to size the merged
                     // group.
                     pointCount += layer.Value.Sum(loop => loop.Length);
@@ -79,8 +79,8 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         }
         CurveGroup merged = new CurveGroup(pointCount);
         SlcDocument document = new SlcDocument(ResourceStrings.GetString(1582373427));
-        merged.zgn(layers);
-        merged.zgt();
+        merged.SetLayers(layers);
+        merged.ComputeBounds();
         document.qwm().Add(merged);
         document.SetObjectNames(new List<string>());
         batch.agyh(new StlItemHolder(document));

@@ -78,15 +78,15 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		}
 		// Global render settings are saved, overridden for the sliced-model pass on the first
 		// mesh, then restored after that call.
-		int num = CommandRegistry.admm.GetPreviewState();
-		CommandRegistry.admm.SetPreviewState(0);
+		int num = CommandRegistry.CriticalSurfaceView.GetPreviewState();
+		CommandRegistry.CriticalSurfaceView.SetPreviewState(0);
 		float outsideMargin = AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd;
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
 		ViewStyle renderStyle = AppSettings.RenderStyle;
 		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
 		qwm().First().Render(default(SliceHeader?), null);
 		AppSettings.RenderStyle = renderStyle;
-		CommandRegistry.admm.SetPreviewState(num);
+		CommandRegistry.CriticalSurfaceView.SetPreviewState(num);
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;
 	}
 

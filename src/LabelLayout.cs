@@ -84,7 +84,7 @@ internal static class LabelLayout
         float spacing;
         int count;
 
-        Vector2 position = line.StartNode.acgb.aszf();
+        Vector2 position = line.StartNode.NodePosition.aszf();
 
         Vector2 otherPosition;
 
@@ -97,7 +97,7 @@ internal static class LabelLayout
             {
                 if (!LabelLayout.trackPairs || !LabelLayout.handledPairs.Contains(line.Id.ToString() + EncodedStringTable.LookupString(-2032505036) + other.ToString()))
                 {
-                    otherPosition = other.StartNode.acgb.aszf();
+                    otherPosition = other.StartNode.NodePosition.aszf();
                     float distanceSquared = (position - otherPosition).asob();
                     // Squared distances avoid a square root. Lines nearer than the brace gap count
                     // as too close to brace.
@@ -224,8 +224,8 @@ internal static class LabelLayout
         {
             if (LabelLayout.activeGrid != null)
             {
-                Vector33 from = new Vector33(first.StartNode.acgb.aszf(), lowHeight);
-                Vector33 to = new Vector33(second.StartNode.acgb.aszf(), highHeight);
+                Vector33 from = new Vector33(first.StartNode.NodePosition.aszf(), lowHeight);
+                Vector33 to = new Vector33(second.StartNode.NodePosition.aszf(), highHeight);
                 // Radius is half the brace gap, e.g. width 0.6 gives 0.5.
                 skipRising = LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null);
             }
@@ -239,8 +239,8 @@ internal static class LabelLayout
         {
             if (LabelLayout.activeGrid != null)
             {
-                Vector33 from = new Vector33(first.StartNode.acgb.aszf(), highHeight);
-                Vector33 to = new Vector33(second.StartNode.acgb.aszf(), lowHeight);
+                Vector33 from = new Vector33(first.StartNode.NodePosition.aszf(), highHeight);
+                Vector33 to = new Vector33(second.StartNode.NodePosition.aszf(), lowHeight);
 
                 // On a grid hit the falling diagonal is dropped and `count` is not advanced.
                 if (LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null))
@@ -277,7 +277,7 @@ internal static class LabelLayout
     /// </summary>
     private static void GetHeightRange(NodeLine line, float minHeight, float braceSize, out float low, out float high)
     {
-        low = Math.Min(line.StartNode.acgb.dje_zQ2HGKRSG_ejd, line.EndNode.acgb.dje_zQ2HGKRSG_ejd);
+        low = Math.Min(line.StartNode.NodePosition.dje_zQ2HGKRSG_ejd, line.EndNode.NodePosition.dje_zQ2HGKRSG_ejd);
         if (low < minHeight)
         {
             low = minHeight;
@@ -286,7 +286,7 @@ internal static class LabelLayout
         {
             low = 0.5f * braceSize;
         }
-        high = Max(line.StartNode.acgb.dje_zQ2HGKRSG_ejd, line.EndNode.acgb.dje_zQ2HGKRSG_ejd) - 0.5f * braceSize;
+        high = Max(line.StartNode.NodePosition.dje_zQ2HGKRSG_ejd, line.EndNode.NodePosition.dje_zQ2HGKRSG_ejd) - 0.5f * braceSize;
         if (low > high)
         {
             low = high;

@@ -25,7 +25,7 @@ internal sealed class LayerImageFile : ShapeDataContext
     }
 
     /// <summary>Start of the layer table (the header's FileEnd).</summary>
-    public int aiop => FileEnd;
+    public int LayerTableOffset => FileEnd;
 
     public float LayerHeight => LayerHeightMm;
 

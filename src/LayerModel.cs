@@ -79,8 +79,8 @@ internal sealed class LayerModel : RasterLayer
         var reader = new System.IO.BinaryReader(stream);
         // The version comes before the record count. Deserialize writes them in the same order,
         // and both methods must keep it.
-        SetVersion(BinaryHelper.hyb(reader));
-        SetRecordCount(BinaryHelper.hyb(reader));
+        SetVersion(BinaryHelper.ReadUInt32(reader));
+        SetRecordCount(BinaryHelper.ReadUInt32(reader));
         // Each record is six bytes. Multiplying as long keeps a large uint count from wrapping.
         long bodyLength = (long)GetRecordCount() * 6;
         // On a seekable stream the length is clamped to the bytes left, so a count larger than the
@@ -103,8 +103,8 @@ internal sealed class LayerModel : RasterLayer
     public override void Deserialize(System.IO.Stream stream, ElementContext context)
     {
         var writer = new System.IO.BinaryWriter(stream);
-        BinaryHelper.hxs(writer, GetVersion());
-        BinaryHelper.hxs(writer, GetRecordCount());
+        BinaryHelper.WriteUInt32(writer, GetVersion());
+        BinaryHelper.WriteUInt32(writer, GetRecordCount());
         writer.Write(GetImageData());
         writer.Write(GetLineEnding());
     }

@@ -8,10 +8,10 @@ internal sealed class LineIcon : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        akez(new SKPoint(1f, 1f), 1.8f, SKColors.LightGray, false);
+        DrawDot(new SKPoint(1f, 1f), 1.8f, SKColors.LightGray, false);
 
-        akft(0.6f, 0.1f, 1f, 0.1f, SKColors.DarkGray, 2f);
-        akft(0.4f, 0.3f, 1f, 0.3f, SKColors.DarkGray, 2f);
+        DrawLine(0.6f, 0.1f, 1f, 0.1f, SKColors.DarkGray, 2f);
+        DrawLine(0.4f, 0.3f, 1f, 0.3f, SKColors.DarkGray, 2f);
 
     }
 }

@@ -211,7 +211,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
 
 
   private void OnMachinePanelClicked(object sender, System.EventArgs e) {
-    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    ConfigurationPanelCommand command = CommandRegistry.Configuration;
     string prefix=ResourceStrings.GetString(1582382908);
     // All three editors open with the same prefix plus the machine id and differ only in the
     // second argument.
@@ -220,21 +220,21 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
 
 
   private void OnPrintPanelClicked(object sender, System.EventArgs e) {
-    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    ConfigurationPanelCommand command = CommandRegistry.Configuration;
     string prefix=ResourceStrings.GetString(1582382908);
     command.OpenPanel(prefix+AppSettings.GetSelectedMachine().Id.ToString(),ResourceStrings.GetString(1582394668));
   }
 
 
   private void OnSupportPanelClicked(object sender, System.EventArgs e) {
-    ConfigurationPanelCommand command = CommandRegistry.adkr;
+    ConfigurationPanelCommand command = CommandRegistry.Configuration;
     string prefix=ResourceStrings.GetString(1582382908);
     command.OpenPanel(prefix+AppSettings.GetSelectedMachine().Id.ToString(),ResourceStrings.GetString(1582394837));
   }
 
 
   private void OnSdcpClicked(object sender, System.EventArgs e) {
-    CommandRegistry.adpg.__n8eedb0eec2ff9e9ac325f17d();
+    CommandRegistry.DeviceConnection.__n8eedb0eec2ff9e9ac325f17d();
   }
 
 

@@ -60,7 +60,7 @@ public partial class MainForm : Form, IItemCollection
             viewportPanel = panelToolbeltSplitContainer.Panel1;
         }
 
-        Icon = pu.iih(ThemeConfig.GetLogoBitmap());
+        Icon = pu.ToIcon(ThemeConfig.GetLogoBitmap());
         Name = ThemeConfig.GetTitleLabel();
         Text = ThemeConfig.GetTitleLabel();
         toolPanelsLayout = new TableLayoutPanel();
@@ -753,7 +753,7 @@ public partial class MainForm : Form, IItemCollection
         Text = ResourceStrings.GetString(1582514234);
         WindowState = FormWindowState.Maximized;
         FormClosing += (_, e) => {
-            if (!CommandRegistry.adkq.rcu && CommandRegistry.adkq.rcw()) {
+            if (!CommandRegistry.Exit.rcu && CommandRegistry.Exit.rcw()) {
                 e.Cancel = true;
             }
         };

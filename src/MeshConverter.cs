@@ -43,13 +43,9 @@ internal sealed class MeshConverter
 
     public void Run() => Convert();
 
-    public void ajrp() => Convert();
-
     public MeshModel GetMesh() => result ?? BuildResult();
 
     public MeshModel GetResult() => GetMesh();
-
-    public MeshModel ajrt() => GetMesh();
 
     public MeshModel CreateMesh() => GetMesh();
 

@@ -586,16 +586,16 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
             // placement.
             repaired.ApplyMatrix(original.GetActiveTransform(false));
             DocumentJob job = new DocumentJob(currentModel, new List<Mesh>() { repaired });
-            Output.wwh().agyh(job);
-            Output.wwj().Add(ResourceStrings.GetString(1582507716) + currentModel.aseg);
+            Output.GetCommands().agyh(job);
+            Output.GetLines().Add(ResourceStrings.GetString(1582507716) + currentModel.aseg);
             // Counts are compared as repaired minus original. For example, 1000 triangles repaired
             // to 1200 gives +200, and the value is negative when triangles were removed.
             int difference = repaired.CountTriangles() - original.CountTriangles();
-            Output.wwj().Add(string.Format(ResourceStrings.GetString(1582507767), original.CountTriangles(), repaired.CountTriangles(), difference.ToString(ResourceStrings.GetString(1582507652))));
+            Output.GetLines().Add(string.Format(ResourceStrings.GetString(1582507767), original.CountTriangles(), repaired.CountTriangles(), difference.ToString(ResourceStrings.GetString(1582507652))));
             difference = repaired.GetVertexCount() - original.GetVertexCount();
-            Output.wwj().Add(string.Format(ResourceStrings.GetString(1582507706), original.GetVertexCount(), repaired.GetVertexCount(), difference.ToString(ResourceStrings.GetString(1582507652))));
-            Output.wwj().Add(ResourceStrings.GetString(1582507845) + response.TimeFix.ToString() + ResourceStrings.GetString(1582507890));
-            Output.wwj().Add(ResourceStrings.GetString(1582503020));
+            Output.GetLines().Add(string.Format(ResourceStrings.GetString(1582507706), original.GetVertexCount(), repaired.GetVertexCount(), difference.ToString(ResourceStrings.GetString(1582507652))));
+            Output.GetLines().Add(ResourceStrings.GetString(1582507845) + response.TimeFix.ToString() + ResourceStrings.GetString(1582507890));
+            Output.GetLines().Add(ResourceStrings.GetString(1582503020));
         }
         finally
         {

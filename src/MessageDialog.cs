@@ -24,9 +24,9 @@ internal sealed class MessageDialog : Form
         Button scale = new Button { Text = "Scale", Location = new Point(12, 100), Width = 120 };
         Button scaleAll = new Button { Text = "Scale all", Location = new Point(150, 100), Width = 120 };
         Button keep = new Button { Text = "Don't scale", Location = new Point(288, 100), Width = 120 };
-        scale.Click += (sender, e) => Answer(ConflictChoice.aazq);
-        scaleAll.Click += (sender, e) => Answer(ConflictChoice.aazp);
-        keep.Click += (sender, e) => Answer(ConflictChoice.aazn);
+        scale.Click += (sender, e) => Answer(ConflictChoice.Scale);
+        scaleAll.Click += (sender, e) => Answer(ConflictChoice.ScaleAll);
+        keep.Click += (sender, e) => Answer(ConflictChoice.KeepSize);
         Controls.Add(label);
         Controls.Add(scale);
         Controls.Add(scaleAll);

@@ -194,7 +194,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var commandResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434203), null);
 
-        if (!commandResult.yvg())
+        if (!commandResult.GetResult())
         {
             return commandResult;
         }
@@ -212,7 +212,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
             var statusResult = await FetchStatusAsync();
 
-            if (!statusResult.yvg())
+            if (!statusResult.GetResult())
             {
                 return statusResult;
             }
@@ -237,7 +237,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var commandResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434155), null);
 
-        if (!commandResult.yvg())
+        if (!commandResult.GetResult())
         {
             return commandResult;
         }
@@ -254,7 +254,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
             var statusResult = await FetchStatusAsync();
 
-            if (!statusResult.yvg())
+            if (!statusResult.GetResult())
             {
                 return statusResult;
             }
@@ -283,7 +283,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var commandResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434075), null);
 
-        if (!commandResult.yvg())
+        if (!commandResult.GetResult())
         {
             return commandResult;
         }
@@ -298,7 +298,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
             var statusResult = await FetchStatusAsync();
 
-            if (!statusResult.yvg())
+            if (!statusResult.GetResult())
             {
                 return statusResult;
             }
@@ -318,7 +318,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
         // The preparation command always goes first. The second command depends on enabled.
         var prepareResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434140), null);
 
-        if (!prepareResult.yvg())
+        if (!prepareResult.GetResult())
         {
             return prepareResult;
         }
@@ -332,7 +332,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var commandResult = await SendCommandAsync(command, null);
 
-        if (!commandResult.yvg())
+        if (!commandResult.GetResult())
         {
             return commandResult;
         }
@@ -365,7 +365,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
         // missing.
         var selectResult = await SetTemperatureAsync(status.GetStatusMessage());
 
-        if (!selectResult.yvg())
+        if (!selectResult.GetResult())
         {
             return selectResult;
         }
@@ -374,7 +374,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
             EncodedStringTable.LookupString(-2032434361),
             EncodedStringTable.LookupString(-2032434345) + status.GetErrorCode() + EncodedStringTable.LookupString(-2032434250));
 
-        if (!printResult.yvg())
+        if (!printResult.GetResult())
         {
             return printResult;
         }
@@ -391,7 +391,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
             var statusResult = await FetchStatusAsync();
 
-            if (!statusResult.yvg())
+            if (!statusResult.GetResult())
             {
                 return statusResult;
             }
@@ -415,14 +415,14 @@ internal sealed class MiiCraftPrinter : DeviceConnector
         // Stop is sent before finish. If stop fails, finish is not sent.
         var stopResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434188), null);
 
-        if (!stopResult.yvg())
+        if (!stopResult.GetResult())
         {
             return stopResult;
         }
 
         var finishResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434236), null);
 
-        if (!finishResult.yvg())
+        if (!finishResult.GetResult())
         {
             return finishResult;
         }
@@ -521,7 +521,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var selectResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032433818), body);
 
-        if (!selectResult.yvg())
+        if (!selectResult.GetResult())
         {
             return selectResult;
         }
@@ -533,7 +533,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var listResult = await SyncClockAsync();
 
-        if (!listResult.yvg())
+        if (!listResult.GetResult())
         {
             return listResult;
         }
@@ -547,14 +547,14 @@ internal sealed class MiiCraftPrinter : DeviceConnector
                    EncodedStringTable.LookupString(-2032433913);
         var selectResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032433818), body);
 
-        if (!selectResult.yvg())
+        if (!selectResult.GetResult())
         {
             return selectResult;
         }
 
         var listResult = await SyncClockAsync();
 
-        if (!listResult.yvg())
+        if (!listResult.GetResult())
         {
             return listResult;
         }
@@ -574,14 +574,14 @@ internal sealed class MiiCraftPrinter : DeviceConnector
         var body = EncodedStringTable.LookupString(-2032434095) + fileName + EncodedStringTable.LookupString(-2032433987);
         var selectResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032434027), body);
 
-        if (!selectResult.yvg())
+        if (!selectResult.GetResult())
         {
             return selectResult;
         }
 
         var listResult = await SyncClockAsync();
 
-        if (!listResult.yvg())
+        if (!listResult.GetResult())
         {
             return listResult;
         }
@@ -622,14 +622,14 @@ internal sealed class MiiCraftPrinter : DeviceConnector
 
         var connectResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032433442), null);
 
-        if (!connectResult.yvg())
+        if (!connectResult.GetResult())
         {
             return connectResult;
         }
 
         var listResult = await SyncClockAsync();
 
-        if (!listResult.yvg())
+        if (!listResult.GetResult())
         {
             return listResult;
         }
@@ -644,7 +644,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
     {
         var disconnectResult = await SendCommandAsync(EncodedStringTable.LookupString(-2032433845), null);
 
-        if (!disconnectResult.yvg())
+        if (!disconnectResult.GetResult())
         {
             return disconnectResult;
         }
@@ -742,7 +742,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
             // though the POST succeeded.
             var statusResult = await FetchStatusAsync();
 
-            if (!statusResult.yvg())
+            if (!statusResult.GetResult())
             {
                 return statusResult;
             }

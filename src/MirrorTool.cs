@@ -152,8 +152,8 @@ internal sealed class MirrorTool : PersistentControl
         else
         {
             // pow is cleared before ApplyMoveGroup and pox only after it; keep this order.
-            SceneState.pow = true;
-            SceneState.pox = true;
+            SceneState.BatchUpdateActive = true;
+            SceneState.isMirroring = true;
             foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
             {
                 Matrix42 mirror = Matrix42.CreateScale(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
@@ -185,9 +185,9 @@ internal sealed class MirrorTool : PersistentControl
                 item.PartSupports = null;
             }
 
-            SceneState.pow = false;
+            SceneState.BatchUpdateActive = false;
             SceneState.ApplyMoveGroup(false);
-            SceneState.pox = false;
+            SceneState.isMirroring = false;
             // Triangulation is reset only after ApplyMoveGroup has run for the whole selection.
             foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
             {

@@ -112,7 +112,7 @@ internal abstract class ModelImporter : ComputeTask
     /// </summary>
     public override void OnRunFinished()
     {
-        ProgressReporter.amav(100, 100, ResourceStrings2.lva());
+        ProgressReporter.Log(100, 100, ResourceStrings2.lva());
         if (meshTriangles != null)
         {
             if (meshTriangles.Count > 0 && useImportedMeshes)
@@ -281,11 +281,11 @@ internal abstract class ModelImporter : ComputeTask
             AppSettings.UndoHistory.AddStep(commandQueue, false);
             if (AppSettings.GetAppSettings().SelectImportedObject && !replaceExisting && !AppHost.RunsInConsole)
             {
-                CommandRegistry.adli.ytw(importedObjects);
+                CommandRegistry.PartSelection.ytw(importedObjects);
             }
             else
             {
-                CommandRegistry.adle.DeselectAll(true);
+                CommandRegistry.Deselect.DeselectAll(true);
             }
             if (refreshViewAfterImport)
             {
@@ -324,7 +324,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         if (scaleOnImport && !skipScaleDecided)
         {
-            Vector3 buildVolume = AppSettings.GetSelectedMachine().apkh();
+            Vector3 buildVolume = AppSettings.GetSelectedMachine().GetUsableSize();
             // Requires a first mesh with a bounding box already set. The box is compared per axis
             // against the build volume.
             Vector3 size = a.qwm().First()
@@ -344,14 +344,14 @@ internal abstract class ModelImporter : ComputeTask
                     ConflictChoice choice = dialog.GetChoice();
                     // A choice other than aazn, aazp or aazq leaves the part unscaled, and the
                     // same question comes up again for the next part.
-                    if (choice == ConflictChoice.aazn)
+                    if (choice == ConflictChoice.KeepSize)
                     {
                         skipScaleDecided = true;
                         return false;
                     }
-                    if (choice == ConflictChoice.aazp || choice == ConflictChoice.aazq)
+                    if (choice == ConflictChoice.ScaleAll || choice == ConflictChoice.Scale)
                     {
-                        if (choice == ConflictChoice.aazp)
+                        if (choice == ConflictChoice.ScaleAll)
                         {
                             autoScaleDecided = true;
                         }
@@ -415,7 +415,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         else
         {
-            Placement bedArea = AppSettings.GetSelectedMachine().apjt();
+            Placement bedArea = AppSettings.GetSelectedMachine().GetBuildArea();
             NestOrigin origin = NestOrigin.Center;
             if (d == ImportPartPlacement.AutoArrangeBottomLeft)
             {
@@ -469,7 +469,7 @@ internal abstract class ModelImporter : ComputeTask
     /// </summary>
     public virtual void ReplaceExistingObject(RenderContext a)
     {
-        List<Guid> targetIds = CommandRegistry.adki.TargetIds;
+        List<Guid> targetIds = CommandRegistry.ReplaceCommand.TargetIds;
         RenderContext fStl = null;
         fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
         if (fStl != null)
@@ -483,7 +483,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 Thread.Sleep(100);
                 DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582409293));
-                ProgressReporter.amav(100, 100, ResourceStrings2.lof());
+                ProgressReporter.Log(100, 100, ResourceStrings2.lof());
             }
             if (fStl.qwm().Count == 1 && a.qwm().Count == 1)
             {

@@ -82,7 +82,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             cellSize = num;
             // Progress moves to 20, 40 and 60 out of 100 as each model enters the grid, mesher and
             // mesh stages, so it starts again at 20 for every model.
-            ProgressReporter.adkf(20, 100, LocalizedStrings.rgg(), model);
+            ProgressReporter.ReportStep(20, 100, LocalizedStrings.rgg(), model);
             // The wall thickness is passed as a negative value. The mesher below receives the same
             // negated value, and the two must stay equal.
             this.sdfGrid = new VoxelSdfGrid(mesh, cellSize, true, -this.wallThickness, false, true, null, null);
@@ -90,13 +90,13 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
             if (base.StopRequested) {
                 break;
             }
-            ProgressReporter.adkf(40, 100, LocalizedStrings.LocalizedText105(), model);
+            ProgressReporter.ReportStep(40, 100, LocalizedStrings.LocalizedText105(), model);
             this.mesher = new MarchingCubesMesher(this.sdfGrid, -this.wallThickness, true);
             this.mesher.Build();
             if (base.StopRequested) {
                 break;
             }
-            ProgressReporter.adkf(60, 100, LocalizedStrings.ResourceText166(), model);
+            ProgressReporter.ReportStep(60, 100, LocalizedStrings.ResourceText166(), model);
             // BakeTransform is called before simplifying and merging, so later steps work on the
             // baked geometry.
             hollow = this.mesher.BuildMesh();

@@ -241,8 +241,8 @@ internal sealed class ModelSerializerHelper
         int above = -1;
         for (int slot = length - 1; slot >= 0; slot--)
         {
-            table[slot].ahps = slotLevel[slot];
-            table[slot].ahpt = above;
+            table[slot].Level = slotLevel[slot];
+            table[slot].Above = above;
             if (slotLevel[slot] != -1)
             {
                 above = slotLevel[slot];
@@ -251,7 +251,7 @@ internal sealed class ModelSerializerHelper
         int below = -1;
         for (int slot = 0; slot < length; slot++)
         {
-            table[slot].ahpu = below;
+            table[slot].Below = below;
             if (slotLevel[slot] != -1)
             {
                 below = slotLevel[slot];

@@ -33,12 +33,12 @@ internal sealed class MoveCommand : ElementBase2
         }
         // pow is set only while the per-item offsets change, and is cleared before ApplyMoveGroup
         // runs.
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
         {
             item.AdjustOffset(true, SceneState.objectSelection.GetPivot().dje_z4YYDLJFR_ejd, SceneState.objectSelection.GetPivot().dje_zSSQQKY5C_ejd);
         }
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
     }
 }

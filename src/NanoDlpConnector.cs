@@ -43,7 +43,7 @@ internal sealed class NanoDlpConnector : DeviceConnector {
 		// Must be set before CalibrateAsync, which builds its URL from baseUrl.
 		baseUrl = address;
 		OperationResult<bool> result = await CalibrateAsync();
-		if (!result.yvg()) {
+		if (!result.GetResult()) {
 			return result;
 		}
 		// Marked connected only after the profiles have loaded.

@@ -19,7 +19,7 @@ public sealed class NativeWindowStyle
     public static void SetFlagsPreset(Control control)
     {
         bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
-        num |= bxm.adnx | bxm.adnz;
+        num |= bxm.DoubleBuffer | bxm.BorderSelect;
         SendMessage(control.Handle, 4150, 0, (int)num);
     }
 
@@ -27,8 +27,8 @@ public sealed class NativeWindowStyle
     {
         bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
         // Masking with the value's own bits clears just those flags and leaves the rest unchanged.
-        num &= ~(num & bxm.adnx);
-        num &= ~(num & bxm.adnz);
+        num &= ~(num & bxm.DoubleBuffer);
+        num &= ~(num & bxm.BorderSelect);
         SendMessage(control.Handle, 4150, 0, (int)num);
     }
 }

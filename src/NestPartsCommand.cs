@@ -9,7 +9,7 @@ using FCore.objects;
 internal sealed class NestPartsCommand : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public CommandResult jyn(LogCallback callback, NotifyHandler env, ExportOptions settings, bool pending) => StartNesting(callback, env, settings, pending);
+    public CommandResult RunNesting(LogCallback callback, NotifyHandler env, ExportOptions settings, bool pending) => StartNesting(callback, env, settings, pending);
 
     public NestPartsCommand()
         : base(ResourceStrings.GetString(1582521921))

@@ -35,7 +35,7 @@ internal sealed class NestingLayout
 		// group.
 		var volumeList = fFilter.Select( a => (float)Math.Round( a.GetAngle(), 3 ) );
 
-		SceneState.pow = true;
+		SceneState.BatchUpdateActive = true;
 
 		foreach ( var volume in volumeList.Distinct().ToList() )
 		{
@@ -100,7 +100,7 @@ internal sealed class NestingLayout
 			}
 		}
 
-		SceneState.pow = false;
+		SceneState.BatchUpdateActive = false;
 		// Moves are committed once, after every group has been placed.
 		SceneState.ApplyMoveGroup( false );
 		isRunning = false;

@@ -437,7 +437,7 @@ internal sealed class NestingTask : BackgroundTask
 
                 num++;
 
-                ProgressReporter.amav(num, count, ResourceStrings2.mbm());
+                ProgressReporter.Log(num, count, ResourceStrings2.mbm());
             }
             this.ApplyPlacements();
             // The cancel check comes after ApplyPlacements, so a cancelled level still commits

@@ -123,7 +123,7 @@ internal sealed class ObjFileImporter : ImportOperation
             if ((pininc * p) < incline)
             {
                 pininc++;
-                ProgressReporter.adkf(incline, progress, LocalizedStrings.LocalizedText1422());
+                ProgressReporter.Log(incline, progress, LocalizedStrings.LocalizedText1422());
             }
         }
         // One Triangle2 per normal, so the triangle count equals norms.Count.

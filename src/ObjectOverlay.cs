@@ -22,7 +22,7 @@ public sealed class ObjectOverlay : System.IDisposable
     private HashSet<int> collidingFaces = new HashSet<int>();
 
     /// <summary>True while the results are stale (the part changed after the last Update).</summary>
-    public bool nvw;
+    public bool IsStale;
 
     public ObjectOverlay(ObjectGroup owner)
     {
@@ -67,17 +67,17 @@ public sealed class ObjectOverlay : System.IDisposable
             }
         }
         analysed = true;
-        nvw = false;
+        IsStale = false;
     }
 
     /// <summary>Marks the results stale; they are kept until the next Update.</summary>
-    public void nxk()
+    public void MarkStale()
     {
-        nvw = true;
+        IsStale = true;
     }
 
     /// <summary>True once the part was checked.</summary>
-    public bool nwz() => analysed;
+    public bool IsAnalysed() => analysed;
 
     /// <summary>True while the part was not checked.</summary>
     public bool IsEmpty => !analysed;
@@ -89,13 +89,6 @@ public sealed class ObjectOverlay : System.IDisposable
     public int GetThirdIssueCount() => thirdIssueCount;
 
     public bool HasGeneralIssue() => generalIssue;
-
-    /// <summary>The names the print check uses for the three counts.</summary>
-    public int nxa() => GetFirstIssueCount();
-
-    public int nxc() => GetSecondIssueCount();
-
-    public int nxb() => GetThirdIssueCount();
 
     /// <summary>A copy of the results attached to another part (a clone of the owner).</summary>
     public ObjectOverlay CloneFor(ObjectGroup group)
@@ -123,7 +116,7 @@ public sealed class ObjectOverlay : System.IDisposable
             IsValid = false;
         }
         analysed = true;
-        nvw = false;
+        IsStale = false;
     }
 
     /// <summary>The names the minimum-size page uses for the three counts.</summary>

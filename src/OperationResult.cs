@@ -27,7 +27,7 @@ public sealed class OperationResult<T>
     }
 
     /// <summary>The value (default when the operation failed).</summary>
-    public T yvg()
+    public T GetResult()
     {
         return value;
     }

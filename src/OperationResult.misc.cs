@@ -2,8 +2,8 @@
 public static class OperationResultMiscExtensions
 {
     /// <summary>True when the operation failed.</summary>
-    public static bool yvi<T>(this OperationResult<T> result) => !result.IsSuccess();
+    public static bool IsFailure<T>(this OperationResult<T> result) => !result.IsSuccess();
 
     /// <summary>Shows the error of a failed operation; returns whether it succeeded.</summary>
-    public static bool yvj<T>(this OperationResult<T> result) => result.Report();
+    public static bool ReportError<T>(this OperationResult<T> result) => result.Report();
 }

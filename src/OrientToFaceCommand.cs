@@ -31,13 +31,13 @@ using FCore.objects;
                 ActionMenuItem operation = new ActionMenuItem(LocalizedStrings.LocalizedText299(), HandleFaceSelected, OnCancel, true);
                 operation.SetMessageAction(delegate(ItemSlot o)
                 {
-                    Vector33 offset = o.Source - SceneState.pqc;
+                    Vector33 offset = o.Source - SceneState.cameraEye;
                     // The preview line is a twentieth of the distance from pqc, so 100 units away
                     // gives 5. When viewMode is not default, it is pqh * 75 instead.
                     float length = offset.asyg() / 20f;
                     if (SceneState.viewMode != default)
                     {
-                        length = SceneState.pqh * 75f;
+                        length = SceneState.worldPerPixel * 75f;
                     }
 
                     Vector33 start = o.Source;
@@ -78,16 +78,16 @@ using FCore.objects;
                 AppStartup.GetMainWindow()?.lza?.gmi();
                 // pow is true only around each model change and is reset before ApplyMoveGroup,
                 // which runs after each of the two steps.
-                SceneState.pow = true;
+                SceneState.BatchUpdateActive = true;
                 model.__nbd44493068ca4b57b6e38ff6(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().GetCenter());
-                SceneState.pow = false;
+                SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
-                SceneState.pow = true;
+                SceneState.BatchUpdateActive = true;
                 // Read after the first step is applied, so the value comes from the turned model.
                 // First throws if the model has no mesh child.
                 float height = ((IEnumerable<MeshModel>)model.GetAllMeshes()).First().CreateFace(info.Id, model.Id).GetCentroid().dje_zQ2HGKRSG_ejd;
                 model.__n742004b1ab05819f059bdf2f(0f, 0f, -height);
-                SceneState.pow = false;
+                SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
             }
         }

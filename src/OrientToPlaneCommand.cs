@@ -79,13 +79,13 @@ internal sealed class OrientToPlaneCommand : ElementBase2
                 SelectionHelper.SetModeThree();
                 // pow is set only around each change and cleared before ApplyMoveGroup, so the
                 // rotation and ArrangeItems are applied as two separate moves.
-                SceneState.pow = true;
+                SceneState.BatchUpdateActive = true;
                 first.__nbd44493068ca4b57b6e38ff6(normal, new Vector33(0f, 0f, -1f), first.GetPrimaryBounds().GetCenter());
-                SceneState.pow = false;
+                SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
-                SceneState.pow = true;
+                SceneState.BatchUpdateActive = true;
                 first.ArrangeItems(0f);
-                SceneState.pow = false;
+                SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
             }
 

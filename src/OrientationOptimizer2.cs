@@ -30,7 +30,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         spacingBetweenObjects = settings.MoveToHeightAbovePlatform;
         overhangAngle = settings.CriticalBuildAngle;
         objects = settings.TargetModels;
-        printVolume = machineSettings.apkh();
+        printVolume = machineSettings.GetUsableSize();
     }
 
     protected override void __ne04cd95bd36a9583f1adfd33()
@@ -72,7 +72,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     }
                 }
             }
-            ProgressReporter.amav(0, rotations.Count, ResourceStrings2.kpf(), obj);
+            ProgressReporter.Log(0, rotations.Count, ResourceStrings2.kpf(), obj);
             // LargestFlatSurface yields exactly one candidate and skips the parallel search, so
             // the progress total set above is never stepped for it.
             if (rotateOptimization == AutoOrientateOptimization.LargestFlatSurface)
@@ -186,7 +186,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     // The counter is shared between workers. The value sent to the reporter can
                     // arrive out of order.
                     Interlocked.Add(ref progress, 1);
-                    ProgressReporter.amav(progress, candidateCount, ResourceStrings2.kpf(), obj);
+                    ProgressReporter.Log(progress, candidateCount, ResourceStrings2.kpf(), obj);
                 });
             }
             if (!failedFlag && runningFlag)
@@ -334,7 +334,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             if (num4 * num3 < num2)
             {
                 num4++;
-                ProgressReporter.amav(num4, 100, ResourceStrings2.kpf(), fstl);
+                ProgressReporter.Log(num4, 100, ResourceStrings2.kpf(), fstl);
             }
             while (queue.Count > 0)
             {
@@ -442,7 +442,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             if (num2 * resultcache < triangle)
             {
                 num2++;
-                ProgressReporter.amav(num2, 100, ResourceStrings2.kpf(), fstl);
+                ProgressReporter.Log(num2, 100, ResourceStrings2.kpf(), fstl);
             }
         }
         List<int> point = null;

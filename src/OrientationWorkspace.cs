@@ -54,12 +54,12 @@ internal sealed class OrientationWorkspace : BackgroundJob
             // The part's pose times this move is the pose the optimizer gave the mesh.
             moves.Add(new KeyValuePair<ObjectGroup, Matrix42>(part, pose.Inverted() * mesh.GetCombinedTransform()));
         }
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         foreach (KeyValuePair<ObjectGroup, Matrix42> move in moves)
         {
             move.Key.TransformAllShapes(move.Value);
         }
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         isRunning = false;
         completionCallback?.Invoke(false, null);

@@ -164,12 +164,12 @@ internal sealed class OutlineBatch : MeshBase
         {
             return;
         }
-        Graphics2.afsv().Apply(mxp, sizeMultiplier);
+        Graphics2.GetOutlineShader().Apply(mxp, sizeMultiplier);
         AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
         // Only the first Capacity vertices are drawn. Line mode pairs them 0–1, 2–3 and so on,
         // which is why vertices are always added in twos.
         AppHost.GetGlDrawSink().DrawArrays(DrawCall.Lines, 0, this.Capacity);
         AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
-        Graphics2.afsv().OnEnter();
+        Graphics2.GetOutlineShader().OnEnter();
     }
 }

@@ -5,17 +5,17 @@
 public sealed class OutlineNode
 {
     /// <summary>Position.</summary>
-    public Vector3 aktu;
+    public Vector3 Position;
 
     /// <summary>Normal.</summary>
-    public Vector3 aktv;
+    public Vector3 Normal;
 
     /// <summary>Position projected on the fitted plane.</summary>
-    public Vector3 aktw;
+    public Vector3 ProjectedPosition;
 
     /// <summary>Plane coordinates of the projected position.</summary>
-    public Vector2 aktx;
+    public Vector2 PlanePoint;
 
     /// <summary>Angle around the centroid in the plane (radians).</summary>
-    public double akty;
+    public double Angle;
 }

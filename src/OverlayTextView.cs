@@ -61,11 +61,11 @@ internal sealed class OverlayTextView : LayoutItem
         {
             print3DOverlayText = GetDefaultPrintProfileString();
         }
-        _textHardware.zuc();
-        _textHardware.zua(SceneState.GetPrintProfile());
-        _textHardware.zua(SceneState.previewBuilder);
-        _textHardware.zue(print3DOverlayText);
-        _text = _textHardware.zud();
+        _textHardware.Clear();
+        _textHardware.AddProvider(SceneState.GetPrintProfile());
+        _textHardware.AddProvider(SceneState.previewBuilder);
+        _textHardware.ProcessTemplate(print3DOverlayText);
+        _text = _textHardware.GetText();
         Process();
     }
 

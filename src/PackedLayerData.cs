@@ -84,7 +84,7 @@ internal sealed class PackedLayerData : LayerWriter
     public override byte[] Decode(SliceBase slice, byte[] buffer = null)
     {
         CxdlpFormat format = (CxdlpFormat)slice;
-        byte[] pixels = new byte[format.atyr * format.atys];
+        byte[] pixels = new byte[format.ResolutionX * format.ResolutionY];
         byte[] record = new byte[5];
         byte value = 0;
         // A trailing partial record is ignored. Columns past the width are skipped, and rows are
@@ -101,14 +101,14 @@ internal sealed class PackedLayerData : LayerWriter
             ushort startRow = (ushort)((record[0] << 8) + record[1] >> 3 & 0x1FFF);
             ushort endRow = (ushort)((record[1] << 16) + (record[2] << 8) + record[3] >> 6 & 0x1FFF);
             ushort column = (ushort)((record[3] << 8) + record[4] & 0x3FFF);
-            if (column >= format.atyr)
+            if (column >= format.ResolutionX)
             {
                 continue;
             }
 
-            for (int row = startRow; row <= endRow && row < format.atys; row++)
+            for (int row = startRow; row <= endRow && row < format.ResolutionY; row++)
             {
-                int index = column + row * format.atyr;
+                int index = column + row * format.ResolutionX;
                 pixels[index] = value;
             }
         }
@@ -124,8 +124,8 @@ internal sealed class PackedLayerData : LayerWriter
     public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice)
     {
         CxdlpFormat format = (CxdlpFormat)slice;
-        int width = format.atyr;
-        int height = format.atys;
+        int width = format.ResolutionX;
+        int height = format.ResolutionY;
         List<byte> data = new List<byte>();
         uint count = 0u;
         byte[] record = new byte[6];

@@ -161,7 +161,7 @@ internal sealed class PageDescriptor : ILayerData
 		{
 			foreach (ExposureInfo item in GetLayers())
 			{
-				if (!item.qct)
+				if (!item.IsApplied)
 				{
 					continue;
 				}

@@ -215,12 +215,12 @@ internal sealed class ParameterPage : PersistentControl
         if (SceneState.HasNonDefaultTool())
         {
             SceneState.ppa = false;
-            SceneState.poz = true;
+            SceneState.isPickPass = true;
         }
         else
         {
             SceneState.ppa = triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0;
-            SceneState.poz = !SceneState.ppa;
+            SceneState.isPickPass = !SceneState.ppa;
         }
         // The inputs are enabled only when objects or faces are selected and no tool is active.
         bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0) && !SceneState.HasNonDefaultTool();
@@ -230,13 +230,13 @@ internal sealed class ParameterPage : PersistentControl
         // has no effect.
         if (offsetCheckBox.__ndc79fa97a52efe56bfe026c7())
         {
-            SceneState.ppb = offsetInput.GetWidth();
+            SceneState.shaderOffset = offsetInput.GetWidth();
         }
         else
         {
-            SceneState.ppb = 0f;
+            SceneState.shaderOffset = 0f;
         }
-        SceneState.ppc = spacingInput.GetWidth();
+        SceneState.shaderSpacing = spacingInput.GetWidth();
         isCollapsed = false;
         MessageBus.GetInstance().Publish(new OptionFlags());
     }
@@ -244,7 +244,7 @@ internal sealed class ParameterPage : PersistentControl
     public override void Dispose()
     {
         // Both flags are cleared so they do not stay set after the panel is gone.
-        SceneState.poz = false;
+        SceneState.isPickPass = false;
         SceneState.ppa = false;
         AppStartup.GetMainWindow().lza.gmf();
         AppStartup.GetMainWindow().lza.gly();

@@ -12,31 +12,31 @@ sealed class PathShapePainter : CanvasBase {
                 var fill = true;
                 var caption = ResourceStrings.GetString(1582529214);
                 var weight = 1f;
-                akfe(points, color, fill, caption, weight);
+                DrawPolygon(points, color, fill, caption, weight);
                 var points1 = new SkiaSharp.SKPoint[3] { new SkiaSharp.SKPoint(0f, 0f), new SkiaSharp.SKPoint(0.8f, 0.3f), new SkiaSharp.SKPoint(0.3f, 0.6f) };
                 var color1 = ThemeConfig.GetAccentFillColor();
                 var fill1 = true;
                 var caption1 = ResourceStrings.GetString(1582529214);
                 var weight1 = 1f;
-                akfe(points1, color1, fill1, caption1, weight1);
+                DrawPolygon(points1, color1, fill1, caption1, weight1);
                 var points2 = new SkiaSharp.SKPoint[3] { new SkiaSharp.SKPoint(0f, 0f), new SkiaSharp.SKPoint(0.3f, 0.6f), new SkiaSharp.SKPoint(0f, 1f) };
                 var color2 = ThemeConfig.GetAccentFillColor();
                 var fill2 = true;
                 var caption2 = ResourceStrings.GetString(1582529214);
                 var weight2 = 1f;
-                akfe(points2, color2, fill2, caption2, weight2);
+                DrawPolygon(points2, color2, fill2, caption2, weight2);
                 // This triangle closes the lower-left part that the fan from (0,0) does not reach.
                 var points3 = new SkiaSharp.SKPoint[3] { new SkiaSharp.SKPoint(0f, 1f), new SkiaSharp.SKPoint(0.3f, 0.6f), new SkiaSharp.SKPoint(0.3f, 1f) };
                 var color3 = ThemeConfig.GetAccentFillColor();
                 var fill3 = true;
                 var caption3 = ResourceStrings.GetString(1582529214);
                 var weight3 = 1f;
-                akfe(points3, color3, fill3, caption3, weight3);
+                DrawPolygon(points3, color3, fill3, caption3, weight3);
                 // The lines are drawn after the fills so they sit on top. Together they trace the
                 // right-hand boundary from (0.8,0) down to (0.3,1).
-                akft(0.8f, 0f, 0.8f, 0.3f, SkiaSharp.SKColors.Red, 2f);
-                akft(0.3f, 0.6f, 0.8f, 0.3f, SkiaSharp.SKColors.Red, 2f);
-                akft(0.3f, 0.6f, 0.3f, 1f, SkiaSharp.SKColors.Red, 2f);
+                DrawLine(0.8f, 0f, 0.8f, 0.3f, SkiaSharp.SKColors.Red, 2f);
+                DrawLine(0.3f, 0.6f, 0.8f, 0.3f, SkiaSharp.SKColors.Red, 2f);
+                DrawLine(0.3f, 0.6f, 0.3f, 1f, SkiaSharp.SKColors.Red, 2f);
             }
         }
     }

@@ -196,9 +196,9 @@ internal sealed class PickCommand : ElementBase2
                     // call always comes last.
                     AppStartup.GetMainWindow().lza.ghb.ForEach(delegate (cyv other)
                     {
-                        other.anpq(false);
+                        other.SetActive(false);
                     });
-                    picked.anpq(true);
+                    picked.SetActive(true);
                     SceneState.objectSelection.CommitSelection();
                 }
             }

@@ -96,7 +96,7 @@ internal sealed class PixelGridImage : ImageHolder
 			SetWidth(SceneState.Zoom * 25f);
 		}
 
-		SetHeight(GetWidth() * adir() / adip());
+		SetHeight(GetWidth() * GetTextureHeight() / GetTextureWidth());
 
 		// Height is the extent along X before rotation. A ±90° turn moves it onto Y, so the 80%
 		// limit then uses SizeY. A label over the limit is not drawn at all.

@@ -82,10 +82,10 @@ internal sealed class PixelGridTool : ElementBase2
         Vector33 corner = NearestGridCorner(obj, start, info.Id);
         AppStartup.GetMainWindow()?.lza?.gmi();
         Vector33 snapped = SnapToGrid(corner, null);
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         // Moves only in X and Y. Z stays as it is.
         obj.Translate(snapped.dje_z4YYDLJFR_ejd - corner.dje_z4YYDLJFR_ejd, snapped.dje_zSSQQKY5C_ejd - corner.dje_zSSQQKY5C_ejd, 0f);
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         // Both this method and OnAlignmentEnd clear the flag, so only the first to run refreshes.
         if (gridShownTemporarily)
@@ -145,12 +145,12 @@ internal sealed class PixelGridTool : ElementBase2
             {
                 // pow is true only around Translate and is cleared before ApplyMoveGroup. Keep
                 // this order.
-                SceneState.pow = true;
+                SceneState.BatchUpdateActive = true;
             }
             translate(offset.dje_z4YYDLJFR_ejd, offset.dje_zSSQQKY5C_ejd, 0f);
             if (recordMove)
             {
-                SceneState.pow = false;
+                SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
             }
         }
@@ -158,7 +158,7 @@ internal sealed class PixelGridTool : ElementBase2
 
     public static Vector33 SnapToGrid(Vector33 point, int? step)
     {
-        Vector2 pixelSize = SceneState.GetMachine().aqpq();
+        Vector2 pixelSize = SceneState.GetMachine().GetPixelPitch();
         int num = SceneOverlay.pixelGridStep;
         if (step.HasValue)
         {

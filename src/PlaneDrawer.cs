@@ -59,9 +59,9 @@ internal sealed class PlaneDrawer : MeshBase
 
         // Passes opaque black with the flag off. DrawWithColor passes the caller's color with the
         // flag on.
-        Graphics2.aftd().qck(transform, new Vector4(0f, 0f, 0f, 1f), false);
+        Graphics2.GetQuadShader().ApplyQuadState(transform, new Vector4(0f, 0f, 0f, 1f), false);
         this.PopTransform();
-        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
     }
 
     public void DrawWithColor(Matrix4 transform, Vector4 color)
@@ -69,9 +69,9 @@ internal sealed class PlaneDrawer : MeshBase
         if (!this.UpdateIfNeeded())
             return;
 
-        Graphics2.aftd().qck(transform, color, true);
+        Graphics2.GetQuadShader().ApplyQuadState(transform, color, true);
         this.PopTransform();
-        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
     }
 
     public void DrawAt(float scaleX, float scaleY, float x, float y, float z)
@@ -100,17 +100,17 @@ internal sealed class PlaneDrawer : MeshBase
     public static void DrawSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal)
     {
         var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
-        Graphics2.aftd().qck(transform, new Vector4(1f, 1f, 1f, 1f), false);
+        Graphics2.GetQuadShader().ApplyQuadState(transform, new Vector4(1f, 1f, 1f, 1f), false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
-        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
     }
 
     public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color)
     {
         var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
-        Graphics2.aftd().qck(transform, color, true);
+        Graphics2.GetQuadShader().ApplyQuadState(transform, color, true);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
-        Graphics2.aftd().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
     }
 
     public static void DrawSpriteLayer(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer)

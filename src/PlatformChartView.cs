@@ -16,7 +16,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	/// </summary>
 	/// <param name="owner">Owner node.</param>
 	public PlatformChartView( ISceneNode owner )
-		: base( owner, CommandRegistry.adog )
+		: base( owner, CommandRegistry.PlatformClosure )
 	{
 		LoadSettings();
 		// Both bus message types trigger a redraw, so the preview follows scene changes while the

@@ -7,8 +7,8 @@ internal sealed class PolygonShape : CanvasBase
 	{
 		// Draws a U-shaped outline with a filled bar across its opening; all coordinates lie in
 		// the unit square.
-		akfh(0.1f, 0.5f, 0.8f, 0.4f, SKColors.Gray, false, 1f);
-		akfe(new SKPoint[8]
+		DrawRectangle(0.1f, 0.5f, 0.8f, 0.4f, SKColors.Gray, false, 1f);
+		DrawPolygon(new SKPoint[8]
 		{
 			new SKPoint(0f, 0f),
 			new SKPoint(0.2f, 0f),

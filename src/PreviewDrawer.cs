@@ -8,10 +8,10 @@ internal sealed class PreviewDrawer : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        akfu(0.1f, 0.1f, 0.8f, 0.1f, aken(), akek);
-        akfu(0.1f, 0.1f, 0.1f, 0.7f, aken(), akek);
-        akfu(0.8f, 0.1f, 0.8f, 0.7f, aken(), akek);
-        akfu(0.1f, 0.7f, 0.8f, 0.7f, aken(), akek);
+        DrawDashedLine(0.1f, 0.1f, 0.8f, 0.1f, ForegroundColor(), OutlineStrokeWidth);
+        DrawDashedLine(0.1f, 0.1f, 0.1f, 0.7f, ForegroundColor(), OutlineStrokeWidth);
+        DrawDashedLine(0.8f, 0.1f, 0.8f, 0.7f, ForegroundColor(), OutlineStrokeWidth);
+        DrawDashedLine(0.1f, 0.7f, 0.8f, 0.7f, ForegroundColor(), OutlineStrokeWidth);
         SKPoint[] points = new SKPoint[]
         {
             new SKPoint(0.4f, 0.4f),
@@ -20,8 +20,8 @@ internal sealed class PreviewDrawer : CanvasBase
         };
 
         // The black square is drawn first so that the smaller white one lands on top of it.
-        akft(0.7f, 0.7f, 1f, 1f, SKColors.Black, 3f);
-        akfe(points, SKColors.White, true, ResourceStrings.GetString(1582528879), 1f);
-        akft(0.7f, 0.7f, 0.95f, 0.95f, SKColors.White, 2f);
+        DrawLine(0.7f, 0.7f, 1f, 1f, SKColors.Black, 3f);
+        DrawPolygon(points, SKColors.White, true, ResourceStrings.GetString(1582528879), 1f);
+        DrawLine(0.7f, 0.7f, 0.95f, 0.95f, SKColors.White, 2f);
     }
 }

@@ -12,7 +12,7 @@ internal sealed class PreviewPolylinePainter : CanvasBase
         // below is never also drawn.
         if (AppHost.HasWindows)
         {
-            this.akfe(new SKPoint[]
+            this.DrawPolygon(new SKPoint[]
             {
                 new SKPoint(0.1f, 0.45f),
                 new SKPoint(0.2f, 0.35f),
@@ -23,7 +23,7 @@ internal sealed class PreviewPolylinePainter : CanvasBase
             }, SKColors.Green, false, ResourceStrings.GetString(1582529214), 1f);
             return;
         }
-        this.akfe(new SKPoint[]
+        this.DrawPolygon(new SKPoint[]
         {
             new SKPoint(0.1f, 0.4f),
             new SKPoint(0.4f, 0.6f),

@@ -117,10 +117,10 @@ internal static class PrintProfileRules
     public static void ApplyPriceFormula(Machine machine, PrintProfile profile, ReportBuilder builder)
 	{
 		if (profile.OverridePrice && !string.IsNullOrEmpty(profile.PriceFormula))
-			builder.zuk(profile.PriceFormula);
+			builder.SetExpression(profile.PriceFormula);
 
 		else if (!string.IsNullOrEmpty(machine.DisplayPriceFormula))
-			builder.zuk(machine.DisplayPriceFormula);
+			builder.SetExpression(machine.DisplayPriceFormula);
 	}
 
 	public static float ComputeCost(Machine machine, PrintProfile profile, PreviewBuilder preview, ReportBuilder builder)
@@ -144,13 +144,13 @@ internal static class PrintProfileRules
 
 		// Any non-empty string from zuk falls back to the base price. Only an empty result reaches
 		// zuj.
-		if (!string.IsNullOrEmpty(builder.zuk(tex)))
+		if (!string.IsNullOrEmpty(builder.SetExpression(tex)))
 			return price;
 
-		builder.zua(profile);
-		builder.zua(preview);
+		builder.AddProvider(profile);
+		builder.AddProvider(preview);
 
 		// The zuj result replaces the base price.
-		return builder.zuj();
+		return builder.Evaluate();
 	}
 }

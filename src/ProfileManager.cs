@@ -478,7 +478,7 @@ internal sealed class ProfileManager
             }
             // The value is treated as a percentage of 100, and the cast truncates it, so 42.7 is
             // shown as 42.
-            ProgressReporter.adkf((int)value, 100, action);
+            ProgressReporter.Log((int)value, 100, action);
         }
 
         internal void OnBuildEnded(object sender, Axtra3D.Bridge.SDK.BuildEndedEventArgs e)

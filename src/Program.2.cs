@@ -259,7 +259,7 @@ internal sealed class SliceSettingsPanel : IPresenter
             __n3e2b1432df9f91725a12a5ac();
             // Anything other than BackgroundWorkStarted means no job runs, so the panel is reset
             // here and OnJobFinished will not follow.
-            if (CommandRegistry.adou.StartConversion(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.SliceCurvesToMesh.StartConversion(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
             {
                 __ndd03df2bf453e731755a5c0e(null);
                 return;

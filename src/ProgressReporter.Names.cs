@@ -8,13 +8,7 @@ internal static partial class ProgressReporter
 
     public static void Report(int current, int total, string message, string name) => Log(current, total, message, name);
 
-    public static void adkf(int current, int total, string message) => Log(current, total, message);
-
-    public static void adkf(int current, int total, string message, FCore.objects.ObjectGroup group) => Log(current, total, message, group?.Name);
-
-    public static void amav(int current, int total, string message) => Log(current, total, message);
-
-    public static void amav(int current, int total, string message, RenderContext model) => Log(current, total, message, model);
+    public static void ReportStep(int current, int total, string message, FCore.objects.ObjectGroup group) => Log(current, total, message, group?.Name);
 
     public static void ReportProgress(int current, int total, string message) => Log(current, total, message);
 

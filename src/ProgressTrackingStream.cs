@@ -173,7 +173,7 @@ internal sealed class ProgressTrackingStream : Stream
             // ReportedPercent only ever rises, so each whole percent is reported at most once;
             // reset it to 0 before another pass.
             ReportedPercent = progress;
-            ProgressReporter.adkf(progress, 100, LocalizedStrings.LocalizedText026());
+            ProgressReporter.Log(progress, 100, LocalizedStrings.LocalizedText026());
         }
         return c;
     }
@@ -196,7 +196,7 @@ internal sealed class ProgressTrackingStream : Stream
         if (progress > ReportedPercent)
         {
             ReportedPercent = progress;
-            ProgressReporter.adkf(progress, 100, LocalizedStrings.LocalizedText2412());
+            ProgressReporter.Log(progress, 100, LocalizedStrings.LocalizedText2412());
         }
     }
 }

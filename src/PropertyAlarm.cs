@@ -5,11 +5,11 @@ internal sealed class SkiaOverlay : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SkiaSharp.SKColor skColor = aken();
+        SkiaSharp.SKColor skColor = ForegroundColor();
         // Draws two strokes of width 2 in the same colour, the second with its first two arguments
         // swapped and its bool set to false.
-        akfh(0.2f, 0f, 0.6f, 0.8f, skColor, true, 2f);
-        akfh(0f, 0.2f, 0.6f, 0.8f, skColor, false, 2f);
+        DrawRectangle(0.2f, 0f, 0.6f, 0.8f, skColor, true, 2f);
+        DrawRectangle(0f, 0.2f, 0.6f, 0.8f, skColor, false, 2f);
     }
 }
 /// <summary>

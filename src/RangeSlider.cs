@@ -891,7 +891,7 @@ internal sealed class RangeSlider : LayoutItem {
 		SKBitmap image = SceneState.GetSlicer().__n5a36e9268d21303390cdece7((int)trackWidth, (int)trackHeight, SKColors.LightGray);
 		if (trackImage != null)
 		{
-			trackImage.adiy(image);
+			trackImage.LoadBitmap(image);
 		}
 		else
 		{
@@ -905,7 +905,7 @@ internal sealed class RangeSlider : LayoutItem {
 		if (rotateIcon != null)
 		{
 			SKBitmap image = IconCache.GetIcon(typeof(TriangleMarkerPainter), GetTitleHeight());
-			rotateIcon.adiy(image);
+			rotateIcon.LoadBitmap(image);
 		}
 		else
 		{
@@ -914,7 +914,7 @@ internal sealed class RangeSlider : LayoutItem {
 		}
 		if (stopIcon != null)
 		{
-			stopIcon.adiy(IconCache.GetIcon(typeof(FigureRenderer), GetTitleHeight()));
+			stopIcon.LoadBitmap(IconCache.GetIcon(typeof(FigureRenderer), GetTitleHeight()));
 			return;
 		}
 		SKBitmap image3 = IconCache.GetIcon(typeof(FigureRenderer), (int?)GetTitleHeight());
@@ -925,7 +925,7 @@ internal sealed class RangeSlider : LayoutItem {
 	{
 		if (lowerLabelImage != null)
 		{
-			lowerLabelImage.adiy(RenderLabel(upper: false));
+			lowerLabelImage.LoadBitmap(RenderLabel(upper: false));
 		}
 		else
 		{
@@ -934,7 +934,7 @@ internal sealed class RangeSlider : LayoutItem {
 		}
 		if (upperLabelImage != null)
 		{
-			upperLabelImage.adiy(RenderLabel(upper: true));
+			upperLabelImage.LoadBitmap(RenderLabel(upper: true));
 		}
 		else
 		{

@@ -19,7 +19,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 	/// refresh sees current values.
 	/// </summary>
 	public RenderSettingsPanel(ISceneNode node)
-		: base(node, CommandRegistry.adnm)
+		: base(node, CommandRegistry.Mirror)
 	{
 		LoadSettings();
 		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
@@ -129,7 +129,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				{
 					if (child is Bendable)
 					{
-						((Bendable)child).adum();
+						((Bendable)child).RefreshNodeLoads();
 					}
 				}
 				copy.apyk = null;

@@ -9,9 +9,9 @@ public sealed class RepairLog
     private readonly SupportBatch commands = new SupportBatch();
     private readonly List<string> lines = new List<string>();
 
-    public SupportBatch wwh() => commands;
+    public SupportBatch GetCommands() => commands;
 
-    public List<string> wwj() => lines;
+    public List<string> GetLines() => lines;
 
     public override string ToString() => string.Join(System.Environment.NewLine, lines);
 }

@@ -160,7 +160,7 @@ internal sealed class TriangleOverlayRenderer : CanvasBase
 	{
 		// The label covers the whole 0 to 1 area and is drawn first, so the rectangle and triangle
 		// land on top of it.
-		DrawLabel(ForegroundColor(), akeh, 0f, 0f, 1f, false);
+		DrawLabel(ForegroundColor(), Name, 0f, 0f, 1f, false);
 		DrawRectangle(0.1f, 0.8f, 0.8f, 0.1f, ForegroundColor(), false, 1f);
 		DrawPolygon([
 			new SkiaSharp.SKPoint(0.45f, 0.45f),

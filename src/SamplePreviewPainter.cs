@@ -8,10 +8,10 @@ internal sealed class SamplePreviewPainter : CanvasBase
 {
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        this.akfh(0.1f, 0.5f, 0.8f, 0.4f, SKColors.Orange, false, 1f);
+        this.DrawRectangle(0.1f, 0.5f, 0.8f, 0.4f, SKColors.Orange, false, 1f);
         // An eight-point outline using fractions of the canvas: two posts of width 0.2 joined by a
         // bar along y 0.8 to 1.
-        this.akfe(new SKPoint[]
+        this.DrawPolygon(new SKPoint[]
         {
             new SKPoint(0f, 0f),
             new SKPoint(0.2f, 0f),

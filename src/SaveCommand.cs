@@ -19,7 +19,7 @@ internal sealed class SaveCommand2 : CommandBase {
 	}
 
 	// Names the registry's callers use: the open's save first (CommandRegistry.adkn.qnz), the new document's (CommandRegistry.SaveCommand.Execute).
-	public void qnz(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
+	public void SaveWithFlags(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
 	public void Execute(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
 
 	/// <summary>

@@ -166,7 +166,7 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
         {
             foreach (ByteWriterBase item in Layers())
             {
-                if (item.ageb)
+                if (item.WorksRowByRow)
                 {
                     // Active layers draw into rowValues before conversion, so they also reach rows
                     // written as padding.

@@ -9,24 +9,24 @@ internal static partial class SceneState
     // ---- The five change flags (AppSettings vfz, vga, vgb, vgc, vgd) ----
 
     /// <summary>Set around a batch of moves or rotations so each single change skips its refresh.</summary>
-    public static ref bool pow => ref featureFlag1;
+    public static ref bool BatchUpdateActive => ref featureFlag1;
     public static ref bool isBatchUpdate => ref featureFlag1;
     public static ref bool SuppressUpdates => ref featureFlag1;
     public static ref bool suspendRedraw => ref featureFlag1;
     public static ref bool isTransformPreview => ref featureFlag1;
 
     /// <summary>Set while a mirror pass runs; cleared only after the move group is applied.</summary>
-    public static ref bool pox => ref featureFlag2;
+    public static ref bool isMirroring => ref featureFlag2;
 
     /// <summary>Hides attachments and overlays of meshes and zeroes the clip plane's normal.</summary>
-    public static ref bool poy => ref featureFlag3;
+    public static ref bool hideAttachments => ref featureFlag3;
     public static ref bool hideOverlays => ref featureFlag3;
 
     /// <summary>
     /// The fourth flag is isBusyFlag: set during the pick pass (RenderTarget, like RenderBuffer sets
     /// AppSettings.IsDrainEnabled) and by the face-selection page; forces shading 0.
     /// </summary>
-    public static ref bool poz => ref isBusyFlag;
+    public static ref bool isPickPass => ref isBusyFlag;
     public static ref bool ToggleValue => ref isBusyFlag;
 
     /// <summary>The fifth flag is isReady (with isBusyFlag it stops mesh overlays, like IsMultiMaterial).</summary>
@@ -35,54 +35,54 @@ internal static partial class SceneState
     // ---- The five draw floats ----
 
     /// <summary>The offset value the parameter page hands to the shader (0 while unchecked).</summary>
-    public static ref float ppb => ref tolerance;
+    public static ref float shaderOffset => ref tolerance;
     public static ref float FirstCount => ref tolerance;
 
     /// <summary>The spacing value the parameter page hands to the shader.</summary>
-    public static ref float ppc => ref floorOffset;
+    public static ref float shaderSpacing => ref floorOffset;
     public static ref float SecondCount => ref floorOffset;
 
     /// <summary>Zoom of the fixed (2D) views: they show 1.5 machine widths at 1.</summary>
-    public static ref float ppd => ref renderScale;
+    public static ref float fixedViewZoom => ref renderScale;
     public static ref float zoom2D => ref renderScale;
     public static ref float zoom => ref renderScale;
     public static ref float orthoZoom => ref renderScale;
 
     /// <summary>Zoom of the free orthographic view: it shows 2 machine widths at 1.</summary>
-    public static ref float ppe => ref textScale;
+    public static ref float freeOrthoZoom => ref textScale;
     public static ref float zoomOrtho => ref textScale;
     public static ref float zoomTarget => ref textScale;
     public static ref float topZoom => ref textScale;
 
     /// <summary>Width in world units the 2D views show at zoom 1.</summary>
-    public static ref float ppf => ref viewDistance;
+    public static ref float viewWidth2D => ref viewDistance;
     public static ref float viewSize => ref viewDistance;
 
     // ---- Camera (AppSettings vhd..vhi) ----
 
     /// <summary>Eye position.</summary>
-    public static ref Vector33 pqc => ref pickPosition;
+    public static ref Vector33 cameraEye => ref pickPosition;
     public static ref Vector33 cameraPosition => ref pickPosition;
     public static ref Vector33 CameraPosition => ref pickPosition;
     public static ref Vector33 eyePosition => ref pickPosition;
 
     /// <summary>Camera up vector.</summary>
-    public static ref Vector33 pqd => ref pickPositionDown;
+    public static ref Vector33 upVector => ref pickPositionDown;
     public static ref Vector33 cameraUp => ref pickPositionDown;
 
     /// <summary>Point the camera looks at.</summary>
-    public static ref Vector33 pqe => ref pickOrigin;
+    public static ref Vector33 lookAtPoint => ref pickOrigin;
     public static ref Vector33 cameraTarget => ref pickOrigin;
     public static ref Vector33 targetPosition => ref pickOrigin;
 
     public static ref Vector33 viewVector => ref pickDelta;
 
     /// <summary>pqf made unit length (UpdateMoveDelta sets both); its Z compares the eye height against the target.</summary>
-    public static ref Vector33 pqg => ref pickDirection;
+    public static ref Vector33 unitViewDirection => ref pickDirection;
     public static ref Vector33 viewDirection => ref pickDirection;
 
     /// <summary>World units per screen pixel.</summary>
-    public static ref float pqh => ref zoomStep;
+    public static ref float worldPerPixel => ref zoomStep;
     public static ref float pixelSize => ref zoomStep;
     public static ref float pixelToWorld => ref zoomStep;
     public static ref float Zoom => ref zoomStep;

@@ -1533,23 +1533,23 @@ internal static partial class SceneState
                 belowPlateCount++;
                 belowPlateNames = belowPlateNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
-            if (part.GetAlignment() == DisplayLayer.Single && part.overlay != null && part.overlay.nwz() && !part.overlay.nvw)
+            if (part.GetAlignment() == DisplayLayer.Single && part.overlay != null && part.overlay.IsAnalysed() && !part.overlay.IsStale)
             {
                 // supportVolumeTotal and extraCount add up the per-part numbers. warnCount adds
                 // one per part that has warnings.
-                int supportCount = part.overlay.nxa();
+                int supportCount = part.overlay.GetFirstIssueCount();
                 if (supportCount > 0)
                 {
                     supportVolumeTotal += supportCount;
                     supportNames = supportNames + part.Label + EncodedStringTable.LookupString(-2032513939) + supportCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032495304() + EncodedStringTable.LookupString(-2032509674);
                 }
-                int extra = part.overlay.nxc();
+                int extra = part.overlay.GetSecondIssueCount();
                 if (extra > 0)
                 {
                     extraCount += extra;
                     extraNames = extraNames + part.Label + EncodedStringTable.LookupString(-2032513939) + extra.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText237() + EncodedStringTable.LookupString(-2032509674);
                 }
-                int warnings = part.overlay.nxb();
+                int warnings = part.overlay.GetThirdIssueCount();
                 if (warnings > 0)
                 {
                     warnCount++;
@@ -1910,9 +1910,9 @@ internal static partial class SceneState
     {
         // Created only when missing. ResetMaterialSets nulls both so the next call rebuilds them.
         if (primaryMaterialSet == null)
-            primaryMaterialSet = new ReportBuilder(ReportBuilder.zts.ToArray());
+            primaryMaterialSet = new ReportBuilder(ReportBuilder.SourceTypes.ToArray());
         if (secondaryMaterialSet == null)
-            secondaryMaterialSet = new ReportBuilder(ReportBuilder.zts.ToArray());
+            secondaryMaterialSet = new ReportBuilder(ReportBuilder.SourceTypes.ToArray());
     }
 
     public static void ResetMaterialSets()

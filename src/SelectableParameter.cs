@@ -6,26 +6,26 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class SelectableParameter
 {
-	private string jhu;
+	private string inputType;
 
-	private int jhv;
+	private int currentChoice;
 
-	private int jhw;
+	private int defaultChoice;
 
-	private string jhx;
+	private string tooltipText;
 
-	private string jhy;
+	private string displayName;
 
-	private bool jhz;
+	private bool isVisible;
 
-	private bool jia;
+	private bool isEnabled;
 
 	/// <summary>
 	/// Both lists start null, and nothing keeps showlist and valuelist the same length.
 	/// </summary>
-	private List<object> jib;
+	private List<object> displayItems;
 
-	private List<object> jic;
+	private List<object> valueItems;
 
 	/// <summary>
 	/// 文本框类型
@@ -34,11 +34,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhu;
+			return inputType;
 		}
 		set
 		{
-			jhu = value;
+			inputType = value;
 		}
 	}
 
@@ -49,11 +49,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhv;
+			return currentChoice;
 		}
 		set
 		{
-			jhv = value;
+			currentChoice = value;
 		}
 	}
 
@@ -64,11 +64,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhw;
+			return defaultChoice;
 		}
 		set
 		{
-			jhw = value;
+			defaultChoice = value;
 		}
 	}
 
@@ -79,11 +79,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhx;
+			return tooltipText;
 		}
 		set
 		{
-			jhx = value;
+			tooltipText = value;
 		}
 	}
 
@@ -94,11 +94,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhy;
+			return displayName;
 		}
 		set
 		{
-			jhy = value;
+			displayName = value;
 		}
 	}
 
@@ -109,11 +109,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jhz;
+			return isVisible;
 		}
 		set
 		{
-			jhz = value;
+			isVisible = value;
 		}
 	}
 
@@ -124,11 +124,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jia;
+			return isEnabled;
 		}
 		set
 		{
-			jia = value;
+			isEnabled = value;
 		}
 	}
 
@@ -139,11 +139,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jib;
+			return displayItems;
 		}
 		set
 		{
-			jib = value;
+			displayItems = value;
 		}
 	}
 
@@ -154,11 +154,11 @@ internal sealed class SelectableParameter
 	{
 		get
 		{
-			return jic;
+			return valueItems;
 		}
 		set
 		{
-			jic = value;
+			valueItems = value;
 		}
 	}
 }

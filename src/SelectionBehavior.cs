@@ -29,7 +29,7 @@ internal sealed class SelectionBehavior : ScreenBase
         cyv node = AppStartup.GetMainWindow().lza.ghb.Where(filter).FirstOrDefault<cyv>();
         if (node != null)
         {
-            SceneState.objectSelection.SetPivotPoint(node.anpg);
+            SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
             SceneState.objectSelection.VisibleHandles.qir(true);
             SceneState.objectSelection.VisibleHandles.qiw(false);
             SceneState.objectSelection.VisibleHandles.qil = false;
@@ -49,7 +49,7 @@ internal sealed class SelectionBehavior : ScreenBase
         cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
         if (node != null)
         {
-            SceneState.objectSelection.SetPivotPoint(node.anpg);
+            SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
             SceneState.undoHistory.RunStep(new EventBinding(node, SceneState.objectSelection.PendingTransform.ExtractTranslation()), false);
         }
     }
@@ -72,8 +72,8 @@ internal sealed class SelectionBehavior : ScreenBase
             cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
             if (node != null)
             {
-                node.anpg += offsetState.Offset;
-                node.anph += offsetState.Offset;
+                node.AnchorPoint += offsetState.Offset;
+                node.LabelPoint += offsetState.Offset;
             }
         }, this.GetId());
         MessageBus.GetInstance().Subscribe<bho>(new Action<bho>(this.SelectMatchingItem), this.GetId());
@@ -108,17 +108,17 @@ internal sealed class SelectionBehavior : ScreenBase
 
         internal bool IsFirstFilterMatch(cyv node)
         {
-            return node.anpp();
+            return node.IsActive();
         }
 
         internal bool IsTargetFilterMatch(cyv node)
         {
-            return node.anpp();
+            return node.IsActive();
         }
 
         internal bool IsAlternateFilterMatch(cyv node)
         {
-            return node.anpp();
+            return node.IsActive();
         }
     }
 }

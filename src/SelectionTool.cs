@@ -463,7 +463,7 @@ internal sealed class SelectionTool : ScreenBase
             Bitmap = new byte[BitmapHeight * BitmapWidth * 4];
             Brush_Selection_Stroke.Clear();
             BitmapText = new ImageHolder(EncodedStringTable.LookupString(-2032505213));
-            BitmapText.adiz(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
+            BitmapText.LoadRaw(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
         }
     }
 
@@ -498,7 +498,7 @@ internal sealed class SelectionTool : ScreenBase
                 }
             }
             Brush_Selection_Stroke.Add(point);
-            BitmapText.adiz(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
+            BitmapText.LoadRaw(Bitmap, BitmapWidth, BitmapHeight, BufferFlags.Rgba);
         }
     }
 

@@ -6,14 +6,14 @@ internal sealed class ShapeLinesSample : CanvasBase
   protected override void __n48766b38cd5f3c43dec8519c()
   {
     // Canvas fractions: x 0.5, y 0 to 0.4 marks the top half-centre.
-    this.akfh(0.5f, 0.0f, 0.5f, 0.4f, ThemeConfig.GetAccentFillColor(), false, 1f);
+    this.DrawRectangle(0.5f, 0.0f, 0.5f, 0.4f, ThemeConfig.GetAccentFillColor(), false, 1f);
     // Each segment starts where the previous ended, forming one joined path down to the bottom
     // edge.
-    this.akft(0.5f, 0.4f, 0.35f, 0.5f, ThemeConfig.GetBorderFillColor(), 3f);
-    this.akft(0.35f, 0.5f, 0.35f, 1f, ThemeConfig.GetBorderFillColor(), 3f);
-    this.akft(0.0f, 0.95f, 0.7f, 0.95f, ThemeConfig.GetHeaderFillColor(), 3f);
+    this.DrawLine(0.5f, 0.4f, 0.35f, 0.5f, ThemeConfig.GetBorderFillColor(), 3f);
+    this.DrawLine(0.35f, 0.5f, 0.35f, 1f, ThemeConfig.GetBorderFillColor(), 3f);
+    this.DrawLine(0.0f, 0.95f, 0.7f, 0.95f, ThemeConfig.GetHeaderFillColor(), 3f);
     // These two lines cross at 0.2, 0.2.
-    this.akft(0.2f, 0.0f, 0.2f, 0.4f, this.aken(), 3f);
-    this.akft(0.0f, 0.2f, 0.4f, 0.2f, this.aken(), 3f);
+    this.DrawLine(0.2f, 0.0f, 0.2f, 0.4f, this.ForegroundColor(), 3f);
+    this.DrawLine(0.0f, 0.2f, 0.4f, 0.2f, this.ForegroundColor(), 3f);
   }
 }

@@ -14,7 +14,7 @@ internal sealed class ShapeScene2 : CanvasBase
             new SKPoint(1.0f, 0.9f),
             new SKPoint(0.2f, 0.15f)
         };
-        akfe(points1, ThemeConfig.GetBorderFillColor(), false, ResourceStrings.GetString(1582508818));
+        FillPolygon(points1, ThemeConfig.GetBorderFillColor(), false, ResourceStrings.GetString(1582508818));
 
         SKPoint[] points2 = new SKPoint[]
         {
@@ -22,6 +22,6 @@ internal sealed class ShapeScene2 : CanvasBase
             new SKPoint(0.4f, 0.8f),
             new SKPoint(0.1f, 0.5f)
         };
-        akfe(points2, ThemeConfig.GetHeaderFillColor(), false, ResourceStrings.GetString(1582508818));
+        FillPolygon(points2, ThemeConfig.GetHeaderFillColor(), false, ResourceStrings.GetString(1582508818));
     }
 }

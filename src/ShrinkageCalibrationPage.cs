@@ -247,12 +247,12 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         // The count is cut to an int and floored at 1, so 0 gives 1 and 2.7 gives 2.
         target.__ne4d5d38f65caf47504e8a241(operationValueInput.GetWidth(), true, Math.Max(1, (int)operationCountInput.GetWidth()), true);
         // Same bracket as ApplyScale: pow is set during the change and cleared before
         // ApplyMoveGroup.
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         RefreshView();
         SceneState.RefreshPreview();
@@ -348,7 +348,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         foreach (ObjectGroup activeObject in SceneState.GetSelectionForEdit())
         {
             float scaleDeltaX = scaleX;
@@ -372,7 +372,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             Matrix42.CreateScale(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
             activeObject.__n5075b1cc32c6b865ae3d539f(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
         }
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         // Runs after ApplyMoveGroup, so the inputs show the new sizes; its isCollapsed guard keeps
         // those writes from scaling again.

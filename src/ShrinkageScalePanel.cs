@@ -35,7 +35,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// scene.
     /// </summary>
     public ShrinkageScalePanel(ISceneNode node)
-        : base(node, CommandRegistry.adnk)
+        : base(node, CommandRegistry.Scaling)
     {
         node.SetVisible(true);
         LoadSettings();

@@ -243,7 +243,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                 // Interlocked keeps the shared counter exact across threads, but progress calls
                 // may still arrive out of order.
                 Interlocked.Add(ref count, 1);
-                ProgressReporter.adkf(count, GetLayers().Count, "Slicing the model...    " + LocalizedStrings.LocalizedText279());
+                ProgressReporter.Log(count, GetLayers().Count, "Slicing the model...    " + LocalizedStrings.LocalizedText279());
             });
         }
         else
@@ -254,7 +254,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                 GetLayers()[k].FinishAll();
 
                 Interlocked.Add(ref count, 1);
-                ProgressReporter.adkf(count, GetLayers().Count, "Slicing the model...    " + LocalizedStrings.LocalizedText279());
+                ProgressReporter.Log(count, GetLayers().Count, "Slicing the model...    " + LocalizedStrings.LocalizedText279());
             }
         }
 
@@ -282,7 +282,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                 GetLayers()[l].CloseDepth(GetLayers().Count);
 
                 Interlocked.Add(ref count, 1);
-                ProgressReporter.adkf(count, GetLayers().Count, "Hatching the model...    " + LocalizedStrings.LocalizedText0573());
+                ProgressReporter.Log(count, GetLayers().Count, "Hatching the model...    " + LocalizedStrings.LocalizedText0573());
             });
 
             stopwatch2.Stop();
@@ -375,7 +375,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                         layerEnergy = SceneState.modelWeight - num;
 
                         // j is zero-based, so the last report is Count - 1 of Count.
-                        ProgressReporter.adkf(j, GetLayers().Count, "Creating the g-code...    " + LocalizedStrings.ResourceText1562());
+                        ProgressReporter.Log(j, GetLayers().Count, "Creating the g-code...    " + LocalizedStrings.ResourceText1562());
                     }
 
                     foreach (var prc in zaxisprintrules.GetFooterLines())

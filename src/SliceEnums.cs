@@ -112,10 +112,10 @@ public enum ConflictChoice
     /// <summary>No answer (dialog closed): ask again for the next part.</summary>
     None = 0,
     /// <summary>Do not scale, and do not ask again.</summary>
-    aazn,
+    KeepSize,
     /// <summary>Scale this part and every later one without asking.</summary>
-    aazp,
+    ScaleAll,
     /// <summary>Scale this part.</summary>
-    aazq,
+    Scale,
 }
 

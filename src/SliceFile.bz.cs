@@ -143,7 +143,7 @@ internal sealed class SliceFileImporter : ImportOperation {
 
                 layerIndex++;
 
-                ProgressReporter.adkf(layerIndex, totalLayers, LocalizedStrings.LocalizedText1412());
+                ProgressReporter.Log(layerIndex, totalLayers, LocalizedStrings.LocalizedText1412());
 
                 List<Vector2[]> contours = new List<Vector2[]>();
                 for (int contourIndex = 0; contourIndex < contourCount; contourIndex++) {
@@ -213,8 +213,8 @@ internal sealed class SliceFileImporter : ImportOperation {
                     // This assumes the first item of each slice is the CurvesDisplay added above.
                     CurvesDisplay sliceCurves = (CurvesDisplay) slice.GetAllMeshes().First();
                     MeshConverter converter = new MeshConverter(slice.Label, sliceCurves, true, resolution, simplify);
-                    converter.ajrp();
-                    MeshModel mesh = converter.ajrt();
+                    converter.Convert();
+                    MeshModel mesh = converter.GetMesh();
 
                     // Reduction passes IsCancelled so that a cancelled import can stop the
                     // simplifier.

@@ -58,7 +58,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     public void __n6699959ffabbf6f7c2845efa()
     {
         CurveGroup curveGroup = (CurveGroup)this.GetObject().qwm().First<Mesh>();
-        foreach (KeyValuePair<float, List<Vector2[]>> keyValuePair in curveGroup.zgm())
+        foreach (KeyValuePair<float, List<Vector2[]>> keyValuePair in curveGroup.GetLayers())
         {
             if (keyValuePair.Value.Contains(this.GetFaces()))
             {
@@ -66,7 +66,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
             }
         }
         // Both calls run after the edit so the curve group rebuilds from the changed buckets.
-        curveGroup.zgt();
+        curveGroup.ComputeBounds();
         curveGroup.__nb85e59ef2e548816d70e1889();
     }
 
@@ -77,10 +77,10 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     public void Stop()
     {
         CurveGroup curveGroup = (CurveGroup)this.GetObject().qwm().First<Mesh>();
-        SortedDictionary<float, List<Vector2[]>> dictionary = curveGroup.zgm();
+        SortedDictionary<float, List<Vector2[]>> dictionary = curveGroup.GetLayers();
         List<Vector2[]> list = dictionary[this.GetThickness()];
         list.Add(this.GetFaces());
-        curveGroup.zgt();
+        curveGroup.ComputeBounds();
         curveGroup.__nb85e59ef2e548816d70e1889();
     }
 

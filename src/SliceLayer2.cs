@@ -54,12 +54,12 @@ using SkiaSharp;
         {
             _ = (LayerFileFormat)(object)context;
             BinaryReader binaryReader = new BinaryReader(stream0);
-            this.field1 = BinaryHelper.hyb(binaryReader);
-            this.field2 = BinaryHelper.hyb(binaryReader);
-            this.field3 = BinaryHelper.hyb(binaryReader);
-            this.resolutionX = BinaryHelper.hyb(binaryReader);
-            this.resolutionY = BinaryHelper.hyb(binaryReader);
-            int num = (int)(BinaryHelper.hyb(binaryReader) / 8u) - 4;
+            this.field1 = BinaryHelper.ReadUInt32(binaryReader);
+            this.field2 = BinaryHelper.ReadUInt32(binaryReader);
+            this.field3 = BinaryHelper.ReadUInt32(binaryReader);
+            this.resolutionX = BinaryHelper.ReadUInt32(binaryReader);
+            this.resolutionY = BinaryHelper.ReadUInt32(binaryReader);
+            int num = (int)(BinaryHelper.ReadUInt32(binaryReader) / 8u) - 4;
             this.layerTag = binaryReader.ReadInt32();
             this.SetImageData(binaryReader.ReadBytes(num));
             this.dataSize = (uint)((this.GetImageData().Length + 4) * 8);
@@ -69,12 +69,12 @@ using SkiaSharp;
         {
             _ = (LayerFileFormat)(object)context;
             BinaryWriter binaryWriter = new BinaryWriter(stream0);
-            BinaryHelper.hxs(binaryWriter, this.field1);
-            BinaryHelper.hxs(binaryWriter, this.field2);
-            BinaryHelper.hxs(binaryWriter, this.field3);
-            BinaryHelper.hxs(binaryWriter, this.resolutionX);
-            BinaryHelper.hxs(binaryWriter, this.resolutionY);
-            BinaryHelper.hxs(binaryWriter, this.dataSize);
+            BinaryHelper.WriteUInt32(binaryWriter, this.field1);
+            BinaryHelper.WriteUInt32(binaryWriter, this.field2);
+            BinaryHelper.WriteUInt32(binaryWriter, this.field3);
+            BinaryHelper.WriteUInt32(binaryWriter, this.resolutionX);
+            BinaryHelper.WriteUInt32(binaryWriter, this.resolutionY);
+            BinaryHelper.WriteUInt32(binaryWriter, this.dataSize);
             binaryWriter.Write(this.layerTag);
             binaryWriter.Write(this.GetImageData());
         }

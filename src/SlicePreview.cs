@@ -112,9 +112,9 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
         }
         if (AppSettings.isSliceActive)
         {
-            Graphics2.afsv().Apply(Matrix4.None2, layerOffset);
+            Graphics2.GetOutlineShader().Apply(Matrix4.None2, layerOffset);
             meshBuffer.Draw();
-            Graphics2.afsv().__na870f6c2d00bd201e232da5a();
+            Graphics2.GetOutlineShader().__na870f6c2d00bd201e232da5a();
         }
         else
         {

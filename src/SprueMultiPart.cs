@@ -63,26 +63,26 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
             // Every object point gets its own arm, and all arms meet at the single shared junction
             // node.
             Connection arm = new Connection(LinkKind.Arms, objectNode, junction, -1, LinkMode.Auto);
-            adtt(arm);
+            AppendSegment(arm);
         }
         BeamNode endNode = new BeamNode(GetModel(), SegmentKind.End, endPoint, settings.DiameterEnd, 0, AnchorKind.None, 1);
         // The middle link takes its own DiameterMiddle in fixed mode, while the arms pass -1 in
         // auto mode.
         Connection middle = new Connection(LinkKind.CrossConnections, junction, endNode, settings.DiameterMiddle, LinkMode.Fixed);
-        adtt(middle);
+        AppendSegment(middle);
     }
     public override void OnSettingsChanged(FAttachedObjectSettings settings) {
         FSprueMultiSettings sprueSettings = (FSprueMultiSettings)settings;
         StoreSettings(sprueSettings);
-        foreach (BeamNode node in adtd().Where(n => n.GetKind() == SegmentKind.JustSprue)) {
+        foreach (BeamNode node in GetNodes().Where(n => n.GetKind() == SegmentKind.JustSprue)) {
             node.ChangeDiameter(sprueSettings.DiameterObject, true);
         }
         // FirstOrDefault followed by a member call throws when no junction, cross connection or
         // end node exists, so these calls need geometry built by BuildSprueGeometry first.
-        adtd().Where(n => n.GetKind() == SegmentKind.Junction).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterJunction, false);
-        Connection cross = adtf().Where(c => c.GetOwner() == LinkKind.CrossConnections).FirstOrDefault();
+        GetNodes().Where(n => n.GetKind() == SegmentKind.Junction).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterJunction, false);
+        Connection cross = GetSegments().Where(c => c.GetOwner() == LinkKind.CrossConnections).FirstOrDefault();
         cross.ApplyWidth(true, sprueSettings.DiameterMiddle);
         cross.ApplyWidth(false, sprueSettings.DiameterMiddle);
-        adtd().Where(n => n.GetKind() == SegmentKind.End).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterEnd, false);
+        GetNodes().Where(n => n.GetKind() == SegmentKind.End).FirstOrDefault().ChangeDiameter(sprueSettings.DiameterEnd, false);
     }
 }

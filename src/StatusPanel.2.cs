@@ -9,7 +9,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 	private IDisplaySettings row = AppHost.ControlToolkit.CreateSelectableItem(null);
 
 	public SmoothingPanel(ISceneNode parent)
-		: base(parent, CommandRegistry.adqt)
+		: base(parent, CommandRegistry.Smoothing)
 	{
 		LoadSettings();
 		EventBus.Instance().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());

@@ -177,7 +177,7 @@ class ModelStlImporter : ModelImporter
                 if (cnt_div * verts < q1)
                 {
                     ++cnt_div;
-                    ProgressReporter.amav(q1, num, ResourceStrings2.mlc());
+                    ProgressReporter.Log(q1, num, ResourceStrings2.mlc());
                 }
 
             }
@@ -206,7 +206,7 @@ class ModelStlImporter : ModelImporter
                 if (cnt_div * verts < q2)
                 {
                     ++cnt_div;
-                    ProgressReporter.amav(q2, num, ResourceStrings2.mlc());
+                    ProgressReporter.Log(q2, num, ResourceStrings2.mlc());
                 }
 
             }
@@ -316,7 +316,7 @@ class ModelStlImporter : ModelImporter
             if ((counter * name_lnum) < i)
             {
                 ++counter;
-                ProgressReporter.amav(i, TriCount, ResourceStrings2.mlc());
+                ProgressReporter.Log(i, TriCount, ResourceStrings2.mlc());
             }
         }
 
@@ -457,7 +457,7 @@ class ModelStlImporter : ModelImporter
                     if (counter * name_lnum < fc_num)
                     {
                         ++counter;
-                        ProgressReporter.amav(fc_num, i, ResourceStrings2.mlc());
+                        ProgressReporter.Log(fc_num, i, ResourceStrings2.mlc());
                     }
                 }
             }

@@ -10,7 +10,7 @@ public class StlPlacement : IModelItem
         Mesh = model;
         position = hitPoint;
         this.center = center;
-        aexp = faceIndex;
+        triangleIndex = faceIndex;
         this.triangle = triangle;
         offset = ComputeNormal(triangle);
     }
@@ -28,7 +28,7 @@ public class StlPlacement : IModelItem
     public Vector3 offset;
 
     /// <summary>Index of the hit triangle.</summary>
-    public int aexp;
+    public int triangleIndex;
 
     /// <summary>The hit triangle.</summary>
     public Triangle triangle;

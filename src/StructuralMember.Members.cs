@@ -8,9 +8,9 @@ using System.Collections.Generic;
 /// </summary>
 public sealed partial class StructuralMember
 {
-    public Vector33 acgb { get => Position; set => Position = value; }
+    public Vector33 NodePosition { get => Position; set => Position = value; }
 
-    public float acge { get => BaseRadius; set => BaseRadius = value; }
+    public float BottomRadius { get => BaseRadius; set => BaseRadius = value; }
 
     public float Size { get => BaseRadius; set => BaseRadius = value; }
 

@@ -89,7 +89,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 // running along axis-aligned faces.
                 grid.TransformPoints(MatrixFactory.RotateAroundAxis(45f, 0f, 0f, center));
                 grid.TransformPoints(MatrixFactory.RotateAroundAxis(0f, 35.264f, 0f, center));
-                ProgressReporter.amav(5, 100, ResourceStrings2.kzm());
+                ProgressReporter.Log(5, 100, ResourceStrings2.kzm());
                 // Face labels are computed from the first mesh only, and volumes are summed per
                 // label. Later lookups index these arrays by face index and by label.
                 Tuple<int[], int> components = ((FaceMesh)selectedObject.qwm().First()).LabelComponents(null);
@@ -121,7 +121,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                     AddSupports(selectedObject, grid.StartPoints[i], grid.EndPoints[i], block);
                     // Progress runs from 0 to 75 across the rays and is clamped to the range
                     // 0..100.
-                    ProgressReporter.amav(ArrayUtil2.ClampInt((int)((float)i / (float)grid.StartPoints.Count * 75f), 100, 0), 100, ResourceStrings2.lkb());
+                    ProgressReporter.Log(ArrayUtil2.ClampInt((int)((float)i / (float)grid.StartPoints.Count * 75f), 100, 0), 100, ResourceStrings2.lkb());
                 }
 
                 // If no ray produced a line, the job stops here, and any models after this one are
@@ -143,7 +143,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 // object is added instead of one per line.
                 if (mergeLines)
                 {
-                    ProgressReporter.amav(95, 100, ResourceStrings2.lrm());
+                    ProgressReporter.Log(95, 100, ResourceStrings2.lrm());
                     FaceMesh merged = FaceMesh.MergeMeshes(block.GetChildren(), new SKColor?(AppSettings.GetAppSettings().NodeLineColor));
                     EmptyPropertyList mergedList = new EmptyPropertyList(selectedObject, new FAttachedObjectSettings());
                     mergedList.GetChildren().Add(merged);
@@ -225,7 +225,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                             BeamNode leftPoint = new BeamNode(model, SegmentKind.Line, left, nodeSize, 0f, AnchorKind.None, 1f);
                             BeamNode rightPoint = new BeamNode(model, SegmentKind.Line, right, nodeSize, 0f, AnchorKind.None, 1f);
                             Connection line = new Connection(LinkKind.Line, leftPoint, rightPoint, -1f, LinkMode.Default);
-                            target.adtt(line);
+                            target.AppendSegment(line);
                         }
                     }
                 }

@@ -103,7 +103,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	public static string PlacementToolId = ResourceStrings.GetString(1582389024);
 	public static string EditToolId = ResourceStrings.GetString(1582389224);
 
-	public SupportColumnDesigner(ISceneNode node) : base(node, (CommandBase)CommandRegistry.adom)
+	public SupportColumnDesigner(ISceneNode node) : base(node, (CommandBase)CommandRegistry.SupportColumnTool)
 	{
 		LoadSettings();
 		SetReady(true);
@@ -551,7 +551,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				List<Vector3> tipRing = BuildColumnRings(nodes, tipWidthInput.Ratio(), EyewearColumnShape.TipShape, Vector3.Zero2)[0];
 				// The tip outline is drawn 0.01 along the normal to keep it above the surface it
 				// lies on.
-				Vector3 lift = 0.01f * nodes[0].aktv;
+				Vector3 lift = 0.01f * nodes[0].Normal;
 				if (columnStartOption.GetValue() == EyewearColumnStart.FromTip)
 				{
 					for (int i = 0; i < tipRing.Count; i++)
@@ -568,7 +568,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 						tipMesh = BuildTipMesh(tipRing, nodes);
 						AppHost.ajpy().pdd.aafr(tipMesh, Matrix4.None2, previewColor, lineWidth);
 					}
-					Vector3 normal = nodes[0].aktv;
+					Vector3 normal = nodes[0].Normal;
 					// The column rings start just below the tip top (0.01 less), so the column
 					// overlaps the tip and does not leave a gap.
 					List<List<Vector3>> rings = BuildColumnRings(nodes, columnThicknessInput.Ratio(), columnShapeOption.GetValue(), normal * (tipTopOffsetInput.Ratio() - 0.01f));
@@ -959,8 +959,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			nodes.Add(new OutlineNode
 			{
-				aktu = point.PointPosition,
-				aktv = point.PointNormal
+				Position = point.PointPosition,
+				Normal = point.PointNormal
 			});
 		}
 		// The points are ordered by angle around their centroid in the fitted plane, so neighbors
@@ -975,10 +975,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			int next = (i + 1) % nodes.Count;
 			int afterNext = (i + 2) % nodes.Count;
 			int previous = (i + nodes.Count - 1) % nodes.Count;
-			Vector3 start = nodes[i].aktu;
-			Vector3 end = nodes[next].aktu;
-			Vector3 probeStart = nodes[i].aktu + nodes[i].aktv * probeDepth;
-			Vector3 probeEnd = nodes[next].aktu + nodes[next].aktv * probeDepth;
+			Vector3 start = nodes[i].Position;
+			Vector3 end = nodes[next].Position;
+			Vector3 probeStart = nodes[i].Position + nodes[i].Normal * probeDepth;
+			Vector3 probeEnd = nodes[next].Position + nodes[next].Normal * probeDepth;
 			float segmentLength = (start - end).arue() / segments;
 			Vector3 step = segmentLength * (end - start).arui();
 			float probeSegmentLength = (probeStart - probeEnd).arue() / segments;
@@ -995,8 +995,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				}
 			}
 			bool sharpCorner = false;
-			Vector3 previousPoint = nodes[previous].aktu;
-			Vector3 afterNextPoint = nodes[afterNext].aktu;
+			Vector3 previousPoint = nodes[previous].Position;
+			Vector3 afterNextPoint = nodes[afterNext].Position;
 			float maxAngle = 90f;
 			// A segment counts as a sharp corner when the angles to both the previous and the
 			// following point are under 90°. Such a gap makes the whole outline fail rather than
@@ -1012,8 +1012,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				{
 					refined.Add(new OutlineNode
 					{
-						aktu = hit.GetCenter(),
-						aktv = hit.HitMesh.GetWorldFaceNormal(hit.TriangleIndex)
+						Position = hit.GetCenter(),
+						Normal = hit.HitMesh.GetWorldFaceNormal(hit.TriangleIndex)
 					});
 				}
 				AppHost.ajpy().pdd.aaft(start, hits[0].GetCenter(), SKColors.Red, 3f);
@@ -1045,7 +1045,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private List<OutlineNode> SortByAngle(List<OutlineNode> nodes)
 	{
-		AxiralleToor? plane = GeometryIntersection.FitPlane(nodes.Select(n => n.aktu).ToList());
+		AxiralleToor? plane = GeometryIntersection.FitPlane(nodes.Select(n => n.Position).ToList());
 		if (!plane.HasValue)
 		{
 			return nodes;
@@ -1056,19 +1056,19 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			// The centroid is built from the unprojected points, while the angles use the
 			// projected ones, so the center can lie slightly off the plane. Only the in-plane
 			// components count through the dot products.
-			center += 1f / nodes.Count * node.aktu;
+			center += 1f / nodes.Count * node.Position;
 		}
 		Tuple<Vector3, Vector3> axes = plane.Value.GetPlaneAxes();
 		foreach (OutlineNode node in nodes)
 		{
-			node.aktw = plane.Value.ProjectToPlane(node.aktu);
+			node.ProjectedPosition = plane.Value.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.aktw - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.aktw - center, axes.Item2);
-			node.aktx = projected;
-			node.akty = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
+			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item1);
+			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item2);
+			node.PlanePoint = projected;
+			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
 		}
-		return nodes.OrderBy(n => n.akty).ToList();
+		return nodes.OrderBy(n => n.Angle).ToList();
 	}
 
 	/// <summary>
@@ -1079,7 +1079,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private FaceMesh BuildProfileMesh(List<OutlineNode> outline)
 	{
-		AxiralleToor? plane = GeometryIntersection.FitPlane(outline.Select(n => n.aktu).ToList());
+		AxiralleToor? plane = GeometryIntersection.FitPlane(outline.Select(n => n.Position).ToList());
 		if (!plane.HasValue)
 		{
 			return null;
@@ -1087,7 +1087,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Vector3 center = Vector3.Zero2;
 		foreach (OutlineNode node in outline)
 		{
-			center = center + 1f / outline.Count * node.aktu;
+			center = center + 1f / outline.Count * node.Position;
 		}
 		float innerOffset = rimInnerOffsetInput.Ratio();
 		float rimWidth = rimWidthInput.Ratio();
@@ -1107,14 +1107,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			int next = (i + 1) % outline.Count;
 			// The inward direction points from each outline point to the centroid, so the offsets
 			// assume a roughly convex rim around its center.
-			Vector3 inward = (center - outline[i].aktu).arui();
-			Vector3 side = Vector3.aruw(outline[next].aktu - outline[i].aktu, inward).arui();
-			innerA.Add(outline[i].aktu - inward * innerOffset + side * 0.5f * rimWidth);
-			innerB.Add(outline[i].aktu - inward * innerOffset - side * 0.5f * rimWidth);
-			outerA.Add(outline[i].aktu + inward * outerOffset + side * 0.5f * rimWidth);
-			outerB.Add(outline[i].aktu + inward * outerOffset - side * 0.5f * rimWidth);
-			lipA.Add(outline[i].aktu + inward * (outerOffset + lipDepth) + side * 0.5f * lipWidth);
-			lipB.Add(outline[i].aktu + inward * (outerOffset + lipDepth) - side * 0.5f * lipWidth);
+			Vector3 inward = (center - outline[i].Position).arui();
+			Vector3 side = Vector3.aruw(outline[next].Position - outline[i].Position, inward).arui();
+			innerA.Add(outline[i].Position - inward * innerOffset + side * 0.5f * rimWidth);
+			innerB.Add(outline[i].Position - inward * innerOffset - side * 0.5f * rimWidth);
+			outerA.Add(outline[i].Position + inward * outerOffset + side * 0.5f * rimWidth);
+			outerB.Add(outline[i].Position + inward * outerOffset - side * 0.5f * rimWidth);
+			lipA.Add(outline[i].Position + inward * (outerOffset + lipDepth) + side * 0.5f * lipWidth);
+			lipB.Add(outline[i].Position + inward * (outerOffset + lipDepth) - side * 0.5f * lipWidth);
 		}
 		triangles.AddRange(ContourBuilder.StitchRings(innerA, innerB, true));
 		triangles.AddRange(ContourBuilder.StitchRings(outerA, innerA, true));
@@ -1263,7 +1263,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void OnUndoOrientClicked(object sender, EventArgs e)
 	{
-		CommandRegistry.adkw.__n8eedb0eec2ff9e9ac325f17d();
+		CommandRegistry.Undo.__n8eedb0eec2ff9e9ac325f17d();
 		__n78dd573e308160cefd5fb3a9();
 		orientButton.IsActive(true);
 		undoOrientButton.IsActive(false);
@@ -1713,8 +1713,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			OutlineNode item = new OutlineNode
 			{
-				aktu = point.PointPosition,
-				aktv = point.PointNormal
+				Position = point.PointPosition,
+				Normal = point.PointNormal
 			};
 			list.Add(item);
 		}
@@ -1732,8 +1732,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Vector3 normalSum = Vector3.Zero2;
 		foreach (OutlineNode node in nodes)
 		{
-			center = center + node.aktu;
-			normalSum = normalSum + node.aktv;
+			center = center + node.Position;
+			normalSum = normalSum + node.Normal;
 		}
 		center /= (float)nodes.Count;
 		Vector3 averageNormal = normalSum / (float)nodes.Count;
@@ -1872,7 +1872,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Matrix4 rotation = MatrixFactory.AlignVectorsRotation(tangents[0], tangents[k], curvePoints[0]);
 			foreach (OutlineNode node in nodes)
 			{
-				Vector3 point = node.aktu;
+				Vector3 point = node.Position;
 				if (this.columnStartOption.GetValue() != EyewearColumnStart.FromTip)
 				{
 					point += this.startOffset;
@@ -1895,7 +1895,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private List<List<Vector3>> BuildColumnRings(List<OutlineNode> nodes, float width, EyewearColumnShape shape, Vector3 shift)
 	{
-		AxiralleToor? fitted = GeometryIntersection.FitPlane(nodes.Select(n => n.aktu).ToList());
+		AxiralleToor? fitted = GeometryIntersection.FitPlane(nodes.Select(n => n.Position).ToList());
 		if (!fitted.HasValue)
 		{
 			return null;
@@ -1905,8 +1905,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Vector3 normal = Vector3.Zero2;
 		foreach (OutlineNode node in nodes)
 		{
-			center = center + 1f / (float)nodes.Count * node.aktu;
-			normal = normal + 1f / (float)nodes.Count * node.aktv;
+			center = center + 1f / (float)nodes.Count * node.Position;
+			normal = normal + 1f / (float)nodes.Count * node.Normal;
 		}
 		// The fitted normal is flipped to agree with the mean of the point normals, so the
 		// in-plane axes, and with them the ring winding, do not depend on how the plane fit came
@@ -1918,22 +1918,22 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Tuple<Vector3, Vector3> axes = plane.GetPlaneAxes();
 		foreach (OutlineNode node in nodes)
 		{
-			node.aktw = plane.ProjectToPlane(node.aktu);
+			node.ProjectedPosition = plane.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.aktw - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.aktw - center, axes.Item2);
-			node.aktx = projected;
-			node.akty = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
+			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item1);
+			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item2);
+			node.PlanePoint = projected;
+			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
 		}
 		List<List<Vector2>> outlines = new List<List<Vector2>>();
 		if (shape == EyewearColumnShape.TipShape)
 		{
-			List<Vector2> tip = GeometryUtil.OffsetPath(nodes.Select(n => n.aktx).ToList(), width / 2f, true);
+			List<Vector2> tip = GeometryUtil.OffsetPath(nodes.Select(n => n.PlanePoint).ToList(), width / 2f, true);
 			outlines.Add(tip);
 		}
 		else if (shape == EyewearColumnShape.Convex || shape == EyewearColumnShape.ConvexHollow)
 		{
-			List<Vector2> hull = PointSetUtil.ConvexHull(nodes.Select(n => n.aktx).ToList());
+			List<Vector2> hull = PointSetUtil.ConvexHull(nodes.Select(n => n.PlanePoint).ToList());
 			List<Vector2> outer = GeometryUtil.ComputeMiterOffsets(hull, width / 2f);
 			outlines.Add(outer);
 			if (shape == EyewearColumnShape.ConvexHollow)
@@ -1950,9 +1950,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		else if (shape == EyewearColumnShape.Cylinder || shape == EyewearColumnShape.CylinderHollow)
 		{
-			Vector2 circleCenter = GeometryUtil.Centroid(nodes.Select(n => n.aktx).ToList());
+			Vector2 circleCenter = GeometryUtil.Centroid(nodes.Select(n => n.PlanePoint).ToList());
 			float radius = float.MinValue;
-			foreach (Vector2 point in nodes.Select(n => n.aktx))
+			foreach (Vector2 point in nodes.Select(n => n.PlanePoint))
 			{
 				Vector2 offset = point - circleCenter;
 				if (offset.aqzs() > radius)
@@ -2007,7 +2007,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private FaceMesh BuildTipMesh(List<Vector3> ring, List<OutlineNode> nodes)
 	{
-		Vector3 normal = nodes[0].aktv;
+		Vector3 normal = nodes[0].Normal;
 		float bottomOffset = this.tipBottomOffsetInput.Ratio();
 		float topOffset = this.tipTopOffsetInput.Ratio();
 		List<Vector3> lower = new List<Vector3>();
@@ -2524,12 +2524,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		// Every child gets flag value 0 between rdp(false) and pop, so the change is grouped, and
 		// the previews are rebuilt afterwards.
-		CommandRegistry.adle.DeselectAll(false);
+		CommandRegistry.Deselect.DeselectAll(false);
 		foreach (ChildItem child in this.model.apyx())
 		{
 			child.__n5fed9fd59f0762e0596840d2(0U);
 		}
-		CommandRegistry.adqe.JoinSupportsToMesh();
+		CommandRegistry.JoinSupports.JoinSupportsToMesh();
 		__n78dd573e308160cefd5fb3a9();
 	}
 

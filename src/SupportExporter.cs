@@ -100,7 +100,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 				batch.agyi(supports.agyf);
 			}
 		}
-		CommandRegistry.adle.DeselectAll(false);
+		CommandRegistry.Deselect.DeselectAll(false);
 		foreach (PrintJobEntry job in from a in this.jobs
 								 where a.IsIncluded
 								 select a)
@@ -192,7 +192,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 					exportOptions.xqv.Add(stl);
 				}
 			}
-			CommandRegistry.adnj.jyn(this.GetContext(), (NotifyHandler)null, exportOptions, true);
+			CommandRegistry.Nesting.RunNesting(this.GetContext(), (NotifyHandler)null, exportOptions, true);
 			// The temporary export area is cleared after the export. The completion callback is
 			// invoked only on this export path.
 			AppSettings.SetCameraState(null);
@@ -288,7 +288,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;
 			this.SupportSuffix = fimportSupportSettings.SupportFilesSuffix;
 			this.ImportRequested = true;
-			CommandRegistry.adkf.__n8eedb0eec2ff9e9ac325f17d();
+			CommandRegistry.ImportFile.__n8eedb0eec2ff9e9ac325f17d();
 		}
 	}
 
@@ -331,25 +331,25 @@ internal sealed class ArrowSketch : CanvasBase
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
 		float num = 2f;
-		this.akft(0f, 0.1f, 0.3f, 0.1f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0f, 0.3f, 0.3f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0f, 0.7f, 0.3f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0f, 0.9f, 0.3f, 0.9f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0.7f, 0.3f, 1f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0.7f, 0.5f, 1f, 0.5f, ThemeConfig.GetAccentFillColor(), num);
-		this.akft(0.7f, 0.7f, 1f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
-		this.akfe(new SKPoint[]
+		this.DrawLine(0f, 0.1f, 0.3f, 0.1f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0f, 0.3f, 0.3f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0f, 0.7f, 0.3f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0f, 0.9f, 0.3f, 0.9f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0.7f, 0.3f, 1f, 0.3f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0.7f, 0.5f, 1f, 0.5f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawLine(0.7f, 0.7f, 1f, 0.7f, ThemeConfig.GetAccentFillColor(), num);
+		this.DrawPolygon(new SKPoint[]
 		{
 			new SKPoint(0.25f, 0.25f),
 			new SKPoint(0.25f, 0.75f),
 			new SKPoint(0.75f, 0.5f)
-		}, this.akeo(), false, ResourceStrings.GetString(1582508818), 1f);
-		this.akfe(new SKPoint[]
+		}, this.InverseColor(), false, ResourceStrings.GetString(1582508818), 1f);
+		this.DrawPolygon(new SKPoint[]
 		{
 			new SKPoint(0.35f, 0.35f),
 			new SKPoint(0.35f, 0.66f),
 			new SKPoint(0.65f, 0.5f)
-		}, this.aken(), false, ResourceStrings.GetString(1582508818), 1f);
+		}, this.ForegroundColor(), false, ResourceStrings.GetString(1582508818), 1f);
 	}
 }
 
@@ -361,13 +361,13 @@ internal sealed class TargetSketch : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		this.akft(0.2f, 0.4f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
-		this.akft(0.4f, 0.4f, 0.4f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
-		this.akft(0.6f, 0.4f, 0.6f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
-		this.akft(0.8f, 0.4f, 0.8f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
-		this.akez(new SKPoint(0.5f, 0.4f), 0.6f, ThemeConfig.GetAccentFillColor(), false);
-		this.akft(0.05f, 0.05f, 0.45000002f, 0.45000002f, SKColors.Red, 2f);
-		this.akft(0.45000002f, 0.05f, 0.05f, 0.45000002f, SKColors.Red, 2f);
+		this.DrawLine(0.2f, 0.4f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.DrawLine(0.4f, 0.4f, 0.4f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.DrawLine(0.6f, 0.4f, 0.6f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.DrawLine(0.8f, 0.4f, 0.8f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
+		this.DrawDot(new SKPoint(0.5f, 0.4f), 0.6f, ThemeConfig.GetAccentFillColor(), false);
+		this.DrawLine(0.05f, 0.05f, 0.45000002f, 0.45000002f, SKColors.Red, 2f);
+		this.DrawLine(0.45000002f, 0.05f, 0.05f, 0.45000002f, SKColors.Red, 2f);
 	}
 }
 

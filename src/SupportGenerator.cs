@@ -254,7 +254,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (StopRequested) {
                 continue;
             }
-            obj.overlay?.nxk();
+            obj.overlay?.MarkStale();
             SetCurrentObject(obj);
             // The SupportObjectSet is created on the first run only and is reused on later runs.
             if (GetCurrentObject().PartSupports != null) {
@@ -281,9 +281,9 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 // together with the result group.
                 float offset = GetCurrentObject().GetAngle() + GetProfile().PlaceAboveBaseAmount - GetCurrentObject().GetPrimaryBounds().GetMin().dje_zQ2HGKRSG_ejd;
                 if (GetProfile().PlaceAboveBase && Math.Abs(offset) > 0.001f) {
-                    SceneState.pow = true;
+                    SceneState.BatchUpdateActive = true;
                     obj.ArrangeItems(GetProfile().PlaceAboveBaseAmount);
-                    SceneState.pow = false;
+                    SceneState.BatchUpdateActive = false;
                     SceneState.ApplyMoveGroup(false);
                     objectMoved = true;
                 }
@@ -359,7 +359,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         // Each step counts as ten percent, so the fourth step reports 40 of 100. Nothing here caps
         // the value. The count restarts for each object and varies with the enabled passes.
         progressStep++;
-        ProgressReporter.adkf(progressStep * 10, 100, a, GetCurrentObject());
+        ProgressReporter.ReportStep(progressStep * 10, 100, a, GetCurrentObject());
         GetTimingLog().BeginLap(a);
     }
 

@@ -753,7 +753,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     public static DisplayState GetDisplayMode()
     {
         DisplayState aState = DisplayState.Normal;
-        if (SceneState.pqg.dje_zQ2HGKRSG_ejd < -0.6)
+        if (SceneState.unitViewDirection.dje_zQ2HGKRSG_ejd < -0.6)
         {
             aState = DisplayState.SeeThrough;
         }
@@ -796,7 +796,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             aBaseBottoms[aIndex].SetXy(aNode.Position.aszf());
             aBaseBottoms[aIndex].dje_zQ2HGKRSG_ejd = 0f;
-            aBaseBottoms[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.acge, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
+            aBaseBottoms[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.BottomRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aBaseTops[aIndex].SetXy(aNode.Position.aszf());
             aBaseTops[aIndex].dje_zQ2HGKRSG_ejd = aNode.Position.dje_zQ2HGKRSG_ejd * 2f;
             aBaseTops[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.TopRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
@@ -903,7 +903,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         int aIndex = 0;
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation == AxisMode.Tip))
         {
-            float aLength = aNode.acge * 3f;
+            float aLength = aNode.BottomRadius * 3f;
             aPoints[aIndex * 2] = aNode.Position;
             aPoints[aIndex * 2 + 1] = aNode.Position - new Vector33(0f, 0f, -aLength);
             if (aNode.Connections.Count > 0)
@@ -1154,18 +1154,18 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             if (aNode.Orientation == AxisMode.Base)
             {
-                aNode.acge = baseBottomDiameter;
+                aNode.BottomRadius = baseBottomDiameter;
                 aNode.TopRadius = baseTopDiameter;
                 // A base node's position sits at half the base height.
                 aNode.Position.dje_zQ2HGKRSG_ejd = 0.5f * baseHeight;
             }
             else if (aNode.Orientation == AxisMode.Tip)
             {
-                aNode.acge = tipDiameter;
+                aNode.BottomRadius = tipDiameter;
             }
             else if (aNode.Orientation == AxisMode.Joint)
             {
-                aNode.acge = jointDiameter;
+                aNode.BottomRadius = jointDiameter;
             }
         }
         foreach (NodeLine aBeam in GetSelectedBeams().Count > 0 ? GetSelectedBeams() : GetBeams())
@@ -1222,7 +1222,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 List<float> aBeamDiameters = new List<float>();
                 foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation == AxisMode.Tip))
                 {
-                    aTipDiameters.Add(aNode.acge);
+                    aTipDiameters.Add(aNode.BottomRadius);
                     if (aNode.Connections.Count > 0)
                     {
                         aBeamDiameters.Add(aNode.Connections[0].GetWidthAt(aNode));
@@ -1331,7 +1331,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void MoveBy(Vector33 offset)
     {
-        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.BatchUpdateActive)
         {
             resultScale *= Matrix42.CreateTranslation(offset);
             if (IsPartlySelected())
@@ -1370,7 +1370,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override void ScaleBy(float x, float y, float z, Vector33 center)
     {
-        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.BatchUpdateActive)
         {
             resultScale *= Matrix42.CreateRotation(x, y, z, center);
         }
@@ -1378,7 +1378,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
 
     public override void ScaleBy(Vector33 a, Vector33 b, Vector33 c)
     {
-        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.BatchUpdateActive)
         {
             resultScale *= Matrix42.CreateRotation(a, b, c);
         }
@@ -1391,7 +1391,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     public override Vector33 Layout(float x, float y, float z, Vector33 center)
     {
         Matrix42 aRotation = Matrix42.CreateScale(x, y, z, center);
-        if (SceneState.objectSelection.TranslateMode || SceneState.pow)
+        if (SceneState.objectSelection.TranslateMode || SceneState.BatchUpdateActive)
         {
             resultScale *= aRotation;
             if (IsPartlySelected())
@@ -1521,7 +1521,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 {
                     // Sizes are stored as diameters, twice the cylinder segment lengths. The
                     // position is the midpoint between the cylinder's start point and mid point.
-                    aNode.acge = 2f * aCylinder.FirstSegmentLength();
+                    aNode.BottomRadius = 2f * aCylinder.FirstSegmentLength();
                     aNode.TopRadius = 2f * aCylinder.SecondSegmentLength();
                     aNode.Position = 0.5f * (aCylinder.StartPoint() + aCylinder.MidPoint());
                 }

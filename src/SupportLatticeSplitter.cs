@@ -165,8 +165,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         {
                             kind = LinkKind.Trunk;
                         }
-                        Connection segmentLink = new Connection( kind, currentNode, nextNode, -1, Bendable.adud( settings.Type ) );
-                        adtu( segmentLink );
+                        Connection segmentLink = new Connection( kind, currentNode, nextNode, -1, Bendable.GetLinkMode( settings.Type ) );
+                        AppendSegmentRaw( segmentLink );
                     }
                     segmentTimer.Stop(  );
 
@@ -184,13 +184,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         BeamNode secondJoint = FindClosestNode( t.zwc.zwu, secondPoint );
                         if( topJoint != null && firstJoint != null )
                         {
-                            Connection firstLink = new Connection( LinkKind.Brace, topJoint, firstJoint, -1, Bendable.adud( settings.Type ) );
-                            adtu( firstLink );
+                            Connection firstLink = new Connection( LinkKind.Brace, topJoint, firstJoint, -1, Bendable.GetLinkMode( settings.Type ) );
+                            AppendSegmentRaw( firstLink );
                         }
                         if( topJoint != null && secondJoint != null )
                         {
-                            Connection secondLink = new Connection( LinkKind.Brace, topJoint, secondJoint, -1, Bendable.adud( settings.Type ) );
-                            adtu( secondLink );
+                            Connection secondLink = new Connection( LinkKind.Brace, topJoint, secondJoint, -1, Bendable.GetLinkMode( settings.Type ) );
+                            AppendSegmentRaw( secondLink );
                         }
                     }
                     canopyTimer.Stop(  );
@@ -235,8 +235,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                     {
                                         if( startJoint != null && endJoint != null )
                                         {
-                                            Connection braceLink = new Connection( LinkKind.Brace, startJoint, endJoint, -1, Bendable.adud( settings.Type ) );
-                                            adtu( braceLink );
+                                            Connection braceLink = new Connection( LinkKind.Brace, startJoint, endJoint, -1, Bendable.GetLinkMode( settings.Type ) );
+                                            AppendSegmentRaw( braceLink );
                                         }
                                     }
                                     brace.SetActive( true );
@@ -262,8 +262,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                 if( lastJoint != null )
                                 {
                                     Connection tipLink = new Connection( LinkKind.Trunk, tip, lastJoint, settings.TipBeamDiameter,
-                                        Bendable.adud( settings.Type ) );
-                                    adtu( tipLink );
+                                        Bendable.GetLinkMode( settings.Type ) );
+                                    AppendSegmentRaw( tipLink );
                                 }
                             }
                         }
@@ -277,13 +277,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, contactPoint,
                                 settings.DiameterTop, 0, AnchorKind.None, 1
                             );
-                            adtv( contactNode );
+                            AppendNode( contactNode );
                             if( crownJoint != null && contactNode != null )
                             {
                                 Connection contactLink = new Connection( LinkKind.Contact, contactNode, crownJoint, settings.TipBeamDiameter,
-                                    Bendable.adud( settings.Type ) );
+                                    Bendable.GetLinkMode( settings.Type ) );
 
-                                adtu( contactLink );
+                                AppendSegmentRaw( contactLink );
                             }
 
                             // Pillars merged into this one get their own contact nodes, but all
@@ -294,12 +294,12 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                 BeamNode mergedContactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, mergedContactPoint,
                                     settings.DiameterTop, 0, AnchorKind.None, 1
                                 );
-                                adtv( mergedContactNode );
+                                AppendNode( mergedContactNode );
                                 if( crownJoint != null && mergedContactNode != null )
                                 {
-                                    Connection mergedLink = new Connection( LinkKind.Contact, mergedContactNode, crownJoint, settings.TipBeamDiameter, Bendable.adud( settings.Type ) );
+                                    Connection mergedLink = new Connection( LinkKind.Contact, mergedContactNode, crownJoint, settings.TipBeamDiameter, Bendable.GetLinkMode( settings.Type ) );
 
-                                    adtu( mergedLink );
+                                    AppendSegmentRaw( mergedLink );
                                 }
                             }
                             contactTimer.Stop(  );
@@ -321,9 +321,9 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     // within 0.001, is a straight pass-through. It is replaced by a single brace.
                     // Removals wait until after the loop, because removing during it would shift
                     // adtd and skip entries.
-                    for( int nodeIndex = 0; nodeIndex < adtd(  ).Count; nodeIndex++ )
+                    for( int nodeIndex = 0; nodeIndex < GetNodes(  ).Count; nodeIndex++ )
                     {
-                        BeamNode joint = adtd(  )[nodeIndex];
+                        BeamNode joint = GetNodes(  )[nodeIndex];
                         if( joint.GetKind(  ) != SegmentKind.Joint || joint.GetConnections(  ).Count != 2 )
                         {
                             continue;
@@ -341,8 +341,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         removedLinks.Add( joint.GetConnections(  )[1] );
                         removedJoints.Add( joint );
 
-                        Connection bridge = new Connection( LinkKind.Brace, upperNode, lowerNode, -1, Bendable.adud( settings.Type ) );
-                        adtt( bridge );
+                        Connection bridge = new Connection( LinkKind.Brace, upperNode, lowerNode, -1, Bendable.GetLinkMode( settings.Type ) );
+                        AppendSegment( bridge );
 
                         // The old links are taken off the neighbours here; the global lists are
                         // cleaned after the loop.
@@ -352,11 +352,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                     foreach( Connection removedLink in removedLinks )
                     {
-                        adtf(  ).Remove( removedLink );
+                        GetSegments(  ).Remove( removedLink );
                     }
                     foreach( BeamNode removedJoint in removedJoints )
                     {
-                        adtd(  ).Remove( removedJoint );
+                        GetNodes(  ).Remove( removedJoint );
                     }
                     jointTimer.Stop(  );
                     DebugDrawing.LogDebugMessage( "split lattice 2 elapsed: " + jointTimer.ElapsedMilliseconds );
@@ -426,14 +426,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 foreach( BeamNode node in pillar.zwu )
                 {
-                    adtv( node );
+                    AppendNode( node );
                 }
 
                 if( pillar.zvw && pillar.zvy == false && pillar.zvl )
                 {
                     foreach( BeamNode tip in pillar.zwv )
                     {
-                        adtv( tip );
+                        AppendNode( tip );
                     }
                 }
             }
@@ -483,9 +483,9 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 BeamNode footNode = new BeamNode( GetModel(  ), SegmentKind.Foot, bottomPoint,
                     diameter * 1.8f, diameter * 1.8f, AnchorKind.None, diameter * 1.6f
                 );
-                Connection footLink = new Connection( LinkKind.Pair, footNode, contactNode, -1, Bendable.adud( settings.Type ) );
+                Connection footLink = new Connection( LinkKind.Pair, footNode, contactNode, -1, Bendable.GetLinkMode( settings.Type ) );
 
-                adtt( footLink );
+                AppendSegment( footLink );
             }
 
             else
@@ -496,9 +496,9 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 BeamNode bottomNode = new BeamNode( GetModel(  ), SegmentKind.Contact, bottomPoint,
                     diameter, 0, AnchorKind.None, 1
                 );
-                Connection pairLink = new Connection( LinkKind.Pair, topNode, bottomNode, -1, Bendable.adud( settings.Type ) );
+                Connection pairLink = new Connection( LinkKind.Pair, topNode, bottomNode, -1, Bendable.GetLinkMode( settings.Type ) );
 
-                adtt( pairLink );
+                AppendSegment( pairLink );
             }
         }
         pairTimer.Stop(  );
@@ -552,7 +552,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         }
         StoreSettings( settings );
 
-        foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Contact ) )
+        foreach( BeamNode node in GetNodes(  ).Where( n => n.GetKind(  ) == SegmentKind.Contact ) )
         {
             node.ChangeDiameter( settings.DiameterTop, false );
             Connection link = node.GetConnections(  ).FirstOrDefault(  );
@@ -570,7 +570,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             }
         }
 
-        foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Tip ) )
+        foreach( BeamNode node in GetNodes(  ).Where( n => n.GetKind(  ) == SegmentKind.Tip ) )
         {
             node.ChangeDiameter( settings.DiameterTop, false );
             Connection link = node.GetConnections(  ).FirstOrDefault(  );
@@ -590,7 +590,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         if( settings.UseAbsoluteFootDiameters )
         {
             #region set foot segments diameters
-            foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
+            foreach( BeamNode node in GetNodes(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
             {
                 node.Resize( settings.DiameterFootBottom, settings.DiameterFootTop, settings.FootHeight );
             }
@@ -599,7 +599,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         else
         {
             #region set foot segments diameters
-            foreach( BeamNode node in adtd(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
+            foreach( BeamNode node in GetNodes(  ).Where( n => n.GetKind(  ) == SegmentKind.Foot ) )
             {
                 // Relative feet take 1.4 times the current diameter at the bottom.
                 node.Resize( node.pwm(  ) * 1.4f, node.pwm(  ), settings.FootHeight );
@@ -609,7 +609,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         #region update joint thickness
         HashSet<BeamNode> rescaledJoints = new HashSet<BeamNode>(  );
-        foreach( Connection link in adtf(  ).Where( l => l.GetOwner(  ) == LinkKind.Contact ) )
+        foreach( Connection link in GetSegments(  ).Where( l => l.GetOwner(  ) == LinkKind.Contact ) )
         {
             // The non-contact end of each contact link is the top joint that was built with
             // TopJointThicknessMultiplier. For example, changing the multiplier from 2 to 3 scales
@@ -1136,7 +1136,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     {
         List<Connection> pending = new List<Connection>();
 
-        foreach( Connection link in adtf(  ) )
+        foreach( Connection link in GetSegments(  ) )
         {
             if( link.GetShape(  ).GetColor(  ) != AppSettings.GetAppSettings(  ).IntersectingSupportColor )
             {

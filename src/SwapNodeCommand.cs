@@ -21,7 +21,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         SetStore(store);
         // The node with more connections becomes primary, so the fewer connections are moved. On a
         // tie, first is primary.
-        if (first.adtf().Count >= second.adtf().Count)
+        if (first.GetSegments().Count >= second.GetSegments().Count)
         {
             SetPrimaryNode(first);
             SetSecondaryNode(second);
@@ -86,9 +86,9 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
     {
         // Each connection of the secondary node is handed to the primary through adtt; Stop undoes
         // this with adua over the same list.
-        foreach (Connection item in GetSecondaryNode().adtf())
+        foreach (Connection item in GetSecondaryNode().GetSegments())
         {
-            GetPrimaryNode().adtt(item);
+            GetPrimaryNode().AppendSegment(item);
         }
         // The secondary node leaves the store's apyx collection. Stop adds it back.
         GetStore().apyx().Remove(GetSecondaryNode());
@@ -102,9 +102,9 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
 
     public void Stop()
     {
-        foreach (Connection item in GetSecondaryNode().adtf())
+        foreach (Connection item in GetSecondaryNode().GetSegments())
         {
-            GetPrimaryNode().adua(item);
+            GetPrimaryNode().RemoveSegment(item);
         }
         GetStore().apyx().Add(GetSecondaryNode());
         // Restores the primary name saved in the constructor, undoing the rename made in Apply.

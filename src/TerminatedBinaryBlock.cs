@@ -32,8 +32,8 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
         BinaryReader binaryReader = new BinaryReader(stream);
         this.FirstByte = binaryReader.ReadByte();
         this.SecondByte = binaryReader.ReadByte();
-        this.Checksum = BinaryHelper.hyb(binaryReader);
-        this.Flags = BinaryHelper.hxz(binaryReader);
+        this.Checksum = BinaryHelper.ReadUInt32(binaryReader);
+        this.Flags = BinaryHelper.ReadUInt16(binaryReader);
         long num = binaryReader.BaseStream.Position;
         long num2 = binaryReader.BaseStream.Position;
         long num3 = 0L;
@@ -69,8 +69,8 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
         BinaryWriter binaryWriter = new BinaryWriter(stream);
         binaryWriter.Write(this.FirstByte);
         binaryWriter.Write(this.SecondByte);
-        BinaryHelper.hxs(binaryWriter, this.Checksum);
-        BinaryHelper.hxq(binaryWriter, this.Flags);
+        BinaryHelper.WriteUInt32(binaryWriter, this.Checksum);
+        BinaryHelper.WriteUInt16(binaryWriter, this.Flags);
         // Writes the image bytes without a terminator after them.
         binaryWriter.Write(this.GetImageData());
     }

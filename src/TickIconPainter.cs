@@ -6,12 +6,12 @@ internal sealed class TickIconPainter : CanvasBase
     protected sealed override void __n48766b38cd5f3c43dec8519c()
     {
         float thickness = 2.0f;
-        SKColor color = aken();
+        SKColor color = ForegroundColor();
 
         // The three lines all start at the shared point (0.5, 0.9) and fan out to the left, right
         // and top.
-        akft(0.5f, 0.9f, 0.7f, 0.7f, color, thickness);
-        akft(0.5f, 0.9f, 0.3f, 0.7f, color, thickness);
-        akft(0.5f, 0.9f, 0.5f, 0.3f, color, thickness);
+        DrawLine(0.5f, 0.9f, 0.7f, 0.7f, color, thickness);
+        DrawLine(0.5f, 0.9f, 0.3f, 0.7f, color, thickness);
+        DrawLine(0.5f, 0.9f, 0.5f, 0.3f, color, thickness);
     }
 }

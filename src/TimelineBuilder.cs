@@ -375,7 +375,7 @@ internal sealed class TimelineBuilder
 
                             if (this.ParallelEnabled)
                             {
-                                ProgressReporter.amav(step, this.Channels.Count, runner.Transform.GetName());
+                                ProgressReporter.Log(step, this.Channels.Count, runner.Transform.GetName());
                             }
                         }
                     }
@@ -466,7 +466,7 @@ internal sealed class TimelineBuilder
 
         TimelineBuilder.LinkedCopyMatcher matcher;
         System.Collections.Generic.List<ProfileEntry> copies = new System.Collections.Generic.List<ProfileEntry>();
-        ProgressReporter.amav(0, this.linkedCopies.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lut());
+        ProgressReporter.Log(0, this.linkedCopies.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lut());
         int processed = 0;
         System.Collections.Generic.List<FCore.fobject.FLinkedCopy>.Enumerator enumerator = this.linkedCopies.GetEnumerator();
 
@@ -500,7 +500,7 @@ internal sealed class TimelineBuilder
                 }
 
                 processed++;
-                ProgressReporter.amav(processed, this.linkedCopies.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lut());
+                ProgressReporter.Log(processed, this.linkedCopies.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lut());
             }
         }
         finally
@@ -527,13 +527,13 @@ internal sealed class TimelineBuilder
         }
 
         System.Collections.Generic.List<ProfileEntry> created = new System.Collections.Generic.List<ProfileEntry>();
-        ProgressReporter.amav(0, this.profileSources.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lnx());
+        ProgressReporter.Log(0, this.profileSources.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lnx());
         int processed = 0;
 
         foreach (SlcDocument document in this.profileSources)
         {
             CurveGroup curves = (CurveGroup)System.Linq.Enumerable.First<Mesh>(document.qwm());
-            System.Collections.Generic.List<float> heights = System.Linq.Enumerable.ToList(curves.zgm().Keys);
+            System.Collections.Generic.List<float> heights = System.Linq.Enumerable.ToList(curves.GetLayers().Keys);
             ProfileEntry entry = new ProfileEntry(document.Id, document.PrintProfileId, curves, false);
 
             if (this.Channels == null)
@@ -588,7 +588,7 @@ internal sealed class TimelineBuilder
                     this.Channels[layerIndex].LayerThickness = thickness;
                 }
 
-                foreach (Vector2[] outline in curves.zgm()[height])
+                foreach (Vector2[] outline in curves.GetLayers()[height])
                 {
                     System.Collections.Generic.List<Point2D> points = new System.Collections.Generic.List<Point2D>(outline.Length);
 
@@ -617,7 +617,7 @@ internal sealed class TimelineBuilder
             }
 
             processed++;
-            ProgressReporter.amav(processed, this.profileSources.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lnx());
+            ProgressReporter.Log(processed, this.profileSources.Count, ResourceStrings2.mkn() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lnx());
         }
 
         if (created.Count > 0)

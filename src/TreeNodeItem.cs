@@ -62,7 +62,7 @@ internal sealed class TreeNodeItem : FTreeListObjects.FTreeNode
         // The active command is switched off only when both shadow and axes are off.
         if (!AppSettings.GetShadowEnabled() && !AppSettings.GetAxesVisible())
         {
-            CommandRegistry.adle.DeselectAll(false);
+            CommandRegistry.Deselect.DeselectAll(false);
         }
 
         FCore.fobject.FLinkedCopy fLinkedCopy = AppSettings.LinkedCopies.FirstOrDefault((FCore.fobject.FLinkedCopy a) =>

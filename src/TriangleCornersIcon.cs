@@ -30,13 +30,13 @@ internal sealed class TriangleCornersIcon : CanvasBase
         };
         foreach (var item in poinAndColor)
         {
-            akfe(item.Item1, item.Item2, item.Item3, item.Item4, item.Item5);
+            DrawPolygon(item.Item1, item.Item2, item.Item3, item.Item4, item.Item5);
         }
 
         // Two crossing diagonals from (0.25, 0.25) to (0.75, 0.75) in border and header colors,
         // drawn over the triangles.
-        akfb(ThemeConfig.GetBorderFillColor(), ThemeConfig.GetHeaderFillColor(), new SKPoint(0.75f, 0.25f), new SKPoint(0.25f, 0.75f), 0.3f, 0.3f);
-        akfb(ThemeConfig.GetBorderFillColor(), ThemeConfig.GetHeaderFillColor(), new SKPoint(0.25f, 0.25f), new SKPoint(0.75f, 0.75f), 0.3f, 0.3f);
+        DrawConnector(ThemeConfig.GetBorderFillColor(), ThemeConfig.GetHeaderFillColor(), new SKPoint(0.75f, 0.25f), new SKPoint(0.25f, 0.75f), 0.3f, 0.3f);
+        DrawConnector(ThemeConfig.GetBorderFillColor(), ThemeConfig.GetHeaderFillColor(), new SKPoint(0.25f, 0.25f), new SKPoint(0.75f, 0.75f), 0.3f, 0.3f);
 
     }
 }

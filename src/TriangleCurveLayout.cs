@@ -6,12 +6,12 @@ internal sealed class TriangleCurveLayout : CanvasBase
     protected override void __n48766b38cd5f3c43dec8519c()
     {
         // Lines are drawn before the dots so the dots cover the line ends.
-        akft(0.2f, 0.15f, 0.5f, 0.6f, ThemeConfig.GetBorderFillColor(), 4f);
-        akft(0.8f, 0.15f, 0.5f, 0.6f, ThemeConfig.GetBorderFillColor(), 4f);
-        akft(0.5f, 0.6f, 0.5f, 1f, ThemeConfig.GetBorderFillColor(), 4f);
+        DrawLine(0.2f, 0.15f, 0.5f, 0.6f, ThemeConfig.GetBorderFillColor(), 4f);
+        DrawLine(0.8f, 0.15f, 0.5f, 0.6f, ThemeConfig.GetBorderFillColor(), 4f);
+        DrawLine(0.5f, 0.6f, 0.5f, 1f, ThemeConfig.GetBorderFillColor(), 4f);
         // Dots sit at the same three points the lines join: the two top corners and the centre.
-        akez(new SkiaSharp.SKPoint(0.2f, 0.15f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
-        akez(new SkiaSharp.SKPoint(0.8f, 0.15f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
-        akez(new SkiaSharp.SKPoint(0.5f, 0.6f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
+        DrawDot(new SkiaSharp.SKPoint(0.2f, 0.15f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
+        DrawDot(new SkiaSharp.SKPoint(0.8f, 0.15f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
+        DrawDot(new SkiaSharp.SKPoint(0.5f, 0.6f), 0.3f, ThemeConfig.GetHeaderFillColor(), false);
     }
 }

@@ -105,7 +105,7 @@ internal sealed class TriangleFactory
         }
 
         // zmd below uses the same scale that zmc used here.
-        var result = TriangulationBuilder.nmn(outer, holes);
+        var result = TriangulationBuilder.Triangulate(outer, holes);
 
         for (var i = 0; i < result.TriangleArray.Length; i++)
         {

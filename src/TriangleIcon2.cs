@@ -12,6 +12,6 @@ internal sealed class TriangleIcon2 : CanvasBase
             new SKPoint(0.9f, 0.9f),
             new SKPoint(0.1f, 0.9f) };
 
-        akfe(points, SKColors.Green, false, ResourceStrings.GetString(1582508818), 1f);
+        DrawPolygon(points, SKColors.Green, false, ResourceStrings.GetString(1582508818), 1f);
     }
 }

@@ -8,9 +8,9 @@ internal sealed class TriangleIcon3 : CanvasBase
     /// </summary>
     protected override void __n48766b38cd5f3c43dec8519c()
     {
-        SKColor color = akes();
-        akfp(color, 0.2f, 0.2f, 0.6f, 0.6f, 180f, 180f, 3f);
-        akft(0.8f, 0.5f, 0.8f, 0.8f, color, 3f);
-        akfe(new SKPoint[] { new SKPoint(0.4f, 0.5f), new SKPoint(0f, 0.5f), new SKPoint(0.2f, 0.8f) }, color, false, ResourceStrings.GetString(1582508818), 1f);
+        SKColor color = SecondaryColor();
+        DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 180f, 180f, 3f);
+        DrawLine(0.8f, 0.5f, 0.8f, 0.8f, color, 3f);
+        DrawPolygon(new SKPoint[] { new SKPoint(0.4f, 0.5f), new SKPoint(0f, 0.5f), new SKPoint(0.2f, 0.8f) }, color, false, ResourceStrings.GetString(1582508818), 1f);
     }
 }

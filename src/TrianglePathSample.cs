@@ -16,7 +16,7 @@ internal sealed class TrianglePathSample : CanvasBase
       new SKPoint(0.1f, 0.95f)
     };
     // Three points passed with red and width 2.
-    this.akff(points, SKColors.Red, 2f);
-    this.akey();
+    this.DrawOutline(points, SKColors.Red, 2f);
+    this.DrawTickMarks();
   }
 }

@@ -39,12 +39,6 @@ internal static class TriangulationBuilder
         return result;
     }
 
-    /// <summary>Triangulate under the name TriangleFactory calls (the result read through anfw/anfx).</summary>
-    public static TriangulationResult nmn(LongPoint[] outer, List<LongPoint[]> holes)
-    {
-        return Triangulate(outer, holes);
-    }
-
     /// <summary>
     /// Ear-clips <paramref name="polygon"/> (with optional holes) into triangles of its points, each
     /// point keeping its Index. Which triangles come out depends on the starting vertex, so a caller

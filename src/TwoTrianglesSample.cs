@@ -7,9 +7,9 @@ internal sealed class TwoTrianglesSample : CanvasBase
     {
         // Both triangles use the same accent colour, offset by -60 and +30 so they overlap as
         // darker and lighter shapes.
-        akfe(new SkiaSharp.SKPoint[] { new(0.2f, 0.5f), new(0.9f, 0.5f), new(0.1f, 0.9f), }.ToArray(),
+        DrawPolygon(new SkiaSharp.SKPoint[] { new(0.2f, 0.5f), new(0.9f, 0.5f), new(0.1f, 0.9f), }.ToArray(),
             BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(),-60), true, ResourceStrings.GetString(1582529214), 1f);
-        akfe(new SkiaSharp.SKPoint[] { new(0.2f, 0.2f), new(0.9f, 0.2f), new(0.1f, 0.6f), }.ToArray(),
+        DrawPolygon(new SkiaSharp.SKPoint[] { new(0.2f, 0.2f), new(0.9f, 0.2f), new(0.1f, 0.6f), }.ToArray(),
             BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(),30), true, ResourceStrings.GetString(1582529214), 1f);
     }
     #endregion Methods

@@ -48,17 +48,17 @@ internal sealed partial class TypeHelper
 		SKBitmap sKBitmap2 = null;
 		// A themed image is used only in preview mode when the canvas names one. Otherwise the
 		// drawn bitmap is cached.
-		if (ThemeConfig.IsPreviewMode && !string.IsNullOrEmpty(canvas.akeb))
+		if (ThemeConfig.IsPreviewMode && !string.IsNullOrEmpty(canvas.Name))
 		{
-			sKBitmap2 = LoadThemedIcon(canvas.akeb, num);
+			sKBitmap2 = LoadThemedIcon(canvas.Name, num);
 		}
 		if (sKBitmap2 != null)
 		{
 			value.Add(sKBitmap2);
 			return sKBitmap2;
 		}
-		value.Add(canvas.akee);
-		return canvas.akee;
+		value.Add(canvas.Bitmap);
+		return canvas.Bitmap;
 	}
 
 	private static SKBitmap LoadThemedIcon(string name, int size)

@@ -853,6 +853,6 @@ internal sealed class ReadyHandler : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		this.akfm(3, ThemeConfig.GetAccentFillColor());
+		this.DrawNumber(3, ThemeConfig.GetAccentFillColor());
 	}
 }

@@ -177,7 +177,7 @@ internal struct VertexQuadric {
         Bx = 0.0 - product.dje_zTB2J43P4_ejd;
         By = 0.0 - product.dje_z2TBKPFUF_ejd;
         Bz = 0.0 - product.dje_zTFK5YCCZ_ejd;
-        Coordinate3D.arxq(ref point, ref product, out Constant);
+        Coordinate3D.DotProduct(ref point, ref product, out Constant);
     }
     /// <summary>
     /// The field-by-field sum, so quadrics can be accumulated; order of the two arguments does not
@@ -384,8 +384,8 @@ internal sealed class ArrowBadge : CanvasBase {
         DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, SkiaSharp.SKColors.GreenYellow, false, 1f);
         // The outlines are drawn after the fills with width akek, so they stay visible over the
         // yellow-green squares.
-        DrawRectangle(0.15f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, akek);
-        DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, akek);
+        DrawRectangle(0.15f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, OutlineStrokeWidth);
+        DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, OutlineStrokeWidth);
     }
 }
 internal sealed class TranslatedIcon : CanvasBase {

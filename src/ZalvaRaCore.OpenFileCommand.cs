@@ -44,7 +44,7 @@ internal sealed class OpenFileCommand : CommandBase
     // A true answer runs qnz and does not open files.
     if (flag.GetValueOrDefault())
     {
-      CommandRegistry.adkn.qnz(false, true);
+      CommandRegistry.Save.SaveWithFlags(false, true);
       return;
     }
     flag = nullable;
@@ -70,13 +70,13 @@ internal sealed class OpenFileCommand : CommandBase
       // While afjg is set, paths without afji open first and paths with it open after. The a and d
       // flags are not passed on here. Clearing afjg afterwards limits this ordering to a single
       // open.
-      if (CommandRegistry.adkj.SupportsImported)
+      if (CommandRegistry.ThinSupportImport.SupportsImported)
       {
         List<string> stringList1 = new List<string>();
         List<string> stringList2 = new List<string>();
         foreach (string path in files)
         {
-          if (path.Contains(CommandRegistry.adkj.SupportFilesSuffix))
+          if (path.Contains(CommandRegistry.ThinSupportImport.SupportFilesSuffix))
             stringList2.Add(path);
           else
             stringList1.Add(path);
@@ -85,7 +85,7 @@ internal sealed class OpenFileCommand : CommandBase
           FileWorkflow.OpenFile(path, false, false, false, false, null);
         foreach (string path in stringList2)
           FileWorkflow.OpenFile(path, false, false, false, false, null);
-        CommandRegistry.adkj.SupportsImported = false;
+        CommandRegistry.ThinSupportImport.SupportsImported = false;
       }
       else
       {

@@ -62,7 +62,7 @@ internal sealed class LayerSettingsView : ToolBase
         Viewer.SendLayerUpdate(ref view, true);
         Vector33 moveDelta = SceneState.GetMoveDelta();
         MoveDelta.ApplyOffset(ref moveDelta);
-        SceneOffset.ApplyOffset(ref SceneState.pqc);
+        SceneOffset.ApplyOffset(ref SceneState.cameraEye);
         ViewMode.SetInt((int)cameraMode);
         LowestSliceHeight.SetValue(SceneState.lowestSliceHeight);
         BedWidth.SetValue(SceneState.GetMachine().SizeX);
@@ -71,7 +71,7 @@ internal sealed class LayerSettingsView : ToolBase
         // The default plane has normal -X and offset 1. When poy is set, the normal part is zeroed
         // and only the w term of 1 is left.
         Vector4 clipPlane = new Vector4(-1f, 0f, 0f, 1f);
-        if (SceneState.poy)
+        if (SceneState.hideAttachments)
         {
             clipPlane = new Vector4(0f, 0f, 0f, 1f);
         }
@@ -96,14 +96,14 @@ internal sealed class LayerSettingsView : ToolBase
 
         int shading = AppHost.lpo.qmf();
         // Shading is forced to 0 while poz or ppa is set, whatever AppHost reports.
-        if (SceneState.poz || SceneState.ppa)
+        if (SceneState.isPickPass || SceneState.ppa)
         {
             shading = 0;
         }
         ShadingMode.SetInt(shading);
-        SelectSingleObject.SetBool(SceneState.poz);
-        SceneValue1.SetValue(SceneState.ppb);
-        SceneValue2.SetValue(SceneState.ppc);
+        SelectSingleObject.SetBool(SceneState.isPickPass);
+        SceneValue1.SetValue(SceneState.shaderOffset);
+        SceneValue2.SetValue(SceneState.shaderSpacing);
 
         // Layer colour defaults to opaque black. The thread colour replaces it, and selection wins
         // over both, using the RGBA form of the same selection colour as the object's RGB.

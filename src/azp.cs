@@ -55,14 +55,14 @@ internal sealed class OrientToFaceTool : ElementBase2
         ActionMenuItem actions = new ActionMenuItem(LocalizedStrings.LocalizedText2102(), new Action<SliceInfo>(OnFaceSelected), new Action(OnCancel), true);
         actions.SetMessageAction(new Action<ItemSlot>((ItemSlot e) =>
         {
-            Vector33 offset = e.Source - SceneState.pqc;
+            Vector33 offset = e.Source - SceneState.cameraEye;
             // In FCam.Orth the length factor is the asyg() of the offset from SceneState.pqc
             // divided by 20; in any other view mode it is SceneState.pqh times 75 and this first
             // value is discarded.
             float ratio = offset.asyg() / 20f;
             if (SceneState.viewMode != LayoutMode.Orthographic)
             {
-                ratio = SceneState.pqh * 75f;
+                ratio = SceneState.worldPerPixel * 75f;
             }
             Vector33 a1 = e.Source;
             Vector33 a2 = e.Destination;
@@ -96,14 +96,14 @@ internal sealed class OrientToFaceTool : ElementBase2
         }
         // Each transform is bracketed by SceneState.pow and followed by its own ApplyMoveGroup
         // call; keep that pairing when adding steps.
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         // The picked point is passed with the downward direction (0, 0, -1).
         target.__nbd44493068ca4b57b6e38ff6(point, new Vector33(0f, 0f, -1f), target.GetPrimaryBounds().GetCenter());
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         target.ArrangeItems(0f);
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
     }
 }
@@ -206,7 +206,7 @@ public sealed class SupportNode : ISerializableSettings
         {
             SetView(new SphereMesh(radius, Point, SceneState.GetSettings().NodeColor, true, true));
         }
-        GetView().DisplayOptions.qiu(type);
+        GetView().DisplayOptions.ApplyEndPreset(type);
     }
     /// <summary>
     /// 获取Node的Id属性

@@ -245,7 +245,7 @@ internal sealed class ModelExporter2 : ExportTask
 
             // Progress counts from zero at the first written layer but is measured against the
             // full list count.
-            ProgressReporter.adkf(progress, layerList.Count, LocalizedStrings.ResourceText1562());
+            ProgressReporter.Log(progress, layerList.Count, LocalizedStrings.ResourceText1562());
             progress++;
         }
 
@@ -313,7 +313,7 @@ internal sealed class ModelExporter2 : ExportTask
                 }
             }
 
-            ProgressReporter.adkf(progress, layerList.Count, LocalizedStrings.ResourceText1562());
+            ProgressReporter.Log(progress, layerList.Count, LocalizedStrings.ResourceText1562());
             progress++;
         }
 

@@ -16,6 +16,6 @@ public enum bxm
     TwoClickActivate = 0x80,
     InfoTip = 0x400,
     LabelTip = 0x4000,
-    adnz = 0x8000,
-    adnx = 0x10000
+    BorderSelect = 0x8000,
+    DoubleBuffer = 0x10000
 }

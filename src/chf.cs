@@ -6,18 +6,18 @@
 internal struct chf
 {
     /// <summary>Level in this slot, or -1.</summary>
-    public int ahps;
+    public int Level;
 
     /// <summary>Nearest level above the slot, or -1.</summary>
-    public int ahpt;
+    public int Above;
 
     /// <summary>Nearest level below the slot, or -1.</summary>
-    public int ahpu;
+    public int Below;
 
     public chf(int level, int above, int below)
     {
-        ahps = level;
-        ahpt = above;
-        ahpu = below;
+        Level = level;
+        Above = above;
+        Below = below;
     }
 }

@@ -7,9 +7,9 @@ using SkiaSharp;
 /// </summary>
 internal sealed class cyv : IPickable
 {
-    public Vector33 anpg;
+    public Vector33 AnchorPoint;
 
-    public Vector33 anph;
+    public Vector33 LabelPoint;
 
     private bool active;
 
@@ -19,16 +19,16 @@ internal sealed class cyv : IPickable
 
     public cyv(Vector33 anchor, Vector33 label)
     {
-        anpg = anchor;
-        anph = label;
+        AnchorPoint = anchor;
+        LabelPoint = label;
     }
 
-    public bool anpp()
+    public bool IsActive()
     {
         return active;
     }
 
-    public void anpq(bool value)
+    public void SetActive(bool value)
     {
         active = value;
     }
@@ -77,6 +77,6 @@ internal sealed class cyv : IPickable
     public void ClearPick()
     {
         ((IPickable)this).SetPick();
-        Drawing2.aaau.DrawMeshWithFlags(anph, 0.5f, SKColors.Gray, GetPickMask());
+        Drawing2.aaau.DrawMeshWithFlags(LabelPoint, 0.5f, SKColors.Gray, GetPickMask());
     }
 }

@@ -157,7 +157,7 @@ internal sealed class PngImageEncoder : BaseEncoder
                     filter = candidate;
                     // Only filters with ageb set draw into the row. They receive the row index and
                     // a 1-based pass number.
-                    if (!filter.ageb)
+                    if (!filter.WorksRowByRow)
                     {
                          continue;
                     }

@@ -5,7 +5,7 @@ using SkiaSharp;
 internal static class pu
 {
     /// <summary>The bitmap as a window icon; null when there is no bitmap.</summary>
-    public static Icon iih(SKBitmap bitmap)
+    public static Icon ToIcon(SKBitmap bitmap)
     {
         if (bitmap == null)
             return null;

@@ -562,7 +562,7 @@ internal sealed class OpenDialogCommand : CommandBase
         // The tool is made invisible before SetTool installs it.
         coi.SetVisible(false);
         AppSettings.SetTool(coi, false);
-        CommandRegistry.adlb.__n3cd63ec957c7d2b9ffecc001(true);
+        CommandRegistry.Delete.__n3cd63ec957c7d2b9ffecc001(true);
     }
 }
 /// <summary>
@@ -667,7 +667,7 @@ internal sealed class ViewBottomCommand : CommandBase3
         AppSettings.DragStartPosition = Vector3.Zero2;
         // The pointer is placed on the axis at minus the selected machine's apjv(). For example,
         // 150 gives a Z of -150.
-        AppSettings.PointerPosition = new Vector3(0f, 0f, -AppSettings.GetSelectedMachine().apjv());
+        AppSettings.PointerPosition = new Vector3(0f, 0f, -AppSettings.GetSelectedMachine().GetMaxHeight());
         // The message is registered after every view setting above has been assigned, so any
         // handler that reads AppSettings on it sees the bottom-view values.
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, false, true, true, false, true));

@@ -5,13 +5,13 @@ internal sealed class SupportPatternLayer : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		akfe(new SkiaSharp.SKPoint[3]
+		DrawPolygon(new SkiaSharp.SKPoint[3]
 		{
 			new SkiaSharp.SKPoint(0.5f, 0.25f),
 			new SkiaSharp.SKPoint(0.8f, 0.7f),
 			new SkiaSharp.SKPoint(0.2f, 0.7f)
-		}, aken(), false, ResourceStrings.GetString(1582508818), 1f);
-		akfh(0.1f, 0.1f, 0.8f, 0.4f, aken(), false, 1f);
+		}, ForegroundColor(), false, ResourceStrings.GetString(1582508818), 1f);
+		DrawRectangle(0.1f, 0.1f, 0.8f, 0.4f, ForegroundColor(), false, 1f);
 	}
 }
 #nullable disable
@@ -312,7 +312,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 	{
 		SetExported(false);
 		SetFilePath(fileName, ResourceStrings.GetString(1582403699));
-		XyResolution = machine.apjn().dje_zTB2J43P4_ejd;
+		XyResolution = machine.GetPixelPitch().dje_zTB2J43P4_ejd;
 		// Profile values are divided by 1000 before storing. An exposure of 8000 becomes 8.0 in
 		// the file.
 		LayerThickness = profile.LayerThickness / 1000f;
@@ -357,49 +357,49 @@ internal sealed class LayerFileFormat : FileFormatBase
 	protected override void WriteContent(Stream a)
 	{
 		BinaryWriter binaryWriter = new BinaryWriter(a);
-		BinaryHelper.hxv(binaryWriter, Version);
-		BinaryHelper.hxr(binaryWriter, UnknownValue);
-		BinaryHelper.hxw(binaryWriter, XyResolution);
-		BinaryHelper.hxw(binaryWriter, LayerThickness);
-		BinaryHelper.hxw(binaryWriter, ExposureTime);
-		BinaryHelper.hxw(binaryWriter, OffTimeBetweenLayers);
-		BinaryHelper.hxw(binaryWriter, ExposureTimeBottom);
-		BinaryHelper.hxs(binaryWriter, BottomLayerCount);
-		BinaryHelper.hxw(binaryWriter, ZLiftDistance);
-		BinaryHelper.hxw(binaryWriter, ZLiftSpeed);
-		BinaryHelper.hxw(binaryWriter, ZLiftRetractSpeed);
-		BinaryHelper.hxw(binaryWriter, Volume);
-		BinaryHelper.hxs(binaryWriter, previewWidth);
-		BinaryHelper.hxs(binaryWriter, previewReserved1);
-		BinaryHelper.hxs(binaryWriter, previewHeight);
-		BinaryHelper.hxs(binaryWriter, previewReserved2);
+		BinaryHelper.WriteInt32(binaryWriter, Version);
+		BinaryHelper.WriteInt16(binaryWriter, UnknownValue);
+		BinaryHelper.WriteDouble(binaryWriter, XyResolution);
+		BinaryHelper.WriteDouble(binaryWriter, LayerThickness);
+		BinaryHelper.WriteDouble(binaryWriter, ExposureTime);
+		BinaryHelper.WriteDouble(binaryWriter, OffTimeBetweenLayers);
+		BinaryHelper.WriteDouble(binaryWriter, ExposureTimeBottom);
+		BinaryHelper.WriteUInt32(binaryWriter, BottomLayerCount);
+		BinaryHelper.WriteDouble(binaryWriter, ZLiftDistance);
+		BinaryHelper.WriteDouble(binaryWriter, ZLiftSpeed);
+		BinaryHelper.WriteDouble(binaryWriter, ZLiftRetractSpeed);
+		BinaryHelper.WriteDouble(binaryWriter, Volume);
+		BinaryHelper.WriteUInt32(binaryWriter, previewWidth);
+		BinaryHelper.WriteUInt32(binaryWriter, previewReserved1);
+		BinaryHelper.WriteUInt32(binaryWriter, previewHeight);
+		BinaryHelper.WriteUInt32(binaryWriter, previewReserved2);
 		// The preview is written with no length prefix. A reader derives its size from the width
 		// and height written just above, so the encoded data must match that size.
 		binaryWriter.Write(previewData);
-		BinaryHelper.hxs(binaryWriter, SliceCount);
+		BinaryHelper.WriteUInt32(binaryWriter, SliceCount);
 	}
 
 	protected override void ReadContent(Stream a)
 	{
 		BinaryReader binaryReader = new BinaryReader(a);
-		Version = BinaryHelper.hyc(binaryReader);
-		UnknownValue = BinaryHelper.hya(binaryReader);
-		XyResolution = BinaryHelper.hyd(binaryReader);
-		LayerThickness = BinaryHelper.hyd(binaryReader);
-		ExposureTime = BinaryHelper.hyd(binaryReader);
-		OffTimeBetweenLayers = BinaryHelper.hyd(binaryReader);
-		ExposureTimeBottom = BinaryHelper.hyd(binaryReader);
+		Version = BinaryHelper.ReadInt32(binaryReader);
+		UnknownValue = BinaryHelper.ReadInt16(binaryReader);
+		XyResolution = BinaryHelper.ReadDouble(binaryReader);
+		LayerThickness = BinaryHelper.ReadDouble(binaryReader);
+		ExposureTime = BinaryHelper.ReadDouble(binaryReader);
+		OffTimeBetweenLayers = BinaryHelper.ReadDouble(binaryReader);
+		ExposureTimeBottom = BinaryHelper.ReadDouble(binaryReader);
 		// The bottom layer count is read through the same helper as Version and cast to uint. The
 		// writer's field width must stay equal to this.
-		BottomLayerCount = (uint)BinaryHelper.hyc(binaryReader);
-		ZLiftDistance = BinaryHelper.hyd(binaryReader);
-		ZLiftSpeed = BinaryHelper.hyd(binaryReader);
-		ZLiftRetractSpeed = BinaryHelper.hyd(binaryReader);
-		Volume = BinaryHelper.hyd(binaryReader);
-		previewWidth = (uint)BinaryHelper.hyc(binaryReader);
-		previewReserved1 = (uint)BinaryHelper.hyc(binaryReader);
-		previewHeight = (uint)BinaryHelper.hyc(binaryReader);
-		previewReserved2 = (uint)BinaryHelper.hyc(binaryReader);
+		BottomLayerCount = (uint)BinaryHelper.ReadInt32(binaryReader);
+		ZLiftDistance = BinaryHelper.ReadDouble(binaryReader);
+		ZLiftSpeed = BinaryHelper.ReadDouble(binaryReader);
+		ZLiftRetractSpeed = BinaryHelper.ReadDouble(binaryReader);
+		Volume = BinaryHelper.ReadDouble(binaryReader);
+		previewWidth = (uint)BinaryHelper.ReadInt32(binaryReader);
+		previewReserved1 = (uint)BinaryHelper.ReadInt32(binaryReader);
+		previewHeight = (uint)BinaryHelper.ReadInt32(binaryReader);
+		previewReserved2 = (uint)BinaryHelper.ReadInt32(binaryReader);
 		// Preview is two bytes per pixel, so 224 x 168 gives 75264 bytes. The width and height
 		// come from the file, so the product is computed in long to avoid overflow. It is rejected
 		// above int.MaxValue or when it exceeds the bytes left in a seekable stream, before any
@@ -420,7 +420,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 		// bytes in the stream.
 		SkiaSharp.SKBitmap item = BitmapHelpers.CreateBitmapFromBytes(PixelRunCodec.DecodeRle16RgbaLe((int)previewWidth, (int)previewHeight, previewData), (int)previewWidth, (int)previewHeight, SkiaSharp.SKColorType.Bgra8888);
 		GetPreviewList().Add(item);
-		SliceCount = BinaryHelper.hyb(binaryReader);
+		SliceCount = BinaryHelper.ReadUInt32(binaryReader);
 		SetupPrintVolume(100f, 100f, 100, 100, (int)SliceCount);
 	}
 
@@ -444,8 +444,8 @@ internal sealed class FrameSupportLayer : CanvasBase
 {
 	protected override void __n48766b38cd5f3c43dec8519c()
 	{
-		akft(0.1f, 0.1f, 0.9f, 0.1f, ThemeConfig.GetHeaderFillColor(), 2f);
-		akfh(0.25f, 0.25f, 0.5f, 0.5f, ThemeConfig.GetAccentFillColor(), false, 2f);
+		DrawLine(0.1f, 0.1f, 0.9f, 0.1f, ThemeConfig.GetHeaderFillColor(), 2f);
+		DrawRectangle(0.25f, 0.25f, 0.5f, 0.5f, ThemeConfig.GetAccentFillColor(), false, 2f);
 	}
 }
 internal sealed class LayerBounds

@@ -79,7 +79,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
     private IImageToggle rotateAroundCenterToggle;
     private IImageToggle alignToPixelGridToggle;
 
-    public AxisJogPanel(ISceneNode node) : base(node, CommandRegistry.adnl)
+    public AxisJogPanel(ISceneNode node) : base(node, CommandRegistry.Transform)
     {
         // Settings are loaded before the subscription and the first refresh, because the refresh
         // reads the groups and fields.
@@ -310,7 +310,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.TranslationX = x;
         settings.TranslationY = y;
         settings.TranslationZ = z;
-        CommandRegistry.adnl.RunTransform(settings);
+        CommandRegistry.Transform.RunTransform(settings);
     }
 
     /// <summary>
@@ -324,7 +324,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.TranslationX = x;
         settings.TranslationY = y;
         settings.TranslationZ = z;
-        CommandRegistry.adnl.RunTransform(settings);
+        CommandRegistry.Transform.RunTransform(settings);
     }
 
     private void Rotate(float x, float y, float z)
@@ -334,7 +334,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         settings.RotationX = x;
         settings.RotationY = y;
         settings.RotationZ = z;
-        CommandRegistry.adnl.RunTransform(settings);
+        CommandRegistry.Transform.RunTransform(settings);
     }
 }
 
@@ -589,7 +589,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
             // Only BackgroundWorkStarted leaves the rest to OnHollowingFinished. Every other
             // result is handled right here.
-            if (CommandRegistry.adqj.gfu(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.Hollowing.gfu(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
             {
                 __ndd03df2bf453e731755a5c0e(null);
                 return;
@@ -617,7 +617,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
                 // The follow-up command runs only after a successful hollowing.
                 if (runAfterToggle.IsChecked())
-                    CommandRegistry.admc.__n8eedb0eec2ff9e9ac325f17d();
+                    CommandRegistry.TransparentMode.__n8eedb0eec2ff9e9ac325f17d();
             }
 
             // This runs for success, cancel and error alike.

@@ -107,12 +107,12 @@ internal sealed class SupportOrientationCommand : ElementBase2
         }
         // The flag is raised only while the transforms are applied, then cleared before the group
         // move.
-        SceneState.pow = true;
+        SceneState.BatchUpdateActive = true;
         for (int i = 0; i < operation.Objects.Count; i++)
         {
             operation.Objects[i].TransformAllShapes(transform);
         }
-        SceneState.pow = false;
+        SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
     }
 }

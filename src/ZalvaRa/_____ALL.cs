@@ -28,7 +28,7 @@ namespace ZalvaRa
 			// Five lines with a vertical step of 0.18, from 1 down to 0.28.
 			for (int i = 0; i < 5; i++)
 			{
-				akft(0.15f, 1f - i * 0.18f, 1f, 1f - i * 0.18f, ThemeConfig.GetAccentFillColor(), 2f);
+				DrawLine(0.15f, 1f - i * 0.18f, 1f, 1f - i * 0.18f, ThemeConfig.GetAccentFillColor(), 2f);
 			}
 		}
 	}
@@ -128,7 +128,7 @@ namespace ZalvaRa
 				quest.__n876dfb36c4e770fb887ae07e();
 			}
 			questObj.__n5fed9fd59f0762e0596840d2(0u);
-			CommandRegistry.adqz.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+			CommandRegistry.DiagnoseJob.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
 		}
 	}
 }

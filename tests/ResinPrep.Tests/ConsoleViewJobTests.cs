@@ -102,11 +102,11 @@ public class ConsoleViewJobTests
     {
         FCore.objects.ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         Assert.False(SceneState.GetSettings().CalculateShallowParts);
-        Assert.False(cube.overlay?.nwz() ?? false);
+        Assert.False(cube.overlay?.IsAnalysed() ?? false);
         ToolbarClickJobTests4.ClickToolbar<ShallowSliceCommand>();
         Assert.True(SceneState.GetSettings().CalculateShallowParts);
         Assert.True(CommandRegistry.ViewCommand30.IsReadOnly());
-        Assert.True(cube.overlay.nwz());
+        Assert.True(cube.overlay.IsAnalysed());
     });
 
     [Fact]

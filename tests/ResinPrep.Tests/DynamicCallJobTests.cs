@@ -40,7 +40,7 @@ public class DynamicCallJobTests
         using (new SupportJobTests()) WindowJobTests.WithShownWindow((window, form) =>
         {
             string file = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-            var eye = SceneState.pqc;
+            var eye = SceneState.cameraEye;
             try
             {
                 var importer = new StlImporter(null, null, file) { SkipPlacement = true };
@@ -49,24 +49,24 @@ public class DynamicCallJobTests
                 ObjectGroup part = importer.Objects.Single();
                 SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
                 SceneState.GetSlicer().CreateZLayers(importer.Objects, SceneState.GetPrintProfile());
-                SceneState.pqc = new Vector3(1f, 2f, 3f);
+                SceneState.cameraEye = new Vector3(1f, 2f, 3f);
                 // The batch dialog as the File toolbar's batch command makes it; its OK starts the job and keeps the dialog open.
                 var page = new NestingJobPage(AppStartup.dialogFactory.CreateOwner(ResourceStrings.GetString(1582490024), true));
                 page.StartNesting();
                 var watch = System.Diagnostics.Stopwatch.StartNew();
                 // The job's end hands its step to the window's thread: it lets go of the job, then resets the camera.
-                while ((SceneState.GetActiveWorkspace() != null || SceneState.pqc.X == 1f) && watch.Elapsed.TotalSeconds < 30)
+                while ((SceneState.GetActiveWorkspace() != null || SceneState.cameraEye.X == 1f) && watch.Elapsed.TotalSeconds < 30)
                     System.Windows.Forms.Application.DoEvents();
                 Assert.Null(SceneState.GetActiveWorkspace());
                 part.ResetDisplay();
                 Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
                 // The end resets the camera: the eye three machine widths back at build height.
                 var machine = SceneState.GetMachine();
-                Assert.Equal(new[] { -3f * machine.SizeX, -3f * machine.SizeY, machine.SizeZ }, new[] { SceneState.pqc.X, SceneState.pqc.Y, SceneState.pqc.Z });
+                Assert.Equal(new[] { -3f * machine.SizeX, -3f * machine.SizeY, machine.SizeZ }, new[] { SceneState.cameraEye.X, SceneState.cameraEye.Y, SceneState.cameraEye.Z });
             }
             finally
             {
-                SceneState.pqc = eye;
+                SceneState.cameraEye = eye;
                 SceneState.stlObjects.Clear();
                 File.Delete(file);
             }

@@ -93,7 +93,7 @@ public class FormatFamilyJobTests : IDisposable
 
         var read = Read(new CxdlpFormat(job.Path));
         Assert.Equal(3, read.Version);
-        Assert.Equal(new[] { 120, 80 }, new int[] { read.atyr, read.atys });
+        Assert.Equal(new[] { 120, 80 }, new int[] { read.ResolutionX, read.ResolutionY });
         Assert.Equal(20, read.Slices.Count);
         Assert.Equal(100, Lit(read, 10));
     }

@@ -45,7 +45,7 @@ public class HoleCutJobTests
         }
         finally
         {
-            CommandRegistry.adkj.SupportsImported = false;
+            CommandRegistry.ThinSupportImport.SupportsImported = false;
             AppSettings.GetAppSettings().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
         }

@@ -91,7 +91,7 @@ public class JobAuditJobTests
     public void PixelSnapFromItsToolbarButtonPutsTheDraggedPartOnThePixelGridAtTheRelease() => SceneJobTests.InShownWindow(view =>
     {
         // The sample machine's pixels are 0.05 mm (96 mm over 1920 px).
-        Assert.Equal(0.05f, AppSettings.GetSelectedMachine().apjn().X, 4);
+        Assert.Equal(0.05f, AppSettings.GetSelectedMachine().GetPixelPitch().X, 4);
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         cube.SetMarked(true);
         // The snap steps by the pixel grid as last drawn (SceneOverlay.pixelGridStep, which the zoom sets): one pixel here.

@@ -66,7 +66,7 @@ public class JoinImportJobTests
                 PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
                 return false;
             }));
-            Assert.Equal(new object[] { true, "-sup", 0.5f }, new object[] { CommandRegistry.adkj.SupportsImported, CommandRegistry.adkj.SupportFilesSuffix, CommandRegistry.adkj.SupportFilesThickness });
+            Assert.Equal(new object[] { true, "-sup", 0.5f }, new object[] { CommandRegistry.ThinSupportImport.SupportsImported, CommandRegistry.ThinSupportImport.SupportFilesSuffix, CommandRegistry.ThinSupportImport.SupportFilesThickness });
             // The import command's file dialog takes its filter from hidden strings, which the stand-in gives as plain numbers:
             // Mono's dialog refuses such a filter. From here the files open as OpenFiles opens them while the flag is set.
             Assert.IsType<ArgumentException>(dialog);
@@ -97,7 +97,7 @@ public class JoinImportJobTests
         finally
         {
             AppSettings.IsSliceEnabled = false;
-            CommandRegistry.adkj.SupportsImported = false;
+            CommandRegistry.ThinSupportImport.SupportsImported = false;
             AppSettings.GetAppSettings().RecentFiles = recent;
             System.IO.Directory.Delete(folder, true);
         }

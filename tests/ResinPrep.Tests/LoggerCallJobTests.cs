@@ -120,14 +120,14 @@ public class LoggerCallJobTests
         var box = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 20f, 3f }));
         box.SetChildren(new System.Collections.Generic.List<ChildItem> { new FileItem() });
         AppSettings.LoadedModels.Add(box);
-        CommandRegistry.adpc.IsExportPending = true;
+        CommandRegistry.StlLink.IsExportPending = true;
         try
         {
             // STL cannot keep the hole: the export asks whether to drop it; no keeps the file unwritten and the hand-off dropped.
             string[] logged = Answered("n", () => FileWorkflow.ExportFile(path, false, false));
             Assert.Equal("question: " + ResourceStrings2.njb() + ": " + ResourceStrings2.lly() + " -> False", Assert.Single(logged));
             Assert.False(File.Exists(path));
-            Assert.False(CommandRegistry.adpc.IsExportPending);
+            Assert.False(CommandRegistry.StlLink.IsExportPending);
         }
         finally { AppSettings.LoadedModels.Remove(box); File.Delete(path); }
     });
@@ -198,7 +198,7 @@ public class LoggerCallJobTests
     {
         var models = AppSettings.LoadedModels.ToList();
         AppSettings.LoadedModels.Clear();
-        CommandRegistry.adki.SelectedItemIds.Clear();
+        CommandRegistry.ReplaceCommand.SelectedItemIds.Clear();
         // The replace command's open (ConfigLoader.LoadFile with replaceExisting) of an STL: with no part selected, the part of its name is replaced.
         string path = BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 4f, 5, 6 });
         var importer = new ModelStlImporter(null, null, path) { replaceExisting = true };

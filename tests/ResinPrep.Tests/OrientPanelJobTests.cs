@@ -12,7 +12,7 @@ public class OrientPanelJobTests
     public void OrientationFromItsToolbarCommandLaysAStandingPlateFlatForSpeedWithThePanelsValues() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext plate = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 20f, 2f, 10f });
-        CommandRegistry.adni.RaiseChanged();
+        CommandRegistry.AutoOrientation.RaiseChanged();
         var panel = Assert.IsType<ReportPanel>(AppHost.GetToolHost().PeekActiveTool());
         var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.node).ToList();
         controls.OfType<EnumChoiceRadioGroup<FCore.pelleria.AutoOrientateOptimization>>().Single().SetValue(FCore.pelleria.AutoOrientateOptimization.Speed);
@@ -50,7 +50,7 @@ public class OrientPanelJobTests
     public void TransformCommandsPanelMovesAndTurnsTheLoadedPartByTheTypedValues() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext part = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
-        CommandRegistry.adnl.RaiseChanged();
+        CommandRegistry.Transform.RaiseChanged();
         var panel = Assert.IsType<AxisJogPanel>(AppHost.GetToolHost().PeekActiveTool());
         var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.node).ToList();
         ImageButton Plus(int axis, int pair) => controls.OfType<ImageButton>().Where(b => ((IImageItem)b).Heading() == ResourceStrings.GetString(new[] { 1582384996, 1582384924, 1582384916 }[axis])).ElementAt(pair);

@@ -141,7 +141,7 @@ public class PrinterJobTests
 
         OperationResult<bool> result = await client.DiscoverDevicesAsync();
 
-        Assert.True(result.yvg());
+        Assert.True(result.GetResult());
         var device = Assert.Single(client.GetDevices());
         Assert.Equal("127.0.0.1", device.IpAddress);
         Assert.Equal(EncodedStringTable.LookupString(-2032431316) + EncodedStringTable.LookupString(-2032513250) + EvreViaPrinterStandIn.Serial + EncodedStringTable.LookupString(-2032509569), device.Name);

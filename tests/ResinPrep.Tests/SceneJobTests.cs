@@ -125,14 +125,14 @@ public class SceneJobTests
             var job = new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => failed = f, new System.Collections.Generic.List<FCore.objects.RenderContext> { model }, true);
             job.Run(true);
             Assert.False(failed);
-            Assert.Equal(5, job.Output.wwj().Count);
+            Assert.Equal(5, job.Output.GetLines().Count);
 
-            job.Output.wwh().Start();
+            job.Output.GetCommands().Start();
             Mesh after = Assert.Single(model.qwm());
             Assert.NotSame(before, after);
             Assert.Equal(12, after.GetTriangles().Length);
             Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.GetBounds().Min.X, after.GetBounds().Min.Y, after.GetBounds().Min.Z, after.GetBounds().Max.X, after.GetBounds().Max.Y, after.GetBounds().Max.Z });
-            job.Output.wwh().Stop();
+            job.Output.GetCommands().Stop();
             Assert.Same(before, Assert.Single(model.qwm()));
 
             // The scene layer's repair panel hands its task's mesh swap to AddNewMesh, which must do it.
@@ -321,7 +321,7 @@ public class SceneJobTests
             FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
             var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom };
             options.Models.AddRange(new[] { a, b });
-            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().RunNesting(null, null, options, true));
             float[] p = Box(a), q = Box(b);
             Assert.Equal(new[] { 0.5f, 0.5f, 0f, 20.5f, 20.5f, 20f }, p);
             Assert.True(q[0] >= p[3] || q[1] >= p[4]);
@@ -390,7 +390,7 @@ public class SceneJobTests
             FCore.objects.RenderContext a = Import(new[] { 0f, 0f, 3f }, new[] { 20f, 20f, 23f }), b = Import(new[] { 5f, 5f, 0f }, new[] { 15f, 15f, 10f });
             var options = new ExportOptions { EndX = 50, EndY = 50, NestOrigin = FCore.pelleria.NestOrigin.LeftBottom, UseIrregularNesting = true };
             options.Models.AddRange(new[] { a, b });
-            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().jyn(null, null, options, true));
+            Assert.Equal(CommandResult.BackgroundWorkStarted, new NestPartsCommand().RunNesting(null, null, options, true));
             float[] p = Box(a), q = Box(b);
             Assert.Equal(new[] { 20f, 20f, 3f, 10f, 10f, 0f }, new[] { p[3] - p[0], p[4] - p[1], p[2], q[3] - q[0], q[4] - q[1], q[2] }.Select(v => (float)Math.Round(v, 2)));
             Assert.True(q[0] >= p[3] || q[1] >= p[4]);
@@ -937,9 +937,9 @@ public class SceneJobTests
     /// <summary>Runs the job and puts back the camera that a view reset or a focus sets (SceneState's view mode, camera and view fields).</summary>
     internal static void KeepingTheCamera(Action job)
     {
-        var camera = (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe);
+        var camera = (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.fixedViewZoom, SceneState.freeOrthoZoom, SceneState.viewWidth2D, SceneState.cameraEye, SceneState.upVector, SceneState.lookAtPoint);
         try { job(); }
-        finally { (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.ppd, SceneState.ppe, SceneState.ppf, SceneState.pqc, SceneState.pqd, SceneState.pqe) = camera; }
+        finally { (SceneState.viewMode, SceneState.cameraPosition, SceneState.cameraTarget, SceneState.cameraUp, SceneState.fixedViewZoom, SceneState.freeOrthoZoom, SceneState.viewWidth2D, SceneState.cameraEye, SceneState.upVector, SceneState.lookAtPoint) = camera; }
     }
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>

@@ -41,7 +41,7 @@ public class SettingsEnumAuditJobTests
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return AppSettings.GetActiveView() == null && AppSettings.UndoStack.GetCount() == 1; }, 20000));
             }));
             // ModelImporter.ShouldScaleImport: the cube is fitted into the machine's volume less 1 mm on every side (FitToView).
-            Vector3 volume = AppSettings.GetSelectedMachine().apkh();
+            Vector3 volume = AppSettings.GetSelectedMachine().GetUsableSize();
             float side = Math.Min(volume.X, Math.Min(volume.Y, volume.Height)) - 2f;
             Vector3 size = Assert.Single(AppSettings.LoadedModels).GetSecondaryBox().Size();
             Assert.Equal(new[] { side, side, side }, new[] { size.X, size.Y, size.Height }.Select(v => (float)Math.Round(v, 2)));

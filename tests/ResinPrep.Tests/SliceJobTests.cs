@@ -75,8 +75,8 @@ public class SliceJobTests
 
         var read = new CxdlpFormat(job.Path);
         read.LoadSlices(() => false);
-        Assert.Equal(120, read.atyr);
-        Assert.Equal(80, read.atys);
+        Assert.Equal(120, read.ResolutionX);
+        Assert.Equal(80, read.ResolutionY);
         Assert.Equal(0.1f, read.LayerHeight, 5);
         Assert.Equal(20u, read.LayerCount2);
         Assert.Equal(20, read.Slices.Count);

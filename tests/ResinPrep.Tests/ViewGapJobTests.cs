@@ -17,7 +17,7 @@ public class ViewGapJobTests
         SceneState.GetSettings().ShowZMinima = false;
         command.Close();
         cube.UpdateOverlay();
-        cube.overlay.nxk();
+        cube.overlay.MarkStale();
         int published = 0;
         MessageBus.GetInstance().Subscribe<OptionFlags>(m => published++);
         try
@@ -28,7 +28,7 @@ public class ViewGapJobTests
             Assert.True(command.IsReadOnly());
             Assert.Equal(typeof(PointCurveLayout), command.GetElementType());
             // Each part's overlay made current again, then one refresh message for the view.
-            Assert.False(cube.overlay.nvw);
+            Assert.False(cube.overlay.IsStale);
             Assert.Equal(1, published);
         }
         finally

@@ -18,7 +18,7 @@ public class WindowCollisionJobTests
         RenderContext[] cubes = SliceJobTests.SelectedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }));
         // The second cube moved by the window's move (the command its move panel runs) to 6, 3 and 2 mm past the first's corner, into it.
         float[] first = SceneJobTests.Box(cubes[0]), second = SceneJobTests.Box(cubes[1]);
-        CommandRegistry.adnl.RunTransform(new TransformSettings { TranslationX = first[0] + 6f - second[0], TranslationY = first[1] + 3f - second[1], TranslationZ = 2f, StlObjects = new List<RenderContext> { cubes[1] } });
+        CommandRegistry.Transform.RunTransform(new TransformSettings { TranslationX = first[0] + 6f - second[0], TranslationY = first[1] + 3f - second[1], TranslationZ = 2f, StlObjects = new List<RenderContext> { cubes[1] } });
         Assert.Equal(new[] { 1f, -2f, 2f, 11f, 8f, 12f }, SceneJobTests.Box(cubes[1]));
         Assert.False(AppSettings.GetSettings().CollisionDetection);
         ToolbarClickJobTests4.ClickToolbar<ToggleCollisionDetection>();

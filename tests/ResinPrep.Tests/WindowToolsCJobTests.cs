@@ -96,7 +96,7 @@ public class WindowToolsCJobTests
     {
         // A 10 mm box without its two bottom facets (one open hole), lifted 5 mm off the plate by the move tool.
         RenderContext box = OpenedAtStart(OpenBox(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, 0, 1));
-        CommandRegistry.adnl.RaiseChanged();
+        CommandRegistry.Transform.RaiseChanged();
         var move = PrinterJobTests.Controls((System.Windows.Forms.Control)((SettingsPanelBase)AppHost.GetToolHost().PeekActiveTool()).node).ToList();
         move.OfType<UnitInputBox>().Single(f => f.Label() == "moveStepZ").Ratio(5f);
         PrinterJobTests.Click(move.OfType<ImageButton>().Where(b => ((IImageItem)b).Heading() == ResourceStrings.GetString(1582384916)).First());

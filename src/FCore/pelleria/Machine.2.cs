@@ -149,37 +149,12 @@ namespace FCore.pelleria
 
 		public float GetPlatformMaxY() => GetMaxCorner().Y;
 
-		// Obfuscated names at the callers. The ap.. names follow this class's member order and the
-		// aq.. names the order of the second copy (GetPixelSize .. GetBuildBounds); the result
-		// types at the callers agree.
-		public Vector2 apjn() => GetPixelPitch();
-
-		public Vector2 apjq() => GetPixelPitchMicrons();
-
-		public Placement apjt() => GetBuildArea();
-
-		public float apjv() => GetMaxHeight();
-
-		public Vector3 apkh() => GetUsableSize();
-
-		public BoundingBox apkq() => GetBuildVolumeBounds();
-
-		public BoundingBox apkr() => GetBuildPlatformBounds();
-
-		public Vector2 aqpq() => GetPixelPitch();
-
 		/// <summary>The usable plate area (dead zones removed when they are on), for nesting.</summary>
-		public BoundingBox3 aqpw()
+		public BoundingBox3 GetNestingArea()
 		{
 			Vector2 min = GetMinCorner();
 			Vector2 max = GetMaxCorner();
 			return new BoundingBox3(min, max);
 		}
-
-		public Vector3 aqqk() => GetUsableSize();
-
-		public Vector3 aqqs() => GetOrigin();
-
-		public BoundingBox2 aqqt() => GetBuildBounds();
 	}
 }
