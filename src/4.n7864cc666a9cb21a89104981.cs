@@ -41,13 +41,13 @@ internal sealed class OptionRow : PanelBase
 
 	private void BuildLayout(string text)
 	{
-		anfg(true);
+		BuildButtons(true);
 		// A single full-width column. The text and the option item are added to it in that order.
 		frame.SetValues(new float[1] { 100f });
 		frame.ApplyValues(new object[1] { text });
 		frame.ApplyValues(new object[1] { optionItem });
-		anew.SetVisible(false);
-		((IToolItem)aneu).AddItems(new IPersistable[2] { frame, aney });
+		dialogOkButton.SetVisible(false);
+		((IToolItem)dialogWindow).AddItems(new IPersistable[2] { frame, buttonRow });
 	}
 
 	protected override void OnClicked(object sender, System.EventArgs e)

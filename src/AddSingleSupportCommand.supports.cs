@@ -11,7 +11,7 @@ internal sealed partial class AddSingleSupportCommand
     /// the single-support settings in the tool's editor (SceneState.GetAttachedSettings; the profile's
     /// when it holds none).
     /// </summary>
-    public void akdz(SliceInfo info)
+    public void BuildSupportAt(SliceInfo info)
     {
         if (info == null)
         {
@@ -27,7 +27,7 @@ internal sealed partial class AddSingleSupportCommand
     /// settings a click would place with: the tool's editor's, the profile's when it holds none), and the
     /// column from its end down to the part's floor.
     /// </summary>
-    public static void akdy(ItemSlot slot)
+    public static void DrawSupportPreview(ItemSlot slot)
     {
         if (slot == null || slot.Item == null)
         {

@@ -55,13 +55,13 @@ internal sealed class AlignFaceCommand : CommandBase
     }
     public void ApplyAlign(DocumentLoadedArgs selector)
     {
-        RenderContext stl = selector.zij;
-        Vector3 normal = selector.zil;
+        RenderContext stl = selector.Model;
+        Vector3 normal = selector.HitNormal;
         // Only mesh objects can be moved; other object types are left untouched.
         if (stl.apyv() != default(ItemKind3))
             return;
         AppHost.ajpy()?.pdd?.aage();
-        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().CreateFaceTriangle(selector.zim, stl.Id), normal);
+        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().CreateFaceTriangle(selector.FaceId, stl.Id), normal);
         // A zero offset means the face already sits on a slice boundary, so no move is made.
         if (zOffsetPosition.Height == 0)
             return;

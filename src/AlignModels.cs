@@ -104,15 +104,15 @@ sealed internal class AlignFacesCommand : CommandBase
         Vector3 right = SnapToGrid(a.GetCornerMaxXMinYMinZ(), null) - a.GetCornerMaxXMinYMinZ();
         Vector3 back = SnapToGrid(a.GetCornerMaxXMaxYMinZ(), null) - a.GetCornerMaxXMaxYMinZ();
         Vector3 left = SnapToGrid(a.GetCornerMinXMaxYMinZ(), null) - a.GetCornerMinXMaxYMinZ();
-        if (right.arue() < min.arue())
+        if (right.Length() < min.Length())
         {
             min = right;
         }
-        if (back.arue() < min.arue())
+        if (back.Length() < min.Length())
         {
             min = back;
         }
-        if (left.arue() < min.arue())
+        if (left.Length() < min.Length())
         {
             min = left;
         }
@@ -157,9 +157,9 @@ sealed internal class AlignFacesCommand : CommandBase
     public static Vector3 SnapToGrid(Vector3 a, int? point)
     {
         Vector2 center = new Vector2(AppSettings.GetSelectedMachine().SizeX / 2f, AppSettings.GetSelectedMachine().SizeY / 2f);
-        Vector2 ret = a.arvi() + center;
+        Vector2 ret = a.Xy() + center;
         Vector2 pixelsSize = AppSettings.GetSelectedMachine().GetPixelPitch();
-        int multiplier = ViewRefresher.jqr;
+        int multiplier = ViewRefresher.PixelGridStep;
 
         if (point.HasValue)
         {
@@ -193,11 +193,11 @@ sealed internal class AlignFacesCommand : CommandBase
     {
         Vector3[] corners = m.GetMeshes().First().GetTriangleCorners(face);
         Vector3 closest = corners[0];
-        if ((corners[1] - pp).arue() < (closest - pp).arue())
+        if ((corners[1] - pp).Length() < (closest - pp).Length())
         {
             closest = corners[1];
         }
-        if ((corners[2] - pp).arue() < (closest - pp).arue())
+        if ((corners[2] - pp).Length() < (closest - pp).Length())
         {
             closest = corners[2];
         }

@@ -32,7 +32,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 		{
 			AppHost.lpu.Refresh();
 		}
-		if (AppStartup.GetMainWindow().mae<BoundingBoxPanel>())
+		if (AppStartup.GetMainWindow().IsToolClosed<BoundingBoxPanel>())
 		{
 			IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032477602), false);
 			BoundingBoxPanel renderableObject = new BoundingBoxPanel(toolItem);
@@ -56,7 +56,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 		}
 		foreach (FLinkedCopy linkedCopy in settings.linkedCopies)
 		{
-			Vector33 offset2 = PixelGridTool.SnapDelta(linkedCopy.CreateLabel(false).vob(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
+			Vector33 offset2 = PixelGridTool.SnapDelta(linkedCopy.CreateLabel(false).GetAnchorPoint(settings.BoundingBoxPoint), settings.AlignToMultipleOfPixels);
 			PixelGridTool.ApplyOffset(linkedCopy, offset2, false);
 		}
 		SceneState.BatchUpdateActive = false;

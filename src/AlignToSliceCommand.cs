@@ -50,12 +50,12 @@ internal sealed class AlignToSliceCommand : ElementBase2
         Vector33 destination = slot.Destination;
         Vector33 offset = AlignToSliceCommand.ComputeOffset(triangle, destination);
         float lineWidth = 2f;
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexA, triangle.VertexA + offset, SceneState.GetSettings().NodeColor, lineWidth);
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexB, triangle.VertexB + offset, SceneState.GetSettings().NodeColor, lineWidth);
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexC, triangle.VertexC + offset, SceneState.GetSettings().NodeColor, lineWidth);
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexA + offset, triangle.VertexB + offset, SKColors.Gray, lineWidth);
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexC + offset, triangle.VertexB + offset, SKColors.Gray, lineWidth);
-        AppStartup.GetMainWindow().lza.glv(triangle.VertexC + offset, triangle.VertexA + offset, SKColors.Gray, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexA, triangle.VertexA + offset, SceneState.GetSettings().NodeColor, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexB, triangle.VertexB + offset, SceneState.GetSettings().NodeColor, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexC, triangle.VertexC + offset, SceneState.GetSettings().NodeColor, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexA + offset, triangle.VertexB + offset, SKColors.Gray, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexC + offset, triangle.VertexB + offset, SKColors.Gray, lineWidth);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(triangle.VertexC + offset, triangle.VertexA + offset, SKColors.Gray, lineWidth);
     }
 
     public void OnCancel()
@@ -75,7 +75,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
         {
             return;
         }
-        AppStartup.GetMainWindow()?.lza?.gmi();
+        AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();
         Vector33 offset = AlignToSliceCommand.ComputeOffset(group.GetAllMeshes().First<MeshModel>().CreateFace(slice.Id, group.Id), direction);
         if (offset.dje_zQ2HGKRSG_ejd == 0f)
         {

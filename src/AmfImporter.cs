@@ -76,7 +76,7 @@ internal sealed class AmfImporter : ImportOperation
                         Vector33 p3 = new(c3.X, c3.Y, c3.Z);
                         // meshatt gets one entry per triangle. Triangle i owns meshvert entries 3i
                         // to 3i+2, so both lists must grow together.
-                        meshatt.Add(Vector33.asyu(p2 - p1, p3 - p1).asyi());
+                        meshatt.Add(Vector33.Cross(p2 - p1, p3 - p1).Normalized());
                         meshvert.Add(p1);
                         meshvert.Add(p2);
                         meshvert.Add(p3);
@@ -136,7 +136,7 @@ internal sealed class AmfImporter : ImportOperation
                         Vector33 p1 = new(c1.X, c1.Y, c1.Z);
                         Vector33 p2 = new(c2.X, c2.Y, c2.Z);
                         Vector33 p3 = new(c3.X, c3.Y, c3.Z);
-                        me.GetTriangles()[currentvert].FaceNormal = Vector33.asyu(p2 - p1, p3 - p1).asyi();
+                        me.GetTriangles()[currentvert].FaceNormal = Vector33.Cross(p2 - p1, p3 - p1).Normalized();
                         meshvert.Add(p1);
                         meshvert.Add(p2);
                         meshvert.Add(p3);

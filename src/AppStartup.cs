@@ -610,14 +610,14 @@ internal static partial class AppStartup
         }
         else
         {
-            GetMainWindow()?.mbb();
+            GetMainWindow()?.CloseWindow();
         }
     }
 
     public static void ShutdownApp()
     {
         // Teardown order: main window, native bridge, controller, then the window message.
-        GetMainWindow()?.mbc();
+        GetMainWindow()?.DisposeWindow();
         SiAppBridge.CloseSiApp();
         GetAppController().__n828f58ff958df383c8459761();
         WindowMessenger.SendMessageToWindow(1127);

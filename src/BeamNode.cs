@@ -159,7 +159,7 @@ public sealed partial class BeamNode : IModelProvider
     /// </summary>
     public void LoadModel(IValueSetter writer)
     {
-        SerializationHelper.akcz(writer, PropertyCount);
+        SerializationHelper.WriteDepthMarker(writer, PropertyCount);
         writer.Assign(GetId());
         writer.Assign(GetGroupId());
         writer.Assign((int)GetKind());
@@ -174,7 +174,7 @@ public sealed partial class BeamNode : IModelProvider
     {
         // Connections, mesh and the modified flag are not serialized and keep whatever the
         // instance already holds.
-        SerializationHelper.akcy(reader);
+        SerializationHelper.ReadDepthMarker(reader);
         SetId(reader.__nf11d617789736c6baee2d3a4());
         SetGroupId(reader.__nf11d617789736c6baee2d3a4());
         SetKind((SegmentKind)reader.ReadInt());
@@ -236,7 +236,7 @@ public sealed partial class BeamNode : IModelProvider
     public void Move(Vector3 offset, Guid sourceId, bool onlyUnselected)
     {
         // A zero offset returns before the modified flag is set.
-        if (offset.arue() == 0) return;
+        if (offset.Length() == 0) return;
         GetMesh().Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.dje_zTFK5YCCZ_ejd);
         // With onlyUnselected, connections whose aiik() mesh is selected are skipped; otherwise
         // only the connection identified by sourceId is skipped.

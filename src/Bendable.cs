@@ -64,7 +64,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public virtual void LoadModel(IValueSetter writer)
     {
-        if (!SerializationHelper.akct) base.LoadModel(writer);
+        if (!SerializationHelper.IsSymmetryCheck) base.LoadModel(writer);
         // PropertyCount is 4 to match the four Assign calls below. A new field needs both the
         // count and one more Assign, kept in the same order.
         SerializationHelper.ApplyDepth(writer, PropertyCount);
@@ -105,7 +105,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// </summary>
     public override void ReadModel(IValueReader reader)
     {
-        if (!SerializationHelper.akct) base.ReadModel(reader);
+        if (!SerializationHelper.IsSymmetryCheck) base.ReadModel(reader);
         SerializationHelper.LoadDepth(reader);
         SetShowAll(reader.ReadBool());
         SetRestrained(reader.ReadBool());
@@ -689,7 +689,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         foreach (BeamNode node in candidates)
         {
             Vector3 delta = node.GetPosition() - point;
-            float distance = delta.arue();
+            float distance = delta.Length();
             if (distance < minimalDistance)
             {
                 closest = node;
@@ -1143,7 +1143,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
         Vector3 lineintersection = GeometryIntersection.SegmentTangentPoint(point, startPoint, endPoint);
         // Two endpoints with the same pwk() make this a division by zero.
-        float deltaToStart = (startPoint - lineintersection).arue() / (startPoint - endPoint).arue();
+        float deltaToStart = (startPoint - lineintersection).Length() / (startPoint - endPoint).Length();
         float diameter = endDiameter * deltaToStart + startDiameter * (1 - deltaToStart);
         return new Tuple<Vector3, float>(lineintersection, diameter);
     }
@@ -1190,7 +1190,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     {
         foreach (BeamNode node in Nodes())
         {
-            node.SetPosition(node.GetMesh().TransformPoint(node.GetMesh().GetBounds().abja()));
+            node.SetPosition(node.GetMesh().TransformPoint(node.GetMesh().GetBounds().Center()));
         }
     }
     public override void ResetStyles()

@@ -22,7 +22,7 @@ internal sealed class BitmapPreview : PanelBase
 		}
 		preview = AppStartup.notifier.CreateBitmapBrush(num, num2, bitmap, null, null);
 		preview.SetCompressed(true);
-		anfg(true);
+		BuildButtons(true);
 		((IToolItem)machine).AddItems(new IPersistable[1] { preview });
 	}
 

@@ -5,16 +5,11 @@ using FCore.pelleria;
 /// </summary>
 public sealed partial class BoundingBox
 {
-    public Vector3 abja() => Center();
-    public Vector3 abjb() => Size();
-    public Vector3 abiy() => GetMin();
     public Vector3 GetMinimum() => GetMin();
-    public Vector3 abiw() => GetMax();
-    public Vector3 vnj() => GetMax();
-    public Vector3 abjn(BoundingBoxSideLocation location) => GetAnchor(location);
+    public Vector3 GetSideAnchor(BoundingBoxSideLocation location) => GetAnchor(location);
 
     /// <summary>Scales the box about <paramref name="center"/> by the given factors, keeping min below max.</summary>
-    public void abjq(float x, float y, float z, Vector3 center)
+    public void ScaleAbout(float x, float y, float z, Vector3 center)
     {
         Vector3 low = GetMin(), high = GetMax();
         Vector3 a = new Vector3(center.X + (low.X - center.X) * x, center.Y + (low.Y - center.Y) * y, center.Z + (low.Z - center.Z) * z);

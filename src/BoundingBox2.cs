@@ -70,16 +70,16 @@ public sealed partial class BoundingBox2 : VisitorBase {
             Vector3.dje_zP7B3ZUCS_ejd,
             Vector3.dje_zRVQQR6E7_ejd,
             Vector3.dje_zB2SFQDCZ_ejd,
-            Vector3.aruw(d, d2),
-            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d),
-            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d2),
-            Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, d3),
-            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d),
-            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d2),
-            Vector3.aruw(Vector3.dje_zRVQQR6E7_ejd, d3),
-            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d),
-            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d2),
-            Vector3.aruw(Vector3.dje_zB2SFQDCZ_ejd, d3)
+            Vector3.Cross(d, d2),
+            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d),
+            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d2),
+            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d3),
+            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d),
+            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d2),
+            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d3),
+            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d),
+            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d2),
+            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d3)
         ];
         // One axis with no overlap is enough to prove separation; a zero axis from a degenerate
         // edge projects everything to 0 and never separates.
@@ -96,8 +96,8 @@ public sealed partial class BoundingBox2 : VisitorBase {
         var op = Project(bb, ax);
         var op2 = Project(shape, ax);
         // Intervals that only touch count as overlapping.
-        if (op2.adss <= op.adst) {
-            return op.adss <= op2.adst;
+        if (op2.IntervalMin <= op.IntervalMax) {
+            return op.IntervalMin <= op2.IntervalMax;
         }
 
         return false;
@@ -105,12 +105,12 @@ public sealed partial class BoundingBox2 : VisitorBase {
 
     private TextureCoord Project(NodeBase shape, Vector3 ax) {
         TextureCoord result = new() {};
-        result.adss = Vector3.aruu(ax, shape.Vertices[0]);
-        result.adst = result.adss;
+        result.IntervalMin = Vector3.Dot(ax, shape.Vertices[0]);
+        result.IntervalMax = result.IntervalMin;
         for (int i = 1; i < 3; i++) {
-            float num = Vector3.aruu(ax, shape.Vertices[i]);
-            result.adss = Math.Min(result.adss, num);
-            result.adst = Math.Max(result.adst, num);
+            float num = Vector3.Dot(ax, shape.Vertices[i]);
+            result.IntervalMin = Math.Min(result.IntervalMin, num);
+            result.IntervalMax = Math.Max(result.IntervalMax, num);
         }
 
         return result;
@@ -124,14 +124,14 @@ public sealed partial class BoundingBox2 : VisitorBase {
         var op2 = bb.GetMax();
         Vector3[] array = new Vector3[8] { new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height) };
         TextureCoord result = default(TextureCoord);
-        float num = Vector3.aruu(ax, array[0]);
+        float num = Vector3.Dot(ax, array[0]);
         float num2 = num;
-        result.adst = num;
-        result.adss = num2;
+        result.IntervalMax = num;
+        result.IntervalMin = num2;
         for (int i = 1; i < 8; i++) {
-            float num3 = Vector3.aruu(ax, array[i]);
-            result.adss = ((num3 < result.adss) ? num3 : result.adss);
-            result.adst = ((num3 > result.adst) ? num3 : result.adst);
+            float num3 = Vector3.Dot(ax, array[i]);
+            result.IntervalMin = ((num3 < result.IntervalMin) ? num3 : result.IntervalMin);
+            result.IntervalMax = ((num3 > result.IntervalMax) ? num3 : result.IntervalMax);
         }
 
         return result;

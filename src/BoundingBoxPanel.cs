@@ -92,7 +92,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			isCollapsed = true;
 			int selectionSize = SceneState.CountSelectionSize();
 			__nde7341ae0c3713d7dcde9b00(selectionSize > 0);
-			AppStartup.GetMainWindow().lza.gmj(true);
+			AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 			foreach (ObjectGroup part in SceneState.GetSelectionForEdit())
 			{
 				DrawBounds(part.GetPrimaryBounds());
@@ -112,11 +112,11 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			// A delta of 0.0001 or less counts as aligned, so float rounding does not show an
 			// aligned box as off-grid. When off-grid, the current outline, the shifted outline and
 			// a line from corner to snapped corner are drawn.
-			if (delta.asyg() > 0.0001f)
+			if (delta.Length() > 0.0001f)
 			{
 				DrawOutline(bounds, ColorPalette.GetSliderColor(), 1f, Vector2.dje_z45KHDVGK_ejd);
-				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, delta.aszf());
-				AppStartup.GetMainWindow().lza.glt(new Vector33(point.aszf(), 0.01f), new Vector33((point + delta).aszf(), 0.01f), ColorPalette.GetProgressColor(), 2f);
+				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, delta.Xy());
+				AppStartup.GetMainWindow().SceneView.AddLineLayerItem(new Vector33(point.Xy(), 0.01f), new Vector33((point + delta).Xy(), 0.01f), ColorPalette.GetProgressColor(), 2f);
 			}
 			else
 			{
@@ -130,14 +130,14 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			{
 				// Wraps 3 back to 0 so the fourth edge closes the box: edges 0-1, 1-2, 2-3, 3-0.
 				int num = (i + 1) % 4;
-				AppStartup.GetMainWindow().lza.glt(new Vector33(bounds.GetBottomCorners()[i].aszf() + offset, 0.01f), new Vector33(bounds.GetBottomCorners()[num].aszf() + offset, 0.01f), color, width);
+				AppStartup.GetMainWindow().SceneView.AddLineLayerItem(new Vector33(bounds.GetBottomCorners()[i].Xy() + offset, 0.01f), new Vector33(bounds.GetBottomCorners()[num].Xy() + offset, 0.01f), color, width);
 			}
 		}
 
 		public override void Dispose()
 		{
 			base.Dispose();
-			AppStartup.GetMainWindow().lza.gmj(true);
+			AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 		}
 
 		protected override void __nde7341ae0c3713d7dcde9b00(bool enabled)

@@ -67,7 +67,7 @@ public sealed class BoundingVolume : Visitor
         // nine pairing each fixed vector with each edge.
         Vector33[] axes = new Vector33[13]
         {
-            Vector33.dje_z43CFA4MS_ejd, Vector33.dje_zX2QVLTZW_ejd, Vector33.dje_zUD6HX7RF_ejd, Vector33.asyu(edge0, edge1), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge0), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge1), Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, edge2), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge0), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge1), Vector33.asyu(Vector33.dje_zX2QVLTZW_ejd, edge2), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge0), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge1), Vector33.asyu(Vector33.dje_zUD6HX7RF_ejd, edge2)
+            Vector33.dje_z43CFA4MS_ejd, Vector33.dje_zX2QVLTZW_ejd, Vector33.dje_zUD6HX7RF_ejd, Vector33.Cross(edge0, edge1), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge0), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge1), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge2), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge0), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge1), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge2), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge0), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge1), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge2)
         };
         // The loop stops at the first axis where OverlapsOnAxis reports no overlap; if every axis
         // overlaps, the loop runs out and false is returned.
@@ -99,11 +99,11 @@ public sealed class BoundingVolume : Visitor
     private FloatRange Project(Extents triangle, Vector33 axis)
     {
         FloatRange result = default(FloatRange);
-        result.Min = Vector33.asyt(axis, triangle.fvh[0]);
+        result.Min = Vector33.Dot(axis, triangle.fvh[0]);
         result.Max = result.Min;
         for (int i = 1; i < 3; i++)
         {
-            float projection = Vector33.asyt(axis, triangle.fvh[i]);
+            float projection = Vector33.Dot(axis, triangle.fvh[i]);
             result.Min = System.Math.Min(result.Min, projection);
             result.Max = System.Math.Max(result.Max, projection);
         }
@@ -121,11 +121,11 @@ public sealed class BoundingVolume : Visitor
             new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd)
         };
         FloatRange result = default(FloatRange);
-        result.Min = Vector33.asyt(axis, corners[0]);
+        result.Min = Vector33.Dot(axis, corners[0]);
         result.Max = result.Min;
         for (int i = 1; i < 8; i++)
         {
-            float projection = Vector33.asyt(axis, corners[i]);
+            float projection = Vector33.Dot(axis, corners[i]);
             result.Min = ((projection < result.Min) ? projection : result.Min);
             result.Max = ((projection > result.Max) ? projection : result.Max);
         }

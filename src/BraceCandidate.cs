@@ -5,16 +5,16 @@
 /// </summary>
 internal sealed class BraceCandidate
 {
-    public IIdentifiedItem ajta;
+    public IIdentifiedItem Pillar;
 
-    public int ajsz;
+    public int Score;
 
-    public float ajtb;
+    public float Distance;
 
     public BraceCandidate(IIdentifiedItem pillar, int hits, float distance)
     {
-        ajta = pillar;
-        ajsz = hits;
-        ajtb = distance;
+        Pillar = pillar;
+        Score = hits;
+        Distance = distance;
     }
 }

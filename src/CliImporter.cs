@@ -238,8 +238,8 @@ internal sealed class CliImporter : ModelImporter
 
                                 Vector3 point = new Vector3(x, y, last);
 
-                                z_max = Vector3.aruq(point, z_max);
-                                z_min = Vector3.arup(point, z_min);
+                                z_max = Vector3.ComponentMax(point, z_max);
+                                z_min = Vector3.ComponentMin(point, z_min);
 
                                 pointCount++;
                             }
@@ -326,8 +326,8 @@ internal sealed class CliImporter : ModelImporter
 
                             Vector3 point = new Vector3(x, y, last);
 
-                            z_max = Vector3.aruq(point, z_max);
-                            z_min = Vector3.arup(point, z_min);
+                            z_max = Vector3.ComponentMax(point, z_max);
+                            z_min = Vector3.ComponentMin(point, z_min);
 
                             if (i < array.Length)
                             {

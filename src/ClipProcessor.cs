@@ -53,7 +53,7 @@ internal sealed class ClipProcessor : ActionHandlerBase
             clipper.Execute(ClipType.ctIntersection, solution, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
             foreach (List<IntPoint> piece in solution)
             {
-                result.Add(new Contour(GeometryHelpers2.ToDoublePoints(piece), contour.Z, contour.homeLayer, contour.ilt, contour.layerId, contour.ilu, contour.iln, contour.inv(), contour.ins()));
+                result.Add(new Contour(GeometryHelpers2.ToDoublePoints(piece), contour.Z, contour.homeLayer, contour.holeFlag, contour.layerId, contour.supportFlag, contour.PartGuid, contour.GetGroupId(), contour.GetThickness()));
             }
         }
         layer.SetItems(result);

@@ -8,7 +8,7 @@ internal static class ConeMath
 {
     public static bool IsWithinConeAngle(ref Vector33 direction, ref Vector33 axis)
     {
-        float dot = Vector33.asyt(ref direction, ref axis);
+        float dot = Vector33.InnerProduct(ref direction, ref axis);
         float threshold = (float)System.Math.Cos(30f * 3.1415926535897931 / 180.0);
         // Only a value strictly above the threshold gives false. An equal value counts as within.
         if (dot > threshold)
@@ -20,7 +20,7 @@ internal static class ConeMath
 
     public static bool IsWithinConeAngle(float threshold, ref Vector33 direction, ref Vector33 axis)
     {
-        float dot = Vector33.asyt(ref direction, ref axis);
+        float dot = Vector33.InnerProduct(ref direction, ref axis);
         if (dot > threshold)
         {
             return false;
@@ -33,7 +33,7 @@ internal static class ConeMath
         Vector33 offset = point - planePoint;
         // The test is strict, so a result of exactly zero, a point lying on the plane, is not
         // behind.
-        if (Vector33.asyt(ref normal, ref offset) < 0f)
+        if (Vector33.InnerProduct(ref normal, ref offset) < 0f)
         {
             return true;
         }
@@ -44,7 +44,7 @@ internal static class ConeMath
     {
         Vector33 sum = first + second;
         // asyj runs on sum before the test, so the test sees its result rather than the raw sum.
-        sum.asyj();
+        sum.MakeUnitLength();
         return IsBelowLimit(ref sum);
     }
 
@@ -61,7 +61,7 @@ internal static class ConeMath
         {
             foreach (HalfEdge edge in loop)
             {
-                total += (edge.StartPoint - edge.EndPoint).asyg();
+                total += (edge.StartPoint - edge.EndPoint).Length();
             }
         }
         return total;

@@ -27,20 +27,20 @@ public partial class Contour
     private bool collected;
 
     /// <summary>Hole flag (fourth constructor argument).</summary>
-    public bool ilt;
+    public bool holeFlag;
 
     /// <summary>Support / closed flag (sixth constructor argument); FromPathClosed writes it by ref.</summary>
-    public bool ilu;
+    public bool supportFlag;
 
     public Contour(List<Point2D> points, double z, int kind, bool isHole, int layerIndex, bool isSupport, Guid partId, Guid groupId, float thickness)
     {
         this.points = points ?? new List<Point2D>();
         Z = z;
         homeLayer = kind;
-        ilt = isHole;
+        holeFlag = isHole;
         layerId = layerIndex;
-        ilu = isSupport;
-        iln = partId;
+        supportFlag = isSupport;
+        PartGuid = partId;
         this.groupId = groupId;
         this.thickness = thickness;
     }
@@ -63,7 +63,7 @@ public partial class Contour
     public int layerId { get; set; }
 
     /// <summary>Model (part) the outline belongs to.</summary>
-    public Guid iln { get; set; }
+    public Guid PartGuid { get; set; }
 
     /// <summary>Inner outlines of this outline (contour tracer).</summary>
     public List<Contour> Holes => holes;
@@ -71,40 +71,36 @@ public partial class Contour
     // ---- the same values under other names ----
 
     public List<Point2D> coordinates => points;
-    public List<Point2D> ilh => points;
+    public List<Point2D> PointList => points;
     public List<Point2D> Outline => points;
     public List<Point2D> Path => points;
     public double height => Z;
     public double Height => Z;
-    public double ilr => Z;
-    public int ilo => homeLayer;
-    public int ils => layerId;
     public int SliceIndex => layerId;
-    public Guid guid => iln;
-    public Guid PartId => iln;
-    public bool IsHole => ilt;
-    public bool IsSupport => ilu;
+    public Guid guid => PartGuid;
+    public Guid PartId => PartGuid;
+    public bool IsHole => holeFlag;
+    public bool IsSupport => supportFlag;
 
-    public Guid inv() => groupId;
+    public Guid GetGroupId() => groupId;
     public Guid GetPriority() => groupId;
     public Guid GetMaterialId() => groupId;
-    public float ins() => thickness;
+    public float GetThickness() => thickness;
     public float GetSliceType() => thickness;
     public float Thickness() => thickness;
 
-    public bool IsOuter() => !ilt;
+    public bool IsOuter() => !holeFlag;
 
     /// <summary>True for an outline made by joining others (set by the operation that joined them).</summary>
     public bool IsMerged() => merged;
     public void SetMerged(bool value) => merged = value;
 
     /// <summary>Part outlines matter (are kept first); support outlines do not.</summary>
-    public bool IsImportant() => !ilu;
-    public bool imp() => IsImportant();
+    public bool IsImportant() => !supportFlag;
 
     /// <summary>Support outlines: drawn in the second colour set and not used as obstacles.</summary>
-    public bool imm() => ilu;
-    public bool imo() => ilu;
+    public bool IsSupportOutline() => supportFlag;
+    public bool IsSupportContour() => supportFlag;
 
     // ---- bounds and measures ----
 
@@ -130,8 +126,6 @@ public partial class Contour
     public Point2D Max => MaxPoint;
     public Point2D BoundsMin => MinPoint;
     public Point2D BoundsMax => MaxPoint;
-    public Point2D ilj => MinPoint;
-    public Point2D ili => MaxPoint;
 
     /// <summary>Signed area (shoelace), positive for counter-clockwise outlines.</summary>
     public double SignedArea()
@@ -237,19 +231,19 @@ public partial class Contour
     }
 
     /// <summary>Connected: the bounding boxes touch.</summary>
-    public bool ioh(Contour other) => other != null && IsNear(other);
+    public bool IsConnectedTo(Contour other) => other != null && IsNear(other);
 
     /// <summary>A copy with other points moved by offset, keeping every other value.</summary>
     public Contour Copy(List<Point2D> outline, Point2D offset)
     {
         List<Point2D> moved = outline.Select(p => new Point2D(p.X + offset.X, p.Y + offset.Y)).ToList();
-        Contour copy = new Contour(moved, Z, homeLayer, ilt, layerId, ilu, iln, groupId, thickness);
+        Contour copy = new Contour(moved, Z, homeLayer, holeFlag, layerId, supportFlag, PartGuid, groupId, thickness);
         copy.normals = normals;
         return copy;
     }
 
     /// <summary>Scales the points about the origin (a factor of -1 mirrors); a mirror turns the winding back.</summary>
-    public void iol(float factorX, float factorY)
+    public void ScalePoints(float factorX, float factorY)
     {
         for (int i = 0; i < points.Count; i++)
         {

@@ -205,7 +205,7 @@ internal sealed class ContourBuilder
         {
             for (contourIndex = 0; contourIndex < contour.Count; contourIndex++)
             {
-                float distance = (reference - contour[contourIndex]).aruh();
+                float distance = (reference - contour[contourIndex]).Length();
                 if (distance < minDist)
                 {
                     minDist = distance;

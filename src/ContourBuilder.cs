@@ -99,7 +99,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
             // num is half of size.asyg(), so the grid covers a cube of that edge around the bounds
             // center.
-            float num = size.asyg() / 2f;
+            float num = size.Length() / 2f;
 
             Vector33 offset = new Vector33(num);
 
@@ -156,7 +156,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
         public void DrawSegment(ObjectGroup stl, Vector33 layerStart, Vector33 layerEnd, ExportBatch batch)
         {
-            Vector33 vector = (layerEnd - layerStart).asyi();
+            Vector33 vector = (layerEnd - layerStart).Normalized();
 
             InverseRay ray = new InverseRay(layerStart, vector);
 
@@ -198,8 +198,8 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                     int value2 = this.GetLayerIndices()[list2[num].HitTriangleIndex];
                     if (value == value2 && this.GetLayerVolumes()[value] < 0f)
                     {
-                        float dot = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[i].HitTriangleIndex), vector);
-                        float dot2 = Vector33.asyt(list2[0].Mesh.GetFaceNormal(list2[num].HitTriangleIndex), vector);
+                        float dot = Vector33.Dot(list2[0].Mesh.GetFaceNormal(list2[i].HitTriangleIndex), vector);
+                        float dot2 = Vector33.Dot(list2[0].Mesh.GetFaceNormal(list2[num].HitTriangleIndex), vector);
 
                         // A brace is added only when the pair's two faces point in opposite
                         // directions relative to the ray: the first along it, the second against

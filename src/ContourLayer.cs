@@ -259,7 +259,7 @@ internal sealed class ContourLayer {
         System.Int32 invalidVertexCount = 0;
         System.Int32 invalidNormalCount = 0;
         for (vertexIndex = 0; vertexIndex < GetMesh().GetVertices().Length; vertexIndex++) {
-            vertex = ListUtil.epg(Vector33.aszb(GetMesh().GetVertices()[vertexIndex], transform));
+            vertex = ListUtil.epg(Vector33.TransformPosition(GetMesh().GetVertices()[vertexIndex], transform));
             // The level table is indexed in thousandths of a height unit, so z = 2.3456 reads slot
             // 2345. The cast truncates toward zero, so heights down to -0.000999 also read slot 0.
             // Lower heights give a negative slot and skip the lookup.
@@ -829,7 +829,7 @@ internal sealed class ContourLayer {
                 foreach (RouteLink item in chain) {
                     link = item;
                     if (link.Slot >= 0) {
-                        normal = GetNormals()[link.Slot].aszf();
+                        normal = GetNormals()[link.Slot].Xy();
                         // Each link votes by the sign of nx*dy - ny*dx, taken between its face
                         // normal and its direction. Normal (1,0) with direction (0,1) gives 1 and
                         // votes +1. A negative total reverses the chain and flips every link, so
@@ -886,12 +886,12 @@ internal sealed class ContourLayer {
                 // apart, whose nearest other start is 2 away, is closed alone.
                 gap.Far = System.Double.MaxValue;
                 delta = chain.First().Start - chain.Last().End;
-                gap.Near = delta.atcp();
+                gap.Near = delta.Length();
                 DoublePoint chainEnd = chain[chain.Count - 1].End;
                 foreach (List<RouteLink> other in chains) {
                     if (other != chain) {
                         delta = other.First().Start - chainEnd;
-                        System.Double distance = delta.atcp();
+                        System.Double distance = delta.Length();
                         if (distance < gap.Far) {
                             gap.Far = distance;
                         }
@@ -921,7 +921,7 @@ internal sealed class ContourLayer {
                 foreach (List<RouteLink> fromChain in chains) {
                     foreach (List<RouteLink> toChain in chains) {
                         delta = toChain.First().Start - fromChain.Last().End;
-                        System.Double distance = delta.atcp();
+                        System.Double distance = delta.Length();
                         if (distance < best) {
                             best = distance;
                             from = fromChain;

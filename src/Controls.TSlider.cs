@@ -89,22 +89,22 @@ internal sealed class PathSet {
 		foreach (PointPair otherSegment in other.Points) {
 			foreach (PointPair segment in Points) {
 				Vector3 delta = (otherSegment.From - segment.From);
-				float distance = delta.arue();
+				float distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
 				delta = (otherSegment.From - segment.To);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
 				delta = (otherSegment.To - segment.From);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
 				delta = (otherSegment.To - segment.To);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 				}
@@ -119,7 +119,7 @@ internal sealed class PathSet {
 		foreach (PointPair otherSegment in other.Points) {
 			foreach (PointPair segment in Points) {
 				Vector3 delta = (otherSegment.From - segment.From);
-				float distance = delta.arue();
+				float distance = delta.Length();
 				// The comparison is strict, so on a tie the first pairing found is kept.
 				if (distance < minDistance) {
 					minDistance = distance;
@@ -127,21 +127,21 @@ internal sealed class PathSet {
 					end = segment.From;
 				}
 				delta = (otherSegment.From - segment.To);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 					start = otherSegment.From;
 					end = segment.To;
 				}
 				delta = (otherSegment.To - segment.From);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 					start = otherSegment.To;
 					end = segment.From;
 				}
 				delta = (otherSegment.To - segment.To);
-				distance = delta.arue();
+				distance = delta.Length();
 				if (distance < minDistance) {
 					minDistance = distance;
 					start = otherSegment.To;

@@ -25,6 +25,6 @@ internal sealed partial class CrashReporter
         ProgressBar.__n2372f629bb626197b4661359(false);
         ProgressLabel.__n2372f629bb626197b4661359(false);
 
-        ((IToolItem)aneu).AddItems(new IPersistable[] { ContentFrame, UploadRequest, CancelCommand });
+        ((IToolItem)dialogWindow).AddItems(new IPersistable[] { ContentFrame, UploadRequest, CancelCommand });
     }
 }

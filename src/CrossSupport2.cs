@@ -24,7 +24,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 	protected override void OnChanged(EventArgs e)
 	{
 		base.OnChanged(e);
-		if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kwt(), new Action(olp), new Action(Cancel), true, 0, false), false))
+		if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kwt(), new Action(BuildCrossSupports), new Action(Cancel), true, 0, false), false))
 		{
 			__n3cd63ec957c7d2b9ffecc001(true);
 			IsVisible(true);
@@ -38,7 +38,7 @@ internal sealed partial class CrossSupport2 : CommandBase
 	/// Confirming the pick places a cross support on every point picked on the first picked model
 	/// (tip beams along the surface normals), as one undoable command.
 	/// </summary>
-	public void olp()
+	public void BuildCrossSupports()
 	{
 		List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
 		if (picks.Count == 0)

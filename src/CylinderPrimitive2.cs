@@ -37,7 +37,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             endDiameter = 0.001f;
         }
         // The length is kept at least 0.001 so that dividing the inset by it stays finite.
-        float length = Math.Max((target - origin).asyg(), 0.001f);
+        float length = Math.Max((target - origin).Length(), 0.001f);
         float startRadius = startDiameter / 2.0f;
         float endRadius = endDiameter / 2.0f;
         SupportGenerator.sharedStopwatch.Start();
@@ -66,7 +66,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
     }
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Serialize(writer);
         }
@@ -75,7 +75,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
     }
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Deserialize(reader);
         }
@@ -99,19 +99,19 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         // In BuildMesh's layout, vertex 0 is the bottom cap center and vertex Length/2
         // (segments+1) is the top cap center. This value is therefore the distance between the two
         // cap centers along the axis, not a radius.
-        return (TransformPoint(GetVertices()[0])-TransformPoint(GetVertices()[GetVertices().Length/2])).asyg();
+        return (TransformPoint(GetVertices()[0])-TransformPoint(GetVertices()[GetVertices().Length/2])).Length();
     }
 
     public float FirstSegmentLength()
     {
         // Bottom ring vertex 1 minus bottom center, which is the bottom radius.
-        return (TransformPoint(GetVertices()[1])-TransformPoint(GetVertices()[0])).asyg();
+        return (TransformPoint(GetVertices()[1])-TransformPoint(GetVertices()[0])).Length();
     }
 
     public float SecondSegmentLength()
     {
         // Top ring vertex half+1 minus top center, which is the top radius.
-        return (GetTransformedVertex(GetVertices().Length/2+1)-TransformPoint(GetVertices()[GetVertices().Length/2])).asyg();
+        return (GetTransformedVertex(GetVertices().Length/2+1)-TransformPoint(GetVertices()[GetVertices().Length/2])).Length();
     }
 
     public Vector33 StartPoint()
@@ -227,16 +227,16 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                 // The direction is rotated before it is first used, so ring vertex 1 sits at one
                 // step of 2π/segments, not at angle 0. The rotation keeps running into the top
                 // ring, so top vertex segments+1+i lands directly above bottom vertex i.
-                direction = Vector33.aszb(direction,rotation);
+                direction = Vector33.TransformPosition(direction,rotation);
                 point = new Vector33(direction);
                 if (v < segments+1)
                 {
-                    point = Vector33.asyl(point,bottomRadius);
+                    point = Vector33.Scale(point,bottomRadius);
                     point += bottomCenter;
                 }
                 else
                 {
-                    point = Vector33.asyl(point,topRadius);
+                    point = Vector33.Scale(point,topRadius);
                     point += topCenter;
                 }
                 positions[v, 0] = point.dje_z4YYDLJFR_ejd;
@@ -280,8 +280,8 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
 			edge2 = p1 - p0;
 			// The edges are taken in the stored (swapped) corner order, so the normal follows the
 			// winding actually stored in the triangle.
-			normal = Vector33.asyu(edge1,edge2);
-            normal.asyj();
+			normal = Vector33.Cross(edge1,edge2);
+            normal.MakeUnitLength();
             this.GetTriangles()[tri].FaceNormal = normal;
 		}
 
@@ -344,8 +344,8 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         EnsureUnitMesh(segments);
         float length;
         Vector33 axis = end - start;
-        length = axis.asyg();
-        axis.asyj();
+        length = axis.Length();
+        axis.MakeUnitLength();
         Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
         Matrix42 transform = Matrix42.RotationBetween(ref up,ref axis,false)* Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd,start.dje_zSSQQKY5C_ejd,start.dje_zQ2HGKRSG_ejd);
         for (i = 0; i < CylinderPrimitive2.UnitVertices.Length; i++)
@@ -369,7 +369,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             {
                 vertices[vertexIndex].dje_zQ2HGKRSG_ejd = length;
             }
-            Vector33.aszb(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
+            Vector33.TransformPoint(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
             vertexIndex++;
         }
         for (j = 0; j < CylinderPrimitive2.UnitTriangles.Length; j++)
@@ -545,7 +545,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         {
             Vector33 edge1 = points[f * 3 + 1] - points[f * 3];
             Vector33 edge2 = points[f * 3 + 2] - points[f * 3];
-            normal = Vector33.asyu(edge1,edge2).asyi();
+            normal = Vector33.Cross(edge1,edge2).Normalized();
             normals[f * 3 + 0] = normal;
             normals[f * 3 + 1] = normal;
             normals[f * 3 + 2] = normal;
@@ -570,8 +570,8 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         float length;
         Vector33 edge1, edge2;
         Vector33 axis = end - start;
-        length = axis.asyg();
-        axis.asyj();
+        length = axis.Length();
+        axis.MakeUnitLength();
         Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
         Matrix42 transform = Matrix42.RotationBetween(ref up, ref axis, false) * Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd);
         for (i = 0; i < CylinderPrimitive2.SegmentVertices.Length; i++)
@@ -583,7 +583,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             vertices[vertexIndex].dje_z4YYDLJFR_ejd = ( (1-z)*startRadius+z * endRadius)*SegmentVertices[i].dje_z4YYDLJFR_ejd;
             vertices[vertexIndex].dje_zSSQQKY5C_ejd = ( (1 - z) * startRadius + z * endRadius) * SegmentVertices[i].dje_zSSQQKY5C_ejd;
             vertices[vertexIndex].dje_zQ2HGKRSG_ejd = length* z;
-            Vector33.aszb(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
+            Vector33.TransformPoint(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
             vertexIndex++;
         }
         normal = Vector33.dje_z45KHDVGK_ejd;
@@ -598,7 +598,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             baseIndex = firstVertex + f * 3;
             edge1 = vertices[baseIndex + 1] - vertices[baseIndex];
             edge2 = vertices[baseIndex + 2] - vertices[baseIndex];
-            Vector33.asyu(ref edge1,ref edge2,out normal);
+            Vector33.CrossOf(ref edge1,ref edge2,out normal);
             normals[normalIndex] = normal;normalIndex++;
             normals[normalIndex] = normal; normalIndex++;
             normals[normalIndex] = normal; normalIndex++;
@@ -713,8 +713,8 @@ internal sealed class PointPairGrid
         // together.
         for (int i = 0; i < StartPoints.Count; i++)
         {
-            StartPoints[i] = Vector33.aszb(StartPoints[i],transform);
-            EndPoints[i] = Vector33.aszb(EndPoints[i],transform);
+            StartPoints[i] = Vector33.TransformPosition(StartPoints[i],transform);
+            EndPoints[i] = Vector33.TransformPosition(EndPoints[i],transform);
         }
     }
 }

@@ -70,5 +70,5 @@ public abstract partial class DataOptions
         return result;
     }
 
-    private static Chunk ToChunk(Contour c) => new Chunk(new List<Point2D>(c.Points), c.Z, c.homeLayer, c.ilt, c.layerId, c.ilu, c.iln, c.inv(), c.ins());
+    private static Chunk ToChunk(Contour c) => new Chunk(new List<Point2D>(c.Points), c.Z, c.homeLayer, c.holeFlag, c.layerId, c.supportFlag, c.PartGuid, c.GetGroupId(), c.GetThickness());
 }

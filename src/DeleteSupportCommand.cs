@@ -39,7 +39,7 @@ using System.Linq;
             // undo entry. The panels below are refreshed either way.
             if (a1.HasChildren())
                 SceneState.undoHistory.RunStep(a1, false);
-            AppStartup.GetMainWindow().mai<PanelRefreshArgs>();
-            AppStartup.GetMainWindow().mai<AttachedObjectEditor>();
+            AppStartup.GetMainWindow().CloseToolOfType<PanelRefreshArgs>();
+            AppStartup.GetMainWindow().CloseToolOfType<AttachedObjectEditor>();
         }
     }

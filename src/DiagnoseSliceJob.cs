@@ -22,7 +22,7 @@ internal sealed class DiagnoseSliceJob : ElementBase2
         // Base handling runs first. A new panel is built on every change, and only when the
         // main-window check returns true.
         base.OnChanged(e);
-        if (AppStartup.GetMainWindow().mae<ParameterPanel2>())
+        if (AppStartup.GetMainWindow().IsToolClosed<ParameterPanel2>())
         {
             IToolItem fas = AppStartup.dialogFactory.CreateFileStore("Startup gCode block", false);
             ParameterPanel2 ctbtest = new ParameterPanel2(fas);

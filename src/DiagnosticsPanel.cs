@@ -86,7 +86,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 		copyExtensionsButton.__nbae67104dd7e78dffd5a9ea9(OnCopyExtensionsClick);
 		// The title is reset from the main window text on every call, so the lines appended below
 		// do not pile up.
-		infoText.SetTitle(AppStartup.GetMainWindow().lza.gkb());
+		infoText.SetTitle(AppStartup.GetMainWindow().SceneView.GetStatusText());
 		IOptionItem info = infoText;
 		string text = info.GetTitle();
 		string obj = EncodedStringTable.LookupString(-2032654810);

@@ -146,7 +146,7 @@ internal sealed class DigitLabelScene : CommandBase
 
         // The ribs span the block footprint from corner 0 to corner 2: columns 0.8 apart along X,
         // zig-zagging 2 apart along Y.
-        var parts = CreateSweepPaths(dw[0].arvi(), dw[2].arvi(), 2, 1.5f, 0.8f);
+        var parts = CreateSweepPaths(dw[0].Xy(), dw[2].Xy(), 2, 1.5f, 0.8f);
         List<Vector3> pixel3x5 = [
                     new(0.3f, 0, 0), new(0.5f, 0, 0), new(0.8f, 0, BOTTOM_PADDING), new(0, 0, BOTTOM_PADDING),
                    ];

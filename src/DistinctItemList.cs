@@ -34,14 +34,14 @@ internal sealed class DistinctItemList : CreationTimestamp, ICommandTarget
         }
         else
         {
-            AppStartup.GetMainWindow().lza.ghm.SetTriangles(GetItems(), true);
+            AppStartup.GetMainWindow().SceneView.scaleLayer.SetTriangles(GetItems(), true);
         }
         MessageBus.GetInstance().Publish(new ChangedMessage(GetItems(), (List<Triangle6>)null));
     }
 
     public void Revert()
     {
-        ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
+        ThickLineRenderer renderer = AppStartup.GetMainWindow().SceneView.scaleLayer;
         renderer.Deselect(GetItems());
         // Revert puts the items in the other slot of the message than Apply does.
         MessageBus.GetInstance().Publish(new ChangedMessage((List<Triangle6>)null, GetItems()));

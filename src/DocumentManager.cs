@@ -46,7 +46,7 @@ internal sealed partial class DocumentManager
     public ToolHostController GetHost() => host;
 
     /// <summary>The 3D view of the scene layer, over a GL viewport from the dialog factory (4 samples).</summary>
-    public ModelView lza => view;
+    public ModelView SceneView => view;
 
     /// <summary>The 3D view of the window.</summary>
     public Container Viewport => host.workspace;
@@ -54,7 +54,7 @@ internal sealed partial class DocumentManager
     public Container viewport => host.workspace;
 
     /// <summary>Closes the main window (the program then ends).</summary>
-    public void mbb()
+    public void CloseWindow()
     {
         if (form.InvokeRequired)
             form.BeginInvoke(new Action(form.Close));
@@ -63,7 +63,7 @@ internal sealed partial class DocumentManager
     }
 
     /// <summary>Releases the window at program end.</summary>
-    public void mbc()
+    public void DisposeWindow()
     {
         if (!form.IsDisposed)
             form.Dispose();
@@ -73,16 +73,13 @@ internal sealed partial class DocumentManager
     // scene layer's tools: editors and controllers shown in a tool item).
 
     /// <summary>Toolbars and menus are usable (false while a workflow runs).</summary>
-    public void lzu(bool enabled) => host.SetHostEnabled(enabled);
-
-    /// <summary>The primary action of a tool panel: closes the active tool.</summary>
-    public void lzw() => maj();
+    public void SetToolbarsEnabled(bool enabled) => host.SetHostEnabled(enabled);
 
     /// <summary>
     /// Shows a tool in its tool item. The same kind of tool already active is only shown again
     /// unless replace is set; otherwise the previous tool is closed first.
     /// </summary>
-    public void mad(ControlBase tool, IToolItem item, bool replace)
+    public void ActivateTool(ControlBase tool, IToolItem item, bool replace)
     {
         if (tool == null)
             return;
@@ -91,7 +88,7 @@ internal sealed partial class DocumentManager
             activeToolItem?.Show();
             return;
         }
-        maj();
+        CloseActiveTool();
         // The tool is stored before its item is shown, so code running while it shows sees it.
         activeTool = tool;
         activeToolItem = item;
@@ -99,7 +96,7 @@ internal sealed partial class DocumentManager
     }
 
     /// <summary>True when no tool of type T is active; when one is, its item is shown again.</summary>
-    public bool mae<T>()
+    public bool IsToolClosed<T>()
     {
         if (activeTool == null || activeTool.GetType() != typeof(T))
             return true;
@@ -108,27 +105,27 @@ internal sealed partial class DocumentManager
     }
 
     /// <summary>The active tool, or null.</summary>
-    public ControlBase maf() => activeTool;
+    public ControlBase GetActiveTool() => activeTool;
 
     /// <summary>The preview scale of the active attached-object editor; 0.5 otherwise.</summary>
-    public float mag() => activeTool is AttachedObjectEditor editor ? editor.GetAttachedScale() : 0.5f;
+    public float GetAttachedPreviewScale() => activeTool is AttachedObjectEditor editor ? editor.GetAttachedScale() : 0.5f;
 
     /// <summary>Shows the active tool's caption on its item.</summary>
-    public void mah()
+    public void ShowToolCaption()
     {
         if (activeTool is PersistentControl control && activeToolItem != null)
             activeToolItem.SetCaption(control.GetCaption());
     }
 
     /// <summary>Closes the active tool when it is of type T.</summary>
-    public void mai<T>()
+    public void CloseToolOfType<T>()
     {
         if (activeTool != null && activeTool.GetType() == typeof(T))
-            maj();
+            CloseActiveTool();
     }
 
     /// <summary>Disposes the active tool and removes its item; nothing when no tool is active.</summary>
-    public void maj()
+    public void CloseActiveTool()
     {
         if (activeTool == null)
             return;
@@ -141,24 +138,24 @@ internal sealed partial class DocumentManager
     }
 
     /// <summary>True when no tool is active.</summary>
-    public bool mak() => activeTool == null;
+    public bool HasNoActiveTool() => activeTool == null;
 
     /// <summary>Saves the active attached-object editor's settings to the support profile.</summary>
-    public void mal()
+    public void SaveAttachedSettings()
     {
         if (activeTool is AttachedObjectEditor editor)
             editor.SaveAttachedSettings();
     }
 
     /// <summary>The settings the active attached-object editor holds, or null.</summary>
-    public FCore.objects.FAttachedObjectSettings mam() => (activeTool as AttachedObjectEditor)?.GetAttachedSettings();
+    public FCore.objects.FAttachedObjectSettings GetAttachedSettings() => (activeTool as AttachedObjectEditor)?.GetAttachedSettings();
 
-    public void mar() => host.QueueDefaultMode();
+    public void QueueHmiMode() => host.QueueDefaultMode();
 
-    public void mas() => host.QueueAlternateMode();
+    public void QueueEditMode() => host.QueueAlternateMode();
 
     /// <summary>The mouse cursor of the main window.</summary>
-    public void mat(CursorShape shape)
+    public void ApplyCursorShape(CursorShape shape)
     {
         System.Windows.Forms.Cursor cursor;
         switch (shape)
@@ -176,16 +173,16 @@ internal sealed partial class DocumentManager
             form.Cursor = cursor;
     }
 
-    public void mau(SkiaSharp.SKBitmap bitmap) => host.SetHostBitmap(bitmap);
+    public void SetCursorFromBitmap(SkiaSharp.SKBitmap bitmap) => host.SetHostBitmap(bitmap);
 
-    public void maw(int x, int y) => host.SetHostOffset(x, y);
+    public void ShowObjectContextMenu(int x, int y) => host.SetHostOffset(x, y);
 
     public void max(int x, int y) => host.SetHostExtent(x, y);
 
-    public void may(int x, int y) => host.SetHostAnchor(x, y);
+    public void ShowDataContextMenu(int x, int y) => host.SetHostAnchor(x, y);
 
-    public void maz(Action action) => host.SetHostCallback(action);
+    public void RunOnUiThread(Action action) => host.SetHostCallback(action);
 
     /// <summary>Switches the machine panel and the part tree refresh on or off.</summary>
-    public void mba(bool active) => host.SetMachineViewActive(active);
+    public void SetMachineViewActive(bool active) => host.SetMachineViewActive(active);
 }

@@ -1,5 +1,5 @@
 /// <summary>Name the picker (RenderTarget) uses for the document's model view.</summary>
 internal sealed partial class DocumentManager
 {
-    public ModelView currentProject => lza;
+    public ModelView currentProject => SceneView;
 }

@@ -1287,8 +1287,8 @@ internal static class DrawingHelpers
             Vector2 toFirst = ToVector2(first) - center;
             Vector2 toSecond = ToVector2(second) - center;
 
-            Vector2 firstTick = center + toFirst.asoe() * width * 5f;
-            Vector2 secondTick = center + toSecond.asoe() * width * 5f;
+            Vector2 firstTick = center + toFirst.Normalized() * width * 5f;
+            Vector2 secondTick = center + toSecond.Normalized() * width * 5f;
 
             canvas.DrawLine(ToSkPoint(secondTick), ToSkPoint(firstTick), paint);
         }
@@ -1335,10 +1335,10 @@ internal static class DrawingHelpers
         int size = 4 + (int)width * 2;
         int midsize = (size - 2) / 2;
         var back = start - end;
-        Vector2 headBase = end + back.asoe() * (float)size;
+        Vector2 headBase = end + back.Normalized() * (float)size;
 
         var direction = end - start;
-        Vector2 side = direction.asoe() * (float)midsize;
+        Vector2 side = direction.Normalized() * (float)midsize;
         // Swapping the two components and negating one turns side by plus or minus 90 degrees,
         // giving the two back corners of the head.
         Vector2 headLeft = headBase + new Vector2(-side.dje_zSSQQKY5C_ejd, side.dje_z4YYDLJFR_ejd);
@@ -1665,7 +1665,7 @@ internal static class DrawingHelpers
         }
 
         //multiply vectors
-        float difflength = (end - origin).asoa() / 1.0f;
+        float difflength = (end - origin).Length() / 1.0f;
         for (int i = 0; i < outline.Count; i++)
             outline[i] = new Vector2(outline[i].dje_z4YYDLJFR_ejd * difflength, outline[i].dje_zSSQQKY5C_ejd);
 

@@ -189,7 +189,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
                 linePieces.Add(new Triangle(startBottom, endBottom, endPoint));
                 if (isStitch)
                 {
-                    stitches.Add(startBottom.arvi());
+                    stitches.Add(startBottom.Xy());
                 }
             }
 

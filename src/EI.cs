@@ -41,13 +41,13 @@ internal sealed class PixelAlignCommand :
     {
       // Each model snaps by its own delta, taken from its own primary box, so the parts do not
       // move as one group.
-      Vector3 offset = AlignFacesCommand.GetSnapDelta(model.GetPrimaryBox().abjn(options.BoundingBoxPoint), new int?(options.PixelMultiple));
+      Vector3 offset = AlignFacesCommand.GetSnapDelta(model.GetPrimaryBox().GetSideAnchor(options.BoundingBoxPoint), new int?(options.PixelMultiple));
       AlignFacesCommand.MoveByOffset(model, offset, false);
     }
     // Linked copies snap after the models and use their bounding shape.
     foreach (FLinkedCopy copy in options.LinkedCopies)
     {
-      Vector3 offset = AlignFacesCommand.GetSnapDelta(copy.GetBoundingShape(false).abjn(options.BoundingBoxPoint), new int?(options.PixelMultiple));
+      Vector3 offset = AlignFacesCommand.GetSnapDelta(copy.GetBoundingShape(false).GetSideAnchor(options.BoundingBoxPoint), new int?(options.PixelMultiple));
       AlignFacesCommand.MoveByOffset(copy, offset, false);
     }
     AppSettings.IsSliceEnabled = false;
@@ -172,14 +172,14 @@ internal sealed class SprueBar : Bendable, IModelProvider
   {
     // Mirrors the IValueReader overload. Both skip the base part on the same flag and always do
     // the depth step, so reading and writing stay in step.
-    if (!SerializationHelper.akct)
+    if (!SerializationHelper.IsSymmetryCheck)
       base.LoadModel(a);
     SerializationHelper.ApplyDepth(a, this.PropertyCount);
   }
 
   public void ReadModel(IValueReader a)
   {
-    if (!SerializationHelper.akct)
+    if (!SerializationHelper.IsSymmetryCheck)
       base.ReadModel(a);
     SerializationHelper.CaptureDepth(a);
   }
@@ -227,7 +227,7 @@ internal sealed class SprueBar : Bendable, IModelProvider
       if (index2 < a.Count - 1)
         this.AddSegment(new Connection(LinkKind.Junction, junctionNodes[index2], junctionNodes[index2 + 1], -1f, LinkMode.Auto));
     }
-    Vector3 point1 = Y + (Y - p2).arui() * settings.Length;
+    Vector3 point1 = Y + (Y - p2).Normalized() * settings.Length;
     BeamNode endNode = new BeamNode(this.GetModel(), SegmentKind.Middle, point1, settings.DiameterEnd, 0.0f, AnchorKind.None, 1f);
     // Only the middle link gets an explicit diameter and Manual mode. The others pass -1 with
     // Auto.

@@ -236,7 +236,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
         Vector33 leftNormal = mesh.GetFaceNormal(edge.LeftNeighbor);
         Vector33 rightNormal = mesh.GetFaceNormal(edge.RightNeighbor);
         Vector33 delta = edge.EndPoint - edge.StartPoint;
-        Vector33 edgeDirection = delta.asyi();
+        Vector33 edgeDirection = delta.Normalized();
         if (MathUtil.AngleBetween(leftNormal, rightNormal) > 80.0f)
         {
             if (Math.Abs(edgeDirection.dje_zQ2HGKRSG_ejd) > 0.1f || leftNormal.dje_zQ2HGKRSG_ejd > 0.1f || rightNormal.dje_zQ2HGKRSG_ejd > 0.1f)
@@ -249,12 +249,12 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                     face = edge.RightNeighbor;
                 }
 
-                Vector33 side = Vector33.asyu(edgeDirection, normal);
+                Vector33 side = Vector33.Cross(edgeDirection, normal);
                 int opposite = mesh.GetTriangles()[face].GetOppositeVertex(edge.StartIndex, edge.EndIndex);
                 delta = mesh.GetTransformedVertex(opposite) - position;
                 // Flips side so it points toward the face's vertex opposite the edge, which is
                 // into the face.
-                if (Vector33.asyt(delta.asyi(), side) < 0.0f)
+                if (Vector33.Dot(delta.Normalized(), side) < 0.0f)
                 {
                     side = -1.0f * side;
                 }
@@ -264,10 +264,10 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                 // Within offset / 10 of the face (0.2 for offset 2), the shifted point counts as
                 // lying on it. It is used only if the shift, measured by aszf().asoa(), exceeds
                 // half of minShift.
-                if (delta.asyg() < offset / 10.0f)
+                if (delta.Length() < offset / 10.0f)
                 {
                     delta = shifted - position;
-                    if (delta.aszf().asoa() > minShift / 2.0f)
+                    if (delta.Xy().Length() > minShift / 2.0f)
                     {
                         node = new Node(Store, mesh.TransformNormalRef(ref shifted), mesh.GetTriangles()[face].FaceNormal, node.NodeType, node.Id, node.Number,
                             new List<int>() { face });
@@ -288,23 +288,23 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                     // The walk crosses at most 20 faces, so it always ends.
                     for (; steps < 20;)
                     {
-                        Tile crossing = mesh.GetTriangles()[currentFace].ComputeEdgeCrossing(from, entryEdge, side.aszf(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
-                        state = new SearchState { ahkf = crossing.Min, ahkg = crossing.Max, ahkj = crossing.Indices, ahkk = crossing.IsVisible };
-                        if (!state.ahkk)
+                        Tile crossing = mesh.GetTriangles()[currentFace].ComputeEdgeCrossing(from, entryEdge, side.Xy(), cornerA, cornerB, cornerC, mesh.GetVertexFaces());
+                        state = new SearchState { StartPoint = crossing.Min, EndPoint = crossing.Max, NextFaces = crossing.Indices, CanStep = crossing.IsVisible };
+                        if (!state.CanStep)
                         {
                             break;
                         }
 
-                        walked += (state.ahkf - state.ahkg).asyg();
-                        walkedFlat += (state.ahkf - state.ahkg).aszf().asoa();
+                        walked += (state.StartPoint - state.EndPoint).Length();
+                        walkedFlat += (state.StartPoint - state.EndPoint).Xy().Length();
                         steps += 1;
                         if (walked >= offset)
                         {
                             float overshoot = (walked - offset);
-                            Vector33 target = state.ahkg;
+                            Vector33 target = state.EndPoint;
                             if (overshoot > 0.001f)
                             {
-                                Vector33 stepDirection = (state.ahkf - state.ahkg).asyi();
+                                Vector33 stepDirection = (state.StartPoint - state.EndPoint).Normalized();
                                 target += overshoot * stepDirection;
                             }
 
@@ -319,14 +319,14 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                         }
 
                         // The walk stops unless the step leads to exactly one valid next face.
-                        if (state.ahkj.Length != 1 || state.ahkj[0] < 0)
+                        if (state.NextFaces.Length != 1 || state.NextFaces[0] < 0)
                         {
                             break;
                         }
 
-                        from = state.ahkg;
+                        from = state.EndPoint;
                         int previousFace = currentFace;
-                        currentFace = state.ahkj[0];
+                        currentFace = state.NextFaces[0];
                         entryEdge = mesh.GetTriangles()[currentFace].FindNeighborSlot(previousFace);
                         Vector33 currentNormal = mesh.GetFaceNormal(currentFace);
                         Vector33 previousNormal = mesh.GetFaceNormal(previousFace);

@@ -29,13 +29,13 @@ internal sealed class EdgeTreeData : IModelProvider
 
 	public void LoadModel(IValueSetter setter)
 	{
-		SerializationHelper.akcz(setter, PropertyCount);
+		SerializationHelper.WriteDepthMarker(setter, PropertyCount);
 		setter.Assign(EdgeGroups);
 	}
 
 	public void ReadModel(IValueReader reader)
 	{
-		SerializationHelper.akcy(reader);
+		SerializationHelper.ReadDepthMarker(reader);
 		EdgeGroups = reader.ReadPointLists();
 	}
 
@@ -181,7 +181,7 @@ internal sealed class EdgeTreeData : IModelProvider
 		Vector3 firstNormal = mesh.GetWorldFaceNormal(edge.FirstFace);
 		Vector3 secondNormal = mesh.GetWorldFaceNormal(edge.SecondFace);
 		Vector3 delta = edge.EndPoint - edge.StartPoint;
-		Vector3 edgeDirection = delta.arui();
+		Vector3 edgeDirection = delta.Normalized();
 		// Items move only on sharp edges, with more than 80° between faces, that are not flat
 		// horizontal edges.
 		if (MathUtil.AngleBetween(firstNormal, secondNormal) > 80f)
@@ -196,12 +196,12 @@ internal sealed class EdgeTreeData : IModelProvider
 					lowerNormal = secondNormal;
 					face = edge.SecondFace;
 				}
-				Vector3 side = Vector3.aruw(edgeDirection, lowerNormal);
+				Vector3 side = Vector3.Cross(edgeDirection, lowerNormal);
 				int vertex = mesh.GetTriangles()[face].GetOppositeVertex(edge.StartVertex, edge.EndVertex);
 				delta = mesh.GetWorldVertex(vertex) - position;
 				// The side direction is flipped to point toward the face's third vertex, that is,
 				// into the face.
-				if (Vector3.aruu(delta.arui(), side) < 0f)
+				if (Vector3.Dot(delta.Normalized(), side) < 0f)
 				{
 					side = -1f * side;
 				}
@@ -209,10 +209,10 @@ internal sealed class EdgeTreeData : IModelProvider
 				delta = GeometryIntersection.ClosestPointOnTriangle(mesh.src(face), lowerNormal, target) - target;
 				// If the target is almost on the face, within a tenth of the distance, the item
 				// moves straight there when its spread exceeds half of minSpread.
-				if (delta.arue() < distance / 10f)
+				if (delta.Length() < distance / 10f)
 				{
 					delta = target - position;
-					if (delta.arvi().aqzs() > minSpread / 2f)
+					if (delta.Xy().Length() > minSpread / 2f)
 					{
 						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].NormalVector, item.zvk, item.zvm, item.zvo, new List<int> { face });
 					}
@@ -233,15 +233,15 @@ internal sealed class EdgeTreeData : IModelProvider
 					// fold above 30°, a branch, or a missing neighbour.
 					while (steps < 20)
 					{
-						tile = mesh.GetTriangles()[current].ComputeEdgeCrossing(start, entryEdge, side.arvi(), corner0, corner1, corner2, mesh.GetVertexFaces());
+						tile = mesh.GetTriangles()[current].ComputeEdgeCrossing(start, entryEdge, side.Xy(), corner0, corner1, corner2, mesh.GetVertexFaces());
 						if (!tile.IsVisible)
 						{
 							break;
 						}
 						delta = tile.Min - tile.Max;
-						walked += delta.arue();
+						walked += delta.Length();
 						delta = tile.Min - tile.Max;
-						spread += delta.arvi().aqzs();
+						spread += delta.Xy().Length();
 						steps++;
 						if (walked >= distance)
 						{
@@ -250,7 +250,7 @@ internal sealed class EdgeTreeData : IModelProvider
 							if (overshoot > 0.001f)
 							{
 								delta = tile.Min - tile.Max;
-								point += overshoot * delta.arui();
+								point += overshoot * delta.Normalized();
 							}
 							// The move is dropped when the accumulated spread is below half the
 							// distance.

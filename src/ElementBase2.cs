@@ -33,9 +33,9 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 		internal void InvokeAction()
 		{
-			if (element.aagk != null)
+			if (element.ElementTypeChanged != null)
 			{
-				element.aagk();
+				element.ElementTypeChanged();
 			}
 		}
 	}
@@ -48,7 +48,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 		internal void InvokeEnabledHandler()
 		{
-			System.Action<bool> action = element.aagg;
+			System.Action<bool> action = element.EnabledChanged;
 			action(holder.enabled);
 		}
 	}
@@ -61,7 +61,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 		internal void InvokeLockedHandler()
 		{
-			System.Action<bool> action = element.aagi;
+			System.Action<bool> action = element.ReadOnlyChanged;
 			action(lockedHolder.locked);
 		}
 	}
@@ -74,7 +74,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 
 		internal void InvokeVisibleHandler()
 		{
-			System.Action<bool> action = element.aagh;
+			System.Action<bool> action = element.HiddenChanged;
 			action(visibleHolder.visible);
 		}
 	}
@@ -598,7 +598,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	internal void PlaceElement(ControlBase control, IToolItem toolItem)
 	{
 		DocumentManager documentManager = AppStartup.GetMainWindow();
-		documentManager.mad(control, toolItem, false);
+		documentManager.ActivateTool(control, toolItem, false);
 	}
 
 }

@@ -24,11 +24,11 @@ public sealed class ElementEvents
 
     public Action ValueTypeChanged;
 
-    public Action<bool> aagg { get => SelectableChanged; set => SelectableChanged = value; }
+    public Action<bool> EnabledChanged { get => SelectableChanged; set => SelectableChanged = value; }
 
-    public Action<bool> aagh { get => ExpandedChanged; set => ExpandedChanged = value; }
+    public Action<bool> HiddenChanged { get => ExpandedChanged; set => ExpandedChanged = value; }
 
-    public Action<bool> aagi { get => CheckedChanged; set => CheckedChanged = value; }
+    public Action<bool> ReadOnlyChanged { get => CheckedChanged; set => CheckedChanged = value; }
 
-    public Action aagk { get => ValueTypeChanged; set => ValueTypeChanged = value; }
+    public Action ElementTypeChanged { get => ValueTypeChanged; set => ValueTypeChanged = value; }
 }

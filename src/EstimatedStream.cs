@@ -13,7 +13,7 @@ internal sealed class EstimatedStream : Layer
     {
         var lineObjects = this.GetItems();
 
-        int totalIDs = lineObjects.Sum(lo => lo.ilh.Count);
+        int totalIDs = lineObjects.Sum(lo => lo.PointList.Count);
 
         // Counts 16 bytes per point: 100 points estimate 1,600 bytes.
         return totalIDs * 8 * 2;

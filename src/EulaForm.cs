@@ -40,7 +40,7 @@ internal sealed class EulaForm : PanelBase
 
     private void InitializeLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         frame.SetValues(new float[] { 100f });
         frame.ApplyValues(new object[] { headerItem });
         frame.ApplyValues(new object[] { eulaText });

@@ -36,7 +36,7 @@ internal sealed partial class ExposureSettingsPanel : PanelBase
         : base(machine, LocalizedStrings.rgf(), true, true, false)
     {
         profile = printProfile;
-        qsp();
+        BuildLayout();
         // Zero is treated as unset. Defaults are filled in before LoadPropertyValues so the inputs
         // show them.
         if (printProfile.ExposureCriticalDose == 0f)
@@ -108,7 +108,7 @@ internal sealed partial class ExposureSettingsPanel : PanelBase
 
     private void SaveValues()
     {
-        EnumHelper.ApplyPropertyValues(profile, aneu);
+        EnumHelper.ApplyPropertyValues(profile, dialogWindow);
     }
 
     protected override void OnShown(object sender, System.EventArgs e)

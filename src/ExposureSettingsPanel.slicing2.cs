@@ -5,9 +5,9 @@ internal sealed partial class ExposureSettingsPanel
     /// and the material inputs (critical dose, penetration depth, correction) in their groups, then
     /// the computed results (critical energy, exposure time), which are read-only.
     /// </summary>
-    private void qsp()
+    private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         inputFrame.SetValues(new float[] { 100f });
         inputFrame.ApplyValues(new object[] { cureDepthInput });
         inputFrame.ApplyValues(new object[] { lightIntensityInput });

@@ -33,7 +33,7 @@ internal sealed class ExtrudeOpenHolesCommand : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        if (AppStartup.GetMainWindow().mae<LineEditorPanel>())
+        if (AppStartup.GetMainWindow().IsToolClosed<LineEditorPanel>())
         {
             IToolItem toolItem = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032478588), false);
             LineEditorPanel panel = new LineEditorPanel(toolItem);

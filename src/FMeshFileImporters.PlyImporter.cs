@@ -223,8 +223,8 @@ internal sealed class PlyFileImporter : ImportOperation
                     // Scaling happens here, once per vertex, so face triangles and normals are
                     // built from already scaled positions.
                     Vector33 tvX = new Vector33(x * unitScale, y * unitScale, z * unitScale);
-                    max = Vector33.asyo(tvX, max);
-                    min = Vector33.asyn(tvX, min);
+                    max = Vector33.ComponentMax(tvX, max);
+                    min = Vector33.ComponentMin(tvX, min);
                     verticeList.Add(tvX);
                     workCount++;
                     if (currentObjectProgress * progressBarBoost < workCount)
@@ -258,7 +258,7 @@ internal sealed class PlyFileImporter : ImportOperation
                         // One normal per triangle, built from the two edges leaving the first
                         // corner in row order, so reversing the winding flips it. vertexObject
                         // gains exactly three entries per normal.
-                        var tvAux = Vector33.asyu(verticeList[con1] - verticeList[id], verticeList[con2] - verticeList[id]).asyi();
+                        var tvAux = Vector33.Cross(verticeList[con1] - verticeList[id], verticeList[con2] - verticeList[id]).Normalized();
                         normalsList.Add(tvAux);
 
                     }
@@ -414,9 +414,9 @@ internal sealed class PlyFileImporter : ImportOperation
 
                     Vector33 tvaux = new Vector33(X * unitScale, Y * unitScale, Z * unitScale);
 
-                    maxvec = Vector33.asyo(tvaux, maxvec);
+                    maxvec = Vector33.ComponentMax(tvaux, maxvec);
 
-                    lowvec = Vector33.asyn(tvaux, lowvec);
+                    lowvec = Vector33.ComponentMin(tvaux, lowvec);
                     tvlist.Add(tvaux);
                     count++;
                     if (tvfi * steps < count)
@@ -462,7 +462,7 @@ internal sealed class PlyFileImporter : ImportOperation
                                 tvlistOrdered.Add(tvlist[id1]);
                                 tvlistOrdered.Add(tvlist[listId[u + 1]]);
                                 tvlistOrdered.Add(tvlist[listId[u + 2]]);
-                                var tvAux = Vector33.asyu(tvlist[listId[u + 1]] - tvlist[id1], tvlist[listId[u + 2]] - tvlist[id1]).asyi();
+                                var tvAux = Vector33.Cross(tvlist[listId[u + 1]] - tvlist[id1], tvlist[listId[u + 2]] - tvlist[id1]).Normalized();
                                 tvlistnormals.Add(tvAux);
                             }
 

@@ -89,7 +89,7 @@ internal sealed class ThreeMfImporter : ImportOperation
                         mesh.Vertices.Vertices[triangle.V3].Z);
                     // The normal is added together with its three corners, keeping the
                     // one-to-three pairing that create3mf relies on.
-                    normals.Add(Vector33.asyu(tvv2 - tvv1, tvv3 - tvv1).asyi());
+                    normals.Add(Vector33.Cross(tvv2 - tvv1, tvv3 - tvv1).Normalized());
                     verts.Add(tvv1);
                     verts.Add(tvv2);
                     verts.Add(tvv3);

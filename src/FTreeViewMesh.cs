@@ -161,7 +161,7 @@ internal sealed class SegmentShape : VisitorBase
         SetEnd(e);
 
         Vector3 center = e - s;
-        SetRadius(center.arue());
+        SetRadius(center.Length());
 
         SetBounds(new Ray(s, e - s));
     }

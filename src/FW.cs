@@ -98,7 +98,7 @@ internal sealed partial class SettingsPanel2 : PanelBase
 	/// </summary>
 	private void BuildLayout()
 	{
-		anfg(true);
+		BuildButtons(true);
 
 		machineLayout.SetValues(new float[] { 80f, 20f });
 		machineLayout.ApplyValues(new object[] { machineOption });

@@ -38,7 +38,7 @@ internal sealed class FeatureListPanel : PanelBase
 
     private void update_settings()
     {
-        anfg(true);
+        BuildButtons(true);
 
         UIupdater.SetValues(new float[] { 100 });
         UIupdater.ApplyValues(new object[] { LocalizedStrings.SelectionCaption() });

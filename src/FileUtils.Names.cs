@@ -20,11 +20,6 @@ internal static partial class FileUtils
         return GetDirectorySeparator();
     }
 
-    public static string nvr()
-    {
-        return GetDirectorySeparator();
-    }
-
     public static string QuotePath(string value, bool force)
     {
         return QuoteArgument(value, force);

@@ -40,7 +40,7 @@ internal sealed class FilteredProcessor : ActionHandlerBase
         }
         System.Diagnostics.Stopwatch watch = StartTimer();
         List<Contour> result = new List<Contour>(contours.Count);
-        foreach (IGrouping<System.Guid, Contour> part in contours.GroupBy(c => c.iln))
+        foreach (IGrouping<System.Guid, Contour> part in contours.GroupBy(c => c.PartGuid))
         {
             Contour template = part.First();
             List<List<IntPoint>> paths = part.Select(c => GeometryUtil.ToClipperPath(c.Points)).ToList();
@@ -52,7 +52,7 @@ internal sealed class FilteredProcessor : ActionHandlerBase
                     continue;
                 }
                 Contour offset = template.Copy(points, new Point2D(0.0, 0.0));
-                offset.ilt = offset.SignedArea() < 0.0;
+                offset.holeFlag = offset.SignedArea() < 0.0;
                 result.Add(offset);
             }
         }

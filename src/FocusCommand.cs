@@ -58,7 +58,7 @@ sealed class FocusCommand2 : CommandBase
 
         // Set in every branch, including the one that restores the others.
         item.aseh = true;
-        AppHost.camera.LookAt(item.GetPrimaryBox().abja() + 3 * item.GetPrimaryBox().abjb(), item.GetPrimaryBox().abja());
+        AppHost.camera.LookAt(item.GetPrimaryBox().Center() + 3 * item.GetPrimaryBox().Size(), item.GetPrimaryBox().Center());
         // Events are raised only after all aseh changes, so listeners see the final state.
         EventBus.Instance().Register<ChangedEventArgs>(new ChangedEventArgs());
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));

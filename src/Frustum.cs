@@ -29,7 +29,7 @@ internal sealed class Frustum : VisitorBase
         SetThickness(thickness);
         SetStart(start);
         SetTolerance(tolerance);
-        SetEnd(end.arui());
+        SetEnd(end.Normalized());
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ internal sealed class GCodeExportPage : PanelBase
     
     private void InitializeLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         LanguageControl.SetPriority(1000);
         // The reserved template names come first and the page's extra keywords are appended after
         // them. The same list is given to all three editors.

@@ -261,10 +261,10 @@ internal sealed class GCodeImporter : ImportOperation
                     segments.Add(item);
                     // Bounds take both ends, so the starting point before the first move counts
                     // too.
-                    max = Vector33.asyo(previous, max);
-                    min = Vector33.asyn(previous, min);
-                    max = Vector33.asyo(point, max);
-                    min = Vector33.asyn(point, min);
+                    max = Vector33.ComponentMax(previous, max);
+                    min = Vector33.ComponentMin(previous, min);
+                    max = Vector33.ComponentMax(point, max);
+                    min = Vector33.ComponentMin(point, min);
                     previous = point;
                 }
 

@@ -58,15 +58,15 @@ internal sealed class GenerateSupportCommand : CommandBase3
         var min = new Vector3(float.MaxValue);
         foreach (Triangle triangle in AppHost.ajpy().pdd.aabv.amqw())
         {
-            points.Add(triangle.GetVertexA2().arvi());
-            points.Add(triangle.GetVertexB2().arvi());
-            points.Add(triangle.GetVertexC().arvi());
-            max = Vector3.aruq(triangle.GetVertexA2(), max);
-            max = Vector3.aruq(triangle.GetVertexB2(), max);
-            max = Vector3.aruq(triangle.GetVertexC(), max);
-            min = Vector3.arup(triangle.GetVertexA2(), min);
-            min = Vector3.arup(triangle.GetVertexB2(), min);
-            min = Vector3.arup(triangle.GetVertexC(), min);
+            points.Add(triangle.GetVertexA2().Xy());
+            points.Add(triangle.GetVertexB2().Xy());
+            points.Add(triangle.GetVertexC().Xy());
+            max = Vector3.ComponentMax(triangle.GetVertexA2(), max);
+            max = Vector3.ComponentMax(triangle.GetVertexB2(), max);
+            max = Vector3.ComponentMax(triangle.GetVertexC(), max);
+            min = Vector3.ComponentMin(triangle.GetVertexA2(), min);
+            min = Vector3.ComponentMin(triangle.GetVertexB2(), min);
+            min = Vector3.ComponentMin(triangle.GetVertexC(), min);
         }
         var outline = new List<Vector2>();
         try

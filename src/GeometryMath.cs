@@ -12,12 +12,12 @@ internal sealed class GeometryMath {
         // Solves |m + t*d|^2 = r^2 with d a direction of the segment; t is then a distance along
         // the segment.
         double b, c, t, u;
-        var d = (end - start).arcb();
+        var d = (end - start).Normalized();
 
         var m = start - center;
-        b = Point2D.arcl(d, m);
+        b = Point2D.Dot(d, m);
 
-        c = Point2D.arcl(m, m) - radius * radius;
+        c = Point2D.Dot(m, m) - radius * radius;
 
         // Quarter discriminant of t^2 + 2bt + c = 0; negative means the line misses the circle.
         double disc = b * b - c;
@@ -31,7 +31,7 @@ internal sealed class GeometryMath {
             // one solution if equal
             t = -b;
             var segment = end - start;
-            var length = segment.arbx();
+            var length = segment.Length();
             // t is compared with the segment length, which assumes arcb returns a unit direction.
             if (t >= 0.0 && t <= length) {
                 //point has to lie on the segment
@@ -50,7 +50,7 @@ internal sealed class GeometryMath {
 
         // two solutions, keep those that lie on the segment
         var segmentVector = end - start;
-        var segmentLength = segmentVector.arbx();
+        var segmentLength = segmentVector.Length();
 
         IndexedPair result;
         bool hasFirst = false;
@@ -80,10 +80,10 @@ internal sealed class GeometryMath {
     public static Vector3 IntersectLines(Ray ray, Vector3 normal, Vector3 point)
     {
         // Solves dot(origin + f*dir, n) = dot(point, n) for f.
-        var num = Vector3.aruu(ray.Start, normal);
-        var denom = Vector3.aruu(ray.abbi, normal);
+        var num = Vector3.Dot(ray.Start, normal);
+        var denom = Vector3.Dot(ray.abbi, normal);
 
-        var dot1 = -1f * Vector3.aruu(normal, point);
+        var dot1 = -1f * Vector3.Dot(normal, point);
 
         // Near-parallel rays return the default vector, which cannot be told apart from a real hit
         // at the origin.
@@ -103,8 +103,8 @@ internal sealed class GeometryMath {
     {
         Vector3 segment = new Vector3(b - a);
         // Projection parameter of c onto a-b; a zero-length segment divides by zero here.
-        var s = -1.0f * Vector3.aruu(a - c, b - a) /
-            segment.arug();
+        var s = -1.0f * Vector3.Dot(a - c, b - a) /
+            segment.LengthSquared();
 
         if (s > 1.0f) {
             return b;
@@ -128,8 +128,8 @@ internal sealed class GeometryMath {
         var pq = q - p;
         var ap = p - a;
 
-        var num = -1.0f * Vector3.aruu(ap, n);
-        var denom = Vector3.aruu(n, pq);
+        var num = -1.0f * Vector3.Dot(ap, n);
+        var denom = Vector3.Dot(n, pq);
 
         // Parallel or in-plane segments are never reported as intersecting.
         if (Math.Abs(denom) < Epsilon) {
@@ -146,12 +146,12 @@ internal sealed class GeometryMath {
 
         var e = p + t * pq;
 
-        var d00 = Vector3.aruu(ab, ab);
-        var d01 = Vector3.aruu(ab, ac);
-        var d11 = Vector3.aruu(ac, ac);
+        var d00 = Vector3.Dot(ab, ab);
+        var d01 = Vector3.Dot(ab, ac);
+        var d11 = Vector3.Dot(ac, ac);
         var ae = e - a;
-        var d20 = Vector3.aruu(ae, ab);
-        var d21 = Vector3.aruu(ae, ac);
+        var d20 = Vector3.Dot(ae, ab);
+        var d21 = Vector3.Dot(ae, ac);
 
         // Barycentric weights of e along ab (v) and ac (w); degenerate triangles make this zero.
         var barycentricDenom = d01 * d01 - d00 * d11;

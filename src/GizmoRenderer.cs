@@ -204,7 +204,7 @@ internal sealed class GizmoRenderer : MeshBase
 	}
 
 	// The names GumballTool uses: the arrow shaft in the pick pass (vyd) and in colour (vyc).
-	public static void vyd(Vector3 start, Vector3 end, uint buffer, float thickness) => DrawThickLineBuffered(start, end, buffer, thickness);
+	public static void DrawShaftPick(Vector3 start, Vector3 end, uint buffer, float thickness) => DrawThickLineBuffered(start, end, buffer, thickness);
 
-	public static void vyc(Vector3 start, Vector3 end, Color4 color, float thickness) => DrawThickLine(start, end, color, thickness);
+	public static void DrawShaft(Vector3 start, Vector3 end, Color4 color, float thickness) => DrawThickLine(start, end, color, thickness);
 }

@@ -270,11 +270,11 @@ internal sealed class GraphPanel : PersistentControl
 
         ClearPreviewMessages();
 
-        AppStartup.GetMainWindow().lza.gmj(true);
+        AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 
         MeshModel mesh = BuildMesh(false);
 
-        AppStartup.GetMainWindow().lza.glr(
+        AppStartup.GetMainWindow().SceneView.AddBannerMesh(
             mesh,
             null,
             null,
@@ -295,7 +295,7 @@ internal sealed class GraphPanel : PersistentControl
 
         ClearPreviewMessages();
 
-        AppStartup.GetMainWindow().lza.gmj(true);
+        AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 
         MessageBus.GetInstance().Publish(new OptionFlags());
     }

@@ -19,13 +19,13 @@ internal sealed class GridChangeEntry : CreationTimestamp, ICommandTarget
 
     private void RemoveFromGrid()
     {
-        AppStartup.GetMainWindow().lza.ghn.Remove(item);
+        AppStartup.GetMainWindow().SceneView.grid3D.Remove(item);
         MessageBus.GetInstance().Publish(new ItemArgs(item));
     }
 
     private void AddToGrid()
     {
-        AppStartup.GetMainWindow().lza.ghn.Add(item);
+        AppStartup.GetMainWindow().SceneView.grid3D.Add(item);
         MessageBus.GetInstance().Publish(new ItemArgs(item));
     }
 

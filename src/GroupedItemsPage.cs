@@ -41,7 +41,7 @@ internal sealed class GroupedItemsPage : PersistentControl
 
     protected void ShowItemCount(ChangedMessage message)
     {
-        int num = AppStartup.GetMainWindow().lza.ghm.GetTriangleCount();
+        int num = AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangleCount();
 
         // With 12 from jpk, the title reads "12_" followed by the localized text.
         autoOrienterItem.SetTitle($"{num}_{LocalizedStrings.LocalizedText2762()}");
@@ -53,7 +53,7 @@ internal sealed class GroupedItemsPage : PersistentControl
 
         // Triangles are grouped by their owner's id. Each object then gets one copy, one edit and
         // one undo step, however many of its triangles are selected.
-        foreach (IGrouping<Guid, Triangle6> grouping in AppStartup.GetMainWindow().lza.ghm.GetTriangles().GroupBy((Triangle6 p) => p.GetId()))
+        foreach (IGrouping<Guid, Triangle6> grouping in AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().GroupBy((Triangle6 p) => p.GetId()))
         {
             if (grouping.Count() == 0)
             {
@@ -118,7 +118,7 @@ internal sealed class GroupedItemsPage : PersistentControl
             // The whole composite is one history entry for this object.
             SceneState.undoHistory.RunStep(compositeGroup, false);
         }
-        AppStartup.GetMainWindow().lza.gmf();
+        AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
         autoOrienterItem.SetTitle("");
         SelectionHelper.SetModeOne();
 
@@ -134,9 +134,9 @@ internal sealed class GroupedItemsPage : PersistentControl
     public override void Dispose()
     {
         base.Dispose();
-        AppStartup.GetMainWindow().lza.gmf();
-        AppStartup.GetMainWindow().mau(null);
-        AppStartup.GetMainWindow().lza.gji(CursorShape.Default);
+        AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
+        AppStartup.GetMainWindow().SetCursorFromBitmap(null);
+        AppStartup.GetMainWindow().SceneView.SetMode(CursorShape.Default);
         MessageBus.GetInstance().Publish<OptionFlags>(new());
     }
 

@@ -15,7 +15,7 @@ internal sealed class GuidConverter : PropertyConverter
 		System.Guid result = System.Guid.Empty;
 		if (!System.Guid.TryParse(text, out result))
 		{
-			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582527313), asds, text));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582527313), PropertyName, text));
 			return false;
 		}
 		// The value is stored boxed because SetValue takes an object.
@@ -32,6 +32,6 @@ internal sealed class GuidConverter : PropertyConverter
 		}
 		// Non-null values are prefixed with asds and a separator string; null returns a fixed
 		// string instead.
-		return asds + ResourceStrings.GetString(1582528055) + value.ToString();
+		return PropertyName + ResourceStrings.GetString(1582528055) + value.ToString();
 	}
 }

@@ -32,7 +32,7 @@ public partial struct GumballFlags : IModelProvider
     /// </summary>
     public void ReadModel(IValueReader reader)
     {
-        SerializationHelper.akcy(reader);
+        SerializationHelper.ReadDepthMarker(reader);
         Visible = reader.__n0e3bccf5d6670b1add5b4606();
         Active = reader.__n0e3bccf5d6670b1add5b4606();
         Locked = reader.__n0e3bccf5d6670b1add5b4606();
@@ -41,12 +41,12 @@ public partial struct GumballFlags : IModelProvider
         SnapAngle = reader.__n0e3bccf5d6670b1add5b4606();
         Hidden = reader.__n0e3bccf5d6670b1add5b4606();
         Reversed = reader.__n0e3bccf5d6670b1add5b4606();
-        _ = SerializationHelper.akcq;
+        _ = SerializationHelper.DepthCounter;
     }
 
     public void LoadModel(IValueSetter writer)
     {
-        SerializationHelper.akcz(writer, PropertyCount);
+        SerializationHelper.WriteDepthMarker(writer, PropertyCount);
         writer.Assign(Visible);
         writer.Assign(Active);
         writer.Assign(Locked);

@@ -363,17 +363,17 @@ internal sealed partial class GumballTool : IDisposable {
             // For a ring, the first point hit on the ring's plane is stored as a unit direction
             // from the pivot. DrawGumball uses it to draw the line from the pivot while the ring
             // is turned.
-            ringDirection = (GeometryMath.IntersectLines(ray, new(1f, 0f, 0f), GetPivot()) - GetPivot()).arui();
+            ringDirection = (GeometryMath.IntersectLines(ray, new(1f, 0f, 0f), GetPivot()) - GetPivot()).Normalized();
             dragColor = AppSettings.GetAppSettings().XGumballColor;
         }
         if (handleId == yRingId) {
             YRingActive = true;
-            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 1f, 0f), GetPivot()) - GetPivot()).arui();
+            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 1f, 0f), GetPivot()) - GetPivot()).Normalized();
             dragColor = AppSettings.GetAppSettings().YGumballColor;
         }
         if (handleId == zRingId) {
             ZRingActive = true;
-            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 0f, 1f), GetPivot()) - GetPivot()).arui();
+            ringDirection = (GeometryMath.IntersectLines(ray, new(0f, 0f, 1f), GetPivot()) - GetPivot()).Normalized();
             dragColor = AppSettings.GetAppSettings().ZGumballColor;
         }
         if (handleId == screenRingId) {
@@ -470,12 +470,12 @@ internal sealed partial class GumballTool : IDisposable {
             if (XRingActive) {
                 move = GeometryMath.IntersectLines(previous, new(1f, 0f, 0f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                startAngle = move.arvo();
+                move = move.Normalized();
+                startAngle = move.ToYZ();
                 move = GeometryMath.IntersectLines(current, new(1f, 0f, 0f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                endAngle = move.arvo();
+                move = move.Normalized();
+                endAngle = move.ToYZ();
                 // The hit point is projected to 2D, and the change in its atan2 angle is turned
                 // into degrees. 57.295776 is 180/pi, so a 0.1 rad sweep gives about 5.73 degrees.
                 // The sign differs between the rings, which matches the drawing axes that use -X
@@ -484,22 +484,22 @@ internal sealed partial class GumballTool : IDisposable {
             } else if (YRingActive) {
                 move = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                startAngle = move.arvk();
+                move = move.Normalized();
+                startAngle = move.ToXZ();
                 move = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                endAngle = move.arvk();
+                move = move.Normalized();
+                endAngle = move.ToXZ();
                 rotation.AngleY = 57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
             } else {
                 move = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                startAngle = move.arvi();
+                move = move.Normalized();
+                startAngle = move.Xy();
                 move = GeometryMath.IntersectLines(current, new(0f, 0f, 1f), GetPivot());
                 move -= GetPivot();
-                move = move.arui();
-                endAngle = move.arvi();
+                move = move.Normalized();
+                endAngle = move.Xy();
                 rotation.AngleZ = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
             }
             ApplyRotation(rotation);
@@ -510,7 +510,7 @@ internal sealed partial class GumballTool : IDisposable {
             // on the plane through the pivot. It is then pushed a further 2%
             // in the direction it already leans, so 1.01 becomes 1.0302. When the hits are the
             // same distance, the factor is 0.98 and the model shrinks.
-            factor = (end - GetPivot()).arue() / (start - GetPivot()).arue();
+            factor = (end - GetPivot()).Length() / (start - GetPivot()).Length();
             if (factor > 1f) {
                 factor *= 1.02f;
             } else {
@@ -642,8 +642,8 @@ internal sealed partial class GumballTool : IDisposable {
         for (int num = 1; num < list.Count; num++) {
             box.Encapsulate(list[num]);
         }
-        dragMax = Vector3.aruq(platform.GetMax() - box.GetMax(), Vector3.Zero2);
-        dragMin = Vector3.arup(platform.GetMin() - box.GetMin(), Vector3.Zero2);
+        dragMax = Vector3.ComponentMax(platform.GetMax() - box.GetMax(), Vector3.Zero2);
+        dragMin = Vector3.ComponentMin(platform.GetMin() - box.GetMin(), Vector3.Zero2);
         dragLimitsActive = true;
     }
 
@@ -653,10 +653,10 @@ internal sealed partial class GumballTool : IDisposable {
             // The arrow head is 0.41666666 times HandleLength, which is 5/12, for example about
             // 16.7 when HandleLength is 40. Indexed drawing writes handleId in place of a colour
             // so that a pick can tell which handle is under the cursor.
-            GizmoRenderer.vyd(tip, tip + (tip - GetPivot()).arui() * 0.41666666f * HandleLength, handleId, 0.5f);
+            GizmoRenderer.DrawShaftPick(tip, tip + (tip - GetPivot()).Normalized() * 0.41666666f * HandleLength, handleId, 0.5f);
         } else {
             WireMesh.DrawLine(GetPivot(), tip, BitmapHelpers.ToNormalizedColor(color), LineWidth);
-            GizmoRenderer.vyc(tip, tip + (tip - GetPivot()).arui() * 0.41666666f * HandleLength, BitmapHelpers.ToNormalizedColor(color), 0.5f);
+            GizmoRenderer.DrawShaft(tip, tip + (tip - GetPivot()).Normalized() * 0.41666666f * HandleLength, BitmapHelpers.ToNormalizedColor(color), 0.5f);
         }
     }
     
@@ -719,9 +719,9 @@ internal sealed partial class GumballTool : IDisposable {
         AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
         bool fullView = AppSettings.CurrentViewMode == ShadingMode.Perspective || AppSettings.CurrentViewMode == ShadingMode.Isometric;
         if (AppSettings.CurrentViewMode == ShadingMode.Perspective) {
-            HandleLength = (GetPivot() - AppSettings.EyePosition).arue() / 20f;
+            HandleLength = (GetPivot() - AppSettings.EyePosition).Length() / 20f;
         } else if (AppSettings.CurrentViewMode == ShadingMode.Isometric) {
-            HandleLength = (AppSettings.TargetPosition - AppSettings.EyePosition).arue() / 36f;
+            HandleLength = (AppSettings.TargetPosition - AppSettings.EyePosition).Length() / 36f;
         } else {
             HandleLength = AppSettings.UnitsPerPixel * 75f;
         }
@@ -757,7 +757,7 @@ internal sealed partial class GumballTool : IDisposable {
         }
         // A plane handle is drawn only when the view direction's component along its normal is
         // above 0.4, so planes seen almost edge-on are hidden and cannot be picked.
-        Vector3 viewDirection = Vector3.aruj(AppSettings.EyePosition - GetPivot());
+        Vector3 viewDirection = Vector3.Normalize(AppSettings.EyePosition - GetPivot());
         if (HandleVisibility.IsTranslateEnabled() && Math.Abs(viewDirection.Height) > planeThreshold) {
             Vector3 xyCorner = GetPivot() + new Vector3(HandleLength, HandleLength, 0f);
             if (reduceGmb) {
@@ -766,7 +766,7 @@ internal sealed partial class GumballTool : IDisposable {
                 // these IDs has to keep them in step with the plane tests in UpdateFromDrag.
                 PlaneDrawer.DrawPickSprite(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
             } else {
-                if (!xyPlaneMesh.akvb()) {
+                if (!xyPlaneMesh.HasPositions()) {
                     xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
                 xyPlaneMesh.DrawSegment(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, LineWidth);
@@ -777,7 +777,7 @@ internal sealed partial class GumballTool : IDisposable {
             if (reduceGmb) {
                 PlaneDrawer.DrawPickSprite(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
             } else {
-                if (!xzPlaneMesh.akvb()) {
+                if (!xzPlaneMesh.HasPositions()) {
                     xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().ZGumballColor));
                 }
                 xzPlaneMesh.DrawSegment(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, LineWidth);
@@ -788,7 +788,7 @@ internal sealed partial class GumballTool : IDisposable {
             if (reduceGmb) {
                 PlaneDrawer.DrawPickSprite(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
             } else {
-                if (!yzPlaneMesh.akvb()) {
+                if (!yzPlaneMesh.HasPositions()) {
                     yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().ZGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
                 yzPlaneMesh.DrawSegment(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, LineWidth);

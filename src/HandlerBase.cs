@@ -95,10 +95,10 @@ public abstract partial class HandlerBase
     protected Dictionary<int, List<Contour>> GroupByKey(List<Contour> contours)
     {
         Dictionary<int, List<Contour>> groups = new Dictionary<int, List<Contour>>();
-        List<Guid> keys = contours.Select(contour => contour.iln).Distinct().ToList();
+        List<Guid> keys = contours.Select(contour => contour.PartGuid).Distinct().ToList();
         foreach (Guid key in keys)
         {
-            List<Contour> group = contours.Where(contour => contour.iln == key).ToList();
+            List<Contour> group = contours.Where(contour => contour.PartGuid == key).ToList();
             groups.Add(groups.Count, group);
         }
 
@@ -146,7 +146,7 @@ public abstract partial class HandlerBase
                     // The queued flag stops an index from being enqueued twice. A duplicate entry
                     // would add the contour to the group twice and push processed past the real
                     // count.
-                    if (!visited[i] && !queued[i] && contours[i].ioh(contours[current]))
+                    if (!visited[i] && !queued[i] && contours[i].IsConnectedTo(contours[current]))
                     {
                         queue.Enqueue(i);
                         queued[i] = true;

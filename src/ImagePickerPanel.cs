@@ -57,7 +57,7 @@ internal sealed class ImagePickerPanel : PanelBase
 
     private void InitializeControls()
     {
-        anfg(true);
+        BuildButtons(true);
 
         imagesFrame.SetValues(new float[] { 100 });
 

@@ -40,8 +40,8 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         // the scene.
         foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.IsShown && x.GetAlignment() == DisplayLayer.Default))
         {
-            var lower = item.GetSecondaryBounds().GetMin().aszf();
-            var upper = item.GetSecondaryBounds().GetMax().aszf();
+            var lower = item.GetSecondaryBounds().GetMin().Xy();
+            var upper = item.GetSecondaryBounds().GetMax().Xy();
             list.Add(new BoundingBox3(lower, upper));
         }
         foreach (ObjectInspector entry in items)
@@ -108,8 +108,8 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         list.Clear();
         foreach (ObjectGroup item in Enumerable.Where(SceneState.stlObjects, (ObjectGroup x) => x.IsShown && x.GetAlignment() == DisplayLayer.Default))
         {
-            var lower = item.GetSecondaryBounds().GetMin().aszf();
-            var upper = item.GetSecondaryBounds().GetMax().aszf();
+            var lower = item.GetSecondaryBounds().GetMin().Xy();
+            var upper = item.GetSecondaryBounds().GetMax().Xy();
             list.Add(new BoundingBox3(lower, upper));
         }
         foreach (ObjectInspector entry in items)

@@ -39,8 +39,8 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		// PlaceImportedPart call receives them.
 		foreach (RenderContext model in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
 		{
-			list2.Add(new Placement(model.GetSecondaryBox().abiy().arvi(), model.GetSecondaryBox().abiw()
-				.arvi()));
+			list2.Add(new Placement(model.GetSecondaryBox().GetMin().Xy(), model.GetSecondaryBox().GetMax()
+				.Xy()));
 		}
 		int done = 0;
 		foreach (ImportPart part in parts)
@@ -55,11 +55,11 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			// mesh and both boxes are scaled together.
 			if (part.GetScale() != 1f)
 			{
-				Vector3 center = part.SourceMesh.GetBounds().abja();
+				Vector3 center = part.SourceMesh.GetBounds().Center();
 				float num = part.GetScale();
 				part.Model.qwm().First().ScaleBy(num, num, num, center);
-				part.Model.GetPrimaryBox().abjq(num, num, num, center);
-				part.Model.GetSecondaryBox().abjq(num, num, num, center);
+				part.Model.GetPrimaryBox().ScaleAbout(num, num, num, center);
+				part.Model.GetSecondaryBox().ScaleAbout(num, num, num, center);
 			}
 			if (!string.IsNullOrEmpty(part.GetName()))
 			{
@@ -106,8 +106,8 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		list2.Clear();
 		foreach (RenderContext item2 in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
 		{
-			list2.Add(new Placement(item2.GetSecondaryBox().abiy().arvi(), item2.GetSecondaryBox().abiw()
-				.arvi()));
+			list2.Add(new Placement(item2.GetSecondaryBox().GetMin().Xy(), item2.GetSecondaryBox().GetMax()
+				.Xy()));
 		}
 		foreach (ImportPart part2 in parts)
 		{

@@ -120,16 +120,16 @@ internal abstract class ImportOperation : ContextBase {
               v2 = MeshTriangles[index][(j * 3) + 1];
               v3 = MeshTriangles[index][(j * 3) + 2];
               norm = tr[j].FaceNormal;
-              Vector33.asyo(ref v1, ref min, out min);
-              Vector33.asyn(ref v1, ref max, out max);
-              Vector33.asyo(ref v2, ref min, out min);
-              Vector33.asyn(ref v2, ref max, out max);
-              Vector33.asyo(ref v3, ref min, out min);
-              Vector33.asyn(ref v3, ref max, out max);
+              Vector33.PerComponentMax(ref v1, ref min, out min);
+              Vector33.PerComponentMin(ref v1, ref max, out max);
+              Vector33.PerComponentMax(ref v2, ref min, out min);
+              Vector33.PerComponentMin(ref v2, ref max, out max);
+              Vector33.PerComponentMax(ref v3, ref min, out min);
+              Vector33.PerComponentMin(ref v3, ref max, out max);
               p1 = v2 - v1;
               p2 = v3 - v1;
-              Vector33.asyu(ref p1, ref p2, out r);
-              cross = r.asyg();
+              Vector33.CrossOf(ref p1, ref p2, out r);
+              cross = r.Length();
               // Each term is cross * (normal · v1), and the sum is divided by 6 below. When cross
               // is twice the triangle's area and the normal is unit length, this gives the signed
               // volume by the divergence theorem.
@@ -220,7 +220,7 @@ internal abstract class ImportOperation : ContextBase {
           if (AutoArrangeEnabled) {
             // Only a single-part import is auto-placed, and only when it was not rescaled.
             if (Objects.Count == 1 && !performedScale) {
-              var other = SceneState.stlObjects.Where(i => i.IsShown && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().GetMin().aszf(), i.GetSecondaryBounds().GetMax().aszf())).ToList();
+              var other = SceneState.stlObjects.Where(i => i.IsShown && i.GetAlignment() == DisplayLayer.flr_1).Select(i => new BoundingBox3(i.GetSecondaryBounds().GetMin().Xy(), i.GetSecondaryBounds().GetMax().Xy())).ToList();
               PlaceObject(s, SceneState.GetSettings().ImportPlacement, other);
             }
           }
@@ -359,8 +359,8 @@ internal abstract class ImportOperation : ContextBase {
       }
     }
 
-    var a2 = b2.GetMin().aszf();
-    var bounds = new BoundingBox3(a2, b2.GetMax().aszf());
+    var a2 = b2.GetMin().Xy();
+    var bounds = new BoundingBox3(a2, b2.GetMax().Xy());
 
     // The offset moves the XY centre to the origin and the bottom to z = 0. For example, x 10..30,
     // y 0..20, z 5..15 gives (-20, -10, -5).
@@ -408,7 +408,7 @@ internal abstract class ImportOperation : ContextBase {
     }
 
     // A zero offset leaves the part untouched.
-    if (center.asyg() > 0) {
+    if (center.Length() > 0) {
       var fsx = obj as ObjectGroup;
 
       if (fsx != null) {

@@ -127,7 +127,7 @@ internal sealed class ImportWorker : BackgroundTask
             BoundingBox box = model.GetSecondaryBox();
             if (box != null)
             {
-                list.Add(new Placement(box.GetMin().arvi(), box.GetMax().arvi()));
+                list.Add(new Placement(box.GetMin().Xy(), box.GetMax().Xy()));
             }
         }
         return list;

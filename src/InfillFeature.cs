@@ -32,7 +32,7 @@ internal sealed class InfillFeature : ElementBase2
         base.OnChanged(e);
         // The infill page is only created and placed when the main window's mae<InfillPage>()
         // returns true.
-        if (AppStartup.GetMainWindow().mae<InfillPage>())
+        if (AppStartup.GetMainWindow().IsToolClosed<InfillPage>())
         {
             // This uses the same category key as SetCategory in the constructor, so keep the two
             // keys equal.

@@ -73,7 +73,7 @@ struct AxiralleToor
         origin = _n;
         // level is derived once here; SetOrigin and SetDirection do not update it, so callers must
         // keep SetLevel in step.
-        level = Vector3.aruu(_n, _d);
+        level = Vector3.Dot(_n, _d);
         flipped = false;
         closed = false;
         thickness = 2.0f;
@@ -102,20 +102,20 @@ struct AxiralleToor
 
     public float ProjectOffset(Vector3 _p)
     {
-        var pl = Vector3.arum(_p, GetOrigin());
-        return Vector3.aruu(pl, GetDirection());
+        var pl = Vector3.Subtract(_p, GetOrigin());
+        return Vector3.Dot(pl, GetDirection());
     }
 
     public Vector3 ProjectPoint(Vector3 p)
     {
-        var pl = Vector3.arum(p, GetOrigin());
-        float t = Vector3.aruu(pl, GetDirection());
+        var pl = Vector3.Subtract(p, GetOrigin());
+        float t = Vector3.Dot(pl, GetDirection());
         return p + GetDirection() * t;
     }
 
     public float DistanceFromLevel(Vector3 p)
     {
-        float sd = Vector3.aruu(p, GetDirection()) - GetLevel();
+        float sd = Vector3.Dot(p, GetDirection()) - GetLevel();
         return sd;
     }
 
@@ -133,8 +133,8 @@ struct AxiralleToor
         {
             Vector3 npt = ProjectPoint(p);
             Vector2 pt = default;
-            pt.dje_zTB2J43P4_ejd = Vector3.aruu(npt - GetOrigin(), tpl.Item1);
-            pt.dje_z2TBKPFUF_ejd = Vector3.aruu(npt - GetOrigin(), tpl.Item2);
+            pt.dje_zTB2J43P4_ejd = Vector3.Dot(npt - GetOrigin(), tpl.Item1);
+            pt.dje_z2TBKPFUF_ejd = Vector3.Dot(npt - GetOrigin(), tpl.Item2);
             npl.Add(pt);
         }
         return npl;
@@ -150,8 +150,8 @@ struct AxiralleToor
     public float IntersectRay(Ray pl)
     {
         float t = -1;
-        var a = Vector3.aruu(pl.abbi, GetDirection());
-        var b = Vector3.aruu(pl.origin, GetDirection());
+        var a = Vector3.Dot(pl.abbi, GetDirection());
+        var b = Vector3.Dot(pl.origin, GetDirection());
         // A non-negative value from pl.abbi and direction rejects the ray, parallel included. Any
         // negative t also gives the sentinel -1.
         if (a >= 0) return -1;  // pln behind 
@@ -163,11 +163,11 @@ struct AxiralleToor
     // ln-pln intersection
     public float IntersectSegment(Vector3 p1, Vector3 p2)
     {
-        float den = Vector3.aruu(p2 - p1, GetDirection());
+        float den = Vector3.Dot(p2 - p1, GetDirection());
         if (den == 0) return -1;
         // Unlike the ray tests, this uses origin rather than level. Only strictly interior hits
         // count, so a crossing at either endpoint returns -1.
-        float tmp = Vector3.aruu(GetOrigin() - p1, GetDirection()) / den;
+        float tmp = Vector3.Dot(GetOrigin() - p1, GetDirection()) / den;
         if (tmp > 0)
         {
             if (tmp < 1)
@@ -179,8 +179,8 @@ struct AxiralleToor
     public float IntersectLine(Ray pl)
     {
         float t = -1;
-        var a = Vector3.aruu(pl.abbi, GetDirection());
-        var b = Vector3.aruu(pl.origin, GetDirection());
+        var a = Vector3.Dot(pl.abbi, GetDirection());
+        var b = Vector3.Dot(pl.origin, GetDirection());
         // Only a zero value is rejected here, so rays heading either way can hit.
         if (a == 0) return -1;
         float tmp = (GetLevel() - b) / a;
@@ -191,9 +191,9 @@ struct AxiralleToor
     public Tuple<Vector3, Vector3> GetEndpoints()
     {
         Vector3 v;
-        Vector3 n1 = Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, GetDirection());
-        var n2 = n1.arui(); var n3 = Vector3.aruw(n2, GetDirection());
-        v = n3.arui();
+        Vector3 n1 = Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, GetDirection());
+        var n2 = n1.Normalized(); var n3 = Vector3.Cross(n2, GetDirection());
+        v = n3.Normalized();
         return new Tuple<Vector3, Vector3>(n2, v);
     }
 

@@ -21,7 +21,7 @@ internal sealed class InputState
         // The delta is measured from the anchor, not from the previous position, so it grows over
         // the whole drag.
         PositionDelta = CurrentPosition - AnchorPosition;
-        MoveDirection = PositionDelta.arui();
+        MoveDirection = PositionDelta.Normalized();
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ internal sealed class InputState
             point.dje_z2TBKPFUF_ejd = point.dje_zTB2J43P4_ejd + 1;
         else
             point.dje_z2TBKPFUF_ejd = 1 - point.dje_zTB2J43P4_ejd;
-        return point.aqzy();
+        return point.Normalized();
     }
 
     public Vector2 ComputePointForIndexAlt(int index, int count)
@@ -61,7 +61,7 @@ internal sealed class InputState
             point.dje_z2TBKPFUF_ejd = point.dje_zTB2J43P4_ejd + 1;
         else
             point.dje_z2TBKPFUF_ejd = 1 - point.dje_zTB2J43P4_ejd;
-        return point.aqzy();
+        return point.Normalized();
     }
     #endregion
 }

@@ -38,7 +38,7 @@ internal sealed partial class InternalPropsCommand : ElementBase2
             // The editor is bound to the settings object of the support profile that is active at
             // this moment.
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportInternalPropSettings);
-            AppStartup.GetMainWindow().mad(editor, item, true);
+            AppStartup.GetMainWindow().ActivateTool(editor, item, true);
         }
     }
 
@@ -60,11 +60,11 @@ internal sealed partial class InternalPropsCommand : ElementBase2
         {
             return;
         }
-        if (AppStartup.GetMainWindow().lza.ghn.alla() != 1)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() != 1)
         {
             return;
         }
-        Vector33 first = System.Linq.Enumerable.First(AppStartup.GetMainWindow().lza.ghn.alkz).Position;
-        AppStartup.GetMainWindow().lza.DrawLine(slot.Source, first, SceneState.GetSettings().NodeLineColor, 2f);
+        Vector33 first = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.alkz).Position;
+        AppStartup.GetMainWindow().SceneView.DrawLine(slot.Source, first, SceneState.GetSettings().NodeLineColor, 2f);
     }
 }

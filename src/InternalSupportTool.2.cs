@@ -30,7 +30,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        BatchSpawner spawner = new BatchSpawner(ResourceStrings2.kll(), akdv, DisableSupportMode, true);
+        BatchSpawner spawner = new BatchSpawner(ResourceStrings2.kll(), BuildInternalSupport, DisableSupportMode, true);
         spawner.SetSelectionHandler(HandleSelection);
         if (AppSettings.SetTool(spawner, false))
         {
@@ -46,7 +46,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
     /// Confirming the picks builds one internal support on the first picked model: the highest
     /// pick is its tip, the others its feet (at least two points), as one undoable command.
     /// </summary>
-    public void akdv()
+    public void BuildInternalSupport()
     {
         List<ItemModel> picks = PickedSupportPoints.OfFirstModel();
         if (picks.Count < 2)

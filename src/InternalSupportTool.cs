@@ -27,7 +27,7 @@ internal sealed partial class InternalSupportTool : SupportOptionsBase
         base.OnChanged(args);
 
         RepeatPlaceTool placeTool = new RepeatPlaceTool(LocalizedStrings.qzh(), new Action(qby), new Action(ResetSelection), true, 0, false);
-        placeTool.SetMessageAction(new Action<ItemSlot>(qbw));
+        placeTool.SetMessageAction(new Action<ItemSlot>(DrawJoinPreview));
 
         // The placing tool is swapped in only if SetTool accepts it; otherwise this tool stays
         // visible and editable and no editor opens.
@@ -40,7 +40,7 @@ internal sealed partial class InternalSupportTool : SupportOptionsBase
 
             IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportInternalSetting);
-            AppStartup.GetMainWindow().mad(editor, item, true);
+            AppStartup.GetMainWindow().ActivateTool(editor, item, true);
         }
     }
 

@@ -14,5 +14,5 @@ internal sealed partial class InternalSupportTool
         ManualSupportTools.BuildInto(ManualSupportTools.PickedPart(), batch => TipLayoutBuilder.BuildTipLayout(picks.Select(p => p.Position).ToList(), picks.Select(p => p.Alignment).ToList(), SceneState.GetAttachedSettings<FCore.objects.FSupportInternalSettings>() ?? SceneState.GetSupportProfile().SupportInternalSetting, picks.First().Target, batch.Parts, batch.Supports, batch.Bases));
     }
 
-    public static void qbw(ItemSlot slot) => ManualSupportTools.DrawJoinPreview(slot);
+    public static void DrawJoinPreview(ItemSlot slot) => ManualSupportTools.DrawJoinPreview(slot);
 }

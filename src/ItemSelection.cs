@@ -17,11 +17,11 @@ internal sealed class ItemSelection : CreationTimestamp, ICommandTarget
     {
         // Adds the held tip to ghn, while AddAndNotify removes it. ReplaceItem repeats this
         // addition.
-        AppStartup.GetMainWindow().lza.ghn.Add(GetItem());
+        AppStartup.GetMainWindow().SceneView.grid3D.Add(GetItem());
     }
     public void AddAndNotify()
     {
-        AppStartup.GetMainWindow().lza.ghn.Remove(GetItem());
+        AppStartup.GetMainWindow().SceneView.grid3D.Remove(GetItem());
         MessageBus.GetInstance().Publish(new ItemArgs(GetItem()));
     }
 

@@ -23,7 +23,7 @@ internal sealed class ItemSelectionHandler : CreationTimestamp, ICommandTarget
     /// </summary>
     public void Select()
     {
-        ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
+        ThickLineRenderer renderer = AppStartup.GetMainWindow().SceneView.scaleLayer;
         renderer.Add(GetTarget());
         MessageHub hub = MessageBus.GetInstance();
         hub.Publish<ChangedMessage>(new ChangedMessage(GetTarget(), (Triangle6) null));
@@ -34,7 +34,7 @@ internal sealed class ItemSelectionHandler : CreationTimestamp, ICommandTarget
     /// </summary>
     public void Deselect()
     {
-        ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.ghm;
+        ThickLineRenderer renderer = AppStartup.GetMainWindow().SceneView.scaleLayer;
         renderer.Deselect(GetTarget());
         MessageHub hub = MessageBus.GetInstance();
         Triangle6 none = null;

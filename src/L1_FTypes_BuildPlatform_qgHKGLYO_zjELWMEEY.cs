@@ -45,7 +45,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 	public new void LoadModel(IValueSetter a)
 	{
 		// With the flag set, the base load is skipped, but depth is still applied.
-		if (!SerializationHelper.akct)
+		if (!SerializationHelper.IsSymmetryCheck)
 		{
 			base.LoadModel(a);
 		}
@@ -54,7 +54,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 
 	public new void ReadModel(IValueReader a)
 	{
-		if (!SerializationHelper.akct)
+		if (!SerializationHelper.IsSymmetryCheck)
 		{
 			base.ReadModel(a);
 		}
@@ -120,13 +120,13 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		SetFlaggedGroups(new List<List<Point2D>>());
 		foreach (Contour item in list)
 		{
-			if (item.imm())
+			if (item.IsSupportOutline())
 			{
-				GetFlaggedGroups().Add(item.ilh);
+				GetFlaggedGroups().Add(item.PointList);
 			}
 			else
 			{
-				GetPlainGroups().Add(item.ilh);
+				GetPlainGroups().Add(item.PointList);
 			}
 		}
 	}

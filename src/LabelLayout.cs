@@ -84,7 +84,7 @@ internal static class LabelLayout
         float spacing;
         int count;
 
-        Vector2 position = line.StartNode.NodePosition.aszf();
+        Vector2 position = line.StartNode.NodePosition.Xy();
 
         Vector2 otherPosition;
 
@@ -97,8 +97,8 @@ internal static class LabelLayout
             {
                 if (!LabelLayout.trackPairs || !LabelLayout.handledPairs.Contains(line.Id.ToString() + EncodedStringTable.LookupString(-2032505036) + other.ToString()))
                 {
-                    otherPosition = other.StartNode.NodePosition.aszf();
-                    float distanceSquared = (position - otherPosition).asob();
+                    otherPosition = other.StartNode.NodePosition.Xy();
+                    float distanceSquared = (position - otherPosition).LengthSquared();
                     // Squared distances avoid a square root. Lines nearer than the brace gap count
                     // as too close to brace.
                     if (distanceSquared > maxDistanceSquared)
@@ -224,8 +224,8 @@ internal static class LabelLayout
         {
             if (LabelLayout.activeGrid != null)
             {
-                Vector33 from = new Vector33(first.StartNode.NodePosition.aszf(), lowHeight);
-                Vector33 to = new Vector33(second.StartNode.NodePosition.aszf(), highHeight);
+                Vector33 from = new Vector33(first.StartNode.NodePosition.Xy(), lowHeight);
+                Vector33 to = new Vector33(second.StartNode.NodePosition.Xy(), highHeight);
                 // Radius is half the brace gap, e.g. width 0.6 gives 0.5.
                 skipRising = LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null);
             }
@@ -239,8 +239,8 @@ internal static class LabelLayout
         {
             if (LabelLayout.activeGrid != null)
             {
-                Vector33 from = new Vector33(first.StartNode.NodePosition.aszf(), highHeight);
-                Vector33 to = new Vector33(second.StartNode.NodePosition.aszf(), lowHeight);
+                Vector33 from = new Vector33(first.StartNode.NodePosition.Xy(), highHeight);
+                Vector33 to = new Vector33(second.StartNode.NodePosition.Xy(), lowHeight);
 
                 // On a grid hit the falling diagonal is dropped and `count` is not advanced.
                 if (LabelLayout.activeGrid.IntersectSegment(ref from, ref to, 0.5f * braceWidth / 0.6f, null))

@@ -54,7 +54,7 @@ internal sealed partial class LanguageSettingsPage : PanelBase
 
     private void InitializeLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         languageFrame.SetValues(new float[] { 100f });
         languageFrame.ApplyValues(new object[] { cultureSelector });
         languageTitle.SetContent(languageFrame);

@@ -17,7 +17,7 @@ internal sealed class LatticeBeam : Visitor
         SetDiameter(beamDiameter);
         SetStart(startLocation);
         SetCellSize(beamCellSize);
-        SetDirection(directionVector.asyi());
+        SetDirection(directionVector.Normalized());
     }
 
     public float GetDiameter()

@@ -8,11 +8,11 @@ using System.Linq;
 internal sealed partial class LatticeSupportCommand
 {
     /// <summary>Builds a lattice through the picked points (positions and normals) with the lattice settings in the tool's editor (SceneState.GetAttachedSettings; the profile's when it holds none).</summary>
-    public void aemo()
+    public void BuildLattice()
     {
         List<HelperTip> picks = ManualSupportTools.Picks();
         ManualSupportTools.BuildInto(ManualSupportTools.PickedPart(), batch => FSupportLattice.GenerateLattice(picks.Select(p => p.Position).ToList(), picks.Select(p => p.Alignment).ToList(), SceneState.GetAttachedSettings<FCore.objects.FSupportLatticeSettings>() ?? SceneState.GetSupportProfile().SupportLatticeSetting, picks.First().Target, batch.Parts, batch.Supports, batch.Bases, null));
     }
 
-    public static void aemm(ItemSlot slot) => ManualSupportTools.DrawColumn(slot);
+    public static void DrawColumnPreview(ItemSlot slot) => ManualSupportTools.DrawColumn(slot);
 }

@@ -9,39 +9,16 @@ using ClipperLib;
 /// </summary>
 internal sealed partial class LayerSlice
 {
-    public List<List<DoublePoint>> gzn() => Holes();
-
-    public List<List<DoublePoint>>[] gzx() => ShellBands();
-
-    public List<float> gzz() => Offsets();
-
-    public List<List<DoublePoint>> gzp() => SkinRegions();
-
-    public void hap() => BuildShells();
 
     public void has() => ComputeSolidRegions();
 
-    public void hat() => BuildInfillPaths();
-
-    public void hau() => BuildSkinPaths();
-
-    public bool hah() => IsBottomLayer();
-
-    public void hai(bool value) => SetBottomLayer(value);
-
-    public System.Guid hal() => SliceId();
-
-    public bool han() => IsDraft();
-
-    public void hay(StreamWriter writer) => WriteLayer(writer);
-
-    public void hbi() => DrawDebug();
+    public void SetIsBottomLayer(bool value) => SetBottomLayer(value);
 
     /// <summary>
     /// ComputeSkins with SegmentBuilder layers as the neighbours: the parts of the innermost band
     /// that either neighbouring layer does not cover become skin.
     /// </summary>
-    public void har(SegmentBuilder firstNeighbour, SegmentBuilder secondNeighbour)
+    public void ComputeSkins(SegmentBuilder firstNeighbour, SegmentBuilder secondNeighbour)
     {
         if (ShellBands()[ShellBands().Length - 1].Count == 0)
         {

@@ -29,8 +29,8 @@ internal sealed class LayerStack
     /// Adding through the list returned by GetLayers skips this update.
     /// </summary>
     public void AddLayer(Chunk layer) {
-        MinZ = DoublePoint.atdi(MinZ, layer.Min);
-        MaxZ = DoublePoint.atdj(MaxZ, layer.Max);
+        MinZ = DoublePoint.Min(MinZ, layer.Min);
+        MaxZ = DoublePoint.Max(MaxZ, layer.Max);
         layers.Add(layer);
     }
 

@@ -10,7 +10,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
     private ColorBrush HolesPBox = AppStartup.Controls.CreateImageBox(250, 250, null, null, null);
     private LabelControl raster = AppStartup.Controls.CreateGroup(LocalizedStrings.rft(), null);
     private IFrameSettings tlayout = AppStartup.Controls.CreateRuleSet(null);
-    private IFloatSettings pro = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651899), 5f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
+    private IFloatSettings diameterSlider = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651899), 5f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
     private CheckBoxInput nCheckBox = AppStartup.Controls.CreateTextItem(EncodedStringTable.LookupString(-2032651883), LocalizedStrings.qzb(), true, string.Empty);
     private IFloatSettings pro2 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651799), 8f, 0.1f, 1000f, 1f, EncodedStringTable.LookupString(-2032500861), string.Empty);
     private IFloatSettings pro3 = AppStartup.Controls.CreateSlider(EncodedStringTable.LookupString(-2032651784), 8f, 1f, 1000f, 1f, EncodedStringTable.LookupString(-2032513267), string.Empty);
@@ -29,7 +29,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         pro6.AddChanged(prop_PropertyChanged);
         pro5.AddChanged(prop_PropertyChanged);
         pro2.AddChanged(prop_PropertyChanged);
-        pro.AddChanged(prop_PropertyChanged);
+        diameterSlider.AddChanged(prop_PropertyChanged);
 
         // Defaults come from the build area. pro5 and pro4 read pro3, so pro3 must be set first.
         // Example: SizeX 120 and SizeY 68 give margin 8, pitch 12 and (int)(68 / 120 * 10) = 5
@@ -42,9 +42,9 @@ internal sealed class LedGridPreviewPanel : PanelBase
     }
     private void initGui()
     {
-        anfg(true);
+        BuildButtons(true);
         tlayout.SetValues(new float[] { 60, 40 });
-        tlayout.ApplyValues(new object[] { LocalizedStrings.LocalizedText3123(), pro });
+        tlayout.ApplyValues(new object[] { LocalizedStrings.LocalizedText3123(), diameterSlider });
         tlayout.ApplyValues(new object[] { nCheckBox });
         tlayout.ApplyValues(new object[] { LocalizedStrings.ResourceText106(), pro2 });
         tlayout.ApplyValues(new object[] { LocalizedStrings.ResourceText099() + EncodedStringTable.LookupString(-2032652226), pro3 });
@@ -86,7 +86,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         float margin = pro2.GetWidth();
         float colp = pro5.GetWidth();
         float rowp = pro6.GetWidth();
-        float dia = pro.GetWidth();
+        float dia = diameterSlider.GetWidth();
         var shotbmp = new SKBitmap(width, height, false);
         using var shotcanvas = new SKCanvas(shotbmp);
         shotcanvas.Clear(SKColors.Gray);
@@ -151,7 +151,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         float margin = pro2.GetWidth();
         float colp = pro5.GetWidth();
         float rowp = pro6.GetWidth();
-        float dia = pro.GetWidth();
+        float dia = diameterSlider.GetWidth();
         var msg = machine.GenerateInkjetSupports(active, dia, colpitch, rowpitch, margin, colp, rowp);
         if (!string.IsNullOrEmpty(msg))
         {

@@ -8,7 +8,7 @@ internal sealed partial class LightMaskPanel
     /// </summary>
     private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         layoutFrame1.SetValues(new float[] { 50f, 50f });
         layoutFrame1.ApplyValues(new object[] { pointsXBox, pointsYBox });
         layoutFrame1.ApplyValues(new object[] { applyPointsButton, addGridButton });

@@ -115,7 +115,7 @@ internal sealed class LineEditorPanel : PersistentControl
   private void SelectObject(ObjectGroup selected)
   {
     // The previous preview is cleared even when nothing is selected; Dispose also clears the extra overlay.
-    AppStartup.GetMainWindow().lza.gmj(false);
+    AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(false);
     if (selected == null)
       return;
     this.stl = selected;
@@ -127,7 +127,7 @@ internal sealed class LineEditorPanel : PersistentControl
     SelectionHelper.SetModeOne();
     MeshModel preview = this.BuildExtrusionToPlate(mesh, false);
     if (preview != null)
-      AppStartup.GetMainWindow().lza.glr(preview, null, null, 0.5f);
+      AppStartup.GetMainWindow().SceneView.AddBannerMesh(preview, null, null, 0.5f);
   }
 
   private MeshModel BuildExtrusionToPlate(MeshModel mesh, bool withCap)
@@ -182,7 +182,7 @@ internal sealed class LineEditorPanel : PersistentControl
   public override void Dispose()
   {
     base.Dispose();
-    AppStartup.GetMainWindow().lza.gmj(true);
+    AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
     SceneState.AllowSubTitle = false;
     SceneState.FirstTitlePart = false;
     MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());

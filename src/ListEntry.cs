@@ -13,9 +13,9 @@ internal sealed class ListEntry : ListViewItem
         : base(caption ?? string.Empty)
     {
         this.data = data;
-        akiz = thumbnail == null ? null : thumbnail as Bitmap ?? new Bitmap(thumbnail);
-        akjb = caption ?? string.Empty;
-        akja = badges ?? new string[0];
+        Thumbnail = thumbnail == null ? null : thumbnail as Bitmap ?? new Bitmap(thumbnail);
+        Caption = caption ?? string.Empty;
+        Badges = badges ?? new string[0];
         if (badges != null)
         {
             foreach (string badge in badges)
@@ -26,14 +26,14 @@ internal sealed class ListEntry : ListViewItem
     }
 
     /// <summary>The row's thumbnail, or null.</summary>
-    public Bitmap akiz { get; set; }
+    public Bitmap Thumbnail { get; set; }
 
     /// <summary>The caption drawn in the first text column.</summary>
-    public string akjb { get; }
+    public string Caption { get; }
 
     /// <summary>The badges drawn in the columns after the caption, one per column.</summary>
-    public string[] akja { get; }
+    public string[] Badges { get; }
 
     /// <summary>The data object the row stands for.</summary>
-    public object akjc() => data;
+    public object GetData() => data;
 }

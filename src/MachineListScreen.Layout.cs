@@ -10,7 +10,7 @@ internal sealed partial class MachineListScreen
     /// </summary>
     private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         frameSettings.SetValues(new float[] { 100f });
         frameSettings.ApplyValues(new object[] { searchBox });
         frameSettings.ApplyValues(new object[] { typeCombo });

@@ -6,7 +6,7 @@ internal sealed partial class MachineProfilePage
     /// </summary>
     private void aifm()
     {
-        anfg(true);
+        BuildButtons(true);
         machineSelector = AppStartup.Controls.CreateValueItem<FCore.pelleria.Machine>(null, nameof(machineSelector));
         profileSelector = AppStartup.Controls.CreateValueItem<FCore.pelleria.PrintProfile>(null, nameof(profileSelector));
         machineImage = AppStartup.Controls.CreateImageBox(150, 150);

@@ -50,7 +50,7 @@ internal sealed partial class MachineTreeSync
         detailFrameSettings.ApplyValues(new object[] { contentSeries });
         detailFrameSettings.ApplyValues(new object[] { reloadButton });
         frameSettings.ApplyValues(new object[] { treeSelection, detailFrameSettings });
-        anfg(true);
+        BuildButtons(true);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { frameSettings, PreviewControl });
 
         SelectItem(first, settingInView);

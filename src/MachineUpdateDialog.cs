@@ -31,7 +31,7 @@ internal sealed partial class MachineUpdateDialog : PanelBase {
     /// frame is registered last.
     /// </summary>
     private void InitializeLayout() {
-        this.anfg(true);
+        this.BuildButtons(true);
         this.primaryMergeSetting.SetOrder(400);
         this.secondaryMergeSetting.SetOrder(400);
         // Each frame gets one value of 100, which gives it a single entry covering the full 100.

@@ -113,7 +113,7 @@ public partial class MainForm : Form, IItemCollection
     internal Container Meshes => Workspace;
     /// <summary>The view and the window's check SelectionController picks by (AppHost.Current().Document, IsInspectorOpen: no tool open, as the scene layer's pick asks the main window's mak).</summary>
     internal Container Document => Workspace;
-    public bool IsInspectorOpen() => AppStartup.GetMainWindow().mak();
+    public bool IsInspectorOpen() => AppStartup.GetMainWindow().HasNoActiveTool();
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();
     // The names the jobs call the window by as AppHost.Instance(): the error logger's messages and questions (the exit's question
     // is yes/no/cancel: ExitCommand keeps the program on a dismissed one), the tool panel opened as the tool host reopens it,
@@ -124,7 +124,7 @@ public partial class MainForm : Form, IItemCollection
     public void ShowMessage(string text, string caption) => AppStartup.GetErrorLogger().ShowMessage(text, caption);
     public bool Confirm(string text, string caption) => AppStartup.GetErrorLogger().Confirm(text, caption);
     public void SetToolPanelVisible(bool visible) => OpenKind(ItemKind2.Tool, visible);
-    public void FinishTool() => AppStartup.GetMainWindow().lzw();
+    public void FinishTool() => AppStartup.GetMainWindow().CloseActiveTool();
     public void RedrawView() => AppSettings.RedrawView();
     // The tool host's ClearToolIfNotOfType under the names the nesting, smoothing and slice-curves-to-mesh commands ask the window by.
     public bool NeedsView<T>() => AppHost.GetToolHost().ClearToolIfNotOfType<T>();

@@ -12,7 +12,7 @@ internal static class ManualSupportTools
     /// <summary>The points picked with the current place tool (position, surface normal, part).</summary>
     public static List<HelperTip> Picks()
     {
-        return AppStartup.GetMainWindow().lza.ghn.alkz;
+        return AppStartup.GetMainWindow().SceneView.grid3D.alkz;
     }
 
     /// <summary>The part of the first pick, or null when nothing is picked.</summary>
@@ -66,7 +66,7 @@ internal static class ManualSupportTools
 
     public static void DrawLine(Vector33 from, Vector33 to)
     {
-        AppStartup.GetMainWindow().lza.AddNodeLine(from, to, SceneState.GetSettings().NodeLineColor, 2f);
+        AppStartup.GetMainWindow().SceneView.AddNodeLine(from, to, SceneState.GetSettings().NodeLineColor, 2f);
     }
 
     /// <summary>The column a support from the hovered point would take straight down to the part's floor.</summary>

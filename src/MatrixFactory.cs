@@ -59,27 +59,27 @@ internal sealed partial class MatrixFactory
     {
         Matrix4 toOrigin = Matrix4.CreateTranslation(center);
 
-        source.aruj();
-        target.aruj();
+        source.NormalizeInPlace();
+        target.NormalizeInPlace();
 
-        Vector3 axis = Vector3.aruw(source, target);
+        Vector3 axis = Vector3.Cross(source, target);
         // A near-zero axis means source and target are parallel or opposite. Opposite vectors
         // allow any perpendicular axis, so one is built from a random direction, and the result
         // can differ between calls.
-        if (axis.arue() < 1e-05f)
+        if (axis.Length() < 1e-05f)
         {
-            if (Vector3.aruu(source, target) > 0f)
+            if (Vector3.Dot(source, target) > 0f)
             {
                 return Matrix4.None2;
             }
 
             Vector3 other = ArrayUtil2.RandomDirectionDifferentFrom(source);
-            axis = Vector3.aruw(source, other).arui();
+            axis = Vector3.Cross(source, other).Normalized();
         }
 
         // A zero-length input makes this ratio 0/0, which is NaN, and a NaN angle returns None2
         // below.
-        float angle = MathUtil.ArcCosineClamped(Vector3.aruu(source, target) / (source.arue() * target.arue()));
+        float angle = MathUtil.ArcCosineClamped(Vector3.Dot(source, target) / (source.Length() * target.Length()));
         if (float.IsNaN(angle))
         {
             return Matrix4.None2;
@@ -107,7 +107,7 @@ internal sealed partial class MatrixFactory
     {
         Matrix4 reflection = Matrix4.IdentityMatrix;
 
-        float distance = Vector3.aruu(point, normal);
+        float distance = Vector3.Dot(point, normal);
         float x = normal.dje_zTB2J43P4_ejd, y = normal.dje_z2TBKPFUF_ejd, z = normal.dje_zTFK5YCCZ_ejd;
 
         // The normal must have unit length, since it is not normalized here. For normal (0,0,1)
@@ -132,17 +132,17 @@ internal sealed partial class MatrixFactory
 
     public static Matrix4 PivotTransform(float factor, Vector3 direction, Vector3 center)
     {
-        Vector3 cross = Vector3.aruw(direction, Vector3.dje_zB2SFQDCZ_ejd);
+        Vector3 cross = Vector3.Cross(direction, Vector3.dje_zB2SFQDCZ_ejd);
         // A direction parallel or opposite to dje_zB2SFQDCZ_ejd skips both alignments, because
         // scaling along a line ignores its sign.
-        if (cross.arue() < 1e-06f)
+        if (cross.Length() < 1e-06f)
         {
             return CenterTransform(1f, 1f, factor, center);
         }
 
-        Matrix4 toAxis = AlignVectorsRotation(direction.arui(), Vector3.dje_zB2SFQDCZ_ejd, center);
+        Matrix4 toAxis = AlignVectorsRotation(direction.Normalized(), Vector3.dje_zB2SFQDCZ_ejd, center);
         Matrix4 scale = CenterTransform(1f, 1f, factor, center);
-        Matrix4 fromAxis = AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, direction.arui(), center);
+        Matrix4 fromAxis = AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, direction.Normalized(), center);
 
         // toAxis and fromAxis are inverse rotations about center, so only the scale by factor
         // along direction remains.
@@ -227,22 +227,22 @@ internal sealed partial class MatrixFactory
         Matrix4 rotation;
 
         // Vectors whose unit forms differ by less than 1e-5 count as equal and give None2.
-        if ((source.arui() - target.arui()).arue() < 1e-05f)
+        if ((source.Normalized() - target.Normalized()).Length() < 1e-05f)
         {
             rotation = Matrix4.None2;
         }
         else
         {
-            Vector3 axis = Vector3.aruw(source.arui(), target.arui());
+            Vector3 axis = Vector3.Cross(source.Normalized(), target.Normalized());
             // Exactly opposite vectors give a zero axis, which is replaced by a fixed vector
             // crossed with source, so unlike AlignVectorsRotation the result is the same on every
             // call.
-            if (axis.arue() == 0f)
+            if (axis.Length() == 0f)
             {
-                axis = Vector3.aruw(Vector3.dje_zP7B3ZUCS_ejd, source);
+                axis = Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, source);
             }
 
-            float angle = MathUtil.ArcCosineClamped(Vector3.aruu(source, target) / (source.arue() * target.arue()));
+            float angle = MathUtil.ArcCosineClamped(Vector3.Dot(source, target) / (source.Length() * target.Length()));
             if (float.IsNaN(angle))
                 rotation = Matrix4.None2;
             else

@@ -67,7 +67,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
 
             // For example, resolution 300 gives 300/3-33 = 67. Any resolution of 99 or less gives
             // zero or a negative value.
-            var boneRadius = CellLookupTables.wdk(stl.GetPrimaryBox().abjb(), this.resolution / 3 - 33);
+            var boneRadius = CellLookupTables.wdk(stl.GetPrimaryBox().Size(), this.resolution / 3 - 33);
 
             if (this.failedFlag)
                 break;

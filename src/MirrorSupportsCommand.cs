@@ -46,7 +46,7 @@ internal sealed class MirrorSupportsCommand : ElementBase2
         {
             SetHidden(true);
             SetReadOnly(true);
-            if (AppStartup.GetMainWindow().mae<daq>())
+            if (AppStartup.GetMainWindow().IsToolClosed<daq>())
             {
                 IToolItem plane_Params = AppStartup.dialogFactory.
                     CreateFileStore(EncodedStringTable.LookupString(-2032650881), false);

@@ -159,7 +159,7 @@ internal sealed class MirrorTool : PersistentControl
                 Matrix42 mirror = Matrix42.CreateScale(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 // The base point (0, 0, z of vnl) is pushed through the mirror matrix, and its new
                 // z is used to shift the models back.
-                Vector33 mirroredBase = Vector33.aszb(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd), mirror);
+                Vector33 mirroredBase = Vector33.TransformPosition(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd), mirror);
                 float zCorrection = 0f;
                 if (scaleZ < 0f)
                 {

@@ -149,19 +149,19 @@ internal abstract class ModelImporter : ComputeTask
                             v1 = meshTriangles[i][j * 3 + 1];
                             v2 = meshTriangles[i][j * 3 + 2];
                             normal = triangles[j].Normal;
-                            max = Vector3.aruq(v0, max);
-                            min = Vector3.arup(v0, min);
-                            max = Vector3.aruq(v1, max);
-                            min = Vector3.arup(v1, min);
-                            max = Vector3.aruq(v2, max);
-                            min = Vector3.arup(v2, min);
+                            max = Vector3.ComponentMax(v0, max);
+                            min = Vector3.ComponentMin(v0, min);
+                            max = Vector3.ComponentMax(v1, max);
+                            min = Vector3.ComponentMin(v1, min);
+                            max = Vector3.ComponentMax(v2, max);
+                            min = Vector3.ComponentMin(v2, min);
                             // Triangles whose normal has a NaN component are left out of area and
                             // volume, but they still count toward the bounds.
                             if (!float.IsNaN(normal.dje_zTB2J43P4_ejd) && !float.IsNaN(normal.dje_z2TBKPFUF_ejd) && !float.IsNaN(normal.Height))
                             {
                                 // The cross-product length is twice the triangle's area. For edges
                                 // (1,0,0) and (0,1,0) it is 1, so the area is 0.5.
-                                crossLength = Vector3.aruw(v1 - v0, v2 - v0).arue();
+                                crossLength = Vector3.Cross(v1 - v0, v2 - v0).Length();
                                 projection = normal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + normal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + normal.Height * v0.Height;
                                 if (!float.IsNaN(crossLength) && !float.IsNaN(projection))
                                 {
@@ -260,8 +260,8 @@ internal abstract class ModelImporter : ComputeTask
                         List<Placement> placements = new List<Placement>();
                         foreach (RenderContext item3 in AppSettings.LoadedModels.Where((RenderContext a) => a.aseh && a.apyv() == ItemKind3.rw))
                         {
-                            placements.Add(new Placement(item3.apzb().GetMin().arvi(), item3.apzb().GetMax()
-                                .arvi()));
+                            placements.Add(new Placement(item3.apzb().GetMin().Xy(), item3.apzb().GetMax()
+                                .Xy()));
                         }
                         PlaceImportedPart(item, AppSettings.GetAppSettings().ImportPlacement, placements);
                     }
@@ -404,9 +404,9 @@ internal abstract class ModelImporter : ComputeTask
         }
         // If a is neither a RenderContext nor an FLinkedCopy, box stays null and this call throws.
         Vector3 corner = box.GetMin();
-        Vector2 minCorner = corner.arvi();
+        Vector2 minCorner = corner.Xy();
         corner = box.GetMax();
-        Placement c = new Placement(minCorner, corner.arvi());
+        Placement c = new Placement(minCorner, corner.Xy());
         // Moves the XY minimum of the footprint to the origin and the lowest point to z = 0.
         Vector3 centerOffset = new Vector3(-c.CenterPoint.dje_zTB2J43P4_ejd, -c.CenterPoint.dje_z2TBKPFUF_ejd, -box.GetMin().Height);
         if (d == ImportPartPlacement.Center || d == ImportPartPlacement.None)
@@ -440,7 +440,7 @@ internal abstract class ModelImporter : ComputeTask
         }
         // A zero offset skips the move entirely. Mesh vertices and the part's transform are
         // shifted by the same translation.
-        if (offset.arue() > 0f)
+        if (offset.Length() > 0f)
         {
             RenderContext fStl = a as RenderContext;
             if (fStl != null)

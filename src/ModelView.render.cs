@@ -11,7 +11,7 @@ internal sealed partial class ModelView
 
     public List<NoteLabel> labels => notes;
 
-    public List<cyv> pickables => ghb;
+    public List<cyv> pickables => pickableItems;
 
     public ViewCubeRenderer GetPickRenderer() => GetDragger();
 

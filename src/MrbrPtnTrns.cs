@@ -212,7 +212,7 @@ internal sealed class NestingJobPage : PanelBase
         itemsGroup.SetContent(progressBar);
         settingsGroup = AppStartup.Controls.CreateGroup("Layout", null);
         settingsGroup.SetContent(settingsTable);
-        anfg(true);
+        BuildButtons(true);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { jobGroup, settingsGroup, itemsGroup, PreviewControl });
         LanguageControl.SetCanSave(StartNesting);
         LanguageControl.SetCanClose(ConfirmStopRunningJob);
@@ -223,7 +223,7 @@ internal sealed class NestingJobPage : PanelBase
     public bool IsOpen()
     {
         ShowDialog();
-        return aneu.IsActive();
+        return dialogWindow.IsActive();
     }
 
     protected void UpdateOriginEnabled()

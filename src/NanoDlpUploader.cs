@@ -80,7 +80,7 @@ internal sealed class NanoDlpUploader : PanelBase
     /// </summary>
     private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         btnSourceFile.SetValues(new float[] { 70f, 30f });
         btnSourceFile.ApplyValues(new object[] { tbMachineAddress, btnRefreshProfiles });
         btnUploadMachineProfiles.SetValues(new float[] { 100f });

@@ -107,13 +107,13 @@ internal sealed class NestPlacer
                         if (this.Host.Contains(this.Target))
                         {
                             var offset = this.Anchor - this.Host.CenterPoint;
-                            var distance = offset.aqzs();
+                            var distance = offset.Length();
                             if (distance < bestDistance) { bestDistance = distance; found = true; bestCenter = this.Host.CenterPoint; }
                         }
                         else
                         {
                             var offset = this.Anchor - this.Host.CenterPoint;
-                            var distance = offset.aqzs();
+                            var distance = offset.Length();
                             if (distance < fallbackDistance) { fallbackDistance = distance; fallbackFound = true; fallbackCenter = this.Host.CenterPoint; }
                         }
                     }

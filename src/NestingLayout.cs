@@ -46,19 +46,19 @@ internal sealed class NestingLayout
 
 			foreach ( var t in parts.Where( o => o.GetAlignment() == DisplayLayer.Single && o.IsShown && (float)Math.Round( o.GetAngle(), 3 ) == volume ).ToList() )
 			{
-				rList.Add( new BoundingBox3( t.GetSecondaryBounds().GetMin().aszf(), t.GetSecondaryBounds().GetMax().aszf(), t.Id ) );
+				rList.Add( new BoundingBox3( t.GetSecondaryBounds().GetMin().Xy(), t.GetSecondaryBounds().GetMax().Xy(), t.Id ) );
 			}
 
 			var groupCopies = ( linkedCopies ?? SceneState.linkedCopies ).Where( o => o.IsVisible && (float)Math.Round( o.GetScale() ) == volume ).ToList();
 
 			foreach ( var clone in groupCopies )
 			{
-				rList.Add( new BoundingBox3( clone.CreateLabel( true ).vnl().aszf(), clone.CreateLabel( true ).vnj().aszf(), clone.Id ) );
+				rList.Add( new BoundingBox3( clone.CreateLabel( true ).vnl().Xy(), clone.CreateLabel( true ).GetMax().Xy(), clone.Id ) );
 			}
 
 			// Items are placed in descending order of Size.asoa(), and each one sees all earlier
 			// placements.
-			rList = rList.OrderByDescending( t => t.Size.asoa() ).ToList();
+			rList = rList.OrderByDescending( t => t.Size.Length() ).ToList();
 
 			var wShape = new List<BoundingBox3>();
 

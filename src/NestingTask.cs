@@ -155,10 +155,10 @@ internal sealed class NestingTask : BackgroundTask
         foreach (Contour contour in contours)
         {
             // Contours flagged by imo are not added as obstacles.
-            if (contour.imo())
+            if (contour.IsSupportContour())
 
                 continue;
-            PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.ilh.Select((Point2D z) => new Vector2((float)z.dje_zTB2J43P4_ejd, (float)z.dje_z2TBKPFUF_ejd)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
+            PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.PointList.Select((Point2D z) => new Vector2((float)z.dje_zTB2J43P4_ejd, (float)z.dje_z2TBKPFUF_ejd)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
 
             this.engine.AddFinished(shape);
             num++;
@@ -248,7 +248,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         // The source outline sits at the source's location. The offset from the source centre to
         // the copy position moves that outline and its holes onto the copy.
-        Vector2 offset = copy.GetOffset().arvi() - stl.apzb().Center().arvi();
+        Vector2 offset = copy.GetOffset().Xy() - stl.apzb().Center().Xy();
 
         Vector2[] outline = source.Outline.ToArray<Vector2>();
 

@@ -60,10 +60,10 @@ internal sealed class NoSupportRegionCommand : ElementBase2
                         subRequest10 = item.getModelParts().First().CreateFace(i, item.Id);
                         fParams.Add(subRequest10);
                     }
-                    AppStartup.GetMainWindow().MainObject.ghm.SetTriangles(fParams, false);
+                    AppStartup.GetMainWindow().MainObject.scaleLayer.SetTriangles(fParams, false);
                 }
             }
-            AppStartup.GetMainWindow().maj();
+            AppStartup.GetMainWindow().CloseActiveTool();
         }
     }
 
@@ -80,7 +80,7 @@ internal sealed class NoSupportRegionCommand : ElementBase2
         // new surface, with an empty id list.
         foreach (ObjectGroup item2 in SceneState.stlObjects.Where((ObjectGroup FParam) => FParam.GetAlignment() == DisplayLayer.Single && FParam.IsShown))
         {
-            List<Triangle6> source = AppStartup.GetMainWindow().MainObject.ghm.GetTriangles().Where(delegate(Triangle6 a)
+            List<Triangle6> source = AppStartup.GetMainWindow().MainObject.scaleLayer.GetTriangles().Where(delegate(Triangle6 a)
             {
                 Triangle6 polyData = a;
                 return polyData.GetId() == item2.Id;

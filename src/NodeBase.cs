@@ -67,11 +67,11 @@ public struct NodeBase
         var closest2 = edge2.ClosestPoint(projected);
         float dist0, dist1, dist2;
         var diff = (projected - closest0);
-        dist0 = diff.arug();
+        dist0 = diff.LengthSquared();
         diff = (projected - closest1);
-        dist1 = diff.arug();
+        dist1 = diff.LengthSquared();
         diff = (projected - closest2);
-        dist2 = diff.arug();
+        dist2 = diff.LengthSquared();
         // Ties go to later edges. edge0 wins only when it is strictly nearer than both others, and
         // a tie between edge1 and edge2 goes to edge1.
         if (dist0 < dist1)
@@ -93,9 +93,9 @@ public struct NodeBase
         var c = Vertices[1] - point;
         var d = Vertices[2] - point;
 
-        var uab = Vector3.aruw(c,d);
-        var vbc = Vector3.aruw(d,b);
-        var wca = Vector3.aruw(b,c);
+        var uab = Vector3.Cross(c,d);
+        var vbc = Vector3.Cross(d,b);
+        var wca = Vector3.Cross(b,c);
 
         // A zero aruw result is checked against the edge of the two vertices it was built from.
         // Only the first zero found, in the order wca, uab, vbc, decides.
@@ -132,11 +132,11 @@ public struct NodeBase
 
 
         // A zero aruu result counts as inside, so points on an edge are accepted.
-        if (Vector3.aruu(uab, vbc) < 0) 
+        if (Vector3.Dot(uab, vbc) < 0) 
         {
             return false;
         }
-        if (Vector3.aruu(uab, wca) < 0) 
+        if (Vector3.Dot(uab, wca) < 0) 
         {
             return false;
         }

@@ -99,7 +99,7 @@ internal sealed class ObjFileImporter : ImportOperation
                             int v3 = int.Parse(values[1 + (i + 2)].Split('/')[0]) - 1;
 
                             //bereken normaal waarde
-                            Vector33 normaal = Vector33.asyu(vertices[v2] - vertices[v1], vertices[v3] - vertices[v1]).asyi();
+                            Vector33 normaal = Vector33.Cross(vertices[v2] - vertices[v1], vertices[v3] - vertices[v1]).Normalized();
 
                             //vul de lijsten met de driehoeken
                             tris.Add(vertices[v1]);

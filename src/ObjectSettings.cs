@@ -32,7 +32,7 @@ internal class ObjectSettings : IModelProvider
     /// </summary>
     public void ReadModel(IValueReader a)
     {
-        SerializationHelper.akcy(a);
+        SerializationHelper.ReadDepthMarker(a);
         firstValue = a.ReadInt();
         secondValue = a.ReadInt();
         thirdValue = a.ReadInt();
@@ -40,7 +40,7 @@ internal class ObjectSettings : IModelProvider
     public void LoadModel(IValueSetter a)
     {
         // The property count goes first, and the three values follow in a fixed order.
-        SerializationHelper.akcz(a, PropertyCount);
+        SerializationHelper.WriteDepthMarker(a, PropertyCount);
         a.Assign(firstValue);
         a.Assign(secondValue);
         a.Assign(thirdValue);

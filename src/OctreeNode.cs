@@ -199,7 +199,7 @@ public sealed partial class OctreeNode {
             // (r,0,0), so a scale in srf carries over to it.
             var ss = arcArr.ToLocalPoint(Vector3.Zero2);
             var ep = arcArr.ToLocalPoint(new Vector3(sphere.GetRadius(), 0f, 0f));
-            float width = (ss - ep).arue();
+            float width = (ss - ep).Length();
             bb2 = new Sphere(ab, width);
         } else if (bb is Frustum frustum) {
             bb2 = frustum;
@@ -273,7 +273,7 @@ public sealed partial class OctreeNode {
 
         // The direction is rebuilt from two moved points, so srf may turn or scale it before arui
         // is applied.
-        var bb2 = new Ray(from, dir.arui());
+        var bb2 = new Ray(from, dir.Normalized());
         
         var num = CollectRayHits(
             bb2,
@@ -291,7 +291,7 @@ public sealed partial class OctreeNode {
         var to = arcArr.ToLocalPoint(bb.Start + bb.abbi);
         var dir = to - from;
 
-        var bb2 = new Ray(from, dir.arui());
+        var bb2 = new Ray(from, dir.Normalized());
 
         List<Entity> list = new List<Entity>();
 

@@ -24,15 +24,15 @@ internal sealed class OffsetStage : SupportProcessor
         foreach (var item in holeIndexAndHoles)
         {
             var value = item.Value;
-            if (value.Count(x => x.ilu) != 0 && value.Count(x => x.imp()) != 0)
+            if (value.Count(x => x.supportFlag) != 0 && value.Count(x => x.IsImportant()) != 0)
             {
                 var clipper = new ClipperLib.Clipper();
                 List<Contour> zeroeds = new List<Contour>();
                 var holes = new List<List<ClipperLib.IntPoint>>();
                 foreach (var poly in item.Value)
                 {
-                    var path = GeometryUtil.ToClipperPath(poly.ilh);
-                    if (poly.ilu)
+                    var path = GeometryUtil.ToClipperPath(poly.PointList);
+                    if (poly.supportFlag)
                     {
                         clipper.AddPath(path, ClipperLib.PolyType.ptSubject, true);
                         zeroeds.Add(poly);
@@ -47,12 +47,12 @@ internal sealed class OffsetStage : SupportProcessor
                 // An empty difference keeps the original ilu contours.
                 if (newerSlices.Count > 0)
                 {
-                    var template = item.Value.Where(x => x.imp()).First();
+                    var template = item.Value.Where(x => x.IsImportant()).First();
                     for (int i = 0; i < newerSlices.Count; i++)
                     {
                         // New contours copy their properties from the first imp contour of the
                         // group.
-                        var polyslice = new Contour(GeometryUtil.FromClipperPathDouble(newerSlices[i]), template.ilr, template.ilo, false, template.ils, true, template.iln, template.inv(), template.ins());
+                        var polyslice = new Contour(GeometryUtil.FromClipperPathDouble(newerSlices[i]), template.Z, template.homeLayer, false, template.layerId, true, template.PartGuid, template.GetGroupId(), template.GetThickness());
                         Contours.Add(polyslice);
                     }
                     // Contours can be changed here because the loop walks holeIndexAndHoles, not

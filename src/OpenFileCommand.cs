@@ -3,7 +3,7 @@ using System;
 sealed class OpenLinkCommand : ElementBase2
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public void vxe(string address) => MessageService.OpenUrl(address, null);
+    public void OpenLink(string address) => MessageService.OpenUrl(address, null);
 
     public OpenLinkCommand() : base(EncodedStringTable.LookupString(-2032651051))
     {

@@ -76,7 +76,7 @@ internal sealed class OrientFaceCommand : CommandBase
 
         RenderContext selectedMesh = e.InteractionObject;
 
-        Vector3 selectDpoint3f = e.zil;
+        Vector3 selectDpoint3f = e.HitNormal;
 
         // Meshes in any non-default mode are left untouched.
         if (selectedMesh.GetMode() != default)

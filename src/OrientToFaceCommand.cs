@@ -34,7 +34,7 @@ using FCore.objects;
                     Vector33 offset = o.Source - SceneState.cameraEye;
                     // The preview line is a twentieth of the distance from pqc, so 100 units away
                     // gives 5. When viewMode is not default, it is pqh * 75 instead.
-                    float length = offset.asyg() / 20f;
+                    float length = offset.Length() / 20f;
                     if (SceneState.viewMode != default)
                     {
                         length = SceneState.worldPerPixel * 75f;
@@ -42,8 +42,8 @@ using FCore.objects;
 
                     Vector33 start = o.Source;
                     Vector33 normal = o.Destination;
-                    AppStartup.GetMainWindow().lza.glv(start, start + normal * length, SceneState.GetSettings().NodeColor, 2f);
-                    AppStartup.GetMainWindow().lza.gma(SceneOverlay.BuildRibbonSegments(start, start + normal * length, SceneState.GetSettings().NodeColor));
+                    AppStartup.GetMainWindow().SceneView.AddNodeLine(start, start + normal * length, SceneState.GetSettings().NodeColor, 2f);
+                    AppStartup.GetMainWindow().SceneView.SetGridItems(SceneOverlay.BuildRibbonSegments(start, start + normal * length, SceneState.GetSettings().NodeColor));
                 });
                 // Hidden and read-only are set only if the tool was accepted. OnCancel clears
                 // read-only again.
@@ -75,7 +75,7 @@ using FCore.objects;
                     return;
                 }
 
-                AppStartup.GetMainWindow()?.lza?.gmi();
+                AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();
                 // pow is true only around each model change and is reset before ApplyMoveGroup,
                 // which runs after each of the two steps.
                 SceneState.BatchUpdateActive = true;

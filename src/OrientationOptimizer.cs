@@ -123,8 +123,8 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
                 {
                     var v = vertices[sourcePart.GetTriangles()[i].CornerIndices[j]];
 
-                    objects[tid].BoundsMin = Vector3.arup(objects[tid].BoundsMin, v);
-                    objects[tid].BoundsMax = Vector3.aruq(objects[tid].BoundsMax, v);
+                    objects[tid].BoundsMin = Vector3.ComponentMin(objects[tid].BoundsMin, v);
+                    objects[tid].BoundsMax = Vector3.ComponentMax(objects[tid].BoundsMax, v);
                 }
         }
 

@@ -109,8 +109,8 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     for (int p = 0; p < mesh.GetVertices().Length; p++)
                     {
                         transformed[p] = Vector3.Rotate(mesh.GetVertices()[p], baseRotation * rotation);
-                        candidate.minBounds = Vector3.arup(transformed[p], candidate.minBounds);
-                        candidate.maxBounds = Vector3.aruq(transformed[p], candidate.maxBounds);
+                        candidate.minBounds = Vector3.ComponentMin(transformed[p], candidate.minBounds);
+                        candidate.maxBounds = Vector3.ComponentMax(transformed[p], candidate.maxBounds);
                     }
                     // Here origin holds the bounding box size, not a position.
                     candidate.origin = candidate.maxBounds - candidate.minBounds;
@@ -131,7 +131,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3 faceNormal = Vector3.Zero2;
                         for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
+                            Vector3.TransformNormalByInverse(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
                             // The angle is measured between the rotated normal and straight down.
                             // A face pointing straight down has Height -1, giving acos(1) = 0
                             // degrees, so it always counts when overhangAngle is at least 0.
@@ -148,7 +148,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3[] normals = new Vector3[mesh.__n0365f160b514bef6077548a6()];
                         for (int f = 0; f < normals.Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out normals[f]);
+                            Vector3.TransformNormalByInverse(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out normals[f]);
                         }
                         FindSupportIslands(mesh, transformed, normals, candidate);
                     }
@@ -160,7 +160,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         Vector3 corner3 = Vector3.Zero2;
                         for (int f = 0; f < mesh.GetTriangles().Length; f++)
                         {
-                            Vector3.arvc(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
+                            Vector3.TransformNormalByInverse(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out faceNormal);
                             // The negated test also takes faces whose normal Height is NaN. Only
                             // faces that face downward or are degenerate add volume.
                             if (!(faceNormal.Height >= 0f))
@@ -235,7 +235,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 }
 
                 AppSettings.InTransformBatch = true;
-                Vector3 midPoint = obj.apyz().abja();
+                Vector3 midPoint = obj.apyz().Center();
                 Matrix4 currentInverse = mesh.GetActiveTransform(false).GetInverse();
                 // The current rotation is removed and then reapplied together with the chosen
                 // rotation, so the result matches the rotation the candidate was scored with.
@@ -243,9 +243,9 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 // The rotated bounding box is centred on the object's current midpoint in X and Y
                 // before it is clamped to the platform.
                 Vector3 boundsCenter = (best.maxBounds + best.minBounds) / 2f;
-                Vector2 offset = midPoint.arvi() - boundsCenter.arvi();
-                Vector2 posMax = best.maxBounds.arvi() + offset;
-                Vector2 posMin = best.minBounds.arvi() + offset;
+                Vector2 offset = midPoint.Xy() - boundsCenter.Xy();
+                Vector2 posMax = best.maxBounds.Xy() + offset;
+                Vector2 posMin = best.minBounds.Xy() + offset;
                 float shiftX = 0f;
                 // The platform is taken as centred on zero, spanning plus or minus half the volume
                 // size. The model is pushed back inside from whichever edge it crosses.
@@ -379,12 +379,12 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         var result = new LayerBounds();
         result.isSupported = true;
-        result.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        result.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().Center());
         for (int l = 0; l < mesh.GetVertices().Length; l++)
         {
             var vertex3 = Vector3.Rotate(mesh.GetVertices()[l], matrix * result.mesh);
-            result.minBounds = Vector3.arup(vertex3, result.minBounds);
-            result.maxBounds = Vector3.aruq(vertex3, result.maxBounds);
+            result.minBounds = Vector3.ComponentMin(vertex3, result.minBounds);
+            result.maxBounds = Vector3.ComponentMax(vertex3, result.maxBounds);
         }
         return result;
     }
@@ -503,13 +503,13 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         // such faces, largest is null.
         var largest = accumulatearray.OrderByDescending((FaceCluster a) => a.TotalArea).FirstOrDefault();
         returnstatement.isSupported = true;
-        returnstatement.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().abja());
+        returnstatement.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().Center());
 
         for (int l = 0; l < mesh.GetVertices().Length; l++)
         {
             var vertex6 = Vector3.Rotate(mesh.GetVertices()[l], matrix * returnstatement.mesh);
-            returnstatement.minBounds = Vector3.arup(vertex6, returnstatement.minBounds);
-            returnstatement.maxBounds = Vector3.aruq(vertex6, returnstatement.maxBounds);
+            returnstatement.minBounds = Vector3.ComponentMin(vertex6, returnstatement.minBounds);
+            returnstatement.maxBounds = Vector3.ComponentMax(vertex6, returnstatement.maxBounds);
         }
         return returnstatement;
     }

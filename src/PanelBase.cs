@@ -22,22 +22,22 @@ internal abstract class PanelBase : IDisposable
     private static readonly string[] okHandlerNames = { "OnSave", "OnSaved", "OnSaveSelection", "SaveToExportFile", "OnApplying", "ApplyChanges", "ApplyToolbars", "OnAccepted", "OnAfterRefresh", "OnDialogClosed", "OnLoaded", "OnShown" };
 
     /// <summary>The window the panel is shown in.</summary>
-    protected readonly IPrintMachine aneu;
+    protected readonly IPrintMachine dialogWindow;
 
     /// <summary>The OK button (built by anfg).</summary>
-    protected Button2 anew;
+    protected Button2 dialogOkButton;
 
     /// <summary>The Cancel button (built by anfg).</summary>
-    protected Button2 anev;
+    protected Button2 dialogCancelButton;
 
     /// <summary>The button row (built by anfg).</summary>
-    protected IPersistable aney;
+    protected IPersistable buttonRow;
 
     /// <summary>The caption between the buttons of the row (built by anfg).</summary>
     protected INamedColorItem StatusHint;
     protected INamedColorItem statusLabel => StatusHint;
-    protected Button2 primaryButton => anew;
-    protected Button2 startButton => anew;
+    protected Button2 primaryButton => dialogOkButton;
+    protected Button2 startButton => dialogOkButton;
     protected INamedColorItem StatusLabel => StatusHint;
     protected INamedColorItem lblStatus => StatusHint;
     protected INamedColorItem StatusItem => StatusHint;
@@ -59,64 +59,64 @@ internal abstract class PanelBase : IDisposable
         window.SetSelected(selected);
         window.SetLocked(locked);
         window.SetActive(true);
-        aneu = window;
+        dialogWindow = window;
         window.AddCompletedHandler(OnWindowCompleted);
         window.AddClosedHandler(OnWindowClosed);
     }
 
     /// <summary>The window the panel is shown in (the name newer panels use for aneu).</summary>
-    protected IPrintMachine LanguageControl => aneu;
+    protected IPrintMachine LanguageControl => dialogWindow;
 
     /// <summary>The window (the name some panels use for aneu).</summary>
-    protected IPrintMachine ContentView => aneu;
+    protected IPrintMachine ContentView => dialogWindow;
 
     /// <summary>The button row (the name newer panels use for aney).</summary>
-    protected IPersistable PreviewControl => aney;
+    protected IPersistable PreviewControl => buttonRow;
 
     /// <summary>The OK button (the names newer panels use for anew).</summary>
-    protected Button2 InstallControl => anew;
+    protected Button2 InstallControl => dialogOkButton;
 
-    protected Button2 ActionButton => anew;
+    protected Button2 ActionButton => dialogOkButton;
 
-    protected Button2 StartButton => anew;
+    protected Button2 StartButton => dialogOkButton;
 
     /// <summary>The Cancel button (the names newer panels use for anev).</summary>
-    protected Button2 ProgressControl => anev;
+    protected Button2 ProgressControl => dialogCancelButton;
 
-    protected Button2 CancelButton => anev;
+    protected Button2 CancelButton => dialogCancelButton;
 
     public string GetTitle() => title;
 
     public void SetTitle(string value)
     {
         title = value ?? string.Empty;
-        aneu.SetName(title);
+        dialogWindow.SetName(title);
     }
 
     /// <summary>
     /// Builds the OK and Cancel buttons; with withLayout also the row holding Cancel, the caption
     /// and OK, in that order (columns 30/40/30).
     /// </summary>
-    protected void anfg(bool withLayout)
+    protected void BuildButtons(bool withLayout)
     {
-        anew = AppStartup.notifier.CreateButton(null, "OK", null);
-        anew.ApplyOkResult(aneu);
-        anev = AppStartup.notifier.CreateButton(null, "Cancel", null);
-        anev.ApplyCancelResult(aneu);
+        dialogOkButton = AppStartup.notifier.CreateButton(null, "OK", null);
+        dialogOkButton.ApplyOkResult(dialogWindow);
+        dialogCancelButton = AppStartup.notifier.CreateButton(null, "Cancel", null);
+        dialogCancelButton.ApplyCancelResult(dialogWindow);
         StatusHint = AppStartup.notifier.CreateLabel(string.Empty);
         if (withLayout)
         {
             IFrameSettings row = AppStartup.notifier.CreateRuleSet(null);
             row.SetValues(new float[] { 30f, 40f, 30f });
-            row.ApplyValues(new object[] { anev, StatusHint, anew });
-            aney = row;
+            row.ApplyValues(new object[] { dialogCancelButton, StatusHint, dialogOkButton });
+            buttonRow = row;
         }
     }
 
     /// <summary>Shows the window with the panel and waits until it is closed.</summary>
     public virtual void ShowDialog()
     {
-        aneu.Show();
+        dialogWindow.Show();
     }
 
     /// <summary>Shows the panel's window (callers make a panel and show it at once with this).</summary>
@@ -128,7 +128,7 @@ internal abstract class PanelBase : IDisposable
     /// <summary>Closes the panel's window.</summary>
     public virtual void Close()
     {
-        aneu.Remove();
+        dialogWindow.Remove();
     }
 
     /// <summary>Shows the window, as Show does (the splash screen, settings dialog and mask previews are shown by their callers with this).</summary>
@@ -155,8 +155,8 @@ internal abstract class PanelBase : IDisposable
             return;
         }
         disposed = true;
-        aneu.RemoveCompletedHandler(OnWindowCompleted);
-        aneu.RemoveClosedHandler(OnWindowClosed);
+        dialogWindow.RemoveCompletedHandler(OnWindowCompleted);
+        dialogWindow.RemoveClosedHandler(OnWindowClosed);
     }
 
     private void OnWindowCompleted(object sender, EventArgs e)

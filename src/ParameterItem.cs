@@ -130,7 +130,7 @@ internal sealed class SettingsDialog : PanelBase
 
 	private void BuildLayout()
 	{
-		anfg(true);
+		BuildButtons(true);
 		LabelControl page = EnumHelper.BuildSettingsPage(GetBindings(), settingKey, SceneState.GetSettings());
 		ProgressControl.SetVisible(false);
 		((IToolItem)LanguageControl).AddItems(new IPersistable[] { page, applyToProgramCheckBox, PreviewControl });

@@ -81,7 +81,7 @@ internal sealed class ParameterPage : PersistentControl
 
     private void OnRefreshClicked(object a, EventArgs d)
     {
-        AppStartup.GetMainWindow().lza.gly();
+        AppStartup.GetMainWindow().SceneView.ClearSliceItems();
         RefreshView();
     }
 
@@ -90,12 +90,12 @@ internal sealed class ParameterPage : PersistentControl
         SelectionTool tool = new SelectionTool(DialogMode.px, OnSelectionCancelled, delegate
         {
             selectionConfirmed = true;
-            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().lza.ghm.GetTriangles().ToList());
+            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().ToList());
             if (triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0)
             {
-                AppStartup.GetMainWindow().lza.glx(AppStartup.GetMainWindow().lza.ghm.GetTriangles());
+                AppStartup.GetMainWindow().SceneView.SetSliceItems(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles());
             }
-            AppStartup.GetMainWindow().lza.gmf();
+            AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
             SceneState.ResetTool();
             triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
             RefreshView();
@@ -110,9 +110,9 @@ internal sealed class ParameterPage : PersistentControl
             triangleSelector.__n2195e165d1824eb5db4024c1(a: true);
             // Copied with ToList before the selection is cleared by the next call, so a cancelled
             // pick can put the old selection back.
-            previousSelection = AppStartup.GetMainWindow().lza.glz().ToList();
-            AppStartup.GetMainWindow().lza.gly();
-            AppStartup.GetMainWindow().lza.ghm.SetTriangles(previousSelection, replace: true);
+            previousSelection = AppStartup.GetMainWindow().SceneView.GetSliceItems().ToList();
+            AppStartup.GetMainWindow().SceneView.ClearSliceItems();
+            AppStartup.GetMainWindow().SceneView.scaleLayer.SetTriangles(previousSelection, replace: true);
             __nde7341ae0c3713d7dcde9b00(a: false);
         }
         RefreshView();
@@ -130,9 +130,9 @@ internal sealed class ParameterPage : PersistentControl
         {
             if (previousSelection.Count > 0)
             {
-                AppStartup.GetMainWindow().lza.glx(previousSelection);
+                AppStartup.GetMainWindow().SceneView.SetSliceItems(previousSelection);
             }
-            AppStartup.GetMainWindow().lza.gmf();
+            AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
             triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
             __nde7341ae0c3713d7dcde9b00(a: true);
             RefreshView();
@@ -196,7 +196,7 @@ internal sealed class ParameterPage : PersistentControl
             }
             SceneState.undoHistory.RunStep(group, false);
             SelectionHelper.SetModeOne();
-            AppStartup.GetMainWindow().lza.gly();
+            AppStartup.GetMainWindow().SceneView.ClearSliceItems();
             triangleSelector.__n6a23ac8ab4ce91d9497b4937();
             MessageBus.GetInstance().Publish(new OptionFlags());
         }
@@ -246,8 +246,8 @@ internal sealed class ParameterPage : PersistentControl
         // Both flags are cleared so they do not stay set after the panel is gone.
         SceneState.isPickPass = false;
         SceneState.ppa = false;
-        AppStartup.GetMainWindow().lza.gmf();
-        AppStartup.GetMainWindow().lza.gly();
+        AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
+        AppStartup.GetMainWindow().SceneView.ClearSliceItems();
         base.Dispose();
     }
 

@@ -66,10 +66,10 @@ internal sealed class PathPlanner
 		{
 			reference = new Vector33(1f, 1f, 1f);
 		}
-		Vector33.asyu(ref normal, ref reference, out Vector33 axisU);
-		Vector33.asyu(ref normal, ref axisU, out Vector33 axisV);
-		axisU.asyj();
-		axisV.asyj();
+		Vector33.CrossOf(ref normal, ref reference, out Vector33 axisU);
+		Vector33.CrossOf(ref normal, ref axisU, out Vector33 axisV);
+		axisU.MakeUnitLength();
+		axisV.MakeUnitLength();
 		List<Vector33> directions = new List<Vector33>();
 		for (float angle = 0f; angle < 360f; angle += angleStep)
 		{
@@ -88,7 +88,7 @@ internal sealed class PathPlanner
 		directions.Insert(0, Vector33.dje_z45KHDVGK_ejd);
 		Vector33 candidate = handler.fallback;
 		Vector33 offsetVector = handler.fallback - point;
-		Vector33 axis = offsetVector.asyi();
+		Vector33 axis = offsetVector.Normalized();
 		bool done = false;
 		Vector33? lowPoint = null;
 		Vector33? lowBase = null;
@@ -161,10 +161,10 @@ internal sealed class PathPlanner
 	public static PathStatus ProbeStep(ProcessStateHandler handler, ref Vector33 start, ref Vector33 end, VoxelSdfGrid grid, FCore.pelleria.SupportProfile profile, float radius, float innerRadius)
 	{
 		Vector33 delta = end - start;
-		Vector33 direction = delta.asyi();
+		Vector33 direction = delta.Normalized();
 		float clearance = radius * 2f;
 		delta = end - start;
-		float length = delta.asyg();
+		float length = delta.Length();
 		if (clearance > length)
 		{
 			clearance = length * 0.9f;
@@ -188,7 +188,7 @@ internal sealed class PathPlanner
 		}
 		List<Vector4> hits = new List<Vector4>();
 		// A clear drop with 1.5×radius means the plate can be reached directly.
-		Vector33 floor = new Vector33(end.aszf(), 0f);
+		Vector33 floor = new Vector33(end.Xy(), 0f);
 		if (!grid.IntersectSegment(ref end, ref floor, radius * 1.5f, hits))
 		{
 			handler.fallback = end;
@@ -209,7 +209,7 @@ internal sealed class PathPlanner
 			}
 		}
 		delta = landing - end;
-		if (delta.asyg() < profile.InternalSupportsLowerBorder)
+		if (delta.Length() < profile.InternalSupportsLowerBorder)
 		{
 			handler.state = PathStatus.good_downward_support;
 			handler.primary = landing;
@@ -234,7 +234,7 @@ internal sealed class PathPlanner
 			handler.state = PathStatus.good_downward_support;
 			// Starting innerRadius below the point keeps the ray clear of the point's own surface.
 			Vector33 below = point - new Vector33(0f, 0f, innerRadius);
-			Vector33 floor = new Vector33(below.aszf(), 0f);
+			Vector33 floor = new Vector33(below.Xy(), 0f);
 			handler.primary = new Vector33(point.dje_z4YYDLJFR_ejd, point.dje_zSSQQKY5C_ejd, group.GetAngle());
 			List<Vector4> hits = new List<Vector4>();
 			if (grid.IntersectSegment(ref below, ref floor, 0f, hits) && hits.Count > 0)
@@ -261,7 +261,7 @@ internal sealed class PathPlanner
 		if (hits.Count > 0)
 		{
 			hits = (from h in hits
-				orderby (h.Xyz() - anchor).asyh()
+				orderby (h.Xyz() - anchor).LengthSquared()
 				select h).ToList();
 			bool blocked = false;
 			float clearance = 1.2f * innerRadius / 2f;
@@ -305,7 +305,7 @@ internal sealed class PathPlanner
 		Vector33 start = point;
 		float lift = radius * 3f;
 		float reach = 2f * radius;
-		float slopeLift = reach * surface.aszf().asoa() / surface.dje_zQ2HGKRSG_ejd;
+		float slopeLift = reach * surface.Xy().Length() / surface.dje_zQ2HGKRSG_ejd;
 		if (slopeLift > lift)
 		{
 			lift = slopeLift;
@@ -332,9 +332,9 @@ internal sealed class PathPlanner
 		// tries straight down first, several feet try the four side points before it.
 		if (feetCount == 1)
 		{
-			if (!Vector33.atac(ref surface))
+			if (!Vector33.HasNaNOrInfinity(ref surface))
 			{
-				targets.Add(start + new Vector33(-2f * surface.aszf(), -1f));
+				targets.Add(start + new Vector33(-2f * surface.Xy(), -1f));
 			}
 			targets.Add(start + new Vector33(0f, 0f, -1f));
 			targets.Add(start + new Vector33(0f, spread, -1f));
@@ -344,9 +344,9 @@ internal sealed class PathPlanner
 		}
 		else if (feetCount > 1)
 		{
-			if (!Vector33.atac(ref surface))
+			if (!Vector33.HasNaNOrInfinity(ref surface))
 			{
-				targets.Add(start + new Vector33(-2f * surface.aszf(), -1f));
+				targets.Add(start + new Vector33(-2f * surface.Xy(), -1f));
 			}
 			targets.Add(start + new Vector33(0f, spread, -1f));
 			targets.Add(start + new Vector33(0f, 0f - spread, -1f));
@@ -368,19 +368,19 @@ internal sealed class PathPlanner
 				continue;
 			}
 			hits = (from h in hits
-				orderby (h.Xyz() - origin).asyh()
+				orderby (h.Xyz() - origin).LengthSquared()
 				select h).ToList();
 			Vector33 hit = hits[0].Xyz();
 			// A hit more than 1.2 times as far as its candidate is rejected.
-			if ((hit - origin).asyg() / (candidate - origin).asyg() > 1.2f)
+			if ((hit - origin).Length() / (candidate - origin).Length() > 1.2f)
 			{
 				continue;
 			}
 			Vector33 toHit = hit - point;
-			if (toHit.asyg() > 2f * innerRadius)
+			if (toHit.Length() > 2f * innerRadius)
 			{
 				Vector33 direction = hit - point;
-				direction.asyj();
+				direction.MakeUnitLength();
 				Vector33 segmentStart = point + direction * innerRadius;
 				Vector33 segmentEnd = hit - direction * innerRadius;
 				if (grid.IntersectSegment(ref segmentStart, ref segmentEnd, 0.5f * innerRadius, null))
@@ -402,7 +402,7 @@ internal sealed class PathPlanner
 			}
 		}
 		handler.alternates = (from f in feet
-			orderby (f - origin).asyh()
+			orderby (f - origin).LengthSquared()
 			select f).ToList();
 		if (handler.alternates.Count == 0)
 		{
@@ -419,7 +419,7 @@ internal sealed class PathPlanner
 
 	private static bool IsRayAllowed(InverseRay ray, ObjectGroup group)
 	{
-		SupportSurface surface = group.PartSupports.afvm();
+		SupportSurface surface = group.PartSupports.GetSupportSettings();
 		// With no selection surface or no elements, every ray is allowed.
 		if (surface == null || !surface.HasElements())
 		{

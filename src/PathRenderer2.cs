@@ -161,9 +161,9 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	public static void DrawLine(Vector33 from, Vector33 to, Vector4 color)
 	{
 		Vector33 delta = to - from;
-		Matrix42 transform = Matrix42.CreateScale(delta.asyg(), 1f, 1f) * Matrix42.CreateRotation(Vector33.dje_z43CFA4MS_ejd, delta.asyi(), Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(from);
+		Matrix42 transform = Matrix42.CreateScale(delta.Length(), 1f, 1f) * Matrix42.CreateRotation(Vector33.dje_z43CFA4MS_ejd, delta.Normalized(), Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(from);
 		ServiceRegistry.GetCamera().ApplyMove(transform, color, false);
-		AppStartup.GetMainWindow().lza.ghp.Draw();
+		AppStartup.GetMainWindow().SceneView.supportLine.Draw();
 		ServiceRegistry.GetCamera().Reset();
 	}
 }

@@ -186,7 +186,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     /// </summary>
     protected virtual void OnPrimaryClicked(object sender, EventArgs e)
     {
-        AppStartup.GetMainWindow().lzw();
+        AppStartup.GetMainWindow().CloseActiveTool();
     }
 
     // ========== ACTION PANEL & BUTTON STATE CONTROL ==========

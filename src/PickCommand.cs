@@ -52,7 +52,7 @@ internal sealed class PickCommand : ElementBase2
         }
         // A helper tip under the pick takes precedence over both the active tool and normal
         // selection.
-        HelperTip tip = AppStartup.GetMainWindow().lza.ghn.allb(id.TargetId);
+        HelperTip tip = AppStartup.GetMainWindow().SceneView.grid3D.allb(id.TargetId);
         if (tip != null)
         {
             SceneState.undoHistory.RunStep(new ItemSelection(tip), false);
@@ -142,7 +142,7 @@ internal sealed class PickCommand : ElementBase2
                 }
                 if (SceneState.IsToolOfType(typeof(SelectionTask)))
                 {
-                    Node node = flagged.PartSupports.afvc().Where(id.MatchesEdge).FirstOrDefault();
+                    Node node = flagged.PartSupports.GetObjects().Where(id.MatchesEdge).FirstOrDefault();
                     if (node != null)
                     {
                         SceneState.undoHistory.RunStep(new TreeItemAdapter(flagged, node), false);
@@ -151,7 +151,7 @@ internal sealed class PickCommand : ElementBase2
                 else if (SceneState.IsToolOfType(typeof(ObjectMarkPage)))
                 {
                     int count = 0;
-                    foreach (ModelItem item in flagged.PartSupports.afvi())
+                    foreach (ModelItem item in flagged.PartSupports.GetOperations())
                     {
                         if (item.ContainsFlag(id.TargetId))
                         {
@@ -179,10 +179,10 @@ internal sealed class PickCommand : ElementBase2
                     }
                 }
             }
-            else if (AppStartup.GetMainWindow().lza.ghb.Count > 0)
+            else if (AppStartup.GetMainWindow().SceneView.pickableItems.Count > 0)
             {
                 cyv picked = null;
-                foreach (cyv item in AppStartup.GetMainWindow().lza.ghb)
+                foreach (cyv item in AppStartup.GetMainWindow().SceneView.pickableItems)
                 {
                     // The loop does not stop, so the last matching entry wins.
                     if (((IPickable)item).HasPick(id.TargetId))
@@ -194,7 +194,7 @@ internal sealed class PickCommand : ElementBase2
                 {
                     // Every entry gets anpq(false) before the pick gets anpq(true), so the true
                     // call always comes last.
-                    AppStartup.GetMainWindow().lza.ghb.ForEach(delegate (cyv other)
+                    AppStartup.GetMainWindow().SceneView.pickableItems.ForEach(delegate (cyv other)
                     {
                         other.SetActive(false);
                     });
@@ -202,9 +202,9 @@ internal sealed class PickCommand : ElementBase2
                     SceneState.objectSelection.CommitSelection();
                 }
             }
-            else if (AppStartup.GetMainWindow().lza.ghm.GetTriangleCount() > 0)
+            else if (AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangleCount() > 0)
             {
-                Triangle6 triangle = AppStartup.GetMainWindow().lza.ghm.FindById(id.TargetId, null);
+                Triangle6 triangle = AppStartup.GetMainWindow().SceneView.scaleLayer.FindById(id.TargetId, null);
                 if (triangle != null)
                 {
                     MessageBus.GetInstance().Publish(new PlacedItem(triangle, x, y, flags));
@@ -227,11 +227,11 @@ internal sealed class PickCommand : ElementBase2
                     // menu opens only for a release within that span.
                     if (SceneState.GetSettings().ContextMenuEnabled && button == MouseButtonKind.ButtonRight && DateTime.Now.Ticks - pressTicks < SceneState.GetSettings().ContextMenuRightClickSpeedMs * 10000)
                     {
-                        AppStartup.GetMainWindow().may(x, y);
+                        AppStartup.GetMainWindow().ShowDataContextMenu(x, y);
                     }
                     if (button == MouseButtonKind.ButtonLeft && SceneState.viewMode == LayoutMode.ConstructingTrimmingSurfaces)
                     {
-                        job.SetLayerResolution(id.TargetId, ray.Origin.aszf());
+                        job.SetLayerResolution(id.TargetId, ray.Origin.Xy());
                     }
                 }
                 else
@@ -273,9 +273,9 @@ internal sealed class PickCommand : ElementBase2
                 {
                     if (SceneState.GetSettings().ContextMenuEnabled && button == MouseButtonKind.ButtonRight && DateTime.Now.Ticks - pressTicks < SceneState.GetSettings().ContextMenuRightClickSpeedMs * 10000)
                     {
-                        AppStartup.GetMainWindow().maw(x, y);
+                        AppStartup.GetMainWindow().ShowObjectContextMenu(x, y);
                     }
-                    if (button == MouseButtonKind.ButtonLeft && AppStartup.GetMainWindow().mak())
+                    if (button == MouseButtonKind.ButtonLeft && AppStartup.GetMainWindow().HasNoActiveTool())
                     {
                         AppHost.loh.Refresh(new EventArgs());
                     }
@@ -300,7 +300,7 @@ internal sealed class PickCommand : ElementBase2
                     {
                         AppStartup.GetMainWindow().max(x, y);
                     }
-                    if (button == MouseButtonKind.ButtonLeft && AppStartup.GetMainWindow().mak())
+                    if (button == MouseButtonKind.ButtonLeft && AppStartup.GetMainWindow().HasNoActiveTool())
                     {
                         AppHost.loi.Refresh(new EventArgs());
                     }

@@ -47,7 +47,7 @@ internal sealed class PixelGridTool : ElementBase2
             Vector33 snapped = SnapToGrid(corner, null);
             corner.dje_zQ2HGKRSG_ejd = 0.002f;
             snapped.dje_zQ2HGKRSG_ejd = 0.002f;
-            AppStartup.GetMainWindow().lza.glv(corner, snapped, SceneState.GetSettings().NodeLineColor, 2f);
+            AppStartup.GetMainWindow().SceneView.AddNodeLine(corner, snapped, SceneState.GetSettings().NodeLineColor, 2f);
         });
         // Hidden and read-only are set only if the tool was accepted. OnAlignmentEnd clears
         // read-only but not hidden.
@@ -80,7 +80,7 @@ internal sealed class PixelGridTool : ElementBase2
         }
         DebugDraw.FlushPointBatch();
         Vector33 corner = NearestGridCorner(obj, start, info.Id);
-        AppStartup.GetMainWindow()?.lza?.gmi();
+        AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();
         Vector33 snapped = SnapToGrid(corner, null);
         SceneState.BatchUpdateActive = true;
         // Moves only in X and Y. Z stays as it is.
@@ -106,15 +106,15 @@ internal sealed class PixelGridTool : ElementBase2
         Vector33 offset3 = SnapToGrid(bounds.GetBottomCorner3(), null) - bounds.GetBottomCorner3();
         Vector33 offset4 = SnapToGrid(bounds.GetBottomCorner4(), null) - bounds.GetBottomCorner4();
         Vector33 best = offset1;
-        if (offset2.asyg() < best.asyg())
+        if (offset2.Length() < best.Length())
         {
             best = offset2;
         }
-        if (offset3.asyg() < best.asyg())
+        if (offset3.Length() < best.Length())
         {
             best = offset3;
         }
-        if (offset4.asyg() < best.asyg())
+        if (offset4.Length() < best.Length())
         {
             best = offset4;
         }
@@ -168,7 +168,7 @@ internal sealed class PixelGridTool : ElementBase2
         float stepX = (float)num * pixelSize.dje_z4YYDLJFR_ejd;
         float stepY = (float)num * pixelSize.dje_zSSQQKY5C_ejd;
         Vector2 center = new Vector2(SceneState.GetMachine().SizeX / 2f, SceneState.GetMachine().SizeY / 2f);
-        Vector2 shifted = point.aszf() + center;
+        Vector2 shifted = point.Xy() + center;
         // Grid lines are counted from the machine corner, not the centre. Example with step 0.1
         // and SizeX 100: centre 50, x 1.234 gives 51.234, then 512.34 steps, rounds to 512, then
         // 51.2 − 50 = 1.2. Exact halves round away from zero. A zero step or pixel size gives a
@@ -190,11 +190,11 @@ internal sealed class PixelGridTool : ElementBase2
         // are expected. On equal distance the lower index is kept.
         Vector33[] array = group.GetAllMeshes().First().GetTriangleVertices(triangleIndex);
         Vector33 nearest = array[0];
-        if ((array[1] - target).asyg() < (nearest - target).asyg())
+        if ((array[1] - target).Length() < (nearest - target).Length())
         {
             nearest = array[1];
         }
-        if ((array[2] - target).asyg() < (nearest - target).asyg())
+        if ((array[2] - target).Length() < (nearest - target).Length())
         {
             nearest = array[2];
         }

@@ -51,10 +51,10 @@ internal sealed class PlacementPanel:PanelBase {
 	private ProgressBar progressBar;
 
 	/// <summary>The window the panel is shown in.</summary>
-	private IPrintMachine host => aneu;
+	private IPrintMachine host => dialogWindow;
 
 	/// <summary>The Cancel (close) button of the button row.</summary>
-	private Button2 closeButton => anev;
+	private Button2 closeButton => dialogCancelButton;
 
 	/// <summary>Owner id of this panel's message subscriptions.</summary>
 	private readonly Guid ownerId = Guid.NewGuid();
@@ -74,7 +74,7 @@ internal sealed class PlacementPanel:PanelBase {
 		placedImage = IconCache.GetIcon(typeof(AlertIcon), 16);
 		autoImage = IconCache.GetIcon(typeof(TickMarkPainter), 16);
 		ControlFactory f = AppStartup.Controls;
-		anfg(true);
+		BuildButtons(true);
 		enabledChecks = new List<CheckBoxInput>();
 		copyBoxes = new List<DecimalBox>();
 		nameItems = new List<IOptionItem>();
@@ -127,7 +127,7 @@ internal sealed class PlacementPanel:PanelBase {
 		frameSettings.SetValues(new float[] { 100f });
 		frameSettings.ApplyValues(new object[] { toolbar });
 		frameSettings.ApplyValues(new object[] { hintLabel });
-		frameSettings.ApplyValues(new object[] { aney });
+		frameSettings.ApplyValues(new object[] { buttonRow });
 		((IToolItem)host).AddItems(new IPersistable[] { frameSettings });
 
 		SubscribeCheckBoxes();

@@ -36,8 +36,6 @@ internal sealed class PlacementTool : ModeBase
         SetPoint(point);
     }
 
-    public void ijk(RenderContext value, Vector3? point) => SetModel(value, point);
-
     /// <summary>
     /// Moves the plane: a null point keeps the current point (or the model centre when none was
     /// set); the normal is stored normalized, and a zero normal keeps the old one.
@@ -54,9 +52,7 @@ internal sealed class PlacementTool : ModeBase
         }
     }
 
-    public void ijl(Vector3? point, Vector3 normal) => UpdatePlane(point, normal);
-
-    public void ijd(Action startAction) => SetStartAction(startAction);
+    public void AssignStartAction(Action startAction) => SetStartAction(startAction);
 
     public Vector3 GetPlanePoint()
     {

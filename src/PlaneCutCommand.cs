@@ -34,7 +34,7 @@ internal sealed class PlaneCutCommand : ElementBase2
             SetReadOnly(true);
             // The panel is built only when mae<WorkPlanePanel>() returns true. Only then does
             // Enter on the tool trigger the panel's secondary action.
-            if (AppStartup.GetMainWindow().mae<WorkPlanePanel>())
+            if (AppStartup.GetMainWindow().IsToolClosed<WorkPlanePanel>())
             {
                 IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032480294), false);
                 WorkPlanePanel panel = new WorkPlanePanel(item);

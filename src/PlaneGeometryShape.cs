@@ -31,14 +31,14 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		get { return 0; }
 	}
 	public void LoadModel(IValueSetter h) {
-		if (!SerializationHelper.akct)
+		if (!SerializationHelper.IsSymmetryCheck)
         	base.LoadModel(h);
-		SerializationHelper.akcz(h, PropertyCount);
+		SerializationHelper.WriteDepthMarker(h, PropertyCount);
 	}
 	public void ReadModel(IValueReader h) {
-		if (!SerializationHelper.akct)
+		if (!SerializationHelper.IsSymmetryCheck)
         	base.ReadModel(h);
-		SerializationHelper.akcy(h);
+		SerializationHelper.ReadDepthMarker(h);
 	}
     public void BuildOutline(Vector3 center, Vector3 normal) {
 		ResetTransforms();
@@ -46,8 +46,8 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 		// two can give a starting direction in the plane.
 		Vector3 vecDef = normal + new Vector3(1.234234F, 2.3453434F, 3.3454354F);
 		PlaneGeometryShape self = this;
-		Vector3 aVec2 = Vector3.aruw(vecDef, normal);
-		self.EndPoint = aVec2.arui();
+		Vector3 aVec2 = Vector3.Cross(vecDef, normal);
+		self.EndPoint = aVec2.Normalized();
 		var segments = 16;
 		// Each step rotates about the normal by 2π/16, which is 22.5 degrees. After 16 steps the
 		// direction comes back to its start, so the disc closes.

@@ -25,7 +25,7 @@ struct PlaneInfo
         HasPlane = true;
         Origin = origin;
         // The normal is stored after passing through asyi, not as given.
-        Normal = direction.asyi();
+        Normal = direction.Normalized();
         Offset = offset;
     }
 }

@@ -123,7 +123,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 				foreach( var context in AppSettings.GetActiveModels() )
 				{
-					var other = context.apzb().abjy();
+					var other = context.apzb().GetBottomRectangle();
 
 					if( placement.OverlapsWithMargin( other, 0.001f ) )
 					{
@@ -250,7 +250,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		stl.qwm().Clear();
 		stl.qwm().Add( go );
-		stl.qwp( go.GetBounds().abjb() );
+		stl.qwp( go.GetBounds().Size() );
 		stl.__n3d7b9b19500470b090de287d();
 		stl.__n5bfcaaee97c8fbb2ebe5b626();
 		stl.apyw( ItemKind3.Layer5 );

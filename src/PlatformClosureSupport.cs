@@ -42,7 +42,7 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
         {
             AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText216());
         }
-        else if (AppStartup.GetMainWindow().mae<PlatformClosurePanel>())
+        else if (AppStartup.GetMainWindow().IsToolClosed<PlatformClosurePanel>())
         {
             // A new group is created on each invocation and passed both to the generator and to
             // PlaceElement.

@@ -57,8 +57,6 @@ public struct Point2D : IEquatable<Point2D>
     }
 
     public double Length() { return Math.Sqrt(X * X + Y * Y); }
-    public double atcp() { return Length(); }
-    public double arbx() { return Length(); }
     public double LengthSquared() { return X * X + Y * Y; }
 
     /// <summary>Copy scaled to length 1; a zero vector stays zero.</summary>
@@ -80,16 +78,11 @@ public struct Point2D : IEquatable<Point2D>
         }
     }
 
-    public Point2D arcb() { return Normalized(); }
-
     public static double Dot(Point2D a, Point2D b) { return a.X * b.X + a.Y * b.Y; }
-    public static double arcl(Point2D a, Point2D b) { return Dot(a, b); }
     public static Point2D Min(Point2D a, Point2D b) { return new Point2D(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y)); }
     public static Point2D Max(Point2D a, Point2D b) { return new Point2D(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y)); }
     public static Point2D Minimize(Point2D a, Point2D b) { return Min(a, b); }
     public static Point2D Maximize(Point2D a, Point2D b) { return Max(a, b); }
-    public static Point2D atdi(Point2D a, Point2D b) { return Min(a, b); }
-    public static Point2D atdj(Point2D a, Point2D b) { return Max(a, b); }
 
     public static explicit operator Vector2(Point2D p) { return new Vector2((float)p.X, (float)p.Y); }
     public static implicit operator Point2D(Vector2 v) { return new Point2D(v.X, v.Y); }

@@ -82,7 +82,7 @@ internal sealed class PointSelectionTool : ScreenBase
 
     private void OnRenderSettingsChanged(RenderSettings settings)
     {
-        SetSecondaryItems(AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().ToList());
+        SetSecondaryItems(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().ToList());
         SetPrimaryItems(new List<Triangle6>());
         Tracker.RefreshAll();
     }

@@ -21,16 +21,16 @@ internal sealed class PointSetMerger
         {
             foreach (Span2 span in Points)
             {
-                float distance1 = (outline.Start - span.Start).asyg();
+                float distance1 = (outline.Start - span.Start).Length();
                 if (distance1 < minDistance)
                     minDistance = distance1;
-                float distance2 = (outline.Start - span.End).asyg();
+                float distance2 = (outline.Start - span.End).Length();
                 if (distance2 < minDistance)
                     minDistance = distance2;
-                float distance3 = (outline.End - span.Start).asyg();
+                float distance3 = (outline.End - span.Start).Length();
                 if (distance3 < minDistance)
                     minDistance = distance3;
-                float distance4 = (outline.End - span.End).asyg();
+                float distance4 = (outline.End - span.End).Length();
                 if (distance4 < minDistance)
                     minDistance = distance4;
             }
@@ -54,7 +54,7 @@ internal sealed class PointSetMerger
             foreach (Span2 span in Points)
             {
                 Vector33 difference = outline.Start - span.Start;
-                float distance1 = difference.asyg();
+                float distance1 = difference.Length();
                 if (distance1 < minDistance)
                 {
                     minDistance = distance1;
@@ -62,7 +62,7 @@ internal sealed class PointSetMerger
                     ownPoint = span.Start;
                 }
                 difference = outline.Start - span.End;
-                float distance2 = difference.asyg();
+                float distance2 = difference.Length();
                 if (distance2 < minDistance)
                 {
                     minDistance = distance2;
@@ -70,7 +70,7 @@ internal sealed class PointSetMerger
                     ownPoint = span.End;
                 }
                 difference = outline.End - span.Start;
-                float distance3 = difference.asyg();
+                float distance3 = difference.Length();
                 if (distance3 < minDistance)
                 {
                     minDistance = distance3;
@@ -78,7 +78,7 @@ internal sealed class PointSetMerger
                     ownPoint = span.Start;
                 }
                 difference = outline.End - span.End;
-                float distance4 = difference.asyg();
+                float distance4 = difference.Length();
                 if (distance4 < minDistance)
                 {
                     minDistance = distance4;

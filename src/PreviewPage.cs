@@ -127,7 +127,7 @@ internal sealed class PreviewPage : ElementBase2
 
 		// Rows start 0.8 apart across the 50 width, each zig-zagging 0.75 either side of its x
 		// with points at y = 0.75, 2.75, ... 14.75.
-		List<List<Vector33>> rows = BuildGridRows(origin.aszf(), bottomFarRight.aszf(), 2f, 1.5f, 0.8f);
+		List<List<Vector33>> rows = BuildGridRows(origin.Xy(), bottomFarRight.Xy(), 2f, 1.5f, 0.8f);
 		List<Vector33> profile = new List<Vector33>();
 		profile.Add(new Vector33(0.3f, 0f, 0f));
 		profile.Add(new Vector33(0.5f, 0f, 0f));

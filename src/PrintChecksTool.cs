@@ -38,7 +38,7 @@ internal sealed class PrintChecksTool : CommandBase
 
         // The page is only created when the host allows a generation settings view to be opened;
         // otherwise the click does nothing beyond the base handling.
-        if (AppStartup.GetMainWindow().mae<GenerationSettingsView>())
+        if (AppStartup.GetMainWindow().IsToolClosed<GenerationSettingsView>())
         {
             var jobTab = AppHost.Tabs.GetTabGroup(ResourceStrings.GetString(1582533812), false);
 

@@ -18,7 +18,7 @@ internal sealed partial class PrintProfilePanel
         PrintProfile = profile;
         this.machine = machine;
         suppressUpdates = true;
-        anfg(true);
+        BuildButtons(true);
         ControlFactory f = AppStartup.Controls;
         ActionEventHandlers handlers = new ActionEventHandlers();
         handlers.Page = this;

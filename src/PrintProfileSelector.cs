@@ -18,7 +18,7 @@ internal sealed class PrintProfileSelector : PanelBase
         profileSelector.FObjects = profiles;
         profileSelector.FSelectedObject = profiles.FirstOrDefault(p => p.PId == profileId);
         frameSettings = AppStartup.Controls.CreateRuleSet(null);
-        anfg(true);
+        BuildButtons(true);
         frameSettings.SetValues(new float[] { 100f });
         frameSettings.ApplyValues(new object[] { profileSelector });
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { frameSettings, PreviewControl });

@@ -499,7 +499,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
     private void SetControlsEnabled(bool enabled)
     {
-        anev.SetActive(enabled);
+        dialogCancelButton.SetActive(enabled);
 
         configureButton.SetActive(enabled);
 
@@ -513,7 +513,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
         fileNameInput.SetActive(enabled);
 
-        aneu.SetEnabled(enabled);
+        dialogWindow.SetEnabled(enabled);
     }
 
     protected override void __n4a7158a84dd17306dea31ecc(object a, System.EventArgs d)
@@ -649,7 +649,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             // The flag is the session's failed flag (SliceSession.Execute): a slice that did not fail closes the window.
             if (!succeeded)
             {
-                owner.aneu.__n811fc59a15fb6c8d2f147696();
+                owner.dialogWindow.__n811fc59a15fb6c8d2f147696();
             }
         }
     }

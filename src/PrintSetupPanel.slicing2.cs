@@ -10,7 +10,7 @@ internal sealed partial class PrintSetupPanel
     public PrintSetupPanel(IPrintMachine window)
         : base(window, ResourceStrings2.JobSettingsTitle(), true, true, false)
     {
-        anfg(true);
+        BuildButtons(true);
 
         machineLabel = AppStartup.Controls.CreateGroup(ResourceStrings2.MachineFile(), null);
         machineFrame = AppStartup.Controls.CreateRuleSet(null);

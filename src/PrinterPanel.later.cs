@@ -85,7 +85,7 @@ internal sealed partial class PrinterPanel
         logFrame = f.CreateRuleSet(null);
         logLabel = f.CreateGroup(ResourceStrings2.LogCaption(), null);
 
-        anfg(true);
+        BuildButtons(true);
         BuildLayout();
 
         logText.SetVisible(false);

@@ -120,7 +120,7 @@ internal sealed class ProfileEntry
                 foreach (Contour contour in levels[i])
                 {
                     Contour moved = contour.Copy(contour.Points, offset);
-                    moved.iln = id;
+                    moved.PartGuid = id;
                     copy.levels[i].Add(moved);
                 }
             }
@@ -390,7 +390,7 @@ internal sealed class ProfileEntry
             {
                 continue;
             }
-            contour.ilt = area < 0.0;
+            contour.holeFlag = area < 0.0;
             contour.SetNormals(normals);
             contours.Add(contour);
         }

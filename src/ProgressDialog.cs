@@ -34,14 +34,14 @@ internal sealed class ProgressDialog : PanelBase
 
     private void BuildLayout()
     {
-        anfg(true);
-        aneu.SetPriority(400);
+        BuildButtons(true);
+        dialogWindow.SetPriority(400);
         frame.SetValues(new float[1] { 100f });
         frame.ApplyValues(new object[1] { topicItem });
         frame.ApplyValues(new object[1] { progressBar });
-        anev.SetVisible(false);
+        dialogCancelButton.SetVisible(false);
         progressBar.SetVisible(true);
-        ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+        ((IToolItem)dialogWindow).AddItems(new IPersistable[] { frame, buttonRow });
     }
 
     protected override void OnShown(object sender, System.EventArgs e)
@@ -74,7 +74,7 @@ internal sealed class ProgressDialog : PanelBase
             // Passes 0 through the same call that UpdateStatus uses for the length.
             progressBar.__n0502c28f35d7b616c15d2fc7(0);
             Result = value;
-            aneu.Redraw();
+            dialogWindow.Redraw();
         });
     }
 
@@ -85,7 +85,7 @@ internal sealed class ProgressDialog : PanelBase
             SceneState.GetActiveWorkspace()?.WriteLog(newTopic);
             SceneState.SetActiveWorkspace(null);
             progressBar.__n0502c28f35d7b616c15d2fc7(0);
-            aneu.Redraw();
+            dialogWindow.Redraw();
         });
     }
 

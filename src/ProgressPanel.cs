@@ -17,13 +17,13 @@ internal sealed class ProgressPanel : PanelBase
         BuildLayout(historyname, groupheadertext);
         // For example, an initial value of 150 sets the option to 50.
         optionItem.__n5d849526bf14308face809aa(sliderinitialvalue - 100);
-        aneu.SetPriority(slidertottallength);
-        aneu.SetOrder(sliderinitialvalue);
+        dialogWindow.SetPriority(slidertottallength);
+        dialogWindow.SetOrder(sliderinitialvalue);
     }
 
     private void BuildLayout(string historyname, string? groupheadertext)
     {
-        anfg(true);
+        BuildButtons(true);
         frame.SetValues(new float[1] { 100f });
         optionItem.SetFlag(true);
         optionItem.SetVisible3(true);
@@ -37,9 +37,9 @@ internal sealed class ProgressPanel : PanelBase
         // then an empty row.
         frame.ApplyValues(new object[1] { optionItem });
         optionItem.SetTitle(historyname);
-        anew.SetVisible(false);
+        dialogOkButton.SetVisible(false);
         frame.ApplyValues(new object[1] { string.Empty });
-        ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+        ((IToolItem)dialogWindow).AddItems(new IPersistable[] { frame, buttonRow });
     }
 
     protected override void OnShown(object sender, System.EventArgs e)

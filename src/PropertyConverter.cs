@@ -28,7 +28,7 @@ internal abstract class PropertyConverter : Attribute
     }
 
     /// <summary>The property's name (the key of the stored key=value pair).</summary>
-    protected string asds => Key;
+    protected string PropertyName => Key;
 
     public string Value
     {

@@ -16,21 +16,21 @@ internal sealed class PropertyListConverter : PropertyConverter
 		string[] parts = text.Split(PropertyConverter.PairSeparator, System.StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
 		{
-			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529730), asds, text, GetFormatHint()));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529730), PropertyName, text, GetFormatHint()));
 			return false;
 		}
 		List<Vector2> list = new List<Vector2>();
 		string[] array = parts;
 		foreach (string input in array)
 		{
-			if (Vector2.arar(input, out var result))
+			if (Vector2.TryParseVector(input, out var result))
 			{
 				list.Add(result);
 				continue;
 			}
 			// The first part that fails to parse rejects the whole value, and the property keeps
 			// its old value.
-			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529869) + input + ResourceStrings.GetString(1582529598), asds, text, GetFormatHint()));
+			AppHost.WriteCommandOutput(string.Format(ResourceStrings.GetString(1582529869) + input + ResourceStrings.GetString(1582529598), PropertyName, text, GetFormatHint()));
 			return false;
 		}
 		property.SetValue(target, list);
@@ -48,6 +48,6 @@ internal sealed class PropertyListConverter : PropertyConverter
 		{
 			return ResourceStrings.GetString(1582527041);
 		}
-		return asds + ResourceStrings.GetString(1582528055) + GetFormatHint();
+		return PropertyName + ResourceStrings.GetString(1582528055) + GetFormatHint();
 	}
 }

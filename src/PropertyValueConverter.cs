@@ -24,6 +24,6 @@ internal sealed class PropertyValueConverter : PropertyConverter
         {
             return ResourceStrings.GetString(1582527041);
         }
-        return this.asds + ResourceStrings.GetString(1582528055) + GeometryExtensions.ToStringOrEmpty(value);
+        return this.PropertyName + ResourceStrings.GetString(1582528055) + GeometryExtensions.ToStringOrEmpty(value);
     }
 }

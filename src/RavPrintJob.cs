@@ -155,8 +155,8 @@ internal sealed class RavPrintJob : ElementContext {
             // built from an empty list. In Dual mode a contour matching neither profile id lands
             // in neither image.
             if (Mode == LayerMode.Dual) {
-                models = layer.GetItems().Where(m => m.inv().Equals(GetPrimaryProfileId())).ToList();
-                rightSide = layer.GetItems().Where(m => m.inv().Equals(GetSecondaryProfileId())).ToList();
+                models = layer.GetItems().Where(m => m.GetGroupId().Equals(GetPrimaryProfileId())).ToList();
+                rightSide = layer.GetItems().Where(m => m.GetGroupId().Equals(GetSecondaryProfileId())).ToList();
             }
             layer.SetHasAlpha(models.Count > 0);
             layer.SetIsInterlaced(rightSide.Count > 0);

@@ -38,18 +38,18 @@ internal sealed class RenderQueue
             return;
         }
 
-        if (AppStartup.GetMainWindow().lza == null)
+        if (AppStartup.GetMainWindow().SceneView == null)
         {
             return;
         }
 
-        if (AppStartup.GetMainWindow().lza.ggo != null)
+        if (AppStartup.GetMainWindow().SceneView.pendingDisposables != null)
         {
             // The add happens under QueueLock, so any code reading or draining ggo must take the
             // same lock.
             lock (RenderQueue.QueueLock)
             {
-                AppStartup.GetMainWindow().lza.ggo.Add(stepper);
+                AppStartup.GetMainWindow().SceneView.pendingDisposables.Add(stepper);
             }
             return;
         }

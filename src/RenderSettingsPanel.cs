@@ -108,11 +108,11 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			{
 				// For copies, each mirrored axis gets an offset from the model's extent on that
 				// axis so the copy sits beside the original.
-				float offsetX = ((scaleX == -1f) ? model.apzb().abjb().dje_zTB2J43P4_ejd : 0f);
-				float offsetY = ((scaleY == -1f) ? model.apzb().abjb().dje_z2TBKPFUF_ejd : 0f);
-				float offsetZ = ((scaleZ == -1f) ? model.apzb().abjb().Height : 0f);
+				float offsetX = ((scaleX == -1f) ? model.apzb().Size().dje_zTB2J43P4_ejd : 0f);
+				float offsetY = ((scaleY == -1f) ? model.apzb().Size().dje_z2TBKPFUF_ejd : 0f);
+				float offsetZ = ((scaleZ == -1f) ? model.apzb().Size().Height : 0f);
 				RenderContext copy = model.apzn();
-				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().abja());
+				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().Center());
 				// The offset is applied only when Z is not mirrored.
 				if (scaleZ > 0f)
 				{
@@ -145,16 +145,16 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			AppSettings.SupportEnabled = true;
 			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
-				Matrix4 matrix = MatrixFactory.CenterTransform(scaleX, scaleY, scaleZ, model.apyz().abja());
+				Matrix4 matrix = MatrixFactory.CenterTransform(scaleX, scaleY, scaleZ, model.apyz().Center());
 				// The model's height is rotated through the mirror matrix to find how far to shift
 				// it in Z so it rests back at the same level.
-				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.apzb().abiy().Height), matrix);
+				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.apzb().GetMin().Height), matrix);
 				float shift = 0f;
 				if (scaleZ < 0f)
 				{
-					shift = model.apzb().abiw().Height - model.apzb().abiy().Height;
+					shift = model.apzb().GetMax().Height - model.apzb().GetMin().Height;
 				}
-				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().abja());
+				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().Center());
 				foreach (Mesh mesh in model.qwm())
 				{
 					// Each child mesh gets the same Z shift as the model so they stay aligned.

@@ -51,7 +51,7 @@ internal struct RouteLink
             return false;
         }
 
-        return GeometryHelpers2.IsRightOf(epsilon, ListUtil.ToVector(this.End - this.Start), enabledStartPositions[this.Slot].aszf());
+        return GeometryHelpers2.IsRightOf(epsilon, ListUtil.ToVector(this.End - this.Start), enabledStartPositions[this.Slot].Xy());
     }
 
     public ArrowSegment BuildBoundary(double percentage, SkiaSharp.SKColor color, float lineSize)

@@ -81,7 +81,7 @@ public partial struct Bounds : IEquatable<Bounds>
 			// With both faces present, their amku values are summed and the sum is passed through
 			// arui.
 			Vector3 sum = mesh.GetTriangles()[ThirdIndex].NormalVector + mesh.GetTriangles()[FourthIndex].NormalVector;
-			FourthValue = sum.arui();
+			FourthValue = sum.Normalized();
 		}
 		// ThirdValue is derived from FourthValue, so this has to stay after the branches above.
 		// The method changes this struct and also returns a copy of it.
@@ -98,12 +98,12 @@ public partial struct Bounds : IEquatable<Bounds>
 
 	public float ComputeDeltaMagnitude()
 	{
-		return ComputeDelta().arue();
+		return ComputeDelta().Length();
 	}
 
 	public Vector3 ComputeDeltaNegated()
 	{
-		return ComputeDelta().arui();
+		return ComputeDelta().Normalized();
 	}
 
 	/// <summary>

@@ -121,7 +121,7 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
     public void Serialize(SettingsWriter builder)
     {
         // Must call the overridden method in the base class to work
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Serialize(builder);
         }
@@ -142,7 +142,7 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
     public void Deserialize(IValueReader deserializer)
     {
         // Must call the overridden method in the base class to work
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Deserialize(deserializer);
         }
@@ -259,7 +259,7 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
 		    col = SceneState.GetSettings().SelectionColor;
 	    }
 
-	    if (ContainsFlag(AppStartup.GetMainWindow().lza.ggp))
+	    if (ContainsFlag(AppStartup.GetMainWindow().SceneView.HoveredId))
         {
 		    col = DrawingHelpers.OffsetChannels(col, 30);
 	    }

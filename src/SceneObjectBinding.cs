@@ -43,7 +43,7 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 			// Both list operations do nothing when arge is null.
 			if (GetSceneObject().PartSupports != null)
 			{
-				List<ModelItem> list = GetSceneObject().PartSupports.afvi();
+				List<ModelItem> list = GetSceneObject().PartSupports.GetOperations();
 				list.Remove(GetSceneNode());
 			}
 		}
@@ -52,7 +52,7 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 		{
 			if (GetSceneObject().PartSupports != null)
 			{
-				List<ModelItem> list = GetSceneObject().PartSupports.afvi();
+				List<ModelItem> list = GetSceneObject().PartSupports.GetOperations();
 				// List.Add does not check for an existing entry, so calling this twice lists the
 				// node twice.
 				list.Add(GetSceneNode());

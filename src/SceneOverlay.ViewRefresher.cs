@@ -8,7 +8,7 @@ using SkiaSharp;
 internal sealed partial class SceneOverlay
 {
     /// <summary>Pixels per grid step (pixelGridStep).</summary>
-    public static int jqr
+    public static int PixelGridStep
     {
         get { return pixelGridStep; }
         set { pixelGridStep = value; }

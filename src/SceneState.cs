@@ -488,7 +488,7 @@ internal static partial class SceneState
                                             // value.
                                             platform.ApplyScale(0, 0, -bounds.GetMax().dje_zQ2HGKRSG_ejd - 0.0001f);
                                         }
-                                        if (platform.GetBounds().GetCenter().aszf() != Vector2.dje_z45KHDVGK_ejd)
+                                        if (platform.GetBounds().GetCenter().Xy() != Vector2.dje_z45KHDVGK_ejd)
                                         {
                                             platform.ApplyScale(-bounds.GetCenter().dje_z4YYDLJFR_ejd, -bounds.GetCenter().dje_zSSQQKY5C_ejd, 0f);
                                         }
@@ -606,9 +606,9 @@ internal static partial class SceneState
                 if (buildBounds.ContainsBox(bounds))
                 {
                     if (bounds.vnl().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
-                        bounds.vnj().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
+                        bounds.GetMax().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
                         bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
-                        bounds.vnj().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
+                        bounds.GetMax().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
                     {
                         if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                             result.Add(copy);
@@ -706,7 +706,7 @@ internal static partial class SceneState
         float angle = 30f;
         if (AppStartup.GetMainWindow() != null)
         {
-            SupportController controller = AppStartup.GetMainWindow().maf() as SupportController;
+            SupportController controller = AppStartup.GetMainWindow().GetActiveTool() as SupportController;
             if (controller != null)
                 return controller.ReadTopDiameter();
         }
@@ -724,7 +724,7 @@ internal static partial class SceneState
             angle = GetSupportProfile().NonCriticalAngle;
         if (AppStartup.GetMainWindow() != null)
         {
-            SupportController controller = AppStartup.GetMainWindow().maf() as SupportController;
+            SupportController controller = AppStartup.GetMainWindow().GetActiveTool() as SupportController;
             if (controller != null)
                 angle = controller.ReadBottomDiameter();
         }
@@ -745,12 +745,12 @@ internal static partial class SceneState
 
     public static void ResetSettingsCache()
     {
-        AppStartup.GetMainWindow().mal();
+        AppStartup.GetMainWindow().SaveAttachedSettings();
     }
 
     public static T GetAttachedSettings<T>() where T : FAttachedObjectSettings
     {
-        FAttachedObjectSettings attached = AppStartup.GetMainWindow().mam();
+        FAttachedObjectSettings attached = AppStartup.GetMainWindow().GetAttachedSettings();
         if (attached == null)
         {
             // Fallback when the main window gives no attached settings. The public fields of
@@ -859,15 +859,15 @@ internal static partial class SceneState
         MessageBus.GetInstance().Publish(new WorkflowHolder(workflow));
         if (workflow == null)
         {
-            AppStartup.GetMainWindow().lzu(true);
+            AppStartup.GetMainWindow().SetToolbarsEnabled(true);
             DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032513768));
         }
         else
         {
-            AppStartup.GetMainWindow().lzu(false);
+            AppStartup.GetMainWindow().SetToolbarsEnabled(false);
             DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032513665) + workflow.Name);
         }
-        AppStartup.GetMainWindow().lza.gmw();
+        AppStartup.GetMainWindow().SceneView.BuildWorkFlowWidgets();
     }
 
     public static void SetActiveWorkFlowStepByName(string name)
@@ -903,8 +903,8 @@ internal static partial class SceneState
         }
         if (ActiveWorkFlowStep == null)
             DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032513631) + index.ToString());
-        AppStartup.GetMainWindow().maj();
-        AppStartup.GetMainWindow().lza.gmy(index);
+        AppStartup.GetMainWindow().CloseActiveTool();
+        AppStartup.GetMainWindow().SceneView.ShowCommandWidgets(index);
     }
 
     // View
@@ -1149,9 +1149,9 @@ internal static partial class SceneState
     /// <returns>false if the current tool was switched off</returns>
     public static bool SetTool(ScreenBase value, Boolean seitenadaptation)
     {
-        AppStartup.GetMainWindow().lza.gmf();
-        AppStartup.GetMainWindow().lza.gmg();
-        AppStartup.GetMainWindow().lza.gmh();
+        AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
+        AppStartup.GetMainWindow().SceneView.ClearGrid3D();
+        AppStartup.GetMainWindow().SceneView.ClearNotes();
         AppHost.log.Refresh();
 
         bool retvalue = true;
@@ -1177,7 +1177,7 @@ internal static partial class SceneState
 
     public static void ApplyViewSettings(Boolean onlyactive)
     {
-        AppStartup.GetMainWindow().mba(onlyactive);
+        AppStartup.GetMainWindow().SetMachineViewActive(onlyactive);
 
         foreach (ElementBase2 element in AppHost.lnc.GetCommands())
         {
@@ -1393,12 +1393,12 @@ internal static partial class SceneState
     /// Computed on each call without storing anything. UpdateMoveDelta stores both the raw
     /// difference and its asyi result.
     /// </summary>
-    public static Vector33 GetMoveDelta() => (pickPosition - pickOrigin).asyi();
+    public static Vector33 GetMoveDelta() => (pickPosition - pickOrigin).Normalized();
 
     public static void UpdateMoveDelta()
     {
         pickDelta = pickPosition - pickOrigin;
-        pickDirection = pickDelta.asyi();
+        pickDirection = pickDelta.Normalized();
     }
 
     public static float GetUnitScale(FUnit value)
@@ -1464,8 +1464,8 @@ internal static partial class SceneState
         Vector33 max = new Vector33(float.MinValue);
         foreach (ObjectGroup part in GetSelectedObjects())
         {
-            max = Vector33.asyo(part.GetSecondaryBounds().GetMax(), max);
-            min = Vector33.asyn(part.GetSecondaryBounds().GetMin(), min);
+            max = Vector33.ComponentMax(part.GetSecondaryBounds().GetMax(), max);
+            min = Vector33.ComponentMin(part.GetSecondaryBounds().GetMin(), min);
         }
         if (!min.Equals(initialMin) && !max.Equals(initialMax))
             return new BoundingBox2(min, max);
@@ -1698,11 +1698,11 @@ internal static partial class SceneState
         // outside-XY only when the matching setting is on.
         SelectionHelper.InvokeOnUiThread(() =>
         {
-            if (AppStartup.GetMainWindow().lza == null)
+            if (AppStartup.GetMainWindow().SceneView == null)
                 return;
-            if (!AppStartup.GetMainWindow().lza.gka())
+            if (!AppStartup.GetMainWindow().SceneView.IsActive())
                 return;
-            AppStartup.GetMainWindow().lza.gnk(GetSlicer().__n660f15cd887e9e37158f892d());
+            AppStartup.GetMainWindow().SceneView.SetSliceCount(GetSlicer().__n660f15cd887e9e37158f892d());
             if (AppStartup.GetApplicationTimer() == null)
                 return;
 

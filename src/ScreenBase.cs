@@ -186,7 +186,7 @@ internal abstract partial class ScreenBase {
         string title = BuildTitle();
         SceneState.ApplyViewSettings(false);
         if (!string.IsNullOrEmpty(title)) {
-            AppStartup.GetMainWindow().lza.gnq(title);
+            AppStartup.GetMainWindow().SceneView.ShowNotice(title);
         }
         // All three subscriptions use GetId as owner, which is the key UnsubscribeOwner removes in
         // Exit.
@@ -199,7 +199,7 @@ internal abstract partial class ScreenBase {
         // is being reset.
         MessageBus.GetInstance().UnsubscribeOwner(GetId());
         if (GetIsPersistent()) {
-            AppStartup.GetMainWindow().maj();
+            AppStartup.GetMainWindow().CloseActiveTool();
         }
         // Every selected group is flagged before the list is cleared, because clearing first would
         // leave nothing to flag.
@@ -213,7 +213,7 @@ internal abstract partial class ScreenBase {
             SceneState.PopUndoHistory();
         }
         SceneState.ApplyViewSettings(true);
-        AppStartup.GetMainWindow().lza.gnr();
+        AppStartup.GetMainWindow().SceneView.HideNotice();
         // Runs last, after the view settings and the window title have been restored.
         OnExited();
     }

@@ -4,8 +4,8 @@
 /// </summary>
 public struct SearchState
 {
-    public Vector33 ahkf;
-    public Vector33 ahkg;
-    public int[] ahkj;
-    public bool ahkk;
+    public Vector33 StartPoint;
+    public Vector33 EndPoint;
+    public int[] NextFaces;
+    public bool CanStep;
 }

@@ -171,13 +171,13 @@ internal sealed class SegmentBuilder
 
         foreach (Contour currentPart in this.GetParts())
         {
-            if (currentPart.imm())
+            if (currentPart.IsSupportOutline())
             {
-                higherPrimitiveMethodsVert.Add(currentPart.ilh);
+                higherPrimitiveMethodsVert.Add(currentPart.PointList);
             }
             else
             {
-                lowerPrimitiveMethodsVert.Add(currentPart.ilh);
+                lowerPrimitiveMethodsVert.Add(currentPart.PointList);
             }
         }
 
@@ -186,17 +186,17 @@ internal sealed class SegmentBuilder
 
         // Ordered by iln. WriteReport's groups keep the order in which each hal() key first
         // appears here.
-        foreach (Contour brickLinkElement in this.GetParts().Where(e => e.imm()).OrderBy(e => e.iln))
+        foreach (Contour brickLinkElement in this.GetParts().Where(e => e.IsSupportOutline()).OrderBy(e => e.PartGuid))
         {
             // With includeLinked set, ilu contours are not made into segments. They still count as
             // enclosing outlines below, since the higher list was filled from all parts.
-            if (brickLinkElement.ilu && this.GetIncludeLinked())
+            if (brickLinkElement.supportFlag && this.GetIncludeLinked())
             {
                 continue;
             }
 
-            lowerPrimitiveMethods = brickLinkElement.ilh;
-            LayerSlice newLDrawObject = new LayerSlice(lowerPrimitiveMethods, brickLinkElement.ilu ? this.GetColorsE() : this.GetColorsA(), this.GetEdgeColorValue(), (float)this.GetPixelSize(), this.GetEdgeColorIndex(), brickLinkElement.iln, brickLinkElement.ilu);
+            lowerPrimitiveMethods = brickLinkElement.PointList;
+            LayerSlice newLDrawObject = new LayerSlice(lowerPrimitiveMethods, brickLinkElement.supportFlag ? this.GetColorsE() : this.GetColorsA(), this.GetEdgeColorValue(), (float)this.GetPixelSize(), this.GetEdgeColorIndex(), brickLinkElement.PartGuid, brickLinkElement.supportFlag);
 
             foreach (List<Point2D> lowerPrimitiveMethodsVertLine in lowerPrimitiveMethodsVert)
             {
@@ -223,7 +223,7 @@ internal sealed class SegmentBuilder
                     // not to A.
                     if (!hasIntersections)
                     {
-                        newLDrawObject.gzn().Add(lowerPrimitiveMethodsVertLine);
+                        newLDrawObject.Holes().Add(lowerPrimitiveMethodsVertLine);
                     }
                 }
             }
@@ -236,7 +236,7 @@ internal sealed class SegmentBuilder
     {
         foreach (LayerSlice newObject in this.GetSegments())
         {
-            newObject.hap();
+            newObject.BuildShells();
         }
     }
 
@@ -244,7 +244,7 @@ internal sealed class SegmentBuilder
     {
         foreach (LayerSlice newObject in this.GetSegments())
         {
-            newObject.har(previousNode, nextNode);
+            newObject.ComputeSkins(previousNode, nextNode);
         }
     }
 
@@ -255,9 +255,9 @@ internal sealed class SegmentBuilder
     {
         foreach (LayerSlice currentObject in this.GetSegments())
         {
-            if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
+            if (currentObject.ShellBands()[currentObject.Offsets().Count - 1].Count > 0)
             {
-                currentObject.gzp().AddRange(currentObject.gzx()[currentObject.gzz().Count - 1]);
+                currentObject.SkinRegions().AddRange(currentObject.ShellBands()[currentObject.Offsets().Count - 1]);
             }
         }
     }
@@ -266,9 +266,9 @@ internal sealed class SegmentBuilder
     {
         foreach (LayerSlice currentObject in this.GetSegments())
         {
-            if (currentObject.gzx()[currentObject.gzz().Count - 1].Count > 0)
+            if (currentObject.ShellBands()[currentObject.Offsets().Count - 1].Count > 0)
             {
-                currentObject.gzp().AddRange(currentObject.gzx()[currentObject.gzz().Count - 1]);
+                currentObject.SkinRegions().AddRange(currentObject.ShellBands()[currentObject.Offsets().Count - 1]);
             }
         }
     }
@@ -293,9 +293,9 @@ internal sealed class SegmentBuilder
             newObject = oObject;
             if (this.GetEdgeColorIndex() + 1 != part1LDUFactor)
             {
-                newObject.hat();
+                newObject.BuildInfillPaths();
             }
-            newObject.hau();
+            newObject.BuildSkinPaths();
         }
 
         this.SetCompleted(true);
@@ -322,35 +322,35 @@ internal sealed class SegmentBuilder
     {
         // GroupBy reads the filtered list once, when the loop starts, so marking parts with
         // hai(true) inside the loop does not change the groups.
-        foreach (IGrouping<Guid, LayerSlice> partGroup in this.GetSegments().Where(m => !m.hah()).GroupBy(m => m.hal()))
+        foreach (IGrouping<Guid, LayerSlice> partGroup in this.GetSegments().Where(m => !m.IsBottomLayer()).GroupBy(m => m.SliceId()))
         {
             this.WritePartHeader(writer, partGroup.Key);
 
 
             foreach (LayerSlice part in partGroup)
             {
-                if (part.han())
+                if (part.IsDraft())
                     writer.WriteLine(ResourceStrings.GetString(1582408177));
                 else
                     writer.WriteLine(ResourceStrings.GetString(1582408162));
 
-                part.hay(writer);
-                part.hai(true);
+                part.WriteLayer(writer);
+                part.SetIsBottomLayer(true);
             }
         }
 
         // Writes, in hal() order and without a header, any segment still unreported. The loop ends
         // only if hai(true) makes hah() return true.
-        while (this.GetSegments().Count(m => !m.hah()) > 0)
+        while (this.GetSegments().Count(m => !m.IsBottomLayer()) > 0)
         {
             LayerSlice firstPart = null;
 
-            firstPart = this.GetSegments().Where(m => !m.hah()).OrderBy(m => m.hal()).ToList().ElementAtOrDefault(0);
+            firstPart = this.GetSegments().Where(m => !m.IsBottomLayer()).OrderBy(m => m.SliceId()).ToList().ElementAtOrDefault(0);
 
             if (firstPart != null)
             {
-                firstPart.hay(writer);
-                firstPart.hai(true);
+                firstPart.WriteLayer(writer);
+                firstPart.SetIsBottomLayer(true);
             }
         }
     }
@@ -359,7 +359,7 @@ internal sealed class SegmentBuilder
     {
         foreach (LayerSlice newObject in this.GetSegments())
         {
-            newObject.hbi();
+            newObject.DrawDebug();
         }
     }
     #endregion

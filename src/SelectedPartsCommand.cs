@@ -23,7 +23,7 @@ internal sealed class SelectedPartsCommand : ElementBase2
         base.OnChanged(E);
         // The panel is built and placed only when it is not open already; otherwise the open one is
         // shown again.
-        if (AppStartup.GetMainWindow().mae<PanelRefreshArgs>())
+        if (AppStartup.GetMainWindow().IsToolClosed<PanelRefreshArgs>())
         {
             IToolItem reader = AppStartup.dialogFactory.CreateFileStore(GetTag(), false);
             PanelRefreshArgs cont = new(reader);

@@ -26,7 +26,7 @@ internal sealed class SelectionBehavior : ScreenBase
             filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsFirstFilterMatch);
             SelectionBehavior.SelectionPredicates.SelectedNodeFilter = filter;
         }
-        cyv node = AppStartup.GetMainWindow().lza.ghb.Where(filter).FirstOrDefault<cyv>();
+        cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.Where(filter).FirstOrDefault<cyv>();
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
@@ -46,7 +46,7 @@ internal sealed class SelectionBehavior : ScreenBase
             filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsAlternateFilterMatch);
             SelectionBehavior.SelectionPredicates.AlternateNodeFilter = filter;
         }
-        cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
+        cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<cyv>(filter);
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
@@ -69,7 +69,7 @@ internal sealed class SelectionBehavior : ScreenBase
                 filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsTargetFilterMatch);
                 SelectionBehavior.SelectionPredicates.TargetNodeFilter = filter;
             }
-            cyv node = AppStartup.GetMainWindow().lza.ghb.FirstOrDefault<cyv>(filter);
+            cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<cyv>(filter);
             if (node != null)
             {
                 node.AnchorPoint += offsetState.Offset;

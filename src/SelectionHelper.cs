@@ -26,17 +26,17 @@ internal sealed class SelectionHelper
             return;
         }
 
-        AppStartup.GetMainWindow()?.maz(action);
+        AppStartup.GetMainWindow()?.RunOnUiThread(action);
     }
 
     public static bool IsOnUiThread() =>
         System.Threading.Thread.CurrentThread.ManagedThreadId.Equals(AppStartup.ackj);
 
     public static void SetModeThree() =>
-        AppStartup.GetMainWindow().mat(CursorShape.Wait);
+        AppStartup.GetMainWindow().ApplyCursorShape(CursorShape.Wait);
 
     public static void SetModeOne() =>
-        AppStartup.GetMainWindow().mat(CursorShape.Arrow);
+        AppStartup.GetMainWindow().ApplyCursorShape(CursorShape.Arrow);
 
     /// <summary>
     /// Candidates are objects on the part layer (Default) with atpr set. This returns true without changes when

@@ -74,9 +74,9 @@ internal sealed class SelectionPage : PersistentControl
 		base.Dispose();
 		// Closing the page clears the main window's state, restores the arrow cursor and publishes
 		// default options.
-		AppStartup.GetMainWindow().lza.gmf();
-		AppStartup.GetMainWindow().mau(null);
-		AppStartup.GetMainWindow().lza.gji(CursorShape.Arrow);
+		AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
+		AppStartup.GetMainWindow().SetCursorFromBitmap(null);
+		AppStartup.GetMainWindow().SceneView.SetMode(CursorShape.Arrow);
 		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
 	}
 

@@ -208,9 +208,9 @@ internal sealed class SelectionTool : ScreenBase
         }
         // With keep-selection on, picking an object that already has selected items clears the
         // selection first, so the new pick replaces it.
-        if (GetKeepSelection() && AppStartup.GetMainWindow().lza.scaleLayer.ContainsObject(info.Style.Id))
+        if (GetKeepSelection() && AppStartup.GetMainWindow().SceneView.scaleLayer.ContainsObject(info.Style.Id))
         {
-            AppStartup.GetMainWindow().lza.scaleLayer.Clear();
+            AppStartup.GetMainWindow().SceneView.scaleLayer.Clear();
         }
         if (GetMode() == DialogMode.Brush)
         {
@@ -304,7 +304,7 @@ internal sealed class SelectionTool : ScreenBase
             // viewport selection is selected.
             if (SceneState.IsOverlayVisible())
             {
-                List<Triangle6> connected = CollectConnected(item.Model, AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles());
+                List<Triangle6> connected = CollectConnected(item.Model, AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles());
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(connected, false), false);
                 return;
             }
@@ -368,7 +368,7 @@ internal sealed class SelectionTool : ScreenBase
         List<uint> ids = codes.Where(code => code < 4228250625u).ToList();
         if (SceneState.IsOverlayVisible())
         {
-            List<Triangle6> found = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, null);
+            List<Triangle6> found = AppStartup.GetMainWindow().SceneView.scaleLayer.FindByIds(ids, null);
             if (found.Count > 0)
             {
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(found, false), false);
@@ -431,7 +431,7 @@ internal sealed class SelectionTool : ScreenBase
             {
                 hits = hits.Where(h => h.GetId() == groupId).ToList();
             }
-            List<Triangle6> others = AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().Where(s => !s.GetId().Equals(groupId)).ToList();
+            List<Triangle6> others = AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().Where(s => !s.GetId().Equals(groupId)).ToList();
             // Only with keep-selection on are items already selected on other objects added as a
             // child, ahead of the new hits, so they travel in the same undo group.
             if (GetKeepSelection() && others.Count > 0)
@@ -449,7 +449,7 @@ internal sealed class SelectionTool : ScreenBase
         {
             // ToList copies the current selection, so brush additions to the viewport selection do
             // not change the reference list used by FindByIds.
-            SetReferenceItems(AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().ToList());
+            SetReferenceItems(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().ToList());
             SetSelectedItems(new List<Triangle6>());
             overlay?.RefreshAll();
             return;
@@ -570,7 +570,7 @@ internal sealed class SelectionTool : ScreenBase
             List<Triangle6> hits = new List<Triangle6>();
             if (SceneState.IsOverlayVisible())
             {
-                hits = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, GetReferenceItems());
+                hits = AppStartup.GetMainWindow().SceneView.scaleLayer.FindByIds(ids, GetReferenceItems());
             }
             else
             {
@@ -580,9 +580,9 @@ internal sealed class SelectionTool : ScreenBase
                     ObjectGroup owner = SceneState.stlObjects.FirstOrDefault(o => o.ContainsId(id));
                     if (owner != null)
                     {
-                        if (GetKeepSelection() && AppStartup.GetMainWindow().lza.scaleLayer.ContainsObject(owner.Id))
+                        if (GetKeepSelection() && AppStartup.GetMainWindow().SceneView.scaleLayer.ContainsObject(owner.Id))
                         {
-                            AppStartup.GetMainWindow().lza.scaleLayer.Clear();
+                            AppStartup.GetMainWindow().SceneView.scaleLayer.Clear();
                         }
                         Triangle6 hit = owner.FindPointById(id, true);
                         if (hit != null && !(Vector33.Dot(hit.GetNormal(), ray.Direction) > 0f))
@@ -601,7 +601,7 @@ internal sealed class SelectionTool : ScreenBase
                     {
                         // Only triangles that TryAdd newly accepts go into the stroke list, so
                         // sweeping over the same area twice adds no duplicates.
-                        if (AppStartup.GetMainWindow().lza.scaleLayer.TryAdd(hit))
+                        if (AppStartup.GetMainWindow().SceneView.scaleLayer.TryAdd(hit))
                         {
                             GetSelectedItems().Add(hit);
                         }
@@ -616,7 +616,7 @@ internal sealed class SelectionTool : ScreenBase
                 }
                 else
                 {
-                    AppStartup.GetMainWindow().lza.scaleLayer.AddItems(hits, true);
+                    AppStartup.GetMainWindow().SceneView.scaleLayer.AddItems(hits, true);
                     GetSelectedItems().AddRange(hits);
                     if (commit)
                     {
@@ -638,15 +638,15 @@ internal sealed class SelectionTool : ScreenBase
         Guid ownerId = Guid.Empty;
         foreach (Triangle6 item in GetSelectedItems())
         {
-            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.FirstIndex != -1)
+            if (!AppStartup.GetMainWindow().SceneView.scaleLayer.Contains(item) && item.FirstIndex != -1)
             {
                 neighbors.Add(item.FirstIndex);
             }
-            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.SecondIndex != -1)
+            if (!AppStartup.GetMainWindow().SceneView.scaleLayer.Contains(item) && item.SecondIndex != -1)
             {
                 neighbors.Add(item.SecondIndex);
             }
-            if (!AppStartup.GetMainWindow().lza.scaleLayer.Contains(item) && item.ThirdIndex != -1)
+            if (!AppStartup.GetMainWindow().SceneView.scaleLayer.Contains(item) && item.ThirdIndex != -1)
             {
                 neighbors.Add(item.ThirdIndex);
             }
@@ -676,7 +676,7 @@ internal sealed class SelectionTool : ScreenBase
                     {
                         covered++;
                     }
-                    else if (AppStartup.GetMainWindow().lza.scaleLayer.Contains(adjacent, owner.Id))
+                    else if (AppStartup.GetMainWindow().SceneView.scaleLayer.Contains(adjacent, owner.Id))
                     {
                         covered++;
                     }
@@ -695,7 +695,7 @@ internal sealed class SelectionTool : ScreenBase
 
         if (filled.Count > 0)
         {
-            AppStartup.GetMainWindow().lza.scaleLayer.AddItems(filled, true);
+            AppStartup.GetMainWindow().SceneView.scaleLayer.AddItems(filled, true);
             GetSelectedItems().AddRange(filled);
         }
     }
@@ -957,7 +957,7 @@ internal sealed class SelectionTool : ScreenBase
 
         if (SceneState.IsOverlayVisible())
         {
-            List<Triangle6> found = AppStartup.GetMainWindow().lza.scaleLayer.FindByIds(ids, null);
+            List<Triangle6> found = AppStartup.GetMainWindow().SceneView.scaleLayer.FindByIds(ids, null);
             if (found.Count > 0)
             {
                 SceneState.undoHistory.Execute(new ItemCollectionWrapper(found, false), false);
@@ -1063,7 +1063,7 @@ internal sealed class SelectionTool : ScreenBase
         // Hover is turned off while the tool is active and turned back on in Exit. The view's
         // select-mode bar (the buttons ApplyMode ticks) shows while the tool is active.
         AppStartup.GetMainWindow().Viewport.DisableHover();
-        AppStartup.GetMainWindow().lza.AddDefaultWidgets();
+        AppStartup.GetMainWindow().SceneView.AddDefaultWidgets();
         ApplyMode(GetMode());
     }
 
@@ -1071,7 +1071,7 @@ internal sealed class SelectionTool : ScreenBase
     {
         base.Exit(cancel);
         AppStartup.GetMainWindow().Viewport.EnableHover();
-        AppStartup.GetMainWindow().lza.RemoveDefaultWidgets();
+        AppStartup.GetMainWindow().SceneView.RemoveDefaultWidgets();
         AppStartup.GetMainWindow().SetCursorImage(null);
         AppStartup.GetMainWindow().Viewport.SetCursorShape(CursorShape.Custom);
         // The tracker is dropped on exit and is only created again when Brush mode is applied.

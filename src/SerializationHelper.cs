@@ -298,8 +298,8 @@ internal static class SerializationHelper
     public static bool SkipBaseWrite { get => IsChecking; set => IsChecking = value; }
     public static bool SkipSerialization { get => IsChecking; set => IsChecking = value; }
     public static bool SuppressBase { get => IsChecking; set => IsChecking = value; }
-    public static bool akct { get => IsChecking; set => IsChecking = value; }
-    public static bool amyd { get => IsChecking; set => IsChecking = value; }
+    public static bool IsSymmetryCheck { get => IsChecking; set => IsChecking = value; }
+    public static bool CheckingSymmetry { get => IsChecking; set => IsChecking = value; }
     public static bool Enabled { get => IsChecking; set => IsChecking = value; }
     public static bool NoBackingSettings { get => IsChecking; set => IsChecking = value; }
     public static bool JsonSave { get => IsChecking; set => IsChecking = value; }
@@ -341,14 +341,14 @@ internal static class SerializationHelper
     /// The depth counter under its other names.
     /// </summary>
     public static short depth { get => Depth; set => Depth = value; }
-    public static short akcq { get => Depth; set => Depth = value; }
+    public static short DepthCounter { get => Depth; set => Depth = value; }
 
     /// <summary>
     /// Markers recorded while reading (Log) and writing (Entries, amyc) during the symmetry check.
     /// </summary>
     public static List<string> Log => ReadPropertyNames;
     public static List<string> Entries => WritePropertyNames;
-    public static List<string> amyc => WritePropertyNames;
+    public static List<string> WrittenPropertyNames => WritePropertyNames;
 
     public static void Decrement()
     {
@@ -386,8 +386,8 @@ internal static class SerializationHelper
     }
 
     // Writing the depth marker, under the names the classes use.
-    public static void akcz(SettingsWriter a, short count) => ApplyDepth(a, count);
-    public static void akcz(IValueSetter a, short count) => ApplyDepth(a, count);
+    public static void WriteDepthMarker(SettingsWriter a, short count) => ApplyDepth(a, count);
+    public static void WriteDepthMarker(IValueSetter a, short count) => ApplyDepth(a, count);
     public static void WriteHeader(SettingsWriter a, short count) => ApplyDepth(a, count);
     public static void WriteHeader(IValueSetter a, short count) => ApplyDepth(a, count);
     public static void WritePropertyCount(SettingsWriter a, short count) => ApplyDepth(a, count);
@@ -398,7 +398,7 @@ internal static class SerializationHelper
 
     // Reading the depth marker, under the names the classes use.
     public static short CaptureDepth(IValueReader a) => LoadDepth(a);
-    public static short akcy(IValueReader a) => LoadDepth(a);
+    public static short ReadDepthMarker(IValueReader a) => LoadDepth(a);
     public static short ReadProperties(IValueReader a) => LoadDepth(a);
     public static short ReadPropertyCount(IValueReader a) => LoadDepth(a);
     public static short CopyProperties(IValueReader a) => LoadDepth(a);

@@ -50,14 +50,14 @@ internal sealed class ServicesPanel : PanelBase
         _progressBar = new ProgressIndicator();
         _progressBar.Visible = true;
 
-        anfg(true);
+        BuildButtons(true);
         IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
         frame.SetValues(new float[] { 100f });
         frame.ApplyValues(new object[] { _objectListView });
         frame.ApplyValues(new object[] { _folderLabel });
         frame.ApplyValues(new object[] { _subfolderLabel });
         frame.ApplyValues(new object[] { _progressBar });
-        ((IToolItem)aneu).AddItems(new IPersistable[] { frame, aney });
+        ((IToolItem)dialogWindow).AddItems(new IPersistable[] { frame, buttonRow });
         // Start (OK) uploads in the open window, as the other job panels' save checks do: closing it ends the client.
         window.SetCanSave(() => { ApplySelection(this, EventArgs.Empty); return false; });
 

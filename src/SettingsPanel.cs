@@ -26,7 +26,7 @@ internal sealed class SettingsPanel : PanelBase
 
 	private void Initialize(string text)
 	{
-		anfg(true);
+		BuildButtons(true);
 		// The frame gets a single value of 100, then the text and the checkbox as its contents.
 		frame.SetValues(new float[] { 100f });
 		frame.ApplyValues(new object[] { text });

@@ -32,6 +32,6 @@ internal abstract partial class SettingsPanelBase
     /// ProgressReporter.Log calls hand it here, so it isn't passed back there.</summary>
     protected void __nc7dc5f7556812d8ba8d7cee0(string message, int current, int total, string detail)
     {
-        SelectionHelper.InvokeOnUiThread(() => AppStartup.GetMainWindow()?.lza?.gnu(current, total, message));
+        SelectionHelper.InvokeOnUiThread(() => AppStartup.GetMainWindow()?.SceneView?.UpdateProgress(current, total, message));
     }
 }

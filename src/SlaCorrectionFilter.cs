@@ -39,13 +39,13 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 		Stopwatch stopwatch = StartTimer();
 		foreach (Contour item in list)
 		{
-			for (int i = 0; i < item.ilh.Count; i++)
+			for (int i = 0; i < item.PointList.Count; i++)
 			{
 				// X offsets are looked up by the point's x coordinate and Y offsets by its y
 				// coordinate. Each axis is corrected independently.
-				double dx = GeometryUtil.Interpolate(correctionX, item.ilh[i].dje_zTB2J43P4_ejd);
-				double num = GeometryUtil.Interpolate(correctionY, item.ilh[i].dje_z2TBKPFUF_ejd);
-				item.ilh[i] += new Point2D(dx, num);
+				double dx = GeometryUtil.Interpolate(correctionX, item.PointList[i].dje_zTB2J43P4_ejd);
+				double num = GeometryUtil.Interpolate(correctionY, item.PointList[i].dje_z2TBKPFUF_ejd);
+				item.PointList[i] += new Point2D(dx, num);
 			}
 		}
 		StopTimer(stopwatch);

@@ -121,15 +121,15 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     {
         // The base data is handled only when akct is not set; this document's own part is always
         // handled.
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
             base.LoadModel(setter);
-        SerializationHelper.akcz(setter, PropertyCount);
+        SerializationHelper.WriteDepthMarker(setter, PropertyCount);
     }
 
     public new void ReadModel(IValueReader reader)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
             base.ReadModel(reader);
-        SerializationHelper.akcy(reader);
+        SerializationHelper.ReadDepthMarker(reader);
     }
 }

@@ -34,7 +34,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
     {
         base.OnChanged(e);
         SceneState.SetActiveWorkspace(new WorkerJob(new MessageCallback(OnJobFinished), new LogCallback(OnProgress), new Action(SplitSelectedParts)));
-        AppStartup.GetMainWindow()?.mar();
+        AppStartup.GetMainWindow()?.QueueHmiMode();
         SceneState.GetActiveWorkspace().Start2(false);
     }
 
@@ -47,8 +47,8 @@ internal sealed class SliceCurvesCommand : ElementBase2
             {
                 return;
             }
-            ModelView view = document.lza;
-            view.gnu(start, end, name);
+            ModelView view = document.SceneView;
+            view.UpdateProgress(start, end, name);
         });
     }
 
@@ -58,7 +58,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         // Cleared only after the message is handed on, so the workspace lookup above still finds
         // the job.
         SceneState.SetActiveWorkspace(null);
-        AppStartup.GetMainWindow()?.mas();
+        AppStartup.GetMainWindow()?.QueueEditMode();
     }
 
     public void SplitSelectedParts()

@@ -83,7 +83,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
     
     private void buildchanged(object rs438, EventArgs rs439)
     {
-        CommandRegistry.WebLink.vxe(ResourceStrings.GetString(1582377679));
+        CommandRegistry.WebLink.OpenLink(ResourceStrings.GetString(1582377679));
     }
     
     protected override void OnPrimaryChanged(object asender, EventArgs e)

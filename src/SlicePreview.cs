@@ -51,7 +51,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
 
     public void LoadModel(IValueSetter owerwritePropFilter)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.LoadModel(owerwritePropFilter);
         }
@@ -60,7 +60,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
 
     public void ReadModel(IValueReader prop)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.ReadModel(prop);
         }

@@ -36,7 +36,7 @@ internal sealed class Sphere : VisitorBase
         Vector3 d = poi - GetCenter();
         // Compared with the squared radius, so no square root is taken; strict < leaves a point
         // exactly on the surface outside.
-        return d.arug() < GetRadius() * GetRadius();
+        return d.LengthSquared() < GetRadius() * GetRadius();
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ internal sealed class Sphere : VisitorBase
 
         // Every early return below gives true when one separating condition holds; false comes
         // only when none of them does.
-        if (Vector3.aruu(d, normal) * Vector3.aruu(d, normal) > radius * radius)
+        if (Vector3.Dot(d, normal) * Vector3.Dot(d, normal) > radius * radius)
         {
             // 投影到面法向量上距离已经大于球体的半径
 
@@ -74,12 +74,12 @@ internal sealed class Sphere : VisitorBase
             return true;
         }
 
-        float dd = Vector3.aruu(d, d);
-        float dot_do = Vector3.aruu(d, o);
-        float dot_dt = Vector3.aruu(d, t);
-        float oo = Vector3.aruu(o, o);
-        float dot_ot = Vector3.aruu(o, t);
-        float tt = Vector3.aruu(t, t);
+        float dd = Vector3.Dot(d, d);
+        float dot_do = Vector3.Dot(d, o);
+        float dot_dt = Vector3.Dot(d, t);
+        float oo = Vector3.Dot(o, o);
+        float dot_ot = Vector3.Dot(o, t);
+        float tt = Vector3.Dot(t, t);
 
         // Vertex d lies outside the sphere and both other vertices lie farther along d. Example
         // with the centre at the origin and r=1: d=(2,0,0), o=(3,1,0), t=(3,-1,0) gives dd=4>1 and
@@ -124,9 +124,9 @@ internal sealed class Sphere : VisitorBase
         float dd_x_do_do = dot_do - dd;
         float do_x_dt_dt = dot_ot - oo;
         float dt_x_d_d = dot_dt - tt;
-        float cc_dd_x_do = Vector3.aruu(dd_x_do, dd_x_do);
-        float cc_do_x_dt = Vector3.aruu(do_x_dt, do_x_dt);
-        float cc_dt_x_d = Vector3.aruu(dt_x_d, dt_x_d);
+        float cc_dd_x_do = Vector3.Dot(dd_x_do, dd_x_do);
+        float cc_do_x_dt = Vector3.Dot(do_x_dt, do_x_dt);
+        float cc_dt_x_d = Vector3.Dot(dt_x_d, dt_x_d);
         // Equals |e|² times the point on edge line d→o that is closest to the centre, so no
         // division by |e|² is needed.
         Vector3 D_x_dd_x_do = d * cc_dd_x_do - dd_x_do_do * dd_x_do;
@@ -138,9 +138,9 @@ internal sealed class Sphere : VisitorBase
 
         // Line farther than radius from the centre, and the third vertex on the far side of that
         // line from the centre. A zero-length edge gives D=0, so that edge never fires.
-        bool x_x_norm_d_x_do = Vector3.aruu(D_x_dd_x_do, D_x_dd_x_do) > d_i * cc_dd_x_do * cc_dd_x_do && Vector3.aruu(D_x_dd_x_do, mD_x_dd_x_do) > 0;
-        bool x_x_norm_o_x_dt = Vector3.aruu(O_x_do_x_dt, O_x_do_x_dt) > d_i * cc_do_x_dt * cc_do_x_dt && Vector3.aruu(O_x_do_x_dt, mO_x_do_x_dt) > 0;
-        bool x_x_norm_t_x_d = Vector3.aruu(T_x_dt_x_d, T_x_dt_x_d) > d_i * cc_dt_x_d * cc_dt_x_d && Vector3.aruu(T_x_dt_x_d, mT_x_dt_x_d) > 0;
+        bool x_x_norm_d_x_do = Vector3.Dot(D_x_dd_x_do, D_x_dd_x_do) > d_i * cc_dd_x_do * cc_dd_x_do && Vector3.Dot(D_x_dd_x_do, mD_x_dd_x_do) > 0;
+        bool x_x_norm_o_x_dt = Vector3.Dot(O_x_do_x_dt, O_x_do_x_dt) > d_i * cc_do_x_dt * cc_do_x_dt && Vector3.Dot(O_x_do_x_dt, mO_x_do_x_dt) > 0;
+        bool x_x_norm_t_x_d = Vector3.Dot(T_x_dt_x_d, T_x_dt_x_d) > d_i * cc_dt_x_d * cc_dt_x_d && Vector3.Dot(T_x_dt_x_d, mT_x_dt_x_d) > 0;
 
         if (x_x_norm_d_x_do || x_x_norm_o_x_dt || x_x_norm_t_x_d)
         {
@@ -169,7 +169,7 @@ internal sealed class Sphere : VisitorBase
         float radius = this.GetRadius();
         float d_i = radius * radius;
 
-        if (Vector3.aruu(d, normal) * Vector3.aruu(d, normal) > radius * radius)
+        if (Vector3.Dot(d, normal) * Vector3.Dot(d, normal) > radius * radius)
         {
             // 投影到面法向量上距离已经大于球体的半径
 
@@ -177,12 +177,12 @@ internal sealed class Sphere : VisitorBase
             return true;
         }
 
-        float dd = Vector3.aruu(d, d);
-        float dot_do = Vector3.aruu(d, o);
-        float dot_dt = Vector3.aruu(d, t);
-        float oo = Vector3.aruu(o, o);
-        float dot_ot = Vector3.aruu(o, t);
-        float tt = Vector3.aruu(t, t);
+        float dd = Vector3.Dot(d, d);
+        float dot_do = Vector3.Dot(d, o);
+        float dot_dt = Vector3.Dot(d, t);
+        float oo = Vector3.Dot(o, o);
+        float dot_ot = Vector3.Dot(o, t);
+        float tt = Vector3.Dot(t, t);
 
         bool x_0_norm = (dd > d_i);
         bool x_0_o = (dot_do > dd);
@@ -223,9 +223,9 @@ internal sealed class Sphere : VisitorBase
         float dd_x_do_do = dot_do - dd;
         float do_x_dt_dt = dot_ot - oo;
         float dt_x_d_d = dot_dt - tt;
-        float cc_dd_x_do = Vector3.aruu(dd_x_do, dd_x_do);
-        float cc_do_x_dt = Vector3.aruu(do_x_dt, do_x_dt);
-        float cc_dt_x_d = Vector3.aruu(dt_x_d, dt_x_d);
+        float cc_dd_x_do = Vector3.Dot(dd_x_do, dd_x_do);
+        float cc_do_x_dt = Vector3.Dot(do_x_dt, do_x_dt);
+        float cc_dt_x_d = Vector3.Dot(dt_x_d, dt_x_d);
         Vector3 D_x_dd_x_do = d * cc_dd_x_do - dd_x_do_do * dd_x_do;
         Vector3 O_x_do_x_dt = o * cc_do_x_dt - do_x_dt_dt * do_x_dt;
         Vector3 T_x_dt_x_d = t * cc_dt_x_d - dt_x_d_d * dt_x_d;
@@ -233,9 +233,9 @@ internal sealed class Sphere : VisitorBase
         Vector3 mO_x_do_x_dt = d * cc_do_x_dt - O_x_do_x_dt;
         Vector3 mT_x_dt_x_d = o * cc_dt_x_d - T_x_dt_x_d;
 
-        bool x_x_norm_d_x_do = Vector3.aruu(D_x_dd_x_do, D_x_dd_x_do) > d_i * cc_dd_x_do * cc_dd_x_do && Vector3.aruu(D_x_dd_x_do, mD_x_dd_x_do) > 0;
-        bool x_x_norm_o_x_dt = Vector3.aruu(O_x_do_x_dt, O_x_do_x_dt) > d_i * cc_do_x_dt * cc_do_x_dt && Vector3.aruu(O_x_do_x_dt, mO_x_do_x_dt) > 0;
-        bool x_x_norm_t_x_d = Vector3.aruu(T_x_dt_x_d, T_x_dt_x_d) > d_i * cc_dt_x_d * cc_dt_x_d && Vector3.aruu(T_x_dt_x_d, mT_x_dt_x_d) > 0;
+        bool x_x_norm_d_x_do = Vector3.Dot(D_x_dd_x_do, D_x_dd_x_do) > d_i * cc_dd_x_do * cc_dd_x_do && Vector3.Dot(D_x_dd_x_do, mD_x_dd_x_do) > 0;
+        bool x_x_norm_o_x_dt = Vector3.Dot(O_x_do_x_dt, O_x_do_x_dt) > d_i * cc_do_x_dt * cc_do_x_dt && Vector3.Dot(O_x_do_x_dt, mO_x_do_x_dt) > 0;
+        bool x_x_norm_t_x_d = Vector3.Dot(T_x_dt_x_d, T_x_dt_x_d) > d_i * cc_dt_x_d * cc_dt_x_d && Vector3.Dot(T_x_dt_x_d, mT_x_dt_x_d) > 0;
 
         if (x_x_norm_d_x_do || x_x_norm_o_x_dt || x_x_norm_t_x_d)
         {
@@ -365,8 +365,8 @@ internal sealed class Sphere : VisitorBase
         // interpolated value. Example: p0=(0,0,0), p1=(10,0,0), radius=2, radius1=4, both offsets
         // 0 gives start=1 and limit=8. Spheres sit at 1, 3, 5 and 7 with radii 1.1, 1.3, 1.5 and
         // 1.7.
-        float length = (p0 - p1).arue();//向量长度
-        Vector3 direction = (p1 - p0).arui();//方向(单位矢量)
+        float length = (p0 - p1).Length();//向量长度
+        Vector3 direction = (p1 - p0).Normalized();//方向(单位矢量)
         List<Sphere> poss = new List<Sphere>();
         float start = (0.5f + offset) * radius;
         float limit = length - (0.5f + end_offset) * radius1;

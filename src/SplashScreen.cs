@@ -43,7 +43,7 @@ internal sealed class SplashScreen : PanelBase
     /// </summary>
     private void InitControl()
     {
-        anfg(true);
+        BuildButtons(true);
         _layout_canvas.ConfigureFloat(2, true, 131f);
         _layout_canvas.ConfigureFloat(2, false, 100f);
         // The picture cell exists only when ColorPalette.uzo() returns a bitmap, sized to that

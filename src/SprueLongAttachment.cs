@@ -11,7 +11,7 @@ internal sealed class SprueLongAttachment : AttachedLineObject, ISerializableSet
     /// </summary>
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Serialize(writer);
         }
@@ -21,7 +21,7 @@ internal sealed class SprueLongAttachment : AttachedLineObject, ISerializableSet
 
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Deserialize(reader);
         }
@@ -54,8 +54,8 @@ internal sealed class SprueLongAttachment : AttachedLineObject, ISerializableSet
     {
         ResetLists();
         FSprueLongSettings sprueSettings = (FSprueLongSettings)GetSettings();
-        Vector33 direction = (end - start).asyi();
-        float segmentLength = (end - start).asyg() / (float)segmentCount;
+        Vector33 direction = (end - start).Normalized();
+        float segmentLength = (end - start).Length() / (float)segmentCount;
         List<SupportNode> nodes = new List<SupportNode>();
         for (int i = 0; i < segmentCount + 1; i++)
         {

@@ -13,16 +13,16 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     }
 
     public void LoadModel(IValueSetter setter) {
-        if (!SerializationHelper.akct) {
+        if (!SerializationHelper.IsSymmetryCheck) {
             base.LoadModel(setter);
         }
-        SerializationHelper.akcz(setter, PropertyCount);
+        SerializationHelper.WriteDepthMarker(setter, PropertyCount);
     }
     public void ReadModel(IValueReader reader) {
-        if (!SerializationHelper.akct) {
+        if (!SerializationHelper.IsSymmetryCheck) {
             base.ReadModel(reader);
         }
-        SerializationHelper.akcy(reader);
+        SerializationHelper.ReadDepthMarker(reader);
     }
     public short PropertyCount { get { return 0; } }
     public SprueMultiPart DuplicateSelf() {
@@ -47,7 +47,7 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
         Vector3 center = new Vector3(avgX, avgY, avgZ);
         // ForEach hands each element to the lambda by value, so if Vector3 is a struct this call
         // leaves the list unchanged and the average below uses the vectors as given.
-        directions.ForEach(v => v.arui());
+        directions.ForEach(v => v.Normalized());
         Vector3 direction = new Vector3(
             directions.Average(v => v.dje_zTB2J43P4_ejd),
             directions.Average(v => v.dje_z2TBKPFUF_ejd),

@@ -6,7 +6,7 @@ internal sealed partial class SprueSingle : AttachedLineObject, ISerializableSet
 {
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
             base.Serialize(writer);
 
         // Writes a property count of zero. Prepare must read back in the same order.
@@ -15,7 +15,7 @@ internal sealed partial class SprueSingle : AttachedLineObject, ISerializableSet
 
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
             base.Deserialize(reader);
 
         SerializationHelper.LoadDepth(reader);
@@ -44,7 +44,7 @@ internal sealed partial class SprueSingle : AttachedLineObject, ISerializableSet
         // Clearing first keeps exactly one rod, no matter how often this is called.
         ResetLists();
         FSprueSingleSettings param = (FSprueSingleSettings)GetSettings();
-        Vector33 end = start + direction.asyi() * param.Length;
+        Vector33 end = start + direction.Normalized() * param.Length;
         SupportNode top = new SupportNode(GetOwner(), EndKind.Begin, start, param.DiameterBegin, 0.0f, Anchor.None, 1.0f);
         SupportNode end1 = new SupportNode(GetOwner(), EndKind.End, end, param.DiameterEnd, 0.0f, Anchor.None, 1.0f);
         NodeLine2 rod = new NodeLine2(LinkKind.Middle, top, end1, param.DiameterMiddle, ConnectionFlags.Fixed);

@@ -69,7 +69,7 @@ internal sealed class AmfModelImporter : ModelImporter
                         Vector3 p = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Z);
                         Vector3 p2 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Z);
                         Vector3 p3 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Z);
-                        vertices.Add(Vector3.aruw(p2 - p, p3 - p).arui());
+                        vertices.Add(Vector3.Cross(p2 - p, p3 - p).Normalized());
                         indices.Add(p);
                         indices.Add(p2);
                         indices.Add(p3);
@@ -123,7 +123,7 @@ internal sealed class AmfModelImporter : ModelImporter
                         Vector3 p = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex1].Coordinates.Z);
                         Vector3 p2 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex2].Coordinates.Z);
                         Vector3 p3 = new Vector3(item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.X, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Y, item.MeshContent.Vertices.Items[triangle.Vertex3].Coordinates.Z);
-                        fStl.GetTriangles()[v].Normal = Vector3.aruw(p2 - p, p3 - p).arui();
+                        fStl.GetTriangles()[v].Normal = Vector3.Cross(p2 - p, p3 - p).Normalized();
                         distinctDbg.Add(p);
                         distinctDbg.Add(p2);
                         distinctDbg.Add(p3);

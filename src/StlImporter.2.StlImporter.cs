@@ -164,7 +164,7 @@ class ModelStlImporter : ModelImporter
                     // When the cancelled flag is set, the stored normal is ignored and recomputed
                     // from the vertices as the normalized cross product of (v1 - v0) and (v2 -
                     // v0), so the winding order decides its direction.
-                    normals[q1].Normal = Vector3.aruw(tris[1 + q1 * 3] - tris[q1 * 3], tris[2 + q1 * 3] - tris[q1 * 3]).arui();
+                    normals[q1].Normal = Vector3.Cross(tris[1 + q1 * 3] - tris[q1 * 3], tris[2 + q1 * 3] - tris[q1 * 3]).Normalized();
                 }
 
                 // check for nan, the triangle is left out of the mesh
@@ -307,7 +307,7 @@ class ModelStlImporter : ModelImporter
             }
             if (cancelled)
             {
-                cData.GetTriangles()[i].Normal = Vector3.aruw(tempNorms[1+i*3] - tempNorms[i*3], tempNorms[2+i*3] - tempNorms[i*3]).arui();
+                cData.GetTriangles()[i].Normal = Vector3.Cross(tempNorms[1+i*3] - tempNorms[i*3], tempNorms[2+i*3] - tempNorms[i*3]).Normalized();
             }
             a_reader.ReadLine(); //read 'endloop'
             a_reader.ReadLine(); //read 'endfacet'
@@ -438,7 +438,7 @@ class ModelStlImporter : ModelImporter
                     // normal of the vertices, just as when recalculation is switched on.
                     if (cancelled || !lineLenghOkay)
                     {
-                        (cData.GetTriangles())[fc_num].Normal = Vector3.aruw(v2 - v1, v3 - v1).arui();
+                        (cData.GetTriangles())[fc_num].Normal = Vector3.Cross(v2 - v1, v3 - v1).Normalized();
                     }
                     else
                     {

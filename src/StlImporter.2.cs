@@ -35,7 +35,7 @@ internal struct PointSample
         initialized = true;
         pos = startPos;
         // The direction is stored normalized.
-        vector = startVec.arui();
+        vector = startVec.Normalized();
 
         distToPoint = dist;
     }

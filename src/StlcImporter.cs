@@ -97,8 +97,8 @@ sealed class StlcImporter : ImportOperation
                             var v = new Vector33(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
                             GetMesh().GetVertices()[i] = v;
 
-                            max = Vector33.asyo(v, max);
-                            min = Vector33.asyn(v, min);
+                            max = Vector33.ComponentMax(v, max);
+                            min = Vector33.ComponentMin(v, min);
 
                         }
 

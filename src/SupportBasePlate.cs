@@ -29,11 +29,11 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     {
         // When akct is set, the base state is skipped and only this class's own property count is
         // written.
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.LoadModel(wq);
         }
-        SerializationHelper.akcz(wq, PropertyCount);
+        SerializationHelper.WriteDepthMarker(wq, PropertyCount);
     }
 
     /// <summary>
@@ -41,11 +41,11 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     /// </summary>
     public void ReadModel(IValueReader r)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.ReadModel(r);
         }
-        SerializationHelper.akcy(r);
+        SerializationHelper.ReadDepthMarker(r);
     }
     public bool GetContourMode()
     {
@@ -120,16 +120,16 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             // side.
             float num9 = Math.Max(buildPlateOffsets.GetMax().dje_zTB2J43P4_ejd - buildPlateOffsets.Center().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMax().dje_z2TBKPFUF_ejd - buildPlateOffsets.Center().dje_z2TBKPFUF_ejd);
             Vector3 center = buildPlateOffsets.Center();
-            ret = GeometryUtil.MakeCircle(center.arvi(), num9, 32, splitLines: true);
+            ret = GeometryUtil.MakeCircle(center.Xy(), num9, 32, splitLines: true);
         }
         else if (setting.Type == BasePlateType.OutsideCircle)
         {
             // The radius is the length of the half-diagonal, so the circle encloses the box
             // corners.
             Vector3 halfSize = buildPlateOffsets.GetMax() - buildPlateOffsets.Center();
-            float radius = halfSize.arvi().aqzs();
+            float radius = halfSize.Xy().Length();
             Vector3 center = buildPlateOffsets.Center();
-            ret = GeometryUtil.MakeCircle(center.arvi(), radius, 32, splitLines: true);
+            ret = GeometryUtil.MakeCircle(center.Xy(), radius, 32, splitLines: true);
         }
         if (setting.ExtraOffset != 0f)
         {
@@ -307,7 +307,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         // Wrapping with the modulo closes the ring, so the last point pairs with
                         // the first and every edge of the inner outline is considered once.
                         int next = (i + 1) % pts2.Count;
-                        float segmentLength = (pts2[next] - pts2[i]).aqzs();
+                        float segmentLength = (pts2[next] - pts2[i]).Length();
                         Vector3 slotStart = new Vector3(pts2[i].dje_zTB2J43P4_ejd, pts2[i].dje_z2TBKPFUF_ejd, num2);
                         Vector3 slotEnd = new Vector3(pts2[next].dje_zTB2J43P4_ejd, pts2[next].dje_z2TBKPFUF_ejd, num2);
                         float tolerance = Math.Max(boundingBoxOfSelected.Size().dje_zTB2J43P4_ejd, boundingBoxOfSelected.Size().dje_z2TBKPFUF_ejd) / 1000f;
@@ -336,7 +336,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                             // The hit lies near one end of the current edge. Whichever end is
                             // closer decides whether it becomes the first or second corner, so the
                             // corners stay ordered the same way as slotStart and slotEnd.
-                            if ((hit - slotStart).arue() < (hit - slotEnd).arue())
+                            if ((hit - slotStart).Length() < (hit - slotEnd).Length())
                             {
                                 innerFirst = hit;
                                 // The alfu check keeps the first triangle from being matched
@@ -353,7 +353,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                             }
                             Triangle secondMatch = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.IsNear(innerSecond, tolerance) && tri.IsNear(innerFirst, tolerance));
                             hit = secondMatch.FindFarVertex(innerSecond, innerFirst, tolerance);
-                            if ((hit - innerSecond).arue() < (hit - innerFirst).arue())
+                            if ((hit - innerSecond).Length() < (hit - innerFirst).Length())
                             {
                                 wallFirst = hit;
                                 Triangle other = headBottomWithHolesLines.FirstOrDefault((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(innerFirst, tolerance) && tri.InstanceId != secondMatch.InstanceId);
@@ -367,7 +367,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                             }
                             Triangle thirdMatch = headBottomLines.FirstOrDefault((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(wallSecond, tolerance));
                             hit = thirdMatch.FindFarVertex(wallFirst, wallSecond, tolerance);
-                            if ((hit - wallFirst).arue() < (hit - wallSecond).arue())
+                            if ((hit - wallFirst).Length() < (hit - wallSecond).Length())
                             {
                                 outerFirst = hit;
                                 Triangle other = headBottomLines.FirstOrDefault((Triangle tri) => tri.IsNear(outerFirst, tolerance) && tri.IsNear(wallSecond, tolerance) && tri.InstanceId != thirdMatch.InstanceId);
@@ -393,7 +393,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         headBottomLines.RemoveAll((Triangle tri) => tri.IsNear(wallFirst, tolerance) && tri.IsNear(wallSecond, tolerance));
                         headBottomLines.RemoveAll((Triangle tri) => tri.IsNear(outerSecond, tolerance) && tri.IsNear(outerFirst, tolerance));
                         Vector3 vector = slotEnd - slotStart;
-                        Vector3 vector2 = vector.arui();
+                        Vector3 vector2 = vector.Normalized();
                         Vector3 position = (slotEnd + slotStart) / 2f;
                         // The opening is centred on the edge midpoint and spans
                         // drainageHoleLength. For example, an edge from (0,0) to (10,0) with
@@ -405,7 +405,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         Vector3 vector3 = (slotEnd + innerSecond) / 2f;
                         Vector3 vector4 = (slotStart + innerFirst) / 2f;
                         vector = vector4 - vector3;
-                        Vector3 vector5 = vector.arui();
+                        Vector3 vector5 = vector.Normalized();
                         Vector3 position2 = (vector4 + vector3) / 2f;
                         Vector3 wallHoleStart = position2 - vector5 * 0.5f * drainageHoleLength;
                         Vector3 wallHoleEnd = position2 + vector5 * 0.5f * drainageHoleLength;
@@ -416,7 +416,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         Vector3 vector25 = ratio * wallSecond + (1f - ratio) * outerSecond;
                         Vector3 vector26 = ratio * wallFirst + (1f - ratio) * outerFirst;
                         vector = vector25 - vector26;
-                        Vector3 vector27 = vector.arui();
+                        Vector3 vector27 = vector.Normalized();
                         Vector3 position3 = (vector26 + vector25) / 2f;
                         Vector3 innerHoleStart = position3 - vector27 * 0.5f * drainageHoleLength;
                         Vector3 innerHoleEnd = position3 + vector27 * 0.5f * drainageHoleLength;
@@ -424,7 +424,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         Vector3 vector28 = ratio2 * wallSecond + (1f - ratio2) * outerSecond;
                         Vector3 vector29 = ratio2 * wallFirst + (1f - ratio2) * outerFirst;
                         vector = vector29 - vector28;
-                        Vector3 vector30 = vector.arui();
+                        Vector3 vector30 = vector.Normalized();
                         Vector3 position4 = (vector29 + vector28) / 2f;
                         Vector3 outerHoleStart = position4 - vector30 * 0.5f * drainageHoleLength;
                         Vector3 outerHoleEnd = position4 + vector30 * 0.5f * drainageHoleLength;

@@ -76,12 +76,12 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
             Mesh mesh = selectedObject.qwm().FirstOrDefault();
             if (mesh != null)
             {
-                Vector3 size = selectedObject.apyz().abjb();
-                Vector3 center = selectedObject.apyz().abja();
+                Vector3 size = selectedObject.apyz().Size();
+                Vector3 center = selectedObject.apyz().Center();
                 PropertyBlock block = new PropertyBlock(selectedObject, new FAttachedObjectSettings());
                 // The grid is a cube whose edge is the size vector's arue() value, centred on the
                 // model's bounds, so the grid reaches across the model whichever way it is turned.
-                float halfSize = size.arue() / 2f;
+                float halfSize = size.Length() / 2f;
                 Vector3 halfExtent = new Vector3(halfSize);
                 LineGridBuilder grid = new LineGridBuilder(center - halfExtent, center + halfExtent, gridSpacing);
                 // The two turns of 45 and 35.264 degrees tilt the ray direction off the axes
@@ -171,7 +171,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     /// </summary>
     public void AddSupports(RenderContext model, Vector3 start, Vector3 end, Bendable target)
     {
-        Vector3 dir = (end - start).arui();
+        Vector3 dir = (end - start).Normalized();
         Ray ray = new Ray(start, dir);
         List<Entity> hits = model.apzf().CastRayInto(ray, model.qwm().First());
 
@@ -214,8 +214,8 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 {
                     if (GetComponentVolumes()[fl] < 0f)
                     {
-                        float dirResultL = Vector3.aruu(hits[0].HitMesh.GetWorldFaceNormal(hits[i].TriangleIndex), dir);
-                        float dirResultR = Vector3.aruu(hits[0].HitMesh.GetWorldFaceNormal(hits[l].TriangleIndex), dir);
+                        float dirResultL = Vector3.Dot(hits[0].HitMesh.GetWorldFaceNormal(hits[i].TriangleIndex), dir);
+                        float dirResultR = Vector3.Dot(hits[0].HitMesh.GetWorldFaceNormal(hits[l].TriangleIndex), dir);
                         // The sign test on the face normals against the ray direction needs hit i
                         // to face along the ray and hit i+1 to face against it.
                         if (dirResultL > 0f && dirResultR < 0f)

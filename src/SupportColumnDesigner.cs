@@ -119,7 +119,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		sketchTool.rfl(false);
 		placementTool = new PlacementTool(PlacementToolId, OnToolReady);
 		placementTool.rfl(false);
-		placementTool.ijd(ApplyStoredParams);
+		placementTool.AssignStartAction(ApplyStoredParams);
 		editTool = new EditTool(EditToolId, OnToolReady);
 		editTool.rfl(false);
 		__n78dd573e308160cefd5fb3a9();
@@ -361,7 +361,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		basePlateOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
 		basePlateOutlineOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
 		basePlateHeightInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		basePlateButton.AddClickedHandler(won);
+		basePlateButton.AddClickedHandler(OnBasePlateClicked);
 		unifyMeshButton.AddClickedHandler((sender, e) => UnifyMesh());
 	}
 
@@ -612,7 +612,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 								float maxDistance = float.MinValue;
 								foreach (ItemModel candidate in candidates.Where(m => m.GetLabel().Equals(label)))
 								{
-									float distance = (present.PointPosition - candidate.PointPosition).arue();
+									float distance = (present.PointPosition - candidate.PointPosition).Length();
 									if (distance > maxDistance)
 									{
 										farthest = candidate;
@@ -677,28 +677,28 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		if (model == null)
 		{
-			SetModel(e.zij);
+			SetModel(e.Model);
 		}
 		if (AppHost.ajpy().pdd.aabw.alvt() == 0)
 		{
-			SetModel(e.zij);
+			SetModel(e.Model);
 		}
-		if (AppHost.ajpy().pdd.aabw.alvt() > 0 && !ReferenceEquals(model, e.zij))
+		if (AppHost.ajpy().pdd.aabw.alvt() > 0 && !ReferenceEquals(model, e.Model))
 		{
-			SetModel(e.zij);
+			SetModel(e.Model);
 		}
 		if (AppSettings.IsSameTool(sketchTool))
 		{
-			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.Model, e.HitPoint, e.HitNormal, null, null, 0.5f)), false);
 		}
 		else if (AppSettings.IsSameTool((ModeBase)placementTool))
 		{
-			placementTool.ijk(model, e.zik);
-			placementTool.ijl(null, DetectPlaneNormal());
+			placementTool.SetModel(model, e.HitPoint);
+			placementTool.UpdatePlane(null, DetectPlaneNormal());
 		}
 		else if (AppSettings.IsSameTool(editTool))
 		{
-			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.zij, e.zik, e.zil, null, null, 0.5f)), false);
+			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.Model, e.HitPoint, e.HitNormal, null, null, 0.5f)), false);
 		}
 		__n78dd573e308160cefd5fb3a9();
 	}
@@ -731,8 +731,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			ItemModel first = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).First();
 			ItemModel last = ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(hasSelectionId).Last();
-			float firstDistance = (first.PointPosition - picked.PointPosition).arug();
-			float lastDistance = (last.PointPosition - picked.PointPosition).arug();
+			float firstDistance = (first.PointPosition - picked.PointPosition).LengthSquared();
+			float lastDistance = (last.PointPosition - picked.PointPosition).LengthSquared();
 			if (firstDistance < lastDistance)
 			{
 				batch.agyh(new ContextPublisher(first));
@@ -785,8 +785,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			__n78dd573e308160cefd5fb3a9();
 			return;
 		}
-		placementTool.ijk(model, null);
-		placementTool.ijl(null, DetectPlaneNormal());
+		placementTool.SetModel(model, null);
+		placementTool.UpdatePlane(null, DetectPlaneNormal());
 		AppSettings.SetTool(placementTool, false);
 	}
 
@@ -979,10 +979,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Vector3 end = nodes[next].Position;
 			Vector3 probeStart = nodes[i].Position + nodes[i].Normal * probeDepth;
 			Vector3 probeEnd = nodes[next].Position + nodes[next].Normal * probeDepth;
-			float segmentLength = (start - end).arue() / segments;
-			Vector3 step = segmentLength * (end - start).arui();
-			float probeSegmentLength = (probeStart - probeEnd).arue() / segments;
-			Vector3 probeStep = probeSegmentLength * (probeEnd - probeStart).arui();
+			float segmentLength = (start - end).Length() / segments;
+			Vector3 step = segmentLength * (end - start).Normalized();
+			float probeSegmentLength = (probeStart - probeEnd).Length() / segments;
+			Vector3 probeStep = probeSegmentLength * (probeEnd - probeStart).Normalized();
 			List<Entity> hits = new List<Entity>();
 			for (int j = 1; j < segments; j++)
 			{
@@ -1063,8 +1063,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			node.ProjectedPosition = plane.Value.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item2);
+			projected.dje_zTB2J43P4_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
+			projected.dje_z2TBKPFUF_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
 			node.PlanePoint = projected;
 			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
 		}
@@ -1107,8 +1107,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			int next = (i + 1) % outline.Count;
 			// The inward direction points from each outline point to the centroid, so the offsets
 			// assume a roughly convex rim around its center.
-			Vector3 inward = (center - outline[i].Position).arui();
-			Vector3 side = Vector3.aruw(outline[next].Position - outline[i].Position, inward).arui();
+			Vector3 inward = (center - outline[i].Position).Normalized();
+			Vector3 side = Vector3.Cross(outline[next].Position - outline[i].Position, inward).Normalized();
 			innerA.Add(outline[i].Position - inward * innerOffset + side * 0.5f * rimWidth);
 			innerB.Add(outline[i].Position - inward * innerOffset - side * 0.5f * rimWidth);
 			outerA.Add(outline[i].Position + inward * outerOffset + side * 0.5f * rimWidth);
@@ -1648,7 +1648,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(m => m.GetLabel() == null).ToList();
 		}
-		Vector2 center = this.model.apyz().Center().arvi();
+		Vector2 center = this.model.apyz().Center().Xy();
 		float z = this.model.apyz().GetMax().Height * 0.9F;
 		float half = size / 2.0F;
 		List<ItemModel> list = new List<ItemModel>();
@@ -1676,20 +1676,20 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return list;
 		}
-		Vector3 normal = plane.Value.GetNormal().arui();
+		Vector3 normal = plane.Value.GetNormal().Normalized();
 		// The normal is turned to point downward, so the offset and the square always go toward
 		// the plate side.
 		if (normal.Height > 0f)
 		{
 			normal *= -1f;
 		}
-		Vector3 anchor = new Vector3(bounds.Center().arvi(), bounds.GetMax().Height) + 20f * normal;
-		center = anchor.arvi();
+		Vector3 anchor = new Vector3(bounds.Center().Xy(), bounds.GetMax().Height) + 20f * normal;
+		center = anchor.Xy();
 		Vector2 across = new Vector2(-normal.dje_z2TBKPFUF_ejd, normal.dje_zTB2J43P4_ejd);
-		Vector2 corner1 = center + across * half + normal.arvi() * size;
+		Vector2 corner1 = center + across * half + normal.Xy() * size;
 		Vector2 corner2 = center + across * half;
 		Vector2 corner3 = center - across * half;
-		Vector2 corner4 = center - across * half + normal.arvi() * size;
+		Vector2 corner4 = center - across * half + normal.Xy() * size;
 		list = new List<ItemModel>();
 		list.Add(new ItemModel(this.model, new Vector3(corner1, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
 		list.Add(new ItemModel(this.model, new Vector3(corner2, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
@@ -1737,7 +1737,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		center /= (float)nodes.Count;
 		Vector3 averageNormal = normalSum / (float)nodes.Count;
-		Vector3 normal = averageNormal.arui();
+		Vector3 normal = averageNormal.Normalized();
 		float rise = center.Height / 3f;
 		Ray ray = new Ray(center, normal);
 		AxiralleToor ground = new AxiralleToor(Vector3.dje_zB2SFQDCZ_ejd, Vector3.Zero2);
@@ -1746,16 +1746,16 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// columns stand under the body.
 		float distance = ground.IntersectRayLine(ray);
 		Vector3 landing = ray.StepFrom(distance / 5f);
-		Vector3 foot = new Vector3(landing.arvi(), 0f);
+		Vector3 foot = new Vector3(landing.Xy(), 0f);
 		if (center.Height > 50f)
 		{
 			Vector3 modelCenter = model.apyz().Center();
-			foot = new Vector3(modelCenter.arvi(), 0f);
+			foot = new Vector3(modelCenter.Xy(), 0f);
 		}
 		Vector3 p0 = startOffset + center + (tipTopOffsetInput.Ratio() - 0.01f) * normal;
 		Vector3 p1 = secondOffset + p0 + normal * rise;
-		Vector3 p2 = thirdOffset + new Vector3(foot.arvi(), rise);
-		Vector3 p3 = endOffset + new Vector3(foot.arvi() + endShift, 0f);
+		Vector3 p2 = thirdOffset + new Vector3(foot.Xy(), rise);
+		Vector3 p3 = endOffset + new Vector3(foot.Xy() + endShift, 0f);
 		List<SupportPart> parts = GetMarkerParts();
 		float reach = 10f;
 		if (parts.Count == 2)
@@ -1804,7 +1804,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			{
 				p1 = secondOffset + upperCenter + upperNormal * reach;
 				p2 = thirdOffset + lowerCenter + lowerNormal * reach * 1.5F;
-				p3 = endOffset + new Vector3(p2.arvi() + endShift, 0f);
+				p3 = endOffset + new Vector3(p2.Xy() + endShift, 0f);
 			}
 		}
 		this.columnCurve = new BezierCurve(p0, p1, p2, p3);
@@ -1920,8 +1920,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			node.ProjectedPosition = plane.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.aruu(node.ProjectedPosition - center, axes.Item2);
+			projected.dje_zTB2J43P4_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
+			projected.dje_z2TBKPFUF_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
 			node.PlanePoint = projected;
 			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
 		}
@@ -1955,9 +1955,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			foreach (Vector2 point in nodes.Select(n => n.PlanePoint))
 			{
 				Vector2 offset = point - circleCenter;
-				if (offset.aqzs() > radius)
+				if (offset.Length() > radius)
 				{
-					radius = offset.aqzs();
+					radius = offset.Length();
 				}
 			}
 			// The circle has only 10 segments, so the column meshes stay small.
@@ -2060,7 +2060,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			for (int i = 0; i < rings[0].Count; i++)
 			{
 				int next = (i + 1) % rings[0].Count;
-				float length = (rings[0][i] - rings[0][next]).arue();
+				float length = (rings[0][i] - rings[0][next]).Length();
 				if (length > longestEdge)
 				{
 					longestEdge = length;
@@ -2071,7 +2071,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			int edgeEnd = (bridgeEdge + 1) % rings[0].Count;
 			for (int j = 0; j < rings[1].Count; j++)
 			{
-				float distance = (rings[0][edgeEnd] - rings[1][j]).arue();
+				float distance = (rings[0][edgeEnd] - rings[1][j]).Length();
 				if (distance < nearest)
 				{
 					nearest = distance;
@@ -2252,7 +2252,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		float margin = 0.1f;
 		Vector3 span = innerA - innerB;
-		float available = span.arue() - 2f * margin;
+		float available = span.Length() - 2f * margin;
 		float clearance = outerC.Height - margin;
 		float radius = Math.Min(maxWidth, Math.Min(available, clearance)) / 2f;
 		// The arch height is scaled by 1/radius because the arch points are multiplied by radius
@@ -2260,8 +2260,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		float archHeight = Math.Min(clearance, 10f) / radius;
 		Vector3 outerMid = (outerA + outerB) / 2f;
 		Vector3 innerMid = (innerA + innerB) / 2f;
-		Vector3 outerDir = (outerB - outerA).arui();
-		Vector3 innerDir = (innerB - innerA).arui();
+		Vector3 outerDir = (outerB - outerA).Normalized();
+		Vector3 innerDir = (innerB - innerA).Normalized();
 		Vector3 outerLeft = outerMid - outerDir * radius;
 		Vector3 outerRight = outerMid + outerDir * radius;
 		Vector3 innerLeft = innerMid - innerDir * radius;
@@ -2325,9 +2325,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			Mesh mesh = part.GetChildren().First();
 			BoundingBox bounds = mesh.ComputeBoundingBox(null);
 			Vector3 center = bounds.Center();
-			Vector3 upper = new Vector3(center.arvi(), bounds.GetMax().Height - 5f);
+			Vector3 upper = new Vector3(center.Xy(), bounds.GetMax().Height - 5f);
 			center = bounds.Center();
-			Vector3 lower = new Vector3(center.arvi(), bounds.GetMin().Height + 5f);
+			Vector3 lower = new Vector3(center.Xy(), bounds.GetMin().Height + 5f);
 			List<Vector3> probes = new List<Vector3>();
 			probes.Add(upper);
 			probes.Add(lower);
@@ -2375,7 +2375,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			Vector3 curvePoint = curve.PointAt(t);
 			Vector3 offset = point - curvePoint;
-			if (Math.Acos((double)(offset.arvi().aqzs() / offset.arue())) * MathUtil.Rad2Deg > angle && offset.Height > 0f)
+			if (Math.Acos((double)(offset.Xy().Length() / offset.Length())) * MathUtil.Rad2Deg > angle && offset.Height > 0f)
 			{
 				return new Vector4(curvePoint, t);
 			}
@@ -2412,9 +2412,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				Vector3 lowerBase = lowerAnchor.argb();
 				// Both ends are pushed outward from their curve anchors by the offset, so the
 				// brace reaches into the part.
-				upper = upper + (upper - upperBase).arui() * inset;
-				lower = lower + (lower - lowerBase).arui() * inset;
-				Vector3 side = Vector3.aruw(upperBase - lower, upper - lower).arui();
+				upper = upper + (upper - upperBase).Normalized() * inset;
+				lower = lower + (lower - lowerBase).Normalized() * inset;
+				Vector3 side = Vector3.Cross(upperBase - lower, upper - lower).Normalized();
 				Vector3 halfWidth = width * 0.5f * side;
 				Vector3 halfDepth = depth * 0.5f * side;
 				list.Add(new Triangle(upper + halfWidth, lower + halfWidth, upperBase + halfDepth));
@@ -2467,7 +2467,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				Vector3 vertex = vertices[i];
 				if (vertex.Height < 0.1f)
 				{
-					footprint.Add(vertex.arvi());
+					footprint.Add(vertex.Xy());
 				}
 			}
 		}
@@ -2478,7 +2478,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		return GeometryUtil.ComputeMiterOffsets(PointSetUtil.ConvexHull(footprint), offset);
 	}
 
-	private void won(object a, EventArgs d)
+	private void OnBasePlateClicked(object a, EventArgs d)
 	{
 		CreateBasePlate();
 	}

@@ -15,7 +15,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// </summary>
     public void LoadModel(IValueSetter writer)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.LoadModel(writer);
         }
@@ -28,7 +28,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// </summary>
     public void ReadModel(IValueReader reader)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.ReadModel(reader);
         }
@@ -97,7 +97,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
             float closestDistance = float.MaxValue;
             foreach (Vector2 candidate in points)
             {
-                float distance = (candidate - start).aqzs();
+                float distance = (candidate - start).Length();
                 if (distance < closestDistance)
                 {
                     end = candidate;
@@ -110,7 +110,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
             // With base height 0 and Height 4, bottom is 0, middle is 2 and top is 4.
             float middle = GetModel().GetBaseHeight() + settings.Height / 2f;
             float top = GetModel().GetBaseHeight() + settings.Height;
-            Vector2 direction = (end - start).aqzy();
+            Vector2 direction = (end - start).Normalized();
             // Left and right are perpendicular to the bar and each half of Width, so the bar is
             // Width wide. Forward extends each end by half of Width.
             Vector2 left = new Vector2(-direction.dje_z2TBKPFUF_ejd, direction.dje_zTB2J43P4_ejd) * 0.5f * settings.Width;

@@ -857,7 +857,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         // last kept point exceeds 1.1 × crease density; density 2 splits above
                         // 2.2. Only runs with more than two points become cross objects. Points
                         // keep the group's node order.
-                        if ((positions.Last() - node.Position).asyg() > 1.1f * GetCreaseDensity()) {
+                        if ((positions.Last() - node.Position).Length() > 1.1f * GetCreaseDensity()) {
                             if (positions.Count > 2) {
                                 SupportCrossObject cross = new SupportCrossObject(GetCurrentObject(), positions, directions, surfaceBased, settings);
                                 GetResultGroup().AddChild(new ObjectTracker(GetCurrentObject(), cross));
@@ -928,7 +928,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         for (int r = minRow; r < maxRow; r++) {
                             foreach (Node other in cells[r * columns + c].segments) {
                                 if (!ReferenceEquals(other, node)) {
-                                    if ((other.Position.aszf() - node.Position.aszf()).asob() < maxDistanceSquared) {
+                                    if ((other.Position.Xy() - node.Position.Xy()).LengthSquared() < maxDistanceSquared) {
                                         node.ChildNodes.Add(other);
                                     }
                                 }
@@ -1091,7 +1091,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     private bool IsBelowSurface(Node node) {
         Vector33 direction = node.ResolvedPosition - node.Position;
-        Vector33 normal = direction.asyi();
+        Vector33 normal = direction.Normalized();
         // The probe sits a quarter voxel from Position, along asyi() of the direction to
         // ResolvedPosition; voxel 0.8 gives 0.2. A negative SDF sample flags the node invalid.
         Vector33 probe = node.Position + GetSdfGrid().VoxelSize / 4f * normal;
@@ -1134,7 +1134,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 if (ReferenceEquals(other, anchor)) {
                     continue;
                 }
-                distance = (other.Position - anchor.Position).asyh();
+                distance = (other.Position - anchor.Position).LengthSquared();
                 if (distance > radiusSquared) {
                     continue;
                 }

@@ -24,13 +24,13 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
     /// applied. PropertyCount is 0, so this type adds no properties of its own.
     /// </summary>
     public void LoadModel(IValueSetter setter) {
-        if (!SerializationHelper.akct) {
+        if (!SerializationHelper.IsSymmetryCheck) {
             base.LoadModel(setter);
         }
         SerializationHelper.ApplyDepth(setter, PropertyCount);
     }
     public void ReadModel(IValueReader reader) {
-        if (!SerializationHelper.akct) {
+        if (!SerializationHelper.IsSymmetryCheck) {
             base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
@@ -68,12 +68,12 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
         if (footPoints.Count > 1) {
             for (int i = 0; i < footPoints.Count; i++) {
                 if (i < footPoints.Count - 1) {
-                    var d1 = (footPoints[i] - footPoints[i + 1]).arue();
+                    var d1 = (footPoints[i] - footPoints[i + 1]).Length();
                     if (d1 > up1)
                         up1 = d1;
                 }
                 else {
-                    var d2 = (footPoints[i] - footPoints[0]).arue();
+                    var d2 = (footPoints[i] - footPoints[0]).Length();
                     if (d2 > up1)
                         up1 = d2;
                 }
@@ -123,12 +123,12 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
         if (joints.Count > 1) {
             for (int i = 0; i < joints.Count; i++) {
                 if (i < joints.Count - 1) {
-                    var d1 = (joints[i] - joints[i + 1]).arue();
+                    var d1 = (joints[i] - joints[i + 1]).Length();
                     if (d1 > maxLenght)
                         maxLenght = d1;
                 }
                 else {
-                    var d2 = (joints[i] - joints[0]).arue();
+                    var d2 = (joints[i] - joints[0]).Length();
                     if (d2 > maxLenght)
                         maxLenght = d2;
                 }

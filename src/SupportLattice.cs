@@ -110,7 +110,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
             base.Serialize(writer);
         SerializationHelper.ApplyDepth(writer, PropertyCount);
         PrepareBeforeSave();
@@ -131,7 +131,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
             base.Deserialize(reader);
         SerializationHelper.LoadDepth(reader);
 
@@ -348,7 +348,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             foreach (StructuralMember aNode in clonedNodes.Where(aNode => aNode.Orientation == AxisMode.Tip))
             {
                 Vector33 aOffset = GetOwner().GetAllMeshes().First().FindClosestPoint(aNode.Position) - aNode.Position;
-                if (aOffset.asyg() > 0.0001f)
+                if (aOffset.Length() > 0.0001f)
                 {
                     aNode.Translate(ref aOffset);
                 }
@@ -727,8 +727,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             Vector33 aEdge1 = aP1 - aP0;
             Vector33 aEdge2 = aP2 - aP0;
             Vector33 aNormal;
-            Vector33.asyu(ref aEdge1, ref aEdge2, out aNormal);
-            aNormal.asyj();
+            Vector33.CrossOf(ref aEdge1, ref aEdge2, out aNormal);
+            aNormal.MakeUnitLength();
             LightRay aPlane = new LightRay(aNormal, aP0);
             float aTime = aPlane.RayHitTime(ray);
             // Hits behind the ray start (negative time) are dropped.
@@ -794,10 +794,10 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         aIndex = 0;
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation == AxisMode.Base))
         {
-            aBaseBottoms[aIndex].SetXy(aNode.Position.aszf());
+            aBaseBottoms[aIndex].SetXy(aNode.Position.Xy());
             aBaseBottoms[aIndex].dje_zQ2HGKRSG_ejd = 0f;
             aBaseBottoms[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.BottomRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
-            aBaseTops[aIndex].SetXy(aNode.Position.aszf());
+            aBaseTops[aIndex].SetXy(aNode.Position.Xy());
             aBaseTops[aIndex].dje_zQ2HGKRSG_ejd = aNode.Position.dje_zQ2HGKRSG_ejd * 2f;
             aBaseTops[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.TopRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aIndex++;
@@ -909,7 +909,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             if (aNode.Connections.Count > 0)
             {
                 Vector33 aOther = aNode.Connections.First().GetOtherNode(aNode).Position;
-                aPoints[aIndex * 2 + 1] = aNode.Position + (aOther - aNode.Position).asyi() * aLength;
+                aPoints[aIndex * 2 + 1] = aNode.Position + (aOther - aNode.Position).Normalized() * aLength;
             }
             aIndex++;
         }
@@ -1010,7 +1010,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                     {
                         if (!aAdjacent.GetIsAttached())
                         {
-                            LabelLayout.PlaceLabelPair(aBeam, new List<NodeLine> { aAdjacent }, AppStartup.GetMainWindow().lza.ghe, null, null, null, null, null, null, null);
+                            LabelLayout.PlaceLabelPair(aBeam, new List<NodeLine> { aAdjacent }, AppStartup.GetMainWindow().SceneView.supportItemsC, null, null, null, null, null, null, null);
                             needsRefresh = true;
                         }
                     }
@@ -1547,7 +1547,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 }
                 // Kind precedence: vertical when the ends are less than 0.01 apart in aszf, then
                 // tip overrides that, then tip-to-tip joints override both.
-                if ((aStart.Position.aszf() - aEnd.Position.aszf()).asoa() < 0.01)
+                if ((aStart.Position.Xy() - aEnd.Position.Xy()).Length() < 0.01)
                 {
                     aBeam.EndKind = BeamKind.Vertical;
                 }

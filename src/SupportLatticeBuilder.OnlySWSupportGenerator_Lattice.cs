@@ -35,7 +35,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
     {
         // Base state is written only when SerializationHelper.akct is false, but ApplyDepth runs
         // in both cases.
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.LoadModel(cw);
         }
@@ -46,7 +46,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
     {
         // Same pattern as LoadModel: the base read is skipped when akct is set, and CaptureDepth
         // always runs.
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.ReadModel(cr);
         }
@@ -68,8 +68,8 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
     {
         ResetCollections();
         var settings = (FSupportLatticeSettings)GetSettings();
-        var start = GetModel().GetPrimaryBox().abiy();
-        var end = GetModel().GetPrimaryBox().abiw();
+        var start = GetModel().GetPrimaryBox().GetMin();
+        var end = GetModel().GetPrimaryBox().GetMax();
         var onz = GetModel().GetBaseHeight();
 
         // The cell grid is one step wider than the model box on each side. PageCount holds the

@@ -28,20 +28,20 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     public new void LoadModel( IValueSetter setter )
     {
 
-        if( !SerializationHelper.akct )
+        if( !SerializationHelper.IsSymmetryCheck )
         {
             base.LoadModel( setter );
         }
-        SerializationHelper.akcz( setter, PropertyCount );
+        SerializationHelper.WriteDepthMarker( setter, PropertyCount );
     }
     public new void ReadModel( IValueReader reader )
     {
 
-        if( !SerializationHelper.akct )
+        if( !SerializationHelper.IsSymmetryCheck )
         {
             base.ReadModel( reader );
         }
-        SerializationHelper.akcy( reader );
+        SerializationHelper.ReadDepthMarker( reader );
     }
 
     public SupportLatticeSplitter CloneSupport(  )
@@ -331,8 +331,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                         BeamNode upperNode = joint.GetConnections(  )[0].GetOppositePoint( joint );
                         BeamNode lowerNode = joint.GetConnections(  )[1].GetOppositePoint( joint );
-                        Vector2 upperPosition = upperNode.GetPosition(  ).arvi(  );
-                        if( ( upperPosition - lowerNode.GetPosition(  ).arvi(  ) ).aqzs(  ) >= 0.001f )
+                        Vector2 upperPosition = upperNode.GetPosition(  ).Xy(  );
+                        if( ( upperPosition - lowerNode.GetPosition(  ).Xy(  ) ).Length(  ) >= 0.001f )
                         {
                             continue;
                         }
@@ -397,7 +397,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 {
                     continue;
                 }
-                if( ( neighbour.zwm - pillar.zwm ).aruh(  ) >= mergeDistanceSquared )
+                if( ( neighbour.zwm - pillar.zwm ).Length(  ) >= mergeDistanceSquared )
                 {
                     continue;
                 }
@@ -525,7 +525,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         foreach( BeamNode node in nodes )
         {
             Vector3 offset = node.GetPosition(  ) - filter.TargetPoint;
-            float distance = offset.arue(  );
+            float distance = offset.Length(  );
             if( distance < closestDistance )
             {
                 closestNode = node;
@@ -824,15 +824,15 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 continue;
             }
 
-            offset = other.zwm.arvi(  ) - pillar.zwm.arvi(  );
-            distanceSquared = offset.aqzu(  );
+            offset = other.zwm.Xy(  ) - pillar.zwm.Xy(  );
+            distanceSquared = offset.LengthSquared(  );
             if( distanceSquared >= searchRangeSquared )
             {
                 continue;
             }
 
             bandPoint = new Vector3(other.zwm.dje_zTB2J43P4_ejd, other.zwm.dje_z2TBKPFUF_ejd,
-                pillar.zwn.Height - offset.aqzs(  ));
+                pillar.zwn.Height - offset.Length(  ));
             float upperLimit = other.zwm.Height + settings.Density;
             float lowerLimit = other.zwo.Height + ( settings.Diameter * settings.DiameterScaleFactor );
             if( bandPoint.Height >= upperLimit )
@@ -923,7 +923,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 foreach( IIdentifiedItem other in pillars.Where( context.IsOtherNode ) )
                 {
-                    float distance = ( other.zwm.arvi(  ) - context.CurrentNode.zwm.arvi(  ) ).aqzs(  );
+                    float distance = ( other.zwm.Xy(  ) - context.CurrentNode.zwm.Xy(  ) ).Length(  );
                     if( distance >= maximumDistance || distance <= ( 1.5f * settings.Diameter * settings.DiameterScaleFactor) )
                     {
                         continue;
@@ -973,15 +973,15 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     continue;
                 }
                 List<BraceCandidate> chosen = new List<BraceCandidate>();
-                BraceCandidate best = candidates.OrderByDescending( c => c.ajsz ).First(  );
+                BraceCandidate best = candidates.OrderByDescending( c => c.Score ).First(  );
                 chosen.Add( best );
 
                 if ( candidates.Count > 1 )
                 {
                     List<BraceCandidate> freeCandidates = new List<BraceCandidate>();
-                    foreach( BraceCandidate candidate in candidates.OrderByDescending( c => c.ajsz ).Skip( 1 ) )
+                    foreach( BraceCandidate candidate in candidates.OrderByDescending( c => c.Score ).Skip( 1 ) )
                     {
-                        if( candidate.ajta.zwk.Count( context.TouchesCurrentNode ) != 0 )
+                        if( candidate.Pillar.zwk.Count( context.TouchesCurrentNode ) != 0 )
                         {
                             continue;
                         }
@@ -997,8 +997,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 foreach( BraceCandidate selected in chosen )
                 {
-                    Vector3 targetTop = selected.ajta.zwm;
-                    Vector3 targetBottom = selected.ajta.zxn(settings);
+                    Vector3 targetTop = selected.Pillar.zwm;
+                    Vector3 targetBottom = selected.Pillar.zxn(settings);
 
                     Vector3 startPoint = rangeTop;
                     Vector3 endPoint = targetTop;
@@ -1008,11 +1008,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     {
                         if( braceStep % 2 == 0 )
                         {
-                            endPoint.Height = startPoint.Height - selected.ajtb;
+                            endPoint.Height = startPoint.Height - selected.Distance;
                         }
                         else
                         {
-                            startPoint.Height = endPoint.Height - selected.ajtb;
+                            startPoint.Height = endPoint.Height - selected.Distance;
                         }
                         if( endPoint.Height < targetBottom.Height ||
                             startPoint.Height < rangeBottom.Height )
@@ -1028,7 +1028,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         // than this to an existing brace at both ends, or lower than this above
                         // zero, are skipped.
                         float ownDiameter = InterpolateDiameter( context.CurrentNode, startPoint.Height, settings )*4;
-                        float otherDiameter = InterpolateDiameter( selected.ajta, endPoint.Height, settings )*4;
+                        float otherDiameter = InterpolateDiameter( selected.Pillar, endPoint.Height, settings )*4;
                         float clearance = Math.Max( ownDiameter, otherDiameter );
                         if ( IsWithinRange( endPoint, targetBottom, targetTop) && IsWithinRange( startPoint, rangeBottom, rangeTop ) )
                         {
@@ -1046,7 +1046,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                     blocked = true;
                                 }
                             }
-                            foreach( BraceLink existing in selected.ajta.zwk )
+                            foreach( BraceLink existing in selected.Pillar.zwk )
                             {
                                 if( Math.Abs( existing.SourceLink(  ).Height - endPoint.Height ) < clearance && 
                                     Math.Abs( existing.TargetLink(  ).Height - startPoint.Height ) < clearance )
@@ -1076,8 +1076,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                 blocked = true;
                             }
 
-                            if( selected.ajta.zvy 
-                            && Math.Abs( endPoint.Height - selected.ajta.zwn.Height ) < settings.Diameter 
+                            if( selected.Pillar.zvy 
+                            && Math.Abs( endPoint.Height - selected.Pillar.zwn.Height ) < settings.Diameter 
                             && endPoint.Height > startPoint.Height )
                             {
                                 blocked = true;
@@ -1085,7 +1085,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                             if( blocked == false )
                             {
-                                BraceLink brace = new BraceLink( context.CurrentNode, selected.ajta, startPoint, endPoint );
+                                BraceLink brace = new BraceLink( context.CurrentNode, selected.Pillar, startPoint, endPoint );
                                 context.CurrentNode.zwk.Add( brace );
                             }
                         }
@@ -1266,7 +1266,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 bool blocked = false;
                 foreach( BeamNode neighbour in secondNeighbours )
                 {
-                    float horizontalDistance = ( neighbour.GetPosition(  ).arvi(  ) - secondCandidate.arvi(  ) ).aqzs(  );
+                    float horizontalDistance = ( neighbour.GetPosition(  ).Xy(  ) - secondCandidate.Xy(  ) ).Length(  );
                     float verticalDistance = Math.Abs( neighbour.GetPosition(  ).Height - secondCandidate.Height );
                     // A candidate is rejected when some neighbour would sit at an angle flatter
                     // than half of maximumAngle from horizontal. Neighbours exactly level or
@@ -1294,7 +1294,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         blocked = false;
                         foreach( BeamNode firstNeighbour in firstNeighbours )
                         {
-                            float horizontal = ( firstNeighbour.GetPosition(  ).arvi(  ) - firstCandidate.arvi(  ) ).aqzs(  );
+                            float horizontal = ( firstNeighbour.GetPosition(  ).Xy(  ) - firstCandidate.Xy(  ) ).Length(  );
                             float vertical = Math.Abs( firstNeighbour.GetPosition(  ).Height - firstCandidate.Height );
                             if( !( horizontal > 0 ) || !( vertical > 0 ) ||
                                 !( (float)Math.Atan( vertical / horizontal ) * MathUtil.Rad2Deg < ( maximumAngle * .5f ) ) )

@@ -7,11 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public sealed partial class SupportObjectSet
 {
-   public List<Node> afvc() => GetObjects();
 
    public List<Node> GetNodes() => GetObjects();
-
-   public List<ModelItem> afvi() => GetOperations();
-
-   public SupportSurface afvm() => GetSupportSettings();
 }

@@ -65,7 +65,7 @@ internal sealed class SupportPlacer : BackgroundTask
             var stls = _stls.Where(a => a.GetKind() == (ItemKind3)StlKind.Model && a.IsEnable && (float)Math.Round(GetLayerHeight(a), 3) == height).ToList();
             foreach (var o in stls)
             {
-                nodes.Add(new Placement(o.GetBounds().GetMin().arvi(), o.GetBounds().GetMax().arvi(), o.Id));
+                nodes.Add(new Placement(o.GetBounds().GetMin().Xy(), o.GetBounds().GetMax().Xy(), o.Id));
             }
 
             // When no linked copies were passed in, the list is filled on the first group and then
@@ -77,7 +77,7 @@ internal sealed class SupportPlacer : BackgroundTask
 
             foreach (var o in _linkedCopies)
             {
-                nodes.Add(new Placement(o.GetBounds(true).GetMin().arvi(), o.GetBounds(true).GetMax().arvi(), o.Id));
+                nodes.Add(new Placement(o.GetBounds(true).GetMin().Xy(), o.GetBounds(true).GetMax().Xy(), o.Id));
             }
 
             // Largest footprints go first, so they claim space before smaller parts fill the gaps.

@@ -27,7 +27,7 @@ internal sealed class SupportProfileDialog : PanelBase
 
     private void CreateDialog()
     {
-        anfg(true);
+        BuildButtons(true);
         LanguageControl.SetPriority(500);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { CustomSupport.RootPanel });
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { PreviewControl });

@@ -6,7 +6,7 @@ internal sealed partial class SupportProfilePanel
     /// </summary>
     private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
 
         titleFrame.SetValues(new float[] { 100f });
         titleFrame.ApplyValues(new object[] { presetCombo });

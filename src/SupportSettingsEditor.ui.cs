@@ -22,7 +22,7 @@ internal sealed partial class SupportSettingsEditor
         filesGrid = AppStartup.notifier.CreateFrame();
         settingsList = AppStartup.notifier.CreateList<FAttachedObjectSettings>(30);
         editButton = AppStartup.notifier.CreateButton((sender, e) => EditSelected(), LocalizedStrings.LocalizedText176());
-        anfg(true);
+        BuildButtons(true);
         Initialize();
         model.ApplyProfile(profile);
         RefreshSettingsList();

@@ -60,7 +60,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     {
         // Base state is written only when SerializationHelper.amyd is false. ReadState applies the
         // same test, so both sides read and write the same fields.
-        if (!SerializationHelper.amyd) base.Serialize(asw);
+        if (!SerializationHelper.CheckingSymmetry) base.Serialize(asw);
         SerializationHelper.ApplyDepth(asw, PropertyCount);
         // The write order must match ReadState: triangle indices first, then the flag.
         asw.Write(GetElementIds());
@@ -72,7 +72,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     /// </summary>
     public new void Deserialize(IValueReader fr)
     {
-        if (!SerializationHelper.amyd) base.Deserialize(fr);
+        if (!SerializationHelper.CheckingSymmetry) base.Deserialize(fr);
         SerializationHelper.LoadDepth(fr);
         SetElementIds(fr.ReadInts());
         // When the loaded depth is 0, no flag follows the indices, and isFlipped keeps its current
@@ -205,7 +205,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
             skColor = SceneState.GetSettings().SelectionColor;
         }
 
-        if (ContainsFlag(AppStartup.GetMainWindow().lza.ggp))
+        if (ContainsFlag(AppStartup.GetMainWindow().SceneView.HoveredId))
         {
             skColor = DrawingHelpers.OffsetChannels(skColor, 30);
         }

@@ -69,7 +69,7 @@ class SupportTool : ModeBase
     {
         // Clicks are ignored when Vector3.aruu of these two vectors is positive. UpdateHits
         // applies the same test to each hit.
-        if (Vector3.aruu(e.SecondarySettings, e.Template.abbi) > 0f) { return; }
+        if (Vector3.Dot(e.SecondarySettings, e.Template.abbi) > 0f) { return; }
 
         UpdateHits(true, e.zip, e.Count, e.Total);
     }
@@ -122,7 +122,7 @@ class SupportTool : ModeBase
                 if (part != null)
                 {
                     var point = part.FindHandleById(ri, true);
-                    if (point != null && !(Vector3.aruu(point.GetCenter(), cameraRay.abbi) > 0f))
+                    if (point != null && !(Vector3.Dot(point.GetCenter(), cameraRay.abbi) > 0f))
                     {
                         newHit.Add(point);
                     }

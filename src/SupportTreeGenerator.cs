@@ -12,7 +12,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
     {
         // Serialize and ReadProperties test the same flag, so they must skip the same base data to
         // stay in step.
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Serialize(writer);
         }
@@ -22,7 +22,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
 
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd)
+        if (!SerializationHelper.CheckingSymmetry)
         {
             base.Deserialize(reader);
         }

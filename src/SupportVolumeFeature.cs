@@ -43,24 +43,24 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     {
         // Base data is written only when the helper flag is off; the read side checks the same
         // flag so both stay in step.
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.LoadModel(writer);
         }
 
-        SerializationHelper.akcz(writer, PropertyCount);
+        SerializationHelper.WriteDepthMarker(writer, PropertyCount);
         // Write order must match the read order in the method below.
         writer.Assign(GetLayerThickness());
     }
 
     public void ReadModel(IValueReader reader)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
         {
             base.ReadModel(reader);
         }
 
-        SerializationHelper.akcy(reader);
+        SerializationHelper.ReadDepthMarker(reader);
         SetLayerThickness(reader.__naba042aa4640b5ce46f74d5f());
     }
 

@@ -6,7 +6,7 @@ internal sealed class PropertyVectorConverter : PropertyEditorBase
 {
     public override bool SetValueFromText(object target, System.Reflection.PropertyInfo property, string text)
     {
-        if (!Vector33.atab(text, out Vector33 output))
+        if (!Vector33.TryParseVector(text, out Vector33 output))
         {
             // When parsing fails, the property is left unchanged and false is returned, so the
             // caller can keep the old value.
@@ -428,7 +428,7 @@ internal struct LightRay
         SetOrigin(origin);
         // Computed once from the constructor arguments. Later SetOrigin or SetDirection calls do
         // not update it.
-        SetSquaredLength(Vector33.asyt(origin, direction));
+        SetSquaredLength(Vector33.Dot(origin, direction));
         SetIsFlipped(false);
         SetIsActive(false);
         Color = SkiaSharp.SKColors.HotPink;
@@ -519,19 +519,19 @@ internal struct LightRay
 
     public float DistanceTo(Vector33 point)
     {
-        float distance = Vector33.asyt(Vector33.asyk(point, Origin()), Direction());
+        float distance = Vector33.Dot(Vector33.Difference(point, Origin()), Direction());
         return distance;
     }
 
     public Vector33 ProjectPoint(Vector33 point)
     {
-        float distance = Vector33.asyt(Vector33.asyk(point, Origin()), Direction());
+        float distance = Vector33.Dot(Vector33.Difference(point, Origin()), Direction());
         return point + Direction() * distance;
     }
 
     public float SignedDistance(Vector33 point)
     {
-        float along = Vector33.asyt(point, Direction());
+        float along = Vector33.Dot(point, Direction());
         return along - SquaredLength();
     }
 
@@ -549,8 +549,8 @@ internal struct LightRay
             projected = ProjectPoint(point);
             Vector2 sample;
             sample = default;
-            sample.dje_z4YYDLJFR_ejd = Vector33.asyt(projected - Origin(), axes.Item1);
-            sample.dje_zSSQQKY5C_ejd = Vector33.asyt(projected - Origin(), axes.Item2);
+            sample.dje_z4YYDLJFR_ejd = Vector33.Dot(projected - Origin(), axes.Item1);
+            sample.dje_zSSQQKY5C_ejd = Vector33.Dot(projected - Origin(), axes.Item2);
             result.Add(sample);
         }
 
@@ -568,8 +568,8 @@ internal struct LightRay
     public float IntersectTime(InverseRay ray)
     {
         float miss = -1f;
-        float facing = Vector33.asyt(ray.Direction, Direction());
-        float start = Vector33.asyt(ray.Origin, Direction());
+        float facing = Vector33.Dot(ray.Direction, Direction());
+        float start = Vector33.Dot(ray.Origin, Direction());
         // Only a negative facing value counts as a hit. Zero is rejected here too, which avoids
         // dividing by zero below.
         if (facing >= 0f)
@@ -588,14 +588,14 @@ internal struct LightRay
 
     public float SegmentHitTime(Vector33 start, Vector33 end)
     {
-        float along = Vector33.asyt(end - start, Direction());
+        float along = Vector33.Dot(end - start, Direction());
         // A zero value would divide by zero, so it is reported as a miss.
         if (along == 0f)
         {
             return -1f;
         }
 
-        float time = Vector33.asyt(Origin() - start, Direction()) / along;
+        float time = Vector33.Dot(Origin() - start, Direction()) / along;
         // Both bounds are exclusive, so hits exactly at start or end return -1.
         if (time > 0f)
         {
@@ -610,8 +610,8 @@ internal struct LightRay
 
     public float RayHitTime(InverseRay ray)
     {
-        float facing = Vector33.asyt(ray.Direction, Direction());
-        float start = Vector33.asyt(ray.Origin, Direction());
+        float facing = Vector33.Dot(ray.Direction, Direction());
+        float start = Vector33.Dot(ray.Origin, Direction());
         // Unlike IntersectTime, either sign of facing is accepted. Only exactly zero is rejected.
         if (facing == 0f)
         {
@@ -629,11 +629,11 @@ internal struct LightRay
 
     public System.Tuple<Vector33, Vector33> FindExtremes()
     {
-        Vector33 cross = Vector33.asyu(Vector33.dje_z43CFA4MS_ejd, Direction());
-        Vector33 first = cross.asyi();
+        Vector33 cross = Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, Direction());
+        Vector33 first = cross.Normalized();
         // The second axis is built from the first, so this must follow the line above.
-        cross = Vector33.asyu(first, Direction());
-        Vector33 second = cross.asyi();
+        cross = Vector33.Cross(first, Direction());
+        Vector33 second = cross.Normalized();
         return new System.Tuple<Vector33, Vector33>(first, second);
     }
 }

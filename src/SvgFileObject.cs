@@ -29,11 +29,11 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// </summary>
     public new void LoadModel(IValueSetter bw)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
 
             base.LoadModel(bw);
 
-        SerializationHelper.akcz(bw, PropertyCount);
+        SerializationHelper.WriteDepthMarker(bw, PropertyCount);
     }
 
     /// <summary>
@@ -42,11 +42,11 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// </summary>
     public new void ReadModel(IValueReader ms)
     {
-        if (!SerializationHelper.akct)
+        if (!SerializationHelper.IsSymmetryCheck)
 
             base.ReadModel(ms);
 
-        SerializationHelper.akcy(ms);
+        SerializationHelper.ReadDepthMarker(ms);
     }
 
 

@@ -81,7 +81,7 @@ internal sealed class SwatchButtonSet
         SKColor sKColor = ColorPalette.GetFocusColor();
         SKColor sKColor2 = sKColor.Brighten(-15);
         SKColor sKColor3 = sKColor.Brighten(-30);
-        uint ggp = AppStartup.GetMainWindow().lza.ggp;
+        uint ggp = AppStartup.GetMainWindow().SceneView.HoveredId;
         if (ggp == this.CurrentColorId)
         {
             sKColor = sKColor.Brighten(30);
@@ -89,7 +89,7 @@ internal sealed class SwatchButtonSet
 
         // Only the centre tile is drawn textured, between Icon.Bind and Icon.Unbind.
         this.Icon.Bind(true);
-        AppStartup.GetMainWindow().lza.gho.Draw(this.Transforms[0], sKColor.ToNormalizedRgba(), MeshDrawMode.Textured);
+        AppStartup.GetMainWindow().SceneView.canvasLayer.Draw(this.Transforms[0], sKColor.ToNormalizedRgba(), MeshDrawMode.Textured);
         this.Icon.Unbind();
         SKColor color = sKColor2;
         for (int num = 1; num < 5; num++)
@@ -103,7 +103,7 @@ internal sealed class SwatchButtonSet
                 color = sKColor2;
             }
 
-            AppStartup.GetMainWindow().lza.gho.Draw(this.Transforms[num], color.ToNormalizedRgba(), MeshDrawMode.Solid);
+            AppStartup.GetMainWindow().SceneView.canvasLayer.Draw(this.Transforms[num], color.ToNormalizedRgba(), MeshDrawMode.Solid);
         }
 
         color = sKColor3;
@@ -118,7 +118,7 @@ internal sealed class SwatchButtonSet
                 color = sKColor3;
             }
 
-            AppStartup.GetMainWindow().lza.gho.Draw(this.Transforms[num2], color.ToNormalizedRgba(), MeshDrawMode.Solid);
+            AppStartup.GetMainWindow().SceneView.canvasLayer.Draw(this.Transforms[num2], color.ToNormalizedRgba(), MeshDrawMode.Solid);
         }
     }
 
@@ -127,15 +127,15 @@ internal sealed class SwatchButtonSet
     /// </summary>
     public void ApplySelection()
     {
-        AppStartup.GetMainWindow().lza.gho.DrawIndexed(this.Transforms[0], this.CurrentColorId);
+        AppStartup.GetMainWindow().SceneView.canvasLayer.DrawIndexed(this.Transforms[0], this.CurrentColorId);
         for (int i = 1; i < 5; i++)
         {
-            AppStartup.GetMainWindow().lza.gho.DrawIndexed(this.Transforms[i], this.ShadeIds[i - 1]);
+            AppStartup.GetMainWindow().SceneView.canvasLayer.DrawIndexed(this.Transforms[i], this.ShadeIds[i - 1]);
         }
 
         for (int j = 5; j < 9; j++)
         {
-            AppStartup.GetMainWindow().lza.gho.DrawIndexed(this.Transforms[j], this.TintIds[j - 5]);
+            AppStartup.GetMainWindow().SceneView.canvasLayer.DrawIndexed(this.Transforms[j], this.TintIds[j - 5]);
         }
     }
 

@@ -4,13 +4,13 @@
 /// </summary>
 internal partial struct TextureCoord
 {
-    public float adss
+    public float IntervalMin
     {
         get { return U; }
         set { U = value; }
     }
 
-    public float adst
+    public float IntervalMax
     {
         get { return V; }
         set { V = value; }

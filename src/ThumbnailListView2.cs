@@ -117,7 +117,7 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		if (listViewHitTestInfo.Item != null)
 		{
 			ListEntry entry = (ListEntry)listViewHitTestInfo.Item;
-			ItemActivated?.Invoke(entry.akjc(), EventArgs.Empty);
+			ItemActivated?.Invoke(entry.GetData(), EventArgs.Empty);
 		}
 		base.OnMouseDoubleClick(e);
 	}
@@ -165,7 +165,7 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		foreach (ListViewItem selectedItem in base.SelectedItems)
 		{
 			ListEntry entry = (ListEntry)selectedItem;
-			list.Add((T)entry.akjc());
+			list.Add((T)entry.GetData());
 		}
 		return list;
 	}
@@ -256,19 +256,19 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		ListEntry entry = (ListEntry)e.Item;
 		if (e.ColumnIndex == 0)
 		{
-			if (entry.akiz != null)
+			if (entry.Thumbnail != null)
 			{
 				int offset = 0;
 				int size = ThumbnailSize;
 				// A narrower image is drawn at its own size and centred. For a thumbnail size of
 				// 50 and width 30, offset is 10 and it is drawn 30x30. The width is used for both
 				// axes.
-				if (entry.akiz.Width < size)
+				if (entry.Thumbnail.Width < size)
 				{
-					offset = (ThumbnailSize - entry.akiz.Width) / 2;
-					size = entry.akiz.Width;
+					offset = (ThumbnailSize - entry.Thumbnail.Width) / 2;
+					size = entry.Thumbnail.Width;
 				}
-				e.Graphics.DrawImage(entry.akiz, e.Bounds.X + thumbnailPadding + offset, e.Bounds.Y + thumbnailPadding + offset, size, size);
+				e.Graphics.DrawImage(entry.Thumbnail, e.Bounds.X + thumbnailPadding + offset, e.Bounds.Y + thumbnailPadding + offset, size, size);
 				if (ShowThumbnailBorder)
 				{
 					e.Graphics.DrawRectangle(new Pen(Color.Gray), e.Bounds.X + thumbnailPadding + offset, e.Bounds.Y + thumbnailPadding + offset, size, size);
@@ -279,13 +279,13 @@ public sealed class ThumbnailListView2<T> : ListView, CommandListView<T>, IPrope
 		{
 			// The caption is inset 5 pixels at top and bottom.
 			Rectangle bounds = new Rectangle(e.Bounds.X, e.Bounds.Y + 5, e.Bounds.Width, e.Bounds.Height - 10);
-			e.Graphics.DrawString(entry.akjb, SystemFonts.DefaultFont, new SolidBrush(entry.ForeColor), bounds);
+			e.Graphics.DrawString(entry.Caption, SystemFonts.DefaultFont, new SolidBrush(entry.ForeColor), bounds);
 		}
 		else
 		{
 			// The badge colour offset is 60 - 20 × column: +20 for column 2, 0 for column 3, -20
 			// for column 4.
-			DrawBadges(e, entry.akja[e.ColumnIndex - 2], BitmapHelpers.OffsetColor(foreColor, -e.ColumnIndex * 20 + 60), backColor);
+			DrawBadges(e, entry.Badges[e.ColumnIndex - 2], BitmapHelpers.OffsetColor(foreColor, -e.ColumnIndex * 20 + 60), backColor);
 		}
 	}
 

@@ -488,7 +488,7 @@ internal sealed class TimelineBuilder
                 // to entries while the Where query runs over it would break the enumeration.
                 foreach (ProfileEntry entry in System.Linq.Enumerable.Where<ProfileEntry>(source, predicate))
                 {
-                    Point2D offset = GeometryExtensions.ToVector2d(matcher.LinkedCopy.GetRelativeOffset().arvi());
+                    Point2D offset = GeometryExtensions.ToVector2d(matcher.LinkedCopy.GetRelativeOffset().Xy());
 
                     // A copy with a zero offset would lie exactly on its source, so no entry is
                     // made for it.
@@ -594,7 +594,7 @@ internal sealed class TimelineBuilder
 
                     for (int pointIndex = 0; pointIndex < outline.Length; pointIndex++)
                     {
-                        points.Add(GeometryExtensions.ToVector2d(curves.ToWorldPoint(new Vector3(outline[pointIndex], height)).arvi()));
+                        points.Add(GeometryExtensions.ToVector2d(curves.ToWorldPoint(new Vector3(outline[pointIndex], height)).Xy()));
                     }
 
                     // Outlines with fewer than three points enclose no area and are dropped.
@@ -763,7 +763,7 @@ internal sealed class TimelineBuilder
 
             foreach (Contour contour in channel.GetContourList())
             {
-                if (contour.ilh == null || contour.ilh.Count == 0)
+                if (contour.PointList == null || contour.PointList.Count == 0)
                 {
                     empty.Add(contour);
                 }
@@ -846,17 +846,17 @@ internal sealed class TimelineBuilder
 
         internal bool IsFlagged(Contour contour)
         {
-            return contour.ilu;
+            return contour.supportFlag;
         }
 
         internal bool IsImportant(Contour contour)
         {
-            return contour.imp();
+            return contour.IsImportant();
         }
 
         internal System.Guid GetGuidKey(Contour contour)
         {
-            return contour.iln;
+            return contour.PartGuid;
         }
     }
 
@@ -868,7 +868,7 @@ internal sealed class TimelineBuilder
 
         internal bool MatchesTargetId(Contour contour)
         {
-            return contour.iln.Equals(this.TargetId);
+            return contour.PartGuid.Equals(this.TargetId);
         }
     }
 

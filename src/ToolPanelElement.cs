@@ -21,7 +21,7 @@ internal sealed class ToolPanelElement : ElementBase2
         base.OnChanged(E);
         // The panel is built and placed only when the main window check for cjs passes. Otherwise
         // only the base handling runs.
-        if (AppStartup.GetMainWindow().mae<ChartRenderer2>())
+        if (AppStartup.GetMainWindow().IsToolClosed<ChartRenderer2>())
         {
             IToolItem reader = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032663109), false);
             ChartRenderer2 cont = new(reader);

@@ -90,7 +90,7 @@ using SkiaSharp;
                 {
                     Vector33 edge1 = amjn[k * 3 + 1] - amjn[k * 3];
                     Vector33 edge2 = amjn[k * 3 + 2] - amjn[k * 3];
-                    Vector33 normal = Vector33.asyu(edge1, edge2).asyi();
+                    Vector33 normal = Vector33.Cross(edge1, edge2).Normalized();
                     amjo[k * 3] = normal;
                     amjo[k * 3 + 1] = normal;
                     amjo[k * 3 + 2] = normal;

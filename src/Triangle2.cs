@@ -149,7 +149,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // The winding order A→B→C decides which side the normal points to. A degenerate triangle
         // gives a zero cross product, so what comes back depends on how that normalisation handles
         // zero length.
-        return Vector3.aruw(edgeA, edgeB).arui();
+        return Vector3.Cross(edgeA, edgeB).Normalized();
     }
     /// <summary>
     /// Znajduje środek ciężkości dla jednego trójkąta wierzchołków.
@@ -275,7 +275,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         weights[2] = products[0, 2] + products[1, 2] + products[2, 2];
 
         // Normalisation acts on the local copy of direction; the caller's vector is not affected.
-        direction.aruj();
+        direction.NormalizeInPlace();
         // The sign is positive when direction lies on the same side as the A→B→C winding normal.
         float result = 0.5f * (direction.dje_zTB2J43P4_ejd * weights[0] + direction.dje_z2TBKPFUF_ejd * weights[1] + direction.dje_zTFK5YCCZ_ejd * weights[2]);
         return result;
@@ -299,16 +299,16 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         Vector3 edgeA = points[VertexIndices[1]] - points[VertexIndices[0]], edgeB = points[VertexIndices[2]] - points[VertexIndices[0]];
         // This is twice the geometric area: the unit right triangle with legs of length 1 returns
         // 1, not 0.5.
-        return Vector3.aruw(edgeA, edgeB).arug();
+        return Vector3.Cross(edgeA, edgeB).LengthSquared();
     }
     /// <summary>
     /// Ta procedura sprawdza, czy podany punkt leży wewnątrz trójkąta wyznaczonego przez trzy wierzchołki.
     /// </summary>
     public bool ContainsPoint(Vector3 a, Vector3 b, Vector3 c, Vector3 point) {
         // Oblicz wektory od wierzchołków do punktu
-        Vector3 toA = a - point, toB = b - point, toC = c - point, crossBC = Vector3.aruw(toB, toC), crossCA = Vector3.aruw(toC, toA), crossAB = Vector3.aruw(toA, toB);
+        Vector3 toA = a - point, toB = b - point, toC = c - point, crossBC = Vector3.Cross(toB, toC), crossCA = Vector3.Cross(toC, toA), crossAB = Vector3.Cross(toA, toB);
         // Sprawdź, czy punkt leży na dowolnym boku trójkąta
-        if (crossAB.arue() < 0.000001f) {
+        if (crossAB.Length() < 0.000001f) {
             // A near-zero cross product means the point is collinear with this edge, so the result
             // comes only from whether it projects onto that segment. The other edges are not
             // checked.
@@ -318,14 +318,14 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
             else
                 return false;
         }
-        if (crossBC.arue() < 0.000001f) {
+        if (crossBC.Length() < 0.000001f) {
             ArrowLine line = new ArrowLine(b, c, SkiaSharp.SKColors.Red, (string)null, 1f, false, false);
             if (line.ProjectsOntoSegment(point))
                 return true;
             else
                 return false;
         }
-        if (crossCA.arue() < 0.000001f) {
+        if (crossCA.Length() < 0.000001f) {
             // The edge runs from a to c, opposite to the C→A orientation used elsewhere; for a
             // projection test the direction does not matter.
             ArrowLine line = new ArrowLine(a, c, SkiaSharp.SKColors.Red, (string)null, 1f, false, false);
@@ -335,9 +335,9 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
                 return false;
         }
         // Sprawdź, czy wszystkie trzy wektory mają ten sam znak
-        if (Vector3.aruu(crossBC, crossCA) < 0)
+        if (Vector3.Dot(crossBC, crossCA) < 0)
             return false;
-        if (Vector3.aruu(crossBC, crossAB) < 0)
+        if (Vector3.Dot(crossBC, crossAB) < 0)
             return false;
         return true;
     }
@@ -358,7 +358,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         ArrowLine lineBC = new ArrowLine(b, c, SkiaSharp.SKColors.Purple, (string)null, 1f, false, false);
         ArrowLine lineCA = new ArrowLine(c, a, SkiaSharp.SKColors.Purple, (string)null, 1f, false, false);
         Vector3 closestAB = lineAB.ClosestPoint(projected), closestBC = lineBC.ClosestPoint(projected), closestCA = lineCA.ClosestPoint(projected);
-        float distanceAB = (projected - closestAB).arug(), distanceBC = (projected - closestBC).arug(), distanceCA = (projected - closestCA).arug();
+        float distanceAB = (projected - closestAB).LengthSquared(), distanceBC = (projected - closestBC).LengthSquared(), distanceCA = (projected - closestCA).LengthSquared();
         // A tie between AB and BC keeps AB; other ties go to the later edge.
         if (distanceAB <= distanceBC) {
             if (distanceAB < distanceCA)
@@ -404,7 +404,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         if (point.HasValue) {
             // These distances are used only for comparison, so any monotonic length measure is
             // enough here.
-            float distanceA = (point.Value - a).arue(), distanceB = (point.Value - b).arue(), distanceC = (point.Value - c).arue();
+            float distanceA = (point.Value - a).Length(), distanceB = (point.Value - b).Length(), distanceC = (point.Value - c).Length();
             if (distanceA < distanceB && distanceA < distanceC)
                 DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582530240) + VertexIndices.Index0.ToString());
             else if (distanceB < distanceC)
@@ -445,7 +445,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         result.Columns = skipEdge;
         // The direction is normalised before any intersection is computed, so the hit positions
         // are consistent along the ray.
-        direction.aqzz();
+        direction.Normalize();
 
         // Sprawdź, czy punkt wyjścia promienia jest jednym z wierzchołków trójkąta
         if (start == a || start == b || start == c) {
@@ -466,7 +466,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
                 edgeEnd = b;
                 slot = 0;
             }
-            PointHit hit = GeometryUtil.IntersectRaySegment(start.arvi(), direction, edgeStart, edgeEnd);
+            PointHit hit = GeometryUtil.IntersectRaySegment(start.Xy(), direction, edgeStart, edgeEnd);
             if (hit.IsHit) {
                 result.Max = hit.Position;
                 result.IsVisible = true;
@@ -478,9 +478,9 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         }
         else {
             // Oblicz przecięcie promienia z każdą krawędzią trójkąta
-            PointHit hitAB = GeometryUtil.IntersectRaySegment(start.arvi(), direction, a, b);
-            PointHit hitBC = GeometryUtil.IntersectRaySegment(start.arvi(), direction, b, c);
-            PointHit hitCA = GeometryUtil.IntersectRaySegment(start.arvi(), direction, c, a);
+            PointHit hitAB = GeometryUtil.IntersectRaySegment(start.Xy(), direction, a, b);
+            PointHit hitBC = GeometryUtil.IntersectRaySegment(start.Xy(), direction, b, c);
+            PointHit hitCA = GeometryUtil.IntersectRaySegment(start.Xy(), direction, c, a);
 
             // Sprawdź, czy promień przecina jedną z krawędzi
             if (hitAB.IsHit && hitAB.Score <= 1f && hitAB.Score >= 0f && hitAB.Weight > 0f && skipEdge != 0) {

@@ -139,7 +139,7 @@ internal sealed class TriangleFactory
         {
             for (var i = 0; i < contour.Count; i++)
             {
-                var distance = (point - contour[i]).asyh();
+                var distance = (point - contour[i]).LengthSquared();
                 if (distance >= bestDistance) continue;
 
                 bestDistance = distance;
@@ -205,7 +205,7 @@ internal sealed class TriangleFactory
         var copies = new List<Vector33>();
         for (var i = 0; i < segments; i++)
         {
-            point = Vector33.aszb(point, rotation);
+            point = Vector33.TransformPosition(point, rotation);
             copies.Add(point);
         }
 

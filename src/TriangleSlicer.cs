@@ -50,7 +50,7 @@ internal sealed class TriangleSlicer
             // from asyt goes to the green list.
             if (!trianglePlaneRelative.IsInverted)
             {
-                if (Vector33.asyt(face.VertexA - planePoint, planeNormal) > 0f)
+                if (Vector33.Dot(face.VertexA - planePoint, planeNormal) > 0f)
                 {
                     result.redItems.Add(face);
                 }
@@ -70,7 +70,7 @@ internal sealed class TriangleSlicer
                     // Monotone faces are placed by their centroid instead of VertexA.
                     if (trianglePlaneRelative.IsMonotone())
                     {
-                        if (Vector33.asyt(face.GetCentroid() - planePoint, planeNormal) > 0f)
+                        if (Vector33.Dot(face.GetCentroid() - planePoint, planeNormal) > 0f)
                         {
                             result.redItems.Add(face);
                         }
@@ -242,7 +242,7 @@ internal sealed class TriangleSlicer
                 // Each piece is placed by its centroid; a zero value goes to the green list.
                 foreach (var tri in coveredByTriangle)
                 {
-                    if (Vector33.asyt(tri.GetCentroid() - planePoint, planeNormal) > 0f)
+                    if (Vector33.Dot(tri.GetCentroid() - planePoint, planeNormal) > 0f)
                     {
                         result.redItems.Add(tri);
                     }

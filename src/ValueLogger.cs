@@ -15,15 +15,15 @@ internal sealed class ValueLogger : SettingsWriter {
     /// </summary>
     public void LogValue(Dictionary<float, List<List<Span2>>> value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483355));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483355));
     }
     public void LogValue(SortedDictionary<float, List<Vector2[]>> value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483392));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483392));
     }
     public void LogValue(List<List<HalfEdge>> value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483778));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483778));
     }
     /// <summary>
     /// int does not implement ISerializableSettings, so List&lt;int&gt; always binds here rather
@@ -31,55 +31,55 @@ internal sealed class ValueLogger : SettingsWriter {
     /// </summary>
     public void LogValue(List<int> value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483813));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483813));
     }
     public void LogValue(List<Guid> value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483735));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483735));
     }
     public void LogValue(FSupportGeometryType value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483720));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483720));
     }
     public void LogValue(float[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483773));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483773));
     }
     public void LogValue(double[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483757));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483757));
     }
     public void LogValue(string value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483677));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483677));
     }
     public void LogValue(Color value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483664));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483664));
     }
     public void LogValue(SKColor value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483708));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483708));
     }
     public void LogValue(Vector33[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483686));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483686));
     }
     public void LogValue(bool value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483605));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483605));
     }
     public void LogValue(short value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483591));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483591));
     }
     public void LogValue(float value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483635));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483635));
     }
     public void LogValue(uint value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483647));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483647));
     }
     /// <summary>
     /// A single value, an array of it (see the array overload) and the SortedDictionary holding its
@@ -87,70 +87,70 @@ internal sealed class ValueLogger : SettingsWriter {
     /// </summary>
     public void LogValue(Vector2 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483628));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483628));
     }
     public void LogValue(Vector4 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484054));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484054));
     }
     public void LogValue(Matrix32 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484040));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484040));
     }
     public void LogValue(BoundingBox2 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484082));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484082));
     }
     /// <summary>
     /// byte[] and a single byte bind to different overloads and record different markers.
     /// </summary>
     public void LogValue(byte[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484094));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484094));
     }
     public void LogValue(Matrix42 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484080));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484080));
     }
     public void LogValue(Matrix2x2 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483994));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483994));
     }
     public void LogValue(Vector33 value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483980));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483980));
     }
     public void LogValue(long value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484022));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484022));
     }
     public void LogValue(double value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484003));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484003));
     }
     public void LogValue(byte value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032484014));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032484014));
     }
     public void LogValue(int value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483931));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483931));
     }
     public void LogValue(Vector2[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483911));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483911));
     }
     public void LogValue(Triangle2[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483958));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483958));
     }
     public void LogValue(Guid value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483943));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483943));
     }
     public void LogValue(int[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483860));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483860));
     }
     /// <summary>
     /// typeof(T) is the compile-time type argument, not the runtime type. Passing a value typed as
@@ -158,18 +158,18 @@ internal sealed class ValueLogger : SettingsWriter {
     /// </summary>
     public void LogValue<T>(T value) where T : ISerializableSettings {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483871) + typeof(T).Name);
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483871) + typeof(T).Name);
     }
     /// <summary>
     /// Records the element type's name after the marker, not the name of the list type.
     /// </summary>
     public void LogValue<T>(List<T> value) where T : ISerializableSettings {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483850) + typeof(T).Name);
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483850) + typeof(T).Name);
     }
     public void LogValue(IndexPair2[] value) {
         SerializationHelper.IncrementDepth();
-        SerializationHelper.amyc.Add(EncodedStringTable.LookupString(-2032483893));
+        SerializationHelper.WrittenPropertyNames.Add(EncodedStringTable.LookupString(-2032483893));
     }
 
     #region SettingsWriter

@@ -81,11 +81,7 @@ public partial struct Vector2 : IEquatable<Vector2>
     }
 
     public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
-    public float aqzs() { return Length(); }
-    public float asoa() { return Length(); }
     public float LengthSquared() { return X * X + Y * Y; }
-    public float aqzu() { return LengthSquared(); }
-    public float asob() { return LengthSquared(); }
     public float LengthFast() { return Length(); }
     /// <summary>X times Y, the area of a rectangle of this size.</summary>
     public float Area() { return X * Y; }
@@ -99,8 +95,6 @@ public partial struct Vector2 : IEquatable<Vector2>
     }
 
     public Vector2 Unit() { return Normalized(); }
-    public Vector2 aqzy() { return Normalized(); }
-    public Vector2 asoe() { return Normalized(); }
 
     /// <summary>Scales this vector to length 1 in place (a zero vector stays zero).</summary>
     public void Normalize()
@@ -112,8 +106,6 @@ public partial struct Vector2 : IEquatable<Vector2>
             Y /= length;
         }
     }
-
-    public void aqzz() { Normalize(); }
 
     /// <summary>The vector turned a quarter turn counter-clockwise.</summary>
     public Vector2 PerpendicularLeft() { return new Vector2(-Y, X); }
@@ -144,9 +136,6 @@ public partial struct Vector2 : IEquatable<Vector2>
         return new Vector2(r.X, r.Y);
     }
 
-    public static Vector2 arao(Vector2 v, RotationMatrix q) { return Transform(v, q); }
-    public static Vector2 asot(Vector2 v, RotationMatrix q) { return Transform(v, q); }
-
     /// <summary>Parses "x, y", "(x, y)", "x; y" or "x y" (invariant culture).</summary>
     public static bool TryParse(string text, out Vector2 result)
     {
@@ -167,8 +156,8 @@ public partial struct Vector2 : IEquatable<Vector2>
         return true;
     }
 
-    public static bool arar(string text, out Vector2 result) { return TryParse(text, out result); }
-    public static bool asow(string text, out Vector2 result) { return TryParse(text, out result); }
+    public static bool TryParseVector(string text, out Vector2 result) { return TryParse(text, out result); }
+    public static bool TryParseText(string text, out Vector2 result) { return TryParse(text, out result); }
 
     public override string ToString()
     {

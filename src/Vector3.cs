@@ -155,12 +155,7 @@ public partial struct Vector3 : IEquatable<Vector3>
     // ---- length ----
     public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z); }
     public float GetLength() { return Length(); }
-    public float arue() { return Length(); }
-    public float asyg() { return Length(); }
     public float LengthSquared() { return X * X + Y * Y + Z * Z; }
-    public float arug() { return LengthSquared(); }
-    public float asyh() { return LengthSquared(); }
-    public float aruh() { return Length(); }
     public float Magnitude() { return Length(); }
     public float LengthFast() { return Length(); }
     public float MaxComponent() { return Math.Max(X, Math.Max(Y, Z)); }
@@ -173,9 +168,6 @@ public partial struct Vector3 : IEquatable<Vector3>
         v.Normalize();
         return v;
     }
-
-    public Vector3 arui() { return Normalized(); }
-    public Vector3 asyi() { return Normalized(); }
     public Vector3 normal() { return Normalized(); }
     public Vector3 Norm() { return Normalized(); }
 
@@ -194,8 +186,8 @@ public partial struct Vector3 : IEquatable<Vector3>
     }
 
     public void NormalizeFast() { Normalize(); }
-    public void aruj() { Normalize(); }
-    public void asyj() { Normalize(); }
+    public void NormalizeInPlace() { Normalize(); }
+    public void MakeUnitLength() { Normalize(); }
     public void AsEigenvektor() { Normalize(); }
 
     public Vector3 Abs() { return new Vector3(Math.Abs(X), Math.Abs(Y), Math.Abs(Z)); }
@@ -209,13 +201,9 @@ public partial struct Vector3 : IEquatable<Vector3>
     public Vector2 ToVector2() { return Xy(); }
     public Vector2 ToVector22() { return Xy(); }
     public Vector2 getVector() { return Xy(); }
-    public Vector2 arvi() { return Xy(); }
-    public Vector2 aszf() { return Xy(); }
     public Vector2 ToVector2D() { return new Vector2(X, Y); }
     public Vector2 ToXZ() { return new Vector2(X, Z); }
-    public Vector2 arvk() { return ToXZ(); }
     public Vector2 ToYZ() { return new Vector2(Y, Z); }
-    public Vector2 arvo() { return ToYZ(); }
 
     /// <summary>Sets X and Y from a 2D point, keeping Z.</summary>
     public void SetXY(Vector2 xy)
@@ -231,8 +219,6 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static void Dot(ref Vector3 a, ref Vector3 b, out float result) { result = Dot(a, b); }
     public static float DotProduct(Vector3 a, Vector3 b) { return Dot(a, b); }
     public static float DotProductD(Vector3 a, Vector3 b) { return Dot(a, b); }
-    public static float aruu(Vector3 a, Vector3 b) { return Dot(a, b); }
-    public static float asyt(Vector3 a, Vector3 b) { return Dot(a, b); }
 
     public static Vector3 Cross(Vector3 a, Vector3 b)
     {
@@ -244,19 +230,17 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static Vector3 CrossProduct(Vector3 a, Vector3 b) { return Cross(a, b); }
     public static void CrossProduct(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = Cross(a, b); }
     public static Vector3 Orthogonal(Vector3 a, Vector3 b) { return Cross(a, b); }
-    public static Vector3 aruw(Vector3 a, Vector3 b) { return Cross(a, b); }
-    public static Vector3 asyu(Vector3 a, Vector3 b) { return Cross(a, b); }
-    public static void asyu(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = Cross(a, b); }
-    public static void asyu(Vector3 a, Vector3 b, out Vector3 result) { result = Cross(a, b); }
+    public static void CrossOf(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = Cross(a, b); }
+    public static void CrossOf(Vector3 a, Vector3 b, out Vector3 result) { result = Cross(a, b); }
 
-    public static Vector3 arum(Vector3 a, Vector3 b) { return a - b; }
-    public static Vector3 asyk(Vector3 a, Vector3 b) { return a - b; }
+    public static Vector3 Subtract(Vector3 a, Vector3 b) { return a - b; }
+    public static Vector3 Difference(Vector3 a, Vector3 b) { return a - b; }
     public static Vector3 Multiply(Vector3 v, float scale) { return v * scale; }
-    public static Vector3 asyl(Vector3 v, float scale) { return v * scale; }
+    public static Vector3 Scale(Vector3 v, float scale) { return v * scale; }
     public static Vector3 Midpoint(Vector3 a, Vector3 b) { return (a + b) * 0.5f; }
 
     /// <summary>Returns <paramref name="v"/> scaled to length 1.</summary>
-    public static Vector3 aruj(Vector3 v) { return v.Normalized(); }
+    public static Vector3 Normalize(Vector3 v) { return v.Normalized(); }
 
     public static Vector3 ComponentMin(Vector3 a, Vector3 b)
     {
@@ -272,12 +256,8 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static void ComponentMax(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = ComponentMax(a, b); }
     public static Vector3 Min(Vector3 a, Vector3 b) { return ComponentMin(a, b); }
     public static Vector3 Max(Vector3 a, Vector3 b) { return ComponentMax(a, b); }
-    public static Vector3 arup(Vector3 a, Vector3 b) { return ComponentMin(a, b); }
-    public static Vector3 aruq(Vector3 a, Vector3 b) { return ComponentMax(a, b); }
-    public static Vector3 asyn(Vector3 a, Vector3 b) { return ComponentMin(a, b); }
-    public static void asyn(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = ComponentMin(a, b); }
-    public static Vector3 asyo(Vector3 a, Vector3 b) { return ComponentMax(a, b); }
-    public static void asyo(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = ComponentMax(a, b); }
+    public static void PerComponentMin(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = ComponentMin(a, b); }
+    public static void PerComponentMax(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = ComponentMax(a, b); }
 
     // ---- transforms (row vector times matrix) ----
 
@@ -325,22 +305,21 @@ public partial struct Vector3 : IEquatable<Vector3>
     public static void TransformNormal(ref Vector3 n, ref Matrix4 m, out Vector3 result) { result = TransformNormal(n, m); }
     public static void TransformNormal(Vector3 n, Matrix4 m, out Vector3 result) { result = TransformNormal(n, m); }
     public static void TransformNormalInverse(ref Vector3 n, ref Matrix4 inverse, out Vector3 result) { result = TransformNormalInverse(n, inverse); }
-    public static void arvc(ref Vector3 n, ref Matrix4 inverse, out Vector3 result) { result = TransformNormalInverse(n, inverse); }
-    public static void arvc(Vector3 n, Matrix4 inverse, out Vector3 result) { result = TransformNormalInverse(n, inverse); }
+    public static void TransformNormalByInverse(ref Vector3 n, ref Matrix4 inverse, out Vector3 result) { result = TransformNormalInverse(n, inverse); }
+    public static void TransformNormalByInverse(Vector3 n, Matrix4 inverse, out Vector3 result) { result = TransformNormalInverse(n, inverse); }
 
     /// <summary>Applies the whole transform of <paramref name="m"/> (rotation, scale and translation) to a point.</summary>
     public static Vector3 Rotate(Vector3 v, Matrix4 m) { return TransformPosition(v, m); }
     public static void Rotate(ref Vector3 v, ref Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
     public static void Rotate(Vector3 v, Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
-    public static Vector3 aszb(Vector3 v, Matrix4 m) { return TransformPosition(v, m); }
-    public static void aszb(ref Vector3 v, ref Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
-    public static void aszb(Vector3 v, Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
+    public static void TransformPoint(ref Vector3 v, ref Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
+    public static void TransformPoint(Vector3 v, Matrix4 m, out Vector3 result) { result = TransformPosition(v, m); }
 
 
     // ---- checks and text ----
 
     /// <summary>True when a component is NaN or infinite, i.e. the vector cannot be used as a direction.</summary>
-    public static bool atac(ref Vector3 v)
+    public static bool HasNaNOrInfinity(ref Vector3 v)
     {
         return float.IsNaN(v.X) || float.IsNaN(v.Y) || float.IsNaN(v.Z)
             || float.IsInfinity(v.X) || float.IsInfinity(v.Y) || float.IsInfinity(v.Z);
@@ -372,7 +351,7 @@ public partial struct Vector3 : IEquatable<Vector3>
         return true;
     }
 
-    public static bool atab(string text, out Vector3 result) { return TryParse(text, out result); }
+    public static bool TryParseVector(string text, out Vector3 result) { return TryParse(text, out result); }
 
     public override string ToString()
     {

@@ -3,5 +3,5 @@ public partial struct Vector3
 {
     public static float Dot(ref Vector3 a, ref Vector3 b) { return Dot(a, b); }
 
-    public static float asyt(ref Vector3 a, ref Vector3 b) { return Dot(a, b); }
+    public static float InnerProduct(ref Vector3 a, ref Vector3 b) { return Dot(a, b); }
 }

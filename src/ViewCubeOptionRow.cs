@@ -23,7 +23,7 @@ internal sealed class ViewCubeOptionRow : PanelBase
 
     void Build(string text)
     {
-        anfg(true);
+        BuildButtons(true);
 
         // One 100% column, so both rows use the full width.
         m_table.SetValues(new float[] { 100f });

@@ -35,7 +35,7 @@ internal sealed class PartListPanel : PanelBase
 
     private void BuildLayout()
     {
-        anfg(true);
+        BuildButtons(true);
         grid.SetValues(new float[] { 30f, 70f });
         grid.ApplyValues(new object[] { headerLabel });
         grid.ApplyValues(new object[] { toggleButton, EncodedStringTable.LookupString(-2032513257) });

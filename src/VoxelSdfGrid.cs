@@ -754,7 +754,7 @@ public sealed class VoxelSdfGrid
             foreach (var triangle in triangles)
             {
                 triangle.ComputeNormal();
-                distance = (CurveMath.ClosestPointOnTriangle(triangle.VertexA, triangle.VertexB, triangle.VertexC, triangle.GetNormal(), position) - position).asyh();
+                distance = (CurveMath.ClosestPointOnTriangle(triangle.VertexA, triangle.VertexB, triangle.VertexC, triangle.GetNormal(), position) - position).LengthSquared();
                 if (distance < minDistance)
                 {
                     result = triangle.GetNormal();
@@ -790,7 +790,7 @@ public sealed class VoxelSdfGrid
 
         // get ray fraction and inters
         var ray = new InverseRay(start, end - start);
-        var delta = (end - start); length = delta.asyg();
+        var delta = (end - start); length = delta.Length();
         tEnter = 0; tExit = 0;
         if (!this.IntersectBox(ref ray, ref this.Origin, ref this.originMax, out tEnter, out tExit)) return false;
         clippedStart = start; clippedEnd = end;
@@ -799,7 +799,7 @@ public sealed class VoxelSdfGrid
         // the segment.
         if (tEnter > 0) clippedStart = ray.PointAt(tEnter) + ray.Direction * 0.0001f;
         if (length > tExit) clippedEnd = ray.PointAt(tExit) - ray.Direction * 0.0001f;
-        delta = (clippedEnd - clippedStart); length = delta.asyg();
+        delta = (clippedEnd - clippedStart); length = delta.Length();
 
         // get bounding box voxels
         startCell = (clippedStart - this.Origin) / this.VoxelSize; endCell = (clippedEnd - this.Origin) / this.VoxelSize;
@@ -918,7 +918,7 @@ public sealed class VoxelSdfGrid
                 isOpen = true;
             }
         }
-        if (isOpen) { segments.Add(new Span2(segmentStart, new Vector33(segmentStart.aszf(), 0))); } // missing back take
+        if (isOpen) { segments.Add(new Span2(segmentStart, new Vector33(segmentStart.Xy(), 0))); } // missing back take
     }
 
     /// <summary>Distance at position</summary>
@@ -993,7 +993,7 @@ public sealed class VoxelSdfGrid
                 Vector33 normal = this.Normals[index];
                 Vector33 l0 = this.localVertices[i0]; Vector33 l1 = this.localVertices[i1]; Vector33 l2 = this.localVertices[i2];
                 Vector33 edge0 = v1 - v0; Vector33 edge1 = v2 - v0;
-                float a00 = Vector33.asyt(ref edge0, ref edge0), a01 = Vector33.asyt(ref edge0, ref edge1), a11 = Vector33.asyt(ref edge1, ref edge1);
+                float a00 = Vector33.InnerProduct(ref edge0, ref edge0), a01 = Vector33.InnerProduct(ref edge0, ref edge1), a11 = Vector33.InnerProduct(ref edge1, ref edge1);
                 // The triangle's voxel range is widened by Radius on each side. A local coordinate
                 // from 3.7 to 3.7 with Radius 1 gives indices 2 to 5 before the range is limited
                 // to the grid.

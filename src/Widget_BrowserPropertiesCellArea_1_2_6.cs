@@ -112,8 +112,8 @@ internal sealed class MemoryMonitorPanel : IPresenter {
                 // The Zero2 test makes sure the first model is always taken. After that, a box
                 // replaces the current one only when its arue() is strictly larger, so on ties the
                 // earlier model wins.
-                if (item.GetPrimaryBox().abjb().arue() > largestSize.arue() || largestSize == Vector3.Zero2) {
-                    largestSize = item.GetPrimaryBox().abjb();
+                if (item.GetPrimaryBox().Size().Length() > largestSize.Length() || largestSize == Vector3.Zero2) {
+                    largestSize = item.GetPrimaryBox().Size();
                 }
             }
             // If every box is Zero2, the volume text and its category keep their previous values.

@@ -2,5 +2,5 @@
 internal sealed partial class WireMesh
 {
     /// <summary>True once a Build method has given the mesh its segments.</summary>
-    public bool akvb() => positions != null;
+    public bool HasPositions() => positions != null;
 }

@@ -197,7 +197,7 @@ internal sealed class WorkPlanePanel : PersistentControl
         if (direction == PlaneDirection.Custom)
         {
             // Custom builds the normal from the three entered components.
-            normal = new Vector33(customX.GetWidth(), customY.GetWidth(), customZ.GetWidth()).asyi();
+            normal = new Vector33(customX.GetWidth(), customY.GetWidth(), customZ.GetWidth()).Normalized();
         }
 
         return normal;

@@ -82,7 +82,7 @@ internal sealed class LayerSettingsView : ToolBase
         // applied afterwards and replaces either result.
         if (isHighlighted)
         {
-            objectColor = Vector33.asyn(c1.Xyz() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
+            objectColor = Vector33.ComponentMin(c1.Xyz() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
         }
         if (isSelected)
         {
@@ -154,7 +154,7 @@ internal sealed class LayerSettingsView : ToolBase
     {
         // The base refresh runs before the main window call.
         base.RefreshDisplay();
-        AppStartup.GetMainWindow().lza.gkg();
+        AppStartup.GetMainWindow().SceneView.ApplyCulling();
     }
 }
 

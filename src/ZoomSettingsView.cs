@@ -21,7 +21,7 @@ internal sealed class ZoomSettingsView : PanelBase
 
     private void Build()
     {
-        anfg(true);
+        BuildButtons(true);
         frame.SetValues(new float[] { 100f });
         List<string> names = new List<string>();
         foreach (int level in zoomLevels)

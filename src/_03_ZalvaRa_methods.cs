@@ -25,7 +25,7 @@ internal sealed class ActionMenuItem : ScreenBase
     public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo result)
     {
         GetActivated()?.Invoke(result);
-        AppStartup.GetMainWindow()?.lza?.gmi();
+        AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();
     }
     public override void HandleMessage(ItemSlot exp)
     {
@@ -138,7 +138,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
             foreach (string str in positionStrs)
             {
                 Vector2 position;
-                bool success = Vector2.asow(str, out position);
+                bool success = Vector2.TryParseText(str, out position);
                 if (success)
                 {
                     time2.Add(position);

@@ -59,15 +59,15 @@ internal sealed class OrientToFaceTool : ElementBase2
             // In FCam.Orth the length factor is the asyg() of the offset from SceneState.pqc
             // divided by 20; in any other view mode it is SceneState.pqh times 75 and this first
             // value is discarded.
-            float ratio = offset.asyg() / 20f;
+            float ratio = offset.Length() / 20f;
             if (SceneState.viewMode != LayoutMode.Orthographic)
             {
                 ratio = SceneState.worldPerPixel * 75f;
             }
             Vector33 a1 = e.Source;
             Vector33 a2 = e.Destination;
-            AppStartup.GetMainWindow().lza.glv(a1, a1 + a2 * ratio, SceneState.GetSettings().NodeColor, 2f);
-            AppStartup.GetMainWindow().lza.gma(SceneOverlay.BuildRibbonSegments(a1, a1 + a2 * ratio, SceneState.GetSettings().NodeColor));
+            AppStartup.GetMainWindow().SceneView.AddNodeLine(a1, a1 + a2 * ratio, SceneState.GetSettings().NodeColor, 2f);
+            AppStartup.GetMainWindow().SceneView.SetGridItems(SceneOverlay.BuildRibbonSegments(a1, a1 + a2 * ratio, SceneState.GetSettings().NodeColor));
         }));
         // The button is hidden and made read-only only when SetTool accepts the tool; OnCancel
         // clears only the read-only state.
@@ -484,32 +484,32 @@ internal sealed class RepeatPlaceTool : ScreenBase
     {
         // When the first collected item's Target differs from the clicked object, gmg is called
         // before the new item is added.
-        if (AppStartup.GetMainWindow().lza.ghn.alla() > 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
         {
-            if (AppStartup.GetMainWindow().lza.ghn.alkz.First().Target != t.Style)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != t.Style)
             {
-                AppStartup.GetMainWindow().lza.gmg();
+                AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
         }
-        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Start, t.End, null, null, AppStartup.GetMainWindow().mag())), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Start, t.End, null, null, AppStartup.GetMainWindow().GetAttachedPreviewScale())), false);
         // A RepeatCount of zero or less never finishes automatically; otherwise the enter action
         // runs and gmg is called once the collected count equals RepeatCount.
         if (RepeatCount > 0)
         {
-            if (AppStartup.GetMainWindow().lza.ghn.alla() == RepeatCount)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
             {
                 GetEnterAction()?.Invoke();
-                AppStartup.GetMainWindow().lza.gmg();
+                AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
         }
     }
     private void OnScreenRequest(ScreenRequest line)
     {
-        if (AppStartup.GetMainWindow().lza.ghn.alla() > 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
         {
-            if (AppStartup.GetMainWindow().lza.ghn.alkz.First().Target != line.target)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != line.target)
             {
-                AppStartup.GetMainWindow().lza.gmg();
+                AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
         }
         // A missing deviceId returns only after the target check, so gmg may still have been
@@ -521,23 +521,23 @@ internal sealed class RepeatPlaceTool : ScreenBase
         SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.dje_zCC5FJT5C_ejd, null, line.requestId, 0.5f)), false);
         if (RepeatCount > 0)
         {
-            if (AppStartup.GetMainWindow().lza.ghn.alla() == RepeatCount)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
             {
                 GetEnterAction()?.Invoke();
-                AppStartup.GetMainWindow().lza.gmg();
+                AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
         }
     }
     private void OnProfileSaved(ProfileSavedEvent e)
     {
-        if (AppStartup.GetMainWindow().lza.ghn.alla() == 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == 0)
         {
             return;
         }
         // Every collected item is rescaled to mag() before the flags are published; with nothing
         // collected nothing is published.
-        float value = AppStartup.GetMainWindow().mag();
-        foreach (HelperTip info in AppStartup.GetMainWindow().lza.ghn.alkz)
+        float value = AppStartup.GetMainWindow().GetAttachedPreviewScale();
+        foreach (HelperTip info in AppStartup.GetMainWindow().SceneView.grid3D.alkz)
         {
             info.SetScale(value);
         }
@@ -547,8 +547,8 @@ internal sealed class RepeatPlaceTool : ScreenBase
     {
         // The enter action runs before gmg and gmi.
         GetEnterAction()?.Invoke();
-        AppStartup.GetMainWindow().lza.gmg();
-        AppStartup.GetMainWindow().lza.gmi();
+        AppStartup.GetMainWindow().SceneView.ClearGrid3D();
+        AppStartup.GetMainWindow().SceneView.ClearTransientLayers();
     }
     public override void Enter()
     {
@@ -557,20 +557,20 @@ internal sealed class RepeatPlaceTool : ScreenBase
         {
             MessageBus.GetInstance().Subscribe<ObjectContext>((ObjectContext t) =>
             {
-                if (AppStartup.GetMainWindow().lza.ghn.alla() > 0)
+                if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
                 {
-                    if (AppStartup.GetMainWindow().lza.ghn.alkz.First().Target != t.Style)
+                    if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != t.Style)
                     {
-                        AppStartup.GetMainWindow().lza.gmg();
+                        AppStartup.GetMainWindow().SceneView.ClearGrid3D();
                     }
                 }
                 SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.dje_zCC5FJT5C_ejd, null, null, 0.5f)), false);
                 if (RepeatCount > 0)
                 {
-                    if (AppStartup.GetMainWindow().lza.ghn.alla() == RepeatCount)
+                    if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
                     {
                         GetEnterAction()?.Invoke();
-                        AppStartup.GetMainWindow().lza.gmg();
+                        AppStartup.GetMainWindow().SceneView.ClearGrid3D();
                     }
                 }
             }, GetId());

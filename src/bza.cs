@@ -86,7 +86,7 @@ internal sealed class bza : SettingsPanelBase
     /// <summary>A click on a part puts the plane through the clicked point.</summary>
     private void OnDocumentLoaded(DocumentLoadedArgs e)
     {
-        placementTool.SetModel(e.Model, e.zik);
+        placementTool.SetModel(e.Model, e.HitPoint);
         __n78dd573e308160cefd5fb3a9();
     }
 

@@ -67,8 +67,8 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
         base.OnChanged(e);
 
         ActionMenuItem Dlg = new ActionMenuItem(LocalizedStrings.rab(),
-            new Action<SliceInfo>(akdz), new Action(ClearBusy), true);
-        Dlg.SetMessageAction(new Action<ItemSlot>(akdy));
+            new Action<SliceInfo>(BuildSupportAt), new Action(ClearBusy), true);
+        Dlg.SetMessageAction(new Action<ItemSlot>(DrawSupportPreview));
         if (SceneState.SetTool(Dlg, false))
         {
             SetHidden(true);
@@ -77,7 +77,7 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
                 CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             AttachedObjectEditor edit = new AttachedObjectEditor(supp, true,
                 SceneState.GetSupportProfile().SupportSingleSetting);
-            AppStartup.GetMainWindow().mad(edit, supp, true);
+            AppStartup.GetMainWindow().ActivateTool(edit, supp, true);
         }
     }
     /// <summary>

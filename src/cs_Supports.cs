@@ -29,13 +29,13 @@ internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISeria
 
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd) { base.Serialize(writer); }
+        if (!SerializationHelper.CheckingSymmetry) { base.Serialize(writer); }
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
+        if (!SerializationHelper.CheckingSymmetry) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 
@@ -84,13 +84,13 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
 
     public void Serialize(SettingsWriter writer)
     {
-        if (!SerializationHelper.amyd) { base.Serialize(writer); }
+        if (!SerializationHelper.CheckingSymmetry) { base.Serialize(writer); }
         SerializationHelper.ApplyDepth(writer, PropertyCount);
     }
 
     public void Deserialize(IValueReader reader)
     {
-        if (!SerializationHelper.amyd) { base.Deserialize(reader); }
+        if (!SerializationHelper.CheckingSymmetry) { base.Deserialize(reader); }
         SerializationHelper.LoadDepth(reader);
     }
 

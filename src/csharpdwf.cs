@@ -601,7 +601,7 @@ internal sealed class SupportRegionCommand : ElementBase2
                         Triangle6 face = group.GetMeshes().First().CreateFace(elementId, group.Id);
                         faces.Add(face);
                     }
-                    AppStartup.GetMainWindow().lza.scaleLayer.SetTriangles(faces, false);
+                    AppStartup.GetMainWindow().SceneView.scaleLayer.SetTriangles(faces, false);
                 }
             }
             AppStartup.GetMainWindow().RefreshView();
@@ -621,7 +621,7 @@ internal sealed class SupportRegionCommand : ElementBase2
         foreach (ObjectGroup model in SceneState.stlObjects.Where(m => m.GetAlignment() == DisplayLayer.Single && m.IsActive))
         {
             // Selected faces are shared by all models and are split by model id here.
-            List<Triangle6> faces = AppStartup.GetMainWindow().lza.scaleLayer.GetTriangles().Where(f => f.GetId() == model.Id).ToList();
+            List<Triangle6> faces = AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().Where(f => f.GetId() == model.Id).ToList();
             if (model.SupportSet == null)
             {
                 model.SupportSet = new SupportObjectSet();

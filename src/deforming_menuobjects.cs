@@ -107,8 +107,8 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 		if (Mode == PolyFillType.EvenOdd) Shrink_Grow_All(l, layerIndex, false);
 		else if (Mode == PolyFillType.Positive) {
 			// These two filters are exact complements, so every contour lands in exactly one list.
-			var zDeltaEqualSide = l.Where(ly => !ly.ilu || ly.ilt).ToList();
-			var zDeltaNotEqualSide = l.Where(ly => ly.ilu && !ly.ilt).ToList();
+			var zDeltaEqualSide = l.Where(ly => !ly.supportFlag || ly.holeFlag).ToList();
+			var zDeltaNotEqualSide = l.Where(ly => ly.supportFlag && !ly.holeFlag).ToList();
 			// The union runs before the difference, so the outlines subtracted below are the
 			// already merged ones; this call rewrites zDeltaEqualSide in place.
 			Shrink_Grow_All(zDeltaEqualSide, layerIndex, false);
@@ -118,9 +118,9 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			l.AddRange(zDeltaEqualSide);
 		}
 		else {
-			var boosted = l.Where(ly => ly.ilu && !ly.ilt).ToList();
+			var boosted = l.Where(ly => ly.supportFlag && !ly.holeFlag).ToList();
 			Shrink_Grow_All(boosted, layerIndex, true);
-			var unboosted = l.Where(ly => !ly.ilu || ly.ilt).ToList();
+			var unboosted = l.Where(ly => !ly.supportFlag || ly.holeFlag).ToList();
 			Shrink_Grow_All(unboosted, layerIndex, false);
 			l.Clear();
 			l.AddRange(boosted);
@@ -152,7 +152,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			// A group of one is not merged: it is removed later if ilt is set, otherwise left
 			// untouched.
 			if (value.Value.Count == 1) {
-				if (!value.Value[0].ilt) continue;
+				if (!value.Value[0].holeFlag) continue;
 				toRemoveClosedShapes.Add(value.Value[0]);
 				continue;
 			}
@@ -164,7 +164,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			// each point's source as ilu or not.
 			c64 = new Clipper64() { ZCallback = PointZHelper.AssignZ };
 			foreach (var en in value.Value)
-				c64.AddSubject(GeometryUtil.ToPath64(en.ilh, en.ilu ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
+				c64.AddSubject(GeometryUtil.ToPath64(en.PointList, en.supportFlag ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
 
 			var toSolution = new Paths64();
 			// Positive keeps only regions whose winding count is above zero, so path orientation
@@ -173,7 +173,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 
 			// The merged output takes its attributes from the shape with the highest imp(), with
 			// ties broken by ink().
-			var biggestShape = value.Value.OrderByDescending(shape => shape.imp()).ThenByDescending(hdl => hdl.ink()).First();
+			var biggestShape = value.Value.OrderByDescending(shape => shape.IsImportant()).ThenByDescending(hdl => hdl.ink()).First();
 
 			// A union with no paths drops the whole group, since its members are still removed
 			// below.
@@ -185,14 +185,14 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 					if (closedS) isClosed = true;
 					selectedEntities.Add(new Contour(
 						points,
-						biggestShape.ilr,
-						biggestShape.ilo,
+						biggestShape.Z,
+						biggestShape.homeLayer,
 						false,
-						biggestShape.ils,
+						biggestShape.layerId,
 						isClosed,
-						biggestShape.iln,
-						biggestShape.inv(),
-						biggestShape.ins()));
+						biggestShape.PartGuid,
+						biggestShape.GetGroupId(),
+						biggestShape.GetThickness()));
 				}
 			}
 			//Remove shapes that are processed
@@ -214,10 +214,10 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 		var c64 = new Clipper64() { ZCallback = PointZHelper.AssignZ };
 
 		foreach (var shape in selectedRefNoEqual)
-			c64.AddSubject(GeometryUtil.ToPath64(shape.ilh, shape.ilu ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
+			c64.AddSubject(GeometryUtil.ToPath64(shape.PointList, shape.supportFlag ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
 
 		foreach (var shape in selectedRef)
-			c64.AddClip(GeometryUtil.ToPath64(shape.ilh, shape.ilu ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
+			c64.AddClip(GeometryUtil.ToPath64(shape.PointList, shape.supportFlag ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
 
 		Paths64 toSolution = new Paths64();
 		// The result is the subjects minus the clip outlines.
@@ -236,15 +236,15 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 				// argument, so each new contour takes the closed state of its own path, and
 				// myShape itself is changed.
 				selectedRefNoEqual.Add(new Contour(
-					GeometryUtil.FromPathClosed(toSolution[j], ref myShape.ilu),
-					myShape.ilr,
-					myShape.ilo,
-					myShape.ilt,
-					myShape.ils,
-					myShape.ilu,
-					myShape.iln,
-					myShape.inv(),
-					myShape.ins()));
+					GeometryUtil.FromPathClosed(toSolution[j], ref myShape.supportFlag),
+					myShape.Z,
+					myShape.homeLayer,
+					myShape.holeFlag,
+					myShape.layerId,
+					myShape.supportFlag,
+					myShape.PartGuid,
+					myShape.GetGroupId(),
+					myShape.GetThickness()));
 			}
 		}
 

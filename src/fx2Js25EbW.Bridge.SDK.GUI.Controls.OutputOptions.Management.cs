@@ -41,7 +41,7 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
           }
           else
           {
-               AppStartup.GetMainWindow().lza.scaleLayer.Deselect(get_Items());
+               AppStartup.GetMainWindow().SceneView.scaleLayer.Deselect(get_Items());
           }
           // Removed items go in the second argument. NotifyAdded puts them in the first.
           MessageBus.GetInstance().Publish<ChangedMessage>(new ChangedMessage((List<Triangle6>)null, get_Items()));
@@ -49,7 +49,7 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
 
      public void NotifyAdded()
      {
-          ThickLineRenderer renderer = AppStartup.GetMainWindow().lza.scaleLayer;
+          ThickLineRenderer renderer = AppStartup.GetMainWindow().SceneView.scaleLayer;
           renderer.SetTriangles(get_Items(), true);
           MessageHub hub = MessageBus.GetInstance();
           hub.Publish<ChangedMessage>(new ChangedMessage(get_Items(), (List<Triangle6>)null));

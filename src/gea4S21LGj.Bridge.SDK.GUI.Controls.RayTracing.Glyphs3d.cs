@@ -17,7 +17,7 @@ internal sealed class ThickenedMeshBuilder
             while (index < model.GetTriangles().Length)
             {
                  vertices = model.GetTriangleVertices(index);
-                 normal = model.GetFaceNormal(index).asyi();
+                 normal = model.GetFaceNormal(index).Normalized();
                  // Each layer is offset by half the thickness times the normal. Example: thickness
                  // 2 moves the faces +1 and -1 along the normal.
                  top = new Vector33[]

@@ -170,25 +170,25 @@ public sealed class Octree
         axes[3] = matrixB.AxisX;
         axes[4] = matrixB.AxisY;
         axes[5] = matrixB.AxisZ;
-        Vector33.asyu(ref axes[0], ref axes[3], out axes[6]);
-        Vector33.asyu(ref axes[0], ref axes[4], out axes[7]);
-        Vector33.asyu(ref axes[0], ref axes[5], out axes[8]);
-        Vector33.asyu(ref axes[1], ref axes[3], out axes[9]);
-        Vector33.asyu(ref axes[1], ref axes[4], out axes[10]);
-        Vector33.asyu(ref axes[1], ref axes[5], out axes[11]);
-        Vector33.asyu(ref axes[2], ref axes[3], out axes[12]);
-        Vector33.asyu(ref axes[2], ref axes[4], out axes[13]);
-        Vector33.asyu(ref axes[2], ref axes[5], out axes[14]);
+        Vector33.CrossOf(ref axes[0], ref axes[3], out axes[6]);
+        Vector33.CrossOf(ref axes[0], ref axes[4], out axes[7]);
+        Vector33.CrossOf(ref axes[0], ref axes[5], out axes[8]);
+        Vector33.CrossOf(ref axes[1], ref axes[3], out axes[9]);
+        Vector33.CrossOf(ref axes[1], ref axes[4], out axes[10]);
+        Vector33.CrossOf(ref axes[1], ref axes[5], out axes[11]);
+        Vector33.CrossOf(ref axes[2], ref axes[3], out axes[12]);
+        Vector33.CrossOf(ref axes[2], ref axes[4], out axes[13]);
+        Vector33.CrossOf(ref axes[2], ref axes[5], out axes[14]);
         for (int i = 0; i < axes.Length; i = unchecked(i + 1))
         {
             // Axes with asyg below 0.001 become dje_z45KHDVGK_ejd, which OverlapsOnAxes skips.
-            if (axes[i].asyg() < 0.001f)
+            if (axes[i].Length() < 0.001f)
             {
                 axes[i] = Vector33.dje_z45KHDVGK_ejd;
             }
             else
             {
-                axes[i].asyj();
+                axes[i].MakeUnitLength();
             }
         }
         CollectIntersections(model, this, otherModel, otherTree, axes, result);
@@ -325,7 +325,7 @@ public sealed class Octree
         max = float.MinValue;
         for (int i = 0; i < points.Length; i++)
         {
-            float num = Vector33.asyt(points[i], axis);
+            float num = Vector33.Dot(points[i], axis);
             min = Math.Min(min, num);
             max = Math.Max(max, num);
         }
@@ -392,7 +392,7 @@ public sealed class Octree
             Vector33 transformedOrigin = model.TransformNormalRef(ref origin);
             Vector33 transformedRadiusPoint = model.TransformNormalRef(ref radiusPoint);
             Vector33 radiusVector = transformedOrigin - transformedRadiusPoint;
-            float num = radiusVector.asyg();
+            float num = radiusVector.Length();
             transformed = new SphereBounds(center, num);
         }
         else if (shape is LatticeBeam)
@@ -463,7 +463,7 @@ public sealed class Octree
         Vector33 origin = model.TransformNormalRef(ref ray.Origin);
         Vector33 target = ray.Origin + ray.Direction;
         Vector33 transformedTarget = model.TransformNormalRef(ref target);
-        InverseRay localRay = new InverseRay(origin, (transformedTarget - origin).asyi());
+        InverseRay localRay = new InverseRay(origin, (transformedTarget - origin).Normalized());
         hits = CollectRayHits(localRay, model);
         // Callers get an empty list, never null.
         return hits ?? new List<MeshTriangle>();
@@ -514,7 +514,7 @@ public sealed class Octree
         Vector33 origin = model.TransformNormalRef(ref ray.Origin);
         Vector33 target = ray.Origin + ray.Direction;
         Vector33 transformedTarget = model.TransformNormalRef(ref target);
-        InverseRay localRay = new InverseRay(origin, (transformedTarget - origin).asyi());
+        InverseRay localRay = new InverseRay(origin, (transformedTarget - origin).Normalized());
         hits = new List<MeshTriangle>();
         CollectRayHitsInto(localRay, model, hits);
         return hits ?? new List<MeshTriangle>();

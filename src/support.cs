@@ -33,8 +33,8 @@ internal sealed partial class LatticeSupportCommand : ElementBase2
         base.OnChanged(a);
         // DeactivateLattice goes to the tool as its second callback and only clears the read-only
         // lock set below.
-        RepeatPlaceTool tool = new RepeatPlaceTool(LocalizedStrings.qzj(), new Action(aemo), new Action(DeactivateLattice), true, 0, false);
-        tool.SetMessageAction(new Action<ItemSlot>(aemm));
+        RepeatPlaceTool tool = new RepeatPlaceTool(LocalizedStrings.qzj(), new Action(BuildLattice), new Action(DeactivateLattice), true, 0, false);
+        tool.SetMessageAction(new Action<ItemSlot>(DrawColumnPreview));
         // The command is hidden, locked and the editor opened only when the scene accepts the
         // tool.
         if (SceneState.SetTool(tool, false))
@@ -44,7 +44,7 @@ internal sealed partial class LatticeSupportCommand : ElementBase2
             IToolItem item = AppStartup.dialogFactory.CreateFileStore(EncodedStringTable.LookupString(-2032498201), true);
             // The editor edits the lattice setting of the current support profile.
             AttachedObjectEditor editor = new AttachedObjectEditor(item, true, SceneState.GetSupportProfile().SupportLatticeSetting);
-            AppStartup.GetMainWindow().mad(editor, item, true);
+            AppStartup.GetMainWindow().ActivateTool(editor, item, true);
         }
     }
     public void DeactivateLattice()

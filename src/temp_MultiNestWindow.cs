@@ -386,8 +386,8 @@ internal sealed class NestingPanel2 : ProgressPageBase
   {
     ConfirmDialog dialog = new ConfirmDialog(LocalizedStrings.DrawRectangleHint(), (System.Action) (() =>
     {
-      Vector33 corner1 = AppStartup.GetMainWindow().lza.grid3D.Tips[0].Position;
-      Vector33 corner3 = AppStartup.GetMainWindow().lza.grid3D.Tips[1].Position;
+      Vector33 corner1 = AppStartup.GetMainWindow().SceneView.grid3D.Tips[0].Position;
+      Vector33 corner3 = AppStartup.GetMainWindow().SceneView.grid3D.Tips[1].Position;
       Vector33 corner2 = new Vector33(corner3.X, corner1.Y, corner1.Z);
       Vector33 corner4 = new Vector33(corner1.X, corner3.Y, corner1.Z);
       System.Collections.Generic.List<Vector22> outline = new System.Collections.Generic.List<Vector22>()
@@ -429,7 +429,7 @@ internal sealed class NestingPanel2 : ProgressPageBase
   /// </summary>
   public void AddAreaFromAllParts()
   {
-    System.Collections.Generic.List<Vector22> outline = System.Linq.Enumerable.ToList<Vector22>(System.Linq.Enumerable.Select<HelperTip, Vector22>((System.Collections.Generic.IEnumerable<HelperTip>) AppStartup.GetMainWindow().lza.grid3D.Tips, NestingPanel2.PredicateCache.tipToPoint ?? (NestingPanel2.PredicateCache.tipToPoint = (System.Func<HelperTip, Vector22>) (tip => tip.Position.ToVector2()))));
+    System.Collections.Generic.List<Vector22> outline = System.Linq.Enumerable.ToList<Vector22>(System.Linq.Enumerable.Select<HelperTip, Vector22>((System.Collections.Generic.IEnumerable<HelperTip>) AppStartup.GetMainWindow().SceneView.grid3D.Tips, NestingPanel2.PredicateCache.tipToPoint ?? (NestingPanel2.PredicateCache.tipToPoint = (System.Func<HelperTip, Vector22>) (tip => tip.Position.ToVector2()))));
     if (!GeometryHelpers2.IsCounterClockwise(outline))
       outline.Reverse();
     FCore.pelleria.public_objects.NestArea area = NestAreaBuilder.CreatePolygonArea(LocalizedStrings.LocalizedText0872(), true, outline);
@@ -456,25 +456,25 @@ internal sealed class NestingPanel2 : ProgressPageBase
     this.areaColor = DrawingHelpers.RandomDarkColor();
     dialog.SetUpdateAction((System.Action<UpdateArgs>) System.Delegate.Combine((System.Delegate) dialog.GetUpdateAction(), (System.Delegate) new System.Action<UpdateArgs>((System.Action<UpdateArgs>) (args =>
     {
-      if (AppStartup.GetMainWindow().lza.grid3D.TipCount() > 0)
+      if (AppStartup.GetMainWindow().SceneView.grid3D.TipCount() > 0)
       {
         // Preview lines are raised by 0.1 above the tip positions.
         float lift = 0.1f;
-        for (int index = 0; index < AppStartup.GetMainWindow().lza.grid3D.TipCount() - 1; ++index)
+        for (int index = 0; index < AppStartup.GetMainWindow().SceneView.grid3D.TipCount() - 1; ++index)
         {
-          Vector33 start = AppStartup.GetMainWindow().lza.grid3D.Tips[index].Position + new Vector33(0.0f, 0.0f, lift);
+          Vector33 start = AppStartup.GetMainWindow().SceneView.grid3D.Tips[index].Position + new Vector33(0.0f, 0.0f, lift);
           int nextIndex = index + 1;
-          Vector33 end = AppStartup.GetMainWindow().lza.grid3D.Tips[nextIndex].Position + new Vector33(0.0f, 0.0f, lift);
+          Vector33 end = AppStartup.GetMainWindow().SceneView.grid3D.Tips[nextIndex].Position + new Vector33(0.0f, 0.0f, lift);
           AppStartup.GetMainWindow().Viewport.DrawLine(start, end, this.areaColor, 2f);
         }
         // Rubber-band edge from the last placed tip to the cursor point.
-        Vector33 last = AppStartup.GetMainWindow().lza.grid3D.Tips[AppStartup.GetMainWindow().lza.grid3D.Tips.Count - 1].Position + new Vector33(0.0f, 0.0f, lift);
+        Vector33 last = AppStartup.GetMainWindow().SceneView.grid3D.Tips[AppStartup.GetMainWindow().SceneView.grid3D.Tips.Count - 1].Position + new Vector33(0.0f, 0.0f, lift);
         Vector33 cursor = GeometryHelper.IntersectLines(args.Ray, Vector33.Zero, Vector33.UnitZ) + new Vector33(0.0f, 0.0f, lift);
         AppStartup.GetMainWindow().Viewport.DrawLine(last, cursor, this.areaColor, 2f);
         // With two or more tips, the closing edge back to the first tip is previewed as well.
-        if (AppStartup.GetMainWindow().lza.grid3D.TipCount() > 1)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.TipCount() > 1)
         {
-          Vector33 first = AppStartup.GetMainWindow().lza.grid3D.Tips[0].Position + new Vector33(0.0f, 0.0f, lift);
+          Vector33 first = AppStartup.GetMainWindow().SceneView.grid3D.Tips[0].Position + new Vector33(0.0f, 0.0f, lift);
           AppStartup.GetMainWindow().Viewport.DrawLine(first, cursor, this.areaColor, 2f);
         }
       }
@@ -571,10 +571,10 @@ internal sealed class NestingPanel2 : ProgressPageBase
   /// </summary>
   private void DrawRectanglePreview(UpdateArgs args)
   {
-    if (AppStartup.GetMainWindow().lza.grid3D.TipCount() != 1)
+    if (AppStartup.GetMainWindow().SceneView.grid3D.TipCount() != 1)
       return;
     float lift = 0.1f;
-    Vector33 start = AppStartup.GetMainWindow().lza.grid3D.Tips[0].Position + new Vector33(0.0f, 0.0f, lift);
+    Vector33 start = AppStartup.GetMainWindow().SceneView.grid3D.Tips[0].Position + new Vector33(0.0f, 0.0f, lift);
     Vector33 cursor = GeometryHelper.IntersectLines(args.Ray, Vector33.Zero, Vector33.UnitZ) + new Vector33(0.0f, 0.0f, lift);
     Vector33 cornerA = new Vector33(cursor.X, start.Y, lift);
     Vector33 cornerB = new Vector33(start.X, cursor.Y, lift);

@@ -328,12 +328,12 @@ internal static class DebugDrawing
 		if (AppSettings.CurrentViewMode == ShadingMode.Perspective)
 		{
 			Vector3 vector = Vector3.Zero2 - AppSettings.EyePosition;
-			num = vector.arue() / 70f;
+			num = vector.Length() / 70f;
 		}
 		else if (AppSettings.CurrentViewMode == ShadingMode.PerspectiveFar)
 		{
 			Vector3 vector = Vector3.Zero2 - AppSettings.EyePosition;
-			num = vector.arue() / 130f;
+			num = vector.Length() / 130f;
 		}
 		else
 		{
@@ -343,7 +343,7 @@ internal static class DebugDrawing
 		// wide and 50 high with num 2 gives sx 8. A height of zero makes this infinite.
 		float sx = num * image.GetWidth() / image.GetHeight();
 		float z = 0f;
-		float angle = MathUtil.AngleBetweenRadians(-Vector2.dje_zRVQQR6E7_ejd, AppSettings.EyePosition.arvi());
+		float angle = MathUtil.AngleBetweenRadians(-Vector2.dje_zRVQQR6E7_ejd, AppSettings.EyePosition.Xy());
 		// The angle between two vectors has no sign, so it is negated on one side to turn the
 		// label toward the camera from either side.
 		if (AppSettings.EyePosition.dje_zTB2J43P4_ejd < 0f)
@@ -436,7 +436,7 @@ internal static class DebugDrawing
 	{
 		// Ticks in the file name keep successive dumps apart; a failed write is swallowed so
 		// reporting an exception never throws a new one.
-		string path = AppHost.GetDataDirectory() + FileUtils.nvr() + ResourceStrings.GetString(1582502374) + DateTime.Now.Ticks + ResourceStrings.GetString(1582502289);
+		string path = AppHost.GetDataDirectory() + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582502374) + DateTime.Now.Ticks + ResourceStrings.GetString(1582502289);
 		try
 		{
 			File.WriteAllText(path, e.ToString());

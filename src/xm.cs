@@ -627,8 +627,8 @@ internal sealed class PrintSessionLoader : ImportOperation
                     // range.
                     Vector33 vertex = new Vector33((float)reader.ReadDouble(), (float)reader.ReadDouble(), (float)reader.ReadDouble());
                     mesh.GetVertices()[vertexIndex] = vertex;
-                    max = Vector33.asyo(vertex, max);
-                    min = Vector33.asyn(vertex, min);
+                    max = Vector33.ComponentMax(vertex, max);
+                    min = Vector33.ComponentMin(vertex, min);
                 }
 
                 for (int triangleIndex = 0; triangleIndex < triangleCount; triangleIndex++)

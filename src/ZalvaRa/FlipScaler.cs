@@ -45,7 +45,7 @@ internal sealed class FlipScaler : ActionHandlerBase
         System.Diagnostics.Stopwatch sw = StartTimer();
         foreach (var contour in contours)
         {
-            contour.iol((float)flipFactorX, (float)flipFactorY);
+            contour.ScalePoints((float)flipFactorX, (float)flipFactorY);
         }
         StopTimer(sw);
     }

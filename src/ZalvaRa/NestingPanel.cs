@@ -270,7 +270,7 @@ internal sealed class NestingPanel : PersistentControl
         float stepX, stepY, stepZ;
         // The old preview is cleared first, so the early return leaves nothing shown when fewer
         // than 2 copies are requested.
-        AppStartup.GetMainWindow().lza.gmj();
+        AppStartup.GetMainWindow().SceneView.ClearPreviewLayers();
         if ((int)copyCount.GetWidth() < 2) return;
         // One box covers the whole selection, and each axis step adds that axis's spacing to a
         // value from it. With 20 and 3, copies land 23 apart.
@@ -308,11 +308,11 @@ internal sealed class NestingPanel : PersistentControl
                         {
                             var clone = new BoundingBox2(stl.GetSecondaryBounds().GetMin(), stl.GetSecondaryBounds().GetMax());
                             clone.Translate(vec);
-                            AppStartup.GetMainWindow().lza.gls(clone);
+                            AppStartup.GetMainWindow().SceneView.AddGrayItem(clone);
                         }
                         else
                         {
-                            AppStartup.GetMainWindow().lza.glr(face, Matrix42.CreateTranslation(vec));
+                            AppStartup.GetMainWindow().SceneView.AddBannerMesh(face, Matrix42.CreateTranslation(vec));
                         }
                     }
                 }
@@ -400,7 +400,7 @@ internal sealed class NestingPanel : PersistentControl
         // After the base dispose, the preview is cleared and listeners are notified, so no preview
         // copies remain once the panel closes.
         base.Dispose();
-        AppStartup.GetMainWindow().lza.gmj();
+        AppStartup.GetMainWindow().SceneView.ClearPreviewLayers();
         MessageBus.GetInstance().Publish(new OptionFlags());
     }
 

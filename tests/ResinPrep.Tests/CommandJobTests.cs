@@ -201,7 +201,7 @@ public class CommandJobTests
             second.AddCommandId(AppHost.FindCommand("SaveAsCommand"));
             var workflow = new FCore.pelleria.workflow.FWorkFlow("flow", false) { Steps = { first, second } };
             string[] Shown() => ((List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(-2032602458)))).Select(v => v.labelText).ToArray();
+                .GetValue(window.SceneView.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(w => w.GetLabel() == EncodedStringTable.LookupString(-2032602458)))).Select(v => v.labelText).ToArray();
 
             try
             {

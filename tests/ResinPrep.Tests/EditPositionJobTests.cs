@@ -121,7 +121,7 @@ public class EditPositionJobTests
         {
             ToolbarClickJobTests4.ClickToolbar<PlatformClosureSupport>();
             int steps = SceneState.undoHistory.GetCount();
-            Assert.IsType<PlatformClosurePanel>(window.maf()).TriggerSecondaryAction();
+            Assert.IsType<PlatformClosurePanel>(window.GetActiveTool()).TriggerSecondaryAction();
             // The panel's defaults, offset 2, wall 2, height 5: a rim on the plate round the outline grown by 2, 5 high.
             ObjectGroup rim = Assert.Single(SceneState.stlObjects, o => o != cube);
             Assert.Equal(DisplayLayer.Support, rim.GetAlignment());
@@ -130,7 +130,7 @@ public class EditPositionJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Equal(new[] { cube }, SceneState.stlObjects);
         }
-        finally { window.maj(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
+        finally { window.CloseActiveTool(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
     });
 
     [Fact]
@@ -154,13 +154,13 @@ public class EditPositionJobTests
         try
         {
             ToolbarClickJobTests4.ClickToolbar<PlatformClosureSupport>();
-            var panel = Assert.IsType<PlatformClosurePanel>(window.maf());
+            var panel = Assert.IsType<PlatformClosurePanel>(window.GetActiveTool());
             // Wall 5 over offset 2: the peg's outline, grown by 2 and then inset by 5, vanishes; the plate's keeps its rim.
             ((IFloatSettings)typeof(PlatformClosurePanel).GetField("wallInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).SetWidth(5f);
             panel.TriggerSecondaryAction();
             ObjectGroup rim = Assert.Single(SceneState.stlObjects, o => o != cube);
             Assert.Equal(new[] { -2f, -2f, 0f, 22f, 22f, 5f }, SceneJobTests.Box(rim));
         }
-        finally { window.maj(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
+        finally { window.CloseActiveTool(); machine.PlatformStlFileName = file; SceneState.thumbnailCache.TryRemove(platform.GetKey(), out _); }
     });
 }

@@ -17,7 +17,7 @@ public class EditSupportAuditJobTests
             ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
             MeshModel mesh = cube.GetMeshes()[0];
             AppHost.FindCommand(nameof(SmoothMeshCommand)).RaiseChanged();
-            Assert.IsType<SelectionPage>(window.maf());
+            Assert.IsType<SelectionPage>(window.GetActiveTool());
             // The brush passing the top (faces 2 and 3), as the tool publishes it.
             MessageBus.GetInstance().Publish(new ItemListHolder(new List<Triangle6> { mesh.CreateFace(2, cube.Id), mesh.CreateFace(3, cube.Id) }));
             Assert.Equal(new Vector3(4f, 6f, 6f), mesh.Vertices[4]);

@@ -79,7 +79,7 @@ public class HandoffPickerJobTests
         try
         {
             AppHost.FindCommand(nameof(InfillFeature)).RaiseChanged();
-            var page = Assert.IsType<InfillPage>(window.maf());
+            var page = Assert.IsType<InfillPage>(window.GetActiveTool());
             // "Switch to transparent view" (unticked as the page opens) on; then the page's run.
             PrinterJobTests.Controls((Control)page.Owner).OfType<CheckBox>().Single(b => b.Name == EncodedStringTable.LookupString(-2032614617)).Checked = true;
             page.TriggerSecondaryAction();

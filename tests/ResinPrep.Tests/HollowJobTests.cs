@@ -13,7 +13,7 @@ public class HollowJobTests
         // At 100 % a 20 mm cube gets 0.4 mm cells (50 across its thinnest side); a 40 x 40 x 3 plate 0.8 mm cells, under 4 across its 3 mm.
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f });
         AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
-        var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
+        var panel = Assert.IsType<PageCacheSettingsView>(window.GetActiveTool());
         var warning = (Label2)typeof(PageCacheSettingsView).GetField("jgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
         Assert.False(warning.IsVisible());
         SceneState.stlObjects.Remove(cube);

@@ -43,18 +43,18 @@ public class HostServiceJobTests
         try
         {
             new SupportCommand().RaiseChanged();
-            var panel = Assert.IsType<SupportController>(window.maf());
+            var panel = Assert.IsType<SupportController>(window.GetActiveTool());
             var tools = PrinterJobTests.Controls(window.GetForm()).OfType<ToolPanel>().Single(p => Equals(p.Tag, ItemKind2.Tool));
             window.GetForm().OpenKind(ItemKind2.Tool, false);
             ImageButton Field(string name) => (ImageButton)typeof(SupportController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
             // Mark (StartSupportJob): the cube's mark page becomes the scene's tool, the panel stays and the tool panel is opened.
             PrinterJobTests.Click(Field("markButton"));
             Assert.IsType<ObjectMarkPage>(SceneState.activeMode);
-            Assert.Same(panel, window.maf());
+            Assert.Same(panel, window.GetActiveTool());
             Assert.True(tools.IsOpen && tools.Visible);
             // Done (a tool panel's primary action): the window closes its tool.
             PrinterJobTests.Click(Field("confirmButton"));
-            Assert.Null(window.maf());
+            Assert.Null(window.GetActiveTool());
         }
         finally { SceneState.SetTool(new EmptyCommand(), false); }
     });
@@ -88,7 +88,7 @@ public class HostServiceJobTests
         // A cross support on two picked points (CrossSupport2's confirm).
         foreach (float x in new[] { 3f, 7f })
             ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
-        new CrossSupport2().olp();
+        new CrossSupport2().BuildCrossSupports();
         Assert.Single(cube.GetChildren());
         new SupportCommand2().RaiseChanged();
         var panel = Assert.IsType<SupportSettingsPanel>(AppHost.ajpy().PeekActiveTool());

@@ -58,7 +58,7 @@ public class KeyStateJobTests
     [Fact]
     public void CtrlAndARightDragPanTheViewInsteadOfTurningIt() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        ModelView view = window.lza;
+        ModelView view = window.SceneView;
         GlViewport viewport = PrinterJobTests.Controls(form).OfType<GlViewport>().Single();
         Vector3 position = SceneState.cameraPosition, target = SceneState.cameraTarget;
         try

@@ -57,7 +57,7 @@ public class LatticeBraceJobTests
         int steps = SceneState.undoHistory.GetCount();
 
         AppHost.FindCommand(nameof(TransformSelectionCommand)).RaiseChanged();
-        var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ObjectTransformPanel>(window.maf()).Owner).ToList();
+        var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ObjectTransformPanel>(window.GetActiveTool()).Owner).ToList();
         controls.OfType<NumericInputControl>().Single(f => f.GetLabel() == "moveStepX").SetWidth(2f);
         PrinterJobTests.Click(controls.OfType<ImageButton>().First(b => (string)((Button2)b).GetTag() == EncodedStringTable.LookupString(-2032607268)));
 

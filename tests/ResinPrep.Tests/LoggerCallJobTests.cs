@@ -139,7 +139,7 @@ public class LoggerCallJobTests
         int steps = SceneState.undoHistory.GetCount();
         SceneState.cameraMode = CameraModeKind.Default;
         AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
-        var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
+        var panel = Assert.IsType<PageCacheSettingsView>(window.GetActiveTool());
         // Mesh reduction (ticked as the panel opens) off, "switch to transparent view" (unticked) on; then the panel's run.
         foreach (var box in PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.CheckBox>().ToList())
             box.Checked = !box.Checked;

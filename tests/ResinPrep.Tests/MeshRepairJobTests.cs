@@ -17,7 +17,7 @@ public class MeshRepairJobTests
         MeshModel mesh = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
         mesh.SetTriangles(mesh.Triangles.Where((t, i) => i != 2 && i != 3).ToArray());
         ToolbarClickJobTests4.ClickToolbar<MeshDiagnosisCommand>();
-        var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
+        var panel = Assert.IsType<MeshErrorsPanel>(window.GetActiveTool());
         Assert.All(Counts(panel), c => Assert.Equal("0", c));
         panel.TriggerSecondaryAction();
         // The run ends on its own thread, the panel's end on the window's: the panel writes the counts last, the disjoint parts row at the very end.
@@ -31,12 +31,12 @@ public class MeshRepairJobTests
     {
         WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         ToolbarClickJobTests4.ClickToolbar<MeshDiagnosisCommand>();
-        var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
+        var panel = Assert.IsType<MeshErrorsPanel>(window.GetActiveTool());
         var eye = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<ClickableImageBox>().Single(b => MeshDefect.NakedEdge.Equals(b.GetTag()));
         typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(eye, new object[] { EventArgs.Empty });
         Assert.True(SceneState.ShowNakedEdges);
         Assert.False(SceneState.ShowPlanarHoles);
-        window.maj();
+        window.CloseActiveTool();
         Assert.False(SceneState.ShowNakedEdges);
     });
 

@@ -11,13 +11,13 @@ public class ModelViewJobTests
     [Fact]
     public void TheShownWindowsViewCountsAsActiveAndDrawsAFrameOnARedraw() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        Assert.True(window.lza.gka());
+        Assert.True(window.SceneView.IsActive());
         int frames = 0;
         var owner = System.Guid.NewGuid();
         MessageBus.GetInstance().Subscribe<ChangedMessage2>(m => frames++, owner);
         try
         {
-            window.lza.RequestRedraw(false);
+            window.SceneView.RequestRedraw(false);
         }
         finally
         {
@@ -33,9 +33,9 @@ public class ModelViewJobTests
         viewport.Dock = System.Windows.Forms.DockStyle.None;
         viewport.Size = new System.Drawing.Size(321, 123);
         // The resize marked the view for a refresh; the next frame does it (ReloadWidgets) and clears the mark.
-        Assert.True(window.lza.needsRefresh);
-        window.lza.RequestRedraw(false);
-        Assert.False(window.lza.needsRefresh);
-        Assert.Equal((321, 123), (window.lza.GetPicker().width, window.lza.GetPicker().height));
+        Assert.True(window.SceneView.needsRefresh);
+        window.SceneView.RequestRedraw(false);
+        Assert.False(window.SceneView.needsRefresh);
+        Assert.Equal((321, 123), (window.SceneView.GetPicker().width, window.SceneView.GetPicker().height));
     });
 }

@@ -33,7 +33,7 @@ public class OrientPanelJobTests
     {
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         AppHost.FindCommand(nameof(TransformSelectionCommand)).RaiseChanged();
-        var panel = Assert.IsType<ObjectTransformPanel>(window.maf());
+        var panel = Assert.IsType<ObjectTransformPanel>(window.GetActiveTool());
         var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).ToList();
         // The + button of an axis carries the axis alone; the move pairs come before the rotation pairs.
         ImageButton Plus(int axis, int pair) => controls.OfType<ImageButton>().Where(b => (string)((Button2)b).GetTag() == EncodedStringTable.LookupString(new[] { -2032607268, -2032607276, -2032607700 }[axis])).ElementAt(pair);

@@ -12,7 +12,7 @@ public class OrientToolJobTests
         ObjectGroup plate = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 20f, 2f, 10f });
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(OrientationTool)).RaiseChanged();
-        var panel = Assert.IsType<AutoOrientPanel>(window.maf());
+        var panel = Assert.IsType<AutoOrientPanel>(window.GetActiveTool());
         var controls = PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).ToList();
         controls.OfType<EnumRadioGroup<FCore.pelleria.AutoOrientateOptimization>>().Single().SetOption(FCore.pelleria.AutoOrientateOptimization.Speed);
         // 16 calculations: the job tries 4 angles per axis (the square root), every 90 degrees.

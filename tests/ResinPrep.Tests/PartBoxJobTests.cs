@@ -25,11 +25,11 @@ public class PartBoxJobTests
             MeshModel mesh = cube.GetMeshes()[0];
             RenderTarget.WriteState(mesh);
             SceneState.ResetTool();
-            window.maj();
+            window.CloseActiveTool();
 
             AppHost.pickHandler.HandlePick(mesh.GetPickMask(), MouseButtonKind.Left, default(InverseRay), 10, 10, 0, DateTime.Now.Ticks);
             Assert.True(cube.IsSelected());
-            var panel = Assert.IsType<PanelRefreshArgs>(window.maf());
+            var panel = Assert.IsType<PanelRefreshArgs>(window.GetActiveTool());
             var report = (IOptionItem)typeof(PanelRefreshArgs).GetField("reportItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
             Assert.Equal("parts {cube}" + Environment.NewLine, report.GetTitle());
             // The box holds the report, then its Edit and Help buttons: Edit shows the template to edit.
@@ -38,8 +38,8 @@ public class PartBoxJobTests
 
             CommandRegistry.EditCommand5.RaiseChanged();
             Assert.DoesNotContain(cube, SceneState.stlObjects);
-            Assert.Null(window.maf());
+            Assert.Null(window.GetActiveTool());
         }
-        finally { window.maj(); machine.SelectedPartsTemplate = template; }
+        finally { window.CloseActiveTool(); machine.SelectedPartsTemplate = template; }
     });
 }

@@ -26,7 +26,7 @@ public class PartDragJobTests
         try
         {
             ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
-            ModelView view = window.lza;
+            ModelView view = window.SceneView;
             GlViewport viewport = PrinterJobTests.Controls(form).OfType<GlViewport>().Single();
             // The window's perspective view command sets the camera, which the view applies; a frame gives the cube its pick ids.
             AppHost.FindCommand(nameof(PerspectiveViewCommand)).RaiseChanged();

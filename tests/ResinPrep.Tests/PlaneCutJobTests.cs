@@ -26,7 +26,7 @@ public class PlaneCutJobTests
         cube.GetMeshes()[0].FinishBuild(0, 0, false);
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(PlaneCutCommand)).RaiseChanged();
-        var panel = Assert.IsType<WorkPlanePanel>(window.maf());
+        var panel = Assert.IsType<WorkPlanePanel>(window.GetActiveTool());
         // The Z button of the panel's direction buttons (X, Y, Z, Custom): the plane goes through the cube's centre.
         PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.RadioButton>().ElementAt(2).PerformClick();
         panel.TriggerSecondaryAction();

@@ -17,7 +17,7 @@ public class RepairAuditJobTests
         faces[0] = new Triangle2(faces[0].VertexIndices[0], faces[0].VertexIndices[2], faces[0].VertexIndices[1], default(Vector3));
         mesh.SetTriangles(faces.Append(new Triangle2(8, 9, 10, default(Vector3))).ToArray());
         ToolbarClickJobTests4.ClickToolbar<MeshDiagnosisCommand>();
-        var panel = Assert.IsType<MeshErrorsPanel>(window.maf());
+        var panel = Assert.IsType<MeshErrorsPanel>(window.GetActiveTool());
         panel.TriggerSecondaryAction();
         Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return MeshRepairJobTests.Counts(panel).Last() != "0"; }, 20000));
         // The three open edges of the flat face round one planar hole, the turned face, the face of no area, two pieces.
@@ -68,7 +68,7 @@ public class RepairAuditJobTests
             Assert.NotEmpty(before);
             int steps = SceneState.undoHistory.GetCount();
             AppHost.FindCommand(nameof(ToolPanelElement)).RaiseChanged();
-            var panel = Assert.IsType<ChartRenderer2>(window.maf());
+            var panel = Assert.IsType<ChartRenderer2>(window.GetActiveTool());
             ((IFloatSettings)((System.Windows.Forms.Control)panel.Owner).Controls.Find("TipContactWidth", true).Single()).SetWidth(0.7f);
             // Each tip's end of its beam takes the width, as one step; its undo puts the old widths back.
             Assert.All(tipEnds(), w => Assert.Equal(0.7f, w, 3));
@@ -76,7 +76,7 @@ public class RepairAuditJobTests
             SceneState.undoHistory.Undo();
             Assert.Equal(before, tipEnds());
         }
-        finally { window.maj(); SceneState.SetMachine(machine); }
+        finally { window.CloseActiveTool(); SceneState.SetMachine(machine); }
     });
 
     [Fact]

@@ -407,7 +407,7 @@ public class SceneJobTests
     private static (Func<string, IFloatSettings> input, Action<string> click) ScalePage(DocumentManager window)
     {
         new ScaleTool().RaiseChanged();
-        var page = Assert.IsType<ShrinkageCalibrationPage>(window.maf());
+        var page = Assert.IsType<ShrinkageCalibrationPage>(window.GetActiveTool());
         System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> all(System.Windows.Forms.Control c) => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k).Prepend(k));
         var controls = all((System.Windows.Forms.Control)page.Owner).ToList();
         return (name => (IFloatSettings)controls.Single(c => c.Name == name), text => controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == text).PerformClick());
@@ -423,7 +423,7 @@ public class SceneJobTests
         // Scale about the centre on the floor: the factor, one size with the axes unlinked, the profile's shrinkage.
         input("ScaleFactor").SetWidth(2f);
         Assert.Equal(new[] { -5f, -10f, 0f, 15f, 30f, 60f }, Box(cube));
-        ((System.Windows.Forms.Control)((ShrinkageCalibrationPage)window.maf()).Owner).Controls.Find("ScaleLinkAxes", true).OfType<CheckBoxItem>().Single().SetChecked(false);
+        ((System.Windows.Forms.Control)((ShrinkageCalibrationPage)window.GetActiveTool()).Owner).Controls.Find("ScaleLinkAxes", true).OfType<CheckBoxItem>().Single().SetChecked(false);
         input("ScaleSizeX").SetWidth(10f);
         Assert.Equal(new[] { 0f, -10f, 0f, 10f, 30f, 60f }, Box(cube));
         SceneState.GetPrintProfile().ShrinkageScaleX = 1.1f;
@@ -482,7 +482,7 @@ public class SceneJobTests
         {
             ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
             SceneState.undoHistory.Execute(new ModelRegistrar(cube), false);
-            new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), null, 0, default));
+            new AddSingleSupportCommand().BuildSupportAt(new SliceInfo(0, 0, 0, cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), null, 0, default));
             var pad = new SupportPad(cube, new FCore.objects.FSupportBaseConnectorSettings { Width = 4, Height = 1 }, "pad");
             cube.GetChildren().Add(pad);
             MeshModel part = cube.GetMeshes()[0];
@@ -692,9 +692,9 @@ public class SceneJobTests
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 5f }, new[] { 10f, 20f, 35f });
         SceneState.stlObjects.Add(cube);
         // Three picks on the side x = 10 (normal +X), as the tool's clicks leave them in the list the view's GL load makes.
-        window.lza.grid3D = new ItemCollection2();
+        window.SceneView.grid3D = new ItemCollection2();
         foreach (Vector3 p in new[] { new Vector3(10f, 0f, 10f), new Vector3(10f, 20f, 10f), new Vector3(10f, 0f, 30f) })
-            window.lza.ghn.Add(new HelperTip(cube, p, new Vector3(1f, 0f, 0f)));
+            window.SceneView.grid3D.Add(new HelperTip(cube, p, new Vector3(1f, 0f, 0f)));
         new OrientToPlaneCommand().OrientSelection();
         Assert.Equal(new[] { -10f, 0f, 0f, 20f, 20f, 10f }, Box(cube));
     });
@@ -706,11 +706,11 @@ public class SceneJobTests
         SceneState.SetMachine(new FCore.pelleria.Machine { SizeX = 100, SizeY = 60, SizeZ = 80 });
         SceneState.GetMachine().supportprofiles.Add(new FCore.pelleria.SupportProfile());
         // The preview's message list, which the view's GL load makes.
-        AppStartup.SetApplicationTimer(new EntityFactory(window.lza));
+        AppStartup.SetApplicationTimer(new EntityFactory(window.SceneView));
         try
         {
             new FloorGenerator().RaiseChanged();
-            Assert.IsType<GraphPanel>(window.maf()).TriggerSecondaryAction();
+            Assert.IsType<GraphPanel>(window.GetActiveTool()).TriggerSecondaryAction();
             ObjectGroup floor = Assert.Single(SceneState.stlObjects);
             Assert.Equal(DisplayLayer.Generated, floor.GetAlignment());
             // Pillars from the floor to half the 80 mm height, inside a margin of 1% of the 100 mm width.
@@ -718,7 +718,7 @@ public class SceneJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Empty(SceneState.stlObjects);
         }
-        finally { window.maj(); SceneState.SetMachine(machine); AppStartup.SetApplicationTimer(null); }
+        finally { window.CloseActiveTool(); SceneState.SetMachine(machine); AppStartup.SetApplicationTimer(null); }
     });
 
     [Fact]

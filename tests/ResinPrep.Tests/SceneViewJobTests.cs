@@ -11,7 +11,7 @@ public class SceneViewJobTests
         // A cube from z 5 to 15 without its two bottom facets: one open loop of four edges at z 5, selected.
         ObjectGroup cube = SelectedCube(2, out MeshModel mesh);
         new ExtrudeOpenHolesCommand().RaiseChanged();
-        Assert.IsType<LineEditorPanel>(window.maf()).TriggerSecondaryAction();
+        Assert.IsType<LineEditorPanel>(window.GetActiveTool()).TriggerSecondaryAction();
 
         // Ten facets, two wall facets per open edge, two cap facets: no open edge is left, the part reaches the plate.
         MeshModel closed = Assert.Single(cube.GetMeshes());
@@ -24,7 +24,7 @@ public class SceneViewJobTests
         Assert.Equal(new[] { 0f, 0f, 0f, 10f, 10f, 15f }, SceneJobTests.Box(cube));
         new UndoCommand().Run(new string[0]);
         Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
-        window.maj();
+        window.CloseActiveTool();
     });
 
     /// <summary>A cube from z 5 to 15 without its first facets, in the scene and selected.</summary>
@@ -48,11 +48,11 @@ public class SceneViewJobTests
         ObjectGroup cube = SelectedCube(0, out MeshModel mesh);
         int steps = SceneState.undoHistory.GetCount();
         new ExtrudeHolesCommand().RaiseChanged();
-        Assert.IsType<LineEditorPanel>(window.maf()).TriggerSecondaryAction();
+        Assert.IsType<LineEditorPanel>(window.GetActiveTool()).TriggerSecondaryAction();
         // No open loop, no extrusion: the part keeps its mesh and no undo step is added.
         Assert.Same(mesh, Assert.Single(cube.GetMeshes()));
         Assert.Equal(steps, SceneState.undoHistory.GetCount());
-        window.maj();
+        window.CloseActiveTool();
     });
 
     [Fact]

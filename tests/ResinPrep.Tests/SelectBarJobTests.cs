@@ -19,7 +19,7 @@ public class SelectBarJobTests
         {
             AppHost.FindCommand(nameof(StartupPage)).RaiseChanged();
             var tool = Assert.IsType<SelectionTool>(SceneState.activeMode);
-            var bar = window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == label);
+            var bar = window.SceneView.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == label);
             var items = (List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar);
             Assert.Equal(commands.Select(c => AppHost.FindCommand(c).GetTag()), items.Select(i => i.labelText));
             Assert.Equal(new[] { true, false, false, false, false, false, false }, items.Select(i => i.isChecked));
@@ -31,7 +31,7 @@ public class SelectBarJobTests
             Assert.Equal(DialogMode.Plane, tool.GetMode());
             Assert.Equal(new[] { false, false, true, false, false, false, false }, items.Select(i => i.isChecked));
             SceneState.ResetTool();
-            Assert.DoesNotContain(bar, window.lza.GetWidgets());
+            Assert.DoesNotContain(bar, window.SceneView.GetWidgets());
         }
         finally { SceneState.ResetTool(); }
     });

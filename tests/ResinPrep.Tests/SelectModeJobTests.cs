@@ -30,12 +30,12 @@ public class SelectModeJobTests
             AppHost.FindCommand(nameof(SelectionCommand)).RaiseChanged();
             var tool = Assert.IsType<SelectionTool>(SceneState.activeMode);
             ClickSide(cube);
-            Assert.Equal(new[] { 8, 9 }, window.lza.scaleLayer.GetTriangles().Select(t => t.GetLayer()).OrderBy(i => i));
+            Assert.Equal(new[] { 8, 9 }, window.SceneView.scaleLayer.GetTriangles().Select(t => t.GetLayer()).OrderBy(i => i));
             // The connected command switches the running tool: the same click replaces the selection with all twelve facets.
             AppHost.FindCommand(nameof(ImportToolDescriptor)).RaiseChanged();
             Assert.Same(tool, SceneState.activeMode);
             ClickSide(cube);
-            Assert.Equal(Enumerable.Range(0, 12), window.lza.scaleLayer.GetTriangles().Select(t => t.GetLayer()).OrderBy(i => i));
+            Assert.Equal(Enumerable.Range(0, 12), window.SceneView.scaleLayer.GetTriangles().Select(t => t.GetLayer()).OrderBy(i => i));
         }
         finally { SceneState.ResetTool(); }
     });

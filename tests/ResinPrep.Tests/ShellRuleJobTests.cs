@@ -45,13 +45,13 @@ public class ShellRuleJobTests
             mesh.RecalcBounds();
             part.ResetDisplay();
             foreach (float x in new[] { 3f, 7f })
-                new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(x, 5f, 10f), Down, null, 0, default));
+                new AddSingleSupportCommand().BuildSupportAt(new SliceInfo(0, 0, 0, part, new Vector3(x, 5f, 10f), Down, null, 0, default));
             SupportLattice lattice = Assert.IsType<SupportLattice>(Assert.Single(part.GetChildren()));
             Vector3[] before = lattice.GetNodes().Select(n => n.Position).ToArray();
             int steps = SceneState.undoHistory.GetCount();
 
             AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand)).RaiseChanged();
-            var editor = Assert.IsType<SupportEditor>(window.maf());
+            var editor = Assert.IsType<SupportEditor>(window.GetActiveTool());
             var buttons = PrinterJobTests.Controls((System.Windows.Forms.Control)editor.Owner).OfType<ImageButton>().ToList();
             ImageButton apply = buttons.Single(b => b.Text == LocalizedStrings.ApplyText()), save = buttons.Last(b => b.Parent.Controls.OfType<ProgressIndicator>().Any());
             Action wait = () =>
@@ -86,6 +86,6 @@ public class ShellRuleJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Equal(before.Length, lattice.GetNodes().Count);
         }
-        finally { window.maj(); AppSettings.SetTool(new PlaceholderMode(), false); SceneState.SetMachine(machine); }
+        finally { window.CloseActiveTool(); AppSettings.SetTool(new PlaceholderMode(), false); SceneState.SetMachine(machine); }
     });
 }

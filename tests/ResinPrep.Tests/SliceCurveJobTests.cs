@@ -231,7 +231,7 @@ public class SliceCurveJobTests
         // The job's node in the job tree is clicked: the page runs on the selected job.
         new PrintJobNode(job).Click();
         AppHost.FindCommand(nameof(DiagnoseSliceJob)).RaiseChanged();
-        var page = Assert.IsType<ParameterPanel2>(window.maf());
+        var page = Assert.IsType<ParameterPanel2>(window.GetActiveTool());
         page.TriggerSecondaryAction();
         var watch = System.Diagnostics.Stopwatch.StartNew();
         while (SceneState.GetActiveWorkspace() != null && watch.ElapsedMilliseconds < 20000)

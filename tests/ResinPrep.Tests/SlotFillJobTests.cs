@@ -17,7 +17,7 @@ public class SlotFillJobTests
         {
             // The notice the version check puts in the view's message strip once a newer version is published.
             typeof(SceneState).GetMethod("ShowUpdateNotice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-            var notice = window.lza.GetWidgets().OfType<LabeledButton>().Last();
+            var notice = window.SceneView.GetWidgets().OfType<LabeledButton>().Last();
             string[] listed = null;
             PrinterJobTests.Modal(() => { notice.OnMouseMove((int)notice.X + 1, (int)notice.Y + 1); notice.OnMouseUp((int)notice.X + 1, (int)notice.Y + 1); }, (tick, buttons, f) =>
             {
@@ -26,7 +26,7 @@ public class SlotFillJobTests
             });
             // The update form (the window of the update command) lists the versions known without checking again; the notice is gone.
             Assert.Equal(new[] { "4205" }, listed);
-            Assert.DoesNotContain(notice, window.lza.GetWidgets());
+            Assert.DoesNotContain(notice, window.SceneView.GetWidgets());
         }
         finally { (SceneState.newVersionAvailable, AppSettings.PublishedVersions) = (available, published); }
     });
@@ -35,8 +35,8 @@ public class SlotFillJobTests
     private static List<TextLabelView> ViewToolbar(DocumentManager window, params string[] commands)
     {
         SceneState.GetSettings().ToolBars.Add(new FCore.pelleria.FToolbar(EncodedStringTable.LookupString(-2032523553)) { CommandsIds = commands.ToList() });
-        typeof(ModelView).GetMethod("CreateWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window.lza, null);
-        var bar = window.lza.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032602835));
+        typeof(ModelView).GetMethod("CreateWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window.SceneView, null);
+        var bar = window.SceneView.GetWidgets().OfType<ZalvaRa.ButtonBar>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032602835));
         return (List<TextLabelView>)typeof(ZalvaRa.ButtonBar).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar);
     }
 

@@ -32,13 +32,13 @@ public class SlotJoinJobTests
             RenderTarget.WriteState(nodes);
             uint id = nodes.GetPickMask() + (uint)lattice.GetNodes().Where(n => n.Orientation != AxisMode.Base).TakeWhile(n => n != tip).Sum(n => n.GetIndexCount());
             SceneState.ResetTool();
-            window.maj();
+            window.CloseActiveTool();
 
             AppHost.pickHandler.HandlePick(id, MouseButtonKind.Left, default(InverseRay), 10, 10, 0, DateTime.Now.Ticks);
-            var panel = Assert.IsType<ChartRenderer2>(window.maf());
+            var panel = Assert.IsType<ChartRenderer2>(window.GetActiveTool());
             var size = (IFloatSettings)((System.Windows.Forms.Control)panel.Owner).Controls.Find("TipSize", true).Single();
             Assert.Equal(0.35f, size.GetWidth(), 3);
         }
-        finally { window.maj(); SceneState.SetMachine(machine); }
+        finally { window.CloseActiveTool(); SceneState.SetMachine(machine); }
     });
 }

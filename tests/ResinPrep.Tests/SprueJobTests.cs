@@ -65,13 +65,13 @@ public class SprueJobTests
             int steps = SceneState.undoHistory.GetCount();
             entry.Execute();
             Assert.IsType<RepeatPlaceTool>(SceneState.activeMode);
-            var panel = Assert.IsType<AttachedObjectEditor>(AppStartup.GetMainWindow().maf());
+            var panel = Assert.IsType<AttachedObjectEditor>(AppStartup.GetMainWindow().GetActiveTool());
             foreach (float x in xs)
                 MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, part, new Vector3(x, 5f, 5f), Down, null, 0, default));
             panel.TriggerSecondaryAction();
             SceneState.ResetTool();
             Assert.IsType<EmptyCommand>(SceneState.activeMode);
-            Assert.Null(AppStartup.GetMainWindow().maf());
+            Assert.Null(AppStartup.GetMainWindow().GetActiveTool());
             Assert.False(entry.IsReadOnly());
             var sprue = Assert.IsType<T>(Assert.Single(part.GetChildren()));
             Assert.Equal(steps + 1, SceneState.undoHistory.GetCount());

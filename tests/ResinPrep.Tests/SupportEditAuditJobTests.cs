@@ -27,10 +27,10 @@ public class SupportEditAuditJobTests
         SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { flow };
         try
         {
-            window.lza.BuildWorkFlowMenu();
+            window.SceneView.BuildWorkFlowMenu();
             SceneState.SetActiveWorkFlow(flow);
             int steps = SceneState.undoHistory.GetCount();
-            WorkflowAuditJobTests.Items<TextLabelView>(WorkflowAuditJobTests.Widget<ZalvaRa.ButtonBar>(window.lza, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
+            WorkflowAuditJobTests.Items<TextLabelView>(WorkflowAuditJobTests.Widget<ZalvaRa.ButtonBar>(window.SceneView, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
 
             // A pad of the profile's base connector (Width square, Height thick) centred under each selected part on the plate.
             FSupportBaseConnectorSettings s = SceneState.GetSupportProfile().SupportBaseConnectorSetting;
@@ -46,7 +46,7 @@ public class SupportEditAuditJobTests
         {
             SceneState.SetActiveWorkFlow(null);
             SceneState.GetSettings().WorkFlows = flows;
-            window.lza.BuildWorkFlowMenu();
+            window.SceneView.BuildWorkFlowMenu();
             foreach (ObjectGroup part in new[] { a, b, loose, floor })
                 SceneState.stlObjects.Remove(part);
         }

@@ -77,8 +77,8 @@ public class SupportHoverJobTests
     /// <summary>The ends of the first line the scene layer's view draws over the part (its node lines), read before the tool is closed (Escape).</summary>
     private static Vector3[] FirstNodeLine(DocumentManager window)
     {
-        Vector3[] line = Field<Vector3[]>(Field<ColoredLineBuffer>(window.lza, "nodeLines"), "positions").Take(2).ToArray();
-        window.maj();
+        Vector3[] line = Field<Vector3[]>(Field<ColoredLineBuffer>(window.SceneView, "nodeLines"), "positions").Take(2).ToArray();
+        window.CloseActiveTool();
         return line;
     }
 

@@ -342,7 +342,7 @@ public class SupportJobTests : System.IDisposable
     {
         ObjectGroup part = TiltedPlate(0);
         SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
-        System.Action click = () => new AddSingleSupportCommand().akdz(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
+        System.Action click = () => new AddSingleSupportCommand().BuildSupportAt(new SliceInfo(0, 0, 0, part, new Vector3(5f, 5f, 10f), Down, null, 0, default));
         // The click runs in the main window, whose tool editor it reads its settings through (one made for it empties the scene list at its end).
         if (AppStartup.GetMainWindow() != null)
             click();
@@ -432,7 +432,7 @@ public class SupportJobTests : System.IDisposable
         {
             // The view's set-up when its GL surface is ready, on the recording GL device.
             AppStartup.SetThemeManager(new GlCallRecorder());
-            WindowJobTests.WithMainWindow(w => { w.lza.OnViewReady(null, System.EventArgs.Empty); body(); });
+            WindowJobTests.WithMainWindow(w => { w.SceneView.OnViewReady(null, System.EventArgs.Empty); body(); });
         }
         finally
         {
@@ -497,7 +497,7 @@ public class SupportJobTests : System.IDisposable
             ObjectGroup part = TiltedPlate(0);
             SceneState.undoHistory.Execute(new ModelRegistrar(part), false);
             // The face pick of the command's selection tool: face 0, half the underside, in the view's selection layer.
-            AppStartup.GetMainWindow().lza.ghm.SetTriangles(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
+            AppStartup.GetMainWindow().SceneView.scaleLayer.SetTriangles(new List<Triangle6> { part.GetMeshes()[0].CreateFace(0, part.Id) }, true);
             // The tool's OK; its last step, back to no tool, needs the shown window's panels (recorded, as the window test's start).
             Record.Exception(() => { if (supportRegion) new SupportRegionCommand().ApplySupportRegions(); else new NoSupportRegionCommand().ApplyRegionMarkers(); });
 
@@ -599,20 +599,20 @@ public class SupportJobTests : System.IDisposable
         ObjectGroup part = TiltedPlate(0);
         Pick(part, new Vector3(3f, 5f, 10f), new Vector3(0f, 0f, 1f));
         Pick(part, new Vector3(7f, 5f, 10f), new Vector3(0f, 0f, 1f));
-        var lines = (ColoredLineBuffer)typeof(ModelView).GetField("nodeLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppStartup.GetMainWindow().lza);
+        var lines = (ColoredLineBuffer)typeof(ModelView).GetField("nodeLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppStartup.GetMainWindow().SceneView);
         var hover = new ItemSlot(part, new Vector3(5f, 5f, 20f), Down, 0, null);
         SceneState.GetSettings().LiveSupportHelp = false;
         var command = new LiveSupportCommand();
 
         command.RaiseChanged();
         Assert.True(SceneState.GetSettings().LiveSupportHelp);
-        InternalSupportTool.qbw(hover);
+        InternalSupportTool.DrawJoinPreview(hover);
         // From the hub the three points meet at: to the two picks and to the hovered point above them.
         Assert.Equal(3, lines.GetPickId());
         lines.Reset();
         command.RaiseChanged();
         Assert.False(SceneState.GetSettings().LiveSupportHelp);
-        InternalSupportTool.qbw(hover);
+        InternalSupportTool.DrawJoinPreview(hover);
         Assert.Equal(0, lines.GetPickId());
     });
 

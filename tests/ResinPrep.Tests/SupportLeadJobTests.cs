@@ -80,7 +80,7 @@ public class SupportLeadJobTests : System.IDisposable
         {
             // The support dimensions command (a left click on a support runs it) and its panel's brace height, typed in.
             AppHost.FindCommand(nameof(ToolPanelElement)).RaiseChanged();
-            var panel = Assert.IsType<ChartRenderer2>(window.maf());
+            var panel = Assert.IsType<ChartRenderer2>(window.GetActiveTool());
             var height = (IFloatSettings)((System.Windows.Forms.Control)panel.Owner).Controls.Find("BraceHeight", true).Single();
             Assert.Equal(before, height.GetWidth(), 3);
             height.SetWidth(before + 1f);
@@ -89,6 +89,6 @@ public class SupportLeadJobTests : System.IDisposable
             new UndoCommand().Run(new string[0]);
             Assert.All(lattice.plates, brace => Assert.Equal(before, brace.Scale, 3));
         }
-        finally { window.maj(); }
+        finally { window.CloseActiveTool(); }
     });
 }

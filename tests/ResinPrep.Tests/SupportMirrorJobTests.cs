@@ -25,7 +25,7 @@ public class SupportMirrorJobTests
         ElementBase2 command = AppHost.FindCommand(nameof(MirrorSupportsCommand));
         command.RaiseChanged();
         Assert.IsType<awn>(SceneState.activeMode);
-        Assert.IsType<daq>(window.maf());
+        Assert.IsType<daq>(window.GetActiveTool());
         Assert.True(command.IsReadOnly());
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
@@ -58,7 +58,7 @@ public class SupportMirrorJobTests
         MeshModel before = cube.GetMeshes()[0];
         int steps = SceneState.undoHistory.GetCount();
         AppHost.FindCommand(nameof(HollowOperation)).RaiseChanged();
-        var panel = Assert.IsType<PageCacheSettingsView>(window.maf());
+        var panel = Assert.IsType<PageCacheSettingsView>(window.GetActiveTool());
         // Its mesh reduction (the box ticked as it opens) unticked; the panel's run (its save step) hollows the selection at its
         // default resolution (100 %) with a 1 mm wall, its default.
         PrinterJobTests.Controls((System.Windows.Forms.Control)panel.Owner).OfType<System.Windows.Forms.CheckBox>().Single(b => b.Checked).Checked = false;
@@ -98,7 +98,7 @@ public class SupportMirrorJobTests
         {
             AppHost.FindCommand(nameof(InfillFeature)).RaiseChanged();
             // The panel's run (its save step) with its defaults: beams 1 mm thick, 8 mm apart.
-            Assert.IsType<InfillPage>(window.maf()).TriggerSecondaryAction();
+            Assert.IsType<InfillPage>(window.GetActiveTool()).TriggerSecondaryAction();
             for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.undoHistory.GetCount() == steps && DateTime.Now < until; System.Threading.Thread.Sleep(20))
                 System.Windows.Forms.Application.DoEvents();
         }
@@ -125,7 +125,7 @@ public class SupportMirrorJobTests
         AppHost.FindCommand(nameof(InfillFeature)).RaiseChanged();
         string[] boxes = LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
         {
-            Assert.IsType<InfillPage>(window.maf()).TriggerSecondaryAction();
+            Assert.IsType<InfillPage>(window.GetActiveTool()).TriggerSecondaryAction();
             for (DateTime until = DateTime.Now.AddSeconds(20); SceneState.GetActiveWorkspace() != null && DateTime.Now < until; System.Threading.Thread.Sleep(20))
                 System.Windows.Forms.Application.DoEvents();
         });
@@ -145,7 +145,7 @@ public class SupportMirrorJobTests
         float[] before = { profile.DiameterInside, profile.DiameterOutside };
         AppHost.FindCommand(nameof(AddDrainageHoleCommand)).RaiseChanged();
         // The docked editor's inputs (its settings grid) as the user types into them.
-        object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.maf()));
+        object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.GetActiveTool()));
         var inputs = (System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
         inputs["DiameterInside"].SetWidth(3f);
         inputs["DiameterOutside"].SetWidth(6f);
@@ -169,7 +169,7 @@ public class SupportMirrorJobTests
         AppHost.FindCommand(nameof(AddDrainageHoleCommand)).RaiseChanged();
         // A scene change: the editor follows the selected part's attached object (its base connector's settings).
         MessageBus.GetInstance().Publish(new ChangedMessage2());
-        Assert.IsType<FSupportBaseConnectorSettings>(window.mam());
+        Assert.IsType<FSupportBaseConnectorSettings>(window.GetAttachedSettings());
         MessageBus.GetInstance().Publish(new SliceInfo(0, 0, 0, cube, new Vector3(10f, 10f, 20f), new Vector3(0f, 0f, 1f), null, 0, default));
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
 

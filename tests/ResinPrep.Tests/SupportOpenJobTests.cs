@@ -131,7 +131,7 @@ public class SupportOpenJobTests : System.IDisposable
         cube.SetMarked(true);
         foreach (float x in new[] { 3f, 7f })
             ((dynamic)AppHost.ajpy()).pdd.aabw.alvv(new ItemModel(cube, new Vector3(x, 5f, 5f), new Vector3(0f, 0f, -1f)));
-        new CrossSupport2().olp();
+        new CrossSupport2().BuildCrossSupports();
         CommandRegistry.MeshCommand6.Execute();
         var panel = Assert.IsType<MeasurementPanel>(AppHost.GetToolHost().PeekActiveTool());
         System.Windows.Forms.Control[] inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();

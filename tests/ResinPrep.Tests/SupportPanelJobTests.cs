@@ -49,7 +49,7 @@ public class SupportPanelJobTests
         try
         {
             new SupportCommand().RaiseChanged();
-            var panel = Assert.IsType<SupportController>(window.maf());
+            var panel = Assert.IsType<SupportController>(window.GetActiveTool());
             var model = (SupportSettingsModel)typeof(SupportController).GetField("settingsModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
             var inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)model.RootGroup).Where(c => typeof(FCore.pelleria.SupportProfile).GetProperty(c.Name) != null).ToList();
             // One input per profile value the model copies (ApplyProfile/ReadProfile).
@@ -92,7 +92,7 @@ public class SupportPanelJobTests
             new UndoCommand().Run(new string[0]);
             Assert.Empty(part.GetChildren());
             Assert.Equal(5f, SceneJobTests.Box(part)[2], 3);
-            window.maj();
+            window.CloseActiveTool();
         }
         finally
         {

@@ -16,7 +16,7 @@ public class SupportToolSettingsJobTests
     /// <summary>Types value into the named field of the editor the command docked, as the user does.</summary>
     internal static void Type(DocumentManager window, string field, float value)
     {
-        object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.maf()));
+        object grid = typeof(AttachedObjectEditor).GetField("_propertyGrid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<AttachedObjectEditor>(window.GetActiveTool()));
         var inputs = (System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
         inputs[field].SetWidth(value);
     }
@@ -62,7 +62,7 @@ public class SupportToolSettingsJobTests
         Type(window, "TopBeamLength", 4f);
         // A scene change: the editor follows the selected part's attached object (its base connector's settings).
         MessageBus.GetInstance().Publish(new ChangedMessage2());
-        Assert.IsType<FSupportBaseConnectorSettings>(window.mam());
+        Assert.IsType<FSupportBaseConnectorSettings>(window.GetAttachedSettings());
         Click(part, 5f, 5f, 10f, Down);
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
 

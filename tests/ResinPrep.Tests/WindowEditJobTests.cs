@@ -60,7 +60,7 @@ public class WindowEditJobTests
             Assert.Equal(new[] { false, true }, cubes.Select(c => c.Visible));
             Assert.Equal(new[] { cubes[1] }, AppSettings.GetActiveModels());
             // The camera looks at the focused part's centre.
-            Assert.Equal(cubes[1].GetPrimaryBox().abja(), SceneState.cameraTarget);
+            Assert.Equal(cubes[1].GetPrimaryBox().Center(), SceneState.cameraTarget);
         });
     });
 }

@@ -61,8 +61,8 @@ public class WindowJobTests
             // A later test must not reach this closed window through the bus.
             foreach (var entry in bus) lock (entry.Value) { entry.Value.Clear(); if (busBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
             foreach (var entry in sceneBus) lock (entry.Value) { entry.Value.Clear(); if (sceneBusBefore.TryGetValue(entry.Key, out var kept)) entry.Value.AddRange(kept); }
-            AppStartup.GetMainWindow()?.maj();
-            AppStartup.GetMainWindow()?.mbc();
+            AppStartup.GetMainWindow()?.CloseActiveTool();
+            AppStartup.GetMainWindow()?.DisposeWindow();
             AppStartup.SetMainWindow(null);
             foreach (var service in services) AppHost.Register(service.Key, service.Value);
             AppHost.SetToolHost(toolHost);
@@ -153,7 +153,7 @@ public class WindowJobTests
     {
         ObjectGroup cube = SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         new MirrorCommand().RaiseChanged();
-        var tool = Assert.IsType<MirrorTool>(window.maf());
+        var tool = Assert.IsType<MirrorTool>(window.GetActiveTool());
         // X is ticked by default; the copy box is ticked as a click would.
         PrinterJobTests.Controls((System.Windows.Forms.Control)tool.Owner).OfType<CheckBoxItem>().Single(b => b.GetLabel() == EncodedStringTable.LookupString(-2032615122)).SetChecked(true);
         tool.TriggerSecondaryAction();
@@ -170,7 +170,7 @@ public class WindowJobTests
         SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         new ArrayCopyTool().RaiseChanged();
         // Two copies in a row, 3 mm apart: the panel's defaults.
-        Assert.IsType<ZalvaRa.NestingPanel>(window.maf()).TriggerSecondaryAction();
+        Assert.IsType<ZalvaRa.NestingPanel>(window.GetActiveTool()).TriggerSecondaryAction();
         Assert.Equal(2, SceneState.stlObjects.Count);
         Assert.Equal(new[] { 13f, 0f, 0f, 23f, 20f, 30f }, SceneJobTests.Box(SceneState.stlObjects[1]));
     });
@@ -272,7 +272,7 @@ public class WindowJobTests
         // The first start-up command (ShadedViewCommand) ran: it ended the tool and set its draw style.
         Assert.Equal(CameraModeKind.Shaded, SceneState.cameraMode);
         // The scene layer's view sits in the window and set itself up (shaders, buffers) through the GL draw sink.
-        Assert.True(window.lza.IsInitialized());
+        Assert.True(window.SceneView.IsInitialized());
         FCore.pelleria.Machine machine = SceneState.GetMachine();
         var machineList = PrinterJobTests.Controls(form).OfType<ObjectComboBox<FCore.pelleria.Machine>>().Single();
         Assert.Equal(new object[] { machine }, machineList.Items.Cast<object>());
@@ -453,13 +453,13 @@ public class WindowJobTests
         ElementBase2 command = AppHost.FindCommand(nameof(ZalvaRa.SupportShellCopyCommand));
         command.RaiseChanged();
         Assert.IsType<ActionToggle>(SceneState.activeMode);
-        Assert.IsType<SupportEditor>(window.maf());
+        Assert.IsType<SupportEditor>(window.GetActiveTool());
         Assert.True(command.IsReadOnly());
         // Ending the tool (SceneState.ResetTool) runs its close action and closes the editor.
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);
         Assert.False(command.IsReadOnly());
-        Assert.Null(window.maf());
+        Assert.Null(window.GetActiveTool());
     });
 
     [Fact]

@@ -131,7 +131,7 @@ public class WorkflowAuditJobTests
         flow.Steps[0].AddCommandId(AppHost.FindCommand(nameof(AlignToPixelCommand)));
         flow.Steps[1].AddCommandId(AppHost.FindCommand(nameof(ZBleedCorrectionTool)));
         SceneState.GetSettings().WorkFlows = new List<FCore.pelleria.workflow.FWorkFlow> { flow };
-        ModelView view = window.lza;
+        ModelView view = window.SceneView;
         try
         {
             // The view's workflow menu (built at its start from the settings' workflows): its button opens the list, the flow's entry starts it.
@@ -145,22 +145,22 @@ public class WorkflowAuditJobTests
             Assert.False(menu.IsActive);
             // Step a: its one command, run from the step's bar, opens its panel; the panel's save snaps the cube's corner to 1 mm.
             Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
-            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<BoundingBoxPanel>(window.maf()).Owner).OfType<ImageButton>().Last());
+            PrinterJobTests.Click(PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<BoundingBoxPanel>(window.GetActiveTool()).Owner).OfType<ImageButton>().Last());
             Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 10f }, SceneJobTests.Box(cube));
             // Step b from the steps bar: the last step's panel closes, b's command takes the bar; its save lifts the underside by 0.5 mm.
             TextLabel2 second = Items<TextLabel2>(Widget<ItemPanel>(view, -2032601661), "labels")[1];
             second.Clicked(second, EventArgs.Empty);
             Assert.Same(flow.Steps[1], SceneState.ActiveWorkFlowStep);
-            Assert.Null(window.maf());
+            Assert.Null(window.GetActiveTool());
             Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(view, -2032602458), "items").Single().Activated(null, EventArgs.Empty);
-            System.Windows.Forms.Control[] inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ParameterPage>(window.maf()).Owner).ToArray();
+            System.Windows.Forms.Control[] inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)Assert.IsType<ParameterPage>(window.GetActiveTool()).Owner).ToArray();
             PrinterJobTests.Controls(inputs.Single(c => c.Name == "firstValueInput")).OfType<System.Windows.Forms.NumericUpDown>().Single().Value = 0.5m;
             PrinterJobTests.Click(inputs.OfType<ImageButton>().Last());
             Assert.Equal(new[] { 1f, 3f, 0f, 11f, 13f, 9.5f }, SceneJobTests.Box(cube));
         }
         finally
         {
-            window.maj();
+            window.CloseActiveTool();
             SceneState.SetActiveWorkFlow(null);
             SceneState.stlObjects.Remove(cube);
         }
@@ -215,10 +215,10 @@ public class WorkflowAuditJobTests
             var flow = Assert.Single(SceneState.GetSettings().WorkFlows);
             Assert.Equal(new[] { align.GetName() }, flow.Steps[1].CommandsIds);
             // The view's menu: the flow, then its step b, shows the command.
-            window.lza.BuildWorkFlowMenu();
+            window.SceneView.BuildWorkFlowMenu();
             SceneState.SetActiveWorkFlow(flow);
             SceneState.SetActiveWorkFlowStep(1);
-            Assert.Equal(new[] { align.GetTag() }, Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(window.lza, -2032602458), "items").Select(i => i.labelText));
+            Assert.Equal(new[] { align.GetTag() }, Items<TextLabelView>(Widget<ZalvaRa.ButtonBar>(window.SceneView, -2032602458), "items").Select(i => i.labelText));
         }
         finally
         {
